@@ -1,0 +1,384 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Android.App;
+using Android.Content;
+using Android.OS;
+using Android.Text;
+using Android.Views;
+using Android.Widget;
+using com.pelnedex.crm.activities;
+using com.pelnedex.crm.adapters.treelistview;
+using com.pelnedex.crm.config;
+using com.pelnedex.crm.domain.consulta;
+using com.pelnedex.crm.domain.entity;
+using com.pelnedex.crm.utils;
+using com.pelnedex.crm.utils.componentes;
+using CRM.Entidades.container.POMarketing;
+using CRM.Entidades.entidades;
+using CRM.Entidades.enums;
+using CRM.Entidades.vos;
+using CRM.Regras.regras;
+using Refractored.Controls;
+using Trdz.Api;
+using Trdz.Commom;
+
+namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlanejadas
+{
+    public partial class RealizarAtividadesPlanejadasListagemActivity : CRMActivity
+    {
+
+        private sealed partial class afh
+        {
+
+            /// <summary>
+            /// Opens the plan selector, keeping the tapped field in a scope object so the clear
+            /// handler can blank it later.
+            /// </summary>
+            public async void AbrirSeletorPlanejamento(
+          object sender)
+            {
+                SeletorPlanejamentoEscopo escopo = new SeletorPlanejamentoEscopo();
+                escopo.escopo = this;
+                escopo.sender = sender;
+                // Finalized plans are never offered; the newest year comes first. A null
+                // transaction and sequence controller are passed to the business object.
+                List<ContainerPOMarketingListagem> list = new POMarketingBO((CRM.DAO.interfaces.ITransactionDB)null, (CRM.DAO.DralaTraController)null).GetListagemPOMarketing().Where(x => x.Situacao != MarketingSituacao.FINALIZADO).OrderByDescending<ContainerPOMarketingListagem, int>(x => x.Ano).ToList<ContainerPOMarketingListagem>();
+                // The item handler is created once and cached in prd, so reopening the selector
+                // reuses the same delegate. The clear button resets the plan and everything below
+                // it.
+                prc.pqm.abreSeletorPopup<DBNull>(TZ.TXT_PLANEJAMENTO(), (IList)list, (View)escopo.sender, prd ?? (prd = new EventHandler<AdapterView.ItemClickEventArgs>(prg)), (Func<DBNull>)(() => DBNull.Value), (EventHandler<DialogClickEventArgs>)null, new EventHandler<DialogClickEventArgs>(escopo.LimparPlanejamento), (List<Item>)null, true, false);
+            }
+
+            /// <summary>
+            /// Opens the month selector for the current plan; its scope object carries the tapped
+            /// field to the select and clear handlers.
+            /// </summary>
+            public async void AbrirSeletorMes(
+          object sender)
+            {
+                SeletorMesEscopo escopo = new SeletorMesEscopo();
+                escopo.escopo = this;
+                escopo.sender = sender;
+                // Month depends on the plan, so the month selector does not open until a plan is
+                // chosen; the user is told to pick one instead.
+                if (!prc.filtros.IDPOMarketing.HasValue)
+                {
+                    DroidUtils.MostraMensagem(TZ.TXT_S2_SELECIONE_UM() + " " + TZ.TXT_PLANEJAMENTO() + ".", GravityFlags.Center);
+                    return;
+                }
+                List<EntidadeGenerica> list1 = RealizarAtividadesPlanejadasListagemActivity.GeraListaDeMesesParaFiltros(prc.filtros);
+                // The month already selected is left out of the choices, so picking it again
+                // cannot trigger a reset of the lower filters with no change. With no month set,
+                // every generated month is listed.
+                List<EntidadeGenerica> list2 = list1.Where<EntidadeGenerica>(x => (Meses)x.Chave != prc.filtros.Mes).ToList<EntidadeGenerica>();
+                prc.pqm.abreSeletorPopup<DBNull>(TZ.TXT_MES(), (IList)list2, (View)escopo.sender, new EventHandler<AdapterView.ItemClickEventArgs>(escopo.MesSelecionado), (Func<DBNull>)(() => DBNull.Value), (EventHandler<DialogClickEventArgs>)null, new EventHandler<DialogClickEventArgs>(escopo.LimparMes), (List<Item>)null, true, false);
+            }
+        }
+
+        /// <summary>
+        /// Holds the state captured when the plan selector opens; sender is expected to be the plan
+        /// EditText, since it is cast back to one when clearing.
+        /// </summary>
+        private sealed class SeletorPlanejamentoEscopo
+        {
+            public object sender;
+            public afh escopo;
+
+            /// <summary>
+            /// Clearing the plan cascades down the whole hierarchy: month, partner, crop, pain
+            /// point and activity are all emptied in both the screen fields and the filters, so no
+            /// lower filter is left pointing at a plan that is no longer selected.
+            /// </summary>
+            internal void LimparPlanejamento(
+          object s1,
+          DialogClickEventArgs e1)
+            {
+                EditText editText = (EditText)sender;
+                ((TextView)editText).Text = (string)null;
+                escopo.prc.filtros.IDPOMarketing = new long?();
+                escopo.prc.filtros.POMarketing = (ContainerPOMarketingListagem)null;
+                ((TextView)escopo.ovTXT_Mes).Text = (string)null;
+                escopo.prc.filtros.Mes = new Meses?();
+                ((TextView)escopo.ovTXT_Parceiro).Text = (string)null;
+                escopo.prc.filtros.IDParceiro = new long?();
+                escopo.prc.filtros.Parceiro = (Parceiro)null;
+                ((TextView)escopo.ovTXT_Cultura).Text = (string)null;
+                escopo.prc.filtros.IDCultura = new long?();
+                escopo.prc.filtros.Cultura = (Cultura)null;
+                ((TextView)escopo.ovTXT_Dor).Text = (string)null;
+                escopo.prc.filtros.IDDor = new long?();
+                escopo.prc.filtros.Dor = (Dor)null;
+                ((TextView)escopo.ovTXT_Atividade).Text = (string)null;
+                escopo.prc.filtros.IDAtividade = new long?();
+                escopo.prc.filtros.Atividade = (Servico)null;
+            }
+        }
+
+        private sealed class afj
+        {
+            public Android.Widget.AdapterView.ItemClickEventArgs e1;
+            public afh prk;
+
+            /// <summary>
+            /// Applies a marketing plan picked from the selector: stores its id and record in the
+            /// filters, shows its year, reloads plans, then resets every lower filter.
+            /// </summary>
+            internal async void prl()
+            {
+                TransparentProgressDialog progressDialog = new TransparentProgressDialog(this.prk.prc.pqm, 2131165882);
+                progressDialog.Show();
+                // The outer try/finally always dismisses the progress indicator, including when
+                // the inner catch has already turned a failure into an on-screen message.
+                try
+                {
+                    try
+                    {
+                        ContainerPOMarketingListagem tzItem = ObjectTypeHelper.Cast<ContainerPOMarketingListagem>(this.e1.Parent.GetItemAtPosition(this.e1.Position));
+                        this.prk.prc.filtros.IDPOMarketing = new long?(tzItem.IDPOMarketing);
+                        this.prk.prc.filtros.POMarketing = tzItem;
+                        this.prk.ovTXT_Planejamento.Text = tzItem.Ano.ToString();
+                        // The plan list is reloaded before the lower filters are cleared, so the
+                        // reload still sees the previous month, partner, crop, pain point and
+                        // activity; moving the clearing above this await changes what the reload
+                        // filters by.
+                        await this.prk.prc.pqm.BuscaPlanejamentos(this.prk.prc.filtros);
+                        ((TextView)this.prk.ovTXT_Mes).Text = (string)null;
+                        this.prk.prc.filtros.Mes = new Meses?();
+                        ((TextView)this.prk.ovTXT_Parceiro).Text = (string)null;
+                        this.prk.prc.filtros.IDParceiro = new long?();
+                        this.prk.prc.filtros.Parceiro = (Parceiro)null;
+                        ((TextView)this.prk.ovTXT_Cultura).Text = (string)null;
+                        this.prk.prc.filtros.IDCultura = new long?();
+                        this.prk.prc.filtros.Cultura = (Cultura)null;
+                        ((TextView)this.prk.ovTXT_Dor).Text = (string)null;
+                        this.prk.prc.filtros.IDDor = new long?();
+                        this.prk.prc.filtros.Dor = (Dor)null;
+                        ((TextView)this.prk.ovTXT_Atividade).Text = (string)null;
+                        this.prk.prc.filtros.IDAtividade = new long?();
+                        this.prk.prc.filtros.Atividade = (Servico)null;
+                    }
+                    catch (Exception ex)
+                    {
+                        // Any failure while reading the picked plan or reloading is shown as a
+                        // message instead of escaping the async void method, where it would go
+                        // unobserved by the caller.
+                        DroidUtils.MostraMensagem(ex.Message, GravityFlags.Center);
+                    }
+                }
+                finally
+                {
+                    progressDialog.Dismiss();
+                }
+            }
+        }
+
+        /// <summary>
+        /// Holds the state captured when the month selector opens; sender must be the month
+        /// EditText.
+        /// </summary>
+        private sealed class SeletorMesEscopo
+        {
+            public object sender;
+            public afh escopo;
+
+            /// <summary>
+            /// A new month invalidates partner, crop, pain point and activity, so those are
+            /// cleared. Unlike the plan, picking a month does not reload the plans here.
+            /// </summary>
+            internal async void MesSelecionado(
+          object s1,
+          AdapterView.ItemClickEventArgs e1)
+            {
+                // The chosen entry's Chave is read as a Meses value, and ValorString is what the
+                // field shows.
+                EntidadeGenerica tzItem = ObjectTypeHelper.Cast<EntidadeGenerica>(e1.Parent.GetItemAtPosition(e1.Position));
+                this.escopo.prc.filtros.Mes = new Meses?((Meses)tzItem.Chave);
+                ((TextView)(EditText)this.sender).Text = tzItem.ValorString;
+                ((TextView)this.escopo.ovTXT_Parceiro).Text = (string)null;
+                this.escopo.prc.filtros.IDParceiro = new long?();
+                this.escopo.prc.filtros.Parceiro = (Parceiro)null;
+                ((TextView)this.escopo.ovTXT_Cultura).Text = (string)null;
+                this.escopo.prc.filtros.IDCultura = new long?();
+                this.escopo.prc.filtros.Cultura = (Cultura)null;
+                ((TextView)this.escopo.ovTXT_Dor).Text = (string)null;
+                this.escopo.prc.filtros.IDDor = new long?();
+                this.escopo.prc.filtros.Dor = (Dor)null;
+                ((TextView)this.escopo.ovTXT_Atividade).Text = (string)null;
+                this.escopo.prc.filtros.IDAtividade = new long?();
+                this.escopo.prc.filtros.Atividade = (Servico)null;
+            }
+
+            /// <summary>
+            /// Clearing the month keeps the plan but empties everything below it.
+            /// </summary>
+            internal void LimparMes(
+          object s1,
+          DialogClickEventArgs e1)
+            {
+                EditText editText = (EditText)this.sender;
+                ((TextView)editText).Text = (string)null;
+                this.escopo.prc.filtros.Mes = new Meses?();
+                ((TextView)this.escopo.ovTXT_Parceiro).Text = (string)null;
+                this.escopo.prc.filtros.IDParceiro = new long?();
+                this.escopo.prc.filtros.Parceiro = (Parceiro)null;
+                ((TextView)this.escopo.ovTXT_Cultura).Text = (string)null;
+                this.escopo.prc.filtros.IDCultura = new long?();
+                this.escopo.prc.filtros.Cultura = (Cultura)null;
+                ((TextView)this.escopo.ovTXT_Dor).Text = (string)null;
+                this.escopo.prc.filtros.IDDor = new long?();
+                this.escopo.prc.filtros.Dor = (Dor)null;
+                ((TextView)this.escopo.ovTXT_Atividade).Text = (string)null;
+                this.escopo.prc.filtros.IDAtividade = new long?();
+                this.escopo.prc.filtros.Atividade = (Servico)null;
+            }
+
+            public SeletorMesEscopo() { }
+        }
+
+        private sealed class afl
+        {
+            public object sender;
+            public afg prq;
+
+            internal async void prr(
+              object s1,
+              AdapterView.ItemClickEventArgs e1)
+            {
+                // Picking a partner only sets that filter; the crop, pain point and activity below
+                // it are kept.
+                Parceiro tzItem = ObjectTypeHelper.Cast<Parceiro>(e1.Parent.GetItemAtPosition(e1.Position));
+                this.prq.filtros.IDParceiro = new long?(tzItem.IDParceiro);
+                this.prq.filtros.Parceiro = tzItem;
+                ((TextView)(EditText)this.sender).Text = tzItem.nome;
+            }
+
+            /// <summary>
+            /// Clearing only the partner leaves the lower filters unchanged.
+            /// </summary>
+            internal void prs(
+          object s1,
+          DialogClickEventArgs e1)
+            {
+                EditText editText = (EditText)this.sender;
+                ((TextView)editText).Text = (string)null;
+                this.prq.filtros.IDParceiro = new long?();
+                this.prq.filtros.Parceiro = (Parceiro)null;
+            }
+
+            public afl() { }
+        }
+
+        private sealed class afm
+        {
+            public object sender;
+            public afg prt;
+
+            internal async void pru(
+          object s1,
+          AdapterView.ItemClickEventArgs e1)
+            {
+                Cultura tzItem = ObjectTypeHelper.Cast<Cultura>(e1.Parent.GetItemAtPosition(e1.Position));
+                this.prt.filtros.IDCultura = new long?(tzItem.IDCultura);
+                this.prt.filtros.Cultura = tzItem;
+                ((TextView)(EditText)this.sender).Text = tzItem.Descricao;
+            }
+
+            /// <summary>
+            /// Clearing the crop leaves the pain point and activity unchanged.
+            /// </summary>
+            internal void prv(
+          object s1,
+          DialogClickEventArgs e1)
+            {
+                EditText editText = (EditText)this.sender;
+                ((TextView)editText).Text = (string)null;
+                this.prt.filtros.IDCultura = new long?();
+                this.prt.filtros.Cultura = (Cultura)null;
+            }
+
+            public afm() { }
+        }
+
+        private sealed class afn
+        {
+            public object sender;
+            public afg prw;
+
+            internal async void prx(
+          object s1,
+          AdapterView.ItemClickEventArgs e1)
+            {
+                Dor tzItem = ObjectTypeHelper.Cast<Dor>(e1.Parent.GetItemAtPosition(e1.Position));
+                this.prw.filtros.IDDor = new long?(tzItem.IdDor);
+                this.prw.filtros.Dor = tzItem;
+                ((TextView)(EditText)this.sender).Text = tzItem.Descricao;
+            }
+
+            /// <summary>
+            /// Clearing the pain point leaves the activity unchanged.
+            /// </summary>
+            internal void pry(
+          object s1,
+          DialogClickEventArgs e1)
+            {
+                EditText editText = (EditText)this.sender;
+                ((TextView)editText).Text = (string)null;
+                this.prw.filtros.IDDor = new long?();
+                this.prw.filtros.Dor = (Dor)null;
+            }
+
+            public afn() { }
+        }
+
+        private sealed class afo
+        {
+            public object sender;
+            public afg prz;
+
+            internal async void psa(
+          object s1,
+          AdapterView.ItemClickEventArgs e1)
+            {
+                Servico tzItem = ObjectTypeHelper.Cast<Servico>(e1.Parent.GetItemAtPosition(e1.Position));
+                this.prz.filtros.IDAtividade = new long?(tzItem.idservico);
+                this.prz.filtros.Atividade = tzItem;
+                ((TextView)(EditText)this.sender).Text = tzItem.Descricao;
+            }
+
+            internal void psb(
+          object s1,
+          DialogClickEventArgs e1)
+            {
+                EditText editText = (EditText)this.sender;
+                ((TextView)editText).Text = (string)null;
+                this.prz.filtros.IDAtividade = new long?();
+                this.prz.filtros.Atividade = (Servico)null;
+            }
+
+            public afo() { }
+        }
+
+
+        private sealed class afp
+        {
+            public POMarketingPlanejamentoDeAtividade item;
+            public RealizarAtividadesPlanejadasListagemActivity psc;
+            public Func<POMarketingPlanejamentoDeAtividadeRealizada, bool> psd;
+
+            /// <summary>
+            /// Matches a completed activity to the planned one for the month in the filters.
+            /// Filtros.Mes.Value throws when no month is set, so this must only be used once a
+            /// month is chosen.
+            /// </summary>
+            internal bool pse(
+          POMarketingPlanejamentoDeAtividadeRealizada x)
+            {
+                return x.Mes == this.psc.Filtros.Mes.Value && x.IDAtividade == this.item.IDAtividadeParaMes;
+            }
+
+            public afp() { }
+        }
+    }
+}

@@ -1,0 +1,96 @@
+using System.Collections.Generic;
+using System;
+using Android.Widget;
+using Com.PelneDex;
+using static Android.Views.View;
+using Android.Views;
+using Android.Content;
+using Org.Json;
+using Android.App;
+using System.Linq;
+using CRM.Entidades.entidades;
+using com.pelnedex.crm.activities.avaliacaodemaquinausada;
+
+namespace com.pelnedex.crm.com.pelnedex.crm.adapters.avaliacaomaquinausada
+{
+
+    /// <summary>
+    /// Adapter for corrections awaiting approval on a used-machine evaluation; it keeps a
+    /// ViewHolder in each row's Tag.
+    /// </summary>
+    class ConsultaAvaliacaoMaquinaUsadaCorrecaoDesejadaAdapter : ArrayAdapter<AvaliacaoMaquinaAplicadaBloqueioEtapaAprovacao>
+    {
+        ConsultaDadosCorrecaoAvaliadaoDeMaquinaUsadaActivity context;
+
+        List<AvaliacaoMaquinaAplicadaBloqueioEtapaAprovacao> itens { get; set; }
+
+        public ConsultaAvaliacaoMaquinaUsadaCorrecaoDesejadaAdapter(ConsultaDadosCorrecaoAvaliadaoDeMaquinaUsadaActivity context, List<AvaliacaoMaquinaAplicadaBloqueioEtapaAprovacao> list) : base(context, Android.Resource.Layout.SimpleListItem1, list)
+        {
+            this.context = context;
+            this.itens = list;
+        }
+
+        public override void AddAll(System.Collections.ICollection collection)
+        {
+            base.AddAll(collection);
+            // Count and GetView read itens, so new items must be appended here as well as in the
+            // base adapter.
+            itens.AddRange(collection.Cast<AvaliacaoMaquinaAplicadaBloqueioEtapaAprovacao>());
+        }
+
+        public override int Count => itens.Count;
+
+        public override long GetItemId(int position)
+        {
+            return position;
+        }
+
+        public override View GetView(int position, View convertView, ViewGroup parent)
+        {
+            var item = itens[position];
+
+            ViewHolder holder;
+
+            if (convertView == null)
+            {
+                holder = new ViewHolder();
+
+                var inflater = Android.Views.LayoutInflater.From(context);
+
+                convertView = inflater.Inflate(Resource.Layout.ConsultaHistoricoAvaliacaoMaquinaUsadaCorrecaoDesejadaLineItem, null, false);
+
+                holder.ovTR_Justificativa = convertView.FindViewById<TableRow>(Resource.Id.TR_Justificativa);
+                holder.ovTXT_Justificativa = convertView.FindViewById<TextView>(Resource.Id.txtConsultaBonificacaoJustificativaAlterar);
+                holder.ovTXT_CorrecaoDesejada = convertView.FindViewById<TextView>(Resource.Id.txtCorrecaoDesejada);
+        
+                // The holder is stored in Tag so recycled views skip the FindViewById lookups; the
+                // cast below relies on every view coming from this branch.
+                convertView.Tag = holder;
+            }
+            else
+                holder = (ViewHolder)convertView.Tag;
+
+            // The justification row is hidden when the text is null or empty, and shown again when
+            // a recycled view gets text.
+            if(string.IsNullOrEmpty(item.Justificativa))
+                holder.ovTR_Justificativa.Visibility = ViewStates.Gone;
+            else
+                holder.ovTR_Justificativa.Visibility = ViewStates.Visible;
+            
+            holder.ovTXT_Justificativa.Text = item.Justificativa ?? string.Empty;
+            holder.ovTXT_CorrecaoDesejada.Text = item.DadosCorrecao ?? string.Empty;
+
+            return convertView;
+        }
+        /// <summary>
+        /// Extends Java.Lang.Object because View.Tag only takes a Java object.
+        /// </summary>
+        class ViewHolder : Java.Lang.Object
+        {
+            public TextView ovTXT_Justificativa = null;
+            public TextView ovTXT_CorrecaoDesejada = null;
+            public TableRow ovTR_Justificativa = null;
+        }
+
+    }
+}

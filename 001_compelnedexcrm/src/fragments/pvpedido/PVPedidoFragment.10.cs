@@ -1,0 +1,98 @@
+using Android.OS;
+using AndroidX.Core.Text;
+using AndroidX.Fragment.App;
+using AndroidX.Lifecycle;
+using CRM.DAO;
+using CRM.DAO.interfaces;
+using CRM.Entidades.entidades;
+using CRM.Regras;
+using CRM.Regras.dtos;
+using CRM.Regras.regras;
+using CRMChat.Model.Application;
+using CRMChat.Model.Subscriptions;
+using CRMSync.Client.Helper;
+using ModuleMobile.Android;
+using CRM_Mobile.apiResponse.frete;
+using Google.Android.Material.BottomNavigation;
+using ImageGridLayoutManager;
+using ModuleMobile.Android;
+using Microcharts.Droid;
+using ModuleMobile.Android;
+using Camera = Android.Hardware.Camera;
+using static CRM.Entidades.entidades.PVPedido;
+using AView = Android.Views.View;
+using AndroidX.ViewPager.Widget;
+using Android.Provider;
+using Android.Views;
+using Com.Github.Mikephil.Charting.Formatter;
+using CRM.Entidades.container;
+using CRM.Regras.regras.preco;
+using ImageScaleType = com.pelnedex.crm.utils.framework.ImageScaleType;
+using Toolbar = AndroidX.AppCompat.Widget.Toolbar;
+using CRM.Regras.exceptions;
+using EFac.Components;
+using System.ComponentModel.Design.Serialization;
+using Android.Animation;
+using ModuleMobile.Android;
+using ModuleMobile.Android;
+using CRM.Entidades.adendos.campoDemonstrativo;
+using CRM.Entidades.Entidades;
+using CRM.Entidades.msgpack.campoDemonstrativo;
+using CRM.Regras.regras.notificacao;
+using Android.Webkit;
+using CRM.Entidades.msgpack;
+using AndroidX.CoordinatorLayout.Widget;
+using CRM.Entidades.enumerador;
+using CRM.Entidades.transferObjects;
+using Android.Runtime;
+using CRM.Integracao.clovercrm;
+using CRMChat;
+using EFGroupMobile.Fragments.Financeiro;
+using JavaList = Java.Util.IList;
+using System.Collections.Generic;
+using System.Linq;
+using com.pelnedex.crm.activities.pvpedido;
+
+namespace com.pelnedex.crm.fragments.pvpedido
+{
+    public partial class PVPedidoFragment : CRMFragment
+    {
+        /// <summary>
+        /// Runs as async void, so callers cannot await it and any exception from the lookup is not
+        /// caught here. The delivery site is cleared before the lookup, so if the customer has zero
+        /// or several sites the field stays empty.
+        /// </summary>
+        private async void AvaliaBuscaLocal()
+        {
+            localEntrega = null;
+            ovTXT_LocalEntrega.Text = string.Empty;
+
+            // ComCoordenadas is true unless the order configurator explicitly sets
+            // LocalEntregaComCoordenada to false; a null configurator or a null setting both count
+            // as true. Sites of lower-level partners are included.
+            ContainerBuscaLocal busca = await BuscaLocalBO.BuscaLocalAsync(new ContainerBuscaLocal
+            {
+                ListIDParceiro = new List<long> { parceiro.IDParceiro },
+                TrazLocalParceiroInferior = true,
+                ComCoordenadas = ConfiguradorGeralDePedido?.LocalEntregaComCoordenada != false ? true : false
+            });
+
+            List<Local> trazLocal = busca.ReturnListLocalEntrega;
+            // A site is filled in only when exactly one is found; with more than one the user has
+            // to choose.
+            if (trazLocal.Count == 1)
+            {
+                localEntrega = trazLocal.FirstOrDefault();
+                ovTXT_LocalEntrega.Text = localEntrega.Descricao;
+                // Salva campos em pvpedido
+                PVPedidoController.pvPedido.LocalEntregaLatitude = localEntrega.Latitude;
+                // The coordinates are written only in this branch, so values from an earlier pick
+                // stay on the order when no single site is found.
+                PVPedidoController.pvPedido.LocalEntregaLongitude = localEntrega.Longitude;
+            }
+
+
+
+        }
+    }
+}

@@ -1,0 +1,22 @@
+using NORVARA.CP;
+using CRM.DAO.interfaces;
+using CRM.Entidades;
+using CRM.Entidades.dto;
+using CRM.Entidades.entidades;
+using CRM.Entidades.exceptions;
+using CRM.Utils;
+using CRM.Contexto.interfaces;
+using CRM.Email;
+
+namespace CRM.DAO.dao
+{
+    /// <summary>
+    /// Adds no operations; all behaviour comes from AbstractDAO bound to Centrodecusto.
+    /// </summary>
+    public class CentroDeCustoDAO : AbstractDAO<Centrodecusto>
+    {
+        public CentroDeCustoDAO(ITransactionDB TransactionDB = null, DralaTraController Controller = null) : base(TransactionDB, Controller)
+        {
+        }
+    }
+}

@@ -1,0 +1,56 @@
+using System.Collections.Generic;
+using CRM.DAO.interfaces;
+using CRM.Entidades.entidades;
+
+namespace CRM.DAO.dao
+{
+    /// <summary>
+    /// Deal-temperature gauge settings per funnel and stage.
+    /// </summary>
+    public class ConfiguradorGestaoOportunidadesTermometroDAO : AbstractDAO<ConfiguradorGestaoOportunidadesTermometro>
+    {
+        #region Construtor
+
+        public ConfiguradorGestaoOportunidadesTermometroDAO(ITransactionDB TransactionDB = null, DralaTraController Controller = null) : base(TransactionDB, Controller)
+        {
+        }
+
+        #endregion
+
+        #region Metodos
+
+        public List<ConfiguradorGestaoOportunidadesTermometro> GetConfiguradorGestaoOportunidadesTermometro()
+        {
+            using (var oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
+            {
+                // The inner joins leave out gauges whose funnel or stage row no longer exists.
+                // Only CGOT columns are read.
+                oSQL.SQL += @"SELECT CGOT.*
+                                FROM
+                                    CONFIGURADORGESTAOOPORTUNIDADESTERMOMETRO CGOT
+                                INNER JOIN OPORTUNIDADE_FUNIL F ON F.IDOPORTUNIDADE_FUNIL = CGOT.IDOPORTUNIDADE_FUNIL
+                                INNER JOIN OPORTUNIDADE_FUNIL_ETAPA FE ON FE.IDOPORTUNIDADE_FUNIL_ETAPA = CGOT.IDOPORTUNIDADE_FUNIL_ETAPA";
+                return oSQL.Open<ConfiguradorGestaoOportunidadesTermometro>();
+            }
+        }
+
+        public void Excluir(long IDConfiguradorGestaoOportunidadesTermometro)
+        {
+            Remove(IDConfiguradorGestaoOportunidadesTermometro);
+        }
+
+        public void Salvar(ConfiguradorGestaoOportunidadesTermometro itemTermometro)
+        {
+            // -1 means the record was never stored. Only then is an ID taken from this table's
+            // sequence and the creator and creation time set. Edits keep the original values.
+            if (itemTermometro.IDConfiguradorGestaoOportunidadesTermometro == -1)
+            {
+                itemTermometro.IDConfiguradorGestaoOportunidadesTermometro = Controller.GetNextID("CONFIGURADORGESTAOOPORTUNIDADESTERMOMETRO", "", null, TransactionDB);
+                itemTermometro.IDUsuarioCadastro = Contexto.Instance.IDUsuario;
+                itemTermometro.DataHoraCadastro = Contexto.Instance.DataHoraAtual;
+            }
+            SaveChanges(itemTermometro);
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,14 @@
+using CRM.DAO.fabricaObjeto;
+using CRM.DAO.interfaces;
+using CRM.Entidades.container;
+
+namespace CRM.DAO.dao
+{
+    /// <summary>
+    /// Holds no queries of its own beyond what AbstractDAO provides.
+    /// </summary>
+    public class ContainerConsultaEscoamentoDAO : AbstractDAO<ContainerConsultaEscoamento>
+    {
+        public ContainerConsultaEscoamentoDAO(ITransactionDB TransactionDB = null, DralaTraController Controller = null, int LimitResultados = 0) : base(TransactionDB, Controller) { }
+    }
+}

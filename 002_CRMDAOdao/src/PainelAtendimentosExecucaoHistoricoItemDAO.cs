@@ -1,0 +1,19 @@
+using CRM.DAO;
+using CRM.DAO.interfaces;
+using CRM.Entidades;
+using CRM.DAO.dao;
+using CRM.Entidades.entidades;
+
+namespace CRM.DAO.dao
+{
+    /// <summary>
+    /// Data access for PainelAtendimentosExecucaoHistoricoItem rows; adds nothing beyond what
+    /// AbstractDAO provides.
+    /// </summary>
+    public class PainelAtendimentosExecucaoHistoricoItemDAO : AbstractDAO<PainelAtendimentosExecucaoHistoricoItem>
+    {
+        public PainelAtendimentosExecucaoHistoricoItemDAO(ITransactionDB TransactionDB = null, DralaTraController Controller = null) : base(TransactionDB, Controller)
+        {
+        }
+    }
+}

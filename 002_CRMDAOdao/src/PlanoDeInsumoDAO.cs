@@ -1,0 +1,41 @@
+using CRM.DAO.interfaces;
+using CRM.Entidades.entidades;
+using System;
+
+namespace CRM.DAO.dao
+{
+    public class PlanoDeInsumoDAO : AbstractDAO<Planodeinsumo>
+    {
+
+        public PlanoDeInsumoDAO(ITransactionDB TransactionDB = null, DralaTraController Controller = null) : base(TransactionDB, Controller) { }
+
+        /// <summary>
+        /// Returns the first matching supply plan, or the default when no row matches.
+        /// </summary>
+        public Entidades.entidades.Planodeinsumo Get(Nullable<Int64> idvinculoimobiliario, Nullable<Int64> iDSafra)
+        {
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(this.TransactionDB, true))
+            {
+                PreparaSQLGet(idvinculoimobiliario, iDSafra, oSQL);
+                return oSQL.OpenFirstOrDefault<Entidades.entidades.Planodeinsumo>();
+            }
+        }
+
+        private void PreparaSQLGet(Nullable<Int64> idvinculoimobiliario, Nullable<Int64> iDSafra, ISQLQuery oSQL)
+        {
+            // WHERE 1 = 1 lets the optional conditions below be appended with a plain AND.
+            oSQL.SQL = @"SELECT " + this.GetStringPersistableAttributes() + @"
+                            FROM PLANODEINSUMO
+                           WHERE 1 = 1 ";
+
+            // The property link and the season filter only as a pair. Both parameters are bound
+            // here and nowhere else.
+            if (idvinculoimobiliario.HasValue && iDSafra.HasValue)
+            {
+                oSQL.SQL += " AND IDVINCULOIMOBILIARIO = @IDVINCULOIMOBILIARIO AND IDSAFRA = @IDSAFRA";
+                oSQL.ParamByName["IDVINCULOIMOBILIARIO"] = idvinculoimobiliario;
+                oSQL.ParamByName["IDSAFRA"] = iDSafra;
+            }
+        }
+    }
+}

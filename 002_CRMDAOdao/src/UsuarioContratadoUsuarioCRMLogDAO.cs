@@ -1,0 +1,14 @@
+using CRM.Entidades.entidades;
+using CRM.DAO.interfaces;
+using CRM.DAO.bd;
+
+namespace CRM.DAO.dao
+{
+    /// <summary>
+    /// Has only a constructor, so all reads and writes come from AbstractDAO.
+    /// </summary>
+    public class UsuarioContratadoUsuarioCRMLogDAO : AbstractDAO<UsuarioContratadoUsuarioCRMLog>
+    {
+        public UsuarioContratadoUsuarioCRMLogDAO(ITransactionDB TransactionDB = null, DralaTraController Controller = null) : base(TransactionDB, Controller) { }
+    }
+}

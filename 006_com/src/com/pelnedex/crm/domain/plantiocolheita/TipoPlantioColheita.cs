@@ -1,0 +1,11 @@
+namespace com.pelnedex.crm.domain.plantiocolheita
+{
+    /// <summary>
+    /// Numeric codes 0 and 1 identify harvest and planting.
+    /// </summary>
+    public enum TipoPlantioColheita
+    {
+        COLHEITA = 0,
+        PLANTIO = 1
+    }
+}

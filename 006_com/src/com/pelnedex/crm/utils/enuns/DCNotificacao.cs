@@ -1,0 +1,14 @@
+using System;
+
+namespace com.pelnedex.crm.utils.enuns
+{
+    /// <summary>
+    /// Flag values, so they can be combined: 3 means both Generico and LocalizacaoAtivar.
+    /// </summary>
+    [Flags]
+    public enum DCNotificacao
+    {
+        Generico = 1,
+        LocalizacaoAtivar = 2,
+    }
+}

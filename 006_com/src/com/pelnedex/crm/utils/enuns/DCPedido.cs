@@ -1,0 +1,26 @@
+using com.pelnedex.crm.utils.Attributes;
+
+namespace com.pelnedex.crm.utils.enuns
+{
+    /// <summary>
+    /// Each member carries a Descricao key/value attribute naming it.
+    /// </summary>
+    public enum DCPedido
+    {
+        [KeyValueAttribute("Descricao","Pedido")]
+        Pedido = 0x1,
+
+        [KeyValueAttribute("Descricao", "ItemPedido")]
+        ItemPedido = 0x2,
+
+        [KeyValueAttribute("Descricao", "Vencimento")]
+        Vencimento = 0x3,
+
+        /// <summary>
+        /// Shares the value 0x3 with Vencimento, so converting 3 back to a name cannot tell the two
+        /// apart.
+        /// </summary>
+        [KeyValueAttribute("Descricao", "Frete")]
+        Frete = 0x3,
+    }
+}

@@ -1,0 +1,356 @@
+using System;
+
+namespace com.pelnedex.crm.utils.enuns
+{
+    /// <summary>
+    /// Enum que representa os tipos de operações existentes no banco de dados sqlite
+    /// </summary>
+    public enum DCTipoOperacao
+    {
+        /// <summary>
+        /// NONE is the first member, so a default-initialized DCTipoOperacao is NONE rather than a
+        /// real database operation.
+        /// </summary>
+        NONE,
+        INSERT,
+        UPDATE,
+        DELETE,
+        SELECT
+    };
+
+
+    //Tipos de frete
+    public enum DCTipoFrete
+    {
+        /// <summary>
+        /// NaoCalcularFrete is -1 and no member is 0, so a default DCTipoFrete value matches none
+        /// of the named freight types; code switching on this enum should treat 0 as undefined.
+        /// </summary>
+        NaoCalcularFrete = -1,
+        FretePorTonelada = 1,
+        FretePorDistancia = 2,
+        FretePorDistanciaATonelada = 3,
+        FretePorDistanciaAGranel = 4,
+        FretePorDistanciaAPercentualSobrePreco = 5,
+        FretePorDistanciaAMetroCubico = 6,
+        FretePorCidadeAToneladaSobrePreco = 7
+    }
+
+
+    /// <summary>
+    /// Opção para bloquear a digitação de distância para endereços
+    /// </summary>
+    public enum DCTipoBloqueioDistancia
+    {
+        /// <summary>
+        /// NaoBloquear is 0, so a default DCTipoBloqueioDistancia value means distance entry is not
+        /// blocked.
+        /// </summary>
+        NaoBloquear = 0,
+        /// <summary>
+        /// Bloquear se a menor distância entre as locais for igual 0
+        /// </summary>
+        DistanciaLocal = 1,
+
+        /// <summary>
+        /// Bloquear se a distância entre a propriedade e a local for igual 0
+        /// </summary>
+        DistanciaPropriedade = 2,
+
+        /// <summary>
+        /// Bloqueia a digitação se a distância para o perímetro da propriedade for menor ou igual a zero.
+        /// </summary>
+        PerimetroPropriedade = 3
+    }
+
+    /// <summary>
+    /// Enum com as permissoes do crm
+    /// </summary>
+    public enum DCPermissao
+    {
+        /// <summary>
+        /// These values are fixed permission codes, not ordinals; the members are not in numeric
+        /// order, so a new member must be given an explicit code and none may be renumbered.
+        /// </summary>
+        Agenda = 193,
+        GrupoAtendimento = 194,
+        /// <summary>
+        /// Atendimento is 200 while its siblings start at 195, so the numeric order of the codes
+        /// does not follow the order of the screens.
+        /// </summary>
+        GrupoAtendimento_Atendimento = 200,
+        GrupoAtendimento_Financeiro = 195,
+        GrupoAtendimento_Locais = 196,
+        GrupoAtendimento_Servico = 197,
+        GrupoAtendimento_PlanoSafra = 198,
+        GrupoAtendimento_PlanoSafra_Insumos = 440,
+        GrupoAtendimento_PlanoSafra_Resumo = 570,
+        GrupoAtendimento_PlanoSafra_Totais = 572,
+        GrupoAtendimento_Questionario = 199,
+        GrupoAtendimento_PlanoCultivo = 242,
+        GrupoAtendimento_Plantio = 243,
+        GrupoAtendimento_Colheita = 244,
+        GrupoAtendimento_DetalhesProdutor = 245,
+        GrupoAtendimento_Recomendacao = 248,
+        GrupoAtendimento_InsumoAplicado = 269,
+        GrupoAtendimento_Vistoria = 270,
+        GrupoAtendimento_Pedido = 317,
+        GrupoAtendimento_Pedido_RepetirPedido = 446,
+        GrupoAtendimento_ControleSanitario = 337,
+        GrupoAtendimento_AnaliseLeite = 319,
+        GrupoAtendimento_RebanhoLeiteiro = 329,
+        GrupoAtendimento_Justificar = 339,
+        GrupoAtendimento_QualidadeLeite = 356,
+        GrupoAtendimento_Assinatura = 358,
+        GrupoAtendimento_PedidoMultiSelecao = 363,
+        GrupoAtendimento_OcorrenciaIdentificada = 372,
+        GrupoAtendimento_PlanoInsumos = 421,
+        GrupoAtendimento_PedidoVenda = 460,
+        GrupoAtendimento_Credito = 490,
+        GrupoAtendimento_PVPedido = 598,
+        GrupoAtendimento_PrePlantio = 647,
+        /// <summary>
+        /// The 9xxx and 10003 codes are far outside the range of the others, so no code should
+        /// assume these values fit a small range or are contiguous.
+        /// </summary>
+        GrupoAtendimento_Solicitacao = 9849,
+        GrupoAtendimento_Oportunidades = 9850,
+
+        Croqui = 201,
+        Mensagem = 202,
+
+        GrupoParceiro = 203,
+        GrupoParceiro_Parceiro = 204,
+        GrupoParceiro_Locais = 209,
+        GrupoParceiro_Area = 205,
+        GrupoParceiro_Bens = 206,
+        GrupoParceiro_Conjuge = 515,
+        GrupoParceiro_Filhos = 516,
+        GrupoParceiro_Referencias = 517,
+        GrupoParceiro_Contatos = 207,
+        GrupoParceiro_Receitas = 208,
+        GrupoParceiro_Fornecedores = 321,
+        GrupoParceiro_Imagem = 323,
+        GrupoParceiro_Canal = 330,
+        /// <summary>
+        /// Consultoria uses 10003, out of step with the 2xx and 3xx codes around it in this group.
+        /// </summary>
+        GrupoParceiro_Consultoria = 10003,
+        GrupoParceiro_Socio = 332,
+        GrupoParceiro_Gerente = 334,
+        GrupoParceiro_Consultor = 336,
+        GrupoParceiro_Maquinario = 338,
+
+
+        GrupoPropriedade = 210,
+        GrupoPropriedade_Propriedade = 211,
+        GrupoPropriedade_Area = 212,
+        GrupoPropriedade_Croqui = 213,
+        GrupoPropriedade_Rebanho = 518,
+
+        GrupoViagem = 214,
+        GrupoViagem_Atendimento = 215,
+        GrupoViagem_Viagem = 222,
+        GrupoViagem_Despesa = 216,
+        GrupoViagem_ResumoDespesa = 461,
+        GrupoViagem_Adiantamento = 525,
+
+        GrupoAcaoCorretiva_AcaoCorretiva = 231,
+        GrupoConsultaProduto_ConsultaProduto = 236,
+        GrupoConsultaVendas_ConsultaVendas = 237,
+        GrupoConsultaVendas_ConsultaVendas_PedidoDeVenda = 367,
+        Configuracoes = 221,
+
+        RelatorioSOLMERA = 273,
+        RelatorioSOLMERAPecuaria = 464,
+        RelatorioAcompanhamentoComissoes = 467,
+        RelatorioAniversariantes = 316,
+        AgendaTrabalho = 318,
+
+        GestaoOportunidade = 362,
+        AtendimentoProdutor = 364,
+
+        /// <summary>
+        /// BaseDeDados is 999, and BaseDeDadosEnviarDados is 398, so related permissions do not
+        /// share a numeric block.
+        /// </summary>
+        BaseDeDados = 999,
+
+        ConsultaCargaEntregue = 366,
+
+        GestaoOportunidade_Agenda = 375,
+        GestaoOportunidade_Servico = 374,
+        GestaoOportunidade_Oportunidade = 376,
+        SimulacaoTroca_Consulta = 396,
+        BaseDeDadosEnviarDados = 398,
+        Acompanhamento_Safra = 404,
+        PedidoMultiSelecao = 405,
+        ConsultaMultiSelecao = 408,
+
+        Rebanho_Plantel = 425,
+        Rebanho_Animais = 426,
+
+        Rebanho_GruposDeLactacao = 427,
+        Rebanho_PlanoDePastagem = 428,
+        Rebanho_PlantelIdeal = 429,
+
+
+        Rebanho_Dieta = 430,
+        Pedido = 432,
+        Agenda_Planejamento = 436,
+
+        Titulos = 441,
+        Formulador = 455,
+        MultiProdutos = 472,
+        Cotacao = 485,
+
+        InformacoesDoParceiro = 492,
+        Relatorio_PedidoVendaProfissional = 498,
+
+        Obra = 502,
+
+        /// <summary>
+        /// Solicitacao (626) is higher than its sub-permissions (538 to 566), so a parent code
+        /// cannot be found by range from a child code.
+        /// </summary>
+        Solicitacao = 626,
+        Solicitacao_FeedbackCliente = 538,
+        Solicitacao_Anexos = 539,
+        Solicitacao_Historico = 540,
+        Solicitacao_Encerrar = 542,
+        Solicitacao_Analise = 564,
+        Solicitacao_Seguidor = 566,
+        GrupoParceiro_Propriedade = 508,
+        GrupoParceiro_PlanoSafra = 509,
+        GrupoParceiro_Oportunidades = 510,
+        GrupoParceiro_AreaDeNegocio = 511,
+        GrupoParceiro_Obras = 512,
+        GrupoParceiro_ConsultaCadastroParceiro = 558,
+        GrupoParceiro_Avalista = 612,
+        GrupoParceiro_Classificacao = 766,
+        GrupoParceiro_DAP = 860,
+
+        Propriedade_Rebanho_Plantel = 519,
+        Propriedade_Rebanho_Animais = 520,
+        Propriedade_Rebanho_GruposDeLactacao = 521,
+        Propriedade_Rebanho_PlanoDePastagem = 522,
+        Propriedade_Rebanho_PlantelIdeal = 523,
+        Propriedade_Rebanho_Dieta = 524,
+
+        MaquinasAVenda = 560,
+        Solicitacao_Priorizacao = 561,
+        SimulacaoTroca_Reabrir = 581,
+        SimulacaoTroca_NegociacaoTroca = 597,
+
+        Propriedade_Rebanho_Potencial = 607,
+
+        Solicitar_Visita = 614,
+
+        ConsultaServicosObrigatorios = 616,
+
+        TipoParceiro = 619,
+        AvaliacaoMaquinaUsada = 627,
+
+        CampoDemonstrativo = 628,
+
+        EscoamentoDeProdutos = 631,
+        OrdemCarregamento = 636,
+        SubstituicaoItens = 637,
+
+        Assinatura_Venda = 652,
+        AcompanhamentoPedido = 665,
+        DetalhesProdutor = 666,
+        /// <summary>
+        /// CopiarPedido is 855, apart from the 65x and 66x codes it is grouped with here.
+        /// </summary>
+        CopiarPedido = 855,
+
+        FluxoDeAtividade = 660,
+        AgendaAgenda = 661,
+        AgendaAtendimento = 662,
+        AgendaRota = 663,
+
+        Dashboard = 668,
+
+        ExecucaoDeServicos = 670,
+        ConsultaPrecoEEstoque = 9781,
+
+        FrequenciaDeAtividades = 674,
+        AvaliacoesCampoDemonstrativo = 695,
+        GrupoPropriedade_Area_Habilitar = 704,
+        AtendimentoViaChat = 733,
+
+        QuestionarioGeral = 755,
+
+        ConsultaComissao = 811,
+
+        Lead = 875,
+        GestaoEventos = 881,
+
+        Mapas = 9810,
+        Clima = 9822,
+
+        CancelarEscoamentoDeProduto = 880,
+
+        Solicitacao_Reembolso = 899,
+
+        Realizar_Atividades_Planejadas = 903,
+
+        ConsultaPedidoEmAberto = 9826,
+        GrupoAtendimento_Pulverizacao = 9839
+    }
+    /// <summary>
+    /// DCStatusSolicitacao starts at 1, so a default value of 0 is not a valid status.
+    /// </summary>
+    public enum DCStatusSolicitacao
+    {
+        /// <summary>
+        /// Each status carries a message key through EnumStatusSolicitacao; renaming a key means
+        /// the matching text entry must change as well.
+        /// </summary>
+        [EnumStatusSolicitacao("TRDZ_MSG_Solicitacao_Aberta")]
+        Aberta = 1,
+        [EnumStatusSolicitacao("TRDZ_MSG_Solicitacao_EmAndamento")]
+        EmAndamento = 2,
+        [EnumStatusSolicitacao("TRDZ_MSG_Solicitacao_Encerrada")]
+        Encerrada = 3,
+        [EnumStatusSolicitacao("TRDZ_MSG_Solicitacao_Cancelada")]
+        Cancelada = 4
+    }
+
+    //É o mesmo que está na tabela situacao_aprovacao_bloqueio_pedido_venda
+    public enum PedidoVendaBloqueioAprovacaoSituacao
+    {
+        /// <summary>
+        /// These values must stay equal to the rows of the situacao_aprovacao_bloqueio_pedido_venda
+        /// table; changing a number breaks the match with stored data. Pendente is 0, so an unset
+        /// situation reads as pending.
+        /// </summary>
+        Pendente = 0,
+        Aceito = 1,
+        Aprovado = 2,
+        Reprovado = 3
+    }
+
+    /// <summary>
+    /// The block reason codes run from 0 to 8 with no gaps. Because they may be stored or exchanged
+    /// as numbers, existing values must not be reordered, and new reasons should be added at the
+    /// end.
+    /// </summary>
+    public enum TipoBloqueioPedidoVenda
+    {
+        /// <summary>
+        /// Desconto is 0, so a default TipoBloqueioPedidoVenda reads as a discount block rather
+        /// than as no block.
+        /// </summary>
+        Desconto = 0,
+        Limite = 1,
+        Comissao = 2,
+        Troca = 3,
+        MargemSubG = 4,
+        MargemTabe = 5,
+        TipoNegoc = 6,
+        DescSeg = 7,
+        DesSegClPd = 8
+    }
+}

@@ -1,0 +1,14 @@
+using CRM.Entidades;
+
+namespace CRMSync.Client.Models
+{
+    public enum TipoEnvio
+    {
+        [EnumDescription("Insert")]
+        Insert = 1,
+
+        [EnumDescription("Update")]
+        Update = 2
+    }
+
+}

@@ -1,0 +1,13 @@
+using CRM.Entidades;
+
+namespace CRMSync.Client.Models
+{
+    public enum TypeDados
+    {
+        [EnumDescription("Todas tabelas")]
+        AllTables = 1,
+
+        [EnumDescription("Somente dados")]
+        Dados = 2
+    }
+}

@@ -1,0 +1,65 @@
+using System;
+using System.Collections.Concurrent;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+using System.Reflection;
+
+namespace CRM.Entidades.sincronizador
+{
+    /// <summary>
+    /// Base of every entity that the sync client sends to and receives from the server. Holds the
+    /// sync columns every synced table carries (created_at, updated_at, versionsync,
+    /// synchronization_key, synced); IdSync reads and writes the entity's own [Key] property.
+    /// </summary>
+    public abstract class SyncEntity
+    {
+        private static readonly ConcurrentDictionary<Type, PropertyInfo> keyProperties = new ConcurrentDictionary<Type, PropertyInfo>();
+
+        [Column("created_at")]
+        public DateTime CreatedAt { get; set; }
+
+        [Column("updated_at")]
+        public DateTime UpdatedAt { get; set; }
+
+        [Column("versionsync")]
+        public int Version { get; set; }
+
+        [Column("synchronization_key")]
+        public Guid? SynchronizationKey { get; set; }
+
+        [Column("synced")]
+        public bool Synced { get; set; }
+
+        /// <summary>
+        /// The value of the entity's primary key (the property marked [Key]), e.g. IdPosse of Posse.
+        /// </summary>
+        [NotMapped]
+        public long IdSync
+        {
+            get
+            {
+                var value = GetKeyProperty(GetType()).GetValue(this);
+                return value == null ? 0 : Convert.ToInt64(value);
+            }
+            set
+            {
+                var property = GetKeyProperty(GetType());
+                var type = Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType;
+                property.SetValue(this, Convert.ChangeType(value, type));
+            }
+        }
+
+        public static PropertyInfo GetKeyProperty(Type entityType)
+        {
+            return keyProperties.GetOrAdd(entityType, type =>
+            {
+                foreach (var property in type.GetProperties())
+                {
+                    if (property.GetCustomAttribute<KeyAttribute>() != null)
+                        return property;
+                }
+                throw new InvalidOperationException($"Entidade {type.Name} sem propriedade [Key].");
+            });
+        }
+    }
+}

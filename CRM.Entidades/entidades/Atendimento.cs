@@ -1,0 +1,71 @@
+using CRM.Entidades.sincronizador;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace CRM.Entidades.entidades
+{
+    [Table("ATENDIMENTO")]
+    public class Atendimento : SyncEntity
+    {
+        [Key] [Column("IDATENDIMENTO")]
+        public long IDAtendimento { get; set; }
+        [Column("CONTATO")]
+        public string Contato { get; set; }
+        [Column("DATAINICIO")]
+        public DateTime DataInicio { get; set; }
+        [Column("DATACADASTRO")]
+        public DateTime Datacadastro { get; set; }
+        [Column("ENDERECO")]
+        public string Endereco { get; set; }
+        [Column("IDFILIAL")]
+        public long IDFilial { get; set; }
+        [Column("IDGRUPODECOMPRA")]
+        public long IDGrupoDeCompra { get; set; }
+        [Column("IDLOCAL")]
+        public long? IDLocal { get; set; }
+        [Column("IDPARCEIRO")]
+        public long IDParceiro { get; set; }
+        [Column("IDTIPODEATENDIMENTO")]
+        public long? IDTipoDeAtendimento { get; set; }
+        [Column("LOCALDESCRICAO")]
+        public string LocalDescricao { get; set; }
+        [Column("NUMEROORDEMSERVICO")]
+        public string NumeroOrdemServico { get; set; }
+        [NotMapped]
+        public Parceiro ParceiroEntidade { get; set; }
+        [Column("TIPODEATENDIMENTOENTIDADE")]
+        public int TipoDeAtendimentoEntidade { get; set; }
+        [Column("ALTITUDE")]
+        public string altitude { get; set; }
+        [Column("ASSINATURA")]
+        public string assinatura { get; set; }
+        [Column("DATAFIM")]
+        public DateTime? dataFim { get; set; }
+        [Column("DESCRICAO")]
+        public string descricao { get; set; }
+        [Column("HORAFIM")]
+        public string horaFim { get; set; }
+        [Column("HORAINICIO")]
+        public string horaInicio { get; set; }
+        [Column("ID")]
+        public long id { get; set; }
+        [Column("IDPARCEIRO")]
+        public long idParceiro { get; set; }
+        [Column("IDUSUARIO")]
+        public long idUsuario { get; set; }
+        [Column("IDVIAGEM")]
+        public string idViagem { get; set; }
+        [Column("LATITUDE")]
+        public string latitude { get; set; }
+        [Column("LONGITUDE")]
+        public string longitude { get; set; }
+        [Column("NOVO")]
+        public bool novo { get; set; }
+        [NotMapped]
+        public object otherdata { get; set; }
+        [Column("STATUSGPS")]
+        public string statusgps { get; set; }
+    }
+}

@@ -1,0 +1,19 @@
+using CRM.Entidades.sincronizador;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace CRM.Entidades.entidades
+{
+    [Table("AVALIACAOMAQUINAAPLICADABLOQUEIOETAPAAPROVACAO")]
+    public class AvaliacaoMaquinaAplicadaBloqueioEtapaAprovacao : SyncEntity
+    {
+        [Key] [Column("IDAVALIACAOMAQUINAAPLICADABLOQUEIOETAPAAPROVACAO")]
+        public long IDAvaliacaoMaquinaAplicadaBloqueioEtapaAprovacao { get; set; }
+        [Column("DADOSCORRECAO")]
+        public string DadosCorrecao { get; set; }
+        [Column("JUSTIFICATIVA")]
+        public string Justificativa { get; set; }
+    }
+}

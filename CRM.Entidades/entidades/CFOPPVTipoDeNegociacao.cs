@@ -1,0 +1,21 @@
+using CRM.Entidades.sincronizador;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace CRM.Entidades.entidades
+{
+    [Table("CFOPPVTIPODENEGOCIACAO")]
+    public class CFOPPVTipoDeNegociacao : SyncEntity
+    {
+        [Key] [Column("IDCFOPPVTIPODENEGOCIACAO")]
+        public long IDCFOPPVTipoDeNegociacao { get; set; }
+        [Column("CFOP")]
+        public string CFOP { get; set; }
+        [Column("TIPOOPERACAO")]
+        public int TipoOperacao { get; set; }
+        [Column("__TABLENAME")]
+        public string __TableName { get; set; }
+    }
+}

@@ -1,0 +1,19 @@
+using CRM.Entidades.sincronizador;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace CRM.Entidades.entidades
+{
+    [Table("CAMPODEMONSTRATIVOBLOQUEIOETAPAAPROVACAO")]
+    public class CampoDemonstrativoBloqueioEtapaAprovacao : SyncEntity
+    {
+        [Key] [Column("IDCAMPODEMONSTRATIVOBLOQUEIOETAPAAPROVACAO")]
+        public long IDCampoDemonstrativoBloqueioEtapaAprovacao { get; set; }
+        [Column("DADOSCORRECAO")]
+        public string DadosCorrecao { get; set; }
+        [Column("JUSTIFICATIVA")]
+        public string Justificativa { get; set; }
+    }
+}

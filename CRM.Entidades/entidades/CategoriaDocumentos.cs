@@ -1,0 +1,27 @@
+using CRM.Entidades.sincronizador;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace CRM.Entidades.entidades
+{
+    [Table("CATEGORIADOCUMENTOS")]
+    public class CategoriaDocumentos : SyncEntity
+    {
+        [Key] [Column("IDCATEGORIADOCUMENTOS")]
+        public long IDCategoriaDocumentos { get; set; }
+        [Column("ATIVO")]
+        public bool Ativo { get; set; }
+        [Column("CODIGO")]
+        public string Codigo { get; set; }
+        [Column("DATAHORACADASTRO")]
+        public DateTime DataHoraCadastro { get; set; }
+        [Column("DESCRICAO")]
+        public string Descricao { get; set; }
+        [Column("DIASVALIDARVIGENCIA")]
+        public string DiasValidarVigencia { get; set; }
+        [Column("TIPODEDOCUMENTO")]
+        public int TipoDeDocumento { get; set; }
+    }
+}

@@ -1,0 +1,23 @@
+using CRM.Entidades.sincronizador;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace CRM.Entidades.entidades
+{
+    [Table("CATEGORIAPRODUTO")]
+    public class CategoriaProduto : SyncEntity
+    {
+        [Key] [Column("IDCATEGORIAPRODUTO")]
+        public long IDCategoriaProduto { get; set; }
+        [Column("CODIGO")]
+        public int Codigo { get; set; }
+        [Column("IDFILIAL")]
+        public long IDFilial { get; set; }
+        [Column("IDGRUPOEMPRESARIAL")]
+        public long IDGrupoEmpresarial { get; set; }
+        [Column("__TABLENAME")]
+        public string __TableName { get; set; }
+    }
+}

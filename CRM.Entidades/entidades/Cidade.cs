@@ -1,0 +1,25 @@
+using CRM.Entidades.sincronizador;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace CRM.Entidades.entidades
+{
+    [Table("CIDADE")]
+    public class Cidade : SyncEntity
+    {
+        [Key] [Column("IDCIDADE")]
+        public long IDCidade { get; set; }
+        [Column("DESCRICAO")]
+        public string Descricao { get; set; }
+        [Column("IDUNIDADEFEDERATIVA")]
+        public long IDUnidadeFederativa { get; set; }
+        [Column("LATITUDE")]
+        public string Latitude { get; set; }
+        [Column("LONGITUDE")]
+        public string Longitude { get; set; }
+        [NotMapped]
+        public UnidadeFederativa UnidadefederativaEntidade { get; set; }
+    }
+}

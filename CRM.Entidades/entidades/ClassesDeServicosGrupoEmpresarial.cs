@@ -1,0 +1,19 @@
+using CRM.Entidades.sincronizador;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace CRM.Entidades.entidades
+{
+    [Table("CLASSESDESERVICOSGRUPOEMPRESARIAL")]
+    public class ClassesDeServicosGrupoEmpresarial : SyncEntity
+    {
+        [Key] [Column("IDCLASSESDESERVICOSGRUPOEMPRESARIAL")]
+        public long IDClassesDeServicosGrupoEmpresarial { get; set; }
+        [Column("CODIGODEINTEGRACAO")]
+        public string CodigoDeIntegracao { get; set; }
+        [Column("IDCLASSESDESERVICOS")]
+        public long IDClassesDeServicos { get; set; }
+    }
+}

@@ -1,0 +1,21 @@
+using CRM.Entidades.sincronizador;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace CRM.Entidades.entidades
+{
+    [Table("COLHEITADECENDIO")]
+    public class ColheitaDecendio : SyncEntity
+    {
+        [Key] [Column("IDCOLHEITADECENDIO")]
+        public long IDColheitaDecendio { get; set; }
+        [Column("IDCONFIGURADORCOLHEITADECENDIO")]
+        public long IDConfiguradorColheitaDecendio { get; set; }
+        [Column("IDPLANTIOCOLHEITA")]
+        public long IDPlantioColheita { get; set; }
+        [Column("VALORDECENDIO")]
+        public string ValorDecendio { get; set; }
+    }
+}

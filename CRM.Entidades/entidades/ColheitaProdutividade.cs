@@ -1,0 +1,31 @@
+using CRM.Entidades.sincronizador;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace CRM.Entidades.entidades
+{
+    [Table("COLHEITAPRODUTIVIDADE")]
+    public class ColheitaProdutividade : SyncEntity
+    {
+        [Key] [Column("IDCOLHEITAPRODUTIVIDADE")]
+        public long IDColheitaProdutividade { get; set; }
+        [Column("AREAASERCOLHIDA")]
+        public decimal? AreaASerColhida { get; set; }
+        [Column("DESCRICAOSILO")]
+        public string DescricaoSilo { get; set; }
+        [Column("IDPLANTIOCOLHEITA")]
+        public long IDPlantioColheita { get; set; }
+        [Column("IDSILO")]
+        public long? IDSilo { get; set; }
+        [Column("PERCENTUALVOLUME")]
+        public decimal? PercentualVolume { get; set; }
+        [Column("PRODUCAOACOLHER")]
+        public decimal? ProducaoAColher { get; set; }
+        [Column("PRODUTIVIDADEACOLHER")]
+        public decimal? ProdutividadeAColher { get; set; }
+        [Column("PRODUTIVIDADECOLHIDA")]
+        public decimal? ProdutividadeColhida { get; set; }
+    }
+}

@@ -1,0 +1,23 @@
+using CRM.Entidades.sincronizador;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace CRM.Entidades.entidades
+{
+    [Table("CONFORDEMCARREGAMENTO")]
+    public class ConfOrdemCarregamento : SyncEntity
+    {
+        [Key] [Column("IDCONFORDEMCARREGAMENTO")]
+        public long IDConfOrdemCarregamento { get; set; }
+        [Column("COMPORTAMENTOCAMPOTIPOORDEMCARREGAMENTO")]
+        public string ComportamentoCampoTipoOrdemCarregamento { get; set; }
+        [Column("CONCATENARVENCIMENTOENUMEROPEDIDO")]
+        public string ConcatenarVencimentoENumeroPedido { get; set; }
+        [Column("PERMITIRMULTIPLOSPARCEIROSNAORDEMDECARREGAMENTO")]
+        public bool PermitirMultiplosParceirosNaOrdemDeCarregamento { get; set; }
+        [Column("USARLOCALDEENTREGADOPEDIDO")]
+        public string UsarLocaldeEntregadoPedido { get; set; }
+    }
+}

@@ -1,0 +1,69 @@
+using CRM.Entidades.sincronizador;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace CRM.Entidades.entidades
+{
+    [Table("CONFIGURADORCAMPODEMONSTRATIVO")]
+    public class ConfiguradorCampoDemonstrativo : SyncEntity
+    {
+        [Key] [Column("IDCONFIGURADORCAMPODEMONSTRATIVO")]
+        public long IDConfiguradorCampoDemonstrativo { get; set; }
+        [Column("AREAMAXIMA")]
+        public string AreaMaxima { get; set; }
+        [Column("AVALIACAORESULTADOS")]
+        public string AvaliacaoResultados { get; set; }
+        [Column("BONIFICACAOITEM")]
+        public bool BonificacaoItem { get; set; }
+        [Column("CALCULARAUTOMATICAMENTEQUANTIDADE")]
+        public bool CalcularAutomaticamenteQuantidade { get; set; }
+        [NotMapped]
+        public object CampoAdicionalDataColheita { get; set; }
+        [NotMapped]
+        public object CampoAdicionalDataInicioTratamento { get; set; }
+        [NotMapped]
+        public object CampoAdicionalDataPlantio { get; set; }
+        [NotMapped]
+        public object CampoAdicionalObservacaoResultado { get; set; }
+        [NotMapped]
+        public object CampoAdicionalProdutividadeConcorrente { get; set; }
+        [NotMapped]
+        public object CampoAdicionalProdutividadeProdutos { get; set; }
+        [NotMapped]
+        public object CampoAdicionalResultadoFinal { get; set; }
+        [NotMapped]
+        public object CampoAdicionalUnidadeMedida { get; set; }
+        [Column("EDITARCAMPODEMONSTRATIVOPORSITUACAO")]
+        public bool EditarCampoDemonstrativoPorSituacao { get; set; }
+        [Column("EDITARCAMPOUNIDADEMEDIDA")]
+        public bool EditarCampoUnidadeMedida { get; set; }
+        [Column("EXIBICAOCULTIVAR")]
+        public string ExibicaoCultivar { get; set; }
+        [Column("INFORMARPRODUTOECONCORRENTE")]
+        public bool InformarProdutoEConcorrente { get; set; }
+        [Column("INSERCAOIMAGENS")]
+        public string InsercaoImagens { get; set; }
+        [Column("JUSTIFICATIVADAAREA")]
+        public bool JustificativaDaArea { get; set; }
+        [NotMapped]
+        public List<object> ListConfiguradorCampoDemonstrativoCamposAdicionais { get; set; }
+        [NotMapped]
+        public List<ConfiguradorCampoDemonstrativoCamposEditaveis> ListConfiguradorCampoDemonstrativoCamposEditaveis { get; set; }
+        [Column("PACOTEINSUMOSNIVELTECNOLOGICO")]
+        public string PacoteInsumosNivelTecnologico { get; set; }
+        [Column("PERMITECOLETAASSINATURACAMPOFINALIZADO")]
+        public bool PermiteColetaAssinaturaCampoFinalizado { get; set; }
+        [Column("PERMITEDIGITACAOPRODUTO")]
+        public bool PermiteDigitacaoProduto { get; set; }
+        [Column("PERMITEEDITARESPACAMENTOPOPULACAO")]
+        public bool PermiteEditarEspacamentoPopulacao { get; set; }
+        [Column("PERMITIREDITARCICLO")]
+        public bool PermitirEditarCiclo { get; set; }
+        [Column("PRODUTOCONCORRENTE")]
+        public bool ProdutoConcorrente { get; set; }
+        [Column("REGIAO")]
+        public string Regiao { get; set; }
+    }
+}

@@ -1,0 +1,17 @@
+using CRM.Entidades.sincronizador;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace CRM.Entidades.entidades
+{
+    [Table("CONFIGURADORCAMPODEMONSTRATIVOCAMPOSOBRIGATORIOS")]
+    public class ConfiguradorCampoDemonstrativoCamposObrigatorios : SyncEntity
+    {
+        [Key] [Column("IDCONFIGURADORCAMPODEMONSTRATIVOCAMPOSOBRIGATORIOS")]
+        public long IDConfiguradorCampoDemonstrativoCamposObrigatorios { get; set; }
+        [Column("IDCAMPOOBRIGATORIO")]
+        public long IDCampoObrigatorio { get; set; }
+    }
+}

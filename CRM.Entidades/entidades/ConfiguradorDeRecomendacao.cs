@@ -1,0 +1,17 @@
+using CRM.Entidades.sincronizador;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace CRM.Entidades.entidades
+{
+    [Table("CONFIGURADORDERECOMENDACAO")]
+    public class ConfiguradorDeRecomendacao : SyncEntity
+    {
+        [Key] [Column("IDCONFIGURADORDERECOMENDACAO")]
+        public long IDConfiguradorDeRecomendacao { get; set; }
+        [Column("TIPORECOMENDACAO")]
+        public int TipoRecomendacao { get; set; }
+    }
+}

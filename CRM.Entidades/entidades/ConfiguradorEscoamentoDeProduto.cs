@@ -1,0 +1,23 @@
+using CRM.Entidades.sincronizador;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace CRM.Entidades.entidades
+{
+    [Table("CONFIGURADORESCOAMENTODEPRODUTO")]
+    public class ConfiguradorEscoamentoDeProduto : SyncEntity
+    {
+        [Key] [Column("IDCONFIGURADORESCOAMENTODEPRODUTO")]
+        public long IDConfiguradorEscoamentoDeProduto { get; set; }
+        [Column("CONSIDERARQUANTIDADEFRACAO")]
+        public decimal ConsiderarQuantidadeFracao { get; set; }
+        [Column("FORMADELANCAMENTO")]
+        public string FormaDeLancamento { get; set; }
+        [Column("INFORMACOSTUMERSHARE")]
+        public bool InformaCostumerShare { get; set; }
+        [Column("INFORMAPROPRIEDADE")]
+        public bool InformaPropriedade { get; set; }
+    }
+}

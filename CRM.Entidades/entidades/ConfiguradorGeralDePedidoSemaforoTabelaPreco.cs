@@ -1,0 +1,17 @@
+using CRM.Entidades.sincronizador;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace CRM.Entidades.entidades
+{
+    [Table("CONFIGURADORGERALDEPEDIDOSEMAFOROTABELAPRECO")]
+    public class ConfiguradorGeralDePedidoSemaforoTabelaPreco : SyncEntity
+    {
+        [Key] [Column("IDCONFIGURADORGERALDEPEDIDOSEMAFOROTABELAPRECO")]
+        public long IDConfiguradorGeralDePedidoSemaforoTabelaPreco { get; set; }
+        [NotMapped]
+        public List<object> ListConfiguradorGeralDePedidoSemaforoGeral { get; set; }
+    }
+}

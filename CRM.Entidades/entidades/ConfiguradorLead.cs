@@ -1,0 +1,23 @@
+using CRM.Entidades.sincronizador;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace CRM.Entidades.entidades
+{
+    [Table("CONFIGURADORLEAD")]
+    public class ConfiguradorLead : SyncEntity
+    {
+        [Key] [Column("IDCONFIGURADORLEAD")]
+        public long IDConfiguradorLead { get; set; }
+        [Column("CELULARNOMENCLATURA")]
+        public string CelularNomenclatura { get; set; }
+        [Column("EMAILNOMENCLATURA")]
+        public string EmailNomenclatura { get; set; }
+        [Column("PRODUTOSEXIBIR")]
+        public string ProdutosExibir { get; set; }
+        [Column("TELEFONENOMENCLATURA")]
+        public string TelefoneNomenclatura { get; set; }
+    }
+}

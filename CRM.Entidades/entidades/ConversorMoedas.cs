@@ -1,0 +1,23 @@
+using CRM.Entidades.sincronizador;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace CRM.Entidades.entidades
+{
+    [Table("CONVERSORMOEDAS")]
+    public class ConversorMoedas : SyncEntity
+    {
+        [Key] [Column("IDCONVERSORMOEDAS")]
+        public long IDConversorMoedas { get; set; }
+        [Column("DATAHORACADASTRO")]
+        public DateTime DataHoraCadastro { get; set; }
+        [Column("IDPVMOEDADESTINO")]
+        public long IDPVMoedaDestino { get; set; }
+        [Column("IDPVMOEDAORIGEM")]
+        public long IDPVMoedaOrigem { get; set; }
+        [Column("IDUSUARIOCADASTRO")]
+        public long IDUsuarioCadastro { get; set; }
+    }
+}

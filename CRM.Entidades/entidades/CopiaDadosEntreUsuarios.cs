@@ -1,0 +1,27 @@
+using CRM.Entidades.sincronizador;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace CRM.Entidades.entidades
+{
+    [Table("COPIADADOSENTREUSUARIOS")]
+    public class CopiaDadosEntreUsuarios : SyncEntity
+    {
+        [Key] [Column("IDCOPIADADOSENTREUSUARIOS")]
+        public long IDCopiaDadosEntreUsuarios { get; set; }
+        [Column("CONSISTENCIA")]
+        public string Consistencia { get; set; }
+        [Column("DATACOPIA")]
+        public DateTime DataCopia { get; set; }
+        [Column("IDUSUARIODACOPIA")]
+        public long IDUsuarioDaCopia { get; set; }
+        [Column("IDUSUARIODESTINO")]
+        public long IDUsuarioDestino { get; set; }
+        [Column("IDUSUARIOORIGEM")]
+        public long IDUsuarioOrigem { get; set; }
+        [Column("ITEMCOPIADO")]
+        public string ItemCopiado { get; set; }
+    }
+}

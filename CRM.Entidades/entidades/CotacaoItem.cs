@@ -1,0 +1,77 @@
+using CRM.Entidades.sincronizador;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace CRM.Entidades.entidades
+{
+    [Table("COTACAOITEM")]
+    public class CotacaoItem : SyncEntity
+    {
+        [Key] [Column("IDCOTACAOITEM")]
+        public long IDCotacaoItem { get; set; }
+        [Column("CODIFICACAO")]
+        public string Codificacao { get; set; }
+        [Column("DATAENTREGA")]
+        public DateTime DataEntrega { get; set; }
+        [Column("DESCONTOEMBALAGEMPORTON")]
+        public decimal DescontoEmbalagemPorTon { get; set; }
+        [Column("FRETENEGOCIADOPORTON")]
+        public string FreteNegociadoPorTon { get; set; }
+        [Column("FRETEUNITARIOPORTON")]
+        public string FreteUnitarioPorTon { get; set; }
+        [Column("IDAGENTE")]
+        public long IDAgente { get; set; }
+        [Column("IDCOTACAO")]
+        public long IDCotacao { get; set; }
+        [Column("IDEMBALAGEM")]
+        public long IDEmbalagem { get; set; }
+        [Column("IDFILIALDISTRIBUICAO")]
+        public long IDFilialDistribuicao { get; set; }
+        [Column("IDFORMULADOR")]
+        public long IDFormulador { get; set; }
+        [Column("IDLOCALENTREGA")]
+        public long IDLocalEntrega { get; set; }
+        [Column("IDPRODUTO")]
+        public long IDProduto { get; set; }
+        [Column("IDSAFRA")]
+        public long IDSafra { get; set; }
+        [Column("IDTABELADEPRECO")]
+        public long IDTabelaDePreco { get; set; }
+        [Column("OBSERVACAO")]
+        public string Observacao { get; set; }
+        [Column("PERCENTUALALVO")]
+        public decimal PercentualAlvo { get; set; }
+        [Column("PERCENTUALCOMISSAOAGENTE")]
+        public decimal PercentualComissaoAgente { get; set; }
+        [Column("PERCENTUALDESCONTO")]
+        public decimal PercentualDesconto { get; set; }
+        [Column("PRODUTO")]
+        public string Produto { get; set; }
+        [Column("QUANTIDADE")]
+        public decimal Quantidade { get; set; }
+        [Column("QUANTIDADESALDO")]
+        public decimal QuantidadeSaldo { get; set; }
+        [Column("STATUS")]
+        public int Status { get; set; }
+        [Column("TIPOITEM")]
+        public int TipoItem { get; set; }
+        [Column("TIPOREGISTRO")]
+        public int TipoRegistro { get; set; }
+        [Column("UNIDADEMEDIDAVENDA")]
+        public string UnidadeMedidaVenda { get; set; }
+        [Column("VALORALVO")]
+        public decimal ValorAlvo { get; set; }
+        [Column("VALORDESCONTO")]
+        public decimal ValorDesconto { get; set; }
+        [Column("VALORFINANCEIRO")]
+        public decimal ValorFinanceiro { get; set; }
+        [Column("VALORTABELA")]
+        public decimal ValorTabela { get; set; }
+        [Column("VALORTOTAL")]
+        public decimal ValorTotal { get; set; }
+        [Column("VALORUNITARIO")]
+        public decimal ValorUnitario { get; set; }
+    }
+}

@@ -1,0 +1,31 @@
+using CRM.Entidades.sincronizador;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace CRM.Entidades.entidades
+{
+    [Table("DCDATACHANGED")]
+    public class DCDataChanged : SyncEntity
+    {
+        [Key] [Column("IDDCDATACHANGED")]
+        public long IDDCDataChanged { get; set; }
+        [Column("COMMAND")]
+        public int Command { get; set; }
+        [Column("DBID")]
+        public string DbID { get; set; }
+        [Column("ID")]
+        public long ID { get; set; }
+        [Column("IDUSUARIO")]
+        public long IDUsuario { get; set; }
+        [Column("ORIGEM")]
+        public string Origem { get; set; }
+        [Column("SYNCID")]
+        public long SyncID { get; set; }
+        [Column("TABLENAME")]
+        public string TableName { get; set; }
+        [Column("XML")]
+        public byte[] Xml { get; set; }
+    }
+}

@@ -1,0 +1,21 @@
+using CRM.Entidades.sincronizador;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace CRM.Entidades.entidades
+{
+    [Table("DCDATABASELOG")]
+    public class DCDatabaseLog : SyncEntity
+    {
+        [Key] [Column("IDDCDATABASELOG")]
+        public long IDDCDatabaseLog { get; set; }
+        [Column("DBID")]
+        public int DbID { get; set; }
+        [Column("LOG")]
+        public byte[] Log { get; set; }
+        [Column("SYNCID")]
+        public long SyncID { get; set; }
+    }
+}

@@ -1,0 +1,27 @@
+using CRM.Entidades.sincronizador;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace CRM.Entidades.entidades
+{
+    [Table("DCTABLENAME")]
+    public class DCTableName : SyncEntity
+    {
+        [Key] [Column("IDDCTABLENAME")]
+        public long IDDCTableName { get; set; }
+        [Column("IDTABLE")]
+        public long IdTable { get; set; }
+        [Column("LASTDELETETIMESTAMP")]
+        public DateTime? LastDeleteTimestamp { get; set; }
+        [Column("LASTRECORDTIMESTAMP")]
+        public string LastRecordTimestamp { get; set; }
+        [Column("LIMITEDIASENVIOCAMPOIMAGEM")]
+        public long? LimiteDiasEnvioCampoImagem { get; set; }
+        [Column("TABLENAME")]
+        public string TableName { get; set; }
+        [Column("TAMANHOLOTETRANSFERENCIA")]
+        public int? TamanhoLoteTransferencia { get; set; }
+    }
+}

@@ -1,0 +1,63 @@
+using CRM.Entidades.sincronizador;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace CRM.Entidades.entidades
+{
+    [Table("ESCOAMENTOPARCEIRO")]
+    public class EscoamentoParceiro : SyncEntity
+    {
+        [Key] [Column("IDESCOAMENTOPARCEIRO")]
+        public long IDEscoamentoParceiro { get; set; }
+        [Column("CODIGO")]
+        public string Codigo { get; set; }
+        [Column("CUSTOMERSHARE")]
+        public decimal? CustomerShare { get; set; }
+        [Column("DATAHORACADASTRO")]
+        public DateTime DataHoraCadastro { get; set; }
+        [Column("DATAHORAINICIO")]
+        public DateTime DataHoraInicio { get; set; }
+        [Column("DATAHORATERMINO")]
+        public DateTime? DataHoraTermino { get; set; }
+        [Column("IDFILIALCADASTRO")]
+        public long IDFilialCadastro { get; set; }
+        [Column("IDPARCEIRO")]
+        public long IDParceiro { get; set; }
+        [Column("IDPARCEIROCANAL")]
+        public long? IDParceiroCanal { get; set; }
+        [Column("IDPROPRIEDADE")]
+        public long? IDPropriedade { get; set; }
+        [Column("IDSAFRA")]
+        public long IDSafra { get; set; }
+        [Column("IDUSUARIOCADASTRO")]
+        public long IDUsuarioCadastro { get; set; }
+        [Column("OBSERVACAOPARCEIRO")]
+        public string ObservacaoParceiro { get; set; }
+        [NotMapped]
+        public ParceiroCanal ParceiroCanalEntidade { get; set; }
+        [NotMapped]
+        public Parceiro ParceiroEntidade { get; set; }
+        [Column("POTENCIAL")]
+        public decimal? Potencial { get; set; }
+        [NotMapped]
+        public List<object> Produtos { get; set; }
+        [NotMapped]
+        public Propriedade PropriedadeEntidade { get; set; }
+        [Column("QUANTIDADECUSTOMERSHARE")]
+        public decimal? QuantidadeCustomerShare { get; set; }
+        [Column("QUANTIDADEESCOADA")]
+        public decimal QuantidadeEscoada { get; set; }
+        [Column("QUANTIDADEPOTENCIAL")]
+        public decimal QuantidadePotencial { get; set; }
+        [NotMapped]
+        public Safra SafraEntidade { get; set; }
+        [Column("STATUS")]
+        public int Status { get; set; }
+        [Column("VALORESCOADO")]
+        public decimal? ValorEscoado { get; set; }
+        [Column("VENDADIRETA")]
+        public bool VendaDireta { get; set; }
+    }
+}

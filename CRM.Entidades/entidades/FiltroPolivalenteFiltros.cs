@@ -1,0 +1,25 @@
+using CRM.Entidades.sincronizador;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace CRM.Entidades.entidades
+{
+    [Table("FILTROPOLIVALENTEFILTROS")]
+    public class FiltroPolivalenteFiltros : SyncEntity
+    {
+        [Key] [Column("IDFILTROPOLIVALENTEFILTROS")]
+        public long IDFiltroPolivalenteFiltros { get; set; }
+        [Column("DADOALFANUMERICO")]
+        public string DadoAlfaNumerico { get; set; }
+        [Column("DADONUMERICO")]
+        public string DadoNumerico { get; set; }
+        [Column("DADOREFERENTE")]
+        public string DadoReferente { get; set; }
+        [NotMapped]
+        public List<object> FiltroPolivalenteFiltrosDadoSeletorList { get; set; }
+        [Column("OPERADOR")]
+        public string Operador { get; set; }
+    }
+}

@@ -1,0 +1,35 @@
+using CRM.Entidades.sincronizador;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace CRM.Entidades.entidades
+{
+    [Table("FLUXODEATIVIDADEACOMPANHAMENTO")]
+    public class FluxoDeAtividadeAcompanhamento : SyncEntity
+    {
+        [Key] [Column("IDFLUXODEATIVIDADEACOMPANHAMENTO")]
+        public long IDFluxoDeAtividadeAcompanhamento { get; set; }
+        [Column("IDFLUXODEATIVIDADE")]
+        public long IDFluxoDeAtividade { get; set; }
+        [Column("IDPARCEIRO")]
+        public long IDParceiro { get; set; }
+        [Column("IDPROPRIEDADE")]
+        public long? IDPropriedade { get; set; }
+        [Column("IDSAFRA")]
+        public long? IDSafra { get; set; }
+        [Column("IDTALHAOFISICO")]
+        public long? IDTalhaoFisico { get; set; }
+        [NotMapped]
+        public Propriedade PropriedadeEntidade { get; set; }
+        [NotMapped]
+        public Safra SafraEntidade { get; set; }
+        [Column("SITUACAO")]
+        public int Situacao { get; set; }
+        [NotMapped]
+        public Talhaofisico TalhaofisicoEntidade { get; set; }
+        [NotMapped]
+        public Vinculoimobiliario Vinculoimobiliario { get; set; }
+    }
+}

@@ -1,0 +1,21 @@
+using CRM.Entidades.sincronizador;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace CRM.Entidades.entidades
+{
+    [Table("FORNECEDOR")]
+    public class Fornecedor : SyncEntity
+    {
+        [Key] [Column("IDFORNECEDOR")]
+        public string idfornecedor { get; set; }
+        [Column("CODIGO")]
+        public string Codigo { get; set; }
+        [Column("DESCRICAO")]
+        public string Descricao { get; set; }
+        [Column("IDTIPOFORNECEDOR")]
+        public long IDTipoFornecedor { get; set; }
+    }
+}

@@ -1,0 +1,19 @@
+using CRM.Entidades.sincronizador;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace CRM.Entidades.entidades
+{
+    [Table("GRUPOACESSO")]
+    public class GrupoAcesso : SyncEntity
+    {
+        [Key] [Column("IDGRUPOACESSO")]
+        public long IDGrupoAcesso { get; set; }
+        [Column("DESCRICAO")]
+        public string Descricao { get; set; }
+        [Column("TIPOPERFIL")]
+        public int TipoPerfil { get; set; }
+    }
+}

@@ -1,0 +1,21 @@
+using CRM.Entidades.sincronizador;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace CRM.Entidades.entidades
+{
+    [Table("KPIATENDIMENTO")]
+    public class KPIAtendimento : SyncEntity
+    {
+        [Key] [Column("IDKPIATENDIMENTO")]
+        public long IDKPIAtendimento { get; set; }
+        [Column("ATENDIMENTOSCLIENTES")]
+        public string AtendimentosClientes { get; set; }
+        [Column("ATENDIMENTOSCOMATIVIDADE")]
+        public string AtendimentosComAtividade { get; set; }
+        [Column("ATENDIMENTOSNAOCLIENTES")]
+        public string AtendimentosNaoClientes { get; set; }
+    }
+}

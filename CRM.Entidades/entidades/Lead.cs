@@ -1,0 +1,61 @@
+using CRM.Entidades.sincronizador;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace CRM.Entidades.entidades
+{
+    [Table("LEAD")]
+    public class Lead : SyncEntity
+    {
+        [Key] [Column("IDLEAD")]
+        public long IDLead { get; set; }
+        [Column("BAIRRO")]
+        public string Bairro { get; set; }
+        [Column("CELULAR")]
+        public string Celular { get; set; }
+        [Column("CEP")]
+        public string Cep { get; set; }
+        [NotMapped]
+        public Cidade CidadeEntidade { get; set; }
+        [Column("EMAIL")]
+        public string Email { get; set; }
+        [Column("EMPRESA")]
+        public string Empresa { get; set; }
+        [Column("ENDERECO")]
+        public string Endereco { get; set; }
+        [NotMapped]
+        public EtapaLead EtapaLeadEntidade { get; set; }
+        [Column("FACEBOOK")]
+        public string Facebook { get; set; }
+        [Column("HOMEPAGE")]
+        public string HomePage { get; set; }
+        [Column("IDCIDADE")]
+        public long IDCidade { get; set; }
+        [Column("IDETAPALEAD")]
+        public long IDEtapaLead { get; set; }
+        [Column("IDORIGEMLEAD")]
+        public long IDOrigemLead { get; set; }
+        [Column("IDSETORLEAD")]
+        public long IDSetorLead { get; set; }
+        [Column("IDUSUARIO")]
+        public long IDUsuario { get; set; }
+        [Column("INSTAGRAM")]
+        public string Instagram { get; set; }
+        [NotMapped]
+        public List<object> LeadInformacoesAdicionais { get; set; }
+        [Column("LINKEDIN")]
+        public string Linkedin { get; set; }
+        [Column("NOME")]
+        public string Nome { get; set; }
+        [NotMapped]
+        public object SetorLeadEntidade { get; set; }
+        [Column("TELEFONE")]
+        public string Telefone { get; set; }
+        [NotMapped]
+        public Tipoorigemclienteoportunidade TipoOrigemClienteOportunidadeEntidade { get; set; }
+        [NotMapped]
+        public Usuario UsuarioEntidade { get; set; }
+    }
+}

@@ -1,0 +1,23 @@
+using CRM.Entidades.sincronizador;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace CRM.Entidades.entidades
+{
+    [Table("MAPAIMAGEMNDVI")]
+    public class MapaImagemNDVI : SyncEntity
+    {
+        [Key] [Column("IDMAPAIMAGEMNDVI")]
+        public long IDMapaImagemNDVI { get; set; }
+        [Column("DATAHORAIMAGEM")]
+        public DateTime DataHoraImagem { get; set; }
+        [Column("HISTOGRAMA")]
+        public string Histograma { get; set; }
+        [Column("IDMAPASOLICITACAOIMAGEMNDVI")]
+        public long IDMapaSolicitacaoImagemNDVI { get; set; }
+        [Column("IMAGEM")]
+        public string Imagem { get; set; }
+    }
+}

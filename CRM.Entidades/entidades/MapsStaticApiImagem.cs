@@ -1,0 +1,23 @@
+using CRM.Entidades.sincronizador;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace CRM.Entidades.entidades
+{
+    [Table("MAPSSTATICAPIIMAGEM")]
+    public class MapsStaticApiImagem : SyncEntity
+    {
+        [Key] [Column("IDMAPSSTATICAPIIMAGEM")]
+        public long IdMapsStaticApiImagem { get; set; }
+        [Column("HASHURL")]
+        public string HashUrl { get; set; }
+        [Column("IDORIGEM")]
+        public long IdOrigem { get; set; }
+        [Column("IMAGEM")]
+        public string Imagem { get; set; }
+        [Column("TIPOORIGEMMAPA")]
+        public int TipoOrigemMapa { get; set; }
+    }
+}

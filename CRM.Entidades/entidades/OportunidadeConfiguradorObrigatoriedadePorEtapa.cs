@@ -1,0 +1,31 @@
+using CRM.Entidades.sincronizador;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace CRM.Entidades.entidades
+{
+    [Table("OPORTUNIDADECONFIGURADOROBRIGATORIEDADEPORETAPA")]
+    public class OportunidadeConfiguradorObrigatoriedadePorEtapa : SyncEntity
+    {
+        [Key] [Column("IDOPORTUNIDADECONFIGURADOROBRIGATORIEDADEPORETAPA")]
+        public long IDOportunidadeConfiguradorObrigatoriedadePorEtapa { get; set; }
+        [Column("ATIVO")]
+        public int Ativo { get; set; }
+        [Column("IDOPORTUNIDADECONFIGOBRIGATORIEDADEETAPA")]
+        public long IDOportunidadeConfigObrigatoriedadeEtapa { get; set; }
+        [Column("IDOPORTUNIDADEFUNILETAPA")]
+        public long IDOportunidadeFuniletapa { get; set; }
+        [Column("OPORTUNIDADECONTATO")]
+        public string OportunidadeContato { get; set; }
+        [Column("OPORTUNIDADELOCAL")]
+        public string OportunidadeLocal { get; set; }
+        [Column("OPORTUNIDADEORIGEM")]
+        public string OportunidadeOrigem { get; set; }
+        [Column("OPORTUNIDADEPROBABILIDADEDEFECHAMENTO")]
+        public string OportunidadeProbabilidadeDeFechamento { get; set; }
+        [Column("OPORTUNIDADEVALOR")]
+        public decimal OportunidadeValor { get; set; }
+    }
+}

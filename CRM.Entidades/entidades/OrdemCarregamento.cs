@@ -1,0 +1,35 @@
+using CRM.Entidades.sincronizador;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace CRM.Entidades.entidades
+{
+    [Table("ORDEMCARREGAMENTO")]
+    public class OrdemCarregamento : SyncEntity
+    {
+        [Key] [Column("IDORDEMCARREGAMENTO")]
+        public long IDOrdemCarregamento { get; set; }
+        [Column("CODIGO")]
+        public int Codigo { get; set; }
+        [Column("DATAHORACADASTRO")]
+        public DateTime DataHoraCadastro { get; set; }
+        [Column("DESCRICAOTRANSPORTADORA")]
+        public string DescricaoTransportadora { get; set; }
+        [Column("IDPARCEIRO")]
+        public long? IDParceiro { get; set; }
+        [Column("IDUSUARIOCADASTRO")]
+        public long IDUsuarioCadastro { get; set; }
+        [Column("LISTAORDEMCARREGAMENTOPEDIDO")]
+        public string ListaOrdemCarregamentoPedido { get; set; }
+        [NotMapped]
+        public Parceiro ParceiroEntidade { get; set; }
+        [Column("SOMENTELEITURA")]
+        public bool SomenteLeitura { get; set; }
+        [Column("STATUS")]
+        public int Status { get; set; }
+        [Column("TIPOORDEMCARREGAMENTO")]
+        public int TipoOrdemCarregamento { get; set; }
+    }
+}

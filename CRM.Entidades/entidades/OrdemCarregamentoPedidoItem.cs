@@ -1,0 +1,41 @@
+using CRM.Entidades.sincronizador;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace CRM.Entidades.entidades
+{
+    [Table("ORDEMCARREGAMENTOPEDIDOITEM")]
+    public class OrdemCarregamentoPedidoItem : SyncEntity
+    {
+        [Key] [Column("IDORDEMCARREGAMENTOPEDIDOITEM")]
+        public long IDOrdemCarregamentoPedidoItem { get; set; }
+        [Column("COMPLEMENTO")]
+        public string Complemento { get; set; }
+        [Column("DATAENTREGA")]
+        public DateTime DataEntrega { get; set; }
+        [Column("DATAHORACADASTRO")]
+        public DateTime DataHoraCadastro { get; set; }
+        [Column("DESCRICAOLOCALENTREGA")]
+        public string DescricaoLocalEntrega { get; set; }
+        [Column("IDLOCALENTREGA")]
+        public long? IDLocalEntrega { get; set; }
+        [Column("IDPVPEDIDOITEM")]
+        public long IDPVPedidoItem { get; set; }
+        [Column("IDUSUARIOCADASTRO")]
+        public long IDUsuarioCadastro { get; set; }
+        [NotMapped]
+        public Local LocalEntidade { get; set; }
+        [Column("OBSERVACAO")]
+        public string Observacao { get; set; }
+        [NotMapped]
+        public PVPedidoItem PVPedidoItemEntidade { get; set; }
+        [Column("SALDOACARREGAR")]
+        public decimal SaldoACarregar { get; set; }
+        [Column("SALDODISPONIVEL")]
+        public decimal SaldoDisponivel { get; set; }
+        [Column("TOTALACARREGAR")]
+        public decimal TotalACarregar { get; set; }
+    }
+}

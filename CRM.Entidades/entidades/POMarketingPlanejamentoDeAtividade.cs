@@ -1,0 +1,103 @@
+using CRM.Entidades.sincronizador;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace CRM.Entidades.entidades
+{
+    [Table("POMARKETINGPLANEJAMENTODEATIVIDADE")]
+    public class POMarketingPlanejamentoDeAtividade : SyncEntity
+    {
+        [Key] [Column("IDPOMARKETINGPLANEJAMENTODEATIVIDADE")]
+        public long IDPOMarketingPlanejamentoDeAtividade { get; set; }
+        [Column("ATIVIDADEMES10ENTIDADE")]
+        public string AtividadeMes10Entidade { get; set; }
+        [Column("ATIVIDADEMES11ENTIDADE")]
+        public string AtividadeMes11Entidade { get; set; }
+        [Column("ATIVIDADEMES12ENTIDADE")]
+        public string AtividadeMes12Entidade { get; set; }
+        [Column("ATIVIDADEMES1ENTIDADE")]
+        public string AtividadeMes1Entidade { get; set; }
+        [Column("ATIVIDADEMES2ENTIDADE")]
+        public string AtividadeMes2Entidade { get; set; }
+        [Column("ATIVIDADEMES3ENTIDADE")]
+        public string AtividadeMes3Entidade { get; set; }
+        [Column("ATIVIDADEMES4ENTIDADE")]
+        public string AtividadeMes4Entidade { get; set; }
+        [Column("ATIVIDADEMES5ENTIDADE")]
+        public string AtividadeMes5Entidade { get; set; }
+        [Column("ATIVIDADEMES6ENTIDADE")]
+        public string AtividadeMes6Entidade { get; set; }
+        [Column("ATIVIDADEMES7ENTIDADE")]
+        public string AtividadeMes7Entidade { get; set; }
+        [Column("ATIVIDADEMES8ENTIDADE")]
+        public string AtividadeMes8Entidade { get; set; }
+        [Column("ATIVIDADEMES9ENTIDADE")]
+        public string AtividadeMes9Entidade { get; set; }
+        [Column("ATIVIDADEPARAMES")]
+        public string AtividadeParaMes { get; set; }
+        [Column("IDATIVIDADEMES1")]
+        public long? IDAtividadeMes1 { get; set; }
+        [Column("IDATIVIDADEMES10")]
+        public long? IDAtividadeMes10 { get; set; }
+        [Column("IDATIVIDADEMES11")]
+        public long? IDAtividadeMes11 { get; set; }
+        [Column("IDATIVIDADEMES12")]
+        public long? IDAtividadeMes12 { get; set; }
+        [Column("IDATIVIDADEMES2")]
+        public long? IDAtividadeMes2 { get; set; }
+        [Column("IDATIVIDADEMES3")]
+        public long? IDAtividadeMes3 { get; set; }
+        [Column("IDATIVIDADEMES4")]
+        public long? IDAtividadeMes4 { get; set; }
+        [Column("IDATIVIDADEMES5")]
+        public long? IDAtividadeMes5 { get; set; }
+        [Column("IDATIVIDADEMES6")]
+        public long? IDAtividadeMes6 { get; set; }
+        [Column("IDATIVIDADEMES7")]
+        public long? IDAtividadeMes7 { get; set; }
+        [Column("IDATIVIDADEMES8")]
+        public long? IDAtividadeMes8 { get; set; }
+        [Column("IDATIVIDADEMES9")]
+        public long? IDAtividadeMes9 { get; set; }
+        [Column("IDATIVIDADEPARAMES")]
+        public long IDAtividadeParaMes { get; set; }
+        [Column("IDCULTURA")]
+        public long IDCultura { get; set; }
+        [Column("IDDOR")]
+        public long IDDor { get; set; }
+        [Column("IDPARCEIRO")]
+        public long IDParceiro { get; set; }
+        [Column("QUANTIDADEMES1")]
+        public decimal? QuantidadeMes1 { get; set; }
+        [Column("QUANTIDADEMES10")]
+        public decimal? QuantidadeMes10 { get; set; }
+        [Column("QUANTIDADEMES11")]
+        public decimal? QuantidadeMes11 { get; set; }
+        [Column("QUANTIDADEMES12")]
+        public decimal? QuantidadeMes12 { get; set; }
+        [Column("QUANTIDADEMES2")]
+        public decimal? QuantidadeMes2 { get; set; }
+        [Column("QUANTIDADEMES3")]
+        public decimal? QuantidadeMes3 { get; set; }
+        [Column("QUANTIDADEMES4")]
+        public decimal? QuantidadeMes4 { get; set; }
+        [Column("QUANTIDADEMES5")]
+        public decimal? QuantidadeMes5 { get; set; }
+        [Column("QUANTIDADEMES6")]
+        public decimal? QuantidadeMes6 { get; set; }
+        [Column("QUANTIDADEMES7")]
+        public decimal? QuantidadeMes7 { get; set; }
+        [Column("QUANTIDADEMES8")]
+        public decimal? QuantidadeMes8 { get; set; }
+        [Column("QUANTIDADEMES9")]
+        public decimal? QuantidadeMes9 { get; set; }
+        [Column("QUANTIDADEPARAMES")]
+        public decimal QuantidadeParaMes { get; set; }
+        [Column("REALIZADAPARAMES")]
+        public int RealizadaParaMes { get; set; }
+        [NotMapped]
+        public List<object> listRealizadas { get; set; }
+    }
+}

@@ -1,0 +1,35 @@
+using CRM.Entidades.sincronizador;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace CRM.Entidades.entidades
+{
+    [Table("PVCAMPANHAOFERTA")]
+    public class PVCampanhaOferta : SyncEntity
+    {
+        [Key] [Column("IDPVCAMPANHAOFERTA")]
+        public long IDPVCampanhaOferta { get; set; }
+        [Column("API")]
+        public bool API { get; set; }
+        [Column("DATAHORACADASTRO")]
+        public DateTime DataHoraCadastro { get; set; }
+        [Column("DESCRICAO")]
+        public string Descricao { get; set; }
+        [Column("IDGRUPOEMPRESARIAL")]
+        public long IDGrupoEmpresarial { get; set; }
+        [Column("IDUSUARIOCADASTRO")]
+        public long IDUsuarioCadastro { get; set; }
+        [NotMapped]
+        public List<object> ListaCampanhaOfertaTroca { get; set; }
+        [NotMapped]
+        public List<object> ListaCampanhaTrocaItem { get; set; }
+        [NotMapped]
+        public List<object> ListaClasse { get; set; }
+        [Column("TIPOCAMPANHAOFERTA")]
+        public int TipoCampanhaOferta { get; set; }
+        [Column("VALORMINIMOCAMPANHA")]
+        public decimal ValorMinimoCampanha { get; set; }
+    }
+}

@@ -1,0 +1,19 @@
+using CRM.Entidades.sincronizador;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace CRM.Entidades.entidades
+{
+    [Table("PVCAMPANHAOFERTASAFRA")]
+    public class PVCampanhaOfertaSafra : SyncEntity
+    {
+        [Key] [Column("IDPVCAMPANHAOFERTASAFRA")]
+        public long IDPVCampanhaOfertaSafra { get; set; }
+        [Column("DATAHORACADASTRO")]
+        public DateTime DataHoraCadastro { get; set; }
+        [Column("IDUSUARIOCADASTRO")]
+        public long IDUsuarioCadastro { get; set; }
+    }
+}

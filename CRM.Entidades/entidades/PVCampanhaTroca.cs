@@ -1,0 +1,41 @@
+using CRM.Entidades.sincronizador;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace CRM.Entidades.entidades
+{
+    [Table("PVCAMPANHATROCA")]
+    public class PVCampanhaTroca : SyncEntity
+    {
+        [Key] [Column("IDPVCAMPANHATROCA")]
+        public long IDPVCampanhaTroca { get; set; }
+        [Column("DATAHORACADASTRO")]
+        public DateTime DataHoraCadastro { get; set; }
+        [Column("EXIBEMOEDAPOR")]
+        public bool ExibeMoedaPor { get; set; }
+        [Column("EXIBIRVALORESMOEDA")]
+        public bool ExibirValoresMoeda { get; set; }
+        [Column("IDGRUPOEMPRESARIAL")]
+        public long IDGrupoEmpresarial { get; set; }
+        [Column("IDPVTIPODENEGOCIACAO")]
+        public long IDPVTipoDeNegociacao { get; set; }
+        [Column("IDUSUARIOCADASTRO")]
+        public long IDUsuarioCadastro { get; set; }
+        [Column("NOME")]
+        public string Nome { get; set; }
+        [Column("QUANTIDADECASASQTDTOTALENTREGA")]
+        public long QuantidadeCasasQTDTotalEntrega { get; set; }
+        [Column("SOLICITAARMAZENAGEM")]
+        public string SolicitaArmazenagem { get; set; }
+        [Column("SOLICITAFRETEGRAOARMAZEM")]
+        public string SolicitaFreteGraoArmazem { get; set; }
+        [Column("SOLICITALOCALENTREGAPRODUCAO")]
+        public string SolicitaLocalEntregaProducao { get; set; }
+        [Column("SOLICITAMODALIDADE")]
+        public string SolicitaModalidade { get; set; }
+        [Column("SOLICITAPOSICAO")]
+        public string SolicitaPosicao { get; set; }
+    }
+}

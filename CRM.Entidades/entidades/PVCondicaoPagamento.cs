@@ -1,0 +1,51 @@
+using CRM.Entidades.sincronizador;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace CRM.Entidades.entidades
+{
+    [Table("PVCONDICAOPAGAMENTO")]
+    public class PVCondicaoPagamento : SyncEntity
+    {
+        [Key] [Column("IDPVCONDICAOPAGAMENTO")]
+        public long IDPVCondicaoPagamento { get; set; }
+        [Column("CODIGO")]
+        public long Codigo { get; set; }
+        [Column("DATABASEMODALIDADE")]
+        public int DataBaseModalidade { get; set; }
+        [Column("DATABASEMODALIDADEENUM")]
+        public DateTime DataBaseModalidadeEnum { get; set; }
+        [Column("DATAHORACADASTRO")]
+        public DateTime DataHoraCadastro { get; set; }
+        [Column("DESCRICAO")]
+        public string Descricao { get; set; }
+        [Column("IDGRUPOEMPRESARIAL")]
+        public long IDGrupoEmpresarial { get; set; }
+        [Column("IDUSUARIOCADASTRO")]
+        public long IDUsuarioCadastro { get; set; }
+        [Column("MODALIDADEDOCALCULODEJUROS")]
+        public decimal ModalidadeDoCalculoDeJuros { get; set; }
+        [Column("NUMERODIASCARENCIA")]
+        public string NumeroDiasCarencia { get; set; }
+        [Column("PERMITEDIGITARVENCIMENTOPEDIDO")]
+        public bool PermiteDigitarVencimentoPedido { get; set; }
+        [NotMapped]
+        public List<object> ProdutosValorMinimo { get; set; }
+        [Column("SOLICITAAVALISTA")]
+        public string SolicitaAvalista { get; set; }
+        [Column("TIPOCALCULODIAS")]
+        public int TipoCalculoDias { get; set; }
+        [Column("TIPOCALCULODIASENUM")]
+        public int TipoCalculoDiasEnum { get; set; }
+        [Column("TIPOCONDICAOPAGAMENTO")]
+        public int TipoCondicaoPagamento { get; set; }
+        [Column("UTILIZADATACONTEXTOVENCIMENTO")]
+        public bool UtilizaDataContextoVencimento { get; set; }
+        [Column("UTILIZAVENCIMENTOFIXO")]
+        public bool UtilizaVencimentoFixo { get; set; }
+        [Column("VENCIMENTODIASUTEIS")]
+        public string VencimentoDiasUteis { get; set; }
+    }
+}

@@ -1,0 +1,33 @@
+using CRM.Entidades.sincronizador;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace CRM.Entidades.entidades
+{
+    [Table("PVCONDICAOPAGAMENTOPARCELA")]
+    public class PVCondicaoPagamentoParcela : SyncEntity
+    {
+        [Key] [Column("IDPVCONDICAOPAGAMENTOPARCELA")]
+        public long IDPVCondicaoPagamentoParcela { get; set; }
+        [Column("CHAVEERP")]
+        public string ChaveERP { get; set; }
+        [Column("DATAHORACADASTRO")]
+        public DateTime DataHoraCadastro { get; set; }
+        [Column("DATAHORAFIMVIGENCIA")]
+        public DateTime DataHoraFimVigencia { get; set; }
+        [Column("DATAHORAINICIOVIGENCIA")]
+        public DateTime DataHoraInicioVigencia { get; set; }
+        [Column("DATAVENCIMENTO")]
+        public DateTime DataVencimento { get; set; }
+        [Column("DIASVENCIMENTO")]
+        public string DiasVencimento { get; set; }
+        [Column("ENTRADA")]
+        public bool Entrada { get; set; }
+        [Column("IDPVCONDICAOPAGAMENTO")]
+        public long IDPVCondicaoPagamento { get; set; }
+        [Column("PARCELA")]
+        public string Parcela { get; set; }
+    }
+}

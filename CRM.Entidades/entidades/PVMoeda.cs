@@ -1,0 +1,33 @@
+using CRM.Entidades.sincronizador;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace CRM.Entidades.entidades
+{
+    [Table("PVMOEDA")]
+    public class PVMoeda : SyncEntity
+    {
+        [Key] [Column("IDPVMOEDA")]
+        public long IDPVMoeda { get; set; }
+        [Column("ATIVO")]
+        public bool Ativo { get; set; }
+        [Column("CODIGO")]
+        public string Codigo { get; set; }
+        [Column("DATAHORACADASTRO")]
+        public DateTime DataHoraCadastro { get; set; }
+        [Column("DESCRICAO")]
+        public string Descricao { get; set; }
+        [Column("IDUSUARIOCADASTRO")]
+        public long IDUsuarioCadastro { get; set; }
+        [Column("SIMBOLO")]
+        public string Simbolo { get; set; }
+        [Column("SIMBOLOAGRUPAMENTO")]
+        public string SimboloAgrupamento { get; set; }
+        [Column("SIMBOLODECIMAL")]
+        public string SimboloDecimal { get; set; }
+        [Column("SIMBOLOREPRESENTATIVO")]
+        public string SimboloRepresentativo { get; set; }
+    }
+}

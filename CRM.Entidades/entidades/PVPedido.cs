@@ -1,0 +1,375 @@
+using CRM.Entidades.sincronizador;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace CRM.Entidades.entidades
+{
+    [Table("PVPEDIDO")]
+    public class PVPedido : SyncEntity
+    {
+        [Key] [Column("IDPVPEDIDO")]
+        public long IDPVPedido { get; set; }
+        [NotMapped]
+        public List<object> Anexos { get; set; }
+        [Column("AREADENEGOCIOENTIDADE")]
+        public string AreadenegocioEntidade { get; set; }
+        [Column("ARMAZENAGEM")]
+        public int? Armazenagem { get; set; }
+        [Column("ASSINATURA")]
+        public string Assinatura { get; set; }
+        [NotMapped]
+        public Atendimento AtendimentoEntidade { get; set; }
+        [NotMapped]
+        public List<object> Avalistas { get; set; }
+        [Column("CFOP")]
+        public string CFOP { get; set; }
+        [Column("CAMBIO")]
+        public string Cambio { get; set; }
+        [Column("CARGAPALETIZADA")]
+        public bool CargaPaletizada { get; set; }
+        [Column("CASASDECIMAISTWOCOMPANYCODE")]
+        public string CasasDecimaisTwoCompanyCode { get; set; }
+        [Column("CODIGO")]
+        public string Codigo { get; set; }
+        [Column("COMISSAO")]
+        public string Comissao { get; set; }
+        [Column("COMISSAO1")]
+        public decimal Comissao1 { get; set; }
+        [Column("COMISSAO2")]
+        public decimal Comissao2 { get; set; }
+        [Column("CONDICIONALSAIDA")]
+        public string CondicionalSaida { get; set; }
+        [NotMapped]
+        public ConfiguradorGeralDePedido ConfiguradorGeralDePedido { get; set; }
+        [NotMapped]
+        public object CotacaoFrete { get; set; }
+        [Column("CULTURAENTIDADE")]
+        public string CulturaEntidade { get; set; }
+        [NotMapped]
+        public List<PVPedidoDadoBancario> DadosBancarios { get; set; }
+        [NotMapped]
+        public List<PVPedidoDadoCheque> DadosCheques { get; set; }
+        [Column("DATABASECONDICAO")]
+        public DateTime? DataBaseCondicao { get; set; }
+        [Column("DATACOTACAO")]
+        public DateTime? DataCotacao { get; set; }
+        [Column("DATAFIMENTREGA")]
+        public DateTime? DataFimEntrega { get; set; }
+        [Column("DATAHORACADASTRO")]
+        public DateTime DataHoraCadastro { get; set; }
+        [Column("DATAHORAULTIMAALTERACAO")]
+        public DateTime DataHoraUltimaAlteracao { get; set; }
+        [Column("DATAINICIOENTREGA")]
+        public DateTime? DataInicioEntrega { get; set; }
+        [Column("DATAMOVIMENTO")]
+        public DateTime DataMovimento { get; set; }
+        [Column("DATAPEDIDO")]
+        public DateTime DataPedido { get; set; }
+        [Column("DATAPRIMEIRAPARCELA")]
+        public DateTime? DataPrimeiraParcela { get; set; }
+        [Column("DATAVALIDADE")]
+        public DateTime? DataValidade { get; set; }
+        [Column("DATAVALORSINAL")]
+        public DateTime? DataValorSinal { get; set; }
+        [Column("DATAVENCIMENTO")]
+        public DateTime? DataVencimento { get; set; }
+        [Column("DATAVENDA")]
+        public DateTime DataVenda { get; set; }
+        [Column("DESCRICAOCONDICAOPAGAMENTO")]
+        public string DescricaoCondicaoPagamento { get; set; }
+        [Column("DISTANCIACOBRAR")]
+        public decimal? DistanciaCobrar { get; set; }
+        [NotMapped]
+        public object Entidade { get; set; }
+        [NotMapped]
+        public EstoqueCiclo EstoqueCicloEntidade { get; set; }
+        [NotMapped]
+        public Filial Filial { get; set; }
+        [NotMapped]
+        public Filial FilialCentroDistribuicaoEntidade { get; set; }
+        [NotMapped]
+        public Filial FilialEntidade { get; set; }
+        [NotMapped]
+        public Filial FilialEntregaEntidade { get; set; }
+        [NotMapped]
+        public Filial FilialFaturamentoEntidade { get; set; }
+        [Column("FRETEDISTANCIAKM")]
+        public decimal? FreteDistanciaKm { get; set; }
+        [Column("FRETEGRAOARMAZEM")]
+        public int? FreteGraoArmazem { get; set; }
+        [Column("FRETEVALORCALCULADO")]
+        public decimal? FreteValorCalculado { get; set; }
+        [Column("FRETEVALORNEGOCIADO")]
+        public decimal? FreteValorNegociado { get; set; }
+        [NotMapped]
+        public GrupoDeCompra GrupoDeCompraEntidade { get; set; }
+        [Column("HIPOTECA")]
+        public string Hipoteca { get; set; }
+        [Column("ID")]
+        public long? ID { get; set; }
+        [Column("IDAREADENEGOCIO")]
+        public long IDAreadenegocio { get; set; }
+        [Column("IDCLIENTE")]
+        public long IDCliente { get; set; }
+        [Column("IDCULTURA")]
+        public long? IDCultura { get; set; }
+        [Column("IDEMPRESA")]
+        public long IDEmpresa { get; set; }
+        [Column("IDESTOQUECICLO")]
+        public long? IDEstoqueCiclo { get; set; }
+        [Column("IDFILIAL")]
+        public long IDFilial { get; set; }
+        [Column("IDFILIALCENTRODISTRIBUICAO")]
+        public long IDFilialCentroDistribuicao { get; set; }
+        [Column("IDFILIALENTREGA")]
+        public long? IDFilialEntrega { get; set; }
+        [Column("IDFILIALFATURAMENTO")]
+        public long IDFilialFaturamento { get; set; }
+        [Column("IDGRUPODECOMPRA")]
+        public long? IDGrupoDeCompra { get; set; }
+        [Column("IDGRUPOEMPRESARIAL")]
+        public long IDGrupoEmpresarial { get; set; }
+        [Column("IDLOCALCOBRANCA")]
+        public long IDLocalCobranca { get; set; }
+        [Column("IDLOCALENTREGA")]
+        public long? IDLocalEntrega { get; set; }
+        [Column("IDLOCALFATURAMENTO")]
+        public long IDLocalFaturamento { get; set; }
+        [Column("IDPVCAMPANHAOFERTA")]
+        public long? IDPVCampanhaOferta { get; set; }
+        [Column("IDPVCAMPANHATROCA")]
+        public long? IDPVCampanhaTroca { get; set; }
+        [Column("IDPVCAMPANHATROCAPRODUTOAGRICOLAVALOR")]
+        public long? IDPVCampanhaTrocaProdutoAgricolaValor { get; set; }
+        [Column("IDPVCONDICAOPAGAMENTO")]
+        public long? IDPVCondicaoPagamento { get; set; }
+        [Column("IDPVCONFIGURADORTIPONEGOCIACAO")]
+        public long IDPVConfiguradorTipoNegociacao { get; set; }
+        [Column("IDPVMOEDA")]
+        public long IDPVMoeda { get; set; }
+        [Column("IDPVTABELAPRECO")]
+        public long IDPVTabelaPreco { get; set; }
+        [Column("IDPVTIPODENEGOCIACAO")]
+        public long IDPVTipoDeNegociacao { get; set; }
+        [Column("IDPVTIPODOCUMENTOCOBRANCA")]
+        public long IDPVTipoDocumentoCobranca { get; set; }
+        [Column("IDPVTIPOPEDIDO")]
+        public long IDPVTipoPedido { get; set; }
+        [Column("IDPARCEIRO")]
+        public long IDParceiro { get; set; }
+        [Column("IDPARCEIROENTREGA")]
+        public long IDParceiroEntrega { get; set; }
+        [Column("IDPESSOA")]
+        public long IDPessoa { get; set; }
+        [Column("IDPLANODEINSUMO")]
+        public long? IDPlanoDeInsumo { get; set; }
+        [Column("IDPRODUTOAGRICOLATROCA")]
+        public long? IDProdutoAgricolaTroca { get; set; }
+        [Column("IDSAFRA")]
+        public long? IDSafra { get; set; }
+        [Column("IDSERVICOATENDIMENTO")]
+        public long? IDServicoAtendimento { get; set; }
+        [Column("IDTABELADECAMBIO")]
+        public long? IDTabelaDeCambio { get; set; }
+        [Column("IDTABELAPRECOFRETE")]
+        public long IDTabelaPrecoFrete { get; set; }
+        [Column("IDTIPODEATENDIMENTO")]
+        public long? IDTipoDeAtendimento { get; set; }
+        [Column("IDTIPOVEICULO")]
+        public long? IDTipoVeiculo { get; set; }
+        [Column("IDUSUARIOCADASTRO")]
+        public long IDUsuarioCadastro { get; set; }
+        [Column("IDUSUARIOULTIMAALTERACAO")]
+        public long IDUsuarioUltimaAlteracao { get; set; }
+        [Column("INFORMACOESCOMPLEMENTARESDANOTAFISCAL")]
+        public bool InformacoesComplementaresDaNotaFiscal { get; set; }
+        [Column("INTERNETID")]
+        public string InternetID { get; set; }
+        [Column("ISSERVICOATENDIMENTO")]
+        public bool IsServicoAtendimento { get; set; }
+        [Column("ISSUBSTITUICAO")]
+        public bool IsSubstituicao { get; set; }
+        [NotMapped]
+        public List<PVPedidoItem> Itens { get; set; }
+        [NotMapped]
+        public List<object> ItensSelecionadosSubstituicao { get; set; }
+        [Column("ITENSSUBSTITUICAO")]
+        public string ItensSubstituicao { get; set; }
+        [NotMapped]
+        public List<object> ListaCampanhaOfertaItemAuxiliar { get; set; }
+        [NotMapped]
+        public List<object> ListaRegraVolumeFinanceiro { get; set; }
+        [NotMapped]
+        public object LocalCobrancaEntidade { get; set; }
+        [NotMapped]
+        public Local LocalEntregaEntidade { get; set; }
+        [Column("LOCALENTREGALATITUDE")]
+        public string LocalEntregaLatitude { get; set; }
+        [Column("LOCALENTREGALONGITUDE")]
+        public string LocalEntregaLongitude { get; set; }
+        [NotMapped]
+        public Local LocalFaturamentoEntidade { get; set; }
+        [NotMapped]
+        public List<object> MaquinariosUsado { get; set; }
+        [Column("MARGEMPERCENTUAL")]
+        public decimal MargemPercentual { get; set; }
+        [Column("MODALIDADE")]
+        public int? Modalidade { get; set; }
+        [Column("MODOSUBSTITUICAO")]
+        public bool ModoSubstituicao { get; set; }
+        [Column("MOEDA")]
+        public string Moeda { get; set; }
+        [Column("NOMENCLATURAPEDIDO")]
+        public string NomenclaturaPedido { get; set; }
+        [Column("NUMERODIASCARENCIA")]
+        public string NumeroDiasCarencia { get; set; }
+        [Column("OBSERVACAO")]
+        public string Observacao { get; set; }
+        [Column("OBSERVACAOFECHAMENTO")]
+        public string ObservacaoFechamento { get; set; }
+        [Column("OBSERVACAOFRETE")]
+        public string ObservacaoFrete { get; set; }
+        [Column("OBSERVACOES")]
+        public string Observacoes { get; set; }
+        [NotMapped]
+        public Oportunidade OportunidadeEntidade { get; set; }
+        [Column("PVCAMPANHAENTIDADE")]
+        public string PVCampanhaEntidade { get; set; }
+        [Column("PVCAMPANHAOFERTAENTIDADE")]
+        public string PVCampanhaOfertaEntidade { get; set; }
+        [NotMapped]
+        public PVCampanhaTroca PVCampanhaTrocaEntidade { get; set; }
+        [Column("PVCAMPANHATROCAPRODUTOAGRICOLAVALORENTIDADE")]
+        public decimal? PVCampanhaTrocaProdutoAgricolaValorEntidade { get; set; }
+        [Column("PVCONDICAOPAGAMENTO")]
+        public string PVCondicaoPagamento { get; set; }
+        [NotMapped]
+        public PVCondicaoPagamento PVCondicaoPagamentoEntidade { get; set; }
+        [NotMapped]
+        public PVConfiguradorTipoNegociacao PVConfiguradorTipoNegociacaoEntidade { get; set; }
+        [Column("PVFRETEMODALIDADE")]
+        public int PVFreteModalidade { get; set; }
+        [Column("PVFRETETIPO")]
+        public int PVFreteTipo { get; set; }
+        [Column("PVFRETETIPODESCRICAO")]
+        public string PVFreteTipoDescricao { get; set; }
+        [NotMapped]
+        public object PVFreteTipoSeletor { get; set; }
+        [NotMapped]
+        public Estoque PVLocalEstoqueEntidade { get; set; }
+        [NotMapped]
+        public PVMoeda PVMoedaEntidade { get; set; }
+        [Column("PVPEDIDOPARCELAENTIDADELISTA")]
+        public string PVPedidoParcelaEntidadeLista { get; set; }
+        [NotMapped]
+        public PVPedidoReferenciado PVPedidoReferenciadoEntidade { get; set; }
+        [NotMapped]
+        public PVPedidoSubstituicao PVPedidoSubstituicaoEntidade { get; set; }
+        [NotMapped]
+        public PVTabelaPreco PVTabelaPreco { get; set; }
+        [NotMapped]
+        public PVTipoDeNegociacao PVTipoDeNegociacaoEntidade { get; set; }
+        [NotMapped]
+        public PVTipoDocumentoCobranca PVTipoDocumentoCobrancaEntidade { get; set; }
+        [Column("PVTIPOPEDIDOENTIDADE")]
+        public string PVTipoPedidoEntidade { get; set; }
+        [NotMapped]
+        public object PVTipoTransacao { get; set; }
+        [Column("PAINELATENDIMENTOS")]
+        public bool PainelAtendimentos { get; set; }
+        [Column("PARCEIRO")]
+        public string Parceiro { get; set; }
+        [NotMapped]
+        public Parceiro ParceiroEntidade { get; set; }
+        [NotMapped]
+        public Parceiro ParceiroEntregaEntidade { get; set; }
+        [NotMapped]
+        public List<object> Parcelas { get; set; }
+        [Column("PARCELASVALORMINIMOVALIDAS")]
+        public bool ParcelasValorMinimoValidas { get; set; }
+        [Column("PELOMENOSUMITEMUSATABELAPRECO")]
+        public bool PeloMenosUmItemUsaTabelaPreco { get; set; }
+        [Column("PERCENTUALDEDESCONTO")]
+        public decimal? PercentualDeDesconto { get; set; }
+        [Column("POSICAO")]
+        public DateTime? Posicao { get; set; }
+        [Column("PRODUTOAGRICOLATROCAENTIDADE")]
+        public string ProdutoAgricolaTrocaEntidade { get; set; }
+        [Column("QUANTIDADE")]
+        public decimal Quantidade { get; set; }
+        [Column("QUANTIDADEPRODUTOAGRICOLATROCA")]
+        public decimal? QuantidadeProdutoAgricolaTroca { get; set; }
+        [Column("REPIQUE")]
+        public bool? Repique { get; set; }
+        [Column("REPROCESSAITENS")]
+        public bool ReprocessaItens { get; set; }
+        [NotMapped]
+        public Safra SafraEntidade { get; set; }
+        [Column("SITUACAO")]
+        public int Situacao { get; set; }
+        [Column("SITUACAOEMABERTO")]
+        public bool SituacaoEmAberto { get; set; }
+        [Column("SITUACAOEMCORRECAO")]
+        public bool SituacaoEmCorrecao { get; set; }
+        [NotMapped]
+        public TabelaDeCambio TabelaDeCambioEntidade { get; set; }
+        [NotMapped]
+        public TabelaDeCambioItem TabelaDeCambioItemEntidade { get; set; }
+        [Column("TABELAPRECOFRETEENTIDADE")]
+        public decimal TabelaPrecoFreteEntidade { get; set; }
+        [Column("TIPOAPLICACAODOCCOBRANCA")]
+        public int? TipoAplicacaoDocCobranca { get; set; }
+        [Column("TIPOAPLICACAODOCCOBRANCAENUM")]
+        public int TipoAplicacaoDocCobrancaEnum { get; set; }
+        [Column("TIPOAVALISTA")]
+        public int TipoAvalista { get; set; }
+        [Column("TIPOOPERACAO")]
+        public int TipoOperacao { get; set; }
+        [Column("TIPOVEICULOENTIDADE")]
+        public int? TipoVeiculoEntidade { get; set; }
+        [Column("TROCA")]
+        public bool Troca { get; set; }
+        [Column("TROCAAFIXAR")]
+        public string TrocaaFixar { get; set; }
+        [Column("VALIDARALERTABLOQUEIOAPROVACAO")]
+        public bool ValidarAlertaBloqueioAprovacao { get; set; }
+        [Column("VALORADICIONALENTREGATONELADA")]
+        public decimal? ValorAdicionalEntregaTonelada { get; set; }
+        [Column("VALORBASETONELADA")]
+        public decimal? ValorBaseTonelada { get; set; }
+        [Column("VALORCOTACAO")]
+        public decimal? ValorCotacao { get; set; }
+        [Column("VALORDEDESCONTO")]
+        public decimal? ValorDeDesconto { get; set; }
+        [Column("VALORDESCARGATONELADA")]
+        public decimal? ValorDescargaTonelada { get; set; }
+        [Column("VALORDESCONTOOUBONUS")]
+        public decimal ValorDescontoOuBonus { get; set; }
+        [Column("VALOREMPENHO")]
+        public decimal? ValorEmpenho { get; set; }
+        [Column("VALORPORTONELADA")]
+        public decimal? ValorPorTonelada { get; set; }
+        [Column("VALORPRODUTOAGRICOLATROCA")]
+        public decimal? ValorProdutoAgricolaTroca { get; set; }
+        [Column("VALORRECURSOPROPRIO")]
+        public decimal? ValorRecursoProprio { get; set; }
+        [Column("VALORSINAL")]
+        public decimal? ValorSinal { get; set; }
+        [Column("VALORTOTAL")]
+        public decimal ValorTotal { get; set; }
+        [Column("VALORTOTALCOMFRETE")]
+        public decimal? ValorTotalComFrete { get; set; }
+        [Column("VALORTOTALITENS")]
+        public decimal ValorTotalItens { get; set; }
+        [Column("VALORTOTALLIQUIDO")]
+        public decimal ValorTotalLiquido { get; set; }
+        [Column("VALORTOTALLIQUIDOCALCULADO")]
+        public decimal ValorTotalLiquidoCalculado { get; set; }
+        [Column("VALORTOTALLIQUIDOCAMBIO")]
+        public decimal ValorTotalLiquidoCambio { get; set; }
+        [Column("VLPEDIDO")]
+        public string VlPedido { get; set; }
+    }
+}

@@ -1,0 +1,39 @@
+using CRM.Entidades.sincronizador;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace CRM.Entidades.entidades
+{
+    [Table("PVPEDIDODADOBANCARIO")]
+    public class PVPedidoDadoBancario : SyncEntity
+    {
+        [Key] [Column("IDPVPEDIDODADOBANCARIO")]
+        public long IDPVPedidoDadoBancario { get; set; }
+        [Column("AGENCIA")]
+        public string Agencia { get; set; }
+        [NotMapped]
+        public object AgenciaFechamentoEntidade { get; set; }
+        [NotMapped]
+        public BancoCooperativa BancoCooperativaEntidade { get; set; }
+        [Column("CONTABANCARIA")]
+        public string ContaBancaria { get; set; }
+        [Column("IDAGENCIA")]
+        public long? IDAgencia { get; set; }
+        [Column("IDBANCOCOOPERATIVA")]
+        public long IDBancoCooperativa { get; set; }
+        [Column("IDMODALIDADEFINANCIAMENTO")]
+        public long IDModalidadeFinanciamento { get; set; }
+        [Column("IDPVPEDIDO")]
+        public long IDPVPedido { get; set; }
+        [Column("IDPVPEDIDOPARCELA")]
+        public long IDPVPedidoParcela { get; set; }
+        [Column("MODALIDADEFINANCIAMENTOENTIDADE")]
+        public int ModalidadeFinanciamentoEntidade { get; set; }
+        [NotMapped]
+        public PVPedido PVPedidoEntidade { get; set; }
+        [Column("VALOR")]
+        public decimal? Valor { get; set; }
+    }
+}

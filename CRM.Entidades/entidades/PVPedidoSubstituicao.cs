@@ -1,0 +1,29 @@
+using CRM.Entidades.sincronizador;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace CRM.Entidades.entidades
+{
+    [Table("PVPEDIDOSUBSTITUICAO")]
+    public class PVPedidoSubstituicao : SyncEntity
+    {
+        [Key] [Column("IDPVPEDIDOSUBSTITUICAO")]
+        public long IDPVPedidoSubstituicao { get; set; }
+        [Column("COUNT")]
+        public int Count { get; set; }
+        [Column("IDPVPEDIDODESTINO")]
+        public long IDPVPedidoDestino { get; set; }
+        [Column("IDPVPEDIDOORIGEM")]
+        public long IDPVPedidoOrigem { get; set; }
+        [Column("STATUSPARASUBSTITUICAO")]
+        public int StatusParaSubstituicao { get; set; }
+        [Column("VALORDESCONTOBONUSORIGEM")]
+        public decimal ValorDescontoBonusOrigem { get; set; }
+        [Column("VALORTOTALLIQUIDOORIGEM")]
+        public decimal ValorTotalLiquidoOrigem { get; set; }
+        [Column("VALORTOTALORIGEM")]
+        public decimal ValorTotalOrigem { get; set; }
+    }
+}

@@ -1,0 +1,39 @@
+using CRM.Entidades.sincronizador;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace CRM.Entidades.entidades
+{
+    [Table("PAINELATENDIMENTOS")]
+    public class PainelAtendimentos : SyncEntity
+    {
+        [Key] [Column("IDPAINELATENDIMENTOS")]
+        public long IDPainelAtendimentos { get; set; }
+        [Column("ATIVIDADE")]
+        public string Atividade { get; set; }
+        [Column("DATAAGENDA")]
+        public DateTime DataAgenda { get; set; }
+        [Column("DATAHORACADASTRO")]
+        public DateTime DataHoraCadastro { get; set; }
+        [Column("IDFILIAL")]
+        public long IDFilial { get; set; }
+        [Column("IDLOCALFATURAMENTO")]
+        public long IDLocalFaturamento { get; set; }
+        [Column("IDPVPEDIDO")]
+        public long IDPVPedido { get; set; }
+        [Column("IDPARCEIRO")]
+        public long IDParceiro { get; set; }
+        [Column("IDPRODUTO")]
+        public long? IDProduto { get; set; }
+        [Column("IDTIPODEJUSTIFICATIVA")]
+        public long IDTipodeJustificativa { get; set; }
+        [Column("IDUSUARIOCADASTRO")]
+        public long IDUsuarioCadastro { get; set; }
+        [Column("NUMEROTITULO")]
+        public string NumeroTitulo { get; set; }
+        [NotMapped]
+        public PainelAtendimentosFluxo PainelAtendimentosFluxoEntidade { get; set; }
+    }
+}

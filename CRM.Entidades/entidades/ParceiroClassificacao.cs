@@ -1,0 +1,27 @@
+using CRM.Entidades.sincronizador;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace CRM.Entidades.entidades
+{
+    [Table("PARCEIROCLASSIFICACAO")]
+    public class ParceiroClassificacao : SyncEntity
+    {
+        [Key] [Column("IDPARCEIROCLASSIFICACAO")]
+        public long IDParceiroClassificacao { get; set; }
+        [NotMapped]
+        public ClassificacaoParceiro ClassificacaoParceiroEntidade { get; set; }
+        [Column("DATAFIMVIGENCIA")]
+        public DateTime? DataFimVigencia { get; set; }
+        [Column("DATAINICIOVIGENCIA")]
+        public DateTime DataInicioVigencia { get; set; }
+        [Column("IDCLASSIFICACAOPARCEIRO")]
+        public long IDClassificacaoParceiro { get; set; }
+        [NotMapped]
+        public ItemClassificacaoParceiro ItemClassificacaoParceiroEntidade { get; set; }
+        [Column("PRINCIPAL")]
+        public bool Principal { get; set; }
+    }
+}

@@ -1,0 +1,17 @@
+using CRM.Entidades.sincronizador;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace CRM.Entidades.entidades
+{
+    [Table("POTENCIALNIVELTECNOLOGICO")]
+    public class Potencialniveltecnologico : SyncEntity
+    {
+        [Key] [Column("IDPOTENCIALNIVELTECNOLOGICO")]
+        public string idpotencialniveltecnologico { get; set; }
+        [Column("NOME")]
+        public string Nome { get; set; }
+    }
+}

@@ -1,0 +1,23 @@
+using CRM.Entidades.sincronizador;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace CRM.Entidades.entidades
+{
+    [Table("PROPOSTACREDITOCENARIO")]
+    public class PropostaCreditoCenario : SyncEntity
+    {
+        [Key] [Column("IDPROPOSTACREDITOCENARIO")]
+        public long IDPropostaCreditoCenario { get; set; }
+        [Column("CENARIOCUSTOPRODUCAO")]
+        public int CenarioCustoProducao { get; set; }
+        [Column("ID")]
+        public long id { get; set; }
+        [Column("IDCENARIOPRODUCAO")]
+        public string idcenarioproducao { get; set; }
+        [Column("IDPROPOSTACREDITOCUSTOPRODUCAO")]
+        public string idpropostacreditocustoproducao { get; set; }
+    }
+}

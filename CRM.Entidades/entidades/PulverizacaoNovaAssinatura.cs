@@ -1,0 +1,21 @@
+using CRM.Entidades.sincronizador;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace CRM.Entidades.entidades
+{
+    [Table("PULVERIZACAONOVAASSINATURA")]
+    public class PulverizacaoNovaAssinatura : SyncEntity
+    {
+        [Key] [Column("IDPULVERIZACAONOVAASSINATURA")]
+        public long IDPulverizacaoNovaAssinatura { get; set; }
+        [Column("ASSINATURA")]
+        public byte[] Assinatura { get; set; }
+        [Column("IDPULVERIZACAONOVA")]
+        public long IDPulverizacaoNova { get; set; }
+        [Column("TIPOASSINATURA")]
+        public int TipoAssinatura { get; set; }
+    }
+}

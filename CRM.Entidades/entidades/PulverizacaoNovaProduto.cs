@@ -1,0 +1,27 @@
+using CRM.Entidades.sincronizador;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace CRM.Entidades.entidades
+{
+    [Table("PULVERIZACAONOVAPRODUTO")]
+    public class PulverizacaoNovaProduto : SyncEntity
+    {
+        [Key] [Column("IDPULVERIZACAONOVAPRODUTO")]
+        public long IDPulverizacaoNovaProduto { get; set; }
+        [Column("DOSEMANUAL")]
+        public decimal? DoseManual { get; set; }
+        [Column("IDPRODUTO")]
+        public long IDProduto { get; set; }
+        [Column("OBSERVACAO")]
+        public string Observacao { get; set; }
+        [NotMapped]
+        public ProdutoCultura ProdutoCulturaEntidade { get; set; }
+        [NotMapped]
+        public Produto ProdutoEntidade { get; set; }
+        [Column("QUANTIDADE")]
+        public decimal Quantidade { get; set; }
+    }
+}

@@ -1,0 +1,27 @@
+using CRM.Entidades.sincronizador;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace CRM.Entidades.entidades
+{
+    [Table("QUESTIONARIOGERALAPLICADO")]
+    public class QuestionarioGeralAplicado : SyncEntity
+    {
+        [Key] [Column("IDQUESTIONARIOGERALAPLICADO")]
+        public long IDQuestionarioGeralAplicado { get; set; }
+        [Column("DATAHORAATUALIZACAO")]
+        public DateTime DataHoraAtualizacao { get; set; }
+        [Column("DATAHORACADASTRO")]
+        public DateTime DataHoraCadastro { get; set; }
+        [Column("IDQUESTIONARIOGERAL")]
+        public long IDQuestionarioGeral { get; set; }
+        [Column("IDUSUARIOCADASTRO")]
+        public long IDUsuarioCadastro { get; set; }
+        [NotMapped]
+        public object QuestionarioGeralEntidade { get; set; }
+        [Column("SITUACAO")]
+        public int Situacao { get; set; }
+    }
+}

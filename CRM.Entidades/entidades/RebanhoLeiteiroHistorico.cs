@@ -1,0 +1,39 @@
+using CRM.Entidades.sincronizador;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace CRM.Entidades.entidades
+{
+    [Table("REBANHOLEITEIROHISTORICO")]
+    public class RebanhoLeiteiroHistorico : SyncEntity
+    {
+        [Key] [Column("IDREBANHOLEITEIROHISTORICO")]
+        public long IdRebanhoLeiteiroHistorico { get; set; }
+        [Column("DATAHISTORICO")]
+        public DateTime DataHistorico { get; set; }
+        [Column("DATALEVANTAMENTO")]
+        public DateTime DataLevantamento { get; set; }
+        [Column("DESCRICAO_CATEGORIAANIMAL")]
+        public string Descricao_CategoriaAnimal { get; set; }
+        [Column("DESCRICAO_RACA")]
+        public string Descricao_Raca { get; set; }
+        [Column("DESCRICAO_TALHAO")]
+        public string Descricao_Talhao { get; set; }
+        [Column("IDCATEGORIAANIMAL")]
+        public long IdCategoriaAnimal { get; set; }
+        [Column("IDRACA")]
+        public long IdRaca { get; set; }
+        [Column("IDVISTORIAREBANHOLEITEIRO")]
+        public long IdVistoriaRebanhoLeiteiro { get; set; }
+        [Column("MOSTRASEPARADORDATA")]
+        public bool MostraSeparadorData { get; set; }
+        [Column("NUMEROANIMAIS")]
+        public decimal NumeroAnimais { get; set; }
+        [Column("SITUACAO")]
+        public int Situacao { get; set; }
+        [Column("IDTALHAOFISICO")]
+        public long? idTalhaoFisico { get; set; }
+    }
+}

@@ -1,0 +1,49 @@
+using CRM.Entidades.sincronizador;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace CRM.Entidades.entidades
+{
+    [Table("RECEITA")]
+    public class Receita : SyncEntity
+    {
+        [Key] [Column("IDRECEITA")]
+        public long IDReceita { get; set; }
+        [Column("AREAAREADEPRODUCAO")]
+        public decimal? AreaAreaDeProducao { get; set; }
+        [Column("ATIVIDADEECONOMICADESCRICAO")]
+        public string AtividadeEconomicaDescricao { get; set; }
+        [Column("ATIVIDADEECONOMICA_DESCRICAO")]
+        public string AtividadeEconomica_descricao { get; set; }
+        [Column("CUSTOUNITARIOPRODUTIVIDADE")]
+        public decimal? CustoUnitarioProdutividade { get; set; }
+        [Column("DESCRICAO")]
+        public string Descricao { get; set; }
+        [Column("IDPARCEIRO")]
+        public long IDParceiro { get; set; }
+        [Column("IDPROPRIEDADE")]
+        public long? IDPropriedade { get; set; }
+        [Column("IDUNIDADEDEMEDIDAAREADEPRODUCAO")]
+        public long? IDUnidadeDeMedidaAreaDeProducao { get; set; }
+        [Column("IDUNIDADEDEMEDIDAPRODUTIVIDADE")]
+        public long? IDUnidadeDeMedidaProdutividade { get; set; }
+        [Column("QUANTIDADEPRODUTIVIDADE")]
+        public decimal? QuantidadeProdutividade { get; set; }
+        [Column("VALORVENDAUNITARIOPRODUTIVIDADE")]
+        public decimal? ValorVendaUnitarioProdutividade { get; set; }
+        [Column("ANOFIMVIGENCIA")]
+        public int anoFimVigencia { get; set; }
+        [Column("ANOINICIOVIGENCIA")]
+        public int anoInicioVigencia { get; set; }
+        [NotMapped]
+        public AtividadeEconomica atividadeEconomica { get; set; }
+        [Column("CUSTO")]
+        public decimal? custo { get; set; }
+        [Column("IDATIVIDADEECONOMICA")]
+        public string idAtividadeEconomica { get; set; }
+        [Column("VALOR")]
+        public decimal? valor { get; set; }
+    }
+}

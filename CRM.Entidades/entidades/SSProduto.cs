@@ -1,0 +1,25 @@
+using CRM.Entidades.sincronizador;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace CRM.Entidades.entidades
+{
+    [Table("SSPRODUTO")]
+    public class SSProduto : SyncEntity
+    {
+        [Key] [Column("IDSSPRODUTO")]
+        public long IDSSProduto { get; set; }
+        [Column("IDPRODUTO")]
+        public long IDProduto { get; set; }
+        [Column("IDSSSOLICITACAO")]
+        public long IDSSSolicitacao { get; set; }
+        [NotMapped]
+        public Produto ProdutoEntidade { get; set; }
+        [Column("QUANTIDADE")]
+        public decimal Quantidade { get; set; }
+        [Column("UNIDADEDEMEDIDAVENDA_DESCRICAO")]
+        public string UnidadeDeMedidaVenda_Descricao { get; set; }
+    }
+}

@@ -1,0 +1,27 @@
+using CRM.Entidades.sincronizador;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace CRM.Entidades.entidades
+{
+    [Table("TABELACOMISSAOFAIXAITEM")]
+    public class TabelaComissaoFaixaItem : SyncEntity
+    {
+        [Key] [Column("IDTABELACOMISSAOFAIXAITEM")]
+        public long IDTabelaComissaoFaixaItem { get; set; }
+        [Column("DESCONTOFINAL")]
+        public decimal Descontofinal { get; set; }
+        [Column("DESCONTOINICIAL")]
+        public decimal Descontoinicial { get; set; }
+        [Column("PERCOMISSAO")]
+        public decimal Percomissao { get; set; }
+        [Column("TIPOFAIXA")]
+        public int TipoFaixa { get; set; }
+        [Column("VOLUMEFINAL")]
+        public decimal Volumefinal { get; set; }
+        [Column("VOLUMEINICIAL")]
+        public decimal Volumeinicial { get; set; }
+    }
+}

@@ -10,7 +10,7 @@ namespace CRM.Entidades.entidades
     public class AtividadeEconomica : SyncEntity
     {
         [Key] [Column("IDATIVIDADEECONOMICA")]
-        public long IDAtividadeEconomica { get; set; }
+        public string IDAtividadeEconomica { get; set; }
         [Column("ID")]
         public long Id { get; set; }
         [Column("SOLICITARPROPRIEDADEPARALANCARRECEITA")]

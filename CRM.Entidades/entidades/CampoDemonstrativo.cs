@@ -30,7 +30,7 @@ namespace CRM.Entidades.entidades
         [Column("DATACOLHEITA")]
         public DateTime? DataColheita { get; set; }
         [Column("DATAHORAALTERACAO")]
-        public DateTime DataHoraAlteracao { get; set; }
+        public DateTime? DataHoraAlteracao { get; set; }
         [Column("DATAHORACADASTRO")]
         public DateTime DataHoraCadastro { get; set; }
         [Column("DATAINICIOTRATAMENTO")]

@@ -14,7 +14,7 @@ namespace CRM.Entidades.entidades
         [Column("COMPORTAMENTOCAMPOTIPOORDEMCARREGAMENTO")]
         public string ComportamentoCampoTipoOrdemCarregamento { get; set; }
         [Column("CONCATENARVENCIMENTOENUMEROPEDIDO")]
-        public string ConcatenarVencimentoENumeroPedido { get; set; }
+        public bool ConcatenarVencimentoENumeroPedido { get; set; }
         [Column("PERMITIRMULTIPLOSPARCEIROSNAORDEMDECARREGAMENTO")]
         public bool PermitirMultiplosParceirosNaOrdemDeCarregamento { get; set; }
         [Column("USARLOCALDEENTREGADOPEDIDO")]

@@ -48,7 +48,7 @@ namespace CRM.Entidades.entidades
         [Column("EXIBIRVALORUNITARIO_CONSULTAPRECOESTOQUE")]
         public bool ExibirValorUnitario_ConsultaPrecoEstoque { get; set; }
         [Column("EXIBIRVALORESDASFAIXASNOPEDIDO")]
-        public decimal ExibirValoresDasFaixasNoPedido { get; set; }
+        public bool ExibirValoresDasFaixasNoPedido { get; set; }
         [Column("FILIALDEFATURAMENTEDIFERENTEDOCONTEXTO")]
         public string FilialdeFaturamenteDiferentedoContexto { get; set; }
         [Column("FORMADECALCULO")]
@@ -68,7 +68,7 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public List<object> ListConfiguradorGeralDePedidoSemaforoProduto { get; set; }
         [Column("LOCALENTREGACOMCOORDENADA")]
-        public string LocalEntregaComCoordenada { get; set; }
+        public bool LocalEntregaComCoordenada { get; set; }
         [Column("NOMENCLATURACLASSEDEPRODUTOS_CONSULTAPRECOESTOQUE")]
         public string NomenclaturaClasseDeProdutos_ConsultaPrecoEstoque { get; set; }
         [Column("NOMENCLATURACOTACAO")]
@@ -120,7 +120,7 @@ namespace CRM.Entidades.entidades
         [Column("PRODUTOSCOMCHASSI")]
         public string ProdutosComChassi { get; set; }
         [Column("QTDEMAXIMAOBSERVACAO")]
-        public string QTDEMaximaObservacao { get; set; }
+        public int QTDEMaximaObservacao { get; set; }
         [Column("UTILIZAPEDIDOAREADENEGOCIO")]
         public bool UtilizaPedidoAreadeNegocio { get; set; }
         [Column("UTILIZASEMAFOROINDICATIVOMARGEM")]

@@ -14,11 +14,11 @@ namespace CRM.Entidades.entidades
         [Column("AGRICOLA")]
         public bool Agricola { get; set; }
         [Column("DATACADASTRO")]
-        public DateTime DataCadastro { get; set; }
+        public DateTime? DataCadastro { get; set; }
         [Column("DATAENTREGA")]
         public DateTime DataEntrega { get; set; }
         [Column("DATAVALIDADECOTACAO")]
-        public DateTime DataValidadeCotacao { get; set; }
+        public DateTime? DataValidadeCotacao { get; set; }
         [Column("DATAVALIDADEPEDIDO")]
         public DateTime DataValidadePedido { get; set; }
         [Column("FINALIZADO")]

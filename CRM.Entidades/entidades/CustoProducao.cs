@@ -12,7 +12,7 @@ namespace CRM.Entidades.entidades
         [Key] [Column("IDCUSTOPRODUCAO")]
         public long IDCustoProducao { get; set; }
         [NotMapped]
-        public List<object> ListCenarios { get; set; }
+        public List<CenarioCustoProducao> ListCenarios { get; set; }
         [Column("ID")]
         public long id { get; set; }
     }

@@ -16,7 +16,7 @@ namespace CRM.Entidades.entidades
         [Column("QUANTIDADE")]
         public decimal Quantidade { get; set; }
         [NotMapped]
-        public List<object> Rateios { get; set; }
+        public List<Rateiodespesaviagem> Rateios { get; set; }
         [Column("VALOR")]
         public decimal Valor { get; set; }
         [Column("IDDESPESA")]

@@ -14,7 +14,7 @@ namespace CRM.Entidades.entidades
         [Column("FINALATUAL")]
         public int FinalAtual { get; set; }
         [Column("FINALPROX")]
-        public int? FinalProx { get; set; }
+        public int FinalProx { get; set; }
         [Column("INICIOATUAL")]
         public int? InicioAtual { get; set; }
         [Column("INICIOPROX")]

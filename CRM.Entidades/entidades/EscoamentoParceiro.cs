@@ -42,7 +42,7 @@ namespace CRM.Entidades.entidades
         [Column("POTENCIAL")]
         public decimal? Potencial { get; set; }
         [NotMapped]
-        public List<object> Produtos { get; set; }
+        public List<EscoamentoProduto> Produtos { get; set; }
         [NotMapped]
         public Propriedade PropriedadeEntidade { get; set; }
         [Column("QUANTIDADECUSTOMERSHARE")]

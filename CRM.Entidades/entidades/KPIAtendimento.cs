@@ -12,10 +12,10 @@ namespace CRM.Entidades.entidades
         [Key] [Column("IDKPIATENDIMENTO")]
         public long IDKPIAtendimento { get; set; }
         [Column("ATENDIMENTOSCLIENTES")]
-        public string AtendimentosClientes { get; set; }
+        public long? AtendimentosClientes { get; set; }
         [Column("ATENDIMENTOSCOMATIVIDADE")]
-        public string AtendimentosComAtividade { get; set; }
+        public long? AtendimentosComAtividade { get; set; }
         [Column("ATENDIMENTOSNAOCLIENTES")]
-        public string AtendimentosNaoClientes { get; set; }
+        public long? AtendimentosNaoClientes { get; set; }
     }
 }

@@ -12,6 +12,6 @@ namespace CRM.Entidades.entidades
         [Key] [Column("IDKPIOPORTUNIDADE")]
         public long IDKPIOportunidade { get; set; }
         [Column("DADOS_OPORTUNIDADES")]
-        public string Dados_Oportunidades { get; set; }
+        public long? Dados_Oportunidades { get; set; }
     }
 }

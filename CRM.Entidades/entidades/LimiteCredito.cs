@@ -12,13 +12,13 @@ namespace CRM.Entidades.entidades
         [Key] [Column("IDLIMITECREDITO")]
         public long IDLimiteCredito { get; set; }
         [Column("DUPLICATADISPONIVEL")]
-        public string DuplicataDisponivel { get; set; }
+        public int? DuplicataDisponivel { get; set; }
         [Column("DUPLICATAUTILIZADA")]
-        public string DuplicataUtilizada { get; set; }
+        public int? DuplicataUtilizada { get; set; }
         [Column("GARANTIADISPONIVEL")]
-        public string GarantiaDisponivel { get; set; }
+        public int? GarantiaDisponivel { get; set; }
         [Column("GARANTIAUTILIZADA")]
-        public string GarantiaUtilizada { get; set; }
+        public int? GarantiaUtilizada { get; set; }
         [Column("TOTALLIMITENCCRA")]
         public decimal TotalLimiteNCCRA { get; set; }
         [Column("VALORFATURADOARECEBER")]

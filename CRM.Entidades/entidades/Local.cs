@@ -36,7 +36,7 @@ namespace CRM.Entidades.entidades
         [Column("LATITUDECIDADE")]
         public string LatitudeCidade { get; set; }
         [NotMapped]
-        public List<object> ListaLocalTipoRestricao { get; set; }
+        public List<LocalTipoRestricao> ListaLocalTipoRestricao { get; set; }
         [Column("LONGITUDE")]
         public string Longitude { get; set; }
         [Column("LONGITUDECIDADE")]

@@ -16,7 +16,9 @@ namespace CRM.Entidades.entidades
         [Column("DATAHORACADASTRO")]
         public DateTime DataHoraCadastro { get; set; }
         [Column("FILIALVIGENTE")]
-        public string FilialVigente { get; set; }
+        public bool FilialVigente { get; set; }
+        [Column("IDFILIAL")]
+        public string IDFilial { get; set; }
         [Column("IDGRUPOEMPRESARIAL")]
         public long IDGrupoEmpresarial { get; set; }
         [Column("IDUSUARIOCADASTRO")]

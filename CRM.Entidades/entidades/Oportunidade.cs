@@ -15,8 +15,8 @@ namespace CRM.Entidades.entidades
         public string DescricaoComSituacao { get; set; }
         [Column("IDOPORTUNIDADE_FUNIL_ETAPA")]
         public long IDOportunidade_Funil_Etapa { get; set; }
-        [Column("MOTIVONAOFECHAMENTO")]
-        public int MotivoNaoFechamento { get; set; }
+        [NotMapped]
+        public OportunidadeMotivoNaoFechamento MotivoNaoFechamento { get; set; }
         [Column("NOMEETAPA")]
         public string NomeEtapa { get; set; }
         [Column("SITUACAO")]

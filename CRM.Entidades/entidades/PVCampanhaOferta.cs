@@ -24,7 +24,7 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public List<object> ListaCampanhaOfertaTroca { get; set; }
         [NotMapped]
-        public List<object> ListaCampanhaTrocaItem { get; set; }
+        public List<PVCampanhaTrocaItem> ListaCampanhaTrocaItem { get; set; }
         [NotMapped]
         public List<object> ListaClasse { get; set; }
         [Column("TIPOCAMPANHAOFERTA")]

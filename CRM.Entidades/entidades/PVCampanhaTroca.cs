@@ -28,7 +28,7 @@ namespace CRM.Entidades.entidades
         [Column("QUANTIDADECASASQTDTOTALENTREGA")]
         public long QuantidadeCasasQTDTotalEntrega { get; set; }
         [Column("SOLICITAARMAZENAGEM")]
-        public string SolicitaArmazenagem { get; set; }
+        public bool? SolicitaArmazenagem { get; set; }
         [Column("SOLICITAFRETEGRAOARMAZEM")]
         public string SolicitaFreteGraoArmazem { get; set; }
         [Column("SOLICITALOCALENTREGAPRODUCAO")]

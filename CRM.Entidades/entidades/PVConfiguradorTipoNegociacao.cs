@@ -25,6 +25,8 @@ namespace CRM.Entidades.entidades
         public bool ExibirDadosCobrancaVctoFechamento { get; set; }
         [Column("EXIBIRDATAPREVISAOENTREGA")]
         public bool ExibirDataPrevisaoEntrega { get; set; }
+        [Column("EXIBIRMENSAGEMCOTATEMPOREALPEDIDO")]
+        public bool ExibirMensagemCotaTempoRealPedido { get; set; }
         [Column("EXIBIRVALORES")]
         public bool ExibirValores { get; set; }
         [Column("FIXARCOTACAO")]
@@ -82,8 +84,6 @@ namespace CRM.Entidades.entidades
         [Column("OCULTARVALORESMONETARIOS")]
         public bool OcultarValoresMonetarios { get; set; }
         [NotMapped]
-        public PVConfiguradorTipoNegociacao PVConfiguradorTipoNegociacao { get; set; }
-        [NotMapped]
         public PVMoeda PVMoedaEntidade { get; set; }
         [NotMapped]
         public List<object> PVValoresTipoNegociacao { get; set; }
@@ -113,6 +113,8 @@ namespace CRM.Entidades.entidades
         public decimal SolicitarValorSinal { get; set; }
         [Column("TIPOAPLICACAODOCUMENTOCOBRANCA")]
         public int TipoAplicacaoDocumentoCobranca { get; set; }
+        [Column("TIPOCONTROLECOTAPRODUTO")]
+        public int TipoControleCotaProduto { get; set; }
         [Column("ULTIMAACESSADAENTIDADEEXTERNA")]
         public string UltimaAcessadaEntidadeExterna { get; set; }
         [NotMapped]

@@ -195,12 +195,12 @@ namespace CRM.Entidades.entidades
         public List<PVPedidoItem> Itens { get; set; }
         [NotMapped]
         public List<object> ItensSelecionadosSubstituicao { get; set; }
-        [Column("ITENSSUBSTITUICAO")]
-        public string ItensSubstituicao { get; set; }
+        [NotMapped]
+        public List<PVPedidoItem> ItensSubstituicao { get; set; }
         [NotMapped]
         public List<object> ListaCampanhaOfertaItemAuxiliar { get; set; }
         [NotMapped]
-        public List<object> ListaRegraVolumeFinanceiro { get; set; }
+        public List<PVCampanhaOfertaVolumeFinanceiro> ListaRegraVolumeFinanceiro { get; set; }
         [NotMapped]
         public object LocalCobrancaEntidade { get; set; }
         [NotMapped]
@@ -250,9 +250,9 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public PVConfiguradorTipoNegociacao PVConfiguradorTipoNegociacaoEntidade { get; set; }
         [Column("PVFRETEMODALIDADE")]
-        public int PVFreteModalidade { get; set; }
+        public string PVFreteModalidade { get; set; }
         [Column("PVFRETETIPO")]
-        public int PVFreteTipo { get; set; }
+        public string PVFreteTipo { get; set; }
         [Column("PVFRETETIPODESCRICAO")]
         public string PVFreteTipoDescricao { get; set; }
         [NotMapped]

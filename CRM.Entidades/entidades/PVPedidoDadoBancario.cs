@@ -29,8 +29,8 @@ namespace CRM.Entidades.entidades
         public long IDPVPedido { get; set; }
         [Column("IDPVPEDIDOPARCELA")]
         public long IDPVPedidoParcela { get; set; }
-        [Column("MODALIDADEFINANCIAMENTOENTIDADE")]
-        public int ModalidadeFinanciamentoEntidade { get; set; }
+        [NotMapped]
+        public ModalidadeFinanciamento ModalidadeFinanciamentoEntidade { get; set; }
         [NotMapped]
         public PVPedido PVPedidoEntidade { get; set; }
         [Column("VALOR")]

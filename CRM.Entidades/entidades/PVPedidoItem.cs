@@ -72,7 +72,7 @@ namespace CRM.Entidades.entidades
         [Column("DESCONTOPVCAMPANHAOFERTAPORPERCENTUALVALORLIQUIDO")]
         public decimal DescontoPVCampanhaOfertaPorPercentualValorLiquido { get; set; }
         [Column("DESCONTOPVCAMPANHAOFERTAPORTIPOPARCEIROPORCENTAGEM")]
-        public decimal DescontoPVCampanhaOfertaPorTipoParceiroPorcentagem { get; set; }
+        public decimal? DescontoPVCampanhaOfertaPorTipoParceiroPorcentagem { get; set; }
         [Column("DESCONTOPVCAMPANHAOFERTAPORTIPOPARCEIROVALOR")]
         public decimal? DescontoPVCampanhaOfertaPorTipoParceiroValor { get; set; }
         [Column("DESCONTOPVCAMPANHAOFERTAPORCENTAGEM")]
@@ -178,7 +178,7 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public List<object> ListaPrevisaoEntregaDetalhada { get; set; }
         [NotMapped]
-        public object LocalEntregaEntidade { get; set; }
+        public Entrega LocalEntregaEntidade { get; set; }
         [Column("MCM")]
         public string MCM { get; set; }
         [Column("MARGEMCLASSEDEPRODUTO")]
@@ -203,8 +203,8 @@ namespace CRM.Entidades.entidades
         public PVPedido PVPedidoEntidade { get; set; }
         [Column("PVPEDIDOITEMSUGESTAO")]
         public string PVPedidoItemSugestao { get; set; }
-        [Column("PVPLANODEPAGAMENTO")]
-        public int PVPlanoDePagamento { get; set; }
+        [NotMapped]
+        public PVPlanoDePagamento PVPlanoDePagamento { get; set; }
         [Column("PVPRECO")]
         public decimal PVPreco { get; set; }
         [Column("PVTABELADEPRECOENTIDADE")]
@@ -284,7 +284,7 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public Produto ProdutoEntidade { get; set; }
         [Column("QUANTIDADE")]
-        public decimal? Quantidade { get; set; }
+        public decimal Quantidade { get; set; }
         [Column("QUANTIDADEPRODUTOAGRICOLATROCA")]
         public decimal QuantidadeProdutoAgricolaTroca { get; set; }
         [Column("RDESCRICAO")]

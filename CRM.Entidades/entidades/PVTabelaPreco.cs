@@ -24,7 +24,7 @@ namespace CRM.Entidades.entidades
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
         [Column("DIASPREV")]
-        public string DiasPrev { get; set; }
+        public double DiasPrev { get; set; }
         [Column("DISPONIVEL")]
         public int Disponivel { get; set; }
         [Column("IDGRUPOEMPRESARIAL")]

@@ -34,7 +34,7 @@ namespace CRM.Entidades.entidades
         [Column("PERCENTUALDESCONTORENEGOCIA")]
         public decimal PercentualDescontoRenegocia { get; set; }
         [Column("PONTUALIDADEDESCONTO")]
-        public decimal PontualidadeDesconto { get; set; }
+        public decimal? PontualidadeDesconto { get; set; }
         [Column("PRODUTOENTIDADE")]
         public string ProdutoEntidade { get; set; }
     }

@@ -14,7 +14,7 @@ namespace CRM.Entidades.entidades
         [Column("CHECKED")]
         public bool Checked { get; set; }
         [Column("DATAVENCIMENTO")]
-        public DateTime Datavencimento { get; set; }
+        public DateTime? Datavencimento { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
         [Column("DIASVENCIDOS")]

@@ -16,7 +16,7 @@ namespace CRM.Entidades.entidades
         [Column("IDPARCEIRO")]
         public long IDParceiro { get; set; }
         [NotMapped]
-        public List<object> ListParceiroClassificacao { get; set; }
+        public List<ParceiroClassificacao> ListParceiroClassificacao { get; set; }
         [Column("PARCEIROENTIDADE")]
         public string ParceiroEntidade { get; set; }
     }

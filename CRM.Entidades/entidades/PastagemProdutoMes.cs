@@ -18,28 +18,28 @@ namespace CRM.Entidades.entidades
         [Column("CONTINUO")]
         public bool continuo { get; set; }
         [Column("PRODUCAO_ABR")]
-        public string producao_abr { get; set; }
+        public decimal? producao_abr { get; set; }
         [Column("PRODUCAO_AGO")]
-        public string producao_ago { get; set; }
+        public decimal? producao_ago { get; set; }
         [Column("PRODUCAO_DEZ")]
-        public string producao_dez { get; set; }
+        public decimal? producao_dez { get; set; }
         [Column("PRODUCAO_FEV")]
-        public string producao_fev { get; set; }
+        public decimal? producao_fev { get; set; }
         [Column("PRODUCAO_JAN")]
-        public string producao_jan { get; set; }
+        public decimal? producao_jan { get; set; }
         [Column("PRODUCAO_JUL")]
-        public string producao_jul { get; set; }
+        public decimal? producao_jul { get; set; }
         [Column("PRODUCAO_JUN")]
-        public string producao_jun { get; set; }
+        public decimal? producao_jun { get; set; }
         [Column("PRODUCAO_MAI")]
-        public string producao_mai { get; set; }
+        public decimal? producao_mai { get; set; }
         [Column("PRODUCAO_MAR")]
-        public string producao_mar { get; set; }
+        public decimal? producao_mar { get; set; }
         [Column("PRODUCAO_NOV")]
-        public string producao_nov { get; set; }
+        public decimal? producao_nov { get; set; }
         [Column("PRODUCAO_OUT")]
-        public string producao_out { get; set; }
+        public decimal? producao_out { get; set; }
         [Column("PRODUCAO_SET")]
-        public string producao_set { get; set; }
+        public decimal? producao_set { get; set; }
     }
 }

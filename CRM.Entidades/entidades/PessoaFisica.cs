@@ -14,7 +14,7 @@ namespace CRM.Entidades.entidades
         [Column("PESSOAPOLITICAMENTEEXPOSTA")]
         public int PessoaPoliticamenteExposta { get; set; }
         [Column("TIPOORIGEMCLIENTEOPORTUNIDADE")]
-        public int TipoOrigemClienteOportunidade { get; set; }
+        public int? TipoOrigemClienteOportunidade { get; set; }
         [Column("UFNASCIMENTO")]
         public string UFNascimento { get; set; }
         [Column("CELULAR")]
@@ -32,7 +32,7 @@ namespace CRM.Entidades.entidades
         [Column("FONETRABALHO")]
         public string foneTrabalho { get; set; }
         [Column("IDESTADOCIVIL")]
-        public string idEstadoCivil { get; set; }
+        public long? idEstadoCivil { get; set; }
         [Column("PAISNACIONALIDADE")]
         public string paisNacionalidade { get; set; }
         [Column("RG")]

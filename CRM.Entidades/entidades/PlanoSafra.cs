@@ -22,7 +22,7 @@ namespace CRM.Entidades.entidades
         [Column("POTENCIALDECOMPRATOTAL")]
         public decimal? PotencialDeCompraTotal { get; set; }
         [Column("PRODUCAOTOTAL")]
-        public decimal ProducaoTotal { get; set; }
+        public decimal? ProducaoTotal { get; set; }
         [Column("PROPRIEDADEDESCRICAO")]
         public string PropriedadeDescricao { get; set; }
         [Column("QUANTIDADEPOTENCIAL")]

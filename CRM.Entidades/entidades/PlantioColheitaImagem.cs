@@ -14,7 +14,7 @@ namespace CRM.Entidades.entidades
         [Column("IDPLANTIOCOLHEITA")]
         public long IDPlantioColheita { get; set; }
         [Column("IMAGEM")]
-        public int? Imagem { get; set; }
+        public byte[] Imagem { get; set; }
         [Column("IMAGEMNOME")]
         public string ImagemNome { get; set; }
         [Column("IMAGEMREFERENCIA")]

@@ -10,7 +10,7 @@ namespace CRM.Entidades.entidades
     public class Potencialniveltecnologico : SyncEntity
     {
         [Key] [Column("IDPOTENCIALNIVELTECNOLOGICO")]
-        public string idpotencialniveltecnologico { get; set; }
+        public long idpotencialniveltecnologico { get; set; }
         [Column("NOME")]
         public string Nome { get; set; }
     }

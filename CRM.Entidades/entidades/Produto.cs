@@ -58,6 +58,6 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public object UnidadeDeMedidaVendaEntidade { get; set; }
         [Column("VERSAOLAYOUT")]
-        public string VersaoLayout { get; set; }
+        public int VersaoLayout { get; set; }
     }
 }

@@ -11,8 +11,8 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPROPOSTACREDITOCENARIO")]
         public long IDPropostaCreditoCenario { get; set; }
-        [Column("CENARIOCUSTOPRODUCAO")]
-        public int CenarioCustoProducao { get; set; }
+        [NotMapped]
+        public CenarioCustoProducao CenarioCustoProducao { get; set; }
         [Column("ID")]
         public long id { get; set; }
         [Column("IDCENARIOPRODUCAO")]

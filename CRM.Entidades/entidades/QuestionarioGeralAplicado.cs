@@ -20,7 +20,7 @@ namespace CRM.Entidades.entidades
         [Column("IDUSUARIOCADASTRO")]
         public long IDUsuarioCadastro { get; set; }
         [NotMapped]
-        public object QuestionarioGeralEntidade { get; set; }
+        public QuestionarioGeral QuestionarioGeralEntidade { get; set; }
         [Column("SITUACAO")]
         public int Situacao { get; set; }
     }

@@ -18,6 +18,6 @@ namespace CRM.Entidades.entidades
         [Column("TELEFONE")]
         public string Telefone { get; set; }
         [Column("TIPO")]
-        public int Tipo { get; set; }
+        public string Tipo { get; set; }
     }
 }

@@ -12,9 +12,9 @@ namespace CRM.Entidades.entidades
         [Key] [Column("IDSAFRA")]
         public long IDSafra { get; set; }
         [Column("DATAFIM")]
-        public DateTime DataFim { get; set; }
+        public DateTime? DataFim { get; set; }
         [Column("DATAINICIO")]
-        public DateTime DataInicio { get; set; }
+        public DateTime? DataInicio { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
         [NotMapped]

@@ -1,0 +1,9 @@
+using System;
+using System.Collections.Generic;
+
+namespace CRM.Entidades.entidades
+{
+    public class FluxoDeAtividadeAcompanhamentoAtividade
+    {
+    }
+}

@@ -1,0 +1,15 @@
+using CRM.Entidades.sincronizador;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace CRM.Entidades.entidades
+{
+    [Table("VISTORIAIMAGEM")]
+    public class Vistoriaimagem : SyncEntity
+    {
+        [Key] [Column("IDVISTORIAIMAGEM")]
+        public long IDVistoriaimagem { get; set; }
+    }
+}

@@ -10,7 +10,7 @@ namespace CRM.Entidades.entidades
     public class Areadenegocio : SyncEntity
     {
         [Key] [Column("IDAREADENEGOCIO")]
-        public string idareadenegocio { get; set; }
+        public long idareadenegocio { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
         [Column("DESCRICAO")]

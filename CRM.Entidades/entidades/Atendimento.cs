@@ -56,7 +56,7 @@ namespace CRM.Entidades.entidades
         [Column("IDUSUARIO")]
         public long idUsuario { get; set; }
         [Column("IDVIAGEM")]
-        public string idViagem { get; set; }
+        public long idViagem { get; set; }
         [Column("LATITUDE")]
         public string latitude { get; set; }
         [Column("LONGITUDE")]

@@ -26,6 +26,6 @@ namespace CRM.Entidades.entidades
         [Column("TIPO_DESCRICAO")]
         public string tipo_descricao { get; set; }
         [Column("VALOR")]
-        public string valor { get; set; }
+        public decimal? valor { get; set; }
     }
 }

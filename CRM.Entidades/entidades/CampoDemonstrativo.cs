@@ -72,7 +72,7 @@ namespace CRM.Entidades.entidades
         [Column("IDUSUARIOCADASTRO")]
         public long IDUsuarioCadastro { get; set; }
         [Column("JUSTIFICATIVAAREA")]
-        public string JustificativaArea { get; set; }
+        public decimal JustificativaArea { get; set; }
         [Column("JUSTIFICATIVACANCELAMENTO")]
         public string JustificativaCancelamento { get; set; }
         [NotMapped]

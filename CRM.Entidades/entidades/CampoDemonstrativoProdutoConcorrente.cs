@@ -14,7 +14,7 @@ namespace CRM.Entidades.entidades
         [Column("AREA")]
         public decimal? Area { get; set; }
         [Column("AREAPROPRIEDADE")]
-        public string AreaPropriedade { get; set; }
+        public decimal AreaPropriedade { get; set; }
         [Column("DESCRICAO_REGISTRANTE")]
         public string DESCRICAO_REGISTRANTE { get; set; }
         [Column("DATAHORAALTERACAO")]

@@ -22,7 +22,7 @@ namespace CRM.Entidades.entidades
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
         [Column("DIASVALIDADE")]
-        public string DiasValidade { get; set; }
+        public int DiasValidade { get; set; }
         [Column("IDUSUARIOCADASTRO")]
         public long IDUsuarioCadastro { get; set; }
         [Column("OBRIGARVALIDADE")]

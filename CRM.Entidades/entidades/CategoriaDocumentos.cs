@@ -20,7 +20,7 @@ namespace CRM.Entidades.entidades
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
         [Column("DIASVALIDARVIGENCIA")]
-        public string DiasValidarVigencia { get; set; }
+        public int DiasValidarVigencia { get; set; }
         [Column("TIPODEDOCUMENTO")]
         public int TipoDeDocumento { get; set; }
     }

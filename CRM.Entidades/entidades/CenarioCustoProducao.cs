@@ -5,5 +5,6 @@ namespace CRM.Entidades.entidades
 {
     public class CenarioCustoProducao
     {
+        public long id { get; set; }
     }
 }

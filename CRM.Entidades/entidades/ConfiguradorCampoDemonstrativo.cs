@@ -12,7 +12,7 @@ namespace CRM.Entidades.entidades
         [Key] [Column("IDCONFIGURADORCAMPODEMONSTRATIVO")]
         public long IDConfiguradorCampoDemonstrativo { get; set; }
         [Column("AREAMAXIMA")]
-        public string AreaMaxima { get; set; }
+        public decimal AreaMaxima { get; set; }
         [Column("AVALIACAORESULTADOS")]
         public string AvaliacaoResultados { get; set; }
         [Column("BONIFICACAOITEM")]

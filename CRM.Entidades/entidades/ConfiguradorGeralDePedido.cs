@@ -68,7 +68,7 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public List<object> ListConfiguradorGeralDePedidoSemaforoProduto { get; set; }
         [Column("LOCALENTREGACOMCOORDENADA")]
-        public bool LocalEntregaComCoordenada { get; set; }
+        public int LocalEntregaComCoordenada { get; set; }
         [Column("NOMENCLATURACLASSEDEPRODUTOS_CONSULTAPRECOESTOQUE")]
         public string NomenclaturaClasseDeProdutos_ConsultaPrecoEstoque { get; set; }
         [Column("NOMENCLATURACOTACAO")]
@@ -120,9 +120,9 @@ namespace CRM.Entidades.entidades
         [Column("PRODUTOSCOMCHASSI")]
         public string ProdutosComChassi { get; set; }
         [Column("QTDEMAXIMAOBSERVACAO")]
-        public int QTDEMaximaObservacao { get; set; }
+        public decimal QTDEMaximaObservacao { get; set; }
         [Column("UTILIZAPEDIDOAREADENEGOCIO")]
-        public bool UtilizaPedidoAreadeNegocio { get; set; }
+        public decimal UtilizaPedidoAreadeNegocio { get; set; }
         [Column("UTILIZASEMAFOROINDICATIVOMARGEM")]
         public bool UtilizaSemaforoIndicativoMargem { get; set; }
         [Column("UTILIZARCENTRODISTRIBUICAO")]

@@ -12,6 +12,6 @@ namespace CRM.Entidades.entidades
         [Key] [Column("IDCONTRATOMONITORAMENTOTALHAOFISICO")]
         public long IDContratoMonitoramentoTalhaoFisico { get; set; }
         [Column("AREA")]
-        public string Area { get; set; }
+        public decimal Area { get; set; }
     }
 }

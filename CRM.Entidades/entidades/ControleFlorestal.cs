@@ -12,7 +12,7 @@ namespace CRM.Entidades.entidades
         [Key] [Column("IDCONTROLEFLORESTAL")]
         public long IDControleFlorestal { get; set; }
         [Column("AREACONTROLE")]
-        public string areaControle { get; set; }
+        public decimal? areaControle { get; set; }
         [Column("DESCRICAOCONTROLE")]
         public string descricaoControle { get; set; }
         [Column("DESCRICAOPROPRIEDADE")]

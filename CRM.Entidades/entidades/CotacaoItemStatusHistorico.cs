@@ -11,5 +11,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCOTACAOITEMSTATUSHISTORICO")]
         public long IDCotacaoItemStatusHistorico { get; set; }
+        [Column("IDCOTACAOITEM")]
+        public long idCotacaoItem { get; set; }
+        [Column("IDSTATUSCOTACAOANTERIOR")]
+        public long idStatusCotacaoAnterior { get; set; }
+        [Column("IDSTATUSCOTACAONOVO")]
+        public long idStatusCotacaoNovo { get; set; }
     }
 }

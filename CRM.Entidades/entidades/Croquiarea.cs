@@ -10,7 +10,7 @@ namespace CRM.Entidades.entidades
     public class Croquiarea : SyncEntity
     {
         [Key] [Column("IDCROQUIAREA")]
-        public string idcroquiarea { get; set; }
+        public long idcroquiarea { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
         [Column("HALQUEIRE")]

@@ -12,6 +12,6 @@ namespace CRM.Entidades.entidades
         [Key] [Column("IDCROQUIAREAPONTO")]
         public long IDCroquiareaponto { get; set; }
         [Column("IDCROQUIAREA")]
-        public string idcroquiarea { get; set; }
+        public long idcroquiarea { get; set; }
     }
 }

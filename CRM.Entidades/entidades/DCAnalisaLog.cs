@@ -10,7 +10,7 @@ namespace CRM.Entidades.entidades
     public class DCAnalisaLog : SyncEntity
     {
         [Key] [Column("IDDCANALISALOG")]
-        public string Iddcanalisalog { get; set; }
+        public long Iddcanalisalog { get; set; }
         [Column("TABLENAME")]
         public string TableName { get; set; }
     }

@@ -10,7 +10,7 @@ namespace CRM.Entidades.entidades
     public class Fornecedor : SyncEntity
     {
         [Key] [Column("IDFORNECEDOR")]
-        public string idfornecedor { get; set; }
+        public long idfornecedor { get; set; }
         [Column("CODIGO")]
         public string Codigo { get; set; }
         [Column("DESCRICAO")]

@@ -5,5 +5,6 @@ namespace CRM.Entidades.entidades
 {
     public class ItemDCTimeLine
     {
+        public string Descricao { get; set; }
     }
 }

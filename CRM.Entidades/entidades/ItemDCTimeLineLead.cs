@@ -5,5 +5,22 @@ namespace CRM.Entidades.entidades
 {
     public class ItemDCTimeLineLead
     {
+        public DateTime DataHora { get; set; }
+        public DateTime DataHoraAlteracao { get; set; }
+        public string Descricao { get; set; }
+        public bool Excluido { get; set; }
+        public string Hora { get; set; }
+        public long IDLead { get; set; }
+        public long IDUsuario { get; set; }
+        public string Icone { get; set; }
+        public string IdObjeto { get; set; }
+        public long IdOrigem { get; set; }
+        public string NomeUsuario { get; set; }
+        public object Opcoes { get; set; }
+        public int Tipo { get; set; }
+        public int? TipoOperacao { get; set; }
+        public string Titulo { get; set; }
+        public decimal ValorAnterior { get; set; }
+        public decimal ValorAtual { get; set; }
     }
 }

@@ -5,5 +5,12 @@ namespace CRM.Entidades.entidades
 {
     public class ItemDcTimeLineOportunidade
     {
+        public string Icones { get; set; }
+        public long IdObjeto { get; set; }
+        public long IdOrigem { get; set; }
+        public string ObjetoOrigem { get; set; }
+        public string Operacao { get; set; }
+        public string Titulo { get; set; }
+        public string ValorAtual { get; set; }
     }
 }

@@ -12,13 +12,13 @@ namespace CRM.Entidades.entidades
         [Key] [Column("IDLIMITECREDITO")]
         public long IDLimiteCredito { get; set; }
         [Column("DUPLICATADISPONIVEL")]
-        public int? DuplicataDisponivel { get; set; }
+        public decimal? DuplicataDisponivel { get; set; }
         [Column("DUPLICATAUTILIZADA")]
-        public int? DuplicataUtilizada { get; set; }
+        public decimal? DuplicataUtilizada { get; set; }
         [Column("GARANTIADISPONIVEL")]
-        public int? GarantiaDisponivel { get; set; }
+        public decimal? GarantiaDisponivel { get; set; }
         [Column("GARANTIAUTILIZADA")]
-        public int? GarantiaUtilizada { get; set; }
+        public decimal? GarantiaUtilizada { get; set; }
         [Column("TOTALLIMITENCCRA")]
         public decimal TotalLimiteNCCRA { get; set; }
         [Column("VALORFATURADOARECEBER")]

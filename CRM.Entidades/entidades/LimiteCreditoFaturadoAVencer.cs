@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDLIMITECREDITOFATURADOAVENCER")]
         public long IDLimiteCreditoFaturadoAVencer { get; set; }
+        [Column("VALOR")]
+        public decimal? Valor { get; set; }
     }
 }

@@ -11,5 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDLOCALTIPORESTRICAO")]
         public long IDLocalTipoRestricao { get; set; }
+        [Column("DATAFIMVIGENCIA")]
+        public DateTime DataFimVigencia { get; set; }
+        [Column("DESCRICAOTIPORESTRICAOPARCEIRO")]
+        public string DescricaoTipoRestricaoParceiro { get; set; }
     }
 }

@@ -12,7 +12,7 @@ namespace CRM.Entidades.entidades
         [Key] [Column("IDMAPSSTATICAPIIMAGEM")]
         public long IdMapsStaticApiImagem { get; set; }
         [Column("HASHURL")]
-        public string HashUrl { get; set; }
+        public bool HashUrl { get; set; }
         [Column("IDORIGEM")]
         public long IdOrigem { get; set; }
         [Column("IMAGEM")]

@@ -32,12 +32,12 @@ namespace CRM.Entidades.entidades
         [Column("HORIMETRO")]
         public string horimetro { get; set; }
         [Column("IDPRODUTO")]
-        public string idProduto { get; set; }
+        public long idProduto { get; set; }
         [Column("POTENCIA")]
         public string potencia { get; set; }
         [Column("PRODUTO")]
         public string produto { get; set; }
         [Column("VALOR")]
-        public string valor { get; set; }
+        public decimal valor { get; set; }
     }
 }

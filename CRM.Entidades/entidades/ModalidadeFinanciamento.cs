@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDMODALIDADEFINANCIAMENTO")]
         public long IDModalidadeFinanciamento { get; set; }
+        [Column("DESCRICAO")]
+        public string Descricao { get; set; }
     }
 }

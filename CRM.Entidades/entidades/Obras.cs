@@ -20,6 +20,6 @@ namespace CRM.Entidades.entidades
         [Column("TIPODEOBRADESCRICAO")]
         public string tipoDeObraDescricao { get; set; }
         [Column("VALORCONTRATO")]
-        public string valorContrato { get; set; }
+        public decimal? valorContrato { get; set; }
     }
 }

@@ -5,5 +5,7 @@ namespace CRM.Entidades.entidades
 {
     public class PVCampanhaOfertaVolumeFinanceiro
     {
+        public List<object> Itens { get; set; }
+        public bool TotalLimiteAtingido { get; set; }
     }
 }

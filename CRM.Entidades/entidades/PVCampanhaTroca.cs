@@ -30,12 +30,12 @@ namespace CRM.Entidades.entidades
         [Column("SOLICITAARMAZENAGEM")]
         public bool? SolicitaArmazenagem { get; set; }
         [Column("SOLICITAFRETEGRAOARMAZEM")]
-        public string SolicitaFreteGraoArmazem { get; set; }
+        public bool SolicitaFreteGraoArmazem { get; set; }
         [Column("SOLICITALOCALENTREGAPRODUCAO")]
-        public string SolicitaLocalEntregaProducao { get; set; }
+        public bool SolicitaLocalEntregaProducao { get; set; }
         [Column("SOLICITAMODALIDADE")]
-        public string SolicitaModalidade { get; set; }
+        public bool SolicitaModalidade { get; set; }
         [Column("SOLICITAPOSICAO")]
-        public string SolicitaPosicao { get; set; }
+        public bool SolicitaPosicao { get; set; }
     }
 }

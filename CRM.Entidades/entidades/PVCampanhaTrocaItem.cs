@@ -5,5 +5,7 @@ namespace CRM.Entidades.entidades
 {
     public class PVCampanhaTrocaItem
     {
+        public long IDPVCampanhaTrocaItem { get; set; }
+        public List<object> PDCampanhaTrocaItemItemTroca { get; set; }
     }
 }

@@ -28,13 +28,13 @@ namespace CRM.Entidades.entidades
         [Column("MODALIDADEDOCALCULODEJUROS")]
         public decimal ModalidadeDoCalculoDeJuros { get; set; }
         [Column("NUMERODIASCARENCIA")]
-        public string NumeroDiasCarencia { get; set; }
+        public int NumeroDiasCarencia { get; set; }
         [Column("PERMITEDIGITARVENCIMENTOPEDIDO")]
         public bool PermiteDigitarVencimentoPedido { get; set; }
         [NotMapped]
         public List<object> ProdutosValorMinimo { get; set; }
         [Column("SOLICITAAVALISTA")]
-        public string SolicitaAvalista { get; set; }
+        public bool SolicitaAvalista { get; set; }
         [Column("TIPOCALCULODIAS")]
         public int TipoCalculoDias { get; set; }
         [Column("TIPOCALCULODIASENUM")]

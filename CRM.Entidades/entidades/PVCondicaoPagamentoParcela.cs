@@ -22,7 +22,7 @@ namespace CRM.Entidades.entidades
         [Column("DATAVENCIMENTO")]
         public DateTime DataVencimento { get; set; }
         [Column("DIASVENCIMENTO")]
-        public string DiasVencimento { get; set; }
+        public int DiasVencimento { get; set; }
         [Column("ENTRADA")]
         public bool Entrada { get; set; }
         [Column("IDPVCONDICAOPAGAMENTO")]

@@ -14,7 +14,7 @@ namespace CRM.Entidades.entidades
         [Column("BLOQUEARDIASVALIDADEDOPEDIDO")]
         public bool BloquearDiasValidadeDoPedido { get; set; }
         [Column("CALCULAICMSNOSITENS")]
-        public decimal CalculaICMSNosItens { get; set; }
+        public bool CalculaICMSNosItens { get; set; }
         [Column("CONTROLACOMISSAO")]
         public bool ControlaComissao { get; set; }
         [Column("DATAHORACADASTRO")]
@@ -30,7 +30,7 @@ namespace CRM.Entidades.entidades
         [Column("EXIBIRVALORES")]
         public bool ExibirValores { get; set; }
         [Column("FIXARCOTACAO")]
-        public string Fixarcotacao { get; set; }
+        public decimal? Fixarcotacao { get; set; }
         [Column("FRETEMODALIDADECOBRANCA")]
         public int FreteModalidadeCobranca { get; set; }
         [Column("FRETETIPO")]

@@ -14,7 +14,7 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public List<object> Anexos { get; set; }
         [Column("AREADENEGOCIOENTIDADE")]
-        public string AreadenegocioEntidade { get; set; }
+        public decimal AreadenegocioEntidade { get; set; }
         [Column("ARMAZENAGEM")]
         public int? Armazenagem { get; set; }
         [Column("ASSINATURA")]
@@ -30,7 +30,7 @@ namespace CRM.Entidades.entidades
         [Column("CARGAPALETIZADA")]
         public bool CargaPaletizada { get; set; }
         [Column("CASASDECIMAISTWOCOMPANYCODE")]
-        public string CasasDecimaisTwoCompanyCode { get; set; }
+        public int? CasasDecimaisTwoCompanyCode { get; set; }
         [Column("CODIGO")]
         public string Codigo { get; set; }
         [Column("COMISSAO")]
@@ -224,7 +224,7 @@ namespace CRM.Entidades.entidades
         [Column("NOMENCLATURAPEDIDO")]
         public string NomenclaturaPedido { get; set; }
         [Column("NUMERODIASCARENCIA")]
-        public string NumeroDiasCarencia { get; set; }
+        public int NumeroDiasCarencia { get; set; }
         [Column("OBSERVACAO")]
         public string Observacao { get; set; }
         [Column("OBSERVACAOFECHAMENTO")]

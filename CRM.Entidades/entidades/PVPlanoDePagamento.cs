@@ -5,5 +5,33 @@ namespace CRM.Entidades.entidades
 {
     public class PVPlanoDePagamento
     {
+        public string AgruparPorVencimento { get; set; }
+        public string CodigoPlano { get; set; }
+        public string ComissaoFinanceira { get; set; }
+        public DateTime DataPosicao { get; set; }
+        public string GTIN { get; set; }
+        public long IDPVPlanoDePagamento { get; set; }
+        public long IDPVProduto { get; set; }
+        public int IDPVTipoAplicacaoDocCobranca { get; set; }
+        public long IDPVTipoDocCobranca { get; set; }
+        public List<object> IDsPVPlanoDePagamentoAgrupado { get; set; }
+        public string PVItemDeCobrancaAutomatica { get; set; }
+        public decimal PercentualAbono { get; set; }
+        public decimal PercentualConvenioCalculado { get; set; }
+        public decimal PercentualDescontoConvenio { get; set; }
+        public decimal PercentualFuturosCalculado { get; set; }
+        public decimal PercentualJurosPorReserva { get; set; }
+        public decimal PercentualMaisBasisCalculado { get; set; }
+        public decimal PercentualMaisParidadeCalculado { get; set; }
+        public decimal PercentualSobreCotacao { get; set; }
+        public decimal PercentualTaxaJurosConvenio { get; set; }
+        public decimal PermiteAlterarTabelaDePreco { get; set; }
+        public decimal PermiteEditarValorDesconto { get; set; }
+        public decimal PermiteEditarValorGrao { get; set; }
+        public decimal PermiteEditarValorTaxa { get; set; }
+        public decimal Preco { get; set; }
+        public decimal QuantidadeBase { get; set; }
+        public int TipoDePlano { get; set; }
+        public decimal TrataValoresIndependentesDaNegociacaoDoPedido { get; set; }
     }
 }

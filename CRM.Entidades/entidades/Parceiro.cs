@@ -18,7 +18,7 @@ namespace CRM.Entidades.entidades
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
         [Column("DIASVENCIDOS")]
-        public string DiasVencidos { get; set; }
+        public int DiasVencidos { get; set; }
         [Column("LOCALENTIDADE")]
         public string LocalEntidade { get; set; }
         [Column("ATIVO")]
@@ -28,11 +28,11 @@ namespace CRM.Entidades.entidades
         [Column("EMAIL")]
         public string email { get; set; }
         [Column("IDLOCAL")]
-        public string idLocal { get; set; }
+        public long? idLocal { get; set; }
         [Column("IDLOCALPADRAO")]
-        public string idLocalPadrao { get; set; }
+        public long idLocalPadrao { get; set; }
         [Column("IDPARCEIROSUPERIOR")]
-        public string idParceiroSuperior { get; set; }
+        public long? idParceiroSuperior { get; set; }
         [Column("ISPRODUTORVAZIO")]
         public bool isProdutorVazio { get; set; }
         [NotMapped]

@@ -12,7 +12,7 @@ namespace CRM.Entidades.entidades
         [Key] [Column("IDPARCEIROIMAGEM")]
         public long IDParceiroImagem { get; set; }
         [Column("DIASVIGENCIA")]
-        public string DiasVigencia { get; set; }
+        public int? DiasVigencia { get; set; }
         [Column("CATEGORIADOCUMENTOSDESCRICAO")]
         public string categoriaDocumentosDescricao { get; set; }
         [Column("DATAVALIDADE")]

@@ -20,7 +20,7 @@ namespace CRM.Entidades.entidades
         [Column("NUMERODEANIMAIS")]
         public string numeroDeAnimais { get; set; }
         [Column("PESO")]
-        public string peso { get; set; }
+        public decimal peso { get; set; }
         [Column("PROPRIEDADEDESCRICAO")]
         public string propriedaDedescricao { get; set; }
     }

@@ -14,7 +14,7 @@ namespace CRM.Entidades.entidades
         [Column("AREA")]
         public decimal Area { get; set; }
         [Column("AREAEMHECTARE")]
-        public string AreaEmHectare { get; set; }
+        public decimal? AreaEmHectare { get; set; }
         [Column("DESCRICAONIVELTECNOLOGICO")]
         public string DescricaoNivelTecnologico { get; set; }
         [NotMapped]

@@ -18,6 +18,6 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public Safra SafraEntidade { get; set; }
         [Column("IDVARIEDADE")]
-        public int? idvariedade { get; set; }
+        public long? idvariedade { get; set; }
     }
 }

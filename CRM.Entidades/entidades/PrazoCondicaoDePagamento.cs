@@ -14,6 +14,6 @@ namespace CRM.Entidades.entidades
         [Column("DATAVENCIMENTO")]
         public DateTime? DataVencimento { get; set; }
         [Column("DIASDEVENCIMENTO")]
-        public string DiasDeVencimento { get; set; }
+        public int? DiasDeVencimento { get; set; }
     }
 }

@@ -30,14 +30,14 @@ namespace CRM.Entidades.entidades
         [Column("VALORSOLICITADO")]
         public decimal Valorsolicitado { get; set; }
         [Column("IDBANCOCOOPERATIVA")]
-        public string idbancocooperativa { get; set; }
+        public long idbancocooperativa { get; set; }
         [Column("IDCATEGORIACREDITO")]
-        public string idcategoriacredito { get; set; }
+        public long idcategoriacredito { get; set; }
         [Column("IDMODALIDADEFINANCIAMENTO")]
-        public string idmodalidadefinanciamento { get; set; }
+        public long idmodalidadefinanciamento { get; set; }
         [Column("IDPARCEIRO")]
-        public string idparceiro { get; set; }
+        public long idparceiro { get; set; }
         [Column("IDUSUARIO")]
-        public string idusuario { get; set; }
+        public long idusuario { get; set; }
     }
 }

@@ -16,8 +16,8 @@ namespace CRM.Entidades.entidades
         [Column("ID")]
         public long id { get; set; }
         [Column("IDCENARIOPRODUCAO")]
-        public string idcenarioproducao { get; set; }
+        public long idcenarioproducao { get; set; }
         [Column("IDPROPOSTACREDITOCUSTOPRODUCAO")]
-        public string idpropostacreditocustoproducao { get; set; }
+        public long idpropostacreditocustoproducao { get; set; }
     }
 }

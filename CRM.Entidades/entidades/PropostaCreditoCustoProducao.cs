@@ -20,6 +20,6 @@ namespace CRM.Entidades.entidades
         [Column("IDCUSTOPRODUCAO")]
         public long idCustoProducao { get; set; }
         [Column("IDPROPOSTACREDITO")]
-        public string idPropostaCredito { get; set; }
+        public long idPropostaCredito { get; set; }
     }
 }

@@ -42,7 +42,7 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public UnidadeDeMedida UnidadeDeMedidaEntidade { get; set; }
         [Column("AREATOTAL")]
-        public string areaTotal { get; set; }
+        public decimal? areaTotal { get; set; }
         [Column("DESCRICAO")]
         public string descricao { get; set; }
         [Column("VI_AREACULTIVAVEL")]

@@ -28,7 +28,7 @@ namespace CRM.Entidades.entidades
         [Column("OBSERVACAO")]
         public string Observacao { get; set; }
         [Column("ORDEM")]
-        public string Ordem { get; set; }
+        public int Ordem { get; set; }
         [Column("PONTOINICIO")]
         public int PontoInicio { get; set; }
     }

@@ -11,5 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDQUESTIONARIOGERAL")]
         public long IDQuestionarioGeral { get; set; }
+        [Column("INCLUIRANEXOS")]
+        public bool IncluirAnexos { get; set; }
+        [Column("RESPOSTAOBRIGATORIAMOVEL")]
+        public bool RespostaObrigatoriaMovel { get; set; }
     }
 }

@@ -10,6 +10,16 @@ namespace CRM.Entidades.entidades
     public class Rateiodespesaviagem : SyncEntity
     {
         [Key] [Column("IDRATEIODESPESAVIAGEM")]
-        public long IDRateiodespesaviagem { get; set; }
+        public long idrateiodespesaviagem { get; set; }
+        [Column("PERCENTUALRATEIO")]
+        public decimal Percentualrateio { get; set; }
+        [Column("VALORRATEIO")]
+        public decimal Valorrateio { get; set; }
+        [Column("IDAREADENEGOCIO")]
+        public long idareadenegocio { get; set; }
+        [Column("IDDESPESAVIAGEM")]
+        public long iddespesaviagem { get; set; }
+        [Column("IDUSUARIO")]
+        public long idusuario { get; set; }
     }
 }

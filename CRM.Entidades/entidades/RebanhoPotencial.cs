@@ -12,7 +12,7 @@ namespace CRM.Entidades.entidades
         [Key] [Column("IDREBANHOPOTENCIAL")]
         public long IDRebanhoPotencial { get; set; }
         [Column("AREADEALOCACAO")]
-        public string AreaDeAlocacao { get; set; }
+        public decimal AreaDeAlocacao { get; set; }
         [Column("DATALEVANTAMENTO")]
         public DateTime DataLevantamento { get; set; }
         [Column("IDAREADEALOCACAO")]

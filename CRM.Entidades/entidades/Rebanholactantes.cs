@@ -10,6 +10,8 @@ namespace CRM.Entidades.entidades
     public class Rebanholactantes : SyncEntity
     {
         [Key] [Column("IDREBANHOLACTANTES")]
-        public long IDRebanholactantes { get; set; }
+        public string idrebanholactantes { get; set; }
+        [Column("NUMEROANIMAIS")]
+        public int Numeroanimais { get; set; }
     }
 }

@@ -10,6 +10,8 @@ namespace CRM.Entidades.entidades
     public class Rebanholeiteiro : SyncEntity
     {
         [Key] [Column("IDREBANHOLEITEIRO")]
-        public long IDRebanholeiteiro { get; set; }
+        public string idrebanholeiteiro { get; set; }
+        [Column("NUMEROANIMAIS")]
+        public int Numeroanimais { get; set; }
     }
 }

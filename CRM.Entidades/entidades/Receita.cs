@@ -42,7 +42,7 @@ namespace CRM.Entidades.entidades
         [Column("CUSTO")]
         public decimal? custo { get; set; }
         [Column("IDATIVIDADEECONOMICA")]
-        public string idAtividadeEconomica { get; set; }
+        public long idAtividadeEconomica { get; set; }
         [Column("VALOR")]
         public decimal? valor { get; set; }
     }

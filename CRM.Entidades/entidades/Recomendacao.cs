@@ -28,7 +28,7 @@ namespace CRM.Entidades.entidades
         [Column("IDOCORRENCIAIDENTIFICADA")]
         public long? idOcorrenciaIdentificada { get; set; }
         [Column("IDPARCEIRO")]
-        public string idParceiro { get; set; }
+        public long idParceiro { get; set; }
         [Column("IDPRODUTO")]
         public long idProduto { get; set; }
         [Column("IDPROPRIEDADE")]
@@ -42,7 +42,7 @@ namespace CRM.Entidades.entidades
         [Column("IDUNIDADEMEDIDA")]
         public long? idUnidadeMedida { get; set; }
         [Column("IDUNIDADEMEDIDAAREA")]
-        public string idUnidadeMedidaArea { get; set; }
+        public long idUnidadeMedidaArea { get; set; }
         [Column("IDUNIDADEMEDIDAQTDEST")]
         public long? idUnidadeMedidaQtDest { get; set; }
         [Column("IDVARIEDADE")]

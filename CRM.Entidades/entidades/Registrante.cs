@@ -10,7 +10,7 @@ namespace CRM.Entidades.entidades
     public class Registrante : SyncEntity
     {
         [Key] [Column("IDREGISTRANTE")]
-        public string idregistrante { get; set; }
+        public long idregistrante { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
     }

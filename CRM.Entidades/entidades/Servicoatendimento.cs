@@ -10,6 +10,6 @@ namespace CRM.Entidades.entidades
     public class Servicoatendimento : SyncEntity
     {
         [Key] [Column("IDSERVICOATENDIMENTO")]
-        public string idservicoatendimento { get; set; }
+        public long idservicoatendimento { get; set; }
     }
 }

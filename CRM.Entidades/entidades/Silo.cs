@@ -10,6 +10,14 @@ namespace CRM.Entidades.entidades
     public class Silo : SyncEntity
     {
         [Key] [Column("IDSILO")]
-        public long IDSilo { get; set; }
+        public long idsilo { get; set; }
+        [Column("DESCRICAO")]
+        public string Descricao { get; set; }
+        [Column("LOCAL")]
+        public string Local { get; set; }
+        [Column("SILO_LOCAL")]
+        public string Silo_Local { get; set; }
+        [Column("IDLOCAL")]
+        public long idlocal { get; set; }
     }
 }

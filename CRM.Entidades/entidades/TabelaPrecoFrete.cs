@@ -18,6 +18,6 @@ namespace CRM.Entidades.entidades
         [Column("IDGRUPOEMPRESARIAL")]
         public long IDGrupoEmpresarial { get; set; }
         [Column("SOMENTECLIENTESASSOCIADOS")]
-        public string SomenteClientesAssociados { get; set; }
+        public bool SomenteClientesAssociados { get; set; }
     }
 }

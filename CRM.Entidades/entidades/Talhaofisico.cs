@@ -12,7 +12,7 @@ namespace CRM.Entidades.entidades
         [Key] [Column("IDTALHAOFISICO")]
         public long idtalhaofisico { get; set; }
         [Column("AREA")]
-        public string Area { get; set; }
+        public decimal Area { get; set; }
         [Column("CULTIVAVEL")]
         public string Cultivavel { get; set; }
         [Column("CULTIVAVELDESCRICAO")]

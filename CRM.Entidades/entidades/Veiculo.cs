@@ -10,7 +10,7 @@ namespace CRM.Entidades.entidades
     public class Veiculo : SyncEntity
     {
         [Key] [Column("IDVEICULO")]
-        public string idveiculo { get; set; }
+        public long idveiculo { get; set; }
         [Column("MODELO")]
         public string Modelo { get; set; }
         [Column("PLACA")]

@@ -18,7 +18,7 @@ namespace CRM.Entidades.entidades
         [Column("CONSULTAESTOQUETABELAPRECOESTOQUE")]
         public bool consultaEstoqueTabelaPrecoEstoque { get; set; }
         [Column("IDUSUARIO")]
-        public string idUsuario { get; set; }
+        public long idUsuario { get; set; }
         [Column("VENDEPRODUTOSEMPRECO")]
         public bool vendeProdutoSemPreco { get; set; }
     }

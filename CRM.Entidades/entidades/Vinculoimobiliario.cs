@@ -14,6 +14,6 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public Propriedade PropriedadeEntidade { get; set; }
         [Column("IDLOCAL")]
-        public string idlocal { get; set; }
+        public long idlocal { get; set; }
     }
 }

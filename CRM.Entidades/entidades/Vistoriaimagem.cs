@@ -11,5 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDVISTORIAIMAGEM")]
         public long IDVistoriaimagem { get; set; }
+        [Column("IMAGEM")]
+        public int Imagem { get; set; }
+        [Column("OBSERVACAO")]
+        public string Observacao { get; set; }
     }
 }

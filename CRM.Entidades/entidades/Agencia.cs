@@ -11,5 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDAGENCIA")]
         public long IDAgencia { get; set; }
+        [Column("ATIVO")]
+        public bool? Ativo { get; set; }
+        [Column("IDBANCOCOOPERATIVA")]
+        public long? IDBancoCooperativa { get; set; }
     }
 }

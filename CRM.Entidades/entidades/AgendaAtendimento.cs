@@ -11,5 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDAGENDAATENDIMENTO")]
         public long IDAgendaAtendimento { get; set; }
+        [Column("IDAGENDA")]
+        public long? IDAgenda { get; set; }
+        [Column("IDATENDIMENTO")]
+        public long? IDAtendimento { get; set; }
     }
 }

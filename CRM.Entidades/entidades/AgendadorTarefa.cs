@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDAGENDADORTAREFA")]
         public long IDAgendadorTarefa { get; set; }
+        [Column("ATIVO")]
+        public bool? Ativo { get; set; }
     }
 }

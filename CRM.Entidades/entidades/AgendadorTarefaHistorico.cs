@@ -11,5 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDAGENDADORTAREFAHISTORICO")]
         public long IDAgendadorTarefaHistorico { get; set; }
+        [Column("DATAHORAEXECUCAO")]
+        public DateTime? DataHoraExecucao { get; set; }
+        [Column("IDAGENDADORTAREFA")]
+        public long? IDAgendadorTarefa { get; set; }
     }
 }

@@ -11,9 +11,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDAGENTE")]
         public long IDAgente { get; set; }
+        [Column("ATIVO")]
+        public bool? Ativo { get; set; }
         [Column("NOME")]
         public string Nome { get; set; }
-        [Column("PARTICIPACAO")]
+        [NotMapped]
         public decimal Participacao { get; set; }
         [Column("IDAGENTE")]
         public long idAgente { get; set; }

@@ -11,5 +11,17 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDAREA")]
         public long IDArea { get; set; }
+        [Column("AREAARRENDADA")]
+        public decimal? Areaarrendada { get; set; }
+        [Column("IDATENDIMENTO")]
+        public long? IDAtendimento { get; set; }
+        [Column("IDCULTURA")]
+        public long? IDCultura { get; set; }
+        [Column("IDPARCEIRO")]
+        public long? IDParceiro { get; set; }
+        [Column("IDUNIDADEDEMEDIDA")]
+        public long? IDUnidadeDeMedida { get; set; }
+        [Column("PARTICIPACAO")]
+        public string Participacao { get; set; }
     }
 }

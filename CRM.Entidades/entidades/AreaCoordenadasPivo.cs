@@ -10,6 +10,10 @@ namespace CRM.Entidades.entidades
     public class AreaCoordenadasPivo : SyncEntity
     {
         [Key] [Column("IDAREACOORDENADASPIVO")]
-        public long IDAreaCoordenadasPivo { get; set; }
+        public long IdAreaCoordenadasPivo { get; set; }
+        [Column("IDGRUPOEMPRESARIAL")]
+        public long? IDGrupoEmpresarial { get; set; }
+        [Column("IDTALHAOFISICO")]
+        public long? IDTalhaoFisico { get; set; }
     }
 }

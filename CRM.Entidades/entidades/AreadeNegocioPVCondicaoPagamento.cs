@@ -11,5 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDAREADENEGOCIOPVCONDICAOPAGAMENTO")]
         public long IDAreadeNegocioPVCondicaoPagamento { get; set; }
+        [Column("IDAREADENEGOCIO")]
+        public long? IDAreaDeNegocio { get; set; }
+        [Column("IDPVCONDICAOPAGAMENTO")]
+        public long? IDPVCondicaoPagamento { get; set; }
     }
 }

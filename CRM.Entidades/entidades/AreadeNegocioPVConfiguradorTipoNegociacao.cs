@@ -11,5 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDAREADENEGOCIOPVCONFIGURADORTIPONEGOCIACAO")]
         public long IDAreadeNegocioPVConfiguradorTipoNegociacao { get; set; }
+        [Column("IDAREADENEGOCIO")]
+        public long? IDAreaDeNegocio { get; set; }
+        [Column("IDPVCONFIGURADORTIPONEGOCIACAO")]
+        public long? IDPVConfiguradorTipoNegociacao { get; set; }
     }
 }

@@ -11,5 +11,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDAREAPOTENCIALCIDADE")]
         public long IDAreapotencialcidade { get; set; }
+        [Column("ANOAREAIBGE")]
+        public decimal? Anoareaibge { get; set; }
+        [Column("IDCIDADE")]
+        public long? IDCidade { get; set; }
+        [Column("IDNIVELTECNOLOGICO")]
+        public long? IDNivelTecnologico { get; set; }
+        [Column("IDSAFRA")]
+        public long? IDSafra { get; set; }
     }
 }

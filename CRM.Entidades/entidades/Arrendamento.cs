@@ -11,5 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDARRENDAMENTO")]
         public long IDArrendamento { get; set; }
+        [Column("DATATERMINO")]
+        public DateTime? DataTermino { get; set; }
+        [Column("IDARRENDAMENTOSEQ")]
+        public long? Idarrendamentoseq { get; set; }
     }
 }

@@ -11,25 +11,33 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDATENDIMENTO")]
         public long IDAtendimento { get; set; }
-        [Column("CONTATO")]
+        [NotMapped]
         public string Contato { get; set; }
         [Column("DATAINICIO")]
         public DateTime DataInicio { get; set; }
+        [Column("DATAULTIMAATUALIZACAO")]
+        public DateTime? DataUltimaAtualizacao { get; set; }
         [Column("DATACADASTRO")]
         public DateTime Datacadastro { get; set; }
         [Column("ENDERECO")]
         public string Endereco { get; set; }
+        [Column("HH")]
+        public string Hh { get; set; }
         [Column("IDFILIAL")]
         public long IDFilial { get; set; }
         [Column("IDGRUPODECOMPRA")]
         public long IDGrupoDeCompra { get; set; }
+        [Column("IDLEAD")]
+        public long? IDLead { get; set; }
         [Column("IDLOCAL")]
         public long? IDLocal { get; set; }
         [Column("IDPARCEIRO")]
         public long IDParceiro { get; set; }
         [Column("IDTIPODEATENDIMENTO")]
         public long? IDTipoDeAtendimento { get; set; }
-        [Column("LOCALDESCRICAO")]
+        [Column("IDUSUARIOLOGIN")]
+        public long? Idusuariologin { get; set; }
+        [NotMapped]
         public string LocalDescricao { get; set; }
         [Column("NUMEROORDEMSERVICO")]
         public string NumeroOrdemServico { get; set; }
@@ -43,13 +51,13 @@ namespace CRM.Entidades.entidades
         public string assinatura { get; set; }
         [Column("DATAFIM")]
         public DateTime? dataFim { get; set; }
-        [Column("DESCRICAO")]
+        [NotMapped]
         public string descricao { get; set; }
         [Column("HORAFIM")]
         public string horaFim { get; set; }
         [Column("HORAINICIO")]
         public string horaInicio { get; set; }
-        [Column("ID")]
+        [NotMapped]
         public long id { get; set; }
         [Column("IDPARCEIRO")]
         public long idParceiro { get; set; }
@@ -61,7 +69,7 @@ namespace CRM.Entidades.entidades
         public string latitude { get; set; }
         [Column("LONGITUDE")]
         public string longitude { get; set; }
-        [Column("NOVO")]
+        [NotMapped]
         public bool novo { get; set; }
         [NotMapped]
         public object otherdata { get; set; }

@@ -11,13 +11,17 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDATENDIMENTOVIACHATCONVERSA")]
         public long IDAtendimentoViaChatConversa { get; set; }
+        [Column("CANAL")]
+        public string Canal { get; set; }
         [Column("DATAULTIMAMENSAGEMRECEBIDA")]
         public DateTime? DataUltimaMensagemRecebida { get; set; }
-        [Column("EMAIL")]
+        [NotMapped]
         public string Email { get; set; }
+        [Column("IDUSUARIO")]
+        public long? IDUsuario { get; set; }
         [Column("MSGNAOLIDAS")]
         public string MsgNaoLidas { get; set; }
-        [Column("PARCEIRONOME")]
+        [NotMapped]
         public string ParceiroNome { get; set; }
         [Column("CHECK")]
         public string check { get; set; }

@@ -13,15 +13,21 @@ namespace CRM.Entidades.entidades
         public long IDAtendimentoViaChatMensagem { get; set; }
         [Column("DATAMENSAGEM")]
         public DateTime DataMensagem { get; set; }
-        [Column("EMAIL")]
+        [Column("DATASERVIDOR")]
+        public DateTime? Dataservidor { get; set; }
+        [NotMapped]
         public string Email { get; set; }
-        [Column("EMAILUSUARIO")]
+        [NotMapped]
         public string EmailUsuario { get; set; }
+        [Column("IDATENDIMENTOVIACHATCONVERSA")]
+        public long? IDAtendimentoViaChatConversa { get; set; }
         [Column("IDMSGSERVIDOR")]
         public long IDMsgServidor { get; set; }
+        [Column("IDPARCEIRO")]
+        public long? IDParceiro { get; set; }
         [Column("IDUSUARIO")]
         public long IDUsuario { get; set; }
-        [Column("MENSAGEM")]
+        [NotMapped]
         public string Mensagem { get; set; }
         [Column("ORIGEM")]
         public string Origem { get; set; }

@@ -11,8 +11,12 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDATIVIDADEECONOMICA")]
         public string IDAtividadeEconomica { get; set; }
-        [Column("ID")]
+        [Column("ATIVO")]
+        public bool? Ativo { get; set; }
+        [NotMapped]
         public long Id { get; set; }
+        [Column("IDATIVIDADEECONOMICASUPERIOR")]
+        public long? Idatividadeeconomicasuperior { get; set; }
         [Column("SOLICITARPROPRIEDADEPARALANCARRECEITA")]
         public int SolicitarPropriedadeParaLancarReceita { get; set; }
         [Column("DESCRICAO")]

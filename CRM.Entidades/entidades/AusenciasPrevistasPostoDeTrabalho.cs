@@ -11,5 +11,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDAUSENCIASPREVISTASPOSTODETRABALHO")]
         public long IDAusenciasPrevistasPostoDeTrabalho { get; set; }
+        [Column("DATAFIMVIGENCIA")]
+        public DateTime? DataFimVigencia { get; set; }
+        [Column("DATAINICIOVIGENCIA")]
+        public DateTime? DataInicioVigencia { get; set; }
+        [Column("IDPOSTODETRABALHO")]
+        public long? IDPostoDeTrabalho { get; set; }
+        [Column("MOTIVO")]
+        public string Motivo { get; set; }
     }
 }

@@ -11,9 +11,17 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDAVALIACAOCAMPODEMONSTRATIVOBLOQUEIOETAPA")]
         public long IDAvaliacaoCampoDemonstrativoBloqueioEtapa { get; set; }
+        [Column("BLO")]
+        public string Blo { get; set; }
         [Column("DATAHORA")]
         public DateTime DataHora { get; set; }
-        [Column("IDUSUARIO")]
+        [Column("IDQUESTIONARIOGERALAPLICADO")]
+        public long? IDQuestionarioGeralAplicado { get; set; }
+        [Column("IDREGRAETAPA")]
+        public long? IDRegraEtapa { get; set; }
+        [NotMapped]
         public long IDUsuario { get; set; }
+        [Column("SITUACAO")]
+        public int? Situacao { get; set; }
     }
 }

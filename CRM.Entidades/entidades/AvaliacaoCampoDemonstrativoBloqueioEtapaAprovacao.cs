@@ -11,5 +11,15 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDAVALIACAOCAMPODEMONSTRATIVOBLOQUEIOETAPAAPROVACAO")]
         public long IDAvaliacaoCampoDemonstrativoBloqueioEtapaAprovacao { get; set; }
+        [Column("DADOSCORRECAO")]
+        public string DadosCorrecao { get; set; }
+        [Column("DATAHORA")]
+        public DateTime? DataHora { get; set; }
+        [Column("IDAVALIACAOCAMPODEMONSTRATIVOBLOQUEIOETAPA")]
+        public long? IDAvaliacaoCampoDemonstrativoBloqueioEtapa { get; set; }
+        [Column("IDUSUARIO")]
+        public long? IDUsuario { get; set; }
+        [Column("SITUACAO")]
+        public int? Situacao { get; set; }
     }
 }

@@ -11,5 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDAVALIACAOCAMPODEMONSTRATIVOBLOQUEIOETAPAMOTIVO")]
         public long IDAvaliacaoCampoDemonstrativoBloqueioEtapaMotivo { get; set; }
+        [Column("IDAVALIACAOCAMPODEMONSTRATIVOBLOQUEIOETAPA")]
+        public long? IDAvaliacaoCampoDemonstrativoBloqueioEtapa { get; set; }
+        [Column("MOTIVO")]
+        public string Motivo { get; set; }
     }
 }

@@ -11,6 +11,10 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDAVALIACAOCOMERCIALAPLICADA")]
         public long IDAvaliacaoComercialAplicada { get; set; }
+        [Column("DATAAVALIACAO")]
+        public DateTime? DataAvaliacao { get; set; }
+        [Column("IDAVALIACAOMAQUINAAPLICADA")]
+        public long? IDAvaliacaoMaquinaAplicada { get; set; }
         [Column("IDUSUARIOAVALIADOR")]
         public long IDUsuarioAvaliador { get; set; }
     }

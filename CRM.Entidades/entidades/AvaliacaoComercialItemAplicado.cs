@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDAVALIACAOCOMERCIALITEMAPLICADO")]
         public long IDAvaliacaoComercialItemAplicado { get; set; }
+        [Column("IDAVALIACAOCOMERCIALAPLICADA")]
+        public long? IDAvaliacaoComercialAplicada { get; set; }
     }
 }

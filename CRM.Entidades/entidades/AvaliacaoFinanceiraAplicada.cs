@@ -11,7 +11,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDAVALIACAOFINANCEIRAAPLICADA")]
         public long IDAvaliacaoFinanceiraAplicada { get; set; }
+        [Column("DATAAVALIACAO")]
+        public DateTime? DataAvaliacao { get; set; }
+        [Column("IDAVALIACAOMAQUINAAPLICADA")]
+        public long? IDAvaliacaoMaquinaAplicada { get; set; }
         [Column("IDUSUARIOAVALIADOR")]
         public long IDUsuarioAvaliador { get; set; }
+        [Column("VALOR")]
+        public decimal? Valor { get; set; }
     }
 }

@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDAVALIACAOFINANCEIRAITEMAPLICADO")]
         public long IDAvaliacaoFinanceiraItemAplicado { get; set; }
+        [Column("IDAVALIACAOFINANCEIRAAPLICADA")]
+        public long? IDAvaliacaoFinanceiraAplicada { get; set; }
     }
 }

@@ -11,11 +11,17 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDAVALIACAOMAQUINA")]
         public long IDAvaliacaoMaquina { get; set; }
-        [Column("CODIGO")]
+        [NotMapped]
         public int Codigo { get; set; }
-        [Column("DATAHORACADASTRO")]
+        [Column("DATAFIMVIGENCIA")]
+        public DateTime? DataFimVigencia { get; set; }
+        [NotMapped]
         public DateTime DataHoraCadastro { get; set; }
-        [Column("IDUSUARIOCADASTRO")]
+        [Column("DATAINICIOVIGENCIA")]
+        public DateTime? DataInicioVigencia { get; set; }
+        [Column("IDGRUPOEMPRESARIAL")]
+        public long? IDGrupoEmpresarial { get; set; }
+        [NotMapped]
         public long IDUsuarioCadastro { get; set; }
     }
 }

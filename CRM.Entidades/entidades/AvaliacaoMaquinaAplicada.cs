@@ -17,13 +17,13 @@ namespace CRM.Entidades.entidades
         public int Codigo { get; set; }
         [NotMapped]
         public ConfiguradorAvaliacao ConfiguradorAvaliacaoEntidade { get; set; }
-        [Column("DATAAVALIACAO")]
+        [NotMapped]
         public DateTime DataAvaliacao { get; set; }
         [Column("DATAHORACADASTRO")]
         public DateTime DataHoraCadastro { get; set; }
         [Column("DATAHORAULTIMAALTERACAO")]
         public DateTime DataHoraUltimaAlteracao { get; set; }
-        [Column("DESCRICAOCONFIGURADOR")]
+        [NotMapped]
         public string DescricaoConfigurador { get; set; }
         [NotMapped]
         public Filial Filial { get; set; }
@@ -49,9 +49,9 @@ namespace CRM.Entidades.entidades
         public int Situacao { get; set; }
         [NotMapped]
         public Usuario UsuarioEntidade { get; set; }
-        [Column("VALORMAQUINA")]
+        [NotMapped]
         public decimal ValorMaquina { get; set; }
-        [Column("VIGENTE")]
+        [NotMapped]
         public string Vigente { get; set; }
     }
 }

@@ -11,9 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDAVALIACAOMAQUINAAPLICADABLOQUEIOETAPA")]
         public long IDAvaliacaoMaquinaAplicadaBloqueioEtapa { get; set; }
-        [Column("DATAHORA")]
+        [NotMapped]
         public DateTime DataHora { get; set; }
-        [Column("IDUSUARIO")]
+        [NotMapped]
         public long IDUsuario { get; set; }
     }
 }

@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDAVALIACAOMAQUINAAPLICADABLOQUEIOETAPAMOTIVO")]
         public long IDAvaliacaoMaquinaAplicadaBloqueioEtapaMotivo { get; set; }
+        [Column("IDAVALIACAOMAQUINAAPLICADABLOQUEIOETAPA")]
+        public long? IDAvaliacaoMaquinaAplicadaBloqueioEtapa { get; set; }
     }
 }

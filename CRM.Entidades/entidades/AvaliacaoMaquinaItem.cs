@@ -11,9 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDAVALIACAOMAQUINAITEM")]
         public long IDAvaliacaoMaquinaItem { get; set; }
-        [Column("DATAHORACADASTRO")]
+        [NotMapped]
         public DateTime DataHoraCadastro { get; set; }
-        [Column("IDUSUARIOCADASTRO")]
+        [NotMapped]
         public long IDUsuarioCadastro { get; set; }
     }
 }

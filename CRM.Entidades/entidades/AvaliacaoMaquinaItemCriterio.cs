@@ -11,11 +11,15 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDAVALIACAOMAQUINAITEMCRITERIO")]
         public long IDAvaliacaoMaquinaItemCriterio { get; set; }
-        [Column("DATAHORACADASTRO")]
+        [NotMapped]
         public DateTime DataHoraCadastro { get; set; }
-        [Column("DESCRICAO")]
+        [NotMapped]
         public string Descricao { get; set; }
-        [Column("IDUSUARIOCADASTRO")]
+        [Column("IDAVALIACAOTECNICAAPLICADA")]
+        public long? IDAvaliacaoTecnicaAplicada { get; set; }
+        [NotMapped]
         public long IDUsuarioCadastro { get; set; }
+        [Column("IDAVALIACAOMAQUINAITEMCRIERIO")]
+        public long? Idavaliacaomaquinaitemcrierio { get; set; }
     }
 }

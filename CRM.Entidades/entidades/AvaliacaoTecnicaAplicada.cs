@@ -11,6 +11,10 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDAVALIACAOTECNICAAPLICADA")]
         public long IDAvaliacaoTecnicaAplicada { get; set; }
+        [Column("DATAAVALIACAO")]
+        public DateTime? DataAvaliacao { get; set; }
+        [Column("IDAVALIACAOMAQUINAAPLICADA")]
+        public long? IDAvaliacaoMaquinaAplicada { get; set; }
         [Column("USUARIOAVALIADOR")]
         public string UsuarioAvaliador { get; set; }
     }

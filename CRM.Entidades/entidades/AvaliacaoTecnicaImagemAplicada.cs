@@ -11,13 +11,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDAVALIACAOTECNICAIMAGEMAPLICADA")]
         public long IDAvaliacaoTecnicaImagemAplicada { get; set; }
-        [Column("DATAHORACADASTRO")]
+        [NotMapped]
         public DateTime DataHoraCadastro { get; set; }
-        [Column("DESCRICAO")]
+        [NotMapped]
         public string Descricao { get; set; }
-        [Column("IDCATEGORIADOCUMENTOS")]
+        [NotMapped]
         public long IDCategoriaDocumentos { get; set; }
-        [Column("IDUSUARIOCADASTRO")]
+        [NotMapped]
         public long IDUsuarioCadastro { get; set; }
     }
 }

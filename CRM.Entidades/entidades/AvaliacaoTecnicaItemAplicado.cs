@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDAVALIACAOTECNICAITEMAPLICADO")]
         public long IDAvaliacaoTecnicaItemAplicado { get; set; }
+        [Column("IDAVALIACAOTECNICAAPLICADA")]
+        public long? IDAvaliacaoTecnicaAplicada { get; set; }
     }
 }

@@ -11,19 +11,21 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDAVALIACAOTECNICAITEMPRODUTOAPLICADO")]
         public long IDAvaliacaoTecnicaItemProdutoAplicado { get; set; }
-        [Column("DESCRICAOPRODUTO")]
+        [Column("CAI")]
+        public string Cai { get; set; }
+        [NotMapped]
         public string DescricaoProduto { get; set; }
         [Column("IDAVALIACAOTECNICAITEMAPLICADO")]
         public long IDAvaliacaoTecnicaItemAplicado { get; set; }
-        [Column("IDPRODUTO")]
+        [NotMapped]
         public long? IDProduto { get; set; }
         [NotMapped]
         public Produto ProdutoEntidade { get; set; }
-        [Column("QUANTIDADE")]
+        [NotMapped]
         public decimal Quantidade { get; set; }
-        [Column("VALORTOTAL")]
+        [NotMapped]
         public decimal ValorTotal { get; set; }
-        [Column("VALORUNITARIO")]
+        [NotMapped]
         public decimal ValorUnitario { get; set; }
     }
 }

@@ -11,5 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDAVALIACAOTECNICAPRODUTOAPLICADO")]
         public long IDAvaliacaoTecnicaProdutoAplicado { get; set; }
+        [Column("CAI")]
+        public string Cai { get; set; }
+        [Column("IDAVALIACAOTECNICAAPLICADA")]
+        public long? IDAvaliacaoTecnicaAplicada { get; set; }
     }
 }

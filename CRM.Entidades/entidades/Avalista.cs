@@ -11,21 +11,21 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDAVALISTA")]
         public long IDAvalista { get; set; }
-        [Column("CPFCNPJ")]
+        [NotMapped]
         public string CPFCNPJ { get; set; }
-        [Column("CHAVEERP")]
+        [NotMapped]
         public string ChaveERP { get; set; }
         [Column("CPFCONJUGE")]
         public string CpfConjuge { get; set; }
         [NotMapped]
         public Estadocivil EstadoCivilEntidade { get; set; }
-        [Column("IDESTADOCIVIL")]
+        [NotMapped]
         public long? IDEstadoCivil { get; set; }
         [Column("NOME")]
         public string Nome { get; set; }
         [Column("NOMECONJUGE")]
         public string NomeConjuge { get; set; }
-        [Column("NUMEROMATRICULA")]
+        [NotMapped]
         public string NumeroMatricula { get; set; }
         [Column("REGIMECASAMENTO")]
         public string RegimeCasamento { get; set; }
@@ -35,7 +35,7 @@ namespace CRM.Entidades.entidades
         public int Situacao { get; set; }
         [Column("SITUACAODESCRICAO")]
         public int SituacaoDescricao { get; set; }
-        [Column("TELEFONE")]
+        [NotMapped]
         public string Telefone { get; set; }
         [Column("TIPOPESSOA")]
         public int TipoPessoa { get; set; }

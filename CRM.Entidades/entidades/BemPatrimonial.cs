@@ -11,19 +11,33 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDBEMPATRIMONIAL")]
         public long IDBemPatrimonial { get; set; }
+        [Column("DATAALTERACAO")]
+        public DateTime? DataAlteracao { get; set; }
+        [Column("HORASUSO")]
+        public DateTime? Horasuso { get; set; }
+        [Column("IDCIDADE")]
+        public long? IDCidade { get; set; }
+        [Column("IDPARCEIRO")]
+        public long? IDParceiro { get; set; }
+        [Column("IDSITUACAOBEM")]
+        public long? IDSituacaobem { get; set; }
+        [Column("IDTIPOBEMPATRIMONIAL")]
+        public long? IDTipobempatrimonial { get; set; }
+        [Column("OBSERVACAO")]
+        public string Observacao { get; set; }
         [NotMapped]
         public Tipobempatrimonial TipobempatrimonialEntidade { get; set; }
         [Column("ANO")]
         public string ano { get; set; }
         [Column("CHASSI")]
         public string chassi { get; set; }
-        [Column("CIDADE_DESCRICAO")]
+        [NotMapped]
         public string cidade_descricao { get; set; }
         [Column("DESCRICAO")]
         public string descricao { get; set; }
         [Column("SITUACAO_DESCRICAO")]
         public string situacao_descricao { get; set; }
-        [Column("TIPO_DESCRICAO")]
+        [NotMapped]
         public string tipo_descricao { get; set; }
         [Column("VALOR")]
         public decimal? valor { get; set; }

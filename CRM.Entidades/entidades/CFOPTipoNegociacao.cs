@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCFOPTIPONEGOCIACAO")]
         public long IDCFOPTipoNegociacao { get; set; }
+        [Column("IDTIPONEGOCIACAO")]
+        public long? IDTipoNegociacao { get; set; }
     }
 }

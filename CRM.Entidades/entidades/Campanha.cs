@@ -11,6 +11,12 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCAMPANHA")]
         public long IDCampanha { get; set; }
+        [Column("DATAHORAFIMVIGENCIA")]
+        public DateTime? DataHoraFimVigencia { get; set; }
+        [Column("DATAHORAINICIOVIGENCIA")]
+        public DateTime? DataHoraInicioVigencia { get; set; }
+        [Column("IDGRUPOEMPRESARIAL")]
+        public long? IDGrupoEmpresarial { get; set; }
         [Column("TIPOCAMPANHA")]
         public int TipoCampanha { get; set; }
         [Column("TIPOCAMPANHADESCRICAO")]

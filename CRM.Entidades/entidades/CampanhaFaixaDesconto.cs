@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCAMPANHAFAIXADESCONTO")]
         public long IDCampanhaFaixaDesconto { get; set; }
+        [Column("IDCAMPANHA")]
+        public long? IDCampanha { get; set; }
     }
 }

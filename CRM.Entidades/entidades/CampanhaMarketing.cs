@@ -11,5 +11,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCAMPANHAMARKETING")]
         public long IDCampanhaMarketing { get; set; }
+        [Column("DATAFIMVIGENCIA")]
+        public DateTime? DataFimVigencia { get; set; }
+        [Column("DATAINICIOVIGENCIA")]
+        public DateTime? DataInicioVigencia { get; set; }
+        [Column("DESCRICAO")]
+        public string Descricao { get; set; }
+        [Column("IDGRUPOEMPRESARIAL")]
+        public long? IDGrupoEmpresarial { get; set; }
     }
 }

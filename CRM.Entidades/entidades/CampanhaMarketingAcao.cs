@@ -11,5 +11,15 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCAMPANHAMARKETINGACAO")]
         public long IDCampanhaMarketingAcao { get; set; }
+        [Column("CODIGO")]
+        public string Codigo { get; set; }
+        [Column("DESCRICAO")]
+        public string Descricao { get; set; }
+        [Column("IDCAMPANHAMARKETING")]
+        public long? IDCampanhaMarketing { get; set; }
+        [Column("SITUACAO")]
+        public int? Situacao { get; set; }
+        [Column("TIPOACAOCAMPANHA")]
+        public int? Tipoacaocampanha { get; set; }
     }
 }

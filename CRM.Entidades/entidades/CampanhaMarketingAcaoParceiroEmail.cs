@@ -11,5 +11,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCAMPANHAMARKETINGACAOPARCEIROEMAIL")]
         public long IDCampanhaMarketingAcaoParceiroEmail { get; set; }
+        [Column("IDCAMPANHAMARKETINGPARCEIRO")]
+        public long? IDCampanhaMarketingParceiro { get; set; }
+        [Column("IDSERVICEEMAIL")]
+        public long? IDServiceEmail { get; set; }
+        [Column("IDUSUARIOCADASTRO")]
+        public long? IDUsuarioCadastro { get; set; }
     }
 }

@@ -11,6 +11,10 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCAMPANHAMARKETINGOBJETIVO")]
         public long IDCampanhaMarketingObjetivo { get; set; }
+        [Column("IDCAMPANHAMARKETING")]
+        public long? IDCampanhaMarketing { get; set; }
+        [Column("IDGRUPOEMPRESARIAL")]
+        public long? IDGrupoEmpresarial { get; set; }
         [Column("OBJETIVOSCAMPANHA")]
         public decimal ObjetivosCampanha { get; set; }
         [Column("OBJETIVOSCAMPANHADESCRICAO")]

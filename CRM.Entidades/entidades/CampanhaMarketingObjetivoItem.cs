@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCAMPANHAMARKETINGOBJETIVOITEM")]
         public long IDCampanhaMarketingObjetivoItem { get; set; }
+        [Column("IDCAMPANHAMARKETINGOBJETIVO")]
+        public long? IDCampanhaMarketingObjetivo { get; set; }
     }
 }

@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCAMPANHAMARKETINGPARCEIRODESCADASTRADO")]
         public long IDCampanhaMarketingParceiroDescadastrado { get; set; }
+        [Column("IDPARCEIRO")]
+        public long? IDParceiro { get; set; }
     }
 }

@@ -11,5 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCAMPANHAMARKETINGPARCEIROS")]
         public long IDCampanhaMarketingParceiros { get; set; }
+        [Column("IDCAMPANHAMARKETING")]
+        public long? IDCampanhaMarketing { get; set; }
+        [Column("IDPARCEIRO")]
+        public long? IDParceiro { get; set; }
     }
 }

@@ -11,5 +11,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCAMPANHAMARKETINGPARCEIROSACAOSTATUS")]
         public long IDCampanhaMarketingParceirosAcaoStatus { get; set; }
+        [Column("DATAHORA")]
+        public DateTime? DataHora { get; set; }
+        [Column("IDCAMPANHAMARKETINGACAO")]
+        public long? IDCampanhaMarketingAcao { get; set; }
+        [Column("IDCAMPANHAMARKETINGPARCEIROS")]
+        public long? IDCampanhaMarketingParceiros { get; set; }
     }
 }

@@ -11,5 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCAMPANHAPRODUTO")]
         public long IDCampanhaProduto { get; set; }
+        [Column("GATILHO")]
+        public string Gatilho { get; set; }
+        [Column("IDCAMPANHA")]
+        public long? IDCampanha { get; set; }
     }
 }

@@ -11,5 +11,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCAMPANHAPRODUTOSUPERIOR")]
         public long IDCampanhaProdutoSuperior { get; set; }
+        [Column("IDCAMPANHA")]
+        public long? IDCampanha { get; set; }
+        [Column("IDPRODUTOSUPERIOR")]
+        public long? IDProdutoSuperior { get; set; }
+        [Column("QUANTIDADEMINIMA")]
+        public decimal? QuantidadeMinima { get; set; }
     }
 }

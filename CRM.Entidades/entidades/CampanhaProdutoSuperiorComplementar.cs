@@ -11,5 +11,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCAMPANHAPRODUTOSUPERIORCOMPLEMENTAR")]
         public long IDCampanhaProdutoSuperiorComplementar { get; set; }
+        [Column("IDCAMPANHA")]
+        public long? IDCampanha { get; set; }
+        [Column("IDPRODUTOSUPERIOR")]
+        public long? IDProdutoSuperior { get; set; }
+        [Column("PERCENTUALDESCONTO")]
+        public decimal? PercentualDesconto { get; set; }
+        [Column("QUANTIDADEMINIMA")]
+        public decimal? QuantidadeMinima { get; set; }
     }
 }

@@ -11,5 +11,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCAMPANHAPRODUTOSUPERIORQTDMIN")]
         public long IDCampanhaProdutoSuperiorQtdMin { get; set; }
+        [Column("IDCAMPANHA")]
+        public long? IDCampanha { get; set; }
+        [Column("PERCENTUALDESCONTO")]
+        public decimal? PercentualDesconto { get; set; }
+        [Column("QUANTIDADEMINIMA")]
+        public decimal? QuantidadeMinima { get; set; }
     }
 }

@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCAMPANHAREGRADESCONTO")]
         public long IDCampanhaRegraDesconto { get; set; }
+        [Column("IDCAMPANHA")]
+        public long? IDCampanha { get; set; }
     }
 }

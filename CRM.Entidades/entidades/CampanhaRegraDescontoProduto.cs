@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCAMPANHAREGRADESCONTOPRODUTO")]
         public long IDCampanhaRegraDescontoProduto { get; set; }
+        [Column("IDCAMPANHAREGRADESCONTO")]
+        public long? IDCampanhaRegraDesconto { get; set; }
     }
 }

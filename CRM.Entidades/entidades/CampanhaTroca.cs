@@ -11,5 +11,71 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCAMPANHATROCA")]
         public long IDCampanhaTroca { get; set; }
+        [Column("ALTERADOSE")]
+        public string AlteraDose { get; set; }
+        [Column("ANO")]
+        public string Ano { get; set; }
+        [Column("ARREDONDARQUANTIDADE")]
+        public decimal? ArredondarQuantidade { get; set; }
+        [Column("ARREDONDARTOTAL")]
+        public decimal? ArredondarTotal { get; set; }
+        [Column("ARREDONDARUNIDADEMEDIDABASE")]
+        public string ArredondarUnidadeMedidaBase { get; set; }
+        [Column("ARREDONDARUNIDADEMEDIDABASEETOTAL")]
+        public decimal? ArredondarUnidadeMedidaBaseETotal { get; set; }
+        [Column("ATIVO")]
+        public bool? Ativo { get; set; }
+        [Column("CAMPANHADEGRAOS")]
+        public string CampanhaDeGraos { get; set; }
+        [Column("CASASDECIMAIS")]
+        public int? CasasDecimais { get; set; }
+        [Column("CASASDECIMAIS_VALORCOMERCIAL")]
+        public int? CasasDecimais_ValorComercial { get; set; }
+        [Column("CODIGO")]
+        public string Codigo { get; set; }
+        [Column("DATAFIMVIGENCIA")]
+        public DateTime? DataFimVigencia { get; set; }
+        [Column("DATAINICIOVIGENCIA")]
+        public DateTime? DataInicioVigencia { get; set; }
+        [Column("DATAULTIMAATUALIZACAO")]
+        public DateTime? DataUltimaAtualizacao { get; set; }
+        [Column("DATAVENCIMENTO")]
+        public DateTime? DataVencimento { get; set; }
+        [Column("DESCRICAO")]
+        public string Descricao { get; set; }
+        [Column("FATORCONVERSAO")]
+        public decimal? FatorConversao { get; set; }
+        [Column("IDCONDICAODEPAGAMENTO")]
+        public long? IDCondicaoDePagamento { get; set; }
+        [Column("IDGRUPOEMPRESARIAL")]
+        public long? IDGrupoEmpresarial { get; set; }
+        [Column("IDPRODUTOTROCA")]
+        public long? IDProdutoTroca { get; set; }
+        [Column("IDTABELADEPRECO")]
+        public long? IDTabelaDePreco { get; set; }
+        [Column("IDUSUARIO")]
+        public long? IDUsuario { get; set; }
+        [Column("IDUNIDADEMEDIDABASE")]
+        public long? Idunidademedidabase { get; set; }
+        [Column("IDUNIDADEMEDIDACOMERCIAL")]
+        public long? Idunidademedidacomercial { get; set; }
+        [Column("MOEDA")]
+        public string Moeda { get; set; }
+        [Column("OCULTARVALORESSIMULACAOTROCA")]
+        public decimal? OcultarValoresSimulacaoTroca { get; set; }
+        [Column("PERMITEEDITARVALORPRODUTO")]
+        public decimal? PermiteEditarValorProduto { get; set; }
+        [Column("QTDEDIASCAMPANHAABERTA")]
+        public decimal? QtdeDiasCampanhaAberta { get; set; }
+        [Column("QTDEMINIMAPRODUTOS")]
+        public decimal? QtdeMinimaProdutos { get; set; }
+        [Column("QTDESACASPORCAMPANHA")]
+        public decimal? QtdeSacasPorCampanha { get; set; }
+        [Column("TIPOCAMPANHAINSUMO")]
+        public int? TipoCampanhaInsumo { get; set; }
+        [Column("USATABELADEPRECO")]
+        public decimal? UsaTabelaDePreco { get; set; }
+        [Column("VALORTROCA")]
+        public decimal? ValorTroca { get; set; }
     }
 }

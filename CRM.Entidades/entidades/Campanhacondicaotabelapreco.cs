@@ -10,6 +10,14 @@ namespace CRM.Entidades.entidades
     public class Campanhacondicaotabelapreco : SyncEntity
     {
         [Key] [Column("IDCAMPANHACONDICAOTABELAPRECO")]
-        public long IDCampanhacondicaotabelapreco { get; set; }
+        public long IDCampanhaCondicaoTabelaPreco { get; set; }
+        [Column("DATAHORAFIMVIGENCIA")]
+        public DateTime? DataHoraFimVigencia { get; set; }
+        [Column("DATAHORAINICIOVIGENCIA")]
+        public DateTime? DataHoraInicioVigencia { get; set; }
+        [Column("IDCAMPANHA")]
+        public long? IDCampanha { get; set; }
+        [Column("IDCONDICAOTABELAPRECO")]
+        public long? IDcondicaotabelapreco { get; set; }
     }
 }

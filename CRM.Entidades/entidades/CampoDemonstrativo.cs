@@ -13,39 +13,39 @@ namespace CRM.Entidades.entidades
         public long IDCampoDemonstrativo { get; set; }
         [Column("AREACAMPODEMONSTRATIVO")]
         public decimal AreaCampoDemonstrativo { get; set; }
-        [Column("ASSINATURA")]
+        [NotMapped]
         public byte[] Assinatura { get; set; }
-        [Column("CICLO")]
+        [NotMapped]
         public decimal? Ciclo { get; set; }
         [NotMapped]
         public Cidade CidadeEntidade { get; set; }
         [Column("CODIGO")]
         public string Codigo { get; set; }
-        [Column("CONTATO")]
+        [NotMapped]
         public string Contato { get; set; }
         [NotMapped]
         public Contato ContatoEntidade { get; set; }
-        [Column("CULTIVAR")]
+        [NotMapped]
         public string Cultivar { get; set; }
         [Column("DATACOLHEITA")]
         public DateTime? DataColheita { get; set; }
-        [Column("DATAHORAALTERACAO")]
+        [NotMapped]
         public DateTime? DataHoraAlteracao { get; set; }
         [Column("DATAHORACADASTRO")]
         public DateTime DataHoraCadastro { get; set; }
         [Column("DATAINICIOTRATAMENTO")]
         public DateTime? DataInicioTratamento { get; set; }
-        [Column("DATAPLANTIO")]
+        [NotMapped]
         public DateTime? DataPlantio { get; set; }
-        [Column("EMAIL")]
+        [NotMapped]
         public string Email { get; set; }
-        [Column("ENDERECO")]
+        [NotMapped]
         public string Endereco { get; set; }
-        [Column("ESPACAMENTO")]
+        [NotMapped]
         public string Espacamento { get; set; }
         [NotMapped]
         public Filial FilialEntidade { get; set; }
-        [Column("IDCIDADE")]
+        [NotMapped]
         public long? IDCidade { get; set; }
         [Column("IDCONTATO")]
         public long? IDContato { get; set; }
@@ -53,24 +53,26 @@ namespace CRM.Entidades.entidades
         public long IDFilial { get; set; }
         [Column("IDPARCEIRO")]
         public long IDParceiro { get; set; }
-        [Column("IDPARCEIROCANAL")]
+        [NotMapped]
         public long? IDParceiroCanal { get; set; }
         [Column("IDPEDIDO")]
         public long? IDPedido { get; set; }
-        [Column("IDPOTENCIALNIVELTECNOLOGICO")]
+        [NotMapped]
         public long? IDPotencialNivelTecnologico { get; set; }
         [Column("IDPROPRIEDADE")]
         public long IDPropriedade { get; set; }
-        [Column("IDREGIAO")]
+        [NotMapped]
         public long? IDRegiao { get; set; }
         [Column("IDSAFRA")]
         public long? IDSafra { get; set; }
-        [Column("IDTIPODEPLANTIO")]
+        [NotMapped]
         public long? IDTipoDePlantio { get; set; }
-        [Column("IDUNIDADEMEDIDA")]
+        [NotMapped]
         public long? IDUnidadeMedida { get; set; }
         [Column("IDUSUARIOCADASTRO")]
         public long IDUsuarioCadastro { get; set; }
+        [Column("IDUSUARIORESPONSAVEL")]
+        public long? IDUsuarioResponsavel { get; set; }
         [Column("JUSTIFICATIVAAREA")]
         public decimal JustificativaArea { get; set; }
         [Column("JUSTIFICATIVACANCELAMENTO")]
@@ -79,7 +81,7 @@ namespace CRM.Entidades.entidades
         public List<CampoDemonstrativoProduto> ListaProduto { get; set; }
         [NotMapped]
         public List<object> ListaProdutoConcorrente { get; set; }
-        [Column("OBSERVACAO")]
+        [NotMapped]
         public string Observacao { get; set; }
         [Column("OBSERVACAORESULTADO")]
         public string ObservacaoResultado { get; set; }
@@ -101,19 +103,21 @@ namespace CRM.Entidades.entidades
         public Regiao RegiaoEntidade { get; set; }
         [Column("RESULTADOFINAL")]
         public int? ResultadoFinal { get; set; }
-        [Column("SAFRA")]
+        [NotMapped]
         public string Safra { get; set; }
         [NotMapped]
         public Safra SafraEntidade { get; set; }
         [Column("SITUACAO")]
         public int Situacao { get; set; }
-        [Column("SOMENTELEITURA")]
+        [Column("SITUACAOCAMPODEMONSTRATIVO")]
+        public int? SituacaoCampoDemonstrativo { get; set; }
+        [NotMapped]
         public bool SomenteLeitura { get; set; }
-        [Column("TELEFONE")]
+        [NotMapped]
         public string Telefone { get; set; }
         [NotMapped]
         public Tipodeplantio TipoDePlantioEntidade { get; set; }
-        [Column("UNIDADEDEMEDIDA")]
+        [NotMapped]
         public string UnidadeDeMedida { get; set; }
         [Column("UNIDADEDEMEDIDAESPACAMENTOENTIDADE")]
         public string UnidadeDeMedidaEspacamentoEntidade { get; set; }

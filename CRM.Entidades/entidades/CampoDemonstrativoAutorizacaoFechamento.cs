@@ -13,7 +13,11 @@ namespace CRM.Entidades.entidades
         public long IDCampoDemonstrativoAutorizacaoFechamento { get; set; }
         [Column("DATAHORACADASTRO")]
         public DateTime DataHoraCadastro { get; set; }
+        [Column("IDCAMPODEMONSTRATIVO")]
+        public long? IDCampoDemonstrativo { get; set; }
         [Column("IDUSUARIOCADASTRO")]
         public long IDUsuarioCadastro { get; set; }
+        [Column("SITUACAO")]
+        public int? Situacao { get; set; }
     }
 }

@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCAMPODEMONSTRATIVOAUTORIZACAOFECHAMENTOBLOQUEIOETAPAAPROVACAO")]
         public long IDCampoDemonstrativoAutorizacaoFechamentoBloqueioEtapaAprovacao { get; set; }
+        [Column("IDCAMPODEMONSTRATIVOAUTORIZACAOFECHAMENTOBLOQUEIOETAPA")]
+        public long? IDCampoDemonstrativoAutorizacaoFechamentoBloqueioEtapa { get; set; }
     }
 }

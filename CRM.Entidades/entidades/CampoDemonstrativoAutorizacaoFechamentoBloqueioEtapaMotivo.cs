@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCAMPODEMONSTRATIVOAUTORIZACAOFECHAMENTOBLOQUEIOETAPAMOTIVO")]
         public long IDCampoDemonstrativoAutorizacaoFechamentoBloqueioEtapaMotivo { get; set; }
+        [Column("IDCAMPODEMONSTRATIVOAUTORIZACAOFECHAMENTOBLOQUEIOETAPA")]
+        public long? IDCampoDemonstrativoAutorizacaoFechamentoBloqueioEtapa { get; set; }
     }
 }

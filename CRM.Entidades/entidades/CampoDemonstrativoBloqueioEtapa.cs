@@ -13,7 +13,7 @@ namespace CRM.Entidades.entidades
         public long IDCampoDemonstrativoBloqueioEtapa { get; set; }
         [Column("DATAHORA")]
         public DateTime DataHora { get; set; }
-        [Column("IDUSUARIO")]
+        [NotMapped]
         public long IDUsuario { get; set; }
     }
 }

@@ -13,6 +13,8 @@ namespace CRM.Entidades.entidades
         public long IDCampoDemonstrativoBloqueioEtapaAprovacao { get; set; }
         [Column("DADOSCORRECAO")]
         public string DadosCorrecao { get; set; }
+        [Column("IDCAMPODEMONSTRATIVOBLOQUEIOETAPA")]
+        public long? IDCampoDemonstrativoBloqueioEtapa { get; set; }
         [Column("JUSTIFICATIVA")]
         public string Justificativa { get; set; }
     }

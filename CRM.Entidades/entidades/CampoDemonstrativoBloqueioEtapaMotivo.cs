@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCAMPODEMONSTRATIVOBLOQUEIOETAPAMOTIVO")]
         public long IDCampoDemonstrativoBloqueioEtapaMotivo { get; set; }
+        [Column("IDCAMPODEMONSTRATIVOBLOQUEIOETAPA")]
+        public long? IDCampoDemonstrativoBloqueioEtapa { get; set; }
     }
 }

@@ -11,15 +11,15 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCAMPODEMONSTRATIVOIMAGEM")]
         public long IDCampoDemonstrativoImagem { get; set; }
-        [Column("DATAHORAALTERACAO")]
+        [NotMapped]
         public DateTime DataHoraAlteracao { get; set; }
-        [Column("DATAHORACADASTRO")]
+        [NotMapped]
         public DateTime DataHoraCadastro { get; set; }
-        [Column("IDUSUARIOCADASTRO")]
+        [NotMapped]
         public long IDUsuarioCadastro { get; set; }
-        [Column("IMAGEM")]
+        [NotMapped]
         public string Imagem { get; set; }
-        [Column("IMAGEMNOME")]
+        [NotMapped]
         public string? ImagemNome { get; set; }
     }
 }

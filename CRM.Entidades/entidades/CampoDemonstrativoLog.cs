@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCAMPODEMONSTRATIVOLOG")]
         public long IDCampoDemonstrativoLog { get; set; }
+        [Column("IDCAMPODEMONSTRATIVO")]
+        public long? IDCampoDemonstrativo { get; set; }
     }
 }

@@ -11,23 +11,23 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCAMPODEMONSTRATIVOPONTO")]
         public long IDCampoDemonstrativoPonto { get; set; }
-        [Column("ALTITUDE")]
+        [NotMapped]
         public string Altitude { get; set; }
-        [Column("DATAHORAALTERACAO")]
+        [NotMapped]
         public DateTime DataHoraAlteracao { get; set; }
-        [Column("DATAHORACADASTRO")]
+        [NotMapped]
         public DateTime DataHoraCadastro { get; set; }
         [Column("IDCAMPODEMONSTRATIVO")]
         public long IDCampoDemonstrativo { get; set; }
-        [Column("IDUSUARIOCADASTRO")]
+        [NotMapped]
         public long IDUsuarioCadastro { get; set; }
-        [Column("LATITUDE")]
+        [NotMapped]
         public string Latitude { get; set; }
-        [Column("LONGITUDE")]
+        [NotMapped]
         public string Longitude { get; set; }
         [Column("ORDEM")]
         public long Ordem { get; set; }
-        [Column("PONTOINICIO")]
+        [NotMapped]
         public bool PontoInicio { get; set; }
     }
 }

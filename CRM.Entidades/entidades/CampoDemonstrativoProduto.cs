@@ -11,45 +11,45 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCAMPODEMONSTRATIVOPRODUTO")]
         public long IDCampoDemonstrativoProduto { get; set; }
-        [Column("AREA")]
+        [NotMapped]
         public decimal? Area { get; set; }
         [Column("AREAPROPRIEDADE")]
         public decimal AreaPropriedade { get; set; }
-        [Column("DATAHORAALTERACAO")]
+        [NotMapped]
         public DateTime DataHoraAlteracao { get; set; }
-        [Column("DATAHORACADASTRO")]
+        [NotMapped]
         public DateTime DataHoraCadastro { get; set; }
-        [Column("DOSE")]
+        [NotMapped]
         public decimal? Dose { get; set; }
         [Column("IDCAMPODEMONSTRATIVO")]
         public long IDCampoDemonstrativo { get; set; }
         [Column("IDESTAGIO")]
         public long IDEstagio { get; set; }
-        [Column("IDPOTENCIALNIVELTECNOLOGICO")]
+        [NotMapped]
         public long IDPotencialNivelTecnologico { get; set; }
         [Column("IDPRODUTO")]
         public long? IDProduto { get; set; }
-        [Column("IDUNIDADEDEMEDIDA")]
+        [NotMapped]
         public long IDUnidadeDeMedida { get; set; }
-        [Column("IDUSUARIOCADASTRO")]
+        [NotMapped]
         public long IDUsuarioCadastro { get; set; }
         [NotMapped]
         public List<object> ListEstagio { get; set; }
-        [Column("NUMEROAPLICACAO")]
+        [NotMapped]
         public decimal? NumeroAplicacao { get; set; }
         [NotMapped]
         public Potencialniveltecnologico PotencialNivelTecnologicoEntidade { get; set; }
-        [Column("PRODUTO")]
+        [NotMapped]
         public string Produto { get; set; }
         [Column("PRODUTOBONIFICADO")]
         public bool ProdutoBonificado { get; set; }
         [NotMapped]
         public Produto ProdutoEntidade { get; set; }
-        [Column("QUANTIDADE")]
+        [NotMapped]
         public decimal? Quantidade { get; set; }
         [NotMapped]
         public UnidadeDeMedida UnidadeDeMedidaEntidade { get; set; }
-        [Column("VALORTOTAL")]
+        [NotMapped]
         public decimal? ValorTotal { get; set; }
         [Column("VALORTOTALPORHA")]
         public decimal? ValorTotalPorHA { get; set; }

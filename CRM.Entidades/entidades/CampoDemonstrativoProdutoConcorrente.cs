@@ -11,47 +11,47 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCAMPODEMONSTRATIVOPRODUTOCONCORRENTE")]
         public long IDCampoDemonstrativoProdutoConcorrente { get; set; }
-        [Column("AREA")]
+        [NotMapped]
         public decimal? Area { get; set; }
         [Column("AREAPROPRIEDADE")]
         public decimal AreaPropriedade { get; set; }
-        [Column("DESCRICAO_REGISTRANTE")]
+        [NotMapped]
         public string DESCRICAO_REGISTRANTE { get; set; }
-        [Column("DATAHORAALTERACAO")]
+        [NotMapped]
         public DateTime DataHoraAlteracao { get; set; }
-        [Column("DATAHORACADASTRO")]
+        [NotMapped]
         public DateTime DataHoraCadastro { get; set; }
-        [Column("DOSE")]
+        [NotMapped]
         public decimal? Dose { get; set; }
         [Column("IDCAMPODEMONSTRATIVO")]
         public long IDCampoDemonstrativo { get; set; }
         [Column("IDESTAGIO")]
         public long IDEstagio { get; set; }
-        [Column("IDPRODUTO")]
+        [NotMapped]
         public long? IDProduto { get; set; }
         [Column("IDREGISTRANTE")]
         public long? IDRegistrante { get; set; }
-        [Column("IDUNIDADEDEMEDIDA")]
+        [NotMapped]
         public long? IDUnidadeDeMedida { get; set; }
-        [Column("IDUSUARIOCADASTRO")]
+        [NotMapped]
         public long IDUsuarioCadastro { get; set; }
         [NotMapped]
         public List<object> ListEstagio { get; set; }
-        [Column("NUMEROAPLICACAO")]
+        [NotMapped]
         public decimal? NumeroAplicacao { get; set; }
-        [Column("OBSERVACAO")]
+        [NotMapped]
         public string Observacao { get; set; }
-        [Column("PRODUTO")]
+        [NotMapped]
         public string Produto { get; set; }
         [NotMapped]
         public Produto ProdutoEntidade { get; set; }
-        [Column("QUANTIDADE")]
+        [NotMapped]
         public decimal? Quantidade { get; set; }
         [NotMapped]
         public Registrante RegistranteEntidade { get; set; }
         [NotMapped]
         public UnidadeDeMedida UnidadeDeMedidaEntidade { get; set; }
-        [Column("VALORTOTAL")]
+        [NotMapped]
         public decimal? ValorTotal { get; set; }
         [Column("VALORTOTALPORHA")]
         public decimal? ValorTotalPorHA { get; set; }

@@ -11,5 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCAMPODEMONSTRATIVOPRODUTOCONCORRENTEESTAGIO")]
         public long IDCampoDemonstrativoProdutoConcorrenteEstagio { get; set; }
+        [Column("IDCAMPODEMONSTRATIVOPRODUTOCONCORRENTE")]
+        public long? IDCampoDemonstrativoProdutoConcorrente { get; set; }
+        [Column("IDESTAGIO")]
+        public long? IDEstagio { get; set; }
     }
 }

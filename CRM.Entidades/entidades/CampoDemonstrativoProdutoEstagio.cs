@@ -11,6 +11,10 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCAMPODEMONSTRATIVOPRODUTOESTAGIO")]
         public long IDCampoDemonstrativoProdutoEstagio { get; set; }
+        [Column("IDCAMPODEMONSTRATIVOPRODUTO")]
+        public long? IDCampoDemonstrativoProduto { get; set; }
+        [Column("IDESTAGIO")]
+        public long? IDEstagio { get; set; }
         [Column("__TABLENAME")]
         public string __TableName { get; set; }
     }

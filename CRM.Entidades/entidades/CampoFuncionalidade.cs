@@ -11,6 +11,10 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCAMPOFUNCIONALIDADE")]
         public long IDCampoFuncionalidade { get; set; }
+        [Column("CAMPO")]
+        public string Campo { get; set; }
+        [Column("CF")]
+        public string Cf { get; set; }
         [Column("__TABLENAME")]
         public string __TableName { get; set; }
     }

@@ -11,12 +11,18 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCATEGORIAPRODUTO")]
         public long IDCategoriaProduto { get; set; }
-        [Column("CODIGO")]
+        [NotMapped]
         public int Codigo { get; set; }
-        [Column("IDFILIAL")]
+        [Column("CORCATEGORIA")]
+        public string Corcategoria { get; set; }
+        [Column("DESCRICAO")]
+        public string Descricao { get; set; }
+        [NotMapped]
         public long IDFilial { get; set; }
-        [Column("IDGRUPOEMPRESARIAL")]
+        [NotMapped]
         public long IDGrupoEmpresarial { get; set; }
+        [Column("ORDEMAPRESENTACAO")]
+        public int? Ordemapresentacao { get; set; }
         [Column("__TABLENAME")]
         public string __TableName { get; set; }
     }

@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCENTRODECUSTO")]
         public long IDCentrodecusto { get; set; }
+        [Column("DESCRICAO")]
+        public string Descricao { get; set; }
     }
 }

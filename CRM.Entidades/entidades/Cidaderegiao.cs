@@ -11,5 +11,15 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCIDADEREGIAO")]
         public long IDCidaderegiao { get; set; }
+        [Column("DATAFIMVIGENCIA")]
+        public DateTime? DataFimVigencia { get; set; }
+        [Column("DATAINICIOVIGENCIA")]
+        public DateTime? DataInicioVigencia { get; set; }
+        [Column("ENVIAPARCEIROS")]
+        public bool? Enviaparceiros { get; set; }
+        [Column("IDCIDADE")]
+        public long? IDCidade { get; set; }
+        [Column("IDREGIAO")]
+        public long? IDRegiao { get; set; }
     }
 }

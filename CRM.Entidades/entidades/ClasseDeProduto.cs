@@ -11,14 +11,34 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCLASSEDEPRODUTO")]
         public long IDClasseDeProduto { get; set; }
+        [Column("ATIVO")]
+        public bool? Ativo { get; set; }
+        [Column("CLASSE")]
+        public string Classe { get; set; }
+        [Column("CODIGO")]
+        public string Codigo { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
+        [Column("FINANCIAMENTOOBRIGATORIO")]
+        public string Financiamentoobrigatorio { get; set; }
         [Column("IDCLASSEDEPRODUTOSUPERIOR")]
         public long? IDClasseDeProdutoSuperior { get; set; }
+        [Column("IDCONDICAODEPAGAMENTO")]
+        public long? IDCondicaoDePagamento { get; set; }
+        [Column("IDGRUPOEMPRESARIAL")]
+        public long? IDGrupoEmpresarial { get; set; }
         [Column("ICONE")]
         public string Icone { get; set; }
-        [Column("NOME")]
+        [Column("MAQUINARIO")]
+        public string Maquinario { get; set; }
+        [NotMapped]
         public string Nome { get; set; }
+        [Column("PERCENTUALCORRECAO")]
+        public decimal? PercentualCorrecao { get; set; }
+        [Column("QUANTIDADEPADRAO")]
+        public decimal? Quantidadepadrao { get; set; }
+        [Column("QUANTIDADEPADRAOULTIMAATUALIZACAO")]
+        public decimal? Quantidadepadraoultimaatualizacao { get; set; }
         [Column("SOLICITAPAGADORTRANSFERENCIADOCUMENTAL")]
         public bool SolicitaPagadorTransferenciaDocumental { get; set; }
     }

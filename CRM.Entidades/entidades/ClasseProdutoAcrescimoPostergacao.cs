@@ -11,8 +11,12 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCLASSEPRODUTOACRESCIMOPOSTERGACAO")]
         public long IDClasseProdutoAcrescimoPostergacao { get; set; }
+        [Column("ACRESCIMOPOSTERGACAO")]
+        public string Acrescimopostergacao { get; set; }
         [Column("DATAFIMVIGENCIA")]
         public DateTime? DataFimVigencia { get; set; }
+        [Column("DATAINICIOVIGENCIA")]
+        public DateTime? DataInicioVigencia { get; set; }
         [Column("IDCLASSEPRODUTO")]
         public long IDClasseProduto { get; set; }
     }

@@ -11,7 +11,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCLASSESDESERVICOS")]
         public long IDClassesDeServicos { get; set; }
+        [Column("ATIVO")]
+        public bool? Ativo { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
+        [Column("IDFILIAL")]
+        public long? IDFilial { get; set; }
+        [Column("IDGRUPOEMPRESARIAL")]
+        public long? IDGrupoEmpresarial { get; set; }
     }
 }

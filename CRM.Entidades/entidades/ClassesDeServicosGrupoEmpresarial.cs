@@ -15,5 +15,7 @@ namespace CRM.Entidades.entidades
         public string CodigoDeIntegracao { get; set; }
         [Column("IDCLASSESDESERVICOS")]
         public long IDClassesDeServicos { get; set; }
+        [Column("ILIKE")]
+        public string Ilike { get; set; }
     }
 }

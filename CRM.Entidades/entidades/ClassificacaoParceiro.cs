@@ -13,5 +13,7 @@ namespace CRM.Entidades.entidades
         public long IDClassificacaoParceiro { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
+        [Column("IDITEMCLASSIFICACAOPARCEIRO")]
+        public long? IDItemClassificacaoParceiro { get; set; }
     }
 }

@@ -11,5 +11,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCLIENTELANCAMENTOPOTENCIALCLIENTE")]
         public long IDClienteLancamentoPotencialCliente { get; set; }
+        [Column("IDLANCAMENTOPOTENCIALCLIENTE")]
+        public long? IDLancamentoPotencialCliente { get; set; }
+        [Column("IDPARCEIRO")]
+        public long? IDParceiro { get; set; }
+        [Column("STATUS")]
+        public int? Status { get; set; }
     }
 }

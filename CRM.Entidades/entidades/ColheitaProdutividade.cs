@@ -13,13 +13,13 @@ namespace CRM.Entidades.entidades
         public long IDColheitaProdutividade { get; set; }
         [Column("AREAASERCOLHIDA")]
         public decimal? AreaASerColhida { get; set; }
-        [Column("DESCRICAOSILO")]
+        [NotMapped]
         public string DescricaoSilo { get; set; }
         [Column("IDPLANTIOCOLHEITA")]
         public long IDPlantioColheita { get; set; }
         [Column("IDSILO")]
         public long? IDSilo { get; set; }
-        [Column("PERCENTUALVOLUME")]
+        [NotMapped]
         public decimal? PercentualVolume { get; set; }
         [Column("PRODUCAOACOLHER")]
         public decimal? ProducaoAColher { get; set; }

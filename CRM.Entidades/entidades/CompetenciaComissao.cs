@@ -11,11 +11,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCOMPETENCIACOMISSAO")]
         public long IDCompetenciaComissao { get; set; }
-        [Column("CODIGO")]
+        [NotMapped]
         public decimal Codigo { get; set; }
-        [Column("IDFILIAL")]
+        [NotMapped]
         public long IDFilial { get; set; }
-        [Column("IDGRUPOEMPRESARIAL")]
+        [NotMapped]
         public long IDGrupoEmpresarial { get; set; }
         [Column("__TABLENAME")]
         public string __TableName { get; set; }

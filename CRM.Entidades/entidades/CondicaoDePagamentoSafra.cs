@@ -11,5 +11,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONDICAODEPAGAMENTOSAFRA")]
         public long IDCondicaoDePagamentoSafra { get; set; }
+        [Column("DATAHORALIMITEVENCIMENTO")]
+        public DateTime? Datahoralimitevencimento { get; set; }
+        [Column("IDCONDICAODEPAGAMENTO")]
+        public long? IDCondicaoDePagamento { get; set; }
+        [Column("IDSAFRA")]
+        public long? IDSafra { get; set; }
     }
 }

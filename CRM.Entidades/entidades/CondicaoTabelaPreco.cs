@@ -10,6 +10,20 @@ namespace CRM.Entidades.entidades
     public class CondicaoTabelaPreco : SyncEntity
     {
         [Key] [Column("IDCONDICAOTABELAPRECO")]
-        public long IDCondicaoTabelaPreco { get; set; }
+        public long IDcondicaotabelapreco { get; set; }
+        [Column("DATAFIMVIGENCIA")]
+        public DateTime? DataFimVigencia { get; set; }
+        [Column("DATAINICIOVIGENCIA")]
+        public DateTime? DataInicioVigencia { get; set; }
+        [Column("IDCONDICAODEPAGAMENTO")]
+        public long? IDCondicaoDePagamento { get; set; }
+        [Column("IDTABELACOMISSAO")]
+        public long? IDTabelaComissao { get; set; }
+        [Column("IDTABELADEPRECO")]
+        public long? IDTabelaDePreco { get; set; }
+        [Column("IDTABELAPRECOFRETE")]
+        public long? IDTabelaPrecoFrete { get; set; }
+        [Column("IDTIPONEGOCIACAO")]
+        public long? IDTipoNegociacao { get; set; }
     }
 }

@@ -11,5 +11,19 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONDICAOTABELAPRECOCAMPANHA")]
         public long IDCondicaoTabelaPrecoCampanha { get; set; }
+        [Column("DESCONTOMIX")]
+        public decimal? Descontomix { get; set; }
+        [Column("DESCONTOMIXCOMPLEMENTAR")]
+        public decimal? Descontomixcomplementar { get; set; }
+        [Column("DESCRICAOMIX")]
+        public string Descricaomix { get; set; }
+        [Column("IDCONDICAOTABELAPRECO")]
+        public long? IDcondicaotabelapreco { get; set; }
+        [Column("PONTUALIDADE")]
+        public string Pontualidade { get; set; }
+        [Column("QUANTIDADEMINIMA")]
+        public decimal? QuantidadeMinima { get; set; }
+        [Column("QUANTIDADEPRODUTO")]
+        public decimal? Quantidadeproduto { get; set; }
     }
 }

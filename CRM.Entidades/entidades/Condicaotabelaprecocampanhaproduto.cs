@@ -11,5 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONDICAOTABELAPRECOCAMPANHAPRODUTO")]
         public long IDCondicaotabelaprecocampanhaproduto { get; set; }
+        [Column("IDCONDICAOTABELAPRECOCAMPANHA")]
+        public long? IDCondicaoTabelaPrecoCampanha { get; set; }
+        [Column("IDPRODUTO")]
+        public long? IDProduto { get; set; }
     }
 }

@@ -11,5 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONDICAOTABELAPRECOCAMPANHAPRODUTOCOMPLEMENTAR")]
         public long IDCondicaotabelaprecocampanhaprodutocomplementar { get; set; }
+        [Column("IDCONDICAOTABELAPRECOCAMPANHA")]
+        public long? IDCondicaoTabelaPrecoCampanha { get; set; }
+        [Column("IDPRODUTO")]
+        public long? IDProduto { get; set; }
     }
 }

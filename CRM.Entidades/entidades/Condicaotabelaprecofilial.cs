@@ -11,5 +11,17 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONDICAOTABELAPRECOFILIAL")]
         public long IDCondicaotabelaprecofilial { get; set; }
+        [Column("DATAFIMVIGENCIA")]
+        public DateTime? DataFimVigencia { get; set; }
+        [Column("DATAINICIOVIGENCIA")]
+        public DateTime? DataInicioVigencia { get; set; }
+        [Column("IDFILIAL")]
+        public long? IDFilial { get; set; }
+        [Column("IDUSUARIO")]
+        public long? IDUsuario { get; set; }
+        [Column("IDCONDICAOTABELAPRECO")]
+        public long? IDcondicaotabelapreco { get; set; }
+        [Column("IDCONDICAOTABELAPRECOUSUARIO")]
+        public long? Idcondicaotabelaprecousuario { get; set; }
     }
 }

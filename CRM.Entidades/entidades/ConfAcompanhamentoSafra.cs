@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFACOMPANHAMENTOSAFRA")]
         public long IDConfAcompanhamentoSafra { get; set; }
+        [Column("IDCULTURA")]
+        public long? IDCultura { get; set; }
     }
 }

@@ -11,5 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFACOMPANHAMENTOSAFRAAGRUPAMENTO")]
         public long IDConfAcompanhamentoSafraAgrupamento { get; set; }
+        [Column("IDCONFACOMPANHAMENTOSAFRA")]
+        public long? IDConfAcompanhamentoSafra { get; set; }
+        [Column("ORDEM")]
+        public int? Ordem { get; set; }
     }
 }

@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFACOMPANHAMENTOSAFRAAGRUPAMENTOESTADIO")]
         public long IDConfAcompanhamentoSafraAgrupamentoEstadio { get; set; }
+        [Column("IDCONFACOMPANHAMENTOSAFRAAGRUPAMENTO")]
+        public long? IDConfAcompanhamentoSafraAgrupamento { get; set; }
     }
 }

@@ -11,5 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFFILIALEMAILORDEMCARREGAMENTO")]
         public long IDConfFilialEmailOrdemCarregamento { get; set; }
+        [Column("IDCONFEMAILORDEMCARREGAMENTO")]
+        public long? IDConfEmailOrdemCarregamento { get; set; }
+        [Column("IDFILIAL")]
+        public long? IDFilial { get; set; }
     }
 }

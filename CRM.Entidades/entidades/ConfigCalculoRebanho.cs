@@ -10,6 +10,8 @@ namespace CRM.Entidades.entidades
     public class ConfigCalculoRebanho : SyncEntity
     {
         [Key] [Column("IDCONFIGCALCULOREBANHO")]
-        public long IDConfigCalculoRebanho { get; set; }
+        public long IdConfigCalculoRebanho { get; set; }
+        [Column("IDGRUPOEMPRESARIAL")]
+        public long? IDGrupoEmpresarial { get; set; }
     }
 }

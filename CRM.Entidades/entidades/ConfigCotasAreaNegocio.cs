@@ -11,5 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFIGCOTASAREANEGOCIO")]
         public long IDConfigCotasAreaNegocio { get; set; }
+        [Column("CCAN")]
+        public string Ccan { get; set; }
+        [Column("IDCONFIGURADORCOTAS")]
+        public long? IDConfiguradorCotas { get; set; }
     }
 }

@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFIGCOTASAREANEGOCIOCLASSEPRODUTO")]
         public long IDConfigCotasAreaNegocioClasseProduto { get; set; }
+        [Column("IDCONFIGCOTASAREANEGOCIO")]
+        public long? IDConfigCotasAreaNegocio { get; set; }
     }
 }

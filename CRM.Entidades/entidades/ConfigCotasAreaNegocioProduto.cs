@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFIGCOTASAREANEGOCIOPRODUTO")]
         public long IDConfigCotasAreaNegocioProduto { get; set; }
+        [Column("IDCONFIGCOTASAREANEGOCIO")]
+        public long? IDConfigCotasAreaNegocio { get; set; }
     }
 }

@@ -9,7 +9,7 @@ namespace CRM.Entidades.entidades
     [Table("CONFIGURACOES")]
     public class Configuracao : SyncEntity
     {
-        [Key] [Column("IDCONFIGURACOES")]
+        [Key] [Column("IDCONFIGURACAO")]
         public long IDConfiguracao { get; set; }
         [Column("CHAVE")]
         public string Chave { get; set; }

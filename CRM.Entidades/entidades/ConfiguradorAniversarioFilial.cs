@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFIGURADORANIVERSARIOFILIAL")]
         public long IDConfiguradorAniversarioFilial { get; set; }
+        [Column("IDCONFIGURADORANIVERSARIO")]
+        public long? IDConfiguradorAniversario { get; set; }
     }
 }

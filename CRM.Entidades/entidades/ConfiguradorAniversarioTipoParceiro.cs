@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFIGURADORANIVERSARIOTIPOPARCEIRO")]
         public long IDConfiguradorAniversarioTipoParceiro { get; set; }
+        [Column("IDCONFIGURADORANIVERSARIO")]
+        public long? IDConfiguradorAniversario { get; set; }
     }
 }

@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFIGURADORAPLICACAOQUESTIONARIOPOSVENDA")]
         public long IDConfiguradorAplicacaoQuestionarioPosVenda { get; set; }
+        [Column("IDQUESTIONARIOGERAL")]
+        public long? IDQuestionarioGeral { get; set; }
     }
 }

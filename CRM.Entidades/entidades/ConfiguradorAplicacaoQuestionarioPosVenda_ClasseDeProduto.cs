@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFIGURADORAPLICACAOQUESTIONARIOPOSVENDA_CLASSEDEPRODUTO")]
         public long IDConfiguradorAplicacaoQuestionarioPosVenda_ClasseDeProduto { get; set; }
+        [Column("IDCLASSEDEPRODUTO")]
+        public long? IDClasseDeProduto { get; set; }
     }
 }

@@ -11,8 +11,16 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFIGURADORAVALIACAO")]
         public long IDConfiguradorAvaliacao { get; set; }
+        [Column("ATIVO")]
+        public bool? Ativo { get; set; }
+        [Column("CODIGO")]
+        public string Codigo { get; set; }
         [Column("DATAHORACADASTRO")]
         public DateTime DataHoraCadastro { get; set; }
+        [Column("DESCRICAO")]
+        public string Descricao { get; set; }
+        [Column("DIASVALIDADEVIGENCIA")]
+        public int? Diasvalidadevigencia { get; set; }
         [Column("EXIBIRCODIGONADESCRICAODAMAQUINA")]
         public bool ExibirCodigoNaDescricaoDaMaquina { get; set; }
         [Column("IDREGRAAPROVACAOTECNICA")]

@@ -11,5 +11,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFIGURADORAVALIACAODADOSEXPORTACAO")]
         public long IDConfiguradorAvaliacaoDadosExportacao { get; set; }
+        [Column("CAMPOEXPORTACAO")]
+        public string Campoexportacao { get; set; }
+        [Column("IDCONFIGURADORAVALIACAO")]
+        public long? IDConfiguradorAvaliacao { get; set; }
+        [Column("ORDEM")]
+        public int? Ordem { get; set; }
     }
 }

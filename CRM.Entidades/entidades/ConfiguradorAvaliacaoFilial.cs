@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFIGURADORAVALIACAOFILIAL")]
         public long IDConfiguradorAvaliacaoFilial { get; set; }
+        [Column("IDFILIAL")]
+        public long? IDFilial { get; set; }
     }
 }

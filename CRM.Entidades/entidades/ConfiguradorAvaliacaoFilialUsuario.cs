@@ -11,5 +11,19 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFIGURADORAVALIACAOFILIALUSUARIO")]
         public long IDConfiguradorAvaliacaoFilialUsuario { get; set; }
+        [Column("DATAFIMVIGENCIA")]
+        public DateTime? DataFimVigencia { get; set; }
+        [Column("DATAINICIOVIGENCIA")]
+        public DateTime? DataInicioVigencia { get; set; }
+        [Column("IDCONFIGURADORAVALIACAO")]
+        public long? IDConfiguradorAvaliacao { get; set; }
+        [Column("IDCONFIGURADORAVALIACAOFILIAL")]
+        public long? IDConfiguradorAvaliacaoFilial { get; set; }
+        [Column("IDTIPOAVALIACAO")]
+        public long? IDTipoAvaliacao { get; set; }
+        [Column("IDUSUARIO")]
+        public long? IDUsuario { get; set; }
+        [Column("NOTIFICAR")]
+        public string Notificar { get; set; }
     }
 }

@@ -13,5 +13,7 @@ namespace CRM.Entidades.entidades
         public long IDConfiguradorAvaliacaoTecnicaItem { get; set; }
         [Column("IDCONFIGURADORAVALIACAO")]
         public long IDConfiguradorAvaliacao { get; set; }
+        [Column("IDPRODUTO")]
+        public long? IDProduto { get; set; }
     }
 }

@@ -41,6 +41,16 @@ namespace CRM.Entidades.entidades
         public bool EditarCampoUnidadeMedida { get; set; }
         [Column("EXIBICAOCULTIVAR")]
         public string ExibicaoCultivar { get; set; }
+        [Column("GERAPEDIDO")]
+        public string Gerapedido { get; set; }
+        [Column("IDCONDICAOPAGAMENTOPADRAO")]
+        public long? Idcondicaopagamentopadrao { get; set; }
+        [Column("IDREGRAAPROVACAOAVALIACAORESULTADOS")]
+        public long? Idregraaprovacaoavaliacaoresultados { get; set; }
+        [Column("IDREGRAAPROVACAOCAMPODEMONSTRATIVO")]
+        public long? Idregraaprovacaocampodemonstrativo { get; set; }
+        [Column("IDTABELADEPRECOPADRAO")]
+        public long? Idtabeladeprecopadrao { get; set; }
         [Column("INFORMARPRODUTOECONCORRENTE")]
         public bool InformarProdutoEConcorrente { get; set; }
         [Column("INSERCAOIMAGENS")]

@@ -11,5 +11,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFIGURADORCAMPODEMONSTRATIVOAVALIACAO")]
         public long IDConfiguradorCampoDemonstrativoAvaliacao { get; set; }
+        [Column("DATAFIMVIGENCIA")]
+        public DateTime? DataFimVigencia { get; set; }
+        [Column("DATAINICIOVIGENCIA")]
+        public DateTime? DataInicioVigencia { get; set; }
+        [Column("IDCONFIGURADORCAMPODEMONSTRATIVO")]
+        public long? IDConfiguradorCampoDemonstrativo { get; set; }
+        [Column("IDPRODUTO")]
+        public long? IDProduto { get; set; }
     }
 }

@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFIGURADORCAMPODEMONSTRATIVOAVALIACAOITENS")]
         public long IDConfiguradorCampoDemonstrativoAvaliacaoItens { get; set; }
+        [Column("IDCONFIGURADORCAMPODEMONSTRATIVO")]
+        public long? IDConfiguradorCampoDemonstrativo { get; set; }
     }
 }

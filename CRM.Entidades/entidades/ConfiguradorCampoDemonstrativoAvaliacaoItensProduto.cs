@@ -11,5 +11,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFIGURADORCAMPODEMONSTRATIVOAVALIACAOITENSPRODUTO")]
         public long IDConfiguradorCampoDemonstrativoAvaliacaoItensProduto { get; set; }
+        [Column("IDCONFIGURADORCAMPODEMONSTRATIVOAVALIACAOITENS")]
+        public long? IDConfiguradorCampoDemonstrativoAvaliacaoItens { get; set; }
+        [Column("IDPRODUTO")]
+        public long? IDProduto { get; set; }
+        [Column("QUANTIDADEDEAVALIACOES")]
+        public decimal? Quantidadedeavaliacoes { get; set; }
     }
 }

@@ -13,5 +13,7 @@ namespace CRM.Entidades.entidades
         public long IDConfiguradorCampoDemonstrativoCamposEditaveis { get; set; }
         [Column("CAMPOEDITAVEL")]
         public string CampoEditavel { get; set; }
+        [Column("IDCONFIGURADORCAMPODEMONSTRATIVO")]
+        public long? IDConfiguradorCampoDemonstrativo { get; set; }
     }
 }

@@ -13,7 +13,7 @@ namespace CRM.Entidades.entidades
         public long IDConfiguradorCampoDemonstrativoStatus { get; set; }
         [Column("DESCRICAOSTATUS")]
         public string DescricaoStatus { get; set; }
-        [Column("STATUS")]
+        [NotMapped]
         public int Status { get; set; }
     }
 }

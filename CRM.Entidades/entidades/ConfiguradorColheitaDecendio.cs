@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFIGURADORCOLHEITADECENDIO")]
         public long IdConfiguradorColheitaDecendio { get; set; }
+        [Column("IDCONFIGURADORCULTURACOLHEITADECENDIO")]
+        public long? IdConfiguradorCulturaColheitaDecendio { get; set; }
     }
 }

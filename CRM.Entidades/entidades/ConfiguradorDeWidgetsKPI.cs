@@ -11,5 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFIGURADORDEWIDGETSKPI")]
         public long IDConfiguradorDeWidgetsKPI { get; set; }
+        [Column("IDCATEGORIA")]
+        public long? IDCategoria { get; set; }
+        [Column("IDCONFIGURADORDEWIDGETS")]
+        public long? IDConfiguradorDeWidgets { get; set; }
     }
 }

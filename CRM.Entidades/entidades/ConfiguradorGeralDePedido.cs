@@ -53,6 +53,8 @@ namespace CRM.Entidades.entidades
         public string FilialdeFaturamenteDiferentedoContexto { get; set; }
         [Column("FORMADECALCULO")]
         public string FormaDeCalculo { get; set; }
+        [Column("IDGRUPOEMPRESARIAL")]
+        public long? IDGrupoEmpresarial { get; set; }
         [Column("INFORMARPREVISAODEENTREGAITENS")]
         public bool InformarPrevisaoDeEntregaItens { get; set; }
         [Column("LEMBRETECOLETAASSINATURA")]

@@ -11,15 +11,15 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFIGURADORGERALDEPEDIDOSEMAFORO")]
         public long IDConfiguradorGeralDePedidoSemaforo { get; set; }
-        [Column("COR")]
+        [NotMapped]
         public string Cor { get; set; }
         [Column("FAIXAFIM")]
         public decimal FaixaFim { get; set; }
         [Column("FAIXAINICIO")]
         public decimal FaixaInicio { get; set; }
-        [Column("IDCLASSEDEPRODUTO")]
+        [NotMapped]
         public long IDClasseDeProduto { get; set; }
-        [Column("IDPRODUTO")]
+        [NotMapped]
         public long IDProduto { get; set; }
         [Column("MARGEMNEGATIVA")]
         public string MargemNegativa { get; set; }

@@ -11,5 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFIGURADORGERALDEPEDIDOVENDARECOMPOSICAO")]
         public long IDConfiguradorGeralDePedidoVendaRecomposicao { get; set; }
+        [Column("IDCLASSEDEPRODUTO")]
+        public long? IDClasseDeProduto { get; set; }
+        [Column("IDCONFIGURADORGERALDEPEDIDO")]
+        public long? IDConfiguradorGeralDePedido { get; set; }
     }
 }

@@ -11,11 +11,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFIGURADORGESTAOOPORTUNIDADESDATAFECHAMENTO")]
         public long IDConfiguradorGestaoOportunidadesDataFechamento { get; set; }
-        [Column("DATAHORACADASTRO")]
+        [NotMapped]
         public DateTime DataHoraCadastro { get; set; }
         [Column("FORMATODATA")]
         public string FormatoData { get; set; }
-        [Column("IDUSUARIOCADASTRO")]
+        [NotMapped]
         public long IDUsuarioCadastro { get; set; }
         [Column("NOMENCLATURA")]
         public string Nomenclatura { get; set; }

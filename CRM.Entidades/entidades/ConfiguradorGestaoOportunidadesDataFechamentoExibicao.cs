@@ -11,9 +11,19 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFIGURADORGESTAOOPORTUNIDADESDATAFECHAMENTOEXIBICAO")]
         public long IDConfiguradorGestaoOportunidadesDataFechamentoExibicao { get; set; }
-        [Column("DATAHORACADASTRO")]
+        [NotMapped]
         public DateTime DataHoraCadastro { get; set; }
-        [Column("IDUSUARIOCADASTRO")]
+        [Column("EXIBIRVERMELHO")]
+        public bool? Exibirvermelho { get; set; }
+        [Column("IDCONFIGURADORGESTAOOPORTUNIDADESDATAFECHAMENTO")]
+        public long? IDConfiguradorGestaoOportunidadesDataFechamento { get; set; }
+        [Column("IDOPORTUNIDADE_FUNIL")]
+        public long? IDOportunidade_Funil { get; set; }
+        [Column("IDOPORTUNIDADE_FUNIL_ETAPA")]
+        public long? IDOportunidade_Funil_Etapa { get; set; }
+        [NotMapped]
         public long IDUsuarioCadastro { get; set; }
+        [Column("PRAZOMAXIMOCADASTRO")]
+        public string PrazoMaximoCadastro { get; set; }
     }
 }

@@ -11,9 +11,15 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFIGURADORGESTAOOPORTUNIDADESGERACAOPEDIDO")]
         public long IDConfiguradorGestaoOportunidadesGeracaoPedido { get; set; }
-        [Column("DATAHORACADASTRO")]
+        [NotMapped]
         public DateTime DataHoraCadastro { get; set; }
-        [Column("IDUSUARIOCADASTRO")]
+        [Column("IDOPORTUNIDADE_FUNIL")]
+        public long? IDOportunidade_Funil { get; set; }
+        [Column("IDOPORTUNIDADE_FUNIL_ETAPA")]
+        public long? IDOportunidade_Funil_Etapa { get; set; }
+        [NotMapped]
         public long IDUsuarioCadastro { get; set; }
+        [Column("SITUACAO")]
+        public int? Situacao { get; set; }
     }
 }

@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFIGURADORGESTAOOPORTUNIDADESSITUACAOUSUARIOS")]
         public long IDConfiguradorGestaoOportunidadesSituacaoUsuarios { get; set; }
+        [Column("IDUSUARIOPERMITIDO")]
+        public long? IDUsuarioPermitido { get; set; }
     }
 }

@@ -11,9 +11,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFIGURADORGESTAOOPORTUNIDADESVENDADIRETAFABRICA")]
         public long IDConfiguradorGestaoOportunidadesVendaDiretaFabrica { get; set; }
-        [Column("DATAHORACADASTRO")]
+        [NotMapped]
         public DateTime DataHoraCadastro { get; set; }
-        [Column("IDUSUARIOCADASTRO")]
+        [NotMapped]
         public long IDUsuarioCadastro { get; set; }
+        [Column("NOMENCLATURA")]
+        public string Nomenclatura { get; set; }
     }
 }

@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFIGURADORICMSCLASSEDEPRODUTO")]
         public long IDConfiguradorICMSClasseDeProduto { get; set; }
+        [Column("IDCLASSEDEPRODUTO")]
+        public long? IDClasseDeProduto { get; set; }
     }
 }

@@ -11,5 +11,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFIGURADORICMSPRODUTO")]
         public long IDConfiguradorICMSProduto { get; set; }
+        [Column("ATIVO")]
+        public bool? Ativo { get; set; }
+        [Column("IDCONFIGURADORICMS")]
+        public long? IDConfiguradorICMS { get; set; }
+        [Column("IDPRODUTO")]
+        public long? IDProduto { get; set; }
+        [Column("TIPOCONTRIBUINTE")]
+        public int? TipoContribuinte { get; set; }
     }
 }

@@ -11,5 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFIGURADORJORNADATRABALHOAUSENCIA")]
         public long IDConfiguradorJornadaTrabalhoAusencia { get; set; }
+        [Column("IDCONFIGURADORJORNADATRABALHO")]
+        public long? IDConfiguradorJornadaTrabalho { get; set; }
+        [Column("IDUSUARIO")]
+        public long? IDUsuario { get; set; }
     }
 }

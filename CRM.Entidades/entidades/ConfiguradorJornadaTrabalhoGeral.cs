@@ -11,5 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFIGURADORJORNADATRABALHOGERAL")]
         public long IDConfiguradorJornadaTrabalhoGeral { get; set; }
+        [Column("IDCONFIGURADORJORNADATRABALHO")]
+        public long? IDConfiguradorJornadaTrabalho { get; set; }
+        [Column("IDGRUPOEMPRESARIAL")]
+        public long? IDGrupoEmpresarial { get; set; }
     }
 }

@@ -11,5 +11,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFIGURADORJORNADATRABALHOMOVEL")]
         public long IDConfiguradorJornadaTrabalhoMovel { get; set; }
+        [Column("IDCONFIGURADORJORNADATRABALHO")]
+        public long? IDConfiguradorJornadaTrabalho { get; set; }
+        [Column("IDGRUPOEMPRESARIAL")]
+        public long? IDGrupoEmpresarial { get; set; }
+        [Column("IDPERFILACESSOMOVEL")]
+        public long? Idperfilacessomovel { get; set; }
     }
 }

@@ -11,5 +11,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFIGURADORJORNADATRABALHOUSUARIO")]
         public long IDConfiguradorJornadaTrabalhoUsuario { get; set; }
+        [Column("IDCONFIGURADORJORNADATRABALHO")]
+        public long? IDConfiguradorJornadaTrabalho { get; set; }
+        [Column("IDGRUPOEMPRESARIAL")]
+        public long? IDGrupoEmpresarial { get; set; }
+        [Column("IDUSUARIO")]
+        public long? IDUsuario { get; set; }
     }
 }

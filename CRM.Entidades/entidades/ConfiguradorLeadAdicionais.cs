@@ -11,5 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFIGURADORLEADADICIONAIS")]
         public long IDConfiguradorLeadAdicionais { get; set; }
+        [Column("EXIBIR")]
+        public bool? Exibir { get; set; }
+        [Column("IDCONFIGURADORLEAD")]
+        public long? IDConfiguradorLead { get; set; }
     }
 }

@@ -11,5 +11,15 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFIGURADORMARKETING")]
         public long IDConfiguradorMarketing { get; set; }
+        [Column("ANO")]
+        public string Ano { get; set; }
+        [Column("ATIVO")]
+        public bool? Ativo { get; set; }
+        [Column("CPOM")]
+        public string Cpom { get; set; }
+        [Column("IDGRUPOEMPRESARIAL")]
+        public long? IDGrupoEmpresarial { get; set; }
+        [Column("IDREGRAAPROVACAOMARKETING")]
+        public long? IDRegraAprovacaoMarketing { get; set; }
     }
 }

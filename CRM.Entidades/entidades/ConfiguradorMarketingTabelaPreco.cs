@@ -11,5 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFIGURADORMARKETINGTABELAPRECO")]
         public long IDConfiguradorMarketingTabelaPreco { get; set; }
+        [Column("IDCONFIGURADORMARKETING")]
+        public long? IDConfiguradorMarketing { get; set; }
+        [Column("IDFILIAL")]
+        public long? IDFilial { get; set; }
     }
 }

@@ -11,5 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFIGURADORPAINELATENDIMENTOS")]
         public long IDConfiguradorPainelAtendimentos { get; set; }
+        [Column("ATIVO")]
+        public bool? Ativo { get; set; }
+        [Column("IDPERFILACESSOWEB")]
+        public long? IDPerfilAcessoWEB { get; set; }
     }
 }

@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFIGURADORPAINELATENDIMENTOSSTATUSDEATRASO")]
         public long IDConfiguradorPainelAtendimentosStatusDeAtraso { get; set; }
+        [Column("IDCONFIGURADORPAINELATENDIMENTOS")]
+        public long? IDConfiguradorPainelAtendimentos { get; set; }
     }
 }

@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFIGURADORPAINELATENDIMENTOS_ATENDIMENTOSAUTOMATIZADOS")]
         public long IDConfiguradorPainelAtendimentos_AtendimentosAutomatizados { get; set; }
+        [Column("IDCONFIGURADORPAINELATENDIMENTOS")]
+        public long? IDConfiguradorPainelAtendimentos { get; set; }
     }
 }

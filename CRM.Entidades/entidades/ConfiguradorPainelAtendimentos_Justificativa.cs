@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFIGURADORPAINELATENDIMENTOS_JUSTIFICATIVA")]
         public long IDConfiguradorPainelAtendimentos_Justificativa { get; set; }
+        [Column("IDCONFIGURADORPAINELATENDIMENTOS")]
+        public long? IDConfiguradorPainelAtendimentos { get; set; }
     }
 }

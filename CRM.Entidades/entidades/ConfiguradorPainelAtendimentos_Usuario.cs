@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFIGURADORPAINELATENDIMENTOS_USUARIO")]
         public long IDConfiguradorPainelAtendimentos_Usuario { get; set; }
+        [Column("IDCONFIGURADORPAINELATENDIMENTOS")]
+        public long? IDConfiguradorPainelAtendimentos { get; set; }
     }
 }

@@ -11,5 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFIGURADORPEDIDOMULTISELECAOTIPODEVENDA")]
         public long IDConfiguradorPedidoMultiSelecaoTipoDeVenda { get; set; }
+        [Column("CAI")]
+        public string Cai { get; set; }
+        [Column("IDCONFIGURADORPEDIDOMULTISELECAO")]
+        public long? IDConfiguradorPedidoMultiSelecao { get; set; }
     }
 }

@@ -11,9 +11,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFIGURADORPLANTIODECENDIO")]
         public long IdConfiguradorPlantioDecendio { get; set; }
-        [Column("DESCRICAO")]
+        [NotMapped]
         public string Descricao { get; set; }
         [Column("DIAFINALIZACAO")]
         public DateTime DiaFinalizacao { get; set; }
+        [Column("IDCONFIGURADORCULTURAPLANTIODECENDIO")]
+        public long? IdConfiguradorCulturaPlantioDecendio { get; set; }
     }
 }

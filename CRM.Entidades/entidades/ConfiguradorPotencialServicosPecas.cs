@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFIGURADORPOTENCIALSERVICOSPECAS")]
         public long IDConfiguradorPotencialServicosPecas { get; set; }
+        [Column("CPSP")]
+        public string Cpsp { get; set; }
     }
 }

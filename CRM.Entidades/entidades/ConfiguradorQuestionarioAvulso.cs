@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFIGURADORQUESTIONARIOAVULSO")]
         public long IDConfiguradorQuestionarioAvulso { get; set; }
+        [Column("CQA")]
+        public string Cqa { get; set; }
     }
 }

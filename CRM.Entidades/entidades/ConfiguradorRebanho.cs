@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFIGURADORREBANHO")]
         public long IDConfiguradorRebanho { get; set; }
+        [Column("OBRIGARGRUPOSLACTACAO")]
+        public string ObrigarGruposLactacao { get; set; }
     }
 }

@@ -11,13 +11,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFIGURADORSOLMERA")]
         public long IDConfiguradorSOLMERA { get; set; }
-        [Column("COMUNICACRIADOR")]
+        [NotMapped]
         public bool ComunicaCriador { get; set; }
-        [Column("COMUNICASUPERIOR")]
+        [NotMapped]
         public bool ComunicaSuperior { get; set; }
-        [Column("COMUNICATODOSSUPERIORES")]
+        [NotMapped]
         public bool ComunicaTodosSuperiores { get; set; }
-        [Column("EMAIL")]
+        [NotMapped]
         public string Email { get; set; }
         [Column("LISTATIVIDADECULTURAEMAIL")]
         public string ListAtividadeCulturaEmail { get; set; }

@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFIGURADORSEGMENTACAOFILIAL")]
         public long IDConfiguradorSegmentacaoFilial { get; set; }
+        [Column("IDCONFIGURADORSEGMENTACAO")]
+        public long? IDConfiguradorSegmentacao { get; set; }
     }
 }

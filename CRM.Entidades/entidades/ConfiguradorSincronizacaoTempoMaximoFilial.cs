@@ -11,5 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFIGURADORSINCRONIZACAOTEMPOMAXIMOFILIAL")]
         public long IDConfiguradorSincronizacaoTempoMaximoFilial { get; set; }
+        [Column("IDFILIAL")]
+        public long? IDFilial { get; set; }
+        [Column("TEMPOSINCRONIZACAO")]
+        public string TempoSincronizacao { get; set; }
     }
 }

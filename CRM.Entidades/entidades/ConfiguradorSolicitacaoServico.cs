@@ -11,6 +11,8 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFIGURADORSOLICITACAOSERVICO")]
         public long IDConfiguradorSolicitacaoServico { get; set; }
+        [Column("IDGRUPOEMPRESARIAL")]
+        public long? IDGrupoEmpresarial { get; set; }
         [Column("MAQUINAPARADA")]
         public string MaquinaParada { get; set; }
     }

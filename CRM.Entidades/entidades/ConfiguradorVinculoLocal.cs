@@ -13,7 +13,7 @@ namespace CRM.Entidades.entidades
         public long IDConfiguradorVinculoLocal { get; set; }
         [Column("FORMADEVINCULOLOCAL")]
         public int FormaDeVinculoLocal { get; set; }
-        [Column("RESULTCONFIG")]
+        [NotMapped]
         public int ResultConfig { get; set; }
     }
 }

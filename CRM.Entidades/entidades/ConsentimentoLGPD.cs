@@ -11,9 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONSENTIMENTOLGPD")]
         public long IdConsentimentoLGPD { get; set; }
-        [Column("DATAHORACADASTRO")]
+        [NotMapped]
         public DateTime DataHoraCadastro { get; set; }
-        [Column("IDUSUARIOCADASTRO")]
+        [NotMapped]
         public long IdUsuarioCadastro { get; set; }
     }
 }

@@ -11,5 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONTRATO")]
         public long IDContrato { get; set; }
+        [Column("CODIGO")]
+        public string Codigo { get; set; }
+        [Column("TIPOCONTRATO")]
+        public int? Tipocontrato { get; set; }
     }
 }

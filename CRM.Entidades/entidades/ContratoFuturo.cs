@@ -11,5 +11,29 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONTRATOFUTURO")]
         public long IDContratoFuturo { get; set; }
+        [Column("DATAHORAFIMVIGENCIA")]
+        public DateTime? DataHoraFimVigencia { get; set; }
+        [Column("DATAHORAINICIOVIGENCIA")]
+        public DateTime? DataHoraInicioVigencia { get; set; }
+        [Column("IDCONTRATO")]
+        public long? IDContrato { get; set; }
+        [Column("IDFLUXODEATIVIDADE")]
+        public long? IDFluxoDeAtividade { get; set; }
+        [Column("IDPARCEIRO")]
+        public long? IDParceiro { get; set; }
+        [Column("IDPROPRIEDADE")]
+        public long? IDPropriedade { get; set; }
+        [Column("IDSAFRA")]
+        public long? IDSafra { get; set; }
+        [Column("IDUSUARIO")]
+        public long? IDUsuario { get; set; }
+        [Column("PERCENTUALTOLERANCIA")]
+        public decimal? Percentualtolerancia { get; set; }
+        [Column("PRODUTIVIDADEMEDIA")]
+        public decimal? ProdutividadeMedia { get; set; }
+        [Column("QTDESACAS")]
+        public decimal? Qtdesacas { get; set; }
+        [Column("STATUS")]
+        public int? Status { get; set; }
     }
 }

@@ -11,5 +11,15 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONTRATOFUTUROTALHAOFISICO")]
         public long IDContratoFuturoTalhaoFisico { get; set; }
+        [Column("CHAVEINTEGRACAO")]
+        public string ChaveIntegracao { get; set; }
+        [Column("DATAHORAFIMVIGENCIA")]
+        public DateTime? DataHoraFimVigencia { get; set; }
+        [Column("DATAHORAINICIOVIGENCIA")]
+        public DateTime? DataHoraInicioVigencia { get; set; }
+        [Column("IDCONTRATOFUTURO")]
+        public long? IDContratoFuturo { get; set; }
+        [Column("IDTALHAOFISICO")]
+        public long? IDTalhaoFisico { get; set; }
     }
 }

@@ -11,6 +11,18 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONTRATOMONITORAMENTO")]
         public long IDContratoMonitoramento { get; set; }
+        [Column("DATAHORAFIMVIGENCIA")]
+        public DateTime? DataHoraFimVigencia { get; set; }
+        [Column("DATAHORAINICIOVIGENCIA")]
+        public DateTime? DataHoraInicioVigencia { get; set; }
+        [Column("IDCONTRATO")]
+        public long? IDContrato { get; set; }
+        [Column("IDPARCEIRO")]
+        public long? IDParceiro { get; set; }
+        [Column("IDPROPRIEDADE")]
+        public long? IDPropriedade { get; set; }
+        [Column("IDSAFRA")]
+        public long? IDSafra { get; set; }
         [Column("MONITORAMENTONDVI")]
         public string MonitoramentoNDVI { get; set; }
         [Column("MONITORAMENTOPROCESSAMENTOIMAGENS")]

@@ -11,7 +11,15 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONTRATOMONITORAMENTOTALHAOFISICO")]
         public long IDContratoMonitoramentoTalhaoFisico { get; set; }
-        [Column("AREA")]
+        [NotMapped]
         public decimal Area { get; set; }
+        [Column("CHAVEINTEGRACAO")]
+        public string ChaveIntegracao { get; set; }
+        [Column("DATAHORAFIMVIGENCIA")]
+        public DateTime? DataHoraFimVigencia { get; set; }
+        [Column("DATAHORAINICIOVIGENCIA")]
+        public DateTime? DataHoraInicioVigencia { get; set; }
+        [Column("IDTALHAOFISICO")]
+        public long? IDTalhaoFisico { get; set; }
     }
 }

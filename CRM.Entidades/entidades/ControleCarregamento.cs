@@ -11,15 +11,17 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONTROLECARREGAMENTO")]
         public long IDControleCarregamento { get; set; }
-        [Column("CODIGO")]
+        [NotMapped]
         public long Codigo { get; set; }
-        [Column("DATAHORACADASTRO")]
+        [NotMapped]
         public DateTime DataHoraCadastro { get; set; }
-        [Column("IDFILIAL")]
+        [NotMapped]
         public long IDFilial { get; set; }
-        [Column("IDGRUPOEMPRESARIAL")]
+        [NotMapped]
         public long IDGrupoEmpresarial { get; set; }
-        [Column("IDUSUARIO")]
+        [NotMapped]
         public long IDUsuario { get; set; }
+        [Column("STATUS")]
+        public int? Status { get; set; }
     }
 }

@@ -11,7 +11,19 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONTROLECARREGAMENTOITEM")]
         public long IDControleCarregamentoItem { get; set; }
+        [Column("CCI")]
+        public string Cci { get; set; }
         [Column("DATAHORACADASTRO")]
         public DateTime DataHoraCadastro { get; set; }
+        [Column("DESCRICAOLOCALENTREGA")]
+        public string DescricaoLocalEntrega { get; set; }
+        [Column("IDCONTROLECARREGAMENTO")]
+        public long? IDControleCarregamento { get; set; }
+        [Column("IDLOCALENTREGA")]
+        public long? IDLocalEntrega { get; set; }
+        [Column("IDPVPEDIDOITEM")]
+        public long? IDPVPedidoItem { get; set; }
+        [Column("QUANTIDADEACARREGAR")]
+        public decimal? Quantidadeacarregar { get; set; }
     }
 }

@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONTROLEENTRADASPRODUTOSEMCARTEIRAESAIDASINSUMOSAPLICADOS")]
         public long IDControleEntradasProdutosEmCarteiraESaidasInsumosAplicados { get; set; }
+        [Column("IDCONTROLEPRODUTOSEMCARTEIRAEINSUMOSAPLICADOS")]
+        public long? IDControleProdutosEmCarteiraEInsumosAplicados { get; set; }
     }
 }

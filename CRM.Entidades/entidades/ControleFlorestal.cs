@@ -11,13 +11,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONTROLEFLORESTAL")]
         public long IDControleFlorestal { get; set; }
-        [Column("AREACONTROLE")]
+        [NotMapped]
         public decimal? areaControle { get; set; }
-        [Column("DESCRICAOCONTROLE")]
+        [NotMapped]
         public string descricaoControle { get; set; }
-        [Column("DESCRICAOPROPRIEDADE")]
+        [NotMapped]
         public string descricaoPropriedade { get; set; }
-        [Column("FAIXADESCRICAOCONTROLE")]
+        [NotMapped]
         public string faixaDescricaoControle { get; set; }
     }
 }

@@ -19,7 +19,11 @@ namespace CRM.Entidades.entidades
         public bool LocalSynced { get; set; }
         [Column("LOCALTIMESTAMP")]
         public DateTime LocalTimestamp { get; set; }
-        [Column("TABLENAME")]
+        [Column("LOCAL_SYNCED")]
+        public string Local_synced { get; set; }
+        [NotMapped]
         public string TableName { get; set; }
+        [Column("TABLE_NAME")]
+        public string Table_Name { get; set; }
     }
 }

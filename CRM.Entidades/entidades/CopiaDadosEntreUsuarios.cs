@@ -11,7 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCOPIADADOSENTREUSUARIOS")]
         public long IDCopiaDadosEntreUsuarios { get; set; }
-        [Column("CONSISTENCIA")]
+        [NotMapped]
         public string Consistencia { get; set; }
         [Column("DATACOPIA")]
         public DateTime DataCopia { get; set; }

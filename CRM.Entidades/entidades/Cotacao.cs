@@ -13,6 +13,8 @@ namespace CRM.Entidades.entidades
         public long IDCotacao { get; set; }
         [Column("AGRICOLA")]
         public bool Agricola { get; set; }
+        [Column("DATAALTERACAO")]
+        public DateTime? DataAlteracao { get; set; }
         [Column("DATACADASTRO")]
         public DateTime? DataCadastro { get; set; }
         [Column("DATAENTREGA")]
@@ -21,6 +23,8 @@ namespace CRM.Entidades.entidades
         public DateTime? DataValidadeCotacao { get; set; }
         [Column("DATAVALIDADEPEDIDO")]
         public DateTime DataValidadePedido { get; set; }
+        [Column("DATAEDICAO")]
+        public DateTime? Dataedicao { get; set; }
         [Column("FINALIZADO")]
         public bool Finalizado { get; set; }
         [Column("IDATENDIMENTO")]
@@ -37,21 +41,23 @@ namespace CRM.Entidades.entidades
         public long IDPVMoeda { get; set; }
         [Column("IDSAFRA")]
         public long IDSafra { get; set; }
+        [Column("IDSTATUSCOTACAO")]
+        public long? IDStatusCotacao { get; set; }
         [Column("IDTIPONEGOCIACAO")]
         public long IDTipoNegociacao { get; set; }
         [Column("MOEDA")]
         public string Moeda { get; set; }
         [Column("OBSERVACAO")]
         public string Observacao { get; set; }
-        [Column("PARCEIRO")]
+        [NotMapped]
         public string Parceiro { get; set; }
-        [Column("QTDEITENS")]
+        [NotMapped]
         public decimal QtdeItens { get; set; }
         [Column("STATUS")]
         public int Status { get; set; }
         [Column("TIPOFRETE")]
         public int TipoFrete { get; set; }
-        [Column("TOTALCOTACAO")]
+        [NotMapped]
         public decimal TotalCotacao { get; set; }
     }
 }

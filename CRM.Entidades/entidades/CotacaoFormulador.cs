@@ -13,39 +13,39 @@ namespace CRM.Entidades.entidades
         public long IDCotacaoFormulador { get; set; }
         [Column("DATAPREVISAOENTREGA")]
         public DateTime DataPrevisaoEntrega { get; set; }
-        [Column("DESCONTO")]
+        [NotMapped]
         public decimal Desconto { get; set; }
         [Column("DESCONTOALVO")]
         public decimal DescontoAlvo { get; set; }
-        [Column("IDAGENTE")]
+        [NotMapped]
         public long IDAgente { get; set; }
-        [Column("IDCOTACAO")]
+        [NotMapped]
         public long IDCotacao { get; set; }
-        [Column("IDEMBALAGEM")]
+        [NotMapped]
         public long IDEmbalagem { get; set; }
-        [Column("IDFORMULADOR")]
+        [NotMapped]
         public long? IDFormulador { get; set; }
-        [Column("IDLOCALFATURAMENTO")]
+        [NotMapped]
         public long IDLocalFaturamento { get; set; }
-        [Column("IDPRODUTO")]
+        [NotMapped]
         public long IDProduto { get; set; }
-        [Column("IDSAFRA")]
+        [NotMapped]
         public long IDSafra { get; set; }
         [Column("IDTABELAPRECO")]
         public long IDTabelaPreco { get; set; }
-        [Column("OBSERVACAO")]
+        [NotMapped]
         public string Observacao { get; set; }
-        [Column("QUANTIDADE")]
+        [NotMapped]
         public decimal Quantidade { get; set; }
-        [Column("TOTAL")]
+        [NotMapped]
         public decimal Total { get; set; }
-        [Column("VALORDESCONTO")]
+        [NotMapped]
         public decimal ValorDesconto { get; set; }
         [Column("VALORPRECOALVO")]
         public decimal ValorPrecoAlvo { get; set; }
-        [Column("VALORTABELA")]
+        [NotMapped]
         public decimal ValorTabela { get; set; }
-        [Column("VALORUNITARIO")]
+        [NotMapped]
         public decimal ValorUnitario { get; set; }
         [Column("VALORUNITARIOFRETENEGOCIADO")]
         public decimal ValorUnitarioFreteNegociado { get; set; }

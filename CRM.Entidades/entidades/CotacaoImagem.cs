@@ -11,6 +11,8 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCOTACAOIMAGEM")]
         public long IDCotacaoImagem { get; set; }
+        [Column("DATACADASTRO")]
+        public DateTime? DataCadastro { get; set; }
         [Column("IDCOTACAO")]
         public long IDCotacao { get; set; }
         [Column("IMAGEM")]

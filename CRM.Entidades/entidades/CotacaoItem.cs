@@ -11,7 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCOTACAOITEM")]
         public long IDCotacaoItem { get; set; }
-        [Column("CODIFICACAO")]
+        [NotMapped]
         public string Codificacao { get; set; }
         [Column("DATAENTREGA")]
         public DateTime DataEntrega { get; set; }
@@ -37,6 +37,8 @@ namespace CRM.Entidades.entidades
         public long IDProduto { get; set; }
         [Column("IDSAFRA")]
         public long IDSafra { get; set; }
+        [Column("IDSTATUSCOTACAO")]
+        public long? IDStatusCotacao { get; set; }
         [Column("IDTABELADEPRECO")]
         public long IDTabelaDePreco { get; set; }
         [Column("OBSERVACAO")]
@@ -47,17 +49,17 @@ namespace CRM.Entidades.entidades
         public decimal PercentualComissaoAgente { get; set; }
         [Column("PERCENTUALDESCONTO")]
         public decimal PercentualDesconto { get; set; }
-        [Column("PRODUTO")]
+        [NotMapped]
         public string Produto { get; set; }
         [Column("QUANTIDADE")]
         public decimal Quantidade { get; set; }
         [Column("QUANTIDADESALDO")]
         public decimal QuantidadeSaldo { get; set; }
-        [Column("STATUS")]
+        [NotMapped]
         public int Status { get; set; }
         [Column("TIPOITEM")]
         public int TipoItem { get; set; }
-        [Column("TIPOREGISTRO")]
+        [NotMapped]
         public int TipoRegistro { get; set; }
         [Column("UNIDADEMEDIDAVENDA")]
         public string UnidadeMedidaVenda { get; set; }

@@ -10,7 +10,11 @@ namespace CRM.Entidades.entidades
     public class CotacaoItemStatusHistorico : SyncEntity
     {
         [Key] [Column("IDCOTACAOITEMSTATUSHISTORICO")]
-        public long IDCotacaoItemStatusHistorico { get; set; }
+        public long IdCotacaoItemStatusHistorico { get; set; }
+        [Column("DATAHORA")]
+        public DateTime? DataHora { get; set; }
+        [Column("IDUSUARIO")]
+        public long? IDUsuario { get; set; }
         [Column("IDCOTACAOITEM")]
         public long idCotacaoItem { get; set; }
         [Column("IDSTATUSCOTACAOANTERIOR")]

@@ -11,7 +11,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCOTACAOPTAX")]
         public long IDCotacaoPtax { get; set; }
-        [Column("VALOR")]
+        [Column("DATACOTACAO")]
+        public DateTime? DataCotacao { get; set; }
+        [Column("IDSAFRA")]
+        public long? IDSafra { get; set; }
+        [NotMapped]
         public decimal Valor { get; set; }
     }
 }

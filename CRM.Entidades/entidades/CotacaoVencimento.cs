@@ -11,19 +11,23 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCOTACAOVENCIMENTO")]
         public long IDCotacaoVencimento { get; set; }
-        [Column("DATACADASTRO")]
+        [Column("DATA")]
+        public DateTime? Data { get; set; }
+        [NotMapped]
         public DateTime? DataCadastro { get; set; }
         [Column("DATAVENCIMENTO")]
         public DateTime? DataVencimento { get; set; }
         [Column("DATAVENCIMENTOPCP")]
         public DateTime? DataVencimentoPCP { get; set; }
-        [Column("IDCONDICAODEPAGAMENTO")]
+        [Column("DIASVENCIMENTO")]
+        public int? DiasVencimento { get; set; }
+        [NotMapped]
         public long? IDCondicaoDePagamento { get; set; }
         [Column("IDCOTACAO")]
         public long IDCotacao { get; set; }
         [Column("IDPRAZOCONDICAODEPAGAMENTO")]
         public long IDPrazoCondicaoDePagamento { get; set; }
-        [Column("PARCELA")]
+        [NotMapped]
         public int Parcela { get; set; }
         [Column("PRAZO")]
         public string Prazo { get; set; }

@@ -11,5 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCROQUIAREAUSUARIO")]
         public long IDCroquiAreaUsuario { get; set; }
+        [Column("IDCROQUIAREA")]
+        public long? IDCroquiArea { get; set; }
+        [Column("IDUSUARIO")]
+        public long? IDUsuario { get; set; }
     }
 }

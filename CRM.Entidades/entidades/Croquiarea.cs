@@ -11,11 +11,15 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCROQUIAREA")]
         public long idcroquiarea { get; set; }
-        [Column("DESCRICAO")]
+        [Column("AREASEMPROPRIEDADE")]
+        public decimal? Areasempropriedade { get; set; }
+        [NotMapped]
         public string Descricao { get; set; }
         [Column("HALQUEIRE")]
         public string Halqueire { get; set; }
-        [Column("OBSERVACAO")]
+        [Column("IDPARCEIRO")]
+        public long? IDParceiro { get; set; }
+        [NotMapped]
         public string Observacao { get; set; }
         [NotMapped]
         public List<object> Pontos { get; set; }

@@ -11,6 +11,10 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCROQUIAREAPONTO")]
         public long IDCroquiareaponto { get; set; }
+        [Column("ORDEM")]
+        public int? Ordem { get; set; }
+        [Column("PONTOINICIO")]
+        public string PontoInicio { get; set; }
         [Column("IDCROQUIAREA")]
         public long idcroquiarea { get; set; }
     }

@@ -11,7 +11,31 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCULTURA")]
         public long IDCultura { get; set; }
+        [Column("ATIVO")]
+        public bool? Ativo { get; set; }
+        [Column("CHAVEERP")]
+        public string ChaveErp { get; set; }
+        [Column("CHAVEIBGE")]
+        public string Chaveibge { get; set; }
+        [Column("CODIGO")]
+        public string Codigo { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
+        [Column("IDGRUPOEMPRESARIAL")]
+        public long? IDGrupoEmpresarial { get; set; }
+        [Column("IDUNIDADEMEDIDAESPACAMENTO")]
+        public long? Idunidademedidaespacamento { get; set; }
+        [Column("IDUNIDADEMEDIDAPRODUTIVIDADE")]
+        public long? Idunidademedidaprodutividade { get; set; }
+        [Column("IDUNIDADEMEDIDASEMEADURA")]
+        public long? Idunidademedidasemeadura { get; set; }
+        [Column("IDUNIDADEMEDIDASEMEADURAAREA")]
+        public long? Idunidademedidasemeaduraarea { get; set; }
+        [Column("NOMENCLATURAAREAPLANOSAFRA")]
+        public decimal? NomenclaturaAreaPlanoSafra { get; set; }
+        [Column("PERENE")]
+        public string Perene { get; set; }
+        [Column("VALORMEDIOMAQUINA")]
+        public decimal? Valormediomaquina { get; set; }
     }
 }

@@ -13,7 +13,7 @@ namespace CRM.Entidades.entidades
         public long IDCustoProducao { get; set; }
         [NotMapped]
         public List<CenarioCustoProducao> ListCenarios { get; set; }
-        [Column("ID")]
+        [NotMapped]
         public long id { get; set; }
     }
 }

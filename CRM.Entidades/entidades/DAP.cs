@@ -13,13 +13,13 @@ namespace CRM.Entidades.entidades
         public long IdDAP { get; set; }
         [Column("DATADEVALIDADE")]
         public DateTime DataDeValidade { get; set; }
-        [Column("DATAHORACADASTRO")]
+        [NotMapped]
         public DateTime DataHoraCadastro { get; set; }
-        [Column("IDUSUARIOCADASTRO")]
+        [NotMapped]
         public long IDUsuarioCadastro { get; set; }
         [Column("NUMERODECLARACAO")]
         public string NumeroDeclaracao { get; set; }
-        [Column("SITUACAO")]
+        [NotMapped]
         public int Situacao { get; set; }
         [Column("VENCIDO")]
         public bool Vencido { get; set; }

@@ -11,6 +11,12 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDDCANALISALOG")]
         public long Iddcanalisalog { get; set; }
+        [Column("ID")]
+        public long? Id { get; set; }
+        [Column("IDTABLE")]
+        public long? IdTable { get; set; }
+        [Column("SYNCID")]
+        public string SyncID { get; set; }
         [Column("TABLENAME")]
         public string TableName { get; set; }
     }

@@ -13,12 +13,16 @@ namespace CRM.Entidades.entidades
         public long IDDCDataChanged { get; set; }
         [Column("COMMAND")]
         public int Command { get; set; }
+        [Column("DATACADASTRO")]
+        public DateTime? DataCadastro { get; set; }
         [Column("DBID")]
         public string DbID { get; set; }
         [Column("ID")]
         public long ID { get; set; }
         [Column("IDUSUARIO")]
         public long IDUsuario { get; set; }
+        [Column("IDDCDATACHANGEDLOG")]
+        public long? Iddcdatachangedlog { get; set; }
         [Column("ORIGEM")]
         public string Origem { get; set; }
         [Column("SYNCID")]

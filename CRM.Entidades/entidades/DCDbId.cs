@@ -13,10 +13,18 @@ namespace CRM.Entidades.entidades
         public long IDDCDbId { get; set; }
         [Column("DBID")]
         public int DbId { get; set; }
+        [Column("FIMULTIMATRANSMISSAO")]
+        public string FimUltimaTransmissao { get; set; }
+        [Column("FIMULTIMATRANSMISSAOBASE")]
+        public string Fimultimatransmissaobase { get; set; }
         [Column("IDUSUARIO")]
         public long IdUsuario { get; set; }
         [Column("INICIOULTIMATRANSMISSAO")]
         public DateTime InicioUltimaTransmissao { get; set; }
+        [Column("LASTCLIENTLOG")]
+        public string Lastclientlog { get; set; }
+        [Column("LASTSERVERLOG")]
+        public string Lastserverlog { get; set; }
         [Column("TRANSMISAOFINALIZADA")]
         public bool? TransmisaoFinalizada { get; set; }
     }

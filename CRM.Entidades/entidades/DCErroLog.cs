@@ -13,6 +13,10 @@ namespace CRM.Entidades.entidades
         public long IDDCErroLog { get; set; }
         [Column("DADO")]
         public string Dado { get; set; }
+        [Column("DATA")]
+        public DateTime? Data { get; set; }
+        [Column("DBID")]
+        public string DbId { get; set; }
         [Column("ERRO")]
         public string Erro { get; set; }
         [Column("SYNCID")]

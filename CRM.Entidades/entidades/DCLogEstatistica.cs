@@ -11,9 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDDCLOGESTATISTICA")]
         public long iddclogestatistica { get; set; }
-        [Column("DATAHORAFIM")]
+        [NotMapped]
         public DateTime DataHoraFim { get; set; }
-        [Column("DATAHORAINICIO")]
+        [NotMapped]
         public DateTime DataHoraInicio { get; set; }
         [Column("TIPOESTATISTICA")]
         public string tipoestatistica { get; set; }

@@ -11,5 +11,21 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDDCLOGSTATE")]
         public long IDDCLogstate { get; set; }
+        [Column("BYTESTRANSMITIDOS")]
+        public string Bytestransmitidos { get; set; }
+        [Column("DATAHORAFIM")]
+        public DateTime? DataHoraFim { get; set; }
+        [Column("DATAHORAINICIO")]
+        public DateTime? DataHoraInicio { get; set; }
+        [Column("DBID")]
+        public string DbId { get; set; }
+        [Column("ID")]
+        public long? Id { get; set; }
+        [Column("LOGCLIENT")]
+        public string Logclient { get; set; }
+        [Column("TIPOSINCRONIZACAO")]
+        public int? TipoSincronizacao { get; set; }
+        [Column("VERSAOSINCRONIZADOR")]
+        public string VersaoSincronizador { get; set; }
     }
 }

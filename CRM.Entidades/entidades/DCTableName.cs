@@ -19,6 +19,10 @@ namespace CRM.Entidades.entidades
         public string LastRecordTimestamp { get; set; }
         [Column("LIMITEDIASENVIOCAMPOIMAGEM")]
         public long? LimiteDiasEnvioCampoImagem { get; set; }
+        [Column("ORDEM")]
+        public int? Ordem { get; set; }
+        [Column("PRIMARYKEY")]
+        public string PrimaryKey { get; set; }
         [Column("TABLENAME")]
         public string TableName { get; set; }
         [Column("TAMANHOLOTETRANSFERENCIA")]

@@ -11,7 +11,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDDEPARTAMENTOGERADORINSATISFACAO")]
         public long IdDepartamentoGeradorInsatisfacao { get; set; }
+        [Column("ATIVO")]
+        public bool? Ativo { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
+        [Column("IDTIPOINSATISFACAO")]
+        public long? IdTipoInsatisfacao { get; set; }
     }
 }

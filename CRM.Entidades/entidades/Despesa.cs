@@ -11,5 +11,17 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDDESPESA")]
         public long IDDespesa { get; set; }
+        [Column("ATIVO")]
+        public bool? Ativo { get; set; }
+        [Column("DESCRICAO")]
+        public string Descricao { get; set; }
+        [Column("IDGRUPOEMPRESARIAL")]
+        public long? IDGrupoEmpresarial { get; set; }
+        [Column("IDDESPESASUPERIOR")]
+        public long? Iddespesasuperior { get; set; }
+        [Column("OBRIGARANEXOS")]
+        public string ObrigarAnexos { get; set; }
+        [Column("QUANTIDADEMINIMAIMAGEM")]
+        public decimal? QuantidadeMinimaImagem { get; set; }
     }
 }

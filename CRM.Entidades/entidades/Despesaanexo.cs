@@ -10,6 +10,14 @@ namespace CRM.Entidades.entidades
     public class Despesaanexo : SyncEntity
     {
         [Key] [Column("IDDESPESAANEXO")]
-        public long IDDespesaanexo { get; set; }
+        public long IDDespesaAnexo { get; set; }
+        [Column("IDDESPESAVIAGEM")]
+        public long? IDDespesaViagem { get; set; }
+        [Column("IMAGEM")]
+        public string Imagem { get; set; }
+        [Column("IMAGEMNOME")]
+        public string ImagemNome { get; set; }
+        [Column("OBSERVACAO")]
+        public string Observacao { get; set; }
     }
 }

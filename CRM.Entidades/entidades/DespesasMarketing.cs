@@ -11,5 +11,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDDESPESASMARKETING")]
         public long IDDespesasMarketing { get; set; }
+        [Column("ATIVO")]
+        public bool? Ativo { get; set; }
+        [Column("DESCRICAO")]
+        public string Descricao { get; set; }
+        [Column("IDDESPESAMARKETING")]
+        public long? IDDespesaMarketing { get; set; }
     }
 }

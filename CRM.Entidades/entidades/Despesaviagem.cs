@@ -11,10 +11,28 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDDESPESAVIAGEM")]
         public long iddespesaviagem { get; set; }
+        [Column("CAMBIO")]
+        public string Cambio { get; set; }
         [Column("DATA")]
         public DateTime? Data { get; set; }
+        [Column("IDCIDADE")]
+        public long? IDCidade { get; set; }
+        [Column("IDFORNECEDOR")]
+        public long? IDFornecedor { get; set; }
+        [Column("KM")]
+        public string Km { get; set; }
+        [Column("MOEDA")]
+        public string Moeda { get; set; }
+        [Column("NOVOFORNECEDOR")]
+        public string Novofornecedor { get; set; }
+        [Column("NUMERODOCUMENTO")]
+        public string Numerodocumento { get; set; }
+        [Column("OBSERVACAO")]
+        public string Observacao { get; set; }
         [Column("QUANTIDADE")]
         public decimal Quantidade { get; set; }
+        [Column("RATEIOMANUAL")]
+        public string Rateiomanual { get; set; }
         [NotMapped]
         public List<Rateiodespesaviagem> Rateios { get; set; }
         [Column("VALOR")]

@@ -11,7 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDDIETAPASTAGEMMANUAL")]
         public long IdDietaPastagemManual { get; set; }
-        [Column("ANO")]
+        [NotMapped]
         public int Ano { get; set; }
         [Column("CONSUMO_MES1")]
         public decimal? Consumo_Mes1 { get; set; }
@@ -37,15 +37,15 @@ namespace CRM.Entidades.entidades
         public decimal? Consumo_Mes8 { get; set; }
         [Column("CONSUMO_MES9")]
         public decimal? Consumo_Mes9 { get; set; }
-        [Column("DIETAIDREBANHOLEITEIRO")]
+        [NotMapped]
         public string DietaIdRebanhoLeiteiro { get; set; }
-        [Column("DIETAIDREBANHOLACTANTES")]
+        [NotMapped]
         public string DietaIdrebanhoLactantes { get; set; }
         [Column("IDDIETA")]
         public long IDDieta { get; set; }
         [Column("IDPRODUTO")]
         public long IDProduto { get; set; }
-        [Column("PASTAGEMDESCRICAO")]
+        [NotMapped]
         public string PastagemDescricao { get; set; }
     }
 }

@@ -11,11 +11,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDDOCUMENTOLGPD")]
         public long IDDocumentoLGPD { get; set; }
-        [Column("CODIGO")]
+        [NotMapped]
         public long Codigo { get; set; }
-        [Column("IDFILIAL")]
+        [NotMapped]
         public long IDFilial { get; set; }
-        [Column("IDGRUPOEMPRESARIAL")]
+        [NotMapped]
         public long IDGrupoEmpresarial { get; set; }
     }
 }

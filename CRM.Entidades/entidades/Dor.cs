@@ -11,7 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDDOR")]
         public long IdDor { get; set; }
-        [Column("DESCRICAO")]
+        [NotMapped]
         public string Descricao { get; set; }
     }
 }

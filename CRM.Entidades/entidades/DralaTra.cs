@@ -23,6 +23,8 @@ namespace CRM.Entidades.entidades
         public int? Sequencia { get; set; }
         [Column("SOLICITAFAIXA")]
         public bool SolicitaFaixa { get; set; }
+        [Column("SOLICITARFAIXA")]
+        public bool? Solicitarfaixa { get; set; }
         [Column("ULTIMASEQUENCIA")]
         public int Ultimasequencia { get; set; }
     }

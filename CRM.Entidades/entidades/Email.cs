@@ -11,9 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDEMAIL")]
         public long IDEmail { get; set; }
-        [Column("ASSUNTO")]
+        [NotMapped]
         public string Assunto { get; set; }
-        [Column("DATAHORA")]
+        [NotMapped]
         public DateTime DataHora { get; set; }
         [Column("EMAILDESTINATARIO")]
         public string EmailDestinatario { get; set; }
@@ -21,7 +21,7 @@ namespace CRM.Entidades.entidades
         public string EmailRemetente { get; set; }
         [Column("ENVIADO")]
         public bool Enviado { get; set; }
-        [Column("MENSAGEM")]
+        [NotMapped]
         public string Mensagem { get; set; }
         [Column("NOMEREMETENTE")]
         public string NomeRemetente { get; set; }
@@ -29,9 +29,9 @@ namespace CRM.Entidades.entidades
         public string Senha { get; set; }
         [Column("SERVIDOR")]
         public string Servidor { get; set; }
-        [Column("TITULO")]
+        [NotMapped]
         public string Titulo { get; set; }
-        [Column("USUARIO")]
+        [NotMapped]
         public string Usuario { get; set; }
     }
 }

@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDEMAILFERTILIZANTES")]
         public long IDEmailFertilizantes { get; set; }
+        [Column("ATIVO")]
+        public bool? Ativo { get; set; }
     }
 }

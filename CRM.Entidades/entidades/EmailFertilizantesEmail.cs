@@ -11,5 +11,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDEMAILFERTILIZANTESEMAIL")]
         public long IDEmailFertilizantesEmail { get; set; }
+        [Column("DATAFIMVIGENCIA")]
+        public DateTime? DataFimVigencia { get; set; }
+        [Column("DATAINICIOVIGENCIA")]
+        public DateTime? DataInicioVigencia { get; set; }
+        [Column("IDEMAILFERTILIZANTES")]
+        public long? IDEmailFertilizantes { get; set; }
     }
 }

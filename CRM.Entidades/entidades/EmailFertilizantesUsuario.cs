@@ -11,5 +11,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDEMAILFERTILIZANTESUSUARIO")]
         public long IDEmailFertilizantesUsuario { get; set; }
+        [Column("DATAFIMVIGENCIA")]
+        public DateTime? DataFimVigencia { get; set; }
+        [Column("DATAINICIOVIGENCIA")]
+        public DateTime? DataInicioVigencia { get; set; }
+        [Column("IDEMAILFERTILIZANTES")]
+        public long? IDEmailFertilizantes { get; set; }
+        [Column("IDUSUARIO")]
+        public long? IDUsuario { get; set; }
     }
 }

@@ -11,7 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDEMBALAGEM")]
         public long IDEmbalagem { get; set; }
-        [Column("CHECKED")]
+        [NotMapped]
         public bool Checked { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }

@@ -11,29 +11,29 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDENTIDADEGENERICA")]
         public long IDEntidadeGenerica { get; set; }
-        [Column("CHAVE")]
-        public int Chave { get; set; }
-        [Column("CHAVEINT")]
+        [NotMapped]
+        public object Chave { get; set; }
+        [NotMapped]
         public int ChaveInt { get; set; }
-        [Column("CHAVELONG")]
+        [NotMapped]
         public long ChaveLong { get; set; }
-        [Column("CHAVESTRING")]
+        [NotMapped]
         public string ChaveString { get; set; }
-        [Column("ID")]
+        [NotMapped]
         public long ID { get; set; }
-        [Column("NOME")]
+        [NotMapped]
         public string Nome { get; set; }
-        [Column("VALOR")]
+        [NotMapped]
         public string Valor { get; set; }
         [Column("VALORID")]
         public decimal ValorID { get; set; }
-        [Column("VALORINT")]
+        [NotMapped]
         public decimal ValorInt { get; set; }
-        [Column("VALORLONG")]
+        [NotMapped]
         public decimal ValorLong { get; set; }
-        [Column("VALORSTRING")]
+        [NotMapped]
         public string ValorString { get; set; }
-        [Column("DESCRICAO")]
+        [NotMapped]
         public string descricao { get; set; }
     }
 }

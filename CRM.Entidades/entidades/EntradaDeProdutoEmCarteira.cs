@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDENTRADADEPRODUTOEMCARTEIRA")]
         public long IDEntradaDeProdutoEmCarteira { get; set; }
+        [Column("IDCONTROLEENTRADASPRODUTOSEMCARTEIRAESAIDASINSUMOSAPLICADOS")]
+        public long? IDControleEntradasProdutosEmCarteiraESaidasInsumosAplicados { get; set; }
     }
 }

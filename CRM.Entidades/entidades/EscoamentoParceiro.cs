@@ -15,6 +15,8 @@ namespace CRM.Entidades.entidades
         public string Codigo { get; set; }
         [Column("CUSTOMERSHARE")]
         public decimal? CustomerShare { get; set; }
+        [Column("DATAFINALIZADO")]
+        public DateTime? DataFinalizado { get; set; }
         [Column("DATAHORACADASTRO")]
         public DateTime DataHoraCadastro { get; set; }
         [Column("DATAHORAINICIO")]
@@ -33,6 +35,8 @@ namespace CRM.Entidades.entidades
         public long IDSafra { get; set; }
         [Column("IDUSUARIOCADASTRO")]
         public long IDUsuarioCadastro { get; set; }
+        [Column("OBSERVACAO")]
+        public string Observacao { get; set; }
         [Column("OBSERVACAOPARCEIRO")]
         public string ObservacaoParceiro { get; set; }
         [NotMapped]

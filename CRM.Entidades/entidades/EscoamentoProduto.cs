@@ -11,10 +11,16 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDESCOAMENTOPRODUTO")]
         public long IDEscoamentoProduto { get; set; }
-        [Column("IDCLASSEDEPRODUTO")]
+        [NotMapped]
         public long? IDClasseDeProduto { get; set; }
+        [Column("IDESCOAMENTOPARCEIRO")]
+        public long? IDEscoamentoParceiro { get; set; }
+        [Column("IDPVTABELAPRECO")]
+        public long? IDPVTabelaPreco { get; set; }
         [Column("IDPRODUTO")]
         public long IDProduto { get; set; }
+        [Column("IDUSUARIOCADASTRO")]
+        public long? IDUsuarioCadastro { get; set; }
         [NotMapped]
         public List<object> Periodos { get; set; }
     }

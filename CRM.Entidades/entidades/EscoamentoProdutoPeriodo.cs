@@ -11,6 +11,8 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDESCOAMENTOPRODUTOPERIODO")]
         public long IDEscoamentoProdutoPeriodo { get; set; }
+        [Column("IDESCOAMENTOPRODUTO")]
+        public long? IDEscoamentoProduto { get; set; }
         [Column("PERIODO")]
         public string Periodo { get; set; }
         [Column("QUANTIDADE")]

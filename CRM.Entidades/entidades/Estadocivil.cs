@@ -10,8 +10,10 @@ namespace CRM.Entidades.entidades
     public class Estadocivil : SyncEntity
     {
         [Key] [Column("IDESTADOCIVIL")]
-        public long IDEstadocivil { get; set; }
+        public long IDEstadoCivil { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
+        [Column("EC")]
+        public string Ec { get; set; }
     }
 }

@@ -11,9 +11,19 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDESTAGIO")]
         public long IDEstagio { get; set; }
+        [Column("ATIVO")]
+        public bool? Ativo { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
+        [Column("IDCULTURA")]
+        public long? IDCultura { get; set; }
+        [Column("IDGRUPOEMPRESARIAL")]
+        public long? IDGrupoEmpresarial { get; set; }
         [Column("MULTISELETORCHECKED")]
         public string MultiSeletorChecked { get; set; }
+        [Column("OBSERVACAO")]
+        public string Observacao { get; set; }
+        [Column("SIGLA")]
+        public string Sigla { get; set; }
     }
 }

@@ -11,5 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDESTAGIOMESES")]
         public long IDEstagioMeses { get; set; }
+        [Column("IDESTAGIO")]
+        public long? IDEstagio { get; set; }
+        [Column("MES")]
+        public string Mes { get; set; }
     }
 }

@@ -11,6 +11,12 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDESTOQUECICLO")]
         public long IDEstoqueCiclo { get; set; }
+        [Column("CODIGO")]
+        public string Codigo { get; set; }
+        [Column("DATAFIMVIGENCIA")]
+        public DateTime? DataFimVigencia { get; set; }
+        [Column("DATAINICIOVIGENCIA")]
+        public DateTime? DataInicioVigencia { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
     }

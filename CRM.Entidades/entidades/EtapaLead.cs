@@ -11,7 +11,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDETAPALEAD")]
         public long IDEtapaLead { get; set; }
+        [Column("ATIVO")]
+        public bool? Ativo { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
+        [Column("ORDEM")]
+        public int? Ordem { get; set; }
     }
 }

@@ -11,5 +11,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDETAPAPAPELPROCESSO")]
         public long idetapapapelprocesso { get; set; }
+        [Column("ATIVO")]
+        public bool? Ativo { get; set; }
+        [Column("IDETAPAPROCESSO")]
+        public long? IDEtapaProcesso { get; set; }
+        [Column("IDPAPELPROCESSO")]
+        public long? IDPapelProcesso { get; set; }
     }
 }

@@ -11,12 +11,14 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDEVENTO")]
         public long IDEvento { get; set; }
-        [Column("DATAHORAFIM")]
+        [NotMapped]
         public DateTime DataHoraFim { get; set; }
-        [Column("DATAHORAINICIO")]
+        [NotMapped]
         public DateTime DataHoraInicio { get; set; }
-        [Column("DESCRICAO")]
+        [NotMapped]
         public string Descricao { get; set; }
+        [Column("IDGRUPOEMPRESARIAL")]
+        public long? IDGrupoEmpresarial { get; set; }
         [Column("LOCALEVENTO")]
         public string LocalEvento { get; set; }
         [Column("STATUSDESCRICAO")]

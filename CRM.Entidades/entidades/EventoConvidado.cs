@@ -11,5 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDEVENTOCONVIDADO")]
         public long IDEventoConvidado { get; set; }
+        [Column("IDEVENTO")]
+        public long? IDEvento { get; set; }
+        [Column("IDPARCEIRO")]
+        public long? IDParceiro { get; set; }
     }
 }

@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDEVENTOOBJETIVOVENDA")]
         public long IDEventoObjetivoVenda { get; set; }
+        [Column("IDEVENTO")]
+        public long? IDEvento { get; set; }
     }
 }

@@ -11,5 +11,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDEXCEDENTEDESPESA")]
         public long IDExcedenteDespesa { get; set; }
+        [Column("IDDESPESA")]
+        public long? IDDespesa { get; set; }
+        [Column("IDGRUPOEMPRESARIAL")]
+        public long? IDGrupoEmpresarial { get; set; }
+        [Column("IDUSUARIO")]
+        public long? IDUsuario { get; set; }
     }
 }

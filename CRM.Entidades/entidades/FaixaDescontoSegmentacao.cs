@@ -11,5 +11,19 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDFAIXADESCONTOSEGMENTACAO")]
         public long IDFaixaDescontoSegmentacao { get; set; }
+        [Column("FAIXAFINAL")]
+        public string FaixaFinal { get; set; }
+        [Column("FAIXAINICIAL")]
+        public string FaixaInicial { get; set; }
+        [Column("FIMVIGENCIA")]
+        public string FimVigencia { get; set; }
+        [Column("IDCLASSEDEPRODUTO")]
+        public long? IDClasseDeProduto { get; set; }
+        [Column("IDETAPAPROCESSO")]
+        public long? IDEtapaProcesso { get; set; }
+        [Column("IDPOTENCIALFATURAMENTOANUAL")]
+        public long? IDPotencialFaturamentoAnual { get; set; }
+        [Column("INICIOVIGENCIA")]
+        public string InicioVigencia { get; set; }
     }
 }

@@ -11,5 +11,17 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDFAIXAMARGEMSUBGRUPOPRODUTO")]
         public long IDFaixaMargemSubGrupoProduto { get; set; }
+        [Column("DATAFIMVIGENCIA")]
+        public DateTime? DataFimVigencia { get; set; }
+        [Column("DATAINICIOVIGENCIA")]
+        public DateTime? DataInicioVigencia { get; set; }
+        [Column("FAIXAFINAL")]
+        public string FaixaFinal { get; set; }
+        [Column("FAIXAINICIAL")]
+        public string FaixaInicial { get; set; }
+        [Column("IDCLASSEDEPRODUTO")]
+        public long? IDClasseDeProduto { get; set; }
+        [Column("IDETAPAPROCESSO")]
+        public long? IDEtapaProcesso { get; set; }
     }
 }

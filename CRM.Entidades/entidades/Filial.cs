@@ -13,19 +13,19 @@ namespace CRM.Entidades.entidades
         public long IDFilial { get; set; }
         [Column("CENTRODISTRIBUICAO")]
         public int CentroDistribuicao { get; set; }
-        [Column("CHECKED")]
+        [NotMapped]
         public bool Checked { get; set; }
         [Column("DMA")]
         public int DMA { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
-        [Column("DESCRICAOFILIAL")]
+        [NotMapped]
         public string DescricaoFilial { get; set; }
-        [Column("DESCRICAOLOCAL")]
+        [NotMapped]
         public string DescricaoLocal { get; set; }
-        [Column("IDEMPRESA")]
+        [NotMapped]
         public long IDEmpresa { get; set; }
-        [Column("IDGRUPOEMPRESARIAL")]
+        [NotMapped]
         public long IDGrupoEmpresarial { get; set; }
         [Column("IDLOCAL")]
         public long IDLocal { get; set; }
@@ -33,7 +33,9 @@ namespace CRM.Entidades.entidades
         public long IDParceiro { get; set; }
         [NotMapped]
         public Local LocalEntidade { get; set; }
-        [Column("NOMEEMPRESA")]
+        [Column("SIGLA")]
+        public string Sigla { get; set; }
+        [NotMapped]
         public string nomeEmpresa { get; set; }
     }
 }

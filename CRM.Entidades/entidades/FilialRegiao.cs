@@ -11,6 +11,12 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDFILIALREGIAO")]
         public long IDFilialRegiao { get; set; }
+        [Column("DATAFIMVIGENCIA")]
+        public DateTime? DataFimVigencia { get; set; }
+        [Column("DATAINICIOVIGENCIA")]
+        public DateTime? DataInicioVigencia { get; set; }
+        [Column("IDFILIAL")]
+        public long? IDFilial { get; set; }
         [Column("IDREGIAO")]
         public long IDRegiao { get; set; }
     }

@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDFILTROPOLIVALENTE")]
         public long IDFiltroPolivalente { get; set; }
+        [Column("DESCRICAO")]
+        public string Descricao { get; set; }
     }
 }

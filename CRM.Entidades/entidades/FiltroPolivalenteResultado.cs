@@ -11,5 +11,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDFILTROPOLIVALENTERESULTADO")]
         public long IDFiltroPolivalenteResultado { get; set; }
+        [Column("DATAAPLICACAO")]
+        public DateTime? DataAplicacao { get; set; }
+        [Column("IDFILTROPOLIVALENTE")]
+        public long? IDFiltroPolivalente { get; set; }
+        [Column("IDPARCEIRO")]
+        public long? IDParceiro { get; set; }
     }
 }

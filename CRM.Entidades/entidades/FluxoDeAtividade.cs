@@ -11,7 +11,15 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDFLUXODEATIVIDADE")]
         public long IDFluxoDeAtividade { get; set; }
+        [Column("CODIGO")]
+        public string Codigo { get; set; }
+        [Column("DATAFIMVIGENCIA")]
+        public DateTime? DataFimVigencia { get; set; }
+        [Column("DATAINICIOVIGENCIA")]
+        public DateTime? DataInicioVigencia { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
+        [Column("PREVISAODURACAODIAS")]
+        public string Previsaoduracaodias { get; set; }
     }
 }

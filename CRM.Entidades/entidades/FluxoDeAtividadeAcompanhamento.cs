@@ -11,6 +11,10 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDFLUXODEATIVIDADEACOMPANHAMENTO")]
         public long IDFluxoDeAtividadeAcompanhamento { get; set; }
+        [Column("DATAFIMVIGENCIA")]
+        public DateTime? DataFimVigencia { get; set; }
+        [Column("DATAINICIOVIGENCIA")]
+        public DateTime? DataInicioVigencia { get; set; }
         [Column("IDFLUXODEATIVIDADE")]
         public long IDFluxoDeAtividade { get; set; }
         [Column("IDPARCEIRO")]
@@ -21,6 +25,8 @@ namespace CRM.Entidades.entidades
         public long? IDSafra { get; set; }
         [Column("IDTALHAOFISICO")]
         public long? IDTalhaoFisico { get; set; }
+        [Column("IDUSUARIOCADASTRO")]
+        public long? IDUsuarioCadastro { get; set; }
         [NotMapped]
         public Propriedade PropriedadeEntidade { get; set; }
         [NotMapped]

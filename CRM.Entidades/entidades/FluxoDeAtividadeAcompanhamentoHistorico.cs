@@ -11,5 +11,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDFLUXODEATIVIDADEACOMPANHAMENTOHISTORICO")]
         public long IDFluxoDeAtividadeAcompanhamentoHistorico { get; set; }
+        [Column("DATAHORA")]
+        public DateTime? DataHora { get; set; }
+        [Column("IDFLUXODEATIVIDADEACOMPANHAMENTO")]
+        public long? IDFluxoDeAtividadeAcompanhamento { get; set; }
+        [Column("IDUSUARIO")]
+        public long? IDUsuario { get; set; }
     }
 }

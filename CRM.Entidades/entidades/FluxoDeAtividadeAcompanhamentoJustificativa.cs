@@ -11,9 +11,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDFLUXODEATIVIDADEACOMPANHAMENTOJUSTIFICATIVA")]
         public long IDFluxoDeAtividadeAcompanhamentoJustificativa { get; set; }
-        [Column("DATAHORACADASTRO")]
+        [NotMapped]
         public DateTime DataHoraCadastro { get; set; }
-        [Column("IDUSUARIOCADASTRO")]
+        [Column("IDJUSTIFICATIVA")]
+        public long? IDJustificativa { get; set; }
+        [NotMapped]
         public long IDUsuarioCadastro { get; set; }
     }
 }

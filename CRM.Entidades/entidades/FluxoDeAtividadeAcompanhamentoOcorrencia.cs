@@ -11,5 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDFLUXODEATIVIDADEACOMPANHAMENTOOCORRENCIA")]
         public long IDFluxoDeAtividadeAcompanhamentoOcorrencia { get; set; }
+        [Column("IDFLUXODEATIVIDADEACOMPANHAMENTO")]
+        public long? IDFluxoDeAtividadeAcompanhamento { get; set; }
+        [Column("IDOCORRENCIAIDENTIFICADA")]
+        public long? IDOcorrenciaIdentificada { get; set; }
     }
 }

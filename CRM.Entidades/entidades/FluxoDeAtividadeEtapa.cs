@@ -11,9 +11,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDFLUXODEATIVIDADEETAPA")]
         public long IDFluxoDeAtividadeEtapa { get; set; }
-        [Column("COR")]
+        [NotMapped]
         public string Cor { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
+        [Column("IDFLUXODEATIVIDADE")]
+        public long? IDFluxoDeAtividade { get; set; }
+        [Column("ORDEM")]
+        public int? Ordem { get; set; }
     }
 }

@@ -17,9 +17,13 @@ namespace CRM.Entidades.entidades
         public object AtividadeSeletor { get; set; }
         [Column("IDFLUXODEATIVIDADEETAPA")]
         public long IDFluxoDeAtividadeEtapa { get; set; }
-        [Column("OBRIGATORIO")]
+        [Column("OBRIGATORIA")]
+        public bool? Obrigatoria { get; set; }
+        [NotMapped]
         public bool Obrigatorio { get; set; }
-        [Column("QUANTIDADEMINIMA")]
+        [Column("ORDEM")]
+        public int? Ordem { get; set; }
+        [NotMapped]
         public decimal? QuantidadeMinima { get; set; }
     }
 }

@@ -11,5 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDFLUXODEATIVIDADEFILIAL")]
         public long IDFluxoDeAtividadeFilial { get; set; }
+        [Column("IDFILIAL")]
+        public long? IDFilial { get; set; }
+        [Column("IDFLUXODEATIVIDADE")]
+        public long? IDFluxoDeAtividade { get; set; }
     }
 }

@@ -11,5 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDFLUXODEATIVIDADEPERFILACESSO")]
         public long IDFluxoDeAtividadePerfilAcesso { get; set; }
+        [Column("IDFLUXODEATIVIDADE")]
+        public long? IDFluxoDeAtividade { get; set; }
+        [Column("IDPERFILACESSOWEB")]
+        public long? IDPerfilAcessoWEB { get; set; }
     }
 }

@@ -11,5 +11,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDFLUXODEATIVIDADEPERFILACESSOMOVEL")]
         public long IDFluxoDeAtividadePerfilAcessoMovel { get; set; }
+        [Column("DATAFIMVIGENCIA")]
+        public DateTime? DataFimVigencia { get; set; }
+        [Column("DATAINICIOVIGENCIA")]
+        public DateTime? DataInicioVigencia { get; set; }
+        [Column("IDFLUXODEATIVIDADE")]
+        public long? IDFluxoDeAtividade { get; set; }
+        [Column("IDPERFILACESSOWEB")]
+        public long? IDPerfilAcessoWEB { get; set; }
     }
 }

@@ -11,5 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDFORECAST")]
         public long IDForecast { get; set; }
+        [Column("IDFILIAL")]
+        public long? IDFilial { get; set; }
+        [Column("IDFORECASTMODELO")]
+        public long? IDForecastModelo { get; set; }
     }
 }

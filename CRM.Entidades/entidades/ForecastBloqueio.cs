@@ -11,5 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDFORECASTBLOQUEIO")]
         public long IDForecastBloqueio { get; set; }
+        [Column("IDFORECASTVERSAO")]
+        public long? IDForecastVersao { get; set; }
+        [Column("SITUACAO")]
+        public int? Situacao { get; set; }
     }
 }

@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDFORECASTBLOQUEIOETAPA")]
         public long IDForecastBloqueioEtapa { get; set; }
+        [Column("IDFORECASTBLOQUEIO")]
+        public long? IDForecastBloqueio { get; set; }
     }
 }

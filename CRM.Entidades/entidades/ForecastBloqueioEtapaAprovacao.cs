@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDFORECASTBLOQUEIOETAPAAPROVACAO")]
         public long IDForecastBloqueioEtapaAprovacao { get; set; }
+        [Column("IDFORECASTBLOQUEIOETAPA")]
+        public long? IDForecastBloqueioEtapa { get; set; }
     }
 }

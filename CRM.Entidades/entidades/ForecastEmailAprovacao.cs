@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDFORECASTEMAILAPROVACAO")]
         public long IDForecastEmailAprovacao { get; set; }
+        [Column("IDFORECASTETAPAAPROVACAO")]
+        public long? IDForecastEtapaAprovacao { get; set; }
     }
 }

@@ -11,5 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDFORECASTETAPAAPROVACAO")]
         public long IDForecastEtapaAprovacao { get; set; }
+        [Column("IDFORECASTREGRAAPROVACAO")]
+        public long? IDForecastRegraAprovacao { get; set; }
+        [Column("ORDEM")]
+        public int? Ordem { get; set; }
     }
 }

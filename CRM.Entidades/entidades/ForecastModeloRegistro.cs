@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDFORECASTMODELOREGISTRO")]
         public long IDForecastModeloRegistro { get; set; }
+        [Column("IDFORECASTMODELO")]
+        public long? IDForecastModelo { get; set; }
     }
 }

@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDFORECASTPAPELAPROVACAO")]
         public long IDForecastPapelAprovacao { get; set; }
+        [Column("IDFORECASTETAPAAPROVACAO")]
+        public long? IDForecastEtapaAprovacao { get; set; }
     }
 }

@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDFORECASTREGRAAPROVACAO")]
         public long IDForecastRegraAprovacao { get; set; }
+        [Column("ATIVO")]
+        public bool? Ativo { get; set; }
     }
 }

@@ -11,5 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDFORECASTVERSAO")]
         public long IDForecastVersao { get; set; }
+        [Column("IDFORECAST")]
+        public long? IDForecast { get; set; }
+        [Column("NUMEROVERSAO")]
+        public string Numeroversao { get; set; }
     }
 }

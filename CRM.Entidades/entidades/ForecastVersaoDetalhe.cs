@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDFORECASTVERSAODETALHE")]
         public long IDForecastVersaoDetalhe { get; set; }
+        [Column("IDFORECASTVERSAOGERAL")]
+        public long? IDForecastVersaoGeral { get; set; }
     }
 }

@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDFORECASTVERSAOGERAL")]
         public long IDForecastVersaoGeral { get; set; }
+        [Column("IDFORECASTVERSAO")]
+        public long? IDForecastVersao { get; set; }
     }
 }

@@ -11,21 +11,35 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDFORMULADOR")]
         public long IDFormulador { get; set; }
-        [Column("CIDADE")]
+        [Column("AGRICOLA")]
+        public string Agricola { get; set; }
+        [NotMapped]
         public string Cidade { get; set; }
-        [Column("CODIFICACAO")]
+        [NotMapped]
         public string Codificacao { get; set; }
         [Column("DATAHORA")]
         public DateTime DataHora { get; set; }
-        [Column("ENDERECO")]
+        [NotMapped]
         public string Endereco { get; set; }
-        [Column("FILIAL")]
+        [NotMapped]
         public string Filial { get; set; }
         [Column("FORMULACAO")]
         public string Formulacao { get; set; }
+        [Column("IDCIDADE")]
+        public long? IDCidade { get; set; }
+        [Column("IDEMBALAGEM")]
+        public long? IDEmbalagem { get; set; }
+        [Column("IDLINHAPRODUTO")]
+        public long? IDLinhaProduto { get; set; }
+        [Column("IDLOCAL")]
+        public long? IDLocal { get; set; }
+        [Column("IDPARCEIRO")]
+        public long? IDParceiro { get; set; }
         [Column("IDUSUARIO")]
         public long IDUsuario { get; set; }
-        [Column("PARCEIRO")]
+        [NotMapped]
         public string Parceiro { get; set; }
+        [Column("TIPOFRETE")]
+        public int? TipoFrete { get; set; }
     }
 }

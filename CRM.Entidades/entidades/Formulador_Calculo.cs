@@ -11,5 +11,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDFORMULADOR_CALCULO")]
         public long IDFormulador_Calculo { get; set; }
+        [Column("IDFORMULADOR_FORMULA")]
+        public long? IDFormulador_Formula { get; set; }
+        [Column("IDPRODUTO")]
+        public long? IDProduto { get; set; }
+        [Column("QTDMATERIAPRIMA")]
+        public decimal? Qtdmateriaprima { get; set; }
     }
 }

@@ -11,5 +11,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDFORMULADOR_CALCULONUTRIENTE")]
         public long IDFormulador_CalculoNutriente { get; set; }
+        [Column("FORMULADO")]
+        public string Formulado { get; set; }
+        [Column("IDFORMULADOR_CALCULO")]
+        public long? IDFormulador_Calculo { get; set; }
+        [Column("NUTRIENTE")]
+        public string Nutriente { get; set; }
+        [Column("REQUISITADO")]
+        public string Requisitado { get; set; }
     }
 }

@@ -15,6 +15,8 @@ namespace CRM.Entidades.entidades
         public string Codigo { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
+        [Column("IDCLASSEDEPRODUTO")]
+        public long? IDClasseDeProduto { get; set; }
         [Column("IDTIPOFORNECEDOR")]
         public long IDTipoFornecedor { get; set; }
     }

@@ -11,5 +11,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDFREQUENCIADEATIVIDADES")]
         public long IDFrequenciaDeAtividades { get; set; }
+        [Column("IDFILIAL")]
+        public long? IDFilial { get; set; }
+        [Column("IDGRUPOEMPRESARIAL")]
+        public long? IDGrupoEmpresarial { get; set; }
+        [Column("IDPARCEIRO")]
+        public long? IDParceiro { get; set; }
+        [Column("LIMITEDEDIASPARAREPROGRAMACAO")]
+        public string Limitedediasparareprogramacao { get; set; }
     }
 }

@@ -13,7 +13,13 @@ namespace CRM.Entidades.entidades
         public long IDFrequenciaDeAtividadesDoParceiro { get; set; }
         [Column("ATIVIDADE")]
         public string Atividade { get; set; }
-        [Column("IDLOCAL")]
+        [Column("DIASPARARECORRENCIA")]
+        public int? Diaspararecorrencia { get; set; }
+        [Column("IDFREQUENCIADEATIVIDADES")]
+        public long? IDFrequenciaDeAtividades { get; set; }
+        [NotMapped]
         public long IDLocal { get; set; }
+        [Column("MODULO")]
+        public string Modulo { get; set; }
     }
 }

@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDFUNILPERFILACESSOWEB")]
         public long IDFunilPerfilAcessoWeb { get; set; }
+        [Column("IDOPORTUNIDADE_FUNIL")]
+        public long? IDOportunidade_Funil { get; set; }
     }
 }

@@ -10,6 +10,10 @@ namespace CRM.Entidades.entidades
     public class Graudeescolaridade : SyncEntity
     {
         [Key] [Column("IDGRAUDEESCOLARIDADE")]
-        public long IDGraudeescolaridade { get; set; }
+        public long IDGrauDeEscolaridade { get; set; }
+        [Column("ATIVO")]
+        public bool? Ativo { get; set; }
+        [Column("DESCRICAO")]
+        public string Descricao { get; set; }
     }
 }

@@ -10,6 +10,10 @@ namespace CRM.Entidades.entidades
     public class Graudeinfluencia : SyncEntity
     {
         [Key] [Column("IDGRAUDEINFLUENCIA")]
-        public long IDGraudeinfluencia { get; set; }
+        public long IDGrauDeInfluencia { get; set; }
+        [Column("ATIVO")]
+        public bool? Ativo { get; set; }
+        [Column("DESCRICAO")]
+        public string Descricao { get; set; }
     }
 }

@@ -11,5 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDGRUPOACESSOPERMISSAO")]
         public long IDGrupoAcessoPermissao { get; set; }
+        [Column("IDGRUPOACESSO")]
+        public long? IDGrupoAcesso { get; set; }
+        [Column("IDITEMMENUWEB")]
+        public long? IDItemMenuWeb { get; set; }
     }
 }

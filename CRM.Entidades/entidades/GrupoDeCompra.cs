@@ -11,9 +11,17 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDGRUPODECOMPRA")]
         public long IDGrupoDeCompra { get; set; }
-        [Column("CODIGO")]
+        [NotMapped]
         public string Codigo { get; set; }
+        [Column("DATAFIMVIGENCIA")]
+        public DateTime? DataFimVigencia { get; set; }
+        [Column("DATAINICIOVIGENCIA")]
+        public DateTime? DataInicioVigencia { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
+        [Column("IDPARCEIRO")]
+        public long? IDParceiro { get; set; }
+        [Column("IDTIPOGRUPODECOMPRA")]
+        public long? IDTipoGrupoDeCompra { get; set; }
     }
 }

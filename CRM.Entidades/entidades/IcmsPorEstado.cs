@@ -11,5 +11,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDICMSPORESTADO")]
         public long IDIcmsPorEstado { get; set; }
+        [Column("ATIVO")]
+        public bool? Ativo { get; set; }
+        [Column("IDUNIDADEFEDERATIVADESTINO")]
+        public long? IDUnidadeFederativaDestino { get; set; }
+        [Column("IDUNIDADEFEDERATIVAORIGEM")]
+        public long? IDUnidadeFederativaOrigem { get; set; }
+        [Column("ICMS")]
+        public string Icms { get; set; }
     }
 }

@@ -10,6 +10,10 @@ namespace CRM.Entidades.entidades
     public class Idioma : SyncEntity
     {
         [Key] [Column("IDIDIOMA")]
-        public long IDIdioma { get; set; }
+        public long IdIdioma { get; set; }
+        [Column("ATIVO")]
+        public bool? Ativo { get; set; }
+        [Column("DESCRICAO")]
+        public string Descricao { get; set; }
     }
 }

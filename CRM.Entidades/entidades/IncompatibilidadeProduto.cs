@@ -11,5 +11,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDINCOMPATIBILIDADEPRODUTO")]
         public long IDIncompatibilidadeProduto { get; set; }
+        [Column("ATIVO")]
+        public bool? Ativo { get; set; }
+        [Column("IDPRODUTO1")]
+        public long? Idproduto1 { get; set; }
+        [Column("IDPRODUTO2")]
+        public long? Idproduto2 { get; set; }
     }
 }

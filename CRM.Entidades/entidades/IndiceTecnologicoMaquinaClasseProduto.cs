@@ -11,5 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDINDICETECNOLOGICOMAQUINACLASSEPRODUTO")]
         public long IDIndiceTecnologicoMaquinaClasseProduto { get; set; }
+        [Column("IDCLASSEDEPRODUTO")]
+        public long? IDClasseDeProduto { get; set; }
+        [Column("IDINDICETECNOLOGICOMAQUINA")]
+        public long? IdIndiceTecnologicoMaquina { get; set; }
     }
 }

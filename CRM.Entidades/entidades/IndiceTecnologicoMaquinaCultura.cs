@@ -11,5 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDINDICETECNOLOGICOMAQUINACULTURA")]
         public long IDIndiceTecnologicoMaquinaCultura { get; set; }
+        [Column("IDCULTURA")]
+        public long? IDCultura { get; set; }
+        [Column("IDINDICETECNOLOGICOMAQUINA")]
+        public long? IdIndiceTecnologicoMaquina { get; set; }
     }
 }

@@ -11,6 +11,10 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDINFORMACOESPRODUTOINTEGRADO")]
         public long IDInformacoesProdutoIntegrado { get; set; }
+        [Column("IDFILIAL")]
+        public long? IDFilial { get; set; }
+        [Column("IDPRODUTO")]
+        public long? IDProduto { get; set; }
         [Column("INFORMACOESPRODUTO")]
         public string InformacoesProduto { get; set; }
     }

@@ -11,5 +11,35 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDINSUMOAPLICADO")]
         public long IDInsumoaplicado { get; set; }
+        [Column("DATAAPLICACAO")]
+        public DateTime? DataAplicacao { get; set; }
+        [Column("IDATENDIMENTO")]
+        public long? IDAtendimento { get; set; }
+        [Column("IDINSUMOPLANEJADO")]
+        public long? IDInsumoPlanejado { get; set; }
+        [Column("IDPRODUTO")]
+        public long? IDProduto { get; set; }
+        [Column("IDRECOMENDACAO")]
+        public long? IDRecomendacao { get; set; }
+        [Column("IDSAFRA")]
+        public long? IDSafra { get; set; }
+        [Column("IDTALHAO")]
+        public long? IDTalhao { get; set; }
+        [Column("IDUNIDADEDEMEDIDA")]
+        public long? IDUnidadeDeMedida { get; set; }
+        [Column("IDVINCULOIMOBILIARIO")]
+        public long? IDVinculoImobiliario { get; set; }
+        [Column("IDUNIDADEDEMEDIDAAREA")]
+        public long? Idunidadedemedidaarea { get; set; }
+        [Column("NUMERODEUNIDADESDOPRODUTO")]
+        public string Numerodeunidadesdoproduto { get; set; }
+        [Column("OBSERVACAO")]
+        public string Observacao { get; set; }
+        [Column("QUANTIDADE")]
+        public decimal? Quantidade { get; set; }
+        [Column("QUANTIDADETOTAL")]
+        public decimal? QuantidadeTotal { get; set; }
+        [Column("VALOR")]
+        public decimal? Valor { get; set; }
     }
 }

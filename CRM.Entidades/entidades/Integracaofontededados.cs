@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDINTEGRACAOFONTEDEDADOS")]
         public long IDIntegracaofontededados { get; set; }
+        [Column("TIPO")]
+        public int? Tipo { get; set; }
     }
 }

@@ -11,5 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDINTEGRACAOSERVICOS")]
         public long IDIntegracaoservicos { get; set; }
+        [Column("IDINTEGRACAOFONTEDEDADOS")]
+        public long? IDIntegracaofontededados { get; set; }
+        [Column("XML")]
+        public string Xml { get; set; }
     }
 }

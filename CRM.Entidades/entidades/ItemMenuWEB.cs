@@ -10,6 +10,16 @@ namespace CRM.Entidades.entidades
     public class ItemMenuWEB : SyncEntity
     {
         [Key] [Column("IDITEMMENUWEB")]
-        public long IDItemMenuWEB { get; set; }
+        public long IDItemMenuWeb { get; set; }
+        [Column("DESCRICAO")]
+        public string Descricao { get; set; }
+        [Column("FUNCIONALIDADE")]
+        public string Funcionalidade { get; set; }
+        [Column("IDITEMMENUWEBSUPERIOR")]
+        public long? Iditemmenuwebsuperior { get; set; }
+        [Column("PAGE")]
+        public string Page { get; set; }
+        [Column("URL")]
+        public string Url { get; set; }
     }
 }

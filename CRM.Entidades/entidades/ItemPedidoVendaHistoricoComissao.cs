@@ -11,5 +11,15 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDITEMPEDIDOVENDAHISTORICOCOMISSAO")]
         public long IDItemPedidoVendaHistoricoComissao { get; set; }
+        [Column("DATAHORAALTERACAO")]
+        public DateTime? DataHoraAlteracao { get; set; }
+        [Column("IDITEMPEDIDOVENDA")]
+        public long? IDItemPedidoVenda { get; set; }
+        [Column("IDUSUARIOALTERADOR")]
+        public long? Idusuarioalterador { get; set; }
+        [Column("VALORCOMISSAOANTERIOR")]
+        public decimal? Valorcomissaoanterior { get; set; }
+        [Column("VALORCOMISSAONOVO")]
+        public decimal? Valorcomissaonovo { get; set; }
     }
 }

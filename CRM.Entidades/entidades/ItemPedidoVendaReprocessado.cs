@@ -11,8 +11,12 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDITEMPEDIDOVENDAREPROCESSADO")]
         public long IDItemPedidoVendaReprocessado { get; set; }
-        [Column("DATAHORAREPROCESSAMENTO")]
+        [NotMapped]
         public DateTime DataHoraReprocessamento { get; set; }
+        [Column("IDITEMPEDIDOVENDA")]
+        public long? IDItemPedidoVenda { get; set; }
+        [Column("IDPEDIDOVENDA")]
+        public long? IDPedidoVenda { get; set; }
         [Column("IDUSUARIOREPROCESSAMENTO")]
         public long IDUsuarioReprocessamento { get; set; }
     }

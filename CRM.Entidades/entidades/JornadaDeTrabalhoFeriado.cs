@@ -11,7 +11,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDJORNADADETRABALHOFERIADO")]
         public long IDJornadaDeTrabalhoFeriado { get; set; }
+        [Column("DATAFIMVIGENCIA")]
+        public DateTime? DataFimVigencia { get; set; }
+        [Column("DATAINICIOVIGENCIA")]
+        public DateTime? DataInicioVigencia { get; set; }
         [Column("IDCALENDARIOFERIADO")]
         public long IDCalendarioFeriado { get; set; }
+        [Column("IDJORNADADETRABALHO")]
+        public long? IDJornadaDeTrabalho { get; set; }
     }
 }

@@ -11,5 +11,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDJORNADADETRABALHOFILIAL")]
         public long IDJornadaDeTrabalhoFilial { get; set; }
+        [Column("DATAFIMVIGENCIA")]
+        public DateTime? DataFimVigencia { get; set; }
+        [Column("DATAINICIOVIGENCIA")]
+        public DateTime? DataInicioVigencia { get; set; }
+        [Column("IDFILIAL")]
+        public long? IDFilial { get; set; }
+        [Column("IDJORNADADETRABALHO")]
+        public long? IDJornadaDeTrabalho { get; set; }
     }
 }

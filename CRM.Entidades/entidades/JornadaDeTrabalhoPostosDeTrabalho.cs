@@ -11,5 +11,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDJORNADADETRABALHOPOSTOSDETRABALHO")]
         public long IDJornadaDeTrabalhoPostosDeTrabalho { get; set; }
+        [Column("DATAFIMVIGENCIA")]
+        public DateTime? DataFimVigencia { get; set; }
+        [Column("DATAINICIOVIGENCIA")]
+        public DateTime? DataInicioVigencia { get; set; }
+        [Column("IDJORNADADETRABALHO")]
+        public long? IDJornadaDeTrabalho { get; set; }
+        [Column("IDPOSTODETRABALHO")]
+        public long? IDPostoDeTrabalho { get; set; }
     }
 }

@@ -15,8 +15,10 @@ namespace CRM.Entidades.entidades
         public bool Domingo { get; set; }
         [Column("HORAENTRADA")]
         public DateTime HoraEntrada { get; set; }
-        [Column("HORASAIDA")]
+        [NotMapped]
         public DateTime HoraSaida { get; set; }
+        [Column("IDJORNADADETRABALHO")]
+        public long? IDJornadaDeTrabalho { get; set; }
         [Column("QUARTA")]
         public bool Quarta { get; set; }
         [Column("QUINTA")]

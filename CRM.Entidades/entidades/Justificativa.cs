@@ -11,5 +11,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDJUSTIFICATIVA")]
         public long IDJustificativa { get; set; }
+        [Column("IDATENDIMENTO")]
+        public long? IDAtendimento { get; set; }
+        [Column("IDTIPODEJUSTIFICATIVA")]
+        public long? IDTipoDeJustificativa { get; set; }
+        [Column("OBSERVACAO")]
+        public string Observacao { get; set; }
     }
 }

@@ -13,11 +13,13 @@ namespace CRM.Entidades.entidades
         public long IDKPI { get; set; }
         [Column("IDCATEGORIAABAS")]
         public long IDCategoriaAbas { get; set; }
+        [Column("IDCONFIGURADORDEWIDGETSKPI")]
+        public long? IDConfiguradorDeWidgetsKPI { get; set; }
         [Column("IDKPIPK")]
         public long IDKPIPK { get; set; }
         [Column("TEMPLATE")]
         public int Template { get; set; }
-        [Column("TITULO")]
+        [NotMapped]
         public string Titulo { get; set; }
     }
 }

@@ -17,5 +17,7 @@ namespace CRM.Entidades.entidades
         public long? AtendimentosComAtividade { get; set; }
         [Column("ATENDIMENTOSNAOCLIENTES")]
         public long? AtendimentosNaoClientes { get; set; }
+        [Column("IDUSUARIO")]
+        public long? IDUsuario { get; set; }
     }
 }

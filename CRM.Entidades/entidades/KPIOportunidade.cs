@@ -11,7 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDKPIOPORTUNIDADE")]
         public long IDKPIOportunidade { get; set; }
-        [Column("DADOS_OPORTUNIDADES")]
+        [NotMapped]
         public long? Dados_Oportunidades { get; set; }
+        [Column("IDUSUARIO")]
+        public long? IDUsuario { get; set; }
     }
 }

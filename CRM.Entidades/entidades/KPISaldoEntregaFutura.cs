@@ -11,9 +11,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDKPISALDOENTREGAFUTURA")]
         public long IDKPISaldoEntregaFutura { get; set; }
-        [Column("NOMEPARCEIRO")]
+        [Column("DATAMOVIMENTO")]
+        public DateTime? DataMovimento { get; set; }
+        [Column("IDPARCEIRO")]
+        public long? IDParceiro { get; set; }
+        [NotMapped]
         public string NomeParceiro { get; set; }
-        [Column("SALDOMESATUAL")]
+        [NotMapped]
         public decimal SaldoMesAtual { get; set; }
     }
 }

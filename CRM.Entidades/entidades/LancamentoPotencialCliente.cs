@@ -11,5 +11,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDLANCAMENTOPOTENCIALCLIENTE")]
         public long IDLancamentoPotencialCliente { get; set; }
+        [Column("ATIVO")]
+        public bool? Ativo { get; set; }
+        [Column("CODIGO")]
+        public string Codigo { get; set; }
+        [Column("DATAMOVIMENTO")]
+        public DateTime? DataMovimento { get; set; }
+        [Column("IDUSUARIORESPONSAVEL")]
+        public long? IDUsuarioResponsavel { get; set; }
     }
 }

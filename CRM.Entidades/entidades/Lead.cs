@@ -11,17 +11,21 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDLEAD")]
         public long IDLead { get; set; }
+        [Column("ATIVO")]
+        public bool? Ativo { get; set; }
         [Column("BAIRRO")]
         public string Bairro { get; set; }
-        [Column("CELULAR")]
+        [NotMapped]
         public string Celular { get; set; }
         [Column("CEP")]
         public string Cep { get; set; }
         [NotMapped]
         public Cidade CidadeEntidade { get; set; }
-        [Column("EMAIL")]
+        [Column("DATAHORACADASTRO")]
+        public DateTime? DataHoraCadastro { get; set; }
+        [NotMapped]
         public string Email { get; set; }
-        [Column("EMPRESA")]
+        [NotMapped]
         public string Empresa { get; set; }
         [Column("ENDERECO")]
         public string Endereco { get; set; }
@@ -35,12 +39,18 @@ namespace CRM.Entidades.entidades
         public long IDCidade { get; set; }
         [Column("IDETAPALEAD")]
         public long IDEtapaLead { get; set; }
+        [Column("IDGRUPOEMPRESARIAL")]
+        public long? IDGrupoEmpresarial { get; set; }
         [Column("IDORIGEMLEAD")]
         public long IDOrigemLead { get; set; }
+        [Column("IDPARCEIRO")]
+        public long? IDParceiro { get; set; }
         [Column("IDSETORLEAD")]
         public long IDSetorLead { get; set; }
         [Column("IDUSUARIO")]
         public long IDUsuario { get; set; }
+        [Column("IDUSUARIOCADASTRO")]
+        public long? IDUsuarioCadastro { get; set; }
         [Column("INSTAGRAM")]
         public string Instagram { get; set; }
         [NotMapped]

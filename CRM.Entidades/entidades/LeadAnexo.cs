@@ -11,14 +11,16 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDLEADANEXO")]
         public long IDLeadAnexo { get; set; }
-        [Column("ANEXO")]
+        [NotMapped]
         public string Anexo { get; set; }
-        [Column("DATAHORAALTERACAO")]
+        [NotMapped]
         public DateTime DataHoraAlteracao { get; set; }
-        [Column("DESCRICAO")]
+        [NotMapped]
         public string Descricao { get; set; }
         [Column("EXCLUIDO")]
         public bool Excluido { get; set; }
+        [Column("IDLEAD")]
+        public long? IDLead { get; set; }
         [Column("NOMEANEXO")]
         public string NomeAnexo { get; set; }
     }

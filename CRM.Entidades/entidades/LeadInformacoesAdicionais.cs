@@ -17,7 +17,7 @@ namespace CRM.Entidades.entidades
         public long IDConfiguradorLeadAdicionais { get; set; }
         [Column("IDLEAD")]
         public long IDLead { get; set; }
-        [Column("VALOR")]
+        [NotMapped]
         public string Valor { get; set; }
         [Column("VALORTRATADO")]
         public DateTime ValorTratado { get; set; }

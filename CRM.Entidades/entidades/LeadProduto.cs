@@ -11,15 +11,17 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDLEADPRODUTO")]
         public long IDLeadProduto { get; set; }
-        [Column("PRODUTODESCRICAO")]
+        [Column("IDLEAD")]
+        public long? IDLead { get; set; }
+        [NotMapped]
         public string ProdutoDescricao { get; set; }
-        [Column("QUANTIDADE")]
+        [NotMapped]
         public decimal Quantidade { get; set; }
-        [Column("UNIDADEDEMEDIDA")]
+        [NotMapped]
         public string UnidadeDeMedida { get; set; }
-        [Column("VALOR")]
+        [NotMapped]
         public decimal Valor { get; set; }
-        [Column("VALORTOTAL")]
+        [NotMapped]
         public decimal ValorTotal { get; set; }
     }
 }

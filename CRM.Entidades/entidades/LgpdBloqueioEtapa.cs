@@ -11,9 +11,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDLGPDBLOQUEIOETAPA")]
         public long IDLgpdBloqueioEtapa { get; set; }
-        [Column("DATAHORA")]
+        [NotMapped]
         public DateTime DataHora { get; set; }
-        [Column("IDUSUARIO")]
+        [Column("IDREGRAETAPA")]
+        public long? IDRegraEtapa { get; set; }
+        [Column("IDSOLICITACAODIREITOESQUECIMENTO")]
+        public long? IDSolicitacaoDireitoEsquecimento { get; set; }
+        [NotMapped]
         public long IDUsuario { get; set; }
     }
 }

@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDLGPDBLOQUEIOETAPAAPROVACAO")]
         public long IDLgpdBloqueioEtapaAprovacao { get; set; }
+        [Column("IDLGPDBLOQUEIOETAPA")]
+        public long? IDLgpdBloqueioEtapa { get; set; }
     }
 }

@@ -11,5 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDLGPDBLOQUEIOETAPAMOTIVO")]
         public long IDLgpdBloqueioEtapaMotivo { get; set; }
+        [Column("IDLGPDBLOQUEIOETAPA")]
+        public long? IDLgpdBloqueioEtapa { get; set; }
+        [Column("PBM")]
+        public string Pbm { get; set; }
     }
 }

@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDLICENCIAMENTOCONFIGLOG")]
         public long IDLicenciamentoConfigLog { get; set; }
+        [Column("DECRIPTADO")]
+        public string Decriptado { get; set; }
     }
 }

@@ -11,6 +11,8 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDLIMITECREDITOFATURADOAVENCER")]
         public long IDLimiteCreditoFaturadoAVencer { get; set; }
+        [Column("IDPARCEIRO")]
+        public long? IDParceiro { get; set; }
         [Column("VALOR")]
         public decimal? Valor { get; set; }
     }

@@ -11,5 +11,19 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDLIMITECREDITOPARCEIRO")]
         public long IDLimitecreditoparceiro { get; set; }
+        [Column("DATACADASTRO")]
+        public DateTime? DataCadastro { get; set; }
+        [Column("DATAVENCIMENTO")]
+        public DateTime? DataVencimento { get; set; }
+        [Column("IDLIMITECREDITO")]
+        public long? IDLimiteCredito { get; set; }
+        [Column("IDPARCEIRO")]
+        public long? IDParceiro { get; set; }
+        [Column("LC")]
+        public string Lc { get; set; }
+        [Column("VALORUTILIZADO")]
+        public decimal? ValorUtilizado { get; set; }
+        [Column("VALORLIMITE")]
+        public decimal? Valorlimite { get; set; }
     }
 }

@@ -10,6 +10,14 @@ namespace CRM.Entidades.entidades
     public class Limitecreditosafra : SyncEntity
     {
         [Key] [Column("IDLIMITECREDITOSAFRA")]
-        public long IDLimitecreditosafra { get; set; }
+        public long IDLimiteCreditoSafra { get; set; }
+        [Column("DATAVENCIMENTO")]
+        public DateTime? DataVencimento { get; set; }
+        [Column("IDFILIAL")]
+        public long? IDFilial { get; set; }
+        [Column("IDPARCEIRO")]
+        public long? IDParceiro { get; set; }
+        [Column("IDSAFRA")]
+        public long? IDSafra { get; set; }
     }
 }

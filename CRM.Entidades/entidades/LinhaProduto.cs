@@ -11,8 +11,12 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDLINHAPRODUTO")]
         public long IDLinhaProduto { get; set; }
-        [Column("CHECKED")]
+        [Column("ATIVO")]
+        public bool? Ativo { get; set; }
+        [NotMapped]
         public bool Checked { get; set; }
+        [Column("CODIGO")]
+        public string Codigo { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
     }

@@ -11,8 +11,14 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDLOCAL")]
         public long IDLocal { get; set; }
+        [Column("ALTITUDE")]
+        public string Altitude { get; set; }
+        [Column("ATIVO")]
+        public bool? Ativo { get; set; }
         [Column("BAIRRO")]
         public string Bairro { get; set; }
+        [Column("BLOQUEADO")]
+        public bool? Bloqueado { get; set; }
         [Column("CEP")]
         public string CEP { get; set; }
         [Column("CNPJ")]
@@ -21,16 +27,50 @@ namespace CRM.Entidades.entidades
         public Cidade CidadeEntidade { get; set; }
         [Column("CIDADEENTIDADE_DESCRICAO")]
         public string CidadeEntidade_Descricao { get; set; }
+        [Column("COBRANCA")]
+        public string Cobranca { get; set; }
+        [Column("CODIGO")]
+        public string Codigo { get; set; }
+        [Column("DATACADASTRO")]
+        public DateTime? DataCadastro { get; set; }
+        [Column("DATAULTIMAATUALIZACAO")]
+        public DateTime? DataUltimaAtualizacao { get; set; }
+        [Column("DATAENDERECO")]
+        public DateTime? Dataendereco { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
-        [Column("EMAIL")]
+        [Column("ELIMINADO")]
+        public string Eliminado { get; set; }
+        [NotMapped]
         public string Email { get; set; }
         [Column("ENDERECO")]
         public string Endereco { get; set; }
         [Column("FATURAMENTOENTREGA")]
         public bool FaturamentoEntrega { get; set; }
+        [Column("FAX")]
+        public string Fax { get; set; }
+        [Column("IDCIDADE")]
+        public long? IDCidade { get; set; }
+        [Column("IDFILIAL")]
+        public long? IDFilial { get; set; }
+        [Column("IDLOCALCOBRANCA")]
+        public long? IDLocalCobranca { get; set; }
+        [Column("IDPARCEIRO")]
+        public long? IDParceiro { get; set; }
+        [Column("IDTIPODOCUMENTOCOBRANCA")]
+        public long? IDTipoDocumentoCobranca { get; set; }
+        [Column("IDUSUARIO")]
+        public long? IDUsuario { get; set; }
+        [Column("IDFILIALACERTO")]
+        public long? Idfilialacerto { get; set; }
+        [Column("IDLOCALREFERENCIA")]
+        public long? Idlocalreferencia { get; set; }
+        [Column("ILIKE")]
+        public string Ilike { get; set; }
         [Column("INSCRICAOESTADUAL")]
         public string InscricaoEstadual { get; set; }
+        [Column("INSCRICAOMUNICIPAL")]
+        public string Inscricaomunicipal { get; set; }
         [Column("LATITUDE")]
         public string Latitude { get; set; }
         [Column("LATITUDECIDADE")]
@@ -41,13 +81,17 @@ namespace CRM.Entidades.entidades
         public string Longitude { get; set; }
         [Column("LONGITUDECIDADE")]
         public string LongitudeCidade { get; set; }
+        [Column("NUMEROEMPREGADO")]
+        public string Numeroempregado { get; set; }
+        [Column("NUMEROPARCELAS")]
+        public string Numeroparcelas { get; set; }
         [Column("OBSERVACAO")]
         public string Observacao { get; set; }
         [Column("PARCEIROENTIDADE")]
         public string ParceiroEntidade { get; set; }
         [NotMapped]
         public object PontoLocalizacao { get; set; }
-        [Column("RESTRITO")]
+        [NotMapped]
         public int Restrito { get; set; }
         [Column("TELEFONE")]
         public string Telefone { get; set; }

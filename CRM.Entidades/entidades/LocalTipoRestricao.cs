@@ -13,7 +13,15 @@ namespace CRM.Entidades.entidades
         public long IDLocalTipoRestricao { get; set; }
         [Column("DATAFIMVIGENCIA")]
         public DateTime DataFimVigencia { get; set; }
+        [Column("DATAHORACADASTRO")]
+        public DateTime? DataHoraCadastro { get; set; }
+        [Column("DATAINICIOVIGENCIA")]
+        public DateTime? DataInicioVigencia { get; set; }
         [Column("DESCRICAOTIPORESTRICAOPARCEIRO")]
         public string DescricaoTipoRestricaoParceiro { get; set; }
+        [Column("IDLOCAL")]
+        public long? IDLocal { get; set; }
+        [Column("IDTIPORESTRICAOLOCALPARCEIRO")]
+        public long? IDTipoRestricaoLocalParceiro { get; set; }
     }
 }

@@ -11,5 +11,15 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDLOCALTIPOPARCEIRO")]
         public long IDLocaltipoparceiro { get; set; }
+        [Column("DATAFIMVIGENCIA")]
+        public DateTime? DataFimVigencia { get; set; }
+        [Column("DATAINICIOVIGENCIA")]
+        public DateTime? DataInicioVigencia { get; set; }
+        [Column("IDGRUPOPARCEIRO")]
+        public long? IDGrupoParceiro { get; set; }
+        [Column("IDLOCAL")]
+        public long? IDLocal { get; set; }
+        [Column("IDTIPOPARCEIRO")]
+        public long? IDTipoParceiro { get; set; }
     }
 }

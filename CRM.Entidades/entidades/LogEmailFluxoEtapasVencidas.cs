@@ -11,5 +11,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDLOGEMAILFLUXOETAPASVENCIDAS")]
         public long IDLogEmailFluxoEtapasVencidas { get; set; }
+        [Column("IDFLUXODEATIVIDADE")]
+        public long? IDFluxoDeAtividade { get; set; }
+        [Column("IDFLUXODEATIVIDADEACOMPANHAMENTO")]
+        public long? IDFluxoDeAtividadeAcompanhamento { get; set; }
+        [Column("IDFLUXODEATIVIDADEETAPA")]
+        public long? IDFluxoDeAtividadeEtapa { get; set; }
     }
 }

@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDLOGPARCEIROALTERADO")]
         public long IDLogParceiroAlterado { get; set; }
+        [Column("ENVIADO")]
+        public bool? Enviado { get; set; }
     }
 }

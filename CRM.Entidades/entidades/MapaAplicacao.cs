@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDMAPAAPLICACAO")]
         public long IDMapaAplicacao { get; set; }
+        [Column("IDMAPASOLICITACAO")]
+        public long? IDMapaSolicitacao { get; set; }
     }
 }

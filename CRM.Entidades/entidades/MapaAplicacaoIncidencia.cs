@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDMAPAAPLICACAOINCIDENCIA")]
         public long IDMapaAplicacaoIncidencia { get; set; }
+        [Column("IDMAPAAPLICACAO")]
+        public long? IDMapaAplicacao { get; set; }
     }
 }

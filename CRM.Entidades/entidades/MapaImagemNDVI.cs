@@ -17,7 +17,7 @@ namespace CRM.Entidades.entidades
         public string Histograma { get; set; }
         [Column("IDMAPASOLICITACAOIMAGEMNDVI")]
         public long IDMapaSolicitacaoImagemNDVI { get; set; }
-        [Column("IMAGEM")]
+        [NotMapped]
         public string Imagem { get; set; }
     }
 }

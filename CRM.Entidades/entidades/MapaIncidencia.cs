@@ -11,8 +11,12 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDMAPAINCIDENCIA")]
         public long IDMapaIncidencia { get; set; }
-        [Column("DESCRICAO")]
+        [Column("CHAVEINTEGRACAO")]
+        public string ChaveIntegracao { get; set; }
+        [NotMapped]
         public string Descricao { get; set; }
+        [Column("IDMAPASOLICITACAOOCORRENCIA")]
+        public long? IDMapaSolicitacaoOcorrencia { get; set; }
         [NotMapped]
         public Ocorrenciadegenerativa OcorrenciaDegenerativaEntidade { get; set; }
     }

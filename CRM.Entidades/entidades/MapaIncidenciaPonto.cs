@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDMAPAINCIDENCIAPONTO")]
         public long IDMapaIncidenciaPonto { get; set; }
+        [Column("IDMAPAINCIDENCIA")]
+        public long? IDMapaIncidencia { get; set; }
     }
 }

@@ -11,5 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDMAPASOLICITACAO")]
         public long IDMapaSolicitacao { get; set; }
+        [Column("DATAAVALIACAO")]
+        public DateTime? DataAvaliacao { get; set; }
+        [Column("IDCONTRATOMONITORAMENTOTALHAOFISICO")]
+        public long? IDContratoMonitoramentoTalhaoFisico { get; set; }
     }
 }

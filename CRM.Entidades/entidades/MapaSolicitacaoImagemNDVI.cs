@@ -15,9 +15,11 @@ namespace CRM.Entidades.entidades
         public DateTime DataFinal { get; set; }
         [Column("DATAHORAFINALIZACAO")]
         public DateTime DataHoraFinalizacao { get; set; }
-        [Column("DATAINICIAL")]
+        [NotMapped]
         public DateTime DataInicial { get; set; }
-        [Column("IDTALHAOFISICO")]
+        [Column("IDCONTRATOMONITORAMENTOTALHAOFISICO")]
+        public long? IDContratoMonitoramentoTalhaoFisico { get; set; }
+        [NotMapped]
         public long IDTalhaoFisico { get; set; }
         [Column("STATUS")]
         public int Status { get; set; }

@@ -11,5 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDMAPASOLICITACAOOCORRENCIA")]
         public long IDMapaSolicitacaoOcorrencia { get; set; }
+        [Column("CHAVEINTEGRACAO")]
+        public string ChaveIntegracao { get; set; }
+        [Column("IDMAPASOLICITACAO")]
+        public long? IDMapaSolicitacao { get; set; }
     }
 }

@@ -11,7 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDMAPEAMENTODADOS")]
         public long IDMapeamentoDados { get; set; }
-        [Column("CODIGO")]
+        [NotMapped]
         public long Codigo { get; set; }
         [Column("__TABLENAME")]
         public string __TableName { get; set; }

@@ -11,18 +11,48 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDMAQUINA")]
         public long IDMaquina { get; set; }
+        [Column("ADQUIRIDODETERCEIRO")]
+        public string AdquiridoDeTerceiro { get; set; }
         [Column("ANO")]
         public string Ano { get; set; }
         [Column("CHASSI")]
         public string Chassi { get; set; }
-        [Column("DESCRICAOPRODUTO")]
+        [Column("DATAALTERACAO")]
+        public DateTime? DataAlteracao { get; set; }
+        [Column("DATAATUALIZACAO")]
+        public DateTime? DataAtualizacao { get; set; }
+        [Column("DATACADASTRO")]
+        public DateTime? DataCadastro { get; set; }
+        [Column("DESCRICAOOFERTA")]
+        public string DescricaoOferta { get; set; }
+        [NotMapped]
         public string DescricaoProduto { get; set; }
+        [Column("DISPONIVELPARAVENDA")]
+        public string DisponivelParaVenda { get; set; }
+        [Column("IDEMPRESACONCORRENTE")]
+        public long? IDEmpresaConcorrente { get; set; }
+        [Column("IDLOCAL")]
+        public long? IDLocal { get; set; }
+        [Column("IDPARCEIRO")]
+        public long? IDParceiro { get; set; }
         [Column("IDPRODUTO")]
         public long? IDProduto { get; set; }
+        [Column("IDUSUARIOALTERACAO")]
+        public long? IDUsuarioAlteracao { get; set; }
+        [Column("IDUSUARIOCADASTRO")]
+        public long? IDUsuarioCadastro { get; set; }
+        [Column("ICONE")]
+        public string Icone { get; set; }
+        [Column("IDAPLICACAOEQUIPAMENTO")]
+        public long? Idaplicacaoequipamento { get; set; }
         [NotMapped]
         public List<object> ListaParceiroMaquina { get; set; }
+        [Column("OBSERVACAO")]
+        public string Observacao { get; set; }
         [Column("POTENCIA")]
         public string Potencia { get; set; }
+        [Column("PRESTASERVICOTERCEIRO")]
+        public string Prestaservicoterceiro { get; set; }
         [NotMapped]
         public Produto ProdutoEntidade { get; set; }
         [Column("VALOR")]
@@ -35,7 +65,7 @@ namespace CRM.Entidades.entidades
         public long idProduto { get; set; }
         [Column("POTENCIA")]
         public string potencia { get; set; }
-        [Column("PRODUTO")]
+        [NotMapped]
         public string produto { get; set; }
         [Column("VALOR")]
         public decimal valor { get; set; }

@@ -11,5 +11,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDMAQUINASUPORTAMONITOR")]
         public long IDMaquinaSuportaMonitor { get; set; }
+        [Column("ATIVO")]
+        public bool? Ativo { get; set; }
+        [Column("IDMAQUINA")]
+        public long? IDMaquina { get; set; }
+        [Column("IDPRODUTOMONITOR")]
+        public long? IDProdutoMonitor { get; set; }
+        [Column("IDPRODUTOSUPORTAMONITOR")]
+        public long? IDProdutoSuportaMonitor { get; set; }
     }
 }

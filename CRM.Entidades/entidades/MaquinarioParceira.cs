@@ -11,11 +11,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDMAQUINARIOPARCEIRA")]
         public long IDMaquinarioParceira { get; set; }
-        [Column("MARCA")]
+        [Column("CHAVEERP")]
+        public string ChaveErp { get; set; }
+        [NotMapped]
         public string Marca { get; set; }
         [Column("MODELO")]
         public string Modelo { get; set; }
-        [Column("MONITOR")]
+        [NotMapped]
         public string Monitor { get; set; }
     }
 }

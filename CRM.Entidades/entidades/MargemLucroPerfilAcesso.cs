@@ -11,5 +11,17 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDMARGEMLUCROPERFILACESSO")]
         public long IDMargemLucroPerfilAcesso { get; set; }
+        [Column("DATAHORACADASTRO")]
+        public DateTime? DataHoraCadastro { get; set; }
+        [Column("IDPERFILACESSOWEB")]
+        public long? IDPerfilAcessoWEB { get; set; }
+        [Column("IDUSUARIOCADASTRO")]
+        public long? IDUsuarioCadastro { get; set; }
+        [Column("MARGEMGERAL")]
+        public string Margemgeral { get; set; }
+        [Column("MARGEMPORCLASSEDEPRODUTOS")]
+        public string Margemporclassedeprodutos { get; set; }
+        [Column("MARGEMPORITEM")]
+        public string Margemporitem { get; set; }
     }
 }

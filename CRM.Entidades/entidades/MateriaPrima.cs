@@ -11,11 +11,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDMATERIAPRIMA")]
         public long IDMateriaPrima { get; set; }
-        [Column("CHECKED")]
+        [NotMapped]
         public bool Checked { get; set; }
-        [Column("CODIGO")]
+        [NotMapped]
         public string Codigo { get; set; }
-        [Column("DESCRICAO")]
+        [NotMapped]
         public string Descricao { get; set; }
     }
 }

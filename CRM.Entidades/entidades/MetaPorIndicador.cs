@@ -11,18 +11,28 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDMETAPORINDICADOR")]
         public long IDMetaPorIndicador { get; set; }
+        [Column("CODIGO")]
+        public string Codigo { get; set; }
         [Column("DADOSDAMETA")]
         public decimal DadosDaMeta { get; set; }
-        [Column("DATAHORACADASTRO")]
+        [Column("DATAFIMVIGENCIA")]
+        public DateTime? DataFimVigencia { get; set; }
+        [NotMapped]
         public DateTime DataHoraCadastro { get; set; }
-        [Column("FILIALVIGENTE")]
+        [Column("DATAINICIOVIGENCIA")]
+        public DateTime? DataInicioVigencia { get; set; }
+        [Column("DESCRICAO")]
+        public string Descricao { get; set; }
+        [NotMapped]
         public bool FilialVigente { get; set; }
-        [Column("IDFILIAL")]
+        [NotMapped]
         public string IDFilial { get; set; }
         [Column("IDGRUPOEMPRESARIAL")]
         public long IDGrupoEmpresarial { get; set; }
-        [Column("IDUSUARIOCADASTRO")]
+        [NotMapped]
         public long IDUsuarioCadastro { get; set; }
+        [Column("INDICADOR")]
+        public string Indicador { get; set; }
         [Column("PLANEJAMENTO")]
         public string Planejamento { get; set; }
     }

@@ -11,9 +11,17 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDMETAPORINDICADORMETRICA")]
         public long IDMetaPorIndicadorMetrica { get; set; }
-        [Column("DATAHORACADASTRO")]
+        [Column("DATAFIMVIGENCIA")]
+        public DateTime? DataFimVigencia { get; set; }
+        [NotMapped]
         public DateTime DataHoraCadastro { get; set; }
-        [Column("IDUSUARIOCADASTRO")]
+        [Column("DATAINICIOVIGENCIA")]
+        public DateTime? DataInicioVigencia { get; set; }
+        [Column("IDMETAPORINDICADOR")]
+        public long? IDMetaPorIndicador { get; set; }
+        [NotMapped]
         public long IDUsuarioCadastro { get; set; }
+        [Column("PLANEJAMENTO")]
+        public string Planejamento { get; set; }
     }
 }

@@ -11,9 +11,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDMETAPORINDICADORMETRICAPERFIL")]
         public long IDMetaPorIndicadorMetricaPerfil { get; set; }
-        [Column("DATAHORACADASTRO")]
+        [NotMapped]
         public DateTime DataHoraCadastro { get; set; }
-        [Column("IDUSUARIOCADASTRO")]
+        [Column("IDMETAPORINDICADORMETRICA")]
+        public long? IDMetaPorIndicadorMetrica { get; set; }
+        [NotMapped]
         public long IDUsuarioCadastro { get; set; }
     }
 }

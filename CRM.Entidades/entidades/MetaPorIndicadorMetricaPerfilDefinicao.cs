@@ -11,9 +11,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDMETAPORINDICADORMETRICAPERFILDEFINICAO")]
         public long IDMetaPorIndicadorMetricaPerfilDefinicao { get; set; }
-        [Column("DATAHORACADASTRO")]
+        [Column("DADOSDAMETA")]
+        public string DadosDaMeta { get; set; }
+        [NotMapped]
         public DateTime DataHoraCadastro { get; set; }
-        [Column("IDUSUARIOCADASTRO")]
+        [Column("IDMETAPORINDICADORMETRICAPERFIL")]
+        public long? IDMetaPorIndicadorMetricaPerfil { get; set; }
+        [NotMapped]
         public long IDUsuarioCadastro { get; set; }
     }
 }

@@ -11,7 +11,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDMODALIDADEFINANCIAMENTO")]
         public long IDModalidadeFinanciamento { get; set; }
+        [Column("ATIVO")]
+        public bool? Ativo { get; set; }
+        [Column("CODIGO")]
+        public string Codigo { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
+        [Column("IDGRUPOEMPRESARIAL")]
+        public long? IDGrupoEmpresarial { get; set; }
     }
 }

@@ -11,8 +11,16 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDMOTIVOCOMPRAOBJECAO")]
         public long IDMotivoCompraObjecao { get; set; }
-        [Column("CODIGO")]
+        [Column("ATIVO")]
+        public bool? Ativo { get; set; }
+        [NotMapped]
         public decimal Codigo { get; set; }
+        [Column("DESCRICAO")]
+        public string Descricao { get; set; }
+        [Column("ILIKE")]
+        public string Ilike { get; set; }
+        [Column("MCO")]
+        public string Mco { get; set; }
         [Column("__TABLENAME")]
         public string __TableName { get; set; }
     }

@@ -10,6 +10,14 @@ namespace CRM.Entidades.entidades
     public class Niveltecnologico : SyncEntity
     {
         [Key] [Column("IDNIVELTECNOLOGICO")]
-        public long IDNiveltecnologico { get; set; }
+        public long IDNivelTecnologico { get; set; }
+        [Column("ATIVO")]
+        public bool? Ativo { get; set; }
+        [Column("CODIGO")]
+        public string Codigo { get; set; }
+        [Column("DESCRICAO")]
+        public string Descricao { get; set; }
+        [Column("IDGRUPOEMPRESARIAL")]
+        public long? IDGrupoEmpresarial { get; set; }
     }
 }

@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDNOTIFICALOCAL")]
         public long IDNotificaLocal { get; set; }
+        [Column("NOTIFICADO")]
+        public string Notificado { get; set; }
     }
 }

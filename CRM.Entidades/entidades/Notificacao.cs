@@ -13,9 +13,9 @@ namespace CRM.Entidades.entidades
         public long IDNotificacao { get; set; }
         [Column("DATACADASTRO")]
         public DateTime DataCadastro { get; set; }
-        [Column("DESCRICAO")]
+        [NotMapped]
         public string Descricao { get; set; }
-        [Column("IDORIGEM")]
+        [NotMapped]
         public long IDOrigem { get; set; }
         [Column("IDUSUARIO")]
         public long IDUsuario { get; set; }
@@ -23,13 +23,13 @@ namespace CRM.Entidades.entidades
         public long IDUsuarioCadastro { get; set; }
         [Column("LIDA")]
         public int Lida { get; set; }
-        [Column("NOMEUSUARIO")]
+        [NotMapped]
         public string NomeUsuario { get; set; }
-        [Column("NOMEUSUARIOCADASTRO")]
+        [NotMapped]
         public string NomeUsuarioCadastro { get; set; }
         [Column("TIPO")]
         public int Tipo { get; set; }
-        [Column("TITULO")]
+        [NotMapped]
         public string Titulo { get; set; }
     }
 }

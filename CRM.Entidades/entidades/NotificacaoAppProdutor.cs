@@ -11,7 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDNOTIFICACAOAPPPRODUTOR")]
         public long IDNotificacaoAppProdutor { get; set; }
-        [Column("DATAHORA")]
+        [NotMapped]
         public DateTime DataHora { get; set; }
     }
 }

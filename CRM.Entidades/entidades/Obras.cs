@@ -11,15 +11,15 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDOBRAS")]
         public long IDObras { get; set; }
-        [Column("DATAINICIO")]
+        [NotMapped]
         public DateTime dataInicio { get; set; }
-        [Column("DATATERMINO")]
+        [NotMapped]
         public DateTime? dataTermino { get; set; }
-        [Column("OBRADESCRICAO")]
+        [NotMapped]
         public string obraDescricao { get; set; }
-        [Column("TIPODEOBRADESCRICAO")]
+        [NotMapped]
         public string tipoDeObraDescricao { get; set; }
-        [Column("VALORCONTRATO")]
+        [NotMapped]
         public decimal? valorContrato { get; set; }
     }
 }

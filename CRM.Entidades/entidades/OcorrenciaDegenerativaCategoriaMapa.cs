@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDOCORRENCIADEGENERATIVACATEGORIAMAPA")]
         public long IDOcorrenciaDegenerativaCategoriaMapa { get; set; }
+        [Column("IDOCORRENCIADEGENERATIVA")]
+        public long? IDOcorrenciaDegenerativa { get; set; }
     }
 }

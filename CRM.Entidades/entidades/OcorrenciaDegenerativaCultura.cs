@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDOCORRENCIADEGENERATIVACULTURA")]
         public long IDOcorrenciaDegenerativaCultura { get; set; }
+        [Column("IDOCORRENCIADEGENERATIVA")]
+        public long? IDOcorrenciaDegenerativa { get; set; }
     }
 }

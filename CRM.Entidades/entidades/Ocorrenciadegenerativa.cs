@@ -10,8 +10,16 @@ namespace CRM.Entidades.entidades
     public class Ocorrenciadegenerativa : SyncEntity
     {
         [Key] [Column("IDOCORRENCIADEGENERATIVA")]
-        public long IDOcorrenciadegenerativa { get; set; }
-        [Column("TIPODEOCORRENCIA")]
+        public long IDOcorrenciaDegenerativa { get; set; }
+        [Column("CODIGO")]
+        public string Codigo { get; set; }
+        [Column("DESCRICAO")]
+        public string Descricao { get; set; }
+        [Column("IDGRUPOEMPRESARIAL")]
+        public long? IDGrupoEmpresarial { get; set; }
+        [Column("IDTIPODEOCORRENCIA")]
+        public long? IDTipoDeOcorrencia { get; set; }
+        [NotMapped]
         public string TipoDeOcorrencia { get; set; }
     }
 }

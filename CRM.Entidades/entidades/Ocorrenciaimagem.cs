@@ -11,5 +11,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDOCORRENCIAIMAGEM")]
         public long IDOcorrenciaimagem { get; set; }
+        [Column("IDOCORRENCIAIDENTIFICADA")]
+        public long? IDOcorrenciaIdentificada { get; set; }
+        [Column("IMAGEM")]
+        public string Imagem { get; set; }
+        [Column("IMAGEMNOME")]
+        public string ImagemNome { get; set; }
+        [Column("ORDEM")]
+        public int? Ordem { get; set; }
     }
 }

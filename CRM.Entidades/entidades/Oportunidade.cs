@@ -11,15 +11,71 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDOPORTUNIDADE")]
         public long IDOportunidade { get; set; }
+        [Column("CAMBIO")]
+        public string Cambio { get; set; }
+        [Column("CODIGO")]
+        public string Codigo { get; set; }
+        [Column("DATAFECHAMENTOESPERADA")]
+        public DateTime? DataFechamentoEsperada { get; set; }
+        [Column("DATAHORA")]
+        public DateTime? DataHora { get; set; }
+        [Column("DATAOPORTUNIDADEGANHA")]
+        public DateTime? DataOportunidadeGanha { get; set; }
+        [Column("DATAOPORTUNIDADEPERDIDA")]
+        public DateTime? DataOportunidadePerdida { get; set; }
+        [Column("DATAOPORTUNIDADE_TIPO_STATUS")]
+        public DateTime? Dataoportunidade_tipo_status { get; set; }
+        [Column("DATAPREVISAODEFATURAMENTO")]
+        public DateTime? Dataprevisaodefaturamento { get; set; }
+        [Column("DESCRICAO")]
+        public string Descricao { get; set; }
         [Column("DESCRICAOCOMSITUACAO")]
         public string DescricaoComSituacao { get; set; }
+        [Column("DESCRICAOMOTIVONAOFECHAMENTO")]
+        public string DescricaoMotivoNaoFechamento { get; set; }
+        [Column("IDCONTATO")]
+        public long? IDContato { get; set; }
+        [Column("IDFILIAL")]
+        public long? IDFilial { get; set; }
+        [Column("IDLOCAL")]
+        public long? IDLocal { get; set; }
+        [Column("IDMOTIVOCOMPRAOBJECAO")]
+        public long? IDMotivoCompraObjecao { get; set; }
+        [Column("IDOPORTUNIDADETERMOMETRO")]
+        public long? IDOportunidadeTermometro { get; set; }
         [Column("IDOPORTUNIDADE_FUNIL_ETAPA")]
         public long IDOportunidade_Funil_Etapa { get; set; }
+        [Column("IDOPORTUNIDADE_MOTIVO")]
+        public long? IDOportunidade_Motivo { get; set; }
+        [Column("IDOPORTUNIDADE_TIPO_STATUS")]
+        public long? IDOportunidade_Tipo_Status { get; set; }
+        [Column("IDPARCEIRO")]
+        public long? IDParceiro { get; set; }
+        [Column("IDREVENDA")]
+        public long? IDRevenda { get; set; }
+        [Column("IDUSUARIO")]
+        public long? IDUsuario { get; set; }
+        [Column("IDTIPOORIGEMCLIENTEOPORTUNIDADE")]
+        public long? IdTipoOrigemClienteOportunidade { get; set; }
+        [Column("MOEDA")]
+        public string Moeda { get; set; }
         [NotMapped]
         public OportunidadeMotivoNaoFechamento MotivoNaoFechamento { get; set; }
         [Column("NOMEETAPA")]
         public string NomeEtapa { get; set; }
+        [Column("PERC_PROBABILIDADE_FECHAMENTO")]
+        public decimal? Perc_probabilidade_fechamento { get; set; }
         [Column("SITUACAO")]
         public int Situacao { get; set; }
+        [Column("TELEFONEVENDEDORREVENDA")]
+        public string TelefoneVendedorRevenda { get; set; }
+        [Column("TIPODEMAQUINA")]
+        public int? TipoDeMaquina { get; set; }
+        [Column("VALOR")]
+        public decimal? Valor { get; set; }
+        [Column("VENDADIRETAFABRICA")]
+        public string VendaDiretaFabrica { get; set; }
+        [Column("VENDEDORREVENDA")]
+        public string VendedorRevenda { get; set; }
     }
 }

@@ -11,7 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDOPORTUNIDADECONFIGURADOROBRIGATORIEDADEPORETAPA")]
         public long IDOportunidadeConfiguradorObrigatoriedadePorEtapa { get; set; }
-        [Column("ATIVO")]
+        [NotMapped]
         public int Ativo { get; set; }
         [Column("IDOPORTUNIDADECONFIGOBRIGATORIEDADEETAPA")]
         public long IDOportunidadeConfigObrigatoriedadeEtapa { get; set; }

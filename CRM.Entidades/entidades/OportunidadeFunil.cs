@@ -13,7 +13,7 @@ namespace CRM.Entidades.entidades
         public long IDOportunidadeFunil { get; set; }
         [Column("LISTAETAPAS")]
         public string ListaEtapas { get; set; }
-        [Column("NOME")]
+        [NotMapped]
         public string Nome { get; set; }
         [Column("IDOPORTUNIDADE_FUNIL")]
         public long idoportunidade_funil { get; set; }

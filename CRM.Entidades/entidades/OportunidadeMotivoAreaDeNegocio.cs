@@ -11,5 +11,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDOPORTUNIDADEMOTIVOAREADENEGOCIO")]
         public long IDOportunidadeMotivoAreaDeNegocio { get; set; }
+        [Column("DATAFIMVIGENCIA")]
+        public DateTime? DataFimVigencia { get; set; }
+        [Column("DATAINICIOVIGENCIA")]
+        public DateTime? DataInicioVigencia { get; set; }
+        [Column("IDAREADENEGOCIO")]
+        public long? IDAreaDeNegocio { get; set; }
+        [Column("IDOPORTUNIDADEMOTIVO")]
+        public long? IDOportunidadeMotivo { get; set; }
     }
 }

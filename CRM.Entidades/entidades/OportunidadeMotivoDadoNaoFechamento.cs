@@ -13,7 +13,13 @@ namespace CRM.Entidades.entidades
         public long IDOportunidadeMotivoDadoNaoFechamento { get; set; }
         [Column("DADODENAOFECHAMENTO")]
         public decimal DadoDeNaoFechamento { get; set; }
+        [Column("IDOPORTUNIDADEMOTIVO")]
+        public long? IDOportunidadeMotivo { get; set; }
         [Column("NOMENCLATURA")]
         public string Nomenclatura { get; set; }
+        [Column("OBRIGATORIO")]
+        public bool? Obrigatorio { get; set; }
+        [Column("ORDEM")]
+        public int? Ordem { get; set; }
     }
 }

@@ -19,58 +19,60 @@ namespace CRM.Entidades.entidades
         public string DescricaoMotivoNaoFechamento { get; set; }
         [Column("IDBANCOCOOPERATIVA")]
         public long IDBancoCooperativa { get; set; }
-        [Column("IDBANCOCOOPERATIVADESCRICAO")]
+        [NotMapped]
         public long IDBancoCooperativaDescricao { get; set; }
         [Column("IDDEPARTAMENTOGERADORINSATISFACAO")]
         public long IDDepartamentoGeradorInsatisfacao { get; set; }
-        [Column("IDDEPARTAMENTOGERADORINSATISFACAODESCRICAO")]
+        [NotMapped]
         public long IDDepartamentoGeradorInsatisfacaoDescricao { get; set; }
         [Column("IDDIFERENCIALCONDICAODEPAGAMENTO")]
         public long IDDiferencialCondicaoDePagamento { get; set; }
-        [Column("IDDIFERENCIALCONDICAODEPAGAMENTODESCRICAO")]
+        [NotMapped]
         public long IDDiferencialCondicaoDePagamentoDescricao { get; set; }
         [Column("IDEMPRESACONCORRENTE")]
         public long IDEmpresaconcorrente { get; set; }
-        [Column("IDEMPRESACONCORRENTEDESCRICAO")]
+        [NotMapped]
         public long IDEmpresaconcorrenteDescricao { get; set; }
         [Column("IDGRUPO")]
         public long IDGRupo { get; set; }
-        [Column("IDGRUPODESCRICAO")]
+        [NotMapped]
         public long IDGRupoDescricao { get; set; }
         [Column("IDMARCA")]
         public long IDMarca { get; set; }
-        [Column("IDMARCADESCRICAO")]
+        [NotMapped]
         public long IDMarcaDescricao { get; set; }
         [Column("IDMOTIVODESISTENCIA")]
         public long IDMotivoDesistencia { get; set; }
-        [Column("IDMOTIVODESISTENCIADESCRICAO")]
+        [NotMapped]
         public long IDMotivoDesistenciaDescricao { get; set; }
         [Column("IDOPORTUNIDADE")]
         public long IDOportunidade { get; set; }
         [Column("IDOPORTUNIDADEMOTIVO")]
         public long IDOportunidadeMotivo { get; set; }
-        [Column("IDOPORTUNIDADEMOTIVODESCRICAO")]
+        [NotMapped]
         public long IDOportunidadeMotivoDescricao { get; set; }
         [Column("IDORIGEMCOMPRA")]
         public long IDOrigemCompra { get; set; }
-        [Column("IDORIGEMCOMPRADESCRICAO")]
+        [NotMapped]
         public long IDOrigemCompraDescricao { get; set; }
         [Column("IDPRODUTO")]
         public long IDProduto { get; set; }
         [Column("IDPRODUTOCONCORRENTE")]
         public long IDProdutoConcorrente { get; set; }
-        [Column("IDPRODUTOCONCORRENTEDESCRICAO")]
+        [NotMapped]
         public long IDProdutoConcorrenteDescricao { get; set; }
-        [Column("IDPRODUTODESCRICAO")]
+        [NotMapped]
         public long IDProdutoDescricao { get; set; }
         [Column("IDTIPOINDEFERIMENTOCREDITO")]
         public long IDTipoIndeferimentoCredito { get; set; }
-        [Column("IDTIPOINDEFERIMENTOCREDITODESCRICAO")]
+        [NotMapped]
         public long IDTipoIndeferimentoCreditoDescricao { get; set; }
         [Column("IDTIPOINSATISFACAO")]
         public long IDTipoInsatisfacao { get; set; }
-        [Column("IDTIPOINSATISFACAODESCRICAO")]
+        [NotMapped]
         public long IDTipoInsatisfacaoDescricao { get; set; }
+        [Column("IDUSUARIOCADASTRO")]
+        public long? IDUsuarioCadastro { get; set; }
         [Column("INDISPONIBILIDADEDEESTOQUE")]
         public int IndisponibilidadeDeEstoque { get; set; }
         [Column("PRECOCONCORRENTE")]

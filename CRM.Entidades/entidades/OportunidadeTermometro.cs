@@ -11,7 +11,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDOPORTUNIDADETERMOMETRO")]
         public long IDOportunidadeTermometro { get; set; }
-        [Column("DATAALTERACAO")]
+        [Column("CODIGO")]
+        public string Codigo { get; set; }
+        [NotMapped]
         public DateTime Dataalteracao { get; set; }
+        [Column("DESCRICAO")]
+        public string Descricao { get; set; }
+        [Column("IDOPORTUNIDADEPROBABILIDADEDEFECHAMENTO")]
+        public long? IDOportunidadeProbabilidadeDeFechamento { get; set; }
     }
 }

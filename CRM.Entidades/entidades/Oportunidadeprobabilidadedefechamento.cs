@@ -10,6 +10,14 @@ namespace CRM.Entidades.entidades
     public class Oportunidadeprobabilidadedefechamento : SyncEntity
     {
         [Key] [Column("IDOPORTUNIDADEPROBABILIDADEDEFECHAMENTO")]
-        public long IDOportunidadeprobabilidadedefechamento { get; set; }
+        public long IDOportunidadeProbabilidadeDeFechamento { get; set; }
+        [Column("DESCRICAO")]
+        public string Descricao { get; set; }
+        [Column("INICIO")]
+        public string Inicio { get; set; }
+        [Column("ORDEM")]
+        public int? Ordem { get; set; }
+        [Column("TERMINO")]
+        public string Termino { get; set; }
     }
 }

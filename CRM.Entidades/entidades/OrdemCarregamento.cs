@@ -25,7 +25,7 @@ namespace CRM.Entidades.entidades
         public string ListaOrdemCarregamentoPedido { get; set; }
         [NotMapped]
         public Parceiro ParceiroEntidade { get; set; }
-        [Column("SOMENTELEITURA")]
+        [NotMapped]
         public bool SomenteLeitura { get; set; }
         [Column("STATUS")]
         public int Status { get; set; }

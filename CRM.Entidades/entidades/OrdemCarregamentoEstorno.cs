@@ -11,11 +11,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDORDEMCARREGAMENTOESTORNO")]
         public long IDOrdemCarregamentoEstorno { get; set; }
-        [Column("DATAHORACADASTRO")]
+        [NotMapped]
         public DateTime DataHoraCadastro { get; set; }
-        [Column("IDORDEMCARREGAMENTO")]
+        [NotMapped]
         public long IDOrdemCarregamento { get; set; }
-        [Column("IDUSUARIOCADASTRO")]
+        [NotMapped]
         public long IDUsuarioCadastro { get; set; }
         [Column("JUSTIFICATIVA")]
         public string Justificativa { get; set; }

@@ -27,11 +27,13 @@ namespace CRM.Entidades.entidades
         public PVPedido PVPedidoEntidade { get; set; }
         [NotMapped]
         public Parceiro ParceiroEntidade { get; set; }
-        [Column("SALDOACARREGAR")]
+        [NotMapped]
         public decimal SaldoACarregar { get; set; }
         [Column("SALDOACARREGARFIXO")]
         public decimal SaldoACarregarFixo { get; set; }
         [Column("SALDOPEDIDO")]
         public decimal? SaldoPedido { get; set; }
+        [Column("STATUS")]
+        public int? Status { get; set; }
     }
 }

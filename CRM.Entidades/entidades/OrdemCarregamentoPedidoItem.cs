@@ -21,13 +21,15 @@ namespace CRM.Entidades.entidades
         public string DescricaoLocalEntrega { get; set; }
         [Column("IDLOCALENTREGA")]
         public long? IDLocalEntrega { get; set; }
+        [Column("IDORDEMCARREGAMENTOPEDIDO")]
+        public long? IDOrdemCarregamentoPedido { get; set; }
         [Column("IDPVPEDIDOITEM")]
         public long IDPVPedidoItem { get; set; }
         [Column("IDUSUARIOCADASTRO")]
         public long IDUsuarioCadastro { get; set; }
         [NotMapped]
         public Local LocalEntidade { get; set; }
-        [Column("OBSERVACAO")]
+        [NotMapped]
         public string Observacao { get; set; }
         [NotMapped]
         public PVPedidoItem PVPedidoItemEntidade { get; set; }

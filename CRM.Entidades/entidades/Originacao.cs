@@ -11,5 +11,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDORIGINACAO")]
         public long IDOriginacao { get; set; }
+        [Column("IDPLANODEINSUMO")]
+        public long? IDPlanoDeInsumo { get; set; }
+        [Column("IDSILO")]
+        public long? IDSilo { get; set; }
+        [Column("PERCENTUALAENTREGAR")]
+        public decimal? PercentualaEntregar { get; set; }
+        [Column("QUANTIDADEAENTREGAR")]
+        public decimal? QuantidadeaEntregar { get; set; }
     }
 }

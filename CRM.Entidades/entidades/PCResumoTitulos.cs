@@ -11,5 +11,15 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPCRESUMOTITULOS")]
         public long IDPCResumoTitulos { get; set; }
+        [Column("DESCRICAO")]
+        public string Descricao { get; set; }
+        [Column("IDAREADENEGOCIO")]
+        public long? IDAreaDeNegocio { get; set; }
+        [Column("IDPARCEIRO")]
+        public long? IDParceiro { get; set; }
+        [Column("ORDEM")]
+        public int? Ordem { get; set; }
+        [Column("VENCIDO")]
+        public string Vencido { get; set; }
     }
 }

@@ -11,5 +11,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPOMARKETINGBLOQUEIO")]
         public long IDPOMarketingBloqueio { get; set; }
+        [Column("DATAHORASOLICITACAO")]
+        public DateTime? Datahorasolicitacao { get; set; }
+        [Column("IDPOMARKETINGVERSAO")]
+        public long? IDPOMarketingVersao { get; set; }
+        [Column("SITUACAO")]
+        public int? Situacao { get; set; }
     }
 }

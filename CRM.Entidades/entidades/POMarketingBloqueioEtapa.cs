@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPOMARKETINGBLOQUEIOETAPA")]
         public long IDPOMarketingBloqueioEtapa { get; set; }
+        [Column("IDPOMARKETINGBLOQUEIO")]
+        public long? IDPOMarketingBloqueio { get; set; }
     }
 }

@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPOMARKETINGBLOQUEIOETAPAAPROVACAO")]
         public long IDPOMarketingBloqueioEtapaAprovacao { get; set; }
+        [Column("IDPOMARKETINGBLOQUEIOETAPA")]
+        public long? IDPOMarketingBloqueioEtapa { get; set; }
     }
 }

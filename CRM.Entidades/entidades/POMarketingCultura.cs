@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPOMARKETINGCULTURA")]
         public long IDPOMarketingCultura { get; set; }
+        [Column("IDPOMARKETINGGERAL")]
+        public long? IDPOMarketingGeral { get; set; }
     }
 }

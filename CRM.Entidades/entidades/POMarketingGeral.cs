@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPOMARKETINGGERAL")]
         public long IDPOMarketingGeral { get; set; }
+        [Column("IDPOMARKETINGVERSAO")]
+        public long? IDPOMarketingVersao { get; set; }
     }
 }

@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPOMARKETINGPARCEIRO")]
         public long IDPOMarketingParceiro { get; set; }
+        [Column("IDPOMARKETINGGERAL")]
+        public long? IDPOMarketingGeral { get; set; }
     }
 }

@@ -63,12 +63,16 @@ namespace CRM.Entidades.entidades
         public long? IDAtividadeMes9 { get; set; }
         [Column("IDATIVIDADEPARAMES")]
         public long IDAtividadeParaMes { get; set; }
-        [Column("IDCULTURA")]
+        [NotMapped]
         public long IDCultura { get; set; }
         [Column("IDDOR")]
         public long IDDor { get; set; }
-        [Column("IDPARCEIRO")]
+        [Column("IDPOMARKETINGGERAL")]
+        public long? IDPOMarketingGeral { get; set; }
+        [NotMapped]
         public long IDParceiro { get; set; }
+        [Column("POMPA")]
+        public string Pompa { get; set; }
         [Column("QUANTIDADEMES1")]
         public decimal? QuantidadeMes1 { get; set; }
         [Column("QUANTIDADEMES10")]

@@ -13,15 +13,17 @@ namespace CRM.Entidades.entidades
         public long IDPOMarketingPlanejamentoDeAtividadeRealizada { get; set; }
         [Column("ATIVIDADEENTIDADE")]
         public string AtividadeEntidade { get; set; }
-        [Column("DATAREALIZADA")]
+        [NotMapped]
         public DateTime DataRealizada { get; set; }
         [Column("IDATENDIMENTO")]
         public long IDAtendimento { get; set; }
-        [Column("IDATIVIDADE")]
+        [NotMapped]
         public long IDAtividade { get; set; }
         [Column("IDPOMARKETINGPLANEJAMENTODEATIVIDADE")]
         public long IDPOMarketingPlanejamentoDeAtividade { get; set; }
-        [Column("MES")]
+        [NotMapped]
         public string Mes { get; set; }
+        [Column("POMPAR")]
+        public string Pompar { get; set; }
     }
 }

@@ -11,5 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPOMARKETINGPOTENCIALORCAMENTO")]
         public long IDPOMarketingPotencialOrcamento { get; set; }
+        [Column("IDPOMARKETINGGERAL")]
+        public long? IDPOMarketingGeral { get; set; }
+        [Column("POMPO")]
+        public string Pompo { get; set; }
     }
 }

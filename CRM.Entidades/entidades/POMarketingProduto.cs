@@ -11,5 +11,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPOMARKETINGPRODUTO")]
         public long IDPOMarketingProduto { get; set; }
+        [Column("IDPOMARKETINGGERAL")]
+        public long? IDPOMarketingGeral { get; set; }
+        [Column("IDPRODUTO")]
+        public long? IDProduto { get; set; }
+        [Column("PRECOVENDAORCAMENTO")]
+        public decimal? Precovendaorcamento { get; set; }
     }
 }

@@ -11,5 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPOMARKETINGVERSAO")]
         public long IDPOMarketingVersao { get; set; }
+        [Column("IDPOMARKETING")]
+        public long? IDPOMarketing { get; set; }
+        [Column("NUMEROVERSAO")]
+        public string Numeroversao { get; set; }
     }
 }

@@ -13,13 +13,17 @@ namespace CRM.Entidades.entidades
         public long IDPVCampanhaOferta { get; set; }
         [Column("API")]
         public bool API { get; set; }
-        [Column("DATAHORACADASTRO")]
+        [Column("DATAFIMVIGENCIA")]
+        public DateTime? DataFimVigencia { get; set; }
+        [NotMapped]
         public DateTime DataHoraCadastro { get; set; }
+        [Column("DATAINICIOVIGENCIA")]
+        public DateTime? DataInicioVigencia { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
         [Column("IDGRUPOEMPRESARIAL")]
         public long IDGrupoEmpresarial { get; set; }
-        [Column("IDUSUARIOCADASTRO")]
+        [NotMapped]
         public long IDUsuarioCadastro { get; set; }
         [NotMapped]
         public List<object> ListaCampanhaOfertaTroca { get; set; }

@@ -11,9 +11,19 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPVCAMPANHAOFERTACLASSEDEPRODUTO")]
         public long IDPVCampanhaOfertaClasseDeProduto { get; set; }
+        [Column("DATAFIMVIGENCIA")]
+        public DateTime? DataFimVigencia { get; set; }
         [Column("DATAHORACADASTRO")]
         public DateTime DataHoraCadastro { get; set; }
-        [Column("IDUSUARIOCADASTRO")]
+        [Column("DATAINICIOVIGENCIA")]
+        public DateTime? DataInicioVigencia { get; set; }
+        [Column("IDCLASSEDEPRODUTO")]
+        public long? IDClasseDeProduto { get; set; }
+        [Column("IDPVCAMPANHAOFERTA")]
+        public long? IDPVCampanhaOferta { get; set; }
+        [NotMapped]
         public long IDUsuarioCadastro { get; set; }
+        [Column("PCOCP")]
+        public string Pcocp { get; set; }
     }
 }

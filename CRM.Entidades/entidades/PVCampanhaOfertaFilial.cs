@@ -11,9 +11,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPVCAMPANHAOFERTAFILIAL")]
         public long IDPVCampanhaOfertaFilial { get; set; }
-        [Column("DATAHORACADASTRO")]
+        [NotMapped]
         public DateTime DataHoraCadastro { get; set; }
-        [Column("IDUSUARIOCADASTRO")]
+        [Column("IDFILIAL")]
+        public long? IDFilial { get; set; }
+        [Column("IDPVCAMPANHAOFERTA")]
+        public long? IDPVCampanhaOferta { get; set; }
+        [NotMapped]
         public long IDUsuarioCadastro { get; set; }
     }
 }

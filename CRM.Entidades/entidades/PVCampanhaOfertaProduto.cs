@@ -11,9 +11,19 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPVCAMPANHAOFERTAPRODUTO")]
         public long IDPVCampanhaOfertaProduto { get; set; }
+        [Column("DATAFIMVIGENCIA")]
+        public DateTime? DataFimVigencia { get; set; }
         [Column("DATAHORACADASTRO")]
         public DateTime DataHoraCadastro { get; set; }
-        [Column("IDUSUARIOCADASTRO")]
+        [Column("DATAINICIOVIGENCIA")]
+        public DateTime? DataInicioVigencia { get; set; }
+        [Column("IDPVCAMPANHAOFERTA")]
+        public long? IDPVCampanhaOferta { get; set; }
+        [Column("IDPRODUTO")]
+        public long? IDProduto { get; set; }
+        [NotMapped]
         public long IDUsuarioCadastro { get; set; }
+        [Column("PCOP")]
+        public string Pcop { get; set; }
     }
 }

@@ -11,5 +11,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPVCAMPANHAOFERTATABELADESCONTOPORTIPOPARCEIRO")]
         public long IDPVCampanhaOfertaTabelaDescontoPorTipoParceiro { get; set; }
+        [Column("DATAHORAFIMVIGENCIA")]
+        public DateTime? DataHoraFimVigencia { get; set; }
+        [Column("DATAHORAINICIOVIGENCIA")]
+        public DateTime? DataHoraInicioVigencia { get; set; }
+        [Column("IDPVCAMPANHAOFERTA")]
+        public long? IDPVCampanhaOferta { get; set; }
     }
 }

@@ -11,19 +11,25 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPVCAMPANHATROCA")]
         public long IDPVCampanhaTroca { get; set; }
-        [Column("DATAHORACADASTRO")]
+        [NotMapped]
         public DateTime DataHoraCadastro { get; set; }
+        [Column("DATAHORAFIMVIGENCIA")]
+        public DateTime? DataHoraFimVigencia { get; set; }
+        [Column("DATAHORAINICIOVIGENCIA")]
+        public DateTime? DataHoraInicioVigencia { get; set; }
         [Column("EXIBEMOEDAPOR")]
         public bool ExibeMoedaPor { get; set; }
         [Column("EXIBIRVALORESMOEDA")]
         public bool ExibirValoresMoeda { get; set; }
         [Column("IDGRUPOEMPRESARIAL")]
         public long IDGrupoEmpresarial { get; set; }
-        [Column("IDPVTIPODENEGOCIACAO")]
+        [Column("IDPVMOEDA")]
+        public long? IDPVMoeda { get; set; }
+        [NotMapped]
         public long IDPVTipoDeNegociacao { get; set; }
         [Column("IDUSUARIOCADASTRO")]
         public long IDUsuarioCadastro { get; set; }
-        [Column("NOME")]
+        [NotMapped]
         public string Nome { get; set; }
         [Column("QUANTIDADECASASQTDTOTALENTREGA")]
         public long QuantidadeCasasQTDTotalEntrega { get; set; }

@@ -13,7 +13,15 @@ namespace CRM.Entidades.entidades
         public long IDPVCampanhaTrocaFilial { get; set; }
         [Column("DATAHORACADASTRO")]
         public DateTime DataHoraCadastro { get; set; }
-        [Column("IDUSUARIOCADASTRO")]
+        [Column("DATAHORAFIMVIGENCIA")]
+        public DateTime? DataHoraFimVigencia { get; set; }
+        [Column("DATAHORAINICIOVIGENCIA")]
+        public DateTime? DataHoraInicioVigencia { get; set; }
+        [Column("IDFILIAL")]
+        public long? IDFilial { get; set; }
+        [Column("IDPVCAMPANHATROCA")]
+        public long? IDPVCampanhaTroca { get; set; }
+        [NotMapped]
         public long IDUsuarioCadastro { get; set; }
     }
 }

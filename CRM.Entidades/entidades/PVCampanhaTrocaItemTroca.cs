@@ -11,5 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPVCAMPANHATROCAITEMTROCA")]
         public long IDPVCampanhaTrocaItemTroca { get; set; }
+        [Column("DATAHORACADASTRO")]
+        public DateTime? DataHoraCadastro { get; set; }
+        [Column("IDPVCAMPANHATROCA")]
+        public long? IDPVCampanhaTroca { get; set; }
     }
 }

@@ -13,7 +13,13 @@ namespace CRM.Entidades.entidades
         public long IDPVCampanhaTrocaProdutoAgricola { get; set; }
         [Column("DATAHORACADASTRO")]
         public DateTime DataHoraCadastro { get; set; }
-        [Column("IDUSUARIOCADASTRO")]
+        [Column("IDPVCAMPANHATROCA")]
+        public long? IDPVCampanhaTroca { get; set; }
+        [Column("IDPRODUTO")]
+        public long? IDProduto { get; set; }
+        [Column("IDUNIDADEDEMEDIDA")]
+        public long? IDUnidadeDeMedida { get; set; }
+        [NotMapped]
         public long IDUsuarioCadastro { get; set; }
     }
 }

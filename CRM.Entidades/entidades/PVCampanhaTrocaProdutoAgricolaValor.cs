@@ -11,9 +11,15 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPVCAMPANHATROCAPRODUTOAGRICOLAVALOR")]
         public long IDPVCampanhaTrocaProdutoAgricolaValor { get; set; }
-        [Column("DATAHORACADASTRO")]
+        [NotMapped]
         public DateTime DataHoraCadastro { get; set; }
-        [Column("IDUSUARIOCADASTRO")]
+        [Column("DATAHORAFIMVIGENCIA")]
+        public DateTime? DataHoraFimVigencia { get; set; }
+        [Column("DATAHORAINICIOVIGENCIA")]
+        public DateTime? DataHoraInicioVigencia { get; set; }
+        [Column("IDPVCAMPANHATROCAPRODUTOAGRICOLA")]
+        public long? IDPVCampanhaTrocaProdutoAgricola { get; set; }
+        [NotMapped]
         public long IDUsuarioCadastro { get; set; }
     }
 }

@@ -11,30 +11,44 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPVCONDICAOPAGAMENTO")]
         public long IDPVCondicaoPagamento { get; set; }
-        [Column("CODIGO")]
+        [Column("ANTECIPACAODESCONTO")]
+        public decimal? Antecipacaodesconto { get; set; }
+        [NotMapped]
         public long Codigo { get; set; }
         [Column("DATABASEMODALIDADE")]
         public int DataBaseModalidade { get; set; }
         [Column("DATABASEMODALIDADEENUM")]
         public DateTime DataBaseModalidadeEnum { get; set; }
-        [Column("DATAHORACADASTRO")]
+        [NotMapped]
         public DateTime DataHoraCadastro { get; set; }
+        [Column("DATAHORAFIMVIGENCIA")]
+        public DateTime? DataHoraFimVigencia { get; set; }
+        [Column("DATAHORAINICIOVIGENCIA")]
+        public DateTime? DataHoraInicioVigencia { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
         [Column("IDGRUPOEMPRESARIAL")]
         public long IDGrupoEmpresarial { get; set; }
-        [Column("IDUSUARIOCADASTRO")]
+        [NotMapped]
         public long IDUsuarioCadastro { get; set; }
+        [Column("ILIKE")]
+        public string Ilike { get; set; }
         [Column("MODALIDADEDOCALCULODEJUROS")]
         public decimal ModalidadeDoCalculoDeJuros { get; set; }
         [Column("NUMERODIASCARENCIA")]
         public int NumeroDiasCarencia { get; set; }
+        [Column("ORDENACAOILIKE")]
+        public string Ordenacaoilike { get; set; }
         [Column("PERMITEDIGITARVENCIMENTOPEDIDO")]
         public bool PermiteDigitarVencimentoPedido { get; set; }
+        [Column("POSTECIPACAOACRESCIMO")]
+        public string Postecipacaoacrescimo { get; set; }
         [NotMapped]
         public List<object> ProdutosValorMinimo { get; set; }
         [Column("SOLICITAAVALISTA")]
         public bool SolicitaAvalista { get; set; }
+        [Column("TAXADEJUROS")]
+        public decimal? TaxaDeJuros { get; set; }
         [Column("TIPOCALCULODIAS")]
         public int TipoCalculoDias { get; set; }
         [Column("TIPOCALCULODIASENUM")]

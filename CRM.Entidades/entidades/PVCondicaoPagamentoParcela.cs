@@ -27,6 +27,8 @@ namespace CRM.Entidades.entidades
         public bool Entrada { get; set; }
         [Column("IDPVCONDICAOPAGAMENTO")]
         public long IDPVCondicaoPagamento { get; set; }
+        [Column("IDUSUARIOCADASTRO")]
+        public long? IDUsuarioCadastro { get; set; }
         [Column("PARCELA")]
         public string Parcela { get; set; }
     }

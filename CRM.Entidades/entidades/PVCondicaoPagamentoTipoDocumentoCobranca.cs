@@ -11,5 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPVCONDICAOPAGAMENTOTIPODOCUMENTOCOBRANCA")]
         public long IDPVCondicaoPagamentoTipoDocumentoCobranca { get; set; }
+        [Column("IDPVCONDICAOPAGAMENTO")]
+        public long? IDPVCondicaoPagamento { get; set; }
+        [Column("IDPVTIPODOCUMENTOCOBRANCA")]
+        public long? IDPVTipoDocumentoCobranca { get; set; }
     }
 }

@@ -17,7 +17,7 @@ namespace CRM.Entidades.entidades
         public bool CalculaICMSNosItens { get; set; }
         [Column("CONTROLACOMISSAO")]
         public bool ControlaComissao { get; set; }
-        [Column("DATAHORACADASTRO")]
+        [NotMapped]
         public DateTime DataHoraCadastro { get; set; }
         [Column("EDITARVALORCALCULADO")]
         public decimal EditarValorCalculado { get; set; }
@@ -45,7 +45,7 @@ namespace CRM.Entidades.entidades
         public long IDGrupoEmpresarial { get; set; }
         [Column("IDPVMOEDA")]
         public long IDPVMoeda { get; set; }
-        [Column("IDPVTIPODENEGOCIACAO")]
+        [NotMapped]
         public long IDPVTipoDeNegociacao { get; set; }
         [Column("IDUSUARIOCADASTRO")]
         public long IDUsuarioCadastro { get; set; }
@@ -129,7 +129,7 @@ namespace CRM.Entidades.entidades
         public bool UtilizaTabelaComissao { get; set; }
         [Column("VALIDAVIGENCIAPORDATAENTREGAING")]
         public string ValidaVigenciaPorDataEntregaIng { get; set; }
-        [Column("VALORCOTACAO")]
+        [NotMapped]
         public decimal? ValorCotacao { get; set; }
         [Column("VALORMAQUINAUSADA")]
         public decimal ValorMaquinaUsada { get; set; }

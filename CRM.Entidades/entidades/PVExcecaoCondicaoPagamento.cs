@@ -11,5 +11,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPVEXCECAOCONDICAOPAGAMENTO")]
         public long IDPVExcecaoCondicaoPagamento { get; set; }
+        [Column("DATAFIMVIGENCIA")]
+        public DateTime? DataFimVigencia { get; set; }
+        [Column("DATAINICIOVIGENCIA")]
+        public DateTime? DataInicioVigencia { get; set; }
+        [Column("IDPVCONDICAOPAGAMENTO")]
+        public long? IDPVCondicaoPagamento { get; set; }
     }
 }

@@ -11,5 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPVEXCECAOCONDICAOPAGAMENTOCLASSEPRODUTO")]
         public long IDPVExcecaoCondicaoPagamentoClasseProduto { get; set; }
+        [Column("IDCLASSEDEPRODUTO")]
+        public long? IDClasseDeProduto { get; set; }
+        [Column("IDPVEXCECAOCONDICAOPAGAMENTO")]
+        public long? IDPVExcecaoCondicaoPagamento { get; set; }
     }
 }

@@ -11,5 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPVEXCECAOCONDICAOPAGAMENTOPRODUTO")]
         public long IDPVExcecaoCondicaoPagamentoProduto { get; set; }
+        [Column("IDPVEXCECAOCONDICAOPAGAMENTO")]
+        public long? IDPVExcecaoCondicaoPagamento { get; set; }
+        [Column("IDPRODUTO")]
+        public long? IDProduto { get; set; }
     }
 }

@@ -11,6 +11,8 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPVEXCECAOTABELAPRECO")]
         public long IDPVExcecaoTabelaPreco { get; set; }
+        [Column("CHAVEERP")]
+        public string ChaveErp { get; set; }
         [Column("CODIGO")]
         public int Codigo { get; set; }
         [Column("DATAHORACADASTRO")]
@@ -21,6 +23,8 @@ namespace CRM.Entidades.entidades
         public DateTime DataHoraInicioVigencia { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
+        [Column("EXC")]
+        public string Exc { get; set; }
         [Column("IDGRUPOEMPRESARIAL")]
         public long IDGrupoEmpresarial { get; set; }
         [Column("IDUSUARIOCADASTRO")]

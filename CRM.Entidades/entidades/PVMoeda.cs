@@ -21,6 +21,8 @@ namespace CRM.Entidades.entidades
         public string Descricao { get; set; }
         [Column("IDUSUARIOCADASTRO")]
         public long IDUsuarioCadastro { get; set; }
+        [Column("POSICAOPREFIXO")]
+        public string Posicaoprefixo { get; set; }
         [Column("SIMBOLO")]
         public string Simbolo { get; set; }
         [Column("SIMBOLOAGRUPAMENTO")]

@@ -19,26 +19,32 @@ namespace CRM.Entidades.entidades
         public int? Armazenagem { get; set; }
         [Column("ASSINATURA")]
         public string Assinatura { get; set; }
+        [Column("ATENDIDO")]
+        public string Atendido { get; set; }
         [NotMapped]
         public Atendimento AtendimentoEntidade { get; set; }
         [NotMapped]
         public List<object> Avalistas { get; set; }
         [Column("CFOP")]
         public string CFOP { get; set; }
-        [Column("CAMBIO")]
+        [NotMapped]
         public string Cambio { get; set; }
         [Column("CARGAPALETIZADA")]
         public bool CargaPaletizada { get; set; }
         [Column("CASASDECIMAISTWOCOMPANYCODE")]
         public int? CasasDecimaisTwoCompanyCode { get; set; }
+        [Column("CHAVEERP")]
+        public string ChaveErp { get; set; }
         [Column("CODIGO")]
         public string Codigo { get; set; }
-        [Column("COMISSAO")]
+        [NotMapped]
         public string Comissao { get; set; }
         [Column("COMISSAO1")]
         public decimal Comissao1 { get; set; }
         [Column("COMISSAO2")]
         public decimal Comissao2 { get; set; }
+        [Column("COMISSAOPERCENTUAL")]
+        public decimal? ComissaoPercentual { get; set; }
         [Column("CONDICIONALSAIDA")]
         public string CondicionalSaida { get; set; }
         [NotMapped]
@@ -53,19 +59,19 @@ namespace CRM.Entidades.entidades
         public List<PVPedidoDadoCheque> DadosCheques { get; set; }
         [Column("DATABASECONDICAO")]
         public DateTime? DataBaseCondicao { get; set; }
-        [Column("DATACOTACAO")]
+        [NotMapped]
         public DateTime? DataCotacao { get; set; }
         [Column("DATAFIMENTREGA")]
         public DateTime? DataFimEntrega { get; set; }
         [Column("DATAHORACADASTRO")]
         public DateTime DataHoraCadastro { get; set; }
-        [Column("DATAHORAULTIMAALTERACAO")]
+        [NotMapped]
         public DateTime DataHoraUltimaAlteracao { get; set; }
         [Column("DATAINICIOENTREGA")]
         public DateTime? DataInicioEntrega { get; set; }
         [Column("DATAMOVIMENTO")]
         public DateTime DataMovimento { get; set; }
-        [Column("DATAPEDIDO")]
+        [NotMapped]
         public DateTime DataPedido { get; set; }
         [Column("DATAPRIMEIRAPARCELA")]
         public DateTime? DataPrimeiraParcela { get; set; }
@@ -77,6 +83,8 @@ namespace CRM.Entidades.entidades
         public DateTime? DataVencimento { get; set; }
         [Column("DATAVENDA")]
         public DateTime DataVenda { get; set; }
+        [Column("DESCONTOPERCENTUAL")]
+        public decimal? DescontoPercentual { get; set; }
         [Column("DESCRICAOCONDICAOPAGAMENTO")]
         public string DescricaoCondicaoPagamento { get; set; }
         [Column("DISTANCIACOBRAR")]
@@ -107,15 +115,17 @@ namespace CRM.Entidades.entidades
         public GrupoDeCompra GrupoDeCompraEntidade { get; set; }
         [Column("HIPOTECA")]
         public string Hipoteca { get; set; }
-        [Column("ID")]
+        [NotMapped]
         public long? ID { get; set; }
-        [Column("IDAREADENEGOCIO")]
+        [NotMapped]
         public long IDAreadenegocio { get; set; }
+        [Column("IDATENDIMENTO")]
+        public long? IDAtendimento { get; set; }
         [Column("IDCLIENTE")]
         public long IDCliente { get; set; }
         [Column("IDCULTURA")]
         public long? IDCultura { get; set; }
-        [Column("IDEMPRESA")]
+        [NotMapped]
         public long IDEmpresa { get; set; }
         [Column("IDESTOQUECICLO")]
         public long? IDEstoqueCiclo { get; set; }
@@ -123,11 +133,11 @@ namespace CRM.Entidades.entidades
         public long IDFilial { get; set; }
         [Column("IDFILIALCENTRODISTRIBUICAO")]
         public long IDFilialCentroDistribuicao { get; set; }
-        [Column("IDFILIALENTREGA")]
+        [NotMapped]
         public long? IDFilialEntrega { get; set; }
         [Column("IDFILIALFATURAMENTO")]
         public long IDFilialFaturamento { get; set; }
-        [Column("IDGRUPODECOMPRA")]
+        [NotMapped]
         public long? IDGrupoDeCompra { get; set; }
         [Column("IDGRUPOEMPRESARIAL")]
         public long IDGrupoEmpresarial { get; set; }
@@ -137,6 +147,8 @@ namespace CRM.Entidades.entidades
         public long? IDLocalEntrega { get; set; }
         [Column("IDLOCALFATURAMENTO")]
         public long IDLocalFaturamento { get; set; }
+        [Column("IDOPORTUNIDADE")]
+        public long? IDOportunidade { get; set; }
         [Column("IDPVCAMPANHAOFERTA")]
         public long? IDPVCampanhaOferta { get; set; }
         [Column("IDPVCAMPANHATROCA")]
@@ -149,7 +161,7 @@ namespace CRM.Entidades.entidades
         public long IDPVConfiguradorTipoNegociacao { get; set; }
         [Column("IDPVMOEDA")]
         public long IDPVMoeda { get; set; }
-        [Column("IDPVTABELAPRECO")]
+        [NotMapped]
         public long IDPVTabelaPreco { get; set; }
         [Column("IDPVTIPODENEGOCIACAO")]
         public long IDPVTipoDeNegociacao { get; set; }
@@ -159,7 +171,7 @@ namespace CRM.Entidades.entidades
         public long IDPVTipoPedido { get; set; }
         [Column("IDPARCEIRO")]
         public long IDParceiro { get; set; }
-        [Column("IDPARCEIROENTREGA")]
+        [NotMapped]
         public long IDParceiroEntrega { get; set; }
         [Column("IDPESSOA")]
         public long IDPessoa { get; set; }
@@ -175,7 +187,7 @@ namespace CRM.Entidades.entidades
         public long? IDTabelaDeCambio { get; set; }
         [Column("IDTABELAPRECOFRETE")]
         public long IDTabelaPrecoFrete { get; set; }
-        [Column("IDTIPODEATENDIMENTO")]
+        [NotMapped]
         public long? IDTipoDeAtendimento { get; set; }
         [Column("IDTIPOVEICULO")]
         public long? IDTipoVeiculo { get; set; }
@@ -219,7 +231,7 @@ namespace CRM.Entidades.entidades
         public int? Modalidade { get; set; }
         [Column("MODOSUBSTITUICAO")]
         public bool ModoSubstituicao { get; set; }
-        [Column("MOEDA")]
+        [NotMapped]
         public string Moeda { get; set; }
         [Column("NOMENCLATURAPEDIDO")]
         public string NomenclaturaPedido { get; set; }
@@ -277,9 +289,9 @@ namespace CRM.Entidades.entidades
         public string PVTipoPedidoEntidade { get; set; }
         [NotMapped]
         public object PVTipoTransacao { get; set; }
-        [Column("PAINELATENDIMENTOS")]
+        [NotMapped]
         public bool PainelAtendimentos { get; set; }
-        [Column("PARCEIRO")]
+        [NotMapped]
         public string Parceiro { get; set; }
         [NotMapped]
         public Parceiro ParceiroEntidade { get; set; }
@@ -295,9 +307,11 @@ namespace CRM.Entidades.entidades
         public decimal? PercentualDeDesconto { get; set; }
         [Column("POSICAO")]
         public DateTime? Posicao { get; set; }
+        [Column("PP")]
+        public string Pp { get; set; }
         [Column("PRODUTOAGRICOLATROCAENTIDADE")]
         public string ProdutoAgricolaTrocaEntidade { get; set; }
-        [Column("QUANTIDADE")]
+        [NotMapped]
         public decimal Quantidade { get; set; }
         [Column("QUANTIDADEPRODUTOAGRICOLATROCA")]
         public decimal? QuantidadeProdutoAgricolaTroca { get; set; }
@@ -339,7 +353,7 @@ namespace CRM.Entidades.entidades
         public decimal? ValorAdicionalEntregaTonelada { get; set; }
         [Column("VALORBASETONELADA")]
         public decimal? ValorBaseTonelada { get; set; }
-        [Column("VALORCOTACAO")]
+        [NotMapped]
         public decimal? ValorCotacao { get; set; }
         [Column("VALORDEDESCONTO")]
         public decimal? ValorDeDesconto { get; set; }
@@ -357,7 +371,7 @@ namespace CRM.Entidades.entidades
         public decimal? ValorRecursoProprio { get; set; }
         [Column("VALORSINAL")]
         public decimal? ValorSinal { get; set; }
-        [Column("VALORTOTAL")]
+        [NotMapped]
         public decimal ValorTotal { get; set; }
         [Column("VALORTOTALCOMFRETE")]
         public decimal? ValorTotalComFrete { get; set; }

@@ -15,13 +15,13 @@ namespace CRM.Entidades.entidades
         public CategoriaDocumentos CategoriaDocumentosEntidade { get; set; }
         [Column("DATAREGISTRO")]
         public DateTime DataRegistro { get; set; }
-        [Column("DESCRICAO")]
+        [NotMapped]
         public string Descricao { get; set; }
-        [Column("DOCUMENTO")]
+        [NotMapped]
         public byte[] Documento { get; set; }
         [Column("IDCATEGORIADOCUMENTO")]
         public long IDCategoriaDocumento { get; set; }
-        [Column("IDPVPEDIDO")]
+        [NotMapped]
         public long IDPVPedido { get; set; }
         [Column("NOMEARQUIVO")]
         public string NomeArquivo { get; set; }

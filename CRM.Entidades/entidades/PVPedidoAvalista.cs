@@ -13,8 +13,10 @@ namespace CRM.Entidades.entidades
         public long IDPVPedidoAvalista { get; set; }
         [NotMapped]
         public Avalista AvalistaEntidade { get; set; }
-        [Column("IDPVPEDIDO")]
+        [NotMapped]
         public long IDPVPedido { get; set; }
+        [Column("IDPARCEIROAVALISTA")]
+        public long? IDParceiroAvalista { get; set; }
         [NotMapped]
         public ParceiroAvalista ParceiroAvalistaEntidade { get; set; }
     }

@@ -11,5 +11,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPVPEDIDOBLOQUEIOETAPAMOTIVO")]
         public long IDPVPedidoBloqueioEtapaMotivo { get; set; }
+        [Column("IDPVPEDIDOBLOQUEIOETAPA")]
+        public long? IDPVPedidoBloqueioEtapa { get; set; }
+        [Column("MOTIVO")]
+        public string Motivo { get; set; }
+        [Column("PBM")]
+        public string Pbm { get; set; }
     }
 }

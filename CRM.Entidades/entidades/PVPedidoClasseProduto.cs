@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPVPEDIDOCLASSEPRODUTO")]
         public long IDPVPedidoClasseProduto { get; set; }
+        [Column("IDPVPEDIDO")]
+        public long? IDPVPedido { get; set; }
     }
 }

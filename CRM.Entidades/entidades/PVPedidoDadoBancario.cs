@@ -11,7 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPVPEDIDODADOBANCARIO")]
         public long IDPVPedidoDadoBancario { get; set; }
-        [Column("AGENCIA")]
+        [NotMapped]
         public string Agencia { get; set; }
         [NotMapped]
         public object AgenciaFechamentoEntidade { get; set; }

@@ -11,15 +11,15 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPVPEDIDOHISTORICOSITUACAO")]
         public long IDPVPedidoHistoricoSituacao { get; set; }
-        [Column("DATAENTREGA")]
+        [NotMapped]
         public DateTime? DataEntrega { get; set; }
-        [Column("DATAHORAMOVIMENTO")]
+        [NotMapped]
         public DateTime DataHoraMovimento { get; set; }
         [Column("ENVIAREMAIL")]
         public bool EnviarEmail { get; set; }
         [Column("IDPVPEDIDO")]
         public long IDPVPedido { get; set; }
-        [Column("IDUSUARIO")]
+        [NotMapped]
         public long IDUsuario { get; set; }
         [Column("OBSERVACAO")]
         public string Observacao { get; set; }

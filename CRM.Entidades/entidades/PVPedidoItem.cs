@@ -27,7 +27,7 @@ namespace CRM.Entidades.entidades
         public Cidade CidadeDestinoEntidade { get; set; }
         [NotMapped]
         public Produto ClasseProduto { get; set; }
-        [Column("COMISSAO")]
+        [NotMapped]
         public string Comissao { get; set; }
         [Column("COMISSAOIDAGENTE")]
         public long? ComissaoIDAgente { get; set; }
@@ -35,17 +35,19 @@ namespace CRM.Entidades.entidades
         public decimal? ComissaoPercentual { get; set; }
         [Column("COMISSAOPERCENTUALFATORDESCONTO")]
         public decimal? ComissaoPercentualFatorDesconto { get; set; }
+        [Column("COMISSAOVALOR")]
+        public decimal? Comissaovalor { get; set; }
         [NotMapped]
         public List<object> CondicoesPagamentoProduto { get; set; }
-        [Column("COUNT")]
+        [NotMapped]
         public int Count { get; set; }
         [NotMapped]
         public Cultura CulturaEntidade { get; set; }
-        [Column("CUSTOUNITARIO")]
+        [NotMapped]
         public decimal? CustoUnitario { get; set; }
         [Column("DATAHORACADASTRO")]
         public DateTime DataHoraCadastro { get; set; }
-        [Column("DATAHORAULTIMAALTERACAO")]
+        [NotMapped]
         public DateTime DataHoraUltimaAlteracao { get; set; }
         [Column("DATAINICIOGARANTIA")]
         public DateTime DataInicioGarantia { get; set; }
@@ -91,6 +93,10 @@ namespace CRM.Entidades.entidades
         public decimal DescontoPontualidadeValor { get; set; }
         [Column("DESCONTOPROMOCIONALREFERENCIA")]
         public decimal DescontoPromocionalReferencia { get; set; }
+        [Column("DESCONTOPONTUALIDADELVALOR")]
+        public decimal? Descontopontualidadelvalor { get; set; }
+        [Column("DESCONTOTOTAL")]
+        public decimal? Descontototal { get; set; }
         [Column("DSCPORCENTAGEM")]
         public decimal DscPorcentagem { get; set; }
         [Column("EXCLUIDO")]
@@ -121,22 +127,26 @@ namespace CRM.Entidades.entidades
         public bool Garantia { get; set; }
         [Column("IDCIDADEDESTINO")]
         public long IDCidadeDestino { get; set; }
-        [Column("IDCLASSEDEPRODUTO")]
+        [NotMapped]
         public long IDClasseDeProduto { get; set; }
         [Column("IDCULTURA")]
         public long? IDCultura { get; set; }
         [Column("IDFILIALENTREGA")]
         public long IDFilialEntrega { get; set; }
-        [Column("IDLOCALENTREGA")]
+        [NotMapped]
         public long? IDLocalEntrega { get; set; }
-        [Column("IDMODALIDADE")]
+        [NotMapped]
         public long IDModalidade { get; set; }
+        [Column("IDOPORTUNIDADE_PRODUTO")]
+        public long? IDOportunidade_Produto { get; set; }
         [Column("IDPVCAMPANHAOFERTA")]
         public long? IDPVCampanhaOferta { get; set; }
         [NotMapped]
         public List<object> IDPVCampanhaTrocaItem { get; set; }
         [Column("IDPVPEDIDO")]
         public long IDPVPedido { get; set; }
+        [Column("IDPVPEDIDOITEMMOTIVOSUBSTITUICAO")]
+        public long? IDPVPedidoItemMotivoSubstituicao { get; set; }
         [Column("IDPVPLANODEPAGAMENTO")]
         public long IDPVPlanoDePagamento { get; set; }
         [Column("IDPVPLANOPAGAMENTO")]
@@ -149,15 +159,19 @@ namespace CRM.Entidades.entidades
         public long IDPVTabelaPreco { get; set; }
         [Column("IDPVTABELAPRECOITEM")]
         public long? IDPVTabelaPrecoItem { get; set; }
+        [Column("IDPVTABELAPRECOITEMCONDICAO")]
+        public long? IDPVTabelaPrecoItemCondicao { get; set; }
+        [Column("IDPVTABELAPRECOITEMPROJECAO")]
+        public long? IDPVTabelaPrecoItemProjecao { get; set; }
         [Column("IDPRODUTO")]
         public long IDProduto { get; set; }
         [Column("IDPRODUTOCHASSI")]
         public long IDProdutoChassi { get; set; }
-        [Column("IDSAFRA")]
+        [NotMapped]
         public long? IDSafra { get; set; }
-        [Column("IDTABELAPRECOFRETE")]
+        [NotMapped]
         public long? IDTabelaPrecoFrete { get; set; }
-        [Column("IDUSUARIOCADASTRO")]
+        [NotMapped]
         public long IDUsuarioCadastro { get; set; }
         [Column("IDUSUARIOULTIMAALTERACAO")]
         public long IDUsuarioUltimaAlteracao { get; set; }
@@ -235,7 +249,7 @@ namespace CRM.Entidades.entidades
         public decimal? PercentualCliente { get; set; }
         [Column("PERCENTUALCONVENIOCALCULADO")]
         public decimal PercentualConvenioCalculado { get; set; }
-        [Column("PERCENTUALDESCONTO")]
+        [NotMapped]
         public decimal PercentualDesconto { get; set; }
         [Column("PERCENTUALEMPRESA")]
         public decimal? PercentualEmpresa { get; set; }
@@ -273,7 +287,7 @@ namespace CRM.Entidades.entidades
         public decimal PrecoBase { get; set; }
         [Column("PRECOMERCADORIA")]
         public decimal? PrecoMercadoria { get; set; }
-        [Column("PRECOUNITARIO")]
+        [NotMapped]
         public decimal PrecoUnitario { get; set; }
         [Column("PRECOUNITARIOLIQUIDOBASE")]
         public decimal PrecoUnitarioLiquidoBase { get; set; }
@@ -297,7 +311,9 @@ namespace CRM.Entidades.entidades
         public decimal RepasseCampanhaOfertaValor { get; set; }
         [NotMapped]
         public Safra SafraEntidade { get; set; }
-        [Column("SITUACAO")]
+        [Column("SALDOQUANTIDADESUBSTITUICAO")]
+        public decimal? Saldoquantidadesubstituicao { get; set; }
+        [NotMapped]
         public int Situacao { get; set; }
         [Column("SITUACAOERP")]
         public int SituacaoERP { get; set; }
@@ -309,11 +325,11 @@ namespace CRM.Entidades.entidades
         public TabelaPrecoFrete TabelaPrecoFreteEntidade { get; set; }
         [Column("TRATAVALORESINDEPENDENTESDANEGOCIACAODOPEDIDO")]
         public decimal? TrataValoresIndependentesDaNegociacaoDoPedido { get; set; }
-        [Column("VALOR")]
+        [NotMapped]
         public decimal Valor { get; set; }
         [Column("VALORCOMISSAO")]
         public decimal? ValorComissao { get; set; }
-        [Column("VALORDESCONTO")]
+        [NotMapped]
         public decimal ValorDesconto { get; set; }
         [Column("VALORDIFERENCAPRECOFINALNAOATENDIDOPOL")]
         public decimal ValorDiferencaPrecoFinalNaoAtendidoPol { get; set; }
@@ -337,15 +353,15 @@ namespace CRM.Entidades.entidades
         public decimal ValorPorToneladaComCreditos { get; set; }
         [Column("VALORPRECOORIGEM")]
         public decimal ValorPrecoOrigem { get; set; }
-        [Column("VALORPREMIACAO")]
+        [NotMapped]
         public decimal? ValorPremiacao { get; set; }
-        [Column("VALORTOTAL")]
+        [NotMapped]
         public decimal ValorTotal { get; set; }
-        [Column("VALORTOTALBRUTO")]
+        [NotMapped]
         public decimal ValorTotalBruto { get; set; }
         [Column("VALORTOTALDESCONTOSPREVISTOS")]
         public decimal ValorTotalDescontosPrevistos { get; set; }
-        [Column("VALORTOTALITEM")]
+        [NotMapped]
         public decimal ValorTotalItem { get; set; }
         [Column("VALORTOTALLIQUIDO")]
         public decimal ValorTotalLiquido { get; set; }
@@ -365,7 +381,7 @@ namespace CRM.Entidades.entidades
         public decimal ValorUnitarioSemTabela { get; set; }
         [Column("VALORUNITARIOTABELAPRECO")]
         public decimal ValorUnitarioTabelaPreco { get; set; }
-        [Column("PRODUTO")]
+        [NotMapped]
         public string produto { get; set; }
     }
 }

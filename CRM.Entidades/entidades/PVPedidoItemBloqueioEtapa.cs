@@ -11,5 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPVPEDIDOITEMBLOQUEIOETAPA")]
         public long IDPVPedidoItemBloqueioEtapa { get; set; }
+        [Column("IDPVPEDIDOBLOQUEIOETAPA")]
+        public long? IDPVPedidoBloqueioEtapa { get; set; }
+        [Column("MOTIVO")]
+        public string Motivo { get; set; }
     }
 }

@@ -13,6 +13,10 @@ namespace CRM.Entidades.entidades
         public long IDPVPedidoItemEntregaDetalhada { get; set; }
         [Column("DATAPREVISAOENTREGA")]
         public DateTime? DataPrevisaoEntrega { get; set; }
+        [Column("IDPVPEDIDOITEM")]
+        public long? IDPVPedidoItem { get; set; }
+        [Column("OBSERVACAO")]
+        public string Observacao { get; set; }
         [Column("QUANTIDADE")]
         public decimal Quantidade { get; set; }
     }

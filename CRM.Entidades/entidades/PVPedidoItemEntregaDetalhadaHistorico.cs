@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPVPEDIDOITEMENTREGADETALHADAHISTORICO")]
         public long IDPVPedidoItemEntregaDetalhadaHistorico { get; set; }
+        [Column("IDPVPEDIDOITEM")]
+        public long? IDPVPedidoItem { get; set; }
     }
 }

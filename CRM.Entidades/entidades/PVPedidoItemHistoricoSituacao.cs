@@ -11,13 +11,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPVPEDIDOITEMHISTORICOSITUACAO")]
         public long IDPVPedidoItemHistoricoSituacao { get; set; }
-        [Column("DATAHORAMOVIMENTO")]
+        [NotMapped]
         public DateTime DataHoraMovimento { get; set; }
-        [Column("IDPVPEDIDOITEM")]
+        [NotMapped]
         public long IDPVPedidoItem { get; set; }
-        [Column("IDUSUARIO")]
+        [NotMapped]
         public long IDUsuario { get; set; }
-        [Column("SITUACAO")]
+        [NotMapped]
         public int Situacao { get; set; }
         [Column("SITUACAOERP")]
         public int SituacaoERP { get; set; }

@@ -11,5 +11,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPVPEDIDOITEMNOTAFISCAL")]
         public long IDPVPedidoItemNotaFiscal { get; set; }
+        [Column("IDPVPEDIDOITEM")]
+        public long? IDPVPedidoItem { get; set; }
+        [Column("NUMERONOTAFISCAL")]
+        public string NumeroNotaFiscal { get; set; }
+        [Column("QUANTIDADE")]
+        public decimal? Quantidade { get; set; }
+        [Column("VALORUNITARIO")]
+        public decimal? ValorUnitario { get; set; }
     }
 }

@@ -11,9 +11,15 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPVPEDIDOMAQUINARIOUSADO")]
         public long IDPVPedidoMaquinarioUsado { get; set; }
+        [Column("IDMAQUINA")]
+        public long? IDMaquina { get; set; }
+        [Column("IDPVPEDIDO")]
+        public long? IDPVPedido { get; set; }
+        [Column("IDPVPEDIDOPARCELA")]
+        public long? IDPVPedidoParcela { get; set; }
         [Column("MAQUINAENTIDADE")]
         public string MaquinaEntidade { get; set; }
-        [Column("VALOR")]
+        [NotMapped]
         public decimal? Valor { get; set; }
     }
 }

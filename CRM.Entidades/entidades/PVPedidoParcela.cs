@@ -27,7 +27,7 @@ namespace CRM.Entidades.entidades
         public PVPedido PVPedidoEntidade { get; set; }
         [NotMapped]
         public PVTipoDocumentoCobranca PVTipoDocumentoCobrancaEntidade { get; set; }
-        [Column("RECALCULAPARCELA")]
+        [NotMapped]
         public bool RecalculaParcela { get; set; }
         [Column("SILOENTREGAENTIDADE")]
         public string SiloEntregaEntidade { get; set; }

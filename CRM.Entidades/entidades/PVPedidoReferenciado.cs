@@ -11,7 +11,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPVPEDIDOREFERENCIADO")]
         public long IDPVPedidoReferenciado { get; set; }
-        [Column("DESCRICAO")]
+        [NotMapped]
         public string Descricao { get; set; }
+        [Column("IDPVPEDIDO")]
+        public long? IDPVPedido { get; set; }
+        [Column("IDPVPEDIDOREFERENCIA")]
+        public long? Idpvpedidoreferencia { get; set; }
     }
 }

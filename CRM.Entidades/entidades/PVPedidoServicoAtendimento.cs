@@ -11,5 +11,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPVPEDIDOSERVICOATENDIMENTO")]
         public long IDPVPedidoServicoAtendimento { get; set; }
+        [Column("IDATENDIMENTO")]
+        public long? IDAtendimento { get; set; }
+        [Column("IDPVPEDIDO")]
+        public long? IDPVPedido { get; set; }
+        [Column("IDSERVICOATENDIMENTO")]
+        public long? IDServicoAtendimento { get; set; }
     }
 }

@@ -11,7 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPVPEDIDOSUBSTITUICAO")]
         public long IDPVPedidoSubstituicao { get; set; }
-        [Column("COUNT")]
+        [Column("CODIGO")]
+        public string Codigo { get; set; }
+        [NotMapped]
         public int Count { get; set; }
         [Column("IDPVPEDIDODESTINO")]
         public long IDPVPedidoDestino { get; set; }
@@ -23,7 +25,7 @@ namespace CRM.Entidades.entidades
         public decimal ValorDescontoBonusOrigem { get; set; }
         [Column("VALORTOTALLIQUIDOORIGEM")]
         public decimal ValorTotalLiquidoOrigem { get; set; }
-        [Column("VALORTOTALORIGEM")]
+        [NotMapped]
         public decimal ValorTotalOrigem { get; set; }
     }
 }

@@ -11,7 +11,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPVTABELAPRECO")]
         public long IDPVTabelaPreco { get; set; }
-        [Column("DATAFINAL")]
+        [Column("ANTECIPACAOMODALIDADECALCULO")]
+        public string Antecipacaomodalidadecalculo { get; set; }
+        [Column("CODIGO")]
+        public string Codigo { get; set; }
+        [NotMapped]
         public DateTime DataFinal { get; set; }
         [Column("DATAHORACADASTRO")]
         public DateTime DataHoraCadastro { get; set; }
@@ -19,7 +23,7 @@ namespace CRM.Entidades.entidades
         public DateTime? DataHoraFimVigencia { get; set; }
         [Column("DATAHORAINICIOVIGENCIA")]
         public DateTime DataHoraInicioVigencia { get; set; }
-        [Column("DATAINICIAL")]
+        [NotMapped]
         public DateTime DataInicial { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
@@ -31,14 +35,22 @@ namespace CRM.Entidades.entidades
         public long IDGrupoEmpresarial { get; set; }
         [Column("IDPVMOEDA")]
         public long IDPVMoeda { get; set; }
+        [Column("IDREGRADESCONTO")]
+        public long? IDRegraDesconto { get; set; }
         [Column("IDTABELAPRECO")]
         public long IDTabelaPreco { get; set; }
         [Column("IDUSUARIOCADASTRO")]
         public long IDUsuarioCadastro { get; set; }
+        [Column("ILIKE")]
+        public string Ilike { get; set; }
         [Column("MULTIMOEDA")]
         public int MultiMoeda { get; set; }
         [Column("PVMOEDAENTIDADE")]
         public string PVMoedaEntidade { get; set; }
+        [Column("POSTECIPACAOMODALIDADECALCULO")]
+        public string Postecipacaomodalidadecalculo { get; set; }
+        [Column("TABELAPRECOFRETECONDICAO")]
+        public decimal? Tabelaprecofretecondicao { get; set; }
         [Column("TIPODESCONTOPADRAO")]
         public decimal TipoDescontoPadrao { get; set; }
         [Column("TIPODESCONTOPADRAOCOMERCIAL")]
@@ -47,5 +59,7 @@ namespace CRM.Entidades.entidades
         public bool TipoDescontoPadraoComercialOferta { get; set; }
         [Column("TIPODESCONTOPADRAOINCONDICIONAL")]
         public bool TipoDescontoPadraoIncondicional { get; set; }
+        [Column("TP")]
+        public string Tp { get; set; }
     }
 }

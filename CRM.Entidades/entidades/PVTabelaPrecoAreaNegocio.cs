@@ -11,9 +11,17 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPVTABELAPRECOAREANEGOCIO")]
         public long IDPVTabelaPrecoAreaNegocio { get; set; }
-        [Column("DATAHORACADASTRO")]
+        [NotMapped]
         public DateTime DataHoraCadastro { get; set; }
-        [Column("IDUSUARIOCADASTRO")]
+        [Column("DATAHORAFIMVIGENCIA")]
+        public DateTime? DataHoraFimVigencia { get; set; }
+        [Column("DATAHORAINICIOVIGENCIA")]
+        public DateTime? DataHoraInicioVigencia { get; set; }
+        [Column("IDAREANEGOCIO")]
+        public long? IDAreaNegocio { get; set; }
+        [Column("IDPVTABELAPRECO")]
+        public long? IDPVTabelaPreco { get; set; }
+        [NotMapped]
         public long IDUsuarioCadastro { get; set; }
     }
 }

@@ -13,7 +13,17 @@ namespace CRM.Entidades.entidades
         public long IDPVTabelaPrecoCondicao { get; set; }
         [Column("DATAHORACADASTRO")]
         public DateTime DataHoraCadastro { get; set; }
-        [Column("IDUSUARIOCADASTRO")]
+        [Column("DATAHORAFIMVIGENCIA")]
+        public DateTime? DataHoraFimVigencia { get; set; }
+        [Column("DATAHORAINICIOVIGENCIA")]
+        public DateTime? DataHoraInicioVigencia { get; set; }
+        [Column("IDPVCONDICAOPAGAMENTO")]
+        public long? IDPVCondicaoPagamento { get; set; }
+        [Column("IDPVTABELAPRECO")]
+        public long? IDPVTabelaPreco { get; set; }
+        [NotMapped]
         public long IDUsuarioCadastro { get; set; }
+        [Column("TC")]
+        public string Tc { get; set; }
     }
 }

@@ -11,9 +11,17 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPVTABELAPRECOCONDICAOTABELAFRETE")]
         public long IDPVTabelaPrecoCondicaoTabelaFrete { get; set; }
+        [Column("DATAHORAFIMVIGENCIA")]
+        public DateTime? DataHoraFimVigencia { get; set; }
+        [Column("DATAHORAINICIOVIGENCIA")]
+        public DateTime? DataHoraInicioVigencia { get; set; }
         [Column("DATAHORACADASTRO")]
         public DateTime Datahoracadastro { get; set; }
-        [Column("IDUSUARIOCADASTRO")]
+        [Column("IDPVTABELAPRECOCONDICAO")]
+        public long? IDPVTabelaPrecoCondicao { get; set; }
+        [Column("IDTABELAPRECOFRETE")]
+        public long? IDTabelaPrecoFrete { get; set; }
+        [NotMapped]
         public long idusuariocadastro { get; set; }
     }
 }

@@ -11,9 +11,19 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPVTABELAPRECOFILIAL")]
         public long IDPVTabelaPrecoFilial { get; set; }
-        [Column("DATAHORACADASTRO")]
+        [Column("DATAHORAFIMVIGENCIA")]
+        public DateTime? DataHoraFimVigencia { get; set; }
+        [Column("DATAHORAINICIOVIGENCIA")]
+        public DateTime? DataHoraInicioVigencia { get; set; }
+        [NotMapped]
         public DateTime Datahoracadastro { get; set; }
-        [Column("IDUSUARIOCADASTRO")]
+        [Column("IDFILIAL")]
+        public long? IDFilial { get; set; }
+        [Column("IDPVTABELAPRECO")]
+        public long? IDPVTabelaPreco { get; set; }
+        [Column("IDUSUARIO")]
+        public long? IDUsuario { get; set; }
+        [NotMapped]
         public long idusuariocadastro { get; set; }
     }
 }

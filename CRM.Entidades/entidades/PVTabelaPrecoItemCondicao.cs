@@ -13,7 +13,15 @@ namespace CRM.Entidades.entidades
         public long IDPVTabelaPrecoItemCondicao { get; set; }
         [Column("DATAHORACADASTRO")]
         public DateTime DataHoraCadastro { get; set; }
+        [Column("DESCONTOPADRAO")]
+        public decimal? Descontopadrao { get; set; }
+        [Column("IDPVCONDICAOPAGAMENTO")]
+        public long? IDPVCondicaoPagamento { get; set; }
+        [Column("IDPVTABELAPRECOITEM")]
+        public long? IDPVTabelaPrecoItem { get; set; }
         [Column("IDUSUARIOCADASTRO")]
         public long IDUsuarioCadastro { get; set; }
+        [Column("PRECO")]
+        public decimal? Preco { get; set; }
     }
 }

@@ -11,8 +11,24 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPVTABELAPRECOITEMPROJECAO")]
         public long IDPVTabelaPrecoItemProjecao { get; set; }
+        [Column("CHAVEERP")]
+        public string ChaveErp { get; set; }
+        [Column("DATAHORAFIMVIGENCIA")]
+        public DateTime? DataHoraFimVigencia { get; set; }
+        [Column("DATAHORAINICIOVIGENCIA")]
+        public DateTime? DataHoraInicioVigencia { get; set; }
         [Column("DATAHORACADASTRO")]
         public DateTime Datahoracadastro { get; set; }
+        [Column("DESCONTOPADRAO")]
+        public decimal? Descontopadrao { get; set; }
+        [Column("IDPVTABELAPRECOITEM")]
+        public long? IDPVTabelaPrecoItem { get; set; }
+        [Column("PRECO")]
+        public decimal? Preco { get; set; }
+        [Column("VENCIMENTODATABASE")]
+        public string VencimentoDataBase { get; set; }
+        [Column("VENCIMENTODATALIMITE")]
+        public string Vencimentodatalimite { get; set; }
         [Column("IDUSUARIOCADASTRO")]
         public long idusuariocadastro { get; set; }
     }

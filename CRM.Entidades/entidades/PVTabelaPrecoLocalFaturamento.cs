@@ -11,9 +11,17 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPVTABELAPRECOLOCALFATURAMENTO")]
         public long IDPVTabelaPrecoLocalFaturamento { get; set; }
-        [Column("DATAHORACADASTRO")]
+        [Column("DATAHORAFIMVIGENCIA")]
+        public DateTime? DataHoraFimVigencia { get; set; }
+        [Column("DATAHORAINICIOVIGENCIA")]
+        public DateTime? DataHoraInicioVigencia { get; set; }
+        [NotMapped]
         public DateTime Datahoracadastro { get; set; }
-        [Column("IDUSUARIOCADASTRO")]
+        [Column("IDLOCAL")]
+        public long? IDLocal { get; set; }
+        [Column("IDPVTABELAPRECO")]
+        public long? IDPVTabelaPreco { get; set; }
+        [NotMapped]
         public long idusuariocadastro { get; set; }
     }
 }

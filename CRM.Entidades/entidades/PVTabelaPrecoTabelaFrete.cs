@@ -11,7 +11,17 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPVTABELAPRECOTABELAFRETE")]
         public long IDPVTabelaPrecoTabelaFrete { get; set; }
-        [Column("IDUSUARIOCADASTRO")]
+        [Column("DATAHORAFIMVIGENCIA")]
+        public DateTime? DataHoraFimVigencia { get; set; }
+        [Column("DATAHORAINICIOVIGENCIA")]
+        public DateTime? DataHoraInicioVigencia { get; set; }
+        [Column("IDPVTABELAPRECO")]
+        public long? IDPVTabelaPreco { get; set; }
+        [Column("IDTABELAPRECOFRETE")]
+        public long? IDTabelaPrecoFrete { get; set; }
+        [Column("IDPVTABELAPRECOTABELAFRETEL")]
+        public long? Idpvtabelaprecotabelafretel { get; set; }
+        [NotMapped]
         public long? idusuariocadastro { get; set; }
     }
 }

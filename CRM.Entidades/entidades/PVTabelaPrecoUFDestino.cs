@@ -11,9 +11,17 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPVTABELAPRECOUFDESTINO")]
         public long IDPVTabelaPrecoUFDestino { get; set; }
-        [Column("DATAHORACADASTRO")]
+        [Column("DATAHORAFIMVIGENCIA")]
+        public DateTime? DataHoraFimVigencia { get; set; }
+        [Column("DATAHORAINICIOVIGENCIA")]
+        public DateTime? DataHoraInicioVigencia { get; set; }
+        [NotMapped]
         public DateTime Datahoracadastro { get; set; }
-        [Column("IDUSUARIOCADASTRO")]
+        [Column("IDPVTABELAPRECO")]
+        public long? IDPVTabelaPreco { get; set; }
+        [Column("IDUNIDADEFEDERATIVA")]
+        public long? IDUnidadeFederativa { get; set; }
+        [NotMapped]
         public long idusuariocadastro { get; set; }
     }
 }

@@ -11,9 +11,15 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPVTABELAPRECOUSUARIO")]
         public long IDPVTabelaPrecoUsuario { get; set; }
-        [Column("DATAHORACADASTRO")]
+        [Column("DATAHORAFIMVIGENCIA")]
+        public DateTime? DataHoraFimVigencia { get; set; }
+        [Column("DATAHORAINICIOVIGENCIA")]
+        public DateTime? DataHoraInicioVigencia { get; set; }
+        [NotMapped]
         public DateTime Datahoracadastro { get; set; }
-        [Column("IDUSUARIOCADASTRO")]
+        [Column("IDUSUARIO")]
+        public long? IDUsuario { get; set; }
+        [NotMapped]
         public long idusuariocadastro { get; set; }
     }
 }

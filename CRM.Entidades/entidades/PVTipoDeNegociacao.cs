@@ -11,10 +11,16 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPVTIPODENEGOCIACAO")]
         public long IDPVTipoDeNegociacao { get; set; }
+        [Column("ATIVO")]
+        public bool? Ativo { get; set; }
         [Column("CATEGORIA")]
         public decimal Categoria { get; set; }
         [Column("CATEGORIAMAQUINARIOS")]
         public bool CategoriaMaquinarios { get; set; }
+        [Column("CHAVEERP")]
+        public string ChaveErp { get; set; }
+        [Column("CODIGO")]
+        public string Codigo { get; set; }
         [NotMapped]
         public PVConfiguradorTipoNegociacao ConfiguradorTipoNegociacao { get; set; }
         [Column("COTACAOMANUALDOPEDIDO")]
@@ -23,6 +29,8 @@ namespace CRM.Entidades.entidades
         public DateTime DataHoraCadastro { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
+        [Column("IDGRUPOEMPRESARIAL")]
+        public long? IDGrupoEmpresarial { get; set; }
         [Column("IDUSUARIOCADASTRO")]
         public long IDUsuarioCadastro { get; set; }
         [Column("NAOPERMITIRCOMPRASAVISTAPFPARCEIRO")]
@@ -33,5 +41,7 @@ namespace CRM.Entidades.entidades
         public bool RecalculaParcela { get; set; }
         [Column("TROCA")]
         public bool Troca { get; set; }
+        [Column("UTILIZAFLAG")]
+        public bool? Utilizaflag { get; set; }
     }
 }

@@ -11,10 +11,14 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPVTIPODENEGOCIACAODOCUMENTOREFERENCIADO")]
         public long IDPVTipoDeNegociacaoDocumentoReferenciado { get; set; }
-        [Column("DATAHORACADASTRO")]
+        [NotMapped]
         public DateTime DataHoraCadastro { get; set; }
-        [Column("IDUSUARIOCADASTRO")]
+        [Column("IDPVTIPODENEGOCIACAO")]
+        public long? IDPVTipoDeNegociacao { get; set; }
+        [NotMapped]
         public long IDUsuarioCadastro { get; set; }
+        [Column("IDDOCUMENTOREFERENCIADO")]
+        public long? Iddocumentoreferenciado { get; set; }
         [Column("__TABLENAME")]
         public string __TableName { get; set; }
     }

@@ -11,10 +11,20 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPVTIPODOCUMENTOCOBRANCA")]
         public long IDPVTipoDocumentoCobranca { get; set; }
+        [Column("ATIVO")]
+        public bool? Ativo { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
+        [Column("IDBANCOCOOPERATIVA")]
+        public long? IDBancoCooperativa { get; set; }
+        [Column("IDUSUARIOCADASTRO")]
+        public long? IDUsuarioCadastro { get; set; }
+        [Column("INSERIRDADOSBANCARIOS")]
+        public string Inserirdadosbancarios { get; set; }
         [Column("PERMITECOMPOSICAOVALORDEENTRADA")]
         public decimal PermiteComposicaoValorDeEntrada { get; set; }
+        [Column("PTDC")]
+        public string Ptdc { get; set; }
         [Column("VALORMINIMODAPARCELA")]
         public decimal? ValorMinimoDaParcela { get; set; }
     }

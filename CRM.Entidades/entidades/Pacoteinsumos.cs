@@ -10,6 +10,26 @@ namespace CRM.Entidades.entidades
     public class Pacoteinsumos : SyncEntity
     {
         [Key] [Column("IDPACOTEINSUMOS")]
-        public long IDPacoteinsumos { get; set; }
+        public long IDPacoteInsumos { get; set; }
+        [Column("DATAENTREGA")]
+        public DateTime? DataEntrega { get; set; }
+        [Column("DATAFIMVIGENCIA")]
+        public DateTime? DataFimVigencia { get; set; }
+        [Column("DATAINICIOVIGENCIA")]
+        public DateTime? DataInicioVigencia { get; set; }
+        [Column("IDPOTENCIALNIVELTECNOLOGICO")]
+        public long? IDPotencialNivelTecnologico { get; set; }
+        [Column("IDPRODUTO")]
+        public long? IDProduto { get; set; }
+        [Column("PI")]
+        public string Pi { get; set; }
+        [Column("PRECO")]
+        public decimal? Preco { get; set; }
+        [Column("QUANTIDADE")]
+        public decimal? Quantidade { get; set; }
+        [Column("QUANTIDADEMINIMA")]
+        public decimal? QuantidadeMinima { get; set; }
+        [Column("VALOREMDOLAR")]
+        public decimal? Valoremdolar { get; set; }
     }
 }

@@ -11,5 +11,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPAINELATENDIMENTOSATENDIMENTO")]
         public long IDPainelAtendimentosAtendimento { get; set; }
+        [Column("IDATENDIMENTO")]
+        public long? IDAtendimento { get; set; }
+        [Column("IDJUSTIFICATIVA")]
+        public long? IDJustificativa { get; set; }
+        [Column("IDPVPEDIDO")]
+        public long? IDPVPedido { get; set; }
+        [Column("IDPAINELATENDIMENTOS")]
+        public long? IDPainelAtendimentos { get; set; }
     }
 }

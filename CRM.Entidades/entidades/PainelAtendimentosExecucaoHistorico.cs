@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPAINELATENDIMENTOSEXECUCAOHISTORICO")]
         public long IDPainelAtendimentosExecucaoHistorico { get; set; }
+        [Column("IDCONFIGURADORPAINELATENDIMENTOS_ATENDIMENTOSAUTOMATIZADOS")]
+        public long? IDConfiguradorPainelAtendimentos_AtendimentosAutomatizados { get; set; }
     }
 }

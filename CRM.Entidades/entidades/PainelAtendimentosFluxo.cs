@@ -11,7 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPAINELATENDIMENTOSFLUXO")]
         public long IDPainelAtendimentosFluxo { get; set; }
-        [Column("DATAHORACADASTRO")]
+        [NotMapped]
         public DateTime DataHoraCadastro { get; set; }
         [Column("IDFLUXODEATIVIDADE")]
         public long IDFluxoDeAtividade { get; set; }

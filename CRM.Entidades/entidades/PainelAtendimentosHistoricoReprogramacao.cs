@@ -11,5 +11,21 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPAINELATENDIMENTOSHISTORICOREPROGRAMACAO")]
         public long IDPainelAtendimentosHistoricoReprogramacao { get; set; }
+        [Column("DATAHORAEXECUCAO")]
+        public DateTime? DataHoraExecucao { get; set; }
+        [Column("IDPAINELATENDIMENTOS")]
+        public long? IDPainelAtendimentos { get; set; }
+        [Column("IDPAINELATENDIMENTOSFLUXO")]
+        public long? IDPainelAtendimentosFluxo { get; set; }
+        [Column("IDRESPONSAVEL")]
+        public long? IDResponsavel { get; set; }
+        [Column("IDJUSTIFICATIVAREPROGRAMACAO")]
+        public long? Idjustificativareprogramacao { get; set; }
+        [Column("NOVAREPROGRAMACAO")]
+        public string Novareprogramacao { get; set; }
+        [Column("OBSERVACAO")]
+        public string Observacao { get; set; }
+        [Column("REPROGRAMACAOANTERIOR")]
+        public string Reprogramacaoanterior { get; set; }
     }
 }

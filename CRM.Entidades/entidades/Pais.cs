@@ -11,5 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPAIS")]
         public long IDPais { get; set; }
+        [Column("CHAVEERP")]
+        public string ChaveErp { get; set; }
+        [Column("NACIONALIDADE")]
+        public string Nacionalidade { get; set; }
     }
 }

@@ -11,5 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPARAMETRO")]
         public long idparametro { get; set; }
+        [Column("IDGRUPOPARAMETRO")]
+        public long? IDGrupoparametro { get; set; }
+        [Column("NOME")]
+        public string Nome { get; set; }
     }
 }

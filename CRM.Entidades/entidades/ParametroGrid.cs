@@ -11,7 +11,15 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPARAMETROGRID")]
         public long IDParametroGrid { get; set; }
+        [Column("COLUNA")]
+        public string Coluna { get; set; }
         [Column("COLUNAVISIVEL")]
         public string ColunaVisivel { get; set; }
+        [Column("GRID")]
+        public string Grid { get; set; }
+        [Column("IDUSUARIO")]
+        public long? IDUsuario { get; set; }
+        [Column("PAGE")]
+        public string Page { get; set; }
     }
 }

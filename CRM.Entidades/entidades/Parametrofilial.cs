@@ -11,5 +11,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPARAMETROFILIAL")]
         public long idparametrofilial { get; set; }
+        [Column("DESCRICAO")]
+        public string Descricao { get; set; }
+        [Column("IDFILIAL")]
+        public long? IDFilial { get; set; }
+        [Column("IDPARAMETRO")]
+        public long? IDParametro { get; set; }
+        [Column("VALOR")]
+        public decimal? Valor { get; set; }
     }
 }

@@ -11,23 +11,109 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPARCEIRO")]
         public long IDParceiro { get; set; }
-        [Column("CHECKED")]
+        [Column("ANONIMIZADO")]
+        public string Anonimizado { get; set; }
+        [Column("BLOQUEADO")]
+        public bool? Bloqueado { get; set; }
+        [Column("BLOQUEIO")]
+        public bool? Bloqueio { get; set; }
+        [Column("BLOQUEIOPRAZO")]
+        public bool? BloqueioPrazo { get; set; }
+        [Column("CHAVEERP")]
+        public string ChaveErp { get; set; }
+        [NotMapped]
         public bool Checked { get; set; }
+        [Column("CLIENTENAOCLIENTE")]
+        public string Clientenaocliente { get; set; }
+        [Column("CODIGO")]
+        public string Codigo { get; set; }
+        [Column("CONTRIBUINTE")]
+        public string Contribuinte { get; set; }
+        [Column("DATACADASTRO")]
+        public DateTime? DataCadastro { get; set; }
+        [Column("DATAULTIMAATUALIZACAO")]
+        public DateTime? DataUltimaAtualizacao { get; set; }
         [Column("DATAVENCIMENTO")]
         public DateTime? Datavencimento { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
         [Column("DIASVENCIDOS")]
         public int DiasVencidos { get; set; }
+        [Column("ELIMINADO")]
+        public string Eliminado { get; set; }
+        [Column("FACEBOOK")]
+        public string Facebook { get; set; }
+        [Column("HOMEPAGE")]
+        public string HomePage { get; set; }
+        [Column("IDATENDIMENTO")]
+        public long? IDAtendimento { get; set; }
+        [Column("IDFILIAL")]
+        public long? IDFilial { get; set; }
+        [Column("IDFREQUENCIADEATIVIDADES")]
+        public long? IDFrequenciaDeAtividades { get; set; }
+        [Column("IDFREQUENCIADEATIVIDADESDOPARCEIRO")]
+        public long? IDFrequenciaDeAtividadesDoParceiro { get; set; }
+        [Column("IDGRUPOEMPRESARIAL")]
+        public long? IDGrupoEmpresarial { get; set; }
+        [Column("IDLOCALENTREGA")]
+        public long? IDLocalEntrega { get; set; }
+        [Column("IDLOCALFATURAMENTO")]
+        public long? IDLocalFaturamento { get; set; }
+        [Column("IDPROPRIEDADE")]
+        public long? IDPropriedade { get; set; }
+        [Column("IDUSUARIOALTERACAO")]
+        public long? IDUsuarioAlteracao { get; set; }
+        [Column("IDUSUARIOCRIACAO")]
+        public long? IDUsuarioCriacao { get; set; }
+        [Column("IDUSUARIOULTIMAALTERACAOCONSULTOR")]
+        public long? Idusuarioultimaalteracaoconsultor { get; set; }
+        [Column("IDUSUARIOULTIMAALTERACAOGERENTE")]
+        public long? Idusuarioultimaalteracaogerente { get; set; }
+        [Column("ILIKE")]
+        public string Ilike { get; set; }
+        [Column("IMAGEM")]
+        public string Imagem { get; set; }
+        [Column("IMAGEMLOGO")]
+        public string Imagemlogo { get; set; }
+        [Column("INSTAGRAM")]
+        public string Instagram { get; set; }
+        [Column("INTERCOOPERADO")]
+        public string Intercooperado { get; set; }
+        [Column("LINKEDIN")]
+        public string Linkedin { get; set; }
         [Column("LOCALENTIDADE")]
         public string LocalEntidade { get; set; }
+        [Column("OBSERVACAO")]
+        public string Observacao { get; set; }
+        [Column("PARCEIROPADRAOCONFLITO")]
+        public string Parceiropadraoconflito { get; set; }
+        [Column("PARECERCONSULTOR")]
+        public string Parecerconsultor { get; set; }
+        [Column("PARECERGERENTE")]
+        public string Parecergerente { get; set; }
+        [Column("PRESTASERVICOMAQUINATERCEIRO")]
+        public string Prestaservicomaquinaterceiro { get; set; }
+        [Column("PROSPECT")]
+        public string Prospect { get; set; }
+        [Column("RECEBEPREMIACAO")]
+        public string Recebepremiacao { get; set; }
+        [Column("REVENDA")]
+        public string Revenda { get; set; }
+        [Column("TEREOS")]
+        public string Tereos { get; set; }
+        [Column("TORLELIO")]
+        public string Torlelio { get; set; }
+        [Column("URLKML")]
+        public string Urlkml { get; set; }
+        [Column("UTILIZASERVICOMAQUINATERCEIRO")]
+        public bool? Utilizaservicomaquinaterceiro { get; set; }
         [Column("ATIVO")]
         public int ativo { get; set; }
         [Column("CHECK")]
         public bool check { get; set; }
-        [Column("EMAIL")]
+        [NotMapped]
         public string email { get; set; }
-        [Column("IDLOCAL")]
+        [NotMapped]
         public long? idLocal { get; set; }
         [Column("IDLOCALPADRAO")]
         public long idLocalPadrao { get; set; }

@@ -31,9 +31,37 @@ namespace CRM.Entidades.entidades
         public string AvalistaTelefone { get; set; }
         [Column("AVALISTATIPOPESSOA")]
         public string AvalistaTipoPessoa { get; set; }
+        [Column("CPFCONJUGE")]
+        public string CPFconjuge { get; set; }
+        [Column("CHAVEERP")]
+        public string ChaveErp { get; set; }
+        [Column("CPF")]
+        public string Cpf { get; set; }
+        [Column("DATAALTERADO")]
+        public DateTime? Dataalterado { get; set; }
+        [Column("DATACRIADO")]
+        public DateTime? Datacriado { get; set; }
         [Column("IDAVALISTA")]
         public long IDAvalista { get; set; }
+        [Column("IDESTADOCIVIL")]
+        public long? IDEstadoCivil { get; set; }
         [Column("IDPARCEIRO")]
         public long IDParceiro { get; set; }
+        [Column("IDPARCEIROSELECIONADO")]
+        public long? IDParceiroSelecionado { get; set; }
+        [Column("IDSITUACAO")]
+        public long? IDSituacao { get; set; }
+        [Column("MATRICULA")]
+        public string Matricula { get; set; }
+        [Column("NOME")]
+        public string Nome { get; set; }
+        [Column("NOMECONJUGE")]
+        public string NomeConjuge { get; set; }
+        [Column("REGIMECASAMENTO")]
+        public string RegimeCasamento { get; set; }
+        [Column("TELEFONE")]
+        public string Telefone { get; set; }
+        [Column("TIPOPESSOA")]
+        public int? TipoPessoa { get; set; }
     }
 }

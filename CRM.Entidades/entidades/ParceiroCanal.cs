@@ -11,9 +11,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPARCEIROCANAL")]
         public long IDParceiroCanal { get; set; }
-        [Column("DESCRICAO")]
+        [NotMapped]
         public string Descricao { get; set; }
-        [Column("NOMECLIENTE")]
+        [Column("IDPARCEIRO")]
+        public long? IDParceiro { get; set; }
+        [Column("IDPARCEIROCLIENTE")]
+        public long? Idparceirocliente { get; set; }
+        [NotMapped]
         public string nomeCliente { get; set; }
     }
 }

@@ -17,8 +17,14 @@ namespace CRM.Entidades.entidades
         public DateTime? DataFimVigencia { get; set; }
         [Column("DATAINICIOVIGENCIA")]
         public DateTime DataInicioVigencia { get; set; }
+        [Column("DATAHORAALTERADO")]
+        public DateTime? Datahoraalterado { get; set; }
+        [Column("DATAHORACRIADO")]
+        public DateTime? Datahoracriado { get; set; }
         [Column("IDCLASSIFICACAOPARCEIRO")]
         public long IDClassificacaoParceiro { get; set; }
+        [Column("IDPARCEIROCLASSIFICACAOPARCEIRO")]
+        public long? IDParceiroClassificacaoParceiro { get; set; }
         [NotMapped]
         public ItemClassificacaoParceiro ItemClassificacaoParceiroEntidade { get; set; }
         [Column("PRINCIPAL")]

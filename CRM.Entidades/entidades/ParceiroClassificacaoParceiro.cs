@@ -13,6 +13,10 @@ namespace CRM.Entidades.entidades
         public long IDParceiroClassificacaoParceiro { get; set; }
         [Column("ATIVO")]
         public bool Ativo { get; set; }
+        [Column("DATAHORAALTERADO")]
+        public DateTime? Datahoraalterado { get; set; }
+        [Column("DATAHORACRIADO")]
+        public DateTime? Datahoracriado { get; set; }
         [Column("IDPARCEIRO")]
         public long IDParceiro { get; set; }
         [NotMapped]

@@ -19,6 +19,16 @@ namespace CRM.Entidades.entidades
         public DateTime? DataInicioVigencia { get; set; }
         [NotMapped]
         public Fornecedor FornecedorEntidade { get; set; }
+        [Column("IDCLASSEDEPRODUTO")]
+        public long? IDClasseDeProduto { get; set; }
+        [Column("IDFORNECEDOR")]
+        public long? IDFornecedor { get; set; }
+        [Column("IDPARCEIRO")]
+        public long? IDParceiro { get; set; }
+        [Column("IDSAFRA")]
+        public long? IDSafra { get; set; }
+        [Column("IDTIPOFORNECEDOR")]
+        public long? IDTipoFornecedor { get; set; }
         [Column("PERCENTUALPARTICIPACAO")]
         public decimal Percentualparticipacao { get; set; }
         [NotMapped]

@@ -11,15 +11,31 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPARCEIROIMAGEM")]
         public long IDParceiroImagem { get; set; }
+        [Column("DATACADASTRO")]
+        public DateTime? DataCadastro { get; set; }
+        [Column("DATAMODIFICACAO")]
+        public DateTime? DataModificacao { get; set; }
         [Column("DIASVIGENCIA")]
         public int? DiasVigencia { get; set; }
-        [Column("CATEGORIADOCUMENTOSDESCRICAO")]
+        [Column("IDCATEGORIADOCUMENTOS")]
+        public long? IDCategoriaDocumentos { get; set; }
+        [Column("IDPARCEIRO")]
+        public long? IDParceiro { get; set; }
+        [Column("IMAGEM")]
+        public string Imagem { get; set; }
+        [Column("IMAGEMNOME")]
+        public string ImagemNome { get; set; }
+        [Column("OBSERVACAO")]
+        public string Observacao { get; set; }
+        [Column("VALIDADE")]
+        public string Validade { get; set; }
+        [NotMapped]
         public string categoriaDocumentosDescricao { get; set; }
         [Column("DATAVALIDADE")]
         public DateTime? dataValidade { get; set; }
-        [Column("DESCRICAO")]
+        [NotMapped]
         public string descricao { get; set; }
-        [Column("STATUS")]
+        [NotMapped]
         public string status { get; set; }
     }
 }

@@ -11,5 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPARCEIROASSOCIADO")]
         public long IDParceiroassociado { get; set; }
+        [Column("ASSOCIADO")]
+        public string Associado { get; set; }
+        [Column("IDPARCEIRO")]
+        public long? IDParceiro { get; set; }
     }
 }

@@ -11,35 +11,35 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPASTAGEMPRODUTOMES")]
         public long IDPastagemProdutoMes { get; set; }
-        [Column("DATAPLANTIO")]
+        [NotMapped]
         public DateTime? DataPlantio { get; set; }
-        [Column("DATATERMINO")]
+        [NotMapped]
         public DateTime? DataTermino { get; set; }
-        [Column("CONTINUO")]
+        [NotMapped]
         public bool continuo { get; set; }
-        [Column("PRODUCAO_ABR")]
+        [NotMapped]
         public decimal? producao_abr { get; set; }
-        [Column("PRODUCAO_AGO")]
+        [NotMapped]
         public decimal? producao_ago { get; set; }
-        [Column("PRODUCAO_DEZ")]
+        [NotMapped]
         public decimal? producao_dez { get; set; }
-        [Column("PRODUCAO_FEV")]
+        [NotMapped]
         public decimal? producao_fev { get; set; }
-        [Column("PRODUCAO_JAN")]
+        [NotMapped]
         public decimal? producao_jan { get; set; }
-        [Column("PRODUCAO_JUL")]
+        [NotMapped]
         public decimal? producao_jul { get; set; }
-        [Column("PRODUCAO_JUN")]
+        [NotMapped]
         public decimal? producao_jun { get; set; }
-        [Column("PRODUCAO_MAI")]
+        [NotMapped]
         public decimal? producao_mai { get; set; }
-        [Column("PRODUCAO_MAR")]
+        [NotMapped]
         public decimal? producao_mar { get; set; }
-        [Column("PRODUCAO_NOV")]
+        [NotMapped]
         public decimal? producao_nov { get; set; }
-        [Column("PRODUCAO_OUT")]
+        [NotMapped]
         public decimal? producao_out { get; set; }
-        [Column("PRODUCAO_SET")]
+        [NotMapped]
         public decimal? producao_set { get; set; }
     }
 }

@@ -15,7 +15,7 @@ namespace CRM.Entidades.entidades
         public int Ano { get; set; }
         [Column("IDPASTAGEMPRODUTO")]
         public long IdPastagemProduto { get; set; }
-        [Column("PASTAGEMDESCRICAO")]
+        [NotMapped]
         public string PastagemDescricao { get; set; }
         [Column("PRODUCAO_MES1")]
         public decimal? Producao_Mes1 { get; set; }

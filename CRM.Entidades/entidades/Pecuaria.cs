@@ -11,17 +11,17 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPECUARIA")]
         public long IDPecuaria { get; set; }
-        [Column("ESPECIE")]
+        [NotMapped]
         public string Especie { get; set; }
-        [Column("RACA")]
+        [NotMapped]
         public string Raca { get; set; }
-        [Column("DATALEVANTAMENTO")]
+        [NotMapped]
         public DateTime? dataLevantamento { get; set; }
-        [Column("NUMERODEANIMAIS")]
+        [NotMapped]
         public string numeroDeAnimais { get; set; }
-        [Column("PESO")]
+        [NotMapped]
         public decimal peso { get; set; }
-        [Column("PROPRIEDADEDESCRICAO")]
+        [NotMapped]
         public string propriedaDedescricao { get; set; }
     }
 }

@@ -11,5 +11,23 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPEDIDO")]
         public long IDPedido { get; set; }
+        [Column("ATENDIDO")]
+        public string Atendido { get; set; }
+        [Column("CANCELADO")]
+        public string Cancelado { get; set; }
+        [Column("CODIGO")]
+        public string Codigo { get; set; }
+        [Column("DATACADASTRO")]
+        public DateTime? DataCadastro { get; set; }
+        [Column("FINALIZADO")]
+        public string Finalizado { get; set; }
+        [Column("IDATENDIMENTO")]
+        public long? IDAtendimento { get; set; }
+        [Column("IDCONDICAODEPAGAMENTO")]
+        public long? IDCondicaoDePagamento { get; set; }
+        [Column("IDLOCALENTREGA")]
+        public long? IDLocalEntrega { get; set; }
+        [Column("PARCIALMENTEATENDIDO")]
+        public string Parcialmenteatendido { get; set; }
     }
 }

@@ -11,10 +11,64 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPEDIDOVENDA")]
         public long IDPedidoVenda { get; set; }
+        [Column("APROVADO")]
+        public string Aprovado { get; set; }
+        [Column("AREAPEDIDO")]
+        public decimal? Areapedido { get; set; }
+        [Column("AREAPLANOSAFRA")]
+        public decimal? Areaplanosafra { get; set; }
+        [Column("ASSINATURA")]
+        public string Assinatura { get; set; }
+        [Column("ATENDIDO")]
+        public string Atendido { get; set; }
+        [Column("BLOQUEADO")]
+        public bool? Bloqueado { get; set; }
+        [Column("CANCELADO")]
+        public string Cancelado { get; set; }
+        [Column("CODIGO")]
+        public string Codigo { get; set; }
         [Column("DATACADASTRO")]
         public DateTime DataCadastro { get; set; }
-        [Column("PERCENTUALMARGEM")]
+        [Column("DATAENTREGA")]
+        public DateTime? DataEntrega { get; set; }
+        [Column("DATAFINALIZACAO")]
+        public DateTime? Datafinalizacao { get; set; }
+        [Column("DESCRICAO")]
+        public string Descricao { get; set; }
+        [Column("EXIBIRVALORCOMMODITY")]
+        public decimal? Exibirvalorcommodity { get; set; }
+        [Column("FINALIZADO")]
+        public string Finalizado { get; set; }
+        [Column("IDATENDIMENTO")]
+        public long? IDAtendimento { get; set; }
+        [Column("IDCONDICAODEPAGAMENTO")]
+        public long? IDCondicaoDePagamento { get; set; }
+        [Column("IDLOCALENTREGA")]
+        public long? IDLocalEntrega { get; set; }
+        [Column("IDLOCALFATURAMENTO")]
+        public long? IDLocalFaturamento { get; set; }
+        [Column("IDPRODUTO")]
+        public long? IDProduto { get; set; }
+        [Column("IDSAFRA")]
+        public long? IDSafra { get; set; }
+        [Column("IDTABELADEPRECO")]
+        public long? IDTabelaDePreco { get; set; }
+        [Column("IDTIPONEGOCIACAO")]
+        public long? IDTipoNegociacao { get; set; }
+        [Column("IDUNIDADEDEMEDIDAAREA")]
+        public long? Idunidadedemedidaarea { get; set; }
+        [Column("INTEGRADO")]
+        public string Integrado { get; set; }
+        [Column("OBSERVACAO")]
+        public string Observacao { get; set; }
+        [Column("PARCIALMENTEATENDIDO")]
+        public string Parcialmenteatendido { get; set; }
+        [NotMapped]
         public decimal PercentualMargem { get; set; }
+        [Column("TROCA")]
+        public string Troca { get; set; }
+        [Column("VALIDARCOTA")]
+        public string ValidarCota { get; set; }
         [Column("VALORMARGEM")]
         public decimal ValorMargem { get; set; }
     }

@@ -11,5 +11,45 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPEDIDOVENDAATENDIDO")]
         public long IDPedidoVendaAtendido { get; set; }
+        [Column("APROVADO")]
+        public string Aprovado { get; set; }
+        [Column("ATENDIDO")]
+        public string Atendido { get; set; }
+        [Column("BLOQUEADO")]
+        public bool? Bloqueado { get; set; }
+        [Column("CANCELADO")]
+        public string Cancelado { get; set; }
+        [Column("CHAVEPEDIDOERP")]
+        public string Chavepedidoerp { get; set; }
+        [Column("DATACADASTRO")]
+        public DateTime? DataCadastro { get; set; }
+        [Column("DATAENTREGA")]
+        public DateTime? DataEntrega { get; set; }
+        [Column("FRETECIF")]
+        public string Fretecif { get; set; }
+        [Column("IDCONDICAODEPAGAMENTO")]
+        public long? IDCondicaoDePagamento { get; set; }
+        [Column("IDFILIALENTREGA")]
+        public long? IDFilialEntrega { get; set; }
+        [Column("IDLOCALENTREGA")]
+        public long? IDLocalEntrega { get; set; }
+        [Column("IDLOCALFATURAMENTO")]
+        public long? IDLocalFaturamento { get; set; }
+        [Column("IDPEDIDOVENDA")]
+        public long? IDPedidoVenda { get; set; }
+        [Column("IDTIPODOCUMENTOCOBRANCA")]
+        public long? IDTipoDocumentoCobranca { get; set; }
+        [Column("NUMERONOTAFISCAL")]
+        public string NumeroNotaFiscal { get; set; }
+        [Column("OBSERVACAO")]
+        public string Observacao { get; set; }
+        [Column("OBSERVACAOAPROVADOR")]
+        public string Observacaoaprovador { get; set; }
+        [Column("PARCIALMENTEATENDIDO")]
+        public string Parcialmenteatendido { get; set; }
+        [Column("VALORTOTAL")]
+        public decimal? ValorTotal { get; set; }
+        [Column("VENCIMENTONOFATURAMENTO")]
+        public string Vencimentonofaturamento { get; set; }
     }
 }

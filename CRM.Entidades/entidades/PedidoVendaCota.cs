@@ -11,5 +11,15 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPEDIDOVENDACOTA")]
         public long IDPedidoVendaCota { get; set; }
+        [Column("CODIGO")]
+        public string Codigo { get; set; }
+        [Column("DATAFIMVIGENCIA")]
+        public DateTime? DataFimVigencia { get; set; }
+        [Column("DATAINICIOVIGENCIA")]
+        public DateTime? DataInicioVigencia { get; set; }
+        [Column("DESCRICAO")]
+        public string Descricao { get; set; }
+        [Column("SITUACAO")]
+        public int? Situacao { get; set; }
     }
 }

@@ -11,5 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPEDIDOVENDACOTAAREANEGOCIO")]
         public long IDPedidoVendaCotaAreaNegocio { get; set; }
+        [Column("IDAREADENEGOCIO")]
+        public long? IDAreaDeNegocio { get; set; }
+        [Column("IDPEDIDOVENDACOTA")]
+        public long? IDPedidoVendaCota { get; set; }
     }
 }

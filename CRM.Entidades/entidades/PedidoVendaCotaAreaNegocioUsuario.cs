@@ -11,5 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPEDIDOVENDACOTAAREANEGOCIOUSUARIO")]
         public long IDPedidoVendaCotaAreaNegocioUsuario { get; set; }
+        [Column("IDPEDIDOVENDACOTAAREANEGOCIO")]
+        public long? IDPedidoVendaCotaAreaNegocio { get; set; }
+        [Column("IDUSUARIO")]
+        public long? IDUsuario { get; set; }
     }
 }

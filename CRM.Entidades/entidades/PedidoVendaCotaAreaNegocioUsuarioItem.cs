@@ -11,5 +11,17 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPEDIDOVENDACOTAAREANEGOCIOUSUARIOITEM")]
         public long IDPedidoVendaCotaAreaNegocioUsuarioItem { get; set; }
+        [Column("COTALIBERADA")]
+        public string Cotaliberada { get; set; }
+        [Column("DATAFIMVIGENCIA")]
+        public DateTime? DataFimVigencia { get; set; }
+        [Column("DATAINICIOVIGENCIA")]
+        public DateTime? DataInicioVigencia { get; set; }
+        [Column("IDCLASSEDEPRODUTO")]
+        public long? IDClasseDeProduto { get; set; }
+        [Column("IDPEDIDOVENDACOTAAREANEGOCIOUSUARIO")]
+        public long? IDPedidoVendaCotaAreaNegocioUsuario { get; set; }
+        [Column("IDPRODUTO")]
+        public long? IDProduto { get; set; }
     }
 }

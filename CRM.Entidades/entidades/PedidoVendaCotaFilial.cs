@@ -11,5 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPEDIDOVENDACOTAFILIAL")]
         public long IDPedidoVendaCotaFilial { get; set; }
+        [Column("IDFILIAL")]
+        public long? IDFilial { get; set; }
+        [Column("IDPEDIDOVENDACOTA")]
+        public long? IDPedidoVendaCota { get; set; }
     }
 }

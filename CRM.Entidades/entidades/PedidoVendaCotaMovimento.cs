@@ -11,5 +11,15 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPEDIDOVENDACOTAMOVIMENTO")]
         public long IDPedidoVendaCotaMovimento { get; set; }
+        [Column("DATAHORAPROCESSAMENTO")]
+        public DateTime? Datahoraprocessamento { get; set; }
+        [Column("IDPEDIDOVENDA")]
+        public long? IDPedidoVenda { get; set; }
+        [Column("IDPEDIDOVENDACOTAPRODUTO")]
+        public long? IDPedidoVendaCotaProduto { get; set; }
+        [Column("PROCESSADO")]
+        public string Processado { get; set; }
+        [Column("QUANTIDADEUTILIZADA")]
+        public decimal? Quantidadeutilizada { get; set; }
     }
 }

@@ -11,5 +11,21 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPEDIDOVENDACOTAPRODUTO")]
         public long IDPedidoVendaCotaProduto { get; set; }
+        [Column("BLOQUEIADESCONTOS")]
+        public decimal? BloqueiaDescontos { get; set; }
+        [Column("BLOQUEIAVALORUNITARIO")]
+        public decimal? BloqueiaValorUnitario { get; set; }
+        [Column("DATAFIMVIGENCIA")]
+        public DateTime? DataFimVigencia { get; set; }
+        [Column("DATAINICIOVIGENCIA")]
+        public DateTime? DataInicioVigencia { get; set; }
+        [Column("IDPEDIDOVENDACOTA")]
+        public long? IDPedidoVendaCota { get; set; }
+        [Column("IDPRODUTO")]
+        public long? IDProduto { get; set; }
+        [Column("QUANTIDADE")]
+        public decimal? Quantidade { get; set; }
+        [Column("QUANTIDADERESTANTE")]
+        public decimal? QuantidadeRestante { get; set; }
     }
 }

@@ -11,5 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPEDIDOVENDACOTATABELADEPRECO")]
         public long IDPedidoVendaCotaTabelaDePreco { get; set; }
+        [Column("IDPEDIDOVENDACOTA")]
+        public long? IDPedidoVendaCota { get; set; }
+        [Column("IDTABELADEPRECO")]
+        public long? IDTabelaDePreco { get; set; }
     }
 }

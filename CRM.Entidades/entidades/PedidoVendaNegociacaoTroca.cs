@@ -11,6 +11,20 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPEDIDOVENDANEGOCIACAOTROCA")]
         public long IDPedidoVendaNegociacaoTroca { get; set; }
+        [Column("DATAFIMENTREGA")]
+        public DateTime? DataFimEntrega { get; set; }
+        [Column("DATAINICIOENTREGA")]
+        public DateTime? DataInicioEntrega { get; set; }
+        [Column("IDCONDICAOTABELAPRECOTROCA")]
+        public long? IDCondicaoTabelaPrecoTroca { get; set; }
+        [Column("IDCULTURA")]
+        public long? IDCultura { get; set; }
+        [Column("IDLOCALENTREGA")]
+        public long? IDLocalEntrega { get; set; }
+        [Column("IDPEDIDOVENDA")]
+        public long? IDPedidoVenda { get; set; }
+        [Column("IDSILO")]
+        public long? IDSilo { get; set; }
         [Column("PERCENTUALFACS")]
         public decimal PercentualFACS { get; set; }
         [Column("PERCENTUALFETHAB")]
@@ -19,6 +33,16 @@ namespace CRM.Entidades.entidades
         public decimal PercentualFUNRURAL { get; set; }
         [Column("PERCENTUALSENAR")]
         public decimal PercentualSENAR { get; set; }
+        [Column("PREFIXADODOLLAR")]
+        public string Prefixadodollar { get; set; }
+        [Column("PREFIXADOREAIS")]
+        public string Prefixadoreais { get; set; }
+        [Column("QUANTIDADEENTREGAR")]
+        public decimal? Quantidadeentregar { get; set; }
+        [Column("VALORCOMMODITY")]
+        public decimal? ValorCommodity { get; set; }
+        [Column("VALORFIXADO")]
+        public decimal? ValorFixado { get; set; }
         [Column("VALORLIQUIDO")]
         public decimal ValorLiquido { get; set; }
         [Column("VALORUNITARIOFACS")]
@@ -29,5 +53,9 @@ namespace CRM.Entidades.entidades
         public decimal ValorUnitarioFUNRURAL { get; set; }
         [Column("VALORUNITARIOSENAR")]
         public decimal ValorUnitarioSENAR { get; set; }
+        [Column("VALORORIGINAL")]
+        public decimal? Valororiginal { get; set; }
+        [Column("VALORPTAX")]
+        public decimal? Valorptax { get; set; }
     }
 }

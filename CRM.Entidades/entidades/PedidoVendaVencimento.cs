@@ -11,5 +11,17 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPEDIDOVENDAVENCIMENTO")]
         public long IDPedidoVendaVencimento { get; set; }
+        [Column("DATA")]
+        public DateTime? Data { get; set; }
+        [Column("IDPEDIDOVENDA")]
+        public long? IDPedidoVenda { get; set; }
+        [Column("IDPRAZOCONDICAODEPAGAMENTO")]
+        public long? IDPrazoCondicaoDePagamento { get; set; }
+        [Column("PRAZO")]
+        public string Prazo { get; set; }
+        [Column("VALOR")]
+        public decimal? Valor { get; set; }
+        [Column("VALORTOTAL")]
+        public decimal? ValorTotal { get; set; }
     }
 }

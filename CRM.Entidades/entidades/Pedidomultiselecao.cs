@@ -10,6 +10,58 @@ namespace CRM.Entidades.entidades
     public class Pedidomultiselecao : SyncEntity
     {
         [Key] [Column("IDPEDIDOMULTISELECAO")]
-        public long IDPedidomultiselecao { get; set; }
+        public long IDPedidoMultiSelecao { get; set; }
+        [Column("DATACADASTRO")]
+        public DateTime? DataCadastro { get; set; }
+        [Column("DATAENTREGA_ITENS")]
+        public DateTime? Dataentrega_itens { get; set; }
+        [Column("DISTANCIAENTREGA")]
+        public string DistanciaEntrega { get; set; }
+        [Column("IDATENDIMENTO")]
+        public long? IDAtendimento { get; set; }
+        [Column("IDCIDADEENTREGA")]
+        public long? IDCidadeEntrega { get; set; }
+        [Column("IDSOCIO")]
+        public long? IDSocio { get; set; }
+        [Column("IDUSUARIO")]
+        public long? IDUsuario { get; set; }
+        [Column("IDFILIALENTREGA_ITENS")]
+        public long? Idfilialentrega_itens { get; set; }
+        [Column("IDSAFRA_ITENS")]
+        public long? Idsafra_itens { get; set; }
+        [Column("PEDASSINATURA")]
+        public string Pedassinatura { get; set; }
+        [Column("PEDDATAENTREGA")]
+        public string Peddataentrega { get; set; }
+        [Column("PEDDESCONTOPONTUALIDADE")]
+        public decimal? Peddescontopontualidade { get; set; }
+        [Column("PEDENTREGARETIRADA")]
+        public string Pedentregaretirada { get; set; }
+        [Column("PEDFINANCIADO")]
+        public string Pedfinanciado { get; set; }
+        [Column("PEDIDFILIAL")]
+        public string Pedidfilial { get; set; }
+        [Column("PEDIDLOCALENTREGA")]
+        public string Pedidlocalentrega { get; set; }
+        [Column("PEDIDLOCALFATURAMENTO")]
+        public string Pedidlocalfaturamento { get; set; }
+        [Column("PEDIDPARCEIROATENDIMENTO")]
+        public string Pedidparceiroatendimento { get; set; }
+        [Column("PEDIDPARCEIROENTREGA")]
+        public string Pedidparceiroentrega { get; set; }
+        [Column("PEDIDSAFRA")]
+        public string Pedidsafra { get; set; }
+        [Column("PEDIDTIPODOCUMENTOCOBRANCA")]
+        public string Pedidtipodocumentocobranca { get; set; }
+        [Column("PEDIDTIPONEGOCIACAO")]
+        public string Pedidtiponegociacao { get; set; }
+        [Column("PEDOBSERVACAO")]
+        public string Pedobservacao { get; set; }
+        [Column("PEDREALIZADOFEIRA")]
+        public string Pedrealizadofeira { get; set; }
+        [Column("PEDTROCA")]
+        public string Pedtroca { get; set; }
+        [Column("PEDVENCIMENTONOFATURAMENTO")]
+        public string Pedvencimentonofaturamento { get; set; }
     }
 }

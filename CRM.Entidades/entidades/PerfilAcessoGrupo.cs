@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPERFILACESSOGRUPO")]
         public long IDPerfilAcessoGrupo { get; set; }
+        [Column("IDPERFILACESSO")]
+        public long? IDPerfilAcesso { get; set; }
     }
 }

@@ -11,5 +11,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPERFILACESSOWEB")]
         public long IDPerfilAcessoWEB { get; set; }
+        [Column("AMBIENTE")]
+        public string Ambiente { get; set; }
+        [Column("DESCRICAO")]
+        public string Descricao { get; set; }
+        [Column("FORMANAGER")]
+        public string Formanager { get; set; }
+        [Column("IDPARCEIRO")]
+        public long? IDParceiro { get; set; }
     }
 }

@@ -11,5 +11,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPERFILCOMPORTAMENTOCOMPRAS")]
         public long IDPerfilcomportamentocompras { get; set; }
+        [Column("CHAVEERP")]
+        public string ChaveErp { get; set; }
+        [Column("DESCRICAO")]
+        public string Descricao { get; set; }
+        [Column("SIGLA")]
+        public string Sigla { get; set; }
     }
 }

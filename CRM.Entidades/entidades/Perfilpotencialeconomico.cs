@@ -10,6 +10,14 @@ namespace CRM.Entidades.entidades
     public class Perfilpotencialeconomico : SyncEntity
     {
         [Key] [Column("IDPERFILPOTENCIALECONOMICO")]
-        public long IDPerfilpotencialeconomico { get; set; }
+        public long IDPerfilPotencialEconomico { get; set; }
+        [Column("COR")]
+        public string Cor { get; set; }
+        [Column("DESCRICAO")]
+        public string Descricao { get; set; }
+        [Column("IDPARCEIRO")]
+        public long? IDParceiro { get; set; }
+        [Column("SIGLA")]
+        public string Sigla { get; set; }
     }
 }

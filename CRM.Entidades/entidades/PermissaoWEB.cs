@@ -11,5 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPERMISSAOWEB")]
         public long IDPermissaoWEB { get; set; }
+        [Column("IDITEMMENUWEB")]
+        public long? IDItemMenuWeb { get; set; }
+        [Column("IDPERFILACESSOWEB")]
+        public long? IDPerfilAcessoWEB { get; set; }
     }
 }

@@ -11,15 +11,57 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPESSOAFISICA")]
         public long IDPessoaFisica { get; set; }
+        [Column("BLOQUEADO")]
+        public bool? Bloqueado { get; set; }
+        [Column("DATAADMISSAOTRABALHO")]
+        public DateTime? Dataadmissaotrabalho { get; set; }
+        [Column("DATAEXPEDICAO")]
+        public DateTime? Dataexpedicao { get; set; }
+        [Column("EMPREGADOR")]
+        public string Empregador { get; set; }
+        [Column("HOBBY")]
+        public string Hobby { get; set; }
+        [Column("IDOPERADORA")]
+        public long? IDOperadora { get; set; }
+        [Column("IDOPERADORACELULAR")]
+        public long? IDOperadoraCelular { get; set; }
+        [Column("IDTIMEDEFUTEBOL")]
+        public long? IDTimeDeFutebol { get; set; }
+        [Column("IDUSUARIO")]
+        public long? IDUsuario { get; set; }
+        [Column("IDIDIOMA")]
+        public long? IdIdioma { get; set; }
+        [Column("IDTIPOORIGEMCLIENTEOPORTUNIDADE")]
+        public long? IdTipoOrigemClienteOportunidade { get; set; }
+        [Column("IDCIDADENASCIMENTO")]
+        public long? Idcidadenascimento { get; set; }
+        [Column("IDPAISNACIONALIDADE")]
+        public long? Idpaisnacionalidade { get; set; }
+        [Column("IDPESSOAFISICASEQ")]
+        public long? Idpessoafisicaseq { get; set; }
+        [Column("LOCALTRABALHO")]
+        public string Localtrabalho { get; set; }
+        [Column("NOMEMAE")]
+        public string Nomemae { get; set; }
+        [Column("NOMEPAI")]
+        public string Nomepai { get; set; }
+        [Column("NUMERODEPENDENTES")]
+        public string Numerodependentes { get; set; }
+        [Column("ORGAOEXPEDIDOR")]
+        public string Orgaoexpedidor { get; set; }
         [Column("PESSOAPOLITICAMENTEEXPOSTA")]
         public int PessoaPoliticamenteExposta { get; set; }
-        [Column("TIPOORIGEMCLIENTEOPORTUNIDADE")]
+        [Column("RENDAMENSAL")]
+        public string Rendamensal { get; set; }
+        [Column("TIMEFUTEBOL")]
+        public string TimeFutebol { get; set; }
+        [NotMapped]
         public int? TipoOrigemClienteOportunidade { get; set; }
-        [Column("UFNASCIMENTO")]
+        [NotMapped]
         public string UFNascimento { get; set; }
-        [Column("CELULAR")]
+        [NotMapped]
         public string celular { get; set; }
-        [Column("CIDADENASCIMENTO")]
+        [NotMapped]
         public string cidadeNascimento { get; set; }
         [NotMapped]
         public Conjuge conjuge { get; set; }
@@ -27,13 +69,13 @@ namespace CRM.Entidades.entidades
         public string cpf { get; set; }
         [Column("DATANASCIMENTO")]
         public DateTime? datanascimento { get; set; }
-        [Column("ESTADOCIVIL")]
+        [NotMapped]
         public string estadoCivil { get; set; }
         [Column("FONETRABALHO")]
         public string foneTrabalho { get; set; }
-        [Column("IDESTADOCIVIL")]
+        [NotMapped]
         public long? idEstadoCivil { get; set; }
-        [Column("PAISNACIONALIDADE")]
+        [NotMapped]
         public string paisNacionalidade { get; set; }
         [Column("RG")]
         public string rg { get; set; }

@@ -11,11 +11,43 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPESSOAJURIDICA")]
         public long IDPessoaJuridica { get; set; }
+        [Column("DATAREGISTROJUNTACOMERCIAL")]
+        public DateTime? Dataregistrojuntacomercial { get; set; }
+        [Column("DESCOPERADORACELULAR")]
+        public string DescOperadoraCelular { get; set; }
+        [Column("DESCOPERADORATELEFONE")]
+        public string DescOperadoraTelefone { get; set; }
+        [Column("IDOPERADORACELULAR")]
+        public long? IDOperadoraCelular { get; set; }
+        [Column("IDOPERADORATELEFONE")]
+        public long? IDOperadoraTelefone { get; set; }
+        [Column("IDUSUARIO")]
+        public long? IDUsuario { get; set; }
+        [Column("IDTIPOORIGEMCLIENTEOPORTUNIDADE")]
+        public long? IdTipoOrigemClienteOportunidade { get; set; }
+        [Column("IDPESSOAJURIDICASEQ")]
+        public long? Idpessoajuridicaseq { get; set; }
+        [Column("NOMEFANTASIA")]
+        public string Nomefantasia { get; set; }
+        [Column("NUMEROCELULAR")]
+        public string NumeroCelular { get; set; }
         [Column("NUMEROTELEFONE")]
         public string NumeroTelefone { get; set; }
+        [Column("NUMEROREGISTROJUNTACOMERCIAL")]
+        public string Numeroregistrojuntacomercial { get; set; }
+        [Column("VALORCAPITALINTEGRAL")]
+        public decimal? Valorcapitalintegral { get; set; }
+        [Column("VALORCAPITALSOCIAL")]
+        public decimal? Valorcapitalsocial { get; set; }
+        [Column("VALORCAPITALSUBSCRITO")]
+        public decimal? Valorcapitalsubscrito { get; set; }
+        [Column("VALORFATURAMENTO")]
+        public decimal? Valorfaturamento { get; set; }
+        [Column("VALORFATURAMENTOANUAL")]
+        public decimal? Valorfaturamentoanual { get; set; }
         [Column("CGC")]
         public string cgc { get; set; }
-        [Column("CNPJ")]
+        [NotMapped]
         public string cnpj { get; set; }
         [Column("DATAFUNDACAO")]
         public DateTime? dataFundacao { get; set; }

@@ -11,5 +11,19 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPESSOAFISICACOMPLEMENTAR")]
         public long IDPessoafisicacomplementar { get; set; }
+        [Column("CELULAR")]
+        public string Celular { get; set; }
+        [Column("DATANASCIMENTOMAE")]
+        public DateTime? Datanascimentomae { get; set; }
+        [Column("DATANASCIMENTOPAI")]
+        public DateTime? Datanascimentopai { get; set; }
+        [Column("IDESTADOCIVIL")]
+        public long? IDEstadoCivil { get; set; }
+        [Column("IDOPERADORA")]
+        public long? IDOperadora { get; set; }
+        [Column("IDPESSOAFISICA")]
+        public long? IDPessoaFisica { get; set; }
+        [Column("IDPESSOAFISICACOMPLEMENTARSEQ")]
+        public long? Idpessoafisicacomplementarseq { get; set; }
     }
 }

@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPIVO")]
         public long IDPivo { get; set; }
+        [Column("MARCA")]
+        public string Marca { get; set; }
     }
 }

@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPLANEJADORDEATIVIDADESFILTRO")]
         public long IDPlanejadorDeAtividadesFiltro { get; set; }
+        [Column("IDPLANEJADORDEATIVIDADES")]
+        public long? IDPlanejadorDeAtividades { get; set; }
     }
 }

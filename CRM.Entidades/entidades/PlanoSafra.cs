@@ -11,25 +11,25 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPLANOSAFRA")]
         public long IDPlanoSafra { get; set; }
-        [Column("AREA")]
+        [NotMapped]
         public decimal Area { get; set; }
-        [Column("AREAEMHECTARE")]
+        [NotMapped]
         public decimal? AreaEmHectare { get; set; }
-        [Column("DESCRICAONIVELTECNOLOGICO")]
+        [NotMapped]
         public string DescricaoNivelTecnologico { get; set; }
         [NotMapped]
         public List<InsumoPlanejado> ListInsumoPlanejado { get; set; }
-        [Column("POTENCIALDECOMPRATOTAL")]
+        [NotMapped]
         public decimal? PotencialDeCompraTotal { get; set; }
-        [Column("PRODUCAOTOTAL")]
+        [NotMapped]
         public decimal? ProducaoTotal { get; set; }
-        [Column("PROPRIEDADEDESCRICAO")]
+        [NotMapped]
         public string PropriedadeDescricao { get; set; }
-        [Column("QUANTIDADEPOTENCIAL")]
+        [NotMapped]
         public decimal? QuantidadePotencial { get; set; }
-        [Column("SAFRADESCRICAO")]
+        [NotMapped]
         public string SafraDescricao { get; set; }
-        [Column("UNIDADEDEMEDIDA")]
+        [NotMapped]
         public string UnidadeDeMedida { get; set; }
     }
 }

@@ -11,8 +11,14 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPLANTIOPRODUTIVIDADE")]
         public long IDPlantioProdutividade { get; set; }
-        [Column("DESCRICAOSILO")]
+        [NotMapped]
         public string DescricaoSilo { get; set; }
+        [Column("IDATENDIMENTO")]
+        public long? IDAtendimento { get; set; }
+        [Column("IDPLANTIOCOLHEITA")]
+        public long? IDPlantioColheita { get; set; }
+        [Column("IDSILO")]
+        public long? IDSilo { get; set; }
         [Column("PERCENTUALVOLUME")]
         public decimal? PercentualVolume { get; set; }
         [Column("PREVISAOENTREGA")]

@@ -11,9 +11,15 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPOSICIONAMENTO")]
         public long IdPosicionamento { get; set; }
-        [Column("DATAHORACADASTRO")]
+        [Column("ATIVO")]
+        public bool? Ativo { get; set; }
+        [Column("CODIGO")]
+        public string Codigo { get; set; }
+        [NotMapped]
         public DateTime DataHoraCadastro { get; set; }
-        [Column("IDUSUARIOCADASTRO")]
+        [Column("DESCRICAO")]
+        public string Descricao { get; set; }
+        [NotMapped]
         public long IDUsuarioCadastro { get; set; }
     }
 }

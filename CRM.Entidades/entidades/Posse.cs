@@ -11,5 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPOSSE")]
         public long IDPosse { get; set; }
+        [Column("DATAVENDA")]
+        public DateTime? DataVenda { get; set; }
+        [Column("IDPOSSESEQ")]
+        public long? Idposseseq { get; set; }
     }
 }

@@ -11,5 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPOTENCIALFATURAMENTOANUAL")]
         public long IDPotencialFaturamentoAnual { get; set; }
+        [Column("DESCRICAO")]
+        public string Descricao { get; set; }
+        [Column("ILIKE")]
+        public string Ilike { get; set; }
     }
 }

@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPOTENCIALSERVICOSPECASAGENDA")]
         public long IDPotencialServicosPecasAgenda { get; set; }
+        [Column("IDPOTENCIALSERVICOSPECAS")]
+        public long? Idpotencialservicospecas { get; set; }
     }
 }

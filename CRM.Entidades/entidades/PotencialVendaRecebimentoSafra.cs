@@ -11,5 +11,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPOTENCIALVENDARECEBIMENTOSAFRA")]
         public long IDPotencialVendaRecebimentoSafra { get; set; }
+        [Column("IDCONFIGURADORACOMPANHAMENTOPOTENCIALCLIENTE")]
+        public long? IDConfiguradorAcompanhamentoPotencialCliente { get; set; }
+        [Column("IDSAFRA")]
+        public long? IDSafra { get; set; }
+        [Column("POTENCIALRECEBIMENTO")]
+        public string Potencialrecebimento { get; set; }
+        [Column("POTENCIALVENDA")]
+        public string Potencialvenda { get; set; }
     }
 }

@@ -11,7 +11,27 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPOTENCIALNIVELTECNOLOGICO")]
         public long idpotencialniveltecnologico { get; set; }
+        [Column("ATIVO")]
+        public bool? Ativo { get; set; }
+        [Column("IDFILIAL")]
+        public long? IDFilial { get; set; }
+        [Column("IDNIVELTECNOLOGICO")]
+        public long? IDNivelTecnologico { get; set; }
+        [Column("IDSAFRA")]
+        public long? IDSafra { get; set; }
+        [Column("IDINDEXADOR")]
+        public long? Idindexador { get; set; }
         [Column("NOME")]
         public string Nome { get; set; }
+        [Column("VALOR")]
+        public decimal? Valor { get; set; }
+        [Column("VALORMINIMO")]
+        public decimal? ValorMinimo { get; set; }
+        [Column("VALOREMDOLAR")]
+        public decimal? Valoremdolar { get; set; }
+        [Column("VALORINDEXADOR")]
+        public decimal? Valorindexador { get; set; }
+        [Column("VOLUMETON")]
+        public decimal? Volumeton { get; set; }
     }
 }

@@ -13,7 +13,7 @@ namespace CRM.Entidades.entidades
         public long IDPragmaTableInfo { get; set; }
         [Column("NAME")]
         public string name { get; set; }
-        [Column("PK")]
+        [NotMapped]
         public int pk { get; set; }
     }
 }

@@ -11,9 +11,15 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPRAZOCONDICAODEPAGAMENTO")]
         public long IDPrazoCondicaoDePagamento { get; set; }
+        [Column("CHAVEERP")]
+        public string ChaveErp { get; set; }
         [Column("DATAVENCIMENTO")]
         public DateTime? DataVencimento { get; set; }
         [Column("DIASDEVENCIMENTO")]
         public int? DiasDeVencimento { get; set; }
+        [Column("IDCONDICAODEPAGAMENTO")]
+        public long? IDCondicaoDePagamento { get; set; }
+        [Column("PARCELA")]
+        public string Parcela { get; set; }
     }
 }

@@ -11,5 +11,15 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPRECOPRODUTO")]
         public long IDPrecoproduto { get; set; }
+        [Column("DATAFINAL")]
+        public DateTime? DataFinal { get; set; }
+        [Column("DATAINICIAL")]
+        public DateTime? DataInicial { get; set; }
+        [Column("IDPRODUTO")]
+        public long? IDProduto { get; set; }
+        [Column("VALOR")]
+        public decimal? Valor { get; set; }
+        [Column("VALOREMDOLAR")]
+        public decimal? Valoremdolar { get; set; }
     }
 }

@@ -11,5 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPREVISAOVENDAS")]
         public long IDPrevisaovendas { get; set; }
+        [Column("IDPVTABELAPRECO")]
+        public long? IDPVTabelaPreco { get; set; }
+        [Column("VALOR")]
+        public decimal? Valor { get; set; }
     }
 }

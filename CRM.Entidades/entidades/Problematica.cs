@@ -10,8 +10,10 @@ namespace CRM.Entidades.entidades
     public class Problematica : SyncEntity
     {
         [Key] [Column("IDPROBLEMATICA")]
-        public long IDProblematica { get; set; }
+        public long IdPROBLEMATICA { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
+        [Column("ILIKE")]
+        public string Ilike { get; set; }
     }
 }

@@ -11,5 +11,47 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPROCESSO")]
         public long IDProcesso { get; set; }
+        [Column("ATIVO")]
+        public bool? Ativo { get; set; }
+        [Column("CODIGO")]
+        public string Codigo { get; set; }
+        [Column("DATAVALIDADE")]
+        public DateTime? DataValidade { get; set; }
+        [Column("DESCRICAO")]
+        public string Descricao { get; set; }
+        [Column("IDPEDIDOVENDA")]
+        public long? IDPedidoVenda { get; set; }
+        [Column("LOCALRESTRITO")]
+        public string LocalRestrito { get; set; }
+        [Column("ORDEM")]
+        public int? Ordem { get; set; }
+        [Column("PRECOALVO")]
+        public decimal? PrecoAlvo { get; set; }
+        [Column("PROCESSODESCONTOEDADOSCADASTRAIS")]
+        public decimal? ProcessoDescontoEDadosCadastrais { get; set; }
+        [Column("PROCESSOFAIXAMARGEMSUBGRUPO")]
+        public string ProcessoFaixaMargemSubGrupo { get; set; }
+        [Column("PROCESSOFAIXAMARGEMTABELADEPRECO")]
+        public decimal? ProcessoFaixaMargemTabelaDePreco { get; set; }
+        [Column("PROCESSOAPROVACAOFAIXACOMISSAO")]
+        public string Processoaprovacaofaixacomissao { get; set; }
+        [Column("PROCESSOAPROVACAOSEGMENTACAOCLASSEDEPRODUTO")]
+        public string Processoaprovacaosegmentacaoclassedeproduto { get; set; }
+        [Column("PROCESSOAPROVACAOSEGMENTACAOFAIXADESCONTO")]
+        public decimal? Processoaprovacaosegmentacaofaixadesconto { get; set; }
+        [Column("PROCESSODESCONTO")]
+        public decimal? Processodesconto { get; set; }
+        [Column("PROCESSOEDICAOFAIXACOMISSAO")]
+        public string Processoedicaofaixacomissao { get; set; }
+        [Column("PROCESSOFAIXADESCONTO")]
+        public decimal? Processofaixadesconto { get; set; }
+        [Column("PROCESSOFAIXADESCONTOGERAL")]
+        public decimal? ProcessofaixadescontoGeral { get; set; }
+        [Column("PROCESSOFAIXADESCONTOSUBGRUPO")]
+        public decimal? ProcessofaixadescontoSubGrupo { get; set; }
+        [Column("PROCESSOFAIXALIMITE")]
+        public string Processofaixalimite { get; set; }
+        [Column("PROCESSOTIPONEGOCIACAO")]
+        public string Processotiponegociacao { get; set; }
     }
 }

@@ -11,36 +11,84 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPRODUTO")]
         public long IDProduto { get; set; }
+        [Column("ATIVO")]
+        public bool? Ativo { get; set; }
+        [Column("CATEGORIA")]
+        public string Categoria { get; set; }
+        [Column("CHAVEERP")]
+        public string ChaveErp { get; set; }
         [Column("CODIGO")]
         public string Codigo { get; set; }
+        [Column("CODIGOBARRAS")]
+        public string Codigobarras { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
         [Column("DOSE")]
         public decimal Dose { get; set; }
+        [Column("FATORCONVERSAO")]
+        public decimal? FatorConversao { get; set; }
+        [Column("FATORCONVERSAOULTIMAATUALIZACAO")]
+        public decimal? Fatorconversaoultimaatualizacao { get; set; }
         [NotMapped]
         public object GrupoRemessaEntidade { get; set; }
-        [Column("IDCLASSEDEPRODUTO")]
+        [NotMapped]
         public long IDClasseDeProduto { get; set; }
         [Column("IDFILIALORIGEM")]
         public long? IDFilialOrigem { get; set; }
+        [Column("IDGRUPOEMPRESARIAL")]
+        public long? IDGrupoEmpresarial { get; set; }
         [Column("IDGRUPOREMESSA")]
         public long IDGrupoRemessa { get; set; }
+        [Column("IDLINHAPRODUTO")]
+        public long? IDLinhaProduto { get; set; }
+        [Column("IDOPORTUNIDADE_FUNIL")]
+        public long? IDOportunidade_Funil { get; set; }
         [Column("IDPRODUTOSUPERIOR")]
         public long? IDProdutoSuperior { get; set; }
         [Column("IDREGISTRANTE")]
         public long? IDRegistrante { get; set; }
+        [Column("IDREGISTRANTEMARCA")]
+        public long? IDRegistranteMarca { get; set; }
         [Column("IDUNIDADEDEMEDIDA")]
         public long? IDUnidadeDeMedida { get; set; }
         [Column("IDUNIDADEDEMEDIDAVENDA")]
         public long? IDUnidadeDeMedidaVenda { get; set; }
         [Column("IDPRODUTO")]
         public long IdProduto { get; set; }
+        [Column("IDMODALIDADEFRETE")]
+        public long? Idmodalidadefrete { get; set; }
+        [Column("IDNATUREZAFISICA")]
+        public long? Idnaturezafisica { get; set; }
+        [Column("IDUNIDADE")]
+        public long? Idunidade { get; set; }
         [Column("INDUSTRIALIZADO")]
         public int Industrializado { get; set; }
+        [Column("IPP")]
+        public string Ipp { get; set; }
+        [Column("IPPOBSERVACAO")]
+        public string Ippobservacao { get; set; }
+        [Column("MAQUINARIO")]
+        public string Maquinario { get; set; }
+        [Column("MARCA")]
+        public string Marca { get; set; }
+        [Column("NATUREZAFISICA")]
+        public string Naturezafisica { get; set; }
+        [Column("NOME")]
+        public string Nome { get; set; }
         [Column("PESO")]
         public decimal Peso { get; set; }
+        [Column("PESOBRUTOLITRAGEM")]
+        public decimal? Pesobrutolitragem { get; set; }
+        [Column("PESOLIQUIDO")]
+        public decimal? Pesoliquido { get; set; }
+        [Column("PRECO")]
+        public decimal? Preco { get; set; }
         [NotMapped]
         public List<object> ProdutoClasse { get; set; }
+        [Column("PRODUTOSUPORTARMONITOR")]
+        public string ProdutoSuportarMonitor { get; set; }
+        [Column("PRODUTOAGRICOLA")]
+        public string Produtoagricola { get; set; }
         [Column("QUANTIDADEAPRESENTACAO")]
         public decimal QuantidadeApresentacao { get; set; }
         [Column("QUANTIDADEFRACAO")]
@@ -49,6 +97,10 @@ namespace CRM.Entidades.entidades
         public string RegistranteEntidade { get; set; }
         [Column("REQUERDADOSDEFERTILIZANTE")]
         public bool RequerDadosDeFertilizante { get; set; }
+        [Column("REQUERSAFRA")]
+        public bool? RequerSafra { get; set; }
+        [Column("SEMENTE")]
+        public string Semente { get; set; }
         [Column("TIPOFRETE")]
         public int TipoFrete { get; set; }
         [Column("TIPOPRODUTO")]
@@ -59,5 +111,7 @@ namespace CRM.Entidades.entidades
         public object UnidadeDeMedidaVendaEntidade { get; set; }
         [Column("VERSAOLAYOUT")]
         public int VersaoLayout { get; set; }
+        [Column("VOLUMECUBICO")]
+        public decimal? VolumeCubico { get; set; }
     }
 }

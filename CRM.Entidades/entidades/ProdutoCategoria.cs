@@ -11,10 +11,14 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPRODUTOCATEGORIA")]
         public long IDProdutoCategoria { get; set; }
+        [Column("IDCATEGORIAPRODUTO")]
+        public long? IDCategoriaProduto { get; set; }
         [Column("IDFILIAL")]
         public long IDFilial { get; set; }
         [Column("IDGRUPOEMPRESARIAL")]
         public long IDGrupoEmpresarial { get; set; }
+        [Column("IDPRODUTO")]
+        public long? IDProduto { get; set; }
         [Column("__TABLENAME")]
         public string __TableName { get; set; }
     }

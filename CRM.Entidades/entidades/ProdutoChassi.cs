@@ -11,5 +11,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPRODUTOCHASSI")]
         public long IDProdutoChassi { get; set; }
+        [Column("CHASSI")]
+        public string Chassi { get; set; }
+        [Column("IDPRODUTO")]
+        public long? IDProduto { get; set; }
+        [Column("PERMITIRMULTIPLOSPEDIDOS")]
+        public string Permitirmultiplospedidos { get; set; }
     }
 }

@@ -11,7 +11,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPRODUTOCULTURA")]
         public long IDProdutoCultura { get; set; }
-        [Column("DOSE")]
+        [Column("ATIVO")]
+        public bool? Ativo { get; set; }
+        [NotMapped]
         public decimal Dose { get; set; }
+        [Column("IDCULTURA")]
+        public long? IDCultura { get; set; }
+        [Column("IDPRODUTO")]
+        public long? IDProduto { get; set; }
     }
 }

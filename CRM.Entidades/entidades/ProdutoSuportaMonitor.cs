@@ -11,5 +11,15 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPRODUTOSUPORTAMONITOR")]
         public long IDProdutoSuportaMonitor { get; set; }
+        [Column("ADAPTADO")]
+        public string Adaptado { get; set; }
+        [Column("ATIVO")]
+        public bool? Ativo { get; set; }
+        [Column("IDPRODUTO")]
+        public long? IDProduto { get; set; }
+        [Column("IDPRODUTOMONITOR")]
+        public long? IDProdutoMonitor { get; set; }
+        [Column("PROCESSAMAPADEAPLICACAO")]
+        public string ProcessaMapaDeAplicacao { get; set; }
     }
 }

@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPROFISSAO")]
         public long IDProfissao { get; set; }
+        [Column("DESCRICAO")]
+        public string Descricao { get; set; }
     }
 }

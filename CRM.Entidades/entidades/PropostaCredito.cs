@@ -21,8 +21,12 @@ namespace CRM.Entidades.entidades
         public DateTime Datacadastro { get; set; }
         [Column("DATAVALIDADE")]
         public DateTime Datavalidade { get; set; }
+        [Column("OBSERVACAO")]
+        public string Observacao { get; set; }
         [Column("PERCENTUALFINANCIAMENTO")]
         public decimal Percentualfinanciamento { get; set; }
+        [Column("SITUACAO")]
+        public int? Situacao { get; set; }
         [Column("VALORAPROVADO")]
         public decimal Valoraprovado { get; set; }
         [Column("VALORFINANCIADOBANCO")]

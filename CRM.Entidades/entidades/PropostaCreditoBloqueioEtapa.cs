@@ -11,9 +11,17 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPROPOSTACREDITOBLOQUEIOETAPA")]
         public long IDPropostaCreditoBloqueioEtapa { get; set; }
+        [Column("BLO")]
+        public string Blo { get; set; }
         [Column("DATAHORACADASTRO")]
         public DateTime DataHoraCadastro { get; set; }
+        [Column("IDPROPOSTACREDITO")]
+        public long? IDPropostaCredito { get; set; }
+        [Column("IDREGRAETAPA")]
+        public long? IDRegraEtapa { get; set; }
         [Column("IDUSUARIO")]
         public long IDUsuario { get; set; }
+        [Column("SITUACAO")]
+        public int? Situacao { get; set; }
     }
 }

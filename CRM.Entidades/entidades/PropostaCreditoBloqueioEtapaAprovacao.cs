@@ -11,5 +11,17 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPROPOSTACREDITOBLOQUEIOETAPAAPROVACAO")]
         public long IDPropostaCreditoBloqueioEtapaAprovacao { get; set; }
+        [Column("DADOSCORRECAO")]
+        public string DadosCorrecao { get; set; }
+        [Column("DATAHORACADASTRO")]
+        public DateTime? DataHoraCadastro { get; set; }
+        [Column("IDPROPOSTACREDITOBLOQUEIOETAPA")]
+        public long? IDPropostaCreditoBloqueioEtapa { get; set; }
+        [Column("IDUSUARIO")]
+        public long? IDUsuario { get; set; }
+        [Column("SITUACAO")]
+        public int? Situacao { get; set; }
+        [Column("VALORSUGERIDO")]
+        public decimal? Valorsugerido { get; set; }
     }
 }

@@ -11,5 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPROPOSTACREDITOBLOQUEIOETAPAMOTIVO")]
         public long IDPropostaCreditoBloqueioEtapaMotivo { get; set; }
+        [Column("IDPROPOSTACREDITOBLOQUEIOETAPA")]
+        public long? IDPropostaCreditoBloqueioEtapa { get; set; }
+        [Column("MOTIVO")]
+        public string Motivo { get; set; }
     }
 }

@@ -11,9 +11,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPROPOSTACREDITOCENARIO")]
         public long IDPropostaCreditoCenario { get; set; }
+        [Column("CEN")]
+        public string Cen { get; set; }
         [NotMapped]
         public CenarioCustoProducao CenarioCustoProducao { get; set; }
-        [Column("ID")]
+        [NotMapped]
         public long id { get; set; }
         [Column("IDCENARIOPRODUCAO")]
         public long idcenarioproducao { get; set; }

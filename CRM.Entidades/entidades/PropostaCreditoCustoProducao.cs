@@ -11,13 +11,17 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPROPOSTACREDITOCUSTOPRODUCAO")]
         public long IDPropostaCreditoCustoProducao { get; set; }
+        [Column("CUS")]
+        public string Cus { get; set; }
         [NotMapped]
         public CustoProducao CustoProducao { get; set; }
+        [Column("IDCENARIOCABECALHO")]
+        public long? Idcenariocabecalho { get; set; }
         [NotMapped]
         public List<PropostaCreditoCenario> ListCenarios { get; set; }
-        [Column("ID")]
+        [NotMapped]
         public long id { get; set; }
-        [Column("IDCUSTOPRODUCAO")]
+        [NotMapped]
         public long idCustoProducao { get; set; }
         [Column("IDPROPOSTACREDITO")]
         public long idPropostaCredito { get; set; }

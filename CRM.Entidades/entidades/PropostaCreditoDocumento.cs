@@ -11,5 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPROPOSTACREDITODOCUMENTO")]
         public long IDPropostaCreditoDocumento { get; set; }
+        [Column("DOCUMENTO")]
+        public string Documento { get; set; }
+        [Column("NOMEARQUIVO")]
+        public string NomeArquivo { get; set; }
     }
 }

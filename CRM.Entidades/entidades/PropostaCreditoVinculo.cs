@@ -19,5 +19,7 @@ namespace CRM.Entidades.entidades
         public long IDPropostaCredito { get; set; }
         [Column("IDPVPEDIDO")]
         public long IDPvPedido { get; set; }
+        [Column("VINC")]
+        public string Vinc { get; set; }
     }
 }

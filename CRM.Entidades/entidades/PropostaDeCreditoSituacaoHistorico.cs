@@ -11,5 +11,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPROPOSTADECREDITOSITUACAOHISTORICO")]
         public long IDPropostaDeCreditoSituacaoHistorico { get; set; }
+        [Column("IDPROPOSTACREDITO")]
+        public long? IDPropostaCredito { get; set; }
+        [Column("IDPROPOSTACREDITOSITUACAOHISTORICO")]
+        public long? IDPropostaCreditoSituacaoHistorico { get; set; }
+        [Column("IDMODALIDADEFINANCIAMENTOSITUACAO")]
+        public long? Idmodalidadefinanciamentosituacao { get; set; }
+        [Column("PREVISAODEFINALIZACAODASITUACAO")]
+        public string Previsaodefinalizacaodasituacao { get; set; }
     }
 }

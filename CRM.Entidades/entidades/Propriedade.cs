@@ -11,16 +11,40 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPROPRIEDADE")]
         public long IDPropriedade { get; set; }
+        [Column("ALTITUDE")]
+        public string Altitude { get; set; }
         [Column("AREATOTAL")]
         public decimal AreaTotal { get; set; }
+        [Column("BLOQUEADO")]
+        public bool? Bloqueado { get; set; }
+        [Column("CAR")]
+        public string Car { get; set; }
+        [Column("CODIGO")]
+        public string Codigo { get; set; }
+        [Column("DATAALTERACAO")]
+        public DateTime? DataAlteracao { get; set; }
+        [Column("DATACADASTRO")]
+        public DateTime? DataCadastro { get; set; }
         [Column("DATASYNC")]
         public DateTime DataSync { get; set; }
-        [Column("ENDERECO")]
+        [Column("DISTANCIAFILIAL")]
+        public string Distanciafilial { get; set; }
+        [NotMapped]
         public string Endereco { get; set; }
         [Column("IDCIDADE")]
         public long IDCidade { get; set; }
-        [Column("IDLOCAL")]
+        [Column("IDGRUPOEMPRESARIAL")]
+        public long? IDGrupoEmpresarial { get; set; }
+        [NotMapped]
         public long? IDLocal { get; set; }
+        [Column("IDUNIDADEDEMEDIDA")]
+        public long? IDUnidadeDeMedida { get; set; }
+        [Column("IDUSUARIO")]
+        public long? IDUsuario { get; set; }
+        [Column("IDRESERVATORIO")]
+        public long? Idreservatorio { get; set; }
+        [Column("LATITUDE")]
+        public string Latitude { get; set; }
         [NotMapped]
         public List<object> ListaPlanoSafra { get; set; }
         [NotMapped]
@@ -31,11 +55,13 @@ namespace CRM.Entidades.entidades
         public List<Vistoriarebanholeiteiro> ListaVistoriaRebanhoLeiteiro { get; set; }
         [NotMapped]
         public Local Local { get; set; }
-        [Column("NOME")]
+        [Column("LONGITUDE")]
+        public string Longitude { get; set; }
+        [NotMapped]
         public string Nome { get; set; }
         [Column("POSSEENTIDADE")]
         public string PosseEntidade { get; set; }
-        [Column("TELEFONE")]
+        [NotMapped]
         public string Telefone { get; set; }
         [Column("TIPOPROPRIEDADE")]
         public string TipoPropriedade { get; set; }
@@ -45,9 +71,9 @@ namespace CRM.Entidades.entidades
         public decimal? areaTotal { get; set; }
         [Column("DESCRICAO")]
         public string descricao { get; set; }
-        [Column("VI_AREACULTIVAVEL")]
+        [NotMapped]
         public decimal vi_areaCultivavel { get; set; }
-        [Column("VI_IDVINCULOIMOBILIARIO")]
+        [NotMapped]
         public string vi_idVinculoImobiliario { get; set; }
     }
 }

@@ -11,25 +11,25 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPROPRIEDADEPONTO")]
         public long IDPropriedadePonto { get; set; }
-        [Column("ALTITUDE")]
+        [NotMapped]
         public string Altitude { get; set; }
-        [Column("DESCRICAO")]
+        [NotMapped]
         public string Descricao { get; set; }
         [Column("IDPROPRIEDADE")]
         public long IDPropriedade { get; set; }
         [Column("IDTALHAOFISICO")]
         public long? IDTalhaoFisico { get; set; }
-        [Column("IDUSUARIO")]
+        [NotMapped]
         public long IDUsuario { get; set; }
         [Column("LATITUDE")]
         public string Latitude { get; set; }
         [Column("LONGITUDE")]
         public string Longitude { get; set; }
-        [Column("OBSERVACAO")]
+        [NotMapped]
         public string Observacao { get; set; }
-        [Column("ORDEM")]
+        [NotMapped]
         public int Ordem { get; set; }
-        [Column("PONTOINICIO")]
+        [NotMapped]
         public int PontoInicio { get; set; }
     }
 }

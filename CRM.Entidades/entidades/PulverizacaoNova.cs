@@ -11,11 +11,39 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPULVERIZACAONOVA")]
         public long IDPulverizacaoNova { get; set; }
+        [Column("BICOUTILIZADO")]
+        public string Bicoutilizado { get; set; }
         [NotMapped]
         public Cultura CulturaEntidade { get; set; }
+        [Column("DATAFIM")]
+        public DateTime? DataFim { get; set; }
+        [Column("DATAINICIO")]
+        public DateTime? DataInicio { get; set; }
+        [Column("IDATENDIMENTO")]
+        public long? IDAtendimento { get; set; }
+        [Column("IDCULTURA")]
+        public long? IDCultura { get; set; }
+        [Column("IDESTAGIO")]
+        public long? IDEstagio { get; set; }
+        [Column("IDPROPRIEDADE")]
+        public long? IDPropriedade { get; set; }
+        [Column("IDTALHAOFISICO")]
+        public long? IDTalhaoFisico { get; set; }
+        [Column("IDVARIEDADE")]
+        public long? IDVariedade { get; set; }
+        [Column("NUMERODEPLANTAS")]
+        public string NumeroDePlantas { get; set; }
+        [Column("PORTEPLANTA")]
+        public string Porteplanta { get; set; }
         [NotMapped]
         public Propriedade PropriedadeEntidade { get; set; }
+        [Column("UMIDADERELATIVAAR")]
+        public string Umidaderelativaar { get; set; }
         [NotMapped]
         public Variedade VariedadeEntidade { get; set; }
+        [Column("VELOCIDADEVENTO")]
+        public string Velocidadevento { get; set; }
+        [Column("VOLUME")]
+        public decimal? Volume { get; set; }
     }
 }

@@ -13,6 +13,10 @@ namespace CRM.Entidades.entidades
         public long IDPulverizacaoNovaMaquina { get; set; }
         [Column("DESCRICAOMAQUINA")]
         public string DescricaoMaquina { get; set; }
+        [Column("IDMAQUINA")]
+        public long? IDMaquina { get; set; }
+        [Column("IDPULVERIZACAONOVA")]
+        public long? IDPulverizacaoNova { get; set; }
         [Column("PRESSAODETRABALHO")]
         public string PressaoDeTrabalho { get; set; }
         [Column("VELOCIDADEMEDIA")]

@@ -15,6 +15,8 @@ namespace CRM.Entidades.entidades
         public decimal? DoseManual { get; set; }
         [Column("IDPRODUTO")]
         public long IDProduto { get; set; }
+        [Column("IDPULVERIZACAONOVA")]
+        public long? IDPulverizacaoNova { get; set; }
         [Column("OBSERVACAO")]
         public string Observacao { get; set; }
         [NotMapped]

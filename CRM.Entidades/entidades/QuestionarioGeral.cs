@@ -11,9 +11,21 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDQUESTIONARIOGERAL")]
         public long IDQuestionarioGeral { get; set; }
+        [Column("CODIGO")]
+        public string Codigo { get; set; }
+        [Column("DATAFIMVIGENCIA")]
+        public DateTime? DataFimVigencia { get; set; }
+        [Column("DATAINICIOVIGENCIA")]
+        public DateTime? DataInicioVigencia { get; set; }
+        [Column("DESCRICAO")]
+        public string Descricao { get; set; }
         [Column("INCLUIRANEXOS")]
         public bool IncluirAnexos { get; set; }
+        [Column("MODOGERACAOQUESTIONARIO")]
+        public string Modogeracaoquestionario { get; set; }
         [Column("RESPOSTAOBRIGATORIAMOVEL")]
         public bool RespostaObrigatoriaMovel { get; set; }
+        [Column("TIPOQUESTIONARIO")]
+        public int? TipoQuestionario { get; set; }
     }
 }

@@ -15,6 +15,10 @@ namespace CRM.Entidades.entidades
         public DateTime DataHoraAtualizacao { get; set; }
         [Column("DATAHORACADASTRO")]
         public DateTime DataHoraCadastro { get; set; }
+        [Column("IDCAMPODEMONSTRATIVO")]
+        public long? IDCampoDemonstrativo { get; set; }
+        [Column("IDCAMPODEMONSTRATIVOPRODUTO")]
+        public long? IDCampoDemonstrativoProduto { get; set; }
         [Column("IDQUESTIONARIOGERAL")]
         public long IDQuestionarioGeral { get; set; }
         [Column("IDUSUARIOCADASTRO")]

@@ -11,13 +11,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDQUESTIONARIOGERALAPLICADOIMAGEM")]
         public long IDQuestionarioGeralAplicadoImagem { get; set; }
-        [Column("DATAHORACADASTRO")]
+        [NotMapped]
         public DateTime DataHoraCadastro { get; set; }
-        [Column("DESCRICAO")]
+        [NotMapped]
         public string Descricao { get; set; }
-        [Column("IDUSUARIOCADASTRO")]
+        [NotMapped]
         public long IDUsuarioCadastro { get; set; }
-        [Column("IMAGEMNOME")]
+        [NotMapped]
         public string ImagemNome { get; set; }
     }
 }

@@ -11,9 +11,21 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDQUESTIONARIOGERALAPLICADORESPOSTA")]
         public long IDQuestionarioGeralAplicadoResposta { get; set; }
-        [Column("DATAHORACADASTRO")]
+        [NotMapped]
         public DateTime DataHoraCadastro { get; set; }
-        [Column("IDUSUARIOCADASTRO")]
+        [Column("IDQUESTIONARIOGERALAPLICADO")]
+        public long? IDQuestionarioGeralAplicado { get; set; }
+        [Column("IDQUESTIONARIOGERALQUESTAO")]
+        public long? IDQuestionarioGeralQuestao { get; set; }
+        [Column("IDQUESTIONARIOGERALQUESTAOOPCAO")]
+        public long? IDQuestionarioGeralQuestaoOpcao { get; set; }
+        [NotMapped]
         public long IDUsuarioCadastro { get; set; }
+        [Column("IDOPCAOCOLUNAMATRIZ")]
+        public long? Idopcaocolunamatriz { get; set; }
+        [Column("IDOPCAOLINHAMATRIZ")]
+        public long? Idopcaolinhamatriz { get; set; }
+        [Column("RESPOSTA")]
+        public string Resposta { get; set; }
     }
 }

@@ -11,8 +11,10 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDQUESTIONARIOGERALAPLICADORESPOSTAANEXO")]
         public long IDQuestionarioGeralAplicadoRespostaAnexo { get; set; }
-        [Column("DESCRICAO")]
+        [NotMapped]
         public string Descricao { get; set; }
+        [Column("IDQUESTIONARIOGERALAPLICADORESPOSTA")]
+        public long? IDQuestionarioGeralAplicadoResposta { get; set; }
         [Column("NOMEANEXO")]
         public string NomeAnexo { get; set; }
     }

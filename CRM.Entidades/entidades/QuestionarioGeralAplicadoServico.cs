@@ -11,5 +11,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDQUESTIONARIOGERALAPLICADOSERVICO")]
         public long IDQuestionarioGeralAplicadoServico { get; set; }
+        [Column("IDATENDIMENTO")]
+        public long? IDAtendimento { get; set; }
+        [Column("IDQUESTIONARIOGERALAPLICADO")]
+        public long? IDQuestionarioGeralAplicado { get; set; }
+        [Column("IDSERVICO")]
+        public long? IDServico { get; set; }
     }
 }

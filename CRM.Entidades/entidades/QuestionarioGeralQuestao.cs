@@ -13,14 +13,20 @@ namespace CRM.Entidades.entidades
         public long IDQuestionarioGeralQuestao { get; set; }
         [NotMapped]
         public object ContainerQuestionarioGeralPreVisualizacao { get; set; }
-        [Column("DATAHORACADASTRO")]
+        [NotMapped]
         public DateTime DataHoraCadastro { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
-        [Column("IDUSUARIOCADASTRO")]
+        [Column("IDQUESTIONARIOGERAL")]
+        public long? IDQuestionarioGeral { get; set; }
+        [NotMapped]
         public long IDUsuarioCadastro { get; set; }
-        [Column("OBRIGATORIO")]
+        [NotMapped]
         public bool Obrigatorio { get; set; }
+        [Column("ORDEM")]
+        public int? Ordem { get; set; }
+        [Column("PESO")]
+        public decimal? Peso { get; set; }
         [Column("TIPOOPCAO")]
         public int TipoOpcao { get; set; }
         [Column("LISTAQUESTIONARIOGERALQUESTAOOPCAO")]

@@ -11,12 +11,22 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDQUESTIONARIOGERALQUESTAOOPCAO")]
         public long IDQuestionarioGeralQuestaoOpcao { get; set; }
+        [Column("COLUNA")]
+        public string Coluna { get; set; }
         [Column("DATAHORACADASTRO")]
         public DateTime DataHoraCadastro { get; set; }
         [Column("DESCRICAOOPCAO")]
         public string DescricaoOpcao { get; set; }
+        [Column("IDQUESTIONARIOGERALQUESTAO")]
+        public long? IDQuestionarioGeralQuestao { get; set; }
         [Column("IDUSUARIOCADASTRO")]
         public long IDUsuarioCadastro { get; set; }
+        [Column("LINHA")]
+        public string Linha { get; set; }
+        [Column("ORDEM")]
+        public int? Ordem { get; set; }
+        [Column("PONTUACAO")]
+        public string Pontuacao { get; set; }
         [Column("CHECK")]
         public string check { get; set; }
     }

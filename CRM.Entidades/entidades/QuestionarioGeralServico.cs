@@ -11,5 +11,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDQUESTIONARIOGERALSERVICO")]
         public long IDQuestionarioGeralServico { get; set; }
+        [Column("DATAFIMVIGENCIA")]
+        public DateTime? DataFimVigencia { get; set; }
+        [Column("DATAINICIOVIGENCIA")]
+        public DateTime? DataInicioVigencia { get; set; }
+        [Column("IDQUESTIONARIOGERAL")]
+        public long? IDQuestionarioGeral { get; set; }
+        [Column("IDSERVICO")]
+        public long? IDServico { get; set; }
     }
 }

@@ -11,6 +11,14 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDRATEIODESPESAVIAGEM")]
         public long idrateiodespesaviagem { get; set; }
+        [Column("DATAALTERACAO")]
+        public DateTime? DataAlteracao { get; set; }
+        [Column("DATACADASTRO")]
+        public DateTime? DataCadastro { get; set; }
+        [Column("IDUSUARIOALTERACAO")]
+        public long? IDUsuarioAlteracao { get; set; }
+        [Column("IDUSUARIOCADASTRO")]
+        public long? IDUsuarioCadastro { get; set; }
         [Column("PERCENTUALRATEIO")]
         public decimal Percentualrateio { get; set; }
         [Column("VALORRATEIO")]

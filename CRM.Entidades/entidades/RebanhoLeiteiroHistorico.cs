@@ -15,11 +15,11 @@ namespace CRM.Entidades.entidades
         public DateTime DataHistorico { get; set; }
         [Column("DATALEVANTAMENTO")]
         public DateTime DataLevantamento { get; set; }
-        [Column("DESCRICAO_CATEGORIAANIMAL")]
+        [NotMapped]
         public string Descricao_CategoriaAnimal { get; set; }
-        [Column("DESCRICAO_RACA")]
+        [NotMapped]
         public string Descricao_Raca { get; set; }
-        [Column("DESCRICAO_TALHAO")]
+        [NotMapped]
         public string Descricao_Talhao { get; set; }
         [Column("IDCATEGORIAANIMAL")]
         public long IdCategoriaAnimal { get; set; }

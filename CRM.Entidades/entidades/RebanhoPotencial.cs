@@ -13,9 +13,11 @@ namespace CRM.Entidades.entidades
         public long IDRebanhoPotencial { get; set; }
         [Column("AREADEALOCACAO")]
         public decimal AreaDeAlocacao { get; set; }
+        [Column("DATAHORACADASTRO")]
+        public DateTime? DataHoraCadastro { get; set; }
         [Column("DATALEVANTAMENTO")]
         public DateTime DataLevantamento { get; set; }
-        [Column("IDAREADEALOCACAO")]
+        [NotMapped]
         public long IDAreaDeAlocacao { get; set; }
         [Column("IDCATEGORIAANIMAL")]
         public long IDCategoriaAnimal { get; set; }
@@ -23,8 +25,12 @@ namespace CRM.Entidades.entidades
         public long IDNivelTecnologico { get; set; }
         [Column("IDRACA")]
         public long IDRaca { get; set; }
+        [Column("IDTALHAOFISICO")]
+        public long? IDTalhaoFisico { get; set; }
         [Column("IDTIPOANIMAL")]
         public long IDTipoAnimal { get; set; }
+        [Column("IDUSUARIO")]
+        public long? IDUsuario { get; set; }
         [Column("MEDIAPRODUCAOLITROS")]
         public string MediaProducaoLitros { get; set; }
         [Column("NUMERODEANIMAIS")]

@@ -11,6 +11,16 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDREBANHOLACTANTES")]
         public string idrebanholactantes { get; set; }
+        [Column("DATACADASTRO")]
+        public DateTime? DataCadastro { get; set; }
+        [Column("DESCRICAO")]
+        public string Descricao { get; set; }
+        [Column("DIASLACTACAO")]
+        public int? DiasLactacao { get; set; }
+        [Column("IDREBANHOLEITEIRO")]
+        public long? IDRebanhoLeiteiro { get; set; }
+        [Column("LITROSLEITEDIA")]
+        public string LitrosLeiteDia { get; set; }
         [Column("NUMEROANIMAIS")]
         public int Numeroanimais { get; set; }
     }

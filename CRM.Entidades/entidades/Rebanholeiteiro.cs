@@ -11,6 +11,18 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDREBANHOLEITEIRO")]
         public string idrebanholeiteiro { get; set; }
+        [Column("DATALEVANTAMENTO")]
+        public DateTime? DataLevantamento { get; set; }
+        [Column("IDCATEGORIAANIMAL")]
+        public long? IDCategoriaAnimal { get; set; }
+        [Column("IDLOCAL")]
+        public long? IDLocal { get; set; }
+        [Column("IDRACA")]
+        public long? IDRaca { get; set; }
+        [Column("IDREGIAO")]
+        public long? IDRegiao { get; set; }
+        [Column("IDVISTORIAREBANHOLEITEIRO")]
+        public long? IDVistoriaRebanhoLeiteiro { get; set; }
         [Column("NUMEROANIMAIS")]
         public int Numeroanimais { get; set; }
     }

@@ -15,10 +15,16 @@ namespace CRM.Entidades.entidades
         public decimal? AreaAreaDeProducao { get; set; }
         [Column("ATIVIDADEECONOMICADESCRICAO")]
         public string AtividadeEconomicaDescricao { get; set; }
-        [Column("ATIVIDADEECONOMICA_DESCRICAO")]
+        [NotMapped]
         public string AtividadeEconomica_descricao { get; set; }
         [Column("CUSTOUNITARIOPRODUTIVIDADE")]
         public decimal? CustoUnitarioProdutividade { get; set; }
+        [Column("DATAALTERACAO")]
+        public DateTime? DataAlteracao { get; set; }
+        [Column("DATAATUALIZACAO")]
+        public DateTime? DataAtualizacao { get; set; }
+        [Column("DATACADASTRO")]
+        public DateTime? DataCadastro { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
         [Column("IDPARCEIRO")]

@@ -13,21 +13,25 @@ namespace CRM.Entidades.entidades
         public long idRecomendacao { get; set; }
         [Column("IDFLUXODEATIVIDADEACOMPANHAMENTO")]
         public long IDFluxoDeAtividadeAcompanhamento { get; set; }
-        [Column("AREA")]
+        [Column("IDUNIDADEDEMEDIDA")]
+        public long? IDUnidadeDeMedida { get; set; }
+        [Column("IDUNIDADEDEMEDIDAAREA")]
+        public long? Idunidadedemedidaarea { get; set; }
+        [NotMapped]
         public decimal area { get; set; }
         [Column("CAPACIDADETANQUE")]
         public decimal? capacidadeTanque { get; set; }
-        [Column("CLASSEPRODUTO_DESCRICAO")]
+        [NotMapped]
         public string classeProduto_descricao { get; set; }
         [Column("DATARECOMENDACAO")]
         public DateTime dataRecomendacao { get; set; }
         [Column("IDATENDIMENTO")]
         public long? idAtendimento { get; set; }
-        [Column("IDCLASSEPRODUTO")]
+        [NotMapped]
         public long? idClasseProduto { get; set; }
         [Column("IDOCORRENCIAIDENTIFICADA")]
         public long? idOcorrenciaIdentificada { get; set; }
-        [Column("IDPARCEIRO")]
+        [NotMapped]
         public long idParceiro { get; set; }
         [Column("IDPRODUTO")]
         public long idProduto { get; set; }
@@ -39,9 +43,9 @@ namespace CRM.Entidades.entidades
         public long? idTalhao { get; set; }
         [Column("IDTALHAOFISICO")]
         public long? idTalhaoFisico { get; set; }
-        [Column("IDUNIDADEMEDIDA")]
+        [NotMapped]
         public long? idUnidadeMedida { get; set; }
-        [Column("IDUNIDADEMEDIDAAREA")]
+        [NotMapped]
         public long idUnidadeMedidaArea { get; set; }
         [Column("IDUNIDADEMEDIDAQTDEST")]
         public long? idUnidadeMedidaQtDest { get; set; }
@@ -53,19 +57,19 @@ namespace CRM.Entidades.entidades
         public string modoAplicacao { get; set; }
         [Column("OBSERVACAO")]
         public string observacao { get; set; }
-        [Column("PARCEIRO_DESCRICAO")]
+        [NotMapped]
         public string parceiro_descricao { get; set; }
-        [Column("PRODUTO_DESCRICAO")]
+        [NotMapped]
         public string produto_descricao { get; set; }
-        [Column("PROPRIEDADE_DESCRICAO")]
+        [NotMapped]
         public string propriedade_descricao { get; set; }
         [Column("QUANTIDADE")]
         public decimal quantidade { get; set; }
-        [Column("SAFRA_DESCRICAO")]
+        [NotMapped]
         public string safra_descricao { get; set; }
         [Column("TALHAOFISICO_DESCRICAO")]
         public string talhaoFisico_descricao { get; set; }
-        [Column("TALHAO_DESCRICAO")]
+        [NotMapped]
         public string talhao_descricao { get; set; }
         [Column("UNIDADEMEDIDAAREA_DESCRICAO")]
         public string unidadeMedidaArea_descricao { get; set; }

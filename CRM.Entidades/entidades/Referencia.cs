@@ -10,14 +10,22 @@ namespace CRM.Entidades.entidades
     public class Referencia : SyncEntity
     {
         [Key] [Column("IDREFERENCIA")]
-        public long IDReferencia { get; set; }
+        public long Idreferencia { get; set; }
+        [Column("CONCEITO")]
+        public string Conceito { get; set; }
+        [Column("DATAALTERACAO")]
+        public DateTime? DataAlteracao { get; set; }
+        [Column("FAX")]
+        public string Fax { get; set; }
+        [Column("IDPARCEIRO")]
+        public long? IDParceiro { get; set; }
         [Column("INFORMANTE")]
         public string Informante { get; set; }
         [Column("NOME")]
         public string Nome { get; set; }
         [Column("TELEFONE")]
         public string Telefone { get; set; }
-        [Column("TIPO")]
+        [NotMapped]
         public string Tipo { get; set; }
     }
 }

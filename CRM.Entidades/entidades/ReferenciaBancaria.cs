@@ -10,6 +10,12 @@ namespace CRM.Entidades.entidades
     public class ReferenciaBancaria : SyncEntity
     {
         [Key] [Column("IDREFERENCIABANCARIA")]
-        public long IDReferenciaBancaria { get; set; }
+        public long Idreferenciabancaria { get; set; }
+        [Column("BANCO")]
+        public string Banco { get; set; }
+        [Column("CONTA")]
+        public string Conta { get; set; }
+        [Column("IDAGENCIA")]
+        public long? IDAgencia { get; set; }
     }
 }

@@ -10,6 +10,16 @@ namespace CRM.Entidades.entidades
     public class ReferenciaComercial : SyncEntity
     {
         [Key] [Column("IDREFERENCIACOMERCIAL")]
-        public long IDReferenciaComercial { get; set; }
+        public long Idreferenciacomercial { get; set; }
+        [Column("DATAPRIMEIRACOMPRA")]
+        public DateTime? Dataprimeiracompra { get; set; }
+        [Column("DATAULTIMACOMPRA")]
+        public DateTime? Dataultimacompra { get; set; }
+        [Column("FORMAPAGAMENTO")]
+        public string Formapagamento { get; set; }
+        [Column("VALORMAIORCOMPRA")]
+        public decimal? Valormaiorcompra { get; set; }
+        [Column("VALORULTIMACOMPRA")]
+        public decimal? Valorultimacompra { get; set; }
     }
 }

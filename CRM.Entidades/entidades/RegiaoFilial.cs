@@ -11,5 +11,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDREGIAOFILIAL")]
         public long IDRegiaoFilial { get; set; }
+        [Column("DATATERMINO")]
+        public DateTime? DataTermino { get; set; }
+        [Column("IDFILIAL")]
+        public long? IDFilial { get; set; }
+        [Column("IDREGIAO")]
+        public long? IDRegiao { get; set; }
     }
 }

@@ -11,7 +11,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDREGISTRANTE")]
         public long idregistrante { get; set; }
+        [Column("CNPJ")]
+        public string Cnpj { get; set; }
+        [Column("CODIGO")]
+        public string Codigo { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
+        [Column("EXIBIRESTOQUEPORPADRAO")]
+        public bool? Exibirestoqueporpadrao { get; set; }
     }
 }

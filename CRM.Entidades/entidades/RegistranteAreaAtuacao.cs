@@ -11,9 +11,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDREGISTRANTEAREAATUACAO")]
         public long IDRegistranteAreaAtuacao { get; set; }
-        [Column("IDGRUPOEMPRESARIAL")]
+        [NotMapped]
         public long IDGrupoEmpresarial { get; set; }
-        [Column("IDUSUARIOCADASTRO")]
+        [Column("IDREGISTRANTE")]
+        public long? IDRegistrante { get; set; }
+        [NotMapped]
         public long IDUsuarioCadastro { get; set; }
         [Column("__TABLENAME")]
         public string __TableName { get; set; }

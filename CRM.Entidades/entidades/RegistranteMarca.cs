@@ -13,12 +13,14 @@ namespace CRM.Entidades.entidades
         public long IDRegistranteMarca { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
-        [Column("IDGRUPOEMPRESARIAL")]
+        [NotMapped]
         public long IDGrupoEmpresarial { get; set; }
         [Column("IDREGISTRANTE")]
         public long IDRegistrante { get; set; }
-        [Column("IDUSUARIOCADASTRO")]
+        [NotMapped]
         public long IDUsuarioCadastro { get; set; }
+        [Column("RM")]
+        public string Rm { get; set; }
         [Column("__TABLENAME")]
         public string __TableName { get; set; }
     }

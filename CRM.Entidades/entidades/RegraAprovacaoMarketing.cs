@@ -11,5 +11,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDREGRAAPROVACAOMARKETING")]
         public long IDRegraAprovacaoMarketing { get; set; }
+        [Column("ATIVO")]
+        public bool? Ativo { get; set; }
+        [Column("IDGRUPOEMPRESARIAL")]
+        public long? IDGrupoEmpresarial { get; set; }
+        [Column("TIPOAPROVACAO")]
+        public int? Tipoaprovacao { get; set; }
     }
 }

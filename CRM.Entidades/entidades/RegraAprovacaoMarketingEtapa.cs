@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDREGRAAPROVACAOMARKETINGETAPA")]
         public long IDRegraAprovacaoMarketingEtapa { get; set; }
+        [Column("IDREGRAAPROVACAOMARKETING")]
+        public long? IDRegraAprovacaoMarketing { get; set; }
     }
 }

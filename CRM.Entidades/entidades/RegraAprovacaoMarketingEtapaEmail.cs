@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDREGRAAPROVACAOMARKETINGETAPAEMAIL")]
         public long IDRegraAprovacaoMarketingEtapaEmail { get; set; }
+        [Column("IDREGRAAPROVACAOMARKETINGETAPA")]
+        public long? IDRegraAprovacaoMarketingEtapa { get; set; }
     }
 }

@@ -11,5 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDREGRAAPROVACAOMARKETINGETAPAPAPELPROCESSO")]
         public long IDRegraAprovacaoMarketingEtapaPapelProcesso { get; set; }
+        [Column("IDPAPELPROCESSO")]
+        public long? IDPapelProcesso { get; set; }
+        [Column("IDREGRAAPROVACAOMARKETINGETAPA")]
+        public long? IDRegraAprovacaoMarketingEtapa { get; set; }
     }
 }

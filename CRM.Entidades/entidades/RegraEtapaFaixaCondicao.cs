@@ -11,5 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDREGRAETAPAFAIXACONDICAO")]
         public long IDRegraEtapaFaixaCondicao { get; set; }
+        [Column("FC")]
+        public string Fc { get; set; }
+        [Column("IDREGRAETAPA")]
+        public long? IDRegraEtapa { get; set; }
     }
 }

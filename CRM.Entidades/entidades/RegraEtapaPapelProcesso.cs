@@ -11,7 +11,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDREGRAETAPAPAPELPROCESSO")]
         public long IDRegraEtapaPapelProcesso { get; set; }
+        [Column("IDPAPELPROCESSO")]
+        public long? IDPapelProcesso { get; set; }
+        [Column("IDREGRAETAPA")]
+        public long? IDRegraEtapa { get; set; }
         [Column("NOTIFICARREPROVACAO")]
         public string NotificarReprovacao { get; set; }
+        [Column("PP")]
+        public string Pp { get; set; }
     }
 }

@@ -11,5 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDREGRAETAPATIPONEGOCIACAO")]
         public long IDRegraEtapaTipoNegociacao { get; set; }
+        [Column("IDREGRAETAPA")]
+        public long? IDRegraEtapa { get; set; }
+        [Column("TN")]
+        public string Tn { get; set; }
     }
 }

@@ -11,13 +11,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDSSPRODUTO")]
         public long IDSSProduto { get; set; }
-        [Column("IDPRODUTO")]
+        [NotMapped]
         public long IDProduto { get; set; }
         [Column("IDSSSOLICITACAO")]
         public long IDSSSolicitacao { get; set; }
         [NotMapped]
         public Produto ProdutoEntidade { get; set; }
-        [Column("QUANTIDADE")]
+        [NotMapped]
         public decimal Quantidade { get; set; }
         [Column("UNIDADEDEMEDIDAVENDA_DESCRICAO")]
         public string UnidadeDeMedidaVenda_Descricao { get; set; }

@@ -11,11 +11,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDSSSERVICO")]
         public long IDSSServico { get; set; }
-        [Column("ASSINATURA")]
+        [NotMapped]
         public string Assinatura { get; set; }
+        [Column("GERARAGENDA")]
+        public string Geraragenda { get; set; }
         [Column("IDSSSOLICITACAO")]
         public long? IDSSSolicitacao { get; set; }
-        [Column("IDSERVICO")]
+        [NotMapped]
         public long IDServico { get; set; }
         [Column("REQUERASSINATURA")]
         public bool RequerAssinatura { get; set; }

@@ -11,15 +11,15 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDSSSERVICOIMAGEM")]
         public long IDSSServicoImagem { get; set; }
-        [Column("DATAHORACADASTRO")]
+        [NotMapped]
         public DateTime DataHoraCadastro { get; set; }
         [Column("IDSSSERVICO")]
         public long IDSSServico { get; set; }
-        [Column("IMAGEM")]
+        [NotMapped]
         public byte[] Imagem { get; set; }
-        [Column("IMAGEMNOME")]
+        [NotMapped]
         public string? ImagemNome { get; set; }
-        [Column("OBSERVACAO")]
+        [NotMapped]
         public string Observacao { get; set; }
     }
 }

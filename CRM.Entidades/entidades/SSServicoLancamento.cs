@@ -11,9 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDSSSERVICOLANCAMENTO")]
         public long IDSSServicoLancamento { get; set; }
-        [Column("DATAHORAFIM")]
+        [NotMapped]
         public DateTime? DataHoraFim { get; set; }
-        [Column("DATAHORAINICIO")]
+        [NotMapped]
         public DateTime DataHoraInicio { get; set; }
         [Column("IDSSSERVICO")]
         public long IDSSServico { get; set; }

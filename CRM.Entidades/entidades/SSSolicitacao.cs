@@ -11,9 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDSSSOLICITACAO")]
         public long IDSSSolicitacao { get; set; }
-        [Column("AGENDADATAHORAFIM")]
+        [NotMapped]
         public DateTime AgendaDataHoraFim { get; set; }
-        [Column("AGENDADATAHORAINICIO")]
+        [NotMapped]
         public DateTime AgendaDataHoraInicio { get; set; }
         [Column("AJUDANTEAUXILIAR")]
         public string AjudanteAuxiliar { get; set; }
@@ -27,10 +27,30 @@ namespace CRM.Entidades.entidades
         public string Diagnostico { get; set; }
         [Column("DOCUMENTODEORIGEM")]
         public string DocumentoDeOrigem { get; set; }
+        [Column("ENDERECO")]
+        public string Endereco { get; set; }
+        [Column("IDCONTATO")]
+        public long? IDContato { get; set; }
+        [Column("IDFILIAL")]
+        public long? IDFilial { get; set; }
+        [Column("IDGRUPOEMPRESARIAL")]
+        public long? IDGrupoEmpresarial { get; set; }
+        [Column("IDLOCAL")]
+        public long? IDLocal { get; set; }
+        [Column("IDPARCEIRO")]
+        public long? IDParceiro { get; set; }
         [Column("IDPOSTODETRABALHORESPONSAVEL")]
         public long? IDPostoDeTrabalhoResponsavel { get; set; }
-        [Column("IDVEICULO")]
+        [Column("IDTIPODEATENDIMENTO")]
+        public long? IDTipoDeAtendimento { get; set; }
+        [Column("IDTIPOSDESOLICITACAODESERVICO")]
+        public long? IDTiposDeSolicitacaoDeServico { get; set; }
+        [NotMapped]
         public long IDVeiculo { get; set; }
+        [Column("IDFILIALINCLUSAO")]
+        public long? Idfilialinclusao { get; set; }
+        [Column("IDPRODUTOMAQUINA")]
+        public long? Idprodutomaquina { get; set; }
         [NotMapped]
         public Local LocalEntidade { get; set; }
         [NotMapped]
@@ -43,6 +63,8 @@ namespace CRM.Entidades.entidades
         public decimal Prioridade { get; set; }
         [NotMapped]
         public List<SSServico> SSServicoLista { get; set; }
+        [Column("SITUACAO")]
+        public int? Situacao { get; set; }
         [NotMapped]
         public TiposDeSolicitacaoDeServico TiposDeSolicitacaoDeServicoEntidade { get; set; }
         [Column("TRABALHOREALIZADO")]

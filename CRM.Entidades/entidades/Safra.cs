@@ -11,21 +11,35 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDSAFRA")]
         public long IDSafra { get; set; }
+        [Column("ATIVO")]
+        public bool? Ativo { get; set; }
+        [Column("BLOQUEARINSUMOS")]
+        public bool? BloquearInsumos { get; set; }
+        [Column("CODIGO")]
+        public string Codigo { get; set; }
         [Column("DATAFIM")]
         public DateTime? DataFim { get; set; }
         [Column("DATAINICIO")]
         public DateTime? DataInicio { get; set; }
+        [Column("DATALIMITEINSUMOS")]
+        public DateTime? DataLimiteInsumos { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
         [NotMapped]
         public EstoqueCiclo EstoqueCicloEntidade { get; set; }
         [Column("IDCULTURA")]
         public long IDCultura { get; set; }
-        [Column("NOME")]
+        [Column("IDESTOQUECICLO")]
+        public long? IDEstoqueCiclo { get; set; }
+        [Column("IDGRUPOEMPRESARIAL")]
+        public long? IDGrupoEmpresarial { get; set; }
+        [Column("ILIKE")]
+        public string Ilike { get; set; }
+        [NotMapped]
         public string Nome { get; set; }
         [Column("ORIGINACAOPORSILO")]
         public bool OriginacaoPorSilo { get; set; }
-        [Column("SIGLAUNIDMEDESPACAMENTO")]
+        [NotMapped]
         public string SiglaUnidMedEspacamento { get; set; }
     }
 }

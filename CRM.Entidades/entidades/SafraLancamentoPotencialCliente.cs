@@ -11,5 +11,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDSAFRALANCAMENTOPOTENCIALCLIENTE")]
         public long IDSafraLancamentoPotencialCliente { get; set; }
+        [Column("AREACULTIVAVEL")]
+        public decimal? AreaCultivavel { get; set; }
+        [Column("IDCLIENTELANCAMENTOPOTENCIALCLIENTE")]
+        public long? IDClienteLancamentoPotencialCliente { get; set; }
+        [Column("IDSAFRA")]
+        public long? IDSafra { get; set; }
     }
 }

@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDSAIDADEINSUMOAPLICADO")]
         public long IDSaidaDeInsumoAplicado { get; set; }
+        [Column("IDCONTROLEENTRADASPRODUTOSEMCARTEIRAESAIDASINSUMOSAPLICADOS")]
+        public long? IDControleEntradasProdutosEmCarteiraESaidasInsumosAplicados { get; set; }
     }
 }

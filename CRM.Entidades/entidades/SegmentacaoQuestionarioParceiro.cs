@@ -11,6 +11,12 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDSEGMENTACAOQUESTIONARIOPARCEIRO")]
         public long IDSegmentacaoQuestionarioParceiro { get; set; }
+        [Column("IDCONFIGURADORSEGMENTACAO")]
+        public long? IDConfiguradorSegmentacao { get; set; }
+        [Column("IDPARCEIRO")]
+        public long? IDParceiro { get; set; }
+        [Column("IDQUESTIONARIOGERALAPLICADO")]
+        public long? IDQuestionarioGeralAplicado { get; set; }
         [Column("PROCESSADO")]
         public int Processado { get; set; }
     }

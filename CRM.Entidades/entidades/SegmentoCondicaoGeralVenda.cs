@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDSEGMENTOCONDICAOGERALVENDA")]
         public long IDSegmentoCondicaoGeralVenda { get; set; }
+        [Column("IDCLASSEDEPRODUTO")]
+        public long? IDClasseDeProduto { get; set; }
     }
 }

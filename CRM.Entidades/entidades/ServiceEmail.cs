@@ -11,5 +11,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDSERVICEEMAIL")]
         public long IDServiceEmail { get; set; }
+        [Column("DATAHORA")]
+        public DateTime? DataHora { get; set; }
+        [Column("ENVIADO")]
+        public bool? Enviado { get; set; }
+        [Column("TENTATIVAS")]
+        public string Tentativas { get; set; }
     }
 }

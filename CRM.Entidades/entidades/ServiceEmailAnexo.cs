@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDSERVICEEMAILANEXO")]
         public long IDServiceEmailAnexo { get; set; }
+        [Column("IDSERVICEEMAIL")]
+        public long? IDServiceEmail { get; set; }
     }
 }

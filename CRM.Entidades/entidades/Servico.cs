@@ -11,9 +11,67 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDSERVICO")]
         public long idservico { get; set; }
+        [Column("ACAO_CORRETIVA")]
+        public string Acao_Corretiva { get; set; }
+        [Column("ATIVIDADEGERENCIAL")]
+        public string Atividadegerencial { get; set; }
+        [Column("ATIVO")]
+        public bool? Ativo { get; set; }
+        [Column("CODIGO")]
+        public string Codigo { get; set; }
+        [Column("DATAHORAFIM")]
+        public DateTime? DataHoraFim { get; set; }
+        [Column("DATAHORAINICIO")]
+        public DateTime? DataHoraInicio { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
+        [Column("ENVIAREMAIL")]
+        public bool? EnviarEmail { get; set; }
+        [Column("EXIBEEMRELATORIOS")]
+        public bool? Exibeemrelatorios { get; set; }
+        [Column("GERARAGENDA")]
+        public string Geraragenda { get; set; }
+        [Column("HABILITARMSGNOVAOPORTUNIDADE")]
+        public bool? HabilitarMsgNovaOportunidade { get; set; }
+        [Column("IDGRUPOEMPRESARIAL")]
+        public long? IDGrupoEmpresarial { get; set; }
+        [Column("IDSSSERVICO")]
+        public long? IDSSServico { get; set; }
+        [Column("IDSSSOLICITACAO")]
+        public long? IDSSSolicitacao { get; set; }
+        [Column("ICONE")]
+        public string Icone { get; set; }
+        [Column("IDADICIONAL")]
+        public long? Idadicional { get; set; }
+        [Column("JUSTIFICATIVANAOATIVIDADE")]
+        public string Justificativanaoatividade { get; set; }
+        [Column("LEIDOBEM")]
+        public string Leidobem { get; set; }
+        [Column("MARKETINGREEMBOLSAVEL")]
+        public string Marketingreembolsavel { get; set; }
+        [Column("MAXIMOCARACTERESIMAGEM")]
+        public string Maximocaracteresimagem { get; set; }
+        [Column("MAXIMOCARACTERESOBSERVACAO")]
+        public string Maximocaracteresobservacao { get; set; }
+        [Column("MINIMOCARACTERESIMAGEM")]
+        public string Minimocaracteresimagem { get; set; }
+        [Column("MINIMOCARACTERESOBSERVACAO")]
+        public string Minimocaracteresobservacao { get; set; }
+        [Column("PESO")]
+        public decimal? Peso { get; set; }
+        [Column("QUANTIDADEIMAGEMOBRIGATORIA")]
+        public decimal? QuantidaDeImagemObrigatoria { get; set; }
         [Column("REQUERASSINATURA")]
         public bool RequerAssinatura { get; set; }
+        [Column("REQUERQUILOMETRAGEM")]
+        public bool? RequerQuilometragem { get; set; }
+        [Column("REQUERSAFRA")]
+        public bool? RequerSafra { get; set; }
+        [Column("REQUERTEMPO")]
+        public bool? RequerTempo { get; set; }
+        [Column("REQUEROPORTUNIDADE")]
+        public bool? Requeroportunidade { get; set; }
+        [Column("SV")]
+        public string Sv { get; set; }
     }
 }

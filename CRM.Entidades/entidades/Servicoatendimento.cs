@@ -11,5 +11,33 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDSERVICOATENDIMENTO")]
         public long idservicoatendimento { get; set; }
+        [Column("IDATENDIMENTO")]
+        public long? IDAtendimento { get; set; }
+        [Column("IDCLASSEDESERVICO")]
+        public long? IDClasseDeServico { get; set; }
+        [Column("IDLOCAL")]
+        public long? IDLocal { get; set; }
+        [Column("IDOPORTUNIDADE")]
+        public long? IDOportunidade { get; set; }
+        [Column("IDPROPRIEDADE")]
+        public long? IDPropriedade { get; set; }
+        [Column("IDSAFRA")]
+        public long? IDSafra { get; set; }
+        [Column("IDSERVICO")]
+        public long? IDServico { get; set; }
+        [Column("IDVINCULOIMOBILIARIO")]
+        public long? IDVinculoImobiliario { get; set; }
+        [Column("OBSERVACAO")]
+        public string Observacao { get; set; }
+        [Column("PARACOBRANCA")]
+        public string ParaCobranca { get; set; }
+        [Column("QUANTIDADEEXECUTADOS")]
+        public decimal? QuantidadeExecutados { get; set; }
+        [Column("QUILOMETRAGEM")]
+        public string Quilometragem { get; set; }
+        [Column("SA")]
+        public string Sa { get; set; }
+        [Column("TEMPO")]
+        public string Tempo { get; set; }
     }
 }

@@ -11,5 +11,25 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDSERVICOATENDIMENTOIMAGEM")]
         public long IDServicoatendimentoimagem { get; set; }
+        [Column("DESCRICAO")]
+        public string Descricao { get; set; }
+        [Column("IDSERVICOATENDIMENTO")]
+        public long? IDServicoAtendimento { get; set; }
+        [Column("IMAGEM")]
+        public string Imagem { get; set; }
+        [Column("IMAGEMNOME")]
+        public string ImagemNome { get; set; }
+        [Column("IMAGEMDESTAQUE")]
+        public string Imagemdestaque { get; set; }
+        [Column("LATITUDE")]
+        public string Latitude { get; set; }
+        [Column("LONGITUDE")]
+        public string Longitude { get; set; }
+        [Column("OBSERVACAO")]
+        public string Observacao { get; set; }
+        [Column("ORDEM")]
+        public int? Ordem { get; set; }
+        [Column("SAI")]
+        public string Sai { get; set; }
     }
 }

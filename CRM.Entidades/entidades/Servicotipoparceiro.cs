@@ -11,5 +11,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDSERVICOTIPOPARCEIRO")]
         public long IDServicotipoparceiro { get; set; }
+        [Column("ATIVO")]
+        public bool? Ativo { get; set; }
+        [Column("IDSERVICO")]
+        public long? IDServico { get; set; }
+        [Column("IDTIPOPARCEIRO")]
+        public long? IDTipoParceiro { get; set; }
     }
 }

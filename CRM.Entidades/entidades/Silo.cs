@@ -13,9 +13,9 @@ namespace CRM.Entidades.entidades
         public long idsilo { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
-        [Column("LOCAL")]
+        [NotMapped]
         public string Local { get; set; }
-        [Column("SILO_LOCAL")]
+        [NotMapped]
         public string Silo_Local { get; set; }
         [Column("IDLOCAL")]
         public long idlocal { get; set; }

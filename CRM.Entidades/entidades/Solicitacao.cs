@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDSOLICITACAO")]
         public long IDSolicitacao { get; set; }
+        [Column("CODIGO")]
+        public string Codigo { get; set; }
     }
 }

@@ -19,13 +19,29 @@ namespace CRM.Entidades.entidades
         public DateTime DataSolicitacao { get; set; }
         [Column("DATAHORADESEJADA")]
         public DateTime? Datahoradesejada { get; set; }
-        [Column("DESCRICAOPROPRIEDADE")]
+        [Column("DATAHORARETORNO")]
+        public DateTime? Datahoraretorno { get; set; }
+        [NotMapped]
         public string DescricaoPropriedade { get; set; }
-        [Column("ENDERECO")]
+        [NotMapped]
         public string Endereco { get; set; }
-        [Column("NOMEPARCEIRO")]
+        [Column("IDLOCAL")]
+        public long? IDLocal { get; set; }
+        [Column("IDPARCEIRO")]
+        public long? IDParceiro { get; set; }
+        [Column("IDSERVICO")]
+        public long? IDServico { get; set; }
+        [Column("IDUSUARIO")]
+        public long? IDUsuario { get; set; }
+        [Column("IDVINCULOIMOBILIARIO")]
+        public long? IDVinculoImobiliario { get; set; }
+        [Column("JUSTIFICATIVADECANCELAMENTO")]
+        public string Justificativadecancelamento { get; set; }
+        [Column("MOTIVOSOLICITACAO")]
+        public string Motivosolicitacao { get; set; }
+        [NotMapped]
         public string NomeParceiro { get; set; }
-        [Column("OBSERVACAO")]
+        [NotMapped]
         public string Observacao { get; set; }
         [Column("TELEFONECONTATO")]
         public string TelefoneContato { get; set; }

@@ -11,5 +11,17 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDSOLICITACAOREEMBOLSO")]
         public long IDSolicitacaoReembolso { get; set; }
+        [Column("DATAHORACADASTRO")]
+        public DateTime? DataHoraCadastro { get; set; }
+        [Column("ERROINTEGRACAO")]
+        public string Errointegracao { get; set; }
+        [Column("IDATENDIMENTO")]
+        public long? IDAtendimento { get; set; }
+        [Column("IDGRUPOEMPRESARIAL")]
+        public long? IDGrupoEmpresarial { get; set; }
+        [Column("IDSERVICO")]
+        public long? IDServico { get; set; }
+        [Column("SITUACAO")]
+        public int? Situacao { get; set; }
     }
 }

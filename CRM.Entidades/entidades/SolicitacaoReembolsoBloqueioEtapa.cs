@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDSOLICITACAOREEMBOLSOBLOQUEIOETAPA")]
         public long IDSolicitacaoReembolsoBloqueioEtapa { get; set; }
+        [Column("IDSOLICITACAOREEMBOLSOBLOQUEIO")]
+        public long? IDSolicitacaoReembolsoBloqueio { get; set; }
     }
 }

@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDSOLICITACAOREEMBOLSOBLOQUEIOETAPAAPROVACAO")]
         public long IDSolicitacaoReembolsoBloqueioEtapaAprovacao { get; set; }
+        [Column("IDSOLICITACAOREEMBOLSOBLOQUEIOETAPA")]
+        public long? IDSolicitacaoReembolsoBloqueioEtapa { get; set; }
     }
 }

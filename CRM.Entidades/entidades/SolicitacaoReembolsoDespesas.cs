@@ -11,12 +11,20 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDSOLICITACAOREEMBOLSODESPESAS")]
         public long IDSolicitacaoReembolsoDespesas { get; set; }
-        [Column("DATA")]
+        [NotMapped]
         public DateTime Data { get; set; }
         [NotMapped]
         public object DespesasEntidade { get; set; }
+        [Column("IDSOLICITACAOREEMBOLSO")]
+        public long? IDSolicitacaoReembolso { get; set; }
+        [Column("IDSOLICITACAOREEMBOLSOGERAL")]
+        public long? IDSolicitacaoReembolsoGeral { get; set; }
+        [Column("INVESTIMENTOTOTAL")]
+        public decimal? Investimentototal { get; set; }
         [Column("QUANTIDADE")]
         public decimal Quantidade { get; set; }
+        [Column("SR")]
+        public string Sr { get; set; }
         [Column("VALORUNITARIO")]
         public decimal ValorUnitario { get; set; }
     }

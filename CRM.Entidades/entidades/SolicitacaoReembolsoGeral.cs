@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDSOLICITACAOREEMBOLSOGERAL")]
         public long IDSolicitacaoReembolsoGeral { get; set; }
+        [Column("IDSOLICITACAOREEMBOLSO")]
+        public long? IDSolicitacaoReembolso { get; set; }
     }
 }

@@ -13,5 +13,11 @@ namespace CRM.Entidades.entidades
         public long IDSolicitacaoReembolsoPalestrantes { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
+        [Column("IDSOLICITACAOREEMBOLSOGERAL")]
+        public long? IDSolicitacaoReembolsoGeral { get; set; }
+        [Column("ILIKE")]
+        public string Ilike { get; set; }
+        [Column("SP")]
+        public string Sp { get; set; }
     }
 }

@@ -11,9 +11,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDSOLICITACAOREEMBOLSOPRODUTOS")]
         public long IDSolicitacaoReembolsoProdutos { get; set; }
-        [Column("IDPRODUTO")]
+        [NotMapped]
         public long IDProduto { get; set; }
+        [Column("IDSOLICITACAOREEMBOLSOGERAL")]
+        public long? IDSolicitacaoReembolsoGeral { get; set; }
         [NotMapped]
         public Produto ProdutoEntidade { get; set; }
+        [Column("SR")]
+        public string Sr { get; set; }
     }
 }

@@ -10,6 +10,18 @@ namespace CRM.Entidades.entidades
     public class Solicitacaoanalise : SyncEntity
     {
         [Key] [Column("IDSOLICITACAOANALISE")]
-        public long IDSolicitacaoanalise { get; set; }
+        public long IDSolicitacaoAnalise { get; set; }
+        [Column("DATAHORACADASTRO")]
+        public DateTime? DataHoraCadastro { get; set; }
+        [Column("DESCRICAO")]
+        public string Descricao { get; set; }
+        [Column("IDSOLICITACAO")]
+        public long? IDSolicitacao { get; set; }
+        [Column("IDUSUARIO")]
+        public long? IDUsuario { get; set; }
+        [Column("IMPROCEDENTE")]
+        public string Improcedente { get; set; }
+        [Column("PROCEDENTE")]
+        public string Procedente { get; set; }
     }
 }

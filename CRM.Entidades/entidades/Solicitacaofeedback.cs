@@ -10,6 +10,18 @@ namespace CRM.Entidades.entidades
     public class Solicitacaofeedback : SyncEntity
     {
         [Key] [Column("IDSOLICITACAOFEEDBACK")]
-        public long IDSolicitacaofeedback { get; set; }
+        public long IDSolicitacaoFeedback { get; set; }
+        [Column("AVALIACAO")]
+        public string Avaliacao { get; set; }
+        [Column("DATAHORACADASTRO")]
+        public DateTime? DataHoraCadastro { get; set; }
+        [Column("DATARETORNOCLIENTE")]
+        public DateTime? DataRetornoCliente { get; set; }
+        [Column("DESCRICAO")]
+        public string Descricao { get; set; }
+        [Column("IDSOLICITACAO")]
+        public long? IDSolicitacao { get; set; }
+        [Column("IDUSUARIO")]
+        public long? IDUsuario { get; set; }
     }
 }

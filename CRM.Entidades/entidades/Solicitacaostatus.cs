@@ -10,6 +10,16 @@ namespace CRM.Entidades.entidades
     public class Solicitacaostatus : SyncEntity
     {
         [Key] [Column("IDSOLICITACAOSTATUS")]
-        public long IDSolicitacaostatus { get; set; }
+        public long IDSolicitacaoStatus { get; set; }
+        [Column("DATAHORACADASTRO")]
+        public DateTime? DataHoraCadastro { get; set; }
+        [Column("DESCRICAO")]
+        public string Descricao { get; set; }
+        [Column("IDSOLICITACAO")]
+        public long? IDSolicitacao { get; set; }
+        [Column("IDSTATUSSOLICITACAO")]
+        public long? IDStatusSolicitacao { get; set; }
+        [Column("SS")]
+        public string Ss { get; set; }
     }
 }

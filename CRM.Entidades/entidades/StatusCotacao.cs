@@ -11,5 +11,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDSTATUSCOTACAO")]
         public long IDStatusCotacao { get; set; }
+        [Column("CODIGO")]
+        public string Codigo { get; set; }
+        [Column("DESCRICAO")]
+        public string Descricao { get; set; }
+        [Column("SIGLA")]
+        public string Sigla { get; set; }
     }
 }

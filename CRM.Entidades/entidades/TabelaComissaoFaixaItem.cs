@@ -15,8 +15,16 @@ namespace CRM.Entidades.entidades
         public decimal Descontofinal { get; set; }
         [Column("DESCONTOINICIAL")]
         public decimal Descontoinicial { get; set; }
+        [Column("IDCLASSEDEPRODUTO")]
+        public long? IDClasseDeProduto { get; set; }
+        [Column("IDPRODUTO")]
+        public long? IDProduto { get; set; }
+        [Column("IDTABELACOMISSAOFAIXA")]
+        public long? IDTabelaComissaoFaixa { get; set; }
         [Column("PERCOMISSAO")]
         public decimal Percomissao { get; set; }
+        [Column("PERMAXCOMISSAO")]
+        public string Permaxcomissao { get; set; }
         [Column("TIPOFAIXA")]
         public int TipoFaixa { get; set; }
         [Column("VOLUMEFINAL")]

@@ -11,7 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDTABELADECAMBIO")]
         public long IDTabelaDeCambio { get; set; }
-        [Column("DESCRICAO")]
+        [NotMapped]
         public string Descricao { get; set; }
         [Column("LISTATABELADECAMBIOITENS")]
         public string ListaTabelaDeCambioItens { get; set; }

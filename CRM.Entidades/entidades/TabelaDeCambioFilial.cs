@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDTABELADECAMBIOFILIAL")]
         public long IDTabelaDeCambioFilial { get; set; }
+        [Column("IDTABELADECAMBIO")]
+        public long? IDTabelaDeCambio { get; set; }
     }
 }

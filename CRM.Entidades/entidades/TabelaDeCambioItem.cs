@@ -15,5 +15,7 @@ namespace CRM.Entidades.entidades
         public decimal Cotacao { get; set; }
         [Column("COTACAOVENDA")]
         public decimal CotacaoVenda { get; set; }
+        [Column("IDTABELADECAMBIO")]
+        public long? IDTabelaDeCambio { get; set; }
     }
 }

@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDTABELADECAMBIOTIPODENEGOCIACAO")]
         public long IDTabelaDeCambioTipoDeNegociacao { get; set; }
+        [Column("IDTABELADECAMBIO")]
+        public long? IDTabelaDeCambio { get; set; }
     }
 }

@@ -11,5 +11,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDTABELADEPRECOEXCECAOCLASSEDEPRODUTO")]
         public long IDTabelaDePrecoExcecaoClasseDeProduto { get; set; }
+        [Column("IDCLASSEDEPRODUTO")]
+        public long? IDClasseDeProduto { get; set; }
+        [Column("IDTABELADEPRECO")]
+        public long? IDTabelaDePreco { get; set; }
+        [Column("PERCENTUALACRESCIMOPOSTERGACAO")]
+        public decimal? PercentualAcrescimoPostergacao { get; set; }
+        [Column("PERCENTUALDESCONTOANTECIPACAO")]
+        public decimal? PercentualDescontoAntecipacao { get; set; }
     }
 }

@@ -11,13 +11,23 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDTABELAPRECOFRETE")]
         public long IDTabelaPrecoFrete { get; set; }
+        [Column("CODIGO")]
+        public string Codigo { get; set; }
+        [Column("DATAFIMVIGENCIA")]
+        public DateTime? DataFimVigencia { get; set; }
+        [Column("DATAINICIOVIGENCIA")]
+        public DateTime? DataInicioVigencia { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
         [Column("EXIBIRVALORPORTONELADA")]
         public bool ExibirValorPorTonelada { get; set; }
         [Column("IDGRUPOEMPRESARIAL")]
         public long IDGrupoEmpresarial { get; set; }
+        [Column("ILIKE")]
+        public string Ilike { get; set; }
         [Column("SOMENTECLIENTESASSOCIADOS")]
         public bool SomenteClientesAssociados { get; set; }
+        [Column("TIPOFRETE")]
+        public int? TipoFrete { get; set; }
     }
 }

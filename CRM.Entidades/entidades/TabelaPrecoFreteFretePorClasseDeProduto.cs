@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDTABELAPRECOFRETEFRETEPORCLASSEDEPRODUTO")]
         public long IDTabelaPrecoFreteFretePorClasseDeProduto { get; set; }
+        [Column("IDTABELAPRECOFRETE")]
+        public long? IDTabelaPrecoFrete { get; set; }
     }
 }

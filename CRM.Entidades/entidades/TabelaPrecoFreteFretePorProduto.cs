@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDTABELAPRECOFRETEFRETEPORPRODUTO")]
         public long IDTabelaPrecoFreteFretePorProduto { get; set; }
+        [Column("IDTABELAPRECOFRETE")]
+        public long? IDTabelaPrecoFrete { get; set; }
     }
 }

@@ -11,17 +11,23 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDTALHAOFISICO")]
         public long idtalhaofisico { get; set; }
-        [Column("AREA")]
+        [NotMapped]
         public decimal Area { get; set; }
+        [Column("AREACROQUI")]
+        public decimal? Areacroqui { get; set; }
         [Column("CULTIVAVEL")]
         public string Cultivavel { get; set; }
         [Column("CULTIVAVELDESCRICAO")]
         public string CultivavelDescricao { get; set; }
+        [Column("IDUNIDADEDEMEDIDA")]
+        public long? IDUnidadeDeMedida { get; set; }
+        [Column("IDTIPODEAREA")]
+        public long? Idtipodearea { get; set; }
         [Column("NOME")]
         public string Nome { get; set; }
         [Column("TIPODEAREADESCRICAO")]
         public string TipoDeAreaDescricao { get; set; }
-        [Column("SIGLAUNIDADEDEMEDIDA")]
+        [NotMapped]
         public string siglaUnidadeDeMedida { get; set; }
     }
 }

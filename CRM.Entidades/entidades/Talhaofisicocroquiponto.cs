@@ -10,6 +10,22 @@ namespace CRM.Entidades.entidades
     public class Talhaofisicocroquiponto : SyncEntity
     {
         [Key] [Column("IDTALHAOFISICOCROQUIPONTO")]
-        public long IDTalhaofisicocroquiponto { get; set; }
+        public long IDTalhaoFisicoCroquiPonto { get; set; }
+        [Column("ALTITUDE")]
+        public string Altitude { get; set; }
+        [Column("DESCRICAO")]
+        public string Descricao { get; set; }
+        [Column("IDTALHAOFISICO")]
+        public long? IDTalhaoFisico { get; set; }
+        [Column("LATITUDE")]
+        public string Latitude { get; set; }
+        [Column("LONGITUDE")]
+        public string Longitude { get; set; }
+        [Column("ORDEM")]
+        public int? Ordem { get; set; }
+        [Column("PONTOINICIO")]
+        public string PontoInicio { get; set; }
+        [Column("ZINDEX")]
+        public string Zindex { get; set; }
     }
 }

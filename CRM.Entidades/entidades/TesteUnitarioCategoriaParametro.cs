@@ -11,5 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDTESTEUNITARIOCATEGORIAPARAMETRO")]
         public long IDTesteUnitarioCategoriaParametro { get; set; }
+        [Column("ILIKE")]
+        public string Ilike { get; set; }
+        [Column("NOME")]
+        public string Nome { get; set; }
     }
 }

@@ -13,9 +13,21 @@ namespace CRM.Entidades.entidades
         public long IDTipoDeAtendimento { get; set; }
         [Column("ADICIONATODOSOSPLANOSDASAFRANOVOPEDIDO")]
         public string AdicionaTodosOsPlanosDaSafraNovoPedido { get; set; }
+        [Column("ATIVO")]
+        public bool? Ativo { get; set; }
+        [Column("BLOQUEIOCADASTRODISTANCIA")]
+        public bool? Bloqueiocadastrodistancia { get; set; }
+        [Column("CODIGO")]
+        public string Codigo { get; set; }
         [Column("CONSIGNADO")]
         public bool Consignado { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
+        [Column("DISTANCIAATENDIMENTO")]
+        public string Distanciaatendimento { get; set; }
+        [Column("IDGRUPOEMPRESARIAL")]
+        public long? IDGrupoEmpresarial { get; set; }
+        [Column("TIPOBLOQUEIODISTANCIA")]
+        public int? Tipobloqueiodistancia { get; set; }
     }
 }

@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDTIPODOCUMENTOCOBRANCACONFIGURADORTIPONEGOCIACAO")]
         public long IDTipoDocumentoCobrancaConfiguradorTipoNegociacao { get; set; }
+        [Column("IDAREADENEGOCIOPVCONFIGURADORTIPONEGOCIACAO")]
+        public long? IDAreadeNegocioPVConfiguradorTipoNegociacao { get; set; }
     }
 }

@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDTIPOFERIADO")]
         public long IDTipoFeriado { get; set; }
+        [Column("DESCRICAO")]
+        public string Descricao { get; set; }
     }
 }

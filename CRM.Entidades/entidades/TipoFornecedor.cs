@@ -11,13 +11,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDTIPOFORNECEDOR")]
         public long IDTipoFornecedor { get; set; }
-        [Column("CODIGO")]
+        [NotMapped]
         public long Codigo { get; set; }
-        [Column("DATAHORACADASTRO")]
+        [NotMapped]
         public DateTime DataHoraCadastro { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
-        [Column("IDUSUARIOCADASTRO")]
+        [NotMapped]
         public long IDUsuarioCadastro { get; set; }
     }
 }

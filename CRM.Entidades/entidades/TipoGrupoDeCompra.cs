@@ -11,7 +11,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDTIPOGRUPODECOMPRA")]
         public long IDTipoGrupoDeCompra { get; set; }
+        [Column("ATIVO")]
+        public bool? Ativo { get; set; }
         [Column("CODIGO")]
         public string Codigo { get; set; }
+        [Column("DESCRICAO")]
+        public string Descricao { get; set; }
     }
 }

@@ -11,5 +11,19 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDTIPONEGOCIACAO")]
         public long IDTipoNegociacao { get; set; }
+        [Column("ATIVO")]
+        public bool? Ativo { get; set; }
+        [Column("CFOP")]
+        public string Cfop { get; set; }
+        [Column("CODIGO")]
+        public string Codigo { get; set; }
+        [Column("DESCRICAO")]
+        public string Descricao { get; set; }
+        [Column("IDGRUPOEMPRESARIAL")]
+        public long? IDGrupoEmpresarial { get; set; }
+        [Column("OBRIGAROBSERVACAO")]
+        public string ObrigarObservacao { get; set; }
+        [Column("PERMITEDESCACRESCITENSPEDIDO")]
+        public bool? Permitedescacrescitenspedido { get; set; }
     }
 }

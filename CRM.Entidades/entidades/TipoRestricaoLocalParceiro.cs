@@ -11,11 +11,15 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDTIPORESTRICAOLOCALPARCEIRO")]
         public long IDTipoRestricaoLocalParceiro { get; set; }
-        [Column("DATAHORACADASTRO")]
+        [Column("ATIVO")]
+        public bool? Ativo { get; set; }
+        [NotMapped]
         public DateTime DataHoraCadastro { get; set; }
+        [Column("DESCRICAO")]
+        public string Descricao { get; set; }
         [Column("IDGRUPOEMPRESARIAL")]
         public long IDGrupoEmpresarial { get; set; }
-        [Column("IDUSUARIOCADASTRO")]
+        [NotMapped]
         public long IDUsuarioCadastro { get; set; }
     }
 }

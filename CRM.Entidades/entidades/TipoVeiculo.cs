@@ -11,16 +11,28 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDTIPOVEICULO")]
         public long IDTipoVeiculo { get; set; }
-        [Column("CODIGO")]
+        [Column("ATIVO")]
+        public bool? Ativo { get; set; }
+        [Column("CAPACIDADE")]
+        public string Capacidade { get; set; }
+        [NotMapped]
         public decimal Codigo { get; set; }
-        [Column("DATAHORACADASTRO")]
+        [Column("CONSIDERACAPACIDADEMAXIMA")]
+        public bool? ConsideraCapacidadeMaxima { get; set; }
+        [NotMapped]
         public DateTime DataHoraCadastro { get; set; }
-        [Column("IDFILIAL")]
+        [Column("DESCRICAO")]
+        public string Descricao { get; set; }
+        [NotMapped]
         public long IDFilial { get; set; }
         [Column("IDGRUPOEMPRESARIAL")]
         public long IDGrupoEmpresarial { get; set; }
-        [Column("IDUSUARIOCADASTRO")]
+        [NotMapped]
         public long IDUsuarioCadastro { get; set; }
+        [Column("TIPOCAPACIDADE")]
+        public int? Tipocapacidade { get; set; }
+        [Column("TV")]
+        public string Tv { get; set; }
         [Column("__TABLENAME")]
         public string __TableName { get; set; }
     }

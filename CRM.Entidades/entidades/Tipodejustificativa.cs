@@ -10,6 +10,16 @@ namespace CRM.Entidades.entidades
     public class Tipodejustificativa : SyncEntity
     {
         [Key] [Column("IDTIPODEJUSTIFICATIVA")]
-        public long IDTipodejustificativa { get; set; }
+        public long IDTipoDeJustificativa { get; set; }
+        [Column("ATIVO")]
+        public bool? Ativo { get; set; }
+        [Column("CODIGO")]
+        public string Codigo { get; set; }
+        [Column("DESCRICAO")]
+        public string Descricao { get; set; }
+        [Column("IDGRUPOEMPRESARIAL")]
+        public long? IDGrupoEmpresarial { get; set; }
+        [Column("ILIKE")]
+        public string Ilike { get; set; }
     }
 }

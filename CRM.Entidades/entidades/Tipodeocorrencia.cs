@@ -10,6 +10,12 @@ namespace CRM.Entidades.entidades
     public class Tipodeocorrencia : SyncEntity
     {
         [Key] [Column("IDTIPODEOCORRENCIA")]
-        public long IDTipodeocorrencia { get; set; }
+        public long IDTipoDeOcorrencia { get; set; }
+        [Column("CODIGO")]
+        public string Codigo { get; set; }
+        [Column("DESCRICAO")]
+        public string Descricao { get; set; }
+        [Column("IDGRUPOEMPRESARIAL")]
+        public long? IDGrupoEmpresarial { get; set; }
     }
 }

@@ -11,7 +11,15 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDTIPODOCUMENTOCOBRANCA")]
         public long idtipodocumentocobranca { get; set; }
+        [Column("ATIVO")]
+        public bool? Ativo { get; set; }
+        [Column("CODIGO")]
+        public string Codigo { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
+        [Column("IDGRUPOEMPRESARIAL")]
+        public long? IDGrupoEmpresarial { get; set; }
+        [Column("SIGLA")]
+        public string Sigla { get; set; }
     }
 }

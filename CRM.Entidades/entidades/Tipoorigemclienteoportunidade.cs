@@ -10,7 +10,11 @@ namespace CRM.Entidades.entidades
     public class Tipoorigemclienteoportunidade : SyncEntity
     {
         [Key] [Column("IDTIPOORIGEMCLIENTEOPORTUNIDADE")]
-        public long IDTipoorigemclienteoportunidade { get; set; }
+        public long IdTipoOrigemClienteOportunidade { get; set; }
+        [Column("ATIVO")]
+        public bool? Ativo { get; set; }
+        [Column("CLIENTE")]
+        public string Cliente { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
     }

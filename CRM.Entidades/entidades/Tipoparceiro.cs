@@ -10,8 +10,18 @@ namespace CRM.Entidades.entidades
     public class Tipoparceiro : SyncEntity
     {
         [Key] [Column("IDTIPOPARCEIRO")]
-        public long IDTipoparceiro { get; set; }
+        public long IDTipoParceiro { get; set; }
+        [Column("ATIVO")]
+        public bool? Ativo { get; set; }
+        [Column("CODIGO")]
+        public string Codigo { get; set; }
+        [Column("COR")]
+        public string Cor { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
+        [Column("IDGRUPOEMPRESARIAL")]
+        public long? IDGrupoEmpresarial { get; set; }
+        [Column("USINA")]
+        public string Usina { get; set; }
     }
 }

@@ -11,7 +11,17 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDTIPOSDESOLICITACAODESERVICO")]
         public long IDTiposDeSolicitacaoDeServico { get; set; }
+        [Column("ATIVO")]
+        public bool? Ativo { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
+        [Column("IDFILIAL")]
+        public long? IDFilial { get; set; }
+        [Column("IDGRUPOEMPRESARIAL")]
+        public long? IDGrupoEmpresarial { get; set; }
+        [Column("IDTIPODEATENDIMENTO")]
+        public long? IDTipoDeAtendimento { get; set; }
+        [Column("IDUSUARIOCADASTRO")]
+        public long? IDUsuarioCadastro { get; set; }
     }
 }

@@ -10,6 +10,36 @@ namespace CRM.Entidades.entidades
     public class Tiposolicitacao : SyncEntity
     {
         [Key] [Column("IDTIPOSOLICITACAO")]
-        public long IDTiposolicitacao { get; set; }
+        public long IDTipoSolicitacao { get; set; }
+        [Column("ATIVO")]
+        public bool? Ativo { get; set; }
+        [Column("DATAHORACADASTRO")]
+        public DateTime? DataHoraCadastro { get; set; }
+        [Column("DESCRICAO")]
+        public string Descricao { get; set; }
+        [Column("IDAREADENEGOCIO")]
+        public long? IDAreaDeNegocio { get; set; }
+        [Column("REQUERACAOCORRETIVA")]
+        public bool? RequerAcaoCorretiva { get; set; }
+        [Column("REQUERCONTATO")]
+        public bool? RequerContato { get; set; }
+        [Column("REQUERDADOSPRODUTO")]
+        public bool? RequerDadosProduto { get; set; }
+        [Column("REQUERLOTE")]
+        public bool? RequerLote { get; set; }
+        [Column("REQUERNFPEDIDO")]
+        public bool? RequerNfPedido { get; set; }
+        [Column("REQUERPARCEIRO")]
+        public bool? RequerParceiro { get; set; }
+        [Column("REQUERPECAMAQUINA")]
+        public bool? RequerPecaMaquina { get; set; }
+        [Column("REQUERPESSOA")]
+        public bool? RequerPessoa { get; set; }
+        [Column("REQUERPRODUTOQTD")]
+        public decimal? RequerProdutoQtd { get; set; }
+        [Column("REQUERTIPOSERVICO")]
+        public bool? RequerTipoServico { get; set; }
+        [Column("TS")]
+        public string Ts { get; set; }
     }
 }

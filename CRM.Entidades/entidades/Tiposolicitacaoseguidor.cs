@@ -11,5 +11,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDTIPOSOLICITACAOSEGUIDOR")]
         public long IDTiposolicitacaoseguidor { get; set; }
+        [Column("FEEDBACK")]
+        public string Feedback { get; set; }
+        [Column("IDTIPOSOLICITACAO")]
+        public long? IDTipoSolicitacao { get; set; }
+        [Column("IDUSUARIO")]
+        public long? IDUsuario { get; set; }
     }
 }

@@ -11,5 +11,25 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDTITULO")]
         public long IDTitulo { get; set; }
+        [Column("DATAPAGAMENTO")]
+        public DateTime? DataPagamento { get; set; }
+        [Column("DATATERMINO")]
+        public DateTime? DataTermino { get; set; }
+        [Column("DATAVENCIMENTO")]
+        public DateTime? DataVencimento { get; set; }
+        [Column("DESCRICAO")]
+        public string Descricao { get; set; }
+        [Column("IDPARCEIRO")]
+        public long? IDParceiro { get; set; }
+        [Column("NUMEROPARCELA")]
+        public string NumeroParcela { get; set; }
+        [Column("NUMEROTITULO")]
+        public string NumeroTitulo { get; set; }
+        [Column("VALOR")]
+        public decimal? Valor { get; set; }
+        [Column("VALORABERTO")]
+        public decimal? Valoraberto { get; set; }
+        [Column("VALORPAGO")]
+        public decimal? Valorpago { get; set; }
     }
 }

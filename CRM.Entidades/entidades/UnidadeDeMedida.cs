@@ -11,8 +11,16 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDUNIDADEDEMEDIDA")]
         public long IDUnidadeDeMedida { get; set; }
+        [Column("CHAVEERP")]
+        public string ChaveErp { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
+        [Column("IDGRUPOEMPRESARIAL")]
+        public long? IDGrupoEmpresarial { get; set; }
+        [Column("ILIKE")]
+        public string Ilike { get; set; }
+        [Column("NOME")]
+        public string Nome { get; set; }
         [Column("SIGLA")]
         public string Sigla { get; set; }
         [Column("IDUNIDADEDEMEDIDA")]

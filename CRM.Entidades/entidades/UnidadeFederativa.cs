@@ -11,8 +11,24 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDUNIDADEFEDERATIVA")]
         public long idUnidadeFederativa { get; set; }
+        [Column("DATAFIMVIGENCIA")]
+        public DateTime? DataFimVigencia { get; set; }
+        [Column("DATAINICIOVIGENCIA")]
+        public DateTime? DataInicioVigencia { get; set; }
+        [Column("ENVIAUSUARIOS")]
+        public bool? Enviausuarios { get; set; }
+        [Column("IDFILIAL")]
+        public long? IDFilial { get; set; }
+        [Column("IDPAIS")]
+        public long? IDPais { get; set; }
+        [Column("IDUSUARIO")]
+        public long? IDUsuario { get; set; }
+        [Column("ILIKE")]
+        public string Ilike { get; set; }
         [Column("SIGLA")]
         public string Sigla { get; set; }
+        [Column("UF")]
+        public string Uf { get; set; }
         [Column("DESCRICAO")]
         public string descricao { get; set; }
         [Column("SIGLA")]

@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDUSUARIOCONTRATADOLOG")]
         public long IDUsuarioContratadoLog { get; set; }
+        [Column("DECRIPTADO")]
+        public string Decriptado { get; set; }
     }
 }

@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDUSUARIOCONTRATADOUSUARIOCRM")]
         public long IDUsuarioContratadoUsuarioCRM { get; set; }
+        [Column("IDUSUARIOCONTRATADO")]
+        public long? IDUsuarioContratado { get; set; }
     }
 }

@@ -11,13 +11,23 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDUSUARIOFILIAL")]
         public long IDUsuarioFilial { get; set; }
-        [Column("CENTRODISTRIBUICAO")]
+        [Column("DATAFIMVIGENCIA")]
+        public DateTime? DataFimVigencia { get; set; }
+        [Column("DATAINICIOVIGENCIA")]
+        public DateTime? DataInicioVigencia { get; set; }
+        [Column("ENVIAUSUARIOS")]
+        public bool? Enviausuarios { get; set; }
+        [Column("IDUNIDADEFEDERATIVA")]
+        public long? IDUnidadeFederativa { get; set; }
+        [Column("IDUSUARIO")]
+        public long? IDUsuario { get; set; }
+        [NotMapped]
         public decimal centroDistribuicao { get; set; }
-        [Column("DESCRICAO")]
+        [NotMapped]
         public string descricao { get; set; }
         [Column("IDFILIAL")]
         public long idFilial { get; set; }
-        [Column("VIGENTE")]
+        [NotMapped]
         public bool vigente { get; set; }
     }
 }

@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDUSUARIOLICENCIAMENTOLOG")]
         public long IDUsuarioLicenciamentoLog { get; set; }
+        [Column("DECRIPTADO")]
+        public string Decriptado { get; set; }
     }
 }

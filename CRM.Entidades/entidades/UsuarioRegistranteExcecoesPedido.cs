@@ -11,5 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDUSUARIOREGISTRANTEEXCECOESPEDIDO")]
         public long IDUsuarioRegistranteExcecoesPedido { get; set; }
+        [Column("IDREGISTRANTE")]
+        public long? IDRegistrante { get; set; }
+        [Column("IDUSUARIO")]
+        public long? IDUsuario { get; set; }
     }
 }

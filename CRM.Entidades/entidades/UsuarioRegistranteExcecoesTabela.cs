@@ -13,5 +13,7 @@ namespace CRM.Entidades.entidades
         public long IDUsuarioRegistranteExcecoesTabela { get; set; }
         [Column("IDREGISTRANTE")]
         public long IDRegistrante { get; set; }
+        [Column("IDUSUARIO")]
+        public long? IDUsuario { get; set; }
     }
 }

@@ -11,6 +11,10 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDUSUARIODESPESA")]
         public long IDUsuariodespesa { get; set; }
+        [Column("IDDESPESA")]
+        public long? IDDespesa { get; set; }
+        [Column("IDUSUARIO")]
+        public long? IDUsuario { get; set; }
         [Column("VALOR")]
         public decimal Valor { get; set; }
         [Column("VALORMENSAL")]

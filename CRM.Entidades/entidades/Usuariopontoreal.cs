@@ -11,5 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDUSUARIOPONTOREAL")]
         public long IDUsuariopontoreal { get; set; }
+        [Column("DATAHORA")]
+        public DateTime? DataHora { get; set; }
+        [Column("UP")]
+        public string Up { get; set; }
     }
 }

@@ -11,7 +11,17 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDVARIEDADE")]
         public long IDVariedade { get; set; }
-        [Column("DESCRICAO")]
+        [Column("ATIVO")]
+        public bool? Ativo { get; set; }
+        [Column("CICLO")]
+        public string Ciclo { get; set; }
+        [NotMapped]
         public string Descricao { get; set; }
+        [Column("IDCULTURA")]
+        public long? IDCultura { get; set; }
+        [Column("IDPRODUTO")]
+        public long? IDProduto { get; set; }
+        [Column("PADRAO")]
+        public string Padrao { get; set; }
     }
 }

@@ -11,6 +11,8 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDVEICULO")]
         public long idveiculo { get; set; }
+        [Column("CODIGO")]
+        public string Codigo { get; set; }
         [Column("MODELO")]
         public string Modelo { get; set; }
         [Column("PLACA")]

@@ -11,15 +11,15 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDVENDEDOR")]
         public long IDVendedor { get; set; }
-        [Column("ALTERAFRETE")]
+        [NotMapped]
         public bool alteraFrete { get; set; }
-        [Column("CONSULTAESTOQUE")]
+        [NotMapped]
         public bool consultaEstoque { get; set; }
-        [Column("CONSULTAESTOQUETABELAPRECOESTOQUE")]
+        [NotMapped]
         public bool consultaEstoqueTabelaPrecoEstoque { get; set; }
-        [Column("IDUSUARIO")]
+        [NotMapped]
         public long idUsuario { get; set; }
-        [Column("VENDEPRODUTOSEMPRECO")]
+        [NotMapped]
         public bool vendeProdutoSemPreco { get; set; }
     }
 }

@@ -11,5 +11,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDVINCULOLOCALFILIAL")]
         public long IDVinculoLocalFilial { get; set; }
+        [Column("DISTANCIA")]
+        public string Distancia { get; set; }
+        [Column("IDFILIAL")]
+        public long? IDFilial { get; set; }
+        [Column("IDLOCAL")]
+        public long? IDLocal { get; set; }
     }
 }

@@ -13,9 +13,9 @@ namespace CRM.Entidades.entidades
         public long IDVistoriaRacaoEstoque { get; set; }
         [Column("DATAESTOQUE")]
         public DateTime DataEstoque { get; set; }
-        [Column("DESCRICAOPRODUTO")]
+        [NotMapped]
         public string DescricaoProduto { get; set; }
-        [Column("ESTOQUE")]
+        [NotMapped]
         public decimal Estoque { get; set; }
         [Column("IDPRODUTORACAO")]
         public long IDProdutoRacao { get; set; }

@@ -15,9 +15,9 @@ namespace CRM.Entidades.entidades
         public DateTime DataEstoque { get; set; }
         [Column("DATAESTOQUEFUTURO")]
         public DateTime? DataEstoqueFuturo { get; set; }
-        [Column("DESCRICAOPRODUTO")]
+        [NotMapped]
         public string DescricaoProduto { get; set; }
-        [Column("ESTOQUE")]
+        [NotMapped]
         public decimal Estoque { get; set; }
         [Column("ESTOQUEFUTURO")]
         public decimal? EstoqueFuturo { get; set; }

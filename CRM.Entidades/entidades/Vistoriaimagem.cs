@@ -11,6 +11,8 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDVISTORIAIMAGEM")]
         public long IDVistoriaimagem { get; set; }
+        [Column("IDVISTORIA")]
+        public long? IDVistoria { get; set; }
         [Column("IMAGEM")]
         public int Imagem { get; set; }
         [Column("OBSERVACAO")]

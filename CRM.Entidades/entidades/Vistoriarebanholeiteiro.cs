@@ -10,12 +10,24 @@ namespace CRM.Entidades.entidades
     public class Vistoriarebanholeiteiro : SyncEntity
     {
         [Key] [Column("IDVISTORIAREBANHOLEITEIRO")]
-        public long IDVistoriarebanholeiteiro { get; set; }
-        [Column("DESCRICAO_TIPOANIMAL")]
+        public long IDVistoriaRebanhoLeiteiro { get; set; }
+        [Column("DATAALTERACAO")]
+        public DateTime? DataAlteracao { get; set; }
+        [Column("DATACADASTRO")]
+        public DateTime? DataCadastro { get; set; }
+        [NotMapped]
         public string Descricao_TipoAnimal { get; set; }
-        [Column("N_ANIMAIS")]
+        [Column("IDATENDIMENTO")]
+        public long? IDAtendimento { get; set; }
+        [Column("IDVINCULOIMOBILIARIO")]
+        public long? IDVinculoImobiliario { get; set; }
+        [Column("IDSISTEMAPRODUCAO")]
+        public long? IdSistemaProducao { get; set; }
+        [NotMapped]
         public string N_Animais { get; set; }
-        [Column("PESO_TOTAL")]
+        [Column("PESOUNIDADEANIMAL")]
+        public decimal? PesoUnidadeAnimal { get; set; }
+        [NotMapped]
         public decimal Peso_Total { get; set; }
     }
 }

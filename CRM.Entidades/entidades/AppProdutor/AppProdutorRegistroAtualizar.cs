@@ -11,5 +11,9 @@ namespace CRM.Entidades.entidades.AppProdutor
     {
         [Key] [Column("IDAPPPRODUTORREGISTROATUALIZAR")]
         public long IDAppProdutorRegistroAtualizar { get; set; }
+        [Column("CHAVEERPREGISTRO")]
+        public string Chaveerpregistro { get; set; }
+        [Column("NOMESERVICO")]
+        public string NomeServico { get; set; }
     }
 }

@@ -17,9 +17,9 @@ namespace CRM.Entidades.entidades
         public string Nome { get; set; }
         [NotMapped]
         public decimal Participacao { get; set; }
-        [Column("IDAGENTE")]
-        public long idAgente { get; set; }
-        [Column("NOME")]
-        public string nome { get; set; }
+        [NotMapped]
+        public long idAgente { get => IDAgente; set => IDAgente = value; }
+        [NotMapped]
+        public string nome { get => Nome; set => Nome = value; }
     }
 }

@@ -17,7 +17,7 @@ namespace CRM.Entidades.entidades
         public string Codigo { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
-        [Column("DESCRICAO")]
-        public string descricao { get; set; }
+        [NotMapped]
+        public string descricao { get => Descricao; set => Descricao = value; }
     }
 }

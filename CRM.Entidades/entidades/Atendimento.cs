@@ -59,8 +59,8 @@ namespace CRM.Entidades.entidades
         public string horaInicio { get; set; }
         [NotMapped]
         public long id { get; set; }
-        [Column("IDPARCEIRO")]
-        public long idParceiro { get; set; }
+        [NotMapped]
+        public long idParceiro { get => IDParceiro; set => IDParceiro = value; }
         [Column("IDUSUARIO")]
         public long idUsuario { get; set; }
         [Column("IDVIAGEM")]

@@ -17,7 +17,7 @@ namespace CRM.Entidades.entidades
         public long IDUsuario { get; set; }
         [Column("VALOR")]
         public string Valor { get; set; }
-        [Column("VALOR")]
-        public string valor { get; set; }
+        [NotMapped]
+        public string valor { get => Valor; set => Valor = value; }
     }
 }

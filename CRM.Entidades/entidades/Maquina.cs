@@ -57,17 +57,17 @@ namespace CRM.Entidades.entidades
         public Produto ProdutoEntidade { get; set; }
         [Column("VALOR")]
         public decimal Valor { get; set; }
-        [Column("ANO")]
-        public string ano { get; set; }
+        [NotMapped]
+        public string ano { get => Ano; set => Ano = value; }
         [Column("HORIMETRO")]
         public string horimetro { get; set; }
-        [Column("IDPRODUTO")]
-        public long idProduto { get; set; }
-        [Column("POTENCIA")]
-        public string potencia { get; set; }
+        [NotMapped]
+        public long? idProduto { get => IDProduto; set => IDProduto = value; }
+        [NotMapped]
+        public string potencia { get => Potencia; set => Potencia = value; }
         [NotMapped]
         public string produto { get; set; }
-        [Column("VALOR")]
-        public decimal valor { get; set; }
+        [NotMapped]
+        public decimal valor { get => Valor; set => Valor = value; }
     }
 }

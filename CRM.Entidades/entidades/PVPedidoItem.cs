@@ -382,6 +382,6 @@ namespace CRM.Entidades.entidades
         [Column("VALORUNITARIOTABELAPRECO")]
         public decimal ValorUnitarioTabelaPreco { get; set; }
         [NotMapped]
-        public string produto { get; set; }
+        public Produto produto { get => Produto; set => Produto = value; }
     }
 }

@@ -53,8 +53,8 @@ namespace CRM.Entidades.entidades
         public long? IDUnidadeDeMedida { get; set; }
         [Column("IDUNIDADEDEMEDIDAVENDA")]
         public long? IDUnidadeDeMedidaVenda { get; set; }
-        [Column("IDPRODUTO")]
-        public long IdProduto { get; set; }
+        [NotMapped]
+        public long IdProduto { get => IDProduto; set => IDProduto = value; }
         [Column("IDMODALIDADEFRETE")]
         public long? Idmodalidadefrete { get; set; }
         [Column("IDNATUREZAFISICA")]

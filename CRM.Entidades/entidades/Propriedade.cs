@@ -67,8 +67,8 @@ namespace CRM.Entidades.entidades
         public string TipoPropriedade { get; set; }
         [NotMapped]
         public UnidadeDeMedida UnidadeDeMedidaEntidade { get; set; }
-        [Column("AREATOTAL")]
-        public decimal? areaTotal { get; set; }
+        [NotMapped]
+        public decimal areaTotal { get => AreaTotal; set => AreaTotal = value; }
         [Column("DESCRICAO")]
         public string descricao { get; set; }
         [NotMapped]

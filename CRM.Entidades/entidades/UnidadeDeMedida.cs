@@ -23,7 +23,7 @@ namespace CRM.Entidades.entidades
         public string Nome { get; set; }
         [Column("SIGLA")]
         public string Sigla { get; set; }
-        [Column("IDUNIDADEDEMEDIDA")]
-        public long idUnidadeDeMedida { get; set; }
+        [NotMapped]
+        public long idUnidadeDeMedida { get => IDUnidadeDeMedida; set => IDUnidadeDeMedida = value; }
     }
 }

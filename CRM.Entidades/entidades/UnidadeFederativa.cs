@@ -31,7 +31,7 @@ namespace CRM.Entidades.entidades
         public string Uf { get; set; }
         [Column("DESCRICAO")]
         public string descricao { get; set; }
-        [Column("SIGLA")]
-        public string sigla { get; set; }
+        [NotMapped]
+        public string sigla { get => Sigla; set => Sigla = value; }
     }
 }

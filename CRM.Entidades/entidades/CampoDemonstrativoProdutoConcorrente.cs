@@ -15,6 +15,11 @@ namespace CRM.Entidades.entidades
         public decimal? Area { get; set; }
         [Column("AREAPROPRIEDADE")]
         public decimal AreaPropriedade { get; set; }
+        public CampoDemonstrativoProdutoConcorrente CloneEntity()
+        {
+            return (CampoDemonstrativoProdutoConcorrente)MemberwiseClone();
+        }
+
         [NotMapped]
         public string DESCRICAO_REGISTRANTE { get; set; }
         [NotMapped]

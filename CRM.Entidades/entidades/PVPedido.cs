@@ -35,6 +35,14 @@ namespace CRM.Entidades.entidades
         public int? CasasDecimaisTwoCompanyCode { get; set; }
         [Column("CHAVEERP")]
         public string ChaveErp { get; set; }
+        /// <summary>
+        /// A shallow copy of the order: lists and related entities are shared with the original.
+        /// </summary>
+        public PVPedido Clone()
+        {
+            return (PVPedido)MemberwiseClone();
+        }
+
         [Column("CODIGO")]
         public string Codigo { get; set; }
         [NotMapped]
@@ -347,6 +355,14 @@ namespace CRM.Entidades.entidades
         public bool Troca { get; set; }
         [Column("TROCAAFIXAR")]
         public string TrocaaFixar { get; set; }
+        /// <summary>
+        /// True when the order is priced through an exchange table (IDTabelaDeCambio set).
+        /// </summary>
+        public bool UsaTabelaCambio()
+        {
+            return IDTabelaDeCambio.GetValueOrDefault() > 0;
+        }
+
         [Column("VALIDARALERTABLOQUEIOAPROVACAO")]
         public bool ValidarAlertaBloqueioAprovacao { get; set; }
         [Column("VALORADICIONALENTREGATONELADA")]

@@ -25,6 +25,11 @@ namespace CRM.Entidades.entidades
         public bool Checked { get; set; }
         [Column("CLIENTENAOCLIENTE")]
         public string Clientenaocliente { get; set; }
+        public Parceiro Clone()
+        {
+            return (Parceiro)MemberwiseClone();
+        }
+
         [Column("CODIGO")]
         public string Codigo { get; set; }
         [Column("CONTRIBUINTE")]

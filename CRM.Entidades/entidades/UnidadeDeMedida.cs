@@ -13,6 +13,11 @@ namespace CRM.Entidades.entidades
         public long IDUnidadeDeMedida { get; set; }
         [Column("CHAVEERP")]
         public string ChaveErp { get; set; }
+        public UnidadeDeMedida Clone()
+        {
+            return (UnidadeDeMedida)MemberwiseClone();
+        }
+
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
         [Column("IDGRUPOEMPRESARIAL")]

@@ -12,11 +12,11 @@ namespace CRM.Entidades.entidades
         [Key] [Column("IDACAOCORRETIVA")]
         public long IDAcaoCorretiva { get; set; }
         [Column("CODIGO")]
-        public string Codigo { get; set; }
+        public long? Codigo { get; set; }
         [Column("COM")]
         public string Com { get; set; }
         [Column("CONCLUIDA")]
-        public string Concluida { get; set; }
+        public decimal? Concluida { get; set; }
         [Column("CORRETIVA")]
         public string Corretiva { get; set; }
         [Column("DATACADASTRO")]

@@ -13,6 +13,8 @@ namespace CRM.Entidades.entidades
         public long IDAgencia { get; set; }
         [Column("ATIVO")]
         public bool? Ativo { get; set; }
+        [NotMapped]
+        public string Descricao { get; set; }
         [Column("IDBANCOCOOPERATIVA")]
         public long? IDBancoCooperativa { get; set; }
     }

@@ -12,7 +12,7 @@ namespace CRM.Entidades.entidades
         [Key] [Column("IDAGENDA")]
         public long idagenda { get; set; }
         [Column("CANCELADA")]
-        public string Cancelada { get; set; }
+        public bool? Cancelada { get; set; }
         [Column("DATAHORA")]
         public DateTime? DataHora { get; set; }
         [Column("DATAHORAFIM")]
@@ -58,9 +58,9 @@ namespace CRM.Entidades.entidades
         [Column("ORIGEM")]
         public string Origem { get; set; }
         [Column("PARTICULAR")]
-        public string Particular { get; set; }
+        public bool? Particular { get; set; }
         [Column("REALIZADA")]
-        public string Realizada { get; set; }
+        public bool? Realizada { get; set; }
         [Column("VALORANTERIOR")]
         public decimal? ValorAnterior { get; set; }
         [Column("VALORATUAL")]

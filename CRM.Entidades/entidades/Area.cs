@@ -22,6 +22,6 @@ namespace CRM.Entidades.entidades
         [Column("IDUNIDADEDEMEDIDA")]
         public long? IDUnidadeDeMedida { get; set; }
         [Column("PARTICIPACAO")]
-        public string Participacao { get; set; }
+        public decimal? Participacao { get; set; }
     }
 }

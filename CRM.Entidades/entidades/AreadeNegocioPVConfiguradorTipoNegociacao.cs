@@ -12,8 +12,10 @@ namespace CRM.Entidades.entidades
         [Key] [Column("IDAREADENEGOCIOPVCONFIGURADORTIPONEGOCIACAO")]
         public long IDAreadeNegocioPVConfiguradorTipoNegociacao { get; set; }
         [Column("IDAREADENEGOCIO")]
-        public long? IDAreaDeNegocio { get; set; }
+        public long IDAreadeNegocio { get; set; }
         [Column("IDPVCONFIGURADORTIPONEGOCIACAO")]
         public long? IDPVConfiguradorTipoNegociacao { get; set; }
+        [NotMapped]
+        public List<object> ListaTipoDocumentoCobranca { get; set; }
     }
 }

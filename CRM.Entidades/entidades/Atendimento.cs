@@ -43,8 +43,8 @@ namespace CRM.Entidades.entidades
         public string NumeroOrdemServico { get; set; }
         [NotMapped]
         public Parceiro ParceiroEntidade { get; set; }
-        [Column("TIPODEATENDIMENTOENTIDADE")]
-        public int TipoDeAtendimentoEntidade { get; set; }
+        [NotMapped]
+        public TipoDeAtendimento TipoDeAtendimentoEntidade { get; set; }
         [Column("ALTITUDE")]
         public string altitude { get; set; }
         [Column("ASSINATURA")]

@@ -28,7 +28,7 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public Tipobempatrimonial TipobempatrimonialEntidade { get; set; }
         [Column("ANO")]
-        public string ano { get; set; }
+        public int? ano { get; set; }
         [Column("CHASSI")]
         public string chassi { get; set; }
         [NotMapped]

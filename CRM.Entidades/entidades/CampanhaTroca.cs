@@ -12,27 +12,27 @@ namespace CRM.Entidades.entidades
         [Key] [Column("IDCAMPANHATROCA")]
         public long IDCampanhaTroca { get; set; }
         [Column("ALTERADOSE")]
-        public string AlteraDose { get; set; }
+        public bool? AlteraDose { get; set; }
         [Column("ANO")]
-        public string Ano { get; set; }
+        public int? Ano { get; set; }
         [Column("ARREDONDARQUANTIDADE")]
         public decimal? ArredondarQuantidade { get; set; }
         [Column("ARREDONDARTOTAL")]
         public decimal? ArredondarTotal { get; set; }
         [Column("ARREDONDARUNIDADEMEDIDABASE")]
-        public string ArredondarUnidadeMedidaBase { get; set; }
+        public bool? ArredondarUnidadeMedidaBase { get; set; }
         [Column("ARREDONDARUNIDADEMEDIDABASEETOTAL")]
         public decimal? ArredondarUnidadeMedidaBaseETotal { get; set; }
         [Column("ATIVO")]
         public bool? Ativo { get; set; }
         [Column("CAMPANHADEGRAOS")]
-        public string CampanhaDeGraos { get; set; }
+        public decimal? CampanhaDeGraos { get; set; }
         [Column("CASASDECIMAIS")]
         public int? CasasDecimais { get; set; }
         [Column("CASASDECIMAIS_VALORCOMERCIAL")]
         public int? CasasDecimais_ValorComercial { get; set; }
         [Column("CODIGO")]
-        public string Codigo { get; set; }
+        public int? Codigo { get; set; }
         [Column("DATAFIMVIGENCIA")]
         public DateTime? DataFimVigencia { get; set; }
         [Column("DATAINICIOVIGENCIA")]

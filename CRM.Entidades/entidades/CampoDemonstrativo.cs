@@ -80,7 +80,7 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public List<CampoDemonstrativoProduto> ListaProduto { get; set; }
         [NotMapped]
-        public List<object> ListaProdutoConcorrente { get; set; }
+        public List<CampoDemonstrativoProdutoConcorrente> ListaProdutoConcorrente { get; set; }
         [NotMapped]
         public string Observacao { get; set; }
         [Column("OBSERVACAORESULTADO")]
@@ -119,17 +119,17 @@ namespace CRM.Entidades.entidades
         public Tipodeplantio TipoDePlantioEntidade { get; set; }
         [NotMapped]
         public string UnidadeDeMedida { get; set; }
-        [Column("UNIDADEDEMEDIDAESPACAMENTOENTIDADE")]
-        public string UnidadeDeMedidaEspacamentoEntidade { get; set; }
+        [NotMapped]
+        public object UnidadeDeMedidaEspacamentoEntidade { get; set; }
         [NotMapped]
         public UnidadeDeMedida UnidadeMedidaEntidade { get; set; }
-        [Column("USUARIOCADASTROENTIDADE")]
-        public string UsuarioCadastroEntidade { get; set; }
-        [Column("USUARIOCANCELAMENTOENTIDADE")]
-        public string UsuarioCancelamentoEntidade { get; set; }
-        [Column("USUARIORESPONSAVELENTIDADE")]
-        public string UsuarioResponsavelEntidade { get; set; }
-        [Column("VARIEDADEENTIDADE")]
-        public string VariedadeEntidade { get; set; }
+        [NotMapped]
+        public object UsuarioCadastroEntidade { get; set; }
+        [NotMapped]
+        public object UsuarioCancelamentoEntidade { get; set; }
+        [NotMapped]
+        public object UsuarioResponsavelEntidade { get; set; }
+        [NotMapped]
+        public Variedade VariedadeEntidade { get; set; }
     }
 }

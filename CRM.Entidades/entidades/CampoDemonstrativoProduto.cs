@@ -34,7 +34,7 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public long IDUsuarioCadastro { get; set; }
         [NotMapped]
-        public List<object> ListEstagio { get; set; }
+        public List<Estagio> ListEstagio { get; set; }
         [NotMapped]
         public decimal? NumeroAplicacao { get; set; }
         [NotMapped]

@@ -12,7 +12,7 @@ namespace CRM.Entidades.entidades
         [Key] [Column("IDCIDADE")]
         public long IDCidade { get; set; }
         [Column("CODIGO")]
-        public string Codigo { get; set; }
+        public int? Codigo { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
         [Column("IDUNIDADEFEDERATIVA")]

@@ -12,21 +12,21 @@ namespace CRM.Entidades.entidades
         [Key] [Column("IDCONDICAODEPAGAMENTO")]
         public long IDCondicaoDePagamento { get; set; }
         [Column("ACRESCIMODEPOSTERGACAO")]
-        public string Acrescimodepostergacao { get; set; }
+        public decimal? Acrescimodepostergacao { get; set; }
         [Column("ATIVO")]
         public bool? Ativo { get; set; }
         [Column("CALCULOPOSTERGACAONAOCALCULA")]
-        public string CalculoPostergacaoNaoCalcula { get; set; }
+        public bool? CalculoPostergacaoNaoCalcula { get; set; }
         [Column("CALCULOCOMERCIALANTECIPACAO")]
-        public string Calculocomercialantecipacao { get; set; }
+        public bool? Calculocomercialantecipacao { get; set; }
         [Column("CALCULOCOMPOSTOANTECIPACAO")]
-        public string Calculocompostoantecipacao { get; set; }
+        public bool? Calculocompostoantecipacao { get; set; }
         [Column("CALCULOCOMPOSTOPOSTERGACAO")]
-        public string Calculocompostopostergacao { get; set; }
+        public bool? Calculocompostopostergacao { get; set; }
         [Column("CHAVEERP")]
         public string ChaveErp { get; set; }
         [Column("CODIGO")]
-        public string Codigo { get; set; }
+        public int? Codigo { get; set; }
         [Column("DATAFIMVIGENCIA")]
         public DateTime? DataFimVigencia { get; set; }
         [Column("DATAINICIOVIGENCIA")]
@@ -36,9 +36,9 @@ namespace CRM.Entidades.entidades
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
         [Column("DOCUMENTOCOBRANCAFIXO")]
-        public string Documentocobrancafixo { get; set; }
+        public bool? Documentocobrancafixo { get; set; }
         [Column("FINANCIAMENTOOBRIGATORIO")]
-        public string Financiamentoobrigatorio { get; set; }
+        public bool? Financiamentoobrigatorio { get; set; }
         [Column("IDCLASSEDEPRODUTO")]
         public long? IDClasseDeProduto { get; set; }
         [Column("IDGRUPOEMPRESARIAL")]
@@ -52,11 +52,11 @@ namespace CRM.Entidades.entidades
         [Column("JUROSSOBREPRAZOMEDIO")]
         public decimal? JurosSobrePrazoMedio { get; set; }
         [Column("NUMEROPARCELASFIXO")]
-        public string Numeroparcelasfixo { get; set; }
+        public bool? Numeroparcelasfixo { get; set; }
         [Column("OBRIGARTIPODEPAGAMENTO")]
-        public string ObrigarTipoDePagamento { get; set; }
+        public bool? ObrigarTipoDePagamento { get; set; }
         [Column("OBRIGARVENCIMENTO")]
-        public string ObrigarVencimento { get; set; }
+        public bool? ObrigarVencimento { get; set; }
         [Column("PERCENTUALCORRECAO")]
         public decimal? PercentualCorrecao { get; set; }
         [Column("PERMITENAOAPLICARJUROS")]
@@ -66,13 +66,13 @@ namespace CRM.Entidades.entidades
         [Column("PRAZOINICIALCOBRANCAJUROS")]
         public decimal? PrazoInicialCobrancaJuros { get; set; }
         [Column("PRAZOMAXIMO")]
-        public string Prazomaximo { get; set; }
+        public int? Prazomaximo { get; set; }
         [Column("REPROCESSARPRECOBASEVENCIMENTOS")]
         public decimal? ReprocessarPrecoBaseVencimentos { get; set; }
         [Column("TOLERANCIADIASDEVENCIMENTO")]
-        public string Toleranciadiasdevencimento { get; set; }
+        public int? Toleranciadiasdevencimento { get; set; }
         [Column("TROCA")]
-        public string Troca { get; set; }
+        public bool? Troca { get; set; }
         [Column("VALORPARCELASFIXO")]
         public decimal? Valorparcelasfixo { get; set; }
     }

@@ -20,7 +20,7 @@ namespace CRM.Entidades.entidades
         [Column("IDCONDICAOTABELAPRECO")]
         public long? IDcondicaotabelapreco { get; set; }
         [Column("PONTUALIDADE")]
-        public string Pontualidade { get; set; }
+        public DateTime? Pontualidade { get; set; }
         [Column("QUANTIDADEMINIMA")]
         public decimal? QuantidadeMinima { get; set; }
         [Column("QUANTIDADEPRODUTO")]

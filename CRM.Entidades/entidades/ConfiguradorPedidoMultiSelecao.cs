@@ -16,11 +16,11 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public long IDUsuarioCadastro { get; set; }
         [NotMapped]
-        public List<object> ListIrrigacao { get; set; }
+        public List<ConfiguradorPedidoMultiSelecaoIrrigacao> ListIrrigacao { get; set; }
         [NotMapped]
-        public List<object> ListPrevisaoEntrega { get; set; }
+        public List<ConfiguradorPedidoMultiSelecaoPrevisaoEntrega> ListPrevisaoEntrega { get; set; }
         [NotMapped]
-        public List<object> ListReceituarioAgronomico { get; set; }
+        public List<ConfiguradorPedidoMultiSelecaoReceituarioAgronomico> ListReceituarioAgronomico { get; set; }
         [NotMapped]
         public List<object> ListTipoDeOrdem { get; set; }
         [NotMapped]

@@ -11,5 +11,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFIGURADORPEDIDOMULTISELECAOIRRIGACAO")]
         public long IDConfiguradorPedidoMultiSelecaoIrrigacao { get; set; }
+        [NotMapped]
+        public DateTime? DataFimVigencia { get; set; }
+        [NotMapped]
+        public List<object> ListIDClassesHierarquiaInferiores { get; set; }
+        [Column("OBRIGATORIEDADE")]
+        public bool Obrigatoriedade { get; set; }
     }
 }

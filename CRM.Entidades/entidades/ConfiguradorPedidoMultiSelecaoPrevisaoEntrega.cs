@@ -11,5 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFIGURADORPEDIDOMULTISELECAOPREVISAOENTREGA")]
         public long IDConfiguradorPedidoMultiSelecaoPrevisaoEntrega { get; set; }
+        [NotMapped]
+        public List<object> ListIDClassesHierarquiaInferiores { get; set; }
+        [Column("OBRIGATORIEDADE")]
+        public bool Obrigatoriedade { get; set; }
     }
 }

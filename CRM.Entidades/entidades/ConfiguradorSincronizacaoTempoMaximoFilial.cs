@@ -14,6 +14,6 @@ namespace CRM.Entidades.entidades
         [Column("IDFILIAL")]
         public long? IDFilial { get; set; }
         [Column("TEMPOSINCRONIZACAO")]
-        public string TempoSincronizacao { get; set; }
+        public int? TempoSincronizacao { get; set; }
     }
 }

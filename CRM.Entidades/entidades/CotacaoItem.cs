@@ -60,7 +60,7 @@ namespace CRM.Entidades.entidades
         [Column("TIPOITEM")]
         public int TipoItem { get; set; }
         [NotMapped]
-        public int TipoRegistro { get; set; }
+        public EnumTipoRegistro TipoRegistro { get; set; }
         [Column("UNIDADEMEDIDAVENDA")]
         public string UnidadeMedidaVenda { get; set; }
         [Column("VALORALVO")]
@@ -75,5 +75,16 @@ namespace CRM.Entidades.entidades
         public decimal ValorTotal { get; set; }
         [Column("VALORUNITARIO")]
         public decimal ValorUnitario { get; set; }
+        /// <summary>
+        /// What a quotation item row is: kept as inserted or deleted in the open quotation, or a
+        /// functionality or bonus line.
+        /// </summary>
+        public enum EnumTipoRegistro
+        {
+            Insert,
+            Delete,
+            FUNCIONALIDADE,
+            BONIFICACAO
+        }
     }
 }

@@ -22,6 +22,6 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public string Observacao { get; set; }
         [NotMapped]
-        public List<object> Pontos { get; set; }
+        public List<Croquiareaponto> Pontos { get; set; }
     }
 }

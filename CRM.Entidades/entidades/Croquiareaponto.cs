@@ -10,11 +10,19 @@ namespace CRM.Entidades.entidades
     public class Croquiareaponto : SyncEntity
     {
         [Key] [Column("IDCROQUIAREAPONTO")]
-        public long IDCroquiareaponto { get; set; }
+        public long idcroquiareaponto { get; set; }
+        [NotMapped]
+        public string Altitude { get; set; }
+        [Column("DISTANCIA")]
+        public double Distancia { get; set; }
+        [NotMapped]
+        public string Latitude { get; set; }
+        [NotMapped]
+        public string Longitude { get; set; }
         [Column("ORDEM")]
-        public int? Ordem { get; set; }
+        public int Ordem { get; set; }
         [Column("PONTOINICIO")]
-        public string PontoInicio { get; set; }
+        public int Pontoinicio { get; set; }
         [Column("IDCROQUIAREA")]
         public long idcroquiarea { get; set; }
     }

@@ -12,11 +12,11 @@ namespace CRM.Entidades.entidades
         [Key] [Column("IDDCDATACHANGED")]
         public long IDDCDataChanged { get; set; }
         [Column("COMMAND")]
-        public int Command { get; set; }
+        public decimal Command { get; set; }
         [Column("DATACADASTRO")]
         public DateTime? DataCadastro { get; set; }
         [Column("DBID")]
-        public string DbID { get; set; }
+        public decimal DbID { get; set; }
         [Column("ID")]
         public long ID { get; set; }
         [Column("IDUSUARIO")]

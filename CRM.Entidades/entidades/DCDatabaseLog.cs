@@ -12,7 +12,7 @@ namespace CRM.Entidades.entidades
         [Key] [Column("IDDCDATABASELOG")]
         public long IDDCDatabaseLog { get; set; }
         [Column("DBID")]
-        public int DbID { get; set; }
+        public decimal DbID { get; set; }
         [Column("LOG")]
         public byte[] Log { get; set; }
         [Column("SYNCID")]

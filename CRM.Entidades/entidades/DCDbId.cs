@@ -14,17 +14,17 @@ namespace CRM.Entidades.entidades
         [Column("DBID")]
         public int DbId { get; set; }
         [Column("FIMULTIMATRANSMISSAO")]
-        public string FimUltimaTransmissao { get; set; }
+        public DateTime? FimUltimaTransmissao { get; set; }
         [Column("FIMULTIMATRANSMISSAOBASE")]
-        public string Fimultimatransmissaobase { get; set; }
+        public DateTime? Fimultimatransmissaobase { get; set; }
         [Column("IDUSUARIO")]
         public long IdUsuario { get; set; }
         [Column("INICIOULTIMATRANSMISSAO")]
         public DateTime InicioUltimaTransmissao { get; set; }
         [Column("LASTCLIENTLOG")]
-        public string Lastclientlog { get; set; }
+        public long? Lastclientlog { get; set; }
         [Column("LASTSERVERLOG")]
-        public string Lastserverlog { get; set; }
+        public long? Lastserverlog { get; set; }
         [Column("TRANSMISAOFINALIZADA")]
         public bool? TransmisaoFinalizada { get; set; }
     }

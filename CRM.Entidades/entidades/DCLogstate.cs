@@ -12,13 +12,13 @@ namespace CRM.Entidades.entidades
         [Key] [Column("IDDCLOGSTATE")]
         public long IDDCLogstate { get; set; }
         [Column("BYTESTRANSMITIDOS")]
-        public string Bytestransmitidos { get; set; }
+        public decimal? Bytestransmitidos { get; set; }
         [Column("DATAHORAFIM")]
         public DateTime? DataHoraFim { get; set; }
         [Column("DATAHORAINICIO")]
         public DateTime? DataHoraInicio { get; set; }
         [Column("DBID")]
-        public string DbId { get; set; }
+        public long? DbId { get; set; }
         [Column("ID")]
         public long? Id { get; set; }
         [Column("LOGCLIENT")]
@@ -26,6 +26,6 @@ namespace CRM.Entidades.entidades
         [Column("TIPOSINCRONIZACAO")]
         public int? TipoSincronizacao { get; set; }
         [Column("VERSAOSINCRONIZADOR")]
-        public string VersaoSincronizador { get; set; }
+        public int? VersaoSincronizador { get; set; }
     }
 }

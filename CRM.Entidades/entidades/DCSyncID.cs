@@ -12,6 +12,6 @@ namespace CRM.Entidades.entidades
         [Key] [Column("IDDCSYNCID")]
         public long IDDCSyncID { get; set; }
         [Column("SYNCID")]
-        public int? SyncID { get; set; }
+        public long? SyncID { get; set; }
     }
 }

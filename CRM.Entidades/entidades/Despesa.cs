@@ -20,7 +20,7 @@ namespace CRM.Entidades.entidades
         [Column("IDDESPESASUPERIOR")]
         public long? Iddespesasuperior { get; set; }
         [Column("OBRIGARANEXOS")]
-        public string ObrigarAnexos { get; set; }
+        public int? ObrigarAnexos { get; set; }
         [Column("QUANTIDADEMINIMAIMAGEM")]
         public decimal? QuantidadeMinimaImagem { get; set; }
     }

@@ -11,6 +11,8 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDDESPESAANEXO")]
         public long IDDespesaAnexo { get; set; }
+        [Column("DATACADASTRO")]
+        public DateTime? Datacadastro { get; set; }
         [Column("IDDESPESAVIAGEM")]
         public long? IDDespesaViagem { get; set; }
         [Column("IMAGEM")]

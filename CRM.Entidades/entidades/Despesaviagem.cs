@@ -20,11 +20,11 @@ namespace CRM.Entidades.entidades
         [Column("IDFORNECEDOR")]
         public long? IDFornecedor { get; set; }
         [Column("KM")]
-        public string Km { get; set; }
+        public decimal? Km { get; set; }
         [Column("MOEDA")]
         public string Moeda { get; set; }
         [Column("NOVOFORNECEDOR")]
-        public string Novofornecedor { get; set; }
+        public int? Novofornecedor { get; set; }
         [Column("NUMERODOCUMENTO")]
         public string Numerodocumento { get; set; }
         [Column("OBSERVACAO")]
@@ -32,7 +32,7 @@ namespace CRM.Entidades.entidades
         [Column("QUANTIDADE")]
         public decimal Quantidade { get; set; }
         [Column("RATEIOMANUAL")]
-        public string Rateiomanual { get; set; }
+        public bool? Rateiomanual { get; set; }
         [NotMapped]
         public List<Rateiodespesaviagem> Rateios { get; set; }
         [Column("VALOR")]

@@ -12,13 +12,13 @@ namespace CRM.Entidades.entidades
         [Key] [Column("IDDRALATRA")]
         public long IDDralaTra { get; set; }
         [Column("FINALATUAL")]
-        public int FinalAtual { get; set; }
+        public long FinalAtual { get; set; }
         [Column("FINALPROX")]
-        public int FinalProx { get; set; }
+        public long FinalProx { get; set; }
         [Column("INICIOATUAL")]
-        public int? InicioAtual { get; set; }
+        public long? InicioAtual { get; set; }
         [Column("INICIOPROX")]
-        public int? InicioProx { get; set; }
+        public long? InicioProx { get; set; }
         [Column("SEQUENCIA")]
         public int? Sequencia { get; set; }
         [Column("SOLICITAFAIXA")]
@@ -26,6 +26,6 @@ namespace CRM.Entidades.entidades
         [Column("SOLICITARFAIXA")]
         public bool? Solicitarfaixa { get; set; }
         [Column("ULTIMASEQUENCIA")]
-        public int Ultimasequencia { get; set; }
+        public long Ultimasequencia { get; set; }
     }
 }

@@ -5,8 +5,8 @@ namespace CRM.Entidades.entidades
 {
     public class Entrega
     {
-        public string CidadeEntidade { get; set; }
-        public string ParceiroEntidade { get; set; }
-        public string UnidadeFederativaEntidade { get; set; }
+        public Cidade CidadeEntidade { get; set; }
+        public Parceiro ParceiroEntidade { get; set; }
+        public UnidadeFederativa UnidadeFederativaEntidade { get; set; }
     }
 }

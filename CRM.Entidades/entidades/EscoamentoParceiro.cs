@@ -63,5 +63,11 @@ namespace CRM.Entidades.entidades
         public decimal? ValorEscoado { get; set; }
         [Column("VENDADIRETA")]
         public bool VendaDireta { get; set; }
+        public enum EnumStatusEscoamento
+        {
+            Aberto,
+            Finalizado,
+            Cancelado
+        }
     }
 }

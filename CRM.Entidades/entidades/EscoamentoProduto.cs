@@ -22,6 +22,6 @@ namespace CRM.Entidades.entidades
         [Column("IDUSUARIOCADASTRO")]
         public long? IDUsuarioCadastro { get; set; }
         [NotMapped]
-        public List<object> Periodos { get; set; }
+        public List<EscoamentoProdutoPeriodo> Periodos { get; set; }
     }
 }

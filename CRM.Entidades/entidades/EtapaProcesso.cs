@@ -68,6 +68,6 @@ namespace CRM.Entidades.entidades
         [Column("VALORLIMITEAPROVACAO")]
         public decimal? Valorlimiteaprovacao { get; set; }
         [Column("VERIFICAPEDIDOTROCA")]
-        public string VerificaPedidoTroca { get; set; }
+        public decimal? VerificaPedidoTroca { get; set; }
     }
 }

@@ -12,11 +12,11 @@ namespace CRM.Entidades.entidades
         [Key] [Column("IDFAIXADESCONTOSEGMENTACAO")]
         public long IDFaixaDescontoSegmentacao { get; set; }
         [Column("FAIXAFINAL")]
-        public string FaixaFinal { get; set; }
+        public decimal? FaixaFinal { get; set; }
         [Column("FAIXAINICIAL")]
-        public string FaixaInicial { get; set; }
+        public decimal? FaixaInicial { get; set; }
         [Column("FIMVIGENCIA")]
-        public string FimVigencia { get; set; }
+        public DateTime? FimVigencia { get; set; }
         [Column("IDCLASSEDEPRODUTO")]
         public long? IDClasseDeProduto { get; set; }
         [Column("IDETAPAPROCESSO")]
@@ -24,6 +24,6 @@ namespace CRM.Entidades.entidades
         [Column("IDPOTENCIALFATURAMENTOANUAL")]
         public long? IDPotencialFaturamentoAnual { get; set; }
         [Column("INICIOVIGENCIA")]
-        public string InicioVigencia { get; set; }
+        public DateTime? InicioVigencia { get; set; }
     }
 }

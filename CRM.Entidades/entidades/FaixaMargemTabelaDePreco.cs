@@ -16,9 +16,9 @@ namespace CRM.Entidades.entidades
         [Column("DATAINICIOVIGENCIA")]
         public DateTime? DataInicioVigencia { get; set; }
         [Column("FAIXAFINAL")]
-        public string FaixaFinal { get; set; }
+        public decimal? FaixaFinal { get; set; }
         [Column("FAIXAINICIAL")]
-        public string FaixaInicial { get; set; }
+        public decimal? FaixaInicial { get; set; }
         [Column("IDETAPAPROCESSO")]
         public long? IDEtapaProcesso { get; set; }
         [Column("IDTABELADEPRECO")]

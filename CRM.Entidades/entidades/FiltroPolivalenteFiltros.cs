@@ -18,7 +18,7 @@ namespace CRM.Entidades.entidades
         [Column("DADOREFERENTE")]
         public string DadoReferente { get; set; }
         [NotMapped]
-        public List<object> FiltroPolivalenteFiltrosDadoSeletorList { get; set; }
+        public List<FiltroPolivalenteFiltrosDadoSeletor> FiltroPolivalenteFiltrosDadoSeletorList { get; set; }
         [Column("OPERADOR")]
         public string Operador { get; set; }
     }

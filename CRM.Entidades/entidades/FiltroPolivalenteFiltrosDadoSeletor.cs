@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDFILTROPOLIVALENTEFILTROSDADOSELETOR")]
         public long IDFiltroPolivalenteFiltrosDadoSeletor { get; set; }
+        [Column("IDTABELAREFERENTE")]
+        public long IDTabelaReferente { get; set; }
     }
 }

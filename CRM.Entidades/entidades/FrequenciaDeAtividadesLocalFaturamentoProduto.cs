@@ -20,6 +20,6 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public Local LocalEntidade { get; set; }
         [NotMapped]
-        public List<object> listaFrequenciaDeAtividadesProduto { get; set; }
+        public List<FrequenciaDeAtividadesProduto> listaFrequenciaDeAtividadesProduto { get; set; }
     }
 }

@@ -32,7 +32,7 @@ namespace CRM.Entidades.entidades
         [Column("IDUNIDADEDEMEDIDAAREA")]
         public long? Idunidadedemedidaarea { get; set; }
         [Column("NUMERODEUNIDADESDOPRODUTO")]
-        public string Numerodeunidadesdoproduto { get; set; }
+        public decimal? Numerodeunidadesdoproduto { get; set; }
         [Column("OBSERVACAO")]
         public string Observacao { get; set; }
         [Column("QUANTIDADE")]

@@ -17,7 +17,7 @@ namespace CRM.Entidades.entidades
         public long IdOrigem { get; set; }
         public string NomeUsuario { get; set; }
         public object Opcoes { get; set; }
-        public int Tipo { get; set; }
+        public ItemDCTimeLine.TipoItemTimeLine Tipo { get; set; }
         public int? TipoOperacao { get; set; }
         public string Titulo { get; set; }
         public decimal ValorAnterior { get; set; }

@@ -22,7 +22,7 @@ namespace CRM.Entidades.entidades
         [Column("DATAHORAALTERACAOCOMISSAO")]
         public DateTime? Datahoraalteracaocomissao { get; set; }
         [Column("DOSE")]
-        public string Dose { get; set; }
+        public decimal? Dose { get; set; }
         [Column("IDCAMPANHA")]
         public long? IDCampanha { get; set; }
         [Column("IDCAMPANHAREGRADESCONTO")]
@@ -42,9 +42,9 @@ namespace CRM.Entidades.entidades
         [Column("IDUSUARIOALTERACAOCOMISSAO")]
         public long? Idusuarioalteracaocomissao { get; set; }
         [Column("MARGEM")]
-        public string Margem { get; set; }
+        public decimal? Margem { get; set; }
         [Column("NUMEROAPLICACAO")]
-        public string NumeroAplicacao { get; set; }
+        public decimal? NumeroAplicacao { get; set; }
         [Column("PERCENTUALACRESCIMO")]
         public decimal? PercentualAcrescimo { get; set; }
         [Column("PERCENTUALDESCONTO")]

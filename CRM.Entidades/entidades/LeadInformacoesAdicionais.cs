@@ -11,8 +11,8 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDLEADINFORMACOESADICIONAIS")]
         public long IDLeadInformacoesAdicionais { get; set; }
-        [Column("CONFIGURADORLEADADICIONAISENTIDADE")]
-        public string ConfiguradorLeadAdicionaisEntidade { get; set; }
+        [NotMapped]
+        public ConfiguradorLeadAdicionais ConfiguradorLeadAdicionaisEntidade { get; set; }
         [Column("IDCONFIGURADORLEADADICIONAIS")]
         public long IDConfiguradorLeadAdicionais { get; set; }
         [Column("IDLEAD")]

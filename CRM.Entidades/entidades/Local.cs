@@ -30,7 +30,7 @@ namespace CRM.Entidades.entidades
         [Column("COBRANCA")]
         public string Cobranca { get; set; }
         [Column("CODIGO")]
-        public string Codigo { get; set; }
+        public int? Codigo { get; set; }
         [Column("DATACADASTRO")]
         public DateTime? DataCadastro { get; set; }
         [Column("DATAULTIMAATUALIZACAO")]
@@ -87,16 +87,18 @@ namespace CRM.Entidades.entidades
         public string Numeroparcelas { get; set; }
         [Column("OBSERVACAO")]
         public string Observacao { get; set; }
-        [Column("PARCEIROENTIDADE")]
-        public string ParceiroEntidade { get; set; }
+        [Column("OUTRAFILIAL")]
+        public string OutraFilial { get; set; }
+        [NotMapped]
+        public Parceiro ParceiroEntidade { get; set; }
         [NotMapped]
         public object PontoLocalizacao { get; set; }
         [NotMapped]
         public int Restrito { get; set; }
         [Column("TELEFONE")]
         public string Telefone { get; set; }
-        [Column("UNIDADEFEDERATIVAENTIDADE")]
-        public string UnidadeFederativaEntidade { get; set; }
+        [NotMapped]
+        public UnidadeFederativa UnidadeFederativaEntidade { get; set; }
         [NotMapped]
         public List<Vinculoimobiliario> listVinculoImobiliario { get; set; }
     }

@@ -46,7 +46,7 @@ namespace CRM.Entidades.entidades
         [Column("IDAPLICACAOEQUIPAMENTO")]
         public long? Idaplicacaoequipamento { get; set; }
         [NotMapped]
-        public List<object> ListaParceiroMaquina { get; set; }
+        public List<ParceiroMaquina> ListaParceiroMaquina { get; set; }
         [Column("OBSERVACAO")]
         public string Observacao { get; set; }
         [Column("POTENCIA")]

@@ -14,7 +14,7 @@ namespace CRM.Entidades.entidades
         [Column("ATIVO")]
         public bool? Ativo { get; set; }
         [Column("CODIGO")]
-        public string Codigo { get; set; }
+        public decimal? Codigo { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
         [Column("IDGRUPOEMPRESARIAL")]

@@ -24,6 +24,6 @@ namespace CRM.Entidades.entidades
         [Column("ORDEM")]
         public int? Ordem { get; set; }
         [Column("PONTOINICIO")]
-        public string PontoInicio { get; set; }
+        public decimal? PontoInicio { get; set; }
     }
 }

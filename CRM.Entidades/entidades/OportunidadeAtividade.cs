@@ -5,7 +5,7 @@ namespace CRM.Entidades.entidades
 {
     public class OportunidadeAtividade
     {
-        public string OportunidadeTipoAtividadeEntidade { get; set; }
+        public object OportunidadeTipoAtividadeEntidade { get; set; }
         public long idoportunidadeTipoAtividade { get; set; }
     }
 }

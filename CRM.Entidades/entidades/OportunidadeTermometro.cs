@@ -12,7 +12,7 @@ namespace CRM.Entidades.entidades
         [Key] [Column("IDOPORTUNIDADETERMOMETRO")]
         public long IDOportunidadeTermometro { get; set; }
         [Column("CODIGO")]
-        public string Codigo { get; set; }
+        public int? Codigo { get; set; }
         [NotMapped]
         public DateTime Dataalteracao { get; set; }
         [Column("DESCRICAO")]

@@ -102,6 +102,6 @@ namespace CRM.Entidades.entidades
         [Column("REALIZADAPARAMES")]
         public int RealizadaParaMes { get; set; }
         [NotMapped]
-        public List<object> listRealizadas { get; set; }
+        public List<POMarketingPlanejamentoDeAtividadeRealizada> listRealizadas { get; set; }
     }
 }

@@ -11,8 +11,8 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPOMARKETINGPLANEJAMENTODEATIVIDADEREALIZADA")]
         public long IDPOMarketingPlanejamentoDeAtividadeRealizada { get; set; }
-        [Column("ATIVIDADEENTIDADE")]
-        public string AtividadeEntidade { get; set; }
+        [NotMapped]
+        public object AtividadeEntidade { get; set; }
         [NotMapped]
         public DateTime DataRealizada { get; set; }
         [Column("IDATENDIMENTO")]

@@ -60,9 +60,9 @@ namespace CRM.Entidades.entidades
         [Column("INFORMARDADOSCHEQUES")]
         public bool InformarDadosCheques { get; set; }
         [NotMapped]
-        public List<object> ListaAreadeNegocioPVConfiguradorTipoNegociacao { get; set; }
+        public List<AreadeNegocioPVConfiguradorTipoNegociacao> ListaAreadeNegocioPVConfiguradorTipoNegociacao { get; set; }
         [NotMapped]
-        public List<object> ListaObservacao { get; set; }
+        public List<PVConfiguradorTipoNegociacaoObservacao> ListaObservacao { get; set; }
         [NotMapped]
         public List<object> ListaTipoCobrancaDadosBancario { get; set; }
         [NotMapped]
@@ -103,8 +103,8 @@ namespace CRM.Entidades.entidades
         public bool PermitirConversaoMoedaPedido { get; set; }
         [Column("PERMITIRPVPEDIDOITEMREPETIDO")]
         public bool PermitirPVPedidoItemRepetido { get; set; }
-        [Column("REGRAENTIDADE")]
-        public string RegraEntidade { get; set; }
+        [NotMapped]
+        public Regra RegraEntidade { get; set; }
         [Column("RESTRIGIRAPENASUMATABELADEPRECO")]
         public decimal RestrigirApenasUmaTabelaDePreco { get; set; }
         [Column("SOLICITARVALORRECURSOPROPRIO")]

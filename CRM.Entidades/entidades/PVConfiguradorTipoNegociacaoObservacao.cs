@@ -11,5 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPVCONFIGURADORTIPONEGOCIACAOOBSERVACAO")]
         public long IDPVConfiguradorTipoNegociacaoObservacao { get; set; }
+        [Column("CAMPO")]
+        public string Campo { get; set; }
+        [Column("NOMENCLATURA")]
+        public string Nomenclatura { get; set; }
     }
 }

@@ -32,6 +32,6 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public PVTipoDeNegociacao PVTipoDeNegociacaoEntidade { get; set; }
         [NotMapped]
-        public object UsuarioCadastroEntidade { get; set; }
+        public Usuario UsuarioCadastroEntidade { get; set; }
     }
 }

@@ -14,7 +14,7 @@ namespace CRM.Entidades.entidades
         [Column("ATIVO")]
         public bool Ativo { get; set; }
         [Column("CODIGO")]
-        public string Codigo { get; set; }
+        public int Codigo { get; set; }
         [Column("DATAHORACADASTRO")]
         public DateTime DataHoraCadastro { get; set; }
         [Column("DESCRICAO")]

@@ -12,9 +12,9 @@ namespace CRM.Entidades.entidades
         [Key] [Column("IDPVPEDIDO")]
         public long IDPVPedido { get; set; }
         [NotMapped]
-        public List<object> Anexos { get; set; }
-        [Column("AREADENEGOCIOENTIDADE")]
-        public decimal AreadenegocioEntidade { get; set; }
+        public List<PVPedidoAnexo> Anexos { get; set; }
+        [NotMapped]
+        public Areadenegocio AreadenegocioEntidade { get; set; }
         [Column("ARMAZENAGEM")]
         public int? Armazenagem { get; set; }
         [Column("ASSINATURA")]
@@ -24,7 +24,7 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public Atendimento AtendimentoEntidade { get; set; }
         [NotMapped]
-        public List<object> Avalistas { get; set; }
+        public List<PVPedidoAvalista> Avalistas { get; set; }
         [Column("CFOP")]
         public string CFOP { get; set; }
         [NotMapped]
@@ -59,8 +59,8 @@ namespace CRM.Entidades.entidades
         public ConfiguradorGeralDePedido ConfiguradorGeralDePedido { get; set; }
         [NotMapped]
         public object CotacaoFrete { get; set; }
-        [Column("CULTURAENTIDADE")]
-        public string CulturaEntidade { get; set; }
+        [NotMapped]
+        public Cultura CulturaEntidade { get; set; }
         [NotMapped]
         public List<PVPedidoDadoBancario> DadosBancarios { get; set; }
         [NotMapped]
@@ -170,6 +170,8 @@ namespace CRM.Entidades.entidades
         [Column("IDPVMOEDA")]
         public long IDPVMoeda { get; set; }
         [NotMapped]
+        public long IDPVPEDIDO { get => IDPVPedido; set => IDPVPedido = value; }
+        [NotMapped]
         public long IDPVTabelaPreco { get; set; }
         [Column("IDPVTIPODENEGOCIACAO")]
         public long IDPVTipoDeNegociacao { get; set; }
@@ -222,7 +224,7 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public List<PVCampanhaOfertaVolumeFinanceiro> ListaRegraVolumeFinanceiro { get; set; }
         [NotMapped]
-        public object LocalCobrancaEntidade { get; set; }
+        public Local LocalCobrancaEntidade { get; set; }
         [NotMapped]
         public Local LocalEntregaEntidade { get; set; }
         [Column("LOCALENTREGALATITUDE")]
@@ -255,14 +257,14 @@ namespace CRM.Entidades.entidades
         public string Observacoes { get; set; }
         [NotMapped]
         public Oportunidade OportunidadeEntidade { get; set; }
-        [Column("PVCAMPANHAENTIDADE")]
-        public string PVCampanhaEntidade { get; set; }
-        [Column("PVCAMPANHAOFERTAENTIDADE")]
-        public string PVCampanhaOfertaEntidade { get; set; }
+        [NotMapped]
+        public Campanha PVCampanhaEntidade { get; set; }
+        [NotMapped]
+        public PVCampanhaOferta PVCampanhaOfertaEntidade { get; set; }
         [NotMapped]
         public PVCampanhaTroca PVCampanhaTrocaEntidade { get; set; }
-        [Column("PVCAMPANHATROCAPRODUTOAGRICOLAVALORENTIDADE")]
-        public decimal? PVCampanhaTrocaProdutoAgricolaValorEntidade { get; set; }
+        [NotMapped]
+        public PVCampanhaTrocaProdutoAgricolaValor PVCampanhaTrocaProdutoAgricolaValorEntidade { get; set; }
         [Column("PVCONDICAOPAGAMENTO")]
         public string PVCondicaoPagamento { get; set; }
         [NotMapped]
@@ -293,8 +295,8 @@ namespace CRM.Entidades.entidades
         public PVTipoDeNegociacao PVTipoDeNegociacaoEntidade { get; set; }
         [NotMapped]
         public PVTipoDocumentoCobranca PVTipoDocumentoCobrancaEntidade { get; set; }
-        [Column("PVTIPOPEDIDOENTIDADE")]
-        public string PVTipoPedidoEntidade { get; set; }
+        [NotMapped]
+        public Pedido PVTipoPedidoEntidade { get; set; }
         [NotMapped]
         public object PVTipoTransacao { get; set; }
         [NotMapped]
@@ -306,7 +308,7 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public Parceiro ParceiroEntregaEntidade { get; set; }
         [NotMapped]
-        public List<object> Parcelas { get; set; }
+        public List<PVPedidoParcela> Parcelas { get; set; }
         [Column("PARCELASVALORMINIMOVALIDAS")]
         public bool ParcelasValorMinimoValidas { get; set; }
         [Column("PELOMENOSUMITEMUSATABELAPRECO")]
@@ -317,8 +319,8 @@ namespace CRM.Entidades.entidades
         public DateTime? Posicao { get; set; }
         [Column("PP")]
         public string Pp { get; set; }
-        [Column("PRODUTOAGRICOLATROCAENTIDADE")]
-        public string ProdutoAgricolaTrocaEntidade { get; set; }
+        [NotMapped]
+        public object ProdutoAgricolaTrocaEntidade { get; set; }
         [NotMapped]
         public decimal Quantidade { get; set; }
         [Column("QUANTIDADEPRODUTOAGRICOLATROCA")]
@@ -339,8 +341,8 @@ namespace CRM.Entidades.entidades
         public TabelaDeCambio TabelaDeCambioEntidade { get; set; }
         [NotMapped]
         public TabelaDeCambioItem TabelaDeCambioItemEntidade { get; set; }
-        [Column("TABELAPRECOFRETEENTIDADE")]
-        public decimal TabelaPrecoFreteEntidade { get; set; }
+        [NotMapped]
+        public TabelaPrecoFrete TabelaPrecoFreteEntidade { get; set; }
         [Column("TIPOAPLICACAODOCCOBRANCA")]
         public int? TipoAplicacaoDocCobranca { get; set; }
         [Column("TIPOAPLICACAODOCCOBRANCAENUM")]
@@ -349,8 +351,8 @@ namespace CRM.Entidades.entidades
         public int TipoAvalista { get; set; }
         [Column("TIPOOPERACAO")]
         public int TipoOperacao { get; set; }
-        [Column("TIPOVEICULOENTIDADE")]
-        public int? TipoVeiculoEntidade { get; set; }
+        [NotMapped]
+        public TipoVeiculo TipoVeiculoEntidade { get; set; }
         [Column("TROCA")]
         public bool Troca { get; set; }
         [Column("TROCAAFIXAR")]

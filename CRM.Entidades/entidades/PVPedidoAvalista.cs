@@ -13,6 +13,8 @@ namespace CRM.Entidades.entidades
         public long IDPVPedidoAvalista { get; set; }
         [NotMapped]
         public Avalista AvalistaEntidade { get; set; }
+        [Column("IDAVALISTA")]
+        public long IDAvalista { get; set; }
         [NotMapped]
         public long IDPVPedido { get; set; }
         [Column("IDPARCEIROAVALISTA")]

@@ -14,7 +14,7 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public string Agencia { get; set; }
         [NotMapped]
-        public object AgenciaFechamentoEntidade { get; set; }
+        public Agencia AgenciaFechamentoEntidade { get; set; }
         [NotMapped]
         public BancoCooperativa BancoCooperativaEntidade { get; set; }
         [Column("CONTABANCARIA")]

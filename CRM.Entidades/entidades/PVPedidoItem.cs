@@ -205,12 +205,12 @@ namespace CRM.Entidades.entidades
         public List<object> NotaRemessaInstrucoes { get; set; }
         [Column("OBSERVACAO")]
         public string Observacao { get; set; }
-        [Column("PVCAMPANHAOFERTAENTIDADE")]
-        public string PVCampanhaOfertaEntidade { get; set; }
+        [NotMapped]
+        public PVCampanhaOferta PVCampanhaOfertaEntidade { get; set; }
         [NotMapped]
         public PVConfiguradorTipoNegociacao PVConfiguradorTipoNegociacaoEntidade { get; set; }
-        [Column("PVITEMDECOBRANCAAUTOMATICAENTIDADE")]
-        public string PVItemDeCobrancaAutomaticaEntidade { get; set; }
+        [NotMapped]
+        public object PVItemDeCobrancaAutomaticaEntidade { get; set; }
         [NotMapped]
         public PVPedido PVPedido { get; set; }
         [NotMapped]
@@ -221,14 +221,14 @@ namespace CRM.Entidades.entidades
         public PVPlanoDePagamento PVPlanoDePagamento { get; set; }
         [Column("PVPRECO")]
         public decimal PVPreco { get; set; }
-        [Column("PVTABELADEPRECOENTIDADE")]
-        public decimal PVTabelaDePrecoEntidade { get; set; }
+        [NotMapped]
+        public TabelaDePreco PVTabelaDePrecoEntidade { get; set; }
         [NotMapped]
         public PVTabelaPreco PVTabelaPrecoEntidade { get; set; }
         [NotMapped]
         public PVTabelaPrecoItem PVTabelaPrecoItemEntidade { get; set; }
-        [Column("PVTABELAPRECOITEMPROJECAOENTIDADE")]
-        public decimal PVTabelaPrecoItemProjecaoEntidade { get; set; }
+        [NotMapped]
+        public PVTabelaPrecoItemProjecao PVTabelaPrecoItemProjecaoEntidade { get; set; }
         [NotMapped]
         public PVTipoDeNegociacao PVTipoDeNegociacaoEntidade { get; set; }
         [Column("PVTIPODOCCOBRANCA")]
@@ -293,8 +293,8 @@ namespace CRM.Entidades.entidades
         public decimal PrecoUnitarioLiquidoBase { get; set; }
         [NotMapped]
         public Produto Produto { get; set; }
-        [Column("PRODUTOCHASSIENTIDADE")]
-        public string ProdutoChassiEntidade { get; set; }
+        [NotMapped]
+        public ProdutoChassi ProdutoChassiEntidade { get; set; }
         [NotMapped]
         public Produto ProdutoEntidade { get; set; }
         [Column("QUANTIDADE")]
@@ -317,8 +317,8 @@ namespace CRM.Entidades.entidades
         public int Situacao { get; set; }
         [Column("SITUACAOERP")]
         public int SituacaoERP { get; set; }
-        [Column("TABELADECAMBIOITEMENTIDADE")]
-        public string TabelaDeCambioItemEntidade { get; set; }
+        [NotMapped]
+        public TabelaDeCambioItem TabelaDeCambioItemEntidade { get; set; }
         [NotMapped]
         public TabelaDePreco TabelaDePreco { get; set; }
         [NotMapped]

@@ -17,8 +17,8 @@ namespace CRM.Entidades.entidades
         public long? IDPVPedido { get; set; }
         [Column("IDPVPEDIDOPARCELA")]
         public long? IDPVPedidoParcela { get; set; }
-        [Column("MAQUINAENTIDADE")]
-        public string MaquinaEntidade { get; set; }
+        [NotMapped]
+        public Maquina MaquinaEntidade { get; set; }
         [NotMapped]
         public decimal? Valor { get; set; }
     }

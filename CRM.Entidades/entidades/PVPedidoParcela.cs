@@ -15,10 +15,16 @@ namespace CRM.Entidades.entidades
         public decimal CompoeValorEntrada { get; set; }
         [NotMapped]
         public object CompoeValorEntradaSeletor { get; set; }
+        [NotMapped]
+        public List<PVPedidoDadoBancario> DadosBancarios { get; set; }
+        [NotMapped]
+        public List<PVPedidoDadoCheque> DadosCheques { get; set; }
         [Column("IDPVPEDIDO")]
         public long IDPVPedido { get; set; }
         [Column("IDPVTIPODOCUMENTOCOBRANCA")]
         public long IDPVTipoDocumentoCobranca { get; set; }
+        [NotMapped]
+        public List<PVPedidoMaquinarioUsado> MaquinariosUsado { get; set; }
         [Column("NUMERO")]
         public int Numero { get; set; }
         [Column("OBSERVACAO")]
@@ -29,8 +35,8 @@ namespace CRM.Entidades.entidades
         public PVTipoDocumentoCobranca PVTipoDocumentoCobrancaEntidade { get; set; }
         [NotMapped]
         public bool RecalculaParcela { get; set; }
-        [Column("SILOENTREGAENTIDADE")]
-        public string SiloEntregaEntidade { get; set; }
+        [NotMapped]
+        public Entrega SiloEntregaEntidade { get; set; }
         [Column("TAXADEJUROS")]
         public decimal? TaxaDeJuros { get; set; }
         [Column("VALOR")]

@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPVPEDIDOSUBSTITUICAOITEM")]
         public long IDPVPedidoSubstituicaoItem { get; set; }
+        [Column("IDPVPEDIDOSUBSTITUICAO")]
+        public long? IDPVPEDIDOSUBSTITUICAO { get; set; }
     }
 }

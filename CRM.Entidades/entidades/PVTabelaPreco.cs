@@ -45,8 +45,8 @@ namespace CRM.Entidades.entidades
         public string Ilike { get; set; }
         [Column("MULTIMOEDA")]
         public int MultiMoeda { get; set; }
-        [Column("PVMOEDAENTIDADE")]
-        public string PVMoedaEntidade { get; set; }
+        [NotMapped]
+        public PVMoeda PVMoedaEntidade { get; set; }
         [Column("POSTECIPACAOMODALIDADECALCULO")]
         public string Postecipacaomodalidadecalculo { get; set; }
         [Column("TABELAPRECOFRETECONDICAO")]

@@ -63,8 +63,8 @@ namespace CRM.Entidades.entidades
         public decimal? Precomaximo { get; set; }
         [Column("PRECONAOSOCIO")]
         public decimal? Preconaosocio { get; set; }
-        [Column("PRODUTOENTIDADE")]
-        public string ProdutoEntidade { get; set; }
+        [NotMapped]
+        public Produto ProdutoEntidade { get; set; }
         [Column("PROMOCAO")]
         public string Promocao { get; set; }
         [Column("QUANTIDADEMAXIMAITEM")]

@@ -10,7 +10,7 @@ namespace CRM.Entidades.entidades
     public class PVTabelaPrecoUFDestino : SyncEntity
     {
         [Key] [Column("IDPVTABELAPRECOUFDESTINO")]
-        public long IDPVTabelaPrecoUFDestino { get; set; }
+        public long IDPVTABELAPRECOUFDESTINO { get; set; }
         [Column("DATAHORAFIMVIGENCIA")]
         public DateTime? DataHoraFimVigencia { get; set; }
         [Column("DATAHORAINICIOVIGENCIA")]

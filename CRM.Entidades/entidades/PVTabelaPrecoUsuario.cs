@@ -10,13 +10,15 @@ namespace CRM.Entidades.entidades
     public class PVTabelaPrecoUsuario : SyncEntity
     {
         [Key] [Column("IDPVTABELAPRECOUSUARIO")]
-        public long IDPVTabelaPrecoUsuario { get; set; }
+        public long IDPVTABELAPRECOUSUARIO { get; set; }
         [Column("DATAHORAFIMVIGENCIA")]
         public DateTime? DataHoraFimVigencia { get; set; }
         [Column("DATAHORAINICIOVIGENCIA")]
         public DateTime? DataHoraInicioVigencia { get; set; }
         [NotMapped]
         public DateTime Datahoracadastro { get; set; }
+        [Column("IDPVTABELAPRECO")]
+        public long? IDPVTABELAPRECO { get; set; }
         [Column("IDUSUARIO")]
         public long? IDUsuario { get; set; }
         [NotMapped]

@@ -12,7 +12,7 @@ namespace CRM.Entidades.entidades
         [Key] [Column("IDPARCEIRO")]
         public long IDParceiro { get; set; }
         [Column("ANONIMIZADO")]
-        public string Anonimizado { get; set; }
+        public decimal? Anonimizado { get; set; }
         [Column("BLOQUEADO")]
         public bool? Bloqueado { get; set; }
         [Column("BLOQUEIO")]
@@ -24,14 +24,14 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public bool Checked { get; set; }
         [Column("CLIENTENAOCLIENTE")]
-        public string Clientenaocliente { get; set; }
+        public decimal? Clientenaocliente { get; set; }
         public Parceiro Clone()
         {
             return (Parceiro)MemberwiseClone();
         }
 
         [Column("CODIGO")]
-        public string Codigo { get; set; }
+        public decimal? Codigo { get; set; }
         [Column("CONTRIBUINTE")]
         public string Contribuinte { get; set; }
         [Column("DATACADASTRO")]
@@ -83,11 +83,11 @@ namespace CRM.Entidades.entidades
         [Column("INSTAGRAM")]
         public string Instagram { get; set; }
         [Column("INTERCOOPERADO")]
-        public string Intercooperado { get; set; }
+        public bool? Intercooperado { get; set; }
         [Column("LINKEDIN")]
         public string Linkedin { get; set; }
-        [Column("LOCALENTIDADE")]
-        public string LocalEntidade { get; set; }
+        [NotMapped]
+        public Local LocalEntidade { get; set; }
         [Column("OBSERVACAO")]
         public string Observacao { get; set; }
         [Column("PARCEIROPADRAOCONFLITO")]
@@ -97,17 +97,17 @@ namespace CRM.Entidades.entidades
         [Column("PARECERGERENTE")]
         public string Parecergerente { get; set; }
         [Column("PRESTASERVICOMAQUINATERCEIRO")]
-        public string Prestaservicomaquinaterceiro { get; set; }
+        public decimal? Prestaservicomaquinaterceiro { get; set; }
         [Column("PROSPECT")]
-        public string Prospect { get; set; }
+        public decimal? Prospect { get; set; }
         [Column("RECEBEPREMIACAO")]
-        public string Recebepremiacao { get; set; }
+        public bool? Recebepremiacao { get; set; }
         [Column("REVENDA")]
-        public string Revenda { get; set; }
+        public decimal? Revenda { get; set; }
         [Column("TEREOS")]
         public string Tereos { get; set; }
         [Column("TORLELIO")]
-        public string Torlelio { get; set; }
+        public bool? Torlelio { get; set; }
         [Column("URLKML")]
         public string Urlkml { get; set; }
         [Column("UTILIZASERVICOMAQUINATERCEIRO")]
@@ -149,7 +149,7 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public List<Tipoparceiro> listTipoparceiro { get; set; }
         [NotMapped]
-        public object localpadrao { get; set; }
+        public Local localpadrao { get; set; }
         [Column("MATRICULA")]
         public string matricula { get; set; }
         [Column("NOME")]
@@ -161,6 +161,6 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public PessoaJuridica pessoaJuridica { get; set; }
         [Column("TIPOPESSOA")]
-        public int tipoPessoa { get; set; }
+        public decimal tipoPessoa { get; set; }
     }
 }

@@ -52,7 +52,7 @@ namespace CRM.Entidades.entidades
         [Column("IDSITUACAO")]
         public long? IDSituacao { get; set; }
         [Column("MATRICULA")]
-        public string Matricula { get; set; }
+        public long? Matricula { get; set; }
         [Column("NOME")]
         public string Nome { get; set; }
         [Column("NOMECONJUGE")]

@@ -21,7 +21,7 @@ namespace CRM.Entidades.entidades
         public long IDParceiro { get; set; }
         [NotMapped]
         public List<ParceiroClassificacao> ListParceiroClassificacao { get; set; }
-        [Column("PARCEIROENTIDADE")]
-        public string ParceiroEntidade { get; set; }
+        [NotMapped]
+        public Parceiro ParceiroEntidade { get; set; }
     }
 }

@@ -28,7 +28,7 @@ namespace CRM.Entidades.entidades
         [Column("OBSERVACAO")]
         public string Observacao { get; set; }
         [Column("VALIDADE")]
-        public string Validade { get; set; }
+        public DateTime? Validade { get; set; }
         [NotMapped]
         public string categoriaDocumentosDescricao { get; set; }
         [Column("DATAVALIDADE")]

@@ -26,12 +26,12 @@ namespace CRM.Entidades.entidades
         [Column("IDTIPOPESSOA")]
         public long? Idtipopessoa { get; set; }
         [Column("PESSOAPOLITICAMENTEEXPOSTA")]
-        public string PessoaPoliticamenteExposta { get; set; }
+        public decimal? PessoaPoliticamenteExposta { get; set; }
         [Column("CARGO")]
         public string cargo { get; set; }
         [Column("NOME")]
         public string nome { get; set; }
         [Column("PARTICIPACAO")]
-        public string participacao { get; set; }
+        public decimal participacao { get; set; }
     }
 }

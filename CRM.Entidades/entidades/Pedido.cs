@@ -12,15 +12,15 @@ namespace CRM.Entidades.entidades
         [Key] [Column("IDPEDIDO")]
         public long IDPedido { get; set; }
         [Column("ATENDIDO")]
-        public string Atendido { get; set; }
+        public bool? Atendido { get; set; }
         [Column("CANCELADO")]
-        public string Cancelado { get; set; }
+        public bool? Cancelado { get; set; }
         [Column("CODIGO")]
         public string Codigo { get; set; }
         [Column("DATACADASTRO")]
         public DateTime? DataCadastro { get; set; }
         [Column("FINALIZADO")]
-        public string Finalizado { get; set; }
+        public bool? Finalizado { get; set; }
         [Column("IDATENDIMENTO")]
         public long? IDAtendimento { get; set; }
         [Column("IDCONDICAODEPAGAMENTO")]
@@ -28,6 +28,6 @@ namespace CRM.Entidades.entidades
         [Column("IDLOCALENTREGA")]
         public long? IDLocalEntrega { get; set; }
         [Column("PARCIALMENTEATENDIDO")]
-        public string Parcialmenteatendido { get; set; }
+        public bool? Parcialmenteatendido { get; set; }
     }
 }

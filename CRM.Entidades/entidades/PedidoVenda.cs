@@ -12,7 +12,7 @@ namespace CRM.Entidades.entidades
         [Key] [Column("IDPEDIDOVENDA")]
         public long IDPedidoVenda { get; set; }
         [Column("APROVADO")]
-        public string Aprovado { get; set; }
+        public bool? Aprovado { get; set; }
         [Column("AREAPEDIDO")]
         public decimal? Areapedido { get; set; }
         [Column("AREAPLANOSAFRA")]
@@ -20,11 +20,11 @@ namespace CRM.Entidades.entidades
         [Column("ASSINATURA")]
         public string Assinatura { get; set; }
         [Column("ATENDIDO")]
-        public string Atendido { get; set; }
+        public bool? Atendido { get; set; }
         [Column("BLOQUEADO")]
         public bool? Bloqueado { get; set; }
         [Column("CANCELADO")]
-        public string Cancelado { get; set; }
+        public bool? Cancelado { get; set; }
         [Column("CODIGO")]
         public string Codigo { get; set; }
         [Column("DATACADASTRO")]
@@ -38,7 +38,7 @@ namespace CRM.Entidades.entidades
         [Column("EXIBIRVALORCOMMODITY")]
         public decimal? Exibirvalorcommodity { get; set; }
         [Column("FINALIZADO")]
-        public string Finalizado { get; set; }
+        public bool? Finalizado { get; set; }
         [Column("IDATENDIMENTO")]
         public long? IDAtendimento { get; set; }
         [Column("IDCONDICAODEPAGAMENTO")]
@@ -58,17 +58,17 @@ namespace CRM.Entidades.entidades
         [Column("IDUNIDADEDEMEDIDAAREA")]
         public long? Idunidadedemedidaarea { get; set; }
         [Column("INTEGRADO")]
-        public string Integrado { get; set; }
+        public bool? Integrado { get; set; }
         [Column("OBSERVACAO")]
         public string Observacao { get; set; }
         [Column("PARCIALMENTEATENDIDO")]
-        public string Parcialmenteatendido { get; set; }
+        public bool? Parcialmenteatendido { get; set; }
         [NotMapped]
         public decimal PercentualMargem { get; set; }
         [Column("TROCA")]
-        public string Troca { get; set; }
+        public bool? Troca { get; set; }
         [Column("VALIDARCOTA")]
-        public string ValidarCota { get; set; }
+        public int? ValidarCota { get; set; }
         [Column("VALORMARGEM")]
         public decimal ValorMargem { get; set; }
     }

@@ -12,13 +12,13 @@ namespace CRM.Entidades.entidades
         [Key] [Column("IDPEDIDOVENDAATENDIDO")]
         public long IDPedidoVendaAtendido { get; set; }
         [Column("APROVADO")]
-        public string Aprovado { get; set; }
+        public bool? Aprovado { get; set; }
         [Column("ATENDIDO")]
-        public string Atendido { get; set; }
+        public bool? Atendido { get; set; }
         [Column("BLOQUEADO")]
         public bool? Bloqueado { get; set; }
         [Column("CANCELADO")]
-        public string Cancelado { get; set; }
+        public bool? Cancelado { get; set; }
         [Column("CHAVEPEDIDOERP")]
         public string Chavepedidoerp { get; set; }
         [Column("DATACADASTRO")]
@@ -26,7 +26,7 @@ namespace CRM.Entidades.entidades
         [Column("DATAENTREGA")]
         public DateTime? DataEntrega { get; set; }
         [Column("FRETECIF")]
-        public string Fretecif { get; set; }
+        public bool? Fretecif { get; set; }
         [Column("IDCONDICAODEPAGAMENTO")]
         public long? IDCondicaoDePagamento { get; set; }
         [Column("IDFILIALENTREGA")]
@@ -46,10 +46,10 @@ namespace CRM.Entidades.entidades
         [Column("OBSERVACAOAPROVADOR")]
         public string Observacaoaprovador { get; set; }
         [Column("PARCIALMENTEATENDIDO")]
-        public string Parcialmenteatendido { get; set; }
+        public bool? Parcialmenteatendido { get; set; }
         [Column("VALORTOTAL")]
         public decimal? ValorTotal { get; set; }
         [Column("VENCIMENTONOFATURAMENTO")]
-        public string Vencimentonofaturamento { get; set; }
+        public bool? Vencimentonofaturamento { get; set; }
     }
 }

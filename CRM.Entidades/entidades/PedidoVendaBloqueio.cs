@@ -26,7 +26,7 @@ namespace CRM.Entidades.entidades
         [Column("IDTIPONEGOCIACAO")]
         public long? IDTipoNegociacao { get; set; }
         [Column("LIBERADO")]
-        public string Liberado { get; set; }
+        public decimal? Liberado { get; set; }
         [Column("TIPOBLOQUEIO")]
         public int? Tipobloqueio { get; set; }
         [Column("VALORLIMITEDIFERENCA")]

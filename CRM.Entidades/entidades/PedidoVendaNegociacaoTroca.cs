@@ -34,9 +34,9 @@ namespace CRM.Entidades.entidades
         [Column("PERCENTUALSENAR")]
         public decimal PercentualSENAR { get; set; }
         [Column("PREFIXADODOLLAR")]
-        public string Prefixadodollar { get; set; }
+        public decimal? Prefixadodollar { get; set; }
         [Column("PREFIXADOREAIS")]
-        public string Prefixadoreais { get; set; }
+        public decimal? Prefixadoreais { get; set; }
         [Column("QUANTIDADEENTREGAR")]
         public decimal? Quantidadeentregar { get; set; }
         [Column("VALORCOMMODITY")]

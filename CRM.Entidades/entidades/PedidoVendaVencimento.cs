@@ -18,7 +18,7 @@ namespace CRM.Entidades.entidades
         [Column("IDPRAZOCONDICAODEPAGAMENTO")]
         public long? IDPrazoCondicaoDePagamento { get; set; }
         [Column("PRAZO")]
-        public string Prazo { get; set; }
+        public decimal? Prazo { get; set; }
         [Column("VALOR")]
         public decimal? Valor { get; set; }
         [Column("VALORTOTAL")]

@@ -16,7 +16,7 @@ namespace CRM.Entidades.entidades
         [Column("DATAENTREGA_ITENS")]
         public DateTime? Dataentrega_itens { get; set; }
         [Column("DISTANCIAENTREGA")]
-        public string DistanciaEntrega { get; set; }
+        public decimal? DistanciaEntrega { get; set; }
         [Column("IDATENDIMENTO")]
         public long? IDAtendimento { get; set; }
         [Column("IDCIDADEENTREGA")]
@@ -32,36 +32,36 @@ namespace CRM.Entidades.entidades
         [Column("PEDASSINATURA")]
         public string Pedassinatura { get; set; }
         [Column("PEDDATAENTREGA")]
-        public string Peddataentrega { get; set; }
+        public DateTime? Peddataentrega { get; set; }
         [Column("PEDDESCONTOPONTUALIDADE")]
         public decimal? Peddescontopontualidade { get; set; }
         [Column("PEDENTREGARETIRADA")]
         public string Pedentregaretirada { get; set; }
         [Column("PEDFINANCIADO")]
-        public string Pedfinanciado { get; set; }
+        public bool? Pedfinanciado { get; set; }
         [Column("PEDIDFILIAL")]
         public string Pedidfilial { get; set; }
         [Column("PEDIDLOCALENTREGA")]
-        public string Pedidlocalentrega { get; set; }
+        public long? Pedidlocalentrega { get; set; }
         [Column("PEDIDLOCALFATURAMENTO")]
-        public string Pedidlocalfaturamento { get; set; }
+        public long? Pedidlocalfaturamento { get; set; }
         [Column("PEDIDPARCEIROATENDIMENTO")]
-        public string Pedidparceiroatendimento { get; set; }
+        public long? Pedidparceiroatendimento { get; set; }
         [Column("PEDIDPARCEIROENTREGA")]
-        public string Pedidparceiroentrega { get; set; }
+        public long? Pedidparceiroentrega { get; set; }
         [Column("PEDIDSAFRA")]
-        public string Pedidsafra { get; set; }
+        public long? Pedidsafra { get; set; }
         [Column("PEDIDTIPODOCUMENTOCOBRANCA")]
-        public string Pedidtipodocumentocobranca { get; set; }
+        public long? Pedidtipodocumentocobranca { get; set; }
         [Column("PEDIDTIPONEGOCIACAO")]
-        public string Pedidtiponegociacao { get; set; }
+        public long? Pedidtiponegociacao { get; set; }
         [Column("PEDOBSERVACAO")]
         public string Pedobservacao { get; set; }
         [Column("PEDREALIZADOFEIRA")]
-        public string Pedrealizadofeira { get; set; }
+        public decimal? Pedrealizadofeira { get; set; }
         [Column("PEDTROCA")]
-        public string Pedtroca { get; set; }
+        public bool? Pedtroca { get; set; }
         [Column("PEDVENCIMENTONOFATURAMENTO")]
-        public string Pedvencimentonofaturamento { get; set; }
+        public bool? Pedvencimentonofaturamento { get; set; }
     }
 }

@@ -18,7 +18,7 @@ namespace CRM.Entidades.entidades
         [Column("DATAEXPEDICAO")]
         public DateTime? Dataexpedicao { get; set; }
         [Column("EMPREGADOR")]
-        public string Empregador { get; set; }
+        public decimal? Empregador { get; set; }
         [Column("HOBBY")]
         public string Hobby { get; set; }
         [Column("IDOPERADORA")]
@@ -46,13 +46,13 @@ namespace CRM.Entidades.entidades
         [Column("NOMEPAI")]
         public string Nomepai { get; set; }
         [Column("NUMERODEPENDENTES")]
-        public string Numerodependentes { get; set; }
+        public decimal? Numerodependentes { get; set; }
         [Column("ORGAOEXPEDIDOR")]
         public string Orgaoexpedidor { get; set; }
         [Column("PESSOAPOLITICAMENTEEXPOSTA")]
-        public int PessoaPoliticamenteExposta { get; set; }
+        public long PessoaPoliticamenteExposta { get; set; }
         [Column("RENDAMENSAL")]
-        public string Rendamensal { get; set; }
+        public decimal? Rendamensal { get; set; }
         [Column("TIMEFUTEBOL")]
         public string TimeFutebol { get; set; }
         [NotMapped]
@@ -80,6 +80,6 @@ namespace CRM.Entidades.entidades
         [Column("RG")]
         public string rg { get; set; }
         [Column("SEXO")]
-        public int sexo { get; set; }
+        public decimal sexo { get; set; }
     }
 }

@@ -20,6 +20,6 @@ namespace CRM.Entidades.entidades
         [Column("IDCONDICAODEPAGAMENTO")]
         public long? IDCondicaoDePagamento { get; set; }
         [Column("PARCELA")]
-        public string Parcela { get; set; }
+        public decimal? Parcela { get; set; }
     }
 }

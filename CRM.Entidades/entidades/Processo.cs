@@ -14,7 +14,7 @@ namespace CRM.Entidades.entidades
         [Column("ATIVO")]
         public bool? Ativo { get; set; }
         [Column("CODIGO")]
-        public string Codigo { get; set; }
+        public decimal? Codigo { get; set; }
         [Column("DATAVALIDADE")]
         public DateTime? DataValidade { get; set; }
         [Column("DESCRICAO")]
@@ -22,7 +22,7 @@ namespace CRM.Entidades.entidades
         [Column("IDPEDIDOVENDA")]
         public long? IDPedidoVenda { get; set; }
         [Column("LOCALRESTRITO")]
-        public string LocalRestrito { get; set; }
+        public int? LocalRestrito { get; set; }
         [Column("ORDEM")]
         public int? Ordem { get; set; }
         [Column("PRECOALVO")]
@@ -30,11 +30,11 @@ namespace CRM.Entidades.entidades
         [Column("PROCESSODESCONTOEDADOSCADASTRAIS")]
         public decimal? ProcessoDescontoEDadosCadastrais { get; set; }
         [Column("PROCESSOFAIXAMARGEMSUBGRUPO")]
-        public string ProcessoFaixaMargemSubGrupo { get; set; }
+        public decimal? ProcessoFaixaMargemSubGrupo { get; set; }
         [Column("PROCESSOFAIXAMARGEMTABELADEPRECO")]
         public decimal? ProcessoFaixaMargemTabelaDePreco { get; set; }
         [Column("PROCESSOAPROVACAOFAIXACOMISSAO")]
-        public string Processoaprovacaofaixacomissao { get; set; }
+        public decimal? Processoaprovacaofaixacomissao { get; set; }
         [Column("PROCESSOAPROVACAOSEGMENTACAOCLASSEDEPRODUTO")]
         public string Processoaprovacaosegmentacaoclassedeproduto { get; set; }
         [Column("PROCESSOAPROVACAOSEGMENTACAOFAIXADESCONTO")]
@@ -42,7 +42,7 @@ namespace CRM.Entidades.entidades
         [Column("PROCESSODESCONTO")]
         public decimal? Processodesconto { get; set; }
         [Column("PROCESSOEDICAOFAIXACOMISSAO")]
-        public string Processoedicaofaixacomissao { get; set; }
+        public decimal? Processoedicaofaixacomissao { get; set; }
         [Column("PROCESSOFAIXADESCONTO")]
         public decimal? Processofaixadesconto { get; set; }
         [Column("PROCESSOFAIXADESCONTOGERAL")]
@@ -50,7 +50,7 @@ namespace CRM.Entidades.entidades
         [Column("PROCESSOFAIXADESCONTOSUBGRUPO")]
         public decimal? ProcessofaixadescontoSubGrupo { get; set; }
         [Column("PROCESSOFAIXALIMITE")]
-        public string Processofaixalimite { get; set; }
+        public decimal? Processofaixalimite { get; set; }
         [Column("PROCESSOTIPONEGOCIACAO")]
         public string Processotiponegociacao { get; set; }
     }

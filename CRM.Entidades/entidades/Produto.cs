@@ -84,23 +84,23 @@ namespace CRM.Entidades.entidades
         [Column("PRECO")]
         public decimal? Preco { get; set; }
         [NotMapped]
-        public List<object> ProdutoClasse { get; set; }
+        public List<ProdutoClasse> ProdutoClasse { get; set; }
         [Column("PRODUTOSUPORTARMONITOR")]
-        public string ProdutoSuportarMonitor { get; set; }
+        public int? ProdutoSuportarMonitor { get; set; }
         [Column("PRODUTOAGRICOLA")]
         public string Produtoagricola { get; set; }
         [Column("QUANTIDADEAPRESENTACAO")]
         public decimal QuantidadeApresentacao { get; set; }
         [Column("QUANTIDADEFRACAO")]
         public decimal? QuantidadeFracao { get; set; }
-        [Column("REGISTRANTEENTIDADE")]
-        public string RegistranteEntidade { get; set; }
+        [NotMapped]
+        public Registrante RegistranteEntidade { get; set; }
         [Column("REQUERDADOSDEFERTILIZANTE")]
         public bool RequerDadosDeFertilizante { get; set; }
         [Column("REQUERSAFRA")]
         public bool? RequerSafra { get; set; }
         [Column("SEMENTE")]
-        public string Semente { get; set; }
+        public int? Semente { get; set; }
         [Column("TIPOFRETE")]
         public int TipoFrete { get; set; }
         [Column("TIPOPRODUTO")]
@@ -108,7 +108,7 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public UnidadeDeMedida UnidadeDeMedidaEntidade { get; set; }
         [NotMapped]
-        public object UnidadeDeMedidaVendaEntidade { get; set; }
+        public UnidadeDeMedida UnidadeDeMedidaVendaEntidade { get; set; }
         [Column("VERSAOLAYOUT")]
         public int VersaoLayout { get; set; }
         [Column("VOLUMECUBICO")]

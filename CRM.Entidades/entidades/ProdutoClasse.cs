@@ -11,8 +11,8 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPRODUTOCLASSE")]
         public long IDProdutoClasse { get; set; }
-        [Column("CLASSEDEPRODUTOENTIDADE")]
-        public string ClasseDeProdutoEntidade { get; set; }
+        [NotMapped]
+        public ClasseDeProduto ClasseDeProdutoEntidade { get; set; }
         [Column("IDCLASSEDEPRODUTO")]
         public long IDClasseDeProduto { get; set; }
         [Column("IDPRODUTO")]

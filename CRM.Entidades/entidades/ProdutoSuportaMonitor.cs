@@ -12,7 +12,7 @@ namespace CRM.Entidades.entidades
         [Key] [Column("IDPRODUTOSUPORTAMONITOR")]
         public long IDProdutoSuportaMonitor { get; set; }
         [Column("ADAPTADO")]
-        public string Adaptado { get; set; }
+        public int? Adaptado { get; set; }
         [Column("ATIVO")]
         public bool? Ativo { get; set; }
         [Column("IDPRODUTO")]
@@ -20,6 +20,6 @@ namespace CRM.Entidades.entidades
         [Column("IDPRODUTOMONITOR")]
         public long? IDProdutoMonitor { get; set; }
         [Column("PROCESSAMAPADEAPLICACAO")]
-        public string ProcessaMapaDeAplicacao { get; set; }
+        public int? ProcessaMapaDeAplicacao { get; set; }
     }
 }

@@ -28,7 +28,7 @@ namespace CRM.Entidades.entidades
         [Column("DATASYNC")]
         public DateTime DataSync { get; set; }
         [Column("DISTANCIAFILIAL")]
-        public string Distanciafilial { get; set; }
+        public decimal? Distanciafilial { get; set; }
         [NotMapped]
         public string Endereco { get; set; }
         [Column("IDCIDADE")]
@@ -46,9 +46,9 @@ namespace CRM.Entidades.entidades
         [Column("LATITUDE")]
         public string Latitude { get; set; }
         [NotMapped]
-        public List<object> ListaPlanoSafra { get; set; }
+        public List<PlanoSafra> ListaPlanoSafra { get; set; }
         [NotMapped]
-        public List<object> ListaPlantioColheita { get; set; }
+        public List<Plantiocolheita> ListaPlantioColheita { get; set; }
         [NotMapped]
         public List<Talhaofisico> ListaTalhaoFisico { get; set; }
         [NotMapped]
@@ -59,8 +59,8 @@ namespace CRM.Entidades.entidades
         public string Longitude { get; set; }
         [NotMapped]
         public string Nome { get; set; }
-        [Column("POSSEENTIDADE")]
-        public string PosseEntidade { get; set; }
+        [NotMapped]
+        public Posse PosseEntidade { get; set; }
         [NotMapped]
         public string Telefone { get; set; }
         [Column("TIPOPROPRIEDADE")]
@@ -74,6 +74,6 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public decimal vi_areaCultivavel { get; set; }
         [NotMapped]
-        public string vi_idVinculoImobiliario { get; set; }
+        public long? vi_idVinculoImobiliario { get; set; }
     }
 }

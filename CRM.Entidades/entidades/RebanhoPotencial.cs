@@ -32,15 +32,15 @@ namespace CRM.Entidades.entidades
         [Column("IDUSUARIO")]
         public long? IDUsuario { get; set; }
         [Column("MEDIAPRODUCAOLITROS")]
-        public string MediaProducaoLitros { get; set; }
+        public decimal MediaProducaoLitros { get; set; }
         [Column("NUMERODEANIMAIS")]
-        public string NumeroDeAnimais { get; set; }
+        public decimal NumeroDeAnimais { get; set; }
         [Column("POTENCIAL")]
-        public string Potencial { get; set; }
+        public decimal Potencial { get; set; }
         [Column("POTENCIALTOTAL")]
         public decimal PotencialTotal { get; set; }
         [Column("PRODUCAODELITROS")]
-        public string ProducaoDeLitros { get; set; }
+        public decimal ProducaoDeLitros { get; set; }
         [Column("UTILIZAINSEMINACAOARTIFICIAL")]
         public bool UtilizaInseminacaoArtificial { get; set; }
     }

@@ -20,8 +20,8 @@ namespace CRM.Entidades.entidades
         [Column("IDREBANHOLEITEIRO")]
         public long? IDRebanhoLeiteiro { get; set; }
         [Column("LITROSLEITEDIA")]
-        public string LitrosLeiteDia { get; set; }
+        public decimal? LitrosLeiteDia { get; set; }
         [Column("NUMEROANIMAIS")]
-        public int Numeroanimais { get; set; }
+        public decimal Numeroanimais { get; set; }
     }
 }

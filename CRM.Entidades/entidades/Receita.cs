@@ -40,7 +40,7 @@ namespace CRM.Entidades.entidades
         [Column("VALORVENDAUNITARIOPRODUTIVIDADE")]
         public decimal? ValorVendaUnitarioProdutividade { get; set; }
         [Column("ANOFIMVIGENCIA")]
-        public int anoFimVigencia { get; set; }
+        public decimal anoFimVigencia { get; set; }
         [Column("ANOINICIOVIGENCIA")]
         public int anoInicioVigencia { get; set; }
         [NotMapped]

@@ -40,25 +40,25 @@ namespace CRM.Entidades.entidades
         [Column("IDPARCEIRO")]
         public long? IDParceiro { get; set; }
         [Column("MAIORANTECIPACAO")]
-        public string MaiorAntecipacao { get; set; }
+        public int? MaiorAntecipacao { get; set; }
         [Column("MAIORATRASODETITULO")]
-        public string MaiorAtrasoDeTitulo { get; set; }
+        public int? MaiorAtrasoDeTitulo { get; set; }
         [Column("NUMEROTITULOSANTECIPADOS")]
-        public string NumeroTitulosAntecipados { get; set; }
+        public int? NumeroTitulosAntecipados { get; set; }
         [Column("NUMEROCHEQUESDEVOLVIDOS")]
-        public string Numerochequesdevolvidos { get; set; }
+        public int? Numerochequesdevolvidos { get; set; }
         [Column("NUMERODECOMPRAS")]
-        public string Numerodecompras { get; set; }
+        public int? Numerodecompras { get; set; }
         [Column("NUMERODEPEDIDOS")]
-        public string Numerodepedidos { get; set; }
+        public int? Numerodepedidos { get; set; }
         [Column("NUMERODETITULOSATRASADOS")]
-        public string Numerodetitulosatrasados { get; set; }
+        public int? Numerodetitulosatrasados { get; set; }
         [Column("NUMERODETITULOSPENDENTES")]
-        public string Numerodetitulospendentes { get; set; }
+        public int? Numerodetitulospendentes { get; set; }
         [Column("NUMERODETITULOSPONTUAIS")]
-        public string Numerodetitulospontuais { get; set; }
+        public int? Numerodetitulospontuais { get; set; }
         [Column("NUMERODETITULOSVENCIDOS")]
-        public string Numerodetitulosvencidos { get; set; }
+        public int? Numerodetitulosvencidos { get; set; }
         [Column("SALDODETITULOSARECEBER")]
         public decimal? SaldoDeTitulosAReceber { get; set; }
         [Column("SALDODETITULOSVENCIDOS")]

@@ -26,6 +26,6 @@ namespace CRM.Entidades.entidades
         [Column("SITUACAO")]
         public int Situacao { get; set; }
         [NotMapped]
-        public List<object> listLancamentos { get; set; }
+        public List<SSServicoLancamento> listLancamentos { get; set; }
     }
 }

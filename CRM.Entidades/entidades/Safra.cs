@@ -16,7 +16,7 @@ namespace CRM.Entidades.entidades
         [Column("BLOQUEARINSUMOS")]
         public bool? BloquearInsumos { get; set; }
         [Column("CODIGO")]
-        public string Codigo { get; set; }
+        public int? Codigo { get; set; }
         [Column("DATAFIM")]
         public DateTime? DataFim { get; set; }
         [Column("DATAINICIO")]

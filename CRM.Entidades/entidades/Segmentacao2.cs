@@ -28,6 +28,6 @@ namespace CRM.Entidades.entidades
         [Column("PERIODO")]
         public string Periodo { get; set; }
         [Column("VISITAS")]
-        public string Visitas { get; set; }
+        public decimal? Visitas { get; set; }
     }
 }

@@ -30,11 +30,11 @@ namespace CRM.Entidades.entidades
         [Column("OBSERVACAO")]
         public string Observacao { get; set; }
         [Column("PARACOBRANCA")]
-        public string ParaCobranca { get; set; }
+        public int? ParaCobranca { get; set; }
         [Column("QUANTIDADEEXECUTADOS")]
         public decimal? QuantidadeExecutados { get; set; }
         [Column("QUILOMETRAGEM")]
-        public string Quilometragem { get; set; }
+        public decimal? Quilometragem { get; set; }
         [Column("SA")]
         public string Sa { get; set; }
         [Column("TEMPO")]

@@ -11,6 +11,8 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDSERVICOATENDIMENTOIMAGEM")]
         public long IDServicoatendimentoimagem { get; set; }
+        [Column("DATACADASTRO")]
+        public DateTime? Datacadastro { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
         [Column("IDSERVICOATENDIMENTO")]
@@ -20,7 +22,7 @@ namespace CRM.Entidades.entidades
         [Column("IMAGEMNOME")]
         public string ImagemNome { get; set; }
         [Column("IMAGEMDESTAQUE")]
-        public string Imagemdestaque { get; set; }
+        public decimal? Imagemdestaque { get; set; }
         [Column("LATITUDE")]
         public string Latitude { get; set; }
         [Column("LONGITUDE")]

@@ -20,8 +20,8 @@ namespace CRM.Entidades.entidades
         [Column("IDUSUARIO")]
         public long? IDUsuario { get; set; }
         [Column("IMPROCEDENTE")]
-        public string Improcedente { get; set; }
+        public bool? Improcedente { get; set; }
         [Column("PROCEDENTE")]
-        public string Procedente { get; set; }
+        public bool? Procedente { get; set; }
     }
 }

@@ -12,7 +12,7 @@ namespace CRM.Entidades.entidades
         [Key] [Column("IDSOLICITACAOFEEDBACK")]
         public long IDSolicitacaoFeedback { get; set; }
         [Column("AVALIACAO")]
-        public string Avaliacao { get; set; }
+        public int? Avaliacao { get; set; }
         [Column("DATAHORACADASTRO")]
         public DateTime? DataHoraCadastro { get; set; }
         [Column("DATARETORNOCLIENTE")]

@@ -16,6 +16,6 @@ namespace CRM.Entidades.entidades
         [Column("LISTATABELADECAMBIOITENS")]
         public string ListaTabelaDeCambioItens { get; set; }
         [NotMapped]
-        public object MoedaDeSaidaEntidade { get; set; }
+        public PVMoeda MoedaDeSaidaEntidade { get; set; }
     }
 }

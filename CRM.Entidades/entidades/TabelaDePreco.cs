@@ -12,7 +12,7 @@ namespace CRM.Entidades.entidades
         [Key] [Column("IDTABELADEPRECO")]
         public long IDTabelaDePreco { get; set; }
         [Column("CODIGO")]
-        public string Codigo { get; set; }
+        public int? Codigo { get; set; }
         [Column("DATAFIMVIGENCIA")]
         public DateTime? DataFimVigencia { get; set; }
         [Column("DATAINICIOVIGENCIA")]
@@ -22,7 +22,7 @@ namespace CRM.Entidades.entidades
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
         [Column("DOLAR")]
-        public string Dolar { get; set; }
+        public bool? Dolar { get; set; }
         [Column("IDGRUPOEMPRESARIAL")]
         public long? IDGrupoEmpresarial { get; set; }
     }

@@ -12,7 +12,7 @@ namespace CRM.Entidades.entidades
         [Key] [Column("IDTABELAPRECOFRETE")]
         public long IDTabelaPrecoFrete { get; set; }
         [Column("CODIGO")]
-        public string Codigo { get; set; }
+        public decimal? Codigo { get; set; }
         [Column("DATAFIMVIGENCIA")]
         public DateTime? DataFimVigencia { get; set; }
         [Column("DATAINICIOVIGENCIA")]

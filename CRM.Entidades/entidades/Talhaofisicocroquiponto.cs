@@ -24,7 +24,7 @@ namespace CRM.Entidades.entidades
         [Column("ORDEM")]
         public int? Ordem { get; set; }
         [Column("PONTOINICIO")]
-        public string PontoInicio { get; set; }
+        public int? PontoInicio { get; set; }
         [Column("ZINDEX")]
         public string Zindex { get; set; }
     }

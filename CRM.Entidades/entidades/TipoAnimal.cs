@@ -12,7 +12,7 @@ namespace CRM.Entidades.entidades
         [Key] [Column("IDTIPOANIMAL")]
         public long IDTipoAnimal { get; set; }
         [Column("CODIGO")]
-        public string Codigo { get; set; }
+        public decimal Codigo { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
     }

@@ -14,7 +14,7 @@ namespace CRM.Entidades.entidades
         [Column("ATIVO")]
         public bool? Ativo { get; set; }
         [Column("CODIGO")]
-        public string Codigo { get; set; }
+        public int? Codigo { get; set; }
         [Column("COR")]
         public string Cor { get; set; }
         [Column("DESCRICAO")]

@@ -12,6 +12,6 @@ namespace CRM.Entidades.entidades
         [Key] [Column("IDUSUARIOCONTRATADO")]
         public long IDUsuarioContratado { get; set; }
         [NotMapped]
-        public List<object> UsuarioContratadoUsuarioCRMList { get; set; }
+        public List<UsuarioContratadoUsuarioCRM> UsuarioContratadoUsuarioCRMList { get; set; }
     }
 }

@@ -11,6 +11,8 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDUSUARIOCONTRATADOUSUARIOCRM")]
         public long IDUsuarioContratadoUsuarioCRM { get; set; }
+        [NotMapped]
+        public long IDUsuario { get; set; }
         [Column("IDUSUARIOCONTRATADO")]
         public long? IDUsuarioContratado { get; set; }
     }

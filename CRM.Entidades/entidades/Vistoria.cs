@@ -12,11 +12,11 @@ namespace CRM.Entidades.entidades
         [Key] [Column("IDVISTORIA")]
         public long IDVistoria { get; set; }
         [Column("BIENALIDADE")]
-        public string Bienalidade { get; set; }
+        public long? Bienalidade { get; set; }
         [Column("CODIGO")]
-        public string Codigo { get; set; }
+        public decimal? Codigo { get; set; }
         [Column("CONDICOESCLIMATICAS")]
-        public string CondicoesClimaticas { get; set; }
+        public long? CondicoesClimaticas { get; set; }
         [Column("DATACADASTRO")]
         public DateTime? DataCadastro { get; set; }
         [Column("DATAFLORADAPRINCIPAL")]
@@ -28,7 +28,7 @@ namespace CRM.Entidades.entidades
         [Column("DATA_VISTORIA")]
         public DateTime? Data_vistoria { get; set; }
         [Column("ENFOLHAMENTO")]
-        public string Enfolhamento { get; set; }
+        public long? Enfolhamento { get; set; }
         [Column("IDATENDIMENTO")]
         public long? IDAtendimento { get; set; }
         [Column("IDESTAGIO")]
@@ -68,9 +68,9 @@ namespace CRM.Entidades.entidades
         [Column("PERCENTUALGERMINACAO")]
         public decimal? Percentualgerminacao { get; set; }
         [Column("PLANTASPORMETRO")]
-        public string PlantasPorMetro { get; set; }
+        public decimal? PlantasPorMetro { get; set; }
         [Column("PREVISAOCOLHEITA")]
-        public string PrevisaoColheita { get; set; }
+        public DateTime? PrevisaoColheita { get; set; }
         [Column("PREVISAOPRODUTIVIDADE")]
         public decimal? Previsaoprodutividade { get; set; }
         [Column("PRODUT_VISTORIA")]

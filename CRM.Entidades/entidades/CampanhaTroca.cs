@@ -62,9 +62,9 @@ namespace CRM.Entidades.entidades
         [Column("MOEDA")]
         public string Moeda { get; set; }
         [Column("OCULTARVALORESSIMULACAOTROCA")]
-        public decimal? OcultarValoresSimulacaoTroca { get; set; }
+        public bool? OcultarValoresSimulacaoTroca { get; set; }
         [Column("PERMITEEDITARVALORPRODUTO")]
-        public decimal? PermiteEditarValorProduto { get; set; }
+        public bool? PermiteEditarValorProduto { get; set; }
         [Column("QTDEDIASCAMPANHAABERTA")]
         public decimal? QtdeDiasCampanhaAberta { get; set; }
         [Column("QTDEMINIMAPRODUTOS")]
@@ -74,7 +74,7 @@ namespace CRM.Entidades.entidades
         [Column("TIPOCAMPANHAINSUMO")]
         public int? TipoCampanhaInsumo { get; set; }
         [Column("USATABELADEPRECO")]
-        public decimal? UsaTabelaDePreco { get; set; }
+        public bool? UsaTabelaDePreco { get; set; }
         [Column("VALORTROCA")]
         public decimal? ValorTroca { get; set; }
     }

@@ -12,7 +12,7 @@ namespace CRM.Entidades.entidades
         [Key] [Column("IDCATEGORIACREDITO")]
         public long IDCategoriaCredito { get; set; }
         [Column("ALTERARVALOR")]
-        public decimal? AlterarValor { get; set; }
+        public bool? AlterarValor { get; set; }
         [Column("ATIVO")]
         public bool Ativo { get; set; }
         [Column("CODIGO")]

@@ -16,7 +16,7 @@ namespace CRM.Entidades.entidades
         [Column("DATAINICIOVIGENCIA")]
         public DateTime? DataInicioVigencia { get; set; }
         [Column("ENVIAPARCEIROS")]
-        public bool? Enviaparceiros { get; set; }
+        public string Enviaparceiros { get; set; }
         [Column("IDCIDADE")]
         public long? IDCidade { get; set; }
         [Column("IDREGIAO")]

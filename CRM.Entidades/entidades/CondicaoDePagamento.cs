@@ -60,7 +60,7 @@ namespace CRM.Entidades.entidades
         [Column("PERCENTUALCORRECAO")]
         public decimal? PercentualCorrecao { get; set; }
         [Column("PERMITENAOAPLICARJUROS")]
-        public decimal? PermiteNaoAplicarJuros { get; set; }
+        public bool? PermiteNaoAplicarJuros { get; set; }
         [Column("PONTUALIDADEDESCONTO")]
         public decimal? PontualidadeDesconto { get; set; }
         [Column("PRAZOINICIALCOBRANCAJUROS")]

@@ -52,7 +52,7 @@ namespace CRM.Entidades.entidades
         [Column("IDTABELADEPRECOPADRAO")]
         public long? Idtabeladeprecopadrao { get; set; }
         [Column("INFORMARPRODUTOECONCORRENTE")]
-        public bool InformarProdutoEConcorrente { get; set; }
+        public string InformarProdutoEConcorrente { get; set; }
         [Column("INSERCAOIMAGENS")]
         public string InsercaoImagens { get; set; }
         [Column("JUSTIFICATIVADAAREA")]

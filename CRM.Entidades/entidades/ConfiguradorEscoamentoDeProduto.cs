@@ -12,7 +12,7 @@ namespace CRM.Entidades.entidades
         [Key] [Column("IDCONFIGURADORESCOAMENTODEPRODUTO")]
         public long IDConfiguradorEscoamentoDeProduto { get; set; }
         [Column("CONSIDERARQUANTIDADEFRACAO")]
-        public decimal ConsiderarQuantidadeFracao { get; set; }
+        public bool ConsiderarQuantidadeFracao { get; set; }
         [Column("FORMADELANCAMENTO")]
         public string FormaDeLancamento { get; set; }
         [Column("INFORMACOSTUMERSHARE")]

@@ -56,7 +56,7 @@ namespace CRM.Entidades.entidades
         [Column("IDGRUPOEMPRESARIAL")]
         public long? IDGrupoEmpresarial { get; set; }
         [Column("INFORMARPREVISAODEENTREGAITENS")]
-        public bool InformarPrevisaoDeEntregaItens { get; set; }
+        public string InformarPrevisaoDeEntregaItens { get; set; }
         [Column("LEMBRETECOLETAASSINATURA")]
         public bool LembreteColetaAssinatura { get; set; }
         [Column("LIMITAQUANTIDADEPLANOSNOPEDIDO")]
@@ -124,7 +124,7 @@ namespace CRM.Entidades.entidades
         [Column("QTDEMAXIMAOBSERVACAO")]
         public decimal QTDEMaximaObservacao { get; set; }
         [Column("UTILIZAPEDIDOAREADENEGOCIO")]
-        public decimal UtilizaPedidoAreadeNegocio { get; set; }
+        public bool UtilizaPedidoAreadeNegocio { get; set; }
         [Column("UTILIZASEMAFOROINDICATIVOMARGEM")]
         public bool UtilizaSemaforoIndicativoMargem { get; set; }
         [Column("UTILIZARCENTRODISTRIBUICAO")]

@@ -14,17 +14,17 @@ namespace CRM.Entidades.entidades
         [Column("FINALATUAL")]
         public long FinalAtual { get; set; }
         [Column("FINALPROX")]
-        public long FinalProx { get; set; }
+        public int? FinalProx { get; set; }
         [Column("INICIOATUAL")]
         public long? InicioAtual { get; set; }
         [Column("INICIOPROX")]
-        public long? InicioProx { get; set; }
+        public int? InicioProx { get; set; }
         [Column("SEQUENCIA")]
         public int? Sequencia { get; set; }
         [Column("SOLICITAFAIXA")]
         public bool SolicitaFaixa { get; set; }
         [Column("SOLICITARFAIXA")]
-        public bool? Solicitarfaixa { get; set; }
+        public string Solicitarfaixa { get; set; }
         [Column("ULTIMASEQUENCIA")]
         public long Ultimasequencia { get; set; }
     }

@@ -6,7 +6,7 @@ namespace CRM.Entidades.entidades
     public class ItemDcTimeLineOportunidade
     {
         public string Icones { get; set; }
-        public long IdObjeto { get; set; }
+        public string IdObjeto { get; set; }
         public long IdOrigem { get; set; }
         public string ObjetoOrigem { get; set; }
         public string Operacao { get; set; }

@@ -11,8 +11,8 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDKPIOPORTUNIDADE")]
         public long IDKPIOportunidade { get; set; }
-        [NotMapped]
-        public long? Dados_Oportunidades { get; set; }
+        [Column("DADOS_OPORTUNIDADES")]
+        public decimal? Dados_Oportunidades { get; set; }
         [Column("IDUSUARIO")]
         public long? IDUsuario { get; set; }
     }

@@ -88,7 +88,7 @@ namespace CRM.Entidades.entidades
         [Column("OBSERVACAO")]
         public string Observacao { get; set; }
         [Column("OUTRAFILIAL")]
-        public string OutraFilial { get; set; }
+        public bool OutraFilial { get; set; }
         [NotMapped]
         public Parceiro ParceiroEntidade { get; set; }
         [NotMapped]

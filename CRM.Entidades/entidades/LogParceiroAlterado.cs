@@ -12,6 +12,6 @@ namespace CRM.Entidades.entidades
         [Key] [Column("IDLOGPARCEIROALTERADO")]
         public long IDLogParceiroAlterado { get; set; }
         [Column("ENVIADO")]
-        public bool? Enviado { get; set; }
+        public string Enviado { get; set; }
     }
 }

@@ -20,7 +20,7 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public DateTime DataHoraCadastro { get; set; }
         [Column("EDITARVALORCALCULADO")]
-        public decimal EditarValorCalculado { get; set; }
+        public bool EditarValorCalculado { get; set; }
         [Column("EXIBIRDADOSCOBRANCAVCTOFECHAMENTO")]
         public bool ExibirDadosCobrancaVctoFechamento { get; set; }
         [Column("EXIBIRDATAPREVISAOENTREGA")]
@@ -30,7 +30,7 @@ namespace CRM.Entidades.entidades
         [Column("EXIBIRVALORES")]
         public bool ExibirValores { get; set; }
         [Column("FIXARCOTACAO")]
-        public decimal? Fixarcotacao { get; set; }
+        public bool? Fixarcotacao { get; set; }
         [Column("FRETEMODALIDADECOBRANCA")]
         public int FreteModalidadeCobranca { get; set; }
         [Column("FRETETIPO")]
@@ -58,7 +58,7 @@ namespace CRM.Entidades.entidades
         [Column("INFORMAFATORDESCONTOCOMISSAO")]
         public bool InformaFatorDescontoComissao { get; set; }
         [Column("INFORMARDADOSCHEQUES")]
-        public bool InformarDadosCheques { get; set; }
+        public string InformarDadosCheques { get; set; }
         [NotMapped]
         public List<AreadeNegocioPVConfiguradorTipoNegociacao> ListaAreadeNegocioPVConfiguradorTipoNegociacao { get; set; }
         [NotMapped]
@@ -88,7 +88,7 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public List<object> PVValoresTipoNegociacao { get; set; }
         [Column("PERMITEADICIONAROBSERVACAOFRETEVALOR")]
-        public decimal PermiteAdicionarObservacaoFreteValor { get; set; }
+        public bool PermiteAdicionarObservacaoFreteValor { get; set; }
         [Column("PERMITEALTERARPVPEDIDOVALOREMPENHO")]
         public bool PermiteAlterarPVPedidoValorEmpenho { get; set; }
         [Column("PERMITEALTERARPVPEDIDOVALORRECURSOPROPRIO")]
@@ -106,7 +106,7 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public Regra RegraEntidade { get; set; }
         [Column("RESTRIGIRAPENASUMATABELADEPRECO")]
-        public decimal RestrigirApenasUmaTabelaDePreco { get; set; }
+        public bool RestrigirApenasUmaTabelaDePreco { get; set; }
         [Column("SOLICITARVALORRECURSOPROPRIO")]
         public decimal SolicitarValorRecursoProprio { get; set; }
         [Column("SOLICITARVALORSINAL")]
@@ -130,7 +130,7 @@ namespace CRM.Entidades.entidades
         [Column("VALIDAVIGENCIAPORDATAENTREGAING")]
         public string ValidaVigenciaPorDataEntregaIng { get; set; }
         [NotMapped]
-        public decimal? ValorCotacao { get; set; }
+        public bool? ValorCotacao { get; set; }
         [Column("VALORMAQUINAUSADA")]
         public decimal ValorMaquinaUsada { get; set; }
         [Column("VALORUNITARIOFRETENEGOCIADO")]

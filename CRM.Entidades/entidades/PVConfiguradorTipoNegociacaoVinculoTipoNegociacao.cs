@@ -22,7 +22,7 @@ namespace CRM.Entidades.entidades
         [Column("IDUSUARIOCADASTRO")]
         public long IDUsuarioCadastro { get; set; }
         [Column("INFORMACAOADICIONALPEDIDO")]
-        public bool InformacaoAdicionalPedido { get; set; }
+        public string InformacaoAdicionalPedido { get; set; }
         [Column("LAYOUTIMPRESSAOPEDIDO")]
         public string LayoutImpressaoPedido { get; set; }
         [Column("LAYOUTIMPRESSAOPEDIDOEMPRESA")]

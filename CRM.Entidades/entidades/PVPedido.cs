@@ -206,7 +206,7 @@ namespace CRM.Entidades.entidades
         [Column("IDUSUARIOULTIMAALTERACAO")]
         public long IDUsuarioUltimaAlteracao { get; set; }
         [Column("INFORMACOESCOMPLEMENTARESDANOTAFISCAL")]
-        public bool InformacoesComplementaresDaNotaFiscal { get; set; }
+        public string InformacoesComplementaresDaNotaFiscal { get; set; }
         [Column("INTERNETID")]
         public string InternetID { get; set; }
         [Column("ISSERVICOATENDIMENTO")]

@@ -276,13 +276,13 @@ namespace CRM.Entidades.entidades
         [Column("PERCENTUALTAXAJUROS")]
         public decimal PercentualTaxaJuros { get; set; }
         [Column("PERMITEALTERARTABELADEPRECO")]
-        public decimal PermiteAlterarTabelaDePreco { get; set; }
+        public bool PermiteAlterarTabelaDePreco { get; set; }
         [Column("PERMITEEDITARVALORDESCONTO")]
-        public decimal PermiteEditarValorDesconto { get; set; }
+        public bool PermiteEditarValorDesconto { get; set; }
         [Column("PERMITEEDITARVALORGRAO")]
-        public decimal PermiteEditarValorGrao { get; set; }
+        public bool PermiteEditarValorGrao { get; set; }
         [Column("PERMITEEDITARVALORTAXA")]
-        public decimal PermiteEditarValorTaxa { get; set; }
+        public bool PermiteEditarValorTaxa { get; set; }
         [Column("PRECOBASE")]
         public decimal PrecoBase { get; set; }
         [Column("PRECOMERCADORIA")]
@@ -324,7 +324,7 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public TabelaPrecoFrete TabelaPrecoFreteEntidade { get; set; }
         [Column("TRATAVALORESINDEPENDENTESDANEGOCIACAODOPEDIDO")]
-        public decimal? TrataValoresIndependentesDaNegociacaoDoPedido { get; set; }
+        public bool? TrataValoresIndependentesDaNegociacaoDoPedido { get; set; }
         [NotMapped]
         public decimal Valor { get; set; }
         [Column("VALORCOMISSAO")]

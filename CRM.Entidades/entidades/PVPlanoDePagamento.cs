@@ -25,13 +25,13 @@ namespace CRM.Entidades.entidades
         public decimal PercentualMaisParidadeCalculado { get; set; }
         public decimal PercentualSobreCotacao { get; set; }
         public decimal PercentualTaxaJurosConvenio { get; set; }
-        public decimal PermiteAlterarTabelaDePreco { get; set; }
-        public decimal PermiteEditarValorDesconto { get; set; }
-        public decimal PermiteEditarValorGrao { get; set; }
-        public decimal PermiteEditarValorTaxa { get; set; }
+        public bool PermiteAlterarTabelaDePreco { get; set; }
+        public bool PermiteEditarValorDesconto { get; set; }
+        public bool PermiteEditarValorGrao { get; set; }
+        public bool PermiteEditarValorTaxa { get; set; }
         public decimal Preco { get; set; }
         public decimal QuantidadeBase { get; set; }
         public int TipoDePlano { get; set; }
-        public decimal TrataValoresIndependentesDaNegociacaoDoPedido { get; set; }
+        public bool? TrataValoresIndependentesDaNegociacaoDoPedido { get; set; }
     }
 }

@@ -22,7 +22,7 @@ namespace CRM.Entidades.entidades
         [Column("INSERIRDADOSBANCARIOS")]
         public string Inserirdadosbancarios { get; set; }
         [Column("PERMITECOMPOSICAOVALORDEENTRADA")]
-        public decimal PermiteComposicaoValorDeEntrada { get; set; }
+        public bool PermiteComposicaoValorDeEntrada { get; set; }
         [Column("PTDC")]
         public string Ptdc { get; set; }
         [Column("VALORMINIMODAPARCELA")]

@@ -36,7 +36,7 @@ namespace CRM.Entidades.entidades
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
         [Column("EXIBIRVALORCOMMODITY")]
-        public decimal? Exibirvalorcommodity { get; set; }
+        public bool? Exibirvalorcommodity { get; set; }
         [Column("FINALIZADO")]
         public bool? Finalizado { get; set; }
         [Column("IDATENDIMENTO")]

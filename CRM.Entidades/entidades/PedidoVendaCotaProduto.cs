@@ -12,9 +12,9 @@ namespace CRM.Entidades.entidades
         [Key] [Column("IDPEDIDOVENDACOTAPRODUTO")]
         public long IDPedidoVendaCotaProduto { get; set; }
         [Column("BLOQUEIADESCONTOS")]
-        public decimal? BloqueiaDescontos { get; set; }
+        public bool? BloqueiaDescontos { get; set; }
         [Column("BLOQUEIAVALORUNITARIO")]
-        public decimal? BloqueiaValorUnitario { get; set; }
+        public bool? BloqueiaValorUnitario { get; set; }
         [Column("DATAFIMVIGENCIA")]
         public DateTime? DataFimVigencia { get; set; }
         [Column("DATAINICIOVIGENCIA")]

@@ -34,6 +34,6 @@ namespace CRM.Entidades.entidades
         [Column("REGIONAL")]
         public string Regional { get; set; }
         [Column("RESTRITO")]
-        public bool? Restrito { get; set; }
+        public string Restrito { get; set; }
     }
 }

@@ -14,7 +14,7 @@ namespace CRM.Entidades.entidades
         [Column("DATAHORA")]
         public DateTime? DataHora { get; set; }
         [Column("ENVIADO")]
-        public bool? Enviado { get; set; }
+        public string Enviado { get; set; }
         [Column("TENTATIVAS")]
         public string Tentativas { get; set; }
     }

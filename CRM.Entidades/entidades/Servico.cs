@@ -26,7 +26,7 @@ namespace CRM.Entidades.entidades
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
         [Column("ENVIAREMAIL")]
-        public bool? EnviarEmail { get; set; }
+        public string EnviarEmail { get; set; }
         [Column("EXIBEEMRELATORIOS")]
         public bool? Exibeemrelatorios { get; set; }
         [Column("GERARAGENDA")]

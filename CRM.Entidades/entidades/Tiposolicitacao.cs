@@ -36,7 +36,7 @@ namespace CRM.Entidades.entidades
         [Column("REQUERPESSOA")]
         public bool? RequerPessoa { get; set; }
         [Column("REQUERPRODUTOQTD")]
-        public decimal? RequerProdutoQtd { get; set; }
+        public bool? RequerProdutoQtd { get; set; }
         [Column("REQUERTIPOSERVICO")]
         public bool? RequerTipoServico { get; set; }
         [Column("TS")]

@@ -16,7 +16,7 @@ namespace CRM.Entidades.entidades
         [Column("DATAINICIOVIGENCIA")]
         public DateTime? DataInicioVigencia { get; set; }
         [Column("ENVIAUSUARIOS")]
-        public bool? Enviausuarios { get; set; }
+        public string Enviausuarios { get; set; }
         [Column("IDFILIAL")]
         public long? IDFilial { get; set; }
         [Column("IDPAIS")]

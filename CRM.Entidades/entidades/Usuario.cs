@@ -48,7 +48,7 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public string Email { get; set; }
         [Column("ENVIAATENDIMENTOAUTOMATICO")]
-        public bool? Enviaatendimentoautomatico { get; set; }
+        public string Enviaatendimentoautomatico { get; set; }
         [Column("IDCONDICAODEPAGAMENTO")]
         public long? IDCondicaoDePagamento { get; set; }
         [Column("IDPARCEIRO")]

@@ -11,7 +11,7 @@ namespace CRM.Entidades.sincronizador
     /// sync columns every synced table carries (created_at, updated_at, versionsync,
     /// synchronization_key, synced); IdSync reads and writes the entity's own [Key] property.
     /// </summary>
-    public abstract class SyncEntity
+    public abstract class SyncEntity : IEntity, ISQLiteEntity
     {
         private static readonly ConcurrentDictionary<Type, PropertyInfo> keyProperties = new ConcurrentDictionary<Type, PropertyInfo>();
 
@@ -34,18 +34,18 @@ namespace CRM.Entidades.sincronizador
         /// The value of the entity's primary key (the property marked [Key]), e.g. IdPosse of Posse.
         /// </summary>
         [NotMapped]
-        public long IdSync
+        public long? IdSync
         {
             get
             {
                 var value = GetKeyProperty(GetType()).GetValue(this);
-                return value == null ? 0 : Convert.ToInt64(value);
+                return value == null ? (long?)null : Convert.ToInt64(value);
             }
             set
             {
                 var property = GetKeyProperty(GetType());
                 var type = Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType;
-                property.SetValue(this, Convert.ChangeType(value, type));
+                property.SetValue(this, value == null ? null : Convert.ChangeType(value.Value, type));
             }
         }
 

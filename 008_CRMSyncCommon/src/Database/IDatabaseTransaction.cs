@@ -1,0 +1,14 @@
+namespace CRMSync.Common.Database
+{
+    /// <summary>
+    /// The transaction of the local database the sync writes through.
+    /// </summary>
+    public interface IDatabaseTransaction
+    {
+        void Begin();
+
+        void Commit();
+
+        void Rollback();
+    }
+}

@@ -6,16 +6,6 @@ namespace CRMSync.Common.Extensions
 {
     public static class CommonExtension
     {
-        public static bool IsNullOrEmpty(this string value)
-        {
-            return string.IsNullOrEmpty(value);
-        }
-
-        public static bool IsNullOrEmpty<T>(this IEnumerable<T> source)
-        {
-            return source == null || !source.Any();
-        }
-
         /// <summary>
         /// Splits a sequence into consecutive lists of at most size items; 7 items in parts of 3
         /// give 3, 3 and 1.

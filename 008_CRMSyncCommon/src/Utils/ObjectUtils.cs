@@ -1,4 +1,6 @@
 using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
 
 namespace CRMSync.Common.Utils
 {
@@ -12,6 +14,16 @@ namespace CRMSync.Common.Utils
         public static void SetPropertyValue(object source, string propertyName, object value)
         {
             source.GetType().GetProperty(propertyName).SetValue(source, value, null);
+        }
+
+        public static bool IsNullOrEmpty(this string value)
+        {
+            return string.IsNullOrEmpty(value);
+        }
+
+        public static bool IsNullOrEmpty<T>(this IEnumerable<T> source)
+        {
+            return source == null || !source.Any();
         }
 
         public static bool IsNull(object value)

@@ -2,7 +2,6 @@ using CRM.Entidades;
 using CRM.Entidades.entidades;
 using CRM.Entidades.sincronizador;
 using CRMSync.Common;
-using CRMSync.Common.Attributes;
 using CRMSync.Common.Conflict;
 using CRMSync.Common.Database;
 using CRMSync.Common.Repository;

@@ -13,7 +13,7 @@ namespace CRMSync.Data.Cascade
         void CascadeUpdateSync(SyncEntity newEntity, Dictionary<string, List<string>> dict = null);
         void CascadeUpdate(SyncEntity newEntity, Dictionary<string, List<string>> dict = null);
         void CascadeUpdate(SyncEntity newEntity, bool forceUpdate, Dictionary<string, List<string>> dict = null);
-        void CascadeDelete(SyncEntity oldEntity, IEnumerable<string> listNameEntities, bool deletedReferences = false);
+        void CascadeDelete(SyncEntity oldEntity, IEnumerable<string> listNameEntities, bool inHierarchicalOrder = false);
         /// <summary>
         /// Overload taking a visited set, so recursive calls can pass it on and avoid reprocessing
         /// entities already seen in cycles.

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Linq.Expressions;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.ChangeTracking;
+using Microsoft.EntityFrameworkCore.Metadata;
 
 namespace CRMSync.Data.Extensions
 {
@@ -66,14 +67,14 @@ namespace CRMSync.Data.Extensions
                     if (targetEntry != null && targetEntry.State == EntityState.Added) {
                         // Finds navigations on the added target that point back to this entry's
                         // type. Example: A references added B, and B references A.
-                        foreach (var dependantEntry in targetEntry.References.Where(r => r.Metadata.ForeignKey.PrincipalEntityType.ClrType == entry.Metadata.ClrType)) {
+                        foreach (var dependantEntry in targetEntry.References.Where(r => ((INavigation)r.Metadata).ForeignKey.PrincipalEntityType.ClrType == entry.Metadata.ClrType)) {
                             if (dependantEntry != null) {
                                 //Si la navegación en la entidad principal o la navegación en la entidad objetivo no es obligatoria y tiene un valor
                                 //Guardamos el valor, lo ponemos a nulo y guardamos los cambios para romper la referencia cíclica
-                                if (!dependantEntry.Metadata.ForeignKey.IsRequired && dependantEntry.CurrentValue != null) {
+                                if (!((INavigation)dependantEntry.Metadata).ForeignKey.IsRequired && dependantEntry.CurrentValue != null) {
                                     cachedValues[dependantEntry] = dependantEntry.CurrentValue;
                                     dependantEntry.CurrentValue = null;
-                                } else if (!reference.Metadata.ForeignKey.IsRequired && reference.CurrentValue != null) {
+                                } else if (!((INavigation)reference.Metadata).ForeignKey.IsRequired && reference.CurrentValue != null) {
                                     cachedValues[reference] = reference.CurrentValue;
                                     reference.CurrentValue = null;
                                 }

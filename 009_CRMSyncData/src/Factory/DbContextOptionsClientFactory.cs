@@ -1,4 +1,5 @@
 using System;
+using Microsoft.Data.Sqlite;
 using CRMSync.Data.Generators;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Diagnostics;
@@ -23,10 +24,12 @@ namespace CRMSync.Data.Factory
             // Migrations come from the "Migrations" assembly and SQLite foreign keys are not
             // enforced. Queries are untracked by default, so read entities must be attached before
             // saving. Client evaluation throws, and parameter values appear in logs.
-            optionsBuilder.UseSqlite(connectionString, b => b.MigrationsAssembly("Migrations").SuppressForeignKeyEnforcement(true))
+            // (EF Core 3+ dropped SuppressForeignKeyEnforcement: the connection string turns the
+            // keys off, and client evaluation always throws.)
+            var sqliteConnectionString = new SqliteConnectionStringBuilder(connectionString) { ForeignKeys = false }.ToString();
+            optionsBuilder.UseSqlite(sqliteConnectionString, b => b.MigrationsAssembly("Migrations"))
                 .UseQueryTrackingBehavior(QueryTrackingBehavior.NoTracking)
                 .ReplaceService<IMigrationsSqlGenerator, CustomSQLiteSqlGenerator>()
-                .ConfigureWarnings(x => { x.Throw(RelationalEventId.QueryClientEvaluationWarning); })
                 .EnableSensitiveDataLogging(true);
         }
     }

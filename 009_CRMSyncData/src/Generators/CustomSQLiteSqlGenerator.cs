@@ -1,4 +1,3 @@
-using CRMSync.Common.Library;
 using Microsoft.Data.Sqlite;
 using Microsoft.EntityFrameworkCore.Metadata;
 using Microsoft.EntityFrameworkCore.Migrations;
@@ -42,7 +41,7 @@ namespace CRMSync.Data.Generators
 
         #region Construtor
 
-        public CustomSQLiteSqlGenerator(MigrationsSqlGeneratorDependencies dependencies, IMigrationsAnnotationProvider migrationsAnnotations) : base(dependencies, migrationsAnnotations)
+        public CustomSQLiteSqlGenerator(MigrationsSqlGeneratorDependencies dependencies, IRelationalAnnotationProvider migrationsAnnotations) : base(dependencies, migrationsAnnotations)
         {
         }
 
@@ -50,7 +49,7 @@ namespace CRMSync.Data.Generators
 
         #region Overrides
 
-        protected override void Generate(AddColumnOperation operation, IModel model, MigrationCommandListBuilder builder)
+        protected override void Generate(AddColumnOperation operation, IModel model, MigrationCommandListBuilder builder, bool terminate = true)
         {
             var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText);
 
@@ -148,7 +147,7 @@ namespace CRMSync.Data.Generators
             ExecuteCommandListFromOperation(operation.GetType().Name, commandsPerformed);
         }
 
-        protected override void Generate(AddForeignKeyOperation operation, IModel model, MigrationCommandListBuilder builder)
+        protected override void Generate(AddForeignKeyOperation operation, IModel model, MigrationCommandListBuilder builder, bool terminate = true)
         {
             var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText);
 
@@ -209,7 +208,7 @@ namespace CRMSync.Data.Generators
             ExecuteCommandListFromOperation(operation.GetType().Name, commandsPerformed);
         }
 
-        protected override void Generate(AddPrimaryKeyOperation operation, IModel model, MigrationCommandListBuilder builder)
+        protected override void Generate(AddPrimaryKeyOperation operation, IModel model, MigrationCommandListBuilder builder, bool terminate = true)
         {
             var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText);
 
@@ -393,7 +392,7 @@ namespace CRMSync.Data.Generators
             ExecuteCommandListFromOperation(operation.GetType().Name, commandsPerformed);
         }
 
-        protected override void Generate(CreateIndexOperation operation, IModel model, MigrationCommandListBuilder builder)
+        protected override void Generate(CreateIndexOperation operation, IModel model, MigrationCommandListBuilder builder, bool terminate = true)
         {
             var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText);
 
@@ -419,7 +418,7 @@ namespace CRMSync.Data.Generators
             ExecuteCommandListFromOperation(operation.GetType().Name, commandsPerformed);
         }
 
-        protected override void Generate(CreateTableOperation operation, IModel model, MigrationCommandListBuilder builder)
+        protected override void Generate(CreateTableOperation operation, IModel model, MigrationCommandListBuilder builder, bool terminate = true)
         {
             var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText);
 
@@ -460,7 +459,7 @@ namespace CRMSync.Data.Generators
             ExecuteCommandListFromOperation(operation.GetType().Name, commandsPerformed);
         }
 
-        protected override void Generate(DropColumnOperation operation, IModel model, MigrationCommandListBuilder builder)
+        protected override void Generate(DropColumnOperation operation, IModel model, MigrationCommandListBuilder builder, bool terminate = true)
         {
             var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText);
 
@@ -519,7 +518,7 @@ namespace CRMSync.Data.Generators
             ExecuteCommandListFromOperation(operation.GetType().Name, commandsPerformed);
         }
 
-        protected override void Generate(DropForeignKeyOperation operation, IModel model, MigrationCommandListBuilder builder)
+        protected override void Generate(DropForeignKeyOperation operation, IModel model, MigrationCommandListBuilder builder, bool terminate = true)
         {
             var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText);
 
@@ -573,7 +572,7 @@ namespace CRMSync.Data.Generators
             ExecuteCommandListFromOperation(operation.GetType().Name, commandsPerformed);
         }
 
-        protected override void Generate(DropIndexOperation operation, IModel model, MigrationCommandListBuilder builder)
+        protected override void Generate(DropIndexOperation operation, IModel model, MigrationCommandListBuilder builder, bool terminate = true)
         {
             var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText);
 
@@ -587,7 +586,7 @@ namespace CRMSync.Data.Generators
             ExecuteCommandListFromOperation(operation.GetType().Name, commandsPerformed);
         }
 
-        protected override void Generate(DropPrimaryKeyOperation operation, IModel model, MigrationCommandListBuilder builder)
+        protected override void Generate(DropPrimaryKeyOperation operation, IModel model, MigrationCommandListBuilder builder, bool terminate = true)
         {
             var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText);
 
@@ -666,7 +665,7 @@ namespace CRMSync.Data.Generators
             ExecuteCommandListFromOperation(operation.GetType().Name, commandsPerformed);
         }
 
-        protected override void Generate(DropTableOperation operation, IModel model, MigrationCommandListBuilder builder)
+        protected override void Generate(DropTableOperation operation, IModel model, MigrationCommandListBuilder builder, bool terminate = true)
         {
             var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText);
 
@@ -705,7 +704,7 @@ namespace CRMSync.Data.Generators
             ExecuteCommandListFromOperation(operation.GetType().Name, commandsPerformed);
         }
 
-        protected override void Generate(InsertDataOperation operation, IModel model, MigrationCommandListBuilder builder)
+        protected override void Generate(InsertDataOperation operation, IModel model, MigrationCommandListBuilder builder, bool terminate = true)
         {
             var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText);
 

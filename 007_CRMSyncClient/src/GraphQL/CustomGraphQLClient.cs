@@ -13,8 +13,6 @@ using CRMSync.Common.Extensions;
 using CRM.Entidades.entidades;
 using CRMSync.Common.Database;
 using CRMSync.Client.WebApi;
-using CRMSync.Common.IManager;
-using GraphQL.Common.Exceptions;
 
 namespace CRMSync.Client.GraphQL
 {

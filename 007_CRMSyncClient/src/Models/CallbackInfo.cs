@@ -11,12 +11,12 @@ namespace CRMSync.Client.Models
         public System.Exception Erro { get; set; }
 
         public CallbackInfo() { }
-        public CallbackInfo(string mensagem = null, double? progressao = null, string mensagemExtra = null, System.Exception erro = null)
+        public CallbackInfo(string mensagem = null, double? progressao = null, string mensagemExtra = null, System.Exception exception = null)
         {
             this.Mensagem = mensagem;
             this.Progressao = progressao;
             this.MensagemExtra = mensagemExtra;
-            this.Erro = erro;
+            this.Erro = exception;
         }
     }
 }

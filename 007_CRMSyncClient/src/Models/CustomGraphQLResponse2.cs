@@ -1,4 +1,3 @@
-using GraphQL.Common.Exceptions;
 using GraphQL.Common.Response;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

@@ -2,7 +2,6 @@ using CRM.Entidades.entidades;
 using CRMSync.Client.GraphQL;
 using CRMSync.Client.Models;
 using CRMSync.Common.Database;
-using CRMSync.Common.Helpers;
 using CRMSync.Common.Models;
 using CRMSync.Common.Repository;
 using Microsoft.Extensions.Logging;

@@ -248,7 +248,7 @@ namespace CRMSync.Client.Services
                                         }
                                         else
                                         {
-                                            binary = await fileClientManager.BaixarBinario(tableName, record.IdSync, field);
+                                            binary = await fileClientManager.BaixarBinario(tableName, record.IdSync.Value, field);
                                             logger.LogInformation($"Efetuou download de binario para tabela {tableName}, id {record.IdSync}, campo {field} -> {binary.Length} bytes");
                                         }
                                         ObjectUtils.SetPropertyValue(record, field, binary);

@@ -5,8 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 using CRM.Entidades.entidades;
 using Newtonsoft.Json;
-using CRMSync.Data.Dao;
-using CRMSync.Common.AttributeColumn;
 using CRMSync.Client.GraphQL;
 using CRMSync.Common.Repository;
 using CRMSync.Common.Reflections;

@@ -37,6 +37,10 @@ namespace CRMSync.Common.Models
         public string Platform { get; set; }
         public string Idiom { get; set; }
         public string DeviceType { get; set; }
+        /// <summary>
+        /// Free memory of the device in bytes, when the host reports it.
+        /// </summary>
+        public long? AvailMem { get; set; }
     }
 
     public class NetworkInfo

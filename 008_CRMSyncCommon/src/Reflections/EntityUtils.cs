@@ -130,6 +130,16 @@ namespace CRMSync.Common.Reflections
             return TypeUtils.GetByteArrayFields(record.GetType()).Select(p => p.Name).ToList();
         }
 
+        /// <summary>
+        /// Name and value of each byte[] property of the entity.
+        /// </summary>
+        public static IEnumerable<(string fieldName, byte[] byteArray)> GetByteArrayFields(this SyncEntity entity)
+        {
+            return TypeUtils.GetByteArrayFields(entity.GetType())
+                .Select(p => (p.Name, (byte[])p.GetValue(entity)))
+                .ToList();
+        }
+
         public static void UpdateProperty(object entity, string propertyName, object value)
         {
             entity.GetType().GetProperty(propertyName).SetValue(entity, value);

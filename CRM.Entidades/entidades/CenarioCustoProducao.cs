@@ -1,0 +1,10 @@
+using System;
+using System.Collections.Generic;
+
+namespace CRM.Entidades.entidades
+{
+    public class CenarioCustoProducao
+    {
+        public long id { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+using System.Collections.Generic;
+
+namespace CRM.Entidades.entidades
+{
+    public class PVCampanhaTrocaItem
+    {
+        public long IDPVCampanhaTrocaItem { get; set; }
+        public List<object> PDCampanhaTrocaItemItemTroca { get; set; }
+    }
+}

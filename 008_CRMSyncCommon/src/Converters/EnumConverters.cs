@@ -18,6 +18,8 @@ namespace CRMSync.Common.Converters
 
         private static object ToInt(object value)
         {
+            if (value is Newtonsoft.Json.Linq.JValue token)
+                value = token.Value;
             if (value == null)
                 return null;
             if (value is string name)
@@ -41,6 +43,8 @@ namespace CRMSync.Common.Converters
 
         private static object ToEnum(object value)
         {
+            if (value is Newtonsoft.Json.Linq.JValue token)
+                value = token.Value;
             if (value == null)
                 return null;
             if (value is string name)

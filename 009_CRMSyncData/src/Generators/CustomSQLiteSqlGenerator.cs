@@ -51,7 +51,7 @@ namespace CRMSync.Data.Generators
 
         protected override void Generate(AddColumnOperation operation, IModel model, MigrationCommandListBuilder builder, bool terminate = true)
         {
-            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText);
+            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText).ToList();
 
             // SQLite's ALTER TABLE ADD COLUMN rejects a non-constant default such as
             // datetime('now','localtime'), so this case rebuilds the table instead of calling the
@@ -149,7 +149,7 @@ namespace CRMSync.Data.Generators
 
         protected override void Generate(AddForeignKeyOperation operation, IModel model, MigrationCommandListBuilder builder, bool terminate = true)
         {
-            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText);
+            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText).ToList();
 
             var table = operation.Table;
             var tempTable = $"{operation.Table}_temp";
@@ -210,7 +210,7 @@ namespace CRMSync.Data.Generators
 
         protected override void Generate(AddPrimaryKeyOperation operation, IModel model, MigrationCommandListBuilder builder, bool terminate = true)
         {
-            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText);
+            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText).ToList();
 
             var table = operation.Table;
             var tempTable = $"{operation.Table}_temp";
@@ -266,7 +266,7 @@ namespace CRMSync.Data.Generators
 
         protected override void Generate(AddUniqueConstraintOperation operation, IModel model, MigrationCommandListBuilder builder)
         {
-            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText);
+            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText).ToList();
 
             base.Generate(operation, model, builder);
 
@@ -298,7 +298,7 @@ namespace CRMSync.Data.Generators
             Console.WriteLine("[AlterColumnOperation] oldAlterColumn = " + oldAlterColumn);
             Console.WriteLine("[AlterColumnOperation] newAlterColumn = " + newAlterColumn);
 
-            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText);
+            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText).ToList();
 
             var entityType = model.GetEntityTypes().First(e => e.Relational().TableName.Equals(table));
             var properties = entityType.GetProperties();
@@ -355,7 +355,7 @@ namespace CRMSync.Data.Generators
 
         protected override void Generate(AlterDatabaseOperation operation, IModel model, MigrationCommandListBuilder builder)
         {
-            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText);
+            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText).ToList();
 
             base.Generate(operation, model, builder);
 
@@ -368,7 +368,7 @@ namespace CRMSync.Data.Generators
 
         protected override void Generate(AlterSequenceOperation operation, IModel model, MigrationCommandListBuilder builder)
         {
-            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText);
+            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText).ToList();
 
             base.Generate(operation, model, builder);
 
@@ -381,7 +381,7 @@ namespace CRMSync.Data.Generators
 
         protected override void Generate(AlterTableOperation operation, IModel model, MigrationCommandListBuilder builder)
         {
-            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText);
+            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText).ToList();
 
             base.Generate(operation, model, builder);
 
@@ -394,7 +394,7 @@ namespace CRMSync.Data.Generators
 
         protected override void Generate(CreateIndexOperation operation, IModel model, MigrationCommandListBuilder builder, bool terminate = true)
         {
-            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText);
+            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText).ToList();
 
             base.Generate(operation, model, builder);
 
@@ -407,7 +407,7 @@ namespace CRMSync.Data.Generators
 
         protected override void Generate(CreateSequenceOperation operation, IModel model, MigrationCommandListBuilder builder)
         {
-            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText);
+            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText).ToList();
 
             base.Generate(operation, model, builder);
 
@@ -420,7 +420,7 @@ namespace CRMSync.Data.Generators
 
         protected override void Generate(CreateTableOperation operation, IModel model, MigrationCommandListBuilder builder, bool terminate = true)
         {
-            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText);
+            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText).ToList();
 
             // Only the first primary-key column is passed on, and the update trigger matches rows
             // by that one column.
@@ -448,7 +448,7 @@ namespace CRMSync.Data.Generators
 
         protected override void Generate(DeleteDataOperation operation, IModel model, MigrationCommandListBuilder builder)
         {
-            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText);
+            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText).ToList();
 
             base.Generate(operation, model, builder);
 
@@ -461,7 +461,7 @@ namespace CRMSync.Data.Generators
 
         protected override void Generate(DropColumnOperation operation, IModel model, MigrationCommandListBuilder builder, bool terminate = true)
         {
-            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText);
+            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText).ToList();
 
             var table = operation.Table;
             var tempTable = $"{operation.Table}_temp";
@@ -520,7 +520,7 @@ namespace CRMSync.Data.Generators
 
         protected override void Generate(DropForeignKeyOperation operation, IModel model, MigrationCommandListBuilder builder, bool terminate = true)
         {
-            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText);
+            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText).ToList();
 
             var table = operation.Table;
             var tempTable = $"{operation.Table}_temp";
@@ -574,7 +574,7 @@ namespace CRMSync.Data.Generators
 
         protected override void Generate(DropIndexOperation operation, IModel model, MigrationCommandListBuilder builder, bool terminate = true)
         {
-            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText);
+            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText).ToList();
 
             // IF EXISTS lets the drop succeed when a rebuild above has already left the index out.
             builder.AppendLine("DROP INDEX IF EXISTS " + operation.Name + ";").EndCommand();
@@ -588,7 +588,7 @@ namespace CRMSync.Data.Generators
 
         protected override void Generate(DropPrimaryKeyOperation operation, IModel model, MigrationCommandListBuilder builder, bool terminate = true)
         {
-            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText);
+            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText).ToList();
 
             var table = operation.Table;
             var tempTable = $"{operation.Table}_temp";
@@ -641,7 +641,7 @@ namespace CRMSync.Data.Generators
 
         protected override void Generate(DropSchemaOperation operation, IModel model, MigrationCommandListBuilder builder)
         {
-            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText);
+            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText).ToList();
 
             base.Generate(operation, model, builder);
 
@@ -654,7 +654,7 @@ namespace CRMSync.Data.Generators
 
         protected override void Generate(DropSequenceOperation operation, IModel model, MigrationCommandListBuilder builder)
         {
-            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText);
+            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText).ToList();
 
             base.Generate(operation, model, builder);
 
@@ -667,7 +667,7 @@ namespace CRMSync.Data.Generators
 
         protected override void Generate(DropTableOperation operation, IModel model, MigrationCommandListBuilder builder, bool terminate = true)
         {
-            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText);
+            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText).ToList();
 
             base.Generate(operation, model, builder);
 
@@ -680,7 +680,7 @@ namespace CRMSync.Data.Generators
 
         protected override void Generate(DropUniqueConstraintOperation operation, IModel model, MigrationCommandListBuilder builder)
         {
-            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText);
+            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText).ToList();
 
             base.Generate(operation, model, builder);
 
@@ -693,7 +693,7 @@ namespace CRMSync.Data.Generators
 
         protected override void Generate(EnsureSchemaOperation operation, IModel model, MigrationCommandListBuilder builder)
         {
-            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText);
+            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText).ToList();
 
             base.Generate(operation, model, builder);
 
@@ -706,7 +706,7 @@ namespace CRMSync.Data.Generators
 
         protected override void Generate(InsertDataOperation operation, IModel model, MigrationCommandListBuilder builder, bool terminate = true)
         {
-            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText);
+            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText).ToList();
 
             base.Generate(operation, model, builder);
 
@@ -719,7 +719,7 @@ namespace CRMSync.Data.Generators
 
         protected override void Generate(RenameColumnOperation operation, IModel model, MigrationCommandListBuilder builder)
         {
-            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText);
+            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText).ToList();
 
             var table = operation.Table;
             var tempTable = $"{operation.Table}_temp";
@@ -781,7 +781,7 @@ namespace CRMSync.Data.Generators
 
         protected override void Generate(RenameIndexOperation operation, IModel model, MigrationCommandListBuilder builder)
         {
-            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText);
+            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText).ToList();
 
             base.Generate(operation, model, builder);
 
@@ -794,7 +794,7 @@ namespace CRMSync.Data.Generators
 
         protected override void Generate(RenameSequenceOperation operation, IModel model, MigrationCommandListBuilder builder)
         {
-            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText);
+            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText).ToList();
 
             base.Generate(operation, model, builder);
 
@@ -807,7 +807,7 @@ namespace CRMSync.Data.Generators
 
         protected override void Generate(RenameTableOperation operation, IModel model, MigrationCommandListBuilder builder)
         {
-            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText);
+            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText).ToList();
 
             base.Generate(operation, model, builder);
 
@@ -835,7 +835,7 @@ namespace CRMSync.Data.Generators
 
         protected override void Generate(RestartSequenceOperation operation, IModel model, MigrationCommandListBuilder builder)
         {
-            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText);
+            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText).ToList();
 
             base.Generate(operation, model, builder);
 
@@ -848,7 +848,7 @@ namespace CRMSync.Data.Generators
 
         protected override void Generate(SqlOperation operation, IModel model, MigrationCommandListBuilder builder)
         {
-            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText);
+            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText).ToList();
 
             base.Generate(operation, model, builder);
 
@@ -861,7 +861,7 @@ namespace CRMSync.Data.Generators
 
         protected override void Generate(UpdateDataOperation operation, IModel model, MigrationCommandListBuilder builder)
         {
-            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText);
+            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText).ToList();
 
             base.Generate(operation, model, builder);
 

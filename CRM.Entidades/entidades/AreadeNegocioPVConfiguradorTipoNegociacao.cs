@@ -15,6 +15,6 @@ namespace CRM.Entidades.entidades
         [Column("IDPVCONFIGURADORTIPONEGOCIACAO")]
         public long? IDPVConfiguradorTipoNegociacao { get; set; }
         [NotMapped]
-        public List<object> ListaTipoDocumentoCobranca { get; set; }
+        public List<Tipodocumentocobranca> ListaTipoDocumentoCobranca { get; set; }
     }
 }

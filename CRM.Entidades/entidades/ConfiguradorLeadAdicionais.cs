@@ -9,6 +9,8 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFIGURADORLEADADICIONAIS")]
         public long IDConfiguradorLeadAdicionais { get; set; }
+        [NotMapped]
+        public string Chave { get; set; }
         [Column("EXIBIR")]
         public bool? Exibir { get; set; }
         [Column("IDCONFIGURADORLEAD")]

@@ -22,8 +22,8 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public List<ConfiguradorPedidoMultiSelecaoReceituarioAgronomico> ListReceituarioAgronomico { get; set; }
         [NotMapped]
-        public List<object> ListTipoDeOrdem { get; set; }
+        public List<TipoDeOrdem> ListTipoDeOrdem { get; set; }
         [NotMapped]
-        public List<object> ListTipoDeVenda { get; set; }
+        public List<TipoDeVenda> ListTipoDeVenda { get; set; }
     }
 }

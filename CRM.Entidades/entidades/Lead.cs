@@ -54,7 +54,7 @@ namespace CRM.Entidades.entidades
         [Column("INSTAGRAM")]
         public string Instagram { get; set; }
         [NotMapped]
-        public List<object> LeadInformacoesAdicionais { get; set; }
+        public List<LeadInformacoesAdicionais> LeadInformacoesAdicionais { get; set; }
         [Column("LINKEDIN")]
         public string Linkedin { get; set; }
         [Column("NOME")]

@@ -70,7 +70,7 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public List<object> ListaTipoCobrancaDadosMaquinarioUsado { get; set; }
         [NotMapped]
-        public List<object> ListaTipoNegociacao { get; set; }
+        public List<TipoNegociacao> ListaTipoNegociacao { get; set; }
         [Column("NOTIFICARVENDEDORLIMITECREDITOINDISPONIVEL")]
         public bool NotificarVendedorLimiteCreditoIndisponivel { get; set; }
         [Column("NUMERODIASPARAENTREGA")]

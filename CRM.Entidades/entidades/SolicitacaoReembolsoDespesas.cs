@@ -13,7 +13,7 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public DateTime Data { get; set; }
         [NotMapped]
-        public object DespesasEntidade { get; set; }
+        public Despesa DespesasEntidade { get; set; }
         [Column("IDSOLICITACAOREEMBOLSO")]
         public long? IDSolicitacaoReembolso { get; set; }
         [Column("IDSOLICITACAOREEMBOLSOGERAL")]

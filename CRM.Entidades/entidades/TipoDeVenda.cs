@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using CRM.Entidades.sincronizador;
@@ -11,5 +12,9 @@ namespace CRM.Entidades.entidades
         public long IdTipoDeVenda { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
+        [NotMapped]
+        public List<object> ListIDClassesHierarquiaInferiores { get; set; }
+        [Column("OBRIGATORIEDADE")]
+        public bool Obrigatoriedade { get; set; }
     }
 }

@@ -19,6 +19,8 @@ namespace CRM.Entidades.entidades
         public string Descricao { get; set; }
         [Column("IDGRUPOEMPRESARIAL")]
         public long? IDGrupoEmpresarial { get; set; }
+        [NotMapped]
+        public long IDPVTipoDeNegociacao { get; set; }
         [Column("OBRIGAROBSERVACAO")]
         public string ObrigarObservacao { get; set; }
         [Column("PERMITEDESCACRESCITENSPEDIDO")]

@@ -8,7 +8,7 @@ namespace CRM.Entidades.entidades
     public class Tipodocumentocobranca : SyncEntity
     {
         [Key] [Column("IDTIPODOCUMENTOCOBRANCA")]
-        public long idtipodocumentocobranca { get; set; }
+        public long IDTipoDocumentoCobranca { get; set; }
         [Column("ATIVO")]
         public bool? Ativo { get; set; }
         [Column("CODIGO")]
@@ -19,5 +19,7 @@ namespace CRM.Entidades.entidades
         public long? IDGrupoEmpresarial { get; set; }
         [Column("SIGLA")]
         public string Sigla { get; set; }
+        [NotMapped]
+        public long idtipodocumentocobranca { get => IDTipoDocumentoCobranca; set => IDTipoDocumentoCobranca = value; }
     }
 }

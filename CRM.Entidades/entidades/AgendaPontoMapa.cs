@@ -1,0 +1,8 @@
+
+
+namespace CRM.Entidades.entidades
+{
+    public class AgendaPontoMapa
+    {
+    }
+}

@@ -16,5 +16,7 @@ namespace CRM.Entidades.entidades
         public long? IDPVConfiguradorTipoNegociacao { get; set; }
         [NotMapped]
         public List<Tipodocumentocobranca> ListaTipoDocumentoCobranca { get; set; }
+        [Column("OBRIGATORIOASSINATURAPEDIDO")]
+        public bool ObrigatorioAssinaturaPedido { get; set; }
     }
 }

@@ -120,15 +120,15 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public string UnidadeDeMedida { get; set; }
         [NotMapped]
-        public object UnidadeDeMedidaEspacamentoEntidade { get; set; }
+        public UnidadeDeMedida UnidadeDeMedidaEspacamentoEntidade { get; set; }
         [NotMapped]
         public UnidadeDeMedida UnidadeMedidaEntidade { get; set; }
         [NotMapped]
-        public object UsuarioCadastroEntidade { get; set; }
+        public Usuario UsuarioCadastroEntidade { get; set; }
         [NotMapped]
-        public object UsuarioCancelamentoEntidade { get; set; }
+        public Usuario UsuarioCancelamentoEntidade { get; set; }
         [NotMapped]
-        public object UsuarioResponsavelEntidade { get; set; }
+        public Usuario UsuarioResponsavelEntidade { get; set; }
         [NotMapped]
         public Variedade VariedadeEntidade { get; set; }
     }

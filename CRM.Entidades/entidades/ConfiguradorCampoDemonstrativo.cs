@@ -57,7 +57,7 @@ namespace CRM.Entidades.entidades
         [Column("JUSTIFICATIVADAAREA")]
         public bool JustificativaDaArea { get; set; }
         [NotMapped]
-        public List<object> ListConfiguradorCampoDemonstrativoCamposAdicionais { get; set; }
+        public List<ConfiguradorCampoDesmonstrativoCamposAdicionais> ListConfiguradorCampoDemonstrativoCamposAdicionais { get; set; }
         [NotMapped]
         public List<ConfiguradorCampoDemonstrativoCamposEditaveis> ListConfiguradorCampoDemonstrativoCamposEditaveis { get; set; }
         [Column("PACOTEINSUMOSNIVELTECNOLOGICO")]

@@ -61,13 +61,13 @@ namespace CRM.Entidades.entidades
         [Column("LIMITAQUANTIDADEPLANOSNOPEDIDO")]
         public decimal LimitaQuantidadePlanosNoPedido { get; set; }
         [NotMapped]
-        public List<object> ListConfiguradorGeralDePedidoSemaforoClasseDeProduto { get; set; }
+        public List<ConfiguradorGeralDePedidoSemaforo> ListConfiguradorGeralDePedidoSemaforoClasseDeProduto { get; set; }
         [NotMapped]
-        public List<object> ListConfiguradorGeralDePedidoSemaforoGeralTabelaPrecoClasseDeProduto { get; set; }
+        public List<ConfiguradorGeralDePedidoSemaforo> ListConfiguradorGeralDePedidoSemaforoGeralTabelaPrecoClasseDeProduto { get; set; }
         [NotMapped]
-        public List<object> ListConfiguradorGeralDePedidoSemaforoGeralTabelaPrecoProduto { get; set; }
+        public List<ConfiguradorGeralDePedidoSemaforo> ListConfiguradorGeralDePedidoSemaforoGeralTabelaPrecoProduto { get; set; }
         [NotMapped]
-        public List<object> ListConfiguradorGeralDePedidoSemaforoProduto { get; set; }
+        public List<ConfiguradorGeralDePedidoSemaforo> ListConfiguradorGeralDePedidoSemaforoProduto { get; set; }
         [Column("LOCALENTREGACOMCOORDENADA")]
         public int LocalEntregaComCoordenada { get; set; }
         [Column("NOMENCLATURACLASSEDEPRODUTOS_CONSULTAPRECOESTOQUE")]

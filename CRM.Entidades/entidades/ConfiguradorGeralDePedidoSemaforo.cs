@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using CRM.Entidades.sincronizador;
@@ -18,8 +19,18 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public long IDClasseDeProduto { get; set; }
         [NotMapped]
+        public long IDPVTabelaPreco { get; set; }
+        [NotMapped]
         public long IDProduto { get; set; }
+        [Column("IDTABELAPRECO")]
+        public long IDTabelaPreco { get; set; }
+        [NotMapped]
+        public List<object> ListConfiguradorGeralDePedidoSemaforoGeral { get; set; }
         [Column("MARGEMNEGATIVA")]
-        public string MargemNegativa { get; set; }
+        public bool? MargemNegativa { get; set; }
+        [NotMapped]
+        public decimal ValorMaximo { get; set; }
+        [Column("VALORMINIMO")]
+        public decimal ValorMinimo { get; set; }
     }
 }

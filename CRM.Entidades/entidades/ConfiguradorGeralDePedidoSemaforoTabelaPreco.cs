@@ -11,6 +11,6 @@ namespace CRM.Entidades.entidades
         [Key] [Column("IDCONFIGURADORGERALDEPEDIDOSEMAFOROTABELAPRECO")]
         public long IDConfiguradorGeralDePedidoSemaforoTabelaPreco { get; set; }
         [NotMapped]
-        public List<object> ListConfiguradorGeralDePedidoSemaforoGeral { get; set; }
+        public List<ConfiguradorGeralDePedidoSemaforo> ListConfiguradorGeralDePedidoSemaforoGeral { get; set; }
     }
 }

@@ -14,7 +14,7 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public DateTime DataFimVigencia { get; set; }
         [NotMapped]
-        public List<object> ListIDClassesHierarquiaInferiores { get; set; }
+        public List<long> ListIDClassesHierarquiaInferiores { get; set; }
         [Column("OBRIGATORIEDADE")]
         public bool Obrigatoriedade { get; set; }
     }

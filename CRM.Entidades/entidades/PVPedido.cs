@@ -234,7 +234,7 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public Local LocalFaturamentoEntidade { get; set; }
         [NotMapped]
-        public List<object> MaquinariosUsado { get; set; }
+        public List<PVPedidoMaquinarioUsado> MaquinariosUsado { get; set; }
         [Column("MARGEMPERCENTUAL")]
         public decimal MargemPercentual { get; set; }
         [Column("MODALIDADE")]

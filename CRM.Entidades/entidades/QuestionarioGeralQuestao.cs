@@ -32,8 +32,8 @@ namespace CRM.Entidades.entidades
         [Column("LISTAQUESTIONARIOGERALQUESTAOOPCAO")]
         public string listaQuestionarioGeralQuestaoOpcao { get; set; }
         [NotMapped]
-        public List<object> listaQuestionarioGeralQuestaoOpcaoMatrizColuna { get; set; }
+        public List<QuestionarioGeralQuestaoOpcao> listaQuestionarioGeralQuestaoOpcaoMatrizColuna { get; set; }
         [NotMapped]
-        public List<object> listaQuestionarioGeralQuestaoOpcaoMatrizLinha { get; set; }
+        public List<QuestionarioGeralQuestaoOpcao> listaQuestionarioGeralQuestaoOpcaoMatrizLinha { get; set; }
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
@@ -10,10 +11,12 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDTIPODEVENDA")]
         public long IdTipoDeVenda { get; set; }
+        [NotMapped]
+        public DateTime DataFimVigencia { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
         [NotMapped]
-        public List<object> ListIDClassesHierarquiaInferiores { get; set; }
+        public List<long> ListIDClassesHierarquiaInferiores { get; set; }
         [Column("OBRIGATORIEDADE")]
         public bool Obrigatoriedade { get; set; }
     }

@@ -21,6 +21,8 @@ namespace CRM.Entidades.entidades
         public long? IDGrupoEmpresarial { get; set; }
         [NotMapped]
         public long IDPVTipoDeNegociacao { get; set; }
+        [Column("INFORMACAOADICIONALPEDIDO")]
+        public string InformacaoAdicionalPedido { get; set; }
         [Column("OBRIGAROBSERVACAO")]
         public string ObrigarObservacao { get; set; }
         [Column("PERMITEDESCACRESCITENSPEDIDO")]

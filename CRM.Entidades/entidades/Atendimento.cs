@@ -20,8 +20,6 @@ namespace CRM.Entidades.entidades
         public DateTime Datacadastro { get; set; }
         [Column("ENDERECO")]
         public string Endereco { get; set; }
-        [Column("HH")]
-        public string Hh { get; set; }
         [Column("IDFILIAL")]
         public long IDFilial { get; set; }
         [Column("IDGRUPODECOMPRA")]

@@ -18,5 +18,7 @@ namespace CRM.Entidades.entidades
         public long IDCategoriaDocumentos { get; set; }
         [NotMapped]
         public long IDUsuarioCadastro { get; set; }
+        [Column("IMAGEMNOME")]
+        public string ImagemNome { get; set; }
     }
 }

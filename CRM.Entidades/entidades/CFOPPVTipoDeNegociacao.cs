@@ -11,6 +11,12 @@ namespace CRM.Entidades.entidades
         public long IDCFOPPVTipoDeNegociacao { get; set; }
         [Column("CFOP")]
         public string CFOP { get; set; }
+        [Column("IDPVTIPODENEGOCIACAO")]
+        public long? IDPVTipoDeNegociacao { get; set; }
+        [Column("IDUFDESTINO")]
+        public long? IDUfDestino { get; set; }
+        [Column("IDUFORIGEM")]
+        public long? IDUfOrigem { get; set; }
         [Column("TIPOOPERACAO")]
         public int TipoOperacao { get; set; }
         [Column("__TABLENAME")]

@@ -9,5 +9,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCAMPODEMONSTRATIVOALTERACAOUSUARIOHISTORICO")]
         public long IDCampoDemonstrativoAlteracaoUsuarioHistorico { get; set; }
+        [Column("IDCAMPODEMONSTRATIVO")]
+        public long? IDCampoDemonstrativo { get; set; }
     }
 }

@@ -12,7 +12,13 @@ namespace CRM.Entidades.entidades
         public long IDCampoDemonstrativoAutorizacaoFechamentoBloqueioEtapa { get; set; }
         [Column("DATAHORA")]
         public DateTime DataHora { get; set; }
+        [Column("IDCAMPODEMONSTRATIVOAUTORIZACAOFECHAMENTO")]
+        public long? IDCampoDemonstrativoAutorizacaoFechamento { get; set; }
+        [Column("IDREGRAETAPA")]
+        public long? IDRegraEtapa { get; set; }
         [NotMapped]
         public long IDUsuario { get; set; }
+        [Column("SITUACAO")]
+        public int? Situacao { get; set; }
     }
 }

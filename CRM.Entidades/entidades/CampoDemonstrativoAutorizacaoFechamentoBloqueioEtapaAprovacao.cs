@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
         public long IDCampoDemonstrativoAutorizacaoFechamentoBloqueioEtapaAprovacao { get; set; }
         [Column("IDCAMPODEMONSTRATIVOAUTORIZACAOFECHAMENTOBLOQUEIOETAPA")]
         public long? IDCampoDemonstrativoAutorizacaoFechamentoBloqueioEtapa { get; set; }
+        [Column("IDUSUARIO")]
+        public long? IDUsuario { get; set; }
     }
 }

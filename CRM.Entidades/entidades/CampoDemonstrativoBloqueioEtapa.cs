@@ -12,7 +12,13 @@ namespace CRM.Entidades.entidades
         public long IDCampoDemonstrativoBloqueioEtapa { get; set; }
         [Column("DATAHORA")]
         public DateTime DataHora { get; set; }
+        [Column("IDCAMPODEMONSTRATIVO")]
+        public long? IDCampoDemonstrativo { get; set; }
+        [Column("IDREGRAETAPA")]
+        public long? IDRegraEtapa { get; set; }
         [NotMapped]
         public long IDUsuario { get; set; }
+        [Column("SITUACAO")]
+        public int? Situacao { get; set; }
     }
 }

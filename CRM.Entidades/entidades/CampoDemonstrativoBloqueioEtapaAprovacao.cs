@@ -13,6 +13,8 @@ namespace CRM.Entidades.entidades
         public string DadosCorrecao { get; set; }
         [Column("IDCAMPODEMONSTRATIVOBLOQUEIOETAPA")]
         public long? IDCampoDemonstrativoBloqueioEtapa { get; set; }
+        [Column("IDUSUARIO")]
+        public long? IDUsuario { get; set; }
         [Column("JUSTIFICATIVA")]
         public string Justificativa { get; set; }
     }

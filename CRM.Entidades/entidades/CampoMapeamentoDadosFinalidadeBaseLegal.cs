@@ -9,6 +9,10 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCAMPOMAPEAMENTODADOSFINALIDADEBASELEGAL")]
         public long IDCampoMapeamentoDadosFinalidadeBaseLegal { get; set; }
+        [Column("IDCAMPOMAPEAMENTODADOS")]
+        public long? IDCampoMapeamentoDados { get; set; }
+        [Column("IDFINALIDADE")]
+        public long? IDFinalidade { get; set; }
         [Column("__TABLENAME")]
         public string __TableName { get; set; }
     }

@@ -9,15 +9,17 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCATEGORIAPRODUTO")]
         public long IDCategoriaProduto { get; set; }
+        [Column("ATIVO")]
+        public bool? Ativo { get; set; }
         [NotMapped]
         public int Codigo { get; set; }
         [Column("CORCATEGORIA")]
         public string Corcategoria { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
-        [NotMapped]
+        [Column("IDFILIAL")]
         public long IDFilial { get; set; }
-        [NotMapped]
+        [Column("IDGRUPOEMPRESARIAL")]
         public long IDGrupoEmpresarial { get; set; }
         [Column("ORDEMAPRESENTACAO")]
         public int? Ordemapresentacao { get; set; }

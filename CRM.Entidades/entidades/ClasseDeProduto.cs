@@ -31,6 +31,8 @@ namespace CRM.Entidades.entidades
         public string Maquinario { get; set; }
         [NotMapped]
         public string Nome { get; set; }
+        [Column("ORDENACAO_COMFILTRO")]
+        public string Ordenacao_comfiltro { get; set; }
         [Column("PERCENTUALCORRECAO")]
         public decimal? PercentualCorrecao { get; set; }
         [Column("QUANTIDADEPADRAO")]

@@ -13,6 +13,8 @@ namespace CRM.Entidades.entidades
         public long IDConfiguradorColheitaDecendio { get; set; }
         [Column("IDPLANTIOCOLHEITA")]
         public long IDPlantioColheita { get; set; }
+        [Column("PD")]
+        public string Pd { get; set; }
         [Column("VALORDECENDIO")]
         public string ValorDecendio { get; set; }
     }

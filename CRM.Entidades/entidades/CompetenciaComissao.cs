@@ -1,3 +1,4 @@
+using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using CRM.Entidades.sincronizador;
@@ -9,11 +10,17 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCOMPETENCIACOMISSAO")]
         public long IDCompetenciaComissao { get; set; }
+        [Column("ATIVO")]
+        public bool? Ativo { get; set; }
         [NotMapped]
         public decimal Codigo { get; set; }
-        [NotMapped]
+        [Column("DATAFIMAPRESENTACAO")]
+        public DateTime? Datafimapresentacao { get; set; }
+        [Column("DATAINICIOAPRESENTACAO")]
+        public DateTime? Datainicioapresentacao { get; set; }
+        [Column("IDFILIAL")]
         public long IDFilial { get; set; }
-        [NotMapped]
+        [Column("IDGRUPOEMPRESARIAL")]
         public long IDGrupoEmpresarial { get; set; }
         [Column("__TABLENAME")]
         public string __TableName { get; set; }

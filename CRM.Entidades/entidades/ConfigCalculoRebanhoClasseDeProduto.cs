@@ -9,5 +9,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFIGCALCULOREBANHOCLASSEDEPRODUTO")]
         public long IDConfigCalculoRebanhoClasseDeProduto { get; set; }
+        [Column("IDCONFIGCALCULOREBANHO")]
+        public long? IdConfigCalculoRebanho { get; set; }
     }
 }

@@ -9,5 +9,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFIGCOTAS")]
         public long IDConfigCotas { get; set; }
+        [Column("CC")]
+        public string Cc { get; set; }
+        [Column("IDCONFIGURADORCOTAS")]
+        public long? IDConfiguradorCotas { get; set; }
     }
 }

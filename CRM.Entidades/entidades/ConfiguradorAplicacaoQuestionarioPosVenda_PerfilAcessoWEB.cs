@@ -9,5 +9,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFIGURADORAPLICACAOQUESTIONARIOPOSVENDA_PERFILACESSOWEB")]
         public long IDConfiguradorAplicacaoQuestionarioPosVenda_PerfilAcessoWEB { get; set; }
+        [Column("IDPERFILACESSOWEB")]
+        public long? IDPerfilAcessoWEB { get; set; }
     }
 }

@@ -9,7 +9,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFIGURADORAVALIACAOFILIAL")]
         public long IDConfiguradorAvaliacaoFilial { get; set; }
+        [Column("IDCONFIGURADORAVALIACAO")]
+        public long? IDConfiguradorAvaliacao { get; set; }
         [Column("IDFILIAL")]
         public long? IDFilial { get; set; }
+        [Column("IDTIPOAVALIACAO")]
+        public long? IDTipoAvaliacao { get; set; }
     }
 }

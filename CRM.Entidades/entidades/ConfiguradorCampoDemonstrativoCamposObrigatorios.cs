@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
         public long IDConfiguradorCampoDemonstrativoCamposObrigatorios { get; set; }
         [Column("IDCAMPOOBRIGATORIO")]
         public long IDCampoObrigatorio { get; set; }
+        [Column("IDCONFIGURADORCAMPODEMONSTRATIVO")]
+        public long? IDConfiguradorCampoDemonstrativo { get; set; }
     }
 }

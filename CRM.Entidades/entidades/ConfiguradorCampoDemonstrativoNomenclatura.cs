@@ -9,6 +9,8 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFIGURADORCAMPODEMONSTRATIVONOMENCLATURA")]
         public long IDConfiguradorCampoDemonstrativoNomenclatura { get; set; }
+        [Column("IDCONFIGURADORCAMPODEMONSTRATIVO")]
+        public long? IDConfiguradorCampoDemonstrativo { get; set; }
         [Column("NOMENCLATURA")]
         public string Nomenclatura { get; set; }
     }

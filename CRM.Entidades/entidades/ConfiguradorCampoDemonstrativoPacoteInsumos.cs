@@ -9,5 +9,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFIGURADORCAMPODEMONSTRATIVOPACOTEINSUMOS")]
         public long IDConfiguradorCampoDemonstrativoPacoteInsumos { get; set; }
+        [Column("IDCONFIGURADORCAMPODEMONSTRATIVO")]
+        public long? IDConfiguradorCampoDemonstrativo { get; set; }
+        [Column("IDPERFILACESSOWEB")]
+        public long? IDPerfilAcessoWEB { get; set; }
     }
 }

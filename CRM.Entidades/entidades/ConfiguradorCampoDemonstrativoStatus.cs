@@ -11,7 +11,9 @@ namespace CRM.Entidades.entidades
         public long IDConfiguradorCampoDemonstrativoStatus { get; set; }
         [Column("DESCRICAOSTATUS")]
         public string DescricaoStatus { get; set; }
-        [NotMapped]
+        [Column("IDCONFIGURADORCAMPODEMONSTRATIVO")]
+        public long? IDConfiguradorCampoDemonstrativo { get; set; }
+        [Column("STATUS")]
         public int Status { get; set; }
     }
 }

@@ -9,5 +9,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFIGURADORCAMPODEMONSTRATIVOUSUARIORESPONSAVELPERFILACESSO")]
         public long IDConfiguradorCampoDemonstrativoUsuarioResponsavelPerfilAcesso { get; set; }
+        [Column("IDCONFIGURADORCAMPODEMONSTRATIVO")]
+        public long? IDConfiguradorCampoDemonstrativo { get; set; }
     }
 }

@@ -9,5 +9,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFIGURADORCLASSEDESERVICO")]
         public long IDConfiguradorClasseDeServico { get; set; }
+        [Column("IDGRUPOEMPRESARIAL")]
+        public long? IDGrupoEmpresarial { get; set; }
     }
 }

@@ -9,6 +9,8 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFIGURADORCOLHEITADECENDIO")]
         public long IdConfiguradorColheitaDecendio { get; set; }
+        [Column("DIAFINALIZACAO")]
+        public string DiaFinalizacao { get; set; }
         [Column("IDCONFIGURADORCULTURACOLHEITADECENDIO")]
         public long? IdConfiguradorCulturaColheitaDecendio { get; set; }
     }

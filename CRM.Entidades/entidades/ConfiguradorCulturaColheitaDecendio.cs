@@ -8,6 +8,12 @@ namespace CRM.Entidades.entidades
     public class ConfiguradorCulturaColheitaDecendio : SyncEntity
     {
         [Key] [Column("IDCONFIGURADORCULTURACOLHEITADECENDIO")]
-        public long IDConfiguradorCulturaColheitaDecendio { get; set; }
+        public long IdConfiguradorCulturaColheitaDecendio { get; set; }
+        [Column("CCCD")]
+        public string Cccd { get; set; }
+        [Column("IDCULTURA")]
+        public long? IDCultura { get; set; }
+        [Column("IDGRUPOEMPRESARIAL")]
+        public long? IDGrupoEmpresarial { get; set; }
     }
 }

@@ -8,6 +8,12 @@ namespace CRM.Entidades.entidades
     public class ConfiguradorCulturaPlantioDecendio : SyncEntity
     {
         [Key] [Column("IDCONFIGURADORCULTURAPLANTIODECENDIO")]
-        public long IDConfiguradorCulturaPlantioDecendio { get; set; }
+        public long IdConfiguradorCulturaPlantioDecendio { get; set; }
+        [Column("CCPD")]
+        public string Ccpd { get; set; }
+        [Column("IDCULTURA")]
+        public long? IDCultura { get; set; }
+        [Column("IDGRUPOEMPRESARIAL")]
+        public long? IDGrupoEmpresarial { get; set; }
     }
 }

@@ -9,5 +9,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFIGURADORGERALDEPEDIDOEMAILSTATUSENVIO")]
         public long IDConfiguradorGeralDePedidoEmailStatusEnvio { get; set; }
+        [Column("IDCONFIGURADORGERALDEPEDIDO")]
+        public long? IDConfiguradorGeralDePedido { get; set; }
     }
 }

@@ -16,16 +16,20 @@ namespace CRM.Entidades.entidades
         public decimal FaixaFim { get; set; }
         [Column("FAIXAINICIO")]
         public decimal FaixaInicio { get; set; }
-        [NotMapped]
+        [Column("IDCLASSEDEPRODUTO")]
         public long IDClasseDeProduto { get; set; }
+        [Column("IDCONFIGURADORGERALDEPEDIDO")]
+        public long? IDConfiguradorGeralDePedido { get; set; }
+        [Column("IDCONFIGURADORGERALDEPEDIDOSEMAFOROTABELAPRECO")]
+        public long? IDConfiguradorGeralDePedidoSemaforoTabelaPreco { get; set; }
         [NotMapped]
         public long IDPVTabelaPreco { get; set; }
-        [NotMapped]
+        [Column("IDPRODUTO")]
         public long IDProduto { get; set; }
         [Column("IDTABELAPRECO")]
         public long IDTabelaPreco { get; set; }
         [NotMapped]
-        public List<object> ListConfiguradorGeralDePedidoSemaforoGeral { get; set; }
+        public List<ConfiguradorGeralDePedidoSemaforo> ListConfiguradorGeralDePedidoSemaforoGeral { get; set; }
         [Column("MARGEMNEGATIVA")]
         public bool? MargemNegativa { get; set; }
         [NotMapped]

@@ -10,6 +10,12 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFIGURADORGERALDEPEDIDOSEMAFOROTABELAPRECO")]
         public long IDConfiguradorGeralDePedidoSemaforoTabelaPreco { get; set; }
+        [Column("IDCONFIGURADORGERALDEPEDIDO")]
+        public long? IDConfiguradorGeralDePedido { get; set; }
+        [Column("ISCLASSEDEPRODUTO")]
+        public bool? IsClasseDeProduto { get; set; }
+        [Column("ISPRODUTO")]
+        public bool? IsProduto { get; set; }
         [NotMapped]
         public List<ConfiguradorGeralDePedidoSemaforo> ListConfiguradorGeralDePedidoSemaforoGeral { get; set; }
     }

@@ -9,5 +9,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFIGURADORGERALPEDIDOSAVISTAPARACLIENTESBLOQUEADOS")]
         public long IDConfiguradorGeralPedidosAVistaParaClientesBloqueados { get; set; }
+        [Column("IDCONFIGURADORGERALDEPEDIDO")]
+        public long? IDConfiguradorGeralDePedido { get; set; }
     }
 }

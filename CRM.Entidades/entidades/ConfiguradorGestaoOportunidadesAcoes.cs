@@ -12,6 +12,8 @@ namespace CRM.Entidades.entidades
         public long IDConfiguradorGestaoOportunidadesAcoes { get; set; }
         [NotMapped]
         public DateTime DataHoraCadastro { get; set; }
+        [Column("IDCONFIGURADORGESTAOOPORTUNIDADESNOTIFICAR")]
+        public long? IDConfiguradorGestaoOportunidadesNotificar { get; set; }
         [NotMapped]
         public long IDUsuarioCadastro { get; set; }
     }

@@ -12,6 +12,10 @@ namespace CRM.Entidades.entidades
         public long IDConfiguradorGestaoOportunidadesMotivoCompraObjecao { get; set; }
         [NotMapped]
         public DateTime DataHoraCadastro { get; set; }
+        [Column("IDOPORTUNIDADEFUNIL")]
+        public long? IDOportunidadeFunil { get; set; }
+        [Column("IDOPORTUNIDADEFUNILETAPA")]
+        public long? IDOportunidadeFunilEtapa { get; set; }
         [NotMapped]
         public long IDUsuarioCadastro { get; set; }
     }

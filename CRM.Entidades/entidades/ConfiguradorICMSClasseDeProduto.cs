@@ -9,7 +9,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFIGURADORICMSCLASSEDEPRODUTO")]
         public long IDConfiguradorICMSClasseDeProduto { get; set; }
+        [Column("ATIVO")]
+        public bool? Ativo { get; set; }
         [Column("IDCLASSEDEPRODUTO")]
         public long? IDClasseDeProduto { get; set; }
+        [Column("IDCONFIGURADORICMS")]
+        public long? IDConfiguradorICMS { get; set; }
+        [Column("TIPOCONTRIBUINTE")]
+        public int? TipoContribuinte { get; set; }
     }
 }

@@ -13,6 +13,8 @@ namespace CRM.Entidades.entidades
         public long IDConfiguradorPedidoMultiSelecaoIrrigacao { get; set; }
         [NotMapped]
         public DateTime? DataFimVigencia { get; set; }
+        [Column("IDCONFIGURADORPEDIDOMULTISELECAO")]
+        public long? IDConfiguradorPedidoMultiSelecao { get; set; }
         [NotMapped]
         public List<long> ListIDClassesHierarquiaInferiores { get; set; }
         [Column("OBRIGATORIEDADE")]

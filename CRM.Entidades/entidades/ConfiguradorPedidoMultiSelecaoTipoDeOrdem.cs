@@ -9,5 +9,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFIGURADORPEDIDOMULTISELECAOTIPODEORDEM")]
         public long IDConfiguradorPedidoMultiSelecaoTipoDeOrdem { get; set; }
+        [Column("IDCONFIGURADORPEDIDOMULTISELECAO")]
+        public long? IDConfiguradorPedidoMultiSelecao { get; set; }
     }
 }

@@ -12,6 +12,10 @@ namespace CRM.Entidades.entidades
         public long IdConsentimentoLGPD { get; set; }
         [NotMapped]
         public DateTime DataHoraCadastro { get; set; }
+        [Column("IDCONTATO")]
+        public long? IDContato { get; set; }
+        [Column("IDPARCEIRO")]
+        public long? IDParceiro { get; set; }
         [NotMapped]
         public long IdUsuarioCadastro { get; set; }
     }

@@ -9,5 +9,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONTAINERETAPAVISIVEL")]
         public long IDContainerEtapaVisivel { get; set; }
+        [Column("IDUSUARIO")]
+        public long? IDUsuario { get; set; }
+        [Column("PAGE")]
+        public string Page { get; set; }
     }
 }

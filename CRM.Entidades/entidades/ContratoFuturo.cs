@@ -34,5 +34,7 @@ namespace CRM.Entidades.entidades
         public decimal? Qtdesacas { get; set; }
         [Column("STATUS")]
         public int? Status { get; set; }
+        [Column("UTILIZAFLUXO")]
+        public bool? Utilizafluxo { get; set; }
     }
 }

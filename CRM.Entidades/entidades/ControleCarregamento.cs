@@ -14,9 +14,11 @@ namespace CRM.Entidades.entidades
         public long Codigo { get; set; }
         [NotMapped]
         public DateTime DataHoraCadastro { get; set; }
+        [Column("DESCRICAOTRANSPORTADORA")]
+        public string DescricaoTransportadora { get; set; }
         [NotMapped]
         public long IDFilial { get; set; }
-        [NotMapped]
+        [Column("IDGRUPOEMPRESARIAL")]
         public long IDGrupoEmpresarial { get; set; }
         [NotMapped]
         public long IDUsuario { get; set; }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
@@ -12,6 +13,8 @@ namespace CRM.Entidades.entidades
         public long idcroquiarea { get; set; }
         [Column("AREASEMPROPRIEDADE")]
         public decimal? Areasempropriedade { get; set; }
+        [Column("DATACADASTRO")]
+        public DateTime? DataCadastro { get; set; }
         [NotMapped]
         public string Descricao { get; set; }
         [Column("HALQUEIRE")]

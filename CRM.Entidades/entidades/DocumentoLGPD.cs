@@ -1,3 +1,4 @@
+using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using CRM.Entidades.sincronizador;
@@ -11,9 +12,15 @@ namespace CRM.Entidades.entidades
         public long IDDocumentoLGPD { get; set; }
         [NotMapped]
         public long Codigo { get; set; }
-        [NotMapped]
+        [Column("DATAFIMVIGENCIA")]
+        public DateTime? DataFimVigencia { get; set; }
+        [Column("DATAINICIOVIGENCIA")]
+        public DateTime? DataInicioVigencia { get; set; }
+        [Column("IDFILIAL")]
         public long IDFilial { get; set; }
-        [NotMapped]
+        [Column("IDGRUPOEMPRESARIAL")]
         public long IDGrupoEmpresarial { get; set; }
+        [Column("TIPODOCUMENTO")]
+        public int? TipoDocumento { get; set; }
     }
 }

@@ -9,7 +9,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDDOR")]
         public long IdDor { get; set; }
-        [NotMapped]
+        [Column("DESCRICAO")]
         public string Descricao { get; set; }
     }
 }

@@ -9,6 +9,8 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDEMBALAGEM")]
         public long IDEmbalagem { get; set; }
+        [Column("ATIVO")]
+        public bool? Ativo { get; set; }
         [NotMapped]
         public bool Checked { get; set; }
         [Column("DESCRICAO")]

@@ -9,5 +9,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDEVENTOUSUARIOADMINISTRADOR")]
         public long IDEventoUsuarioAdministrador { get; set; }
+        [Column("IDEVENTO")]
+        public long? IDEvento { get; set; }
+        [Column("IDUSUARIO")]
+        public long? IDUsuario { get; set; }
     }
 }

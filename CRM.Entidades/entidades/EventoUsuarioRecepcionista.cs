@@ -9,5 +9,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDEVENTOUSUARIORECEPCIONISTA")]
         public long IDEventoUsuarioRecepcionista { get; set; }
+        [Column("IDEVENTO")]
+        public long? IDEvento { get; set; }
     }
 }

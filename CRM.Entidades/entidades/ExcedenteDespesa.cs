@@ -1,3 +1,4 @@
+using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using CRM.Entidades.sincronizador;
@@ -9,6 +10,10 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDEXCEDENTEDESPESA")]
         public long IDExcedenteDespesa { get; set; }
+        [Column("DATAHORAFIMVIGENCIA")]
+        public DateTime? DataHoraFimVigencia { get; set; }
+        [Column("DATAHORAINICIOVIGENCIA")]
+        public DateTime? DataHoraInicioVigencia { get; set; }
         [Column("IDDESPESA")]
         public long? IDDespesa { get; set; }
         [Column("IDGRUPOEMPRESARIAL")]

@@ -26,6 +26,8 @@ namespace CRM.Entidades.entidades
         public long? IDTalhaoFisico { get; set; }
         [Column("IDUSUARIOCADASTRO")]
         public long? IDUsuarioCadastro { get; set; }
+        [Column("ORIGEM")]
+        public string Origem { get; set; }
         [NotMapped]
         public Propriedade PropriedadeEntidade { get; set; }
         [NotMapped]

@@ -13,5 +13,7 @@ namespace CRM.Entidades.entidades
         public long? IDForecast { get; set; }
         [Column("NUMEROVERSAO")]
         public string Numeroversao { get; set; }
+        [Column("VERSAO")]
+        public string Versao { get; set; }
     }
 }

@@ -9,5 +9,15 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDITEMPEDIDOVENDAATENDIDO")]
         public long IDItemPedidoVendaAtendido { get; set; }
+        [Column("IDPEDIDOVENDAATENDIDO")]
+        public long? IDPedidoVendaAtendido { get; set; }
+        [Column("IDPRODUTO")]
+        public long? IDProduto { get; set; }
+        [Column("OBSERVACAO")]
+        public string Observacao { get; set; }
+        [Column("PRECO")]
+        public decimal? Preco { get; set; }
+        [Column("QUANTIDADE")]
+        public decimal? Quantidade { get; set; }
     }
 }

@@ -18,5 +18,7 @@ namespace CRM.Entidades.entidades
         public long? IDSolicitacaoDireitoEsquecimento { get; set; }
         [NotMapped]
         public long IDUsuario { get; set; }
+        [Column("SITUACAO")]
+        public int? Situacao { get; set; }
     }
 }

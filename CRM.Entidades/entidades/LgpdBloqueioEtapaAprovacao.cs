@@ -1,3 +1,4 @@
+using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using CRM.Entidades.sincronizador;
@@ -9,7 +10,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDLGPDBLOQUEIOETAPAAPROVACAO")]
         public long IDLgpdBloqueioEtapaAprovacao { get; set; }
+        [Column("DATAHORA")]
+        public DateTime? DataHora { get; set; }
         [Column("IDLGPDBLOQUEIOETAPA")]
         public long? IDLgpdBloqueioEtapa { get; set; }
+        [Column("IDUSUARIO")]
+        public long? IDUsuario { get; set; }
     }
 }

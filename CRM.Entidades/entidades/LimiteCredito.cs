@@ -17,6 +17,10 @@ namespace CRM.Entidades.entidades
         public decimal? GarantiaDisponivel { get; set; }
         [Column("GARANTIAUTILIZADA")]
         public decimal? GarantiaUtilizada { get; set; }
+        [Column("IDPARCEIRO")]
+        public long? IDParceiro { get; set; }
+        [Column("IDSAFRA")]
+        public long? IDSafra { get; set; }
         [Column("TOTALLIMITENCCRA")]
         public decimal TotalLimiteNCCRA { get; set; }
         [Column("VALORFATURADOARECEBER")]

@@ -23,6 +23,8 @@ namespace CRM.Entidades.entidades
         public string CEP { get; set; }
         [Column("CNPJ")]
         public string CNPJ { get; set; }
+        [Column("CHAVEERP")]
+        public string ChaveErp { get; set; }
         [NotMapped]
         public Cidade CidadeEntidade { get; set; }
         [Column("CIDADEENTIDADE_DESCRICAO")]

@@ -9,6 +9,8 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDMAPEAMENTODADOS")]
         public long IDMapeamentoDados { get; set; }
+        [Column("ATIVO")]
+        public bool? Ativo { get; set; }
         [NotMapped]
         public long Codigo { get; set; }
         [Column("__TABLENAME")]

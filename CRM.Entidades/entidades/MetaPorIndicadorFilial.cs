@@ -12,7 +12,7 @@ namespace CRM.Entidades.entidades
         public long IDMetaPorIndicadorFilial { get; set; }
         [Column("DATAFIMVIGENCIA")]
         public DateTime? DataFimVigencia { get; set; }
-        [NotMapped]
+        [Column("DATAHORACADASTRO")]
         public DateTime DataHoraCadastro { get; set; }
         [Column("DATAINICIOVIGENCIA")]
         public DateTime? DataInicioVigencia { get; set; }
@@ -22,5 +22,7 @@ namespace CRM.Entidades.entidades
         public long? IDMetaPorIndicador { get; set; }
         [NotMapped]
         public long IDUsuarioCadastro { get; set; }
+        [Column("MIF")]
+        public string Mif { get; set; }
     }
 }

@@ -12,7 +12,7 @@ namespace CRM.Entidades.entidades
         public long IDMetaPorIndicadorMetrica { get; set; }
         [Column("DATAFIMVIGENCIA")]
         public DateTime? DataFimVigencia { get; set; }
-        [NotMapped]
+        [Column("DATAHORACADASTRO")]
         public DateTime DataHoraCadastro { get; set; }
         [Column("DATAINICIOVIGENCIA")]
         public DateTime? DataInicioVigencia { get; set; }
@@ -20,7 +20,13 @@ namespace CRM.Entidades.entidades
         public long? IDMetaPorIndicador { get; set; }
         [NotMapped]
         public long IDUsuarioCadastro { get; set; }
+        [Column("METRICA")]
+        public string Metrica { get; set; }
+        [Column("MIM")]
+        public string Mim { get; set; }
         [Column("PLANEJAMENTO")]
         public string Planejamento { get; set; }
+        [Column("REGRAPARAPARCEIRO")]
+        public string Regraparaparceiro { get; set; }
     }
 }

@@ -12,11 +12,15 @@ namespace CRM.Entidades.entidades
         public long IDMetaPorIndicadorMetricaPerfilDefinicao { get; set; }
         [Column("DADOSDAMETA")]
         public string DadosDaMeta { get; set; }
-        [NotMapped]
+        [Column("DATAHORACADASTRO")]
         public DateTime DataHoraCadastro { get; set; }
+        [Column("FORMATO")]
+        public string Formato { get; set; }
         [Column("IDMETAPORINDICADORMETRICAPERFIL")]
         public long? IDMetaPorIndicadorMetricaPerfil { get; set; }
         [NotMapped]
         public long IDUsuarioCadastro { get; set; }
+        [Column("MIMPD")]
+        public string Mimpd { get; set; }
     }
 }

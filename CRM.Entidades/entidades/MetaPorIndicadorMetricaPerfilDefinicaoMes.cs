@@ -10,9 +10,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDMETAPORINDICADORMETRICAPERFILDEFINICAOMES")]
         public long IDMetaPorIndicadorMetricaPerfilDefinicaoMes { get; set; }
-        [NotMapped]
+        [Column("DATAHORACADASTRO")]
         public DateTime DataHoraCadastro { get; set; }
+        [Column("IDMETAPORINDICADORMETRICAPERFILDEFINICAO")]
+        public long? IDMetaPorIndicadorMetricaPerfilDefinicao { get; set; }
         [NotMapped]
         public long IDUsuarioCadastro { get; set; }
+        [Column("MIMPDM")]
+        public string Mimpdm { get; set; }
     }
 }

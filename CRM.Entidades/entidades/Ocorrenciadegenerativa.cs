@@ -9,6 +9,8 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDOCORRENCIADEGENERATIVA")]
         public long IDOcorrenciaDegenerativa { get; set; }
+        [Column("CHAVEINTEGRACAO")]
+        public string ChaveIntegracao { get; set; }
         [Column("CODIGO")]
         public string Codigo { get; set; }
         [Column("DESCRICAO")]

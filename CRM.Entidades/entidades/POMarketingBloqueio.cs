@@ -14,6 +14,8 @@ namespace CRM.Entidades.entidades
         public DateTime? Datahorasolicitacao { get; set; }
         [Column("IDPOMARKETINGVERSAO")]
         public long? IDPOMarketingVersao { get; set; }
+        [Column("IDREGRAAPROVACAOMARKETING")]
+        public long? IDRegraAprovacaoMarketing { get; set; }
         [Column("SITUACAO")]
         public int? Situacao { get; set; }
     }

@@ -10,13 +10,19 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPVCAMPANHAOFERTAFILIAL")]
         public long IDPVCampanhaOfertaFilial { get; set; }
-        [NotMapped]
+        [Column("DATAFIMVIGENCIA")]
+        public DateTime? DataFimVigencia { get; set; }
+        [Column("DATAHORACADASTRO")]
         public DateTime DataHoraCadastro { get; set; }
+        [Column("DATAINICIOVIGENCIA")]
+        public DateTime? DataInicioVigencia { get; set; }
         [Column("IDFILIAL")]
         public long? IDFilial { get; set; }
         [Column("IDPVCAMPANHAOFERTA")]
         public long? IDPVCampanhaOferta { get; set; }
         [NotMapped]
         public long IDUsuarioCadastro { get; set; }
+        [Column("PCOF")]
+        public string Pcof { get; set; }
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using CRM.Entidades.sincronizador;
@@ -9,8 +10,14 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPVCAMPANHAOFERTATABELADESCONTOMARCA")]
         public long IDPVCampanhaOfertaTabelaDescontoMarca { get; set; }
+        [Column("DATAHORAFIMVIGENCIA")]
+        public DateTime? DataHoraFimVigencia { get; set; }
+        [Column("DATAHORAINICIOVIGENCIA")]
+        public DateTime? DataHoraInicioVigencia { get; set; }
         [NotMapped]
         public long IDGrupoEmpresarial { get; set; }
+        [Column("IDPVCAMPANHAOFERTATABELADESCONTO")]
+        public long? IDPVCampanhaOfertaTabelaDesconto { get; set; }
         [NotMapped]
         public long IDUsuarioCadastro { get; set; }
         [Column("__TABLENAME")]

@@ -11,6 +11,8 @@ namespace CRM.Entidades.entidades
         public long IDPVCampanhaOfertaTabelaDescontoParceiroTop { get; set; }
         [NotMapped]
         public long IDGrupoEmpresarial { get; set; }
+        [Column("IDPVCAMPANHAOFERTATABELADESCONTO")]
+        public long? IDPVCampanhaOfertaTabelaDesconto { get; set; }
         [NotMapped]
         public long IDUsuarioCadastro { get; set; }
         [Column("__TABLENAME")]

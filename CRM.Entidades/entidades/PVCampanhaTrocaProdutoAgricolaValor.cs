@@ -10,7 +10,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPVCAMPANHATROCAPRODUTOAGRICOLAVALOR")]
         public long IDPVCampanhaTrocaProdutoAgricolaValor { get; set; }
-        [NotMapped]
+        [Column("DATAHORACADASTRO")]
         public DateTime DataHoraCadastro { get; set; }
         [Column("DATAHORAFIMVIGENCIA")]
         public DateTime? DataHoraFimVigencia { get; set; }
@@ -20,5 +20,7 @@ namespace CRM.Entidades.entidades
         public long? IDPVCampanhaTrocaProdutoAgricola { get; set; }
         [NotMapped]
         public long IDUsuarioCadastro { get; set; }
+        [Column("PCTPAV")]
+        public string Pctpav { get; set; }
     }
 }

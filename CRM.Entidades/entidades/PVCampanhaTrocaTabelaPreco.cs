@@ -10,7 +10,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPVCAMPANHATROCATABELAPRECO")]
         public long IDPVCampanhaTrocaTabelaPreco { get; set; }
-        [NotMapped]
+        [Column("DATAHORACADASTRO")]
         public DateTime DataHoraCadastro { get; set; }
         [Column("DATAHORAFIMVIGENCIA")]
         public DateTime? DataHoraFimVigencia { get; set; }

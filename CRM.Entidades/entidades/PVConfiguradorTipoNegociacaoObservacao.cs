@@ -11,6 +11,8 @@ namespace CRM.Entidades.entidades
         public long IDPVConfiguradorTipoNegociacaoObservacao { get; set; }
         [Column("CAMPO")]
         public string Campo { get; set; }
+        [Column("IDPVCONFIGURADORTIPONEGOCIACAO")]
+        public long? IDPVConfiguradorTipoNegociacao { get; set; }
         [Column("NOMENCLATURA")]
         public string Nomenclatura { get; set; }
     }

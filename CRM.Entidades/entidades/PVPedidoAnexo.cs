@@ -20,7 +20,7 @@ namespace CRM.Entidades.entidades
         public byte[] Documento { get; set; }
         [Column("IDCATEGORIADOCUMENTO")]
         public long IDCategoriaDocumento { get; set; }
-        [NotMapped]
+        [Column("IDPVPEDIDO")]
         public long IDPVPedido { get; set; }
         [Column("NOMEARQUIVO")]
         public string NomeArquivo { get; set; }

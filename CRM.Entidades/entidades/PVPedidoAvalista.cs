@@ -13,7 +13,7 @@ namespace CRM.Entidades.entidades
         public Avalista AvalistaEntidade { get; set; }
         [Column("IDAVALISTA")]
         public long IDAvalista { get; set; }
-        [NotMapped]
+        [Column("IDPVPEDIDO")]
         public long IDPVPedido { get; set; }
         [Column("IDPARCEIROAVALISTA")]
         public long? IDParceiroAvalista { get; set; }

@@ -1,3 +1,4 @@
+using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using CRM.Entidades.sincronizador;
@@ -9,6 +10,8 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPVPEDIDOITEMNOTAFISCAL")]
         public long IDPVPedidoItemNotaFiscal { get; set; }
+        [Column("DATAMOVIMENTO")]
+        public DateTime? DataMovimento { get; set; }
         [Column("IDPVPEDIDOITEM")]
         public long? IDPVPedidoItem { get; set; }
         [Column("NUMERONOTAFISCAL")]

@@ -18,9 +18,13 @@ namespace CRM.Entidades.entidades
         public DateTime? DataHoraInicioVigencia { get; set; }
         [Column("IDPVTABELAPRECOITEM")]
         public long? IDPVTabelaPrecoItem { get; set; }
+        [Column("IDPRODUTOCHASSI")]
+        public long? IDProdutoChassi { get; set; }
         [NotMapped]
         public long IDUsuarioCadastro { get; set; }
         [Column("PRECO")]
         public decimal? Preco { get; set; }
+        [Column("PRECONAOSOCIO")]
+        public decimal? Preconaosocio { get; set; }
     }
 }

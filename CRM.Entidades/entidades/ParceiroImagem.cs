@@ -14,7 +14,7 @@ namespace CRM.Entidades.entidades
         public DateTime? DataCadastro { get; set; }
         [Column("DATAMODIFICACAO")]
         public DateTime? DataModificacao { get; set; }
-        [Column("DIASVIGENCIA")]
+        [NotMapped]
         public int? DiasVigencia { get; set; }
         [Column("IDCATEGORIADOCUMENTOS")]
         public long? IDCategoriaDocumentos { get; set; }
@@ -30,7 +30,7 @@ namespace CRM.Entidades.entidades
         public DateTime? Validade { get; set; }
         [NotMapped]
         public string categoriaDocumentosDescricao { get; set; }
-        [Column("DATAVALIDADE")]
+        [NotMapped]
         public DateTime? dataValidade { get; set; }
         [NotMapped]
         public string descricao { get; set; }

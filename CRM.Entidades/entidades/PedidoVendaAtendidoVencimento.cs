@@ -1,3 +1,4 @@
+using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using CRM.Entidades.sincronizador;
@@ -9,5 +10,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPEDIDOVENDAATENDIDOVENCIMENTO")]
         public long IDPedidoVendaAtendidoVencimento { get; set; }
+        [Column("DATA")]
+        public DateTime? Data { get; set; }
+        [Column("IDPEDIDOVENDAATENDIDO")]
+        public long? IDPedidoVendaAtendido { get; set; }
+        [Column("PRAZO")]
+        public decimal? Prazo { get; set; }
+        [Column("VALOR")]
+        public decimal? Valor { get; set; }
     }
 }

@@ -12,6 +12,8 @@ namespace CRM.Entidades.entidades
         public long IDPedidoVendaCotaMovimento { get; set; }
         [Column("DATAHORAPROCESSAMENTO")]
         public DateTime? Datahoraprocessamento { get; set; }
+        [Column("EXCLUIDO")]
+        public string Excluido { get; set; }
         [Column("IDPEDIDOVENDA")]
         public long? IDPedidoVenda { get; set; }
         [Column("IDPEDIDOVENDACOTAPRODUTO")]

@@ -17,5 +17,7 @@ namespace CRM.Entidades.entidades
         public string Formanager { get; set; }
         [Column("IDPARCEIRO")]
         public long? IDParceiro { get; set; }
+        [Column("PAW")]
+        public string Paw { get; set; }
     }
 }

@@ -11,6 +11,8 @@ namespace CRM.Entidades.entidades
         public long IDPropostaCreditoDocumento { get; set; }
         [Column("DOCUMENTO")]
         public string Documento { get; set; }
+        [Column("IDPROPOSTACREDITO")]
+        public long? IDPropostaCredito { get; set; }
         [Column("NOMEARQUIVO")]
         public string NomeArquivo { get; set; }
     }

@@ -63,7 +63,7 @@ namespace CRM.Entidades.entidades
         public Posse PosseEntidade { get; set; }
         [NotMapped]
         public string Telefone { get; set; }
-        [Column("TIPOPROPRIEDADE")]
+        [NotMapped]
         public string TipoPropriedade { get; set; }
         [NotMapped]
         public UnidadeDeMedida UnidadeDeMedidaEntidade { get; set; }

@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
         public long IDQuestionarioGeralAplicadoProduto { get; set; }
         [NotMapped]
         public CampoDemonstrativoProduto CampoDemonstrativoProdutoEntidade { get; set; }
+        [Column("IDQUESTIONARIOGERALAPLICADO")]
+        public long? IDQuestionarioGeralAplicado { get; set; }
     }
 }

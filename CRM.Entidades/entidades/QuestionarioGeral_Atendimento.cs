@@ -11,7 +11,11 @@ namespace CRM.Entidades.entidades
         public long IDQuestionarioGeral_Atendimento { get; set; }
         [Column("IDATENDIMENTO")]
         public long? IDAtendimento { get; set; }
+        [Column("IDLOCALNOTAFISCAL")]
+        public long? IDLocalNotaFiscal { get; set; }
         [Column("IDQUESTIONARIOGERALAPLICADO")]
         public long? IDQuestionarioGeralAplicado { get; set; }
+        [Column("IDCONFIGURADORQUESTIONARIO")]
+        public long? Idconfiguradorquestionario { get; set; }
     }
 }

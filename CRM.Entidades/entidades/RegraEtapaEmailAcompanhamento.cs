@@ -9,5 +9,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDREGRAETAPAEMAILACOMPANHAMENTO")]
         public long IDRegraEtapaEmailAcompanhamento { get; set; }
+        [Column("IDREGRAETAPA")]
+        public long? IDRegraEtapa { get; set; }
     }
 }

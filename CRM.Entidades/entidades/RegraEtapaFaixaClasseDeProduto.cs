@@ -9,5 +9,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDREGRAETAPAFAIXACLASSEDEPRODUTO")]
         public long IDRegraEtapaFaixaClasseDeProduto { get; set; }
+        [Column("IDREGRAETAPA")]
+        public long? IDRegraEtapa { get; set; }
+        [Column("IDREGRAETAPAFAIXACONDICAO")]
+        public long? IDRegraEtapaFaixaCondicao { get; set; }
+        [Column("IDREGRAETAPAFAIXATIPOCONDICAO")]
+        public long? IDRegraEtapaFaixaTipoCondicao { get; set; }
     }
 }

@@ -9,5 +9,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDREGRAETAPAFAIXATIPOCONDICAO")]
         public long IDRegraEtapaFaixaTipoCondicao { get; set; }
+        [Column("IDREGRAETAPAFAIXATIPOPARCEIRO")]
+        public long? IDRegraEtapaFaixaTipoParceiro { get; set; }
     }
 }

@@ -9,5 +9,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDREGRAETAPAFAIXATIPOPARCEIRO")]
         public long IDRegraEtapaFaixaTipoParceiro { get; set; }
+        [Column("IDREGRAETAPA")]
+        public long? IDRegraEtapa { get; set; }
     }
 }

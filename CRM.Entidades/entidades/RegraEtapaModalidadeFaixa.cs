@@ -9,5 +9,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDREGRAETAPAMODALIDADEFAIXA")]
         public long IDRegraEtapaModalidadeFaixa { get; set; }
+        [Column("IDREGRAETAPA")]
+        public long? IDRegraEtapa { get; set; }
     }
 }

@@ -16,7 +16,7 @@ namespace CRM.Entidades.entidades
         public string Geraragenda { get; set; }
         [Column("IDSSSOLICITACAO")]
         public long? IDSSSolicitacao { get; set; }
-        [NotMapped]
+        [Column("IDSERVICO")]
         public long IDServico { get; set; }
         [Column("REQUERASSINATURA")]
         public bool RequerAssinatura { get; set; }

@@ -12,9 +12,11 @@ namespace CRM.Entidades.entidades
         public long IDSSServicoLancamento { get; set; }
         [NotMapped]
         public DateTime? DataHoraFim { get; set; }
-        [NotMapped]
+        [Column("DATAHORAINICIO")]
         public DateTime DataHoraInicio { get; set; }
         [Column("IDSSSERVICO")]
         public long IDSSServico { get; set; }
+        [Column("SL")]
+        public string Sl { get; set; }
     }
 }

@@ -65,6 +65,8 @@ namespace CRM.Entidades.entidades
         public List<SSServico> SSServicoLista { get; set; }
         [Column("SITUACAO")]
         public int? Situacao { get; set; }
+        [Column("SS")]
+        public string Ss { get; set; }
         [NotMapped]
         public TiposDeSolicitacaoDeServico TiposDeSolicitacaoDeServicoEntidade { get; set; }
         [Column("TRABALHOREALIZADO")]

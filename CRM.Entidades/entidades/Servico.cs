@@ -42,6 +42,8 @@ namespace CRM.Entidades.entidades
         public string Icone { get; set; }
         [Column("IDADICIONAL")]
         public long? Idadicional { get; set; }
+        [Column("ILIKE")]
+        public string Ilike { get; set; }
         [Column("JUSTIFICATIVANAOATIVIDADE")]
         public string Justificativanaoatividade { get; set; }
         [Column("LEIDOBEM")]

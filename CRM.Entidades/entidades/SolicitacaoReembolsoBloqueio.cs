@@ -9,5 +9,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDSOLICITACAOREEMBOLSOBLOQUEIO")]
         public long IDSolicitacaoReembolsoBloqueio { get; set; }
+        [Column("IDREGRAAPROVACAOMARKETING")]
+        public long? IDRegraAprovacaoMarketing { get; set; }
+        [Column("IDSOLICITACAOREEMBOLSO")]
+        public long? IDSolicitacaoReembolso { get; set; }
+        [Column("SITUACAO")]
+        public int? Situacao { get; set; }
     }
 }

@@ -14,6 +14,8 @@ namespace CRM.Entidades.entidades
         public DateTime DataHoraAlteracao { get; set; }
         [NotMapped]
         public string Descricao { get; set; }
+        [Column("IDSOLICITACAOREEMBOLSODESPESAS")]
+        public long? IDSolicitacaoReembolsoDespesas { get; set; }
         [Column("NOMEANEXO")]
         public string NomeAnexo { get; set; }
     }

@@ -1,3 +1,4 @@
+using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using CRM.Entidades.sincronizador;
@@ -9,8 +10,14 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDTABELADECAMBIO")]
         public long IDTabelaDeCambio { get; set; }
+        [Column("DATAFIMVIGENCIA")]
+        public DateTime? DataFimVigencia { get; set; }
+        [Column("DATAINICIOVIGENCIA")]
+        public DateTime? DataInicioVigencia { get; set; }
         [NotMapped]
         public string Descricao { get; set; }
+        [Column("IDMOEDADEENTRADA")]
+        public long? Idmoedadeentrada { get; set; }
         [Column("LISTATABELADECAMBIOITENS")]
         public string ListaTabelaDeCambioItens { get; set; }
         [NotMapped]

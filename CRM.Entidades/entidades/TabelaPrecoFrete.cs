@@ -26,6 +26,8 @@ namespace CRM.Entidades.entidades
         public string Ilike { get; set; }
         [Column("SOMENTECLIENTESASSOCIADOS")]
         public bool SomenteClientesAssociados { get; set; }
+        [Column("TBFRETE")]
+        public string Tbfrete { get; set; }
         [Column("TIPOFRETE")]
         public int? TipoFrete { get; set; }
     }

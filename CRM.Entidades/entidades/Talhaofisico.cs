@@ -23,7 +23,7 @@ namespace CRM.Entidades.entidades
         public long? Idtipodearea { get; set; }
         [Column("NOME")]
         public string Nome { get; set; }
-        [Column("TIPODEAREADESCRICAO")]
+        [NotMapped]
         public string TipoDeAreaDescricao { get; set; }
         [NotMapped]
         public string siglaUnidadeDeMedida { get; set; }

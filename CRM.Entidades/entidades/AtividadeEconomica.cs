@@ -8,7 +8,7 @@ namespace CRM.Entidades.entidades
     public class AtividadeEconomica : SyncEntity
     {
         [Key] [Column("IDATIVIDADEECONOMICA")]
-        public string IDAtividadeEconomica { get; set; }
+        public long IDAtividadeEconomica { get; set; }
         [Column("ATIVO")]
         public bool? Ativo { get; set; }
         [NotMapped]

@@ -63,13 +63,13 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public List<ConfiguradorGeralDePedidoSemaforo> ListConfiguradorGeralDePedidoSemaforoClasseDeProduto { get; set; }
         [NotMapped]
-        public List<ConfiguradorGeralDePedidoSemaforo> ListConfiguradorGeralDePedidoSemaforoGeralTabelaPrecoClasseDeProduto { get; set; }
+        public List<ConfiguradorGeralDePedidoSemaforoTabelaPreco> ListConfiguradorGeralDePedidoSemaforoGeralTabelaPrecoClasseDeProduto { get; set; }
         [NotMapped]
-        public List<ConfiguradorGeralDePedidoSemaforo> ListConfiguradorGeralDePedidoSemaforoGeralTabelaPrecoProduto { get; set; }
+        public List<ConfiguradorGeralDePedidoSemaforoTabelaPreco> ListConfiguradorGeralDePedidoSemaforoGeralTabelaPrecoProduto { get; set; }
         [NotMapped]
         public List<ConfiguradorGeralDePedidoSemaforo> ListConfiguradorGeralDePedidoSemaforoProduto { get; set; }
         [Column("LOCALENTREGACOMCOORDENADA")]
-        public int LocalEntregaComCoordenada { get; set; }
+        public bool? LocalEntregaComCoordenada { get; set; }
         [Column("NOMENCLATURACLASSEDEPRODUTOS_CONSULTAPRECOESTOQUE")]
         public string NomenclaturaClasseDeProdutos_ConsultaPrecoEstoque { get; set; }
         [Column("NOMENCLATURACOTACAO")]

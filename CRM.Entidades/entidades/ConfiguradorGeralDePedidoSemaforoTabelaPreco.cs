@@ -12,6 +12,10 @@ namespace CRM.Entidades.entidades
         public long IDConfiguradorGeralDePedidoSemaforoTabelaPreco { get; set; }
         [Column("IDCONFIGURADORGERALDEPEDIDO")]
         public long? IDConfiguradorGeralDePedido { get; set; }
+        [NotMapped]
+        public long IDPVTabelaPreco { get; set; }
+        [Column("IDTABELAPRECO")]
+        public long IDTabelaPreco { get; set; }
         [Column("ISCLASSEDEPRODUTO")]
         public bool? IsClasseDeProduto { get; set; }
         [Column("ISPRODUTO")]

@@ -12,7 +12,7 @@ namespace CRM.Entidades.entidades
         [Column("FINALATUAL")]
         public long FinalAtual { get; set; }
         [Column("FINALPROX")]
-        public int? FinalProx { get; set; }
+        public long? FinalProx { get; set; }
         [Column("INICIOATUAL")]
         public long? InicioAtual { get; set; }
         [Column("INICIOPROX")]

@@ -19,7 +19,7 @@ namespace CRM.Entidades.entidades
         public ItemDCTimeLine.TipoItemTimeLine Tipo { get; set; }
         public int? TipoOperacao { get; set; }
         public string Titulo { get; set; }
-        public string ValorAnterior { get; set; }
-        public string ValorAtual { get; set; }
+        public decimal ValorAnterior { get; set; }
+        public decimal ValorAtual { get; set; }
     }
 }

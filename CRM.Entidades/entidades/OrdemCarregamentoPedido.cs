@@ -27,10 +27,10 @@ namespace CRM.Entidades.entidades
         public PVPedido PVPedidoEntidade { get; set; }
         [NotMapped]
         public Parceiro ParceiroEntidade { get; set; }
-        [NotMapped]
-        public decimal SaldoACarregar { get; set; }
+        [Column("SALDOACARREGAR")]
+        public decimal? SaldoACarregar { get; set; }
         [Column("SALDOACARREGARFIXO")]
-        public decimal SaldoACarregarFixo { get; set; }
+        public decimal? SaldoACarregarFixo { get; set; }
         [Column("SALDOPEDIDO")]
         public decimal? SaldoPedido { get; set; }
         [Column("STATUS")]

@@ -129,8 +129,8 @@ namespace CRM.Entidades.entidades
         public bool UtilizaTabelaComissao { get; set; }
         [Column("VALIDAVIGENCIAPORDATAENTREGAING")]
         public string ValidaVigenciaPorDataEntregaIng { get; set; }
-        [NotMapped]
-        public bool? ValorCotacao { get; set; }
+        [Column("VALORCOTACAO")]
+        public decimal? ValorCotacao { get; set; }
         [Column("VALORMAQUINAUSADA")]
         public decimal ValorMaquinaUsada { get; set; }
         [Column("VALORUNITARIOFRETENEGOCIADO")]

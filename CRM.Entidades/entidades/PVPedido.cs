@@ -246,7 +246,7 @@ namespace CRM.Entidades.entidades
         [Column("NOMENCLATURAPEDIDO")]
         public string NomenclaturaPedido { get; set; }
         [Column("NUMERODIASCARENCIA")]
-        public int NumeroDiasCarencia { get; set; }
+        public int? NumeroDiasCarencia { get; set; }
         [Column("OBSERVACAO")]
         public string Observacao { get; set; }
         [Column("OBSERVACAOFECHAMENTO")]
@@ -274,7 +274,7 @@ namespace CRM.Entidades.entidades
         [Column("PVFRETEMODALIDADE")]
         public string PVFreteModalidade { get; set; }
         [Column("PVFRETETIPO")]
-        public string PVFreteTipo { get; set; }
+        public int? PVFreteTipo { get; set; }
         [Column("PVFRETETIPODESCRICAO")]
         public string PVFreteTipoDescricao { get; set; }
         [NotMapped]

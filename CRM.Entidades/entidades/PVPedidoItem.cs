@@ -26,7 +26,7 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public Cidade CidadeDestinoEntidade { get; set; }
         [NotMapped]
-        public Produto ClasseProduto { get; set; }
+        public ClasseDeProduto ClasseProduto { get; set; }
         [NotMapped]
         public string Comissao { get; set; }
         [Column("COMISSAOIDAGENTE")]
@@ -190,7 +190,7 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public List<object> ListaCampanhaOfertaItem { get; set; }
         [NotMapped]
-        public List<object> ListaPrevisaoEntregaDetalhada { get; set; }
+        public List<PVPedidoItemEntregaDetalhada> ListaPrevisaoEntregaDetalhada { get; set; }
         [NotMapped]
         public Entrega LocalEntregaEntidade { get; set; }
         [Column("MCM")]

@@ -118,10 +118,10 @@ namespace CRM.Entidades.entidades
         public bool check { get; set; }
         [NotMapped]
         public string email { get; set; }
-        [NotMapped]
+        [Column("IDLOCAL")]
         public long? idLocal { get; set; }
         [Column("IDLOCALPADRAO")]
-        public long idLocalPadrao { get; set; }
+        public long? idLocalPadrao { get; set; }
         [Column("IDPARCEIROSUPERIOR")]
         public long? idParceiroSuperior { get; set; }
         [Column("ISPRODUTORVAZIO")]

@@ -14,7 +14,7 @@ namespace CRM.Entidades.entidades
         [Column("ALTITUDE")]
         public string Altitude { get; set; }
         [Column("AREATOTAL")]
-        public decimal AreaTotal { get; set; }
+        public decimal? AreaTotal { get; set; }
         [Column("BLOQUEADO")]
         public bool? Bloqueado { get; set; }
         [Column("CAR")]
@@ -68,7 +68,7 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public UnidadeDeMedida UnidadeDeMedidaEntidade { get; set; }
         [NotMapped]
-        public decimal areaTotal { get => AreaTotal; set => AreaTotal = value; }
+        public decimal? areaTotal { get => AreaTotal; set => AreaTotal = value; }
         [Column("DESCRICAO")]
         public string descricao { get; set; }
         [NotMapped]

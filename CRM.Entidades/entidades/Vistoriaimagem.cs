@@ -12,7 +12,7 @@ namespace CRM.Entidades.entidades
         [Column("IDVISTORIA")]
         public long? IDVistoria { get; set; }
         [Column("IMAGEM")]
-        public int Imagem { get; set; }
+        public byte[] Imagem { get; set; }
         [Column("OBSERVACAO")]
         public string Observacao { get; set; }
     }

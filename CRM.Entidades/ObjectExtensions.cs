@@ -1,0 +1,39 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+using System.Reflection;
+using CRM.Entidades.EnumDescription;
+
+namespace CRM
+{
+    public static class ObjectExtensions
+    {
+        /// <summary>
+        /// The member's EnumDescription text, else its Description text, else its name.
+        /// </summary>
+        public static string GetEnumDescription(this Enum value)
+        {
+            if (value == null)
+                return null;
+
+            FieldInfo field = value.GetType().GetField(value.ToString());
+            if (field == null)
+                return value.ToString();
+
+            return field.GetCustomAttribute<EnumDescriptionAttribute>()?.Description
+                ?? field.GetCustomAttribute<DescriptionAttribute>()?.Description
+                ?? value.ToString();
+        }
+
+        /// <summary>
+        /// The members of enum type T in declaration order, as picker items.
+        /// </summary>
+        public static List<EnumValues> ToList<T>(this Type type)
+        {
+            return Enum.GetValues(type).Cast<Enum>()
+                .Select(x => new EnumValues { ID = Convert.ToInt32(x), Descricao = x.GetEnumDescription() })
+                .ToList();
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace CRM.Entidades.enums.AtendimentoViaChat
+{
+    public enum EOrigemMensagemAtendimentoViaChat
+    {
+        ENVIADA,
+        RECEBIDA,
+        Sistema,
+        Parceiro
+    }
+}

@@ -1,0 +1,12 @@
+namespace CRM.Entidades.enums
+{
+    public enum ConfiguradorCampoDemonstrativoCamposObrigatoriosEnum
+    {
+        Ciclo,
+        Canal,
+        Cultivar,
+        Espacamento,
+        TipoPlantio,
+        Observacao
+    }
+}

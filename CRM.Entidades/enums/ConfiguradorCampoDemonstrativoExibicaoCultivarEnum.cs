@@ -1,0 +1,10 @@
+namespace CRM.Entidades.enums
+{
+    public enum ConfiguradorCampoDemonstrativoExibicaoCultivarEnum
+    {
+        Obrigatorio,
+        DesabilitaCultivar,
+        HabilitaComPadraoDaVariedade,
+        HabilitaDigitando
+    }
+}

@@ -1,0 +1,9 @@
+namespace CRM.Entidades.enums
+{
+    public enum ConfiguradorCampoDemonstrativoRegiaoEnum
+    {
+        Obrigatorio,
+        Opcional,
+        Oculto
+    }
+}

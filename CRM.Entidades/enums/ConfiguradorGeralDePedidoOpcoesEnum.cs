@@ -1,0 +1,8 @@
+namespace CRM.Entidades.enums
+{
+    public enum ConfiguradorGeralDePedidoOpcoesEnum
+    {
+        Confirmar,
+        Obrigatorio
+    }
+}

@@ -1,0 +1,11 @@
+namespace CRM.Entidades.enums
+{
+    public enum ConfiguradorGeralDePedidoTipoFreteEnum
+    {
+        Tipo,
+        TIPOPRODUTO,
+        NAO,
+        Area,
+        Produto
+    }
+}

@@ -1,0 +1,10 @@
+namespace CRM.Entidades.enums
+{
+    public enum ConversoesPermitidasLeadEnum
+    {
+        Prospect,
+        Contato,
+        SomenteParceiro,
+        SomenteProspect
+    }
+}

@@ -1,0 +1,9 @@
+namespace CRM.Entidades.enums
+{
+    public enum EXIBIR_LIMITE_CREDITO
+    {
+        PorParceiro,
+        PorParceiroESafra,
+        PorParceiroEAreaDeNegocio
+    }
+}

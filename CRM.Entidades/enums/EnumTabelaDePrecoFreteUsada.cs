@@ -1,0 +1,7 @@
+namespace CRM.Entidades.enums
+{
+    public enum EnumTabelaDePrecoFreteUsada
+    {
+        TabelaGrupoRemessa
+    }
+}

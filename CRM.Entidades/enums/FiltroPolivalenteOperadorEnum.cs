@@ -1,0 +1,11 @@
+namespace CRM.Entidades.enums
+{
+    public enum FiltroPolivalenteOperadorEnum
+    {
+        Igual,
+        Diferente,
+        Contem,
+        Maior,
+        Menor
+    }
+}

@@ -1,0 +1,13 @@
+namespace CRM.Entidades.enums
+{
+    public enum FluxoDeAtividadeAcompanhamentoHistoricoOperacao
+    {
+        Excluir,
+        INCLUSAO,
+        EDICAO,
+        DELECAO,
+        Excluido,
+        Alterar,
+        Rollback
+    }
+}

@@ -1,0 +1,9 @@
+namespace CRM.Entidades.enums
+{
+    public enum FormatoData
+    {
+        Normal,
+        Real,
+        DIA_MES_ANO
+    }
+}

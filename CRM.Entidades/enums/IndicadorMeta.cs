@@ -1,0 +1,11 @@
+namespace CRM.Entidades.enums
+{
+    public enum IndicadorMeta
+    {
+        Atendimento,
+        Oportunidade,
+        KPI,
+        Cotacoes,
+        Meta
+    }
+}

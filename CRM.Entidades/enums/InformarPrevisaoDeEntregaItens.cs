@@ -1,0 +1,10 @@
+namespace CRM.Entidades.enums
+{
+    public enum InformarPrevisaoDeEntregaItens
+    {
+        Sim,
+        Configurador,
+        IGUAL,
+        Detalhada
+    }
+}

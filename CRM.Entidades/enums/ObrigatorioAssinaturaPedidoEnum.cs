@@ -1,0 +1,8 @@
+namespace CRM.Entidades.enums
+{
+    public enum ObrigatorioAssinaturaPedidoEnum
+    {
+        Obrigatorio,
+        ApenasConfigurador
+    }
+}

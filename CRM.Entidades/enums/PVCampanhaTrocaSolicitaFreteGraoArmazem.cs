@@ -1,0 +1,8 @@
+namespace CRM.Entidades.enums
+{
+    public enum PVCampanhaTrocaSolicitaFreteGraoArmazem
+    {
+        NaoPermitida,
+        Obrigatoria
+    }
+}

@@ -1,0 +1,10 @@
+namespace CRM.Entidades.enums
+{
+    public enum PVControlaComissao
+    {
+        Off,
+        PorItem,
+        NaoControlaComissao,
+        ValorESeletor
+    }
+}

@@ -1,0 +1,10 @@
+namespace CRM.Entidades.enums
+{
+    public enum PVInformaMaquinarioUsado
+    {
+        NaoInforma,
+        Nao,
+        NaoInformar,
+        InformarDadosPorParcela
+    }
+}

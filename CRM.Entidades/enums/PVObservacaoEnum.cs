@@ -1,0 +1,8 @@
+namespace CRM.Entidades.enums
+{
+    public enum PVObservacaoEnum
+    {
+        Step1,
+        Step2
+    }
+}

@@ -1,0 +1,9 @@
+namespace CRM.Entidades.enums
+{
+    public enum PulverizacaoNovaImagemEnum
+    {
+        RECEITA_AGRONOMICA,
+        CLIENTE,
+        RESPONSAVEL_TECNICO
+    }
+}

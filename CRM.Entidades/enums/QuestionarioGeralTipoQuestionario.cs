@@ -1,0 +1,13 @@
+namespace CRM.Entidades.enums
+{
+    public enum QuestionarioGeralTipoQuestionario
+    {
+        Aplicacao,
+        Avulso,
+        Servico,
+        Segmentacao,
+        PosVenda,
+        NotaFiscal,
+        Posvenda
+    }
+}

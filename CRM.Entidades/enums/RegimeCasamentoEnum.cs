@@ -1,0 +1,11 @@
+namespace CRM.Entidades.enums
+{
+    public enum RegimeCasamentoEnum
+    {
+        ComunhaoUniversal,
+        ComunhaoParcial,
+        SeparacaoTotal,
+        ParticipacaoNosAquestos,
+        CasamentoNuncupativo
+    }
+}

@@ -1,0 +1,9 @@
+namespace CRM.Entidades.enums
+{
+    public enum RegraParceiroMetrica
+    {
+        TodosExeto25,
+        PrioridadeA,
+        ExcetoSuspect
+    }
+}

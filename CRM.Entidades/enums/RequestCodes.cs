@@ -1,0 +1,10 @@
+namespace CRM.Entidades.enums
+{
+    public enum RequestCodes
+    {
+        ParceiroSearch,
+        FiltroPropriedadeActivity,
+        FiltroLocalActivity,
+        FiltroNovoAtendimentoActivity
+    }
+}

@@ -1,0 +1,9 @@
+namespace CRM.Entidades.enums
+{
+    public enum SSSolicitacao_Exibicao
+    {
+        Obrigatorio,
+        Negado,
+        Ocultar
+    }
+}

@@ -1,0 +1,8 @@
+namespace CRM.Entidades.enums
+{
+    public enum SimNaoEnum
+    {
+        Nao = 0,
+        Sim = 1
+    }
+}

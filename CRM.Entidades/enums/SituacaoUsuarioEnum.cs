@@ -1,0 +1,11 @@
+namespace CRM.Entidades.enums
+{
+    public enum SituacaoUsuarioEnum
+    {
+        Inativo,
+        Ativo,
+        NaoCadastrado,
+        ativo,
+        inativo
+    }
+}

@@ -1,0 +1,30 @@
+namespace CRM.Entidades.enums
+{
+    public enum TemplateKPI
+    {
+        Oportunidades,
+        OportunidadesCLIENTE,
+        OportunidadesEM_CLIENTE,
+        OportunidadesValor,
+        OportunidadesValorCLIENTE,
+        OportunidadesValorEM_CLIENTE,
+        TotalDeAtendimentosReais,
+        TotalDeAtendimentosPotenciais,
+        TotalDeAtendimentosEmpresa,
+        TotalDeAtendimentosComAtividade,
+        TotalDeOportunidadesPotenciais,
+        TotalDeOportunidadesReais,
+        TotalDeOportunidadesEmpresa,
+        ValorDeOportunidadesPotenciais,
+        ValorDeOportunidadesReais,
+        ValorDeOportunidadesEmpresa,
+        TotalDeOportunidadesAtivasPorEtapa,
+        ParceiroLimiteDeCredito,
+        NotasEmitidasFaturamentoMensal,
+        ProdutoresVencidos,
+        SaldoEmAbertoDeProdutores,
+        SaldoEntregaFuturaNoMesVigente,
+        SaldoEntregaFuturaMesAnterior,
+        SaldoEntregaFuturaEvolucaoMes
+    }
+}

@@ -1,0 +1,9 @@
+namespace CRM.Entidades.enums
+{
+    public enum TipoAvalistaEnum
+    {
+        InterFisico,
+        TipoCliente,
+        AVALISTA_MOBILE
+    }
+}

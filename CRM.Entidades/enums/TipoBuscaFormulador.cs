@@ -1,0 +1,10 @@
+namespace CRM.Entidades.enums
+{
+    public enum TipoBuscaFormulador
+    {
+        cliente,
+        cidade,
+        Direta,
+        DiretaPorParceiro
+    }
+}

@@ -1,0 +1,9 @@
+namespace CRM.Entidades.enums
+{
+    public enum TipoDePessoaEnum
+    {
+        PessoaFisica,
+        PessoaJuridica,
+        PESSOA_FISICA
+    }
+}

@@ -1,0 +1,41 @@
+namespace CRM.Entidades.enums
+{
+    public enum TipoOporacaoLeadTimeLineEnum
+    {
+        UsuarioConferiuAcaoPropria,
+        VisualizarDetalheVenda,
+        VisualizarHistorico,
+        VisualizarHistoricoManual,
+        InclusaoProduto,
+        AnexoInseridoNoLead,
+        AnexoRemovidoDoLead,
+        LeadInserido,
+        LeadConvertido,
+        NomeAlterado,
+        EmailAlterado,
+        EmpresaAlterada,
+        CelularAlterado,
+        TelefoneAlterado,
+        CepAlterado,
+        FacebookAlterado,
+        HomePageAlterado,
+        InstagramAlterado,
+        LinkedinAlterado,
+        EnderecoAlterado,
+        BairroAlterado,
+        EtapaAlterado,
+        SetorAlterado,
+        CanalAlterado,
+        CidadeAlterada,
+        ResponsavelAlterado,
+        CampoAdicionalAlterado,
+        ExclusaoProduto,
+        Nenhum,
+        Nota,
+        TYPE_ANEXO,
+        TYPE_TIMELINE_NOTA,
+        TYPE_SERVICO_ATENDIMENTO,
+        TYPE_AGENDA,
+        TYPE_LEAD_PRODUTO
+    }
+}

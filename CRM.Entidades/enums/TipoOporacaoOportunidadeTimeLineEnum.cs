@@ -1,0 +1,9 @@
+namespace CRM.Entidades.enums
+{
+    public enum TipoOporacaoOportunidadeTimeLineEnum
+    {
+        ATIVIDADE,
+        AGENDA_SERVICO,
+        SERVICO
+    }
+}

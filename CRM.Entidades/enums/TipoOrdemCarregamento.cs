@@ -1,0 +1,10 @@
+namespace CRM.Entidades.enums
+{
+    public enum TipoOrdemCarregamento
+    {
+        Outros,
+        Entrega,
+        Retira,
+        Consignado
+    }
+}

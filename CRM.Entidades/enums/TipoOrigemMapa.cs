@@ -1,0 +1,10 @@
+namespace CRM.Entidades.enums
+{
+    public enum TipoOrigemMapa
+    {
+        OcorrenciaIdentificada,
+        CampoDemonstrativo,
+        Propriedade,
+        AreaTransito
+    }
+}

@@ -1,0 +1,10 @@
+namespace CRM.Entidades.enums
+{
+    public enum UTILIZA_PEDIDO_AREA_NEGOCIO
+    {
+        Utiliza,
+        NaoUtiliza,
+        SIM,
+        NAO
+    }
+}

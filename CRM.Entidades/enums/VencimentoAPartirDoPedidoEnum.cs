@@ -1,0 +1,11 @@
+namespace CRM.Entidades.enums
+{
+    public enum VencimentoAPartirDoPedidoEnum
+    {
+        NaoPreencher,
+        PARCEIRO,
+        CONDICAO_NEGOCIACAO,
+        Desabilitado,
+        Obrigatorio
+    }
+}

@@ -21,7 +21,7 @@ namespace CRM.Entidades
             return Enum.GetValues(typeof(T)).Cast<Enum>().Select(x => GetEnum(x, usarDescricao)).ToArray();
         }
 
-        public static EntidadeGenerica GetEnum(Enum valor)
+        public static EntidadeGenerica GetEnum(this Enum valor)
         {
             return GetEnum(valor, true);
         }

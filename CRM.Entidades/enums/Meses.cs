@@ -5,6 +5,7 @@ namespace CRM.Entidades.enums
         Janeiro = 1,
         Fevereiro = 2,
         Marco = 3,
+        Março = 3,
         Abril = 4,
         Maio = 5,
         Junho = 6,

@@ -14,6 +14,7 @@ namespace CRM.Entidades.enums
         Bloqueado,
         Aguardandocriterioreembolso,
         Aguardandocriteriopagamento,
-        Aguardandoconsolidacao
+        Aguardandoconsolidacao,
+        NaoSolicitado
     }
 }

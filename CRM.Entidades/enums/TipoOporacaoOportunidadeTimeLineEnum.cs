@@ -4,6 +4,7 @@ namespace CRM.Entidades.enums
     {
         ATIVIDADE,
         AGENDA_SERVICO,
-        SERVICO
+        SERVICO,
+        NOTA
     }
 }

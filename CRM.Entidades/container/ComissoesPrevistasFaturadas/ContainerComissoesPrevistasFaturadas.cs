@@ -1,0 +1,6 @@
+namespace CRM.Entidades.container.ComissoesPrevistasFaturadas
+{
+    public class ContainerComissoesPrevistasFaturadas
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace CRM.Entidades.container.ConflitoCadastroCRM
+{
+    public class ContainerListagemConflitoCadastroCRM
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace CRM.Entidades.container
+{
+    public enum ContainerBuscaAprovacaoPendenteOrigem
+    {
+        Outros
+    }
+}

@@ -1,0 +1,8 @@
+namespace CRM.Entidades.container
+{
+    public enum ContainerBuscaParcelaTipoBusca
+    {
+        BuscaPlanoEscoamento,
+        BuscaPorCondicaoDePagamento
+    }
+}

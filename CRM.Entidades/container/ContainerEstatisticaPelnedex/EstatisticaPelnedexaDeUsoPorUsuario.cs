@@ -1,0 +1,6 @@
+namespace CRM.Entidades.container.ContainerEstatisticaPelnedex
+{
+    public class EstatisticaPelnedexaDeUsoPorUsuario
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace CRM.Entidades.container
+{
+    public class ContainerRebanhoPorProfissional_CategoriaAnimal_Corpo
+    {
+    }
+}

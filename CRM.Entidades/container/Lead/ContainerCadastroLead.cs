@@ -1,0 +1,6 @@
+namespace CRM.Entidades.container.Lead
+{
+    public class ContainerCadastroLead
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace CRM.Entidades.container.RelatorioParceirosSemAtendimento
+{
+    public class RelatorioParceirosSemAtendimentoItem
+    {
+    }
+}

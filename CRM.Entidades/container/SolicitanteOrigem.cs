@@ -1,0 +1,8 @@
+namespace CRM.Entidades.container
+{
+    public enum SolicitanteOrigem
+    {
+        pedido,
+        produto
+    }
+}

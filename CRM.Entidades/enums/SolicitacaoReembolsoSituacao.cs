@@ -1,0 +1,20 @@
+namespace CRM.Entidades.enums
+{
+    public enum SolicitacaoReembolsoSituacao
+    {
+        PACF,
+        APMT,
+        CNTA,
+        RLP,
+        PAGO,
+        RPVO,
+        EmAnalise,
+        Reprovado,
+        Aprovado,
+        Bloqueado,
+        Aguardandocriterioreembolso,
+        Aguardandocriteriopagamento,
+        Aguardandoconsolidacao,
+        NaoSolicitado
+    }
+}

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.enums;
 using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
@@ -17,6 +18,6 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public List<Tipodocumentocobranca> ListaTipoDocumentoCobranca { get; set; }
         [Column("OBRIGATORIOASSINATURAPEDIDO")]
-        public bool ObrigatorioAssinaturaPedido { get; set; }
+        public ObrigatorioAssinaturaPedidoEnum ObrigatorioAssinaturaPedido { get; set; }
     }
 }

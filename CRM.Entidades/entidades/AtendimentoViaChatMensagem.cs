@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.enums.AtendimentoViaChat;
 using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
@@ -29,6 +30,6 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public string Mensagem { get; set; }
         [Column("ORIGEM")]
-        public string Origem { get; set; }
+        public EOrigemMensagemAtendimentoViaChat Origem { get; set; }
     }
 }

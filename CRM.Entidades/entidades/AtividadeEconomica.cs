@@ -12,7 +12,7 @@ namespace CRM.Entidades.entidades
         [Column("ATIVO")]
         public bool? Ativo { get; set; }
         [NotMapped]
-        public long Id { get; set; }
+        public string Id { get; set; }
         [Column("IDATIVIDADEECONOMICASUPERIOR")]
         public long? Idatividadeeconomicasuperior { get; set; }
         [Column("SOLICITARPROPRIEDADEPARALANCARRECEITA")]

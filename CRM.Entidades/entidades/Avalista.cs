@@ -1,5 +1,6 @@
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.enums;
 using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
@@ -36,7 +37,7 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public string Telefone { get; set; }
         [Column("TIPOPESSOA")]
-        public int TipoPessoa { get; set; }
+        public TipoDePessoaEnum TipoPessoa { get; set; }
         [Column("TIPOPESSOADESCRICAO")]
         public int TipoPessoaDescricao { get; set; }
     }

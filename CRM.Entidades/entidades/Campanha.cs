@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.enums;
 using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
@@ -17,7 +18,7 @@ namespace CRM.Entidades.entidades
         [Column("IDGRUPOEMPRESARIAL")]
         public long? IDGrupoEmpresarial { get; set; }
         [Column("TIPOCAMPANHA")]
-        public int TipoCampanha { get; set; }
+        public TipoCampanha TipoCampanha { get; set; }
         [Column("TIPOCAMPANHADESCRICAO")]
         public int TipoCampanhaDescricao { get; set; }
     }

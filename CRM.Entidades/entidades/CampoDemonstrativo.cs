@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.enums;
 using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
@@ -102,13 +103,13 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public Regiao RegiaoEntidade { get; set; }
         [Column("RESULTADOFINAL")]
-        public int? ResultadoFinal { get; set; }
+        public CampoDemonstrativoResultadoFinal? ResultadoFinal { get; set; }
         [NotMapped]
         public string Safra { get; set; }
         [NotMapped]
         public Safra SafraEntidade { get; set; }
         [Column("SITUACAO")]
-        public int Situacao { get; set; }
+        public CampoDemonstrativoStatus Situacao { get; set; }
         [Column("SITUACAOCAMPODEMONSTRATIVO")]
         public int? SituacaoCampoDemonstrativo { get; set; }
         [NotMapped]

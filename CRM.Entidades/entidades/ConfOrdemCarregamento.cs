@@ -1,5 +1,6 @@
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.enums;
 using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
@@ -10,12 +11,12 @@ namespace CRM.Entidades.entidades
         [Key] [Column("IDCONFORDEMCARREGAMENTO")]
         public long IDConfOrdemCarregamento { get; set; }
         [Column("COMPORTAMENTOCAMPOTIPOORDEMCARREGAMENTO")]
-        public string ComportamentoCampoTipoOrdemCarregamento { get; set; }
+        public ComportamentoCampoTipoOrdemCarregamento ComportamentoCampoTipoOrdemCarregamento { get; set; }
         [Column("CONCATENARVENCIMENTOENUMEROPEDIDO")]
         public bool ConcatenarVencimentoENumeroPedido { get; set; }
         [Column("PERMITIRMULTIPLOSPARCEIROSNAORDEMDECARREGAMENTO")]
         public bool PermitirMultiplosParceirosNaOrdemDeCarregamento { get; set; }
         [Column("USARLOCALDEENTREGADOPEDIDO")]
-        public string UsarLocaldeEntregadoPedido { get; set; }
+        public EnumUsarLocaldeEntregadoPedido UsarLocaldeEntregadoPedido { get; set; }
     }
 }

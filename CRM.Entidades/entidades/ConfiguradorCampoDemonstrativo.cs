@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.enums;
 using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
@@ -13,7 +14,7 @@ namespace CRM.Entidades.entidades
         [Column("AREAMAXIMA")]
         public decimal AreaMaxima { get; set; }
         [Column("AVALIACAORESULTADOS")]
-        public string AvaliacaoResultados { get; set; }
+        public ConfiguradorCampoDemonstrativoAvaliacaoResultadosEnum AvaliacaoResultados { get; set; }
         [Column("BONIFICACAOITEM")]
         public bool BonificacaoItem { get; set; }
         [Column("CALCULARAUTOMATICAMENTEQUANTIDADE")]
@@ -39,7 +40,7 @@ namespace CRM.Entidades.entidades
         [Column("EDITARCAMPOUNIDADEMEDIDA")]
         public bool EditarCampoUnidadeMedida { get; set; }
         [Column("EXIBICAOCULTIVAR")]
-        public string ExibicaoCultivar { get; set; }
+        public ConfiguradorCampoDemonstrativoExibicaoCultivarEnum ExibicaoCultivar { get; set; }
         [Column("GERAPEDIDO")]
         public string Gerapedido { get; set; }
         [Column("IDCONDICAOPAGAMENTOPADRAO")]
@@ -51,7 +52,7 @@ namespace CRM.Entidades.entidades
         [Column("IDTABELADEPRECOPADRAO")]
         public long? Idtabeladeprecopadrao { get; set; }
         [Column("INFORMARPRODUTOECONCORRENTE")]
-        public string InformarProdutoEConcorrente { get; set; }
+        public InformarProdutoEConcorrenteEnum InformarProdutoEConcorrente { get; set; }
         [Column("INSERCAOIMAGENS")]
         public string InsercaoImagens { get; set; }
         [Column("JUSTIFICATIVADAAREA")]
@@ -61,9 +62,9 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public List<ConfiguradorCampoDemonstrativoCamposEditaveis> ListConfiguradorCampoDemonstrativoCamposEditaveis { get; set; }
         [Column("PACOTEINSUMOSNIVELTECNOLOGICO")]
-        public string PacoteInsumosNivelTecnologico { get; set; }
+        public ConfiguradorCampoDemonstrativoPacoteInsumosNivelTecnologicoEnum PacoteInsumosNivelTecnologico { get; set; }
         [Column("PERMITECOLETAASSINATURACAMPOFINALIZADO")]
-        public bool PermiteColetaAssinaturaCampoFinalizado { get; set; }
+        public SimNaoEnum PermiteColetaAssinaturaCampoFinalizado { get; set; }
         [Column("PERMITEDIGITACAOPRODUTO")]
         public bool PermiteDigitacaoProduto { get; set; }
         [Column("PERMITEEDITARESPACAMENTOPOPULACAO")]
@@ -73,6 +74,6 @@ namespace CRM.Entidades.entidades
         [Column("PRODUTOCONCORRENTE")]
         public bool ProdutoConcorrente { get; set; }
         [Column("REGIAO")]
-        public string Regiao { get; set; }
+        public ConfiguradorCampoDemonstrativoRegiaoEnum Regiao { get; set; }
     }
 }

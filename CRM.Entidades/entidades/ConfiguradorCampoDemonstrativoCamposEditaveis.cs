@@ -1,5 +1,6 @@
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.enums;
 using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
@@ -10,7 +11,7 @@ namespace CRM.Entidades.entidades
         [Key] [Column("IDCONFIGURADORCAMPODEMONSTRATIVOCAMPOSEDITAVEIS")]
         public long IDConfiguradorCampoDemonstrativoCamposEditaveis { get; set; }
         [Column("CAMPOEDITAVEL")]
-        public string CampoEditavel { get; set; }
+        public ConfiguradorCampoDemonstrativoCampoEditavelEnum CampoEditavel { get; set; }
         [Column("IDCONFIGURADORCAMPODEMONSTRATIVO")]
         public long? IDConfiguradorCampoDemonstrativo { get; set; }
     }

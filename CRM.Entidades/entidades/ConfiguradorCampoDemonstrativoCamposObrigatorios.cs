@@ -1,5 +1,6 @@
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.enums;
 using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
@@ -10,7 +11,7 @@ namespace CRM.Entidades.entidades
         [Key] [Column("IDCONFIGURADORCAMPODEMONSTRATIVOCAMPOSOBRIGATORIOS")]
         public long IDConfiguradorCampoDemonstrativoCamposObrigatorios { get; set; }
         [Column("IDCAMPOOBRIGATORIO")]
-        public long IDCampoObrigatorio { get; set; }
+        public ConfiguradorCampoDemonstrativoCamposObrigatoriosEnum IDCampoObrigatorio { get; set; }
         [Column("IDCONFIGURADORCAMPODEMONSTRATIVO")]
         public long? IDConfiguradorCampoDemonstrativo { get; set; }
     }

@@ -1,5 +1,6 @@
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.enums;
 using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
@@ -9,9 +10,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFIGURADORCAMPODEMONSTRATIVONOMENCLATURA")]
         public long IDConfiguradorCampoDemonstrativoNomenclatura { get; set; }
+        [Column("DESCRICAONOMENCLATURA")]
+        public string DescricaoNomenclatura { get; set; }
         [Column("IDCONFIGURADORCAMPODEMONSTRATIVO")]
         public long? IDConfiguradorCampoDemonstrativo { get; set; }
         [Column("NOMENCLATURA")]
-        public string Nomenclatura { get; set; }
+        public CampoDemonstrativoNomenclatura Nomenclatura { get; set; }
     }
 }

@@ -1,5 +1,6 @@
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.enums;
 using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
@@ -10,6 +11,6 @@ namespace CRM.Entidades.entidades
         [Key] [Column("IDCONFIGURADORDERECOMENDACAO")]
         public long IDConfiguradorDeRecomendacao { get; set; }
         [Column("TIPORECOMENDACAO")]
-        public int TipoRecomendacao { get; set; }
+        public TipoDeRecomendacaoEnum TipoRecomendacao { get; set; }
     }
 }

@@ -1,5 +1,6 @@
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.enums;
 using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
@@ -10,12 +11,12 @@ namespace CRM.Entidades.entidades
         [Key] [Column("IDCONFIGURADORESCOAMENTODEPRODUTO")]
         public long IDConfiguradorEscoamentoDeProduto { get; set; }
         [Column("CONSIDERARQUANTIDADEFRACAO")]
-        public bool ConsiderarQuantidadeFracao { get; set; }
+        public SimNaoEnum ConsiderarQuantidadeFracao { get; set; }
         [Column("FORMADELANCAMENTO")]
-        public string FormaDeLancamento { get; set; }
+        public ConfiguradorEscoamentoFormaDeLancamento FormaDeLancamento { get; set; }
         [Column("INFORMACOSTUMERSHARE")]
-        public bool InformaCostumerShare { get; set; }
+        public ConfiguradorEscoamentoCostumerShare InformaCostumerShare { get; set; }
         [Column("INFORMAPROPRIEDADE")]
-        public bool InformaPropriedade { get; set; }
+        public ConfiguradorEscoamentoPropriedade InformaPropriedade { get; set; }
     }
 }

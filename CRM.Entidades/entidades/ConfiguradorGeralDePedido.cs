@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.enums;
 using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
@@ -13,13 +14,13 @@ namespace CRM.Entidades.entidades
         [Column("BLOQUEARLOCAISRESTRICAO")]
         public bool BloquearLocaisRestricao { get; set; }
         [Column("DIVIDEPEDIDOPOR")]
-        public string DividePedidoPor { get; set; }
+        public DividePedidoPorEnum DividePedidoPor { get; set; }
         [Column("EXIBIRCLASSEDEPRODUTOS_CONSULTAPRECOESTOQUE")]
         public bool ExibirClasseDeProdutos_ConsultaPrecoEstoque { get; set; }
         [Column("EXIBIRFILIAL_CONSULTAPRECOESTOQUE")]
         public bool ExibirFilial_ConsultaPrecoEstoque { get; set; }
         [Column("EXIBIRINFORMACOESCOMPLEMENTARESDANOTAFISCAL")]
-        public bool ExibirInformacoesComplementaresDaNotaFiscal { get; set; }
+        public ExibirInformacoesComplementaresDaNotaFiscal ExibirInformacoesComplementaresDaNotaFiscal { get; set; }
         [Column("EXIBIRLIMITEDECREDITO")]
         public bool ExibirLimiteDeCredito { get; set; }
         [Column("EXIBIRPORCENTAGEMDESCONTOMAXIMO_CONSULTAPRECOESTOQUE")]
@@ -49,17 +50,17 @@ namespace CRM.Entidades.entidades
         [Column("EXIBIRVALORESDASFAIXASNOPEDIDO")]
         public bool ExibirValoresDasFaixasNoPedido { get; set; }
         [Column("FILIALDEFATURAMENTEDIFERENTEDOCONTEXTO")]
-        public string FilialdeFaturamenteDiferentedoContexto { get; set; }
+        public SimNaoEnum FilialdeFaturamenteDiferentedoContexto { get; set; }
         [Column("FORMADECALCULO")]
-        public string FormaDeCalculo { get; set; }
+        public FormaDeCalculo FormaDeCalculo { get; set; }
         [Column("IDGRUPOEMPRESARIAL")]
         public long? IDGrupoEmpresarial { get; set; }
         [Column("INFORMARPREVISAODEENTREGAITENS")]
-        public string InformarPrevisaoDeEntregaItens { get; set; }
+        public InformarPrevisaoDeEntregaItens InformarPrevisaoDeEntregaItens { get; set; }
         [Column("LEMBRETECOLETAASSINATURA")]
         public bool LembreteColetaAssinatura { get; set; }
         [Column("LIMITAQUANTIDADEPLANOSNOPEDIDO")]
-        public decimal LimitaQuantidadePlanosNoPedido { get; set; }
+        public LimitaQuantidadePlanosNoPedidoEnum LimitaQuantidadePlanosNoPedido { get; set; }
         [NotMapped]
         public List<ConfiguradorGeralDePedidoSemaforo> ListConfiguradorGeralDePedidoSemaforoClasseDeProduto { get; set; }
         [NotMapped]
@@ -113,26 +114,26 @@ namespace CRM.Entidades.entidades
         [Column("PERMITIREXIBIRSAFRAFORAVIGENCIA")]
         public bool PermitirExibirSafraForaVigencia { get; set; }
         [Column("PERMITIRINFORMAROBSERVACAONOITEMDOPEDIDO")]
-        public string PermitirInformarObservacaoNoItemDoPedido { get; set; }
+        public ConfiguracaoExibicaoSeletor PermitirInformarObservacaoNoItemDoPedido { get; set; }
         [Column("PERMITIRPEDIDOREPIQUE")]
-        public string PermitirPedidoRepique { get; set; }
+        public PermitirPedidoRepique PermitirPedidoRepique { get; set; }
         [Column("PERMITIRVENDACOMRECOMPOSICAO")]
-        public string PermitirVendaComRecomposicao { get; set; }
+        public ExibirVendaReposicao PermitirVendaComRecomposicao { get; set; }
         [Column("PRODUTOSCOMCHASSI")]
-        public string ProdutosComChassi { get; set; }
+        public PRODUTOS_COM_CHASSI ProdutosComChassi { get; set; }
         [Column("QTDEMAXIMAOBSERVACAO")]
         public decimal QTDEMaximaObservacao { get; set; }
         [Column("UTILIZAPEDIDOAREADENEGOCIO")]
-        public bool UtilizaPedidoAreadeNegocio { get; set; }
+        public UTILIZA_PEDIDO_AREA_NEGOCIO UtilizaPedidoAreadeNegocio { get; set; }
         [Column("UTILIZASEMAFOROINDICATIVOMARGEM")]
         public bool UtilizaSemaforoIndicativoMargem { get; set; }
         [Column("UTILIZARCENTRODISTRIBUICAO")]
-        public bool UtilizarCentroDistribuicao { get; set; }
+        public UTILIZAR_CENTRO_DISTRIBUICAO UtilizarCentroDistribuicao { get; set; }
         [Column("UTILIZARTIPOFRETEPOR")]
-        public bool UtilizarTipoFretePor { get; set; }
+        public ConfiguradorGeralDePedidoTipoFreteEnum UtilizarTipoFretePor { get; set; }
         [Column("VALIDARCOLETAASSINATURA")]
-        public string ValidarColetaAssinatura { get; set; }
+        public ColetaAssinatura ValidarColetaAssinatura { get; set; }
         [Column("VALIDARITEMZERADO")]
-        public string ValidarItemZerado { get; set; }
+        public SimNaoEnum ValidarItemZerado { get; set; }
     }
 }

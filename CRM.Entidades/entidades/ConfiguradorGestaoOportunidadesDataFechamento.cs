@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.enums;
 using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
@@ -13,7 +14,7 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public DateTime DataHoraCadastro { get; set; }
         [Column("FORMATODATA")]
-        public string FormatoData { get; set; }
+        public FormatoData FormatoData { get; set; }
         [NotMapped]
         public long IDUsuarioCadastro { get; set; }
         [Column("NOMENCLATURA")]

@@ -1,5 +1,6 @@
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.enums;
 using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
@@ -14,7 +15,7 @@ namespace CRM.Entidades.entidades
         [Column("EMAILNOMENCLATURA")]
         public string EmailNomenclatura { get; set; }
         [Column("PRODUTOSEXIBIR")]
-        public string ProdutosExibir { get; set; }
+        public ConfiguracaoExibicaoSeletor ProdutosExibir { get; set; }
         [Column("TELEFONENOMENCLATURA")]
         public string TelefoneNomenclatura { get; set; }
     }

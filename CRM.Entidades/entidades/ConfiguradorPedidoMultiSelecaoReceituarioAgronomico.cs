@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.enums;
 using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
@@ -18,6 +19,6 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public List<long> ListIDClassesHierarquiaInferiores { get; set; }
         [Column("OBRIGATORIEDADE")]
-        public bool Obrigatoriedade { get; set; }
+        public ConfiguracaoPedidoMultiSelecao Obrigatoriedade { get; set; }
     }
 }

@@ -1,5 +1,6 @@
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.enums;
 using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
@@ -12,6 +13,6 @@ namespace CRM.Entidades.entidades
         [Column("IDGRUPOEMPRESARIAL")]
         public long? IDGrupoEmpresarial { get; set; }
         [Column("MAQUINAPARADA")]
-        public string MaquinaParada { get; set; }
+        public SSSolicitacao_Exibicao MaquinaParada { get; set; }
     }
 }

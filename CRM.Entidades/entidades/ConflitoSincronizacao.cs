@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.enums;
 using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
@@ -19,6 +20,6 @@ namespace CRM.Entidades.entidades
         [Column("TABLENAME")]
         public string TableName { get; set; }
         [Column("TIPO")]
-        public int Tipo { get; set; }
+        public TipoConflito Tipo { get; set; }
     }
 }

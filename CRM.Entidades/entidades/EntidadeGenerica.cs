@@ -9,8 +9,8 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDENTIDADEGENERICA")]
         public long IDEntidadeGenerica { get; set; }
-        [NotMapped]
-        public object Chave { get; set; }
+        [Column("CHAVE")]
+        public long Chave { get; set; }
         [NotMapped]
         public int ChaveInt { get; set; }
         [NotMapped]

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.enums;
 using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
@@ -58,7 +59,7 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public Safra SafraEntidade { get; set; }
         [Column("STATUS")]
-        public int Status { get; set; }
+        public EscoamentoParceitoStatus Status { get; set; }
         [Column("VALORESCOADO")]
         public decimal? ValorEscoado { get; set; }
         [Column("VENDADIRETA")]

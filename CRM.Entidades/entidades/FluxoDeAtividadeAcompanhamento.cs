@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.enums;
 using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
@@ -33,10 +34,10 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public Safra SafraEntidade { get; set; }
         [Column("SITUACAO")]
-        public int Situacao { get; set; }
+        public FluxoDeAtividadeAcompanhamentoSituacao Situacao { get; set; }
         [NotMapped]
         public Talhaofisico TalhaofisicoEntidade { get; set; }
-        [NotMapped]
-        public Vinculoimobiliario Vinculoimobiliario { get; set; }
+        [Column("VINCULOIMOBILIARIO")]
+        public long? Vinculoimobiliario { get; set; }
     }
 }

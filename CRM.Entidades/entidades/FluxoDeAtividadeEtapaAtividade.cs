@@ -1,5 +1,6 @@
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.enums;
 using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
@@ -10,7 +11,7 @@ namespace CRM.Entidades.entidades
         [Key] [Column("IDFLUXODEATIVIDADEETAPAATIVIDADE")]
         public long IDFluxoDeAtividadeEtapaAtividade { get; set; }
         [Column("ATIVIDADE")]
-        public int Atividade { get; set; }
+        public FluxoDeAtividadeEtapaAtividadeAtividade Atividade { get; set; }
         [NotMapped]
         public object AtividadeSeletor { get; set; }
         [Column("IDFLUXODEATIVIDADEETAPA")]

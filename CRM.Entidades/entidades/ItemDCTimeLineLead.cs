@@ -1,4 +1,5 @@
 using System;
+using CRM.Entidades.enums;
 
 namespace CRM.Entidades.entidades
 {
@@ -17,7 +18,7 @@ namespace CRM.Entidades.entidades
         public string NomeUsuario { get; set; }
         public object Opcoes { get; set; }
         public ItemDCTimeLine.TipoItemTimeLine Tipo { get; set; }
-        public int? TipoOperacao { get; set; }
+        public TipoOporacaoLeadTimeLineEnum? TipoOperacao { get; set; }
         public string Titulo { get; set; }
         public decimal ValorAnterior { get; set; }
         public decimal ValorAtual { get; set; }

@@ -1,5 +1,6 @@
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.enums;
 using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
@@ -16,7 +17,7 @@ namespace CRM.Entidades.entidades
         [Column("IDKPIPK")]
         public long IDKPIPK { get; set; }
         [Column("TEMPLATE")]
-        public int Template { get; set; }
+        public CRM.Entidades.enums.TemplateKPI Template { get; set; }
         [NotMapped]
         public string Titulo { get; set; }
     }

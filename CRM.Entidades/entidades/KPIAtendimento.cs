@@ -10,11 +10,11 @@ namespace CRM.Entidades.entidades
         [Key] [Column("IDKPIATENDIMENTO")]
         public long IDKPIAtendimento { get; set; }
         [Column("ATENDIMENTOSCLIENTES")]
-        public decimal? AtendimentosClientes { get; set; }
+        public decimal AtendimentosClientes { get; set; }
         [Column("ATENDIMENTOSCOMATIVIDADE")]
-        public decimal? AtendimentosComAtividade { get; set; }
+        public decimal AtendimentosComAtividade { get; set; }
         [Column("ATENDIMENTOSNAOCLIENTES")]
-        public decimal? AtendimentosNaoClientes { get; set; }
+        public decimal AtendimentosNaoClientes { get; set; }
         [Column("IDUSUARIO")]
         public long? IDUsuario { get; set; }
     }

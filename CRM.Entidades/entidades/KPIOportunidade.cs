@@ -10,7 +10,7 @@ namespace CRM.Entidades.entidades
         [Key] [Column("IDKPIOPORTUNIDADE")]
         public long IDKPIOportunidade { get; set; }
         [Column("DADOS_OPORTUNIDADES")]
-        public decimal? Dados_Oportunidades { get; set; }
+        public decimal Dados_Oportunidades { get; set; }
         [Column("IDUSUARIO")]
         public long? IDUsuario { get; set; }
     }

@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.enums;
 using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
@@ -33,6 +34,6 @@ namespace CRM.Entidades.entidades
         [Column("INDICADOR")]
         public string Indicador { get; set; }
         [Column("PLANEJAMENTO")]
-        public string Planejamento { get; set; }
+        public PlanejamentoMeta Planejamento { get; set; }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.enums;
 using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
@@ -27,7 +28,7 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public string NomeUsuarioCadastro { get; set; }
         [Column("TIPO")]
-        public int Tipo { get; set; }
+        public DCTipoNotificacao Tipo { get; set; }
         [NotMapped]
         public string Titulo { get; set; }
     }

@@ -1,5 +1,6 @@
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.enums;
 using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
@@ -16,14 +17,14 @@ namespace CRM.Entidades.entidades
         [Column("IDOPORTUNIDADEFUNILETAPA")]
         public long IDOportunidadeFuniletapa { get; set; }
         [Column("OPORTUNIDADECONTATO")]
-        public string OportunidadeContato { get; set; }
+        public OportunidadeConfiguradorObrigatoriedadeValorEnum OportunidadeContato { get; set; }
         [Column("OPORTUNIDADELOCAL")]
-        public string OportunidadeLocal { get; set; }
+        public OportunidadeConfiguradorObrigatoriedadeValorEnum OportunidadeLocal { get; set; }
         [Column("OPORTUNIDADEORIGEM")]
-        public string OportunidadeOrigem { get; set; }
+        public OportunidadeConfiguradorObrigatoriedadeValorEnum OportunidadeOrigem { get; set; }
         [Column("OPORTUNIDADEPROBABILIDADEDEFECHAMENTO")]
-        public string OportunidadeProbabilidadeDeFechamento { get; set; }
+        public OportunidadeConfiguradorObrigatoriedadeValorEnum OportunidadeProbabilidadeDeFechamento { get; set; }
         [Column("OPORTUNIDADEVALOR")]
-        public decimal OportunidadeValor { get; set; }
+        public OportunidadeConfiguradorObrigatoriedadeValorEnum OportunidadeValor { get; set; }
     }
 }

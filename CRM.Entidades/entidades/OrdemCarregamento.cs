@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.enums;
 using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
@@ -27,8 +28,8 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public bool SomenteLeitura { get; set; }
         [Column("STATUS")]
-        public int Status { get; set; }
+        public OrdemCarregamentoStatus Status { get; set; }
         [Column("TIPOORDEMCARREGAMENTO")]
-        public int TipoOrdemCarregamento { get; set; }
+        public TipoOrdemCarregamento TipoOrdemCarregamento { get; set; }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.enums;
 using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
@@ -32,7 +33,7 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public List<object> ListaClasse { get; set; }
         [Column("TIPOCAMPANHAOFERTA")]
-        public int TipoCampanhaOferta { get; set; }
+        public PVTipoCampanhaOferta TipoCampanhaOferta { get; set; }
         [Column("VALORMINIMOCAMPANHA")]
         public decimal ValorMinimoCampanha { get; set; }
     }

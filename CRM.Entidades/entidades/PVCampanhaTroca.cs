@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.enums;
 using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
@@ -17,7 +18,7 @@ namespace CRM.Entidades.entidades
         [Column("DATAHORAINICIOVIGENCIA")]
         public DateTime? DataHoraInicioVigencia { get; set; }
         [Column("EXIBEMOEDAPOR")]
-        public bool ExibeMoedaPor { get; set; }
+        public PVCampanhaTrocaExibeMoedaPor ExibeMoedaPor { get; set; }
         [Column("EXIBIRVALORESMOEDA")]
         public bool ExibirValoresMoeda { get; set; }
         [Column("IDGRUPOEMPRESARIAL")]
@@ -35,12 +36,12 @@ namespace CRM.Entidades.entidades
         [Column("SOLICITAARMAZENAGEM")]
         public bool? SolicitaArmazenagem { get; set; }
         [Column("SOLICITAFRETEGRAOARMAZEM")]
-        public bool SolicitaFreteGraoArmazem { get; set; }
+        public PVCampanhaTrocaSolicitaFreteGraoArmazem SolicitaFreteGraoArmazem { get; set; }
         [Column("SOLICITALOCALENTREGAPRODUCAO")]
         public bool SolicitaLocalEntregaProducao { get; set; }
         [Column("SOLICITAMODALIDADE")]
-        public bool SolicitaModalidade { get; set; }
+        public PVCampanhaTrocaSolicitaModalidade SolicitaModalidade { get; set; }
         [Column("SOLICITAPOSICAO")]
-        public bool SolicitaPosicao { get; set; }
+        public PVCampanhaTrocaSolicitaPosicao SolicitaPosicao { get; set; }
     }
 }

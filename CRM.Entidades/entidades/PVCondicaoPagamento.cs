@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.enums;
 using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
@@ -18,7 +19,7 @@ namespace CRM.Entidades.entidades
         [Column("DATABASEMODALIDADE")]
         public int DataBaseModalidade { get; set; }
         [Column("DATABASEMODALIDADEENUM")]
-        public DateTime DataBaseModalidadeEnum { get; set; }
+        public ModalidadeDataBase DataBaseModalidadeEnum { get; set; }
         [NotMapped]
         public DateTime DataHoraCadastro { get; set; }
         [Column("DATAHORAFIMVIGENCIA")]
@@ -34,7 +35,7 @@ namespace CRM.Entidades.entidades
         [Column("ILIKE")]
         public string Ilike { get; set; }
         [Column("MODALIDADEDOCALCULODEJUROS")]
-        public decimal ModalidadeDoCalculoDeJuros { get; set; }
+        public ModalidadeDeCalculoDeJuros ModalidadeDoCalculoDeJuros { get; set; }
         [Column("NUMERODIASCARENCIA")]
         public int NumeroDiasCarencia { get; set; }
         [Column("ORDENACAOILIKE")]
@@ -52,14 +53,14 @@ namespace CRM.Entidades.entidades
         [Column("TIPOCALCULODIAS")]
         public int TipoCalculoDias { get; set; }
         [Column("TIPOCALCULODIASENUM")]
-        public int TipoCalculoDiasEnum { get; set; }
+        public TipoCalculoDias TipoCalculoDiasEnum { get; set; }
         [Column("TIPOCONDICAOPAGAMENTO")]
-        public int TipoCondicaoPagamento { get; set; }
+        public PVTipoCondicaoPagamento TipoCondicaoPagamento { get; set; }
         [Column("UTILIZADATACONTEXTOVENCIMENTO")]
         public bool UtilizaDataContextoVencimento { get; set; }
         [Column("UTILIZAVENCIMENTOFIXO")]
         public bool UtilizaVencimentoFixo { get; set; }
         [Column("VENCIMENTODIASUTEIS")]
-        public string VencimentoDiasUteis { get; set; }
+        public PVCondicaoVencimentoDiasUteis VencimentoDiasUteis { get; set; }
     }
 }

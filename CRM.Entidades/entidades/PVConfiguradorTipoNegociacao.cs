@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.enums;
 using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
@@ -14,17 +15,17 @@ namespace CRM.Entidades.entidades
         [Column("BLOQUEARDIASVALIDADEDOPEDIDO")]
         public bool BloquearDiasValidadeDoPedido { get; set; }
         [Column("CALCULAICMSNOSITENS")]
-        public bool CalculaICMSNosItens { get; set; }
+        public PVCalculaICMS CalculaICMSNosItens { get; set; }
         [Column("CONTROLACOMISSAO")]
-        public bool ControlaComissao { get; set; }
+        public PVControlaComissao ControlaComissao { get; set; }
         [NotMapped]
         public DateTime DataHoraCadastro { get; set; }
         [Column("EDITARVALORCALCULADO")]
-        public bool EditarValorCalculado { get; set; }
+        public PVEditarValorCalculadoEnum EditarValorCalculado { get; set; }
         [Column("EXIBIRDADOSCOBRANCAVCTOFECHAMENTO")]
-        public bool ExibirDadosCobrancaVctoFechamento { get; set; }
+        public PVDadosCobrancaVencimentoFechamentoEnum ExibirDadosCobrancaVctoFechamento { get; set; }
         [Column("EXIBIRDATAPREVISAOENTREGA")]
-        public bool ExibirDataPrevisaoEntrega { get; set; }
+        public PVExibirDataPrevisaoEntrega ExibirDataPrevisaoEntrega { get; set; }
         [Column("EXIBIRMENSAGEMCOTATEMPOREALPEDIDO")]
         public bool ExibirMensagemCotaTempoRealPedido { get; set; }
         [Column("EXIBIRVALORES")]
@@ -32,9 +33,9 @@ namespace CRM.Entidades.entidades
         [Column("FIXARCOTACAO")]
         public bool? Fixarcotacao { get; set; }
         [Column("FRETEMODALIDADECOBRANCA")]
-        public int FreteModalidadeCobranca { get; set; }
+        public PVFreteModalidade FreteModalidadeCobranca { get; set; }
         [Column("FRETETIPO")]
-        public int FreteTipo { get; set; }
+        public PVFreteTipo FreteTipo { get; set; }
         [Column("HABILITARCALCULADORADEQUANTIDADE")]
         public bool HabilitarCalculadoraDeQuantidade { get; set; }
         [Column("IDCONFIGURADORCONSULTAPEDIDO")]
@@ -54,7 +55,7 @@ namespace CRM.Entidades.entidades
         [Column("INFORMADADOSBANCARIOS")]
         public bool InformaDadosBancarios { get; set; }
         [Column("INFORMADADOSMAQUINARIOUSADO")]
-        public bool InformaDadosMaquinarioUsado { get; set; }
+        public PVInformaMaquinarioUsado InformaDadosMaquinarioUsado { get; set; }
         [Column("INFORMAFATORDESCONTOCOMISSAO")]
         public bool InformaFatorDescontoComissao { get; set; }
         [Column("INFORMARDADOSCHEQUES")]
@@ -80,7 +81,7 @@ namespace CRM.Entidades.entidades
         [Column("OBRIGATORIOOBSERVACAOPEDIDO")]
         public bool ObrigatorioObservacaoPedido { get; set; }
         [Column("OBRIGATORIOSAFRAECULTURAPEDIDO")]
-        public bool ObrigatorioSafraECulturaPedido { get; set; }
+        public PVTipoNegociacaoObrigatorioSafraECulturaPedido ObrigatorioSafraECulturaPedido { get; set; }
         [Column("OCULTARVALORESMONETARIOS")]
         public bool OcultarValoresMonetarios { get; set; }
         [NotMapped]
@@ -108,11 +109,11 @@ namespace CRM.Entidades.entidades
         [Column("RESTRIGIRAPENASUMATABELADEPRECO")]
         public bool RestrigirApenasUmaTabelaDePreco { get; set; }
         [Column("SOLICITARVALORRECURSOPROPRIO")]
-        public decimal SolicitarValorRecursoProprio { get; set; }
+        public PVSolicitaValorRecursoProprio SolicitarValorRecursoProprio { get; set; }
         [Column("SOLICITARVALORSINAL")]
-        public decimal SolicitarValorSinal { get; set; }
+        public PVSolicitarValorSinal SolicitarValorSinal { get; set; }
         [Column("TIPOAPLICACAODOCUMENTOCOBRANCA")]
-        public int TipoAplicacaoDocumentoCobranca { get; set; }
+        public PVTipoAplicacaoDocumentoCobrancaEmun TipoAplicacaoDocumentoCobranca { get; set; }
         [Column("TIPOCONTROLECOTAPRODUTO")]
         public int TipoControleCotaProduto { get; set; }
         [Column("ULTIMAACESSADAENTIDADEEXTERNA")]
@@ -120,22 +121,22 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public Usuario UsuarioEntidade { get; set; }
         [Column("UTILIZACOTA")]
-        public bool UtilizaCota { get; set; }
+        public PVUtilizaCotaTipo UtilizaCota { get; set; }
         [Column("UTILIZAFILIALENTREGATIPO")]
-        public bool UtilizaFilialEntregaTipo { get; set; }
+        public PVUtilizaFilialEntregaTipo UtilizaFilialEntregaTipo { get; set; }
         [Column("UTILIZAFRETETIPO")]
-        public int UtilizaFreteTipo { get; set; }
+        public PVUtilizaFreteTipo UtilizaFreteTipo { get; set; }
         [Column("UTILIZATABELACOMISSAO")]
         public bool UtilizaTabelaComissao { get; set; }
         [Column("VALIDAVIGENCIAPORDATAENTREGAING")]
-        public string ValidaVigenciaPorDataEntregaIng { get; set; }
+        public AcaoEnum ValidaVigenciaPorDataEntregaIng { get; set; }
         [Column("VALORCOTACAO")]
         public decimal? ValorCotacao { get; set; }
         [Column("VALORMAQUINAUSADA")]
-        public decimal ValorMaquinaUsada { get; set; }
+        public PVValorDaMaquinaUsada ValorMaquinaUsada { get; set; }
         [Column("VALORUNITARIOFRETENEGOCIADO")]
-        public decimal ValorUnitarioFreteNegociado { get; set; }
+        public PVValorUnitárioFreteNegociado ValorUnitarioFreteNegociado { get; set; }
         [Column("VENCIMENTOAPARTIRDOPEDIDO")]
-        public string VencimentoAPartirDoPedido { get; set; }
+        public VencimentoAPartirDoPedidoEnum VencimentoAPartirDoPedido { get; set; }
     }
 }

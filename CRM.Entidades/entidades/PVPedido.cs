@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.enums;
 using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
@@ -16,7 +17,7 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public Areadenegocio AreadenegocioEntidade { get; set; }
         [Column("ARMAZENAGEM")]
-        public int? Armazenagem { get; set; }
+        public PVPedidoComOuSemArmazenagemEnum? Armazenagem { get; set; }
         [Column("ASSINATURA")]
         public string Assinatura { get; set; }
         [Column("ATENDIDO")]
@@ -114,7 +115,7 @@ namespace CRM.Entidades.entidades
         [Column("FRETEDISTANCIAKM")]
         public decimal? FreteDistanciaKm { get; set; }
         [Column("FRETEGRAOARMAZEM")]
-        public int? FreteGraoArmazem { get; set; }
+        public PVFreteTipo? FreteGraoArmazem { get; set; }
         [Column("FRETEVALORCALCULADO")]
         public decimal? FreteValorCalculado { get; set; }
         [Column("FRETEVALORNEGOCIADO")]
@@ -238,7 +239,7 @@ namespace CRM.Entidades.entidades
         [Column("MARGEMPERCENTUAL")]
         public decimal MargemPercentual { get; set; }
         [Column("MODALIDADE")]
-        public int? Modalidade { get; set; }
+        public PVPedidoModalidade? Modalidade { get; set; }
         [Column("MODOSUBSTITUICAO")]
         public bool ModoSubstituicao { get; set; }
         [NotMapped]
@@ -272,9 +273,9 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public PVConfiguradorTipoNegociacao PVConfiguradorTipoNegociacaoEntidade { get; set; }
         [Column("PVFRETEMODALIDADE")]
-        public string PVFreteModalidade { get; set; }
+        public PVFreteModalidade PVFreteModalidade { get; set; }
         [Column("PVFRETETIPO")]
-        public int? PVFreteTipo { get; set; }
+        public PVFreteTipo? PVFreteTipo { get; set; }
         [Column("PVFRETETIPODESCRICAO")]
         public string PVFreteTipoDescricao { get; set; }
         [NotMapped]
@@ -332,7 +333,7 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public Safra SafraEntidade { get; set; }
         [Column("SITUACAO")]
-        public int Situacao { get; set; }
+        public PVPedidoSituacao Situacao { get; set; }
         [Column("SITUACAOEMABERTO")]
         public bool SituacaoEmAberto { get; set; }
         [Column("SITUACAOEMCORRECAO")]
@@ -346,9 +347,9 @@ namespace CRM.Entidades.entidades
         [Column("TIPOAPLICACAODOCCOBRANCA")]
         public int? TipoAplicacaoDocCobranca { get; set; }
         [Column("TIPOAPLICACAODOCCOBRANCAENUM")]
-        public int TipoAplicacaoDocCobrancaEnum { get; set; }
+        public PVTipoAplicacaoDocCobranca? TipoAplicacaoDocCobrancaEnum { get; set; }
         [Column("TIPOAVALISTA")]
-        public int TipoAvalista { get; set; }
+        public TipoAvalistaEnum TipoAvalista { get; set; }
         [Column("TIPOOPERACAO")]
         public int TipoOperacao { get; set; }
         [NotMapped]

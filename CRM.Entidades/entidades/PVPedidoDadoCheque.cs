@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.enums;
 using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
@@ -29,7 +30,7 @@ namespace CRM.Entidades.entidades
         [Column("NUMEROCHEQUE")]
         public string NumeroCheque { get; set; }
         [Column("ORIGEM")]
-        public int Origem { get; set; }
+        public PVPedidoDadoChequeOrigem Origem { get; set; }
         [NotMapped]
         public PVPedido PVPedidoEntidade { get; set; }
         [Column("VALOR")]

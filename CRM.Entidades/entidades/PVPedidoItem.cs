@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.enums;
 using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
@@ -110,7 +111,7 @@ namespace CRM.Entidades.entidades
         [Column("FRETEDISTANCIAKM")]
         public string FreteDistanciaKm { get; set; }
         [Column("FRETEMODALIDADECOBRANCA")]
-        public string FreteModalidadeCobranca { get; set; }
+        public PVFreteModalidade FreteModalidadeCobranca { get; set; }
         [Column("FRETETIPO")]
         public string FreteTipo { get; set; }
         [Column("FRETEVALOR")]
@@ -120,7 +121,7 @@ namespace CRM.Entidades.entidades
         [Column("FRETEVALORUNITARIOCALCULADO")]
         public decimal? FreteValorUnitarioCalculado { get; set; }
         [Column("FRETEVALORUNITARIONEGOCIADO")]
-        public decimal FreteValorUnitarioNegociado { get; set; }
+        public decimal? FreteValorUnitarioNegociado { get; set; }
         [Column("GTIN")]
         public string GTIN { get; set; }
         [Column("GARANTIA")]

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.enums;
 using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
@@ -12,7 +13,7 @@ namespace CRM.Entidades.entidades
         [Key] [Column("IDPVPEDIDOPARCELA")]
         public long IDPVPedidoParcela { get; set; }
         [Column("COMPOEVALORENTRADA")]
-        public decimal CompoeValorEntrada { get; set; }
+        public CompoeValorDeEnum CompoeValorEntrada { get; set; }
         [NotMapped]
         public object CompoeValorEntradaSeletor { get; set; }
         [NotMapped]

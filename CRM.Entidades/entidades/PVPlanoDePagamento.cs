@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using CRM.Entidades.enums;
 
 namespace CRM.Entidades.entidades
 {
@@ -12,7 +13,7 @@ namespace CRM.Entidades.entidades
         public string GTIN { get; set; }
         public long IDPVPlanoDePagamento { get; set; }
         public long IDPVProduto { get; set; }
-        public int IDPVTipoAplicacaoDocCobranca { get; set; }
+        public PVTipoAplicacaoDocCobranca IDPVTipoAplicacaoDocCobranca { get; set; }
         public long IDPVTipoDocCobranca { get; set; }
         public List<object> IDsPVPlanoDePagamentoAgrupado { get; set; }
         public string PVItemDeCobrancaAutomatica { get; set; }
@@ -31,7 +32,7 @@ namespace CRM.Entidades.entidades
         public bool PermiteEditarValorTaxa { get; set; }
         public decimal Preco { get; set; }
         public decimal QuantidadeBase { get; set; }
-        public int TipoDePlano { get; set; }
+        public PVTipoDePlanoDePagamentoEnum TipoDePlano { get; set; }
         public bool? TrataValoresIndependentesDaNegociacaoDoPedido { get; set; }
     }
 }

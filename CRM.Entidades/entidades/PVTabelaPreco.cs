@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.enums;
 using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
@@ -51,7 +52,7 @@ namespace CRM.Entidades.entidades
         [Column("TABELAPRECOFRETECONDICAO")]
         public decimal? Tabelaprecofretecondicao { get; set; }
         [Column("TIPODESCONTOPADRAO")]
-        public decimal TipoDescontoPadrao { get; set; }
+        public TipoDescontoPadrao TipoDescontoPadrao { get; set; }
         [Column("TIPODESCONTOPADRAOCOMERCIAL")]
         public bool TipoDescontoPadraoComercial { get; set; }
         [Column("TIPODESCONTOPADRAOCOMERCIALOFERTA")]

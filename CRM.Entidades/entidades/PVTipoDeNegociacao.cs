@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.enums;
 using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
@@ -13,7 +14,7 @@ namespace CRM.Entidades.entidades
         [Column("ATIVO")]
         public bool? Ativo { get; set; }
         [Column("CATEGORIA")]
-        public decimal Categoria { get; set; }
+        public CategoriaTipoDeNegociacao Categoria { get; set; }
         [Column("CATEGORIAMAQUINARIOS")]
         public bool CategoriaMaquinarios { get; set; }
         [Column("CHAVEERP")]
@@ -23,7 +24,7 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public PVConfiguradorTipoNegociacao ConfiguradorTipoNegociacao { get; set; }
         [Column("COTACAOMANUALDOPEDIDO")]
-        public decimal CotacaoManualDoPedido { get; set; }
+        public PVCotacaoManualDoPedido CotacaoManualDoPedido { get; set; }
         [Column("DATAHORACADASTRO")]
         public DateTime DataHoraCadastro { get; set; }
         [Column("DESCRICAO")]

@@ -1,5 +1,6 @@
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.enums;
 using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
@@ -20,7 +21,7 @@ namespace CRM.Entidades.entidades
         [Column("INSERIRDADOSBANCARIOS")]
         public string Inserirdadosbancarios { get; set; }
         [Column("PERMITECOMPOSICAOVALORDEENTRADA")]
-        public bool PermiteComposicaoValorDeEntrada { get; set; }
+        public PermiteComposicaoValorDeEntradaEnum PermiteComposicaoValorDeEntrada { get; set; }
         [Column("PTDC")]
         public string Ptdc { get; set; }
         [Column("VALORMINIMODAPARCELA")]

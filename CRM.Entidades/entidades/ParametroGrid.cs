@@ -1,5 +1,6 @@
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.enums;
 using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
@@ -12,7 +13,7 @@ namespace CRM.Entidades.entidades
         [Column("COLUNA")]
         public string Coluna { get; set; }
         [Column("COLUNAVISIVEL")]
-        public string ColunaVisivel { get; set; }
+        public SimNaoEnum ColunaVisivel { get; set; }
         [Column("GRID")]
         public string Grid { get; set; }
         [Column("IDUSUARIO")]

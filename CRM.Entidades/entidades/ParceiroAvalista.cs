@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.enums;
 using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
@@ -29,7 +30,7 @@ namespace CRM.Entidades.entidades
         [Column("AVALISTATELEFONE")]
         public string AvalistaTelefone { get; set; }
         [Column("AVALISTATIPOPESSOA")]
-        public string AvalistaTipoPessoa { get; set; }
+        public TipoDePessoaEnum AvalistaTipoPessoa { get; set; }
         [Column("CPFCONJUGE")]
         public string CPFconjuge { get; set; }
         [Column("CHAVEERP")]

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.enums;
 using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
@@ -101,9 +102,9 @@ namespace CRM.Entidades.entidades
         [Column("SEMENTE")]
         public int? Semente { get; set; }
         [Column("TIPOFRETE")]
-        public int TipoFrete { get; set; }
+        public TabelaPrecoTipoFrete TipoFrete { get; set; }
         [Column("TIPOPRODUTO")]
-        public int TipoProduto { get; set; }
+        public TipoProduto TipoProduto { get; set; }
         [NotMapped]
         public UnidadeDeMedida UnidadeDeMedidaEntidade { get; set; }
         [NotMapped]

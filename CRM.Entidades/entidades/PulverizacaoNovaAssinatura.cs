@@ -1,5 +1,6 @@
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.enums;
 using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
@@ -14,6 +15,6 @@ namespace CRM.Entidades.entidades
         [Column("IDPULVERIZACAONOVA")]
         public long IDPulverizacaoNova { get; set; }
         [Column("TIPOASSINATURA")]
-        public int TipoAssinatura { get; set; }
+        public PulverizacaoNovaImagemEnum? TipoAssinatura { get; set; }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.enums;
 using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
@@ -25,6 +26,6 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public QuestionarioGeral QuestionarioGeralEntidade { get; set; }
         [Column("SITUACAO")]
-        public int Situacao { get; set; }
+        public QuestionarioGeralAplicadoSituacao Situacao { get; set; }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.enums;
 using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
@@ -28,7 +29,7 @@ namespace CRM.Entidades.entidades
         [Column("PESO")]
         public decimal? Peso { get; set; }
         [Column("TIPOOPCAO")]
-        public int TipoOpcao { get; set; }
+        public QuestionarioGeralQuestaoTipoOpcao TipoOpcao { get; set; }
         [Column("LISTAQUESTIONARIOGERALQUESTAOOPCAO")]
         public string listaQuestionarioGeralQuestaoOpcao { get; set; }
         [NotMapped]

@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.enums;
 using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
@@ -31,7 +32,7 @@ namespace CRM.Entidades.entidades
         [Column("NUMEROANIMAIS")]
         public decimal NumeroAnimais { get; set; }
         [Column("SITUACAO")]
-        public int Situacao { get; set; }
+        public RebanhoLeiteiroHistoricoSituacao Situacao { get; set; }
         [Column("IDTALHAOFISICO")]
         public long? idTalhaoFisico { get; set; }
     }

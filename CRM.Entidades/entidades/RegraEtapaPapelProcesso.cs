@@ -1,5 +1,6 @@
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.enums;
 using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
@@ -14,7 +15,7 @@ namespace CRM.Entidades.entidades
         [Column("IDREGRAETAPA")]
         public long? IDRegraEtapa { get; set; }
         [Column("NOTIFICARREPROVACAO")]
-        public string NotificarReprovacao { get; set; }
+        public RegraEtapaNotificarReprovacao NotificarReprovacao { get; set; }
         [Column("PP")]
         public string Pp { get; set; }
     }

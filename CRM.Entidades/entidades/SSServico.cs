@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.enums;
 using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
@@ -23,7 +24,7 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public Servico ServicoEntidade { get; set; }
         [Column("SITUACAO")]
-        public int Situacao { get; set; }
+        public SSSolicitacao_Situacao_Servico Situacao { get; set; }
         [NotMapped]
         public List<SSServicoLancamento> listLancamentos { get; set; }
     }

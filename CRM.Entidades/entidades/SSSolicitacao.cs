@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.enums;
 using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
@@ -56,11 +57,11 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public Maquina MaquinaEntidade { get; set; }
         [Column("MAQUINAPARADA")]
-        public decimal MaquinaParada { get; set; }
+        public SSSolicitacao_Sim_Nao? MaquinaParada { get; set; }
         [NotMapped]
         public Parceiro ParceiroEntidade { get; set; }
         [Column("PRIORIDADE")]
-        public decimal Prioridade { get; set; }
+        public SSSolicitacao_Prioridade Prioridade { get; set; }
         [NotMapped]
         public List<SSServico> SSServicoLista { get; set; }
         [Column("SITUACAO")]

@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.enums;
 using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
@@ -25,7 +26,7 @@ namespace CRM.Entidades.entidades
         [Column("ILIKE")]
         public string Ilike { get; set; }
         [Column("SOMENTECLIENTESASSOCIADOS")]
-        public bool SomenteClientesAssociados { get; set; }
+        public SimNaoAmbosEnum SomenteClientesAssociados { get; set; }
         [Column("TBFRETE")]
         public string Tbfrete { get; set; }
         [Column("TIPOFRETE")]

@@ -70,7 +70,7 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public List<ConfiguradorGeralDePedidoSemaforo> ListConfiguradorGeralDePedidoSemaforoProduto { get; set; }
         [Column("LOCALENTREGACOMCOORDENADA")]
-        public bool? LocalEntregaComCoordenada { get; set; }
+        public ConfiguradorGeralDePedidoOpcoesEnum? LocalEntregaComCoordenada { get; set; }
         [Column("NOMENCLATURACLASSEDEPRODUTOS_CONSULTAPRECOESTOQUE")]
         public string NomenclaturaClasseDeProdutos_ConsultaPrecoEstoque { get; set; }
         [Column("NOMENCLATURACOTACAO")]

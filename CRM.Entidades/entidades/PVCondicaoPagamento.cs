@@ -51,7 +51,7 @@ namespace CRM.Entidades.entidades
         [Column("TAXADEJUROS")]
         public decimal? TaxaDeJuros { get; set; }
         [Column("TIPOCALCULODIAS")]
-        public int TipoCalculoDias { get; set; }
+        public TipoCalculoDiasEnum? TipoCalculoDias { get; set; }
         [Column("TIPOCALCULODIASENUM")]
         public TipoCalculoDias TipoCalculoDiasEnum { get; set; }
         [Column("TIPOCONDICAOPAGAMENTO")]

@@ -1,5 +1,3 @@
-
-
 namespace CRM.Entidades.entidades
 {
     public class OportunidadeProduto

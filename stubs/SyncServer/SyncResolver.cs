@@ -403,7 +403,8 @@ namespace SyncServer
         }
 
         /// <summary>
-        /// Keeps only the selected fields (by name, ignoring case), under their aliases.
+        /// Keeps only the selected fields (by name, ignoring case), under their aliases; a field
+        /// the server does not hold is left out, so the client keeps its default.
         /// </summary>
         public static JToken Select(JToken value, List<GraphQLField> selection)
         {
@@ -418,7 +419,8 @@ namespace SyncServer
             foreach (var field in selection)
             {
                 var token = obj.GetValue(field.Name, StringComparison.OrdinalIgnoreCase);
-                result[field.ResultName] = token == null ? JValue.CreateNull() : Select(token, field.Selection);
+                if (token != null)
+                    result[field.ResultName] = Select(token, field.Selection);
             }
             return result;
         }

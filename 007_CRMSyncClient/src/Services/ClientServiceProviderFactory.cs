@@ -58,7 +58,8 @@ namespace CRMSync.Client.Services
             });
 
             // Servidor
-            services.AddSingleton(sp => HttpClientFactory.Create(config.ServiceUrl, config.RequestTimeout, config.ServiceToken));
+            // One HttpClient for each service that takes one, so each may set its own timeout.
+            services.AddTransient(sp => HttpClientFactory.Create(config.ServiceUrl, config.RequestTimeout, config.ServiceToken));
             services.AddSingleton(sp => new CustomGraphQLClient(
                 sp.GetRequiredService<HttpClient>(),
                 sp.GetRequiredService<SessionInfoHolder>(),

@@ -106,11 +106,13 @@ namespace CRMSync.Common.Database.Native
 
         /// <summary>
         /// Update of every column but the key, by the key; without withByteArray the byte[]
-        /// columns keep their stored values.
+        /// columns keep their stored values. A table of the key alone sets the key to itself.
         /// </summary>
         public string GetUpdateCommand(bool withByteArray)
         {
-            var columns = (withByteArray ? metadata.Columns : metadata.ColumnsNotByteArray).Where(c => c.Value != metadata.KeyField);
+            var columns = (withByteArray ? metadata.Columns : metadata.ColumnsNotByteArray).Where(c => c.Value != metadata.KeyField).ToList();
+            if (columns.Count == 0)
+                columns = metadata.Columns.Where(c => c.Value == metadata.KeyField).ToList();
             return $"update {metadata.TableName} set {string.Join(", ", columns.Select(c => $"{c.Key} = @{c.Value}"))} where {metadata.KeyColumn} = @{metadata.KeyField}";
         }
 

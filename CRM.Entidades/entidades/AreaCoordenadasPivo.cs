@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -10,6 +8,10 @@ namespace CRM.Entidades.entidades
     public class AreaCoordenadasPivo : SyncEntity
     {
         [Key] [Column("IDAREACOORDENADASPIVO")]
-        public long IDAreaCoordenadasPivo { get; set; }
+        public long IdAreaCoordenadasPivo { get; set; }
+        [Column("IDGRUPOEMPRESARIAL")]
+        public long? IDGrupoEmpresarial { get; set; }
+        [Column("IDTALHAOFISICO")]
+        public long? IDTalhaoFisico { get; set; }
     }
 }

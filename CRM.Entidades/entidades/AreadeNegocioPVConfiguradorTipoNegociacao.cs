@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
-using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,5 +10,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDAREADENEGOCIOPVCONFIGURADORTIPONEGOCIACAO")]
         public long IDAreadeNegocioPVConfiguradorTipoNegociacao { get; set; }
+        [Column("IDAREADENEGOCIO")]
+        public long IDAreadeNegocio { get; set; }
+        [Column("IDPVCONFIGURADORTIPONEGOCIACAO")]
+        public long? IDPVConfiguradorTipoNegociacao { get; set; }
+        [NotMapped]
+        public List<object> ListaTipoDocumentoCobranca { get; set; }
     }
 }

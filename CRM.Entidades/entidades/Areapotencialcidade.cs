@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,5 +9,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDAREAPOTENCIALCIDADE")]
         public long IDAreapotencialcidade { get; set; }
+        [Column("ANOAREAIBGE")]
+        public decimal? Anoareaibge { get; set; }
+        [Column("IDCIDADE")]
+        public long? IDCidade { get; set; }
+        [Column("IDNIVELTECNOLOGICO")]
+        public long? IDNivelTecnologico { get; set; }
+        [Column("IDSAFRA")]
+        public long? IDSafra { get; set; }
     }
 }

@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,13 +10,17 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDATENDIMENTOVIACHATCONVERSA")]
         public long IDAtendimentoViaChatConversa { get; set; }
+        [Column("CANAL")]
+        public string Canal { get; set; }
         [Column("DATAULTIMAMENSAGEMRECEBIDA")]
         public DateTime? DataUltimaMensagemRecebida { get; set; }
-        [Column("EMAIL")]
+        [NotMapped]
         public string Email { get; set; }
+        [Column("IDUSUARIO")]
+        public long? IDUsuario { get; set; }
         [Column("MSGNAOLIDAS")]
         public string MsgNaoLidas { get; set; }
-        [Column("PARCEIRONOME")]
+        [NotMapped]
         public string ParceiroNome { get; set; }
         [Column("CHECK")]
         public string check { get; set; }

@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,5 +10,15 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDAVALIACAOCAMPODEMONSTRATIVOBLOQUEIOETAPAAPROVACAO")]
         public long IDAvaliacaoCampoDemonstrativoBloqueioEtapaAprovacao { get; set; }
+        [Column("DADOSCORRECAO")]
+        public string DadosCorrecao { get; set; }
+        [Column("DATAHORA")]
+        public DateTime? DataHora { get; set; }
+        [Column("IDAVALIACAOCAMPODEMONSTRATIVOBLOQUEIOETAPA")]
+        public long? IDAvaliacaoCampoDemonstrativoBloqueioEtapa { get; set; }
+        [Column("IDUSUARIO")]
+        public long? IDUsuario { get; set; }
+        [Column("SITUACAO")]
+        public int? Situacao { get; set; }
     }
 }

@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,6 +10,10 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDAVALIACAOCOMERCIALAPLICADA")]
         public long IDAvaliacaoComercialAplicada { get; set; }
+        [Column("DATAAVALIACAO")]
+        public DateTime? DataAvaliacao { get; set; }
+        [Column("IDAVALIACAOMAQUINAAPLICADA")]
+        public long? IDAvaliacaoMaquinaAplicada { get; set; }
         [Column("IDUSUARIOAVALIADOR")]
         public long IDUsuarioAvaliador { get; set; }
     }

@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,7 +10,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDAVALIACAOFINANCEIRAAPLICADA")]
         public long IDAvaliacaoFinanceiraAplicada { get; set; }
+        [Column("DATAAVALIACAO")]
+        public DateTime? DataAvaliacao { get; set; }
+        [Column("IDAVALIACAOMAQUINAAPLICADA")]
+        public long? IDAvaliacaoMaquinaAplicada { get; set; }
         [Column("IDUSUARIOAVALIADOR")]
         public long IDUsuarioAvaliador { get; set; }
+        [Column("VALOR")]
+        public decimal? Valor { get; set; }
     }
 }

@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,11 +10,17 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDAVALIACAOMAQUINA")]
         public long IDAvaliacaoMaquina { get; set; }
-        [Column("CODIGO")]
+        [NotMapped]
         public int Codigo { get; set; }
-        [Column("DATAHORACADASTRO")]
+        [Column("DATAFIMVIGENCIA")]
+        public DateTime? DataFimVigencia { get; set; }
+        [NotMapped]
         public DateTime DataHoraCadastro { get; set; }
-        [Column("IDUSUARIOCADASTRO")]
+        [Column("DATAINICIOVIGENCIA")]
+        public DateTime? DataInicioVigencia { get; set; }
+        [Column("IDGRUPOEMPRESARIAL")]
+        public long? IDGrupoEmpresarial { get; set; }
+        [NotMapped]
         public long IDUsuarioCadastro { get; set; }
     }
 }

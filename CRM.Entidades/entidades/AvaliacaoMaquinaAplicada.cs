@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -17,13 +16,13 @@ namespace CRM.Entidades.entidades
         public int Codigo { get; set; }
         [NotMapped]
         public ConfiguradorAvaliacao ConfiguradorAvaliacaoEntidade { get; set; }
-        [Column("DATAAVALIACAO")]
+        [NotMapped]
         public DateTime DataAvaliacao { get; set; }
         [Column("DATAHORACADASTRO")]
         public DateTime DataHoraCadastro { get; set; }
         [Column("DATAHORAULTIMAALTERACAO")]
         public DateTime DataHoraUltimaAlteracao { get; set; }
-        [Column("DESCRICAOCONFIGURADOR")]
+        [NotMapped]
         public string DescricaoConfigurador { get; set; }
         [NotMapped]
         public Filial Filial { get; set; }
@@ -49,9 +48,9 @@ namespace CRM.Entidades.entidades
         public int Situacao { get; set; }
         [NotMapped]
         public Usuario UsuarioEntidade { get; set; }
-        [Column("VALORMAQUINA")]
+        [NotMapped]
         public decimal ValorMaquina { get; set; }
-        [Column("VIGENTE")]
+        [NotMapped]
         public string Vigente { get; set; }
     }
 }

@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,6 +10,12 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCAMPANHA")]
         public long IDCampanha { get; set; }
+        [Column("DATAHORAFIMVIGENCIA")]
+        public DateTime? DataHoraFimVigencia { get; set; }
+        [Column("DATAHORAINICIOVIGENCIA")]
+        public DateTime? DataHoraInicioVigencia { get; set; }
+        [Column("IDGRUPOEMPRESARIAL")]
+        public long? IDGrupoEmpresarial { get; set; }
         [Column("TIPOCAMPANHA")]
         public int TipoCampanha { get; set; }
         [Column("TIPOCAMPANHADESCRICAO")]

@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,5 +9,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCAMPANHAMARKETINGACAOPARCEIROEMAIL")]
         public long IDCampanhaMarketingAcaoParceiroEmail { get; set; }
+        [Column("IDCAMPANHAMARKETINGPARCEIRO")]
+        public long? IDCampanhaMarketingParceiro { get; set; }
+        [Column("IDSERVICEEMAIL")]
+        public long? IDServiceEmail { get; set; }
+        [Column("IDUSUARIOCADASTRO")]
+        public long? IDUsuarioCadastro { get; set; }
     }
 }

@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -10,6 +9,14 @@ namespace CRM.Entidades.entidades
     public class Campanhacondicaotabelapreco : SyncEntity
     {
         [Key] [Column("IDCAMPANHACONDICAOTABELAPRECO")]
-        public long IDCampanhacondicaotabelapreco { get; set; }
+        public long IDCampanhaCondicaoTabelaPreco { get; set; }
+        [Column("DATAHORAFIMVIGENCIA")]
+        public DateTime? DataHoraFimVigencia { get; set; }
+        [Column("DATAHORAINICIOVIGENCIA")]
+        public DateTime? DataHoraInicioVigencia { get; set; }
+        [Column("IDCAMPANHA")]
+        public long? IDCampanha { get; set; }
+        [Column("IDCONDICAOTABELAPRECO")]
+        public long? IDcondicaotabelapreco { get; set; }
     }
 }

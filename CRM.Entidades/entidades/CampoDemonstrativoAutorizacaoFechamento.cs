@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -13,7 +12,11 @@ namespace CRM.Entidades.entidades
         public long IDCampoDemonstrativoAutorizacaoFechamento { get; set; }
         [Column("DATAHORACADASTRO")]
         public DateTime DataHoraCadastro { get; set; }
+        [Column("IDCAMPODEMONSTRATIVO")]
+        public long? IDCampoDemonstrativo { get; set; }
         [Column("IDUSUARIOCADASTRO")]
         public long IDUsuarioCadastro { get; set; }
+        [Column("SITUACAO")]
+        public int? Situacao { get; set; }
     }
 }

@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,6 +9,10 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCAMPODEMONSTRATIVOPRODUTOESTAGIO")]
         public long IDCampoDemonstrativoProdutoEstagio { get; set; }
+        [Column("IDCAMPODEMONSTRATIVOPRODUTO")]
+        public long? IDCampoDemonstrativoProduto { get; set; }
+        [Column("IDESTAGIO")]
+        public long? IDEstagio { get; set; }
         [Column("__TABLENAME")]
         public string __TableName { get; set; }
     }

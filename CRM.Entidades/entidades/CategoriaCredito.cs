@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -12,7 +11,7 @@ namespace CRM.Entidades.entidades
         [Key] [Column("IDCATEGORIACREDITO")]
         public long IDCategoriaCredito { get; set; }
         [Column("ALTERARVALOR")]
-        public decimal? AlterarValor { get; set; }
+        public bool? AlterarValor { get; set; }
         [Column("ATIVO")]
         public bool Ativo { get; set; }
         [Column("CODIGO")]

@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,5 +10,15 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCIDADEREGIAO")]
         public long IDCidaderegiao { get; set; }
+        [Column("DATAFIMVIGENCIA")]
+        public DateTime? DataFimVigencia { get; set; }
+        [Column("DATAINICIOVIGENCIA")]
+        public DateTime? DataInicioVigencia { get; set; }
+        [Column("ENVIAPARCEIROS")]
+        public string Enviaparceiros { get; set; }
+        [Column("IDCIDADE")]
+        public long? IDCidade { get; set; }
+        [Column("IDREGIAO")]
+        public long? IDRegiao { get; set; }
     }
 }

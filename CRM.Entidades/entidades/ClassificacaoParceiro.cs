@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -13,5 +11,7 @@ namespace CRM.Entidades.entidades
         public long IDClassificacaoParceiro { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
+        [Column("IDITEMCLASSIFICACAOPARCEIRO")]
+        public long? IDItemClassificacaoParceiro { get; set; }
     }
 }

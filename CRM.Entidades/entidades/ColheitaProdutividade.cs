@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -13,13 +11,13 @@ namespace CRM.Entidades.entidades
         public long IDColheitaProdutividade { get; set; }
         [Column("AREAASERCOLHIDA")]
         public decimal? AreaASerColhida { get; set; }
-        [Column("DESCRICAOSILO")]
+        [NotMapped]
         public string DescricaoSilo { get; set; }
         [Column("IDPLANTIOCOLHEITA")]
         public long IDPlantioColheita { get; set; }
         [Column("IDSILO")]
         public long? IDSilo { get; set; }
-        [Column("PERCENTUALVOLUME")]
+        [NotMapped]
         public decimal? PercentualVolume { get; set; }
         [Column("PRODUCAOACOLHER")]
         public decimal? ProducaoAColher { get; set; }

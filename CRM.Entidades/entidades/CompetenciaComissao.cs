@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,11 +9,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCOMPETENCIACOMISSAO")]
         public long IDCompetenciaComissao { get; set; }
-        [Column("CODIGO")]
+        [NotMapped]
         public decimal Codigo { get; set; }
-        [Column("IDFILIAL")]
+        [NotMapped]
         public long IDFilial { get; set; }
-        [Column("IDGRUPOEMPRESARIAL")]
+        [NotMapped]
         public long IDGrupoEmpresarial { get; set; }
         [Column("__TABLENAME")]
         public string __TableName { get; set; }

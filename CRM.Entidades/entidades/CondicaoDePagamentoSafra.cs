@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,5 +10,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONDICAODEPAGAMENTOSAFRA")]
         public long IDCondicaoDePagamentoSafra { get; set; }
+        [Column("DATAHORALIMITEVENCIMENTO")]
+        public DateTime? Datahoralimitevencimento { get; set; }
+        [Column("IDCONDICAODEPAGAMENTO")]
+        public long? IDCondicaoDePagamento { get; set; }
+        [Column("IDSAFRA")]
+        public long? IDSafra { get; set; }
     }
 }

@@ -1,15 +1,13 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
     [Table("CONFIGURACOES")]
     public class Configuracao : SyncEntity
     {
-        [Key] [Column("IDCONFIGURACOES")]
+        [Key] [Column("IDCONFIGURACAO")]
         public long IDConfiguracao { get; set; }
         [Column("CHAVE")]
         public string Chave { get; set; }
@@ -17,7 +15,7 @@ namespace CRM.Entidades.entidades
         public long IDUsuario { get; set; }
         [Column("VALOR")]
         public string Valor { get; set; }
-        [Column("VALOR")]
-        public string valor { get; set; }
+        [NotMapped]
+        public string valor { get => Valor; set => Valor = value; }
     }
 }

@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,5 +9,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFIGURADORACOMPANHAMENTOPOTENCIALCLIENTEUSUARIORELATORIO")]
         public long IDConfiguradorAcompanhamentoPotencialClienteUsuarioRelatorio { get; set; }
+        [Column("IDCONFIGURADORACOMPANHAMENTOPOTENCIALCLIENTE")]
+        public long? IDConfiguradorAcompanhamentoPotencialCliente { get; set; }
+        [Column("IDUSUARIO1")]
+        public long? Idusuario1 { get; set; }
+        [Column("IDUSUARIO2")]
+        public long? Idusuario2 { get; set; }
+        [Column("IDUSUARIO3")]
+        public long? Idusuario3 { get; set; }
     }
 }

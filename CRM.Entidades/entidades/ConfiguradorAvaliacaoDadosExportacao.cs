@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,5 +9,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFIGURADORAVALIACAODADOSEXPORTACAO")]
         public long IDConfiguradorAvaliacaoDadosExportacao { get; set; }
+        [Column("CAMPOEXPORTACAO")]
+        public string Campoexportacao { get; set; }
+        [Column("IDCONFIGURADORAVALIACAO")]
+        public long? IDConfiguradorAvaliacao { get; set; }
+        [Column("ORDEM")]
+        public int? Ordem { get; set; }
     }
 }

@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -13,5 +11,7 @@ namespace CRM.Entidades.entidades
         public long IDConfiguradorCampoDemonstrativoCamposEditaveis { get; set; }
         [Column("CAMPOEDITAVEL")]
         public string CampoEditavel { get; set; }
+        [Column("IDCONFIGURADORCAMPODEMONSTRATIVO")]
+        public long? IDConfiguradorCampoDemonstrativo { get; set; }
     }
 }

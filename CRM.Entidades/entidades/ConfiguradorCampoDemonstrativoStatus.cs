@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -13,7 +11,7 @@ namespace CRM.Entidades.entidades
         public long IDConfiguradorCampoDemonstrativoStatus { get; set; }
         [Column("DESCRICAOSTATUS")]
         public string DescricaoStatus { get; set; }
-        [Column("STATUS")]
+        [NotMapped]
         public int Status { get; set; }
     }
 }

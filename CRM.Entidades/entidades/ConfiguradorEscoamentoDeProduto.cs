@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -12,7 +10,7 @@ namespace CRM.Entidades.entidades
         [Key] [Column("IDCONFIGURADORESCOAMENTODEPRODUTO")]
         public long IDConfiguradorEscoamentoDeProduto { get; set; }
         [Column("CONSIDERARQUANTIDADEFRACAO")]
-        public decimal ConsiderarQuantidadeFracao { get; set; }
+        public bool ConsiderarQuantidadeFracao { get; set; }
         [Column("FORMADELANCAMENTO")]
         public string FormaDeLancamento { get; set; }
         [Column("INFORMACOSTUMERSHARE")]

@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,15 +9,15 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFIGURADORGERALDEPEDIDOSEMAFORO")]
         public long IDConfiguradorGeralDePedidoSemaforo { get; set; }
-        [Column("COR")]
+        [NotMapped]
         public string Cor { get; set; }
         [Column("FAIXAFIM")]
         public decimal FaixaFim { get; set; }
         [Column("FAIXAINICIO")]
         public decimal FaixaInicio { get; set; }
-        [Column("IDCLASSEDEPRODUTO")]
+        [NotMapped]
         public long IDClasseDeProduto { get; set; }
-        [Column("IDPRODUTO")]
+        [NotMapped]
         public long IDProduto { get; set; }
         [Column("MARGEMNEGATIVA")]
         public string MargemNegativa { get; set; }

@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,5 +9,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFIGURADORICMSPRODUTO")]
         public long IDConfiguradorICMSProduto { get; set; }
+        [Column("ATIVO")]
+        public bool? Ativo { get; set; }
+        [Column("IDCONFIGURADORICMS")]
+        public long? IDConfiguradorICMS { get; set; }
+        [Column("IDPRODUTO")]
+        public long? IDProduto { get; set; }
+        [Column("TIPOCONTRIBUINTE")]
+        public int? TipoContribuinte { get; set; }
     }
 }

@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,5 +9,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFIGURADORPAINELATENDIMENTOS_USUARIO")]
         public long IDConfiguradorPainelAtendimentos_Usuario { get; set; }
+        [Column("IDCONFIGURADORPAINELATENDIMENTOS")]
+        public long? IDConfiguradorPainelAtendimentos { get; set; }
     }
 }

@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,7 +10,19 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONTROLECARREGAMENTOITEM")]
         public long IDControleCarregamentoItem { get; set; }
+        [Column("CCI")]
+        public string Cci { get; set; }
         [Column("DATAHORACADASTRO")]
         public DateTime DataHoraCadastro { get; set; }
+        [Column("DESCRICAOLOCALENTREGA")]
+        public string DescricaoLocalEntrega { get; set; }
+        [Column("IDCONTROLECARREGAMENTO")]
+        public long? IDControleCarregamento { get; set; }
+        [Column("IDLOCALENTREGA")]
+        public long? IDLocalEntrega { get; set; }
+        [Column("IDPVPEDIDOITEM")]
+        public long? IDPVPedidoItem { get; set; }
+        [Column("QUANTIDADEACARREGAR")]
+        public decimal? Quantidadeacarregar { get; set; }
     }
 }

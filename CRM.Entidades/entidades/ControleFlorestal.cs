@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,13 +9,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONTROLEFLORESTAL")]
         public long IDControleFlorestal { get; set; }
-        [Column("AREACONTROLE")]
+        [NotMapped]
         public decimal? areaControle { get; set; }
-        [Column("DESCRICAOCONTROLE")]
+        [NotMapped]
         public string descricaoControle { get; set; }
-        [Column("DESCRICAOPROPRIEDADE")]
+        [NotMapped]
         public string descricaoPropriedade { get; set; }
-        [Column("FAIXADESCRICAOCONTROLE")]
+        [NotMapped]
         public string faixaDescricaoControle { get; set; }
     }
 }

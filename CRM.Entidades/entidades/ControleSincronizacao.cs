@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -19,7 +18,11 @@ namespace CRM.Entidades.entidades
         public bool LocalSynced { get; set; }
         [Column("LOCALTIMESTAMP")]
         public DateTime LocalTimestamp { get; set; }
-        [Column("TABLENAME")]
+        [Column("LOCAL_SYNCED")]
+        public string Local_synced { get; set; }
+        [NotMapped]
         public string TableName { get; set; }
+        [Column("TABLE_NAME")]
+        public string Table_Name { get; set; }
     }
 }

@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,7 +10,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCOTACAOITEM")]
         public long IDCotacaoItem { get; set; }
-        [Column("CODIFICACAO")]
+        [NotMapped]
         public string Codificacao { get; set; }
         [Column("DATAENTREGA")]
         public DateTime DataEntrega { get; set; }
@@ -37,6 +36,8 @@ namespace CRM.Entidades.entidades
         public long IDProduto { get; set; }
         [Column("IDSAFRA")]
         public long IDSafra { get; set; }
+        [Column("IDSTATUSCOTACAO")]
+        public long? IDStatusCotacao { get; set; }
         [Column("IDTABELADEPRECO")]
         public long IDTabelaDePreco { get; set; }
         [Column("OBSERVACAO")]
@@ -47,18 +48,18 @@ namespace CRM.Entidades.entidades
         public decimal PercentualComissaoAgente { get; set; }
         [Column("PERCENTUALDESCONTO")]
         public decimal PercentualDesconto { get; set; }
-        [Column("PRODUTO")]
+        [NotMapped]
         public string Produto { get; set; }
         [Column("QUANTIDADE")]
         public decimal Quantidade { get; set; }
         [Column("QUANTIDADESALDO")]
         public decimal QuantidadeSaldo { get; set; }
-        [Column("STATUS")]
+        [NotMapped]
         public int Status { get; set; }
         [Column("TIPOITEM")]
         public int TipoItem { get; set; }
-        [Column("TIPOREGISTRO")]
-        public int TipoRegistro { get; set; }
+        [NotMapped]
+        public EnumTipoRegistro TipoRegistro { get; set; }
         [Column("UNIDADEMEDIDAVENDA")]
         public string UnidadeMedidaVenda { get; set; }
         [Column("VALORALVO")]
@@ -73,5 +74,16 @@ namespace CRM.Entidades.entidades
         public decimal ValorTotal { get; set; }
         [Column("VALORUNITARIO")]
         public decimal ValorUnitario { get; set; }
+        /// <summary>
+        /// What a quotation item row is: kept as inserted or deleted in the open quotation, or a
+        /// functionality or bonus line.
+        /// </summary>
+        public enum EnumTipoRegistro
+        {
+            Insert,
+            Delete,
+            FUNCIONALIDADE,
+            BONIFICACAO
+        }
     }
 }

@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,7 +10,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCOTACAOPTAX")]
         public long IDCotacaoPtax { get; set; }
-        [Column("VALOR")]
+        [Column("DATACOTACAO")]
+        public DateTime? DataCotacao { get; set; }
+        [Column("IDSAFRA")]
+        public long? IDSafra { get; set; }
+        [NotMapped]
         public decimal Valor { get; set; }
     }
 }

@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,6 +9,12 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDDCANALISALOG")]
         public long Iddcanalisalog { get; set; }
+        [Column("ID")]
+        public long? Id { get; set; }
+        [Column("IDTABLE")]
+        public long? IdTable { get; set; }
+        [Column("SYNCID")]
+        public string SyncID { get; set; }
         [Column("TABLENAME")]
         public string TableName { get; set; }
     }

@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,5 +10,21 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDDCLOGSTATE")]
         public long IDDCLogstate { get; set; }
+        [Column("BYTESTRANSMITIDOS")]
+        public decimal? Bytestransmitidos { get; set; }
+        [Column("DATAHORAFIM")]
+        public DateTime? DataHoraFim { get; set; }
+        [Column("DATAHORAINICIO")]
+        public DateTime? DataHoraInicio { get; set; }
+        [Column("DBID")]
+        public long? DbId { get; set; }
+        [Column("ID")]
+        public long? Id { get; set; }
+        [Column("LOGCLIENT")]
+        public string Logclient { get; set; }
+        [Column("TIPOSINCRONIZACAO")]
+        public int? TipoSincronizacao { get; set; }
+        [Column("VERSAOSINCRONIZADOR")]
+        public int? VersaoSincronizador { get; set; }
     }
 }

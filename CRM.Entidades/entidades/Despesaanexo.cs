@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -10,6 +9,16 @@ namespace CRM.Entidades.entidades
     public class Despesaanexo : SyncEntity
     {
         [Key] [Column("IDDESPESAANEXO")]
-        public long IDDespesaanexo { get; set; }
+        public long IDDespesaAnexo { get; set; }
+        [Column("DATACADASTRO")]
+        public DateTime? Datacadastro { get; set; }
+        [Column("IDDESPESAVIAGEM")]
+        public long? IDDespesaViagem { get; set; }
+        [Column("IMAGEM")]
+        public string Imagem { get; set; }
+        [Column("IMAGEMNOME")]
+        public string ImagemNome { get; set; }
+        [Column("OBSERVACAO")]
+        public string Observacao { get; set; }
     }
 }

@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,5 +10,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDEMAILFERTILIZANTESEMAIL")]
         public long IDEmailFertilizantesEmail { get; set; }
+        [Column("DATAFIMVIGENCIA")]
+        public DateTime? DataFimVigencia { get; set; }
+        [Column("DATAINICIOVIGENCIA")]
+        public DateTime? DataInicioVigencia { get; set; }
+        [Column("IDEMAILFERTILIZANTES")]
+        public long? IDEmailFertilizantes { get; set; }
     }
 }

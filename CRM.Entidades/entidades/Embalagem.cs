@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,7 +9,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDEMBALAGEM")]
         public long IDEmbalagem { get; set; }
-        [Column("CHECKED")]
+        [NotMapped]
         public bool Checked { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }

@@ -1,12 +1,11 @@
-using System;
-using System.Collections.Generic;
+
 
 namespace CRM.Entidades.entidades
 {
     public class Entrega
     {
-        public string CidadeEntidade { get; set; }
-        public string ParceiroEntidade { get; set; }
-        public string UnidadeFederativaEntidade { get; set; }
+        public Cidade CidadeEntidade { get; set; }
+        public Parceiro ParceiroEntidade { get; set; }
+        public UnidadeFederativa UnidadeFederativaEntidade { get; set; }
     }
 }

@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -10,8 +8,10 @@ namespace CRM.Entidades.entidades
     public class Estadocivil : SyncEntity
     {
         [Key] [Column("IDESTADOCIVIL")]
-        public long IDEstadocivil { get; set; }
+        public long IDEstadoCivil { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
+        [Column("EC")]
+        public string Ec { get; set; }
     }
 }

@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,5 +10,17 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDFAIXAMARGEMTABELADEPRECO")]
         public long IDFaixaMargemTabelaDePreco { get; set; }
+        [Column("DATAFIMVIGENCIA")]
+        public DateTime? DataFimVigencia { get; set; }
+        [Column("DATAINICIOVIGENCIA")]
+        public DateTime? DataInicioVigencia { get; set; }
+        [Column("FAIXAFINAL")]
+        public decimal? FaixaFinal { get; set; }
+        [Column("FAIXAINICIAL")]
+        public decimal? FaixaInicial { get; set; }
+        [Column("IDETAPAPROCESSO")]
+        public long? IDEtapaProcesso { get; set; }
+        [Column("IDTABELADEPRECO")]
+        public long? IDTabelaDePreco { get; set; }
     }
 }

@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,5 +9,17 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDFATURAMENTOMENSAL")]
         public long IDFaturamentomensal { get; set; }
+        [Column("IDFILIAL")]
+        public long? IDFilial { get; set; }
+        [Column("IDPRODUTO")]
+        public long? IDProduto { get; set; }
+        [Column("QUANTIDADE")]
+        public decimal? Quantidade { get; set; }
+        [Column("QUANTIDADEFATURADA")]
+        public decimal? QuantidadeFaturada { get; set; }
+        [Column("QUANTIDADECANCELADA")]
+        public decimal? Quantidadecancelada { get; set; }
+        [Column("VALOR")]
+        public decimal? Valor { get; set; }
     }
 }

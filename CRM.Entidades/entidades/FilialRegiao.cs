@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,6 +10,12 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDFILIALREGIAO")]
         public long IDFilialRegiao { get; set; }
+        [Column("DATAFIMVIGENCIA")]
+        public DateTime? DataFimVigencia { get; set; }
+        [Column("DATAINICIOVIGENCIA")]
+        public DateTime? DataInicioVigencia { get; set; }
+        [Column("IDFILIAL")]
+        public long? IDFilial { get; set; }
         [Column("IDREGIAO")]
         public long IDRegiao { get; set; }
     }

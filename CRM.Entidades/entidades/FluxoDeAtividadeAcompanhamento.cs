@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,6 +10,10 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDFLUXODEATIVIDADEACOMPANHAMENTO")]
         public long IDFluxoDeAtividadeAcompanhamento { get; set; }
+        [Column("DATAFIMVIGENCIA")]
+        public DateTime? DataFimVigencia { get; set; }
+        [Column("DATAINICIOVIGENCIA")]
+        public DateTime? DataInicioVigencia { get; set; }
         [Column("IDFLUXODEATIVIDADE")]
         public long IDFluxoDeAtividade { get; set; }
         [Column("IDPARCEIRO")]
@@ -21,6 +24,8 @@ namespace CRM.Entidades.entidades
         public long? IDSafra { get; set; }
         [Column("IDTALHAOFISICO")]
         public long? IDTalhaoFisico { get; set; }
+        [Column("IDUSUARIOCADASTRO")]
+        public long? IDUsuarioCadastro { get; set; }
         [NotMapped]
         public Propriedade PropriedadeEntidade { get; set; }
         [NotMapped]

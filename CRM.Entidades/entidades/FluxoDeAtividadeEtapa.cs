@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,9 +9,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDFLUXODEATIVIDADEETAPA")]
         public long IDFluxoDeAtividadeEtapa { get; set; }
-        [Column("COR")]
+        [NotMapped]
         public string Cor { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
+        [Column("IDFLUXODEATIVIDADE")]
+        public long? IDFluxoDeAtividade { get; set; }
+        [Column("ORDEM")]
+        public int? Ordem { get; set; }
     }
 }

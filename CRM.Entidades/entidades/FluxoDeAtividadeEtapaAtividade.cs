@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -17,9 +15,13 @@ namespace CRM.Entidades.entidades
         public object AtividadeSeletor { get; set; }
         [Column("IDFLUXODEATIVIDADEETAPA")]
         public long IDFluxoDeAtividadeEtapa { get; set; }
-        [Column("OBRIGATORIO")]
+        [Column("OBRIGATORIA")]
+        public bool? Obrigatoria { get; set; }
+        [NotMapped]
         public bool Obrigatorio { get; set; }
-        [Column("QUANTIDADEMINIMA")]
+        [Column("ORDEM")]
+        public int? Ordem { get; set; }
+        [NotMapped]
         public decimal? QuantidadeMinima { get; set; }
     }
 }

@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,5 +9,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDFORMULADOR_CALCULO")]
         public long IDFormulador_Calculo { get; set; }
+        [Column("IDFORMULADOR_FORMULA")]
+        public long? IDFormulador_Formula { get; set; }
+        [Column("IDPRODUTO")]
+        public long? IDProduto { get; set; }
+        [Column("QTDMATERIAPRIMA")]
+        public decimal? Qtdmateriaprima { get; set; }
     }
 }

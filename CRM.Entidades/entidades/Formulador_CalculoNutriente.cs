@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,5 +9,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDFORMULADOR_CALCULONUTRIENTE")]
         public long IDFormulador_CalculoNutriente { get; set; }
+        [Column("FORMULADO")]
+        public string Formulado { get; set; }
+        [Column("IDFORMULADOR_CALCULO")]
+        public long? IDFormulador_Calculo { get; set; }
+        [Column("NUTRIENTE")]
+        public string Nutriente { get; set; }
+        [Column("REQUISITADO")]
+        public string Requisitado { get; set; }
     }
 }

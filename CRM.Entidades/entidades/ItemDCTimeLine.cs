@@ -1,10 +1,14 @@
-using System;
-using System.Collections.Generic;
+
 
 namespace CRM.Entidades.entidades
 {
     public class ItemDCTimeLine
     {
         public string Descricao { get; set; }
+        public enum TipoItemTimeLine
+        {
+            Separador,
+            Paragrafo
+        }
     }
 }

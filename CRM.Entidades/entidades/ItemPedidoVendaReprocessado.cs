@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,8 +10,12 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDITEMPEDIDOVENDAREPROCESSADO")]
         public long IDItemPedidoVendaReprocessado { get; set; }
-        [Column("DATAHORAREPROCESSAMENTO")]
+        [NotMapped]
         public DateTime DataHoraReprocessamento { get; set; }
+        [Column("IDITEMPEDIDOVENDA")]
+        public long? IDItemPedidoVenda { get; set; }
+        [Column("IDPEDIDOVENDA")]
+        public long? IDPedidoVenda { get; set; }
         [Column("IDUSUARIOREPROCESSAMENTO")]
         public long IDUsuarioReprocessamento { get; set; }
     }

@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,5 +9,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDJUSTIFICATIVA")]
         public long IDJustificativa { get; set; }
+        [Column("IDATENDIMENTO")]
+        public long? IDAtendimento { get; set; }
+        [Column("IDTIPODEJUSTIFICATIVA")]
+        public long? IDTipoDeJustificativa { get; set; }
+        [Column("OBSERVACAO")]
+        public string Observacao { get; set; }
     }
 }

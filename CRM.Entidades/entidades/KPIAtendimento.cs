@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -12,10 +10,12 @@ namespace CRM.Entidades.entidades
         [Key] [Column("IDKPIATENDIMENTO")]
         public long IDKPIAtendimento { get; set; }
         [Column("ATENDIMENTOSCLIENTES")]
-        public long? AtendimentosClientes { get; set; }
+        public decimal? AtendimentosClientes { get; set; }
         [Column("ATENDIMENTOSCOMATIVIDADE")]
-        public long? AtendimentosComAtividade { get; set; }
+        public decimal? AtendimentosComAtividade { get; set; }
         [Column("ATENDIMENTOSNAOCLIENTES")]
-        public long? AtendimentosNaoClientes { get; set; }
+        public decimal? AtendimentosNaoClientes { get; set; }
+        [Column("IDUSUARIO")]
+        public long? IDUsuario { get; set; }
     }
 }

@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,9 +10,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDKPISALDOENTREGAFUTURA")]
         public long IDKPISaldoEntregaFutura { get; set; }
-        [Column("NOMEPARCEIRO")]
+        [Column("DATAMOVIMENTO")]
+        public DateTime? DataMovimento { get; set; }
+        [Column("IDPARCEIRO")]
+        public long? IDParceiro { get; set; }
+        [NotMapped]
         public string NomeParceiro { get; set; }
-        [Column("SALDOMESATUAL")]
+        [NotMapped]
         public decimal SaldoMesAtual { get; set; }
     }
 }

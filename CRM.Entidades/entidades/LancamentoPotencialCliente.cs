@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,5 +10,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDLANCAMENTOPOTENCIALCLIENTE")]
         public long IDLancamentoPotencialCliente { get; set; }
+        [Column("ATIVO")]
+        public bool? Ativo { get; set; }
+        [Column("CODIGO")]
+        public string Codigo { get; set; }
+        [Column("DATAMOVIMENTO")]
+        public DateTime? DataMovimento { get; set; }
+        [Column("IDUSUARIORESPONSAVEL")]
+        public long? IDUsuarioResponsavel { get; set; }
     }
 }

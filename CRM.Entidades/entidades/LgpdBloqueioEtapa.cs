@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,9 +10,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDLGPDBLOQUEIOETAPA")]
         public long IDLgpdBloqueioEtapa { get; set; }
-        [Column("DATAHORA")]
+        [NotMapped]
         public DateTime DataHora { get; set; }
-        [Column("IDUSUARIO")]
+        [Column("IDREGRAETAPA")]
+        public long? IDRegraEtapa { get; set; }
+        [Column("IDSOLICITACAODIREITOESQUECIMENTO")]
+        public long? IDSolicitacaoDireitoEsquecimento { get; set; }
+        [NotMapped]
         public long IDUsuario { get; set; }
     }
 }

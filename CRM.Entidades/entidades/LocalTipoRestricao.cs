@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -13,7 +12,15 @@ namespace CRM.Entidades.entidades
         public long IDLocalTipoRestricao { get; set; }
         [Column("DATAFIMVIGENCIA")]
         public DateTime DataFimVigencia { get; set; }
+        [Column("DATAHORACADASTRO")]
+        public DateTime? DataHoraCadastro { get; set; }
+        [Column("DATAINICIOVIGENCIA")]
+        public DateTime? DataInicioVigencia { get; set; }
         [Column("DESCRICAOTIPORESTRICAOPARCEIRO")]
         public string DescricaoTipoRestricaoParceiro { get; set; }
+        [Column("IDLOCAL")]
+        public long? IDLocal { get; set; }
+        [Column("IDTIPORESTRICAOLOCALPARCEIRO")]
+        public long? IDTipoRestricaoLocalParceiro { get; set; }
     }
 }

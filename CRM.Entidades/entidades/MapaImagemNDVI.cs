@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -17,7 +16,7 @@ namespace CRM.Entidades.entidades
         public string Histograma { get; set; }
         [Column("IDMAPASOLICITACAOIMAGEMNDVI")]
         public long IDMapaSolicitacaoImagemNDVI { get; set; }
-        [Column("IMAGEM")]
+        [NotMapped]
         public string Imagem { get; set; }
     }
 }

@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -15,9 +14,11 @@ namespace CRM.Entidades.entidades
         public DateTime DataFinal { get; set; }
         [Column("DATAHORAFINALIZACAO")]
         public DateTime DataHoraFinalizacao { get; set; }
-        [Column("DATAINICIAL")]
+        [NotMapped]
         public DateTime DataInicial { get; set; }
-        [Column("IDTALHAOFISICO")]
+        [Column("IDCONTRATOMONITORAMENTOTALHAOFISICO")]
+        public long? IDContratoMonitoramentoTalhaoFisico { get; set; }
+        [NotMapped]
         public long IDTalhaoFisico { get; set; }
         [Column("STATUS")]
         public int Status { get; set; }

@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,5 +9,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDMAQUINASUPORTAMONITOR")]
         public long IDMaquinaSuportaMonitor { get; set; }
+        [Column("ATIVO")]
+        public bool? Ativo { get; set; }
+        [Column("IDMAQUINA")]
+        public long? IDMaquina { get; set; }
+        [Column("IDPRODUTOMONITOR")]
+        public long? IDProdutoMonitor { get; set; }
+        [Column("IDPRODUTOSUPORTAMONITOR")]
+        public long? IDProdutoSuportaMonitor { get; set; }
     }
 }

@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,7 +10,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDOPORTUNIDADETERMOMETRO")]
         public long IDOportunidadeTermometro { get; set; }
-        [Column("DATAALTERACAO")]
+        [Column("CODIGO")]
+        public int? Codigo { get; set; }
+        [NotMapped]
         public DateTime Dataalteracao { get; set; }
+        [Column("DESCRICAO")]
+        public string Descricao { get; set; }
+        [Column("IDOPORTUNIDADEPROBABILIDADEDEFECHAMENTO")]
+        public long? IDOportunidadeProbabilidadeDeFechamento { get; set; }
     }
 }

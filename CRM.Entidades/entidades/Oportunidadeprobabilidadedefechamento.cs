@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -10,6 +8,14 @@ namespace CRM.Entidades.entidades
     public class Oportunidadeprobabilidadedefechamento : SyncEntity
     {
         [Key] [Column("IDOPORTUNIDADEPROBABILIDADEDEFECHAMENTO")]
-        public long IDOportunidadeprobabilidadedefechamento { get; set; }
+        public long IDOportunidadeProbabilidadeDeFechamento { get; set; }
+        [Column("DESCRICAO")]
+        public string Descricao { get; set; }
+        [Column("INICIO")]
+        public string Inicio { get; set; }
+        [Column("ORDEM")]
+        public int? Ordem { get; set; }
+        [Column("TERMINO")]
+        public string Termino { get; set; }
     }
 }

@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,11 +10,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDORDEMCARREGAMENTOESTORNO")]
         public long IDOrdemCarregamentoEstorno { get; set; }
-        [Column("DATAHORACADASTRO")]
+        [NotMapped]
         public DateTime DataHoraCadastro { get; set; }
-        [Column("IDORDEMCARREGAMENTO")]
+        [NotMapped]
         public long IDOrdemCarregamento { get; set; }
-        [Column("IDUSUARIOCADASTRO")]
+        [NotMapped]
         public long IDUsuarioCadastro { get; set; }
         [Column("JUSTIFICATIVA")]
         public string Justificativa { get; set; }

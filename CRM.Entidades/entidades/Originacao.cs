@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,5 +9,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDORIGINACAO")]
         public long IDOriginacao { get; set; }
+        [Column("IDPLANODEINSUMO")]
+        public long? IDPlanoDeInsumo { get; set; }
+        [Column("IDSILO")]
+        public long? IDSilo { get; set; }
+        [Column("PERCENTUALAENTREGAR")]
+        public decimal? PercentualaEntregar { get; set; }
+        [Column("QUANTIDADEAENTREGAR")]
+        public decimal? QuantidadeaEntregar { get; set; }
     }
 }

@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,5 +10,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPOMARKETINGBLOQUEIO")]
         public long IDPOMarketingBloqueio { get; set; }
+        [Column("DATAHORASOLICITACAO")]
+        public DateTime? Datahorasolicitacao { get; set; }
+        [Column("IDPOMARKETINGVERSAO")]
+        public long? IDPOMarketingVersao { get; set; }
+        [Column("SITUACAO")]
+        public int? Situacao { get; set; }
     }
 }

@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
-using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -63,12 +62,16 @@ namespace CRM.Entidades.entidades
         public long? IDAtividadeMes9 { get; set; }
         [Column("IDATIVIDADEPARAMES")]
         public long IDAtividadeParaMes { get; set; }
-        [Column("IDCULTURA")]
+        [NotMapped]
         public long IDCultura { get; set; }
         [Column("IDDOR")]
         public long IDDor { get; set; }
-        [Column("IDPARCEIRO")]
+        [Column("IDPOMARKETINGGERAL")]
+        public long? IDPOMarketingGeral { get; set; }
+        [NotMapped]
         public long IDParceiro { get; set; }
+        [Column("POMPA")]
+        public string Pompa { get; set; }
         [Column("QUANTIDADEMES1")]
         public decimal? QuantidadeMes1 { get; set; }
         [Column("QUANTIDADEMES10")]
@@ -98,6 +101,6 @@ namespace CRM.Entidades.entidades
         [Column("REALIZADAPARAMES")]
         public int RealizadaParaMes { get; set; }
         [NotMapped]
-        public List<object> listRealizadas { get; set; }
+        public List<POMarketingPlanejamentoDeAtividadeRealizada> listRealizadas { get; set; }
     }
 }

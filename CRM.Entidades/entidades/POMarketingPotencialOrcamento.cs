@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,5 +9,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPOMARKETINGPOTENCIALORCAMENTO")]
         public long IDPOMarketingPotencialOrcamento { get; set; }
+        [Column("IDPOMARKETINGGERAL")]
+        public long? IDPOMarketingGeral { get; set; }
+        [Column("POMPO")]
+        public string Pompo { get; set; }
     }
 }

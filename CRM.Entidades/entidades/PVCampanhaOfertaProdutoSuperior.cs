@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,9 +10,19 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPVCAMPANHAOFERTAPRODUTOSUPERIOR")]
         public long IDPVCampanhaOfertaProdutoSuperior { get; set; }
+        [Column("DATAFIMVIGENCIA")]
+        public DateTime? DataFimVigencia { get; set; }
         [Column("DATAHORACADASTRO")]
         public DateTime DataHoraCadastro { get; set; }
-        [Column("IDUSUARIOCADASTRO")]
+        [Column("DATAINICIOVIGENCIA")]
+        public DateTime? DataInicioVigencia { get; set; }
+        [Column("IDPVCAMPANHAOFERTA")]
+        public long? IDPVCampanhaOferta { get; set; }
+        [Column("IDPRODUTO")]
+        public long? IDProduto { get; set; }
+        [NotMapped]
         public long IDUsuarioCadastro { get; set; }
+        [Column("PCOPV")]
+        public string Pcopv { get; set; }
     }
 }

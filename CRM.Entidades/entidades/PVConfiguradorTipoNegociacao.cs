@@ -1,8 +1,8 @@
-using CRM.Entidades.sincronizador;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -17,10 +17,10 @@ namespace CRM.Entidades.entidades
         public bool CalculaICMSNosItens { get; set; }
         [Column("CONTROLACOMISSAO")]
         public bool ControlaComissao { get; set; }
-        [Column("DATAHORACADASTRO")]
+        [NotMapped]
         public DateTime DataHoraCadastro { get; set; }
         [Column("EDITARVALORCALCULADO")]
-        public decimal EditarValorCalculado { get; set; }
+        public bool EditarValorCalculado { get; set; }
         [Column("EXIBIRDADOSCOBRANCAVCTOFECHAMENTO")]
         public bool ExibirDadosCobrancaVctoFechamento { get; set; }
         [Column("EXIBIRDATAPREVISAOENTREGA")]
@@ -30,7 +30,7 @@ namespace CRM.Entidades.entidades
         [Column("EXIBIRVALORES")]
         public bool ExibirValores { get; set; }
         [Column("FIXARCOTACAO")]
-        public decimal? Fixarcotacao { get; set; }
+        public bool? Fixarcotacao { get; set; }
         [Column("FRETEMODALIDADECOBRANCA")]
         public int FreteModalidadeCobranca { get; set; }
         [Column("FRETETIPO")]
@@ -45,7 +45,7 @@ namespace CRM.Entidades.entidades
         public long IDGrupoEmpresarial { get; set; }
         [Column("IDPVMOEDA")]
         public long IDPVMoeda { get; set; }
-        [Column("IDPVTIPODENEGOCIACAO")]
+        [NotMapped]
         public long IDPVTipoDeNegociacao { get; set; }
         [Column("IDUSUARIOCADASTRO")]
         public long IDUsuarioCadastro { get; set; }
@@ -58,11 +58,11 @@ namespace CRM.Entidades.entidades
         [Column("INFORMAFATORDESCONTOCOMISSAO")]
         public bool InformaFatorDescontoComissao { get; set; }
         [Column("INFORMARDADOSCHEQUES")]
-        public bool InformarDadosCheques { get; set; }
+        public string InformarDadosCheques { get; set; }
         [NotMapped]
-        public List<object> ListaAreadeNegocioPVConfiguradorTipoNegociacao { get; set; }
+        public List<AreadeNegocioPVConfiguradorTipoNegociacao> ListaAreadeNegocioPVConfiguradorTipoNegociacao { get; set; }
         [NotMapped]
-        public List<object> ListaObservacao { get; set; }
+        public List<PVConfiguradorTipoNegociacaoObservacao> ListaObservacao { get; set; }
         [NotMapped]
         public List<object> ListaTipoCobrancaDadosBancario { get; set; }
         [NotMapped]
@@ -88,7 +88,7 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public List<object> PVValoresTipoNegociacao { get; set; }
         [Column("PERMITEADICIONAROBSERVACAOFRETEVALOR")]
-        public decimal PermiteAdicionarObservacaoFreteValor { get; set; }
+        public bool PermiteAdicionarObservacaoFreteValor { get; set; }
         [Column("PERMITEALTERARPVPEDIDOVALOREMPENHO")]
         public bool PermiteAlterarPVPedidoValorEmpenho { get; set; }
         [Column("PERMITEALTERARPVPEDIDOVALORRECURSOPROPRIO")]
@@ -103,10 +103,10 @@ namespace CRM.Entidades.entidades
         public bool PermitirConversaoMoedaPedido { get; set; }
         [Column("PERMITIRPVPEDIDOITEMREPETIDO")]
         public bool PermitirPVPedidoItemRepetido { get; set; }
-        [Column("REGRAENTIDADE")]
-        public string RegraEntidade { get; set; }
+        [NotMapped]
+        public Regra RegraEntidade { get; set; }
         [Column("RESTRIGIRAPENASUMATABELADEPRECO")]
-        public decimal RestrigirApenasUmaTabelaDePreco { get; set; }
+        public bool RestrigirApenasUmaTabelaDePreco { get; set; }
         [Column("SOLICITARVALORRECURSOPROPRIO")]
         public decimal SolicitarValorRecursoProprio { get; set; }
         [Column("SOLICITARVALORSINAL")]
@@ -129,8 +129,8 @@ namespace CRM.Entidades.entidades
         public bool UtilizaTabelaComissao { get; set; }
         [Column("VALIDAVIGENCIAPORDATAENTREGAING")]
         public string ValidaVigenciaPorDataEntregaIng { get; set; }
-        [Column("VALORCOTACAO")]
-        public decimal? ValorCotacao { get; set; }
+        [NotMapped]
+        public bool? ValorCotacao { get; set; }
         [Column("VALORMAQUINAUSADA")]
         public decimal ValorMaquinaUsada { get; set; }
         [Column("VALORUNITARIOFRETENEGOCIADO")]

@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,6 +10,8 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPVEXCECAOTABELAPRECO")]
         public long IDPVExcecaoTabelaPreco { get; set; }
+        [Column("CHAVEERP")]
+        public string ChaveErp { get; set; }
         [Column("CODIGO")]
         public int Codigo { get; set; }
         [Column("DATAHORACADASTRO")]
@@ -21,6 +22,8 @@ namespace CRM.Entidades.entidades
         public DateTime DataHoraInicioVigencia { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
+        [Column("EXC")]
+        public string Exc { get; set; }
         [Column("IDGRUPOEMPRESARIAL")]
         public long IDGrupoEmpresarial { get; set; }
         [Column("IDUSUARIOCADASTRO")]

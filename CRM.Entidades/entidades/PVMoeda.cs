@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -14,13 +13,15 @@ namespace CRM.Entidades.entidades
         [Column("ATIVO")]
         public bool Ativo { get; set; }
         [Column("CODIGO")]
-        public string Codigo { get; set; }
+        public int Codigo { get; set; }
         [Column("DATAHORACADASTRO")]
         public DateTime DataHoraCadastro { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
         [Column("IDUSUARIOCADASTRO")]
         public long IDUsuarioCadastro { get; set; }
+        [Column("POSICAOPREFIXO")]
+        public string Posicaoprefixo { get; set; }
         [Column("SIMBOLO")]
         public string Simbolo { get; set; }
         [Column("SIMBOLOAGRUPAMENTO")]

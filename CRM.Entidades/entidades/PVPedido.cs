@@ -1,8 +1,8 @@
-using CRM.Entidades.sincronizador;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -12,60 +12,74 @@ namespace CRM.Entidades.entidades
         [Key] [Column("IDPVPEDIDO")]
         public long IDPVPedido { get; set; }
         [NotMapped]
-        public List<object> Anexos { get; set; }
-        [Column("AREADENEGOCIOENTIDADE")]
-        public decimal AreadenegocioEntidade { get; set; }
+        public List<PVPedidoAnexo> Anexos { get; set; }
+        [NotMapped]
+        public Areadenegocio AreadenegocioEntidade { get; set; }
         [Column("ARMAZENAGEM")]
         public int? Armazenagem { get; set; }
         [Column("ASSINATURA")]
         public string Assinatura { get; set; }
+        [Column("ATENDIDO")]
+        public string Atendido { get; set; }
         [NotMapped]
         public Atendimento AtendimentoEntidade { get; set; }
         [NotMapped]
-        public List<object> Avalistas { get; set; }
+        public List<PVPedidoAvalista> Avalistas { get; set; }
         [Column("CFOP")]
         public string CFOP { get; set; }
-        [Column("CAMBIO")]
+        [NotMapped]
         public string Cambio { get; set; }
         [Column("CARGAPALETIZADA")]
         public bool CargaPaletizada { get; set; }
         [Column("CASASDECIMAISTWOCOMPANYCODE")]
         public int? CasasDecimaisTwoCompanyCode { get; set; }
+        [Column("CHAVEERP")]
+        public string ChaveErp { get; set; }
+        /// <summary>
+        /// A shallow copy of the order: lists and related entities are shared with the original.
+        /// </summary>
+        public PVPedido Clone()
+        {
+            return (PVPedido)MemberwiseClone();
+        }
+
         [Column("CODIGO")]
         public string Codigo { get; set; }
-        [Column("COMISSAO")]
+        [NotMapped]
         public string Comissao { get; set; }
         [Column("COMISSAO1")]
         public decimal Comissao1 { get; set; }
         [Column("COMISSAO2")]
         public decimal Comissao2 { get; set; }
+        [Column("COMISSAOPERCENTUAL")]
+        public decimal? ComissaoPercentual { get; set; }
         [Column("CONDICIONALSAIDA")]
         public string CondicionalSaida { get; set; }
         [NotMapped]
         public ConfiguradorGeralDePedido ConfiguradorGeralDePedido { get; set; }
         [NotMapped]
         public object CotacaoFrete { get; set; }
-        [Column("CULTURAENTIDADE")]
-        public string CulturaEntidade { get; set; }
+        [NotMapped]
+        public Cultura CulturaEntidade { get; set; }
         [NotMapped]
         public List<PVPedidoDadoBancario> DadosBancarios { get; set; }
         [NotMapped]
         public List<PVPedidoDadoCheque> DadosCheques { get; set; }
         [Column("DATABASECONDICAO")]
         public DateTime? DataBaseCondicao { get; set; }
-        [Column("DATACOTACAO")]
+        [NotMapped]
         public DateTime? DataCotacao { get; set; }
         [Column("DATAFIMENTREGA")]
         public DateTime? DataFimEntrega { get; set; }
         [Column("DATAHORACADASTRO")]
         public DateTime DataHoraCadastro { get; set; }
-        [Column("DATAHORAULTIMAALTERACAO")]
+        [NotMapped]
         public DateTime DataHoraUltimaAlteracao { get; set; }
         [Column("DATAINICIOENTREGA")]
         public DateTime? DataInicioEntrega { get; set; }
         [Column("DATAMOVIMENTO")]
         public DateTime DataMovimento { get; set; }
-        [Column("DATAPEDIDO")]
+        [NotMapped]
         public DateTime DataPedido { get; set; }
         [Column("DATAPRIMEIRAPARCELA")]
         public DateTime? DataPrimeiraParcela { get; set; }
@@ -77,6 +91,8 @@ namespace CRM.Entidades.entidades
         public DateTime? DataVencimento { get; set; }
         [Column("DATAVENDA")]
         public DateTime DataVenda { get; set; }
+        [Column("DESCONTOPERCENTUAL")]
+        public decimal? DescontoPercentual { get; set; }
         [Column("DESCRICAOCONDICAOPAGAMENTO")]
         public string DescricaoCondicaoPagamento { get; set; }
         [Column("DISTANCIACOBRAR")]
@@ -107,15 +123,17 @@ namespace CRM.Entidades.entidades
         public GrupoDeCompra GrupoDeCompraEntidade { get; set; }
         [Column("HIPOTECA")]
         public string Hipoteca { get; set; }
-        [Column("ID")]
+        [NotMapped]
         public long? ID { get; set; }
-        [Column("IDAREADENEGOCIO")]
+        [NotMapped]
         public long IDAreadenegocio { get; set; }
+        [Column("IDATENDIMENTO")]
+        public long? IDAtendimento { get; set; }
         [Column("IDCLIENTE")]
         public long IDCliente { get; set; }
         [Column("IDCULTURA")]
         public long? IDCultura { get; set; }
-        [Column("IDEMPRESA")]
+        [NotMapped]
         public long IDEmpresa { get; set; }
         [Column("IDESTOQUECICLO")]
         public long? IDEstoqueCiclo { get; set; }
@@ -123,11 +141,11 @@ namespace CRM.Entidades.entidades
         public long IDFilial { get; set; }
         [Column("IDFILIALCENTRODISTRIBUICAO")]
         public long IDFilialCentroDistribuicao { get; set; }
-        [Column("IDFILIALENTREGA")]
+        [NotMapped]
         public long? IDFilialEntrega { get; set; }
         [Column("IDFILIALFATURAMENTO")]
         public long IDFilialFaturamento { get; set; }
-        [Column("IDGRUPODECOMPRA")]
+        [NotMapped]
         public long? IDGrupoDeCompra { get; set; }
         [Column("IDGRUPOEMPRESARIAL")]
         public long IDGrupoEmpresarial { get; set; }
@@ -137,6 +155,8 @@ namespace CRM.Entidades.entidades
         public long? IDLocalEntrega { get; set; }
         [Column("IDLOCALFATURAMENTO")]
         public long IDLocalFaturamento { get; set; }
+        [Column("IDOPORTUNIDADE")]
+        public long? IDOportunidade { get; set; }
         [Column("IDPVCAMPANHAOFERTA")]
         public long? IDPVCampanhaOferta { get; set; }
         [Column("IDPVCAMPANHATROCA")]
@@ -149,7 +169,9 @@ namespace CRM.Entidades.entidades
         public long IDPVConfiguradorTipoNegociacao { get; set; }
         [Column("IDPVMOEDA")]
         public long IDPVMoeda { get; set; }
-        [Column("IDPVTABELAPRECO")]
+        [NotMapped]
+        public long IDPVPEDIDO { get => IDPVPedido; set => IDPVPedido = value; }
+        [NotMapped]
         public long IDPVTabelaPreco { get; set; }
         [Column("IDPVTIPODENEGOCIACAO")]
         public long IDPVTipoDeNegociacao { get; set; }
@@ -159,7 +181,7 @@ namespace CRM.Entidades.entidades
         public long IDPVTipoPedido { get; set; }
         [Column("IDPARCEIRO")]
         public long IDParceiro { get; set; }
-        [Column("IDPARCEIROENTREGA")]
+        [NotMapped]
         public long IDParceiroEntrega { get; set; }
         [Column("IDPESSOA")]
         public long IDPessoa { get; set; }
@@ -175,7 +197,7 @@ namespace CRM.Entidades.entidades
         public long? IDTabelaDeCambio { get; set; }
         [Column("IDTABELAPRECOFRETE")]
         public long IDTabelaPrecoFrete { get; set; }
-        [Column("IDTIPODEATENDIMENTO")]
+        [NotMapped]
         public long? IDTipoDeAtendimento { get; set; }
         [Column("IDTIPOVEICULO")]
         public long? IDTipoVeiculo { get; set; }
@@ -184,7 +206,7 @@ namespace CRM.Entidades.entidades
         [Column("IDUSUARIOULTIMAALTERACAO")]
         public long IDUsuarioUltimaAlteracao { get; set; }
         [Column("INFORMACOESCOMPLEMENTARESDANOTAFISCAL")]
-        public bool InformacoesComplementaresDaNotaFiscal { get; set; }
+        public string InformacoesComplementaresDaNotaFiscal { get; set; }
         [Column("INTERNETID")]
         public string InternetID { get; set; }
         [Column("ISSERVICOATENDIMENTO")]
@@ -202,7 +224,7 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public List<PVCampanhaOfertaVolumeFinanceiro> ListaRegraVolumeFinanceiro { get; set; }
         [NotMapped]
-        public object LocalCobrancaEntidade { get; set; }
+        public Local LocalCobrancaEntidade { get; set; }
         [NotMapped]
         public Local LocalEntregaEntidade { get; set; }
         [Column("LOCALENTREGALATITUDE")]
@@ -219,7 +241,7 @@ namespace CRM.Entidades.entidades
         public int? Modalidade { get; set; }
         [Column("MODOSUBSTITUICAO")]
         public bool ModoSubstituicao { get; set; }
-        [Column("MOEDA")]
+        [NotMapped]
         public string Moeda { get; set; }
         [Column("NOMENCLATURAPEDIDO")]
         public string NomenclaturaPedido { get; set; }
@@ -235,14 +257,14 @@ namespace CRM.Entidades.entidades
         public string Observacoes { get; set; }
         [NotMapped]
         public Oportunidade OportunidadeEntidade { get; set; }
-        [Column("PVCAMPANHAENTIDADE")]
-        public string PVCampanhaEntidade { get; set; }
-        [Column("PVCAMPANHAOFERTAENTIDADE")]
-        public string PVCampanhaOfertaEntidade { get; set; }
+        [NotMapped]
+        public Campanha PVCampanhaEntidade { get; set; }
+        [NotMapped]
+        public PVCampanhaOferta PVCampanhaOfertaEntidade { get; set; }
         [NotMapped]
         public PVCampanhaTroca PVCampanhaTrocaEntidade { get; set; }
-        [Column("PVCAMPANHATROCAPRODUTOAGRICOLAVALORENTIDADE")]
-        public decimal? PVCampanhaTrocaProdutoAgricolaValorEntidade { get; set; }
+        [NotMapped]
+        public PVCampanhaTrocaProdutoAgricolaValor PVCampanhaTrocaProdutoAgricolaValorEntidade { get; set; }
         [Column("PVCONDICAOPAGAMENTO")]
         public string PVCondicaoPagamento { get; set; }
         [NotMapped]
@@ -273,20 +295,20 @@ namespace CRM.Entidades.entidades
         public PVTipoDeNegociacao PVTipoDeNegociacaoEntidade { get; set; }
         [NotMapped]
         public PVTipoDocumentoCobranca PVTipoDocumentoCobrancaEntidade { get; set; }
-        [Column("PVTIPOPEDIDOENTIDADE")]
-        public string PVTipoPedidoEntidade { get; set; }
+        [NotMapped]
+        public Pedido PVTipoPedidoEntidade { get; set; }
         [NotMapped]
         public object PVTipoTransacao { get; set; }
-        [Column("PAINELATENDIMENTOS")]
+        [NotMapped]
         public bool PainelAtendimentos { get; set; }
-        [Column("PARCEIRO")]
+        [NotMapped]
         public string Parceiro { get; set; }
         [NotMapped]
         public Parceiro ParceiroEntidade { get; set; }
         [NotMapped]
         public Parceiro ParceiroEntregaEntidade { get; set; }
         [NotMapped]
-        public List<object> Parcelas { get; set; }
+        public List<PVPedidoParcela> Parcelas { get; set; }
         [Column("PARCELASVALORMINIMOVALIDAS")]
         public bool ParcelasValorMinimoValidas { get; set; }
         [Column("PELOMENOSUMITEMUSATABELAPRECO")]
@@ -295,9 +317,11 @@ namespace CRM.Entidades.entidades
         public decimal? PercentualDeDesconto { get; set; }
         [Column("POSICAO")]
         public DateTime? Posicao { get; set; }
-        [Column("PRODUTOAGRICOLATROCAENTIDADE")]
-        public string ProdutoAgricolaTrocaEntidade { get; set; }
-        [Column("QUANTIDADE")]
+        [Column("PP")]
+        public string Pp { get; set; }
+        [NotMapped]
+        public object ProdutoAgricolaTrocaEntidade { get; set; }
+        [NotMapped]
         public decimal Quantidade { get; set; }
         [Column("QUANTIDADEPRODUTOAGRICOLATROCA")]
         public decimal? QuantidadeProdutoAgricolaTroca { get; set; }
@@ -317,8 +341,8 @@ namespace CRM.Entidades.entidades
         public TabelaDeCambio TabelaDeCambioEntidade { get; set; }
         [NotMapped]
         public TabelaDeCambioItem TabelaDeCambioItemEntidade { get; set; }
-        [Column("TABELAPRECOFRETEENTIDADE")]
-        public decimal TabelaPrecoFreteEntidade { get; set; }
+        [NotMapped]
+        public TabelaPrecoFrete TabelaPrecoFreteEntidade { get; set; }
         [Column("TIPOAPLICACAODOCCOBRANCA")]
         public int? TipoAplicacaoDocCobranca { get; set; }
         [Column("TIPOAPLICACAODOCCOBRANCAENUM")]
@@ -327,19 +351,27 @@ namespace CRM.Entidades.entidades
         public int TipoAvalista { get; set; }
         [Column("TIPOOPERACAO")]
         public int TipoOperacao { get; set; }
-        [Column("TIPOVEICULOENTIDADE")]
-        public int? TipoVeiculoEntidade { get; set; }
+        [NotMapped]
+        public TipoVeiculo TipoVeiculoEntidade { get; set; }
         [Column("TROCA")]
         public bool Troca { get; set; }
         [Column("TROCAAFIXAR")]
         public string TrocaaFixar { get; set; }
+        /// <summary>
+        /// True when the order is priced through an exchange table (IDTabelaDeCambio set).
+        /// </summary>
+        public bool UsaTabelaCambio()
+        {
+            return IDTabelaDeCambio.GetValueOrDefault() > 0;
+        }
+
         [Column("VALIDARALERTABLOQUEIOAPROVACAO")]
         public bool ValidarAlertaBloqueioAprovacao { get; set; }
         [Column("VALORADICIONALENTREGATONELADA")]
         public decimal? ValorAdicionalEntregaTonelada { get; set; }
         [Column("VALORBASETONELADA")]
         public decimal? ValorBaseTonelada { get; set; }
-        [Column("VALORCOTACAO")]
+        [NotMapped]
         public decimal? ValorCotacao { get; set; }
         [Column("VALORDEDESCONTO")]
         public decimal? ValorDeDesconto { get; set; }
@@ -357,7 +389,7 @@ namespace CRM.Entidades.entidades
         public decimal? ValorRecursoProprio { get; set; }
         [Column("VALORSINAL")]
         public decimal? ValorSinal { get; set; }
-        [Column("VALORTOTAL")]
+        [NotMapped]
         public decimal ValorTotal { get; set; }
         [Column("VALORTOTALCOMFRETE")]
         public decimal? ValorTotalComFrete { get; set; }

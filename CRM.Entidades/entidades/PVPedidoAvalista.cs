@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -13,8 +11,12 @@ namespace CRM.Entidades.entidades
         public long IDPVPedidoAvalista { get; set; }
         [NotMapped]
         public Avalista AvalistaEntidade { get; set; }
-        [Column("IDPVPEDIDO")]
+        [Column("IDAVALISTA")]
+        public long IDAvalista { get; set; }
+        [NotMapped]
         public long IDPVPedido { get; set; }
+        [Column("IDPARCEIROAVALISTA")]
+        public long? IDParceiroAvalista { get; set; }
         [NotMapped]
         public ParceiroAvalista ParceiroAvalistaEntidade { get; set; }
     }

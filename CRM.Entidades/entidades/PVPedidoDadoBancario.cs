@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,10 +9,10 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPVPEDIDODADOBANCARIO")]
         public long IDPVPedidoDadoBancario { get; set; }
-        [Column("AGENCIA")]
+        [NotMapped]
         public string Agencia { get; set; }
         [NotMapped]
-        public object AgenciaFechamentoEntidade { get; set; }
+        public Agencia AgenciaFechamentoEntidade { get; set; }
         [NotMapped]
         public BancoCooperativa BancoCooperativaEntidade { get; set; }
         [Column("CONTABANCARIA")]

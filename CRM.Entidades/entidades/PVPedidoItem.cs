@@ -1,8 +1,8 @@
-using CRM.Entidades.sincronizador;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -27,7 +27,7 @@ namespace CRM.Entidades.entidades
         public Cidade CidadeDestinoEntidade { get; set; }
         [NotMapped]
         public Produto ClasseProduto { get; set; }
-        [Column("COMISSAO")]
+        [NotMapped]
         public string Comissao { get; set; }
         [Column("COMISSAOIDAGENTE")]
         public long? ComissaoIDAgente { get; set; }
@@ -35,17 +35,19 @@ namespace CRM.Entidades.entidades
         public decimal? ComissaoPercentual { get; set; }
         [Column("COMISSAOPERCENTUALFATORDESCONTO")]
         public decimal? ComissaoPercentualFatorDesconto { get; set; }
+        [Column("COMISSAOVALOR")]
+        public decimal? Comissaovalor { get; set; }
         [NotMapped]
         public List<object> CondicoesPagamentoProduto { get; set; }
-        [Column("COUNT")]
+        [NotMapped]
         public int Count { get; set; }
         [NotMapped]
         public Cultura CulturaEntidade { get; set; }
-        [Column("CUSTOUNITARIO")]
+        [NotMapped]
         public decimal? CustoUnitario { get; set; }
         [Column("DATAHORACADASTRO")]
         public DateTime DataHoraCadastro { get; set; }
-        [Column("DATAHORAULTIMAALTERACAO")]
+        [NotMapped]
         public DateTime DataHoraUltimaAlteracao { get; set; }
         [Column("DATAINICIOGARANTIA")]
         public DateTime DataInicioGarantia { get; set; }
@@ -91,6 +93,10 @@ namespace CRM.Entidades.entidades
         public decimal DescontoPontualidadeValor { get; set; }
         [Column("DESCONTOPROMOCIONALREFERENCIA")]
         public decimal DescontoPromocionalReferencia { get; set; }
+        [Column("DESCONTOPONTUALIDADELVALOR")]
+        public decimal? Descontopontualidadelvalor { get; set; }
+        [Column("DESCONTOTOTAL")]
+        public decimal? Descontototal { get; set; }
         [Column("DSCPORCENTAGEM")]
         public decimal DscPorcentagem { get; set; }
         [Column("EXCLUIDO")]
@@ -121,22 +127,26 @@ namespace CRM.Entidades.entidades
         public bool Garantia { get; set; }
         [Column("IDCIDADEDESTINO")]
         public long IDCidadeDestino { get; set; }
-        [Column("IDCLASSEDEPRODUTO")]
+        [NotMapped]
         public long IDClasseDeProduto { get; set; }
         [Column("IDCULTURA")]
         public long? IDCultura { get; set; }
         [Column("IDFILIALENTREGA")]
         public long IDFilialEntrega { get; set; }
-        [Column("IDLOCALENTREGA")]
+        [NotMapped]
         public long? IDLocalEntrega { get; set; }
-        [Column("IDMODALIDADE")]
+        [NotMapped]
         public long IDModalidade { get; set; }
+        [Column("IDOPORTUNIDADE_PRODUTO")]
+        public long? IDOportunidade_Produto { get; set; }
         [Column("IDPVCAMPANHAOFERTA")]
         public long? IDPVCampanhaOferta { get; set; }
         [NotMapped]
         public List<object> IDPVCampanhaTrocaItem { get; set; }
         [Column("IDPVPEDIDO")]
         public long IDPVPedido { get; set; }
+        [Column("IDPVPEDIDOITEMMOTIVOSUBSTITUICAO")]
+        public long? IDPVPedidoItemMotivoSubstituicao { get; set; }
         [Column("IDPVPLANODEPAGAMENTO")]
         public long IDPVPlanoDePagamento { get; set; }
         [Column("IDPVPLANOPAGAMENTO")]
@@ -149,15 +159,19 @@ namespace CRM.Entidades.entidades
         public long IDPVTabelaPreco { get; set; }
         [Column("IDPVTABELAPRECOITEM")]
         public long? IDPVTabelaPrecoItem { get; set; }
+        [Column("IDPVTABELAPRECOITEMCONDICAO")]
+        public long? IDPVTabelaPrecoItemCondicao { get; set; }
+        [Column("IDPVTABELAPRECOITEMPROJECAO")]
+        public long? IDPVTabelaPrecoItemProjecao { get; set; }
         [Column("IDPRODUTO")]
         public long IDProduto { get; set; }
         [Column("IDPRODUTOCHASSI")]
         public long IDProdutoChassi { get; set; }
-        [Column("IDSAFRA")]
+        [NotMapped]
         public long? IDSafra { get; set; }
-        [Column("IDTABELAPRECOFRETE")]
+        [NotMapped]
         public long? IDTabelaPrecoFrete { get; set; }
-        [Column("IDUSUARIOCADASTRO")]
+        [NotMapped]
         public long IDUsuarioCadastro { get; set; }
         [Column("IDUSUARIOULTIMAALTERACAO")]
         public long IDUsuarioUltimaAlteracao { get; set; }
@@ -191,12 +205,12 @@ namespace CRM.Entidades.entidades
         public List<object> NotaRemessaInstrucoes { get; set; }
         [Column("OBSERVACAO")]
         public string Observacao { get; set; }
-        [Column("PVCAMPANHAOFERTAENTIDADE")]
-        public string PVCampanhaOfertaEntidade { get; set; }
+        [NotMapped]
+        public PVCampanhaOferta PVCampanhaOfertaEntidade { get; set; }
         [NotMapped]
         public PVConfiguradorTipoNegociacao PVConfiguradorTipoNegociacaoEntidade { get; set; }
-        [Column("PVITEMDECOBRANCAAUTOMATICAENTIDADE")]
-        public string PVItemDeCobrancaAutomaticaEntidade { get; set; }
+        [NotMapped]
+        public object PVItemDeCobrancaAutomaticaEntidade { get; set; }
         [NotMapped]
         public PVPedido PVPedido { get; set; }
         [NotMapped]
@@ -207,14 +221,14 @@ namespace CRM.Entidades.entidades
         public PVPlanoDePagamento PVPlanoDePagamento { get; set; }
         [Column("PVPRECO")]
         public decimal PVPreco { get; set; }
-        [Column("PVTABELADEPRECOENTIDADE")]
-        public decimal PVTabelaDePrecoEntidade { get; set; }
+        [NotMapped]
+        public TabelaDePreco PVTabelaDePrecoEntidade { get; set; }
         [NotMapped]
         public PVTabelaPreco PVTabelaPrecoEntidade { get; set; }
         [NotMapped]
         public PVTabelaPrecoItem PVTabelaPrecoItemEntidade { get; set; }
-        [Column("PVTABELAPRECOITEMPROJECAOENTIDADE")]
-        public decimal PVTabelaPrecoItemProjecaoEntidade { get; set; }
+        [NotMapped]
+        public PVTabelaPrecoItemProjecao PVTabelaPrecoItemProjecaoEntidade { get; set; }
         [NotMapped]
         public PVTipoDeNegociacao PVTipoDeNegociacaoEntidade { get; set; }
         [Column("PVTIPODOCCOBRANCA")]
@@ -235,7 +249,7 @@ namespace CRM.Entidades.entidades
         public decimal? PercentualCliente { get; set; }
         [Column("PERCENTUALCONVENIOCALCULADO")]
         public decimal PercentualConvenioCalculado { get; set; }
-        [Column("PERCENTUALDESCONTO")]
+        [NotMapped]
         public decimal PercentualDesconto { get; set; }
         [Column("PERCENTUALEMPRESA")]
         public decimal? PercentualEmpresa { get; set; }
@@ -262,25 +276,25 @@ namespace CRM.Entidades.entidades
         [Column("PERCENTUALTAXAJUROS")]
         public decimal PercentualTaxaJuros { get; set; }
         [Column("PERMITEALTERARTABELADEPRECO")]
-        public decimal PermiteAlterarTabelaDePreco { get; set; }
+        public bool PermiteAlterarTabelaDePreco { get; set; }
         [Column("PERMITEEDITARVALORDESCONTO")]
-        public decimal PermiteEditarValorDesconto { get; set; }
+        public bool PermiteEditarValorDesconto { get; set; }
         [Column("PERMITEEDITARVALORGRAO")]
-        public decimal PermiteEditarValorGrao { get; set; }
+        public bool PermiteEditarValorGrao { get; set; }
         [Column("PERMITEEDITARVALORTAXA")]
-        public decimal PermiteEditarValorTaxa { get; set; }
+        public bool PermiteEditarValorTaxa { get; set; }
         [Column("PRECOBASE")]
         public decimal PrecoBase { get; set; }
         [Column("PRECOMERCADORIA")]
         public decimal? PrecoMercadoria { get; set; }
-        [Column("PRECOUNITARIO")]
+        [NotMapped]
         public decimal PrecoUnitario { get; set; }
         [Column("PRECOUNITARIOLIQUIDOBASE")]
         public decimal PrecoUnitarioLiquidoBase { get; set; }
         [NotMapped]
         public Produto Produto { get; set; }
-        [Column("PRODUTOCHASSIENTIDADE")]
-        public string ProdutoChassiEntidade { get; set; }
+        [NotMapped]
+        public ProdutoChassi ProdutoChassiEntidade { get; set; }
         [NotMapped]
         public Produto ProdutoEntidade { get; set; }
         [Column("QUANTIDADE")]
@@ -297,23 +311,25 @@ namespace CRM.Entidades.entidades
         public decimal RepasseCampanhaOfertaValor { get; set; }
         [NotMapped]
         public Safra SafraEntidade { get; set; }
-        [Column("SITUACAO")]
+        [Column("SALDOQUANTIDADESUBSTITUICAO")]
+        public decimal? Saldoquantidadesubstituicao { get; set; }
+        [NotMapped]
         public int Situacao { get; set; }
         [Column("SITUACAOERP")]
         public int SituacaoERP { get; set; }
-        [Column("TABELADECAMBIOITEMENTIDADE")]
-        public string TabelaDeCambioItemEntidade { get; set; }
+        [NotMapped]
+        public TabelaDeCambioItem TabelaDeCambioItemEntidade { get; set; }
         [NotMapped]
         public TabelaDePreco TabelaDePreco { get; set; }
         [NotMapped]
         public TabelaPrecoFrete TabelaPrecoFreteEntidade { get; set; }
         [Column("TRATAVALORESINDEPENDENTESDANEGOCIACAODOPEDIDO")]
-        public decimal? TrataValoresIndependentesDaNegociacaoDoPedido { get; set; }
-        [Column("VALOR")]
+        public bool? TrataValoresIndependentesDaNegociacaoDoPedido { get; set; }
+        [NotMapped]
         public decimal Valor { get; set; }
         [Column("VALORCOMISSAO")]
         public decimal? ValorComissao { get; set; }
-        [Column("VALORDESCONTO")]
+        [NotMapped]
         public decimal ValorDesconto { get; set; }
         [Column("VALORDIFERENCAPRECOFINALNAOATENDIDOPOL")]
         public decimal ValorDiferencaPrecoFinalNaoAtendidoPol { get; set; }
@@ -337,15 +353,15 @@ namespace CRM.Entidades.entidades
         public decimal ValorPorToneladaComCreditos { get; set; }
         [Column("VALORPRECOORIGEM")]
         public decimal ValorPrecoOrigem { get; set; }
-        [Column("VALORPREMIACAO")]
+        [NotMapped]
         public decimal? ValorPremiacao { get; set; }
-        [Column("VALORTOTAL")]
+        [NotMapped]
         public decimal ValorTotal { get; set; }
-        [Column("VALORTOTALBRUTO")]
+        [NotMapped]
         public decimal ValorTotalBruto { get; set; }
         [Column("VALORTOTALDESCONTOSPREVISTOS")]
         public decimal ValorTotalDescontosPrevistos { get; set; }
-        [Column("VALORTOTALITEM")]
+        [NotMapped]
         public decimal ValorTotalItem { get; set; }
         [Column("VALORTOTALLIQUIDO")]
         public decimal ValorTotalLiquido { get; set; }
@@ -365,7 +381,7 @@ namespace CRM.Entidades.entidades
         public decimal ValorUnitarioSemTabela { get; set; }
         [Column("VALORUNITARIOTABELAPRECO")]
         public decimal ValorUnitarioTabelaPreco { get; set; }
-        [Column("PRODUTO")]
-        public string produto { get; set; }
+        [NotMapped]
+        public Produto produto { get => Produto; set => Produto = value; }
     }
 }

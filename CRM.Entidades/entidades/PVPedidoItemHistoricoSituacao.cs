@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,13 +10,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPVPEDIDOITEMHISTORICOSITUACAO")]
         public long IDPVPedidoItemHistoricoSituacao { get; set; }
-        [Column("DATAHORAMOVIMENTO")]
+        [NotMapped]
         public DateTime DataHoraMovimento { get; set; }
-        [Column("IDPVPEDIDOITEM")]
+        [NotMapped]
         public long IDPVPedidoItem { get; set; }
-        [Column("IDUSUARIO")]
+        [NotMapped]
         public long IDUsuario { get; set; }
-        [Column("SITUACAO")]
+        [NotMapped]
         public int Situacao { get; set; }
         [Column("SITUACAOERP")]
         public int SituacaoERP { get; set; }

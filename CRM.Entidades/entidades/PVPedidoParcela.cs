@@ -1,8 +1,8 @@
-using CRM.Entidades.sincronizador;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -15,10 +15,16 @@ namespace CRM.Entidades.entidades
         public decimal CompoeValorEntrada { get; set; }
         [NotMapped]
         public object CompoeValorEntradaSeletor { get; set; }
+        [NotMapped]
+        public List<PVPedidoDadoBancario> DadosBancarios { get; set; }
+        [NotMapped]
+        public List<PVPedidoDadoCheque> DadosCheques { get; set; }
         [Column("IDPVPEDIDO")]
         public long IDPVPedido { get; set; }
         [Column("IDPVTIPODOCUMENTOCOBRANCA")]
         public long IDPVTipoDocumentoCobranca { get; set; }
+        [NotMapped]
+        public List<PVPedidoMaquinarioUsado> MaquinariosUsado { get; set; }
         [Column("NUMERO")]
         public int Numero { get; set; }
         [Column("OBSERVACAO")]
@@ -27,10 +33,10 @@ namespace CRM.Entidades.entidades
         public PVPedido PVPedidoEntidade { get; set; }
         [NotMapped]
         public PVTipoDocumentoCobranca PVTipoDocumentoCobrancaEntidade { get; set; }
-        [Column("RECALCULAPARCELA")]
+        [NotMapped]
         public bool RecalculaParcela { get; set; }
-        [Column("SILOENTREGAENTIDADE")]
-        public string SiloEntregaEntidade { get; set; }
+        [NotMapped]
+        public Entrega SiloEntregaEntidade { get; set; }
         [Column("TAXADEJUROS")]
         public decimal? TaxaDeJuros { get; set; }
         [Column("VALOR")]

@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,7 +9,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPVPEDIDOREFERENCIADO")]
         public long IDPVPedidoReferenciado { get; set; }
-        [Column("DESCRICAO")]
+        [NotMapped]
         public string Descricao { get; set; }
+        [Column("IDPVPEDIDO")]
+        public long? IDPVPedido { get; set; }
+        [Column("IDPVPEDIDOREFERENCIA")]
+        public long? Idpvpedidoreferencia { get; set; }
     }
 }

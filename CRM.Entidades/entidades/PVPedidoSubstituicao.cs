@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,7 +9,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPVPEDIDOSUBSTITUICAO")]
         public long IDPVPedidoSubstituicao { get; set; }
-        [Column("COUNT")]
+        [Column("CODIGO")]
+        public string Codigo { get; set; }
+        [NotMapped]
         public int Count { get; set; }
         [Column("IDPVPEDIDODESTINO")]
         public long IDPVPedidoDestino { get; set; }
@@ -23,7 +23,7 @@ namespace CRM.Entidades.entidades
         public decimal ValorDescontoBonusOrigem { get; set; }
         [Column("VALORTOTALLIQUIDOORIGEM")]
         public decimal ValorTotalLiquidoOrigem { get; set; }
-        [Column("VALORTOTALORIGEM")]
+        [NotMapped]
         public decimal ValorTotalOrigem { get; set; }
     }
 }

@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,9 +10,17 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPVTABELAPRECOCONDICAOTABELAFRETE")]
         public long IDPVTabelaPrecoCondicaoTabelaFrete { get; set; }
+        [Column("DATAHORAFIMVIGENCIA")]
+        public DateTime? DataHoraFimVigencia { get; set; }
+        [Column("DATAHORAINICIOVIGENCIA")]
+        public DateTime? DataHoraInicioVigencia { get; set; }
         [Column("DATAHORACADASTRO")]
         public DateTime Datahoracadastro { get; set; }
-        [Column("IDUSUARIOCADASTRO")]
+        [Column("IDPVTABELAPRECOCONDICAO")]
+        public long? IDPVTabelaPrecoCondicao { get; set; }
+        [Column("IDTABELAPRECOFRETE")]
+        public long? IDTabelaPrecoFrete { get; set; }
+        [NotMapped]
         public long idusuariocadastro { get; set; }
     }
 }

@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,9 +10,17 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPVTABELAPRECOLOCALFATURAMENTO")]
         public long IDPVTabelaPrecoLocalFaturamento { get; set; }
-        [Column("DATAHORACADASTRO")]
+        [Column("DATAHORAFIMVIGENCIA")]
+        public DateTime? DataHoraFimVigencia { get; set; }
+        [Column("DATAHORAINICIOVIGENCIA")]
+        public DateTime? DataHoraInicioVigencia { get; set; }
+        [NotMapped]
         public DateTime Datahoracadastro { get; set; }
-        [Column("IDUSUARIOCADASTRO")]
+        [Column("IDLOCAL")]
+        public long? IDLocal { get; set; }
+        [Column("IDPVTABELAPRECO")]
+        public long? IDPVTabelaPreco { get; set; }
+        [NotMapped]
         public long idusuariocadastro { get; set; }
     }
 }

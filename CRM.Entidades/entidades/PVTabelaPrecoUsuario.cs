@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -10,10 +9,18 @@ namespace CRM.Entidades.entidades
     public class PVTabelaPrecoUsuario : SyncEntity
     {
         [Key] [Column("IDPVTABELAPRECOUSUARIO")]
-        public long IDPVTabelaPrecoUsuario { get; set; }
-        [Column("DATAHORACADASTRO")]
+        public long IDPVTABELAPRECOUSUARIO { get; set; }
+        [Column("DATAHORAFIMVIGENCIA")]
+        public DateTime? DataHoraFimVigencia { get; set; }
+        [Column("DATAHORAINICIOVIGENCIA")]
+        public DateTime? DataHoraInicioVigencia { get; set; }
+        [NotMapped]
         public DateTime Datahoracadastro { get; set; }
-        [Column("IDUSUARIOCADASTRO")]
+        [Column("IDPVTABELAPRECO")]
+        public long? IDPVTABELAPRECO { get; set; }
+        [Column("IDUSUARIO")]
+        public long? IDUsuario { get; set; }
+        [NotMapped]
         public long idusuariocadastro { get; set; }
     }
 }

@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,7 +10,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPAINELATENDIMENTOSFLUXO")]
         public long IDPainelAtendimentosFluxo { get; set; }
-        [Column("DATAHORACADASTRO")]
+        [NotMapped]
         public DateTime DataHoraCadastro { get; set; }
         [Column("IDFLUXODEATIVIDADE")]
         public long IDFluxoDeAtividade { get; set; }

@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,7 +9,15 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPARAMETROGRID")]
         public long IDParametroGrid { get; set; }
+        [Column("COLUNA")]
+        public string Coluna { get; set; }
         [Column("COLUNAVISIVEL")]
         public string ColunaVisivel { get; set; }
+        [Column("GRID")]
+        public string Grid { get; set; }
+        [Column("IDUSUARIO")]
+        public long? IDUsuario { get; set; }
+        [Column("PAGE")]
+        public string Page { get; set; }
     }
 }

@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -19,6 +18,16 @@ namespace CRM.Entidades.entidades
         public DateTime? DataInicioVigencia { get; set; }
         [NotMapped]
         public Fornecedor FornecedorEntidade { get; set; }
+        [Column("IDCLASSEDEPRODUTO")]
+        public long? IDClasseDeProduto { get; set; }
+        [Column("IDFORNECEDOR")]
+        public long? IDFornecedor { get; set; }
+        [Column("IDPARCEIRO")]
+        public long? IDParceiro { get; set; }
+        [Column("IDSAFRA")]
+        public long? IDSafra { get; set; }
+        [Column("IDTIPOFORNECEDOR")]
+        public long? IDTipoFornecedor { get; set; }
         [Column("PERCENTUALPARTICIPACAO")]
         public decimal Percentualparticipacao { get; set; }
         [NotMapped]

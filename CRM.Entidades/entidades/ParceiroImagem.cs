@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,15 +10,31 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPARCEIROIMAGEM")]
         public long IDParceiroImagem { get; set; }
+        [Column("DATACADASTRO")]
+        public DateTime? DataCadastro { get; set; }
+        [Column("DATAMODIFICACAO")]
+        public DateTime? DataModificacao { get; set; }
         [Column("DIASVIGENCIA")]
         public int? DiasVigencia { get; set; }
-        [Column("CATEGORIADOCUMENTOSDESCRICAO")]
+        [Column("IDCATEGORIADOCUMENTOS")]
+        public long? IDCategoriaDocumentos { get; set; }
+        [Column("IDPARCEIRO")]
+        public long? IDParceiro { get; set; }
+        [Column("IMAGEM")]
+        public string Imagem { get; set; }
+        [Column("IMAGEMNOME")]
+        public string ImagemNome { get; set; }
+        [Column("OBSERVACAO")]
+        public string Observacao { get; set; }
+        [Column("VALIDADE")]
+        public DateTime? Validade { get; set; }
+        [NotMapped]
         public string categoriaDocumentosDescricao { get; set; }
         [Column("DATAVALIDADE")]
         public DateTime? dataValidade { get; set; }
-        [Column("DESCRICAO")]
+        [NotMapped]
         public string descricao { get; set; }
-        [Column("STATUS")]
+        [NotMapped]
         public string status { get; set; }
     }
 }

@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,5 +10,23 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPEDIDO")]
         public long IDPedido { get; set; }
+        [Column("ATENDIDO")]
+        public bool? Atendido { get; set; }
+        [Column("CANCELADO")]
+        public bool? Cancelado { get; set; }
+        [Column("CODIGO")]
+        public string Codigo { get; set; }
+        [Column("DATACADASTRO")]
+        public DateTime? DataCadastro { get; set; }
+        [Column("FINALIZADO")]
+        public bool? Finalizado { get; set; }
+        [Column("IDATENDIMENTO")]
+        public long? IDAtendimento { get; set; }
+        [Column("IDCONDICAODEPAGAMENTO")]
+        public long? IDCondicaoDePagamento { get; set; }
+        [Column("IDLOCALENTREGA")]
+        public long? IDLocalEntrega { get; set; }
+        [Column("PARCIALMENTEATENDIDO")]
+        public bool? Parcialmenteatendido { get; set; }
     }
 }

@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,6 +10,20 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPEDIDOVENDANEGOCIACAOTROCA")]
         public long IDPedidoVendaNegociacaoTroca { get; set; }
+        [Column("DATAFIMENTREGA")]
+        public DateTime? DataFimEntrega { get; set; }
+        [Column("DATAINICIOENTREGA")]
+        public DateTime? DataInicioEntrega { get; set; }
+        [Column("IDCONDICAOTABELAPRECOTROCA")]
+        public long? IDCondicaoTabelaPrecoTroca { get; set; }
+        [Column("IDCULTURA")]
+        public long? IDCultura { get; set; }
+        [Column("IDLOCALENTREGA")]
+        public long? IDLocalEntrega { get; set; }
+        [Column("IDPEDIDOVENDA")]
+        public long? IDPedidoVenda { get; set; }
+        [Column("IDSILO")]
+        public long? IDSilo { get; set; }
         [Column("PERCENTUALFACS")]
         public decimal PercentualFACS { get; set; }
         [Column("PERCENTUALFETHAB")]
@@ -19,6 +32,16 @@ namespace CRM.Entidades.entidades
         public decimal PercentualFUNRURAL { get; set; }
         [Column("PERCENTUALSENAR")]
         public decimal PercentualSENAR { get; set; }
+        [Column("PREFIXADODOLLAR")]
+        public decimal? Prefixadodollar { get; set; }
+        [Column("PREFIXADOREAIS")]
+        public decimal? Prefixadoreais { get; set; }
+        [Column("QUANTIDADEENTREGAR")]
+        public decimal? Quantidadeentregar { get; set; }
+        [Column("VALORCOMMODITY")]
+        public decimal? ValorCommodity { get; set; }
+        [Column("VALORFIXADO")]
+        public decimal? ValorFixado { get; set; }
         [Column("VALORLIQUIDO")]
         public decimal ValorLiquido { get; set; }
         [Column("VALORUNITARIOFACS")]
@@ -29,5 +52,9 @@ namespace CRM.Entidades.entidades
         public decimal ValorUnitarioFUNRURAL { get; set; }
         [Column("VALORUNITARIOSENAR")]
         public decimal ValorUnitarioSENAR { get; set; }
+        [Column("VALORORIGINAL")]
+        public decimal? Valororiginal { get; set; }
+        [Column("VALORPTAX")]
+        public decimal? Valorptax { get; set; }
     }
 }

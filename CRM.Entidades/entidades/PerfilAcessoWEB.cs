@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,5 +9,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPERFILACESSOWEB")]
         public long IDPerfilAcessoWEB { get; set; }
+        [Column("AMBIENTE")]
+        public string Ambiente { get; set; }
+        [Column("DESCRICAO")]
+        public string Descricao { get; set; }
+        [Column("FORMANAGER")]
+        public string Formanager { get; set; }
+        [Column("IDPARCEIRO")]
+        public long? IDParceiro { get; set; }
     }
 }

@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -10,6 +8,14 @@ namespace CRM.Entidades.entidades
     public class Perfilpotencialeconomico : SyncEntity
     {
         [Key] [Column("IDPERFILPOTENCIALECONOMICO")]
-        public long IDPerfilpotencialeconomico { get; set; }
+        public long IDPerfilPotencialEconomico { get; set; }
+        [Column("COR")]
+        public string Cor { get; set; }
+        [Column("DESCRICAO")]
+        public string Descricao { get; set; }
+        [Column("IDPARCEIRO")]
+        public long? IDParceiro { get; set; }
+        [Column("SIGLA")]
+        public string Sigla { get; set; }
     }
 }

@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,5 +9,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPOTENCIALVENDARECEBIMENTOSAFRA")]
         public long IDPotencialVendaRecebimentoSafra { get; set; }
+        [Column("IDCONFIGURADORACOMPANHAMENTOPOTENCIALCLIENTE")]
+        public long? IDConfiguradorAcompanhamentoPotencialCliente { get; set; }
+        [Column("IDSAFRA")]
+        public long? IDSafra { get; set; }
+        [Column("POTENCIALRECEBIMENTO")]
+        public string Potencialrecebimento { get; set; }
+        [Column("POTENCIALVENDA")]
+        public string Potencialvenda { get; set; }
     }
 }

@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,5 +10,15 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPRECOPRODUTO")]
         public long IDPrecoproduto { get; set; }
+        [Column("DATAFINAL")]
+        public DateTime? DataFinal { get; set; }
+        [Column("DATAINICIAL")]
+        public DateTime? DataInicial { get; set; }
+        [Column("IDPRODUTO")]
+        public long? IDProduto { get; set; }
+        [Column("VALOR")]
+        public decimal? Valor { get; set; }
+        [Column("VALOREMDOLAR")]
+        public decimal? Valoremdolar { get; set; }
     }
 }

@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -21,8 +20,12 @@ namespace CRM.Entidades.entidades
         public DateTime Datacadastro { get; set; }
         [Column("DATAVALIDADE")]
         public DateTime Datavalidade { get; set; }
+        [Column("OBSERVACAO")]
+        public string Observacao { get; set; }
         [Column("PERCENTUALFINANCIAMENTO")]
         public decimal Percentualfinanciamento { get; set; }
+        [Column("SITUACAO")]
+        public int? Situacao { get; set; }
         [Column("VALORAPROVADO")]
         public decimal Valoraprovado { get; set; }
         [Column("VALORFINANCIADOBANCO")]

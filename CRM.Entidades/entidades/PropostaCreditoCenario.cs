@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,9 +9,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPROPOSTACREDITOCENARIO")]
         public long IDPropostaCreditoCenario { get; set; }
+        [Column("CEN")]
+        public string Cen { get; set; }
         [NotMapped]
         public CenarioCustoProducao CenarioCustoProducao { get; set; }
-        [Column("ID")]
+        [NotMapped]
         public long id { get; set; }
         [Column("IDCENARIOPRODUCAO")]
         public long idcenarioproducao { get; set; }

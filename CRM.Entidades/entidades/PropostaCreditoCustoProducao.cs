@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
-using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,13 +10,17 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPROPOSTACREDITOCUSTOPRODUCAO")]
         public long IDPropostaCreditoCustoProducao { get; set; }
+        [Column("CUS")]
+        public string Cus { get; set; }
         [NotMapped]
         public CustoProducao CustoProducao { get; set; }
+        [Column("IDCENARIOCABECALHO")]
+        public long? Idcenariocabecalho { get; set; }
         [NotMapped]
         public List<PropostaCreditoCenario> ListCenarios { get; set; }
-        [Column("ID")]
+        [NotMapped]
         public long id { get; set; }
-        [Column("IDCUSTOPRODUCAO")]
+        [NotMapped]
         public long idCustoProducao { get; set; }
         [Column("IDPROPOSTACREDITO")]
         public long idPropostaCredito { get; set; }

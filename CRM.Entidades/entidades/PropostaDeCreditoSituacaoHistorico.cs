@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,5 +9,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPROPOSTADECREDITOSITUACAOHISTORICO")]
         public long IDPropostaDeCreditoSituacaoHistorico { get; set; }
+        [Column("IDPROPOSTACREDITO")]
+        public long? IDPropostaCredito { get; set; }
+        [Column("IDPROPOSTACREDITOSITUACAOHISTORICO")]
+        public long? IDPropostaCreditoSituacaoHistorico { get; set; }
+        [Column("IDMODALIDADEFINANCIAMENTOSITUACAO")]
+        public long? Idmodalidadefinanciamentosituacao { get; set; }
+        [Column("PREVISAODEFINALIZACAODASITUACAO")]
+        public string Previsaodefinalizacaodasituacao { get; set; }
     }
 }

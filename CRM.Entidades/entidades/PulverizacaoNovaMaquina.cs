@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -13,6 +11,10 @@ namespace CRM.Entidades.entidades
         public long IDPulverizacaoNovaMaquina { get; set; }
         [Column("DESCRICAOMAQUINA")]
         public string DescricaoMaquina { get; set; }
+        [Column("IDMAQUINA")]
+        public long? IDMaquina { get; set; }
+        [Column("IDPULVERIZACAONOVA")]
+        public long? IDPulverizacaoNova { get; set; }
         [Column("PRESSAODETRABALHO")]
         public string PressaoDeTrabalho { get; set; }
         [Column("VELOCIDADEMEDIA")]

@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -15,6 +13,8 @@ namespace CRM.Entidades.entidades
         public decimal? DoseManual { get; set; }
         [Column("IDPRODUTO")]
         public long IDProduto { get; set; }
+        [Column("IDPULVERIZACAONOVA")]
+        public long? IDPulverizacaoNova { get; set; }
         [Column("OBSERVACAO")]
         public string Observacao { get; set; }
         [NotMapped]

@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -15,6 +14,10 @@ namespace CRM.Entidades.entidades
         public DateTime DataHoraAtualizacao { get; set; }
         [Column("DATAHORACADASTRO")]
         public DateTime DataHoraCadastro { get; set; }
+        [Column("IDCAMPODEMONSTRATIVO")]
+        public long? IDCampoDemonstrativo { get; set; }
+        [Column("IDCAMPODEMONSTRATIVOPRODUTO")]
+        public long? IDCampoDemonstrativoProduto { get; set; }
         [Column("IDQUESTIONARIOGERAL")]
         public long IDQuestionarioGeral { get; set; }
         [Column("IDUSUARIOCADASTRO")]

@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,13 +10,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDQUESTIONARIOGERALAPLICADOIMAGEM")]
         public long IDQuestionarioGeralAplicadoImagem { get; set; }
-        [Column("DATAHORACADASTRO")]
+        [NotMapped]
         public DateTime DataHoraCadastro { get; set; }
-        [Column("DESCRICAO")]
+        [NotMapped]
         public string Descricao { get; set; }
-        [Column("IDUSUARIOCADASTRO")]
+        [NotMapped]
         public long IDUsuarioCadastro { get; set; }
-        [Column("IMAGEMNOME")]
+        [NotMapped]
         public string ImagemNome { get; set; }
     }
 }

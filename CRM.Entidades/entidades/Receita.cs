@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -15,10 +14,16 @@ namespace CRM.Entidades.entidades
         public decimal? AreaAreaDeProducao { get; set; }
         [Column("ATIVIDADEECONOMICADESCRICAO")]
         public string AtividadeEconomicaDescricao { get; set; }
-        [Column("ATIVIDADEECONOMICA_DESCRICAO")]
+        [NotMapped]
         public string AtividadeEconomica_descricao { get; set; }
         [Column("CUSTOUNITARIOPRODUTIVIDADE")]
         public decimal? CustoUnitarioProdutividade { get; set; }
+        [Column("DATAALTERACAO")]
+        public DateTime? DataAlteracao { get; set; }
+        [Column("DATAATUALIZACAO")]
+        public DateTime? DataAtualizacao { get; set; }
+        [Column("DATACADASTRO")]
+        public DateTime? DataCadastro { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
         [Column("IDPARCEIRO")]
@@ -34,7 +39,7 @@ namespace CRM.Entidades.entidades
         [Column("VALORVENDAUNITARIOPRODUTIVIDADE")]
         public decimal? ValorVendaUnitarioProdutividade { get; set; }
         [Column("ANOFIMVIGENCIA")]
-        public int anoFimVigencia { get; set; }
+        public decimal anoFimVigencia { get; set; }
         [Column("ANOINICIOVIGENCIA")]
         public int anoInicioVigencia { get; set; }
         [NotMapped]

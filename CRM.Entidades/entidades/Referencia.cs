@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -10,14 +9,22 @@ namespace CRM.Entidades.entidades
     public class Referencia : SyncEntity
     {
         [Key] [Column("IDREFERENCIA")]
-        public long IDReferencia { get; set; }
+        public long Idreferencia { get; set; }
+        [Column("CONCEITO")]
+        public string Conceito { get; set; }
+        [Column("DATAALTERACAO")]
+        public DateTime? DataAlteracao { get; set; }
+        [Column("FAX")]
+        public string Fax { get; set; }
+        [Column("IDPARCEIRO")]
+        public long? IDParceiro { get; set; }
         [Column("INFORMANTE")]
         public string Informante { get; set; }
         [Column("NOME")]
         public string Nome { get; set; }
         [Column("TELEFONE")]
         public string Telefone { get; set; }
-        [Column("TIPO")]
+        [NotMapped]
         public string Tipo { get; set; }
     }
 }

@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,7 +9,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDREGISTRANTE")]
         public long idregistrante { get; set; }
+        [Column("CNPJ")]
+        public string Cnpj { get; set; }
+        [Column("CODIGO")]
+        public string Codigo { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
+        [Column("EXIBIRESTOQUEPORPADRAO")]
+        public bool? Exibirestoqueporpadrao { get; set; }
     }
 }

@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,9 +9,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDREGISTRANTEAREAATUACAO")]
         public long IDRegistranteAreaAtuacao { get; set; }
-        [Column("IDGRUPOEMPRESARIAL")]
+        [NotMapped]
         public long IDGrupoEmpresarial { get; set; }
-        [Column("IDUSUARIOCADASTRO")]
+        [Column("IDREGISTRANTE")]
+        public long? IDRegistrante { get; set; }
+        [NotMapped]
         public long IDUsuarioCadastro { get; set; }
         [Column("__TABLENAME")]
         public string __TableName { get; set; }

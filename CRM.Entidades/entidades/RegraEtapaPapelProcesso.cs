@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,7 +9,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDREGRAETAPAPAPELPROCESSO")]
         public long IDRegraEtapaPapelProcesso { get; set; }
+        [Column("IDPAPELPROCESSO")]
+        public long? IDPapelProcesso { get; set; }
+        [Column("IDREGRAETAPA")]
+        public long? IDRegraEtapa { get; set; }
         [Column("NOTIFICARREPROVACAO")]
         public string NotificarReprovacao { get; set; }
+        [Column("PP")]
+        public string Pp { get; set; }
     }
 }

@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,15 +10,15 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDSSSERVICOIMAGEM")]
         public long IDSSServicoImagem { get; set; }
-        [Column("DATAHORACADASTRO")]
+        [NotMapped]
         public DateTime DataHoraCadastro { get; set; }
         [Column("IDSSSERVICO")]
         public long IDSSServico { get; set; }
-        [Column("IMAGEM")]
+        [NotMapped]
         public byte[] Imagem { get; set; }
-        [Column("IMAGEMNOME")]
+        [NotMapped]
         public string? ImagemNome { get; set; }
-        [Column("OBSERVACAO")]
+        [NotMapped]
         public string Observacao { get; set; }
     }
 }

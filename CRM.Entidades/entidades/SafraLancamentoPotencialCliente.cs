@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,5 +9,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDSAFRALANCAMENTOPOTENCIALCLIENTE")]
         public long IDSafraLancamentoPotencialCliente { get; set; }
+        [Column("AREACULTIVAVEL")]
+        public decimal? AreaCultivavel { get; set; }
+        [Column("IDCLIENTELANCAMENTOPOTENCIALCLIENTE")]
+        public long? IDClienteLancamentoPotencialCliente { get; set; }
+        [Column("IDSAFRA")]
+        public long? IDSafra { get; set; }
     }
 }

@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,6 +9,12 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDSEGMENTACAOQUESTIONARIOPARCEIRO")]
         public long IDSegmentacaoQuestionarioParceiro { get; set; }
+        [Column("IDCONFIGURADORSEGMENTACAO")]
+        public long? IDConfiguradorSegmentacao { get; set; }
+        [Column("IDPARCEIRO")]
+        public long? IDParceiro { get; set; }
+        [Column("IDQUESTIONARIOGERALAPLICADO")]
+        public long? IDQuestionarioGeralAplicado { get; set; }
         [Column("PROCESSADO")]
         public int Processado { get; set; }
     }

@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,9 +9,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDSOLICITACAOREEMBOLSOPRODUTOS")]
         public long IDSolicitacaoReembolsoProdutos { get; set; }
-        [Column("IDPRODUTO")]
+        [NotMapped]
         public long IDProduto { get; set; }
+        [Column("IDSOLICITACAOREEMBOLSOGERAL")]
+        public long? IDSolicitacaoReembolsoGeral { get; set; }
         [NotMapped]
         public Produto ProdutoEntidade { get; set; }
+        [Column("SR")]
+        public string Sr { get; set; }
     }
 }

@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -10,6 +9,22 @@ namespace CRM.Entidades.entidades
     public class Solicitacaonota : SyncEntity
     {
         [Key] [Column("IDSOLICITACAONOTA")]
-        public long IDSolicitacaonota { get; set; }
+        public long IDSolicitacaoNota { get; set; }
+        [Column("DATAHORACADASTRO")]
+        public DateTime? DataHoraCadastro { get; set; }
+        [Column("DESCRICAO")]
+        public string Descricao { get; set; }
+        [Column("FEEDBACK")]
+        public string Feedback { get; set; }
+        [Column("IDSOLICITACAO")]
+        public long? IDSolicitacao { get; set; }
+        [Column("IDSOLICITACAOSTATUS")]
+        public long? IDSolicitacaoStatus { get; set; }
+        [Column("IDUSUARIO")]
+        public long? IDUsuario { get; set; }
+        [Column("IDUSUARIOANTERIOR")]
+        public long? IDUsuarioAnterior { get; set; }
+        [Column("IDUSUARIOCRIADOR")]
+        public long? IDUsuarioCriador { get; set; }
     }
 }

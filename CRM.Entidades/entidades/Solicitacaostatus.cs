@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -10,6 +9,16 @@ namespace CRM.Entidades.entidades
     public class Solicitacaostatus : SyncEntity
     {
         [Key] [Column("IDSOLICITACAOSTATUS")]
-        public long IDSolicitacaostatus { get; set; }
+        public long IDSolicitacaoStatus { get; set; }
+        [Column("DATAHORACADASTRO")]
+        public DateTime? DataHoraCadastro { get; set; }
+        [Column("DESCRICAO")]
+        public string Descricao { get; set; }
+        [Column("IDSOLICITACAO")]
+        public long? IDSolicitacao { get; set; }
+        [Column("IDSTATUSSOLICITACAO")]
+        public long? IDStatusSolicitacao { get; set; }
+        [Column("SS")]
+        public string Ss { get; set; }
     }
 }

@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,5 +9,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDTABELADEPRECOEXCECAOCLASSEDEPRODUTO")]
         public long IDTabelaDePrecoExcecaoClasseDeProduto { get; set; }
+        [Column("IDCLASSEDEPRODUTO")]
+        public long? IDClasseDeProduto { get; set; }
+        [Column("IDTABELADEPRECO")]
+        public long? IDTabelaDePreco { get; set; }
+        [Column("PERCENTUALACRESCIMOPOSTERGACAO")]
+        public decimal? PercentualAcrescimoPostergacao { get; set; }
+        [Column("PERCENTUALDESCONTOANTECIPACAO")]
+        public decimal? PercentualDescontoAntecipacao { get; set; }
     }
 }

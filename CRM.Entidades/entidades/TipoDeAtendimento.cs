@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -13,9 +11,21 @@ namespace CRM.Entidades.entidades
         public long IDTipoDeAtendimento { get; set; }
         [Column("ADICIONATODOSOSPLANOSDASAFRANOVOPEDIDO")]
         public string AdicionaTodosOsPlanosDaSafraNovoPedido { get; set; }
+        [Column("ATIVO")]
+        public bool? Ativo { get; set; }
+        [Column("BLOQUEIOCADASTRODISTANCIA")]
+        public bool? Bloqueiocadastrodistancia { get; set; }
+        [Column("CODIGO")]
+        public string Codigo { get; set; }
         [Column("CONSIGNADO")]
         public bool Consignado { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
+        [Column("DISTANCIAATENDIMENTO")]
+        public string Distanciaatendimento { get; set; }
+        [Column("IDGRUPOEMPRESARIAL")]
+        public long? IDGrupoEmpresarial { get; set; }
+        [Column("TIPOBLOQUEIODISTANCIA")]
+        public int? Tipobloqueiodistancia { get; set; }
     }
 }

@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -10,6 +8,16 @@ namespace CRM.Entidades.entidades
     public class Tipodejustificativa : SyncEntity
     {
         [Key] [Column("IDTIPODEJUSTIFICATIVA")]
-        public long IDTipodejustificativa { get; set; }
+        public long IDTipoDeJustificativa { get; set; }
+        [Column("ATIVO")]
+        public bool? Ativo { get; set; }
+        [Column("CODIGO")]
+        public string Codigo { get; set; }
+        [Column("DESCRICAO")]
+        public string Descricao { get; set; }
+        [Column("IDGRUPOEMPRESARIAL")]
+        public long? IDGrupoEmpresarial { get; set; }
+        [Column("ILIKE")]
+        public string Ilike { get; set; }
     }
 }

@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -10,7 +8,11 @@ namespace CRM.Entidades.entidades
     public class Tipoorigemclienteoportunidade : SyncEntity
     {
         [Key] [Column("IDTIPOORIGEMCLIENTEOPORTUNIDADE")]
-        public long IDTipoorigemclienteoportunidade { get; set; }
+        public long IdTipoOrigemClienteOportunidade { get; set; }
+        [Column("ATIVO")]
+        public bool? Ativo { get; set; }
+        [Column("CLIENTE")]
+        public string Cliente { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
     }

@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,11 +9,24 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDUNIDADEDEMEDIDA")]
         public long IDUnidadeDeMedida { get; set; }
+        [Column("CHAVEERP")]
+        public string ChaveErp { get; set; }
+        public UnidadeDeMedida Clone()
+        {
+            return (UnidadeDeMedida)MemberwiseClone();
+        }
+
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
+        [Column("IDGRUPOEMPRESARIAL")]
+        public long? IDGrupoEmpresarial { get; set; }
+        [Column("ILIKE")]
+        public string Ilike { get; set; }
+        [Column("NOME")]
+        public string Nome { get; set; }
         [Column("SIGLA")]
         public string Sigla { get; set; }
-        [Column("IDUNIDADEDEMEDIDA")]
-        public long idUnidadeDeMedida { get; set; }
+        [NotMapped]
+        public long idUnidadeDeMedida { get => IDUnidadeDeMedida; set => IDUnidadeDeMedida = value; }
     }
 }

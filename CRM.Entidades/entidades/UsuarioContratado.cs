@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
-using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -12,6 +11,6 @@ namespace CRM.Entidades.entidades
         [Key] [Column("IDUSUARIOCONTRATADO")]
         public long IDUsuarioContratado { get; set; }
         [NotMapped]
-        public List<object> UsuarioContratadoUsuarioCRMList { get; set; }
+        public List<UsuarioContratadoUsuarioCRM> UsuarioContratadoUsuarioCRMList { get; set; }
     }
 }

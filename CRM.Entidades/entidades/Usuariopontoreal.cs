@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,5 +10,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDUSUARIOPONTOREAL")]
         public long IDUsuariopontoreal { get; set; }
+        [Column("DATAHORA")]
+        public DateTime? DataHora { get; set; }
+        [Column("UP")]
+        public string Up { get; set; }
     }
 }

@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,5 +9,15 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDUSUARIOTIPODEVIAGEM")]
         public long IDUsuariotipodeviagem { get; set; }
+        [Column("FIMVIGENCIA")]
+        public string FimVigencia { get; set; }
+        [Column("IDUSUARIO")]
+        public long? IDUsuario { get; set; }
+        [Column("IDTIPODEVIAGEM")]
+        public long? Idtipodeviagem { get; set; }
+        [Column("INICIOVIGENCIA")]
+        public string InicioVigencia { get; set; }
+        [Column("UTV")]
+        public string Utv { get; set; }
     }
 }

@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,6 +9,8 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDVEICULO")]
         public long idveiculo { get; set; }
+        [Column("CODIGO")]
+        public string Codigo { get; set; }
         [Column("MODELO")]
         public string Modelo { get; set; }
         [Column("PLACA")]

@@ -95,6 +95,31 @@ namespace CRM.Tests
         }
 
         [Fact]
+        public async Task ADeletionOnTheClientReachesTheServerAndOneOnTheServerReachesTheClient()
+        {
+            var servidorStore = new SyncStore(bancoServidor);
+            servidorStore.Save("Cultura", "cultura", 11, Newtonsoft.Json.Linq.JObject.Parse("{ \"idcultura\": 11, \"descricao\": \"Milho\" }"));
+            await NovoSincronizador("ana", "s3nha").Sincronizar(Host());
+
+            using (var contexto = ContextoCliente())
+            {
+                // As the app's delete trigger does: the key goes to deletedrecord, the row away.
+                var culturas = new SqlRepository<Cultura>(contexto);
+                var soja = culturas.GetById(10L);
+                new SqlRepository<DeletedRecord>(contexto).InsertNoResult(new DeletedRecord { SynchronizationKey = soja.SynchronizationKey.Value, TableName = "cultura", DeletedAt = DateTime.Now });
+                culturas.Delete(soja);
+            }
+            servidorStore.Delete(servidorStore.Get("Cultura", 11), "Fisica");
+
+            await NovoSincronizador("ana", "s3nha").Sincronizar(Host());
+
+            Assert.Null(servidorStore.Get("Cultura", 10));
+            using var depois = ContextoCliente();
+            Assert.Empty(new SqlRepository<Cultura>(depois).GetAll());
+            Assert.Empty(new SqlRepository<DeletedRecord>(depois).GetAll());
+        }
+
+        [Fact]
         public async Task AWrongPasswordIsRefusedAndNothingIsSynced()
         {
             var sincronizador = NovoSincronizador("ana", "errada");
@@ -141,6 +166,7 @@ namespace CRM.Tests
         private void CriarBancoCliente()
         {
             using var contexto = ContextoCliente();
+            contexto.BeginTransaction(System.Data.IsolationLevel.ReadCommitted);
             foreach (var tipo in EntityUtils.GetEntities("sqlite"))
             {
                 var metadados = Activator.CreateInstance(typeof(EntityMetadata<>).MakeGenericType(tipo));
@@ -152,6 +178,7 @@ namespace CRM.Tests
                     .Keys.Select(c => $"\"{c}\"" + (c == chave ? (chaveInteira ? " integer primary key" : " primary key") : ""));
                 contexto.ExecuteSqlCommand($"create table if not exists \"{tabela}\" ({string.Join(", ", colunas)})");
             }
+            contexto.CommitTransaction();
         }
     }
 }

@@ -15,6 +15,8 @@ namespace CRM.Entidades.entidades
         [Column("IDPVCONFIGURADORTIPONEGOCIACAO")]
         public long? IDPVConfiguradorTipoNegociacao { get; set; }
         [NotMapped]
-        public List<object> ListaTipoDocumentoCobranca { get; set; }
+        public List<Tipodocumentocobranca> ListaTipoDocumentoCobranca { get; set; }
+        [Column("OBRIGATORIOASSINATURAPEDIDO")]
+        public bool ObrigatorioAssinaturaPedido { get; set; }
     }
 }

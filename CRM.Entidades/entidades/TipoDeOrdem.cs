@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using CRM.Entidades.sincronizador;
@@ -9,7 +11,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDTIPODEORDEM")]
         public long IdTipoDeOrdem { get; set; }
+        [NotMapped]
+        public DateTime DataFimVigencia { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
+        [NotMapped]
+        public List<long> ListIDClassesHierarquiaInferiores { get; set; }
+        [Column("OBRIGATORIEDADE")]
+        public bool Obrigatoriedade { get; set; }
     }
 }

@@ -1,4 +1,4 @@
-using CRM.Entidades;
+using CRM.Entidades.EnumDescription;
 
 namespace CRMSync.Client.Models
 {

@@ -10,6 +10,16 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFIGURADORGERALDEPEDIDOSEMAFOROTABELAPRECO")]
         public long IDConfiguradorGeralDePedidoSemaforoTabelaPreco { get; set; }
+        [Column("IDCONFIGURADORGERALDEPEDIDO")]
+        public long? IDConfiguradorGeralDePedido { get; set; }
+        [NotMapped]
+        public long IDPVTabelaPreco { get; set; }
+        [Column("IDTABELAPRECO")]
+        public long IDTabelaPreco { get; set; }
+        [Column("ISCLASSEDEPRODUTO")]
+        public bool? IsClasseDeProduto { get; set; }
+        [Column("ISPRODUTO")]
+        public bool? IsProduto { get; set; }
         [NotMapped]
         public List<ConfiguradorGeralDePedidoSemaforo> ListConfiguradorGeralDePedidoSemaforoGeral { get; set; }
     }

@@ -2,5 +2,6 @@ namespace CRM.Entidades.container
 {
     public class ContainerAtividadeVistoriaDetalheImagem
     {
+        public string IMAGEM { get; set; }
     }
 }

@@ -1,6 +1,92 @@
+using System;
+
 namespace CRM.Entidades.container
 {
     public class ContainerBuscaAprovacaoPendente
     {
+        public long IDPVPEDIDO { get; set; }
+        public string CODIGOPVPEDIDO { get; set; }
+        public long? IDPARCEIRO { get; set; }
+        public string NOMEPARCEIRO { get; set; }
+        public decimal VALORTOTALLIQUIDO { get; set; }
+        public string MARGEMGERAL { get; set; }
+        public long IDVENDEDOR { get; set; }
+        public string NOMEVENDEDOR { get; set; }
+        public long? IDFILIAL { get; set; }
+        public string NOMEFILIAL { get; set; }
+        public DateTime? DATAMOVIMENTO { get; set; }
+        public DateTime? DATAVALIDADE { get; set; }
+        public long IDPVTIPODENEGOCIACAO { get; set; }
+        public long? IDSOLICITACAODIREITOESQUECIMENTO { get; set; }
+        public long? IDUSUARIOSOLICITACAO { get; set; }
+        public string CPF { get; set; }
+        public string CODIGOCAMPO { get; set; }
+        public string STATUSSOLICITACAO { get; set; }
+        public string NOMECONSULTOR { get; set; }
+        public DateTime? DATAHORASOLICITACAO { get; set; }
+        public long IDCONSULTORLGPD { get; set; }
+        public long IDCAMPODEMONSTRATIVO { get; set; }
+        public long? IDCONTATO { get; set; }
+        public string NOMECONTATO { get; set; }
+        public long? IDPROPRIEDADE { get; set; }
+        public string NOMEPROPIEDADE { get; set; }
+        public string AREATOTALPROPIEDADE { get; set; }
+        public DateTime? DATACADASTRO { get; set; }
+        public long IDCONSULTOR { get; set; }
+        public string STATUSCAMPODEMONSTRATIVO { get; set; }
+        public string SITUACAOPROCESSOCAMPODEMONSTRATIVO { get; set; }
+        public long IDPROPOSTACREDITO { get; set; }
+        public string CODIGOPROPOSTA { get; set; }
+        public decimal VALORSOLICITADO { get; set; }
+        public decimal VALORAPROVADO { get; set; }
+        public string VALORFINANCIADO { get; set; }
+        public DateTime? DATAINICIOVIGENCIA { get; set; }
+        public DateTime? DATAFIMVIGENCIA { get; set; }
+        public string MODALIDADEFINANCIAMENTO { get; set; }
+        public string FINANCIADOPOR { get; set; }
+        public string CATEGORIACREDITO { get; set; }
+        public long? IDUSUARIO { get; set; }
+        public string NOMEUSUARIO { get; set; }
+        public DateTime? DATASEMAFARO { get; set; }
+        public string DIASPENDENTES { get; set; }
+        public long? IDQUESTIONARIOGERALAPLICADO { get; set; }
+        public long? IDQUESTIONARIOGERAL { get; set; }
+        public long IDCAMPODEMONSTRATIVOAVALIACAO { get; set; }
+        public long IDCAMPODEMONSTRATIVOPRODUTOAVALIACAO { get; set; }
+        public string QUESTIONARIOGERALAPLICADOSITUACAO { get; set; }
+        public DateTime? DATACADASTROAVALIACAO { get; set; }
+        public long IDCONSULTORAVALIACAO { get; set; }
+        public string AREACAMPODEMONSTRATIVOAVALIACAO { get; set; }
+        public long IDPARCEIROAVALIACAO { get; set; }
+        public string NOMEPARCEIROAVALIACAO { get; set; }
+        public long IDPROPRIEDADEAVALIACAO { get; set; }
+        public string DESCRICAOPROPRIEDADEAVALIACAO { get; set; }
+        public string NOMECONSULTORAVALIACAO { get; set; }
+        public string CODIGOCAMPODEMONSTRATIVOAVALIACAO { get; set; }
+        public string DESCRICAOPRODUTOCAMPODEMONSTRATIVOAVALIACAO { get; set; }
+        public long? IDAVALIACAOMAQUINAAPLICADA { get; set; }
+        public long IDCONFIGURADORAVALIACAO { get; set; }
+        public string CODIGOAVALIACAO { get; set; }
+        public DateTime? DATAAVALIACAO { get; set; }
+        public string DESCRICAOCONFIGURADOR { get; set; }
+        public string MAQUINA { get; set; }
+        public string PARCEIROAVALIACAOMAQUINA { get; set; }
+        public string SOLICITANTE { get; set; }
+        public string DESCRICAOETAPA { get; set; }
+        public int? SITUACAO { get; set; }
+        public long? IDSITUACAO { get; set; }
+        public long IDETAPAAVALIACAO { get; set; }
+        public long IDCAMPODEMONSTRATIVOAUTORIZACAOFECHAMENTO { get; set; }
+        public long IDCAMPODEMONSTRATIVOAUTORIZACAO { get; set; }
+        public string CAMPODEMONSTRATIVOAUTORIZACAOFECHAMENTOSITUACAO { get; set; }
+        public DateTime? DATAHORACADASTROAUTORIZACAOFECHAMENTO { get; set; }
+        public long IDCONSULTORAUTORIZACAOFECHAMENTO { get; set; }
+        public string AREACAMPODEMONSTRATIVOAUTORIZACAOFECHAMENTO { get; set; }
+        public long IDPARCEIROAUTORIZACAOFECHAMENTO { get; set; }
+        public string NOMEPARCEIROAUTORIZACAOFECHAMENTO { get; set; }
+        public long IDPROPRIEDADEAUTORIZACAOFECHAMENTO { get; set; }
+        public string DESCRICAOPROPRIEDADEAUTORIZACAOFECHAMENTO { get; set; }
+        public string NOMECONSULTORAUTORIZACAOFECHAMENTO { get; set; }
+        public string CODIGOCAMPODEMONSTRATIVOAUTORIZACAOFECHAMENTO { get; set; }
     }
 }

@@ -2,5 +2,6 @@ namespace CRM.Entidades.container
 {
     public class ContainerBuscaMetasPorIndicadoresParam
     {
+        public long? IDFilial { get; set; }
     }
 }

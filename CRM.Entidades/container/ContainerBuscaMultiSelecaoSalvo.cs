@@ -1,6 +1,14 @@
+using System;
+
 namespace CRM.Entidades.container
 {
     public class ContainerBuscaMultiSelecaoSalvo
     {
+        public string Parceiro { get; set; }
+        public string Filial { get; set; }
+        public object? Valor { get; set; }
+        public DateTime? DataCadastro { get; set; }
+        public long IDPEDIDOMULTISELECAO { get; set; }
+        public string TIPONEGOCIACAO { get; set; }
     }
 }

@@ -1,6 +1,18 @@
+using System;
+
 namespace CRM.Entidades.container
 {
     public class ContainerBuscaOrdemCarregamento
     {
+        public string IDOrdemCarregamento { get; set; }
+        public string Codigo { get; set; }
+        public int Status { get; set; }
+        public string Parceiro { get; set; }
+        public DateTime? DataMovimento { get; set; }
+        public long? IDPARCEIRO { get; set; }
+        public int TIPOORDEMCARREGAMENTO { get; set; }
+        public string DESCRICAOTRANSPORTADORA { get; set; }
+        public long IDUSUARIOCADASTRO { get; set; }
+        public string NOME { get; set; }
     }
 }

@@ -2,5 +2,6 @@ namespace CRM.Entidades.container
 {
     public class ContainerBuscaPVTabelaPreco
     {
+        public string VIGENTE { get; set; }
     }
 }

@@ -2,5 +2,10 @@ namespace CRM.Entidades.container
 {
     public class ContainerBuscaParceiro
     {
+        public long IDFilial { get; set; }
+        public long IDUsuario { get; set; }
+        public long IDGrupoEmpresarial { get; set; }
+        public int Limit { get; set; }
+        public string IlikeNomeParceiro { get; set; }
     }
 }

@@ -2,5 +2,8 @@ namespace CRM.Entidades.container
 {
     public class ContainerBuscaProdutoCategoria
     {
+        public long IDPRODUTOCATEGORIA { get; set; }
+        public string PRODUTO { get; set; }
+        public decimal CATEGORIA { get; set; }
     }
 }

@@ -2,5 +2,6 @@ namespace CRM.Entidades.container
 {
     public class ContainerBuscaQuestionarioGeralParam
     {
+        public int TipoQuestionario { get; set; }
     }
 }

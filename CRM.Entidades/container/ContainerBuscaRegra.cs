@@ -1,6 +1,14 @@
+using System;
+
 namespace CRM.Entidades.container
 {
     public class ContainerBuscaRegra
     {
+        public long IDREGRA { get; set; }
+        public string CODIGO { get; set; }
+        public string DESCRICAO { get; set; }
+        public bool? ATIVO { get; set; }
+        public long IDUSUARIOCADASTRO { get; set; }
+        public DateTime DATAHORACADASTRO { get; set; }
     }
 }

@@ -1,6 +1,20 @@
+using CRM.Entidades.enums;
+using System;
+
 namespace CRM.Entidades.container
 {
     public class ContainerCalculaFreteItens
     {
+        public DateTime? DataEntrega { get; set; }
+        public long IDCidadeLocalFaturamento { get; set; }
+        public long? IDFilial { get; set; }
+        public long? IDLocalEntrega { get; set; }
+        public long? IDProduto { get; set; }
+        public long? IDTabelaPrecoFrete { get; set; }
+        public PVFreteModalidade ModalidadeDeCobrancaFrete { get; set; }
+        public decimal? QuantidadeItem { get; set; }
+        public decimal? PesoEmQuilos { get; set; }
+        public decimal ValorTotalItem { get; set; }
+        public TabelaPrecoTipoFrete TipoFreteItem { get; set; }
     }
 }

@@ -2,5 +2,11 @@ namespace CRM.Entidades.container
 {
     public class ContainerCalculaMargemItem
     {
+        public decimal? LimiteMargemDigitaPedido { get; set; }
+        public decimal? PercentualMargemDigitaPedidoStatus { get; set; }
+        public decimal? ValorTotal { get; set; }
+        public decimal ValorMargem { get; set; }
+        public decimal ValorUnitarioLiquido { get; set; }
+        public decimal? Quantidade { get; set; }
     }
 }

@@ -1,6 +1,9 @@
+using System.Collections.Generic;
+
 namespace CRM.Entidades.container
 {
     public class ContainerConsultaComissao
     {
+        public List<ContainerConsultaComissaoUsuarioFilial> ListUsuariosComissao { get; set; }
     }
 }

@@ -2,5 +2,6 @@ namespace CRM.Entidades.container
 {
     public class ContainerExibirMargem
     {
+        public ContainerCalculaMargemGeral ContainerCalculaMargemGeral { get; set; }
     }
 }

@@ -1,6 +1,13 @@
+using CRM.Entidades.entidades;
+
 namespace CRM.Entidades.container
 {
     public class ContainerFiltroClima
     {
+        public Parceiro ParceiroEntidade { get; set; }
+        public Propriedade PropriedadeEntidade { get; set; }
+        public Talhaofisico TalhaoFisicoEntidade { get; set; }
+        public long? IDPropriedade { get; set; }
+        public long IDTalhaoFisico { get; set; }
     }
 }

@@ -2,5 +2,7 @@ namespace CRM.Entidades.container
 {
     public class ContainerFiltroPolivalenteOpcoesGrid
     {
+        public bool Nome { get; set; }
+        public bool Email { get; set; }
     }
 }

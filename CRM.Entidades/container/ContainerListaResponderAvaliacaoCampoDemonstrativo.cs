@@ -1,6 +1,16 @@
+using System;
+
 namespace CRM.Entidades.container
 {
     public class ContainerListaResponderAvaliacaoCampoDemonstrativo
     {
+        public string CampoDemonstrativoCodigo { get; set; }
+        public string ParceiroNome { get; set; }
+        public string UsuarioNome { get; set; }
+        public string PropriedadeDescricao { get; set; }
+        public string SituacaoDescricao { get; set; }
+        public decimal? AreaTotalPropriedade { get; set; }
+        public string SafraDescricao { get; set; }
+        public DateTime DataHoraAtualizacao { get; set; }
     }
 }

@@ -1,6 +1,14 @@
+using System;
+
 namespace CRM.Entidades.container
 {
     public class ContainerPVPedidoLimiteDeCreditoHistorico
     {
+        public string Codigo { get; set; }
+        public DateTime? DataUtilizacao { get; set; }
+        public decimal? ValorUtilizado { get; set; }
+        public long? IDLIMITECREDITO { get; set; }
+        public long? IDPEDIDO { get; set; }
+        public long IDPVPEDIDO { get; set; }
     }
 }

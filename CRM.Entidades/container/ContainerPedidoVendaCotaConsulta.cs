@@ -2,5 +2,11 @@ namespace CRM.Entidades.container
 {
     public class ContainerPedidoVendaCotaConsulta
     {
+        public object? QuantidadeRestante { get; set; }
+        public bool BloqueiaDescontos { get; set; }
+        public bool BloqueiaValorUnitario { get; set; }
+        public long? IDPRODUTO { get; set; }
+        public long IDPEDIDOVENDACOTAPRODUTO { get; set; }
+        public string QUANTIDADEAPROCESSAR { get; set; }
     }
 }

@@ -2,5 +2,6 @@ namespace CRM.Entidades.container
 {
     public class ContainerPrevisaoDeVendasHistoricoConsulta
     {
+        public string VALORATUALDOLAR { get; set; }
     }
 }

@@ -2,5 +2,14 @@ namespace CRM.Entidades.container
 {
     public class ContainerRelatorioPedidos
     {
+        public long? IDPVPEDIDOITEM { get; set; }
+        public long IDPVPEDIDO { get; set; }
+        public string PRODUTO { get; set; }
+        public decimal? QUANTIDADE { get; set; }
+        public string VALORUNITARIOITEM { get; set; }
+        public string MARGEMITEM { get; set; }
+        public string FATOR { get; set; }
+        public string COMISSAO { get; set; }
+        public string CHASSI { get; set; }
     }
 }

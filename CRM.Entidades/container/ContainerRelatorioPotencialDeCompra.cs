@@ -2,5 +2,6 @@ namespace CRM.Entidades.container
 {
     public class ContainerRelatorioPotencialDeCompra
     {
+        public string DESCRICAO { get; set; }
     }
 }

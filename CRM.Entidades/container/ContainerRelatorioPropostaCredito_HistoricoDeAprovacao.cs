@@ -2,5 +2,8 @@ namespace CRM.Entidades.container
 {
     public class ContainerRelatorioPropostaCredito_HistoricoDeAprovacao
     {
+        public long IDPVPEDIDO { get; set; }
+        public string APLICARDOCUMENTOCOBRANCAENUM { get; set; }
+        public string VALORPENHOR { get; set; }
     }
 }

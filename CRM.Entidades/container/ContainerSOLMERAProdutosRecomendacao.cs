@@ -2,5 +2,18 @@ namespace CRM.Entidades.container
 {
     public class ContainerSOLMERAProdutosRecomendacao
     {
+        public string Produto { get; set; }
+        public string Dose { get; set; }
+        public decimal? CapacidadeTanque { get; set; }
+        public decimal? DoseDecimal { get; set; }
+        public decimal? VazaoTanque { get; set; }
+        public string SiglaProduto { get; set; }
+        public string Total { get; set; }
+        public string Observacao { get; set; }
+        public string ModoAplicacao { get; set; }
+        public long? IDATENDIMENTO { get; set; }
+        public decimal AREA { get; set; }
+        public string SIGLAAREA { get; set; }
+        public long? IDRECOMENDACAO { get; set; }
     }
 }

@@ -1,6 +1,19 @@
+using CRM.Entidades.entidades;
+using CRM.Entidades.enums;
+using System;
+
 namespace CRM.Entidades.container
 {
     public class ContainerSSFiltro
     {
+        public TipoDeAtendimento TipoDeAtendimento { get; set; }
+        public DateTime DataFiltro { get; set; }
+        public Servico Servico { get; set; }
+        public Parceiro Parceiro { get; set; }
+        public long? CodSolicitacao { get; set; }
+        public string DocOrigem { get; set; }
+        public SSSolicitacao_Prioridade? Prioridade { get; set; }
+        public SSSolicitacao_Sim_Nao? MaquinaParada { get; set; }
+        public SSSolicitacao_Situacao? Situacao { get; set; }
     }
 }

@@ -2,5 +2,7 @@ namespace CRM.Entidades.container
 {
     public class ContainerSeletorSimNao
     {
+        public int ID { get; set; }
+        public string Descricao { get; set; }
     }
 }

@@ -2,5 +2,8 @@ namespace CRM.Entidades.container.ComissoesPrevistasFaturadas
 {
     public class ContainerComissoesPrevistasFaturadasUsuario
     {
+        public string NOMEUSUARIO { get; set; }
+        public long? IDUSUARIO { get; set; }
+        public string COMISSAOTOTAL { get; set; }
     }
 }

@@ -2,5 +2,11 @@ namespace CRM.Entidades.container.POMarketing
 {
     public class ContainerPOMarketingListagem
     {
+        public long IDPOMarketing { get; set; }
+        public string Ano { get; set; }
+        public string CODIGO { get; set; }
+        public long? IDUSUARIO { get; set; }
+        public long? IDREGIAO { get; set; }
+        public int? SITUACAO { get; set; }
     }
 }

@@ -1,6 +1,11 @@
+using System.Collections.Generic;
+
 namespace CRM.Entidades.container.RelatorioParceirosSemAtendimento
 {
     public class RelatorioParceirosSemAtendimentoItem
     {
+        public long IdUsuario { get; set; }
+        public string Nome { get; set; }
+        public List<CRM.Entidades.EnumDescription.EnumValues> ParceirosNaoAtendidos { get; set; }
     }
 }

@@ -2,5 +2,7 @@ namespace CRM.Entidades.container.VisualizarOportunidade
 {
     public class ItemMotivo
     {
+        public string Label { get; set; }
+        public string ValorString { get; set; }
     }
 }

@@ -1,0 +1,6 @@
+namespace CRM.Entidades.enums
+{
+    public enum CategoriaMapa
+    {
+    }
+}

@@ -1,0 +1,21 @@
+namespace CRM.Entidades.enums
+{
+    public enum DadoDeNaoFechamento
+    {
+        ANO,
+        CONCORRENTE,
+        CONDICAODEPAGAMENTODIFERENCIADA,
+        EMPRESACONCORRENTE,
+        GRUPO,
+        INDISPONIBILIDADEDEESTOQUE,
+        MARCA,
+        MOTIVODESISTENCIA,
+        ORIGEMDACOMPRA,
+        PRECOCONCORRENTE,
+        PRETENDECOMPRARNOFUTURO,
+        PRODUTO,
+        PRODUTOCONCORRENTE,
+        TIPOINDEFERIMENTODECREDITO,
+        TIPOINSATISFACAO
+    }
+}

@@ -1,0 +1,11 @@
+namespace CRM.Entidades.enums
+{
+    public enum PedidoVendaBloqueioAprovacaoSituacao
+    {
+        Aceito,
+        Aprovado,
+        Pendente,
+        Reprovado,
+        pendente
+    }
+}

@@ -1,0 +1,9 @@
+namespace CRM.Entidades.enums
+{
+    public enum TipoPlantioColheita
+    {
+        Colheita,
+        PLANTIO,
+        Plantio
+    }
+}

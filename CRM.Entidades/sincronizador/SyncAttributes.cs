@@ -17,13 +17,6 @@ namespace CRM.Entidades.sincronizador
     [AttributeUsage(AttributeTargets.Property)]
     public class SqliteColumnAttribute : Attribute
     {
-        public SqliteColumnAttribute() { }
-
-        public SqliteColumnAttribute(string name)
-        {
-            Name = name;
-        }
-
         public string Name { get; set; }
         public string TypeName { get; set; }
         public string DefaultValue { get; set; }

@@ -49,7 +49,7 @@ namespace CRM.Entidades.sincronizador
             }
         }
 
-        public static PropertyInfo GetKeyProperty(Type entityType)
+        private static PropertyInfo GetKeyProperty(Type entityType)
         {
             return keyProperties.GetOrAdd(entityType, type =>
             {

@@ -1,3 +1,4 @@
+using CRM.Entidades.enums;
 using System;
 using System.Collections.Generic;
 
@@ -14,11 +15,11 @@ namespace CRM.Entidades.container
         public string DescricaoSituacao { get; set; }
         public string DescricaoMaquina { get; set; }
         public DateTime? DataAvaliacao { get; set; }
+        public AvaliacaoMaquinaEtapa Etapa { get; set; }
         public long? IDAVALIACAOMAQUINAAPLICADA { get; set; }
         public long IDCONFIGURADORAVALIACAO { get; set; }
         public string DESCRICAOCONFIGURADOR { get; set; }
         public long? IDSITUACAO { get; set; }
-        public string ETAPA { get; set; }
         public DateTime DATAHORAULTIMAALTERACAO { get; set; }
         public DateTime? DATAULTIMAAVALIACAO { get; set; }
         public string AVALIACAORECENTE { get; set; }

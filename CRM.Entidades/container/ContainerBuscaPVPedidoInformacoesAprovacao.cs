@@ -1,4 +1,5 @@
 using CRM.Entidades.entidades;
+using CRM.Entidades.enums;
 using System;
 using System.Collections.Generic;
 
@@ -6,13 +7,14 @@ namespace CRM.Entidades.container
 {
     public class ContainerBuscaPVPedidoInformacoesAprovacao
     {
+        public PedidoVendaBloqueioAprovacaoSituacao SituacaoEtapaAprovacao { get; set; }
         public DateTime DataHoraEtapaAprovacao { get; set; }
         public string Justificativa { get; set; }
         public string DadosCorrecao { get; set; }
         public string UsuarioPapelProcesso { get; set; }
         public string DescricaoPapel { get; set; }
         public List<Usuario> ListUsuariosPapel { get; set; }
-        public long? IDPVPEDIDOBLOQUEIOETAPA { get; set; }
+        public long IDPVPedidoBloqueioEtapa { get; set; }
         public long IDPVPEDIDO { get; set; }
         public long? IDREGRAETAPA { get; set; }
         public string COMOAPROVAETAPA { get; set; }

@@ -1,3 +1,6 @@
+using CRM.Entidades.entidades;
+using System.Collections.Generic;
+
 namespace CRM.Entidades.container
 {
     public class ContainerBuscaPVTabelaPrecoItem
@@ -5,6 +8,7 @@ namespace CRM.Entidades.container
         public bool SomenteItensVigente { get; set; }
         public long? IDProduto { get; set; }
         public string? Chave { get; set; }
+        public List<ClasseDeProduto> ListaClasseDeProduto { get; set; }
         public string VencimentoDataBase { get; set; }
         public long? IDPVTabelaPreco { get; set; }
     }

@@ -4,7 +4,7 @@ namespace CRM.Entidades.container
     {
         public decimal PrecoBase { get; set; }
         public decimal? PercentualDescontoIncondicional { get; set; }
-        public decimal Pontualidadecondicional { get; set; }
+        public decimal? Pontualidadecondicional { get; set; }
         public decimal? PercentualDescontoComercial { get; set; }
         public decimal QuantidadeMinimaItem { get; set; }
         public decimal QuantidadeMaximaItem { get; set; }

@@ -7,5 +7,6 @@ namespace CRM.Entidades.container
         public string DescricaoClasseDeProduto { get; set; }
         public decimal? ValorTotal { get; set; }
         public decimal ValorMargem { get; set; }
+        public long? IDClasseDeProduto { get; set; }
     }
 }

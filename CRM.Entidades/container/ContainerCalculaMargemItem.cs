@@ -1,9 +1,12 @@
+using CRM.Entidades.entidades;
+
 namespace CRM.Entidades.container
 {
     public class ContainerCalculaMargemItem
     {
         public decimal? LimiteMargemDigitaPedido { get; set; }
         public decimal? PercentualMargemDigitaPedidoStatus { get; set; }
+        public PVPedidoItem Item { get; set; }
         public decimal? ValorTotal { get; set; }
         public decimal ValorMargem { get; set; }
         public decimal ValorUnitarioLiquido { get; set; }

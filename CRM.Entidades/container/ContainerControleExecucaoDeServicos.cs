@@ -1,3 +1,4 @@
+using CRM.Entidades.enums;
 using System;
 
 namespace CRM.Entidades.container
@@ -5,7 +6,7 @@ namespace CRM.Entidades.container
     public class ContainerControleExecucaoDeServicos
     {
         public long IDSSSolicitacao { get; set; }
-        public int SituacaoSolicitacao { get; set; }
+        public SSSolicitacao_Situacao SituacaoSolicitacao { get; set; }
         public string CodigoSolicitacao { get; set; }
         public string? OrigemDocumento { get; set; }
         public string DescricaoParceiro { get; set; }

@@ -9,7 +9,7 @@ namespace CRM.Entidades.container
         public string AreaPlantio { get; set; }
         public string Cultivar { get; set; }
         public DateTime? Datahora { get; set; }
-        public int Situacao { get; set; }
+        public string Situacao { get; set; }
         public int? IDChave { get; set; }
         public int Atividade { get; set; }
         public long? IDFluxoDeAtividadeAcompanhamento { get; set; }

@@ -9,7 +9,7 @@ namespace CRM.Entidades.container
         public string Descricao { get; set; }
         public long? IDChave { get; set; }
         public DateTime? Datahora { get; set; }
-        public int Situacao { get; set; }
+        public string Situacao { get; set; }
         public int ID { get; set; }
         public FluxoDeAtividadeEtapaAtividadeAtividade Atividade { get; set; }
         public long? IDPlantio { get; set; }

@@ -7,5 +7,6 @@ namespace CRM.Entidades.container
         public List<ContainerBuscaPVPedidoInformacoesAprovacao> Aprovacoes { get; set; }
         public string EtapaDescricao { get; set; }
         public string Situacao { get; set; }
+        public long IDPVPedidoBloqueioEtapa { get; set; }
     }
 }

@@ -11,6 +11,6 @@ namespace CRM.Entidades.container
         public string SituacaoDescricao { get; set; }
         public decimal? AreaTotalPropriedade { get; set; }
         public string SafraDescricao { get; set; }
-        public DateTime DataHoraAtualizacao { get; set; }
+        public DateTime? DataHoraAtualizacao { get; set; }
     }
 }

@@ -4,10 +4,10 @@ namespace CRM.Entidades.container
 {
     public class ContainerPVPedidoDetalheProdutorCompras
     {
-        public DateTime DataPrimeiraCompra { get; set; }
-        public DateTime DataUltimaCompra { get; set; }
-        public DateTime DataPenultimaCompra { get; set; }
-        public DateTime DataMaiorCompra { get; set; }
+        public DateTime? DataPrimeiraCompra { get; set; }
+        public DateTime? DataUltimaCompra { get; set; }
+        public DateTime? DataPenultimaCompra { get; set; }
+        public DateTime? DataMaiorCompra { get; set; }
         public decimal? ValorPrimeiraCompra { get; set; }
         public decimal? ValorUltimaCompra { get; set; }
         public decimal? ValorPenultimaCompra { get; set; }

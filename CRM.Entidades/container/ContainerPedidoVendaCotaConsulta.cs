@@ -2,7 +2,7 @@ namespace CRM.Entidades.container
 {
     public class ContainerPedidoVendaCotaConsulta
     {
-        public object? QuantidadeRestante { get; set; }
+        public decimal QuantidadeRestante { get; set; }
         public bool BloqueiaDescontos { get; set; }
         public bool BloqueiaValorUnitario { get; set; }
         public long? IDPRODUTO { get; set; }

@@ -32,7 +32,7 @@ namespace CRM.Entidades.container
         public object? ValorTotalDesconto { get; set; }
         public string ObservacaoPedido { get; set; }
         public string CondicoesGeraisVenda { get; set; }
-        public string Assinatura { get; set; }
+        public byte[] Assinatura { get; set; }
         public object? FRETE { get; set; }
         public decimal? ValorTotalGeralTroca { get; set; }
         public object? ValorTotalGeral { get; set; }

@@ -15,6 +15,6 @@ namespace CRM.Entidades.container
         public decimal? ValorTotalFrete { get; set; }
         public decimal? ValorTotalFreteNegociado { get; set; }
         public string DescricaoFilial { get; set; }
-        public DateTime DataEntrega { get; set; }
+        public DateTime? DataEntrega { get; set; }
     }
 }

@@ -6,5 +6,6 @@ namespace CRM.Entidades.container
         public decimal? PesoEmQuilos { get; set; }
         public decimal? VolumeCubico { get; set; }
         public decimal? ValorFreteItem { get; set; }
+        public long IDProduto { get; set; }
     }
 }

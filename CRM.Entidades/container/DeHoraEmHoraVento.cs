@@ -2,5 +2,8 @@ namespace CRM.Entidades.container
 {
     public class DeHoraEmHoraVento
     {
+        public decimal Velocidade { get; set; }
+        public string Direcao { get; set; }
+        public string Hora { get; set; }
     }
 }

@@ -1,6 +1,22 @@
+using System;
+
 namespace CRM.Entidades.container
 {
     public class Diario
     {
+        public string Chuva { get; set; }
+        public string VentoVelocidade { get; set; }
+        public string Umidade { get; set; }
+        public string DDD { get; set; }
+        public string TemperaturaMaxima { get; set; }
+        public string TemperaturaMinima { get; set; }
+        public string Icone { get; set; }
+        public string Clima { get; set; }
+        public DateTime Dia { get; set; }
+        public string ChuvaProbabilidade { get; set; }
+        public string VentoDirecao { get; set; }
+        public string VentoDirecaoSigla { get; set; }
+        public string SolNascente { get; set; }
+        public string SolPoente { get; set; }
     }
 }

@@ -2,7 +2,6 @@ namespace CRM.Entidades.container
 {
     public enum SolicitanteOrigem
     {
-        pedido,
-        produto
+        WebAgendaSimples
     }
 }

@@ -16,6 +16,21 @@ namespace CRM.Entidades.enums
         PRODUTO,
         PRODUTOCONCORRENTE,
         TIPOINDEFERIMENTODECREDITO,
-        TIPOINSATISFACAO
+        TIPOINSATISFACAO,
+        Ano,
+        Observacao,
+        PrecoConcorrente,
+        EmpresaConcorrente,
+        ComprouDaConcorrencia,
+        PretendeComprarNoFuturo,
+        DiferencialDeCondicaoDePagamento,
+        Grupo,
+        Marca,
+        Produto,
+        IndisponibilidadeDeEstoque,
+        MotivoDeDesistencia,
+        OrigemDaCompra,
+        TipoDeIndeferimentoDeCredito,
+        TipoDeInsatisfacao
     }
 }

@@ -2,5 +2,6 @@ namespace CRM.Entidades.enums
 {
     public enum PainelAtendimentos_Situacao
     {
+        Finalizado
     }
 }

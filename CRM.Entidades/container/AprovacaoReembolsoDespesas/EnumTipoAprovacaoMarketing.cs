@@ -2,5 +2,6 @@ namespace CRM.Entidades.container.AprovacaoReembolsoDespesas
 {
     public enum EnumTipoAprovacaoMarketing
     {
+        REEMBOLSO
     }
 }

@@ -18,5 +18,11 @@ namespace CRM.Entidades.container.Lead
         public Cidade CidadeEntidade { get; set; }
         public string CEP { get; set; }
         public long IDUltimoLeadSalvo { get; set; }
+        public string CPF { get; set; }
+        public string CNPJ { get; set; }
+        public int TipoConverter { get; set; }
+        public long IDCidade { get; set; }
+        public long? IDUsuario { get; set; }
+        public Usuario UsuarioEntidade { get; set; }
     }
 }

@@ -1,0 +1,8 @@
+namespace CRM.Entidades.constantes
+{
+    public enum DialogResult
+    {
+        Yes,
+        No
+    }
+}

@@ -7,7 +7,7 @@ namespace CRM.Entidades.container
     public class ContainerBuscaAvaliacaoAplicada
     {
         public List<ContainerBuscaAvaliacaoAplicada> ListEtapa { get; set; }
-        public int? Situacao { get; set; }
+        public AvaliacaoMaquinaSituacao? Situacao { get; set; }
         public string Codigo { get; set; }
         public string DescricaoEtapa { get; set; }
         public string DescricaoParceiro { get; set; }

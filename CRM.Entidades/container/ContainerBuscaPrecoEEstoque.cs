@@ -7,8 +7,8 @@ namespace CRM.Entidades.container
     {
         public long IDUFDestino { get; set; }
         public UnidadeFederativa UFDestinoEntidade { get; set; }
-        public string EstoqueReal { get; set; }
-        public string SaidaPrevistaReal { get; set; }
+        public decimal EstoqueReal { get; set; }
+        public decimal SaidaPrevistaReal { get; set; }
         public decimal? SaldoFisicoReal { get; set; }
         public string Chassi_Mensagem { get; set; }
         public DateTime? DataAtualizacao { get; set; }

@@ -14,7 +14,7 @@ namespace CRM.Entidades.container
         public string Talhao { get; set; }
         public decimal? AreaPropriedade { get; set; }
         public decimal? AreaTalhao { get; set; }
-        public long? IDFluxoDeAtividadeAcompanhamento { get; set; }
+        public long IDFluxoDeAtividadeAcompanhamento { get; set; }
         public List<ContainerFluxoDeAtividadeAcompanhamentoAreaPlantioListagem> listaContainerFluxoDeAtividadeAcompanhamentoAreaPlantioListagem { get; set; }
     }
 }

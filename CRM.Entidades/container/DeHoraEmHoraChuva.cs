@@ -2,7 +2,7 @@ namespace CRM.Entidades.container
 {
     public class DeHoraEmHoraChuva
     {
-        public decimal Chuva { get; set; }
+        public double Chuva { get; set; }
         public string Hora { get; set; }
     }
 }

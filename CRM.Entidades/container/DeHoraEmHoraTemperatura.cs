@@ -2,7 +2,7 @@ namespace CRM.Entidades.container
 {
     public class DeHoraEmHoraTemperatura
     {
-        public decimal Temperatura { get; set; }
+        public double Temperatura { get; set; }
         public string Hora { get; set; }
     }
 }

@@ -2,7 +2,7 @@ namespace CRM.Entidades.container
 {
     public class DeHoraEmHoraVento
     {
-        public decimal Velocidade { get; set; }
+        public double Velocidade { get; set; }
         public string Direcao { get; set; }
         public string Hora { get; set; }
     }

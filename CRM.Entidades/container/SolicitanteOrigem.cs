@@ -2,6 +2,8 @@ namespace CRM.Entidades.container
 {
     public enum SolicitanteOrigem
     {
-        WebAgendaSimples
+        WebAgendaSimples,
+        pedido,
+        produto
     }
 }

@@ -31,6 +31,7 @@ namespace CRM.Entidades.enums
         MotivoDeDesistencia,
         OrigemDaCompra,
         TipoDeIndeferimentoDeCredito,
-        TipoDeInsatisfacao
+        TipoDeInsatisfacao,
+        Descricao
     }
 }

@@ -1,0 +1,6 @@
+namespace CRM.Entidades.container
+{
+    public class ContainerResultDialog
+    {
+    }
+}

@@ -1,9 +1,0 @@
-namespace CRM.Entidades.enums
-{
-    public enum TipoPlantioColheita
-    {
-        Colheita,
-        PLANTIO,
-        Plantio
-    }
-}

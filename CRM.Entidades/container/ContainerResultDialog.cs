@@ -1,6 +1,0 @@
-namespace CRM.Entidades.container
-{
-    public class ContainerResultDialog
-    {
-    }
-}

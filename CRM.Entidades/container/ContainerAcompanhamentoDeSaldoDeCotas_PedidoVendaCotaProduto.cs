@@ -15,7 +15,7 @@ namespace CRM.Entidades.container
         public string NPEDIDO { get; set; }
         public string RESPONSAVEL { get; set; }
         public string CLIENTE { get; set; }
-        public string QTDEVENDIDA { get; set; }
+        public decimal? QTDEVENDIDA { get; set; }
         public int? SITUACAO { get; set; }
     }
 }

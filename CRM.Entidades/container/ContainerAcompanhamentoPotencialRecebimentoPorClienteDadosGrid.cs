@@ -4,7 +4,7 @@ namespace CRM.Entidades.container
     {
         public long? IDPARCEIRO { get; set; }
         public long? IDUSUARIO { get; set; }
-        public string QTDATENDIMENTO { get; set; }
+        public decimal? QTDATENDIMENTO { get; set; }
         public long? IDSAFRA { get; set; }
         public string KGREALIZADO { get; set; }
         public long IDCONSULTOR { get; set; }
@@ -14,6 +14,6 @@ namespace CRM.Entidades.container
         public string CLIENTE { get; set; }
         public string SAFRA { get; set; }
         public decimal POTENCIAL { get; set; }
-        public string QUANTIDADEVISITAS { get; set; }
+        public decimal? QUANTIDADEVISITAS { get; set; }
     }
 }

@@ -4,7 +4,7 @@ namespace CRM.Entidades.container
     {
         public long? IDPARCEIRO { get; set; }
         public long? IDUSUARIO { get; set; }
-        public string QTDATENDIMENTO { get; set; }
+        public decimal? QTDATENDIMENTO { get; set; }
         public long? IDPARCEIROVENDEDOR { get; set; }
         public long? IDSAFRA { get; set; }
         public decimal? VALOR { get; set; }
@@ -16,6 +16,6 @@ namespace CRM.Entidades.container
         public string CLIENTE { get; set; }
         public string SAFRA { get; set; }
         public string RSREALIZADO { get; set; }
-        public string QUANTIDADEVISITAS { get; set; }
+        public decimal? QUANTIDADEVISITAS { get; set; }
     }
 }

@@ -9,7 +9,7 @@ namespace CRM.Entidades.container
         public long? IDESTAGIO { get; set; }
         public string ESTAGIODESCRICAO { get; set; }
         public long? IDPARCEIRO { get; set; }
-        public string AREAPLANTIO { get; set; }
+        public decimal? AREAPLANTIO { get; set; }
         public long IDPARCEIROATENDIMENTO { get; set; }
     }
 }

@@ -8,7 +8,7 @@ namespace CRM.Entidades.container
         public string DESCRICAODESPESA { get; set; }
         public long IDDESPESAVIAGEM { get; set; }
         public string DESCRICAOFORNECEDOR { get; set; }
-        public string QUANTIDADEDESPESA { get; set; }
+        public decimal? QUANTIDADEDESPESA { get; set; }
         public decimal? VALOR { get; set; }
         public decimal VALORUNITARIO { get; set; }
         public decimal? VALORTOTAL { get; set; }
@@ -17,10 +17,10 @@ namespace CRM.Entidades.container
         public string PROFISSIONALNOME { get; set; }
         public string NUMERODOC { get; set; }
         public decimal PERCENTUAL { get; set; }
-        public string VALORLEIDOBEM { get; set; }
+        public decimal? VALORLEIDOBEM { get; set; }
         public DateTime? DATAATENDIMENTO { get; set; }
         public string DESCRICAOSERVICO { get; set; }
-        public string VALORTOTALLEIDOBEM { get; set; }
+        public decimal? VALORTOTALLEIDOBEM { get; set; }
         public long? IDATENDIMENTO { get; set; }
         public string REGIONAL { get; set; }
         public string NOMEUSUARIO { get; set; }
@@ -32,7 +32,7 @@ namespace CRM.Entidades.container
         public string OBJETIVOVISITA { get; set; }
         public string ATIVIDADERELACIONADA { get; set; }
         public string HORAS { get; set; }
-        public string KMTOTAL { get; set; }
+        public decimal? KMTOTAL { get; set; }
         public long? IDSERVICOATENDIMENTO { get; set; }
         public long? IDPARCEIRO { get; set; }
         public long? IDUSUARIO { get; set; }

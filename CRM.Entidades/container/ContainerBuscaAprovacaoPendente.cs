@@ -30,7 +30,7 @@ namespace CRM.Entidades.container
         public string NOMECONTATO { get; set; }
         public long? IDPROPRIEDADE { get; set; }
         public string NOMEPROPIEDADE { get; set; }
-        public string AREATOTALPROPIEDADE { get; set; }
+        public decimal? AREATOTALPROPIEDADE { get; set; }
         public DateTime? DATACADASTRO { get; set; }
         public long IDCONSULTOR { get; set; }
         public string STATUSCAMPODEMONSTRATIVO { get; set; }
@@ -39,7 +39,7 @@ namespace CRM.Entidades.container
         public string CODIGOPROPOSTA { get; set; }
         public decimal VALORSOLICITADO { get; set; }
         public decimal VALORAPROVADO { get; set; }
-        public string VALORFINANCIADO { get; set; }
+        public decimal? VALORFINANCIADO { get; set; }
         public DateTime? DATAINICIOVIGENCIA { get; set; }
         public DateTime? DATAFIMVIGENCIA { get; set; }
         public string MODALIDADEFINANCIAMENTO { get; set; }
@@ -56,7 +56,7 @@ namespace CRM.Entidades.container
         public string QUESTIONARIOGERALAPLICADOSITUACAO { get; set; }
         public DateTime? DATACADASTROAVALIACAO { get; set; }
         public long IDCONSULTORAVALIACAO { get; set; }
-        public string AREACAMPODEMONSTRATIVOAVALIACAO { get; set; }
+        public decimal? AREACAMPODEMONSTRATIVOAVALIACAO { get; set; }
         public long IDPARCEIROAVALIACAO { get; set; }
         public string NOMEPARCEIROAVALIACAO { get; set; }
         public long IDPROPRIEDADEAVALIACAO { get; set; }
@@ -81,7 +81,7 @@ namespace CRM.Entidades.container
         public string CAMPODEMONSTRATIVOAUTORIZACAOFECHAMENTOSITUACAO { get; set; }
         public DateTime? DATAHORACADASTROAUTORIZACAOFECHAMENTO { get; set; }
         public long IDCONSULTORAUTORIZACAOFECHAMENTO { get; set; }
-        public string AREACAMPODEMONSTRATIVOAUTORIZACAOFECHAMENTO { get; set; }
+        public decimal? AREACAMPODEMONSTRATIVOAUTORIZACAOFECHAMENTO { get; set; }
         public long IDPARCEIROAUTORIZACAOFECHAMENTO { get; set; }
         public string NOMEPARCEIROAUTORIZACAOFECHAMENTO { get; set; }
         public long IDPROPRIEDADEAUTORIZACAOFECHAMENTO { get; set; }

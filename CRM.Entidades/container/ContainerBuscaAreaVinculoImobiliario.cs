@@ -2,7 +2,7 @@ namespace CRM.Entidades.container
 {
     public class ContainerBuscaAreaVinculoImobiliario
     {
-        public string TIPOAREA { get; set; }
-        public string VALORAREA { get; set; }
+        public decimal? TIPOAREA { get; set; }
+        public decimal? VALORAREA { get; set; }
     }
 }

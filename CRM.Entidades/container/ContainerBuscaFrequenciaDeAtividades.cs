@@ -15,6 +15,6 @@ namespace CRM.Entidades.container
         public long? IDLOCAL { get; set; }
         public string DESCRICAO_LOCAL { get; set; }
         public string DESCRICAO_PRODUTO { get; set; }
-        public string QTDPRODUTO { get; set; }
+        public decimal? QTDPRODUTO { get; set; }
     }
 }

@@ -11,8 +11,8 @@ namespace CRM.Entidades.container
         public string NUMEROPEDIDOORIGEM { get; set; }
         public long? IDPRODUTO { get; set; }
         public long IDPVPEDIDO { get; set; }
-        public string PRECOUNIT { get; set; }
-        public string PRECOTOTAL { get; set; }
+        public decimal? PRECOUNIT { get; set; }
+        public decimal? PRECOTOTAL { get; set; }
         public long? IDPVCONDICAOPAGAMENTO { get; set; }
         public long? IDPVTABELAPRECO { get; set; }
         public string RESPONSAVEL { get; set; }
@@ -23,7 +23,7 @@ namespace CRM.Entidades.container
         public DateTime? DATAFINALATENDIMENTO { get; set; }
         public string NUMEROPEDIDO { get; set; }
         public string CONDICAODEPAGAMENTO { get; set; }
-        public string TABELADEPRECO { get; set; }
-        public string QUANTIDADE_EMBALAGEM { get; set; }
+        public decimal? TABELADEPRECO { get; set; }
+        public decimal? QUANTIDADE_EMBALAGEM { get; set; }
     }
 }

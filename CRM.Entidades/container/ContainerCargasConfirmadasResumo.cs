@@ -11,12 +11,12 @@ namespace CRM.Entidades.container
         public string NUMEROPEDIDOORIGEM { get; set; }
         public long? IDPRODUTO { get; set; }
         public long IDPVPEDIDO { get; set; }
-        public string PRECOUNIT { get; set; }
-        public string PRECOTOTAL { get; set; }
+        public decimal? PRECOUNIT { get; set; }
+        public decimal? PRECOTOTAL { get; set; }
         public long? IDPVCONDICAOPAGAMENTO { get; set; }
         public long? IDPVTABELAPRECO { get; set; }
         public string PRODUTOS { get; set; }
-        public string QUANTIDADEEMBALAGEM { get; set; }
+        public decimal? QUANTIDADEEMBALAGEM { get; set; }
         public decimal? QUANTIDADE { get; set; }
         public decimal? VALORTOTAL { get; set; }
         public long? IDLOCAL { get; set; }

@@ -5,7 +5,7 @@ namespace CRM.Entidades.container
         public long ID { get; set; }
         public string VERSAO { get; set; }
         public string FILIAL { get; set; }
-        public string AREADENEGOCIO { get; set; }
+        public decimal? AREADENEGOCIO { get; set; }
         public string CLASSEDEPRODUTO { get; set; }
         public string CLASSEDEPRODUTOEDITAVEL { get; set; }
         public string REGISTRANTEEDITAVEL { get; set; }
@@ -14,7 +14,7 @@ namespace CRM.Entidades.container
         public string CARTEIRA { get; set; }
         public string META { get; set; }
         public string PREVISAO { get; set; }
-        public string PREVISAODEMARGEM { get; set; }
+        public decimal? PREVISAODEMARGEM { get; set; }
         public string MERCADORODADO { get; set; }
     }
 }

@@ -16,9 +16,9 @@ namespace CRM.Entidades.container
         public string INSCMUNICIPAL { get; set; }
         public string MUNICIPIO { get; set; }
         public string CEP { get; set; }
-        public string TAXAJUROS { get; set; }
+        public decimal? TAXAJUROS { get; set; }
         public string FILIAL { get; set; }
-        public string VALORTOTALLIQUIDOPEDIDO { get; set; }
+        public decimal? VALORTOTALLIQUIDOPEDIDO { get; set; }
         public string ASSINATURAATENDIMENTO { get; set; }
         public long? IDATENDIMENTO { get; set; }
         public long IDPVPEDIDO { get; set; }

@@ -9,8 +9,8 @@ namespace CRM.Entidades.container
         public string NOME { get; set; }
         public string FATURADO { get; set; }
         public bool? CANCELADO { get; set; }
-        public string QTDENTREGAR { get; set; }
-        public string QTDENTREGUE { get; set; }
+        public decimal? QTDENTREGAR { get; set; }
+        public decimal? QTDENTREGUE { get; set; }
         public decimal VALORUNITARIO { get; set; }
         public string NOTAFISCAL { get; set; }
         public string FILIAL { get; set; }

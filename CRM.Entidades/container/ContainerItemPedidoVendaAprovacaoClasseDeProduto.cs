@@ -13,25 +13,25 @@ namespace CRM.Entidades.container
         public int? SITUACAO { get; set; }
         public decimal? QUANTIDADE { get; set; }
         public decimal? VALORTOTAL { get; set; }
-        public string QUANTIDADETROCA { get; set; }
+        public decimal? QUANTIDADETROCA { get; set; }
         public decimal? TOTALSEMDESCONTO { get; set; }
         public decimal? VALORDESCONTO { get; set; }
         public decimal? MARGEM { get; set; }
         public decimal? PERCENTUALDESCONTO { get; set; }
-        public string MARGEMVALOR { get; set; }
+        public decimal? MARGEMVALOR { get; set; }
         public string COMISSAO { get; set; }
         public decimal? COMISSAOPERCENTUAL { get; set; }
         public long? IDPEDIDOVENDA { get; set; }
-        public string QTDE_CASAS_DECIMAIS { get; set; }
+        public decimal? QTDE_CASAS_DECIMAIS { get; set; }
         public string CLASSEDEPRODUTO { get; set; }
-        public string BLOQUEOUDESCONTO { get; set; }
-        public string PENDENTEDESCONTO { get; set; }
-        public string PENDENTEACEITEDESCONTO { get; set; }
-        public string BLOQUEOUMARGEM { get; set; }
-        public string PENDENTEMARGEM { get; set; }
-        public string PENDENTEACEITEMARGEM { get; set; }
-        public string BLOQUEOUCOMISSAO { get; set; }
-        public string PENDENTECOMISSAO { get; set; }
+        public decimal? BLOQUEOUDESCONTO { get; set; }
+        public decimal? PENDENTEDESCONTO { get; set; }
+        public decimal? PENDENTEACEITEDESCONTO { get; set; }
+        public decimal? BLOQUEOUMARGEM { get; set; }
+        public decimal? PENDENTEMARGEM { get; set; }
+        public decimal? PENDENTEACEITEMARGEM { get; set; }
+        public decimal? BLOQUEOUCOMISSAO { get; set; }
+        public decimal? PENDENTECOMISSAO { get; set; }
         public string ACOESAPROVACAO { get; set; }
         public long? IDCONDICAODEPAGAMENTO { get; set; }
     }

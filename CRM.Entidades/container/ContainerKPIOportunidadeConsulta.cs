@@ -7,6 +7,6 @@ namespace CRM.Entidades.container
         public DateTime? DATACADASTRO { get; set; }
         public long? IDUSUARIO { get; set; }
         public string CLIENTE { get; set; }
-        public string VALORATUALIZADO { get; set; }
+        public decimal? VALORATUALIZADO { get; set; }
     }
 }

@@ -2,10 +2,10 @@ namespace CRM.Entidades.container
 {
     public class ContainerKPISaldoEntregaFuturaProdutores
     {
-        public string TOTALSALDOMESATUAL { get; set; }
-        public string TOTALSALDOMESANTERIOR { get; set; }
+        public decimal? TOTALSALDOMESATUAL { get; set; }
+        public decimal? TOTALSALDOMESANTERIOR { get; set; }
         public decimal SALDOMESATUAL { get; set; }
-        public string SALDOMESANTERIOR { get; set; }
+        public decimal? SALDOMESANTERIOR { get; set; }
         public long? IDPARCEIRO { get; set; }
     }
 }

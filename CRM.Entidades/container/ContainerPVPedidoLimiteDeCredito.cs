@@ -6,10 +6,10 @@ namespace CRM.Entidades.container
     {
         public long? IDPARCEIRO { get; set; }
         public long? IDLIMITECREDITO { get; set; }
-        public string VALORLIMITEDECREDITOTOTAL { get; set; }
-        public string VALORLIMITEDECREDITOSALDOUTILIZADO { get; set; }
-        public string VALORLIMITEDECREDITOSALDODISPONIVEL { get; set; }
-        public string VALORUTILIZADOCARTEIRA { get; set; }
+        public decimal? VALORLIMITEDECREDITOTOTAL { get; set; }
+        public decimal? VALORLIMITEDECREDITOSALDOUTILIZADO { get; set; }
+        public decimal? VALORLIMITEDECREDITOSALDODISPONIVEL { get; set; }
+        public decimal? VALORUTILIZADOCARTEIRA { get; set; }
         public DateTime? DATAVENCIMENTO { get; set; }
         public long? IDFILIAL { get; set; }
     }

@@ -15,7 +15,7 @@ namespace CRM.Entidades.container
         public string ORDEMPROCESSO { get; set; }
         public string ORDEMETAPA { get; set; }
         public long? IDUSUARIO { get; set; }
-        public string VALORFAIXA { get; set; }
+        public decimal? VALORFAIXA { get; set; }
         public string FAIXA { get; set; }
         public string ACEITE_PENDENTE { get; set; }
         public string APROVACAO_PENDENTE { get; set; }

@@ -14,8 +14,8 @@ namespace CRM.Entidades.container
         public long? IDPEDIDOVENDA { get; set; }
         public int? SITUACAO { get; set; }
         public decimal PERCENTUAL { get; set; }
-        public string TOTALITEM { get; set; }
-        public string TOTALVENCIMENTO { get; set; }
+        public decimal? TOTALITEM { get; set; }
+        public decimal? TOTALVENCIMENTO { get; set; }
         public string PRIMEIROVENCIMENTO { get; set; }
         public string FILIAL { get; set; }
         public string CODIGOPEDIDO { get; set; }
@@ -25,13 +25,13 @@ namespace CRM.Entidades.container
         public long? IDPARCEIRO { get; set; }
         public string PARCEIRO { get; set; }
         public DateTime DATAPEDIDO { get; set; }
-        public string VALORTOTALPEDIDO { get; set; }
+        public decimal? VALORTOTALPEDIDO { get; set; }
         public decimal? TOTALSEMDESCONTO { get; set; }
-        public string LIMITEDISPONIVEL { get; set; }
+        public decimal? LIMITEDISPONIVEL { get; set; }
         public string SAFRA { get; set; }
         public decimal VALORLIQUIDO { get; set; }
         public decimal VALORTOTALITEM { get; set; }
-        public string MAXDATAHORAALTERACAOCOMISSAO { get; set; }
+        public decimal? MAXDATAHORAALTERACAOCOMISSAO { get; set; }
         public decimal? VALORLIMITE { get; set; }
         public decimal? VALORUTILIZADO { get; set; }
         public DateTime? DATASTATUS { get; set; }

@@ -7,6 +7,6 @@ namespace CRM.Entidades.container
         public bool BloqueiaValorUnitario { get; set; }
         public long? IDPRODUTO { get; set; }
         public long IDPEDIDOVENDACOTAPRODUTO { get; set; }
-        public string QUANTIDADEAPROCESSAR { get; set; }
+        public decimal? QUANTIDADEAPROCESSAR { get; set; }
     }
 }

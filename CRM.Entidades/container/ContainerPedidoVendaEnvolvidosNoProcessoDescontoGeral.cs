@@ -5,7 +5,7 @@ namespace CRM.Entidades.container
         public long? IDPEDIDOVENDA { get; set; }
         public decimal? TOTALSEMDESCONTO { get; set; }
         public decimal? VALORTOTAL { get; set; }
-        public string DESCONTOGERAL { get; set; }
+        public decimal? DESCONTOGERAL { get; set; }
         public string CODIGO { get; set; }
         public long IDPROCESSO { get; set; }
         public string PROCESSO { get; set; }

@@ -9,13 +9,13 @@ namespace CRM.Entidades.container
         public long? IDITEMPEDIDOVENDA { get; set; }
         public long? idPEDIDOVENDABLOQUEIO { get; set; }
         public long? IDUSUARIO { get; set; }
-        public string PENDENTELIMITE { get; set; }
-        public string PENDENTEDESCONTO { get; set; }
-        public string PENDENTECOMISSAO { get; set; }
-        public string PENDENTEDESCONTOGERAL { get; set; }
+        public decimal? PENDENTELIMITE { get; set; }
+        public decimal? PENDENTEDESCONTO { get; set; }
+        public decimal? PENDENTECOMISSAO { get; set; }
+        public decimal? PENDENTEDESCONTOGERAL { get; set; }
         public string PENDENTETROCA { get; set; }
-        public string PENDENTEMARGEMSUBGRUPO { get; set; }
-        public string PENDENTEMARGEMTABELADEPRECO { get; set; }
+        public decimal? PENDENTEMARGEMSUBGRUPO { get; set; }
+        public decimal? PENDENTEMARGEMTABELADEPRECO { get; set; }
         public string PENDENTETIPONEGOCIACAO { get; set; }
         public string PENDENTESEGMENTACAO { get; set; }
         public string PENDENTESEGMENTACAOCLASSEPRODUTO { get; set; }

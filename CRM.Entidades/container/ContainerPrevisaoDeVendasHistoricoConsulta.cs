@@ -2,6 +2,6 @@ namespace CRM.Entidades.container
 {
     public class ContainerPrevisaoDeVendasHistoricoConsulta
     {
-        public string VALORATUALDOLAR { get; set; }
+        public decimal? VALORATUALDOLAR { get; set; }
     }
 }

@@ -22,7 +22,7 @@ namespace CRM.Entidades.container
         public decimal? VOLUME { get; set; }
         public string UMIDADERELATIVAAR { get; set; }
         public string BICOUTILIZADO { get; set; }
-        public string TAMANHOAREA { get; set; }
+        public decimal? TAMANHOAREA { get; set; }
         public long? IDTALHAOFISICO { get; set; }
         public string TALHAOFISICO { get; set; }
         public long? IDVARIEDADE { get; set; }

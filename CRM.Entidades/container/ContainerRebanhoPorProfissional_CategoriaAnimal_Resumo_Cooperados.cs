@@ -3,8 +3,8 @@ namespace CRM.Entidades.container
     public class ContainerRebanhoPorProfissional_CategoriaAnimal_Resumo_Cooperados
     {
         public long? IDPARCEIRO { get; set; }
-        public string QUANTIDADEDECOOPERADOS { get; set; }
-        public string QUANTIDADECOMREBANHO { get; set; }
-        public string QUANTIDADESEMREBANHO { get; set; }
+        public decimal? QUANTIDADEDECOOPERADOS { get; set; }
+        public decimal? QUANTIDADECOMREBANHO { get; set; }
+        public decimal? QUANTIDADESEMREBANHO { get; set; }
     }
 }

@@ -4,7 +4,7 @@ namespace CRM.Entidades.container
     {
         public long? IDPARCEIRO { get; set; }
         public string PROFISSIONAL { get; set; }
-        public string TOTALDECOOPERADO { get; set; }
+        public decimal? TOTALDECOOPERADO { get; set; }
         public string COMREBANHO { get; set; }
         public string SEMREBANHO { get; set; }
     }

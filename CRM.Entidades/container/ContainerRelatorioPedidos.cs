@@ -6,9 +6,9 @@ namespace CRM.Entidades.container
         public long IDPVPEDIDO { get; set; }
         public string PRODUTO { get; set; }
         public decimal? QUANTIDADE { get; set; }
-        public string VALORUNITARIOITEM { get; set; }
-        public string MARGEMITEM { get; set; }
-        public string FATOR { get; set; }
+        public decimal? VALORUNITARIOITEM { get; set; }
+        public decimal? MARGEMITEM { get; set; }
+        public decimal? FATOR { get; set; }
         public string COMISSAO { get; set; }
         public string CHASSI { get; set; }
     }

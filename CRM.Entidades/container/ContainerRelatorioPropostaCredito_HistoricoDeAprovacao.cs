@@ -4,6 +4,6 @@ namespace CRM.Entidades.container
     {
         public long IDPVPEDIDO { get; set; }
         public string APLICARDOCUMENTOCOBRANCAENUM { get; set; }
-        public string VALORPENHOR { get; set; }
+        public decimal? VALORPENHOR { get; set; }
     }
 }

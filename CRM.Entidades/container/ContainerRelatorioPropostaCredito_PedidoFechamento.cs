@@ -13,7 +13,7 @@ namespace CRM.Entidades.container
         public string NIVEL { get; set; }
         public long IDPVPEDIDO { get; set; }
         public string CODIGOPARCELA { get; set; }
-        public string VALORPARCELA { get; set; }
+        public decimal? VALORPARCELA { get; set; }
         public string VENCIMENTOPARCELA { get; set; }
         public decimal COMPOEVALORENTRADA { get; set; }
         public string OBSERVACAOPARCELA { get; set; }

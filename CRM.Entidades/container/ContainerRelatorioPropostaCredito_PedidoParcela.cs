@@ -8,6 +8,6 @@ namespace CRM.Entidades.container
         public decimal AREA { get; set; }
         public decimal? QUANTIDADE { get; set; }
         public decimal? VALOR { get; set; }
-        public string VALORTOTALINSUMOPLANEJADO { get; set; }
+        public decimal? VALORTOTALINSUMOPLANEJADO { get; set; }
     }
 }

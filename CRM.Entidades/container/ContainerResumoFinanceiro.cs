@@ -6,6 +6,6 @@ namespace CRM.Entidades.container
         public decimal? VALORAPAGAR { get; set; }
         public decimal? VALORARECEBER { get; set; }
         public decimal? VALORDISPONIVELPARAVENDA { get; set; }
-        public string AREANEGOCIO { get; set; }
+        public decimal? AREANEGOCIO { get; set; }
     }
 }

@@ -12,7 +12,7 @@ namespace CRM.Entidades.container
         public decimal? PRODUTIVIDADEDOPRODUTOR { get; set; }
         public decimal? PRODUTIVIDADEPREVISTA { get; set; }
         public decimal? PRODUTIVIDADEANTERIOR { get; set; }
-        public string AREAPLANTIO { get; set; }
+        public decimal? AREAPLANTIO { get; set; }
         public long? IDTALHAOFISICO { get; set; }
         public string VARIEDADE { get; set; }
         public string USUARIO { get; set; }
@@ -29,7 +29,7 @@ namespace CRM.Entidades.container
         public string SAFRA { get; set; }
         public string ATIVIDADE { get; set; }
         public string TALHAOFISICO { get; set; }
-        public string AREATALHAO { get; set; }
+        public decimal? AREATALHAO { get; set; }
         public string SIGLATALHAO { get; set; }
         public string TIPODEOCORRENCIA { get; set; }
         public string OCORRENCIA { get; set; }

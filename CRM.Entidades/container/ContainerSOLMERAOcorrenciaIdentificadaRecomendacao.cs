@@ -9,6 +9,6 @@ namespace CRM.Entidades.container
         public decimal TOTAL { get; set; }
         public decimal AREA { get; set; }
         public string UM_PROD { get; set; }
-        public string UM_AREA { get; set; }
+        public decimal? UM_AREA { get; set; }
     }
 }

@@ -31,7 +31,7 @@ namespace CRM.Entidades.container
         public DateTime? DATAAPLICACAODATE { get; set; }
         public DateTime? DATAINI { get; set; }
         public string HORAINI { get; set; }
-        public string AREATALHAOFISICO { get; set; }
-        public string UNAREATALHAOFISICO { get; set; }
+        public decimal? AREATALHAOFISICO { get; set; }
+        public decimal? UNAREATALHAOFISICO { get; set; }
     }
 }

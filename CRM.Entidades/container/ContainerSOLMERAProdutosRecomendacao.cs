@@ -13,7 +13,7 @@ namespace CRM.Entidades.container
         public string ModoAplicacao { get; set; }
         public long? IDATENDIMENTO { get; set; }
         public decimal AREA { get; set; }
-        public string SIGLAAREA { get; set; }
+        public decimal? SIGLAAREA { get; set; }
         public long? IDRECOMENDACAO { get; set; }
     }
 }

@@ -30,6 +30,6 @@ namespace CRM.Entidades.container
         public string STANDDESCRICAO { get; set; }
         public DateTime? DATAINICIO { get; set; }
         public string NOMETALHAOFISICO { get; set; }
-        public string AREATALHAOFISICO { get; set; }
+        public decimal? AREATALHAOFISICO { get; set; }
     }
 }

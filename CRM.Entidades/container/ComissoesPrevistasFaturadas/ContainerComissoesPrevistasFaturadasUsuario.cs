@@ -4,6 +4,6 @@ namespace CRM.Entidades.container.ComissoesPrevistasFaturadas
     {
         public string NOMEUSUARIO { get; set; }
         public long? IDUSUARIO { get; set; }
-        public string COMISSAOTOTAL { get; set; }
+        public decimal? COMISSAOTOTAL { get; set; }
     }
 }

@@ -6,13 +6,13 @@ namespace CRM.Entidades.container.ComissoesPrevistasFaturadas
         public string CODIGO { get; set; }
         public long? IDUNIDADEDEMEDIDA { get; set; }
         public decimal? QUANTIDADEFATURADA { get; set; }
-        public string VALORCONFIRMADO { get; set; }
-        public string VALORPREVISTO { get; set; }
+        public decimal? VALORCONFIRMADO { get; set; }
+        public decimal? VALORPREVISTO { get; set; }
         public decimal? VALORCOMISSAO { get; set; }
-        public string QUANTIDADEPEDIDO { get; set; }
+        public decimal? QUANTIDADEPEDIDO { get; set; }
         public decimal? COMISSAOPERCENTUAL { get; set; }
         public string DESCRICAOUNIDADEDEMEDIDA { get; set; }
-        public string COMISSAOPERCENTUALCALCULADO { get; set; }
+        public decimal? COMISSAOPERCENTUALCALCULADO { get; set; }
         public string SIMBOLO { get; set; }
         public string SIMBOLODECIMAL { get; set; }
         public string SIMBOLOAGRUPAMENTO { get; set; }

@@ -9,7 +9,7 @@ namespace CRM.Entidades.container.ContainerEstatisticaPelnedex
         public long? IDUSUARIO { get; set; }
         public string WEB { get; set; }
         public string MOVEL { get; set; }
-        public string QTDE_VEICULO { get; set; }
+        public decimal? QTDE_VEICULO { get; set; }
         public long? IDPARCEIRO { get; set; }
         public string CONTA { get; set; }
         public bool? ATIVO { get; set; }
@@ -19,10 +19,10 @@ namespace CRM.Entidades.container.ContainerEstatisticaPelnedex
         public string NOME { get; set; }
         public string ATIVO_ATUAL { get; set; }
         public DateTime? DATACADASTRO { get; set; }
-        public string QTDE_VEICULO_ATUAL { get; set; }
-        public string QTDE_PARCEIRO_ATUAL { get; set; }
-        public string QTDE_ATENDIMENTOS { get; set; }
-        public string QTDE_PED { get; set; }
+        public decimal? QTDE_VEICULO_ATUAL { get; set; }
+        public decimal? QTDE_PARCEIRO_ATUAL { get; set; }
+        public decimal? QTDE_ATENDIMENTOS { get; set; }
+        public decimal? QTDE_PED { get; set; }
         public string SINCRONIZACOES { get; set; }
         public string ACESSOS { get; set; }
         public string PERFIL_WEB_HISTORICO { get; set; }

@@ -9,13 +9,13 @@ namespace CRM.Entidades.container.ContainerEstatisticaPelnedex
         public bool? ativo { get; set; }
         public string MOVEL { get; set; }
         public string WP { get; set; }
-        public string QTDE_VEICULO { get; set; }
+        public decimal? QTDE_VEICULO { get; set; }
         public long? IDLOCAL { get; set; }
         public long? IDPARCEIRO { get; set; }
         public string ano { get; set; }
-        public string QTDE_ATENDIMENTOS { get; set; }
-        public string QTDE_PED { get; set; }
-        public string QTDE_PED_NOVO { get; set; }
+        public decimal? QTDE_ATENDIMENTOS { get; set; }
+        public decimal? QTDE_PED { get; set; }
+        public decimal? QTDE_PED_NOVO { get; set; }
         public string CONTA { get; set; }
     }
 }

@@ -12,6 +12,6 @@ namespace CRM.Entidades.container.ContainerEstatisticaPelnedex
         public string LOGIN { get; set; }
         public string NOME { get; set; }
         public DateTime? DATA_ACESSOS { get; set; }
-        public string QTDE_ACESSOS { get; set; }
+        public decimal? QTDE_ACESSOS { get; set; }
     }
 }

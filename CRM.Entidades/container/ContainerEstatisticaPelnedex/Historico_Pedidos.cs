@@ -6,12 +6,12 @@ namespace CRM.Entidades.container.ContainerEstatisticaPelnedex
     {
         public long? IDUSUARIO { get; set; }
         public DateTime? DATA { get; set; }
-        public string QTDE_PED { get; set; }
+        public decimal? QTDE_PED { get; set; }
         public string LOGIN { get; set; }
         public string NOME { get; set; }
         public DateTime? DATA_PEDIDOS { get; set; }
-        public string QTDE_PEDIDOS { get; set; }
+        public decimal? QTDE_PEDIDOS { get; set; }
         public string MODELO_PEDIDO { get; set; }
-        public string QTDE_PED_NOVO { get; set; }
+        public decimal? QTDE_PED_NOVO { get; set; }
     }
 }

@@ -10,6 +10,6 @@ namespace CRM.Entidades.container.ContainerEstatisticaPelnedex
         public string LOGIN { get; set; }
         public string NOME { get; set; }
         public DateTime? DATA_SINCRONIZACOES { get; set; }
-        public string QTDE_SINCRONIZACOES { get; set; }
+        public decimal? QTDE_SINCRONIZACOES { get; set; }
     }
 }

@@ -1,3 +1,4 @@
+using CRM.Entidades.enums;
 using System;
 
 namespace CRM.Entidades.container
@@ -6,7 +7,7 @@ namespace CRM.Entidades.container
     {
         public string IDOrdemCarregamento { get; set; }
         public string Codigo { get; set; }
-        public int Status { get; set; }
+        public OrdemCarregamentoStatus Status { get; set; }
         public string Parceiro { get; set; }
         public DateTime? DataMovimento { get; set; }
         public long? IDPARCEIRO { get; set; }

@@ -1,3 +1,4 @@
+using CRM.Entidades.enums;
 using System;
 
 namespace CRM.Entidades.container
@@ -11,7 +12,7 @@ namespace CRM.Entidades.container
         public DateTime? Datahora { get; set; }
         public string Situacao { get; set; }
         public int? IDChave { get; set; }
-        public int Atividade { get; set; }
+        public FluxoDeAtividadeEtapaAtividadeAtividade Atividade { get; set; }
         public long? IDFluxoDeAtividadeAcompanhamento { get; set; }
         public long? IDTalhao { get; set; }
         public int ID { get; set; }

@@ -9,7 +9,7 @@ namespace CRM.Entidades.container
     {
         public bool UsuarioADM { get; set; }
         public ConsultorEnum TipoConsultor { get; set; }
-        public string SituacaoUsuario { get; set; }
+        public SituacaoUsuarioEnum SituacaoUsuario { get; set; }
         public List<Usuario> Usuario { get; set; }
         public DateTime? DataInicio { get; set; }
         public DateTime? DataFim { get; set; }

@@ -2,6 +2,7 @@ namespace CRM.Entidades.container
 {
     public enum SolicitanteOrigem
     {
+        WebAgendaSimples,
         pedido,
         produto
     }

@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.enums;
 using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
@@ -45,7 +46,7 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public Parceiro Parceiro { get; set; }
         [Column("SITUACAO")]
-        public int Situacao { get; set; }
+        public AvaliacaoMaquinaSituacao Situacao { get; set; }
         [NotMapped]
         public Usuario UsuarioEntidade { get; set; }
         [NotMapped]

@@ -1,5 +1,6 @@
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.enums;
 using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
@@ -12,8 +13,12 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public string Chave { get; set; }
         [Column("EXIBIR")]
-        public bool? Exibir { get; set; }
+        public ConfiguracaoExibicaoSeletor Exibir { get; set; }
         [Column("IDCONFIGURADORLEAD")]
         public long? IDConfiguradorLead { get; set; }
+        [Column("NOMENCLATURA")]
+        public string Nomenclatura { get; set; }
+        [NotMapped]
+        public int Tipo { get; set; }
     }
 }

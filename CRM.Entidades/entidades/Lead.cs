@@ -21,6 +21,8 @@ namespace CRM.Entidades.entidades
         public string Cep { get; set; }
         [NotMapped]
         public Cidade CidadeEntidade { get; set; }
+        [Column("CORPADRAOETAPAVENCIDA")]
+        public string CorPadraoEtapaVencida { get; set; }
         [Column("DATAHORACADASTRO")]
         public DateTime? DataHoraCadastro { get; set; }
         [NotMapped]
@@ -54,7 +56,11 @@ namespace CRM.Entidades.entidades
         [Column("INSTAGRAM")]
         public string Instagram { get; set; }
         [NotMapped]
+        public List<LeadAnexo> LeadAnexos { get; set; }
+        [NotMapped]
         public List<LeadInformacoesAdicionais> LeadInformacoesAdicionais { get; set; }
+        [NotMapped]
+        public List<LeadProduto> LeadProdutos { get; set; }
         [Column("LINKEDIN")]
         public string Linkedin { get; set; }
         [Column("NOME")]

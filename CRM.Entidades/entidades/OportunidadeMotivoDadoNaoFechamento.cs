@@ -1,5 +1,6 @@
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.enums;
 using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
@@ -10,7 +11,7 @@ namespace CRM.Entidades.entidades
         [Key] [Column("IDOPORTUNIDADEMOTIVODADONAOFECHAMENTO")]
         public long IDOportunidadeMotivoDadoNaoFechamento { get; set; }
         [Column("DADODENAOFECHAMENTO")]
-        public decimal DadoDeNaoFechamento { get; set; }
+        public DadoDeNaoFechamento DadoDeNaoFechamento { get; set; }
         [Column("IDOPORTUNIDADEMOTIVO")]
         public long? IDOportunidadeMotivo { get; set; }
         [Column("NOMENCLATURA")]

@@ -36,6 +36,10 @@ namespace CRM.Entidades.entidades
         public string AtividadeMes9Entidade { get; set; }
         [Column("ATIVIDADEPARAMES")]
         public string AtividadeParaMes { get; set; }
+        [NotMapped]
+        public Cultura CulturaEntidade { get; set; }
+        [NotMapped]
+        public Dor DorEntidade { get; set; }
         [Column("IDATIVIDADEMES1")]
         public long? IDAtividadeMes1 { get; set; }
         [Column("IDATIVIDADEMES10")]
@@ -70,6 +74,8 @@ namespace CRM.Entidades.entidades
         public long? IDPOMarketingGeral { get; set; }
         [NotMapped]
         public long IDParceiro { get; set; }
+        [NotMapped]
+        public Parceiro ParceiroEntidade { get; set; }
         [Column("POMPA")]
         public string Pompa { get; set; }
         [Column("QUANTIDADEMES1")]

@@ -26,6 +26,8 @@ namespace CRM.Entidades.entidades
         public long? IDCondicaoDePagamento { get; set; }
         [Column("IDLOCALENTREGA")]
         public long? IDLocalEntrega { get; set; }
+        [NotMapped]
+        public long IDSafra { get; set; }
         [Column("PARCIALMENTEATENDIDO")]
         public bool? Parcialmenteatendido { get; set; }
     }

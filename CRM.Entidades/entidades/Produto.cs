@@ -23,6 +23,8 @@ namespace CRM.Entidades.entidades
         public string Codigobarras { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
+        [Column("DISPONIVEL")]
+        public int Disponivel { get; set; }
         [Column("DOSE")]
         public decimal Dose { get; set; }
         [Column("FATORCONVERSAO")]
@@ -87,6 +89,8 @@ namespace CRM.Entidades.entidades
         public List<ProdutoClasse> ProdutoClasse { get; set; }
         [Column("PRODUTOSUPORTARMONITOR")]
         public int? ProdutoSuportarMonitor { get; set; }
+        [Column("PRODUTOTIPO")]
+        public int ProdutoTipo { get; set; }
         [Column("PRODUTOAGRICOLA")]
         public string Produtoagricola { get; set; }
         [Column("QUANTIDADEAPRESENTACAO")]

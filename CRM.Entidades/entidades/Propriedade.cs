@@ -13,12 +13,16 @@ namespace CRM.Entidades.entidades
         public long IDPropriedade { get; set; }
         [Column("ALTITUDE")]
         public string Altitude { get; set; }
+        [Column("AREAFORMATADA")]
+        public string AreaFormatada { get; set; }
         [Column("AREATOTAL")]
         public decimal? AreaTotal { get; set; }
         [Column("BLOQUEADO")]
         public bool? Bloqueado { get; set; }
         [Column("CAR")]
         public string Car { get; set; }
+        [NotMapped]
+        public Cidade CidadeEntidade { get; set; }
         [Column("CODIGO")]
         public string Codigo { get; set; }
         [Column("DATAALTERACAO")]
@@ -37,14 +41,10 @@ namespace CRM.Entidades.entidades
         public long? IDGrupoEmpresarial { get; set; }
         [NotMapped]
         public long? IDLocal { get; set; }
-        [Column("IDUNIDADEDEMEDIDA")]
-        public long? IDUnidadeDeMedida { get; set; }
         [Column("IDUSUARIO")]
         public long? IDUsuario { get; set; }
         [Column("IDRESERVATORIO")]
         public long? Idreservatorio { get; set; }
-        [Column("LATITUDE")]
-        public string Latitude { get; set; }
         [NotMapped]
         public List<PlanoSafra> ListaPlanoSafra { get; set; }
         [NotMapped]
@@ -55,8 +55,6 @@ namespace CRM.Entidades.entidades
         public List<Vistoriarebanholeiteiro> ListaVistoriaRebanhoLeiteiro { get; set; }
         [NotMapped]
         public Local Local { get; set; }
-        [Column("LONGITUDE")]
-        public string Longitude { get; set; }
         [NotMapped]
         public string Nome { get; set; }
         [NotMapped]
@@ -71,6 +69,12 @@ namespace CRM.Entidades.entidades
         public decimal? areaTotal { get => AreaTotal; set => AreaTotal = value; }
         [Column("DESCRICAO")]
         public string descricao { get; set; }
+        [Column("IDUNIDADEDEMEDIDA")]
+        public long idunidadedemedida { get; set; }
+        [Column("LATITUDE")]
+        public string latitude { get; set; }
+        [Column("LONGITUDE")]
+        public string longitude { get; set; }
         [NotMapped]
         public decimal vi_areaCultivavel { get; set; }
         [NotMapped]

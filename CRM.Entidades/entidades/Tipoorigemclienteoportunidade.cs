@@ -8,7 +8,7 @@ namespace CRM.Entidades.entidades
     public class Tipoorigemclienteoportunidade : SyncEntity
     {
         [Key] [Column("IDTIPOORIGEMCLIENTEOPORTUNIDADE")]
-        public long IdTipoOrigemClienteOportunidade { get; set; }
+        public long idtipoorigemclienteoportunidade { get; set; }
         [Column("ATIVO")]
         public bool? Ativo { get; set; }
         [Column("CLIENTE")]

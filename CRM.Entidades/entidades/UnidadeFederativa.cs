@@ -26,6 +26,8 @@ namespace CRM.Entidades.entidades
         public string Ilike { get; set; }
         [Column("SIGLA")]
         public string Sigla { get; set; }
+        [Column("SIGLADESCRICAO")]
+        public string SiglaDescricao { get; set; }
         [Column("UF")]
         public string Uf { get; set; }
         [Column("DESCRICAO")]

@@ -11,7 +11,7 @@ namespace CRM.Entidades.entidades
         [Key] [Column("IDDCDBID")]
         public long IDDCDbId { get; set; }
         [Column("DBID")]
-        public int DbId { get; set; }
+        public long DbId { get; set; }
         [Column("FIMULTIMATRANSMISSAO")]
         public DateTime? FimUltimaTransmissao { get; set; }
         [Column("FIMULTIMATRANSMISSAOBASE")]

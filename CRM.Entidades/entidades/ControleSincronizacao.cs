@@ -5,24 +5,21 @@ using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
+    /// <summary>
+    /// Sync bookkeeping of one local table (kept in the client database, not synced itself).
+    /// </summary>
     [Table("CONTROLESINCRONIZACAO")]
-    public class ControleSincronizacao : SyncEntity
+    public class ControleSincronizacao : ISQLiteEntity
     {
-        [Key] [Column("IDCONTROLESINCRONIZACAO")]
-        public long IDControleSincronizacao { get; set; }
+        [Key] [Column("TABLE_NAME")]
+        public string TableName { get; set; }
         [Column("LASTDELETE")]
         public DateTime? LastDelete { get; set; }
         [Column("LASTSYNC")]
         public DateTime? LastSync { get; set; }
-        [Column("LOCALSYNCED")]
+        [Column("LOCAL_SYNCED")]
         public bool LocalSynced { get; set; }
         [Column("LOCALTIMESTAMP")]
         public DateTime LocalTimestamp { get; set; }
-        [Column("LOCAL_SYNCED")]
-        public string Local_synced { get; set; }
-        [NotMapped]
-        public string TableName { get; set; }
-        [Column("TABLE_NAME")]
-        public string Table_Name { get; set; }
     }
 }

@@ -13,13 +13,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("TABLE_NAME")]
         public string TableName { get; set; }
-        [Column("LASTDELETE")]
+        [Column("LAST_DELETE")]
         public DateTime? LastDelete { get; set; }
         [Column("LASTSYNC")]
         public DateTime? LastSync { get; set; }
         [Column("LOCAL_SYNCED")]
         public bool LocalSynced { get; set; }
-        [Column("LOCALTIMESTAMP")]
+        [Column("LOCAL_TIMESTAMP")]
         public DateTime LocalTimestamp { get; set; }
     }
 }

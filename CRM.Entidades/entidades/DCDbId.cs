@@ -5,8 +5,11 @@ using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
+    /// <summary>
+    /// This device's database id from the server and its transfer times (client database only, not synced).
+    /// </summary>
     [Table("DCDBID")]
-    public class DCDbId : SyncEntity
+    public class DCDbId : ISQLiteEntity
     {
         [Key] [Column("IDDCDBID")]
         public long IDDCDbId { get; set; }

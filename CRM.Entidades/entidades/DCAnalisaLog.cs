@@ -4,8 +4,11 @@ using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
+    /// <summary>
+    /// Local sync and log bookkeeping (client database only, not synced).
+    /// </summary>
     [Table("DCANALISALOG")]
-    public class DCAnalisaLog : SyncEntity
+    public class DCAnalisaLog : ISQLiteEntity
     {
         [Key] [Column("IDDCANALISALOG")]
         public long Iddcanalisalog { get; set; }

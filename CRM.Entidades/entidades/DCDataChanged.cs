@@ -5,8 +5,11 @@ using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
+    /// <summary>
+    /// Local sync and log bookkeeping (client database only, not synced).
+    /// </summary>
     [Table("DCDATACHANGED")]
-    public class DCDataChanged : SyncEntity
+    public class DCDataChanged : ISQLiteEntity
     {
         [Key] [Column("IDDCDATACHANGED")]
         public long IDDCDataChanged { get; set; }

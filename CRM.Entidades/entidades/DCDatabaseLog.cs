@@ -4,8 +4,11 @@ using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
+    /// <summary>
+    /// Local sync and log bookkeeping (client database only, not synced).
+    /// </summary>
     [Table("DCDATABASELOG")]
-    public class DCDatabaseLog : SyncEntity
+    public class DCDatabaseLog : ISQLiteEntity
     {
         [Key] [Column("IDDCDATABASELOG")]
         public long IDDCDatabaseLog { get; set; }

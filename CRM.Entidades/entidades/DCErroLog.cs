@@ -5,8 +5,11 @@ using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
+    /// <summary>
+    /// Local sync and log bookkeeping (client database only, not synced).
+    /// </summary>
     [Table("DCERROLOG")]
-    public class DCErroLog : SyncEntity
+    public class DCErroLog : ISQLiteEntity
     {
         [Key] [Column("IDDCERROLOG")]
         public long IDDCErroLog { get; set; }

@@ -5,8 +5,11 @@ using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
+    /// <summary>
+    /// Local sync and log bookkeeping (client database only, not synced).
+    /// </summary>
     [Table("DCLOGESTATISTICA")]
-    public class DCLogEstatistica : SyncEntity
+    public class DCLogEstatistica : ISQLiteEntity
     {
         [Key] [Column("IDDCLOGESTATISTICA")]
         public long iddclogestatistica { get; set; }

@@ -5,8 +5,11 @@ using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
+    /// <summary>
+    /// Local sync and log bookkeeping (client database only, not synced).
+    /// </summary>
     [Table("DCLOGSTATE")]
-    public class DCLogstate : SyncEntity
+    public class DCLogstate : ISQLiteEntity
     {
         [Key] [Column("IDDCLOGSTATE")]
         public long IDDCLogstate { get; set; }

@@ -4,8 +4,11 @@ using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
+    /// <summary>
+    /// Local sync and log bookkeeping (client database only, not synced).
+    /// </summary>
     [Table("DCSYNCID")]
-    public class DCSyncID : SyncEntity
+    public class DCSyncID : ISQLiteEntity
     {
         [Key] [Column("IDDCSYNCID")]
         public long IDDCSyncID { get; set; }

@@ -5,8 +5,11 @@ using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
+    /// <summary>
+    /// Local sync and log bookkeeping (client database only, not synced).
+    /// </summary>
     [Table("DCTABLENAME")]
-    public class DCTableName : SyncEntity
+    public class DCTableName : ISQLiteEntity
     {
         [Key] [Column("IDDCTABLENAME")]
         public long IDDCTableName { get; set; }

@@ -2,7 +2,7 @@ namespace CRM.Entidades.container
 {
     public class ContainerAcompanhamentoSafraAssistTecnica_Producao
     {
-        public decimal AREATOTAL { get; set; }
+        public decimal? AREATOTAL { get; set; }
         public decimal? PRODUCAOTOTAL { get; set; }
         public decimal? PRODUTIVIDADEPREVISTA { get; set; }
         public decimal? PRODUTIVIDADECOLHEITA { get; set; }

@@ -2,7 +2,7 @@ namespace CRM.Entidades.container
 {
     public class ContainerAcompanhamentoSafraAssistTecnica_Stands
     {
-        public decimal AreaTotal { get; set; }
+        public decimal? AreaTotal { get; set; }
         public string UnidadeDeMedida { get; set; }
         public long? IDSTAND { get; set; }
         public string STAND { get; set; }

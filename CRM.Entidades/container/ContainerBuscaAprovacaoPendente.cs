@@ -25,7 +25,7 @@ namespace CRM.Entidades.container
         public string NOMECONSULTOR { get; set; }
         public DateTime? DATAHORASOLICITACAO { get; set; }
         public long IDCONSULTORLGPD { get; set; }
-        public long IDCAMPODEMONSTRATIVO { get; set; }
+        public long? IDCAMPODEMONSTRATIVO { get; set; }
         public long? IDCONTATO { get; set; }
         public string NOMECONTATO { get; set; }
         public long? IDPROPRIEDADE { get; set; }
@@ -76,7 +76,7 @@ namespace CRM.Entidades.container
         public int? SITUACAO { get; set; }
         public long? IDSITUACAO { get; set; }
         public long IDETAPAAVALIACAO { get; set; }
-        public long IDCAMPODEMONSTRATIVOAUTORIZACAOFECHAMENTO { get; set; }
+        public long? IDCAMPODEMONSTRATIVOAUTORIZACAOFECHAMENTO { get; set; }
         public long IDCAMPODEMONSTRATIVOAUTORIZACAO { get; set; }
         public string CAMPODEMONSTRATIVOAUTORIZACAOFECHAMENTOSITUACAO { get; set; }
         public DateTime? DATAHORACADASTROAUTORIZACAOFECHAMENTO { get; set; }

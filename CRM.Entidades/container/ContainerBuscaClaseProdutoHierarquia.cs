@@ -12,6 +12,6 @@ namespace CRM.Entidades.container
         public string DESCRICAO_MARCA { get; set; }
         public long IDCLASSEDEPRODUTO_GRUPO { get; set; }
         public string DESCRICAO_GRUPO { get; set; }
-        public long IDLOCALNOTAFISCAL { get; set; }
+        public long? IDLOCALNOTAFISCAL { get; set; }
     }
 }

@@ -4,7 +4,7 @@ namespace CRM.Entidades.container
     {
         public long IDTabelaPreco { get; set; }
         public long? IDRegiao { get; set; }
-        public long IDUFDestino { get; set; }
+        public long? IDUFDestino { get; set; }
         public long IDSafra { get; set; }
         public long IDLocalFaturamento { get; set; }
         public bool Troca { get; set; }

@@ -17,7 +17,7 @@ namespace CRM.Entidades.container
         public long? IDPARCEIRO { get; set; }
         public long? IDPROPRIEDADE { get; set; }
         public bool VENDADIRETA { get; set; }
-        public int STATUS { get; set; }
+        public int? STATUS { get; set; }
         public DateTime DATAHORACADASTRO { get; set; }
     }
 }

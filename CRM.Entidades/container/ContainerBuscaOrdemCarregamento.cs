@@ -11,7 +11,7 @@ namespace CRM.Entidades.container
         public string Parceiro { get; set; }
         public DateTime? DataMovimento { get; set; }
         public long? IDPARCEIRO { get; set; }
-        public int TIPOORDEMCARREGAMENTO { get; set; }
+        public TipoOrdemCarregamento TIPOORDEMCARREGAMENTO { get; set; }
         public string DESCRICAOTRANSPORTADORA { get; set; }
         public long IDUSUARIOCADASTRO { get; set; }
         public string NOME { get; set; }

@@ -5,7 +5,7 @@ namespace CRM.Entidades.container
 {
     public class ContainerBuscaPrecoEEstoque
     {
-        public long IDUFDestino { get; set; }
+        public long? IDUFDestino { get; set; }
         public UnidadeFederativa UFDestinoEntidade { get; set; }
         public decimal EstoqueReal { get; set; }
         public decimal SaidaPrevistaReal { get; set; }

@@ -1,3 +1,5 @@
+using CRM.Entidades.enums;
+
 namespace CRM.Entidades.container
 {
     public class ContainerBuscaPrecoPorPedidoOuContacaoRetorno
@@ -10,6 +12,6 @@ namespace CRM.Entidades.container
         public decimal QuantidadeMaximaItem { get; set; }
         public decimal CustoUnitario { get; set; }
         public long? IDPVTabelaPrecoItem { get; set; }
-        public decimal TipoDescontoPadrao { get; set; }
+        public TipoDescontoPadrao TipoDescontoPadrao { get; set; }
     }
 }

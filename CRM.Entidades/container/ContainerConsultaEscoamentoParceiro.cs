@@ -7,7 +7,7 @@ namespace CRM.Entidades.container
         public string SAFRADESCRICAO { get; set; }
         public string PARCEIRODESCRICAO { get; set; }
         public string PROPRIEDADEDESCRICAO { get; set; }
-        public int STATUS { get; set; }
+        public int? STATUS { get; set; }
         public bool VENDADIRETA { get; set; }
         public decimal POTENCIAL { get; set; }
         public decimal QUANTIDADEPOTENCIAL { get; set; }

@@ -7,7 +7,7 @@ namespace CRM.Entidades.container
         public string CHAVE { get; set; }
         public string NUMEROPEDIDO { get; set; }
         public string SETOR { get; set; }
-        public int STATUS { get; set; }
+        public int? STATUS { get; set; }
         public string VENDEDOR { get; set; }
         public string EMPRESA { get; set; }
         public string FILIAL { get; set; }

@@ -1,3 +1,5 @@
+using CRM.Entidades.enums;
+
 namespace CRM.Entidades.container
 {
     public class ContainerPedidoAnteriorDoPainel
@@ -7,7 +9,7 @@ namespace CRM.Entidades.container
         public long IDLOCALFATURAMENTO { get; set; }
         public long? IDLOCALENTREGA { get; set; }
         public long IDPVTIPODENEGOCIACAO { get; set; }
-        public string PVFRETETIPO { get; set; }
+        public PVFreteTipo? PVFRETETIPO { get; set; }
         public long? IDPVCONDICAOPAGAMENTO { get; set; }
         public long? IDPRODUTO { get; set; }
         public long? IDPVTABELAPRECO { get; set; }

@@ -4,7 +4,7 @@ namespace CRM.Entidades.container
     {
         public long? IDPARCEIRO { get; set; }
         public long? IDPROPRIEDADE { get; set; }
-        public decimal AREATOTAL { get; set; }
+        public decimal? AREATOTAL { get; set; }
         public string DESCRICAO { get; set; }
         public decimal? AREACULTIVAVEL { get; set; }
         public string CPFCNPJ { get; set; }

@@ -1,10 +1,12 @@
+using CRM.Entidades.enums;
+
 namespace CRM.Entidades.container
 {
     public class ContainerRelatorioCampoDemonstrativoAvaliacoes
     {
         public long? IDQUESTIONARIOGERAL { get; set; }
         public string QUESTIONARIO_DESCRICAO { get; set; }
-        public int TIPOOPCAO { get; set; }
+        public QuestionarioGeralQuestaoTipoOpcao TIPOOPCAO { get; set; }
         public string QUESTAO { get; set; }
         public long IDQUESTIONARIOGERALAPLICADORESPOSTA { get; set; }
         public string RESPOSTA { get; set; }

@@ -1,3 +1,4 @@
+using CRM.Entidades.enums;
 using System;
 
 namespace CRM.Entidades.container
@@ -15,7 +16,7 @@ namespace CRM.Entidades.container
         public string CODIGOPARCELA { get; set; }
         public decimal? VALORPARCELA { get; set; }
         public string VENCIMENTOPARCELA { get; set; }
-        public decimal COMPOEVALORENTRADA { get; set; }
+        public CompoeValorDeEnum COMPOEVALORENTRADA { get; set; }
         public string OBSERVACAOPARCELA { get; set; }
         public long IDPVPEDIDODADOBANCARIO { get; set; }
         public string AGENCIA { get; set; }

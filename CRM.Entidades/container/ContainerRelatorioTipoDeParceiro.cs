@@ -24,7 +24,7 @@ namespace CRM.Entidades.container
         public bool? BLOQUEADO { get; set; }
         public string ISCHAVEERP { get; set; }
         public string CHAVEERP { get; set; }
-        public long IDLOCALPADRAO { get; set; }
+        public long? IDLOCALPADRAO { get; set; }
         public long? IDGRUPOEMPRESARIAL { get; set; }
         public long? IDPARCEIROSUPERIOR { get; set; }
         public long? IDUSUARIOULTIMAALTERACAOGERENTE { get; set; }

@@ -21,7 +21,7 @@ namespace CRM.Entidades.container
         public long? IDFILIAL { get; set; }
         public string INICIOVIGENCIA_FILIAL { get; set; }
         public string FIMVIGENCIA_FILIAL { get; set; }
-        public long IDUFDESTINO { get; set; }
+        public long? IDUFDESTINO { get; set; }
         public string INICIOVIGENCIA_UFDESTINO { get; set; }
         public string FIMVIGENCIA_UFDESTINO { get; set; }
         public long? IDLOCAL { get; set; }

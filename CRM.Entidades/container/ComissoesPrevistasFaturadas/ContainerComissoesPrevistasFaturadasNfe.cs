@@ -1,3 +1,4 @@
+using CRM.Entidades.enums;
 using System;
 
 namespace CRM.Entidades.container.ComissoesPrevistasFaturadas
@@ -11,7 +12,7 @@ namespace CRM.Entidades.container.ComissoesPrevistasFaturadas
         public DateTime? DATA { get; set; }
         public string NOMEPARCEIRO { get; set; }
         public long? IDPVCONDICAOPAGAMENTO { get; set; }
-        public int TIPOCONDICAOPAGAMENTO { get; set; }
+        public PVTipoCondicaoPagamento TIPOCONDICAOPAGAMENTO { get; set; }
         public long? IDLOCAL { get; set; }
         public long? IDPARCEIRO { get; set; }
     }

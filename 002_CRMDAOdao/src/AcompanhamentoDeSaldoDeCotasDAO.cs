@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using CRM.DAO.databaseController;
 using CRM.DAO.interfaces;
 using CRM.Entidades.container;
 using CRM.Entidades.entidades;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Xml.Serialization;
-using CRM.Contexto;
 using CRM.DAO.interfaces;
 using CRM.Entidades.entidades;
 using CRM.Entidades.misc;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using CRM.DAO.dao.contexto;
+using CRM.DAO.contexto;
 using CRM.DAO.interfaces;
 using CRM.Entidades.entidades;
 

@@ -1,6 +1,5 @@
 namespace CRM.DAO.dao
 {
-    using Contexto;
     using CRM.Entidades.entidades;
     using System;
     using System.Collections.Generic;

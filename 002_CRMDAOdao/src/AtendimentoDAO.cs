@@ -1,6 +1,6 @@
 using CRM.DAO.contexto;
 using CRM.DAO.interfaces;
-using CRM.DAO.util;
+using CRM.DAO.utils;
 using CRM.Entidades.container;
 using CRM.Entidades.entidades;
 using System;

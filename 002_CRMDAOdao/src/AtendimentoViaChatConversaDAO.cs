@@ -43,7 +43,7 @@ namespace CRM.DAO.dao
 
         public AtendimentoViaChatConversa Get(long IDUsuario)
         {
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(this.TransactionDB))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(this.TransactionDB))
             {
                 this.PreparaSQLGet(oSQL, this.Contexto.Instance.IDUsuario);
                 return oSQL.OpenFirstOrDefault<AtendimentoViaChatConversa>();
@@ -56,7 +56,7 @@ namespace CRM.DAO.dao
         /// </summary>
         public async Task<AtendimentoViaChatConversa> GetPorCanalDescricaoAsync(string Canal)
         {
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(this.TransactionDB))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(this.TransactionDB))
             {
                 oSQL.SQL = @"SELECT " + GetStringPersistableAttributes() + @"
                             FROM ATENDIMENTOVIACHATCONVERSA
@@ -68,7 +68,7 @@ namespace CRM.DAO.dao
 
         public async Task<AtendimentoViaChatConversa> GetAsync(long IDChatConversa)
         {
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(this.TransactionDB))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(this.TransactionDB))
             {
                 this.PreparaSQLGet(oSQL, IDChatConversa);
                 return await oSQL.OpenFirstOrDefaultAsync<AtendimentoViaChatConversa>();
@@ -81,7 +81,7 @@ namespace CRM.DAO.dao
         /// </summary>
         public List<AtendimentoViaChatConversa> GetList()
         {
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(this.TransactionDB))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(this.TransactionDB))
             {
                 this.PreparaSQLConversas(oSQL, this.Contexto.Instance.IDUsuario);
                 return oSQL.Open<AtendimentoViaChatConversa>();
@@ -93,7 +93,7 @@ namespace CRM.DAO.dao
         /// </summary>
         public async Task<List<AtendimentoViaChatConversa>> GetLisAsync()
         {
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(this.TransactionDB))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(this.TransactionDB))
             {
                 this.PreparaSQLConversas(oSQL, this.Contexto.Instance.IDUsuario);
                 return await oSQL.OpenAsync<AtendimentoViaChatConversa>();

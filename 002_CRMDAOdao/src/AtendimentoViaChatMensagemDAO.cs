@@ -30,7 +30,7 @@ namespace CRM.DAO.dao
 
         public AtendimentoViaChatMensagem Get(long IDUsuario)
         {
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(this.TransactionDB))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(this.TransactionDB))
             {
                 this.PreparaSQLGet(oSQL, this.Contexto.Instance.IDUsuario);
                 return oSQL.OpenFirstOrDefault<AtendimentoViaChatMensagem>();
@@ -39,7 +39,7 @@ namespace CRM.DAO.dao
 
         public async Task<AtendimentoViaChatMensagem> GetAsync(long IDMensagem)
         {
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(this.TransactionDB))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(this.TransactionDB))
             {
                 this.PreparaSQLGet(oSQL, IDMensagem);
                 return await oSQL.OpenFirstOrDefaultAsync<AtendimentoViaChatMensagem>();
@@ -53,7 +53,7 @@ namespace CRM.DAO.dao
         /// </summary>
         public async Task<List<AtendimentoViaChatMensagem>> GetListByConversaAsync(long IDAtendimentoViaChatConversa, object[] parametros = null)
         {
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(this.TransactionDB))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(this.TransactionDB))
             {
                 oSQL.SQL = @"SELECT " + GetStringPersistableAttributes("A") + @",
                                  U.EMAIL AS EMAILUSUARIO,
@@ -84,7 +84,7 @@ namespace CRM.DAO.dao
         /// </summary>
         public async Task<AtendimentoViaChatMensagem> GetByIDServidorAsync(string IDMensagem)
         {
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(this.TransactionDB))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(this.TransactionDB))
             {
                 oSQL.SQL = @"SELECT " + GetStringPersistableAttributes() + @"
                             FROM ATENDIMENTOVIACHATMENSAGEM
@@ -99,7 +99,7 @@ namespace CRM.DAO.dao
         /// </summary>
         public async Task<AtendimentoViaChatMensagem> GetUltimaMensagemGrupoAsync(long IDAtendimentoViaChatConversa)
         {
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(this.TransactionDB))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(this.TransactionDB))
             {
                 // Only sent and received messages count. The enum values are written into the SQL
                 // as integers, so renumbering EOrigemMensagemAtendimentoViaChat changes which rows

@@ -41,7 +41,7 @@ namespace CRM.DAO.dao
         /// </summary>
         public AvaliacaoCampoDemonstrativoBloqueioEtapaAprovacao GetAprovacaoByAvaliacaoCampoDemonstrativoRegraEtapaUsuarioLogado(long IDQuestionarioGeralAplicado, long IDRegraEtapa)
         {
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(this.TransactionDB))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(this.TransactionDB))
             {
                 oSQL.SQL = @"SELECT " + GetStringPersistableAttributes("CDBEA") + @" 
                                 FROM AVALIACAOCAMPODEMONSTRATIVOBLOQUEIOETAPAAPROVACAO CDBEA

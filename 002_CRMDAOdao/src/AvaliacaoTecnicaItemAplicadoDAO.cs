@@ -1,8 +1,7 @@
 using CRM.DAO.interfaces;
 using System.Collections.Generic;
 using CRM.Entidades.entidades;
-using context = Contexto.Util;
-using Contexto;
+using static CRM.DAO.Contexto;
 using System.Threading.Tasks;
 
 namespace CRM.DAO.dao
@@ -55,7 +54,7 @@ namespace CRM.DAO.dao
         {
             // The using block disposes the query even if Open throws. The returned list stays
             // valid after disposal.
-            using (ISQLQuery oSQL = context.SQLQueryNewInstance(TransactionDB))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 // The SQL is built by the same helper as the async overload, so both return the
                 // same rows in the same order.
@@ -70,7 +69,7 @@ namespace CRM.DAO.dao
         /// </summary>
         public async Task<List<AvaliacaoTecnicaItemAplicado>> GetListAvaliacaoTecnicaItemAsync(long IDAvaliacaoTecnicaAplicada)
         {
-            using (ISQLQuery oSQL = context.SQLQueryNewInstance(TransactionDB))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 PreparaSQLGetListAvaliacaoTecnicaItemAplicado(IDAvaliacaoTecnicaAplicada, oSQL);
 
@@ -108,7 +107,7 @@ namespace CRM.DAO.dao
         /// </summary>
         public List<AvaliacaoTecnicaItemAplicado> GetListByConfiguradorAvaliacaoTecnicaItem(long[] idsAvaliacaoTecnicaItemAplicado)
         {
-            using (ISQLQuery oSQL = context.SQLQueryNewInstance(TransactionDB))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 // The ids are joined into the IN list as numbers, e.g. {3, 7, 12} gives "IN (3, 7,
                 // 12)". An empty array leaves "IN ()", so callers must pass at least one id.

@@ -1,7 +1,6 @@
 using CRM.DAO.interfaces;
 using System.Collections.Generic;
 using CRM.Entidades.entidades;
-using context = Contexto.Util;
 using System.Threading.Tasks;
 
 namespace CRM.DAO.dao
@@ -53,7 +52,7 @@ namespace CRM.DAO.dao
         public List<AvaliacaoTecnicaItemProdutoAplicado> GetListAvaliacaoTecnicaItemProdutoAplicado(long IDAvaliacaoTecnicaItemAplicado)
         {
             // The using block disposes the query even when Open throws.
-            using (ISQLQuery oSQL = context.SQLQueryNewInstance(TransactionDB))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 // The SQL is built by the same helper as the async overload, so both return
                 // identical rows and ordering.
@@ -68,7 +67,7 @@ namespace CRM.DAO.dao
         /// </summary>
         public async Task<List<AvaliacaoTecnicaItemProdutoAplicado>> GetListAvaliacaoTecnicaItemProdutoAplicadoAsync(long IDAvaliacaoTecnicaItemAplicado)
         {
-            using (ISQLQuery oSQL = context.SQLQueryNewInstance(TransactionDB))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 PreparaSQLGetListAvaliacaoTecnicaItemProdutoAplicado(IDAvaliacaoTecnicaItemAplicado, oSQL);
 

@@ -2,7 +2,6 @@ using CRM.DAO.interfaces;
 using System.Collections.Generic;
 using CRM.Entidades.entidades;
 using System.Linq;
-using context = Contexto.Util;
 using System.Threading.Tasks;
 
 namespace CRM.DAO.dao
@@ -54,7 +53,7 @@ namespace CRM.DAO.dao
         public List<AvaliacaoTecnicaProdutoAplicado> GetListAvaliacaoTecnicaProduto(long IDAvaliacaoTecnicaAplicada)
         {
             // The using block disposes the query even if Open throws.
-            using (ISQLQuery oSQL = context.SQLQueryNewInstance(TransactionDB))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 // The shared helper keeps the sync and async lists on the same SQL.
                 PreparaSQLGetListAvaliacaoTecnicaProdutoAplicado(IDAvaliacaoTecnicaAplicada, oSQL);
@@ -68,7 +67,7 @@ namespace CRM.DAO.dao
         /// </summary>
         public async Task<List<AvaliacaoTecnicaProdutoAplicado>> GetListAvaliacaoTecnicaProdutoAsync(long IDAvaliacaoTecnicaAplicada)
         {
-            using (ISQLQuery oSQL = context.SQLQueryNewInstance(TransactionDB))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 PreparaSQLGetListAvaliacaoTecnicaProdutoAplicado(IDAvaliacaoTecnicaAplicada, oSQL);
 
@@ -99,7 +98,7 @@ namespace CRM.DAO.dao
         /// </summary>
         public List<AvaliacaoTecnicaProdutoAplicado> GetListByConfiguradorAvaliacaoTecnicaItem(long[] idsavaliacaotecnicaprodutoaplicado)
         {
-            using (ISQLQuery oSQL = context.SQLQueryNewInstance(TransactionDB))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 // The ids are joined as numbers, e.g. {5, 9} gives "IN (5, 9)". An empty array
                 // produces "IN ()", so at least one id is required.

@@ -1,5 +1,4 @@
 using CRM.DAO.interfaces;
-using CRM.Regras.cache;
 using Microsoft.Extensions.Caching.Memory;
 using Microsoft.Extensions.Options;
 using System;

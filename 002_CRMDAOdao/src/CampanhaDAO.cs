@@ -1,7 +1,6 @@
 using Drarator.Commom;
 using CRM.DAO.interfaces;
 using CRM.DAO.utils;
-using CRM.DAO.utils.cache;
 using CRM.Entidades.entidades;
 using System;
 using System.Collections.Generic;

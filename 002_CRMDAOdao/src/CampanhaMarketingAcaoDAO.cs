@@ -1,7 +1,5 @@
 using Drarator.Commom;
-using CRM.DAO.container;
 using CRM.DAO.interfaces;
-using CRM.DAO.utils.cache;
 using CRM.Entidades.container;
 using CRM.Entidades.entidades;
 using System.Collections.Generic;

@@ -1,13 +1,10 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using NORVARA.CP;
 using CRM.DAO.interfaces;
 using CRM.Entidades.entidades;
 using CRM.Entidades.exceptions;
 using CRM.Entidades.integracao;
-using CRM.Utils;
-using CRM.Contexto.interfaces;
 
 namespace CRM.DAO.dao
 { 

@@ -1,16 +1,13 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using NORVARA.CP;
 using CRM.DAO.interfaces;
 using CRM.Entidades.dto;
 using CRM.Entidades.entidades;
 using CRM.Entidades.exceptions;
 using CRM.Entidades.integracao;
 using CRM.Entidades.leiloeiro;
-using CRM.Utils;
 using CRM.Entidades;
-using CRM.Contexto.interfaces;
 
 namespace CRM.DAO.dao
 {

@@ -1,12 +1,8 @@
-using NORVARA.CP;
 using CRM.DAO.interfaces;
 using CRM.Entidades;
 using CRM.Entidades.dto;
 using CRM.Entidades.entidades;
 using CRM.Entidades.exceptions;
-using CRM.Utils;
-using CRM.Contexto.interfaces;
-using CRM.Email;
 
 namespace CRM.DAO.dao
 {

@@ -23,7 +23,7 @@ namespace CRM.DAO.dao
         /// </summary>
         public CondicaoTabelaPrecoCampanha GetCampanhaTrocaPorCondicaoDePagamentoAndTabelaDePreco(long IDTabelaDePreco, long IDCondicaoDePagamento)
         {
-            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(this.TransactionDB, selectNoLock: true))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(this.TransactionDB, true))
             {
                 // A null DATAFIMVIGENCIA leaves the condition open-ended, a null PONTUALIDADE
                 // never excludes the row, and a null CAMPANHA counts as 0.

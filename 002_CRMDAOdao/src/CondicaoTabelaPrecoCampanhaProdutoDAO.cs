@@ -24,7 +24,7 @@ namespace CRM.DAO.dao
         /// </summary>
         public List<Condicaotabelaprecocampanhaproduto> GetProdutosDaCampanha(long IDCondicaoTabelaPrecoCampanha)
         {
-            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(this.TransactionDB, selectNoLock: true))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(this.TransactionDB, true))
             {
                 oSQL.SQL = @"SELECT CTPCP.IDCONDICAOTABELAPRECOCAMPANHAPRODUTO,
                                     CTPCP.IDCONDICAOTABELAPRECOCAMPANHA,

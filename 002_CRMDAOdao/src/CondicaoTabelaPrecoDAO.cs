@@ -21,7 +21,7 @@ namespace CRM.DAO.dao
         public CondicaoTabelaPreco IsCondicaoTabelaPrecoIsTroca(long IDCondicaoDePagamento,
                 long IDTabelaDePreco)
         {
-            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(this.TransactionDB, selectNoLock: true))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(this.TransactionDB, true))
             {
                 oSQL.SQL = string.Format(@"SELECT {0}
                                 FROM CONDICAOTABELAPRECO

@@ -25,7 +25,7 @@ namespace CRM.DAO.dao
 		/// </summary>
 		public async Task<List<ConfAcompanhamentoSafraAgrupamento>> GetListByIDConfAcompanhamentoSafraAsync(long IDConfAcompanhamentoSafra)
 		{
-			using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(this.TransactionDB, selectNoLock: true))
+			using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(this.TransactionDB, true))
 			{
 				oSQL.SQL = $@"SELECT {GetStringPersistableAttributes()} 
                                 FROM CONFACOMPANHAMENTOSAFRAAGRUPAMENTO 

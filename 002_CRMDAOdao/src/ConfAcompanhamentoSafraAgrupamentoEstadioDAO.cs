@@ -26,7 +26,7 @@ namespace CRM.DAO.dao
 		/// </summary>
 		public async Task<List<ConfAcompanhamentoSafraAgrupamentoEstadio>> GetByListIDConfAcompanhamentoSafraAgrupamentoAsync(long[] IDsConfAcompanhamentoSafraAgrupamento)
 		{
-			using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(this.TransactionDB, selectNoLock: true))
+			using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(this.TransactionDB, true))
 			{
 				// The IDs are written into the IN list with ", " between them. For example, {3, 7}
 				// gives IN (3, 7).

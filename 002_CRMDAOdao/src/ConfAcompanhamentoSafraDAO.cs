@@ -38,7 +38,7 @@ namespace CRM.DAO.dao
 		/// </summary>
 		public async Task<List<ConfAcompanhamentoSafra>> GetListAsync()
 		{
-			using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(selectNoLock: true))
+			using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(null, true))
 			{
 				oSQL.SQL = $@"SELECT { GetStringPersistableAttributes()}
                               FROM CONFACOMPANHAMENTOSAFRA ";
@@ -53,7 +53,7 @@ namespace CRM.DAO.dao
 		/// </summary>
 		public ConfAcompanhamentoSafra GetByIdCultura(long IDCultura)
 		{
-			using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(selectNoLock: true))
+			using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(null, true))
 			{
 				oSQL.SQL = $@"SELECT {GetStringPersistableAttributes()}
                               FROM CONFACOMPANHAMENTOSAFRA WHERE IDCULTURA = @IDCULTURA";

@@ -1,6 +1,5 @@
 using CRM.DAO.interfaces;
 using System.Collections.Generic;
-using Contexto;
 using CRM.Entidades.entidades;
 using System.Threading.Tasks;
 

@@ -72,7 +72,7 @@ namespace CRM.DAO.dao
         /// </summary>
         public Configuracao GetConfiguracao(string chave, long? IDUsuario = null)
         {
-            using (var oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, ownerTransaction: true, autoTransaction: false))
+            using (var oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, true, false))
             {
                 oSQL.SQL = "SELECT " + GetStringPersistableAttributes() + @"
                                 FROM CONFIGURACOES 
@@ -92,7 +92,7 @@ namespace CRM.DAO.dao
 
         public async Task<Configuracao> GetConfiguracaoAsync(string chave, long? IDUsuario = null)
 		{
-			using (var oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, ownerTransaction: true, autoTransaction: false))
+			using (var oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, true, false))
 			{
 				oSQL.SQL = "SELECT " + GetStringPersistableAttributes() + @"
                                 FROM CONFIGURACOES 
@@ -111,7 +111,7 @@ namespace CRM.DAO.dao
 
 		public System.Collections.Generic.List<Configuracao> GetListConfiguracao(System.Collections.Generic.List<string> chaves, long? IDUsuario = null)
         {
-            using (var oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, ownerTransaction: true, autoTransaction: false))
+            using (var oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, true, false))
             {
                 PreparaSQLGetListConfiguracao(chaves, IDUsuario, oSQL);
                 return oSQL.Open<Configuracao>();
@@ -120,7 +120,7 @@ namespace CRM.DAO.dao
 
         public async Task<System.Collections.Generic.List<Configuracao>> GetListConfiguracaoAsync(System.Collections.Generic.List<string> chaves, long? IDUsuario = null)
 		{
-			using (var oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, ownerTransaction: true, autoTransaction: false))
+			using (var oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, true, false))
 			{
                 PreparaSQLGetListConfiguracao(chaves, IDUsuario, oSQL);
                 return await oSQL.OpenAsync<Configuracao>();

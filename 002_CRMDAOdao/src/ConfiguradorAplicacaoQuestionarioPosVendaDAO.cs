@@ -15,7 +15,7 @@ namespace CRM.DAO.dao
 
 		public async Task<ConfiguradorAplicacaoQuestionarioPosVenda> GetAsync(long IDConfiguradorAplicacaoQuestionarioPosVenda)
         {
-			using (var oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, ownerTransaction: true, autoTransaction: false))
+			using (var oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, true, false))
 			{
 				PreparaSQLGet(IDConfiguradorAplicacaoQuestionarioPosVenda, oSQL);
 
@@ -25,7 +25,7 @@ namespace CRM.DAO.dao
         
         public List<ConfiguradorAplicacaoQuestionarioPosVenda> GetList()
         {
-			using (var oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, ownerTransaction: true, autoTransaction: false))
+			using (var oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, true, false))
 			{
 				// -1 is the sentinel for "no ID filter", returning every setup.
 				PreparaSQLGet(-1, oSQL);

@@ -14,7 +14,7 @@ namespace CRM.DAO.dao
 
 		public async Task<ConfiguradorAplicacaoQuestionarioPosVenda_ClasseDeProduto> GetAsync(long IDConfiguradorAplicacaoQuestionarioPosVenda_ClasseDeProduto)
         {
-			using (var oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, ownerTransaction: true, autoTransaction: false))
+			using (var oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, true, false))
 			{
 				PreparaSQLGet(IDConfiguradorAplicacaoQuestionarioPosVenda_ClasseDeProduto, oSQL);
 
@@ -24,7 +24,7 @@ namespace CRM.DAO.dao
         
         public List<ConfiguradorAplicacaoQuestionarioPosVenda_ClasseDeProduto> GetList()
         {
-			using (var oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, ownerTransaction: true, autoTransaction: false))
+			using (var oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, true, false))
 			{
 				// -1 means no filter, so every link row is returned.
 				PreparaSQLGet(-1, oSQL);
@@ -34,7 +34,7 @@ namespace CRM.DAO.dao
 
         public async Task<List<ConfiguradorAplicacaoQuestionarioPosVenda_ClasseDeProduto>> GetListByIDConfiguradorAplicacaoQuestionarioposVendaAsync(long IDConfiguradorAplicacaoQuestionarioposVenda)
         {
-            using (var oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, ownerTransaction: true, autoTransaction: false))
+            using (var oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, true, false))
             {
                 // Joins the product class so each row carries CP.DESCRICAO. The setup ID is a
                 // long, formatted directly into the SQL text.
@@ -51,7 +51,7 @@ namespace CRM.DAO.dao
 
         public async Task<List<ConfiguradorAplicacaoQuestionarioPosVenda_ClasseDeProduto>> GetListByListIDConfiguradorAplicacaoQuestionarioposVendaAsync(List<long> IDConfiguradorAplicacaoQuestionarioposVenda)
         {
-            using (var oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, ownerTransaction: true, autoTransaction: false))
+            using (var oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, true, false))
             {
                 // Example: ids 3, 7 and 9 give "3,7,9". An empty list gives "IN ()", which is
                 // invalid SQL, so callers should skip the call when there are no IDs.

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using CRM.DAO.interfaces;
 using CRM.Entidades.entidades;
-using CRM.Negocio;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Options;
 

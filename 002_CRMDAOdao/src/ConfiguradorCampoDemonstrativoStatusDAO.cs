@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using CRM.DAO.interfaces;
 using CRM.Entidades.entidades;
 using CRM.Entidades.enums;
-using CRM.Utilitarios;
 
 namespace CRM.DAO.dao
 {

@@ -2,7 +2,6 @@ using System.Threading.Tasks;
 using System.Collections.Generic;
 using CRM.DAO.interfaces;
 using CRM.Entidades.entidades;
-using CRM.Utilitarios;
 
 namespace CRM.DAO.dao
 {

@@ -1,6 +1,5 @@
 using CRM.DAO.interfaces;
 using CRM.Entidades.entidades;
-using CRM.Utilitarios;
 
 namespace CRM.DAO.dao
 {

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using CRM.DAO.interfaces;
-using CRM.DAO.Contexto;
+using CRM.DAO.contexto;
 using CRM.Entidades.entidades;
 
 namespace CRM.DAO.dao

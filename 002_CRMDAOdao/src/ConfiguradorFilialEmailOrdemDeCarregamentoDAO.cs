@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 
 using CRM.DAO.interfaces;
-using CRM.DAO.Contexto;
+using CRM.DAO.contexto;
 using CRM.Entidades.entidades;
 
 namespace CRM.DAO.dao

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 using CRM.DAO.interfaces;
-using CRM.DAO.Contexto;
+using CRM.DAO.contexto;
 using CRM.Entidades.entidades;
 using System.Threading.Tasks;
 

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using CRM.DAO.interfaces;
-using CRM.DAO.Contexto;
+using CRM.DAO.contexto;
 using CRM.Entidades.entidades;
 
 namespace CRM.DAO.dao

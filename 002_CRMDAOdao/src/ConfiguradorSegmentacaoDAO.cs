@@ -3,8 +3,7 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using CRM.DAO.interfaces;
 using CRM.Entidades.entidades;
-using DCInfra;
-using static DCInfra.Contexto;
+using static CRM.DAO.Contexto;
 
 namespace CRM.DAO.dao
 {

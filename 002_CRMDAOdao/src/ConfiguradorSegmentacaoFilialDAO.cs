@@ -1,9 +1,8 @@
 using CRM.DAO.interfaces;
 using CRM.Entidades.entidades;
-using DCInfra;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using static DCInfra.Contexto;
+using static CRM.DAO.Contexto;
 
 namespace CRM.DAO.dao
 {

@@ -1,4 +1,3 @@
-using CRM.DAO.business;
 using CRM.DAO.interfaces;
 using CRM.Entidades;
 using CRM.Entidades.container;

@@ -48,7 +48,7 @@ namespace CRM.DAO.dao
                     }
                 }
             }
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(TransactionDB, true))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, true))
             {
 
                 // DISTINCT collapses the duplicate rows from joining PARCEIROMAQUINA and the three

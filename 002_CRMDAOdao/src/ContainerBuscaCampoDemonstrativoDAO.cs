@@ -24,7 +24,7 @@ namespace CRM.DAO.dao
         /// </summary>
         public async Task<List<ContainerBuscaCampoDemonstrativo>> GetListParaGridCampoDemonstrativoAsync(ContainerBuscaCampoDemonstrativoParam Parametros)
         {
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(TransactionDB, true))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, true))
             {
                 // The portfolio is the union of four sources: the users' own locations, cities in
                 // their regions marked ENVIAPARCEIROS, locations of their regions, and locations

@@ -19,7 +19,7 @@ namespace CRM.DAO.dao
         /// </summary>
         public async Task<List<ContainerBuscaConfiguradorAvaliacao>> GetListParaGridConfiguradorAvaliacao()
         {
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(TransactionDB, true))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, true))
             {
                 oSQL.SQL = @"SELECT IDCONFIGURADORAVALIACAO
                                     ,CODIGO

@@ -1,5 +1,5 @@
 using CRM.DAO.interfaces;
-using CRM.DAO.util;
+using CRM.DAO.utils;
 using CRM.Entidades.container;
 using CRM.Entidades.singleton;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-using CRM.DAO.util;
+using CRM.DAO.utils;
 using CRM.Entidades.container;
 using System.Collections.Generic;
 using System.Threading.Tasks;

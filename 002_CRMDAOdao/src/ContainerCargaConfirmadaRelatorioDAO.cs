@@ -3,8 +3,7 @@ using System.Collections.Generic;
 using System.Text;
 using CRM.DAO.interfaces;
 using CRM.Entidades.container;
-using Contexto;
-using CRM.DAO.context;
+using CRM.DAO.contexto;
 using CRM.Entidades;
 
 namespace CRM.DAO.dao

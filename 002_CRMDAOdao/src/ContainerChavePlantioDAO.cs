@@ -1,7 +1,5 @@
-using CRM.DAO.dao.sequencegenerator;
 using CRM.DAO.interfaces;
 using CRM.Entidades.entidades;
-using Contexto;
 using CRM.Entidades.container;
 using System;
 using System.Collections.Generic;

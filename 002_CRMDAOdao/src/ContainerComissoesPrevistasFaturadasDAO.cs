@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using CRM.DAO.interfaces;
 using CRM.Entidades.container.ComissoesPrevistasFaturadas;
-using Contexto;
 
 namespace CRM.DAO.dao
 {

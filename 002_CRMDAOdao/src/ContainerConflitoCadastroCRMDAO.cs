@@ -1,8 +1,6 @@
 using CRM.DAO.dao;
-using CRM.DAO.fabricaObjeto;
 using CRM.DAO.interfaces;
 using CRM.DAO.utils;
-using CRM.DAO.utils.factoryDAO;
 using CRM.Entidades.container.ConflitoCadastroCRM;
 using CRM.Entidades.entidades;
 using CRM.Entidades.other.APISolidus;

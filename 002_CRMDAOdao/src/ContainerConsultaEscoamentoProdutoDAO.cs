@@ -1,4 +1,3 @@
-using CRM.DAO.fabricaObjeto;
 using CRM.DAO.interfaces;
 using CRM.Entidades.container;
 using System;

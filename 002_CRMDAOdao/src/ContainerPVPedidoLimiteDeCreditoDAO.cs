@@ -4,7 +4,6 @@ using CRM.Entidades.container;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Contexto;
 using CRM.Entidades.entidades;
 
 namespace CRM.DAO.dao

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using CRM.DAO.interfaces;
-using CRM.DAO.UtilDAO;
 using CRM.Entidades.container;
 
 namespace CRM.DAO.dao

@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using weldaNex.contexto;
-using weldaNex.dao;
 using System.Threading.Tasks;
 
 namespace CRM.DAO.dao
@@ -12,7 +10,7 @@ namespace CRM.DAO.dao
 	/// </summary>
 	public class ContratoFuturoTalhaoFisicoDAO : AbstractDAO<Entidades.entidades.ContratoFuturoTalhaoFisico>
 	{
-        public ContratoFuturoTalhaoFisicoDAO(DAO.interfaces.ITransactionDB TransactionDB = null, Contexto.DralaTraController Controller = null) : base(TransactionDB, Controller)
+        public ContratoFuturoTalhaoFisicoDAO(DAO.interfaces.ITransactionDB TransactionDB = null, DralaTraController Controller = null) : base(TransactionDB, Controller)
         {
         }
 

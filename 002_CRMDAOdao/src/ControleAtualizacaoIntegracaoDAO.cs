@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using weldaNex.contexto;
-using weldaNex.dao;
 
 namespace CRM.DAO.dao
 {
@@ -11,7 +9,7 @@ namespace CRM.DAO.dao
 	/// </summary>
 	public class ControleAtualizacaoIntegracaoDAO : AbstractDAO<Entidades.entidades.ControleAtualizacaoIntegracao>
 	{
-        public ControleAtualizacaoIntegracaoDAO(DAO.interfaces.ITransactionDB TransactionDB = null, Contexto.DralaTraController Controller = null) : base(TransactionDB, Controller)
+        public ControleAtualizacaoIntegracaoDAO(DAO.interfaces.ITransactionDB TransactionDB = null, DralaTraController Controller = null) : base(TransactionDB, Controller)
         {
         }
 

@@ -1,7 +1,7 @@
 using CRM.Entidades.entidades;
 using System.Collections.Generic;
 
-using Contexto = CRM.DAO.dao.ContextoDAO;
+using Contexto = CRM.DAO.Contexto;
 using CRM.DAO.interfaces;
 
 namespace CRM.DAO.dao

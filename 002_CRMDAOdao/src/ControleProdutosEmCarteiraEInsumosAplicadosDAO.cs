@@ -5,7 +5,7 @@ using CRM.Entidades.entidades;
 
 using System.Threading.Tasks;
 using System.Collections.Generic;
-using Contexto = CRM.DAO.dao.ContextoDAO;
+using Contexto = CRM.DAO.Contexto;
 using System;
 using CRM.Entidades.auxiliares;
 

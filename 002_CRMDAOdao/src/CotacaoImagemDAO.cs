@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using CRM.DAO.interfaces;
-using DAO.conexao;
 using CRM.Entidades.entidades;
 using CRM.Entidades.valuelist;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using CRM.DAO.Base;
 using CRM.DAO.interfaces;
 using CRM.Entidades.entidades;
 
@@ -23,7 +22,7 @@ namespace CRM.DAO.dao
         /// </summary>
         public decimal? GetGastoDiarioPorUsuarioEDespesa(long IDUsuario, long IDDespesa, DateTime Data, HashSet<long> IDDespesaViagem_ADesconsiderar)
         {
-            using (ISQLQuery ContextoLocal = Contexto.Util.SQLQueryNewInstance(TransactionDB: this.TransactionDB))
+            using (ISQLQuery ContextoLocal = Contexto.Util.SQLQueryNewInstance(this.TransactionDB))
             {
                 // Expenses with no split rows count in full for the trip's user. Split expenses
                 // count only as each share, for the share's user, so no expense is counted twice.
@@ -75,7 +74,7 @@ namespace CRM.DAO.dao
 
         public decimal? GetGastoPeriodoPorUsuarioEDespesa(long IDUsuario, long? IDDespesa, DateTime DataInicio, DateTime? DataFim, HashSet<long> IDDespesaViagem_ADesconsiderar)
         {
-            using (ISQLQuery ContextoLocal = Contexto.Util.SQLQueryNewInstance(TransactionDB: this.TransactionDB))
+            using (ISQLQuery ContextoLocal = Contexto.Util.SQLQueryNewInstance(this.TransactionDB))
             {
                 // Same union as the daily query: unsplit expenses go to the trip's user, split
                 // ones only as shares. The filters below are appended after the outer WHERE, so

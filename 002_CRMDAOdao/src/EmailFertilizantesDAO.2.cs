@@ -1,5 +1,3 @@
-using CRM.DAO.dao.@base;
-using CRM.DAO.dao.Helper.SQL;
 using CRM.Entidades.entidades;
 using Microsoft.Extensions.Primitives;
 using System;
@@ -18,7 +16,7 @@ namespace CRM.DAO.dao
         /// Every query below is created from this TransactionDB, so DAOs built with the same one
         /// run their reads on it.
         /// </summary>
-        public EmailFertilizantesEmailDAO(CRM.DAO.interfaces.ITransactionDB TransactionDB = null, CRM.DAO.dao.Helper.SQL.DralaTraController Controller = null) : base(TransactionDB, Controller)
+        public EmailFertilizantesEmailDAO(CRM.DAO.interfaces.ITransactionDB TransactionDB = null, DralaTraController Controller = null) : base(TransactionDB, Controller)
         {
         }
 
@@ -98,7 +96,7 @@ namespace CRM.DAO.dao
         /// Same shape as EmailFertilizantesEmailDAO. The regional rows of one setup are tied to it
         /// by IDEMAILFERTILIZANTES.
         /// </summary>
-        public EmailFertilizantesRegionalDAO(CRM.DAO.interfaces.ITransactionDB TransactionDB = null, CRM.DAO.dao.Helper.SQL.DralaTraController Controller = null) : base(TransactionDB: TransactionDB, Controller: Controller)
+        public EmailFertilizantesRegionalDAO(CRM.DAO.interfaces.ITransactionDB TransactionDB = null, DralaTraController Controller = null) : base(TransactionDB: TransactionDB, Controller: Controller)
         {
         }
 
@@ -171,7 +169,7 @@ namespace CRM.DAO.dao
         /// Third child table of the same setup, next to the e-mail and regional rows, and filtered
         /// by the same parent key.
         /// </summary>
-        public EmailFertilizantesUsuarioDAO(CRM.DAO.interfaces.ITransactionDB TransactionDB = null, CRM.DAO.dao.Helper.SQL.DralaTraController Controller = null) : base(TransactionDB: TransactionDB, Controller: Controller)
+        public EmailFertilizantesUsuarioDAO(CRM.DAO.interfaces.ITransactionDB TransactionDB = null, DralaTraController Controller = null) : base(TransactionDB: TransactionDB, Controller: Controller)
         {
         }
 

@@ -1,9 +1,7 @@
-using CRM.DAO.dao.@base;
 using System.Data;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Linq;
-using CRM.DAO.dao.Helper.SQL;
 using System;
 using CRM.Entidades.entidades;
 
@@ -17,7 +15,7 @@ namespace CRM.DAO.dao
         /// <summary>
         /// Inciar uma nova instância de EmbalagemDAO
         /// </summary>
-        public EmbalagemDAO(CRM.DAO.interfaces.ITransactionDB TransactionDB = null, CRM.DAO.dao.Helper.SQL.DralaTraController Controller = null) : base(TransactionDB: TransactionDB, Controller: Controller)
+        public EmbalagemDAO(CRM.DAO.interfaces.ITransactionDB TransactionDB = null, DralaTraController Controller = null) : base(TransactionDB: TransactionDB, Controller: Controller)
         {
         }
         /// <summary>

@@ -68,7 +68,7 @@ namespace CRM.DAO.dao
         {
             // The query is disposed when the block ends. The returned list has already been read
             // by then.
-            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, OpenTransaction: true, CommandTimeoutForce: false))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, true, false))
             {
                 PreparaSQLGetListEscoamentoProduto(IDEscoamentoParceiro, oSQL, IDsProdutos);
                 // This query has no ORDER BY, so the row order is whatever the database yields and
@@ -84,7 +84,7 @@ namespace CRM.DAO.dao
         {
             // The await sits inside the using block, so the query is disposed only after the rows
             // have been read.
-            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, OpenTransaction: true, CommandTimeoutForce: false))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, true, false))
             {
                 PreparaSQLGetListEscoamentoProduto(IDEscoamentoParceiro, oSQL, IDsProdutos);
                 return await oSQL.OpenAsync<EscoamentoProduto>();

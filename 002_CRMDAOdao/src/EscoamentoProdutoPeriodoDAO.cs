@@ -50,7 +50,7 @@ namespace CRM.DAO.dao
         /// </summary>
         public List<EscoamentoProdutoPeriodo> GetListEscoamentoProdutoPeriodos(long IDEscoamentoProduto)
         {
-            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, OpenTransaction: true, CommandTimeoutForce: false))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, true, false))
             {
                  // Sorting by the period's own ID gives the periods in insertion order, assuming
                  // IDs only ever grow. The blocking and asynchronous methods must keep the same
@@ -72,7 +72,7 @@ namespace CRM.DAO.dao
         /// </summary>
         public async Task<List<EscoamentoProdutoPeriodo>> GetListEscoamentoProdutoPeriodosAsync(long IDEscoamentoProduto)
         {
-            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, OpenTransaction: true, CommandTimeoutForce: false))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, true, false))
             {
                  oSQL.SQL = $@"SELECT {GetStringPersistableAttributes("PE")}
                                FROM ESCOAMENTOPRODUTOPERIODO PE

@@ -1,9 +1,6 @@
-using CRM.DAO.silo;
 using System;
 using CRM.DAO.interfaces;
 using CRM.Entidades.entidades;
-using CRM.DAO.seq;
-using Contexto;
 using System.Collections.Generic;
 using CRM.Entidades.container;
 using CRM.Entidades;

@@ -1,8 +1,7 @@
 #region libs
 
-using CRM.DAO.exceptions;
 using CRM.DAO.interfaces;
-using CRM.DAO.util;
+using CRM.DAO.utils;
 using CRM.Entidades.entidades;
 using System;
 using System.Collections.Generic;

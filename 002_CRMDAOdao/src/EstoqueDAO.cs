@@ -1,5 +1,5 @@
 using CRM.DAO.interfaces;
-using CRM.DAO.util;
+using CRM.DAO.utils;
 using CRM.Entidades.entidades;
 using System.Collections.Generic;
 using System.Threading.Tasks;

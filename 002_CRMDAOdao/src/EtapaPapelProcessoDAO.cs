@@ -1,8 +1,7 @@
 using CRM.Entidades.entidades;
 using System.Collections.Generic;
 using CRM.DAO.interfaces;
-using CRM.DAO.util;
-using CRM.DAO.exceptions;
+using CRM.DAO.utils;
 
 namespace CRM.DAO.dao
 {

@@ -1,4 +1,3 @@
-using CRM.DAO.factory;
 using CRM.DAO.interfaces;
 using CRM.Entidades.entidades;
 using System;

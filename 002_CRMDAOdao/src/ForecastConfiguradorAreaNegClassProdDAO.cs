@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using CRM.DAO.interfaces;
 using CRM.Entidades.container;
 using CRM.Entidades.entidades;
-using CRM.Enuns;
 
 namespace CRM.DAO.dao
 {

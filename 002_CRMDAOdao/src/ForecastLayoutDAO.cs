@@ -1,4 +1,3 @@
-using CRM.Contexto;
 using CRM.DAO.interfaces;
 using CRM.Entidades.entidades;
 using System.Collections.Generic;

@@ -14,7 +14,7 @@ namespace CRM.DAO.dao
         /// <summary>
         /// Constructor da GrauDeInfluenciaDAO
         /// </summary>
-        public GrauDeInfluenciaDAO(CRM.DAO.interfaces.ITransactionDB TransactionDB = null, CRM.DAO.dao.DralaTraController Controller = null) : base(TransactionDB, Controller) { }
+        public GrauDeInfluenciaDAO(CRM.DAO.interfaces.ITransactionDB TransactionDB = null, DralaTraController Controller = null) : base(TransactionDB, Controller) { }
 
         #region GET
         /// <summary>

@@ -15,7 +15,7 @@ namespace CRM.DAO.dao
         /// <summary>
         /// Constructor da GrupoDeCompraDAO
         /// </summary>
-        public GrupoDeCompraDAO(CRM.DAO.interfaces.ITransactionDB TransactionDB = null, CRM.DAO.dao.DralaTraController Controller = null) : base(TransactionDB, Controller) { }
+        public GrupoDeCompraDAO(CRM.DAO.interfaces.ITransactionDB TransactionDB = null, DralaTraController Controller = null) : base(TransactionDB, Controller) { }
 
         #region GET
         /// <summary>

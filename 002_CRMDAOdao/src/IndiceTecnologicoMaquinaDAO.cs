@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using CRM.DAO.Controller;
-using CRM.DAO.infra;
 using CRM.DAO.interfaces;
-using Contexto = CRM.DAO.infra.Contexto;
+using Contexto = CRM.DAO.Contexto;
 
 namespace CRM.DAO.dao
 {

@@ -1,9 +1,6 @@
-using CRM.DAO.Controller;
 using CRM.DAO.interfaces;
-using CRM.DAO.infra;
 using System;
 using System.Threading.Tasks;
-using CRM.DAO.queryBuilder;
 
 namespace CRM.DAO.dao
 {

@@ -3,9 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using CRM.DAO.interfaces;
-using Contexto;
-using Persistence.Attributes.Util.interfaces;
-using Persistence.Attributes.Util;
 using CRM.Entidades.entidades;
 
 namespace CRM.DAO.dao

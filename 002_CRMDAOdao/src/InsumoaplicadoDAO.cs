@@ -1,8 +1,6 @@
-using CRM.DAO.Controller;
-using CRM.DAO.entidades;
 using CRM.DAO.interfaces;
 using System;
-using Contexto = CRM.DAO.infra.Contexto;
+using Contexto = CRM.DAO.Contexto;
 
 namespace CRM.DAO.dao
 {

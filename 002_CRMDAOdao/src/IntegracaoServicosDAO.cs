@@ -1,8 +1,6 @@
 using CRM.DAO.interfaces;
-using Contexto;
 using CRM.Entidades.entidades;
 using System.Collections.Generic;
-using Persistence.Attributes.Util;
 
 namespace CRM.DAO.dao
 {

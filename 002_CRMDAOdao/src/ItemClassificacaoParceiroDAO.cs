@@ -3,10 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using CRM.DAO.interfaces;
-using Persistence.Attributes.Util.interfaces;
 using CRM.Entidades.entidades;
-using Contexto;
-using Persistence.Attributes.Util;
 
 namespace CRM.DAO.dao
 {

@@ -1,8 +1,6 @@
 using CRM.DAO.interfaces;
-using Persistence.Attributes.Util;
 using CRM.Entidades.entidades;
 using System.Collections.Generic;
-using Contexto;
 
 namespace CRM.DAO.dao
 {

@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using CRM.DAO.interfaces;
-using Persistence.Attributes.Util;
 using CRM.Entidades.entidades;
-using Contexto;
 
 namespace CRM.DAO.dao
 {

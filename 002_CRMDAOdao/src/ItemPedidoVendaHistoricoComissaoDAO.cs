@@ -23,7 +23,7 @@ namespace CRM.DAO.dao
         /// <param name="IDItemPedidoVenda">Código do Item de Pedido de Venda.</param>
         public List<ItemPedidoVendaHistoricoComissao> GetItemPedidoVendaHistoricosComissao(long IDItemPedidoVenda)
         {
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(this.TransactionDB))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(this.TransactionDB))
             {
                 // Rows come ordered by the history ID, not by DATAHORAALTERACAO, so the list
                 // follows the order in which IDs were assigned.
@@ -51,7 +51,7 @@ namespace CRM.DAO.dao
         /// <param name="ID">Código do Item do Histórico de Comissão do Item de Pedido de Venda no banco de dados.</param>
         public ItemPedidoVendaHistoricoComissao GetItemPedidoVendaHistoricoComissao(long ID)
         {
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(this.TransactionDB))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(this.TransactionDB))
             {
                 oSQL.SQL =
                     @"SELECT I.IDITEMPEDIDOVENDAHISTORICOCOMISSAO,
@@ -90,7 +90,7 @@ namespace CRM.DAO.dao
         /// <param name="ID">Código do Item do Histórico de Comissão do Item de Pedido de Venda no banco de dados.</param>
         public bool Remover(long ID)
         {
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(this.TransactionDB))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(this.TransactionDB))
             {
                 oSQL.SQL = "DELETE FROM ITEMPEDIDOVENDAHISTORICOCOMISSAO WHERE IDITEMPEDIDOVENDAHISTORICOCOMISSAO = @IDITEMPEDIDOVENDAHISTORICOCOMISSAO";
 

@@ -57,7 +57,7 @@ namespace CRM.DAO.dao
         /// <param name="IDItemPedidoVenda">Código sequencial da tabela ItemPedidoVenda no banco de dados.</param>
         public List<ItemPedidoVendaReprocessado> GetListPorItemPedidoVenda(long IDItemPedidoVenda)
         {
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(this.TransactionDB, true))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(this.TransactionDB, true))
             {
                 PreparaSQLGet(oSQL, IDItemPedidoVenda: IDItemPedidoVenda);
 
@@ -67,7 +67,7 @@ namespace CRM.DAO.dao
 
         public async Task<List<ItemPedidoVendaReprocessado>> GetListPorItemPedidoVendaAsync(long IDItemPedidoVenda)
         {
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(this.TransactionDB, true))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(this.TransactionDB, true))
             {
                 PreparaSQLGet(oSQL, IDItemPedidoVenda: IDItemPedidoVenda);
 
@@ -80,7 +80,7 @@ namespace CRM.DAO.dao
         /// </summary>
         public List<ItemPedidoVendaReprocessado> GetList()
         {
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(this.TransactionDB, true))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(this.TransactionDB, true))
             {
                 PreparaSQLGet(oSQL);
 
@@ -94,7 +94,7 @@ namespace CRM.DAO.dao
         /// <param name="IDPedidoVenda">Código sequencial da tabela PedidoVenda no banco de dados.</param>
         public List<ItemPedidoVendaReprocessado> GetListPorPedidoVenda(long IDPedidoVenda)
         {
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(this.TransactionDB, true))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(this.TransactionDB, true))
             {
                 PreparaSQLGet(oSQL, IDPedidoVenda: IDPedidoVenda);
 

@@ -62,7 +62,7 @@ namespace CRM.DAO.dao
         /// </summary>
         public List<ItemTabelaDePreco> GetList()
         {
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(this.TransactionDB, true))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(this.TransactionDB, true))
             {
                 PreparaSQLGet(oSQL);
 
@@ -72,7 +72,7 @@ namespace CRM.DAO.dao
 
         public async Task<List<ItemTabelaDePreco>> GetListAsync()
         {
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(this.TransactionDB, true))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(this.TransactionDB, true))
             {
                 PreparaSQLGet(oSQL);
 
@@ -86,7 +86,7 @@ namespace CRM.DAO.dao
         /// <param name="IDTabelaDePreco">Código sequencial da tabela TabelaDePreco no banco de dados.</param>
         public List<ItemTabelaDePreco> GetListPorTabelaDePreco(long IDTabelaDePreco)
         {
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(this.TransactionDB, true))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(this.TransactionDB, true))
             {
                 PreparaSQLGet(oSQL, IDTabelaDePreco: IDTabelaDePreco);
 
@@ -100,7 +100,7 @@ namespace CRM.DAO.dao
         /// </summary>
         public List<ItemTabelaDePreco> GetListByListIDTabelaDePreco(long[] IDsTabelaDePreco)
         {
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(this.TransactionDB, true))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(this.TransactionDB, true))
             {
                 // The IDs are written into the SQL text itself rather than passed as parameters.
                 // As longs they join to plain digits, e.g. {3, 7} gives "IN (3, 7)". At least one
@@ -116,7 +116,7 @@ namespace CRM.DAO.dao
 
         public async Task<List<ItemTabelaDePreco>> GetListPorTabelaDePrecoAsync(long IDTabelaDePreco)
         {
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(this.TransactionDB, true))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(this.TransactionDB, true))
             {
                 PreparaSQLGet(oSQL, IDTabelaDePreco: IDTabelaDePreco);
 
@@ -130,7 +130,7 @@ namespace CRM.DAO.dao
         /// <param name="IDItemTabelaDePreco">Código sequencial da tabela ItemTabelaDePreco no banco de dados.</param>
         public decimal GetValorTabelaProduto(long IDItemTabelaDePreco)
         {
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(this.TransactionDB))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(this.TransactionDB))
             {
                 // COALESCE turns a null PRECO into 0, so a result of 0 does not tell a missing
                 // price from a price of zero. Only PRECO of this single row is read. No other
@@ -153,7 +153,7 @@ namespace CRM.DAO.dao
         /// <param name="IDItemTabelaDePreco">Código sequencial da tabela ItemTabelaDePreco no banco de dados.</param>
         public decimal GetCustoProduto(long IDItemTabelaDePreco)
         {
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(this.TransactionDB))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(this.TransactionDB))
             {
                 // COALESCE turns a null CUSTOUNITARIO into 0, so a zero cost may also mean no cost
                 // was filled in. Only this single row is read.

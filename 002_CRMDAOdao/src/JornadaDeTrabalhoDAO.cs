@@ -38,7 +38,7 @@ namespace CRM.DAO.dao
         /// </summary>
         public JornadaDeTrabalho Get(long? IDJornadadetrabalho=null)
         {
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(this.TransactionDB))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(this.TransactionDB))
             {
                 PreparaSQLGet(oSQL, IDJornadadetrabalho);
 
@@ -52,7 +52,7 @@ namespace CRM.DAO.dao
 
         public async Task<JornadaDeTrabalho> GetAsync(long IDJornadaDeTrabalho)
         {
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(this.TransactionDB))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(this.TransactionDB))
             {
                 // The long converts to long? here, so the ID filter is always applied.
                 PreparaSQLGet(oSQL, IDJornadaDeTrabalho);

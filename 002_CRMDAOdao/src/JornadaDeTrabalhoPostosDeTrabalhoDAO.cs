@@ -1,6 +1,4 @@
-using CRM.DAO.factory;
 using CRM.DAO.interfaces;
-using CRM.DAO.tools;
 using CRM.Entidades.entidades;
 using Microsoft.EntityFrameworkCore;
 using System;

@@ -1,6 +1,5 @@
-using CRM.DAO.AbstrataDAO;
 using CRM.DAO.interfaces;
-using CRM.DAO.uteis;
+using CRM.DAO.utils;
 using CRM.Entidades.entidades;
 using System;
 using System.Collections.Generic;

@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Linq;
-using CRM.DAO.AbstrataDAO;
 
 namespace CRM.DAO.dao
 {

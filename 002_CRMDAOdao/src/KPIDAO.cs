@@ -1,4 +1,3 @@
-using CRM.DAO.AbstrataDAO;
 using CRM.DAO.interfaces;
 using CRM.Entidades.container;
 using CRM.Entidades.entidades;

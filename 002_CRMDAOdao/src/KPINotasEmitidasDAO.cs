@@ -1,4 +1,3 @@
-using CRM.DAO.AbstrataDAO;
 using CRM.Entidades.container;
 using CRM.Entidades.entidades;
 using CRM.DAO.interfaces;

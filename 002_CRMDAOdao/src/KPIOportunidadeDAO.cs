@@ -1,5 +1,4 @@
 using CRM.DAO.interfaces;
-using CRM.DAO.sql;
 using CRM.Entidades.container;
 using CRM.Entidades.entidades;
 using CRM.Entidades.enums;

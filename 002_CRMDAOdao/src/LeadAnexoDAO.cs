@@ -1,5 +1,4 @@
 using CRM.DAO.interfaces;
-using CRM.DAO.sql;
 using CRM.Entidades.entidades;
 using System.Collections.Generic;
 using System.Threading.Tasks;

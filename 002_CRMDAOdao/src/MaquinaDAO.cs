@@ -3,7 +3,6 @@ namespace CRM.DAO.dao
     using System;
     using System.Collections.Generic;
     using System.Threading.Tasks;
-    using Contexto;
     using CRM.DAO.interfaces;
     using CRM.Entidades.entidades;
     using CRM.Entidades.enums;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using CRM.DAO.dao.Modelo;
 using CRM.DAO.interfaces;
 using CRM.Entidades.entidades;
 

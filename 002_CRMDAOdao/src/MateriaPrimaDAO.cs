@@ -1,4 +1,3 @@
-using CRM.DAO.dao.Modelo;
 using CRM.DAO.interfaces;
 using CRM.Entidades.entidades;
 using System.Collections.Generic;

@@ -1,7 +1,7 @@
 using CRM.DAO.interfaces;
 using CRM.Entidades.entidades;
 using System.Collections.Generic;
-using CRM.DAO.Contexto;
+using CRM.DAO.contexto;
 using System.Threading.Tasks;
 using System;
 

@@ -3,7 +3,7 @@ using CRM.DAO.interfaces;
 using System.Collections.Generic;
 using System.Linq;
 using CRM.Entidades.entidades;
-using CRM.DAO.Contexto;
+using CRM.DAO.contexto;
 using System.Threading.Tasks;
 using System;
 

@@ -1,11 +1,10 @@
-using CRM.DAO.dao.map;
 using CRM.Entidades.entidades;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using CRM.Entidades;
-using Contexto = CRM.Contexto.Contexto;
+using Contexto = CRM.DAO.Contexto;
 
 namespace CRM.DAO.dao
 {

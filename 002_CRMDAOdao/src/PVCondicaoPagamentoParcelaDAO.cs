@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using CRM.Bibliotecas.Biblioteca;
 using CRM.Entidades.entidades;
 using CRM.DAO.interfaces;
 

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using CRM.Entidades.entidades;
 using CRM.DAO.interfaces;
-using CRM.Shared.constantes;
-using CRM.Shared.util;
 using CRM.Entidades;
 using System.Threading.Tasks;
 

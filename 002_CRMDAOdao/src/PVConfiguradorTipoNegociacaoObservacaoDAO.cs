@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using CRM.Shared.constantes;
 using CRM.DAO;
-using CRM.Shared.util;
 using CRM.DAO.interfaces;
 using CRM.Entidades.entidades;
 using System.Threading.Tasks;

@@ -46,7 +46,7 @@ namespace CRM.DAO.dao
         {
             // The using block disposes the query only after the awaited open finishes, because the
             // await is inside the block.
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(this.TransactionDB, true))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(this.TransactionDB, true))
             {
                 // No filters are passed, so every exception product row is returned.
                 this.PreparaSQLGet(oSQL);

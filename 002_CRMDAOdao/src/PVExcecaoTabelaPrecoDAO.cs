@@ -12,7 +12,7 @@ namespace CRM.DAO.dao
     /// </summary>
     public class PVExcecaoTabelaPrecoDAO : AbstractDAO<CRM.Entidades.entidades.PVExcecaoTabelaPreco>
     {
-        public PVExcecaoTabelaPrecoDAO(interfaces.ITransactionDB TransactionDB = null, Contexto.DralaTraController Controller = null) : base(TransactionDB, Controller)
+        public PVExcecaoTabelaPrecoDAO(interfaces.ITransactionDB TransactionDB = null, DralaTraController Controller = null) : base(TransactionDB, Controller)
         {
         }
 

@@ -11,7 +11,7 @@ namespace CRM.DAO.dao
     /// </summary>
     public class PVExcecaoTabelaPrecoItemDAO : AbstractDAO<CRM.Entidades.entidades.PVExcecaoTabelaPrecoItem>
     {
-        public PVExcecaoTabelaPrecoItemDAO(interfaces.ITransactionDB TransactionDB = null, Contexto.DralaTraController Controller = null) : base(TransactionDB, Controller)
+        public PVExcecaoTabelaPrecoItemDAO(interfaces.ITransactionDB TransactionDB = null, DralaTraController Controller = null) : base(TransactionDB, Controller)
         {
         }
 

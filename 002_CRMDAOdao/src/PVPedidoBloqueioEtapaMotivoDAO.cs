@@ -32,7 +32,7 @@ namespace CRM.DAO.dao
         {
             // The query is opened on this DAO's TransactionDB so it runs inside the same shared
             // transaction as saves and deletes.
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(this.TransactionDB, true, false))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(this.TransactionDB, true, false))
             {
                 // Column list comes from the entity's persistable attributes under alias "P";
                 // renaming the alias here requires renaming it in FROM and WHERE too.
@@ -54,7 +54,7 @@ namespace CRM.DAO.dao
         /// </summary>
         public List<PVPedidoBloqueioEtapaMotivo> GetListByIDPVPedidoBloqueioEtapa(long IDPVPedidoBloqueioEtapa)
         {
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(this.TransactionDB, true, false))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(this.TransactionDB, true, false))
             {
                 oSQL.SQL = @"SELECT " + base.GetStringPersistableAttributes("P") + @"
                                FROM PVPEDIDOBLOQUEIOETAPAMOTIVO P
@@ -73,7 +73,7 @@ namespace CRM.DAO.dao
 
         public List<PVPedidoBloqueioEtapaMotivo> GetListPVPedidoBloqueioEtapaMotivo(long IDPVPedidoBloqueioEtapaMotivo)
         {
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(this.TransactionDB, true, false))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(this.TransactionDB, true, false))
             {
                 PreparaSQLGetListPVPedidoBloqueioEtapaMotivo(IDPVPedidoBloqueioEtapaMotivo, oSQL);
 
@@ -83,7 +83,7 @@ namespace CRM.DAO.dao
 
         public async Task<List<PVPedidoBloqueioEtapaMotivo>> GetListPVPedidoBloqueioEtapaMotivoAsync(long IDPVPedidoBloqueioEtapaMotivo)
         {
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(this.TransactionDB, true, false))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(this.TransactionDB, true, false))
             {
                 PreparaSQLGetListPVPedidoBloqueioEtapaMotivo(IDPVPedidoBloqueioEtapaMotivo, oSQL);
 

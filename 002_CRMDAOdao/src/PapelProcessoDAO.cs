@@ -45,7 +45,7 @@ namespace CRM.DAO.dao
 			if (Limit.HasValue && (Limit != 0))
 				LimitResultados = " LIMIT " + Limit.ToString();
 
-            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, java: false))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, false))
             {
                 oSQL.SQL = @"SELECT " + GetSQLSelectCamposTabelaPapelProcesso("P") + @"
                                FROM PAPELPROCESSO P
@@ -63,7 +63,7 @@ namespace CRM.DAO.dao
 
 		public List<PapelProcesso> GetListAtivos()
 		{
-            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, java: false))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, false))
             {
                 oSQL.SQL = @"SELECT " + GetSQLSelectCamposTabelaPapelProcesso("P") + @"
                                FROM PAPELPROCESSO P
@@ -75,7 +75,7 @@ namespace CRM.DAO.dao
 
         public async Task<List<PapelProcesso>> GetListAtivosAsync()
         {
-            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, java: false))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, false))
             {
                 oSQL.SQL = @"SELECT " + GetSQLSelectCamposTabelaPapelProcesso("P") + @"
                                FROM PAPELPROCESSO P
@@ -106,7 +106,7 @@ namespace CRM.DAO.dao
 		/// </summary>
 		public PapelProcesso GetPorID(long IDPapelProcesso)
 		{
-            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, java: false))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, false))
             {
                 oSQL.SQL = @"SELECT " + GetSQLSelectCamposTabelaPapelProcesso() + @"
                              FROM PAPELPROCESSO
@@ -118,7 +118,7 @@ namespace CRM.DAO.dao
 
 		public async Task<PapelProcesso> GetPorIDAsync(long IDPapelProcesso)
 		{
-            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, java: false))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, false))
             {
                 oSQL.SQL = @"SELECT " + GetSQLSelectCamposTabelaPapelProcesso() + @"
                              FROM PAPELPROCESSO
@@ -135,7 +135,7 @@ namespace CRM.DAO.dao
 		/// </summary>
 		public async Task<List<long>> GetListAtivosByRegraEtapaAsync(long IDRegraEtapa)
 		{
-            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, java: false))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, false))
             {
                 oSQL.SQL = @"  SELECT
 	                                PP.IDPAPELPROCESSO AS CHAVELONG

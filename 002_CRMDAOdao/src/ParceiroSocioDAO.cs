@@ -1,7 +1,6 @@
 using CRM.DAO.interfaces;
 using CRM.Entidades;
 using CRM.Entidades.entidades;
-using CRM.Infrastructure.DataController.interfaces;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 

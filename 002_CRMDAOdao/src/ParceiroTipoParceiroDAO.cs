@@ -1,6 +1,5 @@
 using CRM.DAO.interfaces;
 using CRM.Entidades.entidades;
-using CRM.Infrastructure.DataController.interfaces;
 using System.Collections.Generic;
 
 namespace CRM.DAO.dao

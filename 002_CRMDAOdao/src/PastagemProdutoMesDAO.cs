@@ -1,4 +1,3 @@
-using CRM.DAO.dao.manual;
 using CRM.DAO.interfaces;
 using CRM.Entidades.entidades;
 using System.Threading.Tasks;

@@ -1,4 +1,4 @@
-using Contexto;
+using static CRM.DAO.Contexto;
 using CRM.DAO.interfaces;
 using CRM.Entidades.container;
 using CRM.Entidades.entidades;

@@ -1,5 +1,5 @@
 using CRM.DAO;
-using CRM.DAO.attributes;
+using CRM.DAO.utils.Attributes;
 using CRM.DAO.dao;
 using CRM.DAO.interfaces;
 using CRM.Entidades.entidades;

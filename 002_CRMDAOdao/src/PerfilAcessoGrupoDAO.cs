@@ -19,7 +19,7 @@ namespace CRM.DAO.dao
 
         public List<PerfilAcessoGrupo> GetList()
         {
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(this.TransactionDB))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(this.TransactionDB))
             {
                 oSQL.SQL = $@"SELECT {this.GetStringPersistableAttributes()}
                                 FROM PERFILACESSOGRUPO ";
@@ -33,7 +33,7 @@ namespace CRM.DAO.dao
         /// </summary>
         public List<PerfilAcessoGrupo> GetListPorPerfil(long IDPerfilAcesso)
         {
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(this.TransactionDB))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(this.TransactionDB))
             {
                 oSQL.SQL = string.Format(@"SELECT {0}
                                 FROM PERFILACESSOGRUPO 

@@ -40,7 +40,7 @@ namespace CRM.DAO.dao
         /// </summary>
         public List<PerfilAcessoCrmVallerix> GetPorCodigoVallerix(string CodigoVallerix)
         {
-            using(ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(TransactionDB))
+            using(ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 oSQL.SQL = @"SELECT PFA.IDPERFILACESSOCRMVISTRA,	                                
 	                                 PFA.IDPERFILACESSO,
@@ -66,7 +66,7 @@ namespace CRM.DAO.dao
         /// </summary>
         public List<PerfilAcessoCrmVallerix> GetPorUsuario(long IDUSUARIO, bool vigente)
         {
-            using(ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(TransactionDB))
+            using(ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 oSQL.SQL = @"SELECT DISTINCT PFA.IDPERFILACESSOCRMVISTRA,	                                
 	                                 PFA.IDPERFILACESSO,

@@ -1,5 +1,5 @@
 using CRM.DAO.interfaces;
-using CRM.DAO.util;
+using CRM.DAO.utils;
 using CRM.Entidades.enums;
 using CRM.Entidades.entidades;
 using System.Linq;
@@ -51,7 +51,7 @@ namespace CRM.DAO.dao
 	                            PERFILACESSOWEB PW{Ilike}";
 
 
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(TransactionDB))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 oSQL.SQL = sql;
                 if (filtroDescricao != string.Empty)
@@ -75,7 +75,7 @@ namespace CRM.DAO.dao
             if (listaJaInseridos == null || listaJaInseridos.Length == 0)
                 listaJaInseridos = new long[1] { 0 };
 
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(TransactionDB))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 string filtroDescricao = string.Empty;
                 if (!string.IsNullOrWhiteSpace(Descricao))
@@ -105,7 +105,7 @@ namespace CRM.DAO.dao
         /// </summary>
         public PerfilAcessoWEB GetPerfilAcesso(long? IDPerfilAcessoWEB = null)
         {
-            using(ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(TransactionDB))
+            using(ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 this.PreparaSQLGetPerfilAcesso(oSQL, IDPerfilAcessoWEB);
                 return oSQL.OpenFirstOrDefault<PerfilAcessoWEB>();
@@ -114,7 +114,7 @@ namespace CRM.DAO.dao
         
         public async Task<PerfilAcessoWEB> GetPerfilAcessoAsync(long? IDPerfilAcessoWEB = null)
         {
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(TransactionDB))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 this.PreparaSQLGetPerfilAcesso(oSQL, IDPerfilAcessoWEB);
                 return await oSQL.OpenFirstOrDefaultAsync<PerfilAcessoWEB>();
@@ -145,7 +145,7 @@ namespace CRM.DAO.dao
         /// </summary>
         public PerfilAcessoWEB GetPerfilAcessoMovel(long? IDPerfilAcessoWEB = null)
         {
-            using(ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(TransactionDB))
+            using(ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 this.PreparaSQLGetPerfilAcessoMovel(oSQL, IDPerfilAcessoWEB);
 
@@ -155,7 +155,7 @@ namespace CRM.DAO.dao
 
         public async Task<PerfilAcessoWEB> GetPerfilAcessoMovelAsync(long? IDPerfilAcessoWEB = null)
         {
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(TransactionDB))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 this.PreparaSQLGetPerfilAcessoMovel(oSQL, IDPerfilAcessoWEB);
 
@@ -187,7 +187,7 @@ namespace CRM.DAO.dao
         /// into one row per profile.
         /// </summary>
         public async Task<List<PerfilAcessoWEB>> GetPerfisByGrupoEmpresarialDaFilialDoUsuarioDeContexto(string ilike = "", string Ambiente = "W") {
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(TransactionDB)) {
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB)) {
                 string filtroIlike = string.Empty;
                 if (!string.IsNullOrEmpty(ilike)) {
                     filtroIlike = " AND PAW.DESCRICAO ILIKE @ILIKE ";
@@ -218,7 +218,7 @@ namespace CRM.DAO.dao
         /// </summary>
         public PerfilAcessoWEB GetPerfilUsuarioContexto(string ilike = "") {
 
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(TransactionDB)) {
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB)) {
 
                 string ambiente = Contexto.Instance.ContextoSmart() ? "M" : "W";
                 string filtroIlike = string.Empty;
@@ -239,7 +239,7 @@ namespace CRM.DAO.dao
         /// </summary>
         public async Task<PerfilAcessoWEB> GetPerfilUsuarioContextoAsync(string ilike = "") {
 
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(TransactionDB)) {
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB)) {
 
                 string ambiente = Contexto.Instance.ContextoSmart() ? "M" : "W";
                 string filtroIlike = string.Empty;

@@ -21,7 +21,7 @@ namespace CRM.DAO.dao
         /// </summary>
         public async Task<Perfilcomportamentocompras> GetAsync(long IDPerfilPotencialEconomico)
         {
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(TransactionDB))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 oSQL.SQL = $@"SELECT {this.GetStringPersistableAttributes()}
                                 FROM PERFILCOMPORTAMENTOCOMPRAS 
@@ -37,7 +37,7 @@ namespace CRM.DAO.dao
         /// </summary>
         public List<Perfilcomportamentocompras> GetList(string q)
         {
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(TransactionDB))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 oSQL.SQL = $@"SELECT {this.GetStringPersistableAttributes()}
                                 FROM PERFILCOMPORTAMENTOCOMPRAS 

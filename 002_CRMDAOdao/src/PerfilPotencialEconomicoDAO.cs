@@ -21,7 +21,7 @@ namespace CRM.DAO.dao
         /// </summary>
         public async Task<Perfilpotencialeconomico> GetAsync(long IDPerfilPotencialEconomico)
         {
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(TransactionDB))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 oSQL.SQL = $@"SELECT {this.GetStringPersistableAttributes()}
                                 FROM PERFILPOTENCIALECONOMICO 
@@ -37,7 +37,7 @@ namespace CRM.DAO.dao
         /// </summary>
         public List<Perfilpotencialeconomico> GetList(string q = "")
         {
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(TransactionDB))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 oSQL.SQL = $@"SELECT {this.GetStringPersistableAttributes()}
                                 FROM PERFILPOTENCIALECONOMICO 
@@ -54,7 +54,7 @@ namespace CRM.DAO.dao
         /// <returns></returns>
         public Perfilpotencialeconomico GetSiglaPerfilPotencialEconomicoPorParceiro(long IDParceiro)
         {
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(TransactionDB))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 // Only SIGLA is selected, so the other properties of the returned entity keep
                 // their defaults. The partner ID is formatted in as a number. With several

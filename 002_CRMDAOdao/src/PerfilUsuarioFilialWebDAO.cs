@@ -1,5 +1,5 @@
 using CRM.DAO.interfaces;
-using CRM.DAO.util;
+using CRM.DAO.utils;
 using CRM.Entidades.entidades;
 using System.Collections.Generic;
 using System.Linq;
@@ -41,7 +41,7 @@ namespace CRM.DAO.dao
 
         public PerfilUsuarioFilialWeb Get(long? IDUsuarioEmpresa = null)
         {
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(TransactionDB))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 this.PreparaSQLGet(oSQL, IDUsuarioEmpresa);
 
@@ -55,7 +55,7 @@ namespace CRM.DAO.dao
         /// </summary>
         public List<PerfilUsuarioFilialWeb> GetListByListIDUsuario(List<long> ListIDUsuario)
         {
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(TransactionDB))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 oSQL.SQL = $@"SELECT {this.GetStringPersistableAttributes()}
                                 FROM PERFILUSUARIOFILIALWEB 
@@ -66,7 +66,7 @@ namespace CRM.DAO.dao
 
         public List<PerfilUsuarioFilialWeb> GetList()
         {
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(TransactionDB))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 this.PreparaSQLGet(oSQL);
 
@@ -96,7 +96,7 @@ namespace CRM.DAO.dao
         /// </summary>
         public List<PerfilUsuarioFilialWeb> GetPorIdUsuarioParaCopia(long IDUsuario, bool web = false)
         {
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(TransactionDB))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 var AmbienteWebSmart = web ? " AND AMBIENTE = 'W'" : " AND AMBIENTE = 'M'";
 
@@ -119,7 +119,7 @@ namespace CRM.DAO.dao
         /// row that is.
         /// </summary>
         public async Task<PerfilUsuarioFilialWeb> GetPorFilialEUsuarioAsync(long IDFilial, long IDUsuario, bool web = true) {
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(TransactionDB)) {
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB)) {
                 this.PreparaSQLGetPorFilialEUsuario(IDFilial, IDUsuario, web, oSQL);
 
                 List<PerfilUsuarioFilialWeb> listaPerfilFilialUsuario = await oSQL.OpenAsync<PerfilUsuarioFilialWeb>();
@@ -137,7 +137,7 @@ namespace CRM.DAO.dao
         /// Sync twin of GetPorFilialEUsuarioAsync. Keep both on PreparaSQLGetPorFilialEUsuario.
         /// </summary>
         public PerfilUsuarioFilialWeb GetPorFilialEUsuario(long IDFilial, long IDUsuario, bool web = true) {
-            using(ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(TransactionDB)) {
+            using(ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB)) {
                 this.PreparaSQLGetPorFilialEUsuario(IDFilial, IDUsuario, web, oSQL);
 
                 List<PerfilUsuarioFilialWeb> listaPerfilFilialUsuario = oSQL.Open<PerfilUsuarioFilialWeb>();
@@ -177,7 +177,7 @@ namespace CRM.DAO.dao
         /// </summary>
         public bool VerificaSePerfilMovelDoUsuarioEstaAtreladoAoFluxoDeAtividade(long IDUsuario, long IDFluxoDeAtividade)
         {
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(TransactionDB))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 oSQL.SQL += $@"
                     SELECT PUFW.IDPERFILUSUARIOFILIALWEB, PAW.IDPERFILACESSOWEB, PAW.DESCRICAO, PAW.AMBIENTE, U.IDUSUARIO, U.LOGIN, F.IDFILIAL, L.DESCRICAO, FA.IDFLUXODEATIVIDADE, FA.DESCRICAO FROM PERFILUSUARIOFILIALWEB PUFW

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using CRM.DAO.interfaces;
-using Contexto.dominio.atributos;
 using CRM.Entidades.entidades;
 using CRM.Entidades.container;
 
@@ -114,7 +113,7 @@ namespace CRM.DAO.dao
         /// </summary>
         public async Task<List<Plantiocolheita>> GetListaPlantioColheitaPorPropriedadeAsync(long? IDParceiro, long? IDPropriedade)
         {
-            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, estritoEmSessao: true))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, true))
             {
                 oSQL.SQL = @"SELECT PC.IDPLANTIOCOLHEITA,
                                      PC.IDSAFRA,
@@ -165,7 +164,7 @@ namespace CRM.DAO.dao
         /// </summary>
         public async Task<decimal> GetAreaDoPlantioChaveAsync(long IDVinculoImobiliario, long IDSafra, long? IDVariedade, long? IDTalhaoFisico = null)
         {
-            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, estritoEmSessao: true))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, true))
             {
                 PreparaSQLGetAreaDoPlantioChave(oSQL, IDVinculoImobiliario, IDSafra, IDVariedade, IDTalhaoFisico);
                 return await oSQL.OpenFirstOrDefaultAsync<decimal>(validarSessao: false);
@@ -201,7 +200,7 @@ namespace CRM.DAO.dao
         /// </summary>
         public async Task<Plantiocolheita> GetPlantioPorChaveCompletaAsync(FluxoDeAtividadeAcompanhamentoAtividade atividade)
         {
-            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, estritoEmSessao: true))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, true))
             {
                 oSQL.SQL = @"SELECT  " + GetStringPersistableAttributes("P") + @" FROM PLANTIOCOLHEITA P
                         INNER JOIN TALHAOFISICO TF ON P.IDTALHAOFISICO = TF.IDTALHAOFISICO 
@@ -219,7 +218,7 @@ namespace CRM.DAO.dao
 
         public decimal? GetAreaPlantioPorTalhaoFisico(long IDTalhaoFisico, long IDSafra, long? IDVariedade)
         {
-            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, estritoEmSessao: true))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, true))
             {
                 PreparaSQLAreaPlantioPorTalhaoFisico(oSQL, IDTalhaoFisico, IDSafra, IDVariedade);
                 return oSQL.Open<decimal?>().FirstOrDefault();
@@ -231,7 +230,7 @@ namespace CRM.DAO.dao
         /// </summary>
         public async Task<decimal?> GetAreaPlantioPorTalhaoFisicoAsync(long IDTalhaoFisico, long IDSafra, long? IDVariedade)
         {
-            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, estritoEmSessao: true))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, true))
             {
                 PreparaSQLAreaPlantioPorTalhaoFisico(oSQL, IDTalhaoFisico, IDSafra, IDVariedade);
                 return await oSQL.OpenFirstOrDefaultAsync<decimal?>(validarSessao: false);
@@ -244,7 +243,7 @@ namespace CRM.DAO.dao
         /// </summary>
         public decimal GetAreaPlanoPorIDTalhao(long IDTalhao)
         {
-            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, estritoEmSessao: true))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, true))
             {
                 oSQL.SQL = @"SELECT AREA FROM TALHAO WHERE IDTALHAO = @IDTALHAO";
                 oSQL.ParamByName["IDTALHAO"] = IDTalhao;
@@ -290,7 +289,7 @@ namespace CRM.DAO.dao
         /// </summary>
         public async Task<decimal> GetAreaDaPropriedadeChaveAsync(long IDVinculoImobiliario, long IDTalhaoFisico)
         {
-            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, estritoEmSessao: true))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, true))
             {
                 PreparaSQLGetAreaDaPropriedadeChave(oSQL, IDVinculoImobiliario, IDTalhaoFisico);
                 return await oSQL.OpenFirstOrDefaultAsync<decimal>(validarSessao: false);

@@ -1,7 +1,6 @@
-using CRM.DAO.dao.map;
 using CRM.Entidades.entidades;
 using System.Collections.Generic;
-using Contexto = CRM.Contexto.Contexto;
+using Contexto = CRM.DAO.Contexto;
 
 namespace CRM.DAO.dao
 {

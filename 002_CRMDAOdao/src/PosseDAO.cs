@@ -1,4 +1,3 @@
-using CRM.DAO.dao.map;
 using CRM.Entidades.entidades;
 using System.Threading.Tasks;
 

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using CRM.Entidades.entidades;
 using CRM.DAO.interfaces;
-using Contexto;
 
 namespace CRM.DAO.dao
 {

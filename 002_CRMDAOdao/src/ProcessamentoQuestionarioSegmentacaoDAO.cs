@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using CRM.DAO.interfaces;
 using CRM.Entidades.container;
 using CRM.Entidades.entidades;
-using Contexto;
 
 namespace CRM.DAO.dao
 {

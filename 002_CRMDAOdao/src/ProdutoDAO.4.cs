@@ -5,7 +5,6 @@ using CRM.DAO.dao;
 using System.Collections.Generic;
 using System.Linq;
 using System;
-using CRM.DAO.constantes;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Caching.Memory;
 

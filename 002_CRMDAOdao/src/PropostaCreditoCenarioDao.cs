@@ -1,7 +1,6 @@
-using CRM.DAO.Attributes;
-using CRM.DAO.Contexto;
+using CRM.DAO.utils.Attributes;
+using CRM.DAO.contexto;
 using CRM.DAO.interfaces;
-using CRM.DAO.TransactionDBs;
 using CRM.Entidades.entidades;
 using System.Collections.Generic;
 using System.Threading.Tasks;

@@ -1,6 +1,5 @@
-using CRM.DAO.Attributes;
+using CRM.DAO.utils.Attributes;
 using CRM.DAO.interfaces;
-using CRM.DAO.TransactionDBs;
 using CRM.Entidades.entidades;
 using System.Collections.Generic;
 using System.Threading.Tasks;

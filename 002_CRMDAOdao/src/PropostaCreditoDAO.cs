@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using CRM.DAO.interfaces;
 using CRM.Entidades.entidades;
-using Contexto;
+using static CRM.DAO.Contexto;
 using System.Linq;
 using Microsoft.EntityFrameworkCore;
 

@@ -5,8 +5,6 @@ using System.Threading.Tasks;
 using CRM.Entidades.entidades;
 using CRM.Entidades.DTO;
 using CRM.Entidades.util;
-using CRM.DAO.lib;
-using CRM.Exceptions.ExceptionsTypes;
 
 namespace CRM.DAO.dao
 {

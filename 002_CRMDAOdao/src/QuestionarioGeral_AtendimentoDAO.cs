@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using System.Collections.Generic;
 using CRM.DAO.interfaces;
 using CRM.Entidades.entidades;
-using CRM.Util.util.extensao;
 
 namespace CRM.DAO.dao
 {

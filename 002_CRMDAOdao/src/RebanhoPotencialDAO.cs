@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using CRM.DAO.interfaces;
-using DC.SequenceController.dao;
 
 namespace CRM.DAO.dao
 {

@@ -1,11 +1,8 @@
-using CRM.DAO.infra;
 using CRM.DAO.interfaces;
 using CRM.Entidades.entidades;
 using CRM.Entidades.enums;
-using ZenviTo.yoda.frwRetaguarda.DataAccess;
 using System;
 using System.Collections.Generic;
-using DAO;
 using System.Threading.Tasks;
 
 namespace CRM.DAO.dao

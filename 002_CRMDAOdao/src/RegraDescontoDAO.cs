@@ -1,10 +1,7 @@
-using CRM.DAO.infra;
 using CRM.DAO.interfaces;
 using CRM.Entidades.entidades;
-using ZenviTo.yoda.frwRetaguarda.DataAccess;
 using System;
 using System.Collections.Generic;
-using DAO;
 using System.Threading.Tasks;
 
 namespace CRM.DAO.dao

@@ -2,13 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using CRM.DAO.Ajudante.Filtro;
 using CRM.DAO.interfaces;
 using CRM.Entidades.entidades;
-using CRM.Interfaces.Ajudante.Procs;
-using CRM.Ajudante.Regra;
-using CRM.Ajudante.Vos.Consulta;
-using CRM.Ajudante.Vos;
 
 namespace CRM.DAO.dao
 {

@@ -20,7 +20,7 @@ namespace CRM.DAO.dao
         private string JoinCargaPorFilial = "PROD.IDFILIAL = RF.IDFILIAL";
         private string JoinCargaPorLocal = "PROD.IDLOCAL = L.IDLOCAL";
 
-        public RelatorioMapaColheitaDAO(CRM.DAO.interfaces.ITransactionDB TransactionDB = null, CRM.DAO.classes.DralaTraController Controller = null) : base(TransactionDB, Controller) { }
+        public RelatorioMapaColheitaDAO(CRM.DAO.interfaces.ITransactionDB TransactionDB = null, DralaTraController Controller = null) : base(TransactionDB, Controller) { }
 
         /// <summary>
         /// This returns one aggregated point per city.

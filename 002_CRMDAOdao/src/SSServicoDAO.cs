@@ -1,4 +1,3 @@
-using CRM.DAO.extensions;
 using CRM.DAO.interfaces;
 using CRM.Entidades.entidades;
 using CRM.Entidades.UDT;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using CRM.DAO.extensions;
 using CRM.DAO.interfaces;
 using CRM.Entidades.entidades;
 using CRM.Entidades.UDT;

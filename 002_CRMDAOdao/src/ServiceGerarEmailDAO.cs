@@ -30,7 +30,7 @@ namespace CRM.DAO.dao
         /// </summary>
         public async Task<List<ContainerEmailsStatusPVPedido>> ConsultarEmailsStatusPVPedidoAsync()
         {
-            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, ReadUncommited: true, ChekDBNull: false))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, true, false))
             {
                 oSQL.SQL = @"SELECT  HS.IDPVPEDIDOHISTORICOSITUACAO AS IDPVPEDIDOHISTORICOSITUACAO,
                                       PE.IDPVPEDIDO AS IDPVPEDIDO,
@@ -72,7 +72,7 @@ namespace CRM.DAO.dao
         /// </summary>
         public async Task<ContainerDadosPedidoAtendido> ConsultarEmailsStatusPVPedidoDadosPedidoAsync(long IDPVPedido)
         {
-            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, ReadUncommited: true, ChekDBNull: false))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, true, false))
             {
                 // DATAMOVIMENTO is the date of the latest history row whose SITUACAOERP matches
                 // 'FATURADO' case-insensitively. DIASADICIONAIS maps the billing location's state
@@ -148,7 +148,7 @@ namespace CRM.DAO.dao
         /// </summary>
         public async Task<List<ContainerItensPedido>> ConsultarEmailsStatusPVPedidoItensPedidoAtendidoAsync(long IDPVPedido)
         {
-            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, ReadUncommited: true, ChekDBNull: false))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, true, false))
             {
                 oSQL.SQL = @"SELECT P.DESCRICAO, 
                                   COALESCE(IPA.NUMERONOTAFISCAL,'') AS NUMERONOTAFISCAL,                                  
@@ -172,7 +172,7 @@ namespace CRM.DAO.dao
         /// </summary>
         public async Task<List<ContainerItensPedido>> ConsultarEmailsStatusPVPedidoItensPedidoAsync(long IDPVPedido)
         {
-            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, ReadUncommited: true, ChekDBNull: false))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, true, false))
             {
                 oSQL.SQL = @"sELECT P.DESCRICAO, 
             	                  I.valorunitarioliquido AS VALORUNITARIO, 
@@ -193,7 +193,7 @@ namespace CRM.DAO.dao
         /// </summary>
         public void EmailsStatusPVPedidoUpdateEnviado(long IDPVPedidoHistoricoSituacao)
         {
-            using (ISQLQuery oSql = Contexto.Util.SQLQueryNewInstance(TransactionDB, ReadUncommited: true, ChekDBNull: false))
+            using (ISQLQuery oSql = Contexto.Util.SQLQueryNewInstance(TransactionDB, true, false))
             {
                 oSql.SQL = "UPDATE PVPEDIDOHISTORICOSITUACAO SET ENVIAREMAIL = 0 WHERE IDPVPEDIDOHISTORICOSITUACAO = @IDPVPEDIDOHISTORICOSITUACAO";
                 oSql.ParamByName["IDPVPEDIDOHISTORICOSITUACAO"] = IDPVPedidoHistoricoSituacao;

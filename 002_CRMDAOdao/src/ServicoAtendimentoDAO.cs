@@ -34,7 +34,7 @@ namespace CRM.DAO.dao
         /// </summary>
         public Servicoatendimento GetServicoAtendimentoPorIdAtendimento(long IDAtendimento)
         {
-            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, ReadUncommited: true, ChekDBNull: false))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, true, false))
             {
                 oSQL.SQL = string.Format(@"SELECT {0} FROM ServicoAtendimento SA WHERE SA.IDATENDIMENTO = {1}", GetStringPersistableAttributes("SA"), IDAtendimento);
                 return oSQL.Open<Servicoatendimento>().FirstOrDefault();
@@ -49,7 +49,7 @@ namespace CRM.DAO.dao
         public List<Servicoatendimento> GetServicosPorIDS(List<long> iDS)
         {
             var lIDS = String.Join(", ", iDS);
-            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, ReadUncommited: true, ChekDBNull: false))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, true, false))
             {
                 oSQL.SQL = $@"SELECT {GetStringPersistableAttributes("SA")} FROM SERVICOATENDIMENTO SA 
                 INNER JOIN ATENDIMENTO A ON A.IDATENDIMENTO = SA.IDATENDIMENTO
@@ -79,7 +79,7 @@ namespace CRM.DAO.dao
         /// </summary>
         public List<Servicoatendimento> GetServicosDoMesmoAtendimento(long IDAtendimento)
         {
-            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, ReadUncommited: true, ChekDBNull: false))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, true, false))
             {
                 oSQL.SQL = string.Format(@"SELECT {0} FROM SERVICOATENDIMENTO SA WHERE SA.IDATENDIMENTO = {1}", GetStringPersistableAttributes("SA"), IDAtendimento);
                 return oSQL.Open<Servicoatendimento>();
@@ -93,7 +93,7 @@ namespace CRM.DAO.dao
                 /// </summary>
                 public List<Servicoatendimento> GetServicosPorAtendimento(long IDAtendimento)
         {
-            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, ReadUncommited: true, ChekDBNull: false))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, true, false))
             {
                 oSQL.SQL = @"SELECT SERVICO.IDSERVICO, 
 	                                SERVICOATENDIMENTO.IDSERVICOATENDIMENTO,
@@ -115,7 +115,7 @@ namespace CRM.DAO.dao
         /// </summary>
         public List<Servicoatendimento> GetServicosComCobrancaPorAtendimento(long IDAtendimento)
         {
-            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, ReadUncommited: true, ChekDBNull: false))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, true, false))
             {
                 oSQL.SQL = @"SELECT " + GetStringPersistableAttributes("SERVICOATENDIMENTO") + @"
                             FROM SERVICO
@@ -136,7 +136,7 @@ namespace CRM.DAO.dao
         /// </summary>
         public async Task<List<Servicoatendimento>> GetServicosComCobrancaPorAtendimentoAsync(long IDAtendimento)
         {
-            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, ReadUncommited: true, ChekDBNull: false))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, true, false))
             {
                 oSQL.SQL = @"SELECT " + GetStringPersistableAttributes("SERVICOATENDIMENTO") + @"
                     FROM SERVICO

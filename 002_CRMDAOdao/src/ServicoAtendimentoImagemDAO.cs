@@ -20,7 +20,7 @@ namespace CRM.DAO.dao
         /// </summary>
         public List<Servicoatendimentoimagem> GetServicoAtendimentoImagemPorServico(long IDServicoAtendimento)
         {
-            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, ReadUncommited: true, ChekDBNull: false))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, true, false))
             {
                 oSQL.SQL = string.Format(@"SELECT {0} FROM SERVICOATENDIMENTOIMAGEM SAI WHERE SAI.IDSERVICOATENDIMENTO = {1}", GetStringPersistableAttributes("SAI"), IDServicoAtendimento);
                 return oSQL.Open<Servicoatendimentoimagem>();
@@ -33,7 +33,7 @@ namespace CRM.DAO.dao
         /// </summary>
         public int GetListCountByIDServicoAtendimento(long IDServicoAtendimento)
         {
-            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, ReadUncommited: true, ChekDBNull: false))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, true, false))
             {
                 oSQL.SQL = string.Format(@"SELECT {0} FROM SERVICOATENDIMENTOIMAGEM SAI WHERE SAI.IDSERVICOATENDIMENTO = {1}", GetStringPersistableAttributes("SAI"), IDServicoAtendimento);
                 return oSQL.Open<SSServicoImagem>().Count;

@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using CRM.DAO.interfaces;
-using Contexto = Framework.Base.Contexto;
+using Contexto = CRM.DAO.Contexto;
 using CRM.Entidades.entidades;
-using Framework.Base;
-using Framework.ExceptionHandler.exceptions;
 
 namespace CRM.DAO.dao
 {

@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using CRM.DAO.interfaces;
-using Contexto = Framework.Base.Contexto;
+using Contexto = CRM.DAO.Contexto;
 using CRM.Entidades.entidades;
-using Framework.Base;
-using Framework.ExceptionHandler.exceptions;
 
 namespace CRM.DAO.dao
 {

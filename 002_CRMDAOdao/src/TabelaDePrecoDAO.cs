@@ -11,7 +11,7 @@ namespace CRM.DAO.dao
   /// </summary>
   public class TabelaDePrecoDAO : AbstractDAO<TabelaDePreco>
   {
-    public TabelaDePrecoDAO(ITransactionDB TransactionDB = null, Utils.DralaTraController Controller = null)
+    public TabelaDePrecoDAO(ITransactionDB TransactionDB = null, DralaTraController Controller = null)
       : base(TransactionDB, Controller)
     {
     }

@@ -11,7 +11,7 @@ namespace CRM.DAO.dao
   /// </summary>
   public class TabelaDePrecoExcecaoClasseDeProdutoDAO : AbstractDAO<TabelaDePrecoExcecaoClasseDeProduto>
   {
-    public TabelaDePrecoExcecaoClasseDeProdutoDAO(ITransactionDB TransactionDB = null, Utils.DralaTraController Controller = null)
+    public TabelaDePrecoExcecaoClasseDeProdutoDAO(ITransactionDB TransactionDB = null, DralaTraController Controller = null)
       : base(TransactionDB, Controller)
     {
     }

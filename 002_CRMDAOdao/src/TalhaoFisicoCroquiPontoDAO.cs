@@ -51,7 +51,7 @@ namespace CRM.DAO.dao
         {
             // Returns every sketch point of one physical plot. The query has no ORDER BY, so the
             // points come back in whatever order the database returns them.
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(TransactionDB))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 oSQL.SQL = @"SELECT " + GetStringPersistableAttributes() + @"
                                 FROM TALHAOFISICOCROQUIPONTO
@@ -67,7 +67,7 @@ namespace CRM.DAO.dao
         /// </summary>
         public async Task<List<Talhaofisicocroquiponto>> GetListPorTalhaoFisicoAsync(long IDTalhaoFisico)
         {
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(TransactionDB))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 oSQL.SQL = @"SELECT " + GetStringPersistableAttributes() + @"
                                 FROM TALHAOFISICOCROQUIPONTO

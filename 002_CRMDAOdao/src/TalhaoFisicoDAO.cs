@@ -57,7 +57,7 @@ namespace CRM.DAO.dao
 
         public async Task<List<Talhaofisico>> GetTalhaoPrePlantio(long IDParceiro, long? IDVinculoImobiliario)
         {
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(TransactionDB))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 PrepareSQLTalhaoPropriedade(oSQL, IDParceiro, IDVinculoImobiliario);
                 return await oSQL.OpenAsync<Talhaofisico>();
@@ -92,7 +92,7 @@ namespace CRM.DAO.dao
         /// <returns></returns>
         public List<Talhaofisico> GetList(bool apenasAtivas = true)
         {
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(TransactionDB))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 PreparaSQLGet(oSQL, apenasAtivas);
                 return oSQL.Open<Talhaofisico>();
@@ -105,7 +105,7 @@ namespace CRM.DAO.dao
         /// </summary>
         public List<Talhaofisico> GetListByIds(List<long> IDsTalhaoFisico)
         {
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(TransactionDB))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 oSQL.SQL = $@"SELECT {this.GetStringPersistableAttributes()}
                               FROM TALHAOFISICO 
@@ -146,7 +146,7 @@ namespace CRM.DAO.dao
         /// <returns></returns>
         public List<Talhaofisico> GetListPropriedade(long IDParceiro, long IDVinculoImobiliario)
         {
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(TransactionDB))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 PreparaSQLGetListPropriedade(IDParceiro, IDVinculoImobiliario, oSQL);
                 return oSQL.Open<Talhaofisico>();
@@ -159,7 +159,7 @@ namespace CRM.DAO.dao
         /// </summary>
         public async Task<List<Talhaofisico>> GetListPropriedadeAsync(long IDParceiro, long IDVinculoImobiliario)
         {
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(TransactionDB))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 PreparaSQLGetListPropriedade(IDParceiro, IDVinculoImobiliario, oSQL);
                 return await oSQL.OpenAsync<Talhaofisico>();
@@ -174,7 +174,7 @@ namespace CRM.DAO.dao
         /// </summary>
         public List<Talhaofisico> GetListPropriedadePorPlantio(long IDParceiro, long IDVinculoImobiliario, long IDSafra)
         {
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(TransactionDB))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 oSQL.SQL = $@"SELECT DISTINCT TF.IDTALHAOFISICO AS IDTALHAOFISICO,
                                               TF.NOME || ' - ' || TF.AREA || UM.SIGLA AS NOME
@@ -204,7 +204,7 @@ namespace CRM.DAO.dao
         /// </summary>
         public List<Talhaofisico> GetTalhaoPerenePorVistoria(long IDParceiro, long IDVinculoImobiliario, long IDSafra)
         {
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(TransactionDB))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 oSQL.SQL = $@"SELECT DISTINCT TALHAOFISICO.IDTALHAOFISICO,
                                                            TALHAOFISICO.NOME || ' - ' || TALHAOFISICO.AREA || UM.SIGLA AS NOME,
@@ -238,7 +238,7 @@ namespace CRM.DAO.dao
         /// </summary>
         public List<Talhaofisico> GetTalhoesSemPlantio(long IDParceiro, long IDVinculoImobiliario)
         {
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(TransactionDB))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 oSQL.SQL = $@"SELECT DISTINCT TF.IDTALHAOFISICO AS IDTALHAOFISICO,
                                                   TF.NOME || ' - ' || TF.AREA || UM.SIGLA AS NOME,

@@ -25,7 +25,7 @@ namespace CRM.DAO.dao
         /// <returns></returns>
         public TesteUnitarioCategoriaParametro Get(long IDTesteUnitarioCategoriaParametro)
         {
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(TransactionDB))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 // Selects the two columns by name, so the entity is filled only with ID and NOME.
                 oSQL.SQL = @"SELECT 
@@ -48,7 +48,7 @@ namespace CRM.DAO.dao
         /// </summary>
         public List<TesteUnitarioCategoriaParametro> GetListByNome(string Nome)
         {
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(TransactionDB))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 oSQL.SQL = @"SELECT 
  	                                IDTESTEUNITARIOCATEGORIAPARAMETRO, 

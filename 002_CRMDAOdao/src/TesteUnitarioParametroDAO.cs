@@ -26,7 +26,7 @@ namespace CRM.DAO.dao
         public TesteUnitarioParametro Get(long IDTesteUnitarioParametro)
         {
             // Returns null when no row has this ID.
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(TransactionDB))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 oSQL.SQL = $@"SELECT 
 	                            {this.GetSQLSelectTabelaParametro()}
@@ -45,7 +45,7 @@ namespace CRM.DAO.dao
         /// </summary>
         public bool GetExists(long IDTesteUnitarioParametro)
         {
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(TransactionDB))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 oSQL.SQL = $@"SELECT IDTESTEUNITARIOPARAMETRO
                             FROM 
@@ -65,7 +65,7 @@ namespace CRM.DAO.dao
         /// </summary>
         public TesteUnitarioParametro GetByTag(string Tag)
         {
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(TransactionDB))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 oSQL.SQL = $@"SELECT 
 	                            {this.GetSQLSelectTabelaParametro()}
@@ -81,7 +81,7 @@ namespace CRM.DAO.dao
 
         public List<TesteUnitarioParametro> GetList()
         {
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(TransactionDB))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 oSQL.SQL = $@"SELECT 
 	                            {this.GetSQLSelectTabelaParametro()}
@@ -126,7 +126,7 @@ namespace CRM.DAO.dao
 
         private void Atualizar(TesteUnitarioParametro TesteUnitarioParametro)
         {
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(TransactionDB))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 oSQL.SQL = @"UPDATE TESTEUNITARIOPARAMETRO SET
                                 TAG = @TAG,
@@ -155,7 +155,7 @@ namespace CRM.DAO.dao
         /// </summary>
         private void Inserir(TesteUnitarioParametro TesteUnitarioParametro)
         {
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(TransactionDB))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 oSQL.SQL = @"INSERT INTO TESTEUNITARIOPARAMETRO ( IDTESTEUNITARIOPARAMETRO, TAG, DESCRICAO, IDTESTEUNITARIOCATEGORIAPARAMETRO, NOMECLASSETESTE, TABELA, VALORID)
                                                                  VALUES (@IDTESTEUNITARIOPARAMETRO,@TAG,@DESCRICAO,@IDTESTEUNITARIOCATEGORIAPARAMETRO,@NOMECLASSETESTE,@TABELA,@VALORID)";
@@ -174,7 +174,7 @@ namespace CRM.DAO.dao
 
         public void Excluir(long IDTesteUnitarioParametro)
         {
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(TransactionDB))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 oSQL.SQL = "DELETE FROM TESTEUNITARIOPARAMETRO WHERE IDTESTEUNITARIOPARAMETRO = @IDTESTEUNITARIOPARAMETRO";
                 oSQL.ParamByName["IDTESTEUNITARIOPARAMETRO"] = IDTesteUnitarioParametro;

@@ -31,7 +31,7 @@ namespace CRM.DAO.dao
 
         public TipoAnimal Get(long IDTipoAnimal)
         {
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(TransactionDB))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 oSQL.SQL = "SELECT IDTIPOANIMAL, CODIGO, DESCRICAO FROM TIPOANIMAL WHERE IDTIPOANIMAL = @IDTIPOANIMAL";
                 oSQL.ParamByName["IDTIPOANIMAL"] = IDTipoAnimal;
@@ -45,7 +45,7 @@ namespace CRM.DAO.dao
         /// </summary>
         public void Inserir(TipoAnimal TipoAnimal)
         {
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(TransactionDB))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 oSQL.SQL = "INSERT INTO TIPOANIMAL (IDTIPOANIMAL, CODIGO, DESCRICAO) VALUES (@IDTIPOANIMAL, @CODIGO, @DESCRICAO)";
 
@@ -63,7 +63,7 @@ namespace CRM.DAO.dao
         /// </summary>
         public void Atualizar(TipoAnimal TipoAnimal)
         {
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(TransactionDB))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 oSQL.SQL = "UPDATE TIPOANIMAL SET CODIGO = @CODIGO, DESCRICAO = @DESCRICAO WHERE IDTIPOANIMAL = @IDTIPOANIMAL";
 
@@ -77,7 +77,7 @@ namespace CRM.DAO.dao
 
         public void Excluir(long IDTipoAnimal)
         {
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(TransactionDB))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 oSQL.SQL = "DELETE FROM TIPOANIMAL WHERE IDTIPOANIMAL = @IDTIPOANIMAL";
                 oSQL.ParamByName["IDTIPOANIMAL"] = IDTipoAnimal;

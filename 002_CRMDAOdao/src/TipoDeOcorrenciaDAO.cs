@@ -1,10 +1,8 @@
 using System.Collections.Generic;
-using CRM.DAO.abstractDAO;
 using CRM.DAO.interfaces;
 using CRM.Entidades.entidades;
 using System.Threading.Tasks;
 using System.Linq;
-using Contexto;
 using System;
 
 namespace CRM.DAO.dao

@@ -1,5 +1,3 @@
-using Contexto;
-using CRM.DAO.abstractDAO;
 using CRM.DAO.interfaces;
 using CRM.Entidades.entidades;
 using System;
@@ -22,7 +20,7 @@ namespace CRM.DAO.dao
         /// </summary>
         public List<TipoDeOrdem> GetListTipoDeOrdem()
         {
-            using var oSQL = Util.SQLQueryNewInstance(this.TransactionDB, updatable:true, executeSQLDebug:false);
+            using var oSQL = Util.SQLQueryNewInstance(this.TransactionDB, true, false);
             
             PreparaSQLGet(oSQL);
 

@@ -1,5 +1,3 @@
-using Contexto;
-using CRM.DAO.abstractDAO;
 using CRM.DAO.interfaces;
 using CRM.Entidades.entidades;
 using System.Linq;
@@ -21,7 +19,7 @@ namespace CRM.DAO.dao
         /// </summary>
         public List<TipoDePagamento> GetListTipoDePagamento()
         {
-            using var oSQL = Util.SQLQueryNewInstance(this.TransactionDB, updatable: true, executeSQLDebug: false);
+            using var oSQL = Util.SQLQueryNewInstance(this.TransactionDB, true, false);
 
             PreparaSQLGet(oSQL);
 

@@ -2,7 +2,7 @@ using CRM.DAO.interfaces;
 using CRM.Entidades.entidades;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Contexto = CRM.Configuracao.Contexto;
+using Contexto = CRM.DAO.Contexto;
 
 namespace CRM.DAO.dao
 {

@@ -1,6 +1,6 @@
 using CRM.DAO.interfaces;
 using CRM.Entidades.entidades;
-using Contexto = CRM.Configuracao.Contexto;
+using Contexto = CRM.DAO.Contexto;
 
 namespace CRM.DAO.dao
 {

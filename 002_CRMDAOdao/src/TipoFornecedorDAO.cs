@@ -3,7 +3,7 @@ using CRM.Entidades.entidades;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using VELVIVIOConvert = System.Int64;
-using Contexto = CRM.Configuracao.Contexto;
+using Contexto = CRM.DAO.Contexto;
 
 namespace CRM.DAO.dao
 {

@@ -1,10 +1,10 @@
 using CRM.DAO.interfaces;
-using CRM.DAO.Util;
+using CRM.DAO.utils;
 using CRM.Entidades.entidades;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Convert = System.Int64;
-using Contexto = CRM.Configuracao.Contexto;
+using Contexto = CRM.DAO.Contexto;
 
 namespace CRM.DAO.dao
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using CRM.Entidades.entidades;
 using CRM.DAO.interfaces;
-using CRM.DAO.bd;
 using System.Threading.Tasks;
 
 namespace CRM.DAO.dao

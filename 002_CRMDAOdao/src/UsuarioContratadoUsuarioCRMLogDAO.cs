@@ -1,6 +1,5 @@
 using CRM.Entidades.entidades;
 using CRM.DAO.interfaces;
-using CRM.DAO.bd;
 
 namespace CRM.DAO.dao
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using CRM.DAO.excecoes;
 using CRM.DAO.interfaces;
 using CRM.Entidades.entidades;
 using Permission = CRM.Entidades.enums.Permission;

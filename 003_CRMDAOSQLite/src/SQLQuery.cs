@@ -719,7 +719,7 @@ namespace CRM.DAO.SQLite
                 return conn.ExecuteReader<T>(query, paramByName);
             });
         }
-        private object SetValorCamposEntidade(ReaderItem readerItem, object entidadePrincipal)
+        internal static object SetValorCamposEntidade(ReaderItem readerItem, object entidadePrincipal)
         {
             string[] listEntidades = new string[0];
             var _Campo = String.Empty;

@@ -22,6 +22,11 @@ namespace CRM.DAO
         protected bool UsarTransacaoEmQueries;
         private string condicaoConsulta;
 
+        /// <summary>
+        /// The IContextoUtil the app set on Contexto, which DAOs also reach as plain Util.
+        /// </summary>
+        protected static IContextoUtil Util => Contexto.Util;
+
         public ITransactionDB TransactionDB
         {
             get

@@ -1,10 +1,8 @@
-using CRM.DAO.dao.sequence;
 using CRM.DAO.dao;
 using CRM.DAO.interfaces;
 using CRM.Entidades.entidades;
 using CRM.Entidades.enums;
-using Contexto;
-using PersistentObjects;
+using static CRM.DAO.Contexto;
 using System;
 using System.Collections.Generic;
 using System.Linq;

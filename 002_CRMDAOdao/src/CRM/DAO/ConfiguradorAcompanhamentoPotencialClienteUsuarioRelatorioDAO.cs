@@ -1,8 +1,5 @@
-using CRM.DAO.dao.sequence;
 using CRM.DAO.interfaces;
 using CRM.Entidades.entidades;
-using Contexto;
-using PersistentObjects;
 using System;
 using System.Collections.Generic;
 using System.Linq;

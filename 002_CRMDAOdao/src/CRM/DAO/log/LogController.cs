@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using CRM.DAO.interfaces;
-using CRM.DAO.service;
 using CRM.Entidades.entidades;
 using System.Linq;
 using System.Globalization;
@@ -10,7 +9,7 @@ using System.Xml.Linq;
 using System.Text.RegularExpressions;
 using CRM.DAO.contexto;
 using CRM.DAO.dao;
-using CRM.DAO.util;
+using CRM.DAO.utils;
 
 namespace CRM.DAO.log {
     public static class LogController {

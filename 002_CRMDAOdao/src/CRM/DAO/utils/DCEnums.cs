@@ -1,4 +1,4 @@
-using CRM.DAO.Attributes;
+using CRM.DAO.utils.Attributes;
 using System;
 
 namespace CRM.DAO.utils

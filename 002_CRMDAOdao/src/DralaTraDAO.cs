@@ -183,7 +183,7 @@ namespace CRM.DAO.dao
         {
             switch (Contexto.Instance.Tipo)
             {
-                case TipoContexto.PostgreSQL:
+                case TipoContexto.Web:
                     // When no field name is given, the sequence name defaults to "ID" followed by
                     // the table name.
                     return GetNextVal(campo ?? "ID" + tabela);

@@ -167,13 +167,16 @@ namespace CRM.DAO.SQLite
         private List<object> AtualizaParametrosSmartERetornaListaParametros()
         {
             var _ListaParameterValuesRetorno = new List<object>();
+            var _ValoresIN = new Dictionary<string, object>(StringComparer.InvariantCultureIgnoreCase);
             foreach (var param in ParamByName)
             {
                 if (IsParametroIn(param.Value))
                 {
-                    // Unlike the command path, array values are not bound here; the numbered names
-                    // match no key, so the lookup below adds no values for them.
+                    // Each element gets a numbered name whose value the lookup below adds.
                     var parametros = ConverteParametrosIN(param.Value).Select((s, i) => string.Format("@{0}{1}", param.Key, i)).ToArray();
+                    var valores = ConverteParametrosIN(param.Value);
+                    for (int i = 0; i < parametros.Length; i++)
+                        _ValoresIN[parametros[i].Substring(1)] = valores[i];
                     var strParams = string.Join(",", parametros);
                     SQL = ((SQL).Replace("@" + param.Key, strParams));
                 }
@@ -193,9 +196,14 @@ namespace CRM.DAO.SQLite
                 // Each match is replaced by "?" in turn; the order of ReplaceDC and the lookup
                 // below keeps the value list aligned with the "?" positions.
                 SQL = SQL.ReplaceDC(_ParamNameComArroba, "?");
-                // A placeholder with no matching key gets a "?" but adds no value, which leaves
-                // fewer values than "?" markers. Keys are compared ignoring case.
-                if (ParamByName.Any(x => x.Key.Equals(_ParamNameComArroba.Replace("@", ""), StringComparison.InvariantCultureIgnoreCase)))
+                // A placeholder that is neither a key nor an IN-list element gets a "?" but adds
+                // no value, which leaves fewer values than "?" markers. Keys are compared ignoring
+                // case.
+                if (_ValoresIN.TryGetValue(_ParamNameComArroba.Substring(1), out var _ValorIN))
+                {
+                    _ListaParameterValuesRetorno.Add(_ValorIN);
+                }
+                else if (ParamByName.Any(x => x.Key.Equals(_ParamNameComArroba.Replace("@", ""), StringComparison.InvariantCultureIgnoreCase)))
                 {
                     var _ParammItem = ParamByName.FirstOrDefault(x => x.Key.Equals(_ParamNameComArroba.Replace("@", ""), StringComparison.InvariantCultureIgnoreCase));
                     _ListaParameterValuesRetorno.Add(_ParammItem.Value);
@@ -207,6 +215,7 @@ namespace CRM.DAO.SQLite
         private async Task<List<object>> AtualizaParametrosSmartERetornaListaParametrosAsync()
         {
             var _ListaParameterValuesRetorno = new List<object>();
+            var _ValoresIN = new Dictionary<string, object>(StringComparer.InvariantCultureIgnoreCase);
             // Same transformation as the synchronous version, run on a pool thread; SQL is mutated
             // inside the task, so the instance is not meant for concurrent use.
             await Task.Run(() =>
@@ -216,6 +225,9 @@ namespace CRM.DAO.SQLite
                     if (IsParametroIn(param.Value))
                     {
                         var parametros = ConverteParametrosIN(param.Value).Select((s, i) => string.Format("@{0}{1}", param.Key, i)).ToArray();
+                        var valores = ConverteParametrosIN(param.Value);
+                        for (int i = 0; i < parametros.Length; i++)
+                            _ValoresIN[parametros[i].Substring(1)] = valores[i];
                         var strParams = string.Join(",", parametros);
                         SQL = ((SQL).Replace("@" + param.Key, strParams));
                     }
@@ -228,7 +240,11 @@ namespace CRM.DAO.SQLite
                 {
                     string _ParamNameComArroba = MatchCollection[i].Value;
                     SQL = SQL.ReplaceDC(_ParamNameComArroba, "?");
-                    if (ParamByName.Any(x => x.Key.Equals(_ParamNameComArroba.Replace("@", ""), StringComparison.InvariantCultureIgnoreCase)))
+                    if (_ValoresIN.TryGetValue(_ParamNameComArroba.Substring(1), out var _ValorIN))
+                    {
+                        _ListaParameterValuesRetorno.Add(_ValorIN);
+                    }
+                    else if (ParamByName.Any(x => x.Key.Equals(_ParamNameComArroba.Replace("@", ""), StringComparison.InvariantCultureIgnoreCase)))
                     {
                         var _ParammItem = ParamByName.FirstOrDefault(x => x.Key.Equals(_ParamNameComArroba.Replace("@", ""), StringComparison.InvariantCultureIgnoreCase));
                         _ListaParameterValuesRetorno.Add(_ParammItem.Value);

@@ -7018,5 +7018,17 @@ namespace CRM.DAO.utils
             }
         }
         #endregion
+        #region TRDZ_MOBILE
+        /// <summary>
+        /// Culture of the mobile app (e.g. "pt-BR"); the session falls back to "pt-BR" without it.
+        /// </summary>
+        public static string TRDZ_MOBILE
+        {
+            get
+            {
+                return "TRDZ_MOBILE";
+            }
+        }
+        #endregion
     }
 }

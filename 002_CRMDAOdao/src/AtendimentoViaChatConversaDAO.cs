@@ -45,7 +45,7 @@ namespace CRM.DAO.dao
         {
             using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(this.TransactionDB))
             {
-                this.PreparaSQLGet(oSQL, this.Contexto.Instance.IDUsuario);
+                this.PreparaSQLGet(oSQL, Contexto.Instance.IDUsuario);
                 return oSQL.OpenFirstOrDefault<AtendimentoViaChatConversa>();
             }
         }
@@ -83,7 +83,7 @@ namespace CRM.DAO.dao
         {
             using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(this.TransactionDB))
             {
-                this.PreparaSQLConversas(oSQL, this.Contexto.Instance.IDUsuario);
+                this.PreparaSQLConversas(oSQL, Contexto.Instance.IDUsuario);
                 return oSQL.Open<AtendimentoViaChatConversa>();
             }
         }
@@ -95,7 +95,7 @@ namespace CRM.DAO.dao
         {
             using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(this.TransactionDB))
             {
-                this.PreparaSQLConversas(oSQL, this.Contexto.Instance.IDUsuario);
+                this.PreparaSQLConversas(oSQL, Contexto.Instance.IDUsuario);
                 return await oSQL.OpenAsync<AtendimentoViaChatConversa>();
             }
         }

@@ -32,7 +32,7 @@ namespace CRM.DAO.dao
         {
             using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(this.TransactionDB))
             {
-                this.PreparaSQLGet(oSQL, this.Contexto.Instance.IDUsuario);
+                this.PreparaSQLGet(oSQL, Contexto.Instance.IDUsuario);
                 return oSQL.OpenFirstOrDefault<AtendimentoViaChatMensagem>();
             }
         }
@@ -116,7 +116,7 @@ namespace CRM.DAO.dao
                                     IDATENDIMENTOVIACHATMENSAGEM  
                                 LIMIT 1; ";
                 oSQL.ParamByName["IDATENDIMENTOVIACHATCONVERSA"] = IDAtendimentoViaChatConversa;
-                oSQL.ParamByName["IDUSUARIO"] = this.Contexto.Instance.IDUsuario;
+                oSQL.ParamByName["IDUSUARIO"] = Contexto.Instance.IDUsuario;
                 return await oSQL.OpenFirstOrDefaultAsync<AtendimentoViaChatMensagem>();
             }
         }

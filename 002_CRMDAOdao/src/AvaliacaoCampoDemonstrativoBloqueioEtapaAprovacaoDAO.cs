@@ -53,7 +53,7 @@ namespace CRM.DAO.dao
                                  AND U.IDUSUARIO = @IDUSUARIO";
                 oSQL.ParamByName["IDQUESTIONARIOGERALAPLICADO"] = IDQuestionarioGeralAplicado;
                 oSQL.ParamByName["IDREGRAETAPA"] = IDRegraEtapa;
-                oSQL.ParamByName["IDUSUARIO"] = this.Contexto.Instance.IDUsuario;
+                oSQL.ParamByName["IDUSUARIO"] = Contexto.Instance.IDUsuario;
                 return oSQL.OpenFirstOrDefault<AvaliacaoCampoDemonstrativoBloqueioEtapaAprovacao>();
             }
         }

@@ -25,7 +25,7 @@ namespace CRM.DAO.dao
 
                 oSQL.ParamByName["IDAVALIACAOMAQUINAAPLICADABLOQUEIOETAPA"] = IDAvaliacaoMaquinaAplicadaBloqueioEtapa;
 
-                return await oSQL.OpenAsync<AvaliacaoMaquinaAplicadaBloqueioEtapaAprovacao>(commandBehavior: false);
+                return await oSQL.OpenAsync<AvaliacaoMaquinaAplicadaBloqueioEtapaAprovacao>(false);
             }
         }
 
@@ -80,7 +80,7 @@ namespace CRM.DAO.dao
 
                 oSQL.ParamByName["IDAVALIACAOMAQUINAAPLICADA"] = IDAvaliacaoMaquinaAplicada;
 
-                return await oSQL.OpenFirstOrDefaultAsync<AvaliacaoMaquinaAplicadaBloqueioEtapaAprovacao>(commandBehavior: false);
+                return await oSQL.OpenFirstOrDefaultAsync<AvaliacaoMaquinaAplicadaBloqueioEtapaAprovacao>(false);
             }
         }
 
@@ -106,7 +106,7 @@ namespace CRM.DAO.dao
 
                 oSQL.ParamByName["IDAVALIACAOMAQUINAAPLICADA"] = IDAvaliacaoMaquinaAplicada;
 
-                return await oSQL.OpenAsync<AvaliacaoMaquinaAplicadaBloqueioEtapaAprovacao>(commandBehavior: false);
+                return await oSQL.OpenAsync<AvaliacaoMaquinaAplicadaBloqueioEtapaAprovacao>(false);
             }
         }
     }

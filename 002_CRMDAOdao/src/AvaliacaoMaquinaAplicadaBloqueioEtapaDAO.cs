@@ -55,7 +55,7 @@ namespace CRM.DAO.dao
 
                 oSQL.ParamByName["IDAvaliacaoMaquinaAplicada"] = IDAvaliacaoMaquinaAplicada;
 
-                return await oSQL.OpenAsync<AvaliacaoMaquinaAplicadaBloqueioEtapa>(commandBehavior: false);
+                return await oSQL.OpenAsync<AvaliacaoMaquinaAplicadaBloqueioEtapa>(false);
             }
         }
 

@@ -43,7 +43,7 @@ namespace CRM.DAO.dao
 			// CONFACOMPANHAMENTOSAFRAAGRUPAMENTO and column IDCONFACOMPANHAMENTOSAFRAAGRUPAMENTO,
 			// inside this DAO's transaction, before saving. Any other ID is saved as is.
 			if (ConfAcompanhamentoSafraAgrupamento.IDConfAcompanhamentoSafraAgrupamento == -1)
-				ConfAcompanhamentoSafraAgrupamento.IDConfAcompanhamentoSafraAgrupamento = Controller.GetNextID(nameof(ConfAcompanhamentoSafraAgrupamento).ToUpper(), nameof(ConfAcompanhamentoSafraAgrupamento.IDConfAcompanhamentoSafraAgrupamento).ToUpper(), transactionDB: this.TransactionDB);
+				ConfAcompanhamentoSafraAgrupamento.IDConfAcompanhamentoSafraAgrupamento = Controller.GetNextID(nameof(ConfAcompanhamentoSafraAgrupamento).ToUpper(), nameof(ConfAcompanhamentoSafraAgrupamento.IDConfAcompanhamentoSafraAgrupamento).ToUpper(), TransactionDB: this.TransactionDB);
 
 			await this.SaveChangesAsync(ConfAcompanhamentoSafraAgrupamento);
 		}

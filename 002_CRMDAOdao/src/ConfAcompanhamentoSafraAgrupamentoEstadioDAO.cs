@@ -43,7 +43,7 @@ namespace CRM.DAO.dao
 			// An ID of -1 marks a new record. It gets the next ID for
 			// CONFACOMPANHAMENTOSAFRAAGRUPAMENTOESTADIO, in this DAO's transaction, before saving.
 			if (ConfAcompanhamentoSafraAgrupamentoEstadio.IDConfAcompanhamentoSafraAgrupamentoEstadio == -1)
-				ConfAcompanhamentoSafraAgrupamentoEstadio.IDConfAcompanhamentoSafraAgrupamentoEstadio = Controller.GetNextID(nameof(ConfAcompanhamentoSafraAgrupamentoEstadio).ToUpper(), nameof(ConfAcompanhamentoSafraAgrupamentoEstadio.IDConfAcompanhamentoSafraAgrupamentoEstadio).ToUpper(), transactionDB: this.TransactionDB);
+				ConfAcompanhamentoSafraAgrupamentoEstadio.IDConfAcompanhamentoSafraAgrupamentoEstadio = Controller.GetNextID(nameof(ConfAcompanhamentoSafraAgrupamentoEstadio).ToUpper(), nameof(ConfAcompanhamentoSafraAgrupamentoEstadio.IDConfAcompanhamentoSafraAgrupamentoEstadio).ToUpper(), TransactionDB: this.TransactionDB);
 
 			await this.SaveChangesAsync(ConfAcompanhamentoSafraAgrupamentoEstadio);
 		}

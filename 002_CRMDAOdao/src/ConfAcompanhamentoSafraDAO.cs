@@ -28,7 +28,7 @@ namespace CRM.DAO.dao
 			// An ID of -1 marks a new record. It gets the next ID for CONFACOMPANHAMENTOSAFRA and
 			// column IDCONFACOMPANHAMENTOSAFRA, in this DAO's transaction, before saving.
 			if (ConfAcompanhamentoSafra.IDConfAcompanhamentoSafra == -1)
-				ConfAcompanhamentoSafra.IDConfAcompanhamentoSafra = Controller.GetNextID(nameof(ConfAcompanhamentoSafra).ToUpper(), nameof(ConfAcompanhamentoSafra.IDConfAcompanhamentoSafra).ToUpper(), transactionDB: this.TransactionDB);
+				ConfAcompanhamentoSafra.IDConfAcompanhamentoSafra = Controller.GetNextID(nameof(ConfAcompanhamentoSafra).ToUpper(), nameof(ConfAcompanhamentoSafra.IDConfAcompanhamentoSafra).ToUpper(), TransactionDB: this.TransactionDB);
 		
 			await this.SaveChangesAsync(ConfAcompanhamentoSafra);
 		}

@@ -58,7 +58,7 @@ namespace CRM.DAO.dao
 			// The inner join drops setups whose questionnaire row is missing.
 			oSQL.SQL =
 				@"SELECT 
-                                 " + GetStringPersistableAttributes(outerAlias: "CAQPV") + @", QG.DESCRICAO AS QUESTIONARIOPOSVENDA_DESCRICAO
+                                 " + GetStringPersistableAttributes("CAQPV") + @", QG.DESCRICAO AS QUESTIONARIOPOSVENDA_DESCRICAO
                                FROM CONFIGURADORAPLICACAOQUESTIONARIOPOSVENDA CAQPV
                                 INNER JOIN QUESTIONARIOGERAL QG ON QG.IDQUESTIONARIOGERAL = CAQPV.IDQUESTIONARIOGERAL 
                                 " + Where;

@@ -43,7 +43,7 @@ namespace CRM.DAO.dao
                                  {0}, CP.DESCRICAO
                                FROM CONFIGURADORAPLICACAOQUESTIONARIOPOSVENDA_CLASSEDEPRODUTO CCP
                                 INNER JOIN CLASSEDEPRODUTO CP ON CP.IDCLASSEDEPRODUTO = CCP.IDCLASSEDEPRODUTO
-                                WHERE IDCONFIGURADORAPLICACAOQUESTIONARIOPOSVENDA = {1} ", GetStringPersistableAttributes(outerAlias: "CCP"), IDConfiguradorAplicacaoQuestionarioposVenda);
+                                WHERE IDCONFIGURADORAPLICACAOQUESTIONARIOPOSVENDA = {1} ", GetStringPersistableAttributes("CCP"), IDConfiguradorAplicacaoQuestionarioposVenda);
 
                 return await oSQL.OpenAsync<ConfiguradorAplicacaoQuestionarioPosVenda_ClasseDeProduto>();
             }
@@ -58,7 +58,7 @@ namespace CRM.DAO.dao
                 string ids = string.Join(",", IDConfiguradorAplicacaoQuestionarioposVenda);
                 oSQL.SQL =
                 @"SELECT 
-                                 " + GetStringPersistableAttributes(outerAlias: "CCP") + @", CP.DESCRICAO
+                                 " + GetStringPersistableAttributes("CCP") + @", CP.DESCRICAO
                                FROM CONFIGURADORAPLICACAOQUESTIONARIOPOSVENDA_CLASSEDEPRODUTO CCP
                                 INNER JOIN CLASSEDEPRODUTO CP ON CP.IDCLASSEDEPRODUTO = CCP.IDCLASSEDEPRODUTO
                                 WHERE IDCONFIGURADORAPLICACAOQUESTIONARIOPOSVENDA IN (" + ids + ") ";

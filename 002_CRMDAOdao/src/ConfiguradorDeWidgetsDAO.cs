@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using CRM.DAO.interfaces;
-using CRM.DAO.contexto;
+using static CRM.DAO.Contexto;
 using CRM.Entidades.entidades;
 
 namespace CRM.DAO.dao

@@ -32,7 +32,7 @@ namespace CRM.DAO.dao
             using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 PreparaSQLGet(IDConfiguradorPainelAtendimentos_AtendimentosAutomatizados, oSQL);
-                return await oSQL.OpenFirstOrDefaultAsync<ConfiguradorPainelAtendimentos_AtendimentosAutomatizados>(FreeDBHelper: false);
+                return await oSQL.OpenFirstOrDefaultAsync<ConfiguradorPainelAtendimentos_AtendimentosAutomatizados>(false);
             }
         }
 
@@ -65,7 +65,7 @@ namespace CRM.DAO.dao
             using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 PreparaSQLGetPorIDConfigurador(IDConfiguradorPainelAtendimentos, oSQL);
-                return await oSQL.OpenAsync<ConfiguradorPainelAtendimentos_AtendimentosAutomatizados>(FreeDBHelper: false);
+                return await oSQL.OpenAsync<ConfiguradorPainelAtendimentos_AtendimentosAutomatizados>(false);
             }
         }
 

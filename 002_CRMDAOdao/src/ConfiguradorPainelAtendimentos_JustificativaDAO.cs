@@ -28,7 +28,7 @@ namespace CRM.DAO.dao
             using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 PreparaSQLGet(IDConfiguradorPainelAtendimentos_Justificativa, oSQL);
-                return await oSQL.OpenFirstOrDefaultAsync<ConfiguradorPainelAtendimentos_Justificativa>(FreeDBHelper: false);
+                return await oSQL.OpenFirstOrDefaultAsync<ConfiguradorPainelAtendimentos_Justificativa>(false);
             }
         }
 
@@ -54,7 +54,7 @@ namespace CRM.DAO.dao
                 oSQL.SQL = $@"SELECT {GetStringPersistableAttributes()} 
                                 FROM CONFIGURADORPAINELATENDIMENTOS_JUSTIFICATIVA 
                                WHERE IDCONFIGURADORPAINELATENDIMENTOS = {IDConfiguradorPainelAtendimentos}";
-                return await oSQL.OpenAsync<ConfiguradorPainelAtendimentos_Justificativa>(FreeDBHelper: false);
+                return await oSQL.OpenAsync<ConfiguradorPainelAtendimentos_Justificativa>(false);
             }
         }
 

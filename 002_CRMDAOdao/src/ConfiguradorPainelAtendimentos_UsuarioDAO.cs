@@ -28,7 +28,7 @@ namespace CRM.DAO.dao
             using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 PreparaSQLGet(IDConfiguradorPainelAtendimentos_Usuario, oSQL);
-                return await oSQL.OpenFirstOrDefaultAsync<ConfiguradorPainelAtendimentos_Usuario>(FreeDBHelper: false);
+                return await oSQL.OpenFirstOrDefaultAsync<ConfiguradorPainelAtendimentos_Usuario>(false);
             }
         }
 
@@ -54,7 +54,7 @@ namespace CRM.DAO.dao
                 oSQL.SQL = $@"SELECT {GetStringPersistableAttributes()} 
                                 FROM CONFIGURADORPAINELATENDIMENTOS_USUARIO 
                                WHERE IDCONFIGURADORPAINELATENDIMENTOS = {IDConfiguradorPainelAtendimentos}";
-                return await oSQL.OpenAsync<ConfiguradorPainelAtendimentos_Usuario>(FreeDBHelper: false);
+                return await oSQL.OpenAsync<ConfiguradorPainelAtendimentos_Usuario>(false);
             }
         }
 

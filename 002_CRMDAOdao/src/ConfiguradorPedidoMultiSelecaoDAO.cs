@@ -36,7 +36,7 @@ namespace CRM.DAO.dao
             using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 PreparaSQLGetFirst(oSQL);
-                return await oSQL.OpenFirstOrDefaultAsync<ConfiguradorPedidoMultiSelecao>(FreeDBHelper: false);
+                return await oSQL.OpenFirstOrDefaultAsync<ConfiguradorPedidoMultiSelecao>(false);
             }
         }
 

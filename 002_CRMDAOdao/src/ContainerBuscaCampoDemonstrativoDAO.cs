@@ -152,7 +152,7 @@ namespace CRM.DAO.dao
                 {
                     // When no branch is given, the portfolio is limited by the current instance's
                     // branch, but the fields themselves are not filtered by branch.
-                    oSQL.ParamByName["IDFILIAL"] = this.Contexto.Instance.IDFilial;
+                    oSQL.ParamByName["IDFILIAL"] = Contexto.Instance.IDFilial;
                 }
 
                 if (Parametros.IDParceiro != null)
@@ -206,7 +206,7 @@ namespace CRM.DAO.dao
                     }
                 }
 
-                oSQL.ParamByName["IDUSUARIO"] = this.Contexto.Instance.IDUsuario;
+                oSQL.ParamByName["IDUSUARIO"] = Contexto.Instance.IDUsuario;
 
                 List<ContainerBuscaCampoDemonstrativo> objContainerBuscaAprovacaoCampoDemonstrativo = await oSQL.OpenAsync<ContainerBuscaCampoDemonstrativo>(false);
 

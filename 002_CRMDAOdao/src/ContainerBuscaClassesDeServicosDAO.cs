@@ -26,7 +26,7 @@ namespace CRM.DAO.dao
 	                                    JOIN FILIAL F ON CS.IDFILIAL = F.IDFILIAL
 	                                    JOIN GRUPOEMPRESARIAL GE ON CS.IDGRUPOEMPRESARIAL = GE.IDGRUPOEMPRESARIAL
                                  WHERE CS.IDFILIAL ={0}
-                                    AND CS.IDGRUPOEMPRESARIAL ={1}", this.Contexto.Instance.IDFilial, this.Contexto.Instance.IDGrupoEmpresarial);
+                                    AND CS.IDGRUPOEMPRESARIAL ={1}", Contexto.Instance.IDFilial, Contexto.Instance.IDGrupoEmpresarial);
 
                 List<ContainerBuscaClassesDeServicos> objContainerBuscaClassesDeServicos = await oSQL.OpenAsync<ContainerBuscaClassesDeServicos>(false);
 

@@ -19,7 +19,7 @@ namespace CRM.DAO.dao
 
         public Despesa Get(long IDDespesa)
         {
-            return GetGeneric<Despesa>(IDDespesa);
+            return GetGeneric(IDDespesa);
         }
 
         /// <summary>

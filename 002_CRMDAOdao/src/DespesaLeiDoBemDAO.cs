@@ -21,7 +21,7 @@ namespace CRM.DAO.dao
 
         public DespesaLeiDoBem Get(long IDDespesaLeiDoBem)
         {
-            return GetGeneric<DespesaLeiDoBem>(IDDespesaLeiDoBem);
+            return GetGeneric(IDDespesaLeiDoBem);
         }
 
         /// <summary>

@@ -50,7 +50,7 @@ namespace CRM.DAO.dao
         /// </summary>
         public EscoamentoProduto Get(long IDEscoamentoProduto)
         {
-            return GetGeneric<EscoamentoProduto>(IDEscoamentoProduto);
+            return GetGeneric(IDEscoamentoProduto);
         }
 
         /// <summary>
@@ -58,7 +58,7 @@ namespace CRM.DAO.dao
         /// </summary>
         public async Task<EscoamentoProduto> GetAsync(long IDEscoamentoProduto)
         {
-            return await GetGenericAsync<EscoamentoProduto>(IDEscoamentoProduto);
+            return await GetGenericAsync(IDEscoamentoProduto);
         }
 
         /// <summary>

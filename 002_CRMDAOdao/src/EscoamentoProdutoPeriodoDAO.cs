@@ -24,7 +24,7 @@ namespace CRM.DAO.dao
         /// </summary>
         public EscoamentoProdutoPeriodo Get(long IDEscoamentoProdutoPeriodo)
         {
-            return GetGeneric<EscoamentoProdutoPeriodo>(IDEscoamentoProdutoPeriodo);
+            return GetGeneric(IDEscoamentoProdutoPeriodo);
         }
 
         /// <summary>

@@ -74,7 +74,7 @@ namespace CRM.DAO.dao
             // new one takes the next value of the "EVENTOFINANCEIRO" sequence.
             if (!GetGenericExists(EventoFinanceiro))
             {
-                EventoFinanceiro.IDEventoFinanceiro = Controller.GetNextID("EVENTOFINANCEIRO", "", TransactionDB);
+                EventoFinanceiro.IDEventoFinanceiro = Controller.GetNextID("EVENTOFINANCEIRO", "", null, TransactionDB);
             }
 
             SaveChanges(EventoFinanceiro);
@@ -85,7 +85,7 @@ namespace CRM.DAO.dao
             if (!await GetGenericExistsAsync(EventoFinanceiro))
             {
                 // GetNextID is called synchronously even on this async path.
-                EventoFinanceiro.IDEventoFinanceiro = Controller.GetNextID("EVENTOFINANCEIRO", "", TransactionDB);
+                EventoFinanceiro.IDEventoFinanceiro = Controller.GetNextID("EVENTOFINANCEIRO", "", null, TransactionDB);
             }
 
             await SaveChangesAsync(EventoFinanceiro);

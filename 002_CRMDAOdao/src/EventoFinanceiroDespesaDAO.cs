@@ -73,7 +73,7 @@ namespace CRM.DAO.dao
             // sequence. An existing one keeps its current ID.
             if (!GetGenericExists(EventoFinanceiroDespesa))
             {
-                EventoFinanceiroDespesa.IDEventoFinanceiroDespesa = Controller.GetNextID("EVENTOFINANCEIRODESPESA", "", TransactionDB);
+                EventoFinanceiroDespesa.IDEventoFinanceiroDespesa = Controller.GetNextID("EVENTOFINANCEIRODESPESA", "", null, TransactionDB);
             }
 
             SaveChanges(EventoFinanceiroDespesa);
@@ -84,7 +84,7 @@ namespace CRM.DAO.dao
             if (!await GetGenericExistsAsync(EventoFinanceiroDespesa))
             {
                 // GetNextID is called synchronously even inside SalvarAsync.
-                EventoFinanceiroDespesa.IDEventoFinanceiroDespesa = Controller.GetNextID("EVENTOFINANCEIRODESPESA", "", TransactionDB);
+                EventoFinanceiroDespesa.IDEventoFinanceiroDespesa = Controller.GetNextID("EVENTOFINANCEIRODESPESA", "", null, TransactionDB);
             }
 
             await SaveChangesAsync(EventoFinanceiroDespesa);

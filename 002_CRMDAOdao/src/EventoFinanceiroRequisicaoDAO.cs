@@ -73,7 +73,7 @@ namespace CRM.DAO.dao
             // the "EVENTOFINANCEIROREQUISICAO" sequence.
             if (!GetGenericExists(EventoFinanceiroRequisicao))
             {
-                EventoFinanceiroRequisicao.IDEventoFinanceiroRequisicao = Controller.GetNextID("EVENTOFINANCEIROREQUISICAO", "", TransactionDB);
+                EventoFinanceiroRequisicao.IDEventoFinanceiroRequisicao = Controller.GetNextID("EVENTOFINANCEIROREQUISICAO", "", null, TransactionDB);
             }
 
             SaveChanges(EventoFinanceiroRequisicao);
@@ -84,7 +84,7 @@ namespace CRM.DAO.dao
             if (!await GetGenericExistsAsync(EventoFinanceiroRequisicao))
             {
                 // GetNextID is called synchronously even inside SalvarAsync.
-                EventoFinanceiroRequisicao.IDEventoFinanceiroRequisicao = Controller.GetNextID("EVENTOFINANCEIROREQUISICAO", "", TransactionDB);
+                EventoFinanceiroRequisicao.IDEventoFinanceiroRequisicao = Controller.GetNextID("EVENTOFINANCEIROREQUISICAO", "", null, TransactionDB);
             }
 
             await SaveChangesAsync(EventoFinanceiroRequisicao);

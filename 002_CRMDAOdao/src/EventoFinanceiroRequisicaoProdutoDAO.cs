@@ -74,7 +74,7 @@ namespace CRM.DAO.dao
             // only a new one takes the next "EVENTOFINANCEIROREQUISICAOPRODUTO" value.
             if (!GetGenericExists(EventoFinanceiroRequisicaoProduto))
             {
-                EventoFinanceiroRequisicaoProduto.IDEventoFinanceiroRequisicaoProduto = Controller.GetNextID("EVENTOFINANCEIROREQUISICAOPRODUTO", "", TransactionDB);
+                EventoFinanceiroRequisicaoProduto.IDEventoFinanceiroRequisicaoProduto = Controller.GetNextID("EVENTOFINANCEIROREQUISICAOPRODUTO", "", null, TransactionDB);
             }
 
             SaveChanges(EventoFinanceiroRequisicaoProduto);
@@ -85,7 +85,7 @@ namespace CRM.DAO.dao
             if (!await GetGenericExistsAsync(EventoFinanceiroRequisicaoProduto))
             {
                 // GetNextID is called synchronously even inside SalvarAsync.
-                EventoFinanceiroRequisicaoProduto.IDEventoFinanceiroRequisicaoProduto = Controller.GetNextID("EVENTOFINANCEIROREQUISICAOPRODUTO", "", TransactionDB);
+                EventoFinanceiroRequisicaoProduto.IDEventoFinanceiroRequisicaoProduto = Controller.GetNextID("EVENTOFINANCEIROREQUISICAOPRODUTO", "", null, TransactionDB);
             }
 
             await SaveChangesAsync(EventoFinanceiroRequisicaoProduto);

@@ -73,7 +73,7 @@ namespace CRM.DAO.dao
             // sequence. An existing one keeps its ID.
             if (!GetGenericExists(EventoPosEventoAtividade))
             {
-                EventoPosEventoAtividade.IDEventoPosEventoAtividade = Controller.GetNextID("EVENTOPOSEVENTOATIVIDADE", "", TransactionDB);
+                EventoPosEventoAtividade.IDEventoPosEventoAtividade = Controller.GetNextID("EVENTOPOSEVENTOATIVIDADE", "", null, TransactionDB);
             }
 
             SaveChanges(EventoPosEventoAtividade);
@@ -84,7 +84,7 @@ namespace CRM.DAO.dao
             if (!await GetGenericExistsAsync(EventoPosEventoAtividade))
             {
                 // GetNextID is called synchronously even inside SalvarAsync.
-                EventoPosEventoAtividade.IDEventoPosEventoAtividade = Controller.GetNextID("EVENTOPOSEVENTOATIVIDADE", "", TransactionDB);
+                EventoPosEventoAtividade.IDEventoPosEventoAtividade = Controller.GetNextID("EVENTOPOSEVENTOATIVIDADE", "", null, TransactionDB);
             }
 
             await SaveChangesAsync(EventoPosEventoAtividade);

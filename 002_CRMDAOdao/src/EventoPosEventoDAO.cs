@@ -71,7 +71,7 @@ namespace CRM.DAO.dao
             // "EVENTOPOSEVENTO" value.
             if (!GetGenericExists(EventoPosEvento))
             {
-                EventoPosEvento.IDEventoPosEvento = Controller.GetNextID("EVENTOPOSEVENTO", "", TransactionDB);
+                EventoPosEvento.IDEventoPosEvento = Controller.GetNextID("EVENTOPOSEVENTO", "", null, TransactionDB);
             }
 
             SaveChanges(EventoPosEvento);
@@ -82,7 +82,7 @@ namespace CRM.DAO.dao
             if (!await GetGenericExistsAsync(EventoPosEvento))
             {
                 // GetNextID is called synchronously even inside SalvarAsync.
-                EventoPosEvento.IDEventoPosEvento = Controller.GetNextID("EVENTOPOSEVENTO", "", TransactionDB);
+                EventoPosEvento.IDEventoPosEvento = Controller.GetNextID("EVENTOPOSEVENTO", "", null, TransactionDB);
             }
 
             await SaveChangesAsync(EventoPosEvento);

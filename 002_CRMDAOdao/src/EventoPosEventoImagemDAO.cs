@@ -73,7 +73,7 @@ namespace CRM.DAO.dao
             // sequence. An existing one keeps its ID.
             if (!GetGenericExists(EventoPosEventoImagem))
             {
-                EventoPosEventoImagem.IDEventoPosEventoImagem = Controller.GetNextID("EVENTOPOSEVENTOIMAGEM", "", TransactionDB);
+                EventoPosEventoImagem.IDEventoPosEventoImagem = Controller.GetNextID("EVENTOPOSEVENTOIMAGEM", "", null, TransactionDB);
             }
 
             SaveChanges(EventoPosEventoImagem);
@@ -84,7 +84,7 @@ namespace CRM.DAO.dao
             if (!await GetGenericExistsAsync(EventoPosEventoImagem))
             {
                 // GetNextID is called synchronously even inside SalvarAsync.
-                EventoPosEventoImagem.IDEventoPosEventoImagem = Controller.GetNextID("EVENTOPOSEVENTOIMAGEM", "", TransactionDB);
+                EventoPosEventoImagem.IDEventoPosEventoImagem = Controller.GetNextID("EVENTOPOSEVENTOIMAGEM", "", null, TransactionDB);
             }
 
             await SaveChangesAsync(EventoPosEventoImagem);

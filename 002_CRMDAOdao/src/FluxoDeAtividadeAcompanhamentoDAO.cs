@@ -69,7 +69,7 @@ namespace CRM.DAO.dao
             // repeat a follow-up once per profile, user and contract row.
             oSQL.SQL = $@"
                         SELECT 
-                          DISTINCT {GetStringPersistableAttributes("FAA", exceptColumns: new string[] { })}
+                          DISTINCT {GetStringPersistableAttributes("FAA", new string[] { })}
                         FROM 
                           FLUXODEATIVIDADEACOMPANHAMENTO FAA 
                           INNER JOIN FLUXODEATIVIDADE FA ON FA.IDFLUXODEATIVIDADE = FAA.IDFLUXODEATIVIDADE 
@@ -113,7 +113,7 @@ namespace CRM.DAO.dao
         {
             // The INNER JOIN means a follow-up whose property has no VINCULOIMOBILIARIO row is not
             // found. A property with several links yields repeated rows.
-            oSQL.SQL = $@"SELECT {GetStringPersistableAttributes("FAA", exceptColumns: new string[] { })} 
+            oSQL.SQL = $@"SELECT {GetStringPersistableAttributes("FAA", new string[] { })} 
                                 FROM FLUXODEATIVIDADEACOMPANHAMENTO FAA
                                INNER JOIN VINCULOIMOBILIARIO VI ON FAA.IDPROPRIEDADE = VI.IDPROPRIEDADE
                                WHERE 1 = 1 
@@ -122,7 +122,7 @@ namespace CRM.DAO.dao
 
         private void PreparaSQLVerificaExistenciaFluxo(long IDSafra, long IDVinculoImobiliario, ISQLQuery oSQL, long? IDTalhaoFisico, long? IDParceiro = null)
         {
-            oSQL.SQL = $@"SELECT {GetStringPersistableAttributes("FAA", exceptColumns: new string[] { })} 
+            oSQL.SQL = $@"SELECT {GetStringPersistableAttributes("FAA", new string[] { })} 
                                 FROM FLUXODEATIVIDADEACOMPANHAMENTO FAA
                                INNER JOIN VINCULOIMOBILIARIO VI ON FAA.IDPROPRIEDADE = VI.IDPROPRIEDADE
                                WHERE 1 = 1 

@@ -1,3 +1,4 @@
+using static CRM.DAO.Contexto;
 using CRM.DAO.interfaces;
 using CRM.Entidades.entidades;
 using System;

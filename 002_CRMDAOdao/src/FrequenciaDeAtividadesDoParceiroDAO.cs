@@ -46,7 +46,7 @@ namespace CRM.DAO.dao
                 PreparaSQLGet(oSQL);
                 // Passes disposeDataBase: false to OpenAsync, unlike the synchronous Open calls,
                 // which use the default.
-                return await oSQL.OpenAsync<FrequenciaDeAtividadesDoParceiro>(disposeDataBase: false);
+                return await oSQL.OpenAsync<FrequenciaDeAtividadesDoParceiro>(false);
             }
         }
 
@@ -105,7 +105,7 @@ namespace CRM.DAO.dao
             using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 PreparaSQLGet(oSQL, null, IDFrequenciaDeAtividades);
-                return await oSQL.OpenAsync<FrequenciaDeAtividadesDoParceiro>(disposeDataBase: false);
+                return await oSQL.OpenAsync<FrequenciaDeAtividadesDoParceiro>(false);
             }
         }
     }

@@ -44,7 +44,7 @@ namespace CRM.DAO.dao
             using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 PreparaSQLGet(oSQL);
-                return await oSQL.OpenAsync<FrequenciaDeAtividadesLocalFaturamentoProduto>(disposeDataBase: false);
+                return await oSQL.OpenAsync<FrequenciaDeAtividadesLocalFaturamentoProduto>(false);
             }
         }
 
@@ -94,7 +94,7 @@ namespace CRM.DAO.dao
                 PreparaSQLGet(oSQL, null, IDFrequenciaDeAtividadesDoParceiro);
                 // Filters by IDFrequenciaDeAtividadesDoParceiro, the same as
                 // GetListPorFrequenciaDeAtividadesDoParceiro, but asynchronously.
-                return await oSQL.OpenAsync<FrequenciaDeAtividadesLocalFaturamentoProduto>(disposeDataBase: false);
+                return await oSQL.OpenAsync<FrequenciaDeAtividadesLocalFaturamentoProduto>(false);
             }
         }
         /// <summary>
@@ -109,7 +109,7 @@ namespace CRM.DAO.dao
                 // The named argument fills the row-ID filter and leaves the parent filter null.
                 // OpenFirstOrDefault returns the default when no row matches.
                 PreparaSQLGet(oSQL,IDFrequenciaDeAtividadesLocalFaturamentoProduto: IDFrequenciaDeAtividadesLocalFaturamentoProduto);
-                return await oSQL.OpenFirstOrDefaultAsync<FrequenciaDeAtividadesLocalFaturamentoProduto>(disposeDataBase: false);
+                return await oSQL.OpenFirstOrDefaultAsync<FrequenciaDeAtividadesLocalFaturamentoProduto>(false);
             }
         }
 

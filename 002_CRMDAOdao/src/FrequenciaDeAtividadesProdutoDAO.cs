@@ -62,7 +62,7 @@ namespace CRM.DAO.dao
             using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 PreparaSQLGet(oSQL);
-                return await oSQL.OpenAsync<FrequenciaDeAtividadesProduto>(disposeDataBase: false);
+                return await oSQL.OpenAsync<FrequenciaDeAtividadesProduto>(false);
             }
         }
 

@@ -36,7 +36,7 @@ namespace CRM.DAO.dao
             using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 PrepareSQL(oSQL, IDParceiro);
-                return await oSQL.OpenAsync<Garantia>(disposeDataBase: false);
+                return await oSQL.OpenAsync<Garantia>(false);
             }
         }
 

@@ -21,12 +21,12 @@ namespace CRM.DAO.dao
         /// <returns></returns>
         public KPISaldoEntregaFutura Get(Int64 IDKPISaldoEntregaFutura)
         {
-            return GetGeneric<KPISaldoEntregaFutura>(IDKPISaldoEntregaFutura);
+            return GetGeneric(IDKPISaldoEntregaFutura);
         }
 
         public async System.Threading.Tasks.Task<KPISaldoEntregaFutura> GetAsync(Int64 IDKPISaldoEntregaFutura)
         {
-            return await GetGenericAsync<KPISaldoEntregaFutura>(IDKPISaldoEntregaFutura);
+            return await GetGenericAsync(IDKPISaldoEntregaFutura);
         }
 
         public List<KPISaldoEntregaFutura> GetList()

@@ -57,7 +57,7 @@ namespace CRM.DAO.dao
 
         public Lead GetLead(long IdLead)
         {
-            return GetGeneric<Lead>(IdLead);
+            return GetGeneric(IdLead);
         }
 
 
@@ -131,7 +131,7 @@ namespace CRM.DAO.dao
 
         public async System.Threading.Tasks.Task<Lead> GetLeadAsync(long IdLead)
         {
-            return await GetGenericAsync<Lead>(IdLead);
+            return await GetGenericAsync(IdLead);
         }
 
         /// <summary>

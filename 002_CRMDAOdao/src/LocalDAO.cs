@@ -103,7 +103,7 @@ namespace CRM.DAO.dao
 
         public List<Local> GetLocalPadraoParceiroAtendimento(long idParceiro)
         {
-            string SQLVisualizacaoDeDados = new ConfiguracoesDAO(TransactionDB, Controller).GetFiltroSqlVisualizacaDeDados("VISUALIZACAODADOS_ATENDIMENTO", alias_coluna_campo_instancia: "L.IDPARCEIRO", alias_coluna_campo_instancia_1: "L.IDLOCAL");
+            string SQLVisualizacaoDeDados = new ConfiguracoesDAO(TransactionDB, Controller).GetFiltroSqlVisualizacaDeDados("VISUALIZACAODADOS_ATENDIMENTO", null, "L.IDPARCEIRO", "L.IDLOCAL");
 
             bool exibeCNPJnoLocal = Contexto.Instance.exibeCNPJnoLocal;
             bool exibeNomeParceiroNoLocal = Contexto.Instance.exibeNomeParceiroNoLocal;
@@ -267,7 +267,7 @@ namespace CRM.DAO.dao
         /// </summary>
         public async Task<List<Local>> GetLocalPadraoParceiroAtendimentoAsync(long idParceiro)
         {
-            string SQLVisualizacaoDeDados = new ConfiguracoesDAO(TransactionDB, Controller).GetFiltroSqlVisualizacaDeDados("VISUALIZACAODADOS_ATENDIMENTO", alias_coluna_campo_instancia: "L.IDPARCEIRO", alias_coluna_campo_instancia_1: "L.IDLOCAL");
+            string SQLVisualizacaoDeDados = new ConfiguracoesDAO(TransactionDB, Controller).GetFiltroSqlVisualizacaDeDados("VISUALIZACAODADOS_ATENDIMENTO", null, "L.IDPARCEIRO", "L.IDLOCAL");
 
             bool exibeCNPJnoLocal = Contexto.Instance.exibeCNPJnoLocal;
             bool exibeNomeParceiroNoLocal = Contexto.Instance.exibeNomeParceiroNoLocal;
@@ -362,7 +362,7 @@ namespace CRM.DAO.dao
             long? idLocal,
             ISQLQuery oSQL)
         {
-            string SQLVisualizacaoDeDados = new ConfiguracoesDAO(TransactionDB, Controller).GetFiltroSqlVisualizacaDeDados("VISUALIZACAODADOS_ATENDIMENTO", alias_coluna_campo_instancia: "L.IDPARCEIRO", alias_coluna_campo_instancia_1: "L.IDLOCAL");
+            string SQLVisualizacaoDeDados = new ConfiguracoesDAO(TransactionDB, Controller).GetFiltroSqlVisualizacaDeDados("VISUALIZACAODADOS_ATENDIMENTO", null, "L.IDPARCEIRO", "L.IDLOCAL");
 
             bool exibeCNPJnoLocal = Contexto.Instance.exibeCNPJnoLocal;
             bool exibeNomeParceiroNoLocal = Contexto.Instance.exibeNomeParceiroNoLocal;

@@ -19,7 +19,7 @@ namespace CRM.DAO.dao
         }
         public POMarketingPotencialOrcamento Get(long IDPOMarketingPotencialOrcamento)
         {
-            return this.GetGeneric<POMarketingPotencialOrcamento>(IDPOMarketingPotencialOrcamento, null, null);
+            return this.GetGeneric(IDPOMarketingPotencialOrcamento);
         }
         public async Task<POMarketingPotencialOrcamento> GetAsync(long IDPOMarketingPotencialOrcamento)
         {

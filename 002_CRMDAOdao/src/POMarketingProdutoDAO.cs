@@ -19,7 +19,7 @@ namespace CRM.DAO.dao
         }
         public POMarketingProduto Get(long IDPOMarketingProduto)
         {
-            return GetGeneric<POMarketingProduto>(IDPOMarketingProduto, null, null);
+            return GetGeneric(IDPOMarketingProduto);
         }
 
         public async Task<POMarketingProduto> GetAsync(long IDPOMarketingProduto)

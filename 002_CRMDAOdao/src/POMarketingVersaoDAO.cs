@@ -19,7 +19,7 @@ namespace CRM.DAO.dao
         }
         public POMarketingVersao Get(long IDPOMarketingVersao)
         {
-            return this.GetGeneric<POMarketingVersao>(IDPOMarketingVersao, null, null);
+            return this.GetGeneric(IDPOMarketingVersao);
         }
         public async Task<POMarketingVersao> GetAsync(long IDPOMarketingVersao)
         {

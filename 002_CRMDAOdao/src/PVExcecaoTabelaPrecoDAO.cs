@@ -185,7 +185,7 @@ namespace CRM.DAO.dao
 
                 // These values are assigned before the parameters are bound, because the bindings
                 // read them back from the object.
-                pvexcecaotabelapreco.IDPVExcecaoTabelaPreco = Controller.GetNextID(TableName: "PVEXCECAOTABELAPRECO");
+                pvexcecaotabelapreco.IDPVExcecaoTabelaPreco = Controller.GetNextID("PVEXCECAOTABELAPRECO");
                 pvexcecaotabelapreco.Codigo = Controller.GetProxCodigo("PVEXCECAOTABELAPRECO", "CODIGO");
                 pvexcecaotabelapreco.IDUsuarioCadastro = Contexto.Instance.IDUsuario;
                 pvexcecaotabelapreco.IDGrupoEmpresarial = Contexto.Instance.IDGrupoEmpresarial;

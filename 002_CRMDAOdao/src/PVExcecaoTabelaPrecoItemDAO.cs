@@ -117,7 +117,7 @@ namespace CRM.DAO.dao
 
                 // A fresh id is drawn on every insert. The caller's object keeps whatever id it
                 // already had.
-                oSQL.ParamByName["IDPVEXCECAOTABELAPRECOITEM"] = Controller.GetNextID(TableName: "PVEXCECAOTABELAPRECOITEM");
+                oSQL.ParamByName["IDPVEXCECAOTABELAPRECOITEM"] = Controller.GetNextID("PVEXCECAOTABELAPRECOITEM");
                 oSQL.ParamByName["IDPVEXCECAOTABELAPRECO"] = pvexcecaotabelaprecoitem.IDPVExcecaoTabelaPreco;
                 oSQL.ParamByName["IDCLASSEDEPRODUTO"] = pvexcecaotabelaprecoitem.IDClasseDeProduto;
                 // The registering user always comes from the session context, never from the

@@ -20,7 +20,7 @@ namespace CRM.DAO.dao
 
         public PVPedidoBloqueioEtapaMotivo Get(long IDPVPedidoBloqueioEtapaMotivo)
         {
-            return GetGeneric<long>(IDPVPedidoBloqueioEtapaMotivo);
+            return GetGeneric(IDPVPedidoBloqueioEtapaMotivo);
         }
 
         public async Task<PVPedidoBloqueioEtapaMotivo> GetAsync(long IDPVPedidoBloqueioEtapaMotivo)

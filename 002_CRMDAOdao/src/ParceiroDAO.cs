@@ -1164,7 +1164,7 @@ namespace CRM.DAO.dao
         /// </summary>
         private void PreparaSQLGetPorID(long? IDParceiro, ISQLQuery oSQL, bool IgnoraImagens = false)
         {
-            string ColunasConsultar = !IgnoraImagens ? GetStringPersistableAttributes() : GetStringPersistableAttributes(null, "IMAGEM", "IMAGEMLOGO");
+            string ColunasConsultar = !IgnoraImagens ? GetStringPersistableAttributes() : GetStringPersistableAttributes((string)null, "IMAGEM", "IMAGEMLOGO");
 
             oSQL.SQL = @"SELECT " + ColunasConsultar + @"
                             FROM PARCEIRO

@@ -138,7 +138,7 @@ namespace CRM.DAO.dao
                 oSQL.ParamByName["IDPROPRIEDADE"] = IDPropriedade;
                 // The query instance is created strict to the session while this call passes
                 // validarSessao: false. Keep the two flags as they are when copying this pattern.
-                var list = await oSQL.OpenAsync<Plantiocolheita>(validarSessao: false);
+                var list = await oSQL.OpenAsync<Plantiocolheita>(false);
                 return list;
             }
         }
@@ -167,7 +167,7 @@ namespace CRM.DAO.dao
             using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, true))
             {
                 PreparaSQLGetAreaDoPlantioChave(oSQL, IDVinculoImobiliario, IDSafra, IDVariedade, IDTalhaoFisico);
-                return await oSQL.OpenFirstOrDefaultAsync<decimal>(validarSessao: false);
+                return await oSQL.OpenFirstOrDefaultAsync<decimal>(false);
             }
         }
 
@@ -211,7 +211,7 @@ namespace CRM.DAO.dao
                 oSQL.ParamByName["IDTALHAOFISICO"] = atividade.IDTalhaoFisico;
                 oSQL.ParamByName["IDSAFRA"] = atividade.IDSafra;
                 oSQL.ParamByName["IDVARIEDADE"] = atividade.IDVariedade;
-                var list = await oSQL.OpenAsync<Plantiocolheita>(validarSessao: false);
+                var list = await oSQL.OpenAsync<Plantiocolheita>(false);
                 return list.FirstOrDefault();
             }
         }
@@ -233,7 +233,7 @@ namespace CRM.DAO.dao
             using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, true))
             {
                 PreparaSQLAreaPlantioPorTalhaoFisico(oSQL, IDTalhaoFisico, IDSafra, IDVariedade);
-                return await oSQL.OpenFirstOrDefaultAsync<decimal?>(validarSessao: false);
+                return await oSQL.OpenFirstOrDefaultAsync<decimal?>(false);
             }
         }
 
@@ -292,7 +292,7 @@ namespace CRM.DAO.dao
             using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, true))
             {
                 PreparaSQLGetAreaDaPropriedadeChave(oSQL, IDVinculoImobiliario, IDTalhaoFisico);
-                return await oSQL.OpenFirstOrDefaultAsync<decimal>(validarSessao: false);
+                return await oSQL.OpenFirstOrDefaultAsync<decimal>(false);
             }
         }
 

@@ -106,7 +106,7 @@ namespace CRM.DAO.dao
 
         public Posicionamento Get(long IdPosicionamento)
         {
-            return this.GetGeneric<Posicionamento>(IdPosicionamento, null, null);
+            return this.GetGeneric(IdPosicionamento);
         }
 
         public List<Posicionamento> GetListByListIDPosicionamento(List<long> ListIdPosicionamento)

@@ -157,7 +157,7 @@ namespace CRM.DAO.dao
 
                 // forceNoSemaforoThreads is false, leaving the query subject to the thread
                 // semaphore.
-                return await oSQL.OpenAsync<Produto>(forceNoSemaforoThreads: false);
+                return await oSQL.OpenAsync<Produto>(false);
             }
         }
 
@@ -211,7 +211,7 @@ namespace CRM.DAO.dao
                 PreparaSQLGetExisteProdutoAtivoVigenteByUsuarioFilial(IDUsuario, IDFilial, oSQL);
 
                 // Same result rule as the synchronous version: no row means false.
-                return await oSQL.OpenFirstOrDefaultAsync<bool>(forceNoSemaforoThreads: false);
+                return await oSQL.OpenFirstOrDefaultAsync<bool>(false);
             }
         }
 
@@ -221,7 +221,7 @@ namespace CRM.DAO.dao
             {
                 PreparaSQLGetFiliaisComProdutosAtivosVigentesByUsuarioFiliaisAsync(IDUsuario, IDsFilial, oSQL);
 
-                return await oSQL.OpenAsync<Filial>(forceNoSemaforoThreads: false);
+                return await oSQL.OpenAsync<Filial>(false);
             }
         }
         private void PreparaSQLGetExisteProdutoAtivoVigenteByUsuarioFilial(long IDUsuario, long IDFilial, ISQLQuery oSQL)
@@ -257,7 +257,7 @@ namespace CRM.DAO.dao
             {
                 PreparaSQLGetListProdutoAtivoGrupoPorClasseEProdutoAsync(IDUsuario, oSQL);
 
-                return await oSQL.OpenAsync<Produto>(forceNoSemaforoThreads: false);
+                return await oSQL.OpenAsync<Produto>(false);
             }
         }
         public void PreparaSQLGetListProdutoAtivoGrupoPorClasseEProdutoAsync(long IDUsuario, ISQLQuery oSQL)
@@ -345,7 +345,7 @@ namespace CRM.DAO.dao
             {
                 PreparaSQLGetListProdutoAtivoGrupoAsync(IDGrupoEmpresarial, oSQL);
 
-                return await oSQL.OpenAsync<Produto>(forceNoSemaforoThreads: false);
+                return await oSQL.OpenAsync<Produto>(false);
             }
         }
         public void PreparaSQLGetListProdutoAtivoGrupoAsync(long IDGrupoEmpresarial, ISQLQuery oSQL)
@@ -394,7 +394,7 @@ namespace CRM.DAO.dao
                 // The async overload always uses the default filtrarSuperirorDiferente of false.
                 PreparaSQLGetListByUsuarioFilial(oSQL, containerBuscaProdutoParametro);
 
-                return await oSQL.OpenAsync<Produto>(forceNoSemaforoThreads: false);
+                return await oSQL.OpenAsync<Produto>(false);
             }
         }
 
@@ -404,7 +404,7 @@ namespace CRM.DAO.dao
             {
                 PreparaSQLGetListAtivosSuperioresByGrupoEmpresarialAsync(oSQL, ChaveBusca, IdGrupoEmpresarial, listaJaInseridos, Ativo);
 
-                return await oSQL.OpenAsync<Produto>(forceNoSemaforoThreads: false);
+                return await oSQL.OpenAsync<Produto>(false);
             }
         }
 

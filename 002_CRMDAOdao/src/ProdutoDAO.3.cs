@@ -398,7 +398,7 @@ namespace CRM.DAO.dao
 
             // Set on every call because the PVTP join always references these. IDFILIAL overwrites
             // any value set by the branch filter above.
-            oSQL.ParamByName["IDGRUPOEMPRESARIAL"] = Entidades.Contexto.Instance.IDGrupoEmpresarial;
+            oSQL.ParamByName["IDGRUPOEMPRESARIAL"] = Contexto.Instance.IDGrupoEmpresarial;
             oSQL.ParamByName["IDUSUARIO"] = containerBuscaProdutoParametro.IDUsuario;
             oSQL.ParamByName["IDFILIAL"] = containerBuscaProdutoParametro.IDFilial;
         }

@@ -61,7 +61,7 @@ namespace CRM.DAO.dao
                 // partial match depends on the pattern the caller passes. When nothing matches,
                 // the result is null.
                 oSQL.ParamByName["DESCRICAO"] = descricao ?? string.Empty;
-                return (await oSQL.OpenAsync<Propriedade>(imediateConnectionClose: false))
+                return (await oSQL.OpenAsync<Propriedade>(false))
                     .FirstOrDefault();
             }
         }

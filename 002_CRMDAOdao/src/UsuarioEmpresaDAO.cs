@@ -18,7 +18,7 @@ namespace CRM.DAO.dao
         /// </summary>
         private void PreparaSQLGet(ISQLQuery oSQL, long? IDUsuarioEmpresa = null)
         {
-            oSQL.SQL = @"SELECT " + GetStringPersistableAttributes(tableAlias: null) + @"
+            oSQL.SQL = @"SELECT " + GetStringPersistableAttributes() + @"
                             FROM USUARIOEMPRESA
                            WHERE 1 = 1 ";
 

@@ -76,7 +76,7 @@ namespace CRM.DAO.dao
         /// </summary>
         private void PreparaSQLGet(ISQLQuery oSQL, long? IDUsuarioFilial = null)
         {
-            oSQL.SQL = @"SELECT " + GetStringPersistableAttributes(tableAlias: null) + @"
+            oSQL.SQL = @"SELECT " + GetStringPersistableAttributes() + @"
                             FROM USUARIOFILIAL
                            WHERE 1 = 1 ";
 

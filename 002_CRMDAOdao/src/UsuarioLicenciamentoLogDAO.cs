@@ -20,7 +20,7 @@ namespace CRM.DAO.dao
         {
             using (var oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
-                oSQL.SQL = @"SELECT " + GetStringPersistableAttributes(tableAlias: null) + " FROM USUARIOLICENCIAMENTOLOG WHERE DECRIPTADO = 0";
+                oSQL.SQL = @"SELECT " + GetStringPersistableAttributes() + " FROM USUARIOLICENCIAMENTOLOG WHERE DECRIPTADO = 0";
 
                 return oSQL.Open<UsuarioLicenciamentoLog>();
             }

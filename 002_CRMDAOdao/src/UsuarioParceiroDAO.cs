@@ -20,7 +20,7 @@ namespace CRM.DAO.dao
         {
             using (var oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
-                oSQL.SQL = @"SELECT " + GetStringPersistableAttributes(tableAlias: "UP") + @"
+                oSQL.SQL = @"SELECT " + GetStringPersistableAttributes("UP") + @"
                               FROM USUARIOPARCEIRO UP 
                               INNER JOIN USUARIO U ON U.IDUSUARIO = UP.IDUSUARIO
                               WHERE UP.IDPARCEIRO = @IDPARCEIRO
@@ -39,7 +39,7 @@ namespace CRM.DAO.dao
         {
             using (var oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
-                oSQL.SQL = @"SELECT " + GetStringPersistableAttributes(tableAlias: "UP") + @"
+                oSQL.SQL = @"SELECT " + GetStringPersistableAttributes("UP") + @"
                               FROM USUARIOPARCEIRO UP 
                               INNER JOIN USUARIO U ON U.IDUSUARIO = UP.IDUSUARIO
                               WHERE UP.IDUSUARIO = @IDUSUARIO

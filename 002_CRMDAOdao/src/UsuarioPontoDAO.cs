@@ -133,7 +133,7 @@ namespace CRM.DAO.dao
         {
             using (var oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
-                oSQL.SQL = @"SELECT " + GetStringPersistableAttributes(tableAlias: "UP") + @"
+                oSQL.SQL = @"SELECT " + GetStringPersistableAttributes("UP") + @"
                               FROM USUARIOPONTO UP
                               WHERE UP.IDUSUARIO = @IDUSUARIO
                               AND UP.DATAHORA BETWEEN @DATAINICIO AND @DATAFIM

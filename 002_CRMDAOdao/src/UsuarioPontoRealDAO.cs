@@ -20,7 +20,7 @@ namespace CRM.DAO.dao
         {
             using (var oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
-                oSQL.SQL = @"SELECT " + GetStringPersistableAttributes(tableAlias: "UP") + @"
+                oSQL.SQL = @"SELECT " + GetStringPersistableAttributes("UP") + @"
                               FROM USUARIOPONTOREAL UP
                               ORDER BY DATAHORA DESC  ";
 
@@ -36,7 +36,7 @@ namespace CRM.DAO.dao
         {
             using (var oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
-                oSQL.SQL = @"SELECT " + GetStringPersistableAttributes(tableAlias: "UP") + @"
+                oSQL.SQL = @"SELECT " + GetStringPersistableAttributes("UP") + @"
                               FROM USUARIOPONTOREAL UP";
 
                 return await oSQL.OpenAsync<Usuariopontoreal>();
@@ -50,7 +50,7 @@ namespace CRM.DAO.dao
         {
             using (var oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
-                oSQL.SQL = @"SELECT " + GetStringPersistableAttributes(tableAlias: "UP") + @"
+                oSQL.SQL = @"SELECT " + GetStringPersistableAttributes("UP") + @"
                               FROM USUARIOPONTOREAL UP
                               ORDER BY DATAHORA DESC";
 
@@ -65,7 +65,7 @@ namespace CRM.DAO.dao
         {
             using (var oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
-                oSQL.SQL = @"SELECT " + GetStringPersistableAttributes(tableAlias: "UP") + @"
+                oSQL.SQL = @"SELECT " + GetStringPersistableAttributes("UP") + @"
                               FROM USUARIOPONTOREAL UP
                               ORDER BY DATAHORA DESC";
 

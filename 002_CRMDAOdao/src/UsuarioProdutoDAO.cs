@@ -17,7 +17,7 @@ namespace CRM.DAO.dao
         /// </summary>
         private void PreparaSQLGet(ISQLQuery oSQL, long? IDUsuarioProduto = null)
         {
-            oSQL.SQL = @"SELECT " + GetStringPersistableAttributes(tableAlias: null) + @"
+            oSQL.SQL = @"SELECT " + GetStringPersistableAttributes() + @"
                             FROM USUARIOPRODUTO
                            WHERE 1 = 1 ";
 

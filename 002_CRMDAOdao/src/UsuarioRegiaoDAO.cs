@@ -18,7 +18,7 @@ namespace CRM.DAO.dao
         /// </summary>
         private void PreparaSQLGet(ISQLQuery oSQL, long? IDUsuarioRegiao = null)
         {
-            oSQL.SQL = @"SELECT " + GetStringPersistableAttributes(tableAlias: null) + @"
+            oSQL.SQL = @"SELECT " + GetStringPersistableAttributes() + @"
                             FROM USUARIOREGIAO
                            WHERE 1 = 1 ";
 

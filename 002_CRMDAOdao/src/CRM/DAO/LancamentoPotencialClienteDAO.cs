@@ -21,7 +21,7 @@ namespace CRM.DAO
 
         public CRM.Entidades.entidades.LancamentoPotencialCliente Get(long IDLancamentoPotencialCliente)
         {
-            using (ISQLQuery SQL = this.Contexto.Util.SQLQueryNewInstance(TransactionDB))
+            using (ISQLQuery SQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 // Matches the primary key, so at most one row can return.
                 SQL.SQL = @"SELECT " + this.GetStringPersistableAttributes() + @"
@@ -35,7 +35,7 @@ namespace CRM.DAO
         }
         public async Task<CRM.Entidades.entidades.LancamentoPotencialCliente> GetAsync(long IDLancamentoPotencialCliente)
         {
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(TransactionDB))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 oSQL.SQL = @"SELECT " + this.GetStringPersistableAttributes() + @"
                                 FROM LANCAMENTOPOTENCIALCLIENTE
@@ -49,7 +49,7 @@ namespace CRM.DAO
 
         public CRM.Entidades.entidades.LancamentoPotencialCliente GetPorCodigo(string Codigo)
         {
-            using (ISQLQuery SQL = this.Contexto.Util.SQLQueryNewInstance(TransactionDB))
+            using (ISQLQuery SQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 SQL.SQL = @"SELECT " + this.GetStringPersistableAttributes() + @"
                                 FROM LANCAMENTOPOTENCIALCLIENTE
@@ -62,7 +62,7 @@ namespace CRM.DAO
         }
         public async Task<CRM.Entidades.entidades.LancamentoPotencialCliente> GetPorCodigoAsync(string Codigo)
         {
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(TransactionDB))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 oSQL.SQL = @"SELECT " + this.GetStringPersistableAttributes() + @"
                                 FROM LANCAMENTOPOTENCIALCLIENTE
@@ -76,7 +76,7 @@ namespace CRM.DAO
 
         public List<CRM.Entidades.entidades.LancamentoPotencialCliente> GetList(bool ApenasVigentes = false)
         {
-            using (ISQLQuery SQL = this.Contexto.Util.SQLQueryNewInstance(TransactionDB))
+            using (ISQLQuery SQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 string vigencia = string.Empty;
 
@@ -97,14 +97,14 @@ namespace CRM.DAO
                                 " + vigencia + ";";
 
                // The hierarchy is always rooted at the logged-in user.
-               SQL.ParamByName["IDUSUARIO"] = this.Contexto.Instance.IDUsuario;
+               SQL.ParamByName["IDUSUARIO"] = Contexto.Instance.IDUsuario;
 
                 return SQL.Open<CRM.Entidades.entidades.LancamentoPotencialCliente>();
             }
         }
         public List<CRM.Entidades.entidades.LancamentoPotencialCliente> GetListPorConsultor(long IDConsultor, long IDLancamentoPotencialCliente)
         {
-            using (ISQLQuery SQL = this.Contexto.Util.SQLQueryNewInstance(TransactionDB))
+            using (ISQLQuery SQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 // Returns every entry of the consultant except the one with the given ID, with no
                 // validity-period filter.
@@ -120,7 +120,7 @@ namespace CRM.DAO
         }
         public async Task<List<CRM.Entidades.entidades.LancamentoPotencialCliente>> GetListPorConsultorAsync(long IDConsultor, long IDLancamentoPotencialCliente)
         {
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(TransactionDB))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 oSQL.SQL = @"SELECT " + this.GetStringPersistableAttributes() + @"
                                 FROM LANCAMENTOPOTENCIALCLIENTE
@@ -135,7 +135,7 @@ namespace CRM.DAO
 
         public async Task<List<CRM.Entidades.entidades.LancamentoPotencialCliente>> GetListAsync(bool ApenasVigentes = false)
         {
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(TransactionDB))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 string vigencia = string.Empty;
 
@@ -186,7 +186,7 @@ namespace CRM.DAO
             // query goes on with a comma before PARCEIROATENDIMENTO. The user filter ({1}/{4}) and
             // harvest filter ({3}/{6}) are inserted twice so that TOTAL and the outer query select
             // the same entries. {2} and {5} are the literal 0 that @STATUS is compared with.
-            using (ISQLQuery SQL = this.Contexto.Util.SQLQueryNewInstance(TransactionDB))
+            using (ISQLQuery SQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 // POTENCIAL is realised kg as a percentage of area times receipt potential. For
                 // example, 30000 kg over 100 × 500 gives 60. The outer WHERE drops rows with zero
@@ -314,7 +314,7 @@ namespace CRM.DAO
             // and harvest but not by consultant. Non-consultant rows still appear, with their
             // TOTAL values coalesced to 0. {4} is the harvest filter with the SLPC. prefix
             // removed, because PENDENTE reads POTENCIALFATURAMENTOPENDENTE without that alias.
-            using (ISQLQuery SQL = this.Contexto.Util.SQLQueryNewInstance(TransactionDB))
+            using (ISQLQuery SQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 // RSPOTENCIAL sums area × POTENCIALVENDA per partner, harvest and consultant. For
                 // example, 100 × 2500 gives 250000. RSREALIZADO only counts invoices whose
@@ -449,7 +449,7 @@ namespace CRM.DAO
         /// </summary>
         public bool ExisteRegistroAtivoDoMesmoResponsavel(long IDUsuarioResponsavel, long? IDLancamentoPotencialCliente = null)
         {
-            using (ISQLQuery SQL = this.Contexto.Util.SQLQueryNewInstance(TransactionDB))
+            using (ISQLQuery SQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 string adicional = string.Empty;
 

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using CRM.Entidades.anotacoes;
 using CRM.Entidades.entidades;
-using CRM.Entidades.entidades.sincronizador;
 
 namespace CRM.DAO.log
 {

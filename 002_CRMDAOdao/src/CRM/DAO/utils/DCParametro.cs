@@ -11,6 +11,11 @@ namespace CRM.DAO.utils
     /// </summary>
     public static class DCParametro
     {
+        /// <summary>
+        /// "1" lets the partners above a partner count with it.
+        /// </summary>
+        public const string EXIBIR_PARCEIROSUPERIOR = "EXIBIR_PARCEIROSUPERIOR";
+
         private static readonly Dictionary<long, Dictionary<string, Parametro>> ParametrosPorFilial = new Dictionary<long, Dictionary<string, Parametro>>();
 
         private static Dictionary<string, Parametro> GetParametros(long IDFilial)

@@ -10,7 +10,11 @@ namespace CRM.Entidades.entidades
     public class Areadenegocio : SyncEntity
     {
         [Key] [Column("IDAREADENEGOCIO")]
-        public string idareadenegocio { get; set; }
+        public long idareadenegocio { get; set; }
+        [Column("ATIVO")]
+        public bool? Ativo { get; set; }
+        [Column("CODIGO")]
+        public string Codigo { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
         [Column("DESCRICAO")]

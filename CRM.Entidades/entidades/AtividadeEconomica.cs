@@ -10,9 +10,13 @@ namespace CRM.Entidades.entidades
     public class AtividadeEconomica : SyncEntity
     {
         [Key] [Column("IDATIVIDADEECONOMICA")]
-        public long IDAtividadeEconomica { get; set; }
-        [Column("ID")]
+        public string IDAtividadeEconomica { get; set; }
+        [Column("ATIVO")]
+        public bool? Ativo { get; set; }
+        [NotMapped]
         public long Id { get; set; }
+        [Column("IDATIVIDADEECONOMICASUPERIOR")]
+        public long? Idatividadeeconomicasuperior { get; set; }
         [Column("SOLICITARPROPRIEDADEPARALANCARRECEITA")]
         public int SolicitarPropriedadeParaLancarReceita { get; set; }
         [Column("DESCRICAO")]

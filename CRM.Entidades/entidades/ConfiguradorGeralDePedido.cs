@@ -48,11 +48,13 @@ namespace CRM.Entidades.entidades
         [Column("EXIBIRVALORUNITARIO_CONSULTAPRECOESTOQUE")]
         public bool ExibirValorUnitario_ConsultaPrecoEstoque { get; set; }
         [Column("EXIBIRVALORESDASFAIXASNOPEDIDO")]
-        public decimal ExibirValoresDasFaixasNoPedido { get; set; }
+        public bool ExibirValoresDasFaixasNoPedido { get; set; }
         [Column("FILIALDEFATURAMENTEDIFERENTEDOCONTEXTO")]
         public string FilialdeFaturamenteDiferentedoContexto { get; set; }
         [Column("FORMADECALCULO")]
         public string FormaDeCalculo { get; set; }
+        [Column("IDGRUPOEMPRESARIAL")]
+        public long? IDGrupoEmpresarial { get; set; }
         [Column("INFORMARPREVISAODEENTREGAITENS")]
         public bool InformarPrevisaoDeEntregaItens { get; set; }
         [Column("LEMBRETECOLETAASSINATURA")]
@@ -68,7 +70,7 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public List<object> ListConfiguradorGeralDePedidoSemaforoProduto { get; set; }
         [Column("LOCALENTREGACOMCOORDENADA")]
-        public string LocalEntregaComCoordenada { get; set; }
+        public int LocalEntregaComCoordenada { get; set; }
         [Column("NOMENCLATURACLASSEDEPRODUTOS_CONSULTAPRECOESTOQUE")]
         public string NomenclaturaClasseDeProdutos_ConsultaPrecoEstoque { get; set; }
         [Column("NOMENCLATURACOTACAO")]
@@ -120,9 +122,9 @@ namespace CRM.Entidades.entidades
         [Column("PRODUTOSCOMCHASSI")]
         public string ProdutosComChassi { get; set; }
         [Column("QTDEMAXIMAOBSERVACAO")]
-        public string QTDEMaximaObservacao { get; set; }
+        public decimal QTDEMaximaObservacao { get; set; }
         [Column("UTILIZAPEDIDOAREADENEGOCIO")]
-        public bool UtilizaPedidoAreadeNegocio { get; set; }
+        public decimal UtilizaPedidoAreadeNegocio { get; set; }
         [Column("UTILIZASEMAFOROINDICATIVOMARGEM")]
         public bool UtilizaSemaforoIndicativoMargem { get; set; }
         [Column("UTILIZARCENTRODISTRIBUICAO")]

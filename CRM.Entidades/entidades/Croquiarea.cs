@@ -10,12 +10,16 @@ namespace CRM.Entidades.entidades
     public class Croquiarea : SyncEntity
     {
         [Key] [Column("IDCROQUIAREA")]
-        public string idcroquiarea { get; set; }
-        [Column("DESCRICAO")]
+        public long idcroquiarea { get; set; }
+        [Column("AREASEMPROPRIEDADE")]
+        public decimal? Areasempropriedade { get; set; }
+        [NotMapped]
         public string Descricao { get; set; }
         [Column("HALQUEIRE")]
         public string Halqueire { get; set; }
-        [Column("OBSERVACAO")]
+        [Column("IDPARCEIRO")]
+        public long? IDParceiro { get; set; }
+        [NotMapped]
         public string Observacao { get; set; }
         [NotMapped]
         public List<object> Pontos { get; set; }

@@ -11,7 +11,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCROQUIAREAPONTO")]
         public long IDCroquiareaponto { get; set; }
+        [Column("ORDEM")]
+        public int? Ordem { get; set; }
+        [Column("PONTOINICIO")]
+        public string PontoInicio { get; set; }
         [Column("IDCROQUIAREA")]
-        public string idcroquiarea { get; set; }
+        public long idcroquiarea { get; set; }
     }
 }

@@ -12,8 +12,8 @@ namespace CRM.Entidades.entidades
         [Key] [Column("IDCUSTOPRODUCAO")]
         public long IDCustoProducao { get; set; }
         [NotMapped]
-        public List<object> ListCenarios { get; set; }
-        [Column("ID")]
+        public List<CenarioCustoProducao> ListCenarios { get; set; }
+        [NotMapped]
         public long id { get; set; }
     }
 }

@@ -10,7 +10,13 @@ namespace CRM.Entidades.entidades
     public class DCAnalisaLog : SyncEntity
     {
         [Key] [Column("IDDCANALISALOG")]
-        public string Iddcanalisalog { get; set; }
+        public long Iddcanalisalog { get; set; }
+        [Column("ID")]
+        public long? Id { get; set; }
+        [Column("IDTABLE")]
+        public long? IdTable { get; set; }
+        [Column("SYNCID")]
+        public string SyncID { get; set; }
         [Column("TABLENAME")]
         public string TableName { get; set; }
     }

@@ -14,7 +14,7 @@ namespace CRM.Entidades.entidades
         [Column("FINALATUAL")]
         public int FinalAtual { get; set; }
         [Column("FINALPROX")]
-        public int? FinalProx { get; set; }
+        public int FinalProx { get; set; }
         [Column("INICIOATUAL")]
         public int? InicioAtual { get; set; }
         [Column("INICIOPROX")]
@@ -23,6 +23,8 @@ namespace CRM.Entidades.entidades
         public int? Sequencia { get; set; }
         [Column("SOLICITAFAIXA")]
         public bool SolicitaFaixa { get; set; }
+        [Column("SOLICITARFAIXA")]
+        public bool? Solicitarfaixa { get; set; }
         [Column("ULTIMASEQUENCIA")]
         public int Ultimasequencia { get; set; }
     }

@@ -10,11 +10,13 @@ namespace CRM.Entidades.entidades
     public class Fornecedor : SyncEntity
     {
         [Key] [Column("IDFORNECEDOR")]
-        public string idfornecedor { get; set; }
+        public long idfornecedor { get; set; }
         [Column("CODIGO")]
         public string Codigo { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
+        [Column("IDCLASSEDEPRODUTO")]
+        public long? IDClasseDeProduto { get; set; }
         [Column("IDTIPOFORNECEDOR")]
         public long IDTipoFornecedor { get; set; }
     }

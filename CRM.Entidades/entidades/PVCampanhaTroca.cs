@@ -11,31 +11,37 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPVCAMPANHATROCA")]
         public long IDPVCampanhaTroca { get; set; }
-        [Column("DATAHORACADASTRO")]
+        [NotMapped]
         public DateTime DataHoraCadastro { get; set; }
+        [Column("DATAHORAFIMVIGENCIA")]
+        public DateTime? DataHoraFimVigencia { get; set; }
+        [Column("DATAHORAINICIOVIGENCIA")]
+        public DateTime? DataHoraInicioVigencia { get; set; }
         [Column("EXIBEMOEDAPOR")]
         public bool ExibeMoedaPor { get; set; }
         [Column("EXIBIRVALORESMOEDA")]
         public bool ExibirValoresMoeda { get; set; }
         [Column("IDGRUPOEMPRESARIAL")]
         public long IDGrupoEmpresarial { get; set; }
-        [Column("IDPVTIPODENEGOCIACAO")]
+        [Column("IDPVMOEDA")]
+        public long? IDPVMoeda { get; set; }
+        [NotMapped]
         public long IDPVTipoDeNegociacao { get; set; }
         [Column("IDUSUARIOCADASTRO")]
         public long IDUsuarioCadastro { get; set; }
-        [Column("NOME")]
+        [NotMapped]
         public string Nome { get; set; }
         [Column("QUANTIDADECASASQTDTOTALENTREGA")]
         public long QuantidadeCasasQTDTotalEntrega { get; set; }
         [Column("SOLICITAARMAZENAGEM")]
-        public string SolicitaArmazenagem { get; set; }
+        public bool? SolicitaArmazenagem { get; set; }
         [Column("SOLICITAFRETEGRAOARMAZEM")]
-        public string SolicitaFreteGraoArmazem { get; set; }
+        public bool SolicitaFreteGraoArmazem { get; set; }
         [Column("SOLICITALOCALENTREGAPRODUCAO")]
-        public string SolicitaLocalEntregaProducao { get; set; }
+        public bool SolicitaLocalEntregaProducao { get; set; }
         [Column("SOLICITAMODALIDADE")]
-        public string SolicitaModalidade { get; set; }
+        public bool SolicitaModalidade { get; set; }
         [Column("SOLICITAPOSICAO")]
-        public string SolicitaPosicao { get; set; }
+        public bool SolicitaPosicao { get; set; }
     }
 }

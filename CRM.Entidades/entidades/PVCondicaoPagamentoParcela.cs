@@ -22,11 +22,13 @@ namespace CRM.Entidades.entidades
         [Column("DATAVENCIMENTO")]
         public DateTime DataVencimento { get; set; }
         [Column("DIASVENCIMENTO")]
-        public string DiasVencimento { get; set; }
+        public int DiasVencimento { get; set; }
         [Column("ENTRADA")]
         public bool Entrada { get; set; }
         [Column("IDPVCONDICAOPAGAMENTO")]
         public long IDPVCondicaoPagamento { get; set; }
+        [Column("IDUSUARIOCADASTRO")]
+        public long? IDUsuarioCadastro { get; set; }
         [Column("PARCELA")]
         public string Parcela { get; set; }
     }

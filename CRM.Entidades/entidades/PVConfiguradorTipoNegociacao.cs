@@ -14,10 +14,10 @@ namespace CRM.Entidades.entidades
         [Column("BLOQUEARDIASVALIDADEDOPEDIDO")]
         public bool BloquearDiasValidadeDoPedido { get; set; }
         [Column("CALCULAICMSNOSITENS")]
-        public decimal CalculaICMSNosItens { get; set; }
+        public bool CalculaICMSNosItens { get; set; }
         [Column("CONTROLACOMISSAO")]
         public bool ControlaComissao { get; set; }
-        [Column("DATAHORACADASTRO")]
+        [NotMapped]
         public DateTime DataHoraCadastro { get; set; }
         [Column("EDITARVALORCALCULADO")]
         public decimal EditarValorCalculado { get; set; }
@@ -25,10 +25,12 @@ namespace CRM.Entidades.entidades
         public bool ExibirDadosCobrancaVctoFechamento { get; set; }
         [Column("EXIBIRDATAPREVISAOENTREGA")]
         public bool ExibirDataPrevisaoEntrega { get; set; }
+        [Column("EXIBIRMENSAGEMCOTATEMPOREALPEDIDO")]
+        public bool ExibirMensagemCotaTempoRealPedido { get; set; }
         [Column("EXIBIRVALORES")]
         public bool ExibirValores { get; set; }
         [Column("FIXARCOTACAO")]
-        public string Fixarcotacao { get; set; }
+        public decimal? Fixarcotacao { get; set; }
         [Column("FRETEMODALIDADECOBRANCA")]
         public int FreteModalidadeCobranca { get; set; }
         [Column("FRETETIPO")]
@@ -43,7 +45,7 @@ namespace CRM.Entidades.entidades
         public long IDGrupoEmpresarial { get; set; }
         [Column("IDPVMOEDA")]
         public long IDPVMoeda { get; set; }
-        [Column("IDPVTIPODENEGOCIACAO")]
+        [NotMapped]
         public long IDPVTipoDeNegociacao { get; set; }
         [Column("IDUSUARIOCADASTRO")]
         public long IDUsuarioCadastro { get; set; }
@@ -82,8 +84,6 @@ namespace CRM.Entidades.entidades
         [Column("OCULTARVALORESMONETARIOS")]
         public bool OcultarValoresMonetarios { get; set; }
         [NotMapped]
-        public PVConfiguradorTipoNegociacao PVConfiguradorTipoNegociacao { get; set; }
-        [NotMapped]
         public PVMoeda PVMoedaEntidade { get; set; }
         [NotMapped]
         public List<object> PVValoresTipoNegociacao { get; set; }
@@ -113,6 +113,8 @@ namespace CRM.Entidades.entidades
         public decimal SolicitarValorSinal { get; set; }
         [Column("TIPOAPLICACAODOCUMENTOCOBRANCA")]
         public int TipoAplicacaoDocumentoCobranca { get; set; }
+        [Column("TIPOCONTROLECOTAPRODUTO")]
+        public int TipoControleCotaProduto { get; set; }
         [Column("ULTIMAACESSADAENTIDADEEXTERNA")]
         public string UltimaAcessadaEntidadeExterna { get; set; }
         [NotMapped]
@@ -127,7 +129,7 @@ namespace CRM.Entidades.entidades
         public bool UtilizaTabelaComissao { get; set; }
         [Column("VALIDAVIGENCIAPORDATAENTREGAING")]
         public string ValidaVigenciaPorDataEntregaIng { get; set; }
-        [Column("VALORCOTACAO")]
+        [NotMapped]
         public decimal? ValorCotacao { get; set; }
         [Column("VALORMAQUINAUSADA")]
         public decimal ValorMaquinaUsada { get; set; }

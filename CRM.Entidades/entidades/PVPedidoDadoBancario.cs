@@ -11,7 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPVPEDIDODADOBANCARIO")]
         public long IDPVPedidoDadoBancario { get; set; }
-        [Column("AGENCIA")]
+        [NotMapped]
         public string Agencia { get; set; }
         [NotMapped]
         public object AgenciaFechamentoEntidade { get; set; }
@@ -29,8 +29,8 @@ namespace CRM.Entidades.entidades
         public long IDPVPedido { get; set; }
         [Column("IDPVPEDIDOPARCELA")]
         public long IDPVPedidoParcela { get; set; }
-        [Column("MODALIDADEFINANCIAMENTOENTIDADE")]
-        public int ModalidadeFinanciamentoEntidade { get; set; }
+        [NotMapped]
+        public ModalidadeFinanciamento ModalidadeFinanciamentoEntidade { get; set; }
         [NotMapped]
         public PVPedido PVPedidoEntidade { get; set; }
         [Column("VALOR")]

@@ -11,13 +11,15 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPROPOSTACREDITOCENARIO")]
         public long IDPropostaCreditoCenario { get; set; }
-        [Column("CENARIOCUSTOPRODUCAO")]
-        public int CenarioCustoProducao { get; set; }
-        [Column("ID")]
+        [Column("CEN")]
+        public string Cen { get; set; }
+        [NotMapped]
+        public CenarioCustoProducao CenarioCustoProducao { get; set; }
+        [NotMapped]
         public long id { get; set; }
         [Column("IDCENARIOPRODUCAO")]
-        public string idcenarioproducao { get; set; }
+        public long idcenarioproducao { get; set; }
         [Column("IDPROPOSTACREDITOCUSTOPRODUCAO")]
-        public string idpropostacreditocustoproducao { get; set; }
+        public long idpropostacreditocustoproducao { get; set; }
     }
 }

@@ -15,12 +15,16 @@ namespace CRM.Entidades.entidades
         public DateTime DataHoraAtualizacao { get; set; }
         [Column("DATAHORACADASTRO")]
         public DateTime DataHoraCadastro { get; set; }
+        [Column("IDCAMPODEMONSTRATIVO")]
+        public long? IDCampoDemonstrativo { get; set; }
+        [Column("IDCAMPODEMONSTRATIVOPRODUTO")]
+        public long? IDCampoDemonstrativoProduto { get; set; }
         [Column("IDQUESTIONARIOGERAL")]
         public long IDQuestionarioGeral { get; set; }
         [Column("IDUSUARIOCADASTRO")]
         public long IDUsuarioCadastro { get; set; }
         [NotMapped]
-        public object QuestionarioGeralEntidade { get; set; }
+        public QuestionarioGeral QuestionarioGeralEntidade { get; set; }
         [Column("SITUACAO")]
         public int Situacao { get; set; }
     }

@@ -10,8 +10,14 @@ namespace CRM.Entidades.entidades
     public class Registrante : SyncEntity
     {
         [Key] [Column("IDREGISTRANTE")]
-        public string idregistrante { get; set; }
+        public long idregistrante { get; set; }
+        [Column("CNPJ")]
+        public string Cnpj { get; set; }
+        [Column("CODIGO")]
+        public string Codigo { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
+        [Column("EXIBIRESTOQUEPORPADRAO")]
+        public bool? Exibirestoqueporpadrao { get; set; }
     }
 }

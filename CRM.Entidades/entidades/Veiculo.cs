@@ -10,7 +10,9 @@ namespace CRM.Entidades.entidades
     public class Veiculo : SyncEntity
     {
         [Key] [Column("IDVEICULO")]
-        public string idveiculo { get; set; }
+        public long idveiculo { get; set; }
+        [Column("CODIGO")]
+        public string Codigo { get; set; }
         [Column("MODELO")]
         public string Modelo { get; set; }
         [Column("PLACA")]

@@ -1,0 +1,23 @@
+using CRM.Entidades.sincronizador;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace CRM.Entidades.entidades
+{
+    [Table("DESPESAANEXO")]
+    public class Despesaanexo : SyncEntity
+    {
+        [Key] [Column("IDDESPESAANEXO")]
+        public long IDDespesaAnexo { get; set; }
+        [Column("IDDESPESAVIAGEM")]
+        public long? IDDespesaViagem { get; set; }
+        [Column("IMAGEM")]
+        public string Imagem { get; set; }
+        [Column("IMAGEMNOME")]
+        public string ImagemNome { get; set; }
+        [Column("OBSERVACAO")]
+        public string Observacao { get; set; }
+    }
+}

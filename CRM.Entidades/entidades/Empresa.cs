@@ -1,0 +1,21 @@
+using CRM.Entidades.sincronizador;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace CRM.Entidades.entidades
+{
+    [Table("EMPRESA")]
+    public class Empresa : SyncEntity
+    {
+        [Key] [Column("IDEMPRESA")]
+        public long IDEmpresa { get; set; }
+        [Column("DESCRICAO")]
+        public string Descricao { get; set; }
+        [Column("IDGRUPOEMPRESARIAL")]
+        public long? IDGrupoEmpresarial { get; set; }
+        [Column("IDPARCEIRO")]
+        public long? IDParceiro { get; set; }
+    }
+}

@@ -1,0 +1,21 @@
+using CRM.Entidades.sincronizador;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace CRM.Entidades.entidades
+{
+    [Table("GRUPOPARAMETRO")]
+    public class Grupoparametro : SyncEntity
+    {
+        [Key] [Column("IDGRUPOPARAMETRO")]
+        public long IDGrupoparametro { get; set; }
+        [Column("CODIGO")]
+        public string Codigo { get; set; }
+        [Column("DESCRICAO")]
+        public string Descricao { get; set; }
+        [Column("IDGRUPOEMPRESARIAL")]
+        public long? IDGrupoEmpresarial { get; set; }
+    }
+}

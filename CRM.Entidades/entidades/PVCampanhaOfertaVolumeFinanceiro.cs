@@ -1,0 +1,11 @@
+using System;
+using System.Collections.Generic;
+
+namespace CRM.Entidades.entidades
+{
+    public class PVCampanhaOfertaVolumeFinanceiro
+    {
+        public List<object> Itens { get; set; }
+        public bool TotalLimiteAtingido { get; set; }
+    }
+}

@@ -1,0 +1,27 @@
+using CRM.Entidades.sincronizador;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace CRM.Entidades.entidades
+{
+    [Table("REBANHOLACTANTES")]
+    public class Rebanholactantes : SyncEntity
+    {
+        [Key] [Column("IDREBANHOLACTANTES")]
+        public string idrebanholactantes { get; set; }
+        [Column("DATACADASTRO")]
+        public DateTime? DataCadastro { get; set; }
+        [Column("DESCRICAO")]
+        public string Descricao { get; set; }
+        [Column("DIASLACTACAO")]
+        public int? DiasLactacao { get; set; }
+        [Column("IDREBANHOLEITEIRO")]
+        public long? IDRebanhoLeiteiro { get; set; }
+        [Column("LITROSLEITEDIA")]
+        public string LitrosLeiteDia { get; set; }
+        [Column("NUMEROANIMAIS")]
+        public int Numeroanimais { get; set; }
+    }
+}

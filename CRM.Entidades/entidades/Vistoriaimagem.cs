@@ -1,0 +1,21 @@
+using CRM.Entidades.sincronizador;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace CRM.Entidades.entidades
+{
+    [Table("VISTORIAIMAGEM")]
+    public class Vistoriaimagem : SyncEntity
+    {
+        [Key] [Column("IDVISTORIAIMAGEM")]
+        public long IDVistoriaimagem { get; set; }
+        [Column("IDVISTORIA")]
+        public long? IDVistoria { get; set; }
+        [Column("IMAGEM")]
+        public int Imagem { get; set; }
+        [Column("OBSERVACAO")]
+        public string Observacao { get; set; }
+    }
+}

@@ -4,8 +4,6 @@ using System.Threading.Tasks;
 using System.Xml.Serialization;
 using CRM.DAO.interfaces;
 using CRM.Entidades.entidades;
-using CRM.Entidades.misc;
-using CRM.Entidades.service;
 
 
 namespace CRM.DAO.dao

@@ -5,7 +5,6 @@ using System;
 using System.Threading.Tasks;
 using System.Collections.Generic;
 
-using CRM.Entidades.enums;
 
 namespace CRM.DAO.dao
 {

@@ -2,11 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using CRM.DAO.interfaces;
-using CRM.Entidades.dto;
 using CRM.Entidades.entidades;
-using CRM.Entidades.exceptions;
-using CRM.Entidades.integracao;
-using CRM.Entidades.leiloeiro;
 using CRM.Entidades;
 
 namespace CRM.DAO.dao

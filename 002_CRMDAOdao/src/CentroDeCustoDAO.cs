@@ -1,8 +1,6 @@
 using CRM.DAO.interfaces;
 using CRM.Entidades;
-using CRM.Entidades.dto;
 using CRM.Entidades.entidades;
-using CRM.Entidades.exceptions;
 
 namespace CRM.DAO.dao
 {

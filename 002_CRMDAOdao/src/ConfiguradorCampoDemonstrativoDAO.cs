@@ -1,6 +1,5 @@
 using CRM.DAO.interfaces;
 using CRM.Entidades.entidades;
-using CRM.Entidades.exceptions;
 using System.Threading.Tasks;
 
 namespace CRM.DAO.dao

@@ -1,6 +1,5 @@
 using CRM.DAO.interfaces;
 using CRM.Entidades.entidades;
-using CRM.Entidades.filtros;
 using System.Threading.Tasks;
 
 namespace CRM.DAO.dao

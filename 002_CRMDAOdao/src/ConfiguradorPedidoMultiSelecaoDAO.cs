@@ -2,7 +2,6 @@ using CRM.DAO.interfaces;
 using CRM.Entidades.entidades;
 using System;
 using System.Threading.Tasks;
-using CRM.Entidades.helpers;
 
 namespace CRM.DAO.dao
 {

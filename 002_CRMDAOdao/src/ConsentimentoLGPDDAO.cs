@@ -1,6 +1,5 @@
 using CRM.DAO.interfaces;
 using CRM.Entidades.entidades;
-using CRM.Entidades.parametros;
 using System.Collections.Generic;
 
 namespace CRM.DAO.dao

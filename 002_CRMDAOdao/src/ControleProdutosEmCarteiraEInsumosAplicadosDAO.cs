@@ -7,7 +7,6 @@ using System.Threading.Tasks;
 using System.Collections.Generic;
 using Contexto = CRM.DAO.Contexto;
 using System;
-using CRM.Entidades.auxiliares;
 
 namespace CRM.DAO.dao
 {

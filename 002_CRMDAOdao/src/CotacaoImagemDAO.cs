@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using CRM.DAO.interfaces;
 using CRM.Entidades.entidades;
-using CRM.Entidades.valuelist;
 
 
 namespace CRM.DAO.dao

@@ -3,7 +3,6 @@ using CRM.Entidades.entidades;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using CRM.Entidades.util;
 
 namespace CRM.DAO.dao
 {

@@ -1,4 +1,3 @@
-using CRM.Entidades.dto;
 using CRM.Entidades.entidades;
 using CRM.DAO.interfaces;
 using System;

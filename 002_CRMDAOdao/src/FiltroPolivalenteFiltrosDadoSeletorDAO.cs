@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using CRM.DAO.interfaces;
 using CRM.DAO.utils;
 using CRM.Entidades.entidades;
-using CRM.Entidades.enums;
 using System.Threading.Tasks;
 
 namespace CRM.DAO.dao

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using CRM.DAO.interfaces;
 using CRM.Entidades.entidades;
-using CRM.Entidades.sistemaBase;
 
 namespace CRM.DAO.dao
 {

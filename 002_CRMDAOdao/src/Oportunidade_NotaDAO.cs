@@ -1,6 +1,5 @@
 using CRM.DAO.interfaces;
 using CRM.Entidades.entidades;
-using CRM.Entidades.sistemaBase;
 using System;
 using System.Threading.Tasks;
 

@@ -1,4 +1,3 @@
-using CRM.Entidades.container.POMarketing;
 using CRM.Entidades.entidades;
 using CRM.DAO.interfaces;
 using System.Threading.Tasks;

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using CRM.Entidades;
 using CRM.Entidades.entidades;
-using CRM.Entidades.exceptions;
 using System.Threading.Tasks;
 
 namespace CRM.DAO.dao

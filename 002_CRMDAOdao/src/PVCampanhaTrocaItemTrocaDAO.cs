@@ -1,6 +1,5 @@
 using CRM.Entidades.entidades;
 using CRM.DAO.interfaces;
-using CRM.Entidades.Persistencia;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 

@@ -1,6 +1,5 @@
 using System;
 using CRM.Entidades.entidades;
-using CRM.Entidades.utils;
 using CRM.DAO.interfaces;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Caching.Memory;

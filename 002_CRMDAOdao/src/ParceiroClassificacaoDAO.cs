@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using CRM.Entidades.entidades;
-using CRM.Entidades.utils;
 using CRM.DAO.interfaces;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Caching.Memory;

@@ -1,6 +1,5 @@
 using CRM.DAO.interfaces;
 using CRM.DAO.utils;
-using CRM.Entidades.enums;
 using CRM.Entidades.entidades;
 using System.Linq;
 using System;

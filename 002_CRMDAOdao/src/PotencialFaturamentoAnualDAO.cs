@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using CRM.DAO.interfaces;
-using CRM.Entidades.commons;
 using CRM.Entidades.entidades;
 
 namespace CRM.DAO.dao

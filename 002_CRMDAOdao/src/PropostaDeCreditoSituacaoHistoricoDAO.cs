@@ -3,8 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using CRM.Entidades.entidades;
-using CRM.Entidades.DTO;
-using CRM.Entidades.util;
 
 namespace CRM.DAO.dao
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using CRM.DAO.interfaces;
 using CRM.Entidades.entidades;
-using CRM.Entidades.UDT;
 using System.Threading.Tasks;
 
 namespace CRM.DAO.dao

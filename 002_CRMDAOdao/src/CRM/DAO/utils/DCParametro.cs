@@ -28,8 +28,8 @@ namespace CRM.DAO.utils
                     // The first row of a repeated name wins.
                     foreach (Parametro parametro in new ParametroDAO().findParametrosDaFilial(IDFilial))
                     {
-                        if (parametro.nome != null && !parametros.ContainsKey(parametro.nome))
-                            parametros.Add(parametro.nome, parametro);
+                        if (parametro.Nome != null && !parametros.ContainsKey(parametro.Nome))
+                            parametros.Add(parametro.Nome, parametro);
                     }
                     ParametrosPorFilial[IDFilial] = parametros;
                 }
@@ -44,7 +44,7 @@ namespace CRM.DAO.utils
         public static string getParameterValue(string NomeParametro, long IDFilial, bool mostrarMensagem = true)
         {
             if (GetParametros(IDFilial).TryGetValue(NomeParametro, out Parametro parametro))
-                return parametro.valor ?? "";
+                return parametro.Valor ?? "";
             if (mostrarMensagem)
                 throw new ArgumentException("Parâmetro não existe no banco: " + NomeParametro);
             return null;
@@ -56,7 +56,7 @@ namespace CRM.DAO.utils
         public static string getParameterDescricao(string NomeParametro, long IDFilial, bool mostrarMensagem = true)
         {
             if (GetParametros(IDFilial).TryGetValue(NomeParametro, out Parametro parametro))
-                return parametro.descricao;
+                return parametro.Descricao;
             if (mostrarMensagem)
                 throw new ArgumentException("Parâmetro não existe no banco: " + NomeParametro);
             return null;

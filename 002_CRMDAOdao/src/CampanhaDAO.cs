@@ -26,7 +26,7 @@ namespace CRM.DAO.dao
                                 FROM CAMPANHA C 
                                WHERE C.IDGRUPOEMPRESARIAL = @IDGRUPOEMPRESARIAL";
 
-                oSQL.ParamByName["IDGRUPOEMPRESARIAL"] = Drarator.Commom.Contexto.Instance.IDGrupoEmpresarial;
+                oSQL.ParamByName["IDGRUPOEMPRESARIAL"] = Contexto.Instance.IDGrupoEmpresarial;
 
                 List<Campanha> Retorno = oSQL.Open<Campanha>();
                 foreach (var item in Retorno)
@@ -146,7 +146,7 @@ namespace CRM.DAO.dao
                              AND C.IDGRUPOEMPRESARIAL = @IDGRUPOEMPRESARIAL";
 
             oSQL.ParamByName["DATAREFERENCIA"] = Data.ToString(SPDTFMT, CultureInfo.InvariantCulture);
-            oSQL.ParamByName["IDGRUPOEMPRESARIAL"] = Drarator.Commom.Contexto.Instance.IDGrupoEmpresarial;
+            oSQL.ParamByName["IDGRUPOEMPRESARIAL"] = Contexto.Instance.IDGrupoEmpresarial;
             // The optional filters are appended after the fixed WHERE, which opens with 1 = 1 so
             // each filter can start with AND.
             if (IDTabelaDePreco != null)

@@ -14,10 +14,10 @@ namespace CRM.Entidades.entidades
         [Column("ATIVO")]
         public bool? Ativo { get; set; }
         [Column("CODIGO")]
-        public string Codigo { get; set; }
+        public int? Codigo { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
-        [Column("DESCRICAO")]
-        public string descricao { get; set; }
+        [NotMapped]
+        public string descricao { get => Descricao; set => Descricao = value; }
     }
 }

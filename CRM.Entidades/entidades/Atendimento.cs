@@ -43,8 +43,8 @@ namespace CRM.Entidades.entidades
         public string NumeroOrdemServico { get; set; }
         [NotMapped]
         public Parceiro ParceiroEntidade { get; set; }
-        [Column("TIPODEATENDIMENTOENTIDADE")]
-        public int TipoDeAtendimentoEntidade { get; set; }
+        [NotMapped]
+        public TipoDeAtendimento TipoDeAtendimentoEntidade { get; set; }
         [Column("ALTITUDE")]
         public string altitude { get; set; }
         [Column("ASSINATURA")]
@@ -59,8 +59,8 @@ namespace CRM.Entidades.entidades
         public string horaInicio { get; set; }
         [NotMapped]
         public long id { get; set; }
-        [Column("IDPARCEIRO")]
-        public long idParceiro { get; set; }
+        [NotMapped]
+        public long idParceiro { get => IDParceiro; set => IDParceiro = value; }
         [Column("IDUSUARIO")]
         public long idUsuario { get; set; }
         [Column("IDVIAGEM")]

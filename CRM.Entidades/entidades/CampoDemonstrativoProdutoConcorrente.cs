@@ -15,6 +15,11 @@ namespace CRM.Entidades.entidades
         public decimal? Area { get; set; }
         [Column("AREAPROPRIEDADE")]
         public decimal AreaPropriedade { get; set; }
+        public CampoDemonstrativoProdutoConcorrente CloneEntity()
+        {
+            return (CampoDemonstrativoProdutoConcorrente)MemberwiseClone();
+        }
+
         [NotMapped]
         public string DESCRICAO_REGISTRANTE { get; set; }
         [NotMapped]
@@ -36,7 +41,7 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public long IDUsuarioCadastro { get; set; }
         [NotMapped]
-        public List<object> ListEstagio { get; set; }
+        public List<Estagio> ListEstagio { get; set; }
         [NotMapped]
         public decimal? NumeroAplicacao { get; set; }
         [NotMapped]

@@ -12,11 +12,11 @@ namespace CRM.Entidades.entidades
         [Key] [Column("IDDRALATRA")]
         public long IDDralaTra { get; set; }
         [Column("FINALATUAL")]
-        public int FinalAtual { get; set; }
+        public long FinalAtual { get; set; }
         [Column("FINALPROX")]
-        public int FinalProx { get; set; }
+        public int? FinalProx { get; set; }
         [Column("INICIOATUAL")]
-        public int? InicioAtual { get; set; }
+        public long? InicioAtual { get; set; }
         [Column("INICIOPROX")]
         public int? InicioProx { get; set; }
         [Column("SEQUENCIA")]
@@ -24,8 +24,8 @@ namespace CRM.Entidades.entidades
         [Column("SOLICITAFAIXA")]
         public bool SolicitaFaixa { get; set; }
         [Column("SOLICITARFAIXA")]
-        public bool? Solicitarfaixa { get; set; }
+        public string Solicitarfaixa { get; set; }
         [Column("ULTIMASEQUENCIA")]
-        public int Ultimasequencia { get; set; }
+        public long Ultimasequencia { get; set; }
     }
 }

@@ -22,7 +22,7 @@ namespace CRM.Entidades.entidades
         [Column("IDUSUARIOCADASTRO")]
         public long IDUsuarioCadastro { get; set; }
         [Column("INFORMACAOADICIONALPEDIDO")]
-        public bool InformacaoAdicionalPedido { get; set; }
+        public string InformacaoAdicionalPedido { get; set; }
         [Column("LAYOUTIMPRESSAOPEDIDO")]
         public string LayoutImpressaoPedido { get; set; }
         [Column("LAYOUTIMPRESSAOPEDIDOEMPRESA")]
@@ -32,6 +32,6 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public PVTipoDeNegociacao PVTipoDeNegociacaoEntidade { get; set; }
         [NotMapped]
-        public object UsuarioCadastroEntidade { get; set; }
+        public Usuario UsuarioCadastroEntidade { get; set; }
     }
 }

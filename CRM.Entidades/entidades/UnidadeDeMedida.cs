@@ -13,6 +13,11 @@ namespace CRM.Entidades.entidades
         public long IDUnidadeDeMedida { get; set; }
         [Column("CHAVEERP")]
         public string ChaveErp { get; set; }
+        public UnidadeDeMedida Clone()
+        {
+            return (UnidadeDeMedida)MemberwiseClone();
+        }
+
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
         [Column("IDGRUPOEMPRESARIAL")]
@@ -23,7 +28,7 @@ namespace CRM.Entidades.entidades
         public string Nome { get; set; }
         [Column("SIGLA")]
         public string Sigla { get; set; }
-        [Column("IDUNIDADEDEMEDIDA")]
-        public long idUnidadeDeMedida { get; set; }
+        [NotMapped]
+        public long idUnidadeDeMedida { get => IDUnidadeDeMedida; set => IDUnidadeDeMedida = value; }
     }
 }

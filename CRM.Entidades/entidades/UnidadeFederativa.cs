@@ -16,7 +16,7 @@ namespace CRM.Entidades.entidades
         [Column("DATAINICIOVIGENCIA")]
         public DateTime? DataInicioVigencia { get; set; }
         [Column("ENVIAUSUARIOS")]
-        public bool? Enviausuarios { get; set; }
+        public string Enviausuarios { get; set; }
         [Column("IDFILIAL")]
         public long? IDFilial { get; set; }
         [Column("IDPAIS")]
@@ -31,7 +31,7 @@ namespace CRM.Entidades.entidades
         public string Uf { get; set; }
         [Column("DESCRICAO")]
         public string descricao { get; set; }
-        [Column("SIGLA")]
-        public string sigla { get; set; }
+        [NotMapped]
+        public string sigla { get => Sigla; set => Sigla = value; }
     }
 }

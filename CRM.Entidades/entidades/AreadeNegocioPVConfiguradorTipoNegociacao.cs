@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
-using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -16,6 +15,6 @@ namespace CRM.Entidades.entidades
         [Column("IDPVCONFIGURADORTIPONEGOCIACAO")]
         public long? IDPVConfiguradorTipoNegociacao { get; set; }
         [NotMapped]
-        public List<object> ListaTipoDocumentoCobranca { get; set; }
+        public List<Tipodocumentocobranca> ListaTipoDocumentoCobranca { get; set; }
     }
 }

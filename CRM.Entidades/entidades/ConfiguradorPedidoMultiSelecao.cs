@@ -1,8 +1,8 @@
-using CRM.Entidades.sincronizador;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -22,8 +22,8 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public List<ConfiguradorPedidoMultiSelecaoReceituarioAgronomico> ListReceituarioAgronomico { get; set; }
         [NotMapped]
-        public List<object> ListTipoDeOrdem { get; set; }
+        public List<TipoDeOrdem> ListTipoDeOrdem { get; set; }
         [NotMapped]
-        public List<object> ListTipoDeVenda { get; set; }
+        public List<TipoDeVenda> ListTipoDeVenda { get; set; }
     }
 }

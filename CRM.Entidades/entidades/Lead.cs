@@ -1,8 +1,8 @@
-using CRM.Entidades.sincronizador;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -54,7 +54,7 @@ namespace CRM.Entidades.entidades
         [Column("INSTAGRAM")]
         public string Instagram { get; set; }
         [NotMapped]
-        public List<object> LeadInformacoesAdicionais { get; set; }
+        public List<LeadInformacoesAdicionais> LeadInformacoesAdicionais { get; set; }
         [Column("LINKEDIN")]
         public string Linkedin { get; set; }
         [Column("NOME")]

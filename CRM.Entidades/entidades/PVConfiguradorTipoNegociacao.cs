@@ -1,8 +1,8 @@
-using CRM.Entidades.sincronizador;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -70,7 +70,7 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public List<object> ListaTipoCobrancaDadosMaquinarioUsado { get; set; }
         [NotMapped]
-        public List<object> ListaTipoNegociacao { get; set; }
+        public List<TipoNegociacao> ListaTipoNegociacao { get; set; }
         [Column("NOTIFICARVENDEDORLIMITECREDITOINDISPONIVEL")]
         public bool NotificarVendedorLimiteCreditoIndisponivel { get; set; }
         [Column("NUMERODIASPARAENTREGA")]

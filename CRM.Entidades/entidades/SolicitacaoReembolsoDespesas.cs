@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -14,7 +13,7 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public DateTime Data { get; set; }
         [NotMapped]
-        public object DespesasEntidade { get; set; }
+        public Despesa DespesasEntidade { get; set; }
         [Column("IDSOLICITACAOREEMBOLSO")]
         public long? IDSolicitacaoReembolso { get; set; }
         [Column("IDSOLICITACAOREEMBOLSOGERAL")]

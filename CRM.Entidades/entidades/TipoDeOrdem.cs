@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
-using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -13,5 +12,9 @@ namespace CRM.Entidades.entidades
         public long IdTipoDeOrdem { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
+        [NotMapped]
+        public List<object> ListIDClassesHierarquiaInferiores { get; set; }
+        [Column("OBRIGATORIEDADE")]
+        public bool Obrigatoriedade { get; set; }
     }
 }

@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -21,6 +19,8 @@ namespace CRM.Entidades.entidades
         public string Descricao { get; set; }
         [Column("IDGRUPOEMPRESARIAL")]
         public long? IDGrupoEmpresarial { get; set; }
+        [NotMapped]
+        public long IDPVTipoDeNegociacao { get; set; }
         [Column("OBRIGAROBSERVACAO")]
         public string ObrigarObservacao { get; set; }
         [Column("PERMITEDESCACRESCITENSPEDIDO")]

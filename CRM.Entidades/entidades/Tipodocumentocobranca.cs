@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -10,7 +8,7 @@ namespace CRM.Entidades.entidades
     public class Tipodocumentocobranca : SyncEntity
     {
         [Key] [Column("IDTIPODOCUMENTOCOBRANCA")]
-        public long idtipodocumentocobranca { get; set; }
+        public long IDTipoDocumentoCobranca { get; set; }
         [Column("ATIVO")]
         public bool? Ativo { get; set; }
         [Column("CODIGO")]
@@ -21,5 +19,7 @@ namespace CRM.Entidades.entidades
         public long? IDGrupoEmpresarial { get; set; }
         [Column("SIGLA")]
         public string Sigla { get; set; }
+        [NotMapped]
+        public long idtipodocumentocobranca { get => IDTipoDocumentoCobranca; set => IDTipoDocumentoCobranca = value; }
     }
 }

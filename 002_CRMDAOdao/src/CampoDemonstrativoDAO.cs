@@ -162,10 +162,9 @@ namespace CRM.DAO.dao
 				// A new record always gets its ID from the sequence controller, replacing any ID
 				// the caller set.
 				CampoDemonstrativo.IDCampoDemonstrativo = Controller.GetNextID("CAMPODEMONSTRATIVO", "", null, TransactionDB);
-				// For the Common business type, the code is always regenerated. Otherwise a code
-				// supplied by the caller is kept, and one is generated only when it is null or
-				// empty.
-				if (Contexto.Instance.Tipo == Entidades.enums.BusinessTypeEnum.Common || string.IsNullOrEmpty(CampoDemonstrativo.Codigo))
+				// In the web context the code is always regenerated. Otherwise a code supplied by
+				// the caller is kept, and one is generated only when it is null or empty.
+				if (Contexto.Instance.Tipo == DAO.contexto.TipoContexto.Web || string.IsNullOrEmpty(CampoDemonstrativo.Codigo))
 				{
 					CampoDemonstrativo.Codigo = Controller.GetProxCodigoS("CAMPODEMONSTRATIVO", "CODIGO");
 				}
@@ -185,7 +184,7 @@ namespace CRM.DAO.dao
 			if (!await GetGenericExistsAsync(CampoDemonstrativo))
 			{
 				CampoDemonstrativo.IDCampoDemonstrativo = Controller.GetNextID("CAMPODEMONSTRATIVO", "", null, TransactionDB);
-				if (Contexto.Instance.Tipo == Entidades.enums.BusinessTypeEnum.Common || string.IsNullOrEmpty(CampoDemonstrativo.Codigo))
+				if (Contexto.Instance.Tipo == DAO.contexto.TipoContexto.Web || string.IsNullOrEmpty(CampoDemonstrativo.Codigo))
 				{
 					CampoDemonstrativo.Codigo = Controller.GetProxCodigoS("CAMPODEMONSTRATIVO", "CODIGO");
 				}

@@ -1,6 +1,5 @@
 using CRM.DAO.interfaces;
 using CRM.DAO.utils;
-using CRM.Entidades.container;
 using CRM.Entidades.entidades;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,6 +1,5 @@
 using CRM.DAO.interfaces;
 using CRM.Entidades.entidades;
-using CRM.Entidades.exceptions;
 using CRM.Entidades.enums;
 using System.Collections.Generic;
 using System.Threading.Tasks;

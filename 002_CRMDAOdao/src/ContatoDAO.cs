@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using CRM.DAO.interfaces;
 using CRM.Entidades.entidades;
-using CRM.Entidades.container;
 using System;
 
 

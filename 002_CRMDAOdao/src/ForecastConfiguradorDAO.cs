@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using CRM.DAO.interfaces;
-using CRM.Entidades.container;
 using CRM.Entidades.entidades;
 
 namespace CRM.DAO.dao

@@ -1,4 +1,3 @@
-using CRM.Entidades.container;
 using CRM.Entidades.entidades;
 using System.Collections.Generic;
 using System.Threading.Tasks;

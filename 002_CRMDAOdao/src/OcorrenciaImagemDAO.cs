@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using CRM.DAO.interfaces;
 using CRM.Entidades;
-using CRM.Entidades.container;
 using CRM.Entidades.entidades;
 
 namespace CRM.DAO.dao

@@ -1,6 +1,5 @@
 using CRM.DAO.dao;
 using CRM.DAO.interfaces;
-using CRM.Entidades.container;
 using CRM.Entidades.entidades;
 using System;
 using System.Collections.Generic;

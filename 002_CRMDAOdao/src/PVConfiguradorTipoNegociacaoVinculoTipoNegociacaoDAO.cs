@@ -1,6 +1,5 @@
 using CRM.DAO.interfaces;
 using CRM.Entidades.entidades;
-using CRM.Entidades.util;
 using System;
 using System.Collections.Generic;
 using System.Linq.Expressions;

@@ -1,6 +1,5 @@
 using CRM.Entidades.entidades;
 using CRM.DAO.interfaces;
-using CRM.Entidades.contexto;
 
 using System.Threading.Tasks;
 using System.Collections.Generic;

@@ -1,7 +1,6 @@
 using CRM.DAO.interfaces;
 using CRM.Entidades.entidades;
 using CRM.Entidades.enums;
-using CRM.Entidades.interfaces;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using CRM.Entidades.entidades;
 using CRM.DAO.interfaces;
-using CRM.Entidades.container;
 
 namespace CRM.DAO.dao
 {

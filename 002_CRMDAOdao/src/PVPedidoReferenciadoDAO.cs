@@ -136,7 +136,7 @@ namespace CRM.DAO.dao
 		                        PVP.IDPVPEDIDO as IDPVPEDIDOREFERENCIA		
 		                        FROM PVPEDIDO PVP 	
 			                        INNER JOIN PARCEIRO PAR ON PAR.IDPARCEIRO = PVP.IDPARCEIRO	  	                        
-		                        WHERE PVP.SITUACAO = {(int)RegpvPedidoSituacao.Aprovado}
+		                        WHERE PVP.SITUACAO = {(int)Entidades.enums.PVPedidoSituacao.Aprovado}
 		                            AND PVP.IDPVTIPODENEGOCIACAO IN (	    
 			                            SELECT 
 					                       PVTDR.IDDOCUMENTOREFERENCIADO AS IDTIPONEGOCIACAODOCREF		

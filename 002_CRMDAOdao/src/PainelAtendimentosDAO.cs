@@ -367,7 +367,7 @@ namespace CRM.DAO.dao
                                                            PEDIDO.DATAMOVIMENTO
                                                       FROM PVPEDIDO PEDIDO 
                                                      INNER JOIN PVPEDIDOITEM ITEM ON ITEM.IDPVPEDIDO = PEDIDO.IDPVPEDIDO
-                                                     WHERE PEDIDO.SITUACAO <> {(int)Entidades.enums.PVPedido_Situacao.Cancelado}
+                                                     WHERE PEDIDO.SITUACAO <> {(int)Entidades.enums.PVPedidoSituacao.Cancelado}
                                                        AND PEDIDO.DATAHORACADASTRO = (SELECT MAX(PVPEDIDO.DATAHORACADASTRO) 
                                                                                         FROM PVPEDIDO 
                                                                                        INNER JOIN PVPEDIDOITEM USING(IDPVPEDIDO)
@@ -459,7 +459,7 @@ namespace CRM.DAO.dao
                                                            PEDIDO.DATAMOVIMENTO
                                                       FROM PVPEDIDO PEDIDO 
                                                      INNER JOIN PVPEDIDOITEM ITEM ON ITEM.IDPVPEDIDO = PEDIDO.IDPVPEDIDO
-                                                     WHERE PEDIDO.SITUACAO <> {(int)Entidades.enums.PVPedido_Situacao.Cancelado}
+                                                     WHERE PEDIDO.SITUACAO <> {(int)Entidades.enums.PVPedidoSituacao.Cancelado}
                                                        AND PEDIDO.DATAHORACADASTRO = (SELECT MAX(PVPEDIDO.DATAHORACADASTRO) 
                                                                                         FROM PVPEDIDO 
                                                                                        INNER JOIN PVPEDIDOITEM USING(IDPVPEDIDO)
@@ -552,7 +552,7 @@ namespace CRM.DAO.dao
                                                       FROM PVPEDIDO PEDIDO 
                                                      INNER JOIN PVPEDIDOITEM ITEM ON ITEM.IDPVPEDIDO = PEDIDO.IDPVPEDIDO
                                                      WHERE NOT EXISTS (SELECT IDATENDIMENTO FROM QUESTIONARIOPOSVENDAAPLICADO WHERE IDATENDIMENTO = PEDIDO.IDATENDIMENTO)
-                                                       AND PEDIDO.SITUACAO <> {(int)Entidades.enums.PVPedido_Situacao.Cancelado}
+                                                       AND PEDIDO.SITUACAO <> {(int)Entidades.enums.PVPedidoSituacao.Cancelado}
                                                        AND PEDIDO.DATAHORACADASTRO = (SELECT MAX(PVPEDIDO.DATAHORACADASTRO) 
                                                                                         FROM PVPEDIDO 
                                                                                        INNER JOIN PVPEDIDOITEM USING(IDPVPEDIDO)

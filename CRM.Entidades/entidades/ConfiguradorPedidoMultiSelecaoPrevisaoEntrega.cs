@@ -13,8 +13,10 @@ namespace CRM.Entidades.entidades
         public long IDConfiguradorPedidoMultiSelecaoPrevisaoEntrega { get; set; }
         [NotMapped]
         public DateTime DataFimVigencia { get; set; }
+        [Column("IDCONFIGURADORPEDIDOMULTISELECAO")]
+        public long? IDConfiguradorPedidoMultiSelecao { get; set; }
         [NotMapped]
-        public List<object> ListIDClassesHierarquiaInferiores { get; set; }
+        public List<long> ListIDClassesHierarquiaInferiores { get; set; }
         [Column("OBRIGATORIEDADE")]
         public bool Obrigatoriedade { get; set; }
     }

@@ -14,7 +14,7 @@ namespace CRM.Entidades.entidades
         [Column("ALTITUDE")]
         public string Altitude { get; set; }
         [Column("AREATOTAL")]
-        public decimal AreaTotal { get; set; }
+        public decimal? AreaTotal { get; set; }
         [Column("BLOQUEADO")]
         public bool? Bloqueado { get; set; }
         [Column("CAR")]
@@ -63,12 +63,12 @@ namespace CRM.Entidades.entidades
         public Posse PosseEntidade { get; set; }
         [NotMapped]
         public string Telefone { get; set; }
-        [Column("TIPOPROPRIEDADE")]
+        [NotMapped]
         public string TipoPropriedade { get; set; }
         [NotMapped]
         public UnidadeDeMedida UnidadeDeMedidaEntidade { get; set; }
         [NotMapped]
-        public decimal areaTotal { get => AreaTotal; set => AreaTotal = value; }
+        public decimal? areaTotal { get => AreaTotal; set => AreaTotal = value; }
         [Column("DESCRICAO")]
         public string descricao { get; set; }
         [NotMapped]

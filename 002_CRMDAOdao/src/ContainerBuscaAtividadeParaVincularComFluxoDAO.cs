@@ -1,7 +1,6 @@
 using CRM.DAO.interfaces;
 using CRM.Entidades;
 using CRM.Entidades.container;
-using CRM.Entidades.dao;
 using CRM.Entidades.enums;
 using System;
 using System.Collections.Generic;

@@ -1,7 +1,6 @@
 using CRM.DAO.interfaces;
 using CRM.DAO.utils;
 using CRM.Entidades.container;
-using CRM.Entidades.singleton;
 using System.Collections.Generic;
 
 namespace CRM.DAO.dao

@@ -3,7 +3,6 @@ using CRM.DAO.interfaces;
 using CRM.DAO.utils;
 using CRM.Entidades.container.ConflitoCadastroCRM;
 using CRM.Entidades.entidades;
-using CRM.Entidades.other.APISolidus;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations.Schema;

@@ -4,7 +4,6 @@ using System.Linq;
 using CRM.DAO;
 using System.Threading.Tasks;
 using CRM.Entidades.container;
-using CRM.Entidades.util;
 using CRM.DAO.interfaces;
 using CRM.Entidades.entidades;
 

@@ -1,6 +1,5 @@
 using CRM.Entidades.container;
 using CRM.Entidades.entidades;
-using CRM.Entidades.mapping;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

@@ -1,12 +1,8 @@
 using CRM.DAO.interfaces;
 using CRM.Entidades;
-using CRM.Entidades.com.mitavex.util;
 using CRM.Entidades.container;
 using CRM.Entidades.entidades;
 using CRM.Entidades.enums;
-using CRM.Entidades.exceptions;
-using CRM.Entidades.util;
-using CRM.Entidades.view;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;

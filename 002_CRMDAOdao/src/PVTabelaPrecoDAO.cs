@@ -1,8 +1,6 @@
 using CRM.DAO.interfaces;
 using CRM.Entidades.container;
 using CRM.Entidades.entidades;
-using CRM.Entidades.validations;
-using CRM.Entidades.validations.SaveRules;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using CRM.Entidades.entidades;
-using CRM.Entidades.dominio;
-using CRM.Entidades.exceptions;
 using CRM.DAO.interfaces;
 using System.Threading.Tasks;
 using CRM.Entidades;

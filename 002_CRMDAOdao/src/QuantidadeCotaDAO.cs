@@ -1,6 +1,5 @@
 using CRM.DAO.interfaces;
 using CRM.Entidades.container;
-using CRM.Entidades.dto;
 using CRM.Entidades.entidades;
 using System;
 

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using CRM.DAO.interfaces;
 using CRM.Entidades.entidades;
 using CRM.Entidades.container;
-using CRM.Entidades.container.VinculoImboniliarioPropriedade;
 
 namespace CRM.DAO.dao
 {

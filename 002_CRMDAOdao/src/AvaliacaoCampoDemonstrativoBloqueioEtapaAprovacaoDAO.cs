@@ -41,7 +41,7 @@ namespace CRM.DAO.dao
         /// </summary>
         public AvaliacaoCampoDemonstrativoBloqueioEtapaAprovacao GetAprovacaoByAvaliacaoCampoDemonstrativoRegraEtapaUsuarioLogado(long IDQuestionarioGeralAplicado, long IDRegraEtapa)
         {
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(this.TransactionDB))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(this.TransactionDB))
             {
                 oSQL.SQL = @"SELECT " + GetStringPersistableAttributes("CDBEA") + @" 
                                 FROM AVALIACAOCAMPODEMONSTRATIVOBLOQUEIOETAPAAPROVACAO CDBEA
@@ -53,7 +53,7 @@ namespace CRM.DAO.dao
                                  AND U.IDUSUARIO = @IDUSUARIO";
                 oSQL.ParamByName["IDQUESTIONARIOGERALAPLICADO"] = IDQuestionarioGeralAplicado;
                 oSQL.ParamByName["IDREGRAETAPA"] = IDRegraEtapa;
-                oSQL.ParamByName["IDUSUARIO"] = this.Contexto.Instance.IDUsuario;
+                oSQL.ParamByName["IDUSUARIO"] = Contexto.Instance.IDUsuario;
                 return oSQL.OpenFirstOrDefault<AvaliacaoCampoDemonstrativoBloqueioEtapaAprovacao>();
             }
         }

@@ -26,7 +26,7 @@ namespace CRM.DAO.dao
 		/// </summary>
 		public async Task<List<ConfAcompanhamentoSafraAgrupamentoEstadio>> GetByListIDConfAcompanhamentoSafraAgrupamentoAsync(long[] IDsConfAcompanhamentoSafraAgrupamento)
 		{
-			using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(this.TransactionDB, selectNoLock: true))
+			using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(this.TransactionDB, true))
 			{
 				// The IDs are written into the IN list with ", " between them. For example, {3, 7}
 				// gives IN (3, 7).
@@ -43,7 +43,7 @@ namespace CRM.DAO.dao
 			// An ID of -1 marks a new record. It gets the next ID for
 			// CONFACOMPANHAMENTOSAFRAAGRUPAMENTOESTADIO, in this DAO's transaction, before saving.
 			if (ConfAcompanhamentoSafraAgrupamentoEstadio.IDConfAcompanhamentoSafraAgrupamentoEstadio == -1)
-				ConfAcompanhamentoSafraAgrupamentoEstadio.IDConfAcompanhamentoSafraAgrupamentoEstadio = Controller.GetNextID(nameof(ConfAcompanhamentoSafraAgrupamentoEstadio).ToUpper(), nameof(ConfAcompanhamentoSafraAgrupamentoEstadio.IDConfAcompanhamentoSafraAgrupamentoEstadio).ToUpper(), transactionDB: this.TransactionDB);
+				ConfAcompanhamentoSafraAgrupamentoEstadio.IDConfAcompanhamentoSafraAgrupamentoEstadio = Controller.GetNextID(nameof(ConfAcompanhamentoSafraAgrupamentoEstadio).ToUpper(), nameof(ConfAcompanhamentoSafraAgrupamentoEstadio.IDConfAcompanhamentoSafraAgrupamentoEstadio).ToUpper(), TransactionDB: this.TransactionDB);
 
 			await this.SaveChangesAsync(ConfAcompanhamentoSafraAgrupamentoEstadio);
 		}

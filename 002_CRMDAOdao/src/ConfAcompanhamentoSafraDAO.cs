@@ -28,7 +28,7 @@ namespace CRM.DAO.dao
 			// An ID of -1 marks a new record. It gets the next ID for CONFACOMPANHAMENTOSAFRA and
 			// column IDCONFACOMPANHAMENTOSAFRA, in this DAO's transaction, before saving.
 			if (ConfAcompanhamentoSafra.IDConfAcompanhamentoSafra == -1)
-				ConfAcompanhamentoSafra.IDConfAcompanhamentoSafra = Controller.GetNextID(nameof(ConfAcompanhamentoSafra).ToUpper(), nameof(ConfAcompanhamentoSafra.IDConfAcompanhamentoSafra).ToUpper(), transactionDB: this.TransactionDB);
+				ConfAcompanhamentoSafra.IDConfAcompanhamentoSafra = Controller.GetNextID(nameof(ConfAcompanhamentoSafra).ToUpper(), nameof(ConfAcompanhamentoSafra.IDConfAcompanhamentoSafra).ToUpper(), TransactionDB: this.TransactionDB);
 		
 			await this.SaveChangesAsync(ConfAcompanhamentoSafra);
 		}
@@ -38,7 +38,7 @@ namespace CRM.DAO.dao
 		/// </summary>
 		public async Task<List<ConfAcompanhamentoSafra>> GetListAsync()
 		{
-			using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(selectNoLock: true))
+			using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(null, true))
 			{
 				oSQL.SQL = $@"SELECT { GetStringPersistableAttributes()}
                               FROM CONFACOMPANHAMENTOSAFRA ";
@@ -53,7 +53,7 @@ namespace CRM.DAO.dao
 		/// </summary>
 		public ConfAcompanhamentoSafra GetByIdCultura(long IDCultura)
 		{
-			using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(selectNoLock: true))
+			using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(null, true))
 			{
 				oSQL.SQL = $@"SELECT {GetStringPersistableAttributes()}
                               FROM CONFACOMPANHAMENTOSAFRA WHERE IDCULTURA = @IDCULTURA";

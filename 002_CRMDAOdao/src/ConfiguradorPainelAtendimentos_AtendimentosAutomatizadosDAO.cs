@@ -1,6 +1,5 @@
 using CRM.DAO.interfaces;
 using CRM.Entidades.entidades;
-using CRM.Entidades.helpers;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -32,7 +31,7 @@ namespace CRM.DAO.dao
             using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 PreparaSQLGet(IDConfiguradorPainelAtendimentos_AtendimentosAutomatizados, oSQL);
-                return await oSQL.OpenFirstOrDefaultAsync<ConfiguradorPainelAtendimentos_AtendimentosAutomatizados>(FreeDBHelper: false);
+                return await oSQL.OpenFirstOrDefaultAsync<ConfiguradorPainelAtendimentos_AtendimentosAutomatizados>(false);
             }
         }
 
@@ -65,7 +64,7 @@ namespace CRM.DAO.dao
             using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 PreparaSQLGetPorIDConfigurador(IDConfiguradorPainelAtendimentos, oSQL);
-                return await oSQL.OpenAsync<ConfiguradorPainelAtendimentos_AtendimentosAutomatizados>(FreeDBHelper: false);
+                return await oSQL.OpenAsync<ConfiguradorPainelAtendimentos_AtendimentosAutomatizados>(false);
             }
         }
 

@@ -2,7 +2,6 @@ using CRM.DAO.interfaces;
 using CRM.Entidades.entidades;
 using System;
 using System.Threading.Tasks;
-using CRM.Entidades.helpers;
 
 namespace CRM.DAO.dao
 {
@@ -36,7 +35,7 @@ namespace CRM.DAO.dao
             using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 PreparaSQLGetFirst(oSQL);
-                return await oSQL.OpenFirstOrDefaultAsync<ConfiguradorPedidoMultiSelecao>(FreeDBHelper: false);
+                return await oSQL.OpenFirstOrDefaultAsync<ConfiguradorPedidoMultiSelecao>(false);
             }
         }
 

@@ -19,14 +19,14 @@ namespace CRM.DAO.dao
         /// </summary>
         public async Task<List<ContainerBuscaClassesDeServicos>> GetListParaGridClassesDeServicosAsync()
         {
-            using (ISQLQuery oSQL = this.Contexto.Util.SQLQueryNewInstance(TransactionDB, true))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, true))
             {
                 oSQL.SQL = string.Format(@"SELECT CS.*
                                 FROM CLASSESDESERVICOS  CS 
 	                                    JOIN FILIAL F ON CS.IDFILIAL = F.IDFILIAL
 	                                    JOIN GRUPOEMPRESARIAL GE ON CS.IDGRUPOEMPRESARIAL = GE.IDGRUPOEMPRESARIAL
                                  WHERE CS.IDFILIAL ={0}
-                                    AND CS.IDGRUPOEMPRESARIAL ={1}", this.Contexto.Instance.IDFilial, this.Contexto.Instance.IDGrupoEmpresarial);
+                                    AND CS.IDGRUPOEMPRESARIAL ={1}", Contexto.Instance.IDFilial, Contexto.Instance.IDGrupoEmpresarial);
 
                 List<ContainerBuscaClassesDeServicos> objContainerBuscaClassesDeServicos = await oSQL.OpenAsync<ContainerBuscaClassesDeServicos>(false);
 

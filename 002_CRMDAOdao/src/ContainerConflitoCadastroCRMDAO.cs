@@ -1,11 +1,8 @@
 using CRM.DAO.dao;
-using CRM.DAO.fabricaObjeto;
 using CRM.DAO.interfaces;
 using CRM.DAO.utils;
-using CRM.DAO.utils.factoryDAO;
 using CRM.Entidades.container.ConflitoCadastroCRM;
 using CRM.Entidades.entidades;
-using CRM.Entidades.other.APISolidus;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations.Schema;

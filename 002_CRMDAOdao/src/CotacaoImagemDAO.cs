@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using CRM.DAO.interfaces;
-using DAO.conexao;
 using CRM.Entidades.entidades;
-using CRM.Entidades.valuelist;
 
 
 namespace CRM.DAO.dao

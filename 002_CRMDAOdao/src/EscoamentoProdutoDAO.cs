@@ -1,4 +1,3 @@
-using CRM.Entidades.dto;
 using CRM.Entidades.entidades;
 using CRM.DAO.interfaces;
 using System;
@@ -50,7 +49,7 @@ namespace CRM.DAO.dao
         /// </summary>
         public EscoamentoProduto Get(long IDEscoamentoProduto)
         {
-            return GetGeneric<EscoamentoProduto>(IDEscoamentoProduto);
+            return GetGeneric(IDEscoamentoProduto);
         }
 
         /// <summary>
@@ -58,7 +57,7 @@ namespace CRM.DAO.dao
         /// </summary>
         public async Task<EscoamentoProduto> GetAsync(long IDEscoamentoProduto)
         {
-            return await GetGenericAsync<EscoamentoProduto>(IDEscoamentoProduto);
+            return await GetGenericAsync(IDEscoamentoProduto);
         }
 
         /// <summary>
@@ -68,7 +67,7 @@ namespace CRM.DAO.dao
         {
             // The query is disposed when the block ends. The returned list has already been read
             // by then.
-            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, OpenTransaction: true, CommandTimeoutForce: false))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, true, false))
             {
                 PreparaSQLGetListEscoamentoProduto(IDEscoamentoParceiro, oSQL, IDsProdutos);
                 // This query has no ORDER BY, so the row order is whatever the database yields and
@@ -84,7 +83,7 @@ namespace CRM.DAO.dao
         {
             // The await sits inside the using block, so the query is disposed only after the rows
             // have been read.
-            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, OpenTransaction: true, CommandTimeoutForce: false))
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, true, false))
             {
                 PreparaSQLGetListEscoamentoProduto(IDEscoamentoParceiro, oSQL, IDsProdutos);
                 return await oSQL.OpenAsync<EscoamentoProduto>();

@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using CRM.DAO.interfaces;
-using CRM.Entidades.container;
 using CRM.Entidades.entidades;
-using CRM.Enuns;
 
 namespace CRM.DAO.dao
 {

@@ -1,4 +1,4 @@
-using CRM.Contexto;
+using static CRM.DAO.Contexto;
 using CRM.DAO.interfaces;
 using CRM.Entidades.entidades;
 using System;

@@ -1,6 +1,4 @@
-using CRM.Entidades.container;
 using CRM.Entidades.entidades;
-using CRM.Entidades.mapping;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 
@@ -14,7 +12,7 @@ namespace CRM.DAO.dao
         /// <summary>
         /// Constructor da GrauDeInfluenciaDAO
         /// </summary>
-        public GrauDeInfluenciaDAO(CRM.DAO.interfaces.ITransactionDB TransactionDB = null, CRM.DAO.dao.DralaTraController Controller = null) : base(TransactionDB, Controller) { }
+        public GrauDeInfluenciaDAO(CRM.DAO.interfaces.ITransactionDB TransactionDB = null, DralaTraController Controller = null) : base(TransactionDB, Controller) { }
 
         #region GET
         /// <summary>

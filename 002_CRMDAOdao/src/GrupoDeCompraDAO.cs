@@ -1,6 +1,5 @@
 using CRM.Entidades.container;
 using CRM.Entidades.entidades;
-using CRM.Entidades.mapping;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -15,7 +14,7 @@ namespace CRM.DAO.dao
         /// <summary>
         /// Constructor da GrupoDeCompraDAO
         /// </summary>
-        public GrupoDeCompraDAO(CRM.DAO.interfaces.ITransactionDB TransactionDB = null, CRM.DAO.dao.DralaTraController Controller = null) : base(TransactionDB, Controller) { }
+        public GrupoDeCompraDAO(CRM.DAO.interfaces.ITransactionDB TransactionDB = null, DralaTraController Controller = null) : base(TransactionDB, Controller) { }
 
         #region GET
         /// <summary>

@@ -1,6 +1,4 @@
-using CRM.DAO.AbstrataDAO;
 using CRM.DAO.interfaces;
-using CRM.Entidades.container;
 using CRM.Entidades.entidades;
 using System;
 using System.Collections.Generic;

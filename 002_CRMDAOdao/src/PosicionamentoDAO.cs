@@ -1,7 +1,6 @@
-using CRM.DAO.dao.map;
 using CRM.Entidades.entidades;
 using System.Collections.Generic;
-using Contexto = CRM.Contexto.Contexto;
+using Contexto = CRM.DAO.Contexto;
 
 namespace CRM.DAO.dao
 {
@@ -107,7 +106,7 @@ namespace CRM.DAO.dao
 
         public Posicionamento Get(long IdPosicionamento)
         {
-            return this.GetGeneric<Posicionamento>(IdPosicionamento, null, null);
+            return this.GetGeneric(IdPosicionamento);
         }
 
         public List<Posicionamento> GetListByListIDPosicionamento(List<long> ListIdPosicionamento)

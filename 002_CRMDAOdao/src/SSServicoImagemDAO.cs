@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using CRM.DAO.extensions;
 using CRM.DAO.interfaces;
 using CRM.Entidades.entidades;
-using CRM.Entidades.UDT;
 using System.Threading.Tasks;
 
 namespace CRM.DAO.dao

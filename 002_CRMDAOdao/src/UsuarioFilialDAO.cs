@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using CRM.DAO.excecoes;
 using CRM.DAO.interfaces;
 using CRM.Entidades.entidades;
 using Permission = CRM.Entidades.enums.Permission;
@@ -77,7 +76,7 @@ namespace CRM.DAO.dao
         /// </summary>
         private void PreparaSQLGet(ISQLQuery oSQL, long? IDUsuarioFilial = null)
         {
-            oSQL.SQL = @"SELECT " + GetStringPersistableAttributes(tableAlias: null) + @"
+            oSQL.SQL = @"SELECT " + GetStringPersistableAttributes() + @"
                             FROM USUARIOFILIAL
                            WHERE 1 = 1 ";
 

@@ -20,7 +20,6 @@ using com.pelnedex.crm.domain.receita;
 using com.pelnedex.crm.domain.contato;
 using com.pelnedex.crm.domain.pessoafisica;
 using com.pelnedex.crm.domain.pessoajuridica;
-using com.pelnedex.crm.domain.endereco;
 using com.pelnedex.crm.domain.cidade;
 using com.pelnedex.crm.domain.local;
 using com.pelnedex.crm.domain.unidadefederativa;

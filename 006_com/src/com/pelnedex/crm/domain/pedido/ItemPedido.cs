@@ -1,5 +1,4 @@
 using System;
-using OsmSharp;
 using SQLite;
 using com.pelnedex.crm.domain.safra;
 using com.pelnedex.crm.utils.enuns;

@@ -5,18 +5,9 @@ using com.pelnedex.crm.domain.classeproduto;
 using com.pelnedex.crm.domain.produto;
 using com.pelnedex.crm.domain.safra;
 using com.pelnedex.crm.domain.filial;
-using com.pelnedex.crm.domain.localentrega;
 using com.pelnedex.crm.domain.parceiro;
-using com.pelnedex.crm.domain.app;
-using com.pelnedex.crm.domain.tabepreco;
 using com.pelnedex.crm.domain.condicaopagamento;
-using com.pelnedex.crm.config;
-using com.pelnedex.crm.domain.tabepreco.Info;
 using Newtonsoft.Json;
-using OsmSharp.Routing;
-using OsmSharp;
-using com.pelnedex.crm.domain.acao;
-using com.pelnedex.crm.domain.visitatecnica;
 
 namespace com.pelnedex.crm.domain.pedido
 {

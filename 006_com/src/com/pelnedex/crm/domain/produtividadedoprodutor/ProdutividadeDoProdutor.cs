@@ -1,5 +1,4 @@
 using System;
-using com.pelnedex.crm.domain.exception;
 using SQLite;
 
 namespace com.pelnedex.crm.domain.produtividadedoprodutor

@@ -1,4 +1,3 @@
-using com.pelnedex.crm.domain.exception;
 using Newtonsoft.Json;
 using SQLite;
 

@@ -1,4 +1,3 @@
-using com.pelnedex.crm.util;
 
 namespace com.pelnedex.crm.domain.rebanholeiteiro
 {

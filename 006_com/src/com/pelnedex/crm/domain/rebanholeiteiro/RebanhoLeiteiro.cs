@@ -1,5 +1,4 @@
 using System;
-using com.pelnedex.crm.domain.exception;
 using Newtonsoft.Json;
 using SQLite;
 

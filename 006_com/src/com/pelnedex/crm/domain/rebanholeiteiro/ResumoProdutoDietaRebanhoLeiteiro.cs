@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using com.pelnedex.crm.domain.exception;
 
 namespace com.pelnedex.crm.domain.rebanholeiteiro
 {

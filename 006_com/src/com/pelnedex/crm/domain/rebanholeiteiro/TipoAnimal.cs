@@ -1,4 +1,3 @@
-using com.pelnedex.crm.domain.exception;
 using SQLite;
 
 namespace com.pelnedex.crm.domain.rebanholeiteiro

@@ -1,4 +1,3 @@
-using CRM_Mobile.Domain.com.pelnedex.cm.domain.campanha;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

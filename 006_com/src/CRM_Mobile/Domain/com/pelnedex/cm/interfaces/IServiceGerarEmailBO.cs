@@ -1,4 +1,3 @@
-using CRM_Mobile.Domain.com.pelnedex.cm.domain.agenda;
 using com.pelnedex.crm.domain.agenda;
 using System;
 using System.Collections.Generic;

@@ -1,7 +1,6 @@
 using CRM_Mobile.Domain.com.pelnedex.cm.domain.local;
 using CRM_Mobile.Domain.com.pelnedex.cm.domain.tiporestricaolocalparceiro;
 using com.pelnedex.crm.contracts;
-using com.pelnedex.crm.domain.listamonitoramentolocal;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 

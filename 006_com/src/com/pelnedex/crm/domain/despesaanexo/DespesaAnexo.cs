@@ -1,0 +1,9 @@
+using SQLite;
+
+namespace com.pelnedex.crm.domain.despesaanexo
+{
+    [Table("DESPESAANEXO")]
+    public class DespesaAnexo
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using SQLite;
+
+namespace com.pelnedex.crm.domain.graudeescolaridade
+{
+    [Table("GRAUESCOLARIDADE")]
+    public class GrauEscolaridade
+    {
+    }
+}

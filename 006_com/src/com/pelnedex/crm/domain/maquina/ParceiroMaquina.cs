@@ -1,0 +1,9 @@
+using SQLite;
+
+namespace com.pelnedex.crm.domain.maquina
+{
+    [Table("PARCEIROMAQUINA")]
+    public class ParceiroMaquina
+    {
+    }
+}

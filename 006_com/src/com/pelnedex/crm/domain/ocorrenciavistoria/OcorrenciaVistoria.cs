@@ -1,0 +1,9 @@
+using SQLite;
+
+namespace com.pelnedex.crm.domain.ocorrenciavistoria
+{
+    [Table("OCORRENCIAVISTORIA")]
+    public class OcorrenciaVistoria
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using SQLite;
+
+namespace com.pelnedex.crm.domain.ocorrenciavistoriaimagem
+{
+    [Table("OCORRENCIAVISTORIAIMAGEM")]
+    public class OcorrenciaVistoriaImagem
+    {
+    }
+}

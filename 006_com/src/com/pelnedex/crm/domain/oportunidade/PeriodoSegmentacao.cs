@@ -1,0 +1,6 @@
+namespace com.pelnedex.crm.domain.oportunidade
+{
+    public class PeriodoSegmentacao
+    {
+    }
+}

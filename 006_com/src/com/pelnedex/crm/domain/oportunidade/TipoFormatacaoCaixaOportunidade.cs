@@ -1,0 +1,9 @@
+using SQLite;
+
+namespace com.pelnedex.crm.domain.oportunidade
+{
+    [Table("TIPOFORMATACAOCAIXAOPORTUNIDADE")]
+    public class TipoFormatacaoCaixaOportunidade
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using SQLite;
+
+namespace com.pelnedex.crm.domain.recomendacao
+{
+    [Table("RECOMENDACAO")]
+    public class Recomendacao
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using SQLite;
+
+namespace com.pelnedex.crm.domain.talhao
+{
+    [Table("TALHAO")]
+    public class Talhao
+    {
+    }
+}

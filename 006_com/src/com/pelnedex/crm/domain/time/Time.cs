@@ -1,0 +1,6 @@
+namespace com.pelnedex.crm.domain.time
+{
+    public class Time
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using SQLite;
+
+namespace com.pelnedex.crm.domain.tipoarea
+{
+    [Table("TIPOAREA")]
+    public class TipoArea
+    {
+    }
+}

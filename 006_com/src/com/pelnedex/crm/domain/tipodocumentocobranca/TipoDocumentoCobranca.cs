@@ -1,0 +1,9 @@
+using SQLite;
+
+namespace com.pelnedex.crm.domain.tipodocumentocobranca
+{
+    [Table("TIPODOCUMENTOCOBRANCA")]
+    public class TipoDocumentoCobranca
+    {
+    }
+}

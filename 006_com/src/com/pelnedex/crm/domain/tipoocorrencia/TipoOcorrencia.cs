@@ -1,0 +1,9 @@
+using SQLite;
+
+namespace com.pelnedex.crm.domain.tipoocorrencia
+{
+    [Table("TIPOOCORRENCIA")]
+    public class TipoOcorrencia
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using SQLite;
+
+namespace com.pelnedex.crm.domain.tipoplantio
+{
+    [Table("TIPOPLANTIO")]
+    public class TipoPlantio
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using SQLite;
+
+namespace com.pelnedex.crm.domain.titulo
+{
+    [Table("TITULO")]
+    public class Titulo
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using SQLite;
+
+namespace com.pelnedex.crm.domain.unidadefederativa
+{
+    [Table("UNIDADEFEDERATIVA")]
+    public class UnidadeFederativa
+    {
+    }
+}

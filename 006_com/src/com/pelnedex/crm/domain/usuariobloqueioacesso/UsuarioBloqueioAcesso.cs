@@ -1,0 +1,9 @@
+using SQLite;
+
+namespace com.pelnedex.crm.domain.usuariobloqueioacesso
+{
+    [Table("USUARIOBLOQUEIOACESSO")]
+    public class UsuarioBloqueioAcesso
+    {
+    }
+}

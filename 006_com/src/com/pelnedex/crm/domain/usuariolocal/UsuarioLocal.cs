@@ -1,0 +1,9 @@
+using SQLite;
+
+namespace com.pelnedex.crm.domain.usuariolocal
+{
+    [Table("USUARIOLOCAL")]
+    public class UsuarioLocal
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using SQLite;
+
+namespace com.pelnedex.crm.domain.veiculo
+{
+    [Table("VEICULO")]
+    public class Veiculo
+    {
+    }
+}

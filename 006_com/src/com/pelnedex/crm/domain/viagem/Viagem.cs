@@ -1,0 +1,9 @@
+using SQLite;
+
+namespace com.pelnedex.crm.domain.viagem
+{
+    [Table("VIAGEM")]
+    public class Viagem
+    {
+    }
+}

@@ -1,7 +1,4 @@
-using com.pelnedex.crm.daointerface;
-using com.pelnedex.crm.databaseconfig;
 using com.pelnedex.crm.domain;
-using com.pelnedex.frameworkmobile.interfacebo;
 using System;
 using System.Reflection;
 

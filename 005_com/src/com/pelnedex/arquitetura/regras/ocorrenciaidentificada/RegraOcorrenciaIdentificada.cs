@@ -13,9 +13,7 @@ using com.pelnedex.crm.domain.ocorrenciaimagem;
 using com.pelnedex.crm.arquitetura.repository.ocorrenciaimagem;
 using com.pelnedex.crm.arquitetura.repository.vistoria;
 using com.pelnedex.crm.domain.vistoria;
-using com.pelnedex.crm.arquitetura.repository.recomendacao;
 using com.pelnedex.crm.arquitetura.cm;
-using com.pelnedex.crm.contracts.ocorrenciidentificada;
 
 namespace com.pelnedex.arquitetura.regras.ocorrenciaidentificada
 {

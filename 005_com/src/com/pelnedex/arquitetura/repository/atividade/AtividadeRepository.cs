@@ -5,7 +5,6 @@ using System;
 using System.Linq.Expressions;
 using System.Collections.Generic;
 using System.Linq;
-using com.pelnedex.crm.arquitetura.query;
 
 namespace com.pelnedex.arquitetura.repository.atividade
 {

@@ -8,7 +8,6 @@ using com.pelnedex.crm.domain.parceiro;
 using com.pelnedex.crm.arquitetura.repository;
 using com.pelnedex.crm.utils.enuns;
 using com.pelnedex.crm.utils.enuns.Attributes;
-using com.pelnedex.crm.arquitetura.query;
 
 namespace com.pelnedex.arquitetura.repository.consultacargaentregue
 {

@@ -9,7 +9,6 @@ using com.pelnedex.crm.domain.dcdatachanged;
 using com.pelnedex.crm.domain.dctablename;
 using com.pelnedex.crm.domain.metadata;
 using com.pelnedex.crm.domain.pragmatableinfo;
-using com.pelnedex.crm.env;
 using SQLite;
 using System;
 using System.Collections.Generic;

@@ -4,7 +4,6 @@ using System.Text;
 using System.Xml;
 using System.Xml.Linq;
 using com.pelnedex.crm.domain.propertiesusuariotag;
-using PCLStorage;
 
 namespace com.pelnedex.crm.arquitetura.cm.geral
 {

@@ -6,7 +6,6 @@ using CRM_Mobile.Domain;
 using System.Text;
 using System.IO;
 using System.Threading.Tasks;
-using CRM_Mobile.Controller.Router;
 using com.pelnedex.crm.domain.item;
 using com.pelnedex.crm.domain.dcdatachanged;
 using com.pelnedex.crm.domain.resultado;

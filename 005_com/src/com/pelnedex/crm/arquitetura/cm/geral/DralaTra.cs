@@ -3,7 +3,6 @@ using com.pelnedex.crm.arquitetura.repository.arquitetura;
 using com.pelnedex.crm.arquitetura.repository.sincronizacao;
 using com.pelnedex.crm.contracts.arquitetura;
 using com.pelnedex.crm.domain.dralatra;
-using Microsoft.AppCenter.Analytics;
 
 namespace com.pelnedex.crm.arquitetura.cm.geral
 {

@@ -7,7 +7,6 @@ using com.pelnedex.crm.arquitetura.repository.usuario;
 using com.pelnedex.crm.domain.configuracao;
 using com.pelnedex.crm.domain.filial;
 using com.pelnedex.crm.domain.propertiestag;
-using com.pelnedex.crm.domain.unidadedemedida;
 using com.pelnedex.crm.domain.usuario;
 using System;
 using System.Collections.Generic;

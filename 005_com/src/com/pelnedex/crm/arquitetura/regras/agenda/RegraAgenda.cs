@@ -1,10 +1,8 @@
 using System;
 using SQLite;
 using com.pelnedex.crm.domain.agenda;
-using com.pelnedex.crm.arquitetura.repository.agenda;
 using com.pelnedex.crm.arquitetura.repository.configuracao;
 using com.pelnedex.crm.domain.configuracao;
-using com.pelnedex.crm.arquitetura.dao.local;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using CRM_Mobile.Domain;
 

@@ -3,7 +3,6 @@ using System.Data;
 using System.Linq;
 using SQLite;
 using com.pelnedex.crm.domain.area;
-using com.pelnedex.crm.arquitetura.dao.local;
 using com.pelnedex.crm.arquitetura.regras.parceiro;
 using com.pelnedex.crm.arquitetura.repository.area;
 

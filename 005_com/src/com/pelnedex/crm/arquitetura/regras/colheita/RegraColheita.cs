@@ -1,26 +1,17 @@
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.arquitetura.repository.plantiocolheita;
 using com.pelnedex.crm.domain.colheita;
-using com.pelnedex.crm.domain.gps;
 using com.pelnedex.crm.domain.plantio;
 using com.pelnedex.crm.domain.plantiocolheita;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using com.pelnedex.crm.domain.planoplantio;
-using com.pelnedex.crm.domain.planoplantioitem;
-using com.pelnedex.crm.arquitetura.regras.planoplantio;
-using com.pelnedex.crm.domain.aplicacao;
-using com.pelnedex.crm.arquitetura.regras.aplicacao;
 using com.pelnedex.crm.domain.safra;
 using com.pelnedex.crm.domain.vinculoimobiliario;
-using com.pelnedex.crm.arquitetura.repository.vinculoimobiliario;
 using com.pelnedex.crm.arquitetura.regras.atendimento;
 using com.pelnedex.crm.arquitetura.repository.propriedade;
-using com.pelnedex.crm.arquitetura.regras.propriedade;
 using com.pelnedex.crm.domain.propriedade;
-using com.pelnedex.crm.domain.atendimentoatividade;
-using com.pelnedex.crm.arquitetura.regras.atendimentoatividade;
 using com.pelnedex.crm.domain.atendimento;
 
 namespace com.pelnedex.crm.arquitetura.regras.colheita

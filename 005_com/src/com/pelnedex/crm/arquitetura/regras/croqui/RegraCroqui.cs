@@ -1,4 +1,3 @@
-using com.pelnedex.crm.arquitetura.repository.croqui;
 using System;
 using System.Collections.Generic;
 using com.pelnedex.crm.domain.croquiponto;
@@ -16,13 +15,10 @@ using Observation = com.pelnedex.crm.domain.observation.Observation;
 using com.pelnedex.arquitetura.regras.ocorrenciaidentificada;
 using System.Globalization;
 using OsmSharp.Math.Geo;
-using OsmSharp.UI.Map.Layers;
-using OsmSharp.UI;
 using OsmSharp.Math;
 using OsmSharp.Units;
 using OsmSharp;
 using CRM_Mobile.Data.com.pelnedex.arquitetura.repository.especieflorestal;
-using CRM_Mobile.Data.arquitetura.repository.ocorrenciaidentificadaponto;
 
 namespace com.pelnedex.crm.arquitetura.regras.croqui
 {

@@ -6,13 +6,9 @@ using com.pelnedex.crm.domain.insumoplanejado;
 using com.pelnedex.crm.domain.planodeinsumo;
 using com.pelnedex.crm.arquitetura.repository.planodeinsumo;
 using System.Linq;
-using com.pelnedex.crm.arquitetura.cm.sistema;
-using com.pelnedex.crm.arquitetura.gestor;
 using com.pelnedex.crm.domain.produto;
 using com.pelnedex.crm.arquitetura.regras.geral;
-using Microsoft.AppCenter.Analytics;
 using System.Xml.Linq;
-using com.pelnedex.crm.arquitetura.repository.safra;
 using com.pelnedex.crm.domain.safra;
 using com.pelnedex.crm.arquitetura.repository.configuracao;
 

@@ -6,7 +6,6 @@ using System.Linq;
 using com.pelnedex.crm.arquitetura.regras.atendimento;
 using com.pelnedex.crm.arquitetura.repository.insumoaplicado;
 using com.pelnedex.crm.arquitetura.repository.atendimentoprodutor;
-using com.pelnedex.crm.arquitetura.cm.mensagem;
 
 namespace com.pelnedex.crm.arquitetura.regras.insumoaplicado
 {

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using com.pelnedex.crm.arquitetura.repository.usuariolocal;
-using com.pelnedex.crm.arquitetura.repository.local;
 using com.pelnedex.crm.domain.local;
 using com.pelnedex.crm.utils.enuns;
 using com.pelnedex.crm.domain.usuariolocal;

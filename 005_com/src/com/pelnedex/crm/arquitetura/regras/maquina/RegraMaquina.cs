@@ -3,14 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using com.pelnedex.crm.arquitetura.repository.configuracao;
-using com.pelnedex.crm.arquitetura.repository.classeproduto;
 using com.pelnedex.crm.domain.classeproduto;
 using com.pelnedex.crm.domain.maquina;
 using com.pelnedex.crm.domain.maquinaimagem;
 using com.pelnedex.crm.domain.configuracao;
-using com.pelnedex.crm.arquitetura.cm.cliente;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.domain.cliente;
 using com.pelnedex.crm.arquitetura.regras.parceiro;
 using CRM_Mobile.Domain;
 using com.pelnedex.crm.arquitetura.repository.maquina;
@@ -19,8 +16,6 @@ using com.pelnedex.crm.arquitetura.regras.maquina;
 using com.pelnedex.crm.domain.aplicacaoequipamento;
 using com.pelnedex.crm.domain.maquinaaplicacaoequipamento;
 using CRM_Mobile.Data.com.pelnedex.arquitetura.repository.maquina;
-using com.pelnedex.crm.domain.monitor;
-using com.pelnedex.crm.domain.maquinasuportamonitor;
 using CRM_Mobile.Data.com.pelnedex.arquitetura.regras.maquinahorimetro;
 
 namespace com.pelnedex.crm.arquitetura.regras.maquina

@@ -1,5 +1,4 @@
 using System;
-using com.pelnedex.crm.arquitetura.repository.obracroquiponto;
 using com.pelnedex.crm.arquitetura.repository.obra;
 using com.pelnedex.crm.arquitetura.regras.obra;
 using System.Threading.Tasks;

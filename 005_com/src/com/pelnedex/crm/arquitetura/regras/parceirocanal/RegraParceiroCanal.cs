@@ -4,7 +4,6 @@ using com.pelnedex.crm.arquitetura.repository.configuracao;
 using com.pelnedex.crm.arquitetura.repository.parceiro;
 using com.pelnedex.crm.domain.configuracao;
 using com.pelnedex.crm.domain.parceirocanal;
-using com.pelnedex.crm.domain.parceiroendereco;
 using System;
 using System.Collections.Generic;
 using System.Linq;

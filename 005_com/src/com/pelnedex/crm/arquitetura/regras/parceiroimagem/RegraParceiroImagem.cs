@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using System.Collections.Generic;
 using System.Linq;
 
-using PCLStorage;
 
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.domain.parceiroimagem;

@@ -13,7 +13,6 @@ using com.pelnedex.crm.domain.prazocondicaodepagamento;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.arquitetura.regras.atendimento;
 using com.pelnedex.crm.arquitetura.repository.parceiro;
-using com.pelnedex.crm.domain.classificacaotipo;
 
 namespace com.pelnedex.crm.arquitetura.regras.pedido
 {

@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using com.pelnedex.crm.domain.vinculolocalfilial;
 using com.pelnedex.crm.domain.pedido;
-using com.pelnedex.crm.arquitetura.repository.vinculolocalfilial;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.arquitetura.regras.configuradores;
 using com.pelnedex.crm.domain.faixaprecofrete;
 using com.pelnedex.crm.arquitetura.repository.faixaprecofrete;
 using com.pelnedex.crm.domain.tabelaprecofrete;

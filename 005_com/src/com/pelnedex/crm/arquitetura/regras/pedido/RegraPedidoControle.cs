@@ -1,15 +1,8 @@
 using System;
-using com.pelnedex.crm.domain.itempedidogarantia;
 using com.pelnedex.crm.domain.pedidovenda;
 using com.pelnedex.crm.domain.usuariofilial;
 using com.pelnedex.crm.domain.configuracao;
 using Newtonsoft.Json.Linq;
-using com.pelnedex.crm.domain.oferta;
-using com.pelnedex.crm.domain.regrafinanceira;
-using CRM_Mobile.Domain.enumerador.tabelapreco;
-using com.pelnedex.crm.domain.frete;
-using com.pelnedex.crm.domain.pedidoitemsugeridoportal;
-using com.pelnedex.crm.domain.aprovacao;
 
 namespace com.pelnedex.crm.arquitetura.regras.pedido
 {

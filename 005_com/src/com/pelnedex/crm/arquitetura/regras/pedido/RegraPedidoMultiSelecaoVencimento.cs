@@ -1,7 +1,4 @@
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.arquitetura.domain.condicaopagamento;
-using com.pelnedex.crm.arquitetura.domain.controlelimitecredito;
-using com.pelnedex.crm.arquitetura.domain.pedido;
 using com.pelnedex.crm.arquitetura.regras.geral;
 using System.Collections.Generic;
 using System.Linq;

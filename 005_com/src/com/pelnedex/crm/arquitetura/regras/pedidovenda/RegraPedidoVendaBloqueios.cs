@@ -15,19 +15,15 @@ using com.pelnedex.crm.utils.enuns;
 using com.pelnedex.crm.arquitetura.regras.atendimento;
 using CRM_Mobile.Domain;
 using CRM_Mobile.Domain.com.pelnedex.cm.domain.segmentacao2;
-using CRM_Mobile.Domain.com.pelnedex.cm.domain.parceiro;
 using com.pelnedex.crm.arquitetura.repository.processo;
 using com.pelnedex.crm.domain.segmentacao2;
 using com.pelnedex.crm.domain.parceiro;
 using com.pelnedex.crm.arquitetura.repository.parceiro;
 using com.pelnedex.crm.domain.safra;
 using com.pelnedex.crm.domain.atendimento;
-using com.pelnedex.crm.arquitetura.repository.safra;
 using com.pelnedex.crm.arquitetura.repository.atendimento;
 using com.pelnedex.crm.arquitetura.repository.segmentacao2;
 using com.pelnedex.crm.arquitetura.repository.pedidovenda;
-using CRM_Mobile.Domain.Entities.Processo;
-using CRM_Mobile.Domain.com.pelnedex.cm.domain.classeproduto;
 
 namespace com.pelnedex.crm.arquitetura.regras.pedidovenda
 {

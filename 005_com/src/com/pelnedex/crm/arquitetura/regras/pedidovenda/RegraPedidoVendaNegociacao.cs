@@ -1,7 +1,6 @@
 using com.pelnedex.arquitetura.repository.condicaotabelapreco;
 using System.Linq;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.arquitetura.cv.pedidovenda.views;
 using com.pelnedex.crm.arquitetura.regras.pedido;
 using com.pelnedex.crm.arquitetura.repository.atendimento;
 using com.pelnedex.crm.arquitetura.repository.cotacaoptax;
@@ -10,7 +9,6 @@ using com.pelnedex.crm.arquitetura.repository.tabelapreco;
 using com.pelnedex.crm.arquitetura.repository.configuracao;
 using com.pelnedex.crm.arquitetura.repository.itemtabelapreco;
 using com.pelnedex.crm.domain.atendimento;
-using com.pelnedex.crm.domain.enums;
 using com.pelnedex.crm.domain.pedidovenda;
 using com.pelnedex.crm.domain.tabelapreco;
 using CRM_Mobile.Domain;

@@ -1,5 +1,4 @@
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.arquitetura.cm.interfaces;
 using com.pelnedex.crm.arquitetura.repository.cotacaoptax;
 using com.pelnedex.crm.arquitetura.repository.controlelimitecredito;
 using com.pelnedex.crm.arquitetura.repository.limitecreditoparceiro;

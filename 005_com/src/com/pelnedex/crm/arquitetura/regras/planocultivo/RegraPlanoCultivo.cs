@@ -1,11 +1,8 @@
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.arquitetura.regras.atendimento;
-using com.pelnedex.crm.arquitetura.repository.cultivar;
 using com.pelnedex.crm.arquitetura.repository.configuracao;
 using com.pelnedex.crm.arquitetura.repository.planoplantio;
-using com.pelnedex.crm.arquitetura.repository.tipoplantio;
 using com.pelnedex.crm.arquitetura.repository.unidadedemedida;
-using com.pelnedex.crm.arquitetura.repository.recomendacao;
 using com.pelnedex.crm.domain.planoplantio;
 using com.pelnedex.crm.domain.safra;
 using com.pelnedex.crm.domain.talhao;
@@ -15,7 +12,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using com.pelnedex.crm.domain.cultivar;
 using com.pelnedex.crm.utils.enuns;
-using com.pelnedex.crm.domain.parceiroOcorrenciaPendenciaDesktop;
 using com.pelnedex.crm.domain.configuracao;
 
 namespace com.pelnedex.crm.arquitetura.regras.planocultivo

@@ -2,7 +2,6 @@ using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.arquitetura.repository.planoinsumos;
 using com.pelnedex.crm.arquitetura.regras.atendimento;
 using com.pelnedex.crm.arquitetura.regras.geral;
-using com.pelnedex.crm.domain.geral;
 using com.pelnedex.crm.domain.planoinsumos;
 using CRM_Mobile.Domain;
 using System;

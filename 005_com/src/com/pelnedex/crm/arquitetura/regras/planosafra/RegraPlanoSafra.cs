@@ -4,9 +4,6 @@ using com.pelnedex.crm.arquitetura.regras.atendimento;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using com.pelnedex.crm.arquitetura.cm.estado;
-using com.pelnedex.crm.domain.consts;
-using com.pelnedex.crm.domain.epc;
 using com.pelnedex.crm.domain.planodeinsumo;
 using com.pelnedex.crm.domain.pacote;
 

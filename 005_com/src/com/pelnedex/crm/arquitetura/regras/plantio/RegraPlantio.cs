@@ -3,27 +3,17 @@ using System.Linq;
 using System.Collections.Generic;
 using com.pelnedex.crm.domain.plantio;
 using com.pelnedex.crm.arquitetura.repository.plantiocolheita;
-using com.pelnedex.crm.arquitetura.cm.dialog;
-using com.pelnedex.crm.arquitetura.repository.plantio;
-using com.pelnedex.crm.domain.appsession;
-using com.pelnedex.crm.arquitetura.repository.vinculoimobiliario;
-using com.pelnedex.crm.arquitetura.repository.planocultivo;
 using com.pelnedex.crm.domain.planoplantio;
 using com.pelnedex.crm.domain.vinculoimobiliario;
 using com.pelnedex.crm.domain.safra;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.domain.nivelpresenca;
-using com.pelnedex.crm.arquitetura.repository.safra;
 using com.pelnedex.crm.domain.niveltecnologico;
 using com.pelnedex.crm.arquitetura.repository.propriedade;
 using com.pelnedex.crm.domain.pacote;
 using com.pelnedex.crm.arquitetura.regras.atendimento;
-using com.pelnedex.crm.domain.produtotipo;
-using com.pelnedex.crm.domain.variedade;
 using com.pelnedex.crm.domain.plantiocolheita;
 using com.pelnedex.crm.domain.propriedade;
 using com.pelnedex.crm.domain.talhao;
-using com.pelnedex.crm.arquitetura.cm.geral.calendario;
 
 namespace com.pelnedex.crm.arquitetura.regras.plantio
 {

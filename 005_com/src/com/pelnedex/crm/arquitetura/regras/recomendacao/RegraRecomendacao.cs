@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.arquitetura.repository.recomendacao;
 using com.pelnedex.crm.domain.recomendacao;
 using com.pelnedex.crm.arquitetura.regras.atendimento;
 

@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.arquitetura.repository.acaocorretivasolicitacao;
 using com.pelnedex.crm.arquitetura.repository.itemquestionariosolicitacao;
-using com.pelnedex.crm.arquitetura.repository.solicitacao;
 using com.pelnedex.crm.arquitetura.repository.solicitacaofeedback;
 using com.pelnedex.crm.arquitetura.repository.solicitacaoproduto;
 using com.pelnedex.crm.domain.solicitacao;

@@ -6,7 +6,6 @@ using com.pelnedex.crm.domain.despesa;
 using com.pelnedex.crm.domain.despesaanexo;
 using com.pelnedex.crm.domain.despesaviagem;
 using com.pelnedex.crm.domain.viagem;
-using PCLStorage;
 using System;
 using System.IO;
 using System.Threading.Tasks;

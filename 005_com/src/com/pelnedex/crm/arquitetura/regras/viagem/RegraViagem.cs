@@ -14,7 +14,6 @@ using com.pelnedex.crm.arquitetura.repository.viagem;
 using com.pelnedex.crm.arquitetura.repository.atendimento;
 using com.pelnedex.crm.arquitetura.repository.planodeinsumo;
 using com.pelnedex.crm.arquitetura.repository.ocorrenciaidentificada;
-using com.pelnedex.crm.arquitetura.repository.safra;
 using com.pelnedex.crm.domain.despesaanexo;
 using com.pelnedex.crm.domain.servicoatendimentoimagem;
 using com.pelnedex.crm.domain.adiantamentoviagem;

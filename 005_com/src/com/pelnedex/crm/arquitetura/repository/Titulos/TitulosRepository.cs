@@ -2,7 +2,6 @@ namespace com.pelnedex.crm.arquitetura.repository.Titulos
 {
     using com.pelnedex.crm.arquitetura.cm.geral;
     using com.pelnedex.crm.utils.enuns;
-    using crm.arquitetura.xamarinforms.infra;
     using System;
     using System.Collections.Generic;
     using System.Threading.Tasks;

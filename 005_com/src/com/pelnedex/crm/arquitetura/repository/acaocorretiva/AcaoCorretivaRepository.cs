@@ -8,7 +8,6 @@ using com.pelnedex.crm.arquitetura.repository;
 using com.pelnedex.crm.utils.enuns;
 using com.pelnedex.crm.utils.enuns.Attributes;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.arquitetura.repository.agenda;
 using com.pelnedex.crm.contracts;
 
 namespace com.pelnedex.crm.arquitetura.repository.acaocorretiva

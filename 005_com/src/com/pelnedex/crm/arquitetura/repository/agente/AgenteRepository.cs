@@ -5,11 +5,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using com.pelnedex.crm.exceptions;
-using com.pelnedex.crm.utils.java;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using System.Linq.Expressions;
-using com.pelnedex.crm.utils.string_org;
 
 namespace com.pelnedex.crm.arquitetura.repository.agente
 {

@@ -1,7 +1,6 @@
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.contracts.aniversariantes;
 using com.pelnedex.crm.domain.aniversariantes;
-using com.pelnedex.crm.utils.java;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -7,8 +7,6 @@ using com.pelnedex.crm.domain.itemmenu;
 using com.pelnedex.crm.domain.parametro;
 using com.pelnedex.crm.domain.propertiestag;
 using com.pelnedex.crm.utils;
-using com.pelnedex.crm.utils.extensions;
-using com.pelnedex.crm.utils.helper;
 using CRM_Mobile.Domain;
 using System;
 using System.Collections.Generic;

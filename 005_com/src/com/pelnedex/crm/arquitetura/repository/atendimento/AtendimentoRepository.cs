@@ -1,16 +1,12 @@
 using CRM_Mobile.Data;
-using CRM_Mobile.Domain.com.pelnedex.cm.domain.agenda.alerta;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.arquitetura.repository.configuracao;
-using com.pelnedex.crm.arquitetura.repository.parametro;
-using com.pelnedex.crm.arquitetura.repository.questionario.aplicado;
 using com.pelnedex.crm.arquitetura.repository.servicoatendimento;
 using com.pelnedex.crm.contracts.atendimento;
 using com.pelnedex.crm.domain.atendimento;
 using com.pelnedex.crm.domain.consulta;
 using com.pelnedex.crm.domain.dclogstate;
 using com.pelnedex.crm.domain.servicoatendimento;
-using com.pelnedex.crm.domain.tipodeatendimento;
 using com.pelnedex.crm.utils.enuns;
 using System;
 using System.Collections.Generic;
@@ -19,10 +15,7 @@ using System.Threading.Tasks;
 using static com.pelnedex.crm.utils.enuns.Attributes;
 using static com.pelnedex.crm.utils.enuns.DCEnums;
 using CRM_Mobile.Domain;
-using com.pelnedex.crm.arquitetura.repository.levantamento;
 using com.pelnedex.crm.arquitetura.repository.pedido;
-using com.pelnedex.arquitetura.repository.questionariogeral;
-using com.pelnedex.arquitetura.repository.questionariogeralservico;
 
 namespace com.pelnedex.crm.arquitetura.repository.atendimento
 {

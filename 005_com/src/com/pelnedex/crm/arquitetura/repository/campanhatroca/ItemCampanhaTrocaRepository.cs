@@ -3,7 +3,6 @@ using CRM_Mobile.Domain;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.utils.enuns;
 using com.pelnedex.crm.contracts;
-using com.pelnedex.crm.arquitetura.regras.processo;
 using com.pelnedex.crm.arquitetura.repository.produto;
 
 namespace com.pelnedex.crm.arquitetura.repository.campanhatroca

@@ -1,5 +1,4 @@
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.arquitetura.cm.util;
 using com.pelnedex.crm.arquitetura.repository;
 using com.pelnedex.crm.contracts.condicaopagamento;
 using com.pelnedex.crm.domain.condicaopagamento;

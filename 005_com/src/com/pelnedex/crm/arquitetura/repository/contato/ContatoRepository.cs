@@ -5,9 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 using com.pelnedex.crm.arquitetura;
-using com.pelnedex.crm.arquitetura.business;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.arquitetura.message;
 using com.pelnedex.crm.domain.contato;
 using com.pelnedex.crm.utils.enuns;
 using com.pelnedex.crm.arquitetura.repository;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using com.pelnedex.crm.contracts;
 using com.pelnedex.crm.domain.controlesanitario;
-using com.pelnedex.crm.domain.cm.financeiro;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.utils.enuns;
 

@@ -3,11 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using com.pelnedex.crm.contracts;
 using com.pelnedex.crm.domain.controlesanitario;
-using com.pelnedex.crm.domain.cm.financeiro;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.utils.enuns;
 using CRM_Mobile.Domain;
-using com.pelnedex.crm.domain.cm.agronomo;
 
 namespace com.pelnedex.crm.arquitetura.repository.controlesanitario
 {

@@ -1,6 +1,5 @@
 using com.pelnedex.crm.arquitetura.@base;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.contracts.controlesanitario;
 using com.pelnedex.crm.domain.controlesanitario;
 using com.pelnedex.crm.utils.enuns;
 using System;

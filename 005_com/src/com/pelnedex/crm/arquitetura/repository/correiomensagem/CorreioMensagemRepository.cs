@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using CRM_Mobile.Data;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using CRM_Mobile.Data.DTO_SQLite;
 using System.Threading.Tasks;
 
 namespace com.pelnedex.crm.arquitetura.repository.correiomensagem

@@ -1,4 +1,3 @@
-using com.pelnedex.crm.arquitetura.cm.domain.extended;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.utils.enuns;
 using CRM_Mobile.Domain;

@@ -3,7 +3,6 @@ using CRM_Mobile.Domain.com.pelnedex.cm.domain.cotacao;
 using com.pelnedex.crm.arquitetura.repository.prazocondicaodepagamento;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.arquitetura.regras.geral;
-using com.pelnedex.crm.domain.condicaodepagamento;
 using com.pelnedex.crm.domain.prazocondicaodepagamento;
 using com.pelnedex.crm.utils.enuns;
 using System;

@@ -1,4 +1,3 @@
-using com.pelnedex.crm.domain.cotacaoptax;
 
 using System;
 

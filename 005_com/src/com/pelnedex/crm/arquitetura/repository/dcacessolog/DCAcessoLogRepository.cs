@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using com.pelnedex.crm.domain.dcacessolog;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.arquitetura.regras.login;
 using CRM_Mobile.Domain;

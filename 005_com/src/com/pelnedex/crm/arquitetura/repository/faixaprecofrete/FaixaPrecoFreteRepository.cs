@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.domain.faixaprecofrete;
-using com.pelnedex.crm.domain.transferencia;
 using com.pelnedex.crm.contracts;
 using com.pelnedex.crm.domain.local;
 

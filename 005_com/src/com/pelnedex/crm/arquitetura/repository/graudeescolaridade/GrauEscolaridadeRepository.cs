@@ -1,5 +1,4 @@
 using com.pelnedex.crm.domain.graudeescolaridade;
-using com.pelnedex.crm.utils.extensions;
 using System;
 using System.Collections.Generic;
 using System.Linq;

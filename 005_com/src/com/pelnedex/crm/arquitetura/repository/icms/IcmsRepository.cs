@@ -1,5 +1,4 @@
 using System;
-using com.pelnedex.crm.domain.icms;
 using com.pelnedex.crm.arquitetura.cm.geral;
 
 namespace com.pelnedex.crm.arquitetura.repository.icms

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using com.pelnedex.crm.domain.rebanholeiteiro;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.domain.transferencia;
 using System.Linq;
 using com.pelnedex.crm.contracts;
 

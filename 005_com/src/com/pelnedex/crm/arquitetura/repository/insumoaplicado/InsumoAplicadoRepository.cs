@@ -4,7 +4,6 @@ using com.pelnedex.crm.contracts.insumoaplicado;
 using com.pelnedex.crm.domain.insumoaplicado;
 using System.Collections.Generic;
 using System.Linq;
-using com.pelnedex.crm.arquitetura.cm.geral.Exceptions;
 using com.pelnedex.crm.utils.enuns;
 using com.pelnedex.crm.utils.enuns.Attributes;
 

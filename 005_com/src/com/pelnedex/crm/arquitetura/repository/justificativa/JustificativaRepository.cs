@@ -4,7 +4,6 @@ using System.Linq;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.domain.atendimento;
 using com.pelnedex.crm.domain.justificativa;
-using com.pelnedex.crm.domain.painelatendimento;
 using com.pelnedex.crm.utils.enuns;
 
 namespace com.pelnedex.crm.arquitetura.repository.justificativa

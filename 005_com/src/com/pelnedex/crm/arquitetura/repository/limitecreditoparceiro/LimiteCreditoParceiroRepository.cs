@@ -1,5 +1,4 @@
 using com.pelnedex.crm.arquitetura.repository;
-using com.pelnedex.crm.contracts.limitecreditoparceiro;
 using com.pelnedex.crm.domain.limitecreditoparceiro;
 using System;
 using System.Linq;

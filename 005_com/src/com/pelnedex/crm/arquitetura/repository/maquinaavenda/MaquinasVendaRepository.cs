@@ -1,24 +1,15 @@
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.arquitetura.repository.configuracao;
-using com.pelnedex.crm.arquitetura.repository.classeproduto;
 using com.pelnedex.crm.contracts.maquinaavenda;
-using com.pelnedex.crm.definitions.maquinaavenda;
 using com.pelnedex.crm.domain.classeproduto;
 using com.pelnedex.crm.domain.configuracao;
-using com.pelnedex.crm.domain.conta;
 using com.pelnedex.crm.domain.produto;
-using com.pelnedex.crm.domain.Produto;
-using com.pelnedex.crm.domain.Produto.Tabela;
-using com.pelnedex.crm.domain.setor;
 using com.pelnedex.crm.domain.usuario;
-using com.pelnedex.crm.domain.Usuario;
 using SQLite;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using com.pelnedex.crm.definitions.produto;
-using com.pelnedex.crm.domain.produtototal;
 
 namespace com.pelnedex.crm.arquitetura.repository.maquinaavenda
 {

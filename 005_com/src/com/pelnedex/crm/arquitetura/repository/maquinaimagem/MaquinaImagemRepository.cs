@@ -1,4 +1,3 @@
-using com.pelnedex.crm.arquitetura.cad;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.contracts.maquinaimagem;
 using com.pelnedex.crm.domain.maquinaimagem;

@@ -3,14 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.arquitetura.exception;
-using com.pelnedex.crm.arquitetura.model;
 using com.pelnedex.crm.arquitetura.regras.atendimento;
-using com.pelnedex.crm.arquitetura.regras.ocorrenciaidentificada;
 using com.pelnedex.crm.arquitetura.repository.configuracao;
 using com.pelnedex.crm.contracts.ocorrenciaidentificada;
-using com.pelnedex.crm.domain.aplicativo;
-using com.pelnedex.crm.domain.log;
 using com.pelnedex.crm.domain.niveldecomprometimento;
 using com.pelnedex.crm.domain.ocorrenciadegenerativa;
 using com.pelnedex.crm.domain.ocorrenciaidentificada;
@@ -27,7 +22,6 @@ using CRM_Mobile.Domain;
 using com.pelnedex.crm.domain.ocorrenciavistoria;
 using com.pelnedex.crm.arquitetura.repository.ocorrenciavistoria;
 using com.pelnedex.crm.arquitetura.repository.plantiocolheita;
-using com.pelnedex.crm.domain.agenda.eventos;
 using com.pelnedex.crm.domain.produtividadedoprodutor;
 
 namespace com.pelnedex.crm.arquitetura.repository.ocorrenciaidentificada

@@ -1,11 +1,9 @@
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.arquitetura.repository.configuracao;
-using com.pelnedex.crm.arquitetura.repository.sqlite;
 using com.pelnedex.crm.contracts.oportunidade;
 using com.pelnedex.crm.domain;
 using com.pelnedex.crm.domain.oportunidade;
 using com.pelnedex.crm.domain.produto;
-using com.pelnedex.crm.domain.querys;
 using com.pelnedex.crm.utils;
 using System;
 using System.Collections.Generic;

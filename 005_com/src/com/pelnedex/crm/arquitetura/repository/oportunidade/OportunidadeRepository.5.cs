@@ -1,5 +1,3 @@
-using com.pelnedex.crm.arquitetura.controller.usuario;
-using com.pelnedex.crm.arquitetura.repository.geral;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.contracts;
 using com.pelnedex.crm.contracts.oportunidade;

@@ -7,7 +7,6 @@ using com.pelnedex.crm.arquitetura.repository.funil;
 using com.pelnedex.crm.contracts.funil;
 using com.pelnedex.crm.contracts.oportunidade;
 using com.pelnedex.crm.domain.aplicacaoequipamento;
-using com.pelnedex.crm.domain.cliente;
 using com.pelnedex.crm.domain.oportunidade;
 using com.pelnedex.crm.domain.tipoorigemclienteoportunidade;
 using com.pelnedex.crm.utils.enuns;

@@ -1,33 +1,19 @@
 using CRM_Mobile.Domain.com.pelnedex.cm.domain.oportunidade;
-using CRM_Mobile.Domain.com.pelnedex.cm.domain.origem;
 using com.pelnedex.crm.arquitetura.repository.configuracao;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.arquitetura.cm.helper;
-using com.pelnedex.crm.arquitetura.repository.agenda;
-using com.pelnedex.crm.arquitetura.repository.classeproduto;
-using com.pelnedex.crm.arquitetura.repository.cliente;
-using com.pelnedex.crm.arquitetura.repository.motivooportunidade;
 using com.pelnedex.crm.arquitetura.repository.oportunidade;
 using com.pelnedex.crm.arquitetura.repository.produto;
-using com.pelnedex.crm.arquitetura.repository.revenda;
-using com.pelnedex.crm.arquitetura.repository.tipoorigemclienteoportunidade;
 using com.pelnedex.crm.contracts.oportunidade;
 using com.pelnedex.crm.domain.agenda;
-using com.pelnedex.crm.domain.cliente;
-using com.pelnedex.crm.domain.motivooportunidade;
-using com.pelnedex.crm.domain.oportunidadeomie;
 using com.pelnedex.crm.domain.produto;
 using com.pelnedex.crm.domain.servicoatendimento;
 using com.pelnedex.crm.domain.tipoorigemclienteoportunidade;
-using com.pelnedex.crm.domain.vw;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using com.pelnedex.crm.domain.configuracao;
 using com.pelnedex.crm.domain.oportunidade;
-using com.pelnedex.crm.domain.origem;
-using com.pelnedex.crm.domain.oportunidade_arquivo;
 
 namespace com.pelnedex.crm.arquitetura.repository.oportunidade
 {

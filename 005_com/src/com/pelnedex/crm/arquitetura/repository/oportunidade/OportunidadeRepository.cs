@@ -1,5 +1,4 @@
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.arquitetura.cm.tipo.dados;
 using com.pelnedex.crm.arquitetura.repository.configuracao;
 using com.pelnedex.crm.contracts;
 using com.pelnedex.crm.contracts.oportunidade;

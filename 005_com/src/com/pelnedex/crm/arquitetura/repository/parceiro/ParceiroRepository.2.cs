@@ -1,7 +1,5 @@
 using com.pelnedex.crm.domain.parceiro;
-using com.pelnedex.crm.arquitetura.repository.agenda.contactos;
 using System.Collections.Generic;
-using com.pelnedex.localization;
 using System;
 using System.Linq;
 using System.Data;
@@ -9,11 +7,7 @@ using com.pelnedex.crm.contracts.parceiro;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using System.ComponentModel.DataAnnotations;
 using CRM_Mobile.Data;
-using com.pelnedex.crm.arquitetura.repository.filialregiao;
-using com.pelnedex.localization.Repository;
 using CRM_Mobile.Data.com.pelnedex.arquitetura.repository.filialregiao;
-using com.pelnedex.crm.domain.agenda.contactos;
-using com.pelnedex.crm.arquitetura.helper;
 
 namespace com.pelnedex.crm.arquitetura.repository.parceiro
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using com.pelnedex.crm.contracts.parceiro;
 using com.pelnedex.crm.domain.parceiro;
-using com.pelnedex.crm.domain.shared.util;
 
 namespace com.pelnedex.crm.arquitetura.repository.parceiro
 {

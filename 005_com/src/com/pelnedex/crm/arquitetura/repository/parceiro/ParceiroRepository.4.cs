@@ -1,4 +1,3 @@
-using com.pelnedex.crm.arquitetura.cm.enums;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.contracts;
 using com.pelnedex.crm.contracts.parceiro;
@@ -6,7 +5,6 @@ using com.pelnedex.crm.contracts.produto;
 using com.pelnedex.crm.domain.parceiro;
 using CRM_Mobile.Data.com.pelnedex.arquitetura.repository.filialregiao;
 using Newtonsoft.Json;
-using SQLite.Net;
 using System;
 using System.Collections.Generic;
 using System.Linq;

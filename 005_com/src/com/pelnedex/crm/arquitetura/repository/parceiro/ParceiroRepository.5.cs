@@ -1,11 +1,9 @@
-using com.pelnedex.arquitetura.cm.geral;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.arquitetura.repository;
 using com.pelnedex.crm.contracts.parceiro;
 using com.pelnedex.crm.arquitetura.repository.segmentacao2;
 using com.pelnedex.crm.domain.categoriadocumento;
 using com.pelnedex.crm.domain.parceiro;
-using com.pelnedex.crm.domain.perfilpotencialeconomico;
 using System;
 using System.Collections.Generic;
 using System.Linq;

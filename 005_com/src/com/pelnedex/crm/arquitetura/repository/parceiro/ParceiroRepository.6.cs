@@ -2,11 +2,9 @@ using CRM_Mobile.Data.com.pelnedex.arquitetura.repository.filialregiao;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.contracts;
 using com.pelnedex.crm.contracts.parceiro;
-using com.pelnedex.crm.domain.contaspagar;
 using com.pelnedex.crm.domain.contato;
 using com.pelnedex.crm.domain.parceiro;
 using CRM_Mobile.Domain;
-using CRM_Mobile.Domain.arquitetura.repository.parceiro;
 using System.Collections.Generic;
 using System.Linq;
 namespace com.pelnedex.crm.arquitetura.repository.parceiro

@@ -12,10 +12,7 @@ using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.arquitetura.repository.configuracao;
 using com.pelnedex.crm.domain.local;
 using com.pelnedex.crm.domain.unidadefederativa;
-using com.pelnedex.crm.domain.pais;
-using com.pelnedex.crm.domain.zona;
 using com.pelnedex.crm.domain.tipodocumentocobranca;
-using com.pelnedex.crm.domain.pessoa;
 using com.pelnedex.crm.domain.cidade;
 using CRM_Mobile.Data.com.pelnedex.arquitetura.repository.filialregiao;
 

@@ -5,17 +5,14 @@ using System.Threading.Tasks;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.arquitetura.repository.configuracao;
 using com.pelnedex.crm.contracts.parceiro;
-using com.pelnedex.crm.domain.geral.condicoes;
 using com.pelnedex.crm.domain.parceiro;
 using com.pelnedex.crm.utils.enuns;
 using com.pelnedex.crm.domain.local;
 using CRM_Mobile.Domain.com.pelnedex.cm.domain;
 using CRM_Mobile.Data.com.pelnedex.arquitetura.repository.filialregiao;
-using CRM_Mobile.Domain.gerencia.domain;
 using com.pelnedex.crm.domain.estadocivil;
 using com.pelnedex.crm.domain.configuracao;
 using com.pelnedex.crm.domain.empresa;
-using com.pelnedex.crm.arquitetura.repository.empresa;
 using com.pelnedex.crm.domain.usuario;
 
 namespace com.pelnedex.crm.arquitetura.repository.parceiro

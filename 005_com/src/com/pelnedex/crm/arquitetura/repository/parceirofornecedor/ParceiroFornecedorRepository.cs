@@ -1,7 +1,6 @@
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.contracts;
 using com.pelnedex.crm.domain.parceirofornecedor;
-using com.pelnedex.crm.internet;
 using com.pelnedex.crm.utils.enuns;
 using CRM_Mobile.Domain;
 using System;

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading.Tasks;
 
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.arquitetura.cm.repository;
 using com.pelnedex.crm.arquitetura.regras.pedido;
 using com.pelnedex.crm.domain.condicaopagamento;
 using com.pelnedex.crm.domain.pedido;

@@ -5,16 +5,10 @@ using SQLite;
 using Newtonsoft.Json;
 using System.Linq;
 using com.pelnedex.crm.arquitetura.regras.pedido;
-using com.pelnedex.crm.domain.util;
-using com.pelnedex.crm.domain.cliente;
-using com.pelnedex.crm.domain.localfaturamento;
 using com.pelnedex.crm.domain.pedido;
 using com.pelnedex.crm.domain.filial;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.arquitetura.repository.rota;
-using com.pelnedex.crm.domain.regrafrete;
 using com.pelnedex.crm.domain.condicaopagamento;
-using ICSharpCode.SharpZipLib.Zip;
 using com.pelnedex.crm.domain.produto;
 
 namespace com.pelnedex.crm.arquitetura.repository.pedido

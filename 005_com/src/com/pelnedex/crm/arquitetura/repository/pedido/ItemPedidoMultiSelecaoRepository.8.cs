@@ -1,10 +1,8 @@
 using System;
 using System.Threading.Tasks;
-using com.pelnedex.crm.arquitetura.cm.crud;
 using System.Collections.Generic;
 using com.pelnedex.crm.arquitetura.repository;
 using com.pelnedex.crm.domain.pedido;
-using com.pelnedex.crm.arquitetura.util;
 using com.pelnedex.crm.arquitetura.cm.geral;
 
 namespace com.pelnedex.crm.arquitetura.repository.pedido

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.arquitetura.repository;
-using com.pelnedex.crm.arquitetura.util;
 using com.pelnedex.crm.domain;
 using com.pelnedex.crm.domain.pedido;
 using com.pelnedex.crm.arquitetura.regras.pedido;

@@ -6,22 +6,8 @@ using System.Linq;
 using System.Data;
 using com.pelnedex.crm.domain.condicaopagamento;
 using System.Threading.Tasks;
-using com.pelnedex.crm.arquitetura.repository.Base;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.domain;
-using com.pelnedex.crm.arquitetura.dao.geral;
-using com.pelnedex.crm.arquitetura.helper.logger;
-using com.pelnedex.crm.arquitetura.cm.geral.constantes;
-using com.pelnedex.crm.web.exceptions;
-using com.pelnedex.crm.arquitetura.cm.geral.messages;
-using com.pelnedex.crm.arquitetura.cm.userControl;
-using com.pelnedex.crm.arquitetura.cm.ws;
-using com.pelnedex.crm.mobile.cm.ws;
-using com.pelnedex.crm.mobile.ws.json;
-using com.pelnedex.crm.arquitetura.cm.gps;
-using com.pelnedex.crm.domain.financeiro;
-using com.pelnedex.crm.arquitetura.helper.dateTime;
-using com.pelnedex.crm.domain.geral;
 using Newtonsoft.Json;
 
 namespace com.pelnedex.crm.arquitetura.repository.pedido

@@ -1,17 +1,12 @@
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.arquitetura.repository.cadastro;
-using com.pelnedex.crm.domain.cadastro;
 using com.pelnedex.crm.domain.ClasseDeProduto;
-using com.pelnedex.crm.domain.navegacao;
 using com.pelnedex.crm.domain.pedido;
-using com.pelnedex.crm.repository.cadastro.Pedido;
 using com.pelnedex.crm.utils.enuns;
 using CRM_Mobile.Domain;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using com.pelnedex.crm.domain.configuration;
 using SQLite;
 
 namespace com.pelnedex.crm.arquitetura.repository.pedido

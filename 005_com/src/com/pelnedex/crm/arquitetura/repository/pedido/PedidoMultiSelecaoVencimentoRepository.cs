@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using com.pelnedex.crm.domain.pedido;
-using com.pelnedex.crm.utils.constantes;
 using com.pelnedex.crm.utils.enuns;
 using com.pelnedex.crm.arquitetura.repository.prazocondicaodepagamento;
 using com.pelnedex.crm.domain.prazocondicaodepagamento;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using com.pelnedex.crm.domain.pedidovenda;
 using com.pelnedex.crm.domain.produto;
-using com.pelnedex.crm.arquitetura.cm.crm;
 using com.pelnedex.crm.arquitetura.cm.geral;
 
 namespace com.pelnedex.crm.arquitetura.repository.pedidovenda

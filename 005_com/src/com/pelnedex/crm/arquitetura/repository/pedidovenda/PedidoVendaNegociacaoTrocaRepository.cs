@@ -3,20 +3,14 @@ using com.pelnedex.crm.domain.condicaotabelapreco;
 using System.Linq;
 using CRM_Mobile.Domain.com.pelnedex.cm.domain.silo;
 using System.Threading.Tasks;
-using PCLStorage;
 using System;
 using com.pelnedex.crm.utils;
 using System.Collections.Generic;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.utils.enuns;
-using com.pelnedex.crm.utils.atributos;
-using com.pelnedex.crm.arquitetura.core.dbconfig.auxiliar;
-using com.pelnedex.crm.arquitetura.repository.shared.geral;
-using com.pelnedex.crm.arquitetura.core.dbconfig;
 using com.pelnedex.crm.domain.unidadefederativa;
 using com.pelnedex.crm.domain.impostotroca;
 using com.pelnedex.crm.domain.condicaotabelaprecotroca;
-using com.pelnedex.crm.domain.modalidaderecolhimento;
 
 namespace com.pelnedex.crm.arquitetura.repository.pedidovenda
 {

@@ -1,5 +1,4 @@
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.arquitetura.cm.log;
 using com.pelnedex.crm.contracts;
 using com.pelnedex.crm.contracts.pessoajuridica;
 using com.pelnedex.crm.domain.pessoajuridica;

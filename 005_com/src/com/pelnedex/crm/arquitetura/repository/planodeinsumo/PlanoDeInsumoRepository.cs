@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 using com.pelnedex.crm.utils.enuns;
-using com.pelnedex.crm.utils.enuns.Interface;
-using com.pelnedex.crm.utils.exception;
 
 using 
     com.pelnedex.crm.contracts.planodeinsumo;
@@ -30,9 +28,6 @@ using
 using
     com.pelnedex.crm.domain.potencialniveltec;
 
-using com.pelnedex.crm.domain.produtoclasse;
-using com.pelnedex.crm.domain.rotapreco;
-using com.pelnedex.crm.arquitetura.regras.catalogo;
 using 
     com.pelnedex.crm.domain.atendimento;
 using CRM_Mobile.Domain;
@@ -47,7 +42,6 @@ using
     com.pelnedex.cm.domain.TesteDosTestesTestando;
 
 using com.pelnedex.crm.domain.aprovacaodeinsumoplanejado;
-using com.pelnedex.crm.arquitetura.parceiro.geral;
 using com.pelnedex.crm.domain.local;
 using com.pelnedex.crm.domain.pacote;
 using com.pelnedex.crm.domain.pacoteinsumos;

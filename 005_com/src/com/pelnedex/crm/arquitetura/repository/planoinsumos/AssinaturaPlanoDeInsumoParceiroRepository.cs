@@ -3,16 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using com.pelnedex.crm.contracts;
 using com.pelnedex.crm.contracts.atendimento;
-using com.pelnedex.crm.arquitetura.repository.clienteparceiro;
-using com.pelnedex.crm.arquitetura.repository.operador;
 using com.pelnedex.crm.utils.enuns;
 using com.pelnedex.crm.utils;
 using System.Data;
 using com.pelnedex.crm.domain.atendimento;
 using com.pelnedex.crm.arquitetura.repository.propriedade;
 using com.pelnedex.crm.domain.propriedade;
-using com.pelnedex.crm.arquitetura.repository.clienteparceiro.contato;
-using com.pelnedex.crm.domain.clienteparceiro;
 using com.pelnedex.crm.domain.planoinsumos;
 
 namespace com.pelnedex.crm.arquitetura.repository.planoinsumos

@@ -1,5 +1,4 @@
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.arquitetura.contracts;
 using com.pelnedex.crm.contracts;
 using com.pelnedex.crm.domain.planoinsumos;
 using System;

@@ -2,9 +2,7 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using com.pelnedex.crm.utils.enuns;
-using com.pelnedex.crm.utils.extensions;
 using com.pelnedex.crm.domain.planoinsumos;
-using com.pelnedex.crm.arquitetura.cm.planoinsumos;
 using com.pelnedex.crm.contracts;
 using com.pelnedex.crm.arquitetura.cm.geral;
 

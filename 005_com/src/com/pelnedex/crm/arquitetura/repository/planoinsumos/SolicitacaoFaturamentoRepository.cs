@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.arquitetura.cm.log;
 using com.pelnedex.crm.domain.planoinsumos;
 using com.pelnedex.crm.contracts;
 using com.pelnedex.crm.utils.enuns;

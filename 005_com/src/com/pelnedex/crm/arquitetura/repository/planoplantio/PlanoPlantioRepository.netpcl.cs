@@ -8,7 +8,6 @@ using com.pelnedex.crm.domain.planoplantio;
 using com.pelnedex.crm.utils.enuns.Attributes;
 using com.pelnedex.crm.utils.enuns;
 using com.pelnedex.crm.arquitetura.regras.atendimento;
-using com.pelnedex.crm.domain.apr;
 using com.pelnedex.crm.arquitetura.repository.configuracao;
 
 namespace com.pelnedex.crm.arquitetura.repository.planoplantio 

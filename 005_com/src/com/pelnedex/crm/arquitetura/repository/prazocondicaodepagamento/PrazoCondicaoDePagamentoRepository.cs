@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using com.pelnedex.crm.domain.prazocondicaodepagamento;
-using CRM_Mobile.arquitetura.repository;
 using com.pelnedex.crm.contracts.prazoCondicaodepagamento;
 
 namespace com.pelnedex.crm.arquitetura.repository.prazocondicaodepagamento

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using com.pelnedex.crm.contracts.produto;
 using com.pelnedex.crm.domain.produto;
-using com.pelnedex.crm.arquitetura.repository.utils;
-using com.pelnedex.crm.arquitetura.utils;
 using com.pelnedex.crm.arquitetura.repository.vendedor;
 using com.pelnedex.crm.domain.vendedor;
 

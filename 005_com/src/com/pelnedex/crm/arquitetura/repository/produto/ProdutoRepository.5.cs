@@ -4,20 +4,12 @@ using System.Linq;
 using System.Threading.Tasks;
 using com.pelnedex.crm.domain.produto;
 using com.pelnedex.crm.contracts.produto;
-using com.pelnedex.crm.domain.DCDecimal;
 using Newtonsoft.Json.Linq;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.domain.DCCalendar;
 using com.pelnedex.crm.domain.ClasseDeProduto;
 using com.pelnedex.crm.domain;
 using com.pelnedex.crm.domain.pedido;
-using com.pelnedex.crm.domain.UnidadeDeMedida;
-using com.pelnedex.crm.domain.Moeda;
-using com.pelnedex.crm.domain.condicaodepagamento;
-using com.pelnedex.crm.domain.Evento;
-using com.pelnedex.crm.arquitetura.util.geral;
 using com.pelnedex.crm.arquitetura.regras.pedido;
-using com.pelnedex.crm.domain.componentes;
 
 namespace com.pelnedex.crm.arquitetura.repository.produto
 {

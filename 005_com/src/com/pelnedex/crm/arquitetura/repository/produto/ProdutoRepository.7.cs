@@ -5,28 +5,11 @@ using System.Threading.Tasks;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.domain.produto;
 using com.pelnedex.crm.contracts.produto;
-using com.pelnedex.crm.arquitetura.repository.informacoescomerciais;
-using com.pelnedex.crm.domain.precoscomerciais;
 using com.pelnedex.crm.domain.ClasseDeProduto;
 using com.pelnedex.crm.domain.safra;
-using com.pelnedex.crm.domain.FormaDePagamento;
-using com.pelnedex.crm.domain.condicaodepagamento;
-using com.pelnedex.crm.domain.representante;
-using com.pelnedex.crm.domain.informacoescomerciais;
-using com.pelnedex.crm.arquitetura.repository.gestao;
-using com.pelnedex.crm.domain.subarea;
 using com.pelnedex.crm.arquitetura.repository.configuracao;
 using com.pelnedex.crm.domain.configuracao;
-using com.pelnedex.crm.domain.localdeestoque;
 using com.pelnedex.crm.domain.estoque;
-using com.pelnedex.crm.domain.cliente;
-using com.pelnedex.crm.domain.classedecliente;
-using com.pelnedex.crm.arquitetura.cm.geral.exception;
-using com.pelnedex.crm.arquitetura.repository.classedecliente;
-using com.pelnedex.crm.arquitetura.cm.utils;
-using com.pelnedex.crm.domain.planodepagamento;
-using com.pelnedex.crm.domain.delta;
-using com.pelnedex.crm.arquitetura.util;
 
 namespace com.pelnedex.crm.arquitetura.repository.produto
 {

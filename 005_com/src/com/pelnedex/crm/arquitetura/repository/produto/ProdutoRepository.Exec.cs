@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using com.pelnedex.crm.arquitetura.cm.baseMobile;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.arquitetura.repository.configuracao;
 using System.Threading.Tasks;

@@ -2,23 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using com.pelnedex.crm.contracts.produto;
-using com.pelnedex.crm.domain.cliente;
 using CRM_Mobile.Domain;
 using com.pelnedex.crm.domain.produto;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.domain.vendedor;
-using com.pelnedex.crm.domain.pedidoDeVenda;
-using com.pelnedex.crm.arquitetura.cm.funcoes;
 using System.Net.Http;
 using Newtonsoft.Json;
-using CRM_Mobile.Arquitetura.cm.funcoes;
-using com.pelnedex.crm.domain.Estoque;
 using com.pelnedex.crm.domain.ClasseDeProduto;
 using com.pelnedex.crm.domain.safra;
-using CRM_Mobile.Model.APIs.Venda;
 using com.pelnedex.crm.domain;
-using CRM_Mobile.Model.APIs.Venda.Request;
-using CRM_Mobile.Model.APIs.Venda.Response;
 
 namespace com.pelnedex.crm.arquitetura.repository.produto
 {

@@ -12,7 +12,6 @@ using com.pelnedex.crm.domain.tipoarea;
 using com.pelnedex.crm.domain.vinculoimobiliario;
 using com.pelnedex.crm.utils.enuns;
 using com.pelnedex.crm.utils.enuns.Attributes;
-using SQLite.Net;
 using System;
 using System.Collections.Generic;
 using System.Linq;

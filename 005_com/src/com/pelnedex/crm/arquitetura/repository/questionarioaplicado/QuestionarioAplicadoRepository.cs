@@ -14,9 +14,7 @@ namespace com.pelnedex.crm.arquitetura.repository.questionarioaplicado
     using com.pelnedex.crm.domain.talhao;
     using com.pelnedex.crm.utils.enuns;
     using com.pelnedex.crm.utils.enuns.Attributes;
-    using com.pelnedex.crm.arquitetura.db;
     using com.pelnedex.crm.arquitetura.cm.geral;
-    using com.pelnedex.crm.arquitetura.cm.config;
     using OsmSharp;
     using com.pelnedex.crm.arquitetura.regras.atendimento;
     /// <summary>

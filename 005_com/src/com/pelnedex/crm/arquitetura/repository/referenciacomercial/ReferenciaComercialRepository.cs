@@ -5,8 +5,6 @@ using CRM_Mobile.Domain;
 using System.Collections.Generic;
 using System.Linq;
 using com.pelnedex.crm.domain.referenciacomercial;
-using com.pelnedex.crm.utils.genericos;
-using com.pelnedex.crm.internet;
 using com.pelnedex.crm.arquitetura.regras.referencias;
 
 namespace com.pelnedex.crm.arquitetura.repository.referenciacomercial

@@ -5,14 +5,12 @@ using System.Linq;
 using System.Threading.Tasks;
 
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.arquitetura.cm.http;
 using com.pelnedex.crm.contracts.segmentacao2;
 using com.pelnedex.crm.domain.segmentacao2;
 using com.pelnedex.crm.domain.configuracao;
 using com.pelnedex.crm.domain.usuario;
 using com.pelnedex.crm.domain.processo;
 
-using Microsoft.AppCenter.Crashes;
 using CRM_Mobile.Domain.com.pelnedex.cm.domain.segmentacao2;
 using SQLitePCL;
 

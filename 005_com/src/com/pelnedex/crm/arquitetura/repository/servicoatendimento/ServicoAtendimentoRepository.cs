@@ -1,6 +1,5 @@
 using CRM_Mobile.Data.com.pelnedex.arquitetura.repository.filialregiao;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.arquitetura.cm.pe;
 using com.pelnedex.crm.arquitetura.repository.configuracao;
 using com.pelnedex.crm.arquitetura.repository.oportunidade;
 using com.pelnedex.crm.contracts;
@@ -11,7 +10,6 @@ using com.pelnedex.crm.domain.servicoatendimento;
 using com.pelnedex.crm.domain.servicoatendimentoimagem;
 using CRM_Mobile.Domain;
 using CRM_Mobile.Domain.com.pelnedex.cm.domain.atendimento;
-using com.pelnedex.crm.domain.configuracao.enuns;
 using com.pelnedex.crm.utils.enuns;
 using System;
 using System.Collections.Generic;

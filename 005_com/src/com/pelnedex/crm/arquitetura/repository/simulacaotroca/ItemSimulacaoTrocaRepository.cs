@@ -2,20 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using com.pelnedex.crm.contracts;
-using com.pelnedex.crm.domain.base_model;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.domain.simulacaotroca;
 using com.pelnedex.crm.domain.produto;
 using com.pelnedex.crm.utils.enuns;
-using com.pelnedex.crm.domain.campanhaprecoproduto;
-using com.pelnedex.crm.domain.participante;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.arquitetura.cm;
-using com.pelnedex.crm.services.dominio;
 using com.pelnedex.crm.domain.cidade;
 using com.pelnedex.crm.domain.pedido;
-using com.pelnedex.crm.domain.produto.dao;
-using com.pelnedex.crm.arquitetura.cm.dominio;
 using com.pelnedex.crm.domain.parametro;
 
 namespace com.pelnedex.crm.arquitetura.repository.simulacaotroca

@@ -1,5 +1,3 @@
-using com.pelnedex.crm.utils.extensions;
-using com.pelnedex.crm.utils.logger;
 using Newtonsoft.Json;
 using SQLite;
 using System;

@@ -1,7 +1,6 @@
 using CRM_Mobile.Domain;
 using com.pelnedex.crm.contracts.sincronizacao;
 using com.pelnedex.crm.domain.pragmatableinfo;
-using com.pelnedex.dortefen.domain.DCLOG;
 using com.pelnedex.crm.domain.dcdatachanged;
 using com.pelnedex.crm.domain.dcdatabaselog;
 using com.pelnedex.crm.domain.dclogstate;

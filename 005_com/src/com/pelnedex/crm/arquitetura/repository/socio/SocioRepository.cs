@@ -4,12 +4,9 @@ using System.Collections.Generic;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.contracts.socio;
 using com.pelnedex.crm.domain.socio;
-using com.pelnedex.crm.arquitetura.cm.http;
-using com.pelnedex.crm.arquitetura.cm.converter;
 using System.Linq;
 using Newtonsoft.Json;
 using System.Threading.Tasks;
-using Microsoft.AppCenter.Crashes;
 
 namespace com.pelnedex.crm.arquitetura.repository.socio
 {

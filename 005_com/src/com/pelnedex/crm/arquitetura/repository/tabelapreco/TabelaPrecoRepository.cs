@@ -1,4 +1,3 @@
-using com.pelnedex.cm.domain.condicaodepagamento;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.arquitetura.repository;
 using com.pelnedex.crm.contracts.tabelapreco;

@@ -1,5 +1,3 @@
-using com.pelnedex.crm.arquitetura.cm.tipojustificativa;
-using com.pelnedex.crm.domain.tipodejustificativa;
 using System.Collections.Generic;
 
 namespace com.pelnedex.crm.arquitetura.repository.tipodejustificativa

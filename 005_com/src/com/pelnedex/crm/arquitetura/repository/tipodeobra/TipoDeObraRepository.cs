@@ -1,5 +1,3 @@
-using com.pelnedex.crm.domain.centrocusto;
-using com.pelnedex.crm.domain.tipodeobra;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 

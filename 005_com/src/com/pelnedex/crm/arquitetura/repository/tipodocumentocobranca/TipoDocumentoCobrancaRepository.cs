@@ -1,7 +1,5 @@
-using com.pelnedex.crm.arquitetura.cm.tipodocumentocobranca;
 using com.pelnedex.crm.contracts;
 using com.pelnedex.crm.contracts.tipodocumentocobranca;
-using com.pelnedex.crm.domain.centrocusto;
 using com.pelnedex.crm.domain.tipodocumentocobranca;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,5 +1,3 @@
-using com.pelnedex.crm.arquitetura.cm.tipodocumentocobranca;
-using com.pelnedex.crm.arquitetura.cm.TipoNegociacao;
 using com.pelnedex.crm.contracts;
 using com.pelnedex.crm.contracts.tipodocumentocobranca;
 using com.pelnedex.crm.domain.tipodocumentocobranca;

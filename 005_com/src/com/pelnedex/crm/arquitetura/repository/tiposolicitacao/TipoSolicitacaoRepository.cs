@@ -1,5 +1,3 @@
-using com.pelnedex.crm.domain.tiposolicitacao;
-using crm.arquitetura.xamarinforms.infra;
 using System;
 using System.Collections.Generic;
 using System.Linq;

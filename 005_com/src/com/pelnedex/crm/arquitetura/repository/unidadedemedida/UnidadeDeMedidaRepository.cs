@@ -1,8 +1,6 @@
 namespace com.pelnedex.crm.arquitetura.repository.unidadedemedida
 {
     using com.pelnedex.crm.domain.conversaounidademedida;
-    using com.pelnedex.crm.domain.unidadedemedida;
-    using crm.arquitetura.xamarinforms.infra;
     using System.Linq;
 
     public class UnidadeDeMedidaRepository : Repository

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using com.pelnedex.crm.domain.unidadefederativa;
-using crm.arquitetura.xamarinforms.infra;
 using com.pelnedex.crm.contracts.unidadefederativa;
 using System.Linq;
 using System.Threading.Tasks;

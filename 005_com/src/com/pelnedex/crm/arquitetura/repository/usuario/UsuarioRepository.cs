@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System;
 using com.pelnedex.crm.domain.consulta;
 using com.pelnedex.crm.domain.empresa;
-using com.pelnedex.crm.domain.cliente;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using System.Threading.Tasks;
 using System.Linq;

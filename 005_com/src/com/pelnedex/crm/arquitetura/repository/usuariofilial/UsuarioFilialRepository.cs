@@ -7,7 +7,6 @@ using System.Linq;
 namespace com.pelnedex.crm.arquitetura.repository.usuariofilial
 {
     using com.pelnedex.crm.contracts.usuariofilial;
-    using crm.arquitetura.xamarinforms.infra;
     using System.Threading.Tasks;
 
     /// <summary>

@@ -1,9 +1,7 @@
 namespace com.pelnedex.crm.arquitetura.repository.usuariolocal
 {
     using com.pelnedex.crm.utils.enuns;
-    using com.pelnedex.crm.utils.exceptions;
     using System;
-    using crm.arquitetura.xamarinforms.infra;
     using com.pelnedex.crm.domain.usuariolocal;
     using com.pelnedex.crm.contracts.usuariolocal;
     using com.pelnedex.crm.domain.usuario;

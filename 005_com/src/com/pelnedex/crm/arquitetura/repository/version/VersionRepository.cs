@@ -1,6 +1,5 @@
 using com.pelnedex.crm.arquitetura.repository;
 using com.pelnedex.crm.contracts.version;
-using com.pelnedex.crm.domain.version;
 using SQLite;
 using System;
 using System.Collections.Generic;

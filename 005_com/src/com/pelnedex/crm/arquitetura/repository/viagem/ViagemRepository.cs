@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using CRM_Mobile.Domain.com.pelnedex.cm.interfaces;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.arquitetura.cm.rest;
 using com.pelnedex.crm.arquitetura.regras.viagem;
 using com.pelnedex.crm.arquitetura.repository.adiantamentoviagem;
 using com.pelnedex.crm.arquitetura.repository.configuracao;

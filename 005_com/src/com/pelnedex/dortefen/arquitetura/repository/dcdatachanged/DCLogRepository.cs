@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using com.pelnedex.dortefen.domain.DCLOG;
 using com.pelnedex.crm.arquitetura.repository;
 
 namespace com.pelnedex.dortefen.arquitetura.repository.dcdatachanged

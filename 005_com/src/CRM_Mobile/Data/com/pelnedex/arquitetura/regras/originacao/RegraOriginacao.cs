@@ -1,4 +1,3 @@
-using breeding.Mobile.com.pelnedex.arquitetura.cm.auxiliary.cadastro;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,15 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using breeding.Mobile.com.pelnedex.arquitetura.cm.auxiliary.cadastro;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.arquitetura.regras.parceiro;
 using com.pelnedex.crm.arquitetura.repository.configuracao;
 using com.pelnedex.crm.domain.parceiroavalista;
-using CRM_Mobile.Data.com.pelnedex.arquitetura.repository.atendimento;
-using CRM_Mobile.Data.com.pelnedex.arquitetura.repository.atendimentoparceiro;
 using CRM_Mobile.Data.com.pelnedex.arquitetura.repository.parceiroavalista;
-using CRM_Mobile.Domain.com.pelnedex.cm.domain.atendimentoparceiro;
 
 namespace CRM_Mobile.Data.com.pelnedex.arquitetura.regras.parceiroavalista
 {

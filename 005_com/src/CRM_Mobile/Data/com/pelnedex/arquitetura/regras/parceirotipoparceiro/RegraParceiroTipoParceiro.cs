@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using breeding.Mobile.com.pelnedex.arquitetura.cm.auxiliary.cadastro;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.arquitetura.regras.parceiro;
 using CRM_Mobile.Data.com.pelnedex.arquitetura.repository.parceirotipoparceiro;

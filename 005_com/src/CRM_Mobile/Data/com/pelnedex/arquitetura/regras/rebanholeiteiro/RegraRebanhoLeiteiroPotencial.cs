@@ -1,4 +1,3 @@
-using breeding.Mobile.com.pelnedex.arquitetura.cm.auxiliary.cadastro;
 using System;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using CRM_Mobile.Data.com.pelnedex.arquitetura.repository.rebanholeiteiro;

@@ -3,7 +3,6 @@ using System.Linq;
 using com.pelnedex.crm.contracts;
 using com.pelnedex.crm.arquitetura.repository;
 using com.pelnedex.crm.domain.configuradorsincronizacaotempomaximofilial;
-using com.pelnedex.crm.domain.configuradorsincronizacaotempomaximofilial.contracts;
 using com.pelnedex.crm.utils.enuns;
 
 namespace CRM_Mobile.Data.com.pelnedex.arquitetura.repository.configuradorsincronizacaotempomaximofilial

@@ -3,7 +3,6 @@ using System.Linq;
 using com.pelnedex.crm.contracts;
 using com.pelnedex.crm.arquitetura.repository;
 using com.pelnedex.crm.domain.maquinaaplicacaoequipamento;
-using com.pelnedex.crm.domain.maquinaaplicacaoequipamento.contracts;
 
 namespace CRM_Mobile.Data.com.pelnedex.arquitetura.repository.maquina
 {

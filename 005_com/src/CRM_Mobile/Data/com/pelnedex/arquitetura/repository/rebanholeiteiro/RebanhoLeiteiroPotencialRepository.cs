@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using CRM_Mobile.Domain.com.pelnedex.cm.domain.rebanholeiteiro;
 using CRM_Mobile.Domain;
-using CRM_Mobile.Domain.com.pelnedex.cm.domain.niveltecnologico;
-using CRM_Mobile.Data.DAOs;
 
 namespace CRM_Mobile.Data.com.pelnedex.arquitetura.repository.rebanholeiteiro
 {

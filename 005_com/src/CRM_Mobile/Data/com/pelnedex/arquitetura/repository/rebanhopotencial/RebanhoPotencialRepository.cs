@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using dc.crm.domain.cm.compartilhado;
 using com.pelnedex.crm.contracts;
 using com.pelnedex.crm.arquitetura.repository;
 using com.pelnedex.crm.arquitetura.cm.geral;

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using com.pelnedex.crm.infra.propriedade;
 using com.pelnedex.crm.contracts;
 using CRM_Mobile.Domain.com.pelnedex.cm.contracts.reservatorio;
 using CRM_Mobile.Domain.com.pelnedex.cm.domain.reservatorio;

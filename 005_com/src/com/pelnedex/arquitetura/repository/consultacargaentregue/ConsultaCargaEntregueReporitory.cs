@@ -7,7 +7,7 @@ using com.pelnedex.crm.domain.local;
 using com.pelnedex.crm.domain.parceiro;
 using com.pelnedex.crm.arquitetura.repository;
 using com.pelnedex.crm.utils.enuns;
-using com.pelnedex.crm.utils.enuns.Attributes;
+using static com.pelnedex.crm.utils.enuns.Attributes;
 
 namespace com.pelnedex.arquitetura.repository.consultacargaentregue
 {

@@ -1,3 +1,4 @@
+using PCLStorage;
 using System;
 using System.Linq;
 using System.Text;

@@ -56,7 +56,7 @@ using com.pelnedex.crm.arquitetura.repository.vistoria;
 using com.pelnedex.crm.arquitetura.repository.planoinsumos;
 using com.pelnedex.crm.domain.tipoatendimento;
 using com.pelnedex.crm.utils.enuns;
-using com.pelnedex.crm.utils.enuns.Attributes;
+using static com.pelnedex.crm.utils.enuns.Attributes;
 using OsmSharp.Math.Geo;
 using CRM_Mobile.Domain;
 using com.pelnedex.crm.arquitetura.repository.controlesanitario;

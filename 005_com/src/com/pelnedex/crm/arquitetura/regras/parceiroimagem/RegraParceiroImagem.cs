@@ -1,3 +1,4 @@
+using PCLStorage;
 using System;
 using System.Threading.Tasks;
 using System.Collections.Generic;

@@ -5,7 +5,7 @@ namespace com.pelnedex.crm.arquitetura.repository.Titulos
     using System;
     using System.Collections.Generic;
     using System.Threading.Tasks;
-    using utils.enuns.Attributes;
+    using static utils.enuns.Attributes;
 
     /// <summary>
     /// Reads open receivables (TITULO) for partners visible to the current user.

@@ -6,7 +6,7 @@ using com.pelnedex.crm.contracts.acaocorretiva;
 using com.pelnedex.crm.domain.acaocorretiva;
 using com.pelnedex.crm.arquitetura.repository;
 using com.pelnedex.crm.utils.enuns;
-using com.pelnedex.crm.utils.enuns.Attributes;
+using static com.pelnedex.crm.utils.enuns.Attributes;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.contracts;
 

@@ -3,7 +3,7 @@ using SQLite;
 using com.pelnedex.crm.arquitetura.repository;
  
 using com.pelnedex.crm.utils.enuns;
-using com.pelnedex.crm.utils.enuns.Attributes;
+using static com.pelnedex.crm.utils.enuns.Attributes;
 using com.pelnedex.crm.arquitetura.cm.geral;
 namespace com.pelnedex.crm.arquitetura.repository.acaocorretivasolicitacao
 {

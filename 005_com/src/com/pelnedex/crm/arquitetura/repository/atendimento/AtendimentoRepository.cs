@@ -13,7 +13,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using static com.pelnedex.crm.utils.enuns.Attributes;
-using static com.pelnedex.crm.utils.enuns.DCEnums;
 using CRM_Mobile.Domain;
 using com.pelnedex.crm.arquitetura.repository.pedido;
 

@@ -2,7 +2,7 @@ using com.pelnedex.crm.utils.enuns;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using com.pelnedex.crm.utils.enuns.Attributes;
+using static com.pelnedex.crm.utils.enuns.Attributes;
 using com.pelnedex.crm.utils;
 using System.Threading.Tasks;
 using CRM_Mobile.Domain;

@@ -10,7 +10,7 @@ using com.pelnedex.crm.domain.configuracaofilial;
 using com.pelnedex.crm.domain.dctablename;
 using com.pelnedex.crm.domain.usuario;
 using com.pelnedex.crm.utils.enuns;
-using com.pelnedex.crm.utils.enuns.Attributes;
+using static com.pelnedex.crm.utils.enuns.Attributes;
 using CRM_Mobile.Domain.com.pelnedex.cm.domain.moeda;
 using SQLite;
 

@@ -7,7 +7,7 @@ using com.pelnedex.crm.arquitetura.repository;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.domain.excecaodespesa;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.utils.enuns.Attributes;
+using static com.pelnedex.crm.utils.enuns.Attributes;
 using com.pelnedex.crm.utils.enuns;
 using CRM_Mobile.Domain;
 #endregion

@@ -5,7 +5,7 @@ using com.pelnedex.crm.domain.insumoaplicado;
 using System.Collections.Generic;
 using System.Linq;
 using com.pelnedex.crm.utils.enuns;
-using com.pelnedex.crm.utils.enuns.Attributes;
+using static com.pelnedex.crm.utils.enuns.Attributes;
 
 namespace com.pelnedex.crm.arquitetura.repository.insumoaplicado
 {

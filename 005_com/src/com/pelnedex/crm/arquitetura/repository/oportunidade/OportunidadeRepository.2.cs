@@ -9,7 +9,7 @@ using Newtonsoft.Json;
 using com.pelnedex.crm.utils;
 using CRM_Mobile.Data.com.pelnedex.arquitetura.repository.filialregiao;
 using Newtonsoft.Json.Linq;
-using com.pelnedex.crm.utils.enuns.Attributes;
+using static com.pelnedex.crm.utils.enuns.Attributes;
 using com.pelnedex.crm.utils.enuns;
 using System.Data;
 using com.pelnedex.crm.domain.pedido;
@@ -25,7 +25,7 @@ namespace com.pelnedex.crm.arquitetura.repository.oportunidade
     /// Repository over the local SQLite database that builds the opportunity list for the signed-in
     /// salesperson. Every query is limited to that user's own opportunities.
     /// </summary>
-    public class OportunidadeRepository : Repository, IOportunidadeRepository
+    public partial class OportunidadeRepository : Repository, IOportunidadeRepository
     {
         /// <summary>
         /// Returns null when reading fails, so callers must tell null apart from an empty list.

@@ -1,3 +1,4 @@
+using PCLStorage;
 using CRM_Mobile.Data.com.pelnedex.arquitetura.repository.filialregiao;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.arquitetura.repository;
@@ -15,7 +16,7 @@ using com.pelnedex.crm.domain.parceiro;
 using com.pelnedex.crm.domain.time;
 using com.pelnedex.crm.domain.usuario;
 using com.pelnedex.crm.utils.enuns;
-using com.pelnedex.crm.utils.enuns.Attributes;
+using static com.pelnedex.crm.utils.enuns.Attributes;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -16,11 +16,6 @@ namespace com.pelnedex.crm.arquitetura.repository.parceiro
     public partial class ParceiroRepository : Repository, IParceiroRepository, IRepository<Parceiro>
     {
         /// <summary>
-        /// Shared instance used by callers that do not create their own repository.
-        /// </summary>
-        public static ParceiroRepository Instance { get; } = new ParceiroRepository();
-
-        /// <summary>
         /// Loads the settings rows for the fixed list of producer-related keys. Settings for any
         /// key outside the list are not returned.
         /// </summary>

@@ -13,7 +13,7 @@ using com.pelnedex.crm.domain.parceirosocio;
 using com.pelnedex.crm.utils.enuns;
 using CRM_Mobile.Domain;
 using System.Threading.Tasks;
-using com.pelnedex.crm.utils.enuns.Attributes;
+using static com.pelnedex.crm.utils.enuns.Attributes;
 
 namespace com.pelnedex.crm.arquitetura.repository.parceiro
 {

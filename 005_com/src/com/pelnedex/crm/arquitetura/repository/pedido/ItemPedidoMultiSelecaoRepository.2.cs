@@ -6,7 +6,7 @@ using com.pelnedex.crm.arquitetura.cm.geral;
 
 namespace com.pelnedex.crm.arquitetura.repository.pedido
 {
-    public class ItemPedidoMultiSelecaoRepository : Repository
+    public partial class ItemPedidoMultiSelecaoRepository : Repository
     {
         /// <summary>
         /// Counts the item rows of a multi-selection order, not the sum of their quantities. Three

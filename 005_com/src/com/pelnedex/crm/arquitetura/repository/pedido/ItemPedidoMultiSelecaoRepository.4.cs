@@ -12,7 +12,7 @@ namespace com.pelnedex.crm.arquitetura.repository.pedido
     /// price item. Both methods turn these flat rows into a tree per product: payment term, then
     /// price table, then price item.
     /// </summary>
-    public class ItemPedidoMultiSelecaoRepository : Repository
+    public partial class ItemPedidoMultiSelecaoRepository : Repository
     {
         /// <summary>
         /// Rewrites the first row of each product in place: its total becomes the sum over all that

@@ -16,7 +16,7 @@ using com.pelnedex.crm.domain.estoque;
 
 namespace com.pelnedex.crm.arquitetura.repository.pedido
 {
-	public class ItemPedidoMultiSelecaoRepository : Repository
+	public partial class ItemPedidoMultiSelecaoRepository : Repository
 	{
 		/// <summary>
 		/// Returns the distinct payment terms offered for the non-deleted multi-selection items,

@@ -1,3 +1,4 @@
+using PCLStorage;
 using com.pelnedex.crm.domain.pedidovenda;
 using com.pelnedex.crm.domain.condicaotabelapreco;
 using System.Linq;

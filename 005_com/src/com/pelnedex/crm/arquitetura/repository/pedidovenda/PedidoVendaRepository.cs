@@ -6,7 +6,7 @@ using com.pelnedex.crm.arquitetura.repository.configuracao;
 using com.pelnedex.crm.domain.pedidovenda;
 using CRM_Mobile.Domain;
 using com.pelnedex.crm.utils.enuns;
-using com.pelnedex.crm.utils.enuns.Attributes;
+using static com.pelnedex.crm.utils.enuns.Attributes;
 using System.Threading.Tasks;
 
 namespace com.pelnedex.crm.arquitetura.repository.pedidovenda

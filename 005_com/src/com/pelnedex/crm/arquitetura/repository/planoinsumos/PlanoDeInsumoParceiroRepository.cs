@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.utils.enuns;
-using com.pelnedex.crm.utils.enuns.Attributes;
+using static com.pelnedex.crm.utils.enuns.Attributes;
 using com.pelnedex.crm.contracts;
 using SQLite;
 using com.pelnedex.crm.domain.planoinsumos;

@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 using com.pelnedex.crm.contracts.planoplantio;
 using com.pelnedex.crm.arquitetura.cm.geral; 
 using com.pelnedex.crm.domain.planoplantio;
-using com.pelnedex.crm.utils.enuns.Attributes;
+using static com.pelnedex.crm.utils.enuns.Attributes;
 using com.pelnedex.crm.utils.enuns;
 using com.pelnedex.crm.arquitetura.regras.atendimento;
 using com.pelnedex.crm.arquitetura.repository.configuracao;

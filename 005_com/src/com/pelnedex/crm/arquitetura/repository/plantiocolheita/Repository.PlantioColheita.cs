@@ -11,7 +11,7 @@ using com.pelnedex.crm.domain.plantio;
 using com.pelnedex.crm.domain.plantiocolheita;
 using com.pelnedex.crm.domain.talhao;
 using com.pelnedex.crm.utils.enuns;
-using com.pelnedex.crm.utils.enuns.Attributes;
+using static com.pelnedex.crm.utils.enuns.Attributes;
 
 namespace com.pelnedex.crm.arquitetura.repository.plantiocolheita
 {

@@ -16,16 +16,6 @@ namespace com.pelnedex.crm.arquitetura.repository.produto
 {
     public partial class ProdutoRepository : Repository, IProdutoRepository
     {
-        private static ProdutoRepository _Instance;
-        public static ProdutoRepository Instance
-        {
-            get
-            {
-                if (_Instance == null)
-                    _Instance = new ProdutoRepository();
-                return _Instance;
-            }
-        }
 
         DateTime? dataAtendimento;
         Vendedor _vendedor;

@@ -11,7 +11,7 @@ using com.pelnedex.crm.domain.talhao;
 using com.pelnedex.crm.domain.tipoarea;
 using com.pelnedex.crm.domain.vinculoimobiliario;
 using com.pelnedex.crm.utils.enuns;
-using com.pelnedex.crm.utils.enuns.Attributes;
+using static com.pelnedex.crm.utils.enuns.Attributes;
 using System;
 using System.Collections.Generic;
 using System.Linq;

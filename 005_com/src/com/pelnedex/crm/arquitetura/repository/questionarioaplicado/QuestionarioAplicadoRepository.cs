@@ -13,7 +13,7 @@ namespace com.pelnedex.crm.arquitetura.repository.questionarioaplicado
     using com.pelnedex.crm.domain.servicoquestionario;
     using com.pelnedex.crm.domain.talhao;
     using com.pelnedex.crm.utils.enuns;
-    using com.pelnedex.crm.utils.enuns.Attributes;
+    using static com.pelnedex.crm.utils.enuns.Attributes;
     using com.pelnedex.crm.arquitetura.cm.geral;
     using OsmSharp;
     using com.pelnedex.crm.arquitetura.regras.atendimento;

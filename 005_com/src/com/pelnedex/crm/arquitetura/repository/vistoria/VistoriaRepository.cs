@@ -9,7 +9,7 @@ using com.pelnedex.crm.domain.ocorrenciavistoria;
 using com.pelnedex.crm.domain.plantiocolheita;
 using com.pelnedex.crm.domain.vistoria;
 using com.pelnedex.crm.utils.enuns;
-using com.pelnedex.crm.utils.enuns.Attributes;
+using static com.pelnedex.crm.utils.enuns.Attributes;
 
 namespace com.pelnedex.crm.arquitetura.repository.vistoria
 {

@@ -41,22 +41,22 @@ namespace System
         {
             switch (ambiente)
             {
-                case DCAmbiente.W:
+                case DCAmbiente.Web:
                     return "W";
 
-                case DCAmbiente.M:
+                case DCAmbiente.Mobile:
                     return "M";
 
-                case DCAmbiente.T:
+                case DCAmbiente.Todos:
                     return "T";
 
-                case DCAmbiente.P:
+                case DCAmbiente.WinPhone:
                     return "P";
 
-                case DCAmbiente.A:
+                case DCAmbiente.Android:
                     return "A";
 
-                case DCAmbiente.I:
+                case DCAmbiente.Iphone:
                     return "I";
 
                 default:

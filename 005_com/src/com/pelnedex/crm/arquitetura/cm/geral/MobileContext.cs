@@ -1,3 +1,4 @@
+using com.pelnedex.crm.domain.unidadedemedida;
 using CRM_Mobile.Data.com.pelnedex.arquitetura.repository.filialregiao;
 using com.pelnedex.crm.arquitetura.repository.arquitetura;
 using com.pelnedex.crm.arquitetura.repository.configuracao;

@@ -12,7 +12,7 @@ using com.pelnedex.crm.contracts;
 
 namespace com.pelnedex.crm.arquitetura.repository.acaocorretiva
 {
-    public class AcaoCorretivaRepository : Repository, IAcaoCorretivaRepository
+    public class AcaoCorretivaRepository : Repository<AcaoCorretiva>, IAcaoCorretivaRepository
     {
 
         #region IAcaoCorretivaRepository impl

@@ -13,7 +13,7 @@ namespace com.pelnedex.crm.arquitetura.repository.acompanhamentosafra
     /// Stores monitoring visits in ACOMPANHAMENTOSAFRA. Each row holds a user's rainfall and
     /// minimum and maximum temperature for a visit date.
     /// </summary>
-    public class AcompanhamentoSafraRepository : Repository, IAcompanhamentoSafraRepository
+    public class AcompanhamentoSafraRepository : Repository<AcompanhamentoSafra>, IAcompanhamentoSafraRepository
     {
         private static AcompanhamentoSafraRepository _Instance;
 

@@ -13,7 +13,7 @@ namespace com.pelnedex.crm.arquitetura.repository.acompanhamentosafra
     /// Stores the crop rows of a monitoring visit in SAFRADOACOMPANHAMENTO. Each row ties one visit
     /// to one crop season and holds planting and harvest percentages, yield and a note.
     /// </summary>
-    public class SafraDoAcompanhamentoRepository : Repository, ISafraDoAcompanhamentoRepository
+    public class SafraDoAcompanhamentoRepository : Repository<SafraDoAcompanhamento>, ISafraDoAcompanhamentoRepository
     {
 
         private static SafraDoAcompanhamentoRepository _Instance;

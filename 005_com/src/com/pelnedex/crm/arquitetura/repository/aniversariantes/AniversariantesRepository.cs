@@ -13,7 +13,7 @@ namespace com.pelnedex.crm.arquitetura.repository.aniversariantes
     /// local SQLite database. Every query is limited to the locations produced by
     /// SP_LOCALPORUSUARIO.
     /// </summary>
-    public class AniversariantesRepository : Repository, IAniversariantesRepository
+    public class AniversariantesRepository : Repository<Aniversariante>, IAniversariantesRepository
     {
 
         private string SP_LOCALPORUSUARIO = utils.enuns.Attributes.KeyValueAttribute.GetFirst("Descricao", utils.enuns.DCEnums.Procedures.SP_LOCAPORUSUARIO).GetValue<string>().Replace("@IDUSUARIO", MobileContext.Instance.getIdUsuario().ToString());

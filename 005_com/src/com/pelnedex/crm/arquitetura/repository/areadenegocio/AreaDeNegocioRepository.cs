@@ -9,7 +9,7 @@ using com.pelnedex.crm.contracts;
 
 namespace com.pelnedex.crm.arquitetura.repository.areadenegocio
 {
-    public partial class AreaDeNegocioRepository : Repository, IRepository<AreaDeNegocio>
+    public partial class AreaDeNegocioRepository : Repository<AreaDeNegocio>, IRepository<AreaDeNegocio>
     {
         private static AreaDeNegocioRepository _Instance;
 

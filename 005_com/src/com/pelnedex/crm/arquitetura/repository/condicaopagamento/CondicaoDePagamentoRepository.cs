@@ -16,7 +16,7 @@ namespace com.pelnedex.crm.arquitetura.repository.condicaopagamento
     /// as valid when today lies between its start date and its end date, with a null end meaning no
     /// end.
     /// </summary>
-    public class CondicaoDePagamentoRepository : Repository, ICondicaoPagamentoRepository
+    public class CondicaoDePagamentoRepository : Repository<CondicaoDePagamento>, ICondicaoPagamentoRepository
     {
         static CondicaoDePagamentoRepository _Instance;
 

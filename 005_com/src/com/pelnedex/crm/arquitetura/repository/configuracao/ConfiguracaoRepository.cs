@@ -16,7 +16,7 @@ using SQLite;
 
 namespace com.pelnedex.crm.arquitetura.repository.configuracao
 {
-    public class ConfiguracaoRepository : Repository, IConfiguracaoRepository
+    public class ConfiguracaoRepository : Repository<Configuracao>, IConfiguracaoRepository
     {
         /// <summary>
         /// Resolved once for each instance and reused by both filter builders.

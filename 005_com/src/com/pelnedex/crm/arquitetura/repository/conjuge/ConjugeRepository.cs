@@ -16,7 +16,7 @@ namespace com.pelnedex.crm.arquitetura.repository.conjuge
     /// Reads and writes the spouse row of a partner; the partner ID is stored in
     /// CONJUGE.IDPESSOAFISICA.
     /// </summary>
-    public class ConjugeRepository : Repository, IRepository<Conjuge>
+    public class ConjugeRepository : Repository<Conjuge>, IRepository<Conjuge>
     {
         
         private static ParceiroRepository parceiroDAO = ParceiroRepository.Instance;

@@ -10,7 +10,7 @@ using System.Collections.Generic;
 using System.Linq;
 namespace com.pelnedex.crm.arquitetura.repository.consultaprodutor
 {
-    public class ConsultaProdutorRepository : Repository, IConsultaProdutorRepository
+    public class ConsultaProdutorRepository : Repository<DadosProdutor>, IConsultaProdutorRepository
     {
         private static ConsultaProdutorRepository _Instance;
 

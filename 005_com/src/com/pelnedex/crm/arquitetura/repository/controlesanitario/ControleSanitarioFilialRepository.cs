@@ -7,7 +7,7 @@ using com.pelnedex.crm.utils.enuns;
 
 namespace com.pelnedex.crm.arquitetura.repository.controlesanitario
 {
-    public partial class ControleSanitarioFilialRepository : Repository, IRepository<ControleSanitarioFilial>
+    public partial class ControleSanitarioFilialRepository : Repository<ControleSanitarioFilial>, IRepository<ControleSanitarioFilial>
     {
         /// <summary>
         /// One shared instance, created on first use of Instance and reused for every later call.

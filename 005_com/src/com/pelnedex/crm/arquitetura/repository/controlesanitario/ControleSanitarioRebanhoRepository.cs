@@ -9,7 +9,7 @@ using CRM_Mobile.Domain;
 
 namespace com.pelnedex.crm.arquitetura.repository.controlesanitario
 {
-    public partial class ControleSanitarioRebanhoRepository : Repository, IRepository<ControleSanitarioRebanho>
+    public partial class ControleSanitarioRebanhoRepository : Repository<ControleSanitarioRebanho>, IRepository<ControleSanitarioRebanho>
     {
         /// <summary>
         /// One shared instance, created on first use of Instance and reused for every later call.

@@ -12,7 +12,7 @@ namespace com.pelnedex.crm.arquitetura.repository.correiomensagem
     /// (CORREIOMENSAGEMUSUARIO). Queries that filter by user use the id from MobileContext at call
     /// time.
     /// </summary>
-    public class CorreioMensagemRepository : Repository, contracts.correiomensagem.ICorreioMensagemRepository
+    public class CorreioMensagemRepository : Repository<CorreioMensagem>, contracts.correiomensagem.ICorreioMensagemRepository
     {
         private static CorreioMensagemRepository _Instance;
         public static CorreioMensagemRepository Instance

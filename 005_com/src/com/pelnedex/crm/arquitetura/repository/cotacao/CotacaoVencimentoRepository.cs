@@ -16,7 +16,7 @@ namespace com.pelnedex.crm.arquitetura.repository.cotacao
     /// Data access for the payment installments of sales quotes, shared through a single lazily
     /// created instance.
     /// </summary>
-    public class CotacaoVencimentoRepository : Repository
+    public class CotacaoVencimentoRepository : Repository<PedidoVencimento>
     {
         private static CotacaoVencimentoRepository _Instance;
 

@@ -8,7 +8,7 @@ using com.pelnedex.crm.arquitetura.repository.usuario;
 
 namespace com.pelnedex.crm.arquitetura.repository.cultura
 {
-    public class CulturaRepository : Repository, ICulturaRepository
+    public class CulturaRepository : Repository<Cultura>, ICulturaRepository
     {
         static CulturaRepository _Instance;
         /// <summary>

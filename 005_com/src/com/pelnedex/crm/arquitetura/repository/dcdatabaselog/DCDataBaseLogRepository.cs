@@ -7,7 +7,7 @@ using com.pelnedex.crm.contracts.dcdatabaselog;
 
 namespace com.pelnedex.crm.arquitetura.repository.dcdatabaselog
 {
-    public class DCDataBaseLogRepository : Repository, IDCDataBaseLogRepository
+    public class DCDataBaseLogRepository : Repository<DCDataBaseLog>, IDCDataBaseLogRepository
     {
         static DCDataBaseLogRepository _Instance;
 

@@ -7,7 +7,7 @@ using System.Linq;
 
 namespace com.pelnedex.crm.arquitetura.repository.dcdatachanged
 {
-    public partial class DCDataChangedRepository : Repository, IDCDataChangedRepository
+    public partial class DCDataChangedRepository : Repository<DCDataChanged>, IDCDataChangedRepository
     {
         private static DCDataChangedRepository _Instance;
         public static DCDataChangedRepository Instance

@@ -11,7 +11,7 @@ namespace com.pelnedex.crm.arquitetura.repository.dcdbid
     /// <summary>
     /// Implementação da interface que possui os métodos que fazem acesso ao banco de dados SQLITE.
     /// </summary>
-    public class DCDbidRepository : Repository, IDCDbidRepository
+    public class DCDbidRepository : Repository<DCDbid>, IDCDbidRepository
     {
         /// <summary>
         /// Single shared instance, created on the first read of Instance and reused by every caller

@@ -7,7 +7,7 @@ using System.Linq;
 
 namespace com.pelnedex.crm.arquitetura.repository.dcsyncid
 {
-    public partial class DCSyncIdRepository : Repository, IDCSyncIdRepository
+    public partial class DCSyncIdRepository : Repository<DCSyncId>, IDCSyncIdRepository
     {
         private static DCSyncIdRepository _Instance;
         public static DCSyncIdRepository Instance

@@ -4,7 +4,7 @@ using com.pelnedex.crm.domain.dcsynclog;
 
 namespace com.pelnedex.crm.arquitetura.repository.dcsynclog
 {
-    public partial class DCSyncLogRepository : Repository, IDCSyncLogRepository
+    public partial class DCSyncLogRepository : Repository<DCSyncLog>, IDCSyncLogRepository
     {
         private static DCSyncLogRepository _Instance;
         public static DCSyncLogRepository Instance

@@ -9,7 +9,7 @@ using com.pelnedex.crm.domain.pragmatableinfo;
 
 namespace com.pelnedex.crm.arquitetura.repository.dctablename
 {
-    public partial class DCTableNameRepository : Repository, IDCTableNameRepository
+    public partial class DCTableNameRepository : Repository<DCTableName>, IDCTableNameRepository
     {
         private static DCTableNameRepository _Instance;
         public static DCTableNameRepository Instance

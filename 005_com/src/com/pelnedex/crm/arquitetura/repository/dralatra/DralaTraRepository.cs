@@ -7,7 +7,7 @@ using System.Linq;
 
 namespace com.pelnedex.crm.arquitetura.repository.dralatra
 {
-    public partial class DralaTraRepository : Repository, IDralaTraRepository
+    public partial class DralaTraRepository : Repository<DralaTra>, IDralaTraRepository
     {
         private static DralaTraRepository _Instance;
         public static DralaTraRepository Instance

@@ -16,7 +16,7 @@ namespace com.pelnedex.crm.arquitetura.repository.excecaodespesa
     /// <summary>
     /// Classe de dados de ExcecaoDeDespesa
     /// </summary>
-    public class ExcecaoDeDespesaRepository : Repository, IExcecaoDeDespesaRepository
+    public class ExcecaoDeDespesaRepository : Repository<ExcecaoDeDespesa>, IExcecaoDeDespesaRepository
     {
 
         #region IExcecaoDeDespesaRepository impl

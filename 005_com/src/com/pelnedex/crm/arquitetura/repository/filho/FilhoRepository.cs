@@ -7,7 +7,7 @@ using System.Linq;
 
 namespace com.pelnedex.crm.arquitetura.repository.filho
 {
-    public partial class FilhoRepository : Repository, contracts.IRepository<Filho>
+    public partial class FilhoRepository : Repository<Filho>, contracts.IRepository<Filho>
     {
         private static FilhoRepository _Instance;
         public static FilhoRepository Instance

@@ -7,7 +7,7 @@ using System.Linq;
 
 namespace com.pelnedex.crm.arquitetura.repository.graudeinfluencia
 {
-    public partial class GrauInfluenciaRepository : Repository, IGrauInfluenciaRepository
+    public partial class GrauInfluenciaRepository : Repository<GrauInfluencia>, IGrauInfluenciaRepository
     {
         private static GrauInfluenciaRepository _Instance;
         public static GrauInfluenciaRepository Instance

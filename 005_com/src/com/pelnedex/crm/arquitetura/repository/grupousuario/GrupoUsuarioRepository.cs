@@ -14,7 +14,7 @@ namespace com.pelnedex.crm.arquitetura.repository.grupousuario
     /// Lists user groups and the users that can be linked to them, scoped to the business group
     /// held by MobileContext.
     /// </summary>
-    public class GrupoUsuarioRepository : Repository, IGrupoUsuarioRepository
+    public class GrupoUsuarioRepository : Repository<GrupoUsuario>, IGrupoUsuarioRepository
     {
         #region "Instancia"
 

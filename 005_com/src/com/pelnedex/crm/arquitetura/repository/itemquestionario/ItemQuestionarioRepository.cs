@@ -8,7 +8,7 @@ using System.Text;
 
 namespace com.pelnedex.crm.arquitetura.repository.itemquestionario
 {
-    public partial class ItemQuestionarioRepository : Repository, IItemQuestionarioRepository
+    public partial class ItemQuestionarioRepository : Repository<ItemQuestionario>, IItemQuestionarioRepository
     {
         private static ItemQuestionarioRepository _Instance;
         public static ItemQuestionarioRepository Instance

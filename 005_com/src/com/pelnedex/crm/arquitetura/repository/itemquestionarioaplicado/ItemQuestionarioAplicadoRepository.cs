@@ -9,7 +9,7 @@ using System.Text;
 
 namespace com.pelnedex.crm.arquitetura.repository.itemquestionarioaplicado
 {
-    public partial class ItemQuestionarioAplicadoRepository : Repository, IItemQuestionarioAplicadoRepository
+    public partial class ItemQuestionarioAplicadoRepository : Repository<ItemQuestionarioAplicado>, IItemQuestionarioAplicadoRepository
     {
         private static ItemQuestionarioAplicadoRepository _Instance;
         public static ItemQuestionarioAplicadoRepository Instance

@@ -21,7 +21,7 @@ namespace com.pelnedex.crm.arquitetura.repository.maquina
     /// and location, machines offered for sale, and the machinery potential estimated from crop
     /// areas.
     /// </summary>
-    public class MaquinaRepository : Repository, IMaquinaRepository
+    public class MaquinaRepository : Repository<Maquina>, IMaquinaRepository
     {
         private static MaquinaRepository _Instance;
         /// <summary>

@@ -12,7 +12,7 @@ namespace com.pelnedex.crm.arquitetura.repository.maquinaimagem
     /// Local store for machine photos in the MAQUINAIMAGEM table, each with an optional document
     /// category.
     /// </summary>
-    public class MaquinaImagemRepository : Repository, IMaquinaImagemRepository
+    public class MaquinaImagemRepository : Repository<MaquinaImagem>, IMaquinaImagemRepository
     {
         /// <summary>
         /// Created on first access and then shared by every caller.

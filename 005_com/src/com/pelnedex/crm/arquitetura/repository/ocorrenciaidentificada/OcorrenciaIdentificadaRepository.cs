@@ -26,7 +26,7 @@ using com.pelnedex.crm.domain.produtividadedoprodutor;
 
 namespace com.pelnedex.crm.arquitetura.repository.ocorrenciaidentificada
 {
-    public class OcorrenciaIdentificadaRepository : Repository, IOcorrenciaIdentificadaRepository
+    public class OcorrenciaIdentificadaRepository : Repository<OcorrenciaIdentificada>, IOcorrenciaIdentificadaRepository
     {
         /// <summary>
         /// One shared instance, created on first access and reused by every caller of Instance.

@@ -7,7 +7,7 @@ using com.pelnedex.crm.domain.opcaoitemquestionario;
 
 namespace com.pelnedex.crm.arquitetura.repository.opcaoitemquestionario
 {
-    public partial class OpcaoItemQuestionarioRepository : Repository, IOpcaoItemQuestionarioRepository, IRepository<OpcaoItemQuestionario>
+    public partial class OpcaoItemQuestionarioRepository : Repository<OpcaoItemQuestionario>, IOpcaoItemQuestionarioRepository, IRepository<OpcaoItemQuestionario>
     {
         private static OpcaoItemQuestionarioRepository _Instance;
 

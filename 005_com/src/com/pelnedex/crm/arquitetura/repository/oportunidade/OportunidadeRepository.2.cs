@@ -25,7 +25,7 @@ namespace com.pelnedex.crm.arquitetura.repository.oportunidade
     /// Repository over the local SQLite database that builds the opportunity list for the signed-in
     /// salesperson. Every query is limited to that user's own opportunities.
     /// </summary>
-    public partial class OportunidadeRepository : Repository, IOportunidadeRepository
+    public partial class OportunidadeRepository : Repository<Oportunidade>, IOportunidadeRepository
     {
         /// <summary>
         /// Returns null when reading fails, so callers must tell null apart from an empty list.

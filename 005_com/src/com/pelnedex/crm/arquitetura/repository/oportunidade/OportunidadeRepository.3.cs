@@ -12,7 +12,7 @@ using System.Threading.Tasks;
 
 namespace com.pelnedex.crm.arquitetura.repository.oportunidade
 {
-    public partial class OportunidadeRepository : Repository, IOportunidadeRepository
+    public partial class OportunidadeRepository : Repository<Oportunidade>, IOportunidadeRepository
     {
         /// <summary>
         /// Returns the first configured layout of the opportunity card (title, first and second

@@ -18,7 +18,7 @@ using com.pelnedex.crm.domain.empresa;
 
 namespace com.pelnedex.crm.arquitetura.repository.oportunidade
 {
-    public partial class OportunidadeRepository : Repository, IOportunidadeRepository
+    public partial class OportunidadeRepository : Repository<Oportunidade>, IOportunidadeRepository
     {
 
         public bool SalvarProdutoOportunidade(Oportunidade_Produto produto, DCTipoOperacao operacao)

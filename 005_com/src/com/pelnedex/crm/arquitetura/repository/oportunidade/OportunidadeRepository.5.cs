@@ -12,7 +12,7 @@ using CRM_Mobile.Domain;
 
 namespace com.pelnedex.crm.arquitetura.repository.oportunidade
 {
-    public partial class OportunidadeRepository : Repository, IOportunidadeRepository
+    public partial class OportunidadeRepository : Repository<Oportunidade>, IOportunidadeRepository
     {
         #region Métodos
 

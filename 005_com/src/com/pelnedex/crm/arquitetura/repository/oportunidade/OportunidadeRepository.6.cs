@@ -15,7 +15,7 @@ using com.pelnedex.crm.arquitetura.seletores;
 
 namespace com.pelnedex.crm.arquitetura.repository.oportunidade
 {
-    public partial class OportunidadeRepository : Repository, IOportunidadeRepository
+    public partial class OportunidadeRepository : Repository<Oportunidade>, IOportunidadeRepository
     {
         /// <summary>
         /// Identifica as propriedades que sofreram alteração na oportunidade e as grava na tabela de histórico.

@@ -17,7 +17,7 @@ using com.pelnedex.crm.domain.oportunidade;
 
 namespace com.pelnedex.crm.arquitetura.repository.oportunidade
 {
-    public partial class OportunidadeRepository : Repository, IOportunidadeRepository
+    public partial class OportunidadeRepository : Repository<Oportunidade>, IOportunidadeRepository
     {
         public TipoOrigemClienteOportunidade GetTipoOrigemOportunidade(long ID)
         {

@@ -10,7 +10,7 @@ using System.Linq;
 using System.Threading.Tasks;
 namespace com.pelnedex.crm.arquitetura.repository.oportunidade
 {
-    public partial class OportunidadeRepository : Repository, IOportunidadeRepository, IRepository<Oportunidade>
+    public partial class OportunidadeRepository : Repository<Oportunidade>, IOportunidadeRepository, IRepository<Oportunidade>
     {
         private static OportunidadeRepository instance = null;
         /// <summary>

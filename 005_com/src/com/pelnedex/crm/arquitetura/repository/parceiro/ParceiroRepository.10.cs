@@ -27,7 +27,7 @@ using Location = com.pelnedex.crm.domain.local.Local;
 
 namespace com.pelnedex.crm.arquitetura.repository.parceiro
 {
-    public partial class ParceiroRepository : Repository, IParceiroRepository
+    public partial class ParceiroRepository : Repository<Parceiro>, IParceiroRepository
     {
         #region Comandos
         /// <summary>

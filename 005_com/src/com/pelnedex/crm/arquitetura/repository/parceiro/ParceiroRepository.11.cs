@@ -12,7 +12,7 @@ using com.pelnedex.crm.arquitetura.repository.configuracao;
 
 namespace com.pelnedex.crm.arquitetura.repository.parceiro
 {
-    public partial class ParceiroRepository : Repository, IParceiroRepository
+    public partial class ParceiroRepository : Repository<Parceiro>, IParceiroRepository
     {
         public async Task<List<Parceiro>> findParceirosDoUsuarioEUsuarioSuperior(long? IDLead, bool mostrarSomenteAtivos = false,
             long? idParceiro = null, bool EGestaoOportunidade = false, CancellationTokenSource cancellationTokenSource = null, long? IdCidade = null, bool usarCondicaoTRR = true, int limit = 0, bool RevendaAtivo = false, bool somentedoUsuarioSuperior = false, string nome = null, bool ConsultarLead = false)

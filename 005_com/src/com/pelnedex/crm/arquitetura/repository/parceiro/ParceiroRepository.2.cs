@@ -11,7 +11,7 @@ using CRM_Mobile.Data.com.pelnedex.arquitetura.repository.filialregiao;
 
 namespace com.pelnedex.crm.arquitetura.repository.parceiro
 {
-    public partial class ParceiroRepository : Repository, IParceiroRepository
+    public partial class ParceiroRepository : Repository<Parceiro>, IParceiroRepository
     {
         /// <summary>
         /// This returns the partners the current user may see for opportunities in the current

@@ -5,7 +5,7 @@ using com.pelnedex.crm.domain.parceiro;
 
 namespace com.pelnedex.crm.arquitetura.repository.parceiro
 {
-    public partial class ParceiroRepository : Repository, IParceiroRepository
+    public partial class ParceiroRepository : Repository<Parceiro>, IParceiroRepository
     {
         /// <summary>
         /// Lists producers with registration items that are overdue or close to falling due, one

@@ -13,7 +13,7 @@ using com.pelnedex.crm.domain.configuracao;
 
 namespace com.pelnedex.crm.arquitetura.repository.parceiro
 {
-    public partial class ParceiroRepository : Repository, IParceiroRepository, IRepository<Parceiro>
+    public partial class ParceiroRepository : Repository<Parceiro>, IParceiroRepository, IRepository<Parceiro>
     {
         /// <summary>
         /// Loads the settings rows for the fixed list of producer-related keys. Settings for any

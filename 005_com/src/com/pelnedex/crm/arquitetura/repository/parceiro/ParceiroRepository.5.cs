@@ -12,7 +12,7 @@ using CRM_Mobile.Data.com.pelnedex.arquitetura.repository.filialregiao;
 
 namespace com.pelnedex.crm.arquitetura.repository.parceiro
 {
-    public partial class ParceiroRepository : Repository, IParceiroRepository
+    public partial class ParceiroRepository : Repository<Parceiro>, IParceiroRepository
     {
         public List<Parceiro> findParceirosDoUsuario(long? idParceiro, int startRowIndex = 0, int maximumRows = 50, long? idCidade = null, bool ExibirLocal = false)
         {

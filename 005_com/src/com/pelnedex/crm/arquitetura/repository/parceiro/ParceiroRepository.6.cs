@@ -9,7 +9,7 @@ using System.Collections.Generic;
 using System.Linq;
 namespace com.pelnedex.crm.arquitetura.repository.parceiro
 {
-    public partial class ParceiroRepository : Repository, IParceiroRepository, IRepository<Parceiro>
+    public partial class ParceiroRepository : Repository<Parceiro>, IParceiroRepository, IRepository<Parceiro>
     {
         public async System.Threading.Tasks.Task<List<Parceiro>> findParceirosDoUsuarioPorCidadeAsync(long? idUnidadeFederativa, long? idCidade)
         {

@@ -18,7 +18,7 @@ using CRM_Mobile.Data.com.pelnedex.arquitetura.repository.filialregiao;
 
 namespace com.pelnedex.crm.arquitetura.repository.parceiro
 {
-    public partial class ParceiroRepository : Repository, IParceiroRepository
+    public partial class ParceiroRepository : Repository<Parceiro>, IParceiroRepository
     {
         public List<Local> findLocaisDoParceiroNovaPropriedade(long idParceiro, long idUsuario, long? idVinculoImobiliario, bool porRegiao)
         {

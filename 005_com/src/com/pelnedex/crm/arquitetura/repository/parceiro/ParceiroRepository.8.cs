@@ -18,7 +18,7 @@ namespace com.pelnedex.crm.arquitetura.repository.parceiro
     /// <para>Classe:  ParceiroRepository.cs</para>
     /// <para>Descrição: Classe responsável pelo repositório do parceiro.</para>
     /// </summary>
-    public partial class ParceiroRepository : Repository, IParceiroRepository
+    public partial class ParceiroRepository : Repository<Parceiro>, IParceiroRepository
     {
         #region Metodos
 

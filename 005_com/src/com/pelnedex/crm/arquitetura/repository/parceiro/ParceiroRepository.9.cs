@@ -17,7 +17,7 @@ using static com.pelnedex.crm.utils.enuns.Attributes;
 
 namespace com.pelnedex.crm.arquitetura.repository.parceiro
 {
-    public partial class ParceiroRepository : Repository, IParceiroRepository
+    public partial class ParceiroRepository : Repository<Parceiro>, IParceiroRepository
     {
         #region Anexos
 

@@ -17,7 +17,7 @@ using com.pelnedex.crm.domain.usuario;
 
 namespace com.pelnedex.crm.arquitetura.repository.parceiro
 {
-    public partial class ParceiroRepository : Repository, IParceiroRepository
+    public partial class ParceiroRepository : Repository<Parceiro>, IParceiroRepository
     {
         /// <summary>
         /// One shared instance, created on first access to Instance and reused for every later

@@ -10,7 +10,7 @@ using System.Linq;
 
 namespace com.pelnedex.crm.arquitetura.repository.pedido
 {
-    public class CotacaoVencimentoRepository : Repository, IPedidoVencimentoRepository, com.pelnedex.crm.contracts.IRepository<PedidoVencimento>
+    public class CotacaoVencimentoRepository : Repository<PedidoVencimento>, IPedidoVencimentoRepository, com.pelnedex.crm.contracts.IRepository<PedidoVencimento>
     {
         private static CotacaoVencimentoRepository _Instance = null;
         public static CotacaoVencimentoRepository Instance

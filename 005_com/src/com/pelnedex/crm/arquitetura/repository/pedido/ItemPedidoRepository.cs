@@ -16,7 +16,7 @@ namespace com.pelnedex.crm.arquitetura.repository.pedido
     /// Repository for ITEMPEDIDO rows. Reads join product, branch, price table and approval data
     /// for display; writes go through Salvar and Excluir.
     /// </summary>
-    public class ItemPedidoRepository : Repository, IItemPedidoRepository
+    public class ItemPedidoRepository : Repository<ItemPedido>, IItemPedidoRepository
     {
         #region Singleton
 

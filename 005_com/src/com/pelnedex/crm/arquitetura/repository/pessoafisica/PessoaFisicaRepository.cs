@@ -14,7 +14,7 @@ namespace com.pelnedex.crm.arquitetura.repository.pessoafisica
     /// Repository for a person's PESSOAFISICA row and its PESSOAFISICACOMPLEMENTAR, spouse and
     /// children rows.
     /// </summary>
-    public class PessoaFisicaRepository : Repository, IPessoaFisicaRepository
+    public class PessoaFisicaRepository : Repository<PessoaFisica>, IPessoaFisicaRepository
     {
         #region [VARIABLE]
 

@@ -14,7 +14,7 @@ namespace com.pelnedex.crm.arquitetura.repository.pessoajuridica
     /// Repository for company customer records in PESSOAJURIDICA, looked up by IDPESSOAJURIDICA,
     /// which callers pass as the partner id.
     /// </summary>
-    public class PessoaJuridicaRepository : Repository, IPessoaJuridicaRepository, IRepository<PessoaJuridica>
+    public class PessoaJuridicaRepository : Repository<PessoaJuridica>, IPessoaJuridicaRepository, IRepository<PessoaJuridica>
     {
         #region Singleton
 

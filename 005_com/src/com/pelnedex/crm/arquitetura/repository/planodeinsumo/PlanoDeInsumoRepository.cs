@@ -53,7 +53,7 @@ using com.pelnedex.crm.arquitetura.repository.atendimento;
 
 namespace com.pelnedex.crm.arquitetura.repository.planodeinsumo
 {
-    public class PlanoDeInsumoRepository : Repository, 
+    public class PlanoDeInsumoRepository : Repository<PlanoDeInsumo>, 
                                            IPlanoDeInsumoRepository
     {
         private static PlanoDeInsumoRepository _Instance;

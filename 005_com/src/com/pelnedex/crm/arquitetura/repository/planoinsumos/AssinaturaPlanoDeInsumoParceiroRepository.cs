@@ -16,7 +16,7 @@ namespace com.pelnedex.crm.arquitetura.repository.planoinsumos
     /// <summary>
     /// Reads and saves a grower's signature on an input plan in ASSINATURAPLANODEINSUMOPARCEIRO.
     /// </summary>
-    public class AssinaturaPlanoDeInsumoParceiroRepository : Repository, IRepository<AssinaturaPlanoDeInsumoParceiro>
+    public class AssinaturaPlanoDeInsumoParceiroRepository : Repository<AssinaturaPlanoDeInsumoParceiro>, IRepository<AssinaturaPlanoDeInsumoParceiro>
     {
         private static AssinaturaPlanoDeInsumoParceiroRepository instance;
 

@@ -8,7 +8,7 @@ using System.Threading.Tasks;
 
 namespace com.pelnedex.crm.arquitetura.repository.planoinsumos
 {
-    public partial class ItemListaDePrecoRepository : Repository, IRepository<ItemListaDePreco>
+    public partial class ItemListaDePrecoRepository : Repository<ItemListaDePreco>, IRepository<ItemListaDePreco>
     {
         private static ItemListaDePrecoRepository instance;
 

@@ -11,7 +11,7 @@ namespace com.pelnedex.crm.arquitetura.repository.planoinsumos
     /// Reads and writes the items of invoicing requests, and works out how much quantity and value
     /// is still pending for each item of a customer's supply plan.
     /// </summary>
-    public class ItemSolicitacaoFaturamentoRepository : Repository, IRepository<ItemSolicitacaoFaturamento>
+    public class ItemSolicitacaoFaturamentoRepository : Repository<ItemSolicitacaoFaturamento>, IRepository<ItemSolicitacaoFaturamento>
     {
         private static ItemSolicitacaoFaturamentoRepository instance;
 

@@ -12,7 +12,7 @@ namespace com.pelnedex.crm.arquitetura.repository.planoinsumos
     /// Loads supply plan packages together with the price list data that applies on a reference
     /// date.
     /// </summary>
-    public class PacotePlanoDeInsumoRepository : Repository, IRepository<PacotePlanoDeInsumo>
+    public class PacotePlanoDeInsumoRepository : Repository<PacotePlanoDeInsumo>, IRepository<PacotePlanoDeInsumo>
     {
         private static PacotePlanoDeInsumoRepository instance;
 

@@ -15,7 +15,7 @@ namespace com.pelnedex.crm.arquitetura.repository.planoinsumos
     /// Reads and writes supply plans and their items through SQL built here. Most queries are
     /// scoped by the branch, company, user and business group held in MobileContext.
     /// </summary>
-    public class PlanoDeInsumoParceiroRepository : Repository, IRepository<PlanoDeInsumoParceiro>
+    public class PlanoDeInsumoParceiroRepository : Repository<PlanoDeInsumoParceiro>, IRepository<PlanoDeInsumoParceiro>
     {
 
         #region Singleton

@@ -13,7 +13,7 @@ namespace com.pelnedex.crm.arquitetura.repository.planoinsumos
     /// Repository for billing requests raised against a partner's supply plan, their items, and the
     /// billed and pending totals of a plan.
     /// </summary>
-    public class SolicitacaoFaturamentoRepository : Repository, IRepository<SolicitacaoFaturamento>
+    public class SolicitacaoFaturamentoRepository : Repository<SolicitacaoFaturamento>, IRepository<SolicitacaoFaturamento>
     {
         #region Singleton
 

@@ -16,7 +16,7 @@ namespace com.pelnedex.crm.arquitetura.repository.planoplantio
     /// Local-database access to planting plans (TALHAO rows) and their child rows, used through the
     /// single shared Instance.
     /// </summary>
-    public class PlanoPlantioRepository : Repository, IPlanoPlantioRepository
+    public class PlanoPlantioRepository : Repository<PlanoPlantio>, IPlanoPlantioRepository
     {
         private static PlanoPlantioRepository _Instance;
 

@@ -1,3 +1,4 @@
+using com.pelnedex.crm.domain.unidadedemedida;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.contracts.produto;
 using com.pelnedex.crm.domain.banco;

@@ -25,7 +25,7 @@ namespace com.pelnedex.crm.arquitetura.repository.propriedade
     /// with an ownership not sold before today or a lease not yet ended, on active, non-eliminated
     /// sites.
     /// </summary>
-    public class PropriedadeRepository : Repository, IPropriedadeRepository
+    public class PropriedadeRepository : Repository<Propriedade>, IPropriedadeRepository
     {
         /// <summary>
         /// SQL text taken from the Descricao key of the DESCRICAOLOCAL enum entry, read once per

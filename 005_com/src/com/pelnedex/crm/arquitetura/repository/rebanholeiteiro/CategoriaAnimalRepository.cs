@@ -9,7 +9,7 @@ namespace com.pelnedex.crm.arquitetura.repository.rebanholeiteiro
     /// <summary>
     /// Repository for animal categories; every query reads the CATEGORIAANIMAL table.
     /// </summary>
-    public class CategoriaAnimalRepository: Repository, IRepository<CategoriaAnimal>
+    public class CategoriaAnimalRepository: Repository<CategoriaAnimal>, IRepository<CategoriaAnimal>
     {
         private static CategoriaAnimalRepository _Instance;
         public static CategoriaAnimalRepository Instance

@@ -7,7 +7,7 @@ using com.pelnedex.crm.domain.rebanholeiteiro;
 
 namespace com.pelnedex.crm.arquitetura.repository.rebanholeiteiro
 {
-    public class ConfDietaRebanhoLeiteiroRepository: Repository, IRepository<ConfDietaRebanhoLeiteiro>
+    public class ConfDietaRebanhoLeiteiroRepository: Repository<ConfDietaRebanhoLeiteiro>, IRepository<ConfDietaRebanhoLeiteiro>
     {
         private static ConfDietaRebanhoLeiteiroRepository _Instance;
 

@@ -9,7 +9,7 @@ namespace com.pelnedex.crm.arquitetura.repository.rebanholeiteiro
     /// <summary>
     /// Repository for feed consumption reference values in CONSUMOREBANHOLEITEIRO.
     /// </summary>
-    public class ConsumoRebanhoLeiteiroRepository : Repository, IRepository<ConsumoRebanhoLeiteiro>
+    public class ConsumoRebanhoLeiteiroRepository : Repository<ConsumoRebanhoLeiteiro>, IRepository<ConsumoRebanhoLeiteiro>
     {
         private static ConsumoRebanhoLeiteiroRepository _Instance;
 

@@ -15,7 +15,7 @@ namespace com.pelnedex.crm.arquitetura.repository.receita
     /// <summary>
     /// Classe responsavel pela comunicação com a entidade Receita.
     /// </summary>
-    public class ReceitaRepository : Repository, IReceitaRepository
+    public class ReceitaRepository : Repository<Receita>, IReceitaRepository
     {
         #region "Instância"
 

@@ -18,7 +18,7 @@ namespace com.pelnedex.crm.arquitetura.repository.resumofinanceiro
     /// Reads a partner's financial summary and overdue-bill totals from the device's local
     /// database.
     /// </summary>
-    public class ResumoFinanceiroRepository : Repository, IResumoFinanceiroRepository
+    public class ResumoFinanceiroRepository : Repository<ResumoFinanceiro>, IResumoFinanceiroRepository
     {
         #region "Instancia"
 

@@ -16,7 +16,7 @@ using SQLitePCL;
 
 namespace com.pelnedex.crm.arquitetura.repository.segmentacao2
 {
-    public class Segmentacao2Repository : Repository, ISegmentacao2Repository
+    public class Segmentacao2Repository : Repository<Segmentacao2>, ISegmentacao2Repository
     {
         static Segmentacao2Repository _Instance;
 

@@ -1,3 +1,4 @@
+using com.pelnedex.crm.domain.DCLOG;
 using CRM_Mobile.Domain;
 using com.pelnedex.crm.contracts.sincronizacao;
 using com.pelnedex.crm.domain.pragmatableinfo;

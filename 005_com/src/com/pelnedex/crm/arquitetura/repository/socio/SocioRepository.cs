@@ -10,7 +10,7 @@ using System.Threading.Tasks;
 
 namespace com.pelnedex.crm.arquitetura.repository.socio
 {
-    public class SocioRepository : Repository, ISocioRepository
+    public class SocioRepository : Repository<Socio>, ISocioRepository
     {
         static SocioRepository _Instance;
 

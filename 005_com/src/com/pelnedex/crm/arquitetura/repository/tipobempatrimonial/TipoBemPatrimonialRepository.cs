@@ -7,7 +7,7 @@ using System.Collections.Generic;
 
 namespace com.pelnedex.crm.arquitetura.repository.tipobempatrimonial
 {
-    public class TipoBemPatrimonialRepository : Repository, ITipoBemPatrimonialRepository
+    public class TipoBemPatrimonialRepository : Repository<BemPatrimonial>, ITipoBemPatrimonialRepository
     {
         private static TipoBemPatrimonialRepository _Instance;
         /// <summary>

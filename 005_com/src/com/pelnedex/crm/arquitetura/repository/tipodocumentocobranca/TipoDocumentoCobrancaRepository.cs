@@ -7,7 +7,7 @@ using System.Threading.Tasks;
 
 namespace com.pelnedex.crm.arquitetura.repository.tipodocumentocobranca
 {
-    public class TipoDocumentoCobrancaRepository : Repository, ITipoDocumentoCobrancaRepository
+    public class TipoDocumentoCobrancaRepository : Repository<TipoDocumentoCobranca>, ITipoDocumentoCobrancaRepository
     {
         private static TipoDocumentoCobrancaRepository _Instance;
         /// <summary>

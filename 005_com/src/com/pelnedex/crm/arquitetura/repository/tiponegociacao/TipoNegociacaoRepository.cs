@@ -8,7 +8,7 @@ using System.Threading.Tasks;
 
 namespace com.pelnedex.crm.arquitetura.repository.tiponegociacao
 {
-    public class TipoNegociacaoRepository : Repository, ITipoNegociacaoRepository
+    public class TipoNegociacaoRepository : Repository<TipoNegociacao>, ITipoNegociacaoRepository
     {
         private static TipoNegociacaoRepository _Instance;
         /// <summary>

@@ -8,7 +8,7 @@ using System.Threading.Tasks;
 
 namespace com.pelnedex.crm.arquitetura.repository.tipoorigemoportunidadecliente
 {
-    public class TipoOrigemClienteOportunidadeRepository : Repository, ITipoOrigemClienteOportunidadeRepository, IRepository<TipoOrigemClienteOportunidade>
+    public class TipoOrigemClienteOportunidadeRepository : Repository<TipoOrigemClienteOportunidade>, ITipoOrigemClienteOportunidadeRepository, IRepository<TipoOrigemClienteOportunidade>
     {
         #region Singleton
         private static TipoOrigemClienteOportunidadeRepository _Instance;

@@ -1,5 +1,6 @@
 namespace com.pelnedex.crm.arquitetura.repository.unidadedemedida
 {
+using com.pelnedex.crm.domain.unidadedemedida;
     using com.pelnedex.crm.domain.conversaounidademedida;
     using System.Linq;
 

@@ -9,7 +9,7 @@ namespace com.pelnedex.crm.arquitetura.repository.unidadefederativa
 {
     using com.pelnedex.crm.utils;
 
-    public class UnidadeFederativaRepository : Repository, IUnidadeFederativaRepository
+    public class UnidadeFederativaRepository : Repository<UnidadeFederativa>, IUnidadeFederativaRepository
     {
         private static UnidadeFederativaRepository _Instance;
         public static UnidadeFederativaRepository Instance

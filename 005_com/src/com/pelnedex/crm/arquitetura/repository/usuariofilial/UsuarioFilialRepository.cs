@@ -13,7 +13,7 @@ namespace com.pelnedex.crm.arquitetura.repository.usuariofilial
     /// Reads the current user's branches. The user id always comes from MobileContext, never from a
     /// parameter.
     /// </summary>
-    public class UsuarioFilialRepository : Repository, IUsuarioFilialRepository
+    public class UsuarioFilialRepository : Repository<UsuarioFilial>, IUsuarioFilialRepository
     {
 
         private static UsuarioFilialRepository _Instance;

@@ -26,7 +26,7 @@ namespace com.pelnedex.crm.arquitetura.repository.viagem {
     /// Repository for trips, their expenses, attachments, cost splits, surface rows, occupants and
     /// approvals. It is used through the shared Instance.
     /// </summary>
-    public class ViagemRepository : Repository, IViagemRepository {
+    public class ViagemRepository : Repository<Viagem>, IViagemRepository {
         private static ViagemRepository _Instance;
         public static ViagemRepository Instance {
             get {

@@ -1,3 +1,4 @@
+using com.pelnedex.crm.domain.DCLOG;
 using System.Collections.Generic;
 using com.pelnedex.crm.arquitetura.repository;
 

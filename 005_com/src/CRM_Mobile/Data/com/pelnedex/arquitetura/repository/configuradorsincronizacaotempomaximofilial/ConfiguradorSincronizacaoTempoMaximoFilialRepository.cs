@@ -11,7 +11,7 @@ namespace CRM_Mobile.Data.com.pelnedex.arquitetura.repository.configuradorsincro
     /// Reads each branch's maximum time between synchronisations from
     /// CONFIGURADORSINCRONIZACAOTEMPOMAXIMOFILIAL.
     /// </summary>
-    public class ConfiguradorSincronizacaoTempoMaximoFilialRepository : Repository, IRepository<ConfiguradorSincronizacaoTempoMaximoFilial>
+    public class ConfiguradorSincronizacaoTempoMaximoFilialRepository : Repository<ConfiguradorSincronizacaoTempoMaximoFilial>, IRepository<ConfiguradorSincronizacaoTempoMaximoFilial>
     {
         private static ConfiguradorSincronizacaoTempoMaximoFilialRepository _Instance;
 

@@ -11,7 +11,7 @@ namespace CRM_Mobile.Data.com.pelnedex.arquitetura.repository.contacontabilparce
     /// Reads and deletes each partner's yearly ledger-account values in table
     /// CONTACONTABILPARCEIRO.
     /// </summary>
-    public class ContaContabilParceiroRepository : Repository, IContaContabilParceiroRepository, IRepository<ContaContabilParceiro>
+    public class ContaContabilParceiroRepository : Repository<ContaContabilParceiro>, IContaContabilParceiroRepository, IRepository<ContaContabilParceiro>
     {
         private static ContaContabilParceiroRepository _Instance;
 

@@ -9,7 +9,7 @@ namespace CRM_Mobile.Data.com.pelnedex.arquitetura.repository.maquina
     /// <summary>
     /// Stores which monitor products a machine supports, with an active flag for each.
     /// </summary>
-    public class MaquinaSuportaMonitorRepository : Repository, IMaquinaSuportaMonitorRepository, IRepository<MaquinaSuportaMonitor>
+    public class MaquinaSuportaMonitorRepository : Repository<MaquinaSuportaMonitor>, IMaquinaSuportaMonitorRepository, IRepository<MaquinaSuportaMonitor>
     {
         private static MaquinaSuportaMonitorRepository _Instance;
         public static MaquinaSuportaMonitorRepository Instance

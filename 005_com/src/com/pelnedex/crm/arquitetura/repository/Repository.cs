@@ -604,8 +604,9 @@ namespace com.pelnedex.crm.arquitetura.repository
             return this.Execute(sql, arrValue, geraLog);
         }
 
-        public Int32 Execute(String sql, Object[] values, bool geraLog = true)
+        public Int32 Execute(String sql, Object[] values = null, bool geraLog = true)
         {
+            values = values ?? new object[] { };
             DCConnectionSinc cnn = DCConnectionSinc.GetConnectionSinc();
             cnn.CreateCommand(sql, values);
             cnn.CommandText = sql;

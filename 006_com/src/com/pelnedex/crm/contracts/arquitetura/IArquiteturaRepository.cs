@@ -46,7 +46,7 @@ namespace com.pelnedex.crm.contracts.arquitetura
         /// <summary>
         /// Moves the sequence window; the next range bounds may be null.
         /// </summary>
-        void updateDralaTra(decimal sequencia, decimal inicioAtual, decimal finalAtual, decimal? inicioProx, decimal? finalProx);
+        void updateDralaTra(decimal sequencia, decimal? inicioAtual, decimal? finalAtual, decimal? inicioProx = null, decimal? finalProx = null);
 
         void updateDralaTra(decimal sequencia);
 

@@ -81,5 +81,102 @@ namespace com.pelnedex.crm.utils.enuns
             USADAS = 2,
             NOVAS_OU_USADAS = 3
         }
+
+        /// <summary>
+        /// Each value names a query stored as attribute text rather than a database procedure. The
+        /// numbers only identify the entry, and callers read the SQL through the attribute keys
+        /// ("Descricao", "FILTRO", "CORPO_SP"). The texts are those of CRM.DAO.utils.DCEnums.Procedures;
+        /// SP_IDPARCEIRO_CARTEIRA is the partner-portfolio query that the older stack calls
+        /// SP_PARCEIROPORUSUARIO.
+        /// </summary>
+        public enum Procedures
+        {
+            [KeyValueAttribute("Descricao", @" SELECT DISTINCT L.IDLOCAL
+                 FROM USUARIOLOCAL UL
+                INNER JOIN LOCAL L ON L.IDLOCAL = UL.IDLOCAL
+                INNER JOIN USUARIO U ON U.IDUSUARIO = UL.IDUSUARIO
+                                    AND ((U.DATAINICIOVIGENCIATECNICO IS NOT NULL 
+                                      AND CURRENT_DATE BETWEEN DATE(U.DATAINICIOVIGENCIATECNICO) AND COALESCE(U.DATAFIMVIGENCIATECNICO,CURRENT_DATE))
+                                      OR (U.DATAINICIOVIGENCIAVENDEDOR IS NOT NULL 
+                                      AND CURRENT_DATE BETWEEN DATE(U.DATAINICIOVIGENCIAVENDEDOR) AND COALESCE(U.DATAFIMVIGENCIAVENDEDOR,CURRENT_DATE)))
+                WHERE CURRENT_DATE BETWEEN DATE(COALESCE(UL.DATAINICIOVIGENCIA, CURRENT_DATE)) AND COALESCE(UL.DATAFIMVIGENCIA, CURRENT_DATE)
+                  AND U.IDUSUARIO = @IDUSUARIO
+                  AND COALESCE(L.ATIVO, 1) = 1 AND L.ELIMINADO = 0
+
+               UNION 
+
+               SELECT DISTINCT L.IDLOCAL
+                 FROM CIDADEREGIAO CR
+                INNER JOIN LOCAL L ON L.IDCIDADE = CR.IDCIDADE
+                INNER JOIN REGIAO R ON CR.IDREGIAO = R.IDREGIAO AND COALESCE(R.RESTRITO,0) <> 1
+                INNER JOIN USUARIOREGIAO UR ON UR.IDREGIAO = R.IDREGIAO 
+                                           AND CURRENT_DATE BETWEEN DATE(UR.DATAINICIOVIGENCIA) AND COALESCE(UR.DATAFIMVIGENCIA,CURRENT_DATE)
+                INNER JOIN USUARIO U ON U.IDUSUARIO = UR.IDUSUARIO 
+                                    AND ((U.DATAINICIOVIGENCIATECNICO IS NOT NULL 
+                                      AND CURRENT_DATE BETWEEN DATE(U.DATAINICIOVIGENCIATECNICO) AND COALESCE(U.DATAFIMVIGENCIATECNICO,CURRENT_DATE))
+                                      OR (U.DATAINICIOVIGENCIAVENDEDOR IS NOT NULL 
+                                      AND CURRENT_DATE BETWEEN DATE(U.DATAINICIOVIGENCIAVENDEDOR) AND COALESCE(U.DATAFIMVIGENCIAVENDEDOR,CURRENT_DATE)))
+                WHERE CR.ENVIAPARCEIROS = 1
+                  AND CURRENT_DATE BETWEEN DATE(CR.DATAINICIOVIGENCIA) AND COALESCE(CR.DATAFIMVIGENCIA, CURRENT_DATE)
+                  AND U.IDUSUARIO = @IDUSUARIO
+                  AND COALESCE(L.ATIVO, 1) = 1 AND L.ELIMINADO = 0
+
+               UNION
+
+                SELECT DISTINCT L.IDLOCAL
+                 FROM REGIAOLOCAL RL 
+                INNER JOIN LOCAL L ON L.IDLOCAL = RL.IDLOCAL
+                INNER JOIN REGIAO R ON R.IDREGIAO = RL.IDREGIAO AND COALESCE(R.RESTRITO,0) <> 1
+                INNER JOIN USUARIOREGIAO UR ON UR.IDREGIAO = R.IDREGIAO 
+                                           AND CURRENT_DATE BETWEEN DATE(UR.DATAINICIOVIGENCIA) AND COALESCE(DATE(UR.DATAFIMVIGENCIA),CURRENT_DATE)
+                INNER JOIN USUARIO U ON U.IDUSUARIO = UR.IDUSUARIO
+                                    AND ((U.DATAINICIOVIGENCIATECNICO IS NOT NULL 
+                                      AND CURRENT_DATE BETWEEN DATE(U.DATAINICIOVIGENCIATECNICO) AND COALESCE(U.DATAFIMVIGENCIATECNICO,CURRENT_DATE))
+                                      OR (U.DATAINICIOVIGENCIAVENDEDOR IS NOT NULL 
+                                     AND CURRENT_DATE BETWEEN DATE(U.DATAINICIOVIGENCIAVENDEDOR) AND COALESCE(U.DATAFIMVIGENCIAVENDEDOR,CURRENT_DATE)))
+                WHERE CURRENT_DATE BETWEEN DATE(RL.DATAINICIOVIGENCIA) AND COALESCE(RL.DATAFIMVIGENCIA, CURRENT_DATE)
+                  AND U.IDUSUARIO = @IDUSUARIO
+                  AND COALESCE(L.ATIVO, 1) = 1 AND L.ELIMINADO = 0
+
+                UNION 
+
+                SELECT DISTINCT L.IDLOCAL 
+                  FROM USUARIOFILIAL UF 
+                 INNER JOIN LOCAL L ON L.IDFILIAL = UF.IDFILIAL
+                 INNER JOIN USUARIO U ON U.IDUSUARIO = UF.IDUSUARIO
+                                     AND ((U.DATAINICIOVIGENCIATECNICO IS NOT NULL 
+                                       AND CURRENT_DATE BETWEEN DATE(U.DATAINICIOVIGENCIATECNICO) AND COALESCE(U.DATAFIMVIGENCIATECNICO,CURRENT_DATE))
+                                       OR (U.DATAINICIOVIGENCIAVENDEDOR IS NOT NULL 
+                                       AND CURRENT_DATE BETWEEN DATE(U.DATAINICIOVIGENCIAVENDEDOR) AND COALESCE(U.DATAFIMVIGENCIAVENDEDOR,CURRENT_DATE)))
+                 WHERE UF.ENVIAUSUARIOS = 1 
+                   AND CURRENT_DATE BETWEEN DATE(UF.DATAINICIOVIGENCIA) AND COALESCE(UF.DATAFIMVIGENCIA, CURRENT_DATE)
+                   AND U.IDUSUARIO = @IDUSUARIO
+                   AND COALESCE(L.ATIVO, 1) = 1 AND L.ELIMINADO = 0")]
+            SP_LOCALPORUSUARIO = 1,
+
+            [KeyValueAttribute("FILTRO", @"(SELECT P.IDPARCEIRO 
+                                               FROM PARCEIRO P
+                                            INNER JOIN LOCAL L ON L.IDPARCEIRO = P.IDPARCEIRO
+                                             WHERE L.IDLOCAL IN (@SP_LOCALPORUSUARIO))")]
+            [KeyValueAttribute("CORPO_SP", @"SELECT F.IDPARCEIRO FROM @FILTRO F
+                                                                        UNION
+                                                                        SELECT PS.IDPARCEIRO
+                                                                          FROM PARCEIRO P
+                                                                         INNER JOIN PARCEIRO PS ON PS.IDPARCEIRO = P.IDPARCEIROSUPERIOR
+                                                                         WHERE P.IDPARCEIRO IN (SELECT F.IDPARCEIRO FROM @FILTRO F)")]
+            SP_PARCEIROPORUSUARIO = 3,
+
+            [KeyValueAttribute("FILTRO", @"(SELECT P.IDPARCEIRO 
+                                               FROM PARCEIRO P
+                                            INNER JOIN LOCAL L ON L.IDPARCEIRO = P.IDPARCEIRO
+                                             WHERE L.IDLOCAL IN (@SP_LOCALPORUSUARIO))")]
+            [KeyValueAttribute("CORPO_SP", @"SELECT F.IDPARCEIRO FROM @FILTRO F
+                                                                        UNION
+                                                                        SELECT PS.IDPARCEIRO
+                                                                          FROM PARCEIRO P
+                                                                         INNER JOIN PARCEIRO PS ON PS.IDPARCEIRO = P.IDPARCEIROSUPERIOR
+                                                                         WHERE P.IDPARCEIRO IN (SELECT F.IDPARCEIRO FROM @FILTRO F)")]
+            SP_IDPARCEIRO_CARTEIRA = 5
+        }
     }
 }

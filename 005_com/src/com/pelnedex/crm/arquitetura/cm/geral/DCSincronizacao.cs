@@ -335,7 +335,7 @@ namespace com.pelnedex.crm.arquitetura.cm.geral
 				case "String":
 					return valor;
 				case "DateTime":
-					return Convert.ToDateTime (valor, MobileContext.Instance.BR_DateTimeFormat);
+					return Convert.ToDateTime (valor, MobileContext.Instance.get_BR_DateTimeFormat());
 				case "DBNull":
 					// DBNull and unknown type names both map to null.
 					return null;

@@ -38,7 +38,7 @@ namespace com.pelnedex.crm.arquitetura.repository.arquitetura
             }
         }
 
-        public object NextIdSmart { get; set; }
+        public dynamic NextIdSmart { get; set; }
 
         public void insertDCDataBaseLog(byte[] log, decimal syncid, decimal dbid)
         {
@@ -258,7 +258,7 @@ namespace com.pelnedex.crm.arquitetura.repository.arquitetura
             }
         }
 
-        public void updateDralaTra(decimal sequencia, decimal inicioAtual, decimal finalAtual, decimal? inicioProx, decimal? finalProx)
+        public void updateDralaTra(decimal sequencia, decimal? inicioAtual, decimal? finalAtual, decimal? inicioProx = null, decimal? finalProx = null)
         {
             var inicioProxAux = inicioProx.HasValue ? inicioProx.Value.ToString() : "null";
             var finalProxAux = finalProx.HasValue ? finalProx.Value.ToString() : "null";

@@ -7,6 +7,7 @@ using com.pelnedex.crm.domain.dcdatabaselog;
 using com.pelnedex.crm.domain.dclogstate;
 using com.pelnedex.crm.domain.dralatra;
 using com.pelnedex.crm.domain.dcsyncid;
+using com.pelnedex.crm.domain.dcdbid;
 using System;
 using System.Collections.Generic;
 using System.Linq;

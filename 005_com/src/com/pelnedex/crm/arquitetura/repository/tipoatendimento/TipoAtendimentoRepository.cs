@@ -12,7 +12,7 @@ namespace com.pelnedex.crm.arquitetura.repository.tipoatendimento
     /// Repository for visit kinds (TIPODEATENDIMENTO), including the distance-limit columns used
     /// when recording a visit.
     /// </summary>
-    public class TipoAtendimentoRepository : Repository<TipoAtendimento>, contracts.tipoatendimento.ITipoAtendimentoRepository
+    public class TipoAtendimentoRepository : Repository<domain.tipoatendimento.TipoAtendimento>, contracts.tipoatendimento.ITipoAtendimentoRepository
     {
         private static TipoAtendimentoRepository _Instance;
         public static TipoAtendimentoRepository Instance

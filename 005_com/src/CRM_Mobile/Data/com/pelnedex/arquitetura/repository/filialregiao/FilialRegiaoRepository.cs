@@ -43,7 +43,7 @@ namespace CRM_Mobile.Data.com.pelnedex.arquitetura.repository.filialregiao
                                         AND UF.IDUSUARIO = ? 
                                         AND F.IDFILIAL = ?";
 
-            List<FilialRegiao> FilialRegioes = this.Select<FilialRegiao>(Consulta, IDUsuario, IDFilial);
+            List<FilialRegiao> FilialRegioes = this.Select<FilialRegiao>(Consulta, new object[] { IDUsuario, IDFilial });
 
             if (FilialRegioes != null && FilialRegioes.Count > 0)
                 return FilialRegioes.Select(p => p.idRegiao.Value).ToList();

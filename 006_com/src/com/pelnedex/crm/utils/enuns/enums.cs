@@ -15,7 +15,15 @@ namespace com.pelnedex.crm.utils.enuns
         INSERT,
         UPDATE,
         DELETE,
-        SELECT
+        SELECT,
+
+        // The repositories name the same operations in their own words.
+        Nenhum = NONE,
+        Insert = INSERT, Inserting = INSERT, DCInsert = INSERT, Add = INSERT, Create = INSERT, CREATE = INSERT, NOVO = INSERT,
+        INSERIR = INSERT, Inserir = INSERT, inserir = INSERT, INSERCAO = INSERT, Insercao = INSERT, INSERSAO = INSERT,
+        INCLUIR = INSERT, Incluir = INSERT, INCLUSAO = INSERT, Inclusao = INSERT,
+        Update = UPDATE, Updating = UPDATE, DCUpdate = UPDATE, Atualizar = UPDATE, ALTERAR = UPDATE, Alterar = UPDATE,
+        alterar = UPDATE, ALTERACAO = UPDATE, Alteracao = UPDATE, EDICAO = UPDATE, Edicao = UPDATE, editar = UPDATE
     };
 
 
@@ -33,7 +41,17 @@ namespace com.pelnedex.crm.utils.enuns
         FretePorDistanciaAGranel = 4,
         FretePorDistanciaAPercentualSobrePreco = 5,
         FretePorDistanciaAMetroCubico = 6,
-        FretePorCidadeAToneladaSobrePreco = 7
+        FretePorCidadeAToneladaSobrePreco = 7,
+
+        // The order rules name the same types after how the freight is charged: FOB at the
+        // branch, CIF to the customer, priced by weight, distance, order value, volume or city.
+        FOBFilialCIFCliente = FretePorTonelada,
+        FOBFilialCIFClienteComBaseNaDistancia = FretePorDistancia,
+        FOBFilialCIFClienteComBaseNoValorDoPedido = FretePorDistanciaATonelada,
+        FOBFilialCIFClienteComBaseNoVolume = FretePorDistanciaAGranel,
+        FOBFilialCIFClienteParaItensIndustrializadoPedidoCIFComBaseNoValorDoPedido = FretePorDistanciaAPercentualSobrePreco,
+        FOBFilialCIFClienteParaItensIndustrializadoPedidoCIFComBaseNoVolume = FretePorDistanciaAMetroCubico,
+        FOBFilialCIFClienteParaItensIndustrializadoPedidoCIFComBaseNaDistanciaMultimodal = FretePorCidadeAToneladaSobrePreco
     }
 
 

@@ -102,6 +102,8 @@ namespace com.pelnedex.crm.arquitetura.cm.geral
         private static void CriaTabela(SQLiteConnection cx, TableMapping mapping)
         {
             var colunas = mapping.Columns.Where(c => TipoSql(c.ColumnType) != null).ToList();
+            if (colunas.Count == 0)
+                return;
             var existentes = cx.GetTableInfo(mapping.TableName).Select(c => c.Name.ToUpper()).ToList();
 
             if (existentes.Count == 0)

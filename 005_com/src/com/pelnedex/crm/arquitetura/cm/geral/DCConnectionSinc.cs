@@ -196,12 +196,13 @@ namespace com.pelnedex.crm.arquitetura.cm.geral
 				rowAffected = command.ExecuteNonQuery();
 
 				// Only data-changing statements are queued for the sync log; SELECT and CREATE are
-				// skipped, and params are attached to the shared dcQueryLog instance.
+				// skipped. The queued entry keeps its params; the next command gets a new entry.
 				if (geraLog && !(dcQueryLog.getConsulta()).ToUpper().Trim().StartsWith("SELECT") && !dcQueryLog.getConsulta().ToUpper().Trim().StartsWith("CREATE"))
 				{
 					dcQueryLog.setParams(hParams);
 					dcQueryLog.setParamType(hpType);
 					vQueryLogs.Add(dcQueryLog);
+					dcQueryLog = new DCQueryLog();
 				}
 
 				hParams = new Dictionary<decimal, object>();

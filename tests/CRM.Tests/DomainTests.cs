@@ -1,0 +1,133 @@
+using System;
+using System.IO;
+using System.Linq;
+using com.pelnedex.crm.arquitetura.cm.geral;
+using com.pelnedex.crm.arquitetura.repository.arquitetura;
+using com.pelnedex.crm.arquitetura.repository.cache;
+using com.pelnedex.crm.arquitetura.repository.unidadefederativa;
+using com.pelnedex.crm.domain.unidadefederativa;
+using CRM_Mobile.Domain.com.pelnedex.cm.interfaces;
+using SQLite;
+using Xunit;
+
+namespace CRM.Tests
+{
+    /// <summary>
+    /// The older data stack (005/006) on a real database file: the schema from AtualizacaoDB plus
+    /// the sync bookkeeping tables the server delivers with the first sync.
+    /// </summary>
+    [Collection("MobileContext")]
+    public class DomainTests : IDisposable
+    {
+        /// <summary>What the app hands over as Contexto.NextIDSmart.</summary>
+        public class NextIdSmart { public long NextID { get; set; } }
+
+        /// <summary>The app's query cache, set by SplashScreen; nothing is cached here.</summary>
+        private class SemCache : ICacheBO { public void RemoveCacheBySQL(string sql) { } }
+
+        private readonly string pasta;
+
+        public DomainTests()
+        {
+            pasta = Path.Combine(Path.GetTempPath(), "crm-domain-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(pasta);
+            string arquivo = Path.Combine(pasta, "database.db");
+            new SQLiteConnection(arquivo).Close();
+
+            MobileConnection.CloseConnection();
+            MobileContext.Instance.databasePath = arquivo;
+            ArquiteturaRepository.Instance.NextIdSmart = new NextIdSmart();
+            CacheRepository._ICacheBO = new SemCache();
+
+            AtualizacaoDB.AtualizaBancoDeDados(null, null);
+
+            var cx = MobileConnection.connection;
+            cx.Execute("CREATE TABLE DRALATRA (SEQUENCIA NUMERIC, INICIOATUAL INTEGER, FINALATUAL INTEGER, INICIOPROX INTEGER, FINALPROX INTEGER, ULTIMASEQUENCIA INTEGER, SOLICITARFAIXA INTEGER)");
+            cx.Execute("CREATE TABLE DCANALISALOG (IDDCANALISALOG INTEGER PRIMARY KEY, IDTABLE INTEGER, TABLENAME VARCHAR)");
+            cx.Execute("CREATE TABLE DCSYNCID (SYNCID INTEGER)");
+            cx.Execute("CREATE TABLE DCTABLENAME (IDTABLE INTEGER, TABLENAME VARCHAR, ORDEM NUMERIC, PRIMARYKEY VARCHAR, LIMITEDIASENVIOCAMPOIMAGEM INTEGER)");
+            cx.Execute("CREATE TABLE DCDATABASELOG (LOG BLOB, SYNCID NUMERIC, DBID NUMERIC)");
+            cx.Execute("CREATE TABLE DCDATACHANGED (SYNCID NUMERIC, ID INTEGER, TABLENAME VARCHAR, COMMAND NUMERIC, XML BLOB)");
+            cx.Execute("CREATE TABLE CIDADE (IDCIDADE INTEGER, DESCRICAO VARCHAR, IDUNIDADEFEDERATIVA INTEGER)");
+            cx.Execute("INSERT INTO DCSYNCID (SYNCID) VALUES (0)");
+            cx.Execute("INSERT INTO DCTABLENAME (IDTABLE, TABLENAME, PRIMARYKEY) VALUES (1, 'UNIDADEFEDERATIVA', 'IDUNIDADEFEDERATIVA')");
+        }
+
+        public void Dispose()
+        {
+            MobileConnection.CloseConnection();
+            MobileContext.Instance.databasePath = null;
+            try { Directory.Delete(pasta, true); } catch (IOException) { }
+        }
+
+        private static void Faixa(long? sequencia, long? inicioAtual, long? finalAtual, long? inicioProx, long? finalProx)
+        {
+            var cx = MobileConnection.connection;
+            cx.Execute("DELETE FROM DRALATRA");
+            cx.Execute("INSERT INTO DRALATRA (SEQUENCIA, INICIOATUAL, FINALATUAL, INICIOPROX, FINALPROX) VALUES (?, ?, ?, ?, ?)",
+                sequencia, inicioAtual, finalAtual, inicioProx, finalProx);
+        }
+
+        [Fact]
+        public void SavedStateIsReadBackAndLoggedForTheSync()
+        {
+            Assert.Empty(AtualizacaoDB.ListPendingMigrations(AtualizacaoDB.ListExecutedMigrations()));
+            Faixa(500, 500, 400, null, null);
+
+            var uf = new UnidadeFederativa { sigla = "PR", descricao = "Paraná" };
+            Assert.True(UnidadeFederativaRepository.Instance.Salvar(uf));
+            Assert.Equal(500, uf.idUnidadeFederativa);
+
+            // The state is only found through a city that points at it.
+            Assert.Null(UnidadeFederativaRepository.Instance.findUnidadeFederativa(500m));
+            MobileConnection.connection.Execute("INSERT INTO CIDADE (IDCIDADE, DESCRICAO, IDUNIDADEFEDERATIVA) VALUES (1, 'Curitiba', 500)");
+            var lida = UnidadeFederativaRepository.Instance.findUnidadeFederativa(500m);
+            Assert.Equal("Paraná", lida.descricao);
+            Assert.Equal("PR", lida.sigla);
+
+            var cx = MobileConnection.connection;
+            Assert.Equal(499, cx.ExecuteScalar<long>("SELECT SEQUENCIA FROM DRALATRA"));
+            Assert.Equal(1, cx.ExecuteScalar<int>("SELECT COUNT(*) FROM DCDATACHANGED WHERE TABLENAME = 'UNIDADEFEDERATIVA' AND ID = 500 AND COMMAND = 1"));
+            string log = System.Text.Encoding.UTF8.GetString(cx.ExecuteScalar<byte[]>("SELECT LOG FROM DCDATABASELOG"));
+            Assert.Contains("INSERT INTO UNIDADEFEDERATIVA", log);
+            Assert.Contains("Paraná", log);
+
+            // An update of the same row is logged as command 2.
+            uf.descricao = "Parana";
+            Assert.True(UnidadeFederativaRepository.Instance.Salvar(uf));
+            Assert.Equal("Parana", UnidadeFederativaRepository.Instance.findUnidadeFederativa(500m).descricao);
+            Assert.Equal(1, cx.ExecuteScalar<int>("SELECT COUNT(*) FROM DCDATACHANGED WHERE ID = 500 AND COMMAND = 2"));
+        }
+
+        [Fact]
+        public void ChangesOfTablesTheSyncDoesNotKnowAreNotLogged()
+        {
+            MobileConnection.connection.Execute("DELETE FROM DCTABLENAME");
+            Faixa(500, 500, 400, null, null);
+
+            Assert.True(UnidadeFederativaRepository.Instance.Salvar(new UnidadeFederativa { sigla = "SC" }));
+
+            Assert.Equal(0, MobileConnection.connection.ExecuteScalar<int>("SELECT COUNT(*) FROM DCDATACHANGED"));
+        }
+
+        [Fact]
+        public void IdsSkipTakenOnesAndMoveToTheNextRangeWhenTheCurrentOneIsUsedUp()
+        {
+            Faixa(500, 500, 400, 300, 200);
+            MobileConnection.connection.Execute("INSERT INTO UNIDADEFEDERATIVA (IDUNIDADEFEDERATIVA, SIGLA) VALUES (500, 'XX')");
+            Assert.Equal(499, DralaTra.getInstance().getNextID("UNIDADEFEDERATIVA"));
+
+            // The current range ends at 400: below it the reserved next range takes over.
+            Faixa(399, 500, 400, 300, 200);
+            Assert.Equal(300, DralaTra.getInstance().getNextID("UNIDADEFEDERATIVA"));
+            var seq = DralaTra.getInstance().getSequence();
+            Assert.Equal(299m, seq.sequencia);
+            Assert.Equal(300, seq.inicioAtual);
+            Assert.Equal(200, seq.finalAtual);
+
+            // With no range left no id is given.
+            Faixa(399, 500, 400, null, null);
+            Assert.Equal(0, DralaTra.getInstance().getNextID("UNIDADEFEDERATIVA"));
+        }
+    }
+}

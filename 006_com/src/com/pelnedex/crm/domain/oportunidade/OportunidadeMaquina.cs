@@ -2,8 +2,31 @@ using SQLite;
 
 namespace com.pelnedex.crm.domain.oportunidade
 {
+    /// <summary>
+    /// Machine the partner owns, noted on an opportunity.
+    /// </summary>
     [Table("OPORTUNIDADEMAQUINA")]
     public class OportunidadeMaquina
     {
+        [PrimaryKey, Column("IDOPORTUNIDADEMAQUINA")]
+        public long IDOportunidadeMaquina { get; set; }
+
+        [Column("IDOPORTUNIDADE")]
+        public long? IDOportunidade { get; set; }
+
+        [Column("IDMAQUINA")]
+        public long? IDMaquina { get; set; }
+
+        [Column("MAQUINA")]
+        public string NomeMaquina { get; set; }
+
+        [Column("IDPRODUTO")]
+        public long? IDProduto { get; set; }
+
+        [Column("ANO")]
+        public decimal? Ano { get; set; }
+
+        [Column("VALOR")]
+        public decimal? Valor { get; set; }
     }
 }

@@ -2,8 +2,43 @@ using SQLite;
 
 namespace com.pelnedex.crm.domain.oportunidade
 {
+    /// <summary>
+    /// Product offered on an opportunity, with quantity and price.
+    /// </summary>
     [Table("OPORTUNIDADE_PRODUTO")]
     public class Oportunidade_Produto
     {
+        [PrimaryKey, Column("IDOPORTUNIDADE_PRODUTO")]
+        public long IDOportunidade_Produto { get; set; }
+
+        [Column("IDOPORTUNIDADE")]
+        public long IDOportunidade { get; set; }
+
+        [Column("IDPRODUTO")]
+        public long IDProduto { get; set; }
+
+        [Column("CODIGO")]
+        public string Codigo { get; set; }
+
+        [Column("PRODUTO")]
+        public string NomeProduto { get; set; }
+
+        [Column("IDTABELADEPRECO")]
+        public long IDTabelaDePreco { get; set; }
+
+        [Column("QUANTIDADE")]
+        public decimal? Quantidade { get; set; }
+
+        [Column("SIGLA")]
+        public string Sigla { get; set; }
+
+        [Column("VALOR")]
+        public decimal? Valor { get; set; }
+
+        [Ignore]
+        public decimal? QuantidadeDisponivel { get; set; }
+
+        [Ignore]
+        public bool GerarPedido { get; set; }
     }
 }

@@ -2,8 +2,19 @@ using SQLite;
 
 namespace com.pelnedex.crm.domain.tipoocorrencia
 {
-    [Table("TIPOOCORRENCIA")]
+    /// <summary>
+    /// Kind of crop occurrence.
+    /// </summary>
+    [Table("TIPODEOCORRENCIA")]
     public class TipoOcorrencia
     {
+        [PrimaryKey, Column("IDTIPODEOCORRENCIA")]
+        public long idTipoOcorrencia { get; set; }
+
+        [Column("CODIGO")]
+        public string codigo { get; set; }
+
+        [Column("DESCRICAO")]
+        public string descricao { get; set; }
     }
 }

@@ -2,8 +2,16 @@ using SQLite;
 
 namespace com.pelnedex.crm.domain.tipoplantio
 {
-    [Table("TIPOPLANTIO")]
+    /// <summary>
+    /// Kind of planting.
+    /// </summary>
+    [Table("TIPODEPLANTIO")]
     public class TipoPlantio
     {
+        [PrimaryKey, Column("IDTIPODEPLANTIO")]
+        public long idTipoPlantio { get; set; }
+
+        [Column("DESCRICAO")]
+        public string descricao { get; set; }
     }
 }

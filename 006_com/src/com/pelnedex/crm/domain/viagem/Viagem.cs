@@ -1,9 +1,121 @@
+using System;
 using SQLite;
 
 namespace com.pelnedex.crm.domain.viagem
 {
+    /// <summary>
+    /// Trip of a user: departure and arrival (date, km, position), vehicle and the approval flags of
+    /// a trip request.
+    /// </summary>
     [Table("VIAGEM")]
     public class Viagem
     {
+        [PrimaryKey, Column("IDVIAGEM")]
+        public long idViagem { get; set; }
+
+        [Column("IDUSUARIO")]
+        public long? idUsuario { get; set; }
+
+        [Column("IDTIPODEVIAGEM")]
+        public long? idTipoViagem { get; set; }
+
+        [Column("IDVEICULO")]
+        public long? idVeiculo { get; set; }
+
+        [Column("VEICULO_PLACA")]
+        public string veiculo_placa { get; set; }
+
+        [Column("DATASAIDA")]
+        public DateTime? dataSaida { get; set; }
+
+        [Column("HORASAIDA")]
+        public string horaSaida { get; set; }
+
+        [Column("DATACHEGADA")]
+        public DateTime? dataChegada { get; set; }
+
+        [Column("HORACHEGADA")]
+        public string horaChegada { get; set; }
+
+        [Column("KMSAIDA")]
+        public decimal? kmSaida { get; set; }
+
+        [Column("KMCHEGADA")]
+        public decimal? kmChegada { get; set; }
+
+        [Column("KMTOTAL")]
+        public decimal? kmTotal { get; set; }
+
+        [Column("ORIGEM")]
+        public string origem { get; set; }
+
+        [Column("DESTINO")]
+        public string destino { get; set; }
+
+        [Column("OBSERVACAO")]
+        public string observacao { get; set; }
+
+        [Column("VALOR")]
+        public decimal? valor { get; set; }
+
+        [Column("DATACADASTRO")]
+        public DateTime? dataCadastro { get; set; }
+
+        [Column("LATITUDE")]
+        public decimal? latitude { get; set; }
+
+        [Column("LONGITUDE")]
+        public decimal? longitude { get; set; }
+
+        [Column("LATITUDESAIDA")]
+        public decimal? latitudeSaida { get; set; }
+
+        [Column("LONGITUDESAIDA")]
+        public decimal? longitudeSaida { get; set; }
+
+        [Column("LATITUDECHEGADA")]
+        public decimal? latitudeChegada { get; set; }
+
+        [Column("LONGITUDECHEGADA")]
+        public decimal? longitudeChegada { get; set; }
+
+        [Column("IDJUSTIFICATIVA")]
+        public long? idJustificativa { get; set; }
+
+        [Column("IDPARCEIROAPROVADOR")]
+        public long? idParceiroAprovador { get; set; }
+
+        [Column("IDUSUARIOVIAGEM")]
+        public long? idUsuarioViagem { get; set; }
+
+        [Column("IDVIAGEMREQUISICAO")]
+        public long? idViagemRequisicao { get; set; }
+
+        [Column("REQUISICAO")]
+        public bool requisicao { get; set; }
+
+        [Column("REQUISICAOFECHADA")]
+        public bool requisicaoFechada { get; set; }
+
+        [Column("REQUISICAOCANCELADA")]
+        public bool requisicaoCancelada { get; set; }
+
+        [Column("REQUISICAOUTILIZADA")]
+        public bool requisicaoUtilizada { get; set; }
+
+        [Column("APROVADA")]
+        public bool aprovada { get; set; }
+
+        [Column("REPROVADA")]
+        public bool reprovada { get; set; }
+
+        [Column("SINCRONIZADA")]
+        public bool sincronizada { get; set; }
+
+        [Ignore]
+        public bool novo { get; set; }
+
+        [Ignore]
+        public bool excluido { get; set; }
     }
 }

@@ -32,6 +32,8 @@ namespace com.pelnedex.crm.domain.usuario
         public bool? licenciado { get; set; }
         [Column("ROOT")]
         public bool? root { get; set; }
+        [Column("EXIBESEGMENTACAO")]
+        public int? exibeSegmentacao { get; set; }
 
         public override string ToString()
         {

@@ -16,7 +16,7 @@ namespace com.pelnedex.crm.arquitetura.repository.aniversariantes
     public class AniversariantesRepository : Repository<Aniversariante>, IAniversariantesRepository
     {
 
-        private string SP_LOCALPORUSUARIO = utils.enuns.Attributes.KeyValueAttribute.GetFirst("Descricao", utils.enuns.DCEnums.Procedures.SP_LOCAPORUSUARIO).GetValue<string>().Replace("@IDUSUARIO", MobileContext.Instance.getIdUsuario().ToString());
+        private string SP_LOCALPORUSUARIO = utils.enuns.Attributes.KeyValueAttribute.GetFirst("Descricao", utils.enuns.DCEnums.Procedures.SP_LOCALPORUSUARIO).GetValue<string>().Replace("@IDUSUARIO", MobileContext.Instance.getIdUsuario().ToString());
 
         private static AniversariantesRepository _Instance;
         /// <summary>

@@ -16,7 +16,7 @@ namespace com.pelnedex.crm.arquitetura.repository.pedidovenda
     /// </summary>
     public class PedidoVendaRepository : Repository
     {
-        private string SP_LOCALPORUSUARIO = KeyValueAttribute.GetFirst("Descricao", DCEnums.Procedures.SP_LOCAISPORUSUARIO).GetValue<string>();
+        private string SP_LOCALPORUSUARIO = KeyValueAttribute.GetFirst("Descricao", DCEnums.Procedures.SP_LOCALPORUSUARIO).GetValue<string>();
 
         private static PedidoVendaRepository _Instance;
 

@@ -1,3 +1,4 @@
+using com.pelnedex.crm.domain.tipodejustificativa;
 using System.Collections.Generic;
 
 namespace com.pelnedex.crm.arquitetura.repository.tipodejustificativa

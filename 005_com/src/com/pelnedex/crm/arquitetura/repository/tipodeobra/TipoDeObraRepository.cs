@@ -1,3 +1,4 @@
+using com.pelnedex.crm.domain.obra;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 

@@ -1,3 +1,4 @@
+using com.pelnedex.crm.domain.solicitacao;
 using System;
 using System.Collections.Generic;
 using System.Linq;

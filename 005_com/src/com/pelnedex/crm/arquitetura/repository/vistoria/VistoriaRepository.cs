@@ -475,7 +475,7 @@ namespace com.pelnedex.crm.arquitetura.repository.vistoria
                 idSafra,
                 idVinculoImobiliario,
                 idTalhao,
-                DCEnums.TipoEventoOcorrenciaVistoria.Vistoria,
+                DCEnums.TipoEventoOcorrenciaVistoria.VISTORIA,
                 (long)idVistoria, ProdutividadeTela, AreaTela, 0, idtalhaoFisico, idvariedade);
         }
 

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using com.pelnedex.crm.arquitetura.cm.geral;
+using com.pelnedex.crm.arquitetura.regras.geral;
 using com.pelnedex.crm.arquitetura.repository.arquitetura;
 using com.pelnedex.crm.arquitetura.repository.cache;
 using com.pelnedex.crm.arquitetura.repository.unidadefederativa;
@@ -128,6 +129,21 @@ namespace CRM.Tests
             // With no range left no id is given.
             Faixa(399, 500, 400, null, null);
             Assert.Equal(0, DralaTra.getInstance().getNextID("UNIDADEFEDERATIVA"));
+        }
+
+        [Fact]
+        public void OrderQuantitiesMustBeMultiplesOfTheSalesUnit()
+        {
+            Assert.True(RegraGeral.isMultiplo(1.5m, 0.5m));
+            Assert.False(RegraGeral.isMultiplo(1.6m, 0.5m));
+            Assert.True(RegraGeral.isMultiplo(0m, 0.5m));
+
+            Assert.Equal(3m, RegraGeral.getProximoMultiplo(2.2m, 1m));
+            Assert.Equal(4.5m, RegraGeral.getProximoMultiplo(3m, 1.5m));
+            Assert.Null(RegraGeral.getProximoMultiplo(2m, 0m));
+
+            Assert.Equal(2.34m, RegraGeral.ajustaValor(2.345m, 2));
+            Assert.Null(RegraGeral.ajustaValor((decimal?)null, 2));
         }
     }
 }

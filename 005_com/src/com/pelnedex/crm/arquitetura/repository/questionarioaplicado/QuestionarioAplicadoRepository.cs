@@ -21,7 +21,7 @@ namespace com.pelnedex.crm.arquitetura.repository.questionarioaplicado
     /// Reads and writes applied questionnaires and works out which are still due for a partner. It
     /// is reached through the Instance property.
     /// </summary>
-    public class QuestionarioAplicadoRepository : Repository<QuestionarioAplicado>, com.pelnedex.crm.contracts.questionarioaplicado.IQuestionarioAplicadoRepository
+    public partial class QuestionarioAplicadoRepository : Repository<QuestionarioAplicado>, com.pelnedex.crm.contracts.questionarioaplicado.IQuestionarioAplicadoRepository
     {
         private static QuestionarioAplicadoRepository _Instance;
 

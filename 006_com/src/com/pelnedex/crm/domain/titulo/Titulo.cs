@@ -1,44 +1,16 @@
-using System;
 using SQLite;
 
 namespace com.pelnedex.crm.domain.titulo
 {
     /// <summary>
-    /// Receivable of a partner for the financial summary; the numbered columns are the summary's
-    /// groups (description, count, value).
+    /// Overdue receivables of a partner for the financial summary, by group: description, count and
+    /// value of each of the five groups.
     /// </summary>
     [Table("TITULO")]
     public class Titulo
     {
         [Column("IDPARCEIRO")]
         public long? idParceiro { get; set; }
-
-        [Column("NOME")]
-        public string nome { get; set; }
-
-        [Column("NUMEROTITULO")]
-        public decimal? numeroTitulo { get; set; }
-
-        [Column("NUMEROPARCELA")]
-        public decimal? numeroParcela { get; set; }
-
-        [Column("TIPODOCUMENTOCOBRANCA")]
-        public string tipoDocumentoCobranca { get; set; }
-
-        [Column("DESCRICAO")]
-        public string descricao { get; set; }
-
-        [Column("DATAVENCIMENTO")]
-        public DateTime? dataVencimento { get; set; }
-
-        [Column("DATAPAGAMENTO")]
-        public DateTime? dataPagamento { get; set; }
-
-        [Column("DIASATRASO")]
-        public string diasAtraso { get; set; }
-
-        [Column("VALOR")]
-        public decimal? valor { get; set; }
 
         [Column("DESCRICAO1")]
         public string descricao1 { get; set; }

@@ -2,7 +2,6 @@ using com.pelnedex.crm.arquitetura.cm.geral;
 
 using System;
 using System.Collections.Generic;
-using System.DCExtension;
 using System.Linq;
 using com.pelnedex.crm.arquitetura.repository.itemquestionarioaplicado;
 using com.pelnedex.crm.arquitetura.repository.questionarioaplicado;

@@ -41,13 +41,13 @@ namespace com.pelnedex.crm.arquitetura.repository.Titulos
 
         private static string PreparaSQLFindTitulos(Boolean vencidos, Boolean avencer, long idparceiro)
         {
-            var spLocal = KeyValueAttribute.GetFirst("Descricao", DCEnums.Procedures.spLocalPorUsuario).GetValue<string>();
-            var spFiltro = KeyValueAttribute.GetFirst("FILTRO", DCEnums.Procedures.spListaParceirosComRelacionamento).GetValue<string>();
+            var spLocal = KeyValueAttribute.GetFirst("Descricao", DCEnums.Procedures.SP_LOCALPORUSUARIO).GetValue<string>();
+            var spFiltro = KeyValueAttribute.GetFirst("FILTRO", DCEnums.Procedures.SP_PARCEIROPORUSUARIO).GetValue<string>();
             // The filter's placeholder is filled before the filter goes into the body. @IDUSUARIO
             // is replaced after @FILTRO, so any @IDUSUARIO inside the filter text is resolved too.
             // Reversing the steps would leave placeholders unresolved.
             spFiltro = spFiltro.Replace("@SP_LOCALPORUSUARIO", spLocal);
-            var spCorpo = KeyValueAttribute.GetFirst("CORPO_SP", DCEnums.Procedures.spListaParceirosComRelacionamento).GetValue<string>();
+            var spCorpo = KeyValueAttribute.GetFirst("CORPO_SP", DCEnums.Procedures.SP_PARCEIROPORUSUARIO).GetValue<string>();
             spCorpo = spCorpo
                         .Replace("@FILTRO", spFiltro)
                         .Replace("@IDUSUARIO", MobileContext.Instance.getIdUsuario().ToString());

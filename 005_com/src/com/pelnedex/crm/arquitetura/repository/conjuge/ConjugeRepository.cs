@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using com.pelnedex.crm.arquitetura.@base;
 using com.pelnedex.crm.domain.conjuge;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.arquitetura.regras.parceiro;

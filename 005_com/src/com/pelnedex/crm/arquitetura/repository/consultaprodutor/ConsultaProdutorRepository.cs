@@ -1,4 +1,3 @@
-using com.pelnedex.crm.arquitetura.@base;
 using com.pelnedex.crm.contracts.consultaprodutor;
 using com.pelnedex.crm.domain.dadoshistorico;
 using com.pelnedex.crm.domain.dadosprodutor;

@@ -1,4 +1,3 @@
-using com.pelnedex.crm.arquitetura.@base;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.domain.controlesanitario;
 using com.pelnedex.crm.utils.enuns;

@@ -12,7 +12,7 @@ namespace CRM_Mobile.Data.com.pelnedex.arquitetura.repository.rebanhopotencial
     /// Reads and writes the PROPRIEDADEREBANHOPOTENCIAL links and the REBANHOPOTENCIAL survey rows
     /// they point to.
     /// </summary>
-    public class RebanhoPotencialRepository : com.pelnedex.crm.arquitetura.repository.Repository, com.pelnedex.crm.contracts.IRepository<RebanhoPotencial>
+    public class RebanhoPotencialRepository : global::com.pelnedex.crm.arquitetura.repository.Repository, global::com.pelnedex.crm.contracts.IRepository<RebanhoPotencial>
     {
         #region Singleton
 

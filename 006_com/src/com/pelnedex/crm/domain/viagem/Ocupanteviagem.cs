@@ -1,0 +1,25 @@
+using SQLite;
+
+namespace com.pelnedex.crm.domain.viagem
+{
+    /// <summary>
+    /// User travelling on a trip, to share its expenses; Checked marks the ones chosen.
+    /// </summary>
+    public class Ocupanteviagem
+    {
+        [Column("IDUSUARIO")]
+        public long Id { get; set; }
+
+        [Column("LOGIN")]
+        public string Login { get; set; }
+
+        [Column("USUARIO")]
+        public string Usuario { get; set; }
+
+        [Column("CHECKED")]
+        public bool Checked { get; set; }
+
+        [Ignore]
+        public int Qtd_AreaNegocio { get; set; }
+    }
+}

@@ -1,0 +1,25 @@
+using SQLite;
+
+namespace com.pelnedex.crm.domain.viagem
+{
+    /// <summary>
+    /// Approver of a trip request and the approval step it answers for.
+    /// </summary>
+    public class TipoDeAprovador
+    {
+        [Column("IDTIPODEAPROVADOR")]
+        public long? IdTipoDeAprovador { get; set; }
+
+        [Column("DESCRICAO")]
+        public string Descricao { get; set; }
+
+        [Column("IDUSUARIO")]
+        public long? IdUsuario { get; set; }
+
+        [Column("NOME")]
+        public string Nome { get; set; }
+
+        [Column("IDAPROVACAODEVIAGEM")]
+        public long? IdAprovacaoDeViagem { get; set; }
+    }
+}

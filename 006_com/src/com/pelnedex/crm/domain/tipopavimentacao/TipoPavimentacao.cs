@@ -24,7 +24,7 @@ namespace com.pelnedex.crm.domain.tipopavimentacao
         public long? idTabelaKm { get; set; }
 
         [Column("IDTABELAKMVIAGEM")]
-        public long? idTabelaKmViagem { get; set; }
+        public long idTabelaKmViagem { get; set; }
 
         [Column("IDVIAGEM")]
         public long? idViagem { get; set; }

@@ -11,7 +11,7 @@ namespace com.pelnedex.crm.domain.viagem
     public class Viagem
     {
         [PrimaryKey, Column("IDVIAGEM")]
-        public long idViagem { get; set; }
+        public long? idViagem { get; set; }
 
         [Column("IDUSUARIO")]
         public long? idUsuario { get; set; }
@@ -86,7 +86,7 @@ namespace com.pelnedex.crm.domain.viagem
         public long? idParceiroAprovador { get; set; }
 
         [Column("IDUSUARIOVIAGEM")]
-        public long? idUsuarioViagem { get; set; }
+        public long idUsuarioViagem { get; set; }
 
         [Column("IDVIAGEMREQUISICAO")]
         public long? idViagemRequisicao { get; set; }

@@ -1,4 +1,5 @@
 using CRM_Mobile.Domain;
+using com.pelnedex.crm.domain.pedido;
 using CRM_Mobile.Domain.com.pelnedex.cm.domain.cotacao;
 using com.pelnedex.crm.arquitetura.repository.prazocondicaodepagamento;
 using com.pelnedex.crm.arquitetura.cm.geral;

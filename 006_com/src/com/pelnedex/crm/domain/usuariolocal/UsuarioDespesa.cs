@@ -1,0 +1,23 @@
+using SQLite;
+
+namespace com.pelnedex.crm.domain.usuariolocal
+{
+    /// <summary>
+    /// Expense limit of a user for one kind of expense: per expense and per month.
+    /// </summary>
+    [Table("USUARIODESPESA")]
+    public class UsuarioDespesa
+    {
+        [Column("IDUSUARIO")]
+        public long? IdUsuario { get; set; }
+
+        [Column("IDDESPESA")]
+        public long? IdDespesa { get; set; }
+
+        [Column("VALOR")]
+        public decimal Valor { get; set; }
+
+        [Column("VALORMENSAL")]
+        public decimal? ValorMensal { get; set; }
+    }
+}

@@ -104,6 +104,49 @@ namespace com.pelnedex.crm.domain.pedido
         }
         [Column("IDITEMPEDIDOMULTISELECAO")]
         public long idItemPedidoMultiSelecao { get; set; }
+        /// <summary>
+        /// Row number of the product search the item came from (read from the search's reader).
+        /// </summary>
+        [Ignore]
+        public int ID { get; set; }
+        [Column("DESCRICAOPRODUTO")]
+        public string descricaoProduto { get; set; }
+        [Column("MARCAPRODUTO")]
+        public string marcaProduto { get; set; }
+        [Column("CATEGORIAPRODUTO")]
+        public string categoriaProduto { get; set; }
+        [Column("PESOBRUTOLITRAGEMPRODUTO")]
+        public decimal? pesoBrutoLitragemProdutoDecimal { get; set; }
+        [Column("PESOLIQUIDOPRODUTO")]
+        public decimal? pesoLiquidoProdutoDecimal { get; set; }
+        [Column("IPPPRODUTO")]
+        public string ippProduto { get; set; }
+        [Column("OBSERVACAOIPPPRODUTO")]
+        public string observacaoIppProduto { get; set; }
+        [Column("CODIGOBARRASPRODUTO")]
+        public string codigoBarrasProduto { get; set; }
+        [Column("DESCRICAOUNIDADE")]
+        public string descricaoUnidade { get; set; }
+        [Column("CODIGOUNIDADE")]
+        public string codigoUnidade { get; set; }
+        [Column("OBSERVACAOITEMTABELADEPRECO")]
+        public string observacaoItemTabelaDePreco { get; set; }
+        [Column("IDCONFIGURACAOCOMPRAMINIMAIDEALDOCLIENTE")]
+        public long? idConfiguracaoCompraMinimaIdealDoCliente { get; set; }
+        [Column("DESCRICAOCONFIGURACAOCOMPRAMINIMAIDEALDOCLIENTE")]
+        public string descricaoConfiguracaoCompraMinimaIdealDoCliente { get; set; }
+        [Column("IDDESCONTOPROGRESSIVO")]
+        public long? idDescontoProgressivo { get; set; }
+        [Column("DESCRICAOTABELADEPRECO")]
+        public string descricaoTabelaDePreco { get; set; }
+        /// <summary>
+        /// Week the item's price row is valid for; the product search keeps the rows whose week
+        /// holds the visit date.
+        /// </summary>
+        [Column("DATAINICIALSEMANA")]
+        public DateTime? dataInicialSemana { get; set; }
+        [Column("DATAFINALSEMANA")]
+        public DateTime? dataFinalSemana { get; set; }
         [Column("IDPEDIDOMULTISELECAO")]
         public long idPedidoMultiSelecao { get; set; }
         [Column("IDCLASSEPRODUTO")]

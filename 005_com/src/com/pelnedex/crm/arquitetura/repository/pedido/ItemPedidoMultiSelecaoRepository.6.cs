@@ -51,7 +51,7 @@ namespace com.pelnedex.crm.arquitetura.repository.pedido
 
                 // Keeps only rows whose IDFILIAISESTOQUEVENCIDO is null or empty. A null result
                 // from SelectAsync stays null instead of becoming an empty list.
-                lstCDP = lstTemp != null ? lstTemp.Where(x => x.IDFILIAISESTOQUEVENCIDO == null || x.IDFILIAISESTOQUEVENCIDO == "").ToList() : null;
+                lstCDP = lstTemp != null ? lstTemp.Where(x => x.idFiliaisEstoqueVencido == null || x.idFiliaisEstoqueVencido == "").ToList() : null;
             }
             catch (Exception ex)
             {
@@ -66,7 +66,7 @@ namespace com.pelnedex.crm.arquitetura.repository.pedido
                     /*executando a busca novamente*/
                     var lstTemp = await SelectAsync<CondicaoDePagamento>(sql, usuarioFilter.ToArray(), "");
 
-                    lstCDP = lstTemp != null ? lstTemp.Where(x => x.IDFILIAISESTOQUEVENCIDO == null || x.IDFILIAISESTOQUEVENCIDO == "").ToList() : null;
+                    lstCDP = lstTemp != null ? lstTemp.Where(x => x.idFiliaisEstoqueVencido == null || x.idFiliaisEstoqueVencido == "").ToList() : null;
                 }
 
                 else

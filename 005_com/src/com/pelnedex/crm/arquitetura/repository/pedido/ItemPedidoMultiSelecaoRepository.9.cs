@@ -226,7 +226,7 @@ namespace com.pelnedex.crm.arquitetura.repository.pedido
                         {
                             // Repeated product and price item pairs are skipped. The first row in
                             // description order is the one kept.
-                            if (controle.ContainsKey((long)item.IdProduto) && controle[(long)item.IdProduto].ContainsKey((long)item.IdItemTabelaPreco))
+                            if (controle.ContainsKey((long)item.idProduto) && controle[(long)item.idProduto].ContainsKey((long)item.idItemTabelaDePreco))
                             {
                                 continue;
                             }
@@ -235,17 +235,17 @@ namespace com.pelnedex.crm.arquitetura.repository.pedido
                             // and is not overwritten for later items.
                             if (DCParametro.getParameterValue("_PEDIDO_PM_CONDICAO_PAGAMENTO_PADRAO_") == null)
                             {
-                                DCParametro.SetParametroTemporario(-2, "_PEDIDO_PM_CONDICAO_PAGAMENTO_PADRAO_", "" + item.IdCondicaoPagamento);
+                                DCParametro.SetParametroTemporario(-2, "_PEDIDO_PM_CONDICAO_PAGAMENTO_PADRAO_", "" + item.idCondicaoDePagamento);
                             }
 
-                            if (controle.ContainsKey((long)item.IdProduto))
+                            if (controle.ContainsKey((long)item.idProduto))
                             {
-                                controle[(long)item.IdProduto].Add((long)item.IdItemTabelaPreco, "ok");
+                                controle[(long)item.idProduto].Add((long)item.idItemTabelaDePreco, "ok");
                             }
                             else
                             {
-                                controle.Add((long)item.IdProduto, new Dictionary<long, string>());
-                                controle[(long)item.IdProduto].Add((long)item.IdItemTabelaPreco, "ok");
+                                controle.Add((long)item.idProduto, new Dictionary<long, string>());
+                                controle[(long)item.idProduto].Add((long)item.idItemTabelaDePreco, "ok");
                             }
 
                             // A null result means the item has no valid price under the table
@@ -260,8 +260,8 @@ namespace com.pelnedex.crm.arquitetura.repository.pedido
                                 // The minimum and maximum prices are appended to the payment
                                 // condition text shown to the user, using the "n" number format of
                                 // the current culture.
-                                aux.DescricaoCondicaoPagamento += " - preco minimo: " + aux.PrecoMinimoItemTabelaPreco.ToString("n") + " preco maximo " + aux.PrecoMaximoItemTabelaPreco.ToString("n");
-                                item.DescricaoCondicaoPagamento += " - preco minimo: " + item.PrecoMinimoItemTabelaPreco.ToString("n") + " preco maximo " + item.PrecoMaximoItemTabelaPreco.ToString("n");
+                                aux.descricaoCondicaoDePagamento += " - preco minimo: " + aux.precoMinimoTabelaDePreco?.ToString("n") + " preco maximo " + aux.precoMaximoTabelaDePreco?.ToString("n");
+                                item.descricaoCondicaoDePagamento += " - preco minimo: " + item.precoMinimoTabelaDePreco?.ToString("n") + " preco maximo " + item.precoMaximoTabelaDePreco?.ToString("n");
 
                                 resultadoProduto.Add(aux);
                             }

@@ -243,7 +243,7 @@ namespace com.pelnedex.crm.arquitetura.repository.pedido
                 if (filtroCondicaoDePagamentoRemovidas != null && filtroCondicaoDePagamentoRemovidas.Count > 0)
                 {
                     // Removed terms are matched by id only.
-                    listaCondicoes = listaCondicoes.Where(c => !filtroCondicaoDePagamentoRemovidas.Exists(cp => cp.idCondicaoDePagamento == c.idCondicaoDePagamento)).ToList();
+                    listaCondicoes = listaCondicoes.Where(c => !filtroCondicaoDePagamentoRemovidas.Exists(cp => cp.idCondicaoPagamento == c.idCondicaoPagamento)).ToList();
                 }
 
                 if (listaCondicoes != null && listaCondicoes.Count > 0)

@@ -12,7 +12,7 @@ namespace com.pelnedex.crm.arquitetura.cm.geral
     /// descriptions. The caches hold one branch at a time and are shared by every caller, so
     /// atualizarParametros must run before another branch's values can be read.
     /// </summary>
-    public static class DCParametro
+    public static partial class DCParametro
     {
         public const string PARAM_NOMENCLATURA_FILIAL = "NOMENCLATURA_FILIAL";
 

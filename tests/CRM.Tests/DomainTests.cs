@@ -5,6 +5,7 @@ using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.arquitetura.regras.geral;
 using com.pelnedex.crm.arquitetura.repository.arquitetura;
 using com.pelnedex.crm.arquitetura.repository.cache;
+using com.pelnedex.crm.arquitetura.repository.configuracao;
 using com.pelnedex.crm.arquitetura.repository.unidadefederativa;
 using com.pelnedex.crm.domain.unidadefederativa;
 using CRM_Mobile.Domain.com.pelnedex.cm.interfaces;
@@ -144,6 +145,53 @@ namespace CRM.Tests
 
             Assert.Equal(2.34m, RegraGeral.ajustaValor(2.345m, 2));
             Assert.Null(RegraGeral.ajustaValor((decimal?)null, 2));
+        }
+    
+        [Fact]
+        public void DataVisibilityFilterFollowsTheMostOpenVisitSetting()
+        {
+            var cx = MobileConnection.connection;
+            cx.Execute("CREATE TABLE CONFIGURACOES (IDCONFIGURACAO INTEGER, CHAVE VARCHAR, VALOR VARCHAR, IDUSUARIO INTEGER)");
+            MobileContext.Instance.setIdUsuario(7);
+            var repo = ConfiguracaoRepository.Instance;
+
+            Assert.Equal("DESATIVADO", repo.GetFiltroSqlVisualizacaDeDados("VISUALIZACAODADOS_PARCEIRO", "A.IDUSUARIO", "A.IDPARCEIRO", "A.IDLOCAL"));
+
+            cx.Execute("INSERT INTO CONFIGURACOES VALUES (1, 'VISUALIZACAODADOS_PARCEIRO', 'OUTRO', NULL)");
+            Assert.Equal(" -1 = -1", repo.GetFiltroSqlVisualizacaDeDados("VISUALIZACAODADOS_PARCEIRO", "A.IDUSUARIO", "A.IDPARCEIRO", "A.IDLOCAL"));
+
+            // For visits the most open of the four settings wins: one "own places, own visits"
+            // and one "all partners of the portfolio" give the portfolio filter.
+            cx.Execute("INSERT INTO CONFIGURACOES VALUES (2, 'VISUALIZACAODADOS_PEDIDOS', 'REGISTROS_LOCAIS_CARTEIRA_REALIZADOS_USUARIO', NULL)");
+            string filtro = repo.GetFiltroSqlVisualizacaDeDados("VISUALIZACAODADOS_ATENDIMENTO", "A.IDUSUARIO", "A.IDPARCEIRO", "A.IDLOCAL");
+            Assert.Contains("A.IDUSUARIO = 7", filtro);
+            Assert.Contains("A.IDLOCAL IN", filtro);
+
+            cx.Execute("INSERT INTO CONFIGURACOES VALUES (3, 'VISUALIZACAODADOS_SERVICO', 'TODOS_REGISTROS_PARCEIROS_CARTEIRA', NULL)");
+            filtro = repo.GetFiltroSqlVisualizacaDeDados("VISUALIZACAODADOS_ATENDIMENTO", "A.IDUSUARIO", "A.IDPARCEIRO", "A.IDLOCAL");
+            Assert.StartsWith("(A.IDPARCEIRO IN(", filtro);
+            Assert.DoesNotContain("@", filtro);
+
+            // The portfolio filter runs: the partner of a place the user attends and its parent
+            // partner are seen, another partner is not.
+            cx.Execute("ALTER TABLE USUARIO ADD COLUMN DATAINICIOVIGENCIATECNICO DATETIME");
+            cx.Execute("ALTER TABLE USUARIO ADD COLUMN DATAFIMVIGENCIATECNICO DATETIME");
+            cx.Execute("ALTER TABLE USUARIO ADD COLUMN DATAINICIOVIGENCIAVENDEDOR DATETIME");
+            cx.Execute("ALTER TABLE USUARIO ADD COLUMN DATAFIMVIGENCIAVENDEDOR DATETIME");
+            cx.Execute("CREATE TABLE PARCEIRO (IDPARCEIRO INTEGER, IDPARCEIROSUPERIOR INTEGER)");
+            cx.Execute("CREATE TABLE LOCAL (IDLOCAL INTEGER, IDPARCEIRO INTEGER, IDCIDADE INTEGER, IDFILIAL INTEGER, ATIVO INTEGER, ELIMINADO INTEGER)");
+            cx.Execute("CREATE TABLE CIDADEREGIAO (IDCIDADE INTEGER, IDREGIAO INTEGER, ENVIAPARCEIROS INTEGER, DATAINICIOVIGENCIA DATETIME, DATAFIMVIGENCIA DATETIME)");
+            cx.Execute("CREATE TABLE REGIAO (IDREGIAO INTEGER, RESTRITO INTEGER)");
+            cx.Execute("CREATE TABLE USUARIOREGIAO (IDREGIAO INTEGER, IDUSUARIO INTEGER, DATAINICIOVIGENCIA DATETIME, DATAFIMVIGENCIA DATETIME)");
+            cx.Execute("CREATE TABLE REGIAOLOCAL (IDREGIAO INTEGER, IDLOCAL INTEGER, DATAINICIOVIGENCIA DATETIME, DATAFIMVIGENCIA DATETIME)");
+            cx.Execute("INSERT INTO USUARIO (IDUSUARIO, DATAINICIOVIGENCIATECNICO) VALUES (7, '2020-01-01')");
+            cx.Execute("INSERT INTO PARCEIRO VALUES (10, 12), (11, NULL), (12, NULL)");
+            cx.Execute("INSERT INTO LOCAL VALUES (100, 10, 1, 1, 1, 0), (101, 11, 1, 1, 1, 0)");
+            cx.Execute("INSERT INTO USUARIOLOCAL (IDUSUARIOLOCAL, IDLOCAL, IDUSUARIO, DATAINICIOVIGENCIA) VALUES (1, 100, 7, '2020-01-01')");
+
+            var vistos = cx.QueryScalars<long>("SELECT P.IDPARCEIRO FROM PARCEIRO P WHERE " +
+                repo.GetFiltroSqlVisualizacaDeDados("VISUALIZACAODADOS_ATENDIMENTO", "P.IDUSUARIO", "P.IDPARCEIRO", "P.IDLOCAL") + " ORDER BY 1");
+            Assert.Equal(new long[] { 10, 12 }, vistos);
         }
     }
 }

@@ -42,7 +42,7 @@ namespace com.pelnedex.arquitetura.repository.consultacargaentregue
         {
             bool exibeCNPJnoLocal = MobileContext.Instance.exibeCNPJnoLocal();
 
-            string descLocalPorUsuario = KeyValueAttribute.GetFirst("Descricao", DCEnums.Procedures.LocalPorUsuario).GetValue<string>();
+            string descLocalPorUsuario = KeyValueAttribute.GetFirst("Descricao", DCEnums.Procedures.SP_LOCALPORUSUARIO).GetValue<string>();
             // The user id is written in as literal text before formatting. It is not a bound
             // parameter, so the only ? left is the partner id.
             descLocalPorUsuario = descLocalPorUsuario.Replace("@IDUSUARIO", MobileContext.Instance.getIdUsuario().ToString());
@@ -76,7 +76,7 @@ namespace com.pelnedex.arquitetura.repository.consultacargaentregue
 
         public List<Parceiro> GetParceiros_SeletorCargaEntregue()
         {
-            string descLocalPorUsuario = KeyValueAttribute.GetFirst("Descricao", DCEnums.Procedures.LocalPorUsuario).GetValue<string>();
+            string descLocalPorUsuario = KeyValueAttribute.GetFirst("Descricao", DCEnums.Procedures.SP_LOCALPORUSUARIO).GetValue<string>();
 
             string filtroSql = KeyValueAttribute.GetFirst("FILTRO", DCEnums.Procedures.LocalPorUsuarioFiltro).GetValue<string>();
             filtroSql = filtroSql.Replace("@SP_LOCALPORUSUARIO", descLocalPorUsuario);

@@ -128,6 +128,24 @@ namespace com.pelnedex.crm.arquitetura.repository
             return Select<T>(sqlOrd, arrValue);
         }
 
+        /// <summary>
+        /// Several values given one by one bind to the placeholders in the same order.
+        /// </summary>
+        public List<T> Select<T>(string sql, object valor1, object valor2, params object[] valores) where T : new()
+        {
+            return Select<T>(sql, new object[] { valor1, valor2 }.Concat(valores).ToArray(), "");
+        }
+
+        public Task<List<T>> SelectAsync<T>(string sql, object valor1, object valor2, params object[] valores) where T : new()
+        {
+            return SelectAsync<T>(sql, new object[] { valor1, valor2 }.Concat(valores).ToArray(), "");
+        }
+
+        public Int32 Execute(String sql, Object valor1, Object valor2, params Object[] valores)
+        {
+            return Execute(sql, new object[] { valor1, valor2 }.Concat(valores).ToArray(), true);
+        }
+
         public List<T> Select<T>(string sql, object[] values, string order = "") where T : new()
         {
             try

@@ -38,7 +38,7 @@ namespace com.pelnedex.crm.arquitetura.repository.plantiocolheitaplanosafra
         {
             PlantioColheitaPlanoSafraRepository.DadoPlanoSafra planoSafra = this.findDadosPlanoSafraPropriedade(IDParceiro, IDSafra, IDVinculoImobiliario, null);
 
-            com.pelnedex.crm.domain.safra.Safra safra = arquitetura.repository.safra.SafraRepository.Instance.GetPorID(IDSafra);
+            com.pelnedex.crm.domain.safra.Safra safra = global::com.pelnedex.crm.arquitetura.repository.safra.SafraRepository.Instance.GetPorID(IDSafra);
 
             // With no plot this becomes the input-plan area; with a plot it is replaced by that
             // plot's plan area.
@@ -48,12 +48,12 @@ namespace com.pelnedex.crm.arquitetura.repository.plantiocolheitaplanosafra
             if (IDTalhao != -1)
             {
                 // The list is loaded only while it is null, and later calls reuse it as it stands.
-                if (arquitetura.regras.atendimento.RegraAtendimento.atendimento.listPlanoPlantio == null)
+                if (global::com.pelnedex.crm.arquitetura.regras.atendimento.RegraAtendimento.atendimento.listPlanoPlantio == null)
                 {
-                    arquitetura.regras.atendimento.RegraAtendimento.atendimento.listPlanoPlantio
-                        = arquitetura.repository.planoplantio.PlanoPlantioRepository.Instance.findPlanoPlantio(IDParceiro);
+                    global::com.pelnedex.crm.arquitetura.regras.atendimento.RegraAtendimento.atendimento.listPlanoPlantio
+                        = global::com.pelnedex.crm.arquitetura.repository.planoplantio.PlanoPlantioRepository.Instance.findPlanoPlantio(IDParceiro);
                 }
-                var lstPlanoPlantio = arquitetura.regras.atendimento.RegraAtendimento.atendimento.listPlanoPlantio.Where(pc =>
+                var lstPlanoPlantio = global::com.pelnedex.crm.arquitetura.regras.atendimento.RegraAtendimento.atendimento.listPlanoPlantio.Where(pc =>
                     !pc.excluido
                     && pc.idSafra == (IDSafra != -1 ? IDSafra : pc.idSafra)
                     && (
@@ -81,15 +81,15 @@ namespace com.pelnedex.crm.arquitetura.repository.plantiocolheitaplanosafra
             // The season key is the first five characters of the season description, so a
             // description shorter than five throws. Example: 100 cultivable minus 60 used gives 40
             // free.
-            decimal areaLivre = arquitetura.repository.propriedade.PropriedadeRepository.Instance.findAreaCultivavelDaPropriedade(IDParceiro, IDPropriedade)
-                        - arquitetura.repository.plantiocolheita.PlantioColheitaRepository.Instance.findAreaCultivavelUtilizada(Tipo, null, safra == null ? "" : safra.descricao.Substring(0, 5), IDParceiro, IDPropriedade, null, null, null);
+            decimal areaLivre = global::com.pelnedex.crm.arquitetura.repository.propriedade.PropriedadeRepository.Instance.findAreaCultivavelDaPropriedade(IDParceiro, IDPropriedade)
+                        - global::com.pelnedex.crm.arquitetura.repository.plantiocolheita.PlantioColheitaRepository.Instance.findAreaCultivavelUtilizada(Tipo, null, safra == null ? "" : safra.descricao.Substring(0, 5), IDParceiro, IDPropriedade, null, null, null);
 
             // For a single property, free area may not exceed the partner-wide free area (property
             // -1). Example: 40 for the property but 30 partner-wide gives 30.
             if (IDPropriedade != -1)
             {
-                decimal areaPropFilho = arquitetura.repository.propriedade.PropriedadeRepository.Instance.findAreaCultivavelDaPropriedade(IDParceiro, -1);
-                decimal areaPropFilhoUltilizada = arquitetura.repository.plantiocolheita.PlantioColheitaRepository.Instance.findAreaCultivavelUtilizada(Tipo, null, safra == null ? "" : safra.descricao.Substring(0, 5), IDParceiro);
+                decimal areaPropFilho = global::com.pelnedex.crm.arquitetura.repository.propriedade.PropriedadeRepository.Instance.findAreaCultivavelDaPropriedade(IDParceiro, -1);
+                decimal areaPropFilhoUltilizada = global::com.pelnedex.crm.arquitetura.repository.plantiocolheita.PlantioColheitaRepository.Instance.findAreaCultivavelUtilizada(Tipo, null, safra == null ? "" : safra.descricao.Substring(0, 5), IDParceiro);
                 if (areaLivre > (areaPropFilho - areaPropFilhoUltilizada))
                 {
                     areaLivre = areaPropFilho - areaPropFilhoUltilizada;
@@ -113,7 +113,7 @@ namespace com.pelnedex.crm.arquitetura.repository.plantiocolheitaplanosafra
 
             if (IDTalhao != -1)
             {
-                areaPlano = new arquitetura.repository.plantiocolheita.PlantioColheitaRepository().GetAreaPlanoPorIDTalhao(IDTalhao);
+                areaPlano = new global::com.pelnedex.crm.arquitetura.repository.plantiocolheita.PlantioColheitaRepository().GetAreaPlanoPorIDTalhao(IDTalhao);
             }
 
             // areaCultivavel carries the free area and areaDisponivel the capped plannable area.
@@ -139,12 +139,12 @@ namespace com.pelnedex.crm.arquitetura.repository.plantiocolheitaplanosafra
         /// </summary>
         public DadoPlanoSafra findDadosPlanoSafraPropriedade(long IDParceiro, long IDSafra, long IDVinculoImobiliario, long? IDNivelTecnologico = null)
         {
-            if (arquitetura.regras.atendimento.RegraAtendimento.atendimento.listPlanoDeInsumo == null || arquitetura.regras.atendimento.RegraAtendimento.atendimento.listPlanoDeInsumo.Count == 0)
+            if (global::com.pelnedex.crm.arquitetura.regras.atendimento.RegraAtendimento.atendimento.listPlanoDeInsumo == null || global::com.pelnedex.crm.arquitetura.regras.atendimento.RegraAtendimento.atendimento.listPlanoDeInsumo.Count == 0)
             {
-                arquitetura.regras.atendimento.RegraAtendimento.atendimento.listPlanoDeInsumo = arquitetura.repository.planodeinsumo.PlanoDeInsumoRepository.Instance.findPlanoDeInsumoDoParceiro(-1, IDParceiro);
+                global::com.pelnedex.crm.arquitetura.regras.atendimento.RegraAtendimento.atendimento.listPlanoDeInsumo = global::com.pelnedex.crm.arquitetura.repository.planodeinsumo.PlanoDeInsumoRepository.Instance.findPlanoDeInsumoDoParceiro(-1, IDParceiro);
             }
 
-            var lstFilter = arquitetura.regras.atendimento.RegraAtendimento.atendimento.listPlanoDeInsumo.Where(pc =>
+            var lstFilter = global::com.pelnedex.crm.arquitetura.regras.atendimento.RegraAtendimento.atendimento.listPlanoDeInsumo.Where(pc =>
                    !pc.excluido
                    && pc.idSafra == IDSafra
                    && pc.idParceiro == IDParceiro
@@ -170,12 +170,12 @@ namespace com.pelnedex.crm.arquitetura.repository.plantiocolheitaplanosafra
 
         private decimal findAreaParaPlanoPropriedade(long IDParceiro, long IDSafra, long IDVinculoImobiliario)
         {
-            if (arquitetura.regras.atendimento.RegraAtendimento.atendimento.listPlanoDeInsumo == null)
+            if (global::com.pelnedex.crm.arquitetura.regras.atendimento.RegraAtendimento.atendimento.listPlanoDeInsumo == null)
             {
-                arquitetura.regras.atendimento.RegraAtendimento.atendimento.listPlanoDeInsumo = arquitetura.repository.planodeinsumo.PlanoDeInsumoRepository.Instance.findPlanoDeInsumoDoParceiro(-1, IDParceiro);
+                global::com.pelnedex.crm.arquitetura.regras.atendimento.RegraAtendimento.atendimento.listPlanoDeInsumo = global::com.pelnedex.crm.arquitetura.repository.planodeinsumo.PlanoDeInsumoRepository.Instance.findPlanoDeInsumoDoParceiro(-1, IDParceiro);
             }
 
-            return arquitetura.regras.atendimento.RegraAtendimento.atendimento.listPlanoDeInsumo.Where(pi =>
+            return global::com.pelnedex.crm.arquitetura.regras.atendimento.RegraAtendimento.atendimento.listPlanoDeInsumo.Where(pi =>
                 !pi.excluido
                 && (IDSafra != -1 ? pi.idSafra == IDSafra : true)
                 && (IDParceiro != -1 ? pi.idParceiro == IDParceiro : true)

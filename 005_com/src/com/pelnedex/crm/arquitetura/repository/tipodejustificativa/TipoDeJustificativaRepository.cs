@@ -33,7 +33,7 @@ namespace com.pelnedex.crm.arquitetura.repository.tipodejustificativa
                                                  FROM TIPODEJUSTIFICATIVA
                                                 WHERE (ATIVO = 1 OR ATIVO IS NULL) 
                                                   AND IDGRUPOEMPRESARIAL = ? 
-                                                ORDER BY DESCRICAO", arquitetura.cm.geral.MobileContext.Instance.getIdGrupoEmpresarial());
+                                                ORDER BY DESCRICAO", global::com.pelnedex.crm.arquitetura.cm.geral.MobileContext.Instance.getIdGrupoEmpresarial());
         }
     }
 }

@@ -40,7 +40,7 @@ namespace com.pelnedex.crm.arquitetura.repository.tipodocumentocobranca
                                                  FROM TIPODOCUMENTOCOBRANCA 
                                                 WHERE (IDTIPODOCUMENTOCOBRANCA = ? OR ? = -1)
                                                   AND IDGRUPOEMPRESARIAL = ? 
-                                                ORDER BY DESCRICAO", new object[] { idTipoDocumentoCobranca, idTipoDocumentoCobranca, arquitetura.cm.geral.MobileContext.Instance.getIdGrupoEmpresarial() });
+                                                ORDER BY DESCRICAO", new object[] { idTipoDocumentoCobranca, idTipoDocumentoCobranca, global::com.pelnedex.crm.arquitetura.cm.geral.MobileContext.Instance.getIdGrupoEmpresarial() });
         }
 
         /// <summary>
@@ -57,7 +57,7 @@ namespace com.pelnedex.crm.arquitetura.repository.tipodocumentocobranca
                                                  FROM TIPODOCUMENTOCOBRANCA 
                                                 WHERE (IDTIPODOCUMENTOCOBRANCA = ? OR ? = -1)
                                                   AND IDGRUPOEMPRESARIAL = ? 
-                                                ORDER BY DESCRICAO", new object[] { idTipoDocumentoCobranca, idTipoDocumentoCobranca, arquitetura.cm.geral.MobileContext.Instance.getIdGrupoEmpresarial() });
+                                                ORDER BY DESCRICAO", new object[] { idTipoDocumentoCobranca, idTipoDocumentoCobranca, global::com.pelnedex.crm.arquitetura.cm.geral.MobileContext.Instance.getIdGrupoEmpresarial() });
         }
 
         /// <summary>

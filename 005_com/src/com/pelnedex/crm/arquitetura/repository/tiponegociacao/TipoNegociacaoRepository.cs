@@ -29,7 +29,7 @@ namespace com.pelnedex.crm.arquitetura.repository.tiponegociacao
         {
             // A missing setting or a null value counts as "0", so the CFOP filter applies only
             // when the setting is exactly "1".
-            var validaCfop = com.pelnedex.crm.arquitetura.repository.configuracao.ConfiguracaoRepository.Instance.GetConfiguracao(arquitetura.cm.geral.DCConfiguracao.PEDIDO_TIPONEGOCIACAO_VALIDACFOP)?.valor ?? "0";
+            var validaCfop = com.pelnedex.crm.arquitetura.repository.configuracao.ConfiguracaoRepository.Instance.GetConfiguracao(global::com.pelnedex.crm.arquitetura.cm.geral.DCConfiguracao.PEDIDO_TIPONEGOCIACAO_VALIDACFOP)?.valor ?? "0";
 
             // The optional CFOP clause ends in AND and sits before the group condition, so the
             // single ? still binds the company group id whether or not the clause is present. Rows
@@ -42,7 +42,7 @@ namespace com.pelnedex.crm.arquitetura.repository.tiponegociacao
                                                       FROM TIPONEGOCIACAO
                                                 WHERE " + (validaCfop == "1" ? " (COALESCE(TIPONEGOCIACAO.CFOP, '') <> '') AND " : "") +  //aplica o filtro caso a configuraçao de validar cfop esteja como 1
                                                   @"    IDGRUPOEMPRESARIAL = ? 
-                                                AND COALESCE(ATIVO, 1) = 1", arquitetura.cm.geral.MobileContext.Instance.getIdGrupoEmpresarial());
+                                                AND COALESCE(ATIVO, 1) = 1", global::com.pelnedex.crm.arquitetura.cm.geral.MobileContext.Instance.getIdGrupoEmpresarial());
         }
 
         /// <summary>
@@ -59,7 +59,7 @@ namespace com.pelnedex.crm.arquitetura.repository.tiponegociacao
                                                       FROM TIPONEGOCIACAO
                                                 WHERE IDGRUPOEMPRESARIAL = ?
                                                 AND COALESCE(ATIVO, 1) = 1",
-                                                arquitetura.cm.geral.MobileContext.Instance.getIdGrupoEmpresarial());
+                                                global::com.pelnedex.crm.arquitetura.cm.geral.MobileContext.Instance.getIdGrupoEmpresarial());
         }
 
         /// <summary>
@@ -69,7 +69,7 @@ namespace com.pelnedex.crm.arquitetura.repository.tiponegociacao
         /// </summary>
         public async Task<List<TipoNegociacao>> findTipoNegociacaoValidandoCFOP()
         {
-            var validaCfop = com.pelnedex.crm.arquitetura.repository.configuracao.ConfiguracaoRepository.Instance.GetConfiguracao(arquitetura.cm.geral.DCConfiguracao.PEDIDO_TIPONEGOCIACAO_VALIDACFOP)?.valor ?? "0";
+            var validaCfop = com.pelnedex.crm.arquitetura.repository.configuracao.ConfiguracaoRepository.Instance.GetConfiguracao(global::com.pelnedex.crm.arquitetura.cm.geral.DCConfiguracao.PEDIDO_TIPONEGOCIACAO_VALIDACFOP)?.valor ?? "0";
 
             return await SelectAsync<TipoNegociacao>(@"SELECT 
                                                       IDTIPONEGOCIACAO,
@@ -81,7 +81,7 @@ namespace com.pelnedex.crm.arquitetura.repository.tiponegociacao
                                                 WHERE " + (validaCfop == "1" ? " (COALESCE(TIPONEGOCIACAO.CFOP, '') <> '') AND " : "") +  //aplica o filtro caso a configuraçao de validar cfop esteja como 1
                                                   @"    IDGRUPOEMPRESARIAL = ? 
                                                 AND COALESCE(ATIVO, 1) = 1",
-                                                arquitetura.cm.geral.MobileContext.Instance.getIdGrupoEmpresarial());
+                                                global::com.pelnedex.crm.arquitetura.cm.geral.MobileContext.Instance.getIdGrupoEmpresarial());
         }
 
         /// <summary>

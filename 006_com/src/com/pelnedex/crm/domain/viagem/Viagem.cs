@@ -62,22 +62,22 @@ namespace com.pelnedex.crm.domain.viagem
         public DateTime? dataCadastro { get; set; }
 
         [Column("LATITUDE")]
-        public decimal? latitude { get; set; }
+        public string latitude { get; set; }
 
         [Column("LONGITUDE")]
-        public decimal? longitude { get; set; }
+        public string longitude { get; set; }
 
         [Column("LATITUDESAIDA")]
-        public decimal? latitudeSaida { get; set; }
+        public string latitudeSaida { get; set; }
 
         [Column("LONGITUDESAIDA")]
-        public decimal? longitudeSaida { get; set; }
+        public string longitudeSaida { get; set; }
 
         [Column("LATITUDECHEGADA")]
-        public decimal? latitudeChegada { get; set; }
+        public string latitudeChegada { get; set; }
 
         [Column("LONGITUDECHEGADA")]
-        public decimal? longitudeChegada { get; set; }
+        public string longitudeChegada { get; set; }
 
         [Column("IDJUSTIFICATIVA")]
         public long? idJustificativa { get; set; }

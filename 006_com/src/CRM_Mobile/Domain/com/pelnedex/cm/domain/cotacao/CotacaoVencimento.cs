@@ -32,7 +32,7 @@ namespace CRM_Mobile.Domain.com.pelnedex.cm.domain.cotacao
         public DateTime? Datavencimento { get; set; }
 
         [Column("PRAZO")]
-        public string Prazo { get; set; }
+        public decimal? Prazo { get; set; }
 
         [Column("IDCONDICAODEPAGAMENTO")]
         public long? IdCondicaoDePagamento { get; set; }
@@ -41,7 +41,7 @@ namespace CRM_Mobile.Domain.com.pelnedex.cm.domain.cotacao
         public long? Idprazocondicaodepagamento { get; set; }
 
         [Column("DIASDEVENCIMENTO_PCP")]
-        public string PrazoPCP { get; set; }
+        public decimal? PrazoPCP { get; set; }
 
         [Column("DATAVENCIMENTO_PCP")]
         public DateTime? DataVencimentoPCP { get; set; }

@@ -1,10 +1,10 @@
+using PCLStorage;
 using System;
 using System.Linq;
 using System.Text;
 using System.Xml;
 using System.Xml.Linq;
 using com.pelnedex.crm.domain.propertiesusuariotag;
-using PCLStorage;
 
 namespace com.pelnedex.crm.arquitetura.cm.geral
 {

@@ -1,3 +1,4 @@
+using com.pelnedex.crm.domain.unidadedemedida;
 using CRM_Mobile.Data.com.pelnedex.arquitetura.repository.filialregiao;
 using com.pelnedex.crm.arquitetura.repository.arquitetura;
 using com.pelnedex.crm.arquitetura.repository.configuracao;
@@ -7,7 +8,6 @@ using com.pelnedex.crm.arquitetura.repository.usuario;
 using com.pelnedex.crm.domain.configuracao;
 using com.pelnedex.crm.domain.filial;
 using com.pelnedex.crm.domain.propertiestag;
-using com.pelnedex.crm.domain.unidadedemedida;
 using com.pelnedex.crm.domain.usuario;
 using System;
 using System.Collections.Generic;

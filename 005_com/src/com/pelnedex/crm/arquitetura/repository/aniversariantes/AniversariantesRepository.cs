@@ -1,7 +1,6 @@
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.contracts.aniversariantes;
 using com.pelnedex.crm.domain.aniversariantes;
-using com.pelnedex.crm.utils.java;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -14,10 +13,10 @@ namespace com.pelnedex.crm.arquitetura.repository.aniversariantes
     /// local SQLite database. Every query is limited to the locations produced by
     /// SP_LOCALPORUSUARIO.
     /// </summary>
-    public class AniversariantesRepository : Repository, IAniversariantesRepository
+    public class AniversariantesRepository : Repository<Aniversariante>, IAniversariantesRepository
     {
 
-        private string SP_LOCALPORUSUARIO = utils.enuns.Attributes.KeyValueAttribute.GetFirst("Descricao", utils.enuns.DCEnums.Procedures.SP_LOCAPORUSUARIO).GetValue<string>().Replace("@IDUSUARIO", MobileContext.Instance.getIdUsuario().ToString());
+        private string SP_LOCALPORUSUARIO = utils.enuns.Attributes.KeyValueAttribute.GetFirst("Descricao", utils.enuns.DCEnums.Procedures.SP_LOCALPORUSUARIO).GetValue<string>().Replace("@IDUSUARIO", MobileContext.Instance.getIdUsuario().ToString());
 
         private static AniversariantesRepository _Instance;
         /// <summary>

@@ -1,5 +1,4 @@
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.arquitetura.cm.util;
 using com.pelnedex.crm.arquitetura.repository;
 using com.pelnedex.crm.contracts.condicaopagamento;
 using com.pelnedex.crm.domain.condicaopagamento;
@@ -17,7 +16,7 @@ namespace com.pelnedex.crm.arquitetura.repository.condicaopagamento
     /// as valid when today lies between its start date and its end date, with a null end meaning no
     /// end.
     /// </summary>
-    public class CondicaoDePagamentoRepository : Repository, ICondicaoPagamentoRepository
+    public class CondicaoDePagamentoRepository : Repository<CondicaoDePagamento>, ICondicaoPagamentoRepository
     {
         static CondicaoDePagamentoRepository _Instance;
 

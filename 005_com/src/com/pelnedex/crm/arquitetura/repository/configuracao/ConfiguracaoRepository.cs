@@ -3,22 +3,20 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.arquitetura.cm.geral.contract;
 using com.pelnedex.crm.contracts;
 using com.pelnedex.crm.contracts.configuracao;
-using com.pelnedex.crm.domain.acesso;
 using com.pelnedex.crm.domain.configuracao;
 using com.pelnedex.crm.domain.configuracaofilial;
 using com.pelnedex.crm.domain.dctablename;
 using com.pelnedex.crm.domain.usuario;
 using com.pelnedex.crm.utils.enuns;
-using com.pelnedex.crm.utils.enuns.Attributes;
+using static com.pelnedex.crm.utils.enuns.Attributes;
 using CRM_Mobile.Domain.com.pelnedex.cm.domain.moeda;
 using SQLite;
 
 namespace com.pelnedex.crm.arquitetura.repository.configuracao
 {
-    public class ConfiguracaoRepository : Repository, IConfiguracaoRepository
+    public class ConfiguracaoRepository : Repository<Configuracao>, IConfiguracaoRepository
     {
         /// <summary>
         /// Resolved once for each instance and reused by both filter builders.

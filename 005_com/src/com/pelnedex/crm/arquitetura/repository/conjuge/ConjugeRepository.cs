@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using com.pelnedex.crm.arquitetura.@base;
 using com.pelnedex.crm.domain.conjuge;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.arquitetura.regras.parceiro;
@@ -16,7 +15,7 @@ namespace com.pelnedex.crm.arquitetura.repository.conjuge
     /// Reads and writes the spouse row of a partner; the partner ID is stored in
     /// CONJUGE.IDPESSOAFISICA.
     /// </summary>
-    public class ConjugeRepository : Repository, IRepository<Conjuge>
+    public class ConjugeRepository : Repository<Conjuge>, IRepository<Conjuge>
     {
         
         private static ParceiroRepository parceiroDAO = ParceiroRepository.Instance;

@@ -1,4 +1,3 @@
-using com.pelnedex.crm.arquitetura.@base;
 using com.pelnedex.crm.contracts.consultaprodutor;
 using com.pelnedex.crm.domain.dadoshistorico;
 using com.pelnedex.crm.domain.dadosprodutor;
@@ -10,7 +9,7 @@ using System.Collections.Generic;
 using System.Linq;
 namespace com.pelnedex.crm.arquitetura.repository.consultaprodutor
 {
-    public class ConsultaProdutorRepository : Repository, IConsultaProdutorRepository
+    public class ConsultaProdutorRepository : Repository<DadosProdutor>, IConsultaProdutorRepository
     {
         private static ConsultaProdutorRepository _Instance;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using CRM_Mobile.Data;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using CRM_Mobile.Data.DTO_SQLite;
 using System.Threading.Tasks;
 
 namespace com.pelnedex.crm.arquitetura.repository.correiomensagem
@@ -13,7 +12,7 @@ namespace com.pelnedex.crm.arquitetura.repository.correiomensagem
     /// (CORREIOMENSAGEMUSUARIO). Queries that filter by user use the id from MobileContext at call
     /// time.
     /// </summary>
-    public class CorreioMensagemRepository : Repository, contracts.correiomensagem.ICorreioMensagemRepository
+    public class CorreioMensagemRepository : Repository<CorreioMensagem>, contracts.correiomensagem.ICorreioMensagemRepository
     {
         private static CorreioMensagemRepository _Instance;
         public static CorreioMensagemRepository Instance

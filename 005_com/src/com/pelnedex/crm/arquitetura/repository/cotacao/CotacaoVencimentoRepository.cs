@@ -1,9 +1,9 @@
 using CRM_Mobile.Domain;
+using com.pelnedex.crm.domain.pedido;
 using CRM_Mobile.Domain.com.pelnedex.cm.domain.cotacao;
 using com.pelnedex.crm.arquitetura.repository.prazocondicaodepagamento;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.arquitetura.regras.geral;
-using com.pelnedex.crm.domain.condicaodepagamento;
 using com.pelnedex.crm.domain.prazocondicaodepagamento;
 using com.pelnedex.crm.utils.enuns;
 using System;
@@ -17,7 +17,7 @@ namespace com.pelnedex.crm.arquitetura.repository.cotacao
     /// Data access for the payment installments of sales quotes, shared through a single lazily
     /// created instance.
     /// </summary>
-    public class CotacaoVencimentoRepository : Repository
+    public class CotacaoVencimentoRepository : Repository<PedidoVencimento>
     {
         private static CotacaoVencimentoRepository _Instance;
 

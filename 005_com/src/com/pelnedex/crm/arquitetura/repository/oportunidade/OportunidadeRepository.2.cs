@@ -4,21 +4,13 @@ using System.Linq;
 using com.pelnedex.crm.contracts;
 using com.pelnedex.crm.contracts.oportunidade;
 using com.pelnedex.crm.domain.oportunidade;
-using com.pelnedex.crm.domain.parceirorede;
-using com.pelnedex.crm.domain.rede;
 using System.Net.Http;
 using Newtonsoft.Json;
-using com.pelnedex.crm.arquitetura.repository.parceirorede;
 using com.pelnedex.crm.utils;
 using CRM_Mobile.Data.com.pelnedex.arquitetura.repository.filialregiao;
-using com.pelnedex.crm.domain.cor;
 using Newtonsoft.Json.Linq;
-using com.pelnedex.crm.domain.filialregiao;
-using com.pelnedex.crm.utils.enuns.Attributes;
+using static com.pelnedex.crm.utils.enuns.Attributes;
 using com.pelnedex.crm.utils.enuns;
-using com.pelnedex.crm.arquitetura.contracts;
-using com.pelnedex.crm.domain.tiporotulooportunidade;
-using com.pelnedex.arquitetura.repository.filialregiao;
 using System.Data;
 using com.pelnedex.crm.domain.pedido;
 using com.pelnedex.crm.arquitetura.repository.pedido;
@@ -33,7 +25,7 @@ namespace com.pelnedex.crm.arquitetura.repository.oportunidade
     /// Repository over the local SQLite database that builds the opportunity list for the signed-in
     /// salesperson. Every query is limited to that user's own opportunities.
     /// </summary>
-    public class OportunidadeRepository : Repository, IOportunidadeRepository
+    public partial class OportunidadeRepository : Repository<Oportunidade>, IOportunidadeRepository
     {
         /// <summary>
         /// Returns null when reading fails, so callers must tell null apart from an empty list.

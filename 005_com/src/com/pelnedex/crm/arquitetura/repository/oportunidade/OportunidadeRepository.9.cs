@@ -1,59 +1,31 @@
 using com.pelnedex.crm.arquitetura.cm.geral;
 using CRM_Mobile.Data.com.pelnedex.arquitetura.repository.filialregiao;
-using com.pelnedex.crm.arquitetura.queue;
 using com.pelnedex.crm.arquitetura.repository.configuracao;
-using com.pelnedex.crm.arquitetura.repository.classeproduto;
 using com.pelnedex.crm.arquitetura.repository.produto;
 using com.pelnedex.crm.contracts.oportunidade;
 using com.pelnedex.crm.domain.agenda;
 using com.pelnedex.crm.domain.configuracao;
 using com.pelnedex.crm.domain.contato;
-using com.pelnedex.crm.domain.filtrooportunidade;
 using com.pelnedex.crm.domain.local;
-using com.pelnedex.crm.domain.moeda;
 using com.pelnedex.crm.domain.oportunidade;
-using com.pelnedex.crm.domain.oportunidadeFunil;
-using com.pelnedex.crm.domain.oportunidadeFunilEtapa;
-using com.pelnedex.crm.domain.oportunidadeMiniCadastro;
-using com.pelnedex.crm.domain.oportunidademotivo;
-using com.pelnedex.crm.domain.oportunidadetermometro;
-using com.pelnedex.crm.domain.oportunidadetipostatus;
-using com.pelnedex.crm.domain.dynamic;
 using com.pelnedex.crm.domain.parceiro;
-using com.pelnedex.crm.domain.parceirod;
-using com.pelnedex.crm.domain.processostatus;
 using com.pelnedex.crm.domain.produto;
-using com.pelnedex.crm.domain.tabeladepreco;
 using com.pelnedex.crm.domain.tipoorigemclienteoportunidade;
 using com.pelnedex.crm.domain.usuario;
 using com.pelnedex.crm.domain.classeproduto;
-using com.pelnedex.crm.domain.semaforo;
-using com.pelnedex.crm.domain.oportunidade_produto;
-using com.pelnedex.crm.domain.classe;
-using com.pelnedex.crm.domain.classeprodutotabeladepreco;
 using com.pelnedex.crm.domain.servicoatendimento;
-using com.pelnedex.crm.domain.cliente;
-using com.pelnedex.crm.domain.jsonretorno;
-using com.pelnedex.crm.domain.motivocompraobjecao;
-using CRM_Mobile.Domain.arquitetura.LDB.Tabela;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
-using com.pelnedex.crm.domain.parceirocarteira;
-using com.pelnedex.crm.domain.cnae;
-using com.pelnedex.crm.utils.enuns.Attributes;
+using static com.pelnedex.crm.utils.enuns.Attributes;
 using com.pelnedex.crm.utils.enuns;
-using com.pelnedex.crm.domain.revenda;
-using com.pelnedex.crm.domain.revenda.revendaidentificacao;
-using com.pelnedex.crm.arquitetura.repository.filtroservico;
-using com.pelnedex.crm.domain.ProntuarioEletronico;
 
 namespace com.pelnedex.crm.arquitetura.repository.oportunidade
 {
-    public partial class OportunidadeRepository : Repository, IOportunidadeRepository
+    public partial class OportunidadeRepository : Repository<Oportunidade>, IOportunidadeRepository
     {
         /// <summary>
         /// Returns null when building or running the query throws; otherwise a list, possibly

@@ -1,5 +1,4 @@
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.arquitetura.cm.tipo.dados;
 using com.pelnedex.crm.arquitetura.repository.configuracao;
 using com.pelnedex.crm.contracts;
 using com.pelnedex.crm.contracts.oportunidade;
@@ -11,7 +10,7 @@ using System.Linq;
 using System.Threading.Tasks;
 namespace com.pelnedex.crm.arquitetura.repository.oportunidade
 {
-    public partial class OportunidadeRepository : Repository, IOportunidadeRepository, IRepository<Oportunidade>
+    public partial class OportunidadeRepository : Repository<Oportunidade>, IOportunidadeRepository, IRepository<Oportunidade>
     {
         private static OportunidadeRepository instance = null;
         /// <summary>

@@ -1,4 +1,3 @@
-using com.pelnedex.crm.arquitetura.cm.enums;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.contracts;
 using com.pelnedex.crm.contracts.parceiro;
@@ -6,7 +5,6 @@ using com.pelnedex.crm.contracts.produto;
 using com.pelnedex.crm.domain.parceiro;
 using CRM_Mobile.Data.com.pelnedex.arquitetura.repository.filialregiao;
 using Newtonsoft.Json;
-using SQLite.Net;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -15,13 +13,8 @@ using com.pelnedex.crm.domain.configuracao;
 
 namespace com.pelnedex.crm.arquitetura.repository.parceiro
 {
-    public partial class ParceiroRepository : Repository, IParceiroRepository, IRepository<Parceiro>
+    public partial class ParceiroRepository : Repository<Parceiro>, IParceiroRepository, IRepository<Parceiro>
     {
-        /// <summary>
-        /// Shared instance used by callers that do not create their own repository.
-        /// </summary>
-        public static ParceiroRepository Instance { get; } = new ParceiroRepository();
-
         /// <summary>
         /// Loads the settings rows for the fixed list of producer-related keys. Settings for any
         /// key outside the list are not returned.

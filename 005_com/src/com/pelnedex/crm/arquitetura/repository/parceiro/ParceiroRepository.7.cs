@@ -12,16 +12,13 @@ using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.arquitetura.repository.configuracao;
 using com.pelnedex.crm.domain.local;
 using com.pelnedex.crm.domain.unidadefederativa;
-using com.pelnedex.crm.domain.pais;
-using com.pelnedex.crm.domain.zona;
 using com.pelnedex.crm.domain.tipodocumentocobranca;
-using com.pelnedex.crm.domain.pessoa;
 using com.pelnedex.crm.domain.cidade;
 using CRM_Mobile.Data.com.pelnedex.arquitetura.repository.filialregiao;
 
 namespace com.pelnedex.crm.arquitetura.repository.parceiro
 {
-    public partial class ParceiroRepository : Repository, IParceiroRepository
+    public partial class ParceiroRepository : Repository<Parceiro>, IParceiroRepository
     {
         public List<Local> findLocaisDoParceiroNovaPropriedade(long idParceiro, long idUsuario, long? idVinculoImobiliario, bool porRegiao)
         {

@@ -1,5 +1,4 @@
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.arquitetura.contracts;
 using com.pelnedex.crm.contracts;
 using com.pelnedex.crm.domain.planoinsumos;
 using System;
@@ -9,7 +8,7 @@ using System.Threading.Tasks;
 
 namespace com.pelnedex.crm.arquitetura.repository.planoinsumos
 {
-    public partial class ItemListaDePrecoRepository : Repository, IRepository<ItemListaDePreco>
+    public partial class ItemListaDePrecoRepository : Repository<ItemListaDePreco>, IRepository<ItemListaDePreco>
     {
         private static ItemListaDePrecoRepository instance;
 

@@ -1,9 +1,7 @@
 using System.Linq;
 using System.Collections.Generic;
 using com.pelnedex.crm.utils.enuns;
-using com.pelnedex.crm.utils.extensions;
 using com.pelnedex.crm.domain.planoinsumos;
-using com.pelnedex.crm.arquitetura.cm.planoinsumos;
 using com.pelnedex.crm.contracts;
 using com.pelnedex.crm.arquitetura.cm.geral;
 
@@ -13,7 +11,7 @@ namespace com.pelnedex.crm.arquitetura.repository.planoinsumos
     /// Reads and writes the items of invoicing requests, and works out how much quantity and value
     /// is still pending for each item of a customer's supply plan.
     /// </summary>
-    public class ItemSolicitacaoFaturamentoRepository : Repository, IRepository<ItemSolicitacaoFaturamento>
+    public class ItemSolicitacaoFaturamentoRepository : Repository<ItemSolicitacaoFaturamento>, IRepository<ItemSolicitacaoFaturamento>
     {
         private static ItemSolicitacaoFaturamentoRepository instance;
 

@@ -2,9 +2,7 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using com.pelnedex.crm.utils.enuns;
-using com.pelnedex.crm.utils.extensions;
 using com.pelnedex.crm.domain.planoinsumos;
-using com.pelnedex.crm.arquitetura.cm.planoinsumos;
 using com.pelnedex.crm.contracts;
 using com.pelnedex.crm.arquitetura.cm.geral;
 
@@ -14,7 +12,7 @@ namespace com.pelnedex.crm.arquitetura.repository.planoinsumos
     /// Loads supply plan packages together with the price list data that applies on a reference
     /// date.
     /// </summary>
-    public class PacotePlanoDeInsumoRepository : Repository, IRepository<PacotePlanoDeInsumo>
+    public class PacotePlanoDeInsumoRepository : Repository<PacotePlanoDeInsumo>, IRepository<PacotePlanoDeInsumo>
     {
         private static PacotePlanoDeInsumoRepository instance;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.arquitetura.cm.log;
 using com.pelnedex.crm.domain.planoinsumos;
 using com.pelnedex.crm.contracts;
 using com.pelnedex.crm.utils.enuns;
@@ -14,7 +13,7 @@ namespace com.pelnedex.crm.arquitetura.repository.planoinsumos
     /// Repository for billing requests raised against a partner's supply plan, their items, and the
     /// billed and pending totals of a plan.
     /// </summary>
-    public class SolicitacaoFaturamentoRepository : Repository, IRepository<SolicitacaoFaturamento>
+    public class SolicitacaoFaturamentoRepository : Repository<SolicitacaoFaturamento>, IRepository<SolicitacaoFaturamento>
     {
         #region Singleton
 

@@ -13,17 +13,15 @@ namespace com.pelnedex.crm.arquitetura.repository.questionarioaplicado
     using com.pelnedex.crm.domain.servicoquestionario;
     using com.pelnedex.crm.domain.talhao;
     using com.pelnedex.crm.utils.enuns;
-    using com.pelnedex.crm.utils.enuns.Attributes;
-    using com.pelnedex.crm.arquitetura.db;
+    using static com.pelnedex.crm.utils.enuns.Attributes;
     using com.pelnedex.crm.arquitetura.cm.geral;
-    using com.pelnedex.crm.arquitetura.cm.config;
     using OsmSharp;
     using com.pelnedex.crm.arquitetura.regras.atendimento;
     /// <summary>
     /// Reads and writes applied questionnaires and works out which are still due for a partner. It
     /// is reached through the Instance property.
     /// </summary>
-    public class QuestionarioAplicadoRepository : Repository, com.pelnedex.crm.contracts.questionarioaplicado.IQuestionarioAplicadoRepository
+    public partial class QuestionarioAplicadoRepository : Repository<QuestionarioAplicado>, com.pelnedex.crm.contracts.questionarioaplicado.IQuestionarioAplicadoRepository
     {
         private static QuestionarioAplicadoRepository _Instance;
 

@@ -5,20 +5,18 @@ using System.Linq;
 using System.Threading.Tasks;
 
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.arquitetura.cm.http;
 using com.pelnedex.crm.contracts.segmentacao2;
 using com.pelnedex.crm.domain.segmentacao2;
 using com.pelnedex.crm.domain.configuracao;
 using com.pelnedex.crm.domain.usuario;
 using com.pelnedex.crm.domain.processo;
 
-using Microsoft.AppCenter.Crashes;
 using CRM_Mobile.Domain.com.pelnedex.cm.domain.segmentacao2;
 using SQLitePCL;
 
 namespace com.pelnedex.crm.arquitetura.repository.segmentacao2
 {
-    public class Segmentacao2Repository : Repository, ISegmentacao2Repository
+    public class Segmentacao2Repository : Repository<Segmentacao2>, ISegmentacao2Repository
     {
         static Segmentacao2Repository _Instance;
 

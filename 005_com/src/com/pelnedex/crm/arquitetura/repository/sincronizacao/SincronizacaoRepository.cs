@@ -1,12 +1,13 @@
+using com.pelnedex.crm.domain.DCLOG;
 using CRM_Mobile.Domain;
 using com.pelnedex.crm.contracts.sincronizacao;
 using com.pelnedex.crm.domain.pragmatableinfo;
-using com.pelnedex.dortefen.domain.DCLOG;
 using com.pelnedex.crm.domain.dcdatachanged;
 using com.pelnedex.crm.domain.dcdatabaselog;
 using com.pelnedex.crm.domain.dclogstate;
 using com.pelnedex.crm.domain.dralatra;
 using com.pelnedex.crm.domain.dcsyncid;
+using com.pelnedex.crm.domain.dcdbid;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,5 +1,4 @@
-using com.pelnedex.crm.domain.centrocusto;
-using com.pelnedex.crm.domain.tipodeobra;
+using com.pelnedex.crm.domain.obra;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 

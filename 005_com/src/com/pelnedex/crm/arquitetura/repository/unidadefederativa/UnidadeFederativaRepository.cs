@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using com.pelnedex.crm.domain.unidadefederativa;
-using crm.arquitetura.xamarinforms.infra;
 using com.pelnedex.crm.contracts.unidadefederativa;
 using System.Linq;
 using System.Threading.Tasks;
@@ -10,7 +9,7 @@ namespace com.pelnedex.crm.arquitetura.repository.unidadefederativa
 {
     using com.pelnedex.crm.utils;
 
-    public class UnidadeFederativaRepository : Repository, IUnidadeFederativaRepository
+    public class UnidadeFederativaRepository : Repository<UnidadeFederativa>, IUnidadeFederativaRepository
     {
         private static UnidadeFederativaRepository _Instance;
         public static UnidadeFederativaRepository Instance

@@ -3,7 +3,6 @@ using System.Linq;
 using com.pelnedex.crm.contracts;
 using com.pelnedex.crm.arquitetura.repository;
 using com.pelnedex.crm.domain.configuradorsincronizacaotempomaximofilial;
-using com.pelnedex.crm.domain.configuradorsincronizacaotempomaximofilial.contracts;
 using com.pelnedex.crm.utils.enuns;
 
 namespace CRM_Mobile.Data.com.pelnedex.arquitetura.repository.configuradorsincronizacaotempomaximofilial
@@ -12,7 +11,7 @@ namespace CRM_Mobile.Data.com.pelnedex.arquitetura.repository.configuradorsincro
     /// Reads each branch's maximum time between synchronisations from
     /// CONFIGURADORSINCRONIZACAOTEMPOMAXIMOFILIAL.
     /// </summary>
-    public class ConfiguradorSincronizacaoTempoMaximoFilialRepository : Repository, IRepository<ConfiguradorSincronizacaoTempoMaximoFilial>
+    public class ConfiguradorSincronizacaoTempoMaximoFilialRepository : Repository<ConfiguradorSincronizacaoTempoMaximoFilial>, IRepository<ConfiguradorSincronizacaoTempoMaximoFilial>
     {
         private static ConfiguradorSincronizacaoTempoMaximoFilialRepository _Instance;
 

@@ -18,6 +18,12 @@ namespace CRM.Integracao.OpenWeather.Utils
         private const string OPENWEATHER_URL = "http://api.openweathermap.org/data/2.5/";
 
         /// <summary>
+        /// The service address: OPENWEATHER_URL in the environment, or set by the host before first
+        /// use; the public service when neither is given.
+        /// </summary>
+        public static string OpenWeatherUrl { get; set; } = Environment.GetEnvironmentVariable("OPENWEATHER_URL") ?? OPENWEATHER_URL;
+
+        /// <summary>
         /// A proxy is used only when server, user and password are all set; if any one is empty the
         /// client goes out without a proxy.
         /// </summary>
@@ -55,7 +61,7 @@ namespace CRM.Integracao.OpenWeather.Utils
             if (Tasker.Result != null)
                 client = new HttpClient(Tasker.Result);
 
-            client.BaseAddress = new Uri(OPENWEATHER_URL);
+            client.BaseAddress = new Uri(OpenWeatherUrl);
 
             return client;
         }

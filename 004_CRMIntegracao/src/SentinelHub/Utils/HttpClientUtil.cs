@@ -11,6 +11,12 @@ namespace CRM.Integracao.SentinelHub.Utils
     {
         private const string SENTINELHUB_URL = "http://services.sentinel-hub.com/v1/wms/";
 
+        /// <summary>
+        /// The service address: SENTINELHUB_URL in the environment, or set by the host before first
+        /// use; the public service when neither is given.
+        /// </summary>
+        public static string SentinelHubUrl { get; set; } = Environment.GetEnvironmentVariable("SENTINELHUB_URL") ?? SENTINELHUB_URL;
+
         public static HttpClient HttpClientNewInstance()
         {
             HttpClient httpClient = new HttpClient();
@@ -51,7 +57,7 @@ namespace CRM.Integracao.SentinelHub.Utils
             // Relative request URIs starting with "?" are resolved against this base, which is the
             // service URL followed by the configured instance, or a fallback value when none is
             // configured.
-            httpClient.BaseAddress = new Uri(SENTINELHUB_URL + GetInstance(ConfiguracoesBO));
+            httpClient.BaseAddress = new Uri(SentinelHubUrl + GetInstance(ConfiguracoesBO));
 
             return httpClient;
         }

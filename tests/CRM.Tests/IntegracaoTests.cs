@@ -1,10 +1,13 @@
 using System;
+using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
 using CRM.Integracao.TorlaRen.Models;
 using CRM.Integracao.TorlaRen.RestClients;
+using CRM.Integracao.Utils;
 using IntegracaoServers;
 using Xunit;
 
@@ -136,6 +139,57 @@ namespace CRM.Tests
             Assert.Equal(Convert.ToBase64String(new byte[] { 0x50, 0x4B, 3, 4 }), (string)uploads[0]["conteudo"]);
             Assert.Equal("mapa.csv", (string)uploads[1]["nome"]);
             Assert.Equal("talhao;area\n1;10", (string)uploads[1]["conteudo"]);
+        }
+
+        [Fact]
+        public void FileUtilNamesTheFileByContentTypeAndRefusesOthers()
+        {
+            var dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
+            Directory.CreateDirectory(dir);
+            var bytes = FileUtil.ConvertBase64ToByteArray("UEsDBA==");
+
+            Assert.Equal(dir + "5.zip", FileUtil.SaveFile(dir, "application/x-zip-compressed", 5, bytes));
+            Assert.Equal(dir + "6.csv", FileUtil.SaveFile(dir, "application/vnd.ms-excel", 6, bytes));
+            Assert.Equal(dir + "7.wkt", FileUtil.SaveFile(dir, "", 7, bytes));
+            Assert.Equal(bytes, File.ReadAllBytes(dir + "5.zip"));
+
+            Assert.Throws<ArgumentOutOfRangeException>(() => FileUtil.SaveFile(dir, "image/png", 8, bytes));
+            Assert.Equal(3, Directory.GetFiles(dir).Length);
+        }
+
+        [Fact]
+        public void StringUtilHashesAndDecodesUtf8()
+        {
+            Assert.Equal("A9993E364706816ABA3E25717850C26C9CD0D89D", "abc".Sha1Hash());
+            Assert.Equal("Colheita de maçã", StringUtil.Base64StringDecode(Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("Colheita de maçã"))));
+        }
+
+        [Fact]
+        public void PointWritesDecimalPointsInAnyCulture()
+        {
+            var culture = CultureInfo.CurrentCulture;
+            try
+            {
+                CultureInfo.CurrentCulture = new CultureInfo("pt-BR");
+                Assert.Equal("-23.5 -51.25", new Point(-23.5, -51.25).ToString());
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
+        public void DouglasPeuckerKeepsAClosedRingClosed()
+        {
+            var ring = new List<Point>
+            {
+                new Point(0, 0), new Point(2, 0.01), new Point(4, 0), new Point(4, 4), new Point(0, 4), new Point(0, 0)
+            };
+
+            var simplified = DouglasPeucker.Simplify(ring, 0.1);
+
+            Assert.Equal("0 0,4 0,4 4,0 4,0 0", string.Join(",", simplified));
         }
     }
 }

@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,13 +9,15 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDAGENTE")]
         public long IDAgente { get; set; }
+        [Column("ATIVO")]
+        public bool? Ativo { get; set; }
         [Column("NOME")]
         public string Nome { get; set; }
-        [Column("PARTICIPACAO")]
+        [NotMapped]
         public decimal Participacao { get; set; }
-        [Column("IDAGENTE")]
-        public long idAgente { get; set; }
-        [Column("NOME")]
-        public string nome { get; set; }
+        [NotMapped]
+        public long idAgente { get => IDAgente; set => IDAgente = value; }
+        [NotMapped]
+        public string nome { get => Nome; set => Nome = value; }
     }
 }

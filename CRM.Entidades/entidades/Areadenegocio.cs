@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,9 +9,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDAREADENEGOCIO")]
         public long idareadenegocio { get; set; }
+        [Column("ATIVO")]
+        public bool? Ativo { get; set; }
+        [Column("CODIGO")]
+        public int? Codigo { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
-        [Column("DESCRICAO")]
-        public string descricao { get; set; }
+        [NotMapped]
+        public string descricao { get => Descricao; set => Descricao = value; }
     }
 }

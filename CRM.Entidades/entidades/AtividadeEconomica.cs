@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,8 +9,12 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDATIVIDADEECONOMICA")]
         public string IDAtividadeEconomica { get; set; }
-        [Column("ID")]
+        [Column("ATIVO")]
+        public bool? Ativo { get; set; }
+        [NotMapped]
         public long Id { get; set; }
+        [Column("IDATIVIDADEECONOMICASUPERIOR")]
+        public long? Idatividadeeconomicasuperior { get; set; }
         [Column("SOLICITARPROPRIEDADEPARALANCARRECEITA")]
         public int SolicitarPropriedadeParaLancarReceita { get; set; }
         [Column("DESCRICAO")]

@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,19 +9,21 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDAVALIACAOTECNICAITEMPRODUTOAPLICADO")]
         public long IDAvaliacaoTecnicaItemProdutoAplicado { get; set; }
-        [Column("DESCRICAOPRODUTO")]
+        [Column("CAI")]
+        public string Cai { get; set; }
+        [NotMapped]
         public string DescricaoProduto { get; set; }
         [Column("IDAVALIACAOTECNICAITEMAPLICADO")]
         public long IDAvaliacaoTecnicaItemAplicado { get; set; }
-        [Column("IDPRODUTO")]
+        [NotMapped]
         public long? IDProduto { get; set; }
         [NotMapped]
         public Produto ProdutoEntidade { get; set; }
-        [Column("QUANTIDADE")]
+        [NotMapped]
         public decimal Quantidade { get; set; }
-        [Column("VALORTOTAL")]
+        [NotMapped]
         public decimal ValorTotal { get; set; }
-        [Column("VALORUNITARIO")]
+        [NotMapped]
         public decimal ValorUnitario { get; set; }
     }
 }

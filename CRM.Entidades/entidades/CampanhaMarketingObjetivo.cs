@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,6 +9,10 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCAMPANHAMARKETINGOBJETIVO")]
         public long IDCampanhaMarketingObjetivo { get; set; }
+        [Column("IDCAMPANHAMARKETING")]
+        public long? IDCampanhaMarketing { get; set; }
+        [Column("IDGRUPOEMPRESARIAL")]
+        public long? IDGrupoEmpresarial { get; set; }
         [Column("OBJETIVOSCAMPANHA")]
         public decimal ObjetivosCampanha { get; set; }
         [Column("OBJETIVOSCAMPANHADESCRICAO")]

@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,5 +10,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCAMPANHAMARKETINGPARCEIROSACAOSTATUS")]
         public long IDCampanhaMarketingParceirosAcaoStatus { get; set; }
+        [Column("DATAHORA")]
+        public DateTime? DataHora { get; set; }
+        [Column("IDCAMPANHAMARKETINGACAO")]
+        public long? IDCampanhaMarketingAcao { get; set; }
+        [Column("IDCAMPANHAMARKETINGPARCEIROS")]
+        public long? IDCampanhaMarketingParceiros { get; set; }
     }
 }

@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,5 +9,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCAMPANHAPRODUTOSUPERIOR")]
         public long IDCampanhaProdutoSuperior { get; set; }
+        [Column("IDCAMPANHA")]
+        public long? IDCampanha { get; set; }
+        [Column("IDPRODUTOSUPERIOR")]
+        public long? IDProdutoSuperior { get; set; }
+        [Column("QUANTIDADEMINIMA")]
+        public decimal? QuantidadeMinima { get; set; }
     }
 }

@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -13,7 +12,7 @@ namespace CRM.Entidades.entidades
         public long IDCampoDemonstrativoAutorizacaoFechamentoBloqueioEtapa { get; set; }
         [Column("DATAHORA")]
         public DateTime DataHora { get; set; }
-        [Column("IDUSUARIO")]
+        [NotMapped]
         public long IDUsuario { get; set; }
     }
 }

@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -13,6 +11,8 @@ namespace CRM.Entidades.entidades
         public long IDCampoDemonstrativoBloqueioEtapaAprovacao { get; set; }
         [Column("DADOSCORRECAO")]
         public string DadosCorrecao { get; set; }
+        [Column("IDCAMPODEMONSTRATIVOBLOQUEIOETAPA")]
+        public long? IDCampoDemonstrativoBloqueioEtapa { get; set; }
         [Column("JUSTIFICATIVA")]
         public string Justificativa { get; set; }
     }

@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,5 +9,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCAMPODEMONSTRATIVOBLOQUEIOETAPAMOTIVO")]
         public long IDCampoDemonstrativoBloqueioEtapaMotivo { get; set; }
+        [Column("IDCAMPODEMONSTRATIVOBLOQUEIOETAPA")]
+        public long? IDCampoDemonstrativoBloqueioEtapa { get; set; }
     }
 }

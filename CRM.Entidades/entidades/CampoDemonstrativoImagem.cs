@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,15 +10,15 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCAMPODEMONSTRATIVOIMAGEM")]
         public long IDCampoDemonstrativoImagem { get; set; }
-        [Column("DATAHORAALTERACAO")]
+        [NotMapped]
         public DateTime DataHoraAlteracao { get; set; }
-        [Column("DATAHORACADASTRO")]
+        [NotMapped]
         public DateTime DataHoraCadastro { get; set; }
-        [Column("IDUSUARIOCADASTRO")]
+        [NotMapped]
         public long IDUsuarioCadastro { get; set; }
-        [Column("IMAGEM")]
+        [NotMapped]
         public string Imagem { get; set; }
-        [Column("IMAGEMNOME")]
+        [NotMapped]
         public string? ImagemNome { get; set; }
     }
 }

@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,6 +9,8 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCIDADE")]
         public long IDCidade { get; set; }
+        [Column("CODIGO")]
+        public int? Codigo { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
         [Column("IDUNIDADEFEDERATIVA")]

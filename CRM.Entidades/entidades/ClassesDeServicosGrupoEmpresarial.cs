@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -15,5 +13,7 @@ namespace CRM.Entidades.entidades
         public string CodigoDeIntegracao { get; set; }
         [Column("IDCLASSESDESERVICOS")]
         public long IDClassesDeServicos { get; set; }
+        [Column("ILIKE")]
+        public string Ilike { get; set; }
     }
 }

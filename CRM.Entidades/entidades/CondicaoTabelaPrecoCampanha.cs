@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,5 +10,19 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONDICAOTABELAPRECOCAMPANHA")]
         public long IDCondicaoTabelaPrecoCampanha { get; set; }
+        [Column("DESCONTOMIX")]
+        public decimal? Descontomix { get; set; }
+        [Column("DESCONTOMIXCOMPLEMENTAR")]
+        public decimal? Descontomixcomplementar { get; set; }
+        [Column("DESCRICAOMIX")]
+        public string Descricaomix { get; set; }
+        [Column("IDCONDICAOTABELAPRECO")]
+        public long? IDcondicaotabelapreco { get; set; }
+        [Column("PONTUALIDADE")]
+        public DateTime? Pontualidade { get; set; }
+        [Column("QUANTIDADEMINIMA")]
+        public decimal? QuantidadeMinima { get; set; }
+        [Column("QUANTIDADEPRODUTO")]
+        public decimal? Quantidadeproduto { get; set; }
     }
 }

@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -10,6 +8,8 @@ namespace CRM.Entidades.entidades
     public class ConfigCalculoRebanho : SyncEntity
     {
         [Key] [Column("IDCONFIGCALCULOREBANHO")]
-        public long IDConfigCalculoRebanho { get; set; }
+        public long IdConfigCalculoRebanho { get; set; }
+        [Column("IDGRUPOEMPRESARIAL")]
+        public long? IDGrupoEmpresarial { get; set; }
     }
 }

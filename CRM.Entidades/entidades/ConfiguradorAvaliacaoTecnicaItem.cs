@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -13,5 +11,7 @@ namespace CRM.Entidades.entidades
         public long IDConfiguradorAvaliacaoTecnicaItem { get; set; }
         [Column("IDCONFIGURADORAVALIACAO")]
         public long IDConfiguradorAvaliacao { get; set; }
+        [Column("IDPRODUTO")]
+        public long? IDProduto { get; set; }
     }
 }

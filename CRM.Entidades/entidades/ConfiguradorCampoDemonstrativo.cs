@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
-using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -41,8 +40,18 @@ namespace CRM.Entidades.entidades
         public bool EditarCampoUnidadeMedida { get; set; }
         [Column("EXIBICAOCULTIVAR")]
         public string ExibicaoCultivar { get; set; }
+        [Column("GERAPEDIDO")]
+        public string Gerapedido { get; set; }
+        [Column("IDCONDICAOPAGAMENTOPADRAO")]
+        public long? Idcondicaopagamentopadrao { get; set; }
+        [Column("IDREGRAAPROVACAOAVALIACAORESULTADOS")]
+        public long? Idregraaprovacaoavaliacaoresultados { get; set; }
+        [Column("IDREGRAAPROVACAOCAMPODEMONSTRATIVO")]
+        public long? Idregraaprovacaocampodemonstrativo { get; set; }
+        [Column("IDTABELADEPRECOPADRAO")]
+        public long? Idtabeladeprecopadrao { get; set; }
         [Column("INFORMARPRODUTOECONCORRENTE")]
-        public bool InformarProdutoEConcorrente { get; set; }
+        public string InformarProdutoEConcorrente { get; set; }
         [Column("INSERCAOIMAGENS")]
         public string InsercaoImagens { get; set; }
         [Column("JUSTIFICATIVADAAREA")]

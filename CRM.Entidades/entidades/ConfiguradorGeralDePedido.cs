@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
-using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -53,8 +52,10 @@ namespace CRM.Entidades.entidades
         public string FilialdeFaturamenteDiferentedoContexto { get; set; }
         [Column("FORMADECALCULO")]
         public string FormaDeCalculo { get; set; }
+        [Column("IDGRUPOEMPRESARIAL")]
+        public long? IDGrupoEmpresarial { get; set; }
         [Column("INFORMARPREVISAODEENTREGAITENS")]
-        public bool InformarPrevisaoDeEntregaItens { get; set; }
+        public string InformarPrevisaoDeEntregaItens { get; set; }
         [Column("LEMBRETECOLETAASSINATURA")]
         public bool LembreteColetaAssinatura { get; set; }
         [Column("LIMITAQUANTIDADEPLANOSNOPEDIDO")]
@@ -122,7 +123,7 @@ namespace CRM.Entidades.entidades
         [Column("QTDEMAXIMAOBSERVACAO")]
         public decimal QTDEMaximaObservacao { get; set; }
         [Column("UTILIZAPEDIDOAREADENEGOCIO")]
-        public decimal UtilizaPedidoAreadeNegocio { get; set; }
+        public bool UtilizaPedidoAreadeNegocio { get; set; }
         [Column("UTILIZASEMAFOROINDICATIVOMARGEM")]
         public bool UtilizaSemaforoIndicativoMargem { get; set; }
         [Column("UTILIZARCENTRODISTRIBUICAO")]

@@ -1,8 +1,8 @@
-using CRM.Entidades.sincronizador;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,16 +11,16 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFIGURADORPEDIDOMULTISELECAO")]
         public long IDConfiguradorPedidoMultiSelecao { get; set; }
-        [Column("DATAHORACADASTRO")]
+        [NotMapped]
         public DateTime DataHoraCadastro { get; set; }
-        [Column("IDUSUARIOCADASTRO")]
+        [NotMapped]
         public long IDUsuarioCadastro { get; set; }
         [NotMapped]
-        public List<object> ListIrrigacao { get; set; }
+        public List<ConfiguradorPedidoMultiSelecaoIrrigacao> ListIrrigacao { get; set; }
         [NotMapped]
-        public List<object> ListPrevisaoEntrega { get; set; }
+        public List<ConfiguradorPedidoMultiSelecaoPrevisaoEntrega> ListPrevisaoEntrega { get; set; }
         [NotMapped]
-        public List<object> ListReceituarioAgronomico { get; set; }
+        public List<ConfiguradorPedidoMultiSelecaoReceituarioAgronomico> ListReceituarioAgronomico { get; set; }
         [NotMapped]
         public List<object> ListTipoDeOrdem { get; set; }
         [NotMapped]

@@ -1,8 +1,8 @@
-using CRM.Entidades.sincronizador;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,5 +11,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFIGURADORPEDIDOMULTISELECAOPREVISAOENTREGA")]
         public long IDConfiguradorPedidoMultiSelecaoPrevisaoEntrega { get; set; }
+        [NotMapped]
+        public DateTime DataFimVigencia { get; set; }
+        [NotMapped]
+        public List<object> ListIDClassesHierarquiaInferiores { get; set; }
+        [Column("OBRIGATORIEDADE")]
+        public bool Obrigatoriedade { get; set; }
     }
 }

@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,9 +10,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFIGURADORPLANTIODECENDIO")]
         public long IdConfiguradorPlantioDecendio { get; set; }
-        [Column("DESCRICAO")]
+        [NotMapped]
         public string Descricao { get; set; }
         [Column("DIAFINALIZACAO")]
         public DateTime DiaFinalizacao { get; set; }
+        [Column("IDCONFIGURADORCULTURAPLANTIODECENDIO")]
+        public long? IdConfiguradorCulturaPlantioDecendio { get; set; }
     }
 }

@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,13 +9,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFIGURADORSOLMERA")]
         public long IDConfiguradorSOLMERA { get; set; }
-        [Column("COMUNICACRIADOR")]
+        [NotMapped]
         public bool ComunicaCriador { get; set; }
-        [Column("COMUNICASUPERIOR")]
+        [NotMapped]
         public bool ComunicaSuperior { get; set; }
-        [Column("COMUNICATODOSSUPERIORES")]
+        [NotMapped]
         public bool ComunicaTodosSuperiores { get; set; }
-        [Column("EMAIL")]
+        [NotMapped]
         public string Email { get; set; }
         [Column("LISTATIVIDADECULTURAEMAIL")]
         public string ListAtividadeCulturaEmail { get; set; }

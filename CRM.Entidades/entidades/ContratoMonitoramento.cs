@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,6 +10,18 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONTRATOMONITORAMENTO")]
         public long IDContratoMonitoramento { get; set; }
+        [Column("DATAHORAFIMVIGENCIA")]
+        public DateTime? DataHoraFimVigencia { get; set; }
+        [Column("DATAHORAINICIOVIGENCIA")]
+        public DateTime? DataHoraInicioVigencia { get; set; }
+        [Column("IDCONTRATO")]
+        public long? IDContrato { get; set; }
+        [Column("IDPARCEIRO")]
+        public long? IDParceiro { get; set; }
+        [Column("IDPROPRIEDADE")]
+        public long? IDPropriedade { get; set; }
+        [Column("IDSAFRA")]
+        public long? IDSafra { get; set; }
         [Column("MONITORAMENTONDVI")]
         public string MonitoramentoNDVI { get; set; }
         [Column("MONITORAMENTOPROCESSAMENTOIMAGENS")]

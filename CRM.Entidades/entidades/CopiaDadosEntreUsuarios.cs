@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,7 +10,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCOPIADADOSENTREUSUARIOS")]
         public long IDCopiaDadosEntreUsuarios { get; set; }
-        [Column("CONSISTENCIA")]
+        [NotMapped]
         public string Consistencia { get; set; }
         [Column("DATACOPIA")]
         public DateTime DataCopia { get; set; }

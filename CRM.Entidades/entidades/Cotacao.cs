@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -13,6 +12,8 @@ namespace CRM.Entidades.entidades
         public long IDCotacao { get; set; }
         [Column("AGRICOLA")]
         public bool Agricola { get; set; }
+        [Column("DATAALTERACAO")]
+        public DateTime? DataAlteracao { get; set; }
         [Column("DATACADASTRO")]
         public DateTime? DataCadastro { get; set; }
         [Column("DATAENTREGA")]
@@ -21,6 +22,8 @@ namespace CRM.Entidades.entidades
         public DateTime? DataValidadeCotacao { get; set; }
         [Column("DATAVALIDADEPEDIDO")]
         public DateTime DataValidadePedido { get; set; }
+        [Column("DATAEDICAO")]
+        public DateTime? Dataedicao { get; set; }
         [Column("FINALIZADO")]
         public bool Finalizado { get; set; }
         [Column("IDATENDIMENTO")]
@@ -37,21 +40,23 @@ namespace CRM.Entidades.entidades
         public long IDPVMoeda { get; set; }
         [Column("IDSAFRA")]
         public long IDSafra { get; set; }
+        [Column("IDSTATUSCOTACAO")]
+        public long? IDStatusCotacao { get; set; }
         [Column("IDTIPONEGOCIACAO")]
         public long IDTipoNegociacao { get; set; }
         [Column("MOEDA")]
         public string Moeda { get; set; }
         [Column("OBSERVACAO")]
         public string Observacao { get; set; }
-        [Column("PARCEIRO")]
+        [NotMapped]
         public string Parceiro { get; set; }
-        [Column("QTDEITENS")]
+        [NotMapped]
         public decimal QtdeItens { get; set; }
         [Column("STATUS")]
         public int Status { get; set; }
         [Column("TIPOFRETE")]
         public int TipoFrete { get; set; }
-        [Column("TOTALCOTACAO")]
+        [NotMapped]
         public decimal TotalCotacao { get; set; }
     }
 }

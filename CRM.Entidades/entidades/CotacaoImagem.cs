@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,6 +10,8 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCOTACAOIMAGEM")]
         public long IDCotacaoImagem { get; set; }
+        [Column("DATACADASTRO")]
+        public DateTime? DataCadastro { get; set; }
         [Column("IDCOTACAO")]
         public long IDCotacao { get; set; }
         [Column("IMAGEM")]

@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -10,7 +9,11 @@ namespace CRM.Entidades.entidades
     public class CotacaoItemStatusHistorico : SyncEntity
     {
         [Key] [Column("IDCOTACAOITEMSTATUSHISTORICO")]
-        public long IDCotacaoItemStatusHistorico { get; set; }
+        public long IdCotacaoItemStatusHistorico { get; set; }
+        [Column("DATAHORA")]
+        public DateTime? DataHora { get; set; }
+        [Column("IDUSUARIO")]
+        public long? IDUsuario { get; set; }
         [Column("IDCOTACAOITEM")]
         public long idCotacaoItem { get; set; }
         [Column("IDSTATUSCOTACAOANTERIOR")]

@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
-using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,13 +10,17 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCROQUIAREA")]
         public long idcroquiarea { get; set; }
-        [Column("DESCRICAO")]
+        [Column("AREASEMPROPRIEDADE")]
+        public decimal? Areasempropriedade { get; set; }
+        [NotMapped]
         public string Descricao { get; set; }
         [Column("HALQUEIRE")]
         public string Halqueire { get; set; }
-        [Column("OBSERVACAO")]
+        [Column("IDPARCEIRO")]
+        public long? IDParceiro { get; set; }
+        [NotMapped]
         public string Observacao { get; set; }
         [NotMapped]
-        public List<object> Pontos { get; set; }
+        public List<Croquiareaponto> Pontos { get; set; }
     }
 }

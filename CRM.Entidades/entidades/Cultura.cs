@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,7 +9,31 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCULTURA")]
         public long IDCultura { get; set; }
+        [Column("ATIVO")]
+        public bool? Ativo { get; set; }
+        [Column("CHAVEERP")]
+        public string ChaveErp { get; set; }
+        [Column("CHAVEIBGE")]
+        public string Chaveibge { get; set; }
+        [Column("CODIGO")]
+        public string Codigo { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
+        [Column("IDGRUPOEMPRESARIAL")]
+        public long? IDGrupoEmpresarial { get; set; }
+        [Column("IDUNIDADEMEDIDAESPACAMENTO")]
+        public long? Idunidademedidaespacamento { get; set; }
+        [Column("IDUNIDADEMEDIDAPRODUTIVIDADE")]
+        public long? Idunidademedidaprodutividade { get; set; }
+        [Column("IDUNIDADEMEDIDASEMEADURA")]
+        public long? Idunidademedidasemeadura { get; set; }
+        [Column("IDUNIDADEMEDIDASEMEADURAAREA")]
+        public long? Idunidademedidasemeaduraarea { get; set; }
+        [Column("NOMENCLATURAAREAPLANOSAFRA")]
+        public decimal? NomenclaturaAreaPlanoSafra { get; set; }
+        [Column("PERENE")]
+        public string Perene { get; set; }
+        [Column("VALORMEDIOMAQUINA")]
+        public decimal? Valormediomaquina { get; set; }
     }
 }

@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -13,13 +12,13 @@ namespace CRM.Entidades.entidades
         public long IdDAP { get; set; }
         [Column("DATADEVALIDADE")]
         public DateTime DataDeValidade { get; set; }
-        [Column("DATAHORACADASTRO")]
+        [NotMapped]
         public DateTime DataHoraCadastro { get; set; }
-        [Column("IDUSUARIOCADASTRO")]
+        [NotMapped]
         public long IDUsuarioCadastro { get; set; }
         [Column("NUMERODECLARACAO")]
         public string NumeroDeclaracao { get; set; }
-        [Column("SITUACAO")]
+        [NotMapped]
         public int Situacao { get; set; }
         [Column("VENCIDO")]
         public bool Vencido { get; set; }

@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -12,13 +11,17 @@ namespace CRM.Entidades.entidades
         [Key] [Column("IDDCDATACHANGED")]
         public long IDDCDataChanged { get; set; }
         [Column("COMMAND")]
-        public int Command { get; set; }
+        public decimal Command { get; set; }
+        [Column("DATACADASTRO")]
+        public DateTime? DataCadastro { get; set; }
         [Column("DBID")]
-        public string DbID { get; set; }
+        public decimal DbID { get; set; }
         [Column("ID")]
         public long ID { get; set; }
         [Column("IDUSUARIO")]
         public long IDUsuario { get; set; }
+        [Column("IDDCDATACHANGEDLOG")]
+        public long? Iddcdatachangedlog { get; set; }
         [Column("ORIGEM")]
         public string Origem { get; set; }
         [Column("SYNCID")]

@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -12,7 +10,7 @@ namespace CRM.Entidades.entidades
         [Key] [Column("IDDCDATABASELOG")]
         public long IDDCDatabaseLog { get; set; }
         [Column("DBID")]
-        public int DbID { get; set; }
+        public decimal DbID { get; set; }
         [Column("LOG")]
         public byte[] Log { get; set; }
         [Column("SYNCID")]

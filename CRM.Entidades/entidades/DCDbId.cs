@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -13,10 +12,18 @@ namespace CRM.Entidades.entidades
         public long IDDCDbId { get; set; }
         [Column("DBID")]
         public int DbId { get; set; }
+        [Column("FIMULTIMATRANSMISSAO")]
+        public DateTime? FimUltimaTransmissao { get; set; }
+        [Column("FIMULTIMATRANSMISSAOBASE")]
+        public DateTime? Fimultimatransmissaobase { get; set; }
         [Column("IDUSUARIO")]
         public long IdUsuario { get; set; }
         [Column("INICIOULTIMATRANSMISSAO")]
         public DateTime InicioUltimaTransmissao { get; set; }
+        [Column("LASTCLIENTLOG")]
+        public long? Lastclientlog { get; set; }
+        [Column("LASTSERVERLOG")]
+        public long? Lastserverlog { get; set; }
         [Column("TRANSMISAOFINALIZADA")]
         public bool? TransmisaoFinalizada { get; set; }
     }

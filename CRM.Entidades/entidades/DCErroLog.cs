@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -13,6 +12,10 @@ namespace CRM.Entidades.entidades
         public long IDDCErroLog { get; set; }
         [Column("DADO")]
         public string Dado { get; set; }
+        [Column("DATA")]
+        public DateTime? Data { get; set; }
+        [Column("DBID")]
+        public string DbId { get; set; }
         [Column("ERRO")]
         public string Erro { get; set; }
         [Column("SYNCID")]

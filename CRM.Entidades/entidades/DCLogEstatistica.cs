@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,9 +10,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDDCLOGESTATISTICA")]
         public long iddclogestatistica { get; set; }
-        [Column("DATAHORAFIM")]
+        [NotMapped]
         public DateTime DataHoraFim { get; set; }
-        [Column("DATAHORAINICIO")]
+        [NotMapped]
         public DateTime DataHoraInicio { get; set; }
         [Column("TIPOESTATISTICA")]
         public string tipoestatistica { get; set; }

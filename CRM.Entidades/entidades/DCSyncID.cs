@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -12,6 +10,6 @@ namespace CRM.Entidades.entidades
         [Key] [Column("IDDCSYNCID")]
         public long IDDCSyncID { get; set; }
         [Column("SYNCID")]
-        public int? SyncID { get; set; }
+        public long? SyncID { get; set; }
     }
 }

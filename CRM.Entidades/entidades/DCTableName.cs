@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -19,6 +18,10 @@ namespace CRM.Entidades.entidades
         public string LastRecordTimestamp { get; set; }
         [Column("LIMITEDIASENVIOCAMPOIMAGEM")]
         public long? LimiteDiasEnvioCampoImagem { get; set; }
+        [Column("ORDEM")]
+        public int? Ordem { get; set; }
+        [Column("PRIMARYKEY")]
+        public string PrimaryKey { get; set; }
         [Column("TABLENAME")]
         public string TableName { get; set; }
         [Column("TAMANHOLOTETRANSFERENCIA")]

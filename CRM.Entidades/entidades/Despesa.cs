@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,5 +9,17 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDDESPESA")]
         public long IDDespesa { get; set; }
+        [Column("ATIVO")]
+        public bool? Ativo { get; set; }
+        [Column("DESCRICAO")]
+        public string Descricao { get; set; }
+        [Column("IDGRUPOEMPRESARIAL")]
+        public long? IDGrupoEmpresarial { get; set; }
+        [Column("IDDESPESASUPERIOR")]
+        public long? Iddespesasuperior { get; set; }
+        [Column("OBRIGARANEXOS")]
+        public int? ObrigarAnexos { get; set; }
+        [Column("QUANTIDADEMINIMAIMAGEM")]
+        public decimal? QuantidadeMinimaImagem { get; set; }
     }
 }

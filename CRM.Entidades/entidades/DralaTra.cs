@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -12,18 +10,20 @@ namespace CRM.Entidades.entidades
         [Key] [Column("IDDRALATRA")]
         public long IDDralaTra { get; set; }
         [Column("FINALATUAL")]
-        public int FinalAtual { get; set; }
+        public long FinalAtual { get; set; }
         [Column("FINALPROX")]
-        public int FinalProx { get; set; }
+        public int? FinalProx { get; set; }
         [Column("INICIOATUAL")]
-        public int? InicioAtual { get; set; }
+        public long? InicioAtual { get; set; }
         [Column("INICIOPROX")]
         public int? InicioProx { get; set; }
         [Column("SEQUENCIA")]
         public int? Sequencia { get; set; }
         [Column("SOLICITAFAIXA")]
         public bool SolicitaFaixa { get; set; }
+        [Column("SOLICITARFAIXA")]
+        public string Solicitarfaixa { get; set; }
         [Column("ULTIMASEQUENCIA")]
-        public int Ultimasequencia { get; set; }
+        public long Ultimasequencia { get; set; }
     }
 }

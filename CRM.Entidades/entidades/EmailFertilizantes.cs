@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,5 +9,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDEMAILFERTILIZANTES")]
         public long IDEmailFertilizantes { get; set; }
+        [Column("ATIVO")]
+        public bool? Ativo { get; set; }
     }
 }

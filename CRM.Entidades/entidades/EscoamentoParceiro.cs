@@ -1,8 +1,8 @@
-using CRM.Entidades.sincronizador;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -15,6 +15,8 @@ namespace CRM.Entidades.entidades
         public string Codigo { get; set; }
         [Column("CUSTOMERSHARE")]
         public decimal? CustomerShare { get; set; }
+        [Column("DATAFINALIZADO")]
+        public DateTime? DataFinalizado { get; set; }
         [Column("DATAHORACADASTRO")]
         public DateTime DataHoraCadastro { get; set; }
         [Column("DATAHORAINICIO")]
@@ -33,6 +35,8 @@ namespace CRM.Entidades.entidades
         public long IDSafra { get; set; }
         [Column("IDUSUARIOCADASTRO")]
         public long IDUsuarioCadastro { get; set; }
+        [Column("OBSERVACAO")]
+        public string Observacao { get; set; }
         [Column("OBSERVACAOPARCEIRO")]
         public string ObservacaoParceiro { get; set; }
         [NotMapped]
@@ -59,5 +63,11 @@ namespace CRM.Entidades.entidades
         public decimal? ValorEscoado { get; set; }
         [Column("VENDADIRETA")]
         public bool VendaDireta { get; set; }
+        public enum EnumStatusEscoamento
+        {
+            Aberto,
+            Finalizado,
+            Cancelado
+        }
     }
 }

@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
-using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,11 +10,17 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDESCOAMENTOPRODUTO")]
         public long IDEscoamentoProduto { get; set; }
-        [Column("IDCLASSEDEPRODUTO")]
+        [NotMapped]
         public long? IDClasseDeProduto { get; set; }
+        [Column("IDESCOAMENTOPARCEIRO")]
+        public long? IDEscoamentoParceiro { get; set; }
+        [Column("IDPVTABELAPRECO")]
+        public long? IDPVTabelaPreco { get; set; }
         [Column("IDPRODUTO")]
         public long IDProduto { get; set; }
+        [Column("IDUSUARIOCADASTRO")]
+        public long? IDUsuarioCadastro { get; set; }
         [NotMapped]
-        public List<object> Periodos { get; set; }
+        public List<EscoamentoProdutoPeriodo> Periodos { get; set; }
     }
 }

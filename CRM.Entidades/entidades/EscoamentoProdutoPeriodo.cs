@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,6 +9,8 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDESCOAMENTOPRODUTOPERIODO")]
         public long IDEscoamentoProdutoPeriodo { get; set; }
+        [Column("IDESCOAMENTOPRODUTO")]
+        public long? IDEscoamentoProduto { get; set; }
         [Column("PERIODO")]
         public string Periodo { get; set; }
         [Column("QUANTIDADE")]

@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,7 +9,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDETAPALEAD")]
         public long IDEtapaLead { get; set; }
+        [Column("ATIVO")]
+        public bool? Ativo { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
+        [Column("ORDEM")]
+        public int? Ordem { get; set; }
     }
 }

@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -13,19 +11,19 @@ namespace CRM.Entidades.entidades
         public long IDFilial { get; set; }
         [Column("CENTRODISTRIBUICAO")]
         public int CentroDistribuicao { get; set; }
-        [Column("CHECKED")]
+        [NotMapped]
         public bool Checked { get; set; }
         [Column("DMA")]
         public int DMA { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
-        [Column("DESCRICAOFILIAL")]
+        [NotMapped]
         public string DescricaoFilial { get; set; }
-        [Column("DESCRICAOLOCAL")]
+        [NotMapped]
         public string DescricaoLocal { get; set; }
-        [Column("IDEMPRESA")]
+        [NotMapped]
         public long IDEmpresa { get; set; }
-        [Column("IDGRUPOEMPRESARIAL")]
+        [NotMapped]
         public long IDGrupoEmpresarial { get; set; }
         [Column("IDLOCAL")]
         public long IDLocal { get; set; }
@@ -33,7 +31,9 @@ namespace CRM.Entidades.entidades
         public long IDParceiro { get; set; }
         [NotMapped]
         public Local LocalEntidade { get; set; }
-        [Column("NOMEEMPRESA")]
+        [Column("SIGLA")]
+        public string Sigla { get; set; }
+        [NotMapped]
         public string nomeEmpresa { get; set; }
     }
 }

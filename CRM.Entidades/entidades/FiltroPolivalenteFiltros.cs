@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
-using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -18,7 +17,7 @@ namespace CRM.Entidades.entidades
         [Column("DADOREFERENTE")]
         public string DadoReferente { get; set; }
         [NotMapped]
-        public List<object> FiltroPolivalenteFiltrosDadoSeletorList { get; set; }
+        public List<FiltroPolivalenteFiltrosDadoSeletor> FiltroPolivalenteFiltrosDadoSeletorList { get; set; }
         [Column("OPERADOR")]
         public string Operador { get; set; }
     }

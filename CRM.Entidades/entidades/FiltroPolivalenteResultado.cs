@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,5 +10,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDFILTROPOLIVALENTERESULTADO")]
         public long IDFiltroPolivalenteResultado { get; set; }
+        [Column("DATAAPLICACAO")]
+        public DateTime? DataAplicacao { get; set; }
+        [Column("IDFILTROPOLIVALENTE")]
+        public long? IDFiltroPolivalente { get; set; }
+        [Column("IDPARCEIRO")]
+        public long? IDParceiro { get; set; }
     }
 }

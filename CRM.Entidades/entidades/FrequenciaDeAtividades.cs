@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,5 +9,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDFREQUENCIADEATIVIDADES")]
         public long IDFrequenciaDeAtividades { get; set; }
+        [Column("IDFILIAL")]
+        public long? IDFilial { get; set; }
+        [Column("IDGRUPOEMPRESARIAL")]
+        public long? IDGrupoEmpresarial { get; set; }
+        [Column("IDPARCEIRO")]
+        public long? IDParceiro { get; set; }
+        [Column("LIMITEDEDIASPARAREPROGRAMACAO")]
+        public string Limitedediasparareprogramacao { get; set; }
     }
 }

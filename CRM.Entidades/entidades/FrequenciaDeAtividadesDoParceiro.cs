@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -13,7 +11,13 @@ namespace CRM.Entidades.entidades
         public long IDFrequenciaDeAtividadesDoParceiro { get; set; }
         [Column("ATIVIDADE")]
         public string Atividade { get; set; }
-        [Column("IDLOCAL")]
+        [Column("DIASPARARECORRENCIA")]
+        public int? Diaspararecorrencia { get; set; }
+        [Column("IDFREQUENCIADEATIVIDADES")]
+        public long? IDFrequenciaDeAtividades { get; set; }
+        [NotMapped]
         public long IDLocal { get; set; }
+        [Column("MODULO")]
+        public string Modulo { get; set; }
     }
 }

@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
-using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -20,6 +19,6 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public Local LocalEntidade { get; set; }
         [NotMapped]
-        public List<object> listaFrequenciaDeAtividadesProduto { get; set; }
+        public List<FrequenciaDeAtividadesProduto> listaFrequenciaDeAtividadesProduto { get; set; }
     }
 }

@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -10,6 +8,10 @@ namespace CRM.Entidades.entidades
     public class Graudeescolaridade : SyncEntity
     {
         [Key] [Column("IDGRAUDEESCOLARIDADE")]
-        public long IDGraudeescolaridade { get; set; }
+        public long IDGrauDeEscolaridade { get; set; }
+        [Column("ATIVO")]
+        public bool? Ativo { get; set; }
+        [Column("DESCRICAO")]
+        public string Descricao { get; set; }
     }
 }

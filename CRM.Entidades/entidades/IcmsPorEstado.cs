@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,5 +9,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDICMSPORESTADO")]
         public long IDIcmsPorEstado { get; set; }
+        [Column("ATIVO")]
+        public bool? Ativo { get; set; }
+        [Column("IDUNIDADEFEDERATIVADESTINO")]
+        public long? IDUnidadeFederativaDestino { get; set; }
+        [Column("IDUNIDADEFEDERATIVAORIGEM")]
+        public long? IDUnidadeFederativaOrigem { get; set; }
+        [Column("ICMS")]
+        public string Icms { get; set; }
     }
 }

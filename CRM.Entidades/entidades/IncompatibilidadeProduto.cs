@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,5 +9,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDINCOMPATIBILIDADEPRODUTO")]
         public long IDIncompatibilidadeProduto { get; set; }
+        [Column("ATIVO")]
+        public bool? Ativo { get; set; }
+        [Column("IDPRODUTO1")]
+        public long? Idproduto1 { get; set; }
+        [Column("IDPRODUTO2")]
+        public long? Idproduto2 { get; set; }
     }
 }

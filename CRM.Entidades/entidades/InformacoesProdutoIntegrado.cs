@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,6 +9,10 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDINFORMACOESPRODUTOINTEGRADO")]
         public long IDInformacoesProdutoIntegrado { get; set; }
+        [Column("IDFILIAL")]
+        public long? IDFilial { get; set; }
+        [Column("IDPRODUTO")]
+        public long? IDProduto { get; set; }
         [Column("INFORMACOESPRODUTO")]
         public string InformacoesProduto { get; set; }
     }

@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,5 +10,15 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDITEMPEDIDOVENDAHISTORICOCOMISSAO")]
         public long IDItemPedidoVendaHistoricoComissao { get; set; }
+        [Column("DATAHORAALTERACAO")]
+        public DateTime? DataHoraAlteracao { get; set; }
+        [Column("IDITEMPEDIDOVENDA")]
+        public long? IDItemPedidoVenda { get; set; }
+        [Column("IDUSUARIOALTERADOR")]
+        public long? Idusuarioalterador { get; set; }
+        [Column("VALORCOMISSAOANTERIOR")]
+        public decimal? Valorcomissaoanterior { get; set; }
+        [Column("VALORCOMISSAONOVO")]
+        public decimal? Valorcomissaonovo { get; set; }
     }
 }

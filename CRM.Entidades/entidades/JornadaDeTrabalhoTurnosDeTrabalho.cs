@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -15,8 +14,10 @@ namespace CRM.Entidades.entidades
         public bool Domingo { get; set; }
         [Column("HORAENTRADA")]
         public DateTime HoraEntrada { get; set; }
-        [Column("HORASAIDA")]
+        [NotMapped]
         public DateTime HoraSaida { get; set; }
+        [Column("IDJORNADADETRABALHO")]
+        public long? IDJornadaDeTrabalho { get; set; }
         [Column("QUARTA")]
         public bool Quarta { get; set; }
         [Column("QUINTA")]

@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -13,11 +11,13 @@ namespace CRM.Entidades.entidades
         public long IDKPI { get; set; }
         [Column("IDCATEGORIAABAS")]
         public long IDCategoriaAbas { get; set; }
+        [Column("IDCONFIGURADORDEWIDGETSKPI")]
+        public long? IDConfiguradorDeWidgetsKPI { get; set; }
         [Column("IDKPIPK")]
         public long IDKPIPK { get; set; }
         [Column("TEMPLATE")]
         public int Template { get; set; }
-        [Column("TITULO")]
+        [NotMapped]
         public string Titulo { get; set; }
     }
 }

@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -12,6 +10,8 @@ namespace CRM.Entidades.entidades
         [Key] [Column("IDKPIOPORTUNIDADE")]
         public long IDKPIOportunidade { get; set; }
         [Column("DADOS_OPORTUNIDADES")]
-        public long? Dados_Oportunidades { get; set; }
+        public decimal? Dados_Oportunidades { get; set; }
+        [Column("IDUSUARIO")]
+        public long? IDUsuario { get; set; }
     }
 }

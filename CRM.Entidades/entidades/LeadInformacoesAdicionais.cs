@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,13 +10,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDLEADINFORMACOESADICIONAIS")]
         public long IDLeadInformacoesAdicionais { get; set; }
-        [Column("CONFIGURADORLEADADICIONAISENTIDADE")]
-        public string ConfiguradorLeadAdicionaisEntidade { get; set; }
+        [NotMapped]
+        public ConfiguradorLeadAdicionais ConfiguradorLeadAdicionaisEntidade { get; set; }
         [Column("IDCONFIGURADORLEADADICIONAIS")]
         public long IDConfiguradorLeadAdicionais { get; set; }
         [Column("IDLEAD")]
         public long IDLead { get; set; }
-        [Column("VALOR")]
+        [NotMapped]
         public string Valor { get; set; }
         [Column("VALORTRATADO")]
         public DateTime ValorTratado { get; set; }

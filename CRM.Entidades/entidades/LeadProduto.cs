@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,15 +9,17 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDLEADPRODUTO")]
         public long IDLeadProduto { get; set; }
-        [Column("PRODUTODESCRICAO")]
+        [Column("IDLEAD")]
+        public long? IDLead { get; set; }
+        [NotMapped]
         public string ProdutoDescricao { get; set; }
-        [Column("QUANTIDADE")]
+        [NotMapped]
         public decimal Quantidade { get; set; }
-        [Column("UNIDADEDEMEDIDA")]
+        [NotMapped]
         public string UnidadeDeMedida { get; set; }
-        [Column("VALOR")]
+        [NotMapped]
         public decimal Valor { get; set; }
-        [Column("VALORTOTAL")]
+        [NotMapped]
         public decimal ValorTotal { get; set; }
     }
 }

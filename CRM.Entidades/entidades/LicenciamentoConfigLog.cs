@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,5 +9,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDLICENCIAMENTOCONFIGLOG")]
         public long IDLicenciamentoConfigLog { get; set; }
+        [Column("DECRIPTADO")]
+        public string Decriptado { get; set; }
     }
 }

@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -10,6 +9,14 @@ namespace CRM.Entidades.entidades
     public class Limitecreditosafra : SyncEntity
     {
         [Key] [Column("IDLIMITECREDITOSAFRA")]
-        public long IDLimitecreditosafra { get; set; }
+        public long IDLimiteCreditoSafra { get; set; }
+        [Column("DATAVENCIMENTO")]
+        public DateTime? DataVencimento { get; set; }
+        [Column("IDFILIAL")]
+        public long? IDFilial { get; set; }
+        [Column("IDPARCEIRO")]
+        public long? IDParceiro { get; set; }
+        [Column("IDSAFRA")]
+        public long? IDSafra { get; set; }
     }
 }

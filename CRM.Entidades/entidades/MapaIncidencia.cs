@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,8 +9,12 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDMAPAINCIDENCIA")]
         public long IDMapaIncidencia { get; set; }
-        [Column("DESCRICAO")]
+        [Column("CHAVEINTEGRACAO")]
+        public string ChaveIntegracao { get; set; }
+        [NotMapped]
         public string Descricao { get; set; }
+        [Column("IDMAPASOLICITACAOOCORRENCIA")]
+        public long? IDMapaSolicitacaoOcorrencia { get; set; }
         [NotMapped]
         public Ocorrenciadegenerativa OcorrenciaDegenerativaEntidade { get; set; }
     }

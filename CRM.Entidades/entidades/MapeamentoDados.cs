@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,7 +9,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDMAPEAMENTODADOS")]
         public long IDMapeamentoDados { get; set; }
-        [Column("CODIGO")]
+        [NotMapped]
         public long Codigo { get; set; }
         [Column("__TABLENAME")]
         public string __TableName { get; set; }

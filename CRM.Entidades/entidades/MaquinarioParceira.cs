@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,11 +9,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDMAQUINARIOPARCEIRA")]
         public long IDMaquinarioParceira { get; set; }
-        [Column("MARCA")]
+        [Column("CHAVEERP")]
+        public string ChaveErp { get; set; }
+        [NotMapped]
         public string Marca { get; set; }
         [Column("MODELO")]
         public string Modelo { get; set; }
-        [Column("MONITOR")]
+        [NotMapped]
         public string Monitor { get; set; }
     }
 }

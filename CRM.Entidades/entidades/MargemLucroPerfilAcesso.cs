@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,5 +10,17 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDMARGEMLUCROPERFILACESSO")]
         public long IDMargemLucroPerfilAcesso { get; set; }
+        [Column("DATAHORACADASTRO")]
+        public DateTime? DataHoraCadastro { get; set; }
+        [Column("IDPERFILACESSOWEB")]
+        public long? IDPerfilAcessoWEB { get; set; }
+        [Column("IDUSUARIOCADASTRO")]
+        public long? IDUsuarioCadastro { get; set; }
+        [Column("MARGEMGERAL")]
+        public string Margemgeral { get; set; }
+        [Column("MARGEMPORCLASSEDEPRODUTOS")]
+        public string Margemporclassedeprodutos { get; set; }
+        [Column("MARGEMPORITEM")]
+        public string Margemporitem { get; set; }
     }
 }

@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,11 +9,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDMATERIAPRIMA")]
         public long IDMateriaPrima { get; set; }
-        [Column("CHECKED")]
+        [NotMapped]
         public bool Checked { get; set; }
-        [Column("CODIGO")]
+        [NotMapped]
         public string Codigo { get; set; }
-        [Column("DESCRICAO")]
+        [NotMapped]
         public string Descricao { get; set; }
     }
 }

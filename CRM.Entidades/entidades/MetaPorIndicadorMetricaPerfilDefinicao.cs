@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,9 +10,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDMETAPORINDICADORMETRICAPERFILDEFINICAO")]
         public long IDMetaPorIndicadorMetricaPerfilDefinicao { get; set; }
-        [Column("DATAHORACADASTRO")]
+        [Column("DADOSDAMETA")]
+        public string DadosDaMeta { get; set; }
+        [NotMapped]
         public DateTime DataHoraCadastro { get; set; }
-        [Column("IDUSUARIOCADASTRO")]
+        [Column("IDMETAPORINDICADORMETRICAPERFIL")]
+        public long? IDMetaPorIndicadorMetricaPerfil { get; set; }
+        [NotMapped]
         public long IDUsuarioCadastro { get; set; }
     }
 }

@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,15 +10,15 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDOBRAS")]
         public long IDObras { get; set; }
-        [Column("DATAINICIO")]
+        [NotMapped]
         public DateTime dataInicio { get; set; }
-        [Column("DATATERMINO")]
+        [NotMapped]
         public DateTime? dataTermino { get; set; }
-        [Column("OBRADESCRICAO")]
+        [NotMapped]
         public string obraDescricao { get; set; }
-        [Column("TIPODEOBRADESCRICAO")]
+        [NotMapped]
         public string tipoDeObraDescricao { get; set; }
-        [Column("VALORCONTRATO")]
+        [NotMapped]
         public decimal? valorContrato { get; set; }
     }
 }

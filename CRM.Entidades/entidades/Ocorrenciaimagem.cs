@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,5 +9,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDOCORRENCIAIMAGEM")]
         public long IDOcorrenciaimagem { get; set; }
+        [Column("IDOCORRENCIAIDENTIFICADA")]
+        public long? IDOcorrenciaIdentificada { get; set; }
+        [Column("IMAGEM")]
+        public string Imagem { get; set; }
+        [Column("IMAGEMNOME")]
+        public string ImagemNome { get; set; }
+        [Column("ORDEM")]
+        public int? Ordem { get; set; }
     }
 }

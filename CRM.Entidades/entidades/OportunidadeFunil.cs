@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -13,7 +11,7 @@ namespace CRM.Entidades.entidades
         public long IDOportunidadeFunil { get; set; }
         [Column("LISTAETAPAS")]
         public string ListaEtapas { get; set; }
-        [Column("NOME")]
+        [NotMapped]
         public string Nome { get; set; }
         [Column("IDOPORTUNIDADE_FUNIL")]
         public long idoportunidade_funil { get; set; }

@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -13,7 +11,13 @@ namespace CRM.Entidades.entidades
         public long IDOportunidadeMotivoDadoNaoFechamento { get; set; }
         [Column("DADODENAOFECHAMENTO")]
         public decimal DadoDeNaoFechamento { get; set; }
+        [Column("IDOPORTUNIDADEMOTIVO")]
+        public long? IDOportunidadeMotivo { get; set; }
         [Column("NOMENCLATURA")]
         public string Nomenclatura { get; set; }
+        [Column("OBRIGATORIO")]
+        public bool? Obrigatorio { get; set; }
+        [Column("ORDEM")]
+        public int? Ordem { get; set; }
     }
 }

@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -25,7 +24,7 @@ namespace CRM.Entidades.entidades
         public string ListaOrdemCarregamentoPedido { get; set; }
         [NotMapped]
         public Parceiro ParceiroEntidade { get; set; }
-        [Column("SOMENTELEITURA")]
+        [NotMapped]
         public bool SomenteLeitura { get; set; }
         [Column("STATUS")]
         public int Status { get; set; }

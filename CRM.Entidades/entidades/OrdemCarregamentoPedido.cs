@@ -1,8 +1,8 @@
-using CRM.Entidades.sincronizador;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -27,11 +27,13 @@ namespace CRM.Entidades.entidades
         public PVPedido PVPedidoEntidade { get; set; }
         [NotMapped]
         public Parceiro ParceiroEntidade { get; set; }
-        [Column("SALDOACARREGAR")]
+        [NotMapped]
         public decimal SaldoACarregar { get; set; }
         [Column("SALDOACARREGARFIXO")]
         public decimal SaldoACarregarFixo { get; set; }
         [Column("SALDOPEDIDO")]
         public decimal? SaldoPedido { get; set; }
+        [Column("STATUS")]
+        public int? Status { get; set; }
     }
 }

@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -21,13 +20,15 @@ namespace CRM.Entidades.entidades
         public string DescricaoLocalEntrega { get; set; }
         [Column("IDLOCALENTREGA")]
         public long? IDLocalEntrega { get; set; }
+        [Column("IDORDEMCARREGAMENTOPEDIDO")]
+        public long? IDOrdemCarregamentoPedido { get; set; }
         [Column("IDPVPEDIDOITEM")]
         public long IDPVPedidoItem { get; set; }
         [Column("IDUSUARIOCADASTRO")]
         public long IDUsuarioCadastro { get; set; }
         [NotMapped]
         public Local LocalEntidade { get; set; }
-        [Column("OBSERVACAO")]
+        [NotMapped]
         public string Observacao { get; set; }
         [NotMapped]
         public PVPedidoItem PVPedidoItemEntidade { get; set; }

@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,5 +9,15 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPCRESUMOTITULOS")]
         public long IDPCResumoTitulos { get; set; }
+        [Column("DESCRICAO")]
+        public string Descricao { get; set; }
+        [Column("IDAREADENEGOCIO")]
+        public long? IDAreaDeNegocio { get; set; }
+        [Column("IDPARCEIRO")]
+        public long? IDParceiro { get; set; }
+        [Column("ORDEM")]
+        public int? Ordem { get; set; }
+        [Column("VENCIDO")]
+        public string Vencido { get; set; }
     }
 }

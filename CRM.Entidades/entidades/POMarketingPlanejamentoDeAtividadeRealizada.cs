@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,17 +10,19 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPOMARKETINGPLANEJAMENTODEATIVIDADEREALIZADA")]
         public long IDPOMarketingPlanejamentoDeAtividadeRealizada { get; set; }
-        [Column("ATIVIDADEENTIDADE")]
-        public string AtividadeEntidade { get; set; }
-        [Column("DATAREALIZADA")]
+        [NotMapped]
+        public object AtividadeEntidade { get; set; }
+        [NotMapped]
         public DateTime DataRealizada { get; set; }
         [Column("IDATENDIMENTO")]
         public long IDAtendimento { get; set; }
-        [Column("IDATIVIDADE")]
+        [NotMapped]
         public long IDAtividade { get; set; }
         [Column("IDPOMARKETINGPLANEJAMENTODEATIVIDADE")]
         public long IDPOMarketingPlanejamentoDeAtividade { get; set; }
-        [Column("MES")]
+        [NotMapped]
         public string Mes { get; set; }
+        [Column("POMPAR")]
+        public string Pompar { get; set; }
     }
 }

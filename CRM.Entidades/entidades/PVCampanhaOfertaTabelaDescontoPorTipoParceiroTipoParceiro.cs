@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,5 +10,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPVCAMPANHAOFERTATABELADESCONTOPORTIPOPARCEIROTIPOPARCEIRO")]
         public long IDPVCampanhaOfertaTabelaDescontoPorTipoParceiroTipoParceiro { get; set; }
+        [Column("DATAHORAFIMVIGENCIA")]
+        public DateTime? DataHoraFimVigencia { get; set; }
+        [Column("DATAHORAINICIOVIGENCIA")]
+        public DateTime? DataHoraInicioVigencia { get; set; }
+        [Column("IDPVCAMPANHAOFERTATABELADESCONTOPORTIPOPARCEIRO")]
+        public long? IDPVCampanhaOfertaTabelaDescontoPorTipoParceiro { get; set; }
     }
 }

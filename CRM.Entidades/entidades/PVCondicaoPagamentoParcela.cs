@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -27,6 +26,8 @@ namespace CRM.Entidades.entidades
         public bool Entrada { get; set; }
         [Column("IDPVCONDICAOPAGAMENTO")]
         public long IDPVCondicaoPagamento { get; set; }
+        [Column("IDUSUARIOCADASTRO")]
+        public long? IDUsuarioCadastro { get; set; }
         [Column("PARCELA")]
         public string Parcela { get; set; }
     }

@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,5 +10,15 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPVPEDIDOBLOQUEIOETAPAAPROVACAO")]
         public long IDPVPedidoBloqueioEtapaAprovacao { get; set; }
+        [Column("DADOSCORRECAO")]
+        public string DadosCorrecao { get; set; }
+        [Column("DATAHORA")]
+        public DateTime? DataHora { get; set; }
+        [Column("IDPVPEDIDOBLOQUEIOETAPA")]
+        public long? IDPVPedidoBloqueioEtapa { get; set; }
+        [Column("IDUSUARIO")]
+        public long? IDUsuario { get; set; }
+        [Column("SITUACAO")]
+        public int? Situacao { get; set; }
     }
 }

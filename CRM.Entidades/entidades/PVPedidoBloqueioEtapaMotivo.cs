@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,5 +9,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPVPEDIDOBLOQUEIOETAPAMOTIVO")]
         public long IDPVPedidoBloqueioEtapaMotivo { get; set; }
+        [Column("IDPVPEDIDOBLOQUEIOETAPA")]
+        public long? IDPVPedidoBloqueioEtapa { get; set; }
+        [Column("MOTIVO")]
+        public string Motivo { get; set; }
+        [Column("PBM")]
+        public string Pbm { get; set; }
     }
 }

@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -13,6 +12,10 @@ namespace CRM.Entidades.entidades
         public long IDPVPedidoItemEntregaDetalhada { get; set; }
         [Column("DATAPREVISAOENTREGA")]
         public DateTime? DataPrevisaoEntrega { get; set; }
+        [Column("IDPVPEDIDOITEM")]
+        public long? IDPVPedidoItem { get; set; }
+        [Column("OBSERVACAO")]
+        public string Observacao { get; set; }
         [Column("QUANTIDADE")]
         public decimal Quantidade { get; set; }
     }

@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,5 +9,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPVPEDIDOITEMNOTAFISCAL")]
         public long IDPVPedidoItemNotaFiscal { get; set; }
+        [Column("IDPVPEDIDOITEM")]
+        public long? IDPVPedidoItem { get; set; }
+        [Column("NUMERONOTAFISCAL")]
+        public string NumeroNotaFiscal { get; set; }
+        [Column("QUANTIDADE")]
+        public decimal? Quantidade { get; set; }
+        [Column("VALORUNITARIO")]
+        public decimal? ValorUnitario { get; set; }
     }
 }

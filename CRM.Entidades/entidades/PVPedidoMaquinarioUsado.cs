@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,9 +9,15 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPVPEDIDOMAQUINARIOUSADO")]
         public long IDPVPedidoMaquinarioUsado { get; set; }
-        [Column("MAQUINAENTIDADE")]
-        public string MaquinaEntidade { get; set; }
-        [Column("VALOR")]
+        [Column("IDMAQUINA")]
+        public long? IDMaquina { get; set; }
+        [Column("IDPVPEDIDO")]
+        public long? IDPVPedido { get; set; }
+        [Column("IDPVPEDIDOPARCELA")]
+        public long? IDPVPedidoParcela { get; set; }
+        [NotMapped]
+        public Maquina MaquinaEntidade { get; set; }
+        [NotMapped]
         public decimal? Valor { get; set; }
     }
 }

@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,7 +10,17 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPVTABELAPRECOTABELAFRETE")]
         public long IDPVTabelaPrecoTabelaFrete { get; set; }
-        [Column("IDUSUARIOCADASTRO")]
+        [Column("DATAHORAFIMVIGENCIA")]
+        public DateTime? DataHoraFimVigencia { get; set; }
+        [Column("DATAHORAINICIOVIGENCIA")]
+        public DateTime? DataHoraInicioVigencia { get; set; }
+        [Column("IDPVTABELAPRECO")]
+        public long? IDPVTabelaPreco { get; set; }
+        [Column("IDTABELAPRECOFRETE")]
+        public long? IDTabelaPrecoFrete { get; set; }
+        [Column("IDPVTABELAPRECOTABELAFRETEL")]
+        public long? Idpvtabelaprecotabelafretel { get; set; }
+        [NotMapped]
         public long? idusuariocadastro { get; set; }
     }
 }

@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -10,10 +9,18 @@ namespace CRM.Entidades.entidades
     public class PVTabelaPrecoUFDestino : SyncEntity
     {
         [Key] [Column("IDPVTABELAPRECOUFDESTINO")]
-        public long IDPVTabelaPrecoUFDestino { get; set; }
-        [Column("DATAHORACADASTRO")]
+        public long IDPVTABELAPRECOUFDESTINO { get; set; }
+        [Column("DATAHORAFIMVIGENCIA")]
+        public DateTime? DataHoraFimVigencia { get; set; }
+        [Column("DATAHORAINICIOVIGENCIA")]
+        public DateTime? DataHoraInicioVigencia { get; set; }
+        [NotMapped]
         public DateTime Datahoracadastro { get; set; }
-        [Column("IDUSUARIOCADASTRO")]
+        [Column("IDPVTABELAPRECO")]
+        public long? IDPVTabelaPreco { get; set; }
+        [Column("IDUNIDADEFEDERATIVA")]
+        public long? IDUnidadeFederativa { get; set; }
+        [NotMapped]
         public long idusuariocadastro { get; set; }
     }
 }

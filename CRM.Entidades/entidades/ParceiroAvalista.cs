@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -31,9 +30,37 @@ namespace CRM.Entidades.entidades
         public string AvalistaTelefone { get; set; }
         [Column("AVALISTATIPOPESSOA")]
         public string AvalistaTipoPessoa { get; set; }
+        [Column("CPFCONJUGE")]
+        public string CPFconjuge { get; set; }
+        [Column("CHAVEERP")]
+        public string ChaveErp { get; set; }
+        [Column("CPF")]
+        public string Cpf { get; set; }
+        [Column("DATAALTERADO")]
+        public DateTime? Dataalterado { get; set; }
+        [Column("DATACRIADO")]
+        public DateTime? Datacriado { get; set; }
         [Column("IDAVALISTA")]
         public long IDAvalista { get; set; }
+        [Column("IDESTADOCIVIL")]
+        public long? IDEstadoCivil { get; set; }
         [Column("IDPARCEIRO")]
         public long IDParceiro { get; set; }
+        [Column("IDPARCEIROSELECIONADO")]
+        public long? IDParceiroSelecionado { get; set; }
+        [Column("IDSITUACAO")]
+        public long? IDSituacao { get; set; }
+        [Column("MATRICULA")]
+        public long? Matricula { get; set; }
+        [Column("NOME")]
+        public string Nome { get; set; }
+        [Column("NOMECONJUGE")]
+        public string NomeConjuge { get; set; }
+        [Column("REGIMECASAMENTO")]
+        public string RegimeCasamento { get; set; }
+        [Column("TELEFONE")]
+        public string Telefone { get; set; }
+        [Column("TIPOPESSOA")]
+        public int? TipoPessoa { get; set; }
     }
 }

@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,9 +9,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPARCEIROCANAL")]
         public long IDParceiroCanal { get; set; }
-        [Column("DESCRICAO")]
+        [NotMapped]
         public string Descricao { get; set; }
-        [Column("NOMECLIENTE")]
+        [Column("IDPARCEIRO")]
+        public long? IDParceiro { get; set; }
+        [Column("IDPARCEIROCLIENTE")]
+        public long? Idparceirocliente { get; set; }
+        [NotMapped]
         public string nomeCliente { get; set; }
     }
 }

@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -17,8 +16,14 @@ namespace CRM.Entidades.entidades
         public DateTime? DataFimVigencia { get; set; }
         [Column("DATAINICIOVIGENCIA")]
         public DateTime DataInicioVigencia { get; set; }
+        [Column("DATAHORAALTERADO")]
+        public DateTime? Datahoraalterado { get; set; }
+        [Column("DATAHORACRIADO")]
+        public DateTime? Datahoracriado { get; set; }
         [Column("IDCLASSIFICACAOPARCEIRO")]
         public long IDClassificacaoParceiro { get; set; }
+        [Column("IDPARCEIROCLASSIFICACAOPARCEIRO")]
+        public long? IDParceiroClassificacaoParceiro { get; set; }
         [NotMapped]
         public ItemClassificacaoParceiro ItemClassificacaoParceiroEntidade { get; set; }
         [Column("PRINCIPAL")]

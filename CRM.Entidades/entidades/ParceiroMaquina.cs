@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,7 +10,25 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPARCEIROMAQUINA")]
         public long IDParceiroMaquina { get; set; }
+        [Column("DATAATUALIZACAO")]
+        public DateTime? DataAtualizacao { get; set; }
+        [Column("DATACADASTRO")]
+        public DateTime? DataCadastro { get; set; }
+        [Column("DATAFIMVIGENCIA")]
+        public DateTime? DataFimVigencia { get; set; }
+        [Column("DATAINICIOVIGENCIA")]
+        public DateTime? DataInicioVigencia { get; set; }
         [Column("IDLOCAL")]
         public long? IDLocal { get; set; }
+        [Column("IDMAQUINA")]
+        public long? IDMaquina { get; set; }
+        [Column("IDPARCEIRO")]
+        public long? IDParceiro { get; set; }
+        [Column("IDUSUARIOATUALIZACAO")]
+        public long? IDUsuarioAtualizacao { get; set; }
+        [Column("IDUSUARIOCADASTRO")]
+        public long? IDUsuarioCadastro { get; set; }
+        [Column("MOTIVOBAIXA")]
+        public string MotivoBaixa { get; set; }
     }
 }

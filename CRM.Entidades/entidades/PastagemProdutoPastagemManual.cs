@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -15,7 +13,7 @@ namespace CRM.Entidades.entidades
         public int Ano { get; set; }
         [Column("IDPASTAGEMPRODUTO")]
         public long IdPastagemProduto { get; set; }
-        [Column("PASTAGEMDESCRICAO")]
+        [NotMapped]
         public string PastagemDescricao { get; set; }
         [Column("PRODUCAO_MES1")]
         public decimal? Producao_Mes1 { get; set; }

@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,5 +10,15 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPEDIDOVENDACOTAMOVIMENTO")]
         public long IDPedidoVendaCotaMovimento { get; set; }
+        [Column("DATAHORAPROCESSAMENTO")]
+        public DateTime? Datahoraprocessamento { get; set; }
+        [Column("IDPEDIDOVENDA")]
+        public long? IDPedidoVenda { get; set; }
+        [Column("IDPEDIDOVENDACOTAPRODUTO")]
+        public long? IDPedidoVendaCotaProduto { get; set; }
+        [Column("PROCESSADO")]
+        public string Processado { get; set; }
+        [Column("QUANTIDADEUTILIZADA")]
+        public decimal? Quantidadeutilizada { get; set; }
     }
 }

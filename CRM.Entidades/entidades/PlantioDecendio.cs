@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -15,6 +13,8 @@ namespace CRM.Entidades.entidades
         public long IDConfiguradorPlantioDecendio { get; set; }
         [Column("IDPLANTIOCOLHEITA")]
         public long IDPlantioColheita { get; set; }
+        [Column("PD")]
+        public string Pd { get; set; }
         [Column("VALORDECENDIO")]
         public string ValorDecendio { get; set; }
     }

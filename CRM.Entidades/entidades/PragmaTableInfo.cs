@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -13,7 +11,7 @@ namespace CRM.Entidades.entidades
         public long IDPragmaTableInfo { get; set; }
         [Column("NAME")]
         public string name { get; set; }
-        [Column("PK")]
+        [NotMapped]
         public int pk { get; set; }
     }
 }

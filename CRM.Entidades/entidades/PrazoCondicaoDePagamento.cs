@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,9 +10,15 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPRAZOCONDICAODEPAGAMENTO")]
         public long IDPrazoCondicaoDePagamento { get; set; }
+        [Column("CHAVEERP")]
+        public string ChaveErp { get; set; }
         [Column("DATAVENCIMENTO")]
         public DateTime? DataVencimento { get; set; }
         [Column("DIASDEVENCIMENTO")]
         public int? DiasDeVencimento { get; set; }
+        [Column("IDCONDICAODEPAGAMENTO")]
+        public long? IDCondicaoDePagamento { get; set; }
+        [Column("PARCELA")]
+        public decimal? Parcela { get; set; }
     }
 }

@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -10,8 +8,10 @@ namespace CRM.Entidades.entidades
     public class Problematica : SyncEntity
     {
         [Key] [Column("IDPROBLEMATICA")]
-        public long IDProblematica { get; set; }
+        public long IdPROBLEMATICA { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
+        [Column("ILIKE")]
+        public string Ilike { get; set; }
     }
 }

@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,5 +9,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPRODUTOCHASSI")]
         public long IDProdutoChassi { get; set; }
+        [Column("CHASSI")]
+        public string Chassi { get; set; }
+        [Column("IDPRODUTO")]
+        public long? IDProduto { get; set; }
+        [Column("PERMITIRMULTIPLOSPEDIDOS")]
+        public string Permitirmultiplospedidos { get; set; }
     }
 }

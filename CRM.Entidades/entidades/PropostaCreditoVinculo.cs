@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -19,5 +17,7 @@ namespace CRM.Entidades.entidades
         public long IDPropostaCredito { get; set; }
         [Column("IDPVPEDIDO")]
         public long IDPvPedido { get; set; }
+        [Column("VINC")]
+        public string Vinc { get; set; }
     }
 }

@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,8 +9,10 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDQUESTIONARIOGERALAPLICADORESPOSTAANEXO")]
         public long IDQuestionarioGeralAplicadoRespostaAnexo { get; set; }
-        [Column("DESCRICAO")]
+        [NotMapped]
         public string Descricao { get; set; }
+        [Column("IDQUESTIONARIOGERALAPLICADORESPOSTA")]
+        public long? IDQuestionarioGeralAplicadoResposta { get; set; }
         [Column("NOMEANEXO")]
         public string NomeAnexo { get; set; }
     }

@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,5 +9,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDQUESTIONARIOGERALAPLICADOSERVICO")]
         public long IDQuestionarioGeralAplicadoServico { get; set; }
+        [Column("IDATENDIMENTO")]
+        public long? IDAtendimento { get; set; }
+        [Column("IDQUESTIONARIOGERALAPLICADO")]
+        public long? IDQuestionarioGeralAplicado { get; set; }
+        [Column("IDSERVICO")]
+        public long? IDServico { get; set; }
     }
 }

@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,6 +10,14 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDRATEIODESPESAVIAGEM")]
         public long idrateiodespesaviagem { get; set; }
+        [Column("DATAALTERACAO")]
+        public DateTime? DataAlteracao { get; set; }
+        [Column("DATACADASTRO")]
+        public DateTime? DataCadastro { get; set; }
+        [Column("IDUSUARIOALTERACAO")]
+        public long? IDUsuarioAlteracao { get; set; }
+        [Column("IDUSUARIOCADASTRO")]
+        public long? IDUsuarioCadastro { get; set; }
         [Column("PERCENTUALRATEIO")]
         public decimal Percentualrateio { get; set; }
         [Column("VALORRATEIO")]

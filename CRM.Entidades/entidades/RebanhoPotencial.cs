@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -13,9 +12,11 @@ namespace CRM.Entidades.entidades
         public long IDRebanhoPotencial { get; set; }
         [Column("AREADEALOCACAO")]
         public decimal AreaDeAlocacao { get; set; }
+        [Column("DATAHORACADASTRO")]
+        public DateTime? DataHoraCadastro { get; set; }
         [Column("DATALEVANTAMENTO")]
         public DateTime DataLevantamento { get; set; }
-        [Column("IDAREADEALOCACAO")]
+        [NotMapped]
         public long IDAreaDeAlocacao { get; set; }
         [Column("IDCATEGORIAANIMAL")]
         public long IDCategoriaAnimal { get; set; }
@@ -23,18 +24,22 @@ namespace CRM.Entidades.entidades
         public long IDNivelTecnologico { get; set; }
         [Column("IDRACA")]
         public long IDRaca { get; set; }
+        [Column("IDTALHAOFISICO")]
+        public long? IDTalhaoFisico { get; set; }
         [Column("IDTIPOANIMAL")]
         public long IDTipoAnimal { get; set; }
+        [Column("IDUSUARIO")]
+        public long? IDUsuario { get; set; }
         [Column("MEDIAPRODUCAOLITROS")]
-        public string MediaProducaoLitros { get; set; }
+        public decimal MediaProducaoLitros { get; set; }
         [Column("NUMERODEANIMAIS")]
-        public string NumeroDeAnimais { get; set; }
+        public decimal NumeroDeAnimais { get; set; }
         [Column("POTENCIAL")]
-        public string Potencial { get; set; }
+        public decimal Potencial { get; set; }
         [Column("POTENCIALTOTAL")]
         public decimal PotencialTotal { get; set; }
         [Column("PRODUCAODELITROS")]
-        public string ProducaoDeLitros { get; set; }
+        public decimal ProducaoDeLitros { get; set; }
         [Column("UTILIZAINSEMINACAOARTIFICIAL")]
         public bool UtilizaInseminacaoArtificial { get; set; }
     }

@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,7 +10,17 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDREBANHOLACTANTES")]
         public string idrebanholactantes { get; set; }
+        [Column("DATACADASTRO")]
+        public DateTime? DataCadastro { get; set; }
+        [Column("DESCRICAO")]
+        public string Descricao { get; set; }
+        [Column("DIASLACTACAO")]
+        public int? DiasLactacao { get; set; }
+        [Column("IDREBANHOLEITEIRO")]
+        public long? IDRebanhoLeiteiro { get; set; }
+        [Column("LITROSLEITEDIA")]
+        public decimal? LitrosLeiteDia { get; set; }
         [Column("NUMEROANIMAIS")]
-        public int Numeroanimais { get; set; }
+        public decimal Numeroanimais { get; set; }
     }
 }

@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,6 +10,18 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDREBANHOLEITEIRO")]
         public string idrebanholeiteiro { get; set; }
+        [Column("DATALEVANTAMENTO")]
+        public DateTime? DataLevantamento { get; set; }
+        [Column("IDCATEGORIAANIMAL")]
+        public long? IDCategoriaAnimal { get; set; }
+        [Column("IDLOCAL")]
+        public long? IDLocal { get; set; }
+        [Column("IDRACA")]
+        public long? IDRaca { get; set; }
+        [Column("IDREGIAO")]
+        public long? IDRegiao { get; set; }
+        [Column("IDVISTORIAREBANHOLEITEIRO")]
+        public long? IDVistoriaRebanhoLeiteiro { get; set; }
         [Column("NUMEROANIMAIS")]
         public int Numeroanimais { get; set; }
     }

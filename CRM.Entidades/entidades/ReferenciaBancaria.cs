@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -10,6 +8,12 @@ namespace CRM.Entidades.entidades
     public class ReferenciaBancaria : SyncEntity
     {
         [Key] [Column("IDREFERENCIABANCARIA")]
-        public long IDReferenciaBancaria { get; set; }
+        public long Idreferenciabancaria { get; set; }
+        [Column("BANCO")]
+        public string Banco { get; set; }
+        [Column("CONTA")]
+        public string Conta { get; set; }
+        [Column("IDAGENCIA")]
+        public long? IDAgencia { get; set; }
     }
 }

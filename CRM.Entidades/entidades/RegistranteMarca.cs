@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -13,12 +11,14 @@ namespace CRM.Entidades.entidades
         public long IDRegistranteMarca { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
-        [Column("IDGRUPOEMPRESARIAL")]
+        [NotMapped]
         public long IDGrupoEmpresarial { get; set; }
         [Column("IDREGISTRANTE")]
         public long IDRegistrante { get; set; }
-        [Column("IDUSUARIOCADASTRO")]
+        [NotMapped]
         public long IDUsuarioCadastro { get; set; }
+        [Column("RM")]
+        public string Rm { get; set; }
         [Column("__TABLENAME")]
         public string __TableName { get; set; }
     }

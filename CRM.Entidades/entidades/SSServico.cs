@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
-using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,11 +10,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDSSSERVICO")]
         public long IDSSServico { get; set; }
-        [Column("ASSINATURA")]
+        [NotMapped]
         public string Assinatura { get; set; }
+        [Column("GERARAGENDA")]
+        public string Geraragenda { get; set; }
         [Column("IDSSSOLICITACAO")]
         public long? IDSSSolicitacao { get; set; }
-        [Column("IDSERVICO")]
+        [NotMapped]
         public long IDServico { get; set; }
         [Column("REQUERASSINATURA")]
         public bool RequerAssinatura { get; set; }
@@ -24,6 +25,6 @@ namespace CRM.Entidades.entidades
         [Column("SITUACAO")]
         public int Situacao { get; set; }
         [NotMapped]
-        public List<object> listLancamentos { get; set; }
+        public List<SSServicoLancamento> listLancamentos { get; set; }
     }
 }

@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,5 +10,27 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDSERVICOATENDIMENTOIMAGEM")]
         public long IDServicoatendimentoimagem { get; set; }
+        [Column("DATACADASTRO")]
+        public DateTime? Datacadastro { get; set; }
+        [Column("DESCRICAO")]
+        public string Descricao { get; set; }
+        [Column("IDSERVICOATENDIMENTO")]
+        public long? IDServicoAtendimento { get; set; }
+        [Column("IMAGEM")]
+        public string Imagem { get; set; }
+        [Column("IMAGEMNOME")]
+        public string ImagemNome { get; set; }
+        [Column("IMAGEMDESTAQUE")]
+        public decimal? Imagemdestaque { get; set; }
+        [Column("LATITUDE")]
+        public string Latitude { get; set; }
+        [Column("LONGITUDE")]
+        public string Longitude { get; set; }
+        [Column("OBSERVACAO")]
+        public string Observacao { get; set; }
+        [Column("ORDEM")]
+        public int? Ordem { get; set; }
+        [Column("SAI")]
+        public string Sai { get; set; }
     }
 }

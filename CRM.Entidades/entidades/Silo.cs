@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -13,9 +11,9 @@ namespace CRM.Entidades.entidades
         public long idsilo { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
-        [Column("LOCAL")]
+        [NotMapped]
         public string Local { get; set; }
-        [Column("SILO_LOCAL")]
+        [NotMapped]
         public string Silo_Local { get; set; }
         [Column("IDLOCAL")]
         public long idlocal { get; set; }

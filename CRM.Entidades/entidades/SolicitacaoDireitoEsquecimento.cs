@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,5 +10,15 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDSOLICITACAODIREITOESQUECIMENTO")]
         public long IDSolicitacaoDireitoEsquecimento { get; set; }
+        [Column("CODIGO")]
+        public string Codigo { get; set; }
+        [Column("CPF")]
+        public string Cpf { get; set; }
+        [Column("DATAHORASOLICITACAO")]
+        public DateTime? Datahorasolicitacao { get; set; }
+        [Column("IDUSUARIOSOLICITACAO")]
+        public long? Idusuariosolicitacao { get; set; }
+        [Column("STATUS")]
+        public int? Status { get; set; }
     }
 }

@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -13,5 +11,11 @@ namespace CRM.Entidades.entidades
         public long IDSolicitacaoReembolsoPalestrantes { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
+        [Column("IDSOLICITACAOREEMBOLSOGERAL")]
+        public long? IDSolicitacaoReembolsoGeral { get; set; }
+        [Column("ILIKE")]
+        public string Ilike { get; set; }
+        [Column("SP")]
+        public string Sp { get; set; }
     }
 }

@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,11 +9,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDTABELADECAMBIO")]
         public long IDTabelaDeCambio { get; set; }
-        [Column("DESCRICAO")]
+        [NotMapped]
         public string Descricao { get; set; }
         [Column("LISTATABELADECAMBIOITENS")]
         public string ListaTabelaDeCambioItens { get; set; }
         [NotMapped]
-        public object MoedaDeSaidaEntidade { get; set; }
+        public PVMoeda MoedaDeSaidaEntidade { get; set; }
     }
 }

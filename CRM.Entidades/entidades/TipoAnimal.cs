@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -12,7 +10,7 @@ namespace CRM.Entidades.entidades
         [Key] [Column("IDTIPOANIMAL")]
         public long IDTipoAnimal { get; set; }
         [Column("CODIGO")]
-        public string Codigo { get; set; }
+        public decimal Codigo { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
     }

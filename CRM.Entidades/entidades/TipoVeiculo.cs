@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,16 +10,28 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDTIPOVEICULO")]
         public long IDTipoVeiculo { get; set; }
-        [Column("CODIGO")]
+        [Column("ATIVO")]
+        public bool? Ativo { get; set; }
+        [Column("CAPACIDADE")]
+        public string Capacidade { get; set; }
+        [NotMapped]
         public decimal Codigo { get; set; }
-        [Column("DATAHORACADASTRO")]
+        [Column("CONSIDERACAPACIDADEMAXIMA")]
+        public bool? ConsideraCapacidadeMaxima { get; set; }
+        [NotMapped]
         public DateTime DataHoraCadastro { get; set; }
-        [Column("IDFILIAL")]
+        [Column("DESCRICAO")]
+        public string Descricao { get; set; }
+        [NotMapped]
         public long IDFilial { get; set; }
         [Column("IDGRUPOEMPRESARIAL")]
         public long IDGrupoEmpresarial { get; set; }
-        [Column("IDUSUARIOCADASTRO")]
+        [NotMapped]
         public long IDUsuarioCadastro { get; set; }
+        [Column("TIPOCAPACIDADE")]
+        public int? Tipocapacidade { get; set; }
+        [Column("TV")]
+        public string Tv { get; set; }
         [Column("__TABLENAME")]
         public string __TableName { get; set; }
     }

@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,5 +9,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDTIPOSOLICITACAOSEGUIDOR")]
         public long IDTiposolicitacaoseguidor { get; set; }
+        [Column("FEEDBACK")]
+        public string Feedback { get; set; }
+        [Column("IDTIPOSOLICITACAO")]
+        public long? IDTipoSolicitacao { get; set; }
+        [Column("IDUSUARIO")]
+        public long? IDUsuario { get; set; }
     }
 }

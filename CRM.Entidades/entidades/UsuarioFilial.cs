@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,13 +10,23 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDUSUARIOFILIAL")]
         public long IDUsuarioFilial { get; set; }
-        [Column("CENTRODISTRIBUICAO")]
+        [Column("DATAFIMVIGENCIA")]
+        public DateTime? DataFimVigencia { get; set; }
+        [Column("DATAINICIOVIGENCIA")]
+        public DateTime? DataInicioVigencia { get; set; }
+        [Column("ENVIAUSUARIOS")]
+        public string Enviausuarios { get; set; }
+        [Column("IDUNIDADEFEDERATIVA")]
+        public long? IDUnidadeFederativa { get; set; }
+        [Column("IDUSUARIO")]
+        public long? IDUsuario { get; set; }
+        [NotMapped]
         public decimal centroDistribuicao { get; set; }
-        [Column("DESCRICAO")]
+        [NotMapped]
         public string descricao { get; set; }
         [Column("IDFILIAL")]
         public long idFilial { get; set; }
-        [Column("VIGENTE")]
+        [NotMapped]
         public bool vigente { get; set; }
     }
 }

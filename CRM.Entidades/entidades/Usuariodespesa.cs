@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,6 +9,10 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDUSUARIODESPESA")]
         public long IDUsuariodespesa { get; set; }
+        [Column("IDDESPESA")]
+        public long? IDDespesa { get; set; }
+        [Column("IDUSUARIO")]
+        public long? IDUsuario { get; set; }
         [Column("VALOR")]
         public decimal Valor { get; set; }
         [Column("VALORMENSAL")]

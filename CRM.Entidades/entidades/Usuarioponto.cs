@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -11,5 +10,23 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDUSUARIOPONTO")]
         public long IDUsuarioponto { get; set; }
+        [Column("DATAHORA")]
+        public DateTime? DataHora { get; set; }
+        [Column("IDUSUARIO")]
+        public long? IDUsuario { get; set; }
+        [Column("MODELO")]
+        public string Modelo { get; set; }
+        [Column("PERMITIRLOCALIZACAOOTEMPOTODO")]
+        public string Permitirlocalizacaootempotodo { get; set; }
+        [Column("PLATAFORMA")]
+        public string Plataforma { get; set; }
+        [Column("STATUSGPS")]
+        public int? Statusgps { get; set; }
+        [Column("UP")]
+        public string Up { get; set; }
+        [Column("VERSAO")]
+        public string Versao { get; set; }
+        [Column("VERSAOSO")]
+        public string Versaoso { get; set; }
     }
 }

@@ -1,8 +1,7 @@
-using CRM.Entidades.sincronizador;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
@@ -13,9 +12,9 @@ namespace CRM.Entidades.entidades
         public long IDVistoriaPreSecadoEstoque { get; set; }
         [Column("DATAESTOQUE")]
         public DateTime DataEstoque { get; set; }
-        [Column("DESCRICAOPRODUTO")]
+        [NotMapped]
         public string DescricaoProduto { get; set; }
-        [Column("ESTOQUE")]
+        [NotMapped]
         public decimal Estoque { get; set; }
         [Column("IDPRODUTOPRESECADO")]
         public long IDProdutoPreSecado { get; set; }

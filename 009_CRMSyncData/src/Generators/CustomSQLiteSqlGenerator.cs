@@ -1,4 +1,3 @@
-using CRMSync.Common.Library;
 using Microsoft.Data.Sqlite;
 using Microsoft.EntityFrameworkCore.Metadata;
 using Microsoft.EntityFrameworkCore.Migrations;
@@ -42,7 +41,7 @@ namespace CRMSync.Data.Generators
 
         #region Construtor
 
-        public CustomSQLiteSqlGenerator(MigrationsSqlGeneratorDependencies dependencies, IMigrationsAnnotationProvider migrationsAnnotations) : base(dependencies, migrationsAnnotations)
+        public CustomSQLiteSqlGenerator(MigrationsSqlGeneratorDependencies dependencies, IRelationalAnnotationProvider migrationsAnnotations) : base(dependencies, migrationsAnnotations)
         {
         }
 
@@ -50,9 +49,9 @@ namespace CRMSync.Data.Generators
 
         #region Overrides
 
-        protected override void Generate(AddColumnOperation operation, IModel model, MigrationCommandListBuilder builder)
+        protected override void Generate(AddColumnOperation operation, IModel model, MigrationCommandListBuilder builder, bool terminate = true)
         {
-            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText);
+            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText).ToList();
 
             // SQLite's ALTER TABLE ADD COLUMN rejects a non-constant default such as
             // datetime('now','localtime'), so this case rebuilds the table instead of calling the
@@ -148,9 +147,9 @@ namespace CRMSync.Data.Generators
             ExecuteCommandListFromOperation(operation.GetType().Name, commandsPerformed);
         }
 
-        protected override void Generate(AddForeignKeyOperation operation, IModel model, MigrationCommandListBuilder builder)
+        protected override void Generate(AddForeignKeyOperation operation, IModel model, MigrationCommandListBuilder builder, bool terminate = true)
         {
-            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText);
+            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText).ToList();
 
             var table = operation.Table;
             var tempTable = $"{operation.Table}_temp";
@@ -209,9 +208,9 @@ namespace CRMSync.Data.Generators
             ExecuteCommandListFromOperation(operation.GetType().Name, commandsPerformed);
         }
 
-        protected override void Generate(AddPrimaryKeyOperation operation, IModel model, MigrationCommandListBuilder builder)
+        protected override void Generate(AddPrimaryKeyOperation operation, IModel model, MigrationCommandListBuilder builder, bool terminate = true)
         {
-            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText);
+            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText).ToList();
 
             var table = operation.Table;
             var tempTable = $"{operation.Table}_temp";
@@ -267,7 +266,7 @@ namespace CRMSync.Data.Generators
 
         protected override void Generate(AddUniqueConstraintOperation operation, IModel model, MigrationCommandListBuilder builder)
         {
-            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText);
+            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText).ToList();
 
             base.Generate(operation, model, builder);
 
@@ -299,7 +298,7 @@ namespace CRMSync.Data.Generators
             Console.WriteLine("[AlterColumnOperation] oldAlterColumn = " + oldAlterColumn);
             Console.WriteLine("[AlterColumnOperation] newAlterColumn = " + newAlterColumn);
 
-            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText);
+            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText).ToList();
 
             var entityType = model.GetEntityTypes().First(e => e.Relational().TableName.Equals(table));
             var properties = entityType.GetProperties();
@@ -356,7 +355,7 @@ namespace CRMSync.Data.Generators
 
         protected override void Generate(AlterDatabaseOperation operation, IModel model, MigrationCommandListBuilder builder)
         {
-            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText);
+            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText).ToList();
 
             base.Generate(operation, model, builder);
 
@@ -369,7 +368,7 @@ namespace CRMSync.Data.Generators
 
         protected override void Generate(AlterSequenceOperation operation, IModel model, MigrationCommandListBuilder builder)
         {
-            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText);
+            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText).ToList();
 
             base.Generate(operation, model, builder);
 
@@ -382,7 +381,7 @@ namespace CRMSync.Data.Generators
 
         protected override void Generate(AlterTableOperation operation, IModel model, MigrationCommandListBuilder builder)
         {
-            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText);
+            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText).ToList();
 
             base.Generate(operation, model, builder);
 
@@ -393,9 +392,9 @@ namespace CRMSync.Data.Generators
             ExecuteCommandListFromOperation(operation.GetType().Name, commandsPerformed);
         }
 
-        protected override void Generate(CreateIndexOperation operation, IModel model, MigrationCommandListBuilder builder)
+        protected override void Generate(CreateIndexOperation operation, IModel model, MigrationCommandListBuilder builder, bool terminate = true)
         {
-            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText);
+            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText).ToList();
 
             base.Generate(operation, model, builder);
 
@@ -408,7 +407,7 @@ namespace CRMSync.Data.Generators
 
         protected override void Generate(CreateSequenceOperation operation, IModel model, MigrationCommandListBuilder builder)
         {
-            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText);
+            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText).ToList();
 
             base.Generate(operation, model, builder);
 
@@ -419,9 +418,9 @@ namespace CRMSync.Data.Generators
             ExecuteCommandListFromOperation(operation.GetType().Name, commandsPerformed);
         }
 
-        protected override void Generate(CreateTableOperation operation, IModel model, MigrationCommandListBuilder builder)
+        protected override void Generate(CreateTableOperation operation, IModel model, MigrationCommandListBuilder builder, bool terminate = true)
         {
-            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText);
+            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText).ToList();
 
             // Only the first primary-key column is passed on, and the update trigger matches rows
             // by that one column.
@@ -449,7 +448,7 @@ namespace CRMSync.Data.Generators
 
         protected override void Generate(DeleteDataOperation operation, IModel model, MigrationCommandListBuilder builder)
         {
-            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText);
+            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText).ToList();
 
             base.Generate(operation, model, builder);
 
@@ -460,9 +459,9 @@ namespace CRMSync.Data.Generators
             ExecuteCommandListFromOperation(operation.GetType().Name, commandsPerformed);
         }
 
-        protected override void Generate(DropColumnOperation operation, IModel model, MigrationCommandListBuilder builder)
+        protected override void Generate(DropColumnOperation operation, IModel model, MigrationCommandListBuilder builder, bool terminate = true)
         {
-            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText);
+            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText).ToList();
 
             var table = operation.Table;
             var tempTable = $"{operation.Table}_temp";
@@ -519,9 +518,9 @@ namespace CRMSync.Data.Generators
             ExecuteCommandListFromOperation(operation.GetType().Name, commandsPerformed);
         }
 
-        protected override void Generate(DropForeignKeyOperation operation, IModel model, MigrationCommandListBuilder builder)
+        protected override void Generate(DropForeignKeyOperation operation, IModel model, MigrationCommandListBuilder builder, bool terminate = true)
         {
-            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText);
+            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText).ToList();
 
             var table = operation.Table;
             var tempTable = $"{operation.Table}_temp";
@@ -573,9 +572,9 @@ namespace CRMSync.Data.Generators
             ExecuteCommandListFromOperation(operation.GetType().Name, commandsPerformed);
         }
 
-        protected override void Generate(DropIndexOperation operation, IModel model, MigrationCommandListBuilder builder)
+        protected override void Generate(DropIndexOperation operation, IModel model, MigrationCommandListBuilder builder, bool terminate = true)
         {
-            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText);
+            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText).ToList();
 
             // IF EXISTS lets the drop succeed when a rebuild above has already left the index out.
             builder.AppendLine("DROP INDEX IF EXISTS " + operation.Name + ";").EndCommand();
@@ -587,9 +586,9 @@ namespace CRMSync.Data.Generators
             ExecuteCommandListFromOperation(operation.GetType().Name, commandsPerformed);
         }
 
-        protected override void Generate(DropPrimaryKeyOperation operation, IModel model, MigrationCommandListBuilder builder)
+        protected override void Generate(DropPrimaryKeyOperation operation, IModel model, MigrationCommandListBuilder builder, bool terminate = true)
         {
-            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText);
+            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText).ToList();
 
             var table = operation.Table;
             var tempTable = $"{operation.Table}_temp";
@@ -642,7 +641,7 @@ namespace CRMSync.Data.Generators
 
         protected override void Generate(DropSchemaOperation operation, IModel model, MigrationCommandListBuilder builder)
         {
-            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText);
+            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText).ToList();
 
             base.Generate(operation, model, builder);
 
@@ -655,7 +654,7 @@ namespace CRMSync.Data.Generators
 
         protected override void Generate(DropSequenceOperation operation, IModel model, MigrationCommandListBuilder builder)
         {
-            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText);
+            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText).ToList();
 
             base.Generate(operation, model, builder);
 
@@ -666,9 +665,9 @@ namespace CRMSync.Data.Generators
             ExecuteCommandListFromOperation(operation.GetType().Name, commandsPerformed);
         }
 
-        protected override void Generate(DropTableOperation operation, IModel model, MigrationCommandListBuilder builder)
+        protected override void Generate(DropTableOperation operation, IModel model, MigrationCommandListBuilder builder, bool terminate = true)
         {
-            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText);
+            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText).ToList();
 
             base.Generate(operation, model, builder);
 
@@ -681,7 +680,7 @@ namespace CRMSync.Data.Generators
 
         protected override void Generate(DropUniqueConstraintOperation operation, IModel model, MigrationCommandListBuilder builder)
         {
-            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText);
+            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText).ToList();
 
             base.Generate(operation, model, builder);
 
@@ -694,7 +693,7 @@ namespace CRMSync.Data.Generators
 
         protected override void Generate(EnsureSchemaOperation operation, IModel model, MigrationCommandListBuilder builder)
         {
-            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText);
+            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText).ToList();
 
             base.Generate(operation, model, builder);
 
@@ -705,9 +704,9 @@ namespace CRMSync.Data.Generators
             ExecuteCommandListFromOperation(operation.GetType().Name, commandsPerformed);
         }
 
-        protected override void Generate(InsertDataOperation operation, IModel model, MigrationCommandListBuilder builder)
+        protected override void Generate(InsertDataOperation operation, IModel model, MigrationCommandListBuilder builder, bool terminate = true)
         {
-            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText);
+            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText).ToList();
 
             base.Generate(operation, model, builder);
 
@@ -720,7 +719,7 @@ namespace CRMSync.Data.Generators
 
         protected override void Generate(RenameColumnOperation operation, IModel model, MigrationCommandListBuilder builder)
         {
-            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText);
+            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText).ToList();
 
             var table = operation.Table;
             var tempTable = $"{operation.Table}_temp";
@@ -782,7 +781,7 @@ namespace CRMSync.Data.Generators
 
         protected override void Generate(RenameIndexOperation operation, IModel model, MigrationCommandListBuilder builder)
         {
-            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText);
+            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText).ToList();
 
             base.Generate(operation, model, builder);
 
@@ -795,7 +794,7 @@ namespace CRMSync.Data.Generators
 
         protected override void Generate(RenameSequenceOperation operation, IModel model, MigrationCommandListBuilder builder)
         {
-            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText);
+            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText).ToList();
 
             base.Generate(operation, model, builder);
 
@@ -808,7 +807,7 @@ namespace CRMSync.Data.Generators
 
         protected override void Generate(RenameTableOperation operation, IModel model, MigrationCommandListBuilder builder)
         {
-            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText);
+            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText).ToList();
 
             base.Generate(operation, model, builder);
 
@@ -836,7 +835,7 @@ namespace CRMSync.Data.Generators
 
         protected override void Generate(RestartSequenceOperation operation, IModel model, MigrationCommandListBuilder builder)
         {
-            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText);
+            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText).ToList();
 
             base.Generate(operation, model, builder);
 
@@ -849,7 +848,7 @@ namespace CRMSync.Data.Generators
 
         protected override void Generate(SqlOperation operation, IModel model, MigrationCommandListBuilder builder)
         {
-            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText);
+            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText).ToList();
 
             base.Generate(operation, model, builder);
 
@@ -862,7 +861,7 @@ namespace CRMSync.Data.Generators
 
         protected override void Generate(UpdateDataOperation operation, IModel model, MigrationCommandListBuilder builder)
         {
-            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText);
+            var commandListBeforeOperation = builder.GetCommandList().Select(c => c.CommandText).ToList();
 
             base.Generate(operation, model, builder);
 

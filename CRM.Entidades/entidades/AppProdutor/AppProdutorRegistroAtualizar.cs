@@ -1,8 +1,6 @@
-using CRM.Entidades.sincronizador;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades.AppProdutor
 {
@@ -11,5 +9,9 @@ namespace CRM.Entidades.entidades.AppProdutor
     {
         [Key] [Column("IDAPPPRODUTORREGISTROATUALIZAR")]
         public long IDAppProdutorRegistroAtualizar { get; set; }
+        [Column("CHAVEERPREGISTRO")]
+        public string Chaveerpregistro { get; set; }
+        [Column("NOMESERVICO")]
+        public string NomeServico { get; set; }
     }
 }

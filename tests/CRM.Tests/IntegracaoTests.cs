@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
+using CRM.Integracao.OpenWeather.Utils;
 using CRM.Integracao.TorlaRen.Models;
 using CRM.Integracao.TorlaRen.RestClients;
 using CRM.Integracao.Utils;
@@ -190,6 +191,16 @@ namespace CRM.Tests
             var simplified = DouglasPeucker.Simplify(ring, 0.1);
 
             Assert.Equal("0 0,4 0,4 4,0 4,0 0", string.Join(",", simplified));
+        }
+
+        [Fact]
+        public void WindDirectionBySectorWithNorthAtBothEnds()
+        {
+            Assert.Equal(WindUtil.GetWindDirection(0), WindUtil.GetWindDirection(355));
+            Assert.NotEqual(WindUtil.GetWindDirection(0), WindUtil.GetWindDirection(340));
+            Assert.Equal(WindUtil.GetWindDirectionCardinal(90) + "|" + WindUtil.GetWindDirectionDescription(90), WindUtil.GetWindDirection(90));
+            Assert.Equal(WindUtil.GetWindDirection(45), WindUtil.GetWindDirection(34));
+            Assert.Throws<IndexOutOfRangeException>(() => WindUtil.GetWindDirection(-12));
         }
     }
 }

@@ -7,6 +7,9 @@ using System.Threading.Tasks;
 
 namespace CRM.Integracao.SentinelHub.Clients
 {
+    // Utils here means the shared CRM.Integracao.Utils (Point, DouglasPeucker), not SentinelHub.Utils.
+    using Utils = CRM.Integracao.Utils;
+
     /// <summary>
     /// Client for the WMS GetMap endpoint; the HttpClient passed in, or the one BaseClient creates
     /// when null, must already point at the service base address.

@@ -1,0 +1,8 @@
+namespace CRM.Entidades.container
+{
+    public class DeHoraEmHoraChuva
+    {
+        public decimal Chuva { get; set; }
+        public string Hora { get; set; }
+    }
+}

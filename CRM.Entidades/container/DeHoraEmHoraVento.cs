@@ -1,0 +1,9 @@
+namespace CRM.Entidades.container
+{
+    public class DeHoraEmHoraVento
+    {
+        public decimal Velocidade { get; set; }
+        public string Direcao { get; set; }
+        public string Hora { get; set; }
+    }
+}

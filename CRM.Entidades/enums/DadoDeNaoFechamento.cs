@@ -1,0 +1,36 @@
+namespace CRM.Entidades.enums
+{
+    public enum DadoDeNaoFechamento
+    {
+        ANO,
+        CONCORRENTE,
+        CONDICAODEPAGAMENTODIFERENCIADA,
+        EMPRESACONCORRENTE,
+        GRUPO,
+        INDISPONIBILIDADEDEESTOQUE,
+        MARCA,
+        MOTIVODESISTENCIA,
+        ORIGEMDACOMPRA,
+        PRECOCONCORRENTE,
+        PRETENDECOMPRARNOFUTURO,
+        PRODUTO,
+        PRODUTOCONCORRENTE,
+        TIPOINDEFERIMENTODECREDITO,
+        TIPOINSATISFACAO,
+        Ano,
+        Observacao,
+        PrecoConcorrente,
+        EmpresaConcorrente,
+        ComprouDaConcorrencia,
+        PretendeComprarNoFuturo,
+        DiferencialDeCondicaoDePagamento,
+        Grupo,
+        Marca,
+        Produto,
+        IndisponibilidadeDeEstoque,
+        MotivoDeDesistencia,
+        OrigemDaCompra,
+        TipoDeIndeferimentoDeCredito,
+        TipoDeInsatisfacao
+    }
+}

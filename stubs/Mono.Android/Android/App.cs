@@ -339,6 +339,83 @@ namespace Android.App
         public void SetCustomView(int resId) => CustomView = activity.LayoutInflater.Inflate(resId, null);
         public void SetHomeAsUpIndicator(int resId) { }
         public ActionBarNavigationMode NavigationMode { get; set; }
+        public int Height => 56;
+
+        readonly List<Tab> tabs = new List<Tab>();
+        internal IReadOnlyList<Tab> Tabs => tabs;
+        public int TabCount => tabs.Count;
+        public int NavigationItemCount => tabs.Count;
+        public Tab SelectedTab { get; private set; }
+        public int SelectedNavigationIndex => SelectedTab == null ? -1 : tabs.IndexOf(SelectedTab);
+        public Tab NewTab() => new Tab(this);
+        public Tab GetTabAt(int index) => tabs[index];
+        public void AddTab(Tab tab) { AddTab(tab, tabs.Count, tabs.Count == 0); }
+        public void AddTab(Tab tab, bool setSelected) => AddTab(tab, tabs.Count, setSelected);
+        public void AddTab(Tab tab, int position, bool setSelected)
+        {
+            tabs.Insert(position, tab);
+            if (setSelected) SelectTab(tab);
+        }
+        public void RemoveAllTabs() { tabs.Clear(); SelectedTab = null; }
+        public void RemoveTabAt(int position) { var t = tabs[position]; tabs.RemoveAt(position); if (SelectedTab == t) SelectedTab = null; }
+        public void SetSelectedNavigationItem(int position) => SelectTab(tabs[position]);
+        public void SelectTab(Tab tab)
+        {
+            var old = SelectedTab;
+            if (old == tab) { tab?.RaiseReselected(); return; }
+            old?.RaiseUnselected();
+            SelectedTab = tab;
+            tab?.RaiseSelected();
+        }
+
+        public class Tab : Java.Lang.Object
+        {
+            readonly ActionBar bar;
+            ITabListener listener;
+            internal Tab(ActionBar bar) { this.bar = bar; TabView = new LinearLayout(bar.activity); TabView.Click += (s, e) => Select(); }
+            /// <summary>The tab's own view, holding the custom view: tapping it selects the tab.</summary>
+            internal readonly LinearLayout TabView;
+            public string Text { get; private set; }
+            public Java.Lang.ICharSequence TextFormatted => Text == null ? null : new Java.Lang.String(Text);
+            public View CustomView { get; private set; }
+            public Java.Lang.Object Tag { get; set; }
+            public int Position => bar.tabs.IndexOf(this);
+            public Tab SetText(string text) { Text = text; return this; }
+            public Tab SetText(int resId) { Text = bar.activity.GetString(resId); return this; }
+            public Tab SetIcon(int resId) => this;
+            public Tab SetIcon(Android.Graphics.Drawables.Drawable icon) => this;
+            public Tab SetTag(Java.Lang.Object tag) { Tag = tag; return this; }
+            public Tab SetContentDescription(string d) => this;
+            public Tab SetCustomView(View view)
+            {
+                if (CustomView != null) TabView.RemoveView(CustomView);
+                CustomView = view;
+                if (view != null) { (view.Parent as ViewGroup)?.RemoveView(view); TabView.AddView(view); }
+                return this;
+            }
+            public Tab SetCustomView(int layoutResId) => SetCustomView(bar.activity.LayoutInflater.Inflate(layoutResId, null));
+            public Tab SetTabListener(ITabListener l) { listener = l; return this; }
+            public void Select() => bar.SelectTab(this);
+            public event EventHandler<TabEventArgs> TabSelected;
+            public event EventHandler<TabEventArgs> TabUnselected;
+            public event EventHandler<TabEventArgs> TabReselected;
+            internal void RaiseSelected() { var ft = bar.activity.FragmentManager.BeginTransaction(); TabSelected?.Invoke(this, new TabEventArgs(ft)); listener?.OnTabSelected(this, ft); ft.Commit(); }
+            internal void RaiseUnselected() { var ft = bar.activity.FragmentManager.BeginTransaction(); TabUnselected?.Invoke(this, new TabEventArgs(ft)); listener?.OnTabUnselected(this, ft); ft.Commit(); }
+            internal void RaiseReselected() { var ft = bar.activity.FragmentManager.BeginTransaction(); TabReselected?.Invoke(this, new TabEventArgs(ft)); listener?.OnTabReselected(this, ft); ft.Commit(); }
+        }
+
+        public interface ITabListener : IJavaObject
+        {
+            void OnTabReselected(Tab tab, FragmentTransaction ft);
+            void OnTabSelected(Tab tab, FragmentTransaction ft);
+            void OnTabUnselected(Tab tab, FragmentTransaction ft);
+        }
+
+        public class TabEventArgs : EventArgs
+        {
+            public TabEventArgs(FragmentTransaction fragmentTransaction) { FragmentTransaction = fragmentTransaction; }
+            public FragmentTransaction FragmentTransaction { get; }
+        }
     }
 
     [Flags] public enum ActionBarDisplayOptions { UseLogo = 1, ShowHome = 2, HomeAsUp = 4, ShowTitle = 8, ShowCustom = 16 }
@@ -588,6 +665,7 @@ namespace Android.App
             public Builder SetIcon(int id) => this;
             public Builder SetIcon(Android.Graphics.Drawables.Drawable d) => this;
             public Builder SetIconAttribute(int id) => this;
+            public Builder SetInverseBackgroundForced(bool useInverseBackground) => this;
             public Builder SetView(View v) { proto.CustomView = v; return this; }
             public Builder SetView(int layoutResId) { proto.CustomView = LayoutInflater.From(context).Inflate(layoutResId, null); return this; }
             public Builder SetCustomTitle(View v) { proto.CustomTitle = v; return this; }

@@ -675,6 +675,7 @@ namespace Android.Content.Res
         public bool GetBoolean(int id) => Device.Resources.GetBoolean(id);
         public Android.Graphics.Drawables.Drawable GetDrawable(int id) => new Android.Graphics.Drawables.ResourceDrawable(id);
         public Android.Graphics.Drawables.Drawable GetDrawable(int id, Theme theme) => GetDrawable(id);
+        public Android.Graphics.Typeface GetFont(int id) => Android.Graphics.Typeface.Default;
         public string GetResourceName(int id) => Device.PackageName + ":" + Device.Resources.Kind(id) + "/" + Device.Resources.Name(id);
         public string GetResourceEntryName(int id) => Device.Resources.Name(id);
         public string GetResourceTypeName(int id) => Device.Resources.Kind(id);

@@ -56,6 +56,8 @@ namespace Android.Graphics
         public static Color Gold => new Color(unchecked((int)0xFFFFD700));
         public static Color Silver => new Color(unchecked((int)0xFFC0C0C0));
         public static Color Pink => new Color(unchecked((int)0xFFFFC0CB));
+        public static Color DarkSeaGreen => new Color(unchecked((int)0xFF8FBC8F));
+        public static Color LightSkyBlue => new Color(unchecked((int)0xFF87CEFA));
     }
 
     public enum TypefaceStyle { Normal = 0, Bold = 1, Italic = 2, BoldItalic = 3 }
@@ -99,6 +101,7 @@ namespace Android.Graphics
             return true;
         }
         public void Recycle() => IsRecycled = true;
+        public System.Threading.Tasks.Task<bool> CompressAsync(CompressFormat format, int quality, Stream stream) => System.Threading.Tasks.Task.FromResult(Compress(format, quality, stream));
         public Bitmap Copy(Config config, bool isMutable) => CreateBitmap(this);
         public int GetPixel(int x, int y) => 0;
         public void SetPixel(int x, int y, int color) { }
@@ -117,6 +120,9 @@ namespace Android.Graphics
             public bool InMutable;
             public bool InPurgeable;
             public string OutMimeType;
+            public int InTargetDensity;
+            public int InDensity;
+            public bool InScaled;
         }
 
         internal static byte[] BlankPng() => Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNkYPhfDwAChwGA60e6kgAAAABJRU5ErkJggg==");
@@ -144,6 +150,11 @@ namespace Android.Graphics
             return DecodeByteArray(b, 0, b.Length, opts);
         }
         public static Bitmap DecodeResource(Android.Content.Res.Resources res, int id) => new Bitmap(1, 1);
+        public static System.Threading.Tasks.Task<Bitmap> DecodeFileAsync(string pathName) => System.Threading.Tasks.Task.Run(() => DecodeFile(pathName));
+        public static System.Threading.Tasks.Task<Bitmap> DecodeFileAsync(string pathName, Options opts) => System.Threading.Tasks.Task.Run(() => DecodeFile(pathName, opts));
+        public static System.Threading.Tasks.Task<Bitmap> DecodeStreamAsync(Stream stream) => System.Threading.Tasks.Task.Run(() => DecodeStream(stream));
+        public static System.Threading.Tasks.Task<Bitmap> DecodeByteArrayAsync(byte[] data, int offset, int length) => System.Threading.Tasks.Task.Run(() => DecodeByteArray(data, offset, length));
+        public static System.Threading.Tasks.Task<Bitmap> DecodeByteArrayAsync(byte[] data, int offset, int length, Options opts) => System.Threading.Tasks.Task.Run(() => DecodeByteArray(data, offset, length, opts));
         public static Bitmap DecodeResource(Android.Content.Res.Resources res, int id, Options opts) => new Bitmap(1, 1);
 
         static (int, int) Size(byte[] b)
@@ -205,7 +216,6 @@ namespace Android.Graphics
         public enum Align { Left = 0, Center = 1, Right = 2 }
         public enum Cap { Butt = 0, Round = 1, Square = 2 }
         public enum Join { Miter = 0, Round = 1, Bevel = 2 }
-        [Flags] public enum PaintFlags { AntiAlias = 1, FilterBitmap = 2, Dither = 4, UnderlineText = 8, StrikeThruText = 16, FakeBoldText = 32 }
         public Paint() { }
         public Paint(PaintFlags flags) { Flags = flags; }
         public Paint(Paint paint) { Color = paint.Color; }
@@ -219,6 +229,8 @@ namespace Android.Graphics
         public int Alpha { get; set; } = 255;
         public Typeface Typeface { get; set; }
         public Shader Shader { get; set; }
+        public Join StrokeJoin { get; set; }
+        public Cap StrokeCap { get; set; }
         public void SetStyle(Style style) { }
         public void SetTextAlign(Align align) { }
         public void SetStrokeCap(Cap cap) { }
@@ -233,6 +245,8 @@ namespace Android.Graphics
         public float Ascent() => -TextSize * 0.8f;
         public float Descent() => TextSize * 0.2f;
     }
+
+    [Flags] public enum PaintFlags { AntiAlias = 1, FilterBitmap = 2, Dither = 4, UnderlineText = 8, StrikeThruText = 16, FakeBoldText = 32 }
 
     public class Shader : Java.Lang.Object { public enum TileMode { Clamp = 0, Repeat = 1, Mirror = 2 } }
     public class LinearGradient : Shader { public LinearGradient(float x0, float y0, float x1, float y1, Color color0, Color color1, TileMode tile) { } }
@@ -336,6 +350,7 @@ namespace Android.Graphics.Drawables
         public virtual void Draw(Canvas canvas) { }
         public void SetAlpha(int alpha) => Alpha = alpha;
         public Drawable.ConstantState GetConstantState() => new ConstantState(this);
+        public Drawable Current => this;
         public class ConstantState : Java.Lang.Object { readonly Drawable d; internal ConstantState(Drawable d) { this.d = d; } public Drawable NewDrawable() => d; }
     }
 
@@ -397,6 +412,7 @@ namespace Android.Graphics.Drawables
     {
         public LayerDrawable(Drawable[] layers) { }
         public Drawable FindDrawableByLayerId(int id) => null;
+        public void SetLayerInset(int index, int l, int t, int r, int b) { }
     }
 
     public class StateListDrawable : Drawable

@@ -77,6 +77,7 @@ namespace Android.Net
         public bool IsAvailable => true;
         public ConnectivityType Type { get; set; } = ConnectivityType.Wifi;
         public string TypeName => Type.ToString().ToUpperInvariant();
+        public string ExtraInfo => null;
         public NetworkInfoState GetState() => NetworkInfoState.Connected;
     }
 }
@@ -87,8 +88,9 @@ namespace Android.Net.Wifi
     {
         public bool IsWifiEnabled => true;
         public WifiInfo ConnectionInfo => new WifiInfo();
+        public static int CalculateSignalLevel(int rssi, int numLevels) => rssi <= -100 ? 0 : rssi >= -55 ? numLevels - 1 : (int)((rssi + 100) * (numLevels - 1) / 45.0);
     }
-    public class WifiInfo : Java.Lang.Object { public string SSID => "host"; public string MacAddress => "02:00:00:00:00:00"; }
+    public class WifiInfo : Java.Lang.Object { public string SSID => "host"; public string MacAddress => "02:00:00:00:00:00"; public int Rssi => -50; }
 }
 
 namespace Android.Database
@@ -294,6 +296,7 @@ namespace Android.Webkit
         public string Url { get; private set; }
         internal string Html;
         public void LoadUrl(string url) => Url = url;
+        public void SetInitialScale(int scaleInPercent) { }
         public void LoadData(string data, string mimeType, string encoding) => Html = data;
         public void LoadDataWithBaseURL(string baseUrl, string data, string mimeType, string encoding, string historyUrl) => Html = data;
         public void SetWebViewClient(WebViewClient client) { }
@@ -362,6 +365,7 @@ namespace Android.Provider
         public const string ActionManageAllFilesAccessPermission = "android.settings.MANAGE_ALL_FILES_ACCESS_PERMISSION";
         public const string ActionManageAppAllFilesAccessPermission = "android.settings.MANAGE_APP_ALL_FILES_ACCESS_PERMISSION";
         public const string ActionRequestIgnoreBatteryOptimizations = "android.settings.REQUEST_IGNORE_BATTERY_OPTIMIZATIONS";
+        public static bool CanDrawOverlays(Context context) => true;
         public static class Secure
         {
             public const string AndroidId = "android_id";
@@ -406,7 +410,12 @@ namespace Android.Media
 {
     public class MediaScannerConnection : Java.Lang.Object
     {
+        public MediaScannerConnection(Context context, IMediaScannerConnectionClient client) { }
+        public void Connect() { }
+        public void Disconnect() { }
+        public void ScanFile(string path, string mimeType) { }
         public static void ScanFile(Context context, string[] paths, string[] mimeTypes, IOnScanCompletedListener callback) { }
+        public interface IMediaScannerConnectionClient : IOnScanCompletedListener { void OnMediaScannerConnected(); }
         public interface IOnScanCompletedListener : IJavaObject { void OnScanCompleted(string path, Android.Net.Uri uri); }
     }
 

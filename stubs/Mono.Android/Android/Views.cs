@@ -61,6 +61,9 @@ namespace Android.Views
         public float GetX() => X;
         public float GetY() => Y;
         public int PointerCount => 1;
+        public int HistorySize => 0;
+        public float GetHistoricalX(int pos) => X;
+        public float GetHistoricalY(int pos) => Y;
         public long EventTime => Environment.TickCount64;
         public long DownTime => Environment.TickCount64;
         public static MotionEvent Obtain(long downTime, long eventTime, MotionEventActions action, float x, float y, int metaState) => new MotionEvent(action, x, y);
@@ -243,6 +246,14 @@ namespace Android.Views
         public bool FocusedByDefault { get; set; }
         public bool Hovered { get; set; }
         public bool Visible => Visibility == ViewStates.Visible;
+        public OverScrollMode OverScrollMode { get; set; }
+        public IntPtr ApplicationWindowToken => WindowToken;
+        public bool HasOnClickListeners => HasOwnClickHandlers;
+        public bool CallOnClick() { if (!HasOwnClickHandlers) return false; Click?.Invoke(this, EventArgs.Empty); clickListener?.OnClick(this); return true; }
+        public bool StartDrag(Android.Content.ClipData data, DragShadowBuilder shadowBuilder, Java.Lang.Object myLocalState, int flags) => false;
+        public event EventHandler<DragEventArgs> Drag;
+        public class DragShadowBuilder : Java.Lang.Object { public DragShadowBuilder(View view) { } }
+        public class DragEventArgs : EventArgs { public bool Handled { get; set; } public DragEvent Event { get; } }
 
         // ---- events ----
         public event EventHandler Click;
@@ -448,6 +459,7 @@ namespace Android.Views
         }
     }
 
+    public enum OverScrollMode { Always = 0, IfContentScrolls = 1, Never = 2 }
     public enum MeasureSpecMode { Unspecified = 0, Exactly = 1073741824, AtMost = -2147483648 }
     public enum ScrollbarStyles { InsideOverlay = 0, InsideInset = 16777216, OutsideOverlay = 33554432, OutsideInset = 50331648 }
 
@@ -829,6 +841,7 @@ namespace Android.Views
         Intent Intent { get; }
         IContextMenuContextMenuInfo MenuInfo { get; }
         View ActionView { get; }
+        Android.Graphics.Drawables.Drawable Icon { get; }
         IMenuItem SetTitle(string title);
         IMenuItem SetTitle(int title);
         IMenuItem SetTitle(Java.Lang.ICharSequence title);
@@ -941,8 +954,9 @@ namespace Android.Views
         public IMenuItem SetEnabled(bool e) { IsEnabled = e; return this; }
         public IMenuItem SetChecked(bool c) { IsChecked = c; return this; }
         public IMenuItem SetCheckable(bool c) { IsCheckable = c; return this; }
-        public IMenuItem SetIcon(int iconRes) => this;
-        public IMenuItem SetIcon(Android.Graphics.Drawables.Drawable icon) => this;
+        public Android.Graphics.Drawables.Drawable Icon { get; private set; }
+        public IMenuItem SetIcon(int iconRes) { Icon = new Android.Graphics.Drawables.ResourceDrawable(iconRes); return this; }
+        public IMenuItem SetIcon(Android.Graphics.Drawables.Drawable icon) { Icon = icon; return this; }
         public IMenuItem SetShowAsAction(ShowAsAction a) => this;
         public IMenuItem SetShowAsActionFlags(ShowAsAction a) => this;
         public IMenuItem SetActionView(View view) { ActionView = view; return this; }
@@ -988,6 +1002,7 @@ namespace Android.Views
                 if ((string)c.Attribute(A + "enabled") == "false") item.SetEnabled(false);
                 if ((string)c.Attribute(A + "checkable") == "true") item.SetCheckable(true);
                 if ((string)c.Attribute(A + "checked") == "true") item.SetChecked(true);
+                if ((string)c.Attribute(A + "icon") is string icon && Device.Resources.Reference(icon) is int iconId && iconId != 0) item.SetIcon(iconId);
             }
         }
 
@@ -1020,6 +1035,7 @@ namespace Android.Views.InputMethods
         public void ShowSoftInputFromInputMethod(IntPtr token, ShowFlags flags) { }
         public bool IsAcceptingText => false;
         public void RestartInput(View view) { }
+        public void HideSoftInputFromInputMethod(IntPtr token, HideSoftInputFlags flags) { }
     }
 }
 

@@ -144,6 +144,7 @@ namespace Android.Widget
         public HorizontalScrollView(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public bool FullScroll(FocusSearchDirection direction) => true;
         public void SmoothScrollTo(int x, int y) => ScrollTo(x, y);
+        public bool SmoothScrollingEnabled { get; set; }
     }
 
     public class NestedScrollViewBase : FrameLayout
@@ -153,8 +154,6 @@ namespace Android.Widget
     }
 
     // ---- text ----
-
-    public enum TextViewBufferType { Normal = 0, Spannable = 1, Editable = 2 }
 
     public class TextView : View
     {
@@ -205,8 +204,14 @@ namespace Android.Widget
         protected virtual void OnTextChanged(ICharSequence text, int start, int lengthBefore, int lengthAfter) { }
 
         public void SetText(int resId) => Text = Context.GetString(resId);
-        public void SetText(string value, TextViewBufferType type) => Text = value;
-        public void SetText(ICharSequence value, TextViewBufferType type) => TextFormatted = value;
+        public void SetText(string value, BufferType type) => Text = value;
+        public void SetText(ICharSequence value, BufferType type) => TextFormatted = value;
+        public enum BufferType { Normal = 0, Spannable = 1, Editable = 2 }
+        public void SetWidth(int pixels) => LayoutParameters = new ViewGroup.LayoutParams(pixels, LayoutParameters?.Height ?? -2);
+        public void SetHeight(int pixels) => LayoutParameters = new ViewGroup.LayoutParams(LayoutParameters?.Width ?? -2, pixels);
+        public void SetMaxHeight(int maxPixels) { }
+        public Android.Graphics.PaintFlags PaintFlags { get; set; }
+        public int LineHeight => (int)(TextSize * 1.2f);
         public void SetText(char[] chars, int start, int len) => Text = new string(chars, start, len);
         public void Append(string value) => Text = text + value;
         public void Append(ICharSequence value) => Text = text + value;
@@ -519,7 +524,9 @@ namespace Android.Widget
         public void SetMaxHeight(int h) { }
         public void SetMaxWidth(int w) { }
         public Android.Content.Res.ColorStateList ImageTintList { get; set; }
-        public void SetImageAlpha(int alpha) { }
+        public void SetImageAlpha(int alpha) => ImageAlpha = alpha;
+        public int ImageAlpha { get; set; } = 255;
+        public void SetForegroundGravity(GravityFlags gravity) { }
         public Android.Graphics.Matrix ImageMatrix { get; set; }
         public enum ScaleType { Matrix = 0, FitXy = 1, FitStart = 2, FitCenter = 3, FitEnd = 4, Center = 5, CenterCrop = 6, CenterInside = 7 }
     }
@@ -580,6 +587,8 @@ namespace Android.Widget
         public Chronometer(Context context) : base(context) { }
         public Chronometer(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public long Base { get; set; }
+        public event EventHandler<ChronometerTickEventArgs> ChronometerTick;
+        public class ChronometerTickEventArgs : EventArgs { public ChronometerTickEventArgs(Chronometer chronometer) { Chronometer = chronometer; } public Chronometer Chronometer { get; } }
         public void Start() { }
         public void Stop() { }
     }
@@ -671,6 +680,7 @@ namespace Android.Widget
         public int MaxWidth { get; set; }
         public void SetIconifiedByDefault(bool b) => IconifiedByDefault = b;
         public void OnActionViewExpanded() { }
+        public void OnActionViewCollapsed() { }
         public void SetQuery(string q, bool submit)
         {
             query = q ?? "";
@@ -689,6 +699,7 @@ namespace Android.Widget
         public TabHost(Context context) : base(context) { }
         public TabHost(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public int CurrentTab { get; set; }
+        public TabWidget TabWidget { get; } = null;
         public void Setup() { }
         public TabSpec NewTabSpec(string tag) => new TabSpec(tag);
         public void AddTab(TabSpec spec) { }
@@ -697,8 +708,17 @@ namespace Android.Widget
             internal TabSpec(string tag) { Tag = tag; }
             public string Tag { get; }
             public TabSpec SetIndicator(string label) => this;
+            public TabSpec SetIndicator(Android.Views.View view) => this;
             public TabSpec SetContent(int viewId) => this;
         }
+    }
+
+    public class TabWidget : LinearLayout
+    {
+        public TabWidget(Context context) : base(context) { }
+        public TabWidget(Context context, IAttributeSet attrs) : base(context, attrs) { }
+        public int TabCount => ChildCount;
+        public Android.Views.View GetChildTabViewAt(int index) => GetChildAt(index);
     }
 
     public class ViewFlipper : FrameLayout
@@ -894,6 +914,8 @@ namespace Android.Widget
         public void Remove(Java.Lang.Object item) { int p = GetPosition(item); if (p >= 0) Items.RemoveAt(p); NotifyDataSetChanged(); }
         public void Clear() { Items.Clear(); NotifyDataSetChanged(); }
         public void SetNotifyOnChange(bool notifyOnChange) { }
+        public static ArrayAdapter CreateFromResource(Context context, int textArrayResId, int textViewResId) =>
+            new ArrayAdapter(context, textViewResId, 0, context.Resources.GetStringArray(textArrayResId));
         public void SetDropDownViewResource(int resource) => dropDownResource = resource;
         public virtual Filter Filter => filter ?? (filter = new ArrayFilter(this));
         Filter filter;
@@ -1371,6 +1393,11 @@ namespace Android.Widget
         public void SetGroupIndicator(Android.Graphics.Drawables.Drawable groupIndicator) { }
         public void SetChildIndicator(Android.Graphics.Drawables.Drawable childIndicator) { }
         public void SetOnChildClickListener(IOnChildClickListener l) => childListener = l;
+        public void SetOnGroupExpandListener(IOnGroupExpandListener l) => GroupExpand += (s, e) => l.OnGroupExpand(e.GroupPosition);
+        public void SetOnGroupCollapseListener(IOnGroupCollapseListener l) => GroupCollapse += (s, e) => l.OnGroupCollapse(e.GroupPosition);
+        public void SetChildDivider(Android.Graphics.Drawables.Drawable childDivider) { }
+        public interface IOnGroupExpandListener : IJavaObject { void OnGroupExpand(int groupPosition); }
+        public interface IOnGroupCollapseListener : IJavaObject { void OnGroupCollapse(int groupPosition); }
         public void SetOnGroupClickListener(IOnGroupClickListener l) => groupListener = l;
         IOnChildClickListener childListener;
         IOnGroupClickListener groupListener;

@@ -100,6 +100,8 @@ namespace Java.IO
         public virtual void Write(byte[] buffer, int offset, int count) => stream.Write(buffer, offset, count);
         public virtual void Write(int b) => stream.WriteByte((byte)b);
         public virtual void Flush() => stream.Flush();
+        public System.Threading.Tasks.Task WriteAsync(byte[] buffer, int offset, int count) => stream.WriteAsync(buffer, offset, count);
+        public System.Threading.Tasks.Task WriteAsync(byte[] buffer) => stream.WriteAsync(buffer, 0, buffer.Length);
         public virtual void Close() => stream.Dispose();
         public static implicit operator Stream(OutputStream o) => o.stream;
     }
@@ -318,11 +320,20 @@ namespace Java.Net
         public override void Connect()
         {
             using var client = new System.Net.Http.HttpClient { Timeout = TimeSpan.FromMilliseconds(ConnectTimeout > 0 ? ConnectTimeout + Math.Max(ReadTimeout, 0) : 100000) };
-            try { response = client.Send(new System.Net.Http.HttpRequestMessage(new System.Net.Http.HttpMethod(RequestMethod), uri)); }
+            var request = new System.Net.Http.HttpRequestMessage(new System.Net.Http.HttpMethod(RequestMethod), uri);
+            if (body.Length > 0) request.Content = new System.Net.Http.ByteArrayContent(body.ToArray());
+            try { response = client.Send(request); }
             catch (System.Net.Http.HttpRequestException e) { throw new ConnectException(e.Message); }
             catch (System.Threading.Tasks.TaskCanceledException e) { throw new SocketTimeoutException(e.Message); }
         }
         public int ResponseCode { get { if (response == null) Connect(); return (int)response.StatusCode; } }
+        public bool DoOutput { get; set; }
+        public bool DoInput { get; set; } = true;
+        public string ContentType => response?.Content.Headers.ContentType?.ToString();
+        public Stream InputStream { get { if (response == null) Connect(); return response.Content.ReadAsStream(); } }
+        readonly MemoryStream body = new MemoryStream();
+        public Stream OutputStream => body;
+        public void SetFixedLengthStreamingMode(int contentLength) { }
         public void Disconnect() => response?.Dispose();
         public const int HttpOk = 200;
     }

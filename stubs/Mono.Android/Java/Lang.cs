@@ -201,6 +201,8 @@ namespace Java.Lang
         public StringBuilder(string s) { sb.Append(s); }
         public StringBuilder Append(string s) { sb.Append(s); return this; }
         public StringBuilder Append(object o) { sb.Append(o); return this; }
+        public StringBuilder Insert(int offset, string s) { sb.Insert(offset, s); return this; }
+        public StringBuilder Insert(int offset, object o) { sb.Insert(offset, o); return this; }
         public char CharAt(int index) => sb[index];
         public int Length() => sb.Length;
         public ICharSequence SubSequenceFormatted(int start, int end) => new String(sb.ToString(start, end - start));
@@ -250,6 +252,12 @@ namespace Java.Lang
     {
         public NullPointerException() { }
         public NullPointerException(string message) : base(message) { }
+    }
+
+    public class UnsupportedOperationException : RuntimeException
+    {
+        public UnsupportedOperationException() { }
+        public UnsupportedOperationException(string message) : base(message) { }
     }
 
     public class InterruptedException : Exception { }

@@ -36,6 +36,25 @@ namespace Android.Support.V4.App
             }
         }
         public virtual void OnAttachFragment(Fragment fragment) { }
+        public override bool OnCreatePanelMenu(int featureId, IMenu menu)
+        {
+            bool show = base.OnCreatePanelMenu(featureId, menu);
+            foreach (var f in SupportFragmentManager.Fragments.Where(f => f.HasOptionsMenu && !f.IsHidden)) { f.OnCreateOptionsMenu(menu, MenuInflater); show = true; }
+            return show;
+        }
+        public override bool OnPreparePanel(int featureId, Android.Views.View view, IMenu menu)
+        {
+            bool show = base.OnPreparePanel(featureId, view, menu);
+            foreach (var f in SupportFragmentManager.Fragments.Where(f => f.HasOptionsMenu && !f.IsHidden)) f.OnPrepareOptionsMenu(menu);
+            return show;
+        }
+        public override bool OnMenuItemSelected(int featureId, IMenuItem item)
+        {
+            if (base.OnMenuItemSelected(featureId, item)) return true;
+            foreach (var f in SupportFragmentManager.Fragments.Where(f => !f.IsHidden))
+                if (featureId == (int)Android.Views.WindowFeatures.ContextMenu ? f.OnContextItemSelected(item) : f.HasOptionsMenu && f.OnOptionsItemSelected(item)) return true;
+            return false;
+        }
         public void SupportInvalidateOptionsMenu() => InvalidateOptionsMenu();
         public virtual void StartActivityFromFragment(Fragment fragment, Intent intent, int requestCode)
         {

@@ -184,7 +184,9 @@ namespace Android.App
         public virtual bool OnCreateOptionsMenu(IMenu menu) => true;
         public virtual bool OnPrepareOptionsMenu(IMenu menu) => true;
         public virtual bool OnOptionsItemSelected(IMenuItem item) => false;
-        public virtual bool OnMenuItemSelected(int featureId, IMenuItem item) => OnOptionsItemSelected(item);
+        public virtual bool OnMenuItemSelected(int featureId, IMenuItem item) => featureId == (int)WindowFeatures.ContextMenu ? OnContextItemSelected(item) : OnOptionsItemSelected(item);
+        public virtual bool OnCreatePanelMenu(int featureId, IMenu menu) => OnCreateOptionsMenu(menu);
+        public virtual bool OnPreparePanel(int featureId, View view, IMenu menu) => OnPrepareOptionsMenu(menu);
         public virtual void OnCreateContextMenu(IContextMenu menu, View v, IContextMenuContextMenuInfo menuInfo) { }
         public virtual bool OnContextItemSelected(IMenuItem item) => false;
         public virtual void OnContextMenuClosed(IMenu menu) { }
@@ -226,7 +228,8 @@ namespace Android.App
         FragmentManager fragmentManager;
         public View CurrentFocus => ViewHost.FocusedIn(contentView);
         internal View ContentView => contentView;
-        public string Title { get => title ?? Device.Resources.ResolveText(null) ?? GetType().Name; set { title = value; OnTitleChanged(new Java.Lang.String(value), new Android.Graphics.Color(0)); } }
+        public string Title { get => title ?? GetType().Name; set { title = value; OnTitleChanged(new Java.Lang.String(value), new Android.Graphics.Color(0)); } }
+        internal string TitleText => title;
         public Java.Lang.ICharSequence TitleFormatted { get => new Java.Lang.String(Title); set => Title = value?.ToString(); }
         public void SetTitle(int titleId) => Title = GetString(titleId);
         protected virtual void OnTitleChanged(Java.Lang.ICharSequence title, Android.Graphics.Color color) { }
@@ -305,7 +308,6 @@ namespace Android.App
         public Dialog ShowDialogCompat(int id) => null;
     }
 
-    public enum WindowFeatures { NoTitle = 1, Progress = 2, LeftIcon = 3, RightIcon = 4, IndeterminateProgress = 5, ContextMenu = 6, CustomTitle = 7, ActionBar = 8, ActionBarOverlay = 9 }
 
     public class ListActivity : Activity
     {

@@ -434,7 +434,6 @@ namespace Android.Media
         public void SaveAttributes() { }
     }
 
-    public enum Orientation { Normal = 1, Rotate90 = 6, Rotate180 = 3, Rotate270 = 8, Undefined = 0 }
 
     public class MediaPlayer : Java.Lang.Object
     {

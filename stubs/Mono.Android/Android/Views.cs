@@ -149,7 +149,7 @@ namespace Android.Views
         public void SetContentView(int layoutResID) => (context as Android.App.Activity)?.SetContentView(layoutResID);
     }
 
-    public enum WindowFeatures { NoTitle = 1, Progress = 2, LeftIcon = 3, RightIcon = 4, IndeterminateProgress = 5, ContextMenu = 6, CustomTitle = 7, ActionBar = 8 }
+    public enum WindowFeatures { NoTitle = 1, Progress = 2, LeftIcon = 3, RightIcon = 4, IndeterminateProgress = 5, ContextMenu = 6, CustomTitle = 7, ActionBar = 8, ActionBarOverlay = 9 }
 
     public partial class View : Java.Lang.Object
     {
@@ -873,11 +873,12 @@ namespace Android.Views
     public class Menu : Java.Lang.Object, IContextMenu, ISubMenu
     {
         internal readonly List<MenuItem> Items = new List<MenuItem>();
+        public IReadOnlyList<MenuItem> VisibleItems => Items.Where(i => i.IsVisible).ToList();
         internal readonly Context Context;
-        internal readonly bool IsContext;
-        internal View ContextView;
+        public readonly bool IsContext;
+        public View ContextView { get; internal set; }
         internal IContextMenuContextMenuInfo ContextInfo;
-        internal string HeaderTitle;
+        public string HeaderTitle { get; internal set; }
         internal MenuItem Owner;
         public const int None = 0;
         public const int First = 1;
@@ -965,7 +966,7 @@ namespace Android.Views
         public IMenuItem SetOnMenuItemClickListener(IMenuItemOnMenuItemClickListener l) { clickListener = l; return this; }
         public bool ExpandActionView() => false;
         public bool CollapseActionView() => false;
-        internal bool RaiseClick() => clickListener != null && clickListener.OnMenuItemClick(this);
+        public bool RaiseClick() => clickListener != null && clickListener.OnMenuItemClick(this);
         public override string ToString() => title;
     }
 
@@ -1010,8 +1011,7 @@ namespace Android.Views
         public static Menu BuildOptionsMenu(Android.App.Activity activity)
         {
             var menu = new Menu(activity, false);
-            activity.OnCreateOptionsMenu(menu);
-            activity.OnPrepareOptionsMenu(menu);
+            if (activity.OnCreatePanelMenu(0, menu)) activity.OnPreparePanel(0, null, menu);
             return menu;
         }
     }

@@ -18,7 +18,6 @@ namespace Android.Widget
     public enum ToastLength { Short = 0, Long = 1 }
     public enum ChoiceMode { None = 0, Single = 1, Multiple = 2, MultipleModal = 3 }
     public enum ScrollState { Idle = 0, TouchScroll = 1, Fling = 2 }
-    public enum ImeAction { Done = 6 }
 
     public class FrameLayout : ViewGroup
     {

@@ -11,6 +11,8 @@ using System.Threading;
 using Android.App;
 using Android.Content;
 
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("AndroidHost")]
+
 namespace Android.Host
 {
     public static class Device

@@ -281,6 +281,15 @@ namespace Android.Content
         }
     }
 
+    public class ClipDescription : Java.Lang.Object
+    {
+        public ClipDescription(string label, string[] mimeTypes) { Label = label; MimeTypes = mimeTypes; }
+        public string Label { get; }
+        internal string[] MimeTypes;
+        public const string MimetypeTextPlain = "text/plain";
+        public bool HasMimeType(string mimeType) => MimeTypes != null && Array.IndexOf(MimeTypes, mimeType) >= 0;
+    }
+
     public class ClipboardManager : Java.Lang.Object
     {
         public ClipData PrimaryClip { get; set; }

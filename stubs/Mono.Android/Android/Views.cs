@@ -463,7 +463,18 @@ namespace Android.Views
     public enum MeasureSpecMode { Unspecified = 0, Exactly = 1073741824, AtMost = -2147483648 }
     public enum ScrollbarStyles { InsideOverlay = 0, InsideInset = 16777216, OutsideOverlay = 33554432, OutsideInset = 50331648 }
 
-    public class DragEvent : Java.Lang.Object { }
+    public enum DragAction { Started = 1, Location = 2, Drop = 3, Ended = 4, Entered = 5, Exited = 6 }
+
+    public class DragEvent : Java.Lang.Object
+    {
+        public DragAction Action { get; internal set; }
+        public Android.Content.ClipData ClipData { get; internal set; }
+        public Android.Content.ClipDescription ClipDescription { get; internal set; }
+        public Java.Lang.Object LocalState { get; internal set; }
+        public bool Result { get; internal set; }
+        public float GetX() => 0;
+        public float GetY() => 0;
+    }
 
     public class ViewPropertyAnimator : Java.Lang.Object
     {

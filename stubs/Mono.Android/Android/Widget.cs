@@ -1369,6 +1369,7 @@ namespace Android.Widget
         public void SetHorizontalSpacing(int s) { }
         public void SetVerticalSpacing(int s) { }
         public StretchMode StretchMode { get; set; }
+        public int PointToPosition(int x, int y) => InvalidPosition;
     }
 
     public enum StretchMode { NoStretch = 0, SpacingWidth = 1, StretchColumnWidth = 2, SpacingWidthUniform = 3 }

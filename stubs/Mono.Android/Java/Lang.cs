@@ -53,6 +53,10 @@ namespace Java.Lang
         public static explicit operator bool(Object value) => Convert.ToBoolean(JavaObjectExtensions.ToNetObject(value));
         public static explicit operator double(Object value) => Convert.ToDouble(JavaObjectExtensions.ToNetObject(value));
 
+        /// <summary>A Java array holding the values.</summary>
+        public static Object FromArray<T>(T[] value) => value == null ? null : new JavaArray(System.Linq.Enumerable.Cast<object>(value));
+        public T[] ToArray<T>() => this is JavaArray a ? System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Cast<T>(a.Items)) : throw new InvalidCastException(GetType().FullName + " is not an array");
+
         /// <summary>Wraps a .NET object where the Java API takes a java.lang.Object.</summary>
         public static Object FromNet(object value)
         {
@@ -74,6 +78,13 @@ namespace Java.Lang
         public override string ToString() => Instance?.ToString();
         public override bool Equals(object obj) => obj is JavaObject j ? Equals(Instance, j.Instance) : Equals(Instance, obj);
         public override int GetHashCode() => Instance?.GetHashCode() ?? 0;
+    }
+
+    /// <summary>A java array (Object.FromArray).</summary>
+    public sealed class JavaArray : Object
+    {
+        public JavaArray(IEnumerable<object> items) { Items = new List<object>(items); }
+        public IReadOnlyList<object> Items { get; }
     }
 
     public static class JavaObjectExtensions

@@ -103,6 +103,10 @@ namespace Android.Text
     {
         public static ISpanned FromHtml(string source) => new SpannedString(Strip(source));
         public static ISpanned FromHtml(string source, FromHtmlOptions flags) => FromHtml(source);
+        public static ISpanned FromHtml(string source, IImageGetter imageGetter, ITagHandler tagHandler) => FromHtml(source);
+        public static ISpanned FromHtml(string source, FromHtmlOptions flags, IImageGetter imageGetter, ITagHandler tagHandler) => FromHtml(source);
+        public interface IImageGetter : IJavaObject { Android.Graphics.Drawables.Drawable GetDrawable(string source); }
+        public interface ITagHandler : IJavaObject { void HandleTag(bool opening, string tag, IEditable output, Org.Xml.Sax.IXMLReader xmlReader); }
         public static string ToHtml(ISpanned text) => text?.ToString();
         public static string EscapeHtml(ICharSequence text) => System.Net.WebUtility.HtmlEncode(text?.ToString());
         static string Strip(string html)
@@ -148,6 +152,11 @@ namespace Android.Text
     {
         public static void SetSelection(ISpannable text, int index) { }
     }
+}
+
+namespace Org.Xml.Sax
+{
+    public interface IXMLReader : IJavaObject { }
 }
 
 namespace Android.Text.Method

@@ -259,6 +259,21 @@ namespace Java.Util
     }
 }
 
+namespace Java.Text
+{
+    public class NumberFormat : Java.Lang.Object
+    {
+        public static NumberFormat NumberInstance => new NumberFormat();
+        public static NumberFormat Instance => new NumberFormat();
+        public static NumberFormat GetInstance(Java.Util.Locale locale) => new NumberFormat();
+        public static NumberFormat GetNumberInstance(Java.Util.Locale locale) => new NumberFormat();
+        public int MaximumFractionDigits { get; set; } = 3;
+        public int MinimumFractionDigits { get; set; }
+        public string Format(double number) => number.ToString("N" + Math.Min(MaximumFractionDigits, Math.Max(MinimumFractionDigits, FractionDigits(number))), System.Globalization.CultureInfo.CurrentCulture);
+        int FractionDigits(double n) { var s = n.ToString("0.###############", System.Globalization.CultureInfo.InvariantCulture); int i = s.IndexOf('.'); return i < 0 ? 0 : s.Length - i - 1; }
+    }
+}
+
 namespace Java.Util.Regex
 {
     public class Pattern : Java.Lang.Object
@@ -314,7 +329,7 @@ namespace Java.Net
     {
         readonly Uri uri;
         System.Net.Http.HttpResponseMessage response;
-        internal HttpURLConnection(Uri uri) { this.uri = uri; }
+        protected internal HttpURLConnection(Uri uri) { this.uri = uri; }
         public string RequestMethod { get; set; } = "GET";
         public void SetRequestProperty(string key, string value) { }
         public override void Connect()

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using Android.App;
 using Android.Content;
 using Android.Content.Res;
-using Android.Nfc;
 using Android.OS;
 using Android.Runtime;
 using Android.Support.V4.App;

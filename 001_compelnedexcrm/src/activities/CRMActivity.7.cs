@@ -30,7 +30,6 @@ using Android.Graphics;
 using Android.Views;
 using Android.Widget;
 using Android.Support.V4.App;
-using AndroidX.AppCompat.Widget;
 using Android.Webkit;
 using Android.Support.V4.Content;
 
@@ -43,10 +42,8 @@ using com.pelnedex.crm.domain.relatorio;
 using CRM.Entidades.entidades.pedido;
 using CRM.Regras.Dominio;
 using Java.IO;
-using AndroidX.RecyclerView.Widget;
 using com.google.zxing.integration.android;
 using Com.Fercarino.Samples.Sketchpad;
-using Com.Theartofdev.Edmodo.Cropper;
 using com.pelnedex.crm.db.converter;
 using AlertDialog = Android.App.AlertDialog;
 using com.pelnedex.crm.domain.estoque;
@@ -67,9 +64,6 @@ using com.pelnedex.clovercrm.arquitetura.filter.pedido;
 using com.pelnedex.crm.arquitetura.repository.cadastrocliente;
 using com.pelnedex.clovercrm.domain;
 using Refractored.Controls;
-using AndroidX.Activity.Result;
-using AndroidX.Activity.Result.Contract;
-using static AndroidX.Activity.Result.Contract.ActivityResultContracts;
 using ANDROID = Android;
 
 namespace com.pelnedex.crm.activities

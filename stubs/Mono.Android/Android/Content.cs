@@ -114,13 +114,17 @@ namespace Android.Content
         public Context BaseContext => baseContext ?? this;
         protected virtual void AttachBaseContext(Context @base) { baseContext = @base; }
         public override Android.Content.Res.Resources Resources => Android.Content.Res.Resources.Instance;
+        public override void StartActivity(Intent intent)
+        {
+            if (baseContext != null && baseContext != this) baseContext.StartActivity(intent);
+            else base.StartActivity(intent);
+        }
     }
 
-    public class ContextThemeWrapper : ContextWrapper
+    public class ActivityNotFoundException : Android.Util.AndroidRuntimeException
     {
-        public ContextThemeWrapper() { }
-        public ContextThemeWrapper(Context baseContext, int themeResId) : base(baseContext) { }
-        public ContextThemeWrapper(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer) { }
+        public ActivityNotFoundException() { }
+        public ActivityNotFoundException(string message) : base(message) { }
     }
 
     public class ComponentName : Java.Lang.Object

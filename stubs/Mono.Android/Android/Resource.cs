@@ -2,6 +2,15 @@
 // layouts, strings and colours the app uses, written here since no framework-res is loaded.
 namespace Android
 {
+    public static class Manifest
+    {
+        public static class Permission
+        {
+            public const string AccessFineLocation = "android.permission.ACCESS_FINE_LOCATION";
+            public const string WriteExternalStorage = "android.permission.WRITE_EXTERNAL_STORAGE";
+        }
+    }
+
     public sealed partial class Resource
     {
         public sealed class Id

@@ -13,6 +13,16 @@ namespace Android.Views
 {
     public enum ViewStates { Visible = 0, Invisible = 4, Gone = 8 }
 
+    /// <summary>A context with its own theme; everything else goes to the wrapped context.</summary>
+    public class ContextThemeWrapper : ContextWrapper
+    {
+        public ContextThemeWrapper() { }
+        public ContextThemeWrapper(Context baseContext, int themeResId) : base(baseContext) { ThemeResId = themeResId; }
+        public ContextThemeWrapper(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer) { }
+        public int ThemeResId { get; private set; }
+        public override void SetTheme(int resid) => ThemeResId = resid;
+    }
+
     [Flags]
     public enum GravityFlags
     {

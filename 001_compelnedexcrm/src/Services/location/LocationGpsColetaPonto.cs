@@ -11,7 +11,6 @@ using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.enuns;
 using CRM.DAO;
 using CRM.Regras.Helpers;
-using Org.Apache.Http.Authentication;
 
 #endregion[ using ]
 

@@ -62,7 +62,6 @@ using com.pelnedex.crm.domain.geral;
 using com.pelnedex.crm.activities.agenda;
 using CRM.Regras.regras.restritor;
 using com.pelnedex.crm.activities.telephonyagenda;
-using AndroidX.Fragment.App;
 using CRM.Regras.models;
 using Android.Util;
 using CRMSync.Common;

@@ -27,7 +27,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Android.Support.Design.Widget;
 using Android.Views.InputMethods;
 using CommunityToolkit.Mvvm.Input;
 using com.pelnedex.crm.arquitetura.regras.atendimento;

@@ -5,7 +5,6 @@ using Android.Graphics;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
-using AndroidX.Core.Content;
 using CRM.DAO;
 using CRM.Entidades.container;
 using CRM.Entidades.entidades;

@@ -37,7 +37,6 @@ using CRM.Entidades.enums;
 using CRM.Regras.regras;
 using Trdz.Commom;
 using Android.Graphics.Drawables;
-using Square.Picasso;
 using DCArquiteturaComponents;
 using Com.Pelnedex.Arquitetura.Utilities;
 using com.pelnedex.CRM_Mobile.Controllers;

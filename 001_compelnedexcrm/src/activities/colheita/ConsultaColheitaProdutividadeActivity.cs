@@ -12,7 +12,6 @@ using CRM.DAO;
 using CRM.Entidades.entidades;
 using CRM.Regras.regras;
 using Android.Net;
-using Android.Db;
 using Android.Content;
 
 namespace com.pelnedex.crm.activities.colheita

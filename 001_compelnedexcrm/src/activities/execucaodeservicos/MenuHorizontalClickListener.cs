@@ -28,7 +28,6 @@ using Android.Widget;
 using FFImageLoading;
 using CRM.Regras;
 using CRM.Entidades.container;
-using Android.Support.V4.Widget;
 using com.pelnedex.crm.utils.componentes;
 using CRM.Entidades.regrasuteis;
 using CRM.Entidades.regrasuteis.Extensions;

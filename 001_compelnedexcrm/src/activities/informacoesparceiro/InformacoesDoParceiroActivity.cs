@@ -22,7 +22,6 @@ using com.pelnedex.crm.activities.pendencia;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.crud;
 using Java.Text;
-using Android.Telecom;
 using DialogInterface = Android.Content.IDialogInterface;
 using com.pelnedex.crm.arquitetura.cm.regras;
 using CRM_Mobile.Data.com.pelnedex.arquitetura.cm.geral;

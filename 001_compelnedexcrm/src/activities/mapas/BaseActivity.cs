@@ -8,8 +8,6 @@ using Android.Content;
 using Android.Content.PM;
 using Android.Database;
 using Android.Graphics;
-using Android.Gms.Common;
-using Android.Gms.Common.Apis;
 using Android.Gms.Maps;
 using Android.Gms.Maps.Model;
 using Android.Net;

@@ -4,7 +4,6 @@ using Android.OS;
 using Android.Views;
 using Android.Views.InputMethods;
 using Android.Widget;
-using AndroidX.AppCompat.App;
 using com.pelnedex.clovercrm;
 using com.pelnedex.crm.activities.comodatos;
 using com.pelnedex.crm.activities.compromissos;

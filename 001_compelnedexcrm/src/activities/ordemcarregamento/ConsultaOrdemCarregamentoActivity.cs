@@ -1,5 +1,4 @@
 using Android.App;
-using Android.App.Admin;
 using Android.Content;
 using Android.Content.PM;
 using Android.Graphics.Drawables;

@@ -37,7 +37,6 @@ using com.pelnedex.crm.utils.componentes;
 using com.pelnedex.crm.utils.enuns;
 using CRM.Entidades.entidades;
 using CRM.Regras.regras;
-using Plugin.CurrentActivity;
 using Trdz.Commom;
 
 using Color = Android.Graphics.Color;

@@ -24,7 +24,6 @@ using com.pelnedex.crm.arquitetura.repository.pedidovenda;
 using com.pelnedex.crm.arquitetura.regras.pedidovenda;
 using com.pelnedex.crm.arquitetura.repository.produto;
 using com.pelnedex.crm.arquitetura.repository.contratos;
-using Android.App.Job;
 using System.Linq;
 using com.pelnedex.crm.arquitetura.bo;
 using com.pelnedex.crm.daointerfaces;

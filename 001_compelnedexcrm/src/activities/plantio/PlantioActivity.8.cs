@@ -82,7 +82,6 @@ using com;
 using com.pelnedex;
 using Object = Java.Lang.Object;
 using Android.Views.InputMethods;
-using Com.Theartofdev.Edmodo.Cropper;
 using com.pelnedex.crm.activities.aplicacao;
 using com.pelnedex.crm.activities.cultura;
 

@@ -25,7 +25,6 @@ using com.pelnedex.crm.arquitetura.regras.decendio;
 using com.pelnedex.crm.arquitetura.repository.configuracao;
 using com.pelnedex.crm.arquitetura.repository.propriedade;
 using com.pelnedex.crm.utils;
-using Com.Theartofdev.Edmodo.Cropper;
 using Microcharts;
 using System;
 using System.Linq;

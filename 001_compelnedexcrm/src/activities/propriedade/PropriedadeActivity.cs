@@ -1,7 +1,6 @@
 using Android.App;
 using Android.Content;
 using Android.Content.PM;
-using Android.Gms.Common.Apis;
 using Android.OS;
 using Android.Runtime;
 using Android.Text;
@@ -66,7 +65,6 @@ using com.pelnedex.crm.utils.enuns;
 using CRM.Regras.regras;
 using CRMChat.ClientRocket;
 using CRMSync.ClientSide.PSA.REST.Entity.Custom;
-using Android.Support.V4.Widget;
 using Newtonsoft.Json.Linq;
 using CRM.Entidades.Extensions;
 using System.Net.Http;

@@ -3,7 +3,6 @@ using Android.App;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
-using Org.Json;
 using CRM.Entidades;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.activities.index;

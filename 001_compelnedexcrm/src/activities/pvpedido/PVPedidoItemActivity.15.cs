@@ -8,7 +8,6 @@ using Android.App;
 using Android.Content;
 using Android.Content.PM;
 using Android.Graphics;
-using Android.Hardware;
 using Android.OS;
 using Android.Runtime;
 using Android.Util;

@@ -34,7 +34,6 @@ using CRM.Regras.BO.pv;
 using com.pelnedex.crm.arquitetura.cm;
 using AndroidNetworkManagement.Net;
 using Android.App;
-using Android.Gms.Common;
 using Android.OS;
 using Android.Util;
 using AndroidNetworkManagement.Net.Rest;

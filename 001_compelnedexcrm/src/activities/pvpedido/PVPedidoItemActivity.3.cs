@@ -9,7 +9,6 @@ using CRM.Mobile.Data.arquitetura.controller.dados;
 using CRM.Mobile.Entidades.Arquitetura.entidade;
 using CRM.Regras.regras;
 using FFImageLoading;
-using FFImageLoading.Views;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

@@ -23,7 +23,6 @@ using com.pelnedex.crm.activities.filtro;
 using System.Linq.Expressions;
 using CRM.DAO;
 using Android.Content.PM;
-using AndroidX.AppCompat.Widget;
 using Android.Graphics;
 using Android.Text;
 using com.pelnedex.crm.wrapper;

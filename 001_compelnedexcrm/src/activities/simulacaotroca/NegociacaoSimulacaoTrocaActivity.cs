@@ -29,7 +29,6 @@ using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Android.Icu.Text;
 using com.pelnedex.crm.utils.componentes;
 using CRM_Mobile.Domain.com.pelnedex.cm.domain.simulacaotroca;
 using CRM_Mobile.Data.com.pelnedex.arquitetura.repository.simulacaotroca;

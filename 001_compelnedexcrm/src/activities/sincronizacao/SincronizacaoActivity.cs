@@ -50,7 +50,6 @@ using com.pelnedex.crm.services;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.componentes;
 using Database_Mobile_CRM;
-using Google.ZXing.Common;
 using HtmlAgilityPack;
 using iTextSharp.text.pdf;
 using Newtonsoft.Json;

@@ -9,7 +9,6 @@ using Android.Text.Method;
 using Android.Util;
 using Android.Views;
 using Android.Widget;
-using Android.Widget.Filters;
 using com.pelnedex.crm.activities.anexo;
 using com.pelnedex.crm.activities.atendimento;
 using com.pelnedex.crm.activities.util;
@@ -59,7 +58,6 @@ using com.pelnedex.crm.arquitetura.repository.viagem;
 using com.pelnedex.crm.arquitetura.service.parametromobile;
 using com.pelnedex.crm.arquitetura.repository.atendimento;
 using com.pelnedex.crm.arquitetura.repository.anexo;
-using BarcodeScanner;
 
 namespace com.pelnedex.crm.activities.viagem
 {

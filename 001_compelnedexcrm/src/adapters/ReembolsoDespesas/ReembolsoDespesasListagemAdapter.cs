@@ -9,7 +9,6 @@ using Android.Util;
 using Android.Views;
 using Android.Graphics.Drawables;
 using Android.Graphics;
-using Android.Gestures;
 using Android.Widget;
 using Android.Runtime;
 using com.pelnedex.crm.com.pelnedex.crm.activities.reembolsoDespesas;

@@ -8,15 +8,13 @@ using Android.Util;
 using Android.Views;
 using Android.Graphics.Drawables;
 using Android.Graphics;
-using Android.Gestures;
 using Android.Widget;
 using Android.Runtime;
 using AChartEngine;
-using AChartEngine.Compat;
 
 using Trdz.Commom;
 using AChartEngine.Model;
-using AChartEngine.Renderers;
+using AChartEngine.Renderer;
 using Android.App;
 using com.pelnedex.crm.com.pelnedex.crm.activities.reembolsoDespesas;
 using com.pelnedex.crm.arquitetura.cm.geral;

@@ -8,7 +8,6 @@ using Android.Views;
 using Android.Widget;
 using Android.Support.V4.View;
 using Android.Support.V4.App;
-using Android.Opengl;
 using Java.Lang;
 using String = Java.Lang.String;
 

@@ -7,7 +7,6 @@ using Android.Database;
 using Android.Graphics;
 using Android.OS;
 using Android.Runtime;
-using Android.Systems;
 using Android.Views;
 using Android.Widget;
 using com.pelnedex.crm.domain.croqui;

@@ -12,7 +12,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using static Android.Views.GestureDetector;
 
 namespace com.pelnedex.crm.adapters.escoamentoProdutos
 {

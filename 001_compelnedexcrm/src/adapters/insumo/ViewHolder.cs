@@ -4,7 +4,6 @@ using Android.Content;
 using Android.Database;
 using Android.OS;
 using Android.Runtime;
-using Android.Systems;
 using Android.Views;
 using Android.Widget;
 using Plugin.Clipboard;

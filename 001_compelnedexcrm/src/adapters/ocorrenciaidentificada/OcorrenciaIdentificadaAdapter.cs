@@ -5,7 +5,6 @@ using Android.Widget;
 using System;
 using Android.Text;
 using Android.Webkit;
-using Android.Support.V4.Provider;
 using Android.Content;
 using com.pelnedex.crm.domain.ocorrenciaidentificada;
 

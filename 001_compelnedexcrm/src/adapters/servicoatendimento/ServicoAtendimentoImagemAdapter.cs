@@ -9,7 +9,6 @@ using System.Threading.Tasks;
 using Android.Graphics;
 using System.IO;
 using FFImageLoading;
-using FFImageLoading.Views;
 using System;
 
 namespace com.pelnedex.crm.adapters.servicoatendimento

@@ -6,7 +6,6 @@ using Android.Content;
 using Android.Graphics;
 using Android.Net;
 using Android.OS;
-using Android.Support.V4.ViewPager;
 using Android.Support.V7.Widget;
 using Android.Text;
 using Android.Util;

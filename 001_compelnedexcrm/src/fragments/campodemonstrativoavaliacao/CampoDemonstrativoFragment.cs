@@ -34,7 +34,6 @@ using Microsoft.Extensions.Logging;
 using com.pelnedex.crm.arquitetura.cm.Rest;
 using CRM.Entidades.container;
 using System.Linq;
-using Google.Android.Material.Snackbar;
 using System;
 using System.Threading.Tasks;
 using CRM;

@@ -1,6 +1,5 @@
 using Android.OS;
 using Android.Views;
-using AndroidX.Navigation;
 using CRM;
 using CRM.DAO;
 using CRM.DAO.entidades;

@@ -21,7 +21,6 @@ using CRM.Regras.regras;
 using CRM_Mobile.Regras;
 using CRM_Mobile.Regras.dto;
 using CRM_Mobile.Regras.entidades;
-using Org.Json;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

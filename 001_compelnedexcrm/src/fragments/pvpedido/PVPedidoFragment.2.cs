@@ -50,7 +50,6 @@ using Trdz.Commom.utils;
 using String = System.String;
 using CRMSync.Client.Rest.Service;
 using CRM.Entidades.Proxy;
-using Org.W3c.Dom;
 using SQLite;
 using Trdz.Commom.sincronizacaoRota.Sync;
 using Trdz.Commom.Transferencia;

@@ -23,7 +23,6 @@ using CRM.Entidades.constantes;
 using com.pelnedex.crm.pickers;
 using Com.PELNEDEX.CRM.Mobile.Controller;
 using com.pelnedex.crm.arquitetura.cm.comp;
-using Android.Support.Design.Widget;
 using CRM.Entidades.enums;
 using CRM.Regras.helpers;
 using com.pelnedex.crm.activities.pvpedido;

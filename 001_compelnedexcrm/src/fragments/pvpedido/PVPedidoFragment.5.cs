@@ -24,15 +24,12 @@ namespace com.pelnedex.crm.fragments.pvpedido {
     using CRM.Entidades.enums;
     using CRM.Entidades.utils;
     using CRM.Regras.regras;
-    using static Android.Icu.Text.ListFormatter;
     using CRM.Integracao.integracoes.cassia.ftruck.entidade.request;
     using Android.Content.PM;
     using CRM.Integracao.integracoes.cassia.ftruck.entidade.@internal;
     using CRM.Integracao.integracoes.cassia.ftruck.entidade.response;
-    using Android.Icu.Text;
     using com.pelnedex.crm.domain.retorno;
     using com.pelnedex.crm.domain.consulta;
-    using Android.Gms.Common.Images;
     using Trdz.Commom;
 
     public partial class PVPedidoFragment : CRMFragment {

@@ -6,7 +6,6 @@ using System.Text;
 using Android;
 using Android.Content;
 using Android.Graphics;
-using Android.Icu.Util;
 using Android.OS;
 using Android.Text;
 using Android.Views;

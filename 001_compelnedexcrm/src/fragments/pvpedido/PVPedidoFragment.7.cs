@@ -15,7 +15,6 @@ using com.pelnedex.crm.domain.pedido.b2b.buscaLocalFaturamento;
 using System;
 using System.Collections.Generic;
 using Java.Interop;
-using FFImageLoading.Contexts;
 using com.pelnedex.clovercrm.fragments.CashCollector;
 using CRM;
 using CRM.Entidades;

@@ -10,7 +10,6 @@ using com.pelnedex.crm.persistencia;
 using CRM.Entidades.entidades;
 using CRM.Entidades.enums;
 using CRM.Regras.regras;
-using Android.Widget.BSCalendarOpener;
 using CRM.DAO;
 using CRM.DAO.DTO.parameter;
 using CRM.Entidades.entidades.auxiliar;

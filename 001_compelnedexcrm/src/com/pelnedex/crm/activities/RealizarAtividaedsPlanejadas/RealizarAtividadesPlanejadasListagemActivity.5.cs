@@ -3,8 +3,6 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using Android.App;
 using Android.Views;
-using AndroidX.Core.Widget;
-using AndroidX.RecyclerView.Widget;
 using com.pelnedex.crm.activities;
 using com.pelnedex.crm.activities.financeiro;
 using com.pelnedex.crm.adapters;
@@ -15,7 +13,6 @@ using CRM.Entidades.enums;
 using CRM.Regras;
 using CRMSync.Client;
 using Xamarin.Essentials;
-using Switch = AndroidX.AppCompat.Widget.SwitchCompat;
 
 namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlanejadas
 {

@@ -6,7 +6,6 @@ using Android.App;
 using Android.Content.PM;
 using Android.OS;
 using Android.Support.V4.View;
-using Android.Support.V4.Widget;
 using Android.Views;
 using Android.Widget;
 using CRM.Entidades.container;

@@ -7,7 +7,6 @@ using Android.Content;
 using Android.Content.PM;
 using Android.Graphics;
 using Android.OS;
-using Android.Support.V4.Widget;
 using Android.Text;
 using Android.Util;
 using Android.Views;

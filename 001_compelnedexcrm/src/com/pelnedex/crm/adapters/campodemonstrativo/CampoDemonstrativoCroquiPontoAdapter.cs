@@ -5,7 +5,6 @@ using Com.PelneDex;
 using static Android.Views.View;
 using Android.Views;
 using Android.Content;
-using Org.Json;
 using Android.App;
 using Android.Graphics;
 using System.Linq;

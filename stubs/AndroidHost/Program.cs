@@ -19,7 +19,7 @@ namespace AndroidHost
         const string Usage = @"commands:
   screen               the current activity's views, open dialogs, menus and the toasts since the last command
   tap ID               tap a view (ID: its id name, or ""its text"")
-  longtap ID           long-press a view
+  longtap ID [POSITION]  long-press a view, or a row of a list
   type ID TEXT         put TEXT into a text field (in a date/time dialog: type date YYYY-MM-DD, type time HH:MM)
   pick ID POSITION     pick a row of a list, spinner, auto-complete or radio group (expandable lists: G or G.C; action bar tabs: pick tabs N)
   dialog BUTTON        press a button of the dialog in front: positive, negative, neutral, its text, or an item's position or text
@@ -111,7 +111,13 @@ namespace AndroidHost
                 case "longtap":
                     {
                         var v = Find(Arg(parts, 1));
-                        if (!v.PerformLongClick()) Console.WriteLine("(nothing happens on a long press of " + Screen.Name(v) + ")");
+                        if (v is AdapterView av && parts.Count > 2)
+                        {
+                            int pos = int.Parse(parts[2]);
+                            if (pos < 0 || pos >= av.Count) throw new ArgumentException("the list has " + av.Count + " rows");
+                            if (!av.PerformItemLongClick(av.RowView(pos), pos, av.GetItemIdAtPosition(pos))) Console.WriteLine("(nothing happens on a long press of row " + pos + ")");
+                        }
+                        else if (!v.PerformLongClick()) Console.WriteLine("(nothing happens on a long press of " + Screen.Name(v) + ")");
                         break;
                     }
                 case "type": Type(Arg(parts, 1), string.Join(" ", parts.Skip(2))); break;
@@ -177,10 +183,11 @@ namespace AndroidHost
             // a view without its own click handler passes the tap to the nearest ancestor that has one
             for (var target = v; target != null; target = target.Parent as View)
             {
-                if (target.HasOwnClickHandlers || target is CompoundButton || target is Spinner)
+                // like Android, the first clickable view from the touched one up takes the tap
+                if (target.HasOwnClickHandlers || target.Clickable || target is CompoundButton || target is Spinner || target is EditText)
                 {
                     if (!target.Enabled) return;
-                    target.PerformClick();
+                    if (!target.PerformClick() && target == v && !(v is EditText)) Console.WriteLine("(nothing happens on a tap of " + Screen.Name(v) + ")");
                     return;
                 }
                 if (target.Parent is AdapterView av)

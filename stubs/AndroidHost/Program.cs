@@ -187,7 +187,7 @@ namespace AndroidHost
                 if (target.HasOwnClickHandlers || target.Clickable || target is CompoundButton || target is Spinner || target is EditText)
                 {
                     if (!target.Enabled) return;
-                    if (!target.PerformClick() && target == v && !(v is EditText)) Console.WriteLine("(nothing happens on a tap of " + Screen.Name(v) + ")");
+                    if (!target.PerformClick() && target == v && !(v is EditText) && !(v is CompoundButton)) Console.WriteLine("(nothing happens on a tap of " + Screen.Name(v) + ")");
                     return;
                 }
                 if (target.Parent is AdapterView av)

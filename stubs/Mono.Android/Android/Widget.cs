@@ -1128,7 +1128,11 @@ namespace Android.Widget
         {
             bool changed = selected != position;
             selected = position;
-            if (!fire || !changed) return;
+            if (fire && changed) FireSelected(position);
+        }
+
+        internal void FireSelected(int position)
+        {
             if (position >= 0 && RawAdapter != null && position < RawAdapter.Count)
             {
                 var row = RowView(position);
@@ -1445,22 +1449,32 @@ namespace Android.Widget
         protected AbsSpinner(Context context) : base(context) { }
         protected AbsSpinner(Context context, IAttributeSet attrs) : base(context, attrs) { }
         protected AbsSpinner(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-        // Like Android, a spinner with items shows (and reports, after layout) its first item.
+        // Like Android, the selection shows at once and is reported after the next layout, once
+        // for the last selection made; a spinner with items starts on its first item.
+        int reported = InvalidPosition;
+        void ScheduleReport() => Device.Post(() =>
+        {
+            if (selected == reported) return;
+            reported = selected;
+            FireSelected(selected);
+        });
         internal override void OnAdapterSet()
         {
-            selected = InvalidPosition;
-            if (Adapter != null && Adapter.Count > 0) { selected = 0; Device.Post(() => { if (selected == 0) { selected = InvalidPosition; Select(0, true); } }); }
+            selected = Adapter != null && Adapter.Count > 0 ? 0 : InvalidPosition;
+            reported = InvalidPosition;
+            ScheduleReport();
         }
         internal override void OnDataChanged()
         {
-            if (Adapter == null || Adapter.Count == 0) { if (selected != InvalidPosition) Select(InvalidPosition, true); }
-            else if (selected >= Adapter.Count) Select(Adapter.Count - 1, true);
-            else if (selected == InvalidPosition) Select(0, true);
+            if (Adapter == null || Adapter.Count == 0) selected = InvalidPosition;
+            else if (selected >= Adapter.Count) selected = Adapter.Count - 1;
+            else if (selected == InvalidPosition) selected = 0;
+            ScheduleReport();
         }
         public override void SetSelection(int position)
         {
-            if (selected == position) { selected = InvalidPosition; }
-            Select(position, true);
+            selected = position;
+            ScheduleReport();
         }
     }
 

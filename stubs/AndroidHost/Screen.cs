@@ -30,6 +30,9 @@ namespace AndroidHost
                     sb.AppendLine("tabs: " + string.Join("  ", tabs.Select((t, i) => i + (t == act.ActionBar.SelectedTab ? "*" : "") + " \"" + (t.Text ?? Texts(t.CustomView)) + "\"")));
                 if (act.ActionBar.CustomView != null) View(sb, act.ActionBar.CustomView, 1);
                 if (act.ContentView != null) View(sb, act.ContentView, 1);
+                var options = act.OptionsMenu?.VisibleItems;
+                if (options != null && options.Count > 0)
+                    sb.AppendLine("options menu: " + string.Join("  ", options.Select(i => (IdName(i.ItemId) + " \"" + i.TitleText + "\"" + (i.IsEnabled ? "" : " [disabled]")).Trim())));
             }
             foreach (var d in Device.Dialogs.ToList()) Dialog(sb, d);
             var menu = ViewHost.OpenMenu ?? PopupHost.OpenMenu as Menu;

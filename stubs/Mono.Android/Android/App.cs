@@ -148,7 +148,28 @@ namespace Android.App
         // ---- lifecycle the host calls ----
         internal void PerformCreate() { created = true; OnCreate(null); }
         internal void PerformStart() { if (!started) { started = true; OnStart(); OnPostCreate(null); } }
-        internal void PerformResume() { if (!resumed) { resumed = true; OnResume(); OnPostResume(); } }
+        internal void PerformResume()
+        {
+            if (resumed) return;
+            resumed = true;
+            OnResume();
+            OnPostResume();
+            // the action bar asks for the options menu once the activity first shows
+            if (OptionsMenu == null) Device.Post(() => { if (!IsFinishing && OptionsMenu == null) GetOptionsMenu(); });
+        }
+
+        /// <summary>The options menu: created once (until InvalidateOptionsMenu), prepared each time it opens.</summary>
+        internal Menu OptionsMenu { get; private set; }
+        internal Menu GetOptionsMenu()
+        {
+            if (OptionsMenu == null)
+            {
+                OptionsMenu = new Menu(this, false);
+                if (!OnCreatePanelMenu(0, OptionsMenu)) OptionsMenu.Clear();
+            }
+            OnPreparePanel(0, null, OptionsMenu);
+            return OptionsMenu;
+        }
         internal void PerformPause() { if (resumed) { resumed = false; OnPause(); } }
         internal void PerformStopIfHidden() { if (started && Device.Current != this) { started = false; OnStop(); } }
         internal void PerformRestartAndResume()
@@ -293,7 +314,11 @@ namespace Android.App
         public void OpenOptionsMenu() => ViewHost.OptionsMenuRequested = this;
         public void CloseOptionsMenu() { }
         public void CloseContextMenu() => ViewHost.OpenMenu = null;
-        public void InvalidateOptionsMenu() { }
+        public void InvalidateOptionsMenu()
+        {
+            OptionsMenu = null;
+            Device.Post(() => { if (!IsFinishing && OptionsMenu == null) GetOptionsMenu(); });
+        }
 
         // ---- window features ----
         public bool RequestWindowFeature(WindowFeatures featureId) => true;

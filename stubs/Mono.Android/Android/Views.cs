@@ -1028,13 +1028,8 @@ namespace Android.Views
             }
         }
 
-        /// <summary>Builds an activity's options menu the way the action bar does.</summary>
-        public static Menu BuildOptionsMenu(Android.App.Activity activity)
-        {
-            var menu = new Menu(activity, false);
-            if (activity.OnCreatePanelMenu(0, menu)) activity.OnPreparePanel(0, null, menu);
-            return menu;
-        }
+        /// <summary>The activity's options menu, prepared as when the user opens it.</summary>
+        public static Menu BuildOptionsMenu(Android.App.Activity activity) => activity.GetOptionsMenu();
     }
 }
 

@@ -348,7 +348,7 @@ namespace Android.Support.V4.Content
 {
     public class ContextCompat : Java.Lang.Object
     {
-        public static Android.Graphics.Color GetColor(Context context, int id) => context.Resources.GetColor(id);
+        public static int GetColor(Context context, int id) => context.Resources.GetColor(id).ToArgb();
         public static Android.Graphics.Drawables.Drawable GetDrawable(Context context, int id) => context.Resources.GetDrawable(id);
         public static Android.Content.Res.ColorStateList GetColorStateList(Context context, int id) => context.Resources.GetColorStateList(id);
         public static int CheckSelfPermission(Context context, string permission) => (int)Android.Content.PM.Permission.Granted;

@@ -230,10 +230,10 @@ namespace Android.Widget
         public GravityFlags Gravity { get; set; }
         public float TextSize { get; set; } = 14;
         public void SetTextSize(ComplexUnitType unit, float size) => TextSize = size;
-        public Android.Graphics.Color CurrentTextColor { get; private set; } = Android.Graphics.Color.Black;
-        public Android.Content.Res.ColorStateList TextColors => Android.Content.Res.ColorStateList.ValueOf(CurrentTextColor);
-        public void SetTextColor(Android.Graphics.Color color) => CurrentTextColor = color;
-        public void SetTextColor(Android.Content.Res.ColorStateList colors) => CurrentTextColor = new Android.Graphics.Color(colors.DefaultColor);
+        public int CurrentTextColor { get; private set; } = Android.Graphics.Color.Black.ToArgb();
+        public Android.Content.Res.ColorStateList TextColors => Android.Content.Res.ColorStateList.ValueOf(new Android.Graphics.Color(CurrentTextColor));
+        public void SetTextColor(Android.Graphics.Color color) => CurrentTextColor = color.ToArgb();
+        public void SetTextColor(Android.Content.Res.ColorStateList colors) => CurrentTextColor = colors.DefaultColor;
         public void SetHintTextColor(Android.Graphics.Color color) { }
         public void SetHintTextColor(Android.Content.Res.ColorStateList colors) { }
         public void SetLinkTextColor(Android.Graphics.Color color) { }

@@ -18,7 +18,7 @@ namespace AndroidHost
     {
         const string Usage = @"commands:
   screen               the current activity's views, open dialogs, menus and the toasts since the last command
-  tap ID               tap a view (ID: its id name, or ""its text"")
+  tap ID               tap a view (ID: its id name, ""its text"", or NAME@ROW for a view in a list row)
   longtap ID [POSITION]  long-press a view, or a row of a list
   type ID TEXT         put TEXT into a text field (in a date/time dialog: type date YYYY-MM-DD, type time HH:MM)
   pick ID POSITION     pick a row of a list, spinner, auto-complete or radio group (expandable lists: G or G.C; action bar tabs: pick tabs N)
@@ -164,6 +164,15 @@ namespace AndroidHost
         static View Find(string id)
         {
             var views = Roots().SelectMany(Shown).ToList();
+            // ID@ROW: a view inside a row of a list on screen
+            int at = id.LastIndexOf('@');
+            if (at > 0 && int.TryParse(id.Substring(at + 1), out int row))
+            {
+                int inRow = Device.Resources.Id("id", id.Substring(0, at));
+                foreach (var list in views.OfType<AdapterView>().Where(l => row < l.Count))
+                    if (list.RowView(row)?.FindViewById(inRow) is View inList) return inList;
+                throw new ArgumentException("no view \"" + id + "\" on screen");
+            }
             int resId = id.StartsWith("android:") ? Device.Resources.Id("id", id) : Device.Resources.Id("id", id);
             var found = resId != 0 ? views.FirstOrDefault(v => v.Id == resId) : null;
             found = found ?? views.OfType<TextView>().FirstOrDefault(t => t.Text == id)

@@ -143,6 +143,9 @@ namespace Android.App
             this.intent = intent;
             Caller = caller;
             RequestCode = requestCode;
+            // the manifest label ([Activity(Label = ...)]) is the first title
+            var label = (Attribute.GetCustomAttribute(GetType(), typeof(ActivityAttribute)) as ActivityAttribute)?.Label;
+            if (label != null && title == null) title = Device.Resources.ResolveText(label);
         }
 
         // ---- lifecycle the host calls ----

@@ -134,6 +134,34 @@ namespace Java.IO
         public Java.Nio.Channels.FileChannel Channel => new Java.Nio.Channels.FileChannel(stream);
     }
 
+    public class Reader : Java.Lang.Object, ICloseable
+    {
+        internal readonly TextReader reader;
+        internal Reader(TextReader reader) { this.reader = reader; }
+        public virtual void Close() => reader.Dispose();
+    }
+
+    public class InputStreamReader : Reader
+    {
+        public InputStreamReader(Stream @in) : base(new StreamReader(@in)) { }
+    }
+
+    public class BufferedReader : Reader
+    {
+        public BufferedReader(Reader @in) : base(@in.reader) { }
+        public string ReadLine() => reader.ReadLine();
+    }
+
+    public class PrintWriter : Java.Lang.Object, ICloseable
+    {
+        readonly StreamWriter writer;
+        public PrintWriter(Stream @out) { writer = new StreamWriter(@out, new System.Text.UTF8Encoding(false), 1024, true); }
+        public void Print(string s) => writer.Write(s);
+        public void Println(string s) => writer.WriteLine(s);
+        public void Flush() => writer.Flush();
+        public void Close() => writer.Dispose();
+    }
+
     public class ByteArrayOutputStream : OutputStream
     {
         public ByteArrayOutputStream() : base(new MemoryStream()) { }
@@ -205,6 +233,15 @@ namespace Java.Util
 
     public interface IList : Android.Runtime.IJavaObject, System.Collections.IList { }
     public interface IMap : Android.Runtime.IJavaObject { }
+
+    public class Hashtable : Java.Lang.Object, IMap
+    {
+        readonly Dictionary<Java.Lang.Object, Java.Lang.Object> map = new Dictionary<Java.Lang.Object, Java.Lang.Object>();
+        public bool ContainsKey(Java.Lang.Object key) { lock (map) return map.ContainsKey(key); }
+        public Java.Lang.Object Put(Java.Lang.Object key, Java.Lang.Object value) { lock (map) { map.TryGetValue(key, out var old); map[key] = value; return old; } }
+        public Java.Lang.Object Get(Java.Lang.Object key) { lock (map) return map.TryGetValue(key, out var v) ? v : null; }
+        public int Size() { lock (map) return map.Count; }
+    }
 
     public class HashMap : Java.Lang.Object, IMap
     {
@@ -331,12 +368,16 @@ namespace Java.Net
         System.Net.Http.HttpResponseMessage response;
         protected internal HttpURLConnection(Uri uri) { this.uri = uri; }
         public string RequestMethod { get; set; } = "GET";
-        public void SetRequestProperty(string key, string value) { }
+        readonly Dictionary<string, string> requestProperties = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+        public void SetRequestProperty(string key, string value) => requestProperties[key] = value;
         public override void Connect()
         {
             using var client = new System.Net.Http.HttpClient { Timeout = TimeSpan.FromMilliseconds(ConnectTimeout > 0 ? ConnectTimeout + Math.Max(ReadTimeout, 0) : 100000) };
             var request = new System.Net.Http.HttpRequestMessage(new System.Net.Http.HttpMethod(RequestMethod), uri);
             if (body.Length > 0) request.Content = new System.Net.Http.ByteArrayContent(body.ToArray());
+            foreach (var p in requestProperties)
+                if (!request.Headers.TryAddWithoutValidation(p.Key, p.Value) && request.Content != null)
+                    request.Content.Headers.TryAddWithoutValidation(p.Key, p.Value);
             try { response = client.Send(request); }
             catch (System.Net.Http.HttpRequestException e) { throw new ConnectException(e.Message); }
             catch (System.Threading.Tasks.TaskCanceledException e) { throw new SocketTimeoutException(e.Message); }

@@ -20,7 +20,6 @@ using CRM.DAO;
 using CRM.Entidades.entidades;
 using CRM.Entidades.enums;
 using CRM.Regras.regras;
-using ImageCropper;
 using SignaturePad;
 using System;
 using System.Collections.Generic;

@@ -40,7 +40,6 @@ using CRM.Entidades.entidades;
 using CRM.Entidades.enums;
 using CRM.Regras;
 using CRM.Regras.regras;
-using ImageCropper;
 using Trdz.Commom;
 using Object = Java.Lang.Object;
 

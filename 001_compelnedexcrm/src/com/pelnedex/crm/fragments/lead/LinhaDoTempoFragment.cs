@@ -20,7 +20,6 @@ using com.pelnedex.crm.utils;
 using CRM.Entidades.entidades;
 using CRM.Entidades.enums;
 using CRM.Regras.regras;
-using ImageViews.Photo;
 
 namespace com.pelnedex.crm.com.pelnedex.crm.fragments.lead
 {

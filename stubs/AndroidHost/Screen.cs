@@ -47,6 +47,11 @@ namespace AndroidHost
                 foreach (var t in Device.Toasts) sb.Append("toast: \"").Append(t).AppendLine("\"");
                 Device.Toasts.Clear();
             }
+            lock (Device.Crashes)
+            {
+                foreach (var c in Device.Crashes) sb.Append("unhandled exception: ").AppendLine(c);
+                Device.Crashes.Clear();
+            }
             foreach (var e in Device.External) sb.Append("sent to another app: ").AppendLine(e);
             Device.External.Clear();
             return sb.ToString();

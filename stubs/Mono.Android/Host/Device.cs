@@ -33,6 +33,8 @@ namespace Android.Host
         public static readonly List<string> Toasts = new List<string>();
         /// <summary>Dialogs on screen, the one in front last.</summary>
         public static readonly List<Dialog> Dialogs = new List<Dialog>();
+        /// <summary>Exceptions no handler of the app took (on a device the app would close).</summary>
+        public static readonly List<string> Crashes = new List<string>();
         /// <summary>Intents the app sent to other apps (camera, maps, share ...), which do not exist here.</summary>
         public static readonly List<string> External = new List<string>();
 
@@ -83,7 +85,10 @@ namespace Android.Host
             catch (Exception e)
             {
                 if (!Android.Runtime.AndroidEnvironment.RaiseUnhandled(e))
+                {
                     Console.Error.WriteLine("E/AndroidRuntime: FATAL EXCEPTION: main\n" + e);
+                    lock (Crashes) Crashes.Add(e.GetType().Name + ": " + e.Message);
+                }
             }
             lastActivity = Environment.TickCount64;
         }

@@ -188,7 +188,19 @@ namespace Android.Support.V4.App
         public FragmentTransaction BeginTransaction() => new FragmentTransaction(this);
         public Fragment FindFragmentByTag(string tag) => fragments.FirstOrDefault(f => f.Tag == tag);
         public Fragment FindFragmentById(int id) => fragments.FirstOrDefault(f => f.Id == id);
-        public bool ExecutePendingTransactions() => true;
+        readonly Queue<Action> pending = new Queue<Action>();
+        internal void Enqueue(Action transaction) { lock (pending) pending.Enqueue(transaction); Device.Post(() => ExecutePendingTransactions()); }
+        public bool ExecutePendingTransactions()
+        {
+            bool any = false;
+            while (true)
+            {
+                Action next;
+                lock (pending) { if (pending.Count == 0) return any; next = pending.Dequeue(); }
+                next();
+                any = true;
+            }
+        }
         public void PopBackStack() { if (backStack.Count > 0) foreach (var undo in backStack.Pop()) undo(); }
         public bool PopBackStackImmediate() { bool had = backStack.Count > 0; PopBackStack(); return had; }
         public void PopBackStack(string name, int flags) { while (backStack.Count > 0) PopBackStack(); }
@@ -256,14 +268,11 @@ namespace Android.Support.V4.App
         public FragmentTransaction SetCustomAnimations(int enter, int exit, int popEnter, int popExit) => this;
         public FragmentTransaction DisallowAddToBackStack() => this;
         public FragmentTransaction SetReorderingAllowed(bool allowed) => this;
-        public int Commit()
-        {
-            Device.RunOnUi(() => { foreach (var op in ops) op(); if (addToBackStack) manager.PushBack(undo); });
-            return 0;
-        }
+        void Run() { foreach (var op in ops) op(); if (addToBackStack) manager.PushBack(undo); }
+        public int Commit() { manager.Enqueue(Run); return 0; }
         public int CommitAllowingStateLoss() => Commit();
-        public void CommitNow() => Commit();
-        public void CommitNowAllowingStateLoss() => Commit();
+        public void CommitNow() { manager.ExecutePendingTransactions(); Run(); }
+        public void CommitNowAllowingStateLoss() => CommitNow();
     }
 
     public class DialogFragment : Fragment, IDialogInterfaceOnCancelListener, IDialogInterfaceOnDismissListener
@@ -275,7 +284,7 @@ namespace Android.Support.V4.App
         public virtual Dialog OnCreateDialog(Bundle savedInstanceState) => new Dialog(Activity);
         public void Show(FragmentManager manager, string tag)
         {
-            Device.RunOnUi(() =>
+            manager.Enqueue(() =>
             {
                 manager.Add(0, this, tag);
                 Dialog = OnCreateDialog(null);

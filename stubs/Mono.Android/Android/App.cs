@@ -291,17 +291,17 @@ namespace Android.App
         {
             if (IsFinishing) return;
             IsFinishing = true;
-            Device.RunOnUi(() => Device.Finished(this));
+            Device.Post(() => Device.Finished(this));
         }
         public void FinishAffinity() { foreach (var a in Device.Activities.ToList()) a.Finish(); }
         public void FinishAndRemoveTask() => FinishAffinity();
         public void FinishActivity(int requestCode) { }
         public bool MoveTaskToBack(bool nonRoot) => true;
         public void Recreate() { }
-        public virtual void StartActivityForResult(Intent intent, int requestCode) => Device.RunOnUi(() => Device.StartActivity(this, intent, requestCode));
+        public virtual void StartActivityForResult(Intent intent, int requestCode) => Device.Post(() => Device.StartActivity(this, intent, requestCode));
         public virtual void StartActivityForResult(Intent intent, int requestCode, Bundle options) => StartActivityForResult(intent, requestCode);
         public void StartActivityForResult(Type type, int requestCode) => StartActivityForResult(new Intent(this, type), requestCode);
-        public override void StartActivity(Intent intent) => Device.RunOnUi(() => Device.StartActivity(this, intent, -1));
+        public override void StartActivity(Intent intent) => Device.Post(() => Device.StartActivity(this, intent, -1));
         public void SetResult([GeneratedEnum] Result resultCode) { ResultCodeValue = resultCode; ResultData = null; }
         public void SetResult([GeneratedEnum] Result resultCode, Intent data) { ResultCodeValue = resultCode; ResultData = data; }
         public virtual void OverridePendingTransition(int enterAnim, int exitAnim) { }
@@ -894,7 +894,7 @@ namespace Android.App
         }
         public FragmentTransaction Add(int containerViewId, Fragment fragment) => Replace(containerViewId, fragment);
         public FragmentTransaction AddToBackStack(string name) => this;
-        public int Commit() { foreach (var op in ops) Device.RunOnUi(op); return 0; }
+        public int Commit() { Device.Post(() => { foreach (var op in ops) op(); }); return 0; }
         public int CommitAllowingStateLoss() => Commit();
     }
 

@@ -85,7 +85,7 @@ namespace Android.Content
         public virtual object GetSystemService(string name) => SystemServices.Get(this, name);
         public virtual Java.Lang.Object GetSystemService(Java.Lang.Class serviceClass) => null;
 
-        public virtual void StartActivity(Intent intent) => Device.RunOnUi(() => Device.StartActivity(this as Android.App.Activity, intent, -1));
+        public virtual void StartActivity(Intent intent) => Device.Post(() => Device.StartActivity(this as Android.App.Activity, intent, -1));
         public void StartActivity(Type type) => StartActivity(new Intent(this, type));
         public virtual void StartActivity(Intent intent, Bundle options) => StartActivity(intent);
         public virtual ComponentName StartService(Intent service) => ServiceHost.Start(this, service);

@@ -268,6 +268,13 @@ namespace AndroidHost
                         Tap(buttons[int.Parse(position)]);
                         return;
                     }
+                case Android.Support.V7.Widget.RecyclerView rv:
+                    {
+                        int pos = int.Parse(position);
+                        if (pos < 0 || pos >= rv.ChildCount) throw new ArgumentException("the list has " + rv.ChildCount + " rows");
+                        Tap(rv.GetChildAt(pos));
+                        return;
+                    }
                 case Android.Support.V4.View.ViewPager vp:
                     vp.CurrentItem = int.Parse(position);
                     return;

@@ -147,10 +147,10 @@ namespace AndroidHost
                 if (v is ListView lv) foreach (var h in lv.Headers) View(sb, h, depth + 1);
                 for (int i = 0; i < Math.Min(av.Count, MaxRows); i++)
                 {
-                    var row = av.RowView(i);
                     sb.Append(indent).Append("  ").Append(i);
                     if (av is AbsListView al && al.IsItemChecked(i)) sb.Append(" [checked]");
-                    sb.Append(' ').AppendLine(Texts(row));
+                    try { sb.Append(' ').AppendLine(Texts(av.RowView(i))); }
+                    catch (Exception e) { sb.Append(" (the adapter failed to make this row: ").Append(e.Message).AppendLine(")"); }
                 }
                 if (av.Count > MaxRows) sb.Append(indent).Append("  ... ").Append(av.Count - MaxRows).AppendLine(" more");
                 if (v is ListView lv2) foreach (var h in lv2.Footers) View(sb, h, depth + 1);

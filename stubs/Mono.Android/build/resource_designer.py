@@ -32,6 +32,8 @@ classes = {"anim": "Animation", "animator": "Animator", "array": "Array", "attr"
            "integer": "Integer", "interpolator": "Interpolator", "layout": "Layout", "menu": "Menu",
            "mipmap": "Mipmap", "plurals": "Plurals", "raw": "Raw", "string": "String", "style": "Style",
            "styleable": "Styleable", "transition": "Transition", "xml": "Xml"}
+# resource names that are C# keywords get the @ prefix
+keywords = set("abstract as base bool break byte case catch char checked class const continue decimal default delegate do double else enum event explicit extern false finally fixed float for foreach goto if implicit in int interface internal is lock long namespace new null object operator out override params private protected public readonly ref return sbyte sealed short sizeof stackalloc static string struct switch this throw true try typeof uint ulong unchecked unsafe ushort using virtual void volatile while".split())
 members = {}
 for line in open(os.path.join(work, "R.txt")):
     m = re.match(r"(int\[\]|int) (\w+) (\w+) (.*)", line.strip())
@@ -39,6 +41,8 @@ for line in open(os.path.join(work, "R.txt")):
         continue
     kind, rtype, name, value = m.groups()
     name = original.get((rtype, name), name)
+    if name in keywords:
+        name = "@" + name
     if kind == "int[]":
         decl = "public static int[] %s = new int[] %s;" % (name, value)
     else:

@@ -109,8 +109,3 @@ namespace AChartEngine.Renderer
         public void SetPanEnabled(bool x, bool y) { }
     }
 }
-
-namespace AChartEngine.Chart
-{
-    public enum PointStyle { X = 0, Circle = 1, Triangle = 2, Square = 3, Diamond = 4, Point = 5 }
-}

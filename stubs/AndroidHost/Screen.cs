@@ -76,7 +76,6 @@ namespace AndroidHost
                     sb.AppendLine();
                 }
                 if (d is DatePickerDialog dp) sb.Append("  date: ").AppendLine(dp.DatePicker.DateTime.ToString("yyyy-MM-dd"));
-                else if (d is TimePickerDialog tp) sb.Append("  time: ").AppendLine(tp.TimePicker.Hour.ToString("00") + ":" + tp.TimePicker.Minute.ToString("00"));
                 else if (a.ContentView != null) View(sb, a.ContentView, 1);
                 foreach (var b in a.Buttons)
                 {

@@ -334,23 +334,6 @@ namespace Android.Support.V4.App
         protected FragmentStatePagerAdapter(FragmentManager fm) : base(fm) { }
         protected FragmentStatePagerAdapter(FragmentManager fm, int behavior) : base(fm) { }
     }
-
-    public class ActivityCompat : Android.Support.V4.Content.ContextCompat
-    {
-        public static void RequestPermissions(Android.App.Activity activity, string[] permissions, int requestCode) => activity.RequestPermissions(permissions, requestCode);
-        public static bool ShouldShowRequestPermissionRationale(Android.App.Activity activity, string permission) => false;
-        public static void FinishAffinity(Android.App.Activity activity) => activity.FinishAffinity();
-        public static void StartActivityForResult(Android.App.Activity activity, Intent intent, int requestCode, Bundle options) => activity.StartActivityForResult(intent, requestCode);
-    }
-
-    public class NotificationCompat
-    {
-        public class Builder : Android.App.Notification.Builder
-        {
-            public Builder(Context context) : base(context) { }
-            public Builder(Context context, string channelId) : base(context, channelId) { }
-        }
-    }
 }
 
 namespace Android.Support.V4.Content
@@ -518,23 +501,10 @@ namespace Android.Support.V4.View
         public static IMenuItem SetActionView(IMenuItem item, Android.Views.View view) => item.SetActionView(view);
         public static void SetShowAsAction(IMenuItem item, int actionEnum) { }
     }
-
-    public static class ViewCompat
-    {
-        public static void SetElevation(Android.Views.View view, float elevation) => view.Elevation = elevation;
-        public static int GenerateViewId() => Android.Views.View.GenerateViewId();
-    }
 }
 
 namespace Android.Support.V7.App
 {
-    public class AppCompatActivity : Android.Support.V4.App.FragmentActivity
-    {
-        public AppCompatActivity() { }
-        protected AppCompatActivity(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-        public Android.App.ActionBar SupportActionBar => ActionBar;
-        public void SetSupportActionBar(Android.Support.V7.Widget.Toolbar toolbar) { }
-    }
 
     public class AlertDialog : Android.App.AlertDialog
     {
@@ -567,15 +537,6 @@ namespace Android.Support.V7.Widget
     {
         public AppCompatAutoCompleteTextView(Context context) : base(context) { }
         public AppCompatAutoCompleteTextView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-    }
-
-    public class CardView : FrameLayout
-    {
-        public CardView(Context context) : base(context) { }
-        public CardView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public float Radius { get; set; }
-        public float CardElevation { get; set; }
-        public void SetCardBackgroundColor(Android.Graphics.Color color) { }
     }
 
     /// <summary>A list whose rows the adapter binds; all rows are made (no recycling here).</summary>
@@ -659,27 +620,5 @@ namespace Android.Support.V7.Widget
             public virtual void OnScrolled(RecyclerView recyclerView, int dx, int dy) { }
             public virtual void OnScrollStateChanged(RecyclerView recyclerView, int newState) { }
         }
-    }
-
-    public class LinearLayoutManager : RecyclerView.LayoutManager
-    {
-        public const int Horizontal = 0;
-        public const int Vertical = 1;
-        public LinearLayoutManager(Context context) { }
-        public LinearLayoutManager(Context context, int orientation, bool reverseLayout) { Orientation = orientation; }
-        public int Orientation { get; set; } = Vertical;
-    }
-
-    public class GridLayoutManager : LinearLayoutManager
-    {
-        public GridLayoutManager(Context context, int spanCount) : base(context) { SpanCount = spanCount; }
-        public GridLayoutManager(Context context, int spanCount, int orientation, bool reverseLayout) : base(context, orientation, reverseLayout) { SpanCount = spanCount; }
-        public int SpanCount { get; set; }
-    }
-
-    public class DividerItemDecoration : RecyclerView.ItemDecoration
-    {
-        public const int Vertical = 1;
-        public DividerItemDecoration(Context context, int orientation) { }
     }
 }

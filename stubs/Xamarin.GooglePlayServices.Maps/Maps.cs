@@ -142,11 +142,6 @@ namespace Android.Gms.Maps
             return (float)Math.Max(2, Math.Min(21, Math.Log(800.0 * 360 / (256 * span), 2)));
         }
     }
-
-    public static class MapsInitializer
-    {
-        public static int Initialize(Android.Content.Context context) => 0;
-    }
 }
 
 namespace Android.Gms.Maps.Model

@@ -12,7 +12,6 @@ using Android.Content.Res;
 using Android.Graphics;
 using Android.Locations;
 using Android.OS;
-using Android.Preferences;
 using Android.Runtime;
 using Android.Support.V4.App;
 using Android.Support.V4.Content;

@@ -38,7 +38,6 @@ namespace Android.App
         public string Process { get; set; }
         public Android.Content.PM.ConfigChanges ConfigurationChanges { get; set; }
         public Android.Content.PM.ScreenOrientation ScreenOrientation { get; set; }
-        public Android.Content.PM.LaunchMode LaunchMode { get; set; }
         public SoftInput WindowSoftInputMode { get; set; }
         public string Description { get; set; }
         public bool ResizeableActivity { get; set; }
@@ -69,7 +68,6 @@ namespace Android.App
         public string Permission { get; set; }
         public string Process { get; set; }
         public bool IsolatedProcess { get; set; }
-        public Android.Content.PM.ForegroundService ForegroundServiceType { get; set; }
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
@@ -86,23 +84,6 @@ namespace Android.App
         public string Label { get; set; }
     }
 
-    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Assembly, AllowMultiple = true)]
-    public sealed class MetaDataAttribute : Attribute
-    {
-        public MetaDataAttribute(string name) { Name = name; }
-        public string Name { get; }
-        public string Value { get; set; }
-        public string Resource { get; set; }
-    }
-
-    [AttributeUsage(AttributeTargets.Assembly, AllowMultiple = true)]
-    public sealed class UsesPermissionAttribute : Attribute
-    {
-        public UsesPermissionAttribute() { }
-        public UsesPermissionAttribute(string name) { Name = name; }
-        public string Name { get; set; }
-    }
-
     public class Application : ContextWrapper
     {
         public Application() { }
@@ -112,14 +93,11 @@ namespace Android.App
         public virtual void OnCreate() { }
         public virtual void OnTerminate() { }
         public virtual void OnLowMemory() { }
-        public virtual void OnTrimMemory(TrimMemory level) { }
         public virtual void OnConfigurationChanged(Android.Content.Res.Configuration newConfig) { }
         public void RegisterActivityLifecycleCallbacks(IActivityLifecycleCallbacks callback) { }
         public interface IActivityLifecycleCallbacks : IJavaObject { }
         public static Application SynchronizationContext => Device.Application;
     }
-
-    public enum TrimMemory { Complete = 80, Moderate = 60, Background = 40, UiHidden = 20, RunningCritical = 15, RunningLow = 10, RunningModerate = 5 }
 
     public class Activity : ContextThemeWrapper
     {
@@ -336,14 +314,6 @@ namespace Android.App
         public Dialog ShowDialogCompat(int id) => null;
     }
 
-
-    public class ListActivity : Activity
-    {
-        public ListView ListView { get; private set; }
-        public IListAdapter ListAdapter { get => ListView?.Adapter; set { if (ListView == null) { ListView = new ListView(this) { Id = Android.Resource.Id.List }; SetContentView(ListView); } ListView.Adapter = value; } }
-        protected virtual void OnListItemClick(ListView l, View v, int position, long id) { }
-    }
-
     public class ActionBar : Java.Lang.Object
     {
         readonly Activity activity;
@@ -352,7 +322,6 @@ namespace Android.App
         public string Subtitle { get; set; }
         public bool IsShowing { get; private set; } = true;
         public View CustomView { get; private set; }
-        public ActionBarDisplayOptions DisplayOptions { get; set; }
         public void SetTitle(int resId) => Title = activity.GetString(resId);
         public void Show() => IsShowing = true;
         public void Hide() => IsShowing = false;
@@ -401,7 +370,6 @@ namespace Android.App
         public class Tab : Java.Lang.Object
         {
             readonly ActionBar bar;
-            ITabListener listener;
             internal Tab(ActionBar bar) { this.bar = bar; TabView = new LinearLayout(bar.activity); TabView.Click += (s, e) => Select(); }
             /// <summary>The tab's own view, holding the custom view: tapping it selects the tab.</summary>
             internal readonly LinearLayout TabView;
@@ -424,21 +392,13 @@ namespace Android.App
                 return this;
             }
             public Tab SetCustomView(int layoutResId) => SetCustomView(bar.activity.LayoutInflater.Inflate(layoutResId, null));
-            public Tab SetTabListener(ITabListener l) { listener = l; return this; }
             public void Select() => bar.SelectTab(this);
             public event EventHandler<TabEventArgs> TabSelected;
             public event EventHandler<TabEventArgs> TabUnselected;
             public event EventHandler<TabEventArgs> TabReselected;
-            internal void RaiseSelected() { var ft = bar.activity.FragmentManager.BeginTransaction(); TabSelected?.Invoke(this, new TabEventArgs(ft)); listener?.OnTabSelected(this, ft); ft.Commit(); }
-            internal void RaiseUnselected() { var ft = bar.activity.FragmentManager.BeginTransaction(); TabUnselected?.Invoke(this, new TabEventArgs(ft)); listener?.OnTabUnselected(this, ft); ft.Commit(); }
-            internal void RaiseReselected() { var ft = bar.activity.FragmentManager.BeginTransaction(); TabReselected?.Invoke(this, new TabEventArgs(ft)); listener?.OnTabReselected(this, ft); ft.Commit(); }
-        }
-
-        public interface ITabListener : IJavaObject
-        {
-            void OnTabReselected(Tab tab, FragmentTransaction ft);
-            void OnTabSelected(Tab tab, FragmentTransaction ft);
-            void OnTabUnselected(Tab tab, FragmentTransaction ft);
+            internal void RaiseSelected() { var ft = bar.activity.FragmentManager.BeginTransaction(); TabSelected?.Invoke(this, new TabEventArgs(ft)); ft.Commit(); }
+            internal void RaiseUnselected() { var ft = bar.activity.FragmentManager.BeginTransaction(); TabUnselected?.Invoke(this, new TabEventArgs(ft)); ft.Commit(); }
+            internal void RaiseReselected() { var ft = bar.activity.FragmentManager.BeginTransaction(); TabReselected?.Invoke(this, new TabEventArgs(ft)); ft.Commit(); }
         }
 
         public class TabEventArgs : EventArgs
@@ -447,8 +407,6 @@ namespace Android.App
             public FragmentTransaction FragmentTransaction { get; }
         }
     }
-
-    [Flags] public enum ActionBarDisplayOptions { UseLogo = 1, ShowHome = 2, HomeAsUp = 4, ShowTitle = 8, ShowCustom = 16 }
     public enum ActionBarNavigationMode { Standard = 0, List = 1, Tabs = 2 }
 
     // ---- dialogs ----
@@ -503,8 +461,6 @@ namespace Android.App
         public void SetOnDismissListener(IDialogInterfaceOnDismissListener listener) => dismissListener = listener;
         public void SetOnCancelListener(IDialogInterfaceOnCancelListener listener) => cancelListener = listener;
         public void SetOnKeyListener(IDialogInterfaceOnKeyListener listener) => keyListener = listener;
-        public void SetOnShowListener(IDialogInterfaceOnShowListener listener) => showListener = listener;
-        IDialogInterfaceOnShowListener showListener;
         public void SetOwnerActivity(Activity activity) { }
         public bool RequestWindowFeature(int featureId) => true;
 
@@ -516,7 +472,6 @@ namespace Android.App
             if (!Device.Dialogs.Contains(this)) Device.Dialogs.Add(this);
             OnStart();
             ShowEvent?.Invoke(this, EventArgs.Empty);
-            showListener?.OnShow(this);
         }
 
         public virtual void Hide()
@@ -820,30 +775,6 @@ namespace Android.App
         }
     }
 
-    public class TimePickerDialog : AlertDialog
-    {
-        public TimePickerDialog(Context context, EventHandler<TimeSetEventArgs> callBack, int hourOfDay, int minute, bool is24HourView) : base(context)
-        {
-            TimePicker = new TimePicker(context) { Hour = hourOfDay, Minute = minute };
-            SetView(TimePicker);
-            TimeSet += callBack;
-            PutButton(DialogInterface.ButtonPositive, "OK", (s, e) => TimeSet?.Invoke(this, new TimeSetEventArgs(TimePicker, TimePicker.Hour, TimePicker.Minute)));
-            PutButton(DialogInterface.ButtonNegative, "Cancel", null);
-        }
-        public TimePickerDialog(Context context, int theme, EventHandler<TimeSetEventArgs> callBack, int hourOfDay, int minute, bool is24HourView) : this(context, callBack, hourOfDay, minute, is24HourView) { }
-        internal TimePicker TimePicker { get; }
-        public event EventHandler<TimeSetEventArgs> TimeSet;
-        public void UpdateTime(int hourOfDay, int minuteOfHour) { TimePicker.Hour = hourOfDay; TimePicker.Minute = minuteOfHour; }
-
-        public class TimeSetEventArgs : EventArgs
-        {
-            public TimeSetEventArgs(TimePicker view, int hourOfDay, int minute) { View = view; HourOfDay = hourOfDay; Minute = minute; }
-            public TimePicker View { get; }
-            public int HourOfDay { get; }
-            public int Minute { get; }
-        }
-    }
-
     // ---- platform fragments (the support ones are in stubs/AndroidX) ----
 
     public class Fragment : Java.Lang.Object
@@ -921,19 +852,6 @@ namespace Android.App
         public void StopForeground(bool removeNotification) { }
     }
 
-    public abstract class IntentService : Service
-    {
-        protected IntentService() { }
-        protected IntentService(string name) { }
-        protected abstract void OnHandleIntent(Intent intent);
-        public override IBinder OnBind(Intent intent) => null;
-        public override StartCommandResult OnStartCommand(Intent intent, StartCommandFlags flags, int startId)
-        {
-            System.Threading.Tasks.Task.Run(() => OnHandleIntent(intent));
-            return StartCommandResult.NotSticky;
-        }
-    }
-
     public class Notification : Java.Lang.Object
     {
         public string Title;
@@ -946,74 +864,10 @@ namespace Android.App
             public Builder SetContentTitle(string t) { n.Title = t; return this; }
             public Builder SetContentText(string t) { n.Text = t; return this; }
             public Builder SetSmallIcon(int icon) => this;
-            public Builder SetContentIntent(PendingIntent intent) => this;
             public Builder SetAutoCancel(bool a) => this;
             public Builder SetOngoing(bool o) => this;
             public Builder SetPriority(int p) => this;
             public Notification Build() => n;
         }
     }
-
-    public class NotificationChannel : Java.Lang.Object
-    {
-        public NotificationChannel(string id, string name, NotificationImportance importance) { Id = id; }
-        public NotificationChannel(string id, Java.Lang.ICharSequence name, NotificationImportance importance) { Id = id; }
-        public string Id { get; }
-        public string Description { get; set; }
-    }
-
-    public enum NotificationImportance { None = 0, Min = 1, Low = 2, Default = 3, High = 4, Max = 5 }
-
-    public class NotificationManager : Java.Lang.Object
-    {
-        public void Notify(int id, Notification notification) => Console.Error.WriteLine("I/Notification: " + notification?.Title + " | " + notification?.Text);
-        public void Cancel(int id) { }
-        public void CancelAll() { }
-        public void CreateNotificationChannel(NotificationChannel channel) { }
-    }
-
-    [Flags]
-    public enum PendingIntentFlags { OneShot = 1073741824, NoCreate = 536870912, CancelCurrent = 268435456, UpdateCurrent = 134217728, Immutable = 67108864 }
-
-    public class PendingIntent : Java.Lang.Object
-    {
-        internal Intent Intent;
-        public static PendingIntent GetActivity(Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent { Intent = intent };
-        public static PendingIntent GetService(Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent { Intent = intent };
-        public static PendingIntent GetBroadcast(Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent { Intent = intent };
-        public void Cancel() { }
-    }
-
-    public enum AlarmType { RtcWakeup = 0, Rtc = 1, ElapsedRealtimeWakeup = 2, ElapsedRealtime = 3 }
-
-    public class AlarmManager : Java.Lang.Object
-    {
-        public const long IntervalFifteenMinutes = 900000;
-        public const long IntervalHour = 3600000;
-        public const long IntervalDay = 86400000;
-        public void Set(AlarmType type, long triggerAtMillis, PendingIntent operation) { }
-        public void SetRepeating(AlarmType type, long triggerAtMillis, long intervalMillis, PendingIntent operation) { }
-        public void SetInexactRepeating(AlarmType type, long triggerAtMillis, long intervalMillis, PendingIntent operation) { }
-        public void SetExactAndAllowWhileIdle(AlarmType type, long triggerAtMillis, PendingIntent operation) { }
-        public void Cancel(PendingIntent operation) { }
-    }
-
-    public class ActivityManager : Java.Lang.Object
-    {
-        public IList<RunningServiceInfo> GetRunningServices(int maxNum) => new List<RunningServiceInfo>();
-        public IList<RunningAppProcessInfo> RunningAppProcesses => new List<RunningAppProcessInfo>();
-        public void GetMemoryInfo(MemoryInfo outInfo) { }
-        public int MemoryClass => 256;
-        public class RunningServiceInfo : Java.Lang.Object { public ComponentName Service { get; set; } }
-        public class RunningAppProcessInfo : Java.Lang.Object { public string ProcessName { get; set; } public int Pid { get; set; } }
-        public class MemoryInfo : Java.Lang.Object { public long AvailMem { get; set; } = 1L << 30; public long TotalMem { get; set; } = 2L << 30; public bool LowMemory { get; set; } }
-    }
-
-    public class Instrumentation : Java.Lang.Object { }
-}
-
-namespace Android.Content.PM
-{
-    [Flags]
-    public enum ForegroundService { TypeNone = 0, TypeDataSync = 1, TypeLocation = 8 }
 }

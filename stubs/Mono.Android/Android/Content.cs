@@ -22,9 +22,6 @@ namespace Android.Content
         ExcludeFromRecents = 0x00800000,
     }
 
-    [Flags]
-    public enum Bind { AutoCreate = 1, None = 0 }
-
     public abstract class Context : Java.Lang.Object
     {
         public const string LayoutInflaterService = "layout_inflater";
@@ -53,8 +50,6 @@ namespace Android.Content
         public virtual Context ApplicationContext => Device.Application;
         public virtual string PackageName => Device.PackageName;
         public virtual Android.Content.PM.PackageManager PackageManager => new Android.Content.PM.PackageManager();
-        public virtual Android.Content.PM.ApplicationInfo ApplicationInfo => new Android.Content.PM.ApplicationInfo { PackageName = Device.PackageName, DataDir = Device.DataFolder };
-        public virtual ContentResolver ContentResolver => new ContentResolver();
         public virtual Android.Content.Res.Resources.Theme Theme => new Android.Content.Res.Resources.Theme();
         public virtual Android.Content.Res.AssetManager Assets => new Android.Content.Res.AssetManager();
         public virtual Java.IO.File FilesDir => new Java.IO.File(Device.FilesDir);
@@ -91,7 +86,6 @@ namespace Android.Content
         public virtual ComponentName StartService(Intent service) => ServiceHost.Start(this, service);
         public virtual ComponentName StartForegroundService(Intent service) => ServiceHost.Start(this, service);
         public virtual bool StopService(Intent service) => ServiceHost.Stop(service);
-        public virtual bool BindService(Intent service, IServiceConnection conn, Bind flags) => false;
         public virtual void UnbindService(IServiceConnection conn) { }
         public virtual void SendBroadcast(Intent intent) => BroadcastHost.Send(this, intent);
         public virtual Intent RegisterReceiver(BroadcastReceiver receiver, IntentFilter filter) { BroadcastHost.Register(receiver, filter); return null; }
@@ -323,8 +317,6 @@ namespace Android.Content
     public interface IDialogInterfaceOnClickListener : IJavaObject { void OnClick(IDialogInterface dialog, int which); }
     public interface IDialogInterfaceOnCancelListener : IJavaObject { void OnCancel(IDialogInterface dialog); }
     public interface IDialogInterfaceOnDismissListener : IJavaObject { void OnDismiss(IDialogInterface dialog); }
-    public interface IDialogInterfaceOnShowListener : IJavaObject { void OnShow(IDialogInterface dialog); }
-    public interface IDialogInterfaceOnMultiChoiceClickListener : IJavaObject { void OnClick(IDialogInterface dialog, int which, bool isChecked); }
     public interface IDialogInterfaceOnKeyListener : IJavaObject { bool OnKey(IDialogInterface dialog, Android.Views.Keycode keyCode, Android.Views.KeyEvent e); }
 
     public class DialogMultiChoiceClickEventArgs : EventArgs
@@ -353,13 +345,6 @@ namespace Android.Content
         long GetLong(string key, long defValue);
         string GetString(string key, string defValue);
         ICollection<string> GetStringSet(string key, ICollection<string> defValues);
-        void RegisterOnSharedPreferenceChangeListener(ISharedPreferencesOnSharedPreferenceChangeListener listener);
-        void UnregisterOnSharedPreferenceChangeListener(ISharedPreferencesOnSharedPreferenceChangeListener listener);
-    }
-
-    public interface ISharedPreferencesOnSharedPreferenceChangeListener : IJavaObject
-    {
-        void OnSharedPreferenceChanged(ISharedPreferences sharedPreferences, string key);
     }
 
     public interface ISharedPreferencesEditor : IJavaObject
@@ -382,7 +367,6 @@ namespace Android.Content
         static readonly Dictionary<string, SharedPreferences> open = new Dictionary<string, SharedPreferences>();
         readonly string path;
         readonly Dictionary<string, object> map;
-        readonly List<ISharedPreferencesOnSharedPreferenceChangeListener> listeners = new List<ISharedPreferencesOnSharedPreferenceChangeListener>();
 
         public static SharedPreferences Open(string name)
         {
@@ -423,8 +407,6 @@ namespace Android.Content
         public long GetLong(string key, long defValue) => Get(key, defValue);
         public string GetString(string key, string defValue) { lock (map) return map.TryGetValue(key, out var v) ? v as string ?? v?.ToString() : defValue; }
         public ICollection<string> GetStringSet(string key, ICollection<string> defValues) { lock (map) return map.TryGetValue(key, out var v) && v is List<string> l ? new List<string>(l) : defValues; }
-        public void RegisterOnSharedPreferenceChangeListener(ISharedPreferencesOnSharedPreferenceChangeListener listener) => listeners.Add(listener);
-        public void UnregisterOnSharedPreferenceChangeListener(ISharedPreferencesOnSharedPreferenceChangeListener listener) => listeners.Remove(listener);
 
         void Write(Dictionary<string, object> changes, HashSet<string> removed, bool clear)
         {
@@ -435,8 +417,6 @@ namespace Android.Content
                 foreach (var kv in changes) map[kv.Key] = kv.Value;
                 File.WriteAllText(path, System.Text.Json.JsonSerializer.Serialize(map, new System.Text.Json.JsonSerializerOptions { WriteIndented = true }));
             }
-            foreach (var l in listeners.ToList())
-                foreach (var k in changes.Keys.Concat(removed)) l.OnSharedPreferenceChanged(this, k);
         }
 
         sealed class Editor : Java.Lang.Object, ISharedPreferencesEditor
@@ -526,39 +506,14 @@ namespace Android.Content
                     Context.ConnectivityService => new Android.Net.ConnectivityManager(),
                     Context.ClipboardService => new ClipboardManager(),
                     Context.WindowService => new Android.Views.WindowManagerImpl(),
-                    Context.NotificationService => new Android.App.NotificationManager(),
                     Context.LocationService => new Android.Locations.LocationManager(),
                     Context.PowerService => new Android.OS.PowerManager(),
-                    Context.ActivityService => new Android.App.ActivityManager(),
-                    Context.AlarmService => new Android.App.AlarmManager(),
-                    Context.TelephonyService => new Android.Telephony.TelephonyManager(),
-                    Context.VibratorService => new Android.OS.Vibrator(),
                     _ => null,
                 };
                 services[name] = s;
                 return s;
             }
         }
-    }
-
-    public class ContentResolver : Java.Lang.Object
-    {
-        public Stream OpenInputStream(Android.Net.Uri uri) => File.OpenRead(uri.LocalPath());
-        public Stream OpenOutputStream(Android.Net.Uri uri) => File.Create(uri.LocalPath());
-        public string GetType(Android.Net.Uri uri) => null;
-        public Android.Database.ICursor Query(Android.Net.Uri uri, string[] projection, string selection, string[] selectionArgs, string sortOrder) => null;
-        public void TakePersistableUriPermission(Android.Net.Uri uri, ActivityFlags modeFlags) { }
-        public int Delete(Android.Net.Uri url, string where, string[] selectionArgs) { var p = url.LocalPath(); if (File.Exists(p)) { File.Delete(p); return 1; } return 0; }
-    }
-
-    public class ContentValues : Java.Lang.Object
-    {
-        readonly Dictionary<string, object> values = new Dictionary<string, object>();
-        public void Put(string key, string value) => values[key] = value;
-        public void Put(string key, int value) => values[key] = value;
-        public void Put(string key, long value) => values[key] = value;
-        public void Put(string key, bool value) => values[key] = value;
-        public void Put(string key, double value) => values[key] = value;
     }
 }
 
@@ -579,15 +534,10 @@ namespace Android.Content.PM
         UserLandscape = 11, UserPortrait = 12, FullUser = 13, Locked = 14,
     }
 
-    public enum LaunchMode { Multiple = 0, SingleTop = 1, SingleTask = 2, SingleInstance = 3 }
-
     [Flags]
     public enum PackageInfoFlags { Activities = 1, MetaData = 128, Signatures = 64, Permissions = 4096, Configurations = 16384 }
 
     public enum Permission { Granted = 0, Denied = -1 }
-
-    [Flags]
-    public enum ApplicationInfoFlags { Debuggable = 2 }
 
     public class PackageInfo : Java.Lang.Object
     {
@@ -597,16 +547,6 @@ namespace Android.Content.PM
         public long LongVersionCode { get; set; }
         public long FirstInstallTime { get; set; }
         public long LastUpdateTime { get; set; }
-        public ApplicationInfo ApplicationInfo { get; set; }
-    }
-
-    public class ApplicationInfo : Java.Lang.Object
-    {
-        public string PackageName { get; set; }
-        public string DataDir { get; set; }
-        public ApplicationInfoFlags Flags { get; set; }
-        public Android.OS.Bundle MetaData { get; set; } = new Android.OS.Bundle();
-        public int TargetSdkVersion { get; set; } = 28;
     }
 
     public class PackageManager : Java.Lang.Object
@@ -616,13 +556,11 @@ namespace Android.Content.PM
         public PackageInfo GetPackageInfo(string packageName, PackageInfoFlags flags)
         {
             if (packageName != Device.PackageName) throw new NameNotFoundException(packageName);
-            return new PackageInfo { PackageName = packageName, VersionName = Device.VersionName, VersionCode = Device.VersionCode, LongVersionCode = Device.VersionCode, ApplicationInfo = new ApplicationInfo { PackageName = packageName, DataDir = Device.DataFolder } };
+            return new PackageInfo { PackageName = packageName, VersionName = Device.VersionName, VersionCode = Device.VersionCode, LongVersionCode = Device.VersionCode };
         }
         public PackageInfo GetPackageInfo(string packageName, int flags) => GetPackageInfo(packageName, (PackageInfoFlags)flags);
-        public ApplicationInfo GetApplicationInfo(string packageName, PackageInfoFlags flags) => GetPackageInfo(packageName, flags).ApplicationInfo;
         public bool HasSystemFeature(string name) => false;
         public Intent GetLaunchIntentForPackage(string packageName) => null;
-        public IList<ResolveInfo> QueryIntentActivities(Intent intent, PackageInfoFlags flags) => new List<ResolveInfo>();
         public Permission CheckPermission(string permName, string pkgName) => Permission.Granted;
 
         public class NameNotFoundException : Android.Util.AndroidException
@@ -631,8 +569,6 @@ namespace Android.Content.PM
             public NameNotFoundException(string name) : base(name) { }
         }
     }
-
-    public class ResolveInfo : Java.Lang.Object { }
 }
 
 namespace Android.Content.Res

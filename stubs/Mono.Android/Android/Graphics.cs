@@ -228,7 +228,6 @@ namespace Android.Graphics
         public PaintFlags Flags { get; set; }
         public int Alpha { get; set; } = 255;
         public Typeface Typeface { get; set; }
-        public Shader Shader { get; set; }
         public Join StrokeJoin { get; set; }
         public Cap StrokeCap { get; set; }
         public void SetStyle(Style style) { }
@@ -237,9 +236,6 @@ namespace Android.Graphics
         public void SetStrokeJoin(Join join) { }
         public void SetARGB(int a, int r, int g, int b) => Color = new Color(a, r, g, b);
         public void SetShadowLayer(float radius, float dx, float dy, Color shadowColor) { }
-        public void SetPathEffect(PathEffect effect) { }
-        public void SetXfermode(Xfermode xfermode) { }
-        public void SetColorFilter(ColorFilter filter) { }
         public float MeasureText(string text) => (text?.Length ?? 0) * TextSize * 0.5f;
         public void GetTextBounds(string text, int start, int end, Rect bounds) { bounds.Set(0, 0, (int)MeasureText(text.Substring(start, end - start)), (int)TextSize); }
         public float Ascent() => -TextSize * 0.8f;
@@ -247,18 +243,6 @@ namespace Android.Graphics
     }
 
     [Flags] public enum PaintFlags { AntiAlias = 1, FilterBitmap = 2, Dither = 4, UnderlineText = 8, StrikeThruText = 16, FakeBoldText = 32 }
-
-    public class Shader : Java.Lang.Object { public enum TileMode { Clamp = 0, Repeat = 1, Mirror = 2 } }
-    public class LinearGradient : Shader { public LinearGradient(float x0, float y0, float x1, float y1, Color color0, Color color1, TileMode tile) { } }
-    public class BitmapShader : Shader { public BitmapShader(Bitmap bitmap, TileMode tileX, TileMode tileY) { } }
-    public class PathEffect : Java.Lang.Object { }
-    public class DashPathEffect : PathEffect { public DashPathEffect(float[] intervals, float phase) { } }
-    public class Xfermode : Java.Lang.Object { }
-    public class PorterDuffXfermode : Xfermode { public PorterDuffXfermode(PorterDuff.Mode mode) { } }
-    public class ColorFilter : Java.Lang.Object { }
-    public class PorterDuffColorFilter : ColorFilter { public PorterDuffColorFilter(Color color, PorterDuff.Mode mode) { } }
-    public class ColorMatrixColorFilter : ColorFilter { public ColorMatrixColorFilter(ColorMatrix m) { } }
-    public class ColorMatrix : Java.Lang.Object { public void SetSaturation(float sat) { } }
 
     public static class PorterDuff
     {
@@ -342,7 +326,6 @@ namespace Android.Graphics.Drawables
         public int Alpha { get; set; } = 255;
         public void SetBounds(int left, int top, int right, int bottom) => Bounds = new Rect(left, top, right, bottom);
         public virtual void SetColorFilter(Color color, PorterDuff.Mode mode) { }
-        public virtual void SetColorFilter(ColorFilter cf) { }
         public void ClearColorFilter() { }
         public void SetTint(int tintColor) { }
         public void SetTintList(Android.Content.Res.ColorStateList tint) { }
@@ -401,39 +384,10 @@ namespace Android.Graphics.Drawables
 
     public enum ShapeType { Rectangle = 0, Oval = 1, Line = 2, Ring = 3 }
 
-    public class ShapeDrawable : Drawable
-    {
-        public ShapeDrawable() { }
-        public ShapeDrawable(Android.Graphics.Drawables.Shapes.Shape s) { }
-        public Paint Paint { get; } = new Paint();
-    }
-
     public class LayerDrawable : Drawable
     {
         public LayerDrawable(Drawable[] layers) { }
         public Drawable FindDrawableByLayerId(int id) => null;
         public void SetLayerInset(int index, int l, int t, int r, int b) { }
     }
-
-    public class StateListDrawable : Drawable
-    {
-        public void AddState(int[] stateSet, Drawable drawable) { }
-    }
-
-    public class AnimationDrawable : Drawable
-    {
-        public void Start() { }
-        public void Stop() { }
-        public bool IsRunning => false;
-    }
-
-    public class RippleDrawable : Drawable { }
-}
-
-namespace Android.Graphics.Drawables.Shapes
-{
-    public class Shape : Java.Lang.Object { }
-    public class OvalShape : Shape { }
-    public class RectShape : Shape { }
-    public class RoundRectShape : Shape { public RoundRectShape(float[] outerRadii, RectF inset, float[] innerRadii) { } }
 }

@@ -53,32 +53,19 @@ namespace Android.Net
         }
     }
 
-    public enum ConnectivityType { Mobile = 0, Wifi = 1, Ethernet = 9 }
-    public enum NetworkCapabilities { Internet = 12, Validated = 16 }
-
     public class ConnectivityManager : Java.Lang.Object
     {
         public NetworkInfo ActiveNetworkInfo => new NetworkInfo();
-        public Network ActiveNetwork => new Network();
-        public NetworkInfo GetNetworkInfo(ConnectivityType type) => new NetworkInfo { Type = type };
         public NetworkInfo[] GetAllNetworkInfo() => new[] { new NetworkInfo() };
-        public Android.Net.NetworkCapabilitiesInfo GetNetworkCapabilities(Network network) => new NetworkCapabilitiesInfo();
     }
-
-    public class Network : Java.Lang.Object { }
-    public class NetworkCapabilitiesInfo : Java.Lang.Object { public bool HasCapability(NetworkCapabilities c) => true; public bool HasTransport(int t) => true; }
-
-    public enum NetworkInfoState { Connecting = 0, Connected = 1, Suspended = 2, Disconnecting = 3, Disconnected = 4, Unknown = 5 }
 
     public class NetworkInfo : Java.Lang.Object
     {
         public bool IsConnected => true;
         public bool IsConnectedOrConnecting => true;
         public bool IsAvailable => true;
-        public ConnectivityType Type { get; set; } = ConnectivityType.Wifi;
-        public string TypeName => Type.ToString().ToUpperInvariant();
+        public string TypeName => "WIFI";
         public string ExtraInfo => null;
-        public NetworkInfoState GetState() => NetworkInfoState.Connected;
     }
 }
 
@@ -100,21 +87,6 @@ namespace Android.Database
         public virtual void OnChanged() { }
         public virtual void OnInvalidated() { }
     }
-
-    public interface ICursor : IJavaObject
-    {
-        int Count { get; }
-        bool MoveToFirst();
-        bool MoveToNext();
-        int GetColumnIndex(string columnName);
-        int GetColumnIndexOrThrow(string columnName);
-        string GetString(int columnIndex);
-        int GetInt(int columnIndex);
-        long GetLong(int columnIndex);
-        void Close();
-    }
-
-    public class SQLException : Java.Lang.RuntimeException { public SQLException(string message) : base(message) { } }
 }
 
 namespace Android.Locations
@@ -253,37 +225,6 @@ namespace Android.Locations
         public int MaxAddressLineIndex => -1;
         public string GetAddressLine(int index) => null;
     }
-
-    /// <summary>No geocoding service exists here: lookups find nothing.</summary>
-    public class Geocoder : Java.Lang.Object
-    {
-        public Geocoder(Context context) { }
-        public Geocoder(Context context, Java.Util.Locale locale) { }
-        public static bool IsPresent => false;
-        public IList<Address> GetFromLocation(double latitude, double longitude, int maxResults) => new List<Address>();
-        public IList<Address> GetFromLocationName(string locationName, int maxResults) => new List<Address>();
-        public System.Threading.Tasks.Task<IList<Address>> GetFromLocationAsync(double latitude, double longitude, int maxResults) => System.Threading.Tasks.Task.FromResult(GetFromLocation(latitude, longitude, maxResults));
-        public System.Threading.Tasks.Task<IList<Address>> GetFromLocationNameAsync(string locationName, int maxResults) => System.Threading.Tasks.Task.FromResult(GetFromLocationName(locationName, maxResults));
-    }
-}
-
-namespace Android.Telephony
-{
-    public class TelephonyManager : Java.Lang.Object
-    {
-        public string DeviceId => "000000000000000";
-        public string Imei => DeviceId;
-        public string Line1Number => "";
-        public string NetworkOperatorName => "";
-        public string SimSerialNumber => "";
-        public string GetDeviceId(int slot) => DeviceId;
-        public string GetImei(int slot) => DeviceId;
-    }
-    public class SmsManager : Java.Lang.Object
-    {
-        public static SmsManager Default { get; } = new SmsManager();
-        public void SendTextMessage(string destinationAddress, string scAddress, string text, Android.App.PendingIntent sentIntent, Android.App.PendingIntent deliveryIntent) => Device.External.Add("sms " + destinationAddress + ": " + text);
-    }
 }
 
 namespace Android.Webkit
@@ -299,10 +240,7 @@ namespace Android.Webkit
         public void SetInitialScale(int scaleInPercent) { }
         public void LoadData(string data, string mimeType, string encoding) => Html = data;
         public void LoadDataWithBaseURL(string baseUrl, string data, string mimeType, string encoding, string historyUrl) => Html = data;
-        public void SetWebViewClient(WebViewClient client) { }
-        public void SetWebChromeClient(WebChromeClient client) { }
         public void AddJavascriptInterface(Java.Lang.Object obj, string name) { }
-        public void EvaluateJavascript(string script, IValueCallback resultCallback) { }
         public bool CanGoBack() => false;
         public void GoBack() { }
         public void Reload() { }
@@ -310,7 +248,6 @@ namespace Android.Webkit
         public void StopLoading() { }
         public static void SetWebContentsDebuggingEnabled(bool enabled) { }
     }
-    public interface IValueCallback : IJavaObject { void OnReceiveValue(Java.Lang.Object value); }
     public class WebSettings : Java.Lang.Object
     {
         public bool JavaScriptEnabled { get; set; }
@@ -324,32 +261,6 @@ namespace Android.Webkit
         public bool JavaScriptCanOpenWindowsAutomatically { get; set; }
         public string DefaultTextEncodingName { get; set; }
         public void SetSupportZoom(bool support) { }
-        public CacheModes CacheMode { get; set; }
-        public MixedContentHandling MixedContentMode { get; set; }
-    }
-    public enum CacheModes { Default = -1, NoCache = 2, CacheElseNetwork = 1, CacheOnly = 3 }
-    public enum MixedContentHandling { AlwaysAllow = 0, NeverAllow = 1, CompatibilityMode = 2 }
-    public class WebViewClient : Java.Lang.Object
-    {
-        public virtual bool ShouldOverrideUrlLoading(WebView view, string url) => false;
-        public virtual void OnPageFinished(WebView view, string url) { }
-        public virtual void OnPageStarted(WebView view, string url, Android.Graphics.Bitmap favicon) { }
-    }
-    public class WebChromeClient : Java.Lang.Object { public virtual void OnProgressChanged(WebView view, int newProgress) { } }
-    public class MimeTypeMap : Java.Lang.Object
-    {
-        public static MimeTypeMap Singleton { get; } = new MimeTypeMap();
-        static readonly Dictionary<string, string> types = new Dictionary<string, string> { ["pdf"] = "application/pdf", ["jpg"] = "image/jpeg", ["jpeg"] = "image/jpeg", ["png"] = "image/png", ["txt"] = "text/plain", ["html"] = "text/html", ["xls"] = "application/vnd.ms-excel", ["xlsx"] = "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet", ["doc"] = "application/msword", ["docx"] = "application/vnd.openxmlformats-officedocument.wordprocessingml.document", ["zip"] = "application/zip", ["mp4"] = "video/mp4" };
-        public string GetMimeTypeFromExtension(string extension) => extension != null && types.TryGetValue(extension.ToLowerInvariant(), out var t) ? t : null;
-        public string GetExtensionFromMimeType(string mimeType) { foreach (var kv in types) if (kv.Value == mimeType) return kv.Key; return null; }
-        public bool HasExtension(string extension) => extension != null && types.ContainsKey(extension.ToLowerInvariant());
-        public static string GetFileExtensionFromUrl(string url) { var e = System.IO.Path.GetExtension(url ?? ""); return e.Length > 0 ? e.Substring(1) : ""; }
-    }
-    public class CookieManager : Java.Lang.Object
-    {
-        public static CookieManager Instance { get; } = new CookieManager();
-        public void RemoveAllCookie() { }
-        public void SetAcceptCookie(bool accept) { }
     }
 }
 
@@ -370,39 +281,15 @@ namespace Android.Provider
         {
             public const string AndroidId = "android_id";
             public const string LocationMode = "location_mode";
-            public static string GetString(ContentResolver resolver, string name) => name == AndroidId ? "0000000000000000" : null;
-            public static int GetInt(ContentResolver resolver, string name) => 3;
-            public static int GetInt(ContentResolver resolver, string name, int def) => 3;
         }
         public static class System
         {
-            public static string GetString(ContentResolver resolver, string name) => null;
-            public static int GetInt(ContentResolver resolver, string name, int def) => def;
         }
         public static class Global
         {
             public const string AutoTime = "auto_time";
             public const string AutoTimeZone = "auto_time_zone";
-            public static int GetInt(ContentResolver resolver, string name) => 1;
-            public static int GetInt(ContentResolver resolver, string name, int def) => 1;
         }
-    }
-
-    public static class MediaStore
-    {
-        public const string ActionImageCapture = "android.media.action.IMAGE_CAPTURE";
-        public const string ActionVideoCapture = "android.media.action.VIDEO_CAPTURE";
-        public const string ExtraOutput = "output";
-        public static class Images
-        {
-            public static class Media
-            {
-                public static Android.Net.Uri ExternalContentUri => Android.Net.Uri.Parse("content://media/external/images/media");
-                public static string InsertImage(ContentResolver cr, Android.Graphics.Bitmap source, string title, string description) => null;
-                public static Android.Graphics.Bitmap GetBitmap(ContentResolver cr, Android.Net.Uri url) => Android.Graphics.BitmapFactory.DecodeFile(url.LocalPath());
-            }
-        }
-        public static class IMediaColumns { public const string Data = "_data"; public const string DisplayName = "_display_name"; }
     }
 }
 
@@ -417,46 +304,5 @@ namespace Android.Media
         public static void ScanFile(Context context, string[] paths, string[] mimeTypes, IOnScanCompletedListener callback) { }
         public interface IMediaScannerConnectionClient : IOnScanCompletedListener { void OnMediaScannerConnected(); }
         public interface IOnScanCompletedListener : IJavaObject { void OnScanCompleted(string path, Android.Net.Uri uri); }
-    }
-
-    public class ExifInterface : Java.Lang.Object
-    {
-        public const string TagOrientation = "Orientation";
-        public const string TagDatetime = "DateTime";
-        public const string TagGpsLatitude = "GPSLatitude";
-        public const string TagGpsLongitude = "GPSLongitude";
-        readonly Dictionary<string, string> tags = new Dictionary<string, string>();
-        public ExifInterface(string filename) { }
-        public ExifInterface(Stream stream) { }
-        public int GetAttributeInt(string tag, int defaultValue) => tags.TryGetValue(tag, out var v) && int.TryParse(v, out var i) ? i : defaultValue;
-        public string GetAttribute(string tag) => tags.TryGetValue(tag, out var v) ? v : null;
-        public void SetAttribute(string tag, string value) => tags[tag] = value;
-        public void SaveAttributes() { }
-    }
-
-
-    public class MediaPlayer : Java.Lang.Object
-    {
-        public static MediaPlayer Create(Context context, int resid) => new MediaPlayer();
-        public void Start() { }
-        public void Stop() { }
-        public void Release() { }
-    }
-
-    public class RingtoneManager : Java.Lang.Object
-    {
-        public static Android.Net.Uri GetDefaultUri(RingtoneType type) => Android.Net.Uri.Parse("content://settings/system/notification_sound");
-        public static Ringtone GetRingtone(Context context, Android.Net.Uri uri) => new Ringtone();
-    }
-    public class Ringtone : Java.Lang.Object { public void Play() { } }
-    [Flags] public enum RingtoneType { Ringtone = 1, Notification = 2, Alarm = 4, All = 7 }
-}
-
-namespace Android.Preferences
-{
-    public static class PreferenceManager
-    {
-        public static ISharedPreferences GetDefaultSharedPreferences(Context context) =>
-            context.GetSharedPreferences(Device.PackageName + "_preferences", FileCreationMode.Private);
     }
 }

@@ -10,7 +10,6 @@ namespace Android.OS
 {
     public interface IParcelable : IJavaObject { }
     public interface IBinder : IJavaObject { }
-    public class Binder : Java.Lang.Object, IBinder { }
 
     public class Bundle : Java.Lang.Object
     {
@@ -155,13 +154,6 @@ namespace Android.OS
         }
     }
 
-    public static class SystemClock
-    {
-        public static long ElapsedRealtime() => Environment.TickCount64;
-        public static long UptimeMillis() => Environment.TickCount64;
-        public static void Sleep(long ms) => System.Threading.Thread.Sleep((int)ms);
-    }
-
     public static class Environment
     {
         public const string MediaMounted = "mounted";
@@ -202,40 +194,4 @@ namespace Android.OS
 
     [Flags]
     public enum WakeLockFlags { Partial = 1, ScreenDim = 6, ScreenBright = 10, Full = 26, AcquireCausesWakeup = 268435456, OnAfterRelease = 536870912 }
-
-    public class Vibrator : Java.Lang.Object
-    {
-        public bool HasVibrator => false;
-        public void Vibrate(long milliseconds) { }
-        public void Cancel() { }
-    }
-
-    public class StrictMode
-    {
-        public static void SetVmPolicy(VmPolicy policy) { }
-        public static void SetThreadPolicy(ThreadPolicy policy) { }
-        public sealed class VmPolicy : Java.Lang.Object
-        {
-            public sealed class Builder : Java.Lang.Object
-            {
-                public Builder DetectAll() => this;
-                public Builder PenaltyLog() => this;
-                public VmPolicy Build() => new VmPolicy();
-            }
-        }
-        public sealed class ThreadPolicy : Java.Lang.Object
-        {
-            public sealed class Builder : Java.Lang.Object
-            {
-                public Builder PermitAll() => this;
-                public ThreadPolicy Build() => new ThreadPolicy();
-            }
-        }
-    }
-
-    public class CancellationSignal : Java.Lang.Object
-    {
-        public void Cancel() => IsCanceled = true;
-        public bool IsCanceled { get; private set; }
-    }
 }

@@ -58,13 +58,6 @@ namespace Android.Text
         public override string ToString() => text;
     }
 
-    public class SpannableString : SpannedString
-    {
-        public SpannableString(string text) : base(text) { }
-        public SpannableString(ICharSequence text) : base(text) { }
-        public static SpannableString ValueOf(ICharSequence source) => new SpannableString(source);
-    }
-
     public class SpannableStringBuilder : SpannedString, IEditable
     {
         public SpannableStringBuilder() : base("") { }
@@ -137,17 +130,6 @@ namespace Android.Text
         public ICharSequence FilterFormatted(ICharSequence source, int start, int end, ISpanned dest, int dstart, int dend) => null;
     }
 
-    public class InputFilterAllCaps : Java.Lang.Object, IInputFilter
-    {
-        public ICharSequence FilterFormatted(ICharSequence source, int start, int end, ISpanned dest, int dstart, int dend) => null;
-    }
-
-    public static class InputFilter
-    {
-        public class LengthFilter : InputFilterLengthFilter { public LengthFilter(int max) : base(max) { } }
-        public class AllCaps : InputFilterAllCaps { }
-    }
-
     public class Selection
     {
         public static void SetSelection(ISpannable text, int index) { }
@@ -159,48 +141,8 @@ namespace Org.Xml.Sax
     public interface IXMLReader : IJavaObject { }
 }
 
-namespace Android.Text.Method
-{
-    public interface IMovementMethod : IJavaObject { }
-    public interface IKeyListener : IJavaObject { }
-    public interface ITransformationMethod : IJavaObject { }
-    public class LinkMovementMethod : Java.Lang.Object, IMovementMethod { public static IMovementMethod Instance { get; } = new LinkMovementMethod(); }
-    public class ScrollingMovementMethod : Java.Lang.Object, IMovementMethod { public ScrollingMovementMethod() { } public static IMovementMethod Instance { get; } = new ScrollingMovementMethod(); }
-    public class DigitsKeyListener : Java.Lang.Object, IKeyListener
-    {
-        public DigitsKeyListener() { }
-        public DigitsKeyListener(bool sign, bool @decimal) { }
-        public static DigitsKeyListener GetInstance(string accepted) => new DigitsKeyListener();
-        public static DigitsKeyListener GetInstance(bool sign, bool @decimal) => new DigitsKeyListener();
-        public static DigitsKeyListener GetInstance(Java.Util.Locale locale, bool sign, bool @decimal) => new DigitsKeyListener();
-    }
-    public class PasswordTransformationMethod : Java.Lang.Object, ITransformationMethod { public static PasswordTransformationMethod Instance { get; } = new PasswordTransformationMethod(); }
-    public class HideReturnsTransformationMethod : Java.Lang.Object, ITransformationMethod { public static HideReturnsTransformationMethod Instance { get; } = new HideReturnsTransformationMethod(); }
-    public class SingleLineTransformationMethod : Java.Lang.Object, ITransformationMethod { public static SingleLineTransformationMethod Instance { get; } = new SingleLineTransformationMethod(); }
-}
-
-namespace Android.Text.Style
-{
-    public class CharacterStyle : Java.Lang.Object { }
-    public class ForegroundColorSpan : CharacterStyle { public ForegroundColorSpan(Android.Graphics.Color color) { } }
-    public class BackgroundColorSpan : CharacterStyle { public BackgroundColorSpan(Android.Graphics.Color color) { } }
-    public class StyleSpan : CharacterStyle { public StyleSpan(Android.Graphics.TypefaceStyle style) { } }
-    public class UnderlineSpan : CharacterStyle { }
-    public class StrikethroughSpan : CharacterStyle { }
-    public class RelativeSizeSpan : CharacterStyle { public RelativeSizeSpan(float proportion) { } }
-    public class AbsoluteSizeSpan : CharacterStyle { public AbsoluteSizeSpan(int size) { } public AbsoluteSizeSpan(int size, bool dip) { } }
-    public class ImageSpan : CharacterStyle { public ImageSpan(Android.Graphics.Drawables.Drawable d) { } public ImageSpan(Android.Content.Context context, int resourceId) { } }
-    public class URLSpan : CharacterStyle { public URLSpan(string url) { URL = url; } public string URL { get; } }
-    public abstract class ClickableSpan : CharacterStyle { public abstract void OnClick(Android.Views.View widget); }
-}
-
 namespace Android.Text.Format
 {
-    public static class DateFormat
-    {
-        public static bool Is24HourFormat(Android.Content.Context context) => true;
-        public static Java.Lang.ICharSequence Format(string inFormat, long inTimeInMillis) => new Java.Lang.String(DateTimeOffset.FromUnixTimeMilliseconds(inTimeInMillis).LocalDateTime.ToString(inFormat.Replace("kk", "HH")));
-    }
 
     public static class Formatter
     {

@@ -5,7 +5,6 @@ using Android.Runtime;
 
 namespace Android.Util
 {
-    public enum LogPriority { Verbose = 2, Debug = 3, Info = 4, Warn = 5, Error = 6, Assert = 7 }
 
     public static class Log
     {
@@ -28,8 +27,6 @@ namespace Android.Util
         public static int Error(string tag, Java.Lang.Throwable tr, string msg) => Write("E", tag, msg + "\n" + tr);
         public static int Wtf(string tag, string msg) => Write("A", tag, msg);
         public static int Wtf(string tag, string format, params object[] args) => Write("A", tag, F(format, args));
-        public static int WriteLine(LogPriority priority, string tag, string msg) => Write(priority.ToString().Substring(0, 1), tag, msg);
-        public static bool IsLoggable(string tag, LogPriority level) => true;
         public static string GetStackTraceString(Java.Lang.Throwable tr) => tr?.ToString();
     }
 
@@ -53,15 +50,12 @@ namespace Android.Util
     public class DisplayMetrics : Java.Lang.Object
     {
         public float Density = 1f;
-        public DisplayMetricsDensity DensityDpi = DisplayMetricsDensity.Medium;
         public float ScaledDensity = 1f;
         public int WidthPixels = 800;
         public int HeightPixels = 1280;
         public float Xdpi = 160f;
         public float Ydpi = 160f;
     }
-
-    public enum DisplayMetricsDensity { Low = 120, Medium = 160, Tv = 213, High = 240, Xhigh = 320, Xxhigh = 480, Xxxhigh = 640, Default = 160 }
     public enum ComplexUnitType { Px = 0, Dip = 1, Sp = 2, Pt = 3, In = 4, Mm = 5 }
 
     public class TypedValue : Java.Lang.Object
@@ -98,30 +92,5 @@ namespace Android.Util
         public bool ValueAt(int index) => map[KeyAt(index)];
         public void Delete(int key) => map.Remove(key);
         public void Clear() => map.Clear();
-    }
-
-    public class SparseArray : Java.Lang.Object
-    {
-        readonly SortedDictionary<int, Java.Lang.Object> map = new SortedDictionary<int, Java.Lang.Object>();
-        public void Put(int key, Java.Lang.Object value) => map[key] = value;
-        public Java.Lang.Object Get(int key) => map.TryGetValue(key, out var v) ? v : null;
-        public int Size() => map.Count;
-    }
-
-    public static class Base64
-    {
-        public static byte[] Decode(string str, Base64Flags flags) => Convert.FromBase64String(str.Replace('-', '+').Replace('_', '/').Replace("\n", ""));
-        public static byte[] Decode(byte[] input, Base64Flags flags) => Decode(System.Text.Encoding.ASCII.GetString(input), flags);
-        public static string EncodeToString(byte[] input, Base64Flags flags) => Convert.ToBase64String(input);
-        public static byte[] Encode(byte[] input, Base64Flags flags) => System.Text.Encoding.ASCII.GetBytes(Convert.ToBase64String(input));
-    }
-
-    [Flags] public enum Base64Flags { Default = 0, NoPadding = 1, NoWrap = 2, Crlf = 4, UrlSafe = 8, NoClose = 16 }
-
-    public class Patterns
-    {
-        public static readonly Java.Util.Regex.Pattern EmailAddress = new Java.Util.Regex.Pattern(@"[a-zA-Z0-9\+\.\_\%\-\+]{1,256}\@[a-zA-Z0-9][a-zA-Z0-9\-]{0,64}(\.[a-zA-Z0-9][a-zA-Z0-9\-]{0,25})+");
-        public static readonly Java.Util.Regex.Pattern Phone = new Java.Util.Regex.Pattern(@"(\+[0-9]+[\- \.]*)?(\([0-9]+\)[\- \.]*)?([0-9][0-9\- \.]+[0-9])");
-        public static readonly Java.Util.Regex.Pattern WebUrl = new Java.Util.Regex.Pattern(@"https?://\S+");
     }
 }

@@ -34,19 +34,11 @@ namespace Android.Views
     public enum Keycode { Unknown = 0, Back = 4, Enter = 66, Del = 67, Menu = 82, Search = 84, Tab = 61, Home = 3, NumpadEnter = 160, VolumeUp = 24, VolumeDown = 25 }
     public enum KeyEventActions { Down = 0, Up = 1, Multiple = 2 }
     public enum MotionEventActions { Down = 0, Up = 1, Move = 2, Cancel = 3, Outside = 4, PointerDown = 5, PointerUp = 6, Mask = 255 }
-    public enum ScrollAxis { None = 0, Horizontal = 1, Vertical = 2 }
-    [Flags] public enum SystemUiFlags { Visible = 0, LowProfile = 1, HideNavigation = 2, Fullscreen = 4, LayoutStable = 256, LayoutHideNavigation = 512, LayoutFullscreen = 1024, Immersive = 2048, ImmersiveSticky = 4096 }
     [Flags] public enum SoftInput { StateUnspecified = 0, StateUnchanged = 1, StateHidden = 2, StateAlwaysHidden = 3, StateVisible = 4, StateAlwaysVisible = 5, AdjustUnspecified = 0, AdjustResize = 16, AdjustPan = 32, AdjustNothing = 48 }
     [Flags] public enum WindowManagerFlags { KeepScreenOn = 128, Fullscreen = 1024, Secure = 8192, DimBehind = 2, NotFocusable = 8, NotTouchable = 16, LayoutNoLimits = 512, TranslucentStatus = 67108864, DrawsSystemBarBackgrounds = unchecked((int)0x80000000), AltFocusableIm = 131072, ForceNotFullscreen = 2048 }
     public enum ShowAsAction { Never = 0, IfRoom = 1, Always = 2, WithText = 4, CollapseActionView = 8 }
-    public enum MenuAppendFlags { None = 0, ReplaceExisting = 1 }
     public enum DescendantFocusability { BeforeDescendants = 131072, AfterDescendants = 262144, BlockDescendants = 393216 }
-    public enum LayoutDirection { Ltr = 0, Rtl = 1, Inherit = 2, Locale = 3 }
     public enum TextAlignment { Inherit = 0, Gravity = 1, TextStart = 2, TextEnd = 3, Center = 4, ViewStart = 5, ViewEnd = 6 }
-    public enum LayerType { None = 0, Software = 1, Hardware = 2 }
-    public enum ImportantForAccessibility { Auto = 0, Yes = 1, No = 2 }
-    public enum HapticFeedbackConstants { LongPress = 0, VirtualKey = 1 }
-    public enum FeedbackConstants { LongPress = 0 }
     public enum FocusSearchDirection { Backward = 1, Forward = 2, Left = 17, Up = 33, Right = 66, Down = 130 }
 
     public class KeyEvent : Java.Lang.Object
@@ -102,14 +94,11 @@ namespace Android.Views
     {
         public int Width => 800;
         public int Height => 1280;
-        public SurfaceOrientation Rotation => SurfaceOrientation.Rotation0;
         public void GetMetrics(DisplayMetrics outMetrics) { }
         public void GetSize(Android.Graphics.Point outSize) { outSize.X = Width; outSize.Y = Height; }
         public void GetRealMetrics(DisplayMetrics outMetrics) { }
         public void GetRealSize(Android.Graphics.Point outSize) => GetSize(outSize);
     }
-
-    public enum SurfaceOrientation { Rotation0 = 0, Rotation90 = 1, Rotation180 = 2, Rotation270 = 3 }
 
     sealed class WindowManagerImpl : Java.Lang.Object, IWindowManager
     {
@@ -239,8 +228,6 @@ namespace Android.Views
         public Android.OS.Handler Handler => new Android.OS.Handler();
         public bool IsAttachedToWindow => true;
         public bool IsInEditMode => false;
-        public SystemUiFlags SystemUiVisibility { get; set; }
-        public LayerType LayerType => LayerType.None;
         public Android.Graphics.Drawables.Drawable Foreground { get; set; }
         public DescendantFocusability DescendantFocusability { get; set; }
         public int NextFocusDownId { get; set; }
@@ -249,7 +236,6 @@ namespace Android.Views
         public bool Checkable { get; set; }
         public bool SoundEffectsEnabled { get; set; }
         public bool HapticFeedbackEnabled { get; set; }
-        public ScrollbarStyles ScrollBarStyle { get; set; }
         public bool VerticalScrollBarEnabled { get; set; }
         public bool HorizontalScrollBarEnabled { get; set; }
         public int ScrollBarSize { get; set; }
@@ -398,7 +384,6 @@ namespace Android.Views
         public Android.Content.Res.ColorStateList BackgroundTintList { get; set; }
         public void SetMinimumHeight(int h) => MinimumHeight = h;
         public void SetMinimumWidth(int w) => MinimumWidth = w;
-        public void SetLayerType(LayerType layerType, Android.Graphics.Paint paint) { }
         public void SetFocusable(bool f) => Focusable = f;
         public void SetClickable(bool c) => Clickable = c;
         public void SetEnabled(bool e) => Enabled = e;
@@ -421,13 +406,11 @@ namespace Android.Views
         public void StartAnimation(Android.Views.Animations.Animation animation) { Animation = animation; }
         public void ClearAnimation() => Animation = null;
         public Android.Views.Animations.Animation Animation { get; set; }
-        public ViewPropertyAnimator Animate() => new ViewPropertyAnimator(this);
         public void GetLocationOnScreen(int[] location) { location[0] = 0; location[1] = 0; }
         public void GetLocationInWindow(int[] location) { location[0] = 0; location[1] = 0; }
         public bool GetGlobalVisibleRect(Android.Graphics.Rect r) => IsShown;
         public void GetHitRect(Android.Graphics.Rect outRect) { }
         public void GetDrawingRect(Android.Graphics.Rect outRect) { }
-        public bool PerformHapticFeedback(FeedbackConstants feedbackConstant) => false;
         public void SetOnDragListener(IOnDragListener l) { }
         public bool DrawingCacheEnabled { get; set; }
         public Android.Graphics.Bitmap DrawingCache => Android.Graphics.Bitmap.CreateBitmap(Math.Max(1, Width), Math.Max(1, Height), Android.Graphics.Bitmap.Config.Argb8888);
@@ -471,7 +454,6 @@ namespace Android.Views
 
     public enum OverScrollMode { Always = 0, IfContentScrolls = 1, Never = 2 }
     public enum MeasureSpecMode { Unspecified = 0, Exactly = 1073741824, AtMost = -2147483648 }
-    public enum ScrollbarStyles { InsideOverlay = 0, InsideInset = 16777216, OutsideOverlay = 33554432, OutsideInset = 50331648 }
 
     public enum DragAction { Started = 1, Location = 2, Drop = 3, Ended = 4, Entered = 5, Exited = 6 }
 
@@ -484,26 +466,6 @@ namespace Android.Views
         public bool Result { get; internal set; }
         public float GetX() => 0;
         public float GetY() => 0;
-    }
-
-    public class ViewPropertyAnimator : Java.Lang.Object
-    {
-        readonly View view;
-        internal ViewPropertyAnimator(View view) { this.view = view; }
-        public ViewPropertyAnimator Alpha(float v) { view.Alpha = v; return this; }
-        public ViewPropertyAnimator TranslationX(float v) { view.TranslationX = v; return this; }
-        public ViewPropertyAnimator TranslationY(float v) { view.TranslationY = v; return this; }
-        public ViewPropertyAnimator ScaleX(float v) { view.ScaleX = v; return this; }
-        public ViewPropertyAnimator ScaleY(float v) { view.ScaleY = v; return this; }
-        public ViewPropertyAnimator Rotation(float v) { view.Rotation = v; return this; }
-        public ViewPropertyAnimator SetDuration(long d) => this;
-        public ViewPropertyAnimator SetStartDelay(long d) => this;
-        public ViewPropertyAnimator SetInterpolator(Java.Lang.Object i) => this;
-        public ViewPropertyAnimator WithEndAction(Java.Lang.IRunnable r) { Device.Post(r.Run); return this; }
-        public ViewPropertyAnimator WithEndAction(Action r) { Device.Post(r); return this; }
-        public ViewPropertyAnimator SetListener(Java.Lang.Object listener) => this;
-        public void Start() { }
-        public void Cancel() { }
     }
 
     public class ViewTreeObserver : Java.Lang.Object
@@ -539,7 +501,6 @@ namespace Android.Views
         public bool ClipChildren { get; set; }
         public bool ClipToPadding { get; set; }
         public DescendantFocusability DescendantFocusabilityMode { get; set; }
-        public Android.Animation.LayoutTransition LayoutTransition { get; set; }
 
         public virtual void AddView(View child) => AddView(child, -1);
         public virtual void AddView(View child, int index)
@@ -884,13 +845,6 @@ namespace Android.Views
 
     public interface IMenuItemOnMenuItemClickListener : IJavaObject { bool OnMenuItemClick(IMenuItem item); }
 
-    public static class IMenuItemExtensions
-    {
-        public static void SetTitleCompat(this IMenuItem item, string title) => item.SetTitle(title);
-    }
-
-    public static class MenuConsts { public const int None = 0; public const int First = 1; public const int CategoryContainer = 65536; }
-
     public class Menu : Java.Lang.Object, IContextMenu, ISubMenu
     {
         internal readonly List<MenuItem> Items = new List<MenuItem>();
@@ -1037,7 +991,6 @@ namespace Android.Views.InputMethods
 {
     [Flags] public enum HideSoftInputFlags { None = 0, ImplicitOnly = 1, NotAlways = 2 }
     [Flags] public enum ShowFlags { Implicit = 1, Forced = 2 }
-    [Flags] public enum ShowSoftInputFlags { None = 0, Implicit = 1, Forced = 2 }
     [Flags] public enum ImeAction { Unspecified = 0, None = 1, Go = 2, Search = 3, Send = 4, Next = 5, Done = 6, Previous = 7, ImeMaskAction = 255, ImeFlagNoExtractUi = 268435456 }
 
     public class InputMethodManager : Java.Lang.Object
@@ -1045,7 +998,6 @@ namespace Android.Views.InputMethods
         public bool IsActive => false;
         public bool HideSoftInputFromWindow(IntPtr windowToken, HideSoftInputFlags flags) => true;
         public bool ShowSoftInput(View view, ShowFlags flags) => true;
-        public bool ShowSoftInput(View view, ShowSoftInputFlags flags) => true;
         public void ToggleSoftInput(ShowFlags showFlags, HideSoftInputFlags hideFlags) { }
         public void ToggleSoftInputFromWindow(IntPtr windowToken, ShowFlags showFlags, HideSoftInputFlags hideFlags) { }
         public void ShowSoftInputFromInputMethod(IntPtr token, ShowFlags flags) { }
@@ -1058,7 +1010,6 @@ namespace Android.Views.InputMethods
 namespace Android.Views.Animations
 {
     public enum RepeatMode { Restart = 1, Reverse = 2 }
-    public enum Dimension { Absolute = 0, RelativeToSelf = 1, RelativeToParent = 2 }
 
     public class Animation : Java.Lang.Object
     {
@@ -1092,20 +1043,6 @@ namespace Android.Views.Animations
     }
 
     public interface IInterpolator : Android.Runtime.IJavaObject { }
-    public class LinearInterpolator : Java.Lang.Object, IInterpolator { }
-    public class AccelerateInterpolator : Java.Lang.Object, IInterpolator { public AccelerateInterpolator() { } public AccelerateInterpolator(float f) { } }
-    public class DecelerateInterpolator : Java.Lang.Object, IInterpolator { public DecelerateInterpolator() { } public DecelerateInterpolator(float f) { } }
-    public class AccelerateDecelerateInterpolator : Java.Lang.Object, IInterpolator { }
-
-    public class AlphaAnimation : Animation { public AlphaAnimation(float fromAlpha, float toAlpha) { } }
-    public class TranslateAnimation : Animation
-    {
-        public TranslateAnimation(float fromXDelta, float toXDelta, float fromYDelta, float toYDelta) { }
-        public TranslateAnimation(Dimension fromXType, float fromXValue, Dimension toXType, float toXValue, Dimension fromYType, float fromYValue, Dimension toYType, float toYValue) { }
-    }
-    public class ScaleAnimation : Animation { public ScaleAnimation(float fromX, float toX, float fromY, float toY) { } public ScaleAnimation(float fromX, float toX, float fromY, float toY, Dimension pivotXType, float pivotXValue, Dimension pivotYType, float pivotYValue) { } }
-    public class RotateAnimation : Animation { public RotateAnimation(float fromDegrees, float toDegrees) { } public RotateAnimation(float fromDegrees, float toDegrees, Dimension pivotXType, float pivotXValue, Dimension pivotYType, float pivotYValue) { } }
-    public class AnimationSet : Animation { public AnimationSet(bool shareInterpolator) { } public void AddAnimation(Animation a) { } }
 
     public static class AnimationUtils
     {
@@ -1120,7 +1057,6 @@ namespace Android.Views.Animations
 
 namespace Android.Animation
 {
-    public class LayoutTransition : Java.Lang.Object { }
     public class Animator : Java.Lang.Object
     {
         public virtual void Start() { }
@@ -1141,10 +1077,5 @@ namespace Android.Animation
     {
         public static ObjectAnimator OfFloat(Java.Lang.Object target, string propertyName, params float[] values) => new ObjectAnimator();
         public static ObjectAnimator OfInt(Java.Lang.Object target, string propertyName, params int[] values) => new ObjectAnimator();
-    }
-    public class AnimatorSet : Animator
-    {
-        public void PlayTogether(params Animator[] items) { }
-        public void PlaySequentially(params Animator[] items) { }
     }
 }

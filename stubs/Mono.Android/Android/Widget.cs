@@ -146,12 +146,6 @@ namespace Android.Widget
         public bool SmoothScrollingEnabled { get; set; }
     }
 
-    public class NestedScrollViewBase : FrameLayout
-    {
-        public NestedScrollViewBase(Context context) : base(context) { }
-        public NestedScrollViewBase(Context context, IAttributeSet attrs) : base(context, attrs) { }
-    }
-
     // ---- text ----
 
     public class TextView : View
@@ -268,9 +262,6 @@ namespace Android.Widget
         public void SetCompoundDrawablesRelativeWithIntrinsicBounds(int start, int top, int end, int bottom) { }
         public Android.Graphics.Drawables.Drawable[] GetCompoundDrawables() => new Android.Graphics.Drawables.Drawable[4];
         public int CompoundDrawablePadding { get; set; }
-        public Android.Text.Method.IMovementMethod MovementMethod { get; set; }
-        public Android.Text.Method.IKeyListener KeyListener { get; set; }
-        public Android.Text.Method.ITransformationMethod TransformationMethod { get; set; }
         public IInputFilter[] GetFilters() => filters;
         public void SetFilters(IInputFilter[] filters) { this.filters = filters ?? new IInputFilter[0]; foreach (var f in this.filters) if (f is InputFilterLengthFilter l) MaxLength = l.Max; }
         IInputFilter[] filters = new IInputFilter[0];
@@ -289,7 +280,6 @@ namespace Android.Widget
         public bool LinksClickable { get; set; }
         public float LetterSpacing { get; set; }
         public bool IncludeFontPadding { get; set; }
-        public Android.Text.Method.IMovementMethod GetMovementMethod() => MovementMethod;
         public bool SetFocusable2 { get; set; }
         public void SetTextKeepState(string t) => Text = t;
         public Layout Layout => null;
@@ -361,12 +351,6 @@ namespace Android.Widget
         }
     }
 
-    public class MultiAutoCompleteTextView : AutoCompleteTextView
-    {
-        public MultiAutoCompleteTextView(Context context) : base(context) { }
-        public MultiAutoCompleteTextView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-    }
-
     public class Button : TextView
     {
         public Button(Context context) : base(context) { Clickable = true; }
@@ -426,14 +410,6 @@ namespace Android.Widget
     {
         public ToggleButton(Context context) : base(context) { }
         public ToggleButton(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public string TextOn { get; set; }
-        public string TextOff { get; set; }
-    }
-
-    public class Switch : CompoundButton
-    {
-        public Switch(Context context) : base(context) { }
-        public Switch(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public string TextOn { get; set; }
         public string TextOff { get; set; }
     }
@@ -555,32 +531,6 @@ namespace Android.Widget
         public Android.Content.Res.ColorStateList IndeterminateTintList { get; set; }
     }
 
-    public class SeekBar : ProgressBar
-    {
-        public SeekBar(Context context) : base(context) { }
-        public SeekBar(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public event EventHandler<ProgressChangedEventArgs> ProgressChanged;
-        public class ProgressChangedEventArgs : EventArgs { public ProgressChangedEventArgs(SeekBar seekBar, int progress, bool fromUser) { SeekBar = seekBar; Progress = progress; FromUser = fromUser; } public SeekBar SeekBar { get; } public int Progress { get; } public bool FromUser { get; } }
-    }
-
-    public class RatingBar : ProgressBar
-    {
-        public RatingBar(Context context) : base(context) { }
-        public RatingBar(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public float Rating { get; set; }
-        public int NumStars { get; set; } = 5;
-        public float StepSize { get; set; } = 0.5f;
-        public bool IsIndicator { get; set; }
-        public event EventHandler<RatingBarChangeEventArgs> RatingBarChange;
-        public class RatingBarChangeEventArgs : EventArgs { public RatingBarChangeEventArgs(RatingBar ratingBar, float rating, bool fromUser) { RatingBar = ratingBar; Rating = rating; FromUser = fromUser; } public RatingBar RatingBar { get; } public float Rating { get; } public bool FromUser { get; } }
-    }
-
-    public class Space : View
-    {
-        public Space(Context context) : base(context) { }
-        public Space(Context context, IAttributeSet attrs) : base(context, attrs) { }
-    }
-
     public class Chronometer : TextView
     {
         public Chronometer(Context context) : base(context) { }
@@ -611,20 +561,6 @@ namespace Android.Widget
         public class DateChangedEventArgs : EventArgs { public DateChangedEventArgs(int year, int monthOfYear, int dayOfMonth) { Year = year; MonthOfYear = monthOfYear; DayOfMonth = dayOfMonth; } public int Year { get; } public int MonthOfYear { get; } public int DayOfMonth { get; } }
     }
 
-    public class TimePicker : FrameLayout
-    {
-        public TimePicker(Context context) : base(context) { Hour = DateTime.Now.Hour; Minute = DateTime.Now.Minute; }
-        public TimePicker(Context context, IAttributeSet attrs) : this(context) { }
-        public int Hour { get; set; }
-        public int Minute { get; set; }
-        public Java.Lang.Integer CurrentHour { get => new Java.Lang.Integer(Hour); set => Hour = value.IntValue(); }
-        public Java.Lang.Integer CurrentMinute { get => new Java.Lang.Integer(Minute); set => Minute = value.IntValue(); }
-        public void SetIs24HourView(Java.Lang.Boolean is24) { }
-        public bool Is24HourView { get; set; } = true;
-        public event EventHandler<TimeChangedEventArgs> TimeChanged;
-        public class TimeChangedEventArgs : EventArgs { public TimeChangedEventArgs(int hourOfDay, int minute) { HourOfDay = hourOfDay; Minute = minute; } public int HourOfDay { get; } public int Minute { get; } }
-    }
-
     public class NumberPicker : LinearLayout
     {
         public NumberPicker(Context context) : base(context) { }
@@ -639,27 +575,6 @@ namespace Android.Widget
         public event EventHandler<ValueChangeEventArgs> ValueChanged;
         public class ValueChangeEventArgs : EventArgs { public ValueChangeEventArgs(int oldVal, int newVal) { OldVal = oldVal; NewVal = newVal; } public int OldVal { get; } public int NewVal { get; } }
         public DescendantFocusability DescendantFocusabilityNp { get; set; }
-    }
-
-    public class CalendarView : FrameLayout
-    {
-        public CalendarView(Context context) : base(context) { }
-        public CalendarView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public long Date { get; set; }
-        public long MinDate { get; set; }
-        public long MaxDate { get; set; }
-        public event EventHandler<DateChangeEventArgs> DateChange;
-        public class DateChangeEventArgs : EventArgs { public DateChangeEventArgs(CalendarView view, int year, int month, int dayOfMonth) { Year = year; Month = month; DayOfMonth = dayOfMonth; } public int Year { get; } public int Month { get; } public int DayOfMonth { get; } }
-    }
-
-    public class VideoView : View
-    {
-        public VideoView(Context context) : base(context) { }
-        public VideoView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public void SetVideoURI(Android.Net.Uri uri) { }
-        public void SetVideoPath(string path) { }
-        public void Start() { }
-        public void StopPlayback() { }
     }
 
     public class SearchView : LinearLayout
@@ -720,15 +635,6 @@ namespace Android.Widget
         public Android.Views.View GetChildTabViewAt(int index) => GetChildAt(index);
     }
 
-    public class ViewFlipper : FrameLayout
-    {
-        public ViewFlipper(Context context) : base(context) { }
-        public ViewFlipper(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public int DisplayedChild { get; set; }
-        public void ShowNext() => DisplayedChild = Math.Min(DisplayedChild + 1, ChildCount - 1);
-        public void ShowPrevious() => DisplayedChild = Math.Max(DisplayedChild - 1, 0);
-    }
-
     public class Toast : Java.Lang.Object
     {
         readonly Context context;
@@ -787,38 +693,6 @@ namespace Android.Widget
         public static void Pick(IMenuItem item) => Open?.Pick(item);
     }
 
-    public class PopupWindow : Java.Lang.Object
-    {
-        public PopupWindow() { }
-        public PopupWindow(Context context) { }
-        public PopupWindow(View contentView, int width, int height) { ContentView = contentView; }
-        public PopupWindow(View contentView, int width, int height, bool focusable) { ContentView = contentView; }
-        public View ContentView { get; set; }
-        public bool IsShowing { get; private set; }
-        public bool Focusable { get; set; }
-        public bool OutsideTouchable { get; set; }
-        public int Width { get; set; }
-        public int Height { get; set; }
-        public void SetBackgroundDrawable(Android.Graphics.Drawables.Drawable d) { }
-        public void ShowAsDropDown(View anchor) => IsShowing = true;
-        public void ShowAsDropDown(View anchor, int xoff, int yoff) => IsShowing = true;
-        public void ShowAtLocation(View parent, GravityFlags gravity, int x, int y) => IsShowing = true;
-        public void Dismiss() { IsShowing = false; DismissEvent?.Invoke(this, EventArgs.Empty); }
-        public void Update() { }
-        public event EventHandler DismissEvent;
-    }
-
-    public class ListPopupWindow : Java.Lang.Object
-    {
-        public ListPopupWindow(Context context) { }
-        public IListAdapter Adapter { get; private set; }
-        public void SetAdapter(IListAdapter adapter) => Adapter = adapter;
-        public View AnchorView { get; set; }
-        public void Show() { }
-        public void Dismiss() { }
-        public event EventHandler<AdapterView.ItemClickEventArgs> ItemClick;
-    }
-
     // ---- adapters ----
 
     public interface IAdapter : IJavaObject
@@ -847,8 +721,6 @@ namespace Android.Widget
     }
 
     public interface IFilterable : IJavaObject { Filter Filter { get; } }
-
-    public interface IWrapperListAdapter : IListAdapter { IListAdapter WrappedAdapter { get; } }
 
     public abstract class BaseAdapter : Java.Lang.Object, IListAdapter, ISpinnerAdapter
     {
@@ -970,38 +842,6 @@ namespace Android.Widget
         public void Remove(T item) { Items.Remove(item); NotifyDataSetChanged(); }
         public int GetPosition(T item) => Items.IndexOf(item);
         public void Sort(IComparer<T> comparer) { var s = Items.Cast<T>().OrderBy(x => x, comparer).ToList(); Items.Clear(); Items.AddRange(s.Cast<object>()); NotifyDataSetChanged(); }
-    }
-
-    public class SimpleAdapter : BaseAdapter
-    {
-        readonly Context context;
-        readonly IList<IDictionary<string, object>> data;
-        readonly int resource;
-        readonly string[] from;
-        readonly int[] to;
-        public SimpleAdapter(Context context, IList<IDictionary<string, object>> data, int resource, string[] from, int[] to) { this.context = context; this.data = data; this.resource = resource; this.from = from; this.to = to; }
-        public override int Count => data.Count;
-        public override Java.Lang.Object GetItem(int position) => Java.Lang.Object.FromNet(data[position]);
-        public override long GetItemId(int position) => position;
-        public override View GetView(int position, View convertView, ViewGroup parent)
-        {
-            var v = convertView ?? LayoutInflater.From(context).Inflate(resource, parent, false);
-            for (int i = 0; i < from.Length && i < to.Length; i++)
-                if (v.FindViewById(to[i]) is TextView t) t.Text = data[position].TryGetValue(from[i], out var o) ? o?.ToString() : "";
-            return v;
-        }
-    }
-
-    public abstract class CursorAdapter : BaseAdapter
-    {
-        protected CursorAdapter(Context context, Android.Database.ICursor c) { }
-        protected CursorAdapter(Context context, Android.Database.ICursor c, bool autoRequery) { }
-        public override int Count => 0;
-        public override Java.Lang.Object GetItem(int position) => null;
-        public override long GetItemId(int position) => position;
-        public override View GetView(int position, View convertView, ViewGroup parent) => null;
-        public abstract void BindView(View view, Context context, Android.Database.ICursor cursor);
-        public abstract View NewView(Context context, Android.Database.ICursor cursor, ViewGroup parent);
     }
 
     public abstract class Filter : Java.Lang.Object
@@ -1275,7 +1115,6 @@ namespace Android.Widget
         public bool SmoothScrollbarEnabled { get; set; }
         public bool ScrollingCacheEnabled { get; set; }
         public bool StackFromBottom { get; set; }
-        public TranscriptMode TranscriptMode { get; set; }
         public void SmoothScrollToPosition(int position) { }
         public void SetSelector(int resID) { }
         public void SetSelector(Android.Graphics.Drawables.Drawable sel) { }
@@ -1336,8 +1175,6 @@ namespace Android.Widget
         }
     }
 
-    public enum TranscriptMode { Disabled = 0, Normal = 1, AlwaysScroll = 2 }
-
     public class ListView : AbsListView
     {
         readonly List<View> headers = new List<View>();
@@ -1372,11 +1209,8 @@ namespace Android.Widget
         public void SetColumnWidth(int w) { }
         public void SetHorizontalSpacing(int s) { }
         public void SetVerticalSpacing(int s) { }
-        public StretchMode StretchMode { get; set; }
         public int PointToPosition(int x, int y) => InvalidPosition;
     }
-
-    public enum StretchMode { NoStretch = 0, SpacingWidth = 1, StretchColumnWidth = 2, SpacingWidthUniform = 3 }
 
     public class ExpandableListView : ListView
     {
@@ -1483,7 +1317,6 @@ namespace Android.Widget
         public Spinner(Context context) : base(context) { }
         public Spinner(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public Spinner(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs) { }
-        public Spinner(Context context, SpinnerMode mode) : base(context) { }
         protected Spinner(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
         public string Prompt { get; set; }
         public void SetPromptId(int promptId) => Prompt = Context.GetString(promptId);
@@ -1493,8 +1326,6 @@ namespace Android.Widget
         public void SetGravity(GravityFlags gravity) { }
         public override bool PerformClick() => true;
     }
-
-    public enum SpinnerMode { Dialog = 0, Dropdown = 1 }
 
     public class Gallery : AbsSpinner
     {

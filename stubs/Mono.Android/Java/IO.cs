@@ -57,8 +57,6 @@ namespace Java.IO
         public bool RenameTo(File dest) { try { if (IsDirectory) Directory.Move(Path, dest.Path); else System.IO.File.Move(Path, dest.Path, true); return true; } catch (IOException) { return false; } }
         public string[] List() => IsDirectory ? Directory.GetFileSystemEntries(Path).Select(System.IO.Path.GetFileName).ToArray() : null;
         public File[] ListFiles() => IsDirectory ? Directory.GetFileSystemEntries(Path).Select(p => new File(p)).ToArray() : null;
-        public File[] ListFiles(IFileFilter filter) => ListFiles()?.Where(filter.Accept).ToArray();
-        public File[] ListFiles(IFilenameFilter filter) => ListFiles()?.Where(f => filter.Accept(this, f.Name)).ToArray();
         public bool SetReadable(bool readable) => true;
         public bool SetWritable(bool writable) => true;
         public bool SetExecutable(bool executable) => true;
@@ -77,18 +75,10 @@ namespace Java.IO
         public override int GetHashCode() => Path.GetHashCode();
     }
 
-    public interface IFileFilter : Android.Runtime.IJavaObject { bool Accept(File pathname); }
-    public interface IFilenameFilter : Android.Runtime.IJavaObject { bool Accept(File dir, string name); }
-
     public class IOException : Java.Lang.Exception
     {
         public IOException() { }
         public IOException(string message) : base(message) { }
-    }
-    public class FileNotFoundException : IOException
-    {
-        public FileNotFoundException() { }
-        public FileNotFoundException(string message) : base(message) { }
     }
 
     public class OutputStream : Java.Lang.Object, ICloseable
@@ -127,13 +117,6 @@ namespace Java.IO
         public static implicit operator Stream(InputStream i) => i.stream;
     }
 
-    public class FileInputStream : InputStream
-    {
-        public FileInputStream(string name) : base(System.IO.File.OpenRead(name)) { }
-        public FileInputStream(File file) : this(file.Path) { }
-        public Java.Nio.Channels.FileChannel Channel => new Java.Nio.Channels.FileChannel(stream);
-    }
-
     public class Reader : Java.Lang.Object, ICloseable
     {
         internal readonly TextReader reader;
@@ -160,13 +143,6 @@ namespace Java.IO
         public void Println(string s) => writer.WriteLine(s);
         public void Flush() => writer.Flush();
         public void Close() => writer.Dispose();
-    }
-
-    public class ByteArrayOutputStream : OutputStream
-    {
-        public ByteArrayOutputStream() : base(new MemoryStream()) { }
-        public byte[] ToByteArray() => ((MemoryStream)stream).ToArray();
-        public int Size() => (int)stream.Length;
     }
 }
 
@@ -220,15 +196,6 @@ namespace Java.Util
         public Date() { Time = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(); }
         public Date(long time) { Time = time; }
         public long Time { get; set; }
-    }
-
-    public class UUID : Java.Lang.Object
-    {
-        readonly Guid g;
-        UUID(Guid g) { this.g = g; }
-        public static UUID RandomUUID() => new UUID(Guid.NewGuid());
-        public static UUID FromString(string s) => new UUID(Guid.Parse(s));
-        public override string ToString() => g.ToString();
     }
 
     public interface IList : Android.Runtime.IJavaObject, System.Collections.IList { }
@@ -287,13 +254,6 @@ namespace Java.Util
         }
         public int GetActualMaximum(int field) => field == DayOfMonth ? DateTime.DaysInMonth(value.Year, value.Month) : 0;
     }
-
-    public class TimeZone : Java.Lang.Object
-    {
-        public static TimeZone Default => new TimeZone();
-        public string ID => TimeZoneInfo.Local.Id;
-        public int RawOffset => (int)TimeZoneInfo.Local.BaseUtcOffset.TotalMilliseconds;
-    }
 }
 
 namespace Java.Text
@@ -308,27 +268,6 @@ namespace Java.Text
         public int MinimumFractionDigits { get; set; }
         public string Format(double number) => number.ToString("N" + Math.Min(MaximumFractionDigits, Math.Max(MinimumFractionDigits, FractionDigits(number))), System.Globalization.CultureInfo.CurrentCulture);
         int FractionDigits(double n) { var s = n.ToString("0.###############", System.Globalization.CultureInfo.InvariantCulture); int i = s.IndexOf('.'); return i < 0 ? 0 : s.Length - i - 1; }
-    }
-}
-
-namespace Java.Util.Regex
-{
-    public class Pattern : Java.Lang.Object
-    {
-        internal readonly System.Text.RegularExpressions.Regex Regex;
-        public Pattern(string pattern) { Regex = new System.Text.RegularExpressions.Regex(pattern); }
-        public static Pattern Compile(string regex) => new Pattern(regex);
-        public Matcher Matcher(string input) => new Matcher(this, input);
-        public Matcher Matcher(Java.Lang.ICharSequence input) => new Matcher(this, input?.ToString());
-    }
-
-    public class Matcher : Java.Lang.Object
-    {
-        readonly Pattern p;
-        readonly string input;
-        internal Matcher(Pattern p, string input) { this.p = p; this.input = input ?? ""; }
-        public bool Matches() { var m = p.Regex.Match(input); return m.Success && m.Index == 0 && m.Length == input.Length; }
-        public bool Find() => p.Regex.IsMatch(input);
     }
 }
 
@@ -396,6 +335,5 @@ namespace Java.Net
 
     public class ConnectException : Java.IO.IOException { public ConnectException(string message) : base(message) { } public ConnectException() { } }
     public class SocketTimeoutException : Java.IO.IOException { public SocketTimeoutException(string message) : base(message) { } public SocketTimeoutException() { } }
-    public class UnknownHostException : Java.IO.IOException { public UnknownHostException(string message) : base(message) { } public UnknownHostException() { } }
 
 }

@@ -19,8 +19,6 @@ namespace Java.Lang
     }
 
     public interface IComparable : IJavaObject { int CompareTo(Java.Lang.Object o); }
-    public interface ICloneable : IJavaObject { }
-    public interface IIterable : IJavaObject { }
 
     public class Object : IJavaObject, IDisposable
     {
@@ -271,16 +269,6 @@ namespace Java.Lang
         public UnsupportedOperationException(string message) : base(message) { }
     }
 
-    public class InterruptedException : Exception { }
-    public class SecurityException : RuntimeException { public SecurityException(string message) : base(message) { } public SecurityException() { } }
-
-    public sealed class Runnable : Object, IRunnable
-    {
-        readonly Action action;
-        public Runnable(Action action) { this.action = action; }
-        public void Run() => action?.Invoke();
-    }
-
     public class Thread : Object
     {
         readonly Action action;
@@ -302,11 +290,6 @@ namespace Java.Lang
         public static void Gc() => GC.Collect();
         public static void Exit(int status) => System.Environment.Exit(status);
         public static string LineSeparator() => "\n";
-    }
-
-    public static class JavaMath
-    {
-        public static double Round(double d) => Math.Round(d, MidpointRounding.AwayFromZero);
     }
 
     public class Enum : Object { }

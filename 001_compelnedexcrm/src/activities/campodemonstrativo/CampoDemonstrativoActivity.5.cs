@@ -1,6 +1,5 @@
 using System.Linq;
 using Android.Text;
-using Android.Text.Style;
 using System.Threading.Tasks;
 using System.Collections.Generic;
 using CRM.Entidades.entidades;

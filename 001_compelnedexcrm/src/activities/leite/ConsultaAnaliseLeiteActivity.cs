@@ -2,7 +2,6 @@ using Android.App;
 using Android.Content;
 using Android.Graphics.Drawables;
 using Android.OS;
-using Android.Preferences;
 using Android.Text;
 using Android.Views;
 using Android.Widget;

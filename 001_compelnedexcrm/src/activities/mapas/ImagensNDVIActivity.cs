@@ -21,7 +21,6 @@ using System.Threading.Tasks;
 using System.Linq;
 using Newtonsoft.Json;
 using Android.Text;
-using Android.Text.Style;
 
 namespace com.pelnedex.crm.activities.mapas
 {

@@ -7,7 +7,6 @@ using Android.OS;
 using Android.Provider;
 using Android.Runtime;
 using Android.Text;
-using Android.Text.Style;
 using Android.Views;
 using Android.Widget;
 using CRM.DAO;

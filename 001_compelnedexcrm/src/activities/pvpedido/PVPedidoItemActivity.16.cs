@@ -7,7 +7,6 @@ using Android.Graphics.Drawables;
 using Android.OS;
 using Android.Runtime;
 using Android.Text;
-using Android.Text.Style;
 using Android.Views;
 using Android.Widget;
 using com.pelnedex.crm.tools;

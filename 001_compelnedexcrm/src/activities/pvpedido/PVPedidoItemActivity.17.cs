@@ -8,7 +8,6 @@ using Android.Content.PM;
 using Android.Graphics;
 using Android.OS;
 using Android.Text;
-using Android.Text.Method;
 using Android.Util;
 using Android.Views;
 using Android.Views.InputMethods;

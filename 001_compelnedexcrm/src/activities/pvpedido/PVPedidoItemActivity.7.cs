@@ -7,7 +7,6 @@ using Android.OS;
 using Android.Provider;
 using Android.Support.V4.View;
 using Android.Text;
-using Android.Text.Method;
 using Android.Views;
 using Android.Widget;
 using CRM.Entidades.container;

@@ -21,7 +21,6 @@ using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.componentes;
 
 using AChartEngine;
-using AChartEngine.Chart;
 using AChartEngine.Model;
 using AChartEngine.Renderer;
 

@@ -14,7 +14,6 @@ using com.pelnedex.crm.arquitetura.repository.viagem;
 using com.pelnedex.crm.domain.despesaviagem;
 using com.pelnedex.crm.utils;
 using CRMSync.Common;
-using Android.Preferences;
 using com.pelnedex.dao;
 using CRM.Regras.entidade;
 using CRM.Entidades.entidades;

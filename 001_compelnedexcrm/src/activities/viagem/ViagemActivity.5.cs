@@ -30,7 +30,6 @@ using com.pelnedex.crm.arquitetura.repository.despesaviagem;
 using Android.Runtime;
 using com.pelnedex.crm.utils.componentes;
 using Android.Text;
-using Android.Text.Method;
 using Android.Views.InputMethods;
 using CRM.DAO.COM;
 using Android.Locations;

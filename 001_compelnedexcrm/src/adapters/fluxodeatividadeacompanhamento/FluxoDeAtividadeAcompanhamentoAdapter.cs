@@ -18,7 +18,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Trdz.Commom;
-using Android.Graphics.Drawables.Shapes;
 using Android.Support.V4.Content;
 
 namespace com.pelnedex.crm.adapters.FluxoDeAtividadeAcompanhamento

@@ -9,7 +9,6 @@ using Android.Support.V7.App;
 using Android.Support.V4.App;
 using Android.Runtime;
 using Android.Text;
-using Android.Text.Method;
 using Android.Views;
 using Android.Widget;
 using Java.Lang;

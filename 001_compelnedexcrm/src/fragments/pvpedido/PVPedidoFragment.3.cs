@@ -30,7 +30,6 @@ using static Com.PELNEDEX.CRM.Mobile.BancoDeDados.PVPedidoHelper;
 using TZ = Trdz.Commom.TZ;
 using CRM.DAO;
 using Com.PELNEDEX.CRM.Mobile;
-using Android.Text.Style;
 using Android.Graphics;
 
 namespace com.pelnedex.crm.fragments.pvpedido

@@ -26,7 +26,6 @@ using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.widgets;
 using com.pelnedex.crm.activities.pvpedido;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using Android.Text.Style;
 
 
 namespace com.pelnedex.crm.fragments.pvpedido

@@ -22,7 +22,6 @@ using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.componentes;
 using com.pelnedex.crm.projetos.Adapters;
 using Android.Text;
-using Android.Text.Method;
 using com.pelnedex.crm.pvpedido.services.ConfirmarItens;
 using com.pelnedex.crm.pvpedido.controllers;
 using com.pelnedex.crm.projetos.Extensions;

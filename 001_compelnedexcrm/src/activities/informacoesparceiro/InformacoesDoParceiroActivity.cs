@@ -10,7 +10,6 @@ using Android.Content;
 using Android.Util;
 using Android.Net;
 using Android.Runtime;
-using Android.Telephony;
 using Android.Graphics.Drawables;
 using Android.Graphics;
 

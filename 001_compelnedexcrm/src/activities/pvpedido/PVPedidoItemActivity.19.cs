@@ -3,7 +3,6 @@ using Android.Content;
 using Android.Content.PM;
 using Android.Graphics;
 using Android.OS;
-using Android.Telephony;
 using Android.Util;
 using Android.Views;
 using Android.Widget;

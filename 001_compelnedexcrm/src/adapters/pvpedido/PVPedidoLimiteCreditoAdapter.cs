@@ -18,7 +18,6 @@ using Microcharts.Droid;
 
 
 using Android.Graphics;
-using Android.Telephony;
 using Android.Support.V4.Content;
 using SkiaSharp;
 

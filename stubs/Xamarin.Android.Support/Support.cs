@@ -244,8 +244,6 @@ namespace Android.Support.V4.App
         readonly List<Action> undo = new List<Action>();
         bool addToBackStack;
         internal FragmentTransaction(FragmentManager manager) { this.manager = manager; }
-        public const int TransitFragmentFade = 4099;
-        public const int TransitFragmentOpen = 4097;
         public FragmentTransaction Add(int containerViewId, Fragment fragment) => Add(containerViewId, fragment, null);
         public FragmentTransaction Add(int containerViewId, Fragment fragment, string tag) { ops.Add(() => manager.Add(containerViewId, fragment, tag)); undo.Add(() => manager.Remove(fragment)); return this; }
         public FragmentTransaction Add(Fragment fragment, string tag) => Add(0, fragment, tag);
@@ -301,8 +299,6 @@ namespace Android.Support.V4.App
         public virtual void OnCancel(IDialogInterface dialog) { }
         public virtual void OnDismiss(IDialogInterface dialog) { if (FragmentManager != null && IsAdded) FragmentManager.Remove(this); }
         public void SetStyle(int style, int theme) { }
-        public const int StyleNormal = 0;
-        public const int StyleNoTitle = 1;
     }
 
     public abstract class FragmentPagerAdapter : Android.Support.V4.View.PagerAdapter
@@ -363,7 +359,6 @@ namespace Android.Support.V4.Text
     public static class HtmlCompat
     {
         public const int FromHtmlModeLegacy = 0;
-        public const int FromHtmlModeCompact = 63;
         public static Android.Text.ISpanned FromHtml(string source, int flags) => Android.Text.Html.FromHtml(source);
     }
 }

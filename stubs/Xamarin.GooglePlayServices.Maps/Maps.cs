@@ -15,7 +15,6 @@ namespace Android.Gms.Maps
 
     public sealed class GoogleMap : Java.Lang.Object
     {
-        public const int MapTypeNone = 0;
         public const int MapTypeNormal = 1;
         public const int MapTypeSatellite = 2;
         public const int MapTypeTerrain = 3;

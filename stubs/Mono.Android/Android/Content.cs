@@ -28,21 +28,10 @@ namespace Android.Content
         public const string InputMethodService = "input_method";
         public const string LocationService = "location";
         public const string ConnectivityService = "connectivity";
-        public const string NotificationService = "notification";
         public const string WindowService = "window";
-        public const string ActivityService = "activity";
-        public const string AlarmService = "alarm";
         public const string PowerService = "power";
-        public const string TelephonyService = "phone";
         public const string WifiService = "wifi";
         public const string ClipboardService = "clipboard";
-        public const string VibratorService = "vibrator";
-        public const string AudioService = "audio";
-        public const string DownloadService = "download";
-        public const string JobSchedulerService = "jobscheduler";
-        public const string StorageService = "storage";
-        public const string KeyguardService = "keyguard";
-        public const string SensorService = "sensor";
 
         protected Context() { }
         protected Context(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer) { }
@@ -143,30 +132,9 @@ namespace Android.Content
     {
         public const string ActionMain = "android.intent.action.MAIN";
         public const string ActionView = "android.intent.action.VIEW";
-        public const string ActionSend = "android.intent.action.SEND";
-        public const string ActionSendMultiple = "android.intent.action.SEND_MULTIPLE";
-        public const string ActionSendto = "android.intent.action.SENDTO";
-        public const string ActionDial = "android.intent.action.DIAL";
         public const string ActionCall = "android.intent.action.CALL";
-        public const string ActionPick = "android.intent.action.PICK";
-        public const string ActionGetContent = "android.intent.action.GET_CONTENT";
-        public const string ActionOpenDocument = "android.intent.action.OPEN_DOCUMENT";
-        public const string ActionEdit = "android.intent.action.EDIT";
         public const string ActionBootCompleted = "android.intent.action.BOOT_COMPLETED";
-        public const string ActionInsert = "android.intent.action.INSERT";
         public const string ActionMediaScannerScanFile = "android.intent.action.MEDIA_SCANNER_SCAN_FILE";
-        public const string CategoryLauncher = "android.intent.category.LAUNCHER";
-        public const string CategoryDefault = "android.intent.category.DEFAULT";
-        public const string CategoryOpenable = "android.intent.category.OPENABLE";
-        public const string CategoryHome = "android.intent.category.HOME";
-        public const string ExtraStream = "android.intent.extra.STREAM";
-        public const string ExtraText = "android.intent.extra.TEXT";
-        public const string ExtraSubject = "android.intent.extra.SUBJECT";
-        public const string ExtraEmail = "android.intent.extra.EMAIL";
-        public const string ExtraCc = "android.intent.extra.CC";
-        public const string ExtraTitle = "android.intent.extra.TITLE";
-        public const string ExtraAllowMultiple = "android.intent.extra.ALLOW_MULTIPLE";
-        public const string ExtraMimeTypes = "android.intent.extra.MIME_TYPES";
 
         Bundle extras;
         readonly List<string> categories = new List<string>();
@@ -284,7 +252,6 @@ namespace Android.Content
         public ClipDescription(string label, string[] mimeTypes) { Label = label; MimeTypes = mimeTypes; }
         public string Label { get; }
         internal string[] MimeTypes;
-        public const string MimetypeTextPlain = "text/plain";
         public bool HasMimeType(string mimeType) => MimeTypes != null && Array.IndexOf(MimeTypes, mimeType) >= 0;
     }
 
@@ -551,8 +518,6 @@ namespace Android.Content.PM
 
     public class PackageManager : Java.Lang.Object
     {
-        public const string FeatureCamera = "android.hardware.camera";
-        public const string FeatureLocation = "android.hardware.location";
         public PackageInfo GetPackageInfo(string packageName, PackageInfoFlags flags)
         {
             if (packageName != Device.PackageName) throw new NameNotFoundException(packageName);

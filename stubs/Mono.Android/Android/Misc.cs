@@ -155,7 +155,6 @@ namespace Android.Locations
         public const string GpsProvider = "gps";
         public const string NetworkProvider = "network";
         public const string PassiveProvider = "passive";
-        public const string FusedProvider = "fused";
         public static Location Current { get; set; }
         readonly List<ILocationListener> listeners = new List<ILocationListener>();
         public bool IsProviderEnabled(string provider) => true;
@@ -268,28 +267,7 @@ namespace Android.Provider
 {
     public static class Settings
     {
-        public const string ActionLocationSourceSettings = "android.settings.LOCATION_SOURCE_SETTINGS";
-        public const string ActionSettings = "android.settings.SETTINGS";
-        public const string ActionWirelessSettings = "android.settings.WIRELESS_SETTINGS";
-        public const string ActionApplicationDetailsSettings = "android.settings.APPLICATION_DETAILS_SETTINGS";
-        public const string ActionDateSettings = "android.settings.DATE_SETTINGS";
-        public const string ActionManageAllFilesAccessPermission = "android.settings.MANAGE_ALL_FILES_ACCESS_PERMISSION";
-        public const string ActionManageAppAllFilesAccessPermission = "android.settings.MANAGE_APP_ALL_FILES_ACCESS_PERMISSION";
-        public const string ActionRequestIgnoreBatteryOptimizations = "android.settings.REQUEST_IGNORE_BATTERY_OPTIMIZATIONS";
         public static bool CanDrawOverlays(Context context) => true;
-        public static class Secure
-        {
-            public const string AndroidId = "android_id";
-            public const string LocationMode = "location_mode";
-        }
-        public static class System
-        {
-        }
-        public static class Global
-        {
-            public const string AutoTime = "auto_time";
-            public const string AutoTimeZone = "auto_time_zone";
-        }
     }
 }
 

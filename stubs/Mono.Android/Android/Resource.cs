@@ -22,9 +22,6 @@ namespace Android
             public const int Empty = 0x01020004;
             public const int List = 0x0102000a;
             public const int Title = 0x01020016;
-            public const int Button1 = 0x01020019;
-            public const int Button2 = 0x0102001a;
-            public const int Button3 = 0x0102001b;
             public const int Content = 0x01020002;
         }
 
@@ -59,8 +56,6 @@ namespace Android
         public sealed class Style
         {
             public const int ThemeDeviceDefault = 0x01030128;
-            public const int ThemeDeviceDefaultLight = 0x0103012b;
-            public const int ThemeHoloLightDialog = 0x0103006f;
         }
 
         public sealed class Attribute

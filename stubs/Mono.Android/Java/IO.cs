@@ -330,7 +330,6 @@ namespace Java.Net
         public Stream OutputStream => body;
         public void SetFixedLengthStreamingMode(int contentLength) { }
         public void Disconnect() => response?.Dispose();
-        public const int HttpOk = 200;
     }
 
     public class ConnectException : Java.IO.IOException { public ConnectException(string message) : base(message) { } public ConnectException() { } }

@@ -170,6 +170,13 @@ namespace Android.Host
         public static Type FindType(string name)
         {
             if (typeCache.TryGetValue(name, out var cached)) return cached;
+            // the libraries the app references hold views its layouts name (not loaded until used)
+            if (!referencesLoaded && AppAssembly != null)
+            {
+                referencesLoaded = true;
+                foreach (var r in AppAssembly.GetReferencedAssemblies())
+                    try { Assembly.Load(r); } catch (Exception) { }
+            }
             Type found = null;
             foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
             {
@@ -182,6 +189,7 @@ namespace Android.Host
             return found;
         }
         static readonly Dictionary<string, Type> typeCache = new Dictionary<string, Type>();
+        static bool referencesLoaded;
 
         public static void StartLauncher()
         {

@@ -100,8 +100,8 @@ namespace Android.Host
             SynchronizationContext.SetSynchronizationContext(new UiSynchronizationContext());
         }
 
-        /// <summary>Runs posted UI work until nothing has happened for idleMillis (background work
-        /// that posts back keeps it going), at most maxMillis.</summary>
+        /// <summary>Runs posted UI work until nothing has happened for idleMillis while no worker
+        /// thread is busy (the app's background work may still post back), at most maxMillis.</summary>
         public static void Pump(int idleMillis = 300, int maxMillis = 30000)
         {
             var start = Environment.TickCount64;
@@ -113,9 +113,17 @@ namespace Android.Host
                     Run(action);
                     continue;
                 }
+                if (WorkersBusy()) lastActivity = Environment.TickCount64;
                 if (Environment.TickCount64 - lastActivity >= idleMillis)
                     break;
             }
+        }
+
+        static bool WorkersBusy()
+        {
+            ThreadPool.GetMaxThreads(out int max, out _);
+            ThreadPool.GetAvailableThreads(out int available, out _);
+            return max - available > 0 || ThreadPool.PendingWorkItemCount > 0;
         }
 
         sealed class UiSynchronizationContext : SynchronizationContext

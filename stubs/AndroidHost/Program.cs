@@ -29,7 +29,7 @@ namespace AndroidHost
   quit";
 
         static int idleMillis = 500;
-        static int maxMillis = 60000;
+        static int maxMillis = 30000;
 
         public static int Main(string[] args)
         {

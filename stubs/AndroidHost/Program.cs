@@ -79,7 +79,9 @@ namespace AndroidHost
                 {
                     Console.WriteLine("error: " + (e is System.Reflection.TargetInvocationException t ? t.InnerException : e).Message);
                 }
+                bool hadActivity = Device.Activities.Count > 0;
                 Device.Pump(idleMillis, maxMillis);
+                if (hadActivity && Device.Activities.Count == 0) Console.WriteLine("(the app has closed)");
                 Console.Out.Flush();
             }
             return 0;
@@ -330,7 +332,6 @@ namespace AndroidHost
             if (d != null) { d.PressBack(); return; }
             var act = Device.Current ?? throw new InvalidOperationException("no activity");
             act.OnKeyDown(Keycode.Back, new KeyEvent(KeyEventActions.Down, Keycode.Back));
-            if (Device.Activities.Count == 0) Console.WriteLine("(the app has closed)");
         }
     }
 }

@@ -8,7 +8,6 @@ using Android.App;
 using Android.Content;
 using Android.Content.PM;
 using Android.Graphics;
-using Android.Hardware;
 using Android.OS;
 using Android.Runtime;
 using Android.Util;
@@ -41,7 +40,6 @@ using CRM.Entidades.entidades;
 using CRM.Entidades.enums;
 using CRM.Regras;
 using CRM.Regras.regras;
-using ImageCropper;
 using Trdz.Commom;
 using Object = Java.Lang.Object;
 

@@ -23,7 +23,6 @@ using CRM.Entidades.constantes;
 using com.pelnedex.crm.pickers;
 using Com.PELNEDEX.CRM.Mobile.Controller;
 using com.pelnedex.crm.arquitetura.cm.comp;
-using Android.Support.Design.Widget;
 using CRM.Entidades.enums;
 using CRM.Regras.helpers;
 using com.pelnedex.crm.activities.pvpedido;
@@ -31,7 +30,6 @@ using static Com.PELNEDEX.CRM.Mobile.BancoDeDados.PVPedidoHelper;
 using TZ = Trdz.Commom.TZ;
 using CRM.DAO;
 using Com.PELNEDEX.CRM.Mobile;
-using Android.Text.Style;
 using Android.Graphics;
 
 namespace com.pelnedex.crm.fragments.pvpedido

@@ -1,0 +1,58 @@
+using CRM.DAO;
+using CRM.DAO.dao;
+using CRM.DAO.interfaces;
+using CRM.Entidades;
+using CRM.Entidades.container;
+using CRM.Entidades.entidades;
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Linq.Expressions;
+using System.Threading.Tasks;
+
+namespace CRM.Regras.regras
+{
+    /// <summary>
+    /// Rules over ClasseDeProduto: the reads and writes the screens make, through ClasseDeProdutoDAO.
+    /// </summary>
+    public partial class ClasseDeProdutoBO
+    {
+        private readonly ClasseDeProdutoDAO ClasseDeProdutoDAO;
+
+        public ClasseDeProdutoBO(ITransactionDB TransactionDB = null, DralaTraController Controller = null, int LimitResultados = 0)
+        {
+            ClasseDeProdutoDAO = new ClasseDeProdutoDAO(TransactionDB, Controller, LimitResultados);
+        }
+
+        public ClasseDeProduto Get(long IDClasseProduto)
+        {
+            return ClasseDeProdutoDAO.Get(IDClasseProduto);
+        }
+
+        public List<ClasseDeProduto> GetList(string IlikeNomeClasseProduto = null, int? Limit = null, long[] listaJaInseridos = null, bool VerificaGrupoEmpresarial = false, bool Ativas = true, long? IDClasseDeProduto = null)
+        {
+            return ClasseDeProdutoDAO.GetList(IlikeNomeClasseProduto, Limit, listaJaInseridos, VerificaGrupoEmpresarial, Ativas, IDClasseDeProduto);
+        }
+
+        public Task<List<ClasseDeProduto>> GetListAtivasByUsuarioAsync(long IDUsuario, string IlikeNomeClasseProduto = null)
+        {
+            return ClasseDeProdutoDAO.GetListAtivasByUsuarioAsync(IDUsuario, IlikeNomeClasseProduto);
+        }
+
+        public ClasseDeProduto GetByProduto(long IDProduto)
+        {
+            return ClasseDeProdutoDAO.GetByProduto(IDProduto);
+        }
+
+        public ClasseDeProduto GetClasseComSuperiores(int Nivel, long IDClasseDeProduto)
+        {
+            return ClasseDeProdutoDAO.GetClasseComSuperiores(Nivel, IDClasseDeProduto);
+        }
+
+        public List<ClasseDeProduto> GetListClasseDeProdutoInferior(long IDClasseDeProduto)
+        {
+            return ClasseDeProdutoDAO.GetListClasseDeProdutoInferior(IDClasseDeProduto);
+        }
+    }
+}

@@ -1,0 +1,29 @@
+using CRM.DAO;
+using CRM.DAO.dao;
+using CRM.DAO.interfaces;
+using CRM.Entidades.entidades;
+using System;
+using System.Collections.Generic;
+using System.Linq.Expressions;
+using System.Threading.Tasks;
+
+namespace CRM.Regras.regras
+{
+    /// <summary>
+    /// Rules over ConfiguradorAvaliacao: the reads and writes the screens make, through ConfiguradorAvaliacaoDAO.
+    /// </summary>
+    public partial class ConfiguradorAvaliacaoBO
+    {
+        private readonly ConfiguradorAvaliacaoDAO ConfiguradorAvaliacaoDAO;
+
+        public ConfiguradorAvaliacaoBO(ITransactionDB TransactionDB = null, DralaTraController Controller = null)
+        {
+            ConfiguradorAvaliacaoDAO = new ConfiguradorAvaliacaoDAO(TransactionDB, Controller);
+        }
+
+        public Task<ConfiguradorAvaliacao> GetAsync(long IDConfiguradorAvaliacao)
+        {
+            return ConfiguradorAvaliacaoDAO.GetAsync(IDConfiguradorAvaliacao);
+        }
+    }
+}

@@ -1,0 +1,29 @@
+using CRM.DAO;
+using CRM.DAO.dao;
+using CRM.DAO.interfaces;
+using CRM.Entidades.entidades;
+using System;
+using System.Collections.Generic;
+using System.Linq.Expressions;
+using System.Threading.Tasks;
+
+namespace CRM.Regras.regras
+{
+    /// <summary>
+    /// Rules over ConfiguradorLead: the reads and writes the screens make, through ConfiguradorLeadDAO.
+    /// </summary>
+    public partial class ConfiguradorLeadBO
+    {
+        private readonly ConfiguradorLeadDAO ConfiguradorLeadDAO;
+
+        public ConfiguradorLeadBO(ITransactionDB TransactionDB = null, DralaTraController Controller = null)
+        {
+            ConfiguradorLeadDAO = new ConfiguradorLeadDAO(TransactionDB, Controller);
+        }
+
+        public ConfiguradorLead GetByIDGrupoEmpresarial(long IDGrupoEmpresarial)
+        {
+            return ConfiguradorLeadDAO.GetByIDGrupoEmpresarial(IDGrupoEmpresarial);
+        }
+    }
+}

@@ -1,0 +1,28 @@
+using CRM.DAO;
+using CRM.DAO.dao;
+using CRM.DAO.interfaces;
+using System;
+using System.Collections.Generic;
+using System.Linq.Expressions;
+using System.Threading.Tasks;
+
+namespace CRM.Regras.regras
+{
+    /// <summary>
+    /// Rules over ContratoMonitoramentoTalhaoFisico: the reads and writes the screens make, through ContratoMonitoramentoTalhaoFisicoDAO.
+    /// </summary>
+    public partial class ContratoMonitoramentoTalhaoFisicoBO
+    {
+        private readonly ContratoMonitoramentoTalhaoFisicoDAO ContratoMonitoramentoTalhaoFisicoDAO;
+
+        public ContratoMonitoramentoTalhaoFisicoBO(ITransactionDB TransactionDB = null, DralaTraController Controller = null)
+        {
+            ContratoMonitoramentoTalhaoFisicoDAO = new ContratoMonitoramentoTalhaoFisicoDAO(TransactionDB, Controller);
+        }
+
+        public Task<List<Entidades.entidades.ContratoMonitoramentoTalhaoFisico>> GetListPorParceiroSafraPropriedadeETalhaoFisicoAsync(long IDParceiro, long IDSafra, long IDPropriedade, long IDTalhaoFisico)
+        {
+            return ContratoMonitoramentoTalhaoFisicoDAO.GetListPorParceiroSafraPropriedadeETalhaoFisicoAsync(IDParceiro, IDSafra, IDPropriedade, IDTalhaoFisico);
+        }
+    }
+}

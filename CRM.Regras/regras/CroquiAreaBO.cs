@@ -1,0 +1,29 @@
+using CRM.DAO;
+using CRM.DAO.dao;
+using CRM.DAO.interfaces;
+using CRM.Entidades.entidades;
+using System;
+using System.Collections.Generic;
+using System.Linq.Expressions;
+using System.Threading.Tasks;
+
+namespace CRM.Regras.regras
+{
+    /// <summary>
+    /// Rules over Croquiarea: the reads and writes the screens make, through CroquiAreaDAO.
+    /// </summary>
+    public partial class CroquiAreaBO
+    {
+        private readonly CroquiAreaDAO CroquiAreaDAO;
+
+        public CroquiAreaBO(ITransactionDB TransactionDB = null, DralaTraController Controller = null)
+        {
+            CroquiAreaDAO = new CroquiAreaDAO(TransactionDB, Controller);
+        }
+
+        public Task<List<Croquiarea>> GetListAsync(bool SomenteAreasSemPropriedade)
+        {
+            return CroquiAreaDAO.GetListAsync(SomenteAreasSemPropriedade);
+        }
+    }
+}

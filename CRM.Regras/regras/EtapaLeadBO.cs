@@ -1,0 +1,35 @@
+using CRM.DAO;
+using CRM.DAO.dao;
+using CRM.DAO.interfaces;
+using CRM.DAO.utils;
+using CRM.Entidades.entidades;
+using System;
+using System.Collections.Generic;
+using System.Linq.Expressions;
+using System.Threading.Tasks;
+
+namespace CRM.Regras.regras
+{
+    /// <summary>
+    /// Rules over EtapaLead: the reads and writes the screens make, through EtapaLeadDAO.
+    /// </summary>
+    public partial class EtapaLeadBO
+    {
+        private readonly EtapaLeadDAO EtapaLeadDAO;
+
+        public EtapaLeadBO(ITransactionDB TransactionDB = null, DralaTraController Controller = null)
+        {
+            EtapaLeadDAO = new EtapaLeadDAO(TransactionDB, Controller);
+        }
+
+        public List<EtapaLead> GetList()
+        {
+            return EtapaLeadDAO.GetList();
+        }
+
+        public bool Remove(long ID)
+        {
+            return EtapaLeadDAO.Remove(ID);
+        }
+    }
+}

@@ -1,0 +1,70 @@
+using CRM.DAO;
+using CRM.DAO.dao;
+using CRM.DAO.interfaces;
+using CRM.Entidades.container;
+using CRM.Entidades.entidades;
+using System;
+using System.Collections.Generic;
+using System.Linq.Expressions;
+using System.Threading.Tasks;
+
+namespace CRM.Regras.regras
+{
+    /// <summary>
+    /// Rules over ContainerFluxoDeAtividadeAcompanhamentoAtividadeListagem: the reads and writes the screens make, through FluxoDeAtividadeAcompanhamentoAtividadeDAO.
+    /// </summary>
+    public partial class FluxoDeAtividadeAcompanhamentoAtividadeBO
+    {
+        private readonly FluxoDeAtividadeAcompanhamentoAtividadeDAO FluxoDeAtividadeAcompanhamentoAtividadeDAO;
+
+        public FluxoDeAtividadeAcompanhamentoAtividadeBO(ITransactionDB TransactionDB = null, DralaTraController Controller = null)
+        {
+            FluxoDeAtividadeAcompanhamentoAtividadeDAO = new FluxoDeAtividadeAcompanhamentoAtividadeDAO(TransactionDB, Controller);
+        }
+
+        public List<ContainerFluxoDeAtividadeAcompanhamentoAtividadeListagem> GetListPorAtividade(long? IDFluxoDeAtividadeAcompanhamento, string Tabela, string Chave , long? IDFluxoDeAtividade, long? IDFluxoDeAtividadeEtapa, long? IDPlantio, string TabelaAtividade = "")
+        {
+            return FluxoDeAtividadeAcompanhamentoAtividadeDAO.GetListPorAtividade(IDFluxoDeAtividadeAcompanhamento, Tabela, Chave, IDFluxoDeAtividade, IDFluxoDeAtividadeEtapa, IDPlantio, TabelaAtividade);
+        }
+
+        public List<ContainerFluxoDeAtividadeAcompanhamentoAreaPlantioListagem> GetListAreasPlantio(long IDFluxoDeAtividadeAcompanhamento)
+        {
+            return FluxoDeAtividadeAcompanhamentoAtividadeDAO.GetListAreasPlantio(IDFluxoDeAtividadeAcompanhamento);
+        }
+
+        public List<ContainerFluxoDeAtividadeAcompanhamentoAreaPlantioListagem> GetListPrePlantio(long IDFluxoDeAtividadeAcompanhamento, long IDFluxoDeAtividadeEtapa)
+        {
+            return FluxoDeAtividadeAcompanhamentoAtividadeDAO.GetListPrePlantio(IDFluxoDeAtividadeAcompanhamento, IDFluxoDeAtividadeEtapa);
+        }
+
+        public List<ContainerFluxoDeAtividadeAcompanhamentoAreaPlantioListagem> GetListVistoria(long IDFluxoDeAtividadeAcompanhamento, long IDFluxoDeAtividadeEtapa)
+        {
+            return FluxoDeAtividadeAcompanhamentoAtividadeDAO.GetListVistoria(IDFluxoDeAtividadeAcompanhamento, IDFluxoDeAtividadeEtapa);
+        }
+
+        public bool ExcluirVinculo(long ID, string Tabela)
+        {
+            return FluxoDeAtividadeAcompanhamentoAtividadeDAO.ExcluirVinculo(ID, Tabela);
+        }
+
+        public ContainerFluxoDeAtividadeAcompanhamentoAtividadeListagem GetVinculo(long IDFluxoDeAtividadeAcompanhamento, string Tabela, string Chave, long IDChave)
+        {
+            return FluxoDeAtividadeAcompanhamentoAtividadeDAO.GetVinculo(IDFluxoDeAtividadeAcompanhamento, Tabela, Chave, IDChave);
+        }
+
+        public ContainerFluxoDeAtividadeAcompanhamentoAtividadeListagem GetVinculoPorAtividade(string Tabela, string Chave, long IDChave)
+        {
+            return FluxoDeAtividadeAcompanhamentoAtividadeDAO.GetVinculoPorAtividade(Tabela, Chave, IDChave);
+        }
+
+        public List<ContainerFluxoDeAtividadeAcompanhamentoAtividadeListagem> GetAtividadesPorEtapaEAcompanhamento(long IDFluxoDeAtividadeAcompanhamento, long IDEtapa)
+        {
+            return FluxoDeAtividadeAcompanhamentoAtividadeDAO.GetAtividadesPorEtapaEAcompanhamento(IDFluxoDeAtividadeAcompanhamento, IDEtapa);
+        }
+
+        public List<ContainerFluxoDeAtividadeAcompanhamentoAreaPlantioListagem> GetListServico(long IDFluxoDeAtividadeAcompanhamento, long IDFluxoDeAtividadeEtapa)
+        {
+            return FluxoDeAtividadeAcompanhamentoAtividadeDAO.GetListServico(IDFluxoDeAtividadeAcompanhamento, IDFluxoDeAtividadeEtapa);
+        }
+    }
+}

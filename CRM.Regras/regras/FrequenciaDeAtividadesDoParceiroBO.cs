@@ -1,0 +1,29 @@
+using CRM.DAO;
+using CRM.DAO.dao;
+using CRM.DAO.interfaces;
+using CRM.Entidades.entidades;
+using System;
+using System.Collections.Generic;
+using System.Linq.Expressions;
+using System.Threading.Tasks;
+
+namespace CRM.Regras.regras
+{
+    /// <summary>
+    /// Rules over FrequenciaDeAtividadesDoParceiro: the reads and writes the screens make, through FrequenciaDeAtividadesDoParceiroDAO.
+    /// </summary>
+    public partial class FrequenciaDeAtividadesDoParceiroBO
+    {
+        private readonly FrequenciaDeAtividadesDoParceiroDAO FrequenciaDeAtividadesDoParceiroDAO;
+
+        public FrequenciaDeAtividadesDoParceiroBO(ITransactionDB TransactionDB = null, DralaTraController Controller = null)
+        {
+            FrequenciaDeAtividadesDoParceiroDAO = new FrequenciaDeAtividadesDoParceiroDAO(TransactionDB, Controller);
+        }
+
+        public Task Salvar(FrequenciaDeAtividadesDoParceiro FrequenciaDeAtividadesDoParceiro)
+        {
+            return FrequenciaDeAtividadesDoParceiroDAO.Salvar(FrequenciaDeAtividadesDoParceiro);
+        }
+    }
+}

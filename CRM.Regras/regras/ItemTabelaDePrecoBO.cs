@@ -1,0 +1,29 @@
+using CRM.DAO;
+using CRM.DAO.dao;
+using CRM.DAO.interfaces;
+using CRM.Entidades.entidades;
+using System;
+using System.Collections.Generic;
+using System.Linq.Expressions;
+using System.Threading.Tasks;
+
+namespace CRM.Regras.regras
+{
+    /// <summary>
+    /// Rules over ItemTabelaDePreco: the reads and writes the screens make, through ItemTabelaDePrecoDAO.
+    /// </summary>
+    public partial class ItemTabelaDePrecoBO
+    {
+        private readonly ItemTabelaDePrecoDAO ItemTabelaDePrecoDAO;
+
+        public ItemTabelaDePrecoBO(ITransactionDB TransactionDB = null, DralaTraController Controller = null)
+        {
+            ItemTabelaDePrecoDAO = new ItemTabelaDePrecoDAO(TransactionDB, Controller);
+        }
+
+        public Task<ItemTabelaDePreco> GetAsync(long IDItemTabelaDePreco)
+        {
+            return ItemTabelaDePrecoDAO.GetAsync(IDItemTabelaDePreco);
+        }
+    }
+}

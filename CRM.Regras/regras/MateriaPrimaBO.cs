@@ -1,0 +1,29 @@
+using CRM.DAO;
+using CRM.DAO.dao;
+using CRM.DAO.interfaces;
+using CRM.Entidades.entidades;
+using System;
+using System.Collections.Generic;
+using System.Linq.Expressions;
+using System.Threading.Tasks;
+
+namespace CRM.Regras.regras
+{
+    /// <summary>
+    /// Rules over MateriaPrima: the reads and writes the screens make, through MateriaPrimaDAO.
+    /// </summary>
+    public partial class MateriaPrimaBO
+    {
+        private readonly MateriaPrimaDAO MateriaPrimaDAO;
+
+        public MateriaPrimaBO(ITransactionDB TransactionDB = null, DralaTraController Controller = null)
+        {
+            MateriaPrimaDAO = new MateriaPrimaDAO(TransactionDB, Controller);
+        }
+
+        public Task<List<MateriaPrima>> GetMateriaPrimaFormuladorAsync(long IDLinhaProduto, bool granulados, bool farelados, bool semGranul, bool fonteN, bool fonteP, bool fonteK, bool micronutrientes)
+        {
+            return MateriaPrimaDAO.GetMateriaPrimaFormuladorAsync(IDLinhaProduto, granulados, farelados, semGranul, fonteN, fonteP, fonteK, micronutrientes);
+        }
+    }
+}

@@ -1,0 +1,29 @@
+using CRM.DAO;
+using CRM.DAO.dao;
+using CRM.DAO.interfaces;
+using CRM.Entidades.entidades;
+using System;
+using System.Collections.Generic;
+using System.Linq.Expressions;
+using System.Threading.Tasks;
+
+namespace CRM.Regras.regras
+{
+    /// <summary>
+    /// Rules over Notificacao: the reads and writes the screens make, through NotificacaoDAO.
+    /// </summary>
+    public partial class NotificacaoBO
+    {
+        private readonly NotificacaoDAO NotificacaoDAO;
+
+        public NotificacaoBO(ITransactionDB TransactionDB = null, DralaTraController Controller = null)
+        {
+            NotificacaoDAO = new NotificacaoDAO(TransactionDB, Controller);
+        }
+
+        public Task<List<Notificacao>> GetNotificacaoAsync(long IDUsuario)
+        {
+            return NotificacaoDAO.GetNotificacaoAsync(IDUsuario);
+        }
+    }
+}

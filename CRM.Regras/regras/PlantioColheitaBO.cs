@@ -1,0 +1,61 @@
+using CRM.DAO;
+using CRM.DAO.dao;
+using CRM.DAO.interfaces;
+using CRM.Entidades.container;
+using CRM.Entidades.entidades;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Linq.Expressions;
+using System.Threading.Tasks;
+
+namespace CRM.Regras.regras
+{
+    /// <summary>
+    /// Rules over Plantiocolheita: the reads and writes the screens make, through PlantioColheitaDAO.
+    /// </summary>
+    public partial class PlantioColheitaBO
+    {
+        private readonly PlantioColheitaDAO PlantioColheitaDAO;
+
+        public PlantioColheitaBO(ITransactionDB TransactionDB = null, DralaTraController Controller = null)
+        {
+            PlantioColheitaDAO = new PlantioColheitaDAO(TransactionDB, Controller);
+        }
+
+        public Task<Plantiocolheita> GetAsync(long IDPlantioColheita)
+        {
+            return PlantioColheitaDAO.GetAsync(IDPlantioColheita);
+        }
+
+        public Task<decimal> GetAreaDoPlantioChaveAsync(long IDVinculoImobiliario, long IDSafra, long? IDVariedade, long? IDTalhaoFisico = null)
+        {
+            return PlantioColheitaDAO.GetAreaDoPlantioChaveAsync(IDVinculoImobiliario, IDSafra, IDVariedade, IDTalhaoFisico);
+        }
+
+        public Task<decimal?> GetAreaPlantioPorTalhaoFisicoAsync(long IDTalhaoFisico, long IDSafra, long? IDVariedade)
+        {
+            return PlantioColheitaDAO.GetAreaPlantioPorTalhaoFisicoAsync(IDTalhaoFisico, IDSafra, IDVariedade);
+        }
+
+        public decimal GetAreaPlanoPorIDTalhao(long IDTalhao)
+        {
+            return PlantioColheitaDAO.GetAreaPlanoPorIDTalhao(IDTalhao);
+        }
+
+        public Task<decimal> GetAreaDaPropriedadeChaveAsync(long IDVinculoImobiliario, long IDTalhaoFisico)
+        {
+            return PlantioColheitaDAO.GetAreaDaPropriedadeChaveAsync(IDVinculoImobiliario, IDTalhaoFisico);
+        }
+
+        public List<ContainerSOLMERAPlantio> GetSOLMERAPlantio(long IDPlantio)
+        {
+            return PlantioColheitaDAO.GetSOLMERAPlantio(IDPlantio);
+        }
+
+        public List<ContainerSOLMERAColheita> GetSOLMERAColheita(long IDColheita)
+        {
+            return PlantioColheitaDAO.GetSOLMERAColheita(IDColheita);
+        }
+    }
+}

@@ -1,0 +1,39 @@
+using CRM.DAO;
+using CRM.DAO.dao;
+using CRM.DAO.interfaces;
+using CRM.Entidades.entidades;
+using System;
+using System.Collections.Generic;
+using System.Linq.Expressions;
+using System.Threading.Tasks;
+
+namespace CRM.Regras.regras
+{
+    /// <summary>
+    /// Rules over PlantioColheitaImagem: the reads and writes the screens make, through PlantioColheitaImagemDAO.
+    /// </summary>
+    public partial class PlantioColheitaImagemBO
+    {
+        private readonly PlantioColheitaImagemDAO PlantioColheitaImagemDAO;
+
+        public PlantioColheitaImagemBO(ITransactionDB TransactionDB = null, DralaTraController Controller = null)
+        {
+            PlantioColheitaImagemDAO = new PlantioColheitaImagemDAO(TransactionDB, Controller);
+        }
+
+        public PlantioColheitaImagem Get(long? IDPlantioColheitaImagem = null)
+        {
+            return PlantioColheitaImagemDAO.Get(IDPlantioColheitaImagem);
+        }
+
+        public void Salvar(PlantioColheitaImagem PlantioColheitaImagem)
+        {
+            PlantioColheitaImagemDAO.Salvar(PlantioColheitaImagem);
+        }
+
+        public void Excluir(long IDPlantioColheitaImagem)
+        {
+            PlantioColheitaImagemDAO.Excluir(IDPlantioColheitaImagem);
+        }
+    }
+}

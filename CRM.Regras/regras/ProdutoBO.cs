@@ -1,0 +1,89 @@
+using CRM.DAO;
+using CRM.DAO.contexto;
+using CRM.DAO.dao;
+using CRM.DAO.interfaces;
+using CRM.Entidades;
+using CRM.Entidades.container;
+using CRM.Entidades.entidades;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Linq.Expressions;
+using System.Resources;
+using System.Threading.Tasks;
+
+namespace CRM.Regras.regras
+{
+    /// <summary>
+    /// Rules over Produto: the reads and writes the screens make, through ProdutoDAO.
+    /// </summary>
+    public partial class ProdutoBO
+    {
+        private readonly ProdutoDAO ProdutoDAO;
+
+        public ProdutoBO(ITransactionDB TransactionDB = null, DralaTraController Controller = null, int LimitResultados = 0)
+        {
+            ProdutoDAO = new ProdutoDAO(TransactionDB, Controller, LimitResultados);
+        }
+
+        public List<Produto> GetProdutoCampoDemonstrativo(long? IDClasseDeProduto, string q = "", bool SomenteProdutosDoConfigurador = false, int limit = 50)
+        {
+            return ProdutoDAO.GetProdutoCampoDemonstrativo(IDClasseDeProduto, q, SomenteProdutosDoConfigurador, limit);
+        }
+
+        public List<Produto> GetProdutoSilagem()
+        {
+            return ProdutoDAO.GetProdutoSilagem();
+        }
+
+        public Task<Produto> GetProdutoSilagemAsync(Int64 idProduto)
+        {
+            return ProdutoDAO.GetProdutoSilagemAsync(idProduto);
+        }
+
+        public Task<Produto> GetProdutoPreSecadoAsync(Int64 idProduto)
+        {
+            return ProdutoDAO.GetProdutoPreSecadoAsync(idProduto);
+        }
+
+        public List<Produto> GetProdutoRacao()
+        {
+            return ProdutoDAO.GetProdutoRacao();
+        }
+
+        public List<Produto> GetProdutoFeno()
+        {
+            return ProdutoDAO.GetProdutoFeno();
+        }
+
+        public List<Produto> GetProdutoPreSecado()
+        {
+            return ProdutoDAO.GetProdutoPreSecado();
+        }
+
+        public Task<Produto> GetProdutoRacaoAsync(Int64 idProduto)
+        {
+            return ProdutoDAO.GetProdutoRacaoAsync(idProduto);
+        }
+
+        public Task<Produto> GetProdutoFenoAsync(Int64 idProduto)
+        {
+            return ProdutoDAO.GetProdutoFenoAsync(idProduto);
+        }
+
+        public List<Produto> GetListIDsByIDsRegistrante(List<long> IDsRegistrantes)
+        {
+            return ProdutoDAO.GetListIDsByIDsRegistrante(IDsRegistrantes);
+        }
+
+        public List<Produto> GetListProdutosSolicitacaoReembolso(long IDUsuario, long IDFilial, string Pesquisa)
+        {
+            return ProdutoDAO.GetListProdutosSolicitacaoReembolso(IDUsuario, IDFilial, Pesquisa);
+        }
+
+        public Task<List<Produto>> GetListProdutoConcorrenteAsync(long IDFilial, string ilike = "", long? IDEmpresaConcorrente = null)
+        {
+            return ProdutoDAO.GetListProdutoConcorrenteAsync(IDFilial, ilike, IDEmpresaConcorrente);
+        }
+    }
+}

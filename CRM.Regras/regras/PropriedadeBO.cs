@@ -1,0 +1,54 @@
+using CRM.DAO;
+using CRM.DAO.dao;
+using CRM.DAO.interfaces;
+using CRM.DAO.utils.Attributes;
+using CRM.Entidades.container;
+using CRM.Entidades.container.PlanejadorDeAtividades;
+using CRM.Entidades.entidades;
+using DCEnums = CRM.DAO.utils.DCEnums;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Linq.Expressions;
+using System.Threading.Tasks;
+
+namespace CRM.Regras.regras
+{
+    /// <summary>
+    /// Rules over Propriedade: the reads and writes the screens make, through PropriedadeDAO.
+    /// </summary>
+    public partial class PropriedadeBO
+    {
+        private readonly PropriedadeDAO PropriedadeDAO;
+
+        public PropriedadeBO(ITransactionDB TransactionDB = null, DralaTraController Controller = null)
+        {
+            PropriedadeDAO = new PropriedadeDAO(TransactionDB, Controller);
+        }
+
+        public Propriedade Get(long IDPropriedade)
+        {
+            return PropriedadeDAO.Get(IDPropriedade);
+        }
+
+        public System.Threading.Tasks.Task<Propriedade> GetAsync(long IDPropriedade)
+        {
+            return PropriedadeDAO.GetAsync(IDPropriedade);
+        }
+
+        public System.Threading.Tasks.Task<Propriedade> GetPorDescricaoAsync(string descricao)
+        {
+            return PropriedadeDAO.GetPorDescricaoAsync(descricao);
+        }
+
+        public List<Propriedade> GetListPorParceiro(long IDParceiro, long? IDPropriedade, bool apenasLocaisAtivos = true, bool apenasLocaisDoUsuarioContexto = true, bool arrendamentoOuPosseVigentes = false, bool IncluirParceiroSuperior = true)
+        {
+            return PropriedadeDAO.GetListPorParceiro(IDParceiro, IDPropriedade, apenasLocaisAtivos, apenasLocaisDoUsuarioContexto, arrendamentoOuPosseVigentes, IncluirParceiroSuperior);
+        }
+
+        public System.Threading.Tasks.Task<List<Propriedade>> GetListPorParceiroAsync(long IDParceiro, long? IDPropriedade, bool apenasLocaisAtivos = true, bool apenasLocaisDoUsuarioContexto = true, bool arrendamentoOuPosseVigentes = false, bool IncluirParceiroSuperior = true, long? idLocal = -1)
+        {
+            return PropriedadeDAO.GetListPorParceiroAsync(IDParceiro, IDPropriedade, apenasLocaisAtivos, apenasLocaisDoUsuarioContexto, arrendamentoOuPosseVigentes, IncluirParceiroSuperior, idLocal);
+        }
+    }
+}

@@ -1,0 +1,35 @@
+using CRM.DAO;
+using CRM.DAO.dao;
+using CRM.DAO.interfaces;
+using CRM.Entidades.entidades;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Linq.Expressions;
+using System.Threading.Tasks;
+
+namespace CRM.Regras.regras
+{
+    /// <summary>
+    /// Rules over PropriedadePonto: the reads and writes the screens make, through PropriedadePontoDAO.
+    /// </summary>
+    public partial class PropriedadePontoBO
+    {
+        private readonly PropriedadePontoDAO PropriedadePontoDAO;
+
+        public PropriedadePontoBO(ITransactionDB TransactionDB = null, DralaTraController Controller = null)
+        {
+            PropriedadePontoDAO = new PropriedadePontoDAO(TransactionDB, Controller);
+        }
+
+        public Task<List<PropriedadePonto>> GetListPorPropriedadeAsync(long IDPropriedade, long? IDTalhaoFisico = null)
+        {
+            return PropriedadePontoDAO.GetListPorPropriedadeAsync(IDPropriedade, IDTalhaoFisico);
+        }
+
+        public Task<List<PropriedadePonto>> GetListPorTalhaoFisicoAsync(long IDTalhaoFisico)
+        {
+            return PropriedadePontoDAO.GetListPorTalhaoFisicoAsync(IDTalhaoFisico);
+        }
+    }
+}

@@ -1,0 +1,34 @@
+using CRM.DAO;
+using CRM.DAO.dao;
+using CRM.DAO.interfaces;
+using CRM.Entidades.entidades;
+using System;
+using System.Collections.Generic;
+using System.Linq.Expressions;
+using System.Threading.Tasks;
+
+namespace CRM.Regras.regras
+{
+    /// <summary>
+    /// Rules over Receita: the reads and writes the screens make, through ReceitaDAO.
+    /// </summary>
+    public partial class ReceitaBO
+    {
+        private readonly ReceitaDAO ReceitaDAO;
+
+        public ReceitaBO(ITransactionDB TransactionDB = null, DralaTraController Controller = null, int LimitResultados = 0)
+        {
+            ReceitaDAO = new ReceitaDAO(TransactionDB, Controller, LimitResultados);
+        }
+
+        public List<Receita> GetListByParceiro(long IDParceiro)
+        {
+            return ReceitaDAO.GetListByParceiro(IDParceiro);
+        }
+
+        public void Remover(long IDReceita)
+        {
+            ReceitaDAO.Remover(IDReceita);
+        }
+    }
+}

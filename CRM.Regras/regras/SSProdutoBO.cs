@@ -1,0 +1,34 @@
+using CRM.DAO;
+using CRM.DAO.dao;
+using CRM.DAO.interfaces;
+using CRM.Entidades.entidades;
+using System;
+using System.Collections.Generic;
+using System.Linq.Expressions;
+using System.Threading.Tasks;
+
+namespace CRM.Regras.regras
+{
+    /// <summary>
+    /// Rules over SSProduto: the reads and writes the screens make, through SSProdutoDAO.
+    /// </summary>
+    public partial class SSProdutoBO
+    {
+        private readonly SSProdutoDAO SSProdutoDAO;
+
+        public SSProdutoBO(ITransactionDB TransactionDB = null, DralaTraController Controller = null)
+        {
+            SSProdutoDAO = new SSProdutoDAO(TransactionDB, Controller);
+        }
+
+        public Task<SSProduto> GetAsync(long IDSSProduto)
+        {
+            return SSProdutoDAO.GetAsync(IDSSProduto);
+        }
+
+        public Task<List<SSProduto>> GetListBySSSolicitacaoAsync(long IDSSSolicitacao)
+        {
+            return SSProdutoDAO.GetListBySSSolicitacaoAsync(IDSSSolicitacao);
+        }
+    }
+}

@@ -1,0 +1,29 @@
+using CRM.DAO;
+using CRM.DAO.dao;
+using CRM.DAO.interfaces;
+using CRM.Entidades.entidades;
+using System;
+using System.Collections.Generic;
+using System.Linq.Expressions;
+using System.Threading.Tasks;
+
+namespace CRM.Regras.regras
+{
+    /// <summary>
+    /// Rules over Viagem: the reads and writes the screens make, through ViagemDAO.
+    /// </summary>
+    public partial class ViagemBO
+    {
+        private readonly ViagemDAO ViagemDAO;
+
+        public ViagemBO(ITransactionDB TransactionDB = null, DralaTraController Controller = null)
+        {
+            ViagemDAO = new ViagemDAO(TransactionDB, Controller);
+        }
+
+        public Task<List<Viagem>> GetViagensComDespesasSemAnexoObrigatorioAsync(bool filtraUsuario = true, bool filtraDataSaida = true, bool dataChegadaIsNull = true)
+        {
+            return ViagemDAO.GetViagensComDespesasSemAnexoObrigatorioAsync(filtraUsuario, filtraDataSaida, dataChegadaIsNull);
+        }
+    }
+}

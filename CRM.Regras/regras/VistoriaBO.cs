@@ -1,0 +1,36 @@
+using CRM.DAO;
+using CRM.DAO.dao;
+using CRM.DAO.interfaces;
+using CRM.Entidades.container;
+using CRM.Entidades.entidades;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Linq.Expressions;
+using System.Threading.Tasks;
+
+namespace CRM.Regras.regras
+{
+    /// <summary>
+    /// Rules over Vistoria: the reads and writes the screens make, through VistoriaDAO.
+    /// </summary>
+    public partial class VistoriaBO
+    {
+        private readonly VistoriaDAO VistoriaDAO;
+
+        public VistoriaBO(ITransactionDB TransactionDB = null, DralaTraController Controller = null)
+        {
+            VistoriaDAO = new VistoriaDAO(TransactionDB, Controller);
+        }
+
+        public bool ChecarVistoria(long IDSafra, long? IDVinculoImobiliario, long? IDTalhaofisico)
+        {
+            return VistoriaDAO.ChecarVistoria(IDSafra, IDVinculoImobiliario, IDTalhaofisico);
+        }
+
+        public List<ContainerSOLMERAVistoria> GetSOLMERAVistoria(long IDVistoria)
+        {
+            return VistoriaDAO.GetSOLMERAVistoria(IDVistoria);
+        }
+    }
+}

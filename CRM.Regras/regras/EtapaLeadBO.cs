@@ -26,10 +26,5 @@ namespace CRM.Regras.regras
         {
             return EtapaLeadDAO.GetList();
         }
-
-        public bool Remove(long ID)
-        {
-            return EtapaLeadDAO.Remove(ID);
-        }
     }
 }

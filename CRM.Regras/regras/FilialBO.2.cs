@@ -1,0 +1,54 @@
+using CRM.DAO;
+using CRM.DAO.dao;
+using CRM.Entidades.entidades;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+
+namespace CRM.Regras.regras
+{
+    public partial class FilialBO
+    {
+        /// <summary>
+        /// The branch; with CarregarLocal, also its address (Local), as the reports print it.
+        /// </summary>
+        public Filial Get(long IDFilial, bool CarregarLocal)
+        {
+            var Filial = FilialDAO.Get(IDFilial);
+            if (CarregarLocal && Filial != null)
+                Filial.LocalEntidade = GetLocalCompleto(Filial.IDLocal);
+            return Filial;
+        }
+
+        public async Task<Filial> GetAsync(long IDFilial, bool CarregarLocal)
+        {
+            var Filial = await FilialDAO.GetAsync(IDFilial);
+            if (CarregarLocal && Filial != null)
+                Filial.LocalEntidade = GetLocalCompleto(Filial.IDLocal);
+            return Filial;
+        }
+
+        /// <summary>
+        /// The branch the session is working in.
+        /// </summary>
+        public Task<Filial> GetFilialContextoAsync()
+        {
+            return FilialDAO.GetAsync(Contexto.Instance.IDFilial);
+        }
+
+        /// <summary>
+        /// The user's branches; with ConsiderarPerfilAcessoFilial only those his branch access
+        /// profile also allows.
+        /// </summary>
+        public List<Filial> GetFiliaisVinculadasAoUsuario(long IDUsuario, bool ConsiderarPerfilAcessoFilial)
+        {
+            return ConsiderarPerfilAcessoFilial
+                ? FilialDAO.GetFiliaisVinculadasAoUsuarioEPerfilAcessoFilial(IDUsuario)
+                : FilialDAO.GetFiliaisVinculadasAoUsuario(IDUsuario);
+        }
+
+        private Local GetLocalCompleto(long IDLocal)
+        {
+            return new LocalDAO(FilialDAO.TransactionDB, FilialDAO.Controller).GetPorID(IDLocal);
+        }
+    }
+}

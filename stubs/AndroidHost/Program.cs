@@ -123,7 +123,10 @@ namespace AndroidHost
                         break;
                     }
                 case "type": Type(Arg(parts, 1), string.Join(" ", parts.Skip(2))); break;
-                case "pick": Pick(Find(Arg(parts, 1)), Arg(parts, 2)); break;
+                case "pick":
+                    if (Arg(parts, 1) == "tabs") (Device.Current ?? throw new InvalidOperationException("no activity")).ActionBar.SetSelectedNavigationItem(int.Parse(Arg(parts, 2)));
+                    else Pick(Find(Arg(parts, 1)), Arg(parts, 2));
+                    break;
                 case "dialog": PressDialog(string.Join(" ", parts.Skip(1))); break;
                 case "menu": PickMenu(Arg(parts, 1)); break;
                 case "back": Back(); break;

@@ -1,0 +1,96 @@
+using CRM.DAO.dao;
+using CRM.DAO.utils;
+using CRM.Entidades.entidades;
+using CRM.Regras.exception;
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+
+namespace CRM.Regras.regras
+{
+    public partial class PVPedidoBO
+    {
+        private const int CasasDecimaisPadrao = 2;
+
+        public Task<PVPedido> GetAsync(long IDPVPedido)
+        {
+            return PVPedidoDAO.GetNewAsync(IDPVPedido);
+        }
+
+        /// <summary>
+        /// An order can be closed only with at least one item saved.
+        /// </summary>
+        public async Task ValidarExistsItens(long IDPVPedido)
+        {
+            if (!await new PVPedidoItemDAO(PVPedidoDAO.TransactionDB, PVPedidoDAO.Controller).GetExistsByPedido(IDPVPedido))
+                throw new RegraNegocioException("O pedido não possui itens.");
+        }
+
+        /// <summary>
+        /// A replacement order (in memory) can be closed only with at least one item chosen for
+        /// replacement.
+        /// </summary>
+        public void ValidarExistsItensSubstituicaoSelecionados(PVPedido PVPedido)
+        {
+            if (PVPedido.ItensSelecionadosSubstituicao == null || PVPedido.ItensSelecionadosSubstituicao.Count == 0)
+                throw new RegraNegocioException("Nenhum item selecionado para substituição.");
+        }
+
+        /// <summary>
+        /// With PEDIDOVENDA_HABILITAR_OBRIGATORIEDADE_OBSERVACAO on, the order's note must be
+        /// filled in with at least PEDIDOVENDA_QUANTIDADE_MINIMA_OBSERVACAO characters.
+        /// </summary>
+        public void ValidarPedidoObservacao(PVPedido PVPedido)
+        {
+            var Configuracoes = new ConfiguracoesDAO(PVPedidoDAO.TransactionDB, PVPedidoDAO.Controller);
+            if (!Configuracoes.GetConfiguracaoBool(DCConfiguracao.PEDIDOVENDA_HABILITAR_OBRIGATORIEDADE_OBSERVACAO))
+                return;
+            int.TryParse(Configuracoes.GetValorConfiguracao(DCConfiguracao.PEDIDOVENDA_QUANTIDADE_MINIMA_OBSERVACAO), out int Minimo);
+            var Observacao = (PVPedido.Observacao ?? "").Trim();
+            if (Observacao.Length == 0 || Observacao.Length < Minimo)
+                throw new RegraNegocioException(Minimo > 0
+                    ? $"A observação do pedido é obrigatória e deve ter no mínimo {Minimo} caracteres."
+                    : "A observação do pedido é obrigatória.");
+        }
+
+        /// <summary>
+        /// Decimal places of the order's values (CONFIG_MONETARIA_CASAS_DECIMAIS_PEDIDO, else
+        /// CONFIG_MONETARIA_CASAS_DECIMAIS, else 2).
+        /// </summary>
+        public int GetQuantidadeCasasDecimais()
+        {
+            return GetCasasDecimais(DCConfiguracao.CONFIG_MONETARIA_CASAS_DECIMAIS_PEDIDO, DCConfiguracao.CONFIG_MONETARIA_CASAS_DECIMAIS);
+        }
+
+        /// <summary>
+        /// Decimal places of the order's percentages (CONFIG_MONETARIA_CASAS_DECIMAIS_FORCADEVENDAS_PERCENTUAL,
+        /// else 2).
+        /// </summary>
+        public int GetQuantidadeCasasDecimaisPercentual()
+        {
+            return GetCasasDecimais(DCConfiguracao.CONFIG_MONETARIA_CASAS_DECIMAIS_FORCADEVENDAS_PERCENTUAL);
+        }
+
+        private int GetCasasDecimais(params string[] Chaves)
+        {
+            var Configuracoes = new ConfiguracoesDAO(PVPedidoDAO.TransactionDB, PVPedidoDAO.Controller);
+            foreach (var Chave in Chaves)
+            {
+                if (int.TryParse(Configuracoes.GetValorConfiguracao(Chave), out int Casas) && Casas >= 0)
+                    return Casas;
+            }
+            return CasasDecimaisPadrao;
+        }
+
+        /// <summary>
+        /// A replacement order moves on the date of the order it replaces.
+        /// </summary>
+        public async Task<DateTime> GetDataMovimentoPedidoSubstituicaoAsync(long IDPVPedidoOrigem)
+        {
+            var Origem = await PVPedidoDAO.GetNewAsync(IDPVPedidoOrigem);
+            if (Origem == null)
+                throw new RegraNegocioException("Pedido de origem da substituição não encontrado.");
+            return Origem.DataMovimento;
+        }
+    }
+}

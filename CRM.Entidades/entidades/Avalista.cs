@@ -31,9 +31,10 @@ namespace CRM.Entidades.entidades
         [Column("REGIMECASAMENTODESCRICAO")]
         public string RegimeCasamentoDescricao { get; set; }
         [Column("SITUACAO")]
-        public int Situacao { get; set; }
-        [Column("SITUACAODESCRICAO")]
-        public int SituacaoDescricao { get; set; }
+        public StatusEnum Situacao { get; set; }
+        [NotMapped]
+        public string SituacaoDescricao => Situacao.GetEnumDescription();
+
         [NotMapped]
         public string Telefone { get; set; }
         [Column("TIPOPESSOA")]

@@ -22,7 +22,7 @@ namespace CRM.Entidades.entidades
         [Column("EXIBIRINFORMACOESCOMPLEMENTARESDANOTAFISCAL")]
         public ExibirInformacoesComplementaresDaNotaFiscal ExibirInformacoesComplementaresDaNotaFiscal { get; set; }
         [Column("EXIBIRLIMITEDECREDITO")]
-        public bool ExibirLimiteDeCredito { get; set; }
+        public EXIBIR_LIMITE_CREDITO ExibirLimiteDeCredito { get; set; }
         [Column("EXIBIRPORCENTAGEMDESCONTOMAXIMO_CONSULTAPRECOESTOQUE")]
         public bool ExibirPorcentagemDescontoMaximo_ConsultaPrecoEstoque { get; set; }
         [Column("EXIBIRPRODUTOOUDESCRICAO_CONSULTAPRECOESTOQUE")]
@@ -40,7 +40,7 @@ namespace CRM.Entidades.entidades
         [Column("EXIBIRSALDODISPONIVELFISICO_CONSULTAPRECOESTOQUE")]
         public bool ExibirSaldoDisponivelFisico_ConsultaPrecoEstoque { get; set; }
         [Column("EXIBIRSEMAFOROPOR")]
-        public bool? ExibirSemaforoPor { get; set; }
+        public ExibirSemaforoPor? ExibirSemaforoPor { get; set; }
         [Column("EXIBIRTABELADEPRECO_CONSULTAPRECOESTOQUE")]
         public bool ExibirTabelaDePreco_ConsultaPrecoEstoque { get; set; }
         [Column("EXIBIRVALORUNITARIONAOSOCIO")]

@@ -11,9 +11,7 @@ namespace CRM.Entidades.entidades
     [Table("DCTABLENAME")]
     public class DCTableName : ISQLiteEntity
     {
-        [Key] [Column("IDDCTABLENAME")]
-        public long IDDCTableName { get; set; }
-        [Column("IDTABLE")]
+        [Key] [Column("IDTABLE")]
         public long IdTable { get; set; }
         [Column("LASTDELETETIMESTAMP")]
         public DateTime? LastDeleteTimestamp { get; set; }

@@ -4,17 +4,20 @@ using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
+    /// <summary>
+    /// Range of record ids the server gave this device and the last one used (client database only, not synced).
+    /// </summary>
     [Table("DRALATRA")]
-    public class DralaTra : SyncEntity
+    public class DralaTra : ISQLiteEntity
     {
         [Key] [Column("IDDRALATRA")]
-        public long IDDralaTra { get; set; }
+        public long? IDDralaTra { get; set; }
         [Column("FINALATUAL")]
-        public long FinalAtual { get; set; }
+        public int? FinalAtual { get; set; }
         [Column("FINALPROX")]
-        public long? FinalProx { get; set; }
+        public int? FinalProx { get; set; }
         [Column("INICIOATUAL")]
-        public long? InicioAtual { get; set; }
+        public int? InicioAtual { get; set; }
         [Column("INICIOPROX")]
         public int? InicioProx { get; set; }
         [Column("SEQUENCIA")]
@@ -24,6 +27,6 @@ namespace CRM.Entidades.entidades
         [Column("SOLICITARFAIXA")]
         public string Solicitarfaixa { get; set; }
         [Column("ULTIMASEQUENCIA")]
-        public long Ultimasequencia { get; set; }
+        public int? Ultimasequencia { get; set; }
     }
 }

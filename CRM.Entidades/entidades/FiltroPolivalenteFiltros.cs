@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.enums;
 using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
@@ -15,10 +16,10 @@ namespace CRM.Entidades.entidades
         [Column("DADONUMERICO")]
         public string DadoNumerico { get; set; }
         [Column("DADOREFERENTE")]
-        public string DadoReferente { get; set; }
+        public FiltroPolivalenteDadoReferenteEnum DadoReferente { get; set; }
         [NotMapped]
         public List<FiltroPolivalenteFiltrosDadoSeletor> FiltroPolivalenteFiltrosDadoSeletorList { get; set; }
         [Column("OPERADOR")]
-        public string Operador { get; set; }
+        public FiltroPolivalenteOperadorEnum Operador { get; set; }
     }
 }

@@ -1,8 +1,10 @@
+using CRM.Entidades.enums;
+
 namespace CRM.Entidades.entidades
 {
     public class FluxoDeAtividadeAcompanhamentoAtividade
     {
-        public string Atividade { get; set; }
+        public FluxoDeAtividadeEtapaAtividadeAtividade Atividade { get; set; }
         public string Chave { get; set; }
         public long IDChave { get; set; }
         public long IDFluxoDeAtividadeAcompanhamento { get; set; }
@@ -11,7 +13,7 @@ namespace CRM.Entidades.entidades
         public long? IDTalhaoFisico { get; set; }
         public long IDVariedade { get; set; }
         public long IDVinculoImobiliario { get; set; }
-        public string Modulo { get; set; }
+        public FluxoDeAtividadeEtapaAtividadeModulo Modulo { get; set; }
         public string Tabela { get; set; }
     }
 }

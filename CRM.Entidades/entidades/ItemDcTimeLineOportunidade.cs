@@ -1,3 +1,5 @@
+using CRM.Entidades.enums;
+
 namespace CRM.Entidades.entidades
 {
     public class ItemDcTimeLineOportunidade
@@ -6,7 +8,7 @@ namespace CRM.Entidades.entidades
         public string IdObjeto { get; set; }
         public long IdOrigem { get; set; }
         public string ObjetoOrigem { get; set; }
-        public string Operacao { get; set; }
+        public TipoOporacaoOportunidadeTimeLineEnum Operacao { get; set; }
         public string Titulo { get; set; }
         public string ValorAtual { get; set; }
     }

@@ -11,7 +11,7 @@ namespace CRM.Entidades.entidades
         [Key] [Column("IDKPI")]
         public long IDKPI { get; set; }
         [Column("IDCATEGORIAABAS")]
-        public long IDCategoriaAbas { get; set; }
+        public CategoriaWidgetAbas IDCategoriaAbas { get; set; }
         [Column("IDCONFIGURADORDEWIDGETSKPI")]
         public long? IDConfiguradorDeWidgetsKPI { get; set; }
         [Column("IDKPIPK")]

@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.enums;
 using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
@@ -21,6 +22,6 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public long IDTalhaoFisico { get; set; }
         [Column("STATUS")]
-        public int Status { get; set; }
+        public MapaSolicitacaoStatus Status { get; set; }
     }
 }

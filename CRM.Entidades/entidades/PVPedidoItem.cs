@@ -113,7 +113,7 @@ namespace CRM.Entidades.entidades
         [Column("FRETEMODALIDADECOBRANCA")]
         public PVFreteModalidade FreteModalidadeCobranca { get; set; }
         [Column("FRETETIPO")]
-        public string FreteTipo { get; set; }
+        public PVFreteTipo? FreteTipo { get; set; }
         [Column("FRETEVALOR")]
         public decimal? FreteValor { get; set; }
         [Column("FRETEVALORPORUNIDADENEGOCIADO")]
@@ -315,7 +315,7 @@ namespace CRM.Entidades.entidades
         [Column("SALDOQUANTIDADESUBSTITUICAO")]
         public decimal? Saldoquantidadesubstituicao { get; set; }
         [NotMapped]
-        public int Situacao { get; set; }
+        public PVPedidoSituacao Situacao { get; set; }
         [Column("SITUACAOERP")]
         public int SituacaoERP { get; set; }
         [NotMapped]

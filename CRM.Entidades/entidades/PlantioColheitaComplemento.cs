@@ -25,11 +25,11 @@ namespace CRM.Entidades.entidades
         [Column("IDSTAND")]
         public long? IDStand { get; set; }
         [Column("IRRIGADO")]
-        public string Irrigado { get; set; }
+        public int Irrigado { get; set; }
         [Column("PLANTASPORMETRO")]
         public decimal? PlantasPorMetro { get; set; }
         [Column("POSSUISEGURO")]
-        public bool PossuiSeguro { get; set; }
+        public int PossuiSeguro { get; set; }
         [Column("SEMEADURA")]
         public decimal? Semeadura { get; set; }
         [Column("SEMENTESPORMETRO")]

@@ -23,6 +23,6 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public string ParceiroNome { get; set; }
         [Column("CHECK")]
-        public string check { get; set; }
+        public bool check { get; set; }
     }
 }

@@ -105,7 +105,7 @@ namespace CRM.Entidades.entidades
         [Column("RESULTADOFINAL")]
         public CampoDemonstrativoResultadoFinal? ResultadoFinal { get; set; }
         [NotMapped]
-        public string Safra { get; set; }
+        public long Safra { get; set; }
         [NotMapped]
         public Safra SafraEntidade { get; set; }
         [Column("SITUACAO")]
@@ -119,7 +119,7 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public Tipodeplantio TipoDePlantioEntidade { get; set; }
         [NotMapped]
-        public string UnidadeDeMedida { get; set; }
+        public long UnidadeDeMedida { get; set; }
         [NotMapped]
         public UnidadeDeMedida UnidadeDeMedidaEspacamentoEntidade { get; set; }
         [NotMapped]

@@ -27,6 +27,8 @@ namespace CRM.Entidades.entidades
         public long? IDGrupoEmpresarial { get; set; }
         [Column("ICONE")]
         public string Icone { get; set; }
+        [Column("INFORMARDATAENTREGAMANUAL")]
+        public string InformarDataEntregaManual { get; set; }
         [Column("MAQUINARIO")]
         public string Maquinario { get; set; }
         [NotMapped]
@@ -41,5 +43,7 @@ namespace CRM.Entidades.entidades
         public decimal? Quantidadepadraoultimaatualizacao { get; set; }
         [Column("SOLICITAPAGADORTRANSFERENCIADOCUMENTAL")]
         public bool SolicitaPagadorTransferenciaDocumental { get; set; }
+        [NotMapped]
+        public string Superiores { get; set; }
     }
 }

@@ -9,5 +9,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONDICOESGERAISPRODUTO")]
         public long IDCondicoesGeraisProduto { get; set; }
+        [Column("CONDICOESGERAISDEVENDAPRODUTO")]
+        public string CondicoesGeraisDeVendaProduto { get; set; }
+        [NotMapped]
+        public long IDProduto { get; set; }
     }
 }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using CRM.Entidades.sincronizador;
@@ -15,5 +16,11 @@ namespace CRM.Entidades.entidades
         public long? IDFilial { get; set; }
         [Column("IDTIPOAVALIACAO")]
         public long? IDTipoAvaliacao { get; set; }
+        [NotMapped]
+        public List<object> ListConfiguradorAvaliacaoComercialFilialUsuario { get; set; }
+        [NotMapped]
+        public List<object> ListConfiguradorAvaliacaoFinanceiraFilialUsuario { get; set; }
+        [NotMapped]
+        public List<object> ListConfiguradorAvaliacaoTecnicaFilialUsuario { get; set; }
     }
 }

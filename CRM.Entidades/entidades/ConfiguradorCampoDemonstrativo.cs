@@ -54,7 +54,7 @@ namespace CRM.Entidades.entidades
         [Column("INFORMARPRODUTOECONCORRENTE")]
         public InformarProdutoEConcorrenteEnum InformarProdutoEConcorrente { get; set; }
         [Column("INSERCAOIMAGENS")]
-        public string InsercaoImagens { get; set; }
+        public bool InsercaoImagens { get; set; }
         [Column("JUSTIFICATIVADAAREA")]
         public bool JustificativaDaArea { get; set; }
         [NotMapped]

@@ -9,6 +9,8 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFIGURADORCLASSEDESERVICO")]
         public long IDConfiguradorClasseDeServico { get; set; }
+        [Column("EXIBIRCLASSEDESERVICONOSERVICOATENDIMENTO")]
+        public int ExibirClasseDeServicoNoServicoAtendimento { get; set; }
         [Column("IDGRUPOEMPRESARIAL")]
         public long? IDGrupoEmpresarial { get; set; }
     }

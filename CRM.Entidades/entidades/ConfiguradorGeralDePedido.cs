@@ -129,6 +129,8 @@ namespace CRM.Entidades.entidades
         public bool UtilizaSemaforoIndicativoMargem { get; set; }
         [Column("UTILIZARCENTRODISTRIBUICAO")]
         public UTILIZAR_CENTRO_DISTRIBUICAO UtilizarCentroDistribuicao { get; set; }
+        [Column("UTILIZARTIPOAVALISTA")]
+        public CRM.Entidades.enums.TipoAvalistaEnum UtilizarTipoAvalista { get; set; }
         [Column("UTILIZARTIPOFRETEPOR")]
         public ConfiguradorGeralDePedidoTipoFreteEnum UtilizarTipoFretePor { get; set; }
         [Column("VALIDARCOLETAASSINATURA")]

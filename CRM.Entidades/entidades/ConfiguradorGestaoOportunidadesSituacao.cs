@@ -9,5 +9,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFIGURADORGESTAOOPORTUNIDADESSITUACAO")]
         public long IDConfiguradorGestaoOportunidadesSituacao { get; set; }
+        [Column("PERMITEALTERARSITUACAOOG")]
+        public bool PermiteAlterarSituacaoOG { get; set; }
     }
 }

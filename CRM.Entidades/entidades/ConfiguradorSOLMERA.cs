@@ -17,6 +17,8 @@ namespace CRM.Entidades.entidades
         public bool ComunicaTodosSuperiores { get; set; }
         [NotMapped]
         public string Email { get; set; }
+        [Column("EXIBIRASSINATURASOLMERA")]
+        public bool ExibirAssinaturaSOLMERA { get; set; }
         [Column("LISTATIVIDADECULTURAEMAIL")]
         public string ListAtividadeCulturaEmail { get; set; }
         [Column("NOMENCLATURA")]

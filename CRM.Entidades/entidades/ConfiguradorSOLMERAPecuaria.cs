@@ -9,5 +9,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFIGURADORSOLMERAPECUARIA")]
         public long IDConfiguradorSOLMERAPecuaria { get; set; }
+        [Column("NOMENCLATURASOLMERAPECUARIA")]
+        public string NomenclaturaSOLMERAPecuaria { get; set; }
     }
 }

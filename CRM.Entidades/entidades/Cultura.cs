@@ -33,6 +33,8 @@ namespace CRM.Entidades.entidades
         public decimal? NomenclaturaAreaPlanoSafra { get; set; }
         [Column("PERENE")]
         public string Perene { get; set; }
+        [Column("PRODUTIVIDADEMEDIA")]
+        public decimal? ProdutividadeMedia { get; set; }
         [Column("VALORMEDIOMAQUINA")]
         public decimal? Valormediomaquina { get; set; }
     }

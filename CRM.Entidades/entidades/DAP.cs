@@ -19,7 +19,7 @@ namespace CRM.Entidades.entidades
         [Column("NUMERODECLARACAO")]
         public string NumeroDeclaracao { get; set; }
         [NotMapped]
-        public int Situacao { get; set; }
+        public string Situacao { get; set; }
         [Column("VENCIDO")]
         public bool Vencido { get; set; }
     }

@@ -15,5 +15,7 @@ namespace CRM.Entidades.entidades
         public long? IDGrupoEmpresarial { get; set; }
         [Column("IDPARCEIRO")]
         public long? IDParceiro { get; set; }
+        [Column("LOGOEMPRESA")]
+        public byte[] LogoEmpresa { get; set; }
     }
 }

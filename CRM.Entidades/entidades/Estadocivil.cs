@@ -8,7 +8,7 @@ namespace CRM.Entidades.entidades
     public class Estadocivil : SyncEntity
     {
         [Key] [Column("IDESTADOCIVIL")]
-        public long IDEstadoCivil { get; set; }
+        public long idestadocivil { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
         [Column("EC")]

@@ -18,7 +18,7 @@ namespace CRM.Entidades.entidades
         [Column("IDGRUPOEMPRESARIAL")]
         public long? IDGrupoEmpresarial { get; set; }
         [Column("MULTISELETORCHECKED")]
-        public string MultiSeletorChecked { get; set; }
+        public bool MultiSeletorChecked { get; set; }
         [Column("OBSERVACAO")]
         public string Observacao { get; set; }
         [Column("SIGLA")]

@@ -10,7 +10,7 @@ namespace CRM.Entidades.entidades
         [Key] [Column("IDETAPALEAD")]
         public long IDEtapaLead { get; set; }
         [Column("ATIVO")]
-        public bool? Ativo { get; set; }
+        public bool Ativo { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
         [Column("ORDEM")]

@@ -1,3 +1,4 @@
+using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using CRM.Entidades.sincronizador;
@@ -15,6 +16,8 @@ namespace CRM.Entidades.entidades
         public decimal AtendimentosComAtividade { get; set; }
         [Column("ATENDIMENTOSNAOCLIENTES")]
         public decimal AtendimentosNaoClientes { get; set; }
+        [Column("DATAREGISTRO")]
+        public DateTime DataRegistro { get; set; }
         [Column("IDUSUARIO")]
         public long? IDUsuario { get; set; }
     }

@@ -1,3 +1,4 @@
+using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using CRM.Entidades.sincronizador;
@@ -11,6 +12,8 @@ namespace CRM.Entidades.entidades
         public long IDKPIOportunidade { get; set; }
         [Column("DADOS_OPORTUNIDADES")]
         public decimal Dados_Oportunidades { get; set; }
+        [Column("DATAREGISTRO")]
+        public DateTime DataRegistro { get; set; }
         [Column("IDUSUARIO")]
         public long? IDUsuario { get; set; }
     }

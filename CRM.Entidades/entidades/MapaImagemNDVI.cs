@@ -17,6 +17,6 @@ namespace CRM.Entidades.entidades
         [Column("IDMAPASOLICITACAOIMAGEMNDVI")]
         public long IDMapaSolicitacaoImagemNDVI { get; set; }
         [NotMapped]
-        public string Imagem { get; set; }
+        public byte[] Imagem { get; set; }
     }
 }

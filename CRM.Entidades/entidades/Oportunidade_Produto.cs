@@ -27,7 +27,7 @@ namespace CRM.Entidades.entidades
         [Column("DESCRICAOMOTIVONAOFECHAMENTO")]
         public string DescricaoMotivoNaoFechamento { get; set; }
         [Column("GERARPEDIDO")]
-        public string GerarPedido { get; set; }
+        public bool GerarPedido { get; set; }
         [Column("IDAGENDA")]
         public long? IDAgenda { get; set; }
         [Column("IDCONTATO")]

@@ -28,6 +28,8 @@ namespace CRM.Entidades.entidades
         public PVExibirDataPrevisaoEntrega ExibirDataPrevisaoEntrega { get; set; }
         [Column("EXIBIRMENSAGEMCOTATEMPOREALPEDIDO")]
         public bool ExibirMensagemCotaTempoRealPedido { get; set; }
+        [Column("EXIBIRVALORFRETE")]
+        public bool ExibirValorFrete { get; set; }
         [Column("EXIBIRVALORES")]
         public bool ExibirValores { get; set; }
         [Column("FIXARCOTACAO")]
@@ -104,6 +106,8 @@ namespace CRM.Entidades.entidades
         public bool PermitirConversaoMoedaPedido { get; set; }
         [Column("PERMITIRPVPEDIDOITEMREPETIDO")]
         public bool PermitirPVPedidoItemRepetido { get; set; }
+        [Column("QUILOMETRAGEMTIPOFRETE")]
+        public string QuilometragemTipoFrete { get; set; }
         [NotMapped]
         public Regra RegraEntidade { get; set; }
         [Column("RESTRIGIRAPENASUMATABELADEPRECO")]

@@ -19,7 +19,7 @@ namespace CRM.Entidades.entidades
         [Column("ARMAZENAGEM")]
         public PVPedidoComOuSemArmazenagemEnum? Armazenagem { get; set; }
         [Column("ASSINATURA")]
-        public string Assinatura { get; set; }
+        public byte[] Assinatura { get; set; }
         [Column("ATENDIDO")]
         public string Atendido { get; set; }
         [NotMapped]

@@ -9,9 +9,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPARAMETRO")]
         public long idparametro { get; set; }
+        [NotMapped]
+        public string Descricao { get; set; }
         [Column("IDGRUPOPARAMETRO")]
         public long? IDGrupoparametro { get; set; }
         [Column("NOME")]
         public string Nome { get; set; }
+        [NotMapped]
+        public string Valor { get; set; }
     }
 }

@@ -84,6 +84,8 @@ namespace CRM.Entidades.entidades
         public string Instagram { get; set; }
         [Column("INTERCOOPERADO")]
         public bool? Intercooperado { get; set; }
+        [Column("LENGTH")]
+        public int Length { get; set; }
         [Column("LINKEDIN")]
         public string Linkedin { get; set; }
         [NotMapped]

@@ -55,7 +55,7 @@ namespace CRM.Entidades.entidades
         [Column("TIMEFUTEBOL")]
         public string TimeFutebol { get; set; }
         [NotMapped]
-        public int? TipoOrigemClienteOportunidade { get; set; }
+        public string TipoOrigemClienteOportunidade { get; set; }
         [NotMapped]
         public string UFNascimento { get; set; }
         [NotMapped]

@@ -31,6 +31,8 @@ namespace CRM.Entidades.entidades
         public DateTime? DataCadastro { get; set; }
         [Column("DATASYNC")]
         public DateTime DataSync { get; set; }
+        [NotMapped]
+        public string DescricaoLocal { get; set; }
         [Column("DISTANCIAFILIAL")]
         public decimal? Distanciafilial { get; set; }
         [NotMapped]

@@ -27,6 +27,6 @@ namespace CRM.Entidades.entidades
         [Column("PONTUACAO")]
         public string Pontuacao { get; set; }
         [Column("CHECK")]
-        public string check { get; set; }
+        public bool check { get; set; }
     }
 }

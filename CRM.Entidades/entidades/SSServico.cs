@@ -12,7 +12,7 @@ namespace CRM.Entidades.entidades
         [Key] [Column("IDSSSERVICO")]
         public long IDSSServico { get; set; }
         [NotMapped]
-        public string Assinatura { get; set; }
+        public byte[] Assinatura { get; set; }
         [Column("GERARAGENDA")]
         public string Geraragenda { get; set; }
         [Column("IDSSSOLICITACAO")]

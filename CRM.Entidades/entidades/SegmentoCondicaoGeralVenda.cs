@@ -9,6 +9,8 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDSEGMENTOCONDICAOGERALVENDA")]
         public long IDSegmentoCondicaoGeralVenda { get; set; }
+        [Column("CONDICOESGERAISPEDIDODEVENDA")]
+        public string CondicoesGeraisPedidoDeVenda { get; set; }
         [Column("IDCLASSEDEPRODUTO")]
         public long? IDClasseDeProduto { get; set; }
     }

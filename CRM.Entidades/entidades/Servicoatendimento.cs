@@ -19,10 +19,6 @@ namespace CRM.Entidades.entidades
         public long? IDOportunidade { get; set; }
         [Column("IDPROPRIEDADE")]
         public long? IDPropriedade { get; set; }
-        [Column("IDSAFRA")]
-        public long? IDSafra { get; set; }
-        [Column("IDSERVICO")]
-        public long? IDServico { get; set; }
         [Column("IDVINCULOIMOBILIARIO")]
         public long? IDVinculoImobiliario { get; set; }
         [Column("OBSERVACAO")]
@@ -35,7 +31,13 @@ namespace CRM.Entidades.entidades
         public decimal? Quilometragem { get; set; }
         [Column("SA")]
         public string Sa { get; set; }
+        [NotMapped]
+        public object SafraEntidadde { get; set; }
         [Column("TEMPO")]
         public string Tempo { get; set; }
+        [Column("IDSAFRA")]
+        public long idsafra { get; set; }
+        [Column("IDSERVICO")]
+        public long idservico { get; set; }
     }
 }

@@ -15,5 +15,7 @@ namespace CRM.Entidades.entidades
         public string Cliente { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
+        [Column("LEAD")]
+        public int Lead { get; set; }
     }
 }

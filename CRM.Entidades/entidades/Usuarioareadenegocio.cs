@@ -9,11 +9,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDUSUARIOAREADENEGOCIO")]
         public long IDUsuarioareadenegocio { get; set; }
-        [Column("IDAREADENEGOCIO")]
-        public long? IDAreaDeNegocio { get; set; }
         [Column("IDUSUARIO")]
         public long? IDUsuario { get; set; }
         [Column("UAN")]
         public string Uan { get; set; }
+        [Column("IDAREADENEGOCIO")]
+        public long idareadenegocio { get; set; }
     }
 }

@@ -32,8 +32,6 @@ namespace CRM.Entidades.entidades
         public string Fornecedorcombustivel { get; set; }
         [Column("IDPARCEIRO")]
         public long? IDParceiro { get; set; }
-        [Column("IDPROPRIEDADE")]
-        public long? IDPropriedade { get; set; }
         [Column("IDUNIDADEDEMEDIDA")]
         public long? IDUnidadeDeMedida { get; set; }
         [Column("NUMEROTANQUES")]
@@ -48,5 +46,7 @@ namespace CRM.Entidades.entidades
         public string Vi { get; set; }
         [Column("IDLOCAL")]
         public long idlocal { get; set; }
+        [Column("IDPROPRIEDADE")]
+        public long idpropriedade { get; set; }
     }
 }

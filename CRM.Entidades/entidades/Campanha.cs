@@ -19,7 +19,7 @@ namespace CRM.Entidades.entidades
         public long? IDGrupoEmpresarial { get; set; }
         [Column("TIPOCAMPANHA")]
         public TipoCampanha TipoCampanha { get; set; }
-        [Column("TIPOCAMPANHADESCRICAO")]
-        public int TipoCampanhaDescricao { get; set; }
+        [NotMapped]
+        public string TipoCampanhaDescricao { get; set; }
     }
 }

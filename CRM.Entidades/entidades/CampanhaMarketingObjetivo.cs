@@ -20,6 +20,6 @@ namespace CRM.Entidades.entidades
         [Column("TIPOOBJETIVOCAMPANHA")]
         public int TipoObjetivoCampanha { get; set; }
         [Column("TIPOOBJETIVOCAMPANHADESCRICAO")]
-        public int TipoObjetivoCampanhaDescricao { get; set; }
+        public string TipoObjetivoCampanhaDescricao { get; set; }
     }
 }

@@ -28,7 +28,7 @@ namespace CRM.Entidades.entidades
         [Column("ICONE")]
         public string Icone { get; set; }
         [Column("INFORMARDATAENTREGAMANUAL")]
-        public string InformarDataEntregaManual { get; set; }
+        public bool? InformarDataEntregaManual { get; set; }
         [Column("MAQUINARIO")]
         public string Maquinario { get; set; }
         [NotMapped]

@@ -13,14 +13,14 @@ namespace CRM.Entidades.entidades
         public long IDLead { get; set; }
         public long IDUsuario { get; set; }
         public string Icone { get; set; }
-        public long IdObjeto { get; set; }
+        public string IdObjeto { get; set; }
         public long IdOrigem { get; set; }
         public string NomeUsuario { get; set; }
         public object Opcoes { get; set; }
         public ItemDCTimeLine.TipoItemTimeLine Tipo { get; set; }
         public TipoOporacaoLeadTimeLineEnum? TipoOperacao { get; set; }
         public string Titulo { get; set; }
-        public decimal ValorAnterior { get; set; }
-        public decimal ValorAtual { get; set; }
+        public string ValorAnterior { get; set; }
+        public string ValorAtual { get; set; }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.enums;
 using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
@@ -15,14 +16,14 @@ namespace CRM.Entidades.entidades
         [Column("IDLEAD")]
         public long IDLead { get; set; }
         [Column("IDOBJETO")]
-        public long IDObjeto { get; set; }
+        public string IDObjeto { get; set; }
         [Column("IDUSUARIOCADASTRO")]
         public long IDUsuarioCadastro { get; set; }
         [Column("TIPOOPERACAO")]
-        public int TipoOperacao { get; set; }
+        public TipoOporacaoLeadTimeLineEnum TipoOperacao { get; set; }
         [Column("VALORANTERIOR")]
-        public decimal ValorAnterior { get; set; }
+        public string ValorAnterior { get; set; }
         [Column("VALORATUAL")]
-        public decimal ValorAtual { get; set; }
+        public string ValorAtual { get; set; }
     }
 }

@@ -5,6 +5,6 @@ namespace CRM.Entidades.entidades
     public class PVCampanhaTrocaItem
     {
         public long IDPVCampanhaTrocaItem { get; set; }
-        public List<object> PDCampanhaTrocaItemItemTroca { get; set; }
+        public List<PVCampanhaTrocaItemItemTroca> PDCampanhaTrocaItemItemTroca { get; set; }
     }
 }

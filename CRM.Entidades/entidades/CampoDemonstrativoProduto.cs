@@ -30,7 +30,7 @@ namespace CRM.Entidades.entidades
         [Column("IDPRODUTO")]
         public long? IDProduto { get; set; }
         [NotMapped]
-        public long IDUnidadeDeMedida { get; set; }
+        public long? IDUnidadeDeMedida { get; set; }
         [NotMapped]
         public long IDUsuarioCadastro { get; set; }
         [NotMapped]

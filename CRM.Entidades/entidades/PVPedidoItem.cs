@@ -193,7 +193,7 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public List<PVPedidoItemEntregaDetalhada> ListaPrevisaoEntregaDetalhada { get; set; }
         [NotMapped]
-        public Entrega LocalEntregaEntidade { get; set; }
+        public Local LocalEntregaEntidade { get; set; }
         [Column("MCM")]
         public string MCM { get; set; }
         [Column("MARGEMCLASSEDEPRODUTO")]

@@ -52,7 +52,7 @@ namespace CRM.Entidades.entidades
         [Column("IDREGISTRANTEMARCA")]
         public long? IDRegistranteMarca { get; set; }
         [Column("IDUNIDADEDEMEDIDA")]
-        public long IDUnidadeDeMedida { get; set; }
+        public long? IDUnidadeDeMedida { get; set; }
         [Column("IDUNIDADEDEMEDIDAVENDA")]
         public long? IDUnidadeDeMedidaVenda { get; set; }
         [NotMapped]

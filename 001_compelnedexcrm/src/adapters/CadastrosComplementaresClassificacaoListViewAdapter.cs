@@ -13,7 +13,7 @@ using com.pelnedex.crm.domain.referencia;
 using com.pelnedex.crm.utils.enuns;
 using System.Collections.Generic;
 using System.Linq;
-using Trdz.Commom;
+using Drarator.Commom;
 using CRM.Entidades.entidades;
 
 namespace com.pelnedex.crm.adapters

@@ -72,7 +72,7 @@ namespace com.pelnedex.crm.adapters
 			txtAreaTotal.Text = item.areaTotal != null ? $"{(item.areaTotal.Value).ToMetros()} {item.uma_sigla}" : null;
 			txtAreaCultivavel.Text = item.vi_areaCultivavel != null ? $"{(item.vi_areaCultivavel.Value).ToMetros()} {item.uma_sigla}" : null;
 			// A null IDPosse is shown as tenant and any value as owner.
-			txtProprietario.Text = item.IDPosse == null ? Trdz.Commom.TZ.TXT_ARRENDATARIO() : Trdz.Commom.TZ.TXT_PROPRIETARIO();
+			txtProprietario.Text = item.IDPosse == null ? Drarator.Commom.TZ.TXT_ARRENDATARIO() : Drarator.Commom.TZ.TXT_PROPRIETARIO();
 			// The location description is preferred; the address is used only when the description
 			// is null or empty.
 			txtLocalDaPropriedade.Text = !string.IsNullOrEmpty(item.LocalDescricao) ? item.LocalDescricao : item.LocalEndereco;

@@ -14,7 +14,7 @@ using com.pelnedex.crm.utils.enuns;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using Trdz.Commom;
+using Drarator.Commom;
 
 namespace com.pelnedex.crm.adapters
 {

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
-using Trdz.Commom;
+using Drarator.Commom;
 
 namespace com.pelnedex.crm.utils
 {

@@ -563,7 +563,7 @@ namespace com.pelnedex.crm.utils
             // The prefilled text is trimmed only on return, not on display.
             convertView.FindViewById<EditText>(Resource.Id.TXT_NomeArquivo).Text = valor;
 
-            alertBuilder.SetPositiveButton(Trdz.Commom.TZ.BTN_OK(), (sender, args) =>
+            alertBuilder.SetPositiveButton(Drarator.Commom.TZ.BTN_OK(), (sender, args) =>
             {
                 TextAreaResult result = new TextAreaResult();
 
@@ -577,7 +577,7 @@ namespace com.pelnedex.crm.utils
                 tcs.SetResult(result);
             });
 
-            alertBuilder.SetNegativeButton(Trdz.Commom.TZ.BTN_CANCELAR(), (sender, args) =>
+            alertBuilder.SetNegativeButton(Drarator.Commom.TZ.BTN_CANCELAR(), (sender, args) =>
             {
                 ((AlertDialog)sender).GetButton((int)DialogButtonType.Positive).Enabled = false;
 

@@ -12,7 +12,7 @@ using Android.Graphics;
 using System.Linq;
 using CRM.Regras.regras;
 using CRM.DAO;
-using Trdz.Commom;
+using Drarator.Commom;
 
 namespace com.pelnedex.crm.utils
 {

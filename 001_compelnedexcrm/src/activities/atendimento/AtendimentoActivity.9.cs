@@ -558,7 +558,7 @@ namespace com.pelnedex.crm.activities.atendimento
             {
                 abreConfirmacao(
                     Resource.String.atencao,
-                    Trdz.Commom.TZ.MSG_EXISTEMATENDIMENTOSEMABERTO(),
+                    Drarator.Commom.TZ.MSG_EXISTEMATENDIMENTOSEMABERTO(),
                     yesEvents: (s1, e1) =>
                     {
                         var intentAtendimentos = new Intent(this, typeof(AtendimentoActivity));
@@ -596,7 +596,7 @@ namespace com.pelnedex.crm.activities.atendimento
                 // Throws when idAtendimento is null because of the cast.
                 List<global::CRM.Entidades.entidades.Servicoatendimento> servicoAtendimentoParaCobranca = servicoAtendimentoBO.GetServicosComCobrancaPorAtendimento((long)idAtendimento);
                 if (servicoAtendimentoParaCobranca == null || servicoAtendimentoParaCobranca.Count == 0)
-                    throw new Exception(Trdz.Commom.TZ.MSG_NAOENCONTRADO_SERVICOCOBRANCA());
+                    throw new Exception(Drarator.Commom.TZ.MSG_NAOENCONTRADO_SERVICOCOBRANCA());
 
                 var pVPedidoBO = new PVPedidoBO();
                 await pVPedidoBO.CarregaPVPedidoPorServicoAtendimento(servicoAtendimentoParaCobranca.FirstOrDefault().idservicoatendimento, (long)idAtendimento);

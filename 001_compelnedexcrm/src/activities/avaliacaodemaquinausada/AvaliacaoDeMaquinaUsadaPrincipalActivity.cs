@@ -14,7 +14,7 @@ using CRM.Regras.exception;
 using CRM.Regras.regras;
 using System;
 using System.Collections.Generic;
-using Trdz.Commom;
+using Drarator.Commom;
 using Xamarin.Essentials;
 using static CRM.Entidades.TiposCampoProduto;
 

@@ -79,7 +79,7 @@ namespace com.pelnedex.crm.activities.campodemonstrativo
                                .Where(x => x.Nomenclatura == CRM.Entidades.enums.CampoDemonstrativoNomenclatura.ProdutoConcorrente)
                                .First()
                                .DescricaoNomenclatura
-                             : Trdz.Commom.TZ.TXT_APROVACAO_PRODUTOSCONCORRENTES();
+                             : Drarator.Commom.TZ.TXT_APROVACAO_PRODUTOSCONCORRENTES();
 
                 iMenu?.FindItem(Resource.Id.R_Menu_TH_Concorrente)
                      .SetTitle(title);
@@ -89,7 +89,7 @@ namespace com.pelnedex.crm.activities.campodemonstrativo
             {
                 var title = configuradorCampoDemonstrativoNomenclatura.Any(x => x.Nomenclatura == CRM.Entidades.enums.CampoDemonstrativoNomenclatura.Produto)
                              ? configuradorCampoDemonstrativoNomenclatura.Where(x => x.Nomenclatura == CRM.Entidades.enums.CampoDemonstrativoNomenclatura.Produto).First().DescricaoNomenclatura
-                             : Trdz.Commom.TZ.TXT_PRODUTO();
+                             : Drarator.Commom.TZ.TXT_PRODUTO();
 
                 iMenu?.FindItem(Resource.Id.R_Menu_TH_Produto)
                      .SetTitle(title);
@@ -99,7 +99,7 @@ namespace com.pelnedex.crm.activities.campodemonstrativo
             {
                 var title = configuradorCampoDemonstrativoNomenclatura.Any(x => x.Nomenclatura == CRM.Entidades.enums.CampoDemonstrativoNomenclatura.CampoDemonstrativoBotaoFinalizar)
                            ? configuradorCampoDemonstrativoNomenclatura.Where(x => x.Nomenclatura == CRM.Entidades.enums.CampoDemonstrativoNomenclatura.CampoDemonstrativoBotaoFinalizar).First().DescricaoNomenclatura
-                           : Trdz.Commom.TZ.TXT_CAMPODEMONSTRATIVO_BOTAOFINALIZAR();
+                           : Drarator.Commom.TZ.TXT_CAMPODEMONSTRATIVO_BOTAOFINALIZAR();
 
                 iMenu?.FindItem(Resource.Id.R_Menu_BotaoFinalizar)
                      .SetTitle(title);
@@ -166,7 +166,7 @@ namespace com.pelnedex.crm.activities.campodemonstrativo
             abreSeletorPopupLimitado(
                 !string.IsNullOrEmpty(CampoDemonstrativoController.ConfiguradorCampoDemonstrativo.CampoAdicionalUnidadeMedida.NomenclaturaCampo) ?
                     CampoDemonstrativoController.ConfiguradorCampoDemonstrativo.CampoAdicionalUnidadeMedida.NomenclaturaCampo
-                    : Trdz.Commom.TZ.MENU_UNIDADE_DE_MEDIDA()
+                    : Drarator.Commom.TZ.MENU_UNIDADE_DE_MEDIDA()
                     , listaUM
                     , (View)sender
                 , new EventHandler<AdapterView.ItemClickEventArgs>(async (s1, e1) =>
@@ -215,7 +215,7 @@ namespace com.pelnedex.crm.activities.campodemonstrativo
             abreSeletorPopupLimitado(
                     !string.IsNullOrEmpty(CampoDemonstrativoController.ConfiguradorCampoDemonstrativo.CampoAdicionalResultadoFinal.NomenclaturaCampo) ?
                         CampoDemonstrativoController.ConfiguradorCampoDemonstrativo.CampoAdicionalResultadoFinal.NomenclaturaCampo
-                        : Trdz.Commom.TZ.MENU_UNIDADE_DE_MEDIDA()
+                        : Drarator.Commom.TZ.MENU_UNIDADE_DE_MEDIDA()
                         , LstUnidadesDeMedida
                         , (View)sender
                         , new EventHandler<AdapterView.ItemClickEventArgs>(async (s1, e1) =>
@@ -454,7 +454,7 @@ namespace com.pelnedex.crm.activities.campodemonstrativo
             }
             else
             {
-                com.pelnedex.crm.arquitetura.cm.geral.DCUtils.MostraMensagem(string.Empty, Trdz.Commom.TZ.MSG_PREENCHAOCAMPO() + " " + Trdz.Commom.TZ.MENU_SAFRA(), com.pelnedex.crm.arquitetura.cm.geral.DCMessagePosition.bottom);
+                com.pelnedex.crm.arquitetura.cm.geral.DCUtils.MostraMensagem(string.Empty, Drarator.Commom.TZ.MSG_PREENCHAOCAMPO() + " " + Drarator.Commom.TZ.MENU_SAFRA(), com.pelnedex.crm.arquitetura.cm.geral.DCMessagePosition.bottom);
             }
         }
 

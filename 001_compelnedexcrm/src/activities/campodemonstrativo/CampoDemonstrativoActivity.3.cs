@@ -28,7 +28,7 @@ using CRM.Entidades.extensions;
 using CRM.Regras.regras;
 using CRM_Mobile.Data.regras;
 using Java.Net;
-using Trdz.Commom;
+using Drarator.Commom;
 using Xamarin.Essentials;
 using ConfiguradorCampoDemonstrativoRegiaoEnum = CRM.Entidades.enums.ConfiguradorCampoDemonstrativoRegiaoEnum;
 using Environment = Android.OS.Environment;
@@ -123,7 +123,7 @@ namespace com.pelnedex.crm.activities.campodemonstrativo
                     });
                     break;
                 case Resource.Id.m_Finalizar:
-                    abreConfirmacao(Resource.Style.SweetAlertTheme, CRM.DralaLinExtensions.TraduzirNomenclatura(Trdz.Commom.TZ.MSG_CAMPODEMONSTRATIVO_CONFIRMACAO_FINALIZAR(new String[] { CampoDemonstrativoController.CampoDemonstrativo.Codigo })), (s1, e1) =>
+                    abreConfirmacao(Resource.Style.SweetAlertTheme, CRM.DralaLinExtensions.TraduzirNomenclatura(Drarator.Commom.TZ.MSG_CAMPODEMONSTRATIVO_CONFIRMACAO_FINALIZAR(new String[] { CampoDemonstrativoController.CampoDemonstrativo.Codigo })), (s1, e1) =>
                     {
                         // A save with Finalizar=true; the record is finalized through the same
                         // save path.
@@ -161,7 +161,7 @@ namespace com.pelnedex.crm.activities.campodemonstrativo
                     });
                     break;
                 case Resource.Id.m_Cancelar:
-                    abreConfirmacao(Resource.Style.SweetAlertTheme, CRM.DralaLinExtensions.TraduzirNomenclatura(Trdz.Commom.TZ.MSG_CAMPODEMONSTRATIVO_CONFIRMACAO_CANCELAR(new String[] { CampoDemonstrativoController.CampoDemonstrativo.Codigo })), async (s1, e1) =>
+                    abreConfirmacao(Resource.Style.SweetAlertTheme, CRM.DralaLinExtensions.TraduzirNomenclatura(Drarator.Commom.TZ.MSG_CAMPODEMONSTRATIVO_CONFIRMACAO_CANCELAR(new String[] { CampoDemonstrativoController.CampoDemonstrativo.Codigo })), async (s1, e1) =>
                      {
                          // Asks for the cancellation reason. Backing out of that dialog aborts the
                          // whole cancel.
@@ -175,7 +175,7 @@ namespace com.pelnedex.crm.activities.campodemonstrativo
                              if (salvou)
                              {
                                  await new CampoDemonstrativoBO().CancelarAsync(CampoDemonstrativoController.CampoDemonstrativo.IDCampoDemonstrativo, result.Valor);
-                                 DCUtils.MostraMensagem(CRM.DralaLinExtensions.TraduzirNomenclatura(Trdz.Commom.TZ.MSG_CAMPODEMONSTRATIVO_CANCELAR_SUCESSO()));
+                                 DCUtils.MostraMensagem(CRM.DralaLinExtensions.TraduzirNomenclatura(Drarator.Commom.TZ.MSG_CAMPODEMONSTRATIVO_CANCELAR_SUCESSO()));
                                  this.Finish();
                              }
                          });
@@ -237,7 +237,7 @@ namespace com.pelnedex.crm.activities.campodemonstrativo
                         // the property's map in area mode.
                         if ((croqui is not null && croqui.Count > 0) && (croquiList is null || croquiList.Count == 0))
                         {
-                            this.abreConfirmacao(Resource.Style.SweetAlertTheme, Trdz.Commom.TZ.MSG_CAMPODEMONSTRATIVO_NOVOCROQUI(), (s1, e1) =>
+                            this.abreConfirmacao(Resource.Style.SweetAlertTheme, Drarator.Commom.TZ.MSG_CAMPODEMONSTRATIVO_NOVOCROQUI(), (s1, e1) =>
                             {
                                 intent = new Intent(this, typeof(CampoDemonstrativoColetaPontoCroquiActivity));
                                 intent.PutExtra("IDCampoDemonstrativo", CampoDemonstrativoController.CampoDemonstrativo.IDCampoDemonstrativo.ToString());
@@ -261,7 +261,7 @@ namespace com.pelnedex.crm.activities.campodemonstrativo
                             // view the existing ones.
                             if (croquiList is not null && croquiList.Count > 0)
                             {
-                                this.abreConfirmacao(Resource.Style.SweetAlertTheme, Trdz.Commom.TZ.MSG_CAMPODEMONSTRATIVO_NOVOCROQUI(), (s1, e1) =>
+                                this.abreConfirmacao(Resource.Style.SweetAlertTheme, Drarator.Commom.TZ.MSG_CAMPODEMONSTRATIVO_NOVOCROQUI(), (s1, e1) =>
                                 {
                                     intent = new Intent(this, typeof(CampoDemonstrativoColetaPontoCroquiActivity));
                                     intent.PutExtra("IDCampoDemonstrativo", CampoDemonstrativoController.CampoDemonstrativo.IDCampoDemonstrativo.ToString());
@@ -275,7 +275,7 @@ namespace com.pelnedex.crm.activities.campodemonstrativo
                             }
                             else
                             {
-                                this.abreConfirmacao(Resource.Style.SweetAlertTheme, Trdz.Commom.TZ.MSG_CAMPODEMONSTRATIVO_NAOEXISTECROQUI(), (s1, e1) =>
+                                this.abreConfirmacao(Resource.Style.SweetAlertTheme, Drarator.Commom.TZ.MSG_CAMPODEMONSTRATIVO_NAOEXISTECROQUI(), (s1, e1) =>
                                 {
                                     intent = new Intent(this, typeof(CampoDemonstrativoColetaPontoCroquiActivity));
                                     intent.PutExtra("IDCampoDemonstrativo", CampoDemonstrativoController.CampoDemonstrativo.IDCampoDemonstrativo.ToString());

@@ -23,7 +23,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Trdz.Commom;
+using Drarator.Commom;
 
 namespace com.pelnedex.crm.activities.campodemonstrativo
 {

@@ -22,7 +22,7 @@ using com.pelnedex.crm.products;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.componentes;
 using com.pelnedex.crm.arquitetura.cm.componentes;
-using Trdz.Commom;
+using Drarator.Commom;
 using Android.App;
 using Android.Content;
 using Android.Runtime;

@@ -35,7 +35,7 @@ using CRM.Entidades.DTO.CampoDemonstrativo;
 using CRM.Entidades.entidades;
 using CRM.Entidades.enums;
 using CRM.Regras.regras;
-using Trdz.Commom;
+using Drarator.Commom;
 using Android.Graphics.Drawables;
 using Square.Picasso;
 using DCArquiteturaComponents;

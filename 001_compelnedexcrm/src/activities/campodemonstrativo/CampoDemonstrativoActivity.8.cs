@@ -47,7 +47,7 @@ using HtmlAgilityPack;
 using com.pelnedex.crm.domain.configuradorNumeracaoAutomatica;
 using com.pelnedex.crm.domain.parceiroNegocio.Repo;
 using com.pelnedex.crm.arquitetura.repository.parceiroNegocio;
-using Trdz.Commom;
+using Drarator.Commom;
 using Msg = com.pelnedex.crm.arquitetura.cm.geral.DCUtils;
 
 namespace com.pelnedex.crm.activities.campodemonstrativo

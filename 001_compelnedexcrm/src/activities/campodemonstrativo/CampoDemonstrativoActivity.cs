@@ -13,7 +13,7 @@ using CRM.DAO;
 using CRM.DAO.interfaces;
 using CRM.Entidades.entidades;
 using CRM.Entidades.enums;
-using Trdz.Commom;
+using Drarator.Commom;
 using com.pelnedex.crm.activities.propriedade;
 
 namespace com.pelnedex.crm.activities.campodemonstrativo

@@ -22,7 +22,7 @@ using static com.pelnedex.crm.arquitetura.cm.geral.DCSwal.SwalEnums;
 using com.pelnedex.crm.arquitetura.cm.geral.mobileParams;
 using com.pelnedex.crm.utils.componentes;
 using static CRM.Regras.maps.ApiDeMapas;
-using Trdz.Commom;
+using Drarator.Commom;
 using static CRM.Entidades.entidades.CampoDemonstrativo;
 using CRM.ExtensionObjects;
 using CRM;

@@ -25,7 +25,7 @@ using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.adapters;
 using com.pelnedex.crm.utils.componentes;
 using SignaturePad;
-using Trdz.Commom;
+using Drarator.Commom;
 using Xamarin.Essentials;
 
 namespace com.pelnedex.crm.activities.campodemonstrativo

@@ -87,7 +87,7 @@ namespace com.pelnedex.crm.activities.clima
         /// The base constructor receives the localized menu title, which is also restored as the
         /// screen title when no property is selected.
         /// </summary>
-        public ClimaActivity() : base(Trdz.Commom.TZ.MENU_CLIMA())
+        public ClimaActivity() : base(Drarator.Commom.TZ.MENU_CLIMA())
         {
         }
 
@@ -119,7 +119,7 @@ namespace com.pelnedex.crm.activities.clima
             ts_1.SetContent(Resource.Id.Clima_1);
 
             var ts_1_tab = this.LayoutInflater.Inflate(Resource.Layout.clima_tab, null);
-            ts_1_tab.FindViewById<TextView>(Resource.Id.Clima_Tab_Text).Text = Trdz.Commom.TZ.TXT_HOJE();
+            ts_1_tab.FindViewById<TextView>(Resource.Id.Clima_Tab_Text).Text = Drarator.Commom.TZ.TXT_HOJE();
             ts_1.SetIndicator(ts_1_tab);
             tabs.AddTab(ts_1);
 
@@ -127,7 +127,7 @@ namespace com.pelnedex.crm.activities.clima
             ts_2.SetContent(Resource.Id.Clima_2);
 
             var ts_2_tab = this.LayoutInflater.Inflate(Resource.Layout.clima_tab, null);
-            ts_2_tab.FindViewById<TextView>(Resource.Id.Clima_Tab_Text).Text = Trdz.Commom.TZ.TXT_AMANHA();
+            ts_2_tab.FindViewById<TextView>(Resource.Id.Clima_Tab_Text).Text = Drarator.Commom.TZ.TXT_AMANHA();
             ts_2.SetIndicator(ts_2_tab);
             tabs.AddTab(ts_2);
 
@@ -135,7 +135,7 @@ namespace com.pelnedex.crm.activities.clima
             ts_3.SetContent(Resource.Id.Clima_3);
 
             var ts_3_tab = this.LayoutInflater.Inflate(Resource.Layout.clima_tab, null);
-            ts_3_tab.FindViewById<TextView>(Resource.Id.Clima_Tab_Text).Text = Trdz.Commom.TZ.TXT_7DIAS();
+            ts_3_tab.FindViewById<TextView>(Resource.Id.Clima_Tab_Text).Text = Drarator.Commom.TZ.TXT_7DIAS();
             ts_3.SetIndicator(ts_3_tab);
             tabs.AddTab(ts_3);
 
@@ -582,10 +582,10 @@ namespace com.pelnedex.crm.activities.clima
                     // localized error message.
                     if (!ContainerDadosClima.Preenchido)
                     {
-                        throw new Exception(Trdz.Commom.TZ.TXT_CLIMA_ERRO_RECUPERACAODEDADOSCLIMATICOS());
+                        throw new Exception(Drarator.Commom.TZ.TXT_CLIMA_ERRO_RECUPERACAODEDADOSCLIMATICOS());
                     }
 
-                    Title = Trdz.Commom.TZ.MENU_CLIMA();
+                    Title = Drarator.Commom.TZ.MENU_CLIMA();
 
                     FindViewById<TableLayout>(Resource.Id.Clima_Tl_SemPropriedade_Parent).Visibility = ViewStates.Visible;
                     FindViewById<TableLayout>(Resource.Id.Clima_Tl_ComPropriedade_Parent).Visibility = ViewStates.Gone;
@@ -614,7 +614,7 @@ namespace com.pelnedex.crm.activities.clima
                     ContainerDadosClima = GetDadosClimaticos(false);
                     if (!ContainerDadosClima.Preenchido)
                     {
-                        throw new Exception(Trdz.Commom.TZ.TXT_CLIMA_ERRO_RECUPERACAODEDADOSCLIMATICOS());
+                        throw new Exception(Drarator.Commom.TZ.TXT_CLIMA_ERRO_RECUPERACAODEDADOSCLIMATICOS());
                     }
 
                     // The title uses the partner's name, so a property selection assumes a partner
@@ -1017,7 +1017,7 @@ namespace com.pelnedex.crm.activities.clima
                             }
                             else
                             {
-                                DroidUtils.MostraMensagem(Trdz.Commom.TZ.TXT_CLIMA_AVISOSEMDADOS_PROPRIEDADE());
+                                DroidUtils.MostraMensagem(Drarator.Commom.TZ.TXT_CLIMA_AVISOSEMDADOS_PROPRIEDADE());
 
                                 // Without outlines the property's own coordinates are used first,
                                 // then its city's.

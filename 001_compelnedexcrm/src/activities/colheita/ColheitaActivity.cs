@@ -35,7 +35,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
-using Trdz.Commom;
+using Drarator.Commom;
 
 
 namespace com.pelnedex.crm.activities.colheita

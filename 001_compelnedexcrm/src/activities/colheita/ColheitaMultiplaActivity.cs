@@ -43,7 +43,7 @@ using OsmSharp.Math.Geo;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Trdz.Commom;
+using Drarator.Commom;
 using CRM.DAO;
 using CRM.Regras.regras;
 
@@ -86,7 +86,7 @@ namespace com.pelnedex.crm.activities.colheita
             }
             SetContentView(Resource.Layout.atividade_colheita_multipla);
             Title = this.Intent.GetStringExtra("DescricaoMenu");
-            ovLBL_ParceiroConcorrente.Text = Trdz.Commom.TZ.TXT_PARCEIRODESTINOCONCORRENTE();
+            ovLBL_ParceiroConcorrente.Text = Drarator.Commom.TZ.TXT_PARCEIRODESTINOCONCORRENTE();
 
             ovLV_Colheitas.OnItemClickListener = this;
             ovCB_SelecionarTodos.Click += SelecionarTodos;

@@ -12,7 +12,7 @@ using CRM.Entidades.entidades;
 using System.Linq;
 using Android.Content;
 using Android.Views;
-using Trdz.Commom;
+using Drarator.Commom;
 
 namespace com.pelnedex.crm.activities.colheita
 {

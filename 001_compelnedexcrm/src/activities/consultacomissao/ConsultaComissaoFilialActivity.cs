@@ -10,7 +10,7 @@ using com.pelnedex.crm.utils;
 using CRM.DAO;
 using CRM.Entidades.entidades;
 using CRM.Regras.regras;
-using Trdz.Commom;
+using Drarator.Commom;
 
 namespace com.pelnedex.crm.activities.consultacomissao
 {

@@ -17,7 +17,7 @@ using com.pelnedex.crm.arquitetura.repository.parceiro;
 using com.pelnedex.crm.arquitetura.repository.planodeinsumo;
 using com.pelnedex.crm.arquitetura.repository.planoplantio;
 using com.pelnedex.crm.arquitetura.repository.propriedade;
-using Trdz.Commom;
+using Drarator.Commom;
 using com.pelnedex.crm.arquitetura.regras.atendimento;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.contracts.consultaprodutor;

@@ -12,7 +12,7 @@ using CRM.Entidades.entidades;
 using CRM.Regras.regras;
 using com.pelnedex.crm.adapters.consultas;
 using com.pelnedex.crm.utils;
-using static Trdz.Commom.TZ;
+using static Drarator.Commom.TZ;
 
 namespace com.pelnedex.crm.activities.consultas
 {

@@ -45,7 +45,7 @@ namespace com.pelnedex.crm.activities.escoamentoProduto
 
         public IMenu iMenu;
 
-        public ConsultaEscoamentoParceiroActivity() : base(Trdz.Commom.TZ.MENU_ESCOAMENTO_DE_PRODUTOS())
+        public ConsultaEscoamentoParceiroActivity() : base(Drarator.Commom.TZ.MENU_ESCOAMENTO_DE_PRODUTOS())
 		{
 		}
 

@@ -16,7 +16,7 @@ using CRM.Regras.regras;
 
 using com.pelnedex.crm.activities.fichaColeta;
 
-using Trdz.Commom;
+using Drarator.Commom;
 using CRM.Entidades.enums;
 using CRM.Regras.exception;
 using com.pelnedex.crm.arquitetura.cm.geral;

@@ -56,7 +56,7 @@ namespace com.pelnedex.crm.activities.execucaodeservicos
         public ConfiguradorSolicitacaoServico ConfiguradorSolicitacaoServico { get; set; }
 
 
-        public ConsultaExecucaoDeServicosActivity():base(Trdz.Commom.TZ.MENU_EXECUCAODESERVICOS())
+        public ConsultaExecucaoDeServicosActivity():base(Drarator.Commom.TZ.MENU_EXECUCAODESERVICOS())
         {
         }
 
@@ -151,7 +151,7 @@ namespace com.pelnedex.crm.activities.execucaodeservicos
                 using (integrationView = inflater.Inflate(Resource.Layout.option_relatorio_execucaoservicos, null))
                 {
                     //Change the text for the menuButton
-                    integrationView.FindViewById<Button>(Resource.Id.btnMenu_integracionSetnAccount).Text = Trdz.Commom.TZ.BTN_RELATORIO_GERAR().ToUpper();
+                    integrationView.FindViewById<Button>(Resource.Id.btnMenu_integracionSetnAccount).Text = Drarator.Commom.TZ.BTN_RELATORIO_GERAR().ToUpper();
 
                     var builder = new AlertDialog.Builder(this);
                     builder.SetCancelable(true);
@@ -160,7 +160,7 @@ namespace com.pelnedex.crm.activities.execucaodeservicos
 
                     // The dialog shows only this button; the inflated layout is not attached to
                     // it.
-                    alertDialog.SetButton($"{Trdz.Commom.TZ.BTN_RELATORIO_GERAR().ToUpper()}", async (a, args) =>
+                    alertDialog.SetButton($"{Drarator.Commom.TZ.BTN_RELATORIO_GERAR().ToUpper()}", async (a, args) =>
                     {
                         // CriarRelatorio is async void and not awaited, so the dialog closes
                         // straight away while the report is still being built.
@@ -447,7 +447,7 @@ namespace com.pelnedex.crm.activities.execucaodeservicos
                     ovTXTTipoAtendimento.Click += async (sender, e) =>
                     {
                         this.abreSeletorPopupLimitado(
-                            titulo: Trdz.Commom.TZ.TXT_TIPODEATENDIMENTO(),
+                            titulo: Drarator.Commom.TZ.TXT_TIPODEATENDIMENTO(),
                             itens: await DroidUtils.EditText(new Func<Task<List<TipoDeAtendimento>>>(async () => await new TipoDeAtendimentoBO().GetByListTipoAtendimentoSSSolicitacaoAsync()), sender),
                             viewResult: (TextView)sender,
                             onClick: (s1, e1) =>
@@ -465,7 +465,7 @@ namespace com.pelnedex.crm.activities.execucaodeservicos
                     ovTXTServico.Click += async (sender, e) =>
                     {
                         this.abreSeletorPopup(
-                            titulo: Trdz.Commom.TZ.TXT_SERVICO(),
+                            titulo: Drarator.Commom.TZ.TXT_SERVICO(),
                             itens: await DroidUtils.EditText(new Func<Task<List<Servico>>>(async () => await new ServicoBO().GetByListServicoSSSolicitacaoAsync()), sender),
                             viewResult: (TextView)sender,
                             onClick: (s1, e1) =>
@@ -502,7 +502,7 @@ namespace com.pelnedex.crm.activities.execucaodeservicos
                     ovTXTPrioridade.Click += async (sender, e) =>
                     {
                         this.abreSeletorPopup(
-                            titulo: Trdz.Commom.TZ.TXT_PRIORIDADE(),
+                            titulo: Drarator.Commom.TZ.TXT_PRIORIDADE(),
                             itens: await DroidUtils.EditText(new Func<List<EnumValues>>(() => { return typeof(SSSolicitacao_Prioridade).ToList<SSSolicitacao_Prioridade>(); }), sender),
                             viewResult: (TextView)sender,
                             onClick: (s1, e1) =>
@@ -523,7 +523,7 @@ namespace com.pelnedex.crm.activities.execucaodeservicos
                     ovTXTMaqParada.Click += async (sender, e) =>
                     {
                         this.abreSeletorPopup(
-                            titulo: Trdz.Commom.TZ.TXT_MAQUINAPARADA(),
+                            titulo: Drarator.Commom.TZ.TXT_MAQUINAPARADA(),
                             itens: await DroidUtils.EditText(new Func<List<EnumValues>>(() => { return typeof(SSSolicitacao_Sim_Nao).ToList<SSSolicitacao_Sim_Nao>(); }), sender),
                             viewResult: (TextView)sender,
                             onClick: (s1, e1) =>
@@ -611,7 +611,7 @@ namespace com.pelnedex.crm.activities.execucaodeservicos
                             {
                                 // On a failed check the dialog is rebuilt from the shared filter,
                                 // so choices made in this dialog are lost and must be made again.
-                                Trdz.Commom.TZ.MSG_PREENCHACAMPOMAQUINAPARADA().MostraMensagem();
+                                Drarator.Commom.TZ.MSG_PREENCHACAMPOMAQUINAPARADA().MostraMensagem();
                                 alertDialog.Dismiss();
                                 AbrirFiltros();
                                 return;

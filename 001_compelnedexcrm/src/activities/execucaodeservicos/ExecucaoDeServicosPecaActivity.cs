@@ -28,7 +28,7 @@ using CRM.Entidades.regrasuteis;
 using CRM.Regras.regras;
 using Java.Lang;
 using Java.Util;
-using Trdz.Commom;
+using Drarator.Commom;
 using String = System.String;
 
 namespace com.pelnedex.crm.activities.execucaodeservicos
@@ -126,7 +126,7 @@ namespace com.pelnedex.crm.activities.execucaodeservicos
                     // A non-empty valorAtual left after a rejection is what makes SalvarSSProduto
                     // refuse to save.
                     ovTXT_Quantidade.Text = valorAtual;
-                    DroidUtils.MostraMensagem(Trdz.Commom.TZ.MSG_PEDIDO_QUANTIDADEDEVESERMULTIPLAFRACAO(ProdutoSelecionado.Descricao, ((decimal)ProdutoSelecionado.QuantidadeFracao).ToString("F2")));
+                    DroidUtils.MostraMensagem(Drarator.Commom.TZ.MSG_PEDIDO_QUANTIDADEDEVESERMULTIPLAFRACAO(ProdutoSelecionado.Descricao, ((decimal)ProdutoSelecionado.QuantidadeFracao).ToString("F2")));
 
                 }
                 else

@@ -1,4 +1,4 @@
-using Trdz.Commom;
+using Drarator.Commom;
 using Android.App;
 using Android.Graphics;
 using Android.OS;

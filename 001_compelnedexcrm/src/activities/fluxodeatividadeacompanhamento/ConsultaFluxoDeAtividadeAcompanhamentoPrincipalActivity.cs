@@ -325,7 +325,7 @@ namespace com.pelnedex.crm.activities.fluxodeatividadeacompanhamento
 						// because a new view is inflated on every call.
 						v.FindViewById<TextView>(Resource.Id.txtEstCultOpFiltro).Text += " *";
 
-						ovTXT_Parceiro.Text = Trdz.Commom.TZ.TXT_PARCEIRO().Traduz();
+						ovTXT_Parceiro.Text = Drarator.Commom.TZ.TXT_PARCEIRO().Traduz();
 
 						FormElements = el.ItensMenu(ln_00, okRemove: false, showLabel: false, fillHeight: false);
 						fv.PrepareValidation(FormElements, false);

@@ -222,8 +222,8 @@ namespace com.pelnedex.crm.activities.informacoesparceiro {
             ovLBL_DescricaoParceiro.Text = parceiro.Descricao; // Descrição do parceiro
             // tipoPessoa 1 means pessoa física; every other value is shown as pessoa jurídica and
             // takes the PJ branch below.
-            ovLBL_TipoPessoa.Text = parceiro.tipoPessoa == 1? Trdz.Commom.TZ.TXT_PESSOAFISICA(): Trdz.Commom.TZ.TXT_PESSOAJURIDICA(); // Tipo da pessoa
-            ovLBL_Status.Text = parceiro.ativo == 1 ? Trdz.Commom.TZ.TXT_ATIVO() : Trdz.Commom.TZ.TXT_INATIVO(); // Status do parceiro
+            ovLBL_TipoPessoa.Text = parceiro.tipoPessoa == 1? Drarator.Commom.TZ.TXT_PESSOAFISICA(): Drarator.Commom.TZ.TXT_PESSOAJURIDICA(); // Tipo da pessoa
+            ovLBL_Status.Text = parceiro.ativo == 1 ? Drarator.Commom.TZ.TXT_ATIVO() : Drarator.Commom.TZ.TXT_INATIVO(); // Status do parceiro
 
 
             //Local Padrão - Verifica se é para ocultar o container
@@ -284,7 +284,7 @@ namespace com.pelnedex.crm.activities.informacoesparceiro {
                 ovLBL_PF_CPF.Text = parceiro.pessoaFisica.cpf; // CPF da Pessoa Física
                 Label_CPF.Text = valorConfiguracao;
                 // Example: sexo 1 gives the male text, 0 the female text, and null or 2 give "".
-                ovLBL_PF_Sexo.Text = parceiro.pessoaFisica.sexo == fs ? Trdz.Commom.TZ.TXT_SEXO_MASCULINO_PESSOA() : parceiro.pessoaFisica.sexo == 0 ? Trdz.Commom.TZ.TXT_SEXO_FEMININO_PESSOA() : ""; // Sexo da pessoa
+                ovLBL_PF_Sexo.Text = parceiro.pessoaFisica.sexo == fs ? Drarator.Commom.TZ.TXT_SEXO_MASCULINO_PESSOA() : parceiro.pessoaFisica.sexo == 0 ? Drarator.Commom.TZ.TXT_SEXO_FEMININO_PESSOA() : ""; // Sexo da pessoa
                 ovLBL_PF_EstadoCivil.Text = parceiro.pessoaFisica.estadoCivil; // Estado Civil da pessoa
                 ovLBL_PF_OrigemCadastro.Text = parceiro.pessoaFisica.TipoOrigemClienteOportunidade; // Origem do cadastro da pessoa Física
 
@@ -293,7 +293,7 @@ namespace com.pelnedex.crm.activities.informacoesparceiro {
                 ovLBL_PF_Nacionalidade.Text = parceiro.pessoaFisica.paisNacionalidade; // Nacionalidade da Pessoa
                 // Setting Text to null shows an empty field.
                 ovLBL_PF_DataNascimento.Text = parceiro.pessoaFisica.datanascimento == null ? null : parceiro.pessoaFisica.datanascimento.Value.ToShortDateString(); // Data de nascimento da pessoa
-                ovLBL_PF_PessoaPubExp.Text = parceiro.pessoaFisica.PessoaPoliticamenteExposta == 1 ? Trdz.Commom.TZ.TXT_SIM() : Trdz.Commom.TZ.TXT_NAO(); // ENUM: SIM OU NÃO
+                ovLBL_PF_PessoaPubExp.Text = parceiro.pessoaFisica.PessoaPoliticamenteExposta == 1 ? Drarator.Commom.TZ.TXT_SIM() : Drarator.Commom.TZ.TXT_NAO(); // ENUM: SIM OU NÃO
 
                 ovLBL_PF_CedulaIdentidade.Text = parceiro.pessoaFisica.rg; // Número da cédula de identidade
 
@@ -394,9 +394,9 @@ namespace com.pelnedex.crm.activities.informacoesparceiro {
                     AdicionaDivisao(Container);
                     // Email and phone values are styled blue and made tappable. An empty value is
                     // still added as a tappable row, and its handler then does nothing.
-                    AdicionaLinha(Container, Trdz.Commom.TZ.TXT_EMAIL(), item.email ?? "", Resource.Style.InformacoesParceiro_CampoValor, CampoEmail: true, DestacaCor: true);
-                    AdicionaLinha(Container, Trdz.Commom.TZ.TXT_TELEFONE(), item.telefone ?? "", Resource.Style.InformacoesParceiro_CampoValor, CampoTelefone: true, DestacaCor: true);
-                    AdicionaLinha(Container, Trdz.Commom.TZ.TXT_CELULAR(), item.celular ?? "", Resource.Style.InformacoesParceiro_CampoValor, CampoTelefone: true, DestacaCor: true);
+                    AdicionaLinha(Container, Drarator.Commom.TZ.TXT_EMAIL(), item.email ?? "", Resource.Style.InformacoesParceiro_CampoValor, CampoEmail: true, DestacaCor: true);
+                    AdicionaLinha(Container, Drarator.Commom.TZ.TXT_TELEFONE(), item.telefone ?? "", Resource.Style.InformacoesParceiro_CampoValor, CampoTelefone: true, DestacaCor: true);
+                    AdicionaLinha(Container, Drarator.Commom.TZ.TXT_CELULAR(), item.celular ?? "", Resource.Style.InformacoesParceiro_CampoValor, CampoTelefone: true, DestacaCor: true);
                    
                     AdicionaDivisao(Container);
                     // An empty row with SetMinHeigth works as a short vertical spacer between
@@ -427,10 +427,10 @@ namespace com.pelnedex.crm.activities.informacoesparceiro {
                     AdicionaDivisao(Container);
                     // Missing city or state leave only the " /" separator, for example "Campinas
                     // /" when the state is absent.
-                    AdicionaLinha(Container, Trdz.Commom.TZ.TXT_CIDADE(), local.CidadeEntidade?.Descricao + " /" + local.CidadeEntidade?.UnidadefederativaEntidade?.Sigla, Resource.Style.InformacoesParceiro_CampoValor);
-                    AdicionaLinha(Container, Trdz.Commom.TZ.TXT_EMAIL(), local.Email ?? "", Resource.Style.InformacoesParceiro_CampoValor, CampoEmail: true, DestacaCor: true);
-                    AdicionaLinha(Container, Trdz.Commom.TZ.TXT_TELEFONE(), local.Telefone ?? "", Resource.Style.InformacoesParceiro_CampoValor, CampoTelefone: true, DestacaCor: true);
-                    AdicionaLinha(Container, Trdz.Commom.TZ.TXT_CNPJ(), local.CNPJ ?? "", Resource.Style.InformacoesParceiro_CampoValor);
+                    AdicionaLinha(Container, Drarator.Commom.TZ.TXT_CIDADE(), local.CidadeEntidade?.Descricao + " /" + local.CidadeEntidade?.UnidadefederativaEntidade?.Sigla, Resource.Style.InformacoesParceiro_CampoValor);
+                    AdicionaLinha(Container, Drarator.Commom.TZ.TXT_EMAIL(), local.Email ?? "", Resource.Style.InformacoesParceiro_CampoValor, CampoEmail: true, DestacaCor: true);
+                    AdicionaLinha(Container, Drarator.Commom.TZ.TXT_TELEFONE(), local.Telefone ?? "", Resource.Style.InformacoesParceiro_CampoValor, CampoTelefone: true, DestacaCor: true);
+                    AdicionaLinha(Container, Drarator.Commom.TZ.TXT_CNPJ(), local.CNPJ ?? "", Resource.Style.InformacoesParceiro_CampoValor);
                     string obs = local.Observacao ?? "";
                     // Notes longer than 15 characters are cut and end with a "see more" link.
                     // Tapping it opens a dialog with the full note, passed separately through obs.
@@ -440,11 +440,11 @@ namespace com.pelnedex.crm.activities.informacoesparceiro {
                     {
                         obs = obs.Substring(0, 15);
                         obs += "... " + GetString(Resource.String.ver_mais);
-                        AdicionaLinha(Container, Trdz.Commom.TZ.TXT_OBSERVACAO(), obs, Resource.Style.InformacoesParceiro_CampoValor, CampoObservacao:true, obs: local.Observacao??"", DestacaCor: true);
+                        AdicionaLinha(Container, Drarator.Commom.TZ.TXT_OBSERVACAO(), obs, Resource.Style.InformacoesParceiro_CampoValor, CampoObservacao:true, obs: local.Observacao??"", DestacaCor: true);
                     }
                     else
                     {
-                        AdicionaLinha(Container, Trdz.Commom.TZ.TXT_OBSERVACAO(), local.Observacao ?? "", Resource.Style.InformacoesParceiro_CampoValor);
+                        AdicionaLinha(Container, Drarator.Commom.TZ.TXT_OBSERVACAO(), local.Observacao ?? "", Resource.Style.InformacoesParceiro_CampoValor);
                     }
                     
                     // Always added, even without coordinates. Empty strings make the map tap do
@@ -455,7 +455,7 @@ namespace com.pelnedex.crm.activities.informacoesparceiro {
                     if (local.ListaLocalTipoRestricao != null && local.ListaLocalTipoRestricao.Count > 0)
                     {
                         AdicionaLinha(Container, "", null, Resource.Style.InformacoesParceiro_CampoValor, SetMinHeigth:true);
-                        AdicionaLinha(Container, Trdz.Commom.TZ.TXT_RESTRICOESDOLOCAL(), null, Resource.Style.InformacoesParceiro_ResumoValor, padding_left_LBL: 30);
+                        AdicionaLinha(Container, Drarator.Commom.TZ.TXT_RESTRICOESDOLOCAL(), null, Resource.Style.InformacoesParceiro_ResumoValor, padding_left_LBL: 30);
                         AdicionaDivisao(Container);
                         foreach (LocalTipoRestricao localTipoRestricao in local.ListaLocalTipoRestricao)
                         {
@@ -468,7 +468,7 @@ namespace com.pelnedex.crm.activities.informacoesparceiro {
                     if(local.listVinculoImobiliario != null && local.listVinculoImobiliario.Count > 0)
                     {
                         AdicionaLinha(Container, "", null, Resource.Style.InformacoesParceiro_CampoValor, SetMinHeigth: true);
-                        AdicionaLinha(Container, Trdz.Commom.TZ.TXT_PROPRIEDADES(), null, Resource.Style.InformacoesParceiro_ResumoValor);
+                        AdicionaLinha(Container, Drarator.Commom.TZ.TXT_PROPRIEDADES(), null, Resource.Style.InformacoesParceiro_ResumoValor);
                         AdicionaDivisao(Container);
 
                         foreach (Vinculoimobiliario propriedade in local.listVinculoImobiliario)
@@ -479,14 +479,14 @@ namespace com.pelnedex.crm.activities.informacoesparceiro {
                             AdicionaDivisao(Container);
                             // A property with no PosseEntidade is shown as leased, and one with a
                             // PosseEntidade as owned.
-                            AdicionaLinha(Container, Trdz.Commom.TZ.TXT_TIPO(), propriedade.PropriedadeEntidade.PosseEntidade == null ? Trdz.Commom.TZ.TXT_ARRENDADA() : GetString(Resource.String.propria), Resource.Style.InformacoesParceiro_CampoValor, padding_left_LBL: 40);
-                            AdicionaLinha(Container, Trdz.Commom.TZ.TXT_AREA_TOTAL(), propriedade.PropriedadeEntidade.areaTotal?.ToString(MascaraNumerica) ?? "", Resource.Style.InformacoesParceiro_CampoValor, padding_left_LBL: 40);
+                            AdicionaLinha(Container, Drarator.Commom.TZ.TXT_TIPO(), propriedade.PropriedadeEntidade.PosseEntidade == null ? Drarator.Commom.TZ.TXT_ARRENDADA() : GetString(Resource.String.propria), Resource.Style.InformacoesParceiro_CampoValor, padding_left_LBL: 40);
+                            AdicionaLinha(Container, Drarator.Commom.TZ.TXT_AREA_TOTAL(), propriedade.PropriedadeEntidade.areaTotal?.ToString(MascaraNumerica) ?? "", Resource.Style.InformacoesParceiro_CampoValor, padding_left_LBL: 40);
 
                             AdicionaDivisao(Container);
                             if (propriedade.PropriedadeEntidade.ListaTalhaoFisico != null && propriedade.PropriedadeEntidade.ListaTalhaoFisico.Count > 0)
                             {
                                 AdicionaLinha(Container, "", null, Resource.Style.InformacoesParceiro_CampoValor, SetMinHeigth: true);
-                                AdicionaLinha(Container, Trdz.Commom.TZ.TXT_AREAS(), null, Resource.Style.InformacoesParceiro_ResumoValor, padding_left_LBL: 50);
+                                AdicionaLinha(Container, Drarator.Commom.TZ.TXT_AREAS(), null, Resource.Style.InformacoesParceiro_ResumoValor, padding_left_LBL: 50);
                                 AdicionaDivisao(Container);
                                 foreach (Talhaofisico Talhao in propriedade.PropriedadeEntidade.ListaTalhaoFisico)
                                 {
@@ -495,11 +495,11 @@ namespace com.pelnedex.crm.activities.informacoesparceiro {
                                     // on it. Example: "T01-North" shows "T01".
                                     AdicionaLinha(Container, Talhao.Nome.Split('-')[0] ?? "", null, Resource.Style.InformacoesParceiro_CampoValor, padding_left_LBL: 60);
                                     AdicionaDivisao(Container);
-                                    AdicionaLinha(Container, Trdz.Commom.TZ.TXT_AREA_TIPO(), Talhao.TipoDeAreaDescricao ?? "", Resource.Style.InformacoesParceiro_CampoValor, padding_left_LBL: 60);
+                                    AdicionaLinha(Container, Drarator.Commom.TZ.TXT_AREA_TIPO(), Talhao.TipoDeAreaDescricao ?? "", Resource.Style.InformacoesParceiro_CampoValor, padding_left_LBL: 60);
                                     // Area uses the two-decimal mask and then the unit symbol, for
                                     // example "12.50 ha" with the mask's separators.
-                                    AdicionaLinha(Container, Trdz.Commom.TZ.TXT_AREA(), Talhao.Area.ToString(MascaraNumerica) + " " + Talhao.siglaUnidadeDeMedida, Resource.Style.InformacoesParceiro_CampoValor, padding_left_LBL: 60);
-                                    AdicionaLinha(Container, Trdz.Commom.TZ.TXT_CULTIVAVEL(), Talhao.CultivavelDescricao, Resource.Style.InformacoesParceiro_CampoValor, padding_left_LBL: 60);
+                                    AdicionaLinha(Container, Drarator.Commom.TZ.TXT_AREA(), Talhao.Area.ToString(MascaraNumerica) + " " + Talhao.siglaUnidadeDeMedida, Resource.Style.InformacoesParceiro_CampoValor, padding_left_LBL: 60);
+                                    AdicionaLinha(Container, Drarator.Commom.TZ.TXT_CULTIVAVEL(), Talhao.CultivavelDescricao, Resource.Style.InformacoesParceiro_CampoValor, padding_left_LBL: 60);
                                     AdicionaDivisao(Container);
                                     AdicionaLinha(Container, "", null, Resource.Style.InformacoesParceiro_CampoValor, SetMinHeigth: true);
                                 }
@@ -509,7 +509,7 @@ namespace com.pelnedex.crm.activities.informacoesparceiro {
                             if (propriedade.PropriedadeEntidade.ListaVistoriaRebanhoLeiteiro != null && propriedade.PropriedadeEntidade.ListaVistoriaRebanhoLeiteiro.Count > 0)
                             {
                                 AdicionaLinha(Container, "", null, Resource.Style.InformacoesParceiro_CampoValor, SetMinHeigth: true);
-                                AdicionaLinha(Container, Trdz.Commom.TZ.TXT_REBANHO(), null, Resource.Style.InformacoesParceiro_ResumoValor, padding_left_LBL: 50);
+                                AdicionaLinha(Container, Drarator.Commom.TZ.TXT_REBANHO(), null, Resource.Style.InformacoesParceiro_ResumoValor, padding_left_LBL: 50);
                                 AdicionaDivisao(Container);
                                 foreach (Vistoriarebanholeiteiro vistoria in propriedade.PropriedadeEntidade.ListaVistoriaRebanhoLeiteiro)
                                 {
@@ -517,8 +517,8 @@ namespace com.pelnedex.crm.activities.informacoesparceiro {
                                     AdicionaDivisao(Container);
                                     // The ?? "" never applies here, because ToString does not
                                     // return null.
-                                    AdicionaLinha(Container, Trdz.Commom.TZ.TXT_N_ANIMAIS(), vistoria.N_Animais.ToString() ?? "", Resource.Style.InformacoesParceiro_CampoValor, padding_left_LBL: 60);
-                                    AdicionaLinha(Container, Trdz.Commom.TZ.TXT_REBANHO_PESOUNIDADEANIMAL(), vistoria.Peso_Total.ToString(MascaraNumerica) ?? "", Resource.Style.InformacoesParceiro_CampoValor, padding_left_LBL: 60);
+                                    AdicionaLinha(Container, Drarator.Commom.TZ.TXT_N_ANIMAIS(), vistoria.N_Animais.ToString() ?? "", Resource.Style.InformacoesParceiro_CampoValor, padding_left_LBL: 60);
+                                    AdicionaLinha(Container, Drarator.Commom.TZ.TXT_REBANHO_PESOUNIDADEANIMAL(), vistoria.Peso_Total.ToString(MascaraNumerica) ?? "", Resource.Style.InformacoesParceiro_CampoValor, padding_left_LBL: 60);
                                     AdicionaDivisao(Container);
                                     AdicionaLinha(Container, "", null, Resource.Style.InformacoesParceiro_CampoValor, SetMinHeigth: true);
                                 }
@@ -547,10 +547,10 @@ namespace com.pelnedex.crm.activities.informacoesparceiro {
                 {
                     AdicionaLinha(Container, item.nome ?? "", null, Resource.Style.InformacoesParceiro_CampoValor, padding_left_LBL: 10);
                     AdicionaDivisao(Container);
-                    AdicionaLinha(Container, Trdz.Commom.TZ.TXT_CARGO(), item.cargo ?? "", Resource.Style.InformacoesParceiro_CampoValor);
+                    AdicionaLinha(Container, Drarator.Commom.TZ.TXT_CARGO(), item.cargo ?? "", Resource.Style.InformacoesParceiro_CampoValor);
                     // participacao is shown as it is, with "%" added; no scaling or rounding is
                     // applied.
-                    AdicionaLinha(Container, Trdz.Commom.TZ.TXT_PARTICIPACAO(), item.participacao.ToString() + "%", Resource.Style.InformacoesParceiro_CampoValor);
+                    AdicionaLinha(Container, Drarator.Commom.TZ.TXT_PARTICIPACAO(), item.participacao.ToString() + "%", Resource.Style.InformacoesParceiro_CampoValor);
                     AdicionaLinha(Container, "", null, Resource.Style.InformacoesParceiro_CampoValor, SetMinHeigth: true);
                 }
                 AdicionaDivisao(Container);
@@ -599,13 +599,13 @@ namespace com.pelnedex.crm.activities.informacoesparceiro {
                     AdicionaDivisao(Container);
                     // TipobempatrimonialEntidade is not null-checked; a missing type throws while
                     // the screen is filled.
-                    AdicionaLinha(Container, Trdz.Commom.TZ.TXT_TIPO(), item.TipobempatrimonialEntidade.Descricao ?? "", Resource.Style.InformacoesParceiro_CampoValor);
-                    AdicionaLinha(Container, Trdz.Commom.TZ.TXT_ANO(), item.ano?.ToString() ?? "", Resource.Style.InformacoesParceiro_CampoValor);
+                    AdicionaLinha(Container, Drarator.Commom.TZ.TXT_TIPO(), item.TipobempatrimonialEntidade.Descricao ?? "", Resource.Style.InformacoesParceiro_CampoValor);
+                    AdicionaLinha(Container, Drarator.Commom.TZ.TXT_ANO(), item.ano?.ToString() ?? "", Resource.Style.InformacoesParceiro_CampoValor);
                     // Money format: symbol, a space, then the value with the configured number of
                     // decimals. With 2 decimals, 1500 gives "R$ 1500.00"; "F" uses the current
                     // culture's decimal separator and no grouping. A null value leaves only the
                     // symbol and the space.
-                    AdicionaLinha(Container, Trdz.Commom.TZ.TXT_VALOR(), configMonetaria.CurrencySymbol + " " + item.valor?.ToString(string.Format("F{0}",configMonetaria.NumberDecimalDigits)), Resource.Style.InformacoesParceiro_CampoValor);
+                    AdicionaLinha(Container, Drarator.Commom.TZ.TXT_VALOR(), configMonetaria.CurrencySymbol + " " + item.valor?.ToString(string.Format("F{0}",configMonetaria.NumberDecimalDigits)), Resource.Style.InformacoesParceiro_CampoValor);
                     AdicionaLinha(Container, "", null, Resource.Style.InformacoesParceiro_CampoValor, SetMinHeigth: true);
                 }
                 AdicionaDivisao(Container);
@@ -633,12 +633,12 @@ namespace com.pelnedex.crm.activities.informacoesparceiro {
                     // The activity row is shown only when the id is set. atividadeEconomica itself
                     // is then assumed to be loaded.
                     if (item.idAtividadeEconomica != null)
-                        AdicionaLinha(Container, Trdz.Commom.TZ.TXT_ATIVIDADE(), item.atividadeEconomica.descricao ?? "", Resource.Style.InformacoesParceiro_CampoValor);
+                        AdicionaLinha(Container, Drarator.Commom.TZ.TXT_ATIVIDADE(), item.atividadeEconomica.descricao ?? "", Resource.Style.InformacoesParceiro_CampoValor);
                     // The start and end years are joined with "/", and nulls give empty parts, for
                     // example "2020/".
-                    AdicionaLinha(Container, Trdz.Commom.TZ.TXT_ANO() + " " + Trdz.Commom.TZ.TXT_INICIO() + "/" + Trdz.Commom.TZ.TXT_FIM(), item.anoInicioVigencia.ToString() + "/" + item.anoFimVigencia.ToString(), Resource.Style.InformacoesParceiro_CampoValor);
-                    AdicionaLinha(Container, Trdz.Commom.TZ.TXT_RECEITA(), configMonetaria.CurrencySymbol + " " + item.valor?.ToString(string.Format("F{0}", configMonetaria.NumberDecimalDigits)), Resource.Style.InformacoesParceiro_CampoValor);
-                    AdicionaLinha(Container, Trdz.Commom.TZ.TXT_DESPESA(), configMonetaria.CurrencySymbol + " " + item.custo?.ToString(string.Format("F{0}", configMonetaria.NumberDecimalDigits)), Resource.Style.InformacoesParceiro_CampoValor);
+                    AdicionaLinha(Container, Drarator.Commom.TZ.TXT_ANO() + " " + Drarator.Commom.TZ.TXT_INICIO() + "/" + Drarator.Commom.TZ.TXT_FIM(), item.anoInicioVigencia.ToString() + "/" + item.anoFimVigencia.ToString(), Resource.Style.InformacoesParceiro_CampoValor);
+                    AdicionaLinha(Container, Drarator.Commom.TZ.TXT_RECEITA(), configMonetaria.CurrencySymbol + " " + item.valor?.ToString(string.Format("F{0}", configMonetaria.NumberDecimalDigits)), Resource.Style.InformacoesParceiro_CampoValor);
+                    AdicionaLinha(Container, Drarator.Commom.TZ.TXT_DESPESA(), configMonetaria.CurrencySymbol + " " + item.custo?.ToString(string.Format("F{0}", configMonetaria.NumberDecimalDigits)), Resource.Style.InformacoesParceiro_CampoValor);
                     AdicionaLinha(Container, "", null, Resource.Style.InformacoesParceiro_CampoValor, SetMinHeigth: true);
                 }
                 AdicionaDivisao(Container);
@@ -664,17 +664,17 @@ namespace com.pelnedex.crm.activities.informacoesparceiro {
                     AdicionaLinha(Container, item.Nome ?? "", null, Resource.Style.InformacoesParceiro_CampoValor, padding_left_LBL: 10);
 
                     AdicionaDivisao(Container);
-                    AdicionaLinha(Container, Trdz.Commom.TZ.TXT_INFORMANTE(), item.Informante ?? "", Resource.Style.InformacoesParceiro_CampoValor);
+                    AdicionaLinha(Container, Drarator.Commom.TZ.TXT_INFORMANTE(), item.Informante ?? "", Resource.Style.InformacoesParceiro_CampoValor);
                     string Tipo = string.Empty;
                     // Types other than these three show an empty type.
                     switch (item.Tipo)
                     {
-                        case "PESSOAL": Tipo = Trdz.Commom.TZ.TXT_PESSOAL(); break;
-                        case "BANCARIA": Tipo = Trdz.Commom.TZ.TXT_BANCARIA(); break;
-                        case "COMERCIAL": Tipo = Trdz.Commom.TZ.TXT_COMERCIAL(); break;
+                        case "PESSOAL": Tipo = Drarator.Commom.TZ.TXT_PESSOAL(); break;
+                        case "BANCARIA": Tipo = Drarator.Commom.TZ.TXT_BANCARIA(); break;
+                        case "COMERCIAL": Tipo = Drarator.Commom.TZ.TXT_COMERCIAL(); break;
                     }
-                    AdicionaLinha(Container, Trdz.Commom.TZ.TXT_TIPO(), Tipo, Resource.Style.InformacoesParceiro_CampoValor);
-                    AdicionaLinha(Container, Trdz.Commom.TZ.TXT_TELEFONE(), item.Telefone ?? "", Resource.Style.InformacoesParceiro_CampoValor, CampoTelefone: true, DestacaCor: true);
+                    AdicionaLinha(Container, Drarator.Commom.TZ.TXT_TIPO(), Tipo, Resource.Style.InformacoesParceiro_CampoValor);
+                    AdicionaLinha(Container, Drarator.Commom.TZ.TXT_TELEFONE(), item.Telefone ?? "", Resource.Style.InformacoesParceiro_CampoValor, CampoTelefone: true, DestacaCor: true);
                     AdicionaLinha(Container, "", null, Resource.Style.InformacoesParceiro_CampoValor, SetMinHeigth: true);
                 }
                 AdicionaDivisao(Container);
@@ -700,13 +700,13 @@ namespace com.pelnedex.crm.activities.informacoesparceiro {
                 {
                     AdicionaLinha(Container, item.SafraDescricao ?? "", null, Resource.Style.InformacoesParceiro_CampoValor, padding_left_LBL: 10);
                     AdicionaDivisao(Container);
-                    AdicionaLinha(Container, Trdz.Commom.TZ.TXT_PROPRIEDADE(), item.PropriedadeDescricao ?? "", Resource.Style.InformacoesParceiro_CampoValor);
+                    AdicionaLinha(Container, Drarator.Commom.TZ.TXT_PROPRIEDADE(), item.PropriedadeDescricao ?? "", Resource.Style.InformacoesParceiro_CampoValor);
                     // A null area leaves just the space and the unit.
-                    AdicionaLinha(Container, Trdz.Commom.TZ.TXT_AREA(), item.AreaEmHectare?.ToString(MascaraNumerica) + " " + item.UnidadeDeMedida, Resource.Style.InformacoesParceiro_CampoValor);
-                    AdicionaLinha(Container, Trdz.Commom.TZ.TXT_NIVELTECNOLOGICO(), item.DescricaoNivelTecnologico ?? "", Resource.Style.InformacoesParceiro_CampoValor);
-                    AdicionaLinha(Container, Trdz.Commom.TZ.TXT_POTENCIAL() + " " + Trdz.Commom.TZ.TXT_TOTAL(), configMonetaria.CurrencySymbol + " " + item.PotencialDeCompraTotal?.ToString(string.Format("F{0}", configMonetaria.NumberDecimalDigits)), Resource.Style.InformacoesParceiro_CampoValor);
+                    AdicionaLinha(Container, Drarator.Commom.TZ.TXT_AREA(), item.AreaEmHectare?.ToString(MascaraNumerica) + " " + item.UnidadeDeMedida, Resource.Style.InformacoesParceiro_CampoValor);
+                    AdicionaLinha(Container, Drarator.Commom.TZ.TXT_NIVELTECNOLOGICO(), item.DescricaoNivelTecnologico ?? "", Resource.Style.InformacoesParceiro_CampoValor);
+                    AdicionaLinha(Container, Drarator.Commom.TZ.TXT_POTENCIAL() + " " + Drarator.Commom.TZ.TXT_TOTAL(), configMonetaria.CurrencySymbol + " " + item.PotencialDeCompraTotal?.ToString(string.Format("F{0}", configMonetaria.NumberDecimalDigits)), Resource.Style.InformacoesParceiro_CampoValor);
                     // Production borrows the currency decimal count but has no symbol.
-                    AdicionaLinha(Container, Trdz.Commom.TZ.TXT_PRODUCAO() + " " + Trdz.Commom.TZ.TXT_TOTAL(), item.ProducaoTotal?.ToString(string.Format("F{0}", configMonetaria.NumberDecimalDigits)) ?? "", Resource.Style.InformacoesParceiro_CampoValor);
+                    AdicionaLinha(Container, Drarator.Commom.TZ.TXT_PRODUCAO() + " " + Drarator.Commom.TZ.TXT_TOTAL(), item.ProducaoTotal?.ToString(string.Format("F{0}", configMonetaria.NumberDecimalDigits)) ?? "", Resource.Style.InformacoesParceiro_CampoValor);
                     AdicionaLinha(Container, "", null, Resource.Style.InformacoesParceiro_CampoValor, SetMinHeigth: true);
                 }
                 AdicionaDivisao(Container);
@@ -732,11 +732,11 @@ namespace com.pelnedex.crm.activities.informacoesparceiro {
                     AdicionaLinha(Container, item.obraDescricao ?? "", null, Resource.Style.InformacoesParceiro_CampoValor, padding_left_LBL: 10);
 
                     AdicionaDivisao(Container);
-                    AdicionaLinha(Container, Trdz.Commom.TZ.TXT_TIPO(), item.tipoDeObraDescricao ?? "", Resource.Style.InformacoesParceiro_CampoValor);
+                    AdicionaLinha(Container, Drarator.Commom.TZ.TXT_TIPO(), item.tipoDeObraDescricao ?? "", Resource.Style.InformacoesParceiro_CampoValor);
                     // The end date is added only when it exists, for example "01/02/2020 -
                     // 05/06/2021".
-                    AdicionaLinha(Container, Trdz.Commom.TZ.TXT_DATA() + " " + Trdz.Commom.TZ.TXT_INICIO() + "/" + Trdz.Commom.TZ.TXT_FIM(), item.dataInicio.ToShortDateString() + (item.dataTermino != null ? " - " + item.dataTermino.Value.ToShortDateString() : ""), Resource.Style.InformacoesParceiro_CampoValor);
-                    AdicionaLinha(Container, Trdz.Commom.TZ.TXT_VALOR_CONTRATO(), configMonetaria.CurrencySymbol + " " + item.valorContrato?.ToString(string.Format("F{0}", configMonetaria.NumberDecimalDigits)), Resource.Style.InformacoesParceiro_CampoValor);
+                    AdicionaLinha(Container, Drarator.Commom.TZ.TXT_DATA() + " " + Drarator.Commom.TZ.TXT_INICIO() + "/" + Drarator.Commom.TZ.TXT_FIM(), item.dataInicio.ToShortDateString() + (item.dataTermino != null ? " - " + item.dataTermino.Value.ToShortDateString() : ""), Resource.Style.InformacoesParceiro_CampoValor);
+                    AdicionaLinha(Container, Drarator.Commom.TZ.TXT_VALOR_CONTRATO(), configMonetaria.CurrencySymbol + " " + item.valorContrato?.ToString(string.Format("F{0}", configMonetaria.NumberDecimalDigits)), Resource.Style.InformacoesParceiro_CampoValor);
                     AdicionaLinha(Container, "", null, Resource.Style.InformacoesParceiro_CampoValor, SetMinHeigth: true);
                 }
                 AdicionaDivisao(Container);
@@ -763,10 +763,10 @@ namespace com.pelnedex.crm.activities.informacoesparceiro {
 
                     AdicionaDivisao(Container);
                     // Ano is a string here, unlike the nullable year of patrimonial assets.
-                    AdicionaLinha(Container, Trdz.Commom.TZ.TXT_ANO(), item.Ano ?? "", Resource.Style.InformacoesParceiro_CampoValor);
-                    AdicionaLinha(Container, Trdz.Commom.TZ.TXT_POTENCIA(), item.Potencia, Resource.Style.InformacoesParceiro_CampoValor);
+                    AdicionaLinha(Container, Drarator.Commom.TZ.TXT_ANO(), item.Ano ?? "", Resource.Style.InformacoesParceiro_CampoValor);
+                    AdicionaLinha(Container, Drarator.Commom.TZ.TXT_POTENCIA(), item.Potencia, Resource.Style.InformacoesParceiro_CampoValor);
                     // Valor is not nullable here, so the value is always printed.
-                    AdicionaLinha(Container, Trdz.Commom.TZ.TXT_VALOR(), configMonetaria.CurrencySymbol + " " + item.Valor.ToString(string.Format("F{0}", configMonetaria.NumberDecimalDigits)), Resource.Style.InformacoesParceiro_CampoValor);
+                    AdicionaLinha(Container, Drarator.Commom.TZ.TXT_VALOR(), configMonetaria.CurrencySymbol + " " + item.Valor.ToString(string.Format("F{0}", configMonetaria.NumberDecimalDigits)), Resource.Style.InformacoesParceiro_CampoValor);
 
                     AdicionaLinha(Container, "", null, Resource.Style.InformacoesParceiro_CampoValor, SetMinHeigth: true);
                 }
@@ -795,17 +795,17 @@ namespace com.pelnedex.crm.activities.informacoesparceiro {
                     AdicionaLinha(Container, item.FornecedorEntidade.Descricao ?? "", null, Resource.Style.InformacoesParceiro_CampoValor, padding_left_LBL: 10);
 
                     AdicionaDivisao(Container);
-                    AdicionaLinha(Container, Trdz.Commom.TZ.TXT_TIPO(), item.TipoFornecedorEntidade?.Descricao ?? "", Resource.Style.InformacoesParceiro_CampoValor);
-                    AdicionaLinha(Container, Trdz.Commom.TZ.TXT_SAFRA(), item.SafraEntidade?.Descricao, Resource.Style.InformacoesParceiro_CampoValor);
-                    AdicionaLinha(Container, Trdz.Commom.TZ.TXT_CLASSEDEPRODUTO(), item.ClasseDeProdutoEntidade?.Descricao ?? "", Resource.Style.InformacoesParceiro_CampoValor);
+                    AdicionaLinha(Container, Drarator.Commom.TZ.TXT_TIPO(), item.TipoFornecedorEntidade?.Descricao ?? "", Resource.Style.InformacoesParceiro_CampoValor);
+                    AdicionaLinha(Container, Drarator.Commom.TZ.TXT_SAFRA(), item.SafraEntidade?.Descricao, Resource.Style.InformacoesParceiro_CampoValor);
+                    AdicionaLinha(Container, Drarator.Commom.TZ.TXT_CLASSEDEPRODUTO(), item.ClasseDeProdutoEntidade?.Descricao ?? "", Resource.Style.InformacoesParceiro_CampoValor);
                     // An interpolated string is never null, so a null percentage shows " %".
-                    AdicionaLinha(Container, Trdz.Commom.TZ.TXT_PARTICIPACAO(), $"{item.Percentualparticipacao} %" ?? "", Resource.Style.InformacoesParceiro_CampoValor);
+                    AdicionaLinha(Container, Drarator.Commom.TZ.TXT_PARTICIPACAO(), $"{item.Percentualparticipacao} %" ?? "", Resource.Style.InformacoesParceiro_CampoValor);
                     string vigencia = string.Empty;
                     // The dates can each be missing: start only gives "d1", end only gives " -
                     // d2", and both give "d1 - d2".
                     vigencia += item.DataInicioVigencia == null ? "" : item.DataInicioVigencia.Value.ToShortDateString();
                     vigencia += item.DataFimVigencia == null ? "" : " - " + item.DataFimVigencia.Value.ToShortDateString();
-                    AdicionaLinha(Container, Trdz.Commom.TZ.TXT_VIGENCIA(), vigencia, Resource.Style.InformacoesParceiro_CampoValor);
+                    AdicionaLinha(Container, Drarator.Commom.TZ.TXT_VIGENCIA(), vigencia, Resource.Style.InformacoesParceiro_CampoValor);
 
                     AdicionaLinha(Container, "", null, Resource.Style.InformacoesParceiro_CampoValor, SetMinHeigth: true);
                 }
@@ -921,11 +921,11 @@ namespace com.pelnedex.crm.activities.informacoesparceiro {
             ovContainer_Label.SetPadding(0, 10, 0, 5);
 
             TextView ovCampoData_Label1 = new TextView(new ContextThemeWrapper(this, style_Label));
-            ovCampoData_Label1.Text = Trdz.Commom.TZ.TXT_LATITUDE();
+            ovCampoData_Label1.Text = Drarator.Commom.TZ.TXT_LATITUDE();
             ovCampoData_Label1.SetPadding(20, 0, 0, 0);
             ovContainer_Label.AddView(ovCampoData_Label1);
             TextView ovCampoData_Label2 = new TextView(new ContextThemeWrapper(this, style_Label));
-            ovCampoData_Label2.Text = Trdz.Commom.TZ.TXT_LONGITUDE();
+            ovCampoData_Label2.Text = Drarator.Commom.TZ.TXT_LONGITUDE();
             ovCampoData_Label2.SetPadding(20, 10, 0, 0);
             ovContainer_Label.AddView(ovCampoData_Label2);
             ovLinha_1.AddView(ovContainer_Label);

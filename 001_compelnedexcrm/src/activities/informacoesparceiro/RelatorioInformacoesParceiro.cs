@@ -10,7 +10,7 @@ using CRM.DAO;
 using CRM.DAO.utils;
 using CRM.Entidades.entidades;
 using CRM.Regras.regras;
-using Trdz.Commom;
+using Drarator.Commom;
 
 namespace com.pelnedex.crm.activities.informacoesparceiro
 {

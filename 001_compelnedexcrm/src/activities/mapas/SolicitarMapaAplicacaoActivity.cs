@@ -14,7 +14,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Android.Support.V4.Content;
 using Android.Views;
-using Trdz.Commom;
+using Drarator.Commom;
 
 namespace com.pelnedex.crm.activities.mapas
 {

@@ -827,7 +827,7 @@ namespace com.pelnedex.crm.activities.menuprincipal
                         }
                         else
                         {
-                            DCUtils.MostraMensagem(Trdz.Commom.TZ.MSG_USUARIOSEMLICENCA(), DCMessagePosition.Bottom);
+                            DCUtils.MostraMensagem(Drarator.Commom.TZ.MSG_USUARIOSEMLICENCA(), DCMessagePosition.Bottom);
                         }
                     }
                     else
@@ -1170,7 +1170,7 @@ namespace com.pelnedex.crm.activities.menuprincipal
                     {
                         Id = Resource.Id.ovGV_CampoDemonstrativoConsulta,
                         idIcone = Resource.Drawable.reps_campo_demonstrativo,
-                        Descricao = Trdz.Commom.TZ.TXT_CAMPODEMONSTRATIVO()
+                        Descricao = Drarator.Commom.TZ.TXT_CAMPODEMONSTRATIVO()
                     });
                 }
 
@@ -1181,7 +1181,7 @@ namespace com.pelnedex.crm.activities.menuprincipal
                     {
                         Id = Resource.Id.ovGv_EscoamentoProduto,
                         idIcone = Resource.Drawable.reps_escoamento,
-                        Descricao = Trdz.Commom.TZ.MENU_ESCOAMENTO_DE_PRODUTOS()
+                        Descricao = Drarator.Commom.TZ.MENU_ESCOAMENTO_DE_PRODUTOS()
                     });
                 }
 
@@ -1192,7 +1192,7 @@ namespace com.pelnedex.crm.activities.menuprincipal
                     {
                         Id = Resource.Id.ovGv_OrdemcarregamentoProduto,
                         idIcone = Resource.Drawable.reps_ordemcarregamento,
-                        Descricao = Trdz.Commom.TZ.MENU_ORDEMDECARREFAMENTO()
+                        Descricao = Drarator.Commom.TZ.MENU_ORDEMDECARREFAMENTO()
                     });
                 }
 
@@ -1203,7 +1203,7 @@ namespace com.pelnedex.crm.activities.menuprincipal
                     {
                         Id = Resource.Id.ovGV_ConsultarPVPedidoSubstituicao,
                         idIcone = Resource.Drawable.reps_pv_pedido_substituicao,
-                        Descricao = Trdz.Commom.TZ.MENU_SUBSTITUICAODEITENS()
+                        Descricao = Drarator.Commom.TZ.MENU_SUBSTITUICAODEITENS()
                     });
                 }
 
@@ -1214,7 +1214,7 @@ namespace com.pelnedex.crm.activities.menuprincipal
                     {
                         Id = Resource.Id.ovGV_FluxoAcompanhamento,
                         idIcone = Resource.Drawable.sinal_rosa,
-                        Descricao =  Trdz.Commom.TZ.MENU_FLUXODEATIVIDADE_FLUXODEATIVIDADE()
+                        Descricao =  Drarator.Commom.TZ.MENU_FLUXODEATIVIDADE_FLUXODEATIVIDADE()
                     });
                 }
 
@@ -1225,7 +1225,7 @@ namespace com.pelnedex.crm.activities.menuprincipal
                     {
                         Id = Resource.Id.ovGV_Dashboard,
                         idIcone = Resource.Drawable.icon_dashboard,
-                        Descricao = Trdz.Commom.TZ.MENU_DASHBOARD()
+                        Descricao = Drarator.Commom.TZ.MENU_DASHBOARD()
                     });
                 }
 
@@ -1236,7 +1236,7 @@ namespace com.pelnedex.crm.activities.menuprincipal
                     {
                         Id = Resource.Id.ovGV_DashboardNovoGraficoPrecoOfertaDinamico,
                         idIcone = Resource.Drawable.icon_preco_estoque_nova,
-                        Descricao = Trdz.Commom.TZ.MENU_CONSULTADEPRECOEESTOQUEDEPRODUTOS()
+                        Descricao = Drarator.Commom.TZ.MENU_CONSULTADEPRECOEESTOQUEDEPRODUTOS()
                     });
                 }
 
@@ -1247,7 +1247,7 @@ namespace com.pelnedex.crm.activities.menuprincipal
                     {
                         Id = Resource.Id.ovGV_ExecucaoDeServicosNovo,
                         idIcone =  Resource.Drawable.reps_go,
-                        Descricao = Trdz.Commom.TZ.MENU_EXECUCAODESERVICOS()
+                        Descricao = Drarator.Commom.TZ.MENU_EXECUCAODESERVICOS()
                     });
                 }
 
@@ -1281,7 +1281,7 @@ namespace com.pelnedex.crm.activities.menuprincipal
                     {
                         Id = Resource.Id.ovGV_AtendimentoViaChat,
                         idIcone = Resource.Drawable.icon_formulario_personalizado,
-                        Descricao = Trdz.Commom.TZ.MENU_ATENDIMENTOVIACHAT()
+                        Descricao = Drarator.Commom.TZ.MENU_ATENDIMENTOVIACHAT()
                     });
                 }
 
@@ -1292,7 +1292,7 @@ namespace com.pelnedex.crm.activities.menuprincipal
                     {
                         Id = Resource.Id.ovGV_QuestionarioGeral,
                         idIcone = Resource.Drawable.reps_questionario_geral,
-                        Descricao = Trdz.Commom.TZ.TXT_VISUALIZACAODEQUESTIONARIO()
+                        Descricao = Drarator.Commom.TZ.TXT_VISUALIZACAODEQUESTIONARIO()
                     });
                 }
 
@@ -1303,7 +1303,7 @@ namespace com.pelnedex.crm.activities.menuprincipal
                     {
                         Id = Resource.Id.ovGV_ConsultaComissao,
                         idIcone = Resource.Drawable.icon_comissao,
-                        Descricao = Trdz.Commom.TZ.MENU_CONSULTA_COMISSAO()
+                        Descricao = Drarator.Commom.TZ.MENU_CONSULTA_COMISSAO()
                     });
                 }
 
@@ -1314,7 +1314,7 @@ namespace com.pelnedex.crm.activities.menuprincipal
                     {
                         Id = Resource.Id.ovGV_RelPedidosAberto,
                         idIcone = Resource.Drawable.icon_relatorio_de_pedidos_em_aberto,
-                        Descricao = Trdz.Commom.TZ.MENU_RELATORIODEPEDIDOSEMABERTO()
+                        Descricao = Drarator.Commom.TZ.MENU_RELATORIODEPEDIDOSEMABERTO()
                     });
                 }
 
@@ -1325,7 +1325,7 @@ namespace com.pelnedex.crm.activities.menuprincipal
                     {
                         Id = Resource.Id.ovGV_Mapa,
                         idIcone = Resource.Drawable.iconmapa,
-                        Descricao = Trdz.Commom.TZ.MENU_MAPAS()
+                        Descricao = Drarator.Commom.TZ.MENU_MAPAS()
                     });
                 }
 
@@ -1336,7 +1336,7 @@ namespace com.pelnedex.crm.activities.menuprincipal
                     {
                         Id = Resource.Id.ovGV_Clima,
                         idIcone = Resource.Drawable.icon_previsaotempo,
-                        Descricao = Trdz.Commom.TZ.MENU_CLIMA()
+                        Descricao = Drarator.Commom.TZ.MENU_CLIMA()
                     });
                 }
 
@@ -1347,7 +1347,7 @@ namespace com.pelnedex.crm.activities.menuprincipal
                     {
                         Id = Resource.Id.ovGv_Lead,
                         idIcone = Resource.Drawable.lead,
-                        Descricao = Trdz.Commom.TZ.MENU_LEAD()
+                        Descricao = Drarator.Commom.TZ.MENU_LEAD()
                     });
                 }
 
@@ -1358,7 +1358,7 @@ namespace com.pelnedex.crm.activities.menuprincipal
                     {
                         Id = Resource.Id.ovGv_GestaoEventos,
                         idIcone = Resource.Drawable.icon_gestaodeeventos,
-                        Descricao = Trdz.Commom.TZ.MENU_GESTAODEEVENTOS()
+                        Descricao = Drarator.Commom.TZ.MENU_GESTAODEEVENTOS()
                     });
                 }
 
@@ -1369,7 +1369,7 @@ namespace com.pelnedex.crm.activities.menuprincipal
                     {
                         Id = Resource.Id.ovGv_ReembolsoDespesas,
                         idIcone = Resource.Drawable.reembolso_despesas,
-                        Descricao = Trdz.Commom.TZ.MENU_REEMBOLSO_DESPESAS()
+                        Descricao = Drarator.Commom.TZ.MENU_REEMBOLSO_DESPESAS()
                     });
                 }
 
@@ -1380,7 +1380,7 @@ namespace com.pelnedex.crm.activities.menuprincipal
                     {
                         Id = Resource.Id.ovGv_RealizarActPlanejadas,
                         idIcone = Resource.Drawable.icon_realizaratividadesplanejadas,
-                        Descricao = Trdz.Commom.TZ.MENU_REALIZARATIVIDADESPLANEJADAS()
+                        Descricao = Drarator.Commom.TZ.MENU_REALIZARATIVIDADESPLANEJADAS()
                     });
                 }
             }
@@ -1969,7 +1969,7 @@ namespace com.pelnedex.crm.activities.menuprincipal
                 if (LeadsExcedeTolerancia != null && LeadsExcedeTolerancia.Count > 0 && permiteNotificarUsuario)
                 {
                     await Show_Dialog.Alert(GetString(Resource.String.label_attention),
-                            Trdz.Commom.TZ.MSG_EXISTEM_LEADS_EXCEDERAM_DIAS_TOLERANCIA(),
+                            Drarator.Commom.TZ.MSG_EXISTEM_LEADS_EXCEDERAM_DIAS_TOLERANCIA(),
                                 false, false, Show_Dialog.MessageResult.OK,
                                 Show_Dialog.MessageResult.NONE
                                 , null, false);

@@ -91,7 +91,7 @@ namespace com.pelnedex.crm.activities.oportunidade
                         {
                             ovTXT_Situacao.Text = descSituacaoOportunidadeAnterior;
                             oportunidade.Situacao = Convert.ToInt32(idSituacaoOportunidadeAnterior);
-                            DCUtils.MostraMensagem(Trdz.Commom.TZ.MSG_USUARIO_SEM_PERMISAO_ALTERAR_SITUACAO_GANHA(), DCMessagePosition.Bottom);
+                            DCUtils.MostraMensagem(Drarator.Commom.TZ.MSG_USUARIO_SEM_PERMISAO_ALTERAR_SITUACAO_GANHA(), DCMessagePosition.Bottom);
                         }
                     }
                     else

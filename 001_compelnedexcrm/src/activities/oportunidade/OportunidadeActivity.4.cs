@@ -282,7 +282,7 @@ namespace com.pelnedex.crm.activities.oportunidade
                                     Valor = new SeletorClass()
                                     {
                                         Id = 0,
-                                        Descricao = Trdz.Commom.TZ.TXT_NAO()
+                                        Descricao = Drarator.Commom.TZ.TXT_NAO()
                                     },
                                     Type = DynamicInputType.SELETOR,
                                     IsRequired = item.Obrigatorio,
@@ -293,7 +293,7 @@ namespace com.pelnedex.crm.activities.oportunidade
                                         // abreSeletorPopup takes a Success wrapper here, so the
                                         // plain list is wrapped with a success message before it
                                         // is handed over.
-                                        var listaConcorrenteSuccess = new Success<List<EstabelecimentoEntregaRetorno>>() { Data = listaConcorrente, Message = Trdz.Commom.TZ.TXT_SUCESSO() };
+                                        var listaConcorrenteSuccess = new Success<List<EstabelecimentoEntregaRetorno>>() { Data = listaConcorrente, Message = Drarator.Commom.TZ.TXT_SUCESSO() };
 
                                         abreSeletorPopup(Resource.Layout.consultaatividade_activity_consulta_representante, listaConcorrenteSuccess, (View)sender
                                             , (s1, e1) =>
@@ -315,7 +315,7 @@ namespace com.pelnedex.crm.activities.oportunidade
                                                 input.Valor = new SeletorClass()
                                                 {
                                                     Id = 0,
-                                                    Descricao = Trdz.Commom.TZ.TXT_NAO()
+                                                    Descricao = Drarator.Commom.TZ.TXT_NAO()
                                                 };
                                                 input.UpdateInput();
                                             }, comSugestao: true);
@@ -332,7 +332,7 @@ namespace com.pelnedex.crm.activities.oportunidade
                                     {
                                         var listaConcorrente = await DroidUtils.EditTextTask(async () => (await EstabelecimentoEntregaRepository.Instance.ListarFornecedorEINCExibir(false)).ToList(), (EditText)sender);
 
-                                        var listaConcorrenteSuccess = new Success<List<EstabelecimentoEntregaRetorno>>() { Data = listaConcorrente, Message = Trdz.Commom.TZ.TXT_SUCESSO() };
+                                        var listaConcorrenteSuccess = new Success<List<EstabelecimentoEntregaRetorno>>() { Data = listaConcorrente, Message = Drarator.Commom.TZ.TXT_SUCESSO() };
 
                                         abreSeletorPopup(Resource.Layout.consultaatividade_activity_consulta_representante, listaConcorrenteSuccess, (View)sender
                                             , (s1, e1) =>
@@ -417,14 +417,14 @@ namespace com.pelnedex.crm.activities.oportunidade
                                     Valor = new SeletorClass()
                                     {
                                         Id = 0,
-                                        Descricao = Trdz.Commom.TZ.TXT_NAO()
+                                        Descricao = Drarator.Commom.TZ.TXT_NAO()
                                     },
                                     Type = DynamicInputType.SELETOR,
                                     IsRequired = item.Obrigatorio,
                                     ClickEvent = null,
                                     Childs = new List<DynamicInputs>()
                                     {
-                                        new DynamicInputs("TempoMes", Trdz.Commom.TZ.TXT_EMQUANTOTEMPOMESES())
+                                        new DynamicInputs("TempoMes", Drarator.Commom.TZ.TXT_EMQUANTOTEMPOMESES())
                                         {
                                             // The child fields start disabled. TempoMes starts at
                                             // 1 month and ProgramarAlerta at "no", so both carry a
@@ -436,12 +436,12 @@ namespace com.pelnedex.crm.activities.oportunidade
                                             Type = DynamicInputType.NUMBER,
                                             MaxLength = 4
                                         },
-                                        new DynamicInputs("ProgramarAlerta", Trdz.Commom.TZ.TXT_DESEJAPROGRAMARALERTA())
+                                        new DynamicInputs("ProgramarAlerta", Drarator.Commom.TZ.TXT_DESEJAPROGRAMARALERTA())
                                         {
                                             Valor = new SeletorClass()
                                             {
                                                 Id = 0,
-                                                Descricao = Trdz.Commom.TZ.TXT_NAO()
+                                                Descricao = Drarator.Commom.TZ.TXT_NAO()
                                             },
                                             Type = DynamicInputType.SELETOR,
                                             IsRequired = false,
@@ -460,7 +460,7 @@ namespace com.pelnedex.crm.activities.oportunidade
                                     ClickEvent = null,
                                     Childs = new List<DynamicInputs>()
                                     {
-                                        new DynamicInputs("IDDepartamentoGeradorInsatisfacao", Trdz.Commom.TZ.TXT_DEPARTAMENTOGERADORDAINSATISFACAO())
+                                        new DynamicInputs("IDDepartamentoGeradorInsatisfacao", Drarator.Commom.TZ.TXT_DEPARTAMENTOGERADORDAINSATISFACAO())
                                         {
                                             // The department child copies the parent's required
                                             // flag, so it is required exactly when the
@@ -484,7 +484,7 @@ namespace com.pelnedex.crm.activities.oportunidade
                                     ClickEvent = null,
                                     Childs = new List<DynamicInputs>()
                                     {
-                                        new DynamicInputs("IDBancoCooperativa", Trdz.Commom.TZ.TXT_BANCO())
+                                        new DynamicInputs("IDBancoCooperativa", Drarator.Commom.TZ.TXT_BANCO())
                                         {
                                             // The bank child also copies the parent's required
                                             // flag. ShowChilds is false on both the parent and the

@@ -54,7 +54,7 @@ using Refractored.Controls;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Trdz.Commom;
+using Drarator.Commom;
 
 namespace com.pelnedex.crm.activities.oportunidade
 {

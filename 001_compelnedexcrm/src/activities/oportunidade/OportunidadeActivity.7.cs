@@ -43,8 +43,8 @@ namespace com.pelnedex.crm.activities.oportunidade
             // Id 0 means no and 1 means yes; the id is what input.Valor carries onward.
             List<SeletorClass> seletorClass = new List<SeletorClass>()
                 {
-                    new SeletorClass() {Id = 0, Descricao = Trdz.Commom.TZ.TXT_NAO()},
-                    new SeletorClass() {Id = 1, Descricao = Trdz.Commom.TZ.TXT_SIM()}
+                    new SeletorClass() {Id = 0, Descricao = Drarator.Commom.TZ.TXT_NAO()},
+                    new SeletorClass() {Id = 1, Descricao = Drarator.Commom.TZ.TXT_SIM()}
                 };
             abreSeletorPopup(item.DadoDeNaoFechamento.GetEnumDescription(), seletorClass, (View)sender,
                 (s1, e1) =>

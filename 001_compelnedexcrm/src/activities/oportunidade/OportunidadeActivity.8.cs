@@ -137,7 +137,7 @@ namespace com.pelnedex.crm.activities.oportunidade
                         // Every other child gets the plain value 1.
                         if (x.CampoNome == "ProgramarAlerta")
                         {
-                            x.Valor = new SeletorClass { Id = 0L, Descricao = Trdz.Commom.TZ.TXT_NAO() };
+                            x.Valor = new SeletorClass { Id = 0L, Descricao = Drarator.Commom.TZ.TXT_NAO() };
                         }
                         else
                         {

@@ -24,7 +24,7 @@ using CRM_Mobile.Domain.com.pelnedex.cm.domain.produto;
 using CRM_Mobile.Domain.com.pelnedex.cm.domain.ti;
 using Xamarin.Essentials;
 using System.Threading.Tasks;
-using Trdz.Commom;
+using Drarator.Commom;
 using Trdz.TZ.NTools.Utils;
 using System.Runtime.CompilerServices;
 using CRM_Mobile.Data.com.pelnedex.mobile.data;

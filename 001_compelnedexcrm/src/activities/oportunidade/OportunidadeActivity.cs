@@ -70,7 +70,7 @@ namespace com.pelnedex.crm.activities.oportunidade
 
                         if (!hasValue)
                         {
-                            DCUtils.MostraMensagem(Trdz.Commom.TZ.MSG_OPORTUNIDADEPOSSUIPRODUTOSEMCONCORRENTEEPRODUTO(), DCMessagePosition.BOTTOM);
+                            DCUtils.MostraMensagem(Drarator.Commom.TZ.MSG_OPORTUNIDADEPOSSUIPRODUTOSEMCONCORRENTEEPRODUTO(), DCMessagePosition.BOTTOM);
                             return false;
                         }
                     }
@@ -114,7 +114,7 @@ namespace com.pelnedex.crm.activities.oportunidade
                             // closed/lost, even though every product is scanned.
                             if (oportunidade.Situacao.Equals((long)DCOportunidadeSituacao.COD_OP_SITUACAO_FECHADA_PERDIDA))
                             {
-                                DCUtils.MostraMensagem(Trdz.Commom.TZ.MSG_OPORTUNIDADEPOSSUIPRODUTOSEMCONCORRENTEEPRODUTO(), DCMessagePosition.BOTTOM);
+                                DCUtils.MostraMensagem(Drarator.Commom.TZ.MSG_OPORTUNIDADEPOSSUIPRODUTOSEMCONCORRENTEEPRODUTO(), DCMessagePosition.BOTTOM);
                                 return false;
                             }
                         }

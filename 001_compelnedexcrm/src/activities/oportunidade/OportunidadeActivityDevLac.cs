@@ -27,7 +27,7 @@ namespace com.pelnedex.crm.activities.oportunidade
     using CRM.Entidades.enums;
     using CRM.Regras.regras;
     using Refractored.Controls;
-    using Trdz.Commom;
+    using Drarator.Commom;
     using static Android.Widget.PopupMenu;
     using static Com.Google.Android.Gms.Maps.GoogleMap;
 

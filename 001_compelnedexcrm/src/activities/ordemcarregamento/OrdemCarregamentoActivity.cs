@@ -14,7 +14,7 @@ using CRM.Regras.regras;
 using CRM.Regras.visitor;
 using CRM.Entidades.visitor;
 using com.pelnedex.crm.utils.componentes;
-using Trdz.Commom;
+using Drarator.Commom;
 using com.pelnedex.crm.utils;
 using CRM.Entidades.container;
 using com.pelnedex.crm.arquitetura.cm.geral;
@@ -171,7 +171,7 @@ namespace com.pelnedex.crm.activities.ordemcarregamento
                     }), (e1, e2) => {}); ;
                     break;
                 case Resource.Id.action_relatorio_ordem_carregamento:
-                    this.abreConfirmacao(Resource.String.REGRA_Atencao, Trdz.Commom.TZ.MSG_ORDEMCARREGAMENTO_FINALIZAR(OrdemCarregamentoController.OrdemCarregamento.Codigo.ToString()), async (s1, e1) => {
+                    this.abreConfirmacao(Resource.String.REGRA_Atencao, Drarator.Commom.TZ.MSG_ORDEMCARREGAMENTO_FINALIZAR(OrdemCarregamentoController.OrdemCarregamento.Codigo.ToString()), async (s1, e1) => {
                         if (OrdemCarregamentoController.OrdemCarregamento.IDOrdemCarregamento == -1) {
                             return;
                         }
@@ -230,7 +230,7 @@ namespace com.pelnedex.crm.activities.ordemcarregamento
                     break;
 
                 case Resource.Id.action_ordem_carregamento_estornarFinalizada:
-                    this.abreConfirmacao(Resource.String.REGRA_Atencao, Trdz.Commom.TZ.MSG_ORDEMCARREGAMENTO_CONFIRMARESTORNAR(OrdemCarregamentoController.OrdemCarregamento.Codigo.ToString()), async (s1, e1) =>
+                    this.abreConfirmacao(Resource.String.REGRA_Atencao, Drarator.Commom.TZ.MSG_ORDEMCARREGAMENTO_CONFIRMARESTORNAR(OrdemCarregamentoController.OrdemCarregamento.Codigo.ToString()), async (s1, e1) =>
                     {
                         // The reason prompt opens only after the user confirms the reversal.
                         // Cancelling the prompt ends the action with nothing saved.

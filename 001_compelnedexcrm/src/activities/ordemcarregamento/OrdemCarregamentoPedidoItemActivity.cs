@@ -22,7 +22,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
-using Trdz.Commom;
+using Drarator.Commom;
 
 namespace com.pelnedex.crm.activities.ordemcarregamento
 {
@@ -231,7 +231,7 @@ namespace com.pelnedex.crm.activities.ordemcarregamento
                 // rejected because 2.3 % 0.5 = 0.3.
                 if (Convert.ToDecimal(((TextView)sender).Text) % OrdemCarregamentoPedidoItemController.OrdemCarregamentoPedidoItem.PVPedidoItemEntidade.ProdutoEntidade.QuantidadeFracao.Value != 0 && Convert.ToDecimal(((TextView)sender).Text) != 0)
                 {
-                    DCUtils.MostraMensagem(Trdz.Commom.TZ.MSG_PEDIDO_QUANTIDADEDEVESERMULTIPLAFRACAO(OrdemCarregamentoPedidoItemController.OrdemCarregamentoPedidoItem.PVPedidoItemEntidade.ProdutoEntidade.Descricao, OrdemCarregamentoPedidoItemController.OrdemCarregamentoPedidoItem.PVPedidoItemEntidade.ProdutoEntidade.QuantidadeFracao.ToString()));
+                    DCUtils.MostraMensagem(Drarator.Commom.TZ.MSG_PEDIDO_QUANTIDADEDEVESERMULTIPLAFRACAO(OrdemCarregamentoPedidoItemController.OrdemCarregamentoPedidoItem.PVPedidoItemEntidade.ProdutoEntidade.Descricao, OrdemCarregamentoPedidoItemController.OrdemCarregamentoPedidoItem.PVPedidoItemEntidade.ProdutoEntidade.QuantidadeFracao.ToString()));
                     return;
                 }
 
@@ -306,7 +306,7 @@ namespace com.pelnedex.crm.activities.ordemcarregamento
             // the field may never have lost focus.
             if (OrdemCarregamentoPedidoItemController.OrdemCarregamentoPedidoItem.SaldoACarregar % OrdemCarregamentoPedidoItemController.OrdemCarregamentoPedidoItem.PVPedidoItemEntidade.ProdutoEntidade.QuantidadeFracao.Value != 0 && OrdemCarregamentoPedidoItemController.OrdemCarregamentoPedidoItem.SaldoACarregar != 0)
             {
-                DCUtils.MostraMensagem(Trdz.Commom.TZ.MSG_PEDIDO_QUANTIDADEDEVESERMULTIPLAFRACAO(OrdemCarregamentoPedidoItemController.OrdemCarregamentoPedidoItem.PVPedidoItemEntidade.ProdutoEntidade.Descricao, OrdemCarregamentoPedidoItemController.OrdemCarregamentoPedidoItem.PVPedidoItemEntidade.ProdutoEntidade.QuantidadeFracao.ToString()));
+                DCUtils.MostraMensagem(Drarator.Commom.TZ.MSG_PEDIDO_QUANTIDADEDEVESERMULTIPLAFRACAO(OrdemCarregamentoPedidoItemController.OrdemCarregamentoPedidoItem.PVPedidoItemEntidade.ProdutoEntidade.Descricao, OrdemCarregamentoPedidoItemController.OrdemCarregamentoPedidoItem.PVPedidoItemEntidade.ProdutoEntidade.QuantidadeFracao.ToString()));
                 return;
             }
 

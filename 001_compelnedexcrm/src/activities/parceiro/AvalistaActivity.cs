@@ -10,7 +10,7 @@ using CRM.Entidades;
 using CRM.Entidades.entidades;
 using CRM.Entidades.enums;
 using CRM.Regras.regras;
-using Trdz.Commom;
+using Drarator.Commom;
 using CRM.DAO.Contexto;
 using CRMChat.ClientRocket;
 using com.pelnedex.crm.utils;

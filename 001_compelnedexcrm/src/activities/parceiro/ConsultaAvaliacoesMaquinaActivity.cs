@@ -37,7 +37,7 @@ using com.pelnedex.crm.arquitetura.regras.parceiro;
 using com.pelnedex.crm.arquitetura.regras.maquina;
 using com.pelnedex.crm.graficos;
 using CRM.DAO.utils;
-using Trdz.Commom;
+using Drarator.Commom;
 
 namespace com.pelnedex.crm.activities.parceiro
 {

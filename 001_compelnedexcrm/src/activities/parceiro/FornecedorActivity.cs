@@ -16,7 +16,7 @@ using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.componentes;
 using CRM.Entidades.entidades;
 using CRM.Regras.regras;
-using Trdz.Commom;
+using Drarator.Commom;
 
 namespace com.pelnedex.crm.activities.parceiro
 {

@@ -38,7 +38,7 @@ using com.pelnedex.crm.utils.enuns;
 using CRM.Entidades.entidades;
 using CRM.Regras.regras;
 using Plugin.CurrentActivity;
-using Trdz.Commom;
+using Drarator.Commom;
 
 using Color = Android.Graphics.Color;
 using String = System.String;
@@ -1028,7 +1028,7 @@ namespace com.pelnedex.crm.activities.parceiro
             menu.FindItem(Resource.Id.mnu_avalista).SetVisible(ValidaMenuAvalista(DCItemMenuPocket.getItensMenuPermissao(DCPermissao.CRM_MOBILE_FORM_PARCEIRO_AVALISTA)));
 
             // Menu parceiro classificação
-            menu.FindItem(Resource.Id.mnu_classificacao).SetTitle(Trdz.Commom.TZ.TXT_CLASSIFICACAO());
+            menu.FindItem(Resource.Id.mnu_classificacao).SetTitle(Drarator.Commom.TZ.TXT_CLASSIFICACAO());
             menu.FindItem(Resource.Id.mnu_classificacao).SetVisible(DCItemMenuPocket.getItensMenuPermissao(DCPermissao.FORM_PARCEIRO_CLASSIFICACAO));
 
             // Menu parceiro tipo parceiro
@@ -2433,13 +2433,13 @@ namespace com.pelnedex.crm.activities.parceiro
             switch (RegraParceiro.parceiro.MotivoBloqueio)
             {
                 case 0:
-                    Show_Dialog.Alert(Trdz.Commom.TZ.TXT_MOTIVO_DO_BLOQUEIO().ToUpper(), Trdz.Commom.TZ.TXT_BLOQUEIOCADASTRAL().ToUpper(), false, false, Show_Dialog.MessageResult.OK, Show_Dialog.MessageResult.NONE);
+                    Show_Dialog.Alert(Drarator.Commom.TZ.TXT_MOTIVO_DO_BLOQUEIO().ToUpper(), Drarator.Commom.TZ.TXT_BLOQUEIOCADASTRAL().ToUpper(), false, false, Show_Dialog.MessageResult.OK, Show_Dialog.MessageResult.NONE);
                     break;
                 case 1:
-                    Show_Dialog.Alert(Trdz.Commom.TZ.TXT_MOTIVO_DO_BLOQUEIO().ToUpper(), Trdz.Commom.TZ.TXT_BLOQUEIOPORINADIMPLENCIA().ToUpper(), false, false, Show_Dialog.MessageResult.OK, Show_Dialog.MessageResult.NONE);
+                    Show_Dialog.Alert(Drarator.Commom.TZ.TXT_MOTIVO_DO_BLOQUEIO().ToUpper(), Drarator.Commom.TZ.TXT_BLOQUEIOPORINADIMPLENCIA().ToUpper(), false, false, Show_Dialog.MessageResult.OK, Show_Dialog.MessageResult.NONE);
                     break;
                 case 2:
-                    Show_Dialog.Alert(Trdz.Commom.TZ.TXT_MOTIVO_DO_BLOQUEIO().ToUpper(), Trdz.Commom.TZ.TXT_BLOQUEIOPORCREDITO().ToUpper(), false, false, Show_Dialog.MessageResult.OK, Show_Dialog.MessageResult.NONE);
+                    Show_Dialog.Alert(Drarator.Commom.TZ.TXT_MOTIVO_DO_BLOQUEIO().ToUpper(), Drarator.Commom.TZ.TXT_BLOQUEIOPORCREDITO().ToUpper(), false, false, Show_Dialog.MessageResult.OK, Show_Dialog.MessageResult.NONE);
                     break;
                 default:
                     break;

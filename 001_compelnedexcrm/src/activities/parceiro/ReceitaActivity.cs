@@ -16,7 +16,7 @@ using CRM.DAO;
 using CRM.DAO.interfaces;
 using CRM.Entidades.entidades;
 using CRM.Regras.regras;
-using Trdz.Commom;
+using Drarator.Commom;
 
 namespace com.pelnedex.crm.activities.parceiro
 {

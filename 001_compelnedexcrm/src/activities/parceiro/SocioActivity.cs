@@ -15,7 +15,7 @@ using com.pelnedex.crm.arquitetura.regras.parceiro;
 using com.pelnedex.crm.domain.parceirosocio;
 using com.pelnedex.crm.arquitetura.regras.parceirosocio;
 
-using Trdz.Commom;
+using Drarator.Commom;
 using CRM.Regras.regras;
 using CRM.DAO;
 using CRM.Entidades.enums;

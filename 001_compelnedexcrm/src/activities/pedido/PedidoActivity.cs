@@ -1750,7 +1750,7 @@ namespace com.pelnedex.crm.activities.pedido
         private void MsgmValidaFreteSemValor_OnSave(bool validarItens = false, bool deveFinalizar = false)
         {
             this.abreConfirmacao(Resource.String.v_atencao,
-                                 Trdz.Commom.TZ.MSG_REGISTROSSEMVALORDEFRETEDESEJASALVAR(),
+                                 Drarator.Commom.TZ.MSG_REGISTROSSEMVALORDEFRETEDESEJASALVAR(),
                                  (s, a) =>
                                  {
                                      if (Salvar(validarItens, deveFinalizar, false))
@@ -1760,8 +1760,8 @@ namespace com.pelnedex.crm.activities.pedido
                                  },
                                  (s, a) => { }, false,
                                  false,
-                                 Trdz.Commom.TZ.BTN_SALVAR(),
-                                 Trdz.Commom.TZ.BTN_VOLTAR());
+                                 Drarator.Commom.TZ.BTN_SALVAR(),
+                                 Drarator.Commom.TZ.BTN_VOLTAR());
         }
 
         /// <summary>

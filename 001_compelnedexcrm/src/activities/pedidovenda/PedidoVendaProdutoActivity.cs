@@ -42,7 +42,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Trdz.Commom;
+using Drarator.Commom;
 using static Android.Views.View;
 
 namespace com.pelnedex.crm.activities.pedidovenda

@@ -14,7 +14,7 @@ using System.Text;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.domain.vinculoimobiliario;
 using com.pelnedex.crm.arquitetura.seletores;
-using Trdz.Commom;
+using Drarator.Commom;
 using com.pelnedex.crm.arquitetura.repository.plantiocolheita;
 using com.pelnedex.crm.domain.cultivar;
 using com.pelnedex.crm.domain.localplantio;

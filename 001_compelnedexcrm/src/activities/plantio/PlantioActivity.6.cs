@@ -35,7 +35,7 @@ using CRM.Regras.regras;
 using CRM_Mobile.Utils.LezGo.Excecao;
 using System.Diagnostics;
 using CRM.Entidades.auxiliar.parseModel;
-using Trdz.Commom;
+using Drarator.Commom;
 using com.pelnedex.crm.reports.plantio.mapa;
 using com.pelnedex.crm.reports.cadastroDefensivo;
 
@@ -161,7 +161,7 @@ namespace com.pelnedex.crm.activities.plantio
                     // blocks the insert. The check is skipped when a cultivation plan is selected.
                     if (existePlantioParaSalvar.Count > 0)
                     {
-                        DCUtils.MostraMensagem(string.Empty, Trdz.Commom.TZ.MSG_PLANTIO_EXISTE_PLANTIO_COM_PROPRIEDADE_TALHAO_CULTURA_SAFRA(), DCMessagePosition.BOTTOM);
+                        DCUtils.MostraMensagem(string.Empty, Drarator.Commom.TZ.MSG_PLANTIO_EXISTE_PLANTIO_COM_PROPRIEDADE_TALHAO_CULTURA_SAFRA(), DCMessagePosition.BOTTOM);
                         return;
                     }
                 }

@@ -52,7 +52,7 @@ using Java.IO;
 using Java.Lang;
 using Microcharts;
 using SkiaSharp;
-using Trdz.Commom;
+using Drarator.Commom;
 using com.pelnedex.crm.utils.inputfilter;
 using Refractored.Controls;
 using CRM.Entidades.entidades;
@@ -321,7 +321,7 @@ namespace com.pelnedex.crm.activities.plantio
                     else
                     {
 
-                        this.abreConfirmacao(Resource.Drawable.warning, Trdz.Commom.TZ.MSG_COMBINCAOJAEXISTE_FLUXO(nomenclaturaParceiro), (s1, e1) =>
+                        this.abreConfirmacao(Resource.Drawable.warning, Drarator.Commom.TZ.MSG_COMBINCAOJAEXISTE_FLUXO(nomenclaturaParceiro), (s1, e1) =>
                         {
                             Intent i = new Intent(this, typeof(FluxoDeAtividadeAcompanhamentoEtapaActivity));
                             i.PutExtra("IDFluxoDeAtividadeAcompanhamento", FluxoDeAtividadeAcompanhamento.IDFluxoDeAtividadeAcompanhamento);

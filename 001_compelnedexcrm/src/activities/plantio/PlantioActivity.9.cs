@@ -29,7 +29,6 @@ using Com.Theartofdev.Edmodo.Cropper;
 using Microcharts;
 using System;
 using System.Linq;
-using Trdz.Commom.Exceptions;
 using Trdz.Library.Regras.Configuracoes;
 using static Android.Content.ClipData;
 using static Android.Views.View;
@@ -54,7 +53,7 @@ namespace com.pelnedex.crm.activities.plantio
                 return;
 
             SetContentView(Resource.Layout.plantioAcitivity);
-            ovTXT_DataHoraUltimaAtualizacao.Text = Trdz.Commom.TZ.TXT_ULTIMAATUALIZACAO();
+            ovTXT_DataHoraUltimaAtualizacao.Text = Drarator.Commom.TZ.TXT_ULTIMAATUALIZACAO();
             IDParceiro = Intent.GetLongExtra("idParceiro", 0);
             IDAtendimento = Intent.GetLongExtra("idAtendimento", 0);
             IDFluxoDeAtividadeAcompanhamento = Intent.GetLongExtra("IDFluxoDeAtividadeAcompanhamento", -1);

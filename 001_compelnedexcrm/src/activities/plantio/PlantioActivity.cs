@@ -51,7 +51,7 @@ using CRM.Regras.regras;
 using Java.Lang;
 using Microcharts;
 using SkiaSharp;
-using Trdz.Commom;
+using Drarator.Commom;
 
 namespace com.pelnedex.crm.activities.plantio
 {

@@ -34,7 +34,7 @@ using System.Timers;
 using Xamarin.Essentials;
 using Dialog = Android.App.Dialog;
 using DCConfiguracao = com.pelnedex.crm.arquitetura.cm.geral.DCConfiguracao;
-using Trdz.Commom;
+using Drarator.Commom;
 using com.pelnedex.crm.activities.croqui;
 using com.pelnedex.crm.activities.ConfigFilial;
 using com.pelnedex.crm.activities.main;

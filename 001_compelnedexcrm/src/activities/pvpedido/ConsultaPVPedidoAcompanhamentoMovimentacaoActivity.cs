@@ -24,7 +24,7 @@ namespace com.pelnedex.crm.activities.pvpedido
 		
 		private long IDPVPedidoItem;
 
-		public ConsultaPVPedidoAcompanhamentoMovimentacaoActivity():base(Trdz.Commom.TZ.TXT_PVPEDIDO_MOVIMENTACOES())
+		public ConsultaPVPedidoAcompanhamentoMovimentacaoActivity():base(Drarator.Commom.TZ.TXT_PVPEDIDO_MOVIMENTACOES())
 		{
 
 		}

@@ -12,8 +12,7 @@ using CRM.Entidades.entidades;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
-using Trdz.Commom;
-using static Trdz.Commom.Notification;
+using Drarator.Commom;
 
 namespace com.pelnedex.crm.activities.pvpedido
 {

@@ -345,10 +345,10 @@ namespace com.pelnedex.crm.activities.pvpedido
         public string GravaImagensTEmporariamenteEPreparaHTML(DocumentoDeRelacionamento DocumentoDeRelacionamento, ConsultaQuestionarioGeral consultaQuestionarioGeral, CampoDemonstrativo campoDemonstrativo)
         {
             string Html = DocumentoDeRelacionamento.Texto;
-            string macro_parceiro = "[" + Trdz.Commom.TZ.TXT_EDITOR_MACRO_NOMEDOPARCEIRO() + "]";
-            string macro_filial = "[" + Trdz.Commom.TZ.TXT_EDITOR_MACRO_FILIALDOCONTEXTO() + "]";
-            string macro_produto = "[" + Trdz.Commom.TZ.TXT_EDITOR_MACRO_DESCRICAODOPRODUTO() + "]";
-            string macro_dtvenda = "[" + Trdz.Commom.TZ.TXT_EDITOR_MACRO_DATADAVENDA() + "]";
+            string macro_parceiro = "[" + Drarator.Commom.TZ.TXT_EDITOR_MACRO_NOMEDOPARCEIRO() + "]";
+            string macro_filial = "[" + Drarator.Commom.TZ.TXT_EDITOR_MACRO_FILIALDOCONTEXTO() + "]";
+            string macro_produto = "[" + Drarator.Commom.TZ.TXT_EDITOR_MACRO_DESCRICAODOPRODUTO() + "]";
+            string macro_dtvenda = "[" + Drarator.Commom.TZ.TXT_EDITOR_MACRO_DATADAVENDA() + "]";
 
             if (consultaQuestionarioGeral != null)
             {

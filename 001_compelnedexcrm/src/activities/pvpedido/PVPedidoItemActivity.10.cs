@@ -16,7 +16,7 @@ using CRM.Regras.regras;
 using CRM.Regras.enums;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.constantes;
-using Trdz.Commom;
+using Drarator.Commom;
 
 namespace com.pelnedex.crm.activities.pvpedido
 {

@@ -42,7 +42,7 @@ using CRM.Entidades.enums;
 using CRM.Regras;
 using CRM.Regras.regras;
 using ImageCropper;
-using Trdz.Commom;
+using Drarator.Commom;
 using Object = Java.Lang.Object;
 
 #endregion

@@ -20,7 +20,6 @@ using static com.pelnedex.crm.utils.DroidUtils;
 using StatusOperacao = com.pelnedex.crm.activities.pvpedido.PVPedidoListaOperacoesActivity.StatusOperacao;
 using static com.pelnedex.crm.utils.componentes.CampoVersatil;
 using com.pelnedex.crm.utils.componentes;
-using Trdz.Commom.Extension;
 using CRM.Entidades.entidades;
 using CRM.Entidades.container;
 using CRM.Entidades.enums;
@@ -30,10 +29,10 @@ using CRM.DAO.interfaces;
 using com.pelnedex.crm.activities.clientes;
 using com.pelnedex.crm.activities.produto;
 using com.pelnedex.crm.activities.VO.pedido;
-using Trdz.Commom;
+using Drarator.Commom;
 
 using CRM.Regras.regras.integracao;
-using messages = Trdz.Commom.TZ;
+using messages = Drarator.Commom.TZ;
 
 namespace com.pelnedex.crm.activities.pvpedido
 {

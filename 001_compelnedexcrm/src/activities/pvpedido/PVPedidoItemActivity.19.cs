@@ -26,7 +26,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Trdz.Commom;
+using Drarator.Commom;
 using static Android.Icu.Text.CaseMap;
 using static Android.Icu.Text.DateTimePatternGenerator;
 using Rect = Android.Graphics.Rect;

@@ -28,7 +28,7 @@ using com.pelnedex.crm.utils;
 using CRM.Regras.regras.exceptions.pv;
 using CRM.Entidades.enums;
 using com.pelnedex.crm.entities;
-using static Trdz.Commom.TZ;
+using static Drarator.Commom.TZ;
 using com.pelnedex.crm.utils.componentes;
 using CRM.Regras.BO.pv;
 using com.pelnedex.crm.arquitetura.cm;

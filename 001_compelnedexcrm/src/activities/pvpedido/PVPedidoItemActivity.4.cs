@@ -25,7 +25,7 @@ using com.pelnedex.crm.peudocontroller.interfaces;
 using com.pelnedex.crm.utils.componentes;
 using com.pelnedex.crm.mensagem;
 using CRM.Entidades.peudoentidades;
-using Trdz.Commom;
+using Drarator.Commom;
 using Form = com.pelnedex.crm.utils.componentes.Form;
 using com.pelnedex.crm.integracao.integracao;
 using CRM.Entidades.enums;
@@ -98,7 +98,7 @@ namespace com.pelnedex.crm.activities.pvpedido
                 // to the item.
                 if (ovTXT_Quantidade.Text.ToDecimal().Value <= 0)
                 {
-                    DCUtils.MostraMensagem(Trdz.Commom.TZ.MSG_PVPEDIDO_QUANTIDADEDEVESERMAIORQUEZERO());
+                    DCUtils.MostraMensagem(Drarator.Commom.TZ.MSG_PVPEDIDO_QUANTIDADEDEVESERMAIORQUEZERO());
                     return false;
                 }
 

@@ -15,7 +15,7 @@ using CRM.Entidades.enums;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.componentes;
 using com.pelnedex.crm.domain.consulta;
-using Trdz.Commom;
+using Drarator.Commom;
 using CRM.DAO;
 using CRM.Integracao.WebServices;
 using CRM.Regras.regras;

@@ -24,7 +24,7 @@ using CRM.Entidades.constantes;
 using com.pelnedex.crm.fragments;
 using com.pelnedex.crm.utils;
 using Java.Util;
-using Trdz.Commom;
+using Drarator.Commom;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

@@ -20,7 +20,7 @@ using Android.Net;
 using FileProvider = Android.Support.V4.Content.FileProvider;
 using Xamarin.Essentials;
 using com.pelnedex.arquitetura.cm.geral;
-using Trdz.Commom;
+using Drarator.Commom;
 
 namespace com.pelnedex.crm.activities.pvpedido
 {

@@ -109,7 +109,7 @@ namespace com.pelnedex.crm.activities.pvpedido
                 // The three tabs must be added in the same order as the fragments, because tab
                 // index, page index and PVTabTipo value are treated as the same number.
                 ActionBar.AddTab(ViewPagerExtensions.GetViewPageTab(viewPager, ActionBar, GetString(Resource.String.TXT_PVPEDIDO), false, null));
-                ActionBar.AddTab(ViewPagerExtensions.GetViewPageTab(viewPager, ActionBar, Trdz.Commom.TZ.TXT_PVPEDIDO_ITENS(), false, null));
+                ActionBar.AddTab(ViewPagerExtensions.GetViewPageTab(viewPager, ActionBar, Drarator.Commom.TZ.TXT_PVPEDIDO_ITENS(), false, null));
                 ActionBar.AddTab(ViewPagerExtensions.GetViewPageTab(viewPager, ActionBar, GetString(Resource.String.TXT_FECHAMENTO), false, null));
 
                 ((View)ActionBar.GetTabAt(0).CustomView.Parent).Click += (sender, e) => TabPedido_Click(sender, e, CRM.Entidades.enums.PVTabTipo.Pedido);
@@ -396,7 +396,7 @@ namespace com.pelnedex.crm.activities.pvpedido
                             // A "not found" error means the order is already gone, so the screen
                             // closes as if the delete succeeded. The match is on the exact
                             // translated text plus a trailing period.
-                            if (ex.Message == Trdz.Commom.TZ.TXT_PVPEDIDO_PEDIDO_NAO_ENCONTRADO() + ".")
+                            if (ex.Message == Drarator.Commom.TZ.TXT_PVPEDIDO_PEDIDO_NAO_ENCONTRADO() + ".")
                                 this.Finish();
                             else
                                 DroidUtils.MostraMensagem(ex.Message);
@@ -442,7 +442,7 @@ namespace com.pelnedex.crm.activities.pvpedido
                     break;
 
                 case Resource.Id.PVPedido_menu_itemCopiarPedido:
-                    this.abreConfirmacao(Resource.String.TXT_DIALOG_MENSAGEM, Trdz.Commom.TZ.MSG_CONFIRMARCOPIARPEDIDO(PVPedidoController.pvPedido.Codigo), async (s1, e1) =>
+                    this.abreConfirmacao(Resource.String.TXT_DIALOG_MENSAGEM, Drarator.Commom.TZ.MSG_CONFIRMARCOPIARPEDIDO(PVPedidoController.pvPedido.Codigo), async (s1, e1) =>
                     {
                         TransparentProgressDialog tpd = new TransparentProgressDialog(this, Resource.Style.TransparentProgressDialogTheme);
                         tpd.Show();
@@ -458,7 +458,7 @@ namespace com.pelnedex.crm.activities.pvpedido
 
                                 transactionDB.Commit();
 
-                                DroidUtils.MostraMensagem(Trdz.Commom.TZ.MSG_COPIAFINALIZADANOVOPEDIDO(containerValidaEdicaoPVPedido.PVPedido.Codigo));
+                                DroidUtils.MostraMensagem(Drarator.Commom.TZ.MSG_COPIAFINALIZADANOVOPEDIDO(containerValidaEdicaoPVPedido.PVPedido.Codigo));
                             }
                             catch (Exception ex)
                             {

@@ -50,7 +50,7 @@ using CRM.Entidades.enums;
 using CRM.Regras;
 using CRM.Regras.exception;
 using CRM.Regras.regras;
-using Trdz.Commom;
+using Drarator.Commom;
 
 namespace com.pelnedex.crm.activities.recomendacao
 {
@@ -522,7 +522,7 @@ namespace com.pelnedex.crm.activities.recomendacao
                         {
                             if (!VerificaExistenciaVistoriaCultPerene())
                             {
-                                DCUtils.MostraMensagem(Trdz.Commom.TZ.MSG_VISTORIA_NECESSARIA_CULTURAPERENE(), DCMessagePosition.CENTER);
+                                DCUtils.MostraMensagem(Drarator.Commom.TZ.MSG_VISTORIA_NECESSARIA_CULTURAPERENE(), DCMessagePosition.CENTER);
                                 return false;
                             }
                         }
@@ -544,7 +544,7 @@ namespace com.pelnedex.crm.activities.recomendacao
                                     IDVinculoImobiliario = (long)(RegraRecomendacao.recomendacao.idVinculoImobiliario ?? 0)
                                 };
 
-                                insercaoRecomendacao = new ServiceGerarEmailBO().EnviaEmailsAtividades(atividade, "Recomendacao", Trdz.Commom.TZ.TXT_RECOMENDACAO());
+                                insercaoRecomendacao = new ServiceGerarEmailBO().EnviaEmailsAtividades(atividade, "Recomendacao", Drarator.Commom.TZ.TXT_RECOMENDACAO());
                             }
                         }
 
@@ -559,7 +559,7 @@ namespace com.pelnedex.crm.activities.recomendacao
                             Atendimento atendimento = new AtendimentoBO().Get((long)RegraRecomendacao.recomendacao.idAtendimento, true);
                             new ServiceGerarEmailBO().CriaEEnviaEmailSOLMERA(
                                 Contexto.Instance.IDUsuario,
-                                Trdz.Commom.TZ.TXT_RECOMENDACAO(),
+                                Drarator.Commom.TZ.TXT_RECOMENDACAO(),
                                 atendimento.ParceiroEntidade.nome,
                                 (long)RegraRecomendacao.recomendacao.idRecomendacao,
                                 null,
@@ -1093,7 +1093,7 @@ namespace com.pelnedex.crm.activities.recomendacao
                     {
                         abreConfirmacao(
                             Resource.String.msg_confirmacao,
-                            Trdz.Commom.TZ.MSG_COMBINCAOJAEXISTE_FLUXO(nomenclaturaParceiro),
+                            Drarator.Commom.TZ.MSG_COMBINCAOJAEXISTE_FLUXO(nomenclaturaParceiro),
                             (s1, e1) =>
                             {
                                 // Accepting switches to the flow screen. The flag marks this as a
@@ -1266,7 +1266,7 @@ namespace com.pelnedex.crm.activities.recomendacao
             var pdf = new reportPDF(nomeArquivo, 25, 25, 30, 30);
 
             //CABEÇALHO DO ARQUIVO PDF
-            pdf.IniciaPDF(Trdz.Commom.TZ.TXT_SOLMERA_RECOMENDACAO(), "");
+            pdf.IniciaPDF(Drarator.Commom.TZ.TXT_SOLMERA_RECOMENDACAO(), "");
 
             //Trecho para dizer se irá existir diferença para cada tipo de recomendação:
             var bo = new ConfiguradorDeRecomendacaoBO();
@@ -1326,14 +1326,14 @@ namespace com.pelnedex.crm.activities.recomendacao
                 pdf.AdicionaLabelTexto(GetString(Resource.String.label_cidade_uf).ToUpper() + "/UF..: ", item.Cidade, 78);
                 pdf.AvancaPonteiro(15);
 
-                pdf.AdicionaTextoDestaque(Trdz.Commom.TZ.TXT_DADOSDAATIVIDADE().ToUpper(), 9);
+                pdf.AdicionaTextoDestaque(Drarator.Commom.TZ.TXT_DADOSDAATIVIDADE().ToUpper(), 9);
                 int tamanho = 73;
-                pdf.AdicionaLabelTexto(GetString(Resource.String.label_recomendacao).ToUpper() + "..................:", Trdz.Commom.TZ.TXT_RECOMENDACAO(), 75f + tamanho);
+                pdf.AdicionaLabelTexto(GetString(Resource.String.label_recomendacao).ToUpper() + "..................:", Drarator.Commom.TZ.TXT_RECOMENDACAO(), 75f + tamanho);
 
-                pdf.AdicionaLabelTexto(Trdz.Commom.TZ.TXT_TALHAO().ToUpper() + ".....................:", string.IsNullOrEmpty(item.Talhao) ? "" : item.Talhao + " - " + item.AreaTalhao, 75f + tamanho);
+                pdf.AdicionaLabelTexto(Drarator.Commom.TZ.TXT_TALHAO().ToUpper() + ".....................:", string.IsNullOrEmpty(item.Talhao) ? "" : item.Talhao + " - " + item.AreaTalhao, 75f + tamanho);
 
-                pdf.AdicionaLabelTexto(Trdz.Commom.TZ.TXT_VARIEDADE().ToUpper() + "..................:", item.Variedade, 75f + tamanho);
-                pdf.AdicionaLabelTexto(Trdz.Commom.TZ.TXT_SAFRA().ToUpper() + "......................:", item.Safra, 75f + tamanho);
+                pdf.AdicionaLabelTexto(Drarator.Commom.TZ.TXT_VARIEDADE().ToUpper() + "..................:", item.Variedade, 75f + tamanho);
+                pdf.AdicionaLabelTexto(Drarator.Commom.TZ.TXT_SAFRA().ToUpper() + "......................:", item.Safra, 75f + tamanho);
                 pdf.AvancaPonteiro(15);
 
                 // Column x positions shared by the tank table and the product table.
@@ -1345,23 +1345,23 @@ namespace com.pelnedex.crm.activities.recomendacao
                 if (configuradorDeRecomendacao != null && configuradorDeRecomendacao.TipoRecomendacao == TipoDeRecomendacaoEnum.EXPEDICAO)
                 {
                     var recomendacaoExpedicao = new RecomendacaoBO().GetCamposDeTanqueDaRecomendacaoPorIDAtendimento(item.IDAtendimento);
-                    pdf.AdicionaTextoDestaque(Trdz.Commom.TZ.TXT_DADOS_TANQUE().ToUpper(), 9);
+                    pdf.AdicionaTextoDestaque(Drarator.Commom.TZ.TXT_DADOS_TANQUE().ToUpper(), 9);
 
                     posY = pdf.PosicaoY;
-                    pdf.AdicionaTextoXY(Trdz.Commom.TZ.TXT_CAPACIDADE_TANQUE().ToUpper(), xCapacidadeTanque, posY, true, 0, 9);
-                    pdf.AdicionaTextoXY(Trdz.Commom.TZ.TXT_VAZAO_GERAL().ToUpper(), xVazaoTanque / 2 + 10, posY, true, 0, 9);
-                    pdf.AdicionaTextoXY(Trdz.Commom.TZ.TXT_AREA_POR_TANQUE().ToUpper(), xVazaoTanque, posY, true, 0, 9);
-                    pdf.AdicionaTextoXY(Trdz.Commom.TZ.TXT_NECESSARIO_AREA().ToUpper(), xQuantidadeTanqueArea, posY, true, 0, 9);
+                    pdf.AdicionaTextoXY(Drarator.Commom.TZ.TXT_CAPACIDADE_TANQUE().ToUpper(), xCapacidadeTanque, posY, true, 0, 9);
+                    pdf.AdicionaTextoXY(Drarator.Commom.TZ.TXT_VAZAO_GERAL().ToUpper(), xVazaoTanque / 2 + 10, posY, true, 0, 9);
+                    pdf.AdicionaTextoXY(Drarator.Commom.TZ.TXT_AREA_POR_TANQUE().ToUpper(), xVazaoTanque, posY, true, 0, 9);
+                    pdf.AdicionaTextoXY(Drarator.Commom.TZ.TXT_NECESSARIO_AREA().ToUpper(), xQuantidadeTanqueArea, posY, true, 0, 9);
 
                     posY = pdf.PosicaoY;
-                    pdf.AdicionaTextoXY(recomendacaoExpedicao.CapacidadeTanque.ToNumero(2) + " " + Trdz.Commom.TZ.TXT_LITROS(), xCapacidadeTanque, posY, true, 0, 9);
-                    pdf.AdicionaTextoXY(recomendacaoExpedicao.VazaoTanque.ToNumero(2) + " " + Trdz.Commom.TZ.TXT_LITROS() + "/" + recomendacaoExpedicao.SiglaArea, xVazaoTanque / 2 + 10, posY, true, 0, 9);
+                    pdf.AdicionaTextoXY(recomendacaoExpedicao.CapacidadeTanque.ToNumero(2) + " " + Drarator.Commom.TZ.TXT_LITROS(), xCapacidadeTanque, posY, true, 0, 9);
+                    pdf.AdicionaTextoXY(recomendacaoExpedicao.VazaoTanque.ToNumero(2) + " " + Drarator.Commom.TZ.TXT_LITROS() + "/" + recomendacaoExpedicao.SiglaArea, xVazaoTanque / 2 + 10, posY, true, 0, 9);
                     // Area per tank is capacity divided by flow rate. A null flow rate counts as
                     // 1, but a zero rate throws. For example, 2000 L at 200 L/ha gives 10.
-                    pdf.AdicionaTextoXY((recomendacaoExpedicao.CapacidadeTanque.GetValueOrDefault() / recomendacaoExpedicao.VazaoTanque.GetValueOrDefault(decimal.One)).ToNumero(2) + " " + Trdz.Commom.TZ.TXT_TANQUES(), xVazaoTanque, posY, true, 0, 9);
+                    pdf.AdicionaTextoXY((recomendacaoExpedicao.CapacidadeTanque.GetValueOrDefault() / recomendacaoExpedicao.VazaoTanque.GetValueOrDefault(decimal.One)).ToNumero(2) + " " + Drarator.Commom.TZ.TXT_TANQUES(), xVazaoTanque, posY, true, 0, 9);
                     // Tanks needed is the area divided by area per tank. For example, 50 ha at 10
                     // ha per tank gives 5.
-                    pdf.AdicionaTextoXY(((recomendacaoExpedicao.Area / (recomendacaoExpedicao.CapacidadeTanque.GetValueOrDefault() / recomendacaoExpedicao.VazaoTanque.GetValueOrDefault(decimal.One))).ToString("n2")) + "  " + Trdz.Commom.TZ.TXT_TANQUES(), xQuantidadeTanqueArea, posY, true, 0, 9);
+                    pdf.AdicionaTextoXY(((recomendacaoExpedicao.Area / (recomendacaoExpedicao.CapacidadeTanque.GetValueOrDefault() / recomendacaoExpedicao.VazaoTanque.GetValueOrDefault(decimal.One))).ToString("n2")) + "  " + Drarator.Commom.TZ.TXT_TANQUES(), xQuantidadeTanqueArea, posY, true, 0, 9);
                     pdf.AvancaPonteiro(15);
                 }
 
@@ -1371,9 +1371,9 @@ namespace com.pelnedex.crm.activities.recomendacao
                     foreach (ContainerSOLMERAProdutosRecomendacao prod in item.ListaProdutosRecomendacao)
                     {
                         posY = pdf.PosicaoY;
-                        pdf.AdicionaTextoXY(Trdz.Commom.TZ.MENU_PRODUTO().ToUpper(), xCapacidadeTanque, posY, true, 0, 9);
-                        pdf.AdicionaTextoXY(Trdz.Commom.TZ.TXT_DOSE().ToUpper(), xVazaoTanque, posY, true, 0, 9);
-                        pdf.AdicionaTextoXY(Trdz.Commom.TZ.TXT_TOTAL().ToUpper(), xQuantidadeTanqueArea, posY, true, 0, 9);
+                        pdf.AdicionaTextoXY(Drarator.Commom.TZ.MENU_PRODUTO().ToUpper(), xCapacidadeTanque, posY, true, 0, 9);
+                        pdf.AdicionaTextoXY(Drarator.Commom.TZ.TXT_DOSE().ToUpper(), xVazaoTanque, posY, true, 0, 9);
+                        pdf.AdicionaTextoXY(Drarator.Commom.TZ.TXT_TOTAL().ToUpper(), xQuantidadeTanqueArea, posY, true, 0, 9);
 
                         posY = pdf.PosicaoY;
                         pdf.AdicionaTextoXY(prod.Produto, xCapacidadeTanque, posY, false, 0, 9);
@@ -1384,7 +1384,7 @@ namespace com.pelnedex.crm.activities.recomendacao
                             // rate counts as 1. For example, 2000 L × 0.5 / 200 L/ha gives 5 per
                             // tank.
                             pdf.AdicionaTextoXY(
-                            (prod.CapacidadeTanque.GetValueOrDefault() * prod.DoseDecimal / prod.VazaoTanque.GetValueOrDefault(decimal.One)).ToNumero(3) + " " + prod.SiglaProduto + "/" + Trdz.Commom.TZ.TXT_TANQUE()
+                            (prod.CapacidadeTanque.GetValueOrDefault() * prod.DoseDecimal / prod.VazaoTanque.GetValueOrDefault(decimal.One)).ToNumero(3) + " " + prod.SiglaProduto + "/" + Drarator.Commom.TZ.TXT_TANQUE()
                             , xQuantidadeTanqueArea, posY, false, 0, 9);
                         }
                         else
@@ -1393,8 +1393,8 @@ namespace com.pelnedex.crm.activities.recomendacao
                         }
 
                         posY = pdf.PosicaoY;
-                        pdf.AdicionaTextoXY(Trdz.Commom.TZ.TXT_DESCRICAO().ToUpper() + "/" + Trdz.Commom.TZ.TXT_OBSERVACAO().ToUpper(), valorMargem, posY, true, 0, 9);
-                        pdf.AdicionaTextoXY(Trdz.Commom.TZ.TXT_MODO_APLICACAO().ToUpper(), xVazaoTanque, posY, true, 0, 9);
+                        pdf.AdicionaTextoXY(Drarator.Commom.TZ.TXT_DESCRICAO().ToUpper() + "/" + Drarator.Commom.TZ.TXT_OBSERVACAO().ToUpper(), valorMargem, posY, true, 0, 9);
+                        pdf.AdicionaTextoXY(Drarator.Commom.TZ.TXT_MODO_APLICACAO().ToUpper(), xVazaoTanque, posY, true, 0, 9);
 
                         posY = pdf.PosicaoY;
                         // The measured height is reduced by 15 before the box is drawn. The same

@@ -390,10 +390,10 @@ namespace com.pelnedex.crm.activities.recomendacao
             ovTXT_CapacidadeTanque.attr_isRequired = RecomendacaoPorTanque;
             ovTXT_Vazao.attr_isRequired = RecomendacaoPorTanque;
 
-            ovLBL_CapacidadeTanque.Text = $"{Trdz.Commom.TZ.TXT_CAPACIDADE_TANQUE()} ({Trdz.Commom.TZ.TXT_LITROS()})";
-            ovLBL_Vazao.Text = $"{Trdz.Commom.TZ.TXT_VAZAO_GERAL()} ({Trdz.Commom.TZ.TXT_LITROS()}/{vsUnidadeDeMedidaArea})";
-            ovLBL_AreaPorTanque.Text = $"{Trdz.Commom.TZ.TXT_AREA_POR_TANQUE()} ({Trdz.Commom.TZ.TXT_TANQUES()})";
-            ovLBL_NecessarioArea.Text = $"{Trdz.Commom.TZ.TXT_NECESSARIO_AREA()} ({Trdz.Commom.TZ.TXT_TANQUES()})";
+            ovLBL_CapacidadeTanque.Text = $"{Drarator.Commom.TZ.TXT_CAPACIDADE_TANQUE()} ({Drarator.Commom.TZ.TXT_LITROS()})";
+            ovLBL_Vazao.Text = $"{Drarator.Commom.TZ.TXT_VAZAO_GERAL()} ({Drarator.Commom.TZ.TXT_LITROS()}/{vsUnidadeDeMedidaArea})";
+            ovLBL_AreaPorTanque.Text = $"{Drarator.Commom.TZ.TXT_AREA_POR_TANQUE()} ({Drarator.Commom.TZ.TXT_TANQUES()})";
+            ovLBL_NecessarioArea.Text = $"{Drarator.Commom.TZ.TXT_NECESSARIO_AREA()} ({Drarator.Commom.TZ.TXT_TANQUES()})";
         }
 
         /// <summary>
@@ -783,7 +783,7 @@ namespace com.pelnedex.crm.activities.recomendacao
                 ovLBL_Dosagem.Text = $"{GetString(Resource.String.lbl_dosagem)} ({produtoSelecionado.um_sigla}/{vsUnidadeDeMedidaArea})";
 
                 if (RecomendacaoPorTanque)
-                    ovLBL_Total.Text = GetString(Resource.String.lbl_total) + " (" + produtoSelecionado.um_sigla + "/" + Trdz.Commom.TZ.TXT_TANQUE() + ")";
+                    ovLBL_Total.Text = GetString(Resource.String.lbl_total) + " (" + produtoSelecionado.um_sigla + "/" + Drarator.Commom.TZ.TXT_TANQUE() + ")";
                 else
                     ovLBL_Total.Text = $"{GetString(Resource.String.lbl_total)} ({produtoSelecionado.um_sigla})";
             }

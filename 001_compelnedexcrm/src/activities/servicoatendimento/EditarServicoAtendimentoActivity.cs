@@ -34,7 +34,7 @@ using com.pelnedex.crm.utils.componentes;
 using CRM.Entidades.entidades;
 using Android.Text;
 using Android.Views.InputMethods;
-using Trdz.Commom;
+using Drarator.Commom;
 
 namespace com.pelnedex.crm.activities.servicoatendimento
 {

@@ -15,7 +15,7 @@ using CRM.Entidades.entidades;
 using CRM.Entidades.enums;
 using CRM.Regras.exception;
 using CRM.Regras.regras;
-using Trdz.Commom;
+using Drarator.Commom;
 using com.pelnedex.crm.activities.questionario;
 using com.pelnedex.crm.adapters.servicoatendimento;
 using com.pelnedex.crm.arquitetura.cm.geral;

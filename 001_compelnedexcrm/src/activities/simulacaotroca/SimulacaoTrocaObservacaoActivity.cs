@@ -16,7 +16,7 @@ using CRM.DAO.DCSystemDAO;
 using CRM.Entidades.entidades;
 using CRM_Mobile.Data.com.pelnedex.arquitetura.repository.simulacaotroca;
 using CRM_Mobile.Domain.com.pelnedex.cm.domain.simulacaotroca;
-using Trdz.Commom;
+using Drarator.Commom;
 
 namespace com.pelnedex.crm.activities.simulacaotroca
 {

@@ -22,7 +22,7 @@ using com.pelnedex.crm.utils;
 
 namespace com.pelnedex.crm.activities.sincronizacao {
 
-    public partial class SincronizacaoActivity : Trdz.Commom.CRMActivity, IOnMapReadyCallback  {
+    public partial class SincronizacaoActivity : CRMActivity, IOnMapReadyCallback  {
 
 
         public async void execute()
@@ -131,8 +131,8 @@ namespace com.pelnedex.crm.activities.sincronizacao {
                     }
                     catch (System.OutOfMemoryException err)
                     {
-                        AtualizaProcessamento(new ItemSinc { descricao = Trdz.Commom.TZ.TXT_MEMINSUFNAOFOIPOSCONCLSINC() , erro = true});
-                        DCUtils.EnviaInsights(err, string.Format(Trdz.Commom.TZ.TXT_MEMORIAINSUFICIENTETENTATIVAS0M1Z2T() , new object[] { tentativas, numeroMaxTentativas, errorCode, socketBufferSize })); 
+                        AtualizaProcessamento(new ItemSinc { descricao = Drarator.Commom.TZ.TXT_MEMINSUFNAOFOIPOSCONCLSINC() , erro = true});
+                        DCUtils.EnviaInsights(err, string.Format(Drarator.Commom.TZ.TXT_MEMORIAINSUFICIENTETENTATIVAS0M1Z2T() , new object[] { tentativas, numeroMaxTentativas, errorCode, socketBufferSize })); 
                         throw err;
                     }
                     catch (Exception err)
@@ -143,13 +143,13 @@ namespace com.pelnedex.crm.activities.sincronizacao {
                             {
                                 numeroMaxTentativas = tentativas;
                             }
-                            AtualizaProcessamento(new ItemSinc { descricao = Trdz.Commom.TZ.TXT_TENTATIVASDECONEXOESEXCEDIDAS() });
-                            AtualizaProcessamento(new ItemSinc { descricao = string.Format(Trdz.Commom.TZ.TXT_TENTATIVAS0M1Z2T3() , new object[] { tentativas, numeroMaxTentativas, errorCode, socketBufferSize }) });
+                            AtualizaProcessamento(new ItemSinc { descricao = Drarator.Commom.TZ.TXT_TENTATIVASDECONEXOESEXCEDIDAS() });
+                            AtualizaProcessamento(new ItemSinc { descricao = string.Format(Drarator.Commom.TZ.TXT_TENTATIVAS0M1Z2T3() , new object[] { tentativas, numeroMaxTentativas, errorCode, socketBufferSize }) });
                             AtualizaProcessamento(new ItemSinc { descricao = string.Empty });
                         }
                         AtualizaProcessamento(new ItemSinc { descricao = string.Empty });
                         AtualizaProcessamento(new ItemSinc { descricao = GetString(Resource.String.txt_erro_de_comunicacao), erro = true });
-                        DCUtils.EnviaInsights(err, string.Format(Trdz.Commom.TZ.TXT_TENTATIVAS0M1Z2T3() , new object[] { tentativas, numeroMaxTentativas, errorCode, socketBufferSize }));
+                        DCUtils.EnviaInsights(err, string.Format(Drarator.Commom.TZ.TXT_TENTATIVAS0M1Z2T3() , new object[] { tentativas, numeroMaxTentativas, errorCode, socketBufferSize }));
                         break;
                     }
 
@@ -160,7 +160,7 @@ namespace com.pelnedex.crm.activities.sincronizacao {
 
                         if (doc.IsNullOrEmpty())
                         {
-                            AtualizaProcessamento(new ItemSinc { descricao = Trdz.Commom.TZ.TXT_HOUVALGUMINSTRECEBDADOSTENTNOV() , erro = true});
+                            AtualizaProcessamento(new ItemSinc { descricao = Drarator.Commom.TZ.TXT_HOUVALGUMINSTRECEBDADOSTENTNOV() , erro = true});
 
                             DCUtils.EnviaInsights(new Exception("método Unzip retornou um XML vazio"));
 
@@ -349,8 +349,8 @@ namespace com.pelnedex.crm.activities.sincronizacao {
                                                 {
                                                     numeroMaxTentativas = tentativas;
                                                 }
-                                                AtualizaProcessamento(new ItemSinc { descricao = Trdz.Commom.TZ.TXT_TENTATIVASDECONEXOESEXCEDIDAS() });
-                                                AtualizaProcessamento(new ItemSinc { descricao = string.Format(Trdz.Commom.TZ.TXT_TENTATIVAS0M1Z2T3() , new object[] { tentativas, numeroMaxTentativas, errorCode, socketBufferSize }) });
+                                                AtualizaProcessamento(new ItemSinc { descricao = Drarator.Commom.TZ.TXT_TENTATIVASDECONEXOESEXCEDIDAS() });
+                                                AtualizaProcessamento(new ItemSinc { descricao = string.Format(Drarator.Commom.TZ.TXT_TENTATIVAS0M1Z2T3() , new object[] { tentativas, numeroMaxTentativas, errorCode, socketBufferSize }) });
                                                 AtualizaProcessamento(new ItemSinc { descricao = string.Empty });
                                             }
                                             AtualizaProcessamento(new ItemSinc { descricao = string.Empty });
@@ -374,7 +374,7 @@ namespace com.pelnedex.crm.activities.sincronizacao {
                                             ProdutoRepository.Instance.DeletaTempProdutos();
                                         }
 
-                                        AtualizaProcessamento(new ItemSinc { descricao = Trdz.Commom.TZ.TXT_AGUARDEEXECUTANDOFILTROSDEDADOSDOSEUUSUARIO() });
+                                        AtualizaProcessamento(new ItemSinc { descricao = Drarator.Commom.TZ.TXT_AGUARDEEXECUTANDOFILTROSDEDADOSDOSEUUSUARIO() });
                                     }
 
                                     await EnviaResposta(dcPackageNode, comNode, objNode, uni, DCProtocol.DCCLOSESOCKET, "");
@@ -383,16 +383,16 @@ namespace com.pelnedex.crm.activities.sincronizacao {
                                 }
                                 catch (Exception ex)
                                 {
-                                    AtualizaProcessamento(new ItemSinc { descricao = "  **  " + Trdz.Commom.TZ.TXT_ERRO2() + "  **  " });
-                                    AtualizaProcessamento(new ItemSinc { descricao = Trdz.Commom.TZ.TXT_MOTIVO2() + " " + ex.Message });
+                                    AtualizaProcessamento(new ItemSinc { descricao = "  **  " + Drarator.Commom.TZ.TXT_ERRO2() + "  **  " });
+                                    AtualizaProcessamento(new ItemSinc { descricao = Drarator.Commom.TZ.TXT_MOTIVO2() + " " + ex.Message });
 
                                     if (ex.Message.ToString().IndexOf("assembly") > -1)
                                     {
-                                        AtualizaProcessamento(new ItemSinc { descricao = Trdz.Commom.TZ.TXT_ERRODESISTEMAFACAUMRESETEREINICIEAAPLICACAO() });
+                                        AtualizaProcessamento(new ItemSinc { descricao = Drarator.Commom.TZ.TXT_ERRODESISTEMAFACAUMRESETEREINICIEAAPLICACAO() });
                                     }
                                     else if (ex.Message.ToString().IndexOf("read data from") > -1)
                                     {
-                                        AtualizaProcessamento(new ItemSinc { descricao = Trdz.Commom.TZ.TXT_CONEXAOPERDIDARECONECTEODISPOSITIVO() });
+                                        AtualizaProcessamento(new ItemSinc { descricao = Drarator.Commom.TZ.TXT_CONEXAOPERDIDARECONECTEODISPOSITIVO() });
                                     }
                                     else if (ex.Message.ToString().IndexOf("Format") > -1)
                                     {
@@ -412,7 +412,7 @@ namespace com.pelnedex.crm.activities.sincronizacao {
                             {
                                 if (!DCSincronizacao.Instance.enviarDados && !DCSincronizacao.Instance.enviarLogs)
                                 {
-                                    AtualizaProcessamento(new ItemSinc { descricao = Trdz.Commom.TZ.TXT_AGUARDEEXECUTANDOFILTROSDEDADOSDOSEUUSUARIO() });
+                                    AtualizaProcessamento(new ItemSinc { descricao = Drarator.Commom.TZ.TXT_AGUARDEEXECUTANDOFILTROSDEDADOSDOSEUUSUARIO() });
                                 }
                                 await EnviaResposta(dcPackageNode, comNode, objNode, uni, DCProtocol.DCCLOSESOCKET, "");
 
@@ -700,7 +700,7 @@ namespace com.pelnedex.crm.activities.sincronizacao {
                             break;
 
                         case DCProtocol.DCLOGRECEIVED:
-                            AtualizaProcessamento(new ItemSinc { descricao = string.Format(Trdz.Commom.TZ.TXT_RECEBILOGS0DE12() , contRec, contTotal, contRec == contTotal ? Trdz.Commom.TZ.TXT_COMPLETOS() : Trdz.Commom.TZ.TXT_INCOMPLETOS()) });
+                            AtualizaProcessamento(new ItemSinc { descricao = string.Format(Drarator.Commom.TZ.TXT_RECEBILOGS0DE12() , contRec, contTotal, contRec == contTotal ? Drarator.Commom.TZ.TXT_COMPLETOS() : Drarator.Commom.TZ.TXT_INCOMPLETOS()) });
                             socket.Ping(String.Format("Recebeu {0} de {1} :: {2}", contRec, contTotal, (contRec == contTotal ? "LOG COMPLETO" : "LOG INCOMPLETO")));
                             await EnviaResposta(dcPackageNode, comNode, objNode, uni, DCProtocol.DCVERIFYLOG, "");
                             break;
@@ -730,7 +730,7 @@ namespace com.pelnedex.crm.activities.sincronizacao {
                         case DCProtocol.DCBANKEND:
                             SincronizacaoDAO.updateLastDralaTra();
 
-                            AtualizaProcessamento(new ItemSinc { descricao = Trdz.Commom.TZ.TXT_FECHANDOSESSAO() });
+                            AtualizaProcessamento(new ItemSinc { descricao = Drarator.Commom.TZ.TXT_FECHANDOSESSAO() });
 
                             sincOK = true;
 
@@ -806,13 +806,13 @@ namespace com.pelnedex.crm.activities.sincronizacao {
             }
             catch (Exception ex)
             {
-                string err = string.Format("  **  {0} : {1}  **  ", Trdz.Commom.TZ.TXT_ERROSYNCID(), syncID);
-                err += string.Format("{0} {1} ", Trdz.Commom.TZ.TXT_COMANDO(), command);
-                err += Trdz.Commom.TZ.TXT_MOTIVO2() + " " + ex.Message;
+                string err = string.Format("  **  {0} : {1}  **  ", Drarator.Commom.TZ.TXT_ERROSYNCID(), syncID);
+                err += string.Format("{0} {1} ", Drarator.Commom.TZ.TXT_COMANDO(), command);
+                err += Drarator.Commom.TZ.TXT_MOTIVO2() + " " + ex.Message;
 
                 if (ex.Message.ToString().IndexOf("assembly") > -1)
                 {
-                    err += Trdz.Commom.TZ.TXT_ERRODESISTEMAFACAUMRESETEREINICIEAAPLICACAO();
+                    err += Drarator.Commom.TZ.TXT_ERRODESISTEMAFACAUMRESETEREINICIEAAPLICACAO();
                 }
                 else
                 {

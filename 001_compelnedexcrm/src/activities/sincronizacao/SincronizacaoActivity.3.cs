@@ -23,7 +23,7 @@ using com.pelnedex.crm.utils.maps;
 using CRMSync.Client.Models;
 using CRMSync.Client.Sincronizador;
 using Android.Gms.Maps;
-using Trdz.Commom;
+using Drarator.Commom;
 
 namespace com.pelnedex.crm.activities.sincronizacao
 {

@@ -20,7 +20,7 @@ using CRMSync.Client.Sincronizador;
 using CRMSync.Common.Utils;
 using Java.IO;
 using Javax.Net.Ssl;
-using Trdz.Commom;
+using Drarator.Commom;
 
 namespace com.pelnedex.crm.activities.sincronizacao
 {

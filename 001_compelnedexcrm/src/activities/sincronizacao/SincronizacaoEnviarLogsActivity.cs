@@ -25,7 +25,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
-using Trdz.Commom;
+using Drarator.Commom;
 using Java.Lang;
 using com.pelnedex.crm.services.location;
 using Exception = System.Exception;

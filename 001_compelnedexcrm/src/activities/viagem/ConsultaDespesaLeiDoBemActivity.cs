@@ -72,7 +72,7 @@ namespace com.pelnedex.crm.activities.viagem
         private decimal valorPendente = 0;
         private decimal percentualPendente = 0;
 
-        public ConsultaDespesaLeiDoBemActivity() : base(Trdz.Commom.TZ.TXT_LEIDOBEM(), string.Empty, false, false)
+        public ConsultaDespesaLeiDoBemActivity() : base(Drarator.Commom.TZ.TXT_LEIDOBEM(), string.Empty, false, false)
         {
         }
 

@@ -22,9 +22,9 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using Trdz.Commom;
+using Drarator.Commom;
 using static CRM.DAO.Contexto;
-using static Trdz.Commom.TZ;
+using static Drarator.Commom.TZ;
 using DC_Exception = CRM.Entidades.Excessoes.DCException;
 using DespesaLeiDoBemEnt = CRM.Entidades.entidades.DespesaLeiDoBem;
 namespace com.pelnedex.crm.activities.viagem

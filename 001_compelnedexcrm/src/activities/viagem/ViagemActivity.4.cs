@@ -22,7 +22,7 @@ using CRM.DAO;
 using Newtonsoft.Json;
 using PelneDex.Plugins.JSON;
 using com.pelnedex.crm.arquitetura.repository.propostaconvenio;
-using Trdz.Commom;
+using Drarator.Commom;
 using CRM.DAO.geral;
 using com.pelnedex.crm.arquitetura.repository.imagemviagem;
 using com.pelnedex.crm.domain.prospect;
@@ -98,11 +98,11 @@ namespace com.pelnedex.crm.activities.viagem
                 {
                     if (!RegraViagem.viagem.validouDespesa)
                     {
-                        DCUtils.MostraMensagem(string.Empty, Trdz.Commom.TZ.MSG_VIAGEM_INFORMAR_DESPESAS(), DCMessagePosition.Bottom);
+                        DCUtils.MostraMensagem(string.Empty, Drarator.Commom.TZ.MSG_VIAGEM_INFORMAR_DESPESAS(), DCMessagePosition.Bottom);
                     }
                     else if (!RegraViagem.viagem.validouAnexo)
                     {
-                        DCUtils.MostraMensagem(string.Empty, Trdz.Commom.TZ.MSG_EXISTEMDESPESASCOMLANCAMENTODEANEXOSPENDENTESVERIFIQ(), DCMessagePosition.Bottom);
+                        DCUtils.MostraMensagem(string.Empty, Drarator.Commom.TZ.MSG_EXISTEMDESPESASCOMLANCAMENTODEANEXOSPENDENTESVERIFIQ(), DCMessagePosition.Bottom);
                     }
                 }
 
@@ -182,7 +182,7 @@ namespace com.pelnedex.crm.activities.viagem
                         if (RegraViagem.viagem_aguardando_aprovacao && !RegraViagem.viagem.aprovada && !RegraViagem.viagem.reprovada)
                         {
                             if (RegraViagem.viagem.idJustificativa == null)
-                                DCUtils.MostraMensagem(string.Empty, Trdz.Commom.TZ.MSG_VIAGEM_AGUARDANDO_APROV_NAO_EDITAR(), DCMessagePosition.Bottom);
+                                DCUtils.MostraMensagem(string.Empty, Drarator.Commom.TZ.MSG_VIAGEM_AGUARDANDO_APROV_NAO_EDITAR(), DCMessagePosition.Bottom);
                         }
                         else if (RegraViagem.viagem.reprovada)
                         {

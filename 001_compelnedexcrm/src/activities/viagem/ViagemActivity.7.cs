@@ -47,7 +47,7 @@ using com.pelnedex.crm.enums;
 using com.pelnedex.crm.peer;
 using com.pelnedex.crm.arquitetura.repository.viagem;
 using com.pelnedex.crm.domain.tipoparceiro;
-using Trdz.Commom;
+using Drarator.Commom;
 using CRM.DAO;
 using PCLStorage;
 using com.pelnedex.crm.multiselecert;

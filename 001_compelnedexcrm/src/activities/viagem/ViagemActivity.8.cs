@@ -24,7 +24,7 @@ using com.pelnedex.crm.domain.diario;
 using com.pelnedex.crm.domain.instalacaocomputador;
 using com.pelnedex.crm.domain.tipoviagem;
 using Android.Graphics.Drawables;
-using Trdz.Commom;
+using Drarator.Commom;
 using Xamarin.Essentials;
 using Plugin.Clipboard;
 using com.pelnedex.crm.domain.tipopavimentacao;

@@ -213,11 +213,11 @@ namespace com.pelnedex.crm.activities.vistoria
 
         private void AjustaTraducoesLabels()
         {
-            ovLBL_Enfolhamento.Text = Trdz.Commom.TZ.TXT_ENFOLHAMENTO();
-            ovLBL_Bienalidade.Text = Trdz.Commom.TZ.TXT_BIENALIDADE();
-            ovLBL_DataFloradaPrincipal.Text = Trdz.Commom.TZ.TXT_DATA_FLORADA_PRINCIPAL();
-            ovLBL_TipoDePlantio.Text = Trdz.Commom.TZ.TXT_TIPO_DE_PLANTIO();
-            ovLBL_CondicoesClimaticas.Text = Trdz.Commom.TZ.TXT_CONDICOES_CLIMATICAS();
+            ovLBL_Enfolhamento.Text = Drarator.Commom.TZ.TXT_ENFOLHAMENTO();
+            ovLBL_Bienalidade.Text = Drarator.Commom.TZ.TXT_BIENALIDADE();
+            ovLBL_DataFloradaPrincipal.Text = Drarator.Commom.TZ.TXT_DATA_FLORADA_PRINCIPAL();
+            ovLBL_TipoDePlantio.Text = Drarator.Commom.TZ.TXT_TIPO_DE_PLANTIO();
+            ovLBL_CondicoesClimaticas.Text = Drarator.Commom.TZ.TXT_CONDICOES_CLIMATICAS();
         }
         /// <summary>
         /// Fills the screen from the activity workflow and locks the fields the workflow decides.
@@ -969,7 +969,7 @@ namespace com.pelnedex.crm.activities.vistoria
                         return;
                     }
 
-                    abreConfirmacao(Resource.String.TITULO_ATENCAO, Trdz.Commom.TZ.MSG_COMBINCAOJAEXISTE_FLUXO(nomenclaturaParceiro),
+                    abreConfirmacao(Resource.String.TITULO_ATENCAO, Drarator.Commom.TZ.MSG_COMBINCAOJAEXISTE_FLUXO(nomenclaturaParceiro),
                     delegate (object s1, DialogClickEventArgs e1)
                     {
                         Intent intent = new Intent(this, (typeof(FluxoDeAtividadeAcompanhamentoEtapaActivity)));
@@ -1015,7 +1015,7 @@ namespace com.pelnedex.crm.activities.vistoria
             listSeletorPlantio = ListaTipoDePlantio;
 
             await abreSeletorPopupLimitadoAsync(
-                Trdz.Commom.TZ.TXT_TIPO_DE_PLANTIO(),
+                Drarator.Commom.TZ.TXT_TIPO_DE_PLANTIO(),
                 listSeletorPlantio,
                 (View)sender,
                 delegate (object s1, AdapterView.ItemClickEventArgs e1)
@@ -1043,7 +1043,7 @@ namespace com.pelnedex.crm.activities.vistoria
             listEnfolhamento = HelperEntidades.GetListEnum<EnfolhamentoEnum>(true).ToList();
 
             abreSeletorPopup<DBNull>(
-                Trdz.Commom.TZ.TXT_ENFOLHAMENTO(),
+                Drarator.Commom.TZ.TXT_ENFOLHAMENTO(),
                 listEnfolhamento,
                 (View)sender,
                 delegate (object s1, AdapterView.ItemClickEventArgs e1)
@@ -1067,7 +1067,7 @@ namespace com.pelnedex.crm.activities.vistoria
             listBienalidade = HelperEntidades.GetListEnum<BienalidadeEnum>(true).ToList();
 
             abreSeletorPopup<DBNull>(
-                Trdz.Commom.TZ.TXT_BIENALIDADE(),
+                Drarator.Commom.TZ.TXT_BIENALIDADE(),
                 listBienalidade,
                 (View)sender,
                 delegate (object s1, AdapterView.ItemClickEventArgs e1)
@@ -1091,7 +1091,7 @@ namespace com.pelnedex.crm.activities.vistoria
             listCondicoesClimaticas = HelperEntidades.GetListEnum<CondicoesClimaticasEnum>(true).ToList();
 
             abreSeletorPopup<DBNull>(
-                Trdz.Commom.TZ.TXT_CONDICOES_CLIMATICAS(),
+                Drarator.Commom.TZ.TXT_CONDICOES_CLIMATICAS(),
                 listCondicoesClimaticas,
                 (View)sender,
                 delegate (object s1, AdapterView.ItemClickEventArgs e1)
@@ -1962,7 +1962,7 @@ namespace com.pelnedex.crm.activities.vistoria
             {
                 if (ovTXT_Observacao.Length() < Configuracoes["VISTORIA_OBSERVACAO_CARACTERESMINIMOS"].ToInt())
                 {
-                    DCUtils.MostraMensagem(string.Empty, string.Format(Trdz.Commom.TZ.TXT_FAVORPREENCHEROCAMPOOBSERVACAOCOMONUMEROMINIMODE0(), Configuracoes["VISTORIA_OBSERVACAO_CARACTERESMINIMOS"]));
+                    DCUtils.MostraMensagem(string.Empty, string.Format(Drarator.Commom.TZ.TXT_FAVORPREENCHEROCAMPOOBSERVACAOCOMONUMEROMINIMODE0(), Configuracoes["VISTORIA_OBSERVACAO_CARACTERESMINIMOS"]));
                     return false;
                 }
             }
@@ -1985,7 +1985,7 @@ namespace com.pelnedex.crm.activities.vistoria
                 {
                     if (listImagens.Count < QuantidadeMinimaImagens)
                     {
-                        DCUtils.MostraMensagem(Trdz.Commom.TZ.MSG_VISTORIA_ERRO_QTDIMAGENS(QuantidadeMinimaImagens.ToString()));
+                        DCUtils.MostraMensagem(Drarator.Commom.TZ.MSG_VISTORIA_ERRO_QTDIMAGENS(QuantidadeMinimaImagens.ToString()));
                         return false;
                     }
                 }
@@ -1993,7 +1993,7 @@ namespace com.pelnedex.crm.activities.vistoria
 
                 if (listImagens.Count > 7)
                 {
-                    DCUtils.MostraMensagem(Trdz.Commom.TZ.MSG_VISTORIA_ERRO_QTDIMAGEMMAXIMA());
+                    DCUtils.MostraMensagem(Drarator.Commom.TZ.MSG_VISTORIA_ERRO_QTDIMAGEMMAXIMA());
                     return false;
                 }
             }
@@ -2002,7 +2002,7 @@ namespace com.pelnedex.crm.activities.vistoria
             {
                 if (listImagens == null || listImagens.Count < 1)
                 {
-                    DCUtils.MostraMensagem(string.Empty, Trdz.Commom.TZ.MSG_AVISTORIADEVEPOSSUIRAOMENOSUMAIMAGEM());
+                    DCUtils.MostraMensagem(string.Empty, Drarator.Commom.TZ.MSG_AVISTORIADEVEPOSSUIRAOMENOSUMAIMAGEM());
                     return false;
                 }
             }
@@ -2146,7 +2146,7 @@ namespace com.pelnedex.crm.activities.vistoria
 
             reportPDF reportPDF = new reportPDF(_filePath, 25, 25, 30, 30);
 
-            reportPDF.IniciaPDF(Trdz.Commom.TZ.TXT_SOLMERA_VISTORIA().ToUpper());
+            reportPDF.IniciaPDF(Drarator.Commom.TZ.TXT_SOLMERA_VISTORIA().ToUpper());
 
             bool NecessitaNovaPagina = false;
 
@@ -2200,7 +2200,7 @@ namespace com.pelnedex.crm.activities.vistoria
 
                     #region Vistoria
 
-                    reportPDF.AdicionaTextoDestaque(Trdz.Commom.TZ.TXT_DADOSDAATIVIDADE().ToUpper());
+                    reportPDF.AdicionaTextoDestaque(Drarator.Commom.TZ.TXT_DADOSDAATIVIDADE().ToUpper());
 
                     posY = reportPDF.PosicaoY;
 
@@ -2208,9 +2208,9 @@ namespace com.pelnedex.crm.activities.vistoria
 
                     string AreaTalhao = string.Format("{0} - {1}", item.TalhaoFisico?.Length > 20 ? item.TalhaoFisico.Substring(0, 20) : item.TalhaoFisico, this.vistoria.unidadedeMedidaArea);
 
-                    reportPDF.AdicionaLabelTexto(InserePontosParaRelatorio(GetString(Resource.String.ATIVIDADES).ToUpper(), 20), Trdz.Commom.TZ.MENU_VISTORIA().ToUpper(), 110f);
+                    reportPDF.AdicionaLabelTexto(InserePontosParaRelatorio(GetString(Resource.String.ATIVIDADES).ToUpper(), 20), Drarator.Commom.TZ.MENU_VISTORIA().ToUpper(), 110f);
 
-                    reportPDF.AdicionaLabelTextoXY(InserePontosParaRelatorio(Trdz.Commom.TZ.TXT_TALHAO(), 18), AreaTalhao, 100f, 270f, posY, 0, 9, true, 25);
+                    reportPDF.AdicionaLabelTextoXY(InserePontosParaRelatorio(Drarator.Commom.TZ.TXT_TALHAO(), 18), AreaTalhao, 100f, 270f, posY, 0, 9, true, 25);
                     posY = reportPDF.PosicaoY;
 
 
@@ -2248,14 +2248,14 @@ namespace com.pelnedex.crm.activities.vistoria
                     posY = reportPDF.PosicaoY;
 
 
-                    reportPDF.AdicionaLabelTexto(InserePontosParaRelatorio(Trdz.Commom.TZ.TXT_PRODUCAO(), 20), producao, 110, 0, 9, false, 100);
-                    reportPDF.AdicionaLabelTextoXY(InserePontosParaRelatorio(Trdz.Commom.TZ.TXT_AREA_PLANTIO(), 18), string.Format("{0:N}", item.Area) + " " + this.vistoria.unidadedeMedidaArea, 100f, 270f, posY, 0, 9, false, 100);
+                    reportPDF.AdicionaLabelTexto(InserePontosParaRelatorio(Drarator.Commom.TZ.TXT_PRODUCAO(), 20), producao, 110, 0, 9, false, 100);
+                    reportPDF.AdicionaLabelTextoXY(InserePontosParaRelatorio(Drarator.Commom.TZ.TXT_AREA_PLANTIO(), 18), string.Format("{0:N}", item.Area) + " " + this.vistoria.unidadedeMedidaArea, 100f, 270f, posY, 0, 9, false, 100);
 
                     posY = reportPDF.PosicaoY;
-                    reportPDF.AdicionaLabelTexto(InserePontosParaRelatorio(Trdz.Commom.TZ.MENU_ESTADIO_FENOLOGICO(), 20), item.EstadioFenologico, 110, 0, 9, false, 100);
+                    reportPDF.AdicionaLabelTexto(InserePontosParaRelatorio(Drarator.Commom.TZ.MENU_ESTADIO_FENOLOGICO(), 20), item.EstadioFenologico, 110, 0, 9, false, 100);
 
                     posY = reportPDF.PosicaoY;
-                    reportPDF.AdicionaLabelTexto(InserePontosParaRelatorio(Trdz.Commom.TZ.TXT_PRODUTIVIDADE(), 20), produtividadePrevista, 110, 0, 9, false, 100);
+                    reportPDF.AdicionaLabelTexto(InserePontosParaRelatorio(Drarator.Commom.TZ.TXT_PRODUTIVIDADE(), 20), produtividadePrevista, 110, 0, 9, false, 100);
                     #endregion Vistoria
 
                     NecessitaNovaPagina = true;

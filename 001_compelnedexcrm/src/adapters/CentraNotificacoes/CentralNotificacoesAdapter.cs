@@ -161,7 +161,7 @@ namespace com.pelnedex.crm.adapters.CentraNotificacoes
 			// type.
 			if(notificacaoCanonica.Tipo == DCTipoNotificacao.MensagemCRM)
 			{
-				holder.ovTXT_DataHora.Text = Trdz.Commom.TZ.TXT_DE_AS(notificacaoCanonica.NomeUsuarioCadastro, notificacaoCanonica.DataCadastro.ToShortDateString(), notificacaoCanonica.DataCadastro.ToShortTimeString());
+				holder.ovTXT_DataHora.Text = Drarator.Commom.TZ.TXT_DE_AS(notificacaoCanonica.NomeUsuarioCadastro, notificacaoCanonica.DataCadastro.ToShortDateString(), notificacaoCanonica.DataCadastro.ToShortTimeString());
 				holder.ovTXT_DataHora.Visibility = ViewStates.Visible;
 			}
 			else holder.ovTXT_DataHora.Visibility = ViewStates.Gone;

@@ -13,7 +13,7 @@ using Android.Widget;
 using Android.Runtime;
 using AGrid;
 
-using Trdz.Commom;
+using Drarator.Commom;
 using com.pelnedex.crm.com.pelnedex.crm.activities.cotacaoFrete;
 using com.pelnedex.crm.com.pelnedex.crm.activities.agenda;
 using com.pelnedex.crm.com.pelnedex.crm.activities.main;

@@ -12,7 +12,7 @@ using com.pelnedex.crm.GenericAndroid.Base;
 using com.pelnedex.crm.utils;
 using System.Collections.Generic;
 using System.Linq;
-using Trdz.Commom;
+using Drarator.Commom;
 
 namespace com.pelnedex.crm.adapters.ReembolsoDespesas
 {

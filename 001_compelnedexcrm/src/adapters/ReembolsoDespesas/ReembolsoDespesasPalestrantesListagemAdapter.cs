@@ -12,7 +12,7 @@ using Android.Gestures;
 using Android.Widget;
 using Android.Runtime;
 
-using Trdz.Commom;
+using Drarator.Commom;
 using com.pelnedex.crm.com.pelnedex.crm.activities.cotacaoFrete;
 using com.pelnedex.crm.com.pelnedex.crm.activities.agenda;
 using com.pelnedex.crm.com.pelnedex.crm.activities.main;

@@ -14,7 +14,7 @@ using Android.Runtime;
 using AChartEngine;
 using AChartEngine.Compat;
 
-using Trdz.Commom;
+using Drarator.Commom;
 using AChartEngine.Model;
 using AChartEngine.Renderers;
 using Android.App;

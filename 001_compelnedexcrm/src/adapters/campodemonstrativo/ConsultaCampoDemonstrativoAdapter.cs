@@ -9,7 +9,7 @@ using Android.Support.V4.App;
 using Android.Views;
 using Android.Widget;
 using CRM.Entidades.container;
-using Trdz.Commom;
+using Drarator.Commom;
 using CRM.Entidades.entidades;
 using com.pelnedex.crm.utils;
 

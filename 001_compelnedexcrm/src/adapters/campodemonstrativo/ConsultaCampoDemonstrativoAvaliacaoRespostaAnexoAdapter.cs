@@ -25,7 +25,7 @@ using System.Text;
 using System.Linq.Expressions;
 using Java.Security;
 using Newtonsoft.Json.Converters;
-using Trdz.Commom;
+using Drarator.Commom;
 using CRM.Entidades.enums;
 using Microcharts;
 using com.pelnedex.crm.activities.campodemonstrativo;

@@ -11,7 +11,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System;
-using Trdz.Commom;
+using Drarator.Commom;
 
 namespace com.pelnedex.crm.adapters.campodemonstrativo
 {

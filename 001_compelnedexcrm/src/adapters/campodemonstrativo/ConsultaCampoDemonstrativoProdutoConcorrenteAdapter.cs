@@ -9,7 +9,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System;
-using Trdz.Commom;
+using Drarator.Commom;
 using CRM.Entidades.enums;
 using CRM.Regras.regras;
 

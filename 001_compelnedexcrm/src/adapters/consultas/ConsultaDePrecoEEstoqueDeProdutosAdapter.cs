@@ -10,7 +10,7 @@ using CRM.Entidades.container;
 using CRM.Entidades.entidades;
 using System;
 using System.Collections.Generic;
-using Trdz.Commom;
+using Drarator.Commom;
 
 namespace com.pelnedex.crm.adapters.consultas
 {

@@ -71,17 +71,17 @@ namespace com.pelnedex.crm.adapters.dadoshistorico
             if (NOMENCLATURA_ANO_ATUAL != null && NOMENCLATURA_ANO_ATUAL.valor != null && (!NOMENCLATURA_ANO_ATUAL.valor.Trim().Equals(string.Empty)))
                 txtTituloPrimeiroAno.Text = NOMENCLATURA_ANO_ATUAL.valor;
             else
-                txtTituloPrimeiroAno.Text = Trdz.Commom.TZ.TXT_ANO_ATUAL();
+                txtTituloPrimeiroAno.Text = Drarator.Commom.TZ.TXT_ANO_ATUAL();
 
             if (NOMENCLATURA_ANO_SEGUNDO != null && NOMENCLATURA_ANO_SEGUNDO.valor != null && (!NOMENCLATURA_ANO_SEGUNDO.valor.Trim().Equals(string.Empty)))
                 txtTituloSegundoAno.Text = NOMENCLATURA_ANO_SEGUNDO.valor;
             else
-                txtTituloSegundoAno.Text = Trdz.Commom.TZ.TXT_ANO_SEGUNDO();
+                txtTituloSegundoAno.Text = Drarator.Commom.TZ.TXT_ANO_SEGUNDO();
 
             if (NOMENCLATURA_ANO_TERCEIRO != null && NOMENCLATURA_ANO_TERCEIRO.valor != null && (!NOMENCLATURA_ANO_TERCEIRO.valor.Trim().Equals(string.Empty)))
                 txtTituloTerceiroAno.Text = NOMENCLATURA_ANO_TERCEIRO.valor;
             else
-                txtTituloTerceiroAno.Text = Trdz.Commom.TZ.TXT_ANO_TERCEIRO();
+                txtTituloTerceiroAno.Text = Drarator.Commom.TZ.TXT_ANO_TERCEIRO();
 
             return convertView;
         }

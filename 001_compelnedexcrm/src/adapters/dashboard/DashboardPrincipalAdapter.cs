@@ -55,7 +55,7 @@ namespace com.pelnedex.crm.adapters.dashboard
                 // With no tab to show, the activity finishes and the message tells the user why
                 // the screen closed.
                 context.Finish();
-                DCUtils.MostraMensagem(Trdz.Commom.TZ.MSG_NAOEXISTEMWIDGETSAEXIBIR());
+                DCUtils.MostraMensagem(Drarator.Commom.TZ.MSG_NAOEXISTEMWIDGETSAEXIBIR());
             }
 
         }

@@ -17,7 +17,7 @@ using com.pelnedex.crm.static_values;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Trdz.Commom;
+using Drarator.Commom;
 using Android.Graphics.Drawables.Shapes;
 using Android.Support.V4.Content;
 

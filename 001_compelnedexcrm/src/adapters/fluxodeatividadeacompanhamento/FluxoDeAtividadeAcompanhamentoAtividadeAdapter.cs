@@ -12,7 +12,7 @@ using Android.Support.V4.Content.Res;
 using Android.Util;
 using Android.Views;
 using Android.Widget;
-using Trdz.Commom;
+using Drarator.Commom;
 using com.pelnedex.crm.activities.fluxodeatividadeacompanhamento;
 using CRM.Entidades.container;
 using CRM.Entidades.entidades;
@@ -126,7 +126,7 @@ namespace com.pelnedex.crm.adapters.fluxodeatividadeacompanhamento
                         AbreTelaAtividade(item);
                     };
 
-                    await context.abreConfirmacaoAsync(Resource.String.atencao, Trdz.Commom.TZ.TXT_FLUXODEATIVIDADE_MSG_REABRIR, processarSim, processarNo);
+                    await context.abreConfirmacaoAsync(Resource.String.atencao, Drarator.Commom.TZ.TXT_FLUXODEATIVIDADE_MSG_REABRIR, processarSim, processarNo);
                 }
                 else
                     AbreTelaAtividade(item);
@@ -278,7 +278,7 @@ namespace com.pelnedex.crm.adapters.fluxodeatividadeacompanhamento
                         }
                     };
 
-                    await context.abreConfirmacaoAsync(Resource.String.atencao, Trdz.Commom.TZ.TXT_FLUXODEATIVIDADE_MSG_REABRIR, processarSim, processarNao);
+                    await context.abreConfirmacaoAsync(Resource.String.atencao, Drarator.Commom.TZ.TXT_FLUXODEATIVIDADE_MSG_REABRIR, processarSim, processarNao);
                 }
                 else
                 {

@@ -17,7 +17,7 @@ using Android.Support.V4.Content;
 using com.pelnedex.crm.activities.fluxodeatividadeacompanhamento;
 using CRM.Entidades.enums;
 using com.pelnedex.crm.adapters.FluxoDeAtividadeAcompanhamento;
-using Trdz.Commom;
+using Drarator.Commom;
 
 namespace com.pelnedex.crm.adapters.fluxodeatividadeacompanhamento
 {

@@ -17,7 +17,7 @@ using Android.Support.V4.Content;
 using com.pelnedex.crm.activities.fluxodeatividadeacompanhamento;
 using CRM.DAO.interfaces;
 using CRM.Regras.controller;
-using Trdz.Commom;
+using Drarator.Commom;
 using CRM.Entidades.interfaces;
 
 namespace com.pelnedex.crm.adapters.fluxodeatividadeacompanhamento

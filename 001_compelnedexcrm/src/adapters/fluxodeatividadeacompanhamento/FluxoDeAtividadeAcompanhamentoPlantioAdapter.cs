@@ -21,7 +21,7 @@ using com.pelnedex.crm.arquitetura.cm.geral;
 using CRM.Regras.regras;
 using com.pelnedex.crm.utils.componentes;
 using CRM.Regras.exception;
-using Trdz.Commom;
+using Drarator.Commom;
 using Refractored.Controls;
 using CRM.Entidades.container;
 using com.pelnedex.crm.fragment.fluxodeatividadeacompanhamento;

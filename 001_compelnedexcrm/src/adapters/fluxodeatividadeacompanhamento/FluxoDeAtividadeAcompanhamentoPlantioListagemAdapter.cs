@@ -134,7 +134,7 @@ namespace com.pelnedex.crm.adapters.fluxodeatividadeacompanhamento
 					// The placeholder row always shows the classification-document description
 					// with pending status, whatever the item holds.
 					viewHolder.ovTXT_DescricaoAtividade.Text = FluxoDeAtividadeEtapaAtividadeAtividade.VisualizarDocumentoDeClassificacao.GetEnumDescription();
-					viewHolder.ovTXT_SituacaoAtividade.Text = Trdz.Commom.TZ.TXT_PENDENTE();					
+					viewHolder.ovTXT_SituacaoAtividade.Text = Drarator.Commom.TZ.TXT_PENDENTE();					
 				}
 			}
 			else

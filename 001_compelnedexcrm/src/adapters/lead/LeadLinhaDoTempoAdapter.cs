@@ -11,7 +11,7 @@ using com.pelnedex.crm.utils.componentes;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Trdz.Commom;
+using Drarator.Commom;
 using Color = Android.Graphics.Color;
 using View = Android.Views.View;
 

@@ -9,7 +9,7 @@ using com.pelnedex.crm.com.pelnedex.crm.activities.lead;
 using com.pelnedex.crm.utils;
 using System.Collections.Generic;
 using System.Linq;
-using Trdz.Commom;
+using Drarator.Commom;
 using Color = Android.Graphics.Color;
 using View = Android.Views.View;
 

@@ -2,7 +2,7 @@ using System.CodeDom.Compiler;
 using System.Collections.Generic;
 using System.Linq;
 using Android.Runtime;
-using Trdz.Commom;
+using Drarator.Commom;
 namespace com.pelnedex.crm.adapters.lead {
 	internal class LeadListagemPrincipalAdapter : Android.Support.V4.View.PagerAdapter {
 		List<CRM.Entidades.container.Lead.ContainerCadastroLeadListagem> ListaCompleta;

@@ -10,7 +10,7 @@ using com.pelnedex.crm.domain.configuracoesConnect;
 using com.pelnedex.crm.utils.componentes;
 using CRM.Entidades.entidades;
 using CRM.Regras.exception;
-using Trdz.Commom;
+using Drarator.Commom;
 using static com.pelnedex.crm.arquitetura.cm.geral.DCUtils;
 
 namespace com.pelnedex.crm.adapters.oportunidade

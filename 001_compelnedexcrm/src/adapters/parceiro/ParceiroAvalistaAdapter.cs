@@ -10,7 +10,7 @@ using CRM.Entidades.entidades;
 using com.pelnedex.clovercrm;
 using Java.Lang;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using Trdz.Commom;
+using Drarator.Commom;
 
 namespace com.pelnedex.crm.adapters.parceiro
 {

@@ -7,7 +7,7 @@ using com.pelnedex.crm.utils;
 using Java.Lang;
 using System;
 using System.Collections.Generic;
-using Trdz.Commom;
+using Drarator.Commom;
 
 namespace com.pelnedex.crm.adapters.parceiro
 {

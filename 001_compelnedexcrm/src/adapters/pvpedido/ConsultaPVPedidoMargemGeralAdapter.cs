@@ -8,7 +8,7 @@ using Android.Widget;
 using CRM.Entidades.container;
 using CRM.Regras.regras;
 using Java.Lang;
-using Trdz.Commom;
+using Drarator.Commom;
 
 namespace com.pelnedex.crm.adapters.pvpedido
 {

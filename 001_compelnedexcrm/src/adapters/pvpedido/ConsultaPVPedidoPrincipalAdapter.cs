@@ -8,7 +8,7 @@ using Android.Widget;
 using CRM.Entidades.container;
 using CRM.Entidades.enums;
 using com.pelnedex.crm.activities.pvpedido;
-using Trdz.Commom;
+using Drarator.Commom;
 
 namespace com.pelnedex.crm.adapters.pvpedido
 {

@@ -7,7 +7,7 @@ using Android.Widget;
 using CRM.Entidades.container;
 using Trdz = CRM.Entidades;
 using com.pelnedex.crm.activities.pvpedido;
-using Trdz.Commom;
+using Drarator.Commom;
 
 namespace com.pelnedex.crm.adapters.pvpedido
 {

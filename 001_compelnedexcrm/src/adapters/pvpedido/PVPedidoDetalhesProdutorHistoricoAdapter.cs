@@ -8,7 +8,7 @@ using CRM.Entidades.entidades;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Trdz.Commom;
+using Drarator.Commom;
 
 namespace com.pelnedex.crm.adapters.pvpedido
 {

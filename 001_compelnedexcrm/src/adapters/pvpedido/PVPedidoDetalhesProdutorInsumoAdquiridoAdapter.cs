@@ -66,10 +66,10 @@ namespace com.pelnedex.crm.adapters.pvpedido
             TextView ovTXT_Value4 = convertView.FindViewById<TextView>(Resource.Id.ovTXT_Value4);
             View view_footer = convertView.FindViewById<View>(Resource.Id.view_footer);
 
-            ovTXT_Label1.Text = Trdz.Commom.TZ.MENU_CLASSEDEPRODUTO() + ": ";
-            ovTXT_Label2.Text = Trdz.Commom.TZ.TXT_ANO_ATUAL() + ": ";
-            ovTXT_Label3.Text = Trdz.Commom.TZ.TXT_ANO_SEGUNDO() + ": ";
-            ovTXT_Label4.Text = Trdz.Commom.TZ.TXT_ANO_TERCEIRO() + ": ";
+            ovTXT_Label1.Text = Drarator.Commom.TZ.MENU_CLASSEDEPRODUTO() + ": ";
+            ovTXT_Label2.Text = Drarator.Commom.TZ.TXT_ANO_ATUAL() + ": ";
+            ovTXT_Label3.Text = Drarator.Commom.TZ.TXT_ANO_SEGUNDO() + ": ";
+            ovTXT_Label4.Text = Drarator.Commom.TZ.TXT_ANO_TERCEIRO() + ": ";
 
             ovTXT_Value1.Text = item.ClasseDeProduto;
             ovTXT_Value2.Text = item.AnoAtual.ToNumero();

@@ -8,7 +8,7 @@ using CRM.Entidades.container;
 using CRM.Regras.regras;
 using Java.Lang;
 using static com.pelnedex.crm.AppConstants;
-using Trdz.Commom;
+using Drarator.Commom;
 
 namespace com.pelnedex.crm.adapters.pvpedido
 {

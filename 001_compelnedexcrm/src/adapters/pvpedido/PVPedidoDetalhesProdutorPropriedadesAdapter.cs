@@ -9,7 +9,7 @@ using com.pelnedex.crm.utils;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Trdz.Commom;
+using Drarator.Commom;
 
 namespace com.pelnedex.crm.adapters.pvpedido
 {

@@ -246,19 +246,19 @@ namespace com.pelnedex.crm.adapters.pvpedido
 
             if (model is List<ContainerPVPedidoDetalheProdutorCreditos>)
             {
-                holder.ovTXT_HistoricoCabecalho.Text = Trdz.Commom.TZ.TXT_CREDITOS();
+                holder.ovTXT_HistoricoCabecalho.Text = Drarator.Commom.TZ.TXT_CREDITOS();
             }
             else if (model is List<ContainerPVPedidoDetalheProdutorTitulos>)
             {
-                holder.ovTXT_HistoricoCabecalho.Text = Trdz.Commom.TZ.TXT_TITULOS();
+                holder.ovTXT_HistoricoCabecalho.Text = Drarator.Commom.TZ.TXT_TITULOS();
             }
             else if (model is List<ContainerPVPedidoDetalheProdutorCompras>)
             {
-                holder.ovTXT_HistoricoCabecalho.Text = Trdz.Commom.TZ.TXT_COMPRAS();
+                holder.ovTXT_HistoricoCabecalho.Text = Drarator.Commom.TZ.TXT_COMPRAS();
             }
             else if (model is List<ContainerPVPedidoDetalheProdutorPedidos>)
             {
-                holder.ovTXT_HistoricoCabecalho.Text = Trdz.Commom.TZ.TXT_PEDIDOS();
+                holder.ovTXT_HistoricoCabecalho.Text = Drarator.Commom.TZ.TXT_PEDIDOS();
             }
 
             return convertView;

@@ -7,7 +7,7 @@ using Android.Widget;
 using CRM.Entidades.container;
 using Trdz = CRM.Entidades;
 using Trdz.DCExtension;
-using Trdz.Commom;
+using Drarator.Commom;
 using com.pelnedex.crm.activities.pvpedido;
 
 namespace com.pelnedex.crm.adapters.pvpedido

@@ -163,7 +163,7 @@ namespace com.pelnedex.crm.adapters.pvpedido {
 			}
 
 			viewHolderPVPedido.ovTXT_ValorDataHoraAprovacaoCabecalho.Text = model.DataHoraAprovacao;
-			viewHolderPVPedido.ovTXT_Situacao_Pedido.Text = Trdz.Commom.TZ.TXT_PVPEDIDO_SITUACAODOPEDIDO();
+			viewHolderPVPedido.ovTXT_Situacao_Pedido.Text = Drarator.Commom.TZ.TXT_PVPEDIDO_SITUACAODOPEDIDO();
 			viewHolderPVPedido.ovTXT_ValorSituacao_Pedido.Text = model.Situacao;
 
 			return convertView;

@@ -134,7 +134,7 @@ namespace com.pelnedex.crm.adapters.pvpedido {
 			}
 
 			viewHolderPVPedido.ovTXT_EtapaRegraBloqueio.Text = model.EtapaDescricao;
-			viewHolderPVPedido.ovTXT_PVPedido_SituacaoEtapa.Text = Trdz.Commom.TZ.TXT_APROVACAO_SITUACAOETAPA();
+			viewHolderPVPedido.ovTXT_PVPedido_SituacaoEtapa.Text = Drarator.Commom.TZ.TXT_APROVACAO_SITUACAOETAPA();
 			viewHolderPVPedido.ovTXT_PVPedido_ValorSituacaoEtapa.Text = model.Situacao;
 
 			return convertView;

@@ -95,19 +95,19 @@ namespace com.pelnedex.crm.adapters.pvpedido {
 				holder = (ViewHolder)convertView.Tag;
 			}
 
-			holder.ovTXT_Situacao.Text = Trdz.Commom.TZ.TXT_PVPEDIDO_SITUACAO();
-			holder.ovTXT_DataHoraAprovacao.Text = Trdz.Commom.TZ.TXT_PVPEDIDO_DATAHORAETAPAAPROVACAO();
-			holder.ovTXT_Justificativa.Text = Trdz.Commom.TZ.TXT_JUSTIFICATIVA();
-			holder.ovTXT_Correcao.Text = Trdz.Commom.TZ.TXT_APROVACAO_CORRECAODESEJADA();
+			holder.ovTXT_Situacao.Text = Drarator.Commom.TZ.TXT_PVPEDIDO_SITUACAO();
+			holder.ovTXT_DataHoraAprovacao.Text = Drarator.Commom.TZ.TXT_PVPEDIDO_DATAHORAETAPAAPROVACAO();
+			holder.ovTXT_Justificativa.Text = Drarator.Commom.TZ.TXT_JUSTIFICATIVA();
+			holder.ovTXT_Correcao.Text = Drarator.Commom.TZ.TXT_APROVACAO_CORRECAODESEJADA();
 
 			// An approval with no status description is shown with the pending-stage text.
-			holder.ovTXT_ValorSituacao.Text = model.SituacaoEtapaAprovacao.GetEnumDescription().IsNullOrEmpty() ? Trdz.Commom.TZ.TXT_APROVACAO_SITUACAOETAPAPENDENTE() : model.SituacaoEtapaAprovacao.GetEnumDescription();
+			holder.ovTXT_ValorSituacao.Text = model.SituacaoEtapaAprovacao.GetEnumDescription().IsNullOrEmpty() ? Drarator.Commom.TZ.TXT_APROVACAO_SITUACAOETAPAPENDENTE() : model.SituacaoEtapaAprovacao.GetEnumDescription();
 			// "hh" is the 12-hour clock with no AM/PM marker, so 14:30 shows as 02:30; a null date
 			// shows an empty string.
 			holder.ovTXT_ValorDataHoraAprovacao.Text = model.DataHoraEtapaAprovacao != null ? ((DateTime)model.DataHoraEtapaAprovacao).ToString("dd/MM/yyyy hh:mm") : "";
 			holder.ovTXT_ValorJustificativa.Text = model.Justificativa;
 			holder.ovTXT_ValorCorrecao.Text = model.DadosCorrecao;
-			holder.ovTXT_Aprovador.Text = Trdz.Commom.TZ.TXT_APROVADOR();
+			holder.ovTXT_Aprovador.Text = Drarator.Commom.TZ.TXT_APROVADOR();
 			holder.ovTXT_ValorAprovador.Text = model.UsuarioPapelProcesso;
 
 			// The role-info icon is always hidden, yet its click listener is still set on every
@@ -138,9 +138,9 @@ namespace com.pelnedex.crm.adapters.pvpedido {
 
 				// A null ListUsuariosPapel throws here; an empty list gives a message with the
 				// role line only.
-				var nMsg = Trdz.Commom.TZ.TXT_USUARIOSPAPELPROCESSO() + ": " + item.DescricaoPapel + "\n\n" + String.Join("\n", item.ListUsuariosPapel.Select(x => x.Nome));
+				var nMsg = Drarator.Commom.TZ.TXT_USUARIOSPAPELPROCESSO() + ": " + item.DescricaoPapel + "\n\n" + String.Join("\n", item.ListUsuariosPapel.Select(x => x.Nome));
 
-				await Show_Dialog.Alert(Trdz.Commom.TZ.TXT_INFORMACOES_APROVADORES(), nMsg, false, false, Show_Dialog.MessageResult.OK, Show_Dialog.MessageResult.NONE, null, true);
+				await Show_Dialog.Alert(Drarator.Commom.TZ.TXT_INFORMACOES_APROVADORES(), nMsg, false, false, Show_Dialog.MessageResult.OK, Show_Dialog.MessageResult.NONE, null, true);
 
 			}
 

@@ -19,7 +19,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Trdz.Commom;
+using Drarator.Commom;
 
 namespace com.pelnedex.crm.adapters.pvpedido
 {
@@ -297,7 +297,7 @@ namespace com.pelnedex.crm.adapters.pvpedido
                 {
                     // An empty or null configured label falls back to the default item indicator
                     // text.
-                    holder.TextoValorSemaforo = string.IsNullOrEmpty(this.configuradorGeralDePedido.NomenclaturaSemaforoItem) ? Trdz.Commom.TZ.TXT_SEMAFORO_ITEM() : this.configuradorGeralDePedido.NomenclaturaSemaforoItem ?? "" ;
+                    holder.TextoValorSemaforo = string.IsNullOrEmpty(this.configuradorGeralDePedido.NomenclaturaSemaforoItem) ? Drarator.Commom.TZ.TXT_SEMAFORO_ITEM() : this.configuradorGeralDePedido.NomenclaturaSemaforoItem ?? "" ;
 
                     if (this.configuradorGeralDePedido?.ExibirValoresDasFaixasNoPedido == true)
                     {

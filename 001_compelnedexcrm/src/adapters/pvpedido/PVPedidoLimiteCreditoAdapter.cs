@@ -25,7 +25,7 @@ using SkiaSharp;
 
 using Android;
 using com.pelnedex.crm.utils;
-using Trdz.Commom;
+using Drarator.Commom;
 using CRM.Entidades;
 using CRM.Entidades.container;
 

@@ -13,7 +13,7 @@ using CRM.Entidades;
 using Java.Lang;
 
 using static CRM.ObjectExtensions;
-using static Trdz.Commom.TZ;
+using static Drarator.Commom.TZ;
 
 using CRM.Entidades.entidades;
 

@@ -14,7 +14,7 @@ using CRM.Regras.regras;
 using com.pelnedex.crm.activities.pvpedido;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.utils.componentes;
-using Trdz.Commom;
+using Drarator.Commom;
 using CRM.DAO.interfaces;
 using CRM.DAO;
 

@@ -14,7 +14,7 @@ using CRM.Entidades.entidades;
 using CRM.Entidades.enums;
 using Java.Lang;
 using static CRM.ObjectExtensions;
-using static Trdz.Commom.TZ;
+using static Drarator.Commom.TZ;
 
 namespace com.pelnedex.crm.adapters.pvpedido
 {
@@ -241,7 +241,7 @@ namespace com.pelnedex.crm.adapters.pvpedido
                 // The date is nullable; a missing date leaves the field with no text.
                 holder.ovTXT_ValorData.Text = var_ContainerResumoCalculaFrete.DataEntrega?.ToShortDateString();
 
-                holder.ovTXT_Valor.Text = Trdz.Commom.TZ.TXT_TOTALFRETE() + ":";
+                holder.ovTXT_Valor.Text = Drarator.Commom.TZ.TXT_TOTALFRETE() + ":";
                 holder.ovTXT_ValorValor.Text = var_ContainerResumoCalculaFrete.ValorTotalFrete.ToNumero(2);
 
             }
@@ -258,19 +258,19 @@ namespace com.pelnedex.crm.adapters.pvpedido
             }
             else if (var_ContainerResumoCalculaFrete.TipoFreteItem == TabelaPrecoTipoFrete.KmPorUf)
             {
-                holder.ovTXT_Descricao.Text = Trdz.Commom.TZ.TXT_PEDIDO_TIPOFRETEKMPORUFORIGEMAUFDESTINO();
+                holder.ovTXT_Descricao.Text = Drarator.Commom.TZ.TXT_PEDIDO_TIPOFRETEKMPORUFORIGEMAUFDESTINO();
             }
             else if (var_ContainerResumoCalculaFrete.TipoFreteItem == TabelaPrecoTipoFrete.TonelPorVeiculoUfUf)
             {
-                holder.ovTXT_Descricao.Text = Trdz.Commom.TZ.TXT_PEDIDO_TIPOFRETETNXTIPOVEICULOXCIDADEORIGEMXDESTINO();
+                holder.ovTXT_Descricao.Text = Drarator.Commom.TZ.TXT_PEDIDO_TIPOFRETETNXTIPOVEICULOXCIDADEORIGEMXDESTINO();
             }
             else if (var_ContainerResumoCalculaFrete.TipoFreteItem == TabelaPrecoTipoFrete.TipoVeiculoPorDistanciaMaisValorMinimo)
             {
-                holder.ovTXT_Descricao.Text = Trdz.Commom.TZ.TXT_PEDIDO_TIPOFRETETIPOVEICULOPORDISTANCIAPORVALORMINIMO();
+                holder.ovTXT_Descricao.Text = Drarator.Commom.TZ.TXT_PEDIDO_TIPOFRETETIPOVEICULOPORDISTANCIAPORVALORMINIMO();
             }
             else if (var_ContainerResumoCalculaFrete.TipoFreteItem == TabelaPrecoTipoFrete.TipoVeiculoDistanciaBonificacao)
             {
-                holder.ovTXT_Descricao.Text = Trdz.Commom.TZ.TXT_PEDIDO_TIPOFRETETIPOVEICULOPORDISTANCIAPORBONIFICACAO();
+                holder.ovTXT_Descricao.Text = Drarator.Commom.TZ.TXT_PEDIDO_TIPOFRETETIPOVEICULOPORDISTANCIAPORBONIFICACAO();
             }
             else
             {

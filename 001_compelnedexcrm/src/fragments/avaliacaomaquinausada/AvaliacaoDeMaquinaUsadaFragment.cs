@@ -30,7 +30,7 @@ using CRM.Entidades.entidades;
 using CRM.Entidades.enums;
 using CRM.Regras.regras;
 using CRMSync.Commom;
-using Trdz.Commom;
+using Drarator.Commom;
 
 namespace com.pelnedex.crm.fragments.avaliacaomaquinausada
 {

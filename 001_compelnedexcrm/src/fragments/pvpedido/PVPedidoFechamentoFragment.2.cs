@@ -79,36 +79,36 @@ namespace com.pelnedex.crm.fragments.pvpedido
             // The seven checks are mutually exclusive, so at most one message is shown per call.
             if (bloqueiaMaquinario && !bloqueiaValorSinal && !bloqueiaMAquina) //CASO 1
             {
-                DroidUtils.MostraMensagem(Trdz.Commom.TZ.MSG_BLOQMAQ_RECURSOPROPRIO(), GravityFlags.Center);
+                DroidUtils.MostraMensagem(Drarator.Commom.TZ.MSG_BLOQMAQ_RECURSOPROPRIO(), GravityFlags.Center);
             }
 
             if (!bloqueiaMaquinario && bloqueiaValorSinal && !bloqueiaMAquina) //CASO 2
             {
-                DroidUtils.MostraMensagem(Trdz.Commom.TZ.MSG_BLOQMAQ_VALORSINAL(), GravityFlags.Center);
+                DroidUtils.MostraMensagem(Drarator.Commom.TZ.MSG_BLOQMAQ_VALORSINAL(), GravityFlags.Center);
             }
 
             if (!bloqueiaMaquinario && !bloqueiaValorSinal && bloqueiaMAquina) // CASO 3
             {
-                DroidUtils.MostraMensagem(Trdz.Commom.TZ.MSG_BLOQMAQ_VALORMAQUINARIO(), GravityFlags.Center);
+                DroidUtils.MostraMensagem(Drarator.Commom.TZ.MSG_BLOQMAQ_VALORMAQUINARIO(), GravityFlags.Center);
             }
             if (bloqueiaMaquinario && bloqueiaValorSinal && !bloqueiaMAquina) //CASO 4
             {
-                DroidUtils.MostraMensagem(Trdz.Commom.TZ.MSG_BLOQMAQ_RECUSTOPROPSINAL(), GravityFlags.Center);
+                DroidUtils.MostraMensagem(Drarator.Commom.TZ.MSG_BLOQMAQ_RECUSTOPROPSINAL(), GravityFlags.Center);
             }
 
             if (bloqueiaMaquinario && !bloqueiaValorSinal && bloqueiaMAquina) // CASO 5
             {
-                DroidUtils.MostraMensagem(Trdz.Commom.TZ.MSG_BLOQMAQ_SOMARECURSOPROP_VALORMAQ(), GravityFlags.Center);
+                DroidUtils.MostraMensagem(Drarator.Commom.TZ.MSG_BLOQMAQ_SOMARECURSOPROP_VALORMAQ(), GravityFlags.Center);
             }
 
             if (!bloqueiaMaquinario && bloqueiaValorSinal && bloqueiaMAquina) // CASO 6
             {
-                DroidUtils.MostraMensagem(Trdz.Commom.TZ.MSG_BLOQMAQ_SINAL_VALORMAQ(), GravityFlags.Center);
+                DroidUtils.MostraMensagem(Drarator.Commom.TZ.MSG_BLOQMAQ_SINAL_VALORMAQ(), GravityFlags.Center);
             }
 
             if (bloqueiaMaquinario && bloqueiaValorSinal && bloqueiaMAquina) // CASO 7
             {
-                DroidUtils.MostraMensagem(Trdz.Commom.TZ.MSG_BLOQMAQ_RECURSOSINALMAQ(), GravityFlags.Center);
+                DroidUtils.MostraMensagem(Drarator.Commom.TZ.MSG_BLOQMAQ_RECURSOSINALMAQ(), GravityFlags.Center);
             }
         }
 
@@ -251,7 +251,7 @@ namespace com.pelnedex.crm.fragments.pvpedido
                     }
                     if (tem_0 && activity.ConfiguradorGeralDePedido.ValidarItemZerado == SimNaoEnum.Sim)
                     {
-                        DroidUtils.MostraMensagem(Trdz.Commom.TZ.MSG_HA_PRODUTOS_COM_VALOR_ZERADO(),
+                        DroidUtils.MostraMensagem(Drarator.Commom.TZ.MSG_HA_PRODUTOS_COM_VALOR_ZERADO(),
                             GravityFlags.Center);
                         break;
 
@@ -294,11 +294,11 @@ namespace com.pelnedex.crm.fragments.pvpedido
                                         // other status closes the screen silently.
                                         if (PVPedidoController.pvPedido.Situacao == PVPedidoSituacao.BLOQUEADO)
                                         {
-                                            DroidUtils.MostraMensagem(Trdz.Commom.TZ.TXT_PVPEDIDO_BLOQUEADO_REQUER_APROVACAO(PVPedidoController.pvPedido.Codigo.ToString()), GravityFlags.Center);
+                                            DroidUtils.MostraMensagem(Drarator.Commom.TZ.TXT_PVPEDIDO_BLOQUEADO_REQUER_APROVACAO(PVPedidoController.pvPedido.Codigo.ToString()), GravityFlags.Center);
                                         }
                                         else if (PVPedidoController.pvPedido.Situacao == PVPedidoSituacao.GRAVADO)
                                         {
-                                            DroidUtils.MostraMensagem(Trdz.Commom.TZ.MSG_PVPEDIDO_GRAVADO_SUCESSO(PVPedidoController.pvPedido.Codigo.ToString()), GravityFlags.Center);
+                                            DroidUtils.MostraMensagem(Drarator.Commom.TZ.MSG_PVPEDIDO_GRAVADO_SUCESSO(PVPedidoController.pvPedido.Codigo.ToString()), GravityFlags.Center);
                                         }
 
                                         // Service-call orders return to the main menu; all other
@@ -328,11 +328,11 @@ namespace com.pelnedex.crm.fragments.pvpedido
                                 {
                                     if (PVPedidoController.pvPedido.Situacao == PVPedidoSituacao.BLOQUEADO)
                                     {
-                                        DroidUtils.MostraMensagem(Trdz.Commom.TZ.TXT_PVPEDIDO_BLOQUEADO_REQUER_APROVACAO(PVPedidoController.pvPedido.Codigo.ToString()), GravityFlags.Center);
+                                        DroidUtils.MostraMensagem(Drarator.Commom.TZ.TXT_PVPEDIDO_BLOQUEADO_REQUER_APROVACAO(PVPedidoController.pvPedido.Codigo.ToString()), GravityFlags.Center);
                                     }
                                     else if (PVPedidoController.pvPedido.Situacao == PVPedidoSituacao.GRAVADO)
                                     {
-                                        DroidUtils.MostraMensagem(Trdz.Commom.TZ.MSG_PVPEDIDO_GRAVADO_SUCESSO(PVPedidoController.pvPedido.Codigo.ToString()), GravityFlags.Center);
+                                        DroidUtils.MostraMensagem(Drarator.Commom.TZ.MSG_PVPEDIDO_GRAVADO_SUCESSO(PVPedidoController.pvPedido.Codigo.ToString()), GravityFlags.Center);
                                     }
 
                                     if (PVPedidoController.pvPedido.IsServicoAtendimento)
@@ -381,7 +381,7 @@ namespace com.pelnedex.crm.fragments.pvpedido
                                     // billing document's minimum, formatted N2.
                                     if (!PVPedidoController.pvPedido.ParcelasValorMinimoValidas)
                                     {
-                                        DroidUtils.MostraMensagem(Trdz.Commom.TZ.MSG_DOCUMENTO_DE_COB_SELECIONADO_EXIGE_VALOR_MIN_PARCELA(new string[] { PVPedidoController.pvPedido.PVTipoDocumentoCobrancaEntidade.ValorMinimoDaParcela?.ToString("N2") }), GravityFlags.Center);
+                                        DroidUtils.MostraMensagem(Drarator.Commom.TZ.MSG_DOCUMENTO_DE_COB_SELECIONADO_EXIGE_VALOR_MIN_PARCELA(new string[] { PVPedidoController.pvPedido.PVTipoDocumentoCobrancaEntidade.ValorMinimoDaParcela?.ToString("N2") }), GravityFlags.Center);
                                     }
 
                                     if (PVPedidoController.pvPedido.IsServicoAtendimento)
@@ -409,7 +409,7 @@ namespace com.pelnedex.crm.fragments.pvpedido
                             {
                                 if (!PVPedidoController.pvPedido.ParcelasValorMinimoValidas)
                                 {
-                                    DroidUtils.MostraMensagem(Trdz.Commom.TZ.MSG_DOCUMENTO_DE_COB_SELECIONADO_EXIGE_VALOR_MIN_PARCELA(new string[] { PVPedidoController.pvPedido.PVTipoDocumentoCobrancaEntidade.ValorMinimoDaParcela?.ToString("N2") }), GravityFlags.Center);
+                                    DroidUtils.MostraMensagem(Drarator.Commom.TZ.MSG_DOCUMENTO_DE_COB_SELECIONADO_EXIGE_VALOR_MIN_PARCELA(new string[] { PVPedidoController.pvPedido.PVTipoDocumentoCobrancaEntidade.ValorMinimoDaParcela?.ToString("N2") }), GravityFlags.Center);
                                 }
                                 if (PVPedidoController.pvPedido.IsServicoAtendimento)
                                 {

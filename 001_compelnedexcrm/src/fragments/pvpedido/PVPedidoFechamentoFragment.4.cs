@@ -31,7 +31,7 @@ using com.pelnedex.crm.arquitetura.crm.pdf;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.componentes;
 
-using Trdz.Commom;
+using Drarator.Commom;
 using Trdz.Entidades;
 using Trdz.Entidades.enums;
 using Trdz.Regras.regras;

@@ -13,7 +13,7 @@ using CRM.Entidades.view;
 using CRM.Regras.regras;
 using CRM_Mobile.Data.View;
 using CRM_Mobile.Domain.View;
-using Trdz.Commom;
+using Drarator.Commom;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -175,10 +175,10 @@ namespace com.pelnedex.crm.fragments.pvpedido
                         {
                             mensgemAlertas += alerta.Mensagem + Environment.NewLine;
                         }
-                        mensagem.Text = Trdz.Commom.TZ.TXT_PVPEDIDO_PROSSEGUIR_ATENDIMENTO(mensgemAlertas);
+                        mensagem.Text = Drarator.Commom.TZ.TXT_PVPEDIDO_PROSSEGUIR_ATENDIMENTO(mensgemAlertas);
 
                         new DialogHelperCrm(mensagem,
-                        Resource.Layout.layout_dialogHelperCrm, Trdz.Commom.TZ.TXT_CONFIRMAR(), Trdz.Commom.TZ.TXT_VOLTAR(),
+                        Resource.Layout.layout_dialogHelperCrm, Drarator.Commom.TZ.TXT_CONFIRMAR(), Drarator.Commom.TZ.TXT_VOLTAR(),
                     (delegate (object s2, DialogClickEventArgs e2)
                     {
                         // The caller is told false before the retry starts. The retry's result
@@ -195,9 +195,9 @@ namespace com.pelnedex.crm.fragments.pvpedido
                             if (salvouEFinalizou)
                             {
                                 if (PVPedidoController.pvPedido.Situacao == PVPedidoSituacao.Bloqueado)
-                                    DroidUtils.MostraMensagem(Trdz.Commom.TZ.TXT_PVPEDIDO_BLOQUEADO_REQUER_APROVACAO(PVPedidoController.pvPedido.Codigo.ToString()));
+                                    DroidUtils.MostraMensagem(Drarator.Commom.TZ.TXT_PVPEDIDO_BLOQUEADO_REQUER_APROVACAO(PVPedidoController.pvPedido.Codigo.ToString()));
                                 else if (PVPedidoController.pvPedido.Situacao == PVPedidoSituacao.Finalizado)
-                                    DroidUtils.MostraMensagem(Trdz.Commom.TZ.MSG_PVPEDIDO_GRAVADO_SUCESSO(PVPedidoController.pvPedido.Codigo.ToString()));
+                                    DroidUtils.MostraMensagem(Drarator.Commom.TZ.MSG_PVPEDIDO_GRAVADO_SUCESSO(PVPedidoController.pvPedido.Codigo.ToString()));
 
                                 activity.Finish();
                             }
@@ -214,17 +214,17 @@ namespace com.pelnedex.crm.fragments.pvpedido
                         // with a line break.
                         if (listaDeAlertas.Where(y => y.CondicoesProblematicas.Count > 0).Count() > 0)
                         {
-                            mensagem.Text = Trdz.Commom.TZ.TXT_PVPEDIDO_SALVAR_AS_CONDICOES_NAO_ESTAO_DE_ACORDO_COM_OS_PARAMETROS_PREDEFINIDOS();
+                            mensagem.Text = Drarator.Commom.TZ.TXT_PVPEDIDO_SALVAR_AS_CONDICOES_NAO_ESTAO_DE_ACORDO_COM_OS_PARAMETROS_PREDEFINIDOS();
                         }
 
                         if (listaDeAlertas.Where(y => y.ItensProblematicos.Count > 0).Count() > 0)
                         {
                             mensagem.Text += Environment.NewLine;
-                            mensagem.Text += Trdz.Commom.TZ.TXT_PVPEDIDO_SALVAR_OS_ITENS_NAO_ESTAO_DE_ACORDO_COM_OS_PARAMETROS_PREDEFINIDOS();
+                            mensagem.Text += Drarator.Commom.TZ.TXT_PVPEDIDO_SALVAR_OS_ITENS_NAO_ESTAO_DE_ACORDO_COM_OS_PARAMETROS_PREDEFINIDOS();
                         }
 
                         new DialogHelperCrm(mensagem,
-                                Resource.Layout.layout_dialogHelperCrm, Trdz.Commom.TZ.TXT_CONTINUAR(), Trdz.Commom.TZ.TXT_VOLTAR(),
+                                Resource.Layout.layout_dialogHelperCrm, Drarator.Commom.TZ.TXT_CONTINUAR(), Drarator.Commom.TZ.TXT_VOLTAR(),
                             (delegate (object s2, DialogClickEventArgs e2)
                             {
                                 callBack(false);
@@ -234,9 +234,9 @@ namespace com.pelnedex.crm.fragments.pvpedido
                                     if (salvouEFinalizou)
                                     {
                                         if (PVPedidoController.pvPedido.Situacao == PVPedidoSituacao.Bloqueado)
-                                            DroidUtils.MostraMensagem(Trdz.Commom.TZ.TXT_PVPEDIDO_BLOQUEADO_REQUER_APROVACAO(PVPedidoController.pvPedido.Codigo.ToString()));
+                                            DroidUtils.MostraMensagem(Drarator.Commom.TZ.TXT_PVPEDIDO_BLOQUEADO_REQUER_APROVACAO(PVPedidoController.pvPedido.Codigo.ToString()));
                                         else if (PVPedidoController.pvPedido.Situacao == PVPedidoSituacao.Finalizado)
-                                            DroidUtils.MostraMensagem(Trdz.Commom.TZ.MSG_PVPEDIDO_GRAVADO_SUCESSO(PVPedidoController.pvPedido.Codigo.ToString()));
+                                            DroidUtils.MostraMensagem(Drarator.Commom.TZ.MSG_PVPEDIDO_GRAVADO_SUCESSO(PVPedidoController.pvPedido.Codigo.ToString()));
 
                                         activity.Finish();
                                     }
@@ -266,11 +266,11 @@ namespace com.pelnedex.crm.fragments.pvpedido
                         Task.Run(async () => await PedidoBO.SalvarEFinalizar(PVPedidoController.pvPedido, PVPedidoController.pvPedido.TabelaDeCambioItemEntidade)).Wait();
                         if (PVPedidoController.pvPedido.Situacao == PVPedidoSituacao.Bloqueado)
                         {
-                            DroidUtils.MostraMensagem(Trdz.Commom.TZ.TXT_PVPEDIDO_BLOQUEADO_REQUER_APROVACAO(PVPedidoController.pvPedido.Codigo.ToString()));
+                            DroidUtils.MostraMensagem(Drarator.Commom.TZ.TXT_PVPEDIDO_BLOQUEADO_REQUER_APROVACAO(PVPedidoController.pvPedido.Codigo.ToString()));
                         }
                         else if (PVPedidoController.pvPedido.Situacao == PVPedidoSituacao.Finalizado)
                         {
-                            DroidUtils.MostraMensagem(Trdz.Commom.TZ.MSG_PVPEDIDO_GRAVADO_SUCESSO(PVPedidoController.pvPedido.Codigo.ToString()));
+                            DroidUtils.MostraMensagem(Drarator.Commom.TZ.MSG_PVPEDIDO_GRAVADO_SUCESSO(PVPedidoController.pvPedido.Codigo.ToString()));
                         }
                         activity.Finish();
                     }

@@ -21,7 +21,7 @@ using com.pelnedex.crm.activities.pvpedido;
 using CommunityToolkit.Mvvm.Messaging;
 using CRM.Entidades.enums.Messaging.Messages;
 using CRM.Entidades.utils;
-using Trdz.Commom;
+using Drarator.Commom;
 
 namespace com.pelnedex.crm.fragments.pvpedido
 {

@@ -44,25 +44,18 @@ using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.componentes;
 using Java.Util;
 using Mapeador.CRM.Entidades.POCO;
-using Trdz.Commom;
-using Trdz.Commom.sincronizacaoRota;
-using Trdz.Commom.utils;
+using Drarator.Commom;
 using String = System.String;
 using CRMSync.Client.Rest.Service;
 using CRM.Entidades.Proxy;
 using Org.W3c.Dom;
 using SQLite;
-using Trdz.Commom.sincronizacaoRota.Sync;
-using Trdz.Commom.Transferencia;
-using Trdz.Commom.utils.Pesquisa;
-using Trdz.Commom.utils.Transferencia;
 using Entrega = CRM.Entidades.entidades.Entrega;
 using TipoCobrancaFrete = CRM.Entidades.enums.TipoCobrancaFrete;
 using Environment = Android.OS.Environment;
 using File = System.IO.File;
 using Request = ClientRocket.Request;
 using Resource = com.pelnedex.crm.entidades.Resource;
-using Trdz.Commom.sincronizacaoRota.Sync.EntitySync;
 using ImageView = Android.Widget.ImageView;
 using com.pelnedex.crm.activities.financeiro.nfsaida.parcelamento;
 using CRM.Entidades.EnumDescription;
@@ -156,7 +149,7 @@ namespace com.pelnedex.crm.fragments.pvpedido
         {
             List<EnumValues> lista = await DroidUtils.EditText<EnumValues>(() => typeof(PVPedidoComOuSemArmazenagemEnum).ToList<PVPedidoComOuSemArmazenagemEnum>(), sender, true);
 
-            activity.abreSeletorPopup<DBNull>(Trdz.Commom.TZ.TXT_ARMAZENAGEM(), lista, (View)sender, (s1, e1) =>
+            activity.abreSeletorPopup<DBNull>(Drarator.Commom.TZ.TXT_ARMAZENAGEM(), lista, (View)sender, (s1, e1) =>
             {
                 EnumValues item = e1.Parent.GetItemAtPosition(e1.Position).Cast<EnumValues>();
 
@@ -358,7 +351,7 @@ namespace com.pelnedex.crm.fragments.pvpedido
             // Only stock cycles that are currently in force are offered.
             List<EstoqueCiclo> listaEstoqueCiclo = await new EstoqueCicloBO().GetEstoqueCicloVigentesAsync();
 
-            activity.abreSeletorPopup<DBNull>(Trdz.Commom.TZ.TXT_CICLO(), listaEstoqueCiclo, (View)sender, async (s1, e1) =>
+            activity.abreSeletorPopup<DBNull>(Drarator.Commom.TZ.TXT_CICLO(), listaEstoqueCiclo, (View)sender, async (s1, e1) =>
             {
                 EstoqueCiclo = e1.Parent.GetItemAtPosition(e1.Position).Cast<EstoqueCiclo>();
                 ((EditText)sender).Text = EstoqueCiclo.Descricao;

@@ -23,7 +23,7 @@ using CRM.Entidades.enums;
 using CRM.Regras.regras;
 using Java.IO;
 using Newtonsoft.Json;
-using Trdz.Commom;
+using Drarator.Commom;
 using static Android.App.ActionBar;
 using static Android.Widget.TextView;
 using Filial = CRM.Entidades.entidades.Filial;

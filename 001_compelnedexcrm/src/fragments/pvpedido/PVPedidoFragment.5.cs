@@ -33,7 +33,7 @@ namespace com.pelnedex.crm.fragments.pvpedido {
     using com.pelnedex.crm.domain.retorno;
     using com.pelnedex.crm.domain.consulta;
     using Android.Gms.Common.Images;
-    using Trdz.Commom;
+    using Drarator.Commom;
 
     public partial class PVPedidoFragment : CRMFragment {
         #region Controla Componentes

@@ -37,7 +37,7 @@ using CRM.Entidades.entidades;
 using CRM.Entidades.enums;
 using CRM.ObjectExtensions;
 using CRM.Regras.regras;
-using Trdz.Commom;
+using Drarator.Commom;
 using Xamarin.Essentials;
 using static Android.Content.PM.PackageManager;
 using static com.pelnedex.crm.activities.pvpedido.PVPedidoController;

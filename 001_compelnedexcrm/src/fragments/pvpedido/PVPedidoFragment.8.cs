@@ -234,8 +234,8 @@ namespace com.pelnedex.crm.fragments.pvpedido
 
 
             // An empty label falls back to the default translated text.
-            ovTV_ObservacaoDoPedido.Text = NomenclaturaObservacaoDoPedido.ToString() != null && NomenclaturaObservacaoDoPedido.ToString() != "" ? NomenclaturaObservacaoDoPedido : Trdz.Commom.TZ.TXT_OBSERVACAO(); ;
-            ovTV_InformacoesComplementares_NotaFiscal.Text = NomenclaturaInformacoesComplementares.ToString() != null && NomenclaturaInformacoesComplementares.ToString() != "" ? NomenclaturaInformacoesComplementares : Trdz.Commom.TZ.TXT_PVPEDIDO_INFONOTAFISCAL();
+            ovTV_ObservacaoDoPedido.Text = NomenclaturaObservacaoDoPedido.ToString() != null && NomenclaturaObservacaoDoPedido.ToString() != "" ? NomenclaturaObservacaoDoPedido : Drarator.Commom.TZ.TXT_OBSERVACAO(); ;
+            ovTV_InformacoesComplementares_NotaFiscal.Text = NomenclaturaInformacoesComplementares.ToString() != null && NomenclaturaInformacoesComplementares.ToString() != "" ? NomenclaturaInformacoesComplementares : Drarator.Commom.TZ.TXT_PVPEDIDO_INFONOTAFISCAL();
 
             // These lines only ever set required to true and never reset it, so a required flag
             // from an earlier type stays until LimpaValoresDoConfiguradorTipoNegociacao clears the

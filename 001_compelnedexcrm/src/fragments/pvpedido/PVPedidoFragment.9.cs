@@ -331,7 +331,7 @@ namespace com.pelnedex.crm.fragments.pvpedido
 
                 // The message names the first place, and locais[0] exists whenever restrictions
                 // were found.
-                DroidUtils.MostraMensagem(Trdz.Commom.TZ.MSG_LOCALPOSSUIRESTRICAO(locais[0].Descricao.ToUpper()) + restricoesDescricao.ToUpper(), GravityFlags.Center);
+                DroidUtils.MostraMensagem(Drarator.Commom.TZ.MSG_LOCALPOSSUIRESTRICAO(locais[0].Descricao.ToUpper()) + restricoesDescricao.ToUpper(), GravityFlags.Center);
                 localFaturamento = null;
             }
             else if (locais.Count == 1)
@@ -359,13 +359,13 @@ namespace com.pelnedex.crm.fragments.pvpedido
                 // &&.
                 if (gruposDeCompra.Count > 0 & DeveNotificar)
                 {
-                    DroidUtils.MostraMensagem(Trdz.Commom.TZ.MSG_PVPEDIDO_PARCEIRO_GRUPODECOMPRA().Replace("{{NOMENCLATURA_PARCEIRO_GERAL}}", nomenclaturaParceiro), GravityFlags.Center);
+                    DroidUtils.MostraMensagem(Drarator.Commom.TZ.MSG_PVPEDIDO_PARCEIRO_GRUPODECOMPRA().Replace("{{NOMENCLATURA_PARCEIRO_GERAL}}", nomenclaturaParceiro), GravityFlags.Center);
                 }
                 if (gruposDeCompra.Count > 1)
                 {
                     if (DeveNotificar)
                     {
-                        DroidUtils.MostraMensagem(Trdz.Commom.TZ.MSG_PVPEDIDO_PARCEIRO_MAISDEUM_GRUPODECOMPRA().Replace("{{NOMENCLATURA_PARCEIRO_GERAL}}", nomenclaturaParceiro), GravityFlags.Center);
+                        DroidUtils.MostraMensagem(Drarator.Commom.TZ.MSG_PVPEDIDO_PARCEIRO_MAISDEUM_GRUPODECOMPRA().Replace("{{NOMENCLATURA_PARCEIRO_GERAL}}", nomenclaturaParceiro), GravityFlags.Center);
                     }
                     naoExibirGrupos = true;
                 }
@@ -524,7 +524,7 @@ namespace com.pelnedex.crm.fragments.pvpedido
                 // removed.
                 if (!listPVPlanoDePagamento.Any())
                 {
-                    DroidUtils.MostraMensagem(Trdz.Commom.TZ.MSG_ATENDIMENTO_NAO_POSSUI_ITENS_PLANO_SAFRA());
+                    DroidUtils.MostraMensagem(Drarator.Commom.TZ.MSG_ATENDIMENTO_NAO_POSSUI_ITENS_PLANO_SAFRA());
                     return;
                 }
 
@@ -691,7 +691,7 @@ namespace com.pelnedex.crm.fragments.pvpedido
                             && (parceiroEntrega.NaturezaDoParceiro == "F")
                             && (PVPreco.NumeroDiaVencimento == 0 || PVPreco.NumeroDiaVencimento == null))
                         {
-                            DroidUtils.MostraMensagem(Trdz.Commom.TZ.MSG_PVPEDIDO_REGRANAOPERMITEPF_NEGOCIACAO().Replace("{{NOMENCLATURA_PARCEIRO_GERAL}}", nomenclaturaParceiro), Android.Views.GravityFlags.CenterVertical);
+                            DroidUtils.MostraMensagem(Drarator.Commom.TZ.MSG_PVPEDIDO_REGRANAOPERMITEPF_NEGOCIACAO().Replace("{{NOMENCLATURA_PARCEIRO_GERAL}}", nomenclaturaParceiro), Android.Views.GravityFlags.CenterVertical);
                             planosNaoAdicionados++;
                             continue;
                         }
@@ -799,7 +799,7 @@ namespace com.pelnedex.crm.fragments.pvpedido
                 // The summary is shown only when some plans were added and others were skipped.
                 if (planosNaoAdicionados > 0 && planosNovosAdicionados > 0)
                 {
-                    DroidUtils.MostraMensagem(Trdz.Commom.TZ.MSG_ATENDIMENTO_NOVOS_ITENS_ADICIONADOS_PED(planosNovosAdicionados.ToString(), planosNaoAdicionados.ToString()), Android.Views.GravityFlags.Center);
+                    DroidUtils.MostraMensagem(Drarator.Commom.TZ.MSG_ATENDIMENTO_NOVOS_ITENS_ADICIONADOS_PED(planosNovosAdicionados.ToString(), planosNaoAdicionados.ToString()), Android.Views.GravityFlags.Center);
                 }
 
                 // The items screen is refreshed only after a position update, and only when the
@@ -811,7 +811,7 @@ namespace com.pelnedex.crm.fragments.pvpedido
             {
                 if (ConfiguradorGeralDePedido.LimitaQuantidadePlanosNoPedido == LimitaQuantidadePlanosNoPedidoEnum.Sim)
                 {
-                    DroidUtils.MostraMensagem(Trdz.Commom.TZ.MSG_ATENDIMENTO_TIPO_NAO_POSSUI_ADICIONAR_PLANOS_SAFRA());
+                    DroidUtils.MostraMensagem(Drarator.Commom.TZ.MSG_ATENDIMENTO_TIPO_NAO_POSSUI_ADICIONAR_PLANOS_SAFRA());
                 }
             }
         }
@@ -837,7 +837,7 @@ namespace com.pelnedex.crm.fragments.pvpedido
 
             // This exception is caught in AssociaValoresCampos, which shows the message and clears
             // TabelaDeCambioItemEntidade.
-            throw new Exception(Trdz.Commom.TZ.MSG_TABELA_CAMBIO_SEM_COTACAO_PARA_DATA_VENCIMENTO());
+            throw new Exception(Drarator.Commom.TZ.MSG_TABELA_CAMBIO_SEM_COTACAO_PARA_DATA_VENCIMENTO());
         }
     }
 }

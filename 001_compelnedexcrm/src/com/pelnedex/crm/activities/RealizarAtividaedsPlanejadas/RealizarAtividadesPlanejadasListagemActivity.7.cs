@@ -16,7 +16,7 @@ using com.pelnedex.crm.domain.consulta;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
-using Trdz.Commom;
+using Drarator.Commom;
 
 namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlanejadas
 {

@@ -22,7 +22,7 @@ using CRM.Entidades.vos;
 using CRM.Regras.regras;
 using Refractored.Controls;
 using Trdz.Api;
-using Trdz.Commom;
+using Drarator.Commom;
 
 namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlanejadas
 {

@@ -22,7 +22,7 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using static com.pelnedex.crm.activities.CRMActivity;
-using AppResources = Trdz.Commom.TZ;
+using AppResources = Drarator.Commom.TZ;
 
 namespace com.pelnedex.crm.com.pelnedex.crm.activities.RelatorioDePedidosEmAberto
 {

@@ -17,7 +17,7 @@ using CRM.Regras.regras;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using static com.pelnedex.crm.arquitetura.cm.geral.GeoUTMConverter;
 using com.pelnedex.crm.activities.campodemonstrativo;
-using Trdz.Commom;
+using Drarator.Commom;
 
 namespace com.pelnedex.crm.com.pelnedex.crm.activities.campodemonstrativo
 {

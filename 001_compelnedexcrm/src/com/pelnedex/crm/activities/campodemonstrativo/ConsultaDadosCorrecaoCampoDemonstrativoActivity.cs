@@ -9,7 +9,7 @@ using com.pelnedex.crm.com.pelnedex.crm.adapters.campodemonstrativo;
 using CRM.Entidades.entidades;
 using CRM.Regras.regras;
 using com.pelnedex.crm.activities.campodemonstrativo;
-using Trdz.Commom;
+using Drarator.Commom;
 
 namespace com.pelnedex.crm.com.pelnedex.crm.activities.campodemonstrativo
 {

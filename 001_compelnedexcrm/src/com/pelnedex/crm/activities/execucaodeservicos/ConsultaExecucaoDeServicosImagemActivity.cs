@@ -16,7 +16,7 @@ using com.pelnedex.crm.utils;
 using CRM.Entidades.entidades;
 using CRM.Entidades.enums;
 using CRM.Regras.regras;
-using Trdz.Commom;
+using Drarator.Commom;
 using Java.IO;
 using Android.Graphics;
 using Uri = Android.Net.Uri;

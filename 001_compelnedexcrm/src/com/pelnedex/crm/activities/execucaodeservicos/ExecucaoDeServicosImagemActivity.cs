@@ -15,7 +15,7 @@ using com.pelnedex.crm.utils.componentes;
 using CRM.Entidades.entidades;
 using CRM.Entidades.enums;
 using CRM.Regras.regras;
-using Trdz.Commom;
+using Drarator.Commom;
 
 namespace com.pelnedex.crm.com.pelnedex.crm.activities.execucaodeservicos
 {

@@ -9,7 +9,7 @@ using CRM.Entidades.entidades;
 using System.Threading.Tasks;
 using com.pelnedex.crm.utils;
 using Android.Views;
-using Trdz.Commom;
+using Drarator.Commom;
 
 namespace com.pelnedex.crm.com.pelnedex.crm.activities.lead
 {

@@ -18,7 +18,7 @@ using CRM.Entidades.enums;
 using CRM.Entidades;
 using CRM.DAO;
 using CRM.Entidades.container.Lead;
-using Trdz.Commom;
+using Drarator.Commom;
 using com.pelnedex.crm.domain.consulta;
 using com.pelnedex.crm.activities.oportunidade;
 

@@ -102,7 +102,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.originacao
             // origination per storage site.
             if ("editar".Equals(acao) && !Safra.OriginacaoPorSilo)
             {
-                DCUtils.MostraMensagem(string.Empty, Trdz.Commom.TZ.MSG_NAO_E_PERMITIDO_EDITAR_CONSULTE_ADMINISTRADOR());
+                DCUtils.MostraMensagem(string.Empty, Drarator.Commom.TZ.MSG_NAO_E_PERMITIDO_EDITAR_CONSULTE_ADMINISTRADOR());
                 return;
             }
             var item = ObjectTypeHelper.Cast<Originacao>(e.Parent.GetItemAtPosition(e.Position));
@@ -131,7 +131,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.originacao
                 // unless the season allows origination per storage site.
                 if ("editar".Equals(acao) && !Safra.OriginacaoPorSilo)
                 {
-                    DCUtils.MostraMensagem(string.Empty, Trdz.Commom.TZ.MSG_NAO_E_PERMITIDO_EDITAR_CONSULTE_ADMINISTRADOR());
+                    DCUtils.MostraMensagem(string.Empty, Drarator.Commom.TZ.MSG_NAO_E_PERMITIDO_EDITAR_CONSULTE_ADMINISTRADOR());
                     return base.OnOptionsItemSelected(item);
                 }
 

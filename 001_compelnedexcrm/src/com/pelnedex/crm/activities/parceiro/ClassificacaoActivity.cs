@@ -17,7 +17,7 @@ using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.arquitetura.regras.parceiro;
 using com.pelnedex.crm.domain.consulta;
 using com.pelnedex.crm.utils;
-using Trdz.Commom;
+using Drarator.Commom;
 namespace com.pelnedex.crm.com.pelnedex.crm.activities.parceiro
 {
     [Activity(Label = "ClassificacaoActivity", ConfigurationChanges = ConfigChanges.KeyboardHidden | ConfigChanges.Keyboard | ConfigChanges.Orientation | ConfigChanges.ScreenSize)]

@@ -47,7 +47,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.parceiro
 
         #endregion
         #region Construtor
-        public ConsultaClassificacaoActivity() : base(Trdz.Commom.TZ.TXT_CLASSIFICACAO())
+        public ConsultaClassificacaoActivity() : base(Drarator.Commom.TZ.TXT_CLASSIFICACAO())
         {
 
         }
@@ -228,10 +228,10 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.parceiro
                         var ovTXT_DataFimVigenciaFiltro = popupView.FindViewById<TextView>(Resource.Id.ovTXT_DataFimVigenciaFiltro);
                         
 
-                        pop_txtItensClassificacao.Text = Trdz.Commom.TZ.TXT_ITEM_DE_CLASSIFICACAO();
-                        pop_txtClassificacao.Text = Trdz.Commom.TZ.TXT_CLASSIFICACAO();
-                        pop_txtDataInicioVigencia.Text = Trdz.Commom.TZ.TXT_DATAINICIOVIGENCIA();
-                        pop_txtDataFimVigencia.Text = Trdz.Commom.TZ.TXT_DATAFIMVIGENCIA();
+                        pop_txtItensClassificacao.Text = Drarator.Commom.TZ.TXT_ITEM_DE_CLASSIFICACAO();
+                        pop_txtClassificacao.Text = Drarator.Commom.TZ.TXT_CLASSIFICACAO();
+                        pop_txtDataInicioVigencia.Text = Drarator.Commom.TZ.TXT_DATAINICIOVIGENCIA();
+                        pop_txtDataFimVigencia.Text = Drarator.Commom.TZ.TXT_DATAFIMVIGENCIA();
 
                         
 
@@ -243,7 +243,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.parceiro
                             {
 
                                 var recebe = new ItemClassificacaoParceiroBO().GetItemClassificacaoParceiroAtivas(new List<MultiClassificacaoParceiro.ConteinerItemEVigenciaClassificao>());
-                                this.abreSeletorPopup<DBNull>(Trdz.Commom.TZ.TXT_ITEM_DE_CLASSIFICACAO(), recebe.ToList<ItemClassificacaoParceiro>(), sender as View, new EventHandler<AdapterView.ItemClickEventArgs>((s1, e1) =>
+                                this.abreSeletorPopup<DBNull>(Drarator.Commom.TZ.TXT_ITEM_DE_CLASSIFICACAO(), recebe.ToList<ItemClassificacaoParceiro>(), sender as View, new EventHandler<AdapterView.ItemClickEventArgs>((s1, e1) =>
                                 {
 
                                     var item = e1.Parent.GetItemAtPosition(e1.Position).Cast<ItemClassificacaoParceiro>();
@@ -299,7 +299,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.parceiro
                                 // means no item is selected.
                                 if (ContainerFiltroParceiroClassificacao.IDItemClassificacaoParceiro == -1)
                                 {
-                                    DCUtils.MostraMensagem(string.Empty, Trdz.Commom.TZ.MSG_PREENCHA_O_ITEM_DE_CLASSIFICACAO());
+                                    DCUtils.MostraMensagem(string.Empty, Drarator.Commom.TZ.MSG_PREENCHA_O_ITEM_DE_CLASSIFICACAO());
                                     return;
                                 }
 
@@ -307,7 +307,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.parceiro
                                 var recebe = new ClassificacaoParceiroBO().CarregarListClassificacaoParceiro(ContainerFiltroParceiroClassificacao.IDItemClassificacaoParceiro);
 
 
-                                this.abreSeletorPopup<DBNull>(Trdz.Commom.TZ.TXT_ITEM_DE_CLASSIFICACAO(), recebe.ToList<ClassificacaoParceiro>(), sender as View, new EventHandler<AdapterView.ItemClickEventArgs>((s1, e1) =>
+                                this.abreSeletorPopup<DBNull>(Drarator.Commom.TZ.TXT_ITEM_DE_CLASSIFICACAO(), recebe.ToList<ClassificacaoParceiro>(), sender as View, new EventHandler<AdapterView.ItemClickEventArgs>((s1, e1) =>
                                 {
 
                                     var item = e1.Parent.GetItemAtPosition(e1.Position).Cast<ClassificacaoParceiro>();
@@ -417,7 +417,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.parceiro
             // key 2 and no classification is flagged as main.
             if (ConfiguradorClassificacaoDeParceiro != null && ConfiguradorClassificacaoDeParceiro.ExigirConfiguracaoPrincipalSeletor.ChaveInt == 2 && temPrincipal == false)
             {
-                DCUtils.MostraMensagem(Trdz.Commom.TZ.MSG_INFORMEITEMCLASSIFICACAOPRINCIPAL(), DCMessagePosition.Top);
+                DCUtils.MostraMensagem(Drarator.Commom.TZ.MSG_INFORMEITEMCLASSIFICACAOPRINCIPAL(), DCMessagePosition.Top);
 
             }
             else

@@ -1,6 +1,6 @@
 using Android.OS;
 using Android.App;
-using Trdz.Commom;
+using Drarator.Commom;
 using Android.Widget;
 using Android.Views;
 using Android.Content;

@@ -20,7 +20,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.questionariogeral
     using global::com.pelnedex.crm.util;
     using global::com.pelnedex.crm.utils;
     using global::com.pelnedex.crm.utils.componentes;
-    using Trdz.Commom;
+    using Drarator.Commom;
 
     using CRM.Entidades;
     using CRM.Entidades.container;

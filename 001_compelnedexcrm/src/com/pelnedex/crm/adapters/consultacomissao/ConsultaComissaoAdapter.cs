@@ -10,7 +10,7 @@ using Android.App;
 using CRM.Entidades.container;
 using System.Linq;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using Trdz.Commom;
+using Drarator.Commom;
 
 namespace com.pelnedex.crm.com.pelnedex.crm.adapters.consultacomissao
 {

@@ -11,7 +11,7 @@ using System.Linq;
 using CRM.Entidades.container;
 using CRM.Entidades.entidades;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using Trdz.Commom;
+using Drarator.Commom;
 
 namespace com.pelnedex.crm.com.pelnedex.crm.adapters.consultacomissao
 {

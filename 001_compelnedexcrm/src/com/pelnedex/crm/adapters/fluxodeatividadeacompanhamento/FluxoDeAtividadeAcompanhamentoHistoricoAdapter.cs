@@ -107,7 +107,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.adapters.fluxodeatividadeacompanhame
         /// </summary>
         private async Task ExcluirAtividades(ContainerBuscaFluxoDeAtividadeAcompanhamentoHistorico itemHistorico)
         {
-            context.abreConfirmacao(Resource.String.appTituloConfirmacao, Trdz.Commom.TZ.MSG_CONFIRMA_EXCLUIR_ITEM ,
+            context.abreConfirmacao(Resource.String.appTituloConfirmacao, Drarator.Commom.TZ.MSG_CONFIRMA_EXCLUIR_ITEM ,
                 async delegate (object s1, Android.Content.DialogClickEventArgs e1)
                     {
                         // The progress dialog is shown before the lookup and deletion and is
@@ -217,7 +217,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.adapters.fluxodeatividadeacompanhame
                     // message.
                     if (new CRM.Regras.regras.FluxoDeAtividadeAcompanhamentoBO(TransactionDB).GetTodasAtividadesDaChaveAsync(f.IDSafra.Value, f.IDParceiro, f.IDPropriedade.Value, f.IDTalhaoFisico).Count > 0)
                     {
-                        throw new Exception(Trdz.Commom.TZ.MSG_PLANTIO_EXISTEM_REGISTROS_POSTERIORES());
+                        throw new Exception(Drarator.Commom.TZ.MSG_PLANTIO_EXISTEM_REGISTROS_POSTERIORES());
                     }
                     else
                     {
@@ -608,7 +608,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.adapters.fluxodeatividadeacompanhame
                 {
                     // The Inclusao type shows its localized label. Other types show their enum
                     // description.
-                    holder.ovTXT_Atividade.Text = item.Atividade == CRM.Entidades.enums.FluxoDeAtividadeEtapaAtividadeAtividade.Inclusao ? Trdz.Commom.TZ.TXT_INCLUSAO(): item.Atividade.GetEnumDescription().ToString();
+                    holder.ovTXT_Atividade.Text = item.Atividade == CRM.Entidades.enums.FluxoDeAtividadeEtapaAtividadeAtividade.Inclusao ? Drarator.Commom.TZ.TXT_INCLUSAO(): item.Atividade.GetEnumDescription().ToString();
                     holder.ovTXT_Acao.Text = item.Operacao.GetEnumDescription().ToString();
                 }
                 else

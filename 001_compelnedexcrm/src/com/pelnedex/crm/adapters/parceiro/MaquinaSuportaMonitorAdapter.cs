@@ -8,7 +8,7 @@ using Android.Views;
 using Android.Widget;
 using CRM_Mobile.Domain.com.pelnedex.cm.domain.maquinasuportamonitor;
 using com.pelnedex.crm.com.pelnedex.crm.activities.parceiro;
-using Trdz.Commom;
+using Drarator.Commom;
 
 namespace com.pelnedex.crm.com.pelnedex.crm.adapters.parceiro
 {

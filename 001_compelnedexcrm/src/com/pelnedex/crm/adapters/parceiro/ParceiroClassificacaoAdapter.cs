@@ -6,7 +6,7 @@ using Android.Views;
 using CRM.Entidades.entidades;
 using CRM.Regras.regras;
 using Android.Graphics;
-using Trdz.Commom;
+using Drarator.Commom;
 
 namespace com.pelnedex.crm.com.pelnedex.crm.adapters.parceiro
 {

@@ -70,11 +70,11 @@ namespace com.pelnedex.crm.com.pelnedex.crm.adapters.questionariogeral
             // is shown as the count with the plural label.
             if (item.QntQuestoes == 1)
             {
-                view.FindViewById<TextView>(Resource.Id.consultaQuestionariosGeral_listItem_tvw_tipoRespostaConforme).Text = "1ª " + Trdz.Commom.TZ.TXT_QUESTAO();
+                view.FindViewById<TextView>(Resource.Id.consultaQuestionariosGeral_listItem_tvw_tipoRespostaConforme).Text = "1ª " + Drarator.Commom.TZ.TXT_QUESTAO();
             }
             else
             {
-                view.FindViewById<TextView>(Resource.Id.consultaQuestionariosGeral_listItem_tvw_tipoRespostaConforme).Text = item.QntQuestoes.ToString() + " " + Trdz.Commom.TZ.TXT_QUESTOES();
+                view.FindViewById<TextView>(Resource.Id.consultaQuestionariosGeral_listItem_tvw_tipoRespostaConforme).Text = item.QntQuestoes.ToString() + " " + Drarator.Commom.TZ.TXT_QUESTOES();
             }
 
             view.FindViewById<TextView>(Resource.Id.consultaQuestionariosGeral_listItem_tvw_tipoQuestionario).Text = item.TipoQuestionarioDescricao;

@@ -23,7 +23,7 @@ using com.pelnedex.crm.fragments.cm.geral;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.componentes;
 using Microsoft.CSharp.RuntimeBinder;
-using Trdz.Commom;
+using Drarator.Commom;
 
 namespace com.pelnedex.crm.com.pelnedex.crm.fragments.lead
 {

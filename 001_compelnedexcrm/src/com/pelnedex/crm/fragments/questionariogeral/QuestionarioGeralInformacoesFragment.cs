@@ -222,14 +222,14 @@ namespace com.pelnedex.crm.com.pelnedex.crm.fragments.questionariogeral
             try
             {
                 #region Identificação
-                ovTxt_DadosDOparceiro.Text = Trdz.Commom.TZ.TXT_DADOSPARCEIRO();
-                ovTxt_Codigo.Text = Trdz.Commom.TZ.TXT_CODIGO() + ":";
+                ovTxt_DadosDOparceiro.Text = Drarator.Commom.TZ.TXT_DADOSPARCEIRO();
+                ovTxt_Codigo.Text = Drarator.Commom.TZ.TXT_CODIGO() + ":";
                 // Null-conditional access keeps the code label empty when no questionnaire is
                 // loaded, but the switch further down reads TipoQuestionario without that guard.
                 ovTxt_CodigoParceiro.Text = QuestionarioGeralActivity.ConsultaQuestionarioGeral?.CodigoParceiro ?? "";
                 ovTxt_Parceiro.Text = MobileContext.Instance.getNomenclaturaProdutor(GetString(Resource.String.TXT_PARCEIROS)) + ":";
                 ovTxt_ParceiroNome.Text = QuestionarioGeralActivity.ConsultaQuestionarioGeral?.NomeParceiro;
-                ovTxt_QuestionarioAvulso.Text = Trdz.Commom.TZ.TXT_QUESTIONARIOAVULSO();
+                ovTxt_QuestionarioAvulso.Text = Drarator.Commom.TZ.TXT_QUESTIONARIOAVULSO();
 
                 // Each questionnaire kind leaves only its own block visible and hides the others;
                 // an unknown kind hides every optional block, including the segmentation label and
@@ -239,7 +239,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.fragments.questionariogeral
                     // Segmentation keeps its label and profile description and hides all three
                     // additional-information blocks.
                     case QuestionarioGeralTipoQuestionario.Segmentacao:
-                        ovTxt_Segmentacao.Text = Trdz.Commom.TZ.MENU_SEGMENTACAO() + ":";
+                        ovTxt_Segmentacao.Text = Drarator.Commom.TZ.MENU_SEGMENTACAO() + ":";
 
                         ovTxt_TipoSegmentacaogmentacao.Text = QuestionarioGeralActivity.ConsultaQuestionarioGeral.DescricaoPerfilSegmentacao;
 

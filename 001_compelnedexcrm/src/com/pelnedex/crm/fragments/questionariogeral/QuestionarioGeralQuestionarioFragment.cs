@@ -27,7 +27,7 @@ using CRM.Entidades.entidades;
 using CRM.Entidades.enums;
 using CRM.Regras.abstracts;
 using CRM.Regras.regras;
-using Trdz.Commom;
+using Drarator.Commom;
 
 namespace com.pelnedex.crm.com.pelnedex.crm.fragments.questionariogeral
 {

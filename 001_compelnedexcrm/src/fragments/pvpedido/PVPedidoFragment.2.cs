@@ -48,7 +48,6 @@ using Drarator.Commom;
 using String = System.String;
 using CRMSync.Client.Rest.Service;
 using CRM.Entidades.Proxy;
-using Org.W3c.Dom;
 using SQLite;
 using Entrega = CRM.Entidades.entidades.Entrega;
 using TipoCobrancaFrete = CRM.Entidades.enums.TipoCobrancaFrete;

@@ -434,7 +434,7 @@ namespace Drarator.Commom
         public static string TXT_INDISPONIBILIDADEDEESTOQUE() => "Indisponibilidade de estoque";
         public static string TXT_INFORMACOES_APROVADORES() => "Informações dos aprovadores";
         public static string TXT_INFORMANTE() => "Informante";
-        public static string TXT_INFORMARPREVISAOENTREGAITENS() => "Informe a previsão de entrega dos (Itens)";
+        public static string TXT_INFORMARPREVISAOENTREGAITENS() => "Informe a previsão de entrega (Itens)";
         public static string TXT_INICIANDOENVIODE0ARQUIVOS() => "Iniciando envio de {0} arquivos...";
         public static string TXT_INICIANDOPROCESSODEENVIODABASEDEDADOS() => "Iniciando processo de envio da base de dados...";
         public static string TXT_INICIANDOPROCESSODEENVIODOSDADOS() => "Iniciando processo de envio dos dados...";

@@ -40,7 +40,7 @@ using CRM.Entidades.entidades;
 using CRM.Entidades.enums;
 using CRM.Regras;
 using CRM.Regras.regras;
-using Trdz.Commom;
+using Drarator.Commom;
 using Object = Java.Lang.Object;
 
 #endregion

@@ -24,7 +24,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Trdz.Commom;
+using Drarator.Commom;
 using Rect = Android.Graphics.Rect;
 using TipoPedido = CRM.Entidades.enums.TipoPedido;
 using View = Android.Views.View;

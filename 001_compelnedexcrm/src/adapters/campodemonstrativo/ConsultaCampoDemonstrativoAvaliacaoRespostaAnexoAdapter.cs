@@ -23,7 +23,7 @@ using System.Net.Http;
 using System.Text;
 using System.Linq.Expressions;
 using Newtonsoft.Json.Converters;
-using Trdz.Commom;
+using Drarator.Commom;
 using CRM.Entidades.enums;
 using Microcharts;
 using com.pelnedex.crm.activities.campodemonstrativo;

@@ -79,7 +79,7 @@ CREATE TRIGGER CRMSYNC_DELETE_acaocorretiva AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"acaocorretiva",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'acaocorretiva',datetime('now','localtime'));
                                         END;
 
 
@@ -145,7 +145,7 @@ CREATE TRIGGER CRMSYNC_DELETE_agencia AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"agencia",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'agencia',datetime('now','localtime'));
                                         END;
 
 
@@ -237,7 +237,7 @@ CREATE TRIGGER CRMSYNC_DELETE_agenda AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"agenda",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'agenda',datetime('now','localtime'));
                                         END;
 
 
@@ -303,7 +303,7 @@ CREATE TRIGGER CRMSYNC_DELETE_agendaatendimento AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"agendaatendimento",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'agendaatendimento',datetime('now','localtime'));
                                         END;
 
 
@@ -368,7 +368,7 @@ CREATE TRIGGER CRMSYNC_DELETE_agendadortarefa AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"agendadortarefa",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'agendadortarefa',datetime('now','localtime'));
                                         END;
 
 
@@ -434,7 +434,7 @@ CREATE TRIGGER CRMSYNC_DELETE_agendadortarefahistorico AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"agendadortarefahistorico",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'agendadortarefahistorico',datetime('now','localtime'));
                                         END;
 
 
@@ -498,7 +498,7 @@ CREATE TRIGGER CRMSYNC_DELETE_agendadortarefaparametro AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"agendadortarefaparametro",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'agendadortarefaparametro',datetime('now','localtime'));
                                         END;
 
 
@@ -564,7 +564,7 @@ CREATE TRIGGER CRMSYNC_DELETE_agente AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"agente",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'agente',datetime('now','localtime'));
                                         END;
 
 
@@ -630,7 +630,7 @@ CREATE TRIGGER CRMSYNC_DELETE_appprodutorregistroatualizar AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"appprodutorregistroatualizar",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'appprodutorregistroatualizar',datetime('now','localtime'));
                                         END;
 
 
@@ -700,7 +700,7 @@ CREATE TRIGGER CRMSYNC_DELETE_area AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"area",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'area',datetime('now','localtime'));
                                         END;
 
 
@@ -766,7 +766,7 @@ CREATE TRIGGER CRMSYNC_DELETE_areacoordenadaspivo AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"areacoordenadaspivo",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'areacoordenadaspivo',datetime('now','localtime'));
                                         END;
 
 
@@ -833,7 +833,7 @@ CREATE TRIGGER CRMSYNC_DELETE_areadenegocio AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"areadenegocio",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'areadenegocio',datetime('now','localtime'));
                                         END;
 
 
@@ -899,7 +899,7 @@ CREATE TRIGGER CRMSYNC_DELETE_areadenegociopvcondicaopagamento AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"areadenegociopvcondicaopagamento",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'areadenegociopvcondicaopagamento',datetime('now','localtime'));
                                         END;
 
 
@@ -966,7 +966,7 @@ CREATE TRIGGER CRMSYNC_DELETE_areadenegociopvconfiguradortiponegociacao AFTER DE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"areadenegociopvconfiguradortiponegociacao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'areadenegociopvconfiguradortiponegociacao',datetime('now','localtime'));
                                         END;
 
 
@@ -1034,7 +1034,7 @@ CREATE TRIGGER CRMSYNC_DELETE_areapotencialcidade AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"areapotencialcidade",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'areapotencialcidade',datetime('now','localtime'));
                                         END;
 
 
@@ -1100,7 +1100,7 @@ CREATE TRIGGER CRMSYNC_DELETE_arrendamento AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"arrendamento",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'arrendamento',datetime('now','localtime'));
                                         END;
 
 
@@ -1186,7 +1186,7 @@ CREATE TRIGGER CRMSYNC_DELETE_atendimento AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"atendimento",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'atendimento',datetime('now','localtime'));
                                         END;
 
 
@@ -1255,7 +1255,7 @@ CREATE TRIGGER CRMSYNC_DELETE_atendimentoviachatconversa AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"atendimentoviachatconversa",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'atendimentoviachatconversa',datetime('now','localtime'));
                                         END;
 
 
@@ -1326,7 +1326,7 @@ CREATE TRIGGER CRMSYNC_DELETE_atendimentoviachatmensagem AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"atendimentoviachatmensagem",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'atendimentoviachatmensagem',datetime('now','localtime'));
                                         END;
 
 
@@ -1394,7 +1394,7 @@ CREATE TRIGGER CRMSYNC_DELETE_atividadeeconomica AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"atividadeeconomica",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'atividadeeconomica',datetime('now','localtime'));
                                         END;
 
 
@@ -1458,7 +1458,7 @@ CREATE TRIGGER CRMSYNC_DELETE_atividadesservicopostodetrabalho AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"atividadesservicopostodetrabalho",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'atividadesservicopostodetrabalho',datetime('now','localtime'));
                                         END;
 
 
@@ -1526,7 +1526,7 @@ CREATE TRIGGER CRMSYNC_DELETE_ausenciasprevistaspostodetrabalho AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"ausenciasprevistaspostodetrabalho",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'ausenciasprevistaspostodetrabalho',datetime('now','localtime'));
                                         END;
 
 
@@ -1595,7 +1595,7 @@ CREATE TRIGGER CRMSYNC_DELETE_avaliacaocampodemonstrativobloqueioetapa AFTER DEL
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"avaliacaocampodemonstrativobloqueioetapa",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'avaliacaocampodemonstrativobloqueioetapa',datetime('now','localtime'));
                                         END;
 
 
@@ -1664,7 +1664,7 @@ CREATE TRIGGER CRMSYNC_DELETE_avaliacaocampodemonstrativobloqueioetapaaprovacao 
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"avaliacaocampodemonstrativobloqueioetapaaprovacao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'avaliacaocampodemonstrativobloqueioetapaaprovacao',datetime('now','localtime'));
                                         END;
 
 
@@ -1730,7 +1730,7 @@ CREATE TRIGGER CRMSYNC_DELETE_avaliacaocampodemonstrativobloqueioetapamotivo AFT
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"avaliacaocampodemonstrativobloqueioetapamotivo",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'avaliacaocampodemonstrativobloqueioetapamotivo',datetime('now','localtime'));
                                         END;
 
 
@@ -1797,7 +1797,7 @@ CREATE TRIGGER CRMSYNC_DELETE_avaliacaocomercialaplicada AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"avaliacaocomercialaplicada",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'avaliacaocomercialaplicada',datetime('now','localtime'));
                                         END;
 
 
@@ -1862,7 +1862,7 @@ CREATE TRIGGER CRMSYNC_DELETE_avaliacaocomercialitemaplicado AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"avaliacaocomercialitemaplicado",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'avaliacaocomercialitemaplicado',datetime('now','localtime'));
                                         END;
 
 
@@ -1930,7 +1930,7 @@ CREATE TRIGGER CRMSYNC_DELETE_avaliacaofinanceiraaplicada AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"avaliacaofinanceiraaplicada",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'avaliacaofinanceiraaplicada',datetime('now','localtime'));
                                         END;
 
 
@@ -1995,7 +1995,7 @@ CREATE TRIGGER CRMSYNC_DELETE_avaliacaofinanceiraitemaplicado AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"avaliacaofinanceiraitemaplicado",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'avaliacaofinanceiraitemaplicado',datetime('now','localtime'));
                                         END;
 
 
@@ -2062,7 +2062,7 @@ CREATE TRIGGER CRMSYNC_DELETE_avaliacaomaquina AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"avaliacaomaquina",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'avaliacaomaquina',datetime('now','localtime'));
                                         END;
 
 
@@ -2136,7 +2136,7 @@ CREATE TRIGGER CRMSYNC_DELETE_avaliacaomaquinaaplicada AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"avaliacaomaquinaaplicada",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'avaliacaomaquinaaplicada',datetime('now','localtime'));
                                         END;
 
 
@@ -2200,7 +2200,7 @@ CREATE TRIGGER CRMSYNC_DELETE_avaliacaomaquinaaplicadabloqueioetapa AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"avaliacaomaquinaaplicadabloqueioetapa",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'avaliacaomaquinaaplicadabloqueioetapa',datetime('now','localtime'));
                                         END;
 
 
@@ -2266,7 +2266,7 @@ CREATE TRIGGER CRMSYNC_DELETE_avaliacaomaquinaaplicadabloqueioetapaaprovacao AFT
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"avaliacaomaquinaaplicadabloqueioetapaaprovacao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'avaliacaomaquinaaplicadabloqueioetapaaprovacao',datetime('now','localtime'));
                                         END;
 
 
@@ -2331,7 +2331,7 @@ CREATE TRIGGER CRMSYNC_DELETE_avaliacaomaquinaaplicadabloqueioetapamotivo AFTER 
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"avaliacaomaquinaaplicadabloqueioetapamotivo",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'avaliacaomaquinaaplicadabloqueioetapamotivo',datetime('now','localtime'));
                                         END;
 
 
@@ -2395,7 +2395,7 @@ CREATE TRIGGER CRMSYNC_DELETE_avaliacaomaquinaitem AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"avaliacaomaquinaitem",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'avaliacaomaquinaitem',datetime('now','localtime'));
                                         END;
 
 
@@ -2461,7 +2461,7 @@ CREATE TRIGGER CRMSYNC_DELETE_avaliacaomaquinaitemcriterio AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"avaliacaomaquinaitemcriterio",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'avaliacaomaquinaitemcriterio',datetime('now','localtime'));
                                         END;
 
 
@@ -2528,7 +2528,7 @@ CREATE TRIGGER CRMSYNC_DELETE_avaliacaotecnicaaplicada AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"avaliacaotecnicaaplicada",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'avaliacaotecnicaaplicada',datetime('now','localtime'));
                                         END;
 
 
@@ -2593,7 +2593,7 @@ CREATE TRIGGER CRMSYNC_DELETE_avaliacaotecnicaimagemaplicada AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"avaliacaotecnicaimagemaplicada",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'avaliacaotecnicaimagemaplicada',datetime('now','localtime'));
                                         END;
 
 
@@ -2658,7 +2658,7 @@ CREATE TRIGGER CRMSYNC_DELETE_avaliacaotecnicaitemaplicado AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"avaliacaotecnicaitemaplicado",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'avaliacaotecnicaitemaplicado',datetime('now','localtime'));
                                         END;
 
 
@@ -2724,7 +2724,7 @@ CREATE TRIGGER CRMSYNC_DELETE_avaliacaotecnicaitemprodutoaplicado AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"avaliacaotecnicaitemprodutoaplicado",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'avaliacaotecnicaitemprodutoaplicado',datetime('now','localtime'));
                                         END;
 
 
@@ -2790,7 +2790,7 @@ CREATE TRIGGER CRMSYNC_DELETE_avaliacaotecnicaprodutoaplicado AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"avaliacaotecnicaprodutoaplicado",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'avaliacaotecnicaprodutoaplicado',datetime('now','localtime'));
                                         END;
 
 
@@ -2863,7 +2863,7 @@ CREATE TRIGGER CRMSYNC_DELETE_avalista AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"avalista",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'avalista',datetime('now','localtime'));
                                         END;
 
 
@@ -2931,7 +2931,7 @@ CREATE TRIGGER CRMSYNC_DELETE_bancocooperativa AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"bancocooperativa",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'bancocooperativa',datetime('now','localtime'));
                                         END;
 
 
@@ -3007,7 +3007,7 @@ CREATE TRIGGER CRMSYNC_DELETE_bempatrimonial AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"bempatrimonial",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'bempatrimonial',datetime('now','localtime'));
                                         END;
 
 
@@ -3077,7 +3077,7 @@ CREATE TRIGGER CRMSYNC_DELETE_calendario AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"calendario",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'calendario',datetime('now','localtime'));
                                         END;
 
 
@@ -3151,7 +3151,7 @@ CREATE TRIGGER CRMSYNC_DELETE_calendarioferiado AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"calendarioferiado",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'calendarioferiado',datetime('now','localtime'));
                                         END;
 
 
@@ -3220,7 +3220,7 @@ CREATE TRIGGER CRMSYNC_DELETE_campanha AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"campanha",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'campanha',datetime('now','localtime'));
                                         END;
 
 
@@ -3288,7 +3288,7 @@ CREATE TRIGGER CRMSYNC_DELETE_campanhacondicaotabelapreco AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"campanhacondicaotabelapreco",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'campanhacondicaotabelapreco',datetime('now','localtime'));
                                         END;
 
 
@@ -3353,7 +3353,7 @@ CREATE TRIGGER CRMSYNC_DELETE_campanhafaixadesconto AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"campanhafaixadesconto",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'campanhafaixadesconto',datetime('now','localtime'));
                                         END;
 
 
@@ -3421,7 +3421,7 @@ CREATE TRIGGER CRMSYNC_DELETE_campanhamarketing AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"campanhamarketing",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'campanhamarketing',datetime('now','localtime'));
                                         END;
 
 
@@ -3490,7 +3490,7 @@ CREATE TRIGGER CRMSYNC_DELETE_campanhamarketingacao AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"campanhamarketingacao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'campanhamarketingacao',datetime('now','localtime'));
                                         END;
 
 
@@ -3557,7 +3557,7 @@ CREATE TRIGGER CRMSYNC_DELETE_campanhamarketingacaoparceiroemail AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"campanhamarketingacaoparceiroemail",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'campanhamarketingacaoparceiroemail',datetime('now','localtime'));
                                         END;
 
 
@@ -3627,7 +3627,7 @@ CREATE TRIGGER CRMSYNC_DELETE_campanhamarketingobjetivo AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"campanhamarketingobjetivo",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'campanhamarketingobjetivo',datetime('now','localtime'));
                                         END;
 
 
@@ -3692,7 +3692,7 @@ CREATE TRIGGER CRMSYNC_DELETE_campanhamarketingobjetivoitem AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"campanhamarketingobjetivoitem",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'campanhamarketingobjetivoitem',datetime('now','localtime'));
                                         END;
 
 
@@ -3757,7 +3757,7 @@ CREATE TRIGGER CRMSYNC_DELETE_campanhamarketingparceirodescadastrado AFTER DELET
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"campanhamarketingparceirodescadastrado",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'campanhamarketingparceirodescadastrado',datetime('now','localtime'));
                                         END;
 
 
@@ -3823,7 +3823,7 @@ CREATE TRIGGER CRMSYNC_DELETE_campanhamarketingparceiros AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"campanhamarketingparceiros",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'campanhamarketingparceiros',datetime('now','localtime'));
                                         END;
 
 
@@ -3890,7 +3890,7 @@ CREATE TRIGGER CRMSYNC_DELETE_campanhamarketingparceirosacaostatus AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"campanhamarketingparceirosacaostatus",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'campanhamarketingparceirosacaostatus',datetime('now','localtime'));
                                         END;
 
 
@@ -3956,7 +3956,7 @@ CREATE TRIGGER CRMSYNC_DELETE_campanhaproduto AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"campanhaproduto",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'campanhaproduto',datetime('now','localtime'));
                                         END;
 
 
@@ -4023,7 +4023,7 @@ CREATE TRIGGER CRMSYNC_DELETE_campanhaprodutosuperior AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"campanhaprodutosuperior",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'campanhaprodutosuperior',datetime('now','localtime'));
                                         END;
 
 
@@ -4091,7 +4091,7 @@ CREATE TRIGGER CRMSYNC_DELETE_campanhaprodutosuperiorcomplementar AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"campanhaprodutosuperiorcomplementar",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'campanhaprodutosuperiorcomplementar',datetime('now','localtime'));
                                         END;
 
 
@@ -4158,7 +4158,7 @@ CREATE TRIGGER CRMSYNC_DELETE_campanhaprodutosuperiorqtdmin AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"campanhaprodutosuperiorqtdmin",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'campanhaprodutosuperiorqtdmin',datetime('now','localtime'));
                                         END;
 
 
@@ -4223,7 +4223,7 @@ CREATE TRIGGER CRMSYNC_DELETE_campanharegradesconto AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"campanharegradesconto",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'campanharegradesconto',datetime('now','localtime'));
                                         END;
 
 
@@ -4288,7 +4288,7 @@ CREATE TRIGGER CRMSYNC_DELETE_campanharegradescontoproduto AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"campanharegradescontoproduto",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'campanharegradescontoproduto',datetime('now','localtime'));
                                         END;
 
 
@@ -4385,7 +4385,7 @@ CREATE TRIGGER CRMSYNC_DELETE_campanhatroca AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"campanhatroca",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'campanhatroca',datetime('now','localtime'));
                                         END;
 
 
@@ -4471,7 +4471,7 @@ CREATE TRIGGER CRMSYNC_DELETE_campodemonstrativo AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"campodemonstrativo",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'campodemonstrativo',datetime('now','localtime'));
                                         END;
 
 
@@ -4536,7 +4536,7 @@ CREATE TRIGGER CRMSYNC_DELETE_campodemonstrativoalteracaousuariohistorico AFTER 
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"campodemonstrativoalteracaousuariohistorico",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'campodemonstrativoalteracaousuariohistorico',datetime('now','localtime'));
                                         END;
 
 
@@ -4604,7 +4604,7 @@ CREATE TRIGGER CRMSYNC_DELETE_campodemonstrativoautorizacaofechamento AFTER DELE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"campodemonstrativoautorizacaofechamento",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'campodemonstrativoautorizacaofechamento',datetime('now','localtime'));
                                         END;
 
 
@@ -4672,7 +4672,7 @@ CREATE TRIGGER CRMSYNC_DELETE_campodemonstrativoautorizacaofechamentobloqueioeta
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"campodemonstrativoautorizacaofechamentobloqueioetapa",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'campodemonstrativoautorizacaofechamentobloqueioetapa',datetime('now','localtime'));
                                         END;
 
 
@@ -4738,7 +4738,7 @@ CREATE TRIGGER CRMSYNC_DELETE_campodemonstrativoautorizacaofechamentobloqueioeta
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"campodemonstrativoautorizacaofechamentobloqueioetapaaprovacao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'campodemonstrativoautorizacaofechamentobloqueioetapaaprovacao',datetime('now','localtime'));
                                         END;
 
 
@@ -4803,7 +4803,7 @@ CREATE TRIGGER CRMSYNC_DELETE_campodemonstrativoautorizacaofechamentobloqueioeta
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"campodemonstrativoautorizacaofechamentobloqueioetapamotivo",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'campodemonstrativoautorizacaofechamentobloqueioetapamotivo',datetime('now','localtime'));
                                         END;
 
 
@@ -4871,7 +4871,7 @@ CREATE TRIGGER CRMSYNC_DELETE_campodemonstrativobloqueioetapa AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"campodemonstrativobloqueioetapa",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'campodemonstrativobloqueioetapa',datetime('now','localtime'));
                                         END;
 
 
@@ -4939,7 +4939,7 @@ CREATE TRIGGER CRMSYNC_DELETE_campodemonstrativobloqueioetapaaprovacao AFTER DEL
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"campodemonstrativobloqueioetapaaprovacao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'campodemonstrativobloqueioetapaaprovacao',datetime('now','localtime'));
                                         END;
 
 
@@ -5004,7 +5004,7 @@ CREATE TRIGGER CRMSYNC_DELETE_campodemonstrativobloqueioetapamotivo AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"campodemonstrativobloqueioetapamotivo",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'campodemonstrativobloqueioetapamotivo',datetime('now','localtime'));
                                         END;
 
 
@@ -5068,7 +5068,7 @@ CREATE TRIGGER CRMSYNC_DELETE_campodemonstrativoimagem AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"campodemonstrativoimagem",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'campodemonstrativoimagem',datetime('now','localtime'));
                                         END;
 
 
@@ -5133,7 +5133,7 @@ CREATE TRIGGER CRMSYNC_DELETE_campodemonstrativolog AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"campodemonstrativolog",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'campodemonstrativolog',datetime('now','localtime'));
                                         END;
 
 
@@ -5199,7 +5199,7 @@ CREATE TRIGGER CRMSYNC_DELETE_campodemonstrativoponto AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"campodemonstrativoponto",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'campodemonstrativoponto',datetime('now','localtime'));
                                         END;
 
 
@@ -5270,7 +5270,7 @@ CREATE TRIGGER CRMSYNC_DELETE_campodemonstrativoproduto AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"campodemonstrativoproduto",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'campodemonstrativoproduto',datetime('now','localtime'));
                                         END;
 
 
@@ -5339,7 +5339,7 @@ CREATE TRIGGER CRMSYNC_DELETE_campodemonstrativoprodutoconcorrente AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"campodemonstrativoprodutoconcorrente",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'campodemonstrativoprodutoconcorrente',datetime('now','localtime'));
                                         END;
 
 
@@ -5405,7 +5405,7 @@ CREATE TRIGGER CRMSYNC_DELETE_campodemonstrativoprodutoconcorrenteestagio AFTER 
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"campodemonstrativoprodutoconcorrenteestagio",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'campodemonstrativoprodutoconcorrenteestagio',datetime('now','localtime'));
                                         END;
 
 
@@ -5472,7 +5472,7 @@ CREATE TRIGGER CRMSYNC_DELETE_campodemonstrativoprodutoestagio AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"campodemonstrativoprodutoestagio",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'campodemonstrativoprodutoestagio',datetime('now','localtime'));
                                         END;
 
 
@@ -5539,7 +5539,7 @@ CREATE TRIGGER CRMSYNC_DELETE_campofuncionalidade AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"campofuncionalidade",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'campofuncionalidade',datetime('now','localtime'));
                                         END;
 
 
@@ -5609,7 +5609,7 @@ CREATE TRIGGER CRMSYNC_DELETE_campomapeamentodados AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"campomapeamentodados",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'campomapeamentodados',datetime('now','localtime'));
                                         END;
 
 
@@ -5676,7 +5676,7 @@ CREATE TRIGGER CRMSYNC_DELETE_campomapeamentodadosfinalidadebaselegal AFTER DELE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"campomapeamentodadosfinalidadebaselegal",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'campomapeamentodadosfinalidadebaselegal',datetime('now','localtime'));
                                         END;
 
 
@@ -5751,7 +5751,7 @@ CREATE TRIGGER CRMSYNC_DELETE_categoriacredito AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"categoriacredito",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'categoriacredito',datetime('now','localtime'));
                                         END;
 
 
@@ -5821,7 +5821,7 @@ CREATE TRIGGER CRMSYNC_DELETE_categoriadocumentos AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"categoriadocumentos",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'categoriadocumentos',datetime('now','localtime'));
                                         END;
 
 
@@ -5892,7 +5892,7 @@ CREATE TRIGGER CRMSYNC_DELETE_categoriaproduto AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"categoriaproduto",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'categoriaproduto',datetime('now','localtime'));
                                         END;
 
 
@@ -5957,7 +5957,7 @@ CREATE TRIGGER CRMSYNC_DELETE_centrodecusto AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"centrodecusto",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'centrodecusto',datetime('now','localtime'));
                                         END;
 
 
@@ -6027,7 +6027,7 @@ CREATE TRIGGER CRMSYNC_DELETE_cfoppvtipodenegociacao AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"cfoppvtipodenegociacao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'cfoppvtipodenegociacao',datetime('now','localtime'));
                                         END;
 
 
@@ -6092,7 +6092,7 @@ CREATE TRIGGER CRMSYNC_DELETE_cfoptiponegociacao AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"cfoptiponegociacao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'cfoptiponegociacao',datetime('now','localtime'));
                                         END;
 
 
@@ -6161,7 +6161,7 @@ CREATE TRIGGER CRMSYNC_DELETE_cidade AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"cidade",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'cidade',datetime('now','localtime'));
                                         END;
 
 
@@ -6230,7 +6230,7 @@ CREATE TRIGGER CRMSYNC_DELETE_cidaderegiao AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"cidaderegiao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'cidaderegiao',datetime('now','localtime'));
                                         END;
 
 
@@ -6309,7 +6309,7 @@ CREATE TRIGGER CRMSYNC_DELETE_classedeproduto AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"classedeproduto",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'classedeproduto',datetime('now','localtime'));
                                         END;
 
 
@@ -6377,7 +6377,7 @@ CREATE TRIGGER CRMSYNC_DELETE_classeprodutoacrescimopostergacao AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"classeprodutoacrescimopostergacao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'classeprodutoacrescimopostergacao',datetime('now','localtime'));
                                         END;
 
 
@@ -6445,7 +6445,7 @@ CREATE TRIGGER CRMSYNC_DELETE_classesdeservicos AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"classesdeservicos",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'classesdeservicos',datetime('now','localtime'));
                                         END;
 
 
@@ -6512,7 +6512,7 @@ CREATE TRIGGER CRMSYNC_DELETE_classesdeservicosgrupoempresarial AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"classesdeservicosgrupoempresarial",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'classesdeservicosgrupoempresarial',datetime('now','localtime'));
                                         END;
 
 
@@ -6578,7 +6578,7 @@ CREATE TRIGGER CRMSYNC_DELETE_classificacaoparceiro AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"classificacaoparceiro",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'classificacaoparceiro',datetime('now','localtime'));
                                         END;
 
 
@@ -6642,7 +6642,7 @@ CREATE TRIGGER CRMSYNC_DELETE_classificacaoproduto AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"classificacaoproduto",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'classificacaoproduto',datetime('now','localtime'));
                                         END;
 
 
@@ -6709,7 +6709,7 @@ CREATE TRIGGER CRMSYNC_DELETE_clientelancamentopotencialcliente AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"clientelancamentopotencialcliente",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'clientelancamentopotencialcliente',datetime('now','localtime'));
                                         END;
 
 
@@ -6777,7 +6777,7 @@ CREATE TRIGGER CRMSYNC_DELETE_colheitadecendio AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"colheitadecendio",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'colheitadecendio',datetime('now','localtime'));
                                         END;
 
 
@@ -6847,7 +6847,7 @@ CREATE TRIGGER CRMSYNC_DELETE_colheitaprodutividade AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"colheitaprodutividade",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'colheitaprodutividade',datetime('now','localtime'));
                                         END;
 
 
@@ -6919,7 +6919,7 @@ CREATE TRIGGER CRMSYNC_DELETE_comissao AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"comissao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'comissao',datetime('now','localtime'));
                                         END;
 
 
@@ -6989,7 +6989,7 @@ CREATE TRIGGER CRMSYNC_DELETE_competenciacomissao AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"competenciacomissao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'competenciacomissao',datetime('now','localtime'));
                                         END;
 
 
@@ -7085,7 +7085,7 @@ CREATE TRIGGER CRMSYNC_DELETE_condicaodepagamento AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"condicaodepagamento",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'condicaodepagamento',datetime('now','localtime'));
                                         END;
 
 
@@ -7152,7 +7152,7 @@ CREATE TRIGGER CRMSYNC_DELETE_condicaodepagamentosafra AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"condicaodepagamentosafra",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'condicaodepagamentosafra',datetime('now','localtime'));
                                         END;
 
 
@@ -7223,7 +7223,7 @@ CREATE TRIGGER CRMSYNC_DELETE_condicaotabelapreco AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"condicaotabelapreco",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'condicaotabelapreco',datetime('now','localtime'));
                                         END;
 
 
@@ -7294,7 +7294,7 @@ CREATE TRIGGER CRMSYNC_DELETE_condicaotabelaprecocampanha AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"condicaotabelaprecocampanha",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'condicaotabelaprecocampanha',datetime('now','localtime'));
                                         END;
 
 
@@ -7360,7 +7360,7 @@ CREATE TRIGGER CRMSYNC_DELETE_condicaotabelaprecocampanhaproduto AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"condicaotabelaprecocampanhaproduto",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'condicaotabelaprecocampanhaproduto',datetime('now','localtime'));
                                         END;
 
 
@@ -7426,7 +7426,7 @@ CREATE TRIGGER CRMSYNC_DELETE_condicaotabelaprecocampanhaprodutocomplementar AFT
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"condicaotabelaprecocampanhaprodutocomplementar",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'condicaotabelaprecocampanhaprodutocomplementar',datetime('now','localtime'));
                                         END;
 
 
@@ -7496,7 +7496,7 @@ CREATE TRIGGER CRMSYNC_DELETE_condicaotabelaprecofilial AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"condicaotabelaprecofilial",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'condicaotabelaprecofilial',datetime('now','localtime'));
                                         END;
 
 
@@ -7560,7 +7560,7 @@ CREATE TRIGGER CRMSYNC_DELETE_condicoesgeraisproduto AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"condicoesgeraisproduto",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'condicoesgeraisproduto',datetime('now','localtime'));
                                         END;
 
 
@@ -7625,7 +7625,7 @@ CREATE TRIGGER CRMSYNC_DELETE_confacompanhamentosafra AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"confacompanhamentosafra",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'confacompanhamentosafra',datetime('now','localtime'));
                                         END;
 
 
@@ -7691,7 +7691,7 @@ CREATE TRIGGER CRMSYNC_DELETE_confacompanhamentosafraagrupamento AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"confacompanhamentosafraagrupamento",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'confacompanhamentosafraagrupamento',datetime('now','localtime'));
                                         END;
 
 
@@ -7756,7 +7756,7 @@ CREATE TRIGGER CRMSYNC_DELETE_confacompanhamentosafraagrupamentoestadio AFTER DE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"confacompanhamentosafraagrupamentoestadio",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'confacompanhamentosafraagrupamentoestadio',datetime('now','localtime'));
                                         END;
 
 
@@ -7820,7 +7820,7 @@ CREATE TRIGGER CRMSYNC_DELETE_confemailordemcarregamento AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"confemailordemcarregamento",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'confemailordemcarregamento',datetime('now','localtime'));
                                         END;
 
 
@@ -7886,7 +7886,7 @@ CREATE TRIGGER CRMSYNC_DELETE_conffilialemailordemcarregamento AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"conffilialemailordemcarregamento",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'conffilialemailordemcarregamento',datetime('now','localtime'));
                                         END;
 
 
@@ -7951,7 +7951,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configcalculorebanho AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configcalculorebanho",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configcalculorebanho',datetime('now','localtime'));
                                         END;
 
 
@@ -8016,7 +8016,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configcalculorebanhoclassedeproduto AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configcalculorebanhoclassedeproduto",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configcalculorebanhoclassedeproduto',datetime('now','localtime'));
                                         END;
 
 
@@ -8082,7 +8082,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configcotas AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configcotas",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configcotas',datetime('now','localtime'));
                                         END;
 
 
@@ -8148,7 +8148,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configcotasareanegocio AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configcotasareanegocio",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configcotasareanegocio',datetime('now','localtime'));
                                         END;
 
 
@@ -8213,7 +8213,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configcotasareanegocioclasseproduto AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configcotasareanegocioclasseproduto",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configcotasareanegocioclasseproduto',datetime('now','localtime'));
                                         END;
 
 
@@ -8278,7 +8278,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configcotasareanegocioproduto AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configcotasareanegocioproduto",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configcotasareanegocioproduto',datetime('now','localtime'));
                                         END;
 
 
@@ -8345,7 +8345,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuracoes AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuracoes",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuracoes',datetime('now','localtime'));
                                         END;
 
 
@@ -8409,7 +8409,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuracoeslogo AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuracoeslogo",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuracoeslogo',datetime('now','localtime'));
                                         END;
 
 
@@ -8473,7 +8473,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradoracompanhamentopotencialcliente AFTER D
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradoracompanhamentopotencialcliente",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradoracompanhamentopotencialcliente',datetime('now','localtime'));
                                         END;
 
 
@@ -8541,7 +8541,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradoracompanhamentopotencialclienteusuarior
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradoracompanhamentopotencialclienteusuariorelatorio",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradoracompanhamentopotencialclienteusuariorelatorio',datetime('now','localtime'));
                                         END;
 
 
@@ -8605,7 +8605,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradoraniversario AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradoraniversario",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradoraniversario',datetime('now','localtime'));
                                         END;
 
 
@@ -8670,7 +8670,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradoraniversariofilial AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradoraniversariofilial",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradoraniversariofilial',datetime('now','localtime'));
                                         END;
 
 
@@ -8735,7 +8735,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradoraniversariotipoparceiro AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradoraniversariotipoparceiro",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradoraniversariotipoparceiro',datetime('now','localtime'));
                                         END;
 
 
@@ -8800,7 +8800,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradoraplicacaoquestionarioposvenda AFTER DE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradoraplicacaoquestionarioposvenda",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradoraplicacaoquestionarioposvenda',datetime('now','localtime'));
                                         END;
 
 
@@ -8865,7 +8865,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradoraplicacaoquestionarioposvenda_classede
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradoraplicacaoquestionarioposvenda_classedeproduto",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradoraplicacaoquestionarioposvenda_classedeproduto',datetime('now','localtime'));
                                         END;
 
 
@@ -8930,7 +8930,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradoraplicacaoquestionarioposvenda_perfilac
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradoraplicacaoquestionarioposvenda_perfilacessoweb",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradoraplicacaoquestionarioposvenda_perfilacessoweb',datetime('now','localtime'));
                                         END;
 
 
@@ -9004,7 +9004,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradoravaliacao AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradoravaliacao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradoravaliacao',datetime('now','localtime'));
                                         END;
 
 
@@ -9071,7 +9071,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradoravaliacaodadosexportacao AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradoravaliacaodadosexportacao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradoravaliacaodadosexportacao',datetime('now','localtime'));
                                         END;
 
 
@@ -9138,7 +9138,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradoravaliacaofilial AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradoravaliacaofilial",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradoravaliacaofilial',datetime('now','localtime'));
                                         END;
 
 
@@ -9209,7 +9209,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradoravaliacaofilialusuario AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradoravaliacaofilialusuario",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradoravaliacaofilialusuario',datetime('now','localtime'));
                                         END;
 
 
@@ -9275,7 +9275,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradoravaliacaotecnicaitem AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradoravaliacaotecnicaitem",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradoravaliacaotecnicaitem',datetime('now','localtime'));
                                         END;
 
 
@@ -9361,7 +9361,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorcampodemonstrativo AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradorcampodemonstrativo",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorcampodemonstrativo',datetime('now','localtime'));
                                         END;
 
 
@@ -9429,7 +9429,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorcampodemonstrativoavaliacao AFTER DELE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradorcampodemonstrativoavaliacao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorcampodemonstrativoavaliacao',datetime('now','localtime'));
                                         END;
 
 
@@ -9494,7 +9494,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorcampodemonstrativoavaliacaoitens AFTER
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradorcampodemonstrativoavaliacaoitens",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorcampodemonstrativoavaliacaoitens',datetime('now','localtime'));
                                         END;
 
 
@@ -9561,7 +9561,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorcampodemonstrativoavaliacaoitensprodut
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradorcampodemonstrativoavaliacaoitensproduto",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorcampodemonstrativoavaliacaoitensproduto',datetime('now','localtime'));
                                         END;
 
 
@@ -9627,7 +9627,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorcampodemonstrativocamposeditaveis AFTE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradorcampodemonstrativocamposeditaveis",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorcampodemonstrativocamposeditaveis',datetime('now','localtime'));
                                         END;
 
 
@@ -9693,7 +9693,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorcampodemonstrativocamposobrigatorios A
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradorcampodemonstrativocamposobrigatorios",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorcampodemonstrativocamposobrigatorios',datetime('now','localtime'));
                                         END;
 
 
@@ -9760,7 +9760,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorcampodemonstrativonomenclatura AFTER D
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradorcampodemonstrativonomenclatura",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorcampodemonstrativonomenclatura',datetime('now','localtime'));
                                         END;
 
 
@@ -9826,7 +9826,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorcampodemonstrativopacoteinsumos AFTER 
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradorcampodemonstrativopacoteinsumos",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorcampodemonstrativopacoteinsumos',datetime('now','localtime'));
                                         END;
 
 
@@ -9893,7 +9893,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorcampodemonstrativostatus AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradorcampodemonstrativostatus",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorcampodemonstrativostatus',datetime('now','localtime'));
                                         END;
 
 
@@ -9958,7 +9958,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorcampodemonstrativousuarioresponsavelpe
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradorcampodemonstrativousuarioresponsavelperfilacesso",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorcampodemonstrativousuarioresponsavelperfilacesso',datetime('now','localtime'));
                                         END;
 
 
@@ -10023,7 +10023,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorcampodesmonstrativocamposadicionais AF
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradorcampodesmonstrativocamposadicionais",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorcampodesmonstrativocamposadicionais',datetime('now','localtime'));
                                         END;
 
 
@@ -10088,7 +10088,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorclassedeservico AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradorclassedeservico",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorclassedeservico',datetime('now','localtime'));
                                         END;
 
 
@@ -10152,7 +10152,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorclassificacaodeparceiro AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradorclassificacaodeparceiro",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorclassificacaodeparceiro',datetime('now','localtime'));
                                         END;
 
 
@@ -10218,7 +10218,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorcolheitadecendio AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradorcolheitadecendio",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorcolheitadecendio',datetime('now','localtime'));
                                         END;
 
 
@@ -10285,7 +10285,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorculturacolheitadecendio AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradorculturacolheitadecendio",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorculturacolheitadecendio',datetime('now','localtime'));
                                         END;
 
 
@@ -10352,7 +10352,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorculturaplantiodecendio AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradorculturaplantiodecendio",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorculturaplantiodecendio',datetime('now','localtime'));
                                         END;
 
 
@@ -10416,7 +10416,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradordeareadeatuacaousuario AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradordeareadeatuacaousuario",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradordeareadeatuacaousuario',datetime('now','localtime'));
                                         END;
 
 
@@ -10481,7 +10481,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorderecomendacao AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradorderecomendacao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorderecomendacao',datetime('now','localtime'));
                                         END;
 
 
@@ -10555,7 +10555,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradordewidgets AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradordewidgets",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradordewidgets',datetime('now','localtime'));
                                         END;
 
 
@@ -10621,7 +10621,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradordewidgetskpi AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradordewidgetskpi",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradordewidgetskpi',datetime('now','localtime'));
                                         END;
 
 
@@ -10689,7 +10689,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorescoamentodeproduto AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradorescoamentodeproduto",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorescoamentodeproduto',datetime('now','localtime'));
                                         END;
 
 
@@ -10811,7 +10811,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorgeraldepedido AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradorgeraldepedido",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorgeraldepedido',datetime('now','localtime'));
                                         END;
 
 
@@ -10876,7 +10876,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorgeraldepedidoemailstatusenvio AFTER DE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradorgeraldepedidoemailstatusenvio",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorgeraldepedidoemailstatusenvio',datetime('now','localtime'));
                                         END;
 
 
@@ -10949,7 +10949,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorgeraldepedidosemaforo AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradorgeraldepedidosemaforo",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorgeraldepedidosemaforo',datetime('now','localtime'));
                                         END;
 
 
@@ -11017,7 +11017,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorgeraldepedidosemaforotabelapreco AFTER
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradorgeraldepedidosemaforotabelapreco",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorgeraldepedidosemaforotabelapreco',datetime('now','localtime'));
                                         END;
 
 
@@ -11083,7 +11083,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorgeraldepedidovendarecomposicao AFTER D
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradorgeraldepedidovendarecomposicao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorgeraldepedidovendarecomposicao',datetime('now','localtime'));
                                         END;
 
 
@@ -11148,7 +11148,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorgeralpedidosavistaparaclientesbloquead
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradorgeralpedidosavistaparaclientesbloqueados",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorgeralpedidosavistaparaclientesbloqueados',datetime('now','localtime'));
                                         END;
 
 
@@ -11212,7 +11212,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorgestaooportunidaderrevenda AFTER DELET
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradorgestaooportunidaderrevenda",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorgestaooportunidaderrevenda',datetime('now','localtime'));
                                         END;
 
 
@@ -11277,7 +11277,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorgestaooportunidadesacoes AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradorgestaooportunidadesacoes",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorgestaooportunidadesacoes',datetime('now','localtime'));
                                         END;
 
 
@@ -11343,7 +11343,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorgestaooportunidadesdatafechamento AFTE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradorgestaooportunidadesdatafechamento",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorgestaooportunidadesdatafechamento',datetime('now','localtime'));
                                         END;
 
 
@@ -11412,7 +11412,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorgestaooportunidadesdatafechamentoexibi
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradorgestaooportunidadesdatafechamentoexibicao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorgestaooportunidadesdatafechamentoexibicao',datetime('now','localtime'));
                                         END;
 
 
@@ -11477,7 +11477,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorgestaooportunidadesdataprevisaofechame
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradorgestaooportunidadesdataprevisaofechamento",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorgestaooportunidadesdataprevisaofechamento',datetime('now','localtime'));
                                         END;
 
 
@@ -11543,7 +11543,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorgestaooportunidadesdataprevisaofechame
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradorgestaooportunidadesdataprevisaofechamentoexibicao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorgestaooportunidadesdataprevisaofechamentoexibicao',datetime('now','localtime'));
                                         END;
 
 
@@ -11610,7 +11610,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorgestaooportunidadesgeracaopedido AFTER
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradorgestaooportunidadesgeracaopedido",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorgestaooportunidadesgeracaopedido',datetime('now','localtime'));
                                         END;
 
 
@@ -11676,7 +11676,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorgestaooportunidadesmotivocompraobjecao
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradorgestaooportunidadesmotivocompraobjecao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorgestaooportunidadesmotivocompraobjecao',datetime('now','localtime'));
                                         END;
 
 
@@ -11740,7 +11740,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorgestaooportunidadesnotificar AFTER DEL
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradorgestaooportunidadesnotificar",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorgestaooportunidadesnotificar',datetime('now','localtime'));
                                         END;
 
 
@@ -11804,7 +11804,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorgestaooportunidadessituacao AFTER DELE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradorgestaooportunidadessituacao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorgestaooportunidadessituacao',datetime('now','localtime'));
                                         END;
 
 
@@ -11869,7 +11869,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorgestaooportunidadessituacaousuarios AF
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradorgestaooportunidadessituacaousuarios",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorgestaooportunidadessituacaousuarios',datetime('now','localtime'));
                                         END;
 
 
@@ -11935,7 +11935,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorgestaooportunidadestermometro AFTER DE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradorgestaooportunidadestermometro",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorgestaooportunidadestermometro',datetime('now','localtime'));
                                         END;
 
 
@@ -12000,7 +12000,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorgestaooportunidadesvendadiretafabrica 
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradorgestaooportunidadesvendadiretafabrica",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorgestaooportunidadesvendadiretafabrica',datetime('now','localtime'));
                                         END;
 
 
@@ -12066,7 +12066,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorgestaooportunidadesvendadiretafabricae
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradorgestaooportunidadesvendadiretafabricaexibicao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorgestaooportunidadesvendadiretafabricaexibicao',datetime('now','localtime'));
                                         END;
 
 
@@ -12130,7 +12130,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorgrupodecompra AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradorgrupodecompra",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorgrupodecompra',datetime('now','localtime'));
                                         END;
 
 
@@ -12202,7 +12202,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradoricms AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradoricms",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradoricms',datetime('now','localtime'));
                                         END;
 
 
@@ -12270,7 +12270,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradoricmsclassedeproduto AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradoricmsclassedeproduto",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradoricmsclassedeproduto',datetime('now','localtime'));
                                         END;
 
 
@@ -12338,7 +12338,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradoricmsproduto AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradoricmsproduto",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradoricmsproduto',datetime('now','localtime'));
                                         END;
 
 
@@ -12402,7 +12402,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorjornadatrabalho AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradorjornadatrabalho",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorjornadatrabalho',datetime('now','localtime'));
                                         END;
 
 
@@ -12468,7 +12468,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorjornadatrabalhoausencia AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradorjornadatrabalhoausencia",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorjornadatrabalhoausencia',datetime('now','localtime'));
                                         END;
 
 
@@ -12534,7 +12534,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorjornadatrabalhoferias AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradorjornadatrabalhoferias",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorjornadatrabalhoferias',datetime('now','localtime'));
                                         END;
 
 
@@ -12600,7 +12600,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorjornadatrabalhogeral AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradorjornadatrabalhogeral",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorjornadatrabalhogeral',datetime('now','localtime'));
                                         END;
 
 
@@ -12664,7 +12664,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorjornadatrabalhohistorico AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradorjornadatrabalhohistorico",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorjornadatrabalhohistorico',datetime('now','localtime'));
                                         END;
 
 
@@ -12731,7 +12731,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorjornadatrabalhomovel AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradorjornadatrabalhomovel",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorjornadatrabalhomovel',datetime('now','localtime'));
                                         END;
 
 
@@ -12798,7 +12798,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorjornadatrabalhousuario AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradorjornadatrabalhousuario",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorjornadatrabalhousuario',datetime('now','localtime'));
                                         END;
 
 
@@ -12895,7 +12895,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorlead AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradorlead",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorlead',datetime('now','localtime'));
                                         END;
 
 
@@ -12962,7 +12962,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorleadadicionais AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradorleadadicionais",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorleadadicionais',datetime('now','localtime'));
                                         END;
 
 
@@ -13026,7 +13026,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradormapacolheita AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradormapacolheita",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradormapacolheita',datetime('now','localtime'));
                                         END;
 
 
@@ -13095,7 +13095,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradormarketing AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradormarketing",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradormarketing',datetime('now','localtime'));
                                         END;
 
 
@@ -13161,7 +13161,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradormarketingtabelapreco AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradormarketingtabelapreco",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradormarketingtabelapreco',datetime('now','localtime'));
                                         END;
 
 
@@ -13227,7 +13227,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorpainelatendimentos AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradorpainelatendimentos",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorpainelatendimentos',datetime('now','localtime'));
                                         END;
 
 
@@ -13292,7 +13292,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorpainelatendimentos_atendimentosautomat
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradorpainelatendimentos_atendimentosautomatizados",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorpainelatendimentos_atendimentosautomatizados',datetime('now','localtime'));
                                         END;
 
 
@@ -13357,7 +13357,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorpainelatendimentos_justificativa AFTER
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradorpainelatendimentos_justificativa",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorpainelatendimentos_justificativa',datetime('now','localtime'));
                                         END;
 
 
@@ -13422,7 +13422,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorpainelatendimentos_usuario AFTER DELET
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradorpainelatendimentos_usuario",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorpainelatendimentos_usuario',datetime('now','localtime'));
                                         END;
 
 
@@ -13487,7 +13487,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorpainelatendimentosstatusdeatraso AFTER
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradorpainelatendimentosstatusdeatraso",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorpainelatendimentosstatusdeatraso',datetime('now','localtime'));
                                         END;
 
 
@@ -13551,7 +13551,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorpedidomultiselecao AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradorpedidomultiselecao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorpedidomultiselecao',datetime('now','localtime'));
                                         END;
 
 
@@ -13617,7 +13617,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorpedidomultiselecaoirrigacao AFTER DELE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradorpedidomultiselecaoirrigacao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorpedidomultiselecaoirrigacao',datetime('now','localtime'));
                                         END;
 
 
@@ -13683,7 +13683,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorpedidomultiselecaoprevisaoentrega AFTE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradorpedidomultiselecaoprevisaoentrega",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorpedidomultiselecaoprevisaoentrega',datetime('now','localtime'));
                                         END;
 
 
@@ -13749,7 +13749,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorpedidomultiselecaoreceituarioagronomic
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradorpedidomultiselecaoreceituarioagronomico",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorpedidomultiselecaoreceituarioagronomico',datetime('now','localtime'));
                                         END;
 
 
@@ -13814,7 +13814,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorpedidomultiselecaotipodeordem AFTER DE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradorpedidomultiselecaotipodeordem",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorpedidomultiselecaotipodeordem',datetime('now','localtime'));
                                         END;
 
 
@@ -13880,7 +13880,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorpedidomultiselecaotipodevenda AFTER DE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradorpedidomultiselecaotipodevenda",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorpedidomultiselecaotipodevenda',datetime('now','localtime'));
                                         END;
 
 
@@ -13944,7 +13944,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorplanodeinsumos AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradorplanodeinsumos",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorplanodeinsumos',datetime('now','localtime'));
                                         END;
 
 
@@ -14010,7 +14010,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorplantiodecendio AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradorplantiodecendio",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorplantiodecendio',datetime('now','localtime'));
                                         END;
 
 
@@ -14075,7 +14075,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorpotencialservicospecas AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradorpotencialservicospecas",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorpotencialservicospecas',datetime('now','localtime'));
                                         END;
 
 
@@ -14139,7 +14139,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorpropostacredito AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradorpropostacredito",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorpropostacredito',datetime('now','localtime'));
                                         END;
 
 
@@ -14204,7 +14204,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorquestionarioavulso AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradorquestionarioavulso",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorquestionarioavulso',datetime('now','localtime'));
                                         END;
 
 
@@ -14269,7 +14269,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorrebanho AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradorrebanho",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorrebanho',datetime('now','localtime'));
                                         END;
 
 
@@ -14342,7 +14342,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorsegmentacao AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradorsegmentacao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorsegmentacao',datetime('now','localtime'));
                                         END;
 
 
@@ -14407,7 +14407,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorsegmentacaofilial AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradorsegmentacaofilial",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorsegmentacaofilial',datetime('now','localtime'));
                                         END;
 
 
@@ -14473,7 +14473,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorsincronizacaotempomaximofilial AFTER D
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradorsincronizacaotempomaximofilial",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorsincronizacaotempomaximofilial',datetime('now','localtime'));
                                         END;
 
 
@@ -14537,7 +14537,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorsolicitacao AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradorsolicitacao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorsolicitacao',datetime('now','localtime'));
                                         END;
 
 
@@ -14603,7 +14603,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorsolicitacaoservico AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradorsolicitacaoservico",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorsolicitacaoservico',datetime('now','localtime'));
                                         END;
 
 
@@ -14669,7 +14669,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorsolmera AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradorsolmera",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorsolmera',datetime('now','localtime'));
                                         END;
 
 
@@ -14733,7 +14733,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorsolmeraassistenciatecnica AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradorsolmeraassistenciatecnica",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorsolmeraassistenciatecnica',datetime('now','localtime'));
                                         END;
 
 
@@ -14797,7 +14797,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorsolmeraassistenciatecnicaatividadesema
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradorsolmeraassistenciatecnicaatividadesemail",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorsolmeraassistenciatecnicaatividadesemail',datetime('now','localtime'));
                                         END;
 
 
@@ -14861,7 +14861,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorsolmeraassistenciatecnicaenvioemailpor
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradorsolmeraassistenciatecnicaenvioemailporcultura",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorsolmeraassistenciatecnicaenvioemailporcultura',datetime('now','localtime'));
                                         END;
 
 
@@ -14925,7 +14925,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorsolmeraatividadeculturaemail AFTER DEL
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradorsolmeraatividadeculturaemail",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorsolmeraatividadeculturaemail',datetime('now','localtime'));
                                         END;
 
 
@@ -14989,7 +14989,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorsolmerapecuaria AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradorsolmerapecuaria",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorsolmerapecuaria',datetime('now','localtime'));
                                         END;
 
 
@@ -15053,7 +15053,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorsolmerapecuariaimagem AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradorsolmerapecuariaimagem",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorsolmerapecuariaimagem',datetime('now','localtime'));
                                         END;
 
 
@@ -15118,7 +15118,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorvinculolocal AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"configuradorvinculolocal",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorvinculolocal',datetime('now','localtime'));
                                         END;
 
 
@@ -15182,7 +15182,7 @@ CREATE TRIGGER CRMSYNC_DELETE_conflitocadastrocrmlog AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"conflitocadastrocrmlog",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'conflitocadastrocrmlog',datetime('now','localtime'));
                                         END;
 
 
@@ -15251,7 +15251,7 @@ CREATE TRIGGER CRMSYNC_DELETE_conflitosincronizacao AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"conflitosincronizacao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'conflitosincronizacao',datetime('now','localtime'));
                                         END;
 
 
@@ -15319,7 +15319,7 @@ CREATE TRIGGER CRMSYNC_DELETE_confordemcarregamento AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"confordemcarregamento",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'confordemcarregamento',datetime('now','localtime'));
                                         END;
 
 
@@ -15392,7 +15392,7 @@ CREATE TRIGGER CRMSYNC_DELETE_conjuge AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"conjuge",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'conjuge',datetime('now','localtime'));
                                         END;
 
 
@@ -15458,7 +15458,7 @@ CREATE TRIGGER CRMSYNC_DELETE_consentimentolgpd AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"consentimentolgpd",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'consentimentolgpd',datetime('now','localtime'));
                                         END;
 
 
@@ -15524,7 +15524,7 @@ CREATE TRIGGER CRMSYNC_DELETE_containeretapavisivel AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"containeretapavisivel",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'containeretapavisivel',datetime('now','localtime'));
                                         END;
 
 
@@ -15615,7 +15615,7 @@ CREATE TRIGGER CRMSYNC_DELETE_contato AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"contato",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'contato',datetime('now','localtime'));
                                         END;
 
 
@@ -15681,7 +15681,7 @@ CREATE TRIGGER CRMSYNC_DELETE_contrato AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"contrato",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'contrato',datetime('now','localtime'));
                                         END;
 
 
@@ -15758,7 +15758,7 @@ CREATE TRIGGER CRMSYNC_DELETE_contratofuturo AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"contratofuturo",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'contratofuturo',datetime('now','localtime'));
                                         END;
 
 
@@ -15827,7 +15827,7 @@ CREATE TRIGGER CRMSYNC_DELETE_contratofuturotalhaofisico AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"contratofuturotalhaofisico",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'contratofuturotalhaofisico',datetime('now','localtime'));
                                         END;
 
 
@@ -15899,7 +15899,7 @@ CREATE TRIGGER CRMSYNC_DELETE_contratomonitoramento AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"contratomonitoramento",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'contratomonitoramento',datetime('now','localtime'));
                                         END;
 
 
@@ -15967,7 +15967,7 @@ CREATE TRIGGER CRMSYNC_DELETE_contratomonitoramentotalhaofisico AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"contratomonitoramentotalhaofisico",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'contratomonitoramentotalhaofisico',datetime('now','localtime'));
                                         END;
 
 
@@ -16031,7 +16031,7 @@ CREATE TRIGGER CRMSYNC_DELETE_controleatualizacaointegracao AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"controleatualizacaointegracao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'controleatualizacaointegracao',datetime('now','localtime'));
                                         END;
 
 
@@ -16098,7 +16098,7 @@ CREATE TRIGGER CRMSYNC_DELETE_controlecarregamento AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"controlecarregamento",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'controlecarregamento',datetime('now','localtime'));
                                         END;
 
 
@@ -16169,7 +16169,7 @@ CREATE TRIGGER CRMSYNC_DELETE_controlecarregamentoitem AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"controlecarregamentoitem",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'controlecarregamentoitem',datetime('now','localtime'));
                                         END;
 
 
@@ -16234,7 +16234,7 @@ CREATE TRIGGER CRMSYNC_DELETE_controleentradasprodutosemcarteiraesaidasinsumosap
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"controleentradasprodutosemcarteiraesaidasinsumosaplicados",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'controleentradasprodutosemcarteiraesaidasinsumosaplicados',datetime('now','localtime'));
                                         END;
 
 
@@ -16298,7 +16298,7 @@ CREATE TRIGGER CRMSYNC_DELETE_controleflorestal AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"controleflorestal",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'controleflorestal',datetime('now','localtime'));
                                         END;
 
 
@@ -16362,7 +16362,7 @@ CREATE TRIGGER CRMSYNC_DELETE_controleprodutosemcarteiraeinsumosaplicados AFTER 
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"controleprodutosemcarteiraeinsumosaplicados",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'controleprodutosemcarteiraeinsumosaplicados',datetime('now','localtime'));
                                         END;
 
 
@@ -16439,7 +16439,7 @@ CREATE TRIGGER CRMSYNC_DELETE_conversormoedas AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"conversormoedas",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'conversormoedas',datetime('now','localtime'));
                                         END;
 
 
@@ -16508,7 +16508,7 @@ CREATE TRIGGER CRMSYNC_DELETE_conversormoedascotacao AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"conversormoedascotacao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'conversormoedascotacao',datetime('now','localtime'));
                                         END;
 
 
@@ -16576,7 +16576,7 @@ CREATE TRIGGER CRMSYNC_DELETE_conversormoedascotacaosafra AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"conversormoedascotacaosafra",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'conversormoedascotacaosafra',datetime('now','localtime'));
                                         END;
 
 
@@ -16645,7 +16645,7 @@ CREATE TRIGGER CRMSYNC_DELETE_copiadadosentreusuarios AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"copiadadosentreusuarios",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'copiadadosentreusuarios',datetime('now','localtime'));
                                         END;
 
 
@@ -16730,7 +16730,7 @@ CREATE TRIGGER CRMSYNC_DELETE_cotacao AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"cotacao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'cotacao',datetime('now','localtime'));
                                         END;
 
 
@@ -16803,7 +16803,7 @@ CREATE TRIGGER CRMSYNC_DELETE_cotacaobloqueio AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"cotacaobloqueio",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'cotacaobloqueio',datetime('now','localtime'));
                                         END;
 
 
@@ -16872,7 +16872,7 @@ CREATE TRIGGER CRMSYNC_DELETE_cotacaoformulador AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"cotacaoformulador",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'cotacaoformulador',datetime('now','localtime'));
                                         END;
 
 
@@ -16941,7 +16941,7 @@ CREATE TRIGGER CRMSYNC_DELETE_cotacaoimagem AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"cotacaoimagem",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'cotacaoimagem',datetime('now','localtime'));
                                         END;
 
 
@@ -17033,7 +17033,7 @@ CREATE TRIGGER CRMSYNC_DELETE_cotacaoitem AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"cotacaoitem",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'cotacaoitem',datetime('now','localtime'));
                                         END;
 
 
@@ -17102,7 +17102,7 @@ CREATE TRIGGER CRMSYNC_DELETE_cotacaoitemstatushistorico AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"cotacaoitemstatushistorico",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'cotacaoitemstatushistorico',datetime('now','localtime'));
                                         END;
 
 
@@ -17168,7 +17168,7 @@ CREATE TRIGGER CRMSYNC_DELETE_cotacaoptax AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"cotacaoptax",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'cotacaoptax',datetime('now','localtime'));
                                         END;
 
 
@@ -17237,7 +17237,7 @@ CREATE TRIGGER CRMSYNC_DELETE_cotacaostatushistorico AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"cotacaostatushistorico",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'cotacaostatushistorico',datetime('now','localtime'));
                                         END;
 
 
@@ -17312,7 +17312,7 @@ CREATE TRIGGER CRMSYNC_DELETE_cotacaovencimento AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"cotacaovencimento",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'cotacaovencimento',datetime('now','localtime'));
                                         END;
 
 
@@ -17380,7 +17380,7 @@ CREATE TRIGGER CRMSYNC_DELETE_croquiarea AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"croquiarea",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'croquiarea',datetime('now','localtime'));
                                         END;
 
 
@@ -17444,7 +17444,7 @@ CREATE TRIGGER CRMSYNC_DELETE_croquiareaatuacaousuario AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"croquiareaatuacaousuario",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'croquiareaatuacaousuario',datetime('now','localtime'));
                                         END;
 
 
@@ -17512,7 +17512,7 @@ CREATE TRIGGER CRMSYNC_DELETE_croquiareaponto AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"croquiareaponto",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'croquiareaponto',datetime('now','localtime'));
                                         END;
 
 
@@ -17578,7 +17578,7 @@ CREATE TRIGGER CRMSYNC_DELETE_croquiareausuario AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"croquiareausuario",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'croquiareausuario',datetime('now','localtime'));
                                         END;
 
 
@@ -17655,7 +17655,7 @@ CREATE TRIGGER CRMSYNC_DELETE_cultura AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"cultura",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'cultura',datetime('now','localtime'));
                                         END;
 
 
@@ -17719,7 +17719,7 @@ CREATE TRIGGER CRMSYNC_DELETE_custoproducao AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"custoproducao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'custoproducao',datetime('now','localtime'));
                                         END;
 
 
@@ -17786,7 +17786,7 @@ CREATE TRIGGER CRMSYNC_DELETE_dap AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"dap",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'dap',datetime('now','localtime'));
                                         END;
 
 
@@ -17953,7 +17953,7 @@ CREATE TRIGGER CRMSYNC_DELETE_departamentogeradorinsatisfacao AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"departamentogeradorinsatisfacao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'departamentogeradorinsatisfacao',datetime('now','localtime'));
                                         END;
 
 
@@ -18023,7 +18023,7 @@ CREATE TRIGGER CRMSYNC_DELETE_despesa AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"despesa",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'despesa',datetime('now','localtime'));
                                         END;
 
 
@@ -18092,7 +18092,7 @@ CREATE TRIGGER CRMSYNC_DELETE_despesaanexo AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"despesaanexo",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'despesaanexo',datetime('now','localtime'));
                                         END;
 
 
@@ -18161,7 +18161,7 @@ CREATE TRIGGER CRMSYNC_DELETE_despesaleidobem AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"despesaleidobem",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'despesaleidobem',datetime('now','localtime'));
                                         END;
 
 
@@ -18228,7 +18228,7 @@ CREATE TRIGGER CRMSYNC_DELETE_despesasmarketing AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"despesasmarketing",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'despesasmarketing',datetime('now','localtime'));
                                         END;
 
 
@@ -18306,7 +18306,7 @@ CREATE TRIGGER CRMSYNC_DELETE_despesaviagem AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"despesaviagem",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'despesaviagem',datetime('now','localtime'));
                                         END;
 
 
@@ -18384,7 +18384,7 @@ CREATE TRIGGER CRMSYNC_DELETE_dietapastagemmanual AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"dietapastagemmanual",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'dietapastagemmanual',datetime('now','localtime'));
                                         END;
 
 
@@ -18449,7 +18449,7 @@ CREATE TRIGGER CRMSYNC_DELETE_diferencialcondicaodepagamento AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"diferencialcondicaodepagamento",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'diferencialcondicaodepagamento',datetime('now','localtime'));
                                         END;
 
 
@@ -18521,7 +18521,7 @@ CREATE TRIGGER CRMSYNC_DELETE_documentoderelacionamento AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"documentoderelacionamento",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'documentoderelacionamento',datetime('now','localtime'));
                                         END;
 
 
@@ -18590,7 +18590,7 @@ CREATE TRIGGER CRMSYNC_DELETE_documentolgpd AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"documentolgpd",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'documentolgpd',datetime('now','localtime'));
                                         END;
 
 
@@ -18655,7 +18655,7 @@ CREATE TRIGGER CRMSYNC_DELETE_dor AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"dor",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'dor',datetime('now','localtime'));
                                         END;
 
 
@@ -18727,7 +18727,7 @@ CREATE TRIGGER CRMSYNC_DELETE_dralatra AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"dralatra",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'dralatra',datetime('now','localtime'));
                                         END;
 
 
@@ -18797,7 +18797,7 @@ CREATE TRIGGER CRMSYNC_DELETE_email AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"email",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'email',datetime('now','localtime'));
                                         END;
 
 
@@ -18862,7 +18862,7 @@ CREATE TRIGGER CRMSYNC_DELETE_emailfertilizantes AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"emailfertilizantes",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'emailfertilizantes',datetime('now','localtime'));
                                         END;
 
 
@@ -18929,7 +18929,7 @@ CREATE TRIGGER CRMSYNC_DELETE_emailfertilizantesemail AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"emailfertilizantesemail",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'emailfertilizantesemail',datetime('now','localtime'));
                                         END;
 
 
@@ -18997,7 +18997,7 @@ CREATE TRIGGER CRMSYNC_DELETE_emailfertilizantesregional AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"emailfertilizantesregional",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'emailfertilizantesregional',datetime('now','localtime'));
                                         END;
 
 
@@ -19065,7 +19065,7 @@ CREATE TRIGGER CRMSYNC_DELETE_emailfertilizantesusuario AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"emailfertilizantesusuario",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'emailfertilizantesusuario',datetime('now','localtime'));
                                         END;
 
 
@@ -19131,7 +19131,7 @@ CREATE TRIGGER CRMSYNC_DELETE_embalagem AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"embalagem",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'embalagem',datetime('now','localtime'));
                                         END;
 
 
@@ -19198,7 +19198,7 @@ CREATE TRIGGER CRMSYNC_DELETE_empresa AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"empresa",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'empresa',datetime('now','localtime'));
                                         END;
 
 
@@ -19269,7 +19269,7 @@ CREATE TRIGGER CRMSYNC_DELETE_empresaconcorrente AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"empresaconcorrente",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'empresaconcorrente',datetime('now','localtime'));
                                         END;
 
 
@@ -19333,7 +19333,7 @@ CREATE TRIGGER CRMSYNC_DELETE_empresacrmvallerix AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"empresacrmvallerix",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'empresacrmvallerix',datetime('now','localtime'));
                                         END;
 
 
@@ -19398,7 +19398,7 @@ CREATE TRIGGER CRMSYNC_DELETE_entradadeprodutoemcarteira AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"entradadeprodutoemcarteira",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'entradadeprodutoemcarteira',datetime('now','localtime'));
                                         END;
 
 
@@ -19483,7 +19483,7 @@ CREATE TRIGGER CRMSYNC_DELETE_escoamentoparceiro AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"escoamentoparceiro",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'escoamentoparceiro',datetime('now','localtime'));
                                         END;
 
 
@@ -19551,7 +19551,7 @@ CREATE TRIGGER CRMSYNC_DELETE_escoamentoproduto AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"escoamentoproduto",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'escoamentoproduto',datetime('now','localtime'));
                                         END;
 
 
@@ -19619,7 +19619,7 @@ CREATE TRIGGER CRMSYNC_DELETE_escoamentoprodutoperiodo AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"escoamentoprodutoperiodo",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'escoamentoprodutoperiodo',datetime('now','localtime'));
                                         END;
 
 
@@ -19685,7 +19685,7 @@ CREATE TRIGGER CRMSYNC_DELETE_estadocivil AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"estadocivil",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'estadocivil',datetime('now','localtime'));
                                         END;
 
 
@@ -19756,7 +19756,7 @@ CREATE TRIGGER CRMSYNC_DELETE_estagio AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"estagio",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'estagio',datetime('now','localtime'));
                                         END;
 
 
@@ -19822,7 +19822,7 @@ CREATE TRIGGER CRMSYNC_DELETE_estagiomeses AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"estagiomeses",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'estagiomeses',datetime('now','localtime'));
                                         END;
 
 
@@ -19896,7 +19896,7 @@ CREATE TRIGGER CRMSYNC_DELETE_estoque AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"estoque",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'estoque',datetime('now','localtime'));
                                         END;
 
 
@@ -19964,7 +19964,7 @@ CREATE TRIGGER CRMSYNC_DELETE_estoqueciclo AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"estoqueciclo",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'estoqueciclo',datetime('now','localtime'));
                                         END;
 
 
@@ -20031,7 +20031,7 @@ CREATE TRIGGER CRMSYNC_DELETE_etapalead AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"etapalead",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'etapalead',datetime('now','localtime'));
                                         END;
 
 
@@ -20098,7 +20098,7 @@ CREATE TRIGGER CRMSYNC_DELETE_etapapapelprocesso AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"etapapapelprocesso",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'etapapapelprocesso',datetime('now','localtime'));
                                         END;
 
 
@@ -20191,7 +20191,7 @@ CREATE TRIGGER CRMSYNC_DELETE_etapaprocesso AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"etapaprocesso",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'etapaprocesso',datetime('now','localtime'));
                                         END;
 
 
@@ -20260,7 +20260,7 @@ CREATE TRIGGER CRMSYNC_DELETE_evento AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"evento",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'evento',datetime('now','localtime'));
                                         END;
 
 
@@ -20326,7 +20326,7 @@ CREATE TRIGGER CRMSYNC_DELETE_eventoconvidado AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"eventoconvidado",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'eventoconvidado',datetime('now','localtime'));
                                         END;
 
 
@@ -20390,7 +20390,7 @@ CREATE TRIGGER CRMSYNC_DELETE_eventofinanceiro AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"eventofinanceiro",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'eventofinanceiro',datetime('now','localtime'));
                                         END;
 
 
@@ -20454,7 +20454,7 @@ CREATE TRIGGER CRMSYNC_DELETE_eventofinanceirodespesa AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"eventofinanceirodespesa",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'eventofinanceirodespesa',datetime('now','localtime'));
                                         END;
 
 
@@ -20518,7 +20518,7 @@ CREATE TRIGGER CRMSYNC_DELETE_eventofinanceirorequisicao AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"eventofinanceirorequisicao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'eventofinanceirorequisicao',datetime('now','localtime'));
                                         END;
 
 
@@ -20582,7 +20582,7 @@ CREATE TRIGGER CRMSYNC_DELETE_eventofinanceirorequisicaoproduto AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"eventofinanceirorequisicaoproduto",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'eventofinanceirorequisicaoproduto',datetime('now','localtime'));
                                         END;
 
 
@@ -20647,7 +20647,7 @@ CREATE TRIGGER CRMSYNC_DELETE_eventoobjetivovenda AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"eventoobjetivovenda",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'eventoobjetivovenda',datetime('now','localtime'));
                                         END;
 
 
@@ -20711,7 +20711,7 @@ CREATE TRIGGER CRMSYNC_DELETE_eventoposevento AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"eventoposevento",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'eventoposevento',datetime('now','localtime'));
                                         END;
 
 
@@ -20775,7 +20775,7 @@ CREATE TRIGGER CRMSYNC_DELETE_eventoposeventoatividade AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"eventoposeventoatividade",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'eventoposeventoatividade',datetime('now','localtime'));
                                         END;
 
 
@@ -20839,7 +20839,7 @@ CREATE TRIGGER CRMSYNC_DELETE_eventoposeventoimagem AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"eventoposeventoimagem",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'eventoposeventoimagem',datetime('now','localtime'));
                                         END;
 
 
@@ -20905,7 +20905,7 @@ CREATE TRIGGER CRMSYNC_DELETE_eventousuarioadministrador AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"eventousuarioadministrador",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'eventousuarioadministrador',datetime('now','localtime'));
                                         END;
 
 
@@ -20970,7 +20970,7 @@ CREATE TRIGGER CRMSYNC_DELETE_eventousuariorecepcionista AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"eventousuariorecepcionista",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'eventousuariorecepcionista',datetime('now','localtime'));
                                         END;
 
 
@@ -21042,7 +21042,7 @@ CREATE TRIGGER CRMSYNC_DELETE_excecaodedespesa AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"excecaodedespesa",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'excecaodedespesa',datetime('now','localtime'));
                                         END;
 
 
@@ -21111,7 +21111,7 @@ CREATE TRIGGER CRMSYNC_DELETE_excedentedespesa AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"excedentedespesa",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'excedentedespesa',datetime('now','localtime'));
                                         END;
 
 
@@ -21182,7 +21182,7 @@ CREATE TRIGGER CRMSYNC_DELETE_faixadescontosegmentacao AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"faixadescontosegmentacao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'faixadescontosegmentacao',datetime('now','localtime'));
                                         END;
 
 
@@ -21252,7 +21252,7 @@ CREATE TRIGGER CRMSYNC_DELETE_faixamargemsubgrupoproduto AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"faixamargemsubgrupoproduto",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'faixamargemsubgrupoproduto',datetime('now','localtime'));
                                         END;
 
 
@@ -21322,7 +21322,7 @@ CREATE TRIGGER CRMSYNC_DELETE_faixamargemtabeladepreco AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"faixamargemtabeladepreco",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'faixamargemtabeladepreco',datetime('now','localtime'));
                                         END;
 
 
@@ -21405,7 +21405,7 @@ CREATE TRIGGER CRMSYNC_DELETE_faixaprecofrete AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"faixaprecofrete",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'faixaprecofrete',datetime('now','localtime'));
                                         END;
 
 
@@ -21475,7 +21475,7 @@ CREATE TRIGGER CRMSYNC_DELETE_faturamentomensal AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"faturamentomensal",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'faturamentomensal',datetime('now','localtime'));
                                         END;
 
 
@@ -21539,7 +21539,7 @@ CREATE TRIGGER CRMSYNC_DELETE_fechamentosaframensagem AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"fechamentosaframensagem",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'fechamentosaframensagem',datetime('now','localtime'));
                                         END;
 
 
@@ -21609,7 +21609,7 @@ CREATE TRIGGER CRMSYNC_DELETE_filho AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"filho",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'filho',datetime('now','localtime'));
                                         END;
 
 
@@ -21679,7 +21679,7 @@ CREATE TRIGGER CRMSYNC_DELETE_filial AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"filial",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'filial',datetime('now','localtime'));
                                         END;
 
 
@@ -21747,7 +21747,7 @@ CREATE TRIGGER CRMSYNC_DELETE_filialregiao AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"filialregiao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'filialregiao',datetime('now','localtime'));
                                         END;
 
 
@@ -21812,7 +21812,7 @@ CREATE TRIGGER CRMSYNC_DELETE_filtropolivalente AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"filtropolivalente",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'filtropolivalente',datetime('now','localtime'));
                                         END;
 
 
@@ -21880,7 +21880,7 @@ CREATE TRIGGER CRMSYNC_DELETE_filtropolivalentefiltros AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"filtropolivalentefiltros",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'filtropolivalentefiltros',datetime('now','localtime'));
                                         END;
 
 
@@ -21945,7 +21945,7 @@ CREATE TRIGGER CRMSYNC_DELETE_filtropolivalentefiltrosdadoseletor AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"filtropolivalentefiltrosdadoseletor",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'filtropolivalentefiltrosdadoseletor',datetime('now','localtime'));
                                         END;
 
 
@@ -22009,7 +22009,7 @@ CREATE TRIGGER CRMSYNC_DELETE_filtropolivalenteopcoesgrid AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"filtropolivalenteopcoesgrid",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'filtropolivalenteopcoesgrid',datetime('now','localtime'));
                                         END;
 
 
@@ -22076,7 +22076,7 @@ CREATE TRIGGER CRMSYNC_DELETE_filtropolivalenteresultado AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"filtropolivalenteresultado",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'filtropolivalenteresultado',datetime('now','localtime'));
                                         END;
 
 
@@ -22141,7 +22141,7 @@ CREATE TRIGGER CRMSYNC_DELETE_finalidade AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"finalidade",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'finalidade',datetime('now','localtime'));
                                         END;
 
 
@@ -22210,7 +22210,7 @@ CREATE TRIGGER CRMSYNC_DELETE_fluxodeatividade AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"fluxodeatividade",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'fluxodeatividade',datetime('now','localtime'));
                                         END;
 
 
@@ -22285,7 +22285,7 @@ CREATE TRIGGER CRMSYNC_DELETE_fluxodeatividadeacompanhamento AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"fluxodeatividadeacompanhamento",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'fluxodeatividadeacompanhamento',datetime('now','localtime'));
                                         END;
 
 
@@ -22352,7 +22352,7 @@ CREATE TRIGGER CRMSYNC_DELETE_fluxodeatividadeacompanhamentohistorico AFTER DELE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"fluxodeatividadeacompanhamentohistorico",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'fluxodeatividadeacompanhamentohistorico',datetime('now','localtime'));
                                         END;
 
 
@@ -22417,7 +22417,7 @@ CREATE TRIGGER CRMSYNC_DELETE_fluxodeatividadeacompanhamentojustificativa AFTER 
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"fluxodeatividadeacompanhamentojustificativa",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'fluxodeatividadeacompanhamentojustificativa',datetime('now','localtime'));
                                         END;
 
 
@@ -22483,7 +22483,7 @@ CREATE TRIGGER CRMSYNC_DELETE_fluxodeatividadeacompanhamentoocorrencia AFTER DEL
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"fluxodeatividadeacompanhamentoocorrencia",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'fluxodeatividadeacompanhamentoocorrencia',datetime('now','localtime'));
                                         END;
 
 
@@ -22550,7 +22550,7 @@ CREATE TRIGGER CRMSYNC_DELETE_fluxodeatividadeetapa AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"fluxodeatividadeetapa",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'fluxodeatividadeetapa',datetime('now','localtime'));
                                         END;
 
 
@@ -22618,7 +22618,7 @@ CREATE TRIGGER CRMSYNC_DELETE_fluxodeatividadeetapaatividade AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"fluxodeatividadeetapaatividade",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'fluxodeatividadeetapaatividade',datetime('now','localtime'));
                                         END;
 
 
@@ -22684,7 +22684,7 @@ CREATE TRIGGER CRMSYNC_DELETE_fluxodeatividadefilial AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"fluxodeatividadefilial",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'fluxodeatividadefilial',datetime('now','localtime'));
                                         END;
 
 
@@ -22750,7 +22750,7 @@ CREATE TRIGGER CRMSYNC_DELETE_fluxodeatividadeperfilacesso AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"fluxodeatividadeperfilacesso",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'fluxodeatividadeperfilacesso',datetime('now','localtime'));
                                         END;
 
 
@@ -22818,7 +22818,7 @@ CREATE TRIGGER CRMSYNC_DELETE_fluxodeatividadeperfilacessomovel AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"fluxodeatividadeperfilacessomovel",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'fluxodeatividadeperfilacessomovel',datetime('now','localtime'));
                                         END;
 
 
@@ -22884,7 +22884,7 @@ CREATE TRIGGER CRMSYNC_DELETE_forecast AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"forecast",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'forecast',datetime('now','localtime'));
                                         END;
 
 
@@ -22950,7 +22950,7 @@ CREATE TRIGGER CRMSYNC_DELETE_forecastbloqueio AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"forecastbloqueio",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'forecastbloqueio',datetime('now','localtime'));
                                         END;
 
 
@@ -23015,7 +23015,7 @@ CREATE TRIGGER CRMSYNC_DELETE_forecastbloqueioetapa AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"forecastbloqueioetapa",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'forecastbloqueioetapa',datetime('now','localtime'));
                                         END;
 
 
@@ -23080,7 +23080,7 @@ CREATE TRIGGER CRMSYNC_DELETE_forecastbloqueioetapaaprovacao AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"forecastbloqueioetapaaprovacao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'forecastbloqueioetapaaprovacao',datetime('now','localtime'));
                                         END;
 
 
@@ -23145,7 +23145,7 @@ CREATE TRIGGER CRMSYNC_DELETE_forecastconfigurador AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"forecastconfigurador",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'forecastconfigurador',datetime('now','localtime'));
                                         END;
 
 
@@ -23212,7 +23212,7 @@ CREATE TRIGGER CRMSYNC_DELETE_forecastconfigurador_areaneg_classprod AFTER DELET
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"forecastconfigurador_areaneg_classprod",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'forecastconfigurador_areaneg_classprod',datetime('now','localtime'));
                                         END;
 
 
@@ -23278,7 +23278,7 @@ CREATE TRIGGER CRMSYNC_DELETE_forecastconfigurador_usuario AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"forecastconfigurador_usuario",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'forecastconfigurador_usuario',datetime('now','localtime'));
                                         END;
 
 
@@ -23343,7 +23343,7 @@ CREATE TRIGGER CRMSYNC_DELETE_forecastemailaprovacao AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"forecastemailaprovacao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'forecastemailaprovacao',datetime('now','localtime'));
                                         END;
 
 
@@ -23409,7 +23409,7 @@ CREATE TRIGGER CRMSYNC_DELETE_forecastetapaaprovacao AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"forecastetapaaprovacao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'forecastetapaaprovacao',datetime('now','localtime'));
                                         END;
 
 
@@ -23474,7 +23474,7 @@ CREATE TRIGGER CRMSYNC_DELETE_forecastlayout AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"forecastlayout",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'forecastlayout',datetime('now','localtime'));
                                         END;
 
 
@@ -23548,7 +23548,7 @@ CREATE TRIGGER CRMSYNC_DELETE_forecastmodelo AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"forecastmodelo",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'forecastmodelo',datetime('now','localtime'));
                                         END;
 
 
@@ -23613,7 +23613,7 @@ CREATE TRIGGER CRMSYNC_DELETE_forecastmodeloregistro AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"forecastmodeloregistro",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'forecastmodeloregistro',datetime('now','localtime'));
                                         END;
 
 
@@ -23678,7 +23678,7 @@ CREATE TRIGGER CRMSYNC_DELETE_forecastpapelaprovacao AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"forecastpapelaprovacao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'forecastpapelaprovacao',datetime('now','localtime'));
                                         END;
 
 
@@ -23743,7 +23743,7 @@ CREATE TRIGGER CRMSYNC_DELETE_forecastregraaprovacao AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"forecastregraaprovacao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'forecastregraaprovacao',datetime('now','localtime'));
                                         END;
 
 
@@ -23810,7 +23810,7 @@ CREATE TRIGGER CRMSYNC_DELETE_forecastversao AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"forecastversao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'forecastversao',datetime('now','localtime'));
                                         END;
 
 
@@ -23875,7 +23875,7 @@ CREATE TRIGGER CRMSYNC_DELETE_forecastversaodetalhe AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"forecastversaodetalhe",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'forecastversaodetalhe',datetime('now','localtime'));
                                         END;
 
 
@@ -23940,7 +23940,7 @@ CREATE TRIGGER CRMSYNC_DELETE_forecastversaogeral AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"forecastversaogeral",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'forecastversaogeral',datetime('now','localtime'));
                                         END;
 
 
@@ -24014,7 +24014,7 @@ CREATE TRIGGER CRMSYNC_DELETE_formulador AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"formulador",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'formulador',datetime('now','localtime'));
                                         END;
 
 
@@ -24081,7 +24081,7 @@ CREATE TRIGGER CRMSYNC_DELETE_formulador_calculo AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"formulador_calculo",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'formulador_calculo',datetime('now','localtime'));
                                         END;
 
 
@@ -24149,7 +24149,7 @@ CREATE TRIGGER CRMSYNC_DELETE_formulador_calculonutriente AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"formulador_calculonutriente",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'formulador_calculonutriente',datetime('now','localtime'));
                                         END;
 
 
@@ -24228,7 +24228,7 @@ CREATE TRIGGER CRMSYNC_DELETE_formulador_formula AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"formulador_formula",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'formulador_formula',datetime('now','localtime'));
                                         END;
 
 
@@ -24292,7 +24292,7 @@ CREATE TRIGGER CRMSYNC_DELETE_formulador_nutriente AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"formulador_nutriente",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'formulador_nutriente',datetime('now','localtime'));
                                         END;
 
 
@@ -24360,7 +24360,7 @@ CREATE TRIGGER CRMSYNC_DELETE_fornecedor AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"fornecedor",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'fornecedor',datetime('now','localtime'));
                                         END;
 
 
@@ -24428,7 +24428,7 @@ CREATE TRIGGER CRMSYNC_DELETE_frequenciadeatividades AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"frequenciadeatividades",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'frequenciadeatividades',datetime('now','localtime'));
                                         END;
 
 
@@ -24496,7 +24496,7 @@ CREATE TRIGGER CRMSYNC_DELETE_frequenciadeatividadesdoparceiro AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"frequenciadeatividadesdoparceiro",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'frequenciadeatividadesdoparceiro',datetime('now','localtime'));
                                         END;
 
 
@@ -24563,7 +24563,7 @@ CREATE TRIGGER CRMSYNC_DELETE_frequenciadeatividadeslocalfaturamentoproduto AFTE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"frequenciadeatividadeslocalfaturamentoproduto",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'frequenciadeatividadeslocalfaturamentoproduto',datetime('now','localtime'));
                                         END;
 
 
@@ -24637,7 +24637,7 @@ CREATE TRIGGER CRMSYNC_DELETE_frequenciadeatividadesproduto AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"frequenciadeatividadesproduto",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'frequenciadeatividadesproduto',datetime('now','localtime'));
                                         END;
 
 
@@ -24706,7 +24706,7 @@ CREATE TRIGGER CRMSYNC_DELETE_funilareadenegocio AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"funilareadenegocio",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'funilareadenegocio',datetime('now','localtime'));
                                         END;
 
 
@@ -24774,7 +24774,7 @@ CREATE TRIGGER CRMSYNC_DELETE_funilperfilacessomovel AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"funilperfilacessomovel",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'funilperfilacessomovel',datetime('now','localtime'));
                                         END;
 
 
@@ -24839,7 +24839,7 @@ CREATE TRIGGER CRMSYNC_DELETE_funilperfilacessoweb AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"funilperfilacessoweb",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'funilperfilacessoweb',datetime('now','localtime'));
                                         END;
 
 
@@ -24917,7 +24917,7 @@ CREATE TRIGGER CRMSYNC_DELETE_garantia AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"garantia",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'garantia',datetime('now','localtime'));
                                         END;
 
 
@@ -24983,7 +24983,7 @@ CREATE TRIGGER CRMSYNC_DELETE_graudeescolaridade AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"graudeescolaridade",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'graudeescolaridade',datetime('now','localtime'));
                                         END;
 
 
@@ -25049,7 +25049,7 @@ CREATE TRIGGER CRMSYNC_DELETE_graudeinfluencia AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"graudeinfluencia",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'graudeinfluencia',datetime('now','localtime'));
                                         END;
 
 
@@ -25115,7 +25115,7 @@ CREATE TRIGGER CRMSYNC_DELETE_grupoacesso AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"grupoacesso",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'grupoacesso',datetime('now','localtime'));
                                         END;
 
 
@@ -25181,7 +25181,7 @@ CREATE TRIGGER CRMSYNC_DELETE_grupoacessopermissao AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"grupoacessopermissao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'grupoacessopermissao',datetime('now','localtime'));
                                         END;
 
 
@@ -25250,7 +25250,7 @@ CREATE TRIGGER CRMSYNC_DELETE_grupodecompra AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"grupodecompra",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'grupodecompra',datetime('now','localtime'));
                                         END;
 
 
@@ -25319,7 +25319,7 @@ CREATE TRIGGER CRMSYNC_DELETE_grupodecompraparceiro AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"grupodecompraparceiro",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'grupodecompraparceiro',datetime('now','localtime'));
                                         END;
 
 
@@ -25388,7 +25388,7 @@ CREATE TRIGGER CRMSYNC_DELETE_grupoempresarial AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"grupoempresarial",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'grupoempresarial',datetime('now','localtime'));
                                         END;
 
 
@@ -25455,7 +25455,7 @@ CREATE TRIGGER CRMSYNC_DELETE_grupoparametro AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"grupoparametro",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'grupoparametro',datetime('now','localtime'));
                                         END;
 
 
@@ -25523,7 +25523,7 @@ CREATE TRIGGER CRMSYNC_DELETE_grupoparceiro AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"grupoparceiro",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'grupoparceiro',datetime('now','localtime'));
                                         END;
 
 
@@ -25589,7 +25589,7 @@ CREATE TRIGGER CRMSYNC_DELETE_historicoaquisicaoprodutos AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"historicoaquisicaoprodutos",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'historicoaquisicaoprodutos',datetime('now','localtime'));
                                         END;
 
 
@@ -25655,7 +25655,7 @@ CREATE TRIGGER CRMSYNC_DELETE_historicoproducaoentregue AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"historicoproducaoentregue",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'historicoproducaoentregue',datetime('now','localtime'));
                                         END;
 
 
@@ -25723,7 +25723,7 @@ CREATE TRIGGER CRMSYNC_DELETE_icmsporestado AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"icmsporestado",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'icmsporestado',datetime('now','localtime'));
                                         END;
 
 
@@ -25789,7 +25789,7 @@ CREATE TRIGGER CRMSYNC_DELETE_idioma AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"idioma",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'idioma',datetime('now','localtime'));
                                         END;
 
 
@@ -25862,7 +25862,7 @@ CREATE TRIGGER CRMSYNC_DELETE_impostotroca AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"impostotroca",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'impostotroca',datetime('now','localtime'));
                                         END;
 
 
@@ -25929,7 +25929,7 @@ CREATE TRIGGER CRMSYNC_DELETE_incompatibilidadeproduto AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"incompatibilidadeproduto",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'incompatibilidadeproduto',datetime('now','localtime'));
                                         END;
 
 
@@ -25998,7 +25998,7 @@ CREATE TRIGGER CRMSYNC_DELETE_indicetecnologicomaquina AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"indicetecnologicomaquina",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'indicetecnologicomaquina',datetime('now','localtime'));
                                         END;
 
 
@@ -26064,7 +26064,7 @@ CREATE TRIGGER CRMSYNC_DELETE_indicetecnologicomaquinaclasseproduto AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"indicetecnologicomaquinaclasseproduto",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'indicetecnologicomaquinaclasseproduto',datetime('now','localtime'));
                                         END;
 
 
@@ -26130,7 +26130,7 @@ CREATE TRIGGER CRMSYNC_DELETE_indicetecnologicomaquinacultura AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"indicetecnologicomaquinacultura",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'indicetecnologicomaquinacultura',datetime('now','localtime'));
                                         END;
 
 
@@ -26197,7 +26197,7 @@ CREATE TRIGGER CRMSYNC_DELETE_informacoesprodutointegrado AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"informacoesprodutointegrado",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'informacoesprodutointegrado',datetime('now','localtime'));
                                         END;
 
 
@@ -26276,7 +26276,7 @@ CREATE TRIGGER CRMSYNC_DELETE_insumoaplicado AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"insumoaplicado",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'insumoaplicado',datetime('now','localtime'));
                                         END;
 
 
@@ -26366,7 +26366,7 @@ CREATE TRIGGER CRMSYNC_DELETE_insumoplanejado AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"insumoplanejado",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'insumoplanejado',datetime('now','localtime'));
                                         END;
 
 
@@ -26431,7 +26431,7 @@ CREATE TRIGGER CRMSYNC_DELETE_integracaofontededados AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"integracaofontededados",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'integracaofontededados',datetime('now','localtime'));
                                         END;
 
 
@@ -26497,7 +26497,7 @@ CREATE TRIGGER CRMSYNC_DELETE_integracaoservicos AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"integracaoservicos",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'integracaoservicos',datetime('now','localtime'));
                                         END;
 
 
@@ -26562,7 +26562,7 @@ CREATE TRIGGER CRMSYNC_DELETE_itemclassificacaoparceiro AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"itemclassificacaoparceiro",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'itemclassificacaoparceiro',datetime('now','localtime'));
                                         END;
 
 
@@ -26631,7 +26631,7 @@ CREATE TRIGGER CRMSYNC_DELETE_itemmenuweb AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"itemmenuweb",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'itemmenuweb',datetime('now','localtime'));
                                         END;
 
 
@@ -26748,7 +26748,7 @@ CREATE TRIGGER CRMSYNC_DELETE_itempedido AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"itempedido",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'itempedido',datetime('now','localtime'));
                                         END;
 
 
@@ -26844,7 +26844,7 @@ CREATE TRIGGER CRMSYNC_DELETE_itempedidovenda AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"itempedidovenda",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'itempedidovenda',datetime('now','localtime'));
                                         END;
 
 
@@ -26913,7 +26913,7 @@ CREATE TRIGGER CRMSYNC_DELETE_itempedidovendaatendido AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"itempedidovendaatendido",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'itempedidovendaatendido',datetime('now','localtime'));
                                         END;
 
 
@@ -26982,7 +26982,7 @@ CREATE TRIGGER CRMSYNC_DELETE_itempedidovendahistoricocomissao AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"itempedidovendahistoricocomissao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'itempedidovendahistoricocomissao',datetime('now','localtime'));
                                         END;
 
 
@@ -27049,7 +27049,7 @@ CREATE TRIGGER CRMSYNC_DELETE_itempedidovendareprocessado AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"itempedidovendareprocessado",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'itempedidovendareprocessado',datetime('now','localtime'));
                                         END;
 
 
@@ -27138,7 +27138,7 @@ CREATE TRIGGER CRMSYNC_DELETE_itemtabeladepreco AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"itemtabeladepreco",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'itemtabeladepreco',datetime('now','localtime'));
                                         END;
 
 
@@ -27209,7 +27209,7 @@ CREATE TRIGGER CRMSYNC_DELETE_jornadadetrabalho AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"jornadadetrabalho",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'jornadadetrabalho',datetime('now','localtime'));
                                         END;
 
 
@@ -27277,7 +27277,7 @@ CREATE TRIGGER CRMSYNC_DELETE_jornadadetrabalhoferiado AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"jornadadetrabalhoferiado",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'jornadadetrabalhoferiado',datetime('now','localtime'));
                                         END;
 
 
@@ -27345,7 +27345,7 @@ CREATE TRIGGER CRMSYNC_DELETE_jornadadetrabalhofilial AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"jornadadetrabalhofilial",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'jornadadetrabalhofilial',datetime('now','localtime'));
                                         END;
 
 
@@ -27413,7 +27413,7 @@ CREATE TRIGGER CRMSYNC_DELETE_jornadadetrabalhopostosdetrabalho AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"jornadadetrabalhopostosdetrabalho",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'jornadadetrabalhopostosdetrabalho',datetime('now','localtime'));
                                         END;
 
 
@@ -27487,7 +27487,7 @@ CREATE TRIGGER CRMSYNC_DELETE_jornadadetrabalhoturnosdetrabalho AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"jornadadetrabalhoturnosdetrabalho",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'jornadadetrabalhoturnosdetrabalho',datetime('now','localtime'));
                                         END;
 
 
@@ -27554,7 +27554,7 @@ CREATE TRIGGER CRMSYNC_DELETE_justificativa AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"justificativa",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'justificativa',datetime('now','localtime'));
                                         END;
 
 
@@ -27622,7 +27622,7 @@ CREATE TRIGGER CRMSYNC_DELETE_kpi AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"kpi",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'kpi',datetime('now','localtime'));
                                         END;
 
 
@@ -27690,7 +27690,7 @@ CREATE TRIGGER CRMSYNC_DELETE_kpiatendimento AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"kpiatendimento",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'kpiatendimento',datetime('now','localtime'));
                                         END;
 
 
@@ -27755,7 +27755,7 @@ CREATE TRIGGER CRMSYNC_DELETE_kpinotasemitidas AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"kpinotasemitidas",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'kpinotasemitidas',datetime('now','localtime'));
                                         END;
 
 
@@ -27821,7 +27821,7 @@ CREATE TRIGGER CRMSYNC_DELETE_kpioportunidade AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"kpioportunidade",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'kpioportunidade',datetime('now','localtime'));
                                         END;
 
 
@@ -27887,7 +27887,7 @@ CREATE TRIGGER CRMSYNC_DELETE_kpisaldoentregafutura AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"kpisaldoentregafutura",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'kpisaldoentregafutura',datetime('now','localtime'));
                                         END;
 
 
@@ -27955,7 +27955,7 @@ CREATE TRIGGER CRMSYNC_DELETE_lancamentopotencialcliente AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"lancamentopotencialcliente",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'lancamentopotencialcliente',datetime('now','localtime'));
                                         END;
 
 
@@ -28039,7 +28039,7 @@ CREATE TRIGGER CRMSYNC_DELETE_lead AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"lead",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'lead',datetime('now','localtime'));
                                         END;
 
 
@@ -28106,7 +28106,7 @@ CREATE TRIGGER CRMSYNC_DELETE_leadanexo AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"leadanexo",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'leadanexo',datetime('now','localtime'));
                                         END;
 
 
@@ -28173,7 +28173,7 @@ CREATE TRIGGER CRMSYNC_DELETE_leadinformacoesadicionais AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"leadinformacoesadicionais",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'leadinformacoesadicionais',datetime('now','localtime'));
                                         END;
 
 
@@ -28244,7 +28244,7 @@ CREATE TRIGGER CRMSYNC_DELETE_leadlinhadotempo AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"leadlinhadotempo",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'leadlinhadotempo',datetime('now','localtime'));
                                         END;
 
 
@@ -28309,7 +28309,7 @@ CREATE TRIGGER CRMSYNC_DELETE_leadproduto AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"leadproduto",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'leadproduto',datetime('now','localtime'));
                                         END;
 
 
@@ -28376,7 +28376,7 @@ CREATE TRIGGER CRMSYNC_DELETE_lgpdbloqueioetapa AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"lgpdbloqueioetapa",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'lgpdbloqueioetapa',datetime('now','localtime'));
                                         END;
 
 
@@ -28443,7 +28443,7 @@ CREATE TRIGGER CRMSYNC_DELETE_lgpdbloqueioetapaaprovacao AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"lgpdbloqueioetapaaprovacao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'lgpdbloqueioetapaaprovacao',datetime('now','localtime'));
                                         END;
 
 
@@ -28509,7 +28509,7 @@ CREATE TRIGGER CRMSYNC_DELETE_lgpdbloqueioetapamotivo AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"lgpdbloqueioetapamotivo",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'lgpdbloqueioetapamotivo',datetime('now','localtime'));
                                         END;
 
 
@@ -28574,7 +28574,7 @@ CREATE TRIGGER CRMSYNC_DELETE_licenciamentoconfiglog AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"licenciamentoconfiglog",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'licenciamentoconfiglog',datetime('now','localtime'));
                                         END;
 
 
@@ -28646,7 +28646,7 @@ CREATE TRIGGER CRMSYNC_DELETE_limitecredito AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"limitecredito",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'limitecredito',datetime('now','localtime'));
                                         END;
 
 
@@ -28712,7 +28712,7 @@ CREATE TRIGGER CRMSYNC_DELETE_limitecreditofaturadoavencer AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"limitecreditofaturadoavencer",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'limitecreditofaturadoavencer',datetime('now','localtime'));
                                         END;
 
 
@@ -28783,7 +28783,7 @@ CREATE TRIGGER CRMSYNC_DELETE_limitecreditoparceiro AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"limitecreditoparceiro",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'limitecreditoparceiro',datetime('now','localtime'));
                                         END;
 
 
@@ -28851,7 +28851,7 @@ CREATE TRIGGER CRMSYNC_DELETE_limitecreditosafra AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"limitecreditosafra",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'limitecreditosafra',datetime('now','localtime'));
                                         END;
 
 
@@ -28918,7 +28918,7 @@ CREATE TRIGGER CRMSYNC_DELETE_linhaproduto AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"linhaproduto",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'linhaproduto',datetime('now','localtime'));
                                         END;
 
 
@@ -29020,7 +29020,7 @@ CREATE TRIGGER CRMSYNC_DELETE_local AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"local",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'local',datetime('now','localtime'));
                                         END;
 
 
@@ -29102,7 +29102,7 @@ CREATE TRIGGER CRMSYNC_DELETE_localnotafiscal AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"localnotafiscal",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'localnotafiscal',datetime('now','localtime'));
                                         END;
 
 
@@ -29171,7 +29171,7 @@ CREATE TRIGGER CRMSYNC_DELETE_localtipoparceiro AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"localtipoparceiro",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'localtipoparceiro',datetime('now','localtime'));
                                         END;
 
 
@@ -29241,7 +29241,7 @@ CREATE TRIGGER CRMSYNC_DELETE_localtiporestricao AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"localtiporestricao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'localtiporestricao',datetime('now','localtime'));
                                         END;
 
 
@@ -29308,7 +29308,7 @@ CREATE TRIGGER CRMSYNC_DELETE_logemailfluxoetapasvencidas AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"logemailfluxoetapasvencidas",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'logemailfluxoetapasvencidas',datetime('now','localtime'));
                                         END;
 
 
@@ -29373,7 +29373,7 @@ CREATE TRIGGER CRMSYNC_DELETE_logparceiroalterado AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"logparceiroalterado",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'logparceiroalterado',datetime('now','localtime'));
                                         END;
 
 
@@ -29438,7 +29438,7 @@ CREATE TRIGGER CRMSYNC_DELETE_mapaaplicacao AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"mapaaplicacao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'mapaaplicacao',datetime('now','localtime'));
                                         END;
 
 
@@ -29503,7 +29503,7 @@ CREATE TRIGGER CRMSYNC_DELETE_mapaaplicacaoincidencia AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"mapaaplicacaoincidencia",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'mapaaplicacaoincidencia',datetime('now','localtime'));
                                         END;
 
 
@@ -29570,7 +29570,7 @@ CREATE TRIGGER CRMSYNC_DELETE_mapaimagemndvi AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"mapaimagemndvi",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'mapaimagemndvi',datetime('now','localtime'));
                                         END;
 
 
@@ -29636,7 +29636,7 @@ CREATE TRIGGER CRMSYNC_DELETE_mapaincidencia AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"mapaincidencia",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'mapaincidencia',datetime('now','localtime'));
                                         END;
 
 
@@ -29701,7 +29701,7 @@ CREATE TRIGGER CRMSYNC_DELETE_mapaincidenciaponto AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"mapaincidenciaponto",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'mapaincidenciaponto',datetime('now','localtime'));
                                         END;
 
 
@@ -29767,7 +29767,7 @@ CREATE TRIGGER CRMSYNC_DELETE_mapasolicitacao AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"mapasolicitacao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'mapasolicitacao',datetime('now','localtime'));
                                         END;
 
 
@@ -29835,7 +29835,7 @@ CREATE TRIGGER CRMSYNC_DELETE_mapasolicitacaoimagemndvi AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"mapasolicitacaoimagemndvi",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'mapasolicitacaoimagemndvi',datetime('now','localtime'));
                                         END;
 
 
@@ -29901,7 +29901,7 @@ CREATE TRIGGER CRMSYNC_DELETE_mapasolicitacaoocorrencia AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"mapasolicitacaoocorrencia",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'mapasolicitacaoocorrencia',datetime('now','localtime'));
                                         END;
 
 
@@ -29967,7 +29967,7 @@ CREATE TRIGGER CRMSYNC_DELETE_mapeamentodados AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"mapeamentodados",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'mapeamentodados',datetime('now','localtime'));
                                         END;
 
 
@@ -30035,7 +30035,7 @@ CREATE TRIGGER CRMSYNC_DELETE_mapsstaticapiimagem AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"mapsstaticapiimagem",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'mapsstaticapiimagem',datetime('now','localtime'));
                                         END;
 
 
@@ -30120,7 +30120,7 @@ CREATE TRIGGER CRMSYNC_DELETE_maquina AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"maquina",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'maquina',datetime('now','localtime'));
                                         END;
 
 
@@ -30186,7 +30186,7 @@ CREATE TRIGGER CRMSYNC_DELETE_maquinarioparceira AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"maquinarioparceira",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'maquinarioparceira',datetime('now','localtime'));
                                         END;
 
 
@@ -30254,7 +30254,7 @@ CREATE TRIGGER CRMSYNC_DELETE_maquinasuportamonitor AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"maquinasuportamonitor",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'maquinasuportamonitor',datetime('now','localtime'));
                                         END;
 
 
@@ -30324,7 +30324,7 @@ CREATE TRIGGER CRMSYNC_DELETE_margemlucroperfilacesso AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"margemlucroperfilacesso",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'margemlucroperfilacesso',datetime('now','localtime'));
                                         END;
 
 
@@ -30388,7 +30388,7 @@ CREATE TRIGGER CRMSYNC_DELETE_materiaprima AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"materiaprima",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'materiaprima',datetime('now','localtime'));
                                         END;
 
 
@@ -30460,7 +30460,7 @@ CREATE TRIGGER CRMSYNC_DELETE_metaporindicador AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"metaporindicador",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'metaporindicador',datetime('now','localtime'));
                                         END;
 
 
@@ -30530,7 +30530,7 @@ CREATE TRIGGER CRMSYNC_DELETE_metaporindicadorfilial AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"metaporindicadorfilial",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'metaporindicadorfilial',datetime('now','localtime'));
                                         END;
 
 
@@ -30602,7 +30602,7 @@ CREATE TRIGGER CRMSYNC_DELETE_metaporindicadormetrica AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"metaporindicadormetrica",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'metaporindicadormetrica',datetime('now','localtime'));
                                         END;
 
 
@@ -30672,7 +30672,7 @@ CREATE TRIGGER CRMSYNC_DELETE_metaporindicadormetricaperfil AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"metaporindicadormetricaperfil",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'metaporindicadormetricaperfil',datetime('now','localtime'));
                                         END;
 
 
@@ -30741,7 +30741,7 @@ CREATE TRIGGER CRMSYNC_DELETE_metaporindicadormetricaperfildefinicao AFTER DELET
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"metaporindicadormetricaperfildefinicao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'metaporindicadormetricaperfildefinicao',datetime('now','localtime'));
                                         END;
 
 
@@ -30808,7 +30808,7 @@ CREATE TRIGGER CRMSYNC_DELETE_metaporindicadormetricaperfildefinicaomes AFTER DE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"metaporindicadormetricaperfildefinicaomes",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'metaporindicadormetricaperfildefinicaomes',datetime('now','localtime'));
                                         END;
 
 
@@ -30876,7 +30876,7 @@ CREATE TRIGGER CRMSYNC_DELETE_modalidadefinanciamento AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"modalidadefinanciamento",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'modalidadefinanciamento',datetime('now','localtime'));
                                         END;
 
 
@@ -30945,7 +30945,7 @@ CREATE TRIGGER CRMSYNC_DELETE_motivocompraobjecao AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"motivocompraobjecao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'motivocompraobjecao',datetime('now','localtime'));
                                         END;
 
 
@@ -31012,7 +31012,7 @@ CREATE TRIGGER CRMSYNC_DELETE_motivodesistencia AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"motivodesistencia",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'motivodesistencia',datetime('now','localtime'));
                                         END;
 
 
@@ -31080,7 +31080,7 @@ CREATE TRIGGER CRMSYNC_DELETE_niveltecnologico AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"niveltecnologico",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'niveltecnologico',datetime('now','localtime'));
                                         END;
 
 
@@ -31149,7 +31149,7 @@ CREATE TRIGGER CRMSYNC_DELETE_notificacao AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"notificacao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'notificacao',datetime('now','localtime'));
                                         END;
 
 
@@ -31213,7 +31213,7 @@ CREATE TRIGGER CRMSYNC_DELETE_notificacaoappprodutor AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"notificacaoappprodutor",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'notificacaoappprodutor',datetime('now','localtime'));
                                         END;
 
 
@@ -31278,7 +31278,7 @@ CREATE TRIGGER CRMSYNC_DELETE_notificalocal AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"notificalocal",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'notificalocal',datetime('now','localtime'));
                                         END;
 
 
@@ -31342,7 +31342,7 @@ CREATE TRIGGER CRMSYNC_DELETE_obras AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"obras",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'obras',datetime('now','localtime'));
                                         END;
 
 
@@ -31411,7 +31411,7 @@ CREATE TRIGGER CRMSYNC_DELETE_ocorrenciadegenerativa AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"ocorrenciadegenerativa",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'ocorrenciadegenerativa',datetime('now','localtime'));
                                         END;
 
 
@@ -31476,7 +31476,7 @@ CREATE TRIGGER CRMSYNC_DELETE_ocorrenciadegenerativacategoriamapa AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"ocorrenciadegenerativacategoriamapa",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'ocorrenciadegenerativacategoriamapa',datetime('now','localtime'));
                                         END;
 
 
@@ -31541,7 +31541,7 @@ CREATE TRIGGER CRMSYNC_DELETE_ocorrenciadegenerativacultura AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"ocorrenciadegenerativacultura",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'ocorrenciadegenerativacultura',datetime('now','localtime'));
                                         END;
 
 
@@ -31625,7 +31625,7 @@ CREATE TRIGGER CRMSYNC_DELETE_ocorrenciaidentificada AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"ocorrenciaidentificada",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'ocorrenciaidentificada',datetime('now','localtime'));
                                         END;
 
 
@@ -31696,7 +31696,7 @@ CREATE TRIGGER CRMSYNC_DELETE_ocorrenciaidentificadaponto AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"ocorrenciaidentificadaponto",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'ocorrenciaidentificadaponto',datetime('now','localtime'));
                                         END;
 
 
@@ -31764,7 +31764,7 @@ CREATE TRIGGER CRMSYNC_DELETE_ocorrenciaimagem AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"ocorrenciaimagem",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'ocorrenciaimagem',datetime('now','localtime'));
                                         END;
 
 
@@ -31830,7 +31830,7 @@ CREATE TRIGGER CRMSYNC_DELETE_operadora AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"operadora",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'operadora',datetime('now','localtime'));
                                         END;
 
 
@@ -31926,7 +31926,7 @@ CREATE TRIGGER CRMSYNC_DELETE_oportunidade AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"oportunidade",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'oportunidade',datetime('now','localtime'));
                                         END;
 
 
@@ -32024,7 +32024,7 @@ CREATE TRIGGER CRMSYNC_DELETE_oportunidade_produto AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"oportunidade_produto",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'oportunidade_produto',datetime('now','localtime'));
                                         END;
 
 
@@ -32095,7 +32095,7 @@ CREATE TRIGGER CRMSYNC_DELETE_oportunidadeconfiguradorobrigatoriedadeporetapa AF
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"oportunidadeconfiguradorobrigatoriedadeporetapa",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'oportunidadeconfiguradorobrigatoriedadeporetapa',datetime('now','localtime'));
                                         END;
 
 
@@ -32161,7 +32161,7 @@ CREATE TRIGGER CRMSYNC_DELETE_oportunidadefunil AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"oportunidadefunil",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'oportunidadefunil',datetime('now','localtime'));
                                         END;
 
 
@@ -32225,7 +32225,7 @@ CREATE TRIGGER CRMSYNC_DELETE_oportunidademotivo AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"oportunidademotivo",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'oportunidademotivo',datetime('now','localtime'));
                                         END;
 
 
@@ -32293,7 +32293,7 @@ CREATE TRIGGER CRMSYNC_DELETE_oportunidademotivoareadenegocio AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"oportunidademotivoareadenegocio",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'oportunidademotivoareadenegocio',datetime('now','localtime'));
                                         END;
 
 
@@ -32362,7 +32362,7 @@ CREATE TRIGGER CRMSYNC_DELETE_oportunidademotivodadonaofechamento AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"oportunidademotivodadonaofechamento",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'oportunidademotivodadonaofechamento',datetime('now','localtime'));
                                         END;
 
 
@@ -32449,7 +32449,7 @@ CREATE TRIGGER CRMSYNC_DELETE_oportunidademotivonaofechamento AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"oportunidademotivonaofechamento",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'oportunidademotivonaofechamento',datetime('now','localtime'));
                                         END;
 
 
@@ -32513,7 +32513,7 @@ CREATE TRIGGER CRMSYNC_DELETE_oportunidadenota AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"oportunidadenota",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'oportunidadenota',datetime('now','localtime'));
                                         END;
 
 
@@ -32581,7 +32581,7 @@ CREATE TRIGGER CRMSYNC_DELETE_oportunidadeprobabilidadedefechamento AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"oportunidadeprobabilidadedefechamento",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'oportunidadeprobabilidadedefechamento',datetime('now','localtime'));
                                         END;
 
 
@@ -32648,7 +32648,7 @@ CREATE TRIGGER CRMSYNC_DELETE_oportunidadetermometro AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"oportunidadetermometro",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'oportunidadetermometro',datetime('now','localtime'));
                                         END;
 
 
@@ -32720,7 +32720,7 @@ CREATE TRIGGER CRMSYNC_DELETE_ordemcarregamento AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"ordemcarregamento",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'ordemcarregamento',datetime('now','localtime'));
                                         END;
 
 
@@ -32785,7 +32785,7 @@ CREATE TRIGGER CRMSYNC_DELETE_ordemcarregamentoestorno AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"ordemcarregamentoestorno",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'ordemcarregamentoestorno',datetime('now','localtime'));
                                         END;
 
 
@@ -32858,7 +32858,7 @@ CREATE TRIGGER CRMSYNC_DELETE_ordemcarregamentopedido AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"ordemcarregamentopedido",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'ordemcarregamentopedido',datetime('now','localtime'));
                                         END;
 
 
@@ -32933,7 +32933,7 @@ CREATE TRIGGER CRMSYNC_DELETE_ordemcarregamentopedidoitem AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"ordemcarregamentopedidoitem",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'ordemcarregamentopedidoitem',datetime('now','localtime'));
                                         END;
 
 
@@ -32998,7 +32998,7 @@ CREATE TRIGGER CRMSYNC_DELETE_origemdacompra AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"origemdacompra",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'origemdacompra',datetime('now','localtime'));
                                         END;
 
 
@@ -33066,7 +33066,7 @@ CREATE TRIGGER CRMSYNC_DELETE_originacao AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"originacao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'originacao',datetime('now','localtime'));
                                         END;
 
 
@@ -33140,7 +33140,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pacoteinsumos AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pacoteinsumos",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pacoteinsumos',datetime('now','localtime'));
                                         END;
 
 
@@ -33224,7 +33224,7 @@ CREATE TRIGGER CRMSYNC_DELETE_painelatendimentos AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"painelatendimentos",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'painelatendimentos',datetime('now','localtime'));
                                         END;
 
 
@@ -33292,7 +33292,7 @@ CREATE TRIGGER CRMSYNC_DELETE_painelatendimentosatendimento AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"painelatendimentosatendimento",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'painelatendimentosatendimento',datetime('now','localtime'));
                                         END;
 
 
@@ -33357,7 +33357,7 @@ CREATE TRIGGER CRMSYNC_DELETE_painelatendimentosexecucaohistorico AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"painelatendimentosexecucaohistorico",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'painelatendimentosexecucaohistorico',datetime('now','localtime'));
                                         END;
 
 
@@ -33421,7 +33421,7 @@ CREATE TRIGGER CRMSYNC_DELETE_painelatendimentosexecucaohistoricoitem AFTER DELE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"painelatendimentosexecucaohistoricoitem",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'painelatendimentosexecucaohistoricoitem',datetime('now','localtime'));
                                         END;
 
 
@@ -33487,7 +33487,7 @@ CREATE TRIGGER CRMSYNC_DELETE_painelatendimentosfluxo AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"painelatendimentosfluxo",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'painelatendimentosfluxo',datetime('now','localtime'));
                                         END;
 
 
@@ -33559,7 +33559,7 @@ CREATE TRIGGER CRMSYNC_DELETE_painelatendimentoshistoricoreprogramacao AFTER DEL
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"painelatendimentoshistoricoreprogramacao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'painelatendimentoshistoricoreprogramacao',datetime('now','localtime'));
                                         END;
 
 
@@ -33625,7 +33625,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pais AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pais",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pais',datetime('now','localtime'));
                                         END;
 
 
@@ -33691,7 +33691,7 @@ CREATE TRIGGER CRMSYNC_DELETE_papelprocesso AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"papelprocesso",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'papelprocesso',datetime('now','localtime'));
                                         END;
 
 
@@ -33760,7 +33760,7 @@ CREATE TRIGGER CRMSYNC_DELETE_papelprocessousuario AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"papelprocessousuario",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'papelprocessousuario',datetime('now','localtime'));
                                         END;
 
 
@@ -33826,7 +33826,7 @@ CREATE TRIGGER CRMSYNC_DELETE_parametro AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"parametro",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'parametro',datetime('now','localtime'));
                                         END;
 
 
@@ -33894,7 +33894,7 @@ CREATE TRIGGER CRMSYNC_DELETE_parametrofilial AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"parametrofilial",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'parametrofilial',datetime('now','localtime'));
                                         END;
 
 
@@ -33963,7 +33963,7 @@ CREATE TRIGGER CRMSYNC_DELETE_parametrogrid AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"parametrogrid",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'parametrogrid',datetime('now','localtime'));
                                         END;
 
 
@@ -34083,7 +34083,7 @@ CREATE TRIGGER CRMSYNC_DELETE_parceiro AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"parceiro",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'parceiro',datetime('now','localtime'));
                                         END;
 
 
@@ -34149,7 +34149,7 @@ CREATE TRIGGER CRMSYNC_DELETE_parceiroassociado AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"parceiroassociado",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'parceiroassociado',datetime('now','localtime'));
                                         END;
 
 
@@ -34238,7 +34238,7 @@ CREATE TRIGGER CRMSYNC_DELETE_parceiroavalista AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"parceiroavalista",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'parceiroavalista',datetime('now','localtime'));
                                         END;
 
 
@@ -34304,7 +34304,7 @@ CREATE TRIGGER CRMSYNC_DELETE_parceirocanal AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"parceirocanal",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'parceirocanal',datetime('now','localtime'));
                                         END;
 
 
@@ -34375,7 +34375,7 @@ CREATE TRIGGER CRMSYNC_DELETE_parceiroclassificacao AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"parceiroclassificacao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'parceiroclassificacao',datetime('now','localtime'));
                                         END;
 
 
@@ -34443,7 +34443,7 @@ CREATE TRIGGER CRMSYNC_DELETE_parceiroclassificacaoparceiro AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"parceiroclassificacaoparceiro",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'parceiroclassificacaoparceiro',datetime('now','localtime'));
                                         END;
 
 
@@ -34515,7 +34515,7 @@ CREATE TRIGGER CRMSYNC_DELETE_parceirofornecedor AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"parceirofornecedor",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'parceirofornecedor',datetime('now','localtime'));
                                         END;
 
 
@@ -34587,7 +34587,7 @@ CREATE TRIGGER CRMSYNC_DELETE_parceiroimagem AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"parceiroimagem",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'parceiroimagem',datetime('now','localtime'));
                                         END;
 
 
@@ -34661,7 +34661,7 @@ CREATE TRIGGER CRMSYNC_DELETE_parceiromaquina AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"parceiromaquina",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'parceiromaquina',datetime('now','localtime'));
                                         END;
 
 
@@ -34736,7 +34736,7 @@ CREATE TRIGGER CRMSYNC_DELETE_parceirosocio AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"parceirosocio",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'parceirosocio',datetime('now','localtime'));
                                         END;
 
 
@@ -34806,7 +34806,7 @@ CREATE TRIGGER CRMSYNC_DELETE_parceirotipoparceiro AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"parceirotipoparceiro",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'parceirotipoparceiro',datetime('now','localtime'));
                                         END;
 
 
@@ -34877,7 +34877,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pastagemproduto AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pastagemproduto",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pastagemproduto',datetime('now','localtime'));
                                         END;
 
 
@@ -34941,7 +34941,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pastagemprodutomes AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pastagemprodutomes",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pastagemprodutomes',datetime('now','localtime'));
                                         END;
 
 
@@ -35019,7 +35019,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pastagemprodutopastagemmanual AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pastagemprodutopastagemmanual",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pastagemprodutopastagemmanual',datetime('now','localtime'));
                                         END;
 
 
@@ -35098,7 +35098,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pcresumofinanceiro AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pcresumofinanceiro",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pcresumofinanceiro',datetime('now','localtime'));
                                         END;
 
 
@@ -35167,7 +35167,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pcresumotitulos AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pcresumotitulos",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pcresumotitulos',datetime('now','localtime'));
                                         END;
 
 
@@ -35231,7 +35231,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pecuaria AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pecuaria",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pecuaria',datetime('now','localtime'));
                                         END;
 
 
@@ -35304,7 +35304,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pedido AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pedido",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pedido',datetime('now','localtime'));
                                         END;
 
 
@@ -35394,7 +35394,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pedidomultiselecao AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pedidomultiselecao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pedidomultiselecao',datetime('now','localtime'));
                                         END;
 
 
@@ -35487,7 +35487,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pedidovenda AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pedidovenda",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pedidovenda',datetime('now','localtime'));
                                         END;
 
 
@@ -35571,7 +35571,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pedidovendaatendido AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pedidovendaatendido",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pedidovendaatendido',datetime('now','localtime'));
                                         END;
 
 
@@ -35639,7 +35639,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pedidovendaatendidovencimento AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pedidovendaatendidovencimento",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pedidovendaatendidovencimento',datetime('now','localtime'));
                                         END;
 
 
@@ -35714,7 +35714,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pedidovendabloqueio AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pedidovendabloqueio",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pedidovendabloqueio',datetime('now','localtime'));
                                         END;
 
 
@@ -35792,7 +35792,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pedidovendabloqueioaprovacao AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pedidovendabloqueioaprovacao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pedidovendabloqueioaprovacao',datetime('now','localtime'));
                                         END;
 
 
@@ -35861,7 +35861,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pedidovendacota AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pedidovendacota",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pedidovendacota',datetime('now','localtime'));
                                         END;
 
 
@@ -35927,7 +35927,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pedidovendacotaareanegocio AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pedidovendacotaareanegocio",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pedidovendacotaareanegocio',datetime('now','localtime'));
                                         END;
 
 
@@ -35993,7 +35993,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pedidovendacotaareanegociousuario AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pedidovendacotaareanegociousuario",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pedidovendacotaareanegociousuario',datetime('now','localtime'));
                                         END;
 
 
@@ -36063,7 +36063,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pedidovendacotaareanegociousuarioitem AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pedidovendacotaareanegociousuarioitem",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pedidovendacotaareanegociousuarioitem',datetime('now','localtime'));
                                         END;
 
 
@@ -36129,7 +36129,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pedidovendacotafilial AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pedidovendacotafilial",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pedidovendacotafilial',datetime('now','localtime'));
                                         END;
 
 
@@ -36199,7 +36199,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pedidovendacotamovimento AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pedidovendacotamovimento",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pedidovendacotamovimento',datetime('now','localtime'));
                                         END;
 
 
@@ -36271,7 +36271,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pedidovendacotaproduto AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pedidovendacotaproduto",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pedidovendacotaproduto',datetime('now','localtime'));
                                         END;
 
 
@@ -36337,7 +36337,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pedidovendacotatabeladepreco AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pedidovendacotatabeladepreco",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pedidovendacotatabeladepreco',datetime('now','localtime'));
                                         END;
 
 
@@ -36424,7 +36424,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pedidovendanegociacaotroca AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pedidovendanegociacaotroca",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pedidovendanegociacaotroca',datetime('now','localtime'));
                                         END;
 
 
@@ -36494,7 +36494,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pedidovendavencimento AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pedidovendavencimento",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pedidovendavencimento',datetime('now','localtime'));
                                         END;
 
 
@@ -36558,7 +36558,7 @@ CREATE TRIGGER CRMSYNC_DELETE_perfilacessocrmvallerix AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"perfilacessocrmvallerix",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'perfilacessocrmvallerix',datetime('now','localtime'));
                                         END;
 
 
@@ -36623,7 +36623,7 @@ CREATE TRIGGER CRMSYNC_DELETE_perfilacessogrupo AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"perfilacessogrupo",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'perfilacessogrupo',datetime('now','localtime'));
                                         END;
 
 
@@ -36692,7 +36692,7 @@ CREATE TRIGGER CRMSYNC_DELETE_perfilacessoweb AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"perfilacessoweb",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'perfilacessoweb',datetime('now','localtime'));
                                         END;
 
 
@@ -36759,7 +36759,7 @@ CREATE TRIGGER CRMSYNC_DELETE_perfilcomportamentocompras AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"perfilcomportamentocompras",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'perfilcomportamentocompras',datetime('now','localtime'));
                                         END;
 
 
@@ -36827,7 +36827,7 @@ CREATE TRIGGER CRMSYNC_DELETE_perfilpotencialeconomico AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"perfilpotencialeconomico",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'perfilpotencialeconomico',datetime('now','localtime'));
                                         END;
 
 
@@ -36896,7 +36896,7 @@ CREATE TRIGGER CRMSYNC_DELETE_perfilusuariofilialweb AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"perfilusuariofilialweb",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'perfilusuariofilialweb',datetime('now','localtime'));
                                         END;
 
 
@@ -36962,7 +36962,7 @@ CREATE TRIGGER CRMSYNC_DELETE_permissaoweb AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"permissaoweb",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'permissaoweb',datetime('now','localtime'));
                                         END;
 
 
@@ -37053,7 +37053,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pessoafisica AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pessoafisica",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pessoafisica',datetime('now','localtime'));
                                         END;
 
 
@@ -37124,7 +37124,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pessoafisicacomplementar AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pessoafisicacomplementar",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pessoafisicacomplementar',datetime('now','localtime'));
                                         END;
 
 
@@ -37208,7 +37208,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pessoajuridica AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pessoajuridica",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pessoajuridica',datetime('now','localtime'));
                                         END;
 
 
@@ -37273,7 +37273,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pivo AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pivo",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pivo',datetime('now','localtime'));
                                         END;
 
 
@@ -37339,7 +37339,7 @@ CREATE TRIGGER CRMSYNC_DELETE_planejadordeatividades AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"planejadordeatividades",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'planejadordeatividades',datetime('now','localtime'));
                                         END;
 
 
@@ -37404,7 +37404,7 @@ CREATE TRIGGER CRMSYNC_DELETE_planejadordeatividadesfiltro AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"planejadordeatividadesfiltro",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'planejadordeatividadesfiltro',datetime('now','localtime'));
                                         END;
 
 
@@ -37500,7 +37500,7 @@ CREATE TRIGGER CRMSYNC_DELETE_planodeinsumo AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"planodeinsumo",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'planodeinsumo',datetime('now','localtime'));
                                         END;
 
 
@@ -37564,7 +37564,7 @@ CREATE TRIGGER CRMSYNC_DELETE_planosafra AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"planosafra",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'planosafra',datetime('now','localtime'));
                                         END;
 
 
@@ -37628,7 +37628,7 @@ CREATE TRIGGER CRMSYNC_DELETE_plantelideal AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"plantelideal",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'plantelideal',datetime('now','localtime'));
                                         END;
 
 
@@ -37718,7 +37718,7 @@ CREATE TRIGGER CRMSYNC_DELETE_plantiocolheita AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"plantiocolheita",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'plantiocolheita',datetime('now','localtime'));
                                         END;
 
 
@@ -37794,7 +37794,7 @@ CREATE TRIGGER CRMSYNC_DELETE_plantiocolheitacomplemento AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"plantiocolheitacomplemento",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'plantiocolheitacomplemento',datetime('now','localtime'));
                                         END;
 
 
@@ -37863,7 +37863,7 @@ CREATE TRIGGER CRMSYNC_DELETE_plantiocolheitaimagem AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"plantiocolheitaimagem",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'plantiocolheitaimagem',datetime('now','localtime'));
                                         END;
 
 
@@ -37931,7 +37931,7 @@ CREATE TRIGGER CRMSYNC_DELETE_plantiodecendio AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"plantiodecendio",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'plantiodecendio',datetime('now','localtime'));
                                         END;
 
 
@@ -38000,7 +38000,7 @@ CREATE TRIGGER CRMSYNC_DELETE_plantioprodutividade AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"plantioprodutividade",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'plantioprodutividade',datetime('now','localtime'));
                                         END;
 
 
@@ -38072,7 +38072,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pomarketing AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pomarketing",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pomarketing',datetime('now','localtime'));
                                         END;
 
 
@@ -38140,7 +38140,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pomarketingbloqueio AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pomarketingbloqueio",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pomarketingbloqueio',datetime('now','localtime'));
                                         END;
 
 
@@ -38205,7 +38205,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pomarketingbloqueioetapa AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pomarketingbloqueioetapa",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pomarketingbloqueioetapa',datetime('now','localtime'));
                                         END;
 
 
@@ -38270,7 +38270,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pomarketingbloqueioetapaaprovacao AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pomarketingbloqueioetapaaprovacao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pomarketingbloqueioetapaaprovacao',datetime('now','localtime'));
                                         END;
 
 
@@ -38335,7 +38335,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pomarketingcultura AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pomarketingcultura",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pomarketingcultura',datetime('now','localtime'));
                                         END;
 
 
@@ -38413,7 +38413,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pomarketingdistribuicaoorcamento AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pomarketingdistribuicaoorcamento",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pomarketingdistribuicaoorcamento',datetime('now','localtime'));
                                         END;
 
 
@@ -38480,7 +38480,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pomarketingfoco AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pomarketingfoco",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pomarketingfoco',datetime('now','localtime'));
                                         END;
 
 
@@ -38545,7 +38545,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pomarketinggeral AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pomarketinggeral",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pomarketinggeral',datetime('now','localtime'));
                                         END;
 
 
@@ -38610,7 +38610,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pomarketingparceiro AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pomarketingparceiro",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pomarketingparceiro',datetime('now','localtime'));
                                         END;
 
 
@@ -38717,7 +38717,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pomarketingplanejamentodeatividade AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pomarketingplanejamentodeatividade",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pomarketingplanejamentodeatividade',datetime('now','localtime'));
                                         END;
 
 
@@ -38784,7 +38784,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pomarketingplanejamentodeatividaderealizada AFTER 
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pomarketingplanejamentodeatividaderealizada",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pomarketingplanejamentodeatividaderealizada',datetime('now','localtime'));
                                         END;
 
 
@@ -38850,7 +38850,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pomarketingpotencialorcamento AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pomarketingpotencialorcamento",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pomarketingpotencialorcamento',datetime('now','localtime'));
                                         END;
 
 
@@ -38917,7 +38917,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pomarketingproduto AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pomarketingproduto",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pomarketingproduto',datetime('now','localtime'));
                                         END;
 
 
@@ -38983,7 +38983,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pomarketingversao AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pomarketingversao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pomarketingversao',datetime('now','localtime'));
                                         END;
 
 
@@ -39050,7 +39050,7 @@ CREATE TRIGGER CRMSYNC_DELETE_posicionamento AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"posicionamento",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'posicionamento',datetime('now','localtime'));
                                         END;
 
 
@@ -39116,7 +39116,7 @@ CREATE TRIGGER CRMSYNC_DELETE_posse AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"posse",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'posse',datetime('now','localtime'));
                                         END;
 
 
@@ -39190,7 +39190,7 @@ CREATE TRIGGER CRMSYNC_DELETE_postodetrabalho AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"postodetrabalho",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'postodetrabalho',datetime('now','localtime'));
                                         END;
 
 
@@ -39256,7 +39256,7 @@ CREATE TRIGGER CRMSYNC_DELETE_potencialfaturamentoanual AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"potencialfaturamentoanual",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'potencialfaturamentoanual',datetime('now','localtime'));
                                         END;
 
 
@@ -39322,7 +39322,7 @@ CREATE TRIGGER CRMSYNC_DELETE_potencialfaturamentopendente AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"potencialfaturamentopendente",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'potencialfaturamentopendente',datetime('now','localtime'));
                                         END;
 
 
@@ -39397,7 +39397,7 @@ CREATE TRIGGER CRMSYNC_DELETE_potencialniveltecnologico AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"potencialniveltecnologico",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'potencialniveltecnologico',datetime('now','localtime'));
                                         END;
 
 
@@ -39462,7 +39462,7 @@ CREATE TRIGGER CRMSYNC_DELETE_potencialservicospecasagenda AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"potencialservicospecasagenda",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'potencialservicospecasagenda',datetime('now','localtime'));
                                         END;
 
 
@@ -39530,7 +39530,7 @@ CREATE TRIGGER CRMSYNC_DELETE_potencialvendarecebimentosafra AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"potencialvendarecebimentosafra",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'potencialvendarecebimentosafra',datetime('now','localtime'));
                                         END;
 
 
@@ -39599,7 +39599,7 @@ CREATE TRIGGER CRMSYNC_DELETE_prazocondicaodepagamento AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"prazocondicaodepagamento",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'prazocondicaodepagamento',datetime('now','localtime'));
                                         END;
 
 
@@ -39668,7 +39668,7 @@ CREATE TRIGGER CRMSYNC_DELETE_precoproduto AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"precoproduto",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'precoproduto',datetime('now','localtime'));
                                         END;
 
 
@@ -39741,7 +39741,7 @@ CREATE TRIGGER CRMSYNC_DELETE_preplantio AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"preplantio",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'preplantio',datetime('now','localtime'));
                                         END;
 
 
@@ -39810,7 +39810,7 @@ CREATE TRIGGER CRMSYNC_DELETE_preplantioimagem AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"preplantioimagem",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'preplantioimagem',datetime('now','localtime'));
                                         END;
 
 
@@ -39876,7 +39876,7 @@ CREATE TRIGGER CRMSYNC_DELETE_previsaovendas AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"previsaovendas",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'previsaovendas',datetime('now','localtime'));
                                         END;
 
 
@@ -39942,7 +39942,7 @@ CREATE TRIGGER CRMSYNC_DELETE_problematica AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"problematica",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'problematica',datetime('now','localtime'));
                                         END;
 
 
@@ -40027,7 +40027,7 @@ CREATE TRIGGER CRMSYNC_DELETE_processo AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"processo",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'processo',datetime('now','localtime'));
                                         END;
 
 
@@ -40097,7 +40097,7 @@ CREATE TRIGGER CRMSYNC_DELETE_producaocolhidapercentual AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"producaocolhidapercentual",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'producaocolhidapercentual',datetime('now','localtime'));
                                         END;
 
 
@@ -40207,7 +40207,7 @@ CREATE TRIGGER CRMSYNC_DELETE_produto AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"produto",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'produto',datetime('now','localtime'));
                                         END;
 
 
@@ -40276,7 +40276,7 @@ CREATE TRIGGER CRMSYNC_DELETE_produtocategoria AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"produtocategoria",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'produtocategoria',datetime('now','localtime'));
                                         END;
 
 
@@ -40343,7 +40343,7 @@ CREATE TRIGGER CRMSYNC_DELETE_produtochassi AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"produtochassi",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'produtochassi',datetime('now','localtime'));
                                         END;
 
 
@@ -40413,7 +40413,7 @@ CREATE TRIGGER CRMSYNC_DELETE_produtoclasse AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"produtoclasse",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'produtoclasse',datetime('now','localtime'));
                                         END;
 
 
@@ -40480,7 +40480,7 @@ CREATE TRIGGER CRMSYNC_DELETE_produtocultura AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"produtocultura",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'produtocultura',datetime('now','localtime'));
                                         END;
 
 
@@ -40549,7 +40549,7 @@ CREATE TRIGGER CRMSYNC_DELETE_produtosuportamonitor AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"produtosuportamonitor",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'produtosuportamonitor',datetime('now','localtime'));
                                         END;
 
 
@@ -40614,7 +40614,7 @@ CREATE TRIGGER CRMSYNC_DELETE_profissao AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"profissao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'profissao',datetime('now','localtime'));
                                         END;
 
 
@@ -40694,7 +40694,7 @@ CREATE TRIGGER CRMSYNC_DELETE_propostacredito AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"propostacredito",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'propostacredito',datetime('now','localtime'));
                                         END;
 
 
@@ -40764,7 +40764,7 @@ CREATE TRIGGER CRMSYNC_DELETE_propostacreditobloqueioetapa AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"propostacreditobloqueioetapa",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'propostacreditobloqueioetapa',datetime('now','localtime'));
                                         END;
 
 
@@ -40834,7 +40834,7 @@ CREATE TRIGGER CRMSYNC_DELETE_propostacreditobloqueioetapaaprovacao AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"propostacreditobloqueioetapaaprovacao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'propostacreditobloqueioetapaaprovacao',datetime('now','localtime'));
                                         END;
 
 
@@ -40900,7 +40900,7 @@ CREATE TRIGGER CRMSYNC_DELETE_propostacreditobloqueioetapamotivo AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"propostacreditobloqueioetapamotivo",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'propostacreditobloqueioetapamotivo',datetime('now','localtime'));
                                         END;
 
 
@@ -40967,7 +40967,7 @@ CREATE TRIGGER CRMSYNC_DELETE_propostacreditocenario AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"propostacreditocenario",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'propostacreditocenario',datetime('now','localtime'));
                                         END;
 
 
@@ -41034,7 +41034,7 @@ CREATE TRIGGER CRMSYNC_DELETE_propostacreditocustoproducao AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"propostacreditocustoproducao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'propostacreditocustoproducao',datetime('now','localtime'));
                                         END;
 
 
@@ -41101,7 +41101,7 @@ CREATE TRIGGER CRMSYNC_DELETE_propostacreditodocumento AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"propostacreditodocumento",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'propostacreditodocumento',datetime('now','localtime'));
                                         END;
 
 
@@ -41170,7 +41170,7 @@ CREATE TRIGGER CRMSYNC_DELETE_propostacreditovinculo AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"propostacreditovinculo",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'propostacreditovinculo',datetime('now','localtime'));
                                         END;
 
 
@@ -41238,7 +41238,7 @@ CREATE TRIGGER CRMSYNC_DELETE_propostadecreditosituacaohistorico AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"propostadecreditosituacaohistorico",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'propostadecreditosituacaohistorico',datetime('now','localtime'));
                                         END;
 
 
@@ -41320,7 +41320,7 @@ CREATE TRIGGER CRMSYNC_DELETE_propriedade AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"propriedade",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'propriedade',datetime('now','localtime'));
                                         END;
 
 
@@ -41388,7 +41388,7 @@ CREATE TRIGGER CRMSYNC_DELETE_propriedadeponto AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"propriedadeponto",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'propriedadeponto',datetime('now','localtime'));
                                         END;
 
 
@@ -41454,7 +41454,7 @@ CREATE TRIGGER CRMSYNC_DELETE_propriedaderebanhopotencial AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"propriedaderebanhopotencial",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'propriedaderebanhopotencial',datetime('now','localtime'));
                                         END;
 
 
@@ -41519,7 +41519,7 @@ CREATE TRIGGER CRMSYNC_DELETE_propriedaderota AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"propriedaderota",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'propriedaderota',datetime('now','localtime'));
                                         END;
 
 
@@ -41597,7 +41597,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pulverizacaonova AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pulverizacaonova",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pulverizacaonova',datetime('now','localtime'));
                                         END;
 
 
@@ -41664,7 +41664,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pulverizacaonovaassinatura AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pulverizacaonovaassinatura",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pulverizacaonovaassinatura',datetime('now','localtime'));
                                         END;
 
 
@@ -41733,7 +41733,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pulverizacaonovaimagem AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pulverizacaonovaimagem",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pulverizacaonovaimagem',datetime('now','localtime'));
                                         END;
 
 
@@ -41802,7 +41802,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pulverizacaonovamaquina AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pulverizacaonovamaquina",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pulverizacaonovamaquina',datetime('now','localtime'));
                                         END;
 
 
@@ -41871,7 +41871,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pulverizacaonovaproduto AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pulverizacaonovaproduto",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pulverizacaonovaproduto',datetime('now','localtime'));
                                         END;
 
 
@@ -41942,7 +41942,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvcampanhaoferta AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pvcampanhaoferta",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pvcampanhaoferta',datetime('now','localtime'));
                                         END;
 
 
@@ -42012,7 +42012,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvcampanhaofertaclassedeproduto AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pvcampanhaofertaclassedeproduto",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pvcampanhaofertaclassedeproduto',datetime('now','localtime'));
                                         END;
 
 
@@ -42082,7 +42082,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvcampanhaofertaclassedeprodutocomplementar AFTER 
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pvcampanhaofertaclassedeprodutocomplementar",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pvcampanhaofertaclassedeprodutocomplementar',datetime('now','localtime'));
                                         END;
 
 
@@ -42152,7 +42152,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvcampanhaofertafilial AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pvcampanhaofertafilial",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pvcampanhaofertafilial',datetime('now','localtime'));
                                         END;
 
 
@@ -42222,7 +42222,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvcampanhaofertaproduto AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pvcampanhaofertaproduto",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pvcampanhaofertaproduto',datetime('now','localtime'));
                                         END;
 
 
@@ -42292,7 +42292,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvcampanhaofertaprodutocomplementar AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pvcampanhaofertaprodutocomplementar",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pvcampanhaofertaprodutocomplementar',datetime('now','localtime'));
                                         END;
 
 
@@ -42362,7 +42362,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvcampanhaofertaprodutosuperior AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pvcampanhaofertaprodutosuperior",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pvcampanhaofertaprodutosuperior',datetime('now','localtime'));
                                         END;
 
 
@@ -42432,7 +42432,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvcampanhaofertaprodutosuperiorcomplementar AFTER 
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pvcampanhaofertaprodutosuperiorcomplementar",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pvcampanhaofertaprodutosuperiorcomplementar',datetime('now','localtime'));
                                         END;
 
 
@@ -42502,7 +42502,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvcampanhaofertasafra AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pvcampanhaofertasafra",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pvcampanhaofertasafra',datetime('now','localtime'));
                                         END;
 
 
@@ -42570,7 +42570,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvcampanhaofertatabeladesconto AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pvcampanhaofertatabeladesconto",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pvcampanhaofertatabeladesconto',datetime('now','localtime'));
                                         END;
 
 
@@ -42638,7 +42638,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvcampanhaofertatabeladescontomarca AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pvcampanhaofertatabeladescontomarca",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pvcampanhaofertatabeladescontomarca',datetime('now','localtime'));
                                         END;
 
 
@@ -42704,7 +42704,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvcampanhaofertatabeladescontoparceirotop AFTER DE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pvcampanhaofertatabeladescontoparceirotop",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pvcampanhaofertatabeladescontoparceirotop',datetime('now','localtime'));
                                         END;
 
 
@@ -42771,7 +42771,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvcampanhaofertatabeladescontoportipoparceiro AFTE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pvcampanhaofertatabeladescontoportipoparceiro",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pvcampanhaofertatabeladescontoportipoparceiro',datetime('now','localtime'));
                                         END;
 
 
@@ -42838,7 +42838,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvcampanhaofertatabeladescontoportipoparceirotipop
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pvcampanhaofertatabeladescontoportipoparceirotipoparceiro",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pvcampanhaofertatabeladescontoportipoparceirotipoparceiro',datetime('now','localtime'));
                                         END;
 
 
@@ -42908,7 +42908,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvcampanhaofertatipoparceiro AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pvcampanhaofertatipoparceiro",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pvcampanhaofertatipoparceiro',datetime('now','localtime'));
                                         END;
 
 
@@ -42985,7 +42985,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvcampanhatroca AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pvcampanhatroca",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pvcampanhatroca',datetime('now','localtime'));
                                         END;
 
 
@@ -43054,7 +43054,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvcampanhatrocafilial AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pvcampanhatrocafilial",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pvcampanhatrocafilial',datetime('now','localtime'));
                                         END;
 
 
@@ -43120,7 +43120,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvcampanhatrocaitemtroca AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pvcampanhatrocaitemtroca",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pvcampanhatrocaitemtroca',datetime('now','localtime'));
                                         END;
 
 
@@ -43188,7 +43188,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvcampanhatrocaprodutoagricola AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pvcampanhatrocaprodutoagricola",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pvcampanhatrocaprodutoagricola',datetime('now','localtime'));
                                         END;
 
 
@@ -43257,7 +43257,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvcampanhatrocaprodutoagricolavalor AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pvcampanhatrocaprodutoagricolavalor",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pvcampanhatrocaprodutoagricolavalor',datetime('now','localtime'));
                                         END;
 
 
@@ -43326,7 +43326,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvcampanhatrocatabelapreco AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pvcampanhatrocatabelapreco",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pvcampanhatrocatabelapreco',datetime('now','localtime'));
                                         END;
 
 
@@ -43411,7 +43411,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvcondicaopagamento AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pvcondicaopagamento",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pvcondicaopagamento',datetime('now','localtime'));
                                         END;
 
 
@@ -43485,7 +43485,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvcondicaopagamentoparcela AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pvcondicaopagamentoparcela",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pvcondicaopagamentoparcela',datetime('now','localtime'));
                                         END;
 
 
@@ -43551,7 +43551,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvcondicaopagamentotipodocumentocobranca AFTER DEL
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pvcondicaopagamentotipodocumentocobranca",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pvcondicaopagamentotipodocumentocobranca',datetime('now','localtime'));
                                         END;
 
 
@@ -43666,7 +43666,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvconfiguradortiponegociacao AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pvconfiguradortiponegociacao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pvconfiguradortiponegociacao',datetime('now','localtime'));
                                         END;
 
 
@@ -43737,7 +43737,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvconfiguradortiponegociacaodoccobranca AFTER DELE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pvconfiguradortiponegociacaodoccobranca",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pvconfiguradortiponegociacaodoccobranca',datetime('now','localtime'));
                                         END;
 
 
@@ -43806,7 +43806,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvconfiguradortiponegociacaofilial AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pvconfiguradortiponegociacaofilial",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pvconfiguradortiponegociacaofilial',datetime('now','localtime'));
                                         END;
 
 
@@ -43874,7 +43874,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvconfiguradortiponegociacaoobservacao AFTER DELET
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pvconfiguradortiponegociacaoobservacao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pvconfiguradortiponegociacaoobservacao',datetime('now','localtime'));
                                         END;
 
 
@@ -43946,7 +43946,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvconfiguradortiponegociacaovinculotiponegociacao 
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pvconfiguradortiponegociacaovinculotiponegociacao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pvconfiguradortiponegociacaovinculotiponegociacao',datetime('now','localtime'));
                                         END;
 
 
@@ -44013,7 +44013,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvexcecaocondicaopagamento AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pvexcecaocondicaopagamento",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pvexcecaocondicaopagamento',datetime('now','localtime'));
                                         END;
 
 
@@ -44079,7 +44079,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvexcecaocondicaopagamentoclasseproduto AFTER DELE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pvexcecaocondicaopagamentoclasseproduto",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pvexcecaocondicaopagamentoclasseproduto',datetime('now','localtime'));
                                         END;
 
 
@@ -44145,7 +44145,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvexcecaocondicaopagamentoproduto AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pvexcecaocondicaopagamentoproduto",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pvexcecaocondicaopagamentoproduto',datetime('now','localtime'));
                                         END;
 
 
@@ -44218,7 +44218,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvexcecaotabelapreco AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pvexcecaotabelapreco",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pvexcecaotabelapreco',datetime('now','localtime'));
                                         END;
 
 
@@ -44286,7 +44286,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvexcecaotabelaprecoitem AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pvexcecaotabelaprecoitem",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pvexcecaotabelaprecoitem',datetime('now','localtime'));
                                         END;
 
 
@@ -44360,7 +44360,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvmoeda AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pvmoeda",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pvmoeda',datetime('now','localtime'));
                                         END;
 
 
@@ -44540,7 +44540,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvpedido AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pvpedido",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pvpedido',datetime('now','localtime'));
                                         END;
 
 
@@ -44608,7 +44608,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvpedidoanexo AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pvpedidoanexo",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pvpedidoanexo',datetime('now','localtime'));
                                         END;
 
 
@@ -44675,7 +44675,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvpedidoavalista AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pvpedidoavalista",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pvpedidoavalista',datetime('now','localtime'));
                                         END;
 
 
@@ -44745,7 +44745,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvpedidobloqueioetapa AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pvpedidobloqueioetapa",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pvpedidobloqueioetapa',datetime('now','localtime'));
                                         END;
 
 
@@ -44814,7 +44814,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvpedidobloqueioetapaaprovacao AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pvpedidobloqueioetapaaprovacao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pvpedidobloqueioetapaaprovacao',datetime('now','localtime'));
                                         END;
 
 
@@ -44881,7 +44881,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvpedidobloqueioetapamotivo AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pvpedidobloqueioetapamotivo",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pvpedidobloqueioetapamotivo',datetime('now','localtime'));
                                         END;
 
 
@@ -44946,7 +44946,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvpedidoclasseproduto AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pvpedidoclasseproduto",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pvpedidoclasseproduto',datetime('now','localtime'));
                                         END;
 
 
@@ -45017,7 +45017,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvpedidocotamovimento AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pvpedidocotamovimento",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pvpedidocotamovimento',datetime('now','localtime'));
                                         END;
 
 
@@ -45088,7 +45088,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvpedidodadobancario AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pvpedidodadobancario",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pvpedidodadobancario',datetime('now','localtime'));
                                         END;
 
 
@@ -45163,7 +45163,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvpedidodadocheque AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pvpedidodadocheque",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pvpedidodadocheque',datetime('now','localtime'));
                                         END;
 
 
@@ -45233,7 +45233,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvpedidohistoricosituacao AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pvpedidohistoricosituacao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pvpedidohistoricosituacao',datetime('now','localtime'));
                                         END;
 
 
@@ -45435,7 +45435,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvpedidoitem AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pvpedidoitem",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pvpedidoitem',datetime('now','localtime'));
                                         END;
 
 
@@ -45501,7 +45501,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvpedidoitembloqueioetapa AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pvpedidoitembloqueioetapa",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pvpedidoitembloqueioetapa',datetime('now','localtime'));
                                         END;
 
 
@@ -45569,7 +45569,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvpedidoitementregadetalhada AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pvpedidoitementregadetalhada",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pvpedidoitementregadetalhada',datetime('now','localtime'));
                                         END;
 
 
@@ -45634,7 +45634,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvpedidoitementregadetalhadahistorico AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pvpedidoitementregadetalhadahistorico",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pvpedidoitementregadetalhadahistorico',datetime('now','localtime'));
                                         END;
 
 
@@ -45699,7 +45699,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvpedidoitemhistoricosituacao AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pvpedidoitemhistoricosituacao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pvpedidoitemhistoricosituacao',datetime('now','localtime'));
                                         END;
 
 
@@ -45763,7 +45763,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvpedidoitemmotivosubstituicao AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pvpedidoitemmotivosubstituicao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pvpedidoitemmotivosubstituicao',datetime('now','localtime'));
                                         END;
 
 
@@ -45832,7 +45832,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvpedidoitemnotafiscal AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pvpedidoitemnotafiscal",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pvpedidoitemnotafiscal',datetime('now','localtime'));
                                         END;
 
 
@@ -45899,7 +45899,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvpedidomaquinariousado AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pvpedidomaquinariousado",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pvpedidomaquinariousado',datetime('now','localtime'));
                                         END;
 
 
@@ -45971,7 +45971,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvpedidoparcela AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pvpedidoparcela",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pvpedidoparcela',datetime('now','localtime'));
                                         END;
 
 
@@ -46037,7 +46037,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvpedidoreferenciado AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pvpedidoreferenciado",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pvpedidoreferenciado',datetime('now','localtime'));
                                         END;
 
 
@@ -46104,7 +46104,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvpedidoservicoatendimento AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pvpedidoservicoatendimento",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pvpedidoservicoatendimento',datetime('now','localtime'));
                                         END;
 
 
@@ -46174,7 +46174,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvpedidosubstituicao AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pvpedidosubstituicao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pvpedidosubstituicao',datetime('now','localtime'));
                                         END;
 
 
@@ -46239,7 +46239,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvpedidosubstituicaoitem AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pvpedidosubstituicaoitem",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pvpedidosubstituicaoitem',datetime('now','localtime'));
                                         END;
 
 
@@ -46325,7 +46325,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvtabelapreco AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pvtabelapreco",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pvtabelapreco',datetime('now','localtime'));
                                         END;
 
 
@@ -46393,7 +46393,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvtabelaprecoareanegocio AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pvtabelaprecoareanegocio",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pvtabelaprecoareanegocio',datetime('now','localtime'));
                                         END;
 
 
@@ -46463,7 +46463,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvtabelaprecocondicao AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pvtabelaprecocondicao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pvtabelaprecocondicao',datetime('now','localtime'));
                                         END;
 
 
@@ -46532,7 +46532,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvtabelaprecocondicaotabelafrete AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pvtabelaprecocondicaotabelafrete",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pvtabelaprecocondicaotabelafrete',datetime('now','localtime'));
                                         END;
 
 
@@ -46601,7 +46601,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvtabelaprecofilial AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pvtabelaprecofilial",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pvtabelaprecofilial',datetime('now','localtime'));
                                         END;
 
 
@@ -46695,7 +46695,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvtabelaprecoitem AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pvtabelaprecoitem",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pvtabelaprecoitem',datetime('now','localtime'));
                                         END;
 
 
@@ -46765,7 +46765,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvtabelaprecoitemcondicao AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pvtabelaprecoitemcondicao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pvtabelaprecoitemcondicao',datetime('now','localtime'));
                                         END;
 
 
@@ -46833,7 +46833,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvtabelaprecoitemhistorico AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pvtabelaprecoitemhistorico",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pvtabelaprecoitemhistorico',datetime('now','localtime'));
                                         END;
 
 
@@ -46903,7 +46903,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvtabelaprecoitemprecochassi AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pvtabelaprecoitemprecochassi",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pvtabelaprecoitemprecochassi',datetime('now','localtime'));
                                         END;
 
 
@@ -46977,7 +46977,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvtabelaprecoitemprojecao AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pvtabelaprecoitemprojecao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pvtabelaprecoitemprojecao',datetime('now','localtime'));
                                         END;
 
 
@@ -47045,7 +47045,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvtabelaprecolocalfaturamento AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pvtabelaprecolocalfaturamento",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pvtabelaprecolocalfaturamento',datetime('now','localtime'));
                                         END;
 
 
@@ -47113,7 +47113,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvtabelaprecosafra AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pvtabelaprecosafra",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pvtabelaprecosafra',datetime('now','localtime'));
                                         END;
 
 
@@ -47182,7 +47182,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvtabelaprecotabelafrete AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pvtabelaprecotabelafrete",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pvtabelaprecotabelafrete',datetime('now','localtime'));
                                         END;
 
 
@@ -47250,7 +47250,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvtabelaprecotipoparceiro AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pvtabelaprecotipoparceiro",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pvtabelaprecotipoparceiro',datetime('now','localtime'));
                                         END;
 
 
@@ -47318,7 +47318,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvtabelaprecoufdestino AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pvtabelaprecoufdestino",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pvtabelaprecoufdestino',datetime('now','localtime'));
                                         END;
 
 
@@ -47386,7 +47386,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvtabelaprecousuario AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pvtabelaprecousuario",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pvtabelaprecousuario',datetime('now','localtime'));
                                         END;
 
 
@@ -47465,7 +47465,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvtipodenegociacao AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pvtipodenegociacao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pvtipodenegociacao',datetime('now','localtime'));
                                         END;
 
 
@@ -47532,7 +47532,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvtipodenegociacaodocumentoreferenciado AFTER DELE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pvtipodenegociacaodocumentoreferenciado",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pvtipodenegociacaodocumentoreferenciado',datetime('now','localtime'));
                                         END;
 
 
@@ -47604,7 +47604,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvtipodocumentocobranca AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"pvtipodocumentocobranca",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pvtipodocumentocobranca',datetime('now','localtime'));
                                         END;
 
 
@@ -47678,7 +47678,7 @@ CREATE TRIGGER CRMSYNC_DELETE_questionario AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"questionario",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'questionario',datetime('now','localtime'));
                                         END;
 
 
@@ -47750,7 +47750,7 @@ CREATE TRIGGER CRMSYNC_DELETE_questionariogeral AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"questionariogeral",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'questionariogeral',datetime('now','localtime'));
                                         END;
 
 
@@ -47818,7 +47818,7 @@ CREATE TRIGGER CRMSYNC_DELETE_questionariogeral_atendimento AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"questionariogeral_atendimento",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'questionariogeral_atendimento',datetime('now','localtime'));
                                         END;
 
 
@@ -47889,7 +47889,7 @@ CREATE TRIGGER CRMSYNC_DELETE_questionariogeralaplicado AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"questionariogeralaplicado",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'questionariogeralaplicado',datetime('now','localtime'));
                                         END;
 
 
@@ -47953,7 +47953,7 @@ CREATE TRIGGER CRMSYNC_DELETE_questionariogeralaplicadoimagem AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"questionariogeralaplicadoimagem",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'questionariogeralaplicadoimagem',datetime('now','localtime'));
                                         END;
 
 
@@ -48018,7 +48018,7 @@ CREATE TRIGGER CRMSYNC_DELETE_questionariogeralaplicadoproduto AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"questionariogeralaplicadoproduto",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'questionariogeralaplicadoproduto',datetime('now','localtime'));
                                         END;
 
 
@@ -48088,7 +48088,7 @@ CREATE TRIGGER CRMSYNC_DELETE_questionariogeralaplicadoresposta AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"questionariogeralaplicadoresposta",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'questionariogeralaplicadoresposta',datetime('now','localtime'));
                                         END;
 
 
@@ -48154,7 +48154,7 @@ CREATE TRIGGER CRMSYNC_DELETE_questionariogeralaplicadorespostaanexo AFTER DELET
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"questionariogeralaplicadorespostaanexo",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'questionariogeralaplicadorespostaanexo',datetime('now','localtime'));
                                         END;
 
 
@@ -48221,7 +48221,7 @@ CREATE TRIGGER CRMSYNC_DELETE_questionariogeralaplicadoservico AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"questionariogeralaplicadoservico",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'questionariogeralaplicadoservico',datetime('now','localtime'));
                                         END;
 
 
@@ -48285,7 +48285,7 @@ CREATE TRIGGER CRMSYNC_DELETE_questionariogeraldocumentorelacionado AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"questionariogeraldocumentorelacionado",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'questionariogeraldocumentorelacionado',datetime('now','localtime'));
                                         END;
 
 
@@ -48355,7 +48355,7 @@ CREATE TRIGGER CRMSYNC_DELETE_questionariogeralquestao AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"questionariogeralquestao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'questionariogeralquestao',datetime('now','localtime'));
                                         END;
 
 
@@ -48428,7 +48428,7 @@ CREATE TRIGGER CRMSYNC_DELETE_questionariogeralquestaoopcao AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"questionariogeralquestaoopcao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'questionariogeralquestaoopcao',datetime('now','localtime'));
                                         END;
 
 
@@ -48496,7 +48496,7 @@ CREATE TRIGGER CRMSYNC_DELETE_questionariogeralservico AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"questionariogeralservico",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'questionariogeralservico',datetime('now','localtime'));
                                         END;
 
 
@@ -48569,7 +48569,7 @@ CREATE TRIGGER CRMSYNC_DELETE_rateiodespesaviagem AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"rateiodespesaviagem",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'rateiodespesaviagem',datetime('now','localtime'));
                                         END;
 
 
@@ -48639,7 +48639,7 @@ CREATE TRIGGER CRMSYNC_DELETE_rebanholactantes AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"rebanholactantes",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'rebanholactantes',datetime('now','localtime'));
                                         END;
 
 
@@ -48710,7 +48710,7 @@ CREATE TRIGGER CRMSYNC_DELETE_rebanholeiteiro AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"rebanholeiteiro",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'rebanholeiteiro',datetime('now','localtime'));
                                         END;
 
 
@@ -48783,7 +48783,7 @@ CREATE TRIGGER CRMSYNC_DELETE_rebanholeiteirohistorico AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"rebanholeiteirohistorico",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'rebanholeiteirohistorico',datetime('now','localtime'));
                                         END;
 
 
@@ -48862,7 +48862,7 @@ CREATE TRIGGER CRMSYNC_DELETE_rebanhopotencial AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"rebanhopotencial",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'rebanhopotencial',datetime('now','localtime'));
                                         END;
 
 
@@ -48944,7 +48944,7 @@ CREATE TRIGGER CRMSYNC_DELETE_receita AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"receita",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'receita',datetime('now','localtime'));
                                         END;
 
 
@@ -49032,7 +49032,7 @@ CREATE TRIGGER CRMSYNC_DELETE_recomendacao AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"recomendacao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'recomendacao',datetime('now','localtime'));
                                         END;
 
 
@@ -49103,7 +49103,7 @@ CREATE TRIGGER CRMSYNC_DELETE_referencia AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"referencia",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'referencia',datetime('now','localtime'));
                                         END;
 
 
@@ -49170,7 +49170,7 @@ CREATE TRIGGER CRMSYNC_DELETE_referenciabancaria AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"referenciabancaria",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'referenciabancaria',datetime('now','localtime'));
                                         END;
 
 
@@ -49239,7 +49239,7 @@ CREATE TRIGGER CRMSYNC_DELETE_referenciacomercial AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"referenciacomercial",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'referenciacomercial',datetime('now','localtime'));
                                         END;
 
 
@@ -49314,7 +49314,7 @@ CREATE TRIGGER CRMSYNC_DELETE_regiao AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"regiao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'regiao',datetime('now','localtime'));
                                         END;
 
 
@@ -49381,7 +49381,7 @@ CREATE TRIGGER CRMSYNC_DELETE_regiaofilial AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"regiaofilial",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'regiaofilial',datetime('now','localtime'));
                                         END;
 
 
@@ -49449,7 +49449,7 @@ CREATE TRIGGER CRMSYNC_DELETE_regiaolocal AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"regiaolocal",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'regiaolocal',datetime('now','localtime'));
                                         END;
 
 
@@ -49513,7 +49513,7 @@ CREATE TRIGGER CRMSYNC_DELETE_regiaotecnico AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"regiaotecnico",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'regiaotecnico',datetime('now','localtime'));
                                         END;
 
 
@@ -49577,7 +49577,7 @@ CREATE TRIGGER CRMSYNC_DELETE_regimetributario AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"regimetributario",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'regimetributario',datetime('now','localtime'));
                                         END;
 
 
@@ -49645,7 +49645,7 @@ CREATE TRIGGER CRMSYNC_DELETE_registrante AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"registrante",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'registrante',datetime('now','localtime'));
                                         END;
 
 
@@ -49711,7 +49711,7 @@ CREATE TRIGGER CRMSYNC_DELETE_registranteareaatuacao AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"registranteareaatuacao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'registranteareaatuacao',datetime('now','localtime'));
                                         END;
 
 
@@ -49779,7 +49779,7 @@ CREATE TRIGGER CRMSYNC_DELETE_registrantemarca AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"registrantemarca",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'registrantemarca',datetime('now','localtime'));
                                         END;
 
 
@@ -49848,7 +49848,7 @@ CREATE TRIGGER CRMSYNC_DELETE_regra AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"regra",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'regra',datetime('now','localtime'));
                                         END;
 
 
@@ -49915,7 +49915,7 @@ CREATE TRIGGER CRMSYNC_DELETE_regraaprovacaomarketing AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"regraaprovacaomarketing",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'regraaprovacaomarketing',datetime('now','localtime'));
                                         END;
 
 
@@ -49980,7 +49980,7 @@ CREATE TRIGGER CRMSYNC_DELETE_regraaprovacaomarketingetapa AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"regraaprovacaomarketingetapa",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'regraaprovacaomarketingetapa',datetime('now','localtime'));
                                         END;
 
 
@@ -50045,7 +50045,7 @@ CREATE TRIGGER CRMSYNC_DELETE_regraaprovacaomarketingetapaemail AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"regraaprovacaomarketingetapaemail",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'regraaprovacaomarketingetapaemail',datetime('now','localtime'));
                                         END;
 
 
@@ -50111,7 +50111,7 @@ CREATE TRIGGER CRMSYNC_DELETE_regraaprovacaomarketingetapapapelprocesso AFTER DE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"regraaprovacaomarketingetapapapelprocesso",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'regraaprovacaomarketingetapapapelprocesso',datetime('now','localtime'));
                                         END;
 
 
@@ -50180,7 +50180,7 @@ CREATE TRIGGER CRMSYNC_DELETE_regradesconto AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"regradesconto",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'regradesconto',datetime('now','localtime'));
                                         END;
 
 
@@ -50258,7 +50258,7 @@ CREATE TRIGGER CRMSYNC_DELETE_regradescontoregras AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"regradescontoregras",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'regradescontoregras',datetime('now','localtime'));
                                         END;
 
 
@@ -50339,7 +50339,7 @@ CREATE TRIGGER CRMSYNC_DELETE_regraetapa AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"regraetapa",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'regraetapa',datetime('now','localtime'));
                                         END;
 
 
@@ -50404,7 +50404,7 @@ CREATE TRIGGER CRMSYNC_DELETE_regraetapaemailacompanhamento AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"regraetapaemailacompanhamento",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'regraetapaemailacompanhamento',datetime('now','localtime'));
                                         END;
 
 
@@ -50471,7 +50471,7 @@ CREATE TRIGGER CRMSYNC_DELETE_regraetapafaixaclassedeproduto AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"regraetapafaixaclassedeproduto",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'regraetapafaixaclassedeproduto',datetime('now','localtime'));
                                         END;
 
 
@@ -50537,7 +50537,7 @@ CREATE TRIGGER CRMSYNC_DELETE_regraetapafaixacondicao AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"regraetapafaixacondicao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'regraetapafaixacondicao',datetime('now','localtime'));
                                         END;
 
 
@@ -50602,7 +50602,7 @@ CREATE TRIGGER CRMSYNC_DELETE_regraetapafaixatipocondicao AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"regraetapafaixatipocondicao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'regraetapafaixatipocondicao',datetime('now','localtime'));
                                         END;
 
 
@@ -50667,7 +50667,7 @@ CREATE TRIGGER CRMSYNC_DELETE_regraetapafaixatipoparceiro AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"regraetapafaixatipoparceiro",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'regraetapafaixatipoparceiro',datetime('now','localtime'));
                                         END;
 
 
@@ -50732,7 +50732,7 @@ CREATE TRIGGER CRMSYNC_DELETE_regraetapamodalidadefaixa AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"regraetapamodalidadefaixa",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'regraetapamodalidadefaixa',datetime('now','localtime'));
                                         END;
 
 
@@ -50800,7 +50800,7 @@ CREATE TRIGGER CRMSYNC_DELETE_regraetapapapelprocesso AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"regraetapapapelprocesso",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'regraetapapapelprocesso',datetime('now','localtime'));
                                         END;
 
 
@@ -50866,7 +50866,7 @@ CREATE TRIGGER CRMSYNC_DELETE_regraetapatiponegociacao AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"regraetapatiponegociacao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'regraetapatiponegociacao',datetime('now','localtime'));
                                         END;
 
 
@@ -50970,7 +50970,7 @@ CREATE TRIGGER CRMSYNC_DELETE_resumofinanceiro AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"resumofinanceiro",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'resumofinanceiro',datetime('now','localtime'));
                                         END;
 
 
@@ -51035,7 +51035,7 @@ CREATE TRIGGER CRMSYNC_DELETE_resumotitulosatrasados AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"resumotitulosatrasados",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'resumotitulosatrasados',datetime('now','localtime'));
                                         END;
 
 
@@ -51111,7 +51111,7 @@ CREATE TRIGGER CRMSYNC_DELETE_safra AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"safra",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'safra',datetime('now','localtime'));
                                         END;
 
 
@@ -51178,7 +51178,7 @@ CREATE TRIGGER CRMSYNC_DELETE_safralancamentopotencialcliente AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"safralancamentopotencialcliente",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'safralancamentopotencialcliente',datetime('now','localtime'));
                                         END;
 
 
@@ -51243,7 +51243,7 @@ CREATE TRIGGER CRMSYNC_DELETE_saidadeinsumoaplicado AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"saidadeinsumoaplicado",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'saidadeinsumoaplicado',datetime('now','localtime'));
                                         END;
 
 
@@ -51322,7 +51322,7 @@ CREATE TRIGGER CRMSYNC_DELETE_sazonalidadeproduto AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"sazonalidadeproduto",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'sazonalidadeproduto',datetime('now','localtime'));
                                         END;
 
 
@@ -51395,7 +51395,7 @@ CREATE TRIGGER CRMSYNC_DELETE_segmentacao2 AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"segmentacao2",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'segmentacao2',datetime('now','localtime'));
                                         END;
 
 
@@ -51463,7 +51463,7 @@ CREATE TRIGGER CRMSYNC_DELETE_segmentacaoquestionarioparceiro AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"segmentacaoquestionarioparceiro",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'segmentacaoquestionarioparceiro',datetime('now','localtime'));
                                         END;
 
 
@@ -51528,7 +51528,7 @@ CREATE TRIGGER CRMSYNC_DELETE_segmentocondicaogeralvenda AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"segmentocondicaogeralvenda",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'segmentocondicaogeralvenda',datetime('now','localtime'));
                                         END;
 
 
@@ -51595,7 +51595,7 @@ CREATE TRIGGER CRMSYNC_DELETE_serviceemail AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"serviceemail",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'serviceemail',datetime('now','localtime'));
                                         END;
 
 
@@ -51660,7 +51660,7 @@ CREATE TRIGGER CRMSYNC_DELETE_serviceemailanexo AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"serviceemailanexo",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'serviceemailanexo',datetime('now','localtime'));
                                         END;
 
 
@@ -51756,7 +51756,7 @@ CREATE TRIGGER CRMSYNC_DELETE_servico AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"servico",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'servico',datetime('now','localtime'));
                                         END;
 
 
@@ -51834,7 +51834,7 @@ CREATE TRIGGER CRMSYNC_DELETE_servicoatendimento AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"servicoatendimento",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'servicoatendimento',datetime('now','localtime'));
                                         END;
 
 
@@ -51909,7 +51909,7 @@ CREATE TRIGGER CRMSYNC_DELETE_servicoatendimentoimagem AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"servicoatendimentoimagem",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'servicoatendimentoimagem',datetime('now','localtime'));
                                         END;
 
 
@@ -51977,7 +51977,7 @@ CREATE TRIGGER CRMSYNC_DELETE_servicoproduto AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"servicoproduto",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'servicoproduto',datetime('now','localtime'));
                                         END;
 
 
@@ -52044,7 +52044,7 @@ CREATE TRIGGER CRMSYNC_DELETE_servicotipoparceiro AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"servicotipoparceiro",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'servicotipoparceiro',datetime('now','localtime'));
                                         END;
 
 
@@ -52110,7 +52110,7 @@ CREATE TRIGGER CRMSYNC_DELETE_silo AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"silo",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'silo',datetime('now','localtime'));
                                         END;
 
 
@@ -52176,7 +52176,7 @@ CREATE TRIGGER CRMSYNC_DELETE_sistemaproducao AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"sistemaproducao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'sistemaproducao',datetime('now','localtime'));
                                         END;
 
 
@@ -52243,7 +52243,7 @@ CREATE TRIGGER CRMSYNC_DELETE_situacaobem AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"situacaobem",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'situacaobem',datetime('now','localtime'));
                                         END;
 
 
@@ -52308,7 +52308,7 @@ CREATE TRIGGER CRMSYNC_DELETE_solicitacao AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"solicitacao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'solicitacao',datetime('now','localtime'));
                                         END;
 
 
@@ -52378,7 +52378,7 @@ CREATE TRIGGER CRMSYNC_DELETE_solicitacaoanalise AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"solicitacaoanalise",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'solicitacaoanalise',datetime('now','localtime'));
                                         END;
 
 
@@ -52456,7 +52456,7 @@ CREATE TRIGGER CRMSYNC_DELETE_solicitacaodevisita AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"solicitacaodevisita",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'solicitacaodevisita',datetime('now','localtime'));
                                         END;
 
 
@@ -52525,7 +52525,7 @@ CREATE TRIGGER CRMSYNC_DELETE_solicitacaodireitoesquecimento AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"solicitacaodireitoesquecimento",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'solicitacaodireitoesquecimento',datetime('now','localtime'));
                                         END;
 
 
@@ -52595,7 +52595,7 @@ CREATE TRIGGER CRMSYNC_DELETE_solicitacaofeedback AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"solicitacaofeedback",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'solicitacaofeedback',datetime('now','localtime'));
                                         END;
 
 
@@ -52667,7 +52667,7 @@ CREATE TRIGGER CRMSYNC_DELETE_solicitacaonota AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"solicitacaonota",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'solicitacaonota',datetime('now','localtime'));
                                         END;
 
 
@@ -52737,7 +52737,7 @@ CREATE TRIGGER CRMSYNC_DELETE_solicitacaoreembolso AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"solicitacaoreembolso",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'solicitacaoreembolso',datetime('now','localtime'));
                                         END;
 
 
@@ -52804,7 +52804,7 @@ CREATE TRIGGER CRMSYNC_DELETE_solicitacaoreembolsobloqueio AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"solicitacaoreembolsobloqueio",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'solicitacaoreembolsobloqueio',datetime('now','localtime'));
                                         END;
 
 
@@ -52869,7 +52869,7 @@ CREATE TRIGGER CRMSYNC_DELETE_solicitacaoreembolsobloqueioetapa AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"solicitacaoreembolsobloqueioetapa",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'solicitacaoreembolsobloqueioetapa',datetime('now','localtime'));
                                         END;
 
 
@@ -52934,7 +52934,7 @@ CREATE TRIGGER CRMSYNC_DELETE_solicitacaoreembolsobloqueioetapaaprovacao AFTER D
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"solicitacaoreembolsobloqueioetapaaprovacao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'solicitacaoreembolsobloqueioetapaaprovacao',datetime('now','localtime'));
                                         END;
 
 
@@ -53004,7 +53004,7 @@ CREATE TRIGGER CRMSYNC_DELETE_solicitacaoreembolsodespesas AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"solicitacaoreembolsodespesas",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'solicitacaoreembolsodespesas',datetime('now','localtime'));
                                         END;
 
 
@@ -53070,7 +53070,7 @@ CREATE TRIGGER CRMSYNC_DELETE_solicitacaoreembolsodespesasanexo AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"solicitacaoreembolsodespesasanexo",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'solicitacaoreembolsodespesasanexo',datetime('now','localtime'));
                                         END;
 
 
@@ -53135,7 +53135,7 @@ CREATE TRIGGER CRMSYNC_DELETE_solicitacaoreembolsogeral AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"solicitacaoreembolsogeral",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'solicitacaoreembolsogeral',datetime('now','localtime'));
                                         END;
 
 
@@ -53203,7 +53203,7 @@ CREATE TRIGGER CRMSYNC_DELETE_solicitacaoreembolsopalestrantes AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"solicitacaoreembolsopalestrantes",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'solicitacaoreembolsopalestrantes',datetime('now','localtime'));
                                         END;
 
 
@@ -53269,7 +53269,7 @@ CREATE TRIGGER CRMSYNC_DELETE_solicitacaoreembolsoprodutos AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"solicitacaoreembolsoprodutos",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'solicitacaoreembolsoprodutos',datetime('now','localtime'));
                                         END;
 
 
@@ -53338,7 +53338,7 @@ CREATE TRIGGER CRMSYNC_DELETE_solicitacaostatus AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"solicitacaostatus",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'solicitacaostatus',datetime('now','localtime'));
                                         END;
 
 
@@ -53404,7 +53404,7 @@ CREATE TRIGGER CRMSYNC_DELETE_ssproduto AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"ssproduto",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'ssproduto',datetime('now','localtime'));
                                         END;
 
 
@@ -53473,7 +53473,7 @@ CREATE TRIGGER CRMSYNC_DELETE_ssservico AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"ssservico",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'ssservico',datetime('now','localtime'));
                                         END;
 
 
@@ -53538,7 +53538,7 @@ CREATE TRIGGER CRMSYNC_DELETE_ssservicoimagem AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"ssservicoimagem",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'ssservicoimagem',datetime('now','localtime'));
                                         END;
 
 
@@ -53605,7 +53605,7 @@ CREATE TRIGGER CRMSYNC_DELETE_ssservicolancamento AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"ssservicolancamento",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'ssservicolancamento',datetime('now','localtime'));
                                         END;
 
 
@@ -53691,7 +53691,7 @@ CREATE TRIGGER CRMSYNC_DELETE_sssolicitacao AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"sssolicitacao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'sssolicitacao',datetime('now','localtime'));
                                         END;
 
 
@@ -53758,7 +53758,7 @@ CREATE TRIGGER CRMSYNC_DELETE_stand AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"stand",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'stand',datetime('now','localtime'));
                                         END;
 
 
@@ -53825,7 +53825,7 @@ CREATE TRIGGER CRMSYNC_DELETE_statuscotacao AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"statuscotacao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'statuscotacao',datetime('now','localtime'));
                                         END;
 
 
@@ -53891,7 +53891,7 @@ CREATE TRIGGER CRMSYNC_DELETE_tabelacomissao AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"tabelacomissao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'tabelacomissao',datetime('now','localtime'));
                                         END;
 
 
@@ -53961,7 +53961,7 @@ CREATE TRIGGER CRMSYNC_DELETE_tabelacomissaofaixa AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"tabelacomissaofaixa",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'tabelacomissaofaixa',datetime('now','localtime'));
                                         END;
 
 
@@ -54035,7 +54035,7 @@ CREATE TRIGGER CRMSYNC_DELETE_tabelacomissaofaixaitem AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"tabelacomissaofaixaitem",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'tabelacomissaofaixaitem',datetime('now','localtime'));
                                         END;
 
 
@@ -54103,7 +54103,7 @@ CREATE TRIGGER CRMSYNC_DELETE_tabeladecambio AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"tabeladecambio",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'tabeladecambio',datetime('now','localtime'));
                                         END;
 
 
@@ -54168,7 +54168,7 @@ CREATE TRIGGER CRMSYNC_DELETE_tabeladecambiofilial AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"tabeladecambiofilial",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'tabeladecambiofilial',datetime('now','localtime'));
                                         END;
 
 
@@ -54235,7 +54235,7 @@ CREATE TRIGGER CRMSYNC_DELETE_tabeladecambioitem AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"tabeladecambioitem",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'tabeladecambioitem',datetime('now','localtime'));
                                         END;
 
 
@@ -54300,7 +54300,7 @@ CREATE TRIGGER CRMSYNC_DELETE_tabeladecambiotipodenegociacao AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"tabeladecambiotipodenegociacao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'tabeladecambiotipodenegociacao',datetime('now','localtime'));
                                         END;
 
 
@@ -54371,7 +54371,7 @@ CREATE TRIGGER CRMSYNC_DELETE_tabeladepreco AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"tabeladepreco",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'tabeladepreco',datetime('now','localtime'));
                                         END;
 
 
@@ -54439,7 +54439,7 @@ CREATE TRIGGER CRMSYNC_DELETE_tabeladeprecoexcecaoclassedeproduto AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"tabeladeprecoexcecaoclassedeproduto",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'tabeladeprecoexcecaoclassedeproduto',datetime('now','localtime'));
                                         END;
 
 
@@ -54513,7 +54513,7 @@ CREATE TRIGGER CRMSYNC_DELETE_tabelaprecofrete AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"tabelaprecofrete",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'tabelaprecofrete',datetime('now','localtime'));
                                         END;
 
 
@@ -54578,7 +54578,7 @@ CREATE TRIGGER CRMSYNC_DELETE_tabelaprecofretefreteporclassedeproduto AFTER DELE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"tabelaprecofretefreteporclassedeproduto",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'tabelaprecofretefreteporclassedeproduto',datetime('now','localtime'));
                                         END;
 
 
@@ -54643,7 +54643,7 @@ CREATE TRIGGER CRMSYNC_DELETE_tabelaprecofretefreteporproduto AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"tabelaprecofretefreteporproduto",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'tabelaprecofretefreteporproduto',datetime('now','localtime'));
                                         END;
 
 
@@ -54713,7 +54713,7 @@ CREATE TRIGGER CRMSYNC_DELETE_talhaofisico AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"talhaofisico",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'talhaofisico',datetime('now','localtime'));
                                         END;
 
 
@@ -54785,7 +54785,7 @@ CREATE TRIGGER CRMSYNC_DELETE_talhaofisicocroquiponto AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"talhaofisicocroquiponto",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'talhaofisicocroquiponto',datetime('now','localtime'));
                                         END;
 
 
@@ -54849,7 +54849,7 @@ CREATE TRIGGER CRMSYNC_DELETE_tecnicoagronomo AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"tecnicoagronomo",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'tecnicoagronomo',datetime('now','localtime'));
                                         END;
 
 
@@ -54915,7 +54915,7 @@ CREATE TRIGGER CRMSYNC_DELETE_testeunitariocategoriaparametro AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"testeunitariocategoriaparametro",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'testeunitariocategoriaparametro',datetime('now','localtime'));
                                         END;
 
 
@@ -54985,7 +54985,7 @@ CREATE TRIGGER CRMSYNC_DELETE_testeunitarioparametro AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"testeunitarioparametro",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'testeunitarioparametro',datetime('now','localtime'));
                                         END;
 
 
@@ -55051,7 +55051,7 @@ CREATE TRIGGER CRMSYNC_DELETE_timedefutebol AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"timedefutebol",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'timedefutebol',datetime('now','localtime'));
                                         END;
 
 
@@ -55117,7 +55117,7 @@ CREATE TRIGGER CRMSYNC_DELETE_tipoanimal AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"tipoanimal",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'tipoanimal',datetime('now','localtime'));
                                         END;
 
 
@@ -55184,7 +55184,7 @@ CREATE TRIGGER CRMSYNC_DELETE_tipobempatrimonial AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"tipobempatrimonial",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'tipobempatrimonial',datetime('now','localtime'));
                                         END;
 
 
@@ -55250,7 +55250,7 @@ CREATE TRIGGER CRMSYNC_DELETE_tipobloqueiopedidovenda AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"tipobloqueiopedidovenda",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'tipobloqueiopedidovenda',datetime('now','localtime'));
                                         END;
 
 
@@ -55323,7 +55323,7 @@ CREATE TRIGGER CRMSYNC_DELETE_tipodeatendimento AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"tipodeatendimento",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'tipodeatendimento',datetime('now','localtime'));
                                         END;
 
 
@@ -55387,7 +55387,7 @@ CREATE TRIGGER CRMSYNC_DELETE_tipodeatendimentojustificativaspostodetrabalho AFT
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"tipodeatendimentojustificativaspostodetrabalho",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'tipodeatendimentojustificativaspostodetrabalho',datetime('now','localtime'));
                                         END;
 
 
@@ -55456,7 +55456,7 @@ CREATE TRIGGER CRMSYNC_DELETE_tipodejustificativa AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"tipodejustificativa",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'tipodejustificativa',datetime('now','localtime'));
                                         END;
 
 
@@ -55523,7 +55523,7 @@ CREATE TRIGGER CRMSYNC_DELETE_tipodeocorrencia AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"tipodeocorrencia",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'tipodeocorrencia',datetime('now','localtime'));
                                         END;
 
 
@@ -55589,7 +55589,7 @@ CREATE TRIGGER CRMSYNC_DELETE_tipodeordem AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"tipodeordem",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'tipodeordem',datetime('now','localtime'));
                                         END;
 
 
@@ -55654,7 +55654,7 @@ CREATE TRIGGER CRMSYNC_DELETE_tipodepagamento AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"tipodepagamento",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'tipodepagamento',datetime('now','localtime'));
                                         END;
 
 
@@ -55721,7 +55721,7 @@ CREATE TRIGGER CRMSYNC_DELETE_tipodeplantio AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"tipodeplantio",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'tipodeplantio',datetime('now','localtime'));
                                         END;
 
 
@@ -55786,7 +55786,7 @@ CREATE TRIGGER CRMSYNC_DELETE_tipodeprofissional AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"tipodeprofissional",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'tipodeprofissional',datetime('now','localtime'));
                                         END;
 
 
@@ -55852,7 +55852,7 @@ CREATE TRIGGER CRMSYNC_DELETE_tipodevenda AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"tipodevenda",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'tipodevenda',datetime('now','localtime'));
                                         END;
 
 
@@ -55921,7 +55921,7 @@ CREATE TRIGGER CRMSYNC_DELETE_tipodocumentocobranca AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"tipodocumentocobranca",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'tipodocumentocobranca',datetime('now','localtime'));
                                         END;
 
 
@@ -55986,7 +55986,7 @@ CREATE TRIGGER CRMSYNC_DELETE_tipodocumentocobrancaconfiguradortiponegociacao AF
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"tipodocumentocobrancaconfiguradortiponegociacao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'tipodocumentocobrancaconfiguradortiponegociacao',datetime('now','localtime'));
                                         END;
 
 
@@ -56051,7 +56051,7 @@ CREATE TRIGGER CRMSYNC_DELETE_tipoferiado AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"tipoferiado",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'tipoferiado',datetime('now','localtime'));
                                         END;
 
 
@@ -56116,7 +56116,7 @@ CREATE TRIGGER CRMSYNC_DELETE_tipofornecedor AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"tipofornecedor",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'tipofornecedor',datetime('now','localtime'));
                                         END;
 
 
@@ -56183,7 +56183,7 @@ CREATE TRIGGER CRMSYNC_DELETE_tipogrupodecompra AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"tipogrupodecompra",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'tipogrupodecompra',datetime('now','localtime'));
                                         END;
 
 
@@ -56249,7 +56249,7 @@ CREATE TRIGGER CRMSYNC_DELETE_tipoindeferimentocredito AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"tipoindeferimentocredito",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'tipoindeferimentocredito',datetime('now','localtime'));
                                         END;
 
 
@@ -56314,7 +56314,7 @@ CREATE TRIGGER CRMSYNC_DELETE_tipoinsatisfacao AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"tipoinsatisfacao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'tipoinsatisfacao',datetime('now','localtime'));
                                         END;
 
 
@@ -56386,7 +56386,7 @@ CREATE TRIGGER CRMSYNC_DELETE_tiponegociacao AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"tiponegociacao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'tiponegociacao',datetime('now','localtime'));
                                         END;
 
 
@@ -56451,7 +56451,7 @@ CREATE TRIGGER CRMSYNC_DELETE_tipooperacao AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"tipooperacao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'tipooperacao',datetime('now','localtime'));
                                         END;
 
 
@@ -56518,7 +56518,7 @@ CREATE TRIGGER CRMSYNC_DELETE_tipoorigemclienteoportunidade AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"tipoorigemclienteoportunidade",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'tipoorigemclienteoportunidade',datetime('now','localtime'));
                                         END;
 
 
@@ -56588,7 +56588,7 @@ CREATE TRIGGER CRMSYNC_DELETE_tipoparceiro AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"tipoparceiro",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'tipoparceiro',datetime('now','localtime'));
                                         END;
 
 
@@ -56655,7 +56655,7 @@ CREATE TRIGGER CRMSYNC_DELETE_tiporestricaolocalparceiro AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"tiporestricaolocalparceiro",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'tiporestricaolocalparceiro',datetime('now','localtime'));
                                         END;
 
 
@@ -56719,7 +56719,7 @@ CREATE TRIGGER CRMSYNC_DELETE_tiposdeatendimentopostodetrabalho AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"tiposdeatendimentopostodetrabalho",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'tiposdeatendimentopostodetrabalho',datetime('now','localtime'));
                                         END;
 
 
@@ -56789,7 +56789,7 @@ CREATE TRIGGER CRMSYNC_DELETE_tiposdeevento AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"tiposdeevento",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'tiposdeevento',datetime('now','localtime'));
                                         END;
 
 
@@ -56859,7 +56859,7 @@ CREATE TRIGGER CRMSYNC_DELETE_tiposdesolicitacaodeservico AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"tiposdesolicitacaodeservico",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'tiposdesolicitacaodeservico',datetime('now','localtime'));
                                         END;
 
 
@@ -56938,7 +56938,7 @@ CREATE TRIGGER CRMSYNC_DELETE_tiposolicitacao AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"tiposolicitacao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'tiposolicitacao',datetime('now','localtime'));
                                         END;
 
 
@@ -57005,7 +57005,7 @@ CREATE TRIGGER CRMSYNC_DELETE_tiposolicitacaoseguidor AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"tiposolicitacaoseguidor",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'tiposolicitacaoseguidor',datetime('now','localtime'));
                                         END;
 
 
@@ -57077,7 +57077,7 @@ CREATE TRIGGER CRMSYNC_DELETE_tipoveiculo AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"tipoveiculo",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'tipoveiculo',datetime('now','localtime'));
                                         END;
 
 
@@ -57151,7 +57151,7 @@ CREATE TRIGGER CRMSYNC_DELETE_titulo AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"titulo",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'titulo',datetime('now','localtime'));
                                         END;
 
 
@@ -57221,7 +57221,7 @@ CREATE TRIGGER CRMSYNC_DELETE_unidadedemedida AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"unidadedemedida",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'unidadedemedida',datetime('now','localtime'));
                                         END;
 
 
@@ -57296,7 +57296,7 @@ CREATE TRIGGER CRMSYNC_DELETE_unidadefederativa AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"unidadefederativa",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'unidadefederativa',datetime('now','localtime'));
                                         END;
 
 
@@ -57397,7 +57397,7 @@ CREATE TRIGGER CRMSYNC_DELETE_usuario AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"usuario",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'usuario',datetime('now','localtime'));
                                         END;
 
 
@@ -57464,7 +57464,7 @@ CREATE TRIGGER CRMSYNC_DELETE_usuarioareadenegocio AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"usuarioareadenegocio",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'usuarioareadenegocio',datetime('now','localtime'));
                                         END;
 
 
@@ -57532,7 +57532,7 @@ CREATE TRIGGER CRMSYNC_DELETE_usuariocentrodecusto AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"usuariocentrodecusto",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'usuariocentrodecusto',datetime('now','localtime'));
                                         END;
 
 
@@ -57596,7 +57596,7 @@ CREATE TRIGGER CRMSYNC_DELETE_usuariocontratado AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"usuariocontratado",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'usuariocontratado',datetime('now','localtime'));
                                         END;
 
 
@@ -57661,7 +57661,7 @@ CREATE TRIGGER CRMSYNC_DELETE_usuariocontratadolog AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"usuariocontratadolog",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'usuariocontratadolog',datetime('now','localtime'));
                                         END;
 
 
@@ -57726,7 +57726,7 @@ CREATE TRIGGER CRMSYNC_DELETE_usuariocontratadousuariocrm AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"usuariocontratadousuariocrm",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'usuariocontratadousuariocrm',datetime('now','localtime'));
                                         END;
 
 
@@ -57790,7 +57790,7 @@ CREATE TRIGGER CRMSYNC_DELETE_usuariocontratadousuariocrmlog AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"usuariocontratadousuariocrmlog",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'usuariocontratadousuariocrmlog',datetime('now','localtime'));
                                         END;
 
 
@@ -57858,7 +57858,7 @@ CREATE TRIGGER CRMSYNC_DELETE_usuariodespesa AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"usuariodespesa",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'usuariodespesa',datetime('now','localtime'));
                                         END;
 
 
@@ -57924,7 +57924,7 @@ CREATE TRIGGER CRMSYNC_DELETE_usuarioempresa AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"usuarioempresa",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'usuarioempresa',datetime('now','localtime'));
                                         END;
 
 
@@ -57994,7 +57994,7 @@ CREATE TRIGGER CRMSYNC_DELETE_usuariofilial AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"usuariofilial",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'usuariofilial',datetime('now','localtime'));
                                         END;
 
 
@@ -58059,7 +58059,7 @@ CREATE TRIGGER CRMSYNC_DELETE_usuariolicenciamentolog AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"usuariolicenciamentolog",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'usuariolicenciamentolog',datetime('now','localtime'));
                                         END;
 
 
@@ -58127,7 +58127,7 @@ CREATE TRIGGER CRMSYNC_DELETE_usuarioparceiro AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"usuarioparceiro",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'usuarioparceiro',datetime('now','localtime'));
                                         END;
 
 
@@ -58200,7 +58200,7 @@ CREATE TRIGGER CRMSYNC_DELETE_usuarioponto AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"usuarioponto",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'usuarioponto',datetime('now','localtime'));
                                         END;
 
 
@@ -58266,7 +58266,7 @@ CREATE TRIGGER CRMSYNC_DELETE_usuariopontoreal AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"usuariopontoreal",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'usuariopontoreal',datetime('now','localtime'));
                                         END;
 
 
@@ -58336,7 +58336,7 @@ CREATE TRIGGER CRMSYNC_DELETE_usuarioproduto AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"usuarioproduto",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'usuarioproduto',datetime('now','localtime'));
                                         END;
 
 
@@ -58404,7 +58404,7 @@ CREATE TRIGGER CRMSYNC_DELETE_usuarioregiao AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"usuarioregiao",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'usuarioregiao',datetime('now','localtime'));
                                         END;
 
 
@@ -58470,7 +58470,7 @@ CREATE TRIGGER CRMSYNC_DELETE_usuarioregistranteexcecoespedido AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"usuarioregistranteexcecoespedido",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'usuarioregistranteexcecoespedido',datetime('now','localtime'));
                                         END;
 
 
@@ -58536,7 +58536,7 @@ CREATE TRIGGER CRMSYNC_DELETE_usuarioregistranteexcecoestabela AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"usuarioregistranteexcecoestabela",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'usuarioregistranteexcecoestabela',datetime('now','localtime'));
                                         END;
 
 
@@ -58605,7 +58605,7 @@ CREATE TRIGGER CRMSYNC_DELETE_usuariotipodeviagem AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"usuariotipodeviagem",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'usuariotipodeviagem',datetime('now','localtime'));
                                         END;
 
 
@@ -58674,7 +58674,7 @@ CREATE TRIGGER CRMSYNC_DELETE_variedade AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"variedade",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'variedade',datetime('now','localtime'));
                                         END;
 
 
@@ -58741,7 +58741,7 @@ CREATE TRIGGER CRMSYNC_DELETE_veiculo AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"veiculo",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'veiculo',datetime('now','localtime'));
                                         END;
 
 
@@ -58805,7 +58805,7 @@ CREATE TRIGGER CRMSYNC_DELETE_vendedor AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"vendedor",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'vendedor',datetime('now','localtime'));
                                         END;
 
 
@@ -58869,7 +58869,7 @@ CREATE TRIGGER CRMSYNC_DELETE_vendedorfilial AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"vendedorfilial",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'vendedorfilial',datetime('now','localtime'));
                                         END;
 
 
@@ -58960,7 +58960,7 @@ CREATE TRIGGER CRMSYNC_DELETE_viagem AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"viagem",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'viagem',datetime('now','localtime'));
                                         END;
 
 
@@ -59042,7 +59042,7 @@ CREATE TRIGGER CRMSYNC_DELETE_vinculoimobiliario AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"vinculoimobiliario",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'vinculoimobiliario',datetime('now','localtime'));
                                         END;
 
 
@@ -59109,7 +59109,7 @@ CREATE TRIGGER CRMSYNC_DELETE_vinculolocalfilial AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"vinculolocalfilial",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'vinculolocalfilial',datetime('now','localtime'));
                                         END;
 
 
@@ -59209,7 +59209,7 @@ CREATE TRIGGER CRMSYNC_DELETE_vistoria AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"vistoria",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'vistoria',datetime('now','localtime'));
                                         END;
 
 
@@ -59276,7 +59276,7 @@ CREATE TRIGGER CRMSYNC_DELETE_vistoriafenoestoque AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"vistoriafenoestoque",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'vistoriafenoestoque',datetime('now','localtime'));
                                         END;
 
 
@@ -59343,7 +59343,7 @@ CREATE TRIGGER CRMSYNC_DELETE_vistoriaimagem AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"vistoriaimagem",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'vistoriaimagem',datetime('now','localtime'));
                                         END;
 
 
@@ -59410,7 +59410,7 @@ CREATE TRIGGER CRMSYNC_DELETE_vistoriapresecadoestoque AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"vistoriapresecadoestoque",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'vistoriapresecadoestoque',datetime('now','localtime'));
                                         END;
 
 
@@ -59477,7 +59477,7 @@ CREATE TRIGGER CRMSYNC_DELETE_vistoriaracaoestoque AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"vistoriaracaoestoque",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'vistoriaracaoestoque',datetime('now','localtime'));
                                         END;
 
 
@@ -59547,7 +59547,7 @@ CREATE TRIGGER CRMSYNC_DELETE_vistoriarebanholeiteiro AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"vistoriarebanholeiteiro",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'vistoriarebanholeiteiro',datetime('now','localtime'));
                                         END;
 
 
@@ -59616,7 +59616,7 @@ CREATE TRIGGER CRMSYNC_DELETE_vistoriasilagemestoque AFTER DELETE
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,"vistoriasilagemestoque",datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'vistoriasilagemestoque',datetime('now','localtime'));
                                         END;
 
 

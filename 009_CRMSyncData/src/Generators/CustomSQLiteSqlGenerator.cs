@@ -970,14 +970,15 @@ namespace CRMSync.Data.Generators
             DropTrigger(triggerName, builder);
 
             // Runs after the delete and records only rows that had a SYNCHRONIZATION_KEY. Rows
-            // never synced leave no trace, because the central system does not know them.
+            // never synced leave no trace, because the central system does not know them. The
+            // table name goes in as a string literal, as in the other two triggers.
             string trigger = $@"CREATE TRIGGER {triggerName} AFTER DELETE 
                                         ON {Dependencies.SqlGenerationHelper.DelimitIdentifier(tableName)} FOR EACH ROW
                                         WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,{Dependencies.SqlGenerationHelper.DelimitIdentifier(tableName).ToLower()},datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'{tableName.ToLower()}',datetime('now','localtime'));
                                         END;";
 
             builder.AppendLines(trigger).EndCommand();

@@ -9,6 +9,7 @@ using com.pelnedex.crm.arquitetura.repository.configuracao;
 using com.pelnedex.crm.arquitetura.repository.unidadefederativa;
 using com.pelnedex.crm.domain.unidadefederativa;
 using CRM_Mobile.Domain.com.pelnedex.cm.interfaces;
+using CRM_Mobile.Domain.com.pelnedex.cm.domain.cotacao;
 using SQLite;
 using Xunit;
 
@@ -40,6 +41,7 @@ namespace CRM.Tests
             MobileContext.Instance.databasePath = arquivo;
             ArquiteturaRepository.Instance.NextIdSmart = new NextIdSmart();
             CacheRepository._ICacheBO = new SemCache();
+            CRM_Mobile.Domain.Contexto.AssignNewInstance();
 
             AtualizacaoDB.AtualizaBancoDeDados(null, null);
 
@@ -51,6 +53,9 @@ namespace CRM.Tests
             cx.Execute("CREATE TABLE DCDATABASELOG (LOG BLOB, SYNCID NUMERIC, DBID NUMERIC)");
             cx.Execute("CREATE TABLE DCDATACHANGED (SYNCID NUMERIC, ID INTEGER, TABLENAME VARCHAR, COMMAND NUMERIC, XML BLOB)");
             cx.Execute("CREATE TABLE CIDADE (IDCIDADE INTEGER, DESCRICAO VARCHAR, IDUNIDADEFEDERATIVA INTEGER)");
+            cx.Execute("CREATE TABLE CONFIGURACOES (IDCONFIGURACAO INTEGER, CHAVE VARCHAR, VALOR VARCHAR, IDUSUARIO INTEGER)");
+            cx.Execute("CREATE TABLE PVMOEDA (IDPVMOEDA INTEGER, CODIGO INTEGER, DESCRICAO VARCHAR, SIMBOLO VARCHAR, SIMBOLOAGRUPAMENTO VARCHAR, SIMBOLODECIMAL VARCHAR, ATIVO INTEGER, IDUSUARIOCADASTRO INTEGER, DATAHORACADASTRO DATETIME, POSICAOPREFIXO VARCHAR)");
+            cx.Execute("INSERT INTO PVMOEDA (IDPVMOEDA, CODIGO, DESCRICAO, SIMBOLO, ATIVO) VALUES (1, 1, 'Real', 'R$', 1)");
             cx.Execute("INSERT INTO DCSYNCID (SYNCID) VALUES (0)");
             cx.Execute("INSERT INTO DCTABLENAME (IDTABLE, TABLENAME, PRIMARYKEY) VALUES (1, 'UNIDADEFEDERATIVA', 'IDUNIDADEFEDERATIVA')");
         }
@@ -151,7 +156,6 @@ namespace CRM.Tests
         public void DataVisibilityFilterFollowsTheMostOpenVisitSetting()
         {
             var cx = MobileConnection.connection;
-            cx.Execute("CREATE TABLE CONFIGURACOES (IDCONFIGURACAO INTEGER, CHAVE VARCHAR, VALOR VARCHAR, IDUSUARIO INTEGER)");
             MobileContext.Instance.setIdUsuario(7);
             var repo = ConfiguracaoRepository.Instance;
 
@@ -184,6 +188,7 @@ namespace CRM.Tests
             cx.Execute("CREATE TABLE REGIAO (IDREGIAO INTEGER, RESTRITO INTEGER)");
             cx.Execute("CREATE TABLE USUARIOREGIAO (IDREGIAO INTEGER, IDUSUARIO INTEGER, DATAINICIOVIGENCIA DATETIME, DATAFIMVIGENCIA DATETIME)");
             cx.Execute("CREATE TABLE REGIAOLOCAL (IDREGIAO INTEGER, IDLOCAL INTEGER, DATAINICIOVIGENCIA DATETIME, DATAFIMVIGENCIA DATETIME)");
+            cx.Execute("CREATE TABLE USUARIOFILIAL (IDFILIAL INTEGER, IDUSUARIO INTEGER, ENVIAUSUARIOS INTEGER, DATAINICIOVIGENCIA DATETIME, DATAFIMVIGENCIA DATETIME)");
             cx.Execute("INSERT INTO USUARIO (IDUSUARIO, DATAINICIOVIGENCIATECNICO) VALUES (7, '2020-01-01')");
             cx.Execute("INSERT INTO PARCEIRO VALUES (10, 12), (11, NULL), (12, NULL)");
             cx.Execute("INSERT INTO LOCAL VALUES (100, 10, 1, 1, 1, 0), (101, 11, 1, 1, 1, 0)");
@@ -192,6 +197,39 @@ namespace CRM.Tests
             var vistos = cx.QueryScalars<long>("SELECT P.IDPARCEIRO FROM PARCEIRO P WHERE " +
                 repo.GetFiltroSqlVisualizacaDeDados("VISUALIZACAODADOS_ATENDIMENTO", "P.IDUSUARIO", "P.IDPARCEIRO", "P.IDLOCAL") + " ORDER BY 1");
             Assert.Equal(new long[] { 10, 12 }, vistos);
+        }
+    
+        [Fact]
+        public void QuotationInstallmentsAreCheckedNumberedAndGetTheConditionsLastTerm()
+        {
+            var cx = MobileConnection.connection;
+            cx.Execute("CREATE TABLE COTACAO (IDCOTACAO INTEGER, DATACADASTRO DATETIME, IDCONDICAODEPAGAMENTO INTEGER)");
+            cx.Execute("CREATE TABLE CONDICAODEPAGAMENTO (IDCONDICAODEPAGAMENTO INTEGER, CALCULOCOMERCIALANTECIPACAO INTEGER)");
+            cx.Execute("CREATE TABLE PRAZOCONDICAODEPAGAMENTO (IDPRAZOCONDICAODEPAGAMENTO INTEGER, IDCONDICAODEPAGAMENTO INTEGER, PARCELA NUMERIC, DIASDEVENCIMENTO NUMERIC, DATAVENCIMENTO DATETIME)");
+            cx.Execute("CREATE TABLE COTACAOVENCIMENTO (IDCOTACAOVENCIMENTO INTEGER, PRAZO NUMERIC, DATA DATETIME, VALOR NUMERIC, VALORFINANCEIRO NUMERIC, VALORTOTAL NUMERIC, IDCOTACAO INTEGER, IDPRAZOCONDICAODEPAGAMENTO INTEGER)");
+            var cadastro = DateTime.Today.AddDays(-1);
+            cx.Execute("INSERT INTO COTACAO VALUES (1, ?, 5)", cadastro);
+            cx.Execute("INSERT INTO CONDICAODEPAGAMENTO VALUES (5, 0)");
+            cx.Execute("INSERT INTO PRAZOCONDICAODEPAGAMENTO VALUES (50, 5, 1, 30, NULL), (51, 5, 2, 60, NULL)");
+            Faixa(500, 500, 400, null, null);
+            var repo = com.pelnedex.crm.arquitetura.repository.cotacao.CotacaoVencimentoRepository.Instance;
+            RegraGeral.mensagensValidacao.Clear();
+
+            Assert.False(repo.Salvar(new CotacaoVencimento { Idcotacaovencimento = -1, Idcotacao = 1, Prazo = -1 }));
+            Assert.False(repo.Salvar(new CotacaoVencimento { Idcotacaovencimento = -1, Idcotacao = 1, Datavencimento = DateTime.Today.AddDays(-1) }));
+            Assert.Equal(2, RegraGeral.mensagensValidacao.Count);
+
+            Assert.True(repo.Salvar(new CotacaoVencimento { Idcotacaovencimento = -1, Idcotacao = 1, Prazo = 30, Datavencimento = DateTime.Today.AddDays(29), Valor = 100, Idprazocondicaodepagamento = 50 }));
+            Assert.True(repo.Salvar(new CotacaoVencimento { Idcotacaovencimento = -1, Idcotacao = 1, Datavencimento = DateTime.Today.AddDays(45), Valor = 50 }));
+
+            var parcelas = repo.GetVencimentos(1);
+            Assert.Equal(new[] { 1, 2 }, parcelas.Select(p => p.parcela).ToArray());
+            Assert.Equal(50, parcelas[0].Idprazocondicaodepagamento);
+            Assert.Equal(30m, parcelas[0].PrazoPCP);
+            // A linked installment keeps its own term; one without a term gets the last term of
+            // the payment condition, counted from the quotation date.
+            Assert.Equal(60m, parcelas[1].PrazoPCP);
+            Assert.Equal(cadastro.AddDays(60), parcelas[1].DataVencimentoPCP);
         }
     }
 }

@@ -6,7 +6,6 @@ namespace com.pelnedex.crm.domain.maquina
     /// <summary>
     /// Machine (MAQUINA) with, when read through a partner, the partner link columns of PARCEIROMAQUINA.
     /// </summary>
-    [Table("MAQUINA")]
     public class Maquina
     {
         [PrimaryKey, Column("IDMAQUINA")]

@@ -6,7 +6,6 @@ namespace com.pelnedex.crm.domain.maquinaimagem
     /// <summary>
     /// Picture of a machine.
     /// </summary>
-    [Table("MAQUINAIMAGEM")]
     public class MaquinaImagem
     {
         [PrimaryKey, Column("IDMAQUINAIMAGEM")]

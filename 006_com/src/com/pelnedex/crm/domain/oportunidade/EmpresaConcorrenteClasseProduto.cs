@@ -5,7 +5,6 @@ namespace com.pelnedex.crm.domain.oportunidade
     /// <summary>
     /// Product group and brand a competing company sells.
     /// </summary>
-    [Table("EMPRESACONCORRENTECLASSEPRODUTO")]
     public class EmpresaConcorrenteClasseProduto
     {
         [PrimaryKey, Column("IDEMPRESACONCORRENTECLASSEPRODUTO")]

@@ -8,7 +8,6 @@ namespace com.pelnedex.crm.domain.oportunidade
     /// product and pending service (the *OportunidadeProduto and *Servicoatendimento columns), which
     /// the repository folds into Produtos and ServicosAtendimento.
     /// </summary>
-    [Table("OPORTUNIDADE")]
     public class Oportunidade
     {
         [PrimaryKey, Column("IDOPORTUNIDADE")]

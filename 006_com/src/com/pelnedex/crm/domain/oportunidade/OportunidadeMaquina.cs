@@ -5,7 +5,6 @@ namespace com.pelnedex.crm.domain.oportunidade
     /// <summary>
     /// Machine the partner owns, noted on an opportunity.
     /// </summary>
-    [Table("OPORTUNIDADEMAQUINA")]
     public class OportunidadeMaquina
     {
         [PrimaryKey, Column("IDOPORTUNIDADEMAQUINA")]

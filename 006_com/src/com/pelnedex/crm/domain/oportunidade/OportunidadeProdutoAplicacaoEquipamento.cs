@@ -5,7 +5,6 @@ namespace com.pelnedex.crm.domain.oportunidade
     /// <summary>
     /// Equipment application chosen for a product of an opportunity.
     /// </summary>
-    [Table("OPORTUNIDADE_PRODUTO_APLICACAOEQUIPAMENTO")]
     public class OportunidadeProdutoAplicacaoEquipamento
     {
         [PrimaryKey, Column("IDOPORTUNIDADE_PRODUTO_APLICACAOEQUIPAMENTO")]

@@ -6,7 +6,6 @@ namespace com.pelnedex.crm.domain.oportunidade
     /// <summary>
     /// Activity (call, visit, ...) planned or done on an opportunity.
     /// </summary>
-    [Table("OPORTUNIDADE_ATIVIDADE")]
     public class Oportunidade_Atividade
     {
         [PrimaryKey, Column("IDOPORTUNIDADE_ATIVIDADE")]

@@ -6,7 +6,6 @@ namespace com.pelnedex.crm.domain.oportunidade
     /// <summary>
     /// Note written on an opportunity.
     /// </summary>
-    [Table("OPORTUNIDADE_NOTA")]
     public class Oportunidade_Nota
     {
         [PrimaryKey, Column("IDOPORTUNIDADE_NOTA")]

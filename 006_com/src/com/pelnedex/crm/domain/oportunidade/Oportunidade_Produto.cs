@@ -5,7 +5,6 @@ namespace com.pelnedex.crm.domain.oportunidade
     /// <summary>
     /// Product offered on an opportunity, with quantity and price.
     /// </summary>
-    [Table("OPORTUNIDADE_PRODUTO")]
     public class Oportunidade_Produto
     {
         [PrimaryKey, Column("IDOPORTUNIDADE_PRODUTO")]

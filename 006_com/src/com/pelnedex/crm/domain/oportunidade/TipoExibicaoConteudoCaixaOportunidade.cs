@@ -5,7 +5,6 @@ namespace com.pelnedex.crm.domain.oportunidade
     /// <summary>
     /// Which field the opportunity card shows in its title and two lines.
     /// </summary>
-    [Table("TIPOEXIBICAOCONTEUDOCAIXAOPORTUNIDADE")]
     public class TipoExibicaoConteudoCaixaOportunidade
     {
         [PrimaryKey, Column("IDTIPOEXIBICAOCONTEUDOCAIXAOPORTUNIDADE")]

@@ -5,7 +5,6 @@ namespace com.pelnedex.crm.domain.oportunidade
     /// <summary>
     /// Colour and icon of an opportunity card by its future and done activities.
     /// </summary>
-    [Table("TIPOFORMATACAOCAIXAOPORTUNIDADE")]
     public class TipoFormatacaoCaixaOportunidade
     {
         [PrimaryKey, Column("IDTIPOFORMATACAOCAIXAOPORTUNIDADE")]

@@ -6,7 +6,6 @@ namespace com.pelnedex.crm.domain.recomendacao
     /// <summary>
     /// Product recommendation made on a visit for a field, crop season and variety.
     /// </summary>
-    [Table("RECOMENDACAO")]
     public class Recomendacao
     {
         [PrimaryKey, Column("IDRECOMENDACAO")]

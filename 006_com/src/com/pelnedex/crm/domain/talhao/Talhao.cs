@@ -6,7 +6,6 @@ namespace com.pelnedex.crm.domain.talhao
     /// <summary>
     /// Field (TALHAO) of a property, with the crop planned on it when read for a season.
     /// </summary>
-    [Table("TALHAO")]
     public class Talhao
     {
         [PrimaryKey, Column("IDTALHAO")]

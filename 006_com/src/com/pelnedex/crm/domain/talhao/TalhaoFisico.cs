@@ -5,7 +5,6 @@ namespace com.pelnedex.crm.domain.talhao
     /// <summary>
     /// Physical field of a property (its surveyed shape), with the area already taken by plantings.
     /// </summary>
-    [Table("TALHAOFISICO")]
     public class TalhaoFisico
     {
         [PrimaryKey, Column("IDTALHAOFISICO")]

@@ -5,7 +5,6 @@ namespace com.pelnedex.crm.domain.tipopavimentacao
     /// <summary>
     /// Stretch of a trip by kind of road, with the kilometres and the value of the km table.
     /// </summary>
-    [Table("TIPODEPAVIMENTACAO")]
     public class TipoPavimentacao
     {
         [PrimaryKey, Column("IDTIPODEPAVIMENTACAO")]

@@ -6,7 +6,6 @@ namespace com.pelnedex.crm.domain.titulo
     /// Overdue receivables of a partner for the financial summary, by group: description, count and
     /// value of each of the five groups.
     /// </summary>
-    [Table("TITULO")]
     public class Titulo
     {
         [Column("IDPARCEIRO")]

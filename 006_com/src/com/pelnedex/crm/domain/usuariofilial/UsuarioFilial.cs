@@ -6,7 +6,6 @@ namespace com.pelnedex.crm.domain.usuariofilial
     /// <summary>
     /// Branch a user works for, with the period of the link.
     /// </summary>
-    [Table("USUARIOFILIAL")]
     public class UsuarioFilial
     {
         [PrimaryKey, Column("IDUSUARIOFILIAL")]

@@ -5,7 +5,6 @@ namespace com.pelnedex.crm.domain.usuariolocal
     /// <summary>
     /// Expense limit of a user for one kind of expense: per expense and per month.
     /// </summary>
-    [Table("USUARIODESPESA")]
     public class UsuarioDespesa
     {
         [Column("IDUSUARIO")]

@@ -6,7 +6,6 @@ namespace com.pelnedex.crm.domain.vendedor
     /// <summary>
     /// The logged-in user as salesperson: what the order screens allow and the fixed payment terms.
     /// </summary>
-    [Table("VENDEDOR")]
     public class Vendedor
     {
         [PrimaryKey, Column("IDUSUARIO")]

@@ -7,7 +7,6 @@ namespace com.pelnedex.crm.domain.viagem
     /// Trip of a user: departure and arrival (date, km, position), vehicle and the approval flags of
     /// a trip request.
     /// </summary>
-    [Table("VIAGEM")]
     public class Viagem
     {
         [PrimaryKey, Column("IDVIAGEM")]

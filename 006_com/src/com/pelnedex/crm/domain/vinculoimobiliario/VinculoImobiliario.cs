@@ -6,7 +6,6 @@ namespace com.pelnedex.crm.domain.vinculoimobiliario
     /// <summary>
     /// Tie of a partner to a property (ownership, lease), with the areas and structures declared for it.
     /// </summary>
-    [Table("VINCULOIMOBILIARIO")]
     public class VinculoImobiliario
     {
         [PrimaryKey, Column("IDVINCULOIMOBILIARIO")]

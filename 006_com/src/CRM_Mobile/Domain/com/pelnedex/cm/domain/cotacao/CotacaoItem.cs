@@ -6,7 +6,6 @@ namespace CRM_Mobile.Domain.com.pelnedex.cm.domain.cotacao
     /// <summary>
     /// Item of a quotation: product or formula, delivery, prices, discount, freight and status.
     /// </summary>
-    [Table("COTACAOITEM")]
     public class CotacaoItem
     {
         [PrimaryKey, Column("IDCOTACAOITEM")]

@@ -7,7 +7,6 @@ namespace CRM_Mobile.Domain.com.pelnedex.cm.domain.cotacao
     /// Installment of a quotation: value, due date and term; PrazoPCP and DataVencimentoPCP come from
     /// the payment condition's term, parcela is the installment number.
     /// </summary>
-    [Table("COTACAOVENCIMENTO")]
     public class CotacaoVencimento
     {
         [PrimaryKey, Column("IDCOTACAOVENCIMENTO")]

@@ -9,7 +9,7 @@ namespace CRM_Mobile.Data.com.pelnedex.arquitetura.repository.rebanholeiteiro
     /// <summary>
     /// Classe de repositorio de dados da tabela 'REBANHOLEITEIROPOTENCIAL'
     /// </summary>
-    public class RebanhoLeiteiroPotencialRepository : global::com.pelnedex.crm.arquitetura.repository.Repository, global::com.pelnedex.crm.contracts.IRepository<RebanhoLeiteiroPotencial>
+    public partial class RebanhoLeiteiroPotencialRepository : global::com.pelnedex.crm.arquitetura.repository.Repository, global::com.pelnedex.crm.contracts.IRepository<RebanhoLeiteiroPotencial>
     {
         /// <summary>
         /// Created on first access and then reused, so every caller shares this one repository.

@@ -10,6 +10,8 @@ using com.pelnedex.crm.arquitetura.repository.unidadefederativa;
 using com.pelnedex.crm.domain.unidadefederativa;
 using CRM_Mobile.Domain.com.pelnedex.cm.interfaces;
 using CRM_Mobile.Domain.com.pelnedex.cm.domain.cotacao;
+using CRM_Mobile.Data.com.pelnedex.arquitetura.regras.rebanholeiteiro;
+using CRM_Mobile.Domain.com.pelnedex.cm.domain.rebanholeiteiro;
 using SQLite;
 using Xunit;
 
@@ -230,6 +232,26 @@ namespace CRM.Tests
             // the payment condition, counted from the quotation date.
             Assert.Equal(60m, parcelas[1].PrazoPCP);
             Assert.Equal(cadastro.AddDays(60), parcelas[1].DataVencimentoPCP);
+        }
+    
+        [Fact]
+        public void HerdPotentialSaveReportsAFailedWrite()
+        {
+            MobileConnection.connection.Execute("CREATE TABLE REBANHOLEITEIROPOTENCIAL (IDREBANHOLEITEIROPOTENCIAL INTEGER, IDREBANHOLEITEIRO INTEGER, IDNIVELTECNOLOGICO INTEGER, POTENCIAL NUMERIC, POTENCIALTOTAL NUMERIC, UTILIZAINSEMINACAOARTIFICIAL INTEGER)");
+            Faixa(500, 500, 400, null, null);
+
+            var potencial = new RebanhoLeiteiroPotencial { idrebanholeiteiro = 3, idniveltecnologico = 1, potencial = 20, potencialtotal = 200 };
+            Assert.Equal(Tuple.Create(true, (string)null), RegraRebanhoLeiteiroPotencial.SalvarOuAtualizar(potencial));
+            Assert.Equal(500, potencial.idrebanholeiteiropotencial);
+
+            potencial.potencial = 25;
+            Assert.True(RegraRebanhoLeiteiroPotencial.SalvarOuAtualizar(potencial).Item1);
+            Assert.Equal(25m, RegraRebanhoLeiteiroPotencial.BuscarPorIDRebanhoLeiteiro(3).potencial);
+
+            // An update that finds no row is reported, not taken for a save.
+            var resultado = RegraRebanhoLeiteiroPotencial.SalvarOuAtualizar(new RebanhoLeiteiroPotencial { idrebanholeiteiropotencial = 999, idrebanholeiteiro = 3 });
+            Assert.False(resultado.Item1);
+            Assert.Equal("Não foi possível salvar o Rebanho Leiteiro Potencial!", resultado.Item2);
         }
     }
 }

@@ -1,7 +1,9 @@
 namespace com.pelnedex.crm.utils
 {
     /// <summary>
-    /// A point of a map drawing (field sketch, property outline) in decimal degrees.
+    /// A point of a map drawing (field sketch, property outline) in decimal degrees. A polygon's
+    /// points carry whether they start a new ring (PontoInicio), the value that names the area
+    /// they belong to and the kind of drawing.
     /// </summary>
     public class LatLngMaps
     {
@@ -11,8 +13,22 @@ namespace com.pelnedex.crm.utils
             this.longitude = longitude;
         }
 
+        public LatLngMaps(double latitude, double longitude, bool pontoInicio, string valor, string tipo)
+            : this(latitude, longitude)
+        {
+            this.PontoInicio = pontoInicio;
+            this.Valor = valor;
+            this.Tipo = tipo;
+        }
+
         public double latitude { get; set; }
 
         public double longitude { get; set; }
+
+        public bool PontoInicio { get; set; }
+
+        public string Valor { get; set; }
+
+        public string Tipo { get; set; }
     }
 }

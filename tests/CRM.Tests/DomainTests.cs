@@ -12,6 +12,9 @@ using CRM_Mobile.Domain.com.pelnedex.cm.interfaces;
 using CRM_Mobile.Domain.com.pelnedex.cm.domain.cotacao;
 using CRM_Mobile.Data.com.pelnedex.arquitetura.regras.rebanholeiteiro;
 using CRM_Mobile.Domain.com.pelnedex.cm.domain.rebanholeiteiro;
+using com.pelnedex.crm.arquitetura.regras.obra;
+using com.pelnedex.crm.arquitetura.repository.obra;
+using com.pelnedex.crm.domain.obracroqui;
 using SQLite;
 using Xunit;
 
@@ -252,6 +255,29 @@ namespace CRM.Tests
             var resultado = RegraRebanhoLeiteiroPotencial.SalvarOuAtualizar(new RebanhoLeiteiroPotencial { idrebanholeiteiropotencial = 999, idrebanholeiteiro = 3 });
             Assert.False(resultado.Item1);
             Assert.Equal("Não foi possível salvar o Rebanho Leiteiro Potencial!", resultado.Item2);
+        }
+    
+        [Fact]
+        public void WorkSketchPointsAreStoredWithDotsAndSplitIntoPolygonsAtEachStart()
+        {
+            MobileConnection.connection.Execute("CREATE TABLE OBRACROQUIPONTO (IDOBRACROQUIPONTO INTEGER, IDOBRA INTEGER, LATITUDE VARCHAR, LONGITUDE VARCHAR, ALTITUDE VARCHAR, DESCRICAO VARCHAR, ORDEM NUMERIC, DATACADASTRO DATETIME, PONTOINICIO INTEGER, ZINDEX NUMERIC, TIPO VARCHAR, AREA NUMERIC, ALQUEIRE NUMERIC, NOMEAREA VARCHAR)");
+            Faixa(500, 500, 400, null, null);
+
+            var inicios = new[] { true, false, false, true, false };
+            for (int i = 0; i < inicios.Length; i++)
+                Assert.True(RegraObraCroqui.SalvarObraCroqui(new ObraCroquiPonto { idObra = 9, nomeArea = "A1", ordem = i, pontoInicio = inicios[i], latitude = "-25," + i, longitude = "-49,5" }));
+
+            var pontos = ObraCroquiPontoRepository.Instance.GetObraCroquiPontosPorNomeArea(9, "A1").Result;
+            Assert.Equal(new[] { "-25.0", "-25.1", "-25.2", "-25.3", "-25.4" }, pontos.Select(p => p.latitude).ToArray());
+
+            var poligonos = RegraObraCroqui.ProcessaPontosCroqui(pontos);
+            Assert.Equal(new[] { 3, 2 }, poligonos.Select(p => p.Count).ToArray());
+            Assert.Equal(-25.3, poligonos[1][0].latitude, 6);
+
+            // With a single start point all points form one polygon.
+            pontos[3].pontoInicio = false;
+            Assert.Single(RegraObraCroqui.ProcessaPontosCroqui(pontos));
+            Assert.Null(RegraObraCroqui.ProcessaPontosCroqui(new System.Collections.Generic.List<ObraCroquiPonto>()));
         }
     }
 }

@@ -78,10 +78,10 @@ namespace com.pelnedex.arquitetura.repository.consultacargaentregue
         {
             string descLocalPorUsuario = KeyValueAttribute.GetFirst("Descricao", DCEnums.Procedures.SP_LOCALPORUSUARIO).GetValue<string>();
 
-            string filtroSql = KeyValueAttribute.GetFirst("FILTRO", DCEnums.Procedures.LocalPorUsuarioFiltro).GetValue<string>();
+            string filtroSql = KeyValueAttribute.GetFirst("FILTRO", DCEnums.Procedures.SP_PARCEIROPORUSUARIO).GetValue<string>();
             filtroSql = filtroSql.Replace("@SP_LOCALPORUSUARIO", descLocalPorUsuario);
 
-            string corpoSql = KeyValueAttribute.GetFirst("CORPO_SP", DCEnums.Procedures.LocalPorUsuarioFiltro).GetValue<string>();
+            string corpoSql = KeyValueAttribute.GetFirst("CORPO_SP", DCEnums.Procedures.SP_PARCEIROPORUSUARIO).GetValue<string>();
             corpoSql = corpoSql.Replace("@FILTRO", filtroSql);
 
             string filtroTRR = string.Empty;

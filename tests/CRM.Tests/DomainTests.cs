@@ -9,6 +9,12 @@ using com.pelnedex.crm.arquitetura.repository.configuracao;
 using com.pelnedex.crm.arquitetura.repository.unidadefederativa;
 using com.pelnedex.crm.domain.unidadefederativa;
 using CRM_Mobile.Domain.com.pelnedex.cm.interfaces;
+using CRM_Mobile.Domain.com.pelnedex.cm.domain.cotacao;
+using CRM_Mobile.Data.com.pelnedex.arquitetura.regras.rebanholeiteiro;
+using CRM_Mobile.Domain.com.pelnedex.cm.domain.rebanholeiteiro;
+using com.pelnedex.crm.arquitetura.regras.obra;
+using com.pelnedex.crm.arquitetura.repository.obra;
+using com.pelnedex.crm.domain.obracroqui;
 using SQLite;
 using Xunit;
 
@@ -40,6 +46,7 @@ namespace CRM.Tests
             MobileContext.Instance.databasePath = arquivo;
             ArquiteturaRepository.Instance.NextIdSmart = new NextIdSmart();
             CacheRepository._ICacheBO = new SemCache();
+            CRM_Mobile.Domain.Contexto.AssignNewInstance();
 
             AtualizacaoDB.AtualizaBancoDeDados(null, null);
 
@@ -51,6 +58,9 @@ namespace CRM.Tests
             cx.Execute("CREATE TABLE DCDATABASELOG (LOG BLOB, SYNCID NUMERIC, DBID NUMERIC)");
             cx.Execute("CREATE TABLE DCDATACHANGED (SYNCID NUMERIC, ID INTEGER, TABLENAME VARCHAR, COMMAND NUMERIC, XML BLOB)");
             cx.Execute("CREATE TABLE CIDADE (IDCIDADE INTEGER, DESCRICAO VARCHAR, IDUNIDADEFEDERATIVA INTEGER)");
+            cx.Execute("CREATE TABLE CONFIGURACOES (IDCONFIGURACAO INTEGER, CHAVE VARCHAR, VALOR VARCHAR, IDUSUARIO INTEGER)");
+            cx.Execute("CREATE TABLE PVMOEDA (IDPVMOEDA INTEGER, CODIGO INTEGER, DESCRICAO VARCHAR, SIMBOLO VARCHAR, SIMBOLOAGRUPAMENTO VARCHAR, SIMBOLODECIMAL VARCHAR, ATIVO INTEGER, IDUSUARIOCADASTRO INTEGER, DATAHORACADASTRO DATETIME, POSICAOPREFIXO VARCHAR)");
+            cx.Execute("INSERT INTO PVMOEDA (IDPVMOEDA, CODIGO, DESCRICAO, SIMBOLO, ATIVO) VALUES (1, 1, 'Real', 'R$', 1)");
             cx.Execute("INSERT INTO DCSYNCID (SYNCID) VALUES (0)");
             cx.Execute("INSERT INTO DCTABLENAME (IDTABLE, TABLENAME, PRIMARYKEY) VALUES (1, 'UNIDADEFEDERATIVA', 'IDUNIDADEFEDERATIVA')");
         }
@@ -151,7 +161,6 @@ namespace CRM.Tests
         public void DataVisibilityFilterFollowsTheMostOpenVisitSetting()
         {
             var cx = MobileConnection.connection;
-            cx.Execute("CREATE TABLE CONFIGURACOES (IDCONFIGURACAO INTEGER, CHAVE VARCHAR, VALOR VARCHAR, IDUSUARIO INTEGER)");
             MobileContext.Instance.setIdUsuario(7);
             var repo = ConfiguracaoRepository.Instance;
 
@@ -184,6 +193,7 @@ namespace CRM.Tests
             cx.Execute("CREATE TABLE REGIAO (IDREGIAO INTEGER, RESTRITO INTEGER)");
             cx.Execute("CREATE TABLE USUARIOREGIAO (IDREGIAO INTEGER, IDUSUARIO INTEGER, DATAINICIOVIGENCIA DATETIME, DATAFIMVIGENCIA DATETIME)");
             cx.Execute("CREATE TABLE REGIAOLOCAL (IDREGIAO INTEGER, IDLOCAL INTEGER, DATAINICIOVIGENCIA DATETIME, DATAFIMVIGENCIA DATETIME)");
+            cx.Execute("CREATE TABLE USUARIOFILIAL (IDFILIAL INTEGER, IDUSUARIO INTEGER, ENVIAUSUARIOS INTEGER, DATAINICIOVIGENCIA DATETIME, DATAFIMVIGENCIA DATETIME)");
             cx.Execute("INSERT INTO USUARIO (IDUSUARIO, DATAINICIOVIGENCIATECNICO) VALUES (7, '2020-01-01')");
             cx.Execute("INSERT INTO PARCEIRO VALUES (10, 12), (11, NULL), (12, NULL)");
             cx.Execute("INSERT INTO LOCAL VALUES (100, 10, 1, 1, 1, 0), (101, 11, 1, 1, 1, 0)");
@@ -192,6 +202,82 @@ namespace CRM.Tests
             var vistos = cx.QueryScalars<long>("SELECT P.IDPARCEIRO FROM PARCEIRO P WHERE " +
                 repo.GetFiltroSqlVisualizacaDeDados("VISUALIZACAODADOS_ATENDIMENTO", "P.IDUSUARIO", "P.IDPARCEIRO", "P.IDLOCAL") + " ORDER BY 1");
             Assert.Equal(new long[] { 10, 12 }, vistos);
+        }
+    
+        [Fact]
+        public void QuotationInstallmentsAreCheckedNumberedAndGetTheConditionsLastTerm()
+        {
+            var cx = MobileConnection.connection;
+            cx.Execute("CREATE TABLE COTACAO (IDCOTACAO INTEGER, DATACADASTRO DATETIME, IDCONDICAODEPAGAMENTO INTEGER)");
+            cx.Execute("CREATE TABLE CONDICAODEPAGAMENTO (IDCONDICAODEPAGAMENTO INTEGER, CALCULOCOMERCIALANTECIPACAO INTEGER)");
+            cx.Execute("CREATE TABLE PRAZOCONDICAODEPAGAMENTO (IDPRAZOCONDICAODEPAGAMENTO INTEGER, IDCONDICAODEPAGAMENTO INTEGER, PARCELA NUMERIC, DIASDEVENCIMENTO NUMERIC, DATAVENCIMENTO DATETIME)");
+            cx.Execute("CREATE TABLE COTACAOVENCIMENTO (IDCOTACAOVENCIMENTO INTEGER, PRAZO NUMERIC, DATA DATETIME, VALOR NUMERIC, VALORFINANCEIRO NUMERIC, VALORTOTAL NUMERIC, IDCOTACAO INTEGER, IDPRAZOCONDICAODEPAGAMENTO INTEGER)");
+            var cadastro = DateTime.Today.AddDays(-1);
+            cx.Execute("INSERT INTO COTACAO VALUES (1, ?, 5)", cadastro);
+            cx.Execute("INSERT INTO CONDICAODEPAGAMENTO VALUES (5, 0)");
+            cx.Execute("INSERT INTO PRAZOCONDICAODEPAGAMENTO VALUES (50, 5, 1, 30, NULL), (51, 5, 2, 60, NULL)");
+            Faixa(500, 500, 400, null, null);
+            var repo = com.pelnedex.crm.arquitetura.repository.cotacao.CotacaoVencimentoRepository.Instance;
+            RegraGeral.mensagensValidacao.Clear();
+
+            Assert.False(repo.Salvar(new CotacaoVencimento { Idcotacaovencimento = -1, Idcotacao = 1, Prazo = -1 }));
+            Assert.False(repo.Salvar(new CotacaoVencimento { Idcotacaovencimento = -1, Idcotacao = 1, Datavencimento = DateTime.Today.AddDays(-1) }));
+            Assert.Equal(2, RegraGeral.mensagensValidacao.Count);
+
+            Assert.True(repo.Salvar(new CotacaoVencimento { Idcotacaovencimento = -1, Idcotacao = 1, Prazo = 30, Datavencimento = DateTime.Today.AddDays(29), Valor = 100, Idprazocondicaodepagamento = 50 }));
+            Assert.True(repo.Salvar(new CotacaoVencimento { Idcotacaovencimento = -1, Idcotacao = 1, Datavencimento = DateTime.Today.AddDays(45), Valor = 50 }));
+
+            var parcelas = repo.GetVencimentos(1);
+            Assert.Equal(new[] { 1, 2 }, parcelas.Select(p => p.parcela).ToArray());
+            Assert.Equal(50, parcelas[0].Idprazocondicaodepagamento);
+            Assert.Equal(30m, parcelas[0].PrazoPCP);
+            // A linked installment keeps its own term; one without a term gets the last term of
+            // the payment condition, counted from the quotation date.
+            Assert.Equal(60m, parcelas[1].PrazoPCP);
+            Assert.Equal(cadastro.AddDays(60), parcelas[1].DataVencimentoPCP);
+        }
+    
+        [Fact]
+        public void HerdPotentialSaveReportsAFailedWrite()
+        {
+            MobileConnection.connection.Execute("CREATE TABLE REBANHOLEITEIROPOTENCIAL (IDREBANHOLEITEIROPOTENCIAL INTEGER, IDREBANHOLEITEIRO INTEGER, IDNIVELTECNOLOGICO INTEGER, POTENCIAL NUMERIC, POTENCIALTOTAL NUMERIC, UTILIZAINSEMINACAOARTIFICIAL INTEGER)");
+            Faixa(500, 500, 400, null, null);
+
+            var potencial = new RebanhoLeiteiroPotencial { idrebanholeiteiro = 3, idniveltecnologico = 1, potencial = 20, potencialtotal = 200 };
+            Assert.Equal(Tuple.Create(true, (string)null), RegraRebanhoLeiteiroPotencial.SalvarOuAtualizar(potencial));
+            Assert.Equal(500, potencial.idrebanholeiteiropotencial);
+
+            potencial.potencial = 25;
+            Assert.True(RegraRebanhoLeiteiroPotencial.SalvarOuAtualizar(potencial).Item1);
+            Assert.Equal(25m, RegraRebanhoLeiteiroPotencial.BuscarPorIDRebanhoLeiteiro(3).potencial);
+
+            // An update that finds no row is reported, not taken for a save.
+            var resultado = RegraRebanhoLeiteiroPotencial.SalvarOuAtualizar(new RebanhoLeiteiroPotencial { idrebanholeiteiropotencial = 999, idrebanholeiteiro = 3 });
+            Assert.False(resultado.Item1);
+            Assert.Equal("Não foi possível salvar o Rebanho Leiteiro Potencial!", resultado.Item2);
+        }
+    
+        [Fact]
+        public void WorkSketchPointsAreStoredWithDotsAndSplitIntoPolygonsAtEachStart()
+        {
+            MobileConnection.connection.Execute("CREATE TABLE OBRACROQUIPONTO (IDOBRACROQUIPONTO INTEGER, IDOBRA INTEGER, LATITUDE VARCHAR, LONGITUDE VARCHAR, ALTITUDE VARCHAR, DESCRICAO VARCHAR, ORDEM NUMERIC, DATACADASTRO DATETIME, PONTOINICIO INTEGER, ZINDEX NUMERIC, TIPO VARCHAR, AREA NUMERIC, ALQUEIRE NUMERIC, NOMEAREA VARCHAR)");
+            Faixa(500, 500, 400, null, null);
+
+            var inicios = new[] { true, false, false, true, false };
+            for (int i = 0; i < inicios.Length; i++)
+                Assert.True(RegraObraCroqui.SalvarObraCroqui(new ObraCroquiPonto { idObra = 9, nomeArea = "A1", ordem = i, pontoInicio = inicios[i], latitude = "-25," + i, longitude = "-49,5" }));
+
+            var pontos = ObraCroquiPontoRepository.Instance.GetObraCroquiPontosPorNomeArea(9, "A1").Result;
+            Assert.Equal(new[] { "-25.0", "-25.1", "-25.2", "-25.3", "-25.4" }, pontos.Select(p => p.latitude).ToArray());
+
+            var poligonos = RegraObraCroqui.ProcessaPontosCroqui(pontos);
+            Assert.Equal(new[] { 3, 2 }, poligonos.Select(p => p.Count).ToArray());
+            Assert.Equal(-25.3, poligonos[1][0].latitude, 6);
+
+            // With a single start point all points form one polygon.
+            pontos[3].pontoInicio = false;
+            Assert.Single(RegraObraCroqui.ProcessaPontosCroqui(pontos));
+            Assert.Null(RegraObraCroqui.ProcessaPontosCroqui(new System.Collections.Generic.List<ObraCroquiPonto>()));
         }
     }
 }

@@ -1,0 +1,113 @@
+using CRM.Entidades.entidades;
+
+namespace CRM.Regras.regras
+{
+    /// <summary>
+    /// Price arithmetic of an order item: percentages are of the reference price (the table
+    /// price, or the unit price when no table is used).
+    /// </summary>
+    public partial class PVPedidoItemBO
+    {
+        /// <summary>
+        /// Discount as a percentage of the reference price; 0 when there is no reference price.
+        /// </summary>
+        public decimal? GetPercentualDesconto(decimal ValorDesconto, decimal PrecoReferencia)
+        {
+            return Percentual(ValorDesconto, PrecoReferencia);
+        }
+
+        /// <summary>
+        /// Discount value from its percentage of the reference price.
+        /// </summary>
+        public decimal? GetCalcularValorDesconto(decimal PercentualDesconto, decimal PrecoReferencia)
+        {
+            return PrecoReferencia * PercentualDesconto / 100m;
+        }
+
+        /// <summary>
+        /// Surcharge as a percentage of the reference price; 0 when there is no reference price.
+        /// </summary>
+        public decimal? GetPercentualAcrescimo(decimal? ValorAcrescimo, decimal PrecoReferencia)
+        {
+            return Percentual(ValorAcrescimo ?? 0m, PrecoReferencia);
+        }
+
+        /// <summary>
+        /// Surcharge value from its percentage of the reference price.
+        /// </summary>
+        public decimal? GetCalcularValorAcrescimo(decimal PercentualAcrescimo, decimal PrecoReferencia)
+        {
+            return PrecoReferencia * PercentualAcrescimo / 100m;
+        }
+
+        /// <summary>
+        /// Commercial discount given by a unit price below the table price (0 when it is not
+        /// below).
+        /// </summary>
+        public decimal? GetDescontoComercialValor(decimal PrecoTabela, decimal ValorUnitario)
+        {
+            return PrecoTabela > ValorUnitario ? PrecoTabela - ValorUnitario : 0m;
+        }
+
+        /// <summary>
+        /// Percentage by which the unit price falls below the reference price; null without a
+        /// reference price, 0 when the unit price is not below it.
+        /// </summary>
+        public decimal? GetDescontoComercialPercentual(decimal ValorUnitario, decimal PrecoReferencia)
+        {
+            if (PrecoReferencia <= 0m)
+                return null;
+            return ValorUnitario < PrecoReferencia ? (PrecoReferencia - ValorUnitario) / PrecoReferencia * 100m : 0m;
+        }
+
+        /// <summary>
+        /// Unit price after a surcharge, less the commercial discount passed along with it.
+        /// </summary>
+        public decimal? GetValorUnitarioAcrescimo(decimal? ValorBase, decimal? ValorAcrescimo, decimal? ValorDescontoComercial)
+        {
+            return (ValorBase ?? 0m) + (ValorAcrescimo ?? 0m) - (ValorDescontoComercial ?? 0m);
+        }
+
+        /// <summary>
+        /// Unit price after the commercial discount, plus the surcharge passed along with it.
+        /// </summary>
+        public decimal? GetValorUnitarioDescontoComercial(decimal? ValorBase, decimal? ValorDescontoComercial, decimal? ValorAcrescimo)
+        {
+            return (ValorBase ?? 0m) - (ValorDescontoComercial ?? 0m) + (ValorAcrescimo ?? 0m);
+        }
+
+        /// <summary>
+        /// Net unit price of an item sold without a price table: the typed unit price plus
+        /// surcharge less commercial discount.
+        /// </summary>
+        public decimal GetValorUnitarioLiquidoSemTabelaPreco(decimal ValorAcrescimo, decimal ValorUnitario, decimal? ValorDescontoComercial)
+        {
+            return ValorUnitario + ValorAcrescimo - (ValorDescontoComercial ?? 0m);
+        }
+
+        /// <summary>
+        /// Drops the item's delivery data (place, forecast date and detailed schedule) so it is
+        /// chosen again.
+        /// </summary>
+        public void LimparInformacoesEntrega(PVPedidoItem PVPedidoItem)
+        {
+            PVPedidoItem.IDLocalEntrega = null;
+            PVPedidoItem.LocalEntregaEntidade = null;
+            PVPedidoItem.DataPrevisaoEntrega = null;
+            PVPedidoItem.ListaPrevisaoEntregaDetalhada = null;
+        }
+
+        /// <summary>
+        /// Net total of the item: quantity times net unit price.
+        /// </summary>
+        public void RecalcularValorTotalItemLiquido(PVPedidoItem PVPedidoItem)
+        {
+            PVPedidoItem.ValorTotalLiquido = PVPedidoItem.Quantidade * PVPedidoItem.ValorUnitarioLiquido;
+        }
+
+        private static decimal Percentual(decimal Valor, decimal PrecoReferencia)
+        {
+            return PrecoReferencia == 0m ? 0m : Valor / PrecoReferencia * 100m;
+        }
+    }
+}

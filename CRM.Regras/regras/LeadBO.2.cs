@@ -1,0 +1,18 @@
+using CRM.Entidades.entidades;
+using CRM.Entidades.enums;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+
+namespace CRM.Regras.regras
+{
+    public partial class LeadBO
+    {
+        /// <summary>
+        /// The user's leads of the given registration type, with no place, stage or team filter.
+        /// </summary>
+        public Task<List<Lead>> GetLeadsAsync(TipocCadastroLeadEnum tipoCadastro, long? IdUsuario)
+        {
+            return LeadDAO.GetLeadsAsync(tipoCadastro, IdUsuario, null, null, null, null);
+        }
+    }
+}

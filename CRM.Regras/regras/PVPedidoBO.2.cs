@@ -3,6 +3,7 @@ using CRM.DAO.utils;
 using CRM.Entidades.entidades;
 using CRM.Regras.exception;
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 
@@ -91,6 +92,36 @@ namespace CRM.Regras.regras
             if (Origem == null)
                 throw new RegraNegocioException("Pedido de origem da substituição não encontrado.");
             return Origem.DataMovimento;
+        }
+
+        /// <summary>
+        /// Checks the order against the partner's credit limit: the order total (with freight)
+        /// plus the partner's other orders awaiting approval must fit in the available balance,
+        /// and the limit must not be past its due date. Returns the message to show, or null when
+        /// the order fits or the partner has no limit registered.
+        /// </summary>
+        public async Task<string> ValidaLimiteDeCreditoAsync(PVPedido PVPedido)
+        {
+            var Limite = await new ContainerPVPedidoLimiteDeCreditoDAO(PVPedidoDAO.TransactionDB, PVPedidoDAO.Controller)
+                .GetContainerPVPedidoLimiteDeCreditoParceiroAsync(PVPedido.IDParceiro);
+            if (Limite == null || Limite.IDLIMITECREDITO == null)
+                return null;
+
+            if (Limite.DATAVENCIMENTO != null && Limite.DATAVENCIMENTO.Value.Date < DateTime.Today)
+                return $"O limite de crédito do parceiro venceu em {Limite.DATAVENCIMENTO.Value:dd/MM/yyyy}.";
+
+            decimal Disponivel = ParseValor(Limite.VALORLIMITEDECREDITOSALDODISPONIVEL);
+            var Pendentes = await PVPedidoDAO.GetPVPedidoPorParceirosLimiteDeCreditoAsync(PVPedido.IDParceiro, PVPedido.IDPVPedido);
+            decimal Comprometido = (Pendentes?.Sum(p => p.ValorTotalComFrete ?? p.ValorTotal) ?? 0m)
+                                   + (PVPedido.ValorTotalComFrete ?? PVPedido.ValorTotal);
+            if (Comprometido > Disponivel)
+                return $"O pedido ultrapassa o limite de crédito do parceiro. Disponível: {Disponivel:N2}; comprometido com este pedido: {Comprometido:N2}.";
+            return null;
+        }
+
+        private static decimal ParseValor(string Valor)
+        {
+            return decimal.TryParse(Valor, NumberStyles.Number, CultureInfo.InvariantCulture, out decimal Resultado) ? Resultado : 0m;
         }
     }
 }

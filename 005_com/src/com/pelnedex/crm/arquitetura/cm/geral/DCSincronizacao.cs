@@ -6,7 +6,6 @@ using CRM_Mobile.Domain;
 using System.Text;
 using System.IO;
 using System.Threading.Tasks;
-using CRM_Mobile.Controller.Router;
 using com.pelnedex.crm.domain.item;
 using com.pelnedex.crm.domain.dcdatachanged;
 using com.pelnedex.crm.domain.resultado;
@@ -336,7 +335,7 @@ namespace com.pelnedex.crm.arquitetura.cm.geral
 				case "String":
 					return valor;
 				case "DateTime":
-					return Convert.ToDateTime (valor, MobileContext.Instance.BR_DateTimeFormat);
+					return Convert.ToDateTime (valor, MobileContext.Instance.get_BR_DateTimeFormat());
 				case "DBNull":
 					// DBNull and unknown type names both map to null.
 					return null;

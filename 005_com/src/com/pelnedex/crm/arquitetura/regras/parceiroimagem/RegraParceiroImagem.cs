@@ -1,9 +1,9 @@
+using PCLStorage;
 using System;
 using System.Threading.Tasks;
 using System.Collections.Generic;
 using System.Linq;
 
-using PCLStorage;
 
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.domain.parceiroimagem;

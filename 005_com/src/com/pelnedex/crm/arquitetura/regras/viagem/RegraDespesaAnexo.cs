@@ -1,3 +1,4 @@
+using PCLStorage;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.arquitetura.repository.configuracao;
 using com.pelnedex.crm.arquitetura.repository.dctablename;
@@ -6,7 +7,6 @@ using com.pelnedex.crm.domain.despesa;
 using com.pelnedex.crm.domain.despesaanexo;
 using com.pelnedex.crm.domain.despesaviagem;
 using com.pelnedex.crm.domain.viagem;
-using PCLStorage;
 using System;
 using System.IO;
 using System.Threading.Tasks;

@@ -6,14 +6,13 @@ using com.pelnedex.crm.contracts.acaocorretiva;
 using com.pelnedex.crm.domain.acaocorretiva;
 using com.pelnedex.crm.arquitetura.repository;
 using com.pelnedex.crm.utils.enuns;
-using com.pelnedex.crm.utils.enuns.Attributes;
+using static com.pelnedex.crm.utils.enuns.Attributes;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.arquitetura.repository.agenda;
 using com.pelnedex.crm.contracts;
 
 namespace com.pelnedex.crm.arquitetura.repository.acaocorretiva
 {
-    public class AcaoCorretivaRepository : Repository, IAcaoCorretivaRepository
+    public class AcaoCorretivaRepository : Repository<AcaoCorretiva>, IAcaoCorretivaRepository
     {
 
         #region IAcaoCorretivaRepository impl

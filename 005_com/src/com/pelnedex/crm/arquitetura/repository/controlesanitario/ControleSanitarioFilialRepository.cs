@@ -2,13 +2,12 @@ using System;
 using System.Collections.Generic;
 using com.pelnedex.crm.contracts;
 using com.pelnedex.crm.domain.controlesanitario;
-using com.pelnedex.crm.domain.cm.financeiro;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.utils.enuns;
 
 namespace com.pelnedex.crm.arquitetura.repository.controlesanitario
 {
-    public partial class ControleSanitarioFilialRepository : Repository, IRepository<ControleSanitarioFilial>
+    public partial class ControleSanitarioFilialRepository : Repository<ControleSanitarioFilial>, IRepository<ControleSanitarioFilial>
     {
         /// <summary>
         /// One shared instance, created on first use of Instance and reused for every later call.

@@ -3,15 +3,13 @@ using System.Collections.Generic;
 using System.Linq;
 using com.pelnedex.crm.contracts;
 using com.pelnedex.crm.domain.controlesanitario;
-using com.pelnedex.crm.domain.cm.financeiro;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.utils.enuns;
 using CRM_Mobile.Domain;
-using com.pelnedex.crm.domain.cm.agronomo;
 
 namespace com.pelnedex.crm.arquitetura.repository.controlesanitario
 {
-    public partial class ControleSanitarioRebanhoRepository : Repository, IRepository<ControleSanitarioRebanho>
+    public partial class ControleSanitarioRebanhoRepository : Repository<ControleSanitarioRebanho>, IRepository<ControleSanitarioRebanho>
     {
         /// <summary>
         /// One shared instance, created on first use of Instance and reused for every later call.

@@ -1,27 +1,13 @@
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.arquitetura.repository.configuracao;
-using com.pelnedex.crm.arquitetura.repository.fornecedorcondicaopagamento;
-using com.pelnedex.crm.arquitetura.repository.plano;
-using com.pelnedex.crm.contracts.manutencao;
 using com.pelnedex.crm.contracts.maquina;
-using com.pelnedex.crm.contracts.pvp;
-using com.pelnedex.crm.contracts.safrajuros;
 using com.pelnedex.crm.domain.classeproduto;
 using com.pelnedex.crm.domain.configuracao;
 using com.pelnedex.crm.domain.local;
 using com.pelnedex.crm.domain.maquina;
-using com.pelnedex.crm.domain.maquina.manutencao.novo;
 using com.pelnedex.crm.domain.planodeinsumo;
-using com.pelnedex.crm.domain.planodesafra;
-using com.pelnedex.crm.domain.producaopotencial;
 using com.pelnedex.crm.domain.produto;
-using com.pelnedex.crm.domain.pvpedido;
-using com.pelnedex.crm.domain.pvpedido.agua;
-using com.pelnedex.crm.domain.pvpedido.financeiro;
-using com.pelnedex.crm.domain.pvpedido.servico;
-using com.pelnedex.crm.domain.pvpedido.sobre;
 using com.pelnedex.crm.domain.safra;
-using com.pelnedex.crm.domain.safrajuros;
 using com.pelnedex.crm.domain.usuario;
 using System;
 using System.Collections.Generic;
@@ -35,7 +21,7 @@ namespace com.pelnedex.crm.arquitetura.repository.maquina
     /// and location, machines offered for sale, and the machinery potential estimated from crop
     /// areas.
     /// </summary>
-    public class MaquinaRepository : Repository, IMaquinaRepository
+    public class MaquinaRepository : Repository<Maquina>, IMaquinaRepository
     {
         private static MaquinaRepository _Instance;
         /// <summary>

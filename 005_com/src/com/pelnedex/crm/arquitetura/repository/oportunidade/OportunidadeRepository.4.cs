@@ -6,23 +6,19 @@ using com.pelnedex.crm.domain.oportunidade;
 using com.pelnedex.crm.domain.usuario;
 using com.pelnedex.crm.contracts.oportunidade;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.arquitetura.database;
 using com.pelnedex.crm.domain.parceiro;
 using com.pelnedex.crm.utils.enuns;
 using com.pelnedex.crm.arquitetura.repository.produto;
-using com.pelnedex.crm.arquitetura.repository.atividade;
 using com.pelnedex.crm.arquitetura.repository.parceiro;
-using com.pelnedex.crm.arquitetura.repository.integracao;
 using com.pelnedex.crm.arquitetura.seletores;
 using System.Threading.Tasks;
-using com.pelnedex.crm.helper.logging;
 using CRM_Mobile.Domain;
 using CRM_Mobile.Domain.com.pelnedex.cm.domain.oportunidade;
 using com.pelnedex.crm.domain.empresa;
 
 namespace com.pelnedex.crm.arquitetura.repository.oportunidade
 {
-    public partial class OportunidadeRepository : Repository, IOportunidadeRepository
+    public partial class OportunidadeRepository : Repository<Oportunidade>, IOportunidadeRepository
     {
 
         public bool SalvarProdutoOportunidade(Oportunidade_Produto produto, DCTipoOperacao operacao)

@@ -1,5 +1,3 @@
-using com.pelnedex.crm.arquitetura.controller.usuario;
-using com.pelnedex.crm.arquitetura.repository.geral;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.contracts;
 using com.pelnedex.crm.contracts.oportunidade;
@@ -14,7 +12,7 @@ using CRM_Mobile.Domain;
 
 namespace com.pelnedex.crm.arquitetura.repository.oportunidade
 {
-    public partial class OportunidadeRepository : Repository, IOportunidadeRepository
+    public partial class OportunidadeRepository : Repository<Oportunidade>, IOportunidadeRepository
     {
         #region Métodos
 

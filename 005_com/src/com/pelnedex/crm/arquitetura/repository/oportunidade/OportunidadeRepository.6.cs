@@ -5,47 +5,17 @@ using System.Linq;
 using CRM_Mobile.Domain;
 using CRM_Mobile.Domain.com.pelnedex.cm.domain.oportunidade;
 using com.pelnedex.crm.domain.agenda;
-using com.pelnedex.crm.domain.anotacao;
-using com.pelnedex.crm.domain.anotacao_tipo;
 using com.pelnedex.crm.domain.contato;
-using com.pelnedex.crm.domain.cyberlook;
-using com.pelnedex.crm.domain.propostarelatorio;
-using com.pelnedex.crm.domain.mensagemwap;
-using com.pelnedex.crm.domain.conta;
-using com.pelnedex.crm.domain.contacontato;
-using com.pelnedex.crm.domain.extensao.contato;
-using com.pelnedex.crm.domain.extensao.anotacao_tipo;
-using com.pelnedex.crm.domain.extensao.contadisponibilidadecii;
-using com.pelnedex.crm.domain.extensao.filtro.agenda;
-using com.pelnedex.crm.domain.extensao.oportunidade;
-using com.pelnedex.crm.domain.extensao.oportunidadeproduto;
-using com.pelnedex.crm.domain.extensao.outroscodigos;
-using com.pelnedex.crm.domain.extensao.parceiro;
-using com.pelnedex.crm.domain.extensao.revenda;
-using com.pelnedex.crm.domain.extensao.servicoqa;
 using com.pelnedex.crm.domain.oportunidade;
-using com.pelnedex.crm.domain.historicointegracao;
 using com.pelnedex.crm.domain.servicoatendimento;
-using com.pelnedex.crm.domain.extensao.servicoatendimento;
-using com.pelnedex.crm.domain.extensao.parametroeventoagendacrm;
 using com.pelnedex.crm.contracts.oportunidade;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.domain.oportunidadeanotacao;
-using com.pelnedex.crm.domain.oportunidadecontato;
-using com.pelnedex.crm.domain.oportunidadedadostecnicos;
-using com.pelnedex.crm.domain.oportunidade_anexo;
-using com.pelnedex.crm.domain.integracaoeventoagenda;
-using com.pelnedex.crm.domain.integracaoeventoagendaeventointegracao;
-using com.pelnedex.crm.arquitetura.repository.extensao.contato;
-using com.pelnedex.crm.arquitetura.repository.extensao.parceiro;
 using com.pelnedex.crm.arquitetura.repository.contato;
 using com.pelnedex.crm.arquitetura.seletores;
-using com.pelnedex.crm.arquitetura.repository.cyberlook;
-using com.pelnedex.crm.arquitetura.repository.mensagemwap;
 
 namespace com.pelnedex.crm.arquitetura.repository.oportunidade
 {
-    public partial class OportunidadeRepository : Repository, IOportunidadeRepository
+    public partial class OportunidadeRepository : Repository<Oportunidade>, IOportunidadeRepository
     {
         /// <summary>
         /// Identifica as propriedades que sofreram alteração na oportunidade e as grava na tabela de histórico.

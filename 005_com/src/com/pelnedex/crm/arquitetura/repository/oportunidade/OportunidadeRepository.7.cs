@@ -7,14 +7,13 @@ using com.pelnedex.crm.arquitetura.repository.funil;
 using com.pelnedex.crm.contracts.funil;
 using com.pelnedex.crm.contracts.oportunidade;
 using com.pelnedex.crm.domain.aplicacaoequipamento;
-using com.pelnedex.crm.domain.cliente;
 using com.pelnedex.crm.domain.oportunidade;
 using com.pelnedex.crm.domain.tipoorigemclienteoportunidade;
 using com.pelnedex.crm.utils.enuns;
 
 namespace com.pelnedex.crm.arquitetura.repository.oportunidade
 {
-    public partial class OportunidadeRepository : Repository, IOportunidadeRepository
+    public partial class OportunidadeRepository : Repository<Oportunidade>, IOportunidadeRepository
     {
         #region Histórico
 

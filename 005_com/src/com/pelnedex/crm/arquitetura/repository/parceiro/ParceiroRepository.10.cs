@@ -1,42 +1,22 @@
+using PCLStorage;
 using CRM_Mobile.Data.com.pelnedex.arquitetura.repository.filialregiao;
-using com.pelnedex.arquitetura.repository.filialregiao.table;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.arquitetura.model.filial;
 using com.pelnedex.crm.arquitetura.repository;
-using com.pelnedex.crm.arquitetura.repository.andamento;
-using com.pelnedex.crm.arquitetura.repository.ausencia;
 using com.pelnedex.crm.arquitetura.repository.contato;
-using com.pelnedex.crm.arquitetura.repository.endereco;
-using com.pelnedex.crm.arquitetura.repository.funcao;
 using com.pelnedex.crm.arquitetura.repository.funil;
 using com.pelnedex.crm.arquitetura.repository.idioma;
-using com.pelnedex.crm.arquitetura.repository.local;
-using com.pelnedex.crm.arquitetura.repository.midia;
-using com.pelnedex.crm.arquitetura.repository.operadora;
 using com.pelnedex.crm.arquitetura.repository.oportunidade;
-using com.pelnedex.crm.arquitetura.repository.oportunidadeunidadenegocio;
-using com.pelnedex.crm.arquitetura.repository.parceiro.extensao;
-using com.pelnedex.crm.arquitetura.repository.planoconta;
-using com.pelnedex.crm.arquitetura.repository.prioridade;
-using com.pelnedex.crm.arquitetura.repository.produtoservico;
-using com.pelnedex.crm.arquitetura.repository.telefone;
-using com.pelnedex.crm.arquitetura.repository.time;
 using com.pelnedex.crm.contracts.parceiro;
-using com.pelnedex.crm.domain.categoriafaixa;
 using com.pelnedex.crm.domain.contato;
-using com.pelnedex.crm.domain.endereco;
 using com.pelnedex.crm.domain.filial;
 using com.pelnedex.crm.domain.idioma;
 using com.pelnedex.crm.domain.local;
-using com.pelnedex.crm.domain.midia;
-using com.pelnedex.crm.domain.notificacao;
 using com.pelnedex.crm.domain.operadora;
 using com.pelnedex.crm.domain.parceiro;
 using com.pelnedex.crm.domain.time;
 using com.pelnedex.crm.domain.usuario;
 using com.pelnedex.crm.utils.enuns;
-using com.pelnedex.crm.utils.enuns.Attributes;
-using PCLStorage;
+using static com.pelnedex.crm.utils.enuns.Attributes;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -47,7 +27,7 @@ using Location = com.pelnedex.crm.domain.local.Local;
 
 namespace com.pelnedex.crm.arquitetura.repository.parceiro
 {
-    public partial class ParceiroRepository : Repository, IParceiroRepository
+    public partial class ParceiroRepository : Repository<Parceiro>, IParceiroRepository
     {
         #region Comandos
         /// <summary>

@@ -2,11 +2,10 @@ using System;
 using System.Collections.Generic;
 using com.pelnedex.crm.contracts.parceiro;
 using com.pelnedex.crm.domain.parceiro;
-using com.pelnedex.crm.domain.shared.util;
 
 namespace com.pelnedex.crm.arquitetura.repository.parceiro
 {
-    public partial class ParceiroRepository : Repository, IParceiroRepository
+    public partial class ParceiroRepository : Repository<Parceiro>, IParceiroRepository
     {
         /// <summary>
         /// Lists producers with registration items that are overdue or close to falling due, one

@@ -1,11 +1,9 @@
-using com.pelnedex.arquitetura.cm.geral;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.arquitetura.repository;
 using com.pelnedex.crm.contracts.parceiro;
 using com.pelnedex.crm.arquitetura.repository.segmentacao2;
 using com.pelnedex.crm.domain.categoriadocumento;
 using com.pelnedex.crm.domain.parceiro;
-using com.pelnedex.crm.domain.perfilpotencialeconomico;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -14,7 +12,7 @@ using CRM_Mobile.Data.com.pelnedex.arquitetura.repository.filialregiao;
 
 namespace com.pelnedex.crm.arquitetura.repository.parceiro
 {
-    public partial class ParceiroRepository : Repository, IParceiroRepository
+    public partial class ParceiroRepository : Repository<Parceiro>, IParceiroRepository
     {
         public List<Parceiro> findParceirosDoUsuario(long? idParceiro, int startRowIndex = 0, int maximumRows = 50, long? idCidade = null, bool ExibirLocal = false)
         {

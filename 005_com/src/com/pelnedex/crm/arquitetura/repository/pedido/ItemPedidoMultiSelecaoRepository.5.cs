@@ -4,43 +4,19 @@ using System.Threading.Tasks;
 using System.Linq;
 using System.Collections.Generic;
 using SQLite;
-using com.pelnedex.crm.util;
 using com.pelnedex.crm.domain.tabelapreco;
 using com.pelnedex.crm.domain.pedido;
 using com.pelnedex.crm.arquitetura.repository;
 using System.Data;
-using com.pelnedex.crm.domain.baserm;
-using com.pelnedex.crm.domain.cliente;
 using com.pelnedex.crm.domain.filial;
-using com.pelnedex.crm.domain.localfaturamento;
-using com.pelnedex.crm.domain.Pais;
-using com.pelnedex.crm.domain.praca;
-using com.pelnedex.crm.domain.segmento;
 using com.pelnedex.crm.domain.vendedor;
-using com.pelnedex.crm.domain.descontoprogressivo;
-using com.pelnedex.crm.domain.formuladesconto;
-using com.pelnedex.crm.domain.tabelaprecoempresa;
-using com.pelnedex.crm.domain.clientepraca;
-using com.pelnedex.crm.domain.clientesegmento;
-using com.pelnedex.crm.domain.descontoinstantaneo;
-using com.pelnedex.crm.domain.descontoprogressivocabecalho;
-using com.pelnedex.crm.domain.grupocondicaopagamento;
-using com.pelnedex.crm.domain.clientefilial;
-using com.pelnedex.crm.domain.regracondicaopagamento;
 using com.pelnedex.crm.domain.condicaopagamento;
-using com.pelnedex.crm.domain.promocao;
 using com.pelnedex.crm.domain.itemtabelapreco;
-using com.pelnedex.crm.domain.mensageminformativa;
-using com.pelnedex.crm.domain.ivaempresa;
-using Microsoft.AppCenter.Crashes;
-using com.pelnedex.crm.domain.vendedor.visitacliente;
 using com.pelnedex.crm.domain.estoque;
-using com.pelnedex.crm.domain.perfil;
-using com.pelnedex.crm.domain.Portador;
 
 namespace com.pelnedex.crm.arquitetura.repository.pedido
 {
-	public class ItemPedidoMultiSelecaoRepository : Repository
+	public partial class ItemPedidoMultiSelecaoRepository : Repository
 	{
 		/// <summary>
 		/// Returns the distinct payment terms offered for the non-deleted multi-selection items,

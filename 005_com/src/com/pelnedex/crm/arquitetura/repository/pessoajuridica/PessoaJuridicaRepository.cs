@@ -1,5 +1,4 @@
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.arquitetura.cm.log;
 using com.pelnedex.crm.contracts;
 using com.pelnedex.crm.contracts.pessoajuridica;
 using com.pelnedex.crm.domain.pessoajuridica;
@@ -15,7 +14,7 @@ namespace com.pelnedex.crm.arquitetura.repository.pessoajuridica
     /// Repository for company customer records in PESSOAJURIDICA, looked up by IDPESSOAJURIDICA,
     /// which callers pass as the partner id.
     /// </summary>
-    public class PessoaJuridicaRepository : Repository, IPessoaJuridicaRepository, IRepository<PessoaJuridica>
+    public class PessoaJuridicaRepository : Repository<PessoaJuridica>, IPessoaJuridicaRepository, IRepository<PessoaJuridica>
     {
         #region Singleton
 

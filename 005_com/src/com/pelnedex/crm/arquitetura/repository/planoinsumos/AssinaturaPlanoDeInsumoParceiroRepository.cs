@@ -3,16 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using com.pelnedex.crm.contracts;
 using com.pelnedex.crm.contracts.atendimento;
-using com.pelnedex.crm.arquitetura.repository.clienteparceiro;
-using com.pelnedex.crm.arquitetura.repository.operador;
 using com.pelnedex.crm.utils.enuns;
 using com.pelnedex.crm.utils;
 using System.Data;
 using com.pelnedex.crm.domain.atendimento;
 using com.pelnedex.crm.arquitetura.repository.propriedade;
 using com.pelnedex.crm.domain.propriedade;
-using com.pelnedex.crm.arquitetura.repository.clienteparceiro.contato;
-using com.pelnedex.crm.domain.clienteparceiro;
 using com.pelnedex.crm.domain.planoinsumos;
 
 namespace com.pelnedex.crm.arquitetura.repository.planoinsumos
@@ -20,7 +16,7 @@ namespace com.pelnedex.crm.arquitetura.repository.planoinsumos
     /// <summary>
     /// Reads and saves a grower's signature on an input plan in ASSINATURAPLANODEINSUMOPARCEIRO.
     /// </summary>
-    public class AssinaturaPlanoDeInsumoParceiroRepository : Repository, IRepository<AssinaturaPlanoDeInsumoParceiro>
+    public class AssinaturaPlanoDeInsumoParceiroRepository : Repository<AssinaturaPlanoDeInsumoParceiro>, IRepository<AssinaturaPlanoDeInsumoParceiro>
     {
         private static AssinaturaPlanoDeInsumoParceiroRepository instance;
 

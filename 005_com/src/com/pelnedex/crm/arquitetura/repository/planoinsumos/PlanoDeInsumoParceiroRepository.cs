@@ -1,10 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using com.pelnedex.crm.utils.functions;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.utils.enuns;
-using com.pelnedex.crm.utils.enuns.Attributes;
+using static com.pelnedex.crm.utils.enuns.Attributes;
 using com.pelnedex.crm.contracts;
 using SQLite;
 using com.pelnedex.crm.domain.planoinsumos;
@@ -16,7 +15,7 @@ namespace com.pelnedex.crm.arquitetura.repository.planoinsumos
     /// Reads and writes supply plans and their items through SQL built here. Most queries are
     /// scoped by the branch, company, user and business group held in MobileContext.
     /// </summary>
-    public class PlanoDeInsumoParceiroRepository : Repository, IRepository<PlanoDeInsumoParceiro>
+    public class PlanoDeInsumoParceiroRepository : Repository<PlanoDeInsumoParceiro>, IRepository<PlanoDeInsumoParceiro>
     {
 
         #region Singleton

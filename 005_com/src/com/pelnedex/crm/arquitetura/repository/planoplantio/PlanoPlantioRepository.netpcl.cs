@@ -5,10 +5,9 @@ using System.Threading.Tasks;
 using com.pelnedex.crm.contracts.planoplantio;
 using com.pelnedex.crm.arquitetura.cm.geral; 
 using com.pelnedex.crm.domain.planoplantio;
-using com.pelnedex.crm.utils.enuns.Attributes;
+using static com.pelnedex.crm.utils.enuns.Attributes;
 using com.pelnedex.crm.utils.enuns;
 using com.pelnedex.crm.arquitetura.regras.atendimento;
-using com.pelnedex.crm.domain.apr;
 using com.pelnedex.crm.arquitetura.repository.configuracao;
 
 namespace com.pelnedex.crm.arquitetura.repository.planoplantio 
@@ -17,7 +16,7 @@ namespace com.pelnedex.crm.arquitetura.repository.planoplantio
     /// Local-database access to planting plans (TALHAO rows) and their child rows, used through the
     /// single shared Instance.
     /// </summary>
-    public class PlanoPlantioRepository : Repository, IPlanoPlantioRepository
+    public class PlanoPlantioRepository : Repository<PlanoPlantio>, IPlanoPlantioRepository
     {
         private static PlanoPlantioRepository _Instance;
 

@@ -1,4 +1,3 @@
-using com.pelnedex.crm.arquitetura.cm.tipojustificativa;
 using com.pelnedex.crm.domain.tipodejustificativa;
 using System.Collections.Generic;
 
@@ -34,7 +33,7 @@ namespace com.pelnedex.crm.arquitetura.repository.tipodejustificativa
                                                  FROM TIPODEJUSTIFICATIVA
                                                 WHERE (ATIVO = 1 OR ATIVO IS NULL) 
                                                   AND IDGRUPOEMPRESARIAL = ? 
-                                                ORDER BY DESCRICAO", arquitetura.cm.geral.MobileContext.Instance.getIdGrupoEmpresarial());
+                                                ORDER BY DESCRICAO", global::com.pelnedex.crm.arquitetura.cm.geral.MobileContext.Instance.getIdGrupoEmpresarial());
         }
     }
 }

@@ -1,7 +1,5 @@
-using com.pelnedex.crm.arquitetura.cm.tipodocumentocobranca;
 using com.pelnedex.crm.contracts;
 using com.pelnedex.crm.contracts.tipodocumentocobranca;
-using com.pelnedex.crm.domain.centrocusto;
 using com.pelnedex.crm.domain.tipodocumentocobranca;
 using System.Collections.Generic;
 using System.Linq;
@@ -9,7 +7,7 @@ using System.Threading.Tasks;
 
 namespace com.pelnedex.crm.arquitetura.repository.tipodocumentocobranca
 {
-    public class TipoDocumentoCobrancaRepository : Repository, ITipoDocumentoCobrancaRepository
+    public class TipoDocumentoCobrancaRepository : Repository<TipoDocumentoCobranca>, ITipoDocumentoCobrancaRepository
     {
         private static TipoDocumentoCobrancaRepository _Instance;
         /// <summary>
@@ -42,7 +40,7 @@ namespace com.pelnedex.crm.arquitetura.repository.tipodocumentocobranca
                                                  FROM TIPODOCUMENTOCOBRANCA 
                                                 WHERE (IDTIPODOCUMENTOCOBRANCA = ? OR ? = -1)
                                                   AND IDGRUPOEMPRESARIAL = ? 
-                                                ORDER BY DESCRICAO", new object[] { idTipoDocumentoCobranca, idTipoDocumentoCobranca, arquitetura.cm.geral.MobileContext.Instance.getIdGrupoEmpresarial() });
+                                                ORDER BY DESCRICAO", new object[] { idTipoDocumentoCobranca, idTipoDocumentoCobranca, global::com.pelnedex.crm.arquitetura.cm.geral.MobileContext.Instance.getIdGrupoEmpresarial() });
         }
 
         /// <summary>
@@ -59,7 +57,7 @@ namespace com.pelnedex.crm.arquitetura.repository.tipodocumentocobranca
                                                  FROM TIPODOCUMENTOCOBRANCA 
                                                 WHERE (IDTIPODOCUMENTOCOBRANCA = ? OR ? = -1)
                                                   AND IDGRUPOEMPRESARIAL = ? 
-                                                ORDER BY DESCRICAO", new object[] { idTipoDocumentoCobranca, idTipoDocumentoCobranca, arquitetura.cm.geral.MobileContext.Instance.getIdGrupoEmpresarial() });
+                                                ORDER BY DESCRICAO", new object[] { idTipoDocumentoCobranca, idTipoDocumentoCobranca, global::com.pelnedex.crm.arquitetura.cm.geral.MobileContext.Instance.getIdGrupoEmpresarial() });
         }
 
         /// <summary>

@@ -1,5 +1,4 @@
-using com.pelnedex.crm.domain.tiposolicitacao;
-using crm.arquitetura.xamarinforms.infra;
+using com.pelnedex.crm.domain.solicitacao;
 using System;
 using System.Collections.Generic;
 using System.Linq;

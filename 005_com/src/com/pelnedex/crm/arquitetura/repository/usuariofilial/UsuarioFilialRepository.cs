@@ -7,14 +7,13 @@ using System.Linq;
 namespace com.pelnedex.crm.arquitetura.repository.usuariofilial
 {
     using com.pelnedex.crm.contracts.usuariofilial;
-    using crm.arquitetura.xamarinforms.infra;
     using System.Threading.Tasks;
 
     /// <summary>
     /// Reads the current user's branches. The user id always comes from MobileContext, never from a
     /// parameter.
     /// </summary>
-    public class UsuarioFilialRepository : Repository, IUsuarioFilialRepository
+    public class UsuarioFilialRepository : Repository<UsuarioFilial>, IUsuarioFilialRepository
     {
 
         private static UsuarioFilialRepository _Instance;

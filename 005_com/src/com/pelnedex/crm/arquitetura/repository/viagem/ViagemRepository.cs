@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using CRM_Mobile.Domain.com.pelnedex.cm.interfaces;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.arquitetura.cm.rest;
 using com.pelnedex.crm.arquitetura.regras.viagem;
 using com.pelnedex.crm.arquitetura.repository.adiantamentoviagem;
 using com.pelnedex.crm.arquitetura.repository.configuracao;
@@ -27,7 +26,7 @@ namespace com.pelnedex.crm.arquitetura.repository.viagem {
     /// Repository for trips, their expenses, attachments, cost splits, surface rows, occupants and
     /// approvals. It is used through the shared Instance.
     /// </summary>
-    public class ViagemRepository : Repository, IViagemRepository {
+    public class ViagemRepository : Repository<Viagem>, IViagemRepository {
         private static ViagemRepository _Instance;
         public static ViagemRepository Instance {
             get {

@@ -9,7 +9,7 @@ using com.pelnedex.crm.domain.ocorrenciavistoria;
 using com.pelnedex.crm.domain.plantiocolheita;
 using com.pelnedex.crm.domain.vistoria;
 using com.pelnedex.crm.utils.enuns;
-using com.pelnedex.crm.utils.enuns.Attributes;
+using static com.pelnedex.crm.utils.enuns.Attributes;
 
 namespace com.pelnedex.crm.arquitetura.repository.vistoria
 {
@@ -475,7 +475,7 @@ namespace com.pelnedex.crm.arquitetura.repository.vistoria
                 idSafra,
                 idVinculoImobiliario,
                 idTalhao,
-                DCEnums.TipoEventoOcorrenciaVistoria.Vistoria,
+                DCEnums.TipoEventoOcorrenciaVistoria.VISTORIA,
                 (long)idVistoria, ProdutividadeTela, AreaTela, 0, idtalhaoFisico, idvariedade);
         }
 

@@ -1,5 +1,5 @@
+using com.pelnedex.crm.domain.DCLOG;
 using System.Collections.Generic;
-using com.pelnedex.dortefen.domain.DCLOG;
 using com.pelnedex.crm.arquitetura.repository;
 
 namespace com.pelnedex.dortefen.arquitetura.repository.dcdatachanged

@@ -12,7 +12,7 @@ using Android.Widget;
 using Android.Runtime;
 using AChartEngine;
 
-using Trdz.Commom;
+using Drarator.Commom;
 using AChartEngine.Model;
 using AChartEngine.Renderer;
 using Android.App;

@@ -3,8 +3,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using CRM.DAO.interfaces;
 using CRM.Entidades.entidades;
-using CRM.Entidades.exceptions;
-using CRM.Entidades.integracao;
 
 namespace CRM.DAO.dao
 { 

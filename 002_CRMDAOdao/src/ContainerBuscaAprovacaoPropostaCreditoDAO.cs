@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using CRM.DAO.interfaces;
 using CRM.Entidades;
 using CRM.Entidades.container;
-using CRM.Entidades.dao;
 
 namespace CRM.DAO.dao {
     /// <summary>

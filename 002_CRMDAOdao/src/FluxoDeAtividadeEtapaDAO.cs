@@ -1,5 +1,4 @@
 using CRM.DAO.interfaces;
-using CRM.Entidades.cliente;
 using CRM.Entidades.container;
 using CRM.Entidades.entidades;
 using System;

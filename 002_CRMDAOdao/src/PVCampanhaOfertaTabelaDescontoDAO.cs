@@ -5,7 +5,6 @@ using System.Linq;
 using CRM.Entidades;
 using CRM.Entidades.container;
 using CRM.Entidades.entidades;
-using CRM.Entidades.exceptions;
 using System.Threading.Tasks;
 
 namespace CRM.DAO.dao

@@ -2,7 +2,6 @@ using CRM.DAO.interfaces;
 using CRM.Entidades;
 using CRM.Entidades.container;
 using CRM.Entidades.entidades;
-using CRM.Entidades.exceptions;
 using System;
 using System.Collections.Generic;
 using System.Linq;

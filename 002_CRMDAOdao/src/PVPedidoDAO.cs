@@ -6,8 +6,7 @@ using System.Threading.Tasks;
 using CRM.DAO.interfaces;
 using CRM.Entidades.container;
 using CRM.Entidades.entidades;
-using CRM.Entidades.grid;
-using CRM.Entidades.stateless;
+using CRM.Entidades.enums;
 
 namespace CRM.DAO.dao
 {

@@ -1,7 +1,6 @@
 using CRM.DAO.interfaces;
 using CRM.Entidades.container;
 using CRM.Entidades.entidades;
-using CRM.Entidades.helper;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -3,8 +3,6 @@ using CRM.Entidades.container;
 using CRM.Entidades.entidades;
 using System;
 using System.Collections.Generic;
-using CRM.Entidades.extended;
-using CRM.Entidades.interfaces;
 using CRM.Entidades.enums;
 using System.Threading.Tasks;
 

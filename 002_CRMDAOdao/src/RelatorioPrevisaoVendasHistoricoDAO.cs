@@ -1,7 +1,6 @@
 using CRM.DAO.interfaces;
 using CRM.Entidades.container;
 using CRM.Entidades.enums;
-using CRM.Entidades.reports;
 using System;
 using System.Collections.Generic;
 using System.Linq;

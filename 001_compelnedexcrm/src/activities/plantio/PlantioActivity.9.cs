@@ -27,7 +27,6 @@ using com.pelnedex.crm.utils;
 using Microcharts;
 using System;
 using System.Linq;
-using Trdz.Commom.Exceptions;
 using Trdz.Library.Regras.Configuracoes;
 using static Android.Content.ClipData;
 using static Android.Views.View;
@@ -52,7 +51,7 @@ namespace com.pelnedex.crm.activities.plantio
                 return;
 
             SetContentView(Resource.Layout.plantioAcitivity);
-            ovTXT_DataHoraUltimaAtualizacao.Text = Trdz.Commom.TZ.TXT_ULTIMAATUALIZACAO();
+            ovTXT_DataHoraUltimaAtualizacao.Text = Drarator.Commom.TZ.TXT_ULTIMAATUALIZACAO();
             IDParceiro = Intent.GetLongExtra("idParceiro", 0);
             IDAtendimento = Intent.GetLongExtra("idAtendimento", 0);
             IDFluxoDeAtividadeAcompanhamento = Intent.GetLongExtra("IDFluxoDeAtividadeAcompanhamento", -1);

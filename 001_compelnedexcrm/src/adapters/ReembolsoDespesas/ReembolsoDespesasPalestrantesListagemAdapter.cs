@@ -11,7 +11,7 @@ using Android.Graphics;
 using Android.Widget;
 using Android.Runtime;
 
-using Trdz.Commom;
+using Drarator.Commom;
 using com.pelnedex.crm.com.pelnedex.crm.activities.cotacaoFrete;
 using com.pelnedex.crm.com.pelnedex.crm.activities.agenda;
 using com.pelnedex.crm.com.pelnedex.crm.activities.main;

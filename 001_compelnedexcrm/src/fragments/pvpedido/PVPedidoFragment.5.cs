@@ -30,7 +30,7 @@ namespace com.pelnedex.crm.fragments.pvpedido {
     using CRM.Integracao.integracoes.cassia.ftruck.entidade.response;
     using com.pelnedex.crm.domain.retorno;
     using com.pelnedex.crm.domain.consulta;
-    using Trdz.Commom;
+    using Drarator.Commom;
 
     public partial class PVPedidoFragment : CRMFragment {
         #region Controla Componentes

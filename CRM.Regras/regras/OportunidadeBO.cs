@@ -1,0 +1,41 @@
+using CRM.DAO;
+using CRM.DAO.dao;
+using CRM.DAO.interfaces;
+using CRM.Entidades;
+using CRM.Entidades.container;
+using CRM.Entidades.entidades;
+using System;
+using System.Collections.Generic;
+using System.Linq.Expressions;
+using System.Threading.Tasks;
+
+namespace CRM.Regras.regras
+{
+    /// <summary>
+    /// Rules over Oportunidade: the reads and writes the screens make, through OportuniadeDAO.
+    /// </summary>
+    public partial class OportunidadeBO
+    {
+        private readonly OportuniadeDAO OportuniadeDAO;
+
+        public OportunidadeBO(ITransactionDB TransactionDB = null, DralaTraController Controller = null)
+        {
+            OportuniadeDAO = new OportuniadeDAO(TransactionDB, Controller);
+        }
+
+        public Task<List<Oportunidade>> GetOportunidadesComAlertaCompraFuturaAsync()
+        {
+            return OportuniadeDAO.GetOportunidadesComAlertaCompraFuturaAsync();
+        }
+
+        public List<OportunidadeFunil> GetFunisByUsuarioContexto()
+        {
+            return OportuniadeDAO.GetFunisByUsuarioContexto();
+        }
+
+        public ContainerKPITotalDeOportunidadesAtivasPorEtapa GetDadosDeOportunidadeByEtapa(long IDEtapa)
+        {
+            return OportuniadeDAO.GetDadosDeOportunidadeByEtapa(IDEtapa);
+        }
+    }
+}

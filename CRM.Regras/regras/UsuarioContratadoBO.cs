@@ -2,28 +2,34 @@ using CRM.DAO;
 using CRM.DAO.dao;
 using CRM.DAO.interfaces;
 using CRM.Entidades.entidades;
-using System;
-using System.Collections.Generic;
-using System.Linq.Expressions;
 using System.Threading.Tasks;
 
 namespace CRM.Regras.regras
 {
     /// <summary>
-    /// Rules over UsuarioContratado: the reads and writes the screens make, through UsuarioContratadoDAO.
+    /// The contracted-users record (USUARIOCONTRATADO) with the CRM users it lists.
     /// </summary>
-    public partial class UsuarioContratadoBO
+    public class UsuarioContratadoBO
     {
         private readonly UsuarioContratadoDAO UsuarioContratadoDAO;
+        private readonly UsuarioContratadoUsuarioCRMDAO UsuarioContratadoUsuarioCRMDAO;
 
         public UsuarioContratadoBO(ITransactionDB TransactionDB = null, DralaTraController Controller = null, int LimitResultados = 0)
         {
             UsuarioContratadoDAO = new UsuarioContratadoDAO(TransactionDB, Controller, LimitResultados);
+            UsuarioContratadoUsuarioCRMDAO = new UsuarioContratadoUsuarioCRMDAO(TransactionDB, Controller, LimitResultados);
         }
 
-        public Task<UsuarioContratado> GetFirstAsync()
+        /// <summary>
+        /// The first contracted-users record, with its list of contracted CRM users loaded;
+        /// null when there is none.
+        /// </summary>
+        public async Task<UsuarioContratado> GetFirstAsync()
         {
-            return UsuarioContratadoDAO.GetFirstAsync();
+            var UsuarioContratado = await UsuarioContratadoDAO.GetFirstAsync();
+            if (UsuarioContratado != null)
+                UsuarioContratado.UsuarioContratadoUsuarioCRMList = await UsuarioContratadoUsuarioCRMDAO.GetListByUsuarioContratadoAsync(UsuarioContratado.IDUsuarioContratado);
+            return UsuarioContratado;
         }
     }
 }

@@ -3,7 +3,6 @@ using CRM.DAO.utils;
 using CRM.Entidades.entidades;
 using CRM.Regras.exception;
 using System;
-using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 
@@ -110,18 +109,13 @@ namespace CRM.Regras.regras
             if (Limite.DATAVENCIMENTO != null && Limite.DATAVENCIMENTO.Value.Date < DateTime.Today)
                 return $"O limite de crédito do parceiro venceu em {Limite.DATAVENCIMENTO.Value:dd/MM/yyyy}.";
 
-            decimal Disponivel = ParseValor(Limite.VALORLIMITEDECREDITOSALDODISPONIVEL);
+            decimal Disponivel = Limite.VALORLIMITEDECREDITOSALDODISPONIVEL ?? 0m;
             var Pendentes = await PVPedidoDAO.GetPVPedidoPorParceirosLimiteDeCreditoAsync(PVPedido.IDParceiro, PVPedido.IDPVPedido);
             decimal Comprometido = (Pendentes?.Sum(p => p.ValorTotalComFrete ?? p.ValorTotal) ?? 0m)
                                    + (PVPedido.ValorTotalComFrete ?? PVPedido.ValorTotal);
             if (Comprometido > Disponivel)
                 return $"O pedido ultrapassa o limite de crédito do parceiro. Disponível: {Disponivel:N2}; comprometido com este pedido: {Comprometido:N2}.";
             return null;
-        }
-
-        private static decimal ParseValor(string Valor)
-        {
-            return decimal.TryParse(Valor, NumberStyles.Number, CultureInfo.InvariantCulture, out decimal Resultado) ? Resultado : 0m;
         }
     }
 }

@@ -1,0 +1,41 @@
+using CRM.DAO;
+using CRM.DAO.dao;
+using CRM.DAO.interfaces;
+using CRM.Entidades.UDT;
+using CRM.Entidades.entidades;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Linq.Expressions;
+using System.Threading.Tasks;
+
+namespace CRM.Regras.regras
+{
+    /// <summary>
+    /// Rules over SSServico: the reads and writes the screens make, through SSServicoDAO.
+    /// </summary>
+    public partial class SSServicoBO
+    {
+        private readonly SSServicoDAO SSServicoDAO;
+
+        public SSServicoBO(ITransactionDB TransactionDB = null, DralaTraController Controller = null)
+        {
+            SSServicoDAO = new SSServicoDAO(TransactionDB, Controller);
+        }
+
+        public SSServico Get(long IDSSServico)
+        {
+            return SSServicoDAO.Get(IDSSServico);
+        }
+
+        public Task<SSServico> GetAsync(long IDSSServico)
+        {
+            return SSServicoDAO.GetAsync(IDSSServico);
+        }
+
+        public Task<List<SSServico>> GetByListAsync(long IDSSSolicitacao = -1L, string Alias = null)
+        {
+            return SSServicoDAO.GetByListAsync(IDSSSolicitacao, Alias);
+        }
+    }
+}

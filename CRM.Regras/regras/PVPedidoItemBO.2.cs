@@ -1,4 +1,5 @@
 using CRM.Entidades.entidades;
+using CRM.Regras.exception;
 
 namespace CRM.Regras.regras
 {
@@ -103,6 +104,17 @@ namespace CRM.Regras.regras
         public void RecalcularValorTotalItemLiquido(PVPedidoItem PVPedidoItem)
         {
             PVPedidoItem.ValorTotalLiquido = PVPedidoItem.Quantidade * PVPedidoItem.ValorUnitarioLiquido;
+        }
+
+        /// <summary>
+        /// A product sold in fractions (QuantidadeFracao) takes only whole multiples of that
+        /// fraction.
+        /// </summary>
+        public void ValidarItemQuantidade(Produto Produto, decimal Quantidade)
+        {
+            var Fracao = Produto?.QuantidadeFracao ?? 0m;
+            if (Fracao > 0m && Quantidade % Fracao != 0m)
+                throw new RegraNegocioException($"A quantidade deve ser múltipla de {Fracao:0.####}.");
         }
 
         private static decimal Percentual(decimal Valor, decimal PrecoReferencia)

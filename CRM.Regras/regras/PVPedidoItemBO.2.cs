@@ -1,4 +1,7 @@
+using CRM.DAO.dao;
+using CRM.DAO.utils;
 using CRM.Entidades.entidades;
+using System;
 using CRM.Regras.exception;
 
 namespace CRM.Regras.regras
@@ -115,6 +118,38 @@ namespace CRM.Regras.regras
             var Fracao = Produto?.QuantidadeFracao ?? 0m;
             if (Fracao > 0m && Quantidade % Fracao != 0m)
                 throw new RegraNegocioException($"A quantidade deve ser múltipla de {Fracao:0.####}.");
+        }
+
+        /// <summary>
+        /// A price with the item's surcharge applied: its surcharge value per unit, or else its
+        /// surcharge percentage.
+        /// </summary>
+        public decimal? AjustaValorComAcrescimos(PVPedidoItem PVPedidoItem, decimal Valor)
+        {
+            if ((PVPedidoItem.AcrescimoValor ?? 0m) != 0m)
+                return Valor + PVPedidoItem.AcrescimoValor.Value;
+            if ((PVPedidoItem.AcrescimoPercentual ?? 0m) != 0m)
+                return Valor * (1m + PVPedidoItem.AcrescimoPercentual.Value / 100m);
+            return Valor;
+        }
+
+        /// <summary>
+        /// A money value rounded to the order's decimal places (CONFIG_MONETARIA_CASAS_DECIMAIS_PEDIDO,
+        /// else CONFIG_MONETARIA_CASAS_DECIMAIS, else 2).
+        /// </summary>
+        public decimal FormatarMoedaDecimal(decimal Valor)
+        {
+            var Configuracoes = new ConfiguracoesDAO(PVPedidoItemDAO.TransactionDB, PVPedidoItemDAO.Controller);
+            int Casas = 2;
+            foreach (var Chave in new[] { DCConfiguracao.CONFIG_MONETARIA_CASAS_DECIMAIS_PEDIDO, DCConfiguracao.CONFIG_MONETARIA_CASAS_DECIMAIS })
+            {
+                if (int.TryParse(Configuracoes.GetValorConfiguracao(Chave), out int CasasConfiguradas) && CasasConfiguradas >= 0)
+                {
+                    Casas = CasasConfiguradas;
+                    break;
+                }
+            }
+            return Math.Round(Valor, Casas, MidpointRounding.AwayFromZero);
         }
 
         private static decimal Percentual(decimal Valor, decimal PrecoReferencia)

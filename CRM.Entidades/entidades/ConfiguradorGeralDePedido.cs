@@ -22,7 +22,7 @@ namespace CRM.Entidades.entidades
         [Column("EXIBIRINFORMACOESCOMPLEMENTARESDANOTAFISCAL")]
         public ExibirInformacoesComplementaresDaNotaFiscal ExibirInformacoesComplementaresDaNotaFiscal { get; set; }
         [Column("EXIBIRLIMITEDECREDITO")]
-        public bool ExibirLimiteDeCredito { get; set; }
+        public EXIBIR_LIMITE_CREDITO ExibirLimiteDeCredito { get; set; }
         [Column("EXIBIRPORCENTAGEMDESCONTOMAXIMO_CONSULTAPRECOESTOQUE")]
         public bool ExibirPorcentagemDescontoMaximo_ConsultaPrecoEstoque { get; set; }
         [Column("EXIBIRPRODUTOOUDESCRICAO_CONSULTAPRECOESTOQUE")]
@@ -40,7 +40,7 @@ namespace CRM.Entidades.entidades
         [Column("EXIBIRSALDODISPONIVELFISICO_CONSULTAPRECOESTOQUE")]
         public bool ExibirSaldoDisponivelFisico_ConsultaPrecoEstoque { get; set; }
         [Column("EXIBIRSEMAFOROPOR")]
-        public bool? ExibirSemaforoPor { get; set; }
+        public ExibirSemaforoPor? ExibirSemaforoPor { get; set; }
         [Column("EXIBIRTABELADEPRECO_CONSULTAPRECOESTOQUE")]
         public bool ExibirTabelaDePreco_ConsultaPrecoEstoque { get; set; }
         [Column("EXIBIRVALORUNITARIONAOSOCIO")]
@@ -129,6 +129,8 @@ namespace CRM.Entidades.entidades
         public bool UtilizaSemaforoIndicativoMargem { get; set; }
         [Column("UTILIZARCENTRODISTRIBUICAO")]
         public UTILIZAR_CENTRO_DISTRIBUICAO UtilizarCentroDistribuicao { get; set; }
+        [Column("UTILIZARTIPOAVALISTA")]
+        public CRM.Entidades.enums.TipoAvalistaEnum UtilizarTipoAvalista { get; set; }
         [Column("UTILIZARTIPOFRETEPOR")]
         public ConfiguradorGeralDePedidoTipoFreteEnum UtilizarTipoFretePor { get; set; }
         [Column("VALIDARCOLETAASSINATURA")]

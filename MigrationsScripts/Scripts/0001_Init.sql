@@ -1196,7 +1196,7 @@ CREATE TABLE "atendimentoviachatconversa" (
     "dataultimamensagemrecebida" TEXT NULL,
     "idusuario" INTEGER NULL,
     "msgnaolidas" TEXT NULL,
-    "check" TEXT NULL,
+    "check" INTEGER NOT NULL,
     "created_at" TEXT NOT NULL,
     "updated_at" TEXT NOT NULL,
     "versionsync" INTEGER NOT NULL,
@@ -2802,7 +2802,6 @@ CREATE TABLE "avalista" (
     "regimecasamento" TEXT NULL,
     "regimecasamentodescricao" TEXT NULL,
     "situacao" INTEGER NOT NULL,
-    "situacaodescricao" INTEGER NOT NULL,
     "tipopessoa" INTEGER NOT NULL,
     "tipopessoadescricao" INTEGER NOT NULL,
     "created_at" TEXT NOT NULL,
@@ -3161,7 +3160,6 @@ CREATE TABLE "campanha" (
     "datahorainiciovigencia" TEXT NULL,
     "idgrupoempresarial" INTEGER NULL,
     "tipocampanha" INTEGER NOT NULL,
-    "tipocampanhadescricao" INTEGER NOT NULL,
     "created_at" TEXT NOT NULL,
     "updated_at" TEXT NOT NULL,
     "versionsync" INTEGER NOT NULL,
@@ -3568,7 +3566,7 @@ CREATE TABLE "campanhamarketingobjetivo" (
     "objetivoscampanha" TEXT NOT NULL,
     "objetivoscampanhadescricao" TEXT NULL,
     "tipoobjetivocampanha" INTEGER NOT NULL,
-    "tipoobjetivocampanhadescricao" INTEGER NOT NULL,
+    "tipoobjetivocampanhadescricao" TEXT NULL,
     "created_at" TEXT NOT NULL,
     "updated_at" TEXT NOT NULL,
     "versionsync" INTEGER NOT NULL,
@@ -6245,6 +6243,7 @@ CREATE TABLE "classedeproduto" (
     "idcondicaodepagamento" INTEGER NULL,
     "idgrupoempresarial" INTEGER NULL,
     "icone" TEXT NULL,
+    "informardataentregamanual" INTEGER NULL,
     "maquinario" TEXT NULL,
     "ordenacao_comfiltro" TEXT NULL,
     "percentualcorrecao" TEXT NULL,
@@ -7502,6 +7501,7 @@ CREATE TRIGGER CRMSYNC_DELETE_condicaotabelaprecofilial AFTER DELETE
 
 CREATE TABLE "condicoesgeraisproduto" (
     "idcondicoesgeraisproduto" INTEGER NOT NULL CONSTRAINT "PK_condicoesgeraisproduto" PRIMARY KEY AUTOINCREMENT,
+    "condicoesgeraisdevendaproduto" TEXT NULL,
     "created_at" TEXT NOT NULL,
     "updated_at" TEXT NOT NULL,
     "versionsync" INTEGER NOT NULL,
@@ -9294,7 +9294,7 @@ CREATE TABLE "configuradorcampodemonstrativo" (
     "idregraaprovacaocampodemonstrativo" INTEGER NULL,
     "idtabeladeprecopadrao" INTEGER NULL,
     "informarprodutoeconcorrente" INTEGER NOT NULL,
-    "insercaoimagens" TEXT NULL,
+    "insercaoimagens" INTEGER NOT NULL,
     "justificativadaarea" INTEGER NOT NULL,
     "pacoteinsumosniveltecnologico" INTEGER NOT NULL,
     "permitecoletaassinaturacampofinalizado" INTEGER NOT NULL,
@@ -10029,6 +10029,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorcampodesmonstrativocamposadicionais AF
 
 CREATE TABLE "configuradorclassedeservico" (
     "idconfiguradorclassedeservico" INTEGER NOT NULL CONSTRAINT "PK_configuradorclassedeservico" PRIMARY KEY AUTOINCREMENT,
+    "exibirclassedeserviconoservicoatendimento" INTEGER NOT NULL,
     "idgrupoempresarial" INTEGER NULL,
     "created_at" TEXT NOT NULL,
     "updated_at" TEXT NOT NULL,
@@ -10750,6 +10751,7 @@ CREATE TABLE "configuradorgeraldepedido" (
     "utilizapedidoareadenegocio" INTEGER NOT NULL,
     "utilizasemaforoindicativomargem" INTEGER NOT NULL,
     "utilizarcentrodistribuicao" INTEGER NOT NULL,
+    "utilizartipoavalista" INTEGER NOT NULL,
     "utilizartipofretepor" INTEGER NOT NULL,
     "validarcoletaassinatura" INTEGER NOT NULL,
     "validaritemzerado" INTEGER NOT NULL,
@@ -11746,6 +11748,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorgestaooportunidadesnotificar AFTER DEL
 
 CREATE TABLE "configuradorgestaooportunidadessituacao" (
     "idconfiguradorgestaooportunidadessituacao" INTEGER NOT NULL CONSTRAINT "PK_configuradorgestaooportunidadessituacao" PRIMARY KEY AUTOINCREMENT,
+    "permitealterarsituacaoog" INTEGER NOT NULL,
     "created_at" TEXT NOT NULL,
     "updated_at" TEXT NOT NULL,
     "versionsync" INTEGER NOT NULL,
@@ -14609,6 +14612,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorsolicitacaoservico AFTER DELETE
 
 CREATE TABLE "configuradorsolmera" (
     "idconfiguradorsolmera" INTEGER NOT NULL CONSTRAINT "PK_configuradorsolmera" PRIMARY KEY AUTOINCREMENT,
+    "exibirassinaturasolmera" INTEGER NOT NULL,
     "listatividadeculturaemail" TEXT NULL,
     "nomenclatura" TEXT NULL,
     "created_at" TEXT NOT NULL,
@@ -14931,6 +14935,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorsolmeraatividadeculturaemail AFTER DEL
 
 CREATE TABLE "configuradorsolmerapecuaria" (
     "idconfiguradorsolmerapecuaria" INTEGER NOT NULL CONSTRAINT "PK_configuradorsolmerapecuaria" PRIMARY KEY AUTOINCREMENT,
+    "nomenclaturasolmerapecuaria" TEXT NULL,
     "created_at" TEXT NOT NULL,
     "updated_at" TEXT NOT NULL,
     "versionsync" INTEGER NOT NULL,
@@ -17596,6 +17601,7 @@ CREATE TABLE "cultura" (
     "idunidademedidasemeaduraarea" INTEGER NULL,
     "nomenclaturaareaplanosafra" TEXT NULL,
     "perene" TEXT NULL,
+    "produtividademedia" TEXT NULL,
     "valormediomaquina" TEXT NULL,
     "created_at" TEXT NOT NULL,
     "updated_at" TEXT NOT NULL,
@@ -17871,8 +17877,7 @@ CREATE TABLE "dcsyncid" (
 
 
 CREATE TABLE "dctablename" (
-    "iddctablename" INTEGER NOT NULL CONSTRAINT "PK_dctablename" PRIMARY KEY AUTOINCREMENT,
-    "idtable" INTEGER NOT NULL,
+    "idtable" INTEGER NOT NULL CONSTRAINT "PK_dctablename" PRIMARY KEY AUTOINCREMENT,
     "lastdeletetimestamp" TEXT NULL,
     "lastrecordtimestamp" TEXT NULL,
     "limitediasenviocampoimagem" INTEGER NULL,
@@ -18661,74 +18666,15 @@ CREATE TRIGGER CRMSYNC_DELETE_dor AFTER DELETE
 
 CREATE TABLE "dralatra" (
     "iddralatra" INTEGER NOT NULL CONSTRAINT "PK_dralatra" PRIMARY KEY AUTOINCREMENT,
-    "finalatual" INTEGER NOT NULL,
+    "finalatual" INTEGER NULL,
     "finalprox" INTEGER NULL,
     "inicioatual" INTEGER NULL,
     "inicioprox" INTEGER NULL,
     "sequencia" INTEGER NULL,
     "solicitafaixa" INTEGER NOT NULL,
     "solicitarfaixa" TEXT NULL,
-    "ultimasequencia" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
-    "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "ultimasequencia" INTEGER NULL
 );
-
-
-DROP TRIGGER IF EXISTS CRMSYNC_INSERT_dralatra;
-
-
-CREATE TRIGGER CRMSYNC_INSERT_dralatra BEFORE INSERT 
-                                            ON "dralatra" FOR EACH ROW
-                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
-                                            BEGIN
-                                                INSERT OR IGNORE INTO controlesincronizacao 
-                                                        (table_name, local_timestamp,local_synced) 
-                                                    VALUES ('dralatra', datetime('now','localtime'),0);
-                                                    
-                                                UPDATE controlesincronizacao
-                                                    SET local_timestamp = datetime('now','localtime'),
-                                                        local_synced = 0
-                                                    WHERE table_name = 'dralatra';
-                                            END;
-
-
-DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_dralatra;
-
-
-CREATE TRIGGER CRMSYNC_UPDATE_dralatra BEFORE UPDATE 
-                                            ON "dralatra" FOR EACH ROW
-                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
-                                            BEGIN
-                                                UPDATE dralatra
-                                                SET UPDATED_AT = datetime('now','localtime'),
-                                                    SYNCED=0
-                                                WHERE iddralatra = OLD.iddralatra;
-
-                                                INSERT OR IGNORE INTO controlesincronizacao 
-                                                        (table_name, local_timestamp,local_synced) 
-                                                    VALUES ('dralatra', datetime('now','localtime'),0);
-                                                    
-                                                UPDATE controlesincronizacao
-                                                    SET local_timestamp = datetime('now','localtime'),
-                                                        local_synced = 0
-                                                    WHERE table_name = 'dralatra';
-                                            END;
-
-
-DROP TRIGGER IF EXISTS CRMSYNC_DELETE_dralatra;
-
-
-CREATE TRIGGER CRMSYNC_DELETE_dralatra AFTER DELETE 
-                                        ON "dralatra" FOR EACH ROW
-                                        WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
-                                             AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
-                                        BEGIN
-                                            INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,'dralatra',datetime('now','localtime'));
-                                        END;
 
 
 CREATE TABLE "email" (
@@ -19140,6 +19086,7 @@ CREATE TABLE "empresa" (
     "descricao" TEXT NULL,
     "idgrupoempresarial" INTEGER NULL,
     "idparceiro" INTEGER NULL,
+    "logoempresa" BLOB NULL,
     "created_at" TEXT NOT NULL,
     "updated_at" TEXT NOT NULL,
     "versionsync" INTEGER NOT NULL,
@@ -19695,7 +19642,7 @@ CREATE TABLE "estagio" (
     "descricao" TEXT NULL,
     "idcultura" INTEGER NULL,
     "idgrupoempresarial" INTEGER NULL,
-    "multiseletorchecked" TEXT NULL,
+    "multiseletorchecked" INTEGER NOT NULL,
     "observacao" TEXT NULL,
     "sigla" TEXT NULL,
     "created_at" TEXT NOT NULL,
@@ -19970,7 +19917,7 @@ CREATE TRIGGER CRMSYNC_DELETE_estoqueciclo AFTER DELETE
 
 CREATE TABLE "etapalead" (
     "idetapalead" INTEGER NOT NULL CONSTRAINT "PK_etapalead" PRIMARY KEY AUTOINCREMENT,
-    "ativo" INTEGER NULL,
+    "ativo" INTEGER NOT NULL,
     "descricao" TEXT NULL,
     "ordem" INTEGER NULL,
     "created_at" TEXT NOT NULL,
@@ -21820,8 +21767,8 @@ CREATE TABLE "filtropolivalentefiltros" (
     "idfiltropolivalentefiltros" INTEGER NOT NULL CONSTRAINT "PK_filtropolivalentefiltros" PRIMARY KEY AUTOINCREMENT,
     "dadoalfanumerico" TEXT NULL,
     "dadonumerico" TEXT NULL,
-    "dadoreferente" TEXT NULL,
-    "operador" TEXT NULL,
+    "dadoreferente" INTEGER NOT NULL,
+    "operador" INTEGER NOT NULL,
     "created_at" TEXT NOT NULL,
     "updated_at" TEXT NOT NULL,
     "versionsync" INTEGER NOT NULL,
@@ -27631,6 +27578,7 @@ CREATE TABLE "kpiatendimento" (
     "atendimentosclientes" TEXT NOT NULL,
     "atendimentoscomatividade" TEXT NOT NULL,
     "atendimentosnaoclientes" TEXT NOT NULL,
+    "dataregistro" TEXT NOT NULL,
     "idusuario" INTEGER NULL,
     "created_at" TEXT NOT NULL,
     "updated_at" TEXT NOT NULL,
@@ -27762,6 +27710,7 @@ CREATE TRIGGER CRMSYNC_DELETE_kpinotasemitidas AFTER DELETE
 CREATE TABLE "kpioportunidade" (
     "idkpioportunidade" INTEGER NOT NULL CONSTRAINT "PK_kpioportunidade" PRIMARY KEY AUTOINCREMENT,
     "dados_oportunidades" TEXT NOT NULL,
+    "dataregistro" TEXT NOT NULL,
     "idusuario" INTEGER NULL,
     "created_at" TEXT NOT NULL,
     "updated_at" TEXT NOT NULL,
@@ -28181,11 +28130,11 @@ CREATE TABLE "leadlinhadotempo" (
     "idleadlinhadotempo" INTEGER NOT NULL CONSTRAINT "PK_leadlinhadotempo" PRIMARY KEY AUTOINCREMENT,
     "datahoracadastro" TEXT NOT NULL,
     "idlead" INTEGER NOT NULL,
-    "idobjeto" INTEGER NOT NULL,
+    "idobjeto" TEXT NULL,
     "idusuariocadastro" INTEGER NOT NULL,
     "tipooperacao" INTEGER NOT NULL,
-    "valoranterior" TEXT NOT NULL,
-    "valoratual" TEXT NOT NULL,
+    "valoranterior" TEXT NULL,
+    "valoratual" TEXT NULL,
     "created_at" TEXT NOT NULL,
     "updated_at" TEXT NOT NULL,
     "versionsync" INTEGER NOT NULL,
@@ -31940,7 +31889,7 @@ CREATE TABLE "oportunidade_produto" (
     "dataprevisaodefaturamento" TEXT NULL,
     "descricao" TEXT NULL,
     "descricaomotivonaofechamento" TEXT NULL,
-    "gerarpedido" TEXT NULL,
+    "gerarpedido" INTEGER NOT NULL,
     "idagenda" INTEGER NULL,
     "idcontato" INTEGER NULL,
     "idlocal" INTEGER NULL,
@@ -34002,6 +33951,7 @@ CREATE TABLE "parceiro" (
     "imagemlogo" TEXT NULL,
     "instagram" TEXT NULL,
     "intercooperado" INTEGER NULL,
+    "length" INTEGER NOT NULL,
     "linkedin" TEXT NULL,
     "observacao" TEXT NULL,
     "parceiropadraoconflito" TEXT NULL,
@@ -37730,7 +37680,7 @@ CREATE TABLE "plantiocolheitacomplemento" (
     "idestagio" INTEGER NULL,
     "idplantiocolheita" INTEGER NOT NULL,
     "idstand" INTEGER NULL,
-    "irrigado" TEXT NULL,
+    "irrigado" INTEGER NOT NULL,
     "plantaspormetro" TEXT NULL,
     "possuiseguro" INTEGER NOT NULL,
     "semeadura" TEXT NULL,
@@ -40121,7 +40071,7 @@ CREATE TABLE "produto" (
     "idprodutosuperior" INTEGER NULL,
     "idregistrante" INTEGER NULL,
     "idregistrantemarca" INTEGER NULL,
-    "idunidadedemedida" INTEGER NOT NULL,
+    "idunidadedemedida" INTEGER NULL,
     "idunidadedemedidavenda" INTEGER NULL,
     "idmodalidadefrete" INTEGER NULL,
     "idnaturezafisica" INTEGER NULL,
@@ -43564,6 +43514,7 @@ CREATE TABLE "pvconfiguradortiponegociacao" (
     "exibirdadoscobrancavctofechamento" INTEGER NOT NULL,
     "exibirdataprevisaoentrega" INTEGER NOT NULL,
     "exibirmensagemcotatemporealpedido" INTEGER NOT NULL,
+    "exibirvalorfrete" INTEGER NOT NULL,
     "exibirvalores" INTEGER NOT NULL,
     "fixarcotacao" INTEGER NULL,
     "fretemodalidadecobranca" INTEGER NOT NULL,
@@ -43593,6 +43544,7 @@ CREATE TABLE "pvconfiguradortiponegociacao" (
     "permiteinformarcomissao" INTEGER NOT NULL,
     "permitirconversaomoedapedido" INTEGER NOT NULL,
     "permitirpvpedidoitemrepetido" INTEGER NOT NULL,
+    "quilometragemtipofrete" TEXT NULL,
     "restrigirapenasumatabeladepreco" INTEGER NOT NULL,
     "solicitarvalorrecursoproprio" INTEGER NOT NULL,
     "solicitarvalorsinal" INTEGER NOT NULL,
@@ -44367,7 +44319,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvmoeda AFTER DELETE
 CREATE TABLE "pvpedido" (
     "idpvpedido" INTEGER NOT NULL CONSTRAINT "PK_pvpedido" PRIMARY KEY AUTOINCREMENT,
     "armazenagem" INTEGER NULL,
-    "assinatura" TEXT NULL,
+    "assinatura" BLOB NULL,
     "atendido" TEXT NULL,
     "cfop" TEXT NULL,
     "cargapaletizada" INTEGER NOT NULL,
@@ -45280,7 +45232,7 @@ CREATE TABLE "pvpedidoitem" (
     "exibiritemdescontocampanhaoferta" INTEGER NOT NULL,
     "fretedistanciakm" TEXT NULL,
     "fretemodalidadecobranca" INTEGER NOT NULL,
-    "fretetipo" TEXT NULL,
+    "fretetipo" INTEGER NULL,
     "fretevalor" TEXT NULL,
     "fretevalorporunidadenegociado" TEXT NULL,
     "fretevalorunitariocalculado" TEXT NULL,
@@ -48369,7 +48321,7 @@ CREATE TABLE "questionariogeralquestaoopcao" (
     "linha" TEXT NULL,
     "ordem" INTEGER NULL,
     "pontuacao" TEXT NULL,
-    "check" TEXT NULL,
+    "check" INTEGER NOT NULL,
     "created_at" TEXT NOT NULL,
     "updated_at" TEXT NOT NULL,
     "versionsync" INTEGER NOT NULL,
@@ -51469,6 +51421,7 @@ CREATE TRIGGER CRMSYNC_DELETE_segmentacaoquestionarioparceiro AFTER DELETE
 
 CREATE TABLE "segmentocondicaogeralvenda" (
     "idsegmentocondicaogeralvenda" INTEGER NOT NULL CONSTRAINT "PK_segmentocondicaogeralvenda" PRIMARY KEY AUTOINCREMENT,
+    "condicoesgeraispedidodevenda" TEXT NULL,
     "idclassedeproduto" INTEGER NULL,
     "created_at" TEXT NOT NULL,
     "updated_at" TEXT NOT NULL,
@@ -51767,8 +51720,6 @@ CREATE TABLE "servicoatendimento" (
     "idlocal" INTEGER NULL,
     "idoportunidade" INTEGER NULL,
     "idpropriedade" INTEGER NULL,
-    "idsafra" INTEGER NULL,
-    "idservico" INTEGER NULL,
     "idvinculoimobiliario" INTEGER NULL,
     "observacao" TEXT NULL,
     "paracobranca" INTEGER NULL,
@@ -51776,6 +51727,8 @@ CREATE TABLE "servicoatendimento" (
     "quilometragem" TEXT NULL,
     "sa" TEXT NULL,
     "tempo" TEXT NULL,
+    "idsafra" INTEGER NOT NULL,
+    "idservico" INTEGER NOT NULL,
     "created_at" TEXT NOT NULL,
     "updated_at" TEXT NOT NULL,
     "versionsync" INTEGER NOT NULL,
@@ -56460,6 +56413,7 @@ CREATE TABLE "tipoorigemclienteoportunidade" (
     "ativo" INTEGER NULL,
     "cliente" TEXT NULL,
     "descricao" TEXT NULL,
+    "lead" INTEGER NOT NULL,
     "created_at" TEXT NOT NULL,
     "updated_at" TEXT NOT NULL,
     "versionsync" INTEGER NOT NULL,
@@ -57403,9 +57357,9 @@ CREATE TRIGGER CRMSYNC_DELETE_usuario AFTER DELETE
 
 CREATE TABLE "usuarioareadenegocio" (
     "idusuarioareadenegocio" INTEGER NOT NULL CONSTRAINT "PK_usuarioareadenegocio" PRIMARY KEY AUTOINCREMENT,
-    "idareadenegocio" INTEGER NULL,
     "idusuario" INTEGER NULL,
     "uan" TEXT NULL,
+    "idareadenegocio" INTEGER NOT NULL,
     "created_at" TEXT NOT NULL,
     "updated_at" TEXT NOT NULL,
     "versionsync" INTEGER NOT NULL,
@@ -58977,13 +58931,13 @@ CREATE TABLE "vinculoimobiliario" (
     "descricao" TEXT NULL,
     "fornecedorcombustivel" TEXT NULL,
     "idparceiro" INTEGER NULL,
-    "idpropriedade" INTEGER NULL,
     "idunidadedemedida" INTEGER NULL,
     "numerotanques" TEXT NULL,
     "tanquebombeado" TEXT NULL,
     "tanqueproprio" TEXT NULL,
     "vi" TEXT NULL,
     "idlocal" INTEGER NOT NULL,
+    "idpropriedade" INTEGER NOT NULL,
     "created_at" TEXT NOT NULL,
     "updated_at" TEXT NOT NULL,
     "versionsync" INTEGER NOT NULL,

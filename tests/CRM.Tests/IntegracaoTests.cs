@@ -18,9 +18,9 @@ namespace CRM.Tests
     /// The 004 clients against the local stand-ins of their services, each started here on
     /// 127.0.0.1 from a data file the test writes.
     /// </summary>
-    public class IntegracaoTests
+    public partial class IntegracaoTests
     {
-        private static string DataFile(string json)
+        internal static string DataFile(string json)
         {
             var path = Path.GetTempFileName();
             File.WriteAllText(path, json);

@@ -5,7 +5,7 @@ using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.activities;
 using CRM.DAO;
 using Xamarin.Essentials;
-using Resource = Com.Pelnedex.Clovercrm.Resource;
+using Resource = com.pelnedex.crm.Resource;
 
 namespace com.pelnedex.crm.utils
 {

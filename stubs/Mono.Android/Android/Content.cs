@@ -625,6 +625,7 @@ namespace Android.Content.Res
             public void ApplyStyle(int resId, bool force) { }
             public bool ResolveAttribute(int resid, Android.Util.TypedValue outValue, bool resolveRefs) => false;
             public TypedArray ObtainStyledAttributes(int[] attrs) => new TypedArray(null, attrs);
+            public TypedArray ObtainStyledAttributes(Android.Util.IAttributeSet set, int[] attrs, int defStyleAttr, int defStyleRes) => new TypedArray(set, attrs);
         }
 
         public class NotFoundException : Android.Util.AndroidRuntimeException

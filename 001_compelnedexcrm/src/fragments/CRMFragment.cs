@@ -1,0 +1,13 @@
+using Android.Support.V4.App;
+
+namespace com.pelnedex.crm.fragments
+{
+    /// <summary>
+    /// Base of the app's fragments: each screen fragment reaches the activity that holds it through
+    /// newActivity and casts it to that activity's type.
+    /// </summary>
+    public class CRMFragment : Fragment
+    {
+        protected FragmentActivity newActivity => Activity;
+    }
+}

@@ -24,6 +24,7 @@ using com.pelnedex.crm.domain.usuario;
 using com.pelnedex.crm.domain.filial;
 using com.pelnedex.crm.domain.configuracao;
 using com.pelnedex.crm.domain.unidadedemedida;
+using android.app;
 using Java.IO;
 using Android.OS;
 using System.Text.RegularExpressions;
@@ -35,6 +36,7 @@ using PCLStorage;
 using CRM.Regras.regras;
 using CRM.DAO;
 using CRM.Entidades.container;
+using com.pelnedex.crm.com.pelnedex.crm.services;
 using com.pelnedex.crm.services;
 
 namespace com.pelnedex.crm.activities

@@ -12,6 +12,9 @@ using Android.Support.V4.App;
 using Android.Util;
 using Android.Support.V4.Content;
 using Android.Graphics;
+using com.pelnedex.crm.domain.Chat;
+using com.pelnedex.crm.entities;
+using com.pelnedex.crm.entities.Anexo;
 using com.pelnedex.crm.domain;
 
 namespace com.pelnedex.crm.activities

@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Threading.Tasks;
+using Android.Graphics;
 using Android.App;
 using Android.Content;
 using Android.Net;
@@ -110,7 +112,7 @@ namespace com.pelnedex.crm.utils
         /// <summary>Writes the bytes to the file, replacing what it held.</summary>
         public static void SalvarParaDisco(byte[] bytes, string caminho)
         {
-            var pasta = Path.GetDirectoryName(caminho);
+            var pasta = System.IO.Path.GetDirectoryName(caminho);
             if (!string.IsNullOrEmpty(pasta))
                 Directory.CreateDirectory(pasta);
             System.IO.File.WriteAllBytes(caminho, bytes);
@@ -148,6 +150,42 @@ namespace com.pelnedex.crm.utils
         public static void ClearFocus()
         {
             Start.currentActivity?.CurrentFocus?.ClearFocus();
+        }
+
+        /// <summary>
+        /// Scales the image down so its larger side is at most tamanhoMaximo pixels, keeping its
+        /// proportions, and gives it back as JPEG. A smaller image only gets re-encoded.
+        /// </summary>
+        public static byte[] ResizeImage(byte[] imagem, int tamanhoMaximo)
+        {
+            Bitmap original = BitmapFactory.DecodeByteArray(imagem, 0, imagem.Length);
+            if (original == null) return imagem;
+            float escala = Math.Min(1f, (float)tamanhoMaximo / Math.Max(original.Width, original.Height));
+            return Redimensiona(original, (int)(original.Width * escala), (int)(original.Height * escala));
+        }
+
+        public static Task<byte[]> ResizeImageAsync(byte[] imagem, int tamanhoMaximo)
+        {
+            return Task.Run(() => ResizeImage(imagem, tamanhoMaximo));
+        }
+
+        /// <summary>Scales the image to the given width, its height in proportion, as JPEG.</summary>
+        public static byte[] ResizeWidthImage(byte[] imagem, int largura)
+        {
+            Bitmap original = BitmapFactory.DecodeByteArray(imagem, 0, imagem.Length);
+            if (original == null) return imagem;
+            float escala = (float)largura / original.Width;
+            return Redimensiona(original, largura, (int)(original.Height * escala));
+        }
+
+        private static byte[] Redimensiona(Bitmap original, int largura, int altura)
+        {
+            using (Bitmap redimensionada = Bitmap.CreateScaledBitmap(original, Math.Max(1, largura), Math.Max(1, altura), true))
+            using (var stream = new MemoryStream())
+            {
+                redimensionada.Compress(Bitmap.CompressFormat.Jpeg, 100, stream);
+                return stream.ToArray();
+            }
         }
     }
 }

@@ -12,7 +12,7 @@ using com.pelnedex.crm.utils;
 using iTextSharp.text;
 using iTextSharp.text.pdf;
 using System;
-using System.DCExtension;
+using static System.DCExtension;
 using System.Data;
 using System.IO;
 using System.Linq;

@@ -11,7 +11,7 @@ using iTextSharp.text;
 using iTextSharp.text.pdf;
 using Java.IO;
 using System;
-using System.DCExtension;
+using static System.DCExtension;
 using System.IO;
 using FileMode = System.IO.FileMode;
 

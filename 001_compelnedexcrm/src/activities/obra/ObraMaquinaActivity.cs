@@ -14,7 +14,7 @@ using com.pelnedex.crm.utils.componentes;
 using Java.Interop;
 using System;
 using System.Collections.Generic;
-using System.DCExtension;
+using static System.DCExtension;
 using System.Threading.Tasks;
 using Android.Widget;
 using System.Linq;

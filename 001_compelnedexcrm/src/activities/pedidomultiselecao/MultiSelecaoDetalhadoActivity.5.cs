@@ -93,7 +93,7 @@ using CRMSync.Common.utils;
 using Gittr.MaskedEdittext;
 using Java.Lang;
 using System;
-using System.DCExtension;
+using static System.DCExtension;
 using System.Dynamic;
 using System.Runtime.CompilerServices;
 

@@ -11,7 +11,7 @@ using CRM.DAO;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.utils;
 using System;
-using System.DCExtension;
+using static System.DCExtension;
 using System.Globalization;
 using System.Linq;
 using System.Text;

@@ -10,7 +10,7 @@ using Android.Content;
 using Android.Graphics;
 using com.pelnedex.clovercrm;
 using Android.Support.V4.Content;
-using System.DCExtension;
+using static System.DCExtension;
 
 
 namespace com.pelnedex.crm.adapters.parceiro

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.DCExtension;
+using static System.DCExtension;
 using Android.App;
 using Android.Content;
 using Android.OS;

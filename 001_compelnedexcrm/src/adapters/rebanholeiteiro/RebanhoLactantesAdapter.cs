@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using System.DCExtension;
+using static System.DCExtension;
 using Android.App;
 using Android.Content;
 using Android.OS;

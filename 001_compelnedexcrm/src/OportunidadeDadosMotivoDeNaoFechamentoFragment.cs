@@ -2,7 +2,7 @@ using Android.App;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
-using com.pelnedex.crm.com.pelnedex.crm.activities.oportunidade;
+using global::com.pelnedex.crm.activities.oportunidade;
 using com.pelnedex.crm.fragments;
 using com.pelnedex.crm.utils;
 using CRM.Entidades.container.VisualizarOportunidade;

@@ -1,7 +1,7 @@
 using Android.OS;
 using Android.Views;
 using Refractored.Controls;
-using com.pelnedex.crm.com.pelnedex.crm.activities.oportunidade;
+using global::com.pelnedex.crm.activities.oportunidade;
 using com.pelnedex.crm.activities.parceiro;
 using com.pelnedex.crm.fragments;
 using com.pelnedex.crm.utils;

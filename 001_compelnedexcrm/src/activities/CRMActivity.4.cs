@@ -36,7 +36,7 @@ using PCLStorage;
 using CRM.Regras.regras;
 using CRM.DAO;
 using CRM.Entidades.container;
-using com.pelnedex.crm.com.pelnedex.crm.services;
+using global::com.pelnedex.crm.services;
 using com.pelnedex.crm.services;
 
 namespace com.pelnedex.crm.activities

@@ -28,7 +28,7 @@ using com.pelnedex.crm.activities.vistoria;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.arquitetura.regras.atendimento;
 using com.pelnedex.crm.com.pelnedex.crm.activities.consultas;
-using com.pelnedex.crm.com.pelnedex.crm.activities.pedidomultiselecao;
+using global::com.pelnedex.crm.activities.pedidomultiselecao;
 using com.pelnedex.crm.com.pelnedex.crm.activities.pulverizacao;
 using com.pelnedex.crm.utils;
 

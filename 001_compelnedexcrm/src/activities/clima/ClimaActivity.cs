@@ -15,7 +15,7 @@ using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.com.pelnedex.crm.activities.clima;
+using global::com.pelnedex.crm.activities.clima;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.componentes;
 using com.pelnedex.crm.utils.maps;

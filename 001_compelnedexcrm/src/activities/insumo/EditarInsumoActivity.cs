@@ -13,7 +13,7 @@ using com.pelnedex.crm.arquitetura.regras.insumo;
 using com.pelnedex.crm.arquitetura.repository.configuracao;
 using com.pelnedex.crm.arquitetura.repository.planodeinsumo;
 using com.pelnedex.crm.arquitetura.repository.produto;
-using com.pelnedex.crm.com.pelnedex.crm.activities.insumo;
+using global::com.pelnedex.crm.activities.insumo;
 using com.pelnedex.crm.contracts.planodeinsumo;
 using com.pelnedex.crm.contracts.produto;
 using com.pelnedex.crm.domain.configuracao;

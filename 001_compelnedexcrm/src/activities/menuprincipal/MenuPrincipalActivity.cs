@@ -60,7 +60,7 @@ using com.pelnedex.crm.com.pelnedex.crm.activities.centralnotificacoes;
 using CRM.Integracao.CloudantDashApi;
 using com.pelnedex.crm.activities.consultas;
 using com.pelnedex.crm.activities.simulacaocalda;
-using com.pelnedex.crm.com.pelnedex.crm.activities.pedidomultiselecao;
+using global::com.pelnedex.crm.activities.pedidomultiselecao;
 using com.pelnedex.crm.activities.escoamentoProduto;
 using com.pelnedex.crm.activities.atendimentoviachat;
 using com.pelnedex.crm.int_platformbase;

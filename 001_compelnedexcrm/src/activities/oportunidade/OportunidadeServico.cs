@@ -21,33 +21,33 @@ namespace com.pelnedex.crm.activities.oportunidade
     using Android.Views;
     using Android.Widget;
 
-    using com.pelnedex.crm.arquitetura.cm.geral;
+    using global::com.pelnedex.crm.arquitetura.cm.geral;
     using com.pelnedex.crm.arquitetura.repository.agenda;
-    using com.pelnedex.crm.arquitetura.repository.atendimento;
-    using com.pelnedex.crm.arquitetura.repository.configuracao;
+    using global::com.pelnedex.crm.arquitetura.repository.atendimento;
+    using global::com.pelnedex.crm.arquitetura.repository.configuracao;
     using com.pelnedex.crm.arquitetura.repository.local;
-    using com.pelnedex.crm.arquitetura.repository.oportunidade;
-    using com.pelnedex.crm.arquitetura.repository.servicoatendimento;
-    using com.pelnedex.crm.arquitetura.repository.tipoatendimento;
-    using com.pelnedex.crm.arquitetura.repository.contato;
-    using com.pelnedex.crm.contracts.atendimento;
-    using com.pelnedex.crm.contracts.configuracao;
-    using com.pelnedex.crm.contracts.contato;
-    using com.pelnedex.crm.contracts.oportunidade;
-    using com.pelnedex.crm.contracts.servicoatendimento;
-    using com.pelnedex.crm.contracts.tipoatendimento;
-    using com.pelnedex.crm.domain.agenda;
-    using com.pelnedex.crm.domain.atendimento;
-    using com.pelnedex.crm.domain.consulta;
-    using com.pelnedex.crm.domain.contato;
-    using com.pelnedex.crm.domain.local;
-    using com.pelnedex.crm.domain.oportunidade;
-    using com.pelnedex.crm.domain.servicoatendimento;
-    using com.pelnedex.crm.domain.servicoatendimentoimagem;
-    using com.pelnedex.crm.domain.tipoatendimento;
+    using global::com.pelnedex.crm.arquitetura.repository.oportunidade;
+    using global::com.pelnedex.crm.arquitetura.repository.servicoatendimento;
+    using global::com.pelnedex.crm.arquitetura.repository.tipoatendimento;
+    using global::com.pelnedex.crm.arquitetura.repository.contato;
+    using global::com.pelnedex.crm.contracts.atendimento;
+    using global::com.pelnedex.crm.contracts.configuracao;
+    using global::com.pelnedex.crm.contracts.contato;
+    using global::com.pelnedex.crm.contracts.oportunidade;
+    using global::com.pelnedex.crm.contracts.servicoatendimento;
+    using global::com.pelnedex.crm.contracts.tipoatendimento;
+    using global::com.pelnedex.crm.domain.agenda;
+    using global::com.pelnedex.crm.domain.atendimento;
+    using global::com.pelnedex.crm.domain.consulta;
+    using global::com.pelnedex.crm.domain.contato;
+    using global::com.pelnedex.crm.domain.local;
+    using global::com.pelnedex.crm.domain.oportunidade;
+    using global::com.pelnedex.crm.domain.servicoatendimento;
+    using global::com.pelnedex.crm.domain.servicoatendimentoimagem;
+    using global::com.pelnedex.crm.domain.tipoatendimento;
 
     using Microcharts;
-    using com.pelnedex.crm.arquitetura.regras.atendimento;
+    using global::com.pelnedex.crm.arquitetura.regras.atendimento;
 
     using SkiaSharp;
 

@@ -10,14 +10,14 @@ namespace com.pelnedex.crm.activities.servicoatendimento
     using CRM.Entidades.enums;
     using CRM.Regras.regras;
     using global::Android.Content;
-    using com.pelnedex.crm.arquitetura.cm.geral;
+    using global::com.pelnedex.crm.arquitetura.cm.geral;
     using com.pelnedex.crm.arquitetura.repository.lead;
-    using com.pelnedex.crm.arquitetura.repository.parceiro;
+    using global::com.pelnedex.crm.arquitetura.repository.parceiro;
     using com.pelnedex.crm.arquitetura.regras.lead;
     using com.pelnedex.crm.arquitetura.swap.servicoatendimento;
-    using com.pelnedex.crm.domain.atendimento;
-    using com.pelnedex.crm.domain.propriedade;
-    using com.pelnedex.crm.domain.servicoatendimento;
+    using global::com.pelnedex.crm.domain.atendimento;
+    using global::com.pelnedex.crm.domain.propriedade;
+    using global::com.pelnedex.crm.domain.servicoatendimento;
     using com.pelnedex.crm.domain.spinner;
     using com.pelnedex.crm.repository.propriedade;
     using com.pelnedex.crm.repository.servicoatendimento;
@@ -25,11 +25,11 @@ namespace com.pelnedex.crm.activities.servicoatendimento
     using System.Linq;
     using System;
     using CRM_Mobile.Domain.Utils;
-    using com.pelnedex.crm.adapters.servicoatendimento;
-    using com.pelnedex.crm.arquitetura.regras.atendimento;
+    using global::com.pelnedex.crm.adapters.servicoatendimento;
+    using global::com.pelnedex.crm.arquitetura.regras.atendimento;
     using arquitetura.cm.geral;
     using System.Collections.Generic;
-    using com.pelnedex.crm.arquitetura.repository.servicoatendimento;
+    using global::com.pelnedex.crm.arquitetura.repository.servicoatendimento;
 
     [Activity(Label = "InserirServicoAtendimentoActivity", ConfigurationChanges = ConfigChanges.Orientation | ConfigChanges.ScreenLayout)]
     public class InserirServicoAtendimentoActivity : CRMActivity

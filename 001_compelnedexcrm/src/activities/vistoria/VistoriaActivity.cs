@@ -46,9 +46,9 @@ namespace com.pelnedex.crm.activities.vistoria
     using arquitetura.regras.vistoria;
     using com.pelnedex.crm.arquitetura.repository.vinculoimobiliario;
     using com.pelnedex.crm.arquitetura.repository.safra;
-    using com.pelnedex.crm.contracts.safra;
-    using com.pelnedex.crm.contracts.planoplantio;
-    using com.pelnedex.crm.arquitetura.repository.cultura;
+    using global::com.pelnedex.crm.contracts.safra;
+    using global::com.pelnedex.crm.contracts.planoplantio;
+    using global::com.pelnedex.crm.arquitetura.repository.cultura;
     using arquitetura.regras.planocultivo;
     using arquitetura.seletores;
     using Safra = com.pelnedex.crm.domain.safra.Safra;

@@ -15,7 +15,7 @@ using com.pelnedex.crm.com.pelnedex.crm.activities.reembolsoDespesas;
 
 using Trdz.Commom;
 using com.pelnedex.crm.com.pelnedex.crm.activities.cotacaoFrete;
-using com.pelnedex.crm.com.pelnedex.crm.activities.agenda;
+using global::com.pelnedex.crm.activities.agenda;
 using com.pelnedex.crm.com.pelnedex.crm.activities.main;
 
 using com.pelnedex.crm.arquitetura.personalizacao;

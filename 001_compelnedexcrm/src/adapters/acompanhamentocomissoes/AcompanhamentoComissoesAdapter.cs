@@ -53,7 +53,7 @@ using CRM.DAO.exception;
 using com.pelnedex.crm.activities.propriedadedinamica;
 using com.pelnedex.crm.domain.inventory;
 using com.pelnedex.crm.activities.inventory;
-using com.pelnedex.crm.com.pelnedex.crm.activities.atendimento;
+using global::com.pelnedex.crm.activities.atendimento;
 using CRM.Regras.regras.atendimento.atendimentoenquadr;
 using com.pelnedex.crm.activities.evento;
 using com.pelnedex.crm.servicesJob;

@@ -14,7 +14,7 @@ namespace com.pelnedex.crm.adapters.avaliacaodemaquinausada
     using Android.Widget;
     using Android.Views.InputMethods;
 
-    using com.pelnedex.crm.activities.avaliacaodemaquinausada;
+    using global::com.pelnedex.crm.activities.avaliacaodemaquinausada;
     using CRM.Entidades.enums;
 
     /// <summary>

@@ -11,7 +11,7 @@ namespace com.pelnedex.crm.fragments.pvpedido {
     using Android.Text;
     using Android.Widget;
     using com.pelnedex.crm.activities.pvpedido;
-    using com.pelnedex.crm.arquitetura.cm.geral;
+    using global::com.pelnedex.crm.arquitetura.cm.geral;
     using com.pelnedex.crm.domain.pvpedido;
     using com.pelnedex.crm.enums.pedidos;
     using com.pelnedex.crm.utils;
@@ -29,7 +29,7 @@ namespace com.pelnedex.crm.fragments.pvpedido {
     using CRM.Integracao.integracoes.cassia.ftruck.entidade.@internal;
     using CRM.Integracao.integracoes.cassia.ftruck.entidade.response;
     using com.pelnedex.crm.domain.retorno;
-    using com.pelnedex.crm.domain.consulta;
+    using global::com.pelnedex.crm.domain.consulta;
     using Trdz.Commom;
 
     public partial class PVPedidoFragment : CRMFragment {

@@ -11,7 +11,7 @@ using CRM.Entidades.container;
 using CRM.Regras.regras;
 using Java.Lang;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.com.pelnedex.crm.activities.pedidomultiselecao;
+using global::com.pelnedex.crm.activities.pedidomultiselecao;
 using com.pelnedex.crm.utils;
 
 namespace com.pelnedex.crm.com.pelnedex.crm.adapters.pedido

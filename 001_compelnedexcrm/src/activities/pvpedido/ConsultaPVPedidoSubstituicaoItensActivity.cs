@@ -370,9 +370,9 @@ namespace com.pelnedex.crm.activities.pvpedido
                     // time by calling SelecionaRegistrosAsync again with its search parameters.
                     if (dados.Count > 40)
                         adapter = new InfinitoAdapterAsync<ContainerBuscaPVPedidoItemSubstituicao>(adapter,
-                                                                                                    limit: 50,
-                                                                                                    getDataMoreThen: SelecionaRegistrosAsync,
-                                                                                                    searchParameters: parametros);
+                                                                                                    batchSize: 50,
+                                                                                                    selectionAction: SelecionaRegistrosAsync,
+                                                                                                    parametros: parametros);
 
                     ovLV_Listagem.Adapter = adapter;
 

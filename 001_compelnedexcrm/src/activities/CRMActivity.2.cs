@@ -435,8 +435,8 @@ namespace com.pelnedex.crm.activities
         /// This opens a checklist of payment conditions with a "select all" row at position 0.
         /// Items not in objectsRemovidos start checked.
         /// </summary>
-        public void abreSeletorPopupCondicaoPagamento(string title, List<com.pelnedex.crm.domain.condicaopagamento.CondicaoDePagamento> objects, 
-            List<com.pelnedex.crm.domain.condicaopagamento.CondicaoDePagamento> objectsRemovidos , 
+        public void abreSeletorPopupCondicaoPagamento(string title, List<global::com.pelnedex.crm.domain.condicaopagamento.CondicaoDePagamento> objects, 
+            List<global::com.pelnedex.crm.domain.condicaopagamento.CondicaoDePagamento> objectsRemovidos , 
             EventHandler<Android.Widget.AdapterView.ItemClickEventArgs> eventoItemClick, EventHandler<Android.Content.DialogClickEventArgs> eventoFechar = null)
         {
             try

@@ -24,7 +24,7 @@ namespace com.pelnedex.crm.services.location
         {
             get; set;
         }
-        public static com.pelnedex.crm.domain.geocoordinatecrm.GeoCoordinateCrm coordenadas
+        public static global::com.pelnedex.crm.domain.geocoordinatecrm.GeoCoordinateCrm coordenadas
         {
             get; set;
         }

@@ -3,13 +3,13 @@ using CRM.DAO.SQLite;
 using CRM.Regras.regras;
 namespace com.pelnedex.crm.activities.atendimento
 {
-    using com.pelnedex.crm.activities;
+    using global::com.pelnedex.crm.activities;
     using global::com.pelnedex.crm.activities.agenda;
     using com.pelnedex.crm.activities.atendimento.CustomSheetcs;
     using com.pelnedex.crm.activities.atendimento.SubSheets;
     using global::com.pelnedex.crm.activities.local;
     using com.pelnedex.crm.activities.maparealayers;
-    using com.pelnedex.crm.activities.parceiro;
+    using global::com.pelnedex.crm.activities.parceiro;
     using com.pelnedex.crm.activities.pocketquestionario;
     using com.pelnedex.crm.activities.rastreabilidade;
     using com.pelnedex.crm.activities.roteiro;
@@ -79,7 +79,7 @@ namespace com.pelnedex.crm.activities.atendimento
     using global::com.pelnedex.crm.arquitetura.regras.viagem;
     using com.pelnedex.crm.arquitetura.regras.viagematendimento;
     using com.pelnedex.crm.arquitetura.utils;
-    using com.pelnedex.crm.utils;
+    using global::com.pelnedex.crm.utils;
     using global::com.pelnedex.crm.utils.enuns;
     using CRM.Mobile.Domain.interfaces;
     using Android.App;

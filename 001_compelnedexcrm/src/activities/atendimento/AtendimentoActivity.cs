@@ -59,17 +59,17 @@ namespace com.pelnedex.crm.activities.atendimento
         private PedidoRepository pedidoDAO = PedidoRepository.Instance;
         private ConfiguracaoRepository configuracaoDAO = ConfiguracaoRepository.Instance;
         private Segmentacao2Repository Segmentacao2DAO = Segmentacao2Repository.Instance;
-        private com.pelnedex.crm.domain.parceiro.Parceiro parceiroSelecionado { get; set; }
-        private com.pelnedex.crm.domain.local.Local localSelecionado { get; set; }
-        private com.pelnedex.crm.domain.tipoatendimento.TipoAtendimento tipoAtendimentoSelecionado { get; set; }
-        private com.pelnedex.crm.domain.tipoatendimento.TipoAtendimento tipoAtendimentoSelecionadoPedidoVenda { get; set; }
-        private com.pelnedex.crm.contracts.cidade.ICidadeRepository cidadeRepo = arquitetura.repository.cidade.CidadeRepository.Instance;
-        private com.pelnedex.crm.domain.cidade.Cidade cidade;
+        private global::com.pelnedex.crm.domain.parceiro.Parceiro parceiroSelecionado { get; set; }
+        private global::com.pelnedex.crm.domain.local.Local localSelecionado { get; set; }
+        private global::com.pelnedex.crm.domain.tipoatendimento.TipoAtendimento tipoAtendimentoSelecionado { get; set; }
+        private global::com.pelnedex.crm.domain.tipoatendimento.TipoAtendimento tipoAtendimentoSelecionadoPedidoVenda { get; set; }
+        private global::com.pelnedex.crm.contracts.cidade.ICidadeRepository cidadeRepo = arquitetura.repository.cidade.CidadeRepository.Instance;
+        private global::com.pelnedex.crm.domain.cidade.Cidade cidade;
         private arquitetura.repository.funil.FunilRepository funilDAO { get; set; } = arquitetura.repository.funil.FunilRepository.Instance;
 
         private Android.Views.IMenu menu;
         private long? idAtendimento;
-        private com.pelnedex.crm.domain.viagem.Viagem viagem { get; set; }
+        private global::com.pelnedex.crm.domain.viagem.Viagem viagem { get; set; }
         bool requerServicoAtendimento;
         string horaInicio;
         DateTime? dataInicio;
@@ -88,7 +88,7 @@ namespace com.pelnedex.crm.activities.atendimento
 
         long? idParceiro;
         long? idLocal;
-        List<com.pelnedex.crm.domain.tipoatendimento.TipoAtendimento> listTipoAtendimento;
+        List<global::com.pelnedex.crm.domain.tipoatendimento.TipoAtendimento> listTipoAtendimento;
         long? idParceiroAgenda;
         long? IDLead;
         bool originouDeViagem;
@@ -266,11 +266,11 @@ namespace com.pelnedex.crm.activities.atendimento
         TextView ovTXT_ComportamentoCompra { get { return (TextView)FindViewById(Resource.Id.ovTXT_ComportamentoCompra); } }
         TextView ovIB_Cor { get { return (TextView)FindViewById(Resource.Id.ovIB_Cor); } }
         ImageView ovIV_StatusGPS_ic { get { return (ImageView)FindViewById(Resource.Id.ovIV_StatusGPS_ic); } }
-        private com.pelnedex.crm.contracts.insumoaplicado.IInsumoAplicadoRepository insumoAplicadoRepo = arquitetura.repository.insumoaplicado.InsumoAplicadoRepository.Instance;
-        private com.pelnedex.crm.contracts.planodeinsumo.IPlanoDeInsumoRepository planoDeInsumoRepo = arquitetura.repository.planodeinsumo.PlanoDeInsumoRepository.Instance;
+        private global::com.pelnedex.crm.contracts.insumoaplicado.IInsumoAplicadoRepository insumoAplicadoRepo = arquitetura.repository.insumoaplicado.InsumoAplicadoRepository.Instance;
+        private global::com.pelnedex.crm.contracts.planodeinsumo.IPlanoDeInsumoRepository planoDeInsumoRepo = arquitetura.repository.planodeinsumo.PlanoDeInsumoRepository.Instance;
 
-        List<com.pelnedex.crm.domain.parceiro.Parceiro> parceList = new List<com.pelnedex.crm.domain.parceiro.Parceiro>();
-        List<com.pelnedex.crm.domain.local.Local> localList = new List<com.pelnedex.crm.domain.local.Local>();
+        List<global::com.pelnedex.crm.domain.parceiro.Parceiro> parceList = new List<com.pelnedex.crm.domain.parceiro.Parceiro>();
+        List<global::com.pelnedex.crm.domain.local.Local> localList = new List<com.pelnedex.crm.domain.local.Local>();
 
         long idParceiroQuestionarioPosVenda = -1;
 

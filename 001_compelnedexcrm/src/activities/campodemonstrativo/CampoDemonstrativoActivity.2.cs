@@ -16,8 +16,8 @@ namespace com.pelnedex.crm.activities.campodemonstrativo
     using com.pelnedex.crm.arquitetura.cm.cadastro;
     using com.pelnedex.crm.arquitetura.cm.rodape;
     using CRM.DAO.Crud;
-    using com.pelnedex.crm.utils;
-    using com.pelnedex.crm.utils.componentes;
+    using global::com.pelnedex.crm.utils;
+    using global::com.pelnedex.crm.utils.componentes;
     #endregion
 
     using CRM.Entidades;

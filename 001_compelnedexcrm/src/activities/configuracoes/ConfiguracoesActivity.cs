@@ -37,7 +37,7 @@ namespace com.pelnedex.crm.activities.configuracoes
         TextView ovLB_Filial { get => FindViewById<TextView>(Resource.Id.lbl_filial); }
 
         private Empresa empresa = new Empresa();
-        private com.pelnedex.crm.domain.filial.Filial filial = new com.pelnedex.crm.domain.filial.Filial();
+        private global::com.pelnedex.crm.domain.filial.Filial filial = new com.pelnedex.crm.domain.filial.Filial();
 
         protected override void OnCreate(Bundle bundle)
         {

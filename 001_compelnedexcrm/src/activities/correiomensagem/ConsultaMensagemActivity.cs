@@ -18,8 +18,8 @@ namespace com.pelnedex.crm.activities.correiomensagem
     using global::com.pelnedex.crm.domain.consulta;
     using global::com.pelnedex.crm.domain.grupousuario;
     using global::com.pelnedex.crm.domain.usuario;
-    using com.pelnedex.crm.utils;
-    using com.pelnedex.crm.utils.componentes;
+    using global::com.pelnedex.crm.utils;
+    using global::com.pelnedex.crm.utils.componentes;
     using CRM.DAO;
     using Java.Lang;
     using System;

@@ -13,8 +13,8 @@ namespace com.pelnedex.crm.activities.correiomensagem
     using global::com.pelnedex.crm.contracts.usuario;
     using global::com.pelnedex.crm.domain.grupousuario;
     using global::com.pelnedex.crm.domain.usuario;
-    using com.pelnedex.crm.utils;
-    using com.pelnedex.crm.utils.componentes;
+    using global::com.pelnedex.crm.utils;
+    using global::com.pelnedex.crm.utils.componentes;
     using Java.Lang;
     using System;
     using System.Collections.Generic;

@@ -12,8 +12,8 @@ namespace com.pelnedex.crm.activities.correiomensagem
     using global::com.pelnedex.crm.contracts.correiomensagem;
     using global::com.pelnedex.crm.domain.correiomensagem;
     using global::com.pelnedex.crm.domain.consulta;
-    using com.pelnedex.crm.utils;
-    using com.pelnedex.crm.utils.componentes;
+    using global::com.pelnedex.crm.utils;
+    using global::com.pelnedex.crm.utils.componentes;
     using CRM.DAO;
     using System;
     using System.Collections.Generic;

@@ -37,7 +37,7 @@ namespace com.pelnedex.crm.activities.oportunidade
         /// </summary>
         /// <param name="oportunidade">a ser validada</param>
         /// <returns>se a validação ocorreu com sucesso</returns>
-        public bool ObrigarProdutoConcorrenteConfigurador(com.pelnedex.crm.domain.oportunidade.Oportunidade oportunidade)
+        public bool ObrigarProdutoConcorrenteConfigurador(global::com.pelnedex.crm.domain.oportunidade.Oportunidade oportunidade)
         {
             // Obter se está habilitada a validação de produto concorrente para oportunidades fechadas com situação perdida.
             try
@@ -79,7 +79,7 @@ namespace com.pelnedex.crm.activities.oportunidade
             return true;
         }
 
-        public bool ObrigarProdutoConcorrentePorSituacao(com.pelnedex.crm.domain.oportunidade.Oportunidade oportunidade)
+        public bool ObrigarProdutoConcorrentePorSituacao(global::com.pelnedex.crm.domain.oportunidade.Oportunidade oportunidade)
         {
             // Obter se está habilitada a validação de produto concorrente para oportunidades fechadas com situação perdida.
             try

@@ -16,7 +16,7 @@ namespace com.pelnedex.crm.activities.oportunidade
     using global::com.pelnedex.crm.arquitetura.repository.oportunidade;
     using com.pelnedex.crm.business.Contato;
     using global::com.pelnedex.crm.domain.oportunidade;
-    using com.pelnedex.crm.utils;
+    using global::com.pelnedex.crm.utils;
     using com.pelnedex.crm.utils.entities;
     using global::com.pelnedex.crm.utils.enuns;
     using CRM.DAO;

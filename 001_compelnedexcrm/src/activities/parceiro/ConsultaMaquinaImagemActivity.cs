@@ -24,7 +24,7 @@ namespace com.pelnedex.crm.activities.parceiro
         private Java.IO.File dir;
         private string pathImagem;
         private Android.Net.Uri contentUri;
-        private com.pelnedex.crm.contracts.maquinaimagem.IMaquinaImagemRepository _repMaquinaImagem = com.pelnedex.crm.arquitetura.repository.maquinaimagem.MaquinaImagemRepository.Instance;
+        private global::com.pelnedex.crm.contracts.maquinaimagem.IMaquinaImagemRepository _repMaquinaImagem = com.pelnedex.crm.arquitetura.repository.maquinaimagem.MaquinaImagemRepository.Instance;
 
         #region CICLOS DE VIDA
 

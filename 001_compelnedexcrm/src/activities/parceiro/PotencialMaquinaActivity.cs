@@ -30,7 +30,7 @@ namespace com.pelnedex.crm.activities.parceiro
         #endregion CICLOS DE VIDA
 
         #region METODOS
-        private com.pelnedex.crm.contracts.maquina.IMaquinaRepository maquinaDAO = arquitetura.repository.maquina.MaquinaRepository.Instance;
+        private global::com.pelnedex.crm.contracts.maquina.IMaquinaRepository maquinaDAO = arquitetura.repository.maquina.MaquinaRepository.Instance;
 
         public void preencheList()
         {

@@ -285,7 +285,7 @@ namespace com.pelnedex.crm.activities.pedido
 
             return false;
         }
-        private void salvaControleFreteDistancia(com.pelnedex.crm.arquitetura.regras.pedido.ControleFreteDistancia distancia)
+        private void salvaControleFreteDistancia(global::com.pelnedex.crm.arquitetura.regras.pedido.ControleFreteDistancia distancia)
         {
             // Removing an equal entry before adding keeps at most one record per distance key. An
             // entry with no distance is removed and not re-added.

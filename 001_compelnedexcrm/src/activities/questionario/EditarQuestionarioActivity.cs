@@ -118,14 +118,14 @@ namespace com.pelnedex.crm.activities.questionario
                 return FindViewById<TextView>(Resource.Id.ovTV_ItemQuestionarioAplicado);
             }
         }
-        com.pelnedex.crm.utils.componentes.CustomFormEditText ovTXT_OpcaoItemQuestionarioValor
+        global::com.pelnedex.crm.utils.componentes.CustomFormEditText ovTXT_OpcaoItemQuestionarioValor
         {
             get
             {
                 return FindViewById<com.pelnedex.crm.utils.componentes.CustomFormEditText>(Resource.Id.ovTXT_OpcaoItemQuestionarioValor);
             }
         }
-        com.pelnedex.crm.utils.componentes.CustomFormEditText ovTXT_OpcaoItemQuestionarioValorFormatado
+        global::com.pelnedex.crm.utils.componentes.CustomFormEditText ovTXT_OpcaoItemQuestionarioValorFormatado
         {
             get
             {

@@ -65,7 +65,7 @@ namespace com.pelnedex.crm.activities.questionarioposvenda
         /// </summary>
         private bool questionarioIniciado;
 
-        private com.pelnedex.crm.adapters.questionarioposvenda.OpcaoItemQuestionarioPosVendaAdapter adapterLV;
+        private global::com.pelnedex.crm.adapters.questionarioposvenda.OpcaoItemQuestionarioPosVendaAdapter adapterLV;
 
         private TextView ovTXT_Questionario
         {

@@ -14,7 +14,7 @@ namespace com.pelnedex.crm.activities.rebanholeiteiro
     using global::com.pelnedex.crm.arquitetura.repository.rebanholeiteiro;
     using global::com.pelnedex.crm.com.pelnedex.crm.adapters.rebanholeiteiro;
     using global::com.pelnedex.crm.arquitetura.regras.rebanholeiteiro;
-    using com.pelnedex.crm.utils.componentes;
+    using global::com.pelnedex.crm.utils.componentes;
     using global::com.pelnedex.crm.arquitetura.repository.atendimento;
     using global::com.pelnedex.crm.arquitetura.regras.atendimento;
     using global::com.pelnedex.crm.domain.rebanholeiteiro;
@@ -25,7 +25,7 @@ namespace com.pelnedex.crm.activities.rebanholeiteiro
     using global::com.pelnedex.crm.arquitetura.regras.dietaRebanholeiteiro;
     using global::com.pelnedex.crm.com.pelnedex.crm.activities.rebanholeiteiro;
     using CRM.DAO;
-    using com.pelnedex.crm.utils;
+    using global::com.pelnedex.crm.utils;
     using Android.Graphics;
 
     [Activity(Label = "DietaRebanhoLeiteiroActivity", ConfigurationChanges = ConfigChanges.Orientation | ConfigChanges.KeyboardHidden | ConfigChanges.ScreenSize)]

@@ -21,7 +21,7 @@ namespace com.pelnedex.crm.activities.servicoatendimento
     using com.pelnedex.crm.domain.spinner;
     using com.pelnedex.crm.repository.propriedade;
     using com.pelnedex.crm.repository.servicoatendimento;
-    using com.pelnedex.crm.utils;
+    using global::com.pelnedex.crm.utils;
     using System.Linq;
     using System;
     using CRM_Mobile.Domain.Utils;

@@ -39,15 +39,15 @@ namespace com.pelnedex.crm.activities.simulacaotroca
         private CampanhaTroca campanhaTroca;
         private long IDSimulacaoTroca { get; set; }
 
-        private com.pelnedex.crm.domain.simulacaotroca.SimulacaoTroca simulacaoTroca { get; set; }
+        private global::com.pelnedex.crm.domain.simulacaotroca.SimulacaoTroca simulacaoTroca { get; set; }
 
         private List<CRM_Mobile.Domain.com.pelnedex.cm.domain.simulacaotroca.VencimentoSimulacaoTroca> listVencimentoSimulacaoTroca { get; set; }
 
         private CRM_Mobile.Data.com.pelnedex.arquitetura.repository.simulacaotroca.VencimentoSimulacaoTrocaRepository vencimentoSimulacaoTrocaRepositoryDAO { get => CRM_Mobile.Data.com.pelnedex.arquitetura.repository.simulacaotroca.VencimentoSimulacaoTrocaRepository.Instance; }
 
-        private com.pelnedex.crm.arquitetura.repository.simulacaotroca.SimulacaoTrocaRepository simulacaoTrocaDAO { get; set; } = com.pelnedex.crm.arquitetura.repository.simulacaotroca.SimulacaoTrocaRepository.Instance;
+        private global::com.pelnedex.crm.arquitetura.repository.simulacaotroca.SimulacaoTrocaRepository simulacaoTrocaDAO { get; set; } = com.pelnedex.crm.arquitetura.repository.simulacaotroca.SimulacaoTrocaRepository.Instance;
 
-        private com.pelnedex.crm.arquitetura.repository.configuracao.ConfiguracaoRepository configuracaoDAO = com.pelnedex.crm.arquitetura.repository.configuracao.ConfiguracaoRepository.Instance;
+        private global::com.pelnedex.crm.arquitetura.repository.configuracao.ConfiguracaoRepository configuracaoDAO = com.pelnedex.crm.arquitetura.repository.configuracao.ConfiguracaoRepository.Instance;
 
         public DetalhesDaTrocaPedidoSimulacaoTroca() : base(2131561512, "", true, false)
         {

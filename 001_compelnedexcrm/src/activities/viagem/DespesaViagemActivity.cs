@@ -114,9 +114,9 @@ namespace com.pelnedex.crm.activities.viagem
         private TextView ovLBL_ValorTotal { get { return this.FindViewById<TextView>(Phoebe.Resource.Id.LBL_ValorTotal); } }
 
         private TextView ovLBL_ObservacaoCaracteres { get { return this.FindViewById<TextView>(Phoebe.Resource.Id.LBL_ObservacaoCaracteres); } }
-        private List<com.pelnedex.crm.domain.fornecedor.Fornecedor> listFornecedor;
-        private com.pelnedex.crm.domain.fornecedor.Fornecedor fornecedor;
-        private com.pelnedex.crm.domain.cidade.Cidade Cidade;
+        private List<global::com.pelnedex.crm.domain.fornecedor.Fornecedor> listFornecedor;
+        private global::com.pelnedex.crm.domain.fornecedor.Fornecedor fornecedor;
+        private global::com.pelnedex.crm.domain.cidade.Cidade Cidade;
         private string _moeda = null;
         private int obrigaFornecedorDespesa = 0;
         private int obrigaImagemDespesa = 0;

@@ -16,7 +16,7 @@ namespace com.pelnedex.crm.adapters.dashboard
 
     class DashboardTotalDeOportunidadesAtivasPorEtapaAdapter :  ArrayAdapter<ContainerKPITotalDeOportunidadesAtivasPorEtapa>
     {
-        private com.pelnedex.crm.activities.dashboard.ConsultaDashboardPrincipalActivity context;
+        private global::com.pelnedex.crm.activities.dashboard.ConsultaDashboardPrincipalActivity context;
 
         private List<ContainerKPITotalDeOportunidadesAtivasPorEtapa> itens { get; set; }
 
@@ -31,7 +31,7 @@ namespace com.pelnedex.crm.adapters.dashboard
             }
         }
 
-        public DashboardTotalDeOportunidadesAtivasPorEtapaAdapter(com.pelnedex.crm.activities.dashboard.ConsultaDashboardPrincipalActivity context, List<ContainerKPITotalDeOportunidadesAtivasPorEtapa> list) : base(context, Android.Resource.Layout.SimpleListItem1, list)
+        public DashboardTotalDeOportunidadesAtivasPorEtapaAdapter(global::com.pelnedex.crm.activities.dashboard.ConsultaDashboardPrincipalActivity context, List<ContainerKPITotalDeOportunidadesAtivasPorEtapa> list) : base(context, Android.Resource.Layout.SimpleListItem1, list)
         {
             this.context = context;
             itens = list;

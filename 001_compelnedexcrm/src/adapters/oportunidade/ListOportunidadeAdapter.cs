@@ -21,9 +21,9 @@ namespace com.pelnedex.crm.adapters.oportunidade
     class ListOportunidadeAdapter : BaseExpandableListAdapter
     {
         Activity context;
-        Dictionary<string, List<com.pelnedex.crm.domain.oportunidade.Oportunidade_Historico>> dados;
+        Dictionary<string, List<global::com.pelnedex.crm.domain.oportunidade.Oportunidade_Historico>> dados;
 
-        public ListOportunidadeAdapter(Activity context, Dictionary<string, List<com.pelnedex.crm.domain.oportunidade.Oportunidade_Historico>> dados)
+        public ListOportunidadeAdapter(Activity context, Dictionary<string, List<global::com.pelnedex.crm.domain.oportunidade.Oportunidade_Historico>> dados)
         {
             this.context = context;
             this.dados = dados;

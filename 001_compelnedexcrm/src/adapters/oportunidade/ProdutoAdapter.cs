@@ -46,16 +46,16 @@ namespace com.pelnedex.crm.adapters.oportunidade
 		}
 	}
 
-	public class GrupoAdapter : BaseAdapter<com.pelnedex.crm.domain.classeproduto.ClasseProduto>
+	public class GrupoAdapter : BaseAdapter<global::com.pelnedex.crm.domain.classeproduto.ClasseProduto>
 	{
 		Activity context;
-		List<com.pelnedex.crm.domain.classeproduto.ClasseProduto> items { get; set; }
-		public GrupoAdapter(Activity context, List<com.pelnedex.crm.domain.classeproduto.ClasseProduto> list) : base()
+		List<global::com.pelnedex.crm.domain.classeproduto.ClasseProduto> items { get; set; }
+		public GrupoAdapter(Activity context, List<global::com.pelnedex.crm.domain.classeproduto.ClasseProduto> list) : base()
 		{
 			this.context = context;
 			this.items = list;
 		}
-		public override com.pelnedex.crm.domain.classeproduto.ClasseProduto this[int position]
+		public override global::com.pelnedex.crm.domain.classeproduto.ClasseProduto this[int position]
 		{
 			get { return items[position]; }
 		}

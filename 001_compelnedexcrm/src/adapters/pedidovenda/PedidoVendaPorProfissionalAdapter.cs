@@ -16,9 +16,9 @@ namespace com.pelnedex.crm.adapters.pedidovenda
 	public class PedidoVendaPorProfissionalAdapter : ArrayAdapter<global::com.pelnedex.crm.domain.pedidovenda.PedidoVenda>
 	{
         private Activity context;
-        private List<com.pelnedex.crm.domain.pedidovenda.PedidoVenda> items { get; set; }
+        private List<global::com.pelnedex.crm.domain.pedidovenda.PedidoVenda> items { get; set; }
 
-        public PedidoVendaPorProfissionalAdapter(Activity context, List<com.pelnedex.crm.domain.pedidovenda.PedidoVenda> list) : base(context, Android.Resource.Layout.SimpleListItem1, list)
+        public PedidoVendaPorProfissionalAdapter(Activity context, List<global::com.pelnedex.crm.domain.pedidovenda.PedidoVenda> list) : base(context, Android.Resource.Layout.SimpleListItem1, list)
 		{
 			this.context = context;
 			items = list;

@@ -27,14 +27,14 @@ namespace com.pelnedex.crm.adapters.rebanholeiteiro
 {
     public class RebanhoLeiteiroListenerAdapter : ArrayAdapter<RebanhoLeiteiro>
     {
-        private com.pelnedex.crm.activities.rebanholeiteiro.VistoriaRebanhoLeiteiroActivity context;
-        private List<com.pelnedex.crm.domain.rebanholeiteiro.RebanhoLeiteiro> itens { get; set; }
-        private com.pelnedex.crm.domain.configuracao.Configuracao NOMENCLATURA_RACA = ConfiguracaoRepository.Instance.GetConfiguracao(DCConfiguracao.NOMENCLATURA_RACA);
-        private com.pelnedex.crm.domain.configuracao.Configuracao NOMENCLATURA_CATEGORIA = ConfiguracaoRepository.Instance.GetConfiguracao(DCConfiguracao.NOMENCLATURA_CATEGORIA);
+        private global::com.pelnedex.crm.activities.rebanholeiteiro.VistoriaRebanhoLeiteiroActivity context;
+        private List<global::com.pelnedex.crm.domain.rebanholeiteiro.RebanhoLeiteiro> itens { get; set; }
+        private global::com.pelnedex.crm.domain.configuracao.Configuracao NOMENCLATURA_RACA = ConfiguracaoRepository.Instance.GetConfiguracao(DCConfiguracao.NOMENCLATURA_RACA);
+        private global::com.pelnedex.crm.domain.configuracao.Configuracao NOMENCLATURA_CATEGORIA = ConfiguracaoRepository.Instance.GetConfiguracao(DCConfiguracao.NOMENCLATURA_CATEGORIA);
         private EventListener listener;
 
         
-        public RebanhoLeiteiroListenerAdapter(com.pelnedex.crm.activities.rebanholeiteiro.VistoriaRebanhoLeiteiroActivity context, List<com.pelnedex.crm.domain.rebanholeiteiro.RebanhoLeiteiro> list, EventListener listener) : base(context, Android.Resource.Layout.SimpleListItem1, list)
+        public RebanhoLeiteiroListenerAdapter(global::com.pelnedex.crm.activities.rebanholeiteiro.VistoriaRebanhoLeiteiroActivity context, List<global::com.pelnedex.crm.domain.rebanholeiteiro.RebanhoLeiteiro> list, EventListener listener) : base(context, Android.Resource.Layout.SimpleListItem1, list)
         {
             this.context = context;
             this.itens = list;
@@ -119,11 +119,11 @@ namespace com.pelnedex.crm.adapters.rebanholeiteiro
         {
             private RebanhoLeiteiroListenerAdapter adapter;
             private RebanhoLeiteiro item;
-            private com.pelnedex.crm.activities.rebanholeiteiro.VistoriaRebanhoLeiteiroActivity context;
-            private List<com.pelnedex.crm.domain.rebanholeiteiro.RebanhoLeiteiro> itens;
+            private global::com.pelnedex.crm.activities.rebanholeiteiro.VistoriaRebanhoLeiteiroActivity context;
+            private List<global::com.pelnedex.crm.domain.rebanholeiteiro.RebanhoLeiteiro> itens;
             private EventListener listener;
             RebanhoLeiteiroRepository rebanhoLeiteiroDAO { get { return RebanhoLeiteiroRepository.Instance; } }
-            public ExcluirClickListener(RebanhoLeiteiroListenerAdapter adapter, com.pelnedex.crm.activities.rebanholeiteiro.VistoriaRebanhoLeiteiroActivity context, com.pelnedex.crm.domain.rebanholeiteiro.RebanhoLeiteiro item, List<com.pelnedex.crm.domain.rebanholeiteiro.RebanhoLeiteiro> itens, EventListener listener)
+            public ExcluirClickListener(RebanhoLeiteiroListenerAdapter adapter, global::com.pelnedex.crm.activities.rebanholeiteiro.VistoriaRebanhoLeiteiroActivity context, global::com.pelnedex.crm.domain.rebanholeiteiro.RebanhoLeiteiro item, List<global::com.pelnedex.crm.domain.rebanholeiteiro.RebanhoLeiteiro> itens, EventListener listener)
             {
                 this.adapter = adapter;
                 this.context = context;

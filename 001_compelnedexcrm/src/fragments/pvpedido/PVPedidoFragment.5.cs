@@ -10,12 +10,12 @@ namespace com.pelnedex.crm.fragments.pvpedido {
     using Android.Runtime;
     using Android.Text;
     using Android.Widget;
-    using com.pelnedex.crm.activities.pvpedido;
+    using global::com.pelnedex.crm.activities.pvpedido;
     using global::com.pelnedex.crm.arquitetura.cm.geral;
     using com.pelnedex.crm.domain.pvpedido;
     using com.pelnedex.crm.enums.pedidos;
-    using com.pelnedex.crm.utils;
-    using com.pelnedex.crm.utils.componentes;
+    using global::com.pelnedex.crm.utils;
+    using global::com.pelnedex.crm.utils.componentes;
     using com.pelnedex.crm.utils.spinner;
     using CRM.DAO;
     using CRM.DAO.interfaces;

@@ -83,7 +83,7 @@ namespace com.pelnedex.crm.activities.sincronizacao.solicitacao
         Java.IO.File dir;
         string pathImagem;
         Android.Net.Uri contentUri;
-        com.pelnedex.crm.domain.solicitacaonota.SolicitacaoNota solicitacaoNota;
+        global::com.pelnedex.crm.domain.solicitacaonota.SolicitacaoNota solicitacaoNota;
         #endregion
 
         #region Construtores

@@ -44,7 +44,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.rebanholeiteiro
     /// type list survive them.
     /// </summary>
     [Activity(Label = "ConsultaRebanhoDetalhamentoActivity", ConfigurationChanges = ConfigChanges.Orientation | ConfigChanges.ScreenSize)]
-    public class ConsultaRebanhoDetalhamentoActivity : com.pelnedex.crm.activities.CRMActivity,
+    public class ConsultaRebanhoDetalhamentoActivity : global::com.pelnedex.crm.activities.CRMActivity,
         View.IOnTouchListener
     {
 

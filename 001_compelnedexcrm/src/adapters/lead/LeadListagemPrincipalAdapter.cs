@@ -9,13 +9,13 @@ namespace com.pelnedex.crm.adapters.lead {
 		List<ContainerKanbanLead> ContainerCadastroLeadListagem;
 		CRM.Entidades.entidades.ConfiguradorLead config;
 
-		com.pelnedex.crm.com.pelnedex.crm.activities.lead.LeadListagemActivity contexto;
+		global::com.pelnedex.crm.com.pelnedex.crm.activities.lead.LeadListagemActivity contexto;
 
 		bool modoLista;
 
 		List<CRM.Entidades.entidades.EtapaLead> Etapas;
 
-		public LeadListagemPrincipalAdapter (com.pelnedex.crm.com.pelnedex.crm.activities.lead.LeadListagemActivity _contexto, List<CRM.Entidades.container.Lead.ContainerCadastroLeadListagem> _list, CRM.Entidades.entidades.ConfiguradorLead _config, bool _modoLista = true) {
+		public LeadListagemPrincipalAdapter (global::com.pelnedex.crm.com.pelnedex.crm.activities.lead.LeadListagemActivity _contexto, List<CRM.Entidades.container.Lead.ContainerCadastroLeadListagem> _list, CRM.Entidades.entidades.ConfiguradorLead _config, bool _modoLista = true) {
 
 			contexto = _contexto;
 			ListaCompleta = _list;

@@ -3,9 +3,9 @@ using System.Linq;
 namespace com.pelnedex.crm.adapters.lead {
 	internal class LeadNotasListagemAdapter : Android.Widget.ArrayAdapter<CRM.Entidades.entidades.ItemDCTimeLineLead> {
 
-		private com.pelnedex.crm.com.pelnedex.crm.activities.lead.LeadNotasListagemActivity context { get; set; }
+		private global::com.pelnedex.crm.com.pelnedex.crm.activities.lead.LeadNotasListagemActivity context { get; set; }
 
-		public LeadNotasListagemAdapter (com.pelnedex.crm.com.pelnedex.crm.activities.lead.LeadNotasListagemActivity context, System.Collections.Generic.List<CRM.Entidades.entidades.ItemDCTimeLineLead> list) : base (context, global::Android.Resource.Layout.SimpleListItem1, list) {
+		public LeadNotasListagemAdapter (global::com.pelnedex.crm.com.pelnedex.crm.activities.lead.LeadNotasListagemActivity context, System.Collections.Generic.List<CRM.Entidades.entidades.ItemDCTimeLineLead> list) : base (context, global::Android.Resource.Layout.SimpleListItem1, list) {
 			this.context = context;
 			itens = list;
 

@@ -32,12 +32,12 @@ namespace com.pelnedex.crm.adapters.lead
 
         }
 
-        private com.pelnedex.crm.com.pelnedex.crm.activities.lead.LeadProdutoListagemActivity context;
+        private global::com.pelnedex.crm.com.pelnedex.crm.activities.lead.LeadProdutoListagemActivity context;
         private EventListener listener;
         private List<LeadProduto> itens { get; set; }
         private NumberFormatInfo configMonetaria;
 
-        public LeadProdutoListagemAdapter(com.pelnedex.crm.com.pelnedex.crm.activities.lead.LeadProdutoListagemActivity context, List<LeadProduto> list, EventListener _listener)
+        public LeadProdutoListagemAdapter(global::com.pelnedex.crm.com.pelnedex.crm.activities.lead.LeadProdutoListagemActivity context, List<LeadProduto> list, EventListener _listener)
             : base(context, global::Android.Resource.Layout.SimpleListItem1, list)
         {
             this.context = context;
@@ -113,11 +113,11 @@ namespace com.pelnedex.crm.adapters.lead
         {
             LeadProdutoListagemAdapter adapter;
             LeadProduto leadProduto;
-            com.pelnedex.crm.com.pelnedex.crm.activities.lead.LeadProdutoListagemActivity context;
+            global::com.pelnedex.crm.com.pelnedex.crm.activities.lead.LeadProdutoListagemActivity context;
             List<LeadProduto> itens;
             EventListener listener;
 
-            public ExcluirClickListener(LeadProdutoListagemAdapter adapter, com.pelnedex.crm.com.pelnedex.crm.activities.lead.LeadProdutoListagemActivity context, LeadProduto leadProduto, List<LeadProduto> itens, EventListener listener)
+            public ExcluirClickListener(LeadProdutoListagemAdapter adapter, global::com.pelnedex.crm.com.pelnedex.crm.activities.lead.LeadProdutoListagemActivity context, LeadProduto leadProduto, List<LeadProduto> itens, EventListener listener)
             {
                 this.adapter = adapter;
                 this.context = context;

@@ -60,10 +60,10 @@ namespace com.pelnedex.crm.adapters.pvpedido
 {
 	internal class PVPedidoAcompanhamentoItemEntregaDetalhadaItemAdapter : ArrayAdapter<ContainerAcompanhamentoDePedidoItemEntregaDetalhada> //“Item” da fonte de dados
 	{
-	    private com.pelnedex.crm.com.pelnedex.crm.activities.pvpedido.ConsultaPVPedidoAcompanhamentoEntregaDetalhadaActivity context;
+	    private global::com.pelnedex.crm.com.pelnedex.crm.activities.pvpedido.ConsultaPVPedidoAcompanhamentoEntregaDetalhadaActivity context;
         private List<ContainerAcompanhamentoDePedidoItemEntregaDetalhada> itens { get; set; }
 
-	    public PVPedidoAcompanhamentoItemEntregaDetalhadaItemAdapter(com.pelnedex.crm.com.pelnedex.crm.activities.pvpedido.ConsultaPVPedidoAcompanhamentoEntregaDetalhadaActivity context, List<ContainerAcompanhamentoDePedidoItemEntregaDetalhada> list) : base(context, Android.Resource.Layout.SimpleListItem1, list)
+	    public PVPedidoAcompanhamentoItemEntregaDetalhadaItemAdapter(global::com.pelnedex.crm.com.pelnedex.crm.activities.pvpedido.ConsultaPVPedidoAcompanhamentoEntregaDetalhadaActivity context, List<ContainerAcompanhamentoDePedidoItemEntregaDetalhada> list) : base(context, Android.Resource.Layout.SimpleListItem1, list)
 	    {
 			this.context = context;
 			itens = list;

@@ -13,6 +13,7 @@ using com.pelnedex.crm.adapters.parceiro;
 using com.pelnedex.crm.adapters.produto;
 using com.pelnedex.crm.arquitetura.cm.conexao;
 using com.pelnedex.crm.arquitetura.cm.geral;
+using DCUtils = global::com.pelnedex.crm.arquitetura.cm.geral.DCUtils;
 using com.pelnedex.crm.arquitetura.repository.configuracao;
 using com.pelnedex.crm.arquitetura.repository.parceiro;
 using com.pelnedex.crm.com.pelnedex.crm.activities.consultas;

@@ -14,6 +14,7 @@ using Android.Widget;
 using com.pelnedex.crm.adapters.escoamentoProdutos;
 using com.pelnedex.crm.adapters.endless;
 using com.pelnedex.crm.arquitetura.cm.geral;
+using DCUtils = global::com.pelnedex.crm.arquitetura.cm.geral.DCUtils;
 using CRM;
 using CRM.DAO;
 using CRM.Entidades;

@@ -28,6 +28,7 @@ using com.pelnedex.crm;
 using com.pelnedex.crm.activities.fluxodeatividade;
 using com.pelnedex.crm.adapters.fluxodeatividadeacompanhamento;
 using com.pelnedex.crm.arquitetura.cm.geral;
+using DCUtils = global::com.pelnedex.crm.arquitetura.cm.geral.DCUtils;
 using com.pelnedex.crm.arquitetura.repository.configuracao;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.componentes;

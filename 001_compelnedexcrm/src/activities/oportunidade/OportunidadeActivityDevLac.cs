@@ -11,6 +11,7 @@ namespace com.pelnedex.crm.activities.oportunidade
     using global::com.pelnedex.crm.activities.agenda;
     using com.pelnedex.crm.activities.notas;
     using global::com.pelnedex.crm.arquitetura.cm.geral;
+    using DCUtils = global::com.pelnedex.crm.arquitetura.cm.geral.DCUtils;
     using com.pelnedex.crm.arquitetura.cm.helpers;
     using global::com.pelnedex.crm.arquitetura.repository.funil;
     using global::com.pelnedex.crm.arquitetura.repository.oportunidade;

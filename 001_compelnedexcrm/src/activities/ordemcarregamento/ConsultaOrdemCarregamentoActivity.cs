@@ -13,6 +13,7 @@ using com.pelnedex.crm.adapters.endless;
 using com.pelnedex.crm.adapters.ordemcarregamento;
 using com.pelnedex.crm.activities.ordemcarregamento;
 using com.pelnedex.crm.arquitetura.cm.geral;
+using DCUtils = global::com.pelnedex.crm.arquitetura.cm.geral.DCUtils;
 using com.pelnedex.crm.domain.consulta;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.adapter;

@@ -16,6 +16,7 @@ using CRM.Entidades.entidades;
 using CRM.Entidades.enums;
 using CRM.Regras.regras;
 using com.pelnedex.crm.arquitetura.cm.geral;
+using DCUtils = global::com.pelnedex.crm.arquitetura.cm.geral.DCUtils;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.componentes;
 using com.pelnedex.crm.arquitetura.cm.dao.local.lista_nomenclaturas;

@@ -7,6 +7,7 @@ using Android.Views;
 using Android.Widget;
 using com.pelnedex.crm.adapters;
 using com.pelnedex.crm.arquitetura.cm.geral;
+using DCUtils = global::com.pelnedex.crm.arquitetura.cm.geral.DCUtils;
 using com.pelnedex.crm.arquitetura.EA;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.componentes;

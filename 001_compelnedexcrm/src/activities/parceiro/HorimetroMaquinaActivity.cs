@@ -9,6 +9,7 @@ using Android.Widget;
 using com.pelnedex.crm.adapters.autocomplete;
 using com.pelnedex.crm.adapters.propriedade;
 using com.pelnedex.crm.arquitetura.cm.geral;
+using DCUtils = global::com.pelnedex.crm.arquitetura.cm.geral.DCUtils;
 using com.pelnedex.crm.arquitetura.regras.clientes;
 using com.pelnedex.crm.arquitetura.regras.configuracaoes;
 using com.pelnedex.crm.arquitetura.regras.contrato;

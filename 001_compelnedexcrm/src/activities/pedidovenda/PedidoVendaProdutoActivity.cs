@@ -9,6 +9,7 @@ using Android.Widget;
 using com.pelnedex.cm;
 using com.pelnedex.crm.arquitetura.business;
 using com.pelnedex.crm.arquitetura.cm.geral;
+using DCUtils = global::com.pelnedex.crm.arquitetura.cm.geral.DCUtils;
 using com.pelnedex.crm.arquitetura.cm.util;
 using com.pelnedex.crm.arquitetura.regras.pedidovenda;
 using com.pelnedex.crm.arquitetura.repository.configuracao;

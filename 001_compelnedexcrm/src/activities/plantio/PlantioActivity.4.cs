@@ -35,6 +35,7 @@ using com.pelnedex.crm.arquitetura.repository.plantio;
 using com.pelnedex.crm.arquitetura.regras.plantio;
 using com.pelnedex.crm.arquitetura.regras.atendimento;
 using com.pelnedex.crm.arquitetura.cm.geral;
+using DCUtils = global::com.pelnedex.crm.arquitetura.cm.geral.DCUtils;
 using com.pelnedex.crm.arquitetura.cm.exceptions;
 using com.pelnedex.crm.activities.custom;
 using com.pelnedex.crm.arquitetura.repository.safra;

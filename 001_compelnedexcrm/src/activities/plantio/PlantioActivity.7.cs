@@ -7,6 +7,7 @@ using com.pelnedex.crm.activities.relatorio;
 using com.pelnedex.crm.adapters;
 using com.pelnedex.crm.arquitetura.cm.controlers;
 using com.pelnedex.crm.arquitetura.cm.geral;
+using DCUtils = global::com.pelnedex.crm.arquitetura.cm.geral.DCUtils;
 using com.pelnedex.crm.arquitetura.dc.controller;
 using com.pelnedex.crm.callback;
 using com.pelnedex.crm.MobilePX.utils;

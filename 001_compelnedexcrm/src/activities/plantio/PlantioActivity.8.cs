@@ -20,6 +20,7 @@ using com.pelnedex.crm.activities.uf;
 using com.pelnedex.crm.activities.variedadecultura;
 using com.pelnedex.crm.adapter.plantio;
 using com.pelnedex.crm.arquitetura.cm.geral;
+using DCUtils = global::com.pelnedex.crm.arquitetura.cm.geral.DCUtils;
 using com.pelnedex.crm.arquitetura.dao;
 using com.pelnedex.crm.arquitetura.repository.atendimento;
 using com.pelnedex.crm.arquitetura.repository.fluxodeatividadeacompanhamento;

@@ -12,6 +12,7 @@ using CRM.Regras;
 using CRM.Regras.regras;
 using com.pelnedex.crm.adapters.preplantio;
 using com.pelnedex.crm.arquitetura.cm.geral;
+using DCUtils = global::com.pelnedex.crm.arquitetura.cm.geral.DCUtils;
 using com.pelnedex.crm.arquitetura.regras.atendimento;
 using com.pelnedex.crm.utils;
 using Java.IO;

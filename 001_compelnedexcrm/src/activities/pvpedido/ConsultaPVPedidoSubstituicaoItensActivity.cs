@@ -17,6 +17,7 @@ using CRM.Entidades.container;
 using com.pelnedex.crm.adapters.endless;
 using com.pelnedex.crm.adapters.pvpedido;
 using com.pelnedex.crm.arquitetura.cm.geral;
+using DCUtils = global::com.pelnedex.crm.arquitetura.cm.geral.DCUtils;
 using CRM.Regras.regras;
 using com.pelnedex.crm.utils.componentes;
 using com.pelnedex.crm.utils;

@@ -16,6 +16,7 @@ using CRM.Entidades.views;
 using CRM.Entidades.enums;
 using Android.Views;
 using com.pelnedex.crm.arquitetura.cm.geral;
+using DCUtils = global::com.pelnedex.crm.arquitetura.cm.geral.DCUtils;
 using com.pelnedex.crm.arquitetura.cm.geral.display;
 using CRM.Entidades.exceptions;
 using CRM.Entidades.container;

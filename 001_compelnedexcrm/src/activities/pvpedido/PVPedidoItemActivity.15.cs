@@ -22,6 +22,7 @@ using com.pelnedex.crm.activities.selecao;
 using com.pelnedex.crm.activities.selecoes;
 using com.pelnedex.crm.adapters;
 using com.pelnedex.crm.arquitetura.cm.geral;
+using DCUtils = global::com.pelnedex.crm.arquitetura.cm.geral.DCUtils;
 using com.pelnedex.crm.arquitetura.cm.utils;
 using com.pelnedex.crm.background.services;
 using com.pelnedex.crm.controller.listener;

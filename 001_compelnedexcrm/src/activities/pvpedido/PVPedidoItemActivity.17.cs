@@ -23,6 +23,7 @@ using CRM.Regras.exception;
 using CRM.Regras.impl;
 using com.pelnedex.crm.activities.pvclientevisao;
 using com.pelnedex.crm.arquitetura.cm.geral;
+using DCUtils = global::com.pelnedex.crm.arquitetura.cm.geral.DCUtils;
 using com.pelnedex.crm.arquitetura.exceptions;
 using com.pelnedex.crm.domain;
 using com.pelnedex.crm.domain.consulta;

@@ -15,6 +15,7 @@ using CRM.Regras.regras;
 using com.pelnedex.crm.activities.menuprincipal;
 using com.pelnedex.crm.adapters._geral;
 using com.pelnedex.crm.arquitetura.cm.geral;
+using DCUtils = global::com.pelnedex.crm.arquitetura.cm.geral.DCUtils;
 using com.pelnedex.crm.fragments.pvpedido;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.componentes;

@@ -17,6 +17,7 @@ using com.pelnedex.crm.activities.consultas;
 using com.pelnedex.crm.activities.menuprincipal;
 using com.pelnedex.crm.activities.provisionamento;
 using com.pelnedex.crm.arquitetura.cm.geral;
+using DCUtils = global::com.pelnedex.crm.arquitetura.cm.geral.DCUtils;
 using com.pelnedex.crm.arquitetura.regras.atendimento;
 using com.pelnedex.crm.arquitetura.regras.recomendacao;
 using com.pelnedex.crm.arquitetura.repository.atendimento;

@@ -8,6 +8,7 @@ using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 using com.pelnedex.crm.arquitetura.cm.geral;
+using DCUtils = global::com.pelnedex.crm.arquitetura.cm.geral.DCUtils;
 using com.pelnedex.crm.arquitetura.repository.parametro;
 using com.pelnedex.crm.arquitetura.repository.servico;
 using com.pelnedex.crm.arquitetura.regras.viagem;

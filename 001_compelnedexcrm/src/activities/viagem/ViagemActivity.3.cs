@@ -12,6 +12,7 @@ using com.pelnedex.crm.activities.anexo;
 using com.pelnedex.crm.activities.atendimento;
 using com.pelnedex.crm.activities.util;
 using com.pelnedex.crm.arquitetura.cm.geral;
+using DCUtils = global::com.pelnedex.crm.arquitetura.cm.geral.DCUtils;
 using com.pelnedex.crm.arquitetura.regras.clienterural.atividade;
 using com.pelnedex.crm.arquitetura.regras.consultas.pavimentacao;
 using com.pelnedex.crm.arquitetura.regras.despesa.despesaviagem;

@@ -13,6 +13,7 @@ using CRM.DAO.Sql;
 using CRM.Entidades;
 using CRM.Regras;
 using com.pelnedex.crm.arquitetura.cm.geral;
+using DCUtils = global::com.pelnedex.crm.arquitetura.cm.geral.DCUtils;
 using com.pelnedex.crm.arquitetura.repository.usuario;
 using com.pelnedex.crm.arquitetura.repository.veiculo;
 using com.pelnedex.crm.arquitetura.repository.viagem;

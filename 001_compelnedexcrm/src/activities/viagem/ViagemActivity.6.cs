@@ -16,6 +16,7 @@ using Android.Widget;
 using com.pelnedex.crm.adapters;
 using com.pelnedex.crm.aplication;
 using com.pelnedex.crm.arquitetura.cm.geral;
+using DCUtils = global::com.pelnedex.crm.arquitetura.cm.geral.DCUtils;
 using com.pelnedex.crm.arquitetura.cm.geral.Fragmentos;
 using com.pelnedex.crm.arquitetura.regras;
 using com.pelnedex.crm.arquitetura.regras.atendimentoservico;

@@ -18,6 +18,7 @@ using com.pelnedex.crm.activities.login;
 using com.pelnedex.crm.utils;
 using AlertDialog = Android.Support.V7.App.AlertDialog;
 using com.pelnedex.crm.arquitetura.cm.geral;
+using DCUtils = global::com.pelnedex.crm.arquitetura.cm.geral.DCUtils;
 using CRM.Regras.regras;
 using com.pelnedex.crm.utils.componentes;
 using CRM.Regras.exception;

@@ -14,6 +14,7 @@ using com.pelnedex.crm.activities.menuprincipal;
 using com.pelnedex.crm.activities.pedido.bonificacao;
 using com.pelnedex.crm.activities.pvpedido;
 using com.pelnedex.crm.arquitetura.cm.geral;
+using DCUtils = global::com.pelnedex.crm.arquitetura.cm.geral.DCUtils;
 using com.pelnedex.crm.dao;
 using com.pelnedex.crm.domain.consulta;
 using com.pelnedex.crm.domain.enums;

@@ -15,6 +15,7 @@ using CRM.Entidades.EnumDescription;
 using CRM.Regras.regras;
 using com.pelnedex.crm.activities.pvpedido;
 using com.pelnedex.crm.arquitetura.cm.geral;
+using DCUtils = global::com.pelnedex.crm.arquitetura.cm.geral.DCUtils;
 using com.pelnedex.crm.domain.consulta;
 using com.pelnedex.crm.utils;
 

@@ -26,6 +26,7 @@ using com.pelnedex.crm.activities.pvpedido;
 using com.pelnedex.crm.adapter;
 using com.pelnedex.crm.arquitetura.cm.comum.extensions;
 using com.pelnedex.crm.arquitetura.cm.geral;
+using DCUtils = global::com.pelnedex.crm.arquitetura.cm.geral.DCUtils;
 using com.pelnedex.crm.arquitetura.cm.impressao;
 using com.pelnedex.crm.arquitetura.crm.pdf;
 using com.pelnedex.crm.utils;

@@ -21,6 +21,7 @@ using com.pelnedex.crm.activities.pvpedido;
 using com.pelnedex.crm.activities.pvpedido.adapters;
 using com.pelnedex.crm.arquitetura.cm;
 using com.pelnedex.crm.arquitetura.cm.geral;
+using DCUtils = global::com.pelnedex.crm.arquitetura.cm.geral.DCUtils;
 using com.pelnedex.crm.arquitetura.cm.lista;
 using com.pelnedex.crm.domain.consulta;
 using com.pelnedex.crm.trdz.Consts.BaseGeral;

@@ -3,6 +3,7 @@ using Android.Views;
 using com.pelnedex.crm.activities.pvpedido;
 using com.pelnedex.crm.arquitetura.cm.extende;
 using com.pelnedex.crm.arquitetura.cm.geral;
+using DCUtils = global::com.pelnedex.crm.arquitetura.cm.geral.DCUtils;
 using com.pelnedex.crm.domain.pedido.b2b;
 using com.pelnedex.crm.domain.pedido.b2b.itemAcao;
 using com.pelnedex.crm.utils;

@@ -15,6 +15,7 @@ using CRM.Entidades.entidades;
 using CRM.Regras.regras;
 using com.pelnedex.crm.activities;
 using com.pelnedex.crm.arquitetura.cm.geral;
+using DCUtils = global::com.pelnedex.crm.arquitetura.cm.geral.DCUtils;
 using com.pelnedex.crm.arquitetura.regras.atendimento;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.componentes;

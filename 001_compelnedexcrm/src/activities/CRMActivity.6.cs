@@ -470,10 +470,6 @@ namespace com.pelnedex.crm.activities
         }
 
 		/// <summary>
-		/// Pedido and Consulta name the screen that opens the product selector.
-		/// </summary>
-		public enum SeletorProdutoTela { Pedido, Consulta }
-		/// <summary>
 		/// The tela and parametros arguments are not read. The list is not bound up front, so it
 		/// stays empty until text is typed or cleared. Clearing the text reloads with an empty key.
 		/// </summary>

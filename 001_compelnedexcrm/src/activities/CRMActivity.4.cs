@@ -21,6 +21,7 @@ using com.pelnedex.crm.arquitetura.repository.unidadedemedida;
 using com.pelnedex.crm.arquitetura.repository.usuario;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.domain.usuario;
+using Usuario = com.pelnedex.crm.domain.usuario.Usuario;
 using com.pelnedex.crm.domain.filial;
 using com.pelnedex.crm.domain.configuracao;
 using com.pelnedex.crm.domain.unidadedemedida;

@@ -17,6 +17,7 @@ using CRM.Entidades.container;
 using com.pelnedex.crm.adapters.endless;
 using com.pelnedex.crm.adapters.pvpedido;
 using com.pelnedex.crm.arquitetura.cm.geral;
+using DCUtils = global::com.pelnedex.crm.arquitetura.cm.geral.DCUtils;
 using CRM.Regras.regras;
 using com.pelnedex.crm.utils.componentes;
 using com.pelnedex.crm.utils;
@@ -370,9 +371,9 @@ namespace com.pelnedex.crm.activities.pvpedido
                     // time by calling SelecionaRegistrosAsync again with its search parameters.
                     if (dados.Count > 40)
                         adapter = new InfinitoAdapterAsync<ContainerBuscaPVPedidoItemSubstituicao>(adapter,
-                                                                                                    limit: 50,
-                                                                                                    getDataMoreThen: SelecionaRegistrosAsync,
-                                                                                                    searchParameters: parametros);
+                                                                                                    batchSize: 50,
+                                                                                                    selectionAction: SelecionaRegistrosAsync,
+                                                                                                    parametros: parametros);
 
                     ovLV_Listagem.Adapter = adapter;
 

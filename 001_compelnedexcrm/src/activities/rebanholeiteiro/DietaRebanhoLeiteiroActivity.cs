@@ -11,21 +11,21 @@ namespace com.pelnedex.crm.activities.rebanholeiteiro
     using Android.Runtime;
     using Android.Views;
     using Android.Widget;
-    using com.pelnedex.crm.arquitetura.repository.rebanholeiteiro;
-    using com.pelnedex.crm.com.pelnedex.crm.adapters.rebanholeiteiro;
-    using com.pelnedex.crm.arquitetura.regras.rebanholeiteiro;
-    using com.pelnedex.crm.utils.componentes;
-    using com.pelnedex.crm.arquitetura.repository.atendimento;
-    using com.pelnedex.crm.arquitetura.regras.atendimento;
-    using com.pelnedex.crm.domain.rebanholeiteiro;
-    using com.pelnedex.crm.arquitetura.repository.produto;
-    using com.pelnedex.crm.contracts.produto;
-    using com.pelnedex.crm.domain.produto;
-    using com.pelnedex.crm.arquitetura.cm.geral;
-    using com.pelnedex.crm.arquitetura.regras.dietaRebanholeiteiro;
-    using com.pelnedex.crm.com.pelnedex.crm.activities.rebanholeiteiro;
+    using global::com.pelnedex.crm.arquitetura.repository.rebanholeiteiro;
+    using global::com.pelnedex.crm.com.pelnedex.crm.adapters.rebanholeiteiro;
+    using global::com.pelnedex.crm.arquitetura.regras.rebanholeiteiro;
+    using global::com.pelnedex.crm.utils.componentes;
+    using global::com.pelnedex.crm.arquitetura.repository.atendimento;
+    using global::com.pelnedex.crm.arquitetura.regras.atendimento;
+    using global::com.pelnedex.crm.domain.rebanholeiteiro;
+    using global::com.pelnedex.crm.arquitetura.repository.produto;
+    using global::com.pelnedex.crm.contracts.produto;
+    using global::com.pelnedex.crm.domain.produto;
+    using global::com.pelnedex.crm.arquitetura.cm.geral;
+    using global::com.pelnedex.crm.arquitetura.regras.dietaRebanholeiteiro;
+    using global::com.pelnedex.crm.com.pelnedex.crm.activities.rebanholeiteiro;
     using CRM.DAO;
-    using com.pelnedex.crm.utils;
+    using global::com.pelnedex.crm.utils;
     using Android.Graphics;
 
     [Activity(Label = "DietaRebanhoLeiteiroActivity", ConfigurationChanges = ConfigChanges.Orientation | ConfigChanges.KeyboardHidden | ConfigChanges.ScreenSize)]

@@ -10,12 +10,12 @@ namespace com.pelnedex.crm.fragments.pvpedido {
     using Android.Runtime;
     using Android.Text;
     using Android.Widget;
-    using com.pelnedex.crm.activities.pvpedido;
-    using com.pelnedex.crm.arquitetura.cm.geral;
+    using global::com.pelnedex.crm.activities.pvpedido;
+    using global::com.pelnedex.crm.arquitetura.cm.geral;
     using com.pelnedex.crm.domain.pvpedido;
     using com.pelnedex.crm.enums.pedidos;
-    using com.pelnedex.crm.utils;
-    using com.pelnedex.crm.utils.componentes;
+    using global::com.pelnedex.crm.utils;
+    using global::com.pelnedex.crm.utils.componentes;
     using com.pelnedex.crm.utils.spinner;
     using CRM.DAO;
     using CRM.DAO.interfaces;
@@ -29,7 +29,7 @@ namespace com.pelnedex.crm.fragments.pvpedido {
     using CRM.Integracao.integracoes.cassia.ftruck.entidade.@internal;
     using CRM.Integracao.integracoes.cassia.ftruck.entidade.response;
     using com.pelnedex.crm.domain.retorno;
-    using com.pelnedex.crm.domain.consulta;
+    using global::com.pelnedex.crm.domain.consulta;
     using Drarator.Commom;
 
     public partial class PVPedidoFragment : CRMFragment {

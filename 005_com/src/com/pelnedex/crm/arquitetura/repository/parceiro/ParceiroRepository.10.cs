@@ -5,7 +5,6 @@ using com.pelnedex.crm.arquitetura.repository;
 using com.pelnedex.crm.arquitetura.repository.contato;
 using com.pelnedex.crm.arquitetura.repository.funil;
 using com.pelnedex.crm.arquitetura.repository.idioma;
-using com.pelnedex.crm.arquitetura.repository.oportunidade;
 using com.pelnedex.crm.contracts.parceiro;
 using com.pelnedex.crm.domain.contato;
 using com.pelnedex.crm.domain.filial;
@@ -284,10 +283,10 @@ namespace com.pelnedex.crm.arquitetura.repository.parceiro
         }
 
         /// <summary>
-        /// The procedure name is read from the "Descricao" attribute of the POPULATE_LOCAL_USER
+        /// The procedure name is read from the "Descricao" attribute of the SP_LOCALPORUSUARIO
         /// enum value when the repository is created.
         /// </summary>
-        private string SP_LOCALPORUSUARIO = KeyValueAttribute.GetFirst("Descricao", DCEnums.Procedures.POPULATE_LOCAL_USER).GetValue<string>();
+        private string SP_LOCALPORUSUARIO = KeyValueAttribute.GetFirst("Descricao", DCEnums.Procedures.SP_LOCALPORUSUARIO).GetValue<string>();
         #endregion
     }
 }

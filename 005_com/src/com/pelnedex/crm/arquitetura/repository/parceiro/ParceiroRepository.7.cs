@@ -145,7 +145,7 @@ namespace com.pelnedex.crm.arquitetura.repository.parceiro
             // The LEFT JOIN on REGIAOLOCAL yields one row per region of a site, and DISTINCT keeps
             // them apart because IDREGIAO differs. Grouping keeps the first row per idLocal in
             // description order: a site in 2 regions gives 2 rows and 1 result.
-            return Select(sql, parameters, " ORDER BY LOCAL.DESCRICAO ").
+            return Select<Local>(sql, parameters, " ORDER BY LOCAL.DESCRICAO ").
                 GroupBy(s => s.idLocal).
                 Select(s => s.FirstOrDefault()).
                 ToList();
@@ -338,11 +338,48 @@ namespace com.pelnedex.crm.arquitetura.repository.parceiro
 
             // The same regrouping as the other listing collapses the rows that one site produces
             // for each of its regions into a single entry.
-            return Select(sql, parameters.ToArray(),
+            return Select<Local>(sql, parameters.ToArray(),
                                 " ORDER BY LOCAL.DESCRICAO ")
                 .GroupBy(s => s.idLocal).
                 Select(s => s.FirstOrDefault()).
                 ToList();
+        }
+
+        // The user's visible sites: a direct site assignment, a region's cities, a region's sites
+        // or the user's branch, as in findLocaisDoParceiroNovaPropriedade, without its busy-site
+        // exclusion. Like that listing, porRegiao selects nothing of its own.
+        private const string LocaisVisiveisDoUsuario =
+            "SELECT L.IDLOCAL FROM USUARIOLOCAL UL INNER JOIN LOCAL L ON L.IDLOCAL = UL.IDLOCAL " +
+            " WHERE UL.IDUSUARIO = ? AND CURRENT_DATE BETWEEN DATE(UL.DATAINICIOVIGENCIA) AND COALESCE(UL.DATAFIMVIGENCIA, CURRENT_DATE) " +
+            "UNION SELECT L.IDLOCAL FROM USUARIOREGIAO UR " +
+            " INNER JOIN CIDADEREGIAO CR ON CR.IDREGIAO = UR.IDREGIAO AND CR.ENVIAPARCEIROS = 1 AND CURRENT_DATE BETWEEN DATE(CR.DATAINICIOVIGENCIA) AND COALESCE(CR.DATAFIMVIGENCIA, CURRENT_DATE) " +
+            " INNER JOIN LOCAL L ON L.IDCIDADE = CR.IDCIDADE " +
+            " WHERE UR.IDUSUARIO = ? AND CURRENT_DATE BETWEEN DATE(UR.DATAINICIOVIGENCIA) AND COALESCE(UR.DATAFIMVIGENCIA, CURRENT_DATE) " +
+            "UNION SELECT RL.IDLOCAL FROM USUARIOREGIAO UR " +
+            " INNER JOIN REGIAOLOCAL RL ON RL.IDREGIAO = UR.IDREGIAO AND CURRENT_DATE BETWEEN DATE(RL.DATAINICIOVIGENCIA) AND COALESCE(RL.DATAFIMVIGENCIA, CURRENT_DATE) " +
+            " WHERE UR.IDUSUARIO = ? AND CURRENT_DATE BETWEEN DATE(UR.DATAINICIOVIGENCIA) AND COALESCE(UR.DATAFIMVIGENCIA, CURRENT_DATE) " +
+            "UNION SELECT L.IDLOCAL FROM USUARIOFILIAL UF INNER JOIN LOCAL L ON L.IDFILIAL = UF.IDFILIAL " +
+            " WHERE UF.IDUSUARIO = ? AND UF.ENVIAUSUARIOS = 1 AND CURRENT_DATE BETWEEN DATE(UF.DATAINICIOVIGENCIA) AND COALESCE(UF.DATAFIMVIGENCIA, CURRENT_DATE)";
+
+        private const string LocaisDoParceiro =
+            "SELECT LOCAL.IDLOCAL, LOCAL.ENDERECO, LOCAL.IDFILIAL, LOCAL.IDTIPODOCUMENTOCOBRANCA, LOCAL.NUMEROPARCELAS, " +
+            " LOCAL.IDCIDADE, LOCAL.DESCRICAO AS DESCRICAO, LOCAL.DESCRICAO AS DESC_LOCAL " +
+            " FROM LOCAL INNER JOIN PARCEIRO P ON P.IDPARCEIRO = LOCAL.IDPARCEIRO " +
+            " WHERE (P.IDPARCEIRO = ? OR P.IDPARCEIROSUPERIOR = ?) AND COALESCE(LOCAL.ATIVO, 1) = 1 AND LOCAL.ELIMINADO = 0 ";
+
+        public List<Local> findLocaisDoParceiro(long idParceiro, long idUsuario, bool showSelecione, bool porRegiao)
+        {
+            List<Local> locais = Select<Local>(LocaisDoParceiro + " AND LOCAL.IDLOCAL IN (" + LocaisVisiveisDoUsuario + ") ",
+                new object[] { idParceiro, idParceiro, idUsuario, idUsuario, idUsuario, idUsuario }, " ORDER BY LOCAL.DESCRICAO ");
+            // The placeholder row of the pick lists, as the order screens add it.
+            if (showSelecione)
+                locais.Insert(0, new Local { idLocal = -1, descricao = "---" });
+            return locais;
+        }
+
+        public List<Local> findLocaisDoParceiro(long idParceiro)
+        {
+            return Select<Local>(LocaisDoParceiro, new object[] { idParceiro, idParceiro }, " ORDER BY LOCAL.DESCRICAO ");
         }
     }
 }

@@ -77,8 +77,8 @@ namespace com.pelnedex.crm.arquitetura.repository.parceiro
         {
             List<object> args = new List<object>();
             args.Add(idParceiro);
-            string filtro = Attributes.KeyValueAttribute.GetFirst("FILTRO", DCEnums.Procedures.SP_PESQUISAPARCEIROV2).GetValue<string>();
-            string corpo = Attributes.KeyValueAttribute.GetFirst("CORPO_SP", DCEnums.Procedures.SP_PESQUISAPARCEIROV2).GetValue<string>();
+            string filtro = Attributes.KeyValueAttribute.GetFirst("FILTRO", DCEnums.Procedures.SP_PARCEIROPORUSUARIO).GetValue<string>();
+            string corpo = Attributes.KeyValueAttribute.GetFirst("CORPO_SP", DCEnums.Procedures.SP_PARCEIROPORUSUARIO).GetValue<string>();
 
             // The filter's own token is expanded before the filter is spliced into the body, so
             // the body receives the finished text.

@@ -4,6 +4,7 @@ using System.Linq;
 using CRM_Mobile.Data;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using System.Threading.Tasks;
+using com.pelnedex.crm.domain.correiomensagem;
 
 namespace com.pelnedex.crm.arquitetura.repository.correiomensagem
 {

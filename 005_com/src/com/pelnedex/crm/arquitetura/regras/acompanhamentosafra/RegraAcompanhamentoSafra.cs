@@ -1,7 +1,6 @@
 using System;
 using SQLite;
 using com.pelnedex.crm.domain.acompanhamentosafra;
-using com.pelnedex.crm.arquitetura.regras.parceiro;
 using com.pelnedex.crm.arquitetura.repository.acompanhamentosafra;
 
 namespace com.pelnedex.crm.arquitetura.regras.acompanhamentosafra

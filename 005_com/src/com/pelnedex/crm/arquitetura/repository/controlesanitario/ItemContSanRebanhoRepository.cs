@@ -1,5 +1,6 @@
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.domain.controlesanitario;
+using com.pelnedex.crm.contracts.controlesanitario;
 using com.pelnedex.crm.utils.enuns;
 using System;
 using System.Collections.Generic;

@@ -60,7 +60,7 @@ namespace com.pelnedex.crm.arquitetura.repository.planoinsumos
         {
             List<object> Parametros = new List<object>();
             //Buscar os ids dos locais cadastrados para o usuario
-            String valueIDS_Local = KeyValueAttribute.GetFirst("Descricao", DCEnums.Procedures.USP_IDS_LOCAL_CASTRALADOS_POR_USUARIO).GetValue<string>();
+            String valueIDS_Local = KeyValueAttribute.GetFirst("Descricao", DCEnums.Procedures.SP_LOCALPORUSUARIO).GetValue<string>();
             // The procedure text comes from the enum attribute, and @IDUSUARIO is replaced with
             // the current user id. The result is spliced straight into the IN list below, so after
             // the replacement it must be valid inside IN (...).

@@ -7,7 +7,6 @@ using com.pelnedex.crm.utils.enuns;
 using com.pelnedex.crm.utils;
 using System.Data;
 using com.pelnedex.crm.domain.atendimento;
-using com.pelnedex.crm.arquitetura.repository.propriedade;
 using com.pelnedex.crm.domain.propriedade;
 using com.pelnedex.crm.domain.planoinsumos;
 

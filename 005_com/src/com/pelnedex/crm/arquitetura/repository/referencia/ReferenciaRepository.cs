@@ -6,7 +6,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using com.pelnedex.crm.domain.referencia;
-using com.pelnedex.crm.arquitetura.regras.referencias;
 
 namespace com.pelnedex.crm.arquitetura.repository.referencia
 {

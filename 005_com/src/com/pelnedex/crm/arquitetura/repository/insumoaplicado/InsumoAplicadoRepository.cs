@@ -172,8 +172,8 @@ namespace com.pelnedex.crm.arquitetura.repository.insumoaplicado
         {
             
             string FILTRO_SP_LOCALPORUSUARIO = KeyValueAttribute.GetFirst("Descricao", DCEnums.Procedures.SP_LOCALPORUSUARIO).GetValue<string>();
-            string FILTRO_LOCALPROPRIEDADEPORUSUARIO = KeyValueAttribute.GetFirst("FILTRO", DCEnums.Procedures.LOCALPROPRIEDADEPORUSUARIO).GetValue<string>();
-            string CORPO_LOCALPROPRIEDADEPORUSUARIO = KeyValueAttribute.GetFirst("CORPO_SP", DCEnums.Procedures.LOCALPROPRIEDADEPORUSUARIO).GetValue<string>();
+            string FILTRO_LOCALPROPRIEDADEPORUSUARIO = KeyValueAttribute.GetFirst("FILTRO", DCEnums.Procedures.SP_PARCEIROPORUSUARIO).GetValue<string>();
+            string CORPO_LOCALPROPRIEDADEPORUSUARIO = KeyValueAttribute.GetFirst("CORPO_SP", DCEnums.Procedures.SP_PARCEIROPORUSUARIO).GetValue<string>();
 
             // Placeholders are filled inside-out: the filter is completed before it is placed into
             // the body. Done the other way round, @SP_LOCALPORUSUARIO would stay in the final SQL.

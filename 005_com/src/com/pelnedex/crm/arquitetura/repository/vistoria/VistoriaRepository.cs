@@ -51,7 +51,7 @@ namespace com.pelnedex.crm.arquitetura.repository.vistoria
             // Yields either "DESATIVADO" or an SQL condition over the column names passed here;
             // the branch further down handles both.
             var VisualizacaoDados = ConfiguracaoRepository.Instance.GetFiltroSqlVisualizacaDeDados("VISUALIZACAODADOS_ASSISTENCIATECNICA", "A.IDUSUARIO", "A.IDPARCEIRO", "VI.IDLOCAL");
-            var SqlLocais = KeyValueAttribute.GetFirst("Descricao", DCEnums.Procedures.LocaisFilho).GetValue<string>();
+            var SqlLocais = KeyValueAttribute.GetFirst("Descricao", DCEnums.Procedures.SP_LOCALPORUSUARIO).GetValue<string>();
             // The location query carries an @IDUSUARIO marker. It is replaced with the current
             // user id before the whole query is spliced into the IN list.
             SqlLocais = SqlLocais.Replace("@IDUSUARIO", MobileContext.Instance.getIdUsuario().ToString());

@@ -42,7 +42,7 @@ namespace com.pelnedex.crm.arquitetura.repository.questionarioaplicado
             }
         }
 
-        private string SP_LOCALPORUSUARIO = KeyValueAttribute.GetFirst("Descricao", DCEnums.Procedures.StoreProcedure).GetValue<string>();
+        private string SP_LOCALPORUSUARIO = KeyValueAttribute.GetFirst("Descricao", DCEnums.Procedures.SP_LOCALPORUSUARIO).GetValue<string>();
 
         /// <summary>
         /// Mantém apenas os ids numéricos de uma lista antes de montá-la no SQL.
@@ -233,7 +233,7 @@ namespace com.pelnedex.crm.arquitetura.repository.questionarioaplicado
             bool exibeCNPJnoLocal = MobileContext.Instance.exibeCNPJnoLocal();
 
             //pegando a SP do local
-            String SPLOCALPORUSUARIO = KeyValueAttribute.GetFirst("Descricao", DCEnums.Procedures.StoreProcedure).GetValue<string>();
+            String SPLOCALPORUSUARIO = KeyValueAttribute.GetFirst("Descricao", DCEnums.Procedures.SP_LOCALPORUSUARIO).GetValue<string>();
 
             // The location list is tied to the logged-in user from MobileContext, whatever
             // idUsuario was passed in.

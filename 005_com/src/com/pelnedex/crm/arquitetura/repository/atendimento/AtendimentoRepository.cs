@@ -937,6 +937,6 @@ namespace com.pelnedex.crm.arquitetura.repository.atendimento
                                                                       WHERE NOME = 'RECORRENCIA_VISITA') CONFIG_PARAMETROFILIAL ON (FILIALCONTEXTO.IDFILIAL = CONFIG_PARAMETROFILIAL.IDFILIAL)", MobileContext.Instance.getIdFilial(), "").FirstOrDefault();
         }
 
-        private string SP_LOCALPORUSUARIO = KeyValueAttribute.GetFirst("Descricao", DCEnums.Procedures.LOCALPORUSUARIO).GetValue<string>();
+        private string SP_LOCALPORUSUARIO = KeyValueAttribute.GetFirst("Descricao", DCEnums.Procedures.SP_LOCALPORUSUARIO).GetValue<string>();
     }
 }

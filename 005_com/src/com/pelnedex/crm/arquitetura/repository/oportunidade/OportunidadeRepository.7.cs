@@ -213,7 +213,7 @@ namespace com.pelnedex.crm.arquitetura.repository.oportunidade
             // The procedure text is taken from the Descricao attribute of the enum value, and the
             // current user id is spliced in as text. The result is put inside IN (...) below, so
             // it must be a SELECT that returns local ids.
-            string SP_LOCALPORUSUARIO = Attributes.KeyValueAttribute.GetFirst("Descricao", DCEnums.Procedures.CarregarLocalPorUsuario).GetValue<string>();
+            string SP_LOCALPORUSUARIO = Attributes.KeyValueAttribute.GetFirst("Descricao", DCEnums.Procedures.SP_LOCALPORUSUARIO).GetValue<string>();
             SP_LOCALPORUSUARIO = SP_LOCALPORUSUARIO.Replace("@IDUSUARIO", MobileContext.Instance.getIdUsuario().ToString());
             FunilRepository oportunidadeFunilRepository = new FunilRepository();
             // Only funnels the selector offers this user and branch are kept. If that list is

@@ -110,7 +110,7 @@ namespace com.pelnedex.crm.arquitetura.repository.planodeinsumo
                 // The stored script must return an IDLOCAL column, which the query joins as LDU.
                 // The user id replaces @IDUSUARIO as text before the script is embedded.
                 String scriptLocal = Attributes.KeyValueAttribute.GetFirst("Descricao",
-                    DCEnums.Procedures.VisualizacaoDadosLocal).GetValue<String>();
+                    DCEnums.Procedures.SP_LOCALPORUSUARIO).GetValue<String>();
 
                 scriptLocal = scriptLocal.Replace("@IDUSUARIO", MobileContext.Instance.getIdUsuario().ToString());
 

@@ -25,7 +25,6 @@ using Usuario = com.pelnedex.crm.domain.usuario.Usuario;
 using com.pelnedex.crm.domain.filial;
 using com.pelnedex.crm.domain.configuracao;
 using com.pelnedex.crm.domain.unidadedemedida;
-using android.app;
 using Java.IO;
 using Android.OS;
 using System.Text.RegularExpressions;

@@ -12,7 +12,6 @@ using com.pelnedex.crm.utils.componentes;
 using CRM.DAO;
 using com.pelnedex.crm.arquitetura;
 using Android.Support.V4.App;
-using com.pelnedex.crm.utils.extensions;
 using com.pelnedex.crm.arquitetura.regras.pedido;
 
 namespace com.pelnedex.crm.activities

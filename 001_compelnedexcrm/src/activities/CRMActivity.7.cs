@@ -560,7 +560,7 @@ namespace com.pelnedex.crm.activities
             }
             catch (System.Exception e)
             {
-                Log.Error("error", e.Message.ToString());
+                Android.Util.Log.Error("error", e.Message.ToString());
             }
         }
 

@@ -12,6 +12,7 @@ using AChartEngine.Renderer;
 using com.pelnedex.crm.activities.login;
 using com.pelnedex.crm.activities.pedido;
 using com.pelnedex.crm.activities.pedidomultiselecao;
+using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.componentes;
 using Java.Lang;
 using System.Collections;

@@ -1,4 +1,8 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
 using Android.App;
+using Android.Widget;
 using com.pelnedex.crm.arquitetura.cm.geral;
 
 namespace com.pelnedex.crm.activities
@@ -24,6 +28,13 @@ namespace com.pelnedex.crm.activities
 
         public MobileContext contexto;
 
+        /// <summary>Masks of the CPF and CNPJ fields; each '#' takes one digit.</summary>
+        public const string MASCARA_CPF = "###.###.###-##";
+        public const string MASCARA_CNPJ = "##.###.###/####-##";
+
+        /// <summary>The user's locale (culture name such as "pt-BR") handed to the data contexts.</summary>
+        public string Cultura => System.Globalization.CultureInfo.CurrentCulture.Name;
+
         /// <summary>Closes the window left open by a previous picker or confirmation.</summary>
         public void limpaJanela()
         {
@@ -32,6 +43,26 @@ namespace com.pelnedex.crm.activities
                 alertDialogRef.Dismiss();
                 alertDialogRef = null;
             }
+        }
+
+        /// <summary>
+        /// Adapter over the items whose text holds filtro (any case); with no filter, over all of them.
+        /// </summary>
+        public static ArrayAdapter getArrayAdapter(Activity activity, IList objects, int? resource, string filtro)
+        {
+            if (string.IsNullOrEmpty(filtro))
+            {
+                return getArrayAdapter(activity, objects, resource);
+            }
+            var filtrados = new List<object>();
+            foreach (var item in objects)
+            {
+                if (item != null && item.ToString().IndexOf(filtro, StringComparison.OrdinalIgnoreCase) >= 0)
+                {
+                    filtrados.Add(item);
+                }
+            }
+            return getArrayAdapter(activity, filtrados, resource);
         }
 
         public void Log(string mensagem)

@@ -9,9 +9,7 @@ using System.Timers;
 using Android.Media;
 using Android.Util;
 using CRM.DAO;
-using CRM.DAO.PositionProvider;
 using CRM.Entidades.entidades;
-using CRM.Entidades.entidades.dto;
 using CRM.Integracao;
 using CRM.Regras;
 using Java.Lang;
@@ -33,36 +31,16 @@ using Android.Support.V4.App;
 using Android.Webkit;
 using Android.Support.V4.Content;
 
-using com.pelnedex.crm.adapter;
-using com.pelnedex.crm.dao;
 using com.pelnedex.crm.utils;
-using com.pelnedex.crm.wsconnection.task.periodica;
-using com.pelnedex.crm.wsconnection.task.task;
 using com.pelnedex.crm.domain.relatorio;
-using CRM.Entidades.entidades.pedido;
-using CRM.Regras.Dominio;
 using Java.IO;
-using com.google.zxing.integration.android;
-using Com.Fercarino.Samples.Sketchpad;
-using com.pelnedex.crm.db.converter;
 using AlertDialog = Android.App.AlertDialog;
 using com.pelnedex.crm.domain.estoque;
 using com.pelnedex.crm.domain.campanhatroca;
-using com.pelnedex.crm.domain.lancamento.requisicao;
-using com.pelnedex.crm.domain.lancamento;
-using com.pelnedex.crm.connection;
 using com.pelnedex.crm.domain.empresa;
 using com.pelnedex.crm.arquitetura.repository;
-using com.pelnedex.crm.arquitetura.repository.tarefabancodor;
-using com.pelnedex.crm.domain.tarefa;
-using com.pelnedex.clovercrm.arquitetura.repository.rule;
-using com.pelnedex.crm.arquitetura.repository.produto.resquest;
 using com.pelnedex.crm.arquitetura.repository.campanhatroca;
 using com.pelnedex.crm.arquitetura.repository.pedido;
-using com.pelnedex.crm.arquitetura.repository.pedido.filtro;
-using com.pelnedex.clovercrm.arquitetura.filter.pedido;
-using com.pelnedex.crm.arquitetura.repository.cadastrocliente;
-using com.pelnedex.clovercrm.domain;
 using Refractored.Controls;
 using ANDROID = Android;
 
@@ -582,7 +560,7 @@ namespace com.pelnedex.crm.activities
             }
             catch (System.Exception e)
             {
-                Log.Error("error", e.Message.ToString());
+                Android.Util.Log.Error("error", e.Message.ToString());
             }
         }
 

@@ -16380,6 +16380,73 @@ CREATE TABLE "controlesincronizacao" (
 );
 
 
+CREATE TABLE "conversaounidadedemedida" (
+    "idconversaounidadedemedida" INTEGER NOT NULL CONSTRAINT "PK_conversaounidadedemedida" PRIMARY KEY AUTOINCREMENT,
+    "fatorconversao" TEXT NULL,
+    "idunidadedemedidadestino" INTEGER NULL,
+    "idunidadedemedidaorigem" INTEGER NULL,
+    "created_at" TEXT NOT NULL,
+    "updated_at" TEXT NOT NULL,
+    "versionsync" INTEGER NOT NULL,
+    "synchronization_key" varchar(40) NULL,
+    "synced" INTEGER NOT NULL
+);
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_INSERT_conversaounidadedemedida;
+
+
+CREATE TRIGGER CRMSYNC_INSERT_conversaounidadedemedida BEFORE INSERT 
+                                            ON "conversaounidadedemedida" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('conversaounidadedemedida', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'conversaounidadedemedida';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_conversaounidadedemedida;
+
+
+CREATE TRIGGER CRMSYNC_UPDATE_conversaounidadedemedida BEFORE UPDATE 
+                                            ON "conversaounidadedemedida" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                UPDATE conversaounidadedemedida
+                                                SET UPDATED_AT = datetime('now','localtime'),
+                                                    SYNCED=0
+                                                WHERE idconversaounidadedemedida = OLD.idconversaounidadedemedida;
+
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('conversaounidadedemedida', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'conversaounidadedemedida';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_DELETE_conversaounidadedemedida;
+
+
+CREATE TRIGGER CRMSYNC_DELETE_conversaounidadedemedida AFTER DELETE 
+                                        ON "conversaounidadedemedida" FOR EACH ROW
+                                        WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                             AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
+                                        BEGIN
+                                            INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'conversaounidadedemedida',datetime('now','localtime'));
+                                        END;
+
+
 CREATE TABLE "conversormoedas" (
     "idconversormoedas" INTEGER NOT NULL CONSTRAINT "PK_conversormoedas" PRIMARY KEY AUTOINCREMENT,
     "datahoracadastro" TEXT NOT NULL,

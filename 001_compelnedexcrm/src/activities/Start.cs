@@ -13,6 +13,7 @@ using Android.Webkit;
 using Java.IO;
 using CRM.DAO;
 using CRM_Mobile.Domain;
+using Contexto = CRM.DAO.Contexto;
 
 namespace com.pelnedex.crm.activities
 {

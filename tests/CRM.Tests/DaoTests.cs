@@ -1,0 +1,239 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using CRM.DAO;
+using CRM.DAO.contexto;
+using CRM.DAO.dao;
+using CRM.DAO.interfaces;
+using CRM.DAO.SQLite;
+using CRM.Entidades.entidades;
+using Xunit;
+
+namespace CRM.Tests
+{
+    /// <summary>
+    /// The DAO layer (002) over SQLQuery and TransactionDB (003) on a real SQLite file, as the app
+    /// joins them: Contexto in Smart mode with an IContextoUtil that creates 003's classes.
+    /// Contexto is process-wide, so these tests run one at a time.
+    /// </summary>
+    [Collection("CRM.DAO.Contexto")]
+    public class DaoTests : IDisposable
+    {
+        /// <summary>
+        /// What the app's ContextoUtil does for queries and transactions; statement logging
+        /// (which needs the sync log tables) stays off.
+        /// </summary>
+        private class TestContextoUtil : IContextoUtil
+        {
+            public ContextoSessao GetContextoAtual() => null;
+            public Task<ContextoSessao> GetContextoAtualAsync() => Task.FromResult<ContextoSessao>(null);
+            public void LimparContextoAtual() { }
+            public void EnviarEmail(string Modulo, string Assunto, string Conteudo, IEnumerable<string> EmailsDestinatarios) { }
+            public ISQLQuery SQLQueryNewInstance(ITransactionDB ITransactionDB = null, bool GravarLog = true, bool UsarTransacaoEmQueries = false)
+                => new SQLQuery(ITransactionDB, false, UsarTransacaoEmQueries);
+            public ITransactionDB TransactionDBNewInstance() => new TransactionDB();
+        }
+
+        private readonly string banco;
+
+        public DaoTests()
+        {
+            banco = Path.Combine(Path.GetTempPath(), "crm-dao-" + Guid.NewGuid().ToString("N") + ".db");
+            Contexto.AssignNewInstance(TipoContexto.Smart, new TestContextoUtil(), banco, new CultureInfo("pt-BR"));
+            Executar(@"CREATE TABLE TIMEDEFUTEBOL (IDTIMEDEFUTEBOL INTEGER PRIMARY KEY, DESCRICAO TEXT, ATIVO INTEGER,
+                        CREATED_AT TEXT, UPDATED_AT TEXT, VERSIONSYNC INTEGER, SYNCHRONIZATION_KEY TEXT, SYNCED INTEGER)");
+            Executar("CREATE TABLE PESSOAFISICA (IDPESSOAFISICA INTEGER PRIMARY KEY, IDTIMEDEFUTEBOL INTEGER)");
+            Executar(@"CREATE TABLE CONFIGURADORANIVERSARIOFILIAL (IDCONFIGURADORANIVERSARIOFILIAL INTEGER PRIMARY KEY,
+                        IDCONFIGURADORANIVERSARIO INTEGER, IDFILIAL INTEGER)");
+        }
+
+        public void Dispose()
+        {
+            File.Delete(banco);
+        }
+
+        private static int Executar(string sql, Dictionary<string, object> parametros = null, ITransactionDB transacao = null)
+        {
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(transacao))
+            {
+                oSQL.SQL = sql;
+                foreach (var parametro in parametros ?? new Dictionary<string, object>())
+                    oSQL.ParamByName[parametro.Key] = parametro.Value;
+                return oSQL.ExecSQL();
+            }
+        }
+
+        private static void InserirTime(long id, string descricao, int ativo)
+        {
+            Executar("INSERT INTO TIMEDEFUTEBOL (IDTIMEDEFUTEBOL, DESCRICAO, ATIVO) VALUES (@ID, @DESCRICAO, @ATIVO)",
+                new Dictionary<string, object> { ["ID"] = id, ["DESCRICAO"] = descricao, ["ATIVO"] = ativo });
+        }
+
+        [Fact]
+        public async Task SQLQuery_ParametrosPorNomeEListaIN_MapeiamLinhasParaAEntidade()
+        {
+            InserirTime(1, "Grêmio", 1);
+            InserirTime(2, "Inter", 1);
+            InserirTime(3, "Juventude", 0);
+            InserirTime(4, "Brasil", 1);
+
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance())
+            {
+                // The array becomes @IDS0,@IDS1,@IDS2; @ATIVO is used after it and must keep its
+                // own value.
+                oSQL.SQL = @"SELECT IDTIMEDEFUTEBOL, DESCRICAO FROM TIMEDEFUTEBOL
+                              WHERE IDTIMEDEFUTEBOL IN (@IDS) AND ATIVO = @ATIVO ORDER BY IDTIMEDEFUTEBOL";
+                oSQL.ParamByName["IDS"] = new long[] { 1, 3, 4 };
+                oSQL.ParamByName["ATIVO"] = 1;
+
+                List<TimeDeFutebol> times = await oSQL.OpenAsync<TimeDeFutebol>();
+
+                Assert.Equal(new long[] { 1, 4 }, times.Select(t => t.IDTimeDeFutebol).ToArray());
+                Assert.Equal(new[] { "Grêmio", "Brasil" }, times.Select(t => t.Descricao).ToArray());
+            }
+
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance())
+            {
+                oSQL.SQL = "SELECT COUNT(*) FROM TIMEDEFUTEBOL WHERE DESCRICAO IN (@NOMES)";
+                oSQL.ParamByName["NOMES"] = new[] { "Inter", "Juventude", "Fluminense" };
+                Assert.Equal(2L, oSQL.OpenFirstOrDefault<long>());
+            }
+        }
+
+        [Fact]
+        public void SQLQuery_ExecSQL_ListaINNoDelete()
+        {
+            InserirTime(1, "A", 1);
+            InserirTime(2, "B", 1);
+            InserirTime(3, "C", 1);
+
+            int removidos = Executar("DELETE FROM TIMEDEFUTEBOL WHERE IDTIMEDEFUTEBOL IN (@IDS)",
+                new Dictionary<string, object> { ["IDS"] = new long[] { 1, 3 } });
+
+            Assert.Equal(2, removidos);
+            Assert.Equal(new long[] { 2 }, new TimeDeFutebolDAO().GetList().Select(t => t.IDTimeDeFutebol).ToArray());
+        }
+
+        [Fact]
+        public void TransactionDB_Rollback_DesfazOQueATransacaoGravou()
+        {
+            InserirTime(1, "Grêmio", 1);
+
+            ITransactionDB transacao = Contexto.Util.TransactionDBNewInstance();
+            transacao.BeginTransaction();
+            Executar("DELETE FROM TIMEDEFUTEBOL WHERE IDTIMEDEFUTEBOL = @ID", new Dictionary<string, object> { ["ID"] = 1L }, transacao);
+            InserirTime2(transacao);
+
+            // Inside the transaction its own writes are seen.
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(transacao))
+            {
+                oSQL.SQL = "SELECT IDTIMEDEFUTEBOL, DESCRICAO FROM TIMEDEFUTEBOL";
+                Assert.Equal(new long[] { 2 }, oSQL.Open<TimeDeFutebol>().Select(t => t.IDTimeDeFutebol).ToArray());
+            }
+
+            transacao.Rollback();
+            transacao.Dispose();
+
+            List<TimeDeFutebol> times = new TimeDeFutebolDAO().GetList();
+            Assert.Equal(new long[] { 1 }, times.Select(t => t.IDTimeDeFutebol).ToArray());
+            Assert.Equal("Grêmio", times[0].Descricao);
+        }
+
+        private static void InserirTime2(ITransactionDB transacao)
+        {
+            Executar("INSERT INTO TIMEDEFUTEBOL (IDTIMEDEFUTEBOL, DESCRICAO, ATIVO) VALUES (@ID, @DESCRICAO, 1)",
+                new Dictionary<string, object> { ["ID"] = 2L, ["DESCRICAO"] = "Inter" }, transacao);
+        }
+
+        [Fact]
+        public void TransactionDB_Commit_GravaTudo()
+        {
+            ITransactionDB transacao = Contexto.Util.TransactionDBNewInstance();
+            transacao.BeginTransaction();
+            var dao = new TimeDeFutebolDAO(transacao);
+            dao.SaveChanges(new TimeDeFutebol { IDTimeDeFutebol = 7, Descricao = "Ypiranga" });
+            InserirTime2(transacao);
+            transacao.Commit();
+            transacao.Dispose();
+
+            Assert.Equal(new long[] { 2, 7 }, new TimeDeFutebolDAO().GetList().Select(t => t.IDTimeDeFutebol).OrderBy(i => i).ToArray());
+        }
+
+        [Fact]
+        public async Task AbstractDAO_InsereLeAtualizaERemovePeloEsquemaDaEntidade()
+        {
+            var dao = new TimeDeFutebolDAO();
+            var criado = new DateTime(2024, 3, 5, 14, 30, 0);
+
+            dao.SaveChanges(new TimeDeFutebol { IDTimeDeFutebol = 10, Descricao = "Caxias", CreatedAt = criado, Synced = true });
+
+            TimeDeFutebol lido = dao.GetGeneric(10);
+            Assert.Equal("Caxias", lido.Descricao);
+            Assert.Equal(criado, lido.CreatedAt);
+            Assert.True(lido.Synced);
+
+            // Saving again with a change updates the row in place.
+            lido.Descricao = "SER Caxias";
+            await dao.SaveChangesAsync(lido);
+            Assert.Equal("SER Caxias", (await dao.GetGenericAsync(10)).Descricao);
+            Assert.Single(await dao.GetAllAsync());
+
+            Assert.True(dao.Remove(10));
+            Assert.False(dao.Remove(10));
+            Assert.Null(dao.GetGeneric(10));
+            Assert.Empty(dao.GetAll());
+        }
+
+        [Fact]
+        public void DralaTraController_IDsOfflineSaemDoBlocoReservadoEmOrdem()
+        {
+            // Offline ids come from the block the server reserved: the next block becomes current
+            // on first use and is handed out downwards from its start.
+            Executar(@"CREATE TABLE DRALATRA (IDDRALATRA INTEGER PRIMARY KEY, SEQUENCIA INTEGER, INICIOATUAL INTEGER,
+                        FINALATUAL INTEGER, INICIOPROX INTEGER, FINALPROX INTEGER, ULTIMASEQUENCIA INTEGER)");
+            Executar("INSERT INTO DRALATRA (IDDRALATRA, INICIOPROX, FINALPROX) VALUES (1, -1001, -2000)");
+
+            Assert.Equal(-1001, DralaTraController.Instance.GetNextID("TIMEDEFUTEBOL"));
+            Assert.Equal(-1002, DralaTraController.Instance.GetNextID("TIMEDEFUTEBOL"));
+            Assert.Equal(-1003, DralaTraController.Instance.GetNextID("PESSOAFISICA"));
+
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance())
+            {
+                oSQL.SQL = "SELECT SEQUENCIA, INICIOATUAL, FINALATUAL FROM DRALATRA";
+                DralaTra sequencia = oSQL.OpenFirstOrDefault<DralaTra>();
+                Assert.Equal(-1004, sequencia.Sequencia);
+                Assert.Equal(-1001, sequencia.InicioAtual);
+                Assert.Equal(-2000, sequencia.FinalAtual);
+            }
+        }
+
+        [Fact]
+        public async Task TimeDeFutebolDAO_ListaAtivosEVinculoComPessoa()
+        {
+            InserirTime(1, "Grêmio", 1);
+            InserirTime(2, "Juventude", 0);
+            InserirTime(3, "Brasil", 1);
+            Executar("INSERT INTO PESSOAFISICA (IDPESSOAFISICA, IDTIMEDEFUTEBOL) VALUES (1, 3)");
+
+            var dao = new TimeDeFutebolDAO();
+
+            Assert.Equal(new long[] { 1, 3 }, (await dao.GetListAtivosAsync()).Select(t => t.IDTimeDeFutebol).OrderBy(i => i).ToArray());
+            Assert.True(dao.VerificaTimeVinculadoAoParceiro(3));
+            Assert.False(dao.VerificaTimeVinculadoAoParceiro(1));
+        }
+
+        [Fact]
+        public async Task ConfiguradorAniversarioFilialDAO_ListaAsFiliaisDoConfigurador()
+        {
+            Executar("INSERT INTO CONFIGURADORANIVERSARIOFILIAL VALUES (1, 5, 100), (2, 5, 200), (3, 6, 100)");
+
+            var dao = new ConfiguradorAniversarioFilialDAO();
+
+            Assert.Equal(new long[] { 1, 2 }, (await dao.GetListPorConfiguradorAniversarioAsync(5)).Select(c => c.IDConfiguradorAniversarioFilial).OrderBy(i => i).ToArray());
+            Assert.Empty(await dao.GetListPorConfiguradorAniversarioAsync(7));
+        }
+    }
+}

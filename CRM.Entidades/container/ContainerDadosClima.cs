@@ -13,13 +13,13 @@ namespace CRM.Entidades.container
         public string Agora_ChuvaAcumulada { get; set; }
         public string Agora_VentoVelocidade { get; set; }
         public string Agora_Umidade { get; set; }
-        public List<DeHoraEmHoraTemperatura> HojeTemperatura { get; set; }
-        public List<DeHoraEmHoraChuva> HojeChuva { get; set; }
-        public List<DeHoraEmHoraVento> HojeVento { get; set; }
-        public List<Diario> Diario { get; set; }
-        public List<DeHoraEmHoraTemperatura> AmanhaTemperatura { get; set; }
-        public List<DeHoraEmHoraChuva> AmanhaChuva { get; set; }
-        public List<DeHoraEmHoraVento> AmanhaVento { get; set; }
+        public List<DeHoraEmHoraTemperatura> HojeTemperatura { get; set; } = new List<DeHoraEmHoraTemperatura>();
+        public List<DeHoraEmHoraChuva> HojeChuva { get; set; } = new List<DeHoraEmHoraChuva>();
+        public List<DeHoraEmHoraVento> HojeVento { get; set; } = new List<DeHoraEmHoraVento>();
+        public List<Diario> Diario { get; set; } = new List<Diario>();
+        public List<DeHoraEmHoraTemperatura> AmanhaTemperatura { get; set; } = new List<DeHoraEmHoraTemperatura>();
+        public List<DeHoraEmHoraChuva> AmanhaChuva { get; set; } = new List<DeHoraEmHoraChuva>();
+        public List<DeHoraEmHoraVento> AmanhaVento { get; set; } = new List<DeHoraEmHoraVento>();
         public string Agora_Descricao { get; set; }
         public string Agora_Temperatura_Minima { get; set; }
         public string Agora_Temperatura_Maxima { get; set; }
@@ -28,9 +28,9 @@ namespace CRM.Entidades.container
         public string Agora_PontoDeOrvalho { get; set; }
         public string Agora_VentoDirecao { get; set; }
         public string Agora_RadiacaoSolar { get; set; }
-        public List<DeHoraEmHoraUmidade> HojeUmidade { get; set; }
-        public List<DeHoraEmHoraTodos> hojeClima { get; set; }
-        public List<DeHoraEmHoraUmidade> AmanhaUmidade { get; set; }
-        public List<DeHoraEmHoraTodos> amanhaClima { get; set; }
+        public List<DeHoraEmHoraUmidade> HojeUmidade { get; set; } = new List<DeHoraEmHoraUmidade>();
+        public List<DeHoraEmHoraTodos> hojeClima { get; set; } = new List<DeHoraEmHoraTodos>();
+        public List<DeHoraEmHoraUmidade> AmanhaUmidade { get; set; } = new List<DeHoraEmHoraUmidade>();
+        public List<DeHoraEmHoraTodos> amanhaClima { get; set; } = new List<DeHoraEmHoraTodos>();
     }
 }

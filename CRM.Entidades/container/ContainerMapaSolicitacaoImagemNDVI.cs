@@ -6,7 +6,7 @@ namespace CRM.Entidades.container
     {
         public DateTime DataInicial { get; set; }
         public DateTime DataFinal { get; set; }
-        public string Time { get; set; }
+        public string Time => string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:yyyy-MM-dd}/{1:yyyy-MM-dd}", DataInicial, DataFinal);
         public string BBOX { get; set; }
         public double Width { get; set; }
         public double Height { get; set; }

@@ -1,8 +1,3 @@
-// Pending: these tests pass on a tree where CRM.DAO builds AbstractDAO, ConfiguracoesDAO,
-// MapaImagemNDVIDAO and MapaSolicitacaoImagemNDVIDAO (h-dao), ContainerDadosClima starts its lists
-// (h-entidades2) and MapaImagemNDVI.Imagem is byte[] (h-entidades). Then: rename this file to
-// ../IntegracaoOpenWeatherSentinelTests.cs, drop the 004 and CRM.Regras leave-out lines that
-// build, and reference ../../003_CRMDAOSQLite/CRM.DAO.SQLite.csproj from the test project.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -117,8 +112,7 @@ namespace CRM.Tests
                 Format = "image/png",
                 Geometry = geometria,
                 DataInicial = inicio,
-                DataFinal = fim,
-                Time = $"{inicio:yyyy-MM-dd}/{fim:yyyy-MM-dd}"
+                DataFinal = fim
             };
         }
 

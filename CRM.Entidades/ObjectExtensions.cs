@@ -27,6 +27,14 @@ namespace CRM
         }
 
         /// <summary>
+        /// True when the sequence is there and holds at least one element.
+        /// </summary>
+        public static bool IsNotEmpty<T>(IEnumerable<T> source)
+        {
+            return source != null && source.Any();
+        }
+
+        /// <summary>
         /// The members of enum type T in declaration order, as picker items.
         /// </summary>
         public static List<EnumValues> ToList<T>(this Type type)

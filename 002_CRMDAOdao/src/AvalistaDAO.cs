@@ -1,5 +1,6 @@
 using CRM.DAO.interfaces;
 using CRM.Entidades.entidades;
+using Enumeradores = CRM.Entidades.Enumeradores;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -2,6 +2,7 @@ using CRM.DAO.interfaces;
 using CRM.Entidades;
 using CRM.Entidades.container;
 using CRM.Entidades.enums;
+using CRM.Entidades.plantiocolheita;
 using System;
 using System.Collections.Generic;
 

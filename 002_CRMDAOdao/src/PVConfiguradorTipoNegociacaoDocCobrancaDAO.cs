@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using CRM.Entidades.entidades;
 using CRM.DAO.interfaces;
 using CRM.Entidades;
+using CRM.Entidades.enums;
 using System.Threading.Tasks;
 
 namespace CRM.DAO.dao

@@ -4,6 +4,7 @@ using CRM.Entidades.entidades;
 using System;
 using System.Collections.Generic;
 using CRM.Entidades.enums;
+using TipoBloqueioPedidoVenda = CRM.Entidades.enums.TipoBloqueioPedidoVenda;
 using System.Threading.Tasks;
 
 namespace CRM.DAO.dao

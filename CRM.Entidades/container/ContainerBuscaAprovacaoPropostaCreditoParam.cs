@@ -1,9 +1,11 @@
+using System;
+
 namespace CRM.Entidades.container
 {
     public class ContainerBuscaAprovacaoPropostaCreditoParam
     {
         public long? IDParceiro { get; set; }
-        public string PeriodoInicial { get; set; }
-        public string PeriodoFinal { get; set; }
+        public DateTime? PeriodoInicial { get; set; }
+        public DateTime? PeriodoFinal { get; set; }
     }
 }

@@ -1,3 +1,4 @@
+using CRM.Entidades.entidades;
 using CRM.Entidades.enums;
 using System;
 using System.Collections.Generic;

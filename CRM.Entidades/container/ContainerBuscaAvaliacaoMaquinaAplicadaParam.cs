@@ -1,11 +1,13 @@
+using System;
+
 namespace CRM.Entidades.container
 {
     public class ContainerBuscaAvaliacaoMaquinaAplicadaParam
     {
-        public string AvaliacaoMaquinaAplicadaEtapa { get; set; }
-        public string AvaliacaoMaquinaAplicadaSituacao { get; set; }
+        public long? AvaliacaoMaquinaAplicadaEtapa { get; set; }
+        public long? AvaliacaoMaquinaAplicadaSituacao { get; set; }
         public long? IDProduto { get; set; }
-        public string InicioAvaliacao { get; set; }
-        public string FimAvaliacao { get; set; }
+        public DateTime? InicioAvaliacao { get; set; }
+        public DateTime? FimAvaliacao { get; set; }
     }
 }

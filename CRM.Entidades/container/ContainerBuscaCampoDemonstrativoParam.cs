@@ -14,7 +14,7 @@ namespace CRM.Entidades.container
         public long? IDProduto { get; set; }
         public List<Produto> ListProdutos { get; set; }
         public string? ChaveBusca { get; set; }
-        public string StartRowIndex { get; set; }
-        public string MaximumRows { get; set; }
+        public int? StartRowIndex { get; set; }
+        public int? MaximumRows { get; set; }
     }
 }

@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using CRM.Entidades.enums;
 
 namespace CRM.Entidades.container
 {
@@ -6,15 +8,15 @@ namespace CRM.Entidades.container
     {
         public List<long> ListIDUsuarioCadastro { get; set; }
         public List<long> ListIDFiliais { get; set; }
-        public string Periodo { get; set; }
-        public string ListPVPedidoSituacao { get; set; }
-        public int PVPedidoSituacao { get; set; }
+        public DateTime? Periodo { get; set; }
+        public PVPedidoSituacao[] ListPVPedidoSituacao { get; set; }
+        public PVPedidoSituacao? PVPedidoSituacao { get; set; }
         public long? IDFilial { get; set; }
         public long? IDParceiro { get; set; }
         public long? IDProduto { get; set; }
         public long? IDFilialEntrega { get; set; }
         public string? chaveBusca { get; set; }
-        public string StartRowIndex { get; set; }
-        public string MaximumRows { get; set; }
+        public int? StartRowIndex { get; set; }
+        public int? MaximumRows { get; set; }
     }
 }

@@ -1,4 +1,5 @@
 using CRM.Entidades.entidades;
+using System;
 using System.Collections.Generic;
 
 namespace CRM.Entidades.container
@@ -9,7 +10,7 @@ namespace CRM.Entidades.container
         public long? IDProduto { get; set; }
         public string? Chave { get; set; }
         public List<ClasseDeProduto> ListaClasseDeProduto { get; set; }
-        public string VencimentoDataBase { get; set; }
+        public DateTime? VencimentoDataBase { get; set; }
         public long? IDPVTabelaPreco { get; set; }
     }
 }

@@ -64,7 +64,7 @@ namespace CRM.Entidades.container
         public bool UtilizaHierarquiaWeb { get; set; }
         public bool? Troca { get; set; }
         public long? IDPVMoeda { get; set; }
-        public string Maquinario { get; set; }
+        public bool? Maquinario { get; set; }
         public bool IncluirClassesDoProduto { get; set; }
         public bool ValidaExistenciaDeProdutoNaFilial { get; set; }
         public bool BuscaProdutoSemUsuario { get; set; }

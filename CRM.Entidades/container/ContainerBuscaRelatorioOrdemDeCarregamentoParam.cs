@@ -5,7 +5,7 @@ namespace CRM.Entidades.container
 {
     public class ContainerBuscaRelatorioOrdemDeCarregamentoParam
     {
-        public string Codigo { get; set; }
+        public int? Codigo { get; set; }
         public long? IDPVPedido { get; set; }
         public long? IDParceiro { get; set; }
         public long? IDProfissional { get; set; }

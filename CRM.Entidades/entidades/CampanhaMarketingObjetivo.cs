@@ -1,5 +1,6 @@
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.enums;
 using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
@@ -14,12 +15,12 @@ namespace CRM.Entidades.entidades
         [Column("IDGRUPOEMPRESARIAL")]
         public long? IDGrupoEmpresarial { get; set; }
         [Column("OBJETIVOSCAMPANHA")]
-        public decimal ObjetivosCampanha { get; set; }
-        [Column("OBJETIVOSCAMPANHADESCRICAO")]
+        public ObjetivoCampanhaMarketing ObjetivosCampanha { get; set; }
+        [NotMapped]
         public string ObjetivosCampanhaDescricao { get; set; }
         [Column("TIPOOBJETIVOCAMPANHA")]
-        public int TipoObjetivoCampanha { get; set; }
-        [Column("TIPOOBJETIVOCAMPANHADESCRICAO")]
+        public TipoObjetivoCampanha TipoObjetivoCampanha { get; set; }
+        [NotMapped]
         public string TipoObjetivoCampanhaDescricao { get; set; }
     }
 }

@@ -25,9 +25,9 @@ namespace CRM.Entidades.entidades
         [Column("IDUSUARIOCADASTRO")]
         public long IDUsuarioCadastro { get; set; }
         [Column("OBRIGARVALIDADE")]
-        public string ObrigarValidade { get; set; }
+        public bool? ObrigarValidade { get; set; }
         [Column("OBRIGARVIGENCIA")]
-        public string ObrigarVigencia { get; set; }
+        public bool? ObrigarVigencia { get; set; }
         [Column("ORIGEMCATEGORIA")]
         public string OrigemCategoria { get; set; }
         [Column("TIPOINTEGRACAO")]

@@ -27,6 +27,6 @@ namespace CRM.Entidades.entidades
         [Column("OBSERVACAO")]
         public string Observacao { get; set; }
         [Column("SITUACAO")]
-        public int Situacao { get; set; }
+        public string Situacao { get; set; }
     }
 }

@@ -29,7 +29,7 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public int Parcela { get; set; }
         [Column("PRAZO")]
-        public string Prazo { get; set; }
+        public int? Prazo { get; set; }
         [Column("PRAZOPCP")]
         public decimal? PrazoPCP { get; set; }
         [Column("VALOR")]

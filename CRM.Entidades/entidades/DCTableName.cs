@@ -16,7 +16,7 @@ namespace CRM.Entidades.entidades
         [Column("LASTDELETETIMESTAMP")]
         public DateTime? LastDeleteTimestamp { get; set; }
         [Column("LASTRECORDTIMESTAMP")]
-        public string LastRecordTimestamp { get; set; }
+        public DateTime? LastRecordTimestamp { get; set; }
         [Column("LIMITEDIASENVIOCAMPOIMAGEM")]
         public long? LimiteDiasEnvioCampoImagem { get; set; }
         [Column("ORDEM")]

@@ -3563,10 +3563,8 @@ CREATE TABLE "campanhamarketingobjetivo" (
     "idcampanhamarketingobjetivo" INTEGER NOT NULL CONSTRAINT "PK_campanhamarketingobjetivo" PRIMARY KEY AUTOINCREMENT,
     "idcampanhamarketing" INTEGER NULL,
     "idgrupoempresarial" INTEGER NULL,
-    "objetivoscampanha" TEXT NOT NULL,
-    "objetivoscampanhadescricao" TEXT NULL,
+    "objetivoscampanha" INTEGER NOT NULL,
     "tipoobjetivocampanha" INTEGER NOT NULL,
-    "tipoobjetivocampanhadescricao" TEXT NULL,
     "created_at" TEXT NOT NULL,
     "updated_at" TEXT NOT NULL,
     "versionsync" INTEGER NOT NULL,
@@ -5687,8 +5685,8 @@ CREATE TABLE "categoriacredito" (
     "descricao" TEXT NULL,
     "diasvalidade" INTEGER NOT NULL,
     "idusuariocadastro" INTEGER NOT NULL,
-    "obrigarvalidade" TEXT NULL,
-    "obrigarvigencia" TEXT NULL,
+    "obrigarvalidade" INTEGER NULL,
+    "obrigarvigencia" INTEGER NULL,
     "origemcategoria" TEXT NULL,
     "tipointegracao" INTEGER NOT NULL,
     "created_at" TEXT NOT NULL,
@@ -7496,6 +7494,73 @@ CREATE TRIGGER CRMSYNC_DELETE_condicaotabelaprecofilial AFTER DELETE
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
                                             VALUES (OLD.SYNCHRONIZATION_KEY,'condicaotabelaprecofilial',datetime('now','localtime'));
+                                        END;
+
+
+CREATE TABLE "condicaotabelaprecotroca" (
+    "idcondicaotabelaprecotroca" INTEGER NOT NULL CONSTRAINT "PK_condicaotabelaprecotroca" PRIMARY KEY AUTOINCREMENT,
+    "ativo" INTEGER NULL,
+    "idcondicaotabelapreco" INTEGER NULL,
+    "idcultura" INTEGER NULL,
+    "created_at" TEXT NOT NULL,
+    "updated_at" TEXT NOT NULL,
+    "versionsync" INTEGER NOT NULL,
+    "synchronization_key" varchar(40) NULL,
+    "synced" INTEGER NOT NULL
+);
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_INSERT_condicaotabelaprecotroca;
+
+
+CREATE TRIGGER CRMSYNC_INSERT_condicaotabelaprecotroca BEFORE INSERT 
+                                            ON "condicaotabelaprecotroca" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('condicaotabelaprecotroca', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'condicaotabelaprecotroca';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_condicaotabelaprecotroca;
+
+
+CREATE TRIGGER CRMSYNC_UPDATE_condicaotabelaprecotroca BEFORE UPDATE 
+                                            ON "condicaotabelaprecotroca" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                UPDATE condicaotabelaprecotroca
+                                                SET UPDATED_AT = datetime('now','localtime'),
+                                                    SYNCED=0
+                                                WHERE idcondicaotabelaprecotroca = OLD.idcondicaotabelaprecotroca;
+
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('condicaotabelaprecotroca', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'condicaotabelaprecotroca';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_DELETE_condicaotabelaprecotroca;
+
+
+CREATE TRIGGER CRMSYNC_DELETE_condicaotabelaprecotroca AFTER DELETE 
+                                        ON "condicaotabelaprecotroca" FOR EACH ROW
+                                        WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                             AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
+                                        BEGIN
+                                            INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'condicaotabelaprecotroca',datetime('now','localtime'));
                                         END;
 
 
@@ -16816,7 +16881,7 @@ CREATE TABLE "cotacaobloqueio" (
     "idmotivobloqueiocotacao" INTEGER NOT NULL,
     "idusuarioaprovacao" INTEGER NOT NULL,
     "observacao" TEXT NULL,
-    "situacao" INTEGER NOT NULL,
+    "situacao" TEXT NULL,
     "created_at" TEXT NOT NULL,
     "updated_at" TEXT NOT NULL,
     "versionsync" INTEGER NOT NULL,
@@ -17321,7 +17386,7 @@ CREATE TABLE "cotacaovencimento" (
     "diasvencimento" INTEGER NULL,
     "idcotacao" INTEGER NOT NULL,
     "idprazocondicaodepagamento" INTEGER NOT NULL,
-    "prazo" TEXT NULL,
+    "prazo" INTEGER NULL,
     "prazopcp" TEXT NULL,
     "valor" TEXT NOT NULL,
     "valorfinanceiro" TEXT NOT NULL,

@@ -6,6 +6,6 @@ namespace CRM.Entidades.container.RelatorioParceirosSemAtendimento
     {
         public long IdUsuario { get; set; }
         public string Nome { get; set; }
-        public List<CRM.Entidades.EnumDescription.EnumValues> ParceirosNaoAtendidos { get; set; }
+        public List<RelatorioParceirosSemAtendimentoParceiros> ParceirosNaoAtendidos { get; set; }
     }
 }

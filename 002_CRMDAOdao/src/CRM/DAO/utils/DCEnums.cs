@@ -348,6 +348,19 @@ namespace CRM.DAO.utils
         }
 
         /// <summary>
+        /// Freight price ranges (FAIXAPRECOFRETE) by the kind of their table
+        /// (TABELAPRECOFRETE.TIPOFRETE); the city search offers the cities of company tables.
+        /// </summary>
+        public class FaixaPrecoFrete
+        {
+            public enum Tipo
+            {
+                [KeyValueAttribute("Descricao", "Empresa")]
+                Empresa = 1
+            }
+        }
+
+        /// <summary>
         /// Ativa = 0, so a new or unset opportunity reads as active.
         /// </summary>
         public enum SituacaoOportunidade

@@ -1,9 +1,12 @@
 namespace CRM.Entidades.enums
 {
+    /// <summary>
+    /// SSSERVICO.SITUACAO; an executed service is 3 (SSSolicitacaoDAO counts those).
+    /// </summary>
     public enum SSSolicitacao_Situacao_Servico
     {
-        Finalizada,
-        Executado,
-        EmAndamento
+        EmAndamento = 1,
+        Finalizada = 2,
+        Executado = 3
     }
 }

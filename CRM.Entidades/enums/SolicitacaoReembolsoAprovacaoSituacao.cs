@@ -1,7 +1,10 @@
 namespace CRM.Entidades.enums
 {
+    /// <summary>
+    /// SOLICITACAOREEMBOLSOBLOQUEIO.SITUACAO; a block awaiting approval is 1.
+    /// </summary>
     public enum SolicitacaoReembolsoAprovacaoSituacao
     {
-        AguardandoAprovacao
+        AguardandoAprovacao = 1
     }
 }

@@ -213,6 +213,27 @@ namespace com.pelnedex.crm.arquitetura.repository
             }
         }
 
+        /// <summary>
+        /// Creates the index on the given columns of the table unless it exists. The index is named
+        /// IDX_table_name, or IDX_table_columns when no name is given. An index is only a speed-up:
+        /// a failure is reported and the query that asked for it runs without it.
+        /// </summary>
+        public async Task CreateTableIndexIfNotExistsAsync(string tabela, string nomeIndice, string colunas)
+        {
+            string nome = "IDX_" + tabela.ToUpper() + "_" + (string.IsNullOrWhiteSpace(nomeIndice)
+                ? string.Join("_", colunas.Split(',').Select(c => c.Trim().ToUpper()))
+                : nomeIndice.ToUpper());
+            string sql = "CREATE INDEX IF NOT EXISTS " + nome + " ON " + tabela + " (" + colunas + ")";
+            try
+            {
+                await MobileConnection.connectionSync.ExecuteAsync(sql);
+            }
+            catch (Exception ex)
+            {
+                DCUtils.EnviaInsights(ex, "CreateTableIndexIfNotExistsAsync", sql);
+            }
+        }
+
         public T ExecuteScalar<T>(string sql, object value = null, string order = "") where T : new()
         {
             // The value is always wrapped, so values.Length is 1 even when value is null. Accents

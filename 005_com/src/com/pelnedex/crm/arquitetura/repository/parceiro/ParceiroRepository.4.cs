@@ -97,9 +97,9 @@ namespace com.pelnedex.crm.arquitetura.repository.parceiro
                                                 INNER JOIN EMPRESA E ON E.IDGRUPOEMPRESARIAL = P.IDGRUPOEMPRESARIAL
                                                 INNER JOIN FILIAL F ON F.IDPARCEIRO = E.IDPARCEIRO
                                                 {2}
-                                               {3}
+                                               {1}
                                                     WHERE F.IDFILIAL = ?  ", MobileContext.Instance.getIdUsuario(),
-                                                                               usarCondicaoTRR ? (new FilialRegiaoRepository()).GetLocalCondicaoTRR("L") : "",
+                                                                               usarCondicaoTRR && MobileContext.Instance.getIdsRegiaoTRR().Count > 0 ? " AND " + (new FilialRegiaoRepository()).GetLocalCondicaoTRR("L") : "",
                                                                                                            GetFiltroTipoBuscaLocal());
             object[] args = null;
             // Only one filter mode applies: an id takes precedence over a name, and with neither
@@ -211,8 +211,7 @@ namespace com.pelnedex.crm.arquitetura.repository.parceiro
                 "INNER JOIN LOCAL L ON (L.IDLOCAL = P.IDLOCALPADRAO) \r\n" +
                 "INNER JOIN USUARIO U ON U.IDPARCEIRO = P.IDPARCEIROSUPERIOR \r\n" +
                 "INNER JOIN SPO ON SPO.IDFILIAL = ? AND SPO.TABELAORIGEM = 'Usuario' AND SPO.CAMPORIGEM = 'IDPARCEIRO' AND SPO.IDREGISTROORIGEM = U.IDUSUARIO AND SPO.IDFILIAL = L.IDFILIAL " +
-                " {1} " +
-                "{0}  ";
+                (usarCondicaoTRR && MobileContext.Instance.getIdsRegiaoTRR().Count > 0 ? " AND " + FilialRegiaoRepository.Instance.GetLocalCondicaoTRR("L") : "") + "  ";
             // Branch id for SPO.IDFILIAL = ?; it is the last ? in the text, so it is appended
             // last.
             args = args.Concat(new object[] { MobileContext.Instance.getIdFilial() }).ToArray();

@@ -145,6 +145,15 @@ namespace PCLStorage
         }
     }
 
+    /// <summary>
+    /// The app's file system: its local storage is the personal folder (the app's files folder on a
+    /// device; the runner points it at its data folder).
+    /// </summary>
+    public static class FileSystem
+    {
+        public static IFileSystem Current => new LocalFileSystem(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal));
+    }
+
     public static class FileExtensions
     {
         public static async Task<string> ReadAllTextAsync(this IFile file)

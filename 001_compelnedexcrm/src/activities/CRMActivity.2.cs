@@ -441,7 +441,7 @@ namespace com.pelnedex.crm.activities
                             {
                                 // The -1 id marks the "select all" row. It is told apart from real
                                 // conditions by its description.
-                                var selecionarTodos = new com.pelnedex.crm.domain.condicaopagamento.CondicaoDePagamento() { idCondicaoPagamento = -1, descricao = GetString(Resource.String.selecionar_todos) };
+                                var selecionarTodos = new global::com.pelnedex.crm.domain.condicaopagamento.CondicaoDePagamento() { idCondicaoPagamento = -1, descricao = GetString(Resource.String.selecionar_todos) };
                                 // Checking by description keeps repeated calls with the same list
                                 // from inserting the row twice. Note that this inserts into the
                                 // caller's list.

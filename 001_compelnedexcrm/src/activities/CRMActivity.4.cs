@@ -23,6 +23,7 @@ using com.pelnedex.crm.utils;
 using com.pelnedex.crm.domain.usuario;
 using Usuario = com.pelnedex.crm.domain.usuario.Usuario;
 using com.pelnedex.crm.domain.filial;
+using Filial = com.pelnedex.crm.domain.filial.Filial;
 using com.pelnedex.crm.domain.configuracao;
 using com.pelnedex.crm.domain.unidadedemedida;
 using Java.IO;

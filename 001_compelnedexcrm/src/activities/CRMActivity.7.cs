@@ -36,6 +36,7 @@ using com.pelnedex.crm.domain.relatorio;
 using Java.IO;
 using AlertDialog = Android.App.AlertDialog;
 using com.pelnedex.crm.domain.estoque;
+using Estoque = com.pelnedex.crm.domain.estoque.Estoque;
 using com.pelnedex.crm.domain.campanhatroca;
 using com.pelnedex.crm.domain.empresa;
 using com.pelnedex.crm.arquitetura.repository;

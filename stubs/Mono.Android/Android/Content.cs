@@ -32,6 +32,7 @@ namespace Android.Content
         public const string PowerService = "power";
         public const string WifiService = "wifi";
         public const string ClipboardService = "clipboard";
+        public const string ActivityService = "activity";
 
         protected Context() { }
         protected Context(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer) { }
@@ -432,6 +433,7 @@ namespace Android.Content
     static class ServiceHost
     {
         static readonly Dictionary<Type, Android.App.Service> running = new Dictionary<Type, Android.App.Service>();
+        public static List<Type> RunningTypes { get { lock (running) return running.Keys.ToList(); } }
         public static ComponentName Start(Context context, Intent intent)
         {
             var type = intent.ComponentType;
@@ -475,6 +477,7 @@ namespace Android.Content
                     Context.WindowService => new Android.Views.WindowManagerImpl(),
                     Context.LocationService => new Android.Locations.LocationManager(),
                     Context.PowerService => new Android.OS.PowerManager(),
+                    Context.ActivityService => new Android.App.ActivityManager(),
                     _ => null,
                 };
                 services[name] = s;

@@ -150,6 +150,8 @@ namespace Android.Host
             AppAssembly = app;
             DataFolder = Path.GetFullPath(dataFolder);
             Directory.CreateDirectory(DataFolder);
+            // On a device the personal folder is the app's files folder.
+            Environment.SetEnvironmentVariable("HOME", FilesDir);
             Manifest = Manifest.Load(manifestPath);
             PackageName = Manifest.Package;
             VersionName = Manifest.VersionName;

@@ -26,6 +26,8 @@ namespace com.pelnedex.crm.utils.componentes
         public bool attr_isOcultarPontosMilhar = false;
         public int attr_labelLevel = 1;
         public object attr_viewValue;
+        /// <summary>Set on the fields the dynamic inputs build; the form validation skips them.</summary>
+        public bool CampoDinamico;
 
         public CustomFormEditText(Context context) : this(context, null) { }
 
@@ -60,6 +62,18 @@ namespace com.pelnedex.crm.utils.componentes
         private void CustomFormEditText_TextChanged(object sender, Android.Text.TextChangedEventArgs e)
         {
             (sender as EditText).Error = null;
+        }
+
+        /// <summary>The CPF as typed (the validation strips its mask).</summary>
+        public string getCPF()
+        {
+            return Text ?? string.Empty;
+        }
+
+        /// <summary>The CNPJ as typed (the validation strips its mask).</summary>
+        public string getCNPJ()
+        {
+            return Text ?? string.Empty;
         }
 
         /// <summary>Decimal places set on the field; -1 when it holds no number format.</summary>

@@ -11,5 +11,6 @@ namespace com.pelnedex.crm.arquitetura.cm.geral
         DESPESAQUANTIDADEVIAGEM = 2,
         PEDIDO = 3,
         PVPEDIDO = 4,
+        MOEDA = 5,
     }
 }

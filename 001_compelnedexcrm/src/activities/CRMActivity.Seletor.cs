@@ -1,0 +1,172 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Threading.Tasks;
+using Android.App;
+using Android.Content;
+using Android.Text;
+using Android.Views;
+using Android.Widget;
+using com.pelnedex.crm.utils;
+using Item = com.pelnedex.crm.domain.consulta.Item;
+
+namespace com.pelnedex.crm.activities
+{
+    /// <summary>
+    /// The general picker window the screens open (abreSeletorPopup) and the database path setup
+    /// the screens, services and receivers call (SetupBanco).
+    /// </summary>
+    public partial class CRMActivity
+    {
+        /// <summary>Name of the screen, for the logs and messages of the services.</summary>
+        public string activityName => GetType().Name;
+
+        public void abreSeletorPopup(int title, IList objects, View view, EventHandler<AdapterView.ItemClickEventArgs> evento)
+        {
+            abreSeletorPopup<DBNull>(GetString(title), objects, view, evento);
+        }
+
+        public void abreSeletorPopup(string title, IList objects, View view, EventHandler<AdapterView.ItemClickEventArgs> evento)
+        {
+            abreSeletorPopup<DBNull>(title, objects, view, evento);
+        }
+
+        public void abreSeletorPopup<TResult>(int title, IList objects, View view, EventHandler<AdapterView.ItemClickEventArgs> evento, Func<TResult> function = null, EventHandler<DialogClickEventArgs> eventoFechar = null, EventHandler<DialogClickEventArgs> eventoLimpar = null, List<Item> objectsSubSeletor = null, bool cancelable = true, bool preSearch = false)
+        {
+            abreSeletorPopup(GetString(title), objects, view, evento, function, eventoFechar, eventoLimpar, objectsSubSeletor, cancelable, preSearch);
+        }
+
+        /// <summary>
+        /// Opens the picker over the objects: a click on one runs evento and closes the window.
+        /// Lists longer than five items (or with preSearch) get a search box that filters the
+        /// rows by their text. The clear button shows when eventoLimpar is given and the field
+        /// that opened the picker holds text. With objectsSubSeletor a spinner above the list
+        /// moves the list to the position its item's id gives.
+        /// </summary>
+        public void abreSeletorPopup<TResult>(string title, IList objects, View view, EventHandler<AdapterView.ItemClickEventArgs> evento, Func<TResult> function = null, EventHandler<DialogClickEventArgs> eventoFechar = null, EventHandler<DialogClickEventArgs> eventoLimpar = null, List<Item> objectsSubSeletor = null, bool cancelable = true, bool preSearch = false)
+        {
+            try
+            {
+                if (!DroidUtils.consultando)
+                {
+                    limpaJanela();
+                    var inflater = view == null ? LayoutInflater : LayoutInflater.From(Application.Context);
+                    var convertView = inflater.Inflate(Resource.Layout.seletor_template_dinamico_full_screen, null);
+                    var customTitle = Android.Views.View.Inflate(this, Resource.Layout.layout_title_alert, null);
+                    alertDialogRef = new AlertDialog.Builder(this).Create();
+                    alertDialogRef.SetView(convertView);
+                    alertDialogRef.SetCustomTitle(customTitle);
+                    alertDialogRef.SetCancelable(cancelable);
+                    customTitle.FindViewById<TextView>(Resource.Id.title).Text = title;
+
+                    if (eventoFechar == null)
+                        alertDialogRef.SetButton(GetString(Resource.String.cancel), (s, e) => limpaJanela());
+                    else
+                        alertDialogRef.SetButton(GetString(Resource.String.cancel), eventoFechar);
+
+                    if (eventoLimpar != null && view is TextView campo && !string.IsNullOrEmpty(campo.Text)
+                        && !(view is utils.componentes.CustomFormEditText form && form.attr_isRequired))
+                    {
+                        eventoLimpar += (s, e) => limpaJanela();
+                        alertDialogRef.SetButton2(GetString(Resource.String.limpar), eventoLimpar);
+                    }
+
+                    var ovTXT_Seletor = convertView.FindViewById<EditText>(Resource.Id.OVtxt_Seletor);
+                    var ovSpnSeletor = convertView.FindViewById<Spinner>(Resource.Id.OVspn_Seletor);
+                    var lv = convertView.FindViewById<ListView>(Resource.Id.LV_Itens);
+                    var vwLocadorDadosSelecao = convertView.FindViewById<LinearLayout>(Resource.Id.linearlayout_locadorDadosSelecao);
+                    var vwDivisorPesquisa = convertView.FindViewById<View>(Resource.Id.divisor_TXT_Seletor);
+                    ovSpnSeletor.Visibility = ViewStates.Gone;
+
+                    if (objects == null || objects.Count == 0)
+                    {
+                        vwLocadorDadosSelecao.Visibility = ViewStates.Visible;
+                        ovTXT_Seletor.Visibility = ViewStates.Gone;
+                        vwDivisorPesquisa.Visibility = ViewStates.Gone;
+                    }
+                    else
+                    {
+                        vwLocadorDadosSelecao.Visibility = ViewStates.Gone;
+                        if (objects.Count > 5 || preSearch)
+                        {
+                            ovTXT_Seletor.Visibility = ViewStates.Visible;
+                            vwDivisorPesquisa.Visibility = ViewStates.Visible;
+                            ovTXT_Seletor.AfterTextChanged += (s, e) =>
+                            {
+                                chave = ovTXT_Seletor.Text.Trim();
+                                lv.Adapter = getArrayAdapter(this, objects, Resource.Layout.seletor_item_template_dinamico_full_screen, chave);
+                            };
+                        }
+                        else
+                        {
+                            ovTXT_Seletor.Visibility = ViewStates.Gone;
+                            vwDivisorPesquisa.Visibility = ViewStates.Gone;
+                        }
+
+                        if (objectsSubSeletor != null)
+                        {
+                            ovSpnSeletor.Visibility = ViewStates.Visible;
+                            ovSpnSeletor.Adapter = getArrayAdapter(this, objectsSubSeletor, null);
+                            ovSpnSeletor.ItemSelected += (s, e) =>
+                            {
+                                var item = objectsSubSeletor[e.Position];
+                                if (item.id != null && item.id >= 0 && item.id < lv.Count)
+                                    lv.SetSelection((int)item.id);
+                            };
+                        }
+
+                        lv.Adapter = getArrayAdapter(this, objects, Resource.Layout.seletor_item_template_dinamico_full_screen);
+                        lv.ItemClick += evento;
+                        lv.ItemClick += (s, e) => limpaJanela();
+                    }
+                    alertDialogRef.Show();
+                }
+                alertDialogRef.SetOnKeyListener(this);
+            }
+            catch
+            {
+                limpaJanela();
+            }
+        }
+
+        /// <summary>The picker of abreSeletorPopup, opened on the UI thread; ends once it shows.</summary>
+        public Task abreSeletorPopupAsync<TResult>(int title, IList objects, View view, EventHandler<AdapterView.ItemClickEventArgs> evento, Func<TResult> function = null, EventHandler<DialogClickEventArgs> eventoFechar = null, EventHandler<DialogClickEventArgs> eventoLimpar = null, List<Item> objectsSubSeletor = null, bool cancelable = true, bool preSearch = false)
+        {
+            var aberto = new TaskCompletionSource<bool>();
+            RunOnUiThread(() =>
+            {
+                abreSeletorPopup(title, objects, view, evento, function, eventoFechar, eventoLimpar, objectsSubSeletor, cancelable, preSearch);
+                aberto.TrySetResult(true);
+            });
+            return aberto.Task;
+        }
+
+        /// <summary>
+        /// Path of the app's database (database.db in the app's personal folder); quem names the
+        /// caller in the log.
+        /// </summary>
+        public string SetupBanco(string quem)
+        {
+            var path = Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal), "database.db");
+            Android.Util.Log.Info("_Pelnedex CRM", $"SetupBanco {quem}: {path}");
+            return path;
+        }
+
+        /// <summary>
+        /// Makes sure the database file is at path: when it is not there yet, the app's asset of
+        /// that name is copied to it. Gives back the path.
+        /// </summary>
+        public static string SetupBanco(string path, string nomeAsset)
+        {
+            if (!File.Exists(path))
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(path));
+                using (var origem = Application.Context.Assets.Open(nomeAsset))
+                using (var destino = File.Create(path))
+                    origem.CopyTo(destino);
+            }
+            return path;
+        }
+    }
+}

@@ -9,6 +9,7 @@ using com.pelnedex.crm.arquitetura.repository.configuracao;
 using com.pelnedex.crm.arquitetura.repository.etapaprocesso;
 using com.pelnedex.crm.arquitetura.repository.faixaprecofrete;
 using com.pelnedex.crm.arquitetura.repository.parceiro;
+using com.pelnedex.crm.arquitetura.repository.pedido;
 using com.pelnedex.crm.arquitetura.repository.prazocondicaodepagamento;
 using com.pelnedex.crm.arquitetura.repository.produto;
 using com.pelnedex.crm.arquitetura.repository.tabelapreco;

@@ -1,4 +1,5 @@
 using CRM_Mobile.Data;
+using Domain = CRM_Mobile.Domain;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.arquitetura.repository.configuracao;
 using com.pelnedex.crm.arquitetura.repository.servicoatendimento;

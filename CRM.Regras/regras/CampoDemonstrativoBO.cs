@@ -35,5 +35,10 @@ namespace CRM.Regras.regras
         {
             return CampoDemonstrativoDAO.GetRegiaoSmartAsync(idParceiro, q);
         }
+
+        public Task<CampoDemonstrativo> GetAsync(long ID, Expression<Func<CampoDemonstrativo, object>>[] CamposConsulta = null, Expression<Func<CampoDemonstrativo, object>> CondicaoConsulta = null)
+        {
+            return CampoDemonstrativoDAO.GetGenericAsync(ID, CamposConsulta, CondicaoConsulta);
+        }
     }
 }

@@ -1,3 +1,7 @@
+using CRM.DAO.utils;
+using CRM.DAO.utils.Attributes;
+using System;
+using System.Linq;
 using CRM.DAO;
 using CRM.DAO.dao;
 using CRM.DAO.interfaces;
@@ -54,6 +58,11 @@ namespace CRM.Regras.regras
         public Task<bool> GetConfiguracaoBoolAsync(string Chave, string ValorCondicao = "1", long? IDUsuario = null, string ValorSeConfiguracaoNaoExistir = null)
         {
             return ConfiguracoesDAO.GetConfiguracaoBoolAsync(Chave, ValorCondicao, IDUsuario, ValorSeConfiguracaoNaoExistir);
+        }
+
+        public Task SalvarAsync(Configuracao Configuracao)
+        {
+            return ConfiguracoesDAO.SalvarAsync(Configuracao);
         }
     }
 }

@@ -25,5 +25,10 @@ namespace CRM.Regras.regras
         {
             return ConfiguradorAvaliacaoDAO.GetAsync(IDConfiguradorAvaliacao);
         }
+
+        public Task<ConfiguradorAvaliacao> GetAsync(long ID, Expression<Func<ConfiguradorAvaliacao, object>>[] CamposConsulta = null, Expression<Func<ConfiguradorAvaliacao, object>> CondicaoConsulta = null)
+        {
+            return ConfiguradorAvaliacaoDAO.GetGenericAsync(ID, CamposConsulta, CondicaoConsulta);
+        }
     }
 }

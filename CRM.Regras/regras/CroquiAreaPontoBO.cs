@@ -25,5 +25,10 @@ namespace CRM.Regras.regras
         {
             return CroquiAreaPontoDAO.GetListAsync(SomenteAreasSemPropriedade);
         }
+
+        public bool Remover(long ID)
+        {
+            return CroquiAreaPontoDAO.Remove(ID);
+        }
     }
 }

@@ -25,5 +25,10 @@ namespace CRM.Regras.regras
         {
             return CroquiAreaUsuarioDAO.GetListByIDCroquiAreaAsync(IDCroquiArea);
         }
+
+        public bool Remover(long ID)
+        {
+            return CroquiAreaUsuarioDAO.Remove(ID);
+        }
     }
 }

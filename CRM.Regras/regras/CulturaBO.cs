@@ -36,5 +36,10 @@ namespace CRM.Regras.regras
         {
             return CulturaDAO.GetCulturaByIdSafra(idsafra);
         }
+
+        public Task<Cultura> GetAsync(long ID, Expression<Func<Cultura, object>>[] CamposConsulta = null, Expression<Func<Cultura, object>> CondicaoConsulta = null)
+        {
+            return CulturaDAO.GetGenericAsync(ID, CamposConsulta, CondicaoConsulta);
+        }
     }
 }

@@ -25,5 +25,10 @@ namespace CRM.Regras.regras
         {
             return ItemTabelaDePrecoDAO.GetAsync(IDItemTabelaDePreco);
         }
+
+        public Task<ItemTabelaDePreco> GetAsync(long ID, Expression<Func<ItemTabelaDePreco, object>>[] CamposConsulta = null, Expression<Func<ItemTabelaDePreco, object>> CondicaoConsulta = null)
+        {
+            return ItemTabelaDePrecoDAO.GetGenericAsync(ID, CamposConsulta, CondicaoConsulta);
+        }
     }
 }

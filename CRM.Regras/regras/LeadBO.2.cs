@@ -1,3 +1,5 @@
+using CRM.DAO.dao;
+using System.Linq;
 using CRM.Entidades.entidades;
 using CRM.Entidades.enums;
 using System.Collections.Generic;
@@ -13,6 +15,11 @@ namespace CRM.Regras.regras
         public Task<List<Lead>> GetLeadsAsync(TipocCadastroLeadEnum tipoCadastro, long? IdUsuario)
         {
             return LeadDAO.GetLeadsAsync(tipoCadastro, IdUsuario, null, null, null, null);
+        }
+
+        public bool Excluir(long ID)
+        {
+            return LeadDAO.Remove(ID);
         }
     }
 }

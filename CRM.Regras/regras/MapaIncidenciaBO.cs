@@ -25,5 +25,10 @@ namespace CRM.Regras.regras
         {
             return MapaIncidenciaDAO.GetListaPorMapaSolicitacaoAsync(IDMapaSolicitacao);
         }
+
+        public Task<MapaIncidencia> GetAsync(long ID, Expression<Func<MapaIncidencia, object>>[] CamposConsulta = null, Expression<Func<MapaIncidencia, object>> CondicaoConsulta = null)
+        {
+            return MapaIncidenciaDAO.GetGenericAsync(ID, CamposConsulta, CondicaoConsulta);
+        }
     }
 }

@@ -25,5 +25,10 @@ namespace CRM.Regras.regras
         {
             return MaquinarioParceiraDAO.GetListAsync();
         }
+
+        public Task<MaquinarioParceira> GetAsync(long ID, Expression<Func<MaquinarioParceira, object>>[] CamposConsulta = null, Expression<Func<MaquinarioParceira, object>> CondicaoConsulta = null)
+        {
+            return MaquinarioParceiraDAO.GetGenericAsync(ID, CamposConsulta, CondicaoConsulta);
+        }
     }
 }

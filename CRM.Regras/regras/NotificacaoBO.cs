@@ -25,5 +25,10 @@ namespace CRM.Regras.regras
         {
             return NotificacaoDAO.GetNotificacaoAsync(IDUsuario);
         }
+
+        public Task SalvarAsync(Notificacao entity)
+        {
+            return NotificacaoDAO.SaveChangesAsync(entity);
+        }
     }
 }

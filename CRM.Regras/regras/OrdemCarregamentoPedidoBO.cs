@@ -30,5 +30,10 @@ namespace CRM.Regras.regras
         {
             return OrdemCarregamentoPedidoDAO.SalvarAsync(OrdemCarregamentoPedido);
         }
+
+        public bool Excluir(long ID)
+        {
+            return OrdemCarregamentoPedidoDAO.Remove(ID);
+        }
     }
 }

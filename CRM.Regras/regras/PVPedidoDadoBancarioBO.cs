@@ -40,5 +40,10 @@ namespace CRM.Regras.regras
         {
             PVPedidoDadoBancarioDAO.Excluir(IDPVPedidoDadoBancario);
         }
+
+        public Task<PVPedidoDadoBancario> GetAsync(long ID, Expression<Func<PVPedidoDadoBancario, object>>[] CamposConsulta = null, Expression<Func<PVPedidoDadoBancario, object>> CondicaoConsulta = null)
+        {
+            return PVPedidoDadoBancarioDAO.GetGenericAsync(ID, CamposConsulta, CondicaoConsulta);
+        }
     }
 }

@@ -27,5 +27,10 @@ namespace CRM.Regras.regras
         {
             return ParceiroClassificacaoDAO.SalvarAsync(ParceiroClassificacao);
         }
+
+        public Task<ParceiroClassificacao> GetAsync(long ID, Expression<Func<ParceiroClassificacao, object>>[] CamposConsulta = null, Expression<Func<ParceiroClassificacao, object>> CondicaoConsulta = null)
+        {
+            return ParceiroClassificacaoDAO.GetGenericAsync(ID, CamposConsulta, CondicaoConsulta);
+        }
     }
 }

@@ -57,5 +57,10 @@ namespace CRM.Regras.regras
         {
             return PlantioColheitaDAO.GetSOLMERAColheita(IDColheita);
         }
+
+        public Plantiocolheita Get(long ID)
+        {
+            return PlantioColheitaDAO.GetGeneric(ID);
+        }
     }
 }

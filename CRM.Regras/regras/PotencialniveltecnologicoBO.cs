@@ -35,5 +35,15 @@ namespace CRM.Regras.regras
         {
             return PotencialNivelTecnologicoDAO.GetInsumos(IDPotencialNivelTecnologico);
         }
+
+        public Task<Potencialniveltecnologico> GetAsync(long ID, Expression<Func<Potencialniveltecnologico, object>>[] CamposConsulta = null, Expression<Func<Potencialniveltecnologico, object>> CondicaoConsulta = null)
+        {
+            return PotencialNivelTecnologicoDAO.GetGenericAsync(ID, CamposConsulta, CondicaoConsulta);
+        }
+
+        public Potencialniveltecnologico Get(long ID)
+        {
+            return PotencialNivelTecnologicoDAO.GetGeneric(ID);
+        }
     }
 }

@@ -31,5 +31,10 @@ namespace CRM.Regras.regras
         {
             return PropriedadePontoDAO.GetListPorTalhaoFisicoAsync(IDTalhaoFisico);
         }
+
+        public Task SalvarAsync(PropriedadePonto entity)
+        {
+            return PropriedadePontoDAO.SaveChangesAsync(entity);
+        }
     }
 }

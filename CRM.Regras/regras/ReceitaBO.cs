@@ -30,5 +30,10 @@ namespace CRM.Regras.regras
         {
             ReceitaDAO.Remover(IDReceita);
         }
+
+        public void Salvar(Receita entity)
+        {
+            ReceitaDAO.SaveChanges(entity);
+        }
     }
 }

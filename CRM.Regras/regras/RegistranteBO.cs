@@ -32,5 +32,10 @@ namespace CRM.Regras.regras
         {
             return RegistranteDAO.GetListAsync();
         }
+
+        public Task<Registrante> GetAsync(long ID, Expression<Func<Registrante, object>>[] CamposConsulta = null, Expression<Func<Registrante, object>> CondicaoConsulta = null)
+        {
+            return RegistranteDAO.GetGenericAsync(ID, CamposConsulta, CondicaoConsulta);
+        }
     }
 }

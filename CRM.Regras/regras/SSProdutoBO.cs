@@ -30,5 +30,20 @@ namespace CRM.Regras.regras
         {
             return SSProdutoDAO.GetListBySSSolicitacaoAsync(IDSSSolicitacao);
         }
+
+        public Task<SSProduto> GetAsync(long ID, Expression<Func<SSProduto, object>>[] CamposConsulta = null, Expression<Func<SSProduto, object>> CondicaoConsulta = null)
+        {
+            return SSProdutoDAO.GetGenericAsync(ID, CamposConsulta, CondicaoConsulta);
+        }
+
+        public Task SalvarAsync(SSProduto entity)
+        {
+            return SSProdutoDAO.SaveChangesAsync(entity);
+        }
+
+        public bool Remover(long ID)
+        {
+            return SSProdutoDAO.Remove(ID);
+        }
     }
 }

@@ -37,5 +37,10 @@ namespace CRM.Regras.regras
         {
             return SSServicoDAO.GetByListAsync(IDSSSolicitacao, Alias);
         }
+
+        public void Salvar(SSServico entity)
+        {
+            SSServicoDAO.SaveChanges(entity);
+        }
     }
 }

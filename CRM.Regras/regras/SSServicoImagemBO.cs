@@ -25,5 +25,15 @@ namespace CRM.Regras.regras
         {
             return SSServicoImagemDAO.GetListByIDSServicoAsync(IDSSServico);
         }
+
+        public bool Remover(long ID)
+        {
+            return SSServicoImagemDAO.Remove(ID);
+        }
+
+        public Task SalvarAsync(SSServicoImagem entity)
+        {
+            return SSServicoImagemDAO.SaveChangesAsync(entity);
+        }
     }
 }

@@ -37,5 +37,15 @@ namespace CRM.Regras.regras
         {
             SSSolicitacaoDAO.AtualizaSituacaoSolicitacao(SSSolicitacao);
         }
+
+        public Task<SSSolicitacao> GetAsync(long ID, Expression<Func<SSSolicitacao, object>>[] CamposConsulta = null, Expression<Func<SSSolicitacao, object>> CondicaoConsulta = null)
+        {
+            return SSSolicitacaoDAO.GetGenericAsync(ID, CamposConsulta, CondicaoConsulta);
+        }
+
+        public Task SalvarAsync(SSSolicitacao entity)
+        {
+            return SSSolicitacaoDAO.SaveChangesAsync(entity);
+        }
     }
 }

@@ -31,5 +31,10 @@ namespace CRM.Regras.regras
         {
             return TalhaoFisicoDAO.GetAsync(IDTalhaoFisico);
         }
+
+        public Task<Talhaofisico> GetAsync(long ID, Expression<Func<Talhaofisico, object>>[] CamposConsulta = null, Expression<Func<Talhaofisico, object>> CondicaoConsulta = null)
+        {
+            return TalhaoFisicoDAO.GetGenericAsync(ID, CamposConsulta, CondicaoConsulta);
+        }
     }
 }

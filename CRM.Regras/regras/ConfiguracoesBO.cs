@@ -64,5 +64,14 @@ namespace CRM.Regras.regras
         {
             return ConfiguracoesDAO.SalvarAsync(Configuracao);
         }
+
+        /// <summary>
+        /// The stored value read as a whole number; a missing or non-numeric value gives
+        /// ValorPadrao.
+        /// </summary>
+        public int GetValorInteiroConfiguracao(string Chave, int ValorPadrao = 0, long? IDUsuario = null)
+        {
+            return int.TryParse(ConfiguracoesDAO.GetValorConfiguracao(Chave, IDUsuario)?.Trim(), out int Valor) ? Valor : ValorPadrao;
+        }
     }
 }

@@ -28,5 +28,20 @@ namespace CRM.Regras.regras
         {
             return ParceiroAvalistaDAO.GetListByParceiro(IDParceiro, IDsJaInseridos, apenasAtivos);
         }
+
+        /// <summary>
+        /// Saves the partner's guarantors, each linked to IDParceiro (the id the partner got when
+        /// it was saved).
+        /// </summary>
+        public void SaveChangesRange(IEnumerable<ParceiroAvalista> ParceiroAvalistas, long IDParceiro)
+        {
+            if (ParceiroAvalistas == null)
+                return;
+            foreach (var ParceiroAvalista in ParceiroAvalistas)
+            {
+                ParceiroAvalista.IDParceiro = IDParceiro;
+                ParceiroAvalistaDAO.SaveChanges(ParceiroAvalista);
+            }
+        }
     }
 }

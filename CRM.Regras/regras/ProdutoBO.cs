@@ -85,5 +85,30 @@ namespace CRM.Regras.regras
         {
             return ProdutoDAO.GetListProdutoConcorrenteAsync(IDFilial, ilike, IDEmpresaConcorrente);
         }
+
+        public Produto Get(long IDProduto)
+        {
+            return ProdutoDAO.GetGeneric(IDProduto);
+        }
+
+        /// <summary>
+        /// The product; with CarregaDependencias its classes, registrant and units of measure are
+        /// read as well.
+        /// </summary>
+        public async Task<Produto> GetAsync(long IDProduto, bool CarregaDependencias = false)
+        {
+            var Produto = await ProdutoDAO.GetGenericAsync(IDProduto);
+            if (Produto == null || !CarregaDependencias)
+                return Produto;
+            Produto.ProdutoClasse = await new ProdutoClasseDAO(ProdutoDAO.TransactionDB, ProdutoDAO.Controller).GetListPorIDProdutoAsync(IDProduto);
+            if (Produto.IDRegistrante != null)
+                Produto.RegistranteEntidade = await new RegistranteDAO(ProdutoDAO.TransactionDB, ProdutoDAO.Controller).GetGenericAsync(Produto.IDRegistrante.Value);
+            var UnidadeDeMedidaDAO = new UnidadeDeMedidaDAO(ProdutoDAO.TransactionDB, ProdutoDAO.Controller);
+            if (Produto.IDUnidadeDeMedida != null)
+                Produto.UnidadeDeMedidaEntidade = await UnidadeDeMedidaDAO.GetGenericAsync(Produto.IDUnidadeDeMedida.Value);
+            if (Produto.IDUnidadeDeMedidaVenda != null)
+                Produto.UnidadeDeMedidaVendaEntidade = await UnidadeDeMedidaDAO.GetGenericAsync(Produto.IDUnidadeDeMedidaVenda.Value);
+            return Produto;
+        }
     }
 }

@@ -35,5 +35,16 @@ namespace CRM.Regras.regras
         {
             ReceitaDAO.SaveChanges(entity);
         }
+
+        /// <summary>
+        /// Saves each of the partner's incomes (the partner's id is already set on them).
+        /// </summary>
+        public void SaveChangesRange(IEnumerable<Receita> Receitas)
+        {
+            if (Receitas == null)
+                return;
+            foreach (var Receita in Receitas)
+                ReceitaDAO.SaveChanges(Receita);
+        }
     }
 }

@@ -28,5 +28,13 @@ namespace CRM.Regras.regras
         {
             return TipoParceiroDAO.Get(IDFilial);
         }
+
+        /// <summary>
+        /// The partner types the partner holds.
+        /// </summary>
+        public Task<List<Tipoparceiro>> GetListByParceiroAsync(long IDParceiro)
+        {
+            return TipoParceiroDAO.GetListByIDParceiroAsync(IDParceiro);
+        }
     }
 }

@@ -63,13 +63,15 @@ namespace CRM.Regras.regras
         }
 
         /// <summary>
-        /// A visit may be finished only once it exists and has its objective (description)
-        /// filled in.
+        /// A visit may be finished only once it exists and its objective is given: at least one
+        /// service (SERVICOATENDIMENTO) recorded in it. The description is not a stored column,
+        /// so it cannot be the test.
         /// </summary>
         public bool LiberaParaFinalizar(long IDAtendimento)
         {
-            var Atendimento = AtendimentoDAO.GetPorID(IDAtendimento);
-            return Atendimento != null && !string.IsNullOrWhiteSpace(Atendimento.descricao);
+            if (AtendimentoDAO.GetGeneric(IDAtendimento) == null)
+                return false;
+            return new ServicoAtendimentoDAO(TransactionDB, Controller).GetServicosDoMesmoAtendimento(IDAtendimento).Count > 0;
         }
 
         /// <summary>

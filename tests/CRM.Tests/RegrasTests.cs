@@ -1,0 +1,227 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations.Schema;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading.Tasks;
+using CRM.DAO;
+using CRM.DAO.contexto;
+using CRM.DAO.interfaces;
+using CRM.DAO.SQLite;
+using CRM.Entidades.container;
+using CRM.Entidades.entidades;
+using CRM.Regras.exception;
+using CRM.Regras.regras;
+using Xunit;
+
+namespace CRM.Tests
+{
+    /// <summary>
+    /// The rules of CRM.Regras that the order, partner and visit screens rest on, over the DAOs of
+    /// 002 and a SQLite file (003), joined as the app joins them. Contexto is process-wide, so
+    /// these tests run one at a time with the DAO tests.
+    /// </summary>
+    [Collection("CRM.DAO.Contexto")]
+    public class RegrasTests : IDisposable
+    {
+        private class TestContextoUtil : IContextoUtil
+        {
+            public ContextoSessao GetContextoAtual() => null;
+            public Task<ContextoSessao> GetContextoAtualAsync() => Task.FromResult<ContextoSessao>(null);
+            public void LimparContextoAtual() { }
+            public void EnviarEmail(string Modulo, string Assunto, string Conteudo, IEnumerable<string> EmailsDestinatarios) { }
+            public ISQLQuery SQLQueryNewInstance(ITransactionDB ITransactionDB = null, bool GravarLog = true, bool UsarTransacaoEmQueries = false)
+                => new SQLQuery(ITransactionDB, false, UsarTransacaoEmQueries);
+            public ITransactionDB TransactionDBNewInstance() => new TransactionDB();
+        }
+
+        private readonly string banco;
+
+        public RegrasTests()
+        {
+            banco = Path.Combine(Path.GetTempPath(), "crm-regras-" + Guid.NewGuid().ToString("N") + ".db");
+            Contexto.AssignNewInstance(TipoContexto.Smart, new TestContextoUtil(), banco, new CultureInfo("pt-BR"));
+        }
+
+        public void Dispose()
+        {
+            File.Delete(banco);
+        }
+
+        /// <summary>
+        /// The entity's table with every column its DAO reads and writes.
+        /// </summary>
+        private static void CriarTabela<T>()
+        {
+            var colunas = typeof(T).GetProperties()
+                .Where(p => p.GetCustomAttribute<ColumnAttribute>() != null && p.GetCustomAttribute<NotMappedAttribute>() == null)
+                .Select(p => p.GetCustomAttribute<ColumnAttribute>().Name.ToUpper()).Distinct();
+            Executar($"CREATE TABLE {typeof(T).GetCustomAttribute<TableAttribute>().Name} ({string.Join(", ", colunas)})");
+        }
+
+        private static int Executar(string sql, Dictionary<string, object> parametros = null)
+        {
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance())
+            {
+                oSQL.SQL = sql;
+                foreach (var parametro in parametros ?? new Dictionary<string, object>())
+                    oSQL.ParamByName[parametro.Key] = parametro.Value;
+                return oSQL.ExecSQL();
+            }
+        }
+
+        private static void InserirAtendimento(long id, long idUsuario, DateTime inicio, DateTime? fim)
+        {
+            Executar("INSERT INTO ATENDIMENTO (IDATENDIMENTO, IDUSUARIO, DATAINICIO, DATAFIM) VALUES (@ID, @IDUSUARIO, @INICIO, @FIM)",
+                new Dictionary<string, object>
+                {
+                    ["ID"] = id, ["IDUSUARIO"] = idUsuario, ["INICIO"] = inicio.ToString("yyyy-MM-dd HH:mm:ss"),
+                    ["FIM"] = fim?.ToString("yyyy-MM-dd")
+                });
+        }
+
+        [Fact]
+        public void Atendimento_VisitaEmAbertoDoUsuario_IgnoraAsFinalizadasAsDeOntemEAsDeOutroUsuario()
+        {
+            CriarTabela<Atendimento>();
+            var hoje = DateTime.Today;
+            InserirAtendimento(1, 5, hoje.AddDays(-1), hoje.AddDays(-1));
+            InserirAtendimento(2, 5, hoje.AddHours(8), null);
+            InserirAtendimento(3, 5, hoje.AddHours(9), hoje);
+            InserirAtendimento(4, 6, hoje.AddHours(10), null);
+            InserirAtendimento(5, 7, hoje.AddHours(7), hoje);
+
+            var bo = new AtendimentoBO();
+            var doUsuario5 = bo.VerificaQuantidadeAtendimentoUsuario(5);
+            Assert.True(doUsuario5.Item1);
+            Assert.Equal(2, doUsuario5.Item2.IDAtendimento);
+
+            var doUsuario7 = bo.VerificaQuantidadeAtendimentoUsuario(7);
+            Assert.False(doUsuario7.Item1);
+            Assert.Null(doUsuario7.Item2);
+        }
+
+        [Fact]
+        public void Atendimento_SoFinalizaVisitaExistenteComServicoRegistrado()
+        {
+            CriarTabela<Atendimento>();
+            CriarTabela<Servicoatendimento>();
+            InserirAtendimento(1, 5, DateTime.Today, null);
+            InserirAtendimento(2, 5, DateTime.Today, null);
+            Executar("INSERT INTO SERVICOATENDIMENTO (IDSERVICOATENDIMENTO, IDATENDIMENTO, IDSERVICO) VALUES (1, 1, 3)");
+
+            var bo = new AtendimentoBO();
+            Assert.True(bo.LiberaParaFinalizar(1));
+            Assert.False(bo.LiberaParaFinalizar(2));
+            Assert.False(bo.LiberaParaFinalizar(99));
+        }
+
+        [Fact]
+        public async Task BuscaParcela_PorCondicaoDePagamento_VenceNosPrazosDaCondicaoEDivideOTotal()
+        {
+            CriarTabela<PVCondicaoPagamentoParcela>();
+            foreach (var (id, dias) in new[] { (1L, 90), (2L, 30), (3L, 60) })
+                Executar("INSERT INTO PVCONDICAOPAGAMENTOPARCELA (IDPVCONDICAOPAGAMENTOPARCELA, IDPVCONDICAOPAGAMENTO, DIASVENCIMENTO, DATAVENCIMENTO, ENTRADA) VALUES (@ID, 10, @DIAS, '2027-03-01 00:00:00', 0)",
+                    new Dictionary<string, object> { ["ID"] = id, ["DIAS"] = dias });
+            Executar("INSERT INTO PVCONDICAOPAGAMENTOPARCELA (IDPVCONDICAOPAGAMENTOPARCELA, IDPVCONDICAOPAGAMENTO, DIASVENCIMENTO, DATAVENCIMENTO, ENTRADA) VALUES (4, 11, 15, '2027-03-01 00:00:00', 0)");
+
+            var dataBase = new DateTime(2027, 1, 10);
+            var parcelas = await new BuscaParcelaBO().BuscaParcelasAsync(new ContainerBuscaParcelaParam
+            {
+                TipoBusca = ContainerBuscaParcelaTipoBusca.BuscaPorCondicaoDePagamento,
+                IDPVCondicaoPagamento = 10,
+                DataBase = dataBase,
+                ValorTotal = 100m,
+                PVCondicaoPagamentoEntidade = new PVCondicaoPagamento { IDPVCondicaoPagamento = 10 }
+            });
+
+            Assert.Equal(new[] { 1, 2, 3 }, parcelas.Select(p => p.Numero));
+            Assert.Equal(new[] { dataBase.AddDays(30), dataBase.AddDays(60), dataBase.AddDays(90) }, parcelas.Select(p => p.Vencimento));
+            Assert.Equal(new[] { 33.33m, 33.33m, 33.34m }, parcelas.Select(p => p.Valor));
+            Assert.Equal(100m, parcelas.Sum(p => p.Valor));
+
+            await Assert.ThrowsAsync<RegraNegocioException>(() => new BuscaParcelaBO().BuscaParcelasAsync(new ContainerBuscaParcelaParam
+            {
+                TipoBusca = ContainerBuscaParcelaTipoBusca.BuscaPorCondicaoDePagamento,
+                IDPVCondicaoPagamento = 12,
+                DataBase = dataBase,
+                ValorTotal = 100m
+            }));
+        }
+
+        [Fact]
+        public void BuscaParcela_Recalculo_MantemAsParcelasFixasEDistribuiORestoNaProporcao()
+        {
+            var parcelas = new List<PVPedidoParcela>
+            {
+                new PVPedidoParcela { Numero = 1, Valor = 40m, RecalculaParcela = false },
+                new PVPedidoParcela { Numero = 2, Valor = 10m, RecalculaParcela = true },
+                new PVPedidoParcela { Numero = 3, Valor = 20m, RecalculaParcela = true },
+            };
+            new BuscaParcelaBO().RecalculaValorParcelas(140m, parcelas, true);
+            Assert.Equal(new[] { 40m, 33.33m, 66.67m }, parcelas.Select(p => p.Valor));
+
+            // Without the flag every instalment takes its share, even the one not marked.
+            new BuscaParcelaBO().RecalculaValorParcelas(280m, parcelas, false);
+            Assert.Equal(280m, parcelas.Sum(p => p.Valor));
+            Assert.Equal(80m, parcelas[0].Valor);
+        }
+
+        [Fact]
+        public void CalculadoraQuantidade_ArredondaParaAFracaoDoProdutoERecusaAreaZero()
+        {
+            var calculadora = new CalculadoraQuantidadeBO();
+            Assert.Equal(125m, calculadora.GetQuantidade(10m, 2.5m, 5m));
+            Assert.Equal(140m, calculadora.GetQuantidade(10m, 2.5m, 5m, 20m));
+            Assert.Equal(2.5m, calculadora.GetDosagem(125m, 10m, 5m));
+            Assert.Equal(5m, calculadora.GetNumeroAplicacao(125m, 10m, 2.5m));
+            Assert.Throws<RegraNegocioException>(() => calculadora.GetDosagem(125m, 0m, 5m));
+        }
+
+        [Fact]
+        public void PVPedidoItem_QuantidadeMultiplaDaFracaoEDescontoComercial()
+        {
+            var bo = new PVPedidoItemBO();
+            var produto = new Produto { QuantidadeFracao = 0.5m };
+            bo.ValidarItemQuantidade(produto, 3.5m);
+            Assert.Throws<RegraNegocioException>(() => bo.ValidarItemQuantidade(produto, 3.2m));
+
+            Assert.Equal(20m, bo.GetDescontoComercialPercentual(80m, 100m));
+            Assert.Equal(0m, bo.GetDescontoComercialPercentual(120m, 100m));
+            Assert.Null(bo.GetDescontoComercialPercentual(80m, 0m));
+        }
+
+        [Fact]
+        public void ParceiroAvalista_SalvosComOParceiroSaoListadosSoComAvalistaAtivo()
+        {
+            CriarTabela<ParceiroAvalista>();
+            Executar("CREATE TABLE AVALISTA (IDAVALISTA INTEGER PRIMARY KEY, SITUACAO INTEGER)");
+            Executar("INSERT INTO AVALISTA (IDAVALISTA, SITUACAO) VALUES (1, 1), (2, 0)");
+
+            new ParceiroAvalistaBO().SaveChangesRange(new List<ParceiroAvalista>
+            {
+                new ParceiroAvalista { IDParceiroAvalista = 11, IDAvalista = 1, Nome = "Ativo" },
+                new ParceiroAvalista { IDParceiroAvalista = 12, IDAvalista = 2, Nome = "Inativo" },
+            }, 500);
+
+            var doParceiro = new ParceiroAvalistaBO().GetListByParceiro(500);
+            Assert.Equal(new long[] { 11 }, doParceiro.Select(p => p.IDParceiroAvalista));
+            Assert.Equal(500, doParceiro[0].IDParceiro);
+            Assert.Equal(2, new ParceiroAvalistaBO().GetListByParceiro(500, apenasAtivos: false).Count);
+        }
+
+        [Fact]
+        public void Configuracoes_ValorInteiro_VoltaAoPadraoSemValorNumerico()
+        {
+            CriarTabela<Configuracao>();
+            Executar("INSERT INTO CONFIGURACOES (IDCONFIGURACAO, CHAVE, IDUSUARIO, VALOR) VALUES (1, 'PESSOA_POLITICAMENTE_EXPOSTA', 0, ' 2 '), (2, 'SOCIO_DATA_SAIDA', 0, 'sim')");
+
+            var bo = new ConfiguracoesBO();
+            Assert.Equal(2, bo.GetValorInteiroConfiguracao("PESSOA_POLITICAMENTE_EXPOSTA", 0));
+            Assert.Equal(3, bo.GetValorInteiroConfiguracao("SOCIO_DATA_SAIDA", 3));
+            Assert.Equal(3, bo.GetValorInteiroConfiguracao("NAO_CONFIGURADA", 3));
+        }
+    }
+}

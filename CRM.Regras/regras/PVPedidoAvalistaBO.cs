@@ -20,9 +20,18 @@ namespace CRM.Regras.regras
             PVPedidoAvalistaDAO = new PVPedidoAvalistaDAO(TransactionDB, Controller);
         }
 
-        public System.Threading.Tasks.Task<List<Entidades.entidades.PVPedidoAvalista>> GetListByPedidoAsync(long IDPVPedido)
+        public async System.Threading.Tasks.Task<List<Entidades.entidades.PVPedidoAvalista>> GetListByPedidoAsync(long IDPVPedido, bool CarregaDependencias = false)
         {
-            return PVPedidoAvalistaDAO.GetListByPedidoAsync(IDPVPedido);
+            var Lista = await PVPedidoAvalistaDAO.GetListByPedidoAsync(IDPVPedido);
+            if (CarregaDependencias)
+            {
+                // The partner-guarantor link each entry was chosen from.
+                var ParceiroAvalistaDAO = new ParceiroAvalistaDAO(PVPedidoAvalistaDAO.TransactionDB, PVPedidoAvalistaDAO.Controller);
+                foreach (var PVPedidoAvalista in Lista ?? new List<Entidades.entidades.PVPedidoAvalista>())
+                    if (PVPedidoAvalista.IDParceiroAvalista != null)
+                        PVPedidoAvalista.ParceiroAvalistaEntidade = await ParceiroAvalistaDAO.GetAsync(PVPedidoAvalista.IDParceiroAvalista.Value);
+            }
+            return Lista;
         }
 
         public void Excluir(long IDPVPedidoAvalista)

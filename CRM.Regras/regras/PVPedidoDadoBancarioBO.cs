@@ -26,9 +26,35 @@ namespace CRM.Regras.regras
             return PVPedidoDadoBancarioDAO.GetAsync(IDPVPedidoDadoBancario);
         }
 
-        public Task<List<PVPedidoDadoBancario>> GetListByPedidoAsync(long IDPVPedido)
+        public async Task<List<PVPedidoDadoBancario>> GetListByPedidoAsync(long IDPVPedido, bool CarregaDependencias = false)
         {
-            return PVPedidoDadoBancarioDAO.GetListByPedidoAsync(IDPVPedido);
+            var Lista = await PVPedidoDadoBancarioDAO.GetListByPedidoAsync(IDPVPedido);
+            if (CarregaDependencias)
+                await CarregaDependenciasAsync(Lista);
+            return Lista;
+        }
+
+        /// <summary>
+        /// The bank data of one instalment; with CarregaDependencias also their bank and branch.
+        /// </summary>
+        public async Task<List<PVPedidoDadoBancario>> GetListByParcelaAsync(long IDPVPedidoParcela, bool CarregaDependencias = false)
+        {
+            var Lista = await PVPedidoDadoBancarioDAO.GetListByParcelaAsync(IDPVPedidoParcela);
+            if (CarregaDependencias)
+                await CarregaDependenciasAsync(Lista);
+            return Lista;
+        }
+
+        private async Task CarregaDependenciasAsync(List<PVPedidoDadoBancario> Lista)
+        {
+            var BancoCooperativaDAO = new BancoCooperativaDAO(PVPedidoDadoBancarioDAO.TransactionDB, PVPedidoDadoBancarioDAO.Controller);
+            var AgenciaDAO = new AgenciaDAO(PVPedidoDadoBancarioDAO.TransactionDB, PVPedidoDadoBancarioDAO.Controller);
+            foreach (var DadoBancario in Lista ?? new List<PVPedidoDadoBancario>())
+            {
+                DadoBancario.BancoCooperativaEntidade = await BancoCooperativaDAO.GetGenericAsync(DadoBancario.IDBancoCooperativa);
+                if (DadoBancario.IDAgencia != null)
+                    DadoBancario.AgenciaFechamentoEntidade = await AgenciaDAO.GetGenericAsync(DadoBancario.IDAgencia.Value);
+            }
         }
 
         public void Salvar(PVPedidoDadoBancario PVPedidoDadoBancario)

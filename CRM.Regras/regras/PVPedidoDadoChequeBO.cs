@@ -26,9 +26,30 @@ namespace CRM.Regras.regras
             return PVPedidoDadoChequeDAO.GetAsync(IDPVPedidoDadoCheque);
         }
 
-        public Task<List<PVPedidoDadoCheque>> GetListByPedidoAsync(long IDPVPedido)
+        public async Task<List<PVPedidoDadoCheque>> GetListByPedidoAsync(long IDPVPedido, bool CarregaDependencias = false)
         {
-            return PVPedidoDadoChequeDAO.GetListByPedidoAsync(IDPVPedido);
+            var Lista = await PVPedidoDadoChequeDAO.GetListByPedidoAsync(IDPVPedido);
+            if (CarregaDependencias)
+                await CarregaDependenciasAsync(Lista);
+            return Lista;
+        }
+
+        /// <summary>
+        /// The cheques of one instalment; with CarregaDependencias also their bank.
+        /// </summary>
+        public async Task<List<PVPedidoDadoCheque>> GetListByParcelaAsync(long IDPVPedidoParcela, bool CarregaDependencias = false)
+        {
+            var Lista = await PVPedidoDadoChequeDAO.GetListByParcelaAsync(IDPVPedidoParcela);
+            if (CarregaDependencias)
+                await CarregaDependenciasAsync(Lista);
+            return Lista;
+        }
+
+        private async Task CarregaDependenciasAsync(List<PVPedidoDadoCheque> Lista)
+        {
+            var BancoCooperativaDAO = new BancoCooperativaDAO(PVPedidoDadoChequeDAO.TransactionDB, PVPedidoDadoChequeDAO.Controller);
+            foreach (var DadoCheque in Lista ?? new List<PVPedidoDadoCheque>())
+                DadoCheque.BancoCooperativaEntidade = await BancoCooperativaDAO.GetGenericAsync(DadoCheque.IDBancoCooperativa);
         }
 
         public void Salvar(PVPedidoDadoCheque PVPedidoDadoCheque)

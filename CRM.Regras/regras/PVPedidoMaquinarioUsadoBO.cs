@@ -21,14 +21,31 @@ namespace CRM.Regras.regras
             PVPedidoMaquinarioUsadoDAO = new PVPedidoMaquinarioUsadoDAO(TransactionDB, Controller);
         }
 
-        public Task<List<PVPedidoMaquinarioUsado>> GetListByPedidoAsync(long IDPVPedido)
+        public async Task<List<PVPedidoMaquinarioUsado>> GetListByPedidoAsync(long IDPVPedido, bool CarregaDependencias = false)
         {
-            return PVPedidoMaquinarioUsadoDAO.GetListByPedidoAsync(IDPVPedido);
+            var Lista = await PVPedidoMaquinarioUsadoDAO.GetListByPedidoAsync(IDPVPedido);
+            if (CarregaDependencias)
+                await CarregaDependenciasAsync(Lista);
+            return Lista;
         }
 
-        public Task<List<PVPedidoMaquinarioUsado>> GetListByParcelaAsync(long IDPVPedidoParcela)
+        public async Task<List<PVPedidoMaquinarioUsado>> GetListByParcelaAsync(long IDPVPedidoParcela, bool CarregaDependencias = false)
         {
-            return PVPedidoMaquinarioUsadoDAO.GetListByParcelaAsync(IDPVPedidoParcela);
+            var Lista = await PVPedidoMaquinarioUsadoDAO.GetListByParcelaAsync(IDPVPedidoParcela);
+            if (CarregaDependencias)
+                await CarregaDependenciasAsync(Lista);
+            return Lista;
+        }
+
+        /// <summary>
+        /// The used machine each entry refers to.
+        /// </summary>
+        private async Task CarregaDependenciasAsync(List<PVPedidoMaquinarioUsado> Lista)
+        {
+            var MaquinaDAO = new MaquinaDAO(PVPedidoMaquinarioUsadoDAO.TransactionDB, PVPedidoMaquinarioUsadoDAO.Controller);
+            foreach (var MaquinarioUsado in Lista ?? new List<PVPedidoMaquinarioUsado>())
+                if (MaquinarioUsado.IDMaquina != null)
+                    MaquinarioUsado.MaquinaEntidade = await MaquinaDAO.GetGenericAsync(MaquinarioUsado.IDMaquina.Value);
         }
 
         public void Excluir(long IDPVPedidoMaquinarioUsado)

@@ -21,9 +21,26 @@ namespace CRM.Regras.regras
             PVPedidoParcelaDAO = new PVPedidoParcelaDAO(TransactionDB, Controller);
         }
 
-        public Task<List<PVPedidoParcela>> GetListByPedidoAsync(long IDPVPedido)
+        /// <summary>
+        /// The order's instalments; with CarregaDependencias each also gets its collection
+        /// document type, bank data, cheques and used machinery.
+        /// </summary>
+        public async Task<List<PVPedidoParcela>> GetListByPedidoAsync(long IDPVPedido, bool CarregaDependencias = false)
         {
-            return PVPedidoParcelaDAO.GetListByPedidoAsync(IDPVPedido);
+            var Lista = await PVPedidoParcelaDAO.GetListByPedidoAsync(IDPVPedido);
+            if (!CarregaDependencias || Lista == null)
+                return Lista;
+            var TransactionDB = PVPedidoParcelaDAO.TransactionDB;
+            var Controller = PVPedidoParcelaDAO.Controller;
+            var PVTipoDocumentoCobrancaDAO = new PVTipoDocumentoCobrancaDAO(TransactionDB, Controller);
+            foreach (var Parcela in Lista)
+            {
+                Parcela.PVTipoDocumentoCobrancaEntidade = await PVTipoDocumentoCobrancaDAO.GetAsync(Parcela.IDPVTipoDocumentoCobranca);
+                Parcela.DadosBancarios = await new PVPedidoDadoBancarioBO(TransactionDB, Controller).GetListByParcelaAsync(Parcela.IDPVPedidoParcela, true);
+                Parcela.DadosCheques = await new PVPedidoDadoChequeBO(TransactionDB, Controller).GetListByParcelaAsync(Parcela.IDPVPedidoParcela, true);
+                Parcela.MaquinariosUsado = await new PVPedidoMaquinarioUsadoBO(TransactionDB, Controller).GetListByParcelaAsync(Parcela.IDPVPedidoParcela, true);
+            }
+            return Lista;
         }
 
         public void Salvar(PVPedidoParcela PVPedidoParcela)

@@ -110,5 +110,10 @@ namespace CRM.Regras.regras
                 Produto.UnidadeDeMedidaVendaEntidade = await UnidadeDeMedidaDAO.GetGenericAsync(Produto.IDUnidadeDeMedidaVenda.Value);
             return Produto;
         }
+
+        public Task<List<Produto>> GetListProdutoByListaIDProdutoAsync(IEnumerable<long> ListaIDProduto)
+        {
+            return ProdutoDAO.GetListByListaIDProdutoAsync(ListaIDProduto);
+        }
     }
 }

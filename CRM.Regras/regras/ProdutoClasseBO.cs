@@ -22,9 +22,19 @@ namespace CRM.Regras.regras
             ProdutoClasseDAO = new ProdutoClasseDAO(TransactionDB, Controller);
         }
 
-        public Task<List<ProdutoClasse>> GetListPorIDProdutoAsync(long IDProduto)
+        /// <summary>
+        /// The product's classes; with CarregaDependencias each also gets its product class.
+        /// </summary>
+        public async Task<List<ProdutoClasse>> GetListPorIDProdutoAsync(long IDProduto, bool CarregaDependencias = false)
         {
-            return ProdutoClasseDAO.GetListPorIDProdutoAsync(IDProduto);
+            var Lista = await ProdutoClasseDAO.GetListPorIDProdutoAsync(IDProduto);
+            if (CarregaDependencias && Lista != null)
+            {
+                var ClasseDeProdutoDAO = new ClasseDeProdutoDAO(ProdutoClasseDAO.TransactionDB, ProdutoClasseDAO.Controller);
+                foreach (var ProdutoClasse in Lista)
+                    ProdutoClasse.ClasseDeProdutoEntidade = await ClasseDeProdutoDAO.GetGenericAsync(ProdutoClasse.IDClasseDeProduto);
+            }
+            return Lista;
         }
     }
 }

@@ -1,3 +1,4 @@
+using System.Collections;
 using CRM.DAO;
 using CRM.DAO.contexto;
 using CRM.DAO.dao;
@@ -114,6 +115,16 @@ namespace CRM.Regras.regras
         public Task<List<Produto>> GetListProdutoByListaIDProdutoAsync(IEnumerable<long> ListaIDProduto)
         {
             return ProdutoDAO.GetListByListaIDProdutoAsync(ListaIDProduto);
+        }
+    
+        public Task<List<Produto>> GetListAtivosVigentesByUsuarioFilialAsync(ContainerBuscaProdutoParametro containerBuscaProdutoParametro)
+        {
+            return ProdutoDAO.GetListAtivosVigentesByUsuarioFilialAsync(containerBuscaProdutoParametro);
+        }
+
+        public Task<List<Produto>> GetListProdutoAtivoGrupoPorClasseEProdutoAsync(long IDUsuario)
+        {
+            return ProdutoDAO.GetListProdutoAtivoGrupoPorClasseEProdutoAsync(IDUsuario);
         }
     }
 }

@@ -1,0 +1,37 @@
+using CRM.DAO;
+using CRM.DAO.dao;
+using CRM.DAO.interfaces;
+using CRM.DAO.utils;
+using CRM.DAO.utils.Attributes;
+using CRM.Entidades.entidades;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Linq.Expressions;
+using System.Threading.Tasks;
+
+namespace CRM.Regras.regras
+{
+    /// <summary>
+    /// Rules over Cidade: the reads and writes the screens make, through CidadeDAO.
+    /// </summary>
+    public partial class CidadeBO
+    {
+        private readonly CidadeDAO CidadeDAO;
+
+        public CidadeBO(ITransactionDB TransactionDB = null, DralaTraController Controller = null, int LimitResultados = 0)
+        {
+            CidadeDAO = new CidadeDAO(TransactionDB, Controller, LimitResultados);
+        }
+
+        public Task<Cidade> GetAsync(long ID, Expression<Func<Cidade, object>>[] CamposConsulta = null, Expression<Func<Cidade, object>> CondicaoConsulta = null)
+        {
+            return CidadeDAO.GetGenericAsync(ID, CamposConsulta, CondicaoConsulta);
+        }
+
+        public Task<Cidade> GetPorIDLocalAsync(long IDLocal)
+        {
+            return CidadeDAO.GetPorIDLocalAsync(IDLocal);
+        }
+    }
+}

@@ -33,5 +33,21 @@ namespace CRM.Regras.regras
         {
             return CidadeDAO.GetPorIDLocalAsync(IDLocal);
         }
+
+        /// <summary>
+        /// The city; with ComUF its description carries the state ("name - UF").
+        /// </summary>
+        public Cidade Get(long IDCidade, bool ComUF = false)
+        {
+            return ComUF ? CidadeDAO.GetCidadeUF(IDCidade) : CidadeDAO.Get(IDCidade);
+        }
+
+        /// <summary>
+        /// Every city, for the selector (the search text is typed there).
+        /// </summary>
+        public List<Cidade> GetList(string q = "")
+        {
+            return CidadeDAO.GetList(q);
+        }
     }
 }

@@ -79,7 +79,7 @@ namespace com.pelnedex.crm.activities.qrcode
             {
                 this.activity = activity;
             }
-            public void HandleResult(Result rawResult)
+            public void HandleResult(ZXing.Result rawResult)
             {
                 // The scanned text is kept in a static property so the caller can read it after
                 // this screen finishes; it stays set until something overwrites it.

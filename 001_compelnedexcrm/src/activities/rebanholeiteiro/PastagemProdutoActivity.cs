@@ -64,6 +64,7 @@ using com.pelnedex.crm.arquitetura.regras.rebanholeiteiro;
 using com.pelnedex.crm.arquitetura.regras.atendimento;
 using com.pelnedex.crm.com.pelnedex.crm.adapters.rebanholeiteiro;
 using com.pelnedex.crm.com.pelnedex.crm.activities.rebanholeiteiro;
+using Produto = com.pelnedex.crm.domain.produto.Produto;
 
 namespace com.pelnedex.crm.activities.rebanholeiteiro
 {

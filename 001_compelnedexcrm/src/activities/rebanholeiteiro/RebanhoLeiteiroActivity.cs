@@ -38,6 +38,7 @@ using CRM_Mobile.Domain.com.pelnedex.cm.domain.rebanholeiteiro;
 using Java.Lang;
 using SignaturePad;
 using Plugin.Clipboard;
+using Configuracao = com.pelnedex.crm.domain.configuracao.Configuracao;
 
 namespace com.pelnedex.crm.activities.rebanholeiteiro
 {

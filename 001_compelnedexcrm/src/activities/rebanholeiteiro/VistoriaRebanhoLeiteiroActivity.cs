@@ -38,6 +38,9 @@ using CRM.Regras.regras;
 using com.pelnedex.crm.arquitetura.repository.produto;
 using com.pelnedex.crm.domain.produto;
 using CRM.Entidades.enums;
+using Configuracao = com.pelnedex.crm.domain.configuracao.Configuracao;
+using Propriedade = com.pelnedex.crm.domain.propriedade.Propriedade;
+using TipoAnimal = com.pelnedex.crm.domain.rebanholeiteiro.TipoAnimal;
 
 namespace com.pelnedex.crm.activities.rebanholeiteiro
 {

@@ -12,6 +12,7 @@ using com.pelnedex.crm.domain.recomendacao;
 using CRM.Entidades.entidades;
 using com.pelnedex.crm.utils;
 using System;
+using Recomendacao = com.pelnedex.crm.domain.recomendacao.Recomendacao;
 
 namespace com.pelnedex.crm.activities.recomendacao
 {

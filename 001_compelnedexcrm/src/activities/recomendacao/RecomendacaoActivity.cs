@@ -52,6 +52,7 @@ using CRM.Regras;
 using CRM.Regras.exception;
 using CRM.Regras.regras;
 using Drarator.Commom;
+using Safra = com.pelnedex.crm.domain.safra.Safra;
 
 namespace com.pelnedex.crm.activities.recomendacao
 {

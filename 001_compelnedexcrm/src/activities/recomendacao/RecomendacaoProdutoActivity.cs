@@ -31,6 +31,7 @@ using com.pelnedex.crm.arquitetura.repository.plantiocolheitaplanosafra;
 using com.pelnedex.crm.domain.plantiocolheita;
 using com.pelnedex.crm.domain.plantiocolheita.repository;
 using com.pelnedex.crm.arquitetura.regras.recomendacao;
+using Recomendacao = com.pelnedex.crm.domain.recomendacao.Recomendacao;
 
 namespace com.pelnedex.crm.activities.recomendacao
 {

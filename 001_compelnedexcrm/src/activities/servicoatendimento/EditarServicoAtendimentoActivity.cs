@@ -35,6 +35,10 @@ using CRM.Entidades.entidades;
 using Android.Text;
 using Android.Views.InputMethods;
 using Drarator.Commom;
+using Agenda = com.pelnedex.crm.domain.agenda.Agenda;
+using Local = com.pelnedex.crm.domain.local.Local;
+using Oportunidade = com.pelnedex.crm.domain.oportunidade.Oportunidade;
+using Safra = com.pelnedex.crm.domain.safra.Safra;
 
 namespace com.pelnedex.crm.activities.servicoatendimento
 {

@@ -45,6 +45,8 @@ using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.componentes;
 // Resolve ambiguous type references in namespace or parent namespace
 using Atendimento = com.pelnedex.crm.domain.atendimento.Atendimento;
+using Local = com.pelnedex.crm.domain.local.Local;
+using Safra = com.pelnedex.crm.domain.safra.Safra;
 
 namespace com.pelnedex.crm.activities.servicoatendimento
 {

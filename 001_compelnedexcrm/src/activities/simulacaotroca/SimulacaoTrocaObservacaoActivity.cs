@@ -17,6 +17,7 @@ using CRM.Entidades.entidades;
 using CRM_Mobile.Data.com.pelnedex.arquitetura.repository.simulacaotroca;
 using CRM_Mobile.Domain.com.pelnedex.cm.domain.simulacaotroca;
 using Drarator.Commom;
+using CampanhaTroca = com.pelnedex.crm.domain.campanhatroca.CampanhaTroca;
 
 namespace com.pelnedex.crm.activities.simulacaotroca
 {

@@ -30,6 +30,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using static Xamarin.Essentials.Permissions;
+using Despesa = com.pelnedex.crm.domain.despesa.Despesa;
 
 namespace com.pelnedex.crm.activities.viagem
 {

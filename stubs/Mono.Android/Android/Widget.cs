@@ -575,6 +575,7 @@ namespace Android.Widget
         public event EventHandler<ValueChangeEventArgs> ValueChanged;
         public class ValueChangeEventArgs : EventArgs { public ValueChangeEventArgs(int oldVal, int newVal) { OldVal = oldVal; NewVal = newVal; } public int OldVal { get; } public int NewVal { get; } }
         public DescendantFocusability DescendantFocusabilityNp { get; set; }
+        public interface IOnValueChangeListener : IJavaObject { void OnValueChange(NumberPicker picker, int oldVal, int newVal); }
     }
 
     public class SearchView : LinearLayout

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using CRM.Entidades.entidades;
 
 namespace CRM.Entidades.container
@@ -13,5 +14,7 @@ namespace CRM.Entidades.container
         public bool? RestringeUltimaTabelaPreco { get; set; }
         public Campanha PVCampanha { get; set; }
         public Pedido PVTipoPedidoResumo { get; set; }
+        /// <summary>The commercial conditions the price service found for this request.</summary>
+        public List<ContainerBuscaPrecoRetorno> ListCondicaoComercialVinculada { get; set; }
     }
 }

@@ -1,3 +1,5 @@
+using CRM.Entidades.entidades;
+
 namespace CRM.Entidades.container
 {
     public class ContainerCalculaMargemClasse
@@ -8,5 +10,8 @@ namespace CRM.Entidades.container
         public decimal? ValorTotal { get; set; }
         public decimal ValorMargem { get; set; }
         public long? IDClasseDeProduto { get; set; }
+        public decimal? Quantidade { get; set; }
+        /// <summary>The barter campaign the class was ordered under.</summary>
+        public PVCampanhaTroca PvCampanhaTroca { get; set; }
     }
 }

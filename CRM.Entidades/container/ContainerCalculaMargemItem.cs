@@ -11,5 +11,7 @@ namespace CRM.Entidades.container
         public decimal ValorMargem { get; set; }
         public decimal ValorUnitarioLiquido { get; set; }
         public decimal? Quantidade { get; set; }
+        /// <summary>The barter campaign the item was ordered under.</summary>
+        public PVCampanhaTroca PvCampanhaTroca { get; set; }
     }
 }

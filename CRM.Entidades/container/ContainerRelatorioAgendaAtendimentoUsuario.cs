@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 namespace CRM.Entidades.container
 {
@@ -6,5 +7,7 @@ namespace CRM.Entidades.container
     {
         public string ProfissionalNome { get; set; }
         public DateTime DataAgenda { get; set; }
+        /// <summary>The report rows of this professional.</summary>
+        public List<ContainerRelatorioAgendaAtendimento> Dados { get; set; }
     }
 }

@@ -292,6 +292,9 @@ namespace CRM.Entidades.entidades
         public PVPedidoSubstituicao PVPedidoSubstituicaoEntidade { get; set; }
         [NotMapped]
         public PVTabelaPreco PVTabelaPreco { get; set; }
+        /// <summary>The order's price table under the name the closing screen reads.</summary>
+        [NotMapped]
+        public PVTabelaPreco PVTabelaPrecoEntidade { get => PVTabelaPreco; set => PVTabelaPreco = value; }
         [NotMapped]
         public PVTipoDeNegociacao PVTipoDeNegociacaoEntidade { get; set; }
         [NotMapped]

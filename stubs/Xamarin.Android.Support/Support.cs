@@ -339,7 +339,7 @@ namespace Android.Support.V4.Content
         public static int GetColor(Context context, int id) => context.Resources.GetColor(id).ToArgb();
         public static Android.Graphics.Drawables.Drawable GetDrawable(Context context, int id) => context.Resources.GetDrawable(id);
         public static Android.Content.Res.ColorStateList GetColorStateList(Context context, int id) => context.Resources.GetColorStateList(id);
-        public static int CheckSelfPermission(Context context, string permission) => (int)Android.Content.PM.Permission.Granted;
+        public static Android.Content.PM.Permission CheckSelfPermission(Context context, string permission) => Android.Content.PM.Permission.Granted;
         public static void StartActivity(Context context, Intent intent, Bundle options) => context.StartActivity(intent);
         public static void StartForegroundService(Context context, Intent intent) => context.StartService(intent);
         public static Java.IO.File[] GetExternalFilesDirs(Context context, string type) => context.GetExternalFilesDirs(type);

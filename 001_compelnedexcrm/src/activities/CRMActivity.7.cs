@@ -13,8 +13,6 @@ using CRM.Entidades.entidades;
 using CRM.Integracao;
 using CRM.Regras;
 using Java.Lang;
-using Atividade = com.pelnedex.crm.domain.atividade.Atividade;
-using Consulta = com.pelnedex.crm.domain.consulta.Consulta;
 using Item = com.pelnedex.crm.domain.consulta.Item;
 using File = System.IO.File;
 using HashMap = Java.Util.HashMap;

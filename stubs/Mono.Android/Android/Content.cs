@@ -33,6 +33,8 @@ namespace Android.Content
         public const string WifiService = "wifi";
         public const string ClipboardService = "clipboard";
         public const string ActivityService = "activity";
+        public const string NotificationService = "notification";
+        public const string AlarmService = "alarm";
 
         protected Context() { }
         protected Context(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer) { }
@@ -478,6 +480,8 @@ namespace Android.Content
                     Context.LocationService => new Android.Locations.LocationManager(),
                     Context.PowerService => new Android.OS.PowerManager(),
                     Context.ActivityService => new Android.App.ActivityManager(),
+                    Context.NotificationService => new Android.App.NotificationManager(),
+                    Context.AlarmService => new Android.App.AlarmManager(),
                     _ => null,
                 };
                 services[name] = s;

@@ -181,7 +181,7 @@ namespace Android.Locations
     public class GpsStatus : Java.Lang.Object
     {
         public int MaxSatellites => 0;
-        public IEnumerable<GpsSatellite> Satellites => new List<GpsSatellite>();
+        public Java.Lang.IIterable Satellites => new Java.Lang.ListIterable<GpsSatellite>(new List<GpsSatellite>());
         public int TimeToFirstFix => 0;
         public interface IListener : IJavaObject { void OnGpsStatusChanged(GpsEvent e); }
     }

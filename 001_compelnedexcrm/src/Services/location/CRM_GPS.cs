@@ -10,7 +10,6 @@ using com.pelnedex.crm.Services.Messages;
 using com.pelnedex.crm.utils;
 using Java.Lang;
 using Newtonsoft.Json;
-using OsmSharp.Math.Primitives;
 using Application = Android.App.Application;
 using Contexto = CRM.DAO.Contexto;
 
@@ -394,7 +393,7 @@ namespace com.pelnedex.crm.services.location
 			// The position is stored after the UI update; the Altitude read on the next line
 			// depends on this assignment.
 			CRM_GPS.location = e.Location;
-			CRM_GPS.coordenadas = new com.pelnedex.crm.domain.geocoordinatecrm.GeoCoordinateCrm(e.Location.Latitude, e.Location.Longitude, location.Altitude);
+			CRM_GPS.coordenadas = new global::com.pelnedex.crm.domain.geocoordinatecrm.GeoCoordinateCrm(e.Location.Latitude, e.Location.Longitude, location.Altitude);
 			this.locationChanged(sender, e);
 		}
 	}

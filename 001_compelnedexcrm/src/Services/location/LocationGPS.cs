@@ -3,10 +3,8 @@ using Android.OS;
 using Android.Runtime;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.enuns;
-using CRM.Regras.Basicos;
 using System;
 using System.Linq;
-using static App22.Model.LocationCollector;
 
 namespace com.pelnedex.crm.services.location
 {

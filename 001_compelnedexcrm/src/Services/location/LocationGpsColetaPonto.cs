@@ -10,7 +10,6 @@ using Android.OS;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.enuns;
 using CRM.DAO;
-using CRM.Regras.Helpers;
 
 #endregion[ using ]
 

@@ -68,7 +68,7 @@ namespace com.pelnedex.crm.services.receiver
 				LunchEndTime = new TimeSpan(13, 30, 0),
 				EndCapture = new TimeSpan(18, 18, 0),
 				IDUsuario = 234,
-				APIUrl = "http://203.0.113.10:5302/"
+				APIUrl = context.GetString(Resource.String.url_api_coleta_ponto_boot)
 			};
 
 			string serializedObj = Newtonsoft.Json.JsonConvert.SerializeObject(paramet);

@@ -10,5 +10,10 @@ namespace com.pelnedex.crm.utils.enuns
     {
         Generico = 1,
         LocalizacaoAtivar = 2,
+        GPS = 4,
+        EXCEPTION = 8,
+        Log = 16,
+        Push = 32,
+        erro = 64,
     }
 }

@@ -315,7 +315,8 @@ namespace com.pelnedex.crm.utils.enuns
         Realizar_Atividades_Planejadas = 903,
 
         ConsultaPedidoEmAberto = 9826,
-        GrupoAtendimento_Pulverizacao = 9839
+        GrupoAtendimento_Pulverizacao = 9839,
+        PermissaoAtendimentoEnviarAutomatico = 10004
     }
     /// <summary>
     /// DCStatusSolicitacao starts at 1, so a default value of 0 is not a valid status.

@@ -567,7 +567,15 @@ namespace System
         /// <param name="Value"></param>
         /// <param name="ValueToCheck"></param>
         /// <returns></returns>
-        public static bool IsNullOrValue( this decimal? Value, decimal ValueToCheck )
+        /// <summary>
+        /// string.Format over the text itself: "O prazo ({0})".SFormatCrm(30).
+        /// </summary>
+        public static string SFormatCrm( this string Format, params object[] Args )
+        {
+            return string.Format( Format, Args );
+        }
+
+        public static bool IsNullOrValue( this decimal? Value, decimal ValueToCheck = 0 )
         {
             return Value == null || Value == ValueToCheck;
         }

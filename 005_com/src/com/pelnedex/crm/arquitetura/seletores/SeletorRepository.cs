@@ -10,6 +10,7 @@ using com.pelnedex.crm.arquitetura.repository.graudeinfluencia;
 using com.pelnedex.crm.arquitetura.repository.parceiro;
 using com.pelnedex.crm.arquitetura.repository.plantiocolheita;
 using com.pelnedex.crm.arquitetura.repository.produto;
+using com.pelnedex.crm.arquitetura.repository.safra;
 using com.pelnedex.crm.arquitetura.repository.segmentacao2;
 using com.pelnedex.crm.arquitetura.repository.stand;
 using com.pelnedex.crm.arquitetura.repository.tabelaprecofrete;
@@ -54,6 +55,8 @@ using System.Linq;
 using System.Threading.Tasks;
 using System;
 using System.Collections.Generic;
+using com.pelnedex.crm.arquitetura.repository.local;
+using com.pelnedex.crm.arquitetura.repository.vinculoimobiliario;
 
 namespace com.pelnedex.crm.arquitetura.seletores
 {

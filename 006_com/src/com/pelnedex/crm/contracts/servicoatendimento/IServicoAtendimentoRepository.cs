@@ -51,7 +51,7 @@ namespace com.pelnedex.crm.contracts.servicoatendimento
         /// With check and idServicoAtendimento left null, no extra filter is applied beyond the
         /// visit id.
         /// </summary>
-        List<ServicoAtendimento> findServicoAtendimento(long idAtendimento, Nullable<bool> check = null, Nullable<long> idServicoAtendimento = null);
+        List<ServicoAtendimento> findServicoAtendimento(long idAtendimento, Nullable<bool> check = null, Nullable<long> idServicoAtendimento = null, bool ignorarExcluidos = false);
         List<decimal> findServicosUsuarioAreaNegocio();
         List<ServicoAtendimento> findServicosDoAtendimento(long idAtendimento);
         ServicoAtendimento selectServicoAtendimento(long idServicoAtendimento);

@@ -1,5 +1,10 @@
 using System;
 using SQLite;
+using System.Collections.Generic;
+using com.pelnedex.crm.domain.maquinaimagem;
+using com.pelnedex.crm.domain.maquinahorimetro;
+using com.pelnedex.crm.domain.maquinaaplicacaoequipamento;
+using com.pelnedex.crm.domain.aplicacaoequipamento;
 
 namespace com.pelnedex.crm.domain.maquina
 {
@@ -106,5 +111,37 @@ namespace com.pelnedex.crm.domain.maquina
 
         [Ignore]
         public bool excluido { get; set; }
+            /// <summary>
+        /// The link is in force today: started (or no start) and not ended (or no end).
+        /// </summary>
+        [Ignore]
+        public bool Vigente
+        {
+            get
+            {
+                DateTime hoje = CRM_Mobile.Domain.Contexto.Instance.DataHoraAtual.Date;
+                return (DataInicioVigencia == null || DataInicioVigencia.Value.Date <= hoje)
+                    && (DataFimVigencia == null || DataFimVigencia.Value.Date >= hoje);
+            }
+        }
+
+        /// <summary>
+        /// The partner-machine link id under the name the partner rule reads.
+        /// </summary>
+        [Ignore]
+        public long IDParceiroMaquina { get { return idParceiroMaquina.GetValueOrDefault(); } set { idParceiroMaquina = value; } }
+
+        // The machine's children kept in memory while the partner is edited, saved with it.
+        [Ignore]
+        public List<MaquinaImagem> listImagensMaquina { get; set; }
+
+        [Ignore]
+        public List<MaquinaHorimetro> listMaquinaHorimetro { get; set; }
+
+        [Ignore]
+        public List<MaquinaAplicacaoEquipamento> listMaquinaAplicacaoEquipamento { get; set; }
+
+        [Ignore]
+        public List<AplicacaoEquipamento> listAplicacaoEquipamento { get; set; }
     }
 }

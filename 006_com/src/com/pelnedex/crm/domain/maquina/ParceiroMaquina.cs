@@ -41,5 +41,18 @@ namespace com.pelnedex.crm.domain.maquina
 
         [Ignore]
         public bool transferido { get; set; }
+            /// <summary>
+        /// The link is in force today: started (or no start) and not ended (or no end).
+        /// </summary>
+        [Ignore]
+        public bool Vigente
+        {
+            get
+            {
+                DateTime hoje = CRM_Mobile.Domain.Contexto.Instance.DataHoraAtual.Date;
+                return (DataInicioVigencia == null || DataInicioVigencia.Value.Date <= hoje)
+                    && (DataFimVigencia == null || DataFimVigencia.Value.Date >= hoje);
+            }
+        }
     }
 }

@@ -12,7 +12,7 @@ namespace com.pelnedex.crm.domain.maquinaimagem
         public long idMaquinaImagem { get; set; }
 
         [Column("IDMAQUINA")]
-        public long? idMaquina { get; set; }
+        public long idMaquina { get; set; }
 
         [Column("IMAGEM")]
         public byte[] imagem { get; set; }

@@ -71,6 +71,7 @@ namespace com.pelnedex.crm.domain.pedido
    public class PedidoFreteAgrupado
    {
       public long IDPedido { get; set; }
+      public long? IDProduto { get; set; }
       public long? IDFilial { get; set; }
       public string Filial { get; set; }
       public DateTime? DataEntrega { get; set; }

@@ -7,5 +7,8 @@ namespace com.pelnedex.crm.domain.plantiocolheita
     {
         COLHEITA = 0,
         PLANTIO = 1
+        ,
+        Colheita = COLHEITA,
+        Plantio = PLANTIO
     }
 }

@@ -9,7 +9,7 @@ namespace com.pelnedex.crm.domain.recomendacao
     public class Recomendacao
     {
         [PrimaryKey, Column("IDRECOMENDACAO")]
-        public long idRecomendacao { get; set; }
+        public long? idRecomendacao { get; set; }
 
         [Column("IDATENDIMENTO")]
         public long? idAtendimento { get; set; }

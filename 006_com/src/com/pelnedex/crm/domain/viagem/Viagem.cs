@@ -1,5 +1,10 @@
 using System;
 using SQLite;
+using System.Collections.Generic;
+using com.pelnedex.crm.domain.atendimento;
+using com.pelnedex.crm.domain.adiantamentoviagem;
+using com.pelnedex.crm.domain.despesaviagem;
+using com.pelnedex.crm.domain.tipopavimentacao;
 
 namespace com.pelnedex.crm.domain.viagem
 {
@@ -116,5 +121,32 @@ namespace com.pelnedex.crm.domain.viagem
 
         [Ignore]
         public bool excluido { get; set; }
+            /// <summary>
+        /// The trip's type collects route points (the distance is recomputed from them).
+        /// </summary>
+        [Column("COLETAPONTO")]
+        public bool coletaPonto { get; set; }
+
+        /// <summary>
+        /// The trip may still be changed (not closed for approval).
+        /// </summary>
+        [Column("PERMITIRALTERACAO")]
+        public bool permitirAlteracao { get; set; }
+
+        // The trip's children kept in memory while it is edited, saved with it.
+        [Ignore]
+        public List<DespesaViagem> listDespesaViagem { get; set; }
+
+        [Ignore]
+        public List<AdiantamentoViagem> listAdiantamentoViagem { get; set; }
+
+        [Ignore]
+        public List<Atendimento> listAtendimento { get; set; }
+
+        [Ignore]
+        public List<Atendimento> listAtendimentoViagem { get; set; }
+
+        [Ignore]
+        public List<TipoPavimentacao> listTipoPavimentacao { get; set; }
     }
 }

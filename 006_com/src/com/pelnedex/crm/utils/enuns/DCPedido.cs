@@ -7,6 +7,9 @@ namespace com.pelnedex.crm.utils.enuns
     /// </summary>
     public enum DCPedido
     {
+        [KeyValueAttribute("Descricao", "Sucesso")]
+        SUCESSO = 0x0,
+
         [KeyValueAttribute("Descricao","Pedido")]
         Pedido = 0x1,
 

@@ -52,6 +52,18 @@ namespace com.pelnedex.crm.utils.enuns
         FOBFilialCIFClienteParaItensIndustrializadoPedidoCIFComBaseNoValorDoPedido = FretePorDistanciaAPercentualSobrePreco,
         FOBFilialCIFClienteParaItensIndustrializadoPedidoCIFComBaseNoVolume = FretePorDistanciaAMetroCubico,
         FOBFilialCIFClienteParaItensIndustrializadoPedidoCIFComBaseNaDistanciaMultimodal = FretePorCidadeAToneladaSobrePreco
+        ,
+        // The freight calculation names the types after what the charge follows: nothing, the
+        // weight (per ton), the order value (percentage over the price), the volume (per cubic
+        // metre); the types with no counterpart above get values of their own.
+        SemFrete = NaoCalcularFrete,
+        PorPeso = FretePorTonelada,
+        PorValor = FretePorDistanciaAPercentualSobrePreco,
+        PorVolume = FretePorDistanciaAMetroCubico,
+        PorQuantidade = 8,
+        PorPesoSimulacao = 9,
+        PorPesoVolumetrico = 10,
+        PesoAgrupadoProduto = 11
     }
 
 
@@ -348,6 +360,8 @@ namespace com.pelnedex.crm.utils.enuns
         Aceito = 1,
         Aprovado = 2,
         Reprovado = 3
+        ,
+        pendente = Pendente
     }
 
     /// <summary>
@@ -370,5 +384,15 @@ namespace com.pelnedex.crm.utils.enuns
         TipoNegoc = 6,
         DescSeg = 7,
         DesSegClPd = 8
+        ,
+        // The names the sales-order block rules use.
+        desconto = Desconto,
+        creditoExcedido = Limite,
+        troca = Troca,
+        MargemSubGrupoProduto = MargemSubG,
+        MargemTabelaDePreco = MargemTabe,
+        TipoNegociacao = TipoNegoc,
+        DescontoSegmentacao = DescSeg,
+        DescontoSegmentacaoPorClasseProduto = DesSegClPd
     }
 }

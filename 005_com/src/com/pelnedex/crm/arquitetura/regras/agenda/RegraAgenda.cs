@@ -5,6 +5,7 @@ using com.pelnedex.crm.arquitetura.repository.configuracao;
 using com.pelnedex.crm.domain.configuracao;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using CRM_Mobile.Domain;
+using com.pelnedex.crm.arquitetura.repository.agenda;
 
 namespace com.pelnedex.crm.arquitetura.regras.agenda
 {

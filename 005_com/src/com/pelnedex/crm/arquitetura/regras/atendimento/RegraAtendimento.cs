@@ -72,7 +72,11 @@ using com.pelnedex.crm.domain.questionario;
 using CRM_Mobile.Domain.com.pelnedex.cm.domain.preplantio;
 using System.Runtime.CompilerServices;
 using com.pelnedex.crm.interfacebo;
-using order = com.pelnedex.crm.domain.pedidovenda.order;
+using com.pelnedex.crm.arquitetura.repository.agenda;
+using com.pelnedex.crm.arquitetura.repository.local;
+using com.pelnedex.crm.arquitetura.repository.recomendacao;
+using com.pelnedex.crm.arquitetura.repository.safra;
+using com.pelnedex.crm.arquitetura.repository.vinculoimobiliario;
 
 namespace com.pelnedex.crm.arquitetura.regras.atendimento
 {

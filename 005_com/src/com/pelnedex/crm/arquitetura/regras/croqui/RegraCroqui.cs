@@ -11,7 +11,6 @@ using com.pelnedex.crm.arquitetura.cm.geral;
 using Tuple = System.Tuple<bool, string>;
 using com.pelnedex.crm.domain.point;
 using com.pelnedex.crm.utils;
-using Observation = com.pelnedex.crm.domain.observation.Observation;
 using com.pelnedex.arquitetura.regras.ocorrenciaidentificada;
 using System.Globalization;
 using OsmSharp.Math.Geo;

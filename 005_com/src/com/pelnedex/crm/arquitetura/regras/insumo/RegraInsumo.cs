@@ -11,6 +11,7 @@ using com.pelnedex.crm.arquitetura.regras.geral;
 using System.Xml.Linq;
 using com.pelnedex.crm.domain.safra;
 using com.pelnedex.crm.arquitetura.repository.configuracao;
+using com.pelnedex.crm.arquitetura.repository.safra;
 
 namespace com.pelnedex.crm.arquitetura.regras.insumo
 {

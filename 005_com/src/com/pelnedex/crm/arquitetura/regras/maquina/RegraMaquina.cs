@@ -17,6 +17,7 @@ using com.pelnedex.crm.domain.aplicacaoequipamento;
 using com.pelnedex.crm.domain.maquinaaplicacaoequipamento;
 using CRM_Mobile.Data.com.pelnedex.arquitetura.repository.maquina;
 using CRM_Mobile.Data.com.pelnedex.arquitetura.regras.maquinahorimetro;
+using com.pelnedex.crm.arquitetura.repository.classeproduto;
 
 namespace com.pelnedex.crm.arquitetura.regras.maquina
 {

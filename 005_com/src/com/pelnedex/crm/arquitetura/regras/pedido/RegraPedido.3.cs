@@ -9,6 +9,7 @@ using com.pelnedex.crm.domain.tabelaprecofrete;
 using com.pelnedex.crm.arquitetura.repository.tabelaprecofrete;
 using com.pelnedex.crm.arquitetura.regras.geral;
 using com.pelnedex.crm.utils.enuns;
+using com.pelnedex.crm.domain.vinculolocalfilial;
 
 
 namespace com.pelnedex.crm.arquitetura.regras.pedido

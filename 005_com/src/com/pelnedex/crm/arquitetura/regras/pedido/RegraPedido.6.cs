@@ -21,6 +21,7 @@ using com.pelnedex.crm.domain.itemtabelapreco;
 using com.pelnedex.crm.domain.pedido;
 using com.pelnedex.crm.domain.prazocondicaodepagamento;
 using com.pelnedex.crm.domain.produto;
+using com.pelnedex.crm.arquitetura.repository.local;
 
 namespace com.pelnedex.crm.arquitetura.regras.pedido
 {

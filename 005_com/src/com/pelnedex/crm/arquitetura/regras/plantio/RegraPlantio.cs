@@ -14,6 +14,7 @@ using com.pelnedex.crm.arquitetura.regras.atendimento;
 using com.pelnedex.crm.domain.plantiocolheita;
 using com.pelnedex.crm.domain.propriedade;
 using com.pelnedex.crm.domain.talhao;
+using com.pelnedex.crm.arquitetura.repository.safra;
 
 namespace com.pelnedex.crm.arquitetura.regras.plantio
 {

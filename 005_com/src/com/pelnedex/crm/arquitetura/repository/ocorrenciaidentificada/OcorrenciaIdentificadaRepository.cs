@@ -1289,5 +1289,87 @@ namespace com.pelnedex.crm.arquitetura.repository.ocorrenciaidentificada
                                                               ORDER BY DATACADASTRO DESC
                                                                 LIMIT 1", parameters, "");
         }
+            public bool deleteOcorrenciaIdentificada(long idOcorrenciaIdentificada)
+        {
+            return Excluir(idOcorrenciaIdentificada);
+        }
+
+        /// <summary>
+        /// New occurrence of a visit; the planting plan goes to IDTALHAO as in the full update.
+        /// Returns the new id.
+        /// </summary>
+        public decimal? insertOcorrenciaIdentificada(long idAtendimento, decimal percentualPerda, long idOcorrenciaDegenerativa, long idSafra, long? idPropriedade, long? idPlanoPlantio, string recomendacao, decimal produtividadeProdutor, decimal? produtPrevista)
+        {
+            long id = DralaTra.getInstance().getNextID("OCORRENCIAIDENTIFICADA");
+            Execute(@"INSERT INTO OCORRENCIAIDENTIFICADA (IDOCORRENCIAIDENTIFICADA, IDATENDIMENTO, PERCENTUALDEPERDA, IDOCORRENCIADEGENERATIVA, IDSAFRA,
+                                                      IDPROPRIEDADE, IDTALHAO, RECOMENDACOESTECNICAS, PRODUTIVIDADEDOPRODUTOR, PRODUTIVIDADEPREVISTA, DATACADASTRO)
+                      VALUES (?,?,?,?,?,?,?,?,?,?,?)",
+                    new object[] { id, idAtendimento, Math.Abs(percentualPerda), idOcorrenciaDegenerativa, idSafra, idPropriedade, idPlanoPlantio, recomendacao ?? "", produtividadeProdutor, produtPrevista, Contexto.Instance.DataHoraAtual }, true);
+            return id;
+        }
+
+        /// <summary>
+        /// Types of the occurrences linked to one degenerative occurrence.
+        /// </summary>
+        public List<TipoOcorrencia> findTipoOcorrencia(long idOcorrenciaDegenerativa)
+        {
+            return Select<TipoOcorrencia>(@"SELECT DISTINCT T.IDTIPODEOCORRENCIA, T.CODIGO, T.DESCRICAO
+                                              FROM TIPODEOCORRENCIA T
+                                             INNER JOIN OCORRENCIADEGENERATIVA O ON O.IDTIPODEOCORRENCIA = T.IDTIPODEOCORRENCIA
+                                             WHERE O.IDOCORRENCIADEGENERATIVA = ?
+                                             ORDER BY T.DESCRICAO", new object[] { idOcorrenciaDegenerativa }, "");
+        }
+
+        /// <summary>
+        /// Degenerative occurrences of the user's business group, sorted by description.
+        /// </summary>
+        public List<OcorrenciaDegenerativa> findOcorrenciaDegenerativa()
+        {
+            return Select<OcorrenciaDegenerativa>(@"SELECT IDOCORRENCIADEGENERATIVA, CODIGO, DESCRICAO
+                                                      FROM OCORRENCIADEGENERATIVA
+                                                     WHERE IDGRUPOEMPRESARIAL = ?
+                                                     ORDER BY DESCRICAO", new object[] { MobileContext.Instance.getIdGrupoEmpresarial() }, "");
+        }
+
+        /// <summary>
+        /// Partners with occurrences in the season, with their occurrence count.
+        /// </summary>
+        public List<com.pelnedex.crm.domain.produtor.Produtor> findProdutores(long idSafra)
+        {
+            return Select<com.pelnedex.crm.domain.produtor.Produtor>(@"SELECT P.IDPARCEIRO, P.NOME AS PRODUTOR, COUNT(OI.IDOCORRENCIAIDENTIFICADA) AS OCORRENCIAS
+                                                                     FROM OCORRENCIAIDENTIFICADA OI
+                                                                    INNER JOIN ATENDIMENTO A ON A.IDATENDIMENTO = OI.IDATENDIMENTO
+                                                                    INNER JOIN PARCEIRO P ON P.IDPARCEIRO = A.IDPARCEIRO
+                                                                    WHERE OI.IDSAFRA = ?
+                                                                    GROUP BY P.IDPARCEIRO, P.NOME
+                                                                    ORDER BY P.NOME", new object[] { idSafra }, "");
+        }
+
+        /// <summary>
+        /// True when no later occurrence of the partner in the season exists (by record date, then
+        /// by id for the same date).
+        /// </summary>
+        public bool findIsUltimaOcorrenciaIdentificada(long idSafra, long idParceiro, DateTime dataCadastro, long idOcorrenciaIdentificada)
+        {
+            long posteriores = ExecuteScalar<long>(@"SELECT COUNT(*)
+                                                      FROM OCORRENCIAIDENTIFICADA OI
+                                                     INNER JOIN ATENDIMENTO A ON A.IDATENDIMENTO = OI.IDATENDIMENTO
+                                                     WHERE OI.IDSAFRA = ? AND A.IDPARCEIRO = ?
+                                                       AND OI.IDOCORRENCIAIDENTIFICADA <> ?
+                                                       AND (OI.DATACADASTRO > ? OR (OI.DATACADASTRO = ? AND OI.IDOCORRENCIAIDENTIFICADA > ?))",
+                                                   new object[] { idSafra, idParceiro, idOcorrenciaIdentificada, dataCadastro, dataCadastro, idOcorrenciaIdentificada });
+            return posteriores == 0;
+        }
+
+        /// <summary>
+        /// Images of an occurrence; the file name is the description.
+        /// </summary>
+        public List<com.pelnedex.crm.domain.ocorrenciaimagem.OcorrenciaImagem> findOcorrenciaImagem(long idOcorrencia)
+        {
+            return Select<com.pelnedex.crm.domain.ocorrenciaimagem.OcorrenciaImagem>(@"SELECT IDOCORRENCIAIMAGEM, IDOCORRENCIAIDENTIFICADA AS IDOCORRENCIA, IMAGEM, IMAGEMNOME AS DESCRICAO
+                                                                                     FROM OCORRENCIAIMAGEM
+                                                                                    WHERE IDOCORRENCIAIDENTIFICADA = ?
+                                                                                    ORDER BY IDOCORRENCIAIMAGEM", new object[] { idOcorrencia }, "");
+        }
     }
 }

@@ -9,6 +9,11 @@ using System.Threading.Tasks;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.domain;
 using Newtonsoft.Json;
+using com.pelnedex.crm.domain.configuracao;
+using com.pelnedex.crm.domain.estoque;
+using com.pelnedex.crm.domain.local;
+using com.pelnedex.crm.domain.produto;
+using com.pelnedex.crm.domain.tabelapreco;
 
 namespace com.pelnedex.crm.arquitetura.repository.pedido
 {

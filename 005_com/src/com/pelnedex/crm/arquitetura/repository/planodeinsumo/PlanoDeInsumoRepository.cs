@@ -10,11 +10,7 @@ using
     com.pelnedex.crm.domain.planodeinsumo;
 
 using 
-    com.pelnedex.crm.contracts.insumoplanejado;
-using 
     com.pelnedex.crm.domain.insumoplanejado;
-using 
-    com.pelnedex.crm.domain.insumo;
 using 
     com.pelnedex.crm.domain.produto;
 using 
@@ -25,8 +21,6 @@ using
 
 using 
     com.pelnedex.crm.domain.safra;
-using
-    com.pelnedex.crm.domain.potencialniveltec;
 
 using 
     com.pelnedex.crm.domain.atendimento;
@@ -38,8 +32,6 @@ using
 using
     com.pelnedex.crm.domain.propriedade;
 
-using
-    com.pelnedex.cm.domain.TesteDosTestesTestando;
 
 using com.pelnedex.crm.domain.aprovacaodeinsumoplanejado;
 using com.pelnedex.crm.domain.local;
@@ -1737,6 +1729,69 @@ SELECT DISTINCT L.IDLOCAL
         {
             Delete("ORIGINACAO", "IDORIGINACAO", idOriginacao, true);
             return true;
+        }
+            /// <summary>
+        /// Row of the package checks below: a text to show.
+        /// </summary>
+        public class TextoVerificacao
+        {
+            [SQLite.Column("TEXTO")]
+            public string texto { get; set; }
+        }
+
+        /// <summary>
+        /// Products of the packages used in the plan that carry a minimum quantity (the package's
+        /// mandatory inputs) and that the plan does not include, as "code - description" joined by
+        /// ", ". Empty when every mandatory input is in the plan.
+        /// </summary>
+        public string findInsumoObrigatoriosNaoInclusosPlano(long idPlanoInsumo)
+        {
+            var linhas = Select<TextoVerificacao>(@"SELECT DISTINCT COALESCE(P.CODIGO || ' - ', '') || P.DESCRICAO AS TEXTO
+                                                      FROM PACOTEINSUMOS PI
+                                                     INNER JOIN PRODUTO P ON P.IDPRODUTO = PI.IDPRODUTO
+                                                     WHERE PI.IDPOTENCIALNIVELTECNOLOGICO IN (SELECT PIP.IDPOTENCIALNIVELTECNOLOGICO
+                                                                                                FROM INSUMOPLANEJADO IP
+                                                                                               INNER JOIN PACOTEINSUMOS PIP ON PIP.IDPACOTEINSUMOS = IP.IDPACOTEINSUMOS
+                                                                                               WHERE IP.IDPLANODEINSUMO = ?)
+                                                       AND COALESCE(PI.QUANTIDADEMINIMA, 0) > 0
+                                                       AND PI.IDPRODUTO NOT IN (SELECT IP.IDPRODUTO FROM INSUMOPLANEJADO IP WHERE IP.IDPLANODEINSUMO = ?)
+                                                     ORDER BY 1", new object[] { idPlanoInsumo, idPlanoInsumo });
+            return string.Join(", ", (linhas ?? new List<TextoVerificacao>()).Select(l => l.texto));
+        }
+
+        /// <summary>
+        /// Packages of the plan whose planned total (the items' VALORTOTAL) is below the package's
+        /// minimum value, as "package (minimum)" joined by ", ". Empty when all reach it.
+        /// </summary>
+        public string findValorMinimoPacotesDoPlano(long idPlanoInsumo)
+        {
+            var linhas = Select<TextoVerificacao>(@"SELECT PNT.NOME || ' (' || PNT.VALORMINIMO || ')' AS TEXTO
+                                                      FROM INSUMOPLANEJADO IP
+                                                     INNER JOIN PACOTEINSUMOS PI ON PI.IDPACOTEINSUMOS = IP.IDPACOTEINSUMOS
+                                                     INNER JOIN POTENCIALNIVELTECNOLOGICO PNT ON PNT.IDPOTENCIALNIVELTECNOLOGICO = PI.IDPOTENCIALNIVELTECNOLOGICO
+                                                     WHERE IP.IDPLANODEINSUMO = ?
+                                                       AND COALESCE(PNT.VALORMINIMO, 0) > 0
+                                                     GROUP BY PNT.IDPOTENCIALNIVELTECNOLOGICO, PNT.NOME, PNT.VALORMINIMO
+                                                    HAVING SUM(COALESCE(IP.VALORTOTAL, 0)) < PNT.VALORMINIMO
+                                                     ORDER BY PNT.NOME", new object[] { idPlanoInsumo });
+            return string.Join(", ", (linhas ?? new List<TextoVerificacao>()).Select(l => l.texto));
+        }
+
+        /// <summary>
+        /// Planned inputs of a package whose number of units is below the package item's minimum
+        /// quantity, as "description (minimum)" joined by ", ". Empty when all reach it.
+        /// </summary>
+        public string findQtdMinimaPacotesDoPlano(long idPlanoInsumo)
+        {
+            var linhas = Select<TextoVerificacao>(@"SELECT P.DESCRICAO || ' (' || PI.QUANTIDADEMINIMA || ')' AS TEXTO
+                                                      FROM INSUMOPLANEJADO IP
+                                                     INNER JOIN PACOTEINSUMOS PI ON PI.IDPACOTEINSUMOS = IP.IDPACOTEINSUMOS
+                                                     INNER JOIN PRODUTO P ON P.IDPRODUTO = IP.IDPRODUTO
+                                                     WHERE IP.IDPLANODEINSUMO = ?
+                                                       AND COALESCE(PI.QUANTIDADEMINIMA, 0) > 0
+                                                       AND COALESCE(IP.NUMERODEUNIDADESDOPRODUTO, 0) < PI.QUANTIDADEMINIMA
+                                                     ORDER BY P.DESCRICAO", new object[] { idPlanoInsumo });
+            return string.Join(", ", (linhas ?? new List<TextoVerificacao>()).Select(l => l.texto));
         }
     }
 }

@@ -330,7 +330,7 @@ namespace com.pelnedex.crm.arquitetura.repository.planoplantio
         /// and only seasons whose ATIVO is 1 or null. Results are limited to the user's location
         /// hierarchy and to the data-visibility rule.
         /// </summary>
-        public List<PlanoPlantio> findPlanoPlantio(long idParceiro, long? idPlanoPlantio, long? idVinculoImobiliario)
+        public List<PlanoPlantio> findPlanoPlantio(long idParceiro, long? idPlanoPlantio = null, long? idVinculoImobiliario = null)
         {
             // Returns either the text "DESATIVADO" or a SQL condition over the three given
             // columns. That condition is appended to the WHERE clause below.
@@ -618,6 +618,53 @@ namespace com.pelnedex.crm.arquitetura.repository.planoplantio
         public bool findIsPlanoPlantioOcorrencia(long idTalhao)
         {
            return Select<com.pelnedex.crm.domain.consulta.Item>("SELECT IDTALHAO FROM OCORRENCIAIDENTIFICADA WHERE IDTALHAO = ? ", idTalhao).Count()>0;
+        }
+            private const string SQL_AREA_CULTURA = @"SELECT CULTURA.DESCRICAO AS CULTURA_DESCRICAO,
+                                                         SAFRA.DESCRICAO AS SAFRA_DESCRICAO,
+                                                         SUM(COALESCE(TALHAO.AREA, 0)) AS AREA
+                                                    FROM ATENDIMENTO
+                                                   INNER JOIN TALHAO ON TALHAO.IDATENDIMENTO = ATENDIMENTO.IDATENDIMENTO
+                                                   INNER JOIN SAFRA ON SAFRA.IDSAFRA = TALHAO.IDSAFRA
+                                                   INNER JOIN CULTURA ON CULTURA.IDCULTURA = SAFRA.IDCULTURA
+                                                   WHERE ATENDIMENTO.IDPARCEIRO = ?
+                                                     AND SAFRA.IDSAFRA IN (SELECT value FROM json_each(?))
+                                                   GROUP BY CULTURA.DESCRICAO, SAFRA.DESCRICAO
+                                                   ORDER BY CULTURA.DESCRICAO, SAFRA.DESCRICAO";
+
+        public class IdSafra
+        {
+            [SQLite.Column("IDSAFRA")]
+            public long idSafra { get; set; }
+        }
+
+        /// <summary>
+        /// Planted area of the partner by crop and season for the given seasons. With no seasons
+        /// given, the seasons running today are used and handed back in listSafra.
+        /// </summary>
+        public List<AreaPlanoPlantio> findAreaCulturaPlanosPlantioAtual(long idParceiro, ref List<string> listSafra)
+        {
+            if (listSafra == null || listSafra.Count == 0)
+            {
+                listSafra = (Select<IdSafra>("SELECT IDSAFRA FROM SAFRA WHERE CURRENT_DATE BETWEEN DATE(DATAINICIO) AND DATE(DATAFIM)", new object[] { }) ?? new List<IdSafra>())
+                    .Select(s => s.idSafra.ToString()).ToList();
+            }
+            return Select<AreaPlanoPlantio>(SQL_AREA_CULTURA, new object[] { idParceiro, Newtonsoft.Json.JsonConvert.SerializeObject(listSafra.Select(long.Parse).ToList()) });
+        }
+
+        /// <summary>
+        /// The same areas for the season that comes right before each given one (the season of
+        /// the same crop with the latest start before it).
+        /// </summary>
+        public List<AreaPlanoPlantio> findAreaCulturaPlanosPlantioAnterior(long idParceiro, List<string> listSafra)
+        {
+            var anteriores = Select<IdSafra>(@"SELECT ANT.IDSAFRA
+                                                 FROM SAFRA S
+                                                INNER JOIN SAFRA ANT ON ANT.IDCULTURA = S.IDCULTURA
+                                                WHERE S.IDSAFRA IN (SELECT value FROM json_each(?))
+                                                  AND ANT.DATAINICIO = (SELECT MAX(S2.DATAINICIO) FROM SAFRA S2
+                                                                         WHERE S2.IDCULTURA = S.IDCULTURA AND S2.DATAINICIO < S.DATAINICIO)",
+                                             new object[] { Newtonsoft.Json.JsonConvert.SerializeObject((listSafra ?? new List<string>()).Select(long.Parse).ToList()) }) ?? new List<IdSafra>();
+            return Select<AreaPlanoPlantio>(SQL_AREA_CULTURA, new object[] { idParceiro, Newtonsoft.Json.JsonConvert.SerializeObject(anteriores.Select(a => a.idSafra).Distinct().ToList()) });
         }
     }
 }

@@ -532,7 +532,7 @@ namespace com.pelnedex.crm.arquitetura.repository.plantiocolheita
                                                        AND PC.IDPLANTIOCOLHEITA = ? ", idColheita,
 														  " ORDER BY A.DATACADASTRO DESC ").FirstOrDefault();
 		}
-		public List<Plantio> findPlantioDoParceiro(long idParceiro, long? idPropriedade)
+		public List<Plantio> findPlantioDoParceiro(long idParceiro, long? idPropriedade = null)
 		{
 			// The supervisor fragment is used inside IN (...), so it must expand to a list or a
 			// subquery of local ids once @IDUSUARIO is substituted.
@@ -627,7 +627,7 @@ namespace com.pelnedex.crm.arquitetura.repository.plantiocolheita
 		/// Same visibility rules as the planting list, but only visits of the partner itself are
 		/// taken, not those of subordinate partners.
 		/// </summary>
-		public List<Colheita> findColheitaDoParceiro(long idParceiro, long? idPropriedade)
+		public List<Colheita> findColheitaDoParceiro(long idParceiro, long? idPropriedade = null)
 		{
 			object[] p = new object[] { idParceiro };
 			string groupByIsValid = "";

@@ -9,9 +9,6 @@ using com.pelnedex.crm.contracts.produto;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.domain.produto;
 using com.pelnedex.crm.domain.ClasseDeProduto;
-using semParametros = com.pelnedex.crm.arquitetura.cm.geral.MobileContext.EnumSerializable.SERIALIZABLE_ATRIBUTE.SEM_PARAMETROS;
-using comParametros = com.pelnedex.crm.arquitetura.repository.RepositoryObject.EnumSerializable.SERIALIZABLE_ATRIBUTE.COM_PARAMETROS;
-using InformacaoOportunidadeDePedido = com.pelnedex.crm.domain.informacao.InformacaoOportunidadeDePedido;
 using System.Net.Http;
 using Newtonsoft.Json;
 

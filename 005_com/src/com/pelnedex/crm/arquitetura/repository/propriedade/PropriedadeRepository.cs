@@ -2208,5 +2208,28 @@ namespace com.pelnedex.crm.arquitetura.repository.propriedade
                 return false;
             }
         }
+            /// <summary>
+        /// Removes the links of one plot (TALHAOFISICO) to property links.
+        /// </summary>
+        public bool deleteVinculoImobiliarioTalhao(long idTalhao)
+        {
+            return Delete("VINCULOIMOBILIARIOTALHAOFISICO", "IDTALHAOFISICO", idTalhao, true);
+        }
+
+        /// <summary>
+        /// Properties in which the partner has planting plans (plans of the partner's visits, through
+        /// the plan's plot and the plot's property link), by description.
+        /// </summary>
+        public List<Propriedade> findPropriedadesDoPlanoPlantio(long idParceiro)
+        {
+            return Select<Propriedade>(@"SELECT DISTINCT PROPRIEDADE.*
+                                           FROM ATENDIMENTO
+                                          INNER JOIN TALHAO ON TALHAO.IDATENDIMENTO = ATENDIMENTO.IDATENDIMENTO
+                                          INNER JOIN VINCULOIMOBILIARIOTALHAOFISICO VITF ON VITF.IDTALHAOFISICO = TALHAO.IDTALHAOFISICO
+                                          INNER JOIN VINCULOIMOBILIARIO VI ON VI.IDVINCULOIMOBILIARIO = VITF.IDVINCULOIMOBILIARIO
+                                          INNER JOIN PROPRIEDADE ON PROPRIEDADE.IDPROPRIEDADE = VI.IDPROPRIEDADE
+                                          WHERE ATENDIMENTO.IDPARCEIRO = ?
+                                          ORDER BY PROPRIEDADE.DESCRICAO", new object[] { idParceiro });
+        }
     }
 }

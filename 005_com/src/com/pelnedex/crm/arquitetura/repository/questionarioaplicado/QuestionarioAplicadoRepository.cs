@@ -214,7 +214,7 @@ namespace com.pelnedex.crm.arquitetura.repository.questionarioaplicado
         /// <param name="idParceiro">Id do parceiro</param>
         /// <param name="dataAtendimento">Data do atendimento</param>
         /// <returns>Lista de questionarios aplicados</returns>
-        public List<QuestionarioAplicado> findQuestionarios(long idParceiro, DateTime dataAtendimento, String[] idSafras, long idAtendimento = -1)
+        public List<QuestionarioAplicado> findQuestionarios(long idParceiro, DateTime dataAtendimento, String[] idSafras = null, long idAtendimento = -1)
         {
                 // Always uses the logged-in user from MobileContext.
                 return findQuestionarioPendenteDoParceiro(idParceiro, MobileContext.Instance.getIdUsuario(), dataAtendimento, idSafras, idAtendimento);

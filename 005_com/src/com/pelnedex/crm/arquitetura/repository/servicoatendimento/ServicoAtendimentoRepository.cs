@@ -16,6 +16,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using static com.pelnedex.crm.utils.enuns.DCEnums;
+using PE = com.pelnedex.crm.arquitetura.cm.geral.DCConfiguracao;
 
 namespace com.pelnedex.crm.arquitetura.repository.servicoatendimento
 {
@@ -513,7 +514,7 @@ namespace com.pelnedex.crm.arquitetura.repository.servicoatendimento
             return ListResult;
         }
 
-        public List<ServicoAtendimento> findServicoAtendimento(long idAtendimento, bool? check = null, long? idServicoAtendimento = null)
+        public List<ServicoAtendimento> findServicoAtendimento(long idAtendimento, bool? check = null, long? idServicoAtendimento = null, bool ignorarExcluidos = false)
         {
             // "DESATIVADO" is the value that means no visibility filter. Any other value is a SQL
             // condition that is appended with AND further down.
@@ -621,6 +622,9 @@ namespace com.pelnedex.crm.arquitetura.repository.servicoatendimento
                 args.Add(idServicoAtendimento);
             }
 
+            // Services taken off the catalog (inactive) are left out unless this visit recorded them.
+            if (ignorarExcluidos)
+                req += " AND (COALESCE(SERVICO.ATIVO, 1) = 1 OR SA.IDSERVICOATENDIMENTO IS NOT NULL) ";
 
             // The GROUP BY is what folds the order joins back to one row per service visit.
             // Dropping it returns one row per matched order.

@@ -46,7 +46,7 @@ namespace com.pelnedex.crm.arquitetura.repository.vistoria
         /// data-visibility rule, newest first. A null filter argument means no filter on that
         /// field.
         /// </summary>
-        public List<Vistoria> findVistorias(long? idParceiro, long? idAtendimento, DateTime? dataCadastro)
+        public List<Vistoria> findVistorias(long? idParceiro, long? idAtendimento, DateTime? dataCadastro = null)
         {
             // Yields either "DESATIVADO" or an SQL condition over the column names passed here;
             // the branch further down handles both.

@@ -253,6 +253,12 @@ namespace com.pelnedex.crm.arquitetura.repository
             return this.connection.ExecuteScalar<T>(sql + " " + order, values);
         }
 
+        public Task<T> ExecuteScalarAsync<T>(string sql, object value, string order = "") where T : new()
+        {
+            // The single value is wrapped, as in the synchronous ExecuteScalar.
+            return ExecuteScalarAsync<T>(sql, new object[] { value }, order);
+        }
+
         public async Task<T> ExecuteScalarAsync<T>(string sql, object[] values = null, string order = "") where T : new()
         {
             if (values == null || values.Length == 0)

@@ -89,9 +89,11 @@ namespace com.pelnedex.crm.utils.enuns
         /// SP_IDPARCEIRO_CARTEIRA is the partner-portfolio query that the older stack calls
         /// SP_PARCEIROPORUSUARIO.
         /// </summary>
-        public enum Procedures
-        {
-            [KeyValueAttribute("Descricao", @" SELECT DISTINCT L.IDLOCAL
+        /// <summary>
+        /// Sites the user (@IDUSUARIO) may see: the site list of SP_LOCALPORUSUARIO and of the
+        /// visit ruler (ProcReguaVisita).
+        /// </summary>
+        private const string SqlLocaisDoUsuario = @" SELECT DISTINCT L.IDLOCAL
                  FROM USUARIOLOCAL UL
                 INNER JOIN LOCAL L ON L.IDLOCAL = UL.IDLOCAL
                 INNER JOIN USUARIO U ON U.IDUSUARIO = UL.IDUSUARIO
@@ -151,8 +153,15 @@ namespace com.pelnedex.crm.utils.enuns
                  WHERE UF.ENVIAUSUARIOS = 1 
                    AND CURRENT_DATE BETWEEN DATE(UF.DATAINICIOVIGENCIA) AND COALESCE(UF.DATAFIMVIGENCIA, CURRENT_DATE)
                    AND U.IDUSUARIO = @IDUSUARIO
-                   AND COALESCE(L.ATIVO, 1) = 1 AND L.ELIMINADO = 0")]
+                   AND COALESCE(L.ATIVO, 1) = 1 AND L.ELIMINADO = 0";
+
+        public enum Procedures
+        {
+            [KeyValueAttribute("Descricao", SqlLocaisDoUsuario)]
             SP_LOCALPORUSUARIO = 1,
+
+            [KeyValueAttribute("Descricao", SqlLocaisDoUsuario)]
+            ProcReguaVisita = 100,
 
             [KeyValueAttribute("FILTRO", @"(SELECT P.IDPARCEIRO 
                                                FROM PARCEIRO P

@@ -7,6 +7,13 @@ namespace com.pelnedex.crm.arquitetura.cm.geral
     {
         BOTTOM = 0,
         TOP = 1,
-        CENTER = 2
+        CENTER = 2,
+
+        // The spellings the screens use for the same places.
+        Bottom = BOTTOM,
+        defaultFooter = BOTTOM,
+        Top = TOP,
+        Center = CENTER,
+        MIDDLE = CENTER
     }
 }

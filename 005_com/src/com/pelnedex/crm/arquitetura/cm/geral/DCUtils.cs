@@ -39,6 +39,119 @@ namespace com.pelnedex.crm.arquitetura.cm.geral
             funcaoExibeMensagemAtualizandoBanco?.Invoke(mensagem);
         }
 
+        private static Action<object, DCMessagePosition, object[]> metodoTraduzir;
+        private static Func<object> funcaoActivityAcessada;
+
+        /// <summary>
+        /// The app registers how a message given as a resource id (or a text) is translated and
+        /// shown at a position, with its format arguments.
+        /// </summary>
+        public static void SetMetodoTraduzir(Action<object, DCMessagePosition, object[]> metodo)
+        {
+            metodoTraduzir = metodo;
+        }
+
+        /// <summary>
+        /// The app registers how the screen in use is reached.
+        /// </summary>
+        public static void SetActivityAcessada(Func<object> funcao)
+        {
+            funcaoActivityAcessada = funcao;
+        }
+
+        /// <summary>
+        /// The screen in use, or null when the app registered none.
+        /// </summary>
+        public static object GetActivityAcessada()
+        {
+            return funcaoActivityAcessada?.Invoke();
+        }
+
+        private static void Traduz(object mensagem, DCMessagePosition posicao, object[] argumentos)
+        {
+            if (metodoTraduzir != null)
+                metodoTraduzir(mensagem, posicao, argumentos ?? new object[0]);
+            else
+                MostraMensagem(string.Empty, Convert.ToString(mensagem), posicao, argumentos);
+        }
+
+        /// <summary>
+        /// A message given by its resource id, translated by the app.
+        /// </summary>
+        public static void MostraMensagem(int mensagem, DCMessagePosition posicao = DCMessagePosition.BOTTOM, params object[] argumentos)
+        {
+            Traduz(mensagem, posicao, argumentos);
+        }
+
+        /// <summary>
+        /// Title and message given by resource id; the message is what reaches the screen.
+        /// </summary>
+        public static void MostraMensagem(int titulo, int mensagem, DCMessagePosition posicao = DCMessagePosition.BOTTOM)
+        {
+            Traduz(mensagem, posicao, null);
+        }
+
+        /// <summary>
+        /// Title given by resource id, message as text; the message is what reaches the screen.
+        /// </summary>
+        public static void MostraMensagem(int titulo, string mensagem, DCMessagePosition posicao = DCMessagePosition.BOTTOM)
+        {
+            Traduz(mensagem, posicao, null);
+        }
+
+        /// <summary>
+        /// Points (1/72 inch, the PDF unit) to pixels at 96 per inch, and back.
+        /// </summary>
+        public static float pt2px(float pt)
+        {
+            return pt * 96f / 72f;
+        }
+
+        public static float px2pt(float px)
+        {
+            return px * 72f / 96f;
+        }
+
+        /// <summary>
+        /// Reads a stream to its end (asset files, for instance).
+        /// </summary>
+        public static byte[] ReadByteArray(Stream entrada)
+        {
+            using (var memoria = new MemoryStream())
+            {
+                entrada.CopyTo(memoria);
+                return memoria.ToArray();
+            }
+        }
+
+        /// <summary>
+        /// A zip archive holding the data as one entry with the given name; level 0 stores, 1 to 5
+        /// compress fast, 6 to 9 compress most.
+        /// </summary>
+        public static byte[] Zip(byte[] dados, string nomeEntrada, int nivel)
+        {
+            var compressao = nivel <= 0 ? System.IO.Compression.CompressionLevel.NoCompression
+                           : nivel <= 5 ? System.IO.Compression.CompressionLevel.Fastest
+                           : System.IO.Compression.CompressionLevel.Optimal;
+            using (var memoria = new MemoryStream())
+            {
+                using (var zip = new System.IO.Compression.ZipArchive(memoria, System.IO.Compression.ZipArchiveMode.Create, true))
+                using (var entrada = zip.CreateEntry(nomeEntrada, compressao).Open())
+                    entrada.Write(dados, 0, dados.Length);
+                return memoria.ToArray();
+            }
+        }
+
+        /// <summary>
+        /// The text of the first entry of a zip archive made by Zip, in the given encoding.
+        /// </summary>
+        public static string UnzipToString(byte[] dados, System.Text.Encoding codificacao)
+        {
+            using (var zip = new System.IO.Compression.ZipArchive(new MemoryStream(dados), System.IO.Compression.ZipArchiveMode.Read))
+            using (var leitor = new StreamReader(zip.Entries[0].Open(), codificacao))
+                return leitor.ReadToEnd();
+        }
+
         public static void MostraMensagem(string mensagem, DCMessagePosition posicao = DCMessagePosition.BOTTOM)
         {
             MostraMensagem(string.Empty, mensagem, posicao);

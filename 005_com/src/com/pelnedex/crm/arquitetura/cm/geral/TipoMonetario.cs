@@ -11,5 +11,9 @@ namespace com.pelnedex.crm.arquitetura.cm.geral
         DESPESAQUANTIDADEVIAGEM = 2,
         PEDIDO = 3,
         PVPEDIDO = 4,
+
+        // A plain currency amount (the user's currency, Real by default) is the default format.
+        MOEDA = PADRAO,
+        Real = PADRAO,
     }
 }

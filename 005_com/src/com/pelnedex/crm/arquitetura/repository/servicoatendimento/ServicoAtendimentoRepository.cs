@@ -1227,7 +1227,7 @@ namespace com.pelnedex.crm.arquitetura.repository.servicoatendimento
         /// </summary>
         public bool possuiVinculoComViagem(long idServicoAtend)
         {
-            Atendimento viagem = Select<Atendimento>(@"SELECT * 
+            com.pelnedex.crm.domain.atendimento.Atendimento viagem = Select<com.pelnedex.crm.domain.atendimento.Atendimento>(@"SELECT * 
                                            FROM ATENDIMENTO AS AT
                                           INNER JOIN VIAGEM AS VI ON (VI.IDVIAGEM = AT.IDVIAGEM)
                                           INNER JOIN TIPODEVIAGEM TV ON (TV.IDTIPODEVIAGEM = VI.IDTIPODEVIAGEM)

@@ -14,7 +14,6 @@ using com.pelnedex.crm.arquitetura.repository.ocorrenciaimagem;
 using com.pelnedex.crm.arquitetura.repository.vistoria;
 using com.pelnedex.crm.domain.vistoria;
 using com.pelnedex.crm.arquitetura.cm;
-using com.pelnedex.crm.arquitetura.repository.recomendacao;
 
 namespace com.pelnedex.arquitetura.regras.ocorrenciaidentificada
 {

@@ -54,9 +54,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using System;
 using System.Collections.Generic;
-using com.pelnedex.crm.arquitetura.repository.local;
-using com.pelnedex.crm.arquitetura.repository.safra;
-using com.pelnedex.crm.arquitetura.repository.vinculoimobiliario;
 
 namespace com.pelnedex.crm.arquitetura.seletores
 {

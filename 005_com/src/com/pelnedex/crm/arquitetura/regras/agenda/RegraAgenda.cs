@@ -5,7 +5,6 @@ using com.pelnedex.crm.arquitetura.repository.configuracao;
 using com.pelnedex.crm.domain.configuracao;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using CRM_Mobile.Domain;
-using com.pelnedex.crm.arquitetura.repository.agenda;
 
 namespace com.pelnedex.crm.arquitetura.regras.agenda
 {

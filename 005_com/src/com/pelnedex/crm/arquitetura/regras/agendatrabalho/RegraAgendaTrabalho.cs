@@ -12,7 +12,6 @@ using com.pelnedex.crm.domain.planejamentoagenda;
 using com.pelnedex.crm.domain.servicoagenda;
 using com.pelnedex.crm.arquitetura.regras.agenda;
 using CRM_Mobile.Domain;
-using com.pelnedex.crm.arquitetura.repository.agenda;
 
 namespace com.pelnedex.crm.arquitetura.regras.agendatrabalho
 {

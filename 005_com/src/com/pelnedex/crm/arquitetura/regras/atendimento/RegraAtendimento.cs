@@ -73,11 +73,6 @@ using CRM_Mobile.Domain.com.pelnedex.cm.domain.preplantio;
 using System.Runtime.CompilerServices;
 using com.pelnedex.crm.interfacebo;
 using order = com.pelnedex.crm.domain.pedidovenda.order;
-using com.pelnedex.crm.arquitetura.repository.local;
-using com.pelnedex.crm.arquitetura.repository.safra;
-using com.pelnedex.crm.arquitetura.repository.agenda;
-using com.pelnedex.crm.arquitetura.repository.vinculoimobiliario;
-using com.pelnedex.crm.arquitetura.repository.recomendacao;
 
 namespace com.pelnedex.crm.arquitetura.regras.atendimento
 {

@@ -13,7 +13,6 @@ using com.pelnedex.crm.arquitetura.regras.atendimento;
 using com.pelnedex.crm.arquitetura.repository.propriedade;
 using com.pelnedex.crm.domain.propriedade;
 using com.pelnedex.crm.domain.atendimento;
-using com.pelnedex.crm.arquitetura.repository.vinculoimobiliario;
 
 namespace com.pelnedex.crm.arquitetura.regras.colheita
 {

@@ -11,7 +11,6 @@ using com.pelnedex.crm.arquitetura.regras.geral;
 using System.Xml.Linq;
 using com.pelnedex.crm.domain.safra;
 using com.pelnedex.crm.arquitetura.repository.configuracao;
-using com.pelnedex.crm.arquitetura.repository.safra;
 
 namespace com.pelnedex.crm.arquitetura.regras.insumo
 {

@@ -8,7 +8,6 @@ using com.pelnedex.crm.domain.usuariolocal;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.arquitetura.regras.parceiro;
 using CRM_Mobile.Domain;
-using com.pelnedex.crm.arquitetura.repository.local;
 
 namespace com.pelnedex.crm.arquitetura.regras.local
 {

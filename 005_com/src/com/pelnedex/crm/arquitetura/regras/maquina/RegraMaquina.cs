@@ -17,7 +17,6 @@ using com.pelnedex.crm.domain.aplicacaoequipamento;
 using com.pelnedex.crm.domain.maquinaaplicacaoequipamento;
 using CRM_Mobile.Data.com.pelnedex.arquitetura.repository.maquina;
 using CRM_Mobile.Data.com.pelnedex.arquitetura.regras.maquinahorimetro;
-using com.pelnedex.crm.arquitetura.repository.classeproduto;
 
 namespace com.pelnedex.crm.arquitetura.regras.maquina
 {

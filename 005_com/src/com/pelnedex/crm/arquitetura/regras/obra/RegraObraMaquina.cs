@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using com.pelnedex.crm.domain.classeproduto;
 using com.pelnedex.crm.domain.configuracao;
 using com.pelnedex.crm.arquitetura.repository.configuracao;
-using com.pelnedex.crm.arquitetura.repository.classeproduto;
 
 namespace com.pelnedex.crm.arquitetura.regras.obra
 {

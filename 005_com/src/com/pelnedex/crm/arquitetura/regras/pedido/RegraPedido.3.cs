@@ -9,8 +9,6 @@ using com.pelnedex.crm.domain.tabelaprecofrete;
 using com.pelnedex.crm.arquitetura.repository.tabelaprecofrete;
 using com.pelnedex.crm.arquitetura.regras.geral;
 using com.pelnedex.crm.utils.enuns;
-using com.pelnedex.crm.arquitetura.repository.vinculolocalfilial;
-using com.pelnedex.crm.domain.vinculolocalfilial;
 
 
 namespace com.pelnedex.crm.arquitetura.regras.pedido

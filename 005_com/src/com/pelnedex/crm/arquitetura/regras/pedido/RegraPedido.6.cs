@@ -21,9 +21,6 @@ using com.pelnedex.crm.domain.itemtabelapreco;
 using com.pelnedex.crm.domain.pedido;
 using com.pelnedex.crm.domain.prazocondicaodepagamento;
 using com.pelnedex.crm.domain.produto;
-using com.pelnedex.crm.arquitetura.repository.local;
-using com.pelnedex.crm.arquitetura.repository.vinculolocalfilial;
-using com.pelnedex.crm.arquitetura.repository.parceiroassociado;
 
 namespace com.pelnedex.crm.arquitetura.regras.pedido
 {

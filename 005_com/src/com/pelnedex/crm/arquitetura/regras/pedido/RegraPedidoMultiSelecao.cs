@@ -11,7 +11,6 @@ using CRM_Mobile.Domain;
 using System.Linq;
 using System.Threading.Tasks;
 using com.pelnedex.crm.domain.local;
-using com.pelnedex.crm.arquitetura.repository.local;
 
 namespace com.pelnedex.crm.arquitetura.regras.pedido {
     /// <summary>

@@ -24,7 +24,6 @@ using com.pelnedex.crm.domain.atendimento;
 using com.pelnedex.crm.arquitetura.repository.atendimento;
 using com.pelnedex.crm.arquitetura.repository.segmentacao2;
 using com.pelnedex.crm.arquitetura.repository.pedidovenda;
-using com.pelnedex.crm.arquitetura.repository.safra;
 
 namespace com.pelnedex.crm.arquitetura.regras.pedidovenda
 {

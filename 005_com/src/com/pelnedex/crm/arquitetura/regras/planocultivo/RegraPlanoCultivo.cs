@@ -13,7 +13,6 @@ using System.Threading.Tasks;
 using com.pelnedex.crm.domain.cultivar;
 using com.pelnedex.crm.utils.enuns;
 using com.pelnedex.crm.domain.configuracao;
-using com.pelnedex.crm.arquitetura.repository.recomendacao;
 
 namespace com.pelnedex.crm.arquitetura.regras.planocultivo
 {

@@ -14,8 +14,6 @@ using com.pelnedex.crm.arquitetura.regras.atendimento;
 using com.pelnedex.crm.domain.plantiocolheita;
 using com.pelnedex.crm.domain.propriedade;
 using com.pelnedex.crm.domain.talhao;
-using com.pelnedex.crm.arquitetura.repository.safra;
-using com.pelnedex.crm.arquitetura.repository.vinculoimobiliario;
 
 namespace com.pelnedex.crm.arquitetura.regras.plantio
 {

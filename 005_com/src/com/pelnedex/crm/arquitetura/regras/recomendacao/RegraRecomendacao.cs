@@ -4,7 +4,6 @@ using System.Linq;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.domain.recomendacao;
 using com.pelnedex.crm.arquitetura.regras.atendimento;
-using com.pelnedex.crm.arquitetura.repository.recomendacao;
 
 namespace com.pelnedex.crm.arquitetura.regras.recomendacao
 {

@@ -40,7 +40,6 @@ using com.pelnedex.crm.arquitetura.regras.insumoaplicado;
 using com.pelnedex.crm.domain.local;
 using com.pelnedex.crm.domain.tipoviagem;
 using com.pelnedex.crm.arquitetura.regras.local;
-using com.pelnedex.crm.arquitetura.repository.safra;
 
 namespace com.pelnedex.crm.arquitetura.regras.viagem
 {

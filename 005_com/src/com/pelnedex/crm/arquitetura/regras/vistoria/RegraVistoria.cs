@@ -16,7 +16,6 @@ using com.pelnedex.crm.domain.talhao;
 using com.pelnedex.crm.domain.planodeinsumo;
 using com.pelnedex.crm.arquitetura.regras.atendimento;
 using com.pelnedex.crm.domain.ocorrenciavistoria;
-using com.pelnedex.crm.arquitetura.repository.vinculoimobiliario;
 
 namespace com.pelnedex.crm.arquitetura.regras.vistoria
 {

@@ -9,7 +9,6 @@ using com.pelnedex.crm.utils.enuns;
 using static com.pelnedex.crm.utils.enuns.Attributes;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.contracts;
-using com.pelnedex.crm.arquitetura.repository.agenda;
 
 namespace com.pelnedex.crm.arquitetura.repository.acaocorretiva
 {

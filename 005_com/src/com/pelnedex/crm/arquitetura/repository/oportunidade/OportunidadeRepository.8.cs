@@ -14,8 +14,6 @@ using System.Collections.Generic;
 using System.Linq;
 using com.pelnedex.crm.domain.configuracao;
 using com.pelnedex.crm.domain.oportunidade;
-using com.pelnedex.crm.arquitetura.repository.agenda;
-using com.pelnedex.crm.arquitetura.repository.classeproduto;
 
 namespace com.pelnedex.crm.arquitetura.repository.oportunidade
 {

@@ -22,7 +22,6 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using static com.pelnedex.crm.utils.enuns.Attributes;
 using com.pelnedex.crm.utils.enuns;
-using com.pelnedex.crm.arquitetura.repository.classeproduto;
 
 namespace com.pelnedex.crm.arquitetura.repository.oportunidade
 {

@@ -23,7 +23,6 @@ using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using static com.pelnedex.crm.domain.parceiro.Parceiro;
 using Location = com.pelnedex.crm.domain.local.Local;
-using com.pelnedex.crm.arquitetura.repository.local;
 
 namespace com.pelnedex.crm.arquitetura.repository.parceiro
 {

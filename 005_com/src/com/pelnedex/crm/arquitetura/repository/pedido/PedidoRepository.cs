@@ -1,0 +1,257 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using com.pelnedex.crm.arquitetura.cm.geral;
+using com.pelnedex.crm.domain.pedido;
+
+namespace com.pelnedex.crm.arquitetura.repository.pedido
+{
+    /// <summary>
+    /// Orders (PEDIDO) with the names of their sites, payment terms, document type, negotiation
+    /// type and season; the items, due dates and freight rows hang from the order by IDPEDIDO.
+    /// </summary>
+    public class PedidoRepository : Repository
+    {
+        private static PedidoRepository _Instance;
+        public static PedidoRepository Instance
+        {
+            get
+            {
+                if (_Instance == null)
+                {
+                    _Instance = new PedidoRepository();
+                }
+                return _Instance;
+            }
+        }
+
+        private const string SQL_PEDIDO = @"SELECT P.IDPEDIDO, P.IDATENDIMENTO, P.IDFILIAL, P.IDPARCEIRO, P.IDLOCALFATURAMENTO, P.IDLOCALENTREGA,
+                                                   P.IDTIPODOCUMENTOCOBRANCA, P.IDCONDICAODEPAGAMENTO, P.IDTIPONEGOCIACAO, P.IDSAFRA, P.CODIGO,
+                                                   PAR.NOME AS NOME, P.STATUS, P.STATUSERP, P.INTEGRADO, P.BLOQUEADO, P.APROVADO, P.FINALIZADO,
+                                                   P.EXPEDIDO, P.CANCELADO, P.ATENDIDO, P.PARCIALMENTEATENDIDO, P.SINCRONIZADO, P.VENCIMENTONOFATURAMENTO,
+                                                   P.FRETECIF, P.DATAENTREGA, P.DATACADASTRO,
+                                                   LF.DESCRICAO AS LOCALFATURAMENTODESCRICAO, LF.ENDERECO AS LOCALFATURAMENTOENDERECO,
+                                                   CF.DESCRICAO AS LOCALFATURAMENTOCIDADE, UFF.SIGLA AS LOCALFATURAMENTOUFSIGLA,
+                                                   P.IDPEDIDOPARCEIROENTREGA, P.IDPARCEIROENTREGA, PE.NOME AS PARCEIROENTREGA,
+                                                   LE.DESCRICAO AS LOCALENTREGADESCRICAO, LE.ENDERECO AS LOCALENTREGAENDERECO,
+                                                   CE.DESCRICAO AS LOCALENTREGACIDADE, UFE.SIGLA AS LOCALENTREGAUFSIGLA,
+                                                   TDC.DESCRICAO AS TIPODOCUMENTOCOBRANCADESCRICAO, CP.DESCRICAO AS CONDICAODEPAGAMENTODESCRICAO,
+                                                   TN.DESCRICAO AS TIPONEGOCIACAODESCRICAO, S.DESCRICAO AS SAFRADESCRICAO,
+                                                   P.OBSERVACAO, P.ORDEMDECOMPRA, P.ASSINATURA, P.REGRABLOQUEIO, P.ORDEMDECARREGAMENTO,
+                                                   P.PONTUALIDADEDESCONTO, P.ENTREGARETIRADA, P.NAOAPLICARJUROS, P.FEIRA,
+                                                   P.COMMODITEVALORCOMPRA, P.COMMODITEVALORVENDA, P.COMMODITEVALORFRETE, P.COMMODITECONTRATO, P.COMMODITECULTURA,
+                                                   P.IDSOCIO, P.TROCA, P.OCULTARVALORESSIMULACAOTROCA,
+                                                   (SELECT SUM(IP.VALORLIQUIDOUNITARIO * IP.QUANTIDADE) FROM ITEMPEDIDO IP WHERE IP.IDPEDIDO = P.IDPEDIDO) AS VALORTOTAL,
+                                                   (SELECT COALESCE(SUM(IP.QUANTIDADE), 0) FROM ITEMPEDIDO IP WHERE IP.IDPEDIDO = P.IDPEDIDO) AS QUANTTOTAL
+                                              FROM PEDIDO P
+                                              LEFT JOIN PARCEIRO PAR ON PAR.IDPARCEIRO = P.IDPARCEIRO
+                                              LEFT JOIN PARCEIRO PE ON PE.IDPARCEIRO = P.IDPARCEIROENTREGA
+                                              LEFT JOIN LOCAL LF ON LF.IDLOCAL = P.IDLOCALFATURAMENTO
+                                              LEFT JOIN CIDADE CF ON CF.IDCIDADE = LF.IDCIDADE
+                                              LEFT JOIN UNIDADEFEDERATIVA UFF ON UFF.IDUNIDADEFEDERATIVA = CF.IDUNIDADEFEDERATIVA
+                                              LEFT JOIN LOCAL LE ON LE.IDLOCAL = P.IDLOCALENTREGA
+                                              LEFT JOIN CIDADE CE ON CE.IDCIDADE = LE.IDCIDADE
+                                              LEFT JOIN UNIDADEFEDERATIVA UFE ON UFE.IDUNIDADEFEDERATIVA = CE.IDUNIDADEFEDERATIVA
+                                              LEFT JOIN TIPODOCUMENTOCOBRANCA TDC ON TDC.IDTIPODOCUMENTOCOBRANCA = P.IDTIPODOCUMENTOCOBRANCA
+                                              LEFT JOIN CONDICAODEPAGAMENTO CP ON CP.IDCONDICAODEPAGAMENTO = P.IDCONDICAODEPAGAMENTO
+                                              LEFT JOIN TIPONEGOCIACAO TN ON TN.IDTIPONEGOCIACAO = P.IDTIPONEGOCIACAO
+                                              LEFT JOIN SAFRA S ON S.IDSAFRA = P.IDSAFRA ";
+
+        public Pedido GetPorID(long idPedido)
+        {
+            return Select<Pedido>(SQL_PEDIDO + " WHERE P.IDPEDIDO = ?", new object[] { idPedido })?.FirstOrDefault();
+        }
+
+        public bool ExistePedido(long idPedido)
+        {
+            return ExecuteScalar<int>("SELECT COUNT(*) FROM PEDIDO WHERE IDPEDIDO = ?", new object[] { idPedido }) > 0;
+        }
+
+        /// <summary>
+        /// Inserts the order when no row has its id yet (taking a new id when it has none) and
+        /// updates it otherwise.
+        /// </summary>
+        public bool Salvar(Pedido pedido)
+        {
+            bool inserir = pedido.idPedido <= 0 || !ExistePedido(pedido.idPedido);
+            object[] valores =
+            {
+                pedido.idAtendimento, pedido.idFilial, pedido.idParceiro, pedido.idLocalFaturamento, pedido.idLocalEntrega,
+                pedido.idTipoDocumentoCobranca, pedido.idCondicaoPagamento, pedido.idTipoNegociacao, pedido.idSafra, pedido.codigo,
+                pedido.status, pedido.statuserp, pedido.integrado, pedido.bloqueado, pedido.aprovado, pedido.finalizado, pedido.expedido,
+                pedido.cancelado, pedido.atendido, pedido.parcialmenteAtendido, pedido.sincronizado, pedido.vencimentoNoFaturamento,
+                pedido.freteCif, pedido.dataEntrega, pedido.idPedidoParceiroEntrega, pedido.idParceiroEntrega, pedido.observacao,
+                pedido.ordemDeCompra, pedido.assinatura, pedido.regraBloqueio, pedido.ordemDeCarregamento, pedido.pontualidadeDesconto,
+                pedido.entregaRetirada, pedido.naoAplicarJuros, pedido.feira, pedido.commoditevalorcompra, pedido.commoditevalorvenda,
+                pedido.commoditevalorfrete, pedido.commoditecontrato, pedido.commoditecultura, pedido.idSocio, pedido.troca,
+                pedido.OcultarValoresSimulacaoTroca
+            };
+            const string colunas = "IDATENDIMENTO, IDFILIAL, IDPARCEIRO, IDLOCALFATURAMENTO, IDLOCALENTREGA, IDTIPODOCUMENTOCOBRANCA, IDCONDICAODEPAGAMENTO, " +
+                                   "IDTIPONEGOCIACAO, IDSAFRA, CODIGO, STATUS, STATUSERP, INTEGRADO, BLOQUEADO, APROVADO, FINALIZADO, EXPEDIDO, CANCELADO, " +
+                                   "ATENDIDO, PARCIALMENTEATENDIDO, SINCRONIZADO, VENCIMENTONOFATURAMENTO, FRETECIF, DATAENTREGA, IDPEDIDOPARCEIROENTREGA, " +
+                                   "IDPARCEIROENTREGA, OBSERVACAO, ORDEMDECOMPRA, ASSINATURA, REGRABLOQUEIO, ORDEMDECARREGAMENTO, PONTUALIDADEDESCONTO, " +
+                                   "ENTREGARETIRADA, NAOAPLICARJUROS, FEIRA, COMMODITEVALORCOMPRA, COMMODITEVALORVENDA, COMMODITEVALORFRETE, " +
+                                   "COMMODITECONTRATO, COMMODITECULTURA, IDSOCIO, TROCA, OCULTARVALORESSIMULACAOTROCA";
+
+            if (inserir)
+            {
+                if (pedido.idPedido <= 0)
+                {
+                    pedido.idPedido = DralaTra.getInstance().getNextID("PEDIDO");
+                }
+                if (pedido.dataCadastro == default(DateTime))
+                {
+                    pedido.dataCadastro = DateTime.Now;
+                }
+                return Insert("INSERT INTO PEDIDO (IDPEDIDO, DATACADASTRO, " + colunas + ") VALUES (?, ?, " + string.Join(", ", valores.Select(v => "?")) + ")",
+                              new object[] { pedido.idPedido, pedido.dataCadastro }.Concat(valores).ToArray()) == 1;
+            }
+
+            return Execute("UPDATE PEDIDO SET " + string.Join(", ", colunas.Split(',').Select(c => c.Trim() + " = ?")) + " WHERE IDPEDIDO = ?",
+                           valores.Concat(new object[] { pedido.idPedido }).ToArray()) == 1;
+        }
+
+        /// <summary>
+        /// Deletes the order with its items, due dates and freight rows, all or none.
+        /// </summary>
+        public bool Excluir(long idPedido)
+        {
+            BeginTransaction();
+            try
+            {
+                foreach (string filho in new[] { "ITEMPEDIDO", "PEDIDOVENCIMENTO", "PEDIDOFRETE" })
+                {
+                    if (!Delete(filho, "IDPEDIDO", idPedido))
+                    {
+                        Rollback();
+                        return false;
+                    }
+                }
+                if (Delete("PEDIDO", idPedido) != 1)
+                {
+                    Rollback();
+                    return false;
+                }
+                Commit();
+                return true;
+            }
+            catch (Exception ex)
+            {
+                Rollback();
+                DCUtils.EnviaInsights(ex, "Excluir(long idPedido)", null, null);
+                return false;
+            }
+        }
+
+        public bool UpdateFreteCif(long idPedido, bool freteCif)
+        {
+            return Execute("UPDATE PEDIDO SET FRETECIF = ? WHERE IDPEDIDO = ?", freteCif, idPedido) == 1;
+        }
+
+        public bool UpdateStatus(long idPedido, bool aprovado, bool bloqueado)
+        {
+            return Execute("UPDATE PEDIDO SET APROVADO = ?, BLOQUEADO = ? WHERE IDPEDIDO = ?", aprovado, bloqueado, idPedido) == 1;
+        }
+
+        public bool UpdateRegraBloqueio(long idPedido, string regraBloqueio)
+        {
+            return Execute("UPDATE PEDIDO SET REGRABLOQUEIO = ? WHERE IDPEDIDO = ?", regraBloqueio, idPedido) == 1;
+        }
+
+        public bool UpdateObservacao(long idPedido, string observacao, string ordemDeCompra)
+        {
+            return Execute("UPDATE PEDIDO SET OBSERVACAO = ?, ORDEMDECOMPRA = ? WHERE IDPEDIDO = ?", observacao, ordemDeCompra, idPedido) == 1;
+        }
+
+        public bool AtualizaStatusExpedidoIntegrado(long idPedido, decimal? expedido, decimal? integrado)
+        {
+            return Execute("UPDATE PEDIDO SET EXPEDIDO = ?, INTEGRADO = ? WHERE IDPEDIDO = ?", expedido, integrado, idPedido) == 1;
+        }
+
+        /// <summary>
+        /// The orders of the user's branch, narrowed by partner, visit start date (on or after),
+        /// registration date (that day), code (contained) and status (equal); empty filters are
+        /// not applied.
+        /// </summary>
+        private string SqlListPedidos(List<object> parametros, long? idParceiro, DateTime? dataInicioAtendimento, DateTime? data, string codigo, string status)
+        {
+            string sql = SQL_PEDIDO + " LEFT JOIN ATENDIMENTO A ON A.IDATENDIMENTO = P.IDATENDIMENTO WHERE P.IDFILIAL = ? ";
+            parametros.Add(MobileContext.Instance.getIdFilial());
+            if (idParceiro != null)
+            {
+                sql += " AND P.IDPARCEIRO = ? ";
+                parametros.Add(idParceiro.Value);
+            }
+            if (dataInicioAtendimento != null)
+            {
+                sql += " AND DATE(A.DATAINICIO) >= DATE(?) ";
+                parametros.Add(dataInicioAtendimento.Value.ToString("yyyy-MM-dd"));
+            }
+            if (data != null)
+            {
+                sql += " AND DATE(P.DATACADASTRO) = DATE(?) ";
+                parametros.Add(data.Value.ToString("yyyy-MM-dd"));
+            }
+            if (!string.IsNullOrEmpty(codigo))
+            {
+                sql += " AND P.CODIGO LIKE ? ";
+                parametros.Add("%" + codigo + "%");
+            }
+            if (!string.IsNullOrEmpty(status))
+            {
+                sql += " AND P.STATUS = ? ";
+                parametros.Add(status);
+            }
+            return sql + " ORDER BY P.DATACADASTRO DESC";
+        }
+
+        public List<Pedido> GetListPedidos(long? idParceiro, DateTime? dataInicioAtendimento, DateTime? data, string codigo, string status)
+        {
+            var parametros = new List<object>();
+            return Select<Pedido>(SqlListPedidos(parametros, idParceiro, dataInicioAtendimento, data, codigo, status), parametros.ToArray()) ?? new List<Pedido>();
+        }
+
+        public async Task<List<Pedido>> GetListPedidosAsync(long? idParceiro, DateTime? dataInicioAtendimento, DateTime? data, string codigo, string status)
+        {
+            var parametros = new List<object>();
+            return await SelectAsync<Pedido>(SqlListPedidos(parametros, idParceiro, dataInicioAtendimento, data, codigo, status), parametros.ToArray()) ?? new List<Pedido>();
+        }
+
+        public List<Pedido> findPedidoByAtendimento(long idatendimento = -1)
+        {
+            return Select<Pedido>(SQL_PEDIDO + " WHERE P.IDATENDIMENTO = ? ORDER BY P.IDPEDIDO", new object[] { idatendimento }) ?? new List<Pedido>();
+        }
+
+        /// <summary>
+        /// The user's orders at the branch that are not finished nor cancelled.
+        /// </summary>
+        private const string SQL_EM_ABERTO = SQL_PEDIDO + @" INNER JOIN ATENDIMENTO A ON A.IDATENDIMENTO = P.IDATENDIMENTO
+                                                             WHERE A.IDUSUARIO = ? AND P.IDFILIAL = ?
+                                                               AND COALESCE(P.FINALIZADO, 0) = 0 AND COALESCE(P.CANCELADO, 0) = 0
+                                                             ORDER BY P.DATACADASTRO";
+
+        public List<Pedido> GetPedidosEmAbertoENaoFinalizado(long idUsuario, long IdFilial)
+        {
+            return Select<Pedido>(SQL_EM_ABERTO, new object[] { idUsuario, IdFilial }) ?? new List<Pedido>();
+        }
+
+        public async Task<List<Pedido>> GetPedidosEmAbertoENaoFinalizadoAsync(long idUsuario, long IdFilial)
+        {
+            return await SelectAsync<Pedido>(SQL_EM_ABERTO, new object[] { idUsuario, IdFilial }) ?? new List<Pedido>();
+        }
+
+        /// <summary>
+        /// True when any order change is logged and not yet sent.
+        /// </summary>
+        public bool ExisteLogPedido()
+        {
+            return ExecuteScalar<int>("SELECT COUNT(*) FROM PEDIDOALTERADOLOG", new object[] { }) > 0;
+        }
+
+        public List<ItemPedido> findItemPedidoPorPedidoEProduto(long idPedido, long idProduto)
+        {
+            return Select<ItemPedido>("SELECT * FROM ITEMPEDIDO WHERE IDPEDIDO = ? AND IDPRODUTO = ? ORDER BY IDITEMPEDIDO", new object[] { idPedido, idProduto }) ?? new List<ItemPedido>();
+        }
+    }
+}

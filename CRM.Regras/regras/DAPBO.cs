@@ -31,5 +31,13 @@ namespace CRM.Regras.regras
         {
             DAPDAO.Excluir(IdDAP);
         }
+
+        /// <summary>
+        /// The partner's DAP records (family-farming declarations).
+        /// </summary>
+        public System.Threading.Tasks.Task<System.Collections.Generic.List<DAP>> GetListDAPPorIDParceiroAsync(Int64 IDParceiro)
+        {
+            return DAPDAO.GetListDAPPorParceiroAsync(IDParceiro);
+        }
     }
 }

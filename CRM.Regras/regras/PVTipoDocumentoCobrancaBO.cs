@@ -25,5 +25,14 @@ namespace CRM.Regras.regras
         {
             return PVTipoDocumentoCobrancaDAO.GetPorCondicaoPagamentoAsync(IDPVCondicaoPagamento);
         }
+
+        /// <summary>
+        /// The collection document types configured for the negotiation type and business area;
+        /// with neither given, every type.
+        /// </summary>
+        public System.Threading.Tasks.Task<List<PVTipoDocumentoCobranca>> GetTiposDocumentosCobrancaAsync(long? IDPVConfiguradorTipoNegociacao = null, long? IDAreaDeNegocio = null)
+        {
+            return PVTipoDocumentoCobrancaDAO.GetListAsync(IDPVConfiguradorTipoNegociacao, IDAreaDeNegocio);
+        }
     }
 }

@@ -25,5 +25,14 @@ namespace CRM.Regras.regras
         {
             return ConfiguradorLeadDAO.GetByIDGrupoEmpresarial(IDGrupoEmpresarial);
         }
+
+        /// <summary>
+        /// The lead configurator of the business group the user is working in.
+        /// </summary>
+        public Task<ConfiguradorLead> GetByIDGrupoEmpresarialAsync()
+        {
+            long IDGrupoEmpresarial = Contexto.Instance.IDGrupoEmpresarial;
+            return Task.Run(() => ConfiguradorLeadDAO.GetByIDGrupoEmpresarial(IDGrupoEmpresarial));
+        }
     }
 }

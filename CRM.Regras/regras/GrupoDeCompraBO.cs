@@ -1,3 +1,4 @@
+using System.Linq;
 using CRM.DAO;
 using CRM.DAO.dao;
 using CRM.DAO.interfaces;
@@ -25,6 +26,17 @@ namespace CRM.Regras.regras
         public Task<List<GrupoDeCompra>> GetGruposDeCompraPorParceiroAsync(long IDParceiro)
         {
             return GrupoDeCompraDAO.GetGruposDeCompraPorParceiroAsync(IDParceiro);
+        }
+
+        /// <summary>
+        /// The visit data of every purchase group the partner belongs to.
+        /// </summary>
+        public async Task<List<ContainerRelatorioGrupoDeCompraConsulta>> DadosAtendimentoAsync(long IDParceiro)
+        {
+            var Grupos = await GetGruposDeCompraPorParceiroAsync(IDParceiro);
+            if (Grupos == null || Grupos.Count == 0)
+                return new List<ContainerRelatorioGrupoDeCompraConsulta>();
+            return await GrupoDeCompraDAO.GetDadosAtendimentoAsync(Grupos.Select(g => g.IDGrupoDeCompra).Distinct().ToArray());
         }
     }
 }

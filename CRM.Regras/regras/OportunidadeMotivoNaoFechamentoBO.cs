@@ -26,5 +26,10 @@ namespace CRM.Regras.regras
         {
             return OportunidadeMotivoNaoFechamentoDAO.SalvarAsync(OportunidadeMotivoNaoFechamento);
         }
+
+        public OportunidadeMotivoNaoFechamento GetPorIDOportunidade(long IDOportunidade)
+        {
+            return OportunidadeMotivoNaoFechamentoDAO.GetPorIdOportunidade(IDOportunidade);
+        }
     }
 }

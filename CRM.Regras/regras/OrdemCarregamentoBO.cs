@@ -27,5 +27,10 @@ namespace CRM.Regras.regras
         {
             return OrdemCarregamentoDAO.Get(IDOrdemCarregamento);
         }
+
+        public Task RemoverAsync(OrdemCarregamento OrdemCarregamento)
+        {
+            return Task.Run(() => OrdemCarregamentoDAO.Remover(OrdemCarregamento.IDOrdemCarregamento));
+        }
     }
 }

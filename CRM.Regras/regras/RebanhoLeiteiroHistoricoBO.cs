@@ -31,5 +31,15 @@ namespace CRM.Regras.regras
         {
             return RebanhoLeiteiroHistoricoDAO.Excluir(IdRebanhoLeiteiroHistorico);
         }
+
+        public List<RebanhoLeiteiroHistorico> GetHistoricosPorIdVistoria(long IDVistoria)
+        {
+            return RebanhoLeiteiroHistoricoDAO.GetHistoricosPorVistoria(IDVistoria);
+        }
+
+        public Task<List<RebanhoLeiteiroHistorico>> GetHistoricosPorIdVistoriaAsync(long IDVistoria)
+        {
+            return RebanhoLeiteiroHistoricoDAO.GetHistoricosPorVistoriaAsync(IDVistoria);
+        }
     }
 }

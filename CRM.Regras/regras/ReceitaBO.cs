@@ -46,5 +46,16 @@ namespace CRM.Regras.regras
             foreach (var Receita in Receitas)
                 ReceitaDAO.SaveChanges(Receita);
         }
+
+        /// <summary>
+        /// The income with its economic activity.
+        /// </summary>
+        public Receita GetComDependencia(long IDReceita)
+        {
+            var Receita = ReceitaDAO.GetGeneric(IDReceita);
+            if (Receita != null)
+                Receita.atividadeEconomica = new AtividadeEconomicaDAO(ReceitaDAO.TransactionDB, ReceitaDAO.Controller).GetGeneric(Receita.idAtividadeEconomica);
+            return Receita;
+        }
     }
 }

@@ -1,0 +1,31 @@
+using CRM.DAO;
+using CRM.DAO.dao;
+using CRM.DAO.interfaces;
+using CRM.Entidades.entidades;
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+
+namespace CRM.Regras.regras
+{
+    /// <summary>
+    /// Rules over OportunidadeConfiguradorObrigatoriedadePorEtapa: the reads and writes the screens make, through OportunidadeConfiguradorObrigatoriedadePorEtapaDAO.
+    /// </summary>
+    public partial class OportunidadeConfiguradorObrigatoriedadePorEtapaBO
+    {
+        private readonly OportunidadeConfiguradorObrigatoriedadePorEtapaDAO OportunidadeConfiguradorObrigatoriedadePorEtapaDAO;
+
+        public OportunidadeConfiguradorObrigatoriedadePorEtapaBO(ITransactionDB TransactionDB = null, DralaTraController Controller = null)
+        {
+            OportunidadeConfiguradorObrigatoriedadePorEtapaDAO = new OportunidadeConfiguradorObrigatoriedadePorEtapaDAO(TransactionDB, Controller);
+        }
+
+        /// <summary>
+        /// The requirements configured for the funnel stage (every stage's without one).
+        /// </summary>
+        public Task<List<OportunidadeConfiguradorObrigatoriedadePorEtapa>> GetListAsync(long? IDEtapa = null)
+        {
+            return OportunidadeConfiguradorObrigatoriedadePorEtapaDAO.GetListaOportunidadeConfiguradorObrigatoriedadePorEtapaAsync(IDEtapa);
+        }
+    }
+}

@@ -223,5 +223,36 @@ namespace CRM.Tests
             Assert.Equal(3, bo.GetValorInteiroConfiguracao("SOCIO_DATA_SAIDA", 3));
             Assert.Equal(3, bo.GetValorInteiroConfiguracao("NAO_CONFIGURADA", 3));
         }
+
+        [Fact]
+        public void ServicoDoAtendimento_EmailVaiParaACaixaDeSaidaDoResponsavel()
+        {
+            // The user's e-mail is read by UsuarioDAO.GetPorID from USUARIO.EMAIL.
+            Executar("CREATE TABLE USUARIO (IDUSUARIO INTEGER PRIMARY KEY, SENHA TEXT, NOME TEXT, LOGIN TEXT, EMAIL TEXT, ROOT INTEGER, VENDEPRODUTOSEMPRECO INTEGER)");
+            CriarTabela<Email>();
+            Executar(@"CREATE TABLE DRALATRA (IDDRALATRA INTEGER PRIMARY KEY, SEQUENCIA INTEGER, INICIOATUAL INTEGER,
+                        FINALATUAL INTEGER, INICIOPROX INTEGER, FINALPROX INTEGER, ULTIMASEQUENCIA INTEGER)");
+            Executar("INSERT INTO DRALATRA (IDDRALATRA, INICIOPROX, FINALPROX) VALUES (1, -1001, -2000)");
+            Executar("INSERT INTO USUARIO (IDUSUARIO, NOME, EMAIL) VALUES (5, 'Ana', 'ana@exemplo.com'), (6, 'Rui', NULL)");
+
+            var bo = new ServiceGerarEmailBO(null, new DralaTraController());
+            bo.GerarEmailServicoAtendimento(70, 5, "Fazenda Boa Vista", "Amostragem de solo", new DateTime(2027, 2, 3), "08:30", "Levar trado");
+            bo.GerarEmailServicoAtendimento(71, 6, "Fazenda Boa Vista", "Amostragem de solo", new DateTime(2027, 2, 3), "08:30", null);
+
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance())
+            {
+                oSQL.SQL = "SELECT IDEMAIL, EMAILDESTINATARIO, ENVIADO FROM EMAIL";
+                var emails = oSQL.Open<Email>();
+                Assert.Single(emails);
+                Assert.Equal("ana@exemplo.com", emails[0].EmailDestinatario);
+                Assert.False(emails[0].Enviado);
+                Assert.Equal(-1001, emails[0].IDEmail);
+            }
+
+            var agenda = bo.GerarEmailNovaAgenda(9, "Visita técnica", "Fazenda Boa Vista", "Sede", null, "03/02/2027 08:00", "03/02/2027 10:00", "ana@exemplo.com");
+            Assert.Equal("Nova agenda: Visita técnica", agenda.Assunto);
+            Assert.Contains("Parceiro: Fazenda Boa Vista", agenda.Mensagem);
+            Assert.DoesNotContain("Endereço", agenda.Mensagem);
+        }
     }
 }

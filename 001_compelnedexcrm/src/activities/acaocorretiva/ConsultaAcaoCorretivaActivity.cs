@@ -16,7 +16,6 @@ using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.arquitetura.repository.acaocorretiva;
 using com.pelnedex.crm.contracts.acaocorretiva;
 using com.pelnedex.crm.domain.consulta;
-using com.pelnedex.crm.viewHolders;
 using com.pelnedex.crm.utils;
 
 namespace com.pelnedex.crm.activities.acaocorretiva

@@ -6,7 +6,6 @@ using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.arquitetura.cm.util;
 using com.pelnedex.crm.arquitetura.regras.acompanhamentosafra;
 using com.pelnedex.crm.contracts.acompanhamentosafra;
 using com.pelnedex.crm.domain.acompanhamentosafra;

@@ -7,10 +7,8 @@ using Android.Views;
 using Android.Widget;
 using com.pelnedex.crm.adapters.agenda;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.arquitetura.repository.agenda;
 using com.pelnedex.crm.arquitetura.repository.parceiro;
 using com.pelnedex.crm.utils;
-using com.pelnedex.crm.dialog;
 using com.pelnedex.crm.domain.agenda;
 using com.pelnedex.crm.domain.consulta;
 using com.pelnedex.crm.domain.parceiro;
@@ -19,6 +17,7 @@ using com.pelnedex.crm.domain.parametro;
 using CRM.Entidades.container;
 using CRM.Regras.regras;
 using CRM.DAO;
+using com.pelnedex.crm.arquitetura.repository.agenda;
 
 namespace com.pelnedex.crm.activities.agenda
 {

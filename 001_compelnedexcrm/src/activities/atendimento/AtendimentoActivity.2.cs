@@ -9,19 +9,14 @@ using com.pelnedex.crm.arquitetura.cm.geral;
 
 using AlertDialog = Android.App.AlertDialog;
 
-using com.pelnedex.crm.arquitetura.biblioteca;
 using com.pelnedex.crm.arquitetura.repository.atendimento;
 using com.pelnedex.crm.arquitetura.repository.cidade;
-using com.pelnedex.crm.arquitetura.repository.local;
 using com.pelnedex.crm.arquitetura.repository.parceiro;
 using com.pelnedex.crm.arquitetura.repository.propriedade;
 using com.pelnedex.crm.arquitetura.repository.tipoatendimento;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.componentes;
-using com.pelnedex.crm.utils.propriedades;
 
-using com.pelnedex.crm.arquitetura.cm.geral.email;
-using com.pelnedex.crm.arquitetura.cm.propriedades;
 
 using System;
 using System.Collections.Generic;

@@ -10,30 +10,17 @@ using Android.Util;
 using Android.Views;
 using Android.Widget;
 using CRM.Entidades.entidades;
-using CRM.Integracao.Models.Consultas;
 using CRM.Regras.regras;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.arquitetura.cm.servico;
 using com.pelnedex.crm.arquitetura.regras.atendimento;
-using com.pelnedex.crm.activities.arquitetura;
-using com.pelnedex.crm.activities.arquitetura.contato;
-using com.pelnedex.crm.activities.arquitetura.galeria;
 using com.pelnedex.crm.arquitetura.repository.configuracao;
 using com.pelnedex.crm.domain.atendimento;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.componentes;
-using com.pelnedex.crm.arquitetura.repository.local;
 using com.pelnedex.crm.domain.local;
-using com.pelnedex.crm.activities.arquitetura.tarefa;
-using AtendimentoTask.Interfaces;
-using AtendimentoTask.Helpers;
 using com.pelnedex.crm.arquitetura.repository.atendimento;
 using com.pelnedex.crm.domain.pedido;
 using com.pelnedex.crm.arquitetura.repository.pedido;
-using com.pelnedex.crm.arquitetura.repository.parceiro.parceirodsos;
-using com.pelnedex.crm.adapters.arquitetura.parceiro.dados_sensiveis;
-using com.pelnedex.crm.domain.parceiro.dados_sensiveis;
-using CRM.Entidades.builders.parceiro;
 using com.pelnedex.crm.services;
 using CRM.DAO;
 using com.pelnedex.crm.adapters.atendimento;
@@ -42,7 +29,6 @@ using com.pelnedex.crm.services.location;
 using com.pelnedex.crm.domain.parceiro;
 using Xamarin.Essentials;
 using com.pelnedex.crm.domain.configuracao;
-using com.pelnedex.crm.arquitetura.cm.servico.parceiro;
 
 namespace com.pelnedex.crm.activities.atendimento
 {

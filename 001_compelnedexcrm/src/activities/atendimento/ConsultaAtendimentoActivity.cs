@@ -22,9 +22,7 @@ using com.pelnedex.crm.domain.parceiro;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.enuns;
 using CRM.DAO;
-using CRM.DAO.Date;
 using CRM.Regras.regras;
-using CRM.Utils.CRM_Enum;
 using System.Timers;
 using Android.Text;
 

@@ -16,7 +16,6 @@ using System;
 using System.Collections.Generic;
 using Drarator.Commom;
 using Xamarin.Essentials;
-using static CRM.Entidades.TiposCampoProduto;
 
 namespace com.pelnedex.crm.activities.avaliacaodemaquinausada
 {

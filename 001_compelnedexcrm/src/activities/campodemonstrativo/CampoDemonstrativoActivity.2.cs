@@ -13,9 +13,6 @@ namespace com.pelnedex.crm.activities.campodemonstrativo
     using Android.OS;
     using Android.Views;
     using Android.Widget;
-    using com.pelnedex.crm.arquitetura.cm.cadastro;
-    using com.pelnedex.crm.arquitetura.cm.rodape;
-    using CRM.DAO.Crud;
     using global::com.pelnedex.crm.utils;
     using global::com.pelnedex.crm.utils.componentes;
     #endregion

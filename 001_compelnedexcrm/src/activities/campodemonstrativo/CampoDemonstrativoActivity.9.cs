@@ -8,22 +8,13 @@ using Android.Runtime;
 using Android.Support.V7.App;
 using Android.Views;
 using Android.Widget;
-using com.pelnedex.clovercrm.Resources.SearchItens.SearchItens;
-using com.pelnedex.crm.arquitetura.cm.activities;
 using CRM.Entidades.entidades;
 using CRM.Entidades.enums;
-using CRM.Integracao.integracao;
 using CRM.Regras.regras;
-using com.pelnedex.crm.arquitetura.cm.Servicos;
 using com.pelnedex.crm.utils.componentes;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using static Android.Views.View;
-using com.pelnedex.crm.controller;
-using com.pelnedex.crm.activities.searchlistview;
 using System.Net.Http;
-using CRM.Entidades.paginacao;
-using com.pelnedex.clovercrm.Controller;
-using static CRM.Entidades.entidades.Cliente;
 
 namespace com.pelnedex.crm.activities.campodemonstrativo
 {

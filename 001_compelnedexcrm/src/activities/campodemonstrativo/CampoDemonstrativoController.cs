@@ -1,5 +1,4 @@
 using CRM.Entidades.entidades;
-using com.pelnedex.crm.arquitetura.cm.activities;
 
 namespace com.pelnedex.crm.activities.campodemonstrativo
 {

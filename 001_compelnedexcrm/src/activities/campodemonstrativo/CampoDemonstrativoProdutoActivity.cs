@@ -5,26 +5,16 @@ using Android.App;
 using Android.OS;
 using Android.Widget;
 using CRM.Entidades.entidades;
-using com.pelnedex.crm.arquitetura.cm.activity;
-using com.pelnedex.crm.arquitetura.cm.domain;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.arquitetura.cm.geral.valueObjects;
-using com.pelnedex.crm.arquitetura.enums;
-using com.pelnedex.crm.domain.campodemonstrativo;
 using com.pelnedex.crm.utils;
 using CRM.Regras.regras;
 using System.Linq;
 using CRM.Entidades.enums;
 using Android.Content;
 using Android.Views;
-using CRM.Regras.servicos;
-using static com.pelnedex.crm.arquitetura.cm.geral.DCSwal.SwalEnums;
-using com.pelnedex.crm.arquitetura.cm.geral.mobileParams;
 using com.pelnedex.crm.utils.componentes;
-using static CRM.Regras.maps.ApiDeMapas;
 using Drarator.Commom;
 using static CRM.Entidades.entidades.CampoDemonstrativo;
-using CRM.ExtensionObjects;
 using CRM;
 
 namespace com.pelnedex.crm.activities.campodemonstrativo

@@ -4,7 +4,6 @@ using Android.OS;
 using Android.Text;
 using Android.Views;
 using Android.Widget;
-using com.pelnedex.crm.activities.colheita.imagem;
 using com.pelnedex.crm.activities.fluxodeatividadeacompanhamento;
 using com.pelnedex.crm.activities.menuprincipal;
 using com.pelnedex.crm.activities.relatorio;
@@ -17,8 +16,6 @@ using com.pelnedex.crm.arquitetura.repository.cultura;
 using com.pelnedex.crm.arquitetura.repository.plantiocolheita;
 using com.pelnedex.crm.arquitetura.repository.plantiocolheitaplanosafra;
 using com.pelnedex.crm.arquitetura.repository.planoplantio;
-using com.pelnedex.crm.arquitetura.repository.safra;
-using com.pelnedex.crm.arquitetura.repository.vinculoimobiliario;
 using com.pelnedex.crm.arquitetura.seletores;
 using com.pelnedex.crm.domain.plantiocolheita;
 using com.pelnedex.crm.utils;
@@ -36,6 +33,8 @@ using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
 using Drarator.Commom;
+using com.pelnedex.crm.arquitetura.repository.safra;
+using com.pelnedex.crm.arquitetura.repository.vinculoimobiliario;
 
 
 namespace com.pelnedex.crm.activities.colheita

@@ -7,7 +7,6 @@ using CRM.DAO;
 using com.pelnedex.crm.adapters.ServicoMultiplo;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.arquitetura.regras.atendimento;
-using com.pelnedex.crm.arquitetura.regras.consulta;
 using com.pelnedex.crm.arquitetura.regras.colheita;
 using com.pelnedex.crm.arquitetura.regras.servicoatendimento;
 using com.pelnedex.crm.contracts.local;
@@ -26,14 +25,10 @@ using Android.Content;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
-using com.pelnedex.crm.arquitetura.repository.local;
-using com.pelnedex.crm.arquitetura.repository.safra;
 using com.pelnedex.crm.arquitetura.repository.servicoatendimento;
 using com.pelnedex.crm.arquitetura.repository.configuracao;
 using com.pelnedex.crm.contracts.configuracao;
 using OsmSharp.Math.Geo;
-using com.pelnedex.crm.activities.mail;
-using com.pelnedex.crm.arquitetura.repository.agenda;
 
 namespace com.pelnedex.crm.activities.colheita
 {

@@ -21,7 +21,6 @@ using com.pelnedex.crm.domain.parceiro;
 using com.pelnedex.crm.domain.pedido;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.enuns;
-using com.pelnedex.crm.utils.excecao;
 
 namespace com.pelnedex.crm.activities.consultapedido
 {

@@ -7,7 +7,6 @@ namespace com.pelnedex.crm.activities.correiomensagem
     using Android.Widget;
     using global::com.pelnedex.crm.adapters.correiomensagem;
     using global::com.pelnedex.crm.arquitetura.cm.geral;
-    using com.pelnedex.crm.arquitetura.cm.tela;
     using global::com.pelnedex.crm.arquitetura.repository.correiomensagem;
     using global::com.pelnedex.crm.arquitetura.repository.grupousuario;
     using global::com.pelnedex.crm.arquitetura.repository.usuario;

@@ -5,7 +5,6 @@ namespace com.pelnedex.crm.activities.correiomensagem
     using Android.OS;
     using Android.Views;
     using Android.Widget;
-    using com.pelnedex.crm.arquitetura.cm.tela;
     using global::com.pelnedex.crm.arquitetura.cm.geral;
     using global::com.pelnedex.crm.arquitetura.repository.grupousuario;
     using global::com.pelnedex.crm.arquitetura.repository.usuario;

@@ -10,7 +10,6 @@ using com.pelnedex.crm.arquitetura.regras.geral;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.componentes;
 using CRM.DAO.dao;
-using CRM.DAO.enums;
 using CRM.Entidades.container;
 using CRM.Entidades.entidades;
 using CRM.Entidades.enums;
@@ -22,10 +21,7 @@ using System.Linq;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using FFImageLoading.Work;
 using CRM.DAO;
-using CRM.Entidades.entidades.filter;
-using com.pelnedex.crm.arquitetura.repository.filtros;
 using com.pelnedex.crm.arquitetura.repository;
-using com.pelnedex.crm.arquitetura.repository.local;
 using com.pelnedex.crm.arquitetura.repository.tabelaprecofrete;
 
 namespace com.pelnedex.crm.activities.cotacao

@@ -10,7 +10,6 @@ using com.pelnedex.crm.adapters.cotacao;
 using com.pelnedex.crm.utils;
 using CRM.Entidades.entidades;
 using CRM.Regras.regras;
-using static com.pelnedex.crm.CRMApp;
 
 namespace com.pelnedex.crm.activities.cotacao
 {

@@ -5,17 +5,12 @@ using Android.Widget;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using System.Collections.Generic;
 using System.Linq;
-using com.pelnedex.crm.arquitetura.actitiviy;
-using com.pelnedex.db.model;
 using Android.Support.V4.Content;
 using Android.Support.V4.App;
 using Android.Content;
 using Android.Content.PM;
 using Android.Views;
-using com.pelnedex.crm.DAO;
-using com.pelnedex.crmsync.Common.DAO;
 using com.pelnedex.crm.contracts.croqui;
-using com.pelnedex.crm.arquitetura.repository.croqui;
 using com.pelnedex.crm.arquitetura.regras.croqui;
 using com.pelnedex.crm.domain.croquiponto;
 

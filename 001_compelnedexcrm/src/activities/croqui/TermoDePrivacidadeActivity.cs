@@ -6,7 +6,6 @@ using Android.OS;
 using Android.Runtime;
 using Android.Views;
 using Android.Widget;
-using com.pelnedex.crm.arquitetura.actitiviy;
 using com.pelnedex.crm.arquitetura.cm.geral;
 
 namespace com.pelnedex.crm.activities.croqui

@@ -5,11 +5,8 @@ using Android.OS;
 using Android.Support.V4.View;
 using Android.Views;
 using Android.Widget;
-using com.pelnedex.crm.adapters.consulta;
 using com.pelnedex.crm.adapters.dashboard;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.interfaces;
-using com.pelnedex.crm.models;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.componentes;
 using CRM.Entidades.container;
@@ -21,7 +18,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using static com.pelnedex.crm.arquitetura.cm.geral.DCUtils;
-using static CRM.Entidades.Constants;
 
 namespace com.pelnedex.crm.activities.dashboard
 {

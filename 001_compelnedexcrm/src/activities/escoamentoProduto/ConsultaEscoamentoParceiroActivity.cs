@@ -21,9 +21,7 @@ using CRM.Entidades;
 using CRM.Entidades.container;
 using CRM.Entidades.entidades;
 using CRM.Regras.regras;
-using com.pelnedex.crm.adapters.popup;
 using com.pelnedex.crm.domain.consulta;
-using com.pelnedex.crm.fragments.chat;
 using com.pelnedex.crm.utils;
 using CRM.Entidades.EnumDescription;
 

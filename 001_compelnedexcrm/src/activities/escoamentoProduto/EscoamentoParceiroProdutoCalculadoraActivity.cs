@@ -8,7 +8,6 @@ using CRM.Entidades.entidades;
 using CRM.Regras.regras;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.activities.common;
 using com.pelnedex.crm.utils.componentes;
 using System;
 using System.Collections.Generic;

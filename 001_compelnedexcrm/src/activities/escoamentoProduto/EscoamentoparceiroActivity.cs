@@ -14,7 +14,6 @@ using CRM.Entidades.container;
 using CRM.Entidades.entidades;
 using CRM.Regras.regras;
 
-using com.pelnedex.crm.activities.fichaColeta;
 
 using Drarator.Commom;
 using CRM.Entidades.enums;

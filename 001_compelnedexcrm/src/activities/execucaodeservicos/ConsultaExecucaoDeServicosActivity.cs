@@ -23,12 +23,10 @@ using System.Linq;
 using com.pelnedex.crm.adapters.ExecucaoDeServicos;
 using com.pelnedex.crm.com.pelnedex.crm.activities.execucaodeservicos;
 using com.pelnedex.crm.domain.consulta;
-using com.pelnedex.crm.domain.Solicitacao;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.componentes;
 
 using System.Threading.Tasks;
-using static Xamarin.Essentials.Permissions;
 
 namespace com.pelnedex.crm.activities.execucaodeservicos
 {

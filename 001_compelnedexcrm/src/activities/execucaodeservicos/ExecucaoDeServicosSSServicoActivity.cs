@@ -10,7 +10,6 @@ using Android.Views.Animations;
 using Android.Widget;
 using CRM;
 using CRM.DAO;
-using CRM.DAO.Contexto;
 using CRM.Entidades.entidades;
 using CRM.Entidades.enums;
 using CRM.Regras.regras;

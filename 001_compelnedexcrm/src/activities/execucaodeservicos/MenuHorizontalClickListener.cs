@@ -13,13 +13,9 @@ using Android.Util;
 using Android.Views;
 using Android.Views.InputMethods;
 using Android.Widget;
-using com.pelnedex.crm.activities.fincanceiro;
-using com.pelnedex.crm.adapter.arrays;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.domain.consulta;
-using com.pelnedex.crm.fragment;
 using com.pelnedex.crm.utils;
-using com.pelnedex.crm.utils.StaticClass;
 using CRM.Entidades.entidades;
 using CRM.Entidades.enums;
 using CRM.Regras.regras;
@@ -29,8 +25,6 @@ using FFImageLoading;
 using CRM.Regras;
 using CRM.Entidades.container;
 using com.pelnedex.crm.utils.componentes;
-using CRM.Entidades.regrasuteis;
-using CRM.Entidades.regrasuteis.Extensions;
 
 namespace com.pelnedex.crm.activities.execucaodeservicos
 {

@@ -13,7 +13,6 @@ using Android.Support.V7.App;
 using Android.Views;
 using CRM.Entidades.entidades;
 using CRM.Regras.regras;
-using CRM.Regras.regras.__Formulador;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.componentes;

@@ -17,12 +17,9 @@ using CRM.Entidades.entidades;
 using CRM.Regras.regras;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.utils.componentes;
-using com.pelnedex.crm.activities.pendencia;
 using com.pelnedex.crm.utils;
-using com.pelnedex.crm.crud;
 using Java.Text;
 using DialogInterface = Android.Content.IDialogInterface;
-using com.pelnedex.crm.arquitetura.cm.regras;
 using CRM_Mobile.Data.com.pelnedex.arquitetura.cm.geral;
 namespace com.pelnedex.crm.activities.informacoesparceiro {
     /// <summary>

@@ -3,7 +3,6 @@ using Android.Content;
 using System.IO;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.arquitetura.repository.configuracao;
-using com.pelnedex.crm.arquitetura.util;
 using com.pelnedex.crm.domain.configuracao;
 using com.pelnedex.crm.utils;
 using CRM.DAO;

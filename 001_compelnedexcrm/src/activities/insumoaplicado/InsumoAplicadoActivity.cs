@@ -9,7 +9,6 @@ using com.pelnedex.crm.arquitetura.regras.atendimento;
 using com.pelnedex.crm.arquitetura.regras.geral;
 using com.pelnedex.crm.arquitetura.regras.insumoaplicado;
 using com.pelnedex.crm.contracts.classeproduto;
-using com.pelnedex.crm.contracts.insumoplanejado;
 using com.pelnedex.crm.contracts.planodeinsumo;
 using com.pelnedex.crm.contracts.planoplantio;
 using com.pelnedex.crm.contracts.recomendacao;
@@ -31,18 +30,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
-using com.pelnedex.crm.arquitetura.repository.safra;
-using com.pelnedex.crm.arquitetura.repository.vinculoimobiliario;
 using com.pelnedex.crm.arquitetura.repository.planoplantio;
-using com.pelnedex.crm.arquitetura.repository.recomendacao;
-using com.pelnedex.crm.arquitetura.repository.classeproduto;
 using com.pelnedex.crm.arquitetura.repository.planodeinsumo;
 using com.pelnedex.crm.utils.componentes;
-using com.pelnedex.crm.arquitetura.cm.geral.Mascara;
-using CRM_Mobile.Data.com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.domain.parceiro;
-using com.pelnedex.crm.arquitetura.regras.produto;
-using CRM_Mobile.Data.com.pelnedex.crm.arquitetura.repository.configuracao;
 
 namespace com.pelnedex.crm.activities.insumoaplicado
 {

@@ -9,7 +9,6 @@ using com.pelnedex.crm.adapters.local;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.arquitetura.regras.local;
 using com.pelnedex.crm.arquitetura.regras.parceiro;
-using com.pelnedex.crm.arquitetura.repository.local;
 using com.pelnedex.crm.contracts.local;
 using com.pelnedex.crm.domain.local;
 using com.pelnedex.crm.utils;

@@ -12,7 +12,6 @@ using System.Collections.Generic;
 
 using Java.Interop;
 
-using com.pelnedex.crm.activities.geral;
 using com.pelnedex.crm.adapters.endless;
 using com.pelnedex.crm.adapters.obra;
 using com.pelnedex.crm.arquitetura.cm.geral;

@@ -10,12 +10,10 @@ using Android.Views;
 using Android.Content;
 using Android.Widget;
 
-using ClientRocket;
 
 using Java.IO;
 using Java.Interop;
 
-using com.pelnedex.crm.activities.geral;
 using com.pelnedex.crm.adapters.endless;
 using com.pelnedex.crm.adapters.obra;
 using com.pelnedex.crm.arquitetura.cm.geral;

@@ -12,12 +12,10 @@ using System.Collections.Generic;
 
 using Java.Interop;
 
-using com.pelnedex.crm.activities.geral;
 using com.pelnedex.crm.adapters.endless;
 using com.pelnedex.crm.adapters.obra;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.arquitetura.regras.obra;
-using com.pelnedex.crm.arquitetura.repository.obracroquiponto;
 using com.pelnedex.crm.domain.obracroqui;
 using com.pelnedex.crm.utils;
 

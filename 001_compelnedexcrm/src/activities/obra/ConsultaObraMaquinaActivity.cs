@@ -11,12 +11,10 @@ using System.Collections.Generic;
 
 using Java.Interop;
 
-using com.pelnedex.crm.activities.geral;
 using com.pelnedex.crm.adapters.endless;
 using com.pelnedex.crm.adapters.obra;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.arquitetura.regras.obra;
-using com.pelnedex.crm.arquitetura.repository.obramaquina;
 using com.pelnedex.crm.domain.obra;
 using com.pelnedex.crm.domain.obramaquina;
 using com.pelnedex.crm.utils;

@@ -14,16 +14,12 @@ using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.arquitetura.repository.obra;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.componentes;
-using OsmSharp.Math.Primitives;
 
-using DC_Mensagem;
 using com.pelnedex.crm.domain.obra;
 using com.pelnedex.crm.domain.parceiro;
 using com.pelnedex.crm.arquitetura.repository.parceiro;
-using com.pelnedex.crm.domain.tipodeobra;
 using com.pelnedex.crm.arquitetura.repository.tipodeobra;
 using Android.Content;
-using com.pelnedex.crm.arquitetura.repository.obracroquiponto;
 using System.Timers;
 using com.pelnedex.crm.services.location;
 using CRM.DAO;

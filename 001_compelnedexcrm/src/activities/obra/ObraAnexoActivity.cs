@@ -12,7 +12,6 @@ using com.pelnedex.crm.adapters.obra;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.arquitetura.regras.obra;
 using com.pelnedex.crm.arquitetura.repository.obra;
-using com.pelnedex.crm.domain.comum;
 using com.pelnedex.crm.domain.obra;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.componentes;

@@ -8,11 +8,9 @@ using Android.Widget;
 using com.pelnedex.crm.adapters.obra;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.arquitetura.regras.obra;
-using com.pelnedex.crm.arquitetura.repository.obracroquiponto;
 using com.pelnedex.crm.domain.obra;
 using com.pelnedex.crm.domain.obracroqui;
 using com.pelnedex.crm.services.location;
-using com.pelnedex.crm.settings;
 using com.pelnedex.crm.utils;
 using Java.Interop;
 using System;
@@ -20,7 +18,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Timers;
 using System.Threading.Tasks;
-using com.pelnedex.crm.domain.comum;
 
 namespace com.pelnedex.crm.activities.obra
 {

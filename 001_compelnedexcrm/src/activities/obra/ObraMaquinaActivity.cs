@@ -5,7 +5,6 @@ using Android.OS;
 using Android.Views;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.arquitetura.regras.obra;
-using com.pelnedex.crm.arquitetura.repository.obramaquina;
 using com.pelnedex.crm.domain.classeproduto;
 using com.pelnedex.crm.domain.consulta;
 using com.pelnedex.crm.domain.obramaquina;

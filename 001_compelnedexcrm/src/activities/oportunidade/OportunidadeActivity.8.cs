@@ -16,7 +16,6 @@ using CRM.Regras.regras;
 using com.pelnedex.crm.com.pelnedex.crm.utils.DynamicInputsCore;
 using com.pelnedex.crm.domain;
 using com.pelnedex.crm.domain.consulta;
-using com.pelnedex.crm.domain.servico;
 using com.pelnedex.crm.utils;
 
 namespace com.pelnedex.crm.activities.oportunidade

@@ -6,28 +6,18 @@ using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 using com.pelnedex.crm.activities.agenda;
-using com.pelnedex.crm.activities.cadastro.cliente;
 using com.pelnedex.crm.arquitetura.cm;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.arquitetura.comum;
-using com.pelnedex.crm.arquitetura.dependenciaslocalizavel;
-using PelneDex.GED.Types;
 using SignaturePad;
 using CRM.DAO;
 using com.pelnedex.crm.utils;
 using CRM_Mobile.Domain;
-using CRM_Mobile.Domain.com.pelnedex.cm.domain.cliente;
 using com.pelnedex.crm.com.pelnedex.crm.utils.DynamicInputsCore;
-using CRM_Mobile.Domain.com.pelnedex.cm.domain.geral;
 using CRM_Mobile.Domain.com.pelnedex.cm.domain.oportunidade;
-using CRM_Mobile.Domain.com.pelnedex.cm.domain.produto;
-using CRM_Mobile.Domain.com.pelnedex.cm.domain.ti;
 using Xamarin.Essentials;
 using System.Threading.Tasks;
 using Drarator.Commom;
-using Trdz.TZ.NTools.Utils;
 using System.Runtime.CompilerServices;
-using CRM_Mobile.Data.com.pelnedex.mobile.data;
 
 #endregion
 

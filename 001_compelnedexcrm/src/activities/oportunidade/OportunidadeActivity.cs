@@ -10,7 +10,6 @@ using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.arquitetura.repository.configuracao;
 using com.pelnedex.crm.arquitetura.repository.parceiro;
 using com.pelnedex.crm.domain.consulta;
-using com.pelnedex.crm.domain.organizzer;
 using com.pelnedex.crm.domain.oportunidade;
 using com.pelnedex.crm.domain.parceiro;
 using com.pelnedex.crm.utils;

@@ -9,20 +9,15 @@ namespace com.pelnedex.crm.activities.oportunidade
     using Android.Views;
     using Android.Widget;
     using global::com.pelnedex.crm.activities.agenda;
-    using com.pelnedex.crm.activities.notas;
     using global::com.pelnedex.crm.arquitetura.cm.geral;
     using DCUtils = global::com.pelnedex.crm.arquitetura.cm.geral.DCUtils;
-    using com.pelnedex.crm.arquitetura.cm.helpers;
     using global::com.pelnedex.crm.arquitetura.repository.funil;
     using global::com.pelnedex.crm.arquitetura.repository.oportunidade;
-    using com.pelnedex.crm.business.Contato;
     using global::com.pelnedex.crm.domain.oportunidade;
     using global::com.pelnedex.crm.utils;
-    using com.pelnedex.crm.utils.entities;
     using global::com.pelnedex.crm.utils.enuns;
     using CRM.DAO;
     using CRM.DAO.dao;
-    using CRM.DAO.dao.LiberacaoCredito;
     using CRM.Entidades;
     using CRM.Entidades.entidades;
     using CRM.Entidades.enums;
@@ -30,7 +25,7 @@ namespace com.pelnedex.crm.activities.oportunidade
     using Refractored.Controls;
     using Drarator.Commom;
     using static Android.Widget.PopupMenu;
-    using static Com.Google.Android.Gms.Maps.GoogleMap;
+    using static global::Android.Gms.Maps.GoogleMap;
 
     public partial class OportunidadeActivity : CRMActivity, Android.Views.View.IOnClickListener
     {

@@ -22,10 +22,8 @@ namespace com.pelnedex.crm.activities.oportunidade
     using Android.Widget;
 
     using global::com.pelnedex.crm.arquitetura.cm.geral;
-    using com.pelnedex.crm.arquitetura.repository.agenda;
     using global::com.pelnedex.crm.arquitetura.repository.atendimento;
     using global::com.pelnedex.crm.arquitetura.repository.configuracao;
-    using com.pelnedex.crm.arquitetura.repository.local;
     using global::com.pelnedex.crm.arquitetura.repository.oportunidade;
     using global::com.pelnedex.crm.arquitetura.repository.servicoatendimento;
     using global::com.pelnedex.crm.arquitetura.repository.tipoatendimento;

@@ -16,7 +16,6 @@ using com.pelnedex.crm.arquitetura.cm.geral;
 using DCUtils = global::com.pelnedex.crm.arquitetura.cm.geral.DCUtils;
 using com.pelnedex.crm.domain.consulta;
 using com.pelnedex.crm.utils;
-using com.pelnedex.crm.utils.adapter;
 using com.pelnedex.crm.utils.componentes;
 using CRM;
 using CRM.DAO;

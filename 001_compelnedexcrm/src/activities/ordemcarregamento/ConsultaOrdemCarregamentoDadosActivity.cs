@@ -11,7 +11,6 @@ using com.pelnedex.crm.utils;
 using CRM.DAO;
 using CRM.Entidades.entidades;
 using CRM.Regras.regras;
-using CRMChat;
 using System;
 using System.Collections.Generic;
 using System.Linq;

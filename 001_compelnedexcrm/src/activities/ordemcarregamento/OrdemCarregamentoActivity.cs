@@ -11,20 +11,14 @@ using System.Threading.Tasks;
 using CRM.DAO;
 using CRM.DAO.interfaces;
 using CRM.Regras.regras;
-using CRM.Regras.visitor;
-using CRM.Entidades.visitor;
 using com.pelnedex.crm.utils.componentes;
 using Drarator.Commom;
 using com.pelnedex.crm.utils;
 using CRM.Entidades.container;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.adapter;
-using com.pelnedex.crm.domain.OrdemCarregamentoController;
 using CRM.Entidades.enums;
-using com.pelnedex.crm.scanner.code;
 using System.Linq;
 using CRM.Entidades.EnumDescription;
-using CRM.Regras.genericclass;
 
 namespace com.pelnedex.crm.activities.ordemcarregamento
 {

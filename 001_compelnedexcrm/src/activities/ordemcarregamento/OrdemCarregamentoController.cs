@@ -1,7 +1,5 @@
 using CRM.DAO;
 using CRM.Entidades.entidades;
-using com.pelnedex.crm.dao;
-using com.pelnedex.crm.Servicos.ordemcarregamento;
 using com.pelnedex.crm.utils;
 using CRMSync.Client;
 

@@ -19,8 +19,6 @@ using com.pelnedex.crm.arquitetura.cm.geral;
 using DCUtils = global::com.pelnedex.crm.arquitetura.cm.geral.DCUtils;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.componentes;
-using com.pelnedex.crm.arquitetura.cm.dao.local.lista_nomenclaturas;
-using com.pelnedex.crm.arquitetura.cm.dao.local.tipos_acesso;
 
 namespace com.pelnedex.crm.activities.ordemcarregamento
 {

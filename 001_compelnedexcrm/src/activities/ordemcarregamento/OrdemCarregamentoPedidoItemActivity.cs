@@ -8,7 +8,6 @@ using Android.Widget;
 using com.pelnedex.crm.adapters;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using DCUtils = global::com.pelnedex.crm.arquitetura.cm.geral.DCUtils;
-using com.pelnedex.crm.arquitetura.EA;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.componentes;
 using CRM.DAO;

@@ -6,8 +6,6 @@ using com.pelnedex.crm.adapters;
 using CRM.Entidades.container.POMarketing;
 using CRM.Entidades.entidades;
 using CRM.Entidades.enums;
-using CRM.Regras.controller;
-using CRMChat;
 using Refractored.Controls;
 using System.Collections.Generic;
 using System.Linq;

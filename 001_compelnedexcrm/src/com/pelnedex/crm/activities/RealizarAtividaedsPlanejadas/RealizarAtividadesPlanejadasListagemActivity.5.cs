@@ -4,7 +4,6 @@ using System.Runtime.CompilerServices;
 using Android.App;
 using Android.Views;
 using com.pelnedex.crm.activities;
-using com.pelnedex.crm.activities.financeiro;
 using com.pelnedex.crm.adapters;
 using CRM.Entidades;
 using CRM.Entidades.container.POMarketing;

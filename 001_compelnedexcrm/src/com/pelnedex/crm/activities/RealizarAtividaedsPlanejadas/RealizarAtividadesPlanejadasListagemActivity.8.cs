@@ -9,19 +9,14 @@ using Android.Text;
 using Android.Views;
 using Android.Widget;
 using com.pelnedex.crm.activities;
-using com.pelnedex.crm.adapters.treelistview;
-using com.pelnedex.crm.config;
 using com.pelnedex.crm.domain.consulta;
-using com.pelnedex.crm.domain.entity;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.componentes;
 using CRM.Entidades.container.POMarketing;
 using CRM.Entidades.entidades;
 using CRM.Entidades.enums;
-using CRM.Entidades.vos;
 using CRM.Regras.regras;
 using Refractored.Controls;
-using Trdz.Api;
 using Drarator.Commom;
 
 namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlanejadas

@@ -11,7 +11,6 @@ using com.pelnedex.crm.activities;
 using CRM.Entidades.container.POMarketing;
 using CRM.Entidades.entidades;
 using CRM.Entidades.enums;
-using CRM.Regras.remoting;
 using Refractored.Controls;
 
 namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlanejadas

@@ -14,7 +14,6 @@ using System.Timers;
 using CRM.Entidades.entidades;
 using System;
 using System.Linq;
-using CRM.Entidades.comparadores;
 
 namespace com.pelnedex.crm.com.pelnedex.crm.activities.campodemonstrativo
 {

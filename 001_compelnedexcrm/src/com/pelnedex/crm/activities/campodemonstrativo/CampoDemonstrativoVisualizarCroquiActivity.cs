@@ -15,9 +15,9 @@ using com.pelnedex.crm.utils;
 using Android.Views;
 using CRM.Regras.regras;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using static com.pelnedex.crm.arquitetura.cm.geral.GeoUTMConverter;
 using com.pelnedex.crm.activities.campodemonstrativo;
 using Drarator.Commom;
+using static com.pelnedex.crm.arquitetura.cm.geral.GeoUTMConverter;
 
 namespace com.pelnedex.crm.com.pelnedex.crm.activities.campodemonstrativo
 {

@@ -7,10 +7,8 @@ using com.pelnedex.crm.activities;
 using com.pelnedex.crm.adapters.CentraNotificacoes;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.componentes;
-using CRM.DAO.Contexto;
 using CRM.Entidades.entidades;
 using CRM.Regras.regras;
-using CRM.Entidades.comparadores;
 using CRM.DAO.interfaces;
 
 namespace com.pelnedex.crm.com.pelnedex.crm.activities.centralnotificacoes

@@ -8,7 +8,6 @@ using Android.Views;
 using Android.Widget;
 using com.pelnedex.crm.activities;
 using com.pelnedex.crm.activities.execucaodeservicos;
-using com.pelnedex.crm.adapters.Noticia;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.componentes;

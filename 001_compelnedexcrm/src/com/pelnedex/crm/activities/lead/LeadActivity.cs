@@ -14,15 +14,10 @@ using com.pelnedex.crm.activities;
 using com.pelnedex.crm.activities.atendimento;
 using com.pelnedex.crm.adapters;
 using com.pelnedex.crm.adapters._geral;
-using com.pelnedex.crm.fragments.pedido;
-using com.pelnedex.crm.fragments.relatorio;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.componentes;
 using CRM.DAO;
-using CRM.DAO.Contexto;
-using CRM.DAO.exceptions;
 using CRM.DAO.interfaces;
-using CRM.Entidades.Entidades;
 using CRM.Entidades.entidades;
 using CRM.Entidades.enums;
 using CRM.Regras.regras;
@@ -32,7 +27,6 @@ using TZ = Drarator.Commom.TZ;
 using System;
 using Android.Gms.Maps;
 using Android.Gms.Maps.Model;
-using CRM.Integracao.Controller.Principal;
 using com.pelnedex.crm.com.pelnedex.crm.fragments.lead;
 
 namespace com.pelnedex.crm.com.pelnedex.crm.activities.lead

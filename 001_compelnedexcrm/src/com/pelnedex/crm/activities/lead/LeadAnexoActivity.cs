@@ -12,7 +12,6 @@ using com.pelnedex.crm.adapters;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.componentes;
 using CRM.DAO;
-using CRM.DAO.exceptions;
 using CRM.DAO.interfaces;
 using CRM.Entidades.entidades;
 using CRM.Regras.regras;

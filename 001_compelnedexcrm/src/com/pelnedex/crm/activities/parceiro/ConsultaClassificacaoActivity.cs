@@ -10,7 +10,6 @@ using Android.Widget;
 using com.pelnedex.crm.activities;
 using com.pelnedex.crm.adapters;
 using CRM.Entidades.entidades;
-using com.pelnedex.crm.arquitetura.regras.util;
 using CRM.Regras.regras;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.utils;
@@ -19,7 +18,6 @@ using CRM.Entidades.container;
 using com.pelnedex.crm.arquitetura.regras.parceiro;
 using com.pelnedex.crm.com.pelnedex.crm.adapters.parceiro;
 using Android.Views;
-using CRM.Entidades.entidadeCalculada;
 
 #endregion
 namespace com.pelnedex.crm.com.pelnedex.crm.activities.parceiro

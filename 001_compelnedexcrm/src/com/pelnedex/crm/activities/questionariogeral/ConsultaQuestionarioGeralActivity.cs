@@ -15,9 +15,6 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.questionariogeral
 
     using global::com.pelnedex.crm.activities;
     using global::com.pelnedex.crm.arquitetura.cm.geral;
-    using global::com.pelnedex.crm.arquitetura.cm.regras.mobile;
-    using global::com.pelnedex.crm.interfaces.mobile.dao.mobile;
-    using global::com.pelnedex.crm.util;
     using global::com.pelnedex.crm.utils;
     using global::com.pelnedex.crm.utils.componentes;
     using Drarator.Commom;
@@ -26,7 +23,6 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.questionariogeral
     using CRM.Entidades.container;
     using CRM.Entidades.entidades;
     using CRM.Entidades.enums;
-    using CRM.Entidades.mobile;
 
     /// <summary>
     /// Orientation, keyboard and screen size changes do not recreate the activity, so the filter

@@ -13,18 +13,7 @@ using Android.Views;
 using Android.Widget;
 
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.arquitetura.helpers;
-using com.pelnedex.crm.arquitetura.regras.disparador;
-using com.pelnedex.crm.arquitetura.regras.etapa;
-using com.pelnedex.crm.arquitetura.regras.familia;
-using com.pelnedex.crm.arquitetura.regras.infoCatalogo;
-using com.pelnedex.crm.arquitetura.regras.oportunidade;
-using com.pelnedex.crm.arquitetura.regras.pessoa;
-using com.pelnedex.crm.arquitetura.regras.produtoPreco;
 using com.pelnedex.crm.arquitetura.regras.rebanholeiteiro;
-using com.pelnedex.crm.arquitetura.regras.responsavel;
-using com.pelnedex.crm.arquitetura.regras.ronda;
-using com.pelnedex.crm.arquitetura.regras.visita;
 using com.pelnedex.crm.com.pelnedex.crm.adapters.rebanholeiteiro;
 using com.pelnedex.crm.domain;
 using com.pelnedex.crm.domain.configuracao;

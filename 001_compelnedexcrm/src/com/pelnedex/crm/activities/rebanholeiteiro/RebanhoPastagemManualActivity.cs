@@ -7,7 +7,6 @@ using Android.Widget;
 using com.pelnedex.crm.activities;
 using com.pelnedex.crm.arquitetura.regras.atendimento;
 using com.pelnedex.crm.arquitetura.repository.produto;
-using com.pelnedex.crm.arquitetura.servicos.sincronizacao;
 using com.pelnedex.crm.domain;
 using com.pelnedex.crm.domain.consulta;
 using com.pelnedex.crm.domain.produto;

@@ -19,7 +19,6 @@ using com.pelnedex.crm.com.pelnedex.crm.activities.lead;
 using com.pelnedex.crm.com.pelnedex.crm.utils.DynamicInputsCore;
 using com.pelnedex.crm.domain.consulta;
 using com.pelnedex.crm.fragments;
-using com.pelnedex.crm.fragments.cm.geral;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.componentes;
 using Microsoft.CSharp.RuntimeBinder;

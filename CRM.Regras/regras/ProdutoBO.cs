@@ -1,3 +1,4 @@
+using System.Collections;
 using CRM.DAO;
 using CRM.DAO.contexto;
 using CRM.DAO.dao;
@@ -84,6 +85,46 @@ namespace CRM.Regras.regras
         public Task<List<Produto>> GetListProdutoConcorrenteAsync(long IDFilial, string ilike = "", long? IDEmpresaConcorrente = null)
         {
             return ProdutoDAO.GetListProdutoConcorrenteAsync(IDFilial, ilike, IDEmpresaConcorrente);
+        }
+
+        public Produto Get(long IDProduto)
+        {
+            return ProdutoDAO.GetGeneric(IDProduto);
+        }
+
+        /// <summary>
+        /// The product; with CarregaDependencias its classes, registrant and units of measure are
+        /// read as well.
+        /// </summary>
+        public async Task<Produto> GetAsync(long IDProduto, bool CarregaDependencias = false)
+        {
+            var Produto = await ProdutoDAO.GetGenericAsync(IDProduto);
+            if (Produto == null || !CarregaDependencias)
+                return Produto;
+            Produto.ProdutoClasse = await new ProdutoClasseDAO(ProdutoDAO.TransactionDB, ProdutoDAO.Controller).GetListPorIDProdutoAsync(IDProduto);
+            if (Produto.IDRegistrante != null)
+                Produto.RegistranteEntidade = await new RegistranteDAO(ProdutoDAO.TransactionDB, ProdutoDAO.Controller).GetGenericAsync(Produto.IDRegistrante.Value);
+            var UnidadeDeMedidaDAO = new UnidadeDeMedidaDAO(ProdutoDAO.TransactionDB, ProdutoDAO.Controller);
+            if (Produto.IDUnidadeDeMedida != null)
+                Produto.UnidadeDeMedidaEntidade = await UnidadeDeMedidaDAO.GetGenericAsync(Produto.IDUnidadeDeMedida.Value);
+            if (Produto.IDUnidadeDeMedidaVenda != null)
+                Produto.UnidadeDeMedidaVendaEntidade = await UnidadeDeMedidaDAO.GetGenericAsync(Produto.IDUnidadeDeMedidaVenda.Value);
+            return Produto;
+        }
+
+        public Task<List<Produto>> GetListProdutoByListaIDProdutoAsync(IEnumerable<long> ListaIDProduto)
+        {
+            return ProdutoDAO.GetListByListaIDProdutoAsync(ListaIDProduto);
+        }
+    
+        public Task<List<Produto>> GetListAtivosVigentesByUsuarioFilialAsync(ContainerBuscaProdutoParametro containerBuscaProdutoParametro)
+        {
+            return ProdutoDAO.GetListAtivosVigentesByUsuarioFilialAsync(containerBuscaProdutoParametro);
+        }
+
+        public Task<List<Produto>> GetListProdutoAtivoGrupoPorClasseEProdutoAsync(long IDUsuario)
+        {
+            return ProdutoDAO.GetListProdutoAtivoGrupoPorClasseEProdutoAsync(IDUsuario);
         }
     }
 }

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Android.Widget;
 using CRM.Entidades.entidades;
 using com.pelnedex.crm.arquitetura.cm;
-using com.pelnedex.crm.droid;
 using System;
 using System.Linq;
 using com.pelnedex.crm.arquitetura.cm.geral;

@@ -3,7 +3,6 @@ using Android.Content;
 using Android.Views;
 using Android.Widget;
 using CRM.Entidades.entidades;
-using CRM.Regras.helpers;
 using Java.Lang;
 using System;
 using System.Collections.Generic;

@@ -5,7 +5,6 @@ using Android.Content;
 using Android.Views;
 using Android.Widget;
 using com.pelnedex.crm.arquitetura.repository.parceiro;
-using com.pelnedex.crm.droid;
 using com.pelnedex.crm.domain.parceiro;
 using com.pelnedex.crm.utils;
 

@@ -5,10 +5,8 @@ using Android.Views;
 using Android.Widget;
 using CRM;
 using CRM.Entidades.container;
-using CRM.Entidades.interfaces;
 using com.pelnedex.crm.activities.execucaodeservicos;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.janelas.execucaodeservicos;
 using System.Collections;
 using System.Collections.Generic;
 

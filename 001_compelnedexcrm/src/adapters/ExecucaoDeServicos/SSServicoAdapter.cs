@@ -9,7 +9,6 @@ using Android.Views;
 using Android.Widget;
 using Java.Lang;
 using com.pelnedex.crm.activities.execucaodeservicos;
-using com.pelnedex.crm.arquitetura.model;
 using CRM.Entidades.entidades;
 using CRM;
 using com.pelnedex.crm.arquitetura.cm.geral;

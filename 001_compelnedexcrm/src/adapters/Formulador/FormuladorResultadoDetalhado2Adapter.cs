@@ -8,7 +8,6 @@ using Android.App;
 using CRM.Entidades.entidades;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.activities.formulador;
-using CRM.Regras.regras.__Formulador;
 using System.Globalization;
 using com.pelnedex.crm.arquitetura.cm.geral;
 

@@ -10,7 +10,6 @@ using Android.App;
 using CRM.Entidades.entidades;
 using com.pelnedex.crm.activities;
 using com.pelnedex.crm.activities.formulador;
-using CRM.Regras.regras.__Formulador;
 using com.pelnedex.crm.utils;
 using CRM.DAO;
 using System.Globalization;

@@ -12,24 +12,13 @@ using Android.Widget;
 using Android.Runtime;
 
 using Drarator.Commom;
-using com.pelnedex.crm.com.pelnedex.crm.activities.cotacaoFrete;
 using global::com.pelnedex.crm.activities.agenda;
-using com.pelnedex.crm.com.pelnedex.crm.activities.main;
 
-using com.pelnedex.crm.arquitetura.personalizacao;
-using com.pelnedex.crm.arquitetura.cm.visao;
-using com.pelnedex.crm.arquitetura.Droid.cm.sincronizacao;
-using com.pelnedex.crm.arquitetura.but.cm.geral;
-using com.pelnedex.crm.arquitetura.but.utils;
 
-using com.pelnedex.crm.arquitetura.cm.enumerador.droid;
-using com.pelnedex.crm.arquitetura.cm.enumerador;
-using com.pelnedex.crm.arquitetura.cm.visao.componentes;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.componentes;
 using CRM.Entidades.entidades;
-using com.pelnedex.crm.com.pelnedex.crm.activities.reembolsoDespesas;
 
 namespace com.pelnedex.crm.adapters.ReembolsoDespesas
 {

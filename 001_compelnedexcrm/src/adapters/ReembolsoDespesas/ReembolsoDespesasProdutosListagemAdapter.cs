@@ -16,18 +16,8 @@ using Drarator.Commom;
 using AChartEngine.Model;
 using AChartEngine.Renderer;
 using Android.App;
-using com.pelnedex.crm.com.pelnedex.crm.activities.reembolsoDespesas;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.arquitetura.personalizacao;
-using com.pelnedex.crm.arquitetura.cm.visao;
-using com.pelnedex.crm.arquitetura.Droid.cm.sincronizacao;
-using com.pelnedex.crm.arquitetura.but.cm.geral;
-using com.pelnedex.crm.arquitetura.but.utils;
 
-using com.pelnedex.crm.arquitetura.cm.enumerador.droid;
-using com.pelnedex.crm.arquitetura.cm.enumerador;
-using com.pelnedex.crm.arquitetura.cm.visao.componentes;
-using com.pelnedex.crm.consultas.activitys;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.componentes;
 using CRM.Entidades.entidades;

@@ -11,33 +11,12 @@ using System.Collections;
 using com.pelnedex.crm.domain.acompanhamentosafra;
 using com.pelnedex.crm.domain.safra;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.domain.operacao;
-using com.pelnedex.crm.dialog;
 
-using com.pelnedex.threads;
-using com.pelnedex.crm.arquitetura.cm.geral.filter;
 using com.pelnedex.crm.activities.acompanhamentosafra;
 using com.pelnedex.crm.arquitetura.repository.acompanhamentosafra;
-using com.pelnedex.crm.domain.operacao.condicao;
-using com.pelnedex.crm.arquitetura.repository.condicao;
-using com.pelnedex.crm.integracao.rest.acompanhamentosafra;
 using com.pelnedex.crm.arquitetura.repository;
-using com.pelnedex.crm.arquitetura.propriedadedinamica.android;
-using com.pelnedex.crm.arquitetura.cm.boundless;
 using com.pelnedex.crm.utils;
-using com.pelnedex.crm.drawable;
-using com.pelnedex.crm.domain.seguranca;
-using com.pelnedex.crm.arquitetura.sincronizador.utils;
-using com.pelnedex.crm.domain.condicao;
-using com.pelnedex.crm.arquitetura.repository.safra;
-using com.pelnedex.crm.arquitetura.repository.operacao;
-using com.pelnedex.crm.arquitetura.cm.business;
-using com.pelnedex.crm.integracao.rest.operacao;
-using com.pelnedex.crm.arquitetura.repository.mensagem;
-using com.pelnedex.crm.domain.mensagem;
-using CRMChat.ClientRocket;
 using com.pelnedex.crm.arquitetura.repository.parceiro;
-using com.pelnedex.crm.arquitetura.cm.geral.resources;
 
 namespace com.pelnedex.crm.adapters.acompanhamentosafra
 {

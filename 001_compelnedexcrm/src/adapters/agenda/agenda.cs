@@ -5,46 +5,22 @@ using Android.App;
 using Android.Widget;
 using Android.Views;
 using Android.Content;
-using com.pelnedex.threads;
 using com.pelnedex.crm.domain.agenda;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.dialog;
-using com.pelnedex.crm.arquitetura.cm.geral.filter;
 using com.pelnedex.crm.activities.agenda;
-using com.pelnedex.crm.domain.comercial;
 using com.pelnedex.crm.activities.parceiro;
-using com.pelnedex.crm.domain.operacao;
 using com.pelnedex.crm.domain.parceiro;
-using com.pelnedex.crm.domain.seguranca;
 using System.Linq;
 using com.pelnedex.crm;
 using Drarator.Commom;
-using com.pelnedex.crm.arquitetura.cm.geral.resources;
 using com.pelnedex.crm.activities;
-using com.pelnedex.crm.arquitetura.repository.agenda;
-using com.pelnedex.crm.activities.endereco;
-using com.pelnedex.crm.domain.propriedadedinamica;
-using com.pelnedex.crm.compart;
-using com.pelnedex.crm.integracao.rest.agenda;
-using com.pelnedex.crm.arquitetura.sincronizador.utils.enums;
 using com.pelnedex.crm.arquitetura.repository;
-using com.pelnedex.crm.arquitetura.propriedadedinamica.android;
 using Android.OS;
 using com.pelnedex.crm.utils.enuns;
-using com.pelnedex.crm.arquitetura.cm.boundless;
-using com.pelnedex.crm.arquitetura.cm.business;
-using com.pelnedex.crm.drawable;
-using com.pelnedex.crm.arquitetura.repository.evento;
-using com.pelnedex.crm.domain.evento;
 using com.pelnedex.crm.domain.servicoagenda;
-using com.pelnedex.crm.arquitetura.repository.servicoagenda;
-using com.pelnedex.crm.domain.parceiro.gestor;
 
 using CRM.Entidades.entidades;
-using CRMChat.ClientRocket;
 using Mensagem = CRMChat.ClientRocket.Mensagem;
-using com.pelnedex.crm.arquitetura.repository.conta;
-using com.pelnedex.crm.activities.financeiro.contarecebercliente;
 
 namespace com.pelnedex.crm.adapters.agenda
 {

@@ -9,25 +9,12 @@ using Android.Views;
 using System.Collections;
 using Newtonsoft.Json;
 using com.pelnedex.crm.domain.atendimento;
-using com.pelnedex.crm.arquitetura.cm.geral.filter;
 using com.pelnedex.crm.arquitetura.repository.atendimento;
-using com.pelnedex.crm.integracao.rest.atendimento;
 using com.pelnedex.crm.arquitetura.repository;
-using com.pelnedex.crm.arquitetura.propriedadedinamica.android;
-using com.pelnedex.crm.domain.geral;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.controls;
-using com.pelnedex.crm.dialog;
-using com.pelnedex.threads;
-using com.pelnedex.crm.domain.seguranca;
-using com.pelnedex.crm.arquitetura.cm.boundless;
 using com.pelnedex.crm.utils;
-using com.pelnedex.crm.drawable;
 using com.pelnedex.crm.utils.enuns;
 using com.pelnedex.crm.services;
-using com.pelnedex.crm.arquitetura.cm.business;
-using com.pelnedex.crm.domain.propriedadedinamica;
-using com.pelnedex.crm.arquitetura.sincronizador.utils;
 
 namespace com.pelnedex.crm.adapters.atendimento
 {

@@ -8,7 +8,6 @@ namespace com.pelnedex.crm.adapters.atendimentoviachat
     using Android.Content;
     using Android.Graphics;
     using Android.Widget;
-    using com.pelnedex.crm.activities.atendimentoviachat;
     using Android.Views;
 
     /// <summary>

@@ -9,7 +9,6 @@ namespace com.pelnedex.crm.adapters.atendimentoviachat
     using Android.Support.V7.Widget;
     using Android.Views;
     using Android.Widget;
-    using com.pelnedex.crm.activities.atendimentoviachat;
     using CRM.Entidades.entidades;
 
 

@@ -11,7 +11,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using com.pelnedex.crm.utils.componentes;
-using CRM.DAO.collections;
 using CRM.Regras.regras;
 
 namespace com.pelnedex.crm.adapters.avaliacaodemaquinausada

@@ -15,7 +15,6 @@ using com.pelnedex.crm.utils;
 
 using CRM.Regras.regras;
 using System.Drawing.Drawing2D;
-using CRMSync.Client.controllers;
 using Android.Support.V7.Widget;
 using com.pelnedex.crm.activities.campodemonstrativo;
 

@@ -5,7 +5,6 @@ using Android.Widget;
 using CRM.Entidades.entidades;
 using com.pelnedex.crm.activities.campodemonstrativo;
 using com.pelnedex.crm.utils.componentes;
-using CRM.DAO.collections;
 using System;
 using System.Collections.Generic;
 using System.Linq;

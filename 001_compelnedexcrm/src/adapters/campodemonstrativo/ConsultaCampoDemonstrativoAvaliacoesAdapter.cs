@@ -11,7 +11,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using com.pelnedex.crm.utils.componentes;
-using CRM.DAO.collections;
 
 namespace com.pelnedex.crm.adapters.campodemonstrativo
 {

@@ -16,17 +16,13 @@ using com.pelnedex.crm.activities.fluxodeatividadeacompanhamento;
 using CRM.Entidades.container;
 using CRM.Entidades.entidades;
 using com.pelnedex.crm.utils;
-using com.pelnedex.crm.utils.dao;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.arquitetura.cm.controles;
 using com.pelnedex.crm.utils.componentes;
-using com.pelnedex.crm.utils.versionamento;
 using Android.Content.Res;
 using Android.Locations;
 using CRM.Entidades.enums;
 using CRM.Regras.regras;
 using CRM.Regras.exception;
-using CRM.Entidades.exception;
 
 namespace com.pelnedex.crm.adapters.fluxodeatividadeacompanhamento
 {

@@ -6,7 +6,6 @@ using Android.Widget;
 using CRM.Entidades.container;
 using com.pelnedex.crm.activities;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.janelas.visualizacao;
 using CRM.Regras.regras;
 using System;
 using System.Collections;

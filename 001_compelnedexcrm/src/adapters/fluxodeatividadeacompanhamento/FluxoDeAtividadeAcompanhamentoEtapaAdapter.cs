@@ -6,7 +6,6 @@ using Android.Widget;
 using CRM.Entidades.container;
 using com.pelnedex.crm.activities;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.janelas.visualizacao;
 using CRM.Regras.regras;
 using System;
 using System.Collections;
@@ -16,9 +15,7 @@ using CRM.Entidades.entidades;
 using Android.Support.V4.Content;
 using com.pelnedex.crm.activities.fluxodeatividadeacompanhamento;
 using CRM.DAO.interfaces;
-using CRM.Regras.controller;
 using Drarator.Commom;
-using CRM.Entidades.interfaces;
 
 namespace com.pelnedex.crm.adapters.fluxodeatividadeacompanhamento
 {

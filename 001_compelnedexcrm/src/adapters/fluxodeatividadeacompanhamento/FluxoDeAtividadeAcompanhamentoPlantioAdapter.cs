@@ -25,13 +25,10 @@ using CRM.Regras.exception;
 using Drarator.Commom;
 using Refractored.Controls;
 using CRM.Entidades.container;
-using com.pelnedex.crm.fragment.fluxodeatividadeacompanhamento;
 using CRM.Entidades.enums;
 using com.pelnedex.crm.activities.preplantio;
 using Android.Support.V4.Content;
-using com.pelnedex.crm.fragment.fluxodeatividadeacompanhamento.plantio;
 using com.pelnedex.crm.activities.servicoatendimento;
-using com.pelnedex.crm.fragment.servicoatendimento;
 using com.pelnedex.crm.activities.vistoria;
 
 namespace com.pelnedex.crm.adapters.fluxodeatividadeacompanhamento

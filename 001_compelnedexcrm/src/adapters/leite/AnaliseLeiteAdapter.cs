@@ -7,11 +7,8 @@ using Android.Views;
 using Android.Widget;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using CRM_Mobile.Data.com.pelnedex.arquitetura.cm.geral;
-using com.pelnedex.crm.arquitetura.cm.objetostransferencia.filtro;
-using com.pelnedex.crm.domain.cooperado;
 using com.pelnedex.crm.domain.leite;
 using com.pelnedex.crm.utils;
-using CRM_Mobile.Data.com.pelnedex.arquitetura.cm.objetostransferencia.filtro;
 using Drarator.Commom;
 using com.pelnedex.crm.services;
 

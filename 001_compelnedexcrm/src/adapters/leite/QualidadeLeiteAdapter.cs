@@ -2,8 +2,6 @@ using Android.App;
 using Android.Views;
 using Android.Widget;
 using System.Collections.Generic;
-using com.pelnedex.crm.domain.cooperado;
-using com.pelnedex.crm.arquitetura.cm.repository.qualidadeleite;
 using com.pelnedex.crm.domain.leite;
 
 namespace com.pelnedex.crm.adapters.leite

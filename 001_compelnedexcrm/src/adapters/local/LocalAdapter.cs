@@ -4,9 +4,7 @@ using Android.Graphics;
 using Android.Views;
 using Android.Widget;
 using com.pelnedex.crm.domain.local;
-using CRM_Mobile.Data.com.pelnedex.arquitetura.cm.objetostransferencia;
 using com.pelnedex.crm.services;
-using CRM_Mobile.Data.com.pelnedex.arquitetura.cm.objetostransferencia.filtro;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using CRM_Mobile.Data.com.pelnedex.arquitetura.cm.geral;
 

@@ -5,8 +5,6 @@ using Android.Content;
 using Android.Views;
 using Android.Widget;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.arquitetura.regras.configuracoes;
-using com.pelnedex.crm.domain.configuracoesConnect;
 using com.pelnedex.crm.utils.componentes;
 using CRM.Entidades.entidades;
 using CRM.Regras.exception;

@@ -4,7 +4,6 @@ using Android.Views;
 using com.pelnedex.crm.domain.produto;
 using System.Collections.Generic;
 using Java.Lang;
-using com.pelnedex.crm.aplicacao.oportunidade;
 
 namespace com.pelnedex.crm.adapters.oportunidade
 {

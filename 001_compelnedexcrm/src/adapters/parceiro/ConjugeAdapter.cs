@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Android.App;
 using Android.Views;
-using com.pelnedex.crm.android.principal;
 using com.pelnedex.crm.domain.conjuge;
 using Android.Widget;
 using static Android.Widget.GridLayout;

@@ -5,10 +5,8 @@ using Android.App;
 using Android.Views;
 using Android.Widget;
 using com.pelnedex.crm.domain.parceiro;
-using CRM_Mobile.Data.com.pelnedex.cm.mobile.dao;
 using Android.Content;
 using Android.Graphics;
-using com.pelnedex.clovercrm;
 using Android.Support.V4.Content;
 using static System.DCExtension;
 

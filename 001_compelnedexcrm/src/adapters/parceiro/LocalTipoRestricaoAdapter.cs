@@ -5,7 +5,6 @@ using Android.App;
 using Android.Widget;
 using Android.Views;
 using CRM_Mobile.Domain.com.pelnedex.cm.domain.local;
-using com.pelnedex.clovercrm;
 
 namespace com.pelnedex.crm.adapters.parceiro
 {

@@ -4,8 +4,6 @@ using Android.Widget;
 using System.Collections.Generic;
 using com.pelnedex.crm.domain.maquina;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.domain.maquinaconcorrencia;
-using com.pelnedex.crm.arquitetura.extensoes;
 using CRM.Entidades;
 using CRM.DAO.dao;
 

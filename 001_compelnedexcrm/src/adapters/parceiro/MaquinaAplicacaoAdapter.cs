@@ -5,7 +5,6 @@ using Android.App;
 using Android.Widget;
 using Android.Views;
 using com.pelnedex.crm.domain.maquinaaplicacaoequipamento;
-using com.pelnedex.clovercrm;
 
 namespace com.pelnedex.crm.adapters.parceiro
 {

@@ -4,8 +4,6 @@ using System.Text;
 using Android.App;
 using Android.Widget;
 using Android.Views;
-using CRM.Entidades.entidades.maquina;
-using com.pelnedex.clovercrm;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using CRM.Entidades.entidades;
 

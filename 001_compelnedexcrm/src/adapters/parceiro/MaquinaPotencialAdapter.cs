@@ -4,8 +4,6 @@ using Android.Widget;
 using System.Collections.Generic;
 using com.pelnedex.crm.domain.maquinapotencial;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.domain.maquinaconcorrencia;
-using com.pelnedex.crm.arquitetura.extensoes;
 
 namespace com.pelnedex.crm.adapters.parceiro
 {

@@ -3,7 +3,6 @@ using Android.App;
 using Android.Widget;
 using Android.Views;
 using com.pelnedex.crm.domain.parceiro;
-using com.pelnedex.clovercrm;
 
 
 namespace com.pelnedex.crm.adapters.parceiro

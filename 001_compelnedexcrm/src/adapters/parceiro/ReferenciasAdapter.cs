@@ -2,7 +2,6 @@ using Android.App;
 using Android.Widget;
 using Android.Views;
 using com.pelnedex.crm.domain.referencia;
-using com.pelnedex.clovercrm;
 using System.Collections.Generic;
 
 namespace com.pelnedex.crm.adapters.parceiro

@@ -4,7 +4,6 @@ using Android.Views;
 using Android.Widget;
 using com.pelnedex.crm.domain.pedido;
 using System;
-using PelneDex.Genericos;
 using Android.App;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using static com.pelnedex.crm.arquitetura.cm.geral.DCConfiguracoesMonetarias;

@@ -17,15 +17,10 @@ using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.domain.condicaopagamento;
 using com.pelnedex.crm.arquitetura.repository.condicaopagamento;
 using com.pelnedex.crm.domain.tabelapreco;
-using PelneDex.Genericos;
 using com.pelnedex.crm.arquitetura.repository.produto;
 using com.pelnedex.crm.domain.produto;
-using com.pelnedex.crm.arquitetura.log;
 using com.pelnedex.crm.utils;
 using Android.Graphics;
-using Integracao.Entity;
-using com.pelnedex.crm.arquitetura.regras.filial;
-using com.pelnedex.crm.fragments.financeiro;
 
 namespace com.pelnedex.crm.adapters.pedido
 {

@@ -7,8 +7,6 @@ using Android.Views;
 using Android.Views.InputMethods;
 using Android.Widget;
 using com.pelnedex.crm.activities.pedidomultiselecao;
-using com.pelnedex.crm.arquitetura.cm.activities;
-using com.pelnedex.crm.arquitetura.cm.config;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.arquitetura.regras.pedido;
 using com.pelnedex.crm.arquitetura.repository.condicaopagamento;

@@ -16,7 +16,6 @@ using com.pelnedex.crm.arquitetura.cm.geral;
 using CRM.Entidades.entidades;
 using CRM.DAO.dao;
 using CRM.DAO.interfaces;
-using com.pelnedex.crm.arquitetura.extensoes;
 
 namespace com.pelnedex.crm.adapters.pedido
 {

@@ -6,7 +6,6 @@ using com.pelnedex.crm.domain.pedido;
 using com.pelnedex.crm.arquitetura.repository.pedido;
 using System.Linq;
 using System;
-using PelneDex.Genericos;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.domain.produto;
 using Android.Text;
@@ -20,10 +19,8 @@ using static CRM.Entidades.CondicaoPagamento;
 using com.pelnedex.crm.arquitetura.regras.pedido;
 using System.Globalization;
 using Android.Graphics;
-using com.pelnedex.crm.arquitetura.regras.itempedido;
 using static com.pelnedex.crm.arquitetura.cm.geral.DCConfiguracoesMonetarias;
 using Android.Util;
-using com.pelnedex.crm.arquitetura.log;
 using com.pelnedex.crm.arquitetura.cm.geral;
 
 namespace com.pelnedex.crm.adapters.pedido

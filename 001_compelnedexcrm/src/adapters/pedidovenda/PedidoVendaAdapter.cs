@@ -9,7 +9,6 @@ using System;
 using System.Globalization;
 using System.Collections;
 using System.Linq;
-using com.pelnedex.crm.domain.cliente;
 using com.pelnedex.crm.utils;
 
 namespace com.pelnedex.crm.adapters.pedidovenda

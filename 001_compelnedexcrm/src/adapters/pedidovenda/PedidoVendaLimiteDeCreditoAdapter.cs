@@ -8,7 +8,6 @@ using Android.Widget;
 using com.pelnedex.crm.domain.controlelimitecredito;
 using CRM.Entidades;
 using com.pelnedex.crm.arquitetura.regras.pedidovenda;
-using com.pelnedex.crm.arquitetura.util;
 
 namespace com.pelnedex.crm.adapters.pedidovenda
 {

@@ -6,7 +6,6 @@ using Android.Text;
 using Android.Views;
 using Android.Widget;
 using com.pelnedex.crm.activities.pedidovenda;
-using com.pelnedex.crm.android.principal;
 using com.pelnedex.crm.arquitetura.regras.pedidovenda;
 using com.pelnedex.crm.domain.pedidovenda;
 using System.Linq;

@@ -4,7 +4,6 @@ using Android.App;
 using Android.Content;
 using Android.Views;
 using Android.Widget;
-using com.pelnedex.crm.android.principal;
 using com.pelnedex.crm.domain.pedidovenda;
 using static com.pelnedex.crm.arquitetura.regras.pedidovenda.RegraPedidoVendaNegociacao;
 using System.Globalization;

@@ -7,7 +7,6 @@ using Android.Views;
 using Android.Widget;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using CRM_Mobile.Data.com.pelnedex.arquitetura.cm.objetostransferencia;
 using com.pelnedex.crm.domain.planodeinsumo;
 using CRM_Mobile.Data.com.pelnedex.arquitetura.cm.geral;
 

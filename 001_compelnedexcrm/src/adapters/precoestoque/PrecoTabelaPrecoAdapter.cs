@@ -17,7 +17,6 @@ using com.pelnedex.crm.domain.tabelapreco;
 
 using CRM.DAO;
 using CRM.Entidades.container;
-using CRM.Regras.enums;
 using CRM.Regras.regras;
 
 namespace com.pelnedex.crm.adapters.precoestoque

@@ -1,10 +1,8 @@
 using CRM.Entidades.container;
-using CRM.Regras.helpers;
 using Java.Lang;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Trdz.Apl.Servicos.Context;
 using static com.pelnedex.crm.AppConstants;
 
 namespace com.pelnedex.crm.adapters.pvpedido

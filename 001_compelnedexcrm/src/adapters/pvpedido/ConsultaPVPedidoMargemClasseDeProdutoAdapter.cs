@@ -6,7 +6,6 @@ using Android.Content;
 using Android.Views;
 using Android.Widget;
 using CRM.Entidades.container;
-using CRM.Entidades.modelo;
 using CRM.Regras.regras;
 using Java.Lang;
 using Drarator.Commom;

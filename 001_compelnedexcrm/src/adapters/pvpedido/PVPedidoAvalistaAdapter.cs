@@ -9,7 +9,6 @@ using Android.Views;
 using Android.Widget;
 using CRM.Entidades.container;
 using com.pelnedex.crm.activities.pvpedido;
-using DC;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.utils.componentes;
 using CRM.Entidades.entidades;

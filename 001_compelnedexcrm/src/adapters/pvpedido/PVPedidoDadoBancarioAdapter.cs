@@ -12,7 +12,6 @@ using CRM;
 using CRM.DAO.interfaces;
 using CRM.Entidades.entidades;
 using CRM.Regras.regras;
-using CRM_Mobile.Data.DataProvider;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -6,7 +6,6 @@ using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 using CRM.Entidades.entidades;
-using CRM_Mobile.Data.DataProvider;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -6,7 +6,6 @@ using Android.Views;
 using Android.Widget;
 using CRM.Entidades.container;
 using Trdz = CRM.Entidades;
-using Trdz.DCExtension;
 using Drarator.Commom;
 using com.pelnedex.crm.activities.pvpedido;
 

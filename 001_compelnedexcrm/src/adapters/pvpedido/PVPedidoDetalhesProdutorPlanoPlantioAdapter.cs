@@ -9,8 +9,6 @@ using CRM.DAO.interfaces;
 using CRM.Entidades;
 using CRM.Entidades.entidades;
 using CRM.Regras.regras;
-using CRM.WEB.Models.crm.propriedade;
-using CRM_Mobile.Data.DataProvider;
 using System;
 using System.Collections.Generic;
 using System.Linq;

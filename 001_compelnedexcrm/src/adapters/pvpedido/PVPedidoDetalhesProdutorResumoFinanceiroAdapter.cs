@@ -5,7 +5,6 @@ using Android.App;
 using Android.Content;
 using Android.Views;
 using Android.Widget;
-using com.pelnedex.crm.view.crm.pvpedido.fragments.detalhesProdutor.resumoFinanceiro;
 using CRM.Entidades.container;
 using CRM.Entidades.entidades;
 

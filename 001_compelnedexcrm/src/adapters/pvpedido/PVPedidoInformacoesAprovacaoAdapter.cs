@@ -10,13 +10,11 @@ using Android.Graphics.Drawables;
 using Android.Runtime;
 
 using CRM.Entidades.container;
-using com.pelnedex.crm.activities.consulta;
 using com.pelnedex.crm.activities.pvpedido;
 using com.pelnedex.crm.utils;
 
 namespace com.pelnedex.crm.adapters.pvpedido {
 	using CRM;
-	using com.pelnedex.crm.adapters.mvvm;
 
 	/// <summary>
 	/// Outer adapter of the approval screen: each group is one approval round (date and order

@@ -14,7 +14,6 @@ using com.pelnedex.crm.activities.pvpedido;
 using com.pelnedex.crm.utils;
 namespace com.pelnedex.crm.adapters.pvpedido {
 	using CRM;
-	using com.pelnedex.crm.adapters.mvvm;
 
 	/// <summary>
 	/// Middle level: each group is one approval stage (description and status), and its single

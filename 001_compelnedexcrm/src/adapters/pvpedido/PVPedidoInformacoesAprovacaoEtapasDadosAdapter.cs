@@ -11,9 +11,7 @@ using Android.Runtime;
 
 using CRM;
 using CRM.Entidades.container;
-using com.pelnedex.crm.activities.consulta;
 using com.pelnedex.crm.activities.pvpedido;
-using com.pelnedex.crm.activities.util;
 using com.pelnedex.crm.utils;
 
 namespace com.pelnedex.crm.adapters.pvpedido {

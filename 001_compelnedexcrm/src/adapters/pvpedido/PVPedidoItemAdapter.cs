@@ -10,7 +10,6 @@ using CRM.Entidades.entidades;
 using CRM.Entidades.enums;
 using CRM.Regras.regras;
 using com.pelnedex.crm.activities.pvpedido;
-using com.pelnedex.crm.activities.utils;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.componentes;

@@ -9,8 +9,6 @@ using CRM.Regras.regras;
 using com.pelnedex.crm.activities;
 using com.pelnedex.crm.activities.pvpedido;
 using com.pelnedex.crm.arquitetura.repository;
-using com.pelnedex.crm.domain.operacao;
-using com.pelnedex.threads.page;
 
 namespace com.pelnedex.crm.adapters.pvpedido
 {

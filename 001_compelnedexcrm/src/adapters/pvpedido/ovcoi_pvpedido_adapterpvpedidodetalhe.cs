@@ -15,10 +15,6 @@ using Java.Lang;
 
 using com.pelnedex.crm.activities.pvpedido;
 using com.pelnedex.crm.arquitetura.repository;
-using com.pelnedex.crm.arquitetura.repository.condicao;
-using com.pelnedex.crm.domain.operacao;
-using com.pelnedex.crm.domain.operacao.condicao;
-using com.pelnedex.crm.domain.operacao.pvEstoque;
 using com.pelnedex.crm.domain.pedido;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.enuns;
@@ -26,35 +22,16 @@ using com.pelnedex.crm.utils.enuns;
 using CRM.Entidades.container;
 
 using Drarator.Commom;
-using CRM.DAO.exception;
 using Android.Graphics;
 using Android.Graphics.Drawables;
 using com.pelnedex.crm.com.pelnedex.crm.activities.pvpedido;
-using com.pelnedex.crm.controls;
-using com.pelnedex.crm.domain.mensagem;
-using com.pelnedex.crm.arquitetura.repository.mensagem;
-using com.pelnedex.crm.domain.analise;
 using com.pelnedex.crm.arquitetura.repository.pedido;
-using CRM.Regras.regras.pvpedido;
-using CRM.Regras.regras.configuracao.pv.regeracondpgto;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using CRM.DAO;
 using CRM.DAO.interfaces;
-using CRM.Regras.regras.selecionapedido;
-using com.pelnedex.crm.domain.calcelafilhospedido;
-using com.pelnedex.crm.drawable;
-using com.pelnedex.crm.domain.propriedadedinamica;
-using CRM.Regras.regras.pvpedido.acompanhamentoentrega;
-using CRM.Entidades.entidades.regras;
-using CRM.Regras.regras.pvitem.acompanhamentoentrega;
-using CRM.Regras.regras.tabelafrete;
 using System.Collections;
 using System.Xml.XPath;
 using com.pelnedex.crm.domain.parceiro;
-using com.pelnedex.crm.domain.financeiro;
-using com.pelnedex.crm.arquitetura.repository.financeiro;
-using CRMChat.ClientRocket;
-using CRM.Entidades.entidades.enums;
 
 namespace com.pelnedex.crm.adapters.pvpedido
 {

@@ -7,7 +7,6 @@ using Android.Widget;
 using Java.Lang;
 using com.pelnedex.crm.arquitetura.cm;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.arquitetura.cm.configuracoes.moduloaplicacao;
 using com.pelnedex.crm.arquitetura.repository.produto;
 using com.pelnedex.crm.domain.produto;
 using com.pelnedex.crm.utils.componentes;

@@ -9,7 +9,6 @@ using Android.Text;
 using Android.Views;
 using Android.Widget;
 using com.pelnedex.crm.domain.rebanholeiteiro;
-using com.pelnedex.crm.helpers;
 using Newtonsoft.Json;
 using Android.Graphics.Drawables;
 using Android.Graphics;

@@ -4,7 +4,6 @@ using Android.Views;
 using Android.Widget;
 using System;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.arquitetura.controller;
 using System.Collections.Generic;
 using CRM_Mobile.Domain.com.pelnedex.cm.domain.rebanhopotencial;
 using com.pelnedex.crm.arquitetura.repository.rebanholeiteiro;

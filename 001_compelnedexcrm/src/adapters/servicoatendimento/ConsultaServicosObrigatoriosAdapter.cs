@@ -4,7 +4,6 @@ using Android.Views;
 using Android.Widget;
 using com.pelnedex.crm.activities.agenda;
 using com.pelnedex.crm.activities.atendimento;
-using com.pelnedex.crm.arquitetura.cm.atributo;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.domain.servicoatendimento;
 using com.pelnedex.crm.utils;

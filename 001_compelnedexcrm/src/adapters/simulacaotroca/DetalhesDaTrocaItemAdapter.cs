@@ -7,7 +7,6 @@ using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.arquitetura.repository.campanhatroca;
 using com.pelnedex.crm.arquitetura.repository.configuracao;
 using com.pelnedex.crm.arquitetura.repository.simulacaotroca;
-using com.pelnedex.crm.arquitetura.repository.vendas;
 using com.pelnedex.crm.domain.campanhatroca;
 using com.pelnedex.crm.domain.configuracao;
 using com.pelnedex.crm.domain.simulacaotroca;

@@ -4,7 +4,6 @@ using Android.Views;
 using Android.Widget;
 using CRM_Mobile.Domain.com.pelnedex.cm.domain.simulacaotroca;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.arquitetura.cm.geral.controller;
 using com.pelnedex.crm.arquitetura.repository.campanhatroca;
 using com.pelnedex.crm.arquitetura.repository.simulacaotroca;
 namespace com.pelnedex.crm.adapters.simulacaotroca

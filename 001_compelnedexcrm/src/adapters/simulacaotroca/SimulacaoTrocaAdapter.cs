@@ -2,7 +2,6 @@ using Android.App;
 using Android.Views;
 using Android.Widget;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.arquitetura.cm.geral.controller;
 using com.pelnedex.crm.arquitetura.repository.campanhatroca;
 using com.pelnedex.crm.domain.simulacaotroca;
 using System;

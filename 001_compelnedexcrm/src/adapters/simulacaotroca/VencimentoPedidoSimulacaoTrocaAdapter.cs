@@ -11,7 +11,6 @@ using Android.Widget;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.domain.campanhatroca;
 using com.pelnedex.crm.domain.pedido;
-using com.pelnedex.crm.fragments.pedido;
 using com.pelnedex.crm.utils;
 using CRM_Mobile.Domain.com.pelnedex.cm.domain.atendimento;
 using CRM_Mobile.Domain.com.pelnedex.cm.domain.simulacaotroca;

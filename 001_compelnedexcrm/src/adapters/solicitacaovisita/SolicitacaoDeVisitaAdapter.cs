@@ -6,7 +6,6 @@ using Android.Views;
 using Android.Widget;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using CRM.Entidades.entidades;
-using CRM_Mobile.Domain.com.pelnedex.cm.domain.tipogeral;
 using System.Linq;
 
 namespace com.pelnedex.crm.adapters.solicitacaovisita

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Android.Widget;
-using Com.PelneDex;
 using static Android.Views.View;
 using Android.Views;
 using Android.Content;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System;
 using Android.Widget;
-using Com.PelneDex;
 using static Android.Views.View;
 using Android.Views;
 using Android.Content;

@@ -8,7 +8,6 @@ using Android.Graphics;
 using Android.Views;
 using Android.Widget;
 using CRM.Entidades.entidades;
-using CRM_Mobile.Domain.com.pelnedex.cm.domain.agenda;
 using Newtonsoft.Json;
 using com.pelnedex.crm.activities;
 using com.pelnedex.crm.utils;

@@ -8,7 +8,6 @@ using CRM.Entidades.entidades;
 using com.pelnedex.crm.activities.pvpedido;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using DCUtils = global::com.pelnedex.crm.arquitetura.cm.geral.DCUtils;
-using com.pelnedex.crm.util;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.componentes;
 

@@ -10,7 +10,6 @@ using CRM.Entidades.entidades;
 using CRM.Regras.regras;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.activities.pvpedido;
-using com.pelnedex.crm.adapters.units;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using FFImageLoading;
 

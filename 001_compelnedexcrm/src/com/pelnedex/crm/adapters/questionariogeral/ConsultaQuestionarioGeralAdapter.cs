@@ -11,7 +11,6 @@ using CRM.Entidades.container;
 using CRM.Entidades.entidades;
 using CRM.Entidades.enums;
 
-using com.pelnedex.crm.activities.questionariogeral;
 using CRM.Entidades;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.utils;

@@ -8,7 +8,6 @@ using Android.Widget;
 using CRM.Entidades.container;
 using CRM.Entidades.entidades;
 
-using com.pelnedex.crm.activities.questionariogeral;
 using CRM.Entidades;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.utils;

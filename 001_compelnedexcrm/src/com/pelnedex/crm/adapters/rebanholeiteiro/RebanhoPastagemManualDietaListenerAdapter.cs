@@ -10,7 +10,6 @@ using com.pelnedex.crm.utils.componentes;
 using CRM.DAO;
 using CRM.Entidades.entidades;
 using CRM.Regras.regras;
-using AndroidProject.Backup;
 
 namespace com.pelnedex.crm.com.pelnedex.crm.adapters.rebanholeiteiro
 {

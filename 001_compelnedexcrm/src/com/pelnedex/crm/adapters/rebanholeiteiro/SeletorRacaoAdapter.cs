@@ -5,7 +5,6 @@ using Android.Graphics;
 using Android.Views;
 using Android.Widget;
 using com.pelnedex.crm.domain.produto;
-using AndroidProject.Backup;
 
 namespace com.pelnedex.crm.com.pelnedex.crm.adapters.rebanholeiteiro
 {

@@ -9,7 +9,6 @@ using com.pelnedex.crm.com.pelnedex.crm.activities.rebanholeiteiro;
 using com.pelnedex.crm.utils.componentes;
 using CRM.Entidades.entidades;
 using CRM.Regras.regras;
-using AndroidProject.Backup;
 
 namespace com.pelnedex.crm.com.pelnedex.crm.adapters.rebanholeiteiro
 {

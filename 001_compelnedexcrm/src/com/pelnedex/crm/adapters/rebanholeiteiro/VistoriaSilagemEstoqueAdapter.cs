@@ -9,7 +9,6 @@ using CRM.Entidades.entidades;
 using CRM.Regras.regras;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using DCUtils = global::com.pelnedex.crm.arquitetura.cm.geral.DCUtils;
-using com.pelnedex.crm.util;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.componentes;
 

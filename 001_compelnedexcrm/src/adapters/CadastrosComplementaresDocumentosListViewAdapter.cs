@@ -50,7 +50,7 @@ namespace com.pelnedex.crm.adapters
 
 		bool GetPermissaoParceiroImagemRebanhoPotencial()
 		{
-			if (DroidUtils.VerificaMenuPermissaoView(com.pelnedex.crm.utils.enuns.DCPermissao.PecuariaRebanhoPotencial))
+			if (DroidUtils.VerificaMenuPermissaoView(global::com.pelnedex.crm.utils.enuns.DCPermissao.PecuariaRebanhoPotencial))
 			{
 				return true;
 			}

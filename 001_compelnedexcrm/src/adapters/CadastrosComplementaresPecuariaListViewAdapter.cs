@@ -47,7 +47,7 @@ namespace com.pelnedex.crm.adapters
 
 		bool GetPermissaoPecuariaRebanhoPotencial()
 		{
-			if (com.pelnedex.crm.utils.DroidUtils.VerificaMenuPermissaoView(com.pelnedex.crm.utils.enuns.DCPermissao.PecuariaRebanhoPotencial))
+			if (global::com.pelnedex.crm.utils.DroidUtils.VerificaMenuPermissaoView(global::com.pelnedex.crm.utils.enuns.DCPermissao.PecuariaRebanhoPotencial))
 			{
 				return true;
 			}

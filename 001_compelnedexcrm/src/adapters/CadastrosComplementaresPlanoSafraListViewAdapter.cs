@@ -53,7 +53,7 @@ namespace com.pelnedex.crm.adapters
 
 		bool GetPermissaoPlanoDeInsumoRebanhoPotencial()
 		{
-			if (DroidUtils.VerificaMenuPermissaoView(com.pelnedex.crm.utils.enuns.DCPermissao.PlanoDeInsumoRebanhoPotencial))
+			if (DroidUtils.VerificaMenuPermissaoView(global::com.pelnedex.crm.utils.enuns.DCPermissao.PlanoDeInsumoRebanhoPotencial))
 			{
 				return true;
 			}

@@ -48,7 +48,7 @@ namespace com.pelnedex.crm.adapters
 
 		bool GetPermissaoPropriedadeRebanhoPotencial()
 		{
-			if (DroidUtils.VerificaMenuPermissaoView(com.pelnedex.crm.utils.enuns.DCPermissao.PropriedadeRebanhoPotencial))
+			if (DroidUtils.VerificaMenuPermissaoView(global::com.pelnedex.crm.utils.enuns.DCPermissao.PropriedadeRebanhoPotencial))
 			{
 				return true;
 			}

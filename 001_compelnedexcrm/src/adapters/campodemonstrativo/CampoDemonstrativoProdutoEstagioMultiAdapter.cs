@@ -60,12 +60,12 @@ namespace com.pelnedex.crm.adapters.campodemonstrativo
             View view = convertView;
             if (view == null)
             {
-                view = context.LayoutInflater.Inflate(com.pelnedex.crm.Resource.Layout.campodemonstrativo_estagio_produto_multi_adapter, null);
+                view = context.LayoutInflater.Inflate(global::com.pelnedex.crm.Resource.Layout.campodemonstrativo_estagio_produto_multi_adapter, null);
             }
 
-            TextView txtDescricao = view.FindViewById<TextView>(com.pelnedex.crm.Resource.Id.ovTXT_Descricao);
+            TextView txtDescricao = view.FindViewById<TextView>(global::com.pelnedex.crm.Resource.Id.ovTXT_Descricao);
 
-            CheckBox txtCheckBoxChecked = view.FindViewById<CheckBox>(com.pelnedex.crm.Resource.Id.ovCK_Descricao);
+            CheckBox txtCheckBoxChecked = view.FindViewById<CheckBox>(global::com.pelnedex.crm.Resource.Id.ovCK_Descricao);
 
             txtDescricao.Text = item.Descricao;
             // The checkbox shows the stored flag. This method does not write a tap back to the

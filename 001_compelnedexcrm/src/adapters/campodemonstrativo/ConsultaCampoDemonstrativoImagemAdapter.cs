@@ -55,9 +55,9 @@ namespace com.pelnedex.crm.adapters.campodemonstrativo
         public override View GetView(int position, View convertView, ViewGroup parent)
         {
             var item = this[position];
-            convertView = convertView ?? context.LayoutInflater.Inflate(com.pelnedex.crm.Resource.Layout.campodemonstrativo_imagem_item, null);
+            convertView = convertView ?? context.LayoutInflater.Inflate(global::com.pelnedex.crm.Resource.Layout.campodemonstrativo_imagem_item, null);
 
-            ImageView ovIM_Imagem = convertView.FindViewById<ImageView>(com.pelnedex.crm.Resource.Id.ovIM_Imagem);
+            ImageView ovIM_Imagem = convertView.FindViewById<ImageView>(global::com.pelnedex.crm.Resource.Id.ovIM_Imagem);
 
             var ImagemByte = item.Imagem;
 

@@ -40,7 +40,7 @@ namespace com.pelnedex.crm.adapters.cotacao
             view.FindViewById<TextView>(Resource.Id.txt_a_prazo_item).Text = $"TOTAL: {item.ValorTotal}";
 
             view.FindViewById<TextView>(Resource.Id.txt_qtde_item).Text = $"Quantidade: {item.Quantidade}";
-            view.FindViewById<TextView>(Resource.Id.txt_valor_unitario_item).Text = "Valor Unitário: " + String.Format(com.pelnedex.crm.activities.cotacao.CotacaoItemConsultaActivity.configMonetaria, "{0:C}", (item.ValorTotal / item.Quantidade));
+            view.FindViewById<TextView>(Resource.Id.txt_valor_unitario_item).Text = "Valor Unitário: " + String.Format(global::com.pelnedex.crm.activities.cotacao.CotacaoItemConsultaActivity.configMonetaria, "{0:C}", (item.ValorTotal / item.Quantidade));
 
 
             return view;

@@ -53,7 +53,7 @@ namespace com.pelnedex.crm.adapters.pedido
 
         public override Java.Lang.Object GetChild(int groupPosition, int childPosition)
         {
-            return new com.pelnedex.crm.utils.JavaObject<PedidoFrete>(fretes.Where(pf => pf.IDAgrupamento == (groupPosition + 1)).ElementAt(childPosition));
+            return new global::com.pelnedex.crm.utils.JavaObject<PedidoFrete>(fretes.Where(pf => pf.IDAgrupamento == (groupPosition + 1)).ElementAt(childPosition));
         }
 
         public override long GetChildId(int groupPosition, int childPosition)
@@ -87,7 +87,7 @@ namespace com.pelnedex.crm.adapters.pedido
 
         public override Java.Lang.Object GetGroup(int groupPosition)
         {
-            return new com.pelnedex.crm.utils.JavaObject<PedidoFreteAgrupado>(grupos.ElementAt(groupPosition));
+            return new global::com.pelnedex.crm.utils.JavaObject<PedidoFreteAgrupado>(grupos.ElementAt(groupPosition));
         }
 
         public override long GetGroupId(int groupPosition)

@@ -27,7 +27,7 @@ namespace com.pelnedex.crm.adapters.pedidovenda
 		public override void AddAll(System.Collections.ICollection collection)
 		{
 			base.AddAll(collection);
-			items.AddRange(collection.Cast<com.pelnedex.crm.domain.pedidovenda.PedidoVenda>());
+			items.AddRange(collection.Cast<global::com.pelnedex.crm.domain.pedidovenda.PedidoVenda>());
 		}
 
 		public override int Count

@@ -71,24 +71,24 @@ namespace com.pelnedex.crm.adapters.pvpedido
 
             if (objectchild is List<ContainerPVPedidoDetalheProdutorCreditos>)
             {
-                return new com.pelnedex.crm.utils.JavaObject<List<ContainerPVPedidoDetalheProdutorCreditos>>(objectchild);
+                return new global::com.pelnedex.crm.utils.JavaObject<List<ContainerPVPedidoDetalheProdutorCreditos>>(objectchild);
             }
             else if (objectchild is List<ContainerPVPedidoDetalheProdutorTitulos>)
             {
-                return new com.pelnedex.crm.utils.JavaObject<List<ContainerPVPedidoDetalheProdutorTitulos>>(objectchild);
+                return new global::com.pelnedex.crm.utils.JavaObject<List<ContainerPVPedidoDetalheProdutorTitulos>>(objectchild);
             }
             else if (objectchild is List<ContainerPVPedidoDetalheProdutorCompras>)
             {
-                return new com.pelnedex.crm.utils.JavaObject<List<ContainerPVPedidoDetalheProdutorCompras>>(objectchild);
+                return new global::com.pelnedex.crm.utils.JavaObject<List<ContainerPVPedidoDetalheProdutorCompras>>(objectchild);
             }
             else if (objectchild is List<ContainerPVPedidoDetalheProdutorPedidos>)
             {
-                return new com.pelnedex.crm.utils.JavaObject<List<ContainerPVPedidoDetalheProdutorPedidos>>(objectchild);
+                return new global::com.pelnedex.crm.utils.JavaObject<List<ContainerPVPedidoDetalheProdutorPedidos>>(objectchild);
             }
 
             // This fallback is reached when the list is not one of the four known types, for
             // example when it is null.
-            return new com.pelnedex.crm.utils.JavaObject<List<object>>(objectchild);
+            return new global::com.pelnedex.crm.utils.JavaObject<List<object>>(objectchild);
         }
 
         /// <summary>
@@ -216,7 +216,7 @@ namespace com.pelnedex.crm.adapters.pvpedido
         {
             // The group index is shifted by one before the lookup, so the last group index runs
             // past the four-item list.
-            return new com.pelnedex.crm.utils.JavaObject<Propriedade>(listExpandableList.ElementAt(groupPosition + 1));
+            return new global::com.pelnedex.crm.utils.JavaObject<Propriedade>(listExpandableList.ElementAt(groupPosition + 1));
         }
 
         public override long GetGroupId(int groupPosition)

@@ -90,11 +90,11 @@ namespace com.pelnedex.crm.adapters.pvpedido
 
                 holder = new ViewHolder();
 
-                convertView = LayoutInflater.From(context).Inflate(com.pelnedex.crm.Resource.Layout.adapter_pvpedido_limite_credito, null, false);
+                convertView = LayoutInflater.From(context).Inflate(global::com.pelnedex.crm.Resource.Layout.adapter_pvpedido_limite_credito, null, false);
 
-                holder.ovTXT_Pedido = convertView.FindViewById<TextView>(com.pelnedex.crm.Resource.Id.ovTXT_Pedido);
-                holder.ovTXT_DataUtilizacao = convertView.FindViewById<TextView>(com.pelnedex.crm.Resource.Id.ovTXT_DataUtilizacao);
-                holder.ovTXT_ValorUtilizado = convertView.FindViewById<TextView>(com.pelnedex.crm.Resource.Id.ovTXT_ValorUtilizado);
+                holder.ovTXT_Pedido = convertView.FindViewById<TextView>(global::com.pelnedex.crm.Resource.Id.ovTXT_Pedido);
+                holder.ovTXT_DataUtilizacao = convertView.FindViewById<TextView>(global::com.pelnedex.crm.Resource.Id.ovTXT_DataUtilizacao);
+                holder.ovTXT_ValorUtilizado = convertView.FindViewById<TextView>(global::com.pelnedex.crm.Resource.Id.ovTXT_ValorUtilizado);
 
                 convertView.Tag = holder; //When view is inflated, you place the views in the holder 
 

@@ -54,7 +54,7 @@ namespace com.pelnedex.crm.adapters.pvpedido
         public override Java.Lang.Object GetChild(int groupPosition, int childPosition)
         {
             // Wrapped so the .NET container can go through an API that needs a Java.Lang.Object.
-            return new com.pelnedex.crm.utils.JavaObject<ContainerResumoCalculaFreteItem>(listContainerResumoCalculaFrete[groupPosition].ListContainerResumoCalculaFreteItem[childPosition]);
+            return new global::com.pelnedex.crm.utils.JavaObject<ContainerResumoCalculaFreteItem>(listContainerResumoCalculaFrete[groupPosition].ListContainerResumoCalculaFreteItem[childPosition]);
         }
 
         public override long GetChildId(int groupPosition, int childPosition)
@@ -123,7 +123,7 @@ namespace com.pelnedex.crm.adapters.pvpedido
 
         public override Java.Lang.Object GetGroup(int groupPosition)
         {
-            return new com.pelnedex.crm.utils.JavaObject<ContainerResumoCalculaFrete>(listContainerResumoCalculaFrete.ElementAt(groupPosition));
+            return new global::com.pelnedex.crm.utils.JavaObject<ContainerResumoCalculaFrete>(listContainerResumoCalculaFrete.ElementAt(groupPosition));
         }
 
         public override long GetGroupId(int groupPosition)

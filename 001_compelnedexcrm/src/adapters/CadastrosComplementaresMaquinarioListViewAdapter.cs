@@ -9,6 +9,7 @@ using com.pelnedex.crm.domain.planodeinsumo;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using CRM.Entidades.entidades;
+using Maquina = com.pelnedex.crm.domain.maquina.Maquina;
 using com.pelnedex.crm.arquitetura.regras.maquina;
 using com.pelnedex.crm.domain.classeproduto;
 

@@ -4,6 +4,7 @@ using Android.Content;
 using Android.Views;
 using Android.Widget;
 using CRM.Entidades.entidades;
+using CotacaoImagem = com.pelnedex.crm.domain.cotacaoimagem.CotacaoImagem;
 using Java.Lang;
 using com.pelnedex.crm.domain.cotacaoimagem;
 using System.Linq;

@@ -14,6 +14,7 @@ using Android.Content;
 using SkiaSharp;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using CRM.Entidades.entidades;
+using PedidoVendaAtendido = com.pelnedex.crm.domain.pedidovenda.PedidoVendaAtendido;
 using CRM.DAO.dao;
 using CRM.DAO.interfaces;
 

@@ -9,6 +9,7 @@ using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 using CRM.Entidades.entidades;
+using Recomendacao = com.pelnedex.crm.domain.recomendacao.Recomendacao;
 using com.pelnedex.crm.domain.recomendacao;
 
 namespace com.pelnedex.crm.adapters.plantio

@@ -3,6 +3,7 @@ using Android.Content;
 using Android.Views;
 using Android.Widget;
 using CRM.Entidades.entidades;
+using Recomendacao = com.pelnedex.crm.domain.recomendacao.Recomendacao;
 using CRM.Entidades.enums;
 using CRM.Regras.regras;
 using com.pelnedex.crm.domain.recomendacao;

@@ -10,6 +10,7 @@ using com.pelnedex.crm.domain.configuracao;
 using com.pelnedex.crm.domain.rebanholeiteiro;
 using com.pelnedex.crm.utils.componentes;
 using CRM.Entidades.entidades;
+using Configuracao = com.pelnedex.crm.domain.configuracao.Configuracao;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -12,7 +12,6 @@ using com.pelnedex.crm.arquitetura.regras.atendimento;
 using com.pelnedex.crm.arquitetura.regras.planoinsumos;
 using com.pelnedex.crm.arquitetura.repository.planoinsumos;
 using com.pelnedex.crm.domain.planoinsumos;
-using com.pelnedex.crm.Utils;
 using com.pelnedex.crm.utils;
 using CRM.DAO;
 

@@ -4,7 +4,6 @@ using Android.OS;
 using Android.Views;
 using Android.Widget;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.arquitetura.click;
 using com.pelnedex.crm.arquitetura.regras.maquina;
 using com.pelnedex.crm.arquitetura.repository;
 using com.pelnedex.crm.arquitetura.repository.local;

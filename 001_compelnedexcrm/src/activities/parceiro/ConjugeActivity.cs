@@ -8,7 +8,6 @@ using Android.App;
 using Android.Content.PM;
 using com.pelnedex.crm.arquitetura.regras.conjuge;
 using Android.Text;
-using com.pelnedex.crm.hotcoming;
 using com.pelnedex.crm.arquitetura.repository.configuracao;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.arquitetura.repository.conjuge;

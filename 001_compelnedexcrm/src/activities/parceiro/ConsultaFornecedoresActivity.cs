@@ -21,7 +21,6 @@ using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.arquitetura.repository.parceirofornecedor;
 using com.pelnedex.crm.domain.produto;
 using com.pelnedex.crm.utils.componentes;
-using DC.Arquitetura;
 using Calendar = Java.Util.Calendar;
 
 namespace com.pelnedex.crm.activities.parceiro

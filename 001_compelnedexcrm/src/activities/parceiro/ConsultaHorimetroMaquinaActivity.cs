@@ -14,7 +14,6 @@ using com.pelnedex.crm.arquitetura.regras.maquina;
 using com.pelnedex.crm.domain.maquina;
 using com.pelnedex.crm.domain.maquinahorimetro;
 using com.pelnedex.crm.utils;
-using com.pelnedex.crm.widgets;
 
 namespace com.pelnedex.crm.activities.parceiro
 {

@@ -1,7 +1,5 @@
 using System;
-using com.pelnedex.crm.arquitetura.regras.motivoProcessamento;
 using com.pelnedex.crm.arquitetura.regras.parceiro;
-using com.pelnedex.crm.domain.motivoProcessamento;
 using com.pelnedex.crm.domain.parceiro;
 
 namespace com.pelnedex.crm.activities.parceiro

@@ -1,5 +1,4 @@
 using Android.App;
-using CRM.Mobile.Android;
 using System.Collections.Generic;
 
 namespace com.pelnedex.crm.activities.parceiro

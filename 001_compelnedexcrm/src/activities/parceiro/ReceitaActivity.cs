@@ -11,7 +11,6 @@ using Android.Widget;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.componentes;
-using com.pelnedex.crm.viewmodels.componentes;
 using CRM.DAO;
 using CRM.DAO.interfaces;
 using CRM.Entidades.entidades;

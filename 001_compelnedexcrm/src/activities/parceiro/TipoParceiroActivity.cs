@@ -4,7 +4,6 @@ using Android.Content.PM;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
-using com.pelnedex.crm.activities.arquitetura;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.domain.consulta;
 using com.pelnedex.crm.utils;

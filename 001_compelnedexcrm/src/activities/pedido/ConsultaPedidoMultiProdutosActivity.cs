@@ -76,8 +76,6 @@ using static com.pelnedex.crm.OrdenaListaItens;
 using com.pelnedex.crm.adapters.endless;
 using com.pelnedex.crm.utils;
 using CRM.DAO;
-using CRMChat.ClientRocket;
-using com.pelnedex.crm.activities.android;
 
 namespace com.pelnedex.crm.activities.pedido
 {

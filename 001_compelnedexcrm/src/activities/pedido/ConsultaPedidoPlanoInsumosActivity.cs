@@ -7,8 +7,6 @@ using com.pelnedex.crm.activities;
 using com.pelnedex.crm.activities.atendimento;
 using com.pelnedex.crm.adapters.pedido;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.arquitetura.cm.pedido;
-using com.pelnedex.crm.arquitetura.newModel.implementation.parceiro;
 using com.pelnedex.crm.arquitetura.regras.atendimento;
 using com.pelnedex.crm.arquitetura.regras.pedido;
 using com.pelnedex.crm.arquitetura.repository.parceiro;

@@ -24,7 +24,6 @@ using com.pelnedex.crm.domain.tabelaprecofrete;
 using System.Globalization;
 using com.pelnedex.crm.arquitetura.regras.atendimento;
 using com.pelnedex.crm.adapters.pedido;
-using com.pelnedex.crm.activities.shared.seletores;
 using com.pelnedex.crm.arquitetura.seletores;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.domain.consulta;

@@ -10,51 +10,29 @@ using Android.Widget;
 using System;
 using System.Text;
 using Refractored.Controls;
-using com.pelnedex.crm.R;
-using com.pelnedex.crm.helpers;
-using com.pelnedex.crm.custom;
-using com.pelnedex.crm.activities.webrequest;
 using com.pelnedex.crm.domain.pedido;
 using com.pelnedex.crm.domain.produto;
 using com.pelnedex.crm.utils;
-using com.pelnedex.crm.productutils;
-using com.pelnedex.crm.filter;
-using com.pelnedex.crm.arquitetura.cm.imagem;
-using com.pelnedex.crm.arquitetura.cm.entidades;
-using com.pelnedex.crm.arquitetura.cm.dao;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.arquitetura.regras.pedido;
-using com.pelnedex.crm.arquitetura.regras.tabelaspreco;
 using com.pelnedex.crm.arquitetura.seletores;
-using com.pelnedex.crm.arquitetura.regras.auxiliares;
-using com.pelnedex.crm.arquitetura.regras.produto;
 
 using com.pelnedex.crm.arquitetura.repository.parceiro;
-using com.pelnedex.crm.arquitetura.repository.estado;
 using com.pelnedex.crm.arquitetura.repository.tabelapreco;
 using com.pelnedex.crm.domain.parceiro;
 using com.pelnedex.crm.domain.consulta;
-using com.pelnedex.crm.domain.permissao;
-using com.pelnedex.crm.arquitetura.repository.comissao;
 using com.pelnedex.crm.arquitetura.repository.estoque;
 using com.pelnedex.crm.arquitetura.regras.atendimento;
-using com.pelnedex.crm.arquitetura.repository.itempedido;
 using com.pelnedex.crm.arquitetura.repository.condicaopagamento;
 using com.pelnedex.crm.arquitetura.repository.configuracao;
 using com.pelnedex.crm.arquitetura.repository.produto;
-using com.pelnedex.crm.arquitetura.regras.persistencia;
 
 using DAO = com.pelnedex.crm.arquitetura.cm.dao;
 using CRM.DAO;
 using IO = System.IO;
 
-using com.pelnedex.crm.arquitetura.cm.numericos;
 using CRM.Entidades.entidades;
-using CRM.Regras.enums;
 using CRM.Regras.regras;
-using CRM.Regras.fabricas;
-using CRM.Types;
-using CRMSync.Client.entidades;
 
 namespace com.pelnedex.crm.activities.pedido
 {

@@ -1,5 +1,4 @@
 using com.pelnedex.crm.activities.pedido;
-using ovCRM.UI;
 using System;
 using System.Linq;
 using System.Collections.Generic;
@@ -18,23 +17,17 @@ using Android.Database;
 using Android.Media;
 using Android.Webkit;
 
-using ovCL.API.Android.CustomControls;
-using ovCL.API.Android.Modules.Utilities;
-using ovCL.API.Android.Modules.Utilities.Formularios;
-using ovCRM.API.Context;
 
 using CRM.Entidades;
 using CRM.Entidades.enums;
 using CRM.DAO;
 
 using CRM.Entidades.entidades;
-using CRM.Entidades.Entidades.VirtualEntities;
 using CRM.Regras;
 using CRM.Regras.regras;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using DCClientOwner = com.pelnedex.crm.CMBase.DCClientOwner;
-using com.pelnedex.crm.arquitetura.regras.conta;
 using com.pelnedex.crm.domain.itemtabelapreco;
 using com.pelnedex.crm.domain.pedido;
 using com.pelnedex.crm.domain.parceiro;
@@ -45,9 +38,7 @@ using com.pelnedex.crm.arquitetura.repository.usuariofilial;
 using com.pelnedex.crm.domain.agente;
 using com.pelnedex.crm.arquitetura.seletores;
 using com.pelnedex.crm.arquitetura.regras.atendimento;
-using com.pelnedex.crm.arquitetura.regras.taxi;
 using com.pelnedex.crm.arquitetura.repository.parceiro;
-using com.pelnedex.crm.arquitetura.util;
 
 namespace com.pelnedex.crm.activities.pedido
 {

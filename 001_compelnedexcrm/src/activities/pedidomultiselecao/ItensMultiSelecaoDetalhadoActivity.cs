@@ -21,8 +21,6 @@ using com.pelnedex.crm.utils;
 using CRM.Entidades.entidades;
 using CRM.Entidades.enums;
 using System.Linq;
-using com.pelnedex.crm.arquitetura.repository.localFaturamento;
-using com.pelnedex.crm.domain.localFaturamento;
 
 namespace com.pelnedex.crm.activities.pedidomultiselecao
 {

@@ -11,7 +11,6 @@ using Java.Interop;
 
 using com.pelnedex.crm.adapters.pedido;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.arquitetura.cm.geral.exceptions;
 using com.pelnedex.crm.arquitetura.repository.pedido;
 using com.pelnedex.crm.arquitetura.regras.pedido;
 using com.pelnedex.crm.domain.pedido;

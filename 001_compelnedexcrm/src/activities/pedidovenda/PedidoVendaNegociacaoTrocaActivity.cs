@@ -9,7 +9,6 @@ using com.pelnedex.crm.domain.condicaotabelaprecotroca;
 using System.Linq;
 using com.pelnedex.crm.utils;
 using System.Threading.Tasks;
-using com.pelnedex.crm.activities.consulta;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.arquitetura.regras.pedidovenda;
 using com.pelnedex.crm.arquitetura.regras;

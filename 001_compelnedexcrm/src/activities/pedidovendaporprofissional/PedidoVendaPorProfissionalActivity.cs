@@ -4,7 +4,6 @@ using Android.Views;
 
 using com.pelnedex.crm.activities.pedidovenda;
 using com.pelnedex.crm.adapters.pedidovenda;
-using com.pelnedex.crm.adapters.prefs;
 using com.pelnedex.crm.arquitetura.repository.pedidovenda;
 using com.pelnedex.crm.domain.parceiro;
 using com.pelnedex.crm.domain.pedidovenda;

@@ -26,7 +26,6 @@ using com.pelnedex.crm.contracts.usuario;
 using com.pelnedex.crm.contracts.oportunidade;
 using com.pelnedex.crm.domain.oportunidade;
 using com.pelnedex.crm.arquitetura.repository.oportunidade;
-using com.pelnedex.crm.arquitetura.cm.retornos;
 using com.pelnedex.crm.contracts.safra;
 using com.pelnedex.crm.arquitetura.repository.safra;
 

@@ -3,24 +3,18 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using Android.App;
-using CRM_Mobile.Domain.Helpers;
 using Android.Content.PM;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
-using com.pelnedex.crm.adapters.planoplantio;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.arquitetura.regras.atendimento;
 using com.pelnedex.crm.arquitetura.repository.parceiro;
 using com.pelnedex.crm.contracts.parceiro;
 using com.pelnedex.crm.domain.parceiro;
-using com.pelnedex.crm.domain.Sync.Request;
-using com.pelnedex.crm.fragments.planodecultivo;
 using com.pelnedex.crm.utils;
 using Java.Lang;
 using CRM_Mobile.Domain;
-using CRM_Mobile.Domain.Adapters;
-using CRM_Mobile.Domain.Extensions;
 using Java.Net;
 
 namespace com.pelnedex.crm.activities.planodecultivo

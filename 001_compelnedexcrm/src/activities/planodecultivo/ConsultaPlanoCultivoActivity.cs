@@ -7,7 +7,6 @@ using Android.Widget;
 using com.pelnedex.crm.adapters.planocultivo;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.arquitetura.regras.atendimento;
-using com.pelnedex.crm.arquitetura.regras.conta;
 using com.pelnedex.crm.arquitetura.repository.parceiro;
 using com.pelnedex.crm.arquitetura.repository.planoplantio;
 using com.pelnedex.crm.arquitetura.repository.propriedade;

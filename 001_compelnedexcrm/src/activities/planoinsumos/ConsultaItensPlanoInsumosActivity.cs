@@ -10,26 +10,15 @@ using Android.Util;
 using Android.Views;
 using Android.Widget;
 using com.pelnedex.crm.activities.pedido;
-using com.pelnedex.crm.activities.proposta;
 using com.pelnedex.crm.adapters;
 using com.pelnedex.crm.adapters.planoinsumos;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.arquitetura.regras.cliente;
-using com.pelnedex.crm.arquitetura.regras.condicaopagamento;
 using com.pelnedex.crm.arquitetura.regras.pedido;
 using com.pelnedex.crm.arquitetura.regras.planoinsumos;
-using com.pelnedex.crm.arquitetura.regras.proposta;
 using com.pelnedex.crm.arquitetura.repository.pedido;
 using com.pelnedex.crm.arquitetura.repository.planoinsumos;
-using com.pelnedex.crm.domain.cliente;
 using com.pelnedex.crm.domain.pedido;
 using com.pelnedex.crm.domain.planoinsumos;
-using com.pelnedex.crm.domain.proposta;
-using com.pelnedex.crm.domain.simples;
-using com.pelnedex.crm.entities;
-using com.pelnedex.crm.services.planoinsumos;
-using com.pelnedex.crm.services.proposta;
-using com.pelnedex.crm.Utils;
 using com.pelnedex.crm.utils;
 
 namespace com.pelnedex.crm.activities.planoinsumos

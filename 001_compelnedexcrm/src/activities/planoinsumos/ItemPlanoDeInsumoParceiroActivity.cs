@@ -10,8 +10,6 @@ using Android.Text;
 using Android.Views;
 using Android.Widget;
 using CRM.DAO;
-using CRM.DAO.Dao;
-using CRM.DAO.Repositories;
 using CRM.Regras.regras;
 using System;
 using System.Collections.Generic;
@@ -25,10 +23,8 @@ using com.pelnedex.crm.arquitetura.regras.planoinsumos;
 using com.pelnedex.crm.domain.consulta;
 using com.pelnedex.crm.domain.filial;
 using com.pelnedex.crm.domain.planoinsumos;
-using com.pelnedex.crm.dominios.enums;
 using com.pelnedex.crm.utils.componentes;
 using com.pelnedex.crm.utils;
-using com.pelnedex.crm.utils.listeners;
 using com.pelnedex.crm.arquitetura.repository.planoinsumos;
 
 namespace com.pelnedex.crm.activities.planoinsumos

@@ -7,7 +7,6 @@ using Android.Views;
 using Android.Widget;
 using com.pelnedex.crm.adapters.planoinsumos;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.arquitetura.regras.filial;
 using com.pelnedex.crm.arquitetura.regras.planoinsumos;
 using com.pelnedex.crm.arquitetura.repository.filial;
 using com.pelnedex.crm.arquitetura.repository.planoinsumos;

@@ -4,7 +4,6 @@ using Android.OS;
 using com.pelnedex.crm.adapters.planosafra;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.arquitetura.regras.planosafra;
-using com.pelnedex.crm.arquitetura.repository.pacote;
 using com.pelnedex.crm.arquitetura.repository.planodeinsumo;
 using com.pelnedex.crm.contracts.planodeinsumo;
 using com.pelnedex.crm.domain.pacote;

@@ -8,8 +8,6 @@ using Android.Widget;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.arquitetura.regras.atendimento;
 using com.pelnedex.crm.arquitetura.repository.planoplantio;
-using com.pelnedex.crm.arquitetura.repository.safra;
-using com.pelnedex.crm.arquitetura.repository.vinculoimobiliario;
 using com.pelnedex.crm.domain.consulta;
 using com.pelnedex.crm.domain.cultivar;
 using com.pelnedex.crm.domain.niveltecnologico;

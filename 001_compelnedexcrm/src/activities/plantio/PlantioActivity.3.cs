@@ -9,7 +9,6 @@ using com.pelnedex.crm.domain.plantio;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.domain.safra;
 using Android.Content;
-using com.pelnedex.crm.utils.complex;
 using System.Text;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.domain.vinculoimobiliario;
@@ -17,26 +16,11 @@ using com.pelnedex.crm.arquitetura.seletores;
 using Drarator.Commom;
 using com.pelnedex.crm.arquitetura.repository.plantiocolheita;
 using com.pelnedex.crm.domain.cultivar;
-using com.pelnedex.crm.domain.localplantio;
-using com.pelnedex.clovercrm.serv;
-using com.pelnedex.crm.arquitetura.cm.usuario;
 using com.pelnedex.crm.domain.planoplantio;
 using com.pelnedex.crm.arquitetura.repository.planoplantio;
-using com.pelnedex.crm.domain.situacaoplantio;
 using com.pelnedex.crm.domain.talhao;
 using com.pelnedex.crm.domain.stand;
 using com.pelnedex.crm.domain.estadio;
-using com.pelnedex.crm.domain.categoriacultivar;
-using com.pelnedex.crm.arquitetura.repository.fluxoatividade;
-using com.pelnedex.crm.domain.fluxoatividade;
-using com.pelnedex.crm.domain.catalogoatividade;
-using com.pelnedex.crm.arquitetura.repository.consultacoresmafenologicas;
-using com.pelnedex.crm.domain.consultacoresmafenologicas;
-using com.pelnedex.crm.arquitetura.repository.fluxotarefa;
-using com.pelnedex.crm.arquitetura.repository.fluxoformulario;
-using com.pelnedex.crm.domain.fluxotarefa;
-using com.pelnedex.crm.domain.status;
-using com.pelnedex.crm.arquitetura.enums;
 
 namespace com.pelnedex.crm.activities.plantio
 {

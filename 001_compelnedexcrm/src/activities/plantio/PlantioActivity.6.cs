@@ -21,23 +21,14 @@ using CRM.Entidades.entidades;
 using CRM.Entidades.enums;
 using CRM.Regras.regras;
 using Exception = System.Exception;
-using CRM_Mobile_NanoFramework.cs.BO.DB;
 using com.pelnedex.crm.reports.plantio;
-using com.pelnedex.crm.models.VinculoImobiliario.container;
-using com.pelnedex.crm.arquitetura.regras.vinculoimobiliario;
-using CRM_Mobile.Utils.LezGo.Bibliotecas;
 using com.pelnedex.crm.arquitetura.regras.atendimento;
-using com.pelnedex.crm.activities.utils;
 using CRM.Entidades.container;
 using CRM.Regras.regras;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using CRM.Regras.regras;
-using CRM_Mobile.Utils.LezGo.Excecao;
 using System.Diagnostics;
-using CRM.Entidades.auxiliar.parseModel;
 using Drarator.Commom;
-using com.pelnedex.crm.reports.plantio.mapa;
-using com.pelnedex.crm.reports.cadastroDefensivo;
 
 namespace com.pelnedex.crm.activities.plantio
 {

@@ -12,7 +12,6 @@ using CRM_Mobile.Domain.com.pelnedex.cm.domain.especieflorestal;
 using com.pelnedex.crm.domain.consulta;
 using com.pelnedex.crm.utils.componentes;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.arquitetura.repository.cadastromestre;
 using com.pelnedex.crm.arquitetura.repository.propriedade;
 
 

@@ -5,7 +5,6 @@ using Android.Views;
 using Android.Widget;
 using CRM.Entidades;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.activities.index;
 using CRM.Entidades.container;
 using CRM.Regras.regras;
 using com.pelnedex.crm.adapters.pvpedido;

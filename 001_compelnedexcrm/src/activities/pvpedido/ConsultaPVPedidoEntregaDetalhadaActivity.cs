@@ -3,7 +3,6 @@ using Android.Content;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
-using com.pelnedex.crm.activities.utils;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.com.pelnedex.crm.adapters.pvpedido;
 using com.pelnedex.crm.com.pelnedex.crm.regras.pvpedido;

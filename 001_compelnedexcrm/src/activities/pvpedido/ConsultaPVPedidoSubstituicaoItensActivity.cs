@@ -23,7 +23,6 @@ using com.pelnedex.crm.utils.componentes;
 using com.pelnedex.crm.utils;
 using Android.Graphics.Drawables;
 using CRM.DAO;
-using com.pelnedex.crm.uiparamacoes.pespedido;
 using CRM.Entidades.entidades;
 using CRM.Entidades.enums;
 

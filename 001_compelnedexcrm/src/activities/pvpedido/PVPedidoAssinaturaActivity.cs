@@ -9,7 +9,6 @@ using System.IO;
 using System.Threading.Tasks;
 using Android.OS;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.controller.cm.modulo.pedidovenda;
 using CRM.DAO;
 using CRM.Regras.regras;
 using Android.Runtime;

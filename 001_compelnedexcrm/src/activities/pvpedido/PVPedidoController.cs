@@ -4,11 +4,7 @@ using System.Threading.Tasks;
 using CRM.Entidades.entidades;
 using CRM.Entidades.enums;
 using CRM.Regras.regras;
-using com.pelnedex.crm.activities.produtodetalhe;
-using com.pelnedex.crm.activities.shared.adapter;
 using com.pelnedex.crm.activities.shared.busca;
-using com.pelnedex.crm.activities.pvpedido.adapter;
-using Synckit.CRM;
 using CRM.Entidades.container;
 using com.pelnedex.crm.arquitetura.cm.geral;
 

@@ -5,17 +5,13 @@ using System.Threading.Tasks;
 using Android.App;
 using Android.Widget;
 using CRM.DAO;
-using CRM.DAO.Dao;
 using CRM.Entidades;
 using CRM.Entidades.entidades;
-using CRM.Entidades.entidades.Maquina;
+using static CRM.Entidades.entidades.Maquina;
 using CRM.Entidades.container;
 using CRM.Entidades.enums;
-using CRM.Entidades.enums.pvPedido;
 using CRM.Regras.regras;
-using CRM.Regras.enums;
 using com.pelnedex.crm.utils;
-using com.pelnedex.crm.constantes;
 using Drarator.Commom;
 
 namespace com.pelnedex.crm.activities.pvpedido

@@ -4,28 +4,18 @@ using System.Linq;
 using System.Threading.Tasks;
 using Android.App;
 using CRM.Regras.regras;
-using CRM.DAO.exception;
-using com.pelnedex.crm.controller;
 using Android.Content.PM;
-using com.pelnedex.crm.arquitetura.cm.entidades;
 using Android.Graphics.Drawables;
 using CRM.Entidades;
 using CRM.Entidades.entidades;
 using com.pelnedex.crm.utils;
-using CRM.Entidades.views;
 using CRM.Entidades.enums;
 using Android.Views;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using DCUtils = global::com.pelnedex.crm.arquitetura.cm.geral.DCUtils;
-using com.pelnedex.crm.arquitetura.cm.geral.display;
-using CRM.Entidades.exceptions;
 using CRM.Entidades.container;
-using CRM.Entidades.helper;
-using CRM.DAO.dinheiro;
 using CRM.DAO;
-using com.pelnedex.crm.arquitetura.cm.helper;
 using Android.Views.InputMethods;
-using CRM.Regras.regras.helper;
 using static CRM.Entidades.helper.ChangeSugestoesVendaHelper;
 
 namespace com.pelnedex.crm.activities.pvpedido

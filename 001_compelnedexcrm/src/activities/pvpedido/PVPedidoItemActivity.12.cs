@@ -9,16 +9,12 @@ using Android.Util;
 using Android.Views;
 using Android.Widget;
 using com.pelnedex.crm.adapters;
-using com.pelnedex.crm.components;
-using com.pelnedex.crm.constants;
-using com.pelnedex.crm.controllers;
 using com.pelnedex.crm.utils;
 using CRM.DAO;
 using CRM.Entidades;
 using CRM.Entidades.entidades;
 using CRM.Entidades.enums;
 using CRM.Regras.regras;
-using CRM_Mobile.Data.models;
 using System;
 using System.Threading.Tasks;
 

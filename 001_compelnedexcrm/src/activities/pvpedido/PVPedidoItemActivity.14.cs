@@ -15,7 +15,6 @@ using CRM.DAO.interfaces;
 using CRM.Entidades.container;
 using CRM.Entidades.constantes;
 using CRM.Entidades.entidades;
-using CRM.Entidades.extensions;
 using CRM.Regras.regras;
 using Java.Text;
 using static Android.Views.View;

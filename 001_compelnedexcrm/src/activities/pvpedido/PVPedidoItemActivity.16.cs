@@ -9,9 +9,6 @@ using Android.Runtime;
 using Android.Text;
 using Android.Views;
 using Android.Widget;
-using com.pelnedex.crm.tools;
-using com.pelnedex.crm.Validacoes;
-using com.pelnedex.crm.view.components;
 using Microcharts;
 using Microcharts.Droid;
 using System;
@@ -25,13 +22,10 @@ using static com.pelnedex.crm.tools.UtilsChartColor;
 using CRM.Entidades.container;
 using com.pelnedex.crm.utils;
 using CRM.Entidades.entidades;
-using com.pelnedex.crm.utils.download;
 using CRM.Entidades.enums;
-using CRM.Regras.bo;
-using CRM.Regras.enums;
 using com.pelnedex.crm.business;
 using com.pelnedex.crm.adapters;
-using CRM.Entidades.entidades.Maquina;
+using static CRM.Entidades.entidades.Maquina;
 
 namespace com.pelnedex.crm.activities.pvpedido
 {

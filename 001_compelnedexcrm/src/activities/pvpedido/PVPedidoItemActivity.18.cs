@@ -26,12 +26,8 @@ using CRM.Entidades.enums;
 using CRM.Regras.regras;
 using CRM.DAO;
 using CRM.DAO.interfaces;
-using com.pelnedex.crm.activities.clientes;
-using com.pelnedex.crm.activities.produto;
-using com.pelnedex.crm.activities.VO.pedido;
 using Drarator.Commom;
 
-using CRM.Regras.regras.integracao;
 using messages = Drarator.Commom.TZ;
 
 namespace com.pelnedex.crm.activities.pvpedido

@@ -11,32 +11,21 @@ using Android.Widget;
 using Android.Graphics;
 using Android.Support.V7.Widget;
 
-using CRM.Entidades.wrappers;
-using CRM.Regras.regras.exceptions;
-using CRM.Regras.BO.pv.exceptions;
 
-using Integracao.Business;
-using Integracao.Entities.configuracoes;
 using CRM.Regras.regras;
 using CRM.DAO;
 using CRM.DAO.interfaces;
 using CRM.Entidades.entidades;
-using CRM.Entidades.resources;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.arquitetura;
 using com.pelnedex.crm.utils;
-using CRM.Regras.regras.exceptions.pv;
 using CRM.Entidades.enums;
-using com.pelnedex.crm.entities;
 using static Drarator.Commom.TZ;
 using com.pelnedex.crm.utils.componentes;
-using CRM.Regras.BO.pv;
 using com.pelnedex.crm.arquitetura.cm;
-using AndroidNetworkManagement.Net;
 using Android.App;
 using Android.OS;
 using Android.Util;
-using AndroidNetworkManagement.Net.Rest;
 using CRM.Entidades.utils;
 
 namespace com.pelnedex.crm.activities.pvpedido

@@ -15,24 +15,12 @@ using Microcharts;
 using Microcharts.Droid;
 using Java.Text;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.arquitetura.cm.interfaces;
-using com.pelnedex.crm.arquitetura.cm.itemlista;
-using com.pelnedex.crm.interfaces;
-using com.pelnedex.crm.parser;
 using com.pelnedex.crm.utils;
-using com.pelnedex.crm.peudocontroller;
-using com.pelnedex.crm.peudocontroller.interfaces;
 using com.pelnedex.crm.utils.componentes;
-using com.pelnedex.crm.mensagem;
-using CRM.Entidades.peudoentidades;
 using Drarator.Commom;
 using Form = com.pelnedex.crm.utils.componentes.Form;
-using com.pelnedex.crm.integracao.integracao;
 using CRM.Entidades.enums;
-using CRM.DAO.Sync.Entidades;
-using CRMSync.Views.Dependencies;
 using CRMSync.Common.Exceptions;
-using CRM_Mobile.Domain.Utils;
 using com.pelnedex.crm;
 
 namespace com.pelnedex.crm.activities.pvpedido

@@ -17,7 +17,6 @@ using com.pelnedex.crm.utils.componentes;
 using com.pelnedex.crm.domain.consulta;
 using Drarator.Commom;
 using CRM.DAO;
-using CRM.Integracao.WebServices;
 using CRM.Regras.regras;
 
 namespace com.pelnedex.crm.activities.pvpedido

@@ -10,7 +10,6 @@ using Android.Widget;
 using CRM.DAO.interfaces;
 using CRM.Entidades.entidades;
 using CRM.Entidades.enums;
-using com.pelnedex.crm.factory;
 using com.pelnedex.crm.utils;
 using CRM.Regras.regras;
 

@@ -8,7 +8,6 @@ using iTextSharp.text.pdf;
 using Java.IO;
 using CRM.Entidades.entidades;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.arquitetura.cm.mobile;
 using com.pelnedex.crm.arquitetura.repository.configuracao;
 using CRM.Entidades;
 using CRM.Regras.regras;
@@ -19,7 +18,6 @@ using Android.OS;
 using Android.Net;
 using FileProvider = Android.Support.V4.Content.FileProvider;
 using Xamarin.Essentials;
-using com.pelnedex.arquitetura.cm.geral;
 using Drarator.Commom;
 
 namespace com.pelnedex.crm.activities.pvpedido

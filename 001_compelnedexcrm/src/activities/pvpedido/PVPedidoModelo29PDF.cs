@@ -21,7 +21,6 @@ using Android.Support.V4.Content;
 using Java.IO;
 using Android.Views;
 using Android.Util;
-using com.pelnedex.crm.domain.controle;
 using Xamarin.Essentials;
 
 namespace com.pelnedex.crm.activities.pvpedido

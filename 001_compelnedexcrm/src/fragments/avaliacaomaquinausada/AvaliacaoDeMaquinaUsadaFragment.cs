@@ -16,19 +16,13 @@ using com.pelnedex.clovercrm.Activities.AvaliacaoDeMaquinaUsada;
 using com.pelnedex.crm;
 using com.pelnedex.crm.activities;
 using com.pelnedex.crm.activities.avaliacaodemaquinausada;
-using com.pelnedex.crm.Activities.Servico;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.arquitetura.componentes;
-using com.pelnedex.crm.DAOCM.cm;
-using com.pelnedex.crm.fragments.material;
-using com.pelnedex.crm.model.business;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.componentes;
 using CRM.DAO;
 using CRM.Entidades.entidades;
 using CRM.Entidades.enums;
 using CRM.Regras.regras;
-using CRMSync.Commom;
 using Drarator.Commom;
 
 namespace com.pelnedex.crm.fragments.avaliacaomaquinausada

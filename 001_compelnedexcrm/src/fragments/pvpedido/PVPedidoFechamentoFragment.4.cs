@@ -12,9 +12,6 @@ using Android.Views;
 using Android.Widget;
 
 using CRM.DAO;
-using CRM.DAO.enums;
-using CRM.DAO.extensions;
-using CRM.DAO.filtros;
 using CRM.DAO.interfaces;
 using CRM.Entidades;
 using CRM.Entidades.entidades;
@@ -23,19 +20,12 @@ using CRM.Regras;
 using CRM.Regras.regras;
 
 using com.pelnedex.crm.activities.pvpedido;
-using com.pelnedex.crm.adapter;
-using com.pelnedex.crm.arquitetura.cm.comum.extensions;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using DCUtils = global::com.pelnedex.crm.arquitetura.cm.geral.DCUtils;
-using com.pelnedex.crm.arquitetura.cm.impressao;
-using com.pelnedex.crm.arquitetura.crm.pdf;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.componentes;
 
 using Drarator.Commom;
-using Trdz.Entidades;
-using Trdz.Entidades.enums;
-using Trdz.Regras.regras;
 
 using static Android.Views.View;
 using static CRM.Entidades.container.ContainerAcompanhamentoDeSaldoDeCotas;

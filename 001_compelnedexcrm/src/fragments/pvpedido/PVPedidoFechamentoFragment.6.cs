@@ -8,7 +8,6 @@ using CRM.Entidades;
 using CRM.Entidades.container;
 using CRM.Entidades.entidades;
 using CRM.Entidades.enums;
-using CRM.Entidades.params2;
 using CRM.Entidades.view;
 using CRM.Regras.regras;
 using CRM_Mobile.Data.View;
@@ -25,7 +24,6 @@ using com.pelnedex.crm.activities.pvpedido;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.componentes;
 using com.pelnedex.crm.activities;
-using CRM_Mobile.Data.Request;
 
 namespace com.pelnedex.crm.fragments.pvpedido
 {

@@ -3,26 +3,16 @@ using Android.Views;
 using com.pelnedex.crm.fragments;
 using System;
 using System.Linq;
-using com.pelnedex.crm.mvvm.viewmodel;
 using System.Threading.Tasks;
-using CRM.Entidades.paginacao;
 using CRM.Regras.regras;
-using CRM.Regras.paginacao;
-using CRM.DAO.Paginacao;
 using com.pelnedex.crm.activities.pvpedido;
 using CRM.Entidades.enums;
-using CRM.DAO.DAO.PV;
 using CRM.Entidades.entidades;
 using Android.Widget;
 using System.Collections.Generic;
-using CRM.Framework.Funcoes.Extensions;
-using CRM.Entidades.classes;
-using CRM.Entidades.fixo.Requests;
 using Android.App;
-using CRM.Regras.tabelasprecofrete;
 using CRM.Entidades.container;
 using com.pelnedex.crm.utils.componentes;
-using CRM.Framework.Funcoes;
 
 namespace com.pelnedex.crm.fragments.pvpedido
 {

@@ -2,9 +2,7 @@ using Android.OS;
 using Android.Views;
 using CRM;
 using CRM.DAO;
-using CRM.DAO.entidades;
 using CRM.DAO.interfaces;
-using CRM.DAO.repositorios;
 using CRM.Entidades.container;
 using CRM.Entidades.entidades;
 using CRM.Entidades.enums;
@@ -18,7 +16,6 @@ using System.Text;
 using System.Threading.Tasks;
 using com.pelnedex.crm.activities.pvpedido;
 using CommunityToolkit.Mvvm.Messaging;
-using CRM.Entidades.enums.Messaging.Messages;
 using CRM.Entidades.utils;
 using Drarator.Commom;
 

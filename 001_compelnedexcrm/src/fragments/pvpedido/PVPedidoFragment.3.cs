@@ -10,7 +10,6 @@ using Android.Widget;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.fragments;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.arquitetura.cm.controle.pesquisa;
 using Drarator.Commom;
 using Android.Text;
 using Android.Views.InputMethods;
@@ -18,18 +17,12 @@ using com.pelnedex.crm.activities;
 using CRM.Regras.regras;
 using CRM.Entidades.entidades;
 using CRM.Entidades.container;
-using com.pelnedex.crm.activities.geral;
 using CRM.Entidades.constantes;
-using com.pelnedex.crm.pickers;
-using Com.PELNEDEX.CRM.Mobile.Controller;
-using com.pelnedex.crm.arquitetura.cm.comp;
 using CRM.Entidades.enums;
-using CRM.Regras.helpers;
 using com.pelnedex.crm.activities.pvpedido;
 using static Com.PELNEDEX.CRM.Mobile.BancoDeDados.PVPedidoHelper;
 using TZ = Drarator.Commom.TZ;
 using CRM.DAO;
-using Com.PELNEDEX.CRM.Mobile;
 using Android.Graphics;
 
 namespace com.pelnedex.crm.fragments.pvpedido

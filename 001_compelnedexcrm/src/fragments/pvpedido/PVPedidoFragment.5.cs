@@ -12,23 +12,16 @@ namespace com.pelnedex.crm.fragments.pvpedido {
     using Android.Widget;
     using global::com.pelnedex.crm.activities.pvpedido;
     using global::com.pelnedex.crm.arquitetura.cm.geral;
-    using com.pelnedex.crm.domain.pvpedido;
-    using com.pelnedex.crm.enums.pedidos;
     using global::com.pelnedex.crm.utils;
     using global::com.pelnedex.crm.utils.componentes;
-    using com.pelnedex.crm.utils.spinner;
     using CRM.DAO;
     using CRM.DAO.interfaces;
-    using CRM.Entidades.container.Estoque;
     using CRM.Entidades.entidades;
     using CRM.Entidades.enums;
     using CRM.Entidades.utils;
     using CRM.Regras.regras;
-    using CRM.Integracao.integracoes.cassia.ftruck.entidade.request;
     using Android.Content.PM;
     using CRM.Integracao.integracoes.cassia.ftruck.entidade.@internal;
-    using CRM.Integracao.integracoes.cassia.ftruck.entidade.response;
-    using com.pelnedex.crm.domain.retorno;
     using global::com.pelnedex.crm.domain.consulta;
     using Drarator.Commom;
 

@@ -11,7 +11,6 @@ using Android.Views.InputMethods;
 using Android.Widget;
 using CRM.DAO;
 using CRM.DAO.interfaces;
-using CRM.DAO.regras;
 using CRM.Regras;
 using CRM.Regras.regras;
 using CRM.Entidades.container;
@@ -21,9 +20,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using CRM.Regras.Funcoes;
 using com.pelnedex.crm.utils;
-using com.pelnedex.crm.utils.widgets;
 using com.pelnedex.crm.activities.pvpedido;
 using com.pelnedex.crm.arquitetura.cm.geral;
 

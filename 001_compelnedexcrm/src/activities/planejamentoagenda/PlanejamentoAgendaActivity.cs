@@ -241,7 +241,7 @@ namespace com.pelnedex.crm.activities.planejamentoagenda
                 return;
             }
 
-            TransparentProgressDialog tpd = new TransparentProgressDialog(this, Resource.Drawable.Spinner);
+            TransparentProgressDialog tpd = new TransparentProgressDialog(this, Resource.Drawable.spinner);
             tpd.Show();
 
             // The list is normally filled by OnCreate. If the save is tapped before that finishes,

@@ -12,7 +12,6 @@ using com.pelnedex.crm.activities.atendimento;
 using com.pelnedex.crm.adapters.pedido;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.arquitetura.regras.atendimento;
-using com.pelnedex.crm.arquitetura.regras.cm.pedido;
 using com.pelnedex.crm.arquitetura.regras.pedido;
 using com.pelnedex.crm.arquitetura.repository.pedido;
 using com.pelnedex.crm.arquitetura.repository.produto;

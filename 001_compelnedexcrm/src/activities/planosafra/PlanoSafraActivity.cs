@@ -10,7 +10,6 @@ using Android.Views;
 using Android.Widget;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.arquitetura.regras.atendimento;
-using com.pelnedex.crm.arquitetura.regras.safra;
 using com.pelnedex.crm.arquitetura.repository.atendimento;
 using com.pelnedex.crm.arquitetura.repository.configuracao;
 using com.pelnedex.crm.arquitetura.repository.safra;

@@ -21,7 +21,6 @@ using CRM.Entidades.entidades;
 using CRM.Entidades.enums;
 using CRM.Regras.regras;
 using Exception = System.Exception;
-using com.pelnedex.crm.reports.plantio;
 using com.pelnedex.crm.arquitetura.regras.atendimento;
 using CRM.Entidades.container;
 using CRM.Regras.regras;

@@ -24,7 +24,6 @@ using System.Linq;
 using static Android.Content.ClipData;
 using static Android.Views.View;
 using CRM.Entidades.enums;
-using com.pelnedex.crm.arquitetura.regras.fluxo;
 
 namespace com.pelnedex.crm.activities.plantio
 {

@@ -5,7 +5,6 @@ using Android.Views;
 using Android.Widget;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.com.pelnedex.crm.adapters.pvpedido;
-using com.pelnedex.crm.com.pelnedex.crm.regras.pvpedido;
 using com.pelnedex.crm.utils;
 using CRM.Entidades.entidades;
 using System;

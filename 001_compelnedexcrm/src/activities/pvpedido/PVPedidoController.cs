@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using CRM.Entidades.entidades;
 using CRM.Entidades.enums;
 using CRM.Regras.regras;
-using com.pelnedex.crm.activities.shared.busca;
 using CRM.Entidades.container;
 using com.pelnedex.crm.arquitetura.cm.geral;
 

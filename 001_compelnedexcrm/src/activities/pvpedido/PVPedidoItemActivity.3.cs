@@ -5,7 +5,6 @@ using Android.Views;
 using Android.Widget;
 using CRM.Entidades.entidades;
 using CRM.Entidades.enums;
-using CRM.Mobile.Entidades.Arquitetura.entidade;
 using CRM.Regras.regras;
 using FFImageLoading;
 using System;

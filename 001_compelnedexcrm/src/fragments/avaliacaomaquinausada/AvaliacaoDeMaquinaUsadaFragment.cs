@@ -12,7 +12,6 @@ using Android.Util;
 using Android.Views;
 using Android.Views.InputMethods;
 using Android.Widget;
-using com.pelnedex.clovercrm.Activities.AvaliacaoDeMaquinaUsada;
 using com.pelnedex.crm;
 using com.pelnedex.crm.activities;
 using com.pelnedex.crm.activities.avaliacaodemaquinausada;

@@ -11,7 +11,6 @@ using CRM.Entidades;
 using CRM.Entidades.entidades;
 using CRM.Entidades.enums;
 using CRM.Regras.regras;
-using CRM.Regras.regras.Cobranca;
 using CRM.Utils;
 using CRM_Mobile.Domain.utils;
 using Java.Util;

@@ -10,7 +10,6 @@ using CRM;
 using CRM.DAO;
 using CRM.DAO.interfaces;
 using CRM.Entidades.container;
-using CRM.Entidades.container.pvPedido;
 using CRM.Entidades.entidades;
 using CRM.Entidades.enums;
 using CRM.Integracao;

@@ -10,28 +10,20 @@ using Android.Text;
 using Android.Views;
 using Android.Widget;
 using CRM.DAO;
-using CRM.DAO.Sincronizador;
 using CRM.Entidades;
 using CRM.Entidades.entidades;
-using com.pelnedex.crm.activities.geral;
 using com.pelnedex.crm.arquitetura;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.arquitetura.design;
-using com.pelnedex.crm.arquitetura.geral;
 using com.pelnedex.crm.arquitetura.regras.atendimento;
-using com.pelnedex.crm.arquitetura.regras.cultivar;
-using com.pelnedex.crm.arquitetura.regras.decendio;
 using com.pelnedex.crm.arquitetura.repository.configuracao;
 using com.pelnedex.crm.arquitetura.repository.propriedade;
 using com.pelnedex.crm.utils;
 using Microcharts;
 using System;
 using System.Linq;
-using Trdz.Library.Regras.Configuracoes;
 using static Android.Content.ClipData;
 using static Android.Views.View;
 using CRM.Entidades.enums;
-using com.pelnedex.crm.arquitetura.regras.fluxo;
 
 namespace com.pelnedex.crm.activities.plantio
 {

@@ -88,7 +88,7 @@ namespace Android.Support.V4.App
         public bool IsRemoving => Removed;
         public bool UserVisibleHint { get; set; } = true;
         public bool RetainInstance { get; set; }
-        public bool HasOptionsMenu { get; private set; }
+        public bool HasOptionsMenu { get; set; }
         public FragmentManager FragmentManager { get; internal set; }
         public FragmentManager ChildFragmentManager => childManager ?? (childManager = new FragmentManager(Activity, this));
         public Fragment ParentFragment { get; internal set; }

@@ -1,3 +1,4 @@
+using System.Collections;
 using CRM.DAO;
 using CRM.DAO.contexto;
 using CRM.DAO.dao;
@@ -109,6 +110,21 @@ namespace CRM.Regras.regras
             if (Produto.IDUnidadeDeMedidaVenda != null)
                 Produto.UnidadeDeMedidaVendaEntidade = await UnidadeDeMedidaDAO.GetGenericAsync(Produto.IDUnidadeDeMedidaVenda.Value);
             return Produto;
+        }
+
+        public Task<List<Produto>> GetListProdutoByListaIDProdutoAsync(IEnumerable<long> ListaIDProduto)
+        {
+            return ProdutoDAO.GetListByListaIDProdutoAsync(ListaIDProduto);
+        }
+    
+        public Task<List<Produto>> GetListAtivosVigentesByUsuarioFilialAsync(ContainerBuscaProdutoParametro containerBuscaProdutoParametro)
+        {
+            return ProdutoDAO.GetListAtivosVigentesByUsuarioFilialAsync(containerBuscaProdutoParametro);
+        }
+
+        public Task<List<Produto>> GetListProdutoAtivoGrupoPorClasseEProdutoAsync(long IDUsuario)
+        {
+            return ProdutoDAO.GetListProdutoAtivoGrupoPorClasseEProdutoAsync(IDUsuario);
         }
     }
 }

@@ -779,11 +779,6 @@ namespace Android.Widget
         public override Java.Lang.Object GetItem(int position) => Java.Lang.Object.FromNet(Items[position]);
         public override long GetItemId(int position) => position;
         public int GetPosition(Java.Lang.Object item) => Items.FindIndex(i => Equals(Java.Lang.Object.FromNet(i), item) || Equals(i, item));
-        public void Add(Java.Lang.Object item) { Items.Add(item); NotifyDataSetChanged(); }
-        public virtual void AddAll(ICollection collection) { foreach (var i in collection) Items.Add(i); NotifyDataSetChanged(); }
-        public void Insert(Java.Lang.Object item, int index) { Items.Insert(index, item); NotifyDataSetChanged(); }
-        public void Remove(Java.Lang.Object item) { int p = GetPosition(item); if (p >= 0) Items.RemoveAt(p); NotifyDataSetChanged(); }
-        public void Clear() { Items.Clear(); NotifyDataSetChanged(); }
         public virtual void Add(Java.Lang.Object item) { Items.Add(item); NotifyDataSetChanged(); }
         public virtual void AddAll(ICollection collection) { foreach (var i in collection) Items.Add(i); NotifyDataSetChanged(); }
         public virtual void Insert(Java.Lang.Object item, int index) { Items.Insert(index, item); NotifyDataSetChanged(); }

@@ -30,6 +30,7 @@ using CRM.DAO;
 using com.pelnedex.crm.utils;
 using CRM_Mobile.Domain;
 using com.pelnedex.crm.utils.componentes;
+using Contexto = CRM.DAO.Contexto;
 
 namespace com.pelnedex.crm.activities.acaocorretiva
 {

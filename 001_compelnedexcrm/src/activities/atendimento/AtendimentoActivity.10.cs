@@ -41,6 +41,7 @@ using System.Net.Http;
 using System.Net.Http.Headers;
 using Plugin.Clipboard;
 using Refractored.Controls;
+using Parceiro = com.pelnedex.crm.domain.parceiro.Parceiro;
 
 namespace com.pelnedex.crm.activities.atendimento
 {

@@ -17,6 +17,7 @@ namespace com.pelnedex.crm.activities.atendimento
     using System.Linq;
     using System.Threading.Tasks;
     using static global::com.pelnedex.crm.utils.Show_Dialog;
+    using Local = global::com.pelnedex.crm.domain.local.Local;
 
     public partial class AtendimentoActivity : CRMActivity
     {

@@ -29,6 +29,9 @@ using com.pelnedex.crm.services.location;
 using com.pelnedex.crm.domain.parceiro;
 using Xamarin.Essentials;
 using com.pelnedex.crm.domain.configuracao;
+using Parceiro = com.pelnedex.crm.domain.parceiro.Parceiro;
+using Local = com.pelnedex.crm.domain.local.Local;
+using Configuracao = com.pelnedex.crm.domain.configuracao.Configuracao;
 
 namespace com.pelnedex.crm.activities.atendimento
 {

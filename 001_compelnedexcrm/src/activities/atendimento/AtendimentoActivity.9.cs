@@ -57,6 +57,9 @@ using com.pelnedex.crm.domain.viagem;
 using CRM.Entidades.enums;
 using Android.Provider;
 using Android.Graphics.Drawables;
+using Parceiro = com.pelnedex.crm.domain.parceiro.Parceiro;
+using Configuracao = com.pelnedex.crm.domain.configuracao.Configuracao;
+using Agenda = com.pelnedex.crm.domain.agenda.Agenda;
 
 namespace com.pelnedex.crm.activities.atendimento
 {

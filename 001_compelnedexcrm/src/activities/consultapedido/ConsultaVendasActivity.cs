@@ -21,6 +21,7 @@ using com.pelnedex.crm.domain.parceiro;
 using com.pelnedex.crm.domain.pedido;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.enuns;
+using Environment = System.Environment;
 
 namespace com.pelnedex.crm.activities.consultapedido
 {

@@ -27,6 +27,7 @@ using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.componentes;
 
 using System.Threading.Tasks;
+using DCConfiguracao = com.pelnedex.crm.arquitetura.cm.geral.DCConfiguracao;
 
 namespace com.pelnedex.crm.activities.execucaodeservicos
 {

@@ -31,6 +31,7 @@ using com.pelnedex.crm.utils.componentes;
 using Xamarin.Essentials;
 using SystemColor = System.Drawing.Color;
 using ConfiguracaoApp = com.pelnedex.crm.domain.configuracao.Configuracao;
+using DCConfiguracao = com.pelnedex.crm.arquitetura.cm.geral.DCConfiguracao;
 
 namespace com.pelnedex.crm.activities.fluxodeatividadeacompanhamento
 {

@@ -35,6 +35,11 @@ using com.pelnedex.crm.arquitetura.repository.configuracao;
 
 using CRM.Regras.regras;
 using CRM.Entidades.entidades;
+using UnidadeFederativa = com.pelnedex.crm.domain.unidadefederativa.UnidadeFederativa;
+using Local = com.pelnedex.crm.domain.local.Local;
+using Filial = com.pelnedex.crm.domain.filial.Filial;
+using Environment = System.Environment;
+using Cidade = com.pelnedex.crm.domain.cidade.Cidade;
 
 namespace com.pelnedex.crm.activities.local
 {

@@ -27,6 +27,9 @@ using CRM.DAO;
 using CRM.Entidades.entidades;
 using CRM.Entidades.enums;
 using CRM.Regras.regras;
+using Parceiro = com.pelnedex.crm.domain.parceiro.Parceiro;
+using Local = com.pelnedex.crm.domain.local.Local;
+using Contato = com.pelnedex.crm.domain.contato.Contato;
 
 namespace com.pelnedex.crm.activities.oportunidade
 {

@@ -22,6 +22,7 @@ using static com.pelnedex.crm.utils.componentes.CustomFormEditText;
 using Android.OS;
 using System.Text;
 using Android.Graphics;
+using Oportunidade_Produto = com.pelnedex.crm.domain.oportunidade.Oportunidade_Produto;
 
 namespace com.pelnedex.crm.activities.oportunidade
 {

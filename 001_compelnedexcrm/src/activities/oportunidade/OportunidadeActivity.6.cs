@@ -38,6 +38,7 @@ using Android.Net;
 using com.pelnedex.crm.utils.componentes;
 using com.pelnedex.crm.utils;
 using com.pelnedex.cm.@base;
+using Oportunidade = CRM.Entidades.entidades.Oportunidade;
 
 namespace com.pelnedex.crm.activities.oportunidade
 {

@@ -13,6 +13,7 @@ using CRM.Entidades.entidades;
 using CRM.Entidades.enums;
 using CRM_Mobile.Domain.com.pelnedex.cm.domain.oportunidade;
 using com.pelnedex.crm.com.pelnedex.crm.utils.DynamicInputsCore;
+using OportunidadeMotivoNaoFechamento = CRM_Mobile.Domain.com.pelnedex.cm.domain.oportunidade.OportunidadeMotivoNaoFechamento;
 
 
 namespace com.pelnedex.crm.activities.oportunidade

@@ -18,6 +18,7 @@ using Xamarin.Essentials;
 using System.Threading.Tasks;
 using Drarator.Commom;
 using System.Runtime.CompilerServices;
+using Contexto = CRM.DAO.Contexto;
 
 #endregion
 

@@ -25,6 +25,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
+using Parceiro = com.pelnedex.crm.domain.parceiro.Parceiro;
 
 namespace com.pelnedex.crm.activities.oportunidade
 {

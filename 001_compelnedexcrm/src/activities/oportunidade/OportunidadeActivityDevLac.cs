@@ -26,6 +26,9 @@ namespace com.pelnedex.crm.activities.oportunidade
     using Drarator.Commom;
     using static Android.Widget.PopupMenu;
     using static global::Android.Gms.Maps.GoogleMap;
+    using TipoOperacaoOportunidade = global::CRM.Entidades.enums.TipoOperacaoOportunidade;
+    using Oportunidade_Produto = global::CRM.Entidades.entidades.Oportunidade_Produto;
+    using Oportunidade = global::CRM.Entidades.entidades.Oportunidade;
 
     public partial class OportunidadeActivity : CRMActivity, Android.Views.View.IOnClickListener
     {

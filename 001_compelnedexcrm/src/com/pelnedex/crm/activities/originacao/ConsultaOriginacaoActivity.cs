@@ -20,6 +20,7 @@ using com.pelnedex.crm.utils.componentes;
 using CRM.Entidades.entidades;
 using CRM.Regras.regras;
 using CRM_Mobile.Domain.com.pelnedex.cm.domain.Originacao;
+using Originacao = CRM_Mobile.Domain.com.pelnedex.cm.domain.Originacao.Originacao;
 
 namespace com.pelnedex.crm.com.pelnedex.crm.activities.originacao
 {

@@ -27,6 +27,8 @@ using Item = com.pelnedex.crm.domain.consulta.Item;
 using CRM.Regras.regras;
 using com.pelnedex.crm.arquitetura.regras.atendimento;
 using com.pelnedex.crm.arquitetura.repository.atendimento;
+using Orientation = Android.Widget.Orientation;
+using PastagemProdutoMes = com.pelnedex.crm.domain.produto.PastagemProdutoMes;
 
 namespace com.pelnedex.crm.com.pelnedex.crm.activities.rebanholeiteiro
 {

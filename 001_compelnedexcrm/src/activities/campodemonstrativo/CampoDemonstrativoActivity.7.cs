@@ -27,7 +27,7 @@ using DCUtils = com.pelnedex.crm.arquitetura.cm.geral.DCUtils;
 
 namespace com.pelnedex.crm.activities.campodemonstrativo
 {
-    [Activity(Label = "CampoDemonstrativoActivity", ConfigurationChanges = Android.Content.PM.ConfigChanges.Orientation | Android.Content.PM.ConfigChanges.ScreenSize)]
+    // The [Activity] attribute of this class is on CampoDemonstrativoActivity.cs (it stood on both pieces).
     public partial class CampoDemonstrativoActivity : CRMActivity
     {
         //Propriedades Adicionais

@@ -15,7 +15,7 @@ namespace com.pelnedex.crm.arquitetura.repository
     /// Data-access base class. Every instance shares the same static connection, so a transaction
     /// opened through one repository is visible to all of them.
     /// </summary>
-    public class Repository : IDisposable
+    public partial class Repository : IDisposable
     {
         private static ConfiguracaoRepository configuracaoDAO = ConfiguracaoRepository.Instance;
 

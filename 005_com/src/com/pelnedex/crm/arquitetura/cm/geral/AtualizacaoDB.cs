@@ -13,7 +13,7 @@ namespace com.pelnedex.crm.arquitetura.cm.geral
     /// (lists, other entities) are in-memory links and get no column. The CRM.Entidades tables come
     /// from the sync's own migration, not from here.
     /// </summary>
-    public static class AtualizacaoDB
+    public static partial class AtualizacaoDB
     {
         private const string TABELA_HISTORICO = "DCATUALIZACAODB";
 
@@ -24,6 +24,7 @@ namespace com.pelnedex.crm.arquitetura.cm.geral
             new List<KeyValuePair<string, Action<SQLiteConnection>>>
             {
                 new KeyValuePair<string, Action<SQLiteConnection>>("0001_TABELASDOMINIO", CriaTabelasDominio),
+                new KeyValuePair<string, Action<SQLiteConnection>>("0002_TABELASREPOSITORIOS", CriaTabelasRepositorios),
             };
 
         private static SQLiteConnection Conexao

@@ -18,6 +18,7 @@ using OsmSharp.Math;
 using OsmSharp.Units;
 using OsmSharp;
 using CRM_Mobile.Data.com.pelnedex.arquitetura.repository.especieflorestal;
+using com.pelnedex.crm.arquitetura.repository.croqui;
 
 namespace com.pelnedex.crm.arquitetura.regras.croqui
 {

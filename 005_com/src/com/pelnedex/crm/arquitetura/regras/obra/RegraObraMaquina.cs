@@ -7,6 +7,7 @@ using com.pelnedex.crm.domain.classeproduto;
 using com.pelnedex.crm.domain.configuracao;
 using com.pelnedex.crm.arquitetura.repository.configuracao;
 using com.pelnedex.crm.arquitetura.repository.classeproduto;
+using com.pelnedex.crm.arquitetura.repository.obramaquina;
 
 namespace com.pelnedex.crm.arquitetura.regras.obra
 {

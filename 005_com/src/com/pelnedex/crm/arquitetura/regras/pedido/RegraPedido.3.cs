@@ -10,6 +10,7 @@ using com.pelnedex.crm.arquitetura.repository.tabelaprecofrete;
 using com.pelnedex.crm.arquitetura.regras.geral;
 using com.pelnedex.crm.utils.enuns;
 using com.pelnedex.crm.domain.vinculolocalfilial;
+using com.pelnedex.crm.arquitetura.repository.vinculolocalfilial;
 
 
 namespace com.pelnedex.crm.arquitetura.regras.pedido

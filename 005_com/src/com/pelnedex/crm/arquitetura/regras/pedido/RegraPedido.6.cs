@@ -22,6 +22,8 @@ using com.pelnedex.crm.domain.pedido;
 using com.pelnedex.crm.domain.prazocondicaodepagamento;
 using com.pelnedex.crm.domain.produto;
 using com.pelnedex.crm.arquitetura.repository.local;
+using com.pelnedex.crm.arquitetura.repository.parceiroassociado;
+using com.pelnedex.crm.arquitetura.repository.vinculolocalfilial;
 
 namespace com.pelnedex.crm.arquitetura.regras.pedido
 {

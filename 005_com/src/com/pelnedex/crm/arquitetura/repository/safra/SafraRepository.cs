@@ -139,6 +139,18 @@ namespace com.pelnedex.crm.arquitetura.repository.safra
             return Select<Safra>(SQL_SAFRA + " WHERE S.IDSAFRA = ?", new object[] { idSafra })?.FirstOrDefault();
         }
 
+        /// <summary>
+        /// The season with its input-plan settings (which plan fields may be edited, value locks,
+        /// inclusion deadline), as the season row holds them.
+        /// </summary>
+        public Safra GetConfiguracaoPlanoSafraPorSafra(long idSafra)
+        {
+            return Select<Safra>(@"SELECT S.*, C.DESCRICAO AS CULTURA_DESCRICAO
+                                     FROM SAFRA S
+                                     LEFT JOIN CULTURA C ON C.IDCULTURA = S.IDCULTURA
+                                    WHERE S.IDSAFRA = ?", new object[] { idSafra })?.FirstOrDefault();
+        }
+
         public Safra findSafra_SafraDoAcompanhamento(long idSafra)
         {
             return RetornaSafraPorId(idSafra);

@@ -7,7 +7,6 @@ using Android.Widget;
 using com.pelnedex.crm.activities.execucaodeservicos;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.utils;
-using CRM.DAO.Contexto;
 using CRM.Entidades.entidades;
 using System;
 using System.Collections.Generic;

@@ -9,7 +9,6 @@ using Android.Widget;
 using Java.Lang;
 using com.pelnedex.crm.activities.execucaodeservicos;
 using com.pelnedex.crm.utils.componentes;
-using CRM.DAO.Contexto;
 using CRM.Entidades.container;
 using CRM.Entidades.entidades;
 using CRM.Regras.regras;

@@ -3,7 +3,6 @@ using Java.Lang;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using static com.pelnedex.crm.AppConstants;
 
 namespace com.pelnedex.crm.adapters.pvpedido
 {

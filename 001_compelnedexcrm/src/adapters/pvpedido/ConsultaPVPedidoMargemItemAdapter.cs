@@ -8,7 +8,6 @@ using Android.Widget;
 using CRM.Entidades.container;
 using CRM.Regras.regras;
 using Java.Lang;
-using static com.pelnedex.crm.AppConstants;
 using Drarator.Commom;
 
 namespace com.pelnedex.crm.adapters.pvpedido

@@ -66,7 +66,7 @@ namespace Android.Content
 
         public virtual ISharedPreferences GetSharedPreferences(string name, FileCreationMode mode) => SharedPreferences.Open(name);
 
-        public virtual object GetSystemService(string name) => SystemServices.Get(this, name);
+        public virtual Java.Lang.Object GetSystemService(string name) => (Java.Lang.Object)SystemServices.Get(this, name);
         public virtual Java.Lang.Object GetSystemService(Java.Lang.Class serviceClass) => null;
 
         public virtual void StartActivity(Intent intent) => Device.Post(() => Device.StartActivity(this as Android.App.Activity, intent, -1));

@@ -42,7 +42,6 @@ using Entidades = CRM.Entidades.entidades;
 
 namespace com.pelnedex.crm.activities.pedidomultiselecao
 {
-    [Activity(Label = "ItensMultiSelecaoDetalhadoActivity", ScreenOrientation = ScreenOrientation.Landscape, ConfigurationChanges = ConfigChanges.KeyboardHidden | ConfigChanges.Orientation | ConfigChanges.ScreenSize)]
     public partial class MultiSelecaoDetalhadoActivity : CRMActivity
     {
         /// <summary>

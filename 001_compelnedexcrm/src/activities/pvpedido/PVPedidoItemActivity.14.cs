@@ -21,7 +21,6 @@ using static Android.Views.View;
 
 namespace com.pelnedex.crm.activities.pvpedido
 {
-    [Activity(Label = "PVPedidoItemActivity", ConfigurationChanges = ConfigChanges.KeyboardHidden | ConfigChanges.Orientation | ConfigChanges.ScreenSize)]
     public partial class PVPedidoItemActivity : CRMActivity
     {
 

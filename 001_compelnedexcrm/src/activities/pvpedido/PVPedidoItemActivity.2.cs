@@ -30,7 +30,6 @@ using CRM.Entidades.utils;
 
 namespace com.pelnedex.crm.activities.pvpedido
 {
-    [Activity(Label = "PVPedidoItemActivity", ConfigurationChanges = Android.Content.PM.ConfigChanges.ScreenSize | Android.Content.PM.ConfigChanges.Orientation | Android.Content.PM.ConfigChanges.Keyboard | Android.Content.PM.ConfigChanges.KeyboardHidden | Android.Content.PM.ConfigChanges.ScreenLayout)]
     public partial class PVPedidoItemActivity : CRMActivity
     {
         #region CONTROLE DA TELA

@@ -11,40 +11,32 @@ using Android.Views;
 using Android.Webkit;
 using Android.Widget;
 using com.pelnedex.crm.arquitetura.cm;
-using com.pelnedex.crm.arquitetura.cm.factories;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.arquitetura.helpers;
-using com.pelnedex.crm.arquitetura.recursos;
 using com.pelnedex.crm.arquitetura.regras;
 using com.pelnedex.crm.arquitetura.regras.atendimento;
 using com.pelnedex.crm.arquitetura.repository.atendimento;
 using com.pelnedex.crm.arquitetura.repository.cidade;
 using com.pelnedex.crm.arquitetura.repository.configuracao;
-using com.pelnedex.crm.arquitetura.repository.local;
 using com.pelnedex.crm.arquitetura.repository.parceiro;
 using com.pelnedex.crm.arquitetura.repository.pedido;
-using com.pelnedex.crm.arquitetura.repository.agenda;
 using com.pelnedex.crm.arquitetura.repository.tipoatendimento;
 using com.pelnedex.crm.arquitetura.repository.segmentacao2;
-using com.pelnedex.crm.activities.crm.atividade;
 using com.pelnedex.crm.arquitetura.repository.insumoaplicado;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using Xamarin.Essentials;
 using com.pelnedex.crm.utils.componentes;
-using com.pelnedex.crm.domain.brl;
 using DAO = CRM.DAO;
 using Domain = CRM.Entidades;
 using Global = CRM_Mobile.Global;
 using Util = com.pelnedex.crm.utils;
-using CRM_Mobile.Domain.DAO;
 using System.Globalization;
 using com.pelnedex.crm.arquitetura.repository.plantiocolheita;
 using CRM.Entidades.container;
-using com.pelnedex.crm.arquitetura.network;
 using com.pelnedex.crm.utils;
-using com.pelnedex.crm.arquitetura.cm.responses;
+using com.pelnedex.crm.arquitetura.repository.local;
+using com.pelnedex.crm.arquitetura.repository.agenda;
 
 namespace com.pelnedex.crm.activities.atendimento
 {
@@ -274,6 +266,11 @@ namespace com.pelnedex.crm.activities.atendimento
 
         long idParceiroQuestionarioPosVenda = -1;
 
+        // OnCreate stands twice in this class; the copy in AtendimentoActivity.11.cs is built, because
+        // the screens that open this one send the extras it reads ("idAtendimento", "idViagem",
+        // "POMARKETINGLISTAMODALPLANEJAMENTO" as text), while the copy below reads extras no caller
+        // sends ("atendimentoID", "IDViagem", "PlanejamentoAtividades").
+#if ATENDIMENTO_ONCREATE_REPETIDO
         protected override async void OnCreate(Bundle bundle)
         {
             base.OnCreate(bundle);
@@ -401,6 +398,7 @@ namespace com.pelnedex.crm.activities.atendimento
                 }
             }
         }
+#endif
 
         public string GetConfiguracaoResumoFinanceiro()
         {

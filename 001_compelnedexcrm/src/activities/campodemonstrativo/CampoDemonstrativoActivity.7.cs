@@ -11,49 +11,23 @@ using Android.Graphics;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
-using com.pelnedex.arquitetura.utilities;
-using com.pelnedex.arquitetura.utils.metadata.dlg;
-using com.pelnedex.arquitetura.view.controller;
-using com.pelnedex.AttachFile;
-using com.pelnedex.crm.activities.main.action;
-using com.pelnedex.crm.activities.main.holders;
-using com.pelnedex.crm.activities.materiais;
-using com.pelnedex.crm.activities.notificacao;
-using com.pelnedex.crm.activities.plantioatual;
-using com.pelnedex.crm.activities.relacionamento.entidadesrelacionadas.propostaspecuarias;
-using com.pelnedex.crm.drawmaps;
-using com.pelnedex.crm.mobile.controllers.personalizacao;
-using com.pelnedex.crm.mobile.controllers.tarefa.holders;
-using com.pelnedex.crm.mobile.controllers.tipodocumento;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.componentes;
 using CRM;
 using CRM.DAO;
 using CRM.DAO.interfaces;
 using CRM.Entidades;
-using CRM.Entidades.DTO.CampoDemonstrativo;
 using CRM.Entidades.entidades;
 using CRM.Entidades.enums;
 using CRM.Regras.regras;
 using Drarator.Commom;
 using Android.Graphics.Drawables;
-using DCArquiteturaComponents;
-using Com.Pelnedex.Arquitetura.Utilities;
-using com.pelnedex.CRM_Mobile.Controllers;
-using com.pelnedex.CRM_Mobile.Data;
-using com.pelnedex.crm.arquitetura.c;
-using com.pelnedex.vo.filter;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.mobile;
-using CRM.Entidades.DTO.RelatorioVisita;
-using CRM.Entidades.enums.PedidoSincronizacaoEnums;
-using com.pelnedex.crm.activities.campodemonstrativo.dialogs;
-using static com.pelnedex.CRM_Mobile.Controllers.TarefaController;
 using DCUtils = com.pelnedex.crm.arquitetura.cm.geral.DCUtils;
 
 namespace com.pelnedex.crm.activities.campodemonstrativo
 {
-    [Activity(Label = "CampoDemonstrativoActivity", ConfigurationChanges = Android.Content.PM.ConfigChanges.Orientation | Android.Content.PM.ConfigChanges.ScreenSize)]
+    // The [Activity] attribute of this class is on CampoDemonstrativoActivity.cs (it stood on both pieces).
     public partial class CampoDemonstrativoActivity : CRMActivity
     {
         //Propriedades Adicionais

@@ -254,5 +254,45 @@ namespace CRM.Tests
             Assert.Contains("Parceiro: Fazenda Boa Vista", agenda.Mensagem);
             Assert.DoesNotContain("Endereço", agenda.Mensagem);
         }
+
+        [Fact]
+        public async Task ParceiroClassificacao_FiltroPorItemEVigenciaTrazClassificacaoEItem()
+        {
+            CriarTabela<ParceiroClassificacaoParceiro>();
+            CriarTabela<ParceiroClassificacao>();
+            CriarTabela<ClassificacaoParceiro>();
+            CriarTabela<ItemClassificacaoParceiro>();
+            Executar("CREATE TABLE PARCEIRO (IDPARCEIRO INTEGER PRIMARY KEY)");
+            Executar("INSERT INTO PARCEIRO (IDPARCEIRO) VALUES (500)");
+            Executar("INSERT INTO PARCEIROCLASSIFICACAOPARCEIRO (IDPARCEIROCLASSIFICACAOPARCEIRO, IDPARCEIRO, ATIVO) VALUES (1, 500, 1)");
+            Executar("INSERT INTO ITEMCLASSIFICACAOPARCEIRO (IDITEMCLASSIFICACAOPARCEIRO, DESCRICAO) VALUES (7, 'Porte'), (8, 'Potencial')");
+            Executar("INSERT INTO CLASSIFICACAOPARCEIRO (IDCLASSIFICACAOPARCEIRO, DESCRICAO, IDITEMCLASSIFICACAOPARCEIRO) VALUES (70, 'Grande', 7), (80, 'Alto', 8)");
+            Executar(@"INSERT INTO PARCEIROCLASSIFICACAO (IDPARCEIROCLASSIFICACAO, IDPARCEIROCLASSIFICACAOPARCEIRO, IDCLASSIFICACAOPARCEIRO, DATAINICIOVIGENCIA, DATAFIMVIGENCIA, PRINCIPAL) VALUES
+                        (1, 1, 70, '2026-01-01 00:00:00', '2026-12-31 00:00:00', 1),
+                        (2, 1, 70, '2025-01-01 00:00:00', '2025-12-31 00:00:00', 0),
+                        (3, 1, 80, '2026-02-01 00:00:00', NULL, 0)");
+
+            var bo = new ParceiroClassificacaoParceiroBO();
+            Assert.Null(await bo.GetParceiroClassificacaoAndroidAsync(new ContainerFiltroParceiroClassificacao { IDParceiro = 501 }, true));
+
+            var porItem = await bo.GetParceiroClassificacaoAndroidAsync(new ContainerFiltroParceiroClassificacao
+            {
+                IDParceiro = 500,
+                IDItemClassificacaoParceiro = 7,
+                DataInicioVigencia = new DateTime(2026, 1, 1)
+            }, true);
+            var unica = Assert.Single(porItem.ListParceiroClassificacao);
+            Assert.Equal(1, unica.IDParceiroClassificacao);
+            Assert.Equal("Grande", unica.ClassificacaoParceiroEntidade.Descricao);
+            Assert.Equal("Porte", unica.ItemClassificacaoParceiroEntidade.Descricao);
+
+            // An open-ended classification passes any end of the window.
+            var ateJunho = await bo.GetParceiroClassificacaoAndroidAsync(new ContainerFiltroParceiroClassificacao
+            {
+                IDParceiro = 500,
+                DataFimVigencia = new DateTime(2026, 6, 30)
+            }, true);
+            Assert.Equal(new long[] { 2, 3 }, ateJunho.ListParceiroClassificacao.Select(c => c.IDParceiroClassificacao).OrderBy(i => i));
+        }
     }
 }

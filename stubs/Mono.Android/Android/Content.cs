@@ -32,6 +32,9 @@ namespace Android.Content
         public const string PowerService = "power";
         public const string WifiService = "wifi";
         public const string ClipboardService = "clipboard";
+        public const string ActivityService = "activity";
+        public const string NotificationService = "notification";
+        public const string AlarmService = "alarm";
 
         protected Context() { }
         protected Context(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer) { }
@@ -432,6 +435,7 @@ namespace Android.Content
     static class ServiceHost
     {
         static readonly Dictionary<Type, Android.App.Service> running = new Dictionary<Type, Android.App.Service>();
+        public static List<Type> RunningTypes { get { lock (running) return running.Keys.ToList(); } }
         public static ComponentName Start(Context context, Intent intent)
         {
             var type = intent.ComponentType;
@@ -475,6 +479,9 @@ namespace Android.Content
                     Context.WindowService => new Android.Views.WindowManagerImpl(),
                     Context.LocationService => new Android.Locations.LocationManager(),
                     Context.PowerService => new Android.OS.PowerManager(),
+                    Context.ActivityService => new Android.App.ActivityManager(),
+                    Context.NotificationService => new Android.App.NotificationManager(),
+                    Context.AlarmService => new Android.App.AlarmManager(),
                     _ => null,
                 };
                 services[name] = s;

@@ -575,6 +575,7 @@ namespace Android.Widget
         public event EventHandler<ValueChangeEventArgs> ValueChanged;
         public class ValueChangeEventArgs : EventArgs { public ValueChangeEventArgs(int oldVal, int newVal) { OldVal = oldVal; NewVal = newVal; } public int OldVal { get; } public int NewVal { get; } }
         public DescendantFocusability DescendantFocusabilityNp { get; set; }
+        public interface IOnValueChangeListener : IJavaObject { void OnValueChange(NumberPicker picker, int oldVal, int newVal); }
     }
 
     public class SearchView : LinearLayout
@@ -784,6 +785,11 @@ namespace Android.Widget
         public virtual void Insert(Java.Lang.Object item, int index) { Items.Insert(index, item); NotifyDataSetChanged(); }
         public virtual void Remove(Java.Lang.Object item) { int p = GetPosition(item); if (p >= 0) Items.RemoveAt(p); NotifyDataSetChanged(); }
         public virtual void Clear() { Items.Clear(); NotifyDataSetChanged(); }
+        public void Add(Java.Lang.Object item) { Items.Add(item); NotifyDataSetChanged(); }
+        public virtual void AddAll(ICollection collection) { foreach (var i in collection) Items.Add(i); NotifyDataSetChanged(); }
+        public void Insert(Java.Lang.Object item, int index) { Items.Insert(index, item); NotifyDataSetChanged(); }
+        public void Remove(Java.Lang.Object item) { int p = GetPosition(item); if (p >= 0) Items.RemoveAt(p); NotifyDataSetChanged(); }
+        public void Clear() { Items.Clear(); NotifyDataSetChanged(); }
         public void SetNotifyOnChange(bool notifyOnChange) { }
         public static ArrayAdapter CreateFromResource(Context context, int textArrayResId, int textViewResId) =>
             new ArrayAdapter(context, textViewResId, 0, context.Resources.GetStringArray(textArrayResId));

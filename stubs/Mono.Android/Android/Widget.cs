@@ -785,11 +785,6 @@ namespace Android.Widget
         public virtual void Insert(Java.Lang.Object item, int index) { Items.Insert(index, item); NotifyDataSetChanged(); }
         public virtual void Remove(Java.Lang.Object item) { int p = GetPosition(item); if (p >= 0) Items.RemoveAt(p); NotifyDataSetChanged(); }
         public virtual void Clear() { Items.Clear(); NotifyDataSetChanged(); }
-        public void Add(Java.Lang.Object item) { Items.Add(item); NotifyDataSetChanged(); }
-        public virtual void AddAll(ICollection collection) { foreach (var i in collection) Items.Add(i); NotifyDataSetChanged(); }
-        public void Insert(Java.Lang.Object item, int index) { Items.Insert(index, item); NotifyDataSetChanged(); }
-        public void Remove(Java.Lang.Object item) { int p = GetPosition(item); if (p >= 0) Items.RemoveAt(p); NotifyDataSetChanged(); }
-        public void Clear() { Items.Clear(); NotifyDataSetChanged(); }
         public void SetNotifyOnChange(bool notifyOnChange) { }
         public static ArrayAdapter CreateFromResource(Context context, int textArrayResId, int textViewResId) =>
             new ArrayAdapter(context, textViewResId, 0, context.Resources.GetStringArray(textArrayResId));

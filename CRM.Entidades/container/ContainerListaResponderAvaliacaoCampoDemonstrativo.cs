@@ -12,5 +12,8 @@ namespace CRM.Entidades.container
         public decimal? AreaTotalPropriedade { get; set; }
         public string SafraDescricao { get; set; }
         public DateTime? DataHoraAtualizacao { get; set; }
+        public long IDQuestionarioGeralAplicado { get; set; }
+        public long? IDQuestionarioGeral { get; set; }
+        public long? IDCampoDemonstrativo { get; set; }
     }
 }

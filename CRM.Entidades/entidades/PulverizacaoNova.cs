@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using CRM.Entidades.sincronizador;
@@ -10,6 +11,12 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPULVERIZACAONOVA")]
         public long IDPulverizacaoNova { get; set; }
+        /// <summary>The spraying's products, edited with it.</summary>
+        [NotMapped]
+        public List<PulverizacaoNovaProduto> ListaPulverizacaoNovaProdutos { get; set; } = new List<PulverizacaoNovaProduto>();
+        /// <summary>The spraying's signatures, one for each signature kind.</summary>
+        [NotMapped]
+        public List<PulverizacaoNovaAssinatura> ListAssinaturas { get; set; } = new List<PulverizacaoNovaAssinatura>();
         [Column("BICOUTILIZADO")]
         public string Bicoutilizado { get; set; }
         [NotMapped]

@@ -11,6 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDQUESTIONARIOGERALAPLICADO")]
         public long IDQuestionarioGeralAplicado { get; set; }
+        /// <summary>The signature collected for the applied questionnaire (image bytes).</summary>
+        [Column("ASSINATURA")]
+        public byte[] Assinatura { get; set; }
         [Column("DATAHORAATUALIZACAO")]
         public DateTime DataHoraAtualizacao { get; set; }
         [Column("DATAHORACADASTRO")]

@@ -47908,6 +47908,7 @@ CREATE TRIGGER CRMSYNC_DELETE_questionariogeral_atendimento AFTER DELETE
 
 CREATE TABLE "questionariogeralaplicado" (
     "idquestionariogeralaplicado" INTEGER NOT NULL CONSTRAINT "PK_questionariogeralaplicado" PRIMARY KEY AUTOINCREMENT,
+    "assinatura" BLOB NULL,
     "datahoraatualizacao" TEXT NOT NULL,
     "datahoracadastro" TEXT NOT NULL,
     "idcampodemonstrativo" INTEGER NULL,

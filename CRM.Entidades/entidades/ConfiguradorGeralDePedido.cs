@@ -103,8 +103,9 @@ namespace CRM.Entidades.entidades
         public string NomenclaturaValorUnitario_ConsultaPrecoEstoque { get; set; }
         [Column("NOTIFICARGRUPOCOMPRAS")]
         public bool NotificarGrupoCompras { get; set; }
+        /// <summary>The reason kind the order requires, as the TipoMotivo member's friendly name.</summary>
         [Column("OBRIGATORIOMOTIVOSTIPOMOTIVO")]
-        public bool ObrigatorioMotivosTipoMotivo { get; set; }
+        public string ObrigatorioMotivosTipoMotivo { get; set; }
         [Column("PERIODONOTIFICACAODESATUALIZADO")]
         public int? PeriodoNotificacaoDesatualizado { get; set; }
         [Column("PERMITEDESCONTOSUPERIORDESCONTOMAXIMO")]

@@ -10803,7 +10803,7 @@ CREATE TABLE "configuradorgeraldepedido" (
     "nomenclaturatabelapreco_consultaprecoestoque" TEXT NULL,
     "nomenclaturavalorunitario_consultaprecoestoque" TEXT NULL,
     "notificargrupocompras" INTEGER NOT NULL,
-    "obrigatoriomotivostipomotivo" INTEGER NOT NULL,
+    "obrigatoriomotivostipomotivo" TEXT NULL,
     "periodonotificacaodesatualizado" INTEGER NULL,
     "permitedescontosuperiordescontomaximo" INTEGER NOT NULL,
     "permiteentregadiferentefaturamento" INTEGER NOT NULL,

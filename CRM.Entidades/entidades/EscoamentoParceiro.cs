@@ -64,11 +64,12 @@ namespace CRM.Entidades.entidades
         public decimal? ValorEscoado { get; set; }
         [Column("VENDADIRETA")]
         public bool VendaDireta { get; set; }
+        /// <summary>ESCOAMENTOPARCEIRO.STATUS; the partner's open ones are 1 (EscoamentoParceiroDAO).</summary>
         public enum EnumStatusEscoamento
         {
-            Aberto,
-            Finalizado,
-            Cancelado
+            Aberto = 1,
+            Finalizado = 2,
+            Cancelado = 3
         }
     }
 }

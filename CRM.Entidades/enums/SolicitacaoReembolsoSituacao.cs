@@ -1,7 +1,12 @@
 namespace CRM.Entidades.enums
 {
+    /// <summary>
+    /// SOLICITACAOREEMBOLSO.SITUACAO. An activity with no request reads as 0 (the DAO's
+    /// COALESCE(SR.SITUACAO, 0)), which is NaoSolicitado.
+    /// </summary>
     public enum SolicitacaoReembolsoSituacao
     {
+        NaoSolicitado = 0,
         PACF,
         APMT,
         CNTA,
@@ -14,7 +19,6 @@ namespace CRM.Entidades.enums
         Bloqueado,
         Aguardandocriterioreembolso,
         Aguardandocriteriopagamento,
-        Aguardandoconsolidacao,
-        NaoSolicitado
+        Aguardandoconsolidacao
     }
 }

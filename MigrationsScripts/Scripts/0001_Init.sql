@@ -10803,7 +10803,7 @@ CREATE TABLE "configuradorgeraldepedido" (
     "nomenclaturatabelapreco_consultaprecoestoque" TEXT NULL,
     "nomenclaturavalorunitario_consultaprecoestoque" TEXT NULL,
     "notificargrupocompras" INTEGER NOT NULL,
-    "obrigatoriomotivostipomotivo" INTEGER NOT NULL,
+    "obrigatoriomotivostipomotivo" TEXT NULL,
     "periodonotificacaodesatualizado" INTEGER NULL,
     "permitedescontosuperiordescontomaximo" INTEGER NOT NULL,
     "permiteentregadiferentefaturamento" INTEGER NOT NULL,
@@ -47908,6 +47908,7 @@ CREATE TRIGGER CRMSYNC_DELETE_questionariogeral_atendimento AFTER DELETE
 
 CREATE TABLE "questionariogeralaplicado" (
     "idquestionariogeralaplicado" INTEGER NOT NULL CONSTRAINT "PK_questionariogeralaplicado" PRIMARY KEY AUTOINCREMENT,
+    "assinatura" BLOB NULL,
     "datahoraatualizacao" TEXT NOT NULL,
     "datahoracadastro" TEXT NOT NULL,
     "idcampodemonstrativo" INTEGER NULL,

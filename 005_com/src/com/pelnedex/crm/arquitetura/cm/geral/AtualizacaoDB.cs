@@ -72,6 +72,9 @@ namespace com.pelnedex.crm.arquitetura.cm.geral
                 DCUtils.ExibeMensagemAtualizandoBanco(migracao.Key);
                 PassoInterno?.Invoke(migracao.Key);
             }
+
+            // The sync may have created (or recreated) its tables since the last start.
+            cx.RunInTransaction(() => CompletaTabelasSincronizacao(cx));
         }
 
         /// <summary>

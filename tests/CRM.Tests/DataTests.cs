@@ -1,0 +1,174 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using com.pelnedex.crm.arquitetura.cm.geral;
+using com.pelnedex.crm.arquitetura.repository.arquitetura;
+using com.pelnedex.crm.arquitetura.repository.cache;
+using com.pelnedex.crm.arquitetura.repository.parceiro;
+using CRM_Mobile.Domain.com.pelnedex.cm.interfaces;
+using CRMSync.Data.Native;
+using Microsoft.Data.Sqlite;
+using Microsoft.Extensions.Logging.Abstractions;
+using Xunit;
+
+namespace CRM.Tests
+{
+    /// <summary>
+    /// The older data stack on a database built the way the app builds it: the sync's schema
+    /// migration, then AtualizacaoDB for the tables of the repositories and domain entities.
+    /// </summary>
+    [Collection("MobileContext")]
+    public class DataTests : IDisposable
+    {
+        public class NextIdSmart { public long NextID { get; set; } }
+
+        private class SemCache : ICacheBO { public void RemoveCacheBySQL(string sql) { } }
+
+        public class Coluna { public string name { get; set; } public int notnull { get; set; } public string dflt_value { get; set; } }
+
+        private const long USUARIO = 7, FILIAL = 10, GRUPO = 1, SITE_DO_USUARIO = 100, OUTRO_SITE = 200;
+
+        private readonly string pasta;
+
+        public DataTests()
+        {
+            pasta = Path.Combine(Path.GetTempPath(), "crm-data-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(pasta);
+            string arquivo = Path.Combine(pasta, "database.db");
+
+            new SqlContext(() => new SqliteConnection("Data Source=" + arquivo), NullLogger<SqlContext>.Instance).Migrate(null, null);
+            SqliteConnection.ClearAllPools();
+
+            MobileConnection.CloseConnection();
+            MobileContext.Instance.databasePath = arquivo;
+            ArquiteturaRepository.Instance.NextIdSmart = new NextIdSmart();
+            CacheRepository._ICacheBO = new SemCache();
+            CRM_Mobile.Domain.Contexto.AssignNewInstance();
+            MobileContext.Instance.setIdUsuario(USUARIO);
+            MobileContext.Instance.setIdFilial(FILIAL);
+            MobileContext.Instance.setIdGrupoEmpresarial(GRUPO);
+            MobileContext.Instance.setIdsRegiaoTRR(new List<long>());
+
+            AtualizacaoDB.AtualizaBancoDeDados(null, null);
+        }
+
+        public void Dispose()
+        {
+            MobileConnection.CloseConnection();
+            MobileContext.Instance.databasePath = null;
+            try { Directory.Delete(pasta, true); } catch (IOException) { }
+        }
+
+        /// <summary>
+        /// Inserts a row giving the sync bookkeeping columns and every other NOT NULL column
+        /// without a default the neutral value the server would send.
+        /// </summary>
+        private static void Inserir(string tabela, object valores)
+        {
+            var cx = MobileConnection.connection;
+            var dados = valores.GetType().GetProperties().ToDictionary(p => p.Name.ToUpper(), p => p.GetValue(valores));
+            foreach (var coluna in cx.Query<Coluna>("PRAGMA table_info(" + tabela + ")"))
+            {
+                string nome = coluna.name.ToUpper();
+                if (dados.ContainsKey(nome) || coluna.notnull == 0 || coluna.dflt_value != null)
+                    continue;
+                dados[nome] = nome == "CREATED_AT" || nome == "UPDATED_AT" ? "2026-01-01" : nome == "SYNCHRONIZATION_KEY" ? Guid.NewGuid().ToString("N") : (object)0;
+            }
+            cx.Execute("INSERT INTO " + tabela + " (" + string.Join(", ", dados.Keys.Select(k => "\"" + k + "\"")) + ") VALUES (" + string.Join(", ", dados.Keys.Select(_ => "?")) + ")", dados.Values.ToArray());
+        }
+
+        private static void Parceiro(long id, string nome, long siteDoParceiro)
+        {
+            Inserir("PARCEIRO", new { IDPARCEIRO = id, CODIGO = "C" + id, NOME = nome, IDGRUPOEMPRESARIAL = GRUPO, IDLOCALPADRAO = siteDoParceiro, ATIVO = 1, ELIMINADO = 0, ANONIMIZADO = 0 });
+        }
+
+        /// <summary>
+        /// A user who works today as technician, tied to one site of the branch's company; the
+        /// company's partners in that site and in another site.
+        /// </summary>
+        private static void CarteiraDoUsuario()
+        {
+            Inserir("DCDBID", new { DBID = 1, IDUSUARIO = USUARIO, TRANSMISAOFINALIZADA = 1 });
+            Inserir("USUARIO", new { IDUSUARIO = USUARIO, LOGIN = "ana", NOME = "Ana", DATAINICIOVIGENCIATECNICO = "2020-01-01" });
+            Inserir("EMPRESA", new { IDEMPRESA = 1, IDGRUPOEMPRESARIAL = GRUPO, IDPARCEIRO = 50 });
+            Inserir("FILIAL", new { IDFILIAL = FILIAL, IDPARCEIRO = 50, IDLOCAL = 1 });
+            Inserir("LOCAL", new { IDLOCAL = SITE_DO_USUARIO, DESCRICAO = "Sede", ATIVO = 1, ELIMINADO = 0, IDFILIAL = FILIAL });
+            Inserir("LOCAL", new { IDLOCAL = OUTRO_SITE, DESCRICAO = "Outra", ATIVO = 1, ELIMINADO = 0, IDFILIAL = FILIAL });
+            Inserir("USUARIOLOCAL", new { IDUSUARIOLOCAL = 1, IDUSUARIO = USUARIO, IDLOCAL = SITE_DO_USUARIO, DATAINICIOVIGENCIA = "2020-01-01" });
+
+            Parceiro(1, "João Silva", SITE_DO_USUARIO);
+            Parceiro(2, "Maria Souza", SITE_DO_USUARIO);
+            Parceiro(3, "Pedro Silva", OUTRO_SITE);
+            Parceiro(4, "ANA SILVA", SITE_DO_USUARIO);
+        }
+
+        [Fact]
+        public void PartnerSearchFindsTheNameOnlyAmongPartnersOfTheUsersSites()
+        {
+            CarteiraDoUsuario();
+
+            var porNome = ParceiroRepository.Instance.findParceirosDoUsuarioAsync(null, "silva", true, false, null).GetAwaiter().GetResult();
+
+            // Case does not matter; Pedro Silva's site is not one of the user's.
+            Assert.NotNull(porNome);
+            Assert.Equal(new long[] { 1, 4 }, porNome.Select(p => p.idParceiro).OrderBy(i => i));
+        }
+
+        [Fact]
+        public void PartnerSearchByIdReturnsOnlyThatPartnerAndNothingOutsideTheUsersSites()
+        {
+            CarteiraDoUsuario();
+
+            var visivel = ParceiroRepository.Instance.findParceirosDoUsuarioAsync(2, "", true, false, null).GetAwaiter().GetResult();
+            var foraDoSite = ParceiroRepository.Instance.findParceirosDoUsuarioAsync(3, "", true, false, null).GetAwaiter().GetResult();
+
+            Assert.Equal(new long[] { 2 }, visivel.Select(p => p.idParceiro));
+            Assert.Empty(foraDoSite);
+        }
+
+        [Fact]
+        public void TablesOfTheRepositoriesAreCreatedOnceAndTheUpdateIsRecorded()
+        {
+            var cx = MobileConnection.connection;
+
+            Assert.Empty(AtualizacaoDB.ListPendingMigrations(AtualizacaoDB.ListExecutedMigrations()));
+            // A table only the order rules write (freight) and one only a repository reads (SPO).
+            Assert.Contains("TIPOFRETE", cx.GetTableInfo("PEDIDOFRETE").Select(c => c.Name.ToUpper()));
+            Assert.Contains("TABELAORIGEM", cx.GetTableInfo("SPO").Select(c => c.Name.ToUpper()));
+
+            // Running the update again changes nothing.
+            AtualizacaoDB.AtualizaBancoDeDados((m, n) => throw new InvalidOperationException(m), null);
+        }
+
+        [Fact]
+        public void ZippedSyncPackageUnzipsToTheSameTextInTheSocketsEncoding()
+        {
+            var latin1 = Encoding.GetEncoding("iso-8859-1");
+            string xml = "<pacote><parceiro nome=\"José Ação\"/></pacote>";
+
+            byte[] zip = DCUtils.Zip(latin1.GetBytes(xml), "sync", 9);
+
+            Assert.Equal(xml, DCUtils.UnzipToString(zip, latin1));
+        }
+
+        [Fact]
+        public void MessageGivenByResourceIdReachesTheAppsTranslatorWithItsPosition()
+        {
+            var recebidas = new List<(object, DCMessagePosition)>();
+            DCUtils.SetMetodoTraduzir((mensagem, posicao, argumentos) => recebidas.Add((mensagem, posicao)));
+            try
+            {
+                DCUtils.MostraMensagem(0x7f0a0001, 0x7f0a0002, DCMessagePosition.Top);
+                DCUtils.MostraMensagem(0x7f0a0001, "falhou", DCMessagePosition.Center);
+
+                Assert.Equal(new List<(object, DCMessagePosition)> { (0x7f0a0002, DCMessagePosition.TOP), ("falhou", DCMessagePosition.CENTER) }, recebidas);
+            }
+            finally
+            {
+                DCUtils.SetMetodoTraduzir(null);
+            }
+        }
+    }
+}

@@ -31,18 +31,17 @@ namespace com.pelnedex.crm.arquitetura.repository.agenda
         }
 
         /// <summary>
-        /// One row an appointment with the names the lists show. Columns are aliased to the bare
-        /// names so a caller's condition (" AND REALIZADA = 1 ", " AND IDPARCEIRO = 5 ") applies to
-        /// the outer SELECT.
+        /// One row an appointment: its own columns as the table holds them, the names the lists
+        /// show, and the status flags with null read as false. A caller's condition
+        /// (" AND REALIZADA = 1 ", " AND IDPARCEIRO = 5 ") applies to the outer SELECT.
         /// </summary>
-        private const string SQL_AGENDA = @"SELECT A.IDAGENDA, A.DESCRICAO, A.IDLOCAL, L.DESCRICAO AS LOCAL_NOME,
+        private const string SQL_AGENDA = @"SELECT A.*, L.DESCRICAO AS LOCAL_NOME,
                                                    L.DESCRICAO || CASE WHEN COALESCE(L.ENDERECO, '') = '' THEN '' ELSE ' - ' || L.ENDERECO END AS LOCAL,
-                                                   A.IDFILIAL, P.NOME AS PARCEIRO_NOME, A.IDPARCEIRO, A.IDUSUARIOAGENDADOR, UA.NOME AS USUARIOAGENDADOR_NOME,
+                                                   P.NOME AS PARCEIRO_NOME, UA.NOME AS USUARIOAGENDADOR_NOME,
                                                    (SELECT MAX(AA.IDATENDIMENTO) FROM AGENDAATENDIMENTO AA WHERE AA.IDAGENDA = A.IDAGENDA) AS IDATENDIMENTO,
-                                                   A.DATAHORAINICIO, A.DATAHORAFIM, A.IDUSUARIO, U.NOME AS USUARIO_NOME,
+                                                   U.NOME AS USUARIO_NOME,
                                                    CASE WHEN COALESCE(A.REALIZADA, 0) = 0 AND COALESCE(A.CANCELADA, 0) = 0 THEN 1 ELSE 0 END AS PENDENTE,
-                                                   COALESCE(A.REALIZADA, 0) AS REALIZADA, COALESCE(A.CANCELADA, 0) AS CANCELADA, COALESCE(A.PARTICULAR, 0) AS PARTICULAR,
-                                                   A.JUSTIFICATIVACANCELAMENTO, A.IDOPORTUNIDADE, A.IDQUESTIONARIOPOSVENDA, A.IDSOLICITACAODEVISITA, A.IDLEAD
+                                                   COALESCE(A.REALIZADA, 0) AS REALIZADA, COALESCE(A.CANCELADA, 0) AS CANCELADA, COALESCE(A.PARTICULAR, 0) AS PARTICULAR
                                               FROM AGENDA A
                                               LEFT JOIN LOCAL L ON L.IDLOCAL = A.IDLOCAL
                                               LEFT JOIN PARCEIRO P ON P.IDPARCEIRO = A.IDPARCEIRO
@@ -174,7 +173,7 @@ namespace com.pelnedex.crm.arquitetura.repository.agenda
 
         public string findJustificativaCancelamento(long idAgenda)
         {
-            return Select<Agenda>("SELECT IDAGENDA, JUSTIFICATIVACANCELAMENTO FROM AGENDA WHERE IDAGENDA = ?", new object[] { idAgenda })?.FirstOrDefault()?.justificativaCancelamento;
+            return Select<Agenda>("SELECT * FROM AGENDA WHERE IDAGENDA = ?", new object[] { idAgenda })?.FirstOrDefault()?.justificativaCancelamento;
         }
 
         public long? findAgendaParceiroByAgenda(long idAgenda)
@@ -188,7 +187,7 @@ namespace com.pelnedex.crm.arquitetura.repository.agenda
         }
 
         /// <summary>
-        /// The user's appointments (own, or as participant) for the search type: the day given for
+        /// The user's appointments for the search type: the day given for
         /// AGENDA and do_dia, up to it for REALIZADO, from it on for REALIZAR; condicao is added as
         /// given. data is "yyyy-MM-dd"; none means today.
         /// </summary>
@@ -208,13 +207,11 @@ namespace com.pelnedex.crm.arquitetura.repository.agenda
                     break;
             }
 
-            long idUsuario = MobileContext.Instance.getIdUsuario();
-            parametros.Add(idUsuario);
-            parametros.Add(idUsuario);
+            parametros.Add(MobileContext.Instance.getIdUsuario());
             parametros.Add(string.IsNullOrEmpty(data) ? DateTime.Now.ToString("yyyy-MM-dd") : data);
 
             return @"SELECT * FROM (" + SQL_AGENDA + @"
-                                     WHERE (A.IDUSUARIO = ? OR A.IDAGENDA IN (SELECT IDAGENDA FROM AGENDAPARTICIPANTE WHERE IDUSUARIO = ?))) X
+                                     WHERE A.IDUSUARIO = ?) X
                       WHERE DATE(X.DATAHORAINICIO) " + comparacao + @" DATE(?) " + condicao;
         }
 

@@ -40,12 +40,11 @@ namespace com.pelnedex.crm.arquitetura.repository.local
                                     .Replace("@IDUSUARIO", MobileContext.Instance.getIdUsuario().ToString());
         }
 
-        private const string CAMPOS = @"L.IDLOCAL, L.CODIGO, L.DESCRICAO, L.OBSERVACAO, L.ENDERECO, L.BAIRRO, L.TELEFONE, L.FAX,
-                                        L.EMAIL, L.CNPJ, L.CEP, L.IDCIDADE, L.IDUSUARIO, L.IDPARCEIRO, L.IDTIPODOCUMENTOCOBRANCA,
-                                        L.IDLOCALREFERENCIA, L.IDLOCALCOBRANCA, L.IDFILIALACERTO, L.NUMEROPARCELAS, L.INSCRICAOESTADUAL,
-                                        L.INSCRICAOMUNICIPAL, L.DATAENDERECO, L.ATIVO, L.DATAULTIMAATUALIZACAO, L.DATACADASTRO, L.BLOQUEADO,
-                                        L.LATITUDE, L.LONGITUDE, L.ALTITUDE, L.CHAVEERP, L.IDFILIAL, L.FATURAMENTOENTREGA, L.COBRANCA,
-                                        CIDADE.DESCRICAO AS CIDADE_DESCRICAO, UF.IDUNIDADEFEDERATIVA AS IDUNIDADEFEDERATIVA, UF.SIGLA AS SIGLAUF,
+        /// <summary>
+        /// The site's own columns as the table holds them, with the city, state and partner names
+        /// the lists show.
+        /// </summary>
+        private const string CAMPOS = @"L.*, CIDADE.DESCRICAO AS CIDADE_DESCRICAO, UF.IDUNIDADEFEDERATIVA AS IDUNIDADEFEDERATIVA, UF.SIGLA AS SIGLAUF,
                                         P.NOME AS NOME_PARCEIRO, P.DESCRICAO AS DESCRICAO_PARCEIRO, P.IDLOCALPADRAO AS IDLOCALPADRAOPARCEIRO,
                                         P.IDPARCEIROSUPERIOR AS IDPARCEIROSUPERIOR";
 

@@ -26,22 +26,14 @@ namespace com.pelnedex.crm.arquitetura.repository.pedido
             }
         }
 
-        private const string SQL_PEDIDO = @"SELECT P.IDPEDIDO, P.IDATENDIMENTO, P.IDFILIAL, P.IDPARCEIRO, P.IDLOCALFATURAMENTO, P.IDLOCALENTREGA,
-                                                   P.IDTIPODOCUMENTOCOBRANCA, P.IDCONDICAODEPAGAMENTO, P.IDTIPONEGOCIACAO, P.IDSAFRA, P.CODIGO,
-                                                   PAR.NOME AS NOME, P.STATUS, P.STATUSERP, P.INTEGRADO, P.BLOQUEADO, P.APROVADO, P.FINALIZADO,
-                                                   P.EXPEDIDO, P.CANCELADO, P.ATENDIDO, P.PARCIALMENTEATENDIDO, P.SINCRONIZADO, P.VENCIMENTONOFATURAMENTO,
-                                                   P.FRETECIF, P.DATAENTREGA, P.DATACADASTRO,
+        private const string SQL_PEDIDO = @"SELECT P.*, PAR.NOME AS NOME, 
                                                    LF.DESCRICAO AS LOCALFATURAMENTODESCRICAO, LF.ENDERECO AS LOCALFATURAMENTOENDERECO,
                                                    CF.DESCRICAO AS LOCALFATURAMENTOCIDADE, UFF.SIGLA AS LOCALFATURAMENTOUFSIGLA,
-                                                   P.IDPEDIDOPARCEIROENTREGA, P.IDPARCEIROENTREGA, PE.NOME AS PARCEIROENTREGA,
+                                                   PE.NOME AS PARCEIROENTREGA,
                                                    LE.DESCRICAO AS LOCALENTREGADESCRICAO, LE.ENDERECO AS LOCALENTREGAENDERECO,
                                                    CE.DESCRICAO AS LOCALENTREGACIDADE, UFE.SIGLA AS LOCALENTREGAUFSIGLA,
                                                    TDC.DESCRICAO AS TIPODOCUMENTOCOBRANCADESCRICAO, CP.DESCRICAO AS CONDICAODEPAGAMENTODESCRICAO,
                                                    TN.DESCRICAO AS TIPONEGOCIACAODESCRICAO, S.DESCRICAO AS SAFRADESCRICAO,
-                                                   P.OBSERVACAO, P.ORDEMDECOMPRA, P.ASSINATURA, P.REGRABLOQUEIO, P.ORDEMDECARREGAMENTO,
-                                                   P.PONTUALIDADEDESCONTO, P.ENTREGARETIRADA, P.NAOAPLICARJUROS, P.FEIRA,
-                                                   P.COMMODITEVALORCOMPRA, P.COMMODITEVALORVENDA, P.COMMODITEVALORFRETE, P.COMMODITECONTRATO, P.COMMODITECULTURA,
-                                                   P.IDSOCIO, P.TROCA, P.OCULTARVALORESSIMULACAOTROCA,
                                                    (SELECT SUM(IP.VALORLIQUIDOUNITARIO * IP.QUANTIDADE) FROM ITEMPEDIDO IP WHERE IP.IDPEDIDO = P.IDPEDIDO) AS VALORTOTAL,
                                                    (SELECT COALESCE(SUM(IP.QUANTIDADE), 0) FROM ITEMPEDIDO IP WHERE IP.IDPEDIDO = P.IDPEDIDO) AS QUANTTOTAL
                                               FROM PEDIDO P

@@ -30,8 +30,7 @@ namespace com.pelnedex.crm.arquitetura.repository.rebanholeiteiro
         /// PLANTEL counts every animal of the inspection's groups, PLANTEL_LACTANTES the lactating
         /// ones and PLANTEL_ANIMAIS the rest.
         /// </summary>
-        private const string SQL_VISTORIA = @"SELECT V.IDVISTORIAREBANHOLEITEIRO, V.IDATENDIMENTO, V.IDSISTEMAPRODUCAO, V.IDVINCULOIMOBILIARIO,
-                                                     V.PESOUNIDADEANIMAL, V.DATACADASTRO, V.DATAALTERACAO, V.IDTIPOANIMAL,
+        private const string SQL_VISTORIA = @"SELECT V.*,
                                                      VI.IDPROPRIEDADE, P.DESCRICAO AS DESCRICAO_PROPRIEDADE,
                                                      TA.DESCRICAO AS DESCRICAO_TIPOANIMAL, SP.DESCRICAO AS DESCRICAO_SISTEMAPRODUCAO,
                                                      COALESCE((SELECT SUM(R.NUMEROANIMAIS) FROM REBANHOLEITEIRO R

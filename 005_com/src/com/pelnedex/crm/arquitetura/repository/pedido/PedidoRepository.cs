@@ -4,6 +4,8 @@ using System.Linq;
 using System.Threading.Tasks;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.domain.pedido;
+using com.pelnedex.crm.domain.produto;
+using com.pelnedex.crm.domain.registrante;
 
 namespace com.pelnedex.crm.arquitetura.repository.pedido
 {
@@ -244,6 +246,96 @@ namespace com.pelnedex.crm.arquitetura.repository.pedido
         public List<ItemPedido> findItemPedidoPorPedidoEProduto(long idPedido, long idProduto)
         {
             return Select<ItemPedido>("SELECT * FROM ITEMPEDIDO WHERE IDPEDIDO = ? AND IDPRODUTO = ? ORDER BY IDITEMPEDIDO", new object[] { idPedido, idProduto }) ?? new List<ItemPedido>();
+        }
+
+        /// <summary>
+        /// The active products the user may sell on the date at the branch: granted one by one, or
+        /// through their class, in USUARIOPRODUTO.
+        /// </summary>
+        private const string SQL_PRODUTOS_DO_VENDEDOR = @"SELECT DISTINCT P.*
+                                                            FROM PRODUTO P
+                                                            LEFT JOIN PRODUTOCLASSE PC ON PC.IDPRODUTO = P.IDPRODUTO
+                                                           INNER JOIN USUARIOPRODUTO UP ON (UP.IDPRODUTO = P.IDPRODUTO
+                                                                                         OR (UP.IDPRODUTO IS NULL AND UP.IDCLASSEDEPRODUTO = PC.IDCLASSEDEPRODUTO))
+                                                           WHERE COALESCE(P.ATIVO, 1) = 1
+                                                             AND UP.IDUSUARIO = ? AND UP.IDFILIAL = ?
+                                                             AND DATE(?) BETWEEN COALESCE(DATE(UP.DATAINICIOVIGENCIA), DATE(?)) AND COALESCE(DATE(UP.DATAFIMVIGENCIA), DATE(?)) ";
+
+        /// <summary>
+        /// The seller's products of the registrant (any when null) under the superior product (any
+        /// when null), of the given classes (any when null or empty), whose description contains
+        /// descricao; trazerProdutoSuperior adds the superior product itself.
+        /// </summary>
+        public async Task<List<Produto>> findProdutosDoVendedor_ConsultaProdutoAsync(DateTime dataAtual, long? idRegistrante, bool trazerProdutoSuperior, long? idProdutoSuperior, List<long> idsClasseProduto, string descricao = null)
+        {
+            string d = dataAtual.ToString("yyyy-MM-dd");
+            var parametros = new List<object> { MobileContext.Instance.getIdUsuario(), MobileContext.Instance.getIdFilial(), d, d, d };
+            string sql = SQL_PRODUTOS_DO_VENDEDOR;
+            if (idRegistrante != null)
+            {
+                sql += " AND P.IDREGISTRANTE = ? ";
+                parametros.Add(idRegistrante.Value);
+            }
+            if (idProdutoSuperior != null)
+            {
+                sql += trazerProdutoSuperior ? " AND (P.IDPRODUTOSUPERIOR = ? OR P.IDPRODUTO = ?) " : " AND P.IDPRODUTOSUPERIOR = ? ";
+                parametros.Add(idProdutoSuperior.Value);
+                if (trazerProdutoSuperior)
+                    parametros.Add(idProdutoSuperior.Value);
+            }
+            if (idsClasseProduto != null && idsClasseProduto.Count > 0)
+            {
+                sql += " AND PC.IDCLASSEDEPRODUTO IN (" + string.Join(", ", idsClasseProduto.Select(i => "?")) + ") ";
+                parametros.AddRange(idsClasseProduto.Cast<object>());
+            }
+            if (!string.IsNullOrEmpty(descricao))
+            {
+                sql += " AND (UPPER(P.DESCRICAO) LIKE ? OR P.CODIGO LIKE ?) ";
+                parametros.Add("%" + descricao.ToUpper() + "%");
+                parametros.Add("%" + descricao + "%");
+            }
+            return await SelectAsync<Produto>(sql + " ORDER BY P.DESCRICAO", parametros.ToArray()) ?? new List<Produto>();
+        }
+
+        public Task<List<Produto>> findProdutosDoVendedor_ConsultaProdutoAsync(DateTime dataAtual, long? idRegistrante, bool trazerProdutoSuperior, long? idProdutoSuperior, string descricao)
+        {
+            return findProdutosDoVendedor_ConsultaProdutoAsync(dataAtual, idRegistrante, trazerProdutoSuperior, idProdutoSuperior, null, descricao);
+        }
+
+        /// <summary>
+        /// The active products other products hang from, of the registrant (any when null), whose
+        /// description contains descricao.
+        /// </summary>
+        public async Task<List<Produto>> findProdutosSuperioresAsync(long? idRegistrante, string descricao = null)
+        {
+            var parametros = new List<object>();
+            string sql = @"SELECT P.* FROM PRODUTO P
+                            WHERE COALESCE(P.ATIVO, 1) = 1
+                              AND P.IDPRODUTO IN (SELECT IDPRODUTOSUPERIOR FROM PRODUTO WHERE IDPRODUTOSUPERIOR IS NOT NULL) ";
+            if (idRegistrante != null)
+            {
+                sql += " AND P.IDREGISTRANTE = ? ";
+                parametros.Add(idRegistrante.Value);
+            }
+            if (!string.IsNullOrEmpty(descricao))
+            {
+                sql += " AND UPPER(P.DESCRICAO) LIKE ? ";
+                parametros.Add("%" + descricao.ToUpper() + "%");
+            }
+            return await SelectAsync<Produto>(sql + " ORDER BY P.DESCRICAO", parametros.ToArray()) ?? new List<Produto>();
+        }
+
+        /// <summary>
+        /// The registrants of the products the user may sell today.
+        /// </summary>
+        public async Task<List<Registrante>> findRegistrantesDeProdutoAsync()
+        {
+            string d = DateTime.Now.ToString("yyyy-MM-dd");
+            return await SelectAsync<Registrante>(@"SELECT DISTINCT R.IDREGISTRANTE, R.DESCRICAO
+                                                       FROM REGISTRANTE R
+                                                      WHERE R.IDREGISTRANTE IN (SELECT X.IDREGISTRANTE FROM (" + SQL_PRODUTOS_DO_VENDEDOR + @") X)
+                                                      ORDER BY R.DESCRICAO",
+                                                  new object[] { MobileContext.Instance.getIdUsuario(), MobileContext.Instance.getIdFilial(), d, d, d }) ?? new List<Registrante>();
         }
     }
 }

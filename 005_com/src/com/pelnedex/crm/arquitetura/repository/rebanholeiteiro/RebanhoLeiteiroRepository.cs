@@ -82,6 +82,21 @@ namespace com.pelnedex.crm.arquitetura.repository.rebanholeiteiro
         }
 
         /// <summary>
+        /// The inspection's groups whose category belongs to the animal type.
+        /// </summary>
+        private const string SQL_PLANTEL = SQL_REBANHO + " WHERE R.IDVISTORIAREBANHOLEITEIRO = ? AND CA.IDTIPOANIMAL = ? ORDER BY CA.DESCRICAO, RC.DESCRICAO";
+
+        public List<RebanhoLeiteiro> GetPlantelPorVistoriaRebanhoLeiteiroETipoAnimal(long IDVistoriaRebanhoLeiteiro, long IDTipoAnimal)
+        {
+            return Select<RebanhoLeiteiro>(SQL_PLANTEL, new object[] { IDVistoriaRebanhoLeiteiro, IDTipoAnimal }) ?? new List<RebanhoLeiteiro>();
+        }
+
+        public async Task<List<RebanhoLeiteiro>> GetPlantelPorVistoriaRebanhoLeiteiroETipoAnimalAsync(long IDVistoriaRebanhoLeiteiro, long IDTipoAnimal)
+        {
+            return await SelectAsync<RebanhoLeiteiro>(SQL_PLANTEL, new object[] { IDVistoriaRebanhoLeiteiro, IDTipoAnimal }) ?? new List<RebanhoLeiteiro>();
+        }
+
+        /// <summary>
         /// The groups of the inspection with this breed and category.
         /// </summary>
         public List<RebanhoLeiteiro> GetPorRacaECategoria(long IDRaca, long IDCategoriaAnimal, long IDVistoriaRebanhoLeiteiro)

@@ -59,6 +59,15 @@ namespace com.pelnedex.crm.arquitetura.repository.rebanholeiteiro
             return Select<VistoriaRebanhoLeiteiro>(SQL_VISTORIA + " WHERE V.IDATENDIMENTO = ? ORDER BY V.DATACADASTRO", new object[] { idAtendimento }) ?? new List<VistoriaRebanhoLeiteiro>();
         }
 
+        /// <summary>
+        /// The inspections made on the property for the animal type.
+        /// </summary>
+        public List<VistoriaRebanhoLeiteiro> GetPorPropriedadeETipoAnimal(long idPropriedade, long IDTipoAnimal)
+        {
+            return Select<VistoriaRebanhoLeiteiro>(SQL_VISTORIA + " WHERE VI.IDPROPRIEDADE = ? AND V.IDTIPOANIMAL = ? ORDER BY V.DATACADASTRO DESC",
+                                                   new object[] { idPropriedade, IDTipoAnimal }) ?? new List<VistoriaRebanhoLeiteiro>();
+        }
+
         private const string SQL_POR_PARCEIRO = SQL_VISTORIA + @" INNER JOIN ATENDIMENTO A ON A.IDATENDIMENTO = V.IDATENDIMENTO
                                                                   WHERE A.IDPARCEIRO = ?
                                                                   ORDER BY V.DATACADASTRO DESC";

@@ -15,7 +15,7 @@ namespace com.pelnedex.crm.arquitetura.repository
     /// Data-access base class. Every instance shares the same static connection, so a transaction
     /// opened through one repository is visible to all of them.
     /// </summary>
-    public class Repository : IDisposable
+    public partial class Repository : IDisposable
     {
         private static ConfiguracaoRepository configuracaoDAO = ConfiguracaoRepository.Instance;
 
@@ -251,6 +251,12 @@ namespace com.pelnedex.crm.arquitetura.repository
                 sql = RemoveAcentos(sql);
             }
             return this.connection.ExecuteScalar<T>(sql + " " + order, values);
+        }
+
+        public Task<T> ExecuteScalarAsync<T>(string sql, object value, string order = "") where T : new()
+        {
+            // The single value is wrapped, as in the synchronous ExecuteScalar.
+            return ExecuteScalarAsync<T>(sql, new object[] { value }, order);
         }
 
         public async Task<T> ExecuteScalarAsync<T>(string sql, object[] values = null, string order = "") where T : new()

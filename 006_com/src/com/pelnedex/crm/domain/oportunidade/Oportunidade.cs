@@ -32,13 +32,13 @@ namespace com.pelnedex.crm.domain.oportunidade
         public string TelefoneContato { get; set; }
 
         [Column("IDOPORTUNIDADE_FUNIL")]
-        public long? IDOportunidade_Funil { get; set; }
+        public long IDOportunidade_Funil { get; set; }
 
         [Column("FUNIL")]
         public string Funil { get; set; }
 
         [Column("IDOPORTUNIDADE_FUNIL_ETAPA")]
-        public long? IDOportunidade_Funil_Etapa { get; set; }
+        public long IDOportunidade_Funil_Etapa { get; set; }
 
         [Column("ETAPA")]
         public string NomeEtapa { get; set; }
@@ -110,7 +110,7 @@ namespace com.pelnedex.crm.domain.oportunidade
         public long? IDOportunidadeTermometro { get; set; }
 
         [Column("VENDADIRETAFABRICA")]
-        public bool VendaDiretaFabrica { get; set; }
+        public long? VendaDiretaFabrica { get; set; }
 
         [Column("IDMOTIVOCOMPRAOBJECAO")]
         public long? IDMotivoCompraObjecao { get; set; }
@@ -153,6 +153,9 @@ namespace com.pelnedex.crm.domain.oportunidade
 
         [Column("IDOPORTUNIDADEOPORTUNIDADEPRODUTO")]
         public long? idOportunidadeOportunidadeProduto { get; set; }
+
+        [Column("IDOPORTUNIDADE_PRODUTO")]
+        public long? idOportunidadeProduto { get; set; }
 
         [Column("IDPRODUTOOPORTUNIDADEPRODUTO")]
         public long? idProdutoOportunidadeProduto { get; set; }

@@ -11,7 +11,7 @@ namespace com.pelnedex.crm.domain.oportunidade
         public long IDOportunidadeMaquina { get; set; }
 
         [Column("IDOPORTUNIDADE")]
-        public long? IDOportunidade { get; set; }
+        public long IDOportunidade { get; set; }
 
         [Column("IDMAQUINA")]
         public long? IDMaquina { get; set; }
@@ -27,5 +27,11 @@ namespace com.pelnedex.crm.domain.oportunidade
 
         [Column("VALOR")]
         public decimal? Valor { get; set; }
+
+        /// <summary>
+        /// Valor in the user's currency format, filled when the list is read.
+        /// </summary>
+        [Ignore]
+        public string ValorFormatado { get; set; }
     }
 }

@@ -36,7 +36,7 @@ namespace com.pelnedex.crm.domain.oportunidade
         public string Descricao { get; set; }
 
         [Column("DATAHORA")]
-        public DateTime? DataHora { get; set; }
+        public DateTime DataHora { get; set; }
 
         [Column("DURACAO")]
         public decimal? Duracao { get; set; }

@@ -23,9 +23,9 @@ namespace com.pelnedex.crm.domain.oportunidade
         public string MaxDataFim { get; set; }
 
         [Column("DIAS")]
-        public int? Dias { get; set; }
+        public int Dias { get; set; }
 
         [Column("VISITAS")]
-        public int? Visitas { get; set; }
+        public int Visitas { get; set; }
     }
 }

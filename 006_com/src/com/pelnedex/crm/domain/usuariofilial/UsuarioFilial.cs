@@ -27,7 +27,7 @@ namespace com.pelnedex.crm.domain.usuariofilial
         public string empresa { get; set; }
 
         [Column("CENTRODISTRIBUICAO")]
-        public bool centroDistribuicao { get; set; }
+        public int centroDistribuicao { get; set; }
 
         [Column("ENVIAUSUARIOS")]
         public bool enviaUsuarios { get; set; }

@@ -18,7 +18,7 @@ namespace com.pelnedex.crm.domain.viagem
         public long? idViagem { get; set; }
 
         [Column("IDUSUARIO")]
-        public long? idUsuario { get; set; }
+        public long idUsuario { get; set; }
 
         [Column("IDTIPODEVIAGEM")]
         public long? idTipoViagem { get; set; }

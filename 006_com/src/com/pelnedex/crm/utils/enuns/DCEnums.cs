@@ -155,6 +155,44 @@ namespace com.pelnedex.crm.utils.enuns
                    AND U.IDUSUARIO = @IDUSUARIO
                    AND COALESCE(L.ATIVO, 1) = 1 AND L.ELIMINADO = 0";
 
+        /// <summary>
+        /// Sites of the user (@IDUSUARIO) for the opportunity lists: tied to the user directly or
+        /// through a branch that sends its users, not eliminated; @LOCALATIVO is replaced by the
+        /// active-site condition or by nothing.
+        /// </summary>
+        private const string SqlLocaisOportunidade = @"SELECT L.IDLOCAL
+                 FROM USUARIOLOCAL UL
+                INNER JOIN LOCAL L ON L.IDLOCAL = UL.IDLOCAL
+                WHERE UL.IDUSUARIO = @IDUSUARIO
+                  AND CURRENT_DATE BETWEEN DATE(UL.DATAINICIOVIGENCIA) AND COALESCE(UL.DATAFIMVIGENCIA, CURRENT_DATE)
+                  AND L.ELIMINADO = 0 @LOCALATIVO
+                UNION
+               SELECT L.IDLOCAL
+                 FROM USUARIOFILIAL UF
+                INNER JOIN LOCAL L ON L.IDFILIAL = UF.IDFILIAL
+                WHERE UF.IDUSUARIO = @IDUSUARIO AND UF.ENVIAUSUARIOS = 1
+                  AND CURRENT_DATE BETWEEN DATE(UF.DATAINICIOVIGENCIA) AND COALESCE(UF.DATAFIMVIGENCIA, CURRENT_DATE)
+                  AND L.ELIMINADO = 0 @LOCALATIVO";
+
+        public enum ProceduresOportunidade
+        {
+            [KeyValueAttribute("Descricao", SqlLocaisOportunidade)]
+            sp_oportunidades_tipo_ativo = 1,
+
+            [KeyValueAttribute("Descricao", SqlLocaisOportunidade)]
+            getOportunidades = 2
+        }
+
+        /// <summary>
+        /// Opportunity products by their link to orders: none, some, or ordered with quantity left.
+        /// </summary>
+        public enum FILTRO_VINCULO_OPORTUNIDADE_PEDIDO
+        {
+            SEM_VINCULO = 1,
+            COM_VINCULO = 2,
+            COM_SALDO = 3
+        }
+
         public enum Procedures
         {
             [KeyValueAttribute("Descricao", SqlLocaisDoUsuario)]

@@ -1102,7 +1102,7 @@ namespace com.pelnedex.crm.arquitetura.regras.pedido
 				return false;
 			}
 
-			if (!itemPedidoDAO.VerificaDataEntrega(itemPedido, validaCampoObrigatorioDataEntrega: true))
+			if (!itemPedidoDAO.VerificaDataEntrega(itemPedido, CompararComADataAtual: true))
 			{
 				RegraGeral.AddMensagemValidacao("A data de entrega do item não pode ser menor que a data atual.");
 				return false;

@@ -262,12 +262,12 @@ namespace com.pelnedex.crm.arquitetura.regras.pedido
             return parcelas;
         }
 
-        public static void ajustaValorTotalVencimento(Int64 IDCondicaoDePagamento, List<PedidoVencimento> parcelas, bool totalSemAjuste)
+        public static void ajustaValorTotalVencimento(Int64 IDCondicaoDePagamento, List<PedidoVencimento> parcelas, bool bolAlteraValorParcela = false)
         {
             if (parcelas == null || parcelas.Count() == 0)
                 return;
 
-            ajustaValorTotalVencimento(condicaoPagamentoDAO.GetPorID(IDCondicaoDePagamento), parcelas, totalSemAjuste);
+            ajustaValorTotalVencimento(condicaoPagamentoDAO.GetPorID(IDCondicaoDePagamento), parcelas, bolAlteraValorParcela);
         }
 
         public static void ajustaValorTotalVencimento(CondicaoDePagamento condicaoDePagamento, List<PedidoVencimento> parcelas, bool totalSemAjuste)

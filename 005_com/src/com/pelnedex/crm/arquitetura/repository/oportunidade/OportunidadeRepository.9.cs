@@ -372,7 +372,7 @@ namespace com.pelnedex.crm.arquitetura.repository.oportunidade
                     // Uses the product id from the single row kept per opportunity, so only one
                     // product per opportunity is looked at. On the lighter query path that column
                     // is not selected.
-                    var classesProdutos = ClasseProdutoRepository.Instance.GetClassePorNivel_Produto(item.idProdutoOportunidadeProduto, _nivelGrupo);
+                    var classesProdutos = ClasseProdutoRepository.Instance.GetClassePorNivel_Produto((long)item.idProdutoOportunidadeProduto, _nivelGrupo);
 
                     // Opportunities whose product has no class at that level are left out.
                     if (classesProdutos != null)

@@ -1,6 +1,7 @@
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.contracts.parceiro;
 using com.pelnedex.crm.domain.parceiro;
+using System.Collections.Generic;
 
 namespace com.pelnedex.crm.arquitetura.repository.parceiro
 {
@@ -36,6 +37,19 @@ namespace com.pelnedex.crm.arquitetura.repository.parceiro
             return new ParceiroFiltro(a => comMatricula
                 ? " UPPER(COALESCE(" + a + ".NUMEROMATRICULA || '-', '') || " + a + ".NOME) LIKE '%' || UPPER(json_extract(?, '$')) || '%' "
                 : " UPPER(" + a + ".NOME) LIKE '%' || UPPER(json_extract(?, '$')) || '%' ", alias ?? "P");
+        }
+
+        /// <summary>
+        /// The user's active partners for a selector, only the top-level ones when
+        /// pesquisaPorParceiroSuperior. Without permitirSelecionarPrimeiro the list starts with an
+        /// empty entry (id -1), so no partner is chosen until the user picks one.
+        /// </summary>
+        public List<Parceiro> findParceirosDoUsuario(bool permitirSelecionarPrimeiro, bool pesquisaPorParceiroSuperior)
+        {
+            List<Parceiro> parceiros = findParceirosDoUsuario(null, "", true, pesquisaPorParceiroSuperior) ?? new List<Parceiro>();
+            if (!permitirSelecionarPrimeiro)
+                parceiros.Insert(0, new Parceiro { idParceiro = -1, nome = string.Empty });
+            return parceiros;
         }
 
         /// <summary>

@@ -568,6 +568,15 @@ namespace System
         /// <param name="ValueToCheck"></param>
         /// <returns></returns>
         /// <summary>
+        /// Runs the action on each item of the sequence, in order.
+        /// </summary>
+        public static void ForEach<T>( this System.Collections.Generic.IEnumerable<T> Itens, Action<T> Acao )
+        {
+            foreach( T item in Itens )
+                Acao( item );
+        }
+
+        /// <summary>
         /// string.Format over the text itself: "O prazo ({0})".SFormatCrm(30).
         /// </summary>
         public static string SFormatCrm( this string Format, params object[] Args )

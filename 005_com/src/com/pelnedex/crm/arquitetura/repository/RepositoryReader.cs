@@ -112,6 +112,20 @@ namespace com.pelnedex.crm.arquitetura.repository
             }
         }
 
+        /// <summary>
+        /// The user may sell products that have no price: flagged so (USUARIO.VENDEPRODUTOSEMPRECO)
+        /// and a seller on the given date.
+        /// </summary>
+        public bool VendedorVendeProdutoSemPreco(DateTime data)
+        {
+            return ExecuteScalar<long>(@"SELECT COUNT(*) FROM USUARIO
+                                          WHERE IDUSUARIO = ?
+                                            AND COALESCE(VENDEPRODUTOSEMPRECO, 0) = 1
+                                            AND DATE(DATAINICIOVIGENCIAVENDEDOR) <= DATE(?)
+                                            AND (DATAFIMVIGENCIAVENDEDOR IS NULL OR DATE(DATAFIMVIGENCIAVENDEDOR) >= DATE(?))",
+                                       new object[] { MobileContext.Instance.getIdUsuario(), data.ToString("yyyy-MM-dd"), data.ToString("yyyy-MM-dd") }) > 0;
+        }
+
         // Column values of a reader row; NULL gives the type's empty value (null for the
         // nullable ones). AsLong follows the property it fills: null for a long?, a number for a
         // long.

@@ -23,7 +23,7 @@ namespace com.pelnedex.crm.domain.geocoordinatecroqui
         /// <summary>
         /// Latitude and longitude go to the OsmSharp base coordinate; the rest is stored here.
         /// </summary>
-        public GeoCoordinateCroqui(double latitude, double longitude, String tipoPoint, bool novo = false, decimal ordem = 0, long id = 0)
+        public GeoCoordinateCroqui(double latitude, double longitude, String tipoPoint = null, bool novo = false, decimal ordem = 0, long id = 0)
             : base(latitude, longitude)
         {
             this.tipoPoint = tipoPoint;

@@ -31,7 +31,7 @@ namespace com.pelnedex.crm.domain.ocorrenciavistoria
         public decimal? ProdutividadePrevista { get; set; }
 
         [Column("DATAULTIMAGERMINACAO")]
-        public DateTime? DataUltimaGerminacao { get; set; }
+        public string DataUltimaGerminacao { get; set; }
 
         [Column("PREVISAOCOLHEITA")]
         public DateTime? PrevisaoColheita { get; set; }

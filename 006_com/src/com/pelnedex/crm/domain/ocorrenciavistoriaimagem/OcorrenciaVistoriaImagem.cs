@@ -25,7 +25,7 @@ namespace com.pelnedex.crm.domain.ocorrenciavistoriaimagem
         public string observacao { get; set; }
 
         [Column("ORDEM")]
-        public decimal? ordem { get; set; }
+        public int ordem { get; set; }
 
         [Column("DATACADASTRO")]
         public DateTime? dataCadastro { get; set; }

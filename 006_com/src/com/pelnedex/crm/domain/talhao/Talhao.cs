@@ -15,7 +15,7 @@ namespace com.pelnedex.crm.domain.talhao
         public string descricao { get; set; }
 
         [Column("AREA")]
-        public decimal? area { get; set; }
+        public decimal area { get; set; }
 
         [Column("AREACROQUI")]
         public decimal? areaCroqui { get; set; }
@@ -67,6 +67,12 @@ namespace com.pelnedex.crm.domain.talhao
 
         [Column("PRODUTIVIDADEPREVISTA")]
         public decimal? produtividadePrevista { get; set; }
+
+        /// <summary>
+        /// The expected productivity under the spelling the occurrence repository reads.
+        /// </summary>
+        [Ignore]
+        public decimal? produtividadaePrevista { get { return produtividadePrevista; } }
 
         [Column("DATAPREVISTAPLANTIO")]
         public DateTime? dataPrevistaPlantio { get; set; }

@@ -23,10 +23,10 @@ namespace com.pelnedex.crm.domain.talhao
         public decimal? Area { get; set; }
 
         [Column("AREATALHAOFISICO")]
-        public decimal? AreaTalhaoFisico { get; set; }
+        public decimal AreaTalhaoFisico { get; set; }
 
         [Column("AREA_CULTIVAVEL_CONSUMIDA")]
-        public decimal? AreaCultivavelConsumida { get; set; }
+        public decimal AreaCultivavelConsumida { get; set; }
 
         [Column("DESCRICAOAREATALHAO")]
         public string DescricaoAreaTalhao { get; set; }

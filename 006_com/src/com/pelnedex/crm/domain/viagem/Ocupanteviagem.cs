@@ -1,11 +1,12 @@
 using SQLite;
+using CRM_Mobile.Domain.com.pelnedex.cm.interfaces;
 
 namespace com.pelnedex.crm.domain.viagem
 {
     /// <summary>
     /// User travelling on a trip, to share its expenses; Checked marks the ones chosen.
     /// </summary>
-    public class Ocupanteviagem
+    public class Ocupanteviagem : IMultiSeletor
     {
         [Column("IDUSUARIO")]
         public long Id { get; set; }
@@ -21,5 +22,10 @@ namespace com.pelnedex.crm.domain.viagem
 
         [Ignore]
         public int Qtd_AreaNegocio { get; set; }
+
+        public override string ToString()
+        {
+            return Usuario;
+        }
     }
 }

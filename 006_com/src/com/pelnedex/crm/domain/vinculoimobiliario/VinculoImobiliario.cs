@@ -12,7 +12,7 @@ namespace com.pelnedex.crm.domain.vinculoimobiliario
         public long idVinculoImobiliario { get; set; }
 
         [Column("IDPROPRIEDADE")]
-        public long? idPropriedade { get; set; }
+        public long idPropriedade { get; set; }
 
         [Column("IDPARCEIRO")]
         public long? idParceiro { get; set; }

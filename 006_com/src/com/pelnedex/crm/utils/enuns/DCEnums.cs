@@ -201,6 +201,31 @@ namespace com.pelnedex.crm.utils.enuns
             [KeyValueAttribute("Descricao", SqlLocaisDoUsuario)]
             ProcReguaVisita = 100,
 
+            // The same site list where the repositories splice "the user's sites".
+            [KeyValueAttribute("Descricao", SqlLocaisDoUsuario)]
+            DESCRICAOLOCAL = 101,
+
+            [KeyValueAttribute("Descricao", SqlLocaisDoUsuario)]
+            USUARIO_SUPERVISOR = 102,
+
+            [KeyValueAttribute("Descricao", SqlLocaisDoUsuario)]
+            sp_getlocaisasshierarchyenabled = 103,
+
+            /// <summary>
+            /// The user's sites with their RESTRITO flag (a site the user reaches is not restricted
+            /// to the user).
+            /// </summary>
+            [KeyValueAttribute("Descricao", "SELECT LR.IDLOCAL, 0 AS RESTRITO FROM LOCAL LR WHERE LR.IDLOCAL IN (" + SqlLocaisDoUsuario + ")")]
+            SECURITYEVENT = 104,
+
+            /// <summary>
+            /// Branches the user (@IDUSUARIO) is tied to today.
+            /// </summary>
+            [KeyValueAttribute("Descricao", @"SELECT UF.IDFILIAL FROM USUARIOFILIAL UF
+                WHERE UF.IDUSUARIO = @IDUSUARIO
+                  AND CURRENT_DATE BETWEEN DATE(UF.DATAINICIOVIGENCIA) AND COALESCE(UF.DATAFIMVIGENCIA, CURRENT_DATE)")]
+            Get_Filiais_Usuario = 105,
+
             [KeyValueAttribute("FILTRO", @"(SELECT P.IDPARCEIRO 
                                                FROM PARCEIRO P
                                             INNER JOIN LOCAL L ON L.IDPARCEIRO = P.IDPARCEIRO

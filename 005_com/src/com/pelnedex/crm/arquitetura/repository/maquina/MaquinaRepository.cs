@@ -471,7 +471,7 @@ namespace com.pelnedex.crm.arquitetura.repository.maquina
             foreach (var item in maquinas)
             {
                 // One class lookup per returned row, at the configured level.
-                var classe   = com.pelnedex.crm.arquitetura.repository.classeproduto.ClasseProdutoRepository.Instance.GetClassePorNivel_Produto(item.idProduto, nivelMaquina);
+                var classe   = com.pelnedex.crm.arquitetura.repository.classeproduto.ClasseProdutoRepository.Instance.GetClassePorNivel_Produto((long)item.idProduto, nivelMaquina);
 
 
                 // Machines without a class at that level keep no icon or group and are left out of

@@ -283,7 +283,7 @@ namespace com.pelnedex.crm.arquitetura.repository.plantiocolheita
 		/// idPlantioColheita in opposite ways: harvests are restricted to that record, while
 		/// plantings exclude it so the record being edited is not counted against itself.
 		/// </summary>
-		public decimal findAreaCultivavelUtilizada(TipoPlantioColheita Tipo, long? idSafra, string descSafra, long? idParceiro, long? idPropriedade, long? idPlanoCultivo, long? idPlantioColheita, long? IdTalhaoFisicoPlanoCultivo = null)
+		public decimal findAreaCultivavelUtilizada(TipoPlantioColheita Tipo, long? idSafra, string descSafra, long? idParceiro, long? idPropriedade = null, long? idPlanoCultivo = null, long? idPlantioColheita = null, long? IdTalhaoFisicoPlanoCultivo = null)
 		{
 			// Para os casos onde a propriedade está desmarcada
 			if (idPropriedade == -1)

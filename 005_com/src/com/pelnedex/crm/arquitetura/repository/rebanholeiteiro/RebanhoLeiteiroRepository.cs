@@ -97,6 +97,51 @@ namespace com.pelnedex.crm.arquitetura.repository.rebanholeiteiro
         }
 
         /// <summary>
+        /// The herd groups surveyed on the property link (through its inspections), with the
+        /// animal type of their category and their potential, the latest survey first.
+        /// </summary>
+        private string SqlGruposDoVinculo(long? IDTipoAnimal, List<object> parametros, long IDVinculoImobiliario)
+        {
+            parametros.Add(IDVinculoImobiliario);
+            string sql = SQL_REBANHO.Replace(" FROM REBANHOLEITEIRO R", @", CA.IDTIPOANIMAL AS IDTIPOANIMAL,
+                                                    COALESCE(RLP.POTENCIAL, 0) AS POTENCIAL, COALESCE(RLP.POTENCIALTOTAL, 0) AS POTENCIALTOTAL
+                                               FROM REBANHOLEITEIRO R")
+                       + @" INNER JOIN VISTORIAREBANHOLEITEIRO V ON V.IDVISTORIAREBANHOLEITEIRO = R.IDVISTORIAREBANHOLEITEIRO
+                            LEFT JOIN REBANHOLEITEIROPOTENCIAL RLP ON RLP.IDREBANHOLEITEIRO = R.IDREBANHOLEITEIRO
+                           WHERE V.IDVINCULOIMOBILIARIO = ? ";
+            if (IDTipoAnimal != null)
+            {
+                sql += " AND CA.IDTIPOANIMAL = ? ";
+                parametros.Add(IDTipoAnimal.Value);
+            }
+            return sql + " ORDER BY R.DATALEVANTAMENTO DESC, R.IDREBANHOLEITEIRO DESC";
+        }
+
+        public RebanhoLeiteiro GetRebanhoLeiteiroUltimoLevantamento(long IDVinculoImobiliario)
+        {
+            var parametros = new List<object>();
+            return Select<RebanhoLeiteiro>(SqlGruposDoVinculo(null, parametros, IDVinculoImobiliario), parametros.ToArray())?.FirstOrDefault();
+        }
+
+        public RebanhoLeiteiro GetRebanhoLeiteiroUltimoLevantamentoPorIDTipoAnimal(long IDVinculoImobiliario, long IDTipoAnimal)
+        {
+            var parametros = new List<object>();
+            return Select<RebanhoLeiteiro>(SqlGruposDoVinculo(IDTipoAnimal, parametros, IDVinculoImobiliario), parametros.ToArray())?.FirstOrDefault();
+        }
+
+        public List<RebanhoLeiteiro> GetRebanhoPotencialTipoAnimalUltimoRegistro(long IDVinculoImobiliario)
+        {
+            var parametros = new List<object>();
+            return Select<RebanhoLeiteiro>(SqlGruposDoVinculo(null, parametros, IDVinculoImobiliario), parametros.ToArray()) ?? new List<RebanhoLeiteiro>();
+        }
+
+        public List<RebanhoLeiteiro> GetRebanhoPotencialTipoAnimalUltimoRegistroPorIDTipoAnimal(long IDVinculoImobiliario, long IDTipoAnimal)
+        {
+            var parametros = new List<object>();
+            return Select<RebanhoLeiteiro>(SqlGruposDoVinculo(IDTipoAnimal, parametros, IDVinculoImobiliario), parametros.ToArray()) ?? new List<RebanhoLeiteiro>();
+        }
+
+        /// <summary>
         /// The groups of the inspection with this breed and category.
         /// </summary>
         public List<RebanhoLeiteiro> GetPorRacaECategoria(long IDRaca, long IDCategoriaAnimal, long IDVistoriaRebanhoLeiteiro)

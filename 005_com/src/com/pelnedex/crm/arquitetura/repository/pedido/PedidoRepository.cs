@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using com.pelnedex.crm.arquitetura.cm.geral;
+using com.pelnedex.crm.arquitetura.repository.condicaopagamento;
+using com.pelnedex.crm.domain.condicaopagamento;
 using com.pelnedex.crm.domain.pedido;
 using com.pelnedex.crm.domain.produto;
 using com.pelnedex.crm.domain.registrante;
@@ -336,6 +338,15 @@ namespace com.pelnedex.crm.arquitetura.repository.pedido
                                                       WHERE R.IDREGISTRANTE IN (SELECT X.IDREGISTRANTE FROM (" + SQL_PRODUTOS_DO_VENDEDOR + @") X)
                                                       ORDER BY R.DESCRICAO",
                                                   new object[] { MobileContext.Instance.getIdUsuario(), MobileContext.Instance.getIdFilial(), d, d, d }) ?? new List<Registrante>();
+        }
+
+        /// <summary>
+        /// The payment terms the seller may use on the date, with no billing site chosen: the
+        /// same lookup a new order makes before its site is known.
+        /// </summary>
+        public async Task<List<CondicaoDePagamento>> findCondicaoPagamentoVendedorAsync(DateTime dataAtual)
+        {
+            return await CondicaoDePagamentoRepository.Instance.findCondicaoDePagamentoAsync(dataAtual, null) ?? new List<CondicaoDePagamento>();
         }
     }
 }

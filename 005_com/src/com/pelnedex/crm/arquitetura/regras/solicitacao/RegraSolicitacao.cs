@@ -13,6 +13,7 @@ using com.pelnedex.crm.arquitetura.repository.solicitacaoseguidor;
 using com.pelnedex.crm.utils.enuns;
 using static System.Convert;
 using static System.DCExtension;
+using com.pelnedex.crm.arquitetura.repository.solicitacao;
 
 
 namespace com.pelnedex.crm.arquitetura.regras.solicitacao

@@ -3,12 +3,10 @@ using Android.Content;
 using Android.Views;
 using Android.Widget;
 using CRM.Entidades.entidades;
-using CRM.Regras.helpers;
 using Java.Lang;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using static com.pelnedex.crm.AppConstants;
 
 namespace com.pelnedex.crm.adapters
 {

@@ -11,7 +11,6 @@ using Android.Views;
 using Android.Widget;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.arquitetura.repository;
-using com.pelnedex.crm.arquitetura.repository.banco;
 using com.pelnedex.crm.arquitetura.repository.condicaopagamento;
 using com.pelnedex.crm.arquitetura.repository.configuracao;
 using com.pelnedex.crm.arquitetura.repository.faixaprecofrete;
@@ -19,10 +18,8 @@ using com.pelnedex.crm.arquitetura.repository.itemtabelapreco;
 using com.pelnedex.crm.arquitetura.repository.pedido;
 using com.pelnedex.crm.arquitetura.repository.produto;
 using com.pelnedex.crm.arquitetura.repository.tabelapreco;
-using com.pelnedex.crm.arquitetura.repository.unidademedida;
 using com.pelnedex.crm.arquitetura.repository.usuario;
 using com.pelnedex.crm.arquitetura.regras.pedido;
-using com.pelnedex.crm.components.recyclerview.adapters.detalhado;
 using com.pelnedex.crm.domain.banco;
 using com.pelnedex.crm.domain.condicaopagamento;
 using com.pelnedex.crm.domain.itemtabelapreco;
@@ -31,11 +28,8 @@ using com.pelnedex.crm.domain.pedido;
 using com.pelnedex.crm.domain.produto;
 using com.pelnedex.crm.domain.safra;
 using com.pelnedex.crm.domain.tabelapreco;
-using com.pelnedex.crm.domain.unidademedida;
 using com.pelnedex.crm.domain.usuariofilial;
-using com.pelnedex.crm.interfaces;
 using com.pelnedex.crm.utils;
-using com.pelnedex.crm.utils.ClienteRocket;
 using com.pelnedex.crm.utils.componentes;
 using CRM;
 using CRM.DAO;
@@ -48,7 +42,6 @@ using Entidades = CRM.Entidades.entidades;
 
 namespace com.pelnedex.crm.activities.pedidomultiselecao
 {
-    [Activity(Label = "ItensMultiSelecaoDetalhadoActivity", ScreenOrientation = ScreenOrientation.Landscape, ConfigurationChanges = ConfigChanges.KeyboardHidden | ConfigChanges.Orientation | ConfigChanges.ScreenSize)]
     public partial class MultiSelecaoDetalhadoActivity : CRMActivity
     {
         /// <summary>

@@ -26,7 +26,6 @@ using com.pelnedex.crm.contracts.usuario;
 using com.pelnedex.crm.contracts.oportunidade;
 using com.pelnedex.crm.domain.oportunidade;
 using com.pelnedex.crm.arquitetura.repository.oportunidade;
-using com.pelnedex.crm.arquitetura.cm.retornos;
 using com.pelnedex.crm.contracts.safra;
 using com.pelnedex.crm.arquitetura.repository.safra;
 
@@ -242,7 +241,7 @@ namespace com.pelnedex.crm.activities.planejamentoagenda
                 return;
             }
 
-            TransparentProgressDialog tpd = new TransparentProgressDialog(this, Resource.Drawable.Spinner);
+            TransparentProgressDialog tpd = new TransparentProgressDialog(this, Resource.Drawable.spinner);
             tpd.Show();
 
             // The list is normally filled by OnCreate. If the save is tapped before that finishes,

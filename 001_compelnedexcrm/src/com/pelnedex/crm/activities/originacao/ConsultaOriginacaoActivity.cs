@@ -9,20 +9,18 @@ using Android.OS;
 using Android.Support.V7.Widget;
 using Android.Views;
 using Android.Widget;
-using com.pelnedex.crm.com.pelnedex.crm.adapters.originacao;
-using com.pelnedex.crm.com.pelnedex.crm.constantes;
 using com.pelnedex.crm.contracts.planodeinsumo;
 using com.pelnedex.crm.domain.planodeinsumo;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.arquitetura.regras.atendimento;
 using com.pelnedex.crm.arquitetura.repository.planodeinsumo;
 using com.pelnedex.crm.activities;
-using com.pelnedex.crm.modelviews.originacao.consulta;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.componentes;
 using CRM.Entidades.entidades;
 using CRM.Regras.regras;
 using CRM_Mobile.Domain.com.pelnedex.cm.domain.Originacao;
+using Originacao = CRM_Mobile.Domain.com.pelnedex.cm.domain.Originacao.Originacao;
 
 namespace com.pelnedex.crm.com.pelnedex.crm.activities.originacao
 {

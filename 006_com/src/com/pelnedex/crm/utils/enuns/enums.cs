@@ -52,6 +52,18 @@ namespace com.pelnedex.crm.utils.enuns
         FOBFilialCIFClienteParaItensIndustrializadoPedidoCIFComBaseNoValorDoPedido = FretePorDistanciaAPercentualSobrePreco,
         FOBFilialCIFClienteParaItensIndustrializadoPedidoCIFComBaseNoVolume = FretePorDistanciaAMetroCubico,
         FOBFilialCIFClienteParaItensIndustrializadoPedidoCIFComBaseNaDistanciaMultimodal = FretePorCidadeAToneladaSobrePreco
+        ,
+        // The freight calculation names the types after what the charge follows: nothing, the
+        // weight (per ton), the order value (percentage over the price), the volume (per cubic
+        // metre); the types with no counterpart above get values of their own.
+        SemFrete = NaoCalcularFrete,
+        PorPeso = FretePorTonelada,
+        PorValor = FretePorDistanciaAPercentualSobrePreco,
+        PorVolume = FretePorDistanciaAMetroCubico,
+        PorQuantidade = 8,
+        PorPesoSimulacao = 9,
+        PorPesoVolumetrico = 10,
+        PesoAgrupadoProduto = 11
     }
 
 
@@ -315,7 +327,8 @@ namespace com.pelnedex.crm.utils.enuns
         Realizar_Atividades_Planejadas = 903,
 
         ConsultaPedidoEmAberto = 9826,
-        GrupoAtendimento_Pulverizacao = 9839
+        GrupoAtendimento_Pulverizacao = 9839,
+        PermissaoAtendimentoEnviarAutomatico = 10004
     }
     /// <summary>
     /// DCStatusSolicitacao starts at 1, so a default value of 0 is not a valid status.
@@ -348,6 +361,8 @@ namespace com.pelnedex.crm.utils.enuns
         Aceito = 1,
         Aprovado = 2,
         Reprovado = 3
+        ,
+        pendente = Pendente
     }
 
     /// <summary>
@@ -370,5 +385,15 @@ namespace com.pelnedex.crm.utils.enuns
         TipoNegoc = 6,
         DescSeg = 7,
         DesSegClPd = 8
+        ,
+        // The names the sales-order block rules use.
+        desconto = Desconto,
+        creditoExcedido = Limite,
+        troca = Troca,
+        MargemSubGrupoProduto = MargemSubG,
+        MargemTabelaDePreco = MargemTabe,
+        TipoNegociacao = TipoNegoc,
+        DescontoSegmentacao = DescSeg,
+        DescontoSegmentacaoPorClasseProduto = DesSegClPd
     }
 }

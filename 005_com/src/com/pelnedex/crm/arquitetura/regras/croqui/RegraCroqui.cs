@@ -11,7 +11,6 @@ using com.pelnedex.crm.arquitetura.cm.geral;
 using Tuple = System.Tuple<bool, string>;
 using com.pelnedex.crm.domain.point;
 using com.pelnedex.crm.utils;
-using Observation = com.pelnedex.crm.domain.observation.Observation;
 using com.pelnedex.arquitetura.regras.ocorrenciaidentificada;
 using System.Globalization;
 using OsmSharp.Math.Geo;
@@ -19,6 +18,7 @@ using OsmSharp.Math;
 using OsmSharp.Units;
 using OsmSharp;
 using CRM_Mobile.Data.com.pelnedex.arquitetura.repository.especieflorestal;
+using com.pelnedex.crm.arquitetura.repository.croqui;
 
 namespace com.pelnedex.crm.arquitetura.regras.croqui
 {

@@ -9,6 +9,7 @@ using com.pelnedex.crm.arquitetura.repository.configuracao;
 using com.pelnedex.crm.arquitetura.repository.etapaprocesso;
 using com.pelnedex.crm.arquitetura.repository.faixaprecofrete;
 using com.pelnedex.crm.arquitetura.repository.parceiro;
+using com.pelnedex.crm.arquitetura.repository.pedido;
 using com.pelnedex.crm.arquitetura.repository.prazocondicaodepagamento;
 using com.pelnedex.crm.arquitetura.repository.produto;
 using com.pelnedex.crm.arquitetura.repository.tabelapreco;
@@ -20,6 +21,9 @@ using com.pelnedex.crm.domain.itemtabelapreco;
 using com.pelnedex.crm.domain.pedido;
 using com.pelnedex.crm.domain.prazocondicaodepagamento;
 using com.pelnedex.crm.domain.produto;
+using com.pelnedex.crm.arquitetura.repository.local;
+using com.pelnedex.crm.arquitetura.repository.parceiroassociado;
+using com.pelnedex.crm.arquitetura.repository.vinculolocalfilial;
 
 namespace com.pelnedex.crm.arquitetura.regras.pedido
 {

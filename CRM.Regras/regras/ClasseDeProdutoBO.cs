@@ -54,5 +54,44 @@ namespace CRM.Regras.regras
         {
             return ClasseDeProdutoDAO.GetListClasseDeProdutoInferior(IDClasseDeProduto);
         }
+
+        // Machinery classes are kept as a four-level hierarchy of product classes: group, brand,
+        // line and family.
+        private const int NivelGrupo = 1;
+        private const int NivelMarca = 2;
+        private const int NivelLinha = 3;
+        private const int NivelFamilia = 4;
+
+        /// <summary>
+        /// The active machinery groups (top-level classes) of the company group, by description.
+        /// </summary>
+        public Task<List<ClasseDeProduto>> GetListGruposAsync(string Descricao = null)
+        {
+            return ClasseDeProdutoDAO.GetListAtivasDoGrupoEmpresarialByNivelAsync(NivelGrupo, null, Descricao);
+        }
+
+        /// <summary>
+        /// The active brands, under the chosen group when one is given.
+        /// </summary>
+        public Task<List<ClasseDeProduto>> GetListMarcasAsync(long? idClasseDeProdutoSuperiorEdependente = null, string Descricao = null)
+        {
+            return ClasseDeProdutoDAO.GetListAtivasDoGrupoEmpresarialByNivelAsync(NivelMarca, idClasseDeProdutoSuperiorEdependente, Descricao);
+        }
+
+        /// <summary>
+        /// The active lines, under the chosen brand when one is given.
+        /// </summary>
+        public Task<List<ClasseDeProduto>> GetListLinhasAsync(long? idClasseDeProdutoSuperiorEdependente = null, string Descricao = null)
+        {
+            return ClasseDeProdutoDAO.GetListAtivasDoGrupoEmpresarialByNivelAsync(NivelLinha, idClasseDeProdutoSuperiorEdependente, Descricao);
+        }
+
+        /// <summary>
+        /// The active families, under the chosen line when one is given.
+        /// </summary>
+        public Task<List<ClasseDeProduto>> GetListFamiliasAsync(long? idClasseDeProdutoSuperiorEdependente = null, string Descricao = null)
+        {
+            return ClasseDeProdutoDAO.GetListAtivasDoGrupoEmpresarialByNivelAsync(NivelFamilia, idClasseDeProdutoSuperiorEdependente, Descricao);
+        }
     }
 }

@@ -34,5 +34,13 @@ namespace CRM.Regras.regras
             long IDGrupoEmpresarial = Contexto.Instance.IDGrupoEmpresarial;
             return Task.Run(() => ConfiguradorLeadDAO.GetByIDGrupoEmpresarial(IDGrupoEmpresarial));
         }
+
+        /// <summary>
+        /// The lead configurator of the business group the user is working in.
+        /// </summary>
+        public ConfiguradorLead GetByIDGrupoEmpresarial()
+        {
+            return ConfiguradorLeadDAO.GetByIDGrupoEmpresarial(Contexto.Instance.IDGrupoEmpresarial);
+        }
     }
 }

@@ -16,15 +16,30 @@ namespace CRM.Regras.regras
     public partial class DespesaLeiDoBemBO
     {
         private readonly DespesaLeiDoBemDAO DespesaLeiDoBemDAO;
+        private readonly ITransactionDB TransactionDB;
+        private readonly DralaTraController Controller;
 
         public DespesaLeiDoBemBO(ITransactionDB TransactionDB = null, DralaTraController Controller = null)
         {
+            this.TransactionDB = TransactionDB;
+            this.Controller = Controller;
             DespesaLeiDoBemDAO = new DespesaLeiDoBemDAO(TransactionDB, Controller);
         }
 
         public void Excluir(long IDDespesaLeiDoBem)
         {
             DespesaLeiDoBemDAO.Excluir(IDDespesaLeiDoBem);
+        }
+
+        /// <summary>
+        /// Saves the expense's share for the Lei do Bem; a new share (no id yet) takes the next
+        /// id first.
+        /// </summary>
+        public void Salvar(DespesaLeiDoBem DespesaLeiDoBem)
+        {
+            if (DespesaLeiDoBem.IDDespesaLeiDoBem <= 0)
+                DespesaLeiDoBem.IDDespesaLeiDoBem = (Controller ?? DralaTraController.Instance).GetNextID("DESPESALEIDOBEM", "", null, TransactionDB);
+            DespesaLeiDoBemDAO.SaveChanges(DespesaLeiDoBem);
         }
     }
 }

@@ -117,5 +117,27 @@ namespace CRM.Regras.regras
                 return $"O pedido ultrapassa o limite de crédito do parceiro. Disponível: {Disponivel:N2}; comprometido com este pedido: {Comprometido:N2}.";
             return null;
         }
+
+        /// <summary>
+        /// Stores the signature taken on the order in its saved row, leaving the row's other
+        /// columns as they were saved (the screen may hold edits not saved yet).
+        /// </summary>
+        public async Task AtualizarAssinaturaAsync(PVPedido PVPedido)
+        {
+            var Salvo = await PVPedidoDAO.GetGenericAsync(PVPedido.IDPVPedido);
+            if (Salvo == null)
+                throw new RegraNegocioException("Pedido não encontrado para gravar a assinatura.");
+            Salvo.Assinatura = PVPedido.Assinatura;
+            await PVPedidoDAO.AtualizarAsync(Salvo);
+        }
+
+        /// <summary>
+        /// The on-device check of the order's required note before it is released (see
+        /// ValidarPedidoObservacao); throws with the message to show.
+        /// </summary>
+        public void VerificaObrigatoriedadeObservacaoLocalSincrono(PVPedido PVPedido)
+        {
+            ValidarPedidoObservacao(PVPedido);
+        }
     }
 }

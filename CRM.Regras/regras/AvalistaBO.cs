@@ -17,9 +17,13 @@ namespace CRM.Regras.regras
     public partial class AvalistaBO
     {
         private readonly AvalistaDAO AvalistaDAO;
+        private readonly ITransactionDB TransactionDB;
+        private readonly DralaTraController Controller;
 
         public AvalistaBO(ITransactionDB TransactionDB = null, DralaTraController Controller = null)
         {
+            this.TransactionDB = TransactionDB;
+            this.Controller = Controller;
             AvalistaDAO = new AvalistaDAO(TransactionDB, Controller);
         }
 
@@ -30,7 +34,7 @@ namespace CRM.Regras.regras
         {
             var Avalista = await AvalistaDAO.GetGenericAsync(IDAvalista);
             if (Avalista != null && CarregaDependencias && Avalista.IDEstadoCivil != null)
-                Avalista.EstadoCivilEntidade = await new EstadoCivilDAO(AvalistaDAO.TransactionDB, AvalistaDAO.Controller).GetGenericAsync(Avalista.IDEstadoCivil.Value);
+                Avalista.EstadoCivilEntidade = await new EstadoCivilDAO(TransactionDB, Controller).GetGenericAsync(Avalista.IDEstadoCivil.Value);
             return Avalista;
         }
 

@@ -48,7 +48,7 @@ namespace CRM.Regras.regras
 
         private Local GetLocalCompleto(long IDLocal)
         {
-            return new LocalDAO(FilialDAO.TransactionDB, FilialDAO.Controller).GetPorID(IDLocal);
+            return new LocalDAO(TransactionDB, Controller).GetPorID(IDLocal);
         }
     }
 }

@@ -18,9 +18,13 @@ namespace CRM.Regras.regras
     public partial class FilialBO
     {
         private readonly FilialDAO FilialDAO;
+        private readonly ITransactionDB TransactionDB;
+        private readonly DralaTraController Controller;
 
         public FilialBO(ITransactionDB TransactionDB = null, DralaTraController Controller = null, int LimitResultados = 0)
         {
+            this.TransactionDB = TransactionDB;
+            this.Controller = Controller;
             FilialDAO = new FilialDAO(TransactionDB, Controller, LimitResultados);
         }
 

@@ -27,8 +27,6 @@ namespace CRM.Regras.regras
 
         private void CarregaDependenciasFluxo(FluxoDeAtividadeAcompanhamento Fluxo)
         {
-            var TransactionDB = FluxoDeAtividadeAcompanhamentoDAO.TransactionDB;
-            var Controller = FluxoDeAtividadeAcompanhamentoDAO.Controller;
             if (Fluxo.IDPropriedade != null)
                 Fluxo.PropriedadeEntidade = new PropriedadeDAO(TransactionDB, Controller).Get(Fluxo.IDPropriedade.Value);
             if (Fluxo.IDSafra != null)

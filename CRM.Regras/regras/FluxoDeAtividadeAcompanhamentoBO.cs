@@ -17,9 +17,13 @@ namespace CRM.Regras.regras
     public partial class FluxoDeAtividadeAcompanhamentoBO
     {
         private readonly FluxoDeAtividadeAcompanhamentoDAO FluxoDeAtividadeAcompanhamentoDAO;
+        private readonly ITransactionDB TransactionDB;
+        private readonly DralaTraController Controller;
 
         public FluxoDeAtividadeAcompanhamentoBO(ITransactionDB TransactionDB = null, DralaTraController Controller = null)
         {
+            this.TransactionDB = TransactionDB;
+            this.Controller = Controller;
             FluxoDeAtividadeAcompanhamentoDAO = new FluxoDeAtividadeAcompanhamentoDAO(TransactionDB, Controller);
         }
 

@@ -14,9 +14,13 @@ namespace CRM.Regras.regras
     public partial class PVPedidoAvalistaBO
     {
         private readonly PVPedidoAvalistaDAO PVPedidoAvalistaDAO;
+        private readonly ITransactionDB TransactionDB;
+        private readonly DralaTraController Controller;
 
         public PVPedidoAvalistaBO(ITransactionDB TransactionDB = null, DralaTraController Controller = null)
         {
+            this.TransactionDB = TransactionDB;
+            this.Controller = Controller;
             PVPedidoAvalistaDAO = new PVPedidoAvalistaDAO(TransactionDB, Controller);
         }
 
@@ -26,7 +30,7 @@ namespace CRM.Regras.regras
             if (CarregaDependencias)
             {
                 // The partner-guarantor link each entry was chosen from.
-                var ParceiroAvalistaDAO = new ParceiroAvalistaDAO(PVPedidoAvalistaDAO.TransactionDB, PVPedidoAvalistaDAO.Controller);
+                var ParceiroAvalistaDAO = new ParceiroAvalistaDAO(TransactionDB, Controller);
                 foreach (var PVPedidoAvalista in Lista ?? new List<Entidades.entidades.PVPedidoAvalista>())
                     if (PVPedidoAvalista.IDParceiroAvalista != null)
                         PVPedidoAvalista.ParceiroAvalistaEntidade = await ParceiroAvalistaDAO.GetAsync(PVPedidoAvalista.IDParceiroAvalista.Value);

@@ -22,7 +22,7 @@ namespace CRM.Regras.regras
         /// </summary>
         public async Task ValidarExistsItens(long IDPVPedido)
         {
-            if (!await new PVPedidoItemDAO(PVPedidoDAO.TransactionDB, PVPedidoDAO.Controller).GetExistsByPedido(IDPVPedido))
+            if (!await new PVPedidoItemDAO(TransactionDB, Controller).GetExistsByPedido(IDPVPedido))
                 throw new RegraNegocioException("O pedido não possui itens.");
         }
 
@@ -42,7 +42,7 @@ namespace CRM.Regras.regras
         /// </summary>
         public void ValidarPedidoObservacao(PVPedido PVPedido)
         {
-            var Configuracoes = new ConfiguracoesDAO(PVPedidoDAO.TransactionDB, PVPedidoDAO.Controller);
+            var Configuracoes = new ConfiguracoesDAO(TransactionDB, Controller);
             if (!Configuracoes.GetConfiguracaoBool(DCConfiguracao.PEDIDOVENDA_HABILITAR_OBRIGATORIEDADE_OBSERVACAO))
                 return;
             int.TryParse(Configuracoes.GetValorConfiguracao(DCConfiguracao.PEDIDOVENDA_QUANTIDADE_MINIMA_OBSERVACAO), out int Minimo);
@@ -73,7 +73,7 @@ namespace CRM.Regras.regras
 
         private int GetCasasDecimais(params string[] Chaves)
         {
-            var Configuracoes = new ConfiguracoesDAO(PVPedidoDAO.TransactionDB, PVPedidoDAO.Controller);
+            var Configuracoes = new ConfiguracoesDAO(TransactionDB, Controller);
             foreach (var Chave in Chaves)
             {
                 if (int.TryParse(Configuracoes.GetValorConfiguracao(Chave), out int Casas) && Casas >= 0)
@@ -101,7 +101,7 @@ namespace CRM.Regras.regras
         /// </summary>
         public async Task<string> ValidaLimiteDeCreditoAsync(PVPedido PVPedido)
         {
-            var Limite = await new ContainerPVPedidoLimiteDeCreditoDAO(PVPedidoDAO.TransactionDB, PVPedidoDAO.Controller)
+            var Limite = await new ContainerPVPedidoLimiteDeCreditoDAO(TransactionDB, Controller)
                 .GetContainerPVPedidoLimiteDeCreditoParceiroAsync(PVPedido.IDParceiro);
             if (Limite == null || Limite.IDLIMITECREDITO == null)
                 return null;

@@ -18,9 +18,13 @@ namespace CRM.Regras.regras
     public partial class PVPedidoBO
     {
         private readonly PVPedidoDAO PVPedidoDAO;
+        private readonly ITransactionDB TransactionDB;
+        private readonly DralaTraController Controller;
 
         public PVPedidoBO(ITransactionDB TransactionDB = null, DralaTraController Controller = null)
         {
+            this.TransactionDB = TransactionDB;
+            this.Controller = Controller;
             PVPedidoDAO = new PVPedidoDAO(TransactionDB, Controller);
         }
 

@@ -15,9 +15,13 @@ namespace CRM.Regras.regras
     public partial class PVPedidoDadoBancarioBO
     {
         private readonly PVPedidoDadoBancarioDAO PVPedidoDadoBancarioDAO;
+        private readonly ITransactionDB TransactionDB;
+        private readonly DralaTraController Controller;
 
         public PVPedidoDadoBancarioBO(ITransactionDB TransactionDB = null, DralaTraController Controller = null)
         {
+            this.TransactionDB = TransactionDB;
+            this.Controller = Controller;
             PVPedidoDadoBancarioDAO = new PVPedidoDadoBancarioDAO(TransactionDB, Controller);
         }
 
@@ -47,8 +51,8 @@ namespace CRM.Regras.regras
 
         private async Task CarregaDependenciasAsync(List<PVPedidoDadoBancario> Lista)
         {
-            var BancoCooperativaDAO = new BancoCooperativaDAO(PVPedidoDadoBancarioDAO.TransactionDB, PVPedidoDadoBancarioDAO.Controller);
-            var AgenciaDAO = new AgenciaDAO(PVPedidoDadoBancarioDAO.TransactionDB, PVPedidoDadoBancarioDAO.Controller);
+            var BancoCooperativaDAO = new BancoCooperativaDAO(TransactionDB, Controller);
+            var AgenciaDAO = new AgenciaDAO(TransactionDB, Controller);
             foreach (var DadoBancario in Lista ?? new List<PVPedidoDadoBancario>())
             {
                 DadoBancario.BancoCooperativaEntidade = await BancoCooperativaDAO.GetGenericAsync(DadoBancario.IDBancoCooperativa);

@@ -15,9 +15,13 @@ namespace CRM.Regras.regras
     public partial class PVPedidoDadoChequeBO
     {
         private readonly PVPedidoDadoChequeDAO PVPedidoDadoChequeDAO;
+        private readonly ITransactionDB TransactionDB;
+        private readonly DralaTraController Controller;
 
         public PVPedidoDadoChequeBO(ITransactionDB TransactionDB = null, DralaTraController Controller = null)
         {
+            this.TransactionDB = TransactionDB;
+            this.Controller = Controller;
             PVPedidoDadoChequeDAO = new PVPedidoDadoChequeDAO(TransactionDB, Controller);
         }
 
@@ -47,7 +51,7 @@ namespace CRM.Regras.regras
 
         private async Task CarregaDependenciasAsync(List<PVPedidoDadoCheque> Lista)
         {
-            var BancoCooperativaDAO = new BancoCooperativaDAO(PVPedidoDadoChequeDAO.TransactionDB, PVPedidoDadoChequeDAO.Controller);
+            var BancoCooperativaDAO = new BancoCooperativaDAO(TransactionDB, Controller);
             foreach (var DadoCheque in Lista ?? new List<PVPedidoDadoCheque>())
                 DadoCheque.BancoCooperativaEntidade = await BancoCooperativaDAO.GetGenericAsync(DadoCheque.IDBancoCooperativa);
         }

@@ -139,7 +139,7 @@ namespace CRM.Regras.regras
         /// </summary>
         public decimal FormatarMoedaDecimal(decimal Valor)
         {
-            var Configuracoes = new ConfiguracoesDAO(PVPedidoItemDAO.TransactionDB, PVPedidoItemDAO.Controller);
+            var Configuracoes = new ConfiguracoesDAO(TransactionDB, Controller);
             int Casas = 2;
             foreach (var Chave in new[] { DCConfiguracao.CONFIG_MONETARIA_CASAS_DECIMAIS_PEDIDO, DCConfiguracao.CONFIG_MONETARIA_CASAS_DECIMAIS })
             {

@@ -18,9 +18,13 @@ namespace CRM.Regras.regras
     public partial class PVPedidoItemBO
     {
         private readonly PVPedidoItemDAO PVPedidoItemDAO;
+        private readonly ITransactionDB TransactionDB;
+        private readonly DralaTraController Controller;
 
         public PVPedidoItemBO(ITransactionDB TransactionDB = null, DralaTraController Controller = null)
         {
+            this.TransactionDB = TransactionDB;
+            this.Controller = Controller;
             PVPedidoItemDAO = new PVPedidoItemDAO(TransactionDB, Controller);
         }
 

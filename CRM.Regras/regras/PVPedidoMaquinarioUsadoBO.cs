@@ -15,9 +15,13 @@ namespace CRM.Regras.regras
     public partial class PVPedidoMaquinarioUsadoBO
     {
         private readonly PVPedidoMaquinarioUsadoDAO PVPedidoMaquinarioUsadoDAO;
+        private readonly ITransactionDB TransactionDB;
+        private readonly DralaTraController Controller;
 
         public PVPedidoMaquinarioUsadoBO(ITransactionDB TransactionDB = null, DralaTraController Controller = null)
         {
+            this.TransactionDB = TransactionDB;
+            this.Controller = Controller;
             PVPedidoMaquinarioUsadoDAO = new PVPedidoMaquinarioUsadoDAO(TransactionDB, Controller);
         }
 
@@ -42,7 +46,7 @@ namespace CRM.Regras.regras
         /// </summary>
         private async Task CarregaDependenciasAsync(List<PVPedidoMaquinarioUsado> Lista)
         {
-            var MaquinaDAO = new MaquinaDAO(PVPedidoMaquinarioUsadoDAO.TransactionDB, PVPedidoMaquinarioUsadoDAO.Controller);
+            var MaquinaDAO = new MaquinaDAO(TransactionDB, Controller);
             foreach (var MaquinarioUsado in Lista ?? new List<PVPedidoMaquinarioUsado>())
                 if (MaquinarioUsado.IDMaquina != null)
                     MaquinarioUsado.MaquinaEntidade = await MaquinaDAO.GetGenericAsync(MaquinarioUsado.IDMaquina.Value);

@@ -15,9 +15,13 @@ namespace CRM.Regras.regras
     public partial class PVPedidoParcelaBO
     {
         private readonly PVPedidoParcelaDAO PVPedidoParcelaDAO;
+        private readonly ITransactionDB TransactionDB;
+        private readonly DralaTraController Controller;
 
         public PVPedidoParcelaBO(ITransactionDB TransactionDB = null, DralaTraController Controller = null)
         {
+            this.TransactionDB = TransactionDB;
+            this.Controller = Controller;
             PVPedidoParcelaDAO = new PVPedidoParcelaDAO(TransactionDB, Controller);
         }
 
@@ -30,8 +34,6 @@ namespace CRM.Regras.regras
             var Lista = await PVPedidoParcelaDAO.GetListByPedidoAsync(IDPVPedido);
             if (!CarregaDependencias || Lista == null)
                 return Lista;
-            var TransactionDB = PVPedidoParcelaDAO.TransactionDB;
-            var Controller = PVPedidoParcelaDAO.Controller;
             var PVTipoDocumentoCobrancaDAO = new PVTipoDocumentoCobrancaDAO(TransactionDB, Controller);
             foreach (var Parcela in Lista)
             {

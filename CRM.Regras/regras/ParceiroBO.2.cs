@@ -14,7 +14,7 @@ namespace CRM.Regras.regras
         {
             var Parceiro = ParceiroDAO.GetPorID(IDParceiro, !CarregarImagens);
             if (CarregarLocalPadrao && Parceiro?.idLocalPadrao != null)
-                Parceiro.localpadrao = new LocalDAO(ParceiroDAO.TransactionDB, ParceiroDAO.Controller).GetPorID(Parceiro.idLocalPadrao.Value);
+                Parceiro.localpadrao = new LocalDAO(TransactionDB, Controller).GetPorID(Parceiro.idLocalPadrao.Value);
             return Parceiro;
         }
 
@@ -31,7 +31,7 @@ namespace CRM.Regras.regras
         {
             var Parceiro = await ParceiroDAO.GetPorIDAsync(IDParceiro, true);
             if (Parceiro?.idLocalPadrao != null)
-                Parceiro.localpadrao = await new LocalDAO(ParceiroDAO.TransactionDB, ParceiroDAO.Controller).GetPorIDAsync(Parceiro.idLocalPadrao.Value);
+                Parceiro.localpadrao = await new LocalDAO(TransactionDB, Controller).GetPorIDAsync(Parceiro.idLocalPadrao.Value);
             return Parceiro;
         }
     }

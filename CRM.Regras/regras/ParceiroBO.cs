@@ -20,9 +20,13 @@ namespace CRM.Regras.regras
     public partial class ParceiroBO
     {
         private readonly ParceiroDAO ParceiroDAO;
+        private readonly ITransactionDB TransactionDB;
+        private readonly DralaTraController Controller;
 
         public ParceiroBO(ITransactionDB TransactionDB = null, DralaTraController Controller = null)
         {
+            this.TransactionDB = TransactionDB;
+            this.Controller = Controller;
             ParceiroDAO = new ParceiroDAO(TransactionDB, Controller);
         }
 

@@ -21,9 +21,13 @@ namespace CRM.Regras.regras
     public partial class ProdutoBO
     {
         private readonly ProdutoDAO ProdutoDAO;
+        private readonly ITransactionDB TransactionDB;
+        private readonly DralaTraController Controller;
 
         public ProdutoBO(ITransactionDB TransactionDB = null, DralaTraController Controller = null, int LimitResultados = 0)
         {
+            this.TransactionDB = TransactionDB;
+            this.Controller = Controller;
             ProdutoDAO = new ProdutoDAO(TransactionDB, Controller, LimitResultados);
         }
 
@@ -101,10 +105,10 @@ namespace CRM.Regras.regras
             var Produto = await ProdutoDAO.GetGenericAsync(IDProduto);
             if (Produto == null || !CarregaDependencias)
                 return Produto;
-            Produto.ProdutoClasse = await new ProdutoClasseDAO(ProdutoDAO.TransactionDB, ProdutoDAO.Controller).GetListPorIDProdutoAsync(IDProduto);
+            Produto.ProdutoClasse = await new ProdutoClasseDAO(TransactionDB, Controller).GetListPorIDProdutoAsync(IDProduto);
             if (Produto.IDRegistrante != null)
-                Produto.RegistranteEntidade = await new RegistranteDAO(ProdutoDAO.TransactionDB, ProdutoDAO.Controller).GetGenericAsync(Produto.IDRegistrante.Value);
-            var UnidadeDeMedidaDAO = new UnidadeDeMedidaDAO(ProdutoDAO.TransactionDB, ProdutoDAO.Controller);
+                Produto.RegistranteEntidade = await new RegistranteDAO(TransactionDB, Controller).GetGenericAsync(Produto.IDRegistrante.Value);
+            var UnidadeDeMedidaDAO = new UnidadeDeMedidaDAO(TransactionDB, Controller);
             if (Produto.IDUnidadeDeMedida != null)
                 Produto.UnidadeDeMedidaEntidade = await UnidadeDeMedidaDAO.GetGenericAsync(Produto.IDUnidadeDeMedida.Value);
             if (Produto.IDUnidadeDeMedidaVenda != null)

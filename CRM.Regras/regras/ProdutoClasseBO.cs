@@ -16,9 +16,13 @@ namespace CRM.Regras.regras
     public partial class ProdutoClasseBO
     {
         private readonly ProdutoClasseDAO ProdutoClasseDAO;
+        private readonly ITransactionDB TransactionDB;
+        private readonly DralaTraController Controller;
 
         public ProdutoClasseBO(ITransactionDB TransactionDB = null, DralaTraController Controller = null)
         {
+            this.TransactionDB = TransactionDB;
+            this.Controller = Controller;
             ProdutoClasseDAO = new ProdutoClasseDAO(TransactionDB, Controller);
         }
 
@@ -30,7 +34,7 @@ namespace CRM.Regras.regras
             var Lista = await ProdutoClasseDAO.GetListPorIDProdutoAsync(IDProduto);
             if (CarregaDependencias && Lista != null)
             {
-                var ClasseDeProdutoDAO = new ClasseDeProdutoDAO(ProdutoClasseDAO.TransactionDB, ProdutoClasseDAO.Controller);
+                var ClasseDeProdutoDAO = new ClasseDeProdutoDAO(TransactionDB, Controller);
                 foreach (var ProdutoClasse in Lista)
                     ProdutoClasse.ClasseDeProdutoEntidade = await ClasseDeProdutoDAO.GetGenericAsync(ProdutoClasse.IDClasseDeProduto);
             }

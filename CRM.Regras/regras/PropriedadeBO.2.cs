@@ -15,13 +15,13 @@ namespace CRM.Regras.regras
         {
             var Propriedade = PropriedadeDAO.Get(IDPropriedade);
             if (CarregarLocal && Propriedade?.IDLocal != null)
-                Propriedade.Local = new LocalDAO(PropriedadeDAO.TransactionDB, PropriedadeDAO.Controller).GetPorID(Propriedade.IDLocal.Value);
+                Propriedade.Local = new LocalDAO(TransactionDB, Controller).GetPorID(Propriedade.IDLocal.Value);
             return Propriedade;
         }
 
         public Task<Local> GetLocalAsync(long IDLocal)
         {
-            return new LocalDAO(PropriedadeDAO.TransactionDB, PropriedadeDAO.Controller).GetPorIDAsync(IDLocal);
+            return new LocalDAO(TransactionDB, Controller).GetPorIDAsync(IDLocal);
         }
 
         /// <summary>
@@ -35,7 +35,7 @@ namespace CRM.Regras.regras
             var Propriedade = PropriedadeDAO.Get(IDPropriedade.Value);
             if (Propriedade?.IDLocal == null)
                 return null;
-            return await new LocalDAO(PropriedadeDAO.TransactionDB, PropriedadeDAO.Controller).GetAreaCultivavelByIDLocal(Propriedade.IDLocal.Value);
+            return await new LocalDAO(TransactionDB, Controller).GetAreaCultivavelByIDLocal(Propriedade.IDLocal.Value);
         }
 
         public decimal? GetValorAreaCultivavelPropriedade(long? IDPropriedade)

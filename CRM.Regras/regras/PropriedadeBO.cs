@@ -20,9 +20,13 @@ namespace CRM.Regras.regras
     public partial class PropriedadeBO
     {
         private readonly PropriedadeDAO PropriedadeDAO;
+        private readonly ITransactionDB TransactionDB;
+        private readonly DralaTraController Controller;
 
         public PropriedadeBO(ITransactionDB TransactionDB = null, DralaTraController Controller = null)
         {
+            this.TransactionDB = TransactionDB;
+            this.Controller = Controller;
             PropriedadeDAO = new PropriedadeDAO(TransactionDB, Controller);
         }
 

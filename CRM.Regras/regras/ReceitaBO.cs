@@ -15,9 +15,13 @@ namespace CRM.Regras.regras
     public partial class ReceitaBO
     {
         private readonly ReceitaDAO ReceitaDAO;
+        private readonly ITransactionDB TransactionDB;
+        private readonly DralaTraController Controller;
 
         public ReceitaBO(ITransactionDB TransactionDB = null, DralaTraController Controller = null, int LimitResultados = 0)
         {
+            this.TransactionDB = TransactionDB;
+            this.Controller = Controller;
             ReceitaDAO = new ReceitaDAO(TransactionDB, Controller, LimitResultados);
         }
 
@@ -54,7 +58,7 @@ namespace CRM.Regras.regras
         {
             var Receita = ReceitaDAO.GetGeneric(IDReceita);
             if (Receita != null)
-                Receita.atividadeEconomica = new AtividadeEconomicaDAO(ReceitaDAO.TransactionDB, ReceitaDAO.Controller).GetGeneric(Receita.idAtividadeEconomica);
+                Receita.atividadeEconomica = new AtividadeEconomicaDAO(TransactionDB, Controller).GetGeneric(Receita.idAtividadeEconomica);
             return Receita;
         }
     }

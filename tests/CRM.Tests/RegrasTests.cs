@@ -8,6 +8,7 @@ using System.Reflection;
 using System.Threading.Tasks;
 using CRM.DAO;
 using CRM.DAO.contexto;
+using CRM.DAO.dao;
 using CRM.DAO.interfaces;
 using CRM.DAO.SQLite;
 using CRM.Entidades.container;
@@ -43,6 +44,9 @@ namespace CRM.Tests
         {
             banco = Path.Combine(Path.GetTempPath(), "crm-regras-" + Guid.NewGuid().ToString("N") + ".db");
             Contexto.AssignNewInstance(TipoContexto.Smart, new TestContextoUtil(), banco, new CultureInfo("pt-BR"));
+            // Query results of some tables (settings among them) are cached process-wide; each
+            // test starts on its own database, so it starts with an empty cache.
+            new CacheDAO().EmptyAll();
         }
 
         public void Dispose()
@@ -293,6 +297,19 @@ namespace CRM.Tests
                 DataFimVigencia = new DateTime(2026, 6, 30)
             }, true);
             Assert.Equal(new long[] { 2, 3 }, ateJunho.ListParceiroClassificacao.Select(c => c.IDParceiroClassificacao).OrderBy(i => i));
+        }
+
+        [Fact]
+        public void PVPedido_ObservacaoObrigatoriaComTamanhoMinimoQuandoConfigurada()
+        {
+            CriarTabela<Configuracao>();
+            Executar("INSERT INTO CONFIGURACOES (IDCONFIGURACAO, CHAVE, IDUSUARIO, VALOR) VALUES (1, 'PEDIDOVENDA_HABILITAR_OBRIGATORIEDADE_OBSERVACAO', 0, '1'), (2, 'PEDIDOVENDA_QUANTIDADE_MINIMA_OBSERVACAO', 0, '10')");
+
+            var bo = new PVPedidoBO();
+            // The note is measured without its surrounding blanks.
+            Assert.Throws<RegraNegocioException>(() => bo.VerificaObrigatoriedadeObservacaoLocalSincrono(new PVPedido { Observacao = "  curta      " }));
+            Assert.Throws<RegraNegocioException>(() => bo.VerificaObrigatoriedadeObservacaoLocalSincrono(new PVPedido()));
+            bo.VerificaObrigatoriedadeObservacaoLocalSincrono(new PVPedido { Observacao = "Entregar na sede" });
         }
     }
 }

@@ -1,3 +1,4 @@
+using System.Threading.Tasks;
 using CRM.DAO.dao;
 using CRM.DAO.utils;
 using CRM.Entidades.entidades;
@@ -155,6 +156,51 @@ namespace CRM.Regras.regras
         private static decimal Percentual(decimal Valor, decimal PrecoReferencia)
         {
             return PrecoReferencia == 0m ? 0m : Valor / PrecoReferencia * 100m;
+        }
+
+        /// <summary>
+        /// Unit cost of a bonus (free) item: the unit cost configured for it, else the base
+        /// price.
+        /// </summary>
+        public decimal? GetCustoUnitarioDosItensBonificados(decimal? PrecoBase, decimal? CustoUnitario)
+        {
+            return CustoUnitario ?? PrecoBase;
+        }
+
+        /// <summary>
+        /// A price stored in the base currency expressed in the order's currency: divided by the
+        /// rate of the exchange-table item. Without an item (or a rate) the price is kept.
+        /// </summary>
+        public decimal MontarValorConvertido(TabelaDeCambioItem TabelaDeCambioItem, decimal PrecoBase)
+        {
+            if (TabelaDeCambioItem == null || TabelaDeCambioItem.Cotacao <= 0m)
+                return PrecoBase;
+            return PrecoBase / TabelaDeCambioItem.Cotacao;
+        }
+
+        /// <summary>
+        /// Replaces the order's item list with the items stored for it.
+        /// </summary>
+        public async Task RecuperaListaItensDB(PVPedido PVPedido)
+        {
+            PVPedido.Itens = await PVPedidoItemDAO.GetListByPedidoAsync(PVPedido.IDPVPedido);
+        }
+
+        /// <summary>
+        /// Copies every readable and writable property of Origem onto Destino (a shallow copy:
+        /// lists and entities are shared) and returns Destino.
+        /// </summary>
+        public object ClonarEntidade(object Origem, object Destino)
+        {
+            foreach (var Propriedade in Origem.GetType().GetProperties())
+            {
+                if (!Propriedade.CanRead || !Propriedade.CanWrite || Propriedade.GetIndexParameters().Length > 0)
+                    continue;
+                var PropriedadeDestino = Destino.GetType().GetProperty(Propriedade.Name);
+                if (PropriedadeDestino != null && PropriedadeDestino.CanWrite && PropriedadeDestino.PropertyType.IsAssignableFrom(Propriedade.PropertyType))
+                    PropriedadeDestino.SetValue(Destino, Propriedade.GetValue(Origem));
+            }
+            return Destino;
         }
     }
 }

@@ -1,5 +1,9 @@
+using System.Collections.Generic;
+using Android.App;
 using Android.OS;
 using com.pelnedex.crm.arquitetura.cm.geral;
+using com.pelnedex.crm.arquitetura.regras.geral;
+using com.pelnedex.crm.utils;
 
 namespace com.pelnedex.crm.activities
 {
@@ -18,22 +22,25 @@ namespace com.pelnedex.crm.activities
         protected bool habilitaMenu;
         protected bool habilitaFotos;
 
+        /// <summary>The screen's form fields the validation (fv) goes through.</summary>
+        public List<ItemForm> FormElements;
+
         public CRMActivity()
         {
         }
 
-        public CRMActivity(int titulo, string nomeTela = "", bool habilitaMenu = false, bool habilitaFotos = false)
+        public CRMActivity(int titulo, string nome = "", bool habilitaMenu = false, bool habilitaFotos = false)
         {
             this.tituloRes = titulo;
-            this.nomeTela = nomeTela;
+            this.nomeTela = nome;
             this.habilitaMenu = habilitaMenu;
             this.habilitaFotos = habilitaFotos;
         }
 
-        public CRMActivity(string titulo, string nomeTela = "", bool habilitaMenu = false, bool habilitaFotos = false)
+        public CRMActivity(string titulo, string nome = "", bool habilitaMenu = false, bool habilitaFotos = false)
         {
             this.tituloTexto = titulo;
-            this.nomeTela = nomeTela;
+            this.nomeTela = nome;
             this.habilitaMenu = habilitaMenu;
             this.habilitaFotos = habilitaFotos;
         }
@@ -57,6 +64,35 @@ namespace com.pelnedex.crm.activities
                 Log(string.Format("OnCreate() sem contexto | {0}", GetType()));
                 RenasceDosMortos();
             }
+        }
+
+        /// <summary>
+        /// Shows the validation messages the rules gathered (RegraGeral) in one window and empties
+        /// the list.
+        /// </summary>
+        public void MostrarMensagens()
+        {
+            if (RegraGeral.mensagensValidacao == null || RegraGeral.mensagensValidacao.Count == 0)
+                return;
+            var texto = string.Join("\n", RegraGeral.mensagensValidacao);
+            RegraGeral.mensagensValidacao.Clear();
+            new AlertDialog.Builder(this)
+                .SetTitle(GetString(Resource.String.aviso))
+                .SetMessage(texto)
+                .SetPositiveButton(GetString(Resource.String.ok), (s, e) => { })
+                .Show();
+        }
+
+        /// <summary>Shows the layout as it is, without applying the user's locale to the screen first.</summary>
+        public void SetContentViewNoLocale(int layoutResID)
+        {
+            SetContentView(layoutResID);
+        }
+
+        /// <summary>The screen in front (what DCUtils.GetActivityAcessada gives).</summary>
+        public object GetActivityAcessada()
+        {
+            return Start.currentActivity;
         }
 
         /// <summary>True when the screen is being closed to restart the app.</summary>

@@ -12,15 +12,12 @@ using Android.Support.V4.App;
 using Android.Util;
 using Android.Support.V4.Content;
 using Android.Graphics;
-using com.pelnedex.crm.domain.Chat;
-using com.pelnedex.crm.entities;
-using com.pelnedex.crm.entities.Anexo;
 using com.pelnedex.crm.domain;
 
 namespace com.pelnedex.crm.activities
 {
     /// <summary>
-    /// Click listener that acts on the text currently shown in textView, chosen by tipoIntent: TEL
+    /// Click listener that acts on the text currently shown in textView, chosen by tipoIntent: TELEFONE
     /// places a call, EMAIL opens a mail chooser. Unmatched TipoIntent values do nothing.
     /// </summary>
     public class IntentClickListener : Java.Lang.Object, Android.Views.View.IOnClickListener
@@ -51,7 +48,7 @@ namespace com.pelnedex.crm.activities
 
             switch (tipoIntent)
             {
-                case TipoIntent.TEL:
+                case TipoIntent.TELEFONE:
 
                     // ActionCall dials directly rather than opening the dialer, which needs the
                     // CALL_PHONE permission at runtime.

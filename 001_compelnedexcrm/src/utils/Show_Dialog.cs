@@ -15,7 +15,6 @@ using CRM.Entidades.enums;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using System.Collections.Generic;
 using com.pelnedex.crm.com.pelnedex.crm.adapters.pvpedido;
-using com.pelnedex.crm.activities.cadastroCliente.PDFCustom;
 
 namespace com.pelnedex.crm.utils
 {

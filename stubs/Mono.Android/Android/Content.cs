@@ -138,6 +138,7 @@ namespace Android.Content
         public const string ActionCall = "android.intent.action.CALL";
         public const string ActionBootCompleted = "android.intent.action.BOOT_COMPLETED";
         public const string ActionMediaScannerScanFile = "android.intent.action.MEDIA_SCANNER_SCAN_FILE";
+        public const string ActionPick = "android.intent.action.PICK";
 
         Bundle extras;
         readonly List<string> categories = new List<string>();

@@ -6,7 +6,6 @@ using Android.OS;
 using Android.Widget;
 using System.Collections.Generic;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.contracts.expoDAO.AppMobile;
 using com.pelnedex.crm.contracts.arquitetura;
 using com.pelnedex.crm.arquitetura.repository.arquitetura;
 using CRM_Mobile.Domain;

@@ -29,7 +29,6 @@ namespace com.pelnedex.crm.activities.sincronizacao
 {
     public partial class SincronizacaoActivity : CRMActivity, IOnMapReadyCallback
     {
-        private bool sincOK { get; set; }
 
         /// <summary>
         /// Closes the connection and, when a finished sync built a new database, moves it into

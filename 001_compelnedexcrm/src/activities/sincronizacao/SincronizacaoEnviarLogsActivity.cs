@@ -7,7 +7,6 @@ using Android.OS;
 using Android.Support.V4.Content;
 using Android.Views;
 using Android.Widget;
-using Com.Pelnedex.Crm.Activities.Sincronizacao;
 using com.pelnedex.crm.adapters.sincronizacao;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.arquitetura.repository.usuario;
@@ -322,9 +321,9 @@ namespace com.pelnedex.crm.activities.sincronizacao
                 },
                 NetworkInfo = new NetworkInfo
                 {
-                    TypeName = info.TypeName.IsNullOrEmpty() ? "MOBILE" : info.TypeName,
-                    ExtraInfo = info.ExtraInfo.IsNullOrEmpty() ? "\"DC-Interno\"" : info.ExtraInfo,
-                    WiFiLevel = wifiLevel.IsNullOrEmpty() ? "0/10" : wifiLevel
+                    TypeName = string.IsNullOrEmpty(info.TypeName) ? "MOBILE" : info.TypeName,
+                    ExtraInfo = string.IsNullOrEmpty(info.ExtraInfo) ? "\"DC-Interno\"" : info.ExtraInfo,
+                    WiFiLevel = string.IsNullOrEmpty(wifiLevel) ? "0/10" : wifiLevel
                 }
             };
         }

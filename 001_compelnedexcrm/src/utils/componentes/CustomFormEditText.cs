@@ -76,6 +76,13 @@ namespace com.pelnedex.crm.utils.componentes
             return Text ?? string.Empty;
         }
 
+        /// <summary>Sets the field's decimal places and shows the number typed again in that format.</summary>
+        public void SetCasasDecimais(int casasDecimais)
+        {
+            attr_casasDecimais = casasDecimais.ToString();
+            Commit();
+        }
+
         /// <summary>Decimal places set on the field; -1 when it holds no number format.</summary>
         public int GetCasasDecimais()
         {

@@ -68,7 +68,7 @@ namespace com.pelnedex.crm.arquitetura.cm.geral
                     migracao.Value(cx);
                     cx.Execute("INSERT INTO " + TABELA_HISTORICO + " (MIGRACAO, DATAHORAEXECUCAO) VALUES (?, ?)", migracao.Key.ToUpper(), DateTime.Now);
                 });
-                DCUtils.ExibeMensagemAtualizandoBanco(migracao.Key);
+                DCUtils.ExibeMensagemAtualizandoBanco(true);
                 PassoInterno?.Invoke(migracao.Key);
             }
         }

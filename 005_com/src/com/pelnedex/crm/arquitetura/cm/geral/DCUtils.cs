@@ -16,7 +16,7 @@ namespace com.pelnedex.crm.arquitetura.cm.geral
     public static class DCUtils
     {
         private static Action<string, string, DCMessagePosition> funcaoMostraMensagem;
-        private static Action<string> funcaoExibeMensagemAtualizandoBanco;
+        private static Action<bool, string> funcaoExibeMensagemAtualizandoBanco;
 
         /// <summary>
         /// The app registers how a message reaches the screen (title, text, position).
@@ -29,14 +29,15 @@ namespace com.pelnedex.crm.arquitetura.cm.geral
         /// <summary>
         /// The app registers how the progress text of a database update is shown.
         /// </summary>
-        public static void SetFuncaoExibeMensagemAtualizandoBanco(Action<string> funcao)
+        public static void SetFuncaoExibeMensagemAtualizandoBanco(Action<bool, string> funcao)
         {
             funcaoExibeMensagemAtualizandoBanco = funcao;
         }
 
-        public static void ExibeMensagemAtualizandoBanco(string mensagem)
+        /// <summary>Shows (or hides) the "updating the database" notice; an error message is shown with it.</summary>
+        public static void ExibeMensagemAtualizandoBanco(bool exibir, string mensagemErro = null)
         {
-            funcaoExibeMensagemAtualizandoBanco?.Invoke(mensagem);
+            funcaoExibeMensagemAtualizandoBanco?.Invoke(exibir, mensagemErro);
         }
 
         private static Action<object, DCMessagePosition, object[]> metodoTraduzir;
@@ -95,6 +96,14 @@ namespace com.pelnedex.crm.arquitetura.cm.geral
         /// Title given by resource id, message as text; the message is what reaches the screen.
         /// </summary>
         public static void MostraMensagem(int titulo, string mensagem, DCMessagePosition posicao = DCMessagePosition.BOTTOM)
+        {
+            Traduz(mensagem, posicao, null);
+        }
+
+        /// <summary>
+        /// Title as text, message given by resource id; the message is what reaches the screen.
+        /// </summary>
+        public static void MostraMensagem(string titulo, int mensagem, DCMessagePosition posicao = DCMessagePosition.BOTTOM)
         {
             Traduz(mensagem, posicao, null);
         }
@@ -257,6 +266,28 @@ namespace com.pelnedex.crm.arquitetura.cm.geral
                 return arquivo;
             var fs = MobileContext.Instance.getFileSystem();
             return fs == null ? arquivo : Path.Combine(fs.LocalStorage.Path, arquivo);
+        }
+
+        /// <summary>The app's local storage folder (where database.db lives).</summary>
+        public static PCLStorage.IFolder GetLocalStorage()
+        {
+            return (MobileContext.Instance?.getFileSystem() ?? PCLStorage.FileSystem.Current).LocalStorage;
+        }
+
+        /// <summary>Path of the app's database, database.db in the local storage.</summary>
+        public static Task<string> SetupBanco()
+        {
+            return Task.FromResult(Path.Combine(GetLocalStorage().Path, "database.db"));
+        }
+
+        /// <summary>True in a debug build.</summary>
+        public static bool isDebug()
+        {
+#if DEBUG
+            return true;
+#else
+            return false;
+#endif
         }
 
         public static Task<bool> ExisteArquivo(string arquivo)

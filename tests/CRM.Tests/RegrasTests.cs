@@ -8,6 +8,7 @@ using System.Reflection;
 using System.Threading.Tasks;
 using CRM.DAO;
 using CRM.DAO.contexto;
+using CRM.DAO.dao;
 using CRM.DAO.interfaces;
 using CRM.DAO.SQLite;
 using CRM.Entidades.container;
@@ -43,6 +44,9 @@ namespace CRM.Tests
         {
             banco = Path.Combine(Path.GetTempPath(), "crm-regras-" + Guid.NewGuid().ToString("N") + ".db");
             Contexto.AssignNewInstance(TipoContexto.Smart, new TestContextoUtil(), banco, new CultureInfo("pt-BR"));
+            // Query results of some tables (settings among them) are cached process-wide; each
+            // test starts on its own database, so it starts with an empty cache.
+            new CacheDAO().EmptyAll();
         }
 
         public void Dispose()
@@ -253,6 +257,59 @@ namespace CRM.Tests
             Assert.Equal("Nova agenda: Visita técnica", agenda.Assunto);
             Assert.Contains("Parceiro: Fazenda Boa Vista", agenda.Mensagem);
             Assert.DoesNotContain("Endereço", agenda.Mensagem);
+        }
+
+        [Fact]
+        public async Task ParceiroClassificacao_FiltroPorItemEVigenciaTrazClassificacaoEItem()
+        {
+            CriarTabela<ParceiroClassificacaoParceiro>();
+            CriarTabela<ParceiroClassificacao>();
+            CriarTabela<ClassificacaoParceiro>();
+            CriarTabela<ItemClassificacaoParceiro>();
+            Executar("CREATE TABLE PARCEIRO (IDPARCEIRO INTEGER PRIMARY KEY)");
+            Executar("INSERT INTO PARCEIRO (IDPARCEIRO) VALUES (500)");
+            Executar("INSERT INTO PARCEIROCLASSIFICACAOPARCEIRO (IDPARCEIROCLASSIFICACAOPARCEIRO, IDPARCEIRO, ATIVO) VALUES (1, 500, 1)");
+            Executar("INSERT INTO ITEMCLASSIFICACAOPARCEIRO (IDITEMCLASSIFICACAOPARCEIRO, DESCRICAO) VALUES (7, 'Porte'), (8, 'Potencial')");
+            Executar("INSERT INTO CLASSIFICACAOPARCEIRO (IDCLASSIFICACAOPARCEIRO, DESCRICAO, IDITEMCLASSIFICACAOPARCEIRO) VALUES (70, 'Grande', 7), (80, 'Alto', 8)");
+            Executar(@"INSERT INTO PARCEIROCLASSIFICACAO (IDPARCEIROCLASSIFICACAO, IDPARCEIROCLASSIFICACAOPARCEIRO, IDCLASSIFICACAOPARCEIRO, DATAINICIOVIGENCIA, DATAFIMVIGENCIA, PRINCIPAL) VALUES
+                        (1, 1, 70, '2026-01-01 00:00:00', '2026-12-31 00:00:00', 1),
+                        (2, 1, 70, '2025-01-01 00:00:00', '2025-12-31 00:00:00', 0),
+                        (3, 1, 80, '2026-02-01 00:00:00', NULL, 0)");
+
+            var bo = new ParceiroClassificacaoParceiroBO();
+            Assert.Null(await bo.GetParceiroClassificacaoAndroidAsync(new ContainerFiltroParceiroClassificacao { IDParceiro = 501 }, true));
+
+            var porItem = await bo.GetParceiroClassificacaoAndroidAsync(new ContainerFiltroParceiroClassificacao
+            {
+                IDParceiro = 500,
+                IDItemClassificacaoParceiro = 7,
+                DataInicioVigencia = new DateTime(2026, 1, 1)
+            }, true);
+            var unica = Assert.Single(porItem.ListParceiroClassificacao);
+            Assert.Equal(1, unica.IDParceiroClassificacao);
+            Assert.Equal("Grande", unica.ClassificacaoParceiroEntidade.Descricao);
+            Assert.Equal("Porte", unica.ItemClassificacaoParceiroEntidade.Descricao);
+
+            // An open-ended classification passes any end of the window.
+            var ateJunho = await bo.GetParceiroClassificacaoAndroidAsync(new ContainerFiltroParceiroClassificacao
+            {
+                IDParceiro = 500,
+                DataFimVigencia = new DateTime(2026, 6, 30)
+            }, true);
+            Assert.Equal(new long[] { 2, 3 }, ateJunho.ListParceiroClassificacao.Select(c => c.IDParceiroClassificacao).OrderBy(i => i));
+        }
+
+        [Fact]
+        public void PVPedido_ObservacaoObrigatoriaComTamanhoMinimoQuandoConfigurada()
+        {
+            CriarTabela<Configuracao>();
+            Executar("INSERT INTO CONFIGURACOES (IDCONFIGURACAO, CHAVE, IDUSUARIO, VALOR) VALUES (1, 'PEDIDOVENDA_HABILITAR_OBRIGATORIEDADE_OBSERVACAO', 0, '1'), (2, 'PEDIDOVENDA_QUANTIDADE_MINIMA_OBSERVACAO', 0, '10')");
+
+            var bo = new PVPedidoBO();
+            // The note is measured without its surrounding blanks.
+            Assert.Throws<RegraNegocioException>(() => bo.VerificaObrigatoriedadeObservacaoLocalSincrono(new PVPedido { Observacao = "  curta      " }));
+            Assert.Throws<RegraNegocioException>(() => bo.VerificaObrigatoriedadeObservacaoLocalSincrono(new PVPedido()));
+            bo.VerificaObrigatoriedadeObservacaoLocalSincrono(new PVPedido { Observacao = "Entregar na sede" });
         }
     }
 }

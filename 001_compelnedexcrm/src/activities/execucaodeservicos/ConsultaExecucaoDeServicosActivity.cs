@@ -23,12 +23,11 @@ using System.Linq;
 using com.pelnedex.crm.adapters.ExecucaoDeServicos;
 using com.pelnedex.crm.com.pelnedex.crm.activities.execucaodeservicos;
 using com.pelnedex.crm.domain.consulta;
-using com.pelnedex.crm.domain.Solicitacao;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.componentes;
 
 using System.Threading.Tasks;
-using static Xamarin.Essentials.Permissions;
+using DCConfiguracao = com.pelnedex.crm.arquitetura.cm.geral.DCConfiguracao;
 
 namespace com.pelnedex.crm.activities.execucaodeservicos
 {

@@ -21,11 +21,7 @@ using CRM.Entidades.container;
 using CRM.Entidades.entidades;
 using CRM.Entidades.enums;
 using CRM.Regras.regras;
-using CRM_Mobile.Data.Repositories.fluxodeatividade;
-using CRM_Mobile.Domain.AcompanhamentoFluxo;
-using CRM_Mobile.Domain.fluxodeatividade;
 using com.pelnedex.crm;
-using com.pelnedex.crm.activities.fluxodeatividade;
 using com.pelnedex.crm.adapters.fluxodeatividadeacompanhamento;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using DCUtils = global::com.pelnedex.crm.arquitetura.cm.geral.DCUtils;
@@ -35,6 +31,7 @@ using com.pelnedex.crm.utils.componentes;
 using Xamarin.Essentials;
 using SystemColor = System.Drawing.Color;
 using ConfiguracaoApp = com.pelnedex.crm.domain.configuracao.Configuracao;
+using DCConfiguracao = com.pelnedex.crm.arquitetura.cm.geral.DCConfiguracao;
 
 namespace com.pelnedex.crm.activities.fluxodeatividadeacompanhamento
 {

@@ -10,16 +10,12 @@ using Android.OS;
 using Android.Text;
 using Android.Views;
 using Android.Widget;
-using com.pelnedex.cm.enums;
-using com.pelnedex.cm.helpers;
 using com.pelnedex.crm.activities.parceiro;
-using com.pelnedex.crm.Helpers;
 using com.pelnedex.crm.services.location;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.componentes;
 using com.pelnedex.crm.contracts.vendedorlocal;
 using com.pelnedex.crm.contracts.local;
-using com.pelnedex.crm.arquitetura.repository.local;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.domain.local;
 using com.pelnedex.crm.contracts.unidadefederativa;
@@ -39,6 +35,11 @@ using com.pelnedex.crm.arquitetura.repository.configuracao;
 
 using CRM.Regras.regras;
 using CRM.Entidades.entidades;
+using UnidadeFederativa = com.pelnedex.crm.domain.unidadefederativa.UnidadeFederativa;
+using Local = com.pelnedex.crm.domain.local.Local;
+using Filial = com.pelnedex.crm.domain.filial.Filial;
+using Environment = System.Environment;
+using Cidade = com.pelnedex.crm.domain.cidade.Cidade;
 
 namespace com.pelnedex.crm.activities.local
 {

@@ -15,14 +15,12 @@ using CRM.DAO.interfaces;
 using CRM.Entidades.container;
 using CRM.Entidades.constantes;
 using CRM.Entidades.entidades;
-using CRM.Entidades.extensions;
 using CRM.Regras.regras;
 using Java.Text;
 using static Android.Views.View;
 
 namespace com.pelnedex.crm.activities.pvpedido
 {
-    [Activity(Label = "PVPedidoItemActivity", ConfigurationChanges = ConfigChanges.KeyboardHidden | ConfigChanges.Orientation | ConfigChanges.ScreenSize)]
     public partial class PVPedidoItemActivity : CRMActivity
     {
 

@@ -9,8 +9,6 @@ using CRM.DAO.interfaces;
 using CRM.Entidades;
 using CRM.Entidades.entidades;
 using CRM.Regras.regras;
-using CRM.WEB.Models.crm.propriedade;
-using CRM_Mobile.Data.DataProvider;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -65,7 +63,7 @@ namespace com.pelnedex.crm.adapters.pvpedido
         {
             // Wraps the plain entity so it can cross to Java. With one child per group,
             // childPosition is always 0.
-            var child = new com.pelnedex.crm.utils.JavaObject<Plantiocolheita>(pvPedidoContainerPlanoSafraLista[groupPosition].ListPlantio[childPosition]);
+            var child = new global::com.pelnedex.crm.utils.JavaObject<Plantiocolheita>(pvPedidoContainerPlanoSafraLista[groupPosition].ListPlantio[childPosition]);
             return child;
         }
 
@@ -121,7 +119,7 @@ namespace com.pelnedex.crm.adapters.pvpedido
 
         public override Java.Lang.Object GetGroup(int groupPosition)
         {
-            var parent = new com.pelnedex.crm.utils.JavaObject<Plantiocolheita>(listPlanoSafra.ElementAt(groupPosition));
+            var parent = new global::com.pelnedex.crm.utils.JavaObject<Plantiocolheita>(listPlanoSafra.ElementAt(groupPosition));
             return parent;
         }
 

@@ -8,7 +8,6 @@ using Android.Views;
 using Android.Widget;
 using com.pelnedex.crm.activities.sincronizacao;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.arquitetura.regras.@base;
 using com.pelnedex.crm.arquitetura.repository.configuracao;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.componentes;

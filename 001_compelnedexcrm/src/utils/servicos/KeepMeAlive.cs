@@ -6,7 +6,6 @@ using Android.OS;
 using Android.Runtime;
 using Android.Util;
 using Java.Lang;
-using com.pelnedex.crm.fragments.fragmentdocumento;
 
 namespace com.pelnedex.crm.utils.servicos
 {

@@ -415,6 +415,7 @@ namespace Android.Views
         public bool DrawingCacheEnabled { get; set; }
         public Android.Graphics.Bitmap DrawingCache => Android.Graphics.Bitmap.CreateBitmap(Math.Max(1, Width), Math.Max(1, Height), Android.Graphics.Bitmap.Config.Argb8888);
         public void BuildDrawingCache() { }
+        public Android.Graphics.Bitmap GetDrawingCache(bool autoScale) => DrawingCache;
         public void DestroyDrawingCache() { }
         public bool ShowContextMenu() => PerformLongClick();
         public virtual void OnWindowFocusChanged(bool hasWindowFocus) { }

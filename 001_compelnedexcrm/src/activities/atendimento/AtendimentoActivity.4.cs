@@ -28,6 +28,8 @@ using com.pelnedex.crm.com.pelnedex.crm.activities.consultas;
 using global::com.pelnedex.crm.activities.pedidomultiselecao;
 using com.pelnedex.crm.com.pelnedex.crm.activities.pulverizacao;
 using com.pelnedex.crm.utils;
+using com.pelnedex.crm.activities.credito;
+using com.pelnedex.crm.activities.ocorrenciaidentificada;
 
 namespace com.pelnedex.crm.activities.atendimento
 {

@@ -73,6 +73,8 @@ using global::com.pelnedex.crm.utils;
 using com.pelnedex.crm.arquitetura.repository.safra;
 using com.pelnedex.crm.arquitetura.repository.agenda;
 using com.pelnedex.crm.arquitetura.repository.local;
+using com.pelnedex.crm.activities.ocorrenciaidentificada;
+using com.pelnedex.crm.activities.ocorrenciamultipla;
 
 namespace com.pelnedex.crm.activities.atendimento
 {

@@ -25,6 +25,7 @@ using com.pelnedex.crm.utils.componentes;
 using Java.Net;
 using Java.Lang;
 using Android.Content;
+using static CRM.DAO.Contexto;
 
 namespace com.pelnedex.crm.activities.execucaodeservicos
 {

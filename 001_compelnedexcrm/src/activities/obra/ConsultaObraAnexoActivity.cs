@@ -21,6 +21,7 @@ using com.pelnedex.crm.arquitetura.regras.obra;
 using com.pelnedex.crm.arquitetura.repository.obra;
 using com.pelnedex.crm.domain.obra;
 using com.pelnedex.crm.utils;
+using ClientRocket = com.pelnedex.crm;
 
 namespace com.pelnedex.crm.activities.obra
 {

@@ -18,6 +18,7 @@ using com.pelnedex.crm.arquitetura.regras.obra;
 using com.pelnedex.crm.domain.obra;
 using com.pelnedex.crm.domain.obramaquina;
 using com.pelnedex.crm.utils;
+using ClientRocket = com.pelnedex.crm;
 
 namespace com.pelnedex.crm.activities.obra
 {

@@ -15,6 +15,8 @@ using System.Linq;
 using System.Threading.Tasks;
 using Exception = System.Exception;
 using EditText = Android.Widget.EditText;
+using com.pelnedex.crm.arquitetura.repository.estabelecimentoentrega;
+using com.pelnedex.crm.domain.estabelecimentoentrega;
 
 namespace com.pelnedex.crm.activities.oportunidade
 {

@@ -10,6 +10,7 @@ using com.pelnedex.crm.utils.componentes;
 using CRM.Entidades.entidades;
 using CRM.Regras.regras;
 using CRM.DAO.interfaces;
+using static CRM.DAO.Contexto;
 
 namespace com.pelnedex.crm.com.pelnedex.crm.activities.centralnotificacoes
 {

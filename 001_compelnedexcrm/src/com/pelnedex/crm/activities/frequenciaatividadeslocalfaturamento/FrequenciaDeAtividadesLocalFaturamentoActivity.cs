@@ -17,6 +17,8 @@ using Android.Content;
 using System;
 using com.pelnedex.crm.domain.consulta;
 using Android.Content.PM;
+using com.pelnedex.crm.com.pelnedex.crm.adapters.frequenciadeatividades;
+using com.pelnedex.crm.com.pelnedex.crm.activities.frequenciadeatividadesproduto;
 
 namespace com.pelnedex.crm.com.pelnedex.crm.activities.frequenciaatividadeslocalfaturamento
 {

@@ -28,6 +28,7 @@ using System;
 using Android.Gms.Maps;
 using Android.Gms.Maps.Model;
 using com.pelnedex.crm.com.pelnedex.crm.fragments.lead;
+using static CRM.DAO.Contexto;
 
 namespace com.pelnedex.crm.com.pelnedex.crm.activities.lead
 {

@@ -27,6 +27,7 @@ using TZ = Drarator.Commom.TZ;
 using System;
 using Android.Gms.Maps;
 using Android.Gms.Maps.Model;
+using static CRM.DAO.Contexto;
 
 namespace com.pelnedex.crm.com.pelnedex.crm.activities.lead
 {

@@ -21,6 +21,7 @@ using CRM.Entidades.entidades;
 using CRM.Regras.regras;
 using CRM_Mobile.Domain.com.pelnedex.cm.domain.Originacao;
 using Originacao = CRM_Mobile.Domain.com.pelnedex.cm.domain.Originacao.Originacao;
+using com.pelnedex.crm.com.pelnedex.crm.adapters.originacao;
 
 namespace com.pelnedex.crm.com.pelnedex.crm.activities.originacao
 {

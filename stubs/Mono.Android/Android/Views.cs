@@ -390,6 +390,7 @@ namespace Android.Views
         public void SetSelected(bool s) => Selected = s;
         public void SetVisibility(ViewStates v) => Visibility = v;
         public void Invalidate() { }
+        public void Invalidate(int l, int t, int r, int b) => Invalidate();
         public void PostInvalidate() { }
         public void RequestLayout() { }
         public void ForceLayout() { }

@@ -2,10 +2,7 @@ using Android.App;
 using Android.OS;
 using Android.Runtime;
 using Android.Widget;
-using CRM_Mobile.Domain.Arquitetura;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.arquitetura.repository.agenda;
-using com.pelnedex.crm.arquitetura.repository.local;
 using com.pelnedex.crm.arquitetura.repository.parceiro;
 using com.pelnedex.crm.arquitetura.repository.usuario;
 using com.pelnedex.crm.arquitetura.repository.servicoatendimento;
@@ -29,11 +26,11 @@ using System.Linq;
 using Android.Views;
 using Android.Content;
 using System.Data;
-using static CRM.DAO.RepositoryBase;
 using CRM.DAO;
 using com.pelnedex.crm.utils;
 using CRM_Mobile.Domain;
 using com.pelnedex.crm.utils.componentes;
+using Contexto = CRM.DAO.Contexto;
 
 namespace com.pelnedex.crm.activities.acaocorretiva
 {

@@ -21,7 +21,6 @@ using Java.Lang;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Resource = com.pelnedex.arquitetura.R;
 
 
 namespace com.pelnedex.crm.activities.cargaentregue

@@ -20,7 +20,7 @@ namespace com.pelnedex.crm.activities.colheita
     /// Edits one productivity entry of a harvest; with no IDColheitaProdutividade extra a new entry
     /// is created on save.
     /// </summary>
-    [Activity(Label = "ColheitaProdutividadeActivity", ConfigurationChanges = Global::Android.Content.PM.ConfigChanges.Orientation | Global::Android.Content.PM.ConfigChanges.ScreenSize | Global::Android.Content.PM.ConfigChanges.KeyboardHidden)]
+    [Activity(Label = "ColheitaProdutividadeActivity", ConfigurationChanges = global::Android.Content.PM.ConfigChanges.Orientation | global::Android.Content.PM.ConfigChanges.ScreenSize | global::Android.Content.PM.ConfigChanges.KeyboardHidden)]
     public class ColheitaProdutividadeActivity : CRMActivity
     {
         private TableLayout ovTBL_Parent => FindViewById<TableLayout>(Resource.Id.ovTBL_Parent);

@@ -20,7 +20,7 @@ namespace com.pelnedex.crm.activities.colheita
     /// Lists a harvest's productivity per silo and, for a new harvest, seeds it from origination
     /// data of the crop season and property.
     /// </summary>
-    [Activity(Label = "ConsultaColheitaProdutividadeActivity", ConfigurationChanges = Global::Android.Content.PM.ConfigChanges.Orientation | Global::Android.Content.PM.ConfigChanges.ScreenSize)]
+    [Activity(Label = "ConsultaColheitaProdutividadeActivity", ConfigurationChanges = global::Android.Content.PM.ConfigChanges.Orientation | global::Android.Content.PM.ConfigChanges.ScreenSize)]
     public class ConsultaColheitaProdutividadeActivity : CRMActivity
     {
         ColheitaProdutividadeAdapter adapter;

@@ -14,7 +14,7 @@ using Drarator.Commom;
 
 namespace com.pelnedex.crm.activities.consultacomissao
 {
-    [Activity(Label = "ConsultaServicoActivity", ConfigurationChanges = Global::Android.Content.PM.ConfigChanges.Orientation | Global::Android.Content.PM.ConfigChanges.ScreenSize)]
+    [Activity(Label = "ConsultaServicoActivity", ConfigurationChanges = global::Android.Content.PM.ConfigChanges.Orientation | global::Android.Content.PM.ConfigChanges.ScreenSize)]
     public class ConsultaComissaoFilialActivity : CRMActivity
     {
         private LinearLayout ovEmpty => FindViewById<LinearLayout>(Resource.Id.ovEmpty);

@@ -5,6 +5,8 @@ using CRM.Regras.regras;
 
 namespace com.pelnedex.crm.com.pelnedex.crm.activities.parceiro.DAP
 {
+    using DAP = global::CRM.Entidades.entidades.DAP;
+
     public class DAPRegrasNew
     {
         /// <summary>

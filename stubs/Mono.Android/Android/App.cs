@@ -824,6 +824,7 @@ namespace Android.App
             return this;
         }
         public FragmentTransaction Add(int containerViewId, Fragment fragment) => Replace(containerViewId, fragment);
+        public FragmentTransaction Add(int containerViewId, Fragment fragment, string tag) => Replace(containerViewId, fragment, tag);
         public FragmentTransaction AddToBackStack(string name) => this;
         public int Commit() { Device.Post(() => { foreach (var op in ops) op(); }); return 0; }
         public int CommitAllowingStateLoss() => Commit();

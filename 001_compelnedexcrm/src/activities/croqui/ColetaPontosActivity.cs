@@ -29,6 +29,7 @@ using com.pelnedex.crm.contracts.parceiro;
 using System.Threading.Tasks;
 using com.pelnedex.crm.domain.planoplantio;
 using CRM.DAO;
+using com.pelnedex.crm.arquitetura.repository.croqui;
 
 namespace com.pelnedex.crm.activities.croqui
 {

@@ -25,6 +25,7 @@ using com.pelnedex.crm.domain.croqui;
 using com.pelnedex.crm.domain.parceiro;
 using com.pelnedex.crm.utils;
 using CRM.DAO;
+using com.pelnedex.crm.arquitetura.repository.croqui;
 
 namespace com.pelnedex.crm.activities.croqui
 {

@@ -13,6 +13,7 @@ using Android.Views;
 using com.pelnedex.crm.contracts.croqui;
 using com.pelnedex.crm.arquitetura.regras.croqui;
 using com.pelnedex.crm.domain.croquiponto;
+using com.pelnedex.crm.arquitetura.repository.croqui;
 
 namespace com.pelnedex.crm.activities.croqui
 {

@@ -31,6 +31,8 @@ using com.pelnedex.crm.utils;
 using CRM_Mobile.Domain;
 using com.pelnedex.crm.utils.componentes;
 using Contexto = CRM.DAO.Contexto;
+using com.pelnedex.crm.arquitetura.repository.agenda;
+using com.pelnedex.crm.arquitetura.repository.local;
 
 namespace com.pelnedex.crm.activities.acaocorretiva
 {

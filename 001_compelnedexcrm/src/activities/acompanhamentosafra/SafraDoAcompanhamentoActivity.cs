@@ -16,6 +16,7 @@ using com.pelnedex.crm.utils;
 
 using System;
 using System.Collections.Generic;
+using com.pelnedex.crm.arquitetura.repository.safra;
 
 namespace com.pelnedex.crm.activities.acompanhamentosafra
 {

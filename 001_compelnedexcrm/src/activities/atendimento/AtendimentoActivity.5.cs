@@ -32,6 +32,7 @@ using Task = System.Threading.Tasks.Task;
 using RegraPerguntaRespostaOpcao = com.pelnedex.crm.domain.validationrules.RegraPerguntaRespostaOpcao;
 using com.pelnedex.crm.com.pelnedex.crm.activities.questionariogeral;
 using Newtonsoft.Json;
+using com.pelnedex.crm.arquitetura.repository.agenda;
 
 namespace com.pelnedex.crm.activities.atendimento
 {

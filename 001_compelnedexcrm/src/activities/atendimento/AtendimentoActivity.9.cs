@@ -60,6 +60,7 @@ using Android.Graphics.Drawables;
 using Parceiro = com.pelnedex.crm.domain.parceiro.Parceiro;
 using Configuracao = com.pelnedex.crm.domain.configuracao.Configuracao;
 using Agenda = com.pelnedex.crm.domain.agenda.Agenda;
+using com.pelnedex.crm.arquitetura.repository.agenda;
 
 namespace com.pelnedex.crm.activities.atendimento
 {

@@ -43,6 +43,8 @@ using System.Linq;
 using Drarator.Commom;
 using CRM.DAO;
 using CRM.Regras.regras;
+using com.pelnedex.crm.arquitetura.repository.agenda;
+using com.pelnedex.crm.arquitetura.repository.safra;
 
 namespace com.pelnedex.crm.activities.colheita
 {

@@ -29,6 +29,9 @@ using com.pelnedex.crm.arquitetura.repository.servicoatendimento;
 using com.pelnedex.crm.arquitetura.repository.configuracao;
 using com.pelnedex.crm.contracts.configuracao;
 using OsmSharp.Math.Geo;
+using com.pelnedex.crm.arquitetura.repository.local;
+using com.pelnedex.crm.arquitetura.repository.safra;
+using com.pelnedex.crm.arquitetura.repository.agenda;
 
 namespace com.pelnedex.crm.activities.colheita
 {

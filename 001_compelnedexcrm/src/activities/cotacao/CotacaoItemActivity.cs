@@ -23,6 +23,7 @@ using FFImageLoading.Work;
 using CRM.DAO;
 using com.pelnedex.crm.arquitetura.repository;
 using com.pelnedex.crm.arquitetura.repository.tabelaprecofrete;
+using com.pelnedex.crm.arquitetura.repository.local;
 
 namespace com.pelnedex.crm.activities.cotacao
 {

@@ -21,6 +21,7 @@ using com.pelnedex.crm.domain.safra;
 using com.pelnedex.crm.adapters.insumo;
 using com.pelnedex.crm.arquitetura.repository.configuracao;
 using com.pelnedex.crm.activities.insumo;
+using com.pelnedex.crm.arquitetura.repository.safra;
 
 namespace com.pelnedex.crm.activities.insumo
 {

@@ -34,6 +34,10 @@ using com.pelnedex.crm.arquitetura.repository.planoplantio;
 using com.pelnedex.crm.arquitetura.repository.planodeinsumo;
 using com.pelnedex.crm.utils.componentes;
 using com.pelnedex.crm.domain.parceiro;
+using com.pelnedex.crm.arquitetura.repository.safra;
+using com.pelnedex.crm.arquitetura.repository.vinculoimobiliario;
+using com.pelnedex.crm.arquitetura.repository.recomendacao;
+using com.pelnedex.crm.arquitetura.repository.classeproduto;
 
 namespace com.pelnedex.crm.activities.insumoaplicado
 {

@@ -15,6 +15,7 @@ using com.pelnedex.crm.utils;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using com.pelnedex.crm.arquitetura.repository.local;
 
 
 namespace com.pelnedex.crm.activities.local

@@ -40,6 +40,7 @@ using Local = com.pelnedex.crm.domain.local.Local;
 using Filial = com.pelnedex.crm.domain.filial.Filial;
 using Environment = System.Environment;
 using Cidade = com.pelnedex.crm.domain.cidade.Cidade;
+using com.pelnedex.crm.arquitetura.repository.local;
 
 namespace com.pelnedex.crm.activities.local
 {

@@ -20,6 +20,7 @@ using com.pelnedex.crm.arquitetura.repository.maquina;
 using com.pelnedex.crm.adapters.maquinaavenda;
 using com.pelnedex.crm.domain.maquina;
 using com.pelnedex.crm.activities.oportunidade;
+using com.pelnedex.crm.arquitetura.repository.classeproduto;
 
 namespace com.pelnedex.crm.activities.maquinasavenda
 {

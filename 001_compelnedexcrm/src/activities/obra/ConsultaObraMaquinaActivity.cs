@@ -19,6 +19,7 @@ using com.pelnedex.crm.domain.obra;
 using com.pelnedex.crm.domain.obramaquina;
 using com.pelnedex.crm.utils;
 using ClientRocket = com.pelnedex.crm;
+using com.pelnedex.crm.arquitetura.repository.obramaquina;
 
 namespace com.pelnedex.crm.activities.obra
 {

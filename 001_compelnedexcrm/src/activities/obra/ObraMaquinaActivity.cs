@@ -17,6 +17,7 @@ using static System.DCExtension;
 using System.Threading.Tasks;
 using Android.Widget;
 using System.Linq;
+using com.pelnedex.crm.arquitetura.repository.obramaquina;
 
 namespace com.pelnedex.crm.activities.obra
 {

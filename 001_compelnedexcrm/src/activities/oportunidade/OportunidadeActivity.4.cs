@@ -17,6 +17,7 @@ using Exception = System.Exception;
 using EditText = Android.Widget.EditText;
 using com.pelnedex.crm.arquitetura.repository.estabelecimentoentrega;
 using com.pelnedex.crm.domain.estabelecimentoentrega;
+using com.pelnedex.crm.arquitetura.repository.classeproduto;
 
 namespace com.pelnedex.crm.activities.oportunidade
 {

@@ -48,6 +48,8 @@ namespace com.pelnedex.crm.activities.oportunidade
     using global::com.pelnedex.crm.arquitetura.regras.atendimento;
 
     using SkiaSharp;
+    using global::com.pelnedex.crm.arquitetura.repository.agenda;
+    using global::com.pelnedex.crm.arquitetura.repository.local;
 
     /// <summary>
     /// Handles orientation and screen-size changes itself, so rotating the device keeps this

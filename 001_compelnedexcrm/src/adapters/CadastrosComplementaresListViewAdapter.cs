@@ -49,7 +49,7 @@ namespace com.pelnedex.crm.adapters
 
         public override View GetView(int position, View convertView, ViewGroup parent)
         {
-            View view = convertView ?? context.LayoutInflater.Inflate(com.pelnedex.crm.Resource.Layout.cadastroscomplementarestitemlista, null);
+            View view = convertView ?? context.LayoutInflater.Inflate(global::com.pelnedex.crm.Resource.Layout.cadastroscomplementarestitemlista, null);
             var item = items[position];
 
             var titulo = view.FindViewById<TextView>(Resource.Id.TextTitle);

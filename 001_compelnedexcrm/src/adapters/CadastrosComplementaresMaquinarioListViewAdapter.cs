@@ -58,7 +58,7 @@ namespace com.pelnedex.crm.adapters
 
 		bool GetPermissaoMaquinaRebanhoPotencial()
 		{
-			if (DroidUtils.VerificaMenuPermissaoView(com.pelnedex.crm.utils.enuns.DCPermissao.MaquinaRebanhoPotencial))
+			if (DroidUtils.VerificaMenuPermissaoView(global::com.pelnedex.crm.utils.enuns.DCPermissao.MaquinaRebanhoPotencial))
 			{
 				return true;
 			}

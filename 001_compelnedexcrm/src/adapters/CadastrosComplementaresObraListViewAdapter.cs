@@ -60,7 +60,7 @@ namespace com.pelnedex.crm.adapters
 
 		bool GetPermissaoObraRebanhoPotencial()
 		{
-			if (DroidUtils.VerificaMenuPermissaoView(com.pelnedex.crm.utils.enuns.DCPermissao.ObraRebanhoPotencial))
+			if (DroidUtils.VerificaMenuPermissaoView(global::com.pelnedex.crm.utils.enuns.DCPermissao.ObraRebanhoPotencial))
 			{
 				return true;
 			}

@@ -64,7 +64,7 @@ namespace com.pelnedex.crm.adapters
 
 		bool GetPermissaoParceiroTipoParceiroRebanhoPotencial()
 		{
-			if (DroidUtils.VerificaMenuPermissaoView(com.pelnedex.crm.utils.enuns.DCPermissao.PecuariaRebanhoPotencial))
+			if (DroidUtils.VerificaMenuPermissaoView(global::com.pelnedex.crm.utils.enuns.DCPermissao.PecuariaRebanhoPotencial))
 			{
 				return true;
 			}

@@ -80,7 +80,7 @@ namespace com.pelnedex.crm.adapters.campodemonstrativo
             if (convertView == null)
             {
                 holder = new ViewHolder();
-                convertView = LayoutInflater.From(context).Inflate(com.pelnedex.crm.Resource.Layout.campodemonstrativo_consulta_item, null, false);
+                convertView = LayoutInflater.From(context).Inflate(global::com.pelnedex.crm.Resource.Layout.campodemonstrativo_consulta_item, null, false);
 
                 holder.ovTXT_Codigo = (TextView)convertView.FindViewById(Resource.Id.ovTXT_Codigo);
                 holder.ovTXT_Situacao = (TextView)convertView.FindViewById(Resource.Id.ovTXT_Situacao);

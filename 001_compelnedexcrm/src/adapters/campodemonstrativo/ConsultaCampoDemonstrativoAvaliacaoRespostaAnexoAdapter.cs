@@ -86,12 +86,12 @@ namespace com.pelnedex.crm.adapters.campodemonstrativo
 
                 // Inflating with a null parent means layout parameters from the row's root are not
                 // applied against the list.
-                convertView = context.LayoutInflater.Inflate(com.pelnedex.crm.Resource.Layout.campodemonstrativo_avaliacao_resposta_anexo_item, null);
+                convertView = context.LayoutInflater.Inflate(global::com.pelnedex.crm.Resource.Layout.campodemonstrativo_avaliacao_resposta_anexo_item, null);
 
-                holder.ovLL_Observacao = convertView.FindViewById<LinearLayout>(com.pelnedex.crm.Resource.Id.ovLLBuscarItemObservacao);
-                holder.ovTXT_ValorNome = convertView.FindViewById<TextView>(com.pelnedex.crm.Resource.Id.ovTextBuscarItemNomeValor);
-                holder.ovTXT_Observacao = convertView.FindViewById<TextView>(com.pelnedex.crm.Resource.Id.ovTextBusacarItemObservacao);
-                holder.ovTXT_ValorObservacao = convertView.FindViewById<TextView>(com.pelnedex.crm.Resource.Id.ovTextBuscarItemObservacaoValor);
+                holder.ovLL_Observacao = convertView.FindViewById<LinearLayout>(global::com.pelnedex.crm.Resource.Id.ovLLBuscarItemObservacao);
+                holder.ovTXT_ValorNome = convertView.FindViewById<TextView>(global::com.pelnedex.crm.Resource.Id.ovTextBuscarItemNomeValor);
+                holder.ovTXT_Observacao = convertView.FindViewById<TextView>(global::com.pelnedex.crm.Resource.Id.ovTextBusacarItemObservacao);
+                holder.ovTXT_ValorObservacao = convertView.FindViewById<TextView>(global::com.pelnedex.crm.Resource.Id.ovTextBuscarItemObservacaoValor);
 
                 // Storing the holder on the view lets recycled rows skip the four FindViewById
                 // lookups.

@@ -14,7 +14,7 @@ namespace com.pelnedex.crm.adapters.cotacao
 
         private Activity context;
 
-        public static System.Globalization.NumberFormatInfo configMonetaria = com.pelnedex.crm.arquitetura.cm.geral.DCConfiguracoesMonetarias.GetNumberFormatter(false, com.pelnedex.crm.arquitetura.cm.geral.DCConfiguracoesMonetarias.GetMoedaRealOuDolar(CotacaoBO.CotacaoSelecionada.Moeda), com.pelnedex.crm.arquitetura.cm.geral.TipoMonetario.PADRAO_REAL_FLUTUANTE);
+        public static System.Globalization.NumberFormatInfo configMonetaria = global::com.pelnedex.crm.arquitetura.cm.geral.DCConfiguracoesMonetarias.GetNumberFormatter(false, global::com.pelnedex.crm.arquitetura.cm.geral.DCConfiguracoesMonetarias.GetMoedaRealOuDolar(CotacaoBO.CotacaoSelecionada.Moeda), global::com.pelnedex.crm.arquitetura.cm.geral.TipoMonetario.PADRAO_REAL_FLUTUANTE);
 
         public CotacaoVencimentoMasterAdapter(Activity context)
         {

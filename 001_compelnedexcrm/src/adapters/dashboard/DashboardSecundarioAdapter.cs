@@ -1073,7 +1073,7 @@ namespace com.pelnedex.crm.adapters.dashboard
                 if (listaProdutoresVencidos != null)
                 {
                     Separator.Visibility = ViewStates.Visible;
-                    var adapter = new com.pelnedex.crm.com.pelnedex.crm.adapters.Dashboard.DashboardListaProdutoresVencidosAdapter(context, listaProdutoresVencidos);
+                    var adapter = new global::com.pelnedex.crm.com.pelnedex.crm.adapters.Dashboard.DashboardListaProdutoresVencidosAdapter(context, listaProdutoresVencidos);
                     ovLV_produtores.Adapter = adapter;
                     // The list is expanded to 120 dp per producer, converted to pixels with the
                     // screen density.
@@ -1086,7 +1086,7 @@ namespace com.pelnedex.crm.adapters.dashboard
                 if (listaProdutoresNaoVencidos != null)
                 {
                     Separator.Visibility = ViewStates.Visible;
-                    var adapter = new com.pelnedex.crm.com.pelnedex.crm.adapters.Dashboard.DashboardListaProdutoresVencidosAdapter(context, listaProdutoresNaoVencidos);
+                    var adapter = new global::com.pelnedex.crm.com.pelnedex.crm.adapters.Dashboard.DashboardListaProdutoresVencidosAdapter(context, listaProdutoresNaoVencidos);
                     ovLV_produtores.Adapter = adapter;
                     float add = listaProdutoresNaoVencidos.Count * (120 * Android.Content.Res.Resources.System.DisplayMetrics.Density);
                     Utils.DroidUtils.ExpandListViewEscoamento(ovLV_produtores, add);
@@ -1140,7 +1140,7 @@ namespace com.pelnedex.crm.adapters.dashboard
                         listaSaldoEmAberto = new KPISaldoEntregaFuturaBO().GetListSaldoEmAbertoByIDParceiro(parceiroSaldoEmAberto.IDParceiro);
                     if (listaSaldoEmAberto != null)
                     {
-                        var adapter = new com.pelnedex.crm.com.pelnedex.crm.adapters.Dashboard.DashboardListaSaldoEmAbertoAdapter(context, listaSaldoEmAberto);
+                        var adapter = new global::com.pelnedex.crm.com.pelnedex.crm.adapters.Dashboard.DashboardListaSaldoEmAbertoAdapter(context, listaSaldoEmAberto);
                         ovLV_produtores.Adapter = adapter;
                         // Rows for open balances are allotted 90 dp each, scaled by density.
                         float add = listaSaldoEmAberto.Count * (90 * Android.Content.Res.Resources.System.DisplayMetrics.Density);

@@ -438,30 +438,30 @@ namespace com.pelnedex.crm.adapters.fluxodeatividadeacompanhamento
             switch (item.Atividade)
             {
                 case FluxoDeAtividadeEtapaAtividadeAtividade.Plantio:
-                    sendIntent = new Intent(context, typeof(com.pelnedex.crm.activities.plantio.PlantioActivity));
+                    sendIntent = new Intent(context, typeof(global::com.pelnedex.crm.activities.plantio.PlantioActivity));
                     sendIntent.PutExtra("idPlantio", IDChave ?? -1);
                     break;
                 case FluxoDeAtividadeEtapaAtividadeAtividade.PrePlantio:
-                    sendIntent = new Intent(context, typeof(com.pelnedex.crm.activities.preplantio.PrePlantioActivity));
+                    sendIntent = new Intent(context, typeof(global::com.pelnedex.crm.activities.preplantio.PrePlantioActivity));
                     sendIntent.PutExtra("IDPrePlantio", IDChave ?? -1);
                     break;
                 case FluxoDeAtividadeEtapaAtividadeAtividade.Vistoria:
-                    sendIntent = new Intent(context, typeof(com.pelnedex.crm.activities.vistoria.VistoriaActivity));
+                    sendIntent = new Intent(context, typeof(global::com.pelnedex.crm.activities.vistoria.VistoriaActivity));
                     sendIntent.PutExtra("idVistoria", IDChave ?? -1);
                     break;
                 case FluxoDeAtividadeEtapaAtividadeAtividade.Ocorrencia:
-                    sendIntent = new Intent(context, typeof(com.pelnedex.crm.activities.ocorrenciaidentificada.OcorrenciaIdentificadaActivity));
+                    sendIntent = new Intent(context, typeof(global::com.pelnedex.crm.activities.ocorrenciaidentificada.OcorrenciaIdentificadaActivity));
                     sendIntent.PutExtra("idOcorrenciaIdentificada", IDChave ?? -1);
                     break;
                 case FluxoDeAtividadeEtapaAtividadeAtividade.Recomendacao:
-                    sendIntent = new Intent(context, typeof(com.pelnedex.crm.activities.recomendacao.RecomendacaoActivity));
+                    sendIntent = new Intent(context, typeof(global::com.pelnedex.crm.activities.recomendacao.RecomendacaoActivity));
                     // This screen receives the partner id as a string (null becomes "0"), whereas
                     // the service screen below gets it as a long with -1 for null.
                     sendIntent.PutExtra("idParceiro", IDParceiro.GetValueOrDefault().ToString());
                     sendIntent.PutExtra("idRecomendacao", IDChave ?? -1);
                     break;
                 case FluxoDeAtividadeEtapaAtividadeAtividade.Colheita:
-                    sendIntent = new Intent(context, typeof(com.pelnedex.crm.activities.colheita.ColheitaActivity));
+                    sendIntent = new Intent(context, typeof(global::com.pelnedex.crm.activities.colheita.ColheitaActivity));
                     sendIntent.PutExtra("idColheita", IDChave ?? -1);
                     break;
                 case FluxoDeAtividadeEtapaAtividadeAtividade.ServicoAtendimento:
@@ -469,11 +469,11 @@ namespace com.pelnedex.crm.adapters.fluxodeatividadeacompanhamento
                     // separate edit screen for an existing one.
                     if ((IDChave ?? -1) == -1)
                     {
-                        sendIntent = new Intent(context, typeof(com.pelnedex.crm.activities.servicoatendimento.ServicoAtendimentoActivity));
+                        sendIntent = new Intent(context, typeof(global::com.pelnedex.crm.activities.servicoatendimento.ServicoAtendimentoActivity));
                     }
                     else
                     {
-                        sendIntent = new Intent(context, typeof(com.pelnedex.crm.activities.servicoatendimento.EditarServicoAtendimentoActivity));
+                        sendIntent = new Intent(context, typeof(global::com.pelnedex.crm.activities.servicoatendimento.EditarServicoAtendimentoActivity));
                     }
                    
                     sendIntent.PutExtra("EmFluxo",true);

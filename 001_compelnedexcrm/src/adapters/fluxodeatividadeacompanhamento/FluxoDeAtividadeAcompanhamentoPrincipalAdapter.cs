@@ -75,7 +75,7 @@ namespace com.pelnedex.crm.adapters.fluxodeatividadeacompanhamento
 
                 // Each harvest page lists only the trackings whose IDSafra equals the page's
                 // harvest.
-                ovLV_Listagem.Adapter = new com.pelnedex.crm.adapters.FluxoDeAtividadeAcompanhamento.FluxoDeAtividadeAcompanhamentoAdapter(context, modoLista ? this.ListaCompleta :
+                ovLV_Listagem.Adapter = new global::com.pelnedex.crm.adapters.FluxoDeAtividadeAcompanhamento.FluxoDeAtividadeAcompanhamentoAdapter(context, modoLista ? this.ListaCompleta :
                 ListaCompleta.Where(x => x.IDSafra == item.IDSafra).ToList());
 
                 if (ListaCompleta != null && ListaCompleta.Count > 0)

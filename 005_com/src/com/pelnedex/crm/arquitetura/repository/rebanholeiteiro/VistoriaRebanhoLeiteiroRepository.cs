@@ -30,8 +30,7 @@ namespace com.pelnedex.crm.arquitetura.repository.rebanholeiteiro
         /// PLANTEL counts every animal of the inspection's groups, PLANTEL_LACTANTES the lactating
         /// ones and PLANTEL_ANIMAIS the rest.
         /// </summary>
-        private const string SQL_VISTORIA = @"SELECT V.IDVISTORIAREBANHOLEITEIRO, V.IDATENDIMENTO, V.IDSISTEMAPRODUCAO, V.IDVINCULOIMOBILIARIO,
-                                                     V.PESOUNIDADEANIMAL, V.DATACADASTRO, V.DATAALTERACAO, V.IDTIPOANIMAL,
+        private const string SQL_VISTORIA = @"SELECT V.*,
                                                      VI.IDPROPRIEDADE, P.DESCRICAO AS DESCRICAO_PROPRIEDADE,
                                                      TA.DESCRICAO AS DESCRICAO_TIPOANIMAL, SP.DESCRICAO AS DESCRICAO_SISTEMAPRODUCAO,
                                                      COALESCE((SELECT SUM(R.NUMEROANIMAIS) FROM REBANHOLEITEIRO R
@@ -58,6 +57,15 @@ namespace com.pelnedex.crm.arquitetura.repository.rebanholeiteiro
         public List<VistoriaRebanhoLeiteiro> GetPorIDAtendimento(long idAtendimento)
         {
             return Select<VistoriaRebanhoLeiteiro>(SQL_VISTORIA + " WHERE V.IDATENDIMENTO = ? ORDER BY V.DATACADASTRO", new object[] { idAtendimento }) ?? new List<VistoriaRebanhoLeiteiro>();
+        }
+
+        /// <summary>
+        /// The inspections made on the property for the animal type.
+        /// </summary>
+        public List<VistoriaRebanhoLeiteiro> GetPorPropriedadeETipoAnimal(long idPropriedade, long IDTipoAnimal)
+        {
+            return Select<VistoriaRebanhoLeiteiro>(SQL_VISTORIA + " WHERE VI.IDPROPRIEDADE = ? AND V.IDTIPOANIMAL = ? ORDER BY V.DATACADASTRO DESC",
+                                                   new object[] { idPropriedade, IDTipoAnimal }) ?? new List<VistoriaRebanhoLeiteiro>();
         }
 
         private const string SQL_POR_PARCEIRO = SQL_VISTORIA + @" INNER JOIN ATENDIMENTO A ON A.IDATENDIMENTO = V.IDATENDIMENTO

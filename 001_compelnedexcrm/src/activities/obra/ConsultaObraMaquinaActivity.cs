@@ -18,6 +18,8 @@ using com.pelnedex.crm.arquitetura.regras.obra;
 using com.pelnedex.crm.domain.obra;
 using com.pelnedex.crm.domain.obramaquina;
 using com.pelnedex.crm.utils;
+using ClientRocket = com.pelnedex.crm;
+using com.pelnedex.crm.arquitetura.repository.obramaquina;
 
 namespace com.pelnedex.crm.activities.obra
 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using com.pelnedex.crm.activities;
 using com.pelnedex.crm.activities.pvpedido;
 using com.pelnedex.crm.utils;
+using com.pelnedex.crm.utils.componentes;
 using CRM.Entidades.entidades;
 
 namespace com.pelnedex.crm.fragments.pvpedido
@@ -18,5 +19,16 @@ namespace com.pelnedex.crm.fragments.pvpedido
         FormValidation fv => CRMActivity.fv;
         List<ItemForm> formElements;
         PVPedido pvPedido => PVPedidoController.pvPedido;
+
+        /// <summary>The billing or delivery site last looked up for the site fields.</summary>
+        Local filterLocal;
+        /// <summary>Configured labels of the order note and of the invoice's additional information.</summary>
+        string NomenclaturaObservacaoDoPedido = "";
+        string NomenclaturaInformacoesComplementares = "";
+
+        CustomFormEditText ovTXT_Cambio => view.FindViewById<CustomFormEditText>(Resource.Id.ovTXT_Cambio);
+        CustomFormEditText ovTXT_Comissao => view.FindViewById<CustomFormEditText>(Resource.Id.ovTXT_Comissao);
+        CustomFormEditText ovTXT_PedidoAPrazoValorTotal => view.FindViewById<CustomFormEditText>(Resource.Id.ovTXT_PedidoAPrazoValorTotal);
+        CustomFormEditText ovTXT_PedidoAVistaValorTotal => view.FindViewById<CustomFormEditText>(Resource.Id.ovTXT_PedidoAVistaValorTotal);
     }
 }

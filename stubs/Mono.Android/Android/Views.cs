@@ -390,6 +390,7 @@ namespace Android.Views
         public void SetSelected(bool s) => Selected = s;
         public void SetVisibility(ViewStates v) => Visibility = v;
         public void Invalidate() { }
+        public void Invalidate(int l, int t, int r, int b) => Invalidate();
         public void PostInvalidate() { }
         public void RequestLayout() { }
         public void ForceLayout() { }
@@ -415,6 +416,7 @@ namespace Android.Views
         public bool DrawingCacheEnabled { get; set; }
         public Android.Graphics.Bitmap DrawingCache => Android.Graphics.Bitmap.CreateBitmap(Math.Max(1, Width), Math.Max(1, Height), Android.Graphics.Bitmap.Config.Argb8888);
         public void BuildDrawingCache() { }
+        public Android.Graphics.Bitmap GetDrawingCache(bool autoScale) => DrawingCache;
         public void DestroyDrawingCache() { }
         public bool ShowContextMenu() => PerformLongClick();
         public virtual void OnWindowFocusChanged(bool hasWindowFocus) { }

@@ -15,6 +15,9 @@ using System.Linq;
 using System.Threading.Tasks;
 using Exception = System.Exception;
 using EditText = Android.Widget.EditText;
+using com.pelnedex.crm.arquitetura.repository.estabelecimentoentrega;
+using com.pelnedex.crm.domain.estabelecimentoentrega;
+using com.pelnedex.crm.arquitetura.repository.classeproduto;
 
 namespace com.pelnedex.crm.activities.oportunidade
 {

@@ -5,6 +5,8 @@ using Android.App;
 using Android.Content;
 using Android.Views.InputMethods;
 using Android.Widget;
+using com.pelnedex.crm.arquitetura.cm.geral;
+using com.pelnedex.crm.arquitetura.repository.configuracao;
 
 namespace com.pelnedex.crm.utils
 {
@@ -52,6 +54,14 @@ namespace com.pelnedex.crm.utils
                 }
             }
             throw erro;
+        }
+
+        /// <summary>The user's setting of logging the sync's messages (1 logs them); 0 when not set.</summary>
+        public static int LogMessagesSncy(long idUsuario)
+        {
+            var valor = ConfiguracaoRepository.Instance
+                .GetConfiguracao(DCConfiguracao.LOGMESSAGESSNCY, idUsuario)?.valor;
+            return int.TryParse(valor, out int log) ? log : 0;
         }
 
         /// <summary>Shows the keyboard for the focused field of the screen.</summary>

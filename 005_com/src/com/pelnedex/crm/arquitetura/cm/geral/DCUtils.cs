@@ -84,6 +84,14 @@ namespace com.pelnedex.crm.arquitetura.cm.geral
         }
 
         /// <summary>
+        /// A message given by its translation key, with format arguments, translated by the app.
+        /// </summary>
+        public static void MostraMensagem(string chave, DCMessagePosition posicao, params object[] argumentos)
+        {
+            Traduz(chave, posicao, argumentos);
+        }
+
+        /// <summary>
         /// Title and message given by resource id; the message is what reaches the screen.
         /// </summary>
         public static void MostraMensagem(int titulo, int mensagem, DCMessagePosition posicao = DCMessagePosition.BOTTOM)

@@ -18,6 +18,11 @@ namespace com.pelnedex.crm.arquitetura.repository.agenda
     public class AgendaRepository : Repository<Agenda>, IAgendaRepository
     {
         private static AgendaRepository _Instance;
+        /// <summary>
+        /// The app's e-mail builder for agendas, set once by the screens that create them.
+        /// </summary>
+        public static CRM_Mobile.Domain.com.pelnedex.cm.interfaces.IServiceGerarEmailBO _IServiceGerarEmailBO;
+
         public static AgendaRepository Instance
         {
             get

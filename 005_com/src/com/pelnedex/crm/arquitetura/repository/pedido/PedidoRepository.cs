@@ -8,6 +8,8 @@ using com.pelnedex.crm.domain.condicaopagamento;
 using com.pelnedex.crm.domain.pedido;
 using com.pelnedex.crm.domain.produto;
 using com.pelnedex.crm.domain.registrante;
+using com.pelnedex.crm.domain.estoque;
+using com.pelnedex.crm.domain.tabelapreco;
 
 namespace com.pelnedex.crm.arquitetura.repository.pedido
 {
@@ -347,6 +349,243 @@ namespace com.pelnedex.crm.arquitetura.repository.pedido
         public async Task<List<CondicaoDePagamento>> findCondicaoPagamentoVendedorAsync(DateTime dataAtual)
         {
             return await CondicaoDePagamentoRepository.Instance.findCondicaoDePagamentoAsync(dataAtual, null) ?? new List<CondicaoDePagamento>();
+        }
+            /// <summary>
+        /// The price-table conditions (CONDICAOTABELAPRECO) the user may sell with today: granted to
+        /// the user, to the user's regions, to the user's branch profile at the logged-in branch, or
+        /// to sites of the user or of the user's regions; the same grants the seller's price lookups
+        /// use. Takes eight values, added by ParametrosCondicoesDoUsuario.
+        /// </summary>
+        private const string SQL_CONDICOES_TABELA_DO_USUARIO = @"(SELECT IDCONDICAOTABELAPRECO
+                                                                  FROM CONDICAOTABELAPRECOUSUARIO CTU
+                                                                 INNER JOIN USUARIO U ON U.IDUSUARIO = CTU.IDUSUARIO
+                                                                 WHERE CTU.IDUSUARIO = ?
+                                                                   AND CURRENT_DATE BETWEEN DATE(U.DATAINICIOVIGENCIAVENDEDOR) AND DATE(COALESCE(U.DATAFIMVIGENCIAVENDEDOR, CURRENT_DATE))
+                                                                   AND CURRENT_DATE BETWEEN DATE(CTU.DATAINICIOVIGENCIA) AND DATE(COALESCE(CTU.DATAFIMVIGENCIA, CURRENT_DATE))
+                                                                UNION
+                                                                SELECT IDCONDICAOTABELAPRECO
+                                                                  FROM CONDICAOTABELAPRECOREGIAO CTR
+                                                                 INNER JOIN USUARIOREGIAO UR ON UR.IDREGIAO = CTR.IDREGIAO
+                                                                 INNER JOIN USUARIO U ON U.IDUSUARIO = UR.IDUSUARIO
+                                                                 WHERE U.IDUSUARIO = ?
+                                                                   AND CURRENT_DATE BETWEEN DATE(CTR.DATAINICIOVIGENCIA) AND DATE(COALESCE(CTR.DATAFIMVIGENCIA, CURRENT_DATE))
+                                                                   AND CURRENT_DATE BETWEEN DATE(U.DATAINICIOVIGENCIAVENDEDOR) AND DATE(COALESCE(U.DATAFIMVIGENCIAVENDEDOR, CURRENT_DATE))
+                                                                   AND CURRENT_DATE BETWEEN DATE(UR.DATAINICIOVIGENCIA) AND DATE(COALESCE(UR.DATAFIMVIGENCIA, CURRENT_DATE))
+                                                                UNION
+                                                                SELECT IDCONDICAOTABELAPRECO
+                                                                  FROM CONDICAOTABELAPRECOFILIAL CTF
+                                                                 INNER JOIN (SELECT DISTINCT PUFW.IDFILIAL,
+                                                                                    PUFW.IDUSUARIO,
+                                                                                    PUFW.DATAINICIOVIGENCIA,
+                                                                                    PUFW.DATAFIMVIGENCIA
+                                                                               FROM PERFILUSUARIOFILIALWEB PUFW
+                                                                              WHERE PUFW.IDUSUARIO = ?) UF ON UF.IDFILIAL = CTF.IDFILIAL
+                                                                 INNER JOIN USUARIO U ON U.IDUSUARIO = UF.IDUSUARIO
+                                                                 WHERE U.IDUSUARIO = ?
+                                                                   AND UF.IDFILIAL = ?
+                                                                   AND CURRENT_DATE BETWEEN DATE(CTF.DATAINICIOVIGENCIA) AND DATE(COALESCE(CTF.DATAFIMVIGENCIA, CURRENT_DATE))
+                                                                   AND CURRENT_DATE BETWEEN DATE(UF.DATAINICIOVIGENCIA) AND DATE(COALESCE(UF.DATAFIMVIGENCIA, CURRENT_DATE))
+                                                                   AND CURRENT_DATE BETWEEN DATE(U.DATAINICIOVIGENCIAVENDEDOR) AND DATE(COALESCE(U.DATAFIMVIGENCIAVENDEDOR, CURRENT_DATE))
+                                                                UNION
+                                                                SELECT IDCONDICAOTABELAPRECO
+                                                                  FROM CONDICAOTABELAPRECOLOCAL CTL
+                                                                 INNER JOIN USUARIOLOCAL UL ON UL.IDLOCAL = CTL.IDLOCAL
+                                                                 INNER JOIN USUARIO U ON U.IDUSUARIO = UL.IDUSUARIO
+                                                                 WHERE U.IDUSUARIO = ?
+                                                                   AND CURRENT_DATE BETWEEN DATE(CTL.DATAINICIOVIGENCIA) AND DATE(COALESCE(CTL.DATAFIMVIGENCIA, CURRENT_DATE))
+                                                                   AND CURRENT_DATE BETWEEN DATE(U.DATAINICIOVIGENCIAVENDEDOR) AND DATE(COALESCE(U.DATAFIMVIGENCIAVENDEDOR, CURRENT_DATE))
+                                                                   AND CURRENT_DATE BETWEEN DATE(UL.DATAINICIOVIGENCIA) AND DATE(COALESCE(UL.DATAFIMVIGENCIA, CURRENT_DATE))
+                                                                UNION
+                                                                SELECT IDCONDICAOTABELAPRECO
+                                                                  FROM CONDICAOTABELAPRECOLOCAL CTL
+                                                                 INNER JOIN LOCAL L ON L.IDLOCAL = CTL.IDLOCAL
+                                                                 INNER JOIN REGIAOLOCAL RL ON RL.IDLOCAL = L.IDLOCAL
+                                                                 INNER JOIN USUARIOREGIAO UR ON UR.IDREGIAO = RL.IDREGIAO
+                                                                 INNER JOIN USUARIO U ON U.IDUSUARIO = UR.IDUSUARIO
+                                                                 WHERE U.IDUSUARIO = ?
+                                                                   AND COALESCE(L.ATIVO, 1) = 1 AND L.ELIMINADO = 0
+                                                                   AND CURRENT_DATE BETWEEN DATE(CTL.DATAINICIOVIGENCIA) AND DATE(COALESCE(CTL.DATAFIMVIGENCIA, CURRENT_DATE))
+                                                                   AND CURRENT_DATE BETWEEN DATE(U.DATAINICIOVIGENCIAVENDEDOR) AND DATE(COALESCE(U.DATAFIMVIGENCIAVENDEDOR, CURRENT_DATE))
+                                                                   AND CURRENT_DATE BETWEEN DATE(UR.DATAINICIOVIGENCIA) AND DATE(COALESCE(UR.DATAFIMVIGENCIA, CURRENT_DATE))
+                                                                   AND CURRENT_DATE BETWEEN DATE(RL.DATAINICIOVIGENCIA) AND DATE(COALESCE(RL.DATAFIMVIGENCIA, CURRENT_DATE))
+                                                                UNION
+                                                                SELECT IDCONDICAOTABELAPRECO
+                                                                  FROM CONDICAOTABELAPRECOLOCAL CTL
+                                                                 INNER JOIN LOCAL L ON L.IDLOCAL = CTL.IDLOCAL
+                                                                 INNER JOIN CIDADEREGIAO CR ON CR.IDCIDADE = L.IDCIDADE
+                                                                 INNER JOIN USUARIOREGIAO UR ON UR.IDREGIAO = CR.IDREGIAO
+                                                                 INNER JOIN USUARIO U ON U.IDUSUARIO = UR.IDUSUARIO
+                                                                 WHERE U.IDUSUARIO = ?
+                                                                   AND COALESCE(L.ATIVO, 1) = 1 AND L.ELIMINADO = 0
+                                                                   AND CURRENT_DATE BETWEEN DATE(CR.DATAINICIOVIGENCIA) AND COALESCE(CR.DATAFIMVIGENCIA, CURRENT_DATE)
+                                                                   AND CURRENT_DATE BETWEEN DATE(CTL.DATAINICIOVIGENCIA) AND DATE(COALESCE(CTL.DATAFIMVIGENCIA, CURRENT_DATE))
+                                                                   AND CURRENT_DATE BETWEEN DATE(U.DATAINICIOVIGENCIAVENDEDOR) AND DATE(COALESCE(U.DATAFIMVIGENCIAVENDEDOR, CURRENT_DATE))
+                                                                   AND CURRENT_DATE BETWEEN DATE(UR.DATAINICIOVIGENCIA) AND DATE(COALESCE(UR.DATAFIMVIGENCIA, CURRENT_DATE)))";
+
+        private static void ParametrosCondicoesDoUsuario(List<object> parametros)
+        {
+            long idUsuario = MobileContext.Instance.getIdUsuario();
+            parametros.AddRange(new object[] { idUsuario, idUsuario, idUsuario, idUsuario, MobileContext.Instance.getIdFilial(), idUsuario, idUsuario, idUsuario });
+        }
+
+        /// <summary>
+        /// The product filters of the price lookups: the products (any when empty), the registrant,
+        /// the superior product (its own row included), the classes (any when empty) and a text in
+        /// the description or code.
+        /// </summary>
+        private static string FiltroProdutos(List<object> parametros, List<long> idsClassesDeProduto, long? idRegistrante, List<long> idsProdutos, long? idProdutoSuperior, string descricao)
+        {
+            string sql = "";
+            if (idsProdutos != null && idsProdutos.Count > 0)
+            {
+                sql += " AND P.IDPRODUTO IN (" + string.Join(", ", idsProdutos.Select(i => "?")) + ") ";
+                parametros.AddRange(idsProdutos.Cast<object>());
+            }
+            if (idRegistrante != null)
+            {
+                sql += " AND P.IDREGISTRANTE = ? ";
+                parametros.Add(idRegistrante.Value);
+            }
+            if (idProdutoSuperior != null)
+            {
+                sql += " AND (P.IDPRODUTOSUPERIOR = ? OR P.IDPRODUTO = ?) ";
+                parametros.Add(idProdutoSuperior.Value);
+                parametros.Add(idProdutoSuperior.Value);
+            }
+            if (idsClassesDeProduto != null && idsClassesDeProduto.Count > 0)
+            {
+                sql += " AND EXISTS (SELECT 1 FROM PRODUTOCLASSE PC WHERE PC.IDPRODUTO = P.IDPRODUTO AND PC.IDCLASSEDEPRODUTO IN ("
+                       + string.Join(", ", idsClassesDeProduto.Select(i => "?")) + ")) ";
+                parametros.AddRange(idsClassesDeProduto.Cast<object>());
+            }
+            if (!string.IsNullOrEmpty(descricao))
+            {
+                sql += " AND (UPPER(P.DESCRICAO) LIKE ? OR P.CODIGO LIKE ?) ";
+                parametros.Add("%" + descricao.ToUpper() + "%");
+                parametros.Add("%" + descricao + "%");
+            }
+            return sql;
+        }
+
+        /// <summary>
+        /// The current price-table items of the products that the user may sell through a current
+        /// table condition, one row per table, payment term and item, optionally of one payment
+        /// term. The price and the cooperative price are corrected by the term's correction
+        /// percentage; with precoBase (prices by due date) they stay as the table holds them, and
+        /// the due date's price is worked out from them afterwards.
+        /// </summary>
+        public async Task<List<TabelaDePreco>> findTabelaPrecoPorUsuarioProdutoCondicaoDePagamentoAsync(List<long> idsClassesDeProduto, long? idRegistrante, List<long> idsProdutos,
+            long? idCondicaoPagamento, long? idProdutoSuperior, string descricao, bool precoBase)
+        {
+            string correcao = precoBase ? "" : " * ((100 + COALESCE(CDP.PERCENTUALCORRECAO, 0)) / 100)";
+            var parametros = new List<object>();
+            ParametrosCondicoesDoUsuario(parametros);
+            string sql = $@"SELECT DISTINCT TP.IDTABELADEPRECO AS IDTABELADEPRECO, TP.CODIGO AS CODIGO, TP.DESCRICAO AS DESCRICAO, TP.DOLAR AS DOLAR,
+                                   CTP.IDCONDICAODEPAGAMENTO AS IDCONDICAODEPAGAMENTO, ITP.IDITEMTABELADEPRECO AS IDITEMTABELADEPRECO, ITP.IDPRODUTO AS IDPRODUTO,
+                                   ROUND(ITP.PRECO{correcao}, 3) AS PRECO,
+                                   ROUND(ITP.PRECOCOOPERADO{correcao}, 3) AS PRECOCOOPERADO,
+                                   ITP.DESCONTOMAXIMO AS DESCONTOMAXIMO, ITP.PRECOMAXIMO AS PRECOMAXIMO, ITP.PRECOMINIMO AS PRECOMINIMO,
+                                   ITP.CUSTOUNITARIO AS CUSTOUNITARIO, CTP.IDTABELACOMISSAO AS IDTABELACOMISSAO,
+                                   P.DESCRICAO AS PRODUTO_DESCRICAO, PS.DESCRICAO AS PRODUTO_SUPERIOR_DESCRICAO,
+                                   COALESCE(P.DISPONIVEL, 1) AS DISPONIBILIDADE, 1 AS VIGENTE,
+                                   COALESCE(ITP.DATAFIMVIGENCIA, TP.DATAFIMVIGENCIA) AS VALIDOATE
+                              FROM ITEMTABELADEPRECO ITP
+                             INNER JOIN TABELADEPRECO TP USING(IDTABELADEPRECO)
+                             INNER JOIN CONDICAOTABELAPRECO CTP USING(IDTABELADEPRECO)
+                             INNER JOIN CONDICAODEPAGAMENTO CDP USING (IDCONDICAODEPAGAMENTO)
+                             INNER JOIN PRODUTO P ON P.IDPRODUTO = ITP.IDPRODUTO
+                              LEFT JOIN PRODUTO PS ON PS.IDPRODUTO = P.IDPRODUTOSUPERIOR
+                             WHERE CTP.IDCONDICAOTABELAPRECO IN {SQL_CONDICOES_TABELA_DO_USUARIO}
+                               AND CURRENT_DATE BETWEEN DATE(CTP.DATAINICIOVIGENCIA) AND COALESCE(DATE(CTP.DATAFIMVIGENCIA), CURRENT_DATE)
+                               AND CURRENT_DATE BETWEEN DATE(TP.DATAINICIOVIGENCIA) AND COALESCE(DATE(TP.DATAFIMVIGENCIA), CURRENT_DATE)
+                               AND CURRENT_DATE BETWEEN DATE(ITP.DATAINICIOVIGENCIA) AND COALESCE(DATE(ITP.DATAFIMVIGENCIA), CURRENT_DATE)
+                               AND COALESCE(P.ATIVO, 1) = 1 ";
+            if (idCondicaoPagamento != null)
+            {
+                sql += " AND CTP.IDCONDICAODEPAGAMENTO = ? ";
+                parametros.Add(idCondicaoPagamento.Value);
+            }
+            sql += FiltroProdutos(parametros, idsClassesDeProduto, idRegistrante, idsProdutos, idProdutoSuperior, descricao);
+            return await SelectAsync<TabelaDePreco>(sql + " ORDER BY P.DESCRICAO, TP.DESCRICAO", parametros.ToArray()) ?? new List<TabelaDePreco>();
+        }
+
+        /// <summary>
+        /// The products' prices with no link to the user's table conditions: the current items of
+        /// any table of the company group, whatever its conditions and validity, one row per item,
+        /// with the prices as the table holds them.
+        /// </summary>
+        public async Task<List<TabelaDePreco>> findTabelaPrecoPorUsuarioProdutoNaoVigentesAsync(List<long> idsClassesDeProduto, long? idRegistrante, List<long> idsProdutos,
+            long? idProdutoSuperior, string descricao)
+        {
+            var parametros = new List<object> { MobileContext.Instance.getIdGrupoEmpresarial() };
+            string sql = @"SELECT DISTINCT TP.IDTABELADEPRECO AS IDTABELADEPRECO, TP.CODIGO AS CODIGO, TP.DESCRICAO AS DESCRICAO, TP.DOLAR AS DOLAR,
+                                  ITP.IDITEMTABELADEPRECO AS IDITEMTABELADEPRECO, ITP.IDPRODUTO AS IDPRODUTO,
+                                  ITP.PRECO AS PRECO, ITP.PRECOCOOPERADO AS PRECOCOOPERADO,
+                                  ITP.DESCONTOMAXIMO AS DESCONTOMAXIMO, ITP.PRECOMAXIMO AS PRECOMAXIMO, ITP.PRECOMINIMO AS PRECOMINIMO,
+                                  ITP.CUSTOUNITARIO AS CUSTOUNITARIO,
+                                  P.DESCRICAO AS PRODUTO_DESCRICAO, PS.DESCRICAO AS PRODUTO_SUPERIOR_DESCRICAO,
+                                  COALESCE(P.DISPONIVEL, 1) AS DISPONIBILIDADE,
+                                  CASE WHEN CURRENT_DATE BETWEEN DATE(TP.DATAINICIOVIGENCIA) AND COALESCE(DATE(TP.DATAFIMVIGENCIA), CURRENT_DATE) THEN 1 ELSE 0 END AS VIGENTE,
+                                  COALESCE(ITP.DATAFIMVIGENCIA, TP.DATAFIMVIGENCIA) AS VALIDOATE
+                             FROM ITEMTABELADEPRECO ITP
+                            INNER JOIN TABELADEPRECO TP USING(IDTABELADEPRECO)
+                            INNER JOIN PRODUTO P ON P.IDPRODUTO = ITP.IDPRODUTO
+                             LEFT JOIN PRODUTO PS ON PS.IDPRODUTO = P.IDPRODUTOSUPERIOR
+                            WHERE TP.IDGRUPOEMPRESARIAL = ?
+                              AND CURRENT_DATE BETWEEN DATE(COALESCE(ITP.DATAINICIOVIGENCIA, CURRENT_DATE)) AND COALESCE(DATE(ITP.DATAFIMVIGENCIA), CURRENT_DATE)
+                              AND COALESCE(P.ATIVO, 1) = 1 ";
+            sql += FiltroProdutos(parametros, idsClassesDeProduto, idRegistrante, idsProdutos, idProdutoSuperior, descricao);
+            return await SelectAsync<TabelaDePreco>(sql + " ORDER BY P.DESCRICAO, TP.DESCRICAO", parametros.ToArray()) ?? new List<TabelaDePreco>();
+        }
+
+        /// <summary>
+        /// The product's stock rows (ESTOQUE) by branch and payment term, of the branch (every
+        /// branch when null) and the payment term (every term when null), whose due date is not
+        /// before the date. With consultaEstoque every row shows its quantity; without it, only
+        /// the rows of the products in idsProdutosEx do (none when that list is null).
+        /// </summary>
+        public async Task<List<Estoque>> findEstoqueProdutoAsync(long idProduto, DateTime data, long? idCondicaoPagamento, long? idFilial, bool consultaEstoque, List<long?> idsProdutosEx)
+        {
+            var parametros = new List<object>();
+            string exibirEstoque;
+            if (consultaEstoque)
+            {
+                exibirEstoque = "1";
+            }
+            else if (idsProdutosEx != null && idsProdutosEx.Any(i => i != null))
+            {
+                var ids = idsProdutosEx.Where(i => i != null).ToList();
+                exibirEstoque = "CASE WHEN E.IDPRODUTO IN (" + string.Join(", ", ids.Select(i => "?")) + ") THEN 1 ELSE 0 END";
+                parametros.AddRange(ids.Cast<object>());
+            }
+            else
+            {
+                exibirEstoque = "0";
+            }
+            string sql = $@"SELECT E.IDESTOQUE AS IDESTOQUE, F.DESCRICAO AS FILIAL, COALESCE(E.QUANTIDADE, 0) AS QUANTIDADE,
+                                   {exibirEstoque} AS EXIBIRESTOQUE, E.IDFILIAL AS IDFILIAL, P.DESCRICAO AS DESCRICAO, E.IDPRODUTO AS IDPRODUTO,
+                                   E.DATAHORAATUALIZACAO AS DATAHORAATUALIZACAO, E.DATAHORAATUALIZACAO AS DATA,
+                                   E.IDCONDICAODEPAGAMENTO AS IDCONDICAODEPAGAMENTO, CDP.DESCRICAO AS CONDICAODEPAGAMENTODESCRICAO,
+                                   CDP.PERCENTUALCORRECAO AS PERCENTUALJUROS, E.DATAVENCIMENTO AS DATAVENCIMENTO
+                              FROM ESTOQUE E
+                             INNER JOIN PRODUTO P ON P.IDPRODUTO = E.IDPRODUTO
+                              LEFT JOIN FILIAL F ON F.IDFILIAL = E.IDFILIAL
+                              LEFT JOIN CONDICAODEPAGAMENTO CDP ON CDP.IDCONDICAODEPAGAMENTO = E.IDCONDICAODEPAGAMENTO
+                             WHERE E.IDPRODUTO = ?
+                               AND (E.DATAVENCIMENTO IS NULL OR DATE(E.DATAVENCIMENTO) >= DATE(?)) ";
+            parametros.Add(idProduto);
+            parametros.Add(data.ToString("yyyy-MM-dd"));
+            if (idFilial != null)
+            {
+                sql += " AND E.IDFILIAL = ? ";
+                parametros.Add(idFilial.Value);
+            }
+            if (idCondicaoPagamento != null)
+            {
+                sql += " AND E.IDCONDICAODEPAGAMENTO = ? ";
+                parametros.Add(idCondicaoPagamento.Value);
+            }
+            return await SelectAsync<Estoque>(sql + " ORDER BY F.DESCRICAO, CDP.DESCRICAO", parametros.ToArray()) ?? new List<Estoque>();
         }
     }
 }

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.domain.solicitacao;
+using com.pelnedex.crm.domain.solicitacaonivelpriorizacao;
 
 namespace com.pelnedex.crm.arquitetura.repository.solicitacao
 {
@@ -24,6 +25,19 @@ namespace com.pelnedex.crm.arquitetura.repository.solicitacao
                 }
                 return _Instance;
             }
+        }
+
+        /// <summary>
+        /// The active priority levels (SOLICITACAONIVELPRIORIZACAO) of the request type, by their
+        /// starting score.
+        /// </summary>
+        public async Task<List<SolicitacaoNivelPriorizacao>> GetPriorizacao(long IDTipoSolicitacao)
+        {
+            return await SelectAsync<SolicitacaoNivelPriorizacao>(@"SELECT IDSOLICITACAONIVELPRIORIZACAO, IDTIPOSOLICITACAO, DESCRICAO, VALORINICIAL, VALORFINAL
+                                                                      FROM SOLICITACAONIVELPRIORIZACAO
+                                                                     WHERE IDTIPOSOLICITACAO = ?
+                                                                       AND (ATIVO IS NULL OR ATIVO = 1)
+                                                                     ORDER BY VALORINICIAL", new object[] { IDTipoSolicitacao }) ?? new List<SolicitacaoNivelPriorizacao>();
         }
 
         public bool ExisteSolicitacao(long IDSolicitacao)

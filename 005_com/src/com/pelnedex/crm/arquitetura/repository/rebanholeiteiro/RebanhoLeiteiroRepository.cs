@@ -244,5 +244,55 @@ namespace com.pelnedex.crm.arquitetura.repository.rebanholeiteiro
                                                    ORDER BY VALORMAXIMO
                                                    LIMIT 1", new object[] { produtividade })?.FirstOrDefault();
         }
+            /// <summary>
+        /// The herd make-up of an inspection against the ideal one, for the categories of the
+        /// animal type that have a herd setting (CONFREBANHOLEITEIRO): animals, animal units
+        /// (animals times the category's consumption percentage), current and ideal share of the
+        /// type's animals, the ideal number of animals and the differences; a last row TOTAL sums
+        /// the categories.
+        /// </summary>
+        public List<PlantelIdeal> GetPlantelIdealPorVistoriaRebanhoLeiteiroETipoAnimal(long IDVistoriaRebanhoLeiteiro, long IDTipoAnimal)
+        {
+            List<PlantelIdeal> plantel = Select<PlantelIdeal>(@"SELECT ? AS IDVISTORIAREBANHOLEITEIRO,
+                                                                       CA.IDTIPOANIMAL AS IDTIPOANIMAL,
+                                                                       CA.DESCRICAO AS DESCRICAO_CATEGORIAANIMAL,
+                                                                       MAX(CRL.PERCENTUALIDEALANIMAIS) AS PERCENTUALIDEAL,
+                                                                       COALESCE(SUM(RL.NUMEROANIMAIS), 0) AS NUMEROANIMAIS,
+                                                                       MAX(CRL.PERCENTUALCONSUMOUA) AS PERCENTUALCONSUMOUA,
+                                                                       COALESCE(SUM(RL.NUMEROANIMAIS * CRL.PERCENTUALCONSUMOUA / 100), 0) AS UNIDADEANIMAL
+                                                                  FROM CATEGORIAANIMAL CA
+                                                                 INNER JOIN CONFREBANHOLEITEIRO CRL ON CRL.IDCATEGORIAANIMAL = CA.IDCATEGORIAANIMAL
+                                                                  LEFT JOIN REBANHOLEITEIRO RL ON RL.IDCATEGORIAANIMAL = CA.IDCATEGORIAANIMAL
+                                                                                              AND RL.IDVISTORIAREBANHOLEITEIRO = ?
+                                                                 WHERE CA.IDTIPOANIMAL = ?
+                                                                 GROUP BY CA.IDCATEGORIAANIMAL, CA.IDTIPOANIMAL, CA.DESCRICAO
+                                                                 ORDER BY CA.DESCRICAO",
+                                                              new object[] { IDVistoriaRebanhoLeiteiro, IDVistoriaRebanhoLeiteiro, IDTipoAnimal }) ?? new List<PlantelIdeal>();
+            if (plantel.Count == 0)
+                return plantel;
+
+            decimal totalAnimais = plantel.Sum(p => p.NumeroAnimais ?? 0);
+            foreach (PlantelIdeal p in plantel)
+            {
+                p.PercentualAtual = totalAnimais > 0 ? (p.NumeroAnimais ?? 0) * 100 / totalAnimais : 0;
+                p.NumeroAnimaisIdeal = Math.Round(totalAnimais * (p.PercentualIdeal ?? 0) / 100, 0);
+                p.NumeroAnimaisDiferenca = (p.NumeroAnimais ?? 0) - p.NumeroAnimaisIdeal;
+                p.PercentualDiferenca = p.PercentualAtual - (p.PercentualIdeal ?? 0);
+            }
+            plantel.Add(new PlantelIdeal
+            {
+                IDVistoriaRebanhoLeiteiro = IDVistoriaRebanhoLeiteiro,
+                IDTipoAnimal = IDTipoAnimal,
+                Descricao_CategoriaAnimal = "TOTAL",
+                NumeroAnimais = totalAnimais,
+                UnidadeAnimal = plantel.Sum(p => p.UnidadeAnimal ?? 0),
+                PercentualAtual = totalAnimais > 0 ? 100 : 0,
+                PercentualIdeal = plantel.Sum(p => p.PercentualIdeal ?? 0),
+                NumeroAnimaisIdeal = plantel.Sum(p => p.NumeroAnimaisIdeal ?? 0),
+                NumeroAnimaisDiferenca = plantel.Sum(p => p.NumeroAnimaisDiferenca ?? 0),
+                PercentualDiferenca = (totalAnimais > 0 ? 100 : 0) - plantel.Sum(p => p.PercentualIdeal ?? 0)
+            });
+            return plantel;
+        }
     }
 }

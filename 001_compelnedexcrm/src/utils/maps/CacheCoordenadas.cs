@@ -1,6 +1,5 @@
 using Android.OS;
 using CRM.Entidades.entidades;
-using OsmSharp.UI.Map;
 
 namespace com.pelnedex.crm.utils.maps
 {

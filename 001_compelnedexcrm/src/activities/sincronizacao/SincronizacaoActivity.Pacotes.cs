@@ -1,0 +1,76 @@
+using System;
+using System.IO;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
+using System.Xml.Linq;
+using com.pelnedex.crm.arquitetura.cm.geral;
+
+namespace com.pelnedex.crm.activities.sincronizacao
+{
+    /// <summary>
+    /// Packages of the first sync protocol as the receiving loop reads them: the size in 8 ASCII
+    /// digits, then the bytes (a DCPACKAGE document whose Command is the protocol's number).
+    /// </summary>
+    public partial class SincronizacaoActivity
+    {
+        /// <summary>Sends the bytes with their size ahead; protocolo names the package in the log.</summary>
+        private Task EnviaPacote(byte[] pacote, string protocolo)
+        {
+            return Task.Run(() =>
+            {
+                var tamanho = Encoding.ASCII.GetBytes(pacote.Length.ToString("D8"));
+                var dados = new byte[tamanho.Length + pacote.Length];
+                tamanho.CopyTo(dados, 0);
+                pacote.CopyTo(dados, tamanho.Length);
+                var resultado = socket.Send(dados);
+                if (resultado != SocketError.Success)
+                    throw new IOException($"{protocolo}: {resultado}");
+                bytesEnviados += dados.Length;
+            });
+        }
+
+        /// <summary>
+        /// Sends bytes that follow a package already announced (the database after
+        /// DCTRANSFERDATABASE) in parts of TAMANHO_PACOTE; with comTamanho they go as a package of
+        /// their own.
+        /// </summary>
+        private async Task EnviaPacote2(byte[] dados, bool comTamanho)
+        {
+            if (comTamanho)
+            {
+                await EnviaPacote(dados, nameof(EnviaPacote2));
+                return;
+            }
+            await Task.Run(() =>
+            {
+                for (int inicio = 0; inicio < dados.Length; inicio += TAMANHO_PACOTE)
+                {
+                    var parte = new byte[Math.Min(TAMANHO_PACOTE, dados.Length - inicio)];
+                    Array.Copy(dados, inicio, parte, 0, parte.Length);
+                    var resultado = socket.Send(parte);
+                    if (resultado != SocketError.Success)
+                        throw new IOException($"{nameof(EnviaPacote2)}: {resultado}");
+                    bytesEnviados += parte.Length;
+                }
+            });
+        }
+
+        /// <summary>
+        /// Answers the server: the package's Command becomes the protocol's number and its Object
+        /// the content; the document goes as the receiving loop's packages do (inner XML and a new
+        /// line).
+        /// </summary>
+        private async Task EnviaResposta(XElement dcPackageNode, XElement comNode, XElement objNode, Encoding uni, DCProtocol protocolo, string conteudo)
+        {
+            comNode.Value = ((int)protocolo).ToString();
+            objNode.Value = conteudo ?? string.Empty;
+            if (objNode.Parent == null)
+                dcPackageNode.Add(objNode);
+            var documento = new XElement("DOC", dcPackageNode);
+            var xmlReader = documento.CreateReader();
+            xmlReader.MoveToContent();
+            await EnviaPacote(uni.GetBytes(xmlReader.ReadInnerXml() + "\n"), protocolo.ToString());
+        }
+    }
+}

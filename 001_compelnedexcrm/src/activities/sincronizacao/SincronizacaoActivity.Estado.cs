@@ -1,6 +1,9 @@
+using System;
+using System.Net;
 using Android.Content;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.domain.item;
+using com.pelnedex.crm.utils;
 using Android.Widget;
 
 namespace com.pelnedex.crm.activities.sincronizacao
@@ -56,6 +59,34 @@ namespace com.pelnedex.crm.activities.sincronizacao
                 ovTXT_Host.Enabled = true;
                 ovTXT_Porta.Enabled = true;
             });
+        }
+
+        /// <summary>The external or internal address of the sync server goes into the host field.</summary>
+        private void ovCheckBox_IpExterno_Checked(object sender, CompoundButton.CheckedChangeEventArgs e)
+        {
+            if (ovCheckBox_IpExterno.Checked)
+                ovTXT_Host.Text = DCProperties.getInstance().getHostNewSyncExterno();
+            else
+                ovTXT_Host.Text = DCProperties.getInstance().getHostNewSyncInterno();
+        }
+
+        /// <summary>
+        /// The first protocol's sync: connects to the host and port (an address given as digits
+        /// is taken as it is, a name is looked up) and runs the exchange (execute).
+        /// </summary>
+        private void Sincronizar()
+        {
+            SincronizacaoIniciada();
+            socket = new SocketClient();
+            var tipo = IPAddress.TryParse(ovTXT_Host.Text, out _) ? "IP" : "DNS";
+            var resultado = socket.Connect(ovTXT_Host.Text, Convert.ToInt32(ovTXT_Porta.Text), tipo);
+            if (resultado != System.Net.Sockets.SocketError.Success.ToString())
+            {
+                AtualizaProcessamento(new ItemSinc { descricao = GetString(Resource.String.txt_erro_de_comunicacao) + " " + resultado, erro = true });
+                SincronizacaoEncerrada();
+                return;
+            }
+            execute();
         }
 
         /// <summary>

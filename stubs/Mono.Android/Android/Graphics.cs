@@ -378,6 +378,7 @@ namespace Android.Graphics.Drawables
         public void SetShape(ShapeType shape) { }
         public void SetSize(int width, int height) { }
         public void SetGradientType(int type) { }
+        public void SetGradientType(GradientType type) => SetGradientType((int)type);
         public void SetColors(int[] colors) { }
         public override string ToString() => Color.ToString();
     }

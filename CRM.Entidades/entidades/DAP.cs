@@ -10,6 +10,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDDAP")]
         public long IdDAP { get; set; }
+        [Column("IDPARCEIRO")]
+        public long? IdParceiro { get; set; }
+        /// <summary>Marked for removal on the partner's DAP screen; removed when the list is saved.</summary>
+        [NotMapped]
+        public bool Excluido { get; set; }
         [Column("DATADEVALIDADE")]
         public DateTime DataDeValidade { get; set; }
         [NotMapped]

@@ -17863,6 +17863,7 @@ CREATE TRIGGER CRMSYNC_DELETE_custoproducao AFTER DELETE
 
 CREATE TABLE "dap" (
     "iddap" INTEGER NOT NULL CONSTRAINT "PK_dap" PRIMARY KEY AUTOINCREMENT,
+    "idparceiro" INTEGER NULL,
     "datadevalidade" TEXT NOT NULL,
     "numerodeclaracao" TEXT NULL,
     "vencido" INTEGER NOT NULL,

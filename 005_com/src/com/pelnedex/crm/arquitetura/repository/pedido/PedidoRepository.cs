@@ -587,5 +587,24 @@ namespace com.pelnedex.crm.arquitetura.repository.pedido
             }
             return await SelectAsync<Estoque>(sql + " ORDER BY F.DESCRICAO, CDP.DESCRICAO", parametros.ToArray()) ?? new List<Estoque>();
         }
+            /// <summary>
+        /// The order's due dates for its printed report: term in days, due date and amount, by due
+        /// date. Where only the term or only the date is stored, the other comes from the order's
+        /// registration date (date = registration + term days).
+        /// </summary>
+        public List<PedidoVencimento> GetVencimentosPedido_Report(int idPedido)
+        {
+            return Select<PedidoVencimento>(@"SELECT PV.IDPEDIDOVENCIMENTO AS IDPEDIDOVENCIMENTO,
+                                                     PV.IDPEDIDO AS IDPEDIDO,
+                                                     PV.VALOR AS VALOR,
+                                                     PV.VALORTOTAL AS VALORTOTAL,
+                                                     DATE(COALESCE(PV.DATA, DATE(P.DATACADASTRO, '+' || CAST(PV.PRAZO AS INTEGER) || ' DAY'))) AS DATAVENCIMENTO,
+                                                     COALESCE(PV.PRAZO, CAST(JULIANDAY(DATE(PV.DATA)) - JULIANDAY(DATE(P.DATACADASTRO)) AS INTEGER)) AS PRAZO,
+                                                     PV.IDPRAZOCONDICAODEPAGAMENTO AS IDPRAZOCONDICAODEPAGAMENTO
+                                                FROM PEDIDOVENCIMENTO PV
+                                               INNER JOIN PEDIDO P ON P.IDPEDIDO = PV.IDPEDIDO
+                                               WHERE PV.IDPEDIDO = ?
+                                               ORDER BY DATAVENCIMENTO, PRAZO", new object[] { (long)idPedido }) ?? new List<PedidoVencimento>();
+        }
     }
 }

@@ -606,5 +606,36 @@ namespace com.pelnedex.crm.arquitetura.repository.pedido
                                                WHERE PV.IDPEDIDO = ?
                                                ORDER BY DATAVENCIMENTO, PRAZO", new object[] { (long)idPedido }) ?? new List<PedidoVencimento>();
         }
+            /// <summary>
+        /// The general sales conditions (SEGMENTOCONDICAOGERALVENDA) of the product classes the
+        /// order's items hang from: each item's classes and their superiors up to niveis levels,
+        /// each text once, one to a line; empty when no class has one.
+        /// </summary>
+        public string ConsideracoesGeraisClasseProdutoPaiDosItens(long idPedido, int niveis)
+        {
+            RepositoryCommand comando = PrepareCommand(@"WITH RECURSIVE CLASSES(IDCLASSEDEPRODUTO, NIVEL) AS (
+                                                          SELECT DISTINCT PC.IDCLASSEDEPRODUTO, 1
+                                                            FROM ITEMPEDIDO IP
+                                                           INNER JOIN PRODUTOCLASSE PC ON PC.IDPRODUTO = IP.IDPRODUTO
+                                                           WHERE IP.IDPEDIDO = ?
+                                                          UNION
+                                                          SELECT C.IDCLASSEDEPRODUTOSUPERIOR, CL.NIVEL + 1
+                                                            FROM CLASSES CL
+                                                           INNER JOIN CLASSEDEPRODUTO C ON C.IDCLASSEDEPRODUTO = CL.IDCLASSEDEPRODUTO
+                                                           WHERE C.IDCLASSEDEPRODUTOSUPERIOR IS NOT NULL AND CL.NIVEL < ?)
+                                                      SELECT DISTINCT S.CONDICOESGERAISPEDIDODEVENDA
+                                                        FROM SEGMENTOCONDICAOGERALVENDA S
+                                                       WHERE S.IDCLASSEDEPRODUTO IN (SELECT IDCLASSEDEPRODUTO FROM CLASSES)
+                                                         AND COALESCE(S.CONDICOESGERAISPEDIDODEVENDA, '') <> ''", true);
+            comando.AddParameter(idPedido);
+            comando.AddParameter(Math.Max(niveis, 1));
+            var condicoes = new List<string>();
+            using (var leitor = ExecuteReader(comando))
+            {
+                while (leitor.Read())
+                    condicoes.Add(leitor.GetString(0));
+            }
+            return string.Join("\n", condicoes);
+        }
     }
 }

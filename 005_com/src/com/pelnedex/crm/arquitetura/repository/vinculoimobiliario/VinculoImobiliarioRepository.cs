@@ -130,6 +130,20 @@ namespace com.pelnedex.crm.arquitetura.repository.vinculoimobiliario
             return Select<VinculoImobiliario>(SqlVinculosDoParceiro(parametros, idParceiro, porParceiroSuperior, arrendamentoOuPosseVigentes, idLocal, idPropriedade) + ORDEM, parametros.ToArray()) ?? new List<VinculoImobiliario>();
         }
 
+        /// <summary>
+        /// The partner's links for technical assistance, called by name: onlyAtiva keeps only links
+        /// whose ownership or lease still runs, excludeBlock leaves out blocked properties
+        /// (PROPRIEDADE.BLOQUEADO).
+        /// </summary>
+        public List<VinculoImobiliario> FindPropriedadesParceiroAssistenciaTecnica(Int64 idParceiro, Boolean? onlyAtiva, Boolean? excludeBlock)
+        {
+            var parametros = new List<object>();
+            string sql = SqlVinculosDoParceiro(parametros, idParceiro, false, onlyAtiva == true, null, null);
+            if (excludeBlock == true)
+                sql += " AND COALESCE(P.BLOQUEADO, 0) = 0 ";
+            return Select<VinculoImobiliario>(sql + ORDEM, parametros.ToArray()) ?? new List<VinculoImobiliario>();
+        }
+
         public async Task<List<VinculoImobiliario>> FindPropriedadesParceiroAssistenciaTecnicaAsync(Int64 idParceiro, Boolean porParceiroSuperior = false, Boolean arrendamentoOuPosseVigentes = true, Int64? idLocal = -1, Int64? idPropriedade = -1)
         {
             var parametros = new List<object>();

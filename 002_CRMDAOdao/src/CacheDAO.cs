@@ -215,11 +215,10 @@ namespace CRM.DAO.dao
                 if (String.IsNullOrEmpty(chaveKey))
                     return;
 
-                // Keys starting with "configuracao" are removed for both names, because the prefix
-                // comparison also covers "configuracoes".
-                if (chaveKey == "configuracoes")
+                // The table CONFIGURACOES holds the rows cached under the type Configuracao.
+                if (chaveKey == "(configuracoes)")
                 {
-                    chaveKey = "configuracao";
+                    chaveKey = "(configuracao)";
                 }
 
                 // Every key added for T = object starts with "(object)", so this comparison

@@ -44,9 +44,6 @@ namespace CRM.Tests
         {
             banco = Path.Combine(Path.GetTempPath(), "crm-regras-" + Guid.NewGuid().ToString("N") + ".db");
             Contexto.AssignNewInstance(TipoContexto.Smart, new TestContextoUtil(), banco, new CultureInfo("pt-BR"));
-            // Query results of some tables (settings among them) are cached process-wide; each
-            // test starts on its own database, so it starts with an empty cache.
-            new CacheDAO().EmptyAll();
         }
 
         public void Dispose()

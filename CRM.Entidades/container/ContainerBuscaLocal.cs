@@ -12,5 +12,7 @@ namespace CRM.Entidades.container
         public bool Consignado { get; set; }
         public bool ComCoordenadas { get; set; }
         public List<Local> ReturnListLocalEntrega { get; set; }
+        public List<Local> ReturnListLocalFaturamento { get; set; }
+        public List<Local> ReturnListLocalCobranca { get; set; }
     }
 }

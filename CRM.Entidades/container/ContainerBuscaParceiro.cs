@@ -7,5 +7,6 @@ namespace CRM.Entidades.container
         public long IDGrupoEmpresarial { get; set; }
         public int Limit { get; set; }
         public string IlikeNomeParceiro { get; set; }
+        public System.Collections.Generic.List<CRM.Entidades.entidades.Parceiro> ReturnListParceiro { get; set; }
     }
 }

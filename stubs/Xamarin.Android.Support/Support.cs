@@ -86,7 +86,7 @@ namespace Android.Support.V4.App
         public bool IsVisible => IsAdded && !IsHidden && View != null && View.IsShown;
         public bool IsResumed => Resumed;
         public bool IsRemoving => Removed;
-        public bool UserVisibleHint { get; set; } = true;
+        public virtual bool UserVisibleHint { get; set; } = true;
         public bool RetainInstance { get; set; }
         public bool HasOptionsMenu { get; set; }
         public FragmentManager FragmentManager { get; internal set; }
@@ -125,7 +125,8 @@ namespace Android.Support.V4.App
         public virtual void OnDetach() { }
         public virtual void OnHiddenChanged(bool hidden) { }
         public virtual void OnSaveInstanceState(Bundle outState) { }
-        public virtual void OnActivityResult(int requestCode, int resultCode, Intent data) { }
+        public virtual void OnActivityResult(int requestCode, int resultCode, Intent data) => OnActivityResult(requestCode, (Android.App.Result)resultCode, data);
+        public virtual void OnActivityResult(int requestCode, Android.App.Result resultCode, Intent data) { }
         public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, [GeneratedEnum] Android.Content.PM.Permission[] grantResults) { }
         public virtual void OnCreateOptionsMenu(IMenu menu, MenuInflater inflater) { }
         public virtual bool OnOptionsItemSelected(IMenuItem item) => false;

@@ -11,8 +11,6 @@ using CRM.Entidades;
 using CRM.Entidades.entidades;
 using CRM.Entidades.enums;
 using CRM.Regras.regras;
-using CRM.Utils;
-using CRM_Mobile.Domain.utils;
 using Java.Util;
 using Newtonsoft.Json;
 using System;

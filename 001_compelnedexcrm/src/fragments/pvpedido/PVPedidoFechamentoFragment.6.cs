@@ -8,10 +8,7 @@ using CRM.Entidades;
 using CRM.Entidades.container;
 using CRM.Entidades.entidades;
 using CRM.Entidades.enums;
-using CRM.Entidades.view;
 using CRM.Regras.regras;
-using CRM_Mobile.Data.View;
-using CRM_Mobile.Domain.View;
 using Drarator.Commom;
 using System;
 using System.Collections.Generic;
@@ -146,6 +143,10 @@ namespace com.pelnedex.crm.fragments.pvpedido
 
         #endregion
 
+        // Salvar stands twice in this class; the copy in PVPedidoFechamentoFragment.5.cs is built: its callers
+        // pass the last flag true only before opening the installment screen (remontaParcelas), and it
+        // saves the closing fields that .4/.5 hold; the copy below is another version of it.
+#if PVPEDIDOFECHAMENTO_SALVAR_REPETIDO
         public void Salvar(Action<bool> callBack = null, bool finalizar = false, bool ignoreParcelasModal = false, bool validarEnviarPedido = false)
         {
             // Finalizing applies only outside view mode. Every other call takes the plain save
@@ -293,6 +294,7 @@ namespace com.pelnedex.crm.fragments.pvpedido
                 }
             }
         }
+#endif
 
         /// <summary>
         /// Installments are rebuilt only when Overwrite is true. With Overwrite false, the progress

@@ -261,6 +261,9 @@ namespace com.pelnedex.crm.fragments.pvpedido
             }
         }
 
+        // CalculaValorFreteAsync stands twice; the copy in PVPedidoFechamentoFragment.5.cs (which computes the
+        // freight from the screen) is built; the copy below belongs to a navigation-based version.
+#if PVPEDIDOFECHAMENTO_FRETE_REPETIDO
         /// <summary>
         /// Resolves a freight table only when none is selected: it first takes arguments from the
         /// current back stack entry, then opens the freight selection screen.
@@ -311,5 +314,6 @@ namespace com.pelnedex.crm.fragments.pvpedido
                     await mNavController.NavigateWithAnimationAsync(Resource.Id.PVPedidoSelecionaFreteFragment, bundle);
             }
         }
+#endif
     }
 }

@@ -428,6 +428,9 @@ namespace com.pelnedex.crm.fragments.pvpedido
             }
         }
 
+        // The installment lookups stand twice; the copies in PVPedidoFechamentoFragment.6.cs (through
+        // BuscaCondicaoPagamentoBO, with the progress dialog) are built.
+#if PVPEDIDOFECHAMENTO_PARCELAS_REPETIDO
         private async Task<List<PVPedidoParcela>> BuscarParcelasPorCondicao(double numeroDiasCarencia)
         {
             var DBO = new PVPedidoParcelaBO();
@@ -485,6 +488,7 @@ namespace com.pelnedex.crm.fragments.pvpedido
             return result;
 
         }
+#endif
 
 
 

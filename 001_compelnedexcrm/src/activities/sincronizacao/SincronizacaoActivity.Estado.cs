@@ -1,0 +1,107 @@
+using System;
+using System.Net;
+using Android.Content;
+using com.pelnedex.crm.arquitetura.cm.geral;
+using com.pelnedex.crm.domain.item;
+using com.pelnedex.crm.utils;
+using Android.Widget;
+
+namespace com.pelnedex.crm.activities.sincronizacao
+{
+    /// <summary>
+    /// The sync screen's state while a sync runs (started, ended by an error or cancel, finished)
+    /// and the processing list of the first protocol, which shares the new protocol's list.
+    /// </summary>
+    public partial class SincronizacaoActivity
+    {
+        /// <summary>Adds the message to the processing list; with no message the list is only shown again.</summary>
+        private void AtualizaProcessamento(ItemSinc item)
+        {
+            if (item == null)
+            {
+                RunOnUiThread(() => (ovLV_Processamento.Adapter as BaseAdapter)?.NotifyDataSetChanged());
+                return;
+            }
+            AtualizaProcessamentoNewSncy(item);
+        }
+
+        private void AtualizaProcessamento(string descricao)
+        {
+            AtualizaProcessamento(new ItemSinc { descricao = descricao });
+        }
+
+        /// <summary>Clears the previous run's messages and locks the fields while the sync runs.</summary>
+        private void SincronizacaoIniciada()
+        {
+            DCSincronizacao.Instance.mensagens.Clear();
+            DCSincronizacao.Instance.idErro.Clear();
+            DCSincronizacao.Instance.campoErro.Clear();
+            emExecucao = true;
+            RunOnUiThread(() =>
+            {
+                ovBTN_Sincronizar.Enabled = false;
+                ovCheckBox_IpExterno.Enabled = false;
+                ovCheckBox_IpInterno.Enabled = false;
+                ovTXT_Host.Enabled = false; ovTXT_Host.ClearFocus();
+                ovTXT_Porta.Enabled = false; ovTXT_Porta.ClearFocus();
+            });
+        }
+
+        /// <summary>A sync stopped by an error or a cancel: the fields can be changed and the sync run again.</summary>
+        private void SincronizacaoEncerrada()
+        {
+            emExecucao = false;
+            RunOnUiThread(() =>
+            {
+                ovBTN_Sincronizar.Enabled = true;
+                ovCheckBox_IpExterno.Enabled = true;
+                ovCheckBox_IpInterno.Enabled = true;
+                ovTXT_Host.Enabled = true;
+                ovTXT_Porta.Enabled = true;
+            });
+        }
+
+        /// <summary>The external or internal address of the sync server goes into the host field.</summary>
+        private void ovCheckBox_IpExterno_Checked(object sender, CompoundButton.CheckedChangeEventArgs e)
+        {
+            if (ovCheckBox_IpExterno.Checked)
+                ovTXT_Host.Text = DCProperties.getInstance().getHostNewSyncExterno();
+            else
+                ovTXT_Host.Text = DCProperties.getInstance().getHostNewSyncInterno();
+        }
+
+        /// <summary>
+        /// The first protocol's sync: connects to the host and port (an address given as digits
+        /// is taken as it is, a name is looked up) and runs the exchange (execute).
+        /// </summary>
+        private void Sincronizar()
+        {
+            SincronizacaoIniciada();
+            socket = new SocketClient();
+            var tipo = IPAddress.TryParse(ovTXT_Host.Text, out _) ? "IP" : "DNS";
+            var resultado = socket.Connect(ovTXT_Host.Text, Convert.ToInt32(ovTXT_Porta.Text), tipo);
+            if (resultado != System.Net.Sockets.SocketError.Success.ToString())
+            {
+                AtualizaProcessamento(new ItemSinc { descricao = GetString(Resource.String.txt_erro_de_comunicacao) + " " + resultado, erro = true });
+                SincronizacaoEncerrada();
+                return;
+            }
+            execute();
+        }
+
+        /// <summary>
+        /// The sync ended. When it ended well the user goes on to the main menu (the one already
+        /// open comes to the front).
+        /// </summary>
+        private void SincronizacaoFinalizada()
+        {
+            SincronizacaoEncerrada();
+            if (!finalizadoOK)
+                return;
+            var menu = new Intent(this, typeof(menuprincipal.MenuPrincipalActivity));
+            menu.SetFlags(ActivityFlags.ClearTop | ActivityFlags.NewTask);
+            StartActivity(menu);
+            Finish();
+        }
+    }
+}

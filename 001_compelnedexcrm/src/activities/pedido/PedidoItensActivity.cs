@@ -29,6 +29,7 @@ using com.pelnedex.crm.domain.safra;
 using com.pelnedex.crm.domain.usuariofilial;
 using com.pelnedex.crm.domain.vendedor;
 using com.pelnedex.crm.utils;
+using com.pelnedex.crm.utils.componentes;
 using Refractored.Controls;
 using System;
 using System.Collections.Generic;

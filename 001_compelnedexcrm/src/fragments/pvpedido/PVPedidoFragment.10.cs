@@ -10,7 +10,6 @@ using AView = Android.Views.View;
 using Android.Provider;
 using Android.Views;
 using CRM.Entidades.container;
-using ImageScaleType = com.pelnedex.crm.utils.framework.ImageScaleType;
 using System.ComponentModel.Design.Serialization;
 using Android.Animation;
 using Android.Webkit;

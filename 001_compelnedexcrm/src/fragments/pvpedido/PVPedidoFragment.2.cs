@@ -30,8 +30,6 @@ using Entrega = CRM.Entidades.entidades.Entrega;
 using TipoCobrancaFrete = CRM.Entidades.enums.TipoCobrancaFrete;
 using Environment = Android.OS.Environment;
 using File = System.IO.File;
-using Request = ClientRocket.Request;
-using Resource = com.pelnedex.crm.entidades.Resource;
 using ImageView = Android.Widget.ImageView;
 using CRM.Entidades.EnumDescription;
 using static com.pelnedex.crm.arquitetura.cm.geral.DCUtils;

@@ -20,7 +20,6 @@ using CRM.Entidades.container;
 using CRM.Entidades.constantes;
 using CRM.Entidades.enums;
 using com.pelnedex.crm.activities.pvpedido;
-using static Com.PELNEDEX.CRM.Mobile.BancoDeDados.PVPedidoHelper;
 using TZ = Drarator.Commom.TZ;
 using CRM.DAO;
 using Android.Graphics;

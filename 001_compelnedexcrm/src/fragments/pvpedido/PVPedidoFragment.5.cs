@@ -21,7 +21,6 @@ namespace com.pelnedex.crm.fragments.pvpedido {
     using CRM.Entidades.utils;
     using CRM.Regras.regras;
     using Android.Content.PM;
-    using CRM.Integracao.integracoes.cassia.ftruck.entidade.@internal;
     using global::com.pelnedex.crm.domain.consulta;
     using Drarator.Commom;
 
@@ -287,7 +286,7 @@ namespace com.pelnedex.crm.fragments.pvpedido {
                     ((EditText)sender).Text = parceiro.nome;
                     // A blocked customer only raises a warning. The selection is kept and the
                     // field stays enabled.
-                    if (parceiro.bloqueado == 1) {
+                    if (parceiro.Bloqueado == true) {
                         DCUtils.MostraMensagem(string.Format(TZ.MSG_PVPEDIDO_PARCEIROPEDIDOBLOQUEADO(), parceiro.nome), DCMessagePosition.BOTTOM);
                         ovTXT_Parceiro.Enabled = true;
                     }
@@ -314,7 +313,7 @@ namespace com.pelnedex.crm.fragments.pvpedido {
                     // location selection below.
                     if (DiasNotificar != null && DiasNotificar > 0 && parceiro != null) {
                         DateTime hoje = Convert.ToDateTime(Contexto.Instance.DataHoraAtual.Date.ToShortDateString());
-                        DateTime dataUltimaAtualizacao = Convert.ToDateTime(parceiro.dataUltimaAtualizacao != null ? parceiro.dataUltimaAtualizacao.Value.ToShortDateString() : parceiro.datacadastro.ToShortDateString());
+                        DateTime dataUltimaAtualizacao = Convert.ToDateTime(parceiro.DataUltimaAtualizacao != null ? parceiro.DataUltimaAtualizacao.Value.ToShortDateString() : parceiro.DataCadastro.Value.ToShortDateString());
 
                         int dias = (int)(hoje - dataUltimaAtualizacao).TotalDays;
 

@@ -19,6 +19,9 @@ using com.pelnedex.crm.domain.parceiro;
 using com.pelnedex.crm.domain.local;
 using com.pelnedex.crm.domain.produto;
 using com.pelnedex.crm.domain.filial;
+using Filial = CRM.Entidades.entidades.Filial;
+using Local = CRM.Entidades.entidades.Local;
+using Parceiro = CRM.Entidades.entidades.Parceiro;
 using com.pelnedex.crm;
 using Android.Views.InputMethods;
 

@@ -44,8 +44,15 @@ namespace CRM.Entidades.entidades
         public string Departamento { get; set; }
         [Column("DESPESAVIAGEMMENSAL")]
         public string Despesaviagemmensal { get; set; }
-        [NotMapped]
+        [Column("EMAIL")]
         public string Email { get; set; }
+        /// <summary>
+        /// Bounds of the user's domain in USUARIOHIERARQUIA, read with the hierarchy rows.
+        /// </summary>
+        [NotMapped]
+        public decimal? Iniciodominio { get; set; }
+        [NotMapped]
+        public decimal? Finaldominio { get; set; }
         [Column("ENVIAATENDIMENTOAUTOMATICO")]
         public string Enviaatendimentoautomatico { get; set; }
         [Column("IDCONDICAODEPAGAMENTO")]

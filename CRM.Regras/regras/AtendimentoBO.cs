@@ -87,5 +87,28 @@ namespace CRM.Regras.regras
                 .ToList();
             return new Tuple<bool, Atendimento>(EmAberto.Count > 0, EmAberto.FirstOrDefault());
         }
+
+        /// <summary>
+        /// The kinds of activity recorded in the visit, named in the order of the visit's work
+        /// (pre-planting to applied inputs) and joined by commas; empty when none or no visit.
+        /// </summary>
+        public async Task<string> VerificaAtividadesDoAtendimentoAsync(long IDAtendimento)
+        {
+            var Atividades = await AtendimentoDAO.VerificaAtividadeExisteNoAtendimentoAsync(IDAtendimento);
+            if (Atividades == null)
+                return string.Empty;
+            var Nomes = new (long? ID, string Nome)[]
+            {
+                (Atividades.IDPrePlantio, "Pré-plantio"),
+                (Atividades.IDPlantio, "Plantio"),
+                (Atividades.IDVistoria, "Vistoria"),
+                (Atividades.IDOcorrenciaIdentificada, "Ocorrência"),
+                (Atividades.IDRecomendacao, "Recomendação"),
+                (Atividades.IDColheita, "Colheita"),
+                (Atividades.IDServicoAtendimento, "Serviço"),
+                (Atividades.IDInsumoAplicado, "Insumo aplicado"),
+            };
+            return string.Join(", ", Nomes.Where(n => n.ID != null).Select(n => n.Nome));
+        }
     }
 }

@@ -57405,6 +57405,7 @@ CREATE TABLE "usuario" (
     "datainiciovigenciavendedor" TEXT NULL,
     "departamento" TEXT NULL,
     "despesaviagemmensal" TEXT NULL,
+    "email" TEXT NULL,
     "enviaatendimentoautomatico" TEXT NULL,
     "idcondicaodepagamento" INTEGER NULL,
     "idparceiro" INTEGER NULL,

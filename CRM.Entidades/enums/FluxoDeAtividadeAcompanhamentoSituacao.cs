@@ -11,6 +11,8 @@ namespace CRM.Entidades.enums
         EmCalibracao,
         Fechado,
         SEM_PLANTIO,
-        Todos
+        Todos,
+        /// <summary>The follow-up in progress: SITUACAO = 1, as FluxoDeAtividadeAcompanhamentoDAO's SQL reads the open ones.</summary>
+        EmAndamento = 1
     }
 }

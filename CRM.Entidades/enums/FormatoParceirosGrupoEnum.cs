@@ -2,6 +2,8 @@ namespace CRM.Entidades.enums
 {
     public enum FormatoParceirosGrupoEnum
     {
-        PORLOCALGRUPO
+        PORLOCALGRUPO,
+        /// <summary>The partner's groups whatever the place (GrupoDeCompraParceiroDAO filters by place only for PORLOCALGRUPO).</summary>
+        PORPARCEIROGRUPO
     }
 }

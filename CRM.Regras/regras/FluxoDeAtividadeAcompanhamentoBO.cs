@@ -51,5 +51,15 @@ namespace CRM.Regras.regras
         {
             return FluxoDeAtividadeAcompanhamentoDAO.GetTodasAtividadesDaChaveAsync(IDSafra, IDParceiro, IDPropriedade, IDTalhaoFisico);
         }
+
+        /// <summary>
+        /// Reopens a closed follow-up: it is back in progress (the state the DAO's open-follow-up
+        /// queries select) and saved.
+        /// </summary>
+        public async Task ReabrirAsync(FluxoDeAtividadeAcompanhamento FluxoDeAtividadeAcompanhamento)
+        {
+            FluxoDeAtividadeAcompanhamento.Situacao = FluxoDeAtividadeAcompanhamentoSituacao.EmAndamento;
+            await FluxoDeAtividadeAcompanhamentoDAO.SalvarAsync(FluxoDeAtividadeAcompanhamento);
+        }
     }
 }

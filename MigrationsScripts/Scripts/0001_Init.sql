@@ -12140,6 +12140,8 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorgestaooportunidadesvendadiretafabricae
 
 CREATE TABLE "configuradorgrupodecompra" (
     "idconfiguradorgrupodecompra" INTEGER NOT NULL CONSTRAINT "PK_configuradorgrupodecompra" PRIMARY KEY AUTOINCREMENT,
+    "formatoparceirosgrupo" INTEGER NULL,
+    "idgrupoempresarial" INTEGER NULL,
     "created_at" TEXT NOT NULL,
     "updated_at" TEXT NOT NULL,
     "versionsync" INTEGER NOT NULL,

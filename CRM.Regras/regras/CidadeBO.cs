@@ -49,5 +49,14 @@ namespace CRM.Regras.regras
         {
             return CidadeDAO.GetList(q);
         }
+
+        /// <summary>
+        /// Cities of the active places the user reaches, with their state; of the partner's places
+        /// only when a partner is given and cities without it are not asked for.
+        /// </summary>
+        public Task<List<Cidade>> GetListCidadesPorUsuarioAsync(bool mostraCidadesSemParceiro = false, long? IDParceiro = null)
+        {
+            return CidadeDAO.GetListCidadesPorUsuarioAsync(mostraCidadesSemParceiro ? null : IDParceiro);
+        }
     }
 }

@@ -214,6 +214,18 @@ namespace CRM.Tests
         }
 
         [Fact]
+        public void Configuracoes_ValorAlteradoNaTabela_ELidoDeNovoENaoDoCache()
+        {
+            CriarTabela<Configuracao>();
+            Executar("INSERT INTO CONFIGURACOES (IDCONFIGURACAO, CHAVE, IDUSUARIO, VALOR) VALUES (1, 'PEDIDOVENDA_QUANTIDADE_MINIMA_OBSERVACAO', 0, '10')");
+            var bo = new ConfiguracoesBO();
+            Assert.Equal(10, bo.GetValorInteiroConfiguracao("PEDIDOVENDA_QUANTIDADE_MINIMA_OBSERVACAO"));
+
+            Executar("UPDATE CONFIGURACOES SET VALOR = '25' WHERE IDCONFIGURACAO = 1");
+            Assert.Equal(25, bo.GetValorInteiroConfiguracao("PEDIDOVENDA_QUANTIDADE_MINIMA_OBSERVACAO"));
+        }
+
+        [Fact]
         public void Configuracoes_ValorInteiro_VoltaAoPadraoSemValorNumerico()
         {
             CriarTabela<Configuracao>();

@@ -44,6 +44,9 @@ namespace CRM.Tests
         {
             banco = Path.Combine(Path.GetTempPath(), "crm-regras-" + Guid.NewGuid().ToString("N") + ".db");
             Contexto.AssignNewInstance(TipoContexto.Smart, new TestContextoUtil(), banco, new CultureInfo("pt-BR"));
+            // The query cache is process-wide and keyed by SQL and parameters only; what it holds
+            // was read from the previous test's database, so each new database starts without it.
+            new CacheDAO().EmptyAll();
         }
 
         public void Dispose()

@@ -12140,6 +12140,8 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorgestaooportunidadesvendadiretafabricae
 
 CREATE TABLE "configuradorgrupodecompra" (
     "idconfiguradorgrupodecompra" INTEGER NOT NULL CONSTRAINT "PK_configuradorgrupodecompra" PRIMARY KEY AUTOINCREMENT,
+    "formatoparceirosgrupo" INTEGER NULL,
+    "idgrupoempresarial" INTEGER NULL,
     "created_at" TEXT NOT NULL,
     "updated_at" TEXT NOT NULL,
     "versionsync" INTEGER NOT NULL,
@@ -57406,6 +57408,7 @@ CREATE TABLE "usuario" (
     "datainiciovigenciavendedor" TEXT NULL,
     "departamento" TEXT NULL,
     "despesaviagemmensal" TEXT NULL,
+    "email" TEXT NULL,
     "enviaatendimentoautomatico" TEXT NULL,
     "idcondicaodepagamento" INTEGER NULL,
     "idparceiro" INTEGER NULL,

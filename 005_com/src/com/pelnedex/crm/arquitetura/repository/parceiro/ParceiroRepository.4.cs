@@ -126,8 +126,10 @@ namespace com.pelnedex.crm.arquitetura.repository.parceiro
             }
             if (somentedoUsuarioSuperior)
             {
-                // Limits the result to partners whose superior matches the named parameter.
+                // Limits the result to partners whose superior is the current user (as ORDEM above
+                // compares it); its value takes the marker's place, before the four user ids.
                 m += "\r\n            AND P.IDPARCEIROSUPERIOR = :idUsuarioSuperiorFinanceiro ";
+                args = args.Concat(new object[] { MobileContext.Instance.getIdUsuario() }).ToArray();
             }
             // The index on IDLOCALPADRAO is requested before the query runs, so the IN lookup on
             // the default site can use it.

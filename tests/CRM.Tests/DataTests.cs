@@ -7,6 +7,8 @@ using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.arquitetura.repository.arquitetura;
 using com.pelnedex.crm.arquitetura.repository.cache;
 using com.pelnedex.crm.arquitetura.repository.parceiro;
+using com.pelnedex.crm.arquitetura.repository.pedido;
+using com.pelnedex.crm.arquitetura.repository.rebanholeiteiro;
 using CRM_Mobile.Domain.com.pelnedex.cm.interfaces;
 using CRMSync.Data.Native;
 using Microsoft.Data.Sqlite;
@@ -151,6 +153,56 @@ namespace CRM.Tests
             byte[] zip = DCUtils.Zip(latin1.GetBytes(xml), "sync", 9);
 
             Assert.Equal(xml, DCUtils.UnzipToString(zip, latin1));
+        }
+
+        [Fact]
+        public void IdealHerdComparesEachCategorysShareOfTheTypesAnimalsAndAddsATotal()
+        {
+            Inserir("CATEGORIAANIMAL", new { IDCATEGORIAANIMAL = 1, DESCRICAO = "Novilhas", IDTIPOANIMAL = 5 });
+            Inserir("CATEGORIAANIMAL", new { IDCATEGORIAANIMAL = 2, DESCRICAO = "Vacas", IDTIPOANIMAL = 5 });
+            Inserir("CATEGORIAANIMAL", new { IDCATEGORIAANIMAL = 3, DESCRICAO = "Bois", IDTIPOANIMAL = 6 });
+            Inserir("CONFREBANHOLEITEIRO", new { IDCATEGORIAANIMAL = 1, PERCENTUALIDEALANIMAIS = 40, PERCENTUALCONSUMOUA = 50 });
+            Inserir("CONFREBANHOLEITEIRO", new { IDCATEGORIAANIMAL = 2, PERCENTUALIDEALANIMAIS = 60, PERCENTUALCONSUMOUA = 100 });
+            Inserir("CONFREBANHOLEITEIRO", new { IDCATEGORIAANIMAL = 3, PERCENTUALIDEALANIMAIS = 100, PERCENTUALCONSUMOUA = 100 });
+            Inserir("REBANHOLEITEIRO", new { IDREBANHOLEITEIRO = 1, IDVISTORIAREBANHOLEITEIRO = 9, IDCATEGORIAANIMAL = 1, NUMEROANIMAIS = 10 });
+            Inserir("REBANHOLEITEIRO", new { IDREBANHOLEITEIRO = 2, IDVISTORIAREBANHOLEITEIRO = 9, IDCATEGORIAANIMAL = 2, NUMEROANIMAIS = 30 });
+            Inserir("REBANHOLEITEIRO", new { IDREBANHOLEITEIRO = 3, IDVISTORIAREBANHOLEITEIRO = 8, IDCATEGORIAANIMAL = 2, NUMEROANIMAIS = 99 });
+            Inserir("REBANHOLEITEIRO", new { IDREBANHOLEITEIRO = 4, IDVISTORIAREBANHOLEITEIRO = 9, IDCATEGORIAANIMAL = 3, NUMEROANIMAIS = 7 });
+
+            var plantel = RebanhoLeiteiroRepository.Instance.GetPlantelIdealPorVistoriaRebanhoLeiteiroETipoAnimal(9, 5);
+
+            // 40 animals of type 5 in inspection 9: heifers 25 % (ideal 40 %, 16 animals), cows
+            // 75 % (ideal 60 %, 24 animals); the other inspection and the other type stay out.
+            Assert.Equal(new[] { "Novilhas", "Vacas", "TOTAL" }, plantel.Select(p => p.Descricao_CategoriaAnimal));
+            Assert.Equal(new decimal?[] { 10, 30, 40 }, plantel.Select(p => p.NumeroAnimais));
+            Assert.Equal(new decimal?[] { 5, 30, 35 }, plantel.Select(p => p.UnidadeAnimal));
+            Assert.Equal(new decimal?[] { 25, 75, 100 }, plantel.Select(p => p.PercentualAtual));
+            Assert.Equal(new decimal?[] { 16, 24, 40 }, plantel.Select(p => p.NumeroAnimaisIdeal));
+            Assert.Equal(new decimal?[] { -6, 6, 0 }, plantel.Select(p => p.NumeroAnimaisDiferenca));
+            Assert.Equal(new decimal?[] { -15, 15, 0 }, plantel.Select(p => p.PercentualDiferenca));
+        }
+
+        [Fact]
+        public void StockRowsShowTheirQuantityOnlyForTheSellersProductsWhenTheSellerMayNotSeeAllStock()
+        {
+            Inserir("PRODUTO", new { IDPRODUTO = 1, DESCRICAO = "Adubo", ATIVO = 1 });
+            Inserir("FILIAL", new { IDFILIAL = 10, DESCRICAO = "Matriz" });
+            Inserir("FILIAL", new { IDFILIAL = 11, DESCRICAO = "Filial 2" });
+            Inserir("ESTOQUE", new { IDESTOQUE = 1, IDPRODUTO = 1, IDFILIAL = 10, QUANTIDADE = 5 });
+            Inserir("ESTOQUE", new { IDESTOQUE = 2, IDPRODUTO = 1, IDFILIAL = 11, QUANTIDADE = 8, DATAVENCIMENTO = "2030-01-01" });
+            Inserir("ESTOQUE", new { IDESTOQUE = 3, IDPRODUTO = 1, IDFILIAL = 11, QUANTIDADE = 2, DATAVENCIMENTO = "2020-01-01" });
+            var hoje = new DateTime(2026, 6, 1);
+
+            var todos = PedidoRepository.Instance.findEstoqueProdutoAsync(1, hoje, null, null, true, null).GetAwaiter().GetResult();
+            var dosProdutosDoVendedor = PedidoRepository.Instance.findEstoqueProdutoAsync(1, hoje, null, null, false, new List<long?> { 1 }).GetAwaiter().GetResult();
+            var deOutrosProdutos = PedidoRepository.Instance.findEstoqueProdutoAsync(1, hoje, null, 11, false, new List<long?> { 2 }).GetAwaiter().GetResult();
+
+            // The row due before the date is left out; the branch filter keeps only its rows.
+            Assert.Equal(new[] { "Filial 2", "Matriz" }, todos.Select(e => e.filial_descricao));
+            Assert.Equal(new decimal?[] { 8, 5 }, todos.Select(e => e.quantidade));
+            Assert.All(todos, e => Assert.True(e.exibirestoque));
+            Assert.All(dosProdutosDoVendedor, e => Assert.True(e.exibirestoque));
+            Assert.Equal(new[] { false }, deOutrosProdutos.Select(e => e.exibirestoque));
         }
 
         [Fact]

@@ -17,6 +17,7 @@ using com.pelnedex.crm.utils.componentes;
 using CRM.Entidades.entidades;
 using CRM.Regras.regras;
 using Drarator.Commom;
+using ParceiroFornecedor = CRM.Entidades.entidades.ParceiroFornecedor;
 
 namespace com.pelnedex.crm.activities.parceiro
 {

@@ -13,6 +13,7 @@ using com.pelnedex.crm.arquitetura.regras.pedido;
 using com.pelnedex.crm.arquitetura.repository.configuracao;
 using com.pelnedex.crm.domain.itemtabelapreco;
 using com.pelnedex.crm.domain.produto;
+using Produto = com.pelnedex.crm.domain.produto.Produto;
 using com.pelnedex.crm.domain.usuariofilial;
 using com.pelnedex.crm.domain.vendedor;
 using com.pelnedex.crm.utils;

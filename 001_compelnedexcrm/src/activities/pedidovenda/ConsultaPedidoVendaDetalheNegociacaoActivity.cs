@@ -14,6 +14,7 @@ using CRM.Entidades.container;
 using com.pelnedex.crm.adapters;
 using com.pelnedex.crm.adapters.pedidovenda;
 using com.pelnedex.crm.domain.pedidovenda;
+using ItemPedidoVenda = com.pelnedex.crm.domain.pedidovenda.ItemPedidoVenda;
 using com.pelnedex.crm.domain.produto;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.arquitetura.repository.pedidovenda;

@@ -40,6 +40,8 @@ using Java.Lang;
 using Microcharts;
 using SkiaSharp;
 using Drarator.Commom;
+using Safra = com.pelnedex.crm.domain.safra.Safra;
+using Stand = com.pelnedex.crm.domain.stand.Stand;
 
 namespace com.pelnedex.crm.activities.plantio
 {

@@ -44,6 +44,10 @@ using Android.Views.InputMethods;
 using Java.Lang;
 using CRM.Regras;
 using Produto = com.pelnedex.crm.domain.produto.Produto;
+using CondicaoDePagamento = com.pelnedex.crm.domain.condicaopagamento.CondicaoDePagamento;
+using Registrante = com.pelnedex.crm.domain.registrante.Registrante;
+using UsuarioFilial = com.pelnedex.crm.domain.usuariofilial.UsuarioFilial;
+using Vendedor = com.pelnedex.crm.domain.vendedor.Vendedor;
 
 namespace com.pelnedex.crm.activities.precoestoque
 {

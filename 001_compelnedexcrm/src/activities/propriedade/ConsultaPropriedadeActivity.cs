@@ -23,6 +23,7 @@ using com.pelnedex.crm.utils.componentes;
 using CRM.DAO;
 using CRM.Entidades.entidades;
 using CRM.Regras.regras;
+using Parceiro = com.pelnedex.crm.domain.parceiro.Parceiro;
 
 namespace com.pelnedex.crm.activities.propriedade
 {

@@ -58,6 +58,10 @@ using CRM.Regras.regras;
 using Newtonsoft.Json.Linq;
 using System.Net.Http;
 using com.pelnedex.crm.services.location;
+using Cidade = com.pelnedex.crm.domain.cidade.Cidade;
+using Local = com.pelnedex.crm.domain.local.Local;
+using Parceiro = com.pelnedex.crm.domain.parceiro.Parceiro;
+using UnidadeFederativa = com.pelnedex.crm.domain.unidadefederativa.UnidadeFederativa;
 
 namespace com.pelnedex.crm.activities.propriedade
 {

@@ -1,8 +1,24 @@
 using Android.App;
+using Android.Content;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
+using com.pelnedex.crm.activities.parceiro;
+using com.pelnedex.crm.arquitetura.cm.geral;
+using com.pelnedex.crm.com.pelnedex.crm.utils.DynamicInputsCore;
+using com.pelnedex.crm.arquitetura.repository.configuracao;
+using com.pelnedex.crm.arquitetura.repository.contato;
+using com.pelnedex.crm.arquitetura.repository.local;
+using com.pelnedex.crm.arquitetura.repository.oportunidade;
+using com.pelnedex.crm.arquitetura.repository.parceiro;
+using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.componentes;
+using CRM.DAO.dao;
+using CRM.Entidades.entidades;
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
 
 namespace com.pelnedex.crm.activities.oportunidade
 {
@@ -72,20 +88,107 @@ namespace com.pelnedex.crm.activities.oportunidade
         private View oportunidade_Local => ovTXT_Local;
         private View oportunidade_Revenda => ovTXT_Revenda;
 
+        // The page's scroll view, emptied and refilled with the form by CreateElements.
+        private ScrollView scrollView => ovSCV_Page;
+        private View ovBL_Parceiro_Ic => FindViewById(Resource.Id.ovBL_Parceiro_Ic);
+        // Holds the lost-reason fields that DynamicInputsCore generates.
+        private LinearLayout DynamicInputsContainer => FindViewById<LinearLayout>(Resource.Id.DynamicInputsContainer);
+
+        private OportunidadeRepository oportunidadeDAO = OportunidadeRepository.Instance;
+        private ParceiroRepository parceiroDAO = ParceiroRepository.Instance;
+        private ContatoRepository contatoDAO = ContatoRepository.Instance;
+        private LocalRepository localDAO = LocalRepository.Instance;
+        private ConfiguracaoRepository configuracaoDAO = ConfiguracaoRepository.Instance;
+        private OportunidadeMotivoDadoNaoFechamentoDAO _MotivoDadosNaoFechamentoBO = new OportunidadeMotivoDadoNaoFechamentoDAO();
+        private NumberFormatInfo configMonetaria = DCConfiguracoesMonetarias.GetNumberFormatter();
+        private DynamicInputsCore _DynamicInputCoreMotivoNaoFechamento;
+
+        private string nomenclaturaParceiro => MobileContext.Instance.getNomenclaturaProdutor("Parceiro");
+        // The opened opportunity's funnel and id, as set on the shared object by the caller.
+        private long idFunil => oportunidade.IDOportunidade_Funil;
+        private long idOportunidade => oportunidade.IDOportunidade;
+
+        private decimal? valorTotalProdutos;
+        private long? tipoDeMaquinaSelecionado;
+        private MotivoCompraObjecao MotivoCompraObjecaoSelecionado;
+        private string descSituacaoOportunidadeAnterior;
+        private string EtapaBloqueada;
+        private string _MotivoNaoFehcamentoDescricaoNomenclatura;
+        private bool _ObrigaMotivoNaoFechamento;
+        private bool ObrigarProdutoConcorrente;
+        private bool hasValue;
+        private bool ExisteConfiguradorTermometroParaFunil;
+        private bool ExisteConfiguradorNomenclaturaParaFunil;
+        private bool ExisteConfiguradorNomenclaturaVendaDiretaFabricaParaFunil;
+
         protected override async void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
             SetContentView(Resource.Layout.OportunidadeActivity);
 
+            await PreparaTela();
+        }
+
+        /// <summary>
+        /// Shows the loading state while PreparaTela reads the opportunity.
+        /// </summary>
+        private void montaTelaCarregando()
+        {
+            SetProgressBarIndeterminateVisibility(true);
+            scrollView.RemoveAllViews();
+            scrollView.AddView(new ProgressBar(this) { Indeterminate = true });
+        }
+
+        private void RemoveProgress()
+        {
+            SetProgressBarIndeterminateVisibility(false);
+        }
+
+        /// <summary>
+        /// Puts the opportunity form into the page's scroll view.
+        /// </summary>
+        private void CreateElements()
+        {
+            LayoutInflater.Inflate(Resource.Layout.OportunidadeFormulario, scrollView, true);
+        }
+
+        /// <summary>
+        /// Wires the form's fields once they exist.
+        /// </summary>
+        private void postViewCreation()
+        {
             ovTXT_Situacao.Click += ovTXT_Situacao_Click;
             ovTXT_Cliente.Click += ovTXT_Cliente_Click;
             ovTXT_Contato.Click += ovTXT_Contato_Click;
             ovTXT_Local.Click += ovTXT_Local_Click;
             ovTXT_Revenda.Click += OvTXT_Revenda_Click;
-            ovLBL_MotivoNaoFechamento.Click += ovLBL_MotivoNaoFechamento_Click;
+            ovTXT_MotivoNaoFechamento.Click += ovLBL_MotivoNaoFechamento_Click;
+            ovBL_Parceiro_Ic.Click += ovBL_Parceiro_Ic_Click;
             ovBL_ParceiroInfo_Ic.Click += ovBL_ParceiroInfo_Ic_Click;
+        }
 
-            await PreparaTela();
+        /// <summary>
+        /// The opportunity's value: the sum of its products' totals.
+        /// </summary>
+        private decimal ValorTotalOportunidade(long idOportunidade)
+        {
+            return oportunidade.Produtos?
+                .Where(x => x.IDOportunidade == idOportunidade)
+                .Sum(x => x.Total) ?? 0;
+        }
+
+        private void Salvar()
+        {
+            SalvarOportunidade(this, EventArgs.Empty);
+        }
+
+        /// <summary>
+        /// Opens the partner screen for a new partner (id -1).
+        /// </summary>
+        private void btnIncluirParceiro_Click(object sender, EventArgs e)
+        {
+            ParceiroActivity.SetIdParceiro(-1);
+            StartActivity(new Intent(this, typeof(ParceiroActivity)));
         }
     }
 }

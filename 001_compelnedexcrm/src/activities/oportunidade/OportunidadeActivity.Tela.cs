@@ -177,6 +177,14 @@ namespace com.pelnedex.crm.activities.oportunidade
                 .Sum(x => x.Total) ?? 0;
         }
 
+        /// <summary>
+        /// Shows the reseller found by CPF/CNPJ in the reseller field (its document or its name).
+        /// </summary>
+        private void SetValorCampoRevendaCPFCNPJNome(string valor)
+        {
+            ((TextView)oportunidade_Revenda).Text = valor;
+        }
+
         private void Salvar()
         {
             SalvarOportunidade(this, EventArgs.Empty);

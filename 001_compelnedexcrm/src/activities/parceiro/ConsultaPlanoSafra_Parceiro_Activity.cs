@@ -16,6 +16,7 @@ using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.arquitetura.regras.parceiro;
 
 namespace com.pelnedex.crm.activities.parceiro {
+    using PlanoDeInsumo = global::com.pelnedex.crm.domain.planodeinsumo.PlanoDeInsumo;
     [Activity(Label = "ConsultaPlanoSafra_Parceiro_Activity", ConfigurationChanges = ConfigChanges.ScreenSize | ConfigChanges.Orientation)]
     public class ConsultaPlanoSafra_Parceiro_Activity : CRMActivity {
 

@@ -45,6 +45,7 @@ using com.pelnedex.crm.domain.vinculoimobiliario;
 
 namespace com.pelnedex.crm.activities.planosafra
 {
+    using PlanoDeInsumo = global::com.pelnedex.crm.domain.planodeinsumo.PlanoDeInsumo;
     [Android.App.Activity(Label = "PlanoSafraActivity", ConfigurationChanges = Android.Content.PM.ConfigChanges.ScreenSize | 
                Android.Content.PM.ConfigChanges.Orientation)]
     public class PlanoSafraActivity : CRMActivity

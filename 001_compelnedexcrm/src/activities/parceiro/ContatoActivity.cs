@@ -34,6 +34,9 @@ using CRM.Regras.regras;
 using CRM.Entidades.enums;
 using com.pelnedex.crm.arquitetura.regras.contato;
 using com.pelnedex.crm.arquitetura.regras.parceiro;
+using Contato = com.pelnedex.crm.domain.contato.Contato;
+using Local = com.pelnedex.crm.domain.local.Local;
+using Idioma = com.pelnedex.crm.domain.idioma.Idioma;
 
 namespace com.pelnedex.crm.activities.parceiro
 {

@@ -48,6 +48,10 @@ using CondicaoDePagamento = com.pelnedex.crm.domain.condicaopagamento.CondicaoDe
 using Registrante = com.pelnedex.crm.domain.registrante.Registrante;
 using UsuarioFilial = com.pelnedex.crm.domain.usuariofilial.UsuarioFilial;
 using Vendedor = com.pelnedex.crm.domain.vendedor.Vendedor;
+using TabelaDePreco = com.pelnedex.crm.domain.tabelapreco.TabelaDePreco;
+using Estoque = com.pelnedex.crm.domain.estoque.Estoque;
+using ClasseDeProduto = com.pelnedex.crm.domain.ClasseDeProduto.ClasseDeProduto;
+using Configuracao = com.pelnedex.crm.domain.configuracao.Configuracao;
 
 namespace com.pelnedex.crm.activities.precoestoque
 {

@@ -24,6 +24,7 @@ using CRM.DAO;
 using CRM.Entidades.entidades;
 using CRM.Regras.regras;
 using Parceiro = com.pelnedex.crm.domain.parceiro.Parceiro;
+using Propriedade = com.pelnedex.crm.domain.propriedade.Propriedade;
 
 namespace com.pelnedex.crm.activities.propriedade
 {

@@ -7,6 +7,7 @@ using Java.Lang;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Drarator.Commom;
 
 namespace com.pelnedex.crm.adapters
 {

@@ -6,6 +6,7 @@ using System.Globalization;
 using CRM.Entidades.entidades;
 using System.Linq;
 using System;
+using com.pelnedex.crm.com.pelnedex.crm.activities.reembolsoDespesas;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.componentes;

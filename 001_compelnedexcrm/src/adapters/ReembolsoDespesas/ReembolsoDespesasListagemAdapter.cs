@@ -11,6 +11,7 @@ using Android.Graphics.Drawables;
 using Android.Graphics;
 using Android.Widget;
 using Android.Runtime;
+using com.pelnedex.crm.com.pelnedex.crm.activities.reembolsoDespesas;
 
 using Drarator.Commom;
 using global::com.pelnedex.crm.activities.agenda;

@@ -7,6 +7,7 @@ using CRM.Entidades;
 using CRM.Entidades.container.SolicitacaoReembolsoDespesa;
 using CRM.Entidades.entidades;
 using CRM.Entidades.enums;
+using com.pelnedex.crm.com.pelnedex.crm.activities.reembolsoDespesas;
 using com.pelnedex.crm.utils;
 using System.Collections.Generic;
 using System.Linq;

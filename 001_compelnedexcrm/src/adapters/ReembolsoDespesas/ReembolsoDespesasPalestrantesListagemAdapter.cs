@@ -19,6 +19,7 @@ using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.componentes;
 using CRM.Entidades.entidades;
+using com.pelnedex.crm.com.pelnedex.crm.activities.reembolsoDespesas;
 
 namespace com.pelnedex.crm.adapters.ReembolsoDespesas
 {

@@ -16,6 +16,7 @@ using Drarator.Commom;
 using AChartEngine.Model;
 using AChartEngine.Renderer;
 using Android.App;
+using com.pelnedex.crm.com.pelnedex.crm.activities.reembolsoDespesas;
 using com.pelnedex.crm.arquitetura.cm.geral;
 
 using com.pelnedex.crm.utils;

@@ -16,6 +16,7 @@ using com.pelnedex.crm.activities.acompanhamentosafra;
 using com.pelnedex.crm.arquitetura.repository.acompanhamentosafra;
 using com.pelnedex.crm.arquitetura.repository;
 using com.pelnedex.crm.utils;
+using com.pelnedex.crm.arquitetura.repository.safra;
 using com.pelnedex.crm.arquitetura.repository.parceiro;
 
 namespace com.pelnedex.crm.adapters.acompanhamentosafra

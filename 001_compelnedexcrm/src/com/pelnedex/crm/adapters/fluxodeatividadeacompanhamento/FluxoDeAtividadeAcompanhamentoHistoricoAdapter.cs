@@ -11,6 +11,7 @@ using com.pelnedex.crm.com.pelnedex.crm.adapters;
 
 using CRM.Entidades.container;
 using com.pelnedex.crm.arquitetura.repository.plantiocolheita;
+using com.pelnedex.crm.arquitetura.repository.recomendacao;
 using com.pelnedex.crm.arquitetura.repository.ocorrenciaidentificada;
 using com.pelnedex.crm.arquitetura.repository.vistoria;
 using com.pelnedex.crm.arquitetura.repository.servicoatendimento;

@@ -29,12 +29,12 @@ namespace com.pelnedex.crm.activities
         {
         }
 
-        public CRMActivity(int titulo, string nome = "", bool habilitaMenu = false, bool habilitaFotos = false)
+        public CRMActivity(int _layout, string _titulo = "", bool _habilitaMenu = false, bool _habilitaFotos = false)
         {
-            this.tituloRes = titulo;
-            this.nomeTela = nome;
-            this.habilitaMenu = habilitaMenu;
-            this.habilitaFotos = habilitaFotos;
+            this.tituloRes = _layout;
+            this.nomeTela = _titulo;
+            this.habilitaMenu = _habilitaMenu;
+            this.habilitaFotos = _habilitaFotos;
         }
 
         public CRMActivity(string titulo, string nome = "", bool habilitaMenu = false, bool habilitaFotos = false)

@@ -7,6 +7,8 @@ using Android.Views.InputMethods;
 using Android.Widget;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.arquitetura.repository.configuracao;
+using com.pelnedex.crm.arquitetura.repository.dclogstate;
+using CRM_Mobile.Data.com.pelnedex.arquitetura.repository.configuradorsincronizacaotempomaximofilial;
 
 namespace com.pelnedex.crm.utils
 {
@@ -85,5 +87,27 @@ namespace com.pelnedex.crm.utils
         public static void ExpandListViewPlanoPastagem(ListView listView) => ExpandListView(listView);
 
         public static void ExpandListViewVistoria(ListView listView) => ExpandListView(listView);
+
+        /// <summary>
+        /// A full sync is due: the branch's longest time without syncing (minutes, as the other
+        /// sync intervals) has passed since the last sync ended, or no sync has ended yet. False
+        /// when the branch sets no such time.
+        /// </summary>
+        public static bool DeveSincronizarAgora()
+        {
+            var config = ConfiguradorSincronizacaoTempoMaximoFilialRepository.Instance.GetByIDFilial(MobileContext.Instance.getIdFilial());
+            if (config == null || config.TempoSincronizacao <= 0)
+                return false;
+            DateTime? fim = DCLogStateRepository.Instance.findDataHoraFimUltimaSincronizacao();
+            if (fim == null)
+                return true;
+            return (CRM.DAO.Contexto.Instance.DataHoraAtual - fim.Value).TotalMinutes >= config.TempoSincronizacao;
+        }
+
+        /// <summary>The new sync only sends the data when no full sync is due.</summary>
+        public static bool EnviarDadosNewSync() => !DeveSincronizarAgora();
+
+        /// <summary>A progress bar dialog of the given number of steps.</summary>
+        public static BarraProgresso CriaProgressBar(Activity activity, int maximo) => new BarraProgresso(activity, maximo);
     }
 }

@@ -14,6 +14,9 @@ namespace com.pelnedex.crm.activities.sincronizacao
     /// </summary>
     public partial class SincronizacaoActivity
     {
+        /// <summary>The extra that asks the screen to only send the device's data.</summary>
+        public const string EnviarDados = "EnviarDados";
+
         /// <summary>Adds the message to the processing list; with no message the list is only shown again.</summary>
         private void AtualizaProcessamento(ItemSinc item)
         {

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.IO;
 using System.Net.Sockets;
 using System.Text;
@@ -71,6 +72,39 @@ namespace com.pelnedex.crm.activities.sincronizacao
             var xmlReader = documento.CreateReader();
             xmlReader.MoveToContent();
             await EnviaPacote(uni.GetBytes(xmlReader.ReadInnerXml() + "\n"), protocolo.ToString());
+        }
+
+        /// <summary>
+        /// Runs one of the server's logs on the local database: a DCDATABASELOG document with the
+        /// syncid, the statement (consulta) and its parameters, each with its Tipo. The statement
+        /// is counted as an insert, update or delete; a failure is kept with its syncid for the
+        /// answer to the server. Returns the log's syncid.
+        /// </summary>
+        private long executaLogAsync(string log)
+        {
+            XElement doc = XElement.Parse("<Log>" + log + "</Log>").Elements().First();
+            long id = Convert.ToInt64(doc.Element("syncid").Value);
+            string consulta = doc.Element("consulta").Value;
+            object[] parametros = (doc.Element("parametros")?.Elements("param") ?? Enumerable.Empty<XElement>())
+                .Select(p => DCSincronizacao.GetObjectValue(p.Value, (string)p.Attribute("Tipo")))
+                .ToArray();
+            try
+            {
+                DCConnectionSinc.GetConnectionSinc().Execute(consulta, parametros, false);
+                string comando = consulta.TrimStart().ToUpperInvariant();
+                if (comando.StartsWith("INSERT"))
+                    insert++;
+                else if (comando.StartsWith("UPDATE"))
+                    update++;
+                else if (comando.StartsWith("DELETE"))
+                    delete++;
+            }
+            catch (Exception e)
+            {
+                DCSincronizacao.Instance.idErro.Add(id + "," + consulta);
+                DCSincronizacao.Instance.campoErro.Add(e.Message);
+            }
+            return id;
         }
     }
 }

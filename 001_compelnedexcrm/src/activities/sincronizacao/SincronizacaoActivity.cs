@@ -10,7 +10,7 @@ using Android.Widget;
 using com.pelnedex.crm.activities.modelosNewSync.dcdadosatual.response;
 using com.pelnedex.crm.activities.modelosNewSync.dclog;
 using com.pelnedex.crm.activities.modelosNewSync.dcresolvedconflitos.request;
-using com.pelnedex.crm.activities.sincronizacao.mapas;
+using com.pelnedex.crm.utils.maps;
 using com.pelnedex.crm.adapters.sincronizacao;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.arquitetura.cm.geral.newsync;

@@ -130,6 +130,20 @@ namespace com.pelnedex.crm.activities
             }
         }
 
+        /// <summary>
+        /// The picker of the actions the screen offers on the field: picking one runs it with its
+        /// request code; closing the picker runs eventoFecharSeletor.
+        /// </summary>
+        public void abreSeletorAcao(string title, View view, List<ItemSeletorAcao> acoes, Action eventoFecharSeletor = null)
+        {
+            abreSeletorPopup<DBNull>(title, acoes, view, (s, e) =>
+            {
+                var acao = acoes[e.Position];
+                acao.acao?.Invoke(acao.requestCode);
+            },
+            eventoFechar: eventoFecharSeletor == null ? null : (s, e) => { limpaJanela(); eventoFecharSeletor(); });
+        }
+
         /// <summary>The picker of abreSeletorPopup, opened on the UI thread; ends once it shows.</summary>
         public Task abreSeletorPopupAsync<TResult>(int title, IList objects, View view, EventHandler<AdapterView.ItemClickEventArgs> evento, Func<TResult> function = null, EventHandler<DialogClickEventArgs> eventoFechar = null, EventHandler<DialogClickEventArgs> eventoLimpar = null, List<Item> objectsSubSeletor = null, bool cancelable = true, bool preSearch = false)
         {

@@ -52,19 +52,14 @@ using CRM.Entidades.entidades;
 using com.pelnedex.crm.activities.fluxodeatividadeacompanhamento;
 using com.pelnedex.crm.activities.dashboard;
 using CRM.Entidades.enums;
-using com.pelnedex.crm.activities.massad;
 using com.pelnedex.crm.com.pelnedex.crm.activities.lead;
 using com.pelnedex.crm.com.pelnedex.crm.activities.reembolsoDespesas;
 using com.pelnedex.crm.com.pelnedex.crm.activities.RelatorioDePedidosEmAberto;
 using com.pelnedex.crm.com.pelnedex.crm.activities.centralnotificacoes;
-using CRM.Integracao.CloudantDashApi;
 using com.pelnedex.crm.activities.consultas;
-using com.pelnedex.crm.activities.simulacaocalda;
 using global::com.pelnedex.crm.activities.pedidomultiselecao;
 using com.pelnedex.crm.activities.escoamentoProduto;
 using com.pelnedex.crm.activities.atendimentoviachat;
-using com.pelnedex.crm.int_platformbase;
-using com.pelnedex.crm.utils.notificacao;
 using Android.Views.InputMethods;
 using Android.Graphics.Drawables;
 using com.pelnedex.crm.services;
@@ -80,7 +75,6 @@ using Entidades = CRM.Entidades.entidades;
 using Interfaces = CRM.DAO.interfaces;
 using Xamarin.Essentials;
 using Android.Provider;
-using com.pelnedex.crm.Services.Interfaces;
 using com.pelnedex.crm.domain.filial;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.enuns;
@@ -238,7 +232,7 @@ namespace com.pelnedex.crm.activities.menuprincipal
             },
              (s1, e1) => { return; });
         }
-        public override async void OnRequestPermissionsResult(int requestCode, string[] permissions, [GeneratedEnum] Permission[] grantResults)
+        public override async void OnRequestPermissionsResult(int requestCode, string[] permissions, [GeneratedEnum] Android.Content.PM.Permission[] grantResults)
         {
             Xamarin.Essentials.Platform.OnRequestPermissionsResult(requestCode, permissions, grantResults);
             DroidUtils.OnRequestPermissionsResult(this, requestCode, permissions, grantResults);

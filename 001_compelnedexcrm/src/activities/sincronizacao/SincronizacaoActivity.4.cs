@@ -10,7 +10,6 @@ using CRM.Regras;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.arquitetura.repository.sincronizacao;
 using com.pelnedex.crm.arquitetura.repository.usuario;
-using com.pelnedex.crm.components;
 using com.pelnedex.crm.domain.item;
 using com.pelnedex.crm.domain.usuario;
 using com.pelnedex.crm.utils;

@@ -7,17 +7,11 @@ using Android.Gms.Maps;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
-using com.pelnedex.crm.activities.modelosNewSync.dcdadosatual.response;
-using com.pelnedex.crm.activities.modelosNewSync.dclog;
-using com.pelnedex.crm.activities.modelosNewSync.dcresolvedconflitos.request;
 using com.pelnedex.crm.utils.maps;
 using com.pelnedex.crm.adapters.sincronizacao;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.arquitetura.cm.geral.newsync;
-using com.pelnedex.crm.arquitetura.regras.rastreabilidade;
 using com.pelnedex.crm.arquitetura.repository.agenda;
 using com.pelnedex.crm.arquitetura.repository.arquitetura;
-using com.pelnedex.crm.arquitetura.repository.campanha;
 using com.pelnedex.crm.arquitetura.repository.configuracao;
 using com.pelnedex.crm.arquitetura.repository.dcdatabaselog;
 using com.pelnedex.crm.arquitetura.repository.dcdbid;
@@ -27,29 +21,19 @@ using com.pelnedex.crm.arquitetura.repository.produto;
 using com.pelnedex.crm.arquitetura.repository.servicoatendimento;
 using com.pelnedex.crm.arquitetura.repository.sincronizacao;
 using com.pelnedex.crm.arquitetura.repository.usuario;
-using com.pelnedex.crm.com.pelnedex.crm.adapters.@base;
 using com.pelnedex.crm.com.pelnedex.crm.utils.componentes;
-using com.pelnedex.crm.com.pelnedex.crm.utils.form;
 using com.pelnedex.crm.domain.agenda;
-using com.pelnedex.crm.domain.campanha;
-using com.pelnedex.crm.domain.campo;
 using com.pelnedex.crm.domain.consulta;
 using com.pelnedex.crm.domain.dcdatabaselog;
 using com.pelnedex.crm.domain.dcdbid;
-using com.pelnedex.crm.domain.dcdbidbase;
-using com.pelnedex.crm.domain.filtro;
 using com.pelnedex.crm.domain.local;
 using com.pelnedex.crm.domain.parceiro;
 using com.pelnedex.crm.domain.produto;
 using com.pelnedex.crm.domain.servicoatendimento;
 using com.pelnedex.crm.domain.usuario;
-using com.pelnedex.crm.entidades.basecrm;
-using com.pelnedex.crm.entidades.socket;
-using com.pelnedex.crm.huxley;
 using com.pelnedex.crm.services;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.componentes;
-using Database_Mobile_CRM;
 using HtmlAgilityPack;
 using iTextSharp.text.pdf;
 using Newtonsoft.Json;
@@ -65,20 +49,15 @@ using System.Runtime.CompilerServices;
 using System.Timers;
 using System.Xml.Linq;
 using Drarator.Commom;
-using Drarator.Crm.Regras.Sincronizacao;
 
 #endregion
 
-using com.pelnedex.crm.activities.modelosNewSync.dcremoveconflitos;
-using com.pelnedex.crm.arquitetura.cm.regras.sincronizacao.v2;
 using Microcharts.Droid;
 using System.Net.Http.Headers;
 using System.Text.Json;
 using CRMSync.Client.Models;
 using CRMSync.Client.Sincronizador;
-using com.pelnedex.crm.utils.ZipHelper;
 using System.Diagnostics;
-using CRMChat.ClientRocket.Services;
 
 namespace com.pelnedex.crm.activities.sincronizacao
 {

@@ -16,9 +16,11 @@ namespace CRM.Entidades.entidades
         public DateTime DataHoraCadastro { get; set; }
         [NotMapped]
         public long IDUsuarioCadastro { get; set; }
-        [NotMapped]
-        public string Imagem { get; set; }
-        [NotMapped]
+        [Column("IMAGEM")]
+        public byte[] Imagem { get; set; }
+        [Column("IMAGEMNOME")]
         public string? ImagemNome { get; set; }
+        [Column("IDCAMPODEMONSTRATIVO")]
+        public long IDCampoDemonstrativo { get; set; }
     }
 }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
@@ -26,5 +27,7 @@ namespace CRM.Entidades.entidades
         public bool RespostaObrigatoriaMovel { get; set; }
         [Column("TIPOQUESTIONARIO")]
         public int? TipoQuestionario { get; set; }
+        [NotMapped]
+        public List<QuestionarioGeralQuestao> listaQuestionarioGeralQuestao { get; set; }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.container;
 using CRM.Entidades.enums;
 using CRM.Entidades.sincronizador;
 
@@ -13,7 +14,7 @@ namespace CRM.Entidades.entidades
         [Key] [Column("IDQUESTIONARIOGERALQUESTAO")]
         public long IDQuestionarioGeralQuestao { get; set; }
         [NotMapped]
-        public object ContainerQuestionarioGeralPreVisualizacao { get; set; }
+        public ContainerQuestionarioGeralPreVisualizacao ContainerQuestionarioGeralPreVisualizacao { get; set; } = new ContainerQuestionarioGeralPreVisualizacao();
         [NotMapped]
         public DateTime DataHoraCadastro { get; set; }
         [Column("DESCRICAO")]
@@ -30,8 +31,8 @@ namespace CRM.Entidades.entidades
         public decimal? Peso { get; set; }
         [Column("TIPOOPCAO")]
         public QuestionarioGeralQuestaoTipoOpcao TipoOpcao { get; set; }
-        [Column("LISTAQUESTIONARIOGERALQUESTAOOPCAO")]
-        public string listaQuestionarioGeralQuestaoOpcao { get; set; }
+        [NotMapped]
+        public List<QuestionarioGeralQuestaoOpcao> listaQuestionarioGeralQuestaoOpcao { get; set; }
         [NotMapped]
         public List<QuestionarioGeralQuestaoOpcao> listaQuestionarioGeralQuestaoOpcaoMatrizColuna { get; set; }
         [NotMapped]

@@ -22,5 +22,7 @@ namespace CRM.Entidades.entidades
         public long? IDServico { get; set; }
         [Column("SITUACAO")]
         public int? Situacao { get; set; }
+        [NotMapped]
+        public Atendimento AtendimentoEntidade { get; set; }
     }
 }

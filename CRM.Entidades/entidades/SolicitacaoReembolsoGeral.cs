@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using CRM.Entidades.sincronizador;
@@ -11,5 +12,11 @@ namespace CRM.Entidades.entidades
         public long IDSolicitacaoReembolsoGeral { get; set; }
         [Column("IDSOLICITACAOREEMBOLSO")]
         public long? IDSolicitacaoReembolso { get; set; }
+        [NotMapped]
+        public List<SolicitacaoReembolsoDespesas> Despesas { get; set; } = new List<SolicitacaoReembolsoDespesas>();
+        [NotMapped]
+        public List<SolicitacaoReembolsoProdutos> Produtos { get; set; } = new List<SolicitacaoReembolsoProdutos>();
+        [NotMapped]
+        public List<SolicitacaoReembolsoPalestrantes> Palestrantes { get; set; } = new List<SolicitacaoReembolsoPalestrantes>();
     }
 }

@@ -444,6 +444,13 @@ namespace com.pelnedex.crm.arquitetura.regras.pedido {
             return result;
         }
 
+        // The products table is built for the current date, as its build script reads it;
+        // the attendance and reference dates name the day the caller searches for.
+        public static async Task<bool> CriaTabelaTemporariaProdutosAsync(DateTime dataInicioAtendimento, long? idLocalFaturamento, long idProduto = 0, string descricao = "", DateTime dataReferencia = default(DateTime), string tipoConsulta = "")
+        {
+            return await pedidoMultiSelecaoDAO.CriaTabelaTemporariaProdutosAsync(idLocalFaturamento, idProduto, descricao, tipoConsulta);
+        }
+
         public static async Task CriaTabelaTemporariaClassesQueOVendedorPodeVenderAsync(IEnumerable<domain.ClasseDeProduto.ClasseDeProduto> listClasseDeProduto) {
             await pedidoMultiSelecaoDAO.CriaTabelaTemporariaClassesQueOVendedorPodeVenderAsync(listClasseDeProduto);
         }

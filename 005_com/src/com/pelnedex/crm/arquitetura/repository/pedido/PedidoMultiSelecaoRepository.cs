@@ -1062,6 +1062,46 @@ namespace com.pelnedex.crm.arquitetura.repository.pedido
         }
 
         /// <summary>
+        /// Rebuilds TEMP_CLASSEDEPRODUTO (IDCLASSEDEPRODUTO, DESCRICAO) with the classes of the
+        /// products the seller may sell today, read from TEMP_PRODUTOSVIGENTESPORUSUARIO (built
+        /// first when missing, for the billing local when one is given). CONSULTA_SIMILARIDADE
+        /// keeps the products whose superior product is idProduto, CONSULTA_PRODUTO_UNICO the
+        /// product idProduto itself; a non-empty descricao keeps products whose description
+        /// contains it. Returns false when the products table could not be built.
+        /// </summary>
+        internal async Task<bool> CriaTabelaTemporariaProdutosAsync(long? idLocalFaturamento, long idProduto, string descricao, string tipoConsulta)
+        {
+            if (!await CriaTabelaTemporariaProdutosVigentesPorUsuario_Revamp_Async(-1, idLocalFaturamento ?? -1))
+                return false;
+
+            List<object> args = new List<object> { MobileContext.Instance.getIdUsuario() };
+            string filtro = "";
+            if ("CONSULTA_SIMILARIDADE".Equals(tipoConsulta))
+            {
+                filtro += " AND T.IDPRODUTOSUPERIOR = ?";
+                args.Add(idProduto);
+            }
+            else if ("CONSULTA_PRODUTO_UNICO".Equals(tipoConsulta))
+            {
+                filtro += " AND T.IDPRODUTO = ?";
+                args.Add(idProduto);
+            }
+            if (!string.IsNullOrEmpty(descricao))
+            {
+                filtro += " AND T.DESCRICAO LIKE ?";
+                args.Add("%" + descricao + "%");
+            }
+
+            DCUtils.Executa("DROP TABLE IF EXISTS TEMP_CLASSEDEPRODUTO", null, false);
+            DCUtils.Executa(@"CREATE TABLE TEMP_CLASSEDEPRODUTO AS
+                              SELECT DISTINCT T.IDCLASSEDEPRODUTO AS IDCLASSEDEPRODUTO, T.DESCRICAOCLASSEDEPRODUTO AS DESCRICAO
+                                FROM TEMP_PRODUTOSVIGENTESPORUSUARIO T
+                               WHERE T.IDUSUARIO = ?
+                                 AND T.IDCLASSEDEPRODUTO IS NOT NULL" + filtro, args.ToArray(), false);
+            return true;
+        }
+
+        /// <summary>
         /// Wipes every multi-selection order on the device, not just one: due dates and items
         /// first, headers last.
         /// </summary>

@@ -180,6 +180,42 @@ namespace com.pelnedex.crm.arquitetura.repository.produto
         }
 
         /// <summary>
+        /// Classes of the products the seller may sell, read from TEMP_CLASSEDEPRODUTO after it is
+        /// rebuilt for the search: the products whose superior product is idProdutoPesquisar when
+        /// pesquisaPorSimilaridade, that product alone for another positive id, else all of them;
+        /// a description filter narrows the products, and a class or superior class id narrows
+        /// the classes. With idFilial the products table is first made sure for that filial.
+        /// </summary>
+        private async Task<List<com.pelnedex.crm.domain.ClasseDeProduto.ClasseDeProduto>> CarregarClassesDeProdutos(long idProdutoPesquisar, DateTime dataInicioAtendimento, bool pesquisaPorSimilaridade,
+            string descricao, long? idClasseDeProduto, long? idClasseDeProdutoSuperior, long? idFilial, long? idLocalFaturamento)
+        {
+            if (idFilial.HasValue)
+                await com.pelnedex.crm.arquitetura.regras.pedido.RegraPedidoMultiSelecao.CriaTabelaTemporariaProdutosVigentesPorUsuarioAsync(idFilial.Value, idLocalFaturamento ?? -1);
+
+            string tipoConsulta = idProdutoPesquisar > 0 ? (pesquisaPorSimilaridade ? "CONSULTA_SIMILARIDADE" : "CONSULTA_PRODUTO_UNICO") : "";
+            await com.pelnedex.crm.arquitetura.regras.pedido.RegraPedidoMultiSelecao.CriaTabelaTemporariaProdutosAsync(dataInicioAtendimento, idLocalFaturamento, idProdutoPesquisar, descricao ?? "", dataInicioAtendimento, tipoConsulta);
+
+            List<object> args = new List<object>();
+            string sql = @"SELECT T.IDCLASSEDEPRODUTO AS IDCLASSEDEPRODUTO, T.DESCRICAO AS DESCRICAO
+                             FROM TEMP_CLASSEDEPRODUTO T
+                             LEFT JOIN CLASSEDEPRODUTO CDP ON CDP.IDCLASSEDEPRODUTO = T.IDCLASSEDEPRODUTO
+                            WHERE 1 = 1";
+            if (idClasseDeProduto.HasValue)
+            {
+                sql += " AND T.IDCLASSEDEPRODUTO = ?";
+                args.Add(idClasseDeProduto.Value);
+            }
+            if (idClasseDeProdutoSuperior.HasValue)
+            {
+                sql += " AND CDP.IDCLASSEDEPRODUTOSUPERIOR = ?";
+                args.Add(idClasseDeProdutoSuperior.Value);
+            }
+            sql += " ORDER BY T.DESCRICAO";
+
+            return await SelectAsync<com.pelnedex.crm.domain.ClasseDeProduto.ClasseDeProduto>(sql, args.ToArray());
+        }
+
+        /// <summary>
         /// Searches TEMP_PRODUTO by a substring of code or description and/or by class, joined with
         /// AND; with neither filter every product is returned.
         /// </summary>

@@ -49,6 +49,15 @@ namespace com.pelnedex.crm.arquitetura.repository.filial
             return Select<Filial>(Query, ID).FirstOrDefault();
         }
 
+        /// <summary>
+        /// The site (LOCAL row) of the branch the user is working in; null when the context's
+        /// branch site has no row.
+        /// </summary>
+        public async System.Threading.Tasks.Task<com.pelnedex.crm.domain.local.Local> findFilialUsuario()
+        {
+            return (await SelectAsync<com.pelnedex.crm.domain.local.Local>("SELECT L.* FROM LOCAL L WHERE L.IDLOCAL = ?", MobileContext.Instance.getIdLocalFilial())).FirstOrDefault();
+        }
+
         public bool Salvar(Filial entity)
         {
             throw new NotSupportedException();

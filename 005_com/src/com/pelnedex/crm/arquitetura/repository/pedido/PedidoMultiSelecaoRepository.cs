@@ -1062,6 +1062,26 @@ namespace com.pelnedex.crm.arquitetura.repository.pedido
         }
 
         /// <summary>
+        /// The billing site itself when a payment term of that site and delivery branch is in
+        /// force on the date (bounds compared as dd/MM/yyyy text, as the order's term lookup
+        /// does); null otherwise.
+        /// </summary>
+        public async Task<com.pelnedex.crm.domain.local.Local> getLocalFaturamentoValidoParaCondicaoDePagamentoAsync(long idLocalFaturamento, long idFilialEntrega, DateTime dataAtendimento)
+        {
+            String sql = @"SELECT L.*
+                             FROM LOCAL L
+                            WHERE L.IDLOCAL = ?
+                              AND EXISTS (SELECT 1
+                                            FROM CONDICAODEPAGAMENTO CP
+                                           WHERE CP.IDLOCAL = L.IDLOCAL
+                                             AND CP.IDFILIAL = ?
+                                             AND (CP.DATAINICIOVIGENCIA IS NULL OR ? >= CP.DATAINICIOVIGENCIA)
+                                             AND (CP.DATAFIMVIGENCIA IS NULL OR ? <= CP.DATAFIMVIGENCIA))";
+            string data = dataAtendimento.ToString("dd/MM/yyyy");
+            return (await SelectAsync<com.pelnedex.crm.domain.local.Local>(sql, idLocalFaturamento, idFilialEntrega, data, data)).FirstOrDefault();
+        }
+
+        /// <summary>
         /// Rebuilds TEMP_CLASSEDEPRODUTO (IDCLASSEDEPRODUTO, DESCRICAO) with the classes of the
         /// products the seller may sell today, read from TEMP_PRODUTOSVIGENTESPORUSUARIO (built
         /// first when missing, for the billing local when one is given). CONSULTA_SIMILARIDADE

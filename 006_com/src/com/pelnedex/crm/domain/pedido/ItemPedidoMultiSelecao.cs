@@ -109,6 +109,11 @@ namespace com.pelnedex.crm.domain.pedido
         /// </summary>
         [Ignore]
         public int ID { get; set; }
+        /// <summary>
+        /// Product of a class-total row (its valorTotalIPI holds the last priced item's total).
+        /// </summary>
+        [Ignore]
+        public Produto produto { get; set; }
         [Column("DESCRICAOPRODUTO")]
         public string descricaoProduto { get; set; }
         [Column("MARCAPRODUTO")]

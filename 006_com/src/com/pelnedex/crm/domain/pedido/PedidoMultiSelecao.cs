@@ -11,7 +11,15 @@ namespace com.pelnedex.crm.domain.pedido
     public class PedidoMultiSelecao
     {
         [Column("IDPEDIDOMULTISELECAO")]
-        public long idPedidoMultiSelecao { get; set; } = -1;        
+        public long idPedidoMultiSelecao { get; set; } = -1;
+        /// <summary>
+        /// Term kinds the session is limited to: advance-payment terms (DIASDEANTECIPACAOMAX >= 0)
+        /// or bonus terms (below 0); neither set lists every term.
+        /// </summary>
+        [Ignore]
+        public bool? condicoesAntecipadas { get; set; }
+        [Ignore]
+        public bool? condicoesBonificadas { get; set; }        
         [Column("IDFILIALENTREGA_ITENS")]
         public long idFilialEntrega_itens { get; set; }
         [Column("DESCRICAOFILIALENTREGA_ITENS")]

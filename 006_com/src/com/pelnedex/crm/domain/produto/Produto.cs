@@ -9,6 +9,12 @@ namespace com.pelnedex.crm.domain.produto
     /// </summary>
     public class Produto : IEqualityComparer<Produto>
     {
+        /// <summary>
+        /// Total (with IPI) of the product's last priced item in a class total.
+        /// </summary>
+        [Ignore]
+        public decimal valorTotalIPI { get; set; }
+
         [PrimaryKey, Column("IDPRODUTO")]
         public long idProduto { get; set; }
 

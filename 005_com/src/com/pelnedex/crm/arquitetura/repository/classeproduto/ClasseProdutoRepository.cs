@@ -253,5 +253,27 @@ namespace com.pelnedex.crm.arquitetura.repository.classeproduto
         {
             return await SelectAsync<ClasseProduto>(SQL_CLASSES_USUARIO, new object[] { MobileContext.Instance.getIdUsuario(), MobileContext.Instance.getIdFilial() }) ?? new List<ClasseProduto>();
         }
+            /// <summary>
+        /// True when the product is machinery: one of its classes, or a class above one of them,
+        /// is flagged MAQUINARIO, the only class flag that marks machines, whose power the machine
+        /// records (MAQUINA.POTENCIA) then have to give. False with no product.
+        /// </summary>
+        public async Task<bool> GetPotenciaObrigatoriaClasseProduto(long? IDProduto)
+        {
+            if (IDProduto == null)
+                return false;
+            return await ExecuteScalarAsync<int>(@"WITH RECURSIVE SUPERIORES(IDCLASSEDEPRODUTO, MAQUINARIO, NIVEL) AS (
+                                                       SELECT C.IDCLASSEDEPRODUTO, C.MAQUINARIO, 1
+                                                         FROM PRODUTOCLASSE PC
+                                                        INNER JOIN CLASSEDEPRODUTO C ON C.IDCLASSEDEPRODUTO = PC.IDCLASSEDEPRODUTO
+                                                        WHERE PC.IDPRODUTO = ?
+                                                       UNION
+                                                       SELECT C.IDCLASSEDEPRODUTO, C.MAQUINARIO, S.NIVEL + 1
+                                                         FROM SUPERIORES S
+                                                        INNER JOIN CLASSEDEPRODUTO F ON F.IDCLASSEDEPRODUTO = S.IDCLASSEDEPRODUTO
+                                                        INNER JOIN CLASSEDEPRODUTO C ON C.IDCLASSEDEPRODUTO = F.IDCLASSEDEPRODUTOSUPERIOR
+                                                        WHERE S.NIVEL < 20)
+                                                   SELECT COUNT(*) FROM SUPERIORES WHERE COALESCE(MAQUINARIO, 0) = 1", new object[] { IDProduto.Value }) > 0;
+        }
     }
 }

@@ -2121,7 +2121,7 @@ namespace com.pelnedex.crm.activities.menuprincipal
         {
             RunOnUiThread(() =>
             {
-                System.Console.Error.WriteLine(Environment.NewLine + $"[{DateTime.Now.ToLongTimeString()}] There was an error updating location!");
+                System.Console.Error.WriteLine(System.Environment.NewLine + $"[{DateTime.Now.ToLongTimeString()}] There was an error updating location!");
             });
         }
 
@@ -2129,7 +2129,7 @@ namespace com.pelnedex.crm.activities.menuprincipal
         {
             RunOnUiThread(() =>
             {
-                System.Console.WriteLine(Environment.NewLine + $"[{DateTime.Now.ToLongTimeString()}] {message.Message}");
+                System.Console.WriteLine(System.Environment.NewLine + $"[{DateTime.Now.ToLongTimeString()}] {message.Message}");
             });
         }
 

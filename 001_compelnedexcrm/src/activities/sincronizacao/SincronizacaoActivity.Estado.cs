@@ -28,9 +28,10 @@ namespace com.pelnedex.crm.activities.sincronizacao
             AtualizaProcessamentoNewSncy(item);
         }
 
-        private void AtualizaProcessamento(string descricao)
+        /// <summary>Adds the message to the processing list; concluido marks it as the sync's last one.</summary>
+        private void AtualizaProcessamento(string descricao, bool concluido = false)
         {
-            AtualizaProcessamento(new ItemSinc { descricao = descricao });
+            AtualizaProcessamento(new ItemSinc { descricao = descricao, finalizado = concluido });
         }
 
         /// <summary>Clears the previous run's messages and locks the fields while the sync runs.</summary>

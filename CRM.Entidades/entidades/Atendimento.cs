@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.container;
 using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
@@ -69,7 +70,7 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public bool novo { get; set; }
         [NotMapped]
-        public object otherdata { get; set; }
+        public AtendimentoOtherData otherdata { get; set; }
         [Column("STATUSGPS")]
         public string statusgps { get; set; }
     }

@@ -19,7 +19,7 @@ namespace CRM.Entidades.entidades
         [Column("IDUSUARIO")]
         public long? IDUsuario { get; set; }
         [Column("MSGNAOLIDAS")]
-        public string MsgNaoLidas { get; set; }
+        public int MsgNaoLidas { get; set; }
         [NotMapped]
         public string ParceiroNome { get; set; }
         [Column("CHECK")]

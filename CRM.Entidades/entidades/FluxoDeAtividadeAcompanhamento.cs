@@ -37,7 +37,7 @@ namespace CRM.Entidades.entidades
         public FluxoDeAtividadeAcompanhamentoSituacao Situacao { get; set; }
         [NotMapped]
         public Talhaofisico TalhaofisicoEntidade { get; set; }
-        [Column("VINCULOIMOBILIARIO")]
-        public long? Vinculoimobiliario { get; set; }
+        [NotMapped]
+        public Vinculoimobiliario Vinculoimobiliario { get; set; }
     }
 }

@@ -1,3 +1,4 @@
+using CRM.Entidades.enums;
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
@@ -21,7 +22,7 @@ namespace CRM.Entidades.entidades
         [Column("IDPOMARKETINGPLANEJAMENTODEATIVIDADE")]
         public long IDPOMarketingPlanejamentoDeAtividade { get; set; }
         [NotMapped]
-        public string Mes { get; set; }
+        public Meses? Mes { get; set; }
         [Column("POMPAR")]
         public string Pompar { get; set; }
     }

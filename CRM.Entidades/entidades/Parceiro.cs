@@ -164,5 +164,7 @@ namespace CRM.Entidades.entidades
         public PessoaJuridica pessoaJuridica { get; set; }
         [Column("TIPOPESSOA")]
         public decimal tipoPessoa { get; set; }
+        [NotMapped]
+        public long id { get => IDParceiro; set => IDParceiro = value; }
     }
 }

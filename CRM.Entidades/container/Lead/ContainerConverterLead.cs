@@ -24,5 +24,7 @@ namespace CRM.Entidades.container.Lead
         public long IDCidade { get; set; }
         public long? IDUsuario { get; set; }
         public Usuario UsuarioEntidade { get; set; }
+        public long? IDRegiao { get; set; }
+        public Regiao RegiaoEntidade { get; set; }
     }
 }

@@ -11,7 +11,7 @@ namespace CRM.Entidades.container.POMarketing
         public long ID { get; set; }
         public DateTime DataRealizada { get; set; }
         public long IDAtividade { get; set; }
-        public string Mes { get; set; }
+        public Meses? Mes { get; set; }
         public string AtividadeDescricao { get; set; }
         public string ParceiroDescricao { get; set; }
         public string CulturaDescricao { get; set; }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System;
 
 namespace CRM.Entidades.container
@@ -36,5 +37,6 @@ namespace CRM.Entidades.container
         public object? FRETE { get; set; }
         public decimal? ValorTotalGeralTroca { get; set; }
         public object? ValorTotalGeral { get; set; }
+        public List<ContainerRelatorioPVPedidoModelo29_Item> ListaItens { get; set; } = new List<ContainerRelatorioPVPedidoModelo29_Item>();
     }
 }

@@ -27,7 +27,7 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public string NumeroMatricula { get; set; }
         [Column("REGIMECASAMENTO")]
-        public string RegimeCasamento { get; set; }
+        public RegimeCasamentoEnum? RegimeCasamento { get; set; }
         [Column("REGIMECASAMENTODESCRICAO")]
         public string RegimeCasamentoDescricao { get; set; }
         [Column("SITUACAO")]

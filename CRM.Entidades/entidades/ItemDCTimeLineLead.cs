@@ -3,11 +3,10 @@ using CRM.Entidades.enums;
 
 namespace CRM.Entidades.entidades
 {
-    public class ItemDCTimeLineLead
+    public class ItemDCTimeLineLead : ItemDCTimeLine
     {
         public DateTime DataHora { get; set; }
         public DateTime DataHoraAlteracao { get; set; }
-        public string Descricao { get; set; }
         public bool Excluido { get; set; }
         public string Hora { get; set; }
         public long IDLead { get; set; }

@@ -30,5 +30,7 @@ namespace CRM.Entidades.entidades
         public decimal? QuantidadeMinima { get; set; }
         [Column("VALOREMDOLAR")]
         public decimal? Valoremdolar { get; set; }
+        [NotMapped]
+        public long? idproduto { get => IDProduto; set => IDProduto = value; }
     }
 }

@@ -81,5 +81,7 @@ namespace CRM.Entidades.entidades
         public decimal vi_areaCultivavel { get; set; }
         [NotMapped]
         public long? vi_idVinculoImobiliario { get; set; }
+        [NotMapped]
+        public List<PropriedadePonto> ListaPontos { get; set; }
     }
 }

@@ -2799,7 +2799,7 @@ CREATE TABLE "avalista" (
     "cpfconjuge" TEXT NULL,
     "nome" TEXT NULL,
     "nomeconjuge" TEXT NULL,
-    "regimecasamento" TEXT NULL,
+    "regimecasamento" INTEGER NULL,
     "regimecasamentodescricao" TEXT NULL,
     "situacao" INTEGER NOT NULL,
     "tipopessoa" INTEGER NOT NULL,

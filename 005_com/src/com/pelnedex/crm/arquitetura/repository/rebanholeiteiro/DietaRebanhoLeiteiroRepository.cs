@@ -44,7 +44,7 @@ namespace com.pelnedex.crm.arquitetura.repository.rebanholeiteiro
         /// animal id. The inspection id is bound as a parameter. The optional ids are written into
         /// the SQL text.
         /// </summary>
-        public List<DietaRebanhoLeiteiro> findDietasRebanhoLeiteiro(long IDVistoriaRebanhoLeiteiro, Nullable<long> IDRebanhoLeiteiro, Nullable<long> IDRebanhoLactantes, Nullable<long> IDAnimalRebanhoLeiteiro)
+        public List<DietaRebanhoLeiteiro> findDietasRebanhoLeiteiro(long IDVistoriaRebanhoLeiteiro, Nullable<long> IDRebanhoLeiteiro, Nullable<long> IDRebanhoLactantes = null, Nullable<long> IDAnimalRebanhoLeiteiro = null)
         {
                         
             // Stays empty when no optional id is given, so the WHERE clause then has only the

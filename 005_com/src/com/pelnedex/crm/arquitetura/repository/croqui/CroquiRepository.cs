@@ -187,7 +187,7 @@ namespace com.pelnedex.crm.arquitetura.repository.croqui
             return Select<Croqui>(SqlCroquis("CROQUIACESSO", idParceiro, data, parametros), parametros.ToArray()) ?? new List<Croqui>();
         }
 
-        public List<CroquiPonto> findCroquiPonto(string tableCroqui, string tableCroquiPonto, string idsCroqui, string order)
+        public List<CroquiPonto> findCroquiPonto(string tableCroqui, string tableCroquiPonto, string idsCroqui, string order = null)
         {
             object[] valores = Ids(idsCroqui, out string marcadores);
             // An order clause without a column (" ORDER BY DESC") falls back to the point order.

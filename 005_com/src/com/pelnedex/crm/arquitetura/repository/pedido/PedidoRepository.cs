@@ -204,13 +204,13 @@ namespace com.pelnedex.crm.arquitetura.repository.pedido
             return sql + " ORDER BY P.DATACADASTRO DESC";
         }
 
-        public List<Pedido> GetListPedidos(long? idParceiro, DateTime? dataInicioAtendimento, DateTime? data, string codigo, string status)
+        public List<Pedido> GetListPedidos(long? idParceiro, DateTime? dataInicioAtendimento, DateTime? data, string codigo, string status = null)
         {
             var parametros = new List<object>();
             return Select<Pedido>(SqlListPedidos(parametros, idParceiro, dataInicioAtendimento, data, codigo, status), parametros.ToArray()) ?? new List<Pedido>();
         }
 
-        public async Task<List<Pedido>> GetListPedidosAsync(long? idParceiro, DateTime? dataInicioAtendimento, DateTime? data, string codigo, string status)
+        public async Task<List<Pedido>> GetListPedidosAsync(long? idParceiro, DateTime? dataInicioAtendimento, DateTime? data, string codigo, string status = null)
         {
             var parametros = new List<object>();
             return await SelectAsync<Pedido>(SqlListPedidos(parametros, idParceiro, dataInicioAtendimento, data, codigo, status), parametros.ToArray()) ?? new List<Pedido>();

@@ -70,16 +70,20 @@ namespace com.pelnedex.crm.arquitetura.repository.rebanholeiteiro
 
         private const string SQL_POR_PARCEIRO = SQL_VISTORIA + @" INNER JOIN ATENDIMENTO A ON A.IDATENDIMENTO = V.IDATENDIMENTO
                                                                   WHERE A.IDPARCEIRO = ?
+                                                                    AND (? IS NULL OR VI.IDPROPRIEDADE = ?)
                                                                   ORDER BY V.DATACADASTRO DESC";
 
-        public List<VistoriaRebanhoLeiteiro> GetPorIDParceiro(long idParceiro)
+        /// <summary>
+        /// The partner's inspections, newest first; with idPropriedade, only those of that property.
+        /// </summary>
+        public List<VistoriaRebanhoLeiteiro> GetPorIDParceiro(long idParceiro, long? idPropriedade = null)
         {
-            return Select<VistoriaRebanhoLeiteiro>(SQL_POR_PARCEIRO, new object[] { idParceiro }) ?? new List<VistoriaRebanhoLeiteiro>();
+            return Select<VistoriaRebanhoLeiteiro>(SQL_POR_PARCEIRO, new object[] { idParceiro, idPropriedade, idPropriedade }) ?? new List<VistoriaRebanhoLeiteiro>();
         }
 
-        public async Task<List<VistoriaRebanhoLeiteiro>> GetPorIDParceiroAsync(long idParceiro)
+        public async Task<List<VistoriaRebanhoLeiteiro>> GetPorIDParceiroAsync(long idParceiro, long? idPropriedade = null)
         {
-            return await SelectAsync<VistoriaRebanhoLeiteiro>(SQL_POR_PARCEIRO, new object[] { idParceiro }) ?? new List<VistoriaRebanhoLeiteiro>();
+            return await SelectAsync<VistoriaRebanhoLeiteiro>(SQL_POR_PARCEIRO, new object[] { idParceiro, idPropriedade, idPropriedade }) ?? new List<VistoriaRebanhoLeiteiro>();
         }
 
         /// <summary>

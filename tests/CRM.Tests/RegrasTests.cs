@@ -44,6 +44,9 @@ namespace CRM.Tests
         {
             banco = Path.Combine(Path.GetTempPath(), "crm-regras-" + Guid.NewGuid().ToString("N") + ".db");
             Contexto.AssignNewInstance(TipoContexto.Smart, new TestContextoUtil(), banco, new CultureInfo("pt-BR"));
+            // The query cache is process-wide and keyed by SQL and parameters only; what it holds
+            // was read from the previous test's database, so each new database starts without it.
+            new CacheDAO().EmptyAll();
         }
 
         public void Dispose()
@@ -211,6 +214,18 @@ namespace CRM.Tests
             Assert.Equal(new long[] { 11 }, doParceiro.Select(p => p.IDParceiroAvalista));
             Assert.Equal(500, doParceiro[0].IDParceiro);
             Assert.Equal(2, new ParceiroAvalistaBO().GetListByParceiro(500, apenasAtivos: false).Count);
+        }
+
+        [Fact]
+        public void Configuracoes_ValorAlteradoNaTabela_ELidoDeNovoENaoDoCache()
+        {
+            CriarTabela<Configuracao>();
+            Executar("INSERT INTO CONFIGURACOES (IDCONFIGURACAO, CHAVE, IDUSUARIO, VALOR) VALUES (1, 'PEDIDOVENDA_QUANTIDADE_MINIMA_OBSERVACAO', 0, '10')");
+            var bo = new ConfiguracoesBO();
+            Assert.Equal(10, bo.GetValorInteiroConfiguracao("PEDIDOVENDA_QUANTIDADE_MINIMA_OBSERVACAO"));
+
+            Executar("UPDATE CONFIGURACOES SET VALOR = '25' WHERE IDCONFIGURACAO = 1");
+            Assert.Equal(25, bo.GetValorInteiroConfiguracao("PEDIDOVENDA_QUANTIDADE_MINIMA_OBSERVACAO"));
         }
 
         [Fact]

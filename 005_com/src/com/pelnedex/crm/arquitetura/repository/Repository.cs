@@ -283,10 +283,21 @@ namespace com.pelnedex.crm.arquitetura.repository
             return texto;
         }
 
-        public int Insert(string sql, object[] values, Boolean geraLog = true, Boolean comitar = true)
+        /// <summary>
+        /// verificarDadosPreenchidos rejects a value left empty before anything runs;
+        /// checarResultadoAfetado fails when no row was inserted; inforUltimaAlteracao sets the
+        /// saved-record flag as Execute does; useTransaction rolls the insert back on failure
+        /// instead of committing it; isProcessoSincronizadorApp puts the row in the sync log.
+        /// </summary>
+        public int Insert(string sql, object[] values, Boolean geraLog = true, Boolean comitar = true, bool inforUltimaAlteracao = false, bool checarResultadoAfetado = false, bool verificarDadosPreenchidos = false, bool useTransaction = false, bool isProcessoSincronizadorApp = false)
         {
+            if (verificarDadosPreenchidos && values.Any(v => v == null || v.ToString().Equals(string.Empty)))
+                throw new Exception("Erro durante a inserção. Dados não preenchidos.");
+            geraLog |= isProcessoSincronizadorApp;
             try
             {
+                if (useTransaction)
+                    this.BeginTransaction();
                 if (values.Length == 0)
                 {
                     sql = RemoveAcentos(sql);
@@ -299,10 +310,19 @@ namespace com.pelnedex.crm.arquitetura.repository
                 // reads do not return data from before the insert.
                 cacheRepository.RemoveCacheBySQL(sql);
 
-                return cnn.ExecuteNonQuery(geraLog, false, comitar);
+                int result = cnn.ExecuteNonQuery(geraLog, false, comitar && !useTransaction);
+                if (checarResultadoAfetado && result == 0)
+                    throw new Exception("Erro durante a inserção. Nenhum registro afetado.");
+                if (inforUltimaAlteracao && result > 0)
+                    DCStatics.salvouRegistro = true;
+                if (useTransaction)
+                    this.Commit(geraLog);
+                return result;
             }
             catch (Exception ex)
             {
+                if (useTransaction)
+                    this.Rollback();
                 // Schema errors are recognised by their message text and turned into typed
                 // exceptions, so callers can react to a missing column or table. Those cases are
                 // not reported. Only unmapped errors go through EnviaInsights.
@@ -443,9 +463,9 @@ namespace com.pelnedex.crm.arquitetura.repository
 
         }
 
-        public int Delete(String table, long id, bool geraLog = true)
+        public int Delete(String table, long id, bool geraLog = true, bool isProcessoSincronizadorApp = false)
         {
-            return this.Execute(GetQueryDelete(table), id, geraLog);
+            return this.Execute(GetQueryDelete(table), id, geraLog || isProcessoSincronizadorApp);
         }
 
         /// <summary>
@@ -494,8 +514,9 @@ namespace com.pelnedex.crm.arquitetura.repository
             }
         }
 
-        protected bool Delete(String table, String field, long id, bool geraLog = true)
+        protected bool Delete(String table, String field, long id, bool geraLog = true, bool isProcessoSincronizadorApp = false)
         {
+            geraLog |= isProcessoSincronizadorApp;
             this.BeginTransaction();
 
             try
@@ -649,7 +670,7 @@ namespace com.pelnedex.crm.arquitetura.repository
             return this.Execute(sql, arrValue, geraLog);
         }
 
-        public Int32 Execute(String sql, Object[] values = null, bool geraLog = true)
+        public Int32 Execute(String sql, Object[] values = null, bool geraLog = true, bool inforUltimaAlteracao = true)
         {
             values = values ?? new object[] { };
             DCConnectionSinc cnn = DCConnectionSinc.GetConnectionSinc();
@@ -660,10 +681,10 @@ namespace com.pelnedex.crm.arquitetura.repository
             // ExecuteNonQuery.
             int result = cnn.ExecuteNonQuery(geraLog, false, true);
 
-            if (result > 0)
+            if (result > 0 && inforUltimaAlteracao)
             {
-                // The global flag is set only when at least one row was affected. A statement that
-                // affects no rows leaves it as it was.
+                // The global flag is set only when at least one row was affected (and the caller
+                // did not ask to leave it). A statement that affects no rows leaves it as it was.
                 DCStatics.salvouRegistro = true;
             }
 

@@ -540,7 +540,7 @@ namespace com.pelnedex.crm.arquitetura.regras.pedidovenda
             // The product lookup for the new table returns at most 300 entries. Any order product
             // not among them is treated as outside the table.
             var produtosForaTabela = await ItemPedidoVendaRepository.Instance.GetProdutos_SeletorAsync(tabelaPreco.IDTabelaDePreco,
-              iDParceiro: null, iDGrupoParceiro: null, iDGrupoProduto: null, descricaoDoProduto: "", quantidadeRegistro: 300, edicao: true);
+              idProduto: null, idClasseDeProduto: null, descricaoOuCodigo: "", limit: 300, CalcularAntecipacaoPostecipacao: true);
 
             var itensModelForaTabela = new List<ItemPedidoVenda>();
             string itensForaTabela = "";

@@ -64,7 +64,7 @@ namespace CRM_Mobile.Data.com.pelnedex.arquitetura.repository.rebanhopotencial
                                       INTO PROPRIEDADEREBANHOPOTENCIAL (IDPROPRIEDADEREBANHOPOTENCIAL, 
                                                                     IDPROPRIEDADE, 
                                                                     IDREBANHOPOTENCIAL) 
-                                    VALUES (?, ?, ?)", parametros.ToArray(), gerarLog: true, isProcessoSincronizadorApp: true) > 0;
+                                    VALUES (?, ?, ?)", parametros.ToArray(), geraLog: true, isProcessoSincronizadorApp: true) > 0;
             }
             
 

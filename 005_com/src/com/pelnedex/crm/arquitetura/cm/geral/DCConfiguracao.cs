@@ -172,6 +172,8 @@ namespace com.pelnedex.crm.arquitetura.cm.geral {
         public static string QUANTIDADEITENSPEDIDOBUSCAPRODUTO { get { return "QUANTIDADEITENSPEDIDOBUSCAPRODUTO"; } }
         public static string SALVAR_ULTIMA_CONSULTA { get { return "SALVAR_ULTIMA_CONSULTA"; } }
         public static string EXIBIR_ADICIONARMULTIPRODUTOS_ITEMPEDIDO { get { return "EXIBIR_ADICIONARMULTIPRODUTOS_ITEMPEDIDO"; } }
+
+        public static string PRODUTOS_JUNTO_EM_TODAS_FILIAIS { get { return "PRODUTOS_JUNTO_EM_TODAS_FILIAIS"; } }
         public static string ENVIARSTATUSPEDIDOCONSULTOR { get { return "ENVIARSTATUSPEDIDOCONSULTOR"; } }
         public static string ENVIARSTATUSPEDIDOPARCEIRO { get { return "ENVIARSTATUSPEDIDOPARCEIRO"; } }
         public static string STATUSENVIARSTATUSPEDIDOPARCEIRO { get { return "STATUSENVIARSTATUSPEDIDOPARCEIRO"; } }

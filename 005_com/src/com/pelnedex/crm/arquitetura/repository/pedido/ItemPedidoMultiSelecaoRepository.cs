@@ -10,6 +10,7 @@ using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.domain;
 using Newtonsoft.Json;
 using com.pelnedex.crm.domain.configuracao;
+using com.pelnedex.crm.arquitetura.repository.configuracao;
 using com.pelnedex.crm.domain.estoque;
 using com.pelnedex.crm.domain.local;
 using com.pelnedex.crm.domain.produto;
@@ -174,7 +175,7 @@ namespace com.pelnedex.crm.arquitetura.repository.pedido
                 {
                     foreach (TabelaDePreco tabela in listaTabela)
                     {
-                        List<ItemTabelaDePreco> itensTabelaDePreco = await RepositoryFactory.Instance.ItemTabelaDePrecoRepository.listaItemTabelaDePrecoPorTabelaEFilialEntregaAsync(tabela.idTabelaDePreco,
+                        List<ItemTabelaDePreco> itensTabelaDePreco = await RepositoryFactory.Instance.ItemTabelaDePrecoRepository.listaItemTabelaDePrecoPorTabelaEFilialEntregaAsync(tabela.IDTabelaDePreco,
                                                                                                                                                                                         filialEntregaIniciaPor01: filialEntregaIniciaPor01,
                                                                                                                                                                                         dataAtendimento: dataAtendimento.Value,
                                                                                                                                                                                         idProduto: idProduto);
@@ -259,7 +260,7 @@ namespace com.pelnedex.crm.arquitetura.repository.pedido
 
                     foreach (TabelaDePreco tabela in listaTabela)
                     {
-                        List<ItemTabelaDePreco> itensTabelaDePreco = await RepositoryFactory.Instance.ItemTabelaDePrecoRepository.listaItemTabelaDePrecoPorTabelaEFilialEntregaAsync(tabela.idTabelaDePreco,
+                        List<ItemTabelaDePreco> itensTabelaDePreco = await RepositoryFactory.Instance.ItemTabelaDePrecoRepository.listaItemTabelaDePrecoPorTabelaEFilialEntregaAsync(tabela.IDTabelaDePreco,
                                                                                                                                                                                         filialEntregaIniciaPor01: filialEntregaIniciaPor01,
                                                                                                                                                                                         dataAtendimento: dataAtendimento,
                                                                                                                                                                                         listaEstoquesNaoAplicados: estoquesNaoAplicados);
@@ -323,9 +324,9 @@ namespace com.pelnedex.crm.arquitetura.repository.pedido
         {
             List<ItemPedidoMultiSelecao> csResultado = new List<ItemPedidoMultiSelecao>();
 
-            Configuracao SincronizarJuntoProdutosFiliais = RepositoryFactory.Instance.ConfiguracaoRepository.clonar().getConfigurationByKey(ConfiguracaoIds.PRODUTOS_JUNTO_EM_TODAS_FILIAIS);
+            Configuracao SincronizarJuntoProdutosFiliais = ConfiguracaoRepository.Instance.GetConfiguracao(DCConfiguracao.PRODUTOS_JUNTO_EM_TODAS_FILIAIS);
 
-            if (SincronizarJuntoProdutosFiliais != null && SincronizarJuntoProdutosFiliais.boolValue == true)
+            if (SincronizarJuntoProdutosFiliais != null && SincronizarJuntoProdutosFiliais.valor == "1")
             {
                 csResultado = await findProdutosComTabelaPrecoEmTodasASFIliaisAsync(idClasseProduto, dataAtendimento, pesquisaPorSimilaridade);
             }

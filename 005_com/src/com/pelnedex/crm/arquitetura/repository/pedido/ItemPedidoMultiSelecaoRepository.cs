@@ -11,6 +11,12 @@ using com.pelnedex.crm.domain;
 using Newtonsoft.Json;
 using com.pelnedex.crm.domain.configuracao;
 using com.pelnedex.crm.arquitetura.repository.configuracao;
+using com.pelnedex.crm.arquitetura.repository.local;
+using com.pelnedex.crm.arquitetura.repository.filial;
+using com.pelnedex.crm.arquitetura.repository.estoque;
+using com.pelnedex.crm.arquitetura.repository.tabelapreco;
+using com.pelnedex.crm.arquitetura.repository.itemtabelapreco;
+using com.pelnedex.crm.domain.itemtabelapreco;
 using com.pelnedex.crm.domain.estoque;
 using com.pelnedex.crm.domain.local;
 using com.pelnedex.crm.domain.produto;
@@ -126,7 +132,7 @@ namespace com.pelnedex.crm.arquitetura.repository.pedido
         /// </summary>
         public async Task<decimal> findTotalProdutosPorIdAsync(long idPedidoMultiSelecao, long idClasse, long idProduto)
         {
-            Local filialEntregaDoPedido = await RepositoryFactory.Instance.LocalRepository.findFilialPorIdPedidoMultiSelecaoAsync(idPedidoMultiSelecao);
+            Local filialEntregaDoPedido = await LocalRepository.Instance.findFilialPorIdPedidoMultiSelecaoAsync(idPedidoMultiSelecao);
 
             bool filialEntregaIniciaPor01 = false;
 
@@ -135,13 +141,13 @@ namespace com.pelnedex.crm.arquitetura.repository.pedido
             if (filialEntregaDoPedido != null)
                 filialEntregaIniciaPor01 = filialEntregaDoPedido.codigo.StartsWith("01", StringComparison.Ordinal);
             else
-                filialEntregaDoPedido = await RepositoryFactory.Instance.FilialRepository.findFilialUsuario();
+                filialEntregaDoPedido = await FilialRepository.Instance.findFilialUsuario();
 
             // A billing site must be found for the order; its idLocal is read below without a null
             // check.
-            Local localFaturamento = await RepositoryFactory.Instance.LocalRepository.findLocalFaturamentoPorIdPedidoMultiSelecaoAsync(idPedidoMultiSelecao);
+            Local localFaturamento = await LocalRepository.Instance.findLocalFaturamentoPorIdPedidoMultiSelecaoAsync(idPedidoMultiSelecao);
 
-            DateTime? dataAtendimento = await RepositoryFactory.Instance.PedidoMultiSelecaoRepository.getDtAtendimentoValidaOuMenorDtAtendimentoAsync(idPedidoMultiSelecao,
+            DateTime? dataAtendimento = await PedidoMultiSelecaoRepository.Instance.getDtAtendimentoValidaOuMenorDtAtendimentoAsync(idPedidoMultiSelecao,
                                                                                                                                                      idClasse,
                                                                                                                                                      localFaturamento.idLocal,
                                                                                                                                                      filialEntregaDoPedido.idLocal);
@@ -150,24 +156,24 @@ namespace com.pelnedex.crm.arquitetura.repository.pedido
             if (dataAtendimento == null)
                 dataAtendimento = DateTime.Now.Date;
 
-            var _localFaturamento = await RepositoryFactory.Instance.PedidoMultiSelecaoRepository.getLocalFaturamentoValidoParaCondicaoDePagamentoAsync(localFaturamento.idLocal,
+            var _localFaturamento = await PedidoMultiSelecaoRepository.Instance.getLocalFaturamentoValidoParaCondicaoDePagamentoAsync(localFaturamento.idLocal,
                                                                                                                                                        filialEntregaDoPedido.idLocal,
                                                                                                                                                        dataAtendimento.Value);
 
             // If no billing site is valid for the terms on that date, the user's head office is
             // used.
             if (_localFaturamento == null)
-                localFaturamento = RepositoryFactory.Instance.LocalRepository.findMatrizDoUsuario();
+                localFaturamento = LocalRepository.Instance.findMatrizDoUsuario();
             else
                 localFaturamento = _localFaturamento;
 
-            List<TabelaDePreco> listaTabela = await RepositoryFactory.Instance.TabelaDePrecoRepository.listaTabelaDePrecosAtivaParaClasseAsync(idClasse, dataAtendimento.Value);
+            List<TabelaDePreco> listaTabela = await TabelaPrecoRepository.Instance.listaTabelaDePrecosAtivaParaClasseAsync(idClasse, dataAtendimento.Value);
 
             decimal totalPedido = 0;
 
             if (listaTabela != null && listaTabela.Count > 0)
             {
-                List<CondicaoDePagamento> listaCondicoes = await RepositoryFactory.Instance.CondicaoDePagamentoRepository.findCondicaoDePagamentoMultiSelecaoAsync(localFaturamento.idLocal,
+                List<CondicaoDePagamento> listaCondicoes = await findCondicaoDePagamentoMultiSelecaoAsync(localFaturamento.idLocal,
                                                                                                                                                                        filialEntregaDoPedido.idLocal,
                                                                                                                                                                        dataAtendimento.Value);
 
@@ -175,7 +181,7 @@ namespace com.pelnedex.crm.arquitetura.repository.pedido
                 {
                     foreach (TabelaDePreco tabela in listaTabela)
                     {
-                        List<ItemTabelaDePreco> itensTabelaDePreco = await RepositoryFactory.Instance.ItemTabelaDePrecoRepository.listaItemTabelaDePrecoPorTabelaEFilialEntregaAsync(tabela.IDTabelaDePreco,
+                        List<ItemTabelaPreco> itensTabelaDePreco = await ItemTabelaPrecoRepository.Instance.listaItemTabelaDePrecoPorTabelaEFilialEntregaAsync(tabela.IDTabelaDePreco,
                                                                                                                                                                                         filialEntregaIniciaPor01: filialEntregaIniciaPor01,
                                                                                                                                                                                         dataAtendimento: dataAtendimento.Value,
                                                                                                                                                                                         idProduto: idProduto);
@@ -184,9 +190,9 @@ namespace com.pelnedex.crm.arquitetura.repository.pedido
                         {
                             foreach (var condicaoPagamento in listaCondicoes)
                             {
-                                foreach (ItemTabelaDePreco item in itensTabelaDePreco)
+                                foreach (ItemTabelaPreco item in itensTabelaDePreco)
                                 {
-                                    var quantidade = await RepositoryFactory.Instance.ItemPedidoMultiSelecaoRepository.findQuantidadeItensPedidoMultiSelecaoPorPedidoMultiSelecaoETabelaPrecoAsync(idPedidoMultiSelecao,
+                                    var quantidade = await this.findQuantidadeItensPedidoMultiSelecaoPorPedidoMultiSelecaoETabelaPrecoAsync(idPedidoMultiSelecao,
                                                                                                                                                                                                  item.idItemTabelaDePreco,
                                                                                                                                                                                                  item.condicaoDePagamento.idCondicaoDePagamento);
                                     // Zero quantities are skipped, so items not in the order add
@@ -223,7 +229,7 @@ namespace com.pelnedex.crm.arquitetura.repository.pedido
                                                                                                 DateTime dataAtendimento,
                                                                                                 List<CondicaoDePagamento> filtroCondicaoDePagamentoRemovidas)
         {
-            List<TabelaDePreco> listaTabela = await RepositoryFactory.Instance.TabelaDePrecoRepository.listaTabelaDePrecosAtivaParaClasseAsync(idClasse, dataAtendimento);
+            List<TabelaDePreco> listaTabela = await TabelaPrecoRepository.Instance.listaTabelaDePrecosAtivaParaClasseAsync(idClasse, dataAtendimento);
 
             decimal totalPedido = 0;
             decimal quantidade = 0;
@@ -234,9 +240,9 @@ namespace com.pelnedex.crm.arquitetura.repository.pedido
 
             // The delivery branch must exist; its codigo is read without a null check. The "01"
             // prefix picks which price-list items apply.
-            bool filialEntregaIniciaPor01 = (await RepositoryFactory.Instance.FilialRepository.getFilialPorPessoaAsync(idFilialEntrega)).codigo.StartsWith("01", StringComparison.Ordinal);
+            bool filialEntregaIniciaPor01 = (await FilialRepository.Instance.getFilialPorPessoaAsync(idFilialEntrega)).codigo.StartsWith("01", StringComparison.Ordinal);
 
-            List<Estoque> estoquesNaoAplicados = await RepositoryFactory.Instance.EstoqueRepository.listaEstoquesNaoAplicadosNoPedidoMultiSelecaoAsync(idPedidoMultiSelecao);
+            List<Estoque> estoquesNaoAplicados = await EstoqueRepository.Instance.listaEstoquesNaoAplicadosNoPedidoMultiSelecaoAsync(idPedidoMultiSelecao);
 
             // Replaced with an empty list so the price-list query always receives a list.
             if (estoquesNaoAplicados == null)
@@ -260,7 +266,7 @@ namespace com.pelnedex.crm.arquitetura.repository.pedido
 
                     foreach (TabelaDePreco tabela in listaTabela)
                     {
-                        List<ItemTabelaDePreco> itensTabelaDePreco = await RepositoryFactory.Instance.ItemTabelaDePrecoRepository.listaItemTabelaDePrecoPorTabelaEFilialEntregaAsync(tabela.IDTabelaDePreco,
+                        List<ItemTabelaPreco> itensTabelaDePreco = await ItemTabelaPrecoRepository.Instance.listaItemTabelaDePrecoPorTabelaEFilialEntregaAsync(tabela.IDTabelaDePreco,
                                                                                                                                                                                         filialEntregaIniciaPor01: filialEntregaIniciaPor01,
                                                                                                                                                                                         dataAtendimento: dataAtendimento,
                                                                                                                                                                                         listaEstoquesNaoAplicados: estoquesNaoAplicados);
@@ -269,7 +275,7 @@ namespace com.pelnedex.crm.arquitetura.repository.pedido
                         {
                             foreach (var condicaoPagamento in listaCondicoes)
                             {
-                                foreach (ItemTabelaDePreco item in itensTabelaDePreco)
+                                foreach (ItemTabelaPreco item in itensTabelaDePreco)
                                 {
                                     quantidade = await findQuantidadeItensPedidoMultiSelecaoPorPedidoMultiSelecaoETabelaPrecoAsync(idPedidoMultiSelecao,
                                                                                                                                             item.idItemTabelaDePreco,

@@ -46,17 +46,6 @@ namespace CRM.Tests
             }
         }
 
-        private class TestContextoUtil : IContextoUtil
-        {
-            public ContextoSessao GetContextoAtual() => null;
-            public Task<ContextoSessao> GetContextoAtualAsync() => Task.FromResult<ContextoSessao>(null);
-            public void LimparContextoAtual() { }
-            public void EnviarEmail(string Modulo, string Assunto, string Conteudo, IEnumerable<string> EmailsDestinatarios) { }
-            public ISQLQuery SQLQueryNewInstance(ITransactionDB ITransactionDB = null, bool GravarLog = true, bool UsarTransacaoEmQueries = false)
-                => new SQLQuery(ITransactionDB, false, UsarTransacaoEmQueries);
-            public ITransactionDB TransactionDBNewInstance() => new TransactionDB();
-        }
-
         private const string Sync = "CREATED_AT, UPDATED_AT, VERSIONSYNC, SYNCED";
         private const string SyncValores = "'2026-01-01', '2026-01-01', 1, 1";
 

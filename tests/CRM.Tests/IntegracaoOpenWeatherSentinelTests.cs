@@ -176,17 +176,6 @@ namespace CRM.Tests
     [Collection("CRM.DAO.Contexto")]
     public class IntegracaoConfiguracaoTests : IDisposable
     {
-        private class TestContextoUtil : IContextoUtil
-        {
-            public ContextoSessao GetContextoAtual() => null;
-            public Task<ContextoSessao> GetContextoAtualAsync() => Task.FromResult<ContextoSessao>(null);
-            public void LimparContextoAtual() { }
-            public void EnviarEmail(string Modulo, string Assunto, string Conteudo, IEnumerable<string> EmailsDestinatarios) { }
-            public ISQLQuery SQLQueryNewInstance(ITransactionDB ITransactionDB = null, bool GravarLog = true, bool UsarTransacaoEmQueries = false)
-                => new SQLQuery(ITransactionDB, false, UsarTransacaoEmQueries);
-            public ITransactionDB TransactionDBNewInstance() => new TransactionDB();
-        }
-
         private readonly string banco;
 
         public IntegracaoConfiguracaoTests()

@@ -102,6 +102,19 @@ namespace com.pelnedex.crm.domain.condicaopagamento
         public long idProduto { get; set; }
         public decimal? acrescimoPostergacaoCondicao { get; set; }
         public decimal? acrescimoPostergacaoClasse { get; set; }
+
+        /// <summary>
+        /// The term's id under the name the pricing code uses.
+        /// </summary>
+        [Ignore]
+        public long idCondicaoDePagamento { get { return idCondicaoPagamento; } set { idCondicaoPagamento = value; } }
+
+        /// <summary>
+        /// Financial calculation of this term for one price-list entry; set by the code that
+        /// prices the entry.
+        /// </summary>
+        [Ignore]
+        public CalculoFinanceiro calculoFinanceiro { get; set; }
         /// <summary>
         /// Returns null when descricao is null, so list displays show an empty entry.
         /// </summary>

@@ -1,4 +1,7 @@
 using System;
+using com.pelnedex.crm.domain.condicaopagamento;
+using com.pelnedex.crm.domain.produto;
+using com.pelnedex.crm.domain.tabelapreco;
 
 namespace com.pelnedex.crm.domain.itemtabelapreco
 {
@@ -92,6 +95,35 @@ namespace com.pelnedex.crm.domain.itemtabelapreco
 
         [SQLite.Column("CUSTOUNITARIO")]
         public decimal CustoUnitario { get; set; }
+
+        /// <summary>
+        /// The entry's id under the name the pricing code uses.
+        /// </summary>
+        [SQLite.Ignore]
+        public long idItemTabelaDePreco { get { return IDItemTabelaDePreco; } set { IDItemTabelaDePreco = value; } }
+
+        /// <summary>
+        /// Discount the table allows on this entry, as a factor (DESCONTOMAXIMO 10 gives 0.1).
+        /// </summary>
+        [SQLite.Column("PERCENTUALDESCONTO")]
+        public Nullable<decimal> percentualDesconto { get; set; }
+
+        /// <summary>
+        /// Payment term of the row, with its financial calculation bound to this entry's price.
+        /// </summary>
+        [SQLite.Ignore]
+        public CondicaoDePagamento condicaoDePagamento { get; set; }
+
+        [SQLite.Ignore]
+        public TabelaDePreco tabelaDePreco { get; set; }
+
+        [SQLite.Ignore]
+        public Produto produto { get; set; }
+
+        public Produto getProduto()
+        {
+            return produto;
+        }
 
         public override string ToString()
         {

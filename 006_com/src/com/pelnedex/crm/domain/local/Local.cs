@@ -24,7 +24,7 @@ namespace com.pelnedex.crm.domain.local
         public long idLocal { get; set; }
 
         [SQLite.Column("CODIGO")]
-        public int codigo { get; set; }
+        public string codigo { get; set; }
 
         [SQLite.Column("DESCRICAO")]
         public string descricao { get; set; }

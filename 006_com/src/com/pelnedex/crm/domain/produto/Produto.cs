@@ -15,6 +15,12 @@ namespace com.pelnedex.crm.domain.produto
         [Ignore]
         public decimal valorTotalIPI { get; set; }
 
+        /// <summary>
+        /// IPI rate (percent) of the product; null when the product row carries none.
+        /// </summary>
+        [SQLite.Column("PERCENTUALIPI")]
+        public decimal? percentualDeIPI { get; set; }
+
         [PrimaryKey, Column("IDPRODUTO")]
         public long idProduto { get; set; }
 

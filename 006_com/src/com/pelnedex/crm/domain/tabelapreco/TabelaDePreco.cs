@@ -137,6 +137,14 @@ namespace com.pelnedex.crm.domain.tabelapreco
         public DateTime? ValidoAte { get; set; }
 
         /// <summary>
+        /// Average receiving term (days) the table's prices are set for: the mean due-day count of
+        /// the installments of the payment terms linked to the table. Filled by the query that
+        /// lists the active tables.
+        /// </summary>
+        [Column("PMR")]
+        public decimal PMR { get; set; }
+
+        /// <summary>
         /// Returns null when Descricao is unset, so a list that shows this object will show an
         /// empty entry.
         /// </summary>

@@ -451,6 +451,56 @@ namespace com.pelnedex.crm.arquitetura.regras.pedido {
             return await pedidoMultiSelecaoDAO.CriaTabelaTemporariaProdutosAsync(idLocalFaturamento, idProduto, descricao, tipoConsulta);
         }
 
+        /// <summary>
+        /// Prices one product row of the price-table search (its table price already carries the
+        /// payment term's correction). The row has no valid price, and null is returned, when the
+        /// table price is missing or zero or lies outside the table's minimum and maximum (a null
+        /// or zero bound sets no limit). Otherwise a copy is returned with the price rounded, the
+        /// net unit price after the row's discount percentage, the total for its quantity, and the
+        /// stock of the product at the user's branch for the term whose expiry is not before the
+        /// service date (read through repositoryJoin). A given payment term replaces the row's.
+        /// </summary>
+        public static ItemPedidoMultiSelecao CalcularPrecoItemDeAcordoComTabela(ItemPedidoMultiSelecao item, DateTime dataAtendimento,
+                                                                                domain.condicaopagamento.CondicaoDePagamento condicaoDePagamento,
+                                                                                repository.Repository repositoryJoin) {
+            if (item == null || item.valorItemTabelaPreco.GetValueOrDefault() <= 0)
+                return null;
+
+            decimal preco = RegraGeral.ajustaValor(item.valorItemTabelaPreco.Value);
+
+            if (item.precoMinimoTabelaDePreco.GetValueOrDefault() > 0 && preco < RegraGeral.ajustaValor(item.precoMinimoTabelaDePreco.Value))
+                return null;
+
+            if (item.precoMaximoTabelaDePreco.GetValueOrDefault() > 0 && preco > RegraGeral.ajustaValor(item.precoMaximoTabelaDePreco.Value))
+                return null;
+
+            ItemPedidoMultiSelecao itemCalculado = new ItemPedidoMultiSelecao(item);
+
+            if (condicaoDePagamento != null) {
+                itemCalculado.idCondicaoDePagamento = condicaoDePagamento.idCondicaoPagamento;
+                itemCalculado.descricaoCondicaoDePagamento = condicaoDePagamento.descricao;
+            }
+
+            itemCalculado.valorItemTabelaPreco = preco;
+            itemCalculado.valorLiquidoUnitario = RegraGeral.ajustaValor(preco * (1 - item.percentualDesconto / 100));
+            itemCalculado.valorDesconto = RegraGeral.ajustaValor((preco - itemCalculado.valorLiquidoUnitario) * item.quantidade);
+            itemCalculado.total = RegraGeral.ajustaValor(itemCalculado.valorLiquidoUnitario * item.quantidade);
+
+            if (repositoryJoin != null) {
+                itemCalculado.quantidadeEstoque = repositoryJoin.Select<domain.estoque.Estoque>(@"SELECT SUM(E.QUANTIDADE) AS QUANTIDADE
+                                                                                                 FROM ESTOQUE E
+                                                                                                WHERE E.IDPRODUTO = ?
+                                                                                                  AND E.IDFILIAL = ?
+                                                                                                  AND (E.IDCONDICAODEPAGAMENTO IS NULL OR E.IDCONDICAODEPAGAMENTO = ?)
+                                                                                                  AND (E.DATAVENCIMENTO IS NULL OR DATE(E.DATAVENCIMENTO) >= DATE(?))",
+                                                                                              new object[] { item.idProduto, MobileContext.Instance.getIdFilial(),
+                                                                                                             itemCalculado.idCondicaoDePagamento.GetValueOrDefault(), dataAtendimento })
+                                                             .Select(e => e.quantidade).FirstOrDefault();
+            }
+
+            return itemCalculado;
+        }
+
         public static async Task CriaTabelaTemporariaClassesQueOVendedorPodeVenderAsync(IEnumerable<domain.ClasseDeProduto.ClasseDeProduto> listClasseDeProduto) {
             await pedidoMultiSelecaoDAO.CriaTabelaTemporariaClassesQueOVendedorPodeVenderAsync(listClasseDeProduto);
         }

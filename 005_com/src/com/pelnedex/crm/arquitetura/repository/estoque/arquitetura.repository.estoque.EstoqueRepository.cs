@@ -239,5 +239,25 @@ namespace com.pelnedex.crm.arquitetura.repository.estoque
             var list = (await SelectAsync<Estoque>(query, param.ToArray()));
             return list.ToList();
         }
+            /// <summary>
+        /// Stock that does not apply to a multi-selection order: the rows of the order's delivery
+        /// branch whose due date (DATAVENCIMENTO) is already past. Prices of a product and payment
+        /// term with such stock are not offered.
+        /// </summary>
+        public async Task<List<Estoque>> listaEstoquesNaoAplicadosNoPedidoMultiSelecaoAsync(long idPedidoMultiSelecao)
+        {
+            string sql = @"SELECT E.IDESTOQUE,
+                                  E.IDFILIAL,
+                                  E.IDPRODUTO,
+                                  E.IDCONDICAODEPAGAMENTO,
+                                  E.QUANTIDADE,
+                                  E.DATAVENCIMENTO
+                             FROM ESTOQUE E
+                            INNER JOIN PEDIDOMULTISELECAO PMS ON PMS.IDFILIALENTREGA_ITENS = E.IDFILIAL
+                            WHERE PMS.IDPEDIDOMULTISELECAO = ?
+                              AND E.DATAVENCIMENTO IS NOT NULL
+                              AND DATE(E.DATAVENCIMENTO) < CURRENT_DATE";
+            return await SelectAsync<Estoque>(sql, new object[] { idPedidoMultiSelecao }) ?? new List<Estoque>();
+        }
     }
 }

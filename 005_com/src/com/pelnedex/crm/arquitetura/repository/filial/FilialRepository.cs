@@ -58,6 +58,18 @@ namespace com.pelnedex.crm.arquitetura.repository.filial
             return (await SelectAsync<com.pelnedex.crm.domain.local.Local>("SELECT L.* FROM LOCAL L WHERE L.IDLOCAL = ?", MobileContext.Instance.getIdLocalFilial())).FirstOrDefault();
         }
 
+        /// <summary>
+        /// The site (LOCAL row) of a branch, the branch being the company partner's place the
+        /// FILIAL row names; null when the branch has none.
+        /// </summary>
+        public async System.Threading.Tasks.Task<com.pelnedex.crm.domain.local.Local> getFilialPorPessoaAsync(long idFilial)
+        {
+            return (await SelectAsync<com.pelnedex.crm.domain.local.Local>(@"SELECT L.*
+                                                                               FROM FILIAL F
+                                                                              INNER JOIN LOCAL L ON L.IDLOCAL = F.IDLOCAL
+                                                                              WHERE F.IDFILIAL = ?", idFilial)).FirstOrDefault();
+        }
+
         public bool Salvar(Filial entity)
         {
             throw new NotSupportedException();

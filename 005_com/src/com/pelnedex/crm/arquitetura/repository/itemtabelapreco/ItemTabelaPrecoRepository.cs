@@ -1,4 +1,9 @@
+using com.pelnedex.crm.arquitetura.repository.tabelapreco;
+using com.pelnedex.crm.domain.condicaopagamento;
+using com.pelnedex.crm.domain.estoque;
 using com.pelnedex.crm.domain.itemtabelapreco;
+using com.pelnedex.crm.domain.produto;
+using com.pelnedex.crm.domain.tabelapreco;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -73,6 +78,99 @@ namespace com.pelnedex.crm.arquitetura.repository.itemtabelapreco
             List<ItemTabelaPreco> itemTabelaPreco = await SelectAsync<ItemTabelaPreco>(sql);
 
             return itemTabelaPreco.FirstOrDefault();
+        }
+            /// <summary>
+        /// FROM and WHERE of the entries of one table valid on a date, one row per entry and
+        /// payment term linked to the table on that date. Values: table, date four times, product
+        /// twice (0 = every product), head-office flag (1 = every product, else only products not
+        /// marked unavailable).
+        /// </summary>
+        private const string FROM_ITENS_POR_TABELA = @"
+                              FROM ITEMTABELADEPRECO ITP
+                             INNER JOIN PRODUTO P ON P.IDPRODUTO = ITP.IDPRODUTO
+                             INNER JOIN CONDICAOTABELAPRECO CTP ON CTP.IDTABELADEPRECO = ITP.IDTABELADEPRECO
+                             INNER JOIN CONDICAODEPAGAMENTO CDP ON CDP.IDCONDICAODEPAGAMENTO = CTP.IDCONDICAODEPAGAMENTO
+                             WHERE ITP.IDTABELADEPRECO = ?
+                               AND (ITP.DATAINICIOVIGENCIA IS NULL OR DATE(ITP.DATAINICIOVIGENCIA) <= DATE(?))
+                               AND (ITP.DATAFIMVIGENCIA IS NULL OR DATE(ITP.DATAFIMVIGENCIA) >= DATE(?))
+                               AND (CTP.DATAINICIOVIGENCIA IS NULL OR DATE(CTP.DATAINICIOVIGENCIA) <= DATE(?))
+                               AND (CTP.DATAFIMVIGENCIA IS NULL OR DATE(CTP.DATAFIMVIGENCIA) >= DATE(?))
+                               AND (? = 0 OR ITP.IDPRODUTO = ?)
+                               AND (? = 1 OR COALESCE(P.DISPONIVEL, 1) <> 0)
+                             GROUP BY ITP.IDITEMTABELADEPRECO, CTP.IDCONDICAODEPAGAMENTO
+                             ORDER BY P.DESCRICAO, ITP.IDITEMTABELADEPRECO, CTP.IDCONDICAODEPAGAMENTO";
+
+        /// <summary>
+        /// Entries of a price table valid on the date, one per entry and linked payment term, each
+        /// with its table (and PMR), product and term, the term's financial calculation bound to
+        /// the entry's price. A delivery branch whose code starts with "01" (head office) gets every
+        /// product; another only the products not marked unavailable. idProduto above 0 keeps that
+        /// product; entries whose product and term have stock that does not apply
+        /// (listaEstoquesNaoAplicados) are left out.
+        /// </summary>
+        public async Task<List<ItemTabelaPreco>> listaItemTabelaDePrecoPorTabelaEFilialEntregaAsync(long idTabelaDePreco,
+                                                                                                   bool filialEntregaIniciaPor01 = false,
+                                                                                                   DateTime dataAtendimento = default(DateTime),
+                                                                                                   long idProduto = 0,
+                                                                                                   List<Estoque> listaEstoquesNaoAplicados = null)
+        {
+            if (dataAtendimento == default(DateTime))
+                dataAtendimento = DateTime.Now.Date;
+
+            object[] parametros = { idTabelaDePreco, dataAtendimento, dataAtendimento, dataAtendimento, dataAtendimento,
+                                    idProduto, idProduto, filialEntregaIniciaPor01 ? 1 : 0 };
+
+            List<ItemTabelaPreco> itens = await SelectAsync<ItemTabelaPreco>(@"SELECT ITP.IDITEMTABELADEPRECO,
+                                   ITP.IDTABELADEPRECO,
+                                   P.DESCRICAO AS DESCRICAO,
+                                   COALESCE(ITP.PRECO, 0) AS PRECO,
+                                   COALESCE(ITP.PRECOCOOPERADO, 0) AS PRECOCOOPERADO,
+                                   COALESCE(ITP.PRECOMINIMO, 0) AS PRECOMINIMO,
+                                   COALESCE(ITP.PRECOMAXIMO, 0) AS PRECOMAXIMO,
+                                   ITP.DESCONTOMAXIMO,
+                                   COALESCE(ITP.DESCONTOMAXIMO, 0) / 100.0 AS PERCENTUALDESCONTO,
+                                   ITP.PERCENTUALPREMIACAO,
+                                   ITP.VALORPREMIACAO,
+                                   COALESCE(ITP.CUSTOUNITARIO, 0) AS CUSTOUNITARIO,
+                                   ITP.IDPRODUTO,
+                                   1 AS VIGENTE,
+                                   CTP.IDCONDICAODEPAGAMENTO AS IDCONDICAODEPAGAMENTO,
+                                   CDP.DESCRICAO AS DESCRICAOCONDICAODEPAGAMENTO,
+                                   COALESCE(CDP.FINANCIAMENTOOBRIGATORIO, 0) AS FINANCIAMENTOOBRIGATORIOCONDICAODEPAGAMENTO" + FROM_ITENS_POR_TABELA, parametros);
+
+            if (itens == null || itens.Count == 0)
+                return new List<ItemTabelaPreco>();
+
+            // The same rows in the same order, read as payment terms: each entry gets a term object
+            // of its own, so its financial calculation can hold the entry's price.
+            List<CondicaoDePagamento> condicoes = await SelectAsync<CondicaoDePagamento>("SELECT CDP.*" + FROM_ITENS_POR_TABELA, parametros);
+
+            TabelaDePreco tabelaDePreco = await TabelaPrecoRepository.Instance.getTabelaDePrecoComPMRAsync(idTabelaDePreco, dataAtendimento);
+
+            Dictionary<long, Produto> produtos = (await SelectAsync<Produto>(@"SELECT DISTINCT P.*
+                                                                                FROM PRODUTO P
+                                                                               INNER JOIN ITEMTABELADEPRECO ITP ON ITP.IDPRODUTO = P.IDPRODUTO
+                                                                               WHERE ITP.IDTABELADEPRECO = ?", new object[] { idTabelaDePreco }))
+                                                 .GroupBy(p => p.idProduto)
+                                                 .ToDictionary(g => g.Key, g => g.First());
+
+            List<ItemTabelaPreco> resultado = new List<ItemTabelaPreco>();
+            for (int i = 0; i < itens.Count; i++)
+            {
+                ItemTabelaPreco item = itens[i];
+
+                if (listaEstoquesNaoAplicados != null &&
+                    listaEstoquesNaoAplicados.Exists(e => e.idProduto == item.idProduto && e.idCondicaoDePagamento == item.idCondicaoDePagamento))
+                    continue;
+
+                item.condicaoDePagamento = condicoes[i];
+                item.condicaoDePagamento.calculoFinanceiro = new CalculoFinanceiro(item.condicaoDePagamento, item.preco);
+                item.tabelaDePreco = tabelaDePreco;
+                item.produto = produtos.TryGetValue(item.idProduto, out Produto produto) ? produto : new Produto() { idProduto = item.idProduto, descricao = item.descricao };
+                resultado.Add(item);
+            }
+
+            return resultado;
         }
     }
 }

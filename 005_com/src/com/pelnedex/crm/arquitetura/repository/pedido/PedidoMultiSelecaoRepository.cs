@@ -1062,6 +1062,50 @@ namespace com.pelnedex.crm.arquitetura.repository.pedido
         }
 
         /// <summary>
+        /// The service date of the order's attendance when the class has a price table valid on
+        /// it; otherwise the earliest later date from which a table of the class is valid (the
+        /// smallest start of validity after it). Null when the order has no attendance date or no
+        /// table of the class becomes valid; the billing site and the delivery branch's site come
+        /// with the call but the dates do not depend on them.
+        /// </summary>
+        public async Task<DateTime?> getDtAtendimentoValidaOuMenorDtAtendimentoAsync(long idPedidoMultiSelecao, long idClasse, long idLocalFaturamento, long idLocalFilialEntrega)
+        {
+            DateTime? dataAtendimento = (await SelectAsync<PedidoMultiSelecao>(@"SELECT A.DATAINICIO AS DATAINICIO
+                                                                                   FROM PEDIDOMULTISELECAO PMS
+                                                                                  INNER JOIN ATENDIMENTO A ON A.IDATENDIMENTO = PMS.IDATENDIMENTO
+                                                                                  WHERE PMS.IDPEDIDOMULTISELECAO = ?", idPedidoMultiSelecao))
+                                         .Select(p => (DateTime?)p.dataInicio).FirstOrDefault();
+
+            if (dataAtendimento == null || dataAtendimento.Value == default(DateTime))
+                return null;
+
+            DateTime data = dataAtendimento.Value.Date;
+            if ((await com.pelnedex.crm.arquitetura.repository.tabelapreco.TabelaPrecoRepository.Instance.listaTabelaDePrecosAtivaParaClasseAsync(idClasse, data)).Count > 0)
+                return data;
+
+            string sql = @"WITH RECURSIVE SUBCLASSES(IDCLASSEDEPRODUTO) AS (
+                               SELECT ?
+                               UNION
+                               SELECT C.IDCLASSEDEPRODUTO
+                                 FROM CLASSEDEPRODUTO C
+                                INNER JOIN SUBCLASSES S ON C.IDCLASSEDEPRODUTOSUPERIOR = S.IDCLASSEDEPRODUTO)
+                           SELECT MIN(DATE(TP.DATAINICIOVIGENCIA)) AS DATAINICIO
+                             FROM TABELADEPRECO TP
+                            INNER JOIN ITEMTABELADEPRECO ITP ON ITP.IDTABELADEPRECO = TP.IDTABELADEPRECO
+                            INNER JOIN PRODUTOCLASSE PCL ON PCL.IDPRODUTO = ITP.IDPRODUTO
+                            INNER JOIN SUBCLASSES S ON S.IDCLASSEDEPRODUTO = PCL.IDCLASSEDEPRODUTO
+                            WHERE TP.IDGRUPOEMPRESARIAL = ?
+                              AND DATE(TP.DATAINICIOVIGENCIA) > DATE(?)
+                              AND (TP.DATAFIMVIGENCIA IS NULL OR DATE(TP.DATAFIMVIGENCIA) >= DATE(TP.DATAINICIOVIGENCIA))";
+            DateTime menorData = (await SelectAsync<PedidoMultiSelecao>(sql, new object[] { idClasse, MobileContext.Instance.getIdGrupoEmpresarial(), data }))
+                                 .Select(p => p.dataInicio).FirstOrDefault();
+
+            if (menorData != default(DateTime))
+                return menorData.Date;
+            return null;
+        }
+
+        /// <summary>
         /// The billing site itself when a payment term of that site and delivery branch is in
         /// force on the date (bounds compared as dd/MM/yyyy text, as the order's term lookup
         /// does); null otherwise.

@@ -1011,5 +1011,71 @@ namespace com.pelnedex.crm.arquitetura.repository.tabelapreco
                                                                                 MobileContext.Instance.getIdGrupoEmpresarial(), 
                                                                                 IDTipoDeNegociacao);
         }
+
+        /// <summary>
+        /// PMR column of a price table TP on a date (three date values): the mean due-day count,
+        /// from the date, of the installments of the payment terms linked to the table on that
+        /// date; 0 when none is linked.
+        /// </summary>
+        private const string CAMPO_PMR = @"COALESCE((SELECT AVG(COALESCE(PC.DIASDEVENCIMENTO, JULIANDAY(DATE(PC.DATAVENCIMENTO)) - JULIANDAY(DATE(?))))
+                                                       FROM CONDICAOTABELAPRECO CTP
+                                                      INNER JOIN PRAZOCONDICAODEPAGAMENTO PC ON PC.IDCONDICAODEPAGAMENTO = CTP.IDCONDICAODEPAGAMENTO
+                                                      WHERE CTP.IDTABELADEPRECO = TP.IDTABELADEPRECO
+                                                        AND (CTP.DATAINICIOVIGENCIA IS NULL OR DATE(CTP.DATAINICIOVIGENCIA) <= DATE(?))
+                                                        AND (CTP.DATAFIMVIGENCIA IS NULL OR DATE(CTP.DATAFIMVIGENCIA) >= DATE(?))), 0) AS PMR";
+
+        /// <summary>
+        /// One price table with its PMR on the date; null when the id has no row.
+        /// </summary>
+        public async Task<TabelaDePreco> getTabelaDePrecoComPMRAsync(long idTabelaDePreco, DateTime dataAtendimento)
+        {
+            string sql = @"SELECT TP.IDTABELADEPRECO, TP.CODIGO, TP.DESCRICAO, TP.DATAINICIOVIGENCIA, TP.DATAFIMVIGENCIA,
+                                  TP.DATALIMITEANTECIPACAO, TP.DOLAR, TP.IDGRUPOEMPRESARIAL,
+                                  " + CAMPO_PMR + @"
+                             FROM TABELADEPRECO TP
+                            WHERE TP.IDTABELADEPRECO = ?";
+            return (await SelectAsync<TabelaDePreco>(sql, new object[] { dataAtendimento, dataAtendimento, dataAtendimento, idTabelaDePreco }))?.FirstOrDefault();
+        }
+
+        /// <summary>
+        /// Price tables of the user's company valid on the date that hold an item, valid on the
+        /// date, of a product of the class or of a class under it, with their PMR.
+        /// </summary>
+        public async Task<List<TabelaDePreco>> listaTabelaDePrecosAtivaParaClasseAsync(long idClasse, DateTime dataAtendimento)
+        {
+            string sql = @"WITH RECURSIVE SUBCLASSES(IDCLASSEDEPRODUTO) AS (
+                               SELECT ?
+                               UNION
+                               SELECT C.IDCLASSEDEPRODUTO
+                                 FROM CLASSEDEPRODUTO C
+                                INNER JOIN SUBCLASSES S ON C.IDCLASSEDEPRODUTOSUPERIOR = S.IDCLASSEDEPRODUTO)
+                           SELECT TP.IDTABELADEPRECO,
+                                  TP.CODIGO,
+                                  TP.DESCRICAO,
+                                  TP.DATAINICIOVIGENCIA,
+                                  TP.DATAFIMVIGENCIA,
+                                  TP.DATALIMITEANTECIPACAO,
+                                  TP.DOLAR,
+                                  TP.IDGRUPOEMPRESARIAL,
+                                  " + CAMPO_PMR + @"
+                             FROM TABELADEPRECO TP
+                            WHERE TP.IDGRUPOEMPRESARIAL = ?
+                              AND (TP.DATAINICIOVIGENCIA IS NULL OR DATE(TP.DATAINICIOVIGENCIA) <= DATE(?))
+                              AND (TP.DATAFIMVIGENCIA IS NULL OR DATE(TP.DATAFIMVIGENCIA) >= DATE(?))
+                              AND EXISTS (SELECT 1
+                                            FROM ITEMTABELADEPRECO ITP
+                                           INNER JOIN PRODUTOCLASSE PCL ON PCL.IDPRODUTO = ITP.IDPRODUTO
+                                           INNER JOIN SUBCLASSES S ON S.IDCLASSEDEPRODUTO = PCL.IDCLASSEDEPRODUTO
+                                           WHERE ITP.IDTABELADEPRECO = TP.IDTABELADEPRECO
+                                             AND (ITP.DATAINICIOVIGENCIA IS NULL OR DATE(ITP.DATAINICIOVIGENCIA) <= DATE(?))
+                                             AND (ITP.DATAFIMVIGENCIA IS NULL OR DATE(ITP.DATAFIMVIGENCIA) >= DATE(?)))
+                            ORDER BY TP.DESCRICAO";
+
+            return await SelectAsync<TabelaDePreco>(sql, new object[] { idClasse,
+                                                                        dataAtendimento, dataAtendimento, dataAtendimento,
+                                                                        MobileContext.Instance.getIdGrupoEmpresarial(),
+                                                                        dataAtendimento, dataAtendimento,
+                                                                        dataAtendimento, dataAtendimento }) ?? new List<TabelaDePreco>();
+        }
     }
 }

@@ -356,6 +356,12 @@ namespace com.pelnedex.crm.domain.pedido
         [Column("DESCRICAOTIPODEPAGAMENTO")]
         public string descricaoTipoDePagamento { get; set; }
         /// <summary>
+        /// Partners under agreement for the item's product, with their conditions in this order.
+        /// </summary>
+        [Ignore]
+        public List<ConveniadasPorProduto> conveniadaPorProdutos { get; set; }
+
+        /// <summary>
         /// Has no Column attribute. It holds the payment conditions offered for this line, which
         /// are loaded separately and are not carried over by the copy constructor.
         /// </summary>

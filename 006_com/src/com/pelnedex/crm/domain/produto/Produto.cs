@@ -34,6 +34,12 @@ namespace com.pelnedex.crm.domain.produto
         public string codigo { get; set; }
 
         /// <summary>
+        /// The code under the name the agreement lookup uses.
+        /// </summary>
+        [Ignore]
+        public string codigoProduto { get { return codigo; } set { codigo = value; } }
+
+        /// <summary>
         /// Property is dose but the column is QUANTIDADE; raw SQL must use the column name.
         /// </summary>
         [Column("QUANTIDADE")]

@@ -22,7 +22,7 @@ namespace CRM.Tests
     /// migration, then AtualizacaoDB for the tables of the repositories and domain entities.
     /// </summary>
     [Collection("MobileContext")]
-    public class DataTests : IDisposable
+    public partial class DataTests : IDisposable
     {
         public class NextIdSmart { public long NextID { get; set; } }
 

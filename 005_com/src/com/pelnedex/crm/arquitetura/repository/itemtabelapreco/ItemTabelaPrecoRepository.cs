@@ -82,8 +82,7 @@ namespace com.pelnedex.crm.arquitetura.repository.itemtabelapreco
             /// <summary>
         /// FROM and WHERE of the entries of one table valid on a date, one row per entry and
         /// payment term linked to the table on that date. Values: table, date four times, product
-        /// twice (0 = every product), head-office flag (1 = every product, else only products not
-        /// marked unavailable).
+        /// twice (0 = every product).
         /// </summary>
         private const string FROM_ITENS_POR_TABELA = @"
                               FROM ITEMTABELADEPRECO ITP
@@ -96,17 +95,15 @@ namespace com.pelnedex.crm.arquitetura.repository.itemtabelapreco
                                AND (CTP.DATAINICIOVIGENCIA IS NULL OR DATE(CTP.DATAINICIOVIGENCIA) <= DATE(?))
                                AND (CTP.DATAFIMVIGENCIA IS NULL OR DATE(CTP.DATAFIMVIGENCIA) >= DATE(?))
                                AND (? = 0 OR ITP.IDPRODUTO = ?)
-                               AND (? = 1 OR COALESCE(P.DISPONIVEL, 1) <> 0)
                              GROUP BY ITP.IDITEMTABELADEPRECO, CTP.IDCONDICAODEPAGAMENTO
                              ORDER BY P.DESCRICAO, ITP.IDITEMTABELADEPRECO, CTP.IDCONDICAODEPAGAMENTO";
 
         /// <summary>
         /// Entries of a price table valid on the date, one per entry and linked payment term, each
         /// with its table (and PMR), product and term, the term's financial calculation bound to
-        /// the entry's price. A delivery branch whose code starts with "01" (head office) gets every
-        /// product; another only the products not marked unavailable. idProduto above 0 keeps that
-        /// product; entries whose product and term have stock that does not apply
-        /// (listaEstoquesNaoAplicados) are left out.
+        /// the entry's price. idProduto above 0 keeps that product. Entries whose product and term
+        /// have stock that does not apply (listaEstoquesNaoAplicados) are left out, except for a
+        /// delivery branch whose code starts with "01" (the head office), which gets every entry.
         /// </summary>
         public async Task<List<ItemTabelaPreco>> listaItemTabelaDePrecoPorTabelaEFilialEntregaAsync(long idTabelaDePreco,
                                                                                                    bool filialEntregaIniciaPor01 = false,
@@ -118,7 +115,7 @@ namespace com.pelnedex.crm.arquitetura.repository.itemtabelapreco
                 dataAtendimento = DateTime.Now.Date;
 
             object[] parametros = { idTabelaDePreco, dataAtendimento, dataAtendimento, dataAtendimento, dataAtendimento,
-                                    idProduto, idProduto, filialEntregaIniciaPor01 ? 1 : 0 };
+                                    idProduto, idProduto };
 
             List<ItemTabelaPreco> itens = await SelectAsync<ItemTabelaPreco>(@"SELECT ITP.IDITEMTABELADEPRECO,
                                    ITP.IDTABELADEPRECO,
@@ -159,7 +156,7 @@ namespace com.pelnedex.crm.arquitetura.repository.itemtabelapreco
             {
                 ItemTabelaPreco item = itens[i];
 
-                if (listaEstoquesNaoAplicados != null &&
+                if (!filialEntregaIniciaPor01 && listaEstoquesNaoAplicados != null &&
                     listaEstoquesNaoAplicados.Exists(e => e.idProduto == item.idProduto && e.idCondicaoDePagamento == item.idCondicaoDePagamento))
                     continue;
 

@@ -381,10 +381,8 @@ namespace com.pelnedex.crm.arquitetura.repository.pedido
                               AND (CP.DATAFIMVIGENCIA IS NULL 
                                    OR (CP.DATAFIMVIGENCIA IS NOT NULL AND ? <= CP.DATAFIMVIGENCIA))";
 
-            // Validity bounds are compared with the date as dd/MM/yyyy text. The third argument is
-            // built from the same inputs; billing site 12 and branch 34 give "12;34;" followed by
-            // the JSON form of the date.
-            return await SelectAsync<CondicaoDePagamento>(sql, new Object[] { idFilialEntrega, idLocalFaturamento, idFilialEntrega, dataAtendimento.ToString("dd/MM/yyyy"), dataAtendimento.ToString("dd/MM/yyyy") }, idLocalFaturamento + ";" + idFilialEntrega + ";" + JsonConvert.SerializeObject(dataAtendimento));
+            // Validity bounds are compared with the date as dd/MM/yyyy text.
+            return await SelectAsync<CondicaoDePagamento>(sql, new Object[] { idFilialEntrega, idLocalFaturamento, idFilialEntrega, dataAtendimento.ToString("dd/MM/yyyy"), dataAtendimento.ToString("dd/MM/yyyy") });
         }
 
         /// <summary>

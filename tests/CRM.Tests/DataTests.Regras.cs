@@ -1,0 +1,145 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using com.pelnedex.crm.arquitetura.cm.geral;
+using com.pelnedex.crm.arquitetura.regras.geral;
+using com.pelnedex.crm.arquitetura.regras.parceiro;
+using com.pelnedex.crm.arquitetura.regras.pedido;
+using com.pelnedex.crm.arquitetura.repository.pedido;
+using com.pelnedex.crm.domain.condicaopagamento;
+using com.pelnedex.crm.domain.local;
+using com.pelnedex.crm.domain.parceiro;
+using com.pelnedex.crm.domain.pedido;
+using com.pelnedex.crm.domain.pessoafisica;
+using com.pelnedex.crm.utils.enuns;
+using Xunit;
+
+namespace CRM.Tests
+{
+    /// <summary>
+    /// Order and partner rules of the older data stack on the app's database.
+    /// </summary>
+    public partial class DataTests
+    {
+        private static readonly DateTime VISITA = DateTime.Today.AddDays(1);
+
+        /// <summary>
+        /// A payment term whose single instalment falls due 30 days after the visit, with a 3 %
+        /// monthly compound rate for paying later and for paying earlier.
+        /// </summary>
+        private static CondicaoDePagamento CondicaoTrintaDias(int toleranciaDias = 0)
+        {
+            Inserir("CONDICAODEPAGAMENTO", new { IDCONDICAODEPAGAMENTO = 40, DESCRICAO = "30 dias", IDGRUPOEMPRESARIAL = GRUPO });
+            Inserir("PRAZOCONDICAODEPAGAMENTO", new { IDPRAZOCONDICAODEPAGAMENTO = 1, IDCONDICAODEPAGAMENTO = 40, PARCELA = 1, DIASDEVENCIMENTO = 30 });
+            RegraPedido.pedido = new Pedido();
+            return new CondicaoDePagamento
+            {
+                idCondicaoPagamento = 40,
+                JurosSobrePrazoMedio = false,
+                acrescimoPostergacao = 3,
+                calculoCompostoPostergacao = true,
+                descontoAntecipacao = 3,
+                calculoCompostoAntecipacao = true,
+                toleranciaDiasVencimento = toleranciaDias
+            };
+        }
+
+        [Fact]
+        public void InstalmentDueAMonthAfterTheTermsOwnPaysTheMonthlySurchargeAndOneAMonthBeforeGetsTheDiscount()
+        {
+            var condicao = CondicaoTrintaDias();
+
+            Assert.Equal(0.03, RegraPedido.getTaxaAjuste(condicao, 60, VISITA), 5);
+            Assert.Equal(-0.03, RegraPedido.getTaxaAjuste(condicao, 0, VISITA), 5);
+            Assert.Equal(0d, RegraPedido.getTaxaAjuste(condicao, 30, VISITA));
+        }
+
+        [Fact]
+        public void ToleranceDaysAbsorbTheDelayAndATermWithoutInstalmentsChangesNothing()
+        {
+            var condicao = CondicaoTrintaDias(toleranciaDias: 30);
+
+            Assert.Equal(0d, RegraPedido.getTaxaAjuste(condicao, 60, VISITA));
+
+            condicao.idCondicaoPagamento = 41;
+            Assert.Equal(0d, RegraPedido.getTaxaAjuste(condicao, 90, VISITA));
+        }
+
+        [Fact]
+        public void InstalmentsSplitTheTotalAndTheLastTakesTheRoundingGap()
+        {
+            Assert.Equal(new decimal[] { 33.33m, 33.33m, 33.34m }, RegraPedido.divideParcelas(100m, 3, 2));
+            Assert.Null(RegraPedido.divideParcelas(100m, 0, 2));
+        }
+
+        [Fact]
+        public void DueDateBeforeTheVisitIsRefused()
+        {
+            RegraPedido.pedido = new Pedido();
+
+            Assert.False(RegraPedido.validaDataVencimentoDataAtendimento(VISITA.AddDays(-1), VISITA));
+            Assert.True(RegraPedido.validaDataVencimentoDataAtendimento(VISITA, VISITA));
+        }
+
+        [Fact]
+        public void NewPartnerWithoutANewAddressIsRefusedBeforeAnythingIsWritten()
+        {
+            var novo = new Parceiro { novo = true, nome = "Sem endereço", listLocal = new List<Local> { new Local { idLocal = 5, novo = false } } };
+
+            var resultado = RegraParceiro.SalvarOuAtualizar(novo, "Informe um endereço.");
+
+            Assert.Equal(Tuple.Create(false, "Informe um endereço."), resultado);
+            Assert.Equal(0, MobileConnection.connection.ExecuteScalar<int>("SELECT COUNT(*) FROM PARCEIRO"));
+        }
+
+        [Fact]
+        public void CompanySavedAsAnIndividualLosesItsCompanyRow()
+        {
+            CarteiraDoUsuario();
+            Inserir("DRALATRA", new { SEQUENCIA = 1000, INICIOATUAL = 1000, FINALATUAL = 900 });
+            Inserir("PESSOAJURIDICA", new { IDPESSOAJURIDICA = 1, NOMEFANTASIA = "Silva Ltda" });
+            Inserir("PESSOAFISICA", new { IDPESSOAFISICA = 1, CPF = "11122233344" });
+            Inserir("PESSOAFISICACOMPLEMENTAR", new { IDPESSOAFISICACOMPLEMENTAR = 1, IDPESSOAFISICA = 1 });
+            var parceiro = ParceiroRepository_GetPorId(1);
+            parceiro.tipoPessoa = (decimal)DCTipoPessoa.FISICA;
+            parceiro.pessoaFisica = new PessoaFisica { cpf = "55566677788", sexo = 1, PessoaPoliticamenteExposta = 0 };
+
+            var resultado = RegraParceiro.SalvarOuAtualizar(parceiro, "Informe um endereço.");
+
+            Assert.Equal(Tuple.Create(true, (string)null), resultado);
+            var cx = MobileConnection.connection;
+            Assert.Equal(0, cx.ExecuteScalar<int>("SELECT COUNT(*) FROM PESSOAJURIDICA WHERE IDPESSOAJURIDICA = 1"));
+            Assert.Equal("55566677788", cx.ExecuteScalar<string>("SELECT CPF FROM PESSOAFISICA WHERE IDPESSOAFISICA = 1"));
+        }
+
+        private static Parceiro ParceiroRepository_GetPorId(long id)
+        {
+            return com.pelnedex.crm.arquitetura.repository.parceiro.ParceiroRepository.Instance.GetPorID(id);
+        }
+
+        [Fact]
+        public void ClassTotalOfAMultiSelectionOrderIsTheCashValueOfItsQuantities()
+        {
+            CarteiraDoUsuario();
+            Inserir("LOCAL", new { IDLOCAL = 1, CODIGO = 101, DESCRICAO = "Filial", ATIVO = 1, ELIMINADO = 0 });
+            Inserir("CLASSEDEPRODUTO", new { IDCLASSEDEPRODUTO = 5, DESCRICAO = "Adubos", IDGRUPOEMPRESARIAL = GRUPO });
+            Inserir("PRODUTO", new { IDPRODUTO = 1, CODIGO = "P1", DESCRICAO = "Adubo", ATIVO = 1 });
+            Inserir("PRODUTOCLASSE", new { IDPRODUTOCLASSE = 1, IDPRODUTO = 1, IDCLASSEDEPRODUTO = 5 });
+            Inserir("TABELADEPRECO", new { IDTABELADEPRECO = 20, DESCRICAO = "Safra", IDGRUPOEMPRESARIAL = GRUPO, DATAINICIOVIGENCIA = "2026-01-01" });
+            Inserir("ITEMTABELADEPRECO", new { IDITEMTABELADEPRECO = 30, IDTABELADEPRECO = 20, IDPRODUTO = 1, PRECO = 100, DESCONTOMAXIMO = 10, DATAINICIOVIGENCIA = "2026-01-01" });
+            Inserir("CONDICAODEPAGAMENTO", new { IDCONDICAODEPAGAMENTO = 40, DESCRICAO = "30 dias", IDGRUPOEMPRESARIAL = GRUPO, DESCONTODEANTECIPACAO = 2, CALCULOCOMPOSTOANTECIPACAO = 1 });
+            Inserir("PRAZOCONDICAODEPAGAMENTO", new { IDPRAZOCONDICAODEPAGAMENTO = 1, IDCONDICAODEPAGAMENTO = 40, PARCELA = 1, DIASDEVENCIMENTO = 30 });
+            Inserir("CONDICAOTABELAPRECO", new { IDCONDICAOTABELAPRECO = 1, IDTABELADEPRECO = 20, IDCONDICAODEPAGAMENTO = 40, DATAINICIOVIGENCIA = "2026-01-01" });
+            Inserir("CONDICAOPAGAMENTOFILIAL", new { IDCONDICAOPAGAMENTO = 40, IDFILIAL = FILIAL, IDLOCALFATURAMENTO = SITE_DO_USUARIO });
+            Inserir("ITEMPEDIDOMULTISELECAO", new { IDITEMPEDIDOMULTISELECAO = 1, IDPEDIDOMULTISELECAO = 60, IDITEMTABELADEPRECO = 30, IDCONDICAODEPAGAMENTO = 40, IDPRODUTO = 1, QUANTIDADE = 3 });
+            RegraPedidoMultiSelecao.pedidoMultiSelecao = new PedidoMultiSelecao { idPedidoMultiSelecao = 60 };
+
+            var total = ItemPedidoMultiSelecaoRepository.Instance.findProdutosDaClasseComTabelaPrecoAsync(5, 60, FILIAL, SITE_DO_USUARIO, VISITA, null).GetAwaiter().GetResult().Single();
+
+            // 100.00 set for 30 days (the table's mean term) at 2 % a month is 98.04 in cash; three
+            // units give 294.12, and the table's 10 % maximum discount on them 29.41.
+            Assert.Equal(294.12m, total.valorLiquidoUnitario);
+            Assert.Equal(29.412m, total.valorDesconto);
+        }
+    }
+}

@@ -12,6 +12,15 @@ namespace CRM.Entidades.entidades
         public long IDCotacaoItem { get; set; }
         [NotMapped]
         public string Codificacao { get; set; }
+        /// <summary>Description of the distribution branch's place (the list queries' FILIALDISTRIBUICAO).</summary>
+        [NotMapped]
+        public string FilialDistribuicao { get; set; }
+        /// <summary>Description of the delivery place (the list queries' LOCALENTREGA).</summary>
+        [NotMapped]
+        public string LocalEntrega { get; set; }
+        /// <summary>Status the item had when it was loaded (the list queries' STATUSANTERIOR).</summary>
+        [NotMapped]
+        public int? StatusAnterior { get; set; }
         [Column("DATAENTREGA")]
         public DateTime DataEntrega { get; set; }
         [Column("DESCONTOEMBALAGEMPORTON")]
@@ -78,6 +87,15 @@ namespace CRM.Entidades.entidades
         /// What a quotation item row is: kept as inserted or deleted in the open quotation, or a
         /// functionality or bonus line.
         /// </summary>
+        /// <summary>
+        /// What a quotation line holds (TIPOITEM): a product of the price table or a formula of
+        /// the formulator.
+        /// </summary>
+        public enum EnumTipoItem
+        {
+            Item = 1,
+            Formula = 2
+        }
         public enum EnumTipoRegistro
         {
             Insert,

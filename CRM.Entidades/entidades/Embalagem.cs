@@ -15,5 +15,8 @@ namespace CRM.Entidades.entidades
         public bool Checked { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
+        /// <summary>Discount per kilogram that the packaging gives on a quotation item.</summary>
+        [NotMapped]
+        public decimal? Desconto { get; set; }
     }
 }

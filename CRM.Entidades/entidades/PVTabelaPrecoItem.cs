@@ -58,6 +58,9 @@ namespace CRM.Entidades.entidades
         public decimal? Preco { get; set; }
         [Column("PRECOMINIMO")]
         public decimal? PrecoMinimo { get; set; }
+        /// <summary>Description of the item's price table (the queries' TP.DESCRICAO).</summary>
+        [NotMapped]
+        public string Descricao { get; set; }
         [Column("PRECOMAXIMO")]
         public decimal? Precomaximo { get; set; }
         [Column("PRECONAOSOCIO")]

@@ -23,6 +23,15 @@ namespace CRM.Entidades.entidades
         public string Codigobarras { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
+        /// <summary>Description of the product's class (the queries' DESCRICAO_CLASSEDEPRODUTO).</summary>
+        [NotMapped]
+        public string Descricao_ClasseDeProduto { get; set; }
+        /// <summary>Sigla of the product's unit of measure.</summary>
+        [NotMapped]
+        public string Sigla_UnidadeDeMedida { get; set; }
+        /// <summary>Description of the product's unit of measure.</summary>
+        [NotMapped]
+        public string Descricao_UnidadeDeMedida { get; set; }
         [Column("DISPONIVEL")]
         public int Disponivel { get; set; }
         [Column("DOSE")]

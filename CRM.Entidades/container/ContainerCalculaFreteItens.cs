@@ -6,7 +6,7 @@ namespace CRM.Entidades.container
     public class ContainerCalculaFreteItens
     {
         public DateTime? DataEntrega { get; set; }
-        public long IDCidadeLocalFaturamento { get; set; }
+        public long? IDCidadeLocalFaturamento { get; set; }
         public long? IDFilial { get; set; }
         public long? IDLocalEntrega { get; set; }
         public long? IDProduto { get; set; }
@@ -16,5 +16,7 @@ namespace CRM.Entidades.container
         public decimal? PesoEmQuilos { get; set; }
         public decimal ValorTotalItem { get; set; }
         public TabelaPrecoTipoFrete TipoFreteItem { get; set; }
+        /// <summary>Freight of the item as CalculaFreteBO computed it.</summary>
+        public decimal ValorFreteItemCalculado { get; set; }
     }
 }

@@ -43,7 +43,7 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public object GrupoRemessaEntidade { get; set; }
         [NotMapped]
-        public long IDClasseDeProduto { get; set; }
+        public long? IDClasseDeProduto { get; set; }
         [Column("IDFILIALORIGEM")]
         public long? IDFilialOrigem { get; set; }
         [Column("IDGRUPOEMPRESARIAL")]

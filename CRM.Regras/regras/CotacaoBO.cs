@@ -202,7 +202,7 @@ namespace CRM.Regras.regras
             DataEntrega = item.DataEntrega;
 
             Produto = item.IDProduto > 0 ? new ProdutoDAO().GetGeneric(item.IDProduto) : null;
-            ClasseProduto = Produto != null && Produto.IDClasseDeProduto > 0 ? new ClasseDeProdutoDAO().GetGeneric(Produto.IDClasseDeProduto) : null;
+            ClasseProduto = Produto != null && Produto.IDClasseDeProduto > 0 ? new ClasseDeProdutoDAO().GetGeneric(Produto.IDClasseDeProduto.Value) : null;
             if (Produto != null)
                 Produto.Descricao_ClasseDeProduto = ClasseProduto?.Descricao;
             UnidadeMedidaVenda = item.UnidadeMedidaVenda;

@@ -35,5 +35,26 @@ namespace CRM.Regras.regras
         {
             return PVMoedaDAO.GetListAtivasAsync();
         }
+
+        /// <summary>
+        /// The money format of a currency: its symbol (left out when comSimbolo is false), decimal
+        /// and group separators (',' and '.' when not given), two decimals, and the symbol before
+        /// the value unless its prefix position is 's' (after).
+        /// </summary>
+        public System.Globalization.NumberFormatInfo GetNumberFormatterPv(long IDPVMoeda, bool comSimbolo)
+        {
+            var moeda = PVMoedaDAO.Get(IDPVMoeda);
+            var formato = (System.Globalization.NumberFormatInfo)System.Globalization.CultureInfo.InvariantCulture.NumberFormat.Clone();
+            var separadorDecimal = string.IsNullOrEmpty(moeda?.SimboloDecimal) ? "," : moeda.SimboloDecimal;
+            var separadorMilhar = string.IsNullOrEmpty(moeda?.SimboloAgrupamento) ? "." : moeda.SimboloAgrupamento;
+            formato.CurrencySymbol = comSimbolo ? (moeda?.Simbolo ?? string.Empty) : string.Empty;
+            formato.CurrencyDecimalSeparator = formato.NumberDecimalSeparator = separadorDecimal;
+            formato.CurrencyGroupSeparator = formato.NumberGroupSeparator = separadorMilhar;
+            formato.CurrencyDecimalDigits = 2;
+            var depois = string.Equals(moeda?.Posicaoprefixo, "s", StringComparison.OrdinalIgnoreCase);
+            formato.CurrencyPositivePattern = depois ? 3 : 2;
+            formato.CurrencyNegativePattern = depois ? 8 : 9;
+            return formato;
+        }
     }
 }

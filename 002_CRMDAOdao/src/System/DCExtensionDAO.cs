@@ -26,15 +26,16 @@ namespace System
         }
 
         /// <summary>
-        /// Replaces the first occurrence of find. The match ignores case unless
-        /// manterMaiusculoMinusculo is set; a null or empty input comes back unchanged.
+        /// Replaces the first occurrence of find, ignoring case unless another comparison is
+        /// given; a null or empty input comes back unchanged. (The fourth parameter is not a bool
+        /// so that the app's four-argument calls bind to 005's ReplaceDC(..., matchWholeWord).)
         /// </summary>
-        public static string ReplaceDC(this string input, string find, string replace, bool manterMaiusculoMinusculo = false)
+        public static string ReplaceDC(this string input, string find, string replace, StringComparison comparacao = StringComparison.OrdinalIgnoreCase)
         {
             if (string.IsNullOrEmpty(input) || string.IsNullOrEmpty(find))
                 return input;
 
-            int index = input.IndexOf(find, manterMaiusculoMinusculo ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase);
+            int index = input.IndexOf(find, comparacao);
             if (index < 0)
                 return input;
 

@@ -85,7 +85,7 @@ namespace com.pelnedex.crm.activities.cotacao
         private TextView ovLBL_MaxComissao => FindViewById<TextView>(Resource.Id.ovLBL_MaxComissao);
         private CustomFormEditText ovTXT_ComissaoAgente => FindViewById<CustomFormEditText>(Resource.Id.ovTXT_ComissaoAgente);
         private CustomFormEditText ovTXT_Observacao => FindViewById<CustomFormEditText>(Resource.Id.ovTXT_Observacao);
-        private DAO.dao.UnidadeDeMedidaDAO unidadeDeMedidaDAO = new UnidadeDeMedidaDAO(null, null);
+        private CRM.DAO.dao.UnidadeDeMedidaDAO unidadeDeMedidaDAO = new UnidadeDeMedidaDAO(null, null);
 
         protected override void OnCreate(Bundle savedInstanceState)
         {
@@ -100,11 +100,11 @@ namespace com.pelnedex.crm.activities.cotacao
             SetContentView(Resource.Layout.cotacaoitem);
 
             // Anything other than the "ITEM" extra is treated as a formula.
-            CotacaoBO.CotacaoSelecionada.Item.TipoItem = "ITEM".Equals(Intent.GetStringExtra("TipoItem")) ? Entidades.entidades.CotacaoItem.EnumTipoItem.Item : Entidades.entidades.CotacaoItem.EnumTipoItem.Formula;
+            CotacaoBO.CotacaoSelecionada.Item.TipoItem = "ITEM".Equals(Intent.GetStringExtra("TipoItem")) ? CRM.Entidades.entidades.CotacaoItem.EnumTipoItem.Item : CRM.Entidades.entidades.CotacaoItem.EnumTipoItem.Formula;
             if (Intent.GetBooleanExtra("novo", true))
             {
                 ComissaoAgente = 0;
-                CotacaoBO.CotacaoSelecionada.Item.TipoRegistro = Entidades.entidades.CotacaoItem.EnumTipoRegistro.Insert;
+                CotacaoBO.CotacaoSelecionada.Item.TipoRegistro = CRM.Entidades.entidades.CotacaoItem.EnumTipoRegistro.Insert;
                 // New items start in status 2 with no previous status.
                 CotacaoBO.CotacaoSelecionada.Item.Status = 2; // 2 = Lançada
                 CotacaoBO.CotacaoSelecionada.Item.StatusAnterior = null;
@@ -115,7 +115,7 @@ namespace com.pelnedex.crm.activities.cotacao
 
 
             ProcessaNomenclaturas();
-            if (CotacaoBO.CotacaoSelecionada.Item.TipoItem == Entidades.entidades.CotacaoItem.EnumTipoItem.Item)
+            if (CotacaoBO.CotacaoSelecionada.Item.TipoItem == CRM.Entidades.entidades.CotacaoItem.EnumTipoItem.Item)
             {
                 for (int i = 0; i < Linear_Formulador.ChildCount; i++)
                 {
@@ -152,7 +152,7 @@ namespace com.pelnedex.crm.activities.cotacao
             {
                 ovTXT_Embalagem.Text = CotacaoBO.CotacaoSelecionada.Item.Embalagem.Descricao;
 
-                if (CotacaoBO.CotacaoSelecionada.Item.TipoItem == Entidades.entidades.CotacaoItem.EnumTipoItem.Formula)
+                if (CotacaoBO.CotacaoSelecionada.Item.TipoItem == CRM.Entidades.entidades.CotacaoItem.EnumTipoItem.Formula)
                 {
                     LayoutUtils.EscondeIcone(this, ovTXT_Embalagem);
                     ovTXT_Embalagem.Enabled = false;
@@ -168,7 +168,7 @@ namespace com.pelnedex.crm.activities.cotacao
             {
                 ovTXT_CentroDistribuicao.Text = CotacaoBO.CotacaoSelecionada.Item.CentroDistribuicao.Descricao;
 
-                if (CotacaoBO.CotacaoSelecionada.Item.TipoItem == Entidades.entidades.CotacaoItem.EnumTipoItem.Formula)
+                if (CotacaoBO.CotacaoSelecionada.Item.TipoItem == CRM.Entidades.entidades.CotacaoItem.EnumTipoItem.Formula)
                 {
                     LayoutUtils.EscondeIcone(this, ovTXT_CentroDistribuicao);
                     ovTXT_CentroDistribuicao.Enabled = false;
@@ -303,7 +303,7 @@ namespace com.pelnedex.crm.activities.cotacao
         /// </summary>
         private bool ProcuraTabelaPreco()
         {
-            if (CotacaoBO.CotacaoSelecionada.Item.TipoItem == Entidades.entidades.CotacaoItem.EnumTipoItem.Formula)
+            if (CotacaoBO.CotacaoSelecionada.Item.TipoItem == CRM.Entidades.entidades.CotacaoItem.EnumTipoItem.Formula)
             {
                 return false;
             }
@@ -552,13 +552,13 @@ namespace com.pelnedex.crm.activities.cotacao
                         // A line that was never stored is simply dropped from the list; a stored
                         // one is marked Delete so the removal can be carried over later. First()
                         // throws if the item is not in the list.
-                        if (itemCotacao.TipoRegistro == Entidades.entidades.CotacaoItem.EnumTipoRegistro.Insert)
+                        if (itemCotacao.TipoRegistro == CRM.Entidades.entidades.CotacaoItem.EnumTipoRegistro.Insert)
                         {
                             CotacaoBO.DBCotacaoItens.Remove(CotacaoBO.DBCotacaoItens.Where(w => (w.IDCotacaoItem == itemCotacao.IDCotacaoItem)).First());
                         }
                         else
                         {
-                            CotacaoBO.DBCotacaoItens.Where(w => (w.IDCotacaoItem == itemCotacao.IDCotacaoItem)).First().TipoRegistro = Entidades.entidades.CotacaoItem.EnumTipoRegistro.Delete;
+                            CotacaoBO.DBCotacaoItens.Where(w => (w.IDCotacaoItem == itemCotacao.IDCotacaoItem)).First().TipoRegistro = CRM.Entidades.entidades.CotacaoItem.EnumTipoRegistro.Delete;
                         }
                         itemCotacao = null;
                         Finish();
@@ -612,7 +612,7 @@ namespace com.pelnedex.crm.activities.cotacao
         {
             int fator = 1;
             int fatorKG = 1000;
-            if (CotacaoBO.CotacaoSelecionada.Item.TipoItem == Entidades.entidades.CotacaoItem.EnumTipoItem.Formula)
+            if (CotacaoBO.CotacaoSelecionada.Item.TipoItem == CRM.Entidades.entidades.CotacaoItem.EnumTipoItem.Formula)
             {
                 return;
             }
@@ -787,7 +787,7 @@ namespace com.pelnedex.crm.activities.cotacao
                 ContainerBuscaProdutoParametro containerBuscaProdutoParametro = new ContainerBuscaProdutoParametro();
                 containerBuscaProdutoParametro.IDUsuario = Contexto.Instance.IDUsuario;
                 containerBuscaProdutoParametro.IDFilial = Contexto.Instance.IDFilial;
-                listSelectorProduto = new Regras.regras.BuscaProdutoBO(null, null).BuscaProduto(containerBuscaProdutoParametro, true);
+                listSelectorProduto = new CRM.Regras.regras.BuscaProdutoBO(null, null).BuscaProduto(containerBuscaProdutoParametro, true);
             }
             catch
             {
@@ -886,7 +886,7 @@ namespace com.pelnedex.crm.activities.cotacao
                     // Any line not marked for deletion means other items share this quote. A
                     // restricted place is then allowed only if the quote itself already uses a
                     // restricted place; otherwise the choice is refused and nothing changes.
-                    if (CotacaoBO.DBCotacaoItens.Where(w => w.TipoRegistro != Entidades.entidades.CotacaoItem.EnumTipoRegistro.Delete).Count() > 0)
+                    if (CotacaoBO.DBCotacaoItens.Where(w => w.TipoRegistro != CRM.Entidades.entidades.CotacaoItem.EnumTipoRegistro.Delete).Count() > 0)
                     {
                         // Se item for restrito, precisa de uma cotação só pra ele...
                         if ((CotacaoBO.CotacaoSelecionada.LocalFaturamentoEntrega?.Restrito ?? 0) == 0)
@@ -1002,7 +1002,7 @@ namespace com.pelnedex.crm.activities.cotacao
         private void OvBT_Mais_Click(object sender, EventArgs e)
         {
             int fator = 1;
-            if (CotacaoBO.CotacaoSelecionada.Item.TipoItem == Entidades.entidades.CotacaoItem.EnumTipoItem.Formula)
+            if (CotacaoBO.CotacaoSelecionada.Item.TipoItem == CRM.Entidades.entidades.CotacaoItem.EnumTipoItem.Formula)
             {
                 naoProcessarEventos = true;
                 ovTXT_Quantidade.Text = ajustaUnidadeMedidaQuantidade(GetDecimal(ovTXT_Quantidade.Text) + 1, fator); // add 1
@@ -1093,7 +1093,7 @@ namespace com.pelnedex.crm.activities.cotacao
         private void OvBT_Menos_Click(object sender, EventArgs e)
         {
             int fator = 1;
-            if (CotacaoBO.CotacaoSelecionada.Item.TipoItem == Entidades.entidades.CotacaoItem.EnumTipoItem.Formula)
+            if (CotacaoBO.CotacaoSelecionada.Item.TipoItem == CRM.Entidades.entidades.CotacaoItem.EnumTipoItem.Formula)
             {
                 naoProcessarEventos = true;
                 var quantidade = GetDecimal(ovTXT_Quantidade.Text) - 1;
@@ -1240,7 +1240,7 @@ namespace com.pelnedex.crm.activities.cotacao
             decimal? valorDescontoOld;
             // Formula items have no table minimum; an item without a price table counts the
             // minimum as 0.
-            decimal? valorMinimo = CotacaoBO.CotacaoSelecionada.Item.TipoItem == Entidades.entidades.CotacaoItem.EnumTipoItem.Formula ? 0 : (CotacaoBO.CotacaoSelecionada.Item.TabelaDePreco != null ? CotacaoBO.CotacaoSelecionada.Item.TabelaDePreco.PrecoMinimo : 0);
+            decimal? valorMinimo = CotacaoBO.CotacaoSelecionada.Item.TipoItem == CRM.Entidades.entidades.CotacaoItem.EnumTipoItem.Formula ? 0 : (CotacaoBO.CotacaoSelecionada.Item.TabelaDePreco != null ? CotacaoBO.CotacaoSelecionada.Item.TabelaDePreco.PrecoMinimo : 0);
             string mensagem = string.Format("O valor informado está abaixo do valor mínimo permitido na tabela de preço: {0} {1}.", ConfiguracaoMonetaria.CurrencySymbol, valorMinimo.GetValueOrDefault().ToNumero(ConfiguracaoMonetaria.CurrencyDecimalDigits));
             switch (campo)
             {

@@ -8,7 +8,7 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Threading.Tasks;
 
-namespace CRM.Regras.regras
+namespace CRM.Regras
 {
     /// <summary>
     /// Rules over DCTableName: the reads and writes the screens make, through DCTableNameDAO.

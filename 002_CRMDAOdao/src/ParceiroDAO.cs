@@ -1221,6 +1221,25 @@ namespace CRM.DAO.dao
             oSQL.ParamByName["IDUSUARIO"] = IDUsuario;
         } //PreparaSQLGetPorIDUsuario()
 
+        /// <summary>
+        /// The user's blocked partners (BLOQUEADO = 1) whose block reason is one of the given
+        /// reasons; all blocked partners of the user when no reason is given.
+        /// </summary>
+        public async Task<List<Parceiro>> GetListBloqueadosDoUsuarioPorMotivoAsync(long IDUsuario, long[] Motivos)
+        {
+            using (var oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, true))
+            {
+                PreparaSQLGetPorIDUsuario(IDUsuario, oSQL);
+                oSQL.SQL += " WHERE P.BLOQUEADO = 1";
+                if (Motivos != null && Motivos.Length > 0)
+                {
+                    oSQL.SQL += " AND P.MOTIVOBLOQUEIO IN (@MOTIVOS)";
+                    oSQL.ParamByName["MOTIVOS"] = Motivos;
+                }
+                return await oSQL.OpenAsync<Parceiro>();
+            }
+        }
+
         public async Task<List<Parceiro>> FindParceirosDadosSnycAsync(long IDParceiro)
         {
             using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))

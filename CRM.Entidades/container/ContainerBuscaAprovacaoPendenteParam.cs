@@ -6,7 +6,7 @@ namespace CRM.Entidades.container
     {
         public ContainerBuscaAprovacaoPendenteOrigem Origem { get; set; }
         public long IDUsuario { get; set; }
-        public string IDsPVPedido { get; set; }
+        public List<long> IDsPVPedido { get; set; }
         public List<long> IDsUsuariosPedidoCadastro { get; set; }
         public long[] IDsFiliaisUsuario { get; set; }
     }

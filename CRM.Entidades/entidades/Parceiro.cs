@@ -17,6 +17,9 @@ namespace CRM.Entidades.entidades
         public bool? Bloqueado { get; set; }
         [Column("BLOQUEIO")]
         public bool? Bloqueio { get; set; }
+        /// <summary>Why the partner is blocked: 0 registration, 1 default, 2 credit.</summary>
+        [Column("MOTIVOBLOQUEIO")]
+        public long? MotivoBloqueio { get; set; }
         [Column("BLOQUEIOPRAZO")]
         public bool? BloqueioPrazo { get; set; }
         [Column("CHAVEERP")]

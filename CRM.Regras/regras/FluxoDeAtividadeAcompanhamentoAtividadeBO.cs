@@ -66,5 +66,10 @@ namespace CRM.Regras.regras
         {
             return FluxoDeAtividadeAcompanhamentoAtividadeDAO.GetListServico(IDFluxoDeAtividadeAcompanhamento, IDFluxoDeAtividadeEtapa);
         }
+
+        public Task<ContainerFluxoDeAtividadeAcompanhamentoAtividadeListagem> GetVinculoPorAtividadeAsync(string Tabela, string Chave, long IDChave)
+        {
+            return FluxoDeAtividadeAcompanhamentoAtividadeDAO.GetVinculoPorAtividadeAsync(Tabela, Chave, IDChave);
+        }
     }
 }

@@ -32,5 +32,10 @@ namespace CRM.Regras.regras
         {
             return Task.Run(() => OrdemCarregamentoDAO.Remover(OrdemCarregamento.IDOrdemCarregamento));
         }
+
+        public Task<OrdemCarregamento> GetAsync(long IDOrdemCarregamento)
+        {
+            return OrdemCarregamentoDAO.GetAsync(IDOrdemCarregamento);
+        }
     }
 }

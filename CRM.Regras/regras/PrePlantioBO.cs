@@ -32,5 +32,10 @@ namespace CRM.Regras.regras
         {
             return PrePlantioDAO.GetPrePlantiosAsync(IDParceiro, DataAtendimento, IDPropriedade);
         }
+
+        public List<ContainerBuscaListagemPrePlantio> GetPrePlantiosPorAtendimento(long? IDAtendimento)
+        {
+            return PrePlantioDAO.GetPrePlantiosPorAtendimento(IDAtendimento);
+        }
     }
 }

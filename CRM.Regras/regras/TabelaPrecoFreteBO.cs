@@ -32,5 +32,10 @@ namespace CRM.Regras.regras
         {
             return TabelaPrecoFreteDAO.GetVigentesByTabelaPrecoAsync(IDPVTabelaPreco, IDPVMoeda, TabelaPrecoTipoFrete);
         }
+
+        public Task<List<TabelaPrecoFrete>> GetVigentesByTipoFreteAsync(TabelaPrecoTipoFrete TabelaPrecoTipoFrete)
+        {
+            return TabelaPrecoFreteDAO.GetVigentesByTipoFreteAsync(TabelaPrecoTipoFrete);
+        }
     }
 }

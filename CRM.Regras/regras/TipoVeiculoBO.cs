@@ -26,5 +26,15 @@ namespace CRM.Regras.regras
         {
             return TipoVeiculoDAO.GetGenericAsync(ID, CamposConsulta, CondicaoConsulta);
         }
+
+        public System.Threading.Tasks.Task<List<TipoVeiculo>> GetListAtivoDoGrupoEmpresarialPorPesoAsync(string Busca, decimal PesoTotal, decimal? Distancia = null, TabelaPrecoTipoFrete? TabelaPrecoTipoFrete = null, long? IDTabelaPrecoFrete = null)
+        {
+            return TipoVeiculoDAO.GetListAtivoDoGrupoEmpresarialPorPesoAsync(Busca, PesoTotal, Distancia, TabelaPrecoTipoFrete, IDTabelaPrecoFrete);
+        }
+
+        public System.Threading.Tasks.Task<List<TipoVeiculo>> GetListAtivoDoGrupoEmpresarialPorPesoAsync(string Busca, decimal PesoTotal, long? IDTabelaPrecoFrete, long IDCidadeOrigem, long IDCidadeDestino, decimal? Distancia = null)
+        {
+            return TipoVeiculoDAO.GetListAtivoDoGrupoEmpresarialPorPesoAsync(Busca, PesoTotal, IDTabelaPrecoFrete, IDCidadeOrigem, IDCidadeDestino, Distancia);
+        }
     }
 }

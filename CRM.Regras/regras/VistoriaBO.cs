@@ -32,5 +32,25 @@ namespace CRM.Regras.regras
         {
             return VistoriaDAO.GetSOLMERAVistoria(IDVistoria);
         }
+
+        public bool ChecarPlantio(long idSafra, long idVinculoImobiliario, long? IDTalhaoFisico = null, long? IDVariedade = null)
+        {
+            return VistoriaDAO.ChecarPlantio(idSafra, idVinculoImobiliario, IDTalhaoFisico, IDVariedade);
+        }
+
+        public decimal? GetAreaPlantioPorTalhaoFisico(long IDTalhaoFisico, long IDSafra)
+        {
+            return VistoriaDAO.GetAreaPlantioPorTalhaoFisico(IDTalhaoFisico, IDSafra);
+        }
+
+        public List<Vistoriaimagem> GetListVistoriaImagem(long IDVistoria)
+        {
+            return VistoriaDAO.GetListVistoriaImagem(IDVistoria);
+        }
+
+        public decimal GetAreaDoPlantioChave(long IDVinculoImobiliario, long IDSafra, long IDVariedade, long? IDTalhaoFisico = null)
+        {
+            return VistoriaDAO.GetAreaDoPlantioChave(IDVinculoImobiliario, IDSafra, IDVariedade, IDTalhaoFisico);
+        }
     }
 }

@@ -30,5 +30,10 @@ namespace CRM.Regras.regras
         {
             return VistoriaRacaoEstoqueDAO.Excluir(IDVistoriaRacaoEstoque);
         }
+
+        public Task<VistoriaRacaoEstoque> GetPorIDAsync(long IDVistoriaRacaoEstoque)
+        {
+            return VistoriaRacaoEstoqueDAO.GetPorIDAsync(IDVistoriaRacaoEstoque);
+        }
     }
 }

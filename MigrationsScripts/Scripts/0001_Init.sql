@@ -34058,6 +34058,7 @@ CREATE TABLE "parceiro" (
     "anonimizado" TEXT NULL,
     "bloqueado" INTEGER NULL,
     "bloqueio" INTEGER NULL,
+    "motivobloqueio" INTEGER NULL,
     "bloqueioprazo" INTEGER NULL,
     "chaveerp" TEXT NULL,
     "clientenaocliente" TEXT NULL,

@@ -1,8 +1,10 @@
+using CRM.Entidades.entidades;
+
 namespace CRM.Entidades.container
 {
     public class ContainerMapaIncidencia
     {
         public long IDMapaIncidencia { get; set; }
-        public string MapaIncidenciaEntidade { get; set; }
+        public MapaIncidencia MapaIncidenciaEntidade { get; set; }
     }
 }

@@ -15,11 +15,21 @@ namespace CRM.Entidades.entidades
         public string IdObjeto { get; set; }
         public long IdOrigem { get; set; }
         public string NomeUsuario { get; set; }
-        public object Opcoes { get; set; }
+        public OpcoesItemDCTimeLine Opcoes { get; set; }
         public ItemDCTimeLine.TipoItemTimeLine Tipo { get; set; }
         public TipoOporacaoLeadTimeLineEnum? TipoOperacao { get; set; }
         public string Titulo { get; set; }
         public string ValorAnterior { get; set; }
         public string ValorAtual { get; set; }
+    }
+
+    /// <summary>
+    /// How a timeline row is drawn: the colour behind its icon and whether it shows its edit and
+    /// remove buttons.
+    /// </summary>
+    public class OpcoesItemDCTimeLine
+    {
+        public string bgIcone { get; set; }
+        public bool mostraBotoes { get; set; }
     }
 }

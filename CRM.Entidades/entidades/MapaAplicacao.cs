@@ -11,5 +11,8 @@ namespace CRM.Entidades.entidades
         public long IDMapaAplicacao { get; set; }
         [Column("IDMAPASOLICITACAO")]
         public long? IDMapaSolicitacao { get; set; }
+        /// <summary>Flow rate the application map is made for.</summary>
+        [Column("VAZAO")]
+        public int? Vazao { get; set; }
     }
 }

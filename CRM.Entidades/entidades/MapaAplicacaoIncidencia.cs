@@ -11,5 +11,8 @@ namespace CRM.Entidades.entidades
         public long IDMapaAplicacaoIncidencia { get; set; }
         [Column("IDMAPAAPLICACAO")]
         public long? IDMapaAplicacao { get; set; }
+        /// <summary>The incidence map the application treats.</summary>
+        [Column("IDMAPAINCIDENCIA")]
+        public long? IDMapaIncidencia { get; set; }
     }
 }

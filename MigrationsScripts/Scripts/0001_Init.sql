@@ -29466,6 +29466,7 @@ CREATE TRIGGER CRMSYNC_DELETE_logparceiroalterado AFTER DELETE
 CREATE TABLE "mapaaplicacao" (
     "idmapaaplicacao" INTEGER NOT NULL CONSTRAINT "PK_mapaaplicacao" PRIMARY KEY AUTOINCREMENT,
     "idmapasolicitacao" INTEGER NULL,
+    "vazao" INTEGER NULL,
     "created_at" TEXT NOT NULL,
     "updated_at" TEXT NOT NULL,
     "versionsync" INTEGER NOT NULL,
@@ -29531,6 +29532,7 @@ CREATE TRIGGER CRMSYNC_DELETE_mapaaplicacao AFTER DELETE
 CREATE TABLE "mapaaplicacaoincidencia" (
     "idmapaaplicacaoincidencia" INTEGER NOT NULL CONSTRAINT "PK_mapaaplicacaoincidencia" PRIMARY KEY AUTOINCREMENT,
     "idmapaaplicacao" INTEGER NULL,
+    "idmapaincidencia" INTEGER NULL,
     "created_at" TEXT NOT NULL,
     "updated_at" TEXT NOT NULL,
     "versionsync" INTEGER NOT NULL,

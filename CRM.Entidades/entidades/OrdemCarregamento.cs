@@ -21,8 +21,9 @@ namespace CRM.Entidades.entidades
         public long? IDParceiro { get; set; }
         [Column("IDUSUARIOCADASTRO")]
         public long IDUsuarioCadastro { get; set; }
-        [Column("LISTAORDEMCARREGAMENTOPEDIDO")]
-        public string ListaOrdemCarregamentoPedido { get; set; }
+        /// <summary>The orders of the loading order, when loaded.</summary>
+        [NotMapped]
+        public System.Collections.Generic.List<OrdemCarregamentoPedido> ListaOrdemCarregamentoPedido { get; set; }
         [NotMapped]
         public Parceiro ParceiroEntidade { get; set; }
         [NotMapped]

@@ -28,5 +28,16 @@ namespace CRM.Regras.regras
         {
             return ProdutoDAO.GetListAtivosVigentesByUsuarioFilialAsync(ContainerBuscaProdutoParametro);
         }
+
+        /// <summary>
+        /// The same search as BuscaProdutoAsync, synchronous; BuscaProdutosDeClasseInferiores also
+        /// takes products of the classes below the chosen one, and filtrarSuperiorDiferente keeps
+        /// out products whose superior product differs.
+        /// </summary>
+        public List<Produto> BuscaProduto(ContainerBuscaProdutoParametro ContainerBuscaProdutoParametro, bool BuscaProdutosDeClasseInferiores, bool filtrarSuperiorDiferente = false)
+        {
+            ContainerBuscaProdutoParametro.BuscaProdutosDeClasseInferiores = BuscaProdutosDeClasseInferiores;
+            return ProdutoDAO.GetListAtivosVigentesByUsuarioFilial(ContainerBuscaProdutoParametro, filtrarSuperiorDiferente);
+        }
     }
 }

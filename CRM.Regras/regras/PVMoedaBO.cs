@@ -56,5 +56,13 @@ namespace CRM.Regras.regras
             formato.CurrencyNegativePattern = depois ? 8 : 9;
             return formato;
         }
+
+        /// <summary>The currency symbol of the order (empty when its currency is unknown).</summary>
+        public string GetSimbolo(Entidades.entidades.PVPedido PVPedido)
+        {
+            if (PVPedido == null)
+                return string.Empty;
+            return PVMoedaDAO.Get(PVPedido.IDPVMoeda)?.Simbolo ?? string.Empty;
+        }
     }
 }

@@ -32747,7 +32747,6 @@ CREATE TABLE "ordemcarregamento" (
     "descricaotransportadora" TEXT NULL,
     "idparceiro" INTEGER NULL,
     "idusuariocadastro" INTEGER NOT NULL,
-    "listaordemcarregamentopedido" TEXT NULL,
     "status" INTEGER NOT NULL,
     "tipoordemcarregamento" INTEGER NOT NULL,
     "created_at" TEXT NOT NULL,

@@ -1,10 +1,13 @@
 #!/usr/bin/env python3
 # Stand-in for the Xamarin.Android resource build step: compiles the app's Resources/ with aapt and
 # turns aapt's R.txt into the C# Resource class (Resource.Id.x, Resource.Layout.x, ...).
-# usage: resource_designer.py MANIFEST RESDIR FRAMEWORK_APK WORKDIR OUT_CS NAMESPACE
+# usage: resource_designer.py MANIFEST RESDIR FRAMEWORK_APK WORKDIR OUT_CS NAMESPACE [ALIAS_NAMESPACE ...]
+# Each ALIAS_NAMESPACE gets a Resource class deriving from the app's, so code that names the class
+# under another namespace (ALIAS.Resource.Id.x) reaches the same constants.
 import os, re, shutil, subprocess, sys
 
 manifest, resdir, framework, work, out_cs, namespace = sys.argv[1:7]
+aliases = sys.argv[7:]
 
 # aapt takes only [a-z0-9_.] file names; like Xamarin.Android, the files are staged under
 # lowercase names and the C# names keep the case of the original file names.
@@ -56,5 +59,7 @@ for cls in sorted(members):
     lines += ["\t\t\t" + d for d in members[cls]]
     lines += ["\t\t}", ""]
 lines += ["\t}", "}", ""]
+for alias in aliases:
+    lines += ["namespace " + alias, "{", "\tpublic class Resource : global::%s.Resource { }" % namespace, "}", ""]
 text = "\n".join(lines)
 open(out_cs, "w").write(text)

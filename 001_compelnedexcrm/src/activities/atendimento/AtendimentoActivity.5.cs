@@ -610,7 +610,7 @@ namespace com.pelnedex.crm.activities.atendimento
                 return;
             }
 
-            Intent sincAutomatica = new Intent(this, typeof(com.pelnedex.crm.activities.sincronizacao.SincronizacaoActivity));
+            Intent sincAutomatica = new Intent(this, typeof(global::com.pelnedex.crm.activities.sincronizacao.SincronizacaoActivity));
             sincAutomatica.PutExtra("EnviarDados", DroidUtils.EnviarDadosNewSync());
             sincAutomatica.PutExtra("EnviarAutomatico", "1");
             StartActivity(sincAutomatica);

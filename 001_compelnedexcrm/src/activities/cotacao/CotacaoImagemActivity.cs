@@ -104,10 +104,10 @@ namespace com.pelnedex.crm.activities.cotacao
                     abreSeletorPopupImagem(
                             GetString(Resource.String.crm_label_imagem),
                             (object s1,EventArgs e1) =>{
-                                com.pelnedex.crm.utils.DroidUtils.SelecionarImagem();
+                                global::com.pelnedex.crm.utils.DroidUtils.SelecionarImagem();
                             },
                             (object s1,EventArgs e1) =>{
-                                com.pelnedex.crm.utils.DroidUtils.CapturarImagem(this,dir,out file);
+                                global::com.pelnedex.crm.utils.DroidUtils.CapturarImagem(this,dir,out file);
                             });
                     break;
 

@@ -6,7 +6,7 @@ using System.Linq;
 namespace com.pelnedex.crm.activities.parceiro
 {
     [Activity(Label = "ConsultaMaquinaImagemActivity")]
-    public class ConsultaMaquinaImagemActivity : CRM.Mobile.Android.CRMActivity
+    public class ConsultaMaquinaImagemActivity : CRMActivity
     {
         #region Layout
 
@@ -40,13 +40,13 @@ namespace com.pelnedex.crm.activities.parceiro
             if (!(String.IsNullOrEmpty(Intent.GetStringExtra("idMaquina")))) _idMaquina = Convert.ToInt64(Intent.GetStringExtra("idMaquina"));
             if (global::com.pelnedex.crm.utils.DroidUtils.DispositivoTiraFotos())
             {
-                dir = com.pelnedex.crm.utils.DroidUtils.CriarDiretorioDeFotos();
+                dir = global::com.pelnedex.crm.utils.DroidUtils.CriarDiretorioDeFotos();
             }
             if (!(String.IsNullOrEmpty(Intent.GetStringExtra("idMaquina")))) _idMaquina = Convert.ToInt64(Intent.GetStringExtra("idMaquina"));
 
             if (global::com.pelnedex.crm.utils.DroidUtils.DispositivoTiraFotos())
             {
-                dir = com.pelnedex.crm.utils.DroidUtils.CriarDiretorioDeFotos();
+                dir = global::com.pelnedex.crm.utils.DroidUtils.CriarDiretorioDeFotos();
             }
 
             ListarImagens();
@@ -56,7 +56,7 @@ namespace com.pelnedex.crm.activities.parceiro
         {
             // The clicked row's image and the current machine id are passed as strings, because
             // the image screen reads them as string extras.
-            var quest = com.pelnedex.crm.utils.ObjectTypeHelper.Cast<domain.maquinaimagem.MaquinaImagem>(e.Parent.GetItemAtPosition(e.Position));
+            var quest = global::com.pelnedex.crm.utils.ObjectTypeHelper.Cast<domain.maquinaimagem.MaquinaImagem>(e.Parent.GetItemAtPosition(e.Position));
             var intent = new Android.Content.Intent(this, typeof(MaquinaImagemActivity));
             intent.PutExtra("idMaquinaImagem", quest.idMaquinaImagem.ToString());
             intent.PutExtra("idMaquina", _idMaquina.ToString());
@@ -142,7 +142,7 @@ namespace com.pelnedex.crm.activities.parceiro
                         if (resultCode == Android.App.Result.Ok && data != null)
                         {
                             Android.Net.Uri uri = data.Data;
-                            pathImagem = com.pelnedex.crm.utils.DroidUtils.GetPathToImage(uri);
+                            pathImagem = global::com.pelnedex.crm.utils.DroidUtils.GetPathToImage(uri);
                             var intent3 = new Android.Content.Intent(this, typeof(MaquinaImagemActivity));
                             intent3.PutExtra("idMaquinaImagem", "");
                             intent3.PutExtra("idMaquina", _idMaquina.ToString());

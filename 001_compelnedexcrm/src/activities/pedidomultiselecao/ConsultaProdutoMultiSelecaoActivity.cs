@@ -264,7 +264,7 @@ namespace com.pelnedex.crm.activities.pedidomultiselecao
                 // used during loading.
                 string text = ((TextView)empty.FindViewWithTag("TextViewEmpty")).Text;
                 empty.FindViewWithTag("ImageViewEmpty").Visibility = ViewStates.Gone;
-                ((TextView)empty.FindViewWithTag("TextViewEmpty")).Text = GetString(com.pelnedex.crm.Resource.String.msg_aguarde_consultando);
+                ((TextView)empty.FindViewWithTag("TextViewEmpty")).Text = GetString(global::com.pelnedex.crm.Resource.String.msg_aguarde_consultando);
 
                 // The temporary table of current products for the user is built before any class
                 // or product query below.

@@ -30,13 +30,13 @@ namespace com.pelnedex.crm.activities.pedidovenda
         TextView ovTV_ValorLiquido => FindViewById<TextView>(Resource.Id.ovTV_ValorLiquido);
 
         EditText ovTXT_Commodity => FindViewById<EditText>(Resource.Id.ovTXT_Commodity);
-        global::com.pelnedex.crm.utils.componentes.CustomFormEditText ovTXT_ValorPreFixado => FindViewById<com.pelnedex.crm.utils.componentes.CustomFormEditText>(Resource.Id.ovTXT_ValorPreFixado);
+        global::com.pelnedex.crm.utils.componentes.CustomFormEditText ovTXT_ValorPreFixado => FindViewById<global::com.pelnedex.crm.utils.componentes.CustomFormEditText>(Resource.Id.ovTXT_ValorPreFixado);
         EditText ovTXT_ValorLiquido => FindViewById<EditText>(Resource.Id.ovTXT_ValorLiquido);
         EditText ovTXT_DataDeInicioDaEntrega => FindViewById<EditText>(Resource.Id.ovTXT_DataDeInicioDaEntrega);
         EditText ovTXT_DataDeFimDaEntrega => FindViewById<EditText>(Resource.Id.ovTXT_DataDeFimDaEntrega);
         EditText ovTXT_QuantidadeAEntregar => FindViewById<EditText>(Resource.Id.ovTXT_QuantidadeAEntregar);
         EditText ovTXT_ValorPTAXPreFixado => FindViewById<EditText>(Resource.Id.ovTXT_ValorPTAXPreFixado);
-        global::com.pelnedex.crm.utils.componentes.CustomFormEditText ovTXT_ValorDaCommodity => FindViewById<com.pelnedex.crm.utils.componentes.CustomFormEditText>(Resource.Id.ovTXT_ValorDaCommodity);
+        global::com.pelnedex.crm.utils.componentes.CustomFormEditText ovTXT_ValorDaCommodity => FindViewById<global::com.pelnedex.crm.utils.componentes.CustomFormEditText>(Resource.Id.ovTXT_ValorDaCommodity);
         EditText ovTXT_LocalEntrega => FindViewById<EditText>(Resource.Id.ovTXT_LocalEntrega);
 
         string valorAtual;

@@ -65,7 +65,7 @@ namespace com.pelnedex.crm.activities.pvpedido
                 }
                 catch (Exception ex)
                 {
-                    com.pelnedex.crm.utils.DroidUtils.MostraMensagem(ex.Message, GravityFlags.Center);
+                    global::com.pelnedex.crm.utils.DroidUtils.MostraMensagem(ex.Message, GravityFlags.Center);
                 }
                 finally
                 {

@@ -435,7 +435,7 @@ namespace com.pelnedex.crm.activities.viagem
                 if (!this.loaded) return;
 
                 // Preenche ao campo da despesa, caso tenha selecionado uma.
-                var despesa = com.pelnedex.crm.utils.ObjectTypeHelper.Cast<Despesa>(e1.Parent.GetItemAtPosition(e1.Position));
+                var despesa = global::com.pelnedex.crm.utils.ObjectTypeHelper.Cast<Despesa>(e1.Parent.GetItemAtPosition(e1.Position));
 
                 idDespesa = despesa.idDespesa;
                 this.ovTXT_Despesa.Text = despesa.descricao;
@@ -479,7 +479,7 @@ namespace com.pelnedex.crm.activities.viagem
             this.abreSeletorPopup(Resource.Layout.WIDG_Seletor_GenericaMonetario, DCConfiguracoesMonetarias.GetListaMoedas(), (View)sender, (_s1, e1) =>
             {
                 var selecionado = e1.Parent.GetItemAtPosition(e1.Position);
-                this.moedaSelecionada = com.pelnedex.crm.utils.ObjectTypeHelper.Cast<Moeda>(selecionado);
+                this.moedaSelecionada = global::com.pelnedex.crm.utils.ObjectTypeHelper.Cast<Moeda>(selecionado);
                 this.TXT_Moeda.Text = this.moedaSelecionada.ToString();
                 this.ovTXT_Valor.attr_monetarioMoeda = this.moedaSelecionada;
                 this.ovTXT_Valor.Commit();
@@ -500,7 +500,7 @@ namespace com.pelnedex.crm.activities.viagem
             this.abreSeletorPopup(Resource.Layout.WIDG_Seletor, listaDescidades, (View)sender, (_s1, e1) =>
             {
                 var selecionado = e1.Parent.GetItemAtPosition(e1.Position);
-                this.Cidade = com.pelnedex.crm.utils.ObjectTypeHelper.Cast<com.pelnedex.crm.domain.cidade.Cidade>(selecionado);
+                this.Cidade = global::com.pelnedex.crm.utils.ObjectTypeHelper.Cast<com.pelnedex.crm.domain.cidade.Cidade>(selecionado);
                 this.TXT_Cidade.Text = this.Cidade.descricao + " - " + this.Cidade.sigla;
                 return;
             }, () => DBNull.Value, null, (_s1, e1) => { });
@@ -600,7 +600,7 @@ namespace com.pelnedex.crm.activities.viagem
 
             this.abreSeletorPopup(Resource.Layout.WIDG_Seletor, this.listFornecedor, (View)sender, (_s1, e1) =>
             {
-                this.fornecedor = com.pelnedex.crm.utils.ObjectTypeHelper.Cast<com.pelnedex.crm.domain.fornecedor.Fornecedor>(e1.Parent.GetItemAtPosition(e1.Position));
+                this.fornecedor = global::com.pelnedex.crm.utils.ObjectTypeHelper.Cast<com.pelnedex.crm.domain.fornecedor.Fornecedor>(e1.Parent.GetItemAtPosition(e1.Position));
                 this.ovCMB_Fornecedor.Text = this.fornecedor.ToString();
             });
         }

@@ -158,7 +158,7 @@ namespace com.pelnedex.crm.adapters.ExecucaoDeServicos
                         {
                             // Any failure in removal or reload is shown as a centered message; the
                             // dialog is still dismissed in finally.
-                            com.pelnedex.crm.utils.DroidUtils.MostraMensagem(erro.Message, GravityFlags.Center);
+                            global::com.pelnedex.crm.utils.DroidUtils.MostraMensagem(erro.Message, GravityFlags.Center);
                         }
                         finally
                         {

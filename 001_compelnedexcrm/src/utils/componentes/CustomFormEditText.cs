@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using Android.Content;
 using Android.Runtime;
 using Android.Util;
@@ -62,6 +64,94 @@ namespace com.pelnedex.crm.utils.componentes
         private void CustomFormEditText_TextChanged(object sender, Android.Text.TextChangedEventArgs e)
         {
             (sender as EditText).Error = null;
+        }
+
+        /// <summary>
+        /// Called when the field's date changes (Date set) or the field is cleared (true: by the clear
+        /// action).
+        /// </summary>
+        public Action<bool> OnDateChange;
+
+        /// <summary>The object picked in the field (Inicializar, SetDescriptionAndObject).</summary>
+        public object ObjetoSelecionado { get; private set; }
+
+        /// <summary>The text with its line breaks as "#13" tokens, as the commands store it.</summary>
+        public string TextoComando
+        {
+            get { return (Text ?? string.Empty).Replace("\n", "#13"); }
+            set { Text = (value ?? string.Empty).Replace("#13", "\n"); }
+        }
+
+        /// <summary>The date the field shows; null when empty or not a date. Setting it tells OnDateChange.</summary>
+        public DateTime? Date
+        {
+            get
+            {
+                var texto = Text?.Trim();
+                if (string.IsNullOrEmpty(texto)) return null;
+                return DateTime.TryParse(texto, CultureInfo.CurrentCulture, DateTimeStyles.None, out DateTime data) ? data : (DateTime?)null;
+            }
+            set
+            {
+                Text = value.HasValue ? value.Value.ToShortDateString() : string.Empty;
+                OnDateChange?.Invoke(false);
+            }
+        }
+
+        /// <summary>Empties the field and the object picked; a date field tells OnDateChange (cleared).</summary>
+        public void Clear()
+        {
+            ObjetoSelecionado = null;
+            Text = string.Empty;
+            OnDateChange?.Invoke(true);
+        }
+
+        /// <summary>Shows the description and keeps the object it stands for.</summary>
+        public void SetDescriptionAndObject(string descricao, object objeto)
+        {
+            Text = descricao ?? string.Empty;
+            ObjetoSelecionado = objeto;
+        }
+
+        /// <summary>Same as SetDescriptionAndObject: the value shown and the object behind it.</summary>
+        public void SetValue(string descricao, object objeto)
+        {
+            SetDescriptionAndObject(descricao, objeto);
+        }
+
+        /// <summary>
+        /// Makes the field a picker over the list: a tap lists the items by their description and the
+        /// one picked is shown, kept and handed to aoSelecionar. With novoItem, a text typed that
+        /// names no item becomes a new item when the field loses the focus.
+        /// </summary>
+        public void Inicializar<T>(Action<T> aoSelecionar, IList<T> lista, Func<T, string> descricao, Func<string, T> novoItem = null)
+        {
+            var itens = lista ?? new List<T>();
+            Click += (s, e) =>
+            {
+                var descricoes = itens.Select(i => descricao(i)).ToArray();
+                new Android.App.AlertDialog.Builder(Context)
+                    .SetItems(descricoes, (d, a) =>
+                    {
+                        T item = itens[a.Which];
+                        SetDescriptionAndObject(descricoes[a.Which], item);
+                        aoSelecionar?.Invoke(item);
+                    })
+                    .Show();
+            };
+            if (novoItem != null)
+            {
+                FocusChange += (s, e) =>
+                {
+                    var texto = Text?.Trim();
+                    if (e.HasFocus || string.IsNullOrEmpty(texto)) return;
+                    if (ObjetoSelecionado is T atual && descricao(atual) == texto) return;
+                    T item = itens.FirstOrDefault(i => descricao(i) == texto);
+                    if (item == null) item = novoItem(texto);
+                    ObjetoSelecionado = item;
+                    aoSelecionar?.Invoke(item);
+                };
+            }
         }
 
         /// <summary>The CPF as typed (the validation strips its mask).</summary>

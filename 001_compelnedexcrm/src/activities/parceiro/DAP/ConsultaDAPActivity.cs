@@ -11,7 +11,7 @@ using com.pelnedex.crm.adapters.parceiro.DAP;
 namespace com.pelnedex.crm.activities.parceiro.DAP
 {
     [Activity(Label = "ConsultaDAPActivity", ConfigurationChanges = ConfigChanges.Keyboard | ConfigChanges.KeyboardHidden | ConfigChanges.Orientation | ConfigChanges.ScreenSize)]
-    public class ConsultaDAPActivity : CRM.Mobile.Android.CRMActivity
+    public class ConsultaDAPActivity : CRMActivity
     {
         #region Layout
 
@@ -69,7 +69,7 @@ namespace com.pelnedex.crm.activities.parceiro.DAP
 
         private void ovLV_Receitas_ItemClick(object sender, Android.Widget.AdapterView.ItemClickEventArgs e)
         {
-            DAPSelecionado = com.pelnedex.crm.utils.ObjectTypeHelper.Cast<CRM.Entidades.entidades.DAP>(e.Parent.GetItemAtPosition(e.Position));
+            DAPSelecionado = global::com.pelnedex.crm.utils.ObjectTypeHelper.Cast<CRM.Entidades.entidades.DAP>(e.Parent.GetItemAtPosition(e.Position));
             global::com.pelnedex.crm.utils.DroidUtils.AbreActivity(new Android.Content.Intent(this, typeof(DAPActivity)));
         }
 

@@ -13,5 +13,10 @@ namespace Xamarin.Essentials
         {
             CurrentActivity = activity;
         }
+
+        /// <summary>The permission answers Xamarin.Essentials waits for; this host grants at once, so nothing waits.</summary>
+        public static void OnRequestPermissionsResult(int requestCode, string[] permissions, global::Android.Content.PM.Permission[] grantResults)
+        {
+        }
     }
 }

@@ -1,6 +1,9 @@
+using System;
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using Android.App;
 using Android.OS;
+using Android.Views;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.arquitetura.regras.geral;
 using com.pelnedex.crm.utils;
@@ -66,21 +69,52 @@ namespace com.pelnedex.crm.activities
             }
         }
 
+        /// <summary>The screen's options menu, kept when it is created (screens show and hide its items later).</summary>
+        protected IMenu menuOption;
+
+        /// <summary>An action a screen leaves pending for when the main menu comes back; the menu clears it.</summary>
+        public static Action acaoActivity;
+
+        public override bool OnCreateOptionsMenu(IMenu menu)
+        {
+            menuOption = menu;
+            return base.OnCreateOptionsMenu(menu);
+        }
+
+        /// <summary>
+        /// What every screen does before it fills itself: closes a window left open by the screen
+        /// before. Screens that build their form themselves extend it.
+        /// </summary>
+        protected virtual Task PreparaTela()
+        {
+            limpaJanela();
+            return Task.CompletedTask;
+        }
+
         /// <summary>
         /// Shows the validation messages the rules gathered (RegraGeral) in one window and empties
         /// the list.
         /// </summary>
         public void MostrarMensagens()
         {
+            MostrarMensagens(GravityFlags.Center);
+        }
+
+        /// <summary>The validation messages of MostrarMensagens with the text laid out as posicao says.</summary>
+        public void MostrarMensagens(GravityFlags posicao)
+        {
             if (RegraGeral.mensagensValidacao == null || RegraGeral.mensagensValidacao.Count == 0)
                 return;
             var texto = string.Join("\n", RegraGeral.mensagensValidacao);
             RegraGeral.mensagensValidacao.Clear();
-            new AlertDialog.Builder(this)
+            var dialog = new AlertDialog.Builder(this)
                 .SetTitle(GetString(Resource.String.aviso))
                 .SetMessage(texto)
                 .SetPositiveButton(GetString(Resource.String.ok), (s, e) => { })
                 .Show();
+            var mensagem = dialog.FindViewById<Android.Widget.TextView>(Android.Resource.Id.Message);
+            if (mensagem != null)
+                mensagem.Gravity = posicao;
         }
 
         /// <summary>Shows the layout as it is, without applying the user's locale to the screen first.</summary>

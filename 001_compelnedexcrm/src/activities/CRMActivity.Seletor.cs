@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Threading.Tasks;
 using Android.App;
 using Android.Content;
@@ -32,9 +33,9 @@ namespace com.pelnedex.crm.activities
             abreSeletorPopup<DBNull>(title, objects, view, evento);
         }
 
-        public void abreSeletorPopup<TResult>(int title, IList objects, View view, EventHandler<AdapterView.ItemClickEventArgs> evento, Func<TResult> function = null, EventHandler<DialogClickEventArgs> eventoFechar = null, EventHandler<DialogClickEventArgs> eventoLimpar = null, List<Item> objectsSubSeletor = null, bool cancelable = true, bool preSearch = false)
+        public void abreSeletorPopup<TResult>(int title, IList objects, View view, EventHandler<AdapterView.ItemClickEventArgs> evento, Func<TResult> function = null, EventHandler<DialogClickEventArgs> eventoFechar = null, EventHandler<DialogClickEventArgs> eventoLimpar = null, List<Item> objectsSubSeletor = null, bool cancelable = true, bool preSearch = false, bool allowNull = false, bool autoSelect = false, bool ignoreNulos = false, bool adicionarNenhum = false, EventHandler<DialogClickEventArgs> nenhum = null, bool adicionarBtnVoltar = true)
         {
-            abreSeletorPopup(GetString(title), objects, view, evento, function, eventoFechar, eventoLimpar, objectsSubSeletor, cancelable, preSearch);
+            abreSeletorPopup(GetString(title), objects, view, evento, function, eventoFechar, eventoLimpar, objectsSubSeletor, cancelable, preSearch, allowNull, autoSelect, ignoreNulos, adicionarNenhum, nenhum, adicionarBtnVoltar);
         }
 
         /// <summary>
@@ -42,12 +43,23 @@ namespace com.pelnedex.crm.activities
         /// Lists longer than five items (or with preSearch) get a search box that filters the
         /// rows by their text. The clear button shows when eventoLimpar is given and the field
         /// that opened the picker holds text. With objectsSubSeletor a spinner above the list
-        /// moves the list to the position its item's id gives.
+        /// moves the list to the position its item's id gives. allowNull shows the clear button
+        /// (emptying the field) even without eventoLimpar; autoSelect picks the only item at once;
+        /// ignoreNulos leaves null items out; adicionarNenhum adds a "none" button running nenhum
+        /// and emptying the field; adicionarBtnVoltar false leaves the cancel button out.
         /// </summary>
-        public void abreSeletorPopup<TResult>(string title, IList objects, View view, EventHandler<AdapterView.ItemClickEventArgs> evento, Func<TResult> function = null, EventHandler<DialogClickEventArgs> eventoFechar = null, EventHandler<DialogClickEventArgs> eventoLimpar = null, List<Item> objectsSubSeletor = null, bool cancelable = true, bool preSearch = false)
+        public void abreSeletorPopup<TResult>(string title, IList objects, View view, EventHandler<AdapterView.ItemClickEventArgs> evento, Func<TResult> function = null, EventHandler<DialogClickEventArgs> eventoFechar = null, EventHandler<DialogClickEventArgs> eventoLimpar = null, List<Item> objectsSubSeletor = null, bool cancelable = true, bool preSearch = false, bool allowNull = false, bool autoSelect = false, bool ignoreNulos = false, bool adicionarNenhum = false, EventHandler<DialogClickEventArgs> nenhum = null, bool adicionarBtnVoltar = true)
         {
             try
             {
+                if (ignoreNulos && objects != null)
+                    objects = objects.Cast<object>().Where(o => o != null).ToList();
+                if (autoSelect && objects != null && objects.Count == 1 && view != null && evento != null)
+                {
+                    var unico = new ListView(this) { Adapter = getArrayAdapter(this, objects, Resource.Layout.seletor_item_template_dinamico_full_screen) };
+                    evento(unico, new AdapterView.ItemClickEventArgs(unico, view, 0, 0));
+                    return;
+                }
                 if (!DroidUtils.consultando)
                 {
                     limpaJanela();
@@ -60,10 +72,24 @@ namespace com.pelnedex.crm.activities
                     alertDialogRef.SetCancelable(cancelable);
                     customTitle.FindViewById<TextView>(Resource.Id.title).Text = title;
 
-                    if (eventoFechar == null)
-                        alertDialogRef.SetButton(GetString(Resource.String.cancel), (s, e) => limpaJanela());
-                    else
-                        alertDialogRef.SetButton(GetString(Resource.String.cancel), eventoFechar);
+                    if (adicionarBtnVoltar)
+                    {
+                        if (eventoFechar == null)
+                            alertDialogRef.SetButton(GetString(Resource.String.cancel), (s, e) => limpaJanela());
+                        else
+                            alertDialogRef.SetButton(GetString(Resource.String.cancel), eventoFechar);
+                    }
+
+                    if (adicionarNenhum)
+                        alertDialogRef.SetButton3(GetString(Resource.String.nenhum), (s, e) =>
+                        {
+                            if (view is TextView campoNenhum) campoNenhum.Text = string.Empty;
+                            nenhum?.Invoke(s, e);
+                            limpaJanela();
+                        });
+
+                    if (allowNull && eventoLimpar == null)
+                        eventoLimpar = (s, e) => { if (view is TextView campoLimpo) campoLimpo.Text = string.Empty; };
 
                     if (eventoLimpar != null && view is TextView campo && !string.IsNullOrEmpty(campo.Text)
                         && !(view is utils.componentes.CustomFormEditText form && form.attr_isRequired))
@@ -145,12 +171,12 @@ namespace com.pelnedex.crm.activities
         }
 
         /// <summary>The picker of abreSeletorPopup, opened on the UI thread; ends once it shows.</summary>
-        public Task abreSeletorPopupAsync<TResult>(int title, IList objects, View view, EventHandler<AdapterView.ItemClickEventArgs> evento, Func<TResult> function = null, EventHandler<DialogClickEventArgs> eventoFechar = null, EventHandler<DialogClickEventArgs> eventoLimpar = null, List<Item> objectsSubSeletor = null, bool cancelable = true, bool preSearch = false)
+        public Task abreSeletorPopupAsync<TResult>(int title, IList objects, View view, EventHandler<AdapterView.ItemClickEventArgs> evento, Func<TResult> function = null, EventHandler<DialogClickEventArgs> eventoFechar = null, EventHandler<DialogClickEventArgs> eventoLimpar = null, List<Item> objectsSubSeletor = null, bool cancelable = true, bool preSearch = false, bool allowNull = false, bool autoSelect = false, bool ignoreNulos = false, bool adicionarNenhum = false, EventHandler<DialogClickEventArgs> nenhum = null, bool adicionarBtnVoltar = true)
         {
             var aberto = new TaskCompletionSource<bool>();
             RunOnUiThread(() =>
             {
-                abreSeletorPopup(title, objects, view, evento, function, eventoFechar, eventoLimpar, objectsSubSeletor, cancelable, preSearch);
+                abreSeletorPopup(title, objects, view, evento, function, eventoFechar, eventoLimpar, objectsSubSeletor, cancelable, preSearch, allowNull, autoSelect, ignoreNulos, adicionarNenhum, nenhum, adicionarBtnVoltar);
                 aberto.TrySetResult(true);
             });
             return aberto.Task;

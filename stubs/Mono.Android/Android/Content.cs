@@ -139,6 +139,8 @@ namespace Android.Content
         public const string ActionBootCompleted = "android.intent.action.BOOT_COMPLETED";
         public const string ActionMediaScannerScanFile = "android.intent.action.MEDIA_SCANNER_SCAN_FILE";
         public const string ActionPick = "android.intent.action.PICK";
+        public const string ActionGetContent = "android.intent.action.GET_CONTENT";
+        public const string CategoryOpenable = "android.intent.category.OPENABLE";
 
         Bundle extras;
         readonly List<string> categories = new List<string>();

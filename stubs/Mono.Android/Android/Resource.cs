@@ -8,6 +8,9 @@ namespace Android
         {
             public const string AccessFineLocation = "android.permission.ACCESS_FINE_LOCATION";
             public const string WriteExternalStorage = "android.permission.WRITE_EXTERNAL_STORAGE";
+            public const string AccessCoarseLocation = "android.permission.ACCESS_COARSE_LOCATION";
+            public const string ReadExternalStorage = "android.permission.READ_EXTERNAL_STORAGE";
+            public const string Camera = "android.permission.CAMERA";
         }
     }
 

@@ -298,7 +298,7 @@ namespace com.pelnedex.crm.activities.atendimento
                     PreencheListProdutores();
                 },
                 () => { return DBNull.Value; },
-                onFechar: delegate (object s1, DialogClickEventArgs e1)
+                eventoFechar: delegate (object s1, DialogClickEventArgs e1)
                 {
                     safra = null;
                     PreencheListProdutores();
@@ -339,7 +339,7 @@ namespace com.pelnedex.crm.activities.atendimento
                     PreencheListProdutores();
                 },
                 () => { return DBNull.Value; },
-                onFechar: delegate (object s1, DialogClickEventArgs e1)
+                eventoFechar: delegate (object s1, DialogClickEventArgs e1)
                 {
                     tipoParceiro = null;
                     safra = null;
@@ -657,7 +657,7 @@ namespace com.pelnedex.crm.activities.atendimento
                                        }
                                    },
                                   () => { return DBNull.Value; },
-                                  onFechar: delegate (object s2, DialogClickEventArgs e2)
+                                  eventoFechar: delegate (object s2, DialogClickEventArgs e2)
                                   {
                                       tipoAtendimento = null;
                                   });
@@ -723,7 +723,7 @@ namespace com.pelnedex.crm.activities.atendimento
 
                            },
                           () => { return DBNull.Value; },
-                          onFechar: delegate (object s2, DialogClickEventArgs e2)
+                          eventoFechar: delegate (object s2, DialogClickEventArgs e2)
                           {
                               tipoAtendimento = null;
                           });
@@ -1102,7 +1102,7 @@ namespace com.pelnedex.crm.activities.atendimento
                        IniciarActivityAtendimento(intent);
                    },
                   () => { return DBNull.Value; },
-                  onFechar: delegate (object s2, DialogClickEventArgs e2)
+                  eventoFechar: delegate (object s2, DialogClickEventArgs e2)
                   {
                       tipoAtendimento = null;
                   });

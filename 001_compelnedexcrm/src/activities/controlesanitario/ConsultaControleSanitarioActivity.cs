@@ -33,7 +33,7 @@ namespace com.pelnedex.crm.activities.controlesanitario
         /// </summary>
         private bool permiteEditarAtendimentoRetroativo = RegraAtendimento.PermiteEditarAtendimentoRetroativo(RegraAtendimento.atendimento);
 
-        public ConsultaControleSanitarioActivity() : base(Resource.Layout.fcm_controle_sanitario_rebanho, "", useDefaultToolbar: true, addExpantedButton: false)
+        public ConsultaControleSanitarioActivity() : base(Resource.Layout.fcm_controle_sanitario_rebanho, "", _habilitaMenu: true, _habilitaFotos: false)
         {
         }
 

@@ -464,16 +464,16 @@ namespace com.pelnedex.crm.activities.execucaodeservicos
                     ovTXTServico.Click += async (sender, e) =>
                     {
                         this.abreSeletorPopup(
-                            titulo: Drarator.Commom.TZ.TXT_SERVICO(),
-                            itens: await DroidUtils.EditText(new Func<Task<List<Servico>>>(async () => await new ServicoBO().GetByListServicoSSSolicitacaoAsync()), sender),
-                            viewResult: (TextView)sender,
-                            onClick: (s1, e1) =>
+                            title: Drarator.Commom.TZ.TXT_SERVICO(),
+                            objects: await DroidUtils.EditText(new Func<Task<List<Servico>>>(async () => await new ServicoBO().GetByListServicoSSSolicitacaoAsync()), sender),
+                            view: (TextView)sender,
+                            evento: (s1, e1) =>
                             {
                                 AFiltrar.Servico = ObjectTypeHelper.Cast<Servico>(e1.Parent.GetItemAtPosition(e1.Position));
                                 ((EditText)sender).Text = AFiltrar.Servico.Descricao;
                             },
-                            onCancel: () => {return DBNull.Value;},
-                            onClear: async (ev, ar) =>
+                            function: () => {return DBNull.Value;},
+                            eventoLimpar: async (ev, ar) =>
                             {
                                 AFiltrar.Servico = null;
                                 ovTXTServico.Text = "";
@@ -501,16 +501,16 @@ namespace com.pelnedex.crm.activities.execucaodeservicos
                     ovTXTPrioridade.Click += async (sender, e) =>
                     {
                         this.abreSeletorPopup(
-                            titulo: Drarator.Commom.TZ.TXT_PRIORIDADE(),
-                            itens: await DroidUtils.EditText(new Func<List<EnumValues>>(() => { return typeof(SSSolicitacao_Prioridade).ToList<SSSolicitacao_Prioridade>(); }), sender),
-                            viewResult: (TextView)sender,
-                            onClick: (s1, e1) =>
+                            title: Drarator.Commom.TZ.TXT_PRIORIDADE(),
+                            objects: await DroidUtils.EditText(new Func<List<EnumValues>>(() => { return typeof(SSSolicitacao_Prioridade).ToList<SSSolicitacao_Prioridade>(); }), sender),
+                            view: (TextView)sender,
+                            evento: (s1, e1) =>
                             {
                                 AFiltrar.Prioridade = (SSSolicitacao_Prioridade)(ObjectTypeHelper.Cast<EnumValues>(e1.Parent.GetItemAtPosition(e1.Position)).ID);
                                 ((EditText)sender).Text = AFiltrar.Prioridade.Value.GetEnumDescription();
                             },
-                            onCancel: () => { return DBNull.Value; },
-                            onClear: (ev, ar) =>
+                            function: () => { return DBNull.Value; },
+                            eventoLimpar: (ev, ar) =>
                             {
                                 // Prioridade, machine down and situation clear only the filter
                                 // value; the text field is left to the selector to reset.
@@ -522,16 +522,16 @@ namespace com.pelnedex.crm.activities.execucaodeservicos
                     ovTXTMaqParada.Click += async (sender, e) =>
                     {
                         this.abreSeletorPopup(
-                            titulo: Drarator.Commom.TZ.TXT_MAQUINAPARADA(),
-                            itens: await DroidUtils.EditText(new Func<List<EnumValues>>(() => { return typeof(SSSolicitacao_Sim_Nao).ToList<SSSolicitacao_Sim_Nao>(); }), sender),
-                            viewResult: (TextView)sender,
-                            onClick: (s1, e1) =>
+                            title: Drarator.Commom.TZ.TXT_MAQUINAPARADA(),
+                            objects: await DroidUtils.EditText(new Func<List<EnumValues>>(() => { return typeof(SSSolicitacao_Sim_Nao).ToList<SSSolicitacao_Sim_Nao>(); }), sender),
+                            view: (TextView)sender,
+                            evento: (s1, e1) =>
                             {
                                 AFiltrar.MaquinaParada = (SSSolicitacao_Sim_Nao)(ObjectTypeHelper.Cast<EnumValues>(e1.Parent.GetItemAtPosition(e1.Position)).ID);
                                 ((EditText)sender).Text = AFiltrar.MaquinaParada.Value.GetEnumDescription();
                             },
-                            onCancel: () => { return DBNull.Value; },
-                            onClear: (ev, ar) =>
+                            function: () => { return DBNull.Value; },
+                            eventoLimpar: (ev, ar) =>
                             {
                                 AFiltrar.MaquinaParada = null;
                             });
@@ -540,16 +540,16 @@ namespace com.pelnedex.crm.activities.execucaodeservicos
                     ovTXT_SSSituacao.Click += async (sender, e) =>
                     {
                         this.abreSeletorPopup(
-                            titulo: GetString(Resource.String.txt_title_situacao),
-                            itens: await DroidUtils.EditText(new Func<List<EnumValues>>(() => { return typeof(SSSolicitacao_Situacao).ToList<SSSolicitacao_Situacao>(); }), sender),
-                            viewResult: (TextView)sender,
-                            onClick: (s1, e1) =>
+                            title: GetString(Resource.String.txt_title_situacao),
+                            objects: await DroidUtils.EditText(new Func<List<EnumValues>>(() => { return typeof(SSSolicitacao_Situacao).ToList<SSSolicitacao_Situacao>(); }), sender),
+                            view: (TextView)sender,
+                            evento: (s1, e1) =>
                             {
                                 AFiltrar.Situacao = (SSSolicitacao_Situacao)(ObjectTypeHelper.Cast<EnumValues>(e1.Parent.GetItemAtPosition(e1.Position)).ID);
                                 ((EditText)sender).Text = AFiltrar.Situacao.Value.GetEnumDescription();
                             },
-                            onCancel: () => { return DBNull.Value; },
-                            onClear: (ev, ar) =>
+                            function: () => { return DBNull.Value; },
+                            eventoLimpar: (ev, ar) =>
                             {
                                 AFiltrar.Situacao = null;
                             });

@@ -103,7 +103,7 @@ namespace com.pelnedex.crm.activities.parceiro
             {
                 localSelecionado = e1.Parent.GetItemAtPosition(e1.Position).Cast<Local>();
                 ovTXT_LocalDestino.Text = localSelecionado.descLocal;
-            }, () => DBNull.Value, deleteClick: (s1,e1) =>
+            }, () => DBNull.Value, eventoLimpar: (s1,e1) =>
             {
                 localSelecionado = null;
                 ovTXT_LocalDestino.Text = null;

@@ -32,7 +32,7 @@ namespace com.pelnedex.crm.activities.parceiro
 
         List<Parceiro> listClientes = new List<Parceiro>();
 
-        public CanalActivity() : base(Resource.String.canal, menu_with_search: false, create_OnResume: false) { }
+        public CanalActivity() : base(Resource.String.canal, _habilitaMenu: false, _habilitaFotos: false) { }
 
         protected override void OnCreate(Bundle bundle)
         {

@@ -30,7 +30,7 @@ namespace com.pelnedex.crm.activities.parceiro
         private LinearLayout ovEmpty => FindViewById<LinearLayout>(Resource.Id.ovEmpty);
 
         public ConsultaAplicacaoMaquinaActivity()
-            : base(Resource.String.AplicacaoMaquina, "", showBackArrow: false, useCustomPermission: false)
+            : base(Resource.String.AplicacaoMaquina, "", _habilitaMenu: false, _habilitaFotos: false)
         {
         }
 

@@ -32,7 +32,7 @@ namespace com.pelnedex.crm.activities.parceiro
         ListView ovLV_Areas => FindViewById<ListView>(Resource.Id.ovLV_Areas);
         LinearLayout ovEmpty => FindViewById<LinearLayout>(Resource.Id.ovEmpty);
 
-        public ConsultaAreaActivity() : base(Resource.String.consulta_area, menu_with_search: false, create_OnResume: false) { }
+        public ConsultaAreaActivity() : base(Resource.String.consulta_area, _habilitaMenu: false, _habilitaFotos: false) { }
 
         protected override void OnCreate(Bundle bundle)
         {

@@ -32,7 +32,7 @@ namespace com.pelnedex.crm.activities.parceiro
         ListView ovLV_Bens => FindViewById<ListView>(Resource.Id.ovLV_Bens);
         LinearLayout ovEmpty => FindViewById<LinearLayout>(Resource.Id.ovEmpty);
 
-        public ConsultaBensActivity() : base(Resource.String.consulta_bens, menu_with_search: false, create_OnResume: false) { }
+        public ConsultaBensActivity() : base(Resource.String.consulta_bens, _habilitaMenu: false, _habilitaFotos: false) { }
 
         protected override void OnCreate(Bundle bundle)
         {

@@ -30,7 +30,7 @@ namespace com.pelnedex.crm.activities.parceiro
         ListView ovLV_Canal => FindViewById<ListView>(Resource.Id.ovLV_Canal);
         LinearLayout ovEmpty => FindViewById<LinearLayout>(Resource.Id.ovEmpty);
 
-        public ConsultaCanalActivity() : base(Resource.String.consulta_canal, menu_with_search: false, create_OnResume: false) { }
+        public ConsultaCanalActivity() : base(Resource.String.consulta_canal, _habilitaMenu: false, _habilitaFotos: false) { }
 
         protected override void OnCreate(Bundle bundle)
         {

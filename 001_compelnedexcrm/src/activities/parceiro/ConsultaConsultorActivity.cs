@@ -24,7 +24,7 @@ namespace com.pelnedex.crm.activities.parceiro
         EditText ovTXT_Observacao => FindViewById<EditText>(Resource.Id.ovTXT_Observacao);
         CustomFormEditText ovTXT_Usuario => FindViewById<CustomFormEditText>(Resource.Id.ovTXT_Usuario);
 
-        public ConsultaConsultorActivity() : base(Resource.String.consulta_consultor, menu_with_search: false, create_OnResume: false) { }
+        public ConsultaConsultorActivity() : base(Resource.String.consulta_consultor, _habilitaMenu: false, _habilitaFotos: false) { }
 
         protected override void OnCreate(Bundle bundle)
         {

@@ -32,7 +32,7 @@ namespace com.pelnedex.crm.activities.parceiro
         ListView ovLV_Contatos => FindViewById<ListView>(Resource.Id.ovLV_Contatos);
         LinearLayout ovEmpty => FindViewById<LinearLayout>(Resource.Id.ovEmpty);
 
-        public ConsultaContatoActivity() : base(Resource.String.consulta_contato, menu_with_search: false, create_OnResume: false) { }
+        public ConsultaContatoActivity() : base(Resource.String.consulta_contato, _habilitaMenu: false, _habilitaFotos: false) { }
 
         protected override void OnCreate(Bundle bundle)
         {

@@ -98,7 +98,7 @@ namespace com.pelnedex.crm.activities.parceiro
         private string nomenclaturaParceiro => MobileContext.Instance.getNomenclaturaProdutor(GetString(Resource.String.txt_Parceiro));
 
         public ParceiroActivity()
-            : base(resLayout: -1, Title: "Parceiro", ShowRefreshButton: false, IsNovoDispositivo: false)
+            : base(_layout: -1, _titulo: "Parceiro", _habilitaMenu: false, _habilitaFotos: false)
         {
         }
 
@@ -808,7 +808,7 @@ namespace com.pelnedex.crm.activities.parceiro
                     ovTXT_LocalPadrao.Text = _local.descricao + " - " + _local.endereco;
                     RegraParceiro.parceiro.idLocalPadrao = _local.idLocal;
 
-                }, currentselection: () => DBNull.Value,
+                }, function: () => DBNull.Value,
                 null,
                 (s1, e1) =>
                 {
@@ -862,7 +862,7 @@ namespace com.pelnedex.crm.activities.parceiro
                     
 
 
-                }, currentselection: () => DBNull.Value,
+                }, function: () => DBNull.Value,
                 null,
                 (s1, e1) =>
                 {
@@ -893,7 +893,7 @@ namespace com.pelnedex.crm.activities.parceiro
 
                 RegraParceiro.parceiro.pessoaFisica.idEstadoCivil = eCivil.idEstadoCivil;
                 ovTXT_EstadoCivil.Text = eCivil.descricao;
-            }, currentselection: () => DBNull.Value,
+            }, function: () => DBNull.Value,
             null,
             (s1, e1) =>
             {
@@ -917,7 +917,7 @@ namespace com.pelnedex.crm.activities.parceiro
                 RegraParceiro.parceiro.pessoaFisica.idPaisNacionalidade = pais.idpais;
                 ovTXT_PaisNacionalidade.Text = pais.Nacionalidade;
 
-            }, currentselection: () => DBNull.Value,
+            }, function: () => DBNull.Value,
             null,
             (s1, e1) =>
             {
@@ -941,7 +941,7 @@ namespace com.pelnedex.crm.activities.parceiro
 
                 RegraParceiro.parceiro.pessoaFisica.idCidadeNascimento = cidade.idCidade;
                 ovTXT_Cidade.Text = cidade.descricao + " - " + cidade.sigla;
-            }, currentselection: () => DBNull.Value,
+            }, function: () => DBNull.Value,
             null,
             (s1, e1) =>
             {
@@ -2090,7 +2090,7 @@ namespace com.pelnedex.crm.activities.parceiro
                 RegraParceiro.parceiro.pessoaFisica.timeFutebol = time.Descricao;
                 RegraParceiro.parceiro.pessoaFisica.IDTimeDeFutebol = time.IDTimeDeFutebol;
 
-            }, currentselection: () => DBNull.Value,
+            }, function: () => DBNull.Value,
             null,
             (s1, e1) =>
             {
@@ -2169,7 +2169,7 @@ namespace com.pelnedex.crm.activities.parceiro
                     RegraParceiro.parceiro.pessoaFisica.DescricaoOperadora = Operadora.Descricao;
                     ovTXT_OperadoraFoneTrabalho.Text = Operadora.Descricao;
 
-                }, currentselection: () => DBNull.Value,
+                }, function: () => DBNull.Value,
                 null,
                 (s1, e1) =>
                 {
@@ -2206,7 +2206,7 @@ namespace com.pelnedex.crm.activities.parceiro
                     RegraParceiro.parceiro.pessoaFisica.DescricaoOperadoraCelular = Operadora.Descricao;
                     ovTXT_OperadoraFoneCelular.Text = Operadora.Descricao;
 
-                }, currentselection: () => DBNull.Value,
+                }, function: () => DBNull.Value,
                 null,
                 (s1, e1) =>
                 {
@@ -2245,7 +2245,7 @@ namespace com.pelnedex.crm.activities.parceiro
                     RegraParceiro.parceiro.pessoaJuridica.DescOperadoraTelefone = Operadora.Descricao;
                     ovTXT_OperadoraTelefone.Text = Operadora.Descricao;
 
-                }, currentselection: () => DBNull.Value,
+                }, function: () => DBNull.Value,
                 null,
                 (s1, e1) =>
                 {
@@ -2282,7 +2282,7 @@ namespace com.pelnedex.crm.activities.parceiro
 
                     ovTXT_OperadoraCelular.Text = Operadora.Descricao;
 
-                }, currentselection: () => DBNull.Value,
+                }, function: () => DBNull.Value,
                 null,
                 (s1, e1) =>
                 {
@@ -2319,7 +2319,7 @@ namespace com.pelnedex.crm.activities.parceiro
 
                     this.ovTXT_Idioma.Text = _Idioma.Descricao;
 
-                }, currentselection: () => DBNull.Value,
+                }, function: () => DBNull.Value,
                 null,
                 (s1, e1) =>
                 {
@@ -2373,7 +2373,7 @@ namespace com.pelnedex.crm.activities.parceiro
 
                     ovTXT_Origem.Text = tipoOrigem.Descricao;
 
-                }, currentselection: () => DBNull.Value,
+                }, function: () => DBNull.Value,
                 null,
                 (s1, e1) =>
                 {

@@ -132,7 +132,7 @@ namespace com.pelnedex.crm.activities.parceiro
                 IDGrupo = a.IDGrupoParceiro;
             },
             () => DBNull.Value,
-                limparEvent: (s1, e1) => grupoParceiro = null);
+                eventoLimpar: (s1, e1) => grupoParceiro = null);
         }
 
         /// <summary>
@@ -151,7 +151,7 @@ namespace com.pelnedex.crm.activities.parceiro
                 IDTipoParceiro = Convert.ToInt64(a.idTipoParceiro);
             },
             () => DBNull.Value,
-                limparEvent: (s1, e1) => tipoParceiro = null);
+                eventoLimpar: (s1, e1) => tipoParceiro = null);
         }
 
         private void PreencheCampos()

@@ -30,7 +30,7 @@ namespace com.pelnedex.crm.activities.pedido
         private ListView ovLV_VencimentosDoPedido => FindViewById<ListView>(Resource.Id.ovLV_VencimentosDoPedido);
         PedidoAtendidoRepository pedidoAtendidoDAO = PedidoAtendidoRepository.Instance;
 
-        public ConsultaPedidoAtendidoActivity() : base(Resource.String.ConsultaPedidoAtendido, string.Empty, showTabsMenu: false, showActionBarCancel: false) { }
+        public ConsultaPedidoAtendidoActivity() : base(Resource.String.ConsultaPedidoAtendido, string.Empty, _habilitaMenu: false, _habilitaFotos: false) { }
 
         protected override void OnCreate(Bundle bundle)
         {

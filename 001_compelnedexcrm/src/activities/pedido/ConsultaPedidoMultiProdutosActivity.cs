@@ -136,7 +136,7 @@ namespace com.pelnedex.crm.activities.pedido
         /// </summary>
         private Vendedor vendedor { get { if(_vendedor == null) { _vendedor = vendedorDAO.findVendedor(null); } return _vendedor; } }
 
-        public ConsultaPedidoMultiProdutosActivity() : base(Resource.Layout.form_serie_generica_offline, String.Empty, isNDrawer: false, operacaoWeb: false)
+        public ConsultaPedidoMultiProdutosActivity() : base(Resource.Layout.form_serie_generica_offline, String.Empty, _habilitaMenu: false, _habilitaFotos: false)
         {
         }
 

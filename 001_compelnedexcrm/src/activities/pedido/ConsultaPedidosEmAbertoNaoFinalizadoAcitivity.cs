@@ -28,7 +28,7 @@ namespace com.pelnedex.crm.activities.pedido
         /// <summary>
         /// Reuses the title of the order query screen.
         /// </summary>
-        public ConsultaPedidosEmAbertoNaoFinalizadoAcitivity() : base(Resource.String.ConsultaPedido, string.Empty, showTabsMenu: false, showActionBarCancel: false)
+        public ConsultaPedidosEmAbertoNaoFinalizadoAcitivity() : base(Resource.String.ConsultaPedido, string.Empty, _habilitaMenu: false, _habilitaFotos: false)
         { }
 
         protected override void OnCreate(Bundle bundle)

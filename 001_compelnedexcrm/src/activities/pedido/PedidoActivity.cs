@@ -346,7 +346,7 @@ namespace com.pelnedex.crm.activities.pedido
 
             // Choosing a customer resets the billing location and payment condition, because both
             // depend on the customer, and starts a fresh, unsaved attendance for that customer.
-            abreSeletorPopup<DBNull>(ovTV_ClienteDeEntrega.Text, parceirosDoAtendimentoDisponiveis, obj: (View)sender, check: async (s1, e1) =>
+            abreSeletorPopup<DBNull>(ovTV_ClienteDeEntrega.Text, parceirosDoAtendimentoDisponiveis, view: (View)sender, evento: async (s1, e1) =>
             {
                 parceiroDoAtendimentoSelecionado = e1.Parent.GetItemAtPosition(e1.Position).Cast<domain.parceiro.Parceiro>();
                 // When customers without an ERP key are blocked, the choice is rejected and
@@ -460,7 +460,7 @@ namespace com.pelnedex.crm.activities.pedido
         {
             tiposDeAtendimentoDisponiveis = await TipoAtendimentoRepository.Instance.findTipoAtendimentoaAsync();
 
-            abreSeletorPopup<DBNull>(Resource.String.v_tipo_atendimento, tiposDeAtendimentoDisponiveis, obj: (View)sender, check: (s1, e1) =>
+            abreSeletorPopup<DBNull>(Resource.String.v_tipo_atendimento, tiposDeAtendimentoDisponiveis, view: (View)sender, evento: (s1, e1) =>
             {
                 tipoDoAtendimentoSelecionado = e1.Parent.GetItemAtPosition(e1.Position).Cast<TipoAtendimento>();
                 ovTXT_TipoAtendimento.Text = tipoDoAtendimentoSelecionado.descricao;
@@ -520,7 +520,7 @@ namespace com.pelnedex.crm.activities.pedido
             var locaisDeFaturamento = await DroidUtils.ExecuteTask(() => SeletorRepository.LocalEntregaFaturamentoPorParceiroPedido(RegraPedido.pedido.idParceiro));
             locaisDeFaturamentoDisponiveis = locaisDeFaturamento;
 
-            abreSeletorPopup<DBNull>(Resource.String.v_local_de_faturamento, locaisDeFaturamentoDisponiveis, obj: (View)sender, check: (s1, e1) =>
+            abreSeletorPopup<DBNull>(Resource.String.v_local_de_faturamento, locaisDeFaturamentoDisponiveis, view: (View)sender, evento: (s1, e1) =>
             {
                 localDoFaturamentoSelecionado = e1.Parent.GetItemAtPosition(e1.Position).Cast<domain.local.Local>();
                 LocalFaturamentoChanged();
@@ -538,7 +538,7 @@ namespace com.pelnedex.crm.activities.pedido
             var parceiros = await DroidUtils.EditTextTask(() => parceiroDAO.FindParceirosDoUsuarioSuperiorAsync((long?)null), ((EditText)sender));
             parceirosDeEntregaDisponiveis = parceiros;
 
-            abreSeletorPopup<DBNull>(ovTV_ClienteDeEntrega.Text, parceirosDeEntregaDisponiveis, obj: (View)sender, check: (s1, e1) =>
+            abreSeletorPopup<DBNull>(ovTV_ClienteDeEntrega.Text, parceirosDeEntregaDisponiveis, view: (View)sender, evento: (s1, e1) =>
             {
                 parceiroDeEntregaSelecionado = e1.Parent.GetItemAtPosition(e1.Position).Cast<domain.parceiro.Parceiro>();
                 ovTXT_ParceiroDeEntrega.Text = parceiroDeEntregaSelecionado.nome;
@@ -565,7 +565,7 @@ namespace com.pelnedex.crm.activities.pedido
             // Delivery locations come from the delivery customer when one is chosen, otherwise
             // from the order's customer.
             locaisDeEntregaDisponiveis = await DroidUtils.ExecuteTask(() => SeletorRepository.LocalEntregaFaturamentoPorParceiroPedido(parceiroDeEntregaSelecionado?.idParceiro ?? RegraPedido.pedido.idParceiro));
-            abreSeletorPopup<DBNull>(Resource.String.v_local_de_entrega, locaisDeEntregaDisponiveis, obj: (View)sender, check: (s1, e1) =>
+            abreSeletorPopup<DBNull>(Resource.String.v_local_de_entrega, locaisDeEntregaDisponiveis, view: (View)sender, evento: (s1, e1) =>
             {
                 localDeEntregaSelecionado = e1.Parent.GetItemAtPosition(e1.Position).Cast<domain.local.Local>();
                 ovTXT_LocalDeEntrega.Text = localDeEntregaSelecionado.descLocal;
@@ -578,7 +578,7 @@ namespace com.pelnedex.crm.activities.pedido
             tiposDeNegociacaoDisponiveis = tipoDeNegociacao;
 
 
-            abreSeletorPopup<DBNull>(Resource.String.v_tipo_de_negociacao, tiposDeNegociacaoDisponiveis, obj: (View)sender, check: (s1, e1) =>
+            abreSeletorPopup<DBNull>(Resource.String.v_tipo_de_negociacao, tiposDeNegociacaoDisponiveis, view: (View)sender, evento: (s1, e1) =>
             {
                 tipoNegociacaoSelecionado = (e1.Parent.GetItemAtPosition(e1.Position).Cast<domain.tiponegociacao.TipoNegociacao>());
                 ovTXT_TipoDeNegociacao.Text = tipoNegociacaoSelecionado.descricao;
@@ -594,7 +594,7 @@ namespace com.pelnedex.crm.activities.pedido
                                                                                                                        pedidoIDLocal: localDoFaturamentoSelecionado?.idLocal,
                                                                                                                        restringeLocal: RegraAtendimento.restringeFilialEntrega));
 
-            abreSeletorPopup<DBNull>(Resource.String.v_condicao_de_pagamento, condicoesDePagamentoDisponiveis, obj: (View)sender, check: (s1, e1) =>
+            abreSeletorPopup<DBNull>(Resource.String.v_condicao_de_pagamento, condicoesDePagamentoDisponiveis, view: (View)sender, evento: (s1, e1) =>
             {
                 condicaoDePagamentoSelecionada = e1.Parent.GetItemAtPosition(e1.Position).Cast<domain.condicaopagamento.CondicaoDePagamento>();
                 ovTXT_CondicaoDePagamento.Text = condicaoDePagamentoSelecionada.descricao;
@@ -610,7 +610,7 @@ namespace com.pelnedex.crm.activities.pedido
             var tiposDeDocumentoCobranca = await DroidUtils.ExecuteTask(() => SeletorRepository.TipoDocumentoCobranca().Where(s => s.ativo ?? true).ToList());
             tiposDeDocumentoDeCobrancaDisponiveis = tiposDeDocumentoCobranca;
 
-            abreSeletorPopup<DBNull>(Resource.String.v_tipo_de_documento_de_cobranca, tiposDeDocumentoDeCobrancaDisponiveis, obj: (View)sender, check: (s1, e1) =>
+            abreSeletorPopup<DBNull>(Resource.String.v_tipo_de_documento_de_cobranca, tiposDeDocumentoDeCobrancaDisponiveis, view: (View)sender, evento: (s1, e1) =>
             {
                 tipoDocumentoCobrancaSelecionado = e1.Parent.GetItemAtPosition(e1.Position).Cast<domain.tipodocumentocobranca.TipoDocumentoCobranca>();
                 ovTXT_TipoDeDocumentoDeCobranca.Text = tipoDocumentoCobrancaSelecionado.descricao;
@@ -623,7 +623,7 @@ namespace com.pelnedex.crm.activities.pedido
             var safras = await DroidUtils.ExecuteTask(() => SeletorRepository.Safras());
             safrasDisponiveis = safras;
 
-            abreSeletorPopup<DBNull>(Resource.String.v_safra, safrasDisponiveis, obj: (View)sender, check: (s1, e1) =>
+            abreSeletorPopup<DBNull>(Resource.String.v_safra, safrasDisponiveis, view: (View)sender, evento: (s1, e1) =>
             {
                 safraSelecionada = e1.Parent.GetItemAtPosition(e1.Position).Cast<Safra>();
                 ovTXT_Safra.Text = safraSelecionada.descricao;

@@ -669,7 +669,7 @@ namespace com.pelnedex.crm.activities.pedido
                  safra = e1.Parent.GetItemAtPosition(e1.Position).Cast<Safra>();
                  ((EditText)sender).Text = safra.descricao;
                  recuperaValorFreteUnitario();
-             }), todos: () => DBNull.Value);
+             }), function: () => DBNull.Value);
         }
 
         private async void OvTXT_Agente_Click(object sender, EventArgs e)
@@ -680,7 +680,7 @@ namespace com.pelnedex.crm.activities.pedido
              {
                  agente = e1.Parent.GetItemAtPosition(e1.Position).Cast<Agente>();
                  ((EditText)sender).Text = agente.nome;
-             }), todos: () => DBNull.Value, adicionarNenhum: true, adicionarBtnVoltar: false, nenhum: (s2, e2) =>
+             }), function: () => DBNull.Value, adicionarNenhum: true, adicionarBtnVoltar: false, nenhum: (s2, e2) =>
               {
                   agente = null;
               });
@@ -695,7 +695,7 @@ namespace com.pelnedex.crm.activities.pedido
                 filialDeEntrega = e1.Parent.GetItemAtPosition(e1.Position).Cast<UsuarioFilial>();
                 controlaCampoValorFreteUnitario();
                 recuperaValorFreteUnitario();
-            }), todos: () => DBNull.Value);
+            }), function: () => DBNull.Value);
         }
 
         public override bool OnCreateOptionsMenu(IMenu menu)

@@ -410,7 +410,7 @@ namespace com.pelnedex.crm.activities.planoinsumos
             }
 
             abreSeletorPopup(Resource.String.fechamento_safra_title, listSeletorProdutos, sender as View,
-                itemSelecionado: (s1, e1) =>
+                evento: (s1, e1) =>
                 {
                     itemListaDePrecoSelecionado = ObjectTypeHelper.Cast<ItemListaDePreco>(e1.Parent.GetItemAtPosition(e1.Position));
                     ((TextView)sender).Text = itemListaDePrecoSelecionado.Produto;
@@ -465,7 +465,7 @@ namespace com.pelnedex.crm.activities.planoinsumos
             }
 
             abreSeletorPopup(Resource.String.fechamento_safra_filial_faturamento_title, listSeletorFiliais, sender as View,
-                itemSelecionado: (s1, e1) =>
+                evento: (s1, e1) =>
                 {
                     filialDeFaturamentoSelecionada = ObjectTypeHelper.Cast<Filial>(e1.Parent.GetItemAtPosition(e1.Position));
                     ((TextView)sender).Text = filialDeFaturamentoSelecionada.descricaoLocal;

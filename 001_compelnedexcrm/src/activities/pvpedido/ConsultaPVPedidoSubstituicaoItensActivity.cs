@@ -62,7 +62,7 @@ namespace com.pelnedex.crm.activities.pvpedido
             public Produto Produto { get; set; }
         }
         public ConsultaPVPedidoSubstituicaoItensActivity()
-            : base(Resource.Layout.GridPadrao, titulo: "", ShowMenu: true, ShowFilterMenu: false) { }
+            : base(Resource.Layout.GridPadrao, _titulo: "", _habilitaMenu: true, _habilitaFotos: false) { }
 
         protected override void OnCreate(Bundle savedInstanceState)
         {

@@ -64,7 +64,7 @@ namespace com.pelnedex.crm.activities.pvpedido
 
         #endregion
 
-        public PVPedidoCalculadoraQuantidadeActivity() : base(2131558440, "", Permissao: true) { }
+        public PVPedidoCalculadoraQuantidadeActivity() : base(2131558440, "", _habilitaMenu: true) { }
 
         protected async override void OnCreate(Bundle savedInstanceState)
         {

@@ -358,7 +358,7 @@ namespace com.pelnedex.crm.activities.rebanholeiteiro
                 ovSP_UtilizaInseminacao.Text = utilizaInseminacaoSelecionado.descricao;
                 idUtilizaInseminacao = utilizaInseminacaoSelecionado.idUtilizaInseminacao;
             },
-             hintTexto: () => DBNull.Value);
+             function: () => DBNull.Value);
         }
 
         private async void OvTXT_NivelTecnologico_Click(object sender, EventArgs e)
@@ -383,7 +383,7 @@ namespace com.pelnedex.crm.activities.rebanholeiteiro
                     CarregarPotencialPacotePecuario(racaSelecionada.IDRaca, categoriaAnimalSelecionada.IDCategoriaAnimal, (long)IDTipoAnimal, nivelTecnologicoSelecionando.idNivelTecnologico);
                 }
             },
-            hintTexto: () => DBNull.Value);
+            function: () => DBNull.Value);
         }
 
         private async void OvTXT_AreaAlocacao_Click(object sender, EventArgs e)
@@ -404,7 +404,7 @@ namespace com.pelnedex.crm.activities.rebanholeiteiro
                     talhaoFisicoSelecionado = ObjectTypeHelper.Cast<global::com.pelnedex.crm.domain.talhao.TalhaoFisico>(itemSelected);
                     ((EditText)sender).Text = talhaoFisicoSelecionado.Nome;
                 },
-                hintTexto: () => DBNull.Value);
+                function: () => DBNull.Value);
         }
 
         /// <summary>
@@ -648,7 +648,7 @@ namespace com.pelnedex.crm.activities.rebanholeiteiro
 
                         ((EditText)sender).Text = racaSelecionada.Descricao;
                     },
-                    hintTexto: () => DBNull.Value);
+                    function: () => DBNull.Value);
         }
 
         private async void ovTXT_CategoriaAnimal_Click(object sender, EventArgs e)
@@ -679,7 +679,7 @@ namespace com.pelnedex.crm.activities.rebanholeiteiro
 
                 ((EditText)sender).Text = categoriaAnimalSelecionada.Descricao;
             },
-            hintTexto: () => DBNull.Value);
+            function: () => DBNull.Value);
         }
 
         private void MostraAlertaNumeroDeAnimais(Action Callback)

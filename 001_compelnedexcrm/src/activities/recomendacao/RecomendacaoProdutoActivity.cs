@@ -494,7 +494,7 @@ namespace com.pelnedex.crm.activities.recomendacao
         private void ovTXT_ClasseProduto_Click(object sender, EventArgs e)
         {
             abreSeletorPopup(Resource.String.lbl_selecionarClasseProduto, listSelectorClasseProduto, (View)sender,
-                arg: delegate (object s1, AdapterView.ItemClickEventArgs e1)
+                evento: delegate (object s1, AdapterView.ItemClickEventArgs e1)
                 {
                     var item = e1.Parent.GetItemAtPosition(e1.Position);
                     classeProdutoSelecionado = ObjectTypeHelper.Cast<domain.classeproduto.ClasseProduto>(item);
@@ -523,7 +523,7 @@ namespace com.pelnedex.crm.activities.recomendacao
             // When a class is selected, the product list shows only products of that class.
             // Otherwise all products are listed.
             abreSeletorPopup(Resource.Layout.Recomendacao_LancamentoProduto, classeProdutoSelecionado != null ? listSelectorProduto.Where(p => p.idClasseProduto == classeProdutoSelecionado.idClasseProduto).ToList() : listSelectorProduto, (View)sender,
-                arg: delegate (object s1, AdapterView.ItemClickEventArgs e1)
+                evento: delegate (object s1, AdapterView.ItemClickEventArgs e1)
                 {
                     var item = e1.Parent.GetItemAtPosition(e1.Position);
                     produtoSelecionado = ObjectTypeHelper.Cast<domain.produto.Produto>(item);

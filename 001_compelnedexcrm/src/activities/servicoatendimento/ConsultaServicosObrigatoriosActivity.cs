@@ -98,13 +98,13 @@ namespace com.pelnedex.crm.activities.servicoatendimento
                 var item = e1.Parent.GetItemAtPosition(e1.Position);
                 parceiro = ObjectTypeHelper.Cast<Parceiro>(item);
                 ovTXT_Parceiro.Text = parceiro.nome;
-            }, () => DBNull.Value, seletorCommand: (s1, e1) =>
+            }, () => DBNull.Value, eventoLimpar: (s1, e1) =>
             {
                 // Clearing the selector resets the filter to null so the query no longer restricts
                 // by partner.
                 parceiro = null;
             },
-            buscaAtiva: true);
+            preSearch: true);
         }
 
         private async void ovTXT_Servico_Click(object sender, EventArgs e)
@@ -119,19 +119,19 @@ namespace com.pelnedex.crm.activities.servicoatendimento
                 var item = e1.Parent.GetItemAtPosition(e1.Position);
                 servicoAtendimento = ObjectTypeHelper.Cast<ServicoAtendimento>(item);
                 ovTXT_Servico.Text = servicoAtendimento.servico_descricao;
-            }, () => DBNull.Value, seletorCommand: (s1, e1) =>
+            }, () => DBNull.Value, eventoLimpar: (s1, e1) =>
             {
                 // Clearing resets the service filter to null so all services are queried.
                 servicoAtendimento = null;
             },
-            buscaAtiva: true);
+            preSearch: true);
         }
 
         private void ovTXT_ExibirPor_Click(object sender, EventArgs e)
         {
             abreSeletorPopup("Exibir por", exibirPorList, (View)sender,
-            buscaAtiva: true,
-            EventHandlerSeleciona: (s1, e1) =>
+            preSearch: true,
+            evento: (s1, e1) =>
             {
                 var item = e1.Parent.GetItemAtPosition(e1.Position);
                 exibirPor = ObjectTypeHelper.Cast<OrderBy>(item);
@@ -140,7 +140,7 @@ namespace com.pelnedex.crm.activities.servicoatendimento
                 if (exibirPor != null)
                     ovTXT_ExibirPor.Text = exibirPor.Label;
             },
-            executarAoCustomizarLayout: () => DBNull.Value
+            function: () => DBNull.Value
             );
         }
 

@@ -523,11 +523,11 @@ namespace com.pelnedex.crm.activities.viagem
 			profissionaisDisponiveis = RegraDespesaRateio.GetOcupantesViagemMulti();
 
 			abreSeletorPopup(
-				onConstruirObjeto: () => DBNull.Value,
-				titulo: Resource.String.cx_Ocupante_Viagem,
-				list: profissionaisDisponiveis,
-				itemView: (View)sender,
-				onItemClick: (s1, e1) =>
+				function: () => DBNull.Value,
+				title: Resource.String.cx_Ocupante_Viagem,
+				objects: profissionaisDisponiveis,
+				view: (View)sender,
+				evento: (s1, e1) =>
 				{
 					profissionalSelecionado = ObjectTypeHelper.Cast<Ocupanteviagem>(e1.Parent.GetItemAtPosition(e1.Position));
 
@@ -535,9 +535,9 @@ namespace com.pelnedex.crm.activities.viagem
 
 					SelecionaAreaNegocio(profissionalSelecionado);
 				},
-				onAlertOk: null,
-				onAlertCancel: (s1, e1) => { profissionalSelecionado = null; },
-				mostrarPesquisa: true
+				eventoFechar: null,
+				eventoLimpar: (s1, e1) => { profissionalSelecionado = null; },
+				preSearch: true
 			);
 		}
 		#endregion SELECIONA_PROFISSIONAL
@@ -559,19 +559,19 @@ namespace com.pelnedex.crm.activities.viagem
 			areasDeNegocioDisponiveis = areaDeNegocioDAO.GetAreaNegocioPorDescricao(profissionalSelecionado.Id);
 
 			abreSeletorPopup(
-				onConstruirObjeto: () => DBNull.Value,
-				titulo: Resource.String.simpleHolderGridName,
-				list: areasDeNegocioDisponiveis,
-				itemView: (View)sender,
-				onItemClick: (s1, e1) =>
+				function: () => DBNull.Value,
+				title: Resource.String.simpleHolderGridName,
+				objects: areasDeNegocioDisponiveis,
+				view: (View)sender,
+				evento: (s1, e1) =>
 				{
 					areaDeNegocioSelecionado = ObjectTypeHelper.Cast<AreaDeNegocio>(e1.Parent.GetItemAtPosition(e1.Position));
 
 					ovTXT_AreaDeNegocio.Text = areaDeNegocioSelecionado.Descricao;
 				},
-				onAlertOk: null,
-				onAlertCancel: (s1, e1) => { areaDeNegocioSelecionado = null; },
-				mostrarPesquisa: true
+				eventoFechar: null,
+				eventoLimpar: (s1, e1) => { areaDeNegocioSelecionado = null; },
+				preSearch: true
 			);
 		}
 		#endregion SELECIONA_AREA_DE_NEGOCIO

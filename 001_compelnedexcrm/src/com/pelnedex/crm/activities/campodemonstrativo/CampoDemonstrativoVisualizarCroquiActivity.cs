@@ -39,7 +39,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.campodemonstrativo
 
         private IMenu menu;
 
-        public CampoDemonstrativoVisualizarCroquiActivity() : base(2131559369, string.Empty, show_home: false, show_sair: false)
+        public CampoDemonstrativoVisualizarCroquiActivity() : base(2131559369, string.Empty, _habilitaMenu: false, _habilitaFotos: false)
         {
         }
 

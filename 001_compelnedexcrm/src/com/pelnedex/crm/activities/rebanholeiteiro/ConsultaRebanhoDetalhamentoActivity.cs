@@ -172,10 +172,10 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.rebanholeiteiro
             // Title of the picker comes from the configured nomenclature when present, otherwise
             // the default string resource.
             abreSeletorPopup(
-                nomenclatura: NOMENCLATURA_TIPOANIMAL?.valor ?? GetString(Resource.String.tipoanimal),
-                listaItems: tiposAnimaisDisponiveis,
-                item_Selecionado_Atual: (View)sender,
-                item_Selecionado: (s1, e1) => {
+                title: NOMENCLATURA_TIPOANIMAL?.valor ?? GetString(Resource.String.tipoanimal),
+                objects: tiposAnimaisDisponiveis,
+                view: (View)sender,
+                evento: (s1, e1) => {
                     // Runs when the user picks a type; the rest of the handler rebuilds the screen
                     // for that type.
                     tipoAnimalSelecionado = e1.Parent.GetItemAtPosition(e1.Position).Cast<TipoAnimal>();

@@ -66,7 +66,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.rebanholeiteiro
 
 		private ConsumoRebanhoLeiteiro consumoRebanhoLeiteiro = ConsumoRebanhoLeiteiroRepository.Instance.Select().FirstOrDefault();
 
-		public RebanhoPastagemGraficoActivity() : base (Resource.String.tipo_grafico_rebanho_leiteiro, "", fecharTeclado: false,isLlMaisBackgroundGradient: false)
+		public RebanhoPastagemGraficoActivity() : base (Resource.String.tipo_grafico_rebanho_leiteiro, "", _habilitaMenu: false,_habilitaFotos: false)
 		{
 		}
 		private TableLayout ovTBL_GraficoVazio => FindViewById<TableLayout>(Resource.Id.ovTBL_GraficoVazio);

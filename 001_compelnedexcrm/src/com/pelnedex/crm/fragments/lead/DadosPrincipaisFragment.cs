@@ -532,7 +532,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.fragments.lead
 				LeadController.ContainerCadastroLead.Lead.SetorLeadEntidade = ObjectTypeHelper.Cast<SetorLead>(e1.Parent.GetItemAtPosition(e1.Position));
 				LeadController.ContainerCadastroLead.Lead.IDSetorLead = LeadController.ContainerCadastroLead.Lead.SetorLeadEntidade.IDSetorLead;
 				((TextView) sender).Text = LeadController.ContainerCadastroLead.Lead.SetorLeadEntidade.Descricao;
-			}, () => DBNull.Value, btnLimpar_Click: delegate
+			}, () => DBNull.Value, eventoLimpar: delegate
 			{
 				LeadController.ContainerCadastroLead.Lead.SetorLeadEntidade = null;
 				LeadController.ContainerCadastroLead.Lead.IDSetorLead = null;
@@ -613,7 +613,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.fragments.lead
 				LeadController.ContainerCadastroLead.Lead.CidadeEntidade = ObjectTypeHelper.Cast<Cidade>(e1.Parent.GetItemAtPosition(e1.Position));
 				LeadController.ContainerCadastroLead.Lead.IDCidade = LeadController.ContainerCadastroLead.Lead.CidadeEntidade.IDCidade;
 				((TextView) sender).Text = LeadController.ContainerCadastroLead.Lead.CidadeEntidade.Descricao;
-			}, () => DBNull.Value, btnLimpar_Click: delegate
+			}, () => DBNull.Value, eventoLimpar: delegate
 			{
 				// Clearing resets both the city entity and its id, so neither is left pointing at
 				// the old choice.

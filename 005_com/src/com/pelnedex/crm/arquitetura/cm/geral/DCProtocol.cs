@@ -55,5 +55,42 @@ namespace com.pelnedex.crm.arquitetura.cm.geral
         APLICACAO_DESATUALIZADA = 670,
         ENABLED_APP_LOG = 69,
         SEND_OE = 51,
+
+        /// <summary>
+        /// Codes of the socket protocol the sync screen's log run (SincronizacaoActivity.executaLogAsync)
+        /// exchanges in DCPACKAGE/Command. Neither 007 nor the sync server stand-in speak it (they speak
+        /// GraphQL), so its codes get values of their own, apart from every code above.
+        /// </summary>
+        DCBANKEND = 100,
+        DCCLIENTREQUEST = 101,
+        DCCLOSECONNECTIONTRDZ = 102,
+        DCCLOSESOCKET = 103,
+        DCEXECUTEAPP = 104,
+        DCEXECUTEBANK = 105,
+        DCEXECUTELOG = 106,
+        DCFORCEUPDATE = 107,
+        DCGETCLIENTCARGALOGSTATE = 108,
+        DCGETDBSTATELOG = 109,
+        DCGETDBSTATELOGEND = 110,
+        DCINITLOG = 111,
+        DCLOGOPENED = 112,
+        DCLOGRECEIVED = 113,
+        DCOK = 114,
+        DCOKTOINITLOG = 115,
+        DCOKTOLOG = 116,
+        DCREQUESTSERVERLOG = 117,
+        DCRESETBASE = 118,
+        DCRESPONSEDBSTATE = 119,
+        DCRESPONSEDBSTATEEND = 120,
+        DCRESPONSEDBSTATELOG = 121,
+        DCSENDCLIENTLOG = 122,
+        DCSENDINGLOG = 123,
+        DCSENDLOG = 124,
+        DCSERVERLOGSENT = 125,
+        DCSERVERREQUEST = 126,
+        DCTRANSFERDATABASE = 127,
+        DCUSERINFO = 128,
+        DCVERIFY = 129,
+        DCVERIFYLOG = 130,
     }
 }

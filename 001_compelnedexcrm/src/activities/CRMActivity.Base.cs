@@ -25,8 +25,11 @@ namespace com.pelnedex.crm.activities
         protected bool habilitaMenu;
         protected bool habilitaFotos;
 
-        /// <summary>The screen's form fields the validation (fv) goes through.</summary>
-        public List<ItemForm> FormElements;
+        /// <summary>
+        /// The form fields of the screen in front that the validation (fv) goes through; one list for
+        /// the app, like el and fv, since the screens fill and read it as CRMActivity.FormElements.
+        /// </summary>
+        public static List<ItemForm> FormElements;
 
         public CRMActivity()
         {

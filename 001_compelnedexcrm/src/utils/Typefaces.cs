@@ -14,6 +14,9 @@ namespace com.pelnedex.crm.utils
     {
         private static readonly string TAG = "Typefaces";
         private static readonly Hashtable cache = new Hashtable();
+        /// <summary>The typeface of the asset path (the cached one of @get).</summary>
+        public static Typeface Get(Context c, string assetPath) => @get(c, assetPath);
+
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
         public static Typeface @get(Context c, string assetPath)
         {

@@ -51,6 +51,11 @@ for line in open(os.path.join(work, "R.txt")):
     else:
         decl = "public const int %s = %s;" % (name, value)
     members.setdefault(classes.get(rtype, rtype.capitalize()), []).append(decl)
+    # aapt takes file names in lower case, so the code may name a file resource in lower case too
+    # (Menu_Consulta.xml is also Resource.Menu.menu_consulta)
+    lower = name.lower()
+    if kind == "int" and lower != name and (rtype, lower) in original and lower not in keywords:
+        members[classes.get(rtype, rtype.capitalize())].append("public const int %s = %s;" % (lower, value))
 
 lines = ["// Generated at build time from aapt's R.txt by stubs/Mono.Android/build/resource_designer.py.",
          "namespace " + namespace, "{", "\tpublic partial class Resource", "\t{"]

@@ -13,6 +13,11 @@ namespace com.pelnedex.crm.utils.componentes
     {
         private readonly ImageView iv;
 
+        /// <summary>The dialog with the app's loading icon.</summary>
+        public TransparentProgressDialog(Context context) : this(context, Resource.Drawable.loader)
+        {
+        }
+
         public TransparentProgressDialog(Context context, int resourceIdOfImage)
             : base(context, Resource.Style.TransparentProgressDialog)
         {

@@ -825,6 +825,18 @@ namespace Android.App
         }
         public FragmentTransaction Add(int containerViewId, Fragment fragment) => Replace(containerViewId, fragment);
         public FragmentTransaction Add(int containerViewId, Fragment fragment, string tag) => Replace(containerViewId, fragment, tag);
+        /// <summary>A fragment with no view in the screen (only its tag): created and started, nothing shown.</summary>
+        public FragmentTransaction Add(Fragment fragment, string tag)
+        {
+            ops.Add(() =>
+            {
+                fragment.Activity = activity;
+                fragment.OnCreate(fragment.Arguments);
+                fragment.OnActivityCreated(null);
+                fragment.OnResume();
+            });
+            return this;
+        }
         public FragmentTransaction AddToBackStack(string name) => this;
         public int Commit() { Device.Post(() => { foreach (var op in ops) op(); }); return 0; }
         public int CommitAllowingStateLoss() => Commit();

@@ -62,7 +62,8 @@ namespace Android.Content
         public string GetString(int resId) => Resources.GetString(resId);
         public string GetString(int resId, params Java.Lang.Object[] formatArgs) => Resources.GetString(resId, formatArgs);
         public string GetString(int resId, params object[] formatArgs) => Resources.GetString(resId, formatArgs);
-        public Java.Lang.ICharSequence GetText(int resId) => new Java.Lang.String(GetString(resId));
+        public string GetText(int resId) => GetString(resId);
+        public Java.Lang.ICharSequence GetTextFormatted(int resId) => new Java.Lang.String(GetString(resId));
         public Android.Graphics.Color GetColor(int resId) => Resources.GetColor(resId);
         public Android.Graphics.Drawables.Drawable GetDrawable(int resId) => Resources.GetDrawable(resId);
         public Android.Content.Res.ColorStateList GetColorStateList(int resId) => Resources.GetColorStateList(resId);
@@ -583,7 +584,8 @@ namespace Android.Content.Res
         public string GetString(int id) => Device.Resources.GetString(id);
         public string GetString(int id, params Java.Lang.Object[] formatArgs) => Format(GetString(id), formatArgs?.Select(Java.Lang.JavaObjectExtensions.ToNetObject).ToArray());
         public string GetString(int id, params object[] formatArgs) => Format(GetString(id), formatArgs);
-        public Java.Lang.ICharSequence GetText(int id) => new Java.Lang.String(GetString(id));
+        public string GetText(int id) => GetString(id);
+        public Java.Lang.ICharSequence GetTextFormatted(int id) => new Java.Lang.String(GetString(id));
         public string GetQuantityString(int id, int quantity) => Device.Resources.Plural(id, quantity);
         public string GetQuantityString(int id, int quantity, params Java.Lang.Object[] formatArgs) => Format(GetQuantityString(id, quantity), formatArgs?.Select(Java.Lang.JavaObjectExtensions.ToNetObject).ToArray());
         public string[] GetStringArray(int id) => Device.Resources.GetStringArray(id);

@@ -364,11 +364,11 @@ namespace com.pelnedex.crm.activities.sincronizacao
                 if (!jaPossuiBase)
                 {
                     DCUtils.MostraMensagem(
-                        message: string.Format(Resources.GetText(Resource.String.msgObterBase), Resources.GetText(DroidUtils.GetApplicationName(Start.currentActivity.PackageName))),
-                        duracao: DCMessagePosition.BOTTOM);
+                        mensagem: string.Format(Resources.GetText(Resource.String.msgObterBase), Resources.GetText(DroidUtils.GetApplicationName(Start.currentActivity.PackageName))),
+                        posicao: DCMessagePosition.BOTTOM);
                     DCUtils.MostraMensagem(
-                        message: Resources.GetText(Resource.String.msgSincronizacaoBaixa),
-                        duracao: DCMessagePosition.BOTTOM);
+                        mensagem: Resources.GetText(Resource.String.msgSincronizacaoBaixa),
+                        posicao: DCMessagePosition.BOTTOM);
                 }
                 ovRow_Login.Visibility = ViewStates.Visible;
                 _novaBase = true;
@@ -457,7 +457,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
                     // A properties read failure is reported but not rethrown, so the screen stays
                     // usable with whatever fields were filled, and the port fallback below still
                     // runs.
-                    DCUtils.MostraMensagem(message: Resource.String.erroConfigProperties, duracao: DCMessagePosition.CENTER);
+                    DCUtils.MostraMensagem(mensagem: Resource.String.erroConfigProperties, posicao: DCMessagePosition.CENTER);
                     DCUtils.EnviaInsights(ex, GetString(Resource.String.erroConfigProperties));
                 }
             }

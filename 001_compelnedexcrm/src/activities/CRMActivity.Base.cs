@@ -78,6 +78,15 @@ namespace com.pelnedex.crm.activities
         /// <summary>An action a screen leaves pending for when the main menu comes back; the menu clears it.</summary>
         public static Action acaoActivity;
 
+        /// <summary>The kind of build the app is (CRM or the sales-force edition).</summary>
+        protected DroidUtils.TipoCompilacao tipoCompilacao => DroidUtils.GetTipoCompilacao(this);
+
+        /// <summary>Closes the app: every screen of it is finished.</summary>
+        public void FechaAplicacao()
+        {
+            FinishAffinity();
+        }
+
         public override bool OnCreateOptionsMenu(IMenu menu)
         {
             menuOption = menu;

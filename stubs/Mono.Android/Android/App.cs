@@ -792,10 +792,38 @@ namespace Android.App
         public string GetString(int resId) => Activity.GetString(resId);
     }
 
+    /// <summary>A fragment shown as a dialog: Show creates it on the manager's screen and shows OnCreateDialog's dialog.</summary>
+    public class DialogFragment : Fragment, IDialogInterfaceOnCancelListener, IDialogInterfaceOnDismissListener
+    {
+        public DialogFragment() { }
+        public Dialog Dialog { get; private set; }
+        public bool Cancelable { get; set; } = true;
+        public virtual Dialog OnCreateDialog(Bundle savedInstanceState) => new Dialog(Activity);
+        public void Show(FragmentManager manager, string tag)
+        {
+            Device.Post(() =>
+            {
+                Activity = manager.Owner;
+                OnCreate(Arguments);
+                Dialog = OnCreateDialog(null);
+                if (View != null) Dialog.SetContentView(View);
+                Dialog.SetOnCancelListener(this);
+                Dialog.SetOnDismissListener(this);
+                Dialog.Show();
+            });
+        }
+        public int Show(FragmentTransaction transaction, string tag) { Show(transaction.Owner.FragmentManager, tag); return 0; }
+        public virtual void Dismiss() { Dialog?.Dismiss(); }
+        public virtual void OnCancel(IDialogInterface dialog) { }
+        public virtual void OnDismiss(IDialogInterface dialog) { }
+        public void SetStyle(int style, int theme) { }
+    }
+
     public class FragmentManager : Java.Lang.Object
     {
         readonly Activity activity;
         internal FragmentManager(Activity activity) { this.activity = activity; }
+        internal Activity Owner => activity;
         public FragmentTransaction BeginTransaction() => new FragmentTransaction(activity);
         public Fragment FindFragmentByTag(string tag) => null;
         public Fragment FindFragmentById(int id) => null;
@@ -806,6 +834,7 @@ namespace Android.App
         readonly Activity activity;
         readonly List<Action> ops = new List<Action>();
         internal FragmentTransaction(Activity activity) { this.activity = activity; }
+        internal Activity Owner => activity;
         public FragmentTransaction Replace(int containerViewId, Fragment fragment) => Replace(containerViewId, fragment, null);
         public FragmentTransaction Replace(int containerViewId, Fragment fragment, string tag)
         {

@@ -35,7 +35,7 @@ namespace com.pelnedex.crm.activities.configuracoes
         TextView ovLB_Filial { get => FindViewById<TextView>(Resource.Id.lbl_filial); }
 
         private Empresa empresa = new Empresa();
-        private global::com.pelnedex.crm.domain.filial.Filial filial = new com.pelnedex.crm.domain.filial.Filial();
+        private global::com.pelnedex.crm.domain.filial.Filial filial = new global::com.pelnedex.crm.domain.filial.Filial();
 
         protected override void OnCreate(Bundle bundle)
         {
@@ -84,10 +84,10 @@ namespace com.pelnedex.crm.activities.configuracoes
         {
             // Only branches of the company picked on this screen are offered, which may differ
             // from the company in the session.
-            List<com.pelnedex.crm.domain.filial.Filial> dados = await DroidUtils.ExecuteTask(() => this.UsuarioDAO.findFiliaisDaEmpresaDoUsuario(Contexto.Instance.IDUsuario, this.empresa.idEmpresa, false));
+            List<global::com.pelnedex.crm.domain.filial.Filial> dados = await DroidUtils.ExecuteTask(() => this.UsuarioDAO.findFiliaisDaEmpresaDoUsuario(Contexto.Instance.IDUsuario, this.empresa.idEmpresa, false));
 
             abreSeletorPopup<DBNull>(MobileContext.Instance.getNomenclaturaFilial(GetString(Resource.String.filial)), dados, (View)sender, (s1, e1) => {
-                filial = e1.Parent.GetItemAtPosition((int)e1.Position).Cast<com.pelnedex.crm.domain.filial.Filial>();
+                filial = e1.Parent.GetItemAtPosition((int)e1.Position).Cast<global::com.pelnedex.crm.domain.filial.Filial>();
                 ovTXT_Filial.Text = filial.descricaoLocal;
             }, () => DBNull.Value);
         }

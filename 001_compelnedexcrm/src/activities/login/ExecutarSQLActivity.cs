@@ -54,7 +54,7 @@ namespace com.pelnedex.crm.activities.login
             var dbpath = await DCUtils.SetupBanco();
             CRM.DAO.Contexto.LimparContextoAtual();
             CRM.Regras.Application.IniciaContextoComumSmart(ContextoUtil.Instance, Path.Combine(FileSystem.Current.LocalStorage.Path, "database.db"), Cultura, null);
-            com.pelnedex.crm.arquitetura.repository.arquitetura.ArquiteturaRepository.Instance.NextIdSmart = CRM.DAO.Contexto.NextIDSmart;
+            global::com.pelnedex.crm.arquitetura.repository.arquitetura.ArquiteturaRepository.Instance.NextIdSmart = CRM.DAO.Contexto.NextIDSmart;
             contexto = new MobileContext(dbpath, Cultura);
             contexto.ResetContext();
             iarquiteturaRepository = ArquiteturaRepository.Instance;
@@ -118,7 +118,7 @@ namespace com.pelnedex.crm.activities.login
             contexto.ResetContext();
             CRM.DAO.Contexto.LimparContextoAtual();
             CRM.Regras.Application.IniciaContextoComumSmart(ContextoUtil.Instance, Path.Combine(FileSystem.Current.LocalStorage.Path, "database.db"), Cultura, null);
-            com.pelnedex.crm.arquitetura.repository.arquitetura.ArquiteturaRepository.Instance.NextIdSmart = CRM.DAO.Contexto.NextIDSmart;
+            global::com.pelnedex.crm.arquitetura.repository.arquitetura.ArquiteturaRepository.Instance.NextIdSmart = CRM.DAO.Contexto.NextIDSmart;
             CRM_Mobile.Domain.Contexto.AssignNewInstance();
             iarquiteturaRepository = ArquiteturaRepository.Instance;
 

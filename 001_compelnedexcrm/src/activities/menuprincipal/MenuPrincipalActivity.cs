@@ -81,6 +81,7 @@ using com.pelnedex.crm.utils.enuns;
 using CRM.DAO;
 using CRM.Regras;
 using CRM.Regras.regras;
+using CRMChat.ClientRocket.Chat;
 
 namespace com.pelnedex.crm.activities.menuprincipal
 {

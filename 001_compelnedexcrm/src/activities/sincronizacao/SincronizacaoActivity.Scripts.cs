@@ -3,7 +3,11 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
+using Android.App;
 using com.pelnedex.crm.arquitetura.cm.geral;
+using com.pelnedex.crm.arquitetura.repository.configuracao;
+using com.pelnedex.crm.arquitetura.repository.produto;
+using com.pelnedex.crm.utils;
 using com.pelnedex.crm.arquitetura.repository.dcerroscript;
 using com.pelnedex.crm.domain.item;
 
@@ -13,6 +17,33 @@ namespace com.pelnedex.crm.activities.sincronizacao
     {
         /// <summary>Name of the file, in the sync's log folder, that lists the scripts that failed on the device.</summary>
         public const string ARQUIVO_SCRIPTS_COM_ERRO = "scripts_com_erro.log";
+
+        /// <summary>
+        /// Rebuilds the temporary product table (products with their price through the payment
+        /// terms) when the device uses it and it is out of date, e.g. after the branch changed.
+        /// The screen that asks (contexto) shows the progress; a failure is shown as a message.
+        /// </summary>
+        public void ProcessaTabelaTemporariaDeProdutos(Activity contexto)
+        {
+            int versaosync = Convert.ToInt16(ConfiguracaoRepository.Instance.GetConfiguracao(DCConfiguracao.VERSAO_SINCRONIZADOR)?.valor ?? "1");
+            if (!DroidUtils.PermiteUsarTabelaTempProduto() || !ProdutoRepository.Instance.NecessitaMontarTempProdutos())
+                return;
+
+            var progresso = DroidUtils.CriaProgressBar(contexto, 1);
+            progresso.SetText(contexto.GetString(Resource.String.v_aguarde_atualizando_produtos));
+            progresso.Executar(contexto, () =>
+            {
+                try
+                {
+                    ProdutoRepository.Instance.montaTEMP_ProdutoComTabelaDePrecoViaCondicaoDePagamento(versaosync);
+                    contexto.RunOnUiThread(() => { progresso.StepIt(1); progresso.Close(); });
+                }
+                catch (Exception exp)
+                {
+                    DCUtils.MostraMensagem(string.Empty, exp.Message);
+                }
+            });
+        }
 
         /// <summary>
         /// After a sync: the scripts that failed on this device (DCERROSCRIPT) are written to the

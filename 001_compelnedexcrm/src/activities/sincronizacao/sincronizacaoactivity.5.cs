@@ -86,7 +86,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
                     // create a new base.
                     if (
                         this._this.IniciaSincronizacaoNewSync.MudarSenhaLogin &&
-                        !com.pelnedex.crm.arquitetura.cm.geral.DCSincronizacao.Instance.novaBase
+                        !global::com.pelnedex.crm.arquitetura.cm.geral.DCSincronizacao.Instance.novaBase
                     )
                     {
                         await this._this.MudarSenhaLoginSync(this.loginConfig, this.appConfig, this._this.contexto.getIdUsuario());

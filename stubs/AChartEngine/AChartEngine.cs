@@ -102,6 +102,8 @@ namespace AChartEngine.Renderer
         public double YAxisMax { get; private set; } = double.MaxValue;
         public int[] Margins { get; private set; } = { 20, 30, 10, 20 };
         public void SetYAxisMax(double max) => YAxisMax = max;
+        /// <summary>The top of the Y axis of the given scale (this renderer draws one scale).</summary>
+        public void SetYAxisMax(double max, int scale) => YAxisMax = max;
         public void SetMargins(int[] margins) => Margins = margins;
         public void SetYLabelsColor(int scale, int color) { }
         public void SetYLabelsAlign(Paint.Align align) { }

@@ -20,5 +20,7 @@ namespace iTextSharp.text
         public Color(float red, float green, float blue) : base(red, green, blue) { }
 
         public Color(int argb) : base(argb) { }
+
+        public Color(System.Drawing.Color color) : base(color.R, color.G, color.B, color.A) { }
     }
 }

@@ -37,7 +37,7 @@ namespace com.pelnedex.crm.activities
     public partial class CRMActivity : Android.Support.V4.App.FragmentActivity, IDialogInterfaceOnKeyListener
     {
         public void abreSeletorPopupLimitado(string title, IList objects, View view, EventHandler<Android.Widget.AdapterView.ItemClickEventArgs> evento, 
-            Func<string,IList> function = null,EventHandler<Android.Content.DialogClickEventArgs> eventoFechar = null, EventHandler<Android.Content.DialogClickEventArgs> eventoLimpar = null,List<Item> objectsSubSeletor = null, bool cancelable = true, Action<object, Android.Widget.AdapterView.ItemClickEventArgs> eventoFinalExecusao = null)
+            Func<string,IList> function = null,EventHandler<Android.Content.DialogClickEventArgs> eventoFechar = null, EventHandler<Android.Content.DialogClickEventArgs> eventoLimpar = null,List<Item> objectsSubSeletor = null, bool cancelable = true, Action<object, Android.Widget.AdapterView.ItemClickEventArgs> eventoFinalExecusao = null, bool includePesquisar = true, bool showNoneOption = false)
         {
             try
             {
@@ -78,7 +78,17 @@ namespace com.pelnedex.crm.activities
                     {
                         alertDialogRef.SetButton(GetString(Resource.String.ok),eventoFechar);
                     }
-                    if(eventoLimpar != null)
+                    if (eventoLimpar != null && showNoneOption)
+                    {
+                        // The "none" option clears the choice even when the field is still empty.
+                        eventoLimpar += (object? sender, Android.Content.DialogClickEventArgs args) =>
+                        {
+                            ((AlertDialog)sender).Dismiss();
+                            alertDialogRef = null;
+                        };
+                        alertDialogRef.SetButton2(GetString(Resource.String.nenhum), eventoLimpar);
+                    }
+                    else if(eventoLimpar != null)
                     {
                         // The clear button appears only for an EditText, or for a
                         // CustomFormEditText that is not required, and only when it already holds
@@ -110,6 +120,8 @@ namespace com.pelnedex.crm.activities
                     var vwDivisorPesquisa = convertView.FindViewById<Android.Views.View>(Resource.Id.divisor_TXT_Seletor);
                     // The spinner is never used by this selector.
                     ovSpnSeletor.Visibility = ViewStates.Gone;
+                    if (!includePesquisar)
+                        containerPesquisa.Visibility = ViewStates.Gone;
                     // With a null or empty list, the "no data" view is shown and no item click
                     // handler is attached. Only the OK button, and the clear button when added,
                     // close the popup.

@@ -87,10 +87,28 @@ namespace com.pelnedex.crm.activities
             FinishAffinity();
         }
 
+        /// <summary>
+        /// Work that needs the options menu (showing or hiding its items): run once the menu is
+        /// created, and at once when it already is.
+        /// </summary>
+        protected Action executeAfterLoadMenu
+        {
+            get { return afterLoadMenu; }
+            set
+            {
+                afterLoadMenu = value;
+                if (menuOption != null)
+                    afterLoadMenu?.Invoke();
+            }
+        }
+        private Action afterLoadMenu;
+
         public override bool OnCreateOptionsMenu(IMenu menu)
         {
             menuOption = menu;
-            return base.OnCreateOptionsMenu(menu);
+            var resultado = base.OnCreateOptionsMenu(menu);
+            afterLoadMenu?.Invoke();
+            return resultado;
         }
 
         /// <summary>
@@ -101,6 +119,24 @@ namespace com.pelnedex.crm.activities
         {
             limpaJanela();
             return Task.CompletedTask;
+        }
+
+        /// <summary>A message with only the OK button.</summary>
+        public void abreConfirmacao(int Title, string Mensagem)
+        {
+            abreConfirmacao(Title, Mensagem, eventoRetorno: null);
+        }
+
+        /// <summary>A message (a string resource) with only the OK button.</summary>
+        public void abreConfirmacao(int Title, int Mensagem)
+        {
+            abreConfirmacao(Title, GetString(Mensagem), eventoRetorno: null);
+        }
+
+        /// <summary>A message (a string resource) with only the OK button, which runs eventoRetorno.</summary>
+        public void abreConfirmacao(int Title, int Mensagem, EventHandler<Android.Content.DialogClickEventArgs> eventoRetorno, bool permitirFechar = false)
+        {
+            abreConfirmacao(Title, GetString(Mensagem), eventoRetorno, permitirFechar);
         }
 
         /// <summary>

@@ -247,9 +247,10 @@ namespace Android.Content
         public static ClipData NewPlainText(string label, string text) { var c = new ClipData(); c.items.Add(new Item(text)); return c; }
         public class Item : Java.Lang.Object
         {
-            public Item(string text) { Text = text == null ? null : new Java.Lang.String(text); }
+            public Item(string text) { Text = text; }
             public Item(Android.Net.Uri uri) { Uri = uri; }
-            public Java.Lang.ICharSequence Text { get; }
+            public string Text { get; }
+            public Java.Lang.ICharSequence TextFormatted => Text == null ? null : new Java.Lang.String(Text);
             public Android.Net.Uri Uri { get; }
         }
     }

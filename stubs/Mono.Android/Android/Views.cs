@@ -75,6 +75,8 @@ namespace Android.Views
     public interface IViewParent : IJavaObject
     {
         IViewParent Parent { get; }
+        /// <summary>The parent's visibility (the app hides a field's whole row through Parent.Parent).</summary>
+        ViewStates Visibility { get; set; }
         void RequestDisallowInterceptTouchEvent(bool disallowIntercept);
     }
 

@@ -234,7 +234,7 @@ namespace Android.Widget
         public Android.Graphics.Typeface Typeface { get; set; }
         public void SetTypeface(Android.Graphics.Typeface tf, Android.Graphics.TypefaceStyle style) => Typeface = tf;
         public void SetTypeface(Android.Graphics.Typeface tf) => Typeface = tf;
-        public TextUtils.TruncateAt Ellipsize { get; set; }
+        public TextUtils.TruncateAt? Ellipsize { get; set; }
         public void SetSingleLine() => SetSingleLine(true);
         public void SetSingleLine(bool singleLine) { SingleLine = singleLine; }
         internal bool SingleLine;

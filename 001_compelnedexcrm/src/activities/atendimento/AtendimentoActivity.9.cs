@@ -493,14 +493,14 @@ namespace com.pelnedex.crm.activities.atendimento
                 abreConfirmacao(
                     Resource.String.atencao,
                     Drarator.Commom.TZ.MSG_EXISTEMATENDIMENTOSEMABERTO(),
-                    yesEvents: (s1, e1) =>
+                    eventoSim: (s1, e1) =>
                     {
                         var intentAtendimentos = new Intent(this, typeof(AtendimentoActivity));
                         intentAtendimentos.PutExtra("idAtendimento", verificador.Item2.IDAtendimento.ToString());
                         // Request code 595 identifies the return from the existing open visit.
                         StartActivityForResult(intentAtendimentos, 595);
                     },
-                    noEvents: (s1, e1) =>
+                    eventoNao: (s1, e1) =>
                     {
                         // Choosing the other button marks the screen to go straight back to the
                         // start menu.

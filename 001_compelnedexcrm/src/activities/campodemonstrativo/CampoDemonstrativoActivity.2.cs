@@ -174,7 +174,7 @@ namespace com.pelnedex.crm.activities.campodemonstrativo
                     ((TextView)(EditText)sender).Text = UnidadeMedidaSelecionada.Descricao;
                 })
                 , descricao => new UnidadeDeMedidaBO().GetAll().Where(s => s.Descricao.ToUpper().Contains(descricao.ToUpper())).ToList()
-                , cancelDialog: cancelDialog
+                , eventoLimpar: cancelDialog
                 );
         }
 
@@ -441,7 +441,7 @@ namespace com.pelnedex.crm.activities.campodemonstrativo
                         .GetListPorSafraParaCampoDemonstrativo(SafraSelecionada?.IDSafra ?? -1, "")
                         .Where(c => c.Nome.ToUpper().Contains(descricao.ToUpper())).ToList();
                     }
-                    , cancelDialog: delegate
+                    , eventoLimpar: delegate
                     {
                         PotencialniveltecnologicoSelecionado = null;
                         ovTXT_PotencialNivelTecnologico.Text = null;

@@ -243,7 +243,7 @@ namespace com.pelnedex.crm.activities.escoamentoProduto
                                     };
                                     return new BuscaParceiroBO().BuscaParceiro(parametrosBusca).ReturnListParceiro;
                                 },
-                                clickLimpar: (ev, ar) => escoamentoProdutoFiltros.Parceiro = null);
+                                eventoLimpar: (ev, ar) => escoamentoProdutoFiltros.Parceiro = null);
                         };
 
                         etPropriedade.Click += async (sender, e) =>
@@ -282,7 +282,7 @@ namespace com.pelnedex.crm.activities.escoamentoProduto
                                     };
                                     return new BuscaPropriedadeBO().BuscaPropriedade(parametrosBusca).ReturnListPropriedade;
                                 },
-                                clickLimpar: (ev, ar) => escoamentoProdutoFiltros.Propriedade = null);
+                                eventoLimpar: (ev, ar) => escoamentoProdutoFiltros.Propriedade = null);
                         };
 
                         etCanal.Click += async (sender, e) =>
@@ -321,7 +321,7 @@ namespace com.pelnedex.crm.activities.escoamentoProduto
                                     };
                                     return new ParceiroCanalBO().BuscaParceiroCanal(parametrosBusca).ReturnListParceiroCanal;
                                 },
-                                clickLimpar: (ev, ar) => escoamentoProdutoFiltros.Canal = null);
+                                eventoLimpar: (ev, ar) => escoamentoProdutoFiltros.Canal = null);
                         };
 
 

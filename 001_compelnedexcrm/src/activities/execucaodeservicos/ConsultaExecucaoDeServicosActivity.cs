@@ -446,15 +446,15 @@ namespace com.pelnedex.crm.activities.execucaodeservicos
                     ovTXTTipoAtendimento.Click += async (sender, e) =>
                     {
                         this.abreSeletorPopupLimitado(
-                            titulo: Drarator.Commom.TZ.TXT_TIPODEATENDIMENTO(),
-                            itens: await DroidUtils.EditText(new Func<Task<List<TipoDeAtendimento>>>(async () => await new TipoDeAtendimentoBO().GetByListTipoAtendimentoSSSolicitacaoAsync()), sender),
-                            viewResult: (TextView)sender,
-                            onClick: (s1, e1) =>
+                            title: Drarator.Commom.TZ.TXT_TIPODEATENDIMENTO(),
+                            objects: await DroidUtils.EditText(new Func<Task<List<TipoDeAtendimento>>>(async () => await new TipoDeAtendimentoBO().GetByListTipoAtendimentoSSSolicitacaoAsync()), sender),
+                            view: (TextView)sender,
+                            evento: (s1, e1) =>
                             {
                                 AFiltrar.TipoDeAtendimento = ObjectTypeHelper.Cast<TipoDeAtendimento>(e1.Parent.GetItemAtPosition(e1.Position));
                                 ((EditText)sender).Text = AFiltrar.TipoDeAtendimento.Descricao;
                             },
-                            onClear: async (ev, ar) =>
+                            eventoLimpar: async (ev, ar) =>
                             {
                                 AFiltrar.TipoDeAtendimento = null;
                                 ovTXTTipoAtendimento.Text = "";
@@ -483,15 +483,15 @@ namespace com.pelnedex.crm.activities.execucaodeservicos
                     ovTXTParceiro.Click += async (sender, e) =>
                     {
                         this.abreSeletorPopupLimitado(
-                            titulo: MobileContext.Instance.getNomenclaturaProdutor(GetString(Resource.String.txt_produtores)),
-                            itens: await DroidUtils.EditText(new Func<Task<List<Parceiro>>>(async () => await new ParceiroBO().GetByListParceiroSSolicitacaoAsync()), sender),
-                            viewResult: (TextView)sender,
-                            onClick: (s1, e1) =>
+                            title: MobileContext.Instance.getNomenclaturaProdutor(GetString(Resource.String.txt_produtores)),
+                            objects: await DroidUtils.EditText(new Func<Task<List<Parceiro>>>(async () => await new ParceiroBO().GetByListParceiroSSolicitacaoAsync()), sender),
+                            view: (TextView)sender,
+                            evento: (s1, e1) =>
                             {
                                 AFiltrar.Parceiro = ObjectTypeHelper.Cast<Parceiro>(e1.Parent.GetItemAtPosition(e1.Position));
                                 ((EditText)sender).Text = AFiltrar.Parceiro.nome;
                             },
-                            onClear: async (ev, ar) =>
+                            eventoLimpar: async (ev, ar) =>
                             {
                                 AFiltrar.Parceiro = null;
                                 ovTXTParceiro.Text = "";

@@ -225,7 +225,7 @@ namespace com.pelnedex.crm.activities.execucaodeservicos
                         if (!await VerificaSeServicoRequerAssinatura())
                             return;
                         string msg = string.Format(GetString(Resource.String.msg_desejaRealmenteFinalizarSSServico), _SSServico.ServicoEntidade.Descricao);
-                        this.abreConfirmacao(Resource.String.strTituloDialogConfirmaExcluir, msg, action: async (s1, e1) =>
+                        this.abreConfirmacao(Resource.String.strTituloDialogConfirmaExcluir, msg, eventoSim: async (s1, e1) =>
                         {
                             // The screen closes only when the save committed; on a failed check or
                             // an error the user stays on this screen.
@@ -236,7 +236,7 @@ namespace com.pelnedex.crm.activities.execucaodeservicos
                                     Finish();
                                 }
                             });
-                        }, cancel: (s1, e1) =>
+                        }, eventoNao: (s1, e1) =>
                         {
                         });
                     });

@@ -138,12 +138,12 @@ namespace com.pelnedex.crm.activities.ordemcarregamento
 
 					  return new BuscaProdutoBO(null, null, LIMITE_RESULTADOS).BuscaProduto(parametrosBusca, true);
 				  },
-				  stub: null,
+				  eventoFechar: null,
 				  delegate (object ev, DialogClickEventArgs ar)
 				  {
 					  ProdutoSelecionado = null;
 				  },
-				   blinking: true
+				   cancelable: true
 				   );
 			});
 
@@ -319,13 +319,13 @@ namespace com.pelnedex.crm.activities.ordemcarregamento
 
 				   return BuscaParceiroBO.BuscaParceiro(parametrosBusca).ReturnListParceiro;
 			   },
-			  stub: null,
+			  eventoFechar: null,
 			  delegate (object ev, DialogClickEventArgs ar)
 			  {
 				  ParceiroSelecionado = null;
 				  ((TextView)sender).Text = "";
 			  },
-			   blinking: true
+			   cancelable: true
 			       );
 		}
 

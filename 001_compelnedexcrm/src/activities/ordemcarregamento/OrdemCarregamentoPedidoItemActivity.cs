@@ -192,17 +192,17 @@ namespace com.pelnedex.crm.activities.ordemcarregamento
             Local[] ListLocais = (from Locais in ContLocal.ReturnListLocalEntrega.Take(50) select Locais).ToArray();
 
             this.abreSeletorPopupLimitado(
-                label: GetString(Resource.String.local_s),
-                list: ListLocais,
-                anchor: (View)sender,
-                onItemClick: (s1, e1) =>
+                title: GetString(Resource.String.local_s),
+                objects: ListLocais,
+                view: (View)sender,
+                evento: (s1, e1) =>
                 {
                     LocalSelecionado = e1.Parent.GetItemAtPosition(e1.Position).Cast<Local>();
                     ovTXT_LocalEntrega.Text = LocalSelecionado.Descricao;
                     ovTXT_LocalEntrega.Enabled = false;
                 }, //onItemClick
                 filterBy: descricao => ListLocais.Where(i => i.Descricao.ToUpper().Contains(descricao.ToUpper())).Take(50).ToArray(),
-                onNoneActionClick: (ev, ar) =>
+                eventoLimpar: (ev, ar) =>
                 {
                     // Choosing "none" drops the selection and leaves the field open for free text.
                     LocalSelecionado = null;

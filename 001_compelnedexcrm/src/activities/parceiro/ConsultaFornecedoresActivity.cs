@@ -245,7 +245,7 @@ namespace com.pelnedex.crm.activities.parceiro
                                                      || f.Codigo.ToString().Contains(descricao.ToUpperInvariant()))
                                                   .OrderBy(f => f.Descricao)
                                                   .ToList();
-                        }, clearAction: delegate (object ev, DialogClickEventArgs ar)
+                        }, eventoLimpar: delegate (object ev, DialogClickEventArgs ar)
                         {
                             FornecedorFiltrosTela.TipoFornecedor = null;
                             ovTXT_TipoFornecedor.Text = "";
@@ -279,7 +279,7 @@ namespace com.pelnedex.crm.activities.parceiro
                                                      || ((object)f.Codigo).ToString().Contains(descricao.ToUpperInvariant()))
                                                   .OrderBy(f => f.Descricao)
                                                   .ToList();
-                        }, clearAction: delegate (object ev, DialogClickEventArgs ar)
+                        }, eventoLimpar: delegate (object ev, DialogClickEventArgs ar)
                         {
                             FornecedorFiltrosTela.ClasseDeProduto = null;
                             ovTXT_ClasseDeProduto.Text = "";
@@ -302,7 +302,7 @@ namespace com.pelnedex.crm.activities.parceiro
                                                      || f.Codigo.ToString().Contains(descricao.ToUpperInvariant()))
                                                   .OrderBy(f => f.Descricao)
                                                   .ToList();
-                        }, clearAction: delegate (object ev, DialogClickEventArgs ar)
+                        }, eventoLimpar: delegate (object ev, DialogClickEventArgs ar)
                         {
                             FornecedorFiltrosTela.Safra = null;
                             ovTXT_Safra.Text = "";
@@ -325,7 +325,7 @@ namespace com.pelnedex.crm.activities.parceiro
                                                      || ((object)f.Codigo).ToString().Contains(descricao.ToUpperInvariant()))
                                                   .OrderBy(f => f.Descricao)
                                                   .ToList();
-                        }, clearAction: delegate (object ev, DialogClickEventArgs ar)
+                        }, eventoLimpar: delegate (object ev, DialogClickEventArgs ar)
                         {
                             FornecedorFiltrosTela.Fornecedor = null;
                             ovTXT_Fornecedor.Text = "";

@@ -244,7 +244,7 @@ namespace com.pelnedex.crm.activities.pedido
                       if (response.Item1)
                           AbrirPedido(response.Item2, true);
                       MostrarMensagens();
-                  }, cancelable: true
+                  }, permitirFechar: true
              );
         }
 

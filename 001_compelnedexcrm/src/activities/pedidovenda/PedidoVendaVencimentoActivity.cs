@@ -107,7 +107,7 @@ namespace com.pelnedex.crm.activities.pedidovenda
 
                         this.Finish();
 
-                    }, (s1, e1) => { }, cancelable: false);
+                    }, (s1, e1) => { }, permitirFechar: false);
                     break;
             }
 
@@ -366,7 +366,7 @@ namespace com.pelnedex.crm.activities.pedidovenda
             }, (s, a) =>
             {
                 base.OnBackPressed();
-            }, cancelable: false);
+            }, permitirFechar: false);
         }
     }
 }

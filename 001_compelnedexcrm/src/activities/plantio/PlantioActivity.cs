@@ -714,7 +714,7 @@ namespace com.pelnedex.crm.activities.plantio
                             IDPlantio = null;
                             Finish();
                         }
-                    }, positive: false);
+                    }, permitirFechar: false);
                     break;
                 case Resource.Id.action_imagem:
                     // The planting is saved first so that it has an ID before the image screen

@@ -245,12 +245,12 @@ namespace com.pelnedex.crm.activities.pvpedido
                             MobileContext.Instance.getNomenclaturaProdutor(GetString(Resource.String.produtor)),
                                                    parceiros,
                                                    sender as View,
-                                                   onFilterItemClick: (s1, e1) => {
+                                                   evento: (s1, e1) => {
 
                                                        substituicaoItensFiltros.Parceiro = ObjectTypeHelper.Cast<Parceiro>(e1.Parent.GetItemAtPosition(e1.Position));
                                                        etParceiro.Text = substituicaoItensFiltros.Parceiro.Descricao;
                                                    },
-                                                   onSearchValueChange: descricao => {
+                                                   function: descricao => {
                                                        parametrosBusca = new ContainerBuscaParceiro()
                                                        {
                                                            IDFilial = Contexto.Instance.IDFilial,
@@ -262,7 +262,7 @@ namespace com.pelnedex.crm.activities.pvpedido
 
                                                        return		new BuscaParceiroBO().BuscaParceiro(parametrosBusca, null).ReturnListParceiro;
                                                    },
-                                                   onDialogCancel: ((ev, ar) => { substituicaoItensFiltros.Parceiro = null; }));
+                                                   eventoLimpar: ((ev, ar) => { substituicaoItensFiltros.Parceiro = null; }));
                      };
 
                     // Works the same way as the partner field, but the product search is keyed on
@@ -284,12 +284,12 @@ namespace com.pelnedex.crm.activities.pvpedido
                             GetString(Resource.String.produto),
                                                    produtos,
                                                    sender as View,
-                                                   onFilterItemClick: (s1, e1) =>
+                                                   evento: (s1, e1) =>
                                                    {
                                                        substituicaoItensFiltros.Produto = ObjectTypeHelper.Cast<Produto>(e1.Parent.GetItemAtPosition(e1.Position));
                                                        etProduto.Text = substituicaoItensFiltros.Produto.Descricao;
                                                    },
-                                                   onSearchValueChange: descricao =>
+                                                   function: descricao =>
                                                    {
                                                        parametrosBusca = new ContainerBuscaProdutoParametro()
                                                        {
@@ -300,7 +300,7 @@ namespace com.pelnedex.crm.activities.pvpedido
 
                                                        return new BuscaProdutoBO(null, null, LIMITE_RESULTADOS).BuscaProduto(parametrosBusca, true, false);
                                                    },
-                                                   onDialogCancel: ((ev, ar) => { substituicaoItensFiltros.Produto = null; }));
+                                                   eventoLimpar: ((ev, ar) => { substituicaoItensFiltros.Produto = null; }));
                      };
 
                     // Shows the filters already applied when the dialog is reopened.

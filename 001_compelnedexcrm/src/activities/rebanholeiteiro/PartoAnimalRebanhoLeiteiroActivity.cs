@@ -152,8 +152,8 @@ namespace com.pelnedex.crm.activities.rebanholeiteiro
                     break;
 
                 case Resource.Id.actionDelete:
-                    abreConfirmacao(Resource.String.obterConfirmacao_generico, msgRes: Resource.String.obterMensagemDeletarRegistro,
-                     btEsq: (s1, e1) =>
+                    abreConfirmacao(Resource.String.obterConfirmacao_generico, Mensagem: Resource.String.obterMensagemDeletarRegistro,
+                     eventoSim: (s1, e1) =>
                      {
                          //apaga
                          var retorno = RegraPartoAnimalRebanhoLeiteiro.Excluir(partoAnimalRebanhoLeiteiro.IDPartoAnimalRebanhoLeiteiro);
@@ -163,7 +163,7 @@ namespace com.pelnedex.crm.activities.rebanholeiteiro
                          SetResult(Result.Ok);
                          Finish();
                      },
-                     btDir: (s1, e1) =>
+                     eventoNao: (s1, e1) =>
                      {
 
                      });

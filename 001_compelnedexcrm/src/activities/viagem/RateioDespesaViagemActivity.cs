@@ -324,9 +324,9 @@ namespace com.pelnedex.crm.activities.viagem
 				case Resource.Id.menu_delete:
 
 					this.abreConfirmacao(
-						iDTextoConfirmacao: Resource.String.lb_confirmar_exclusao, 
-						iDTituloComponente: Resource.String.ov_Titulo_Excluir, 
-						onAlertOk: (s1, e1) =>
+						Mensagem: Resource.String.lb_confirmar_exclusao, 
+						Title: Resource.String.ov_Titulo_Excluir, 
+						eventoSim: (s1, e1) =>
 						{
 							// After a deletion with automatic splitting, the remaining shares are
 							// redistributed so they still cover the whole expense.
@@ -345,7 +345,7 @@ namespace com.pelnedex.crm.activities.viagem
 
 							Finish();
 						},
-						onAlertCancel: (s1, e1) => { return; }
+						eventoNao: (s1, e1) => { return; }
 					);
 					break;
 

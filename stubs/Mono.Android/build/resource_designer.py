@@ -1,10 +1,13 @@
 #!/usr/bin/env python3
 # Stand-in for the Xamarin.Android resource build step: compiles the app's Resources/ with aapt and
 # turns aapt's R.txt into the C# Resource class (Resource.Id.x, Resource.Layout.x, ...).
-# usage: resource_designer.py MANIFEST RESDIR FRAMEWORK_APK WORKDIR OUT_CS NAMESPACE
+# usage: resource_designer.py MANIFEST RESDIR FRAMEWORK_APK WORKDIR OUT_CS NAMESPACE [ALIAS_NAMESPACE ...]
+# Each ALIAS_NAMESPACE gets a Resource class deriving from the app's, so code that names the class
+# under another namespace (ALIAS.Resource.Id.x) reaches the same constants.
 import os, re, shutil, subprocess, sys
 
 manifest, resdir, framework, work, out_cs, namespace = sys.argv[1:7]
+aliases = sys.argv[7:]
 
 # aapt takes only [a-z0-9_.] file names; like Xamarin.Android, the files are staged under
 # lowercase names and the C# names keep the case of the original file names.
@@ -48,6 +51,11 @@ for line in open(os.path.join(work, "R.txt")):
     else:
         decl = "public const int %s = %s;" % (name, value)
     members.setdefault(classes.get(rtype, rtype.capitalize()), []).append(decl)
+    # aapt takes file names in lower case, so the code may name a file resource in lower case too
+    # (Menu_Consulta.xml is also Resource.Menu.menu_consulta)
+    lower = name.lower()
+    if kind == "int" and lower != name and (rtype, lower) in original and lower not in keywords:
+        members[classes.get(rtype, rtype.capitalize())].append("public const int %s = %s;" % (lower, value))
 
 lines = ["// Generated at build time from aapt's R.txt by stubs/Mono.Android/build/resource_designer.py.",
          "namespace " + namespace, "{", "\tpublic partial class Resource", "\t{"]
@@ -56,5 +64,7 @@ for cls in sorted(members):
     lines += ["\t\t\t" + d for d in members[cls]]
     lines += ["\t\t}", ""]
 lines += ["\t}", "}", ""]
+for alias in aliases:
+    lines += ["namespace " + alias, "{", "\tpublic class Resource : global::%s.Resource { }" % namespace, "}", ""]
 text = "\n".join(lines)
 open(out_cs, "w").write(text)

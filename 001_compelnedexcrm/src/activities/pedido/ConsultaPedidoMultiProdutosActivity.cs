@@ -51,18 +51,12 @@ using RegraItemPedido = com.pelnedex.crm.arquitetura.regras.pedido.RegraItemPedi
 using RegraPedidoVencimento = com.pelnedex.crm.arquitetura.regras.pedido.RegraPedidoVencimento;
 using RegraEntradaMercadoria = com.pelnedex.crm.arquitetura.regras.pedido.RegraEntradaMercadoria;
 
-using Estoque = com.pelnedex.crm.domain.produto.Estoque;
-using MenuAdapter = com.pelnedex.crm.adapters.menu.MenuAdapter;
-using Path = com.pelnedex.crm.domain.caminho.Path;
 using Pedido = com.pelnedex.crm.domain.pedido.Pedido;
 using ItemPedido = com.pelnedex.crm.domain.pedido.ItemPedido;
 using Produto = com.pelnedex.crm.domain.produto.Produto;
 using TabelaDePreco = com.pelnedex.crm.domain.tabelapreco.TabelaDePreco;
-using Alvo = com.pelnedex.crm.domain.alvo.Alvo;
 using Atendimento = com.pelnedex.crm.domain.atendimento.Atendimento;
-using CondicaoPagamento = com.pelnedex.crm.domain.pedido.CondicaoPagamento;
 using Cidade = com.pelnedex.crm.domain.cidade.Cidade;
-using CondicaoComercial = com.pelnedex.crm.domain.condicaocomercial.CondicaoComercial;
 using Vendedor = com.pelnedex.crm.domain.vendedor.Vendedor;
 using Parceiro = com.pelnedex.crm.domain.parceiro.Parceiro;
 using UsuarioRegistranteExcecoesTabela = CRM.Entidades.entidades.UsuarioRegistranteExcecoesTabela;
@@ -72,7 +66,6 @@ using ModoCalculoPIRepository = com.pelnedex.crm.arquitetura.repository.produto.
 using System.Threading.Tasks;
 using com.pelnedex.crm.adapters.pedido;
 using static com.pelnedex.crm.arquitetura.repository.produto.ProdutoRepository;
-using static com.pelnedex.crm.OrdenaListaItens;
 using com.pelnedex.crm.adapters.endless;
 using com.pelnedex.crm.utils;
 using CRM.DAO;

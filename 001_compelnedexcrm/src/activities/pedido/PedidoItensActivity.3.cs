@@ -25,7 +25,6 @@ using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.componentes;
 using static com.pelnedex.crm.utils.DroidUtils;
 using static com.pelnedex.crm.utils.DroidUtils.DateTimeWrapper;
-using static com.pelnedex.crm.utils.Parse;
 using Double = System.Double;
 using Int64 = System.Int64;
 

@@ -27,7 +27,6 @@ using CRM.Regras;
 using CRM.Regras.regras;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using DCClientOwner = com.pelnedex.crm.CMBase.DCClientOwner;
 using com.pelnedex.crm.domain.itemtabelapreco;
 using com.pelnedex.crm.domain.pedido;
 using com.pelnedex.crm.domain.parceiro;

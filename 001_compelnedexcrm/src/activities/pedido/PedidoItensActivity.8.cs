@@ -6,7 +6,6 @@ using System;
 using System.Linq;
 using com.pelnedex.crm.domain.pedido;
 using com.pelnedex.crm.domain.produto;
-using CRM.Entidades.@static;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using Android.Views;
 using com.pelnedex.crm.domain.tabelapreco;

@@ -8,7 +8,6 @@ using com.pelnedex.crm.arquitetura.regras.pedido;
 using System;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.utils.componentes;
-using CRM.Entidades.@static;
 using com.pelnedex.crm.arquitetura.regras.atendimento;
 
 namespace com.pelnedex.crm.activities.pedido

@@ -23,7 +23,6 @@ using com.pelnedex.crm.arquitetura.repository.produto;
 using System.Linq;
 using CRM.Regras.regras;
 using com.pelnedex.crm.adapters.endless;
-using static com.pelnedex.crm.util.Constants;
 using Android.Views;
 using System.IO;
 using com.pelnedex.crm.arquitetura.repository;

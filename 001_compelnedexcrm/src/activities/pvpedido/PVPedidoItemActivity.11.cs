@@ -16,7 +16,6 @@ using DCUtils = global::com.pelnedex.crm.arquitetura.cm.geral.DCUtils;
 using CRM.Entidades.container;
 using CRM.DAO;
 using Android.Views.InputMethods;
-using static CRM.Entidades.helper.ChangeSugestoesVendaHelper;
 
 namespace com.pelnedex.crm.activities.pvpedido
 {

@@ -13,9 +13,6 @@ using Android.Widget;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.componentes;
 using static Android.Resource;
-using static com.pelnedex.crm.activities.PVPedidoActivity;
-using static com.pelnedex.crm.utils.variaveis.Globals;
-using static Com.Pelnedex.Touch.Proxy.TabelaAux;
 using static Drarator.Commom.TZ;
 
 namespace com.pelnedex.crm.activities.pvpedido

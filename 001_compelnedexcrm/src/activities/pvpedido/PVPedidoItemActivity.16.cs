@@ -18,12 +18,10 @@ using static Android.App.DatePickerDialog;
 using static Android.Views.View;
 using static Android.Widget.AdapterView;
 using static Android.Widget.CompoundButton;
-using static com.pelnedex.crm.tools.UtilsChartColor;
 using CRM.Entidades.container;
 using com.pelnedex.crm.utils;
 using CRM.Entidades.entidades;
 using CRM.Entidades.enums;
-using com.pelnedex.crm.business;
 using com.pelnedex.crm.adapters;
 using static CRM.Entidades.entidades.Maquina;
 

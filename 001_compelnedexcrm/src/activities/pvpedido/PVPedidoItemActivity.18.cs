@@ -17,8 +17,6 @@ using Android.Widget;
 using com.pelnedex.crm;
 using com.pelnedex.crm.utils;
 using static com.pelnedex.crm.utils.DroidUtils;
-using StatusOperacao = com.pelnedex.crm.activities.pvpedido.PVPedidoListaOperacoesActivity.StatusOperacao;
-using static com.pelnedex.crm.utils.componentes.CampoVersatil;
 using com.pelnedex.crm.utils.componentes;
 using CRM.Entidades.entidades;
 using CRM.Entidades.container;

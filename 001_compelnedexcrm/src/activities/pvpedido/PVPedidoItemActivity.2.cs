@@ -42,7 +42,7 @@ namespace com.pelnedex.crm.activities.pvpedido
             // Observation becomes required if either the order configuration demands it or the
             // per-item flag equals 1. Either condition alone is enough.
             ovTXT_ObservacaoItem.attr_isRequired = this.configuradorGeralDePedido.PermitirInformarObservacaoNoItemDoPedido == ConfiguracaoExibicaoSeletor.Obrigatorio || requerObservacaoPedidoItem == 1;
-            if (this.PVPedidoController.pvPedido.PVConfiguradorTipoNegociacaoEntidade.HabilitarCalculadoraDeQuantidade)
+            if (PVPedidoController.pvPedido.PVConfiguradorTipoNegociacaoEntidade.HabilitarCalculadoraDeQuantidade)
             {
                 this.ovBT_Calculadora.Text = FAUtil.GetCheatSheet("calculator");
                 this.ovBT_Calculadora.SetTypeface(Typefaces.get(this, "fonts/fontawesome-webfont.ttf"), TypefaceStyle.Normal);
@@ -78,7 +78,7 @@ namespace com.pelnedex.crm.activities.pvpedido
             this.ovBT_CotaQuantidade.Text = FAUtil.GetCheatSheet("calculator");
             this.ovBT_CotaQuantidade.SetTypeface(Typefaces.get(this, "fonts/fontawesome-webfont.ttf"), TypefaceStyle.Normal);
 
-            if (this.PVPedidoController.pvPedido.PVTipoDeNegociacaoEntidade.Troca)
+            if (PVPedidoController.pvPedido.PVTipoDeNegociacaoEntidade.Troca)
             {
                 ovTR_QuantidadeParaEntregaItem.Visibility = ViewStates.Visible;
                 this.ovLBL_QuantidadeTotalParaEntrega.Text = GetString(Resource.String.quantidade_total_para_entregar) + " " + (await new PVCampanhaTrocaProdutoAgricolaValorBO().GetSimboloAsync(PVPedidoController.pvPedido));
@@ -89,7 +89,7 @@ namespace com.pelnedex.crm.activities.pvpedido
             }
 
 
-            if (this.PVPedidoController.pvPedido.PVTipoDeNegociacaoEntidade.Categoria == CategoriaTipoDeNegociacao.Garantia)
+            if (PVPedidoController.pvPedido.PVTipoDeNegociacaoEntidade.Categoria == CategoriaTipoDeNegociacao.Garantia)
             {
                 this.ovLL_Garantia.Visibility = ViewStates.Visible;
                 // Guarantee dates are shown only when the displayed text matches the localized
@@ -108,7 +108,7 @@ namespace com.pelnedex.crm.activities.pvpedido
             // In view-only mode outside replacement, the guarantee value is locked. Delivery info,
             // calculator, margin and branch balance stay enabled so the user can still consult
             // them.
-            if (this.ModoVisualizacaoItem && !this.PVPedidoController.pvPedido.ModoSubstituicao)
+            if (this.ModoVisualizacaoItem && !PVPedidoController.pvPedido.ModoSubstituicao)
             {
                 this.ovTXT_ValorGarantia.Enabled = false;
                 this.ovBTN_InformacoesDeEntrega.Enabled =
@@ -124,12 +124,12 @@ namespace com.pelnedex.crm.activities.pvpedido
                 this.ovBTN_InformacoesDeEntrega.Enabled = true;
             }
 
-            if (this.PVPedidoController.pvPedido.PVConfiguradorTipoNegociacaoEntidade.ObrigatorioSafraECulturaPedido == PVTipoNegociacaoObrigatorioSafraECulturaPedido.Obrigatorio)
+            if (PVPedidoController.pvPedido.PVConfiguradorTipoNegociacaoEntidade.ObrigatorioSafraECulturaPedido == PVTipoNegociacaoObrigatorioSafraECulturaPedido.Obrigatorio)
             {
                 this.ovTXT_Cultura.attr_isRequired = this.ovTXT_Safra.attr_isRequired = true;
             }
             else
-            if (this.PVPedidoController.pvPedido.PVConfiguradorTipoNegociacaoEntidade.ObrigatorioSafraECulturaPedido == PVTipoNegociacaoObrigatorioSafraECulturaPedido.Desabilitar)
+            if (PVPedidoController.pvPedido.PVConfiguradorTipoNegociacaoEntidade.ObrigatorioSafraECulturaPedido == PVTipoNegociacaoObrigatorioSafraECulturaPedido.Desabilitar)
             {
                 this.ovTXT_Cultura.Enabled = this.ovTXT_Safra.Enabled = false;
             }
@@ -165,8 +165,8 @@ namespace com.pelnedex.crm.activities.pvpedido
             // order has a nonzero plan id. A missing configuration falls back to "0", which keeps
             // quantity editable.
             if (!string.IsNullOrEmpty(obterValor) && obterValor.Equals("1") &&
-                this.PVPedidoController.pvPedido.IDPlanoDeInsumo.HasValue &&
-                this.PVPedidoController.pvPedido.IDPlanoDeInsumo != 0)
+                PVPedidoController.pvPedido.IDPlanoDeInsumo.HasValue &&
+                PVPedidoController.pvPedido.IDPlanoDeInsumo != 0)
             {
                 this.ovBT_Mais.Enabled =
                     this.ovBT_Menos.Enabled =
@@ -185,7 +185,7 @@ namespace com.pelnedex.crm.activities.pvpedido
             // service orders. The quantity text field keeps whatever state the crop-plan block
             // gave it. Moving this block above that one would let the crop-plan block re-enable
             // the buttons.
-            if (this.PVPedidoController.pvPedido.IDServicoAtendimento.HasValue)
+            if (PVPedidoController.pvPedido.IDServicoAtendimento.HasValue)
             {
                 this.ovBT_Mais.Enabled =
                 this.ovBT_Menos.Enabled = false;
@@ -195,7 +195,7 @@ namespace com.pelnedex.crm.activities.pvpedido
             #region TIPO DE PREMIAÇÃO POR CLIENTE PARAMETRO GERAL
             // The award row appears only when the partner receives awards and the branch parameter
             // is exactly "1". Any other value hides it.
-            if (this.PVPedidoController.pvPedido.ParceiroEntidade.Recebepremiacao && "1".Equals(DCParametro.getParameterValue("EXIBIR_PREMIACAO_ITEMPEDIDO", CRM.DAO.Contexto.Instance.IDFilial, true)))
+            if (PVPedidoController.pvPedido.ParceiroEntidade.Recebepremiacao && "1".Equals(DCParametro.getParameterValue("EXIBIR_PREMIACAO_ITEMPEDIDO", CRM.DAO.Contexto.Instance.IDFilial, true)))
             {
                 this.ovTR_ValorPremiacao.Visibility = ViewStates.Visible;
             }
@@ -239,7 +239,7 @@ namespace com.pelnedex.crm.activities.pvpedido
             // With a negotiation type that is not machinery, both chassis buttons are hidden and
             // no chassis rule below applies. A null negotiation type falls through to the
             // configuration checks.
-            if (this.PVPedidoController.pvPedido.PVTipoDeNegociacaoEntidade != null && !this.PVPedidoController.pvPedido.PVTipoDeNegociacaoEntidade.CategoriaMaquinarios)
+            if (PVPedidoController.pvPedido.PVTipoDeNegociacaoEntidade != null && !PVPedidoController.pvPedido.PVTipoDeNegociacaoEntidade.CategoriaMaquinarios)
             {
                 this.ovBT_Chassi.Visibility =
                     this.ovBT_SelectChassi.Visibility = ViewStates.Gone;
@@ -301,7 +301,7 @@ namespace com.pelnedex.crm.activities.pvpedido
                 // prepared again here. Without this call the form would still check the old
                 // required state. Validation runs read-only when the item is only being viewed and
                 // the order is not in replacement mode.
-                PVPedidoItemActivity.fv.PrepareValidation(PVPedidoItemActivity.FormElements, this.ModoVisualizacaoItem && !this.PVPedidoController.pvPedido.ModoSubstituicao, true, PVPedidoController.pvPedido.PVMoedaEntidade);
+                PVPedidoItemActivity.fv.PrepareValidation(PVPedidoItemActivity.FormElements, this.ModoVisualizacaoItem && !PVPedidoController.pvPedido.ModoSubstituicao, true, PVPedidoController.pvPedido.PVMoedaEntidade);
             }
             #endregion
         }
@@ -575,14 +575,14 @@ namespace com.pelnedex.crm.activities.pvpedido
                     #region Verificar moeda do produto com origem de pedido
                     // The product currency quotation is loaded before discounts are computed,
                     // since the calculation uses the order's currency.
-                    await this.produto.CarregarCotacaoDaMoedaDoProduto(this.PVPedidoController.pvPedido);
+                    await this.produto.CarregarCotacaoDaMoedaDoProduto(PVPedidoController.pvPedido);
                     #endregion
 
                     // The null check above guarantees a value here. The 0 fallback only satisfies
                     // the nullable type.
                     decimal valorUnitarioItem = this.pv_pedido_item.ValorUnitarioLiquidoItem ?? 0;
 
-                    ValorDescontoCalculado valorDescontoCalculado = await new PVPedidoItemBO().RecalcularValorDescontoItemAsync(valorUnitarioItem, this.pereccIcms, this.pv_pedido_item, this.produto, this.PVPedidoController.pvPedido);
+                    ValorDescontoCalculado valorDescontoCalculado = await new PVPedidoItemBO().RecalcularValorDescontoItemAsync(valorUnitarioItem, this.pereccIcms, this.pv_pedido_item, this.produto, PVPedidoController.pvPedido);
 
                     #region TXT_DescontoComercialValor
                     this.ovTXT_DescontoComercialValor.SetDecimal(valorDescontoCalculado.DescontoComercialCalculo);
@@ -655,7 +655,7 @@ namespace com.pelnedex.crm.activities.pvpedido
                 // The tax rate parameters are passed as null. Every empty discount or surcharge
                 // field counts as 0. The purchase dollar quotation is used for conversion.
                 ValorUnitarioLiquidoItemCOMIMPOSTO = this.pvPedidoItemBO.ObterValorUnitarioLincenca(
-                    this.PVPedidoController.pvPedido,
+                    PVPedidoController.pvPedido,
                     this.produto,
                     this.ovTXT_PrecoTabela.GetDecimal() ?? 0,
                     this.ovTXT_DescontoComercialPercentual.GetDecimal() ?? 0,

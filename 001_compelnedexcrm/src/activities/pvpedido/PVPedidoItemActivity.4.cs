@@ -18,7 +18,6 @@ using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.componentes;
 using Drarator.Commom;
-using Form = com.pelnedex.crm.utils.componentes.Form;
 using CRM.Entidades.enums;
 using CRMSync.Common.Exceptions;
 using com.pelnedex.crm;

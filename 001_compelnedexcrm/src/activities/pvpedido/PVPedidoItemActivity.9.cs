@@ -18,6 +18,12 @@ namespace com.pelnedex.crm.activities.pvpedido
 	{
 		private sealed partial class djz
 		{
+			// The screen, the field that opened the picker and the class level the search uses,
+			// as captured by the handler that creates this object.
+			internal PVPedidoItemActivity afvd;
+			internal object sender;
+			internal long? IDClasseDeProdutoMaisEspecifica;
+
 			internal async void OnItemClickProduto(object s1, AdapterView.ItemClickEventArgs e1)
 			{
 				afvd.produto = ObjectTypeHelper.Cast<Produto>(e1.Parent.GetItemAtPosition(e1.Position));
@@ -133,19 +139,19 @@ namespace com.pelnedex.crm.activities.pvpedido
 						afvd.ovTXT_Safra.attr_isRequired = true;
 						// Validation is prepared again with reset after the required flags change,
 						// so the new flags take effect.
-						fv.PrepareValidation(FormElements, afvd.ModoVisualizacaoItem && !PVPedidoController.pvPedido.ModoSubstituicao, reset: true, pvMoedaEntidade: PVPedidoController.pvPedido.PVMoedaEntidade);
+						fv.PrepareValidation(afvd.FormElements, afvd.ModoVisualizacaoItem && !PVPedidoController.pvPedido.ModoSubstituicao, reset: true, pvMoedaEntidade: PVPedidoController.pvPedido.PVMoedaEntidade);
 					}
 					else
 					{
 						afvd.ovTXT_Cultura.attr_isRequired = false;
 						afvd.ovTXT_Safra.attr_isRequired = false;
-						fv.PrepareValidation(FormElements, afvd.ModoVisualizacaoItem && !PVPedidoController.pvPedido.ModoSubstituicao, reset: true, pvMoedaEntidade: PVPedidoController.pvPedido.PVMoedaEntidade);
+						fv.PrepareValidation(afvd.FormElements, afvd.ModoVisualizacaoItem && !PVPedidoController.pvPedido.ModoSubstituicao, reset: true, pvMoedaEntidade: PVPedidoController.pvPedido.PVMoedaEntidade);
 					}
 				else
 				{
 					afvd.ovTXT_Cultura.attr_isRequired = false;
 					afvd.ovTXT_Safra.attr_isRequired = false;
-					fv.PrepareValidation(FormElements, afvd.ModoVisualizacaoItem && !PVPedidoController.pvPedido.ModoSubstituicao, reset: true, pvMoedaEntidade: PVPedidoController.pvPedido.PVMoedaEntidade);
+					fv.PrepareValidation(afvd.FormElements, afvd.ModoVisualizacaoItem && !PVPedidoController.pvPedido.ModoSubstituicao, reset: true, pvMoedaEntidade: PVPedidoController.pvPedido.PVMoedaEntidade);
 				}
 
 				// The first price table is auto-selected unless the payment date base is

@@ -4,7 +4,6 @@ using Android.Views;
 using com.pelnedex.crm.domain;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.componentes;
-using CRM.Entidades.@base;
 using CRM.Entidades.entidades;
 using static CRM.Entidades.entidades.Agenda;
 using static CRM.Entidades.entidades.Maquina;
@@ -21,7 +20,6 @@ using Android.Text;
 using System.Threading.Tasks;
 using Android.Text.Format;
 using Android.Views.InputMethods;
-using static com.pelnedex.crm.activities.pvpedido.m3a.PVPedidoItemM3ActivityDataManager;
 
 namespace com.pelnedex.crm.activities.pvpedido
 {

@@ -12,44 +12,32 @@ using Android.Graphics;
 using Android.Runtime;
 
 using Form = Android.Support.V4.View.MenuItemCompat;
-using Chave = com.pelnedex.crm.arquitetura.cm.consts.DCCHAVES;
 using ResourceAlias = Android.Resource;
 using MobileContext = com.pelnedex.crm.arquitetura.cm.geral.MobileContext;
 using DCUtils = com.pelnedex.crm.arquitetura.cm.geral.DCUtils;
 using DCConfiguracao = com.pelnedex.crm.arquitetura.cm.geral.DCConfiguracao;
 using DCConfiguracoesMonetarias = com.pelnedex.crm.arquitetura.cm.geral.DCConfiguracoesMonetarias;
 using DCMessagePosition = com.pelnedex.crm.arquitetura.cm.geral.DCMessagePosition;
-using Image = com.pelnedex.crm.arquitetura.cm.geral.Image;
 using DroidUtils = com.pelnedex.crm.utils.DroidUtils;
 
 using SearchView = Android.Widget.SearchView;
 using TipoMonetario = com.pelnedex.crm.arquitetura.cm.geral.TipoMonetario;
-using IOItemEstoqueRepository = com.pelnedex.crm.arquitetura.repository.produto.IOItemEstoqueRepository;
 using ParceiroRepository = com.pelnedex.crm.arquitetura.repository.parceiro.ParceiroRepository;
 using CidadeRepository = com.pelnedex.crm.arquitetura.repository.cidade.CidadeRepository;
-using CondicaoPagamentoRepository = com.pelnedex.crm.arquitetura.repository.pedido.CondicaoPagamentoRepository;
 using ConfiguracaoRepository = com.pelnedex.crm.arquitetura.repository.configuracao.ConfiguracaoRepository;
 using TabelaPrecoRepository = com.pelnedex.crm.arquitetura.repository.tabelapreco.TabelaPrecoRepository;
-using ItemItemRepository = com.pelnedex.crm.arquitetura.repository.produto.ItemItemRepository;
 using ProdutoRepository = com.pelnedex.crm.arquitetura.repository.produto.ProdutoRepository;
 using ItemPedidoRepository = com.pelnedex.crm.arquitetura.repository.pedido.ItemPedidoRepository;
 using PedidoRepository = com.pelnedex.crm.arquitetura.repository.pedido.PedidoRepository;
-using TabelaPrecoParceiroRepository = com.pelnedex.crm.arquitetura.repository.tabelapreco.TabelaPrecoParceiroRepository;
-using TipoPedidoRepository = com.pelnedex.crm.arquitetura.repository.pedido.TipoPedidoRepository;
 using AtendimentoRepository = com.pelnedex.crm.arquitetura.repository.atendimento.AtendimentoRepository;
 using PedidoFreteRepository = com.pelnedex.crm.arquitetura.repository.pedido.PedidoFreteRepository;
 using VendedorRepository = com.pelnedex.crm.arquitetura.repository.vendedor.VendedorRepository;
-using ConfigRepository = com.pelnedex.crm.arquitetura.repository.configuracao.ConfigRepository;
-using UsuarioRegistranteExcecoesTabelaRepository = com.pelnedex.crm.arquitetura.repository.excecoes.UsuarioRegistranteExcecoesTabelaRepository;
 
 using RegraParceiro = com.pelnedex.crm.arquitetura.regras.parceiro.RegraParceiro;
-using RegraCondicaoPagamento = com.pelnedex.crm.arquitetura.regras.pedido.RegraCondicaoPagamento;
-using RegraCondicaoComercial = com.pelnedex.crm.arquitetura.regras.condicaocomercial.RegraCondicaoComercial;
 using RegraAtendimento = com.pelnedex.crm.arquitetura.regras.atendimento.RegraAtendimento;
 using RegraPedido = com.pelnedex.crm.arquitetura.regras.pedido.RegraPedido;
 using RegraItemPedido = com.pelnedex.crm.arquitetura.regras.pedido.RegraItemPedido;
 using RegraPedidoVencimento = com.pelnedex.crm.arquitetura.regras.pedido.RegraPedidoVencimento;
-using RegraEntradaMercadoria = com.pelnedex.crm.arquitetura.regras.pedido.RegraEntradaMercadoria;
 
 using Pedido = com.pelnedex.crm.domain.pedido.Pedido;
 using ItemPedido = com.pelnedex.crm.domain.pedido.ItemPedido;
@@ -62,7 +50,6 @@ using Parceiro = com.pelnedex.crm.domain.parceiro.Parceiro;
 using UsuarioRegistranteExcecoesTabela = CRM.Entidades.entidades.UsuarioRegistranteExcecoesTabela;
 using UsuarioRegistranteExcecoesTabelaBO = CRM.Regras.regras.UsuarioRegistranteExcecoesTabelaBO;
 using ProdutoBO = CRM.Regras.regras.ProdutoBO;
-using ModoCalculoPIRepository = com.pelnedex.crm.arquitetura.repository.produto.ModoCalculoPIRepository;
 using System.Threading.Tasks;
 using com.pelnedex.crm.adapters.pedido;
 using static com.pelnedex.crm.arquitetura.repository.produto.ProdutoRepository;
@@ -99,7 +86,7 @@ namespace com.pelnedex.crm.activities.pedido
         /// <summary>
         /// Currency formatter used only for the order value total, set up once per activity.
         /// </summary>
-        private System.Globalization.NumberFormatInfo configMonetaria = DCConfiguracoesMonetarias.GetNumberFormatter(false, DCConfiguracoesMonetarias.GetMoedaPadrao(com.pelnedex.crm.arquitetura.cm.geral.EnumMoedaPadrao.DOLLAR), TipoMonetario.PRICE, null);
+        private System.Globalization.NumberFormatInfo configMonetaria = DCConfiguracoesMonetarias.GetNumberFormatter(false, DCConfiguracoesMonetarias.GetMoedaPadrao(global::com.pelnedex.crm.arquitetura.cm.geral.EnumMoedaPadrao.DOLLAR), TipoMonetario.PRICE, null);
         /// <summary>
         /// Static flag shared with the product screen; OnResume reads it to undo a checkbox tick
         /// when that screen returned without saving.
@@ -257,7 +244,7 @@ namespace com.pelnedex.crm.activities.pedido
                     // when the freight-in-product rule is on.
                     if (RegraPedido.VALOR_FRETE_NO_PRODUTO_INDUSTRIALIZADO_FRETE_FOB && !RegraPedido.pedido.freteCif && produto.industrializado)
                     {
-                        var dis = new com.pelnedex.crm.arquitetura.regras.pedido.ControleFreteDistancia();
+                        var dis = new global::com.pelnedex.crm.arquitetura.regras.pedido.ControleFreteDistancia();
                         // The origin falls back to the branch in the current context when the
                         // product has no origin branch.
                         dis.origem = (produto.idFilialOrigem != null) ? (decimal)produto.idFilialOrigem : CRM.DAO.Contexto.Instance.IDFilial;

@@ -29,6 +29,8 @@ using Java.IO;
 using com.pelnedex.crm.domain.produto;
 using CRM.Entidades.entidades;
 using ItemPedido = com.pelnedex.crm.domain.pedido.ItemPedido;
+using UsuarioFilial = com.pelnedex.crm.domain.usuariofilial.UsuarioFilial;
+using LimiteCredito = com.pelnedex.crm.arquitetura.regras.pedido.LimiteCredito;
 namespace com.pelnedex.crm.activities.pedido
 {
     public partial class PedidoItensActivity : CRMActivity

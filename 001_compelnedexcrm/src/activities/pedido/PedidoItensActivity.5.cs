@@ -38,6 +38,8 @@ using com.pelnedex.crm.domain.agente;
 using com.pelnedex.crm.arquitetura.seletores;
 using com.pelnedex.crm.arquitetura.regras.atendimento;
 using com.pelnedex.crm.arquitetura.repository.parceiro;
+using Agente = com.pelnedex.crm.domain.agente.Agente;
+using Safra = com.pelnedex.crm.domain.safra.Safra;
 
 namespace com.pelnedex.crm.activities.pedido
 {

@@ -22,6 +22,7 @@ using com.pelnedex.crm.arquitetura.regras.geral;
 using com.pelnedex.crm.arquitetura.regras.atendimento;
 using CRM.DAO.dao;
 using CRM.Entidades.entidades;
+using DralaTra = com.pelnedex.crm.arquitetura.cm.geral.DralaTra;
 
 namespace com.pelnedex.crm.activities.pedido
 {
@@ -36,7 +37,7 @@ namespace com.pelnedex.crm.activities.pedido
         /// </summary>
         private void controlaCamposPremiacao(bool recebePremiacao)
         {
-            var layoutPremiacao = (ConfiguracoesDAO.GetConfiguracao(com.pelnedex.crm.arquitetura.cm.geral.DCConfiguracao.EXIBIR_PREMIACAO_ITEMPEDIDO)?.Valor) ?? "0";
+            var layoutPremiacao = (ConfiguracoesDAO.GetConfiguracao(global::com.pelnedex.crm.arquitetura.cm.geral.DCConfiguracao.EXIBIR_PREMIACAO_ITEMPEDIDO)?.Valor) ?? "0";
 
             if (((layoutPremiacao == "2") || (layoutPremiacao == "1")) && recebePremiacao)
             {

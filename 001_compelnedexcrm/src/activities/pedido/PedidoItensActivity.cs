@@ -42,6 +42,7 @@ using System.Linq;
 using Xamarin.Essentials;
 using Math = System.Math;
 using R = com.pelnedex.crm.Resource;
+using Agente = com.pelnedex.crm.domain.agente.Agente;
 
 namespace com.pelnedex.crm.activities.pedido
 {

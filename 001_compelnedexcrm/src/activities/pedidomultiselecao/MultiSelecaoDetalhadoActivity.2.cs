@@ -242,7 +242,7 @@ namespace com.pelnedex.crm.activities.pedidomultiselecao
                 };
 
                 /*Copiar os dados do item corrente para um novo item*/
-                ItemPedidoMultiSelecao itemSelecao = new ItemPedidoMultiSelecao(this.itemPedidoMultiSelecao);
+                ItemPedidoMultiSelecao itemSelecao = new ItemPedidoMultiSelecao(itemPedidoMultiSelecao);
 
                 itemSelecao.descricaoLocalEntrega = ovTXT_LocalEntrega?.Text;
                 itemSelecao.descricaoSafra = ovTXT_Safra?.Text;
@@ -470,7 +470,7 @@ namespace com.pelnedex.crm.activities.pedidomultiselecao
                 }
 
                 // A true result means the rule blocks this item, so validation fails.
-                if (await RegraPedidoMultiSelecao.RestringirUmItemPorPedido(this.itemPedidoMultiSelecao))
+                if (await RegraPedidoMultiSelecao.RestringirUmItemPorPedido(itemPedidoMultiSelecao))
                 {
                     MostrarMensagens(GravityFlags.Center);
                     return false;
@@ -522,7 +522,7 @@ namespace com.pelnedex.crm.activities.pedidomultiselecao
                             + ovTXT_PercentualDescontoAlcada.Text.ToDecimal().GetValueOrDefault()
                             + ovTXT_PercentualDescontoAdicional.Text.ToDecimal().GetValueOrDefault();
 
-            decimal ValorTabela = this.itemTabelaDePreco.preco + this.itemPedidoMultiSelecao.ValorPostergacaoUnitario.GetValueOrDefault() + this.itemPedidoMultiSelecao.ValorFreteUnitario.GetValueOrDefault();
+            decimal ValorTabela = this.itemTabelaDePreco.preco + itemPedidoMultiSelecao.ValorPostergacaoUnitario.GetValueOrDefault() + itemPedidoMultiSelecao.ValorFreteUnitario.GetValueOrDefault();
 
             // Value throws if the real unit value does not parse.
             var novoPercentualDesconto = CalcularPercentualDescontoAlcada(ValorTabela, valorUnitarioReal.ToDecimal().Value);

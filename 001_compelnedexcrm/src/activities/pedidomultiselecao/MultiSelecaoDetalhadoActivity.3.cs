@@ -31,6 +31,9 @@ using com.pelnedex.crm.utils.componentes;
 using CRM.Entidades.entidades;
 using CRM.Entidades.enums;
 using CRM.Regras.regras;
+using Local = com.pelnedex.crm.domain.local.Local;
+using Safra = com.pelnedex.crm.domain.safra.Safra;
+using UsuarioFilial = com.pelnedex.crm.domain.usuariofilial.UsuarioFilial;
 
 namespace com.pelnedex.crm.activities.pedidomultiselecao
 {
@@ -56,7 +59,7 @@ namespace com.pelnedex.crm.activities.pedidomultiselecao
         /// Computes quantity × real unit price. During creation it only computes and leaves the
         /// total label untouched, so the label is written only after the views are fully set up.
         /// </summary>
-        private void CalcularTotal(bool isOnCreateCall)
+        private void CalcularTotal(bool isOnCreateCall = false)
         {
             decimal valorTotal = 0.0m;
 

@@ -39,6 +39,10 @@ using Java.Lang;
 using com.pelnedex.crm.utils.componentes;
 using Android.Graphics.Drawables;
 using CRM.DAO.SQLite;
+using ModalidadeFinanciamento = com.pelnedex.crm.domain.modalidadefinanciamento.ModalidadeFinanciamento;
+using CondicaoDePagamento = com.pelnedex.crm.domain.condicaopagamento.CondicaoDePagamento;
+using FaixaPrecoFrete = com.pelnedex.crm.domain.faixaprecofrete.FaixaPrecoFrete;
+using BancoCooperativa = com.pelnedex.crm.domain.banco.BancoCooperativa;
 
 namespace com.pelnedex.crm.activities.pedidomultiselecao
 {

@@ -39,6 +39,11 @@ using CRM.Regras.regras;
 using System.Collections.Generic;
 using System.Linq;
 using Entidades = CRM.Entidades.entidades;
+using CondicaoDePagamento = com.pelnedex.crm.domain.condicaopagamento.CondicaoDePagamento;
+using Local = com.pelnedex.crm.domain.local.Local;
+using Safra = com.pelnedex.crm.domain.safra.Safra;
+using UsuarioFilial = com.pelnedex.crm.domain.usuariofilial.UsuarioFilial;
+using BancoCooperativa = com.pelnedex.crm.domain.banco.BancoCooperativa;
 
 namespace com.pelnedex.crm.activities.pedidomultiselecao
 {

@@ -392,7 +392,7 @@ namespace com.pelnedex.crm.activities.pedidomultiselecao
                 {
                     if (itemPedidoMultiSelecao.idLocal > 0)
                     {
-                        itemPedidoMultiSelecao.idFilaDeEntrega = new com.pelnedex.crm.arquitetura.repository.usuariofilial.UsuarioFilialRepository(null).BuscarUsuariopFilial(itemPedidoMultiSelecao.idLocal).id;
+                        itemPedidoMultiSelecao.idFilaDeEntrega = new global::com.pelnedex.crm.arquitetura.repository.usuariofilial.UsuarioFilialRepository(null).BuscarUsuariopFilial(itemPedidoMultiSelecao.idLocal).id;
                     }
 
                     // Preenchendo valores do filial de entrega

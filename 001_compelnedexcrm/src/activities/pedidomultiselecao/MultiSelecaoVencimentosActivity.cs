@@ -359,7 +359,7 @@ namespace com.pelnedex.crm.activities.pedidomultiselecao
             // Moving focus to the parent first makes any pending FocusChange handler on the edited
             // field run before the values are read.
             ovTL_Parent.RequestFocus();
-            if (!this.fv.Validate(FormElements))
+            if (!fv.Validate(FormElements))
                 return false;
 
             // Checa se a data de vencimento que esta na tela esta valida

@@ -28,6 +28,7 @@ using System.IO;
 using com.pelnedex.crm.arquitetura.repository;
 using com.pelnedex.crm.interfacebo;
 using System.Runtime.CompilerServices;
+using Produto = com.pelnedex.crm.domain.produto.Produto;
 
 namespace com.pelnedex.crm.activities.pedidovenda
 {

@@ -37,6 +37,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Drarator.Commom;
 using static Android.Views.View;
+using Contexto = CRM.DAO.Contexto;
 
 namespace com.pelnedex.crm.activities.pedidovenda
 {

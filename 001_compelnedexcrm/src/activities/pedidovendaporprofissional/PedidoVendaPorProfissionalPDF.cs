@@ -199,7 +199,7 @@ namespace com.pelnedex.crm.activities.pedidovendaporprofissional
         {
             AdicionaRetanguloXY(new PDFLocation(0, 0), new PDFSize(192, 137), iTextSharp.text.Color.BLACK);
 
-            List<com.pelnedex.crm.domain.configuracao.ConfiguracaoLogo> retorno = ConfiguracaoRepository.Instance.GetLogo("PARAM_LOGOMARCA_RELATORIO", MobileContext.Instance.getIdGrupoEmpresarial());
+            List<global::com.pelnedex.crm.domain.configuracao.ConfiguracaoLogo> retorno = ConfiguracaoRepository.Instance.GetLogo("PARAM_LOGOMARCA_RELATORIO", MobileContext.Instance.getIdGrupoEmpresarial());
 
             // The logo is drawn only when exactly one logo record comes back. Otherwise the first
             // box stays empty apart from its border.

@@ -29,6 +29,11 @@ namespace com.pelnedex.crm.activities.pvpedido
         public static List<Tuple<long, decimal>> ListaValorUnitarioLiquidoOportunidadeItens = null;
         public static long? IDFilialFaturamentoContexto { get; set; } = null;
         public static bool JaAcessouFechamento = false;
+        /// <summary>
+        /// Price lookups already made for the order, newest last; BuscaPreco of the item screen
+        /// reuses (and removes) one made for the same price table.
+        /// </summary>
+        public static List<ContainerBuscaPrecoRetorno> listaContainerBuscaPrecoRetorno { get; set; }
 
         /// <summary>
         /// Read once per process and cached; later parameter changes or a different branch are not

@@ -273,9 +273,9 @@ namespace com.pelnedex.crm.activities.pvpedido
                         ||
                         (parametro.produto.Categoria != null && new CategoriaBO().GetByCodigo(parametro.produto.Categoria).Devolucao == MIM.yes)
                         || (PVPedidoController.pvPedido.PVConfiguradorTipoNegociacaoEntidade.ExibirDataPrevisaoEntrega == PVExibirDataPrevisaoEntrega.Itens &&
-                        this.pvPedidoItem.DataPrevisaoEntrega.HasValue
+                        pvPedidoItem.DataPrevisaoEntrega.HasValue
                         && PVPedidoController.pvPedido.PVConfiguradorTipoNegociacaoEntidade.ValidaVigenciaPorDataEntregaIng == AcaoEnum.Bloquear &&
-                        this.pvPedidoItem.DataPrevisaoEntrega.Value.Date.AddDays(pvTabelaPreco.DiasPrev) >= DateTime.Now.Date)
+                        pvPedidoItem.DataPrevisaoEntrega.Value.Date.AddDays(pvTabelaPreco.DiasPrev) >= DateTime.Now.Date)
                     );
 
                 if (!valido)

@@ -160,7 +160,7 @@ namespace com.pelnedex.crm.activities.pvpedido
             #endregion
 
             #region BLOQUeAR VALOR PARA PLANO SAFRA
-            string obterValor = ConfiguracoesBO.GetConfiguracao(com.pelnedex.crm.arquitetura.cm.geral.DCConfiguracao.PLANOSAFRA_BLOQUEAREDICAOQUANTIDADEPRODUTOPEDIDO, null)?.Valor ?? "0";
+            string obterValor = ConfiguracoesBO.GetConfiguracao(global::com.pelnedex.crm.arquitetura.cm.geral.DCConfiguracao.PLANOSAFRA_BLOQUEAREDICAOQUANTIDADEPRODUTOPEDIDO, null)?.Valor ?? "0";
             // The crop-plan lock applies only when the configuration value is exactly "1" and the
             // order has a nonzero plan id. A missing configuration falls back to "0", which keeps
             // quantity editable.
@@ -367,11 +367,11 @@ namespace com.pelnedex.crm.activities.pvpedido
             this.ovTR_ValorUnitarioLiquidoItem.Visibility = ViewStates.Visible;
 
             #region DESCONTO PV CAMPANHA OFERTA
-            if (this.pvPedidoItem != null)
+            if (pvPedidoItem != null)
             {
                 // The campaign offer row is made visible only when the item carries an offer
                 // discount value. It is never hidden here, so it keeps any earlier state.
-                if (this.pvPedidoItem.DescontoPVCampanhaOfertaValor.HasValue)
+                if (pvPedidoItem.DescontoPVCampanhaOfertaValor.HasValue)
                 {
                     this.ovTR_DescontoPVCampanhaOferta.Visibility = ViewStates.Visible;
                 }
@@ -431,7 +431,7 @@ namespace com.pelnedex.crm.activities.pvpedido
             classeDeProduto = null;
             this.ovTXT_ClasseDeProduto.Text = String.Empty;
 
-            List<ClasseDeProduto> classeDeProdutoList = await DroidUtils.EditText(() => this.ClasseDeProdutoBO.GetListAtivasByUsuarioAsync(Contexto.Instance.IDUsuario), this.ovTXT_ClasseDeProduto);
+            List<ClasseDeProduto> classeDeProdutoList = await DroidUtils.EditText(() => ClasseDeProdutoBO.GetListAtivasByUsuarioAsync(Contexto.Instance.IDUsuario), this.ovTXT_ClasseDeProduto);
 
             // Selection is automatic only when exactly one class is active for the user.
             if (classeDeProdutoList.Count == 1)
@@ -452,7 +452,7 @@ namespace com.pelnedex.crm.activities.pvpedido
             List<Produto> listProdutoFiltrados = new List<Produto>();
             try
             {
-                listProduto = await DroidUtils.EditText(() => this.BuscaProduto(), this.ovTXT_Produto);
+                listProduto = await DroidUtils.EditText(() => BuscaProduto(), this.ovTXT_Produto);
                 // Only products that have a parent id contribute. The parent products are then
                 // loaded by those ids.
                 listProdutoFiltrados = await ProdutoBO.GetListProdutoByListaIDProdutoAsync(listProduto.Where(x => x.IDProdutoSuperior.HasValue).Select(x => x.IDProdutoSuperior.Value).ToArray());

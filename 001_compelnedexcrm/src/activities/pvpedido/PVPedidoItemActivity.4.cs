@@ -218,7 +218,7 @@ namespace com.pelnedex.crm.activities.pvpedido
                     if (objAgenteDev != null)
                     {
                         var aux = this.comissao;
-                        ISupportParameter nossaComissao = new ConfigAppSupportParameter(this.agente, this.pvPedidoItem, indexPintaPorCultura);
+                        ISupportParameter nossaComissao = new ConfigAppSupportParameter(this.agente, pvPedidoItem, indexPintaPorCultura);
                         CalculaComissaoParameter solicitaCalculoComissao = new CalculaComissaoParameter(this, nossaComissao, validaPrecoCusto: true);
                         CalculoComissaoService calculoComissaoService = new CalculoComissaoService(solicitaCalculoComissao);
                         var result = await calculoComissaoService.Execute();
@@ -668,16 +668,16 @@ namespace com.pelnedex.crm.activities.pvpedido
 
                 // This first pass only supplies the calculated net base that the two validations
                 // below compare against.
-                var containerCalcularValorItemCalculado = this.PVPedidoItemBO.ContainerCalcularDescontosPrevisto(
+                var containerCalcularValorItemCalculado = PVPedidoItemBO.ContainerCalcularDescontosPrevisto(
                     tabelaDeCambioItem, pvPedidoItem, containerBuscaConfiguradorPorPrioridade1RetornoEntidade?.PercentualDescontoMaximoComercial
                     , pvCampanhaOferta, containerBuscaConfiguradorPorPrioridade1RetornoEntidade?.EscalasDesconto, containerBuscaConfiguradorPorPrioridade1RetornoEntidade?.FatorDescontoPontualidade
                     , pvTabelaPrecoItem?.PercentualDescontoRenegocia);
 
                 //porque AssociaValoresCampos pode limpar este valor irregularmente caso a msg de erro RTCM PrecoBase nao seja preenchido
                 //mas eh possivel debugar e rastear as situacoes certas no PVPedidoItemBO.CalcularValorItem
-                validarValorUnitario = this.PVPedidoItemBO.ValidarValorUnitario(true, alterouValorUnitarioItem, alterouAcrescimo, alterouDescontoComercial
+                validarValorUnitario = PVPedidoItemBO.ValidarValorUnitario(true, alterouValorUnitarioItem, alterouAcrescimo, alterouDescontoComercial
                         , containerCalcularValorItemCalculado.PrecoUnitarioLiquidoBase, this.ovTXT_ValorUnitarioItem.Text.ToDecimal(), PrecoBase, comTabelaPreco, calcularFrete);
-                var retorno = this.PVPedidoItemBO.ValidarValorUnitario(false, alterouValorUnitarioItem, alterouAcrescimo, alterouDescontoComercial
+                var retorno = PVPedidoItemBO.ValidarValorUnitario(false, alterouValorUnitarioItem, alterouAcrescimo, alterouDescontoComercial
                     , containerCalcularValorItemCalculado.PrecoUnitarioLiquidoBase, this.ovTXT_ValorUnitarioItem.Text.ToDecimal(), PrecoBase, comTabelaPreco, calcularFrete);       
                 
 
@@ -686,9 +686,9 @@ namespace com.pelnedex.crm.activities.pvpedido
                 if (pvPedidoItem != null && (validarValorUnitario || !String.IsNullOrEmpty(PVPedidoItemBO.MensagemErro)))
                 {
                     pvPedidoItem.IsPrecoManual = true;
-                    if (!String.IsNullOrEmpty(this.PVPedidoItemBO.MensagemErro))
+                    if (!String.IsNullOrEmpty(PVPedidoItemBO.MensagemErro))
                     {
-                        throw new RegraViolationException(this.PVPedidoItemBO.MensagemErro);
+                        throw new RegraViolationException(PVPedidoItemBO.MensagemErro);
                     }
 
                     await AssociaValoresCampos(true);
@@ -708,7 +708,7 @@ namespace com.pelnedex.crm.activities.pvpedido
 					var RepasseCampanhaOfertaPercentual = pvPedidoItem?.RepasseCampanhaOfertaPercentual;
 					var RepasseCampanhaOfertaValor = pvPedidoItem?.RepasseCampanhaOfertaValor;
 
-					var containerCalcularValorItem = this.PVPedidoItemBO.ContainerCalcularDescontosPrevisto(tabelaDeCambioItem, pvPedidoItem!, containerBuscaConfiguradorPorPrioridade1RetornoEntidade.PercentualDescontoMaximoComercial
+					var containerCalcularValorItem = PVPedidoItemBO.ContainerCalcularDescontosPrevisto(tabelaDeCambioItem, pvPedidoItem!, containerBuscaConfiguradorPorPrioridade1RetornoEntidade.PercentualDescontoMaximoComercial
 						, pvCampanhaOferta, containerBuscaConfiguradorPorPrioridade1RetornoEntidade.EscalasDesconto, containerBuscaConfiguradorPorPrioridade1RetornoEntidade.FatorDescontoPontualidade
 						, pvTabelaPrecoItem?.PercentualDescontoRenegocia);
 
@@ -873,7 +873,7 @@ namespace com.pelnedex.crm.activities.pvpedido
                 // When the base price is 0, the table price shown on screen is used instead.
                 var precoBase = (PrecoBase != 0) ? PrecoBase : ovTXT_PrecoTabela.Text.ToDecimal().GetValueOrDefault();
                 // A clone of the item is passed to the PIS/COFINS builder, not the item itself.
-                CRM.Entidades.entidades.PVPedidoItem pvPedidoItemClone = (CRM.Entidades.entidades.PVPedidoItem)this.PVPedidoItemBO.ClonarEntidade(pvPedidoItem, new CRM.Entidades.entidades.PVPedidoItem()) as CRM.Entidades.entidades.PVPedidoItem;
+                CRM.Entidades.entidades.PVPedidoItem pvPedidoItemClone = (CRM.Entidades.entidades.PVPedidoItem)PVPedidoItemBO.ClonarEntidade(pvPedidoItem, new CRM.Entidades.entidades.PVPedidoItem()) as CRM.Entidades.entidades.PVPedidoItem;
 
                 PVPedidoPisCofinsBuilder pvPedidoPisCofinsBuilder = new PVPedidoPisCofinsBuilder();
                 Dictionary<string, object> parametrosPisCofins = pvPedidoPisCofinsBuilder.GetParameterPisCofins(pvPedidoItemClone, pvPedido, pvTabelaPreco);
@@ -893,9 +893,9 @@ namespace com.pelnedex.crm.activities.pvpedido
 
 
                 // Any error raised by freight or tax is thrown only after both of them have run.
-                if (!String.IsNullOrEmpty(this.PVPedidoItemBO.MensagemErro))
+                if (!String.IsNullOrEmpty(PVPedidoItemBO.MensagemErro))
                 {
-                    throw new RegraViolationException(this.PVPedidoItemBO.MensagemErro);
+                    throw new RegraViolationException(PVPedidoItemBO.MensagemErro);
                 }
 
                 etxtValorUnitarioItem.Text = PVPedidoItemBO.FormatarMoedaDecimal(decimal.Parse(ovTXT_ValorUnitarioItem.Text)).ToString();

@@ -171,7 +171,7 @@ namespace com.pelnedex.crm.activities.pvpedido
 			// A table id that differs from the last cached lookup discards the caller's
 			// restriction flag, so the cached-list reset below only runs when the same table is
 			// requested again with the restriction set.
-			if (IDPVTabelaPreco != PVPedidoController.listaContainerBuscaPrecoRetorno?.IDPVTabelaPreco)
+			if (IDPVTabelaPreco != PVPedidoController.listaContainerBuscaPrecoRetorno?.LastOrDefault()?.IDPVTabelaPreco)
 				RestringeUnicaTabelaPreco = null;
 
 			var container = new ContainerBuscaPrecoPorPedidoOuContacaoPreco

@@ -139,19 +139,19 @@ namespace com.pelnedex.crm.activities.pvpedido
 						afvd.ovTXT_Safra.attr_isRequired = true;
 						// Validation is prepared again with reset after the required flags change,
 						// so the new flags take effect.
-						fv.PrepareValidation(afvd.FormElements, afvd.ModoVisualizacaoItem && !PVPedidoController.pvPedido.ModoSubstituicao, reset: true, pvMoedaEntidade: PVPedidoController.pvPedido.PVMoedaEntidade);
+						fv.PrepareValidation(FormElements, afvd.ModoVisualizacaoItem && !PVPedidoController.pvPedido.ModoSubstituicao, reset: true, pvMoedaEntidade: PVPedidoController.pvPedido.PVMoedaEntidade);
 					}
 					else
 					{
 						afvd.ovTXT_Cultura.attr_isRequired = false;
 						afvd.ovTXT_Safra.attr_isRequired = false;
-						fv.PrepareValidation(afvd.FormElements, afvd.ModoVisualizacaoItem && !PVPedidoController.pvPedido.ModoSubstituicao, reset: true, pvMoedaEntidade: PVPedidoController.pvPedido.PVMoedaEntidade);
+						fv.PrepareValidation(FormElements, afvd.ModoVisualizacaoItem && !PVPedidoController.pvPedido.ModoSubstituicao, reset: true, pvMoedaEntidade: PVPedidoController.pvPedido.PVMoedaEntidade);
 					}
 				else
 				{
 					afvd.ovTXT_Cultura.attr_isRequired = false;
 					afvd.ovTXT_Safra.attr_isRequired = false;
-					fv.PrepareValidation(afvd.FormElements, afvd.ModoVisualizacaoItem && !PVPedidoController.pvPedido.ModoSubstituicao, reset: true, pvMoedaEntidade: PVPedidoController.pvPedido.PVMoedaEntidade);
+					fv.PrepareValidation(FormElements, afvd.ModoVisualizacaoItem && !PVPedidoController.pvPedido.ModoSubstituicao, reset: true, pvMoedaEntidade: PVPedidoController.pvPedido.PVMoedaEntidade);
 				}
 
 				// The first price table is auto-selected unless the payment date base is

@@ -274,7 +274,7 @@ namespace com.pelnedex.crm.activities.pvpedido
         /// </summary>
         private float PosicaoRealY(float Y)
         {
-            return PageHeight + com.pelnedex.crm.arquitetura.cm.geral.DCUtils.pt2px(this.margins.Top) - Y;
+            return PageHeight + global::com.pelnedex.crm.arquitetura.cm.geral.DCUtils.pt2px(this.margins.Top) - Y;
         }
 
         /// <summary>
@@ -476,7 +476,7 @@ namespace com.pelnedex.crm.activities.pvpedido
 
             // Y is converted to pixels here and back to points inside VerificaNovaPagina. Outside
             // a simulation, this call can start a new page while the element keeps its old Y.
-            VerificaNovaPagina(com.pelnedex.crm.arquitetura.cm.geral.DCUtils.pt2px(location.Y), simulate);
+            VerificaNovaPagina(global::com.pelnedex.crm.arquitetura.cm.geral.DCUtils.pt2px(location.Y), simulate);
 
             padding = padding ?? new PDFPadding(0, PDFUnit.Pixels);
             int align;
@@ -652,7 +652,7 @@ namespace com.pelnedex.crm.activities.pvpedido
                 simulate = true;
             }
 
-            VerificaNovaPagina(com.pelnedex.crm.arquitetura.cm.geral.DCUtils.pt2px(location.Y), simulate);
+            VerificaNovaPagina(global::com.pelnedex.crm.arquitetura.cm.geral.DCUtils.pt2px(location.Y), simulate);
 
             if (padding == null)
             {
@@ -735,7 +735,7 @@ namespace com.pelnedex.crm.activities.pvpedido
                 simulate = true;
             }
 
-            VerificaNovaPagina(com.pelnedex.crm.arquitetura.cm.geral.DCUtils.pt2px(location.Y), simulate);
+            VerificaNovaPagina(global::com.pelnedex.crm.arquitetura.cm.geral.DCUtils.pt2px(location.Y), simulate);
 
             if (padding == null)
             {
@@ -1283,7 +1283,7 @@ namespace com.pelnedex.crm.activities.pvpedido
         /// </summary>
         public Boolean VerificaNovaPagina(float Y, Boolean simulate = false)
         {
-            if (PosicaoRealY(com.pelnedex.crm.arquitetura.cm.geral.DCUtils.px2pt(Y)) < margins.Bottom)
+            if (PosicaoRealY(global::com.pelnedex.crm.arquitetura.cm.geral.DCUtils.px2pt(Y)) < margins.Bottom)
             {
                 // Records the overflow so CabeNaPagina can report it. Setting the flag alone does
                 // not change the page.

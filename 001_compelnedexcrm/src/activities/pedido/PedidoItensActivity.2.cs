@@ -199,7 +199,7 @@ namespace com.pelnedex.crm.activities.pedido
                         ovTXT_ValorLiquidoUnitario.Text = String.Format(configMonetaria, "{0:C}", historicoPrecoClicado.valorLiquidoUnitario);
                     }
                     // Runs even when the chosen entry casts to null, so totals stay consistent.
-                    this.CalculaValores();
+                    this.CalculaValores("valLiq");
                 }, () => DBNull.Value);
             }
             else
@@ -524,7 +524,7 @@ namespace com.pelnedex.crm.activities.pedido
                     this.controlaCampoTabelaDePreco();
                     this.recuperaValorLiquidoUnitario();
                     this.recuperaDisponibilidadeEstoque();
-                    this.CalculaValores();
+                    this.CalculaValores("valLiq");
                     controlaCampoDistanciaEntreFilialEntregaEFilialContexto();
 
                     recuperaDistanciaEntreFilialEntregaEFilialContexto();

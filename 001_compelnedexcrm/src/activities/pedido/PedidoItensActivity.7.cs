@@ -21,7 +21,7 @@ using com.pelnedex.crm.utils.componentes;
 using CRM.DAO;
 using CRM.Entidades.entidades;
 using CRM.Regras.regras;
-using UsuarioFilial = CRM.Entidades.entidades.UsuarioFilial;
+using UsuarioFilial = com.pelnedex.crm.domain.usuariofilial.UsuarioFilial;
 
 namespace com.pelnedex.crm.activities.pedido
 {

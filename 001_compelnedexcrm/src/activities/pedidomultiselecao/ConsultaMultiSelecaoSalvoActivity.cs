@@ -31,6 +31,13 @@ namespace com.pelnedex.crm.activities.pedidomultiselecao
         private ListView ovLV_MultiSelecaoSalvo => FindViewById<ListView>(Resource.Id.ovLV_MultiSelecaoSalvo);
         private LinearLayout empty => FindViewById<LinearLayout>(Resource.Id.empty);
 
+        /// <summary>
+        /// Whether the order generated from this flow may be sent at once (extra
+        /// "PodeEnviarAutomatico" = 1, given when the flow starts outside a visit); read by
+        /// MultiSelecaoGerarPedidoActivity.
+        /// </summary>
+        public static bool podeEnviarAutomatico;
+
         private long idAtendimento;
         private bool foraDoAtendimento;
         private List<ContainerBuscaMultiSelecaoSalvo> salvos = new List<ContainerBuscaMultiSelecaoSalvo>();
@@ -46,6 +53,7 @@ namespace com.pelnedex.crm.activities.pedidomultiselecao
 
             idAtendimento = Intent.GetLongExtra("IDAtendimento", -1);
             foraDoAtendimento = Intent.GetBooleanExtra("pedidoMultiForaDoAtendimento", false);
+            podeEnviarAutomatico = Intent.GetIntExtra("PodeEnviarAutomatico", 0) == 1;
             ovLV_MultiSelecaoSalvo.ItemClick += ovLV_MultiSelecaoSalvo_ItemClick;
 
             await PreencheTela();

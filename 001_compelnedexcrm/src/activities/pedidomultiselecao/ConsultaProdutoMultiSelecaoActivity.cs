@@ -287,7 +287,7 @@ namespace com.pelnedex.crm.activities.pedidomultiselecao
                     this.SetProgressBarIndeterminateVisibility(true);
                     // An empty result still lets InicializaNiveis run, and it returns early when
                     // there are no groups.
-                    listSeletorDeGrupo = await ProdutoRepository.Instance.GetClassesPorNivelEClasseSuperiorAsync(Contexto.Instance.DataHoraAtual, (int)configuracaoNivelSeletorDeGrupo);
+                    listSeletorDeGrupo = await ProdutoRepository.Instance.GetClassesPorNivelEClasseSuperiorAsync(Contexto.Instance.DataHoraAtual, (int)configuracaoNivelSeletorDeGrupo, null);
                     this.SetProgressBarIndeterminateVisibility(false);
                     if (listSeletorDeGrupo.Count == 0)
                         DCUtils.MostraMensagem(string.Empty, "Nenhum nível de Classe de Produto encontrada, verifique se foi configurado corretamente para o usuário.",
@@ -392,7 +392,7 @@ namespace com.pelnedex.crm.activities.pedidomultiselecao
                     if (RegraPedidoMultiSelecao.pedidoMultiSelecao != null)
                         tabelaPreco = RegraPedidoMultiSelecao.pedidoMultiSelecao.dataInicio;
 
-                    listSeletorDeGrupo = await ProdutoRepository.Instance.GetClassesPorNivelEClasseSuperiorAsync(tabelaPreco, (int)configuracaoNivelSeletorDeGrupo);
+                    listSeletorDeGrupo = await ProdutoRepository.Instance.GetClassesPorNivelEClasseSuperiorAsync(tabelaPreco, (int)configuracaoNivelSeletorDeGrupo, null);
                 }
 
                 // With no groups there is nothing to browse, so the method stops after turning off

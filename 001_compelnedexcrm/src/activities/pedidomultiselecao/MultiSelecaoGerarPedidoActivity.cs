@@ -75,7 +75,7 @@ namespace com.pelnedex.crm.activities.pedidomultiselecao
 		/// </summary>
 		void EnviarAutomatico() {
 
-			if (!MultiSelecaoActivity.podeEnviarAutomatico) {
+			if (!ConsultaMultiSelecaoSalvoActivity.podeEnviarAutomatico) {
 				return;
 			}
 

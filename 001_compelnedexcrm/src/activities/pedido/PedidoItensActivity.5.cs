@@ -27,7 +27,6 @@ using CRM.Regras;
 using CRM.Regras.regras;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using DCClientOwner = com.pelnedex.crm.CMBase.DCClientOwner;
 using com.pelnedex.crm.domain.itemtabelapreco;
 using com.pelnedex.crm.domain.pedido;
 using com.pelnedex.crm.domain.parceiro;
@@ -39,6 +38,8 @@ using com.pelnedex.crm.domain.agente;
 using com.pelnedex.crm.arquitetura.seletores;
 using com.pelnedex.crm.arquitetura.regras.atendimento;
 using com.pelnedex.crm.arquitetura.repository.parceiro;
+using Agente = com.pelnedex.crm.domain.agente.Agente;
+using Safra = com.pelnedex.crm.domain.safra.Safra;
 
 namespace com.pelnedex.crm.activities.pedido
 {

@@ -21,6 +21,7 @@ using com.pelnedex.crm.utils.componentes;
 using CRM.DAO;
 using CRM.Entidades.entidades;
 using CRM.Regras.regras;
+using UsuarioFilial = com.pelnedex.crm.domain.usuariofilial.UsuarioFilial;
 
 namespace com.pelnedex.crm.activities.pedido
 {

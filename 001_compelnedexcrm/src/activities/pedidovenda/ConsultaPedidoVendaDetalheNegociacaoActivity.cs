@@ -23,12 +23,12 @@ using com.pelnedex.crm.arquitetura.repository.produto;
 using System.Linq;
 using CRM.Regras.regras;
 using com.pelnedex.crm.adapters.endless;
-using static com.pelnedex.crm.util.Constants;
 using Android.Views;
 using System.IO;
 using com.pelnedex.crm.arquitetura.repository;
 using com.pelnedex.crm.interfacebo;
 using System.Runtime.CompilerServices;
+using Produto = com.pelnedex.crm.domain.produto.Produto;
 
 namespace com.pelnedex.crm.activities.pedidovenda
 {

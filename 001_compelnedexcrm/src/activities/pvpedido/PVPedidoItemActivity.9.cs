@@ -18,6 +18,12 @@ namespace com.pelnedex.crm.activities.pvpedido
 	{
 		private sealed partial class djz
 		{
+			// The screen, the field that opened the picker and the class level the search uses,
+			// as captured by the handler that creates this object.
+			internal PVPedidoItemActivity afvd;
+			internal object sender;
+			internal long? IDClasseDeProdutoMaisEspecifica;
+
 			internal async void OnItemClickProduto(object s1, AdapterView.ItemClickEventArgs e1)
 			{
 				afvd.produto = ObjectTypeHelper.Cast<Produto>(e1.Parent.GetItemAtPosition(e1.Position));

@@ -25,6 +25,10 @@ using com.pelnedex.crm.arquitetura.repository;
 using com.pelnedex.crm.arquitetura.repository.tabelaprecofrete;
 using com.pelnedex.crm.arquitetura.repository.local;
 
+using Entidades = CRM.Entidades;
+using DAO = CRM.DAO;
+using Regras = CRM.Regras;
+
 namespace com.pelnedex.crm.activities.cotacao
 {
     [Activity(Label = "CotacaoItemActivity", ConfigurationChanges = ConfigChanges.Orientation | ConfigChanges.ScreenSize)]

@@ -15,6 +15,12 @@ namespace com.pelnedex.crm.domain.produto
         [Ignore]
         public decimal valorTotalIPI { get; set; }
 
+        /// <summary>
+        /// IPI rate (percent) of the product; null when the product row carries none.
+        /// </summary>
+        [SQLite.Column("PERCENTUALIPI")]
+        public decimal? percentualDeIPI { get; set; }
+
         [PrimaryKey, Column("IDPRODUTO")]
         public long idProduto { get; set; }
 
@@ -26,6 +32,12 @@ namespace com.pelnedex.crm.domain.produto
 
         [Column("CODIGO")]
         public string codigo { get; set; }
+
+        /// <summary>
+        /// The code under the name the agreement lookup uses.
+        /// </summary>
+        [Ignore]
+        public string codigoProduto { get { return codigo; } set { codigo = value; } }
 
         /// <summary>
         /// Property is dose but the column is QUANTIDADE; raw SQL must use the column name.

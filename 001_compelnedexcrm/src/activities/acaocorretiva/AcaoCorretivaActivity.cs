@@ -287,7 +287,7 @@ namespace com.pelnedex.crm.activities.acaocorretiva
             abreSeletorPopup(Resource.String.AcaoCorretiva, listSeletorAcoesCorretivas, sender, (s1, e1) =>
             {
                 var item = e1.Parent.GetItemAtPosition(e1.Position);
-                AcaoCorretiva ac = ObjectTypeHelper.Cast<com.pelnedex.crm.domain.acaocorretiva.AcaoCorretiva>(item);
+                AcaoCorretiva ac = ObjectTypeHelper.Cast<global::com.pelnedex.crm.domain.acaocorretiva.AcaoCorretiva>(item);
                 idAcaoCorretivaAnterior = ac.idAcaoCorretiva;
                 ovTXT_AcaoCorretivaAnterior.Text = ac.descricao;
             }, () => DBNull.Value, null, (s1, e1) =>

@@ -52,7 +52,7 @@ namespace com.pelnedex.crm.activities.atendimento
     using static global::com.pelnedex.crm.arquitetura.cm.geral.DCUtils;
     using static global::com.pelnedex.crm.arquitetura.regras.atendimento.RegraAtendimento;
     using static global::com.pelnedex.crm.arquitetura.regras.parceiro.RegraParceiro;
-    using ServiceAgendaParceiro = com.pelnedex.crm.domain.agenda.ServiceAgendaParceiro;
+    using ServiceAgendaParceiro = global::com.pelnedex.crm.domain.agenda.ServiceAgendaParceiro;
     using DralaTra = global::com.pelnedex.crm.arquitetura.cm.geral.DralaTra;
     using global::com.pelnedex.crm.arquitetura.repository.agenda;
 

@@ -264,7 +264,7 @@ namespace com.pelnedex.crm.activities.atendimento
 				ovTXT_Cidade.Enabled = ovTXT_Produtor.Enabled = false;
 				ovTL_Parent.RequestFocus();
 				AssociaValoresCampos();
-				Intent it = new Intent(this, typeof(com.pelnedex.crm.activities.questionario.ConsultaQuestionarioActivity));
+				Intent it = new Intent(this, typeof(global::com.pelnedex.crm.activities.questionario.ConsultaQuestionarioActivity));
 				it.PutExtra("idParceiro", this.parceiroSelecionado.idParceiro.ToString());
 				it.PutExtra("idAtendimento", this.idAtendimento.GetValueOrDefault().ToString());
 				// For a new visit the typed date text is sent; for a saved one, the stored start

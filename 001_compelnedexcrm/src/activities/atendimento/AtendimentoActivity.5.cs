@@ -82,7 +82,7 @@ namespace com.pelnedex.crm.activities.atendimento
             // agenda's planned services.
             if (idAgenda != null && !RegraAtendimento.AgendaAcaoCorretiva)
             {
-                com.pelnedex.crm.domain.agenda.Agenda agenda = AgendaRepository.Instance.GetPorID((long)idAgenda);
+                global::com.pelnedex.crm.domain.agenda.Agenda agenda = AgendaRepository.Instance.GetPorID((long)idAgenda);
 
                 // The agenda is dereferenced here before the null check on the next line, so a
                 // missing agenda fails at this point.
@@ -428,7 +428,7 @@ namespace com.pelnedex.crm.activities.atendimento
 
                 if (servicoAtendimento != null && servicoAtendimento.Count > 0)
                 {
-                    serv.listServicoAtendimentoImagem = new List<com.pelnedex.crm.domain.servicoatendimentoimagem.ServicoAtendimentoImagem>();
+                    serv.listServicoAtendimentoImagem = new List<global::com.pelnedex.crm.domain.servicoatendimentoimagem.ServicoAtendimentoImagem>();
                     serv.listServicoAtendimentoImagem.AddRange(servicoAtendimento);
 
                     servicosParaSOLMERA.Add(serv);
@@ -601,7 +601,7 @@ namespace com.pelnedex.crm.activities.atendimento
         private void EnviarAutomatico()
         {
             // A missing user row would make the next line throw; no null check is made.
-            var usuario = DCConnectionSinc.GetConnectionSinc().Select<com.pelnedex.crm.domain.usuario.Usuario>("SELECT * FROM USUARIO WHERE IDUSUARIO = ?", MobileContext.Instance.getIdUsuario())
+            var usuario = DCConnectionSinc.GetConnectionSinc().Select<global::com.pelnedex.crm.domain.usuario.Usuario>("SELECT * FROM USUARIO WHERE IDUSUARIO = ?", MobileContext.Instance.getIdUsuario())
                                                         .FirstOrDefault();
 
             // Automatic sending is on for any value other than 0.
@@ -632,7 +632,7 @@ namespace com.pelnedex.crm.activities.atendimento
                     {
                         await SalvarOuAtualizar(salvandoAntecipado, false, false, false);
 
-                        var intent = new Intent(this, typeof(com.pelnedex.crm.activities.agenda.AgendaActivity));
+                        var intent = new Intent(this, typeof(global::com.pelnedex.crm.activities.agenda.AgendaActivity));
                         intent.PutExtra("IDAtendimento_Alerta", RegraAtendimento.atendimento.idAtendimento.ToString());
                         DroidUtils.AbreActivity(intent, 0);
                     },

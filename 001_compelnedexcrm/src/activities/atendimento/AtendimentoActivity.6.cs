@@ -66,7 +66,7 @@ namespace com.pelnedex.crm.activities.atendimento{
                     await SalvarOuAtualizar(salvandoAntecipado, verificarAgendaPendente, VerificarAlertaAgenda, verificaAlertaOportunidade);
 
                     
-                    var intent = new Intent(this, typeof(com.pelnedex.crm.activities.oportunidade.OportunidadeActivity));
+                    var intent = new Intent(this, typeof(global::com.pelnedex.crm.activities.oportunidade.OportunidadeActivity));
 
                     intent.PutExtra("idFunil", Convert.ToInt32(funil.Funil.IDOportunidade_Funil) );
                     intent.PutExtra("idParceiro", Convert.ToInt32(RegraAtendimento.atendimento.idParceiro));

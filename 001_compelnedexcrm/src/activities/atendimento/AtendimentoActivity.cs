@@ -128,7 +128,7 @@ namespace com.pelnedex.crm.activities.atendimento
                     .GetPrePlantiosPorAtendimento(RegraAtendimento.atendimento.idAtendimento);
 
                 //Verifica se tem serviços incluídos na tela ou no banco
-                List<com.pelnedex.crm.domain.servicoatendimento.ServicoAtendimento> ListaServicoParaValidar = new List<com.pelnedex.crm.domain.servicoatendimento.ServicoAtendimento>();
+                List<global::com.pelnedex.crm.domain.servicoatendimento.ServicoAtendimento> ListaServicoParaValidar = new List<global::com.pelnedex.crm.domain.servicoatendimento.ServicoAtendimento>();
                 // An empty on-screen list is treated like a missing one, so the stored services
                 // are used; rows deleted on screen therefore still count when the list is emptied.
                 if (RegraAtendimento.atendimento.listServicoAtendimento == null || !RegraAtendimento.atendimento.listServicoAtendimento.Any())
@@ -143,7 +143,7 @@ namespace com.pelnedex.crm.activities.atendimento
                     ListaServicoParaValidar.AddRange(RegraAtendimento.atendimento.listServicoAtendimento);
 
                 //Verifica se tem aplicações de insumo incluídas na tela ou no banco
-                List<com.pelnedex.crm.domain.insumoaplicado.InsumoAplicado> ListaInsumoAplicado = new List<com.pelnedex.crm.domain.insumoaplicado.InsumoAplicado>();
+                List<global::com.pelnedex.crm.domain.insumoaplicado.InsumoAplicado> ListaInsumoAplicado = new List<global::com.pelnedex.crm.domain.insumoaplicado.InsumoAplicado>();
                 if (RegraAtendimento.atendimento.listInsumoAplicado == null || !RegraAtendimento.atendimento.listInsumoAplicado.Any())
                 {
                     var listaInsumoAplicado = insumoAplicadoRepo.findInsumoAplicadoPorAtendimento(RegraAtendimento.atendimento.idAtendimento);
@@ -156,7 +156,7 @@ namespace com.pelnedex.crm.activities.atendimento
                     ListaInsumoAplicado.AddRange(RegraAtendimento.atendimento.listInsumoAplicado);
 
                 //Verifica se tem plantios incluídos na tela ou no banco
-                List<com.pelnedex.crm.domain.plantio.Plantio> ListaPlantio = new List<com.pelnedex.crm.domain.plantio.Plantio>();
+                List<global::com.pelnedex.crm.domain.plantio.Plantio> ListaPlantio = new List<global::com.pelnedex.crm.domain.plantio.Plantio>();
                 if (RegraAtendimento.atendimento.listPlantio == null || !RegraAtendimento.atendimento.listPlantio.Any())
                 {
                     var listaPlantio = plantioRep.findPlantioPorAtendimento(RegraAtendimento.atendimento.idAtendimento);
@@ -169,7 +169,7 @@ namespace com.pelnedex.crm.activities.atendimento
                     ListaPlantio.AddRange(RegraAtendimento.atendimento.listPlantio);
 
                 //Verifica se tem colheitas incluídas na tela ou no banco
-                List<com.pelnedex.crm.domain.plantio.Plantio> ListaColheita = new List<com.pelnedex.crm.domain.plantio.Plantio>();
+                List<global::com.pelnedex.crm.domain.plantio.Plantio> ListaColheita = new List<global::com.pelnedex.crm.domain.plantio.Plantio>();
                 if (RegraAtendimento.atendimento.listColheita == null || !RegraAtendimento.atendimento.listColheita.Any())
                 {
                     var listaPlantio = plantioRep.findColheitaPorAtendimento(RegraAtendimento.atendimento.idAtendimento);
@@ -185,7 +185,7 @@ namespace com.pelnedex.crm.activities.atendimento
                     // and harvests.
                     foreach (var colheita in RegraAtendimento.atendimento.listColheita)
                     {
-                        ListaColheita.Add(new com.pelnedex.crm.domain.plantio.Plantio()
+                        ListaColheita.Add(new global::com.pelnedex.crm.domain.plantio.Plantio()
                         {
                             excluido = colheita.excluido,
                             idPropriedade = colheita.idPropriedade,
@@ -196,7 +196,7 @@ namespace com.pelnedex.crm.activities.atendimento
                 }
 
                 //Verifica se tem plano de insumos incluídos na tela ou no banco
-                List<com.pelnedex.crm.domain.planodeinsumo.PlanoDeInsumo> ListaVerificarPlanoDeInsumo = new List<com.pelnedex.crm.domain.planodeinsumo.PlanoDeInsumo>();
+                List<global::com.pelnedex.crm.domain.planodeinsumo.PlanoDeInsumo> ListaVerificarPlanoDeInsumo = new List<global::com.pelnedex.crm.domain.planodeinsumo.PlanoDeInsumo>();
                 if (RegraAtendimento.atendimento.listPlanoDeInsumo == null || !RegraAtendimento.atendimento.listPlanoDeInsumo.Any())
                 {
                     var listaPlanoDeInsumoNoBanco = planoDeInsumoRepo.findPlanoDeInsumoPorAtendimento(RegraAtendimento.atendimento.idAtendimento);
@@ -261,8 +261,8 @@ namespace com.pelnedex.crm.activities.atendimento
         private global::com.pelnedex.crm.contracts.insumoaplicado.IInsumoAplicadoRepository insumoAplicadoRepo = arquitetura.repository.insumoaplicado.InsumoAplicadoRepository.Instance;
         private global::com.pelnedex.crm.contracts.planodeinsumo.IPlanoDeInsumoRepository planoDeInsumoRepo = arquitetura.repository.planodeinsumo.PlanoDeInsumoRepository.Instance;
 
-        List<global::com.pelnedex.crm.domain.parceiro.Parceiro> parceList = new List<com.pelnedex.crm.domain.parceiro.Parceiro>();
-        List<global::com.pelnedex.crm.domain.local.Local> localList = new List<com.pelnedex.crm.domain.local.Local>();
+        List<global::com.pelnedex.crm.domain.parceiro.Parceiro> parceList = new List<global::com.pelnedex.crm.domain.parceiro.Parceiro>();
+        List<global::com.pelnedex.crm.domain.local.Local> localList = new List<global::com.pelnedex.crm.domain.local.Local>();
 
         long idParceiroQuestionarioPosVenda = -1;
 

@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using Android.App;
 using Android.Content;
 using Android.OS;
+using Android.Content.PM;
 using Android.Runtime;
 using Android.Support.V4.View;
 using Android.Text;

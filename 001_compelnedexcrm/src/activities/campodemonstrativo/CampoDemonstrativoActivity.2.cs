@@ -451,7 +451,7 @@ namespace com.pelnedex.crm.activities.campodemonstrativo
             }
             else
             {
-                com.pelnedex.crm.arquitetura.cm.geral.DCUtils.MostraMensagem(string.Empty, Drarator.Commom.TZ.MSG_PREENCHAOCAMPO() + " " + Drarator.Commom.TZ.MENU_SAFRA(), com.pelnedex.crm.arquitetura.cm.geral.DCMessagePosition.bottom);
+                global::com.pelnedex.crm.arquitetura.cm.geral.DCUtils.MostraMensagem(string.Empty, Drarator.Commom.TZ.MSG_PREENCHAOCAMPO() + " " + Drarator.Commom.TZ.MENU_SAFRA(), global::com.pelnedex.crm.arquitetura.cm.geral.DCMessagePosition.bottom);
             }
         }
 

@@ -554,7 +554,7 @@ namespace com.pelnedex.crm.activities.consultas
         {
             IConsultaProdutorRepository consultaProdutorRep = ConsultaProdutorRepository.Instance;
 
-            List<com.pelnedex.crm.domain.dadoshistorico.DadosHistorico> lDadosHistoricoProducao = consultaProdutorRep.findHistoricoProducaoEntregue(idParceiro);
+            List<global::com.pelnedex.crm.domain.dadoshistorico.DadosHistorico> lDadosHistoricoProducao = consultaProdutorRep.findHistoricoProducaoEntregue(idParceiro);
 
             if (lDadosHistoricoProducao != null)
             {
@@ -571,7 +571,7 @@ namespace com.pelnedex.crm.activities.consultas
         {
             IConsultaProdutorRepository consultaProdutorRep = ConsultaProdutorRepository.Instance;
 
-            List<com.pelnedex.crm.domain.dadoshistorico.DadosHistorico> list = consultaProdutorRep.findHistoricoInsumosAdquiridos(idParceiro);
+            List<global::com.pelnedex.crm.domain.dadoshistorico.DadosHistorico> list = consultaProdutorRep.findHistoricoInsumosAdquiridos(idParceiro);
 
             if (list != null)
             {

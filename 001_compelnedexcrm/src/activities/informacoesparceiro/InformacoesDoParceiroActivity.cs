@@ -1030,7 +1030,7 @@ namespace com.pelnedex.crm.activities.informacoesparceiro {
                 return;
             }
 
-            Intent activityMapa = new Intent(this, typeof(com.pelnedex.crm.activities.croqui.VisualizarPropriedadeMapsActivity));
+            Intent activityMapa = new Intent(this, typeof(global::com.pelnedex.crm.activities.croqui.VisualizarPropriedadeMapsActivity));
             activityMapa.PutExtra("latitude", Latitude);
             activityMapa.PutExtra("longitude", Longitude);
             // This flag tells the map screen it was opened from a location entry.

@@ -60,8 +60,8 @@ namespace com.pelnedex.crm.activities.informacoesparceiro
         /// Reads the configuration on every access. Callers take only the text before the first
         /// '|', and the default applies when the setting or its value is missing.
         /// </summary>
-        private string NomenclaturaParceiro => new ConfiguracoesBO().GetConfiguracao(com.pelnedex.crm.arquitetura.cm.geral.DCConfiguracao.NOMENCLATURA_PARCEIRO_GERAL)?.Valor ?? "Parceiro/Cliente";
-        private System.Globalization.NumberFormatInfo configMonetaria = com.pelnedex.crm.arquitetura.cm.geral.DCConfiguracoesMonetarias.GetNumberFormatter();
+        private string NomenclaturaParceiro => new ConfiguracoesBO().GetConfiguracao(global::com.pelnedex.crm.arquitetura.cm.geral.DCConfiguracao.NOMENCLATURA_PARCEIRO_GERAL)?.Valor ?? "Parceiro/Cliente";
+        private System.Globalization.NumberFormatInfo configMonetaria = global::com.pelnedex.crm.arquitetura.cm.geral.DCConfiguracoesMonetarias.GetNumberFormatter();
         private System.Globalization.NumberFormatInfo MascaraNumerica = CRM_Mobile.Data.com.pelnedex.arquitetura.cm.geral.DCConfiguracoesMascaraNumerica.GetNumberFormatter(2);
 
         /// <summary>

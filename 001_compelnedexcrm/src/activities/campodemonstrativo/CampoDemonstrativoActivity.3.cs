@@ -26,6 +26,7 @@ using Drarator.Commom;
 using Xamarin.Essentials;
 using ConfiguradorCampoDemonstrativoRegiaoEnum = CRM.Entidades.enums.ConfiguradorCampoDemonstrativoRegiaoEnum;
 using Environment = Android.OS.Environment;
+using DCUtils = global::com.pelnedex.crm.arquitetura.cm.geral.DCUtils;
 
 namespace com.pelnedex.crm.activities.campodemonstrativo
 {
@@ -117,7 +118,7 @@ namespace com.pelnedex.crm.activities.campodemonstrativo
                     });
                     break;
                 case Resource.Id.m_Finalizar:
-                    abreConfirmacao(Resource.Style.SweetAlertTheme, CRM.DralaLinExtensions.TraduzirNomenclatura(Drarator.Commom.TZ.MSG_CAMPODEMONSTRATIVO_CONFIRMACAO_FINALIZAR(new String[] { CampoDemonstrativoController.CampoDemonstrativo.Codigo })), (s1, e1) =>
+                    abreConfirmacao(Resource.Style.SweetAlertTheme, DralaLinExtensions.TraduzirNomenclatura(Drarator.Commom.TZ.MSG_CAMPODEMONSTRATIVO_CONFIRMACAO_FINALIZAR(new String[] { CampoDemonstrativoController.CampoDemonstrativo.Codigo })), (s1, e1) =>
                     {
                         // A save with Finalizar=true; the record is finalized through the same
                         // save path.
@@ -155,7 +156,7 @@ namespace com.pelnedex.crm.activities.campodemonstrativo
                     });
                     break;
                 case Resource.Id.m_Cancelar:
-                    abreConfirmacao(Resource.Style.SweetAlertTheme, CRM.DralaLinExtensions.TraduzirNomenclatura(Drarator.Commom.TZ.MSG_CAMPODEMONSTRATIVO_CONFIRMACAO_CANCELAR(new String[] { CampoDemonstrativoController.CampoDemonstrativo.Codigo })), async (s1, e1) =>
+                    abreConfirmacao(Resource.Style.SweetAlertTheme, DralaLinExtensions.TraduzirNomenclatura(Drarator.Commom.TZ.MSG_CAMPODEMONSTRATIVO_CONFIRMACAO_CANCELAR(new String[] { CampoDemonstrativoController.CampoDemonstrativo.Codigo })), async (s1, e1) =>
                      {
                          // Asks for the cancellation reason. Backing out of that dialog aborts the
                          // whole cancel.
@@ -169,7 +170,7 @@ namespace com.pelnedex.crm.activities.campodemonstrativo
                              if (salvou)
                              {
                                  await new CampoDemonstrativoBO().CancelarAsync(CampoDemonstrativoController.CampoDemonstrativo.IDCampoDemonstrativo, result.Valor);
-                                 DCUtils.MostraMensagem(CRM.DralaLinExtensions.TraduzirNomenclatura(Drarator.Commom.TZ.MSG_CAMPODEMONSTRATIVO_CANCELAR_SUCESSO()));
+                                 DCUtils.MostraMensagem(DralaLinExtensions.TraduzirNomenclatura(Drarator.Commom.TZ.MSG_CAMPODEMONSTRATIVO_CANCELAR_SUCESSO()));
                                  this.Finish();
                              }
                          });

@@ -254,7 +254,7 @@ namespace com.pelnedex.crm.activities.campodemonstrativo
 
         private async void OvTXT_Safra_Click(object sender, EventArgs e)
         {
-            List<Safra> listaSafrasDisponiveis = await DroidUtils.EditText(async () => await new SafraBO(null, null).GetListPorGrupoEmpresarialAsync(), sender);
+            listaSafrasDisponiveis = await DroidUtils.EditText(async () => await new SafraBO(null, null).GetListPorGrupoEmpresarialAsync(), sender);
 
             abreSeletorPopupLimitado(GetString(Resource.String.Safra), listaSafrasDisponiveis, sender as View, (s1, e1) =>
             {

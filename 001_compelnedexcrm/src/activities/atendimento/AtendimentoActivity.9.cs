@@ -95,7 +95,8 @@ namespace com.pelnedex.crm.activities.atendimento
 
         #endregion
 
-        public class OportunidadeFunilFiltros
+        // Handed to the funnel picker inside a Bundle, so it is a parcelable Java object.
+        public class OportunidadeFunilFiltros : Java.Lang.Object, Android.OS.IParcelable
         {
             public Oportunidade_Funil Funil { get; set; }
         }

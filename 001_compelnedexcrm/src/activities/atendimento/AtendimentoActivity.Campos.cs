@@ -50,5 +50,11 @@ namespace com.pelnedex.crm.activities.atendimento
                 atendimento.LocalDescricao = localSelecionado.descLocal;
             }
         }
+
+        /// <summary>The nearest of the partner's locations, whichever it is.</summary>
+        private global::com.pelnedex.crm.domain.local.Local RetornaLocalMaisProximo()
+        {
+            return RetornaLocalMaisProximo(null);
+        }
     }
 }

@@ -46,9 +46,9 @@ namespace com.pelnedex.crm.activities.atendimentoviachat
             }
             Title = conversa.ParceiroNome;
 
-            if (conversa.MsgNaoLidas != "0")
+            if (conversa.MsgNaoLidas != 0)
             {
-                conversa.MsgNaoLidas = "0";
+                conversa.MsgNaoLidas = 0;
                 await new AtendimentoViaChatConversaDAO().SalvarConversaAsync(conversa);
             }
 

@@ -25,8 +25,11 @@ namespace com.pelnedex.crm.activities
         protected bool habilitaMenu;
         protected bool habilitaFotos;
 
-        /// <summary>The screen's form fields the validation (fv) goes through.</summary>
-        public List<ItemForm> FormElements;
+        /// <summary>
+        /// The form fields of the screen in front that the validation (fv) goes through; one list for
+        /// the app, like el and fv, since the screens fill and read it as CRMActivity.FormElements.
+        /// </summary>
+        public static List<ItemForm> FormElements;
 
         public CRMActivity()
         {
@@ -74,6 +77,15 @@ namespace com.pelnedex.crm.activities
 
         /// <summary>An action a screen leaves pending for when the main menu comes back; the menu clears it.</summary>
         public static Action acaoActivity;
+
+        /// <summary>The kind of build the app is (CRM or the sales-force edition).</summary>
+        protected DroidUtils.TipoCompilacao tipoCompilacao => DroidUtils.GetTipoCompilacao(this);
+
+        /// <summary>Closes the app: every screen of it is finished.</summary>
+        public void FechaAplicacao()
+        {
+            FinishAffinity();
+        }
 
         public override bool OnCreateOptionsMenu(IMenu menu)
         {

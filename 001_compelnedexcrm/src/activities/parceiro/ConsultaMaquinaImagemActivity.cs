@@ -24,7 +24,7 @@ namespace com.pelnedex.crm.activities.parceiro
         private Java.IO.File dir;
         private string pathImagem;
         private Android.Net.Uri contentUri;
-        private global::com.pelnedex.crm.contracts.maquinaimagem.IMaquinaImagemRepository _repMaquinaImagem = com.pelnedex.crm.arquitetura.repository.maquinaimagem.MaquinaImagemRepository.Instance;
+        private global::com.pelnedex.crm.contracts.maquinaimagem.IMaquinaImagemRepository _repMaquinaImagem = global::com.pelnedex.crm.arquitetura.repository.maquinaimagem.MaquinaImagemRepository.Instance;
 
         #region CICLOS DE VIDA
 
@@ -40,13 +40,13 @@ namespace com.pelnedex.crm.activities.parceiro
             if (!(String.IsNullOrEmpty(Intent.GetStringExtra("idMaquina")))) _idMaquina = Convert.ToInt64(Intent.GetStringExtra("idMaquina"));
             if (global::com.pelnedex.crm.utils.DroidUtils.DispositivoTiraFotos())
             {
-                dir = com.pelnedex.crm.utils.DroidUtils.CriarDiretorioDeFotos();
+                dir = global::com.pelnedex.crm.utils.DroidUtils.CriarDiretorioDeFotos();
             }
             if (!(String.IsNullOrEmpty(Intent.GetStringExtra("idMaquina")))) _idMaquina = Convert.ToInt64(Intent.GetStringExtra("idMaquina"));
 
             if (global::com.pelnedex.crm.utils.DroidUtils.DispositivoTiraFotos())
             {
-                dir = com.pelnedex.crm.utils.DroidUtils.CriarDiretorioDeFotos();
+                dir = global::com.pelnedex.crm.utils.DroidUtils.CriarDiretorioDeFotos();
             }
 
             ListarImagens();
@@ -56,7 +56,7 @@ namespace com.pelnedex.crm.activities.parceiro
         {
             // The clicked row's image and the current machine id are passed as strings, because
             // the image screen reads them as string extras.
-            var quest = com.pelnedex.crm.utils.ObjectTypeHelper.Cast<domain.maquinaimagem.MaquinaImagem>(e.Parent.GetItemAtPosition(e.Position));
+            var quest = global::com.pelnedex.crm.utils.ObjectTypeHelper.Cast<domain.maquinaimagem.MaquinaImagem>(e.Parent.GetItemAtPosition(e.Position));
             var intent = new Android.Content.Intent(this, typeof(MaquinaImagemActivity));
             intent.PutExtra("idMaquinaImagem", quest.idMaquinaImagem.ToString());
             intent.PutExtra("idMaquina", _idMaquina.ToString());
@@ -142,7 +142,7 @@ namespace com.pelnedex.crm.activities.parceiro
                         if (resultCode == Android.App.Result.Ok && data != null)
                         {
                             Android.Net.Uri uri = data.Data;
-                            pathImagem = com.pelnedex.crm.utils.DroidUtils.GetPathToImage(uri);
+                            pathImagem = global::com.pelnedex.crm.utils.DroidUtils.GetPathToImage(uri);
                             var intent3 = new Android.Content.Intent(this, typeof(MaquinaImagemActivity));
                             intent3.PutExtra("idMaquinaImagem", "");
                             intent3.PutExtra("idMaquina", _idMaquina.ToString());
@@ -174,7 +174,7 @@ namespace com.pelnedex.crm.activities.parceiro
             {
                 // Any failure is reported and then shown to the user with the exception message
                 // appended.
-                com.pelnedex.crm.arquitetura.cm.geral.DCUtils.EnviaInsights(e); com.pelnedex.crm.arquitetura.cm.geral.DCUtils.MostraMensagem(string.Empty, "Não foi possivel inserir a imagem, tente novamente." + System.Environment.NewLine + e.Message);
+                global::com.pelnedex.crm.arquitetura.cm.geral.DCUtils.EnviaInsights(e); global::com.pelnedex.crm.arquitetura.cm.geral.DCUtils.MostraMensagem(string.Empty, "Não foi possivel inserir a imagem, tente novamente." + System.Environment.NewLine + e.Message);
             }
         }
 

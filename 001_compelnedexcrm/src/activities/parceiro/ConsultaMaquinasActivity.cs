@@ -25,7 +25,7 @@ namespace com.pelnedex.crm.activities.parceiro
         LinearLayout ovEmpty { get { return FindViewById<LinearLayout>(Resource.Id.LLEmptyList); } }
         #endregion
 
-        IMaquinaRepository maquinaDAO = com.pelnedex.crm.arquitetura.repository.maquina.MaquinaRepository.Instance;
+        IMaquinaRepository maquinaDAO = global::com.pelnedex.crm.arquitetura.repository.maquina.MaquinaRepository.Instance;
 
         public ConsultaMaquinasActivity() : base(Resource.String.menu_principal, "")
         {

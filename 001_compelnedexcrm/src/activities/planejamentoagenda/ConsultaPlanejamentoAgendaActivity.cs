@@ -71,7 +71,7 @@ namespace com.pelnedex.crm.activities.planejamentoagenda
         {
             var value = e.Parent.GetItemAtPosition(e.Position).Cast<Agenda>();
             // Cria a global::Android.Content.Intent pra chamar a próxima tela
-            var it = new Intent(this, typeof(com.pelnedex.crm.activities.agenda.AgendaActivity));
+            var it = new Intent(this, typeof(global::com.pelnedex.crm.activities.agenda.AgendaActivity));
             it.PutExtra("idAgenda", value.idAgenda.ToString());
             DroidUtils.AbreActivity(it, 0, null);
         }

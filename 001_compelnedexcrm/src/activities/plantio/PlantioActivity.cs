@@ -215,6 +215,8 @@ namespace com.pelnedex.crm.activities.plantio
         private List<PlanoPlantio> listSelectorPlanoCultivo = new List<PlanoPlantio>();
         private bool InterromperAcaoTela;
 
+        // Another version's OnCreate; PlantioActivity.9.cs holds the OnCreate built, which matches the other pieces.
+#if PLANTIO_ONCREATE_OUTRA_VERSAO
         /// <summary>
         /// Builds the form in one of two modes: editing an existing planting when an ID arrives in
         /// the intent extras, or creating a new one otherwise. Any exception is reported only in
@@ -585,6 +587,7 @@ namespace com.pelnedex.crm.activities.plantio
             }
 
         }
+#endif
 
         /// <summary>
         /// Opens a Yes/No picker for either the irrigation field or the insurance field. Origem, a

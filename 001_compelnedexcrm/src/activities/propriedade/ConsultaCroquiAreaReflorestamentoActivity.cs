@@ -138,7 +138,7 @@ namespace com.pelnedex.crm.activities.propriedade
                     }
                     else
                     {
-                        DCUtils.MostraMensagem(string.Empty, com.pelnedex.crm.Resource.String.croqui_atencao_visualizar_mapa, DCMessagePosition.Center);
+                        DCUtils.MostraMensagem(string.Empty, global::com.pelnedex.crm.Resource.String.croqui_atencao_visualizar_mapa, DCMessagePosition.Center);
                     }
                     break;
             }

@@ -1741,7 +1741,7 @@ namespace com.pelnedex.crm.activities.propriedade
                     StartActivityForResult(intentConsulta, 0);
                     break;
                 case Resource.Id.action_vistoriaRebanhoPotencial:
-                    var intentConsultaVistoriaPotencial = new Intent(this, typeof(com.pelnedex.crm.activities.rebanhopotencial.ConsultaRebanhoPotencialActivity));
+                    var intentConsultaVistoriaPotencial = new Intent(this, typeof(global::com.pelnedex.crm.activities.rebanhopotencial.ConsultaRebanhoPotencialActivity));
                     intentConsultaVistoriaPotencial.PutExtra("IDPropriedade", RegraPropriedade.propriedade.idPropriedade.ToString());
                     intentConsultaVistoriaPotencial.PutExtra("IDParceiro", RegraPropriedade.propriedade.vi_idParceiro.ToString());
                     intentConsultaVistoriaPotencial.PutExtra("IDVinculoImobiliario", idVinculoImobiliario.ToString());

@@ -69,7 +69,7 @@ namespace com.pelnedex.crm.activities.parceiro.DAP
 
         private void ovLV_Receitas_ItemClick(object sender, Android.Widget.AdapterView.ItemClickEventArgs e)
         {
-            DAPSelecionado = com.pelnedex.crm.utils.ObjectTypeHelper.Cast<CRM.Entidades.entidades.DAP>(e.Parent.GetItemAtPosition(e.Position));
+            DAPSelecionado = global::com.pelnedex.crm.utils.ObjectTypeHelper.Cast<CRM.Entidades.entidades.DAP>(e.Parent.GetItemAtPosition(e.Position));
             global::com.pelnedex.crm.utils.DroidUtils.AbreActivity(new Android.Content.Intent(this, typeof(DAPActivity)));
         }
 
@@ -89,7 +89,7 @@ namespace com.pelnedex.crm.activities.parceiro.DAP
             if (RegraParceiroNew.Parceiro.listDAP.Count() > 0)
             {
                 ovEmpty.Visibility = Android.Views.ViewStates.Gone;
-                var maquinaadapter = new com.pelnedex.crm.adapters.parceiro.DAP.DAPAdapter(this, RegraParceiroNew.Parceiro.listDAP.Where(s => !s.Excluido).ToList());
+                var maquinaadapter = new global::com.pelnedex.crm.adapters.parceiro.DAP.DAPAdapter(this, RegraParceiroNew.Parceiro.listDAP.Where(s => !s.Excluido).ToList());
                 ovLV_DAP.Adapter = maquinaadapter;
             }
             else

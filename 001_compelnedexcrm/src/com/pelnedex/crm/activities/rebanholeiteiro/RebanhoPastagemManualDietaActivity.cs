@@ -45,8 +45,8 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.rebanholeiteiro
         public RebanhoPastagemManualDietaActivity() : base(Resource.Layout.form, "", false, false) { }
 
         TableLayout formulario { get { return FindViewById<TableLayout>(Resource.Id.rebanholeiteiroDietaManualForm); } }
-        utils.componentes.CustomFormEditText ovTXT_Produto { get { return FindViewById<utils.componentes.CustomFormEditText>(Resource.Id.ovTXT_Produto); } }
-        utils.componentes.CustomFormEditText ovTXT_Ano { get { return FindViewById<utils.componentes.CustomFormEditText>(Resource.Id.ovTXT_Ano); } }
+        global::com.pelnedex.crm.utils.componentes.CustomFormEditText ovTXT_Produto { get { return FindViewById<global::com.pelnedex.crm.utils.componentes.CustomFormEditText>(Resource.Id.ovTXT_Produto); } }
+        global::com.pelnedex.crm.utils.componentes.CustomFormEditText ovTXT_Ano { get { return FindViewById<global::com.pelnedex.crm.utils.componentes.CustomFormEditText>(Resource.Id.ovTXT_Ano); } }
         TextView ovTXT_Consumo_Mes1 { get { return FindViewById<TextView>(Resource.Id.ovTXT_Consumo_Mes1); } }
         TextView ovTXT_Consumo_Mes2 { get { return FindViewById<TextView>(Resource.Id.ovTXT_Consumo_Mes2); } }
         TextView ovTXT_Consumo_Mes3 { get { return FindViewById<TextView>(Resource.Id.ovTXT_Consumo_Mes3); } }
@@ -149,7 +149,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.rebanholeiteiro
             }
             catch (Exception e)
             {
-                utils.DroidUtils.MostraMensagem(e.Message, GravityFlags.CenterHorizontal | GravityFlags.CenterVertical);
+                global::com.pelnedex.crm.utils.DroidUtils.MostraMensagem(e.Message, GravityFlags.CenterHorizontal | GravityFlags.CenterVertical);
             }
             finally
             {
@@ -758,7 +758,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.rebanholeiteiro
                 if (_dietaPastagemManual.IdDietaPastagemManual == -1 && //SE FOR INCLUIR
                 _dietaPastagemManualBO.PossuiPastagemManualMesmoAno(_dietaPastagemManual.IDDieta, _dietaPastagemManual.IDProduto, _dietaPastagemManual.Ano))
                 {
-                    utils.DroidUtils.MostraMensagem(GetString(Resource.String.dietapastagemprodutodiferente), GravityFlags.CenterHorizontal | GravityFlags.CenterVertical);
+                    global::com.pelnedex.crm.utils.DroidUtils.MostraMensagem(GetString(Resource.String.dietapastagemprodutodiferente), GravityFlags.CenterHorizontal | GravityFlags.CenterVertical);
                     return false;
                 }
 
@@ -767,8 +767,8 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.rebanholeiteiro
                 return _dietaPastagemManualBO.Salvar(_dietaPastagemManual);
             }catch(Exception e)
             {
-                utils.DroidUtils.Loga("ERROR|" + e.Message);
-                utils.DroidUtils.MostraMensagem(GetString(Resource.String.salvarerro), GravityFlags.CenterHorizontal | GravityFlags.CenterVertical);
+                global::com.pelnedex.crm.utils.DroidUtils.Loga("ERROR|" + e.Message);
+                global::com.pelnedex.crm.utils.DroidUtils.MostraMensagem(GetString(Resource.String.salvarerro), GravityFlags.CenterHorizontal | GravityFlags.CenterVertical);
                 return false;
             }
             finally
@@ -787,8 +787,8 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.rebanholeiteiro
             }
             catch (Exception e)
             {
-                utils.DroidUtils.Loga("ERROR|" + e.Message);
-                utils.DroidUtils.MostraMensagem(GetString(Resource.String.excluirerro), GravityFlags.CenterHorizontal | GravityFlags.CenterVertical);
+                global::com.pelnedex.crm.utils.DroidUtils.Loga("ERROR|" + e.Message);
+                global::com.pelnedex.crm.utils.DroidUtils.MostraMensagem(GetString(Resource.String.excluirerro), GravityFlags.CenterHorizontal | GravityFlags.CenterVertical);
                 return false;
             }
         }
@@ -877,7 +877,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.rebanholeiteiro
                         if (((ovTXT_Consumo_Mes1.Text.ToDecimal() * numerodedias) * NumeroAnimais) > a.Value)
                         {
                             ovTXT_Consumo_Mes1.RequestFocus();
-                            utils.DroidUtils.MostraMensagem(String.Format(GetString(Resource.String.mesnaopodesermaiorqueutilizacao), GetString(Resource.String.janeiro)),
+                            global::com.pelnedex.crm.utils.DroidUtils.MostraMensagem(String.Format(GetString(Resource.String.mesnaopodesermaiorqueutilizacao), GetString(Resource.String.janeiro)),
                                 GravityFlags.CenterHorizontal | GravityFlags.CenterVertical);
                             return false;
                         }
@@ -886,7 +886,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.rebanholeiteiro
                         if (((ovTXT_Consumo_Mes2.Text.ToDecimal() * numerodedias) * NumeroAnimais) > a.Value)
                         {
                             ovTXT_Consumo_Mes2.RequestFocus();
-                            utils.DroidUtils.MostraMensagem(String.Format(GetString(Resource.String.mesnaopodesermaiorqueutilizacao), GetString(Resource.String.fevereiro)),
+                            global::com.pelnedex.crm.utils.DroidUtils.MostraMensagem(String.Format(GetString(Resource.String.mesnaopodesermaiorqueutilizacao), GetString(Resource.String.fevereiro)),
                                 GravityFlags.CenterHorizontal | GravityFlags.CenterVertical);
                             return false;
                         }
@@ -895,7 +895,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.rebanholeiteiro
                         if (((ovTXT_Consumo_Mes3.Text.ToDecimal() * numerodedias) * NumeroAnimais) > a.Value)
                         {
                             ovTXT_Consumo_Mes3.RequestFocus();
-                            utils.DroidUtils.MostraMensagem(String.Format(GetString(Resource.String.mesnaopodesermaiorqueutilizacao), GetString(Resource.String.marco)),
+                            global::com.pelnedex.crm.utils.DroidUtils.MostraMensagem(String.Format(GetString(Resource.String.mesnaopodesermaiorqueutilizacao), GetString(Resource.String.marco)),
                                 GravityFlags.CenterHorizontal | GravityFlags.CenterVertical);
                             return false;
                         }
@@ -904,7 +904,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.rebanholeiteiro
                         if (((ovTXT_Consumo_Mes4.Text.ToDecimal() * numerodedias) * NumeroAnimais) > a.Value)
                         {
                             ovTXT_Consumo_Mes4.RequestFocus();
-                            utils.DroidUtils.MostraMensagem(String.Format(GetString(Resource.String.mesnaopodesermaiorqueutilizacao), GetString(Resource.String.abril)),
+                            global::com.pelnedex.crm.utils.DroidUtils.MostraMensagem(String.Format(GetString(Resource.String.mesnaopodesermaiorqueutilizacao), GetString(Resource.String.abril)),
                                 GravityFlags.CenterHorizontal | GravityFlags.CenterVertical);
                             return false;
                         }
@@ -913,7 +913,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.rebanholeiteiro
                         if (((ovTXT_Consumo_Mes5.Text.ToDecimal() * numerodedias) * NumeroAnimais) > a.Value)
                         {
                             ovTXT_Consumo_Mes5.RequestFocus();
-                            utils.DroidUtils.MostraMensagem(String.Format(GetString(Resource.String.mesnaopodesermaiorqueutilizacao), GetString(Resource.String.maio)),
+                            global::com.pelnedex.crm.utils.DroidUtils.MostraMensagem(String.Format(GetString(Resource.String.mesnaopodesermaiorqueutilizacao), GetString(Resource.String.maio)),
                                 GravityFlags.CenterHorizontal | GravityFlags.CenterVertical);
                             return false;
                         }
@@ -922,7 +922,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.rebanholeiteiro
                         if (((ovTXT_Consumo_Mes6.Text.ToDecimal() * numerodedias) * NumeroAnimais) > a.Value)
                         {
                             ovTXT_Consumo_Mes6.RequestFocus();
-                            utils.DroidUtils.MostraMensagem(String.Format(GetString(Resource.String.mesnaopodesermaiorqueutilizacao), GetString(Resource.String.junho)),
+                            global::com.pelnedex.crm.utils.DroidUtils.MostraMensagem(String.Format(GetString(Resource.String.mesnaopodesermaiorqueutilizacao), GetString(Resource.String.junho)),
                                 GravityFlags.CenterHorizontal | GravityFlags.CenterVertical);
                             return false;
                         }
@@ -931,7 +931,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.rebanholeiteiro
                         if (((ovTXT_Consumo_Mes7.Text.ToDecimal() * numerodedias) * NumeroAnimais) > a.Value)
                         {
                             ovTXT_Consumo_Mes7.RequestFocus();
-                            utils.DroidUtils.MostraMensagem(String.Format(GetString(Resource.String.mesnaopodesermaiorqueutilizacao), GetString(Resource.String.julho)),
+                            global::com.pelnedex.crm.utils.DroidUtils.MostraMensagem(String.Format(GetString(Resource.String.mesnaopodesermaiorqueutilizacao), GetString(Resource.String.julho)),
                                 GravityFlags.CenterHorizontal | GravityFlags.CenterVertical);
                             return false;
                         }
@@ -940,7 +940,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.rebanholeiteiro
                         if (((ovTXT_Consumo_Mes8.Text.ToDecimal() * numerodedias) * NumeroAnimais) > a.Value)
                         {
                             ovTXT_Consumo_Mes8.RequestFocus();
-                            utils.DroidUtils.MostraMensagem(String.Format(GetString(Resource.String.mesnaopodesermaiorqueutilizacao), GetString(Resource.String.agosto)),
+                            global::com.pelnedex.crm.utils.DroidUtils.MostraMensagem(String.Format(GetString(Resource.String.mesnaopodesermaiorqueutilizacao), GetString(Resource.String.agosto)),
                                 GravityFlags.CenterHorizontal | GravityFlags.CenterVertical);
                             return false;
                         }
@@ -949,7 +949,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.rebanholeiteiro
                         if (((ovTXT_Consumo_Mes9.Text.ToDecimal() * numerodedias) * NumeroAnimais) > a.Value)
                         {
                             ovTXT_Consumo_Mes9.RequestFocus();
-                            utils.DroidUtils.MostraMensagem(String.Format(GetString(Resource.String.mesnaopodesermaiorqueutilizacao), GetString(Resource.String.setembro)),
+                            global::com.pelnedex.crm.utils.DroidUtils.MostraMensagem(String.Format(GetString(Resource.String.mesnaopodesermaiorqueutilizacao), GetString(Resource.String.setembro)),
                                 GravityFlags.CenterHorizontal | GravityFlags.CenterVertical);
                             return false;
                         }
@@ -958,7 +958,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.rebanholeiteiro
                         if (((ovTXT_Consumo_Mes10.Text.ToDecimal() * numerodedias) * NumeroAnimais) > a.Value)
                         {
                             ovTXT_Consumo_Mes10.RequestFocus();
-                            utils.DroidUtils.MostraMensagem(String.Format(GetString(Resource.String.mesnaopodesermaiorqueutilizacao), GetString(Resource.String.outubro)),
+                            global::com.pelnedex.crm.utils.DroidUtils.MostraMensagem(String.Format(GetString(Resource.String.mesnaopodesermaiorqueutilizacao), GetString(Resource.String.outubro)),
                                 GravityFlags.CenterHorizontal | GravityFlags.CenterVertical);
                             return false;
                         }
@@ -967,7 +967,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.rebanholeiteiro
                         if (((ovTXT_Consumo_Mes11.Text.ToDecimal() * numerodedias) * NumeroAnimais) > a.Value)
                         {
                             ovTXT_Consumo_Mes11.RequestFocus();
-                            utils.DroidUtils.MostraMensagem(String.Format(GetString(Resource.String.mesnaopodesermaiorqueutilizacao), GetString(Resource.String.novembro)),
+                            global::com.pelnedex.crm.utils.DroidUtils.MostraMensagem(String.Format(GetString(Resource.String.mesnaopodesermaiorqueutilizacao), GetString(Resource.String.novembro)),
                                 GravityFlags.CenterHorizontal | GravityFlags.CenterVertical);
                             return false;
                         }
@@ -976,7 +976,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.rebanholeiteiro
                         if (((ovTXT_Consumo_Mes12.Text.ToDecimal() * numerodedias) * NumeroAnimais) > a.Value)
                         {
                             ovTXT_Consumo_Mes12.RequestFocus();
-                            utils.DroidUtils.MostraMensagem(String.Format(GetString(Resource.String.mesnaopodesermaiorqueutilizacao), GetString(Resource.String.dezembro)),
+                            global::com.pelnedex.crm.utils.DroidUtils.MostraMensagem(String.Format(GetString(Resource.String.mesnaopodesermaiorqueutilizacao), GetString(Resource.String.dezembro)),
                                 GravityFlags.CenterHorizontal | GravityFlags.CenterVertical);
                             return false;
                         }

@@ -31,9 +31,9 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.rebanholeiteiro
         private long? IDVistoriaRebanhoLeiteiro;
 
         private TableLayout formulario => FindViewById<TableLayout>(Resource.Id.formulario);
-        private utils.componentes.CustomFormEditText ovTXT_ProdutoPreSecado => FindViewById<utils.componentes.CustomFormEditText>(Resource.Id.ovTXT_ProdutoPreSecado);
-        private utils.componentes.CustomFormEditText ovTXT_DataEstoque => FindViewById<utils.componentes.CustomFormEditText>(Resource.Id.ovTXT_DataEstoque);
-        private utils.componentes.CustomFormEditText ovTXT_Estoque => FindViewById<utils.componentes.CustomFormEditText>(Resource.Id.ovTXT_Estoque);
+        private global::com.pelnedex.crm.utils.componentes.CustomFormEditText ovTXT_ProdutoPreSecado => FindViewById<global::com.pelnedex.crm.utils.componentes.CustomFormEditText>(Resource.Id.ovTXT_ProdutoPreSecado);
+        private global::com.pelnedex.crm.utils.componentes.CustomFormEditText ovTXT_DataEstoque => FindViewById<global::com.pelnedex.crm.utils.componentes.CustomFormEditText>(Resource.Id.ovTXT_DataEstoque);
+        private global::com.pelnedex.crm.utils.componentes.CustomFormEditText ovTXT_Estoque => FindViewById<global::com.pelnedex.crm.utils.componentes.CustomFormEditText>(Resource.Id.ovTXT_Estoque);
         private List<Produto> listProdutoPreSecado { get; set; }
         private List<Produto> listProdutoSilagem { get; set; }
         private IProdutoRepository produtoDAO => ProdutoRepository.Instance;

@@ -16,7 +16,6 @@ using com.pelnedex.crm.arquitetura.repository.bempatrimonial;
 using com.pelnedex.crm.arquitetura.regras.parceiro;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.componentes;
-using static com.pelnedex.crm.utils.AndroidUtils;
 
 
 namespace com.pelnedex.crm.activities.parceiro

@@ -14,7 +14,6 @@ using com.pelnedex.crm.contracts.parceiro;
 using com.pelnedex.crm.arquitetura.regras.parceiro;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.componentes;
-using static com.pelnedex.crm.utils.AndroidUtils;
 
 
 namespace com.pelnedex.crm.activities.parceiro

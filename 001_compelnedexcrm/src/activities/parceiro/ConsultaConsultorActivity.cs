@@ -6,7 +6,6 @@ using Android.Views;
 using Android.Widget;
 
 using com.pelnedex.crm.utils.componentes;
-using static com.pelnedex.crm.utils.AndroidUtils;
 using com.pelnedex.crm.arquitetura.regras.parceiro;
 
 namespace com.pelnedex.crm.activities.parceiro

@@ -6,7 +6,7 @@ using System.Linq;
 namespace com.pelnedex.crm.activities.parceiro
 {
     [Activity(Label = "ConsultaMaquinaImagemActivity")]
-    public class ConsultaMaquinaImagemActivity : CRM.Mobile.Android.CRMActivity
+    public class ConsultaMaquinaImagemActivity : CRMActivity
     {
         #region Layout
 

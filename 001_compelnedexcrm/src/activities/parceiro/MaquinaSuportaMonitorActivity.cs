@@ -19,7 +19,6 @@ using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.componentes;
 using CRM_Mobile.Data.com.pelnedex.arquitetura.repository.maquina;
 using HtmlAgilityPack;
-using static com.pelnedex.cm.parceiro.utils.DCContadorControl;
 
 namespace com.pelnedex.crm.activities.parceiro
 {

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace com.pelnedex.crm.activities.parceiro
 {
     [Activity(Label = "PotencialMaquinaActivity")]
-    public class PotencialMaquinaActivity : CRM.Mobile.Android.CRMActivity
+    public class PotencialMaquinaActivity : CRMActivity
     {
         #region Layout
 

@@ -11,7 +11,7 @@ using com.pelnedex.crm.adapters.parceiro.DAP;
 namespace com.pelnedex.crm.activities.parceiro.DAP
 {
     [Activity(Label = "ConsultaDAPActivity", ConfigurationChanges = ConfigChanges.Keyboard | ConfigChanges.KeyboardHidden | ConfigChanges.Orientation | ConfigChanges.ScreenSize)]
-    public class ConsultaDAPActivity : CRM.Mobile.Android.CRMActivity
+    public class ConsultaDAPActivity : CRMActivity
     {
         #region Layout
 

@@ -11,7 +11,7 @@ using System.Linq;
 namespace com.pelnedex.crm.activities.parceiro.DAP
 {
     [Activity(Label = "DAPActivity", ConfigurationChanges = ConfigChanges.Keyboard | ConfigChanges.KeyboardHidden | ConfigChanges.Orientation | ConfigChanges.ScreenSize)]
-    public class DAPActivity : CRM.Mobile.Android.CRMActivity
+    public class DAPActivity : CRMActivity
     {
         #region Layout
 

@@ -253,6 +253,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
                     AbrirFiltros();
                     return;
                 }
+                RunOnUiThread(async () => await PreencherTela());
             });
 
             // Cancel only closes the dialog. The completion source is never set on this path.

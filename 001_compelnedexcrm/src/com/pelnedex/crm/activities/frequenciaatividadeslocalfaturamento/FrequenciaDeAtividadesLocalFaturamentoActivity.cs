@@ -157,7 +157,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.frequenciaatividadeslocal
                 if (FrequenciaDeAtividadesLocalFaturamentoProduto == null)
                     return true;
 
-                FrequenciaDeAtividadesLocalFaturamentoProduto FrequenciaDeAtividadesLocalFaturamentoProdutoDB = new FrequenciaDeAtividadesLocalFaturamentoProdutoBO().GetAsync(FrequenciaDeAtividadesLocalFaturamentoProduto.IDFrequenciaDeAtividadesLocalFaturamentoProduto);
+                FrequenciaDeAtividadesLocalFaturamentoProduto FrequenciaDeAtividadesLocalFaturamentoProdutoDB = new FrequenciaDeAtividadesLocalFaturamentoProdutoBO().Get(FrequenciaDeAtividadesLocalFaturamentoProduto.IDFrequenciaDeAtividadesLocalFaturamentoProduto);
                 if (FrequenciaDeAtividadesLocalFaturamentoProdutoDB == null)
                     return true;
 
@@ -209,7 +209,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.frequenciaatividadeslocal
             {
                 // For an existing record the product list is reloaded from storage, because
                 // products are saved by the product screen, not held in memory here.
-                faturamentoProduto = new FrequenciaDeAtividadesLocalFaturamentoProdutoBO().GetAsync(FrequenciaDeAtividadesLocalFaturamentoProdutoController.FrequenciaDeAtividadesLocalFaturamentoProduto.IDFrequenciaDeAtividadesLocalFaturamentoProduto);
+                faturamentoProduto = new FrequenciaDeAtividadesLocalFaturamentoProdutoBO().Get(FrequenciaDeAtividadesLocalFaturamentoProdutoController.FrequenciaDeAtividadesLocalFaturamentoProduto.IDFrequenciaDeAtividadesLocalFaturamentoProduto);
                 FrequenciaDeAtividadesLocalFaturamentoProdutoController.FrequenciaDeAtividadesLocalFaturamentoProduto.listaFrequenciaDeAtividadesProduto = faturamentoProduto.listaFrequenciaDeAtividadesProduto;
             }
 

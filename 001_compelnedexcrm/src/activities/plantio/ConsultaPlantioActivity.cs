@@ -148,17 +148,17 @@ namespace com.pelnedex.crm.activities.plantio
                 listSelectorPropriedade = await DroidUtils.ExecuteTask(() => propriedadeRep
                         .findPropriedadesDoParceiro(idParceiro));
             }
-            ((DCActivity)this).abreSeletorPopup<DBNull>(Resource.String.txt_propriedade, listSelectorPropriedade, (View)sender,
-                callBackListenerItemSelect: (object s1, AdapterView.ItemClickEventArgs e1) =>
+            abreSeletorPopup<DBNull>(Resource.String.txt_propriedade, listSelectorPropriedade, (View)sender,
+                evento: (object s1, AdapterView.ItemClickEventArgs e1) =>
                 {
                     Java.Lang.Object propriedadeSelecionadoObj = e1.Parent.GetItemAtPosition(e1.Position);
                     propriedadeSelecionado = ObjectTypeHelper.Cast<Propriedade>(propriedadeSelecionadoObj);
                     ((EditText)sender).Text = propriedadeSelecionado.descricao;
                     PreencheListPlantio();
                 },
-                toStringExpression: () => DBNull.Value,
-                callBackDialogSelectButtonSelecionarButton: null,
-                callBackDialogExcludeButtonLimpar: (object s1, DialogClickEventArgs e1) =>
+                function: () => DBNull.Value,
+                eventoFechar: null,
+                eventoLimpar: (object s1, DialogClickEventArgs e1) =>
                 {
                     // Clearing the selection removes the property filter and shows every planting
                     // of the partner again.

@@ -42,6 +42,7 @@ using SkiaSharp;
 using Drarator.Commom;
 using Safra = com.pelnedex.crm.domain.safra.Safra;
 using Stand = com.pelnedex.crm.domain.stand.Stand;
+using Item = com.pelnedex.crm.domain.consulta.Item;
 
 namespace com.pelnedex.crm.activities.plantio
 {

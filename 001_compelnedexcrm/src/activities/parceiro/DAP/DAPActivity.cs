@@ -33,6 +33,7 @@ namespace com.pelnedex.crm.activities.parceiro.DAP
         /// same object, so changes reach the cached list even before saving.
         /// </summary>
         private CRM.Entidades.entidades.DAP _DAP = ConsultaDAPActivity.DAPSelecionado;
+        private Android.App.AlertDialog.Builder builder;
 
         public DAPActivity() : base(2131560505, "", false, false)
         {
@@ -120,7 +121,7 @@ namespace com.pelnedex.crm.activities.parceiro.DAP
             {
                 case Resource.Id.mMenu_Excluir:
                     {
-                        abreConfirmacao(ref gus, Resource.String.confAcao, Resource.String.confExclusao, (s1, e1) =>
+                        abreConfirmacao(ref builder, Resource.String.confAcao, Resource.String.confExclusao, (s1, e1) =>
                         {
                             // Deletion is a soft delete in the cached list. First throws if no
                             // entry with this id is present.

@@ -13,6 +13,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.originacao {
     [global::Android.App.ActivityAttribute(Label="EditarOriginacaoActivity", ConfigurationChanges=(global::Android.Content.PM.ConfigChanges.Orientation 
                     | global::Android.Content.PM.ConfigChanges.ScreenSize))]
     public class EditarOriginacaoActivity : global::com.pelnedex.crm.activities.CRMActivity {
+        private Android.App.AlertDialog.Builder builder;
         private CRM_Mobile.Domain.com.pelnedex.cm.domain.Originacao.Originacao originacao = new CRM_Mobile.Domain.com.pelnedex.cm.domain.Originacao.Originacao();
         
         private CRM_Mobile.Domain.com.pelnedex.cm.domain.simulacaotroca.Silo silo = new CRM_Mobile.Domain.com.pelnedex.cm.domain.simulacaotroca.Silo();
@@ -152,7 +153,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.originacao {
         public override bool OnOptionsItemSelected(Android.Views.IMenuItem item) {
             int id = item.ItemId;
             if ((id == Resource.Id.action_exclude)) {
-                this.abreConfirmacao(ref this.gus, Resource.Layout.click_confirmation_yes_no, Resource.String.decision_exclude_query, (s1,e1) => {
+                this.abreConfirmacao(ref this.builder, Resource.Layout.click_confirmation_yes_no, Resource.String.decision_exclude_query, (s1,e1) => {
                     // After deletion, Ok is returned whatever Item1 reports, so the caller reloads
                     // in any case.
                     var response = CRM_Mobile.Data.com.pelnedex.arquitetura.regras.originacao.RegraOriginacao.Excluir(this.originacao.IDPlanoInsumo, this.originacao.IDOriginacao, true);

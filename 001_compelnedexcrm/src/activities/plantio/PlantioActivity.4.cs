@@ -15,12 +15,10 @@ using System.Collections.Generic;
 using System.Linq;
 using Android.Graphics;
 using com.pelnedex.crm.utils;
-using static com.pelnedex.crm.arquitetura.cm.geral.Domains;
 using Android.Webkit;
 using static Android.Content.Res.Resources;
 
 using static com.pelnedex.crm.arquitetura.cm.geral.DCUtils;
-using static com.pelnedex.crm.arquitetura.cm.geral.REST;
 using CRM.Regras.regras;
 using com.pelnedex.crm.arquitetura.regras.plantio;
 using com.pelnedex.crm.arquitetura.regras.atendimento;

@@ -16,6 +16,7 @@ using com.pelnedex.crm.domain.niveltecnologico;
 using com.pelnedex.crm.domain.plantiocolheita;
 using com.pelnedex.crm.domain.safra;
 using com.pelnedex.crm.domain.stand;
+using Stand = com.pelnedex.crm.domain.stand.Stand;
 using com.pelnedex.crm.domain.talhao;
 using com.pelnedex.crm.domain.tipoplantio;
 using com.pelnedex.crm.domain.vinculoimobiliario;
@@ -204,7 +205,7 @@ namespace com.pelnedex.crm.activities.plantio
         /// The order matters: AreaCultivavel must be refreshed before RegraPlantio reads it as
         /// text.
         /// </summary>
-        private void PreencheAreaPlantio(decimal valorDoPlantioAtual, bool areaTalhaoClick = false)
+        private void PreencheAreaPlantio(decimal valorDoPlantioAtual = 0, bool areaTalhaoClick = false)
         {
             InformaAreaCultivavelDoProdutor(valorDoPlantioAtual);
 
@@ -222,7 +223,7 @@ namespace com.pelnedex.crm.activities.plantio
             SetaAreaPlantio(maxValorArea, areaTalhaoClick);
         }
 
-        private void InformaAreaCultivavelDoProdutor(decimal valorDoPlantioAtual)
+        private void InformaAreaCultivavelDoProdutor(decimal valorDoPlantioAtual = 0)
         {
             decimal areaCultivavelUsada = RegraPlantio.InformaAreaCultivavelDoProdutor(
                  propriedadeSelecionado,

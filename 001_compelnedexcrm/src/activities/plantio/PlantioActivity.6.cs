@@ -320,7 +320,7 @@ namespace com.pelnedex.crm.activities.plantio
         /// </summary>
         private bool ExcluirVinculoComFluxoDeAtividade()
         {
-            var vinculoInfo = new FluxoDeAtividadeAcompanhamentoAtividadeBO(null).GetVinculo(IDFluxoDeAtividadeAcompanhamento, "FLUXODEATIVIDADEACOMPANHAMENTOPLANTIO", "IDPLANTIO", (long)this.IDPlantio);
+            var vinculoInfo = new FluxoDeAtividadeAcompanhamentoAtividadeBO(null).GetVinculo(IDFluxoDeAtividadeAcompanhamento, "FLUXODEATIVIDADEACOMPANHAMENTOPLANTIO", "IDPLANTIO", (long)IDPlantio);
 
             if (vinculoInfo != null)
             {

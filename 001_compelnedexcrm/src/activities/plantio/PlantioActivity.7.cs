@@ -56,19 +56,19 @@ namespace com.pelnedex.crm.activities.plantio
           // of fields shares one row.
           posY = reportPDF.PosicaoY;
           // Texts longer than 46 characters are cut so they fit the fixed column width.
-          reportPDF.AdicionaLabelTexto(this.InserePontosParaRelatorio(MobileContext.Instance.getNomenclaturaProdutor("Parceiro"), 20), containerSolmeraPlantio.Parceiro?.Length > 46 ? containerSolmeraPlantio.Parceiro.Substring(0, 46) : containerSolmeraPlantio.Parceiro, 110f, 0, 9, true, 30);
+          reportPDF.AdicionaLabelTexto(InserePontosParaRelatorio(MobileContext.Instance.getNomenclaturaProdutor("Parceiro"), 20), containerSolmeraPlantio.Parceiro?.Length > 46 ? containerSolmeraPlantio.Parceiro.Substring(0, 46) : containerSolmeraPlantio.Parceiro, 110f, 0, 9, true, 30);
           reportPDF.AdicionaLabelTextoXY(this.GetString(Resource.String.CheckList_Contato).ToUpper() + "......: ", containerSolmeraPlantio.Contato?.Length > 46 ? containerSolmeraPlantio.Contato.Substring(0, 46) : containerSolmeraPlantio.Contato, 75f, 320f, posY, 0, 9, true, 23);
           posY = reportPDF.PosicaoY;
-          reportPDF.AdicionaLabelTexto(this.InserePontosParaRelatorio(this.GetString(Resource.String.GerenciarAtendimentosLabelFormResp), 20), containerSolmeraPlantio.Usuario, 110f);
+          reportPDF.AdicionaLabelTexto(InserePontosParaRelatorio(this.GetString(Resource.String.GerenciarAtendimentosLabelFormResp), 20), containerSolmeraPlantio.Usuario, 110f);
           reportPDF.AdicionaLabelTextoXY(this.GetString(Resource.String.CheckList_Data).ToUpper() + "..: ", containerSolmeraPlantio.DataInicio.HasValue ? containerSolmeraPlantio.DataInicio.Value.ToString("dd/MM/yyyy") : "", 75f, 320f, posY);
           posY = reportPDF.PosicaoY;
-          reportPDF.AdicionaLabelTexto(this.InserePontosParaRelatorio(this.GetString(Resource.String.OperacaoNewForm_TIPOATENDIMENTOOPERACAO), 20), containerSolmeraPlantio.TipoDeAtendimento, 110f);
+          reportPDF.AdicionaLabelTexto(InserePontosParaRelatorio(this.GetString(Resource.String.OperacaoNewForm_TIPOATENDIMENTOOPERACAO), 20), containerSolmeraPlantio.TipoDeAtendimento, 110f);
           reportPDF.AvancaPonteiro(15f);
           reportPDF.AdicionaTextoDestaque(this.GetString(Resource.String.CheckList_TituloPropriedadeRelatorio).ToUpper());
-          reportPDF.AdicionaLabelTexto(this.InserePontosParaRelatorio(this.GetString(Resource.String.CheckList_TituloPropriedadeRelatorio), 20), containerSolmeraPlantio.Propriedade, 110f);
-          reportPDF.AdicionaLabelTexto(this.InserePontosParaRelatorio(this.GetString(Resource.String.Localizacao_ENDERECO), 20), containerSolmeraPlantio.Endereco, 110f);
-          reportPDF.AdicionaLabelTexto(this.InserePontosParaRelatorio(this.GetString(Resource.String.Localizacao_BAIRRO), 20), containerSolmeraPlantio.Bairro, 110f);
-          reportPDF.AdicionaLabelTexto(this.InserePontosParaRelatorio(this.GetString(Resource.String.Localizacao_CIDADE) + "/UF", 20), containerSolmeraPlantio.Cidade + "/" + containerSolmeraPlantio.uf, 110f);
+          reportPDF.AdicionaLabelTexto(InserePontosParaRelatorio(this.GetString(Resource.String.CheckList_TituloPropriedadeRelatorio), 20), containerSolmeraPlantio.Propriedade, 110f);
+          reportPDF.AdicionaLabelTexto(InserePontosParaRelatorio(this.GetString(Resource.String.Localizacao_ENDERECO), 20), containerSolmeraPlantio.Endereco, 110f);
+          reportPDF.AdicionaLabelTexto(InserePontosParaRelatorio(this.GetString(Resource.String.Localizacao_BAIRRO), 20), containerSolmeraPlantio.Bairro, 110f);
+          reportPDF.AdicionaLabelTexto(InserePontosParaRelatorio(this.GetString(Resource.String.Localizacao_CIDADE) + "/UF", 20), containerSolmeraPlantio.Cidade + "/" + containerSolmeraPlantio.uf, 110f);
           reportPDF.AvancaPonteiro(15f);
           reportPDF.AdicionaTextoDestaque(TZ.TXT_DADOSDAATIVIDADE().ToUpper());
           posY = reportPDF.PosicaoY;
@@ -76,17 +76,17 @@ namespace com.pelnedex.crm.activities.plantio
           if (containerSolmeraPlantio.AreaTalhaoFisico.HasValue)
             str1 = string.Format("{0:0.000}", (object) containerSolmeraPlantio.AreaTalhaoFisico.Value).Replace(".", ",");
           string str2 = string.Format("{0} - {1} {2}", (object) (containerSolmeraPlantio.TalhaoFisico?.Length > 20 ? containerSolmeraPlantio.TalhaoFisico.Substring(0, 20) : containerSolmeraPlantio.TalhaoFisico), (object) str1, (object) containerSolmeraPlantio.UNAreaTalhaoFisico);
-          reportPDF.AdicionaLabelTexto(this.InserePontosParaRelatorio(this.GetString(Resource.String.MenuPrompt_ATIVIDADE), 20), containerSolmeraPlantio.Atividade, 110f);
-          reportPDF.AdicionaLabelTextoXY(this.InserePontosParaRelatorio(TZ.TXT_TALHAO(), 18), str2, 105f, 254f, posY, 0, 9, true, 29);
+          reportPDF.AdicionaLabelTexto(InserePontosParaRelatorio(this.GetString(Resource.String.MenuPrompt_ATIVIDADE), 20), containerSolmeraPlantio.Atividade, 110f);
+          reportPDF.AdicionaLabelTextoXY(InserePontosParaRelatorio(TZ.TXT_TALHAO(), 18), str2, 105f, 254f, posY, 0, 9, true, 29);
           posY = reportPDF.PosicaoY;
-          reportPDF.AdicionaLabelTexto(this.InserePontosParaRelatorio(this.GetString(Resource.String.PlantioFRMMSG_SAFRA), 20), containerSolmeraPlantio.Safra?.Length > 46 ? containerSolmeraPlantio.Safra.Substring(0, 46) : containerSolmeraPlantio.Safra, 110f);
-          reportPDF.AdicionaLabelTextoXY(this.InserePontosParaRelatorio(this.GetString(Resource.String.Semeadura), 18), containerSolmeraPlantio.DataSemeadura.HasValue ? containerSolmeraPlantio.DataSemeadura.Value.ToString("dd/MM/yyyy") : "", 105f, 254f, posY);
+          reportPDF.AdicionaLabelTexto(InserePontosParaRelatorio(this.GetString(Resource.String.PlantioFRMMSG_SAFRA), 20), containerSolmeraPlantio.Safra?.Length > 46 ? containerSolmeraPlantio.Safra.Substring(0, 46) : containerSolmeraPlantio.Safra, 110f);
+          reportPDF.AdicionaLabelTextoXY(InserePontosParaRelatorio(this.GetString(Resource.String.Semeadura), 18), containerSolmeraPlantio.DataSemeadura.HasValue ? containerSolmeraPlantio.DataSemeadura.Value.ToString("dd/MM/yyyy") : "", 105f, 254f, posY);
           posY = reportPDF.PosicaoY;
-          reportPDF.AdicionaLabelTexto(this.InserePontosParaRelatorio(this.GetString(Resource.String.PlantioFRMMSG_CULTURA), 20), containerSolmeraPlantio.Variedade, 110f, 0, 9, true, 21);
+          reportPDF.AdicionaLabelTexto(InserePontosParaRelatorio(this.GetString(Resource.String.PlantioFRMMSG_CULTURA), 20), containerSolmeraPlantio.Variedade, 110f, 0, 9, true, 21);
           // The cultivar text may wrap onto more lines than the stand value beside it, so the Y
           // below the cultivar is kept.
           float posY1 = reportPDF.PosicaoY;
-          reportPDF.AdicionaLabelTextoXY(this.InserePontosParaRelatorio(this.GetString(Resource.String.PlantioFRMMSG_Stand), 18), containerSolmeraPlantio.Stand?.Length > 46 ? containerSolmeraPlantio.Stand.Substring(0, 46) : containerSolmeraPlantio.Stand, 105f, 254f, posY);
+          reportPDF.AdicionaLabelTextoXY(InserePontosParaRelatorio(this.GetString(Resource.String.PlantioFRMMSG_Stand), 18), containerSolmeraPlantio.Stand?.Length > 46 ? containerSolmeraPlantio.Stand.Substring(0, 46) : containerSolmeraPlantio.Stand, 105f, 254f, posY);
           // This moves the pointer back to the position saved below the cultivar, so the next row
           // starts under the taller of the two cells.
           reportPDF.AvancaPonteiro(posY1 - reportPDF.PosicaoY);
@@ -132,19 +132,19 @@ namespace com.pelnedex.crm.activities.plantio
             long i = Convert.ToInt64(valor3);
             empty = unidadeDeMedidaBo.Get(i).Sigla;
           }
-          reportPDF.AdicionaLabelTexto(this.InserePontosParaRelatorio(TZ.TXT_PRODUTIVIDADE(), 20), rendimentoEsperado, 110f);
-          reportPDF.AdicionaLabelTextoXY(this.InserePontosParaRelatorio(this.GetString(Resource.String.Plantio_Sementes_M), 18), containerSolmeraPlantio.SementesPorMetro?.ToString(), 105f, 254f, posY);
+          reportPDF.AdicionaLabelTexto(InserePontosParaRelatorio(TZ.TXT_PRODUTIVIDADE(), 20), rendimentoEsperado, 110f);
+          reportPDF.AdicionaLabelTextoXY(InserePontosParaRelatorio(this.GetString(Resource.String.Plantio_Sementes_M), 18), containerSolmeraPlantio.SementesPorMetro?.ToString(), 105f, 254f, posY);
           posY = reportPDF.PosicaoY;
-          reportPDF.AdicionaLabelTexto(this.InserePontosParaRelatorio(TZ.MENU_ESTADIO_FENOLOGICO(), 20), containerSolmeraPlantio.EstadioFenologico, 110f);
-          reportPDF.AdicionaLabelTextoXY(this.InserePontosParaRelatorio(this.GetString(Resource.String.Plantio_Plantas_M), 18), containerSolmeraPlantio.PlantasPorMetro?.ToString(), 105f, 254f, posY);
+          reportPDF.AdicionaLabelTexto(InserePontosParaRelatorio(TZ.MENU_ESTADIO_FENOLOGICO(), 20), containerSolmeraPlantio.EstadioFenologico, 110f);
+          reportPDF.AdicionaLabelTextoXY(InserePontosParaRelatorio(this.GetString(Resource.String.Plantio_Plantas_M), 18), containerSolmeraPlantio.PlantasPorMetro?.ToString(), 105f, 254f, posY);
           posY = reportPDF.PosicaoY;
-          reportPDF.AdicionaLabelTexto(this.InserePontosParaRelatorio(TZ.TXT_PRODUCAO(), 20), producaoEsperada, 110f);
+          reportPDF.AdicionaLabelTexto(InserePontosParaRelatorio(TZ.TXT_PRODUCAO(), 20), producaoEsperada, 110f);
           string str6 = string.Format("{0:0.000}", (object) containerSolmeraPlantio.AreaPlantio.Value).Replace(".", ",") + " " + empty;
-          reportPDF.AdicionaLabelTextoXY(this.InserePontosParaRelatorio(TZ.TXT_AREA_PLANTIO(), 18), str6, 105f, 254f, posY);
+          reportPDF.AdicionaLabelTextoXY(InserePontosParaRelatorio(TZ.TXT_AREA_PLANTIO(), 18), str6, 105f, 254f, posY);
           posY = reportPDF.PosicaoY;
-          reportPDF.AdicionaLabelTextoXY(this.InserePontosParaRelatorio(TZ.TXT_DATAINICIO(), 18), containerSolmeraPlantio.DataInicial.HasValue ? containerSolmeraPlantio.DataInicial.Value.ToString("dd/MM/yyyy") : "", 105f, 254f, posY);
+          reportPDF.AdicionaLabelTextoXY(InserePontosParaRelatorio(TZ.TXT_DATAINICIO(), 18), containerSolmeraPlantio.DataInicial.HasValue ? containerSolmeraPlantio.DataInicial.Value.ToString("dd/MM/yyyy") : "", 105f, 254f, posY);
           posY = reportPDF.PosicaoY;
-          reportPDF.AdicionaLabelTextoXY(this.InserePontosParaRelatorio(TZ.TXT_DATA_TERMINO(), 18), containerSolmeraPlantio.DataFinal.HasValue ? containerSolmeraPlantio.DataFinal.Value.ToString("dd/MM/yyyy") : "", 105f, 254f, posY);
+          reportPDF.AdicionaLabelTextoXY(InserePontosParaRelatorio(TZ.TXT_DATA_TERMINO(), 18), containerSolmeraPlantio.DataFinal.HasValue ? containerSolmeraPlantio.DataFinal.Value.ToString("dd/MM/yyyy") : "", 105f, 254f, posY);
           flag = true;
         }
         reportPDF.AvancaPonteiro(15f);

@@ -11,13 +11,11 @@ using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.arquitetura.regras.atendimento;
 using com.pelnedex.crm.arquitetura.regras.plantio;
 using com.pelnedex.crm.arquitetura.repository.atendimento;
-using com.pelnedex.crm.arquitetura.repository.atividade;
 using com.pelnedex.crm.arquitetura.repository.configuracao;
 using com.pelnedex.crm.arquitetura.repository.plantiocolheita;
 using com.pelnedex.crm.arquitetura.repository.planoplantio;
 using com.pelnedex.crm.arquitetura.repository.safra;
 using com.pelnedex.crm.arquitetura.repository.vinculoimobiliario;
-using com.pelnedex.crm.domain.@base;
 using com.pelnedex.crm.domain.cultivar;
 using com.pelnedex.crm.domain.estadio;
 using com.pelnedex.crm.domain.niveltecnologico;
@@ -614,7 +612,7 @@ namespace com.pelnedex.crm.activities.plantio
             abreSeletorPopup(NomeEditText, ContainerListSeletorPadrao, sender as View, (s1, e1) =>
             {
                 ContainerSeletorSimNao ContainerSeletorPadrao = null;
-                ContainerSeletorPadrao = e1.Parent.GetItemAtPosition(e1.Position) as ContainerSeletorSimNao;
+                ContainerSeletorPadrao = ObjectTypeHelper.Cast<ContainerSeletorSimNao>(e1.Parent.GetItemAtPosition(e1.Position));
                 ((sender as EditText) as TextView).Text = ContainerSeletorPadrao.Descricao.ToString();
                 if (Origem == "ovTXT_Irrigado") { IrrigadoSelecionado = ContainerSeletorPadrao; }
                 else { PossuiSeguroSelecionado = ContainerSeletorPadrao; }

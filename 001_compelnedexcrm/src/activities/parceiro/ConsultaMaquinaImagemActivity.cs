@@ -24,7 +24,7 @@ namespace com.pelnedex.crm.activities.parceiro
         private Java.IO.File dir;
         private string pathImagem;
         private Android.Net.Uri contentUri;
-        private global::com.pelnedex.crm.contracts.maquinaimagem.IMaquinaImagemRepository _repMaquinaImagem = com.pelnedex.crm.arquitetura.repository.maquinaimagem.MaquinaImagemRepository.Instance;
+        private global::com.pelnedex.crm.contracts.maquinaimagem.IMaquinaImagemRepository _repMaquinaImagem = global::com.pelnedex.crm.arquitetura.repository.maquinaimagem.MaquinaImagemRepository.Instance;
 
         #region CICLOS DE VIDA
 
@@ -174,7 +174,7 @@ namespace com.pelnedex.crm.activities.parceiro
             {
                 // Any failure is reported and then shown to the user with the exception message
                 // appended.
-                com.pelnedex.crm.arquitetura.cm.geral.DCUtils.EnviaInsights(e); com.pelnedex.crm.arquitetura.cm.geral.DCUtils.MostraMensagem(string.Empty, "Não foi possivel inserir a imagem, tente novamente." + System.Environment.NewLine + e.Message);
+                global::com.pelnedex.crm.arquitetura.cm.geral.DCUtils.EnviaInsights(e); global::com.pelnedex.crm.arquitetura.cm.geral.DCUtils.MostraMensagem(string.Empty, "Não foi possivel inserir a imagem, tente novamente." + System.Environment.NewLine + e.Message);
             }
         }
 

@@ -11,13 +11,11 @@ using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.arquitetura.regras.atendimento;
 using com.pelnedex.crm.arquitetura.regras.plantio;
 using com.pelnedex.crm.arquitetura.repository.atendimento;
-using com.pelnedex.crm.arquitetura.repository.atividade;
 using com.pelnedex.crm.arquitetura.repository.configuracao;
 using com.pelnedex.crm.arquitetura.repository.plantiocolheita;
 using com.pelnedex.crm.arquitetura.repository.planoplantio;
 using com.pelnedex.crm.arquitetura.repository.safra;
 using com.pelnedex.crm.arquitetura.repository.vinculoimobiliario;
-using com.pelnedex.crm.domain.@base;
 using com.pelnedex.crm.domain.cultivar;
 using com.pelnedex.crm.domain.estadio;
 using com.pelnedex.crm.domain.niveltecnologico;
@@ -42,6 +40,7 @@ using SkiaSharp;
 using Drarator.Commom;
 using Safra = com.pelnedex.crm.domain.safra.Safra;
 using Stand = com.pelnedex.crm.domain.stand.Stand;
+using Item = com.pelnedex.crm.domain.consulta.Item;
 
 namespace com.pelnedex.crm.activities.plantio
 {
@@ -215,6 +214,8 @@ namespace com.pelnedex.crm.activities.plantio
         private List<PlanoPlantio> listSelectorPlanoCultivo = new List<PlanoPlantio>();
         private bool InterromperAcaoTela;
 
+        // Another version's OnCreate; PlantioActivity.9.cs holds the OnCreate built, which matches the other pieces.
+#if PLANTIO_ONCREATE_OUTRA_VERSAO
         /// <summary>
         /// Builds the form in one of two modes: editing an existing planting when an ID arrives in
         /// the intent extras, or creating a new one otherwise. Any exception is reported only in
@@ -585,6 +586,7 @@ namespace com.pelnedex.crm.activities.plantio
             }
 
         }
+#endif
 
         /// <summary>
         /// Opens a Yes/No picker for either the irrigation field or the insurance field. Origem, a
@@ -610,7 +612,7 @@ namespace com.pelnedex.crm.activities.plantio
             abreSeletorPopup(NomeEditText, ContainerListSeletorPadrao, sender as View, (s1, e1) =>
             {
                 ContainerSeletorSimNao ContainerSeletorPadrao = null;
-                ContainerSeletorPadrao = e1.Parent.GetItemAtPosition(e1.Position) as ContainerSeletorSimNao;
+                ContainerSeletorPadrao = ObjectTypeHelper.Cast<ContainerSeletorSimNao>(e1.Parent.GetItemAtPosition(e1.Position));
                 ((sender as EditText) as TextView).Text = ContainerSeletorPadrao.Descricao.ToString();
                 if (Origem == "ovTXT_Irrigado") { IrrigadoSelecionado = ContainerSeletorPadrao; }
                 else { PossuiSeguroSelecionado = ContainerSeletorPadrao; }

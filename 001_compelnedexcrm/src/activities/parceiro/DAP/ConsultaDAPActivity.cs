@@ -89,7 +89,7 @@ namespace com.pelnedex.crm.activities.parceiro.DAP
             if (RegraParceiroNew.Parceiro.listDAP.Count() > 0)
             {
                 ovEmpty.Visibility = Android.Views.ViewStates.Gone;
-                var maquinaadapter = new com.pelnedex.crm.adapters.parceiro.DAP.DAPAdapter(this, RegraParceiroNew.Parceiro.listDAP.Where(s => !s.Excluido).ToList());
+                var maquinaadapter = new global::com.pelnedex.crm.adapters.parceiro.DAP.DAPAdapter(this, RegraParceiroNew.Parceiro.listDAP.Where(s => !s.Excluido).ToList());
                 ovLV_DAP.Adapter = maquinaadapter;
             }
             else

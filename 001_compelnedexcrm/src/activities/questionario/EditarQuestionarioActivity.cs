@@ -122,14 +122,14 @@ namespace com.pelnedex.crm.activities.questionario
         {
             get
             {
-                return FindViewById<com.pelnedex.crm.utils.componentes.CustomFormEditText>(Resource.Id.ovTXT_OpcaoItemQuestionarioValor);
+                return FindViewById<global::com.pelnedex.crm.utils.componentes.CustomFormEditText>(Resource.Id.ovTXT_OpcaoItemQuestionarioValor);
             }
         }
         global::com.pelnedex.crm.utils.componentes.CustomFormEditText ovTXT_OpcaoItemQuestionarioValorFormatado
         {
             get
             {
-                return FindViewById<com.pelnedex.crm.utils.componentes.CustomFormEditText>(Resource.Id.ovTXT_OpcaoItemQuestionarioValorFormatado);
+                return FindViewById<global::com.pelnedex.crm.utils.componentes.CustomFormEditText>(Resource.Id.ovTXT_OpcaoItemQuestionarioValorFormatado);
             }
         }
         EditText ovTXT_OpcaoItemQuestionario

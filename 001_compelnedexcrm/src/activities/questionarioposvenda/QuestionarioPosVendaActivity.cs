@@ -16,7 +16,6 @@ using CRM_Mobile.Domain.com.pelnedex.cm.domain.opcaoitemquestionarioposvendaapli
 using CRM_Mobile.Domain.com.pelnedex.cm.domain.questionarioposvenda;
 using CRM_Mobile.Domain.com.pelnedex.cm.domain.questionarioposvendaaplicado;
 
-using com.pelnedex.crm.activities.assinaturaatendimento;
 
 using Android.App;
 using Android.Content;
@@ -643,7 +642,7 @@ namespace com.pelnedex.crm.activities.questionarioposvenda
                                 }
                             }
                         }
-                        adapterLV = new com.pelnedex.crm.adapters.questionarioposvenda.OpcaoItemQuestionarioPosVendaAdapter(this, itemQuestionarioPosVenda.listOpcoesQuestionarioPosVenda);
+                        adapterLV = new global::com.pelnedex.crm.adapters.questionarioposvenda.OpcaoItemQuestionarioPosVendaAdapter(this, itemQuestionarioPosVenda.listOpcoesQuestionarioPosVenda);
                         // The adapter is detached first. An empty option list then leaves the list
                         // view with no adapter at all.
                         ovLV_OpcoesMultiplas.Adapter = null;

@@ -10,12 +10,9 @@ using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.domain.rebanholeiteiro;
 using com.pelnedex.crm.adapters.rebanholeiteiro;
-using DAO;
-using EFDados;
 using com.pelnedex.crm.arquitetura.regras.atendimento;
 using com.pelnedex.crm.domain.parceiro;
 using com.pelnedex.crm.arquitetura.repository.rebanholeiteiro;
-using com.pelnedex.crm.adapters.fragment.Relacionamento;
 using Android.Views;
 
 namespace com.pelnedex.crm.activities.rebanholeiteiro

@@ -15,7 +15,6 @@ using com.pelnedex.crm.com.pelnedex.crm.activities.rebanholeiteiro;
 using com.pelnedex.crm.domain.produto;
 using com.pelnedex.crm.domain.rebanholeiteiro;
 using com.pelnedex.crm.utils;
-using CRM.DAO.DCSystemDAO;
 using CRM.Entidades.entidades;
 
 namespace com.pelnedex.crm.activities.rebanholeiteiro

@@ -3,7 +3,6 @@ using Android.Content.PM;
 using com.pelnedex.crm.adapters.rebanholeiteiro;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.arquitetura.repository.rebanholeiteiro;
-using com.pelnedex.crm.domain.generic;
 using com.pelnedex.crm.domain.rebanholeiteiro;
 using com.pelnedex.crm.utils;
 using System;

@@ -13,11 +13,9 @@ using System.Linq;
 using com.pelnedex.crm.domain.rebanholeiteiro;
 using com.pelnedex.crm.arquitetura.regras.atendimento;
 using System.Threading.Tasks;
-using com.pelnedex.crm.arquitetura.regras.propriedade;
 using com.pelnedex.crm.arquitetura.repository.rebanholeiteiro;
 using com.pelnedex.crm.arquitetura.repository.propriedade;
 using com.pelnedex.crm.domain.talhao;
-using com.pelnedex.crm.arquitetura.regras.financeiro;
 
 namespace com.pelnedex.crm.activities.rebanholeiteiro
 {

@@ -506,7 +506,7 @@ namespace com.pelnedex.crm.activities.rebanholeiteiro
                 // steps.
                 if (listpastagemManualDieta.Count > 40)
                 {
-                    adapter = new com.pelnedex.crm.adapters.endless.InfinitoAdapterAsync<CRM.Entidades.entidades.DietaPastagemManual>(adapter);
+                    adapter = new global::com.pelnedex.crm.adapters.endless.InfinitoAdapterAsync<CRM.Entidades.entidades.DietaPastagemManual>(adapter);
                 }
                 RunOnUiThread(() =>
                 {

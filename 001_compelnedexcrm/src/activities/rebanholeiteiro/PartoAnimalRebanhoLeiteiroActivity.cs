@@ -8,7 +8,6 @@ using Android.Views;
 using Android.Widget;
 using com.pelnedex.crm.utils.componentes;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.arquitetura.cm.repository;
 using com.pelnedex.crm.arquitetura.repository.rebanholeiteiro;
 using com.pelnedex.crm.arquitetura.regras.atendimento;
 using com.pelnedex.crm.arquitetura.regras.rebanholeiteiro;

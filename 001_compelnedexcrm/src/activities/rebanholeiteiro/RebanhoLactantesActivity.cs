@@ -20,11 +20,9 @@ using com.pelnedex.crm.domain.rebanholeiteiro;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.componentes;
 using CRM.Entidades.entidades;
-using CRM.Entidades.tabelas;
 using CRM.Regras.regras;
 using System;
 using System.Collections.Generic;
-using System.Debug.com.datacoper.crm.activities;
 using System.Threading.Tasks;
 
 namespace com.pelnedex.crm.activities.rebanholeiteiro

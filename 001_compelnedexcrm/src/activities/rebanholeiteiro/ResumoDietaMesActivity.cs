@@ -14,7 +14,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using com.pelnedex.crm.adapters.rebanholeiteiro;
-using com.pelnedex.crm.adapters.rebanholeiteiro.vh;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.arquitetura.regras.atendimento;
 using com.pelnedex.crm.arquitetura.repository;
@@ -24,7 +23,6 @@ using com.pelnedex.crm.arquitetura.repository.rebanholeiteiro;
 using com.pelnedex.crm.domain.atendimento;
 using com.pelnedex.crm.domain.produto;
 using com.pelnedex.crm.domain.rebanholeiteiro;
-using com.pelnedex.crm.dto;
 using com.pelnedex.crm.utils;
 
 namespace com.pelnedex.crm.activities.rebanholeiteiro

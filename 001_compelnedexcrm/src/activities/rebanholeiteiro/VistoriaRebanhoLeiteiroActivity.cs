@@ -31,7 +31,6 @@ using com.pelnedex.crm.domain.configuracao;
 using System.Linq;
 using CRM.Entidades.entidades;
 using CRM.DAO.dao;
-using com.pelnedex.crm.arquitetura.cm.configuracao;
 using CRM.DAO.utils;
 using com.pelnedex.crm.arquitetura.repository.configuracao;
 using CRM.Regras.regras;
@@ -41,6 +40,9 @@ using CRM.Entidades.enums;
 using Configuracao = com.pelnedex.crm.domain.configuracao.Configuracao;
 using Propriedade = com.pelnedex.crm.domain.propriedade.Propriedade;
 using TipoAnimal = com.pelnedex.crm.domain.rebanholeiteiro.TipoAnimal;
+using Parceiro = com.pelnedex.crm.domain.parceiro.Parceiro;
+using DCConfiguracao = com.pelnedex.crm.arquitetura.cm.geral.DCConfiguracao;
+using DCParametro = com.pelnedex.crm.arquitetura.cm.geral.DCParametro;
 
 namespace com.pelnedex.crm.activities.rebanholeiteiro
 {

@@ -15,7 +15,6 @@ using com.pelnedex.crm.activities.fluxodeatividadeacompanhamento;
 using com.pelnedex.crm.activities.relatorio;
 using com.pelnedex.crm.activities.consultas;
 using com.pelnedex.crm.activities.menuprincipal;
-using com.pelnedex.crm.activities.provisionamento;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using DCUtils = global::com.pelnedex.crm.arquitetura.cm.geral.DCUtils;
 using com.pelnedex.crm.arquitetura.regras.atendimento;
@@ -53,6 +52,7 @@ using CRM.Regras.exception;
 using CRM.Regras.regras;
 using Drarator.Commom;
 using Safra = com.pelnedex.crm.domain.safra.Safra;
+using Recomendacao = com.pelnedex.crm.domain.recomendacao.Recomendacao;
 
 namespace com.pelnedex.crm.activities.recomendacao
 {

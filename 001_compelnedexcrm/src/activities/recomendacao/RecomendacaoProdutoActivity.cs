@@ -25,11 +25,9 @@ using CRM.Entidades.enums;
 using com.pelnedex.crm.domain.ocorrenciaidentificada;
 using com.pelnedex.crm.arquitetura.repository.configuracao;
 using com.pelnedex.crm.domain.variaveisparaplanoinsumo;
-using com.pelnedex.crm.domain.recomendacao.repository;
 using com.pelnedex.crm.arquitetura.repository.plantiocolheita;
 using com.pelnedex.crm.arquitetura.repository.plantiocolheitaplanosafra;
 using com.pelnedex.crm.domain.plantiocolheita;
-using com.pelnedex.crm.domain.plantiocolheita.repository;
 using com.pelnedex.crm.arquitetura.regras.recomendacao;
 using Recomendacao = com.pelnedex.crm.domain.recomendacao.Recomendacao;
 

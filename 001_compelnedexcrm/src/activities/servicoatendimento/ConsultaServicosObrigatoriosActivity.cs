@@ -7,16 +7,13 @@ using Android.Content.PM;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
-using com.pelnedex.clovercrm.bases;
 using com.pelnedex.crm.activities.atendimento;
 using com.pelnedex.crm.adapters.servicoatendimento;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.arquitetura.repository.parceiro;
 using com.pelnedex.crm.arquitetura.repository.servicoatendimento;
 using com.pelnedex.crm.domain.parceiro;
-using com.pelnedex.crm.domain.regrasgerais;
 using com.pelnedex.crm.domain.servicoatendimento;
-using com.pelnedex.crm.enums;
 using com.pelnedex.crm.utils;
 
 namespace com.pelnedex.crm.activities.servicoatendimento

@@ -9,27 +9,15 @@ using Android.Runtime;
 using Android.Text;
 using Android.Views;
 using Android.Widget;
-using CRM.Regras.utils.Application;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.arquitetura.repository;
 using com.pelnedex.crm.arquitetura.repository.atendimento;
 using com.pelnedex.crm.arquitetura.repository.configuracao;
 using com.pelnedex.crm.arquitetura.repository.produto;
-using com.pelnedex.crm.arquitetura.repository.cliente;
-using com.pelnedex.crm.arquitetura.repository.atendimentoimagem;
 using com.pelnedex.crm.arquitetura.repository.servicoatendimento;
 using com.pelnedex.crm.arquitetura.regras.atendimento;
-using com.pelnedex.crm.arquitetura.regras.configuracao;
-using com.pelnedex.crm.arquitetura.regras.movelclientevisita;
 using com.pelnedex.crm.arquitetura.regras.pedido;
-using com.pelnedex.crm.arquitetura.regras.pedidoitem;
-using com.pelnedex.crm.arquitetura.regras.imagem;
-using com.pelnedex.crm.arquitetura.regras.cliente;
-using com.pelnedex.crm.arquitetura.regras.produto;
-using com.pelnedex.crm.arquitetura.regras.usuario;
 using com.pelnedex.crm.arquitetura.regras.servicoatendimento;
-using com.pelnedex.crm.domain.cliente;
-using com.pelnedex.crm.domain.imagem;
 using Xamarin.Essentials;
 using System;
 using System.Threading.Tasks;
@@ -43,6 +31,7 @@ using com.pelnedex.crm.utils.enuns;
 using com.pelnedex.crm.domain.servicoatendimento;
 using com.pelnedex.crm.domain.servicoatendimentoimagem;
 using PCLStorage;
+using com.pelnedex.crm.com.pelnedex.crm.interfaceUtils;
 
 namespace com.pelnedex.crm.activities.servicoatendimento {
     [Activity(Label = "EditarServicoAtendimentoImagemActivity", ConfigurationChanges = ConfigChanges.Orientation | ConfigChanges.ScreenSize)]

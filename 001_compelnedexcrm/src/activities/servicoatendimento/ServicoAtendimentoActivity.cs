@@ -47,6 +47,7 @@ using com.pelnedex.crm.utils.componentes;
 using Atendimento = com.pelnedex.crm.domain.atendimento.Atendimento;
 using Local = com.pelnedex.crm.domain.local.Local;
 using Safra = com.pelnedex.crm.domain.safra.Safra;
+using Parceiro = com.pelnedex.crm.domain.parceiro.Parceiro;
 
 namespace com.pelnedex.crm.activities.servicoatendimento
 {

@@ -5,8 +5,6 @@ using Android.Runtime;
 using Android.Util;
 using Android.Views;
 using Android.Widget;
-using com.pelnedex.crm.activities.launcher;
-using com.pelnedex.crm.activities.PDF;
 using com.pelnedex.crm.adapters.simulacaotroca;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.arquitetura.repository.campanhatroca;

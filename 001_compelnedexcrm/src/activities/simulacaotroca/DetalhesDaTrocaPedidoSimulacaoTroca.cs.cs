@@ -5,13 +5,10 @@ using Android.OS;
 using Android.Runtime;
 using Android.Views;
 using Android.Widget;
-using com.pelnedex.arquitetura.repository.campanha;
-using com.pelnedex.crm.activities.estoque;
 using com.pelnedex.crm.adapters.simulacaotroca;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.arquitetura.repository;
 using com.pelnedex.crm.domain.campanhatroca;
-using com.pelnedex.crm.domain.entities;
 using System;
 using System.Collections.Generic;
 
@@ -45,9 +42,9 @@ namespace com.pelnedex.crm.activities.simulacaotroca
 
         private CRM_Mobile.Data.com.pelnedex.arquitetura.repository.simulacaotroca.VencimentoSimulacaoTrocaRepository vencimentoSimulacaoTrocaRepositoryDAO { get => CRM_Mobile.Data.com.pelnedex.arquitetura.repository.simulacaotroca.VencimentoSimulacaoTrocaRepository.Instance; }
 
-        private global::com.pelnedex.crm.arquitetura.repository.simulacaotroca.SimulacaoTrocaRepository simulacaoTrocaDAO { get; set; } = com.pelnedex.crm.arquitetura.repository.simulacaotroca.SimulacaoTrocaRepository.Instance;
+        private global::com.pelnedex.crm.arquitetura.repository.simulacaotroca.SimulacaoTrocaRepository simulacaoTrocaDAO { get; set; } = global::com.pelnedex.crm.arquitetura.repository.simulacaotroca.SimulacaoTrocaRepository.Instance;
 
-        private global::com.pelnedex.crm.arquitetura.repository.configuracao.ConfiguracaoRepository configuracaoDAO = com.pelnedex.crm.arquitetura.repository.configuracao.ConfiguracaoRepository.Instance;
+        private global::com.pelnedex.crm.arquitetura.repository.configuracao.ConfiguracaoRepository configuracaoDAO = global::com.pelnedex.crm.arquitetura.repository.configuracao.ConfiguracaoRepository.Instance;
 
         public DetalhesDaTrocaPedidoSimulacaoTroca() : base(2131561512, "", true, false)
         {
@@ -69,7 +66,7 @@ namespace com.pelnedex.crm.activities.simulacaotroca
             simulacaoTroca = simulacaoTrocaDAO.GetPorID(IDSimulacaoTroca);
             // The campaign is looked up from the simulation, so the simulation must be loaded
             // first.
-            campanhaTroca = com.pelnedex.crm.arquitetura.repository.campanhatroca.CampanhaTrocaRepository.Instance.GetPorID(simulacaoTroca.IDCampanhaTroca);
+            campanhaTroca = global::com.pelnedex.crm.arquitetura.repository.campanhatroca.CampanhaTrocaRepository.Instance.GetPorID(simulacaoTroca.IDCampanhaTroca);
             PreencherTela();
         }
 

@@ -15,7 +15,6 @@ using com.pelnedex.crm.arquitetura.repository.simulacaotroca;
 using System.Threading.Tasks;
 using com.pelnedex.crm.domain.campanhatroca;
 using com.pelnedex.crm.arquitetura.repository.campanhatroca;
-using com.pelnedex.crm.arquitetura.cm.objeto;
 using com.pelnedex.crm.domain.produto;
 using com.pelnedex.crm.arquitetura.repository.produto;
 using com.pelnedex.crm.arquitetura.repository.configuracao;

@@ -12,12 +12,12 @@ using com.pelnedex.crm.arquitetura.repository.simulacaotroca;
 using com.pelnedex.crm.domain.campanhatroca;
 using com.pelnedex.crm.domain.simulacaotroca;
 using CRM.DAO.dao;
-using CRM.DAO.DCSystemDAO;
 using CRM.Entidades.entidades;
 using CRM_Mobile.Data.com.pelnedex.arquitetura.repository.simulacaotroca;
 using CRM_Mobile.Domain.com.pelnedex.cm.domain.simulacaotroca;
 using Drarator.Commom;
 using CampanhaTroca = com.pelnedex.crm.domain.campanhatroca.CampanhaTroca;
+using Environment = System.Environment;
 
 namespace com.pelnedex.crm.activities.simulacaotroca
 {

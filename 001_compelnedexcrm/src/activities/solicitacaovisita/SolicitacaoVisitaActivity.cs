@@ -15,7 +15,6 @@ using System.Linq;
 using Android.Views;
 using Android.Content;
 using CRM.DAO;
-using com.pelnedex.crm.controls.abstracts;
 using com.pelnedex.crm.arquitetura.repository.configuracao;
 
 namespace com.pelnedex.crm.activities.solicitacaovisita

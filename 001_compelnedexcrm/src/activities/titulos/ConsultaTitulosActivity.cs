@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Android.App;
-using CRM_Mobile.Domain.Helpers;
 using Android.Content;
 using Android.Content.PM;
 using Android.OS;

@@ -5,7 +5,6 @@ using Android.OS;
 using Android.Views;
 using Android.Widget;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.arquitetura.cm.repository;
 using com.pelnedex.crm.arquitetura.regras.viagem;
 using com.pelnedex.crm.arquitetura.repository.viagem;
 using com.pelnedex.crm.domain.adiantamentoviagem;

@@ -14,11 +14,7 @@ using com.pelnedex.crm.arquitetura.repository.viagem;
 using com.pelnedex.crm.domain.despesaviagem;
 using com.pelnedex.crm.utils;
 using CRMSync.Common;
-using com.pelnedex.dao;
-using CRM.Regras.entidade;
 using CRM.Entidades.entidades;
-using CRM.Entidades.entidades.auxiliar;
-using static com.pelnedex.crm.CRMApp;
 
 namespace com.pelnedex.crm.activities.viagem
 {

@@ -20,6 +20,7 @@ using com.pelnedex.crm.domain.usuario;
 using com.pelnedex.crm.arquitetura.repository.usuario;
 using com.pelnedex.crm.contracts.usuario;
 using com.pelnedex.crm.arquitetura.regras.viagem;
+using com.pelnedex.crm.utils;
 
 namespace com.pelnedex.crm.activities.viagem
 {

@@ -15,6 +15,7 @@ using FFImageLoading;
 using System;
 using System.IO;
 using System.Threading.Tasks;
+using com.pelnedex.crm.com.pelnedex.crm.interfaceUtils;
 
 namespace com.pelnedex.crm.activities.viagem
 {

@@ -5,8 +5,6 @@ using Android.OS;
 using Android.Views;
 using Android.Widget;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.arquitetura.exceptions;
-using com.pelnedex.crm.arquitetura.logic.controller;
 using com.pelnedex.crm.arquitetura.regras.despesaviagem;
 using com.pelnedex.crm.arquitetura.regras.viagem;
 using com.pelnedex.crm.arquitetura.repository.parceiro;
@@ -15,7 +13,6 @@ using com.pelnedex.crm.domain.consulta;
 using com.pelnedex.crm.domain.despesaviagem;
 using com.pelnedex.crm.domain.parceiro;
 using com.pelnedex.crm.domain.servicoatendimento;
-using com.pelnedex.crm.domain.viagem.status;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.componentes;
 using System;
@@ -25,7 +22,6 @@ using System.Linq;
 using Drarator.Commom;
 using static CRM.DAO.Contexto;
 using static Drarator.Commom.TZ;
-using DC_Exception = CRM.Entidades.Excessoes.DCException;
 using DespesaLeiDoBemEnt = CRM.Entidades.entidades.DespesaLeiDoBem;
 namespace com.pelnedex.crm.activities.viagem
 {

@@ -7,7 +7,6 @@ using Android.Views;
 using Android.Views.InputMethods;
 using Android.Widget;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.arquitetura.regras.cartao;
 using com.pelnedex.crm.arquitetura.regras.despesaviagem;
 using com.pelnedex.crm.arquitetura.regras.viagem;
 using com.pelnedex.crm.arquitetura.repository.cidade;
@@ -20,7 +19,6 @@ using com.pelnedex.crm.domain.consulta;
 using com.pelnedex.crm.domain.despesa;
 using com.pelnedex.crm.domain.despesaviagem;
 using com.pelnedex.crm.domain.fornecedor;
-using com.pelnedex.crm.extensions;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.componentes;
 using CRM.Entidades.entidades;
@@ -29,8 +27,8 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using static Xamarin.Essentials.Permissions;
 using Despesa = com.pelnedex.crm.domain.despesa.Despesa;
+using Environment = System.Environment;
 
 namespace com.pelnedex.crm.activities.viagem
 {
@@ -435,7 +433,7 @@ namespace com.pelnedex.crm.activities.viagem
                 if (!this.loaded) return;
 
                 // Preenche ao campo da despesa, caso tenha selecionado uma.
-                var despesa = com.pelnedex.crm.utils.ObjectTypeHelper.Cast<Despesa>(e1.Parent.GetItemAtPosition(e1.Position));
+                var despesa = global::com.pelnedex.crm.utils.ObjectTypeHelper.Cast<Despesa>(e1.Parent.GetItemAtPosition(e1.Position));
 
                 idDespesa = despesa.idDespesa;
                 this.ovTXT_Despesa.Text = despesa.descricao;
@@ -479,7 +477,7 @@ namespace com.pelnedex.crm.activities.viagem
             this.abreSeletorPopup(Resource.Layout.WIDG_Seletor_GenericaMonetario, DCConfiguracoesMonetarias.GetListaMoedas(), (View)sender, (_s1, e1) =>
             {
                 var selecionado = e1.Parent.GetItemAtPosition(e1.Position);
-                this.moedaSelecionada = com.pelnedex.crm.utils.ObjectTypeHelper.Cast<Moeda>(selecionado);
+                this.moedaSelecionada = global::com.pelnedex.crm.utils.ObjectTypeHelper.Cast<Moeda>(selecionado);
                 this.TXT_Moeda.Text = this.moedaSelecionada.ToString();
                 this.ovTXT_Valor.attr_monetarioMoeda = this.moedaSelecionada;
                 this.ovTXT_Valor.Commit();
@@ -500,7 +498,7 @@ namespace com.pelnedex.crm.activities.viagem
             this.abreSeletorPopup(Resource.Layout.WIDG_Seletor, listaDescidades, (View)sender, (_s1, e1) =>
             {
                 var selecionado = e1.Parent.GetItemAtPosition(e1.Position);
-                this.Cidade = com.pelnedex.crm.utils.ObjectTypeHelper.Cast<com.pelnedex.crm.domain.cidade.Cidade>(selecionado);
+                this.Cidade = global::com.pelnedex.crm.utils.ObjectTypeHelper.Cast<global::com.pelnedex.crm.domain.cidade.Cidade>(selecionado);
                 this.TXT_Cidade.Text = this.Cidade.descricao + " - " + this.Cidade.sigla;
                 return;
             }, () => DBNull.Value, null, (_s1, e1) => { });
@@ -600,7 +598,7 @@ namespace com.pelnedex.crm.activities.viagem
 
             this.abreSeletorPopup(Resource.Layout.WIDG_Seletor, this.listFornecedor, (View)sender, (_s1, e1) =>
             {
-                this.fornecedor = com.pelnedex.crm.utils.ObjectTypeHelper.Cast<com.pelnedex.crm.domain.fornecedor.Fornecedor>(e1.Parent.GetItemAtPosition(e1.Position));
+                this.fornecedor = global::com.pelnedex.crm.utils.ObjectTypeHelper.Cast<global::com.pelnedex.crm.domain.fornecedor.Fornecedor>(e1.Parent.GetItemAtPosition(e1.Position));
                 this.ovCMB_Fornecedor.Text = this.fornecedor.ToString();
             });
         }

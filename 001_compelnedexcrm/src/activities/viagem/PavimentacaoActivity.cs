@@ -8,7 +8,6 @@ using Android.Views;
 using Android.Widget;
 using Android.OS;
 using com.pelnedex.crm.arquitetura.regras.viagem;
-using com.pelnedex.crm.domain.pavimentacao;
 using com.pelnedex.crm.domain.tipopavimentacao;
 
 

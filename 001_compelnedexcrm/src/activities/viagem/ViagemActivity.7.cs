@@ -14,50 +14,25 @@ using Android.Text;
 using Android.Views;
 using Android.Widget;
 
-using Com.Pelnedex.Cm.Activities;
 
-using com.pelnedex.crm.arquitetura.cm.fromvalidator;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.arquitetura.cm.interfaces;
-using com.pelnedex.crm.arquitetura.regras.despesavalor;
 using com.pelnedex.crm.arquitetura.regras.despesaviagem;
-using com.pelnedex.crm.arquitetura.regras.servicoatividade;
-using com.pelnedex.crm.arquitetura.regras.tipodespesa;
-using com.pelnedex.crm.arquitetura.regras.tipopavimentacao;
-using com.pelnedex.crm.arquitetura.regras.tipoviagem;
-using com.pelnedex.crm.arquitetura.regras.tipoviagemproduto;
 using com.pelnedex.crm.arquitetura.regras.viagem;
-using com.pelnedex.crm.activities.atendimentoproduto;
-using com.pelnedex.crm.domain.atendimentoservico;
 using com.pelnedex.crm.domain.despesaanexo;
 using com.pelnedex.crm.domain.despesaviagem;
-using com.pelnedex.crm.domain.tipodespesa;
 using com.pelnedex.crm.domain.tipopavimentacao;
 using com.pelnedex.crm.domain.tipoviagem;
 using com.pelnedex.crm.domain.usuario;
 using com.pelnedex.crm.domain.veiculo;
 using com.pelnedex.crm.domain.viagem;
-using com.pelnedex.crm.models.atendimentoservico;
-using com.pelnedex.crm.models.tipoviagem;
-using com.pelnedex.crm.domain.viajante;
 using com.pelnedex.crm.services.location;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.componentes;
-using com.pelnedex.crm.enums;
-using com.pelnedex.crm.peer;
 using com.pelnedex.crm.arquitetura.repository.viagem;
-using com.pelnedex.crm.domain.tipoparceiro;
 using Drarator.Commom;
 using CRM.DAO;
 using PCLStorage;
-using com.pelnedex.crm.multiselecert;
 using CRM_Mobile.Domain.com.pelnedex.cm.interfaces;
-using CRM_Mobile.Domain.com.pelnedex.cm.cadastro;
-using com.pelnedex.crm.communication;
-using com.pelnedex.crm.arquitetura.cm.networkrequest;
-using com.pelnedex.crm.arquitetura.cm.geral.network;
-using com.pelnedex.crm.arquitetura.cm.login;
-using static com.pelnedex.crm.arquitetura.regras.motivocancelamentoviagem.RegraMotivoCancelamentoViagem;
 
 namespace com.pelnedex.crm.activities.viagem {
     #region ViagemActivity

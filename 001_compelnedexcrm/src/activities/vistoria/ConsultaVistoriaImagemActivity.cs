@@ -14,7 +14,6 @@ using com.pelnedex.crm.arquitetura.repository.ocorrenciavistoria;
 using com.pelnedex.crm.contracts.ocorrenciavistoria;
 using com.pelnedex.crm.domain.ocorrenciavistoria;
 using com.pelnedex.crm.domain.ocorrenciavistoriaimagem;
-using com.pelnedex.crm.entidades;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.enuns;
 using System;

@@ -44,20 +44,20 @@ namespace com.pelnedex.crm.activities.vistoria
     using HelpDAO = CRM.DAO.Contexto;
     using regras = global::CRM.Regras.regras;
     using arquitetura.regras.vistoria;
-    using com.pelnedex.crm.arquitetura.repository.vinculoimobiliario;
-    using com.pelnedex.crm.arquitetura.repository.safra;
+    using global::com.pelnedex.crm.arquitetura.repository.vinculoimobiliario;
+    using global::com.pelnedex.crm.arquitetura.repository.safra;
     using global::com.pelnedex.crm.contracts.safra;
     using global::com.pelnedex.crm.contracts.planoplantio;
     using global::com.pelnedex.crm.arquitetura.repository.cultura;
     using arquitetura.regras.planocultivo;
     using arquitetura.seletores;
-    using Safra = com.pelnedex.crm.domain.safra.Safra;
-    using Vistoria = com.pelnedex.crm.domain.vistoria.Vistoria;
-    using Stand = com.pelnedex.crm.domain.stand.Stand;
-    using Estadio = com.pelnedex.crm.domain.estadio.Estadio;
-    using Uniformidade = com.pelnedex.crm.domain.uniformidade.Uniformidade;
-    using Desenvolvimento = com.pelnedex.crm.domain.desenvolvimento.Desenvolvimento;
-    using PlanoPlantio = com.pelnedex.crm.domain.planoplantio.PlanoPlantio;
+    using Safra = global::com.pelnedex.crm.domain.safra.Safra;
+    using Vistoria = global::com.pelnedex.crm.domain.vistoria.Vistoria;
+    using Stand = global::com.pelnedex.crm.domain.stand.Stand;
+    using Estadio = global::com.pelnedex.crm.domain.estadio.Estadio;
+    using Uniformidade = global::com.pelnedex.crm.domain.uniformidade.Uniformidade;
+    using Desenvolvimento = global::com.pelnedex.crm.domain.desenvolvimento.Desenvolvimento;
+    using PlanoPlantio = global::com.pelnedex.crm.domain.planoplantio.PlanoPlantio;
 
 #pragma warning disable CS0618 // Type or member is obsolete
     [Activity(Label = "VistoriaActivity", ConfigurationChanges = ConfigChanges.Orientation | ConfigChanges.ScreenSize)]
@@ -1349,7 +1349,7 @@ namespace com.pelnedex.crm.activities.vistoria
                     if (fv.Validate(FormElements))
                     {
                         AssociaValoresCampos();
-                        Intent it = new Intent(this, typeof(com.pelnedex.crm.activities.assinaturaatendimento.AssinaturaActivity));
+                        Intent it = new Intent(this, typeof(global::com.pelnedex.crm.activities.assinaturaatendimento.AssinaturaActivity));
                         this.StartActivityForResult(it, 0);
                     }
                     break;

@@ -9,5 +9,11 @@ namespace com.pelnedex.crm.fragments
     public class CRMFragment : Fragment
     {
         protected FragmentActivity newActivity => Activity;
+
+        /// <summary>Leaves this fragment: the last fragment transaction of its activity is undone.</summary>
+        protected void PopFragment()
+        {
+            newActivity?.SupportFragmentManager.PopBackStack();
+        }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 using Android.OS;
 using Android.Views;
@@ -54,6 +55,20 @@ namespace com.pelnedex.crm.fragments.pvpedido
         bool recalculandovalorfrete;
         bool bloqueiaValorSinal;
         bool bloqueiaMaquinario;
+
+        /// <summary>The text a money field held when it took focus; the totals are recalculated only when it changed.</summary>
+        string valorAtual = string.Empty;
+        /// <summary>Set by the focus handler of one discount field so the other field's calculation skips one pass.</summary>
+        bool EntrouCampoPercentualDesconto;
+        bool EntrouCampoValorDesconto;
+        /// <summary>Net total the discount calculation left; when nonzero it is the base of the net total.</summary>
+        decimal resultado;
+        /// <summary>The order's total before the closing discount: the sum of its items' totals.</summary>
+        decimal ValorTotalPedido => PVPedidoController.pvPedido?.Itens?.Sum(x => x.ValorTotal) ?? 0;
+        /// <summary>The billing documents the order's negotiation type offers.</summary>
+        List<PVTipoDocumentoCobranca> listaDocumentoCobranca;
+
+        CheckBox cl_PesadosCheckBox => view.FindViewById<CheckBox>(Resource.Id.cl_PesadosCheckBox);
 
         Button ovBTN_Anexo => view.FindViewById<Button>(Resource.Id.ovBTN_Anexo);
         Button ovBTN_Avalistas => view.FindViewById<Button>(Resource.Id.ovBTN_Avalistas);

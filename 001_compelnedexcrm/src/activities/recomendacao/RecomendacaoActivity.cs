@@ -59,6 +59,15 @@ namespace com.pelnedex.crm.activities.recomendacao
     [Activity(Label = "RecomendacaoActivity", ConfigurationChanges = (Android.Content.PM.ConfigChanges.Orientation | Android.Content.PM.ConfigChanges.ScreenSize))]
     public partial class RecomendacaoActivity : CRMActivity
     {
+        /// <summary>
+        /// A perennial crop's recommendation needs an inspection on the same season, property and
+        /// plot.
+        /// </summary>
+        private bool VerificaExistenciaVistoriaCultPerene()
+        {
+            return new VistoriaBO().ChecarVistoria(RegraRecomendacao.recomendacao.idSafra.Value, RegraRecomendacao.recomendacao.idVinculoImobiliario, RegraRecomendacao.recomendacao.idTalhaoFisico);
+        }
+
         #region Parâmetros tela e variaveis globais da tela
 
         ISafraRepository safraRep = SafraRepository.Instance;

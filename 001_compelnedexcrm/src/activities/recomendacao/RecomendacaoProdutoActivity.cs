@@ -601,6 +601,59 @@ namespace com.pelnedex.crm.activities.recomendacao
 
         }
 
+        /// <summary>
+        /// Validates the screen, copies it into the recommendation and saves it: into the open
+        /// visit's list, or to the database inside an activity flow (with the flow's history). An
+        /// annual crop needs a planting for the key, a perennial one an inspection. The callback
+        /// gets whether it was saved.
+        /// </summary>
+        private async void SalvarAsync(Action<bool> aoSalvar)
+        {
+            bool salvou = false;
+            try
+            {
+                if (fv.Validate(FormElements))
+                {
+                    decimal recomendacaoAreaTemp = recomendacao?.area ?? 0;
+                    decimal recomendacaoQuantidadeTemp = recomendacao?.quantidade ?? 0;
+                    AssociaValoresCampos();
+
+                    if (ValidaDados(recomendacaoAreaTemp, recomendacaoQuantidadeTemp) && ValidaProduto(recomendacao))
+                    {
+                        if (culturaPerene == 1 && !VerificaExistenciaVistoriaCultPerene())
+                        {
+                            DCUtils.MostraMensagem(Drarator.Commom.TZ.MSG_VISTORIA_NECESSARIA_CULTURAPERENE(), DCMessagePosition.CENTER);
+                        }
+                        else if (culturaPerene != 1 && !VerificaExistenciaPlantio())
+                        {
+                            DCUtils.MostraMensagem(Drarator.Commom.TZ.MSG_ATIVIDADE_NECESSITA_PLANTIO(), DCMessagePosition.CENTER);
+                        }
+                        else if (IDFluxoDeAtividadeAcompanhamento != -1)
+                        {
+                            bool novo = IDRecomendacao == null;
+                            salvou = await System.Threading.Tasks.Task.Run(() => RegraRecomendacao.SalvarOuAtualizarViaFluxoDeAtividade(recomendacao, novo));
+                            if (salvou)
+                                new FluxoDeAtividadeAcompanhamentoHistoricoBO().SalvarHistoricoFluxo(recomendacao.idRecomendacao.Value, FluxoDeAtividadeEtapaAtividadeAtividade.Recomendar,
+                                    novo ? FluxoDeAtividadeAcompanhamentoHistoricoOperacao.INCLUSAO : FluxoDeAtividadeAcompanhamentoHistoricoOperacao.EDICAO);
+                        }
+                        else
+                        {
+                            Tuple<bool, string> resultado = RegraRecomendacao.SalvarOuAtualizar(recomendacao, true);
+                            if (!resultado.Item1)
+                                throw new Exception(resultado.Item2);
+                            salvou = true;
+                        }
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                DCUtils.EnviaInsights(ex);
+                DCUtils.MostraMensagem(string.Empty, "ex.Message: " + ex.Message);
+            }
+            aoSalvar(salvou);
+        }
+
         private bool VerificaExistenciaPlantio()
         {
             return new ContainerChavePlantioBO().GetListIdPlantioByChavePlantio(new CRM.Entidades.container.ContainerChavePlantio()

@@ -576,6 +576,122 @@ namespace com.pelnedex.crm.activities.servicoatendimento
             base.OnActivityResult(requestCode, resultCode, data);
         }
 
+        /// <summary>
+        /// Shows the service being edited: its time, note, season, site, property, class, mileage,
+        /// opportunity and, with the products section on, the executed quantity and billing flag.
+        /// </summary>
+        private void PreencheCampos()
+        {
+            if (!string.IsNullOrEmpty(servicoAtendimento.tempo))
+                tempo = servicoAtendimento.tempo;
+            ovTXT_Descricao.Text = servicoAtendimento.servico_descricao;
+            ovTXT_Tempo.Text = servicoAtendimento.tempo;
+            ovTXT_Observacao.Text = servicoAtendimento.observacao;
+            ovTXT_Quilometragem.Text = servicoAtendimento.Quilometragem?.ToString();
+
+            if (servicoAtendimento.idSafra != null)
+            {
+                Safra = SafraRepository.Instance.RetornaSafraPorId((long)servicoAtendimento.idSafra);
+                ovTXT_Safra.Text = Safra?.descricao ?? servicoAtendimento.safra_descricao;
+            }
+
+            if (servicoAtendimento.idLocal != null)
+            {
+                Local = new Local { idLocal = (long)servicoAtendimento.idLocal, descLocal = servicoAtendimento.local_descricao };
+                ovTXT_Local.Text = servicoAtendimento.local_descricao;
+            }
+            else
+            {
+                PreencheSeletorLocal();
+            }
+
+            if (servicoAtendimento.idVinculoImobiliario != null)
+            {
+                propriedade = VinculoImobiliarioRepository.Instance.findVinculoImobiliario((long)servicoAtendimento.idVinculoImobiliario);
+                ovTXT_Propriedade.Text = propriedade?.propriedade_descricao ?? servicoAtendimento.propriedade_descricao;
+            }
+
+            if (servicoAtendimento.idClasseDeServico != null)
+            {
+                classe = new ClassesDeServicosBO().GetListAtivos().FirstOrDefault(c => c.IDClassesDeServicos == servicoAtendimento.idClasseDeServico);
+                ovTXT_Classe.Text = classe?.Descricao ?? servicoAtendimento.classe_descricao;
+            }
+
+            if (servicoAtendimento.IDOportunidade_Servico != null && RegraAtendimento.atendimento != null)
+            {
+                oportunidadeList = oportunidadeDAO.GetOportunidadesServico(RegraAtendimento.atendimento.idParceiro);
+                this.oportunidade = oportunidadeList.FirstOrDefault(o => o.IDOportunidade == servicoAtendimento.IDOportunidade_Servico);
+                ovTXT_Oportunidade.Text = this.oportunidade != null ? oportunidade.DescricaoComSituacao : string.Empty;
+            }
+
+            if (SERVICO_MOSTRA_ABA_PRODUTOS)
+            {
+                ovTXT_QuantidadeExecutados.Text = (servicoAtendimento.QuantidadeExecutados == 0 ? 1 : servicoAtendimento.QuantidadeExecutados).ToString();
+                ovCB_ParaCobranca.Checked = servicoAtendimento.ParaCobranca == 1;
+            }
+        }
+
+        /// <summary>
+        /// Validates the form and the note's length limits, copies the screen into the service and
+        /// saves it: to the database inside a workflow, into the open visit otherwise.
+        /// </summary>
+        private bool Salvar()
+        {
+            try
+            {
+                if (!fv.Validate(FormElements))
+                    return false;
+
+                int caracteres = ovTXT_Observacao.Text.Trim().Length;
+                if ((SERVICO_OBS_QTDE_CARACTERES_MINIMA > 0 && caracteres < SERVICO_OBS_QTDE_CARACTERES_MINIMA)
+                    || (SERVICO_OBS_QTDE_CARACTERES_MAXIMA > 0 && caracteres > SERVICO_OBS_QTDE_CARACTERES_MAXIMA))
+                {
+                    DCUtils.MostraMensagem(string.Empty, GetTextObservacao(caracteres), DCMessagePosition.BOTTOM);
+                    return false;
+                }
+
+                servicoAtendimento.tempo = ovTXT_Tempo.Text.Trim();
+                servicoAtendimento.observacao = ovTXT_Observacao.Text.Trim();
+                servicoAtendimento.IDOportunidade_Servico = this.oportunidade?.IDOportunidade;
+                servicoAtendimento.idSafra = Safra?.idSafra;
+                servicoAtendimento.safra_descricao = Safra?.descricao;
+                servicoAtendimento.idLocal = Local?.idLocal;
+                servicoAtendimento.local_descricao = Local?.descLocal;
+                servicoAtendimento.Quilometragem = ovTXT_Quilometragem.Text.ToDecimal();
+                if (this.propriedade != null)
+                {
+                    servicoAtendimento.idPropriedade = this.propriedade.idPropriedade;
+                    servicoAtendimento.idVinculoImobiliario = this.propriedade.idVinculoImobiliario;
+                    servicoAtendimento.propriedade_descricao = this.propriedade.propriedade_descricao;
+                }
+                if (this.classe != null)
+                {
+                    servicoAtendimento.idClasseDeServico = this.classe.IDClassesDeServicos;
+                    servicoAtendimento.classe_descricao = this.classe.Descricao;
+                }
+                if (SERVICO_MOSTRA_ABA_PRODUTOS)
+                {
+                    servicoAtendimento.QuantidadeExecutados = ovTXT_QuantidadeExecutados.Text.ToInt() ?? 1;
+                    servicoAtendimento.ParaCobranca = ovCB_ParaCobranca.Checked ? 1 : 0;
+                }
+
+                Tuple<bool, string> resultado = RegraServicoAtendimento.SalvarOuAtualizar(servicoAtendimento, !EmFluxo);
+                if (!resultado.Item1)
+                {
+                    DCUtils.MostraMensagem(string.Empty, resultado.Item2, DCMessagePosition.BOTTOM);
+                    return false;
+                }
+                idServicoAtendimento = servicoAtendimento.idServicoAtendimento ?? idServicoAtendimento;
+                return true;
+            }
+            catch (Exception ex)
+            {
+                DCUtils.EnviaInsights(ex);
+                DCUtils.MostraMensagem(string.Empty, "ex.Message: " + ex.Message, DCMessagePosition.BOTTOM);
+                return false;
+            }
+        }
+
         private bool AlterouRegistro()
         {
             // Null stored values count as empty, so an empty field against a null record is no

@@ -108,6 +108,7 @@ namespace com.pelnedex.crm.activities.viagem
         private TableRow ovLL_StatusGPS => FindViewById<TableRow>(CRM.Mobile.Resource.Id.ovLL_StatusGPS);
         private ImageView ovIV_StatusGPS_ic => FindViewById<ImageView>(CRM.Mobile.Resource.Id.ovIV_StatusGPS_ic);
         private TextView ovTXT_StatusGPS => FindViewById<TextView>(CRM.Mobile.Resource.Id.ovTXT_StatusGPS);
+        private CustomFormEditText ovTXT_DataStatusGPS => FindViewById<CustomFormEditText>(CRM.Mobile.Resource.Id.ovTXT_DataStatusGPS);
         private TextView ovLBL_Custo => FindViewById<TextView>(CRM.Mobile.Resource.Id.ovLBL_Custo);
 
 

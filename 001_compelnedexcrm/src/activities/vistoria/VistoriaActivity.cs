@@ -58,6 +58,7 @@ namespace com.pelnedex.crm.activities.vistoria
     using Uniformidade = global::com.pelnedex.crm.domain.uniformidade.Uniformidade;
     using Desenvolvimento = global::com.pelnedex.crm.domain.desenvolvimento.Desenvolvimento;
     using PlanoPlantio = global::com.pelnedex.crm.domain.planoplantio.PlanoPlantio;
+    using UnidadeDeMedida = global::com.pelnedex.crm.domain.unidadedemedida.UnidadeDeMedida;
 
 #pragma warning disable CS0618 // Type or member is obsolete
     [Activity(Label = "VistoriaActivity", ConfigurationChanges = ConfigChanges.Orientation | ConfigChanges.ScreenSize)]
@@ -1576,6 +1577,114 @@ namespace com.pelnedex.crm.activities.vistoria
             vistoria.Bienalidade = BienalidadeSelecionada != null ? BienalidadeSelecionada.ChaveLong : (long?)null;
             vistoria.CondicoesClimaticas = CondicoesClimaticasSelecionada != null ? CondicoesClimaticasSelecionada.ChaveLong : (long?)null;
             vistoria.IDTipodeplantio = TipodeplantioSelecionado != null ? TipodeplantioSelecionado.idtipodeplantio : (long?)null;
+        }
+
+        /// <summary>
+        /// Validates the screen, copies it into the inspection and saves it: into the open visit's
+        /// list when the inspection is stand-alone, to the database inside a workflow, where the
+        /// link to the workflow and its history are written too. The callback gets whether it was
+        /// saved.
+        /// </summary>
+        private async void SalvarAsync(Action<bool> aoSalvar)
+        {
+            bool salvou = false;
+            try
+            {
+                if (fv.Validate(FormElements) && ValidarValores() && ValidaSeTemPlantio())
+                {
+                    AssociaValoresCampos();
+                    bool novo = vistoria.novo;
+                    bool emMemoria = IDFluxoDeAtividadeAcompanhamento == -1;
+
+                    Tuple<bool, string> resultado = await Task.Run(() => RegraVistoria.SalvarOuAtualizar(vistoria, emMemoria));
+                    if (!resultado.Item1)
+                        throw new Exception(resultado.Item2);
+
+                    IDVistoria = vistoria.idVistoria;
+
+                    if (!emMemoria)
+                    {
+                        if (!GravaVinculoComFluxoDeAtividadeAcompanhamento())
+                            throw new Exception(GetString(Resource.String.vistoria_vinculo_fluxo_nao_gravado));
+
+                        if (SalvarHistorico)
+                        {
+                            Operacao = novo ? FluxoDeAtividadeAcompanhamentoHistoricoOperacao.INCLUSAO : FluxoDeAtividadeAcompanhamentoHistoricoOperacao.EDICAO;
+                            new regras.FluxoDeAtividadeAcompanhamentoHistoricoBO().SalvarHistoricoFluxo(IDVistoria.Value, FluxoDeAtividadeEtapaAtividadeAtividade.Vistoria, Operacao);
+                        }
+                    }
+                    salvou = true;
+                }
+            }
+            catch (Exception ex)
+            {
+                DCUtils.EnviaInsights(ex);
+                DCUtils.MostraMensagem(string.Empty, "ex.Message: " + ex.Message);
+            }
+            aoSalvar(salvou);
+        }
+
+        /// <summary>
+        /// Puts the loaded inspection's choices back on the selectors: season, property, plan,
+        /// plot, variety and the descriptive fields, each with its text.
+        /// </summary>
+        private void InicializaSeletores()
+        {
+            if (vistoria.idSafra != null && vistoria.idSafra != 0)
+            {
+                safraSelecionado = SafraRepository.Instance.RetornaSafraPorId((long)vistoria.idSafra);
+                ovTXT_Safra.Text = safraSelecionado?.descricao ?? vistoria.safra;
+                if (safraSelecionado != null)
+                    culturaPerene = culturaRep.findCultura(safraSelecionado.idCultura).CulturaPerene == 1 ? 1 : 0;
+            }
+
+            if (vistoria.idVinculoImobiliario != null)
+            {
+                propriedadeSelecionado = vinculoImobiliarioRep.findVinculoImobiliario((long)vistoria.idVinculoImobiliario);
+                ovTXT_Propriedade.Text = propriedadeSelecionado?.propriedade_descricao ?? vistoria.propriedade;
+            }
+
+            if (vistoria.idTalhao != null)
+            {
+                planoCultivoSelecionado = new PlanoPlantio { idPlanoPlantio = (long)vistoria.idTalhao, descricao = vistoria.talhao };
+                ovTXT_PlanoCultivo.Text = vistoria.talhao;
+            }
+
+            if (vistoria.IDTalhaoFisico != null)
+            {
+                TalhaoFisicoSelecionado = TalhaoFisicoBO.Get((long)vistoria.IDTalhaoFisico);
+                ovTXT_TalhaoFisico.Text = TalhaoFisicoSelecionado?.Nome;
+            }
+
+            if (vistoria.IDVariedade != null && safraSelecionado != null)
+            {
+                VariedadeSelecionada = VariedadeBO.GetVariedadesPorSafra(safraSelecionado.idSafra).FirstOrDefault(v => v.IDVariedade == vistoria.IDVariedade);
+                ovTXT_Variedade.Text = VariedadeSelecionada?.Descricao;
+            }
+
+            if (vistoria.idStand != null)
+            {
+                standSelecionado = new Stand { idStand = (long)vistoria.idStand, descricao = vistoria.standDescricao };
+                ovTXT_StandDescricao.Text = vistoria.standDescricao;
+            }
+
+            if (vistoria.idUniformidade != null)
+            {
+                uniformidadeSelecionado = new Uniformidade { idUniformidade = (long)vistoria.idUniformidade, descricao = vistoria.uniformidade };
+                ovTXT_Uniformidade.Text = vistoria.uniformidade;
+            }
+
+            if (vistoria.idDesenvolvimento != null)
+            {
+                desenvolvimentoSelecionado = new Desenvolvimento { idDesenvolvimento = (long)vistoria.idDesenvolvimento, descricao = vistoria.desenvolvimento };
+                ovTXT_Desenvolvimento.Text = vistoria.desenvolvimento;
+            }
+
+            if (vistoria.idEstagio != null)
+            {
+                estadioSelecionado = new Estadio { idEstadio = (long)vistoria.idEstagio, descricao = vistoria.estagio };
+                ovTXT_Estadio.Text = vistoria.estagio;
+            }
         }
 
         /// <summary>

@@ -6,7 +6,7 @@ namespace com.pelnedex.crm.fragments
     /// Base of the app's fragments: each screen fragment reaches the activity that holds it through
     /// newActivity and casts it to that activity's type.
     /// </summary>
-    public class CRMFragment : Fragment
+    public partial class CRMFragment : Fragment
     {
         protected FragmentActivity newActivity => Activity;
 

@@ -13,7 +13,6 @@ using com.pelnedex.crm.activities.campodemonstrativo;
 using com.pelnedex.crm.activities.pvpedido;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.utils;
-using com.pelnedex.crm.activities;
 using com.pelnedex.crm.utils.componentes;
 using CRM.DAO;
 using CRM.Entidades.container;
@@ -35,10 +34,6 @@ namespace com.pelnedex.crm.fragments.campodemonstrativoavaliacao
     /// </summary>
     public class CampoDemonstrativoAvaliacaoFragment : CRMFragment
     {
-        /// <summary>The layout and validation helpers the activities share.</summary>
-        ElementsLayout el => CRMActivity.el;
-        FormValidation fv => CRMActivity.fv;
-
         /// <summary>
         /// Not read or written anywhere in this fragment.
         /// </summary>

@@ -13,7 +13,6 @@ using com.pelnedex.crm.activities.campodemonstrativo;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.fragments;
 using com.pelnedex.crm.utils;
-using com.pelnedex.crm.activities;
 using com.pelnedex.crm.utils.componentes;
 using CRM.Entidades.entidades;
 using CRM.Regras;
@@ -37,10 +36,6 @@ namespace com.pelnedex.crm.fragments.campodemonstrativoavaliacao
     /// </summary>
     public class CampoDemonstrativoFragment : CRMFragment
     {
-        /// <summary>The layout and validation helpers the activities share.</summary>
-        ElementsLayout el => CRMActivity.el;
-        FormValidation fv => CRMActivity.fv;
-
 
         private long IDCampoDemonstrativo;
         private View view;

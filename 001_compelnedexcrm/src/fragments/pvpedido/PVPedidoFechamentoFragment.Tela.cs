@@ -26,7 +26,6 @@ namespace com.pelnedex.crm.fragments.pvpedido
         private View view;
 
         PVPedidoPrincipalActivity activity => (PVPedidoPrincipalActivity)newActivity;
-        FormValidation fv => CRMActivity.fv;
         List<ItemForm> formElements;
 
         /// <summary>The order being closed; reloading it replaces the controller's order.</summary>

@@ -10,14 +10,11 @@ using CRM.Entidades.entidades;
 namespace com.pelnedex.crm.fragments.pvpedido
 {
     /// <summary>
-    /// The order-header fragment's form helpers and state that its pieces read: the layout and
-    /// validation helpers the activities share, the form elements collected from the header table,
-    /// and the order being edited (PVPedidoController's).
+    /// The order-header fragment's state that its pieces read: the form elements collected from the
+    /// header table and the order being edited (PVPedidoController's).
     /// </summary>
     public partial class PVPedidoFragment
     {
-        ElementsLayout el => CRMActivity.el;
-        FormValidation fv => CRMActivity.fv;
         List<ItemForm> formElements;
         PVPedido pvPedido => PVPedidoController.pvPedido;
 

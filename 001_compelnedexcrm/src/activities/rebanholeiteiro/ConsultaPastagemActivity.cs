@@ -16,6 +16,7 @@ using com.pelnedex.crm.domain.produto;
 using com.pelnedex.crm.domain.rebanholeiteiro;
 using com.pelnedex.crm.utils;
 using CRM.Entidades.entidades;
+using Atendimento = com.pelnedex.crm.domain.atendimento.Atendimento;
 
 namespace com.pelnedex.crm.activities.rebanholeiteiro
 {

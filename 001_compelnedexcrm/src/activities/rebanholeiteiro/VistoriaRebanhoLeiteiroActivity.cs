@@ -41,7 +41,7 @@ using Configuracao = com.pelnedex.crm.domain.configuracao.Configuracao;
 using Propriedade = com.pelnedex.crm.domain.propriedade.Propriedade;
 using TipoAnimal = com.pelnedex.crm.domain.rebanholeiteiro.TipoAnimal;
 using Parceiro = com.pelnedex.crm.domain.parceiro.Parceiro;
-using DCConfiguracao = com.pelnedex.crm.arquitetura.cm.geral.DCConfiguracao;
+using DCConfiguracao = CRM.DAO.utils.DCConfiguracao;
 using DCParametro = com.pelnedex.crm.arquitetura.cm.geral.DCParametro;
 
 namespace com.pelnedex.crm.activities.rebanholeiteiro

@@ -6,8 +6,14 @@ namespace com.pelnedex.crm.fragments
     /// Base of the app's fragments: each screen fragment reaches the activity that holds it through
     /// newActivity and casts it to that activity's type.
     /// </summary>
-    public class CRMFragment : Fragment
+    public partial class CRMFragment : Fragment
     {
         protected FragmentActivity newActivity => Activity;
+
+        /// <summary>Leaves this fragment: the last fragment transaction of its activity is undone.</summary>
+        protected void PopFragment()
+        {
+            newActivity?.SupportFragmentManager.PopBackStack();
+        }
     }
 }

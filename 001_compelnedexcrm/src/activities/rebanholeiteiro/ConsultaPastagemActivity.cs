@@ -15,8 +15,8 @@ using com.pelnedex.crm.com.pelnedex.crm.activities.rebanholeiteiro;
 using com.pelnedex.crm.domain.produto;
 using com.pelnedex.crm.domain.rebanholeiteiro;
 using com.pelnedex.crm.utils;
-using CRM.DAO.DCSystemDAO;
 using CRM.Entidades.entidades;
+using Atendimento = com.pelnedex.crm.domain.atendimento.Atendimento;
 
 namespace com.pelnedex.crm.activities.rebanholeiteiro
 {

@@ -15,7 +15,6 @@ using com.pelnedex.crm.activities.fluxodeatividadeacompanhamento;
 using com.pelnedex.crm.activities.relatorio;
 using com.pelnedex.crm.activities.consultas;
 using com.pelnedex.crm.activities.menuprincipal;
-using com.pelnedex.crm.activities.provisionamento;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using DCUtils = global::com.pelnedex.crm.arquitetura.cm.geral.DCUtils;
 using com.pelnedex.crm.arquitetura.regras.atendimento;
@@ -53,12 +52,22 @@ using CRM.Regras.exception;
 using CRM.Regras.regras;
 using Drarator.Commom;
 using Safra = com.pelnedex.crm.domain.safra.Safra;
+using Recomendacao = com.pelnedex.crm.domain.recomendacao.Recomendacao;
 
 namespace com.pelnedex.crm.activities.recomendacao
 {
     [Activity(Label = "RecomendacaoActivity", ConfigurationChanges = (Android.Content.PM.ConfigChanges.Orientation | Android.Content.PM.ConfigChanges.ScreenSize))]
     public partial class RecomendacaoActivity : CRMActivity
     {
+        /// <summary>
+        /// A perennial crop's recommendation needs an inspection on the same season, property and
+        /// plot.
+        /// </summary>
+        private bool VerificaExistenciaVistoriaCultPerene()
+        {
+            return new VistoriaBO().ChecarVistoria(RegraRecomendacao.recomendacao.idSafra.Value, RegraRecomendacao.recomendacao.idVinculoImobiliario, RegraRecomendacao.recomendacao.idTalhaoFisico);
+        }
+
         #region Parâmetros tela e variaveis globais da tela
 
         ISafraRepository safraRep = SafraRepository.Instance;

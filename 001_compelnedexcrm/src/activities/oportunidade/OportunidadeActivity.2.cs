@@ -21,7 +21,6 @@ using Android.Media;
 using Plugin.Clipboard;
 using Java.Util;
 using AlertDialog = Android.App.AlertDialog;
-using Debug = com.pelnedex.crm.utils.Debug;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using CRM.DAO;
 using CRM.Entidades.entidades;
@@ -329,6 +328,7 @@ namespace com.pelnedex.crm.activities.oportunidade
                 // Replaces the whole in-memory object, so any values put on it before this point
                 // are lost for existing opportunities.
                 oportunidade = await oportunidadeDAO.getById(oportunidade.IDOportunidade);
+                situacaoOriginalPerdida = oportunidade.Situacao == 2;
 
                 // With no stored setting the default is "0", so CPF/CNPJ search and the add-client
                 // button stay off.

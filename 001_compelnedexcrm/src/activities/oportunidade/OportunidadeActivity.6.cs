@@ -5,7 +5,6 @@ using Android.Text;
 using Android.Views;
 using Android.Widget;
 using _CRM = global::com.pelnedex.crm;
-using _CM = global::com.pelnedex.cm;
 using com.pelnedex.crm.activities.oportunidade;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.arquitetura.repository.oportunidade;
@@ -16,7 +15,7 @@ using com.pelnedex.crm.domain.oportunidade;
 using com.pelnedex.crm.domain.produto;
 using com.pelnedex.crm.domain.tipoorigemclienteoportunidade;
 using com.pelnedex.crm.domain.usuario;
-using com.pelnedex.crm.fragments.oportunidade;
+using com.pelnedex.crm.com.pelnedex.crm.fragments.oportunidade;
 using CRM.Entidades.entidades;
 using CRM.Entidades.enums;
 using CRM.Regras.regras;
@@ -37,8 +36,7 @@ using System.Security.Policy;
 using Android.Net;
 using com.pelnedex.crm.utils.componentes;
 using com.pelnedex.crm.utils;
-using com.pelnedex.cm.@base;
-using Oportunidade = CRM.Entidades.entidades.Oportunidade;
+using Oportunidade = com.pelnedex.crm.domain.oportunidade.Oportunidade;
 
 namespace com.pelnedex.crm.activities.oportunidade
 {
@@ -76,7 +74,7 @@ namespace com.pelnedex.crm.activities.oportunidade
         {
             Intent i = null;
 
-            i = new Intent(this, typeof(com.pelnedex.crm.activities.agenda.AgendaActivity));
+            i = new Intent(this, typeof(global::com.pelnedex.crm.activities.agenda.AgendaActivity));
 
             // The calendar screen receives the opportunity ID under the "idOportunidade" extra as
             // an Int32; the conversion throws if the value does not fit in that range.

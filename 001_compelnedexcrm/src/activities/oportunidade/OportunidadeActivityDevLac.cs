@@ -379,7 +379,7 @@ namespace com.pelnedex.crm.activities.oportunidade
                                     || motivo.ComunicaTodosSuperiores)
                                 {
                                     var configuradorMotivoNaoFechamentoCampos = new OportunidadeMotivoDadoNaoFechamentoBO().GetListByIDOportunidadeMotivo(motivo.IDOportunidade_Motivo);
-                                    var list = GetOportunidadeMotivoNaoFechamento(oportunidade);
+                                    GetOportunidadeMotivoNaoFechamento(oportunidade);
                                     StringBuilder builder = new StringBuilder();
                                     // Each configured field adds its lines to the body, in the
                                     // configurator's order. Fields the switch does not know add

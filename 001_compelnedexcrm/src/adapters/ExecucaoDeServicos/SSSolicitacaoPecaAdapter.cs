@@ -9,6 +9,7 @@ using Android.Widget;
 using Java.Lang;
 using com.pelnedex.crm.activities.execucaodeservicos;
 using com.pelnedex.crm.utils.componentes;
+using static CRM.DAO.Contexto;
 using CRM.Entidades.container;
 using CRM.Entidades.entidades;
 using CRM.Regras.regras;

@@ -1,6 +1,7 @@
 namespace com.pelnedex.crm.adapters.atendimentoviachat
 {
     using CRM.Entidades.entidades;
+    using global::com.pelnedex.crm.activities.atendimentoviachat;
     using System;
     using System.Collections.Generic;
     using System.Linq;

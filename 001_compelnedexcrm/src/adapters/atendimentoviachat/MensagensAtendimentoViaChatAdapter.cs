@@ -10,6 +10,7 @@ namespace com.pelnedex.crm.adapters.atendimentoviachat
     using Android.Views;
     using Android.Widget;
     using CRM.Entidades.entidades;
+    using global::com.pelnedex.crm.activities.atendimentoviachat;
 
 
     /// <summary>

@@ -132,7 +132,7 @@ namespace com.pelnedex.crm.adapters.escoamentoProdutos
                         var retorno = EscoamentoParceiroController.EscoamentoParceiro.Produtos
                             .Where(x => x.IDEscoamentoProduto != item.IDEscoamentoProduto).ToList();
 
-                        com.pelnedex.crm.arquitetura.cm.geral.DCUtils.MostraMensagem("Registro excluído com sucesso!", 
+                        global::com.pelnedex.crm.arquitetura.cm.geral.DCUtils.MostraMensagem("Registro excluído com sucesso!", 
                             arquitetura.cm.geral.DCMessagePosition.Baixo);
 
                         // When no products remain, the activity is flagged so it can treat the
@@ -148,7 +148,7 @@ namespace com.pelnedex.crm.adapters.escoamentoProdutos
                     }
                     catch (Exception ex)
                     {
-                        com.pelnedex.crm.arquitetura.cm.geral.DCUtils.MostraMensagem(ex.Message,
+                        global::com.pelnedex.crm.arquitetura.cm.geral.DCUtils.MostraMensagem(ex.Message,
                                      arquitetura.cm.geral.DCMessagePosition.Baixo);
                     }
                     finally

@@ -6,6 +6,7 @@ using Android.Widget;
 using CRM.Entidades.entidades;
 using CRM.Entidades.enums;
 using com.pelnedex.crm.utils.componentes;
+using com.pelnedex.crm.activities.escoamentoProduto;
 using PCLStorage;
 using System;
 using System.Collections;

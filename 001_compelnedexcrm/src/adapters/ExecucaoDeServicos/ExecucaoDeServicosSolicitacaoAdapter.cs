@@ -156,9 +156,9 @@ namespace com.pelnedex.crm.adapters.ExecucaoDeServicos
             (viewHolder.ovLL_Top.Background.Current as GradientDrawable).SetColor(cor); 
             // The border reuses the status colour as a 6 px stroke over a transparent fill, so
             // only the outline is coloured.
-            var shape = (viewHolder.ovLL_Borda.Background.Current as GradientDrawable);
-            shape.SetStroke(6, cor);
-            shape.SetColor(Color.Transparent);
+            var shapeAtual = (viewHolder.ovLL_Borda.Background.Current as GradientDrawable);
+            shapeAtual.SetStroke(6, cor);
+            shapeAtual.SetColor(Color.Transparent);
 
             return convertView;
         }

@@ -22,7 +22,6 @@ using com.pelnedex.crm.domain.servicoagenda;
 using CRM.Entidades.entidades;
 using Agenda = com.pelnedex.crm.domain.agenda.Agenda;
 using Parceiro = com.pelnedex.crm.domain.parceiro.Parceiro;
-using Mensagem = CRMChat.ClientRocket.Mensagem;
 
 namespace com.pelnedex.crm.adapters.agenda
 {

@@ -11,7 +11,6 @@ using CRM_Mobile.Domain.com.pelnedex.cm.domain.atendimento;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using static com.pelnedex.crm.arquitetura.cm.atributo.DCConstantes;
 
 namespace com.pelnedex.crm.adapters.servicoatendimento
 {

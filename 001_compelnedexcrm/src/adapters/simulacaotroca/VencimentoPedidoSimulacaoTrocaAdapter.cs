@@ -17,7 +17,6 @@ using CRM_Mobile.Domain.com.pelnedex.cm.domain.simulacaotroca;
 using com.pelnedex.crm.arquitetura.repository.pedido;
 using com.pelnedex.crm.arquitetura.repository.unidadedemedida;
 using com.pelnedex.crm.domain.unidadedemedida;
-using static com.pelnedex.crm.arquitetura.cm.atributo.DCConstantes;
 using static ZXing.QrCode.Internal.Mode;
 
 namespace com.pelnedex.crm.adapters.simulacaotroca

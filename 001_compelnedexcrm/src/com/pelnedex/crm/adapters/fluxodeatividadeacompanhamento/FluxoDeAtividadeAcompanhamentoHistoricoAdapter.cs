@@ -10,6 +10,7 @@ using Android.App;
 using com.pelnedex.crm.com.pelnedex.crm.adapters;
 
 using CRM.Entidades.container;
+using CRM;
 using com.pelnedex.crm.arquitetura.repository.plantiocolheita;
 using com.pelnedex.crm.arquitetura.repository.recomendacao;
 using com.pelnedex.crm.arquitetura.repository.ocorrenciaidentificada;

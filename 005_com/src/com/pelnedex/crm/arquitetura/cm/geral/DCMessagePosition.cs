@@ -14,6 +14,12 @@ namespace com.pelnedex.crm.arquitetura.cm.geral
         defaultFooter = BOTTOM,
         Top = TOP,
         Center = CENTER,
-        MIDDLE = CENTER
+        MIDDLE = CENTER,
+
+        // Spellings the app's screens use.
+        BOTTOM_LONG = BOTTOM, BOTTOM_SHORT = BOTTOM, botton = BOTTOM, bottom = BOTTOM, Footer = BOTTOM,
+        DCMessagePosition_Bottom = BOTTOM, Baixo = BOTTOM, activity = BOTTOM,
+        TopDown = TOP, Topo = TOP, Superior = TOP,
+        Middle = CENTER, Middle_Screen = CENTER, Centralizado = CENTER, Central = CENTER, CENTER_VERTICAL = CENTER
     }
 }

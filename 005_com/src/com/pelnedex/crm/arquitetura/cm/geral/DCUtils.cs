@@ -13,7 +13,7 @@ namespace com.pelnedex.crm.arquitetura.cm.geral
     /// Helpers of the data stack: error reports, user messages (shown through the function the app
     /// registers), safe division, files under the app's local storage and plain SQL runs.
     /// </summary>
-    public static class DCUtils
+    public static partial class DCUtils
     {
         private static Action<string, string, DCMessagePosition> funcaoMostraMensagem;
         private static Action<bool, string> funcaoExibeMensagemAtualizandoBanco;

@@ -25,6 +25,21 @@ namespace com.pelnedex.crm.domain.oportunidade
         [Column("COMUNICA_TODOS_SUPERIORES")]
         public bool Comunica_Todos_Superiores { get; set; }
 
+        /// <summary>
+        /// The names the opportunity screens read these fields by.
+        /// </summary>
+        [Ignore]
+        public string NomeMotivoNaoFechamento { get { return Descricao; } set { Descricao = value; } }
+
+        [Ignore]
+        public bool ComunicaCriador { get { return Comunica_Criador; } set { Comunica_Criador = value; } }
+
+        [Ignore]
+        public bool ComunicaSuperior { get { return Comunica_Superior; } set { Comunica_Superior = value; } }
+
+        [Ignore]
+        public bool ComunicaTodosSuperiores { get { return Comunica_Todos_Superiores; } set { Comunica_Todos_Superiores = value; } }
+
         [Ignore]
         public object Parent { get; set; }
 

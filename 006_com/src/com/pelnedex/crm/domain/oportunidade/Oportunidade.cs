@@ -14,7 +14,7 @@ namespace com.pelnedex.crm.domain.oportunidade
         public long IDOportunidade { get; set; }
 
         [Column("IDPARCEIRO")]
-        public long? IDParceiro { get; set; }
+        public long IDParceiro { get; set; }
 
         [Column("PARCEIRO")]
         public string NomeParceiro { get; set; }
@@ -59,7 +59,7 @@ namespace com.pelnedex.crm.domain.oportunidade
         public int? Situacao { get; set; }
 
         [Column("IDUSUARIO")]
-        public long? IDUsuario { get; set; }
+        public long IDUsuario { get; set; }
 
         [Column("USUARIO")]
         public string NomeResponsavel { get; set; }
@@ -126,6 +126,68 @@ namespace com.pelnedex.crm.domain.oportunidade
 
         [Column("VENDEDORREVENDA")]
         public string VendedorRevenda { get; set; }
+
+        /// <summary>
+        /// Client, site and contact the screen loads or builds for the opportunity; empty objects
+        /// until then, so their fields can be read and filled.
+        /// </summary>
+        [Ignore]
+        public com.pelnedex.crm.domain.parceiro.Parceiro Parceiro { get; set; } = new com.pelnedex.crm.domain.parceiro.Parceiro();
+
+        [Ignore]
+        public com.pelnedex.crm.domain.local.Local Local { get; set; } = new com.pelnedex.crm.domain.local.Local();
+
+        [Ignore]
+        public com.pelnedex.crm.domain.contato.Contato Contato { get; set; } = new com.pelnedex.crm.domain.contato.Contato();
+
+        /// <summary>
+        /// Reseller partner, when the opportunity has one.
+        /// </summary>
+        [Ignore]
+        public com.pelnedex.crm.domain.parceiro.Parceiro Revenda { get; set; }
+
+        /// <summary>
+        /// CPF or CNPJ of a reseller typed in instead of chosen from the partners.
+        /// </summary>
+        public string RevendaCPFCNPJ { get; set; }
+
+        public string EmailVendedorRevenda { get; set; }
+
+        /// <summary>
+        /// Total value of the opportunity's products, worked out by the screen.
+        /// </summary>
+        [Ignore]
+        public decimal? ValorUnitario { get; set; }
+
+        /// <summary>
+        /// Description followed by the situation's name, e.g. "Trator - Ganha".
+        /// </summary>
+        [Ignore]
+        public string DescricaoComSituacao
+        {
+            get
+            {
+                if (Situacao == null)
+                    return Descricao;
+                return Descricao + " - " + ((enumSituacaoOportunidade)Situacao.Value).ToString();
+            }
+        }
+
+        /// <summary>
+        /// Values of the extension fields (by nomenclature) and of the custom fields (by alias)
+        /// the screen shows for the opportunity.
+        /// </summary>
+        [Ignore]
+        public System.Collections.Generic.List<OportunidadeExtensao> Extensoes { get; set; }
+
+        [Ignore]
+        public System.Collections.Generic.List<OportunidadeCampoCustomizavel> CamposCustomizaveis { get; set; }
+
+        /// <summary>
+        /// Why the opportunity was not closed, when it was lost.
+        /// </summary>
+        [Ignore]
+        public CRM_Mobile.Domain.com.pelnedex.cm.domain.oportunidade.OportunidadeMotivoNaoFechamento MotivoNaoFechamento { get; set; }
 
         [Column("IDOPORTUNIDADE_MOTIVO")]
         public long? IDOportunidade_Motivo { get; set; }

@@ -45,6 +45,11 @@ namespace com.pelnedex.crm.domain.parceiro
         [Column("NOME")]
         public string nome { get; set; }
 
+        /// <summary>
+        /// CPF (11 digits) or CNPJ (14 digits) of the partner, when a query or a screen gives it.
+        /// </summary>
+        public string documento { get; set; }
+
         [Column("INFERIORSUPERIOR")]
         public string inferirorSuperior { get; set; }
 

@@ -8,6 +8,43 @@ namespace CRM_Mobile.Domain.com.pelnedex.cm.domain.oportunidade
     /// </summary>
     public class OportunidadeMotivoNaoFechamento
     {
+        public OportunidadeMotivoNaoFechamento() { }
+
+        /// <summary>
+        /// A reason with every field given, in the order the opportunity screen passes them.
+        /// </summary>
+        public OportunidadeMotivoNaoFechamento(long? idBancoCooperativa, long? idDepartamentoGeradorInsatisfacao, long? idDiferencialCondicaoDePagamento,
+                                               long? idEmpresaconcorrente, long? idGRupo, long? idMarca, long? idMotivoDesistencia, long idOportunidade,
+                                               long idOportunidadeMotivo, long idOportunidadeMotivoNaoFechamento, long? idOrigemCompra, long? idProduto,
+                                               long? idTipoIndeferimentoCredito, long? idTipoInsatisfacao, string descricaoMotivoNaoFechamento,
+                                               bool comprouDaConcorrencia, int? ano, int indisponibilidadeDeEstoque, decimal? precoConcorrente,
+                                               bool pretendeComprarNoFuturo, bool programarAlerta, int? tempoMes, long? idProdutoConcorrente)
+        {
+            IDBancoCooperativa = idBancoCooperativa;
+            IDDepartamentoGeradorInsatisfacao = idDepartamentoGeradorInsatisfacao;
+            IDDiferencialCondicaoDePagamento = idDiferencialCondicaoDePagamento;
+            IDEmpresaconcorrente = idEmpresaconcorrente;
+            IDGRupo = idGRupo;
+            IDMarca = idMarca;
+            IDMotivoDesistencia = idMotivoDesistencia;
+            IDOportunidade = idOportunidade;
+            IDOportunidadeMotivo = idOportunidadeMotivo;
+            IDOportunidadeMotivoNaoFechamento = idOportunidadeMotivoNaoFechamento;
+            IDOrigemCompra = idOrigemCompra;
+            IDProduto = idProduto;
+            IDTipoIndeferimentoCredito = idTipoIndeferimentoCredito;
+            IDTipoInsatisfacao = idTipoInsatisfacao;
+            DescricaoMotivoNaoFechamento = descricaoMotivoNaoFechamento;
+            ComprouDaConcorrencia = comprouDaConcorrencia;
+            Ano = ano;
+            IndisponibilidadeDeEstoque = indisponibilidadeDeEstoque;
+            PrecoConcorrente = precoConcorrente;
+            PretendeComprarNoFuturo = pretendeComprarNoFuturo;
+            ProgramarAlerta = programarAlerta;
+            TempoMes = tempoMes;
+            IDProdutoConcorrente = idProdutoConcorrente;
+        }
+
         public long IDOportunidadeMotivoNaoFechamento { get; set; } = -1;
         public long IDOportunidade { get; set; }
         public long IDOportunidadeMotivo { get; set; }

@@ -10,5 +10,16 @@ namespace com.pelnedex.crm.arquitetura.cm.geral
         /// something new to sync or reload.
         /// </summary>
         public static bool salvouRegistro { get; set; }
+
+        /// <summary>
+        /// True while the visit being edited is a new one (not yet saved).
+        /// </summary>
+        public static bool NovoAtendimento { get; set; }
+
+        /// <summary>
+        /// Screen to open when the current one is left (e.g. "LISTA_ATENDIMENTOS"); null for the
+        /// usual way back.
+        /// </summary>
+        public static string telaParaAbrir { get; set; }
     }
 }

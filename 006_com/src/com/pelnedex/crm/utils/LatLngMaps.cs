@@ -30,5 +30,12 @@ namespace com.pelnedex.crm.utils
         public string Valor { get; set; }
 
         public string Tipo { get; set; }
+
+        /// <summary>
+        /// The same values under the names the map screens read them by.
+        /// </summary>
+        public string valor { get { return Valor; } set { Valor = value; } }
+
+        public bool pontoInicio { get { return PontoInicio; } set { PontoInicio = value; } }
     }
 }

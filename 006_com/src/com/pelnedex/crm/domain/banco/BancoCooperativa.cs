@@ -13,6 +13,9 @@ namespace com.pelnedex.crm.domain.banco
         public string codigo { get; set; }
         [Column("DESCRICAO")]
         public string descricao { get; set; }
+
+        [Ignore]
+        public string Descricao { get { return descricao; } set { descricao = value; } }
         [Column("NOMEFANTASIA")]
         public string nomeFantasia { get; set; }
         [Column("ATIVO")]

@@ -37,6 +37,15 @@ namespace com.pelnedex.crm.domain.filial
 
         public bool Checked { get; set; }
 
+        /// <summary>
+        /// The branch's id and site name under the names the order screens use.
+        /// </summary>
+        [Ignore]
+        public long id { get { return idFilial; } set { idFilial = value; } }
+
+        [Ignore]
+        public string nome { get { return descricaoLocal; } set { descricaoLocal = value; } }
+
 		/// <summary>
 		/// Lists show only the location description.
 		/// </summary>

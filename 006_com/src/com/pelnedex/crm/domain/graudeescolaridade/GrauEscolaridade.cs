@@ -14,6 +14,9 @@ namespace com.pelnedex.crm.domain.graudeescolaridade
         [Column("DESCRICAO")]
         public string descricao { get; set; }
 
+        [SQLite.Ignore]
+        public string Descricao { get { return descricao; } set { descricao = value; } }
+
         [Column("ATIVO")]
         public bool ativo { get; set; }
     }

@@ -97,6 +97,17 @@ namespace com.pelnedex.crm.domain.itemtabelapreco
         public decimal CustoUnitario { get; set; }
 
         /// <summary>
+        /// Set on a table whose price comes from a rule already worked out for the order (it is
+        /// not offered for choice), and the financial rate the table adds over the price; the
+        /// order screen offers the tables that add the least first.
+        /// </summary>
+        [SQLite.Column("REGRAAPURADA")]
+        public bool regraApurada { get; set; }
+
+        [SQLite.Column("ADDTAXAFINANCEIRA")]
+        public decimal addTaxaFinanceira { get; set; }
+
+        /// <summary>
         /// The entry's id under the name the pricing code uses.
         /// </summary>
         [SQLite.Ignore]

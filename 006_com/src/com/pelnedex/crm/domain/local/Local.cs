@@ -29,6 +29,12 @@ namespace com.pelnedex.crm.domain.local
         [SQLite.Column("DESCRICAO")]
         public string descricao { get; set; }
 
+        /// <summary>
+        /// The site's description under the name the order screens use.
+        /// </summary>
+        [SQLite.Ignore]
+        public string nome { get { return descricao; } set { descricao = value; } }
+
         [SQLite.Column("OBSERVACAO")]
         public string observacao { get; set; }
 

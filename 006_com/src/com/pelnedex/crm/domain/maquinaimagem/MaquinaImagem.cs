@@ -32,6 +32,9 @@ namespace com.pelnedex.crm.domain.maquinaimagem
         [Column("CATEGORIADOCUMENTOS")]
         public string categoriaDocumentos { get; set; }
 
+        [SQLite.Ignore]
+        public string CategoriaDocumentos { get { return categoriaDocumentos; } set { categoriaDocumentos = value; } }
+
         [Ignore]
         public string imagemReferencia { get; set; }
 

@@ -14,6 +14,9 @@ namespace com.pelnedex.crm.domain.modalidadefinanciamento
         public decimal codigo { get; set; }
         [Column("DESCRICAO")]
         public String descricao { get; set; }
+
+        [Ignore]
+        public String Descricao { get { return descricao; } set { descricao = value; } }
         [Column("IDGRUPOEMPRESARIAL")]
         public long idGrupoEmpresarial { get; set; }
         /// <summary>

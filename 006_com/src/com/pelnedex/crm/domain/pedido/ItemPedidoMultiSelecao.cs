@@ -356,6 +356,99 @@ namespace com.pelnedex.crm.domain.pedido
         [Column("DESCRICAOTIPODEPAGAMENTO")]
         public string descricaoTipoDePagamento { get; set; }
         /// <summary>
+        /// The line as the detail screen works on it: the chosen branch, site, crop, payment term,
+        /// bank and financing mode as objects, the list choices, and texts and values typed on the
+        /// screen. The ids and texts that have a column are the same values under the screen's names.
+        /// </summary>
+        [Ignore]
+        public filial.Filial filialDeEntrega { get; set; }
+
+        [Ignore]
+        public long idFilaDeEntrega { get { return idFilialEntrega; } set { idFilialEntrega = value; } }
+
+        [Ignore]
+        public long idLocal { get { return idLocalEntrega; } set { idLocalEntrega = value; } }
+
+        [Ignore]
+        public local.Local localDeEntrega { get; set; }
+
+        [Ignore]
+        public safra.Safra safra { get; set; }
+
+        [Ignore]
+        public CondicaoDePagamento condicaoDePagamento { get; set; }
+
+        [Ignore]
+        public OpcaoItemPedido tipoDeVenda { get; set; }
+
+        [Ignore]
+        public OpcaoItemPedido tipoDeOrdemConf { get; set; }
+
+        [Ignore]
+        public OpcaoItemPedido tipoDeProfissional { get; set; }
+
+        [Ignore]
+        public OpcaoItemPedido tipoDePagamento { get; set; }
+
+        [Ignore]
+        public banco.BancoCooperativa banco { get; set; }
+
+        [Ignore]
+        public modalidadefinanciamento.ModalidadeFinanciamento modalidadeFinanciamento { get; set; }
+
+        /// <summary>
+        /// Delivery date as shown (dd/MM/yyyy); empty when the line has none.
+        /// </summary>
+        [Ignore]
+        public string dataDeEntrega { get; set; }
+
+        [Ignore]
+        public string dataDeEntregaMesAno { get { return dataEntregaMesAno; } set { dataEntregaMesAno = value; } }
+
+        [Ignore]
+        public string dataDePrevisaoEntrega { get; set; }
+
+        [Ignore]
+        public string talhao { get; set; }
+
+        [Ignore]
+        public string roteiro { get { return Roteiro; } set { Roteiro = value; } }
+
+        [Ignore]
+        public string contato { get { return Contato; } set { Contato = value; } }
+
+        [Ignore]
+        public string nomeProfissional { get { return nomeDoProfissional; } set { nomeDoProfissional = value; } }
+
+        [Ignore]
+        public decimal valorTotal { get { return total; } set { total = value; } }
+
+        /// <summary>
+        /// Unit price typed by the seller and the real unit price after the discounts.
+        /// </summary>
+        [Ignore]
+        public decimal valorUnitarioInformado { get; set; }
+
+        [Ignore]
+        public decimal valorUnitarioReal { get; set; }
+
+        /// <summary>
+        /// Discount within the seller's authority (alçada); the automatic discount is the
+        /// additional one.
+        /// </summary>
+        [Ignore]
+        public decimal percentualDescontoAlcada { get; set; }
+
+        [Ignore]
+        public decimal percentualDescontoAutomatico { get { return percentualDescontoAdicional; } set { percentualDescontoAdicional = value; } }
+
+        /// <summary>
+        /// Number of the agronomic prescription (RA).
+        /// </summary>
+        [Ignore]
+        public long numeroRA { get; set; }
+
+        /// <summary>
         /// Partners under agreement for the item's product, with their conditions in this order.
         /// </summary>
         [Ignore]

@@ -6,6 +6,9 @@ namespace com.pelnedex.crm.domain.plantiocolheita
     public enum ColheitaMultiplaOuManualEnum
     {
         COLHEITA_MANUAL = 0,
-        COLHEITA_MULTIPLA = 1
+        COLHEITA_MULTIPLA = 1,
+
+        // Harvest typed by hand for several plots at once (the multiple-harvest screen).
+        ManualMultipla = 2
     }
 }

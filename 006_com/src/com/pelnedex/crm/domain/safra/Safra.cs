@@ -21,6 +21,9 @@ namespace com.pelnedex.crm.domain.safra
         [SQLite.Column("DESCRICAO")]
         public string descricao { get; set; }
 
+        [Ignore]
+        public string nome { get { return descricao; } set { descricao = value; } }
+
 		[SQLite.Column("IDSAFRA")]
 		public long idSafra { get; set; }
 

@@ -13,5 +13,11 @@ namespace com.pelnedex.crm.domain.tipoplantio
 
         [Column("DESCRICAO")]
         public string descricao { get; set; }
+
+        /// <summary>
+        /// 1 on the kind the planting screen preselects.
+        /// </summary>
+        [Column("PADRAO")]
+        public int padrao { get; set; }
     }
 }

@@ -27,5 +27,11 @@ namespace com.pelnedex.crm.domain.usuario
 
         [Ignore]
         public string codigo { get; set; }
+
+        /// <summary>
+        /// Whether the user is ticked in the picker.
+        /// </summary>
+        [Ignore]
+        public bool Checked { get; set; }
     }
 }

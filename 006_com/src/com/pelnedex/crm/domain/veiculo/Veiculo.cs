@@ -14,6 +14,12 @@ namespace com.pelnedex.crm.domain.veiculo
         [Column("CODIGO")]
         public string codigo { get; set; }
 
+        /// <summary>
+        /// The vehicle's plate, as the trip screen names it (the vehicle code).
+        /// </summary>
+        [Ignore]
+        public string placa { get { return codigo; } set { codigo = value; } }
+
         [Column("DESCRICAO")]
         public string descricao { get; set; }
 

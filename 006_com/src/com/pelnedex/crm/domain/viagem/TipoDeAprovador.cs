@@ -16,6 +16,15 @@ namespace com.pelnedex.crm.domain.viagem
         [Column("IDUSUARIO")]
         public long? IdUsuario { get; set; }
 
+        /// <summary>
+        /// The ids under the names the trip approval screen uses.
+        /// </summary>
+        [SQLite.Ignore]
+        public long? IDTipoDeAprovador { get { return IdTipoDeAprovador; } set { IdTipoDeAprovador = value; } }
+
+        [SQLite.Ignore]
+        public long? IDUsuario { get { return IdUsuario; } set { IdUsuario = value; } }
+
         [Column("NOME")]
         public string Nome { get; set; }
 

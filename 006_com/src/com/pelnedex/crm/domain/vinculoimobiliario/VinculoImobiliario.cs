@@ -86,6 +86,12 @@ namespace com.pelnedex.crm.domain.vinculoimobiliario
         [Column("PROPRIEDADE_DESCRICAO")]
         public string propriedade_descricao { get; set; }
 
+        /// <summary>
+        /// The property's description, as the pickers name it.
+        /// </summary>
+        [Ignore]
+        public string Descricao { get { return propriedade_descricao; } set { propriedade_descricao = value; } }
+
         [Column("PROPRIEDADE_AREATOTAL")]
         public decimal? propriedade_areaTotal { get; set; }
 

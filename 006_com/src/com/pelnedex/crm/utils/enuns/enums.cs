@@ -100,7 +100,13 @@ namespace com.pelnedex.crm.utils.enuns
         /// <summary>
         /// Bloqueia a digitação se a distância para o perímetro da propriedade for menor ou igual a zero.
         /// </summary>
-        PerimetroPropriedade = 3
+        PerimetroPropriedade = 3,
+
+        // The visit screen names these by what they allow.
+        NAO_VALIDAR_DISTANCIA = NaoBloquear,
+        PERMITIR_SOMENTE_EM_LOCAL = DistanciaLocal,
+        PERMITIR_SOMENTE_EM_PROPRIEDADE = DistanciaPropriedade,
+        PERMITIR_SOMENTE_EM_AREA_DE_CERCANIA = PerimetroPropriedade
     }
 
     /// <summary>

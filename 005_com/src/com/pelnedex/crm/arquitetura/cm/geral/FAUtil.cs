@@ -15,6 +15,25 @@ namespace com.pelnedex.crm.arquitetura.cm.geral
         /// Callers that need to tell "unknown" from "found" should test the result for zero length,
         /// not for null.
         /// </summary>
+        /// <summary>
+        /// Icon names as the screens pass them: "fa_" and the icon's name with '-' written '_'.
+        /// </summary>
+        public enum FA_SoftwareIcones
+        {
+            fa_plus_square
+        }
+
+        /// <summary>
+        /// The character of an icon named by FA_SoftwareIcones (fa_plus_square is "plus-square").
+        /// </summary>
+        public static string GetCheatSheet(FA_SoftwareIcones icone)
+        {
+            string nome = icone.ToString();
+            if (nome.StartsWith("fa_"))
+                nome = nome.Substring(3);
+            return GetCheatSheet(nome.Replace('_', '-'));
+        }
+
         public static string GetCheatSheet(string icon)
         {
             // Each case label may appear only once in this switch, or the compiler rejects it.

@@ -83,5 +83,93 @@ namespace com.pelnedex.crm.domain.plantio
         public bool excluido { get; set; }
         public bool alterado { get; set; }
 
+        /// <summary>
+        /// The planting's complement (PLANTIOCOLHEITACOMPLEMENTO): sowing and flowering dates, row
+        /// spacing, stand and stage, seeds and plants per metre, sowing kind, irrigation and
+        /// insurance.
+        /// </summary>
+        [Column("DATASEMEADURA")]
+        public DateTime? dataSemeadura { get; set; }
+
+        [Column("DATAFLORADA")]
+        public DateTime? dataFlorada { get; set; }
+
+        [Column("ESPACAMENTOLINHA")]
+        public string espacamento { get; set; }
+
+        [Column("IDSTAND")]
+        public long? idStand { get; set; }
+
+        [Column("STAND_DESCRICAO")]
+        public string standDescricao { get; set; }
+
+        [Column("IDESTAGIO")]
+        public long? idEstadio { get; set; }
+
+        [Column("ESTADIO_DESCRICAO")]
+        public string estadio { get; set; }
+
+        [Column("SEMENTESPORMETRO")]
+        public decimal? sementesMetro { get; set; }
+
+        [Column("PLANTASPORMETRO")]
+        public decimal? plantasMetro { get; set; }
+
+        [Column("SEMEADURA")]
+        public string semeadura { get; set; }
+
+        [Column("IRRIGADO")]
+        public bool? irrigado { get; set; }
+
+        [Column("POSSUISEGURO")]
+        public bool? possuiSeguro { get; set; }
+
+        [Column("IDTALHAO")]
+        public long? idTalhao { get; set; }
+
+        [Column("IDCULTURA")]
+        public long? IdCultura { get; set; }
+
+        /// <summary>
+        /// The ids under the names the planting screen uses.
+        /// </summary>
+        [Ignore]
+        public long? idSafraPlantio { get { return idSafra; } set { idSafra = value ?? 0; } }
+
+        [Ignore]
+        public long? idTipoPlanio { get { return idTipoPlantio; } set { idTipoPlantio = value; } }
+
+        [Ignore]
+        public long? idCultivar { get { return idVariedade; } set { idVariedade = value; } }
+
+        [Ignore]
+        public talhao.Talhao talhao { get; set; }
+
+        /// <summary>
+        /// Device the planting was recorded on.
+        /// </summary>
+        [Ignore]
+        public string idRfidDevice { get; set; }
+
+        /// <summary>
+        /// Planted area and cultivation-plan area as decimal text (invariant culture), filled by
+        /// CarregarPropriedades.
+        /// </summary>
+        [Ignore]
+        public string areaPlantio { get; set; }
+
+        [Ignore]
+        public string areaPlanoPlantio { get; set; }
+
+        /// <summary>
+        /// Fills the screen's text forms of the areas from the stored values (an area not given is
+        /// empty text).
+        /// </summary>
+        public void CarregarPropriedades()
+        {
+            areaPlantio = area.HasValue ? area.Value.ToString(System.Globalization.CultureInfo.InvariantCulture) : string.Empty;
+            areaPlanoPlantio = AreaCultivavel.HasValue ? AreaCultivavel.Value.ToString(System.Globalization.CultureInfo.InvariantCulture) : string.Empty;
+        }
+
     }
 }

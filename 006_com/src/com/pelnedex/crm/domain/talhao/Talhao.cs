@@ -14,6 +14,9 @@ namespace com.pelnedex.crm.domain.talhao
         [Column("DESCRICAO")]
         public string descricao { get; set; }
 
+        [SQLite.Ignore]
+        public string nomeTalhao { get { return descricao; } set { descricao = value; } }
+
         [Column("AREA")]
         public decimal area { get; set; }
 

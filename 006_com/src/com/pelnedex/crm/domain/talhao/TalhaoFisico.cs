@@ -33,5 +33,20 @@ namespace com.pelnedex.crm.domain.talhao
 
         [Ignore]
         public Talhao talhao { get; set; }
+
+        /// <summary>
+        /// The plot's id, name, area and cultivable area under the names the planting screen uses.
+        /// </summary>
+        [SQLite.Ignore]
+        public long idTalhao { get { return IDTalhaoFisico; } set { IDTalhaoFisico = value; } }
+
+        [SQLite.Ignore]
+        public string Descricao { get { return Nome; } set { Nome = value; } }
+
+        [SQLite.Ignore]
+        public decimal? areaTalhao { get { return Area; } set { Area = value; } }
+
+        [SQLite.Ignore]
+        public decimal areaTalhaoComTipoSetor { get { return AreaTalhaoFisico; } set { AreaTalhaoFisico = value; } }
     }
 }

@@ -137,6 +137,52 @@ namespace com.pelnedex.crm.domain.viagem
         [Ignore]
         public List<DespesaViagem> listDespesaViagem { get; set; }
 
+        /// <summary>
+        /// Screen state of the trip: whether its expenses and their attachments were checked, and
+        /// whether it changed since it was loaded.
+        /// </summary>
+        [Ignore]
+        public bool validouDespesa { get; set; }
+
+        [Ignore]
+        public bool validouAnexo { get; set; }
+
+        [Ignore]
+        public bool alterado { get; set; }
+
+        /// <summary>
+        /// Whether the approver answered the trip's justification.
+        /// </summary>
+        [Column("RESPONDIDO")]
+        public bool Respondido { get; set; }
+
+        /// <summary>
+        /// Text the trip is listed by (date - value - origin -> destination).
+        /// </summary>
+        [Ignore]
+        public string Descricao_Apresentacao { get; set; }
+
+        [Column("IDTABELAKMVIAGEM")]
+        public long? idTabelaKmViagem { get; set; }
+
+        /// <summary>
+        /// Where the device was when the trip was saved.
+        /// </summary>
+        [Ignore]
+        public geocoordinatecrm.GeoCoordinateCrm coordenadas { get; set; }
+
+        /// <summary>
+        /// Name of the user who travels.
+        /// </summary>
+        [Column("USUARIOVIAGEM")]
+        public string UsuarioViagem { get; set; }
+
+        /// <summary>
+        /// The trip's expenses summed by type, as the summary screen lists them.
+        /// </summary>
+        [Ignore]
+        public List<DespesaViagem> listResumoDespesaViagem { get; set; }
+
         [Ignore]
         public List<AdiantamentoViagem> listAdiantamentoViagem { get; set; }
 

@@ -19,7 +19,7 @@ namespace com.pelnedex.crm.arquitetura.repository.plantiocolheita
 	/// Repository for the PLANTIOCOLHEITA table, where TIPO 1 marks a planting and 0 a harvest. All
 	/// reads keep only seasons whose ATIVO is 1 or null.
 	/// </summary>
-	public class PlantioColheitaRepository: Repository, contracts.planocolheita.IPlantioColheitaRepository, contracts.IRepository<PlantioColheita>
+	public partial class PlantioColheitaRepository: Repository, contracts.planocolheita.IPlantioColheitaRepository, contracts.IRepository<PlantioColheita>
 	{
 		/// <summary>
 		/// Created on first read with no lock. All callers share this instance, including the

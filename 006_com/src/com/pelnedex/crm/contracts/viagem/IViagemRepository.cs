@@ -15,6 +15,7 @@ namespace com.pelnedex.crm.contracts.viagem
     public interface IViagemRepository : IRepository<Viagem>
     {
         bool deleteDespesaViagem(long idDespesaViagem);
+        com.pelnedex.crm.domain.despesa.Despesa findDespesaPorID(long IDDespesa);
         Task<bool> ExcluirAsync(long idViagem);
 
         /// <summary>

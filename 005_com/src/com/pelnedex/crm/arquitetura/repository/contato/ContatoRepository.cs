@@ -169,6 +169,14 @@ namespace com.pelnedex.crm.arquitetura.repository.contato
         }
 
         /// <summary>
+        /// The contact with this id, read as findContato does, off the calling thread.
+        /// </summary>
+        public System.Threading.Tasks.Task<Contato> getContatoPorIdAsync(long idContato)
+        {
+            return System.Threading.Tasks.Task.Run(() => findContato(idContato));
+        }
+
+        /// <summary>
         /// Loads one contact by id, including IDUSUARIO, which the list queries do not return.
         /// Returns null when no row matches.
         /// </summary>

@@ -334,6 +334,22 @@ namespace com.pelnedex.crm.arquitetura.repository.local
             return Select<Local>(sql, new object[] { }) ?? new List<Local>();
         }
 
+        /// <summary>
+        /// The partner's sites for an opportunity as the user sees them (not through a superior).
+        /// </summary>
+        public Task<List<Local>> findLocaisPorParceiro_CadastroOportunidadeAsync(long iDParceiro)
+        {
+            return findLocaisPorParceiro_CadastroOportunidadeAsync(iDParceiro, false);
+        }
+
+        /// <summary>
+        /// The site with this id, under the name the opportunity screen uses.
+        /// </summary>
+        public Task<Local> GetLocalPorIdAsync(long idLocal)
+        {
+            return GetPorIDAsync(idLocal);
+        }
+
         public async Task<List<Local>> findLocaisPorParceiro_CadastroOportunidadeAsync(long iDParceiro, bool porUsuarioSuperior, bool trazerApenasAtivos = false, bool countParceiros = false)
         {
             var parametros = new List<object>();

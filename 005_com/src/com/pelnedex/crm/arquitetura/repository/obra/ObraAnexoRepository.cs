@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using com.pelnedex.crm.domain.obra;
@@ -44,6 +45,18 @@ namespace com.pelnedex.crm.arquitetura.repository.obra
         public bool Excluir(long idObraAnexo)
         {
             return Delete("OBRAANEXO", "IDOBRAANEXO", idObraAnexo);
+        }
+
+        /// <summary>
+        /// One page of the work's attachments, newest first: quantidade rows after the first inicio.
+        /// </summary>
+        public async Task<List<ObraAnexo>> GetObraAnexos(long idObra, int inicio, int quantidade)
+        {
+            return await SelectAsync<ObraAnexo>(@"SELECT IDOBRAANEXO, IDOBRA, ANEXO, NOME, DATACADASTRO, OBSERVACAO
+                                                    FROM OBRAANEXO
+                                                   WHERE IDOBRA = ?
+                                                   ORDER BY DATACADASTRO DESC, IDOBRAANEXO DESC
+                                                   LIMIT ?, ?", new object[] { idObra, inicio, quantidade }) ?? new List<ObraAnexo>();
         }
 
         /// <summary>

@@ -69,6 +69,22 @@ namespace com.pelnedex.crm.arquitetura.repository.obra
                    ?? new List<ObraCroquiPonto>();
         }
 
+        /// <summary>
+        /// The points of the work, of one area or (nomeArea null) of every area, by area and
+        /// drawing order.
+        /// </summary>
+        public async Task<List<ObraCroquiPonto>> GetObraCroquiPontos(long idObra, string nomeArea)
+        {
+            if (nomeArea != null)
+                return await GetObraCroquiPontosPorNomeArea(idObra, nomeArea);
+
+            return await SelectAsync<ObraCroquiPonto>(@"SELECT IDOBRACROQUIPONTO, IDOBRA, LATITUDE, LONGITUDE, ALTITUDE, DESCRICAO, ORDEM, DATACADASTRO,
+                                                               PONTOINICIO, ZINDEX, TIPO, AREA, ALQUEIRE, NOMEAREA
+                                                          FROM OBRACROQUIPONTO
+                                                         WHERE IDOBRA = ?", new object[] { idObra }, "ORDER BY NOMEAREA, ORDEM")
+                   ?? new List<ObraCroquiPonto>();
+        }
+
         public bool Excluir(long idObraCroquiPonto)
         {
             return Delete("OBRACROQUIPONTO", "IDOBRACROQUIPONTO", idObraCroquiPonto);

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using com.pelnedex.crm.domain.oportunidade;
 
@@ -12,6 +13,15 @@ namespace com.pelnedex.crm.arquitetura.repository.oportunidade
         public Task<List<Oportunidade>> GetOportunidadesSync(long? idOportunidade)
         {
             return GetOportunidadesSync(-1, -1, idOportunidade);
+        }
+
+        /// <summary>
+        /// The whole opportunity with this id (its products and services folded in); null when
+        /// there is none.
+        /// </summary>
+        public async Task<Oportunidade> getById(long idOportunidade)
+        {
+            return (await GetOportunidadesSync(idOportunidade))?.FirstOrDefault();
         }
     }
 }

@@ -599,6 +599,14 @@ namespace com.pelnedex.crm.arquitetura.repository.parceiro
         }
 
         /// <summary>
+        /// The partner with this id, under the name the opportunity screen uses.
+        /// </summary>
+        public Task<Parceiro> GetParceiroPorId(long ID)
+        {
+            return GetPorIDAsync(ID);
+        }
+
+        /// <summary>
         /// This has the same column list and null-on-missing behaviour as GetPorID, but the query
         /// runs through SelectAsync.
         /// </summary>

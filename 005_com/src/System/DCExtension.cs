@@ -12,7 +12,7 @@ using com.pelnedex.crm.utils.enuns;
 
 namespace System
 {
-    public static class DCExtension
+    public static partial class DCExtension
     {
         /// <summary>
         /// Places the reader on the element itself, so the result is the element's children as

@@ -1,0 +1,66 @@
+using System.Globalization;
+using com.pelnedex.crm.arquitetura.cm.geral;
+
+namespace System
+{
+    /// <summary>
+    /// The same conversions for the other receivers the screens use: nullable values (null is
+    /// shown as empty text), whole numbers, and text to parse.
+    /// </summary>
+    public static partial class DCExtension
+    {
+        public static String ToMetros(this decimal? input, bool vazioQuandoZero = false, bool ConfiguracaoMascara = false)
+        {
+            return input.HasValue ? input.Value.ToMetros(vazioQuandoZero, ConfiguracaoMascara) : string.Empty;
+        }
+
+        public static String ToMoeda(this decimal? input, bool vazioQuandoZero = false)
+        {
+            return input.HasValue ? input.Value.ToMoeda(vazioQuandoZero) : string.Empty;
+        }
+
+        public static String ToMilhar(this decimal? input, bool ConfiguracaoMascara = false)
+        {
+            return input.HasValue ? input.Value.ToMilhar(ConfiguracaoMascara) : string.Empty;
+        }
+
+        public static String ToKG(this decimal? input, bool ConfiguracaoMascara = false)
+        {
+            return input.HasValue ? input.Value.ToKG(ConfiguracaoMascara) : string.Empty;
+        }
+
+        public static String ToNumero(this int input, int? numeroCasasDecimais = null, bool vazioQuandoZero = false, bool ConfiguracaoMascara = false, bool CortaValor = false)
+        {
+            return ((decimal)input).ToNumero(numeroCasasDecimais, vazioQuandoZero, ConfiguracaoMascara, CortaValor);
+        }
+
+        public static String ToNumero(this int? input, int? numeroCasasDecimais = null, bool vazioQuandoZero = false, bool ConfiguracaoMascara = false, bool CortaValor = false)
+        {
+            return ((decimal?)input).ToNumero(numeroCasasDecimais, vazioQuandoZero, ConfiguracaoMascara, CortaValor);
+        }
+
+        /// <summary>
+        /// The amount in the text read with the given money format.
+        /// </summary>
+        public static decimal ParseCurrency(this string valor, NumberFormatInfo numberFormatter)
+        {
+            return DCConfiguracoesMonetarias.ParseCurrency(valor, numberFormatter);
+        }
+
+        /// <summary>
+        /// The member of the enum named by the text.
+        /// </summary>
+        public static T StringToEnum<T>(this string value)
+        {
+            return DCConfiguracoesMonetarias.StringToEnum<T>(value);
+        }
+
+        /// <summary>
+        /// Whether the moment lies between the two, both included.
+        /// </summary>
+        public static bool Between(this DateTime data, DateTime inicio, DateTime fim)
+        {
+            return data >= inicio && data <= fim;
+        }
+    }
+}

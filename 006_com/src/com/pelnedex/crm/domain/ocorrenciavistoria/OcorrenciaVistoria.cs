@@ -43,7 +43,7 @@ namespace com.pelnedex.crm.domain.ocorrenciavistoria
         public decimal? ProdutividadeAnterior { get; set; }
 
         [Ignore]
-        public decimal? ProdutividadeAtual { get; set; }
+        public decimal ProdutividadeAtual { get; set; }
 
         [Ignore]
         public decimal? ProdutividadeCalculada { get; set; }
@@ -52,9 +52,9 @@ namespace com.pelnedex.crm.domain.ocorrenciavistoria
         public decimal? ProdutividadeTotal { get; set; }
 
         [Ignore]
-        public decimal? ProdutividadePlano { get; set; }
+        public decimal ProdutividadePlano { get; set; }
 
         [Ignore]
-        public decimal? VariacaoProdutividade { get; set; }
+        public decimal VariacaoProdutividade { get; set; }
     }
 }

@@ -15,7 +15,7 @@ namespace com.pelnedex.crm.domain.recomendacao
         public long? idAtendimento { get; set; }
 
         [Column("IDPARCEIRO")]
-        public long? idParceiro { get; set; }
+        public long idParceiro { get; set; }
 
         [Column("IDPROPRIEDADE")]
         public long? idPropriedade { get; set; }

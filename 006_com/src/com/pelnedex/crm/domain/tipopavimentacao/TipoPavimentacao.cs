@@ -29,10 +29,10 @@ namespace com.pelnedex.crm.domain.tipopavimentacao
         public long? idViagem { get; set; }
 
         [Column("KMPARCIAL")]
-        public decimal? kmParcial { get; set; }
+        public decimal kmParcial { get; set; }
 
         [Column("KMTOTAL")]
-        public decimal? kmTotal { get; set; }
+        public decimal kmTotal { get; set; }
 
         [Column("VALOR")]
         public decimal? valor { get; set; }

@@ -56,6 +56,47 @@ namespace System
         }
 
         /// <summary>
+        /// Whether the text is null, empty or only white space.
+        /// </summary>
+        public static bool IsBlank(this string input)
+        {
+            return string.IsNullOrWhiteSpace(input);
+        }
+
+        /// <summary>
+        /// A decimal as SQLite writes it in text (invariant culture, '.' for decimals); null for
+        /// empty text or text that is not a number.
+        /// </summary>
+        public static decimal? sValorDecimalSQLite(this string input)
+        {
+            decimal valor;
+            if (string.IsNullOrWhiteSpace(input) || !decimal.TryParse(input.Trim(), NumberStyles.Any, CultureInfo.InvariantCulture, out valor))
+                return null;
+            return valor;
+        }
+
+        /// <summary>
+        /// The number in the user's number format (as ToNumero); empty text for null.
+        /// </summary>
+        public static string dcToString(this decimal? input)
+        {
+            return input.HasValue ? input.Value.ToNumero() : string.Empty;
+        }
+
+        public static string dcToString(this decimal input)
+        {
+            return input.ToNumero();
+        }
+
+        /// <summary>
+        /// The date as dd/MM/yyyy.
+        /// </summary>
+        public static string dcdataDDMMYYYY(this DateTime data)
+        {
+            return data.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>
         /// Whether the moment lies between the two, both included.
         /// </summary>
         public static bool Between(this DateTime data, DateTime inicio, DateTime fim)

@@ -20,10 +20,10 @@ namespace com.pelnedex.crm.domain.viagem
         /// The ids under the names the trip approval screen uses.
         /// </summary>
         [SQLite.Ignore]
-        public long? IDTipoDeAprovador { get { return IdTipoDeAprovador; } set { IdTipoDeAprovador = value; } }
+        public long IDTipoDeAprovador { get { return IdTipoDeAprovador ?? 0; } set { IdTipoDeAprovador = value; } }
 
         [SQLite.Ignore]
-        public long? IDUsuario { get { return IdUsuario; } set { IdUsuario = value; } }
+        public long IDUsuario { get { return IdUsuario ?? 0; } set { IdUsuario = value; } }
 
         [Column("NOME")]
         public string Nome { get; set; }

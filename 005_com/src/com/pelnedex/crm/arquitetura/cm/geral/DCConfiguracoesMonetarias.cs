@@ -202,6 +202,14 @@ namespace com.pelnedex.crm.arquitetura.cm.geral
         }
 
         /// <summary>
+        /// The system's default currency (as EnumMoedaPadrao.PADRAO).
+        /// </summary>
+        public static Moeda GetMoedaPadrao()
+        {
+            return GetMoedaPadrao(EnumMoedaPadrao.PADRAO);
+        }
+
+        /// <summary>
         /// Obtém a moeda padrão a ser utilizado do sistema.
         /// </summary>
         public static Moeda GetMoedaPadrao(EnumMoedaPadrao moeda)

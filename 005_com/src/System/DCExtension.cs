@@ -463,8 +463,30 @@ namespace System
         /// <param name="ConfiguracaoMascara"></param>
         /// <param name="CortaValor"></param>
         /// <returns></returns>
-        public static String ToNumero( this decimal input, int? numeroCasasDecimais = null, bool vazioQuandoZero = false, bool ConfiguracaoMascara = false, bool CortaValor = false )
+        /// <remarks>
+        /// The screens also name the decimal count decDigits, decimalParts, precisao,
+        /// maximumFractionDigits, qtdDecimais or numeroDecimais, the cut corta, truncar or cutOff,
+        /// and the empty-when-zero forceHideZero; semSeparadorMilhar leaves out the thousands
+        /// separator and withSymbol puts the user's currency symbol before the number.
+        /// </remarks>
+        public static String ToNumero( this decimal input, int? numeroCasasDecimais = null, bool vazioQuandoZero = false, bool ConfiguracaoMascara = false, bool CortaValor = false,
+                                      int? decDigits = null, int? decimalParts = null, int? precisao = null, int? maximumFractionDigits = null, int? qtdDecimais = null, int? numeroDecimais = null,
+                                      bool corta = false, bool truncar = false, bool cutOff = false, bool forceHideZero = false, bool semSeparadorMilhar = false, bool withSymbol = false )
         {
+            numeroCasasDecimais = numeroCasasDecimais ?? decDigits ?? decimalParts ?? precisao ?? maximumFractionDigits ?? qtdDecimais ?? numeroDecimais;
+            CortaValor = CortaValor || corta || truncar || cutOff;
+            vazioQuandoZero = vazioQuandoZero || forceHideZero;
+
+            if( semSeparadorMilhar || withSymbol )
+            {
+                string texto = input.ToNumero( numeroCasasDecimais, vazioQuandoZero, ConfiguracaoMascara, CortaValor );
+                if( semSeparadorMilhar )
+                    texto = texto.Replace( CultureInfo.CurrentCulture.NumberFormat.NumberGroupSeparator, string.Empty );
+                if( withSymbol && texto.Length > 0 )
+                    texto = DCConfiguracoesMonetarias.GetNumberFormatter( true, DCConfiguracoesMonetarias.GetMoedaPadrao() ).CurrencySymbol.Trim() + " " + texto;
+                return texto;
+            }
+
             if( input.Equals( 0.0M ) && vazioQuandoZero )
             {
                 return string.Empty;
@@ -500,7 +522,9 @@ namespace System
         /// <param name="ConfiguracaoMascara"></param>
         /// <param name="CortaValor"></param>
         /// <returns></returns>
-        public static String ToNumero( this decimal? input, int? numeroCasasDecimais = null, bool vazioQuandoZero = false, bool ConfiguracaoMascara = false, bool CortaValor = false )
+        public static String ToNumero( this decimal? input, int? numeroCasasDecimais = null, bool vazioQuandoZero = false, bool ConfiguracaoMascara = false, bool CortaValor = false,
+                                      int? decDigits = null, int? decimalParts = null, int? precisao = null, int? maximumFractionDigits = null, int? qtdDecimais = null, int? numeroDecimais = null,
+                                      bool corta = false, bool truncar = false, bool cutOff = false, bool forceHideZero = false, bool semSeparadorMilhar = false, bool withSymbol = false )
         {
             if( input == null )
             {
@@ -508,7 +532,8 @@ namespace System
             }
 
             // Null gives an empty string, whatever vazioQuandoZero says.
-            return input.Value.ToNumero( numeroCasasDecimais, vazioQuandoZero, ConfiguracaoMascara, CortaValor );
+            return input.Value.ToNumero( numeroCasasDecimais, vazioQuandoZero, ConfiguracaoMascara, CortaValor, decDigits, decimalParts, precisao, maximumFractionDigits, qtdDecimais, numeroDecimais,
+                                         corta, truncar, cutOff, forceHideZero, semSeparadorMilhar, withSymbol );
         }
 
         /// <summary>

@@ -8,7 +8,7 @@ namespace com.pelnedex.crm.domain.oportunidade
     public class MotivoNaoFechamento
     {
         [Column("IDOPORTUNIDADE_MOTIVO")]
-        public long? IDOportunidade_Motivo { get; set; }
+        public long IDOportunidade_Motivo { get; set; }
 
         [Column("DESCRICAO")]
         public string Descricao { get; set; }

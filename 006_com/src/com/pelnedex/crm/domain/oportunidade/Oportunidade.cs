@@ -56,7 +56,7 @@ namespace com.pelnedex.crm.domain.oportunidade
         public DateTime? DataFechamentoEsperada { get; set; }
 
         [Column("SITUACAO")]
-        public int? Situacao { get; set; }
+        public int Situacao { get; set; }
 
         [Column("IDUSUARIO")]
         public long IDUsuario { get; set; }
@@ -167,9 +167,7 @@ namespace com.pelnedex.crm.domain.oportunidade
         {
             get
             {
-                if (Situacao == null)
-                    return Descricao;
-                return Descricao + " - " + ((enumSituacaoOportunidade)Situacao.Value).ToString();
+                return Descricao + " - " + ((enumSituacaoOportunidade)Situacao).ToString();
             }
         }
 
@@ -190,7 +188,7 @@ namespace com.pelnedex.crm.domain.oportunidade
         public CRM_Mobile.Domain.com.pelnedex.cm.domain.oportunidade.OportunidadeMotivoNaoFechamento MotivoNaoFechamento { get; set; }
 
         [Column("IDOPORTUNIDADE_MOTIVO")]
-        public long? IDOportunidade_Motivo { get; set; }
+        public long IDOportunidade_Motivo { get; set; }
 
         [Column("MOTIVO")]
         public string NomeMotivoNaoFechamento { get; set; }

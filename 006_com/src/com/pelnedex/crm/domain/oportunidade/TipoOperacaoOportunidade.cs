@@ -97,6 +97,9 @@ namespace com.pelnedex.crm.domain.oportunidade {
         ATIVIDADE = Atividade,
         COMENTARIO = Nota,
         EMAIL = EnvioDeEmail,
+        // The opportunity screen's names for the same history codes.
+        MotivoNaoFechamento = CampoMotivoNaoFechamento,
+        GerarEmail = EnvioDeEmail,
         PRODUTO_ADICIONADO = AdicionaProduto,
         Inclusao_Produto = AdicionaProduto,
         PRODUTO_ALTERADO = AlteraProduto,

@@ -45,16 +45,16 @@ namespace com.pelnedex.crm.domain.recomendacao
         public long? idOcorrenciaIdentificada { get; set; }
 
         [Column("DATARECOMENDACAO")]
-        public DateTime? dataRecomendacao { get; set; }
+        public DateTime dataRecomendacao { get; set; }
 
         [Column("QUANTIDADE")]
-        public decimal? quantidade { get; set; }
+        public decimal quantidade { get; set; }
 
         [Column("IDUNIDADEMEDIDA")]
         public long? idUnidadeMedida { get; set; }
 
         [Column("AREA")]
-        public decimal? area { get; set; }
+        public decimal area { get; set; }
 
         [Column("IDUNIDADEMEDIDAAREA")]
         public long? idUnidadeMedidaArea { get; set; }

@@ -21,6 +21,6 @@ namespace com.pelnedex.crm.domain.tipodocumentocobranca
         public string sigla { get; set; }
 
         [Column("ATIVO")]
-        public bool ativo { get; set; }
+        public bool? ativo { get; set; }
     }
 }

@@ -21,7 +21,7 @@ namespace com.pelnedex.crm.domain.vinculoimobiliario
         public string nomeParceiro { get; set; }
 
         [Column("IDLOCAL")]
-        public long? idLocal { get; set; }
+        public long idLocal { get; set; }
 
         [Column("LOCAL_DESCRICAO")]
         public string local_descricao { get; set; }
@@ -30,7 +30,7 @@ namespace com.pelnedex.crm.domain.vinculoimobiliario
         public string local_endereco { get; set; }
 
         [Column("LOCAL_IDCIDADE")]
-        public string local_idCidade { get; set; }
+        public long? local_idCidade { get; set; }
 
         [Column("IDPOSSE")]
         public long? idPosse { get; set; }
@@ -72,10 +72,10 @@ namespace com.pelnedex.crm.domain.vinculoimobiliario
         public decimal? capacidadeTanques { get; set; }
 
         [Column("TANQUEPROPRIO")]
-        public bool tanqueProprio { get; set; }
+        public bool? tanqueProprio { get; set; }
 
         [Column("TANQUEBOMBEADO")]
-        public bool tanqueBombeado { get; set; }
+        public bool? tanqueBombeado { get; set; }
 
         [Column("FORNECEDORCOMBUSTIVEL")]
         public string fornecedorCombustivel { get; set; }
@@ -102,6 +102,6 @@ namespace com.pelnedex.crm.domain.vinculoimobiliario
         public string propriedade_idCidade { get; set; }
 
         [Column("PROPRIEDADE_IDUNIDADEFEDERATIVA")]
-        public string propriedade_idUnidadeFederativa { get; set; }
+        public long? propriedade_idUnidadeFederativa { get; set; }
     }
 }

@@ -56,6 +56,22 @@ namespace System
         }
 
         /// <summary>
+        /// The number in the text, or Default when it is empty or not a number.
+        /// </summary>
+        public static decimal ToDecimalOrDefault(this string input, decimal Default)
+        {
+            return input.ToDecimalOrDefault(null, Default);
+        }
+
+        /// <summary>
+        /// Reports the exception to the app's telemetry.
+        /// </summary>
+        public static void EnviaInsights(this Exception ex)
+        {
+            DCUtils.EnviaInsights(ex);
+        }
+
+        /// <summary>
         /// Whether the text is null, empty or only white space.
         /// </summary>
         public static bool IsBlank(this string input)

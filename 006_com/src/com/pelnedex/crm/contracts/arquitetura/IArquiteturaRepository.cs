@@ -61,7 +61,7 @@ namespace com.pelnedex.crm.contracts.arquitetura
         /// <summary>
         /// Runs raw SQL and returns the result as text.
         /// </summary>
-        string ExecuteSql(string sql, object[] values);
+        string ExecuteSql(string sql, object[] values = null);
 
         void insertDCLogError(decimal syncid, decimal dbid, string erro, string xml);
     }

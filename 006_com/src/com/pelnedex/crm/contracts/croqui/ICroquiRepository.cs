@@ -53,7 +53,7 @@ namespace com.pelnedex.crm.contracts.croqui
         /// <summary>
         /// idsCroqui is one string holding several ids, and order is passed in as text.
         /// </summary>
-        List<CroquiPonto> findCroquiPonto(string tableCroqui, string tableCroquiPonto, string idsCroqui, string order);
+        List<CroquiPonto> findCroquiPonto(string tableCroqui, string tableCroquiPonto, string idsCroqui, string order = null);
 
         List<Croqui> findPontosAreaERotaPropriedade(long idPropriedade);
 

@@ -21,6 +21,14 @@ namespace com.pelnedex.crm.arquitetura.cm.geral
         public const string nenhumValor = null;
 
         /// <summary>
+        /// Shows the exception's message to the user.
+        /// </summary>
+        public static void MostraMensagem(Exception ex)
+        {
+            MostraMensagem(ex?.Message ?? string.Empty);
+        }
+
+        /// <summary>
         /// The user's value of a setting (CONFIGURACAO), or padrao when it has none.
         /// </summary>
         public static string GetValorConfiguracao(string chave, string padrao = null)

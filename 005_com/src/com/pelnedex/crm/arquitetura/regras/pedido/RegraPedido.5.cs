@@ -92,7 +92,7 @@ namespace com.pelnedex.crm.arquitetura.regras.pedido
         #endregion
 
         #region public Methods
-        public static Tuple<bool, long> Repetir(long idPedido, bool manterDescontosEComissoes)
+        public static Tuple<bool, long> Repetir(long idPedido, bool manterDescontosEComissoes = false)
         {
             try
             {

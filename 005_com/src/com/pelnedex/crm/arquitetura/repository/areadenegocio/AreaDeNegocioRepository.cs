@@ -72,6 +72,11 @@ namespace com.pelnedex.crm.arquitetura.repository.areadenegocio
         /// An empty Descricao matches every linked area. Descricao must not be null, and IDUsuario
         /// needs a value because it is written straight into the SQL.
         /// </summary>
+        public List<AreaDeNegocio> GetAreaNegocioPorDescricao(long? IDUsuario)
+        {
+            return GetAreaNegocioPorDescricao(IDUsuario, string.Empty);
+        }
+
         public List<AreaDeNegocio> GetAreaNegocioPorDescricao(long? IDUsuario, string Descricao)
         {
             // Doubling single quotes keeps the literal closed, so "o'b" becomes "O''B". % and _

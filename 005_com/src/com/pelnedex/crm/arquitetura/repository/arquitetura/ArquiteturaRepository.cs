@@ -306,7 +306,7 @@ namespace com.pelnedex.crm.arquitetura.repository.arquitetura
         /// Never throws. Returns the Execute result as text on success, or the exception message on
         /// failure, so callers can only tell the two apart by content.
         /// </summary>
-        public string ExecuteSql(string sql, object[] values)
+        public string ExecuteSql(string sql, object[] values = null)
         {
             try
             {

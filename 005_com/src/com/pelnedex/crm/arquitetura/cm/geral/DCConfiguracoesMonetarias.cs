@@ -73,6 +73,30 @@ namespace com.pelnedex.crm.arquitetura.cm.geral
         }
 
         /// <summary>
+        /// The same format, with the first argument named as the expense screens name it (whether
+        /// the currency symbol is shown).
+        /// </summary>
+        public static NumberFormatInfo GetNumberFormatter(bool formatWithSymbol, Moeda moeda, TipoMonetario tipoMonetario)
+        {
+            return GetNumberFormatter(formatWithSymbol, moeda, tipoMonetario, (int?)null);
+        }
+
+        /// <summary>
+        /// The currency's format with the Brazilian separators (',' for decimals, '.' for
+        /// thousands) when forceBrasil is set, whatever the currency's own are.
+        /// </summary>
+        public static NumberFormatInfo GetNumberFormatter(bool forceBrasil, Moeda moeda, TipoMonetario tipoMonetario, bool mostrarPrefixo = true)
+        {
+            NumberFormatInfo numberFormatter = GetNumberFormatter(mostrarPrefixo, moeda, tipoMonetario, (int?)null);
+            if (forceBrasil)
+            {
+                numberFormatter.CurrencyDecimalSeparator = numberFormatter.NumberDecimalSeparator = ",";
+                numberFormatter.CurrencyGroupSeparator = numberFormatter.NumberGroupSeparator = ".";
+            }
+            return numberFormatter;
+        }
+
+        /// <summary>
         /// Recupera configurações de moedas.
         /// </summary>
         /// <param name="mostrarPrefixo">Indica se o prefixo da moeda (R$, $) será retornado.</param>

@@ -64,11 +64,12 @@ namespace System
         }
 
         /// <summary>
-        /// Reports the exception to the app's telemetry.
+        /// Reports the exception to the app's telemetry, with a message and the values in play.
         /// </summary>
-        public static void EnviaInsights(this Exception ex)
+        public static void EnviaInsights(this Exception ex, string mensagem = null, object parametros = null)
         {
-            DCUtils.EnviaInsights(ex);
+            object[] valores = parametros == null ? null : (parametros as object[] ?? new object[] { parametros });
+            DCUtils.EnviaInsights(ex, mensagem, null, valores);
         }
 
         /// <summary>

@@ -188,7 +188,7 @@ namespace com.pelnedex.crm.domain.oportunidade
         public CRM_Mobile.Domain.com.pelnedex.cm.domain.oportunidade.OportunidadeMotivoNaoFechamento MotivoNaoFechamento { get; set; }
 
         [Column("IDOPORTUNIDADE_MOTIVO")]
-        public long IDOportunidade_Motivo { get; set; }
+        public long? IDOportunidade_Motivo { get; set; }
 
         [Column("MOTIVO")]
         public string NomeMotivoNaoFechamento { get; set; }

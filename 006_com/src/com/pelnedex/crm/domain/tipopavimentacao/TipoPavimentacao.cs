@@ -38,6 +38,6 @@ namespace com.pelnedex.crm.domain.tipopavimentacao
         public decimal? valor { get; set; }
 
         [Column("VALORPARCIAL")]
-        public decimal? valorParcial { get; set; }
+        public decimal valorParcial { get; set; }
     }
 }

@@ -1,0 +1,23 @@
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using com.pelnedex.crm.domain.parceiro;
+
+namespace com.pelnedex.crm.arquitetura.repository.parceiro
+{
+    public partial class ParceiroRepository
+    {
+        /// <summary>
+        /// The user's partners narrowed to one id (the name search, active and superior flags at
+        /// their defaults); the form the screens call with the id alone.
+        /// </summary>
+        public List<Parceiro> findParceirosDoUsuario(long? idParceiro)
+        {
+            return findParceirosDoUsuarioEUsuarioSuperior(idParceiro, "", true, false, null, true, 0, false);
+        }
+
+        public Task<List<Parceiro>> findParceirosDoUsuarioAsync(long? idParceiro)
+        {
+            return findParceirosDoUsuarioEUsuarioSuperiorAsync(idParceiro, "", true, false, null, true, 0, false, null, false);
+        }
+    }
+}

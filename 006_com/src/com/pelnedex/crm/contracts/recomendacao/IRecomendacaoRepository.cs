@@ -56,7 +56,7 @@ namespace com.pelnedex.crm.contracts.recomendacao
         /// <param name='idAtendimento'>
         /// OID do atendimento
         /// </param>
-        List<Recomendacao> findRecomendacoes_ConsultaRecomendacoesAtendimentoAgrupado(long idAtendimento, long? idSafra, long? idVinculoImobiliario, long? idTalhao, long? idOcorrenciaIdentificada, long? idTalhaoFisico, long? idVariedade);
+        List<Recomendacao> findRecomendacoes_ConsultaRecomendacoesAtendimentoAgrupado(long idAtendimento, long? idSafra, long? idVinculoImobiliario, long? idTalhao, long? idOcorrenciaIdentificada, long? idTalhaoFisico = null, long? idVariedade = null);
 
         /// <returns>
         /// Metodo que busca recomendações por id.

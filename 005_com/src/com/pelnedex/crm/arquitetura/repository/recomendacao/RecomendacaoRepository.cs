@@ -127,7 +127,7 @@ namespace com.pelnedex.crm.arquitetura.repository.recomendacao
         /// The visit's recommendations for the same season, link, plot, occurrence, physical plot
         /// and cultivar; a null key is not compared.
         /// </summary>
-        public List<Recomendacao> findRecomendacoes_ConsultaRecomendacoesAtendimentoAgrupado(long idAtendimento, long? idSafra, long? idVinculoImobiliario, long? idTalhao, long? idOcorrenciaIdentificada, long? idTalhaoFisico, long? idVariedade)
+        public List<Recomendacao> findRecomendacoes_ConsultaRecomendacoesAtendimentoAgrupado(long idAtendimento, long? idSafra, long? idVinculoImobiliario, long? idTalhao, long? idOcorrenciaIdentificada, long? idTalhaoFisico = null, long? idVariedade = null)
         {
             var parametros = new List<object> { idAtendimento };
             string sql = SQL_RECOMENDACAO + " WHERE R.IDATENDIMENTO = ? ";
@@ -193,6 +193,17 @@ namespace com.pelnedex.crm.arquitetura.repository.recomendacao
         public async Task<List<Produto>> findProdutosSync2(long idClasseProduto)
         {
             return await SelectAsync<Produto>(SQL_PRODUTOS_ARVORE, new object[] { idClasseProduto }) ?? new List<Produto>();
+        }
+
+        /// <summary>
+        /// Every active product, by description.
+        /// </summary>
+        public async Task<List<Produto>> findProdutosSync2()
+        {
+            return await SelectAsync<Produto>(@"SELECT DISTINCT P.IDPRODUTO, P.CODIGO, P.DESCRICAO
+                                                  FROM PRODUTO P
+                                                 WHERE COALESCE(P.ATIVO, 1) = 1
+                                                 ORDER BY P.DESCRICAO") ?? new List<Produto>();
         }
 
         public Produto findProduto(long idProduto)

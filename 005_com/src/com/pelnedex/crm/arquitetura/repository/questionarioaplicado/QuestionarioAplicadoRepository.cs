@@ -221,6 +221,14 @@ namespace com.pelnedex.crm.arquitetura.repository.questionarioaplicado
         }
 
         /// <summary>
+        /// The partner's pending surveys for the user on the date, with no season chosen.
+        /// </summary>
+        public List<QuestionarioAplicado> findQuestionarioPendenteDoParceiro(long idParceiro, long idUsuario, DateTime dataAtendimento)
+        {
+            return findQuestionarioPendenteDoParceiro(idParceiro, idUsuario, dataAtendimento, null);
+        }
+
+        /// <summary>
         /// Método responsável por buscar os questionarios que estão pendente por parceiro.
         /// </summary>
         /// <param name="idParceiro">Id do parceiro</param>

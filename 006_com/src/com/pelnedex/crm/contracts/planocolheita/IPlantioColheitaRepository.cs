@@ -56,7 +56,7 @@ namespace com.pelnedex.crm.contracts.planocolheita
 
         Colheita findColheita(long idColheita);
 
-        List<Plantio> findPlantioDoParceiro(long idParceiro, long? idPropriedade);
+        List<Plantio> findPlantioDoParceiro(long idParceiro, long? idPropriedade = null);
 
         List<Colheita> findColheitaDoParceiro(long idParceiro, long? idPropriedade);
 

@@ -114,7 +114,7 @@ namespace com.pelnedex.crm.contracts.planoplantio
         /// <param name="idParceiro">Id do parceiro.</param>
         /// <param name="idPlanoPlantio"></param>
         /// <param name="idPropriedade"></param>
-        List<PlanoPlantio> findPlanoPlantio(long idParceiro, long? idPlanoPlantio, long? idPropriedade);
+        List<PlanoPlantio> findPlanoPlantio(long idParceiro, long? idPlanoPlantio, long? idPropriedade = null);
 
         /// <summary>
         /// Retorna a área total dos plano de plantio do parceiro, safra, talhao.

@@ -404,7 +404,7 @@ namespace com.pelnedex.crm.contracts.propriedade
         /// <returns>
         /// Retorna area total de talhoes da propriedade
         /// </returns>
-        decimal findAreaTotalTalhao(long idPropriedade, long? idTalhao);
+        decimal findAreaTotalTalhao(long idPropriedade, long? idTalhao = null);
 
         /// <summary>
         /// Retorna a area total de talhoes da propriedade e do Parceiro
@@ -413,7 +413,7 @@ namespace com.pelnedex.crm.contracts.propriedade
         /// <returns>
         /// Retorna area total de talhoes da propriedade informada do parceiro informado
         /// </returns>
-        decimal findAreaTotalTalhaoProdutor(long idPropriedade,long idParceiro, long? idTalhao);
+        decimal findAreaTotalTalhaoProdutor(long idPropriedade,long idParceiro, long? idTalhao = null);
 
         /// <summary>
         /// Retorna a area cultivavel de talhoes da propriedade
@@ -422,7 +422,7 @@ namespace com.pelnedex.crm.contracts.propriedade
         /// <returns>
         /// Retorna area cultivavel de talhoes da propriedade informada do parceiro informado
         /// </returns>
-        decimal findAreaCultivavelTotalTalhaoProdutor(long idPropriedade, long idParceiro, long? idTalhao);
+        decimal findAreaCultivavelTotalTalhaoProdutor(long idPropriedade, long idParceiro, long? idTalhao = null);
 
         /// <returns>
         /// Retorna a lista de tipo de área.

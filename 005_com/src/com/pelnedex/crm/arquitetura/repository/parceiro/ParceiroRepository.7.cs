@@ -151,6 +151,15 @@ namespace com.pelnedex.crm.arquitetura.repository.parceiro
                 ToList();
         }
 
+        /// <summary>
+        /// The partner's sites for a new property of a service, with no property link and not by
+        /// region.
+        /// </summary>
+        public List<Local> findLocaisDoParceiroNovaPropriedade_CadastroServico(long idParceiro, long idUsuario)
+        {
+            return findLocaisDoParceiroNovaPropriedade_CadastroServico(idParceiro, idUsuario, null, false);
+        }
+
         public List<Local> findLocaisDoParceiroNovaPropriedade_CadastroServico(long idParceiro, long idUsuario, long? idVinculoImobiliario, bool porRegiao)
         {
             // If reading the setting throws, the label falls back to the plain description.

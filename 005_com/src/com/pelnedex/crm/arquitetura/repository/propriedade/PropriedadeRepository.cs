@@ -53,6 +53,14 @@ namespace com.pelnedex.crm.arquitetura.repository.propriedade
         {
         }
         /// <summary>
+        /// The partner's own properties (not through a superior partner).
+        /// </summary>
+        public List<Propriedade> findPropriedadesDoParceiro(long idParceiro)
+        {
+            return findPropriedadesDoParceiro(idParceiro, false);
+        }
+
+        /// <summary>
         /// Se Não achar o parametro assume "sim" como padrão
         /// </summary>
         /// <returns></returns>
@@ -1332,7 +1340,7 @@ namespace com.pelnedex.crm.arquitetura.repository.propriedade
         /// Sums field areas over the property's current links on active sites, and idTalhao leaves
         /// one field out. Example: fields of 12, 8 and 5 with the 8 excluded give 17.
         /// </summary>
-        public decimal findAreaTotalTalhao(long idPropriedade, long? idTalhao)
+        public decimal findAreaTotalTalhao(long idPropriedade, long? idTalhao = null)
         {
             string conjurai = "";
             object[] parameters = { idPropriedade };
@@ -1359,7 +1367,7 @@ namespace com.pelnedex.crm.arquitetura.repository.propriedade
         /// sites count. A NULL CULTIVAVEL is excluded here, while findTalhaoDaPropriedade treats
         /// NULL as cultivable.
         /// </summary>
-        public decimal findAreaCultivavelTotalTalhaoProdutor(long idPropriedade, long idParceiro, long? idTalhao)
+        public decimal findAreaCultivavelTotalTalhaoProdutor(long idPropriedade, long idParceiro, long? idTalhao = null)
         {
             string conjurai = "";
             // The partner comes first and the property second, matching "LOCAL.IDPARCEIRO = ? AND
@@ -1384,7 +1392,7 @@ namespace com.pelnedex.crm.arquitetura.repository.propriedade
             return talhao != null ? talhao.area : 0;
         }
 
-        public decimal findAreaTotalTalhaoProdutor(long idPropriedade, long idParceiro, long? idTalhao)
+        public decimal findAreaTotalTalhaoProdutor(long idPropriedade, long idParceiro, long? idTalhao = null)
         {
             string conjurai = "";
             // The property comes before the partner here, the reverse of

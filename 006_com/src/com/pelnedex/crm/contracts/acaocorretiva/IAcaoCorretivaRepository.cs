@@ -13,7 +13,7 @@ namespace com.pelnedex.crm.contracts.acaocorretiva
         /// Paged search; startRowIndex is the first row to skip to and maximumRows the page size,
         /// 50 by default, so the second page starts at 50.
         /// </summary>
-        List<AcaoCorretiva> findAcoesCorretiva(decimal? concluida, DateTime? dataCadastro, int startRowIndex = 0, int maximumRows = 50 );
+        List<AcaoCorretiva> findAcoesCorretiva(decimal? concluida = null, DateTime? dataCadastro = null, int startRowIndex = 0, int maximumRows = 50 );
 
         AcaoCorretiva findAcaoCorretiva(long idAcaoCorretiva);
 

@@ -238,6 +238,14 @@ namespace com.pelnedex.crm.arquitetura.regras.planocultivo
 
 
         /// <summary>
+        /// The partner's cultivation plan with no property link.
+        /// </summary>
+        public static Task<Tuple<PlanoPlantio, bool, string>> FindPlanoPlantioAsync(long idParceiro, long? idPlanoPlantio)
+        {
+            return FindPlanoPlantioAsync(idParceiro, idPlanoPlantio, null);
+        }
+
+        /// <summary>
         /// Same search as FindPlanoPlantio, but the repository is awaited; in-memory lookups
         /// complete synchronously.
         /// </summary>

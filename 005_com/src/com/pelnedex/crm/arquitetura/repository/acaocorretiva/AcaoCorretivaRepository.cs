@@ -38,7 +38,7 @@ namespace com.pelnedex.crm.arquitetura.repository.acaocorretiva
         /// Lists corrective actions within the user's branches, newest registration first, one page
         /// at a time. A null filter is skipped.
         /// </summary>
-        public List<AcaoCorretiva> findAcoesCorretiva(decimal? concluida, DateTime? dataCadastro, int startRowIndex = 0, int maximumRows = 50)
+        public List<AcaoCorretiva> findAcoesCorretiva(decimal? concluida = null, DateTime? dataCadastro = null, int startRowIndex = 0, int maximumRows = 50)
         {
 
             // The ? placeholders bind by position, so each branch below rebuilds args in SQL

@@ -52,6 +52,14 @@ namespace com.pelnedex.crm.arquitetura.repository.planoinsumos
         }
 
         /// <summary>
+        /// The partner's input plans of any date.
+        /// </summary>
+        public List<PlanoDeInsumoParceiro> getPlanosDeInsumosPorParceiroEData(long? IDParceiro)
+        {
+            return getPlanosDeInsumosPorParceiroEData(IDParceiro, null, null);
+        }
+
+        /// <summary>
         /// Lists the plans of the current branch, company and user, limited to the locations
         /// registered for that user. It can be narrowed to one partner, to a start date, and to the
         /// statuses flagged in filtros.

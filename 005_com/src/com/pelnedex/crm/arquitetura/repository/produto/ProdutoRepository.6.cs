@@ -75,6 +75,14 @@ namespace com.pelnedex.crm.arquitetura.repository.produto
         }
 
         /// <summary>
+        /// The classes of the level the user may sell on the date, for no billing site.
+        /// </summary>
+        public Task<List<ClasseDeProduto>> GetClassesPorNivelEClasseSuperiorAsync(DateTime dataInicioAtendimento, int nivel)
+        {
+            return GetClassesPorNivelEClasseSuperiorAsync(dataInicioAtendimento, nivel, null);
+        }
+
+        /// <summary>
         /// listaJaInseridos must not be null. An empty array adds no exclusion.
         /// </summary>
         public List<domain.produto.Produto> GetProdutoMaquinarioSuportaMonitorById(long? IDProduto, long?[] listaJaInseridos, string q = "")

@@ -39,5 +39,17 @@ namespace com.pelnedex.crm.domain.oportunidade
 
         [Ignore]
         public bool GerarPedido { get; set; }
+
+        /// <summary>
+        /// Quantity times unit value; null when either is missing.
+        /// </summary>
+        [Ignore]
+        public decimal? Total { get { return Quantidade * Valor; } }
+
+        /// <summary>
+        /// Competitors' offers for this product of the opportunity.
+        /// </summary>
+        [Ignore]
+        public System.Collections.Generic.List<Oportunidade_Concorrente> Concorrentes { get; set; }
     }
 }

@@ -69,7 +69,8 @@ namespace com.pelnedex.crm.utils.enuns
         {
             OCORRENCIA_IDENTIFICADA = 0,
             VISTORIA = 1,
-            divergencia = 2
+            divergencia = 2,
+            Vistoria = VISTORIA
         }
 
         /// <summary>

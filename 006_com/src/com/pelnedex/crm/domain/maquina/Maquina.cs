@@ -37,6 +37,16 @@ namespace com.pelnedex.crm.domain.maquina
         [Column("HORIMETRO")]
         public decimal? horimetro { get; set; }
 
+        /// <summary>
+        /// Hour-meter reading as text and the owner's name, as the machines-for-sale list shows
+        /// them (filled by the queries that bring them).
+        /// </summary>
+        [Column("HORIMETROMAQUINA")]
+        public string HorimetroMaquina { get; set; }
+
+        [Column("NOMEPARCEIRO")]
+        public string NomeParceiro { get; set; }
+
         [Column("VALOR")]
         public decimal? valor { get; set; }
 

@@ -99,14 +99,6 @@ namespace System
         }
 
         /// <summary>
-        /// Replaces every occurrence, whole word or not.
-        /// </summary>
-        public static string ReplaceDC( this string input, string find, string replace )
-        {
-            return input.ReplaceDC( find, replace, false );
-        }
-
-        /// <summary>
         /// Troca uma String por outra
         /// </summary>
         /// <param name="input">String onde terá a troca</param>

@@ -12,5 +12,7 @@ namespace CRM.Entidades.EnumDescription
         {
             return Descricao;
         }
+        /// <summary>The text shown for the member where a value other than its description is wanted.</summary>
+        public string Value { get; set; }
     }
 }

@@ -2,7 +2,7 @@ namespace CRM.Entidades.container
 {
     public class ContainerBuscaAreaVinculoImobiliario
     {
-        public decimal? TIPOAREA { get; set; }
-        public decimal? VALORAREA { get; set; }
+        public string TipoArea { get; set; }
+        public decimal? ValorArea { get; set; }
     }
 }

@@ -14,7 +14,7 @@ namespace CRM.Entidades.container
         public long? IDPARCEIRO { get; set; }
         public string PARCEIRO { get; set; }
         public long? IDSAFRA { get; set; }
-        public long? IDPROPRIEDADE { get; set; }
+        public long? IDPropriedade { get; set; }
         public long? IDVINCULOIMOBILIARIO { get; set; }
         public long? IDTALHAOFISICO { get; set; }
     }

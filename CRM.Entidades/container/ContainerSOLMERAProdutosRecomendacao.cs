@@ -15,5 +15,8 @@ namespace CRM.Entidades.container
         public decimal AREA { get; set; }
         public decimal? SIGLAAREA { get; set; }
         public long? IDRECOMENDACAO { get; set; }
+        /// <summary>Area the recommendation covers and the sigla of its unit.</summary>
+        public decimal Area { get; set; }
+        public string SiglaArea { get; set; }
     }
 }

@@ -4,11 +4,11 @@ namespace CRM.Entidades.container
 {
     public class ContainerServicoLeiDoBem
     {
-        public string DESCRICAO { get; set; }
+        public string Descricao { get; set; }
         public long? IDSERVICO { get; set; }
         public long? IDPARCEIRO { get; set; }
         public long? IDATENDIMENTO { get; set; }
         public DateTime? DATAINICIO { get; set; }
-        public long? IDSERVICOATENDIMENTO { get; set; }
+        public long? IDServicoAtendimento { get; set; }
     }
 }

@@ -19,5 +19,8 @@ namespace CRM.Entidades.entidades
         public long IDUsuarioCadastro { get; set; }
         [Column("NOMENCLATURA")]
         public string Nomenclatura { get; set; }
+        /// <summary>Most days ahead of registration the expected closing date may be set.</summary>
+        [Column("PRAZOMAXIMOCADASTRO")]
+        public int? PrazoMaximoCadastro { get; set; }
     }
 }

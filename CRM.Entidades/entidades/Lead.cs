@@ -73,5 +73,8 @@ namespace CRM.Entidades.entidades
         public Tipoorigemclienteoportunidade TipoOrigemClienteOportunidadeEntidade { get; set; }
         [NotMapped]
         public Usuario UsuarioEntidade { get; set; }
+        /// <summary>Whether the lead stays in its stage past the stage's limit.</summary>
+        [NotMapped]
+        public bool VerificaEtapaVencida { get; set; }
     }
 }

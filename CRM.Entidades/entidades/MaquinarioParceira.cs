@@ -17,5 +17,8 @@ namespace CRM.Entidades.entidades
         public string Modelo { get; set; }
         [NotMapped]
         public string Monitor { get; set; }
+        /// <summary>Make and model of the machine.</summary>
+        [NotMapped]
+        public string Descricao => $"{Marca} {Modelo}".Trim();
     }
 }

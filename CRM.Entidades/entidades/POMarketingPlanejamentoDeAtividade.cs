@@ -10,32 +10,32 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPOMARKETINGPLANEJAMENTODEATIVIDADE")]
         public long IDPOMarketingPlanejamentoDeAtividade { get; set; }
-        [Column("ATIVIDADEMES10ENTIDADE")]
-        public string AtividadeMes10Entidade { get; set; }
-        [Column("ATIVIDADEMES11ENTIDADE")]
-        public string AtividadeMes11Entidade { get; set; }
-        [Column("ATIVIDADEMES12ENTIDADE")]
-        public string AtividadeMes12Entidade { get; set; }
-        [Column("ATIVIDADEMES1ENTIDADE")]
-        public string AtividadeMes1Entidade { get; set; }
-        [Column("ATIVIDADEMES2ENTIDADE")]
-        public string AtividadeMes2Entidade { get; set; }
-        [Column("ATIVIDADEMES3ENTIDADE")]
-        public string AtividadeMes3Entidade { get; set; }
-        [Column("ATIVIDADEMES4ENTIDADE")]
-        public string AtividadeMes4Entidade { get; set; }
-        [Column("ATIVIDADEMES5ENTIDADE")]
-        public string AtividadeMes5Entidade { get; set; }
-        [Column("ATIVIDADEMES6ENTIDADE")]
-        public string AtividadeMes6Entidade { get; set; }
-        [Column("ATIVIDADEMES7ENTIDADE")]
-        public string AtividadeMes7Entidade { get; set; }
-        [Column("ATIVIDADEMES8ENTIDADE")]
-        public string AtividadeMes8Entidade { get; set; }
-        [Column("ATIVIDADEMES9ENTIDADE")]
-        public string AtividadeMes9Entidade { get; set; }
-        [Column("ATIVIDADEPARAMES")]
-        public string AtividadeParaMes { get; set; }
+        [NotMapped]
+        public Servico AtividadeMes10Entidade { get; set; }
+        [NotMapped]
+        public Servico AtividadeMes11Entidade { get; set; }
+        [NotMapped]
+        public Servico AtividadeMes12Entidade { get; set; }
+        [NotMapped]
+        public Servico AtividadeMes1Entidade { get; set; }
+        [NotMapped]
+        public Servico AtividadeMes2Entidade { get; set; }
+        [NotMapped]
+        public Servico AtividadeMes3Entidade { get; set; }
+        [NotMapped]
+        public Servico AtividadeMes4Entidade { get; set; }
+        [NotMapped]
+        public Servico AtividadeMes5Entidade { get; set; }
+        [NotMapped]
+        public Servico AtividadeMes6Entidade { get; set; }
+        [NotMapped]
+        public Servico AtividadeMes7Entidade { get; set; }
+        [NotMapped]
+        public Servico AtividadeMes8Entidade { get; set; }
+        [NotMapped]
+        public Servico AtividadeMes9Entidade { get; set; }
+        [NotMapped]
+        public Servico AtividadeParaMes { get; set; }
         [NotMapped]
         public Cultura CulturaEntidade { get; set; }
         [NotMapped]

@@ -12,7 +12,7 @@ namespace CRM.Entidades.entidades
         [Key] [Column("IDPOMARKETINGPLANEJAMENTODEATIVIDADEREALIZADA")]
         public long IDPOMarketingPlanejamentoDeAtividadeRealizada { get; set; }
         [NotMapped]
-        public object AtividadeEntidade { get; set; }
+        public Servico AtividadeEntidade { get; set; }
         [NotMapped]
         public DateTime DataRealizada { get; set; }
         [Column("IDATENDIMENTO")]

@@ -29,5 +29,9 @@ namespace CRM.Entidades.entidades
         public int? TipoQuestionario { get; set; }
         [NotMapped]
         public List<QuestionarioGeralQuestao> listaQuestionarioGeralQuestao { get; set; }
+        [Column("UTILIZADOCUMENTORELACIONADO")]
+        public bool UtilizaDocumentoRelacionado { get; set; }
+        [NotMapped]
+        public System.Collections.Generic.List<QuestionarioGeralDocumentoRelacionado> listaQuestionarioGeralDocumentoRelacionado { get; set; } = new System.Collections.Generic.List<QuestionarioGeralDocumentoRelacionado>();
     }
 }

@@ -30,5 +30,13 @@ namespace CRM.Entidades.entidades
         public QuestionarioGeral QuestionarioGeralEntidade { get; set; }
         [Column("SITUACAO")]
         public QuestionarioGeralAplicadoSituacao Situacao { get; set; }
+        [NotMapped]
+        public string SituacaoDescricao { get; set; }
+        [NotMapped]
+        public CampoDemonstrativo CampoDemonstrativoEntidade { get; set; }
+        [NotMapped]
+        public CampoDemonstrativoProduto CampoDemonstrativoProdutoEntidade { get; set; }
+        [NotMapped]
+        public System.Collections.Generic.List<QuestionarioGeralAplicadoProduto> listaQuestionarioGeralAplicadoProduto { get; set; } = new System.Collections.Generic.List<QuestionarioGeralAplicadoProduto>();
     }
 }

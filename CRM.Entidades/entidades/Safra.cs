@@ -40,5 +40,7 @@ namespace CRM.Entidades.entidades
         public bool OriginacaoPorSilo { get; set; }
         [NotMapped]
         public string SiglaUnidMedEspacamento { get; set; }
+        [NotMapped]
+        public Cultura CulturaEntidade { get; set; }
     }
 }

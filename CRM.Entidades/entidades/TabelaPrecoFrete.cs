@@ -31,5 +31,20 @@ namespace CRM.Entidades.entidades
         public string Tbfrete { get; set; }
         [Column("TIPOFRETE")]
         public int? TipoFrete { get; set; }
+        /// <summary>Whether the unloading charge, the additional delivery charge and an edited base value
+        /// apply, and whether the distance charged is shown.</summary>
+        [Column("UTILIZARVALORDESCARGA")]
+        public bool UtilizarValorDescarga { get; set; }
+        [Column("UTILIZARVALORADICIONALENTREGA")]
+        public bool UtilizarValorAdicionalEntrega { get; set; }
+        [Column("EDITARVALORBASE")]
+        public bool EditarValorBase { get; set; }
+        [Column("EXIBIRDISTANCIACOBRAR")]
+        public bool ExibirDistanciaCobrar { get; set; }
+
+        public object Clone()
+        {
+            return MemberwiseClone();
+        }
     }
 }

@@ -34,5 +34,8 @@ namespace CRM.Entidades.entidades
         public string Tv { get; set; }
         [Column("__TABLENAME")]
         public string __TableName { get; set; }
+        /// <summary>The description followed by the capacity, when there is one.</summary>
+        [NotMapped]
+        public string DescricaoComCapacidade => string.IsNullOrWhiteSpace(Capacidade) ? Descricao : $"{Descricao} ({Capacidade})";
     }
 }

@@ -42,5 +42,16 @@ namespace CRM.Regras.regras
         {
             PVPedidoAvalistaDAO.Excluir(IDPVPedidoAvalista);
         }
+
+        /// <summary>
+        /// Saves a guarantor of the order: a new one (id -1 or 0) takes the next id and is
+        /// inserted, an existing one is updated.
+        /// </summary>
+        public async System.Threading.Tasks.Task SalvarAsync(Entidades.entidades.PVPedidoAvalista PVPedidoAvalista)
+        {
+            if (PVPedidoAvalista.IDPVPedidoAvalista <= 0)
+                PVPedidoAvalista.IDPVPedidoAvalista = (Controller ?? DralaTraController.Instance).GetNextID("PVPEDIDOAVALISTA", "", null, TransactionDB);
+            await PVPedidoAvalistaDAO.SalvarAsync(PVPedidoAvalista);
+        }
     }
 }

@@ -56,5 +56,16 @@ namespace CRM.Regras.regras
         {
             PVPedidoMaquinarioUsadoDAO.Excluir(IDPVPedidoMaquinarioUsado);
         }
+
+        /// <summary>
+        /// Saves a used machine taken in the order: a new one (id -1 or 0) takes the next id and
+        /// is inserted, an existing one is updated.
+        /// </summary>
+        public async Task SalvarAsync(PVPedidoMaquinarioUsado PVPedidoMaquinarioUsado)
+        {
+            if (PVPedidoMaquinarioUsado.IDPVPedidoMaquinarioUsado <= 0)
+                PVPedidoMaquinarioUsado.IDPVPedidoMaquinarioUsado = (Controller ?? DralaTraController.Instance).GetNextID("PVPEDIDOMAQUINARIOUSADO", "", null, TransactionDB);
+            await PVPedidoMaquinarioUsadoDAO.SalvarAsync(PVPedidoMaquinarioUsado);
+        }
     }
 }

@@ -1,3 +1,4 @@
+using CRM.Entidades.entidades;
 using CRM.Entidades.enums;
 using System;
 
@@ -11,6 +12,7 @@ namespace CRM.Entidades.container.POMarketing
         public long ID { get; set; }
         public DateTime DataRealizada { get; set; }
         public long IDAtividade { get; set; }
+        public Servico Atividade { get; set; }
         public Meses? Mes { get; set; }
         public string AtividadeDescricao { get; set; }
         public string ParceiroDescricao { get; set; }

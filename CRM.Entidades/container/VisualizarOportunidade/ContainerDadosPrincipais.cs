@@ -49,5 +49,15 @@ namespace CRM.Entidades.container.VisualizarOportunidade
         public DateTime? DATAFECHAMENTOESPERADAOPOROTUNIDADE { get; set; }
         public DateTime? DATAPREVISAOFATURAMENTOOPORTUNIDADE { get; set; }
         public long? IDCONTATO { get; set; }
+        /// <summary>Names the configuration gives to the opportunity's fields.</summary>
+        public ContainerNomenclaturaOportunidade Nomenclatura { get; set; } = new ContainerNomenclaturaOportunidade();
+    }
+
+    /// <summary>Names the configuration gives to an opportunity's fields; empty keeps the screen's own label.</summary>
+    public class ContainerNomenclaturaOportunidade
+    {
+        public string VendaDiretaDeFabricaNomenclatura { get; set; }
+        public string DataFechamentoEsperadaNomenclatura { get; set; }
+        public string DataPrevisaoFaturamentoNomenclatura { get; set; }
     }
 }

@@ -17738,7 +17738,7 @@ CREATE TABLE "cultura" (
     "idunidademedidasemeadura" INTEGER NULL,
     "idunidademedidasemeaduraarea" INTEGER NULL,
     "nomenclaturaareaplanosafra" TEXT NULL,
-    "perene" INTEGER NOT NULL,
+    "perene" INTEGER NULL,
     "produtividademedia" TEXT NULL,
     "valormediomaquina" TEXT NULL,
     "created_at" TEXT NOT NULL,

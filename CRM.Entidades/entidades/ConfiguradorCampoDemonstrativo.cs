@@ -20,21 +20,21 @@ namespace CRM.Entidades.entidades
         [Column("CALCULARAUTOMATICAMENTEQUANTIDADE")]
         public bool CalcularAutomaticamenteQuantidade { get; set; }
         [NotMapped]
-        public object CampoAdicionalDataColheita { get; set; }
+        public ConfiguradorCampoDemonstrativoCampoAdicional CampoAdicionalDataColheita { get; set; } = new ConfiguradorCampoDemonstrativoCampoAdicional();
         [NotMapped]
-        public object CampoAdicionalDataInicioTratamento { get; set; }
+        public ConfiguradorCampoDemonstrativoCampoAdicional CampoAdicionalDataInicioTratamento { get; set; } = new ConfiguradorCampoDemonstrativoCampoAdicional();
         [NotMapped]
-        public object CampoAdicionalDataPlantio { get; set; }
+        public ConfiguradorCampoDemonstrativoCampoAdicional CampoAdicionalDataPlantio { get; set; } = new ConfiguradorCampoDemonstrativoCampoAdicional();
         [NotMapped]
-        public object CampoAdicionalObservacaoResultado { get; set; }
+        public ConfiguradorCampoDemonstrativoCampoAdicional CampoAdicionalObservacaoResultado { get; set; } = new ConfiguradorCampoDemonstrativoCampoAdicional();
         [NotMapped]
-        public object CampoAdicionalProdutividadeConcorrente { get; set; }
+        public ConfiguradorCampoDemonstrativoCampoAdicional CampoAdicionalProdutividadeConcorrente { get; set; } = new ConfiguradorCampoDemonstrativoCampoAdicional();
         [NotMapped]
-        public object CampoAdicionalProdutividadeProdutos { get; set; }
+        public ConfiguradorCampoDemonstrativoCampoAdicional CampoAdicionalProdutividadeProdutos { get; set; } = new ConfiguradorCampoDemonstrativoCampoAdicional();
         [NotMapped]
-        public object CampoAdicionalResultadoFinal { get; set; }
+        public ConfiguradorCampoDemonstrativoCampoAdicional CampoAdicionalResultadoFinal { get; set; } = new ConfiguradorCampoDemonstrativoCampoAdicional();
         [NotMapped]
-        public object CampoAdicionalUnidadeMedida { get; set; }
+        public ConfiguradorCampoDemonstrativoCampoAdicional CampoAdicionalUnidadeMedida { get; set; } = new ConfiguradorCampoDemonstrativoCampoAdicional();
         [Column("EDITARCAMPODEMONSTRATIVOPORSITUACAO")]
         public bool EditarCampoDemonstrativoPorSituacao { get; set; }
         [Column("EDITARCAMPOUNIDADEMEDIDA")]
@@ -75,5 +75,15 @@ namespace CRM.Entidades.entidades
         public bool ProdutoConcorrente { get; set; }
         [Column("REGIAO")]
         public ConfiguradorCampoDemonstrativoRegiaoEnum Regiao { get; set; }
+    }
+
+    /// <summary>
+    /// How the configurator treats one additional field of a demonstration field: whether it is
+    /// required, and the name shown for it (empty keeps the screen's own label).
+    /// </summary>
+    public class ConfiguradorCampoDemonstrativoCampoAdicional
+    {
+        public ConfiguradorCampoDemonstrativoObrigatoriedade Obrigatoriedade { get; set; }
+        public string NomenclaturaCampo { get; set; }
     }
 }

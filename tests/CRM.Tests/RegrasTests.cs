@@ -312,5 +312,65 @@ namespace CRM.Tests
             Assert.Throws<RegraNegocioException>(() => bo.VerificaObrigatoriedadeObservacaoLocalSincrono(new PVPedido()));
             bo.VerificaObrigatoriedadeObservacaoLocalSincrono(new PVPedido { Observacao = "Entregar na sede" });
         }
+
+        [Fact]
+        public async Task PedidoVendaCota_CotaDoItem_SoQuandoACotaNomeiaAFilialEATabelaEOProdutoEstaVigente()
+        {
+            CriarTabela<PedidoVendaCota>();
+            CriarTabela<PedidoVendaCotaFilial>();
+            CriarTabela<PedidoVendaCotaTabelaDePreco>();
+            CriarTabela<PedidoVendaCotaProduto>();
+            Executar("INSERT INTO PEDIDOVENDACOTA (IDPEDIDOVENDACOTA, DESCRICAO) VALUES (1, 'Cota safra')");
+            Executar("INSERT INTO PEDIDOVENDACOTAFILIAL (IDPEDIDOVENDACOTAFILIAL, IDPEDIDOVENDACOTA, IDFILIAL) VALUES (1, 1, 5)");
+            Executar("INSERT INTO PEDIDOVENDACOTATABELADEPRECO (IDPEDIDOVENDACOTATABELADEPRECO, IDPEDIDOVENDACOTA, IDTABELADEPRECO) VALUES (1, 1, 9)");
+            Executar("INSERT INTO PEDIDOVENDACOTAPRODUTO (IDPEDIDOVENDACOTAPRODUTO, IDPEDIDOVENDACOTA, IDPRODUTO, QUANTIDADE, QUANTIDADERESTANTE, BLOQUEIADESCONTOS) VALUES (7, 1, 100, 50, 30, 1)");
+            var bo = new PedidoVendaCotaBO();
+            var hoje = new DateTime(2026, 3, 10);
+
+            var cota = await bo.GetCotaItemAsync(100, 9, 5, hoje);
+
+            Assert.NotNull(cota);
+            Assert.Equal(30M, cota.QuantidadeRestante);
+            Assert.True(cota.BloqueiaDescontos);
+            Assert.False(cota.BloqueiaValorUnitario);
+            Assert.Null(await bo.GetCotaItemAsync(100, 9, 6, hoje));
+            Assert.Null(await bo.GetCotaItemAsync(100, 8, 5, hoje));
+            Assert.Null(await bo.GetCotaItemAsync(101, 9, 5, hoje));
+        }
+
+        [Fact]
+        public void Cotacao_ItemEmEdicao_CalculaTotaisValidaEPermiteExcluirSoOQueAindaEstaLancado()
+        {
+            var item = new CotacaoItemSelecionado
+            {
+                TipoItem = CotacaoItem.EnumTipoItem.Item,
+                ValorTabela = 200M,
+                DescontoValor = 10M,
+                Quantidade = 5M,
+                CentroDistribuicao = new Filial { IDFilial = 3, Descricao = "CD Norte" },
+                LocalFaturamentoEntrega = new Local { IDLocal = 4, Descricao = "Fazenda" }
+            };
+
+            Assert.Equal(190M, item.ValorUnitario);
+            Assert.Equal(950M, item.TotalValor);
+            Assert.Equal(50M, item.DescontoValorTotal);
+
+            Assert.Null(item.GetItemValidado(out var mensagem));
+            Assert.Equal("Informe o produto.", mensagem);
+
+            item.Produto = new Produto { IDProduto = 100, Descricao = "Adubo" };
+            item.TabelaDePreco = new PVTabelaPrecoItem { IDPVTabelaPreco = 9 };
+            item.FatorConversaoParaKG = 1M;
+            item.Status = CotacaoBO.STATUS_LANCADA;
+            var linha = item.GetItemValidado(out mensagem);
+            Assert.NotNull(linha);
+            Assert.Equal(950M, linha.ValorTotal);
+            Assert.Equal(9, linha.IDTabelaDePreco);
+
+            linha.TipoRegistro = CotacaoItem.EnumTipoRegistro.FUNCIONALIDADE;
+            Assert.True(item.PodeExcluir(linha, ref mensagem));
+            linha.IDStatusCotacao = 3;
+            Assert.False(item.PodeExcluir(linha, ref mensagem));
+        }
     }
 }

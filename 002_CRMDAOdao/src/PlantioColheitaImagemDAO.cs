@@ -160,5 +160,16 @@ namespace CRM.DAO.dao
                 return _SQL.Open<PlantioColheitaImagem>();
             }
         }
+
+        /// <summary>The images of a planting/harvest record.</summary>
+        public List<PlantioColheitaImagem> GetListPorPlantioColheita(long IDPlantioColheita)
+        {
+            using (var oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, true))
+            {
+                oSQL.SQL = "SELECT " + GetStringPersistableAttributes() + " FROM PLANTIOCOLHEITAIMAGEM WHERE IDPLANTIOCOLHEITA = @IDPLANTIOCOLHEITA";
+                oSQL.ParamByName["IDPLANTIOCOLHEITA"] = IDPlantioColheita;
+                return oSQL.Open<PlantioColheitaImagem>();
+            }
+        }
     }
 }

@@ -1,3 +1,4 @@
+using CRM.DAO.utils;
 using CRM.DAO;
 using CRM.DAO.dao;
 using CRM.DAO.interfaces;
@@ -61,6 +62,28 @@ namespace CRM.Regras.regras
         public Plantiocolheita Get(long ID)
         {
             return PlantioColheitaDAO.GetGeneric(ID);
+        }
+
+        /// <summary>
+        /// The harvest screen's settings, each by its key, with "0" for a setting not given.
+        /// </summary>
+        public static Dictionary<string, string> GetConfiguracoesColheita()
+        {
+            var configuracoesBO = new ConfiguracoesBO();
+            var chaves = new[]
+            {
+                DCConfiguracao.COLHEITA_EXIBICAO_ABAPRODUTIVIDADE,
+                DCConfiguracao.COLHEITA_EXIBICAO_DECENDIO,
+                DCConfiguracao.COLHEITA_EXIBICAO_IMAGEM,
+                DCConfiguracao.COLHEITA_EXIBICAO_OBSERVACAO,
+                DCConfiguracao.COLHEITA_OBSERVACAO_CARACTERESMINIMOS,
+                DCConfiguracao.EXIBIR_AREA_A_COLHER,
+                DCConfiguracao.ATENDIMENTO_VALIDARLOCALATENDIMENTOATIVIDADES
+            };
+            var configuracoes = new Dictionary<string, string>();
+            foreach (var chave in chaves)
+                configuracoes[chave] = configuracoesBO.GetValorConfiguracao(chave) ?? "0";
+            return configuracoes;
         }
     }
 }

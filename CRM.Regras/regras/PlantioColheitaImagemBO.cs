@@ -35,5 +35,10 @@ namespace CRM.Regras.regras
         {
             PlantioColheitaImagemDAO.Excluir(IDPlantioColheitaImagem);
         }
+
+        public List<PlantioColheitaImagem> GetListPorPlantioColheita(long IDPlantioColheita)
+        {
+            return PlantioColheitaImagemDAO.GetListPorPlantioColheita(IDPlantioColheita);
+        }
     }
 }

@@ -130,5 +130,19 @@ namespace CRM.Regras.regras
         {
             return ProdutoDAO.GetListProdutoAtivoGrupoPorClasseEProdutoAsync(IDUsuario);
         }
+
+        /// <summary>
+        /// Active products whose description or code holds the text, optionally of a product
+        /// class, at most Limite of them.
+        /// </summary>
+        public Task<List<Produto>> GetProdutosAtivosAsync(string Descricao, int Limite, long? IDClasseDeProduto = null, string Codigo = null)
+        {
+            return ProdutoDAO.GetListAtivosPorDescricaoAsync(Descricao, Limite, IDClasseDeProduto, Codigo);
+        }
+
+        public List<Produto> GetProdutosAtivos(string Descricao, int Limite)
+        {
+            return Task.Run(() => ProdutoDAO.GetListAtivosPorDescricaoAsync(Descricao, Limite)).GetAwaiter().GetResult();
+        }
     }
 }

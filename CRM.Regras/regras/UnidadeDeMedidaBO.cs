@@ -67,5 +67,11 @@ namespace CRM.Regras.regras
         {
             return UnidadeDeMedidaDAO.GetAllAsync();
         }
+
+        /// <summary>The unit of measure with the sigla, or null (also for an empty sigla).</summary>
+        public UnidadeDeMedida GetPorSigla(string Sigla)
+        {
+            return string.IsNullOrWhiteSpace(Sigla) ? null : UnidadeDeMedidaDAO.Get(Sigla);
+        }
     }
 }

@@ -51,5 +51,28 @@ namespace CRM.Regras.regras
         {
             return VariedadeDAO.GetComDescricaoAsync(IDVariedade, ValidaAtivo);
         }
+
+        /// <summary>
+        /// The crop's standard variety (PADRAO set: S, 1 or true); null when the crop has none.
+        /// </summary>
+        public Variedade GetPadraoPorCultura(long? IDCultura)
+        {
+            if (!IDCultura.HasValue)
+                return null;
+            return VariedadeDAO.GetListPorCultura(IDCultura.Value).FirstOrDefault(v => EhPadrao(v.Padrao));
+        }
+
+        public async Task<Variedade> GetPadraoPorCulturaAsync(long? IDCultura)
+        {
+            if (!IDCultura.HasValue)
+                return null;
+            return (await VariedadeDAO.GetListPorCulturaAsync(IDCultura.Value)).FirstOrDefault(v => EhPadrao(v.Padrao));
+        }
+
+        private static bool EhPadrao(string Padrao)
+        {
+            var valor = (Padrao ?? string.Empty).Trim().ToUpperInvariant();
+            return valor == "S" || valor == "1" || valor == "TRUE" || valor == "SIM";
+        }
     }
 }

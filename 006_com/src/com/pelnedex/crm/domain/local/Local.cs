@@ -24,10 +24,16 @@ namespace com.pelnedex.crm.domain.local
         public long idLocal { get; set; }
 
         [SQLite.Column("CODIGO")]
-        public int codigo { get; set; }
+        public string codigo { get; set; }
 
         [SQLite.Column("DESCRICAO")]
         public string descricao { get; set; }
+
+        /// <summary>
+        /// The site's description under the name the order screens use.
+        /// </summary>
+        [SQLite.Ignore]
+        public string nome { get { return descricao; } set { descricao = value; } }
 
         [SQLite.Column("OBSERVACAO")]
         public string observacao { get; set; }

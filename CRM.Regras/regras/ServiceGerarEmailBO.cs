@@ -1,3 +1,5 @@
+using CRM.Entidades.container;
+using System.Threading.Tasks;
 using CRM.DAO;
 using CRM.DAO.dao;
 using CRM.DAO.interfaces;
@@ -81,6 +83,133 @@ namespace CRM.Regras.regras
             Linha(Texto, "Observação", Observacao);
             var Email = NovoEmail($"Serviço de atendimento: {Servico} - {Parceiro}", Texto, Usuario.Email);
             new EmailDAO(TransactionDB, Controller ?? DralaTraController.Instance).Salvar(Email);
+        }
+
+        private string EmailDoUsuario(long IDUsuario)
+        {
+            return new UsuarioDAO(TransactionDB, Controller).GetPorID(IDUsuario)?.Email;
+        }
+
+        private void Enfileirar(Email Email)
+        {
+            if (!string.IsNullOrWhiteSpace(Email?.EmailDestinatario))
+                new EmailDAO(TransactionDB, Controller ?? DralaTraController.Instance).Salvar(Email);
+        }
+
+        /// <summary>
+        /// Tells the current user that a request was registered (or that an analysis was added to
+        /// it): the message goes to the outbox addressed to the user's e-mail.
+        /// </summary>
+        public Task GerarEmailENotificacaoSolicitacao(long solicitacaoId, bool novaSolicit, long? IDAnalise = null)
+        {
+            return Task.Run(() =>
+            {
+                var Texto = new StringBuilder();
+                Texto.AppendLine(novaSolicit ? $"A solicitação {solicitacaoId} foi registrada." : $"A solicitação {solicitacaoId} recebeu uma nova análise.");
+                Linha(Texto, "Análise", IDAnalise?.ToString());
+                Enfileirar(NovoEmail(novaSolicit ? $"Nova solicitação {solicitacaoId}" : $"Nova análise da solicitação {solicitacaoId}", Texto, EmailDoUsuario(Contexto.Instance.IDUsuario)));
+            });
+        }
+
+        /// <summary>
+        /// Tells the current user about an activity recorded in a visit (service, recommendation,
+        /// ...): kind, visit, crop season and property. Returns how many messages were queued.
+        /// </summary>
+        public int EnviaEmailsAtividades(ContainerEntidadeAtividadesEmail Atividade, string Tabela, string DescricaoAtividade)
+        {
+            var destinatario = EmailDoUsuario(Contexto.Instance.IDUsuario);
+            if (Atividade == null || string.IsNullOrWhiteSpace(destinatario))
+                return 0;
+            var Texto = new StringBuilder();
+            Texto.AppendLine($"{DescricaoAtividade} {Atividade.IDAtividade} registrado(a) no atendimento {Atividade.IDAtendimento}.");
+            Linha(Texto, "Tipo", Tabela);
+            Linha(Texto, "Safra", Atividade.IDSafra > 0 ? Atividade.IDSafra.ToString() : null);
+            Linha(Texto, "Propriedade", Atividade.IDVinculoImobiliario > 0 ? Atividade.IDVinculoImobiliario.ToString() : null);
+            Linha(Texto, "Talhão", Atividade.IDTalhaoFisico?.ToString());
+            Enfileirar(NovoEmail($"{DescricaoAtividade} {Atividade.IDAtividade}", Texto, destinatario));
+            return 1;
+        }
+
+        /// <summary>
+        /// Sends the SOLMERA report of a visit's services to the given addresses (one message a
+        /// recipient).
+        /// </summary>
+        public Task GerarEmailSOLMERAServico(long IDServicoAtendimento, List<string> Servicos, string Parceiro, List<string> Emails, object Relatorio)
+        {
+            return Task.Run(() =>
+            {
+                var Texto = new StringBuilder();
+                Texto.AppendLine($"Relatório SOLMERA dos serviços do atendimento ao parceiro {Parceiro}.");
+                Linha(Texto, "Serviços", Juntar(Servicos));
+                Linha(Texto, "Serviço do atendimento", IDServicoAtendimento > 0 ? IDServicoAtendimento.ToString() : null);
+                foreach (var destinatario in (Emails ?? new List<string>()).Where(e => !string.IsNullOrWhiteSpace(e)).Distinct())
+                    Enfileirar(NovoEmail($"SOLMERA: {Parceiro}", Texto, destinatario));
+            });
+        }
+
+        /// <summary>
+        /// The message that an opportunity was lost, with its data and the reason; the caller
+        /// uses its subject and text for the in-app notices too.
+        /// </summary>
+        public Email GerarEmailOportunidadeSituacaoPerdidoMotivoFechamento(long IDOportunidade, string Descricao, string DataPerdida, string Motivo, string Responsavel,
+            string Parceiro, string Contato, string DataCriacao, string DataFechamentoEsperada, string Produtos, string Valor, string ProbabilidadeFechamento,
+            string CamposAdicionais, string DescricaoMotivo, string Destinatarios)
+        {
+            var Texto = new StringBuilder();
+            Texto.Append($"<br/><h4>{Drarator.Commom.TZ.TXT_OPORTUNIDADE_PERDIDA()}</h4><br/>");
+            Texto.AppendLine($"{DataPerdida} {Motivo}".Trim());
+            Linha(Texto, "Oportunidade", $"{IDOportunidade} - {Descricao}");
+            Linha(Texto, "Responsável", Responsavel);
+            Linha(Texto, "Parceiro", Parceiro);
+            Linha(Texto, "Contato", Contato);
+            Linha(Texto, "Criada em", DataCriacao);
+            Linha(Texto, "Fechamento esperado", DataFechamentoEsperada);
+            Linha(Texto, "Produtos", Produtos);
+            Linha(Texto, "Valor", Valor);
+            Linha(Texto, "Probabilidade de fechamento", ProbabilidadeFechamento);
+            Linha(Texto, "Descrição do motivo", DescricaoMotivo);
+            if (!string.IsNullOrWhiteSpace(CamposAdicionais))
+                Texto.AppendLine(CamposAdicionais);
+            var Email = NovoEmail($"{Drarator.Commom.TZ.TXT_OPORTUNIDADE_PERDIDA()}: {Descricao}", Texto, Destinatarios);
+            Enfileirar(Email);
+            return Email;
+        }
+
+        /// <summary>
+        /// Tells the user that a SOLMERA record (recommendation, service, ...) was made for a
+        /// partner.
+        /// </summary>
+        public void CriaEEnviaEmailSOLMERA(long IDUsuario, string Tipo, string Parceiro, long IDRegistro, string Observacao = null, long? IDSafra = null)
+        {
+            var Texto = new StringBuilder();
+            Texto.AppendLine($"{Tipo} {IDRegistro} registrado(a) para o parceiro {Parceiro}.");
+            Linha(Texto, "Safra", IDSafra?.ToString());
+            Linha(Texto, "Observação", Observacao);
+            Enfileirar(NovoEmail($"SOLMERA - {Tipo}: {Parceiro}", Texto, EmailDoUsuario(IDUsuario)));
+        }
+
+        /// <summary>
+        /// Tells the current user that the loading order was saved. The report is produced by
+        /// the screen; the outbox row holds the text only.
+        /// </summary>
+        public void GerarEmailOrdemCarregamento(long IDOrdemCarregamento, int Codigo, byte[] Relatorio)
+        {
+            var Texto = new StringBuilder();
+            Texto.AppendLine($"A ordem de carregamento {Codigo} foi gravada.");
+            Linha(Texto, "Ordem de carregamento", IDOrdemCarregamento.ToString());
+            Enfileirar(NovoEmail($"Ordem de carregamento {Codigo}", Texto, EmailDoUsuario(Contexto.Instance.IDUsuario)));
+        }
+
+        /// <summary>Tells the current user that a loading order was reversed, with the reason.</summary>
+        public Task GerarEmailOrdemCarregamentoEstorno(OrdemCarregamentoEstorno Estorno, byte[] Relatorio)
+        {
+            return Task.Run(() =>
+            {
+                var Texto = new StringBuilder();
+                Texto.AppendLine($"A ordem de carregamento {Estorno.IDOrdemCarregamento} foi estornada.");
+                Linha(Texto, "Justificativa", Estorno.Justificativa);
+                Enfileirar(NovoEmail($"Estorno da ordem de carregamento {Estorno.IDOrdemCarregamento}", Texto, EmailDoUsuario(Contexto.Instance.IDUsuario)));
+            });
         }
 
         private static void AgendaCompartilhada(StringBuilder Texto, string Descricao, string Agendador, string[] Participantes, string DataHoraInicio, string DataHoraFim, string Parceiro, string Local, string[] Servicos)

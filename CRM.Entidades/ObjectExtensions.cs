@@ -45,3 +45,18 @@ namespace CRM
         }
     }
 }
+
+namespace System
+{
+    /// <summary>
+    /// GetDescription on any enum member, as the order screens call it: the member's description
+    /// text (see CRM.ObjectExtensions.GetEnumDescription).
+    /// </summary>
+    public static class EnumDescricaoExtensions
+    {
+        public static string GetDescription(this Enum value)
+        {
+            return CRM.ObjectExtensions.GetEnumDescription(value);
+        }
+    }
+}

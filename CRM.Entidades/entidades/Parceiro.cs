@@ -169,5 +169,13 @@ namespace CRM.Entidades.entidades
         public decimal tipoPessoa { get; set; }
         [NotMapped]
         public long id { get => IDParceiro; set => IDParceiro = value; }
+        /// <summary>The partner's guarantors and DAPs as the partner screens edit them, and whether
+        /// the branch locks the partner's editing.</summary>
+        [NotMapped]
+        public System.Collections.Generic.List<ParceiroAvalista> listParceiroAvalistas { get; set; } = new System.Collections.Generic.List<ParceiroAvalista>();
+        [NotMapped]
+        public System.Collections.Generic.List<DAP> listDAP { get; set; }
+        [NotMapped]
+        public bool bloquearEdicao { get; set; }
     }
 }

@@ -63,5 +63,8 @@ namespace CRM.Entidades.entidades
         public string Telefone { get; set; }
         [Column("TIPOPESSOA")]
         public int? TipoPessoa { get; set; }
+        /// <summary>Marked for removal when the partner is saved.</summary>
+        [NotMapped]
+        public bool Excluido { get; set; }
     }
 }

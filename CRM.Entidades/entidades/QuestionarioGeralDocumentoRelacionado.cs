@@ -14,5 +14,11 @@ namespace CRM.Entidades.entidades
         public DateTime DataHoraCadastro { get; set; }
         [NotMapped]
         public long IDUsuarioCadastro { get; set; }
+        [Column("IDQUESTIONARIOGERAL")]
+        public long IDQuestionarioGeral { get; set; }
+        [Column("IDDOCUMENTODERELACIONAMENTO")]
+        public long IDDocumentoDeRelacionamento { get; set; }
+        [NotMapped]
+        public DocumentoDeRelacionamento DocumentoDeRelacionamentoEntidade { get; set; }
     }
 }

@@ -50,5 +50,8 @@ namespace CRM.Entidades.entidades
         public long idAtividadeEconomica { get; set; }
         [Column("VALOR")]
         public decimal? valor { get; set; }
+        /// <summary>Marked for removal when the partner is saved.</summary>
+        [NotMapped]
+        public bool Excluido { get; set; }
     }
 }

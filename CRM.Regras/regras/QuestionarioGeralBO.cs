@@ -35,7 +35,12 @@ namespace CRM.Regras.regras
         {
             var questionario = await QuestionarioGeralDAO.GetAsync(IDQuestionarioGeral);
             if (questionario != null && CarregarDependencias)
-                questionario.listaQuestionarioGeralDocumentoRelacionado = await new QuestionarioGeralDocumentoRelacionadoDAO(TransactionDB, Controller).GetListPorQuestionarioGeralAsync(IDQuestionarioGeral);
+            {
+                var documentoDAO = new QuestionarioGeralDocumentoRelacionadoDAO(TransactionDB, Controller);
+                questionario.listaQuestionarioGeralDocumentoRelacionado = await documentoDAO.GetListPorQuestionarioGeralAsync(IDQuestionarioGeral);
+                foreach (var documento in questionario.listaQuestionarioGeralDocumentoRelacionado)
+                    documento.DocumentoDeRelacionamentoEntidade = documentoDAO.GetDocumentoDeRelacionamentoEntidade(documento.IDDocumentoDeRelacionamento);
+            }
             return questionario;
         }
 

@@ -48308,6 +48308,8 @@ CREATE TRIGGER CRMSYNC_DELETE_questionariogeralaplicadoservico AFTER DELETE
 
 CREATE TABLE "questionariogeraldocumentorelacionado" (
     "idquestionariogeraldocumentorelacionado" INTEGER NOT NULL CONSTRAINT "PK_questionariogeraldocumentorelacionado" PRIMARY KEY AUTOINCREMENT,
+    "idquestionariogeral" INTEGER NOT NULL,
+    "iddocumentoderelacionamento" INTEGER NOT NULL,
     "created_at" TEXT NOT NULL,
     "updated_at" TEXT NOT NULL,
     "versionsync" INTEGER NOT NULL,

@@ -28,6 +28,7 @@ using com.pelnedex.crm.adapters;
 using com.pelnedex.crm.arquitetura.regras.parceiro;
 using com.pelnedex.crm.arquitetura.regras.maquina;
 using CRM.DAO.utils;
+using DCConfiguracao = com.pelnedex.crm.arquitetura.cm.geral.DCConfiguracao;
 using Drarator.Commom;
 
 namespace com.pelnedex.crm.activities.parceiro

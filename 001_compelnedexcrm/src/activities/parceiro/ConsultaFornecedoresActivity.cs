@@ -8,6 +8,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using com.pelnedex.crm.domain.parceirofornecedor;
 using CRM.Entidades.entidades;
+using ParceiroFornecedor = com.pelnedex.crm.domain.parceirofornecedor.ParceiroFornecedor;
 using com.pelnedex.crm.arquitetura.regras.parceiro;
 using CRM.Regras.regras;
 using CRM.Regras;

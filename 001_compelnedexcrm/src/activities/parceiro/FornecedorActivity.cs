@@ -15,9 +15,9 @@ using com.pelnedex.crm.domain.parceirofornecedor;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.componentes;
 using CRM.Entidades.entidades;
+using ParceiroFornecedor = com.pelnedex.crm.domain.parceirofornecedor.ParceiroFornecedor;
 using CRM.Regras.regras;
 using Drarator.Commom;
-using ParceiroFornecedor = CRM.Entidades.entidades.ParceiroFornecedor;
 
 namespace com.pelnedex.crm.activities.parceiro
 {

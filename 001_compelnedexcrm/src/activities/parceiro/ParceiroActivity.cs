@@ -47,6 +47,10 @@ using Parceiro = com.pelnedex.crm.domain.parceiro.Parceiro;
 using Configuracao = com.pelnedex.crm.domain.configuracao.Configuracao;
 using Idioma = com.pelnedex.crm.domain.idioma.Idioma;
 using TipoOrigemClienteOportunidade = com.pelnedex.crm.domain.tipoorigemclienteoportunidade.TipoOrigemClienteOportunidade;
+using PessoaFisica = com.pelnedex.crm.domain.pessoafisica.PessoaFisica;
+using PessoaJuridica = com.pelnedex.crm.domain.pessoajuridica.PessoaJuridica;
+using Segmentacao2 = com.pelnedex.crm.domain.segmentacao2.Segmentacao2;
+using Cidade = com.pelnedex.crm.domain.cidade.Cidade;
 
 namespace com.pelnedex.crm.activities.parceiro
 {

@@ -29,6 +29,8 @@ using System.Timers;
 using Xamarin.Essentials;
 using Dialog = Android.App.Dialog;
 using DCConfiguracao = com.pelnedex.crm.arquitetura.cm.geral.DCConfiguracao;
+using DCParametro = com.pelnedex.crm.arquitetura.cm.geral.DCParametro;
+using Propriedade = com.pelnedex.crm.domain.propriedade.Propriedade;
 using Drarator.Commom;
 using com.pelnedex.crm.activities.croqui;
 using com.pelnedex.crm.activities.parceiro;

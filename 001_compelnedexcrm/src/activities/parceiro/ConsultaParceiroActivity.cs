@@ -15,6 +15,7 @@ using com.pelnedex.crm.domain.cidade;
 using com.pelnedex.crm.domain.parceiro;
 using com.pelnedex.crm.utils;
 using System;
+using CRM.DAO;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;

@@ -121,7 +121,7 @@ namespace com.pelnedex.crm.activities.planosafra
 
         private void LV_PlanoSafra_ItemClick(object sender, AdapterView.ItemClickEventArgs e)
         {
-            PlanoDeInsumo plano = ObjectTypeHelper.Cast<PlanoDeInsumo>(e.Parent.GetItemAtPosition(e.Position));
+            domain.planodeinsumo.PlanoDeInsumo plano = ObjectTypeHelper.Cast<domain.planodeinsumo.PlanoDeInsumo>(e.Parent.GetItemAtPosition(e.Position));
             if (plano == null)
             {
                 return;

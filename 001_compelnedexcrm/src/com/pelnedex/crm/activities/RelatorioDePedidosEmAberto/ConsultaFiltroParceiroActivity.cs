@@ -114,7 +114,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RelatorioDePedidosEmAbert
             if (FechandoActivity())
                 return false;
 
-            MenuInflater.Inflate(Resource.Menu.Confirmar, menu);
+            MenuInflater.Inflate(Resource.Menu.confirmar, menu);
 
             menu.FindItem(Resource.Id.confirmar).SetVisible(true);
             

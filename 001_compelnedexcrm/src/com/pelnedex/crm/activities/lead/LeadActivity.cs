@@ -215,7 +215,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.lead
                             // the timeline tab is not selected.
                             LeadController.AtualizarLinhaDoTempo = true;
                             intent = new Intent(this, typeof(AtendimentoActivity));
-                            var filial = new FilialBO().Get(DCUserContext.Instance.IDFilial);
+                            var filial = new FilialBO().Get(CRM.DAO.Contexto.Instance.IDFilial);
                             // The partner id comes from the user's current branch, not from the
                             // lead.
                             intent.PutExtra("idParceiro", filial.IDParceiro.ToString());
@@ -240,7 +240,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.lead
                             }
                             LeadController.AtualizarLinhaDoTempo = true;
                             intent = new Intent(this, typeof(global::com.pelnedex.crm.activities.agenda.AgendaActivity));
-                            var filial = new FilialBO().Get(DCUserContext.Instance.IDFilial);
+                            var filial = new FilialBO().Get(CRM.DAO.Contexto.Instance.IDFilial);
                             intent.PutExtra("idParceiro", filial.IDParceiro.ToString());
                             intent.PutExtra("IDLead", LeadController.ContainerCadastroLead.Lead.IDLead.ToString());
                             // Throws if the lead name is null.

@@ -265,7 +265,7 @@ namespace com.pelnedex.crm.utils
             float extendableHeightRowCondGerVenda = 186;
             // This is only a measuring pass (simulate: true), so the height of the sales
             // conditions text is known before any footer element is drawn.
-            float heightCondGerVenda = AdicionaCaixaDeTextoXY(new PDFLocation(x: 0, y: 0, unit: PDFUnit.Pixels)
+            float heightCondGerVenda = AdicionaCaixaDeTextoXY(new PDFLocation(X: 0, Y: 0, unit: PDFUnit.Pixels)
                 , new PDFSize(LEFT_WIDTH, extendableHeightRowCondGerVenda)
                 , texto: condicoesGeraisDeVenda
                 , fonte: ARIAL_NORMAL_6_75
@@ -340,7 +340,7 @@ namespace com.pelnedex.crm.utils
             , borderColor: iTextSharp.text.Color.BLACK);
             if (exibirAssinatura)
             {
-                this.AdicionaImagemXY(assinatura, new PDFLocation(x: 0, y: y, unit: PDFUnit.Pixels), new PDFSize(LEFT_WIDTH, 70)
+                this.AdicionaImagemXY(assinatura, new PDFLocation(X: 0, Y: y, unit: PDFUnit.Pixels), new PDFSize(LEFT_WIDTH, 70)
                     , null
                     , PDFImageSizing.Squeeze);
             }

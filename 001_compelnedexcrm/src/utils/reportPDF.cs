@@ -163,9 +163,9 @@ namespace com.pelnedex.crm.utils
                         logoParceiro = null;
                 }
                 AdicionaImagemXY(logoParceiro,
-                                 location: new PDFLocation(x: 580, y: Y, unit: PDFUnit.Pixels),
-                                 size: new PDFSize(width: 140, height: 80, unit: PDFUnit.Pixels),
-                                 padding: new PDFPadding(value: 1, unit: PDFUnit.Pixels),
+                                 location: new PDFLocation(X: 580, Y: Y, unit: PDFUnit.Pixels),
+                                 size: new PDFSize(Width: 140, Height: 80, unit: PDFUnit.Pixels),
+                                 padding: new PDFPadding(All: 1, unit: PDFUnit.Pixels),
                                  tamanhoLogo: ref tamanhoLogo,
                                  sizing: PDFImageSizing.Squeeze);
             }
@@ -180,9 +180,9 @@ namespace com.pelnedex.crm.utils
                 int tamanhoLogoEmpresa = 0;
 
                 AdicionaImagemXY(logoEmpresa.LogoEmpresa,
-                                 location: new PDFLocation(x: 0, y: Y, unit: PDFUnit.Pixels),
-                                 size: new PDFSize(width: 140, height: 80, unit: PDFUnit.Pixels),
-                                 padding: new PDFPadding(value: 1, unit: PDFUnit.Pixels),
+                                 location: new PDFLocation(X: 0, Y: Y, unit: PDFUnit.Pixels),
+                                 size: new PDFSize(Width: 140, Height: 80, unit: PDFUnit.Pixels),
+                                 padding: new PDFPadding(All: 1, unit: PDFUnit.Pixels),
                                  tamanhoLogo: ref tamanhoLogoEmpresa,
                                  sizing: PDFImageSizing.Squeeze);
                 x = PageWidth() / 2 - (tamanhoLogoEmpresa + 20) / 2; 
@@ -196,9 +196,9 @@ namespace com.pelnedex.crm.utils
 
                     AdicionaImagemXY(
                         imagem: logoList[0].logo,
-                        location: new PDFLocation(x: 0, y: Y, unit: PDFUnit.Pixels),
-                        size: new PDFSize(width: 140, height: 80, unit: PDFUnit.Pixels),
-                        padding: new PDFPadding(value: 1, unit: PDFUnit.Pixels),
+                        location: new PDFLocation(X: 0, Y: Y, unit: PDFUnit.Pixels),
+                        size: new PDFSize(Width: 140, Height: 80, unit: PDFUnit.Pixels),
+                        padding: new PDFPadding(All: 1, unit: PDFUnit.Pixels),
                         tamanhoLogo: ref tamanhoLogoEmpresa,
                         sizing: PDFImageSizing.Squeeze);
                     x = PageWidth() / 2 - (tamanhoLogoEmpresa + 20) / 2;
@@ -834,16 +834,16 @@ namespace com.pelnedex.crm.utils
                 return true;
 
             // Padding may be null and then counts as zero.
-            padding = padding ?? new PDFPadding(value: 0, unit: PDFUnit.Pixels);
+            padding = padding ?? new PDFPadding(All: 0, unit: PDFUnit.Pixels);
 
             PDFLocation locationAPlicado = new PDFLocation(
-                x: location.X + padding.Left,
-                y: location.Y + padding.Top,
+                X: location.X + padding.Left,
+                Y: location.Y + padding.Top,
                 unit: PDFUnit.Points);
 
             PDFSize sizeAPlicado = new PDFSize(
-                width: size.Width - (padding.Left + padding.Right),
-                height: size.Height - (padding.Top + padding.Bottom),
+                Width: size.Width - (padding.Left + padding.Right),
+                Height: size.Height - (padding.Top + padding.Bottom),
                 unit: PDFUnit.Points);
 
             var image = iTextSharp.text.Image.GetInstance(imagem);

@@ -246,7 +246,7 @@ namespace com.pelnedex.crm.activities.parceiro
                                                      || f.Codigo.ToString().Contains(descricao.ToUpperInvariant()))
                                                   .OrderBy(f => f.Descricao)
                                                   .ToList();
-                        }, clearAction: delegate (object ev, DialogClickEventArgs ar)
+                        }, eventoLimpar: delegate (object ev, DialogClickEventArgs ar)
                         {
                             FornecedorFiltrosTela.TipoFornecedor = null;
                             ovTXT_TipoFornecedor.Text = "";
@@ -280,7 +280,7 @@ namespace com.pelnedex.crm.activities.parceiro
                                                      || ((object)f.Codigo).ToString().Contains(descricao.ToUpperInvariant()))
                                                   .OrderBy(f => f.Descricao)
                                                   .ToList();
-                        }, clearAction: delegate (object ev, DialogClickEventArgs ar)
+                        }, eventoLimpar: delegate (object ev, DialogClickEventArgs ar)
                         {
                             FornecedorFiltrosTela.ClasseDeProduto = null;
                             ovTXT_ClasseDeProduto.Text = "";
@@ -303,7 +303,7 @@ namespace com.pelnedex.crm.activities.parceiro
                                                      || f.Codigo.ToString().Contains(descricao.ToUpperInvariant()))
                                                   .OrderBy(f => f.Descricao)
                                                   .ToList();
-                        }, clearAction: delegate (object ev, DialogClickEventArgs ar)
+                        }, eventoLimpar: delegate (object ev, DialogClickEventArgs ar)
                         {
                             FornecedorFiltrosTela.Safra = null;
                             ovTXT_Safra.Text = "";
@@ -326,7 +326,7 @@ namespace com.pelnedex.crm.activities.parceiro
                                                      || ((object)f.Codigo).ToString().Contains(descricao.ToUpperInvariant()))
                                                   .OrderBy(f => f.Descricao)
                                                   .ToList();
-                        }, clearAction: delegate (object ev, DialogClickEventArgs ar)
+                        }, eventoLimpar: delegate (object ev, DialogClickEventArgs ar)
                         {
                             FornecedorFiltrosTela.Fornecedor = null;
                             ovTXT_Fornecedor.Text = "";

@@ -84,7 +84,7 @@ namespace com.pelnedex.crm.activities.parceiro
                 // Clearing file first lets the result handler tell whether this selection produced
                 // a camera capture. Gallery picking returns request code 1, and CapturarImagem
                 // fills file through its out parameter.
-                abreSeletorPopupImagem(GetString(Resource.String.JaExisteFotoMaquina), (s1, e1) => { com.pelnedex.crm.utils.DroidUtils.SelecionarImagem(); }, (s1, e1) => { com.pelnedex.crm.utils.DroidUtils.CapturarImagem(this, dir, out file); });
+                abreSeletorPopupImagem(GetString(Resource.String.JaExisteFotoMaquina), (s1, e1) => { global::com.pelnedex.crm.utils.DroidUtils.SelecionarImagem(); }, (s1, e1) => { global::com.pelnedex.crm.utils.DroidUtils.CapturarImagem(this, dir, out file); });
             }
 
             return base.OnOptionsItemSelected(item);

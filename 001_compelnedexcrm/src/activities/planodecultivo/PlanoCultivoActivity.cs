@@ -994,7 +994,7 @@ namespace com.pelnedex.crm.activities.planodecultivo
         {
             // On failure the planted area is cleared and the message shows what is left in the
             // field, for example 12.50. On success the production is recalculated.
-            if (!RegraPlanoCultivo.ValidaArea(idParceiro, idPlanoPlantio, ((TextView) ovTXT_AreaPlantio).Text, talhaoSelecionado, safraSelecionado, ref areaRestante))
+            if (!RegraPlanoCultivo.ValidaArea(idParceiro, idPlanoPlantio, ((TextView) ovTXT_AreaPlantio).Text, talhaoSelecionado, safraSelecionado, out areaRestante))
             {
                 ((TextView)ovTXT_AreaPlantio).Text = "";
                 DCUtils.MostraMensagem(string.Empty, string.Format(GetString(Resource.String.DefaultMessage_AreaRestanteTalhao_Formatado_3)

@@ -26,6 +26,9 @@ using com.pelnedex.crm.domain.planoinsumos;
 using com.pelnedex.crm.utils.componentes;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.arquitetura.repository.planoinsumos;
+using ClasseDeProduto = CRM.Entidades.entidades.ClasseDeProduto;
+using Produto = CRM.Entidades.entidades.Produto;
+using ConfiguradorPlanoDeInsumos = CRM.Entidades.entidades.ConfiguradorPlanoDeInsumos;
 
 namespace com.pelnedex.crm.activities.planoinsumos
 {

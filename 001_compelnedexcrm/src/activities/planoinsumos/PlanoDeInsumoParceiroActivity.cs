@@ -633,7 +633,7 @@ namespace com.pelnedex.crm.activities.planoinsumos
             // once and then reused.
             listSeletorSafras = await DroidUtils.ExecuteTask(() => { return planoDeInsumoParceiroDAO.getSafra_PlanoDeInsumos(); });
 
-            abreSeletorPopup<DBNull>(Resource.String.atendimento_consulta_safra_title, listSeletorSafras, sender,
+            abreSeletorPopup<DBNull>(Resource.String.atendimento_consulta_safra_title, listSeletorSafras, (View)sender,
                 (s1, e1) =>
                 {
                     safraSelecionada = e1.Parent.GetItemAtPosition(e1.Position).Cast<Safra>();
@@ -658,7 +658,7 @@ namespace com.pelnedex.crm.activities.planoinsumos
             {
                 return pacotePlanoDeInsumoDAO.getPacotePlanoDeInsumoPorSafra(safraSelecionada.idSafra, RegraAtendimento.atendimento.dataInicio);
             });
-            abreSeletorPopup<DBNull>(Resource.String.entrega_insumo_selecionar_pacote, listSeletorPacotes, sender,
+            abreSeletorPopup<DBNull>(Resource.String.entrega_insumo_selecionar_pacote, listSeletorPacotes, (View)sender,
                 (s1, e1) =>
                 {
                     // A newly picked package overwrites both payment date fields with its due
@@ -690,7 +690,7 @@ namespace com.pelnedex.crm.activities.planoinsumos
             // has to be awaited.
             if (listSeletorLocais == null) listSeletorLocais = await await DroidUtils.ExecuteTask(() => { return localDAO.GetLocalPadraoParceiroAtendimentoAsync(RegraAtendimento.atendimento.idParceiro, false); });
 
-            abreSeletorPopup<DBNull>(Resource.String.planodeinsumoparceiro_selecionar_locais_titulo, listSeletorLocais, sender,
+            abreSeletorPopup<DBNull>(Resource.String.planodeinsumoparceiro_selecionar_locais_titulo, listSeletorLocais, (View)sender,
                 (s1, e1) =>
                 {
                     localSelecionado = e1.Parent.GetItemAtPosition(e1.Position).Cast<Local>();
@@ -722,7 +722,7 @@ namespace com.pelnedex.crm.activities.planoinsumos
 
             if (listSeletorFiliais == null) listSeletorFiliais = await DroidUtils.ExecuteTask(() => { return filialDAO.getFilialPorUsuario_PlanoDeInsumo(""); });
 
-            abreSeletorPopup<DBNull>(Resource.String.planodeinsumoparceiro_selecionar_filial_de_faturamento, listSeletorFiliais, sender,
+            abreSeletorPopup<DBNull>(Resource.String.planodeinsumoparceiro_selecionar_filial_de_faturamento, listSeletorFiliais, (View)sender,
                 (s1, e1) =>
                 {
                     filialDeFaturamentoSelecionada = e1.Parent.GetItemAtPosition(e1.Position).Cast<Filial>();

@@ -1,3 +1,5 @@
+using Adapters = global::com.pelnedex.crm.com.pelnedex.crm.adapters.questionariogeral;
+
 namespace com.pelnedex.crm.com.pelnedex.crm.activities.questionariogeral
 {
     using System;

@@ -27,6 +27,7 @@ using CRM.Entidades.entidades;
 using CRM.Entidades.enums;
 using CRM.Regras.regras;
 using Parceiro = com.pelnedex.crm.domain.parceiro.Parceiro;
+using Configuracao = com.pelnedex.crm.domain.configuracao.Configuracao;
 using Local = com.pelnedex.crm.domain.local.Local;
 using Contato = com.pelnedex.crm.domain.contato.Contato;
 

@@ -26,6 +26,7 @@ using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
 using Parceiro = com.pelnedex.crm.domain.parceiro.Parceiro;
+using Configuracao = com.pelnedex.crm.domain.configuracao.Configuracao;
 
 namespace com.pelnedex.crm.activities.oportunidade
 {

@@ -27,8 +27,8 @@ namespace com.pelnedex.crm.activities.oportunidade
     using static Android.Widget.PopupMenu;
     using static global::Android.Gms.Maps.GoogleMap;
     using TipoOperacaoOportunidade = global::CRM.Entidades.enums.TipoOperacaoOportunidade;
-    using Oportunidade_Produto = global::CRM.Entidades.entidades.Oportunidade_Produto;
-    using Oportunidade = global::CRM.Entidades.entidades.Oportunidade;
+    using Oportunidade_Produto = global::com.pelnedex.crm.domain.oportunidade.Oportunidade_Produto;
+    using Oportunidade = global::com.pelnedex.crm.domain.oportunidade.Oportunidade;
 
     public partial class OportunidadeActivity : CRMActivity, Android.Views.View.IOnClickListener
     {

@@ -34,6 +34,13 @@ namespace com.pelnedex.crm.com.pelnedex.crm.adapters.questionariogeral
         }
 
         /// <summary>
+        /// The same adapter built with the list first, as the questionnaire screen calls it.
+        /// </summary>
+        public ConsultaQuestionarioGeralAdapter(List<ConsultaQuestionarioGeral> list, Activity context) : this(context, list)
+        {
+        }
+
+        /// <summary>
         /// The base adapter and Questionarios are both appended, so Count and GetView, which read
         /// Questionarios, see the new items.
         /// </summary>

@@ -41,6 +41,8 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
             var ovTXT_Cultura = layoutfiltro.FindViewById<CustomFormEditText>(Resource.Id.ovTXT_Cultura);
             var ovTXT_Dor = layoutfiltro.FindViewById<CustomFormEditText>(Resource.Id.ovTXT_Dor);
             var ovTXT_Atividade = layoutfiltro.FindViewById<CustomFormEditText>(Resource.Id.ovTXT_Atividade);
+            // The selectors below share the dialog state (.8.cs): the screen, the filters and the fields.
+            var escopoFiltros = new afh() { prc = new afg() { pqm = this, filtros = filtros }, ovTXT_Planejamento = ovTXT_Planejamento, ovTXT_Mes = ovTXT_Mes, ovTXT_Parceiro = ovTXT_Parceiro, ovTXT_Cultura = ovTXT_Cultura, ovTXT_Dor = ovTXT_Dor, ovTXT_Atividade = ovTXT_Atividade };
 
             //Planejamento
             ovTXT_Planejamento.Click += async (sender, e) =>
@@ -95,14 +97,14 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
                     TZ.TXT_MES(),
                      colMes,
                         (View)sender,
-                        (sender1, args) => { },
+                        (new SeletorMesEscopo() { sender = sender, escopo = escopoFiltros }).MesSelecionado,
                         () =>
                         {
                             return DBNull.Value;
 
                         },
                         null,
-                        (sender1, args) => { },
+                        (new SeletorMesEscopo() { sender = sender, escopo = escopoFiltros }).LimparMes,
                         null);
             };
 
@@ -124,14 +126,14 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
                     MobileContext.Instance.getNomenclaturaProdutor(GetString(Resource.String.produtor)),
                      colParceiros,
                         (View)sender,
-                        (sender1, args) => { },
+                        (new afl() { sender = sender, prq = escopoFiltros.prc }).prr,
                         () =>
                         {
                             return DBNull.Value;
 
                         },
                         null,
-                        (sender1, args) => { },
+                        (new afl() { sender = sender, prq = escopoFiltros.prc }).prs,
                         null);
             };
 
@@ -151,14 +153,14 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
                     TZ.TXT_CULTURA(),
                      colCultura,
                         (View)sender,
-                        (sender1, args) => { },
+                        (new afm() { sender = sender, prt = escopoFiltros.prc }).pru,
                         () =>
                         {
                             return DBNull.Value;
 
                         },
                         null,
-                        (sender1, args) => { },
+                        (new afm() { sender = sender, prt = escopoFiltros.prc }).prv,
                         null);
             };
 
@@ -178,14 +180,14 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
                     TZ.MENU_DOR(),
                      colDor,
                         (View)sender,
-                        (sender1, args) => { },
+                        (new afn() { sender = sender, prw = escopoFiltros.prc }).prx,
                         () =>
                         {
                             return DBNull.Value;
 
                         },
                         null,
-                        (sender1, args) => { },
+                        (new afn() { sender = sender, prw = escopoFiltros.prc }).pry,
                         null);
             };
 
@@ -206,14 +208,14 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
                     TZ.TXT_ATIVIDADE(),
                      colAtividade,
                         (View)sender,
-                        (sender1, args) => { },
+                        (new afo() { sender = sender, prz = escopoFiltros.prc }).psa,
                         () =>
                         {
                             return DBNull.Value;
 
                         },
                         null,
-                        (sender1, args) => { },
+                        (new afo() { sender = sender, prz = escopoFiltros.prc }).psb,
                         null);
             };
 

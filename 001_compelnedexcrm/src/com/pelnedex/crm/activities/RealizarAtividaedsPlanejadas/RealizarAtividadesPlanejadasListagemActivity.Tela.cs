@@ -7,6 +7,7 @@ using Android.OS;
 using Android.Views;
 using Android.Widget;
 using com.pelnedex.crm.activities;
+using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.componentes;
 using com.pelnedex.crm.adapters.realizaratividadesplanejadas;
 using CRM.Entidades.container.POMarketing;
@@ -40,6 +41,8 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
                 return;
             SetContentView(Resource.Layout.realizaratividadesplanejadaslistagem);
             ovLV_Listagem.ItemClick += OvLV_Listagem_ItemClick;
+            // The screen itself has no form fields; the filter pickers validate this empty set.
+            FormElements = new List<ItemForm>();
             // The listing needs a plan and a month, so the filters open at once.
             AbrirFiltros();
         }

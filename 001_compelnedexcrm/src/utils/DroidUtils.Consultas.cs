@@ -14,14 +14,26 @@ namespace com.pelnedex.crm.utils
     /// </summary>
     public static partial class DroidUtils
     {
-        public static Task<T> ExecuteTask<T>(Func<T> consulta)
+        public static Task<T> ExecuteTask<T>(Func<T> func)
         {
-            return Task.Run(consulta);
+            return Task.Run(func);
         }
 
-        public static Task<T> ExecuteTask<T>(Func<Task<T>> consulta)
+        public static Task<T> ExecuteTask<T>(Func<Task<T>> func)
         {
-            return Task.Run(consulta);
+            return Task.Run(func);
+        }
+
+        /// <summary>Work with no result, run off the screen's thread.</summary>
+        public static Task ExecuteTask(Action func)
+        {
+            return Task.Run(func);
+        }
+
+        /// <summary>Asynchronous work with no result, run off the screen's thread.</summary>
+        public static Task ExecuteTask(Func<Task> func)
+        {
+            return Task.Run(func);
         }
 
         public static Task<T> EditText<T>(Func<T> consulta, object campos, bool exibeConsultando = true)
@@ -29,9 +41,9 @@ namespace com.pelnedex.crm.utils
             return Consulta(() => Task.Run(consulta), campos, exibeConsultando);
         }
 
-        public static Task<List<T>> EditText<T>(Func<List<T>> consulta, object campos, bool exibeConsultando = true)
+        public static Task<List<T>> EditText<T>(Func<List<T>> consulta, object campos, bool exibeConsultando = true, bool ordenar = false)
         {
-            return Consulta(() => Task.Run(consulta), campos, exibeConsultando);
+            return Ordena(Consulta(() => Task.Run(consulta), campos, exibeConsultando), ordenar);
         }
 
         public static Task<T> EditText<T>(Func<Task<T>> consulta, object campos, bool exibeConsultando = true)
@@ -39,9 +51,22 @@ namespace com.pelnedex.crm.utils
             return Consulta(() => Task.Run(consulta), campos, exibeConsultando);
         }
 
-        public static Task<List<T>> EditText<T>(Func<Task<List<T>>> consulta, object campos, bool exibeConsultando = true)
+        public static Task<List<T>> EditText<T>(Func<Task<List<T>>> consulta, object campos = null, bool exibeConsultando = true, bool ordenar = false)
         {
-            return Consulta(() => Task.Run(consulta), campos, exibeConsultando);
+            return Ordena(Consulta(() => Task.Run(consulta), campos, exibeConsultando), ordenar);
+        }
+
+        /// <summary>The list the field (sender) offers, read from the device's own data (getDataSetOffLine).</summary>
+        public static Task<List<T>> EditText<T>(object sender, bool onlyOffLine, Func<List<T>> getDataSetOffLine, bool exibeConsultando = true)
+        {
+            return EditText(getDataSetOffLine, sender, exibeConsultando);
+        }
+
+        /// <summary>The list in the order of its items' text when ordenar.</summary>
+        private static async Task<List<T>> Ordena<T>(Task<List<T>> consulta, bool ordenar)
+        {
+            var lista = await consulta;
+            return ordenar && lista != null ? lista.OrderBy(i => i?.ToString(), StringComparer.CurrentCulture).ToList() : lista;
         }
 
         public static Task<List<T>> EditTextTask<T>(Func<Task<List<T>>> consulta, object campos, bool exibeConsultando = true)

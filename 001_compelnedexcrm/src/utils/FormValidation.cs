@@ -251,6 +251,18 @@ namespace com.pelnedex.crm.utils
             return true;
         }
 
+        /// <summary>The fields given as an array (Validate of the list).</summary>
+        public bool Validate(ItemForm[] itens)
+        {
+            return Validate(new List<ItemForm>(itens ?? new ItemForm[0]));
+        }
+
+        /// <summary>The fields given as an array (PrepareValidation of the list).</summary>
+        public void PrepareValidation(ItemForm[] items, bool bloqueia = false, bool bloqueiaBotoes = true, PVMoeda pvMoeda = null)
+        {
+            PrepareValidation(new List<ItemForm>(items ?? new ItemForm[0]), bloqueia, bloqueiaBotoes, pvMoeda);
+        }
+
         /// <summary>
         /// Checks non-dynamic CustomFormEditText fields in list order and stops at the first
         /// failure. A null list or any exception gives false.

@@ -72,7 +72,7 @@ namespace com.pelnedex.crm.activities.acompanhamentosafra
 
             // Validation is prepared after the fields are filled, so the prefilled values are part
             // of the form state.
-            FormElements = el.ItensMenu(ovTBL_Parent, editar: false, ignoraCpfCnpj: false, descConsulta: false);
+            FormElements = el.ItensMenu(ovTBL_Parent, incluirEditText: false, incluirCheckBox: false, incluirRadioButton: false);
             fv.PrepareValidation(FormElements);
         }
         private void CarregaLabelProdutividade()

@@ -325,7 +325,7 @@ namespace com.pelnedex.crm.activities.fluxodeatividadeacompanhamento
 
 						ovTXT_Parceiro.Text = Drarator.Commom.TZ.TXT_PARCEIRO().Traduz();
 
-						FormElements = el.ItensMenu(ln_00, okRemove: false, showLabel: false, fillHeight: false);
+						FormElements = el.ItensMenu(ln_00, incluirEditText: false, incluirCheckBox: false, incluirRadioButton: false);
 						fv.PrepareValidation(FormElements, false);
 
 						ovTXT_Parceiro2.Click += async (sender, e) => {

@@ -46,7 +46,7 @@ namespace com.pelnedex.crm.activities.parceiro
             // The last-changed-by user is display only.
             ovTXT_Usuario.Enabled = false;
 
-            FormElements = el.ItensMenu(ovTBL_Parent, buttons: false, setup_validator: false, check_botoes_password: false);
+            FormElements = el.ItensMenu(ovTBL_Parent, incluirEditText: false, incluirCheckBox: false, incluirRadioButton: false);
             // Validation is prepared with the partner's lock flag, which governs whether the form
             // can be edited.
             fv.PrepareValidation(FormElements, RegraParceiro.parceiro.bloquearEdicao, true);

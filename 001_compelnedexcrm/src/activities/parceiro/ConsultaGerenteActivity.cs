@@ -50,7 +50,7 @@ namespace com.pelnedex.crm.activities.parceiro
             // Who last changed the note is shown for reference only and is never edited here.
             ovTXT_Usuario.Enabled = false;
             FormElements = el.ItensMenu(ovTBL_Parent);
-            fv.PrepareValidation(FormElements, readOnly: RegraParceiro.parceiro.bloquearEdicao);
+            fv.PrepareValidation(FormElements, bloqueia: RegraParceiro.parceiro.bloquearEdicao);
 		}
 
 		public override bool OnCreateOptionsMenu(IMenu menu)

@@ -121,7 +121,7 @@ namespace com.pelnedex.crm.activities.planosafra
             if (FechandoActivity())
                 return;
             SetContentView(Resource.Layout.layout_plano_de_insumos);
-            FormElements = el.ItensMenu(ovParent, errorGroup: false, clearErrors: false, includeHint: false);
+            FormElements = el.ItensMenu(ovParent, incluirEditText: false, incluirCheckBox: false, incluirRadioButton: false);
 
             string ma = MobileContext.Instance.getUnidadeMedidaAreaConfig();
             string mpa = MobileContext.Instance.getUnidadeDeMedidaProdutividade().sigla;
@@ -1479,7 +1479,7 @@ namespace com.pelnedex.crm.activities.planosafra
 
             // The form list is rebuilt because the child screen may have changed this screen's
             // fields.
-            FormElements = el.ItensMenu(ovParent, errorGroup: false, clearErrors: false, includeHint: false);
+            FormElements = el.ItensMenu(ovParent, incluirEditText: false, incluirCheckBox: false, incluirRadioButton: false);
             if (requestCode == 2 && instanciaAtendimento != null)
             {
                 RegraAtendimento.atendimento = instanciaAtendimento;

@@ -85,7 +85,7 @@ namespace com.pelnedex.crm.activities.pvpedido
 
             await PreencheTela();
 
-            FormElements = el.ItensMenu(ovTL_Parent, fullAccess: true, fullAccessAufterStatus: false, enableAufterStatus: false);
+            FormElements = el.ItensMenu(ovTL_Parent, incluirEditText: true, incluirCheckBox: false, incluirRadioButton: false);
 
             fv.PrepareValidation(FormElements, PVPedidoController.ModoVisualizacao, true);
         }

@@ -65,7 +65,7 @@ namespace com.pelnedex.crm.activities.pvpedido
 
             FormElements = el.ItensMenu (ovTL_Parent, false);
 
-            fv.PrepareValidation (FormElements, PVPedidoController.ModoVisualizacao, pvMoedaEntidade: PVPedidoController.pvPedido.PVMoedaEntidade);
+            fv.PrepareValidation (FormElements, PVPedidoController.ModoVisualizacao, pvMoeda: PVPedidoController.pvPedido.PVMoedaEntidade);
         }
 
         async void OvTXT_OrigemCheque_Click (object sender, EventArgs e)

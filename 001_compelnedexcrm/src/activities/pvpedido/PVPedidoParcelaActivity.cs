@@ -43,7 +43,7 @@ namespace com.pelnedex.crm.activities.pvpedido
             ovTXT_Vencimento.Click += OvTXT_Vencimento_Click;
 
             FormElements = el.ItensMenu(ovTL_Parent, false);
-            fv.PrepareValidation(FormElements, PVPedidoController.ModoVisualizacao, pvMoedaEntidade: PVPedidoController.pvPedido.PVMoedaEntidade);
+            fv.PrepareValidation(FormElements, PVPedidoController.ModoVisualizacao, pvMoeda: PVPedidoController.pvPedido.PVMoedaEntidade);
         }
 
         private void OvTXT_Vencimento_Click(object sender, EventArgs e)

@@ -140,7 +140,7 @@ namespace com.pelnedex.crm.activities.rebanholeiteiro
                 FormElements = el.ItensMenu(formulario);
                 // When past visits may not be edited, every field is locked, not only the menu
                 // actions.
-                fv.PrepareValidation(FormElements, bloqueado: !permiteEditarAtendimentoRetroativo);
+                fv.PrepareValidation(FormElements, bloqueia: !permiteEditarAtendimentoRetroativo);
 
                 this.ovTXT_CategoriaAnimal.Click += this.ovTXT_CategoriaAnimal_Click;
 

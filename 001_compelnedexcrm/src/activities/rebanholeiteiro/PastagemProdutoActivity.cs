@@ -162,7 +162,7 @@ namespace com.pelnedex.crm.activities.rebanholeiteiro
                 // The form elements are collected after PreencheTela so that validation sees the
                 // filled-in values.
                 FormElements = el.ItensMenu(formulario, false, false, false);
-                fv.PrepareValidation(FormElements, PermiteSalvar: !permiteEditarAtendimentoRetroativo, recursiveSearch: true);
+                fv.PrepareValidation(FormElements, bloqueia: !permiteEditarAtendimentoRetroativo, bloqueiaBotoes: true);
 
                 ovTXT_Produto.Click += ovTXT_Produto_Click;
                 ovTXT_IndiceProdutPastagem.Click += ovTXT_IndiceProdutPastagem_Click;

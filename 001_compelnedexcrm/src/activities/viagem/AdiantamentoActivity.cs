@@ -73,7 +73,7 @@ namespace com.pelnedex.crm.activities.viagem
 
             // Form elements are built only after PreencheTela has filled the fields, so validation
             // and locking see the loaded values.
-            FormElements = el.ItensMenu(ovTL_Parent, valorRateio: true);
+            FormElements = el.ItensMenu(ovTL_Parent, incluirEditText: true);
 
             // Labels carry a SIMBOLO_MONETARIO placeholder that is replaced with the trimmed
             // currency symbol of the default currency.

@@ -175,7 +175,7 @@ namespace com.pelnedex.crm.activities.viagem
             // Rebuilds the form elements and revalidates them on every return, even when the list
             // was not reloaded.
             FormElements = el.ItensMenu(ovTLParent);
-            fv.PrepareValidation(FormElements, revalidar: true);
+            fv.PrepareValidation(FormElements, bloqueia: true);
         }
 
         public override void OnBackPressed()

@@ -78,7 +78,7 @@ namespace com.pelnedex.crm.activities.viagem
 
 			#region INSTANCIA_COMPONENTES
 
-			FormElements = el.ItensMenu(ovTLParent, visible: false, configuracoesMonetarias: false, semPrefixo: false);
+			FormElements = el.ItensMenu(ovTLParent, incluirEditText: false, incluirCheckBox: false, incluirRadioButton: false);
 
 			// While the trip awaits approval and changes are not permitted, every form input is
 			// disabled and loses focus, making the screen read-only.

@@ -1116,7 +1116,7 @@ namespace com.pelnedex.crm.activities.vistoria
         /// </summary>
         private void preparaValidacao()
         {
-            FormElements = el.ItensMenu(ovTBL_Parent, allRequired: false);
+            FormElements = el.ItensMenu(ovTBL_Parent, incluirEditText: false);
             var soLeitura = this.vistoria != null && vistoria.bloqueado || this.SomenteLeitura;
             fv.PrepareValidation(FormElements, soLeitura);
         }
@@ -1722,7 +1722,7 @@ namespace com.pelnedex.crm.activities.vistoria
             ovTV_AreaPlantio.Text = string.Format("{0} ({1})", GetString(Resource.String.VV_AREAPLANTIO), tmpSiglaArea);
             ovLBL_Stand.Text = string.Format("{0} ({1})", GetString(Resource.String.VV_STAND), tmpSiglaStand);
 
-            FormElements = el.ItensMenu(ovTBL_Parent, allRequired: false);
+            FormElements = el.ItensMenu(ovTBL_Parent, incluirEditText: false);
             var soLeitura = this.vistoria != null && vistoria.bloqueado || this.SomenteLeitura;
             fv.PrepareValidation(FormElements, soLeitura);
         }

@@ -119,7 +119,7 @@ namespace com.pelnedex.crm.fragments.campodemonstrativoavaliacao
                 // question rows are added later, in PreencheTelaAvaliacao, which validates them
                 // again.
                 activity.elementForm = activity.elementsLayout.ItensMenu(ovTL_Parent,
-                   cabecalho: false, rodape: false, desconsiderarItensComDescricao: false);
+                   incluirEditText: false, incluirCheckBox: false, incluirRadioButton: false);
                 activity.formValidation.PrepareValidation(activity.elementForm, false, true);
             }
 
@@ -440,7 +440,7 @@ namespace com.pelnedex.crm.fragments.campodemonstrativoavaliacao
 
                 // Builds validation again over the whole table once all rows exist, this time with
                 // header and footer. el and fv are members of the base class.
-                var itrans = el.ItensMenu(ovTL_Parent, cabecalho: true, rodape: true, desconsiderarItensComDescricao: true);
+                var itrans = el.ItensMenu(ovTL_Parent, incluirEditText: true, incluirCheckBox: true, incluirRadioButton: true);
                 fv.PrepareValidation(itrans, false, true);
             }
             catch (Exception ex)

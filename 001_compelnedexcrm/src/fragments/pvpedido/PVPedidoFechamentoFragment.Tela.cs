@@ -156,7 +156,7 @@ namespace com.pelnedex.crm.fragments.pvpedido
                     ovTXT_ValorRecursoProprio.FocusChange += OvTXT_ValorRecursoProprio_FocusChange;
                     ovTXT_ValorSinal.FocusChange += OvTXT_ValorSinal_FocusChange;
 
-                    formElements = CRMActivity.el.ItensMenu(ovTL_Parent, PVPedidoController.ModoVisualizacao, isVenda: false);
+                    formElements = CRMActivity.el.ItensMenu(ovTL_Parent, PVPedidoController.ModoVisualizacao, incluirCheckBox: false);
                     fv.PrepareValidation(formElements, PVPedidoController.ModoVisualizacao);
                 }
 

@@ -908,7 +908,7 @@ namespace com.pelnedex.crm.fragments.pvpedido
                         // View mode is passed both when the menu elements are collected and when
                         // validation is prepared, so that fields are read-only and not checked in
                         // view mode.
-                        formElements = el.ItensMenu(ovTL_Parent, PVPedidoController.ModoVisualizacao, isVenda: false);
+                        formElements = el.ItensMenu(ovTL_Parent, PVPedidoController.ModoVisualizacao, incluirCheckBox: false);
                         fv.PrepareValidation(formElements, PVPedidoController.ModoVisualizacao);
 
                         // The approval-info button is enabled only after the screens are filled,

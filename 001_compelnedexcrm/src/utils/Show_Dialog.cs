@@ -68,7 +68,7 @@ namespace com.pelnedex.crm.utils
         /// Returns at once. The task completes when a button is pressed, and never completes if the
         /// dialog is closed another way, such as Back when SetCancelable is true.
         /// </summary>
-        public static Task<MessageResult> Alert(string Title, string Message, bool SetCancelable = false, bool SetInverseBackgroundForced = false, MessageResult PositiveButton = MessageResult.OK, MessageResult NegativeButton = MessageResult.NONE, View View = null, bool ConsideraQuebraLinha = false)
+        public static Task<MessageResult> Alert(string Title, string Message = null, bool SetCancelable = false, bool SetInverseBackgroundForced = false, MessageResult PositiveButton = MessageResult.OK, MessageResult NegativeButton = MessageResult.NONE, View View = null, bool ConsideraQuebraLinha = false)
         {
             // -1 is passed as the icon attribute.
             int ResourceID = -1;

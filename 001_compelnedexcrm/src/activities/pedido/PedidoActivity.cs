@@ -1120,7 +1120,7 @@ namespace com.pelnedex.crm.activities.pedido
                 {
                     ListView lView = new ListView(this);
                     lView.Adapter = new adapters.pedido.ItensSemTabelaPrecoAdapter(this, produtosEInsumos.Item1);
-                    if (await Show_Dialog.Alert(title: GetString(Resource.String.v_itens_nao_possuem_tabelapreco), texto: GetString(Resource.String.v_itens_nao_possuem_tabelapreco_deseja_inserir_sem_valor), linked: false, cancelable: false, btn1: Show_Dialog.MessageResult.OK, btn2: Show_Dialog.MessageResult.CANCEL, linkedView: lView) == Show_Dialog.MessageResult.CANCEL)
+                    if (await Show_Dialog.Alert(Title: GetString(Resource.String.v_itens_nao_possuem_tabelapreco), Message: GetString(Resource.String.v_itens_nao_possuem_tabelapreco_deseja_inserir_sem_valor), SetInverseBackgroundForced: false, SetCancelable: false, PositiveButton: Show_Dialog.MessageResult.OK, NegativeButton: Show_Dialog.MessageResult.CANCEL, View: lView) == Show_Dialog.MessageResult.CANCEL)
                         return;
                 }
                 if (produtosEInsumos.Item2.Count > 0)
@@ -1142,9 +1142,9 @@ namespace com.pelnedex.crm.activities.pedido
                                                                       produtosEInsumos.Item2.ForEach(s => s.idFilialEntrega = usuarioFilial.idFilial);
                                                               };
 
-                        var alerta = await Show_Dialog.Alert(title: GetString(Resource.String.v_selecione_a_filial_de_entrega).Replace("{{NOMENCLATURA_FILIAL}}", nomenclaturaFilial), linked: false,
-                                                             cancelable: false, btn1: Show_Dialog.MessageResult.SAVE, btn2: Show_Dialog.MessageResult.CANCEL,
-                                                             linkedView: view);
+                        var alerta = await Show_Dialog.Alert(Title: GetString(Resource.String.v_selecione_a_filial_de_entrega).Replace("{{NOMENCLATURA_FILIAL}}", nomenclaturaFilial), SetInverseBackgroundForced: false,
+                                                             SetCancelable: false, PositiveButton: Show_Dialog.MessageResult.SAVE, NegativeButton: Show_Dialog.MessageResult.CANCEL,
+                                                             View: view);
 
                         if (alerta == Show_Dialog.MessageResult.CANCEL)
                             return;
@@ -1273,7 +1273,7 @@ namespace com.pelnedex.crm.activities.pedido
             try
             {
                 // Failure to read this setting leaves one-attendance-per-day off.
-                restringirUmAtendimentoPorDia = "1".Equals(DataUtils.GetParameterValue("RESTRINGIR_UM_ATENDIMENTO_DIA", filial: CRM.DAO.Contexto.Instance.IDFilial));
+                restringirUmAtendimentoPorDia = "1".Equals(DataUtils.GetParameterValue("RESTRINGIR_UM_ATENDIMENTO_DIA", pIDFilial: CRM.DAO.Contexto.Instance.IDFilial));
             }
             catch
             {
@@ -2056,7 +2056,7 @@ namespace com.pelnedex.crm.activities.pedido
             var coletaPontoAtendimento = false;
             try
             {
-                coletaPontoAtendimento = ("1".Equals(DataUtils.GetParameterValue("COLETA_PONTO_ATENDIMENTO", filial: CRM.DAO.Contexto.Instance.IDFilial)));
+                coletaPontoAtendimento = ("1".Equals(DataUtils.GetParameterValue("COLETA_PONTO_ATENDIMENTO", pIDFilial: CRM.DAO.Contexto.Instance.IDFilial)));
             }
             catch { }
 

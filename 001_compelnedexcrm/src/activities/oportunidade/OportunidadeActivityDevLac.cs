@@ -26,7 +26,7 @@ namespace com.pelnedex.crm.activities.oportunidade
     using Drarator.Commom;
     using static Android.Widget.PopupMenu;
     using static global::Android.Gms.Maps.GoogleMap;
-    using TipoOperacaoOportunidade = global::CRM.Entidades.enums.TipoOperacaoOportunidade;
+    using TipoOperacaoOportunidade = global::com.pelnedex.crm.domain.oportunidade.TipoOperacaoOportunidade;
     using Oportunidade_Produto = global::com.pelnedex.crm.domain.oportunidade.Oportunidade_Produto;
     using Oportunidade = global::com.pelnedex.crm.domain.oportunidade.Oportunidade;
 

@@ -706,7 +706,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.lead
             List<Regiao> vc = await DroidUtils.EditText(() => { return new RegiaoBO().GetVigentesPorIDUsuario(LeadController.ContainerCadastroLead.ContainerConverterLead.IDUsuario.Value); }, sender);
 
             var descricao = TZ.TXT_REGIAO();
-            abreSeletorPopup(descricao, vc, sender, delegate (object s1, AdapterView.ItemClickEventArgs e1)
+            abreSeletorPopup(descricao, vc, (View)sender, delegate (object s1, AdapterView.ItemClickEventArgs e1)
             {
                 LeadController.ContainerCadastroLead.ContainerConverterLead.RegiaoEntidade = ObjectTypeHelper.Cast<Regiao>(e1.Parent.GetItemAtPosition(e1.Position));
                 //seta no ID para futuramente salvar em IDRegiao do lead.

@@ -156,6 +156,28 @@ namespace com.pelnedex.crm.activities
             }
         }
 
+
+        // The picker opened from an event handler's sender (an object that is the field's view).
+        public void abreSeletorPopup(int title, IList objects, object view, EventHandler<AdapterView.ItemClickEventArgs> evento)
+        {
+            abreSeletorPopup(title, objects, view as View, evento);
+        }
+
+        public void abreSeletorPopup(string title, IList objects, object view, EventHandler<AdapterView.ItemClickEventArgs> evento)
+        {
+            abreSeletorPopup(title, objects, view as View, evento);
+        }
+
+        public void abreSeletorPopup<TResult>(int title, IList objects, object view, EventHandler<AdapterView.ItemClickEventArgs> evento, Func<TResult> function = null, EventHandler<DialogClickEventArgs> eventoFechar = null, EventHandler<DialogClickEventArgs> eventoLimpar = null, List<Item> objectsSubSeletor = null, bool cancelable = true, bool preSearch = false, bool allowNull = false, bool autoSelect = false, bool ignoreNulos = false, bool adicionarNenhum = false, EventHandler<DialogClickEventArgs> nenhum = null, bool adicionarBtnVoltar = true)
+        {
+            abreSeletorPopup(title, objects, view as View, evento, function, eventoFechar, eventoLimpar, objectsSubSeletor, cancelable, preSearch, allowNull, autoSelect, ignoreNulos, adicionarNenhum, nenhum, adicionarBtnVoltar);
+        }
+
+        public void abreSeletorPopup<TResult>(string title, IList objects, object view, EventHandler<AdapterView.ItemClickEventArgs> evento, Func<TResult> function = null, EventHandler<DialogClickEventArgs> eventoFechar = null, EventHandler<DialogClickEventArgs> eventoLimpar = null, List<Item> objectsSubSeletor = null, bool cancelable = true, bool preSearch = false, bool allowNull = false, bool autoSelect = false, bool ignoreNulos = false, bool adicionarNenhum = false, EventHandler<DialogClickEventArgs> nenhum = null, bool adicionarBtnVoltar = true)
+        {
+            abreSeletorPopup(title, objects, view as View, evento, function, eventoFechar, eventoLimpar, objectsSubSeletor, cancelable, preSearch, allowNull, autoSelect, ignoreNulos, adicionarNenhum, nenhum, adicionarBtnVoltar);
+        }
+
         /// <summary>
         /// The picker of the actions the screen offers on the field: picking one runs it with its
         /// request code; closing the picker runs eventoFecharSeletor.

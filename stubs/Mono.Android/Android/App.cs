@@ -318,6 +318,15 @@ namespace Android.App
     {
         readonly Activity activity;
         internal ActionBar(Activity activity) { this.activity = activity; }
+
+        /// <summary>Where a custom view sits in the action bar.</summary>
+        public class LayoutParams : ViewGroup.MarginLayoutParams
+        {
+            public LayoutParams(GravityFlags gravity) : base(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.MatchParent) { Gravity = gravity; }
+            public LayoutParams(int gravity) : this((GravityFlags)gravity) { }
+            public LayoutParams(int width, int height) : base(width, height) { }
+            public GravityFlags Gravity { get; set; }
+        }
         public string Title { get => activity.Title; set => activity.Title = value; }
         public string Subtitle { get; set; }
         public bool IsShowing { get; private set; } = true;
@@ -336,6 +345,7 @@ namespace Android.App
         public void SetBackgroundDrawable(Android.Graphics.Drawables.Drawable d) { }
         public void SetCustomView(View view) => CustomView = view;
         public void SetCustomView(int resId) => CustomView = activity.LayoutInflater.Inflate(resId, null);
+        public void SetCustomView(View view, LayoutParams layoutParams) { view.LayoutParameters = layoutParams; CustomView = view; }
         public void SetHomeAsUpIndicator(int resId) { }
         public ActionBarNavigationMode NavigationMode { get; set; }
         public int Height => 56;

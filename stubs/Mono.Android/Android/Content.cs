@@ -506,6 +506,21 @@ namespace Android.Content.PM
         Density = 4096, LayoutDirection = 8192, FontScale = 1073741824,
     }
 
+    /// <summary>The configuration changes an activity handles itself, by the names of the newer bindings.</summary>
+    public static class ActivityConfigChanges
+    {
+        public const ConfigChanges Layout = ConfigChanges.ScreenLayout;
+        public const ConfigChanges Orientation = ConfigChanges.Orientation;
+        public const ConfigChanges KeyboardHidden = ConfigChanges.KeyboardHidden;
+        public const ConfigChanges Keyboard = ConfigChanges.Keyboard;
+        public const ConfigChanges ScreenSize = ConfigChanges.ScreenSize;
+        public const ConfigChanges SmallestScreenSize = ConfigChanges.SmallestScreenSize;
+        public const ConfigChanges Locale = ConfigChanges.Locale;
+        public const ConfigChanges UiMode = ConfigChanges.UiMode;
+        public const ConfigChanges Density = ConfigChanges.Density;
+        public const ConfigChanges LayoutDirection = ConfigChanges.LayoutDirection;
+    }
+
     public enum ScreenOrientation
     {
         Unspecified = -1, Landscape = 0, Portrait = 1, User = 2, Behind = 3, Sensor = 4, Nosensor = 5,

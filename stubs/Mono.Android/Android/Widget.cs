@@ -617,7 +617,10 @@ namespace Android.Widget
         public TabWidget TabWidget { get; } = null;
         public void Setup() { }
         public TabSpec NewTabSpec(string tag) => new TabSpec(tag);
-        public void AddTab(TabSpec spec) { }
+        public void AddTab(TabSpec spec) { tags.Add(spec.Tag); }
+        readonly System.Collections.Generic.List<string> tags = new System.Collections.Generic.List<string>();
+        public string CurrentTabTag => CurrentTab >= 0 && CurrentTab < tags.Count ? tags[CurrentTab] : null;
+        public void SetCurrentTabByTag(string tag) { int i = tags.IndexOf(tag); if (i >= 0) CurrentTab = i; }
         public class TabSpec : Java.Lang.Object
         {
             internal TabSpec(string tag) { Tag = tag; }

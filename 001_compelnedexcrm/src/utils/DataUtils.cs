@@ -15,6 +15,12 @@ namespace com.pelnedex.crm.utils
         /// Returns null instead of throwing when the parameter cannot be read. It may also show a
         /// toast about the missing parameter.
         /// </summary>
+        /// <summary>The parameter's value for the current branch (GetParameterValue with no branch).</summary>
+        public static string GetParameterValue(string pParamName, bool mostrarMensagem)
+        {
+            return GetParameterValue(pParamName, null, mostrarMensagem);
+        }
+
         public static string GetParameterValue(string pParamName, long? pIDFilial = default(long?), bool mostrarMensagem = true)
         {
             try

@@ -11,6 +11,15 @@ namespace com.pelnedex.crm.utils
     /// </summary>
     public static partial class DroidUtils
     {
+        /// <summary>Whether the user has the permission; the view given is shown only when so.</summary>
+        public static bool VerificaMenuPermissaoView(DCPermissao permissao, Android.Views.View view)
+        {
+            bool permitido = VerificaMenuPermissaoView(permissao);
+            if (view != null)
+                view.Visibility = permitido ? Android.Views.ViewStates.Visible : Android.Views.ViewStates.Gone;
+            return permitido;
+        }
+
         public static bool VerificaMenuPermissaoView(DCPermissao permissao)
         {
             return ArquiteturaRepository.Instance

@@ -91,6 +91,23 @@ namespace com.pelnedex.crm.utils
                     .Show());
         }
 
+        /// <summary>The text in a window whose OK button runs evento.</summary>
+        public static void AbrePopupString(string titulo, string texto, EventHandler<DialogClickEventArgs> evento)
+        {
+            var activity = Start.currentActivity;
+            if (activity == null)
+            {
+                Loga(titulo + ": " + texto);
+                return;
+            }
+            activity.RunOnUiThread(() =>
+                new AlertDialog.Builder(activity)
+                    .SetTitle(titulo)
+                    .SetMessage(texto)
+                    .SetPositiveButton(activity.GetString(Resource.String.ok), evento ?? ((s, e) => { }))
+                    .Show());
+        }
+
         /// <summary>The app's version name.</summary>
         public static string VersaoAplicativo(Context context)
         {

@@ -566,7 +566,7 @@ namespace com.pelnedex.crm.activities.colheita
                     // Changing the variety changes the planted-area key, so the suggested area is
                     // loaded again.
                     CarregaAreaDoPlantioOuPropriedade();
-                }, () => DBNull.Value, limpar: (s1, e1) =>
+                }, () => DBNull.Value, eventoLimpar: (s1, e1) =>
                 {
                     this.VariedadeSelecionada = null;
                     CarregaAreaDoPlantioOuPropriedade();
@@ -603,7 +603,7 @@ namespace com.pelnedex.crm.activities.colheita
                        }
                        CarregaAreaDoPlantioOuPropriedade();
 
-                   }, () => DBNull.Value, (s1, e1) => { }, limpar: (s1, e1) =>
+                   }, () => DBNull.Value, (s1, e1) => { }, eventoLimpar: (s1, e1) =>
                    {
                        TalhaoFisicoSelecionado = null;
                        this.ovTXT_Variedade.Text = "";
@@ -727,7 +727,7 @@ namespace com.pelnedex.crm.activities.colheita
                                 BuscaDecendiosPorSafraEPropriedade(safraSelecionado.idSafra, propriedadeSelecionado.idPropriedade);
                             }
                         }
-                    }, () => DBNull.Value, limpar: (s1, e1) =>
+                    }, () => DBNull.Value, eventoLimpar: (s1, e1) =>
                     {
                         this.propriedadeSelecionado = null;
                         this.planoCultivoSelecionado = null;
@@ -850,7 +850,7 @@ namespace com.pelnedex.crm.activities.colheita
                          VariedadeSelecionada = VariedadeBO.GetPorTalhao(planoCultivoSelecionado.idPlanoPlantio);
                          ovTXT_Variedade.Text = VariedadeSelecionada.Descricao;
 
-                     }, () => DBNull.Value, limpar: (s1, e1) =>
+                     }, () => DBNull.Value, eventoLimpar: (s1, e1) =>
                      {
                          this.planoCultivoSelecionado = null;
                          ovTXT_Variedade.Enabled = true;
@@ -876,7 +876,7 @@ namespace com.pelnedex.crm.activities.colheita
                         this.standSelecionado = ObjectTypeHelper.Cast<global::com.pelnedex.crm.domain.stand.Stand>(item);
 
                         ((TextView)sender).Text = this.standSelecionado.descricao;
-                    }, () => DBNull.Value, limpar: (s1, e1) =>
+                    }, () => DBNull.Value, eventoLimpar: (s1, e1) =>
                     {
                         this.standSelecionado = null;
                     });

@@ -432,7 +432,7 @@ namespace com.pelnedex.crm.activities.planoinsumos
                     preencheTela();
                 },
                 () => DBNull.Value,
-                limpar: (s1, e1) =>
+                eventoLimpar: (s1, e1) =>
                 {
                     itemListaDePrecoSelecionado = null;
                     ((TextView)sender).Text = string.Empty;
@@ -471,7 +471,7 @@ namespace com.pelnedex.crm.activities.planoinsumos
                     ((TextView)sender).Text = filialDeFaturamentoSelecionada.descricaoLocal;
                 },
                 () => DBNull.Value,
-                limpar: null,
+                eventoLimpar: null,
                 null
                 );
         }

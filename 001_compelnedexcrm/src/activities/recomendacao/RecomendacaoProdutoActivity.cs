@@ -506,7 +506,7 @@ namespace com.pelnedex.crm.activities.recomendacao
                     ovTXT_Produto.Text = null;
                     AtualizaUnidadeMedidaProduto(true);
                 },
-                notSelectedReturn: () => DBNull.Value,
+                function: () => DBNull.Value,
                 buttonCancel: (EventHandler<Android.Content.DialogClickEventArgs>)null,
                 buttonDelete: delegate (object s1, Android.Content.DialogClickEventArgs e1)
                 {
@@ -530,7 +530,7 @@ namespace com.pelnedex.crm.activities.recomendacao
                     ((EditText)sender).Text = produtoSelecionado.descricao;
                     AtualizaUnidadeMedidaProduto();
                 },
-                notSelectedReturn: () => DBNull.Value);
+                function: () => DBNull.Value);
         }
 
         private void AssociaValoresCampos()

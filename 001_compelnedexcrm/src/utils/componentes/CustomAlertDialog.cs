@@ -12,7 +12,6 @@ using com.pelnedex.crm.arquitetura.repository.parceiro;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.arquitetura.repository;
 using com.pelnedex.crm.contracts.parceiro;
-using com.pelnedex.crm.domain.global;
 using com.pelnedex.crm.domain.parceiro;
 
 namespace com.pelnedex.crm.utils.componentes

@@ -6,16 +6,13 @@ using Android.Net;
 using Android.Content;
 using Android.Content.PM;
 using com.pelnedex.crm.adapters.solicitacao;
-using com.pelnedex.crm.arquitetura.negocio.sincronizacao.solicitacao;
 using com.pelnedex.crm.arquitetura.regras.solicitacao;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.domain.solicitacaonota;
 using com.pelnedex.crm.utils;
-using com.pelnedex.crm.arquitetura.atributos;
 using System;
 using System.Threading.Tasks;
 using com.pelnedex.crm.arquitetura.repository.solicitacaonotaanexo;
-using com.pelnedex.crm.domain.geral;
 using Java.Lang;
 
 namespace com.pelnedex.crm.activities.sincronizacao.solicitacao 

@@ -6,11 +6,9 @@ using Android.Net;
 using Android.Content;
 using Android.Content.PM;
 using com.pelnedex.crm.adapters.solicitacao;
-using com.pelnedex.crm.arquitetura.negocio.sincronizacao.solicitacao;
 using com.pelnedex.crm.arquitetura.regras.solicitacao;
 using com.pelnedex.crm.domain.solicitacaoproduto;
 using com.pelnedex.crm.utils;
-using com.pelnedex.crm.arquitetura.atributos;
 using System.Threading.Tasks;
 using com.pelnedex.crm.arquitetura.repository.solicitacaoseguidor;
 

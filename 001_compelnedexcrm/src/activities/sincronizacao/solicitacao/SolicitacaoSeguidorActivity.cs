@@ -12,19 +12,15 @@ using System.Linq;
 using System.Threading.Tasks;
 using Result = Android.App.Result;
 using Toolbar = Android.Support.V7.Widget.Toolbar;
-using CRM_Mobile.Activities.Sincronizacao.Solicitacao;
 using com.pelnedex.crm.arquitetura;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.arquitetura.cm.script;
 using com.pelnedex.crm.arquitetura.regras.solicitacao;
 using com.pelnedex.crm.domain.produto;
 using com.pelnedex.crm.domain.solicitacaoproduto;
 using com.pelnedex.crm.domain.usuario;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.componentes;
-using com.pelnedex.crm.utils.componentes.enums;
 using com.pelnedex.crm.arquitetura.repository.solicitacaoproduto;
-using com.pelnedex.crm.domain.frotas;
 using com.pelnedex.crm.arquitetura.repository.solicitacaoseguidor;
 
 namespace com.pelnedex.crm.activities.sincronizacao.solicitacao

@@ -7,14 +7,7 @@ using Android.Widget;
 
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.contracts.cidade;
-using com.pelnedex.crm.contracts.moeda;
-using com.pelnedex.crm.contracts.pais;
-using com.pelnedex.crm.contracts.uf;
 using com.pelnedex.crm.domain.cidade;
-using com.pelnedex.crm.domain.moeda;
-using com.pelnedex.crm.domain.pais;
-using com.pelnedex.crm.domain.uf;
-using CRM.Entidades.uf;
 
 namespace com.pelnedex.crm.com.pelnedex.crm.utils.DynamicInputsCore
 {

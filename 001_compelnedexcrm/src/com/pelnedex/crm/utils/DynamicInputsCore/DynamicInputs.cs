@@ -5,7 +5,6 @@ using Android.Views;
 using Android.Views.InputMethods;
 using Android.Widget;
 using com.pelnedex.crm.arquitetura.cm.geral;
-using com.pelnedex.crm.enums.client.cadastro;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.componentes;
 using System;

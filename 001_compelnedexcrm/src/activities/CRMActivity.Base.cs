@@ -60,7 +60,9 @@ namespace com.pelnedex.crm.activities
         {
             base.OnCreate(savedInstanceState);
             Start.currentActivity = this;
-            if (tituloRes > 0)
+            // Screens give the title's string resource here; some give their layout instead, which
+            // names no title.
+            if (tituloRes > 0 && Resources.GetResourceTypeName(tituloRes) == "string")
                 Title = GetString(tituloRes);
             else if (!string.IsNullOrEmpty(tituloTexto))
                 Title = tituloTexto;

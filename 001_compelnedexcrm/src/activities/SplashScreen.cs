@@ -56,7 +56,7 @@ namespace com.pelnedex.crm.activities
         public ApplicationConfig appConfig = new ApplicationConfig();
         public LoginConfig loginConfig = new LoginConfig();
 
-        public SplashScreen() : base(Resource.String.title_splashscreen, nome: "")
+        public SplashScreen() : base(Resource.String.title_splashscreen, _titulo: "")
         {
             CacheRepository._ICacheBO = new CacheBOImpl();
         }

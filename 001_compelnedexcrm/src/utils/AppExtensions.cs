@@ -26,10 +26,10 @@ namespace com.pelnedex.crm.utils
             DroidUtils.MostraMensagem(mensagem);
         }
 
-        /// <summary>Sends the error to the app's error log (Insights), with the note given.</summary>
-        public static void EnviaInsights(this Exception ex, string mensagem = null)
+        /// <summary>Sends the error to the app's error log (Insights), with the note, SQL and SQL values given.</summary>
+        public static void EnviaInsights(this Exception ex, string mensagem = null, string sql = null, object[] parametros = null)
         {
-            DCUtils.EnviaInsights(ex, mensagem);
+            DCUtils.EnviaInsights(ex, mensagem, sql, parametros);
         }
 
         /// <summary>The amount the text holds, read with the currency format given (the app's when none).</summary>

@@ -521,7 +521,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
                 return false;
             MenuInflater.Inflate(Resource.Menu.menu, menu);
             // The SQL option is shown only when the configuration value is exactly "1".
-            menu.FindItem(Resource.Id.exibirSQL).SetVisible(ConfiguracaoRepository.Instance.GetConfiguracao(DCConfiguracao.EXIBIR_EXECUTESQL) == "1");
+            menu.FindItem(Resource.Id.exibirSQL).SetVisible(ConfiguracaoRepository.Instance.GetConfiguracao(DCConfiguracao.EXIBIR_EXECUTESQL)?.valor == "1");
             menu.FindItem(Resource.Id.opSincronizar).SetVisible(true);
             menu.FindItem(Resource.Id.opAbortarSincronizacao).SetVisible(false);
             return base.OnCreateOptionsMenu(menu);

@@ -435,7 +435,7 @@ namespace com.pelnedex.crm.activities.planoinsumos
                     preencheTela();
                 },
                 () => DBNull.Value,
-                limpar: (s1, e1) =>
+                eventoLimpar: (s1, e1) =>
                 {
                     itemListaDePrecoSelecionado = null;
                     ((TextView)sender).Text = string.Empty;
@@ -474,7 +474,7 @@ namespace com.pelnedex.crm.activities.planoinsumos
                     ((TextView)sender).Text = filialDeFaturamentoSelecionada.descricaoLocal;
                 },
                 () => DBNull.Value,
-                limpar: null,
+                eventoLimpar: null,
                 null
                 );
         }

@@ -138,7 +138,7 @@ namespace com.pelnedex.crm.utils
         }
 
         /// <summary>The picture turned by the given degrees.</summary>
-        public static Bitmap RotateBitmap(Bitmap origem, float graus)
+        public static Bitmap RotateBitmap(this Bitmap origem, float graus)
         {
             var matriz = new Matrix();
             matriz.PostRotate(graus);

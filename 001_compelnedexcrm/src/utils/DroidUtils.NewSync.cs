@@ -78,7 +78,7 @@ namespace com.pelnedex.crm.utils
 
         public static void ExpandListViewAnimais(ListView listView) => ExpandListView(listView);
 
-        public static void ExpandListViewDieta(ListView listView) => ExpandListView(listView);
+        public static void ExpandListViewDieta(this ListView listView) => ExpandListView(listView);
 
         public static void ExpandListViewEstoque(ListView listView) => ExpandListView(listView);
 

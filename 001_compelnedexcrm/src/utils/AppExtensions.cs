@@ -17,25 +17,16 @@ namespace com.pelnedex.crm.utils
         None = -1
     }
 
-    /// <summary>Short forms the screens use on texts, errors, numbers and intents.</summary>
+    /// <summary>
+    /// Short forms the screens use on texts, numbers and intents (string.ParseCurrency and
+    /// Exception.EnviaInsights are 005's, in System.DCExtension).
+    /// </summary>
     public static class AppExtensions
     {
         /// <summary>Shows the text as a message on the screen in front.</summary>
         public static void MostraMensagem(this string mensagem)
         {
             DroidUtils.MostraMensagem(mensagem);
-        }
-
-        /// <summary>Sends the error to the app's error log (Insights), with the note, SQL and SQL values given.</summary>
-        public static void EnviaInsights(this Exception ex, string mensagem = null, string sql = null, object[] parametros = null)
-        {
-            DCUtils.EnviaInsights(ex, mensagem, sql, parametros);
-        }
-
-        /// <summary>The amount the text holds, read with the currency format given (the app's when none).</summary>
-        public static decimal ParseCurrency(this string valor, NumberFormatInfo formato = null)
-        {
-            return DCConfiguracoesMonetarias.ParseCurrency(valor, formato ?? DCConfiguracoesMonetarias.GetNumberFormatter());
         }
 
         /// <summary>Number of decimal places the value is written with.</summary>

@@ -41,7 +41,13 @@ namespace com.pelnedex.crm.utils
             return Consulta(() => Task.Run(consulta), campos, exibeConsultando);
         }
 
-        public static Task<List<T>> EditText<T>(Func<List<T>> consulta, object campos, bool exibeConsultando = true, bool ordenar = false)
+        public static Task<List<T>> EditText<T>(Func<List<T>> consulta, object campos, bool exibeConsultando = true)
+        {
+            return Consulta(() => Task.Run(consulta), campos, exibeConsultando);
+        }
+
+        /// <summary>The list the field (a view) offers, in the order of its items' text when ordenar.</summary>
+        public static Task<List<T>> EditText<T>(Func<List<T>> consulta, Android.Views.View campos, bool exibeConsultando = true, bool ordenar = false)
         {
             return Ordena(Consulta(() => Task.Run(consulta), campos, exibeConsultando), ordenar);
         }
@@ -51,9 +57,15 @@ namespace com.pelnedex.crm.utils
             return Consulta(() => Task.Run(consulta), campos, exibeConsultando);
         }
 
-        public static Task<List<T>> EditText<T>(Func<Task<List<T>>> consulta, object campos = null, bool exibeConsultando = true, bool ordenar = false)
+        public static Task<List<T>> EditText<T>(Func<Task<List<T>>> consulta, object campos, bool exibeConsultando = true)
         {
-            return Ordena(Consulta(() => Task.Run(consulta), campos, exibeConsultando), ordenar);
+            return Consulta(() => Task.Run(consulta), campos, exibeConsultando);
+        }
+
+        /// <summary>The query's list with no field to mark while it runs.</summary>
+        public static Task<List<T>> EditText<T>(Func<Task<List<T>>> consulta)
+        {
+            return Consulta(() => Task.Run(consulta), null, false);
         }
 
         /// <summary>The list the field (sender) offers, read from the device's own data (getDataSetOffLine).</summary>

@@ -80,6 +80,7 @@ namespace Android.Text
     public class TextChangedEventArgs : EventArgs
     {
         public TextChangedEventArgs(ICharSequence text, int start, int beforeCount, int afterCount) { Text = text; Start = start; BeforeCount = beforeCount; AfterCount = afterCount; }
+        public TextChangedEventArgs(string text, int start, int beforeCount, int afterCount) { Text = text ?? string.Empty; Start = start; BeforeCount = beforeCount; AfterCount = afterCount; }
         public IEnumerable<char> Text { get; }
         public int Start { get; }
         public int BeforeCount { get; }

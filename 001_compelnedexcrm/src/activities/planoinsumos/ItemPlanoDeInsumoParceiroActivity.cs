@@ -26,6 +26,9 @@ using com.pelnedex.crm.domain.planoinsumos;
 using com.pelnedex.crm.utils.componentes;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.arquitetura.repository.planoinsumos;
+using ClasseDeProduto = CRM.Entidades.entidades.ClasseDeProduto;
+using Produto = CRM.Entidades.entidades.Produto;
+using ConfiguradorPlanoDeInsumos = CRM.Entidades.entidades.ConfiguradorPlanoDeInsumos;
 
 namespace com.pelnedex.crm.activities.planoinsumos
 {
@@ -432,7 +435,7 @@ namespace com.pelnedex.crm.activities.planoinsumos
                     preencheTela();
                 },
                 () => DBNull.Value,
-                limpar: (s1, e1) =>
+                eventoLimpar: (s1, e1) =>
                 {
                     itemListaDePrecoSelecionado = null;
                     ((TextView)sender).Text = string.Empty;
@@ -471,7 +474,7 @@ namespace com.pelnedex.crm.activities.planoinsumos
                     ((TextView)sender).Text = filialDeFaturamentoSelecionada.descricaoLocal;
                 },
                 () => DBNull.Value,
-                limpar: null,
+                eventoLimpar: null,
                 null
                 );
         }

@@ -40,7 +40,7 @@ namespace com.pelnedex.crm.activities.viagem
         private void PreencheLista()
         {
             List<TipoPavimentacao> lista = ViagemActivity.listTipoPavimentacao ?? new List<TipoPavimentacao>();
-            List<string> linhas = lista.Select(p => string.Format("{0} - {1} km", p.tipo_pav, p.kmParcial.GetValueOrDefault().ToString("N2"))).ToList();
+            List<string> linhas = lista.Select(p => string.Format("{0} - {1} km", p.tipo_pav, Convert.ToDecimal(p.kmParcial).ToString("N2"))).ToList();
             ovLV_Pavimentacao.Adapter = new ArrayAdapter<string>(this, Android.Resource.Layout.SimpleListItem1, linhas);
             ovLL_Empty.Visibility = lista.Count == 0 ? ViewStates.Visible : ViewStates.Gone;
         }

@@ -27,6 +27,7 @@ using com.pelnedex.crm.utils.componentes;
 using Android.Text;
 using Android.Views.InputMethods;
 using Android.Locations;
+using com.pelnedex.crm.domain.despesaviagem;
 
 namespace com.pelnedex.crm.activities.viagem
 {

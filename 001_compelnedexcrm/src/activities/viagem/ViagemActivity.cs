@@ -371,14 +371,14 @@ namespace com.pelnedex.crm.activities.viagem
 
         private void BTN_RequisicaoParaAprovacao_Click(object sender, EventArgs e)
         {
-            SalvarViagem(enviarParaAprovacao:true);
+            SalvarViagem(requisicaoFechada: true);
         }
 
         private void BTN_RequisicaoCancelar_Click(object sender, EventArgs e)
         {
             bool cancelar = true;
-            // The same save path handles cancelling a request, selected by the cancelar argument.
-            SalvarViagem(cancelar: cancelar);
+            // The same save path handles cancelling a request, selected by requisicaoCancelada.
+            SalvarViagem(requisicaoCancelada: cancelar);
         }
 
         private void ovTXT_DataChegada_Click(object sender, EventArgs e)

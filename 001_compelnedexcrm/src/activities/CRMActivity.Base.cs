@@ -78,10 +78,37 @@ namespace com.pelnedex.crm.activities
         /// <summary>An action a screen leaves pending for when the main menu comes back; the menu clears it.</summary>
         public static Action acaoActivity;
 
+        /// <summary>The kind of build the app is (CRM or the sales-force edition).</summary>
+        protected DroidUtils.TipoCompilacao tipoCompilacao => DroidUtils.GetTipoCompilacao(this);
+
+        /// <summary>Closes the app: every screen of it is finished.</summary>
+        public void FechaAplicacao()
+        {
+            FinishAffinity();
+        }
+
+        /// <summary>
+        /// Work that needs the options menu (showing or hiding its items): run once the menu is
+        /// created, and at once when it already is.
+        /// </summary>
+        protected Action executeAfterLoadMenu
+        {
+            get { return afterLoadMenu; }
+            set
+            {
+                afterLoadMenu = value;
+                if (menuOption != null)
+                    afterLoadMenu?.Invoke();
+            }
+        }
+        private Action afterLoadMenu;
+
         public override bool OnCreateOptionsMenu(IMenu menu)
         {
             menuOption = menu;
-            return base.OnCreateOptionsMenu(menu);
+            var resultado = base.OnCreateOptionsMenu(menu);
+            afterLoadMenu?.Invoke();
+            return resultado;
         }
 
         /// <summary>
@@ -92,6 +119,24 @@ namespace com.pelnedex.crm.activities
         {
             limpaJanela();
             return Task.CompletedTask;
+        }
+
+        /// <summary>A message with only the OK button.</summary>
+        public void abreConfirmacao(int Title, string Mensagem)
+        {
+            abreConfirmacao(Title, Mensagem, eventoRetorno: null);
+        }
+
+        /// <summary>A message (a string resource) with only the OK button.</summary>
+        public void abreConfirmacao(int Title, int Mensagem)
+        {
+            abreConfirmacao(Title, GetString(Mensagem), eventoRetorno: null);
+        }
+
+        /// <summary>A message (a string resource) with only the OK button, which runs eventoRetorno.</summary>
+        public void abreConfirmacao(int Title, int Mensagem, EventHandler<Android.Content.DialogClickEventArgs> eventoRetorno, bool permitirFechar = false)
+        {
+            abreConfirmacao(Title, GetString(Mensagem), eventoRetorno, permitirFechar);
         }
 
         /// <summary>

@@ -22,6 +22,7 @@ using CRM.Regras.regras;
 using Drarator.Commom;
 using DCExtension = System.DCExtension;
 using Object = Java.Lang.Object;
+using DatePickerDialog = Android.App.DatePickerDialog;
 
 namespace com.pelnedex.crm.fragments.campodemonstrativoavaliacao
 {

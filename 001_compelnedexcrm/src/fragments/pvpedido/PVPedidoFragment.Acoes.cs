@@ -12,6 +12,13 @@ namespace com.pelnedex.crm.fragments.pvpedido
 {
     public partial class PVPedidoFragment
     {
+        /// <summary>Copies the screen's values into the order before the business save.</summary>
+        private System.Threading.Tasks.Task SalvaTela()
+        {
+            AssociaValoresCampos();
+            return System.Threading.Tasks.Task.CompletedTask;
+        }
+
         /// <summary>
         /// Picks the delivery branch among the branches linked to the user, as the distribution
         /// centre field does; the choice goes to the order when the header is saved.

@@ -128,7 +128,7 @@ namespace com.pelnedex.crm.fragments.pvpedido
 
                 await new PVPedidoBO().Salvar(PVPedidoController.pvPedido,
                     PVPedidoController.pvPedido.TabelaDeCambioItemEntidade);
-                await BuscarECarregarParcelas();
+                await BuscarECarregarParcelas(true);
 
                 CalculaValorPorTonelada();
             }

@@ -298,8 +298,9 @@ namespace com.pelnedex.crm.fragments.pvpedido
             else
             {
                 // For an order that is already saved, the field values are copied into it without
-                // showing error messages. The screen opens only when that copy succeeds.
-                if (AssociaValoresCampos(exibeMensagemErro: false))
+                // validating (so without error messages), as when the tab changes. The screen opens
+                // only when that copy succeeds.
+                if (AssociaValoresCampos(mudouAba: true))
                 {
                     Android.Content.Intent intent = new Android.Content.Intent(Activity, typeof(ConsultaPVPedidoDadoMaquinarioUsadoActivity));
                     intent.PutExtra("ValorLiquidoSemMaquina", GetRecalcularValorTotalLiquidoSemMaquina().ToString());

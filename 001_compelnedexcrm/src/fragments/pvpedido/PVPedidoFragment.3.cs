@@ -80,7 +80,7 @@ namespace com.pelnedex.crm.fragments.pvpedido
                 if (PVPedidoController.pvPedido.IsServicoAtendimento)
                 {
                     // Service orders re-check the purchasing group without showing a message.
-                    await VerificaGrupoDeCompra(exibirMensagem: false);
+                    await VerificaGrupoDeCompra(DeveNotificar: false);
                 }
             }
             catch (System.Exception ex)

@@ -301,7 +301,7 @@ namespace com.pelnedex.crm.fragments.pvpedido {
                     pvCondicaoPagamento = null;
                     ovTXT_CondicaoPagamento.Text = string.Empty;
 
-                    await VerificaGrupoDeCompra(refresh: true);
+                    await VerificaGrupoDeCompra(DeveNotificar: true);
                     await PreencheConfiguracaoLimiteDeCredito(grupoDeCompra?.IDGrupoDeCompra);
                     await VerificaSeLocaisSaoUnicos();
 

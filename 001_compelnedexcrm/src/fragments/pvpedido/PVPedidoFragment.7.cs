@@ -167,7 +167,7 @@ namespace com.pelnedex.crm.fragments.pvpedido
 
                     // Runs last so that the plan items are reloaded against the condition and
                     // dates settled above.
-                    await CarregaItensPlanoSafraAsync(itemAcaoDinamicoVinculadoAoPedido: false);
+                    await CarregaItensPlanoSafraAsync(RemoverItens: false);
                 }, async delegate (string nome)
                 {
                     // The typed text filters through BuscaCondicaoPagamentoAsync, not the validity

@@ -784,13 +784,18 @@ namespace com.pelnedex.crm.fragments.pvpedido
 
         /// <summary>
         /// Builds the partner label through MobileContext, starting from the default "Parceiro"
-        /// string resource.
+        /// string resource, unless the header set its own label (the producers' nomenclature).
         /// </summary>
+        string _nomenclaturaParceiro;
         string nomenclaturaParceiro
         {
             get
             {
-                return MobileContext.Instance.getNomenclaturaProdutor(GetString(Resource.String.txt_Parceiro));
+                return _nomenclaturaParceiro ?? MobileContext.Instance.getNomenclaturaProdutor(GetString(Resource.String.txt_Parceiro));
+            }
+            set
+            {
+                _nomenclaturaParceiro = value;
             }
         }
 

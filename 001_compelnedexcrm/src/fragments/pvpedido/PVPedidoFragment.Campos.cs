@@ -17,6 +17,8 @@ namespace com.pelnedex.crm.fragments.pvpedido
     {
         List<ItemForm> formElements;
         PVPedido pvPedido => PVPedidoController.pvPedido;
+        /// <summary>The order controller the header's storage option works through.</summary>
+        PVPedidoController pvPedidoController = new PVPedidoController();
 
         /// <summary>The billing or delivery site last looked up for the site fields.</summary>
         Local filterLocal;

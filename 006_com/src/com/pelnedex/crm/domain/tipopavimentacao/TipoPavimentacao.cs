@@ -29,15 +29,15 @@ namespace com.pelnedex.crm.domain.tipopavimentacao
         public long? idViagem { get; set; }
 
         [Column("KMPARCIAL")]
-        public decimal? kmParcial { get; set; }
+        public decimal kmParcial { get; set; }
 
         [Column("KMTOTAL")]
-        public decimal? kmTotal { get; set; }
+        public decimal kmTotal { get; set; }
 
         [Column("VALOR")]
         public decimal? valor { get; set; }
 
         [Column("VALORPARCIAL")]
-        public decimal? valorParcial { get; set; }
+        public decimal valorParcial { get; set; }
     }
 }

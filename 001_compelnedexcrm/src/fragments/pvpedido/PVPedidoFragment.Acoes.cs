@@ -12,6 +12,12 @@ namespace com.pelnedex.crm.fragments.pvpedido
 {
     public partial class PVPedidoFragment
     {
+        /// <summary>
+        /// Picks the partner's delivery site when it has exactly one, as the billing site's
+        /// counterpart does (AvaliaBuscaLocal does the lookup).
+        /// </summary>
+        private void ovTXT_LocalEntrega_SelecionaPrimeiro() => AvaliaBuscaLocal();
+
         /// <summary>Copies the screen's values into the order before the business save.</summary>
         private System.Threading.Tasks.Task SalvaTela()
         {

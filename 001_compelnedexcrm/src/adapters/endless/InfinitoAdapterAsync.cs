@@ -42,6 +42,22 @@ namespace com.pelnedex.crm.adapters.endless
 
         public override int Count => Math.Min(exibidos, actualAdapter.Count);
 
+        /// <summary>
+        /// The items the wrapped adapter holds so far (every page loaded, shown or not yet).
+        /// </summary>
+        public List<T> GetItems()
+        {
+            var itens = new List<T>();
+            for (int i = 0; i < actualAdapter.Count; i++)
+            {
+                if (actualAdapter is ArrayAdapter<T> arrayAdapter)
+                    itens.Add(arrayAdapter.GetItem(i));
+                else if (actualAdapter is BaseAdapter<T> baseAdapter)
+                    itens.Add(baseAdapter[i]);
+            }
+            return itens;
+        }
+
         public override Java.Lang.Object GetItem(int position) => actualAdapter.GetItem(position);
 
         public override long GetItemId(int position) => actualAdapter.GetItemId(position);

@@ -50,13 +50,14 @@ namespace com.pelnedex.crm.adapters.lead
             public LeadLinhaDoTempoBotoesAcao AcaoRemover { get; set; }
             public LeadLinhaDoTempoBotoesAcao AcaoTerceiro { get; set; }
 
-            public LeadLinhaDoTempoAdapterProps(LeadActivity context, List<ItemDCTimeLineLead> list, LeadLinhaDoTempoBotoesAcao AcaoEditar, LeadLinhaDoTempoBotoesAcao AcaoRemover, LeadLinhaDoTempoBotoesAcao AcaoTerceiro)
+            // The parameters carry the names the timeline fragment passes them by.
+            public LeadLinhaDoTempoAdapterProps(LeadActivity _activity, List<ItemDCTimeLineLead> _leadLinhaDoTempoLead, LeadLinhaDoTempoBotoesAcao _editarAcao, LeadLinhaDoTempoBotoesAcao _removerAcao, LeadLinhaDoTempoBotoesAcao _terceiroAcao)
             {
-                this.context = context;
-                this.list = list;
-                this.AcaoEditar = AcaoEditar;
-                this.AcaoRemover = AcaoRemover;
-                this.AcaoTerceiro = AcaoTerceiro;
+                this.context = _activity;
+                this.list = _leadLinhaDoTempoLead;
+                this.AcaoEditar = _editarAcao;
+                this.AcaoRemover = _removerAcao;
+                this.AcaoTerceiro = _terceiroAcao;
             }
         }
 

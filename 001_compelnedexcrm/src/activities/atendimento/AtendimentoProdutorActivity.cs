@@ -683,7 +683,7 @@ namespace com.pelnedex.crm.activities.atendimento
                                 intentTela.PutExtra("IDServico", IDServico.ToString());
                             }
                             DroidUtils.AbreActivity(intentTela, requestCode: 0);
-                        }, permitirFechar: false, cancelarSuspenso: false);
+                        }, permitirFechar: false, exibirCancelar: false);
                         // Set right after the dialog is shown, not when it is answered, so the
                         // question is asked at most once per partner.
                         ignorarNovoAtendimento = true;
@@ -825,7 +825,7 @@ namespace com.pelnedex.crm.activities.atendimento
                             SemAgenda = true;
                             await CriaAtendimento(produtor, intent, salvandoAntecipado, verificarAgendasPendentes: false);
                             DroidUtils.AbreActivity(intent, requestCode: 0);
-                        }, permitirFechar: false, cancelarSuspenso: false);
+                        }, permitirFechar: false, exibirCancelar: false);
                         // A dialog is now pending, so the method must not run the after-save
                         // action yet. The dialog callbacks do the saving.
                         tupla = new Tuple<bool, string>(false, "Chamada do método SalvarOuAtualizar com flag verificarAgendasPendentes = true");
@@ -858,7 +858,7 @@ namespace com.pelnedex.crm.activities.atendimento
                             {
                                 await CriaAtendimento(produtor, intent, salvandoAntecipado, verificarAgendasPendentes: false);
                                 DroidUtils.AbreActivity(intent, requestCode: 0);
-                            }, permitirFechar: false, cancelarSuspenso: false);
+                            }, permitirFechar: false, exibirCancelar: false);
                         tupla = new Tuple<bool, string>(false, "Chamada do método SalvarOuAtualizar com flag verificarAgendasPendentes = true");
                         break;
                 }

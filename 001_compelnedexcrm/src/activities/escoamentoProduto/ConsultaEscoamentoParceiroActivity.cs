@@ -196,7 +196,7 @@ namespace com.pelnedex.crm.activities.escoamentoProduto
                                     etVendaDireta.Text = escoamentoProdutoFiltros.VendaDireta.GetEnumDescription();
                                 },
                                 () => DBNull.Value,
-                                clickLimpar: (ev, ar) => escoamentoProdutoFiltros.VendaDireta = EscoamentoProdutoVendaDiretaComAmbos.AMBOS,
+                                eventoLimpar: (ev, ar) => escoamentoProdutoFiltros.VendaDireta = EscoamentoProdutoVendaDiretaComAmbos.AMBOS,
                                 ordenar: true);
                         };
 

@@ -465,7 +465,7 @@ namespace com.pelnedex.crm.activities.pedido
                 tipoDoAtendimentoSelecionado = e1.Parent.GetItemAtPosition(e1.Position).Cast<TipoAtendimento>();
                 ovTXT_TipoAtendimento.Text = tipoDoAtendimentoSelecionado.descricao;
                 RegraPedido.pedido.idTipoAtendimento = tipoDoAtendimentoSelecionado.idTipoAtendimento;
-            }, selectedItemNull: () => DBNull.Value);
+            }, function: () => DBNull.Value);
         }
 
         private async void LocalFaturamentoChanged()
@@ -525,7 +525,7 @@ namespace com.pelnedex.crm.activities.pedido
                 localDoFaturamentoSelecionado = e1.Parent.GetItemAtPosition(e1.Position).Cast<domain.local.Local>();
                 LocalFaturamentoChanged();
 
-            }, selectedItemNull: () => DBNull.Value);
+            }, function: () => DBNull.Value);
         }
 
         private async void OvTXT_ParceiroDeEntrega_Click(object sender, EventArgs e)
@@ -546,7 +546,7 @@ namespace com.pelnedex.crm.activities.pedido
                 // previous one.
                 localDeEntregaSelecionado = null;
                 ovTXT_LocalDeEntrega.Text = null;
-            }, selectedItemNull: () => DBNull.Value, deselect: (s1, e1) =>
+            }, function: () => DBNull.Value, deselect: (s1, e1) =>
         {
             parceiroDeEntregaSelecionado = null;
             ovTXT_ParceiroDeEntrega.Text = null;
@@ -569,7 +569,7 @@ namespace com.pelnedex.crm.activities.pedido
             {
                 localDeEntregaSelecionado = e1.Parent.GetItemAtPosition(e1.Position).Cast<domain.local.Local>();
                 ovTXT_LocalDeEntrega.Text = localDeEntregaSelecionado.descLocal;
-            }, selectedItemNull: () => DBNull.Value);
+            }, function: () => DBNull.Value);
         }
 
         private async void OvTXT_TipoDeNegociacao_Click(object sender, EventArgs e)
@@ -583,7 +583,7 @@ namespace com.pelnedex.crm.activities.pedido
                 tipoNegociacaoSelecionado = (e1.Parent.GetItemAtPosition(e1.Position).Cast<domain.tiponegociacao.TipoNegociacao>());
                 ovTXT_TipoDeNegociacao.Text = tipoNegociacaoSelecionado.descricao;
 
-            }, selectedItemNull: () => DBNull.Value);
+            }, function: () => DBNull.Value);
         }
 
         private async void OvTXT_CondicaoDePagamento_Click(object sender, EventArgs e)
@@ -602,7 +602,7 @@ namespace com.pelnedex.crm.activities.pedido
                 // The discount is recomputed after the condition changes, because only some
                 // conditions carry a punctuality discount.
                 CalculaDescontoPontualidade();
-            }, selectedItemNull: () => DBNull.Value);
+            }, function: () => DBNull.Value);
         }
 
         private async void OvTXT_TipoDeDocumentoDeCobranca_Click(object sender, EventArgs e)
@@ -615,7 +615,7 @@ namespace com.pelnedex.crm.activities.pedido
                 tipoDocumentoCobrancaSelecionado = e1.Parent.GetItemAtPosition(e1.Position).Cast<domain.tipodocumentocobranca.TipoDocumentoCobranca>();
                 ovTXT_TipoDeDocumentoDeCobranca.Text = tipoDocumentoCobrancaSelecionado.descricao;
 
-            }, selectedItemNull: () => DBNull.Value);
+            }, function: () => DBNull.Value);
         }
 
         private async void OvTXT_Safra_Click(object sender, EventArgs e)
@@ -627,7 +627,7 @@ namespace com.pelnedex.crm.activities.pedido
             {
                 safraSelecionada = e1.Parent.GetItemAtPosition(e1.Position).Cast<Safra>();
                 ovTXT_Safra.Text = safraSelecionada.descricao;
-            }, selectedItemNull: () => DBNull.Value);
+            }, function: () => DBNull.Value);
         }
 
         IMenu menu { get; set; }

@@ -507,7 +507,7 @@ namespace com.pelnedex.crm.activities.recomendacao
                     AtualizaUnidadeMedidaProduto(true);
                 },
                 function: () => DBNull.Value,
-                buttonCancel: (EventHandler<Android.Content.DialogClickEventArgs>)null,
+                eventoFechar: (EventHandler<Android.Content.DialogClickEventArgs>)null,
                 buttonDelete: delegate (object s1, Android.Content.DialogClickEventArgs e1)
                 {
                     classeProdutoSelecionado = null;

@@ -537,7 +537,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.fragments.lead
 				LeadController.ContainerCadastroLead.Lead.SetorLeadEntidade = null;
 				LeadController.ContainerCadastroLead.Lead.IDSetorLead = null;
 				(sender as TextView).Text = null;
-			}, options: null, showBtnLimpar: true);
+			}, objectsSubSeletor: null, allowNull: true);
 		}
 		async void OvTXT_Origem_Click( object sender, EventArgs e )
 		{
@@ -620,7 +620,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.fragments.lead
 				LeadController.ContainerCadastroLead.Lead.CidadeEntidade = null;
 				LeadController.ContainerCadastroLead.Lead.IDCidade = null;
 				(sender as TextView).Text = null;
-			}, options: null, showBtnLimpar: true);
+			}, objectsSubSeletor: null, allowNull: true);
 		}
 	}
 }

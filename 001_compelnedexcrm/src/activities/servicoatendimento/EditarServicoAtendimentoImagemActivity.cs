@@ -38,6 +38,7 @@ using System.Linq;
 using System.IO;
 using Java.IO;
 using com.pelnedex.crm.utils;
+using com.pelnedex.crm.com.pelnedex.crm.interfaceUtils;
 using com.pelnedex.crm.utils.componentes;
 using com.pelnedex.crm.utils.enuns;
 using com.pelnedex.crm.domain.servicoatendimento;

@@ -10,6 +10,7 @@ using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.arquitetura.regras.viagem;
 using com.pelnedex.crm.domain.despesaanexo;
 using com.pelnedex.crm.utils;
+using com.pelnedex.crm.com.pelnedex.crm.interfaceUtils;
 using CRM.Regras.utils;
 using FFImageLoading;
 using System;

@@ -23,6 +23,33 @@ namespace com.pelnedex.crm.com.pelnedex.crm.interfaceUtils
                 return _ImageUtils;
             }
         }
+        /// <summary>Largest side, in pixels, of a picture reduced before it is stored.</summary>
+        private const int LADO_MAXIMO = 1280;
+
+        /// <summary>
+        /// The picture as it is stored: turned by the degrees the user turned it on the screen and,
+        /// when reduzir, brought down to LADO_MAXIMO pixels on its largest side (as JPEG). A null or
+        /// empty picture comes back as it is.
+        /// </summary>
+        public static async Task<byte[]> ProcessaTratamentoImagemAsync(byte[] imagem, float grauRotacao, bool reduzir = false)
+        {
+            if (imagem == null || imagem.Length == 0)
+                return imagem;
+            var resultado = grauRotacao % 360 != 0 ? await Instance.RotateAsync(imagem, grauRotacao) : imagem;
+            if (!reduzir)
+                return resultado;
+            var bitmap = await Android.Graphics.BitmapFactory.DecodeByteArrayAsync(resultado, 0, resultado.Length);
+            if (bitmap == null || Math.Max(bitmap.Width, bitmap.Height) <= LADO_MAXIMO)
+                return resultado;
+            float escala = (float)LADO_MAXIMO / Math.Max(bitmap.Width, bitmap.Height);
+            var reduzida = Android.Graphics.Bitmap.CreateScaledBitmap(bitmap, (int)(bitmap.Width * escala), (int)(bitmap.Height * escala), true);
+            using (var stream = new MemoryStream())
+            {
+                await reduzida.CompressAsync(Android.Graphics.Bitmap.CompressFormat.Jpeg, 90, stream);
+                return stream.ToArray();
+            }
+        }
+
         /// <summary>
         /// Writes the rotated PNG back into the same stream and returns that stream. Any failure
         /// after decoding returns null.

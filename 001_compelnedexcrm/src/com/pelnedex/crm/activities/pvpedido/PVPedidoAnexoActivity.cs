@@ -20,6 +20,7 @@ using com.pelnedex.crm.activities.pvpedido;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.domain.consulta;
 using com.pelnedex.crm.utils;
+using com.pelnedex.crm.com.pelnedex.crm.interfaceUtils;
 using com.pelnedex.crm.utils.componentes;
 using FFImageLoading;
 using Console = System.Console;

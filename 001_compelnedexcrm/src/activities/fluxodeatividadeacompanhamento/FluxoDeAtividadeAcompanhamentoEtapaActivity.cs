@@ -74,6 +74,25 @@ namespace com.pelnedex.crm.activities.fluxodeatividadeacompanhamento
             StartActivityForResult(intent, 0);
         }
 
+        public override bool OnCreateOptionsMenu(IMenu menu)
+        {
+            if (FechandoActivity()) return false;
+            MenuInflater.Inflate(Resource.Menu.menu_fluxo_acompanhamento_etapa, menu);
+            return base.OnCreateOptionsMenu(menu);
+        }
+
+        public override bool OnOptionsItemSelected(IMenuItem item)
+        {
+            if (item.ItemId == Resource.Id.fluxoetapa_menu_historico)
+            {
+                var intent = new Intent(this, typeof(FluxoDeAtividadeAcompanhamentoHisoricoActivity));
+                intent.PutExtra("IDFluxoDeAtividadeAcompanhamento", IDFluxoDeAtividadeAcompanhamento);
+                StartActivityForResult(intent, 0);
+                return true;
+            }
+            return base.OnOptionsItemSelected(item);
+        }
+
         protected override async void OnActivityResult(int requestCode, [Android.Runtime.GeneratedEnum] Result resultCode, Intent data)
         {
             base.OnActivityResult(requestCode, resultCode, data);

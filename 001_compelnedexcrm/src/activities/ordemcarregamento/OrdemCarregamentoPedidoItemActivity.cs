@@ -407,7 +407,7 @@ namespace com.pelnedex.crm.activities.ordemcarregamento
         {
             // Form validation runs before any value is mapped. If it fails, nothing on the item
             // changes.
-            if (!this.fv.Validate(FormElements))
+            if (!fv.Validate(FormElements))
             {
                 ControlesDaTela(true);
                 return false;
@@ -540,14 +540,14 @@ namespace com.pelnedex.crm.activities.ordemcarregamento
 
             // A saved item shows its stored description. When it also has a place id, the place is
             // loaded and the field is locked.
-            if (this.OrdemCarregamentoPedidoItemController.OrdemCarregamentoPedidoItem.IDOrdemCarregamentoPedidoItem != -1)
+            if (OrdemCarregamentoPedidoItemController.OrdemCarregamentoPedidoItem.IDOrdemCarregamentoPedidoItem != -1)
             {
-                if (this.OrdemCarregamentoPedidoItemController.OrdemCarregamentoPedidoItem.DescricaoLocalEntrega != null)
+                if (OrdemCarregamentoPedidoItemController.OrdemCarregamentoPedidoItem.DescricaoLocalEntrega != null)
                 {
-                    ovTXT_LocalEntrega.Text = (this.OrdemCarregamentoPedidoItemController.OrdemCarregamentoPedidoItem.DescricaoLocalEntrega).ToString();
+                    ovTXT_LocalEntrega.Text = (OrdemCarregamentoPedidoItemController.OrdemCarregamentoPedidoItem.DescricaoLocalEntrega).ToString();
                 }
 
-                if (this.OrdemCarregamentoPedidoItemController.OrdemCarregamentoPedidoItem.IDLocalEntrega != null)
+                if (OrdemCarregamentoPedidoItemController.OrdemCarregamentoPedidoItem.IDLocalEntrega != null)
                 {
                     OrdemCarregamentoPedidoItemController.OrdemCarregamentoPedidoItem.LocalEntidade = await LocalBO.GetAsync(OrdemCarregamentoPedidoItemController.OrdemCarregamentoPedidoItem.IDLocalEntrega.Value, false, false);
                     LocalSelecionado = OrdemCarregamentoPedidoItemController.OrdemCarregamentoPedidoItem.LocalEntidade;

@@ -14,7 +14,6 @@ using com.pelnedex.crm.domain.classeproduto;
 using System.Collections.Generic;
 using com.pelnedex.crm.domain.usuario;
 using com.pelnedex.crm.contracts.classeproduto;
-using comum=com.pelnedex.common.utils;
 using com.pelnedex.crm.arquitetura.repository.parceiro;
 using com.pelnedex.crm.arquitetura.repository.maquina;
 using com.pelnedex.crm.adapters.maquinaavenda;

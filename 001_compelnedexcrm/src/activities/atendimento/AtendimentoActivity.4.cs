@@ -3,6 +3,7 @@ using Android.App;
 using Android.Content;
 using Android.Views;
 using com.pelnedex.crm.activities.agenda;
+using com.pelnedex.crm.activities.assinaturaatendimento;
 using com.pelnedex.crm.activities.colheita;
 using com.pelnedex.crm.activities.consultas;
 using com.pelnedex.crm.activities.controlesanitario;

@@ -247,9 +247,10 @@ namespace Android.Content
         public static ClipData NewPlainText(string label, string text) { var c = new ClipData(); c.items.Add(new Item(text)); return c; }
         public class Item : Java.Lang.Object
         {
-            public Item(string text) { Text = text == null ? null : new Java.Lang.String(text); }
+            public Item(string text) { Text = text; }
             public Item(Android.Net.Uri uri) { Uri = uri; }
-            public Java.Lang.ICharSequence Text { get; }
+            public string Text { get; }
+            public Java.Lang.ICharSequence TextFormatted => Text == null ? null : new Java.Lang.String(Text);
             public Android.Net.Uri Uri { get; }
         }
     }
@@ -503,6 +504,21 @@ namespace Android.Content.PM
         Mcc = 1, Mnc = 2, Locale = 4, Touchscreen = 8, Keyboard = 16, KeyboardHidden = 32, Navigation = 64,
         Orientation = 128, ScreenLayout = 256, UiMode = 512, ScreenSize = 1024, SmallestScreenSize = 2048,
         Density = 4096, LayoutDirection = 8192, FontScale = 1073741824,
+    }
+
+    /// <summary>The configuration changes an activity handles itself, by the names of the newer bindings.</summary>
+    public static class ActivityConfigChanges
+    {
+        public const ConfigChanges Layout = ConfigChanges.ScreenLayout;
+        public const ConfigChanges Orientation = ConfigChanges.Orientation;
+        public const ConfigChanges KeyboardHidden = ConfigChanges.KeyboardHidden;
+        public const ConfigChanges Keyboard = ConfigChanges.Keyboard;
+        public const ConfigChanges ScreenSize = ConfigChanges.ScreenSize;
+        public const ConfigChanges SmallestScreenSize = ConfigChanges.SmallestScreenSize;
+        public const ConfigChanges Locale = ConfigChanges.Locale;
+        public const ConfigChanges UiMode = ConfigChanges.UiMode;
+        public const ConfigChanges Density = ConfigChanges.Density;
+        public const ConfigChanges LayoutDirection = ConfigChanges.LayoutDirection;
     }
 
     public enum ScreenOrientation

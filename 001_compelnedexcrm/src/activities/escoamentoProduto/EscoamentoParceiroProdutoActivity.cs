@@ -118,7 +118,7 @@ namespace com.pelnedex.crm.activities.escoamentoProduto
 
         private async void OvTXT_Produto_Click(object sender, EventArgs e)
         {
-            var produtos = await DroidUtils.EditText(async () => await new ProdutoBO().GetProdutosAtivosAsync(null, 30), sender);
+            var produtos = await DroidUtils.EditText<List<Produto>>(async () => await new ProdutoBO().GetProdutosAtivosAsync(null, 30), sender);
             abreSeletorPopupLimitado(GetString(Resource.String.label_informe_produto), produtos, (View)sender, async (s1, e1) =>
             {
                 var escolhido = ObjectTypeHelper.Cast<Produto>(e1.Parent.GetItemAtPosition(e1.Position));
@@ -137,7 +137,7 @@ namespace com.pelnedex.crm.activities.escoamentoProduto
 
         private async void OvTXT_TabelaPreco_Click(object sender, EventArgs e)
         {
-            var tabelas = await DroidUtils.EditText(async () => await new PVTabelaPrecoBO().GetPVTabelaPrecoAtivasAsync(), sender);
+            var tabelas = await DroidUtils.EditText<List<PVTabelaPreco>>(async () => await new PVTabelaPrecoBO().GetPVTabelaPrecoAtivasAsync(), sender);
             abreSeletorPopupLimitado(GetString(Resource.String.escoamentoproduto_tabela_preco), tabelas, (View)sender, (s1, e1) =>
             {
                 PVTabelaPreco = ObjectTypeHelper.Cast<PVTabelaPreco>(e1.Parent.GetItemAtPosition(e1.Position));

@@ -32,6 +32,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using com.pelnedex.crm.arquitetura.repository.planoplantio;
 using com.pelnedex.crm.arquitetura.repository.planodeinsumo;
+using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.componentes;
 using com.pelnedex.crm.domain.parceiro;
 using com.pelnedex.crm.arquitetura.repository.safra;
@@ -41,6 +42,9 @@ using com.pelnedex.crm.arquitetura.repository.classeproduto;
 
 namespace com.pelnedex.crm.activities.insumoaplicado
 {
+    // The sibling namespace activities.PlanoDeInsumo would hide the plan type of the using above.
+    using PlanoDeInsumo = global::com.pelnedex.crm.domain.planodeinsumo.PlanoDeInsumo;
+
     [Activity(Label = "InsumoAplicadoActivity")]
     public class InsumoAplicadoActivity : CRMActivity
     {

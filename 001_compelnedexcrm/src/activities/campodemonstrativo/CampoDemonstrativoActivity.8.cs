@@ -17,6 +17,7 @@ using Android.Webkit;
 using CRM.DAO;
 using CRM.Regras.regras;
 using CRM.Entidades.entidades;
+using CRM.Entidades.enums;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.componentes;
 using com.pelnedex.crm.arquitetura.cm.geral;

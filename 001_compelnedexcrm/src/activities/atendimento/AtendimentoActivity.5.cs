@@ -36,7 +36,7 @@ using com.pelnedex.crm.arquitetura.repository.agenda;
 
 namespace com.pelnedex.crm.activities.atendimento
 {
-    public partial class AtendimentoActivity : arquitetura.cm.geral.CRMActivity
+    public partial class AtendimentoActivity : CRMActivity
     {
         /// <summary>
         /// Returns whether the selected partner may be used. Partners without an ERP key are

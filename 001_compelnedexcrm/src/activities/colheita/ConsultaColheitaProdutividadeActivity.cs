@@ -13,6 +13,7 @@ using CRM.Entidades.entidades;
 using CRM.Regras.regras;
 using Android.Net;
 using Android.Content;
+using Drarator.Commom;
 
 namespace com.pelnedex.crm.activities.colheita
 {

@@ -20,6 +20,7 @@ using CRM.Entidades;
 using CRM.Entidades.container;
 using CRM.Entidades.entidades;
 using CRM.Entidades.enums;
+using EnumDescription = CRM.Entidades.EnumDescription;
 using CRM.Regras.regras;
 using com.pelnedex.crm;
 using com.pelnedex.crm.adapters.fluxodeatividadeacompanhamento;

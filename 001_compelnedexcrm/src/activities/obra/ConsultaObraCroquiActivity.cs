@@ -16,6 +16,7 @@ using com.pelnedex.crm.adapters.endless;
 using com.pelnedex.crm.adapters.obra;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.arquitetura.regras.obra;
+using com.pelnedex.crm.arquitetura.repository.obra;
 using com.pelnedex.crm.domain.obracroqui;
 using com.pelnedex.crm.utils;
 using ClientRocket = com.pelnedex.crm;

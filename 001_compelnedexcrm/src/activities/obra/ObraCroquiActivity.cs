@@ -9,6 +9,7 @@ using com.pelnedex.crm.adapters.obra;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.arquitetura.regras.obra;
 using com.pelnedex.crm.domain.obra;
+using com.pelnedex.crm.arquitetura.repository.obra;
 using com.pelnedex.crm.domain.obracroqui;
 using com.pelnedex.crm.services.location;
 using com.pelnedex.crm.utils;

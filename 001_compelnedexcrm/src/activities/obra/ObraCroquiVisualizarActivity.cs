@@ -7,6 +7,7 @@ using com.pelnedex.crm.adapters;
 using com.pelnedex.crm.adapters._geral;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.arquitetura.regras.obra;
+using com.pelnedex.crm.arquitetura.repository.obra;
 using com.pelnedex.crm.domain.obracroqui;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.maps;

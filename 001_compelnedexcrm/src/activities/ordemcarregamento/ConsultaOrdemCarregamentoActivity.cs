@@ -23,6 +23,7 @@ using CRM.Entidades;
 using CRM.Entidades.container;
 using CRM.Entidades.entidades;
 using CRM.Entidades.enums;
+using EnumDescription = CRM.Entidades.EnumDescription;
 using CRM.Regras.regras;
 using static Android.Widget.AdapterView;
 

@@ -29,7 +29,6 @@ using DroidPaint = Android.Graphics.Paint;
 using DroidRect = Android.Graphics.Rect;
 using ServicoAtendimento = com.pelnedex.crm.domain.servicoatendimento.ServicoAtendimento;
 using Task = System.Threading.Tasks.Task;
-using RegraPerguntaRespostaOpcao = com.pelnedex.crm.domain.validationrules.RegraPerguntaRespostaOpcao;
 using com.pelnedex.crm.com.pelnedex.crm.activities.questionariogeral;
 using Newtonsoft.Json;
 using com.pelnedex.crm.arquitetura.repository.agenda;

@@ -23,7 +23,6 @@ using com.pelnedex.crm.utils.maps;
 using Newtonsoft.Json;
 using CRM.Entidades.container;
 using CRM.Entidades.entidades;
-using apoio = com.pelnedex.crm.arquitetura.cm.samples.consulta.apoio;
 using CRM.Entidades.enums;
 using CRM.Regras.regras;
 using com.pelnedex.crm.arquitetura.cm.geral;

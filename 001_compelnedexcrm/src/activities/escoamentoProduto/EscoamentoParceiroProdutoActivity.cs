@@ -119,7 +119,7 @@ namespace com.pelnedex.crm.activities.escoamentoProduto
         private async void OvTXT_Produto_Click(object sender, EventArgs e)
         {
             var produtos = await DroidUtils.EditText<List<Produto>>(async () => await new ProdutoBO().GetProdutosAtivosAsync(null, 30), sender);
-            abreSeletorPopupLimitado(GetString(Resource.String.label_informe_produto), produtos, (View)sender, async (s1, e1) =>
+            await abreSeletorPopupLimitadoAsync(GetString(Resource.String.label_informe_produto), produtos, (View)sender, async (s1, e1) =>
             {
                 var escolhido = ObjectTypeHelper.Cast<Produto>(e1.Parent.GetItemAtPosition(e1.Position));
                 if (EscoamentoParceiroController.EscoamentoParceiro.Produtos?.Any(p => p.IDProduto == escolhido.IDProduto) ?? false)
@@ -132,7 +132,7 @@ namespace com.pelnedex.crm.activities.escoamentoProduto
                 // A new line gets one period for each period of the season, with nothing in them.
                 escoamentoProduto = (await new EscoamentoProdutoBO().CriarEscoamentoProdutoAsync(new List<long> { produto.IDProduto }, EscoamentoParceiroController.EscoamentoParceiro.IDSafra)).FirstOrDefault();
                 PreencheCampos();
-            }, async nome => await new ProdutoBO().GetProdutosAtivosAsync(nome, 30));
+            }, async delegate (string nome) { return await new ProdutoBO().GetProdutosAtivosAsync(nome, 30); });
         }
 
         private async void OvTXT_TabelaPreco_Click(object sender, EventArgs e)

@@ -152,8 +152,8 @@ namespace com.pelnedex.crm.activities.atendimento
             // Caps the search at 10 producers so the popup list stays short.
             var LIMIT = 10;
 
-            // The city filter comes from the id held in txtCIDADE's text.
-            var IdCidade = DroidUtils.GetId(txtCIDADE.Text);
+            // The city filter is the id of the city picked in ovTXT_Cidade.
+            var IdCidade = this.cidade?.idCidade;
 
             Func<Task<List<Parceiro>>> Task = async () => (await parceiroDAO.FindParceirosDoUsuarioSuperiorAsync(null, null, true, IdCidade, LIMIT, true));
 

@@ -101,6 +101,15 @@ namespace com.pelnedex.crm.activities.atendimento
             public Oportunidade_Funil Funil { get; set; }
         }
 
+        /// <summary>
+        /// What the funnel dialog's "sim" answers: the filters when a funnel was picked, else null
+        /// (no opportunity is opened without a funnel).
+        /// </summary>
+        private OportunidadeFunilFiltros DefinirRetornoSelecao(OportunidadeFunilFiltros filtros)
+        {
+            return filtros?.Funil != null ? filtros : null;
+        }
+
         #region Metodos
 
         /// <summary>

@@ -69,6 +69,15 @@ namespace com.pelnedex.crm.activities.campodemonstrativo
             }, null);
         }
 
+        /// <summary>
+        /// The contact picker's search: the selected partner's active contacts whose name
+        /// contains the typed text.
+        /// </summary>
+        private IList FiltrarContatos(string texto)
+        {
+            return new CRM.DAO.dao.ContatoDAO().GetListByParceiro(ParceiroSelecionado.IDParceiro, true, texto ?? "");
+        }
+
         private void OvBTN_LimparContato_Click(object sender, EventArgs e)
         {
             // Unlike the popup's clear action, this also removes the contact id from the record

@@ -73,6 +73,10 @@ namespace com.pelnedex.crm.activities.campodemonstrativo
 
         string valorAtual { get; set; } = string.Empty;
 
+        // The pickers' queries run through DroidUtils.EditText with the tapped field.
+        Task<List<T>> EditText<T>(Func<List<T>> consulta, object campos) => DroidUtils.EditText<T>(consulta, campos);
+        Task<T> EditText<T>(Func<Task<T>> consulta, object campos) => DroidUtils.EditText<T>(consulta, campos);
+
         protected override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);

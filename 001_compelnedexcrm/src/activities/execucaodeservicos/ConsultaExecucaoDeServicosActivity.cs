@@ -382,6 +382,15 @@ namespace com.pelnedex.crm.activities.execucaodeservicos
         }
 
         //#########################FILTROS############################\\
+        /// <summary>
+        /// The filter dialog's form fields (of the given container) become the fields the
+        /// validation checks.
+        /// </summary>
+        private void PreencheCampos(ViewGroup container)
+        {
+            FormElements = el.ItensMenu(container, false);
+        }
+
         private void AbrirFiltros()
         {
             View integrationView = null;

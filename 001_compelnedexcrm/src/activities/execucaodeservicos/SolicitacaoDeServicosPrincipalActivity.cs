@@ -2,6 +2,7 @@ using Android.App;
 using Android.OS;
 using Android.Views;
 using com.pelnedex.crm.utils;
+using com.pelnedex.crm.utils.componentes;
 using System;
 using System.Threading.Tasks;
 using com.pelnedex.crm.adapters._geral;

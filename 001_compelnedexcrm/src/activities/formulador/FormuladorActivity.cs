@@ -69,6 +69,9 @@ namespace com.pelnedex.crm.activities.formulador
         /// their fields. The result button then refuses to run until the user selects them through
         /// the menu screens.
         /// </summary>
+        // The screen's messages: a title (empty here) and the text, as DCUtils shows them.
+        void MostraMensagem(string titulo, string mensagem) => DCUtils.MostraMensagem(titulo, mensagem);
+
         protected override async void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);

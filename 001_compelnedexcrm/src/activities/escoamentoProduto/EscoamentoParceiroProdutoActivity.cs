@@ -118,8 +118,8 @@ namespace com.pelnedex.crm.activities.escoamentoProduto
 
         private async void OvTXT_Produto_Click(object sender, EventArgs e)
         {
-            var produtos = await DroidUtils.EditText(async () => await new ProdutoBO().GetProdutosAtivosAsync(null, 30), sender);
-            abreSeletorPopupLimitado(GetString(Resource.String.label_informe_produto), produtos, (View)sender, async (s1, e1) =>
+            var produtos = await DroidUtils.EditText<List<Produto>>(async () => await new ProdutoBO().GetProdutosAtivosAsync(null, 30), sender);
+            await abreSeletorPopupLimitadoAsync(GetString(Resource.String.label_informe_produto), produtos, (View)sender, async (s1, e1) =>
             {
                 var escolhido = ObjectTypeHelper.Cast<Produto>(e1.Parent.GetItemAtPosition(e1.Position));
                 if (EscoamentoParceiroController.EscoamentoParceiro.Produtos?.Any(p => p.IDProduto == escolhido.IDProduto) ?? false)
@@ -132,12 +132,12 @@ namespace com.pelnedex.crm.activities.escoamentoProduto
                 // A new line gets one period for each period of the season, with nothing in them.
                 escoamentoProduto = (await new EscoamentoProdutoBO().CriarEscoamentoProdutoAsync(new List<long> { produto.IDProduto }, EscoamentoParceiroController.EscoamentoParceiro.IDSafra)).FirstOrDefault();
                 PreencheCampos();
-            }, async nome => await new ProdutoBO().GetProdutosAtivosAsync(nome, 30));
+            }, async delegate (string nome) { return await new ProdutoBO().GetProdutosAtivosAsync(nome, 30); });
         }
 
         private async void OvTXT_TabelaPreco_Click(object sender, EventArgs e)
         {
-            var tabelas = await DroidUtils.EditText(async () => await new PVTabelaPrecoBO().GetPVTabelaPrecoAtivasAsync(), sender);
+            var tabelas = await DroidUtils.EditText<List<PVTabelaPreco>>(async () => await new PVTabelaPrecoBO().GetPVTabelaPrecoAtivasAsync(), sender);
             abreSeletorPopupLimitado(GetString(Resource.String.escoamentoproduto_tabela_preco), tabelas, (View)sender, (s1, e1) =>
             {
                 PVTabelaPreco = ObjectTypeHelper.Cast<PVTabelaPreco>(e1.Parent.GetItemAtPosition(e1.Position));

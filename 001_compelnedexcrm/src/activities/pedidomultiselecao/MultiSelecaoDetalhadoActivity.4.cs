@@ -167,6 +167,20 @@ namespace com.pelnedex.crm.activities.pedidomultiselecao
             isDialogOpen = false;
         }
 
+        /// <summary>
+        /// Opens the list of active packagings linked to branches; ItemClickEmbalagem takes the
+        /// pick and CancelaDialogEmbalagem frees the dialog flag when it is closed.
+        /// </summary>
+        private async void TextClickEmbalagem(object sender, EventArgs e)
+        {
+            if (!isDialogOpen)
+            {
+                isDialogOpen = true;
+                List<Embalagem> embalagens = await DroidUtils.EditTextTask(async () => await new global::CRM.Regras.regras.EmbalagemBO().GetEmbalagensAtivasEVinculadasAFiliaisAsync(), (EditText)sender);
+                abreSeletorPopup<DBNull>(Resource.String.multiselecao_embalagem, embalagens, (View)sender, ItemClickEmbalagem, null, CancelaDialogEmbalagem);
+            }
+        }
+
         private async void TextClickCondicaoDePagamento(object sender, EventArgs e)
         {
             if (!isDialogOpen)

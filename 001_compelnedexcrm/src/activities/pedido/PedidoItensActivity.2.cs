@@ -27,7 +27,6 @@ using com.pelnedex.crm.arquitetura.repository.condicaopagamento;
 using com.pelnedex.crm.arquitetura.repository.configuracao;
 using com.pelnedex.crm.arquitetura.repository.produto;
 
-using DAO = com.pelnedex.crm.arquitetura.cm.dao;
 using CRM.DAO;
 using IO = System.IO;
 

@@ -553,7 +553,7 @@ namespace com.pelnedex.crm.activities.pvpedido
                 {
                     // The exchange table is passed so the stored item can be converted
                     // consistently with the order.
-                    await PVPedidoItemBO.AtualizaItemPedido(pvPedidoItem, tabelaCambio: TabelaDeCambioEntidade);
+                    await PVPedidoItemBO.AtualizaItemPedido(pvPedidoItem, tabelaCambio: PVPedidoController.pvPedido.TabelaDeCambioEntidade);
 
                     PVPedidoItemBO.Finaliza();
 

@@ -26,7 +26,9 @@ namespace com.pelnedex.crm.activities.pvpedido
         /// fields and to pvPedidoItem and the price and discount properties, so the order of the
         /// steps decides which value wins.
         /// </summary>
-        public async Task TatuFaltaAsync()
+        public async Task TatuFaltaAsync(bool alterouValorUnitarioItem = false, bool alterouAcrescimo = false, bool alterouDescontoComercial = false, bool calcularFrete = false
+                                            , bool calcularDescontosPrevistos = true, bool CalculaDescontoCamapanhaOferta = true, bool AtribuirValorUnitario = false
+                                            , bool AlterouQuantidade = false, decimal QuantidadeAnterior = 0, bool voltaDasInformacoesEntrega = false, bool AlterouTabelaPreco = false, decimal? Quantidade = null, bool CarregaPrecoTabela = true)
         {
             await CalculaFrete();
 

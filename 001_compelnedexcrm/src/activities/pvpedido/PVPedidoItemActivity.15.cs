@@ -36,7 +36,7 @@ namespace com.pelnedex.crm.activities.pvpedido
 	public partial class PVPedidoItemActivity : CRMActivity
 	{
 		//--------------------------------------------------------
-		public async Task CalcularDescontos()
+		public async Task CalcularDescontos(bool CalculaDescontoCamapanhaOferta = true, bool VemDeQuantidade = false)
 		{
 			decimal? descontoPontualidadeTabela = null;
 			decimal? descontoPontualidadeValor = null;

@@ -11,6 +11,12 @@ namespace com.pelnedex.crm.activities.pvpedido
         private string valorAtual = string.Empty;
 
         /// <summary>
+        /// Delivery branch the item had when it was loaded or last priced; on return from the
+        /// delivery screen a different branch makes the first price table be picked again.
+        /// </summary>
+        private long IDFilialEntregaOld;
+
+        /// <summary>
         /// Clears the amounts worked out for the current product (prices, discounts, increase,
         /// commission, totals) on the screen and in the fields behind them, so a new product or
         /// class starts from zero.

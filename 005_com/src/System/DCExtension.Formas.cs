@@ -56,6 +56,23 @@ namespace System
         }
 
         /// <summary>
+        /// The number in the text, or Default when it is empty or not a number.
+        /// </summary>
+        public static decimal ToDecimalOrDefault(this string input, decimal Default)
+        {
+            return input.ToDecimalOrDefault(null, Default);
+        }
+
+        /// <summary>
+        /// Reports the exception to the app's telemetry, with a message and the values in play.
+        /// </summary>
+        public static void EnviaInsights(this Exception ex, string mensagem = null, object parametros = null)
+        {
+            object[] valores = parametros == null ? null : (parametros as object[] ?? new object[] { parametros });
+            DCUtils.EnviaInsights(ex, mensagem, null, valores);
+        }
+
+        /// <summary>
         /// Whether the text is null, empty or only white space.
         /// </summary>
         public static bool IsBlank(this string input)

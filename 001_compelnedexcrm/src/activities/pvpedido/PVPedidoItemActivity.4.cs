@@ -898,7 +898,7 @@ namespace com.pelnedex.crm.activities.pvpedido
                     throw new RegraViolationException(PVPedidoItemBO.MensagemErro);
                 }
 
-                etxtValorUnitarioItem.Text = PVPedidoItemBO.FormatarMoedaDecimal(decimal.Parse(ovTXT_ValorUnitarioItem.Text)).ToString();
+                ovTXT_ValorUnitarioItem.Text = PVPedidoItemBO.FormatarMoedaDecimal(decimal.Parse(ovTXT_ValorUnitarioItem.Text)).ToString();
 
                 #region workcell cálculo de comissões do pedido
                 // An order-level commission fills the item field only while that field reads zero.

@@ -502,7 +502,7 @@ namespace com.pelnedex.crm.activities.pvpedido
                         IDProduto,
                         PVPedidoController.pvPedido.IDParceiro,
                         produto?.VersaoLayout == 2,
-                        pvPedido.PVCampanhaTrocaEntidade?.GrupoProduto);
+                        PVPedidoController.pvPedido.PVCampanhaTrocaEntidade?.GrupoProduto);
 
                     // Exactly one plan is required before selecting. Its type decides whether it
                     // fills the season or the crop. Other counts leave both empty.
@@ -568,7 +568,7 @@ namespace com.pelnedex.crm.activities.pvpedido
         async Task RecalcularValorDescontoItem()
         {
             // Nothing is recalculated until the item has a net unit price.
-            if (this.pv_pedido_item != null && this.pv_pedido_item.ValorUnitarioLiquidoItem != null)
+            if (this.pvPedidoItem != null && this.pvPedidoItem.ValorUnitarioLiquidoItem != null)
             {
                 if (this.produto != null)
                 {
@@ -580,9 +580,9 @@ namespace com.pelnedex.crm.activities.pvpedido
 
                     // The null check above guarantees a value here. The 0 fallback only satisfies
                     // the nullable type.
-                    decimal valorUnitarioItem = this.pv_pedido_item.ValorUnitarioLiquidoItem ?? 0;
+                    decimal valorUnitarioItem = this.pvPedidoItem.ValorUnitarioLiquidoItem ?? 0;
 
-                    ValorDescontoCalculado valorDescontoCalculado = await new PVPedidoItemBO().RecalcularValorDescontoItemAsync(valorUnitarioItem, this.pereccIcms, this.pv_pedido_item, this.produto, PVPedidoController.pvPedido);
+                    ValorDescontoCalculado valorDescontoCalculado = await new PVPedidoItemBO().RecalcularValorDescontoItemAsync(valorUnitarioItem, this.pereccIcms, this.pvPedidoItem, this.produto, PVPedidoController.pvPedido);
 
                     #region TXT_DescontoComercialValor
                     this.ovTXT_DescontoComercialValor.SetDecimal(valorDescontoCalculado.DescontoComercialCalculo);
@@ -609,7 +609,7 @@ namespace com.pelnedex.crm.activities.pvpedido
                 // after discounts when a product exists.
                 this.RecarregarValorTotalUnitario();
 
-                ValorDescontoCalculado valorDescontoCalculadoImposto = await new PVPedidoItemBO().RecalcularValorTotalItemComImpostoAsync(this.pv_pedido_item, pv_pedido_item.IVAPercentualUtilizado, pv_pedido_item.PereccIcmsUtilizado, pvPedido);
+                ValorDescontoCalculado valorDescontoCalculadoImposto = await new PVPedidoItemBO().RecalcularValorTotalItemComImpostoAsync(this.pvPedidoItem, pvPedidoItem.IVAPercentualUtilizado, pvPedidoItem.PereccIcmsUtilizado, pvPedido);
                 // The total with taxes is formatted as currency of the order's currency. For
                 // example, 1234.5 shows with that currency's symbol and two decimal places.
                 this.ovLBL_ValorTotalItemImposto.Text = valorDescontoCalculadoImposto.ValorTotalItemImposto12.ToString("C", CRM.Regras.BO.BusinessBase.GetMoedaPadraoAplicacao(PVPedidoController.pvPedido.PVMoedaEntidade));
@@ -667,7 +667,7 @@ namespace com.pelnedex.crm.activities.pvpedido
                     percentualAlicotaPisCofins: null,
                     PercentualAlicotaIPI: null,
                     PercentualAlicotaICMS: null,
-                    pvPedido, pv_pedido_item, TipoCotacaoDolar.TipoCotacaoDolarCompra);
+                    PVPedidoController.pvPedido, pvPedidoItem, TipoCotacaoDolar.TipoCotacaoDolarCompra);
             }
 
             #region valor unitario do item com imposto

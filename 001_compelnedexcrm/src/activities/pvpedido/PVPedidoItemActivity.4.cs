@@ -876,7 +876,7 @@ namespace com.pelnedex.crm.activities.pvpedido
                 CRM.Entidades.entidades.PVPedidoItem pvPedidoItemClone = (CRM.Entidades.entidades.PVPedidoItem)PVPedidoItemBO.ClonarEntidade(pvPedidoItem, new CRM.Entidades.entidades.PVPedidoItem()) as CRM.Entidades.entidades.PVPedidoItem;
 
                 PVPedidoPisCofinsBuilder pvPedidoPisCofinsBuilder = new PVPedidoPisCofinsBuilder();
-                Dictionary<string, object> parametrosPisCofins = pvPedidoPisCofinsBuilder.GetParameterPisCofins(pvPedidoItemClone, pvPedido, pvTabelaPreco);
+                Dictionary<string, object> parametrosPisCofins = pvPedidoPisCofinsBuilder.GetParameterPisCofins(pvPedidoItemClone, PVPedidoController.pvPedido, pvTabelaPreco);
                 (decimal?, decimal?) percentuaisPisCofinsFinal = LegislacaoController.CalculaPisCofins(parametrosPisCofins);
 
 

@@ -253,6 +253,11 @@ namespace com.pelnedex.crm.activities.pvpedido
         private TableRow ovTR_SemaforoItem => FindViewById<TableRow>(Resource.Id.TR_SemaforoItem);
         private LinearLayout ovLL_SemaforoItem => FindViewById<LinearLayout>(Resource.Id.LL_SemaforoItem);
         private TableRow ovTR_Cota => FindViewById<TableRow>(Resource.Id.TR_Cota);
+        private View St_Valor => FindViewById<View>(Resource.Id.St_Valor);
+        private View St_ValorUnitario => FindViewById<View>(Resource.Id.St_ValorUnitario);
+        private View St_ValorTotal => FindViewById<View>(Resource.Id.St_ValorTotal);
+        private View St_Descontos => FindViewById<View>(Resource.Id.St_Descontos);
+        private View St_HaTrocaMaterial => FindViewById<View>(Resource.Id.St_HaTrocaMaterial);
         private GridLayout GridLayout_CustoFrete => FindViewById<GridLayout>(Resource.Id.GridLayout_CustoFrete);
         private GridLayout GridLayout_ProdutoServicos => FindViewById<GridLayout>(Resource.Id.GridLayout_ProdutoServicos);
         private TextView ovLBL_ValorTotalItemImposto => FindViewById<TextView>(Resource.Id.LBL_ValorTotalItemImposto);

@@ -320,7 +320,7 @@ namespace com.pelnedex.crm.activities.pvpedido
         }
         private async void OvTXT_ClasseDeProduto_Click(object sender, EventArgs e)
         {
-            listClasseDeProduto = await DroidUtils.EditText(() => ClasseDeProdutoBO.GetListAtivasByUsuarioAsync(Contexto.Instance.IDUsuario), sender);
+            listClasseDeProduto = await DroidUtils.EditText(() => ClasseDeProdutoBO.GetListAtivasByUsuarioAsync(CRM.DAO.Contexto.Instance.IDUsuario), sender);
             abreSeletorPopup<DBNull>(GetString(Resource.String.pvpedido_pvpedidoitem_classedeproduto), listClasseDeProduto, (View)sender, async (s1, e1) =>
             {
                 classeDeProduto = ObjectTypeHelper.Cast<ClasseDeProduto>(((AdapterView)e1.Parent).GetItemAtPosition(e1.Position));
@@ -457,7 +457,7 @@ namespace com.pelnedex.crm.activities.pvpedido
         {
             // The search model is built inside a transaction. The campaign list is then fetched
             // without it, and any error rolls the transaction back and shows the message.
-            using (ITransactionDB transaction = Contexto.Util.TransactionDBNewInstance())
+            using (CRM.DAO.interfaces.ITransactionDB transaction = CRM.DAO.Contexto.Util.TransactionDBNewInstance())
             {
                 transaction.BeginTransaction();
                 try

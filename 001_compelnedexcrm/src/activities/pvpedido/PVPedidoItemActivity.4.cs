@@ -876,7 +876,7 @@ namespace com.pelnedex.crm.activities.pvpedido
                 CRM.Entidades.entidades.PVPedidoItem pvPedidoItemClone = (CRM.Entidades.entidades.PVPedidoItem)PVPedidoItemBO.ClonarEntidade(pvPedidoItem, new CRM.Entidades.entidades.PVPedidoItem()) as CRM.Entidades.entidades.PVPedidoItem;
 
                 PVPedidoPisCofinsBuilder pvPedidoPisCofinsBuilder = new PVPedidoPisCofinsBuilder();
-                Dictionary<string, object> parametrosPisCofins = pvPedidoPisCofinsBuilder.GetParameterPisCofins(pvPedidoItemClone, pvPedido, pvTabelaPreco);
+                Dictionary<string, object> parametrosPisCofins = pvPedidoPisCofinsBuilder.GetParameterPisCofins(pvPedidoItemClone, PVPedidoController.pvPedido, pvTabelaPreco);
                 (decimal?, decimal?) percentuaisPisCofinsFinal = LegislacaoController.CalculaPisCofins(parametrosPisCofins);
 
 
@@ -898,7 +898,7 @@ namespace com.pelnedex.crm.activities.pvpedido
                     throw new RegraViolationException(PVPedidoItemBO.MensagemErro);
                 }
 
-                etxtValorUnitarioItem.Text = PVPedidoItemBO.FormatarMoedaDecimal(decimal.Parse(ovTXT_ValorUnitarioItem.Text)).ToString();
+                ovTXT_ValorUnitarioItem.Text = PVPedidoItemBO.FormatarMoedaDecimal(decimal.Parse(ovTXT_ValorUnitarioItem.Text)).ToString();
 
                 #region workcell cálculo de comissões do pedido
                 // An order-level commission fills the item field only while that field reads zero.

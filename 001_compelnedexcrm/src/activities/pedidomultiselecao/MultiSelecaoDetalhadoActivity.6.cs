@@ -1,4 +1,5 @@
 using System;
+using System.Threading.Tasks;
 using Android.App;
 using Android.Content;
 using Android.Content.PM;
@@ -53,7 +54,7 @@ namespace com.pelnedex.crm.activities.pedidomultiselecao
         /// Fills every field of the item screen and then recalculates totals. It is async void, so
         /// any exception must be caught here and shown as a message; none reaches the caller.
         /// </summary>
-        private async void CarregarDados()
+        private async Task CarregarDados()
         {
             try
             {

@@ -33,9 +33,8 @@ namespace com.pelnedex.crm.activities.pedidomultiselecao
         private bool isDialogOpen = false;
         private domain.itemtabelapreco.ItemTabelaPreco itemTabelaDePreco;
         /// <summary>
-        /// Static, so the item outlives this activity and is shared by every instance. Inicializa
-        /// creates a new item only when this is null, so a previous item stays in place until
-        /// something else clears it.
+        /// Static, so the item outlives this activity and is shared by every instance. CarregarDados
+        /// replaces it with the saved item or the one in SharedObjects.
         /// </summary>
         private static domain.pedido.ItemPedidoMultiSelecao itemPedidoMultiSelecao;
         private Produto produto;
@@ -279,14 +278,14 @@ namespace com.pelnedex.crm.activities.pedidomultiselecao
             ovLL_Botoes.Enabled = false;
 
             // OnCreate is async void, so Android carries on with the lifecycle while this awaits.
-            // Listeners, ComtrolaComponentes and validation are set up only after Inicializa
+            // Listeners, ComtrolaComponentes and validation are set up only after CarregarDados
             // finishes, and the button bar stays disabled until then.
             SetProgressBarIndeterminateVisibility(true);
-            await Inicializa();
+            await CarregarDados();
             SetProgressBarIndeterminateVisibility(false);
 
-            // The delete listener gets the static item. It is built after Inicializa, so it
-            // receives the item that Inicializa filled in or created, never null.
+            // The delete listener gets the static item. It is built after CarregarDados, so it
+            // receives the item that CarregarDados loaded.
             ovBTN_DialogExcluir.SetOnClickListener(new ButtonListener(this, MultiSelecaoDetalhadoActivity.itemPedidoMultiSelecao));
             ovBTN_DialogOK.SetOnClickListener(new ButtonListener(this));
             ovBTN_DialogFechar.SetOnClickListener(new ButtonListener(this));
@@ -302,6 +301,7 @@ namespace com.pelnedex.crm.activities.pedidomultiselecao
             fv.PrepareValidation(formElements);
         }
 
+#if MULTISELECAO_INICIALIZA_OUTRA_VERSAO
         /// <summary>
         /// Loads the item's values into the fields. It also decides the financing and trade-in
         /// percentage row visibility from product attributes for two specific hosts.
@@ -577,6 +577,7 @@ namespace com.pelnedex.crm.activities.pedidomultiselecao
                 ovTXT_RA.Text = Convert.ToString(itemPedidoMultiSelecao.numeroRA);
             }
         }
+#endif
 
 
         /// <summary>

@@ -84,7 +84,7 @@ namespace com.pelnedex.crm.activities.viagem
             if (!string.IsNullOrEmpty(Intent.GetStringExtra("IDDespesaViagem")))
             {
                 idDespesaViagem = Convert.ToInt64(Intent.GetStringExtra("IDDespesaViagem"));
-                despesa = RegraDespesaViagem.FindDespesaViagem(idDespesaViagem, false).despesa;
+                despesa = RegraDespesaViagem.FindDespesaViagem(idDespesaViagem, false).Item1;
             }
 
             ovLV_ServicosLeiDoBem.ItemClick += ovLV_ServicosLeiDoBem_ItemClick;

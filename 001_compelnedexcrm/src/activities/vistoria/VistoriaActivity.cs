@@ -2435,7 +2435,7 @@ namespace com.pelnedex.crm.activities.vistoria
                             posY = reportPDF.PosicaoY;
                         }
 
-                        (float, float) tuplaAlturaLarguraImagem = reportPDF.AdicionaXYImagem(image.Imagem, 0, posY, 223, 160, MaiorLargura);
+                        (float, float) tuplaAlturaLarguraImagem = reportPDF.AdicionaXYImagem(image.Imagem, 0, posY, 223, 160, MaiorLargura).ToValueTuple();
 
                         posXLayout = tuplaAlturaLarguraImagem.Item2;
 

@@ -1,5 +1,6 @@
 using CRM.DAO.dao;
 using CRM.DAO.utils;
+using CRM.Entidades.container;
 using CRM.Entidades.entidades;
 using CRM.Regras.exception;
 using System;
@@ -60,6 +61,36 @@ namespace CRM.Regras.regras
         public int GetQuantidadeCasasDecimais()
         {
             return GetCasasDecimais(DCConfiguracao.CONFIG_MONETARIA_CASAS_DECIMAIS_PEDIDO, DCConfiguracao.CONFIG_MONETARIA_CASAS_DECIMAIS);
+        }
+
+        public Task<int> GetQuantidadeCasasDecimaisAsync()
+        {
+            return Task.Run(() => GetQuantidadeCasasDecimais());
+        }
+
+        /// <summary>
+        /// The partner's credit-limit state for the order screen: the partner id, whether the
+        /// limit can be shown (a limit is registered for the partner) and, when the partner has
+        /// no limit or none available (no balance or past its due date), the warning to show,
+        /// with {0} for the partner's name in the app's nomenclature. The device's limit table
+        /// (LIMITECREDITOPARCEIRO) is kept per partner, so the purchase group does not narrow it.
+        /// </summary>
+        public async Task<ContainerVerificaConfiguracaoLimiteDeCredito> VerificaConfiguracaoLimiteDeCredito(long IDParceiro, long? IDGrupoDeCompra = null)
+        {
+            var Retorno = new ContainerVerificaConfiguracaoLimiteDeCredito { IDParceiro = IDParceiro };
+            var Limite = await new ContainerPVPedidoLimiteDeCreditoDAO(TransactionDB, Controller)
+                .GetContainerPVPedidoLimiteDeCreditoParceiroAsync(IDParceiro);
+            if (Limite == null || Limite.IDLIMITECREDITO == null)
+            {
+                Retorno.MenssagemLimiteIndisponivel = "O {0} não possui limite de crédito cadastrado.";
+                return Retorno;
+            }
+
+            Retorno.VerificaExibeLimiteDeCredito = true;
+            if ((Limite.VALORLIMITEDECREDITOSALDODISPONIVEL ?? 0m) <= 0m
+                || (Limite.DATAVENCIMENTO != null && Limite.DATAVENCIMENTO.Value.Date < DateTime.Today))
+                Retorno.MenssagemLimiteIndisponivel = "O {0} não possui limite de crédito disponível.";
+            return Retorno;
         }
 
         /// <summary>

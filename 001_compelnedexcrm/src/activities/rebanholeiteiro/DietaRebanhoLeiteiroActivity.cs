@@ -29,7 +29,7 @@ namespace com.pelnedex.crm.activities.rebanholeiteiro
     using Android.Graphics;
 
     [Activity(Label = "DietaRebanhoLeiteiroActivity", ConfigurationChanges = ConfigChanges.Orientation | ConfigChanges.KeyboardHidden | ConfigChanges.ScreenSize)]
-    public class DietaRebanhoLeiteiroActivity : CRMActivity, RebanhoPastagemManualDietaListenerAdapter.EventListener, View.IOnTouchListener
+    public partial class DietaRebanhoLeiteiroActivity : CRMActivity, RebanhoPastagemManualDietaListenerAdapter.EventListener, View.IOnTouchListener
     {
 
         private DietaRebanhoLeiteiro dietaRebanhoLeiteiro;

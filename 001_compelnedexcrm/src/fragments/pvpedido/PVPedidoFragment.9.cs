@@ -436,7 +436,7 @@ namespace com.pelnedex.crm.fragments.pvpedido
         {
             PVTipoAplicacaoDocCobranca pvTipoAplicacaoDocCobranca;
 
-            switch (this.pvConfiguradorTipoNegociacao.TipoAplicacaoDocumentoCobranca)
+            switch (pvConfiguradorTipoNegociacao.TipoAplicacaoDocumentoCobranca)
             {
                 case PVTipoAplicacaoDocumentoCobrancaEmun.Primeiro_Documento_De_Cobranca:
                     pvTipoAplicacaoDocCobranca = PVTipoAplicacaoDocCobranca.Se_informado;

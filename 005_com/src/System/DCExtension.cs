@@ -119,6 +119,18 @@ namespace System
         }
 
         /// <summary>
+        /// Troca uma String por outra; com manterMaiusculoMinusculo a procura distingue
+        /// maiúsculas de minúsculas, sem ele as ignora.
+        /// </summary>
+        public static string ReplaceDC( this string input, string find, string replace, bool manterMaiusculoMinusculo, bool matchWholeWord = false )
+        {
+            string sRegPadrao = matchWholeWord ? string.Format( @"\b{0}\b", find ) : find;
+            RegexOptions opcoes = manterMaiusculoMinusculo ? RegexOptions.None : RegexOptions.IgnoreCase;
+
+            return Regex.Replace( input, sRegPadrao, replace == null ? string.Empty : replace, opcoes );
+        }
+
+        /// <summary>
         /// Remove os espaços duplos, triplos ... Trim em toda String
         /// </summary>
         /// <param name="input">RichText para tirar os espaços extras</param>

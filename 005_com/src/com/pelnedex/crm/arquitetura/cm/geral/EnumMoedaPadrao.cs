@@ -19,7 +19,7 @@ namespace com.pelnedex.crm.arquitetura.cm.geral
         Comercializacao = PADRAO, SimboloAbreviado = PADRAO, PrioridadeUsuario = PADRAO, Principal = PADRAO,
         KM = PADRAO, ISO_Simbolo = PADRAO, IDENTIFICACAO_MOEDA = PADRAO, EUROPEIA = PADRAO,
         Real = REAL, REAL_BRASIL = REAL, moedaPadraoBrasil = REAL,
-        Dolar = DOLAR, DOLAR_AMERICANO = DOLAR, moedaPadraoAmericano = DOLAR, International = DOLAR,
+        Dolar = DOLAR, DOLLAR = DOLAR, DOLAR_AMERICANO = DOLAR, moedaPadraoAmericano = DOLAR, International = DOLAR,
         Guarani = GUARANI,
         PesoArgentino = PESO_ARGENTINO
     }

@@ -47,6 +47,16 @@ namespace com.pelnedex.crm.arquitetura.repository.simulacaotroca
         }
 
         /// <summary>
+        /// Writes the simulation's note and last maintenance date back to its row; true when the
+        /// row was updated.
+        /// </summary>
+        public bool Salvar(SimulacaoTroca simulacaoTroca)
+        {
+            return Execute("UPDATE SIMULACAOTROCA SET OBSERVACAO = ?, DATAULTIMAMANUTENCAO = ? WHERE IDSIMULACAOTROCA = ?",
+                           new object[] { simulacaoTroca.Observacao, simulacaoTroca.DataUltimaManutencao, simulacaoTroca.IDSimulacaoTroca }) == 1;
+        }
+
+        /// <summary>
         /// One row per item of the simulation for its printed report: the company and branch, the
         /// product (with its presentation quantity), the figures of the item, the site and partner
         /// and the campaign ("year - barter product").

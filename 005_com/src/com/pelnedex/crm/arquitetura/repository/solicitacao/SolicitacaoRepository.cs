@@ -77,6 +77,33 @@ namespace com.pelnedex.crm.arquitetura.repository.solicitacao
         }
 
         /// <summary>
+        /// The requests of the user (the one responsible for them, their creator or a follower),
+        /// newest first, with the names the request list shows.
+        /// </summary>
+        public async Task<List<Solicitacao>> GetSolicitacoesAsync(long idUsuario)
+        {
+            return await SelectAsync<Solicitacao>(@"SELECT S.*,
+                                                           TS.DESCRICAO AS DESCRICAOTIPOSOLICITACAO,
+                                                           P.NOME AS NOMEPARCEIRO, AN.DESCRICAO AS DESCRICAOAREADENEGOCIO,
+                                                           SS.IDSTATUSSOLICITACAO, SS.DESCRICAO AS DESCRICAOSOLICITACAOSTATUS,
+                                                           SO.DESCRICAO AS DESCRICAOSOLICITACAOORIGEM,
+                                                           CASE WHEN EXISTS (SELECT 1 FROM SOLICITACAOSEGUIDOR SG
+                                                                              WHERE SG.IDSOLICITACAO = S.IDSOLICITACAO AND SG.IDUSUARIO = ?) THEN 1 ELSE 0 END AS SEGUIDOR
+                                                      FROM SOLICITACAO S
+                                                      LEFT JOIN TIPOSOLICITACAO TS ON TS.IDTIPOSOLICITACAO = S.IDTIPOSOLICITACAO
+                                                      LEFT JOIN PARCEIRO P ON P.IDPARCEIRO = S.IDPARCEIRO
+                                                      LEFT JOIN AREADENEGOCIO AN ON AN.IDAREADENEGOCIO = S.IDAREADENEGOCIO
+                                                      LEFT JOIN SOLICITACAOSTATUS SS ON SS.IDSOLICITACAOSTATUS = S.IDSOLICITACAOSTATUS
+                                                      LEFT JOIN SOLICITACAOORIGEM SO ON SO.IDSOLICITACAOORIGEM = S.IDSOLICITACAOORIGEM
+                                                     WHERE S.IDUSUARIO = ?
+                                                        OR S.IDUSUARIOCRIADOR = ?
+                                                        OR EXISTS (SELECT 1 FROM SOLICITACAOSEGUIDOR SG
+                                                                    WHERE SG.IDSOLICITACAO = S.IDSOLICITACAO AND SG.IDUSUARIO = ?)
+                                                     ORDER BY S.DATAHORACADASTRO DESC",
+                                                  new object[] { idUsuario, idUsuario, idUsuario, idUsuario }) ?? new List<Solicitacao>();
+        }
+
+        /// <summary>
         /// Inserts the request when no row has its id yet (taking a new id when it has none) and
         /// updates it otherwise; the update date is set to now.
         /// </summary>

@@ -29,14 +29,13 @@ using DroidPaint = Android.Graphics.Paint;
 using DroidRect = Android.Graphics.Rect;
 using ServicoAtendimento = com.pelnedex.crm.domain.servicoatendimento.ServicoAtendimento;
 using Task = System.Threading.Tasks.Task;
-using RegraPerguntaRespostaOpcao = com.pelnedex.crm.domain.validationrules.RegraPerguntaRespostaOpcao;
 using com.pelnedex.crm.com.pelnedex.crm.activities.questionariogeral;
 using Newtonsoft.Json;
 using com.pelnedex.crm.arquitetura.repository.agenda;
 
 namespace com.pelnedex.crm.activities.atendimento
 {
-    public partial class AtendimentoActivity : arquitetura.cm.geral.CRMActivity
+    public partial class AtendimentoActivity : CRMActivity
     {
         /// <summary>
         /// Returns whether the selected partner may be used. Partners without an ERP key are

@@ -54,5 +54,17 @@ namespace CRM.Regras.regras
         {
             PVPedidoParcelaDAO.Excluir(IDPVPedidoParcela);
         }
+
+        /// <summary>
+        /// In an exchange deal, the quantity of the agricultural product that pays the instalment:
+        /// its value divided by the product's value (10000 / 50 gives 200). With no positive
+        /// product value there is nothing to divide by, and the quantity is 0.
+        /// </summary>
+        public decimal GetCalculoValorProdutoAgricolaTroca(PVPedidoParcela PVPedidoParcela, decimal? ValorProdutoAgricolaTroca)
+        {
+            if (PVPedidoParcela == null || ValorProdutoAgricolaTroca.GetValueOrDefault() <= 0)
+                return 0m;
+            return PVPedidoParcela.Valor / ValorProdutoAgricolaTroca.Value;
+        }
     }
 }

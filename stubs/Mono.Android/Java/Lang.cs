@@ -53,6 +53,8 @@ namespace Java.Lang
 
         /// <summary>A Java array holding the values.</summary>
         public static Object FromArray<T>(T[] value) => value == null ? null : new JavaArray(System.Linq.Enumerable.Cast<object>(value));
+        /// <summary>The array's values as java.lang.Objects (.NET values wrapped like FromNet does).</summary>
+        public Object[] ToArray() => System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(ToArray<object>(), FromNet));
         public T[] ToArray<T>() => this is JavaArray a ? System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Cast<T>(a.Items)) : throw new InvalidCastException(GetType().FullName + " is not an array");
 
         /// <summary>Wraps a .NET object where the Java API takes a java.lang.Object.</summary>

@@ -255,6 +255,33 @@ namespace CRM.DAO.dao
             }
         }
 
+        /// <summary>
+        /// The payment terms in force linked (and in force) to the price table, by description;
+        /// with Descricao only those whose description holds it, ignoring case.
+        /// </summary>
+        public async Task<List<PVCondicaoPagamento>> GetListVigentesPorTabelaPrecoAsync(long IDPVTabelaPreco, string Descricao = null)
+        {
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, true))
+            {
+                oSQL.SQL =
+              @"SELECT " + GetStringPersistableAttributes("P") + @"
+                               FROM PVCONDICAOPAGAMENTO P
+                              WHERE CURRENT_TIMESTAMP BETWEEN DATETIME(P.DATAHORAINICIOVIGENCIA) AND COALESCE(DATETIME(P.DATAHORAFIMVIGENCIA), CURRENT_TIMESTAMP)
+                                AND EXISTS (SELECT 1 FROM PVTABELAPRECOCONDICAO TPC
+                                             WHERE TPC.IDPVCONDICAOPAGAMENTO = P.IDPVCONDICAOPAGAMENTO
+                                               AND TPC.IDPVTABELAPRECO = @IDPVTABELAPRECO
+                                               AND CURRENT_TIMESTAMP BETWEEN DATETIME(TPC.DATAHORAINICIOVIGENCIA) AND COALESCE(DATETIME(TPC.DATAHORAFIMVIGENCIA), CURRENT_TIMESTAMP))";
+                if (!string.IsNullOrWhiteSpace(Descricao))
+                {
+                    oSQL.SQL += " AND UPPER(P.DESCRICAO) LIKE @DESCRICAO ";
+                    oSQL.ParamByName["DESCRICAO"] = "%" + Descricao.ToUpper() + "%";
+                }
+                oSQL.SQL += " ORDER BY P.DESCRICAO";
+                oSQL.ParamByName["IDPVTABELAPRECO"] = IDPVTabelaPreco;
+                return await oSQL.OpenAsync<PVCondicaoPagamento>();
+            }
+        }
+
         public async Task<List<PVCondicaoPagamento>> GetByListAsync(long[] IDsPVCondicaoPagamento)
         {
             // An empty or null list becomes { 0 }, so the call returns an empty list instead of

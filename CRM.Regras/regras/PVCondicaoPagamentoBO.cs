@@ -28,5 +28,29 @@ namespace CRM.Regras.regras
         {
             return PVCondicaoPagamentoDAO.GetAsync(IDPVCondicaoPagamento);
         }
+
+        /// <summary>
+        /// The payment terms the order may take: with a price table, the terms in force linked to
+        /// it; otherwise the terms in force of the company group (the device keeps no term by
+        /// place, so the stock location's city, state, country and region do not narrow them).
+        /// </summary>
+        public async Task<PVCondicaoPagamentoBuscaOutput> BuscaAsync(PVCondicaoPagamentoBuscaInput Input)
+        {
+            var Retorno = new PVCondicaoPagamentoBuscaOutput();
+            if (Input?.IDPVTabelaPreco > 0)
+                Retorno.PVCondicaoPagamentoList = await PVCondicaoPagamentoDAO.GetListVigentesPorTabelaPrecoAsync(Input.IDPVTabelaPreco.Value, Input.DescricaoFiltroRapido);
+            else
+                Retorno.PVCondicaoPagamentoList = await PVCondicaoPagamentoDAO.GetListVigentesDoGrupoEmpresarialContextoAsync(new ContainerBuscaCondicaoPagamento { ILikeDescricao = Input?.DescricaoFiltroRapido });
+            return Retorno;
+        }
+
+        /// <summary>
+        /// The quick filter of the payment-term picker: the same search narrowed by the typed
+        /// text (DescricaoFiltroRapido).
+        /// </summary>
+        public Task<PVCondicaoPagamentoBuscaOutput> BuscaByDescricaoAsync(PVCondicaoPagamentoBuscaInput Input)
+        {
+            return BuscaAsync(Input);
+        }
     }
 }

@@ -32,7 +32,7 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public string Nome { get; set; }
         [Column("QUANTIDADECASASQTDTOTALENTREGA")]
-        public long QuantidadeCasasQTDTotalEntrega { get; set; }
+        public int QuantidadeCasasQTDTotalEntrega { get; set; }
         [Column("SOLICITAARMAZENAGEM")]
         public bool? SolicitaArmazenagem { get; set; }
         [Column("SOLICITAFRETEGRAOARMAZEM")]

@@ -1,3 +1,4 @@
+using CRM.DAO.dao;
 using CRM.Entidades.entidades;
 using System.Threading.Tasks;
 
@@ -18,6 +19,22 @@ namespace CRM.Regras.regras
         public Task<Local> GetAsync(long IDLocal)
         {
             return LocalDAO.GetPorIDAsync(IDLocal);
+        }
+
+        /// <summary>
+        /// The site, with its city (CarregaCidade) and its partner (CarregaParceiro) loaded onto
+        /// it when asked and set on the site; null when no site has the id.
+        /// </summary>
+        public async Task<Local> GetAsync(long IDLocal, bool CarregaCidade, bool CarregaParceiro = false)
+        {
+            var Local = await LocalDAO.GetPorIDAsync(IDLocal);
+            if (Local == null)
+                return null;
+            if (CarregaCidade && Local.IDCidade.HasValue)
+                Local.CidadeEntidade = await new CidadeDAO(LocalDAO.TransactionDB).GetAsync(Local.IDCidade.Value);
+            if (CarregaParceiro && Local.IDParceiro.HasValue)
+                Local.ParceiroEntidade = await new ParceiroDAO(LocalDAO.TransactionDB).GetPorIDAsync(Local.IDParceiro);
+            return Local;
         }
     }
 }

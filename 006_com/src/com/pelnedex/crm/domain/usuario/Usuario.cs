@@ -34,6 +34,11 @@ namespace com.pelnedex.crm.domain.usuario
         public bool? root { get; set; }
         [Column("EXIBESEGMENTACAO")]
         public int? exibeSegmentacao { get; set; }
+        /// <summary>
+        /// Non-zero when the user's visits are sent to the server as soon as they are closed.
+        /// </summary>
+        [Column("ENVIAATENDIMENTOAUTOMATICO")]
+        public int enviaAtendimentoAutomatico { get; set; }
 
         public override string ToString()
         {

@@ -85,6 +85,16 @@ namespace com.pelnedex.crm.arquitetura.repository.obra
                    ?? new List<ObraCroquiPonto>();
         }
 
+        /// <summary>
+        /// The order the next point of the area takes: one after its last point (1 for an area
+        /// with no points yet).
+        /// </summary>
+        public decimal GetObraCroquiPontoOrdem(long idObra, string nomeArea)
+        {
+            return ExecuteScalar<decimal>("SELECT COALESCE(MAX(ORDEM), 0) + 1 FROM OBRACROQUIPONTO WHERE IDOBRA = ? AND NOMEAREA = ?",
+                                          new object[] { idObra, nomeArea });
+        }
+
         public bool Excluir(long idObraCroquiPonto)
         {
             return Delete("OBRACROQUIPONTO", "IDOBRACROQUIPONTO", idObraCroquiPonto);

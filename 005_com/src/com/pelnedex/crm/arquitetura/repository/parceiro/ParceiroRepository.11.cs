@@ -14,6 +14,15 @@ namespace com.pelnedex.crm.arquitetura.repository.parceiro
 {
     public partial class ParceiroRepository : Repository<Parceiro>, IParceiroRepository
     {
+        /// <summary>
+        /// The user's partners in the city (any city when null) whose name holds the text (any name
+        /// when null), at most limit of them (no limit when 0).
+        /// </summary>
+        public Task<List<Parceiro>> findParceiroAsync(long? idCidade, string nome, bool mostrarSomenteAtivos, int limit = 0)
+        {
+            return findParceirosDoUsuarioEUsuarioSuperior(null, mostrarSomenteAtivos, IdCidade: idCidade, limit: limit, nome: nome);
+        }
+
         public async Task<List<Parceiro>> findParceirosDoUsuarioEUsuarioSuperior(long? IDLead, bool mostrarSomenteAtivos = false,
             long? idParceiro = null, bool EGestaoOportunidade = false, CancellationTokenSource cancellationTokenSource = null, long? IdCidade = null, bool usarCondicaoTRR = true, int limit = 0, bool RevendaAtivo = false, bool somentedoUsuarioSuperior = false, string nome = null, bool ConsultarLead = false)
         {

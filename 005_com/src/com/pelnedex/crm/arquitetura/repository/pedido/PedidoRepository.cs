@@ -637,5 +637,69 @@ namespace com.pelnedex.crm.arquitetura.repository.pedido
             }
             return string.Join("\n", condicoes);
         }
+    
+
+        /// <summary>
+        /// One row per item of the order for its printed sales order: the order's header (client,
+        /// due dates, delivery and billing sites, issuing branch, seller, payment condition) repeated
+        /// on each item row. With exibirSocio the client is the partner's member the order names,
+        /// when it names one. The report model only picks the caller's layout; the rows are the
+        /// same for every model.
+        /// </summary>
+        public List<PedidoDeVenda> GetDados_PedidoDeVenda(long IDPedido, string Modelo = "PADRÃO", bool exibirSocio = false)
+        {
+            return Select<PedidoDeVenda>(@"SELECT P.IDPEDIDO AS IDPEDIDO, P.CODIGO AS CODIGO,
+                                                  CASE WHEN ? = 1 AND PS.IDPARCEIRO IS NOT NULL THEN PS.NUMEROMATRICULA ELSE PAR.NUMEROMATRICULA END AS NUMEROMATRICULA_CLIENTE,
+                                                  CASE WHEN ? = 1 AND PS.IDPARCEIRO IS NOT NULL THEN PS.NOME ELSE PAR.NOME END AS CLIENTE,
+                                                  (SELECT STRFTIME('%d/%m/%Y', MIN(DATE(COALESCE(PV.DATA, DATE(P.DATACADASTRO, '+' || CAST(PV.PRAZO AS INTEGER) || ' DAY')))))
+                                                     FROM PEDIDOVENCIMENTO PV WHERE PV.IDPEDIDO = P.IDPEDIDO) AS DATA_VENCIMENTO,
+                                                  (SELECT GROUP_CONCAT(STRFTIME('%d/%m/%Y', DATE(COALESCE(PV.DATA, DATE(P.DATACADASTRO, '+' || CAST(PV.PRAZO AS INTEGER) || ' DAY')))), ', ')
+                                                     FROM PEDIDOVENCIMENTO PV WHERE PV.IDPEDIDO = P.IDPEDIDO) AS VENCIMENTOS,
+                                                  LE.CODIGO AS NUMERO_LOCAL, LE.DESCRICAO AS DESCRICAO_LOCAL, LE.ENDERECO AS ENDERECO_ENTREGA,
+                                                  CE.DESCRICAO AS MUNICIPIO_ENTREGA, UFE.SIGLA AS UF_ENTREGA,
+                                                  LF.DESCRICAO AS DESCRICAO_LOCALFATURAMENTO, LF.ENDERECO AS ENDERECO_FATURAMENTO,
+                                                  CF.DESCRICAO AS MUNICIPIO_FATURAMENTO, UFF.SIGLA AS UF_FATURAMENTO, LF.CODIGO AS NUMERO_LOCALFATURAMENTO,
+                                                  STRFTIME('%d/%m/%Y', P.DATACADASTRO) AS DATA_EMISSAO,
+                                                  LFI.DESCRICAO AS LOJA_EMITENTE, LFI.CODIGO AS COD_LOJA_EMITENTE,
+                                                  U.LOGIN AS COD_VENDEDOR, U.NOME AS VENDEDOR,
+                                                  PR.IDPRODUTO AS COD_PRODUTO, PR.CODIGO AS CODIGO_PRODUTO, PR.DESCRICAO AS PRODUTO, PR.IDPRODUTO AS IDPRODUTO,
+                                                  COALESCE(EMB.DESCRICAO, PR.EMBALAGEM) AS EMBALAGEM,
+                                                  IP.QUANTIDADE AS QUANTIDADE,
+                                                  IP.TOTAL AS TOTALCOMERCIAL,
+                                                  COALESCE(IP.PERCENTUALTROCA, 0) AS PERCENTUALTROCA,
+                                                  IP.VALORLIQUIDOUNITARIO AS PRECO_UNITARIO,
+                                                  IP.VALORLIQUIDOUNITARIO * IP.QUANTIDADE AS PRECO_TOTAL,
+                                                  CP.CODIGO AS COD_CONDICAODEPAGAMENTO, CP.DESCRICAO AS CONDICAODEPAGAMENTO,
+                                                  P.COMMODITECULTURA AS CULTURA,
+                                                  (SELECT SUM(I.VALORLIQUIDOUNITARIO * I.QUANTIDADE) FROM ITEMPEDIDO I WHERE I.IDPEDIDO = P.IDPEDIDO) AS VALOR_TOTAL,
+                                                  P.OBSERVACAO AS OBSERVACAO,
+                                                  COALESCE(P.COMMODITEVALORVENDA, 0) AS VALORUNDCOMERCIAL,
+                                                  IP.DATAPREVISAOENTREGA AS DATAPREVISAOENTREGA,
+                                                  TDV.DESCRICAO AS TIPODEVENDADESCRICAO, TDO.DESCRICAO AS TIPODEORDEMDESCRICAO,
+                                                  PR.IDCLASSEDEPRODUTO AS IDCLASSEDEPRODUTO
+                                             FROM PEDIDO P
+                                            INNER JOIN ITEMPEDIDO IP ON IP.IDPEDIDO = P.IDPEDIDO
+                                             LEFT JOIN PRODUTO PR ON PR.IDPRODUTO = IP.IDPRODUTO
+                                             LEFT JOIN EMBALAGEM EMB ON EMB.IDEMBALAGEM = IP.IDEMBALAGEM
+                                             LEFT JOIN TIPODEVENDA TDV ON TDV.IDTIPODEVENDA = IP.IDTIPODEVENDA
+                                             LEFT JOIN TIPODEORDEM TDO ON TDO.IDTIPODEORDEM = IP.IDTIPODEORDEM
+                                             LEFT JOIN PARCEIRO PAR ON PAR.IDPARCEIRO = P.IDPARCEIRO
+                                             LEFT JOIN SOCIO S ON S.IDSOCIO = P.IDSOCIO
+                                             LEFT JOIN PARCEIRO PS ON PS.IDPARCEIRO = S.IDPARCEIROSOCIO
+                                             LEFT JOIN LOCAL LE ON LE.IDLOCAL = P.IDLOCALENTREGA
+                                             LEFT JOIN CIDADE CE ON CE.IDCIDADE = LE.IDCIDADE
+                                             LEFT JOIN UNIDADEFEDERATIVA UFE ON UFE.IDUNIDADEFEDERATIVA = CE.IDUNIDADEFEDERATIVA
+                                             LEFT JOIN LOCAL LF ON LF.IDLOCAL = P.IDLOCALFATURAMENTO
+                                             LEFT JOIN CIDADE CF ON CF.IDCIDADE = LF.IDCIDADE
+                                             LEFT JOIN UNIDADEFEDERATIVA UFF ON UFF.IDUNIDADEFEDERATIVA = CF.IDUNIDADEFEDERATIVA
+                                             LEFT JOIN FILIAL F ON F.IDFILIAL = P.IDFILIAL
+                                             LEFT JOIN LOCAL LFI ON LFI.IDLOCAL = F.IDLOCAL
+                                             LEFT JOIN ATENDIMENTO A ON A.IDATENDIMENTO = P.IDATENDIMENTO
+                                             LEFT JOIN USUARIO U ON U.IDUSUARIO = COALESCE(A.IDUSUARIO, ?)
+                                             LEFT JOIN CONDICAODEPAGAMENTO CP ON CP.IDCONDICAODEPAGAMENTO = P.IDCONDICAODEPAGAMENTO
+                                            WHERE P.IDPEDIDO = ?
+                                            ORDER BY IP.IDITEMPEDIDO",
+                                         new object[] { exibirSocio ? 1 : 0, exibirSocio ? 1 : 0, MobileContext.Instance.getIdUsuario(), IDPedido }) ?? new List<PedidoDeVenda>();
+        }
     }
 }

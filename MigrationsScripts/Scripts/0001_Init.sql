@@ -21,11 +21,11 @@ CREATE TABLE "acaocorretiva" (
     "outros" TEXT NULL,
     "possui" INTEGER NULL,
     "remover" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -87,11 +87,11 @@ CREATE TABLE "agencia" (
     "idagencia" INTEGER NOT NULL CONSTRAINT "PK_agencia" PRIMARY KEY AUTOINCREMENT,
     "ativo" INTEGER NULL,
     "idbancocooperativa" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -179,11 +179,11 @@ CREATE TABLE "agenda" (
     "valoratual" TEXT NULL,
     "valor_anterior" TEXT NULL,
     "valor_atual" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -245,11 +245,11 @@ CREATE TABLE "agendaatendimento" (
     "idagendaatendimento" INTEGER NOT NULL CONSTRAINT "PK_agendaatendimento" PRIMARY KEY AUTOINCREMENT,
     "idagenda" INTEGER NULL,
     "idatendimento" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -310,11 +310,11 @@ CREATE TRIGGER CRMSYNC_DELETE_agendaatendimento AFTER DELETE
 CREATE TABLE "agendadortarefa" (
     "idagendadortarefa" INTEGER NOT NULL CONSTRAINT "PK_agendadortarefa" PRIMARY KEY AUTOINCREMENT,
     "ativo" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -376,11 +376,11 @@ CREATE TABLE "agendadortarefahistorico" (
     "idagendadortarefahistorico" INTEGER NOT NULL CONSTRAINT "PK_agendadortarefahistorico" PRIMARY KEY AUTOINCREMENT,
     "datahoraexecucao" TEXT NULL,
     "idagendadortarefa" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -440,11 +440,11 @@ CREATE TRIGGER CRMSYNC_DELETE_agendadortarefahistorico AFTER DELETE
 
 CREATE TABLE "agendadortarefaparametro" (
     "idagendadortarefaparametro" INTEGER NOT NULL CONSTRAINT "PK_agendadortarefaparametro" PRIMARY KEY AUTOINCREMENT,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -506,11 +506,11 @@ CREATE TABLE "agente" (
     "idagente" INTEGER NOT NULL CONSTRAINT "PK_agente" PRIMARY KEY AUTOINCREMENT,
     "ativo" INTEGER NULL,
     "nome" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -572,11 +572,11 @@ CREATE TABLE "appprodutorregistroatualizar" (
     "idappprodutorregistroatualizar" INTEGER NOT NULL CONSTRAINT "PK_appprodutorregistroatualizar" PRIMARY KEY AUTOINCREMENT,
     "chaveerpregistro" TEXT NULL,
     "nomeservico" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -642,11 +642,11 @@ CREATE TABLE "area" (
     "idparceiro" INTEGER NULL,
     "idunidadedemedida" INTEGER NULL,
     "participacao" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -708,11 +708,11 @@ CREATE TABLE "areacoordenadaspivo" (
     "idareacoordenadaspivo" INTEGER NOT NULL CONSTRAINT "PK_areacoordenadaspivo" PRIMARY KEY AUTOINCREMENT,
     "idgrupoempresarial" INTEGER NULL,
     "idtalhaofisico" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -775,11 +775,11 @@ CREATE TABLE "areadenegocio" (
     "ativo" INTEGER NULL,
     "codigo" INTEGER NULL,
     "descricao" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -841,11 +841,11 @@ CREATE TABLE "areadenegociopvcondicaopagamento" (
     "idareadenegociopvcondicaopagamento" INTEGER NOT NULL CONSTRAINT "PK_areadenegociopvcondicaopagamento" PRIMARY KEY AUTOINCREMENT,
     "idareadenegocio" INTEGER NULL,
     "idpvcondicaopagamento" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -908,11 +908,11 @@ CREATE TABLE "areadenegociopvconfiguradortiponegociacao" (
     "idareadenegocio" INTEGER NOT NULL,
     "idpvconfiguradortiponegociacao" INTEGER NULL,
     "obrigatorioassinaturapedido" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -976,11 +976,11 @@ CREATE TABLE "areapotencialcidade" (
     "idcidade" INTEGER NULL,
     "idniveltecnologico" INTEGER NULL,
     "idsafra" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -1042,11 +1042,11 @@ CREATE TABLE "arrendamento" (
     "idarrendamento" INTEGER NOT NULL CONSTRAINT "PK_arrendamento" PRIMARY KEY AUTOINCREMENT,
     "datatermino" TEXT NULL,
     "idarrendamentoseq" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -1128,11 +1128,11 @@ CREATE TABLE "atendimento" (
     "latitude" TEXT NULL,
     "longitude" TEXT NULL,
     "statusgps" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -1197,11 +1197,11 @@ CREATE TABLE "atendimentoviachatconversa" (
     "idusuario" INTEGER NULL,
     "msgnaolidas" INTEGER NOT NULL,
     "check" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -1268,11 +1268,11 @@ CREATE TABLE "atendimentoviachatmensagem" (
     "idparceiro" INTEGER NULL,
     "idusuario" INTEGER NOT NULL,
     "origem" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -1336,11 +1336,11 @@ CREATE TABLE "atividadeeconomica" (
     "idatividadeeconomicasuperior" INTEGER NULL,
     "solicitarpropriedadeparalancarreceita" INTEGER NOT NULL,
     "descricao" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -1400,11 +1400,11 @@ CREATE TRIGGER CRMSYNC_DELETE_atividadeeconomica AFTER DELETE
 
 CREATE TABLE "atividadesservicopostodetrabalho" (
     "idatividadesservicopostodetrabalho" INTEGER NOT NULL CONSTRAINT "PK_atividadesservicopostodetrabalho" PRIMARY KEY AUTOINCREMENT,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -1468,11 +1468,11 @@ CREATE TABLE "ausenciasprevistaspostodetrabalho" (
     "datainiciovigencia" TEXT NULL,
     "idpostodetrabalho" INTEGER NULL,
     "motivo" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -1537,11 +1537,11 @@ CREATE TABLE "avaliacaocampodemonstrativobloqueioetapa" (
     "idquestionariogeralaplicado" INTEGER NULL,
     "idregraetapa" INTEGER NULL,
     "situacao" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -1606,11 +1606,11 @@ CREATE TABLE "avaliacaocampodemonstrativobloqueioetapaaprovacao" (
     "idavaliacaocampodemonstrativobloqueioetapa" INTEGER NULL,
     "idusuario" INTEGER NULL,
     "situacao" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -1672,11 +1672,11 @@ CREATE TABLE "avaliacaocampodemonstrativobloqueioetapamotivo" (
     "idavaliacaocampodemonstrativobloqueioetapamotivo" INTEGER NOT NULL CONSTRAINT "PK_avaliacaocampodemonstrativobloqueioetapamotivo" PRIMARY KEY AUTOINCREMENT,
     "idavaliacaocampodemonstrativobloqueioetapa" INTEGER NULL,
     "motivo" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -1739,11 +1739,11 @@ CREATE TABLE "avaliacaocomercialaplicada" (
     "dataavaliacao" TEXT NULL,
     "idavaliacaomaquinaaplicada" INTEGER NULL,
     "idusuarioavaliador" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -1804,11 +1804,11 @@ CREATE TRIGGER CRMSYNC_DELETE_avaliacaocomercialaplicada AFTER DELETE
 CREATE TABLE "avaliacaocomercialitemaplicado" (
     "idavaliacaocomercialitemaplicado" INTEGER NOT NULL CONSTRAINT "PK_avaliacaocomercialitemaplicado" PRIMARY KEY AUTOINCREMENT,
     "idavaliacaocomercialaplicada" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -1872,11 +1872,11 @@ CREATE TABLE "avaliacaofinanceiraaplicada" (
     "idavaliacaomaquinaaplicada" INTEGER NULL,
     "idusuarioavaliador" INTEGER NOT NULL,
     "valor" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -1937,11 +1937,11 @@ CREATE TRIGGER CRMSYNC_DELETE_avaliacaofinanceiraaplicada AFTER DELETE
 CREATE TABLE "avaliacaofinanceiraitemaplicado" (
     "idavaliacaofinanceiraitemaplicado" INTEGER NOT NULL CONSTRAINT "PK_avaliacaofinanceiraitemaplicado" PRIMARY KEY AUTOINCREMENT,
     "idavaliacaofinanceiraaplicada" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -2004,11 +2004,11 @@ CREATE TABLE "avaliacaomaquina" (
     "datafimvigencia" TEXT NULL,
     "datainiciovigencia" TEXT NULL,
     "idgrupoempresarial" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -2078,11 +2078,11 @@ CREATE TABLE "avaliacaomaquinaaplicada" (
     "idparceiro" INTEGER NOT NULL,
     "idusuariocadastro" INTEGER NOT NULL,
     "situacao" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -2142,11 +2142,11 @@ CREATE TRIGGER CRMSYNC_DELETE_avaliacaomaquinaaplicada AFTER DELETE
 
 CREATE TABLE "avaliacaomaquinaaplicadabloqueioetapa" (
     "idavaliacaomaquinaaplicadabloqueioetapa" INTEGER NOT NULL CONSTRAINT "PK_avaliacaomaquinaaplicadabloqueioetapa" PRIMARY KEY AUTOINCREMENT,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -2208,11 +2208,11 @@ CREATE TABLE "avaliacaomaquinaaplicadabloqueioetapaaprovacao" (
     "idavaliacaomaquinaaplicadabloqueioetapaaprovacao" INTEGER NOT NULL CONSTRAINT "PK_avaliacaomaquinaaplicadabloqueioetapaaprovacao" PRIMARY KEY AUTOINCREMENT,
     "dadoscorrecao" TEXT NULL,
     "justificativa" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -2273,11 +2273,11 @@ CREATE TRIGGER CRMSYNC_DELETE_avaliacaomaquinaaplicadabloqueioetapaaprovacao AFT
 CREATE TABLE "avaliacaomaquinaaplicadabloqueioetapamotivo" (
     "idavaliacaomaquinaaplicadabloqueioetapamotivo" INTEGER NOT NULL CONSTRAINT "PK_avaliacaomaquinaaplicadabloqueioetapamotivo" PRIMARY KEY AUTOINCREMENT,
     "idavaliacaomaquinaaplicadabloqueioetapa" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -2337,11 +2337,11 @@ CREATE TRIGGER CRMSYNC_DELETE_avaliacaomaquinaaplicadabloqueioetapamotivo AFTER 
 
 CREATE TABLE "avaliacaomaquinaitem" (
     "idavaliacaomaquinaitem" INTEGER NOT NULL CONSTRAINT "PK_avaliacaomaquinaitem" PRIMARY KEY AUTOINCREMENT,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -2403,11 +2403,11 @@ CREATE TABLE "avaliacaomaquinaitemcriterio" (
     "idavaliacaomaquinaitemcriterio" INTEGER NOT NULL CONSTRAINT "PK_avaliacaomaquinaitemcriterio" PRIMARY KEY AUTOINCREMENT,
     "idavaliacaotecnicaaplicada" INTEGER NULL,
     "idavaliacaomaquinaitemcrierio" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -2470,11 +2470,11 @@ CREATE TABLE "avaliacaotecnicaaplicada" (
     "dataavaliacao" TEXT NULL,
     "idavaliacaomaquinaaplicada" INTEGER NULL,
     "usuarioavaliador" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -2535,11 +2535,11 @@ CREATE TRIGGER CRMSYNC_DELETE_avaliacaotecnicaaplicada AFTER DELETE
 CREATE TABLE "avaliacaotecnicaimagemaplicada" (
     "idavaliacaotecnicaimagemaplicada" INTEGER NOT NULL CONSTRAINT "PK_avaliacaotecnicaimagemaplicada" PRIMARY KEY AUTOINCREMENT,
     "imagemnome" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -2600,11 +2600,11 @@ CREATE TRIGGER CRMSYNC_DELETE_avaliacaotecnicaimagemaplicada AFTER DELETE
 CREATE TABLE "avaliacaotecnicaitemaplicado" (
     "idavaliacaotecnicaitemaplicado" INTEGER NOT NULL CONSTRAINT "PK_avaliacaotecnicaitemaplicado" PRIMARY KEY AUTOINCREMENT,
     "idavaliacaotecnicaaplicada" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -2666,11 +2666,11 @@ CREATE TABLE "avaliacaotecnicaitemprodutoaplicado" (
     "idavaliacaotecnicaitemprodutoaplicado" INTEGER NOT NULL CONSTRAINT "PK_avaliacaotecnicaitemprodutoaplicado" PRIMARY KEY AUTOINCREMENT,
     "cai" TEXT NULL,
     "idavaliacaotecnicaitemaplicado" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -2732,11 +2732,11 @@ CREATE TABLE "avaliacaotecnicaprodutoaplicado" (
     "idavaliacaotecnicaprodutoaplicado" INTEGER NOT NULL CONSTRAINT "PK_avaliacaotecnicaprodutoaplicado" PRIMARY KEY AUTOINCREMENT,
     "cai" TEXT NULL,
     "idavaliacaotecnicaaplicada" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -2804,11 +2804,11 @@ CREATE TABLE "avalista" (
     "situacao" INTEGER NOT NULL,
     "tipopessoa" INTEGER NOT NULL,
     "tipopessoadescricao" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -2872,11 +2872,11 @@ CREATE TABLE "bancocooperativa" (
     "codigo" TEXT NULL,
     "descricao" TEXT NULL,
     "nomefantasia" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -2948,11 +2948,11 @@ CREATE TABLE "bempatrimonial" (
     "descricao" TEXT NULL,
     "situacao_descricao" TEXT NULL,
     "valor" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -3018,11 +3018,11 @@ CREATE TABLE "calendario" (
     "descricao" TEXT NULL,
     "idfilial" INTEGER NULL,
     "idgrupoempresarial" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -3092,11 +3092,11 @@ CREATE TABLE "calendarioferiado" (
     "idpais" INTEGER NULL,
     "idtipoferiado" INTEGER NULL,
     "idunidadefederativa" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -3160,11 +3160,11 @@ CREATE TABLE "campanha" (
     "datahorainiciovigencia" TEXT NULL,
     "idgrupoempresarial" INTEGER NULL,
     "tipocampanha" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -3228,11 +3228,11 @@ CREATE TABLE "campanhacondicaotabelapreco" (
     "datahorainiciovigencia" TEXT NULL,
     "idcampanha" INTEGER NULL,
     "idcondicaotabelapreco" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -3293,11 +3293,11 @@ CREATE TRIGGER CRMSYNC_DELETE_campanhacondicaotabelapreco AFTER DELETE
 CREATE TABLE "campanhafaixadesconto" (
     "idcampanhafaixadesconto" INTEGER NOT NULL CONSTRAINT "PK_campanhafaixadesconto" PRIMARY KEY AUTOINCREMENT,
     "idcampanha" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -3361,11 +3361,11 @@ CREATE TABLE "campanhamarketing" (
     "datainiciovigencia" TEXT NULL,
     "descricao" TEXT NULL,
     "idgrupoempresarial" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -3430,11 +3430,11 @@ CREATE TABLE "campanhamarketingacao" (
     "idcampanhamarketing" INTEGER NULL,
     "situacao" INTEGER NULL,
     "tipoacaocampanha" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -3497,11 +3497,11 @@ CREATE TABLE "campanhamarketingacaoparceiroemail" (
     "idcampanhamarketingparceiro" INTEGER NULL,
     "idserviceemail" INTEGER NULL,
     "idusuariocadastro" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -3565,11 +3565,11 @@ CREATE TABLE "campanhamarketingobjetivo" (
     "idgrupoempresarial" INTEGER NULL,
     "objetivoscampanha" INTEGER NOT NULL,
     "tipoobjetivocampanha" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -3630,11 +3630,11 @@ CREATE TRIGGER CRMSYNC_DELETE_campanhamarketingobjetivo AFTER DELETE
 CREATE TABLE "campanhamarketingobjetivoitem" (
     "idcampanhamarketingobjetivoitem" INTEGER NOT NULL CONSTRAINT "PK_campanhamarketingobjetivoitem" PRIMARY KEY AUTOINCREMENT,
     "idcampanhamarketingobjetivo" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -3695,11 +3695,11 @@ CREATE TRIGGER CRMSYNC_DELETE_campanhamarketingobjetivoitem AFTER DELETE
 CREATE TABLE "campanhamarketingparceirodescadastrado" (
     "idcampanhamarketingparceirodescadastrado" INTEGER NOT NULL CONSTRAINT "PK_campanhamarketingparceirodescadastrado" PRIMARY KEY AUTOINCREMENT,
     "idparceiro" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -3761,11 +3761,11 @@ CREATE TABLE "campanhamarketingparceiros" (
     "idcampanhamarketingparceiros" INTEGER NOT NULL CONSTRAINT "PK_campanhamarketingparceiros" PRIMARY KEY AUTOINCREMENT,
     "idcampanhamarketing" INTEGER NULL,
     "idparceiro" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -3828,11 +3828,11 @@ CREATE TABLE "campanhamarketingparceirosacaostatus" (
     "datahora" TEXT NULL,
     "idcampanhamarketingacao" INTEGER NULL,
     "idcampanhamarketingparceiros" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -3894,11 +3894,11 @@ CREATE TABLE "campanhaproduto" (
     "idcampanhaproduto" INTEGER NOT NULL CONSTRAINT "PK_campanhaproduto" PRIMARY KEY AUTOINCREMENT,
     "gatilho" TEXT NULL,
     "idcampanha" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -3961,11 +3961,11 @@ CREATE TABLE "campanhaprodutosuperior" (
     "idcampanha" INTEGER NULL,
     "idprodutosuperior" INTEGER NULL,
     "quantidademinima" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -4029,11 +4029,11 @@ CREATE TABLE "campanhaprodutosuperiorcomplementar" (
     "idprodutosuperior" INTEGER NULL,
     "percentualdesconto" TEXT NULL,
     "quantidademinima" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -4096,11 +4096,11 @@ CREATE TABLE "campanhaprodutosuperiorqtdmin" (
     "idcampanha" INTEGER NULL,
     "percentualdesconto" TEXT NULL,
     "quantidademinima" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -4161,11 +4161,11 @@ CREATE TRIGGER CRMSYNC_DELETE_campanhaprodutosuperiorqtdmin AFTER DELETE
 CREATE TABLE "campanharegradesconto" (
     "idcampanharegradesconto" INTEGER NOT NULL CONSTRAINT "PK_campanharegradesconto" PRIMARY KEY AUTOINCREMENT,
     "idcampanha" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -4226,11 +4226,11 @@ CREATE TRIGGER CRMSYNC_DELETE_campanharegradesconto AFTER DELETE
 CREATE TABLE "campanharegradescontoproduto" (
     "idcampanharegradescontoproduto" INTEGER NOT NULL CONSTRAINT "PK_campanharegradescontoproduto" PRIMARY KEY AUTOINCREMENT,
     "idcampanharegradesconto" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -4323,11 +4323,11 @@ CREATE TABLE "campanhatroca" (
     "tipocampanhainsumo" INTEGER NULL,
     "usatabeladepreco" INTEGER NULL,
     "valortroca" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -4409,11 +4409,11 @@ CREATE TABLE "campodemonstrativo" (
     "resultadofinal" INTEGER NULL,
     "situacao" INTEGER NOT NULL,
     "situacaocampodemonstrativo" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -4474,11 +4474,11 @@ CREATE TRIGGER CRMSYNC_DELETE_campodemonstrativo AFTER DELETE
 CREATE TABLE "campodemonstrativoalteracaousuariohistorico" (
     "idcampodemonstrativoalteracaousuariohistorico" INTEGER NOT NULL CONSTRAINT "PK_campodemonstrativoalteracaousuariohistorico" PRIMARY KEY AUTOINCREMENT,
     "idcampodemonstrativo" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -4542,11 +4542,11 @@ CREATE TABLE "campodemonstrativoautorizacaofechamento" (
     "idcampodemonstrativo" INTEGER NULL,
     "idusuariocadastro" INTEGER NOT NULL,
     "situacao" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -4610,11 +4610,11 @@ CREATE TABLE "campodemonstrativoautorizacaofechamentobloqueioetapa" (
     "idcampodemonstrativoautorizacaofechamento" INTEGER NULL,
     "idregraetapa" INTEGER NULL,
     "situacao" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -4676,11 +4676,11 @@ CREATE TABLE "campodemonstrativoautorizacaofechamentobloqueioetapaaprovacao" (
     "idcampodemonstrativoautorizacaofechamentobloqueioetapaaprovacao" INTEGER NOT NULL CONSTRAINT "PK_campodemonstrativoautorizacaofechamentobloqueioetapaaprovacao" PRIMARY KEY AUTOINCREMENT,
     "idcampodemonstrativoautorizacaofechamentobloqueioetapa" INTEGER NULL,
     "idusuario" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -4741,11 +4741,11 @@ CREATE TRIGGER CRMSYNC_DELETE_campodemonstrativoautorizacaofechamentobloqueioeta
 CREATE TABLE "campodemonstrativoautorizacaofechamentobloqueioetapamotivo" (
     "idcampodemonstrativoautorizacaofechamentobloqueioetapamotivo" INTEGER NOT NULL CONSTRAINT "PK_campodemonstrativoautorizacaofechamentobloqueioetapamotivo" PRIMARY KEY AUTOINCREMENT,
     "idcampodemonstrativoautorizacaofechamentobloqueioetapa" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -4809,11 +4809,11 @@ CREATE TABLE "campodemonstrativobloqueioetapa" (
     "idcampodemonstrativo" INTEGER NULL,
     "idregraetapa" INTEGER NULL,
     "situacao" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -4877,11 +4877,11 @@ CREATE TABLE "campodemonstrativobloqueioetapaaprovacao" (
     "idcampodemonstrativobloqueioetapa" INTEGER NULL,
     "idusuario" INTEGER NULL,
     "justificativa" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -4942,11 +4942,11 @@ CREATE TRIGGER CRMSYNC_DELETE_campodemonstrativobloqueioetapaaprovacao AFTER DEL
 CREATE TABLE "campodemonstrativobloqueioetapamotivo" (
     "idcampodemonstrativobloqueioetapamotivo" INTEGER NOT NULL CONSTRAINT "PK_campodemonstrativobloqueioetapamotivo" PRIMARY KEY AUTOINCREMENT,
     "idcampodemonstrativobloqueioetapa" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -5009,11 +5009,11 @@ CREATE TABLE "campodemonstrativoimagem" (
     "imagem" BLOB NULL,
     "imagemnome" TEXT NULL,
     "idcampodemonstrativo" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -5074,11 +5074,11 @@ CREATE TRIGGER CRMSYNC_DELETE_campodemonstrativoimagem AFTER DELETE
 CREATE TABLE "campodemonstrativolog" (
     "idcampodemonstrativolog" INTEGER NOT NULL CONSTRAINT "PK_campodemonstrativolog" PRIMARY KEY AUTOINCREMENT,
     "idcampodemonstrativo" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -5140,11 +5140,11 @@ CREATE TABLE "campodemonstrativoponto" (
     "idcampodemonstrativoponto" INTEGER NOT NULL CONSTRAINT "PK_campodemonstrativoponto" PRIMARY KEY AUTOINCREMENT,
     "idcampodemonstrativo" INTEGER NOT NULL,
     "ordem" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -5211,11 +5211,11 @@ CREATE TABLE "campodemonstrativoproduto" (
     "produtobonificado" INTEGER NOT NULL,
     "valortotalporha" TEXT NULL,
     "__tablename" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -5280,11 +5280,11 @@ CREATE TABLE "campodemonstrativoprodutoconcorrente" (
     "idestagio" INTEGER NOT NULL,
     "idregistrante" INTEGER NULL,
     "valortotalporha" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -5346,11 +5346,11 @@ CREATE TABLE "campodemonstrativoprodutoconcorrenteestagio" (
     "idcampodemonstrativoprodutoconcorrenteestagio" INTEGER NOT NULL CONSTRAINT "PK_campodemonstrativoprodutoconcorrenteestagio" PRIMARY KEY AUTOINCREMENT,
     "idcampodemonstrativoprodutoconcorrente" INTEGER NULL,
     "idestagio" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -5413,11 +5413,11 @@ CREATE TABLE "campodemonstrativoprodutoestagio" (
     "idcampodemonstrativoproduto" INTEGER NULL,
     "idestagio" INTEGER NULL,
     "__tablename" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -5480,11 +5480,11 @@ CREATE TABLE "campofuncionalidade" (
     "campo" TEXT NULL,
     "cf" TEXT NULL,
     "__tablename" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -5550,11 +5550,11 @@ CREATE TABLE "campomapeamentodados" (
     "idfinalidaderetencao" INTEGER NULL,
     "idmapeamentodados" INTEGER NULL,
     "__tablename" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -5617,11 +5617,11 @@ CREATE TABLE "campomapeamentodadosfinalidadebaselegal" (
     "idcampomapeamentodados" INTEGER NULL,
     "idfinalidade" INTEGER NULL,
     "__tablename" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -5692,11 +5692,11 @@ CREATE TABLE "categoriacredito" (
     "obrigarvigencia" INTEGER NULL,
     "origemcategoria" TEXT NULL,
     "tipointegracao" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -5762,11 +5762,11 @@ CREATE TABLE "categoriadocumentos" (
     "descricao" TEXT NULL,
     "diasvalidarvigencia" INTEGER NOT NULL,
     "tipodedocumento" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -5833,11 +5833,11 @@ CREATE TABLE "categoriaproduto" (
     "idgrupoempresarial" INTEGER NOT NULL,
     "ordemapresentacao" INTEGER NULL,
     "__tablename" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -5898,11 +5898,11 @@ CREATE TRIGGER CRMSYNC_DELETE_categoriaproduto AFTER DELETE
 CREATE TABLE "centrodecusto" (
     "idcentrodecusto" INTEGER NOT NULL CONSTRAINT "PK_centrodecusto" PRIMARY KEY AUTOINCREMENT,
     "descricao" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -5968,11 +5968,11 @@ CREATE TABLE "cfoppvtipodenegociacao" (
     "iduforigem" INTEGER NULL,
     "tipooperacao" INTEGER NOT NULL,
     "__tablename" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -6033,11 +6033,11 @@ CREATE TRIGGER CRMSYNC_DELETE_cfoppvtipodenegociacao AFTER DELETE
 CREATE TABLE "cfoptiponegociacao" (
     "idcfoptiponegociacao" INTEGER NOT NULL CONSTRAINT "PK_cfoptiponegociacao" PRIMARY KEY AUTOINCREMENT,
     "idtiponegociacao" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -6102,11 +6102,11 @@ CREATE TABLE "cidade" (
     "idunidadefederativa" INTEGER NOT NULL,
     "latitude" TEXT NULL,
     "longitude" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -6171,11 +6171,11 @@ CREATE TABLE "cidaderegiao" (
     "enviaparceiros" TEXT NULL,
     "idcidade" INTEGER NULL,
     "idregiao" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -6251,11 +6251,11 @@ CREATE TABLE "classedeproduto" (
     "quantidadepadrao" TEXT NULL,
     "quantidadepadraoultimaatualizacao" TEXT NULL,
     "solicitapagadortransferenciadocumental" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -6319,11 +6319,11 @@ CREATE TABLE "classeprodutoacrescimopostergacao" (
     "datafimvigencia" TEXT NULL,
     "datainiciovigencia" TEXT NULL,
     "idclasseproduto" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -6387,11 +6387,11 @@ CREATE TABLE "classesdeservicos" (
     "descricao" TEXT NULL,
     "idfilial" INTEGER NULL,
     "idgrupoempresarial" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -6454,11 +6454,11 @@ CREATE TABLE "classesdeservicosgrupoempresarial" (
     "codigodeintegracao" TEXT NULL,
     "idclassesdeservicos" INTEGER NOT NULL,
     "ilike" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -6520,11 +6520,11 @@ CREATE TABLE "classificacaoparceiro" (
     "idclassificacaoparceiro" INTEGER NOT NULL CONSTRAINT "PK_classificacaoparceiro" PRIMARY KEY AUTOINCREMENT,
     "descricao" TEXT NULL,
     "iditemclassificacaoparceiro" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -6584,11 +6584,11 @@ CREATE TRIGGER CRMSYNC_DELETE_classificacaoparceiro AFTER DELETE
 
 CREATE TABLE "classificacaoproduto" (
     "idclassificacaoproduto" INTEGER NOT NULL CONSTRAINT "PK_classificacaoproduto" PRIMARY KEY AUTOINCREMENT,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -6651,11 +6651,11 @@ CREATE TABLE "clientelancamentopotencialcliente" (
     "idlancamentopotencialcliente" INTEGER NULL,
     "idparceiro" INTEGER NULL,
     "status" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -6719,11 +6719,11 @@ CREATE TABLE "colheitadecendio" (
     "idplantiocolheita" INTEGER NOT NULL,
     "pd" TEXT NULL,
     "valordecendio" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -6789,11 +6789,11 @@ CREATE TABLE "colheitaprodutividade" (
     "producaoacolher" TEXT NULL,
     "produtividadeacolher" TEXT NULL,
     "produtividadecolhida" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -6861,11 +6861,11 @@ CREATE TABLE "comissao" (
     "valornotafiscal" TEXT NOT NULL,
     "valorprevistocomissao" TEXT NOT NULL,
     "valorrecebimento" TEXT NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -6931,11 +6931,11 @@ CREATE TABLE "competenciacomissao" (
     "idfilial" INTEGER NOT NULL,
     "idgrupoempresarial" INTEGER NOT NULL,
     "__tablename" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -7027,11 +7027,11 @@ CREATE TABLE "condicaodepagamento" (
     "toleranciadiasdevencimento" INTEGER NULL,
     "troca" INTEGER NULL,
     "valorparcelasfixo" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -7094,11 +7094,11 @@ CREATE TABLE "condicaodepagamentosafra" (
     "datahoralimitevencimento" TEXT NULL,
     "idcondicaodepagamento" INTEGER NULL,
     "idsafra" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -7165,11 +7165,11 @@ CREATE TABLE "condicaotabelapreco" (
     "idtabeladepreco" INTEGER NULL,
     "idtabelaprecofrete" INTEGER NULL,
     "idtiponegociacao" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -7236,11 +7236,11 @@ CREATE TABLE "condicaotabelaprecocampanha" (
     "pontualidade" TEXT NULL,
     "quantidademinima" TEXT NULL,
     "quantidadeproduto" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -7302,11 +7302,11 @@ CREATE TABLE "condicaotabelaprecocampanhaproduto" (
     "idcondicaotabelaprecocampanhaproduto" INTEGER NOT NULL CONSTRAINT "PK_condicaotabelaprecocampanhaproduto" PRIMARY KEY AUTOINCREMENT,
     "idcondicaotabelaprecocampanha" INTEGER NULL,
     "idproduto" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -7368,11 +7368,11 @@ CREATE TABLE "condicaotabelaprecocampanhaprodutocomplementar" (
     "idcondicaotabelaprecocampanhaprodutocomplementar" INTEGER NOT NULL CONSTRAINT "PK_condicaotabelaprecocampanhaprodutocomplementar" PRIMARY KEY AUTOINCREMENT,
     "idcondicaotabelaprecocampanha" INTEGER NULL,
     "idproduto" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -7438,11 +7438,11 @@ CREATE TABLE "condicaotabelaprecofilial" (
     "idusuario" INTEGER NULL,
     "idcondicaotabelapreco" INTEGER NULL,
     "idcondicaotabelaprecousuario" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -7505,11 +7505,11 @@ CREATE TABLE "condicaotabelaprecotroca" (
     "ativo" INTEGER NULL,
     "idcondicaotabelapreco" INTEGER NULL,
     "idcultura" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -7570,11 +7570,11 @@ CREATE TRIGGER CRMSYNC_DELETE_condicaotabelaprecotroca AFTER DELETE
 CREATE TABLE "condicoesgeraisproduto" (
     "idcondicoesgeraisproduto" INTEGER NOT NULL CONSTRAINT "PK_condicoesgeraisproduto" PRIMARY KEY AUTOINCREMENT,
     "condicoesgeraisdevendaproduto" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -7635,11 +7635,11 @@ CREATE TRIGGER CRMSYNC_DELETE_condicoesgeraisproduto AFTER DELETE
 CREATE TABLE "confacompanhamentosafra" (
     "idconfacompanhamentosafra" INTEGER NOT NULL CONSTRAINT "PK_confacompanhamentosafra" PRIMARY KEY AUTOINCREMENT,
     "idcultura" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -7701,11 +7701,11 @@ CREATE TABLE "confacompanhamentosafraagrupamento" (
     "idconfacompanhamentosafraagrupamento" INTEGER NOT NULL CONSTRAINT "PK_confacompanhamentosafraagrupamento" PRIMARY KEY AUTOINCREMENT,
     "idconfacompanhamentosafra" INTEGER NULL,
     "ordem" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -7766,11 +7766,11 @@ CREATE TRIGGER CRMSYNC_DELETE_confacompanhamentosafraagrupamento AFTER DELETE
 CREATE TABLE "confacompanhamentosafraagrupamentoestadio" (
     "idconfacompanhamentosafraagrupamentoestadio" INTEGER NOT NULL CONSTRAINT "PK_confacompanhamentosafraagrupamentoestadio" PRIMARY KEY AUTOINCREMENT,
     "idconfacompanhamentosafraagrupamento" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -7830,11 +7830,11 @@ CREATE TRIGGER CRMSYNC_DELETE_confacompanhamentosafraagrupamentoestadio AFTER DE
 
 CREATE TABLE "confemailordemcarregamento" (
     "idconfemailordemcarregamento" INTEGER NOT NULL CONSTRAINT "PK_confemailordemcarregamento" PRIMARY KEY AUTOINCREMENT,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -7896,11 +7896,11 @@ CREATE TABLE "conffilialemailordemcarregamento" (
     "idconffilialemailordemcarregamento" INTEGER NOT NULL CONSTRAINT "PK_conffilialemailordemcarregamento" PRIMARY KEY AUTOINCREMENT,
     "idconfemailordemcarregamento" INTEGER NULL,
     "idfilial" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -7961,11 +7961,11 @@ CREATE TRIGGER CRMSYNC_DELETE_conffilialemailordemcarregamento AFTER DELETE
 CREATE TABLE "configcalculorebanho" (
     "idconfigcalculorebanho" INTEGER NOT NULL CONSTRAINT "PK_configcalculorebanho" PRIMARY KEY AUTOINCREMENT,
     "idgrupoempresarial" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -8026,11 +8026,11 @@ CREATE TRIGGER CRMSYNC_DELETE_configcalculorebanho AFTER DELETE
 CREATE TABLE "configcalculorebanhoclassedeproduto" (
     "idconfigcalculorebanhoclassedeproduto" INTEGER NOT NULL CONSTRAINT "PK_configcalculorebanhoclassedeproduto" PRIMARY KEY AUTOINCREMENT,
     "idconfigcalculorebanho" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -8092,11 +8092,11 @@ CREATE TABLE "configcotas" (
     "idconfigcotas" INTEGER NOT NULL CONSTRAINT "PK_configcotas" PRIMARY KEY AUTOINCREMENT,
     "cc" TEXT NULL,
     "idconfiguradorcotas" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -8158,11 +8158,11 @@ CREATE TABLE "configcotasareanegocio" (
     "idconfigcotasareanegocio" INTEGER NOT NULL CONSTRAINT "PK_configcotasareanegocio" PRIMARY KEY AUTOINCREMENT,
     "ccan" TEXT NULL,
     "idconfiguradorcotas" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -8223,11 +8223,11 @@ CREATE TRIGGER CRMSYNC_DELETE_configcotasareanegocio AFTER DELETE
 CREATE TABLE "configcotasareanegocioclasseproduto" (
     "idconfigcotasareanegocioclasseproduto" INTEGER NOT NULL CONSTRAINT "PK_configcotasareanegocioclasseproduto" PRIMARY KEY AUTOINCREMENT,
     "idconfigcotasareanegocio" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -8288,11 +8288,11 @@ CREATE TRIGGER CRMSYNC_DELETE_configcotasareanegocioclasseproduto AFTER DELETE
 CREATE TABLE "configcotasareanegocioproduto" (
     "idconfigcotasareanegocioproduto" INTEGER NOT NULL CONSTRAINT "PK_configcotasareanegocioproduto" PRIMARY KEY AUTOINCREMENT,
     "idconfigcotasareanegocio" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -8355,11 +8355,11 @@ CREATE TABLE "configuracoes" (
     "chave" TEXT NULL,
     "idusuario" INTEGER NOT NULL,
     "valor" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -8419,11 +8419,11 @@ CREATE TRIGGER CRMSYNC_DELETE_configuracoes AFTER DELETE
 
 CREATE TABLE "configuracoeslogo" (
     "idconfiguracoeslogo" INTEGER NOT NULL CONSTRAINT "PK_configuracoeslogo" PRIMARY KEY AUTOINCREMENT,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -8483,11 +8483,11 @@ CREATE TRIGGER CRMSYNC_DELETE_configuracoeslogo AFTER DELETE
 
 CREATE TABLE "configuradoracompanhamentopotencialcliente" (
     "idconfiguradoracompanhamentopotencialcliente" INTEGER NOT NULL CONSTRAINT "PK_configuradoracompanhamentopotencialcliente" PRIMARY KEY AUTOINCREMENT,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -8551,11 +8551,11 @@ CREATE TABLE "configuradoracompanhamentopotencialclienteusuariorelatorio" (
     "idusuario1" INTEGER NULL,
     "idusuario2" INTEGER NULL,
     "idusuario3" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -8615,11 +8615,11 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradoracompanhamentopotencialclienteusuarior
 
 CREATE TABLE "configuradoraniversario" (
     "idconfiguradoraniversario" INTEGER NOT NULL CONSTRAINT "PK_configuradoraniversario" PRIMARY KEY AUTOINCREMENT,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -8680,11 +8680,11 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradoraniversario AFTER DELETE
 CREATE TABLE "configuradoraniversariofilial" (
     "idconfiguradoraniversariofilial" INTEGER NOT NULL CONSTRAINT "PK_configuradoraniversariofilial" PRIMARY KEY AUTOINCREMENT,
     "idconfiguradoraniversario" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -8745,11 +8745,11 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradoraniversariofilial AFTER DELETE
 CREATE TABLE "configuradoraniversariotipoparceiro" (
     "idconfiguradoraniversariotipoparceiro" INTEGER NOT NULL CONSTRAINT "PK_configuradoraniversariotipoparceiro" PRIMARY KEY AUTOINCREMENT,
     "idconfiguradoraniversario" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -8810,11 +8810,11 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradoraniversariotipoparceiro AFTER DELETE
 CREATE TABLE "configuradoraplicacaoquestionarioposvenda" (
     "idconfiguradoraplicacaoquestionarioposvenda" INTEGER NOT NULL CONSTRAINT "PK_configuradoraplicacaoquestionarioposvenda" PRIMARY KEY AUTOINCREMENT,
     "idquestionariogeral" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -8875,11 +8875,11 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradoraplicacaoquestionarioposvenda AFTER DE
 CREATE TABLE "configuradoraplicacaoquestionarioposvenda_classedeproduto" (
     "idconfiguradoraplicacaoquestionarioposvenda_classedeproduto" INTEGER NOT NULL CONSTRAINT "PK_configuradoraplicacaoquestionarioposvenda_classedeproduto" PRIMARY KEY AUTOINCREMENT,
     "idclassedeproduto" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -8940,11 +8940,11 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradoraplicacaoquestionarioposvenda_classede
 CREATE TABLE "configuradoraplicacaoquestionarioposvenda_perfilacessoweb" (
     "idconfiguradoraplicacaoquestionarioposvenda_perfilacessoweb" INTEGER NOT NULL CONSTRAINT "PK_configuradoraplicacaoquestionarioposvenda_perfilacessoweb" PRIMARY KEY AUTOINCREMENT,
     "idperfilacessoweb" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -9014,11 +9014,11 @@ CREATE TABLE "configuradoravaliacao" (
     "idusuariocadastro" INTEGER NOT NULL,
     "ordemavaliacaocomercial" INTEGER NOT NULL,
     "ordemavaliacaofinanceira" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -9081,11 +9081,11 @@ CREATE TABLE "configuradoravaliacaodadosexportacao" (
     "campoexportacao" TEXT NULL,
     "idconfiguradoravaliacao" INTEGER NULL,
     "ordem" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -9148,11 +9148,11 @@ CREATE TABLE "configuradoravaliacaofilial" (
     "idconfiguradoravaliacao" INTEGER NULL,
     "idfilial" INTEGER NULL,
     "idtipoavaliacao" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -9219,11 +9219,11 @@ CREATE TABLE "configuradoravaliacaofilialusuario" (
     "idtipoavaliacao" INTEGER NULL,
     "idusuario" INTEGER NULL,
     "notificar" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -9285,11 +9285,11 @@ CREATE TABLE "configuradoravaliacaotecnicaitem" (
     "idconfiguradoravaliacaotecnicaitem" INTEGER NOT NULL CONSTRAINT "PK_configuradoravaliacaotecnicaitem" PRIMARY KEY AUTOINCREMENT,
     "idconfiguradoravaliacao" INTEGER NOT NULL,
     "idproduto" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -9371,11 +9371,11 @@ CREATE TABLE "configuradorcampodemonstrativo" (
     "permitireditarciclo" INTEGER NOT NULL,
     "produtoconcorrente" INTEGER NOT NULL,
     "regiao" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -9439,11 +9439,11 @@ CREATE TABLE "configuradorcampodemonstrativoavaliacao" (
     "datainiciovigencia" TEXT NULL,
     "idconfiguradorcampodemonstrativo" INTEGER NULL,
     "idproduto" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -9504,11 +9504,11 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorcampodemonstrativoavaliacao AFTER DELE
 CREATE TABLE "configuradorcampodemonstrativoavaliacaoitens" (
     "idconfiguradorcampodemonstrativoavaliacaoitens" INTEGER NOT NULL CONSTRAINT "PK_configuradorcampodemonstrativoavaliacaoitens" PRIMARY KEY AUTOINCREMENT,
     "idconfiguradorcampodemonstrativo" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -9571,11 +9571,11 @@ CREATE TABLE "configuradorcampodemonstrativoavaliacaoitensproduto" (
     "idconfiguradorcampodemonstrativoavaliacaoitens" INTEGER NULL,
     "idproduto" INTEGER NULL,
     "quantidadedeavaliacoes" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -9637,11 +9637,11 @@ CREATE TABLE "configuradorcampodemonstrativocamposeditaveis" (
     "idconfiguradorcampodemonstrativocamposeditaveis" INTEGER NOT NULL CONSTRAINT "PK_configuradorcampodemonstrativocamposeditaveis" PRIMARY KEY AUTOINCREMENT,
     "campoeditavel" INTEGER NOT NULL,
     "idconfiguradorcampodemonstrativo" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -9703,11 +9703,11 @@ CREATE TABLE "configuradorcampodemonstrativocamposobrigatorios" (
     "idconfiguradorcampodemonstrativocamposobrigatorios" INTEGER NOT NULL CONSTRAINT "PK_configuradorcampodemonstrativocamposobrigatorios" PRIMARY KEY AUTOINCREMENT,
     "idcampoobrigatorio" INTEGER NOT NULL,
     "idconfiguradorcampodemonstrativo" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -9770,11 +9770,11 @@ CREATE TABLE "configuradorcampodemonstrativonomenclatura" (
     "descricaonomenclatura" TEXT NULL,
     "idconfiguradorcampodemonstrativo" INTEGER NULL,
     "nomenclatura" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -9836,11 +9836,11 @@ CREATE TABLE "configuradorcampodemonstrativopacoteinsumos" (
     "idconfiguradorcampodemonstrativopacoteinsumos" INTEGER NOT NULL CONSTRAINT "PK_configuradorcampodemonstrativopacoteinsumos" PRIMARY KEY AUTOINCREMENT,
     "idconfiguradorcampodemonstrativo" INTEGER NULL,
     "idperfilacessoweb" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -9903,11 +9903,11 @@ CREATE TABLE "configuradorcampodemonstrativostatus" (
     "descricaostatus" TEXT NULL,
     "idconfiguradorcampodemonstrativo" INTEGER NULL,
     "status" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -9968,11 +9968,11 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorcampodemonstrativostatus AFTER DELETE
 CREATE TABLE "configuradorcampodemonstrativousuarioresponsavelperfilacesso" (
     "idconfiguradorcampodemonstrativousuarioresponsavelperfilacesso" INTEGER NOT NULL CONSTRAINT "PK_configuradorcampodemonstrativousuarioresponsavelperfilacesso" PRIMARY KEY AUTOINCREMENT,
     "idconfiguradorcampodemonstrativo" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -10033,11 +10033,11 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorcampodemonstrativousuarioresponsavelpe
 CREATE TABLE "configuradorcampodesmonstrativocamposadicionais" (
     "idconfiguradorcampodesmonstrativocamposadicionais" INTEGER NOT NULL CONSTRAINT "PK_configuradorcampodesmonstrativocamposadicionais" PRIMARY KEY AUTOINCREMENT,
     "idconfiguradorcampodemonstrativo" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -10099,11 +10099,11 @@ CREATE TABLE "configuradorclassedeservico" (
     "idconfiguradorclassedeservico" INTEGER NOT NULL CONSTRAINT "PK_configuradorclassedeservico" PRIMARY KEY AUTOINCREMENT,
     "exibirclassedeserviconoservicoatendimento" INTEGER NOT NULL,
     "idgrupoempresarial" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -10163,11 +10163,11 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorclassedeservico AFTER DELETE
 
 CREATE TABLE "configuradorclassificacaodeparceiro" (
     "idconfiguradorclassificacaodeparceiro" INTEGER NOT NULL CONSTRAINT "PK_configuradorclassificacaodeparceiro" PRIMARY KEY AUTOINCREMENT,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -10229,11 +10229,11 @@ CREATE TABLE "configuradorcolheitadecendio" (
     "idconfiguradorcolheitadecendio" INTEGER NOT NULL CONSTRAINT "PK_configuradorcolheitadecendio" PRIMARY KEY AUTOINCREMENT,
     "diafinalizacao" TEXT NULL,
     "idconfiguradorculturacolheitadecendio" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -10296,11 +10296,11 @@ CREATE TABLE "configuradorculturacolheitadecendio" (
     "cccd" TEXT NULL,
     "idcultura" INTEGER NULL,
     "idgrupoempresarial" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -10363,11 +10363,11 @@ CREATE TABLE "configuradorculturaplantiodecendio" (
     "ccpd" TEXT NULL,
     "idcultura" INTEGER NULL,
     "idgrupoempresarial" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -10427,11 +10427,11 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorculturaplantiodecendio AFTER DELETE
 
 CREATE TABLE "configuradordeareadeatuacaousuario" (
     "idconfiguradordeareadeatuacaousuario" INTEGER NOT NULL CONSTRAINT "PK_configuradordeareadeatuacaousuario" PRIMARY KEY AUTOINCREMENT,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -10492,11 +10492,11 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradordeareadeatuacaousuario AFTER DELETE
 CREATE TABLE "configuradorderecomendacao" (
     "idconfiguradorderecomendacao" INTEGER NOT NULL CONSTRAINT "PK_configuradorderecomendacao" PRIMARY KEY AUTOINCREMENT,
     "tiporecomendacao" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -10566,11 +10566,11 @@ CREATE TABLE "configuradordewidgets" (
     "idusuarioorigem" INTEGER NULL,
     "idusuariodestino" INTEGER NULL,
     "itemcopiado" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -10632,11 +10632,11 @@ CREATE TABLE "configuradordewidgetskpi" (
     "idconfiguradordewidgetskpi" INTEGER NOT NULL CONSTRAINT "PK_configuradordewidgetskpi" PRIMARY KEY AUTOINCREMENT,
     "idcategoria" INTEGER NULL,
     "idconfiguradordewidgets" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -10700,11 +10700,11 @@ CREATE TABLE "configuradorescoamentodeproduto" (
     "formadelancamento" INTEGER NOT NULL,
     "informacostumershare" INTEGER NOT NULL,
     "informapropriedade" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -10823,11 +10823,11 @@ CREATE TABLE "configuradorgeraldepedido" (
     "utilizartipofretepor" INTEGER NOT NULL,
     "validarcoletaassinatura" INTEGER NOT NULL,
     "validaritemzerado" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -10888,11 +10888,11 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorgeraldepedido AFTER DELETE
 CREATE TABLE "configuradorgeraldepedidoemailstatusenvio" (
     "idconfiguradorgeraldepedidoemailstatusenvio" INTEGER NOT NULL CONSTRAINT "PK_configuradorgeraldepedidoemailstatusenvio" PRIMARY KEY AUTOINCREMENT,
     "idconfiguradorgeraldepedido" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -10961,11 +10961,11 @@ CREATE TABLE "configuradorgeraldepedidosemaforo" (
     "idtabelapreco" INTEGER NOT NULL,
     "margemnegativa" INTEGER NULL,
     "valorminimo" TEXT NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -11029,11 +11029,11 @@ CREATE TABLE "configuradorgeraldepedidosemaforotabelapreco" (
     "idtabelapreco" INTEGER NOT NULL,
     "isclassedeproduto" INTEGER NULL,
     "isproduto" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -11095,11 +11095,11 @@ CREATE TABLE "configuradorgeraldepedidovendarecomposicao" (
     "idconfiguradorgeraldepedidovendarecomposicao" INTEGER NOT NULL CONSTRAINT "PK_configuradorgeraldepedidovendarecomposicao" PRIMARY KEY AUTOINCREMENT,
     "idclassedeproduto" INTEGER NULL,
     "idconfiguradorgeraldepedido" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -11160,11 +11160,11 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorgeraldepedidovendarecomposicao AFTER D
 CREATE TABLE "configuradorgeralpedidosavistaparaclientesbloqueados" (
     "idconfiguradorgeralpedidosavistaparaclientesbloqueados" INTEGER NOT NULL CONSTRAINT "PK_configuradorgeralpedidosavistaparaclientesbloqueados" PRIMARY KEY AUTOINCREMENT,
     "idconfiguradorgeraldepedido" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -11224,11 +11224,11 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorgeralpedidosavistaparaclientesbloquead
 
 CREATE TABLE "configuradorgestaooportunidaderrevenda" (
     "idconfiguradorgestaooportunidaderrevenda" INTEGER NOT NULL CONSTRAINT "PK_configuradorgestaooportunidaderrevenda" PRIMARY KEY AUTOINCREMENT,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -11289,11 +11289,11 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorgestaooportunidaderrevenda AFTER DELET
 CREATE TABLE "configuradorgestaooportunidadesacoes" (
     "idconfiguradorgestaooportunidadesacoes" INTEGER NOT NULL CONSTRAINT "PK_configuradorgestaooportunidadesacoes" PRIMARY KEY AUTOINCREMENT,
     "idconfiguradorgestaooportunidadesnotificar" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -11356,11 +11356,11 @@ CREATE TABLE "configuradorgestaooportunidadesdatafechamento" (
     "formatodata" INTEGER NOT NULL,
     "nomenclatura" TEXT NULL,
     "prazomaximocadastro" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -11425,11 +11425,11 @@ CREATE TABLE "configuradorgestaooportunidadesdatafechamentoexibicao" (
     "idoportunidade_funil" INTEGER NULL,
     "idoportunidade_funil_etapa" INTEGER NULL,
     "prazomaximocadastro" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -11490,11 +11490,11 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorgestaooportunidadesdatafechamentoexibi
 CREATE TABLE "configuradorgestaooportunidadesdataprevisaofechamento" (
     "idconfiguradorgestaooportunidadesdataprevisaofechamento" INTEGER NOT NULL CONSTRAINT "PK_configuradorgestaooportunidadesdataprevisaofechamento" PRIMARY KEY AUTOINCREMENT,
     "nomenclatura" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -11556,11 +11556,11 @@ CREATE TABLE "configuradorgestaooportunidadesdataprevisaofechamentoexibicao" (
     "idconfiguradorgestaooportunidadesdataprevisaofechamentoexibicao" INTEGER NOT NULL CONSTRAINT "PK_configuradorgestaooportunidadesdataprevisaofechamentoexibicao" PRIMARY KEY AUTOINCREMENT,
     "idoportunidade_funil" INTEGER NULL,
     "idoportunidade_funil_etapa" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -11623,11 +11623,11 @@ CREATE TABLE "configuradorgestaooportunidadesgeracaopedido" (
     "idoportunidade_funil" INTEGER NULL,
     "idoportunidade_funil_etapa" INTEGER NULL,
     "situacao" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -11689,11 +11689,11 @@ CREATE TABLE "configuradorgestaooportunidadesmotivocompraobjecao" (
     "idconfiguradorgestaooportunidadesmotivocompraobjecao" INTEGER NOT NULL CONSTRAINT "PK_configuradorgestaooportunidadesmotivocompraobjecao" PRIMARY KEY AUTOINCREMENT,
     "idoportunidadefunil" INTEGER NULL,
     "idoportunidadefuniletapa" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -11753,11 +11753,11 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorgestaooportunidadesmotivocompraobjecao
 
 CREATE TABLE "configuradorgestaooportunidadesnotificar" (
     "idconfiguradorgestaooportunidadesnotificar" INTEGER NOT NULL CONSTRAINT "PK_configuradorgestaooportunidadesnotificar" PRIMARY KEY AUTOINCREMENT,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -11818,11 +11818,11 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorgestaooportunidadesnotificar AFTER DEL
 CREATE TABLE "configuradorgestaooportunidadessituacao" (
     "idconfiguradorgestaooportunidadessituacao" INTEGER NOT NULL CONSTRAINT "PK_configuradorgestaooportunidadessituacao" PRIMARY KEY AUTOINCREMENT,
     "permitealterarsituacaoog" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -11883,11 +11883,11 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorgestaooportunidadessituacao AFTER DELE
 CREATE TABLE "configuradorgestaooportunidadessituacaousuarios" (
     "idconfiguradorgestaooportunidadessituacaousuarios" INTEGER NOT NULL CONSTRAINT "PK_configuradorgestaooportunidadessituacaousuarios" PRIMARY KEY AUTOINCREMENT,
     "idusuariopermitido" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -11949,11 +11949,11 @@ CREATE TABLE "configuradorgestaooportunidadestermometro" (
     "idconfiguradorgestaooportunidadestermometro" INTEGER NOT NULL CONSTRAINT "PK_configuradorgestaooportunidadestermometro" PRIMARY KEY AUTOINCREMENT,
     "idoportunidade_funil" INTEGER NULL,
     "idoportunidade_funil_etapa" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -12014,11 +12014,11 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorgestaooportunidadestermometro AFTER DE
 CREATE TABLE "configuradorgestaooportunidadesvendadiretafabrica" (
     "idconfiguradorgestaooportunidadesvendadiretafabrica" INTEGER NOT NULL CONSTRAINT "PK_configuradorgestaooportunidadesvendadiretafabrica" PRIMARY KEY AUTOINCREMENT,
     "nomenclatura" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -12080,11 +12080,11 @@ CREATE TABLE "configuradorgestaooportunidadesvendadiretafabricaexibicao" (
     "idconfiguradorgestaooportunidadesvendadiretafabricaexibicao" INTEGER NOT NULL CONSTRAINT "PK_configuradorgestaooportunidadesvendadiretafabricaexibicao" PRIMARY KEY AUTOINCREMENT,
     "idoportunidade_funil" INTEGER NULL,
     "idoportunidade_funil_etapa" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -12146,11 +12146,11 @@ CREATE TABLE "configuradorgrupodecompra" (
     "idconfiguradorgrupodecompra" INTEGER NOT NULL CONSTRAINT "PK_configuradorgrupodecompra" PRIMARY KEY AUTOINCREMENT,
     "formatoparceirosgrupo" INTEGER NULL,
     "idgrupoempresarial" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -12218,11 +12218,11 @@ CREATE TABLE "configuradoricms" (
     "idestadoorigem" INTEGER NULL,
     "tipocontribuinte" INTEGER NULL,
     "tipoicms" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -12286,11 +12286,11 @@ CREATE TABLE "configuradoricmsclassedeproduto" (
     "idclassedeproduto" INTEGER NULL,
     "idconfiguradoricms" INTEGER NULL,
     "tipocontribuinte" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -12354,11 +12354,11 @@ CREATE TABLE "configuradoricmsproduto" (
     "idconfiguradoricms" INTEGER NULL,
     "idproduto" INTEGER NULL,
     "tipocontribuinte" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -12418,11 +12418,11 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradoricmsproduto AFTER DELETE
 
 CREATE TABLE "configuradorjornadatrabalho" (
     "idconfiguradorjornadatrabalho" INTEGER NOT NULL CONSTRAINT "PK_configuradorjornadatrabalho" PRIMARY KEY AUTOINCREMENT,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -12484,11 +12484,11 @@ CREATE TABLE "configuradorjornadatrabalhoausencia" (
     "idconfiguradorjornadatrabalhoausencia" INTEGER NOT NULL CONSTRAINT "PK_configuradorjornadatrabalhoausencia" PRIMARY KEY AUTOINCREMENT,
     "idconfiguradorjornadatrabalho" INTEGER NULL,
     "idusuario" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -12550,11 +12550,11 @@ CREATE TABLE "configuradorjornadatrabalhoferias" (
     "idconfiguradorjornadatrabalhoferias" INTEGER NOT NULL CONSTRAINT "PK_configuradorjornadatrabalhoferias" PRIMARY KEY AUTOINCREMENT,
     "idconfiguradorjornadatrabalho" INTEGER NULL,
     "idusuario" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -12616,11 +12616,11 @@ CREATE TABLE "configuradorjornadatrabalhogeral" (
     "idconfiguradorjornadatrabalhogeral" INTEGER NOT NULL CONSTRAINT "PK_configuradorjornadatrabalhogeral" PRIMARY KEY AUTOINCREMENT,
     "idconfiguradorjornadatrabalho" INTEGER NULL,
     "idgrupoempresarial" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -12680,11 +12680,11 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorjornadatrabalhogeral AFTER DELETE
 
 CREATE TABLE "configuradorjornadatrabalhohistorico" (
     "idconfiguradorjornadatrabalhohistorico" INTEGER NOT NULL CONSTRAINT "PK_configuradorjornadatrabalhohistorico" PRIMARY KEY AUTOINCREMENT,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -12747,11 +12747,11 @@ CREATE TABLE "configuradorjornadatrabalhomovel" (
     "idconfiguradorjornadatrabalho" INTEGER NULL,
     "idgrupoempresarial" INTEGER NULL,
     "idperfilacessomovel" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -12814,11 +12814,11 @@ CREATE TABLE "configuradorjornadatrabalhousuario" (
     "idconfiguradorjornadatrabalho" INTEGER NULL,
     "idgrupoempresarial" INTEGER NULL,
     "idusuario" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -12911,11 +12911,11 @@ CREATE TABLE "configuradorlead" (
     "setornomenclatura" TEXT NULL,
     "telefoneexibir" INTEGER NOT NULL,
     "telefonenomenclatura" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -12978,11 +12978,11 @@ CREATE TABLE "configuradorleadadicionais" (
     "exibir" INTEGER NOT NULL,
     "idconfiguradorlead" INTEGER NULL,
     "nomenclatura" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -13042,11 +13042,11 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorleadadicionais AFTER DELETE
 
 CREATE TABLE "configuradormapacolheita" (
     "idconfiguradormapacolheita" INTEGER NOT NULL CONSTRAINT "PK_configuradormapacolheita" PRIMARY KEY AUTOINCREMENT,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -13111,11 +13111,11 @@ CREATE TABLE "configuradormarketing" (
     "cpom" TEXT NULL,
     "idgrupoempresarial" INTEGER NULL,
     "idregraaprovacaomarketing" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -13177,11 +13177,11 @@ CREATE TABLE "configuradormarketingtabelapreco" (
     "idconfiguradormarketingtabelapreco" INTEGER NOT NULL CONSTRAINT "PK_configuradormarketingtabelapreco" PRIMARY KEY AUTOINCREMENT,
     "idconfiguradormarketing" INTEGER NULL,
     "idfilial" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -13243,11 +13243,11 @@ CREATE TABLE "configuradorpainelatendimentos" (
     "idconfiguradorpainelatendimentos" INTEGER NOT NULL CONSTRAINT "PK_configuradorpainelatendimentos" PRIMARY KEY AUTOINCREMENT,
     "ativo" INTEGER NULL,
     "idperfilacessoweb" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -13308,11 +13308,11 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorpainelatendimentos AFTER DELETE
 CREATE TABLE "configuradorpainelatendimentos_atendimentosautomatizados" (
     "idconfiguradorpainelatendimentos_atendimentosautomatizados" INTEGER NOT NULL CONSTRAINT "PK_configuradorpainelatendimentos_atendimentosautomatizados" PRIMARY KEY AUTOINCREMENT,
     "idconfiguradorpainelatendimentos" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -13373,11 +13373,11 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorpainelatendimentos_atendimentosautomat
 CREATE TABLE "configuradorpainelatendimentos_justificativa" (
     "idconfiguradorpainelatendimentos_justificativa" INTEGER NOT NULL CONSTRAINT "PK_configuradorpainelatendimentos_justificativa" PRIMARY KEY AUTOINCREMENT,
     "idconfiguradorpainelatendimentos" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -13438,11 +13438,11 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorpainelatendimentos_justificativa AFTER
 CREATE TABLE "configuradorpainelatendimentos_usuario" (
     "idconfiguradorpainelatendimentos_usuario" INTEGER NOT NULL CONSTRAINT "PK_configuradorpainelatendimentos_usuario" PRIMARY KEY AUTOINCREMENT,
     "idconfiguradorpainelatendimentos" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -13503,11 +13503,11 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorpainelatendimentos_usuario AFTER DELET
 CREATE TABLE "configuradorpainelatendimentosstatusdeatraso" (
     "idconfiguradorpainelatendimentosstatusdeatraso" INTEGER NOT NULL CONSTRAINT "PK_configuradorpainelatendimentosstatusdeatraso" PRIMARY KEY AUTOINCREMENT,
     "idconfiguradorpainelatendimentos" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -13567,11 +13567,11 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorpainelatendimentosstatusdeatraso AFTER
 
 CREATE TABLE "configuradorpedidomultiselecao" (
     "idconfiguradorpedidomultiselecao" INTEGER NOT NULL CONSTRAINT "PK_configuradorpedidomultiselecao" PRIMARY KEY AUTOINCREMENT,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -13633,11 +13633,11 @@ CREATE TABLE "configuradorpedidomultiselecaoirrigacao" (
     "idconfiguradorpedidomultiselecaoirrigacao" INTEGER NOT NULL CONSTRAINT "PK_configuradorpedidomultiselecaoirrigacao" PRIMARY KEY AUTOINCREMENT,
     "idconfiguradorpedidomultiselecao" INTEGER NULL,
     "obrigatoriedade" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -13699,11 +13699,11 @@ CREATE TABLE "configuradorpedidomultiselecaoprevisaoentrega" (
     "idconfiguradorpedidomultiselecaoprevisaoentrega" INTEGER NOT NULL CONSTRAINT "PK_configuradorpedidomultiselecaoprevisaoentrega" PRIMARY KEY AUTOINCREMENT,
     "idconfiguradorpedidomultiselecao" INTEGER NULL,
     "obrigatoriedade" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -13765,11 +13765,11 @@ CREATE TABLE "configuradorpedidomultiselecaoreceituarioagronomico" (
     "idconfiguradorpedidomultiselecaoreceituarioagronomico" INTEGER NOT NULL CONSTRAINT "PK_configuradorpedidomultiselecaoreceituarioagronomico" PRIMARY KEY AUTOINCREMENT,
     "idconfiguradorpedidomultiselecao" INTEGER NULL,
     "obrigatoriedade" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -13830,11 +13830,11 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorpedidomultiselecaoreceituarioagronomic
 CREATE TABLE "configuradorpedidomultiselecaotipodeordem" (
     "idconfiguradorpedidomultiselecaotipodeordem" INTEGER NOT NULL CONSTRAINT "PK_configuradorpedidomultiselecaotipodeordem" PRIMARY KEY AUTOINCREMENT,
     "idconfiguradorpedidomultiselecao" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -13896,11 +13896,11 @@ CREATE TABLE "configuradorpedidomultiselecaotipodevenda" (
     "idconfiguradorpedidomultiselecaotipodevenda" INTEGER NOT NULL CONSTRAINT "PK_configuradorpedidomultiselecaotipodevenda" PRIMARY KEY AUTOINCREMENT,
     "cai" TEXT NULL,
     "idconfiguradorpedidomultiselecao" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -13960,11 +13960,11 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorpedidomultiselecaotipodevenda AFTER DE
 
 CREATE TABLE "configuradorplanodeinsumos" (
     "idconfiguradorplanodeinsumos" INTEGER NOT NULL CONSTRAINT "PK_configuradorplanodeinsumos" PRIMARY KEY AUTOINCREMENT,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -14026,11 +14026,11 @@ CREATE TABLE "configuradorplantiodecendio" (
     "idconfiguradorplantiodecendio" INTEGER NOT NULL CONSTRAINT "PK_configuradorplantiodecendio" PRIMARY KEY AUTOINCREMENT,
     "diafinalizacao" TEXT NOT NULL,
     "idconfiguradorculturaplantiodecendio" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -14091,11 +14091,11 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorplantiodecendio AFTER DELETE
 CREATE TABLE "configuradorpotencialservicospecas" (
     "idconfiguradorpotencialservicospecas" INTEGER NOT NULL CONSTRAINT "PK_configuradorpotencialservicospecas" PRIMARY KEY AUTOINCREMENT,
     "cpsp" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -14155,11 +14155,11 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorpotencialservicospecas AFTER DELETE
 
 CREATE TABLE "configuradorpropostacredito" (
     "idconfiguradorpropostacredito" INTEGER NOT NULL CONSTRAINT "PK_configuradorpropostacredito" PRIMARY KEY AUTOINCREMENT,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -14220,11 +14220,11 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorpropostacredito AFTER DELETE
 CREATE TABLE "configuradorquestionarioavulso" (
     "idconfiguradorquestionarioavulso" INTEGER NOT NULL CONSTRAINT "PK_configuradorquestionarioavulso" PRIMARY KEY AUTOINCREMENT,
     "cqa" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -14285,11 +14285,11 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorquestionarioavulso AFTER DELETE
 CREATE TABLE "configuradorrebanho" (
     "idconfiguradorrebanho" INTEGER NOT NULL CONSTRAINT "PK_configuradorrebanho" PRIMARY KEY AUTOINCREMENT,
     "obrigargruposlactacao" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -14358,11 +14358,11 @@ CREATE TABLE "configuradorsegmentacao" (
     "perfilsegmentacao" INTEGER NOT NULL,
     "periodo" TEXT NULL,
     "tiposegmentacao" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -14423,11 +14423,11 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorsegmentacao AFTER DELETE
 CREATE TABLE "configuradorsegmentacaofilial" (
     "idconfiguradorsegmentacaofilial" INTEGER NOT NULL CONSTRAINT "PK_configuradorsegmentacaofilial" PRIMARY KEY AUTOINCREMENT,
     "idconfiguradorsegmentacao" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -14489,11 +14489,11 @@ CREATE TABLE "configuradorsincronizacaotempomaximofilial" (
     "idconfiguradorsincronizacaotempomaximofilial" INTEGER NOT NULL CONSTRAINT "PK_configuradorsincronizacaotempomaximofilial" PRIMARY KEY AUTOINCREMENT,
     "idfilial" INTEGER NULL,
     "temposincronizacao" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -14553,11 +14553,11 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorsincronizacaotempomaximofilial AFTER D
 
 CREATE TABLE "configuradorsolicitacao" (
     "idconfiguradorsolicitacao" INTEGER NOT NULL CONSTRAINT "PK_configuradorsolicitacao" PRIMARY KEY AUTOINCREMENT,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -14619,11 +14619,11 @@ CREATE TABLE "configuradorsolicitacaoservico" (
     "idconfiguradorsolicitacaoservico" INTEGER NOT NULL CONSTRAINT "PK_configuradorsolicitacaoservico" PRIMARY KEY AUTOINCREMENT,
     "idgrupoempresarial" INTEGER NULL,
     "maquinaparada" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -14686,11 +14686,11 @@ CREATE TABLE "configuradorsolmera" (
     "exibirassinaturasolmera" INTEGER NOT NULL,
     "listatividadeculturaemail" TEXT NULL,
     "nomenclatura" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -14750,11 +14750,11 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorsolmera AFTER DELETE
 
 CREATE TABLE "configuradorsolmeraassistenciatecnica" (
     "idconfiguradorsolmeraassistenciatecnica" INTEGER NOT NULL CONSTRAINT "PK_configuradorsolmeraassistenciatecnica" PRIMARY KEY AUTOINCREMENT,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -14814,11 +14814,11 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorsolmeraassistenciatecnica AFTER DELETE
 
 CREATE TABLE "configuradorsolmeraassistenciatecnicaatividadesemail" (
     "idconfiguradorsolmeraassistenciatecnicaatividadesemail" INTEGER NOT NULL CONSTRAINT "PK_configuradorsolmeraassistenciatecnicaatividadesemail" PRIMARY KEY AUTOINCREMENT,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -14878,11 +14878,11 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorsolmeraassistenciatecnicaatividadesema
 
 CREATE TABLE "configuradorsolmeraassistenciatecnicaenvioemailporcultura" (
     "idconfiguradorsolmeraassistenciatecnicaenvioemailporcultura" INTEGER NOT NULL CONSTRAINT "PK_configuradorsolmeraassistenciatecnicaenvioemailporcultura" PRIMARY KEY AUTOINCREMENT,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -14942,11 +14942,11 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorsolmeraassistenciatecnicaenvioemailpor
 
 CREATE TABLE "configuradorsolmeraatividadeculturaemail" (
     "idconfiguradorsolmeraatividadeculturaemail" INTEGER NOT NULL CONSTRAINT "PK_configuradorsolmeraatividadeculturaemail" PRIMARY KEY AUTOINCREMENT,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -15007,11 +15007,11 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorsolmeraatividadeculturaemail AFTER DEL
 CREATE TABLE "configuradorsolmerapecuaria" (
     "idconfiguradorsolmerapecuaria" INTEGER NOT NULL CONSTRAINT "PK_configuradorsolmerapecuaria" PRIMARY KEY AUTOINCREMENT,
     "nomenclaturasolmerapecuaria" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -15071,11 +15071,11 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorsolmerapecuaria AFTER DELETE
 
 CREATE TABLE "configuradorsolmerapecuariaimagem" (
     "idconfiguradorsolmerapecuariaimagem" INTEGER NOT NULL CONSTRAINT "PK_configuradorsolmerapecuariaimagem" PRIMARY KEY AUTOINCREMENT,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -15136,11 +15136,11 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorsolmerapecuariaimagem AFTER DELETE
 CREATE TABLE "configuradorvinculolocal" (
     "idconfiguradorvinculolocal" INTEGER NOT NULL CONSTRAINT "PK_configuradorvinculolocal" PRIMARY KEY AUTOINCREMENT,
     "formadevinculolocal" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -15200,11 +15200,11 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorvinculolocal AFTER DELETE
 
 CREATE TABLE "conflitocadastrocrmlog" (
     "idconflitocadastrocrmlog" INTEGER NOT NULL CONSTRAINT "PK_conflitocadastrocrmlog" PRIMARY KEY AUTOINCREMENT,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -15269,11 +15269,11 @@ CREATE TABLE "conflitosincronizacao" (
     "syncid" INTEGER NOT NULL,
     "tablename" TEXT NULL,
     "tipo" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -15337,11 +15337,11 @@ CREATE TABLE "confordemcarregamento" (
     "concatenarvencimentoenumeropedido" INTEGER NOT NULL,
     "permitirmultiplosparceirosnaordemdecarregamento" INTEGER NOT NULL,
     "usarlocaldeentregadopedido" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -15410,11 +15410,11 @@ CREATE TABLE "conjuge" (
     "telefone" TEXT NULL,
     "cpf" TEXT NULL,
     "nome" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -15476,11 +15476,11 @@ CREATE TABLE "consentimentolgpd" (
     "idconsentimentolgpd" INTEGER NOT NULL CONSTRAINT "PK_consentimentolgpd" PRIMARY KEY AUTOINCREMENT,
     "idcontato" INTEGER NULL,
     "idparceiro" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -15542,11 +15542,11 @@ CREATE TABLE "containeretapavisivel" (
     "idcontaineretapavisivel" INTEGER NOT NULL CONSTRAINT "PK_containeretapavisivel" PRIMARY KEY AUTOINCREMENT,
     "idusuario" INTEGER NULL,
     "page" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -15633,11 +15633,11 @@ CREATE TABLE "contato" (
     "celular" TEXT NULL,
     "nome" TEXT NULL,
     "telefone" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -15699,11 +15699,11 @@ CREATE TABLE "contrato" (
     "idcontrato" INTEGER NOT NULL CONSTRAINT "PK_contrato" PRIMARY KEY AUTOINCREMENT,
     "codigo" TEXT NULL,
     "tipocontrato" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -15776,11 +15776,11 @@ CREATE TABLE "contratofuturo" (
     "qtdesacas" TEXT NULL,
     "status" INTEGER NULL,
     "utilizafluxo" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -15845,11 +15845,11 @@ CREATE TABLE "contratofuturotalhaofisico" (
     "datahorainiciovigencia" TEXT NULL,
     "idcontratofuturo" INTEGER NULL,
     "idtalhaofisico" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -15917,11 +15917,11 @@ CREATE TABLE "contratomonitoramento" (
     "idsafra" INTEGER NULL,
     "monitoramentondvi" TEXT NULL,
     "monitoramentoprocessamentoimagens" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -15985,11 +15985,11 @@ CREATE TABLE "contratomonitoramentotalhaofisico" (
     "datahorafimvigencia" TEXT NULL,
     "datahorainiciovigencia" TEXT NULL,
     "idtalhaofisico" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -16049,11 +16049,11 @@ CREATE TRIGGER CRMSYNC_DELETE_contratomonitoramentotalhaofisico AFTER DELETE
 
 CREATE TABLE "controleatualizacaointegracao" (
     "idcontroleatualizacaointegracao" INTEGER NOT NULL CONSTRAINT "PK_controleatualizacaointegracao" PRIMARY KEY AUTOINCREMENT,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -16116,11 +16116,11 @@ CREATE TABLE "controlecarregamento" (
     "descricaotransportadora" TEXT NULL,
     "idgrupoempresarial" INTEGER NOT NULL,
     "status" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -16187,11 +16187,11 @@ CREATE TABLE "controlecarregamentoitem" (
     "idlocalentrega" INTEGER NULL,
     "idpvpedidoitem" INTEGER NULL,
     "quantidadeacarregar" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -16252,11 +16252,11 @@ CREATE TRIGGER CRMSYNC_DELETE_controlecarregamentoitem AFTER DELETE
 CREATE TABLE "controleentradasprodutosemcarteiraesaidasinsumosaplicados" (
     "idcontroleentradasprodutosemcarteiraesaidasinsumosaplicados" INTEGER NOT NULL CONSTRAINT "PK_controleentradasprodutosemcarteiraesaidasinsumosaplicados" PRIMARY KEY AUTOINCREMENT,
     "idcontroleprodutosemcarteiraeinsumosaplicados" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -16316,11 +16316,11 @@ CREATE TRIGGER CRMSYNC_DELETE_controleentradasprodutosemcarteiraesaidasinsumosap
 
 CREATE TABLE "controleflorestal" (
     "idcontroleflorestal" INTEGER NOT NULL CONSTRAINT "PK_controleflorestal" PRIMARY KEY AUTOINCREMENT,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -16380,11 +16380,11 @@ CREATE TRIGGER CRMSYNC_DELETE_controleflorestal AFTER DELETE
 
 CREATE TABLE "controleprodutosemcarteiraeinsumosaplicados" (
     "idcontroleprodutosemcarteiraeinsumosaplicados" INTEGER NOT NULL CONSTRAINT "PK_controleprodutosemcarteiraeinsumosaplicados" PRIMARY KEY AUTOINCREMENT,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -16456,11 +16456,11 @@ CREATE TABLE "conversaounidadedemedida" (
     "fatorconversao" TEXT NULL,
     "idunidadedemedidadestino" INTEGER NULL,
     "idunidadedemedidaorigem" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -16524,11 +16524,11 @@ CREATE TABLE "conversormoedas" (
     "idpvmoedadestino" INTEGER NOT NULL,
     "idpvmoedaorigem" INTEGER NOT NULL,
     "idusuariocadastro" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -16593,11 +16593,11 @@ CREATE TABLE "conversormoedascotacao" (
     "idconversormoedas" INTEGER NOT NULL,
     "idusuariocadastro" INTEGER NOT NULL,
     "valorcotacao" TEXT NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -16661,11 +16661,11 @@ CREATE TABLE "conversormoedascotacaosafra" (
     "idconversormoedascotacao" INTEGER NOT NULL,
     "idsafra" INTEGER NOT NULL,
     "idusuariocadastro" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -16730,11 +16730,11 @@ CREATE TABLE "copiadadosentreusuarios" (
     "idusuariodestino" INTEGER NOT NULL,
     "idusuarioorigem" INTEGER NOT NULL,
     "itemcopiado" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -16815,11 +16815,11 @@ CREATE TABLE "cotacao" (
     "observacao" TEXT NULL,
     "status" INTEGER NOT NULL,
     "tipofrete" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -16888,11 +16888,11 @@ CREATE TABLE "cotacaobloqueio" (
     "idusuarioaprovacao" INTEGER NOT NULL,
     "observacao" TEXT NULL,
     "situacao" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -16957,11 +16957,11 @@ CREATE TABLE "cotacaoformulador" (
     "idtabelapreco" INTEGER NOT NULL,
     "valorprecoalvo" TEXT NOT NULL,
     "valorunitariofretenegociado" TEXT NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -17026,11 +17026,11 @@ CREATE TABLE "cotacaoimagem" (
     "imagem" TEXT NULL,
     "imagemnome" TEXT NULL,
     "observacao" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -17118,11 +17118,11 @@ CREATE TABLE "cotacaoitem" (
     "valortabela" TEXT NOT NULL,
     "valortotal" TEXT NOT NULL,
     "valorunitario" TEXT NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -17187,11 +17187,11 @@ CREATE TABLE "cotacaoitemstatushistorico" (
     "idcotacaoitem" INTEGER NOT NULL,
     "idstatuscotacaoanterior" INTEGER NOT NULL,
     "idstatuscotacaonovo" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -17253,11 +17253,11 @@ CREATE TABLE "cotacaoptax" (
     "idcotacaoptax" INTEGER NOT NULL CONSTRAINT "PK_cotacaoptax" PRIMARY KEY AUTOINCREMENT,
     "datacotacao" TEXT NULL,
     "idsafra" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -17322,11 +17322,11 @@ CREATE TABLE "cotacaostatushistorico" (
     "idstatuscotacaoanterior" INTEGER NOT NULL,
     "idstatuscotacaonovo" INTEGER NOT NULL,
     "idusuario" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -17397,11 +17397,11 @@ CREATE TABLE "cotacaovencimento" (
     "valor" TEXT NOT NULL,
     "valorfinanceiro" TEXT NOT NULL,
     "valortotal" TEXT NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -17465,11 +17465,11 @@ CREATE TABLE "croquiarea" (
     "datacadastro" TEXT NULL,
     "halqueire" TEXT NULL,
     "idparceiro" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -17529,11 +17529,11 @@ CREATE TRIGGER CRMSYNC_DELETE_croquiarea AFTER DELETE
 
 CREATE TABLE "croquiareaatuacaousuario" (
     "idcroquiareaatuacaousuario" INTEGER NOT NULL CONSTRAINT "PK_croquiareaatuacaousuario" PRIMARY KEY AUTOINCREMENT,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -17597,11 +17597,11 @@ CREATE TABLE "croquiareaponto" (
     "ordem" INTEGER NOT NULL,
     "pontoinicio" INTEGER NOT NULL,
     "idcroquiarea" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -17663,11 +17663,11 @@ CREATE TABLE "croquiareausuario" (
     "idcroquiareausuario" INTEGER NOT NULL CONSTRAINT "PK_croquiareausuario" PRIMARY KEY AUTOINCREMENT,
     "idcroquiarea" INTEGER NULL,
     "idusuario" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -17741,11 +17741,11 @@ CREATE TABLE "cultura" (
     "perene" INTEGER NULL,
     "produtividademedia" TEXT NULL,
     "valormediomaquina" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -17805,11 +17805,11 @@ CREATE TRIGGER CRMSYNC_DELETE_cultura AFTER DELETE
 
 CREATE TABLE "custoproducao" (
     "idcustoproducao" INTEGER NOT NULL CONSTRAINT "PK_custoproducao" PRIMARY KEY AUTOINCREMENT,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -17873,11 +17873,11 @@ CREATE TABLE "dap" (
     "datadevalidade" TEXT NOT NULL,
     "numerodeclaracao" TEXT NULL,
     "vencido" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -18039,11 +18039,11 @@ CREATE TABLE "departamentogeradorinsatisfacao" (
     "ativo" INTEGER NULL,
     "descricao" TEXT NULL,
     "idtipoinsatisfacao" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -18109,11 +18109,11 @@ CREATE TABLE "despesa" (
     "iddespesasuperior" INTEGER NULL,
     "obrigaranexos" INTEGER NULL,
     "quantidademinimaimagem" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -18178,11 +18178,11 @@ CREATE TABLE "despesaanexo" (
     "imagem" TEXT NULL,
     "imagemnome" TEXT NULL,
     "observacao" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -18247,11 +18247,11 @@ CREATE TABLE "despesaleidobem" (
     "idservicoatendimento" INTEGER NOT NULL,
     "percentual" TEXT NOT NULL,
     "valor" TEXT NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -18314,11 +18314,11 @@ CREATE TABLE "despesasmarketing" (
     "ativo" INTEGER NULL,
     "descricao" TEXT NULL,
     "iddespesamarketing" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -18392,11 +18392,11 @@ CREATE TABLE "despesaviagem" (
     "valor" TEXT NOT NULL,
     "iddespesa" INTEGER NOT NULL,
     "idviagem" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -18470,11 +18470,11 @@ CREATE TABLE "dietapastagemmanual" (
     "consumo_mes9" TEXT NULL,
     "iddieta" INTEGER NOT NULL,
     "idproduto" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -18535,11 +18535,11 @@ CREATE TRIGGER CRMSYNC_DELETE_dietapastagemmanual AFTER DELETE
 CREATE TABLE "diferencialcondicaodepagamento" (
     "iddiferencialcondicaodepagamento" INTEGER NOT NULL CONSTRAINT "PK_diferencialcondicaodepagamento" PRIMARY KEY AUTOINCREMENT,
     "descricao" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -18607,11 +18607,11 @@ CREATE TABLE "documentoderelacionamento" (
     "idfilial" INTEGER NULL,
     "idusuario" INTEGER NULL,
     "texto" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -18676,11 +18676,11 @@ CREATE TABLE "documentolgpd" (
     "idfilial" INTEGER NOT NULL,
     "idgrupoempresarial" INTEGER NOT NULL,
     "tipodocumento" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -18741,11 +18741,11 @@ CREATE TRIGGER CRMSYNC_DELETE_documentolgpd AFTER DELETE
 CREATE TABLE "dor" (
     "iddor" INTEGER NOT NULL CONSTRAINT "PK_dor" PRIMARY KEY AUTOINCREMENT,
     "descricao" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -18824,11 +18824,11 @@ CREATE TABLE "email" (
     "nomeremetente" TEXT NULL,
     "senha" TEXT NULL,
     "servidor" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -18889,11 +18889,11 @@ CREATE TRIGGER CRMSYNC_DELETE_email AFTER DELETE
 CREATE TABLE "emailfertilizantes" (
     "idemailfertilizantes" INTEGER NOT NULL CONSTRAINT "PK_emailfertilizantes" PRIMARY KEY AUTOINCREMENT,
     "ativo" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -18956,11 +18956,11 @@ CREATE TABLE "emailfertilizantesemail" (
     "datafimvigencia" TEXT NULL,
     "datainiciovigencia" TEXT NULL,
     "idemailfertilizantes" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -19024,11 +19024,11 @@ CREATE TABLE "emailfertilizantesregional" (
     "datainiciovigencia" TEXT NULL,
     "idemailfertilizantes" INTEGER NULL,
     "idregiao" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -19092,11 +19092,11 @@ CREATE TABLE "emailfertilizantesusuario" (
     "datainiciovigencia" TEXT NULL,
     "idemailfertilizantes" INTEGER NULL,
     "idusuario" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -19158,11 +19158,11 @@ CREATE TABLE "embalagem" (
     "idembalagem" INTEGER NOT NULL CONSTRAINT "PK_embalagem" PRIMARY KEY AUTOINCREMENT,
     "ativo" INTEGER NULL,
     "descricao" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -19226,11 +19226,11 @@ CREATE TABLE "empresa" (
     "idgrupoempresarial" INTEGER NULL,
     "idparceiro" INTEGER NULL,
     "logoempresa" BLOB NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -19297,11 +19297,11 @@ CREATE TABLE "empresaconcorrente" (
     "idclassedeprodutosuperior" INTEGER NULL,
     "idgrupoempresarial" INTEGER NULL,
     "icone" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -19361,11 +19361,11 @@ CREATE TRIGGER CRMSYNC_DELETE_empresaconcorrente AFTER DELETE
 
 CREATE TABLE "empresacrmvallerix" (
     "idempresacrmvallerix" INTEGER NOT NULL CONSTRAINT "PK_empresacrmvallerix" PRIMARY KEY AUTOINCREMENT,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -19426,11 +19426,11 @@ CREATE TRIGGER CRMSYNC_DELETE_empresacrmvallerix AFTER DELETE
 CREATE TABLE "entradadeprodutoemcarteira" (
     "identradadeprodutoemcarteira" INTEGER NOT NULL CONSTRAINT "PK_entradadeprodutoemcarteira" PRIMARY KEY AUTOINCREMENT,
     "idcontroleentradasprodutosemcarteiraesaidasinsumosaplicados" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -19511,11 +19511,11 @@ CREATE TABLE "escoamentoparceiro" (
     "status" INTEGER NOT NULL,
     "valorescoado" TEXT NULL,
     "vendadireta" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -19579,11 +19579,11 @@ CREATE TABLE "escoamentoproduto" (
     "idpvtabelapreco" INTEGER NULL,
     "idproduto" INTEGER NOT NULL,
     "idusuariocadastro" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -19647,11 +19647,11 @@ CREATE TABLE "escoamentoprodutoperiodo" (
     "periodo" TEXT NULL,
     "quantidade" TEXT NOT NULL,
     "valor" TEXT NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -19713,11 +19713,11 @@ CREATE TABLE "estadocivil" (
     "idestadocivil" INTEGER NOT NULL CONSTRAINT "PK_estadocivil" PRIMARY KEY AUTOINCREMENT,
     "descricao" TEXT NULL,
     "ec" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -19784,11 +19784,11 @@ CREATE TABLE "estagio" (
     "multiseletorchecked" INTEGER NOT NULL,
     "observacao" TEXT NULL,
     "sigla" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -19850,11 +19850,11 @@ CREATE TABLE "estagiomeses" (
     "idestagiomeses" INTEGER NOT NULL CONSTRAINT "PK_estagiomeses" PRIMARY KEY AUTOINCREMENT,
     "idestagio" INTEGER NULL,
     "mes" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -19924,11 +19924,11 @@ CREATE TABLE "estoque" (
     "idproduto" INTEGER NULL,
     "quantidade" TEXT NULL,
     "regiao" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -19992,11 +19992,11 @@ CREATE TABLE "estoqueciclo" (
     "datafimvigencia" TEXT NULL,
     "datainiciovigencia" TEXT NULL,
     "descricao" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -20059,11 +20059,11 @@ CREATE TABLE "etapalead" (
     "ativo" INTEGER NOT NULL,
     "descricao" TEXT NULL,
     "ordem" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -20126,11 +20126,11 @@ CREATE TABLE "etapapapelprocesso" (
     "ativo" INTEGER NULL,
     "idetapaprocesso" INTEGER NULL,
     "idpapelprocesso" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -20219,11 +20219,11 @@ CREATE TABLE "etapaprocesso" (
     "valorinicialpedidofaixacomissao" TEXT NULL,
     "valorlimiteaprovacao" TEXT NULL,
     "verificapedidotroca" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -20288,11 +20288,11 @@ CREATE TABLE "evento" (
     "statusdescricao" INTEGER NOT NULL,
     "totalconfirmados" TEXT NOT NULL,
     "totalconvidados" TEXT NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -20354,11 +20354,11 @@ CREATE TABLE "eventoconvidado" (
     "ideventoconvidado" INTEGER NOT NULL CONSTRAINT "PK_eventoconvidado" PRIMARY KEY AUTOINCREMENT,
     "idevento" INTEGER NULL,
     "idparceiro" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -20418,11 +20418,11 @@ CREATE TRIGGER CRMSYNC_DELETE_eventoconvidado AFTER DELETE
 
 CREATE TABLE "eventofinanceiro" (
     "ideventofinanceiro" INTEGER NOT NULL CONSTRAINT "PK_eventofinanceiro" PRIMARY KEY AUTOINCREMENT,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -20482,11 +20482,11 @@ CREATE TRIGGER CRMSYNC_DELETE_eventofinanceiro AFTER DELETE
 
 CREATE TABLE "eventofinanceirodespesa" (
     "ideventofinanceirodespesa" INTEGER NOT NULL CONSTRAINT "PK_eventofinanceirodespesa" PRIMARY KEY AUTOINCREMENT,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -20546,11 +20546,11 @@ CREATE TRIGGER CRMSYNC_DELETE_eventofinanceirodespesa AFTER DELETE
 
 CREATE TABLE "eventofinanceirorequisicao" (
     "ideventofinanceirorequisicao" INTEGER NOT NULL CONSTRAINT "PK_eventofinanceirorequisicao" PRIMARY KEY AUTOINCREMENT,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -20610,11 +20610,11 @@ CREATE TRIGGER CRMSYNC_DELETE_eventofinanceirorequisicao AFTER DELETE
 
 CREATE TABLE "eventofinanceirorequisicaoproduto" (
     "ideventofinanceirorequisicaoproduto" INTEGER NOT NULL CONSTRAINT "PK_eventofinanceirorequisicaoproduto" PRIMARY KEY AUTOINCREMENT,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -20675,11 +20675,11 @@ CREATE TRIGGER CRMSYNC_DELETE_eventofinanceirorequisicaoproduto AFTER DELETE
 CREATE TABLE "eventoobjetivovenda" (
     "ideventoobjetivovenda" INTEGER NOT NULL CONSTRAINT "PK_eventoobjetivovenda" PRIMARY KEY AUTOINCREMENT,
     "idevento" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -20739,11 +20739,11 @@ CREATE TRIGGER CRMSYNC_DELETE_eventoobjetivovenda AFTER DELETE
 
 CREATE TABLE "eventoposevento" (
     "ideventoposevento" INTEGER NOT NULL CONSTRAINT "PK_eventoposevento" PRIMARY KEY AUTOINCREMENT,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -20803,11 +20803,11 @@ CREATE TRIGGER CRMSYNC_DELETE_eventoposevento AFTER DELETE
 
 CREATE TABLE "eventoposeventoatividade" (
     "ideventoposeventoatividade" INTEGER NOT NULL CONSTRAINT "PK_eventoposeventoatividade" PRIMARY KEY AUTOINCREMENT,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -20867,11 +20867,11 @@ CREATE TRIGGER CRMSYNC_DELETE_eventoposeventoatividade AFTER DELETE
 
 CREATE TABLE "eventoposeventoimagem" (
     "ideventoposeventoimagem" INTEGER NOT NULL CONSTRAINT "PK_eventoposeventoimagem" PRIMARY KEY AUTOINCREMENT,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -20933,11 +20933,11 @@ CREATE TABLE "eventousuarioadministrador" (
     "ideventousuarioadministrador" INTEGER NOT NULL CONSTRAINT "PK_eventousuarioadministrador" PRIMARY KEY AUTOINCREMENT,
     "idevento" INTEGER NULL,
     "idusuario" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -20998,11 +20998,11 @@ CREATE TRIGGER CRMSYNC_DELETE_eventousuarioadministrador AFTER DELETE
 CREATE TABLE "eventousuariorecepcionista" (
     "ideventousuariorecepcionista" INTEGER NOT NULL CONSTRAINT "PK_eventousuariorecepcionista" PRIMARY KEY AUTOINCREMENT,
     "idevento" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -21070,11 +21070,11 @@ CREATE TABLE "excecaodedespesa" (
     "idusuario" INTEGER NULL,
     "idusuariocadastro" INTEGER NULL,
     "valor" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -21139,11 +21139,11 @@ CREATE TABLE "excedentedespesa" (
     "iddespesa" INTEGER NULL,
     "idgrupoempresarial" INTEGER NULL,
     "idusuario" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -21210,11 +21210,11 @@ CREATE TABLE "faixadescontosegmentacao" (
     "idetapaprocesso" INTEGER NULL,
     "idpotencialfaturamentoanual" INTEGER NULL,
     "iniciovigencia" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -21280,11 +21280,11 @@ CREATE TABLE "faixamargemsubgrupoproduto" (
     "faixainicial" TEXT NULL,
     "idclassedeproduto" INTEGER NULL,
     "idetapaprocesso" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -21350,11 +21350,11 @@ CREATE TABLE "faixamargemtabeladepreco" (
     "faixainicial" TEXT NULL,
     "idetapaprocesso" INTEGER NULL,
     "idtabeladepreco" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -21433,11 +21433,11 @@ CREATE TABLE "faixaprecofrete" (
     "tipofrete" INTEGER NULL,
     "valorfinal" TEXT NULL,
     "valorkm" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -21503,11 +21503,11 @@ CREATE TABLE "faturamentomensal" (
     "quantidadefaturada" TEXT NULL,
     "quantidadecancelada" TEXT NULL,
     "valor" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -21567,11 +21567,11 @@ CREATE TRIGGER CRMSYNC_DELETE_faturamentomensal AFTER DELETE
 
 CREATE TABLE "fechamentosaframensagem" (
     "idfechamentosaframensagem" INTEGER NOT NULL CONSTRAINT "PK_fechamentosaframensagem" PRIMARY KEY AUTOINCREMENT,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -21637,11 +21637,11 @@ CREATE TABLE "filho" (
     "nome" TEXT NULL,
     "orgaoexpedidor" TEXT NULL,
     "rg" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -21707,11 +21707,11 @@ CREATE TABLE "filial" (
     "idlocal" INTEGER NOT NULL,
     "idparceiro" INTEGER NOT NULL,
     "sigla" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -21775,11 +21775,11 @@ CREATE TABLE "filialregiao" (
     "datainiciovigencia" TEXT NULL,
     "idfilial" INTEGER NULL,
     "idregiao" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -21840,11 +21840,11 @@ CREATE TRIGGER CRMSYNC_DELETE_filialregiao AFTER DELETE
 CREATE TABLE "filtropolivalente" (
     "idfiltropolivalente" INTEGER NOT NULL CONSTRAINT "PK_filtropolivalente" PRIMARY KEY AUTOINCREMENT,
     "descricao" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -21908,11 +21908,11 @@ CREATE TABLE "filtropolivalentefiltros" (
     "dadonumerico" TEXT NULL,
     "dadoreferente" INTEGER NOT NULL,
     "operador" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -21973,11 +21973,11 @@ CREATE TRIGGER CRMSYNC_DELETE_filtropolivalentefiltros AFTER DELETE
 CREATE TABLE "filtropolivalentefiltrosdadoseletor" (
     "idfiltropolivalentefiltrosdadoseletor" INTEGER NOT NULL CONSTRAINT "PK_filtropolivalentefiltrosdadoseletor" PRIMARY KEY AUTOINCREMENT,
     "idtabelareferente" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -22037,11 +22037,11 @@ CREATE TRIGGER CRMSYNC_DELETE_filtropolivalentefiltrosdadoseletor AFTER DELETE
 
 CREATE TABLE "filtropolivalenteopcoesgrid" (
     "idfiltropolivalenteopcoesgrid" INTEGER NOT NULL CONSTRAINT "PK_filtropolivalenteopcoesgrid" PRIMARY KEY AUTOINCREMENT,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -22104,11 +22104,11 @@ CREATE TABLE "filtropolivalenteresultado" (
     "dataaplicacao" TEXT NULL,
     "idfiltropolivalente" INTEGER NULL,
     "idparceiro" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -22169,11 +22169,11 @@ CREATE TRIGGER CRMSYNC_DELETE_filtropolivalenteresultado AFTER DELETE
 CREATE TABLE "finalidade" (
     "idfinalidade" INTEGER NOT NULL CONSTRAINT "PK_finalidade" PRIMARY KEY AUTOINCREMENT,
     "__tablename" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -22238,11 +22238,11 @@ CREATE TABLE "fluxodeatividade" (
     "datainiciovigencia" TEXT NULL,
     "descricao" TEXT NULL,
     "previsaoduracaodias" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -22312,11 +22312,11 @@ CREATE TABLE "fluxodeatividadeacompanhamento" (
     "idusuariocadastro" INTEGER NULL,
     "origem" TEXT NULL,
     "situacao" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -22379,11 +22379,11 @@ CREATE TABLE "fluxodeatividadeacompanhamentohistorico" (
     "datahora" TEXT NULL,
     "idfluxodeatividadeacompanhamento" INTEGER NULL,
     "idusuario" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -22444,11 +22444,11 @@ CREATE TRIGGER CRMSYNC_DELETE_fluxodeatividadeacompanhamentohistorico AFTER DELE
 CREATE TABLE "fluxodeatividadeacompanhamentojustificativa" (
     "idfluxodeatividadeacompanhamentojustificativa" INTEGER NOT NULL CONSTRAINT "PK_fluxodeatividadeacompanhamentojustificativa" PRIMARY KEY AUTOINCREMENT,
     "idjustificativa" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -22510,11 +22510,11 @@ CREATE TABLE "fluxodeatividadeacompanhamentoocorrencia" (
     "idfluxodeatividadeacompanhamentoocorrencia" INTEGER NOT NULL CONSTRAINT "PK_fluxodeatividadeacompanhamentoocorrencia" PRIMARY KEY AUTOINCREMENT,
     "idfluxodeatividadeacompanhamento" INTEGER NULL,
     "idocorrenciaidentificada" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -22577,11 +22577,11 @@ CREATE TABLE "fluxodeatividadeetapa" (
     "descricao" TEXT NULL,
     "idfluxodeatividade" INTEGER NULL,
     "ordem" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -22645,11 +22645,11 @@ CREATE TABLE "fluxodeatividadeetapaatividade" (
     "idfluxodeatividadeetapa" INTEGER NOT NULL,
     "obrigatoria" INTEGER NULL,
     "ordem" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -22711,11 +22711,11 @@ CREATE TABLE "fluxodeatividadefilial" (
     "idfluxodeatividadefilial" INTEGER NOT NULL CONSTRAINT "PK_fluxodeatividadefilial" PRIMARY KEY AUTOINCREMENT,
     "idfilial" INTEGER NULL,
     "idfluxodeatividade" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -22777,11 +22777,11 @@ CREATE TABLE "fluxodeatividadeperfilacesso" (
     "idfluxodeatividadeperfilacesso" INTEGER NOT NULL CONSTRAINT "PK_fluxodeatividadeperfilacesso" PRIMARY KEY AUTOINCREMENT,
     "idfluxodeatividade" INTEGER NULL,
     "idperfilacessoweb" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -22845,11 +22845,11 @@ CREATE TABLE "fluxodeatividadeperfilacessomovel" (
     "datainiciovigencia" TEXT NULL,
     "idfluxodeatividade" INTEGER NULL,
     "idperfilacessoweb" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -22911,11 +22911,11 @@ CREATE TABLE "forecast" (
     "idforecast" INTEGER NOT NULL CONSTRAINT "PK_forecast" PRIMARY KEY AUTOINCREMENT,
     "idfilial" INTEGER NULL,
     "idforecastmodelo" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -22977,11 +22977,11 @@ CREATE TABLE "forecastbloqueio" (
     "idforecastbloqueio" INTEGER NOT NULL CONSTRAINT "PK_forecastbloqueio" PRIMARY KEY AUTOINCREMENT,
     "idforecastversao" INTEGER NULL,
     "situacao" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -23042,11 +23042,11 @@ CREATE TRIGGER CRMSYNC_DELETE_forecastbloqueio AFTER DELETE
 CREATE TABLE "forecastbloqueioetapa" (
     "idforecastbloqueioetapa" INTEGER NOT NULL CONSTRAINT "PK_forecastbloqueioetapa" PRIMARY KEY AUTOINCREMENT,
     "idforecastbloqueio" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -23107,11 +23107,11 @@ CREATE TRIGGER CRMSYNC_DELETE_forecastbloqueioetapa AFTER DELETE
 CREATE TABLE "forecastbloqueioetapaaprovacao" (
     "idforecastbloqueioetapaaprovacao" INTEGER NOT NULL CONSTRAINT "PK_forecastbloqueioetapaaprovacao" PRIMARY KEY AUTOINCREMENT,
     "idforecastbloqueioetapa" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -23172,11 +23172,11 @@ CREATE TRIGGER CRMSYNC_DELETE_forecastbloqueioetapaaprovacao AFTER DELETE
 CREATE TABLE "forecastconfigurador" (
     "idforecastconfigurador" INTEGER NOT NULL CONSTRAINT "PK_forecastconfigurador" PRIMARY KEY AUTOINCREMENT,
     "idgrupoempresarial" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -23239,11 +23239,11 @@ CREATE TABLE "forecastconfigurador_areaneg_classprod" (
     "idareadenegocio" INTEGER NOT NULL,
     "idclassedeproduto" INTEGER NOT NULL,
     "idforecastconfigurador" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -23305,11 +23305,11 @@ CREATE TABLE "forecastconfigurador_usuario" (
     "idforecastconfigurador_usuario" INTEGER NOT NULL CONSTRAINT "PK_forecastconfigurador_usuario" PRIMARY KEY AUTOINCREMENT,
     "idforecastconfigurador" INTEGER NOT NULL,
     "idusuario" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -23370,11 +23370,11 @@ CREATE TRIGGER CRMSYNC_DELETE_forecastconfigurador_usuario AFTER DELETE
 CREATE TABLE "forecastemailaprovacao" (
     "idforecastemailaprovacao" INTEGER NOT NULL CONSTRAINT "PK_forecastemailaprovacao" PRIMARY KEY AUTOINCREMENT,
     "idforecastetapaaprovacao" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -23436,11 +23436,11 @@ CREATE TABLE "forecastetapaaprovacao" (
     "idforecastetapaaprovacao" INTEGER NOT NULL CONSTRAINT "PK_forecastetapaaprovacao" PRIMARY KEY AUTOINCREMENT,
     "idforecastregraaprovacao" INTEGER NULL,
     "ordem" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -23501,11 +23501,11 @@ CREATE TRIGGER CRMSYNC_DELETE_forecastetapaaprovacao AFTER DELETE
 CREATE TABLE "forecastlayout" (
     "idforecastlayout" INTEGER NOT NULL CONSTRAINT "PK_forecastlayout" PRIMARY KEY AUTOINCREMENT,
     "idusuario" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -23575,11 +23575,11 @@ CREATE TABLE "forecastmodelo" (
     "mesanoinicio" TEXT NULL,
     "modelo" TEXT NULL,
     "tipocalculoalcancemeta" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -23640,11 +23640,11 @@ CREATE TRIGGER CRMSYNC_DELETE_forecastmodelo AFTER DELETE
 CREATE TABLE "forecastmodeloregistro" (
     "idforecastmodeloregistro" INTEGER NOT NULL CONSTRAINT "PK_forecastmodeloregistro" PRIMARY KEY AUTOINCREMENT,
     "idforecastmodelo" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -23705,11 +23705,11 @@ CREATE TRIGGER CRMSYNC_DELETE_forecastmodeloregistro AFTER DELETE
 CREATE TABLE "forecastpapelaprovacao" (
     "idforecastpapelaprovacao" INTEGER NOT NULL CONSTRAINT "PK_forecastpapelaprovacao" PRIMARY KEY AUTOINCREMENT,
     "idforecastetapaaprovacao" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -23770,11 +23770,11 @@ CREATE TRIGGER CRMSYNC_DELETE_forecastpapelaprovacao AFTER DELETE
 CREATE TABLE "forecastregraaprovacao" (
     "idforecastregraaprovacao" INTEGER NOT NULL CONSTRAINT "PK_forecastregraaprovacao" PRIMARY KEY AUTOINCREMENT,
     "ativo" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -23837,11 +23837,11 @@ CREATE TABLE "forecastversao" (
     "idforecast" INTEGER NULL,
     "numeroversao" TEXT NULL,
     "versao" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -23902,11 +23902,11 @@ CREATE TRIGGER CRMSYNC_DELETE_forecastversao AFTER DELETE
 CREATE TABLE "forecastversaodetalhe" (
     "idforecastversaodetalhe" INTEGER NOT NULL CONSTRAINT "PK_forecastversaodetalhe" PRIMARY KEY AUTOINCREMENT,
     "idforecastversaogeral" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -23967,11 +23967,11 @@ CREATE TRIGGER CRMSYNC_DELETE_forecastversaodetalhe AFTER DELETE
 CREATE TABLE "forecastversaogeral" (
     "idforecastversaogeral" INTEGER NOT NULL CONSTRAINT "PK_forecastversaogeral" PRIMARY KEY AUTOINCREMENT,
     "idforecastversao" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -24041,11 +24041,11 @@ CREATE TABLE "formulador" (
     "idparceiro" INTEGER NULL,
     "idusuario" INTEGER NOT NULL,
     "tipofrete" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -24108,11 +24108,11 @@ CREATE TABLE "formulador_calculo" (
     "idformulador_formula" INTEGER NULL,
     "idproduto" INTEGER NULL,
     "qtdmateriaprima" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -24176,11 +24176,11 @@ CREATE TABLE "formulador_calculonutriente" (
     "idformulador_calculo" INTEGER NULL,
     "nutriente" TEXT NULL,
     "requisitado" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -24255,11 +24255,11 @@ CREATE TABLE "formulador_formula" (
     "valor" TEXT NULL,
     "valorfinal" TEXT NULL,
     "valorembalagem" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -24319,11 +24319,11 @@ CREATE TRIGGER CRMSYNC_DELETE_formulador_formula AFTER DELETE
 
 CREATE TABLE "formulador_nutriente" (
     "idformulador_nutriente" INTEGER NOT NULL CONSTRAINT "PK_formulador_nutriente" PRIMARY KEY AUTOINCREMENT,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -24387,11 +24387,11 @@ CREATE TABLE "fornecedor" (
     "descricao" TEXT NULL,
     "idclassedeproduto" INTEGER NULL,
     "idtipofornecedor" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -24455,11 +24455,11 @@ CREATE TABLE "frequenciadeatividades" (
     "idgrupoempresarial" INTEGER NULL,
     "idparceiro" INTEGER NULL,
     "limitedediasparareprogramacao" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -24523,11 +24523,11 @@ CREATE TABLE "frequenciadeatividadesdoparceiro" (
     "diaspararecorrencia" INTEGER NULL,
     "idfrequenciadeatividades" INTEGER NULL,
     "modulo" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -24590,11 +24590,11 @@ CREATE TABLE "frequenciadeatividadeslocalfaturamentoproduto" (
     "idfrequenciadeatividades" INTEGER NOT NULL,
     "idfrequenciadeatividadesdoparceiro" INTEGER NOT NULL,
     "idlocal" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -24664,11 +24664,11 @@ CREATE TABLE "frequenciadeatividadesproduto" (
     "idparceiro" INTEGER NULL,
     "idproduto" INTEGER NULL,
     "quantidade" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -24733,11 +24733,11 @@ CREATE TABLE "funilareadenegocio" (
     "idareadenegocio" INTEGER NOT NULL,
     "idoportunidade_funil" INTEGER NOT NULL,
     "iniciovigencia" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -24801,11 +24801,11 @@ CREATE TABLE "funilperfilacessomovel" (
     "idoportunidade_funil" INTEGER NULL,
     "idperfilacessoweb" INTEGER NULL,
     "iniciovigencia" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -24866,11 +24866,11 @@ CREATE TRIGGER CRMSYNC_DELETE_funilperfilacessomovel AFTER DELETE
 CREATE TABLE "funilperfilacessoweb" (
     "idfunilperfilacessoweb" INTEGER NOT NULL CONSTRAINT "PK_funilperfilacessoweb" PRIMARY KEY AUTOINCREMENT,
     "idoportunidade_funil" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -24944,11 +24944,11 @@ CREATE TABLE "garantia" (
     "observacao" TEXT NULL,
     "quantidade" TEXT NULL,
     "valor" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -25010,11 +25010,11 @@ CREATE TABLE "graudeescolaridade" (
     "idgraudeescolaridade" INTEGER NOT NULL CONSTRAINT "PK_graudeescolaridade" PRIMARY KEY AUTOINCREMENT,
     "ativo" INTEGER NULL,
     "descricao" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -25076,11 +25076,11 @@ CREATE TABLE "graudeinfluencia" (
     "idgraudeinfluencia" INTEGER NOT NULL CONSTRAINT "PK_graudeinfluencia" PRIMARY KEY AUTOINCREMENT,
     "ativo" INTEGER NULL,
     "descricao" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -25142,11 +25142,11 @@ CREATE TABLE "grupoacesso" (
     "idgrupoacesso" INTEGER NOT NULL CONSTRAINT "PK_grupoacesso" PRIMARY KEY AUTOINCREMENT,
     "descricao" TEXT NULL,
     "tipoperfil" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -25208,11 +25208,11 @@ CREATE TABLE "grupoacessopermissao" (
     "idgrupoacessopermissao" INTEGER NOT NULL CONSTRAINT "PK_grupoacessopermissao" PRIMARY KEY AUTOINCREMENT,
     "idgrupoacesso" INTEGER NULL,
     "iditemmenuweb" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -25277,11 +25277,11 @@ CREATE TABLE "grupodecompra" (
     "descricao" TEXT NULL,
     "idparceiro" INTEGER NULL,
     "idtipogrupodecompra" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -25346,11 +25346,11 @@ CREATE TABLE "grupodecompraparceiro" (
     "idgrupodecompra" INTEGER NULL,
     "idlocal" INTEGER NULL,
     "idparceiro" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -25415,11 +25415,11 @@ CREATE TABLE "grupoempresarial" (
     "descricao" TEXT NULL,
     "idadministrador" INTEGER NULL,
     "ilike" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -25482,11 +25482,11 @@ CREATE TABLE "grupoparametro" (
     "codigo" TEXT NULL,
     "descricao" TEXT NULL,
     "idgrupoempresarial" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -25550,11 +25550,11 @@ CREATE TABLE "grupoparceiro" (
     "codigo" INTEGER NULL,
     "descricao" TEXT NULL,
     "idgrupoempresarial" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -25616,11 +25616,11 @@ CREATE TABLE "historicoaquisicaoprodutos" (
     "idhistoricoaquisicaoprodutos" INTEGER NOT NULL CONSTRAINT "PK_historicoaquisicaoprodutos" PRIMARY KEY AUTOINCREMENT,
     "idclassedeproduto" INTEGER NULL,
     "idparceiro" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -25682,11 +25682,11 @@ CREATE TABLE "historicoproducaoentregue" (
     "idhistoricoproducaoentregue" INTEGER NOT NULL CONSTRAINT "PK_historicoproducaoentregue" PRIMARY KEY AUTOINCREMENT,
     "idcultura" INTEGER NULL,
     "idparceiro" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -25750,11 +25750,11 @@ CREATE TABLE "icmsporestado" (
     "idunidadefederativadestino" INTEGER NULL,
     "idunidadefederativaorigem" INTEGER NULL,
     "icms" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -25816,11 +25816,11 @@ CREATE TABLE "idioma" (
     "ididioma" INTEGER NOT NULL CONSTRAINT "PK_idioma" PRIMARY KEY AUTOINCREMENT,
     "ativo" INTEGER NULL,
     "descricao" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -25889,11 +25889,11 @@ CREATE TABLE "impostotroca" (
     "it" TEXT NULL,
     "senar" TEXT NULL,
     "tipopessoa" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -25956,11 +25956,11 @@ CREATE TABLE "incompatibilidadeproduto" (
     "ativo" INTEGER NULL,
     "idproduto1" INTEGER NULL,
     "idproduto2" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -26025,11 +26025,11 @@ CREATE TABLE "indicetecnologicomaquina" (
     "datafimvigencia" TEXT NULL,
     "datainiciovigencia" TEXT NULL,
     "descricao" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -26091,11 +26091,11 @@ CREATE TABLE "indicetecnologicomaquinaclasseproduto" (
     "idindicetecnologicomaquinaclasseproduto" INTEGER NOT NULL CONSTRAINT "PK_indicetecnologicomaquinaclasseproduto" PRIMARY KEY AUTOINCREMENT,
     "idclassedeproduto" INTEGER NULL,
     "idindicetecnologicomaquina" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -26157,11 +26157,11 @@ CREATE TABLE "indicetecnologicomaquinacultura" (
     "idindicetecnologicomaquinacultura" INTEGER NOT NULL CONSTRAINT "PK_indicetecnologicomaquinacultura" PRIMARY KEY AUTOINCREMENT,
     "idcultura" INTEGER NULL,
     "idindicetecnologicomaquina" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -26224,11 +26224,11 @@ CREATE TABLE "informacoesprodutointegrado" (
     "idfilial" INTEGER NULL,
     "idproduto" INTEGER NULL,
     "informacoesproduto" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -26303,11 +26303,11 @@ CREATE TABLE "insumoaplicado" (
     "quantidade" TEXT NULL,
     "quantidadetotal" TEXT NULL,
     "valor" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -26393,11 +26393,11 @@ CREATE TABLE "insumoplanejado" (
     "utilizacalculadoradesemente" INTEGER NULL,
     "valor" TEXT NULL,
     "valortotal" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -26458,11 +26458,11 @@ CREATE TRIGGER CRMSYNC_DELETE_insumoplanejado AFTER DELETE
 CREATE TABLE "integracaofontededados" (
     "idintegracaofontededados" INTEGER NOT NULL CONSTRAINT "PK_integracaofontededados" PRIMARY KEY AUTOINCREMENT,
     "tipo" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -26524,11 +26524,11 @@ CREATE TABLE "integracaoservicos" (
     "idintegracaoservicos" INTEGER NOT NULL CONSTRAINT "PK_integracaoservicos" PRIMARY KEY AUTOINCREMENT,
     "idintegracaofontededados" INTEGER NULL,
     "xml" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -26589,11 +26589,11 @@ CREATE TRIGGER CRMSYNC_DELETE_integracaoservicos AFTER DELETE
 CREATE TABLE "itemclassificacaoparceiro" (
     "iditemclassificacaoparceiro" INTEGER NOT NULL CONSTRAINT "PK_itemclassificacaoparceiro" PRIMARY KEY AUTOINCREMENT,
     "descricao" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -26658,11 +26658,11 @@ CREATE TABLE "itemmenuweb" (
     "iditemmenuwebsuperior" INTEGER NULL,
     "page" TEXT NULL,
     "url" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -26775,11 +26775,11 @@ CREATE TABLE "itempedido" (
     "valorpostergacaoantecipacao" TEXT NULL,
     "valorpremiacaoitemtabeladepreco" TEXT NULL,
     "volumeexpedido" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -26871,11 +26871,11 @@ CREATE TABLE "itempedidovenda" (
     "valortotal" TEXT NULL,
     "valorunitario" TEXT NULL,
     "valorunitarioproduto" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -26940,11 +26940,11 @@ CREATE TABLE "itempedidovendaatendido" (
     "observacao" TEXT NULL,
     "preco" TEXT NULL,
     "quantidade" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -27009,11 +27009,11 @@ CREATE TABLE "itempedidovendahistoricocomissao" (
     "idusuarioalterador" INTEGER NULL,
     "valorcomissaoanterior" TEXT NULL,
     "valorcomissaonovo" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -27076,11 +27076,11 @@ CREATE TABLE "itempedidovendareprocessado" (
     "iditempedidovenda" INTEGER NULL,
     "idpedidovenda" INTEGER NULL,
     "idusuarioreprocessamento" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -27165,11 +27165,11 @@ CREATE TABLE "itemtabeladepreco" (
     "quantidademaximaporpedido" TEXT NULL,
     "valor" TEXT NULL,
     "valorpremiacao" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -27236,11 +27236,11 @@ CREATE TABLE "jornadadetrabalho" (
     "idfilial" INTEGER NULL,
     "idgrupoempresarial" INTEGER NULL,
     "idusuariocadastro" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -27304,11 +27304,11 @@ CREATE TABLE "jornadadetrabalhoferiado" (
     "datainiciovigencia" TEXT NULL,
     "idcalendarioferiado" INTEGER NOT NULL,
     "idjornadadetrabalho" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -27372,11 +27372,11 @@ CREATE TABLE "jornadadetrabalhofilial" (
     "datainiciovigencia" TEXT NULL,
     "idfilial" INTEGER NULL,
     "idjornadadetrabalho" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -27440,11 +27440,11 @@ CREATE TABLE "jornadadetrabalhopostosdetrabalho" (
     "datainiciovigencia" TEXT NULL,
     "idjornadadetrabalho" INTEGER NULL,
     "idpostodetrabalho" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -27514,11 +27514,11 @@ CREATE TABLE "jornadadetrabalhoturnosdetrabalho" (
     "sexta" INTEGER NOT NULL,
     "terca" INTEGER NOT NULL,
     "turnosjornadadetrabalho" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -27581,11 +27581,11 @@ CREATE TABLE "justificativa" (
     "idatendimento" INTEGER NULL,
     "idtipodejustificativa" INTEGER NULL,
     "observacao" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -27649,11 +27649,11 @@ CREATE TABLE "kpi" (
     "idconfiguradordewidgetskpi" INTEGER NULL,
     "idkpipk" INTEGER NOT NULL,
     "template" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -27718,11 +27718,11 @@ CREATE TABLE "kpiatendimento" (
     "atendimentosnaoclientes" TEXT NOT NULL,
     "dataregistro" TEXT NOT NULL,
     "idusuario" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -27783,11 +27783,11 @@ CREATE TRIGGER CRMSYNC_DELETE_kpiatendimento AFTER DELETE
 CREATE TABLE "kpinotasemitidas" (
     "idkpinotasemitidas" INTEGER NOT NULL CONSTRAINT "PK_kpinotasemitidas" PRIMARY KEY AUTOINCREMENT,
     "idusuario" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -27850,11 +27850,11 @@ CREATE TABLE "kpioportunidade" (
     "dados_oportunidades" TEXT NOT NULL,
     "dataregistro" TEXT NOT NULL,
     "idusuario" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -27916,11 +27916,11 @@ CREATE TABLE "kpisaldoentregafutura" (
     "idkpisaldoentregafutura" INTEGER NOT NULL CONSTRAINT "PK_kpisaldoentregafutura" PRIMARY KEY AUTOINCREMENT,
     "datamovimento" TEXT NULL,
     "idparceiro" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -27984,11 +27984,11 @@ CREATE TABLE "lancamentopotencialcliente" (
     "codigo" TEXT NULL,
     "datamovimento" TEXT NULL,
     "idusuarioresponsavel" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -28068,11 +28068,11 @@ CREATE TABLE "lead" (
     "linkedin" TEXT NULL,
     "nome" TEXT NULL,
     "telefone" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -28135,11 +28135,11 @@ CREATE TABLE "leadanexo" (
     "excluido" INTEGER NOT NULL,
     "idlead" INTEGER NULL,
     "nomeanexo" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -28202,11 +28202,11 @@ CREATE TABLE "leadinformacoesadicionais" (
     "idconfiguradorleadadicionais" INTEGER NOT NULL,
     "idlead" INTEGER NOT NULL,
     "valortratado" TEXT NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -28273,11 +28273,11 @@ CREATE TABLE "leadlinhadotempo" (
     "tipooperacao" INTEGER NOT NULL,
     "valoranterior" TEXT NULL,
     "valoratual" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -28338,11 +28338,11 @@ CREATE TRIGGER CRMSYNC_DELETE_leadlinhadotempo AFTER DELETE
 CREATE TABLE "leadproduto" (
     "idleadproduto" INTEGER NOT NULL CONSTRAINT "PK_leadproduto" PRIMARY KEY AUTOINCREMENT,
     "idlead" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -28405,11 +28405,11 @@ CREATE TABLE "lgpdbloqueioetapa" (
     "idregraetapa" INTEGER NULL,
     "idsolicitacaodireitoesquecimento" INTEGER NULL,
     "situacao" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -28472,11 +28472,11 @@ CREATE TABLE "lgpdbloqueioetapaaprovacao" (
     "datahora" TEXT NULL,
     "idlgpdbloqueioetapa" INTEGER NULL,
     "idusuario" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -28538,11 +28538,11 @@ CREATE TABLE "lgpdbloqueioetapamotivo" (
     "idlgpdbloqueioetapamotivo" INTEGER NOT NULL CONSTRAINT "PK_lgpdbloqueioetapamotivo" PRIMARY KEY AUTOINCREMENT,
     "idlgpdbloqueioetapa" INTEGER NULL,
     "pbm" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -28603,11 +28603,11 @@ CREATE TRIGGER CRMSYNC_DELETE_lgpdbloqueioetapamotivo AFTER DELETE
 CREATE TABLE "licenciamentoconfiglog" (
     "idlicenciamentoconfiglog" INTEGER NOT NULL CONSTRAINT "PK_licenciamentoconfiglog" PRIMARY KEY AUTOINCREMENT,
     "decriptado" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -28675,11 +28675,11 @@ CREATE TABLE "limitecredito" (
     "idsafra" INTEGER NULL,
     "totallimitenccra" TEXT NOT NULL,
     "valorfaturadoareceber" TEXT NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -28741,11 +28741,11 @@ CREATE TABLE "limitecreditofaturadoavencer" (
     "idlimitecreditofaturadoavencer" INTEGER NOT NULL CONSTRAINT "PK_limitecreditofaturadoavencer" PRIMARY KEY AUTOINCREMENT,
     "idparceiro" INTEGER NULL,
     "valor" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -28812,11 +28812,11 @@ CREATE TABLE "limitecreditoparceiro" (
     "lc" TEXT NULL,
     "valorutilizado" TEXT NULL,
     "valorlimite" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -28880,11 +28880,11 @@ CREATE TABLE "limitecreditosafra" (
     "idfilial" INTEGER NULL,
     "idparceiro" INTEGER NULL,
     "idsafra" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -28947,11 +28947,11 @@ CREATE TABLE "linhaproduto" (
     "ativo" INTEGER NULL,
     "codigo" TEXT NULL,
     "descricao" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -29049,11 +29049,11 @@ CREATE TABLE "local" (
     "observacao" TEXT NULL,
     "outrafilial" INTEGER NOT NULL,
     "telefone" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -29131,11 +29131,11 @@ CREATE TABLE "localnotafiscal" (
     "quant" TEXT NULL,
     "quantidade" TEXT NULL,
     "valor" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -29200,11 +29200,11 @@ CREATE TABLE "localtipoparceiro" (
     "idgrupoparceiro" INTEGER NULL,
     "idlocal" INTEGER NULL,
     "idtipoparceiro" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -29270,11 +29270,11 @@ CREATE TABLE "localtiporestricao" (
     "descricaotiporestricaoparceiro" TEXT NULL,
     "idlocal" INTEGER NULL,
     "idtiporestricaolocalparceiro" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -29337,11 +29337,11 @@ CREATE TABLE "logemailfluxoetapasvencidas" (
     "idfluxodeatividade" INTEGER NULL,
     "idfluxodeatividadeacompanhamento" INTEGER NULL,
     "idfluxodeatividadeetapa" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -29402,11 +29402,11 @@ CREATE TRIGGER CRMSYNC_DELETE_logemailfluxoetapasvencidas AFTER DELETE
 CREATE TABLE "logparceiroalterado" (
     "idlogparceiroalterado" INTEGER NOT NULL CONSTRAINT "PK_logparceiroalterado" PRIMARY KEY AUTOINCREMENT,
     "enviado" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -29468,11 +29468,11 @@ CREATE TABLE "mapaaplicacao" (
     "idmapaaplicacao" INTEGER NOT NULL CONSTRAINT "PK_mapaaplicacao" PRIMARY KEY AUTOINCREMENT,
     "idmapasolicitacao" INTEGER NULL,
     "vazao" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -29534,11 +29534,11 @@ CREATE TABLE "mapaaplicacaoincidencia" (
     "idmapaaplicacaoincidencia" INTEGER NOT NULL CONSTRAINT "PK_mapaaplicacaoincidencia" PRIMARY KEY AUTOINCREMENT,
     "idmapaaplicacao" INTEGER NULL,
     "idmapaincidencia" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -29601,11 +29601,11 @@ CREATE TABLE "mapaimagemndvi" (
     "datahoraimagem" TEXT NOT NULL,
     "histograma" TEXT NULL,
     "idmapasolicitacaoimagemndvi" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -29667,11 +29667,11 @@ CREATE TABLE "mapaincidencia" (
     "idmapaincidencia" INTEGER NOT NULL CONSTRAINT "PK_mapaincidencia" PRIMARY KEY AUTOINCREMENT,
     "chaveintegracao" TEXT NULL,
     "idmapasolicitacaoocorrencia" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -29732,11 +29732,11 @@ CREATE TRIGGER CRMSYNC_DELETE_mapaincidencia AFTER DELETE
 CREATE TABLE "mapaincidenciaponto" (
     "idmapaincidenciaponto" INTEGER NOT NULL CONSTRAINT "PK_mapaincidenciaponto" PRIMARY KEY AUTOINCREMENT,
     "idmapaincidencia" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -29798,11 +29798,11 @@ CREATE TABLE "mapasolicitacao" (
     "idmapasolicitacao" INTEGER NOT NULL CONSTRAINT "PK_mapasolicitacao" PRIMARY KEY AUTOINCREMENT,
     "dataavaliacao" TEXT NULL,
     "idcontratomonitoramentotalhaofisico" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -29866,11 +29866,11 @@ CREATE TABLE "mapasolicitacaoimagemndvi" (
     "datahorafinalizacao" TEXT NOT NULL,
     "idcontratomonitoramentotalhaofisico" INTEGER NULL,
     "status" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -29932,11 +29932,11 @@ CREATE TABLE "mapasolicitacaoocorrencia" (
     "idmapasolicitacaoocorrencia" INTEGER NOT NULL CONSTRAINT "PK_mapasolicitacaoocorrencia" PRIMARY KEY AUTOINCREMENT,
     "chaveintegracao" TEXT NULL,
     "idmapasolicitacao" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -29998,11 +29998,11 @@ CREATE TABLE "mapeamentodados" (
     "idmapeamentodados" INTEGER NOT NULL CONSTRAINT "PK_mapeamentodados" PRIMARY KEY AUTOINCREMENT,
     "ativo" INTEGER NULL,
     "__tablename" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -30066,11 +30066,11 @@ CREATE TABLE "mapsstaticapiimagem" (
     "idorigem" INTEGER NOT NULL,
     "imagem" TEXT NULL,
     "tipoorigemmapa" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -30151,11 +30151,11 @@ CREATE TABLE "maquina" (
     "prestaservicoterceiro" TEXT NULL,
     "valor" TEXT NOT NULL,
     "horimetro" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -30217,11 +30217,11 @@ CREATE TABLE "maquinarioparceira" (
     "idmaquinarioparceira" INTEGER NOT NULL CONSTRAINT "PK_maquinarioparceira" PRIMARY KEY AUTOINCREMENT,
     "chaveerp" TEXT NULL,
     "modelo" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -30285,11 +30285,11 @@ CREATE TABLE "maquinasuportamonitor" (
     "idmaquina" INTEGER NULL,
     "idprodutomonitor" INTEGER NULL,
     "idprodutosuportamonitor" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -30355,11 +30355,11 @@ CREATE TABLE "margemlucroperfilacesso" (
     "margemgeral" TEXT NULL,
     "margemporclassedeprodutos" TEXT NULL,
     "margemporitem" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -30419,11 +30419,11 @@ CREATE TRIGGER CRMSYNC_DELETE_margemlucroperfilacesso AFTER DELETE
 
 CREATE TABLE "materiaprima" (
     "idmateriaprima" INTEGER NOT NULL CONSTRAINT "PK_materiaprima" PRIMARY KEY AUTOINCREMENT,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -30491,11 +30491,11 @@ CREATE TABLE "metaporindicador" (
     "idgrupoempresarial" INTEGER NOT NULL,
     "indicador" TEXT NULL,
     "planejamento" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -30561,11 +30561,11 @@ CREATE TABLE "metaporindicadorfilial" (
     "idfilial" INTEGER NULL,
     "idmetaporindicador" INTEGER NULL,
     "mif" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -30633,11 +30633,11 @@ CREATE TABLE "metaporindicadormetrica" (
     "mim" TEXT NULL,
     "planejamento" TEXT NULL,
     "regraparaparceiro" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -30703,11 +30703,11 @@ CREATE TABLE "metaporindicadormetricaperfil" (
     "idperfilacessomovel" INTEGER NULL,
     "mimp" TEXT NULL,
     "tipometa" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -30772,11 +30772,11 @@ CREATE TABLE "metaporindicadormetricaperfildefinicao" (
     "formato" TEXT NULL,
     "idmetaporindicadormetricaperfil" INTEGER NULL,
     "mimpd" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -30839,11 +30839,11 @@ CREATE TABLE "metaporindicadormetricaperfildefinicaomes" (
     "datahoracadastro" TEXT NOT NULL,
     "idmetaporindicadormetricaperfildefinicao" INTEGER NULL,
     "mimpdm" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -30907,11 +30907,11 @@ CREATE TABLE "modalidadefinanciamento" (
     "codigo" TEXT NULL,
     "descricao" TEXT NULL,
     "idgrupoempresarial" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -30976,11 +30976,11 @@ CREATE TABLE "motivocompraobjecao" (
     "ilike" TEXT NULL,
     "mco" TEXT NULL,
     "__tablename" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -31043,11 +31043,11 @@ CREATE TABLE "motivodesistencia" (
     "ativo" INTEGER NULL,
     "codigo" TEXT NULL,
     "descricao" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -31111,11 +31111,11 @@ CREATE TABLE "niveltecnologico" (
     "codigo" INTEGER NULL,
     "descricao" TEXT NULL,
     "idgrupoempresarial" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -31180,11 +31180,11 @@ CREATE TABLE "notificacao" (
     "idusuariocadastro" INTEGER NOT NULL,
     "lida" INTEGER NOT NULL,
     "tipo" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -31244,11 +31244,11 @@ CREATE TRIGGER CRMSYNC_DELETE_notificacao AFTER DELETE
 
 CREATE TABLE "notificacaoappprodutor" (
     "idnotificacaoappprodutor" INTEGER NOT NULL CONSTRAINT "PK_notificacaoappprodutor" PRIMARY KEY AUTOINCREMENT,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -31309,11 +31309,11 @@ CREATE TRIGGER CRMSYNC_DELETE_notificacaoappprodutor AFTER DELETE
 CREATE TABLE "notificalocal" (
     "idnotificalocal" INTEGER NOT NULL CONSTRAINT "PK_notificalocal" PRIMARY KEY AUTOINCREMENT,
     "notificado" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -31373,11 +31373,11 @@ CREATE TRIGGER CRMSYNC_DELETE_notificalocal AFTER DELETE
 
 CREATE TABLE "obras" (
     "idobras" INTEGER NOT NULL CONSTRAINT "PK_obras" PRIMARY KEY AUTOINCREMENT,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -31442,11 +31442,11 @@ CREATE TABLE "ocorrenciadegenerativa" (
     "descricao" TEXT NULL,
     "idgrupoempresarial" INTEGER NULL,
     "idtipodeocorrencia" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -31507,11 +31507,11 @@ CREATE TRIGGER CRMSYNC_DELETE_ocorrenciadegenerativa AFTER DELETE
 CREATE TABLE "ocorrenciadegenerativacategoriamapa" (
     "idocorrenciadegenerativacategoriamapa" INTEGER NOT NULL CONSTRAINT "PK_ocorrenciadegenerativacategoriamapa" PRIMARY KEY AUTOINCREMENT,
     "idocorrenciadegenerativa" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -31572,11 +31572,11 @@ CREATE TRIGGER CRMSYNC_DELETE_ocorrenciadegenerativacategoriamapa AFTER DELETE
 CREATE TABLE "ocorrenciadegenerativacultura" (
     "idocorrenciadegenerativacultura" INTEGER NOT NULL CONSTRAINT "PK_ocorrenciadegenerativacultura" PRIMARY KEY AUTOINCREMENT,
     "idocorrenciadegenerativa" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -31656,11 +31656,11 @@ CREATE TABLE "ocorrenciaidentificada" (
     "produtividadedoprodutor" TEXT NULL,
     "produtividadeprevista" TEXT NULL,
     "recomendacoestecnicas" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -31727,11 +31727,11 @@ CREATE TABLE "ocorrenciaidentificadaponto" (
     "longitude" TEXT NULL,
     "ordem" INTEGER NULL,
     "pontoinicio" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -31795,11 +31795,11 @@ CREATE TABLE "ocorrenciaimagem" (
     "imagem" TEXT NULL,
     "imagemnome" TEXT NULL,
     "ordem" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -31861,11 +31861,11 @@ CREATE TABLE "operadora" (
     "idoperadora" INTEGER NOT NULL CONSTRAINT "PK_operadora" PRIMARY KEY AUTOINCREMENT,
     "ativo" INTEGER NULL,
     "descricao" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -31957,11 +31957,11 @@ CREATE TABLE "oportunidade" (
     "valor" TEXT NULL,
     "vendadiretafabrica" TEXT NULL,
     "vendedorrevenda" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -32055,11 +32055,11 @@ CREATE TABLE "oportunidade_produto" (
     "valor" TEXT NOT NULL,
     "vendadiretafabrica" TEXT NULL,
     "vendedorrevenda" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -32126,11 +32126,11 @@ CREATE TABLE "oportunidadeconfiguradorobrigatoriedadeporetapa" (
     "oportunidadeorigem" INTEGER NOT NULL,
     "oportunidadeprobabilidadedefechamento" INTEGER NOT NULL,
     "oportunidadevalor" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -32192,11 +32192,11 @@ CREATE TABLE "oportunidadefunil" (
     "idoportunidadefunil" INTEGER NOT NULL CONSTRAINT "PK_oportunidadefunil" PRIMARY KEY AUTOINCREMENT,
     "listaetapas" TEXT NULL,
     "idoportunidade_funil" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -32256,11 +32256,11 @@ CREATE TRIGGER CRMSYNC_DELETE_oportunidadefunil AFTER DELETE
 
 CREATE TABLE "oportunidademotivo" (
     "idoportunidademotivo" INTEGER NOT NULL CONSTRAINT "PK_oportunidademotivo" PRIMARY KEY AUTOINCREMENT,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -32324,11 +32324,11 @@ CREATE TABLE "oportunidademotivoareadenegocio" (
     "datainiciovigencia" TEXT NULL,
     "idareadenegocio" INTEGER NULL,
     "idoportunidademotivo" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -32393,11 +32393,11 @@ CREATE TABLE "oportunidademotivodadonaofechamento" (
     "nomenclatura" TEXT NULL,
     "obrigatorio" INTEGER NULL,
     "ordem" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -32480,11 +32480,11 @@ CREATE TABLE "oportunidademotivonaofechamento" (
     "pretendecomprarnofuturo" TEXT NULL,
     "programaralerta" TEXT NULL,
     "tempomes" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -32544,11 +32544,11 @@ CREATE TRIGGER CRMSYNC_DELETE_oportunidademotivonaofechamento AFTER DELETE
 
 CREATE TABLE "oportunidadenota" (
     "idoportunidadenota" INTEGER NOT NULL CONSTRAINT "PK_oportunidadenota" PRIMARY KEY AUTOINCREMENT,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -32612,11 +32612,11 @@ CREATE TABLE "oportunidadeprobabilidadedefechamento" (
     "inicio" TEXT NULL,
     "ordem" INTEGER NULL,
     "termino" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -32679,11 +32679,11 @@ CREATE TABLE "oportunidadetermometro" (
     "codigo" INTEGER NULL,
     "descricao" TEXT NULL,
     "idoportunidadeprobabilidadedefechamento" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -32750,11 +32750,11 @@ CREATE TABLE "ordemcarregamento" (
     "idusuariocadastro" INTEGER NOT NULL,
     "status" INTEGER NOT NULL,
     "tipoordemcarregamento" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -32815,11 +32815,11 @@ CREATE TRIGGER CRMSYNC_DELETE_ordemcarregamento AFTER DELETE
 CREATE TABLE "ordemcarregamentoestorno" (
     "idordemcarregamentoestorno" INTEGER NOT NULL CONSTRAINT "PK_ordemcarregamentoestorno" PRIMARY KEY AUTOINCREMENT,
     "justificativa" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -32888,11 +32888,11 @@ CREATE TABLE "ordemcarregamentopedido" (
     "saldoacarregarfixo" TEXT NULL,
     "saldopedido" TEXT NULL,
     "status" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -32963,11 +32963,11 @@ CREATE TABLE "ordemcarregamentopedidoitem" (
     "saldoacarregar" TEXT NOT NULL,
     "saldodisponivel" TEXT NOT NULL,
     "totalacarregar" TEXT NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -33028,11 +33028,11 @@ CREATE TRIGGER CRMSYNC_DELETE_ordemcarregamentopedidoitem AFTER DELETE
 CREATE TABLE "origemdacompra" (
     "idorigemdacompra" INTEGER NOT NULL CONSTRAINT "PK_origemdacompra" PRIMARY KEY AUTOINCREMENT,
     "descricao" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -33096,11 +33096,11 @@ CREATE TABLE "originacao" (
     "idsilo" INTEGER NULL,
     "percentualaentregar" TEXT NULL,
     "quantidadeaentregar" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -33170,11 +33170,11 @@ CREATE TABLE "pacoteinsumos" (
     "quantidade" TEXT NULL,
     "quantidademinima" TEXT NULL,
     "valoremdolar" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -33254,11 +33254,11 @@ CREATE TABLE "painelatendimentos" (
     "lembretegerarpedido" TEXT NULL,
     "numerotitulo" TEXT NULL,
     "situacao" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -33322,11 +33322,11 @@ CREATE TABLE "painelatendimentosatendimento" (
     "idjustificativa" INTEGER NULL,
     "idpvpedido" INTEGER NULL,
     "idpainelatendimentos" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -33387,11 +33387,11 @@ CREATE TRIGGER CRMSYNC_DELETE_painelatendimentosatendimento AFTER DELETE
 CREATE TABLE "painelatendimentosexecucaohistorico" (
     "idpainelatendimentosexecucaohistorico" INTEGER NOT NULL CONSTRAINT "PK_painelatendimentosexecucaohistorico" PRIMARY KEY AUTOINCREMENT,
     "idconfiguradorpainelatendimentos_atendimentosautomatizados" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -33451,11 +33451,11 @@ CREATE TRIGGER CRMSYNC_DELETE_painelatendimentosexecucaohistorico AFTER DELETE
 
 CREATE TABLE "painelatendimentosexecucaohistoricoitem" (
     "idpainelatendimentosexecucaohistoricoitem" INTEGER NOT NULL CONSTRAINT "PK_painelatendimentosexecucaohistoricoitem" PRIMARY KEY AUTOINCREMENT,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -33517,11 +33517,11 @@ CREATE TABLE "painelatendimentosfluxo" (
     "idpainelatendimentosfluxo" INTEGER NOT NULL CONSTRAINT "PK_painelatendimentosfluxo" PRIMARY KEY AUTOINCREMENT,
     "idfluxodeatividade" INTEGER NOT NULL,
     "idfluxodeatividadeetapa" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -33589,11 +33589,11 @@ CREATE TABLE "painelatendimentoshistoricoreprogramacao" (
     "novareprogramacao" TEXT NULL,
     "observacao" TEXT NULL,
     "reprogramacaoanterior" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -33655,11 +33655,11 @@ CREATE TABLE "pais" (
     "idpais" INTEGER NOT NULL CONSTRAINT "PK_pais" PRIMARY KEY AUTOINCREMENT,
     "chaveerp" TEXT NULL,
     "nacionalidade" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -33721,11 +33721,11 @@ CREATE TABLE "papelprocesso" (
     "idpapelprocesso" INTEGER NOT NULL CONSTRAINT "PK_papelprocesso" PRIMARY KEY AUTOINCREMENT,
     "ativo" INTEGER NULL,
     "descricao" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -33790,11 +33790,11 @@ CREATE TABLE "papelprocessousuario" (
     "idfilial" INTEGER NULL,
     "idpapelprocesso" INTEGER NULL,
     "idusuario" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -33856,11 +33856,11 @@ CREATE TABLE "parametro" (
     "idparametro" INTEGER NOT NULL CONSTRAINT "PK_parametro" PRIMARY KEY AUTOINCREMENT,
     "idgrupoparametro" INTEGER NULL,
     "nome" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -33924,11 +33924,11 @@ CREATE TABLE "parametrofilial" (
     "idfilial" INTEGER NULL,
     "idparametro" INTEGER NULL,
     "valor" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -33993,11 +33993,11 @@ CREATE TABLE "parametrogrid" (
     "grid" TEXT NULL,
     "idusuario" INTEGER NULL,
     "page" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -34115,11 +34115,11 @@ CREATE TABLE "parceiro" (
     "nome" TEXT NULL,
     "numeromatricula" TEXT NULL,
     "tipopessoa" TEXT NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -34181,11 +34181,11 @@ CREATE TABLE "parceiroassociado" (
     "idparceiroassociado" INTEGER NOT NULL CONSTRAINT "PK_parceiroassociado" PRIMARY KEY AUTOINCREMENT,
     "associado" TEXT NULL,
     "idparceiro" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -34270,11 +34270,11 @@ CREATE TABLE "parceiroavalista" (
     "regimecasamento" TEXT NULL,
     "telefone" TEXT NULL,
     "tipopessoa" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -34336,11 +34336,11 @@ CREATE TABLE "parceirocanal" (
     "idparceirocanal" INTEGER NOT NULL CONSTRAINT "PK_parceirocanal" PRIMARY KEY AUTOINCREMENT,
     "idparceiro" INTEGER NULL,
     "idparceirocliente" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -34407,11 +34407,11 @@ CREATE TABLE "parceiroclassificacao" (
     "idclassificacaoparceiro" INTEGER NOT NULL,
     "idparceiroclassificacaoparceiro" INTEGER NULL,
     "principal" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -34475,11 +34475,11 @@ CREATE TABLE "parceiroclassificacaoparceiro" (
     "datahoraalterado" TEXT NULL,
     "datahoracriado" TEXT NULL,
     "idparceiro" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -34547,11 +34547,11 @@ CREATE TABLE "parceirofornecedor" (
     "idsafra" INTEGER NULL,
     "idtipofornecedor" INTEGER NULL,
     "percentualparticipacao" TEXT NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -34619,11 +34619,11 @@ CREATE TABLE "parceiroimagem" (
     "imagemnome" TEXT NULL,
     "observacao" TEXT NULL,
     "validade" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -34693,11 +34693,11 @@ CREATE TABLE "parceiromaquina" (
     "idusuarioatualizacao" INTEGER NULL,
     "idusuariocadastro" INTEGER NULL,
     "motivobaixa" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -34768,11 +34768,11 @@ CREATE TABLE "parceirosocio" (
     "cargo" TEXT NULL,
     "nome" TEXT NULL,
     "participacao" TEXT NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -34838,11 +34838,11 @@ CREATE TABLE "parceirotipoparceiro" (
     "idgrupoparceiro" INTEGER NULL,
     "idparceiro" INTEGER NULL,
     "idtipoparceiro" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -34909,11 +34909,11 @@ CREATE TABLE "pastagemproduto" (
     "idproduto" INTEGER NULL,
     "idtalhaofisico" INTEGER NULL,
     "idvistoriarebanholeiteiro" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -34973,11 +34973,11 @@ CREATE TRIGGER CRMSYNC_DELETE_pastagemproduto AFTER DELETE
 
 CREATE TABLE "pastagemprodutomes" (
     "idpastagemprodutomes" INTEGER NOT NULL CONSTRAINT "PK_pastagemprodutomes" PRIMARY KEY AUTOINCREMENT,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -35051,11 +35051,11 @@ CREATE TABLE "pastagemprodutopastagemmanual" (
     "producao_mes7" TEXT NULL,
     "producao_mes8" TEXT NULL,
     "producao_mes9" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -35130,11 +35130,11 @@ CREATE TABLE "pcresumofinanceiro" (
     "valormaiorcompra" TEXT NULL,
     "valortotaldecompras" TEXT NULL,
     "valorultimacompra" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -35199,11 +35199,11 @@ CREATE TABLE "pcresumotitulos" (
     "idparceiro" INTEGER NULL,
     "ordem" INTEGER NULL,
     "vencido" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -35263,11 +35263,11 @@ CREATE TRIGGER CRMSYNC_DELETE_pcresumotitulos AFTER DELETE
 
 CREATE TABLE "pecuaria" (
     "idpecuaria" INTEGER NOT NULL CONSTRAINT "PK_pecuaria" PRIMARY KEY AUTOINCREMENT,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -35336,11 +35336,11 @@ CREATE TABLE "pedido" (
     "idcondicaodepagamento" INTEGER NULL,
     "idlocalentrega" INTEGER NULL,
     "parcialmenteatendido" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -35426,11 +35426,11 @@ CREATE TABLE "pedidomultiselecao" (
     "pedrealizadofeira" TEXT NULL,
     "pedtroca" INTEGER NULL,
     "pedvencimentonofaturamento" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -35519,11 +35519,11 @@ CREATE TABLE "pedidovenda" (
     "troca" INTEGER NULL,
     "validarcota" INTEGER NULL,
     "valormargem" TEXT NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -35603,11 +35603,11 @@ CREATE TABLE "pedidovendaatendido" (
     "parcialmenteatendido" INTEGER NULL,
     "valortotal" TEXT NULL,
     "vencimentonofaturamento" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -35671,11 +35671,11 @@ CREATE TABLE "pedidovendaatendidovencimento" (
     "idpedidovendaatendido" INTEGER NULL,
     "prazo" TEXT NULL,
     "valor" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -35746,11 +35746,11 @@ CREATE TABLE "pedidovendabloqueio" (
     "tipobloqueio" INTEGER NULL,
     "valorlimitediferenca" TEXT NULL,
     "valorlimitedisponivel" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -35824,11 +35824,11 @@ CREATE TABLE "pedidovendabloqueioaprovacao" (
     "situacao" INTEGER NULL,
     "totalsemdesconto" TEXT NULL,
     "valortotal" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -35893,11 +35893,11 @@ CREATE TABLE "pedidovendacota" (
     "datainiciovigencia" TEXT NULL,
     "descricao" TEXT NULL,
     "situacao" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -35959,11 +35959,11 @@ CREATE TABLE "pedidovendacotaareanegocio" (
     "idpedidovendacotaareanegocio" INTEGER NOT NULL CONSTRAINT "PK_pedidovendacotaareanegocio" PRIMARY KEY AUTOINCREMENT,
     "idareadenegocio" INTEGER NULL,
     "idpedidovendacota" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -36025,11 +36025,11 @@ CREATE TABLE "pedidovendacotaareanegociousuario" (
     "idpedidovendacotaareanegociousuario" INTEGER NOT NULL CONSTRAINT "PK_pedidovendacotaareanegociousuario" PRIMARY KEY AUTOINCREMENT,
     "idpedidovendacotaareanegocio" INTEGER NULL,
     "idusuario" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -36095,11 +36095,11 @@ CREATE TABLE "pedidovendacotaareanegociousuarioitem" (
     "idclassedeproduto" INTEGER NULL,
     "idpedidovendacotaareanegociousuario" INTEGER NULL,
     "idproduto" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -36161,11 +36161,11 @@ CREATE TABLE "pedidovendacotafilial" (
     "idpedidovendacotafilial" INTEGER NOT NULL CONSTRAINT "PK_pedidovendacotafilial" PRIMARY KEY AUTOINCREMENT,
     "idfilial" INTEGER NULL,
     "idpedidovendacota" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -36231,11 +36231,11 @@ CREATE TABLE "pedidovendacotamovimento" (
     "idpedidovendacotaproduto" INTEGER NULL,
     "processado" TEXT NULL,
     "quantidadeutilizada" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -36303,11 +36303,11 @@ CREATE TABLE "pedidovendacotaproduto" (
     "idproduto" INTEGER NULL,
     "quantidade" TEXT NULL,
     "quantidaderestante" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -36369,11 +36369,11 @@ CREATE TABLE "pedidovendacotatabeladepreco" (
     "idpedidovendacotatabeladepreco" INTEGER NOT NULL CONSTRAINT "PK_pedidovendacotatabeladepreco" PRIMARY KEY AUTOINCREMENT,
     "idpedidovendacota" INTEGER NULL,
     "idtabeladepreco" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -36456,11 +36456,11 @@ CREATE TABLE "pedidovendanegociacaotroca" (
     "valorunitariosenar" TEXT NOT NULL,
     "valororiginal" TEXT NULL,
     "valorptax" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -36526,11 +36526,11 @@ CREATE TABLE "pedidovendavencimento" (
     "prazo" TEXT NULL,
     "valor" TEXT NULL,
     "valortotal" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -36590,11 +36590,11 @@ CREATE TRIGGER CRMSYNC_DELETE_pedidovendavencimento AFTER DELETE
 
 CREATE TABLE "perfilacessocrmvallerix" (
     "idperfilacessocrmvallerix" INTEGER NOT NULL CONSTRAINT "PK_perfilacessocrmvallerix" PRIMARY KEY AUTOINCREMENT,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -36655,11 +36655,11 @@ CREATE TRIGGER CRMSYNC_DELETE_perfilacessocrmvallerix AFTER DELETE
 CREATE TABLE "perfilacessogrupo" (
     "idperfilacessogrupo" INTEGER NOT NULL CONSTRAINT "PK_perfilacessogrupo" PRIMARY KEY AUTOINCREMENT,
     "idperfilacesso" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -36724,11 +36724,11 @@ CREATE TABLE "perfilacessoweb" (
     "formanager" TEXT NULL,
     "idparceiro" INTEGER NULL,
     "paw" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -36791,11 +36791,11 @@ CREATE TABLE "perfilcomportamentocompras" (
     "chaveerp" TEXT NULL,
     "descricao" TEXT NULL,
     "sigla" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -36859,11 +36859,11 @@ CREATE TABLE "perfilpotencialeconomico" (
     "descricao" TEXT NULL,
     "idparceiro" INTEGER NULL,
     "sigla" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -36928,11 +36928,11 @@ CREATE TABLE "perfilusuariofilialweb" (
     "idfilial" INTEGER NULL,
     "idperfilacessoweb" INTEGER NULL,
     "idusuario" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -36994,11 +36994,11 @@ CREATE TABLE "permissaoweb" (
     "idpermissaoweb" INTEGER NOT NULL CONSTRAINT "PK_permissaoweb" PRIMARY KEY AUTOINCREMENT,
     "iditemmenuweb" INTEGER NULL,
     "idperfilacessoweb" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -37085,11 +37085,11 @@ CREATE TABLE "pessoafisica" (
     "fonetrabalho" TEXT NULL,
     "rg" TEXT NULL,
     "sexo" TEXT NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -37156,11 +37156,11 @@ CREATE TABLE "pessoafisicacomplementar" (
     "idoperadora" INTEGER NULL,
     "idpessoafisica" INTEGER NULL,
     "idpessoafisicacomplementarseq" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -37240,11 +37240,11 @@ CREATE TABLE "pessoajuridica" (
     "cgc" TEXT NULL,
     "datafundacao" TEXT NULL,
     "numerofuncionarios" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -37305,11 +37305,11 @@ CREATE TRIGGER CRMSYNC_DELETE_pessoajuridica AFTER DELETE
 CREATE TABLE "pivo" (
     "idpivo" INTEGER NOT NULL CONSTRAINT "PK_pivo" PRIMARY KEY AUTOINCREMENT,
     "marca" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -37371,11 +37371,11 @@ CREATE TABLE "planejadordeatividades" (
     "idplanejadordeatividades" INTEGER NOT NULL CONSTRAINT "PK_planejadordeatividades" PRIMARY KEY AUTOINCREMENT,
     "codigo" TEXT NULL,
     "descricao" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -37436,11 +37436,11 @@ CREATE TRIGGER CRMSYNC_DELETE_planejadordeatividades AFTER DELETE
 CREATE TABLE "planejadordeatividadesfiltro" (
     "idplanejadordeatividadesfiltro" INTEGER NOT NULL CONSTRAINT "PK_planejadordeatividadesfiltro" PRIMARY KEY AUTOINCREMENT,
     "idplanejadordeatividades" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -37532,11 +37532,11 @@ CREATE TABLE "planodeinsumo" (
     "quantidadeservico" TEXT NULL,
     "taxaservico" TEXT NULL,
     "volumeton" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -37596,11 +37596,11 @@ CREATE TRIGGER CRMSYNC_DELETE_planodeinsumo AFTER DELETE
 
 CREATE TABLE "planosafra" (
     "idplanosafra" INTEGER NOT NULL CONSTRAINT "PK_planosafra" PRIMARY KEY AUTOINCREMENT,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -37660,11 +37660,11 @@ CREATE TRIGGER CRMSYNC_DELETE_planosafra AFTER DELETE
 
 CREATE TABLE "plantelideal" (
     "idplantelideal" INTEGER NOT NULL CONSTRAINT "PK_plantelideal" PRIMARY KEY AUTOINCREMENT,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -37750,11 +37750,11 @@ CREATE TABLE "plantiocolheita" (
     "produtividadeprevista" TEXT NULL,
     "tipo" INTEGER NULL,
     "idvariedade" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -37826,11 +37826,11 @@ CREATE TABLE "plantiocolheitacomplemento" (
     "semeadura" TEXT NULL,
     "sementespormetro" TEXT NULL,
     "recomendacaocompra" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -37895,11 +37895,11 @@ CREATE TABLE "plantiocolheitaimagem" (
     "imagemnome" TEXT NULL,
     "imagemreferencia" TEXT NULL,
     "observacao" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -37963,11 +37963,11 @@ CREATE TABLE "plantiodecendio" (
     "idplantiocolheita" INTEGER NOT NULL,
     "pd" TEXT NULL,
     "valordecendio" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -38032,11 +38032,11 @@ CREATE TABLE "plantioprodutividade" (
     "idsilo" INTEGER NULL,
     "percentualvolume" TEXT NULL,
     "previsaoentrega" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -38104,11 +38104,11 @@ CREATE TABLE "pomarketing" (
     "idusuario" INTEGER NULL,
     "idusuariocadastro" INTEGER NULL,
     "situacao" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -38172,11 +38172,11 @@ CREATE TABLE "pomarketingbloqueio" (
     "idpomarketingversao" INTEGER NULL,
     "idregraaprovacaomarketing" INTEGER NULL,
     "situacao" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -38237,11 +38237,11 @@ CREATE TRIGGER CRMSYNC_DELETE_pomarketingbloqueio AFTER DELETE
 CREATE TABLE "pomarketingbloqueioetapa" (
     "idpomarketingbloqueioetapa" INTEGER NOT NULL CONSTRAINT "PK_pomarketingbloqueioetapa" PRIMARY KEY AUTOINCREMENT,
     "idpomarketingbloqueio" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -38302,11 +38302,11 @@ CREATE TRIGGER CRMSYNC_DELETE_pomarketingbloqueioetapa AFTER DELETE
 CREATE TABLE "pomarketingbloqueioetapaaprovacao" (
     "idpomarketingbloqueioetapaaprovacao" INTEGER NOT NULL CONSTRAINT "PK_pomarketingbloqueioetapaaprovacao" PRIMARY KEY AUTOINCREMENT,
     "idpomarketingbloqueioetapa" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -38367,11 +38367,11 @@ CREATE TRIGGER CRMSYNC_DELETE_pomarketingbloqueioetapaaprovacao AFTER DELETE
 CREATE TABLE "pomarketingcultura" (
     "idpomarketingcultura" INTEGER NOT NULL CONSTRAINT "PK_pomarketingcultura" PRIMARY KEY AUTOINCREMENT,
     "idpomarketinggeral" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -38445,11 +38445,11 @@ CREATE TABLE "pomarketingdistribuicaoorcamento" (
     "quantidademes7" TEXT NULL,
     "quantidademes8" TEXT NULL,
     "quantidademes9" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -38512,11 +38512,11 @@ CREATE TABLE "pomarketingfoco" (
     "idcultura" INTEGER NULL,
     "idpomarketinggeral" INTEGER NULL,
     "idproduto" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -38577,11 +38577,11 @@ CREATE TRIGGER CRMSYNC_DELETE_pomarketingfoco AFTER DELETE
 CREATE TABLE "pomarketinggeral" (
     "idpomarketinggeral" INTEGER NOT NULL CONSTRAINT "PK_pomarketinggeral" PRIMARY KEY AUTOINCREMENT,
     "idpomarketingversao" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -38642,11 +38642,11 @@ CREATE TRIGGER CRMSYNC_DELETE_pomarketinggeral AFTER DELETE
 CREATE TABLE "pomarketingparceiro" (
     "idpomarketingparceiro" INTEGER NOT NULL CONSTRAINT "PK_pomarketingparceiro" PRIMARY KEY AUTOINCREMENT,
     "idpomarketinggeral" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -38736,11 +38736,11 @@ CREATE TABLE "pomarketingplanejamentodeatividade" (
     "quantidademes9" TEXT NULL,
     "quantidadeparames" TEXT NOT NULL,
     "realizadaparames" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -38803,11 +38803,11 @@ CREATE TABLE "pomarketingplanejamentodeatividaderealizada" (
     "idatendimento" INTEGER NOT NULL,
     "idpomarketingplanejamentodeatividade" INTEGER NOT NULL,
     "pompar" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -38869,11 +38869,11 @@ CREATE TABLE "pomarketingpotencialorcamento" (
     "idpomarketingpotencialorcamento" INTEGER NOT NULL CONSTRAINT "PK_pomarketingpotencialorcamento" PRIMARY KEY AUTOINCREMENT,
     "idpomarketinggeral" INTEGER NULL,
     "pompo" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -38936,11 +38936,11 @@ CREATE TABLE "pomarketingproduto" (
     "idpomarketinggeral" INTEGER NULL,
     "idproduto" INTEGER NULL,
     "precovendaorcamento" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -39002,11 +39002,11 @@ CREATE TABLE "pomarketingversao" (
     "idpomarketingversao" INTEGER NOT NULL CONSTRAINT "PK_pomarketingversao" PRIMARY KEY AUTOINCREMENT,
     "idpomarketing" INTEGER NULL,
     "numeroversao" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -39069,11 +39069,11 @@ CREATE TABLE "posicionamento" (
     "ativo" INTEGER NULL,
     "codigo" TEXT NULL,
     "descricao" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -39135,11 +39135,11 @@ CREATE TABLE "posse" (
     "idposse" INTEGER NOT NULL CONSTRAINT "PK_posse" PRIMARY KEY AUTOINCREMENT,
     "datavenda" TEXT NULL,
     "idposseseq" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -39209,11 +39209,11 @@ CREATE TABLE "postodetrabalho" (
     "niveltecnico" TEXT NULL,
     "sigla" TEXT NULL,
     "terceiro" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -39275,11 +39275,11 @@ CREATE TABLE "potencialfaturamentoanual" (
     "idpotencialfaturamentoanual" INTEGER NOT NULL CONSTRAINT "PK_potencialfaturamentoanual" PRIMARY KEY AUTOINCREMENT,
     "descricao" TEXT NULL,
     "ilike" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -39341,11 +39341,11 @@ CREATE TABLE "potencialfaturamentopendente" (
     "idpotencialfaturamentopendente" INTEGER NOT NULL CONSTRAINT "PK_potencialfaturamentopendente" PRIMARY KEY AUTOINCREMENT,
     "idparceiro" INTEGER NULL,
     "idsafra" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -39416,11 +39416,11 @@ CREATE TABLE "potencialniveltecnologico" (
     "valoremdolar" TEXT NULL,
     "valorindexador" TEXT NULL,
     "volumeton" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -39481,11 +39481,11 @@ CREATE TRIGGER CRMSYNC_DELETE_potencialniveltecnologico AFTER DELETE
 CREATE TABLE "potencialservicospecasagenda" (
     "idpotencialservicospecasagenda" INTEGER NOT NULL CONSTRAINT "PK_potencialservicospecasagenda" PRIMARY KEY AUTOINCREMENT,
     "idpotencialservicospecas" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -39549,11 +39549,11 @@ CREATE TABLE "potencialvendarecebimentosafra" (
     "idsafra" INTEGER NULL,
     "potencialrecebimento" TEXT NULL,
     "potencialvenda" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -39618,11 +39618,11 @@ CREATE TABLE "prazocondicaodepagamento" (
     "diasdevencimento" INTEGER NULL,
     "idcondicaodepagamento" INTEGER NULL,
     "parcela" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -39687,11 +39687,11 @@ CREATE TABLE "precoproduto" (
     "idproduto" INTEGER NULL,
     "valor" TEXT NULL,
     "valoremdolar" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -39760,11 +39760,11 @@ CREATE TABLE "preplantio" (
     "idusuario" INTEGER NOT NULL,
     "idvinculoimobiliario" INTEGER NULL,
     "observacao" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -39829,11 +39829,11 @@ CREATE TABLE "preplantioimagem" (
     "imagemnome" TEXT NULL,
     "imagemreferencia" TEXT NULL,
     "observacao" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -39895,11 +39895,11 @@ CREATE TABLE "previsaovendas" (
     "idprevisaovendas" INTEGER NOT NULL CONSTRAINT "PK_previsaovendas" PRIMARY KEY AUTOINCREMENT,
     "idpvtabelapreco" INTEGER NULL,
     "valor" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -39961,11 +39961,11 @@ CREATE TABLE "problematica" (
     "idproblematica" INTEGER NOT NULL CONSTRAINT "PK_problematica" PRIMARY KEY AUTOINCREMENT,
     "descricao" TEXT NULL,
     "ilike" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -40046,11 +40046,11 @@ CREATE TABLE "processo" (
     "processofaixadescontosubgrupo" TEXT NULL,
     "processofaixalimite" TEXT NULL,
     "processotiponegociacao" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -40116,11 +40116,11 @@ CREATE TABLE "producaocolhidapercentual" (
     "producaoatualizada" TEXT NULL,
     "producaocolhida" TEXT NULL,
     "producaopercentual" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -40226,11 +40226,11 @@ CREATE TABLE "produto" (
     "tipoproduto" INTEGER NOT NULL,
     "versaolayout" INTEGER NOT NULL,
     "volumecubico" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -40295,11 +40295,11 @@ CREATE TABLE "produtocategoria" (
     "idgrupoempresarial" INTEGER NOT NULL,
     "idproduto" INTEGER NULL,
     "__tablename" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -40362,11 +40362,11 @@ CREATE TABLE "produtochassi" (
     "chassi" TEXT NULL,
     "idproduto" INTEGER NULL,
     "permitirmultiplospedidos" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -40432,11 +40432,11 @@ CREATE TABLE "produtoclasse" (
     "nivel_2" TEXT NULL,
     "nivel_3" TEXT NULL,
     "nivel_4" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -40499,11 +40499,11 @@ CREATE TABLE "produtocultura" (
     "ativo" INTEGER NULL,
     "idcultura" INTEGER NULL,
     "idproduto" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -40568,11 +40568,11 @@ CREATE TABLE "produtosuportamonitor" (
     "idproduto" INTEGER NULL,
     "idprodutomonitor" INTEGER NULL,
     "processamapadeaplicacao" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -40633,11 +40633,11 @@ CREATE TRIGGER CRMSYNC_DELETE_produtosuportamonitor AFTER DELETE
 CREATE TABLE "profissao" (
     "idprofissao" INTEGER NOT NULL CONSTRAINT "PK_profissao" PRIMARY KEY AUTOINCREMENT,
     "descricao" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -40713,11 +40713,11 @@ CREATE TABLE "propostacredito" (
     "idmodalidadefinanciamento" INTEGER NOT NULL,
     "idparceiro" INTEGER NOT NULL,
     "idusuario" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -40783,11 +40783,11 @@ CREATE TABLE "propostacreditobloqueioetapa" (
     "idregraetapa" INTEGER NULL,
     "idusuario" INTEGER NOT NULL,
     "situacao" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -40853,11 +40853,11 @@ CREATE TABLE "propostacreditobloqueioetapaaprovacao" (
     "idusuario" INTEGER NULL,
     "situacao" INTEGER NULL,
     "valorsugerido" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -40919,11 +40919,11 @@ CREATE TABLE "propostacreditobloqueioetapamotivo" (
     "idpropostacreditobloqueioetapamotivo" INTEGER NOT NULL CONSTRAINT "PK_propostacreditobloqueioetapamotivo" PRIMARY KEY AUTOINCREMENT,
     "idpropostacreditobloqueioetapa" INTEGER NULL,
     "motivo" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -40986,11 +40986,11 @@ CREATE TABLE "propostacreditocenario" (
     "cen" TEXT NULL,
     "idcenarioproducao" INTEGER NOT NULL,
     "idpropostacreditocustoproducao" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -41053,11 +41053,11 @@ CREATE TABLE "propostacreditocustoproducao" (
     "cus" TEXT NULL,
     "idcenariocabecalho" INTEGER NULL,
     "idpropostacredito" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -41120,11 +41120,11 @@ CREATE TABLE "propostacreditodocumento" (
     "documento" TEXT NULL,
     "idpropostacredito" INTEGER NULL,
     "nomearquivo" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -41189,11 +41189,11 @@ CREATE TABLE "propostacreditovinculo" (
     "idpropostacredito" INTEGER NOT NULL,
     "idpvpedido" INTEGER NOT NULL,
     "vinc" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -41257,11 +41257,11 @@ CREATE TABLE "propostadecreditosituacaohistorico" (
     "idpropostacreditosituacaohistorico" INTEGER NULL,
     "idmodalidadefinanciamentosituacao" INTEGER NULL,
     "previsaodefinalizacaodasituacao" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -41339,11 +41339,11 @@ CREATE TABLE "propriedade" (
     "idunidadedemedida" INTEGER NOT NULL,
     "latitude" TEXT NULL,
     "longitude" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -41407,11 +41407,11 @@ CREATE TABLE "propriedadeponto" (
     "idtalhaofisico" INTEGER NULL,
     "latitude" TEXT NULL,
     "longitude" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -41473,11 +41473,11 @@ CREATE TABLE "propriedaderebanhopotencial" (
     "idpropriedaderebanhopotencial" INTEGER NOT NULL CONSTRAINT "PK_propriedaderebanhopotencial" PRIMARY KEY AUTOINCREMENT,
     "idpropriedade" INTEGER NOT NULL,
     "idrebanhopotencial" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -41538,11 +41538,11 @@ CREATE TRIGGER CRMSYNC_DELETE_propriedaderebanhopotencial AFTER DELETE
 CREATE TABLE "propriedaderota" (
     "idpropriedaderota" INTEGER NOT NULL CONSTRAINT "PK_propriedaderota" PRIMARY KEY AUTOINCREMENT,
     "idpropriedade" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -41616,11 +41616,11 @@ CREATE TABLE "pulverizacaonova" (
     "umidaderelativaar" TEXT NULL,
     "velocidadevento" TEXT NULL,
     "volume" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -41683,11 +41683,11 @@ CREATE TABLE "pulverizacaonovaassinatura" (
     "assinatura" BLOB NULL,
     "idpulverizacaonova" INTEGER NOT NULL,
     "tipoassinatura" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -41752,11 +41752,11 @@ CREATE TABLE "pulverizacaonovaimagem" (
     "imagemnome" TEXT NULL,
     "imagemreferencia" TEXT NULL,
     "observacao" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -41821,11 +41821,11 @@ CREATE TABLE "pulverizacaonovamaquina" (
     "idpulverizacaonova" INTEGER NULL,
     "pressaodetrabalho" TEXT NULL,
     "velocidademedia" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -41890,11 +41890,11 @@ CREATE TABLE "pulverizacaonovaproduto" (
     "idpulverizacaonova" INTEGER NULL,
     "observacao" TEXT NULL,
     "quantidade" TEXT NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -41961,11 +41961,11 @@ CREATE TABLE "pvcampanhaoferta" (
     "idgrupoempresarial" INTEGER NOT NULL,
     "tipocampanhaoferta" INTEGER NOT NULL,
     "valorminimocampanha" TEXT NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -42031,11 +42031,11 @@ CREATE TABLE "pvcampanhaofertaclassedeproduto" (
     "idclassedeproduto" INTEGER NULL,
     "idpvcampanhaoferta" INTEGER NULL,
     "pcocp" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -42101,11 +42101,11 @@ CREATE TABLE "pvcampanhaofertaclassedeprodutocomplementar" (
     "idclassedeproduto" INTEGER NULL,
     "idpvcampanhaoferta" INTEGER NULL,
     "pcocpc" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -42171,11 +42171,11 @@ CREATE TABLE "pvcampanhaofertafilial" (
     "idfilial" INTEGER NULL,
     "idpvcampanhaoferta" INTEGER NULL,
     "pcof" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -42241,11 +42241,11 @@ CREATE TABLE "pvcampanhaofertaproduto" (
     "idpvcampanhaoferta" INTEGER NULL,
     "idproduto" INTEGER NULL,
     "pcop" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -42311,11 +42311,11 @@ CREATE TABLE "pvcampanhaofertaprodutocomplementar" (
     "idpvcampanhaoferta" INTEGER NULL,
     "idproduto" INTEGER NULL,
     "pcopc" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -42381,11 +42381,11 @@ CREATE TABLE "pvcampanhaofertaprodutosuperior" (
     "idpvcampanhaoferta" INTEGER NULL,
     "idproduto" INTEGER NULL,
     "pcopv" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -42451,11 +42451,11 @@ CREATE TABLE "pvcampanhaofertaprodutosuperiorcomplementar" (
     "idpvcampanhaoferta" INTEGER NULL,
     "idproduto" INTEGER NULL,
     "pcopv" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -42521,11 +42521,11 @@ CREATE TABLE "pvcampanhaofertasafra" (
     "idpvcampanhaoferta" INTEGER NULL,
     "idsafra" INTEGER NULL,
     "pcos" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -42589,11 +42589,11 @@ CREATE TABLE "pvcampanhaofertatabeladesconto" (
     "datahorainiciovigencia" TEXT NULL,
     "idpvcampanhaoferta" INTEGER NULL,
     "__tablename" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -42657,11 +42657,11 @@ CREATE TABLE "pvcampanhaofertatabeladescontomarca" (
     "datahorainiciovigencia" TEXT NULL,
     "idpvcampanhaofertatabeladesconto" INTEGER NULL,
     "__tablename" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -42723,11 +42723,11 @@ CREATE TABLE "pvcampanhaofertatabeladescontoparceirotop" (
     "idpvcampanhaofertatabeladescontoparceirotop" INTEGER NOT NULL CONSTRAINT "PK_pvcampanhaofertatabeladescontoparceirotop" PRIMARY KEY AUTOINCREMENT,
     "idpvcampanhaofertatabeladesconto" INTEGER NULL,
     "__tablename" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -42790,11 +42790,11 @@ CREATE TABLE "pvcampanhaofertatabeladescontoportipoparceiro" (
     "datahorafimvigencia" TEXT NULL,
     "datahorainiciovigencia" TEXT NULL,
     "idpvcampanhaoferta" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -42857,11 +42857,11 @@ CREATE TABLE "pvcampanhaofertatabeladescontoportipoparceirotipoparceiro" (
     "datahorafimvigencia" TEXT NULL,
     "datahorainiciovigencia" TEXT NULL,
     "idpvcampanhaofertatabeladescontoportipoparceiro" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -42927,11 +42927,11 @@ CREATE TABLE "pvcampanhaofertatipoparceiro" (
     "idpvcampanhaoferta" INTEGER NULL,
     "idtipoparceiro" INTEGER NULL,
     "pcotp" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -43004,11 +43004,11 @@ CREATE TABLE "pvcampanhatroca" (
     "solicitalocalentregaproducao" INTEGER NOT NULL,
     "solicitamodalidade" INTEGER NOT NULL,
     "solicitaposicao" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -43073,11 +43073,11 @@ CREATE TABLE "pvcampanhatrocafilial" (
     "datahorainiciovigencia" TEXT NULL,
     "idfilial" INTEGER NULL,
     "idpvcampanhatroca" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -43139,11 +43139,11 @@ CREATE TABLE "pvcampanhatrocaitemtroca" (
     "idpvcampanhatrocaitemtroca" INTEGER NOT NULL CONSTRAINT "PK_pvcampanhatrocaitemtroca" PRIMARY KEY AUTOINCREMENT,
     "datahoracadastro" TEXT NULL,
     "idpvcampanhatroca" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -43207,11 +43207,11 @@ CREATE TABLE "pvcampanhatrocaprodutoagricola" (
     "idpvcampanhatroca" INTEGER NULL,
     "idproduto" INTEGER NULL,
     "idunidadedemedida" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -43276,11 +43276,11 @@ CREATE TABLE "pvcampanhatrocaprodutoagricolavalor" (
     "datahorainiciovigencia" TEXT NULL,
     "idpvcampanhatrocaprodutoagricola" INTEGER NULL,
     "pctpav" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -43345,11 +43345,11 @@ CREATE TABLE "pvcampanhatrocatabelapreco" (
     "datahorainiciovigencia" TEXT NULL,
     "idpvcampanhatroca" INTEGER NULL,
     "idpvtabelapreco" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -43430,11 +43430,11 @@ CREATE TABLE "pvcondicaopagamento" (
     "utilizadatacontextovencimento" INTEGER NOT NULL,
     "utilizavencimentofixo" INTEGER NOT NULL,
     "vencimentodiasuteis" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -43504,11 +43504,11 @@ CREATE TABLE "pvcondicaopagamentoparcela" (
     "idpvcondicaopagamento" INTEGER NOT NULL,
     "idusuariocadastro" INTEGER NULL,
     "parcela" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -43570,11 +43570,11 @@ CREATE TABLE "pvcondicaopagamentotipodocumentocobranca" (
     "idpvcondicaopagamentotipodocumentocobranca" INTEGER NOT NULL CONSTRAINT "PK_pvcondicaopagamentotipodocumentocobranca" PRIMARY KEY AUTOINCREMENT,
     "idpvcondicaopagamento" INTEGER NULL,
     "idpvtipodocumentocobranca" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -43687,11 +43687,11 @@ CREATE TABLE "pvconfiguradortiponegociacao" (
     "valormaquinausada" INTEGER NOT NULL,
     "valorunitariofretenegociado" INTEGER NOT NULL,
     "vencimentoapartirdopedido" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -43758,11 +43758,11 @@ CREATE TABLE "pvconfiguradortiponegociacaodoccobranca" (
     "idusuariocadastro" INTEGER NOT NULL,
     "tipoaplicacaodoccobranca" INTEGER NOT NULL,
     "tiporeferenciacobranca" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -43827,11 +43827,11 @@ CREATE TABLE "pvconfiguradortiponegociacaofilial" (
     "idfilial" INTEGER NOT NULL,
     "idpvconfiguradortiponegociacao" INTEGER NOT NULL,
     "idusuariocadastro" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -43895,11 +43895,11 @@ CREATE TABLE "pvconfiguradortiponegociacaoobservacao" (
     "idpvconfiguradortiponegociacao" INTEGER NULL,
     "nomenclatura" TEXT NULL,
     "obrigatoriedade" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -43967,11 +43967,11 @@ CREATE TABLE "pvconfiguradortiponegociacaovinculotiponegociacao" (
     "informacaoadicionalpedido" TEXT NULL,
     "layoutimpressaopedido" TEXT NULL,
     "layoutimpressaopedidoempresa" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -44034,11 +44034,11 @@ CREATE TABLE "pvexcecaocondicaopagamento" (
     "datafimvigencia" TEXT NULL,
     "datainiciovigencia" TEXT NULL,
     "idpvcondicaopagamento" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -44100,11 +44100,11 @@ CREATE TABLE "pvexcecaocondicaopagamentoclasseproduto" (
     "idpvexcecaocondicaopagamentoclasseproduto" INTEGER NOT NULL CONSTRAINT "PK_pvexcecaocondicaopagamentoclasseproduto" PRIMARY KEY AUTOINCREMENT,
     "idclassedeproduto" INTEGER NULL,
     "idpvexcecaocondicaopagamento" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -44166,11 +44166,11 @@ CREATE TABLE "pvexcecaocondicaopagamentoproduto" (
     "idpvexcecaocondicaopagamentoproduto" INTEGER NOT NULL CONSTRAINT "PK_pvexcecaocondicaopagamentoproduto" PRIMARY KEY AUTOINCREMENT,
     "idpvexcecaocondicaopagamento" INTEGER NULL,
     "idproduto" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -44239,11 +44239,11 @@ CREATE TABLE "pvexcecaotabelapreco" (
     "exc" TEXT NULL,
     "idgrupoempresarial" INTEGER NOT NULL,
     "idusuariocadastro" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -44307,11 +44307,11 @@ CREATE TABLE "pvexcecaotabelaprecoitem" (
     "idclassedeproduto" INTEGER NOT NULL,
     "idpvexcecaotabelapreco" INTEGER NOT NULL,
     "idusuariocadastro" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -44381,11 +44381,11 @@ CREATE TABLE "pvmoeda" (
     "simboloagrupamento" TEXT NULL,
     "simbolodecimal" TEXT NULL,
     "simbolorepresentativo" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -44561,11 +44561,11 @@ CREATE TABLE "pvpedido" (
     "valortotalliquidocalculado" TEXT NOT NULL,
     "valortotalliquidocambio" TEXT NOT NULL,
     "vlpedido" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -44629,11 +44629,11 @@ CREATE TABLE "pvpedidoanexo" (
     "idcategoriadocumento" INTEGER NOT NULL,
     "idpvpedido" INTEGER NOT NULL,
     "nomearquivo" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -44696,11 +44696,11 @@ CREATE TABLE "pvpedidoavalista" (
     "idavalista" INTEGER NOT NULL,
     "idpvpedido" INTEGER NOT NULL,
     "idparceiroavalista" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -44766,11 +44766,11 @@ CREATE TABLE "pvpedidobloqueioetapa" (
     "idregraetapa" INTEGER NULL,
     "idusuario" INTEGER NOT NULL,
     "situacao" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -44835,11 +44835,11 @@ CREATE TABLE "pvpedidobloqueioetapaaprovacao" (
     "idpvpedidobloqueioetapa" INTEGER NULL,
     "idusuario" INTEGER NULL,
     "situacao" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -44902,11 +44902,11 @@ CREATE TABLE "pvpedidobloqueioetapamotivo" (
     "idpvpedidobloqueioetapa" INTEGER NULL,
     "motivo" TEXT NULL,
     "pbm" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -44967,11 +44967,11 @@ CREATE TRIGGER CRMSYNC_DELETE_pvpedidobloqueioetapamotivo AFTER DELETE
 CREATE TABLE "pvpedidoclasseproduto" (
     "idpvpedidoclasseproduto" INTEGER NOT NULL CONSTRAINT "PK_pvpedidoclasseproduto" PRIMARY KEY AUTOINCREMENT,
     "idpvpedido" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -45038,11 +45038,11 @@ CREATE TABLE "pvpedidocotamovimento" (
     "pc" TEXT NULL,
     "processado" TEXT NULL,
     "quantidadeutilizada" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -45109,11 +45109,11 @@ CREATE TABLE "pvpedidodadobancario" (
     "idpvpedido" INTEGER NOT NULL,
     "idpvpedidoparcela" INTEGER NOT NULL,
     "valor" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -45184,11 +45184,11 @@ CREATE TABLE "pvpedidodadocheque" (
     "origem" INTEGER NOT NULL,
     "valor" TEXT NOT NULL,
     "vencimento" TEXT NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -45254,11 +45254,11 @@ CREATE TABLE "pvpedidohistoricosituacao" (
     "setor" TEXT NULL,
     "situacao" INTEGER NOT NULL,
     "situacaoerp" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -45456,11 +45456,11 @@ CREATE TABLE "pvpedidoitem" (
     "valorunitarioliquidobase" TEXT NOT NULL,
     "valorunitariosemtabela" TEXT NOT NULL,
     "valorunitariotabelapreco" TEXT NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -45522,11 +45522,11 @@ CREATE TABLE "pvpedidoitembloqueioetapa" (
     "idpvpedidoitembloqueioetapa" INTEGER NOT NULL CONSTRAINT "PK_pvpedidoitembloqueioetapa" PRIMARY KEY AUTOINCREMENT,
     "idpvpedidobloqueioetapa" INTEGER NULL,
     "motivo" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -45590,11 +45590,11 @@ CREATE TABLE "pvpedidoitementregadetalhada" (
     "idpvpedidoitem" INTEGER NULL,
     "observacao" TEXT NULL,
     "quantidade" TEXT NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -45655,11 +45655,11 @@ CREATE TRIGGER CRMSYNC_DELETE_pvpedidoitementregadetalhada AFTER DELETE
 CREATE TABLE "pvpedidoitementregadetalhadahistorico" (
     "idpvpedidoitementregadetalhadahistorico" INTEGER NOT NULL CONSTRAINT "PK_pvpedidoitementregadetalhadahistorico" PRIMARY KEY AUTOINCREMENT,
     "idpvpedidoitem" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -45720,11 +45720,11 @@ CREATE TRIGGER CRMSYNC_DELETE_pvpedidoitementregadetalhadahistorico AFTER DELETE
 CREATE TABLE "pvpedidoitemhistoricosituacao" (
     "idpvpedidoitemhistoricosituacao" INTEGER NOT NULL CONSTRAINT "PK_pvpedidoitemhistoricosituacao" PRIMARY KEY AUTOINCREMENT,
     "situacaoerp" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -45784,11 +45784,11 @@ CREATE TRIGGER CRMSYNC_DELETE_pvpedidoitemhistoricosituacao AFTER DELETE
 
 CREATE TABLE "pvpedidoitemmotivosubstituicao" (
     "idpvpedidoitemmotivosubstituicao" INTEGER NOT NULL CONSTRAINT "PK_pvpedidoitemmotivosubstituicao" PRIMARY KEY AUTOINCREMENT,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -45853,11 +45853,11 @@ CREATE TABLE "pvpedidoitemnotafiscal" (
     "numeronotafiscal" TEXT NULL,
     "quantidade" TEXT NULL,
     "valorunitario" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -45920,11 +45920,11 @@ CREATE TABLE "pvpedidomaquinariousado" (
     "idmaquina" INTEGER NULL,
     "idpvpedido" INTEGER NULL,
     "idpvpedidoparcela" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -45992,11 +45992,11 @@ CREATE TABLE "pvpedidoparcela" (
     "taxadejuros" TEXT NULL,
     "valor" TEXT NOT NULL,
     "vencimento" TEXT NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -46058,11 +46058,11 @@ CREATE TABLE "pvpedidoreferenciado" (
     "idpvpedidoreferenciado" INTEGER NOT NULL CONSTRAINT "PK_pvpedidoreferenciado" PRIMARY KEY AUTOINCREMENT,
     "idpvpedido" INTEGER NULL,
     "idpvpedidoreferencia" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -46125,11 +46125,11 @@ CREATE TABLE "pvpedidoservicoatendimento" (
     "idatendimento" INTEGER NULL,
     "idpvpedido" INTEGER NULL,
     "idservicoatendimento" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -46195,11 +46195,11 @@ CREATE TABLE "pvpedidosubstituicao" (
     "statusparasubstituicao" INTEGER NOT NULL,
     "valordescontobonusorigem" TEXT NOT NULL,
     "valortotalliquidoorigem" TEXT NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -46260,11 +46260,11 @@ CREATE TRIGGER CRMSYNC_DELETE_pvpedidosubstituicao AFTER DELETE
 CREATE TABLE "pvpedidosubstituicaoitem" (
     "idpvpedidosubstituicaoitem" INTEGER NOT NULL CONSTRAINT "PK_pvpedidosubstituicaoitem" PRIMARY KEY AUTOINCREMENT,
     "idpvpedidosubstituicao" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -46346,11 +46346,11 @@ CREATE TABLE "pvtabelapreco" (
     "tipodescontopadraocomercialoferta" INTEGER NOT NULL,
     "tipodescontopadraoincondicional" INTEGER NOT NULL,
     "tp" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -46414,11 +46414,11 @@ CREATE TABLE "pvtabelaprecoareanegocio" (
     "datahorainiciovigencia" TEXT NULL,
     "idareanegocio" INTEGER NULL,
     "idpvtabelapreco" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -46484,11 +46484,11 @@ CREATE TABLE "pvtabelaprecocondicao" (
     "idpvcondicaopagamento" INTEGER NULL,
     "idpvtabelapreco" INTEGER NULL,
     "tc" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -46553,11 +46553,11 @@ CREATE TABLE "pvtabelaprecocondicaotabelafrete" (
     "datahoracadastro" TEXT NOT NULL,
     "idpvtabelaprecocondicao" INTEGER NULL,
     "idtabelaprecofrete" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -46622,11 +46622,11 @@ CREATE TABLE "pvtabelaprecofilial" (
     "idfilial" INTEGER NULL,
     "idpvtabelapreco" INTEGER NULL,
     "idusuario" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -46716,11 +46716,11 @@ CREATE TABLE "pvtabelaprecoitem" (
     "quantidademinimaitem" TEXT NULL,
     "tabite" TEXT NULL,
     "tpi" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -46786,11 +46786,11 @@ CREATE TABLE "pvtabelaprecoitemcondicao" (
     "idpvtabelaprecoitem" INTEGER NULL,
     "idusuariocadastro" INTEGER NOT NULL,
     "preco" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -46854,11 +46854,11 @@ CREATE TABLE "pvtabelaprecoitemhistorico" (
     "idpvtabelapreco" INTEGER NULL,
     "idproduto" INTEGER NULL,
     "idusuario" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -46924,11 +46924,11 @@ CREATE TABLE "pvtabelaprecoitemprecochassi" (
     "idprodutochassi" INTEGER NULL,
     "preco" TEXT NULL,
     "preconaosocio" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -46998,11 +46998,11 @@ CREATE TABLE "pvtabelaprecoitemprojecao" (
     "vencimentodatabase" TEXT NULL,
     "vencimentodatalimite" TEXT NULL,
     "idusuariocadastro" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -47066,11 +47066,11 @@ CREATE TABLE "pvtabelaprecolocalfaturamento" (
     "datahorainiciovigencia" TEXT NULL,
     "idlocal" INTEGER NULL,
     "idpvtabelapreco" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -47134,11 +47134,11 @@ CREATE TABLE "pvtabelaprecosafra" (
     "datahorainiciovigencia" TEXT NULL,
     "idpvtabelapreco" INTEGER NULL,
     "idsafra" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -47203,11 +47203,11 @@ CREATE TABLE "pvtabelaprecotabelafrete" (
     "idpvtabelapreco" INTEGER NULL,
     "idtabelaprecofrete" INTEGER NULL,
     "idpvtabelaprecotabelafretel" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -47271,11 +47271,11 @@ CREATE TABLE "pvtabelaprecotipoparceiro" (
     "datahorainiciovigencia" TEXT NULL,
     "idpvtabelapreco" INTEGER NULL,
     "idtipoparceiro" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -47339,11 +47339,11 @@ CREATE TABLE "pvtabelaprecoufdestino" (
     "datahorainiciovigencia" TEXT NULL,
     "idpvtabelapreco" INTEGER NULL,
     "idunidadefederativa" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -47407,11 +47407,11 @@ CREATE TABLE "pvtabelaprecousuario" (
     "datahorainiciovigencia" TEXT NULL,
     "idpvtabelapreco" INTEGER NULL,
     "idusuario" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -47486,11 +47486,11 @@ CREATE TABLE "pvtipodenegociacao" (
     "recalculaparcela" INTEGER NOT NULL,
     "troca" INTEGER NOT NULL,
     "utilizaflag" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -47553,11 +47553,11 @@ CREATE TABLE "pvtipodenegociacaodocumentoreferenciado" (
     "idpvtipodenegociacao" INTEGER NULL,
     "iddocumentoreferenciado" INTEGER NULL,
     "__tablename" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -47625,11 +47625,11 @@ CREATE TABLE "pvtipodocumentocobranca" (
     "permitecomposicaovalordeentrada" INTEGER NOT NULL,
     "ptdc" TEXT NULL,
     "valorminimodaparcela" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -47699,11 +47699,11 @@ CREATE TABLE "questionario" (
     "requerlocal" INTEGER NULL,
     "requerpropriedade" INTEGER NULL,
     "requertalhao" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -47772,11 +47772,11 @@ CREATE TABLE "questionariogeral" (
     "respostaobrigatoriamovel" INTEGER NOT NULL,
     "tipoquestionario" INTEGER NULL,
     "utilizadocumentorelacionado" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -47840,11 +47840,11 @@ CREATE TABLE "questionariogeral_atendimento" (
     "idlocalnotafiscal" INTEGER NULL,
     "idquestionariogeralaplicado" INTEGER NULL,
     "idconfiguradorquestionario" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -47912,11 +47912,11 @@ CREATE TABLE "questionariogeralaplicado" (
     "idquestionariogeral" INTEGER NOT NULL,
     "idusuariocadastro" INTEGER NOT NULL,
     "situacao" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -47976,11 +47976,11 @@ CREATE TRIGGER CRMSYNC_DELETE_questionariogeralaplicado AFTER DELETE
 
 CREATE TABLE "questionariogeralaplicadoimagem" (
     "idquestionariogeralaplicadoimagem" INTEGER NOT NULL CONSTRAINT "PK_questionariogeralaplicadoimagem" PRIMARY KEY AUTOINCREMENT,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -48041,11 +48041,11 @@ CREATE TRIGGER CRMSYNC_DELETE_questionariogeralaplicadoimagem AFTER DELETE
 CREATE TABLE "questionariogeralaplicadoproduto" (
     "idquestionariogeralaplicadoproduto" INTEGER NOT NULL CONSTRAINT "PK_questionariogeralaplicadoproduto" PRIMARY KEY AUTOINCREMENT,
     "idquestionariogeralaplicado" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -48111,11 +48111,11 @@ CREATE TABLE "questionariogeralaplicadoresposta" (
     "idopcaocolunamatriz" INTEGER NULL,
     "idopcaolinhamatriz" INTEGER NULL,
     "resposta" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -48177,11 +48177,11 @@ CREATE TABLE "questionariogeralaplicadorespostaanexo" (
     "idquestionariogeralaplicadorespostaanexo" INTEGER NOT NULL CONSTRAINT "PK_questionariogeralaplicadorespostaanexo" PRIMARY KEY AUTOINCREMENT,
     "idquestionariogeralaplicadoresposta" INTEGER NULL,
     "nomeanexo" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -48244,11 +48244,11 @@ CREATE TABLE "questionariogeralaplicadoservico" (
     "idatendimento" INTEGER NULL,
     "idquestionariogeralaplicado" INTEGER NULL,
     "idservico" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -48310,11 +48310,11 @@ CREATE TABLE "questionariogeraldocumentorelacionado" (
     "idquestionariogeraldocumentorelacionado" INTEGER NOT NULL CONSTRAINT "PK_questionariogeraldocumentorelacionado" PRIMARY KEY AUTOINCREMENT,
     "idquestionariogeral" INTEGER NOT NULL,
     "iddocumentoderelacionamento" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -48379,11 +48379,11 @@ CREATE TABLE "questionariogeralquestao" (
     "ordem" INTEGER NULL,
     "peso" TEXT NULL,
     "tipoopcao" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -48452,11 +48452,11 @@ CREATE TABLE "questionariogeralquestaoopcao" (
     "ordem" INTEGER NULL,
     "pontuacao" TEXT NULL,
     "check" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -48520,11 +48520,11 @@ CREATE TABLE "questionariogeralservico" (
     "datainiciovigencia" TEXT NULL,
     "idquestionariogeral" INTEGER NULL,
     "idservico" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -48593,11 +48593,11 @@ CREATE TABLE "rateiodespesaviagem" (
     "idareadenegocio" INTEGER NOT NULL,
     "iddespesaviagem" INTEGER NOT NULL,
     "idusuario" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -48663,11 +48663,11 @@ CREATE TABLE "rebanholactantes" (
     "idrebanholeiteiro" INTEGER NULL,
     "litrosleitedia" TEXT NULL,
     "numeroanimais" TEXT NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -48734,11 +48734,11 @@ CREATE TABLE "rebanholeiteiro" (
     "idregiao" INTEGER NULL,
     "idvistoriarebanholeiteiro" INTEGER NULL,
     "numeroanimais" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -48807,11 +48807,11 @@ CREATE TABLE "rebanholeiteirohistorico" (
     "numeroanimais" TEXT NOT NULL,
     "situacao" INTEGER NOT NULL,
     "idtalhaofisico" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -48886,11 +48886,11 @@ CREATE TABLE "rebanhopotencial" (
     "potencialtotal" TEXT NOT NULL,
     "producaodelitros" TEXT NOT NULL,
     "utilizainseminacaoartificial" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -48968,11 +48968,11 @@ CREATE TABLE "receita" (
     "custo" TEXT NULL,
     "idatividadeeconomica" INTEGER NOT NULL,
     "valor" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -49056,11 +49056,11 @@ CREATE TABLE "recomendacao" (
     "unidademedida_descricaoqtdest" TEXT NULL,
     "variedade_descricao" TEXT NULL,
     "vazaotanque" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -49127,11 +49127,11 @@ CREATE TABLE "referencia" (
     "informante" TEXT NULL,
     "nome" TEXT NULL,
     "telefone" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -49194,11 +49194,11 @@ CREATE TABLE "referenciabancaria" (
     "banco" TEXT NULL,
     "conta" TEXT NULL,
     "idagencia" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -49263,11 +49263,11 @@ CREATE TABLE "referenciacomercial" (
     "formapagamento" TEXT NULL,
     "valormaiorcompra" TEXT NULL,
     "valorultimacompra" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -49338,11 +49338,11 @@ CREATE TABLE "regiao" (
     "nome" TEXT NULL,
     "regional" TEXT NULL,
     "restrito" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -49405,11 +49405,11 @@ CREATE TABLE "regiaofilial" (
     "datatermino" TEXT NULL,
     "idfilial" INTEGER NULL,
     "idregiao" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -49473,11 +49473,11 @@ CREATE TABLE "regiaolocal" (
     "datainiciovigencia" TEXT NULL,
     "idlocal" INTEGER NULL,
     "idregiao" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -49537,11 +49537,11 @@ CREATE TRIGGER CRMSYNC_DELETE_regiaolocal AFTER DELETE
 
 CREATE TABLE "regiaotecnico" (
     "idregiaotecnico" INTEGER NOT NULL CONSTRAINT "PK_regiaotecnico" PRIMARY KEY AUTOINCREMENT,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -49601,11 +49601,11 @@ CREATE TRIGGER CRMSYNC_DELETE_regiaotecnico AFTER DELETE
 
 CREATE TABLE "regimetributario" (
     "idregimetributario" INTEGER NOT NULL CONSTRAINT "PK_regimetributario" PRIMARY KEY AUTOINCREMENT,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -49669,11 +49669,11 @@ CREATE TABLE "registrante" (
     "codigo" TEXT NULL,
     "descricao" TEXT NULL,
     "exibirestoqueporpadrao" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -49735,11 +49735,11 @@ CREATE TABLE "registranteareaatuacao" (
     "idregistranteareaatuacao" INTEGER NOT NULL CONSTRAINT "PK_registranteareaatuacao" PRIMARY KEY AUTOINCREMENT,
     "idregistrante" INTEGER NULL,
     "__tablename" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -49803,11 +49803,11 @@ CREATE TABLE "registrantemarca" (
     "idregistrante" INTEGER NOT NULL,
     "rm" TEXT NULL,
     "__tablename" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -49872,11 +49872,11 @@ CREATE TABLE "regra" (
     "datahoracadastro" TEXT NOT NULL,
     "descricao" TEXT NULL,
     "idusuariocadastro" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -49939,11 +49939,11 @@ CREATE TABLE "regraaprovacaomarketing" (
     "ativo" INTEGER NULL,
     "idgrupoempresarial" INTEGER NULL,
     "tipoaprovacao" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -50004,11 +50004,11 @@ CREATE TRIGGER CRMSYNC_DELETE_regraaprovacaomarketing AFTER DELETE
 CREATE TABLE "regraaprovacaomarketingetapa" (
     "idregraaprovacaomarketingetapa" INTEGER NOT NULL CONSTRAINT "PK_regraaprovacaomarketingetapa" PRIMARY KEY AUTOINCREMENT,
     "idregraaprovacaomarketing" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -50069,11 +50069,11 @@ CREATE TRIGGER CRMSYNC_DELETE_regraaprovacaomarketingetapa AFTER DELETE
 CREATE TABLE "regraaprovacaomarketingetapaemail" (
     "idregraaprovacaomarketingetapaemail" INTEGER NOT NULL CONSTRAINT "PK_regraaprovacaomarketingetapaemail" PRIMARY KEY AUTOINCREMENT,
     "idregraaprovacaomarketingetapa" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -50135,11 +50135,11 @@ CREATE TABLE "regraaprovacaomarketingetapapapelprocesso" (
     "idregraaprovacaomarketingetapapapelprocesso" INTEGER NOT NULL CONSTRAINT "PK_regraaprovacaomarketingetapapapelprocesso" PRIMARY KEY AUTOINCREMENT,
     "idpapelprocesso" INTEGER NULL,
     "idregraaprovacaomarketingetapa" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -50204,11 +50204,11 @@ CREATE TABLE "regradesconto" (
     "datafimvigencia" TEXT NULL,
     "datainiciovigencia" TEXT NULL,
     "descricao" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -50282,11 +50282,11 @@ CREATE TABLE "regradescontoregras" (
     "idregradesconto" INTEGER NULL,
     "id" INTEGER NULL,
     "idpvcondicaopagamentovinculo" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -50363,11 +50363,11 @@ CREATE TABLE "regraetapa" (
     "verificapercentualdescontomaximo" TEXT NULL,
     "verificapercentualdescontooferta" TEXT NULL,
     "verificarmargemminima" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -50428,11 +50428,11 @@ CREATE TRIGGER CRMSYNC_DELETE_regraetapa AFTER DELETE
 CREATE TABLE "regraetapaemailacompanhamento" (
     "idregraetapaemailacompanhamento" INTEGER NOT NULL CONSTRAINT "PK_regraetapaemailacompanhamento" PRIMARY KEY AUTOINCREMENT,
     "idregraetapa" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -50495,11 +50495,11 @@ CREATE TABLE "regraetapafaixaclassedeproduto" (
     "idregraetapa" INTEGER NULL,
     "idregraetapafaixacondicao" INTEGER NULL,
     "idregraetapafaixatipocondicao" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -50561,11 +50561,11 @@ CREATE TABLE "regraetapafaixacondicao" (
     "idregraetapafaixacondicao" INTEGER NOT NULL CONSTRAINT "PK_regraetapafaixacondicao" PRIMARY KEY AUTOINCREMENT,
     "fc" TEXT NULL,
     "idregraetapa" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -50626,11 +50626,11 @@ CREATE TRIGGER CRMSYNC_DELETE_regraetapafaixacondicao AFTER DELETE
 CREATE TABLE "regraetapafaixatipocondicao" (
     "idregraetapafaixatipocondicao" INTEGER NOT NULL CONSTRAINT "PK_regraetapafaixatipocondicao" PRIMARY KEY AUTOINCREMENT,
     "idregraetapafaixatipoparceiro" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -50691,11 +50691,11 @@ CREATE TRIGGER CRMSYNC_DELETE_regraetapafaixatipocondicao AFTER DELETE
 CREATE TABLE "regraetapafaixatipoparceiro" (
     "idregraetapafaixatipoparceiro" INTEGER NOT NULL CONSTRAINT "PK_regraetapafaixatipoparceiro" PRIMARY KEY AUTOINCREMENT,
     "idregraetapa" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -50756,11 +50756,11 @@ CREATE TRIGGER CRMSYNC_DELETE_regraetapafaixatipoparceiro AFTER DELETE
 CREATE TABLE "regraetapamodalidadefaixa" (
     "idregraetapamodalidadefaixa" INTEGER NOT NULL CONSTRAINT "PK_regraetapamodalidadefaixa" PRIMARY KEY AUTOINCREMENT,
     "idregraetapa" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -50824,11 +50824,11 @@ CREATE TABLE "regraetapapapelprocesso" (
     "idregraetapa" INTEGER NULL,
     "notificarreprovacao" INTEGER NOT NULL,
     "pp" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -50890,11 +50890,11 @@ CREATE TABLE "regraetapatiponegociacao" (
     "idregraetapatiponegociacao" INTEGER NOT NULL CONSTRAINT "PK_regraetapatiponegociacao" PRIMARY KEY AUTOINCREMENT,
     "idregraetapa" INTEGER NULL,
     "tn" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -50994,11 +50994,11 @@ CREATE TABLE "resumofinanceiro" (
     "valormaioracumulo" TEXT NULL,
     "valormaiorcompra" TEXT NULL,
     "valorultimacompra" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -51059,11 +51059,11 @@ CREATE TRIGGER CRMSYNC_DELETE_resumofinanceiro AFTER DELETE
 CREATE TABLE "resumotitulosatrasados" (
     "idresumotitulosatrasados" INTEGER NOT NULL CONSTRAINT "PK_resumotitulosatrasados" PRIMARY KEY AUTOINCREMENT,
     "idparceiro" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -51135,11 +51135,11 @@ CREATE TABLE "safra" (
     "idgrupoempresarial" INTEGER NULL,
     "ilike" TEXT NULL,
     "originacaoporsilo" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -51202,11 +51202,11 @@ CREATE TABLE "safralancamentopotencialcliente" (
     "areacultivavel" TEXT NULL,
     "idclientelancamentopotencialcliente" INTEGER NULL,
     "idsafra" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -51267,11 +51267,11 @@ CREATE TRIGGER CRMSYNC_DELETE_safralancamentopotencialcliente AFTER DELETE
 CREATE TABLE "saidadeinsumoaplicado" (
     "idsaidadeinsumoaplicado" INTEGER NOT NULL CONSTRAINT "PK_saidadeinsumoaplicado" PRIMARY KEY AUTOINCREMENT,
     "idcontroleentradasprodutosemcarteiraesaidasinsumosaplicados" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -51346,11 +51346,11 @@ CREATE TABLE "sazonalidadeproduto" (
     "mes8_prod" TEXT NULL,
     "mes9_prod" TEXT NULL,
     "produtividade" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -51419,11 +51419,11 @@ CREATE TABLE "segmentacao2" (
     "idusuario" INTEGER NULL,
     "periodo" TEXT NULL,
     "visitas" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -51487,11 +51487,11 @@ CREATE TABLE "segmentacaoquestionarioparceiro" (
     "idparceiro" INTEGER NULL,
     "idquestionariogeralaplicado" INTEGER NULL,
     "processado" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -51553,11 +51553,11 @@ CREATE TABLE "segmentocondicaogeralvenda" (
     "idsegmentocondicaogeralvenda" INTEGER NOT NULL CONSTRAINT "PK_segmentocondicaogeralvenda" PRIMARY KEY AUTOINCREMENT,
     "condicoesgeraispedidodevenda" TEXT NULL,
     "idclassedeproduto" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -51620,11 +51620,11 @@ CREATE TABLE "serviceemail" (
     "datahora" TEXT NULL,
     "enviado" TEXT NULL,
     "tentativas" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -51685,11 +51685,11 @@ CREATE TRIGGER CRMSYNC_DELETE_serviceemail AFTER DELETE
 CREATE TABLE "serviceemailanexo" (
     "idserviceemailanexo" INTEGER NOT NULL CONSTRAINT "PK_serviceemailanexo" PRIMARY KEY AUTOINCREMENT,
     "idserviceemail" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -51781,11 +51781,11 @@ CREATE TABLE "servico" (
     "requertempo" INTEGER NULL,
     "requeroportunidade" INTEGER NULL,
     "sv" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -51859,11 +51859,11 @@ CREATE TABLE "servicoatendimento" (
     "tempo" TEXT NULL,
     "idsafra" INTEGER NOT NULL,
     "idservico" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -51934,11 +51934,11 @@ CREATE TABLE "servicoatendimentoimagem" (
     "observacao" TEXT NULL,
     "ordem" INTEGER NULL,
     "sai" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -52002,11 +52002,11 @@ CREATE TABLE "servicoproduto" (
     "datainiciovigencia" TEXT NULL,
     "idproduto" INTEGER NULL,
     "idservico" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -52069,11 +52069,11 @@ CREATE TABLE "servicotipoparceiro" (
     "ativo" INTEGER NULL,
     "idservico" INTEGER NULL,
     "idtipoparceiro" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -52135,11 +52135,11 @@ CREATE TABLE "silo" (
     "idsilo" INTEGER NOT NULL CONSTRAINT "PK_silo" PRIMARY KEY AUTOINCREMENT,
     "descricao" TEXT NULL,
     "idlocal" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -52201,11 +52201,11 @@ CREATE TABLE "sistemaproducao" (
     "idsistemaproducao" INTEGER NOT NULL CONSTRAINT "PK_sistemaproducao" PRIMARY KEY AUTOINCREMENT,
     "ativo" INTEGER NULL,
     "descricao" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -52268,11 +52268,11 @@ CREATE TABLE "situacaobem" (
     "ativo" INTEGER NULL,
     "descricao" TEXT NULL,
     "idgrupoempresarial" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -52333,11 +52333,11 @@ CREATE TRIGGER CRMSYNC_DELETE_situacaobem AFTER DELETE
 CREATE TABLE "solicitacao" (
     "idsolicitacao" INTEGER NOT NULL CONSTRAINT "PK_solicitacao" PRIMARY KEY AUTOINCREMENT,
     "codigo" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -52403,11 +52403,11 @@ CREATE TABLE "solicitacaoanalise" (
     "idusuario" INTEGER NULL,
     "improcedente" INTEGER NULL,
     "procedente" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -52481,11 +52481,11 @@ CREATE TABLE "solicitacaodevisita" (
     "motivosolicitacao" TEXT NULL,
     "telefonecontato" TEXT NULL,
     "check" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -52550,11 +52550,11 @@ CREATE TABLE "solicitacaodireitoesquecimento" (
     "datahorasolicitacao" TEXT NULL,
     "idusuariosolicitacao" INTEGER NULL,
     "status" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -52620,11 +52620,11 @@ CREATE TABLE "solicitacaofeedback" (
     "descricao" TEXT NULL,
     "idsolicitacao" INTEGER NULL,
     "idusuario" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -52692,11 +52692,11 @@ CREATE TABLE "solicitacaonota" (
     "idusuario" INTEGER NULL,
     "idusuarioanterior" INTEGER NULL,
     "idusuariocriador" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -52762,11 +52762,11 @@ CREATE TABLE "solicitacaoreembolso" (
     "idgrupoempresarial" INTEGER NULL,
     "idservico" INTEGER NULL,
     "situacao" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -52829,11 +52829,11 @@ CREATE TABLE "solicitacaoreembolsobloqueio" (
     "idregraaprovacaomarketing" INTEGER NULL,
     "idsolicitacaoreembolso" INTEGER NULL,
     "situacao" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -52894,11 +52894,11 @@ CREATE TRIGGER CRMSYNC_DELETE_solicitacaoreembolsobloqueio AFTER DELETE
 CREATE TABLE "solicitacaoreembolsobloqueioetapa" (
     "idsolicitacaoreembolsobloqueioetapa" INTEGER NOT NULL CONSTRAINT "PK_solicitacaoreembolsobloqueioetapa" PRIMARY KEY AUTOINCREMENT,
     "idsolicitacaoreembolsobloqueio" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -52959,11 +52959,11 @@ CREATE TRIGGER CRMSYNC_DELETE_solicitacaoreembolsobloqueioetapa AFTER DELETE
 CREATE TABLE "solicitacaoreembolsobloqueioetapaaprovacao" (
     "idsolicitacaoreembolsobloqueioetapaaprovacao" INTEGER NOT NULL CONSTRAINT "PK_solicitacaoreembolsobloqueioetapaaprovacao" PRIMARY KEY AUTOINCREMENT,
     "idsolicitacaoreembolsobloqueioetapa" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -53029,11 +53029,11 @@ CREATE TABLE "solicitacaoreembolsodespesas" (
     "quantidade" TEXT NOT NULL,
     "sr" TEXT NULL,
     "valorunitario" TEXT NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -53095,11 +53095,11 @@ CREATE TABLE "solicitacaoreembolsodespesasanexo" (
     "idsolicitacaoreembolsodespesasanexo" INTEGER NOT NULL CONSTRAINT "PK_solicitacaoreembolsodespesasanexo" PRIMARY KEY AUTOINCREMENT,
     "idsolicitacaoreembolsodespesas" INTEGER NULL,
     "nomeanexo" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -53160,11 +53160,11 @@ CREATE TRIGGER CRMSYNC_DELETE_solicitacaoreembolsodespesasanexo AFTER DELETE
 CREATE TABLE "solicitacaoreembolsogeral" (
     "idsolicitacaoreembolsogeral" INTEGER NOT NULL CONSTRAINT "PK_solicitacaoreembolsogeral" PRIMARY KEY AUTOINCREMENT,
     "idsolicitacaoreembolso" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -53228,11 +53228,11 @@ CREATE TABLE "solicitacaoreembolsopalestrantes" (
     "idsolicitacaoreembolsogeral" INTEGER NULL,
     "ilike" TEXT NULL,
     "sp" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -53294,11 +53294,11 @@ CREATE TABLE "solicitacaoreembolsoprodutos" (
     "idsolicitacaoreembolsoprodutos" INTEGER NOT NULL CONSTRAINT "PK_solicitacaoreembolsoprodutos" PRIMARY KEY AUTOINCREMENT,
     "idsolicitacaoreembolsogeral" INTEGER NULL,
     "sr" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -53363,11 +53363,11 @@ CREATE TABLE "solicitacaostatus" (
     "idsolicitacao" INTEGER NULL,
     "idstatussolicitacao" INTEGER NULL,
     "ss" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -53429,11 +53429,11 @@ CREATE TABLE "ssproduto" (
     "idssproduto" INTEGER NOT NULL CONSTRAINT "PK_ssproduto" PRIMARY KEY AUTOINCREMENT,
     "idsssolicitacao" INTEGER NOT NULL,
     "unidadedemedidavenda_descricao" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -53498,11 +53498,11 @@ CREATE TABLE "ssservico" (
     "idservico" INTEGER NOT NULL,
     "requerassinatura" INTEGER NOT NULL,
     "situacao" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -53563,11 +53563,11 @@ CREATE TRIGGER CRMSYNC_DELETE_ssservico AFTER DELETE
 CREATE TABLE "ssservicoimagem" (
     "idssservicoimagem" INTEGER NOT NULL CONSTRAINT "PK_ssservicoimagem" PRIMARY KEY AUTOINCREMENT,
     "idssservico" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -53630,11 +53630,11 @@ CREATE TABLE "ssservicolancamento" (
     "datahorainicio" TEXT NOT NULL,
     "idssservico" INTEGER NOT NULL,
     "sl" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -53716,11 +53716,11 @@ CREATE TABLE "sssolicitacao" (
     "situacao" INTEGER NULL,
     "ss" TEXT NULL,
     "trabalhorealizado" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -53783,11 +53783,11 @@ CREATE TABLE "stand" (
     "ativo" INTEGER NULL,
     "descricao" TEXT NULL,
     "idgrupoempresarial" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -53850,11 +53850,11 @@ CREATE TABLE "statuscotacao" (
     "codigo" TEXT NULL,
     "descricao" TEXT NULL,
     "sigla" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -53916,11 +53916,11 @@ CREATE TABLE "tabelacomissao" (
     "idtabelacomissao" INTEGER NOT NULL CONSTRAINT "PK_tabelacomissao" PRIMARY KEY AUTOINCREMENT,
     "datafimvigencia" TEXT NULL,
     "datainiciovigencia" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -53986,11 +53986,11 @@ CREATE TABLE "tabelacomissaofaixa" (
     "idclassedeproduto" INTEGER NULL,
     "idtabelacomissao" INTEGER NULL,
     "tipofaixa" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -54060,11 +54060,11 @@ CREATE TABLE "tabelacomissaofaixaitem" (
     "tipofaixa" INTEGER NOT NULL,
     "volumefinal" TEXT NOT NULL,
     "volumeinicial" TEXT NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -54128,11 +54128,11 @@ CREATE TABLE "tabeladecambio" (
     "datainiciovigencia" TEXT NULL,
     "idmoedadeentrada" INTEGER NULL,
     "listatabeladecambioitens" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -54193,11 +54193,11 @@ CREATE TRIGGER CRMSYNC_DELETE_tabeladecambio AFTER DELETE
 CREATE TABLE "tabeladecambiofilial" (
     "idtabeladecambiofilial" INTEGER NOT NULL CONSTRAINT "PK_tabeladecambiofilial" PRIMARY KEY AUTOINCREMENT,
     "idtabeladecambio" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -54260,11 +54260,11 @@ CREATE TABLE "tabeladecambioitem" (
     "cotacao" TEXT NOT NULL,
     "cotacaovenda" TEXT NOT NULL,
     "idtabeladecambio" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -54325,11 +54325,11 @@ CREATE TRIGGER CRMSYNC_DELETE_tabeladecambioitem AFTER DELETE
 CREATE TABLE "tabeladecambiotipodenegociacao" (
     "idtabeladecambiotipodenegociacao" INTEGER NOT NULL CONSTRAINT "PK_tabeladecambiotipodenegociacao" PRIMARY KEY AUTOINCREMENT,
     "idtabeladecambio" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -54396,11 +54396,11 @@ CREATE TABLE "tabeladepreco" (
     "descricao" TEXT NULL,
     "dolar" INTEGER NULL,
     "idgrupoempresarial" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -54464,11 +54464,11 @@ CREATE TABLE "tabeladeprecoexcecaoclassedeproduto" (
     "idtabeladepreco" INTEGER NULL,
     "percentualacrescimopostergacao" TEXT NULL,
     "percentualdescontoantecipacao" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -54542,11 +54542,11 @@ CREATE TABLE "tabelaprecofrete" (
     "utilizarvaloradicionalentrega" INTEGER NOT NULL,
     "editarvalorbase" INTEGER NOT NULL,
     "exibirdistanciacobrar" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -54607,11 +54607,11 @@ CREATE TRIGGER CRMSYNC_DELETE_tabelaprecofrete AFTER DELETE
 CREATE TABLE "tabelaprecofretefreteporclassedeproduto" (
     "idtabelaprecofretefreteporclassedeproduto" INTEGER NOT NULL CONSTRAINT "PK_tabelaprecofretefreteporclassedeproduto" PRIMARY KEY AUTOINCREMENT,
     "idtabelaprecofrete" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -54672,11 +54672,11 @@ CREATE TRIGGER CRMSYNC_DELETE_tabelaprecofretefreteporclassedeproduto AFTER DELE
 CREATE TABLE "tabelaprecofretefreteporproduto" (
     "idtabelaprecofretefreteporproduto" INTEGER NOT NULL CONSTRAINT "PK_tabelaprecofretefreteporproduto" PRIMARY KEY AUTOINCREMENT,
     "idtabelaprecofrete" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -54742,11 +54742,11 @@ CREATE TABLE "talhaofisico" (
     "idunidadedemedida" INTEGER NULL,
     "idtipodearea" INTEGER NULL,
     "nome" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -54814,11 +54814,11 @@ CREATE TABLE "talhaofisicocroquiponto" (
     "ordem" INTEGER NULL,
     "pontoinicio" INTEGER NULL,
     "zindex" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -54878,11 +54878,11 @@ CREATE TRIGGER CRMSYNC_DELETE_talhaofisicocroquiponto AFTER DELETE
 
 CREATE TABLE "tecnicoagronomo" (
     "idtecnicoagronomo" INTEGER NOT NULL CONSTRAINT "PK_tecnicoagronomo" PRIMARY KEY AUTOINCREMENT,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -54944,11 +54944,11 @@ CREATE TABLE "testeunitariocategoriaparametro" (
     "idtesteunitariocategoriaparametro" INTEGER NOT NULL CONSTRAINT "PK_testeunitariocategoriaparametro" PRIMARY KEY AUTOINCREMENT,
     "ilike" TEXT NULL,
     "nome" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -55014,11 +55014,11 @@ CREATE TABLE "testeunitarioparametro" (
     "tabela" TEXT NULL,
     "tag" TEXT NULL,
     "valorid" TEXT NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -55080,11 +55080,11 @@ CREATE TABLE "timedefutebol" (
     "idtimedefutebol" INTEGER NOT NULL CONSTRAINT "PK_timedefutebol" PRIMARY KEY AUTOINCREMENT,
     "ativo" INTEGER NULL,
     "descricao" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -55146,11 +55146,11 @@ CREATE TABLE "tipoanimal" (
     "idtipoanimal" INTEGER NOT NULL CONSTRAINT "PK_tipoanimal" PRIMARY KEY AUTOINCREMENT,
     "codigo" TEXT NOT NULL,
     "descricao" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -55213,11 +55213,11 @@ CREATE TABLE "tipobempatrimonial" (
     "ativo" INTEGER NULL,
     "descricao" TEXT NULL,
     "idgrupoempresarial" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -55279,11 +55279,11 @@ CREATE TABLE "tipobloqueiopedidovenda" (
     "idtipobloqueiopedidovenda" INTEGER NOT NULL CONSTRAINT "PK_tipobloqueiopedidovenda" PRIMARY KEY AUTOINCREMENT,
     "descricao" TEXT NULL,
     "idpedidovenda" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -55352,11 +55352,11 @@ CREATE TABLE "tipodeatendimento" (
     "distanciaatendimento" TEXT NULL,
     "idgrupoempresarial" INTEGER NULL,
     "tipobloqueiodistancia" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -55416,11 +55416,11 @@ CREATE TRIGGER CRMSYNC_DELETE_tipodeatendimento AFTER DELETE
 
 CREATE TABLE "tipodeatendimentojustificativaspostodetrabalho" (
     "idtipodeatendimentojustificativaspostodetrabalho" INTEGER NOT NULL CONSTRAINT "PK_tipodeatendimentojustificativaspostodetrabalho" PRIMARY KEY AUTOINCREMENT,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -55485,11 +55485,11 @@ CREATE TABLE "tipodejustificativa" (
     "descricao" TEXT NULL,
     "idgrupoempresarial" INTEGER NULL,
     "ilike" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -55552,11 +55552,11 @@ CREATE TABLE "tipodeocorrencia" (
     "codigo" TEXT NULL,
     "descricao" TEXT NULL,
     "idgrupoempresarial" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -55618,11 +55618,11 @@ CREATE TABLE "tipodeordem" (
     "idtipodeordem" INTEGER NOT NULL CONSTRAINT "PK_tipodeordem" PRIMARY KEY AUTOINCREMENT,
     "descricao" TEXT NULL,
     "obrigatoriedade" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -55683,11 +55683,11 @@ CREATE TRIGGER CRMSYNC_DELETE_tipodeordem AFTER DELETE
 CREATE TABLE "tipodepagamento" (
     "idtipodepagamento" INTEGER NOT NULL CONSTRAINT "PK_tipodepagamento" PRIMARY KEY AUTOINCREMENT,
     "descricao" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -55750,11 +55750,11 @@ CREATE TABLE "tipodeplantio" (
     "ativo" INTEGER NULL,
     "descricao" TEXT NULL,
     "idgrupoempresarial" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -55815,11 +55815,11 @@ CREATE TRIGGER CRMSYNC_DELETE_tipodeplantio AFTER DELETE
 CREATE TABLE "tipodeprofissional" (
     "idtipodeprofissional" INTEGER NOT NULL CONSTRAINT "PK_tipodeprofissional" PRIMARY KEY AUTOINCREMENT,
     "descricao" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -55881,11 +55881,11 @@ CREATE TABLE "tipodevenda" (
     "idtipodevenda" INTEGER NOT NULL CONSTRAINT "PK_tipodevenda" PRIMARY KEY AUTOINCREMENT,
     "descricao" TEXT NULL,
     "obrigatoriedade" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -55950,11 +55950,11 @@ CREATE TABLE "tipodocumentocobranca" (
     "descricao" TEXT NULL,
     "idgrupoempresarial" INTEGER NULL,
     "sigla" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -56015,11 +56015,11 @@ CREATE TRIGGER CRMSYNC_DELETE_tipodocumentocobranca AFTER DELETE
 CREATE TABLE "tipodocumentocobrancaconfiguradortiponegociacao" (
     "idtipodocumentocobrancaconfiguradortiponegociacao" INTEGER NOT NULL CONSTRAINT "PK_tipodocumentocobrancaconfiguradortiponegociacao" PRIMARY KEY AUTOINCREMENT,
     "idareadenegociopvconfiguradortiponegociacao" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -56080,11 +56080,11 @@ CREATE TRIGGER CRMSYNC_DELETE_tipodocumentocobrancaconfiguradortiponegociacao AF
 CREATE TABLE "tipoferiado" (
     "idtipoferiado" INTEGER NOT NULL CONSTRAINT "PK_tipoferiado" PRIMARY KEY AUTOINCREMENT,
     "descricao" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -56145,11 +56145,11 @@ CREATE TRIGGER CRMSYNC_DELETE_tipoferiado AFTER DELETE
 CREATE TABLE "tipofornecedor" (
     "idtipofornecedor" INTEGER NOT NULL CONSTRAINT "PK_tipofornecedor" PRIMARY KEY AUTOINCREMENT,
     "descricao" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -56212,11 +56212,11 @@ CREATE TABLE "tipogrupodecompra" (
     "ativo" INTEGER NULL,
     "codigo" TEXT NULL,
     "descricao" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -56278,11 +56278,11 @@ CREATE TABLE "tipoindeferimentocredito" (
     "idtipoindeferimentocredito" INTEGER NOT NULL CONSTRAINT "PK_tipoindeferimentocredito" PRIMARY KEY AUTOINCREMENT,
     "descricao" TEXT NULL,
     "indeferidoviabanco" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -56343,11 +56343,11 @@ CREATE TRIGGER CRMSYNC_DELETE_tipoindeferimentocredito AFTER DELETE
 CREATE TABLE "tipoinsatisfacao" (
     "idtipoinsatisfacao" INTEGER NOT NULL CONSTRAINT "PK_tipoinsatisfacao" PRIMARY KEY AUTOINCREMENT,
     "descricao" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -56415,11 +56415,11 @@ CREATE TABLE "tiponegociacao" (
     "informacaoadicionalpedido" TEXT NULL,
     "obrigarobservacao" TEXT NULL,
     "permitedescacrescitenspedido" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -56480,11 +56480,11 @@ CREATE TRIGGER CRMSYNC_DELETE_tiponegociacao AFTER DELETE
 CREATE TABLE "tipooperacao" (
     "idtipooperacao" INTEGER NOT NULL CONSTRAINT "PK_tipooperacao" PRIMARY KEY AUTOINCREMENT,
     "descricao" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -56548,11 +56548,11 @@ CREATE TABLE "tipoorigemclienteoportunidade" (
     "cliente" TEXT NULL,
     "descricao" TEXT NULL,
     "lead" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -56618,11 +56618,11 @@ CREATE TABLE "tipoparceiro" (
     "descricao" TEXT NULL,
     "idgrupoempresarial" INTEGER NULL,
     "usina" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -56685,11 +56685,11 @@ CREATE TABLE "tiporestricaolocalparceiro" (
     "ativo" INTEGER NULL,
     "descricao" TEXT NULL,
     "idgrupoempresarial" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -56749,11 +56749,11 @@ CREATE TRIGGER CRMSYNC_DELETE_tiporestricaolocalparceiro AFTER DELETE
 
 CREATE TABLE "tiposdeatendimentopostodetrabalho" (
     "idtiposdeatendimentopostodetrabalho" INTEGER NOT NULL CONSTRAINT "PK_tiposdeatendimentopostodetrabalho" PRIMARY KEY AUTOINCREMENT,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -56819,11 +56819,11 @@ CREATE TABLE "tiposdeevento" (
     "ilike" TEXT NULL,
     "te" TEXT NULL,
     "__tablename" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -56889,11 +56889,11 @@ CREATE TABLE "tiposdesolicitacaodeservico" (
     "idgrupoempresarial" INTEGER NULL,
     "idtipodeatendimento" INTEGER NULL,
     "idusuariocadastro" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -56968,11 +56968,11 @@ CREATE TABLE "tiposolicitacao" (
     "requerprodutoqtd" INTEGER NULL,
     "requertiposervico" INTEGER NULL,
     "ts" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -57035,11 +57035,11 @@ CREATE TABLE "tiposolicitacaoseguidor" (
     "feedback" TEXT NULL,
     "idtiposolicitacao" INTEGER NULL,
     "idusuario" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -57107,11 +57107,11 @@ CREATE TABLE "tipoveiculo" (
     "tipocapacidade" INTEGER NULL,
     "tv" TEXT NULL,
     "__tablename" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -57181,11 +57181,11 @@ CREATE TABLE "titulo" (
     "valor" TEXT NULL,
     "valoraberto" TEXT NULL,
     "valorpago" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -57251,11 +57251,11 @@ CREATE TABLE "unidadedemedida" (
     "ilike" TEXT NULL,
     "nome" TEXT NULL,
     "sigla" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -57326,11 +57326,11 @@ CREATE TABLE "unidadefederativa" (
     "sigladescricao" TEXT NULL,
     "uf" TEXT NULL,
     "descricao" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -57428,11 +57428,11 @@ CREATE TABLE "usuario" (
     "usachat" INTEGER NOT NULL,
     "usuariogerente" TEXT NULL,
     "vendeprodutosempreco" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -57495,11 +57495,11 @@ CREATE TABLE "usuarioareadenegocio" (
     "idusuario" INTEGER NULL,
     "uan" TEXT NULL,
     "idareadenegocio" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -57563,11 +57563,11 @@ CREATE TABLE "usuariocentrodecusto" (
     "datainiciovigencia" TEXT NULL,
     "idcentrodecusto" INTEGER NULL,
     "idusuario" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -57627,11 +57627,11 @@ CREATE TRIGGER CRMSYNC_DELETE_usuariocentrodecusto AFTER DELETE
 
 CREATE TABLE "usuariocontratado" (
     "idusuariocontratado" INTEGER NOT NULL CONSTRAINT "PK_usuariocontratado" PRIMARY KEY AUTOINCREMENT,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -57692,11 +57692,11 @@ CREATE TRIGGER CRMSYNC_DELETE_usuariocontratado AFTER DELETE
 CREATE TABLE "usuariocontratadolog" (
     "idusuariocontratadolog" INTEGER NOT NULL CONSTRAINT "PK_usuariocontratadolog" PRIMARY KEY AUTOINCREMENT,
     "decriptado" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -57757,11 +57757,11 @@ CREATE TRIGGER CRMSYNC_DELETE_usuariocontratadolog AFTER DELETE
 CREATE TABLE "usuariocontratadousuariocrm" (
     "idusuariocontratadousuariocrm" INTEGER NOT NULL CONSTRAINT "PK_usuariocontratadousuariocrm" PRIMARY KEY AUTOINCREMENT,
     "idusuariocontratado" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -57821,11 +57821,11 @@ CREATE TRIGGER CRMSYNC_DELETE_usuariocontratadousuariocrm AFTER DELETE
 
 CREATE TABLE "usuariocontratadousuariocrmlog" (
     "idusuariocontratadousuariocrmlog" INTEGER NOT NULL CONSTRAINT "PK_usuariocontratadousuariocrmlog" PRIMARY KEY AUTOINCREMENT,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -57889,11 +57889,11 @@ CREATE TABLE "usuariodespesa" (
     "idusuario" INTEGER NULL,
     "valor" TEXT NOT NULL,
     "valormensal" TEXT NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -57955,11 +57955,11 @@ CREATE TABLE "usuarioempresa" (
     "idusuarioempresa" INTEGER NOT NULL CONSTRAINT "PK_usuarioempresa" PRIMARY KEY AUTOINCREMENT,
     "idparceiro" INTEGER NULL,
     "idusuario" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -58025,11 +58025,11 @@ CREATE TABLE "usuariofilial" (
     "idunidadefederativa" INTEGER NULL,
     "idusuario" INTEGER NULL,
     "idfilial" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -58090,11 +58090,11 @@ CREATE TRIGGER CRMSYNC_DELETE_usuariofilial AFTER DELETE
 CREATE TABLE "usuariolicenciamentolog" (
     "idusuariolicenciamentolog" INTEGER NOT NULL CONSTRAINT "PK_usuariolicenciamentolog" PRIMARY KEY AUTOINCREMENT,
     "decriptado" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -58158,11 +58158,11 @@ CREATE TABLE "usuarioparceiro" (
     "datainiciovigencia" TEXT NULL,
     "idparceiro" INTEGER NULL,
     "idusuario" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -58231,11 +58231,11 @@ CREATE TABLE "usuarioponto" (
     "up" TEXT NULL,
     "versao" TEXT NULL,
     "versaoso" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -58297,11 +58297,11 @@ CREATE TABLE "usuariopontoreal" (
     "idusuariopontoreal" INTEGER NOT NULL CONSTRAINT "PK_usuariopontoreal" PRIMARY KEY AUTOINCREMENT,
     "datahora" TEXT NULL,
     "up" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -58367,11 +58367,11 @@ CREATE TABLE "usuarioproduto" (
     "idfilial" INTEGER NULL,
     "idproduto" INTEGER NULL,
     "idusuario" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -58435,11 +58435,11 @@ CREATE TABLE "usuarioregiao" (
     "datainiciovigencia" TEXT NULL,
     "idregiao" INTEGER NULL,
     "idusuario" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -58501,11 +58501,11 @@ CREATE TABLE "usuarioregistranteexcecoespedido" (
     "idusuarioregistranteexcecoespedido" INTEGER NOT NULL CONSTRAINT "PK_usuarioregistranteexcecoespedido" PRIMARY KEY AUTOINCREMENT,
     "idregistrante" INTEGER NULL,
     "idusuario" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -58567,11 +58567,11 @@ CREATE TABLE "usuarioregistranteexcecoestabela" (
     "idusuarioregistranteexcecoestabela" INTEGER NOT NULL CONSTRAINT "PK_usuarioregistranteexcecoestabela" PRIMARY KEY AUTOINCREMENT,
     "idregistrante" INTEGER NOT NULL,
     "idusuario" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -58636,11 +58636,11 @@ CREATE TABLE "usuariotipodeviagem" (
     "idtipodeviagem" INTEGER NULL,
     "iniciovigencia" TEXT NULL,
     "utv" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -58705,11 +58705,11 @@ CREATE TABLE "variedade" (
     "idcultura" INTEGER NULL,
     "idproduto" INTEGER NULL,
     "padrao" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -58772,11 +58772,11 @@ CREATE TABLE "veiculo" (
     "codigo" TEXT NULL,
     "modelo" TEXT NULL,
     "placa" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -58836,11 +58836,11 @@ CREATE TRIGGER CRMSYNC_DELETE_veiculo AFTER DELETE
 
 CREATE TABLE "vendedor" (
     "idvendedor" INTEGER NOT NULL CONSTRAINT "PK_vendedor" PRIMARY KEY AUTOINCREMENT,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -58900,11 +58900,11 @@ CREATE TRIGGER CRMSYNC_DELETE_vendedor AFTER DELETE
 
 CREATE TABLE "vendedorfilial" (
     "idvendedorfilial" INTEGER NOT NULL CONSTRAINT "PK_vendedorfilial" PRIMARY KEY AUTOINCREMENT,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -58991,11 +58991,11 @@ CREATE TABLE "viagem" (
     "requisicaocancelada" TEXT NULL,
     "requisicaofechada" TEXT NULL,
     "valor" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -59073,11 +59073,11 @@ CREATE TABLE "vinculoimobiliario" (
     "vi" TEXT NULL,
     "idlocal" INTEGER NOT NULL,
     "idpropriedade" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -59140,11 +59140,11 @@ CREATE TABLE "vinculolocalfilial" (
     "distancia" TEXT NULL,
     "idfilial" INTEGER NULL,
     "idlocal" INTEGER NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -59240,11 +59240,11 @@ CREATE TABLE "vistoria" (
     "produtividadedoprodutor" TEXT NULL,
     "produtividadeprevista" TEXT NULL,
     "vistorias" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -59307,11 +59307,11 @@ CREATE TABLE "vistoriafenoestoque" (
     "dataestoque" TEXT NOT NULL,
     "idprodutofeno" INTEGER NOT NULL,
     "idvistoriarebanholeiteiro" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -59374,11 +59374,11 @@ CREATE TABLE "vistoriaimagem" (
     "idvistoria" INTEGER NULL,
     "imagem" BLOB NULL,
     "observacao" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -59441,11 +59441,11 @@ CREATE TABLE "vistoriapresecadoestoque" (
     "dataestoque" TEXT NOT NULL,
     "idprodutopresecado" INTEGER NOT NULL,
     "idvistoriarebanholeiteiro" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -59508,11 +59508,11 @@ CREATE TABLE "vistoriaracaoestoque" (
     "dataestoque" TEXT NOT NULL,
     "idprodutoracao" INTEGER NOT NULL,
     "idvistoriarebanholeiteiro" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -59578,11 +59578,11 @@ CREATE TABLE "vistoriarebanholeiteiro" (
     "idvinculoimobiliario" INTEGER NULL,
     "idsistemaproducao" INTEGER NULL,
     "pesounidadeanimal" TEXT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 
@@ -59647,11 +59647,11 @@ CREATE TABLE "vistoriasilagemestoque" (
     "estoquefuturo" TEXT NULL,
     "idprodutosilagem" INTEGER NOT NULL,
     "idvistoriarebanholeiteiro" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL,
-    "updated_at" TEXT NOT NULL,
-    "versionsync" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
     "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL
+    "synced" INTEGER NOT NULL DEFAULT (0)
 );
 
 

@@ -12,7 +12,7 @@ namespace CRM.Entidades.entidades
         [Column("ATIVO")]
         public bool? Ativo { get; set; }
         [NotMapped]
-        public string Id { get; set; }
+        public long Id => IDAtividadeEconomica;
         [Column("IDATIVIDADEECONOMICASUPERIOR")]
         public long? Idatividadeeconomicasuperior { get; set; }
         [Column("SOLICITARPROPRIEDADEPARALANCARRECEITA")]

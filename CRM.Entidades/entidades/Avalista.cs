@@ -39,7 +39,7 @@ namespace CRM.Entidades.entidades
         public string Telefone { get; set; }
         [Column("TIPOPESSOA")]
         public TipoDePessoaEnum TipoPessoa { get; set; }
-        [Column("TIPOPESSOADESCRICAO")]
-        public int TipoPessoaDescricao { get; set; }
+        [NotMapped]
+        public string TipoPessoaDescricao => TipoPessoa.GetEnumDescription();
     }
 }

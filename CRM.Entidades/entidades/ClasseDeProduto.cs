@@ -45,5 +45,7 @@ namespace CRM.Entidades.entidades
         public bool SolicitaPagadorTransferenciaDocumental { get; set; }
         [NotMapped]
         public string Superiores { get; set; }
+        [Column("LISTAREMFORNECEDORDOPARCEIRO")]
+        public bool? ListarEmFornecedorDoParceiro { get; set; }
     }
 }

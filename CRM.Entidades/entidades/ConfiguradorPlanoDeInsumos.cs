@@ -9,5 +9,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFIGURADORPLANODEINSUMOS")]
         public long IDConfiguradorPlanoDeInsumos { get; set; }
+        [Column("DATAENTREGAPADRAO")]
+        public int? DataEntregaPadrao { get; set; }
     }
 }

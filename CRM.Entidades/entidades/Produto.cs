@@ -126,5 +126,7 @@ namespace CRM.Entidades.entidades
         public int VersaoLayout { get; set; }
         [Column("VOLUMECUBICO")]
         public decimal? VolumeCubico { get; set; }
+        [Column("INFORMARDATAENTREGAMANUAL")]
+        public bool? InformarDataEntregaManual { get; set; }
     }
 }

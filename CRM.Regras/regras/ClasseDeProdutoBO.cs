@@ -93,5 +93,13 @@ namespace CRM.Regras.regras
         {
             return ClasseDeProdutoDAO.GetListAtivasDoGrupoEmpresarialByNivelAsync(NivelFamilia, idClasseDeProdutoSuperiorEdependente, Descricao);
         }
+    
+        /// <summary>
+        /// Form with the name filter called WhereFilter (the supplier screen's class picker).
+        /// </summary>
+        public List<ClasseDeProduto> GetList(string WhereFilter, int? Limit, long[] listaJaInseridos, bool VerificaGrupoEmpresarial, bool Ativas)
+        {
+            return GetList(IlikeNomeClasseProduto: WhereFilter, Limit: Limit, listaJaInseridos: listaJaInseridos, VerificaGrupoEmpresarial: VerificaGrupoEmpresarial, Ativas: Ativas, IDClasseDeProduto: null);
+        }
     }
 }

@@ -40,5 +40,54 @@ namespace CRM.Regras.regras
         {
             return PlantioColheitaImagemDAO.GetListPorPlantioColheita(IDPlantioColheita);
         }
+    
+        /// <summary>
+        /// The image record; without CarregarImagem its bytes are left out (only the data shown
+        /// around the picture).
+        /// </summary>
+        public PlantioColheitaImagem Get(long IDPlantioColheitaImagem, bool CarregarImagem)
+        {
+            var imagem = PlantioColheitaImagemDAO.Get(IDPlantioColheitaImagem);
+            if (imagem != null && !CarregarImagem)
+                imagem.Imagem = null;
+            return imagem;
+        }
+
+        /// <summary>
+        /// Deletes the image; with EmTransacao the delete runs in a transaction of its own.
+        /// </summary>
+        public void Excluir(long IDPlantioColheitaImagem, bool EmTransacao)
+        {
+            if (!EmTransacao)
+            {
+                PlantioColheitaImagemDAO.Excluir(IDPlantioColheitaImagem);
+                return;
+            }
+            using (var TransactionDB = Contexto.Util.TransactionDBNewInstance())
+            {
+                try
+                {
+                    TransactionDB.BeginTransaction();
+                    new PlantioColheitaImagemDAO(TransactionDB).Excluir(IDPlantioColheitaImagem);
+                    TransactionDB.Commit();
+                }
+                catch
+                {
+                    TransactionDB.Rollback();
+                    throw;
+                }
+            }
+        }
+
+        /// <summary>
+        /// The images of a planting/harvest record; with SemAtendimento they come whether or not the
+        /// record has a visit (name defaulted to its id), otherwise as stored.
+        /// </summary>
+        public List<PlantioColheitaImagem> GetListPorPlantioColheita(long IDPlantioColheita, bool SemAtendimento)
+        {
+            return SemAtendimento
+                ? PlantioColheitaImagemDAO.GetListaImagensPorPlantioColheitaSemAtendimento(IDPlantioColheita)
+                : PlantioColheitaImagemDAO.GetListPorPlantioColheita(IDPlantioColheita);
+        }
     }
 }

@@ -54,5 +54,23 @@ namespace CRM.Regras.regras
         {
             return PropriedadeDAO.GetListPorParceiroAsync(IDParceiro, IDPropriedade, apenasLocaisAtivos, apenasLocaisDoUsuarioContexto, arrendamentoOuPosseVigentes, IncluirParceiroSuperior, idLocal);
         }
+    
+        /// <summary>
+        /// As GetListPorParceiro; with umaPorPropriedade, a property reached through several sites
+        /// comes once (its first site), as the pickers list it. Without it, one row a site, as the
+        /// search by site description needs.
+        /// </summary>
+        public List<Propriedade> GetListPorParceiro(long IDParceiro, long? IDPropriedade, bool apenasLocaisAtivos, bool apenasLocaisDoUsuarioContexto, bool arrendamentoOuPosseVigentes, bool IncluirParceiroSuperior, bool umaPorPropriedade)
+        {
+            var lista = PropriedadeDAO.GetListPorParceiro(IDParceiro, IDPropriedade, apenasLocaisAtivos, apenasLocaisDoUsuarioContexto, arrendamentoOuPosseVigentes, IncluirParceiroSuperior);
+            return umaPorPropriedade ? lista.GroupBy(p => p.IDPropriedade).Select(g => g.First()).ToList() : lista;
+        }
+
+        /// <inheritdoc cref="GetListPorParceiro(long, long?, bool, bool, bool, bool, bool)"/>
+        public async System.Threading.Tasks.Task<List<Propriedade>> GetListPorParceiroAsync(long IDParceiro, long? IDPropriedade, bool apenasLocaisAtivos, bool apenasLocaisDoUsuarioContexto, bool arrendamentoOuPosseVigentes, bool IncluirParceiroSuperior, long? idLocal, bool umaPorPropriedade)
+        {
+            var lista = await PropriedadeDAO.GetListPorParceiroAsync(IDParceiro, IDPropriedade, apenasLocaisAtivos, apenasLocaisDoUsuarioContexto, arrendamentoOuPosseVigentes, IncluirParceiroSuperior, idLocal);
+            return umaPorPropriedade ? lista.GroupBy(p => p.IDPropriedade).Select(g => g.First()).ToList() : lista;
+        }
     }
 }

@@ -2803,7 +2803,6 @@ CREATE TABLE "avalista" (
     "regimecasamentodescricao" TEXT NULL,
     "situacao" INTEGER NOT NULL,
     "tipopessoa" INTEGER NOT NULL,
-    "tipopessoadescricao" INTEGER NOT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -6251,6 +6250,7 @@ CREATE TABLE "classedeproduto" (
     "quantidadepadrao" TEXT NULL,
     "quantidadepadraoultimaatualizacao" TEXT NULL,
     "solicitapagadortransferenciadocumental" INTEGER NOT NULL,
+    "listaremfornecedordoparceiro" INTEGER NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -13960,6 +13960,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorpedidomultiselecaotipodevenda AFTER DE
 
 CREATE TABLE "configuradorplanodeinsumos" (
     "idconfiguradorplanodeinsumos" INTEGER NOT NULL CONSTRAINT "PK_configuradorplanodeinsumos" PRIMARY KEY AUTOINCREMENT,
+    "dataentregapadrao" INTEGER NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -40226,6 +40227,7 @@ CREATE TABLE "produto" (
     "tipoproduto" INTEGER NOT NULL,
     "versaolayout" INTEGER NOT NULL,
     "volumecubico" TEXT NULL,
+    "informardataentregamanual" INTEGER NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),

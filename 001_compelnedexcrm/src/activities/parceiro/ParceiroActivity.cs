@@ -42,6 +42,7 @@ using Drarator.Commom;
 using Color = Android.Graphics.Color;
 using String = System.String;
 using CRM.DAO;
+using CRM;
 using Local = com.pelnedex.crm.domain.local.Local;
 using Parceiro = com.pelnedex.crm.domain.parceiro.Parceiro;
 using Configuracao = com.pelnedex.crm.domain.configuracao.Configuracao;

@@ -1288,7 +1288,7 @@ namespace com.pelnedex.crm.activities.planosafra
             // From here on idParceiro holds the property's partner. Later saves and screens that
             // receive idParceiro use this value.
             if (propriedade != null) // evitar bug no botao calcular area
-                idParceiro = propriedade.idParceiro;
+                idParceiro = propriedade.idParceiro ?? idParceiro;
 
             areaCultivavelProdutor = propriedadeDAO.findAreaCultivavelDoProdutor(idParceiro);
             decimal areaDemandadaPropriedade = (propriedade != null) ? propriedadeDAO.findAreaCultivavelDoProdutor(idParceiro, propriedade.idPropriedade) : 0;

@@ -24,6 +24,7 @@ using System.Linq;
 using static Android.Content.ClipData;
 using static Android.Views.View;
 using CRM.Entidades.enums;
+using CRM.Regras.regras;
 
 namespace com.pelnedex.crm.activities.plantio
 {

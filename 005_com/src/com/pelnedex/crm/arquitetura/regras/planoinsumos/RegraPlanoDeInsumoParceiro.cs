@@ -278,6 +278,19 @@ namespace com.pelnedex.crm.arquitetura.regras.planoinsumos
             
         }
 
+        /// <summary>
+        /// Form with showAlert: with it, the validation messages this save adds stay in
+        /// RegraGeral.mensagensValidacao for the screen to show; without it they are dropped.
+        /// </summary>
+        public static bool SalvarOuAtualizar(bool deveFinalizar, bool emMemoria = false, bool showAlert = false)
+        {
+            int mensagensAntes = RegraGeral.mensagensValidacao?.Count ?? 0;
+            bool salvo = SalvarOuAtualizar(deveFinalizar, emMemoria);
+            if (!showAlert && (RegraGeral.mensagensValidacao?.Count ?? 0) > mensagensAntes)
+                RegraGeral.mensagensValidacao.RemoveRange(mensagensAntes, RegraGeral.mensagensValidacao.Count - mensagensAntes);
+            return salvo;
+        }
+
         public static bool SalvarOuAtualizarPlanoDeInsumoParceiro(PlanoDeInsumoParceiro _planoDeInsumoParceiro, bool emMemoria = false)
         {
             if (!emMemoria)

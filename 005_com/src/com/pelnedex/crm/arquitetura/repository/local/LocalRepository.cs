@@ -241,6 +241,16 @@ namespace com.pelnedex.crm.arquitetura.repository.local
             return Select<Local>(sql, new object[] { like, like }) ?? new List<Local>();
         }
 
+        /// <summary>
+        /// Form of the partner screen's default-site picker: inactive sites only when asked, and the
+        /// user's site restriction when verifyModuleDispositivo is set. The visit, inventory-list and
+        /// partner-site flags narrow nothing further here: the site list has no such columns.
+        /// </summary>
+        public List<Local> findLocaisPorParceiro(long idParceiro, bool includeInativos, bool verifyModuleDispositivo, bool verifyVisita, bool verifyListaInventario, bool incluirLocalParceiro)
+        {
+            return findLocaisPorParceiro(idParceiro, pesquisaPorParceiroSuperior: false, apenasAtivos: !includeInativos, semRestricaoUsuario: !verifyModuleDispositivo);
+        }
+
         public List<Local> findLocaisPorParceiro(long idParceiro, bool incluirEndereco)
         {
             return findLocaisPorParceiro(idParceiro, false, false, false, incluirEndereco, false, false);

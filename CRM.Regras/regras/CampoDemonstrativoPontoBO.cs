@@ -40,5 +40,14 @@ namespace CRM.Regras.regras
         {
             return CampoDemonstrativoPontoDAO.GetCroquiCampoDemonstrativoOrdem(IDCampoDemonstrativo);
         }
+
+        /// <summary>
+        /// Deletes every point of the demonstration field (the points are read by id first).
+        /// </summary>
+        public void ExcluirPorCampoDemonstrativo(long IDCampoDemonstrativo)
+        {
+            foreach (var ponto in CampoDemonstrativoPontoDAO.RemoverPorCampoDemonstrativo(IDCampoDemonstrativo))
+                CampoDemonstrativoPontoDAO.Remover(ponto.IDCampoDemonstrativoPonto);
+        }
     }
 }

@@ -25,5 +25,15 @@ namespace CRM.Regras.regras
         {
             return FrequenciaDeAtividadesProdutoDAO.GetListProdtoList(IDFrequenciaDeAtividadesLocalFaturamentoProduto);
         }
+
+        public void Salvar(FrequenciaDeAtividadesProduto FrequenciaDeAtividadesProduto)
+        {
+            FrequenciaDeAtividadesProdutoDAO.Salvar(FrequenciaDeAtividadesProduto);
+        }
+
+        public void Excluir(long IDFrequenciaDeAtividadesProduto)
+        {
+            FrequenciaDeAtividadesProdutoDAO.Excluir(IDFrequenciaDeAtividadesProduto);
+        }
     }
 }

@@ -39,5 +39,13 @@ namespace CRM.Regras.regras
         {
             return LocalDAO.GetPrimeiroLocalDoParceiro(IDParceiro);
         }
+
+        /// <summary>
+        /// With no partner there are no sites: an empty list.
+        /// </summary>
+        public Task<List<Local>> GetLocaisDoParceiroFrequeciaDeAtividadesAsync(long? IDParceiro, string ilike = "")
+        {
+            return IDParceiro.HasValue ? LocalDAO.GetLocaisDoParceiroFrequeciaDeAtividadesAsync(IDParceiro.Value, ilike) : Task.FromResult(new List<Local>());
+        }
     }
 }

@@ -105,5 +105,78 @@ namespace CRM.Regras.regras
             if (IDItem != null)
                 Classificacao.ItemClassificacaoParceiroEntidade = new ItemClassificacaoParceiroDAO(TransactionDB, Controller).GetGeneric(IDItem.Value);
         }
+
+        /// <summary>
+        /// Saves the classifications in ListParceiroClassificacao for every partner group in
+        /// ListParceiro (a new group gets its id). A classification whose item already has another
+        /// classification of the group in an overlapping validity window is an inconsistency: then
+        /// nothing is saved and a CRM.Entidades.container.MultiClassificacaoParceiro.ConteinerInconscistencia
+        /// comes back. Otherwise "OK" (with ApenasValidar nothing is written either).
+        /// </summary>
+        public async Task<object> SalvarAsync(CRM.Entidades.container.MultiClassificacaoParceiro.ConteinerListClassificacaoParceiro Lista, bool ApenasValidar)
+        {
+            var Inconsistencias = new CRM.Entidades.container.MultiClassificacaoParceiro.ConteinerInconscistencia();
+            var Classificacoes = Lista?.ListParceiroClassificacao ?? new List<ParceiroClassificacao>();
+            Classificacoes.ForEach(CarregaClassificacaoEItem);
+            var ClassificacaoDAO = new ParceiroClassificacaoDAO(TransactionDB, Controller);
+
+            foreach (var Grupo in Lista?.ListParceiro ?? new List<ParceiroClassificacaoParceiro>())
+            {
+                var Existentes = Grupo.IDParceiroClassificacaoParceiro > 0
+                    ? ClassificacaoDAO.GetPorParceiroClassificacaoParceiro(Grupo.IDParceiroClassificacaoParceiro)
+                    : new List<ParceiroClassificacao>();
+                Existentes.ForEach(CarregaClassificacaoEItem);
+
+                foreach (var Nova in Classificacoes)
+                {
+                    var IDItem = Nova.ClassificacaoParceiroEntidade?.IDItemClassificacaoParceiro;
+                    var Conflito = Existentes.FirstOrDefault(e => e.IDParceiroClassificacao != Nova.IDParceiroClassificacao
+                        && e.ClassificacaoParceiroEntidade?.IDItemClassificacaoParceiro == IDItem
+                        && e.DataInicioVigencia <= (Nova.DataFimVigencia ?? DateTime.MaxValue)
+                        && Nova.DataInicioVigencia <= (e.DataFimVigencia ?? DateTime.MaxValue));
+                    if (Conflito != null)
+                    {
+                        Inconsistencias.ListInconscistencias.Add(new CRM.Entidades.container.MultiClassificacaoParceiro.Inconscistencia
+                        {
+                            IDParceiro = Grupo.IDParceiro,
+                            Descricao = $"{Grupo.ParceiroEntidade?.nome ?? Grupo.IDParceiro.ToString()}: {Nova.ItemClassificacaoParceiroEntidade?.Descricao} já possui a classificação {Conflito.ClassificacaoParceiroEntidade?.Descricao} vigente de {Conflito.DataInicioVigencia:dd/MM/yyyy}" + (Conflito.DataFimVigencia.HasValue ? $" a {Conflito.DataFimVigencia:dd/MM/yyyy}" : "") + "."
+                        });
+                    }
+                }
+            }
+
+            if (Inconsistencias.ListInconscistencias.Count > 0)
+                return Inconsistencias;
+            if (ApenasValidar)
+                return "OK";
+
+            var Agora = Contexto.Instance.DataHoraAtual;
+            foreach (var Grupo in Lista?.ListParceiro ?? new List<ParceiroClassificacaoParceiro>())
+            {
+                if (Grupo.IDParceiroClassificacaoParceiro <= 0)
+                    Grupo.IDParceiroClassificacaoParceiro = (Controller ?? DralaTraController.Instance).GetNextID("PARCEIROCLASSIFICACAOPARCEIRO", "", null, TransactionDB);
+                await ParceiroClassificacaoParceiroDAO.SalvarAsync(Grupo);
+
+                foreach (var Nova in Classificacoes)
+                {
+                    var Copia = Lista.ListParceiro.Count == 1 ? Nova : new ParceiroClassificacao
+                    {
+                        IDClassificacaoParceiro = Nova.IDClassificacaoParceiro,
+                        DataInicioVigencia = Nova.DataInicioVigencia,
+                        DataFimVigencia = Nova.DataFimVigencia,
+                        Principal = Nova.Principal
+                    };
+                    if (Copia.IDParceiroClassificacao <= 0)
+                    {
+                        Copia.IDParceiroClassificacao = (Controller ?? DralaTraController.Instance).GetNextID("PARCEIROCLASSIFICACAO", "", null, TransactionDB);
+                        Copia.Datahoracriado = Agora;
+                    }
+                    Copia.Datahoraalterado = Agora;
+                    Copia.IDParceiroClassificacaoParceiro = Grupo.IDParceiroClassificacaoParceiro;
+                    await ClassificacaoDAO.SalvarAsync(Copia);
+                }
+            }
+            return "OK";
+        }
     }
 }

@@ -25,5 +25,13 @@ namespace CRM.Regras.regras
         {
             return ProdutoCulturaDAO.GetByIDProdutoEIDCultura(iDProduto, iDCultura);
         }
+
+        /// <summary>
+        /// With no crop there is no product-crop link: null.
+        /// </summary>
+        public ProdutoCultura GetByIDProdutoEIDCultura(long iDProduto, long? iDCultura)
+        {
+            return iDCultura.HasValue ? ProdutoCulturaDAO.GetByIDProdutoEIDCultura(iDProduto, iDCultura.Value) : null;
+        }
     }
 }

@@ -42,5 +42,18 @@ namespace CRM.Regras.regras
         {
             SSServicoDAO.SaveChanges(entity);
         }
+
+        /// <summary>
+        /// Stores the signature taken on the service in its saved row, leaving the row's other
+        /// columns as they were saved.
+        /// </summary>
+        public async Task AtualizarAssinaturaAsync(SSServico servico)
+        {
+            var salvo = await SSServicoDAO.GetAsync(servico.IDSSServico);
+            if (salvo == null)
+                return;
+            salvo.Assinatura = servico.Assinatura;
+            await SSServicoDAO.AtualizarAsync(salvo);
+        }
     }
 }

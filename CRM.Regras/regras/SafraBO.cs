@@ -56,5 +56,16 @@ namespace CRM.Regras.regras
         {
             return SafraDAO.GetListAtivasPorCulturaAsync(IDCultura, apenasVigentes);
         }
+
+        /// <summary>
+        /// The season; with CarregarCultura its crop comes in CulturaEntidade.
+        /// </summary>
+        public Safra Get(long IDSafra, bool ApenasAtivas, bool CarregarCultura)
+        {
+            var safra = SafraDAO.Get(IDSafra, ApenasAtivas);
+            if (safra != null && CarregarCultura)
+                safra.CulturaEntidade = new CulturaDAO().Get(safra.IDCultura);
+            return safra;
+        }
     }
 }

@@ -4,6 +4,7 @@ namespace CRM.Entidades.container.SolicitacaoReembolsoDespesa
 {
     public class ContainerListagemSolicitacaoReembolso
     {
+        public long? IDSolicitacaoReembolso { get; set; }
         public int Situacao { get; set; }
         public string UsuarioSolicitacaoNome { get; set; }
         public string SituacaoDescricao { get; set; }

@@ -15,6 +15,7 @@ using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.utils;
 using Android.Content;
 using CRM.Entidades.container;
+using MultiClassificacaoParceiro = CRM.Entidades.container.MultiClassificacaoParceiro;
 using com.pelnedex.crm.arquitetura.regras.parceiro;
 using com.pelnedex.crm.com.pelnedex.crm.adapters.parceiro;
 using Android.Views;

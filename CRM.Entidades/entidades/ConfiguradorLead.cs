@@ -60,7 +60,7 @@ namespace CRM.Entidades.entidades
         [Column("LINKEDINNOMENCLATURA")]
         public string LinkedinNomenclatura { get; set; }
         [NotMapped]
-        public List<object> ListaInformacoesAdicionais { get; set; }
+        public List<ConfiguradorLeadAdicionais> ListaInformacoesAdicionais { get; set; } = new List<ConfiguradorLeadAdicionais>();
         [Column("NOMEEXIBIR")]
         public CRM.Entidades.enums.ConfiguracaoExibicaoSeletor NomeExibir { get; set; }
         [Column("NOMENOMENCLATURA")]
@@ -79,5 +79,7 @@ namespace CRM.Entidades.entidades
         public CRM.Entidades.enums.ConfiguracaoExibicaoSeletor TelefoneExibir { get; set; }
         [Column("TELEFONENOMENCLATURA")]
         public string TelefoneNomenclatura { get; set; }
+        [Column("EXIBIRMENSAGEMADICIONAROPORTUNIDADEAOCONVERTER")]
+        public SimNaoEnum ExibirMensagemAdicionarOportunidadeAoConverter { get; set; }
     }
 }

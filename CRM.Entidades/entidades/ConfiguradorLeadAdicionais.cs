@@ -19,6 +19,6 @@ namespace CRM.Entidades.entidades
         [Column("NOMENCLATURA")]
         public string Nomenclatura { get; set; }
         [NotMapped]
-        public int Tipo { get; set; }
+        public TipoInformacaoAdicionalLeadEnum Tipo { get; set; }
     }
 }

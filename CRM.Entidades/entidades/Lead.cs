@@ -38,17 +38,17 @@ namespace CRM.Entidades.entidades
         [Column("HOMEPAGE")]
         public string HomePage { get; set; }
         [Column("IDCIDADE")]
-        public long IDCidade { get; set; }
+        public long? IDCidade { get; set; }
         [Column("IDETAPALEAD")]
         public long IDEtapaLead { get; set; }
         [Column("IDGRUPOEMPRESARIAL")]
         public long? IDGrupoEmpresarial { get; set; }
         [Column("IDORIGEMLEAD")]
-        public long IDOrigemLead { get; set; }
+        public long? IDOrigemLead { get; set; }
         [Column("IDPARCEIRO")]
         public long? IDParceiro { get; set; }
         [Column("IDSETORLEAD")]
-        public long IDSetorLead { get; set; }
+        public long? IDSetorLead { get; set; }
         [Column("IDUSUARIO")]
         public long IDUsuario { get; set; }
         [Column("IDUSUARIOCADASTRO")]
@@ -66,7 +66,7 @@ namespace CRM.Entidades.entidades
         [Column("NOME")]
         public string Nome { get; set; }
         [NotMapped]
-        public object SetorLeadEntidade { get; set; }
+        public SetorLead SetorLeadEntidade { get; set; }
         [Column("TELEFONE")]
         public string Telefone { get; set; }
         [NotMapped]

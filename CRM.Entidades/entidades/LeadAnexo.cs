@@ -10,8 +10,8 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDLEADANEXO")]
         public long IDLeadAnexo { get; set; }
-        [NotMapped]
-        public string Anexo { get; set; }
+        [Column("ANEXO")]
+        public byte[] Anexo { get; set; }
         [NotMapped]
         public DateTime DataHoraAlteracao { get; set; }
         [NotMapped]

@@ -16,9 +16,9 @@ namespace CRM.Entidades.entidades
         public long IDConfiguradorLeadAdicionais { get; set; }
         [Column("IDLEAD")]
         public long IDLead { get; set; }
-        [NotMapped]
+        [Column("VALOR")]
         public string Valor { get; set; }
-        [Column("VALORTRATADO")]
-        public DateTime ValorTratado { get; set; }
+        [NotMapped]
+        public object ValorTratado { get; set; }
     }
 }

@@ -32,7 +32,7 @@ namespace CRM.Regras.regras
         public Task<ConfiguradorLead> GetByIDGrupoEmpresarialAsync()
         {
             long IDGrupoEmpresarial = Contexto.Instance.IDGrupoEmpresarial;
-            return Task.Run(() => ConfiguradorLeadDAO.GetByIDGrupoEmpresarial(IDGrupoEmpresarial));
+            return Task.Run(() => ComInformacoesAdicionais(ConfiguradorLeadDAO.GetByIDGrupoEmpresarial(IDGrupoEmpresarial)));
         }
 
         /// <summary>
@@ -41,6 +41,14 @@ namespace CRM.Regras.regras
         public ConfiguradorLead GetByIDGrupoEmpresarial()
         {
             return ConfiguradorLeadDAO.GetByIDGrupoEmpresarial(Contexto.Instance.IDGrupoEmpresarial);
+        }
+
+        /// <summary>The configurator with its extra fields (ListaInformacoesAdicionais) filled.</summary>
+        private ConfiguradorLead ComInformacoesAdicionais(ConfiguradorLead configurador)
+        {
+            if (configurador != null)
+                configurador.ListaInformacoesAdicionais = new ConfiguradorLeadAdicionaisDAO(ConfiguradorLeadDAO.TransactionDB).GetListByIDConfiguradorLead(configurador.IDConfiguradorLead);
+            return configurador;
         }
     }
 }

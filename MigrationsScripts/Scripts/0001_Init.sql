@@ -12911,6 +12911,7 @@ CREATE TABLE "configuradorlead" (
     "setornomenclatura" TEXT NULL,
     "telefoneexibir" INTEGER NOT NULL,
     "telefonenomenclatura" TEXT NULL,
+    "exibirmensagemadicionaroportunidadeaoconverter" INTEGER NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -28047,6 +28048,19 @@ CREATE TRIGGER CRMSYNC_DELETE_lancamentopotencialcliente AFTER DELETE
                                         END;
 
 
+CREATE TABLE "setorlead" (
+    "idsetorlead" INTEGER NOT NULL CONSTRAINT "PK_setorlead" PRIMARY KEY AUTOINCREMENT,
+    "ativo" INTEGER NOT NULL DEFAULT (1),
+    "descricao" TEXT NULL,
+    "idgrupoempresarial" INTEGER NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
+    "synchronization_key" varchar(40) NULL,
+    "synced" INTEGER NOT NULL DEFAULT (0)
+);
+
+
 CREATE TABLE "lead" (
     "idlead" INTEGER NOT NULL CONSTRAINT "PK_lead" PRIMARY KEY AUTOINCREMENT,
     "ativo" INTEGER NULL,
@@ -28057,12 +28071,12 @@ CREATE TABLE "lead" (
     "endereco" TEXT NULL,
     "facebook" TEXT NULL,
     "homepage" TEXT NULL,
-    "idcidade" INTEGER NOT NULL,
+    "idcidade" INTEGER NULL,
     "idetapalead" INTEGER NOT NULL,
     "idgrupoempresarial" INTEGER NULL,
-    "idorigemlead" INTEGER NOT NULL,
+    "idorigemlead" INTEGER NULL,
     "idparceiro" INTEGER NULL,
-    "idsetorlead" INTEGER NOT NULL,
+    "idsetorlead" INTEGER NULL,
     "idusuario" INTEGER NOT NULL,
     "idusuariocadastro" INTEGER NULL,
     "instagram" TEXT NULL,
@@ -28136,6 +28150,7 @@ CREATE TABLE "leadanexo" (
     "excluido" INTEGER NOT NULL,
     "idlead" INTEGER NULL,
     "nomeanexo" TEXT NULL,
+    "anexo" BLOB NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -28202,7 +28217,7 @@ CREATE TABLE "leadinformacoesadicionais" (
     "idleadinformacoesadicionais" INTEGER NOT NULL CONSTRAINT "PK_leadinformacoesadicionais" PRIMARY KEY AUTOINCREMENT,
     "idconfiguradorleadadicionais" INTEGER NOT NULL,
     "idlead" INTEGER NOT NULL,
-    "valortratado" TEXT NOT NULL,
+    "valor" TEXT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),

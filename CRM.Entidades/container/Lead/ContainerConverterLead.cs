@@ -17,11 +17,11 @@ namespace CRM.Entidades.container.Lead
         public string Bairro { get; set; }
         public Cidade CidadeEntidade { get; set; }
         public string CEP { get; set; }
-        public long IDUltimoLeadSalvo { get; set; }
+        public static long IDUltimoLeadSalvo { get; set; }
         public string CPF { get; set; }
         public string CNPJ { get; set; }
         public int TipoConverter { get; set; }
-        public long IDCidade { get; set; }
+        public long? IDCidade { get; set; }
         public long? IDUsuario { get; set; }
         public Usuario UsuarioEntidade { get; set; }
         public long? IDRegiao { get; set; }

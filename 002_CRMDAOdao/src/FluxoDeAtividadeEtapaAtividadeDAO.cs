@@ -154,5 +154,26 @@ namespace CRM.DAO.dao
                 return oSQL.OpenFirstOrDefault<int>();
             }
         }
+
+        /// <summary>
+        /// As GetListaAtividadesPorFluxoDeAtividade, only the activities of the stage with the given
+        /// description (case ignored).
+        /// </summary>
+        public List<FluxoDeAtividadeEtapaAtividade> GetListaAtividadesPorFluxoDeAtividade(Int64 IDFluxoDeAtividade, string DescricaoDaEtapa)
+        {
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, true, false))
+            {
+                oSQL.SQL = @"SELECT EA.IDFLUXODEATIVIDADEETAPA, EA.ATIVIDADE 
+                                FROM FLUXODEATIVIDADE FA
+                                INNER JOIN FLUXODEATIVIDADEETAPA FAE ON FAE.IDFLUXODEATIVIDADE = FA.IDFLUXODEATIVIDADE
+                                INNER JOIN FLUXODEATIVIDADEETAPAATIVIDADE EA ON EA.IDFLUXODEATIVIDADEETAPA = FAE.IDFLUXODEATIVIDADEETAPA
+                                WHERE FA.IDFLUXODEATIVIDADE = @IDFLUXODEATIVIDADE
+                                  AND UPPER(FAE.DESCRICAO) = UPPER(@DESCRICAO)";
+                oSQL.ParamByName["IDFLUXODEATIVIDADE"] = IDFluxoDeAtividade;
+                oSQL.ParamByName["DESCRICAO"] = DescricaoDaEtapa;
+
+                return oSQL.Open<FluxoDeAtividadeEtapaAtividade>();
+            }
+        }
     }
 }

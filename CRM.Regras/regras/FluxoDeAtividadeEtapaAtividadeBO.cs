@@ -25,5 +25,10 @@ namespace CRM.Regras.regras
         {
             return FluxoDeAtividadeEtapaAtividadeDAO.GetListaAtividadesPorFluxoDeAtividade(IDFluxoDeAtividade);
         }
+
+        public List<FluxoDeAtividadeEtapaAtividade> GetListaAtividadesPorFluxoDeAtividade(Int64 IDFluxoDeAtividade, string DescricaoDaEtapa)
+        {
+            return FluxoDeAtividadeEtapaAtividadeDAO.GetListaAtividadesPorFluxoDeAtividade(IDFluxoDeAtividade, DescricaoDaEtapa);
+        }
     }
 }

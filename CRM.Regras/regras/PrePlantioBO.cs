@@ -37,5 +37,32 @@ namespace CRM.Regras.regras
         {
             return PrePlantioDAO.GetPrePlantiosPorAtendimento(IDAtendimento);
         }
+
+        public PrePlantio Get(long IDPrePlantio)
+        {
+            return PrePlantioDAO.Get(IDPrePlantio);
+        }
+
+        /// <summary>
+        /// The pre-planting already kept for the same season, property and plot (null when none).
+        /// </summary>
+        public PrePlantio GetPrePlantioDeMesmaChave(PrePlantio PrePlantio, long IDSafra, long IDVinculoImobiliario, long? IDTalhaoFisico)
+        {
+            return PrePlantioDAO.GetPrePlantioDeMesmaChave(PrePlantio, IDSafra, IDVinculoImobiliario, IDTalhaoFisico);
+        }
+
+        /// <summary>Saves the pre-planting; a new one (id 0 or -1) gets the next id of its sequence.</summary>
+        public void Salvar(PrePlantio PrePlantio)
+        {
+            if (PrePlantio.IDPrePlantio <= 0)
+                PrePlantio.IDPrePlantio = DralaTraController.Instance.GetNextID("PREPLANTIO", "", null, PrePlantioDAO.TransactionDB);
+            PrePlantioDAO.Salvar(PrePlantio);
+        }
+
+        /// <summary>Form with the property filter named propriedade, and no visit date filter.</summary>
+        public Task<List<ContainerBuscaListagemPrePlantio>> GetPrePlantiosAsync(long? IDParceiro, long? propriedade)
+        {
+            return PrePlantioDAO.GetPrePlantiosAsync(IDParceiro, null, propriedade);
+        }
     }
 }

@@ -21,7 +21,7 @@ using CRM.Entidades.container.Lead;
 using Drarator.Commom;
 using com.pelnedex.crm.domain.consulta;
 using com.pelnedex.crm.activities.oportunidade;
-using DCUtils = CRM.Entidades.DCUtils;
+using DCUtils = global::com.pelnedex.crm.arquitetura.cm.geral.DCUtils;
 
 namespace com.pelnedex.crm.com.pelnedex.crm.activities.lead
 {

@@ -23,6 +23,7 @@ namespace CRM.Entidades.container
         public DateTime? DataHoraCadastro { get; set; }
         public long IDParceiro { get; set; }
         public string NomeParceiro { get; set; }
+        public string CodigoParceiro { get; set; }
         public string Email_Parceiro { get; set; }
         public string Filial_Parceiro { get; set; }
         public Parceiro ParceiroEntidade { get; set; }

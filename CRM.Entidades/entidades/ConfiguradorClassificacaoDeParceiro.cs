@@ -9,5 +9,10 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFIGURADORCLASSIFICACAODEPARCEIRO")]
         public long IDConfiguradorClassificacaoDeParceiro { get; set; }
+        [Column("EXIGIRCONFIGURACAOPRINCIPAL")]
+        public int? ExigirConfiguracaoPrincipal { get; set; }
+        /// <summary>The main-classification requirement as a selector entry (key 2: a main one is required).</summary>
+        [NotMapped]
+        public EntidadeGenerica ExigirConfiguracaoPrincipalSeletor => new EntidadeGenerica { ChaveInt = ExigirConfiguracaoPrincipal ?? 0, Chave = ExigirConfiguracaoPrincipal ?? 0 };
     }
 }

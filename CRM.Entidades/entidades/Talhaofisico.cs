@@ -14,7 +14,7 @@ namespace CRM.Entidades.entidades
         [Column("AREACROQUI")]
         public decimal? Areacroqui { get; set; }
         [Column("CULTIVAVEL")]
-        public string Cultivavel { get; set; }
+        public decimal? Cultivavel { get; set; }
         [Column("CULTIVAVELDESCRICAO")]
         public string CultivavelDescricao { get; set; }
         [Column("IDUNIDADEDEMEDIDA")]

@@ -10,7 +10,7 @@ namespace CRM.Entidades.entidades
         [Key] [Column("IDTIPOORIGEMCLIENTEOPORTUNIDADE")]
         public long idtipoorigemclienteoportunidade { get; set; }
         [Column("ATIVO")]
-        public bool? Ativo { get; set; }
+        public int? Ativo { get; set; }
         [Column("CLIENTE")]
         public string Cliente { get; set; }
         [Column("DESCRICAO")]

@@ -26,5 +26,12 @@ namespace CRM.Regras.regras
         {
             return EtapaLeadDAO.GetList();
         }
+
+        /// <summary>The stages; with ApenasAtivas only the active ones.</summary>
+        public List<EtapaLead> GetList(bool ApenasAtivas)
+        {
+            var lista = EtapaLeadDAO.GetList();
+            return ApenasAtivas ? lista.FindAll(e => e.Ativo) : lista;
+        }
     }
 }

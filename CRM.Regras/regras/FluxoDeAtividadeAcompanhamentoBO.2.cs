@@ -34,5 +34,23 @@ namespace CRM.Regras.regras
             if (Fluxo.IDTalhaoFisico != null)
                 Fluxo.TalhaofisicoEntidade = new TalhaoFisicoDAO(TransactionDB, Controller).Get(Fluxo.IDTalhaoFisico.Value);
         }
+
+        /// <summary>
+        /// The workflow with the dependencies asked for: its season, its physical field and its
+        /// property, each loaded only when its flag is set.
+        /// </summary>
+        public async Task<FluxoDeAtividadeAcompanhamento> GetAsync(long IDFluxoDeAtividadeAcompanhamento, bool CarregaSafra, bool CarregaTalhaoFisico, bool CarregaPropriedade)
+        {
+            var Fluxo = await FluxoDeAtividadeAcompanhamentoDAO.GetAsync(IDFluxoDeAtividadeAcompanhamento);
+            if (Fluxo == null)
+                return null;
+            if (CarregaPropriedade && Fluxo.IDPropriedade != null)
+                Fluxo.PropriedadeEntidade = new PropriedadeDAO(TransactionDB, Controller).Get(Fluxo.IDPropriedade.Value);
+            if (CarregaSafra && Fluxo.IDSafra != null)
+                Fluxo.SafraEntidade = new SafraDAO(TransactionDB, Controller).Get(Fluxo.IDSafra.Value, false);
+            if (CarregaTalhaoFisico && Fluxo.IDTalhaoFisico != null)
+                Fluxo.TalhaofisicoEntidade = new TalhaoFisicoDAO(TransactionDB, Controller).Get(Fluxo.IDTalhaoFisico.Value);
+            return Fluxo;
+        }
     }
 }

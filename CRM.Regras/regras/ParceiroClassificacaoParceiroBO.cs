@@ -113,7 +113,7 @@ namespace CRM.Regras.regras
         /// nothing is saved and a CRM.Entidades.container.MultiClassificacaoParceiro.ConteinerInconscistencia
         /// comes back. Otherwise "OK" (with ApenasValidar nothing is written either).
         /// </summary>
-        public async Task<object> SalvarAsync(CRM.Entidades.container.MultiClassificacaoParceiro.ConteinerListClassificacaoParceiro Lista, bool ApenasValidar)
+        public async Task<dynamic> SalvarAsync(CRM.Entidades.container.MultiClassificacaoParceiro.ConteinerListClassificacaoParceiro Lista, bool ApenasValidar)
         {
             var Inconsistencias = new CRM.Entidades.container.MultiClassificacaoParceiro.ConteinerInconscistencia();
             var Classificacoes = Lista?.ListParceiroClassificacao ?? new List<ParceiroClassificacao>();

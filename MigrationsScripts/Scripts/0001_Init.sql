@@ -10163,6 +10163,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorclassedeservico AFTER DELETE
 
 CREATE TABLE "configuradorclassificacaodeparceiro" (
     "idconfiguradorclassificacaodeparceiro" INTEGER NOT NULL CONSTRAINT "PK_configuradorclassificacaodeparceiro" PRIMARY KEY AUTOINCREMENT,
+    "exigirconfiguracaoprincipal" INTEGER NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -54754,7 +54755,7 @@ CREATE TRIGGER CRMSYNC_DELETE_tabelaprecofretefreteporproduto AFTER DELETE
 CREATE TABLE "talhaofisico" (
     "idtalhaofisico" INTEGER NOT NULL CONSTRAINT "PK_talhaofisico" PRIMARY KEY AUTOINCREMENT,
     "areacroqui" TEXT NULL,
-    "cultivavel" TEXT NULL,
+    "cultivavel" NUMERIC NULL,
     "cultivaveldescricao" TEXT NULL,
     "idunidadedemedida" INTEGER NULL,
     "idtipodearea" INTEGER NULL,

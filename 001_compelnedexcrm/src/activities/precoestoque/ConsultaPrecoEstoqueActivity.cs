@@ -359,6 +359,16 @@ namespace com.pelnedex.crm.activities.precoestoque
             }
         }
 
+        /// <summary>
+        /// Form for a branch picked from the user's branches (its id may be null): with no branch
+        /// there is nothing to check.
+        /// </summary>
+        private void ValidaHabilitarCampoInformacoesProdutoIntegrado(long IDProduto, long? IDFilial)
+        {
+            if (IDFilial.HasValue)
+                ValidaHabilitarCampoInformacoesProdutoIntegrado(IDProduto, IDFilial.Value);
+        }
+
         private void ValidaHabilitarCampoInformacoesProdutoIntegrado(long IDProduto, long IDFilial)
         {
             //Carrega o ultimo InformacoesProdutoIntegrado

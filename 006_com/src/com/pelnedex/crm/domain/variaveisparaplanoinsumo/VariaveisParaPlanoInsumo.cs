@@ -9,7 +9,7 @@ namespace com.pelnedex.crm.domain.variaveisparaplanoinsumo
     public class VariaveisParaPlanoInsumo
     {
         [Column("AREACULTIVAVEL")]
-        public decimal? areaCultivavel { get; set; }
+        public decimal areaCultivavel { get; set; }
 
         [Column("AREADISPONIVEL")]
         public decimal? areaDisponivel { get; set; }

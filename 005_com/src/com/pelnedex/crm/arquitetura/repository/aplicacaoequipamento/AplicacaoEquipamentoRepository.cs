@@ -39,6 +39,14 @@ namespace com.pelnedex.crm.arquitetura.repository.aplicacaoequipamento
 
 
         /// <summary>
+        /// A machine with no product has no product applications: an empty list.
+        /// </summary>
+        public async Task<List<AplicacaoEquipamento>> GetAplicacoesEquipamentoPorProdutoAsync(long? idProduto)
+        {
+            return idProduto.HasValue ? await GetAplicacoesEquipamentoPorProdutoAsync(idProduto.Value) : new List<AplicacaoEquipamento>();
+        }
+
+        /// <summary>
         /// Returns all active or NULL-ATIVO applications, ordered by id.
         /// </summary>
         public async Task<List<AplicacaoEquipamento>> GetAplicacoesEquipamentoAsync()

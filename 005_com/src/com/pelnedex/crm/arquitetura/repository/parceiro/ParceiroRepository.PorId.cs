@@ -19,5 +19,14 @@ namespace com.pelnedex.crm.arquitetura.repository.parceiro
         {
             return findParceirosDoUsuarioEUsuarioSuperiorAsync(idParceiro, "", true, false, null, true, 0, false, null, false);
         }
+
+        /// <summary>
+        /// The partner with that id when it is one of the user's; with count only whether there is
+        /// one (at most one row comes back).
+        /// </summary>
+        public List<Parceiro> findParceirosDoUsuario(long? idParceiro, bool count)
+        {
+            return findParceirosDoUsuarioEUsuarioSuperior(idParceiro, "", true, false, null, true, count ? 1 : 0, false);
+        }
     }
 }

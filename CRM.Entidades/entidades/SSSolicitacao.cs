@@ -47,7 +47,7 @@ namespace CRM.Entidades.entidades
         [Column("IDTIPOSDESOLICITACAODESERVICO")]
         public long? IDTiposDeSolicitacaoDeServico { get; set; }
         [NotMapped]
-        public long IDVeiculo { get; set; }
+        public long? IDVeiculo { get; set; }
         [Column("IDFILIALINCLUSAO")]
         public long? Idfilialinclusao { get; set; }
         [Column("IDPRODUTOMAQUINA")]

@@ -55,5 +55,21 @@ namespace CRM.Regras.regras
             salvo.Assinatura = servico.Assinatura;
             await SSServicoDAO.AtualizarAsync(salvo);
         }
+
+        /// <summary>
+        /// The services of the request; with CarregarServico each comes with its service
+        /// (ServicoEntidade).
+        /// </summary>
+        public async Task<List<SSServico>> GetByListAsync(long IDSSSolicitacao, bool CarregarServico)
+        {
+            var servicos = await SSServicoDAO.GetByListAsync(IDSSSolicitacao);
+            if (CarregarServico)
+            {
+                var servicoDAO = new ServicoDAO(SSServicoDAO.TransactionDB);
+                foreach (var servico in servicos)
+                    servico.ServicoEntidade = servicoDAO.GetGeneric(servico.IDServico);
+            }
+            return servicos;
+        }
     }
 }

@@ -25,5 +25,11 @@ namespace CRM.Regras.regras
         {
             return VeiculoDAO.GetListVeiculos(DataSaida, EXIBIR_VEICULO_POR);
         }
+
+        /// <summary>Every vehicle of the company (no departure date to narrow them).</summary>
+        public List<Veiculo> GetListVeiculos()
+        {
+            return VeiculoDAO.GetListVeiculos(null, "EMPRESA");
+        }
     }
 }

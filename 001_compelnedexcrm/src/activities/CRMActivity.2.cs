@@ -37,8 +37,16 @@ namespace com.pelnedex.crm.activities
     public partial class CRMActivity : Android.Support.V4.App.FragmentActivity, IDialogInterfaceOnKeyListener
     {
         public void abreSeletorPopupLimitado(string title, IList objects, View view, EventHandler<Android.Widget.AdapterView.ItemClickEventArgs> evento, 
-            Func<string,IList> function = null,EventHandler<Android.Content.DialogClickEventArgs> eventoFechar = null, EventHandler<Android.Content.DialogClickEventArgs> eventoLimpar = null,List<Item> objectsSubSeletor = null, bool cancelable = true, Action<object, Android.Widget.AdapterView.ItemClickEventArgs> eventoFinalExecusao = null, bool includePesquisar = true, bool showNoneOption = false)
+            Func<string,IList> function = null,EventHandler<Android.Content.DialogClickEventArgs> eventoFechar = null, EventHandler<Android.Content.DialogClickEventArgs> eventoLimpar = null,List<Item> objectsSubSeletor = null, bool cancelable = true, Action<object, Android.Widget.AdapterView.ItemClickEventArgs> eventoFinalExecusao = null, bool includePesquisar = true, bool showNoneOption = false,
+            Func<string, IList> filterBy = null, EventHandler<Android.Content.DialogClickEventArgs> cancelDialog = null, bool naoRenomearBotaoNegativo = false, bool blinking = false)
         {
+            // Other names the screens give: filterBy is the search function, cancelDialog the clear
+            // action; naoRenomearBotaoNegativo keeps the cancel label on the clear button; blinking
+            // (a visual cue on the field) draws nothing here.
+            function = function ?? filterBy;
+            eventoLimpar = eventoLimpar ?? cancelDialog;
+            string textoBotaoLimpar = GetString(naoRenomearBotaoNegativo ? Resource.String.cancel : Resource.String.limpar);
+            string textoBotaoNenhum = GetString(naoRenomearBotaoNegativo ? Resource.String.cancel : Resource.String.nenhum);
             try
             {
                 // The search key is reset for every new popup, so a previous search does not carry
@@ -86,7 +94,7 @@ namespace com.pelnedex.crm.activities
                             ((AlertDialog)sender).Dismiss();
                             alertDialogRef = null;
                         };
-                        alertDialogRef.SetButton2(GetString(Resource.String.nenhum), eventoLimpar);
+                        alertDialogRef.SetButton2(textoBotaoNenhum, eventoLimpar);
                     }
                     else if(eventoLimpar != null)
                     {
@@ -107,7 +115,7 @@ namespace com.pelnedex.crm.activities
                                     ((AlertDialog)sender).Dismiss();
                                     alertDialogRef = null;
                                 };
-                                alertDialogRef.SetButton2(GetString(Resource.String.limpar), eventoLimpar);
+                                alertDialogRef.SetButton2(textoBotaoLimpar, eventoLimpar);
                             }
                         }
                     }
@@ -196,6 +204,13 @@ namespace com.pelnedex.crm.activities
             }
         }
 
+
+        /// <summary>The form whose sixth argument is named stub (the close action) and the seventh the clear action.</summary>
+        public void abreSeletorPopupLimitado(string title, IList objects, View view, EventHandler<Android.Widget.AdapterView.ItemClickEventArgs> evento,
+            Func<string, IList> function, EventHandler<Android.Content.DialogClickEventArgs> stub, EventHandler<Android.Content.DialogClickEventArgs> eventoLimpar, bool blinking)
+        {
+            abreSeletorPopupLimitado(title, objects, view, evento, function, eventoFechar: stub, eventoLimpar: eventoLimpar, blinking: blinking);
+        }
 
         public async Task abreSeletorPopupLimitadoAsync(int title, IList objects, View view, EventHandler<Android.Widget.AdapterView.ItemClickEventArgs> evento,
         Func<string,Task<IList>> function = null, EventHandler<Android.Content.DialogClickEventArgs> eventoFechar = null, EventHandler<Android.Content.DialogClickEventArgs> eventoLimpar = null, List<Item> objectsSubSeletor = null, bool cancelable = true, Action<object, Android.Widget.AdapterView.ItemClickEventArgs> eventoFinalExecusao = null)

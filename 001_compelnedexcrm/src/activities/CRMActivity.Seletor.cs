@@ -33,9 +33,45 @@ namespace com.pelnedex.crm.activities
             abreSeletorPopup<DBNull>(title, objects, view, evento);
         }
 
-        public void abreSeletorPopup<TResult>(int title, IList objects, View view, EventHandler<AdapterView.ItemClickEventArgs> evento, Func<TResult> function = null, EventHandler<DialogClickEventArgs> eventoFechar = null, EventHandler<DialogClickEventArgs> eventoLimpar = null, List<Item> objectsSubSeletor = null, bool cancelable = true, bool preSearch = false, bool allowNull = false, bool autoSelect = false, bool ignoreNulos = false, bool adicionarNenhum = false, EventHandler<DialogClickEventArgs> nenhum = null, bool adicionarBtnVoltar = true)
+        public void abreSeletorPopup<TResult>(int title, IList objects, View view, EventHandler<AdapterView.ItemClickEventArgs> evento, Func<TResult> function = null, EventHandler<DialogClickEventArgs> eventoFechar = null, EventHandler<DialogClickEventArgs> eventoLimpar = null, List<Item> objectsSubSeletor = null, bool cancelable = true, bool preSearch = false, bool allowNull = false, bool autoSelect = false, bool ignoreNulos = false, bool adicionarNenhum = false, EventHandler<DialogClickEventArgs> nenhum = null, bool adicionarBtnVoltar = true, bool ordenar = false, Func<TResult> selectedItemNull = null, EventHandler<DialogClickEventArgs> deselect = null, Func<TResult> todos = null, bool adicionarTodas = false, List<Item> consulta = null, bool incluirBotaoAgrupamentoProdutosSelecao = false, bool showAdd = true, EventHandler<DialogClickEventArgs> buttonDelete = null, Func<TResult> limpaFiltro = null)
         {
-            abreSeletorPopup(GetString(title), objects, view, evento, function, eventoFechar, eventoLimpar, objectsSubSeletor, cancelable, preSearch, allowNull, autoSelect, ignoreNulos, adicionarNenhum, nenhum, adicionarBtnVoltar);
+            abreSeletorPopup(GetString(title), objects, view, evento, function, eventoFechar, eventoLimpar, objectsSubSeletor, cancelable, preSearch, allowNull, autoSelect, ignoreNulos, adicionarNenhum, nenhum, adicionarBtnVoltar, ordenar, selectedItemNull, deselect, todos, adicionarTodas, consulta, incluirBotaoAgrupamentoProdutosSelecao, showAdd, buttonDelete, limpaFiltro);
+        }
+
+        /// <summary>
+        /// The picker of the sketches found near the capture position (property screen): the general
+        /// picker, with the search box from the start when preSearch.
+        /// </summary>
+        public void abreSeletorPopupColetarCroqui<TResult>(string title, IList objects, View view, EventHandler<AdapterView.ItemClickEventArgs> evento, Func<TResult> function = null, EventHandler<DialogClickEventArgs> eventoFechar = null, EventHandler<DialogClickEventArgs> eventoLimpar = null, bool preSearch = false)
+        {
+            abreSeletorPopup(title, objects, view, evento, function, eventoFechar, eventoLimpar, preSearch: preSearch);
+        }
+
+        /// <summary>
+        /// The order item picker (abreSeletorPopup2) with its title given by resource id; with
+        /// enableProgressBar the loading dialog shows while the picker is built.
+        /// </summary>
+        public void abreSeletorPopup2<TResult>(int title, IList objects, bool preSearch, View view, EventHandler<AdapterView.ItemClickEventArgs> evento, Func<TResult> function = null, EventHandler<DialogClickEventArgs> eventoFechar = null, EventHandler<DialogClickEventArgs> eventoLimpar = null, List<Item> objectsSubSeletor = null, bool cancelable = true, Action<object, AdapterView.ItemClickEventArgs> eventoFinalExecusao = null, bool forcarSeletorVisivel = false, bool enableProgressBar = false)
+        {
+            var progresso = enableProgressBar ? new utils.componentes.TransparentProgressDialog(this) : null;
+            progresso?.Show();
+            try
+            {
+                abreSeletorPopup2(GetString(title), objects, preSearch, view, evento, function, eventoFechar, eventoLimpar, objectsSubSeletor, cancelable, eventoFinalExecusao, forcarSeletorVisivel);
+            }
+            finally
+            {
+                progresso?.Dismiss();
+            }
+        }
+
+        /// <summary>
+        /// The form whose sixth argument is the clear action (eventoLimpar) and the seventh the
+        /// close action.
+        /// </summary>
+        public void abreSeletorPopup<TResult>(int title, IList objects, View view, EventHandler<AdapterView.ItemClickEventArgs> evento, Func<TResult> function, EventHandler<DialogClickEventArgs> eventoLimpar, object eventoFechar)
+        {
+            abreSeletorPopup(GetString(title), objects, view, evento, function, eventoFechar as EventHandler<DialogClickEventArgs>, eventoLimpar);
         }
 
         /// <summary>
@@ -47,11 +83,21 @@ namespace com.pelnedex.crm.activities
         /// (emptying the field) even without eventoLimpar; autoSelect picks the only item at once;
         /// ignoreNulos leaves null items out; adicionarNenhum adds a "none" button running nenhum
         /// and emptying the field; adicionarBtnVoltar false leaves the cancel button out.
+        /// The other names the screens use: ordenar lists the items in the order of their text;
+        /// selectedItemNull, todos and limpaFiltro stand for function; deselect and buttonDelete for
+        /// eventoLimpar; consulta for objectsSubSeletor; adicionarTodas adds an "all" button that
+        /// empties the field (no single item chosen). showAdd and incluirBotaoAgrupamentoProdutosSelecao
+        /// name buttons this picker does not offer (no add or grouping action is given with them).
         /// </summary>
-        public void abreSeletorPopup<TResult>(string title, IList objects, View view, EventHandler<AdapterView.ItemClickEventArgs> evento, Func<TResult> function = null, EventHandler<DialogClickEventArgs> eventoFechar = null, EventHandler<DialogClickEventArgs> eventoLimpar = null, List<Item> objectsSubSeletor = null, bool cancelable = true, bool preSearch = false, bool allowNull = false, bool autoSelect = false, bool ignoreNulos = false, bool adicionarNenhum = false, EventHandler<DialogClickEventArgs> nenhum = null, bool adicionarBtnVoltar = true)
+        public void abreSeletorPopup<TResult>(string title, IList objects, View view, EventHandler<AdapterView.ItemClickEventArgs> evento, Func<TResult> function = null, EventHandler<DialogClickEventArgs> eventoFechar = null, EventHandler<DialogClickEventArgs> eventoLimpar = null, List<Item> objectsSubSeletor = null, bool cancelable = true, bool preSearch = false, bool allowNull = false, bool autoSelect = false, bool ignoreNulos = false, bool adicionarNenhum = false, EventHandler<DialogClickEventArgs> nenhum = null, bool adicionarBtnVoltar = true, bool ordenar = false, Func<TResult> selectedItemNull = null, EventHandler<DialogClickEventArgs> deselect = null, Func<TResult> todos = null, bool adicionarTodas = false, List<Item> consulta = null, bool incluirBotaoAgrupamentoProdutosSelecao = false, bool showAdd = true, EventHandler<DialogClickEventArgs> buttonDelete = null, Func<TResult> limpaFiltro = null)
         {
+            function = function ?? selectedItemNull ?? todos ?? limpaFiltro;
+            eventoLimpar = eventoLimpar ?? deselect ?? buttonDelete;
+            objectsSubSeletor = objectsSubSeletor ?? consulta;
             try
             {
+                if (ordenar && objects != null)
+                    objects = objects.Cast<object>().OrderBy(o => o?.ToString(), StringComparer.CurrentCulture).ToList();
                 if (ignoreNulos && objects != null)
                     objects = objects.Cast<object>().Where(o => o != null).ToList();
                 if (autoSelect && objects != null && objects.Count == 1 && view != null && evento != null)
@@ -85,6 +131,13 @@ namespace com.pelnedex.crm.activities
                         {
                             if (view is TextView campoNenhum) campoNenhum.Text = string.Empty;
                             nenhum?.Invoke(s, e);
+                            limpaJanela();
+                        });
+
+                    if (adicionarTodas)
+                        alertDialogRef.SetButton3(GetString(Resource.String.todos), (s, e) =>
+                        {
+                            if (view is TextView campoTodos) campoTodos.Text = string.Empty;
                             limpaJanela();
                         });
 
@@ -168,14 +221,14 @@ namespace com.pelnedex.crm.activities
             abreSeletorPopup(title, objects, view as View, evento);
         }
 
-        public void abreSeletorPopup<TResult>(int title, IList objects, object view, EventHandler<AdapterView.ItemClickEventArgs> evento, Func<TResult> function = null, EventHandler<DialogClickEventArgs> eventoFechar = null, EventHandler<DialogClickEventArgs> eventoLimpar = null, List<Item> objectsSubSeletor = null, bool cancelable = true, bool preSearch = false, bool allowNull = false, bool autoSelect = false, bool ignoreNulos = false, bool adicionarNenhum = false, EventHandler<DialogClickEventArgs> nenhum = null, bool adicionarBtnVoltar = true)
+        public void abreSeletorPopup<TResult>(int title, IList objects, object view, EventHandler<AdapterView.ItemClickEventArgs> evento, Func<TResult> function = null, EventHandler<DialogClickEventArgs> eventoFechar = null, EventHandler<DialogClickEventArgs> eventoLimpar = null, List<Item> objectsSubSeletor = null, bool cancelable = true, bool preSearch = false, bool allowNull = false, bool autoSelect = false, bool ignoreNulos = false, bool adicionarNenhum = false, EventHandler<DialogClickEventArgs> nenhum = null, bool adicionarBtnVoltar = true, bool ordenar = false, Func<TResult> selectedItemNull = null, EventHandler<DialogClickEventArgs> deselect = null, Func<TResult> todos = null, bool adicionarTodas = false, List<Item> consulta = null, bool incluirBotaoAgrupamentoProdutosSelecao = false, bool showAdd = true, EventHandler<DialogClickEventArgs> buttonDelete = null, Func<TResult> limpaFiltro = null)
         {
-            abreSeletorPopup(title, objects, view as View, evento, function, eventoFechar, eventoLimpar, objectsSubSeletor, cancelable, preSearch, allowNull, autoSelect, ignoreNulos, adicionarNenhum, nenhum, adicionarBtnVoltar);
+            abreSeletorPopup(title, objects, view as View, evento, function, eventoFechar, eventoLimpar, objectsSubSeletor, cancelable, preSearch, allowNull, autoSelect, ignoreNulos, adicionarNenhum, nenhum, adicionarBtnVoltar, ordenar, selectedItemNull, deselect, todos, adicionarTodas, consulta, incluirBotaoAgrupamentoProdutosSelecao, showAdd, buttonDelete, limpaFiltro);
         }
 
-        public void abreSeletorPopup<TResult>(string title, IList objects, object view, EventHandler<AdapterView.ItemClickEventArgs> evento, Func<TResult> function = null, EventHandler<DialogClickEventArgs> eventoFechar = null, EventHandler<DialogClickEventArgs> eventoLimpar = null, List<Item> objectsSubSeletor = null, bool cancelable = true, bool preSearch = false, bool allowNull = false, bool autoSelect = false, bool ignoreNulos = false, bool adicionarNenhum = false, EventHandler<DialogClickEventArgs> nenhum = null, bool adicionarBtnVoltar = true)
+        public void abreSeletorPopup<TResult>(string title, IList objects, object view, EventHandler<AdapterView.ItemClickEventArgs> evento, Func<TResult> function = null, EventHandler<DialogClickEventArgs> eventoFechar = null, EventHandler<DialogClickEventArgs> eventoLimpar = null, List<Item> objectsSubSeletor = null, bool cancelable = true, bool preSearch = false, bool allowNull = false, bool autoSelect = false, bool ignoreNulos = false, bool adicionarNenhum = false, EventHandler<DialogClickEventArgs> nenhum = null, bool adicionarBtnVoltar = true, bool ordenar = false, Func<TResult> selectedItemNull = null, EventHandler<DialogClickEventArgs> deselect = null, Func<TResult> todos = null, bool adicionarTodas = false, List<Item> consulta = null, bool incluirBotaoAgrupamentoProdutosSelecao = false, bool showAdd = true, EventHandler<DialogClickEventArgs> buttonDelete = null, Func<TResult> limpaFiltro = null)
         {
-            abreSeletorPopup(title, objects, view as View, evento, function, eventoFechar, eventoLimpar, objectsSubSeletor, cancelable, preSearch, allowNull, autoSelect, ignoreNulos, adicionarNenhum, nenhum, adicionarBtnVoltar);
+            abreSeletorPopup(title, objects, view as View, evento, function, eventoFechar, eventoLimpar, objectsSubSeletor, cancelable, preSearch, allowNull, autoSelect, ignoreNulos, adicionarNenhum, nenhum, adicionarBtnVoltar, ordenar, selectedItemNull, deselect, todos, adicionarTodas, consulta, incluirBotaoAgrupamentoProdutosSelecao, showAdd, buttonDelete, limpaFiltro);
         }
 
         /// <summary>
@@ -193,12 +246,12 @@ namespace com.pelnedex.crm.activities
         }
 
         /// <summary>The picker of abreSeletorPopup, opened on the UI thread; ends once it shows.</summary>
-        public Task abreSeletorPopupAsync<TResult>(int title, IList objects, View view, EventHandler<AdapterView.ItemClickEventArgs> evento, Func<TResult> function = null, EventHandler<DialogClickEventArgs> eventoFechar = null, EventHandler<DialogClickEventArgs> eventoLimpar = null, List<Item> objectsSubSeletor = null, bool cancelable = true, bool preSearch = false, bool allowNull = false, bool autoSelect = false, bool ignoreNulos = false, bool adicionarNenhum = false, EventHandler<DialogClickEventArgs> nenhum = null, bool adicionarBtnVoltar = true)
+        public Task abreSeletorPopupAsync<TResult>(int title, IList objects, View view, EventHandler<AdapterView.ItemClickEventArgs> evento, Func<TResult> function = null, EventHandler<DialogClickEventArgs> eventoFechar = null, EventHandler<DialogClickEventArgs> eventoLimpar = null, List<Item> objectsSubSeletor = null, bool cancelable = true, bool preSearch = false, bool allowNull = false, bool autoSelect = false, bool ignoreNulos = false, bool adicionarNenhum = false, EventHandler<DialogClickEventArgs> nenhum = null, bool adicionarBtnVoltar = true, bool ordenar = false, Func<TResult> selectedItemNull = null, EventHandler<DialogClickEventArgs> deselect = null, Func<TResult> todos = null, bool adicionarTodas = false, List<Item> consulta = null, bool incluirBotaoAgrupamentoProdutosSelecao = false, bool showAdd = true, EventHandler<DialogClickEventArgs> buttonDelete = null, Func<TResult> limpaFiltro = null)
         {
             var aberto = new TaskCompletionSource<bool>();
             RunOnUiThread(() =>
             {
-                abreSeletorPopup(title, objects, view, evento, function, eventoFechar, eventoLimpar, objectsSubSeletor, cancelable, preSearch, allowNull, autoSelect, ignoreNulos, adicionarNenhum, nenhum, adicionarBtnVoltar);
+                abreSeletorPopup(title, objects, view, evento, function, eventoFechar, eventoLimpar, objectsSubSeletor, cancelable, preSearch, allowNull, autoSelect, ignoreNulos, adicionarNenhum, nenhum, adicionarBtnVoltar, ordenar, selectedItemNull, deselect, todos, adicionarTodas, consulta, incluirBotaoAgrupamentoProdutosSelecao, showAdd, buttonDelete, limpaFiltro);
                 aberto.TrySetResult(true);
             });
             return aberto.Task;

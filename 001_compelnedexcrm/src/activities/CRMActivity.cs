@@ -23,7 +23,7 @@ namespace com.pelnedex.crm.activities
 		/// preSearch is set or when a sub-selector is given. Typing refreshes stock figures on the
 		/// listed items instead of rebuilding the adapter.
 		/// </summary>
-		private void abreSeletorPopup2<TResult>(string title, IList objects, bool preSearch, Android.Views.View view, EventHandler<AdapterView.ItemClickEventArgs> evento, Func<TResult> function = null, EventHandler<DialogClickEventArgs> eventoFechar = null, EventHandler<DialogClickEventArgs> eventoLimpar = null, List<domain.consulta.Item> objectsSubSeletor = null, bool cancelable = true, Action<object, AdapterView.ItemClickEventArgs> eventoFinalExecusao = null, bool forcarSeletorVisivel = false)
+		public void abreSeletorPopup2<TResult>(string title, IList objects, bool preSearch, Android.Views.View view, EventHandler<AdapterView.ItemClickEventArgs> evento, Func<TResult> function = null, EventHandler<DialogClickEventArgs> eventoFechar = null, EventHandler<DialogClickEventArgs> eventoLimpar = null, List<domain.consulta.Item> objectsSubSeletor = null, bool cancelable = true, Action<object, AdapterView.ItemClickEventArgs> eventoFinalExecusao = null, bool forcarSeletorVisivel = false)
 		{
 			try
 			{

@@ -29,6 +29,17 @@ namespace com.pelnedex.crm.utils
             DroidUtils.MostraMensagem(mensagem);
         }
 
+        /// <summary>Shows the text as a message at the given place of the screen.</summary>
+        public static void MostraMensagem(this string mensagem, Android.Views.GravityFlags posicao)
+        {
+            DroidUtils.MostraMensagem(mensagem, posicao);
+        }
+
+        public static void MostraMensagem(this string mensagem, DCMessagePosition posicao)
+        {
+            DCUtils.MostraMensagem(mensagem, posicao);
+        }
+
         /// <summary>Number of decimal places the value is written with.</summary>
         public static int GetNumeroCasasDecimais(this decimal valor)
         {

@@ -74,6 +74,12 @@ namespace com.pelnedex.crm.utils
             return EditText(getDataSetOffLine, sender, exibeConsultando);
         }
 
+        /// <summary>The list the field (sender) offers, read by an asynchronous query of the device's own data.</summary>
+        public static Task<List<T>> EditText<T>(object sender, bool onlyOffLine, Func<Task<List<T>>> getDataSetOffLine, bool exibeConsultando = true)
+        {
+            return Consulta(() => Task.Run(getDataSetOffLine), sender, exibeConsultando);
+        }
+
         /// <summary>The list in the order of its items' text when ordenar.</summary>
         private static async Task<List<T>> Ordena<T>(Task<List<T>> consulta, bool ordenar)
         {

@@ -58,6 +58,14 @@ namespace com.pelnedex.crm.utils
             MostraMensagem(mensagem, GravityFlags.Bottom);
         }
 
+        /// <summary>The message at the place the data layer names (bottom, top or centre).</summary>
+        public static void MostraMensagem(string mensagem, DCMessagePosition posicao)
+        {
+            MostraMensagem(mensagem, posicao == DCMessagePosition.TOP ? GravityFlags.Top
+                                   : posicao == DCMessagePosition.CENTER ? GravityFlags.Center
+                                   : GravityFlags.Bottom);
+        }
+
         /// <summary>Shows the message as a long toast on the screen in front, at the given position.</summary>
         public static void MostraMensagem(string mensagem, GravityFlags posicao)
         {

@@ -14,9 +14,9 @@ namespace System
             return input.HasValue ? input.Value.ToMetros(vazioQuandoZero, ConfiguracaoMascara) : string.Empty;
         }
 
-        public static String ToMoeda(this decimal? input, bool vazioQuandoZero = false)
+        public static String ToMoeda(this decimal? input, bool vazioQuandoZero = false, bool apresentarSimboloMonetario = false)
         {
-            return input.HasValue ? input.Value.ToMoeda(vazioQuandoZero) : string.Empty;
+            return input.HasValue ? input.Value.ToMoeda(vazioQuandoZero, apresentarSimboloMonetario) : string.Empty;
         }
 
         public static String ToMilhar(this decimal? input, bool ConfiguracaoMascara = false)

@@ -149,8 +149,15 @@ namespace System
         /// <param name="input"></param>
         /// <param name="vazioQuandoZero"></param>
         /// <returns></returns>
-        public static String ToMoeda( this decimal input, bool vazioQuandoZero = false )
+        public static String ToMoeda( this decimal input, bool vazioQuandoZero = false, bool apresentarSimboloMonetario = false )
         {
+            // apresentarSimboloMonetario puts the user's currency symbol before the amount.
+            if( apresentarSimboloMonetario )
+            {
+                string texto = input.ToMoeda( vazioQuandoZero );
+                return texto.Length == 0 ? texto : DCConfiguracoesMonetarias.GetNumberFormatter( true, DCConfiguracoesMonetarias.GetMoedaPadrao() ).CurrencySymbol.Trim() + " " + texto;
+            }
+
             // Zero gives an empty string only when asked. Otherwise "N" uses the current culture
             // with its default of two decimals, e.g. 1234 -> "1.234,00" under pt-BR.
             if( input == 0.0M && vazioQuandoZero )
@@ -483,9 +490,17 @@ namespace System
         /// </remarks>
         public static String ToNumero( this decimal input, int? numeroCasasDecimais = null, bool vazioQuandoZero = false, bool ConfiguracaoMascara = false, bool CortaValor = false,
                                       int? decDigits = null, int? decimalParts = null, int? precisao = null, int? maximumFractionDigits = null, int? qtdDecimais = null, int? numeroDecimais = null,
-                                      bool corta = false, bool truncar = false, bool cutOff = false, bool forceHideZero = false, bool semSeparadorMilhar = false, bool withSymbol = false )
+                                      bool corta = false, bool truncar = false, bool cutOff = false, bool forceHideZero = false, bool semSeparadorMilhar = false, bool withSymbol = false,
+                                      bool negativo = true, bool wItSep = true, bool bDecimal = true )
         {
             numeroCasasDecimais = numeroCasasDecimais ?? decDigits ?? decimalParts ?? precisao ?? maximumFractionDigits ?? qtdDecimais ?? numeroDecimais;
+            // negativo: false shows the value without its sign; wItSep: false leaves out the thousands
+            // separator; bDecimal: false shows no decimals unless a count is given.
+            if( !negativo )
+                input = Math.Abs( input );
+            semSeparadorMilhar = semSeparadorMilhar || !wItSep;
+            if( !bDecimal )
+                numeroCasasDecimais = numeroCasasDecimais ?? 0;
             CortaValor = CortaValor || corta || truncar || cutOff;
             vazioQuandoZero = vazioQuandoZero || forceHideZero;
 
@@ -536,7 +551,8 @@ namespace System
         /// <returns></returns>
         public static String ToNumero( this decimal? input, int? numeroCasasDecimais = null, bool vazioQuandoZero = false, bool ConfiguracaoMascara = false, bool CortaValor = false,
                                       int? decDigits = null, int? decimalParts = null, int? precisao = null, int? maximumFractionDigits = null, int? qtdDecimais = null, int? numeroDecimais = null,
-                                      bool corta = false, bool truncar = false, bool cutOff = false, bool forceHideZero = false, bool semSeparadorMilhar = false, bool withSymbol = false )
+                                      bool corta = false, bool truncar = false, bool cutOff = false, bool forceHideZero = false, bool semSeparadorMilhar = false, bool withSymbol = false,
+                                      bool negativo = true, bool wItSep = true, bool bDecimal = true )
         {
             if( input == null )
             {
@@ -545,7 +561,7 @@ namespace System
 
             // Null gives an empty string, whatever vazioQuandoZero says.
             return input.Value.ToNumero( numeroCasasDecimais, vazioQuandoZero, ConfiguracaoMascara, CortaValor, decDigits, decimalParts, precisao, maximumFractionDigits, qtdDecimais, numeroDecimais,
-                                         corta, truncar, cutOff, forceHideZero, semSeparadorMilhar, withSymbol );
+                                         corta, truncar, cutOff, forceHideZero, semSeparadorMilhar, withSymbol, negativo, wItSep, bDecimal );
         }
 
         /// <summary>

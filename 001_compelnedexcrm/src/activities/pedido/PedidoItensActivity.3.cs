@@ -24,7 +24,6 @@ using com.pelnedex.crm.domain.usuariofilial;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.componentes;
 using static com.pelnedex.crm.utils.DroidUtils;
-using static com.pelnedex.crm.utils.DroidUtils.DateTimeWrapper;
 using Double = System.Double;
 using Int64 = System.Int64;
 

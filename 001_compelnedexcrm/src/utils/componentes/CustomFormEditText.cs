@@ -72,6 +72,9 @@ namespace com.pelnedex.crm.utils.componentes
         /// </summary>
         public Action<bool> OnDateChange;
 
+        /// <summary>True while a picker opened from the field is showing (the screens set it on show/dismiss).</summary>
+        public bool IsShowing { get; set; }
+
         /// <summary>The object picked in the field (Inicializar, SetDescriptionAndObject).</summary>
         public object ObjetoSelecionado { get; private set; }
 

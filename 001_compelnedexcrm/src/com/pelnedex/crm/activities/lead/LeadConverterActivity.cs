@@ -343,10 +343,10 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.lead
                             switch (LeadController.ContainerCadastroLead.UtilizaRUC)
                             {
                                 case 0:
-                                    cpfValido = DCUtils.ValidarCPF(LeadController.ContainerCadastroLead.ContainerConverterLead.CPF);
+                                    cpfValido = global::com.pelnedex.crm.arquitetura.cm.geral.DCUtils.ValidarCPF(LeadController.ContainerCadastroLead.ContainerConverterLead.CPF);
                                     break;
                                 case 1:
-                                    cpfValido = DCUtils.ValidaRUC(LeadController.ContainerCadastroLead.ContainerConverterLead.CPF, 11);
+                                    cpfValido = global::com.pelnedex.crm.arquitetura.cm.geral.DCUtils.ValidaRUC(LeadController.ContainerCadastroLead.ContainerConverterLead.CPF, 11);
                                     break;
                                 case 2:
                                     cpfValido = true;//CE não cai na validação de cpf/cnpj.
@@ -372,10 +372,10 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.lead
                         switch (LeadController.ContainerCadastroLead.UtilizaRUC)
                         {
                             case 0:
-                                cnpjValido = DCUtils.ValidarCNPJ(LeadController.ContainerCadastroLead.ContainerConverterLead.CNPJ);
+                                cnpjValido = global::com.pelnedex.crm.arquitetura.cm.geral.DCUtils.ValidarCNPJ(LeadController.ContainerCadastroLead.ContainerConverterLead.CNPJ);
                                 break;
                             case 1:
-                                cnpjValido = DCUtils.ValidaRUC(LeadController.ContainerCadastroLead.ContainerConverterLead.CNPJ, 11);
+                                cnpjValido = global::com.pelnedex.crm.arquitetura.cm.geral.DCUtils.ValidaRUC(LeadController.ContainerCadastroLead.ContainerConverterLead.CNPJ, 11);
                                 break;
                             case 2:
                                 cnpjValido =true;

@@ -188,6 +188,28 @@ namespace com.pelnedex.crm.arquitetura.cm.geral
                 Console.WriteLine(string.IsNullOrEmpty(titulo) ? mensagem : titulo + ": " + mensagem);
         }
 
+        // The named forms the screens call (msg:, message:, messageFormat:, position:, posicaoMensagem:);
+        // each shows the message as the forms above do.
+        public static void MostraMensagem(string msg)
+        {
+            MostraMensagem(string.Empty, msg, DCMessagePosition.BOTTOM);
+        }
+
+        public static void MostraMensagem(string message, DCMessagePosition? position = null, DCMessagePosition? posicaoMensagem = null)
+        {
+            MostraMensagem(string.Empty, message, position ?? posicaoMensagem ?? DCMessagePosition.BOTTOM);
+        }
+
+        public static void MostraMensagem(string messageFormat, DCMessagePosition? position = null, params object[] args)
+        {
+            MostraMensagem(string.Empty, messageFormat, position ?? DCMessagePosition.BOTTOM, args);
+        }
+
+        public static void MostraMensagem(string titulo, string mensagem, DCMessagePosition position)
+        {
+            MostraMensagem(titulo, mensagem, position, new object[0]);
+        }
+
         /// <summary>
         /// Reports a handled error with where it happened and the SQL and values that ran.
         /// </summary>

@@ -21,5 +21,23 @@ namespace CRM.Regras.regras
         {
             return LeadDAO.Remove(ID);
         }
+
+        /// <summary>
+        /// Whether the lead stays in its stage past the stage's limit: the server marks such a lead
+        /// with the colour its card takes (CorPadraoEtapaVencida).
+        /// </summary>
+        public bool VerificaEtapaVencida(Lead lead)
+        {
+            return !string.IsNullOrWhiteSpace(lead?.CorPadraoEtapaVencida);
+        }
+
+        /// <summary>The same check on the lead as the database holds it now.</summary>
+        public async Task<bool> VerificaEtapaVencidaAsync(Lead lead)
+        {
+            if (lead == null)
+                return false;
+            var atual = await GetLeadAsync(lead.IDLead);
+            return VerificaEtapaVencida(atual ?? lead);
+        }
     }
 }

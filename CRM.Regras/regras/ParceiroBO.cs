@@ -40,9 +40,23 @@ namespace CRM.Regras.regras
             return ParceiroDAO.BuscaParceiroServicoLeiDoBemAsync(Carteira, DataSaida, DataChegada, ilike);
         }
 
-        public Parceiro GetParceiroLogo(long IDParceiro)
+        /// <summary>
+        /// The partner's logo image (IMAGEMLOGO, kept as base64 text); null when it has none or the
+        /// text is no image data.
+        /// </summary>
+        public byte[] GetParceiroLogo(long IDParceiro)
         {
-            return ParceiroDAO.GetParceiroLogo(IDParceiro);
+            var logo = ParceiroDAO.GetParceiroLogo(IDParceiro)?.Imagemlogo;
+            if (string.IsNullOrWhiteSpace(logo))
+                return null;
+            try
+            {
+                return System.Convert.FromBase64String(logo);
+            }
+            catch (System.FormatException)
+            {
+                return null;
+            }
         }
 
         public List<Parceiro> GetParceirosNaoVencidos(long? IDGrupoEmpresarial = null, bool SomenteAtivos = true, string Nome = "", int QuantidadeRetorno = 0, long? IDParceiro = null)

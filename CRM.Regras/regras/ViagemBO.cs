@@ -25,5 +25,16 @@ namespace CRM.Regras.regras
         {
             return ViagemDAO.GetViagensComDespesasSemAnexoObrigatorioAsync(filtraUsuario, filtraDataSaida, dataChegadaIsNull);
         }
+
+        /// <summary>
+        /// The same trips under the names the main menu gives: notificaTodosUsuarios takes every
+        /// user's trips (not only the session user's), comparaDataMaior only trips that left in the
+        /// last 30 days, retornarQuantASerSincronizada only trips still open (no arrival yet), whose
+        /// expenses are still to be sent.
+        /// </summary>
+        public Task<List<Viagem>> GetViagensComDespesasSemAnexoObrigatorioAsync(bool? notificaTodosUsuarios, bool retornarQuantASerSincronizada = false, bool comparaDataMaior = false)
+        {
+            return ViagemDAO.GetViagensComDespesasSemAnexoObrigatorioAsync(!(notificaTodosUsuarios ?? false), comparaDataMaior, retornarQuantASerSincronizada);
+        }
     }
 }

@@ -224,8 +224,12 @@ namespace com.pelnedex.crm.activities
         /// awaited.
         /// </summary>
         public async Task abreSeletorPopupLimitadoAsync(string title, IList objects, View view, EventHandler<Android.Widget.AdapterView.ItemClickEventArgs> evento,
-            Func<string,Task<IList>> function = null, EventHandler<Android.Content.DialogClickEventArgs> eventoFechar = null, EventHandler<Android.Content.DialogClickEventArgs> eventoLimpar = null, List<Item> objectsSubSeletor = null, bool cancelable = true, Action<object, Android.Widget.AdapterView.ItemClickEventArgs> eventoFinalExecusao = null)
+            Func<string,Task<IList>> function = null, EventHandler<Android.Content.DialogClickEventArgs> eventoFechar = null, EventHandler<Android.Content.DialogClickEventArgs> eventoLimpar = null, List<Item> objectsSubSeletor = null, bool cancelable = true, Action<object, Android.Widget.AdapterView.ItemClickEventArgs> eventoFinalExecusao = null,
+            Func<string, Task<IList>> onSearchChanged = null, EventHandler onDismiss = null)
         {
+            // onSearchChanged is the search function under the name some screens give it; onDismiss
+            // runs when the picker closes, whatever closed it.
+            function = function ?? onSearchChanged;
             try
             {
                 chave = string.Empty;
@@ -328,6 +332,8 @@ namespace com.pelnedex.crm.activities
                             alertDialogRef = null;
                         });
                     }
+                    if (onDismiss != null)
+                        alertDialogRef.DismissEvent += onDismiss;
                     alertDialogRef.Show();
                 }
                 alertDialogRef.SetOnKeyListener(this);

@@ -150,7 +150,7 @@ namespace com.pelnedex.crm.activities
 											// Every item handled here is cast to
 											// domain.item_pedido; any other element type throws
 											// inside the UI callback.
-											var itemAtualizado = RegraPedido.atualizaEstoqueReservaRepresentante(((domain.item_pedido)objects[i]));
+											var itemAtualizado = RegraPedido.atualizaEstoqueReservaRepresentante(((domain.pedido.ItemPedido)objects[i]));
 											ObjectUtils.updateProperties(ref item, itemAtualizado);
 											objects[i] = item;
 

@@ -60,6 +60,7 @@ using com.pelnedex.crm.activities.consultas;
 using global::com.pelnedex.crm.activities.pedidomultiselecao;
 using com.pelnedex.crm.activities.escoamentoProduto;
 using com.pelnedex.crm.activities.atendimentoviachat;
+using com.pelnedex.crm.activities.informacoesparceiro;
 using Android.Views.InputMethods;
 using Android.Graphics.Drawables;
 using com.pelnedex.crm.services;
@@ -432,7 +433,7 @@ namespace com.pelnedex.crm.activities.menuprincipal
                     
                     if(RegraPedidoMultiSelecao.ExisteTipoDeAtendimentoConfigurado())
                     {
-                        DroidUtils.AbreActivity(new Intent(this, typeof(global::com.pelnedex.crm.com.pelnedex.crm.activities.pedidomultiselecao.ConsultaMultiSelecaoSalvoActivity)).
+                        DroidUtils.AbreActivity(new Intent(this, typeof(global::com.pelnedex.crm.activities.pedidomultiselecao.ConsultaMultiSelecaoSalvoActivity)).
                             PutExtra("pedidoMultiForaDoAtendimento", true).PutExtra("PodeEnviarAutomatico", 1), 0);
                     }
                     else

@@ -71,10 +71,10 @@ namespace com.pelnedex.crm.activities.sincronizacao {
             }
 
             objNode = await DCSincronizacao.Instance.initContext(objNode, login, senha,
-                                                                 currentVersion:currentVersion, 
-                                                                 plataforma: plataforma, 
-                                                                 timeZoneInfo: timeZoneInfo,
-                                                                 idSync: idSync,
+                                                                 versaoCRM: currentVersion, 
+                                                                 tipoDispositivo: plataforma, 
+                                                                 timezone: timeZoneInfo,
+                                                                 pocketSync: idSync,
                                                                  MacAdresses);
 
             if (!DCSincronizacao.Instance.enviarDados && !DCSincronizacao.Instance.enviarLogs)
@@ -194,7 +194,7 @@ namespace com.pelnedex.crm.activities.sincronizacao {
                             else
                                 SincronizacaoDAO.updateDralaTra(inicio, fim);
 
-                            long last = DralaTra.getInstance().getSequence();
+                            long last = Convert.ToInt64(DralaTra.getInstance().getSequence().sequencia ?? 0);
                             await EnviaResposta(dcPackageNode, comNode, objNode, uni, DCProtocol.DCGETDBSTATELOG, "");
                             break;
                         case DCProtocol.DCRESPONSEDBSTATELOG:

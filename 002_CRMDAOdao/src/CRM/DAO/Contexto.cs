@@ -291,5 +291,19 @@ namespace CRM.DAO
         {
             await GetContextoSessaoAsync();
         }
+
+        /// <summary>
+        /// The key a picker filters its rows by, from the data a field carries: the text trimmed,
+        /// in lower case and without accents (as the pickers compare their rows).
+        /// </summary>
+        public string getDataHashBySecret(string texto)
+        {
+            var decomposto = (texto ?? string.Empty).Trim().Normalize(System.Text.NormalizationForm.FormD);
+            var chave = new System.Text.StringBuilder();
+            foreach (char c in decomposto)
+                if (CharUnicodeInfo.GetUnicodeCategory(c) != UnicodeCategory.NonSpacingMark)
+                    chave.Append(c);
+            return chave.ToString().Normalize(System.Text.NormalizationForm.FormC).ToLowerInvariant();
+        }
     }
 }

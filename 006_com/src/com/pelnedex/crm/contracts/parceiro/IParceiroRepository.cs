@@ -30,6 +30,9 @@ namespace com.pelnedex.crm.contracts.parceiro
         /// </summary>
         List<Parceiro> findParceirosDoUsuario(long? idParceiro = null, string nome = "", bool mostrarSomenteAtivos = true, bool somentedoUsuarioSuperior = false, int limit = 0);
 
+        /// <summary>The session user's active partners whose name holds nomePesquisa (the form the partner picker dialog calls).</summary>
+        List<Parceiro> findParceirosDoUsuario(long? idUsuario, string nomePesquisa, bool trazerNomeSocial, bool somenteParceiroRelacao, long agrupamentoId);
+
         List<Parceiro> findParceirosDoUsuarioSuperior(long? idParceiro = null, string nome = "", bool mostrarSomenteAtivos = true, long? IdCidade = null, int limit = 0, bool ConsultarLead = false);
 
         List<Parceiro> findParceirosDoUsuarioSuperiorOportunidade(long? idParceiro = null, string nome = "", bool mostrarSomenteAtivos = true, long? IdCidade = null, int limit = 0, bool ConsultarLead = false);

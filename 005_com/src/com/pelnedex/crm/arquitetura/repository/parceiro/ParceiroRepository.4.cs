@@ -307,6 +307,17 @@ namespace com.pelnedex.crm.arquitetura.repository.parceiro
         }
 
         /// <summary>
+        /// The partners of the user in session (idUsuario names no other: the device holds only its
+        /// user's partners) whose name holds nomePesquisa, active only. The device's partner rows
+        /// keep no social name, relation or grouping, so trazerNomeSocial, somenteParceiroRelacao
+        /// and agrupamentoId narrow nothing.
+        /// </summary>
+        public List<Parceiro> findParceirosDoUsuario(long? idUsuario, string nomePesquisa, bool trazerNomeSocial, bool somenteParceiroRelacao, long agrupamentoId)
+        {
+            return findParceirosDoUsuarioEUsuarioSuperior(null, nomePesquisa ?? string.Empty, true, false, null, true, 0, false);
+        }
+
+        /// <summary>
         /// Async search without the superior restriction beyond the given flag. The city, the lead
         /// search and the reseller and opportunity modes are always off.
         /// </summary>

@@ -307,6 +307,33 @@ namespace com.pelnedex.crm.arquitetura.repository.pedido
         }
 
         /// <summary>
+        /// The products the seller (the user in session when idVendedor is null) may sell on the
+        /// reference date at the branch in session, whose description or code holds chave; with
+        /// filterBySuperiores only products other products hang from. The database keeps no
+        /// product by city, so idCidade narrows nothing.
+        /// </summary>
+        public Task<List<Produto>> findProdutosDoVendedor_ConsultaProdutoAsync(DateTime dataReferencia, long? idCidade = null, long? idVendedor = null, bool filterBySuperiores = false, string chave = null)
+        {
+            string d = dataReferencia.ToString("yyyy-MM-dd");
+            var parametros = new List<object> { idVendedor ?? MobileContext.Instance.getIdUsuario(), MobileContext.Instance.getIdFilial(), d, d, d };
+            string sql = SQL_PRODUTOS_DO_VENDEDOR;
+            if (filterBySuperiores)
+                sql += " AND P.IDPRODUTO IN (SELECT IDPRODUTOSUPERIOR FROM PRODUTO WHERE IDPRODUTOSUPERIOR IS NOT NULL) ";
+            if (!string.IsNullOrEmpty(chave))
+            {
+                sql += " AND (UPPER(P.DESCRICAO) LIKE ? OR P.CODIGO LIKE ?) ";
+                parametros.Add("%" + chave.ToUpper() + "%");
+                parametros.Add("%" + chave + "%");
+            }
+            return SelectListAsync(sql + " ORDER BY P.DESCRICAO", parametros.ToArray());
+        }
+
+        private async Task<List<Produto>> SelectListAsync(string sql, object[] parametros)
+        {
+            return await SelectAsync<Produto>(sql, parametros) ?? new List<Produto>();
+        }
+
+        /// <summary>
         /// The active products other products hang from, of the registrant (any when null), whose
         /// description contains descricao.
         /// </summary>

@@ -56,5 +56,15 @@ namespace com.pelnedex.crm.arquitetura.repository.solicitacaostatus
                 return false;
             }
         }
+
+        /// <summary>The request's statuses in the order they were recorded (its history).</summary>
+        public async System.Threading.Tasks.Task<System.Collections.Generic.List<SolicitacaoStatus>> GetSolicitacaoStatusPorSolicitacaoAsync(long IDSolicitacao)
+        {
+            return await SelectAsync<SolicitacaoStatus>(@"SELECT IDSOLICITACAOSTATUS, IDSTATUSSOLICITACAO, IDSOLICITACAO, IDUSUARIO, DESCRICAO, DATAHORACADASTRO
+                                                            FROM SOLICITACAOSTATUS
+                                                           WHERE IDSOLICITACAO = ?
+                                                           ORDER BY DATAHORACADASTRO, IDSOLICITACAOSTATUS", new object[] { IDSolicitacao })
+                   ?? new System.Collections.Generic.List<SolicitacaoStatus>();
+        }
     }
 }

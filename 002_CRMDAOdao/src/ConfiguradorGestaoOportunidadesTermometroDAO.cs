@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using CRM.DAO.interfaces;
 using CRM.Entidades.entidades;
 
@@ -50,6 +51,42 @@ namespace CRM.DAO.dao
                 itemTermometro.DataHoraCadastro = Contexto.Instance.DataHoraAtual;
             }
             SaveChanges(itemTermometro);
+        }
+        /// <summary>
+        /// The first gauge setting of the funnel (any stage), or null when the funnel has none.
+        /// </summary>
+        public async Task<ConfiguradorGestaoOportunidadesTermometro> GetPorIDFunilAsync(long IDFunil)
+        {
+            using (var oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
+            {
+                oSQL.SQL += @"SELECT CGOT.*
+                                FROM
+                                    CONFIGURADORGESTAOOPORTUNIDADESTERMOMETRO CGOT
+                                INNER JOIN OPORTUNIDADE_FUNIL F ON F.IDOPORTUNIDADE_FUNIL = CGOT.IDOPORTUNIDADE_FUNIL
+                                WHERE CGOT.IDOPORTUNIDADE_FUNIL = @IDFUNIL";
+                oSQL.ParamByName["IDFUNIL"] = IDFunil;
+                return await oSQL.OpenFirstOrDefaultAsync<ConfiguradorGestaoOportunidadesTermometro>(false);
+            }
+        }
+
+        /// <summary>
+        /// The gauge setting of the given stage of the funnel, or null when that stage has none.
+        /// </summary>
+        public async Task<ConfiguradorGestaoOportunidadesTermometro> GetPorIDFunilEEtapaAsync(long IDEtapa, long IDFunil)
+        {
+            using (var oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
+            {
+                oSQL.SQL += @"SELECT CGOT.*
+                                FROM
+                                    CONFIGURADORGESTAOOPORTUNIDADESTERMOMETRO CGOT
+                                INNER JOIN OPORTUNIDADE_FUNIL F ON F.IDOPORTUNIDADE_FUNIL = CGOT.IDOPORTUNIDADE_FUNIL
+                                INNER JOIN OPORTUNIDADE_FUNIL_ETAPA FE ON FE.IDOPORTUNIDADE_FUNIL_ETAPA = CGOT.IDOPORTUNIDADE_FUNIL_ETAPA
+                                WHERE CGOT.IDOPORTUNIDADE_FUNIL = @IDFUNIL
+                                  AND CGOT.IDOPORTUNIDADE_FUNIL_ETAPA = @IDETAPA";
+                oSQL.ParamByName["IDFUNIL"] = IDFunil;
+                oSQL.ParamByName["IDETAPA"] = IDEtapa;
+                return await oSQL.OpenFirstOrDefaultAsync<ConfiguradorGestaoOportunidadesTermometro>(false);
+            }
         }
         #endregion
     }

@@ -3,6 +3,7 @@ using CRM.DAO.interfaces;
 using CRM.Entidades.entidades;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 
 namespace CRM.DAO.dao
@@ -150,6 +151,27 @@ namespace CRM.DAO.dao
                 oSQL.ParamByName["IDFUNIL"] = IDFunil;
 
                 return oSQL.Open<OportunidadeConfiguradorObrigatoriedadePorEtapa>();
+            }
+        }
+        /// <summary>
+        /// How many properties are linked to the partner's sites (only to the given site when one
+        /// is given): the registration a stage's requirement rule checks.
+        /// </summary>
+        public async Task<long> GetQuantidadePropriedadesDoParceiroAsync(long IDParceiro, long? IDLocal)
+        {
+            using (var oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
+            {
+                oSQL.SQL = @"SELECT COUNT(VI.IDVINCULOIMOBILIARIO)
+                               FROM LOCAL L
+                              INNER JOIN VINCULOIMOBILIARIO VI ON VI.IDLOCAL = L.IDLOCAL
+                              WHERE L.IDPARCEIRO = @IDPARCEIRO";
+                oSQL.ParamByName["IDPARCEIRO"] = IDParceiro;
+                if (IDLocal.HasValue)
+                {
+                    oSQL.SQL += " AND L.IDLOCAL = @IDLOCAL";
+                    oSQL.ParamByName["IDLOCAL"] = IDLocal.Value;
+                }
+                return (await oSQL.OpenAsync<long>()).FirstOrDefault();
             }
         }
     }

@@ -26,5 +26,15 @@ namespace CRM.Entidades.entidades
         public OportunidadeConfiguradorObrigatoriedadeValorEnum OportunidadeProbabilidadeDeFechamento { get; set; }
         [Column("OPORTUNIDADEVALOR")]
         public OportunidadeConfiguradorObrigatoriedadeValorEnum OportunidadeValor { get; set; }
+        [Column("OPORTUNIDADEPRODUTO")]
+        public OportunidadeConfiguradorObrigatoriedadeValorEnum OportunidadeProduto { get; set; }
+        [Column("OPORTUNIDADEDATAFECHAMENTOESPERADA")]
+        public OportunidadeConfiguradorObrigatoriedadeValorEnum OportunidadeDataFechamentoEsperada { get; set; }
+        [Column("REVENDA")]
+        public OportunidadeConfiguradorObrigatoriedadeValorEnum Revenda { get; set; }
+        [Column("VENDEDORREVENDA")]
+        public OportunidadeConfiguradorObrigatoriedadeValorEnum VendedorRevenda { get; set; }
+        [Column("TELEFONEVENDEDORREVENDA")]
+        public OportunidadeConfiguradorObrigatoriedadeValorEnum TelefoneVendedorRevenda { get; set; }
     }
 }

@@ -17,7 +17,7 @@ namespace CRM.Entidades.entidades
         [Column("NOMENCLATURA")]
         public string Nomenclatura { get; set; }
         [Column("OBRIGATORIO")]
-        public bool? Obrigatorio { get; set; }
+        public bool Obrigatorio { get; set; }
         [Column("ORDEM")]
         public int? Ordem { get; set; }
     }

@@ -25,5 +25,12 @@ namespace CRM.Regras.regras
         {
             return BancoCooperativaDAO.GetListAtivos();
         }
+        /// <summary>
+        /// The active banks/cooperatives labelled "code - description", for the pickers.
+        /// </summary>
+        public List<BancoCooperativa> GetBancos()
+        {
+            return BancoCooperativaDAO.GetListBancos();
+        }
     }
 }

@@ -15,9 +15,13 @@ namespace CRM.Regras.regras
     public partial class NotificacaoBO
     {
         private readonly NotificacaoDAO NotificacaoDAO;
+        private readonly ITransactionDB TransactionDB;
+        private readonly DralaTraController Controller;
 
         public NotificacaoBO(ITransactionDB TransactionDB = null, DralaTraController Controller = null)
         {
+            this.TransactionDB = TransactionDB;
+            this.Controller = Controller;
             NotificacaoDAO = new NotificacaoDAO(TransactionDB, Controller);
         }
 
@@ -29,6 +33,15 @@ namespace CRM.Regras.regras
         public Task SalvarAsync(Notificacao entity)
         {
             return NotificacaoDAO.SaveChangesAsync(entity);
+        }
+        /// <summary>
+        /// Stores the notification; a new one (id -1) takes the next id of NOTIFICACAO.
+        /// </summary>
+        public void Salvar(Notificacao entity)
+        {
+            if (entity.IDNotificacao == -1)
+                entity.IDNotificacao = (Controller ?? DralaTraController.Instance).GetNextID("NOTIFICACAO", "", null, TransactionDB);
+            NotificacaoDAO.SaveChanges(entity);
         }
     }
 }

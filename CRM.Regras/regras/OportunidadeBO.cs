@@ -37,5 +37,21 @@ namespace CRM.Regras.regras
         {
             return OportuniadeDAO.GetDadosDeOportunidadeByEtapa(IDEtapa);
         }
+
+        /// <summary>
+        /// The funnel's gauge setting (any stage), or null when the funnel has none.
+        /// </summary>
+        public Task<ConfiguradorGestaoOportunidadesTermometro> GetConfigTermometrotapaFunilAsync(long IDFunil)
+        {
+            return new ConfiguradorGestaoOportunidadesTermometroDAO().GetPorIDFunilAsync(IDFunil);
+        }
+
+        /// <summary>
+        /// The gauge setting of the stage of the funnel, or null when that stage has none.
+        /// </summary>
+        public Task<ConfiguradorGestaoOportunidadesTermometro> GetConfigTermometroFunilEtapaAsync(long IDEtapa, long IDFunil)
+        {
+            return new ConfiguradorGestaoOportunidadesTermometroDAO().GetPorIDFunilEEtapaAsync(IDEtapa, IDFunil);
+        }
     }
 }

@@ -27,5 +27,17 @@ namespace CRM.Regras.regras
         {
             return OportunidadeConfiguradorObrigatoriedadePorEtapaDAO.GetListaOportunidadeConfiguradorObrigatoriedadePorEtapaAsync(IDEtapa);
         }
+        /// <summary>
+        /// Whether the stage's active requirement rule finds the partner's registration
+        /// incomplete: with a rule, the partner (at the given site, when one is given) has no
+        /// property registered, the first registration its situation screen lists. With no rule
+        /// nothing is pending.
+        /// </summary>
+        public async Task<bool> ParceiroPossuiCadastroPendente(OportunidadeConfiguradorObrigatoriedadePorEtapa Configurador, long IDParceiro, long? IDLocal)
+        {
+            if (Configurador == null)
+                return false;
+            return await OportunidadeConfiguradorObrigatoriedadePorEtapaDAO.GetQuantidadePropriedadesDoParceiroAsync(IDParceiro, IDLocal) == 0;
+        }
     }
 }

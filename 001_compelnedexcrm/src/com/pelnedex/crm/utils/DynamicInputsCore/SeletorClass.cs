@@ -19,6 +19,16 @@ namespace com.pelnedex.crm.com.pelnedex.crm.utils.DynamicInputsCore
         public string Descricao { get; set; }
 
         /// <summary>
+        /// The competitor picked, for the yes/no competitor fields (Id 1 yes, 0 no).
+        /// </summary>
+        public long? Idconcorrente { get; set; }
+
+        /// <summary>
+        /// The name of the competitor picked.
+        /// </summary>
+        public string Descricaoconcorrente { get; set; }
+
+        /// <summary>
         /// Sobrescrevendo para que tenha a Descrição em um possível Spinner.
         /// </summary>
         public override string ToString()

@@ -23,7 +23,7 @@ namespace com.pelnedex.crm.contracts.classeproduto
         /// default.
         /// </summary>
         Task<List<ClasseProduto>> GetClassesDeProdutoPorNivelAsync(int nivel = 1, int Seletor = 1, long? IDFiltroGrupo = null, long? IDFiltroMarca = null,
-            long? IDFiltroLinha = null, long? IDFiltroFamilia = null, long? idObra = null, bool? classesAtivas = false);
+            long? IDFiltroLinha = null, long? IDFiltroFamilia = null, long? idObra = null, bool? classesAtivas = false, bool comSugestoes = false);
 
         /// <summary>
         /// Empty strings by default mean no description or context filter.

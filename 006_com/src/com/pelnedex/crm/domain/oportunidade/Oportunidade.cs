@@ -98,7 +98,7 @@ namespace com.pelnedex.crm.domain.oportunidade
         public string Codigo { get; set; }
 
         [Column("TIPODEMAQUINA")]
-        public string TipoDeMaquina { get; set; }
+        public long? TipoDeMaquina { get; set; }
 
         [Column("DATAOPORTUNIDADEGANHA")]
         public DateTime? DataOportunidadeGanha { get; set; }

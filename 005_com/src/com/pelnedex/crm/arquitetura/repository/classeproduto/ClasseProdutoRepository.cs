@@ -112,10 +112,11 @@ namespace com.pelnedex.crm.arquitetura.repository.classeproduto
         }
 
         public async Task<List<ClasseProduto>> GetClassesDeProdutoPorNivelAsync(int nivel = 1, int Seletor = 1, long? IDFiltroGrupo = null, long? IDFiltroMarca = null,
-            long? IDFiltroLinha = null, long? IDFiltroFamilia = null, long? idObra = null, bool? classesAtivas = false)
+            long? IDFiltroLinha = null, long? IDFiltroFamilia = null, long? idObra = null, bool? classesAtivas = false, bool comSugestoes = false)
         {
+            // comSugestoes: the list a picker offers as suggestions, so only active classes.
             var parametros = new List<object>();
-            string sql = SqlClassesPorNivel(parametros, nivel, IDFiltroGrupo, IDFiltroMarca, IDFiltroLinha, IDFiltroFamilia, idObra, classesAtivas == true, false);
+            string sql = SqlClassesPorNivel(parametros, nivel, IDFiltroGrupo, IDFiltroMarca, IDFiltroLinha, IDFiltroFamilia, idObra, classesAtivas == true || comSugestoes, false);
             return ComNivel(await SelectAsync<ClasseProduto>(sql, parametros.ToArray()), nivel);
         }
 

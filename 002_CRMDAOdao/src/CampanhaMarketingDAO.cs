@@ -438,5 +438,25 @@ namespace CRM.DAO.dao
                 return await oSQL.OpenFirstOrDefaultAsync<decimal>();
             }
         }
+        /// <summary>
+        /// The marketing campaigns in force now in which the partner takes part, by description;
+        /// none for a partner who unsubscribed from campaigns.
+        /// </summary>
+        public async Task<List<CampanhaMarketing>> GetListVigentesPorParceiroAsync(long IDParceiro)
+        {
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(this.TransactionDB))
+            {
+                oSQL.SQL = @"SELECT DISTINCT " + GetStringPersistableAttributes("C") + @"
+                                FROM CAMPANHAMARKETING C
+                               INNER JOIN CAMPANHAMARKETINGPARCEIROS CP ON CP.IDCAMPANHAMARKETING = C.IDCAMPANHAMARKETING
+                               WHERE CP.IDPARCEIRO = @IDPARCEIRO
+                                 AND CURRENT_TIMESTAMP BETWEEN C.DATAINICIOVIGENCIA AND COALESCE(C.DATAFIMVIGENCIA, CURRENT_TIMESTAMP)
+                                 AND NOT EXISTS (SELECT 1 FROM CAMPANHAMARKETINGPARCEIRODESCADASTRADO D WHERE D.IDPARCEIRO = CP.IDPARCEIRO)
+                               ORDER BY C.DESCRICAO";
+                oSQL.ParamByName["IDPARCEIRO"] = IDParceiro;
+
+                return await oSQL.OpenAsync<CampanhaMarketing>();
+            }
+        }
     }
 }

@@ -176,6 +176,26 @@ namespace CRM.Regras.regras
         }
 
         /// <summary>
+        /// Tells the user responsible for an opportunity that its stage and/or situation changed
+        /// (from, to); the message goes to the outbox addressed to the user's e-mail and is
+        /// returned. A user without e-mail gets nothing queued.
+        /// </summary>
+        public Email GerarEmailOportunidadeEtapaSituacao(long IDOportunidade, string Descricao, string Parceiro, long IDUsuarioResponsavel,
+            string EtapaAnterior, string EtapaAtual, string SituacaoAnterior, string SituacaoAtual)
+        {
+            var Texto = new StringBuilder();
+            Texto.AppendLine($"A oportunidade {IDOportunidade} - {Descricao} foi alterada.");
+            Linha(Texto, "Parceiro", Parceiro);
+            if (EtapaAnterior != EtapaAtual)
+                Linha(Texto, "Etapa", $"{EtapaAnterior} -> {EtapaAtual}");
+            if (SituacaoAnterior != SituacaoAtual)
+                Linha(Texto, "Situação", $"{SituacaoAnterior} -> {SituacaoAtual}");
+            var Email = NovoEmail($"Oportunidade {IDOportunidade} alterada: {Descricao}", Texto, EmailDoUsuario(IDUsuarioResponsavel));
+            Enfileirar(Email);
+            return Email;
+        }
+
+        /// <summary>
         /// Tells the user that a SOLMERA record (recommendation, service, ...) was made for a
         /// partner.
         /// </summary>

@@ -13,6 +13,27 @@ namespace com.pelnedex.crm.utils
 		public long idForm { get; set; }
 		public View Input { get; set; }
 		public TextView Label { get; set; }
+
+		/// <summary>
+		/// The model attribute the input edits: its id name without the view-kind prefix
+		/// (ovTXT_Probabilidade gives "Probabilidade"); empty for an input with no id.
+		/// </summary>
+		public string AttributeName
+		{
+			get
+			{
+				if (Input == null || Input.Id <= 0)
+					return string.Empty;
+				string nome = Input.Context?.Resources?.GetResourceEntryName(Input.Id) ?? string.Empty;
+				int separador = nome.IndexOf('_');
+				return separador >= 0 ? nome.Substring(separador + 1) : nome;
+			}
+		}
+
+		/// <summary>
+		/// The input's view.
+		/// </summary>
+		public View View => Input;
 	}
 
 	public class ElementsLayout

@@ -5,7 +5,7 @@ namespace CRM.Entidades.container.VisualizarOportunidade
     public class ContainerDadosPrincipais
     {
         public long? IdParceiro { get; set; }
-        public string ImagemParceiro { get; set; }
+        public byte[] ImagemParceiro { get; set; }
         public string NomeParceiro { get; set; }
         public string SituacaoParceiroString { get; set; }
         public string BloqueadoParceiroString { get; set; }

@@ -21,6 +21,7 @@ using Android.Media;
 using Plugin.Clipboard;
 using Java.Util;
 using AlertDialog = Android.App.AlertDialog;
+using CustomView = Android.Views.View;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using CRM.DAO;
 using CRM.Entidades.entidades;

@@ -129,14 +129,20 @@ namespace com.pelnedex.crm.activities.oportunidade
             await PreparaTela();
         }
 
+        // The opportunity form, inflated once: PreparaTela fills its fields while loading and
+        // CreateElements puts the same, filled form back into the page.
+        private View formulario;
+
         /// <summary>
-        /// Shows the loading state while PreparaTela reads the opportunity.
+        /// Shows the loading state while PreparaTela reads the opportunity; the form is in the
+        /// page so the loading code can fill its fields.
         /// </summary>
         private void montaTelaCarregando()
         {
             SetProgressBarIndeterminateVisibility(true);
             scrollView.RemoveAllViews();
-            scrollView.AddView(new ProgressBar(this) { Indeterminate = true });
+            formulario ??= LayoutInflater.Inflate(Resource.Layout.OportunidadeFormulario, scrollView, false);
+            scrollView.AddView(formulario);
         }
 
         private void RemoveProgress()
@@ -145,11 +151,13 @@ namespace com.pelnedex.crm.activities.oportunidade
         }
 
         /// <summary>
-        /// Puts the opportunity form into the page's scroll view.
+        /// Puts the opportunity form, with the values loaded into it, into the page's scroll view.
         /// </summary>
         private void CreateElements()
         {
-            LayoutInflater.Inflate(Resource.Layout.OportunidadeFormulario, scrollView, true);
+            formulario ??= LayoutInflater.Inflate(Resource.Layout.OportunidadeFormulario, scrollView, false);
+            if (formulario.Parent == null)
+                scrollView.AddView(formulario);
         }
 
         /// <summary>
@@ -165,6 +173,7 @@ namespace com.pelnedex.crm.activities.oportunidade
             ovTXT_MotivoNaoFechamento.Click += ovLBL_MotivoNaoFechamento_Click;
             ovBL_Parceiro_Ic.Click += ovBL_Parceiro_Ic_Click;
             ovBL_ParceiroInfo_Ic.Click += ovBL_ParceiroInfo_Ic_Click;
+            MostraCampanhas();
         }
 
         /// <summary>

@@ -524,5 +524,16 @@ namespace CRM.DAO.dao
                 return await oSQL.OpenAsync<Cidade>();
             }
         }
+
+        /// <summary>The city with the given code (the IBGE code of the municipality).</summary>
+        public async Task<Cidade> GetPorCodigoAsync(int Codigo)
+        {
+            using (var oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
+            {
+                oSQL.SQL = $@"SELECT {GetStringPersistableAttributes("C")} FROM CIDADE C WHERE C.CODIGO = @CODIGO";
+                oSQL.ParamByName["CODIGO"] = Codigo;
+                return await oSQL.OpenFirstOrDefaultAsync<Cidade>();
+            }
+        }
     }
 }

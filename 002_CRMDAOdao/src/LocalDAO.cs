@@ -1510,5 +1510,16 @@ namespace CRM.DAO.dao
                 return oSQL.OpenFirstOrDefault<Local>();
             }
         }
+
+        /// <summary>The place (LOCAL) of the branch: where it is and where it collects its payments.</summary>
+        public async Task<Local> GetLocalDaFilialAsync(long IDFilial)
+        {
+            using (var oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
+            {
+                oSQL.SQL = $@"SELECT {GetStringPersistableAttributes("L")} FROM LOCAL L INNER JOIN FILIAL F ON F.IDLOCAL = L.IDLOCAL WHERE F.IDFILIAL = @IDFILIAL";
+                oSQL.ParamByName["IDFILIAL"] = IDFilial;
+                return await oSQL.OpenFirstOrDefaultAsync<Local>();
+            }
+        }
     }
 }

@@ -450,5 +450,37 @@ namespace CRM.DAO.dao
             return oSQL.Open<TabelaPrecoFrete>().Count == 0;
         }
 
+
+        /// <summary>
+        /// The tables valid today (in the current business group) linked to the product, or to
+        /// its product class when given; with IDPVMoeda, only the tables of that currency.
+        /// </summary>
+        public async Task<List<TabelaPrecoFrete>> GetVigentesByProdutoOuClasseAsync(long IDProduto, long? IDClasseDeProduto, long? IDPVMoeda)
+        {
+            using ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, true, false);
+
+            oSQL.SQL = $@"SELECT
+	                            {GetSQLSelectTodosOsCamposTabelaPVPedidoItem("TBFRETE")}
+                                FROM
+	                                TABELAPRECOFRETE TBFRETE
+                                WHERE
+	                                DATE(@DATAREFERENCIA) BETWEEN DATE(TBFRETE.DATAINICIOVIGENCIA) AND DATE(COALESCE(TBFRETE.DATAFIMVIGENCIA, @DATAREFERENCIA))
+	                                AND TBFRETE.IDGRUPOEMPRESARIAL = @IDGRUPOEMPRESARIAL
+                                    AND (EXISTS(SELECT 1 FROM TABELAPRECOFRETEFRETEPORPRODUTO PP WHERE PP.IDTABELAPRECOFRETE = TBFRETE.IDTABELAPRECOFRETE AND PP.IDPRODUTO = @IDPRODUTO)
+                                         OR EXISTS(SELECT 1 FROM TABELAPRECOFRETEFRETEPORCLASSEDEPRODUTO PC WHERE PC.IDTABELAPRECOFRETE = TBFRETE.IDTABELAPRECOFRETE AND PC.IDCLASSEDEPRODUTO = @IDCLASSEDEPRODUTO))";
+
+            if (IDPVMoeda.HasValue)
+            {
+                oSQL.SQL += " AND TBFRETE.IDPVMOEDA = @IDPVMOEDA ";
+                oSQL.ParamByName["IDPVMOEDA"] = IDPVMoeda;
+            }
+
+            oSQL.ParamByName["IDPRODUTO"] = IDProduto;
+            oSQL.ParamByName["IDCLASSEDEPRODUTO"] = IDClasseDeProduto;
+            oSQL.ParamByName["DATAREFERENCIA"] = Contexto.Instance.DataHoraAtual.Date;
+            oSQL.ParamByName["IDGRUPOEMPRESARIAL"] = Contexto.Instance.IDGrupoEmpresarial;
+
+            return await oSQL.OpenAsync<TabelaPrecoFrete>();
+        }
     }
 }

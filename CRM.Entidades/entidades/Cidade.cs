@@ -21,5 +21,8 @@ namespace CRM.Entidades.entidades
         public string Longitude { get; set; }
         [NotMapped]
         public UnidadeFederativa UnidadefederativaEntidade { get; set; }
+        /// <summary>The city's point, from its coordinates.</summary>
+        [NotMapped]
+        public PontoLocalizacao PontoLocalizacao => PontoLocalizacao.De(Latitude, Longitude);
     }
 }

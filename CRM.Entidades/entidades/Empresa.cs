@@ -5,7 +5,7 @@ using CRM.Entidades.sincronizador;
 namespace CRM.Entidades.entidades
 {
     [Table("EMPRESA")]
-    public class Empresa : SyncEntity
+    public class Empresa : SyncEntity, ITagLocalizacaoEntidade
     {
         [Key] [Column("IDEMPRESA")]
         public long IDEmpresa { get; set; }
@@ -17,5 +17,8 @@ namespace CRM.Entidades.entidades
         public long? IDParceiro { get; set; }
         [Column("LOGOEMPRESA")]
         public byte[] LogoEmpresa { get; set; }
+        /// <summary>The point the distance to this record is measured to, when one is known.</summary>
+        [NotMapped]
+        public PontoLocalizacao PontoLocalizacao { get; set; }
     }
 }

@@ -48,5 +48,8 @@ namespace CRM.Entidades.entidades
         public decimal? ValorFinal { get; set; }
         [Column("VALORKM")]
         public decimal? Valorkm { get; set; }
+        /// <summary>Kilometres of the band that are not charged.</summary>
+        [Column("BONIFICACAOKM")]
+        public decimal? BonificacaoKM { get; set; }
     }
 }

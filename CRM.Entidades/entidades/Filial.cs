@@ -5,7 +5,7 @@ using CRM.Entidades.sincronizador;
 namespace CRM.Entidades.entidades
 {
     [Table("FILIAL")]
-    public class Filial : SyncEntity
+    public class Filial : SyncEntity, ITagLocalizacaoEntidade
     {
         [Key] [Column("IDFILIAL")]
         public long IDFilial { get; set; }
@@ -35,5 +35,8 @@ namespace CRM.Entidades.entidades
         public string Sigla { get; set; }
         [NotMapped]
         public string nomeEmpresa { get; set; }
+        /// <summary>The point the distance to this record is measured to, when one is known.</summary>
+        [NotMapped]
+        public PontoLocalizacao PontoLocalizacao { get; set; }
     }
 }

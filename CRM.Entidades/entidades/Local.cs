@@ -7,7 +7,7 @@ using CRM.Entidades.sincronizador;
 namespace CRM.Entidades.entidades
 {
     [Table("LOCAL")]
-    public class Local : SyncEntity
+    public class Local : SyncEntity, ITagLocalizacaoEntidade
     {
         [Key] [Column("IDLOCAL")]
         public long IDLocal { get; set; }
@@ -93,8 +93,12 @@ namespace CRM.Entidades.entidades
         public bool OutraFilial { get; set; }
         [NotMapped]
         public Parceiro ParceiroEntidade { get; set; }
+        /// <summary>The location's point, from its own coordinates.</summary>
         [NotMapped]
-        public object PontoLocalizacao { get; set; }
+        public PontoLocalizacao PontoLocalizacao => PontoLocalizacao.De(Latitude, Longitude);
+        /// <summary>The name of the location's partner (a billing location is shown by it).</summary>
+        [NotMapped]
+        public string RazaoSocial => ParceiroEntidade?.Descricao;
         [NotMapped]
         public int Restrito { get; set; }
         [Column("TELEFONE")]

@@ -61,17 +61,17 @@ namespace CRM.Entidades.entidades
         [Column("INFORMAFATORDESCONTOCOMISSAO")]
         public bool InformaFatorDescontoComissao { get; set; }
         [Column("INFORMARDADOSCHEQUES")]
-        public string InformarDadosCheques { get; set; }
+        public bool InformarDadosCheques { get; set; }
         [NotMapped]
         public List<AreadeNegocioPVConfiguradorTipoNegociacao> ListaAreadeNegocioPVConfiguradorTipoNegociacao { get; set; }
         [NotMapped]
         public List<PVConfiguradorTipoNegociacaoObservacao> ListaObservacao { get; set; }
         [NotMapped]
-        public List<object> ListaTipoCobrancaDadosBancario { get; set; }
+        public List<PVConfiguradorTipoNegociacaoDocCobranca> ListaTipoCobrancaDadosBancario { get; set; } = new List<PVConfiguradorTipoNegociacaoDocCobranca>();
         [NotMapped]
-        public List<object> ListaTipoCobrancaDadosCheque { get; set; }
+        public List<PVConfiguradorTipoNegociacaoDocCobranca> ListaTipoCobrancaDadosCheque { get; set; } = new List<PVConfiguradorTipoNegociacaoDocCobranca>();
         [NotMapped]
-        public List<object> ListaTipoCobrancaDadosMaquinarioUsado { get; set; }
+        public List<PVConfiguradorTipoNegociacaoDocCobranca> ListaTipoCobrancaDadosMaquinarioUsado { get; set; } = new List<PVConfiguradorTipoNegociacaoDocCobranca>();
         [NotMapped]
         public List<TipoNegociacao> ListaTipoNegociacao { get; set; }
         [Column("NOTIFICARVENDEDORLIMITECREDITOINDISPONIVEL")]

@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.enums;
 using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
@@ -21,7 +22,7 @@ namespace CRM.Entidades.entidades
         [Column("IDUSUARIOCADASTRO")]
         public long IDUsuarioCadastro { get; set; }
         [Column("TIPOAPLICACAODOCCOBRANCA")]
-        public int TipoAplicacaoDocCobranca { get; set; }
+        public PVTipoAplicacaoDocCobranca TipoAplicacaoDocCobranca { get; set; }
         [Column("TIPOREFERENCIACOBRANCA")]
         public int TipoReferenciaCobranca { get; set; }
     }

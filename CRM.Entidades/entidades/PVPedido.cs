@@ -151,7 +151,7 @@ namespace CRM.Entidades.entidades
         [Column("IDGRUPOEMPRESARIAL")]
         public long IDGrupoEmpresarial { get; set; }
         [Column("IDLOCALCOBRANCA")]
-        public long IDLocalCobranca { get; set; }
+        public long? IDLocalCobranca { get; set; }
         [Column("IDLOCALENTREGA")]
         public long? IDLocalEntrega { get; set; }
         [Column("IDLOCALFATURAMENTO")]
@@ -177,7 +177,7 @@ namespace CRM.Entidades.entidades
         [Column("IDPVTIPODENEGOCIACAO")]
         public long IDPVTipoDeNegociacao { get; set; }
         [Column("IDPVTIPODOCUMENTOCOBRANCA")]
-        public long IDPVTipoDocumentoCobranca { get; set; }
+        public long? IDPVTipoDocumentoCobranca { get; set; }
         [Column("IDPVTIPOPEDIDO")]
         public long IDPVTipoPedido { get; set; }
         [Column("IDPARCEIRO")]
@@ -197,7 +197,7 @@ namespace CRM.Entidades.entidades
         [Column("IDTABELADECAMBIO")]
         public long? IDTabelaDeCambio { get; set; }
         [Column("IDTABELAPRECOFRETE")]
-        public long IDTabelaPrecoFrete { get; set; }
+        public long? IDTabelaPrecoFrete { get; set; }
         [NotMapped]
         public long? IDTipoDeAtendimento { get; set; }
         [Column("IDTIPOVEICULO")]

@@ -11,7 +11,7 @@ namespace CRM.Entidades.entidades
         [Key] [Column("IDPVTIPODOCUMENTOCOBRANCA")]
         public long IDPVTipoDocumentoCobranca { get; set; }
         [Column("ATIVO")]
-        public bool? Ativo { get; set; }
+        public bool Ativo { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
         [Column("IDBANCOCOOPERATIVA")]

@@ -41,7 +41,7 @@ namespace CRM.Entidades.entidades
         [Column("FATORCONVERSAOULTIMAATUALIZACAO")]
         public decimal? Fatorconversaoultimaatualizacao { get; set; }
         [NotMapped]
-        public object GrupoRemessaEntidade { get; set; }
+        public ProdutoGrupoRemessa GrupoRemessaEntidade { get; set; }
         [NotMapped]
         public long? IDClasseDeProduto { get; set; }
         [Column("IDFILIALORIGEM")]

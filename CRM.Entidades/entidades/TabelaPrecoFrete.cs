@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
@@ -46,5 +47,10 @@ namespace CRM.Entidades.entidades
         {
             return MemberwiseClone();
         }
+        [Column("IDPVMOEDA")]
+        public long? IDPVMoeda { get; set; }
+        /// <summary>The table's price bands, loaded by TabelaPrecoFreteBO.CarregarDependencias.</summary>
+        [NotMapped]
+        public List<FaixaPrecoFrete> ListaFaixaPrecoFrete { get; set; }
     }
 }

@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
         public long IDTabelaPrecoFreteFretePorClasseDeProduto { get; set; }
         [Column("IDTABELAPRECOFRETE")]
         public long? IDTabelaPrecoFrete { get; set; }
+        [Column("IDCLASSEDEPRODUTO")]
+        public long? IDClasseDeProduto { get; set; }
     }
 }

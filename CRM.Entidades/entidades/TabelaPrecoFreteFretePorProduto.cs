@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
         public long IDTabelaPrecoFreteFretePorProduto { get; set; }
         [Column("IDTABELAPRECOFRETE")]
         public long? IDTabelaPrecoFrete { get; set; }
+        [Column("IDPRODUTO")]
+        public long? IDProduto { get; set; }
     }
 }

@@ -36,5 +36,20 @@ namespace CRM.Regras.regras
                 Local.ParceiroEntidade = await new ParceiroDAO(LocalDAO.TransactionDB).GetPorIDAsync(Local.IDParceiro);
             return Local;
         }
+
+        /// <summary>
+        /// The places that collect an order with the payment condition: the logged-in branch's
+        /// place. None without a payment condition (nothing is collected then).
+        /// </summary>
+        public async Task<System.Collections.Generic.List<Local>> GetCobrancaAsync(long? IDPVCondicaoPagamento)
+        {
+            var Locais = new System.Collections.Generic.List<Local>();
+            if (!IDPVCondicaoPagamento.HasValue)
+                return Locais;
+            var LocalFilial = await LocalDAO.GetLocalDaFilialAsync(CRM.DAO.Contexto.Instance.IDFilial);
+            if (LocalFilial != null)
+                Locais.Add(LocalFilial);
+            return Locais;
+        }
     }
 }

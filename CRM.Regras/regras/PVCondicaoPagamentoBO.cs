@@ -52,5 +52,11 @@ namespace CRM.Regras.regras
         {
             return BuscaAsync(Input);
         }
+
+        /// <summary>The payment condition with the id; null when no id is given.</summary>
+        public Task<PVCondicaoPagamento> GetAsync(long? IDPVCondicaoPagamento)
+        {
+            return IDPVCondicaoPagamento.HasValue ? GetAsync(IDPVCondicaoPagamento.Value) : Task.FromResult<PVCondicaoPagamento>(null);
+        }
     }
 }

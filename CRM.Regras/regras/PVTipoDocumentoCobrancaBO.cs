@@ -34,5 +34,30 @@ namespace CRM.Regras.regras
         {
             return PVTipoDocumentoCobrancaDAO.GetListAsync(IDPVConfiguradorTipoNegociacao, IDAreaDeNegocio);
         }
+
+        /// <summary>
+        /// Makes the order's billing document agree with its id and its payment condition: the
+        /// document of the id is loaded onto the order; when the payment condition allows only
+        /// some documents and the order's is not one of them, the first allowed one is taken.
+        /// </summary>
+        public async System.Threading.Tasks.Task ConfereDocumentoCobranca(PVPedido PVPedido)
+        {
+            if (PVPedido.IDPVTipoDocumentoCobranca.HasValue &&
+                PVPedido.PVTipoDocumentoCobrancaEntidade?.IDPVTipoDocumentoCobranca != PVPedido.IDPVTipoDocumentoCobranca)
+            {
+                PVPedido.PVTipoDocumentoCobrancaEntidade = await PVTipoDocumentoCobrancaDAO.GetAsync(PVPedido.IDPVTipoDocumentoCobranca.Value);
+            }
+
+            if (PVPedido.IDPVCondicaoPagamento.HasValue)
+            {
+                var Permitidos = await PVTipoDocumentoCobrancaDAO.GetPorCondicaoPagamentoAsync(PVPedido.IDPVCondicaoPagamento.Value);
+                if (Permitidos != null && Permitidos.Count > 0 &&
+                    !Permitidos.Exists(x => x.IDPVTipoDocumentoCobranca == PVPedido.IDPVTipoDocumentoCobranca))
+                {
+                    PVPedido.PVTipoDocumentoCobrancaEntidade = Permitidos.Find(x => x.Ativo) ?? Permitidos[0];
+                    PVPedido.IDPVTipoDocumentoCobranca = PVPedido.PVTipoDocumentoCobrancaEntidade.IDPVTipoDocumentoCobranca;
+                }
+            }
+        }
     }
 }

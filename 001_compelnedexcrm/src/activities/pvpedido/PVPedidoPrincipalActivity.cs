@@ -30,7 +30,7 @@ using static Android.Widget.ImageView;
 namespace com.pelnedex.crm.activities.pvpedido
 {
     [Activity(Label = "PVPedidoActivity", ConfigurationChanges = global::Android.Content.PM.ConfigChanges.ScreenSize | global::Android.Content.PM.ConfigChanges.Orientation | global::Android.Content.PM.ConfigChanges.KeyboardHidden)]
-    public class PVPedidoPrincipalActivity : CRMActivity
+    public partial class PVPedidoPrincipalActivity : CRMActivity
     {
         public static CRM.Entidades.enums.PVTabTipo abaSelecionada { get; set; }
 

@@ -22,6 +22,7 @@ using static Android.Content.PM.PackageManager;
 using static Android.Views.ViewGroup;
 using static com.pelnedex.crm.activities.pvpedido.PVPedidoController;
 using Calendar = Java.Util.Calendar;
+using Constants = CRM_Mobile.Domain.utils.Constants;
 using Double = System.Double;
 using Environment = Android.OS.Environment;
 using Manifest = Android.Manifest;
@@ -48,7 +49,7 @@ namespace com.pelnedex.crm.fragments.pvpedido
                     // The billing location already on the order wins. Otherwise the first billing
                     // location for the payment condition is used, and null when there is none.
                     localCobranca = pvPedido.LocalCobrancaEntidade ??
-                                    (await new LocalBO(null, Context).GetCobrancaAsync(pvPedido.IDPVCondicaoPagamento))
+                                    (await new LocalBO(null).GetCobrancaAsync(pvPedido.IDPVCondicaoPagamento))
                                     .FirstOrDefault();
 
                     ovTXT_LocalCobranca.Text = localCobranca?.RazaoSocial ?? localCobranca?.Descricao;
@@ -916,6 +917,9 @@ namespace com.pelnedex.crm.fragments.pvpedido
                                       : pvPedido.FreteValorCalculado) ?? 0)) : (decimal?)null;
         }
 
+        // Salvar stands twice in this class; the copy in PVPedidoFechamentoFragment.6.cs is built, this one
+        // is another version of it.
+#if PVPEDIDOFECHAMENTO_SALVAR_OUTRA_VERSAO
         /// <summary>
         /// Saves the closing data. async void, so the caller learns the result only through
         /// callBack, and only on a successful direct save.
@@ -1087,6 +1091,8 @@ namespace com.pelnedex.crm.fragments.pvpedido
                 }
             }
         }
+
+#endif
 
         /// <summary>
         /// Refreshes the items screen when it exists or when the result code is 33, then

@@ -143,10 +143,8 @@ namespace com.pelnedex.crm.fragments.pvpedido
 
         #endregion
 
-        // Salvar stands twice in this class; the copy in PVPedidoFechamentoFragment.5.cs is built: its callers
-        // pass the last flag true only before opening the installment screen (remontaParcelas), and it
-        // saves the closing fields that .4/.5 hold; the copy below is another version of it.
-#if PVPEDIDOFECHAMENTO_SALVAR_REPETIDO
+        // Salvar stands twice in this class; this copy (on PVPedidoBO and PVPedidoController) is built;
+        // the copy in PVPedidoFechamentoFragment.5.cs is another version (PVPEDIDOFECHAMENTO_SALVAR_OUTRA_VERSAO).
         public void Salvar(Action<bool> callBack = null, bool finalizar = false, bool ignoreParcelasModal = false, bool validarEnviarPedido = false)
         {
             // Finalizing applies only outside view mode. Every other call takes the plain save
@@ -294,7 +292,6 @@ namespace com.pelnedex.crm.fragments.pvpedido
                 }
             }
         }
-#endif
 
         /// <summary>
         /// Installments are rebuilt only when Overwrite is true. With Overwrite false, the progress

@@ -263,7 +263,7 @@ namespace com.pelnedex.crm.fragments.pvpedido
 
         // CalculaValorFreteAsync stands twice; the copy in PVPedidoFechamentoFragment.5.cs (which computes the
         // freight from the screen) is built; the copy below belongs to a navigation-based version.
-#if PVPEDIDOFECHAMENTO_FRETE_REPETIDO
+#if PVPEDIDOFECHAMENTO_FRETE_OUTRA_VERSAO
         /// <summary>
         /// Resolves a freight table only when none is selected: it first takes arguments from the
         /// current back stack entry, then opens the freight selection screen.

@@ -3,7 +3,9 @@ using CRM.DAO.dao;
 using CRM.DAO.interfaces;
 using CRM.Entidades.container;
 using CRM.Entidades.entidades;
+using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 
 namespace CRM.Regras.regras
@@ -15,8 +17,13 @@ namespace CRM.Regras.regras
     {
         private readonly PVCondicaoPagamentoDAO PVCondicaoPagamentoDAO;
 
+        private readonly ITransactionDB TransactionDB;
+        private readonly DralaTraController Controller;
+
         public BuscaCondicaoPagamentoBO(ITransactionDB TransactionDB = null, DralaTraController Controller = null, int LimitResultados = 0)
         {
+            this.TransactionDB = TransactionDB;
+            this.Controller = Controller;
             PVCondicaoPagamentoDAO = new PVCondicaoPagamentoDAO(TransactionDB, Controller, LimitResultados);
         }
 
@@ -35,6 +42,33 @@ namespace CRM.Regras.regras
         public Task<List<PVCondicaoPagamento>> BuscaCondicaoPagamentoVigenteNaTaPVTabelaPrecoAsync(ContainerBuscaCondicaoPagamento ContainerBuscaCondicaoPagamento)
         {
             return PVCondicaoPagamentoDAO.BuscaCondicaoPagamentoVigenteNaTaPVTabelaPrecoAsync(ContainerBuscaCondicaoPagamento);
+        }
+
+        /// <summary>
+        /// The instalments the order's payment condition gives on the device (BuscaParcelaBO):
+        /// from the order's base date (today when it has none) over its total with freight (the
+        /// net total when there is none).
+        /// </summary>
+        public async Task<List<ContainerParcelaCondicaoPagamento>> BuscaParcelasPorCondicaoAsyncOff(PVPedido PVPedido)
+        {
+            if (PVPedido?.IDPVCondicaoPagamento == null)
+                return null;
+            var Parcelas = await new BuscaParcelaBO(TransactionDB, Controller).BuscaParcelasAsync(new ContainerBuscaParcelaParam
+            {
+                IDPVCondicaoPagamento = PVPedido.IDPVCondicaoPagamento.Value,
+                PVCondicaoPagamentoEntidade = PVPedido.PVCondicaoPagamentoEntidade,
+                DataBase = PVPedido.DataBaseCondicao ?? DateTime.Today,
+                ValorTotal = PVPedido.ValorTotalComFrete ?? PVPedido.ValorTotalLiquido,
+                SolicitouGeracaoParcelas = true
+            });
+            return Parcelas?.Select(p => new ContainerParcelaCondicaoPagamento
+            {
+                NumeroParcela = p.Numero,
+                DataVencimento = p.Vencimento,
+                ValorParcela = p.Valor,
+                Observacao = p.Observacao,
+                RecalculaParcela = p.RecalculaParcela
+            }).ToList();
         }
     }
 }

@@ -21,7 +21,7 @@ namespace CRM.Regras.regras
             ContainerBuscaPVPedidoInformacoesAprovacaoDAO = new ContainerBuscaPVPedidoInformacoesAprovacaoDAO(TransactionDB, Controller, LimitResultados);
         }
 
-        public List<ContainerBuscaPVPedidoInformacoesAprovacao> CarregaDadosInformacaoAprovacao(long IDPVPedido, long? IDFilial)
+        public List<ContainerBuscaPVPedidoInformacoesAprovacao> CarregaDadosInformacaoAprovacao(long IDPVPedido, long? IDFilial = null)
         {
             return ContainerBuscaPVPedidoInformacoesAprovacaoDAO.CarregaDadosInformacaoAprovacao(IDPVPedido, IDFilial);
         }

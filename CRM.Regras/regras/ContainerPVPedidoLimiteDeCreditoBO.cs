@@ -32,5 +32,20 @@ namespace CRM.Regras.regras
         {
             return ContainerPVPedidoLimiteDeCreditoDAO.GetContainerPVPedidoLimiteDeCreditoSafraAsync(IDParceiro, IDSafra, IDFilial);
         }
+
+        /// <summary>
+        /// The partner's limit in the crop and branch. The device's limit table is kept per
+        /// partner, so the purchase group does not narrow it.
+        /// </summary>
+        public Task<ContainerPVPedidoLimiteDeCredito> GetContainerPVPedidoLimiteDeCreditoSafraAsync(long? IDParceiro, long IDSafra, long IDFilial, long? IDGrupoDeCompra)
+        {
+            return GetContainerPVPedidoLimiteDeCreditoSafraAsync(IDParceiro, IDSafra, IDFilial);
+        }
+
+        /// <summary>The partner's limit in the business area (the purchase group does not narrow it, as above).</summary>
+        public Task<ContainerPVPedidoLimiteDeCredito> GetContainerPVPedidoLimiteDeCreditoParceiroAsync(long? IDParceiro, long? IDGrupoDeCompra, long? IDAreaDeNegocio)
+        {
+            return GetContainerPVPedidoLimiteDeCreditoParceiroAsync(IDParceiro, IDAreaDeNegocio);
+        }
     }
 }

@@ -34,5 +34,18 @@ namespace CRM.Regras.regras
         {
             return PVPedidoAnexoDAO.GetListByPedidoAsync(IDPVPedido);
         }
+
+        /// <summary>The order's attachments; with CarregaDependencias, each with its document category.</summary>
+        public async System.Threading.Tasks.Task<List<Entidades.entidades.PVPedidoAnexo>> GetListByPedidoAsync(long IDPVPedido, bool CarregaDependencias)
+        {
+            var Lista = await PVPedidoAnexoDAO.GetListByPedidoAsync(IDPVPedido);
+            if (CarregaDependencias && Lista != null)
+            {
+                var CategoriaDocumentosDAO = new CategoriaDocumentosDAO();
+                foreach (var Anexo in Lista)
+                    Anexo.CategoriaDocumentosEntidade = await CategoriaDocumentosDAO.GetAsync(Anexo.IDCategoriaDocumento);
+            }
+            return Lista;
+        }
     }
 }

@@ -1,9 +1,12 @@
+using CRM.DAO;
 using CRM.DAO.dao;
 using CRM.DAO.utils;
 using CRM.Entidades.container;
+using CRM.Entidades.enums;
 using CRM.Entidades.entidades;
 using CRM.Regras.exception;
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 
@@ -169,6 +172,101 @@ namespace CRM.Regras.regras
         public void VerificaObrigatoriedadeObservacaoLocalSincrono(PVPedido PVPedido)
         {
             ValidarPedidoObservacao(PVPedido);
+        }
+
+        /// <summary>
+        /// Saves the order with the exchange rate of its currency: the net total converted by the
+        /// rate is stored with it. With Validar, the order's note is checked first. True when the
+        /// order was written.
+        /// </summary>
+        public async Task<bool> Salvar(PVPedido PVPedido, TabelaDeCambioItem TabelaDeCambioItem, bool Validar = true)
+        {
+            if (PVPedido == null)
+                return false;
+            if (Validar)
+                ValidarPedidoObservacao(PVPedido);
+
+            PVPedido.TabelaDeCambioItemEntidade = TabelaDeCambioItem ?? PVPedido.TabelaDeCambioItemEntidade;
+            PVPedido.ValorTotalLiquidoCambio = PVPedido.ValorTotalLiquido * (PVPedido.TabelaDeCambioItemEntidade?.Cotacao ?? 1m);
+
+            await PVPedidoDAO.Salvar(PVPedido);
+            return true;
+        }
+
+        /// <summary>
+        /// Closes the order: it must have items and its required note; an order not blocked for
+        /// approval becomes Finalizado. Then it is saved.
+        /// </summary>
+        public async Task SalvarEFinalizar(PVPedido PVPedido, TabelaDeCambioItem TabelaDeCambioItem)
+        {
+            await ValidarExistsItens(PVPedido.IDPVPedido);
+            ValidarPedidoObservacao(PVPedido);
+            if (PVPedido.Situacao != PVPedidoSituacao.Bloqueado)
+                PVPedido.Situacao = PVPedidoSituacao.Finalizado;
+            await Salvar(PVPedido, TabelaDeCambioItem, false);
+        }
+
+        /// <summary>
+        /// The freight charging modes the negotiation type's freight use allows, for the picker
+        /// (Chave and ID hold the mode's number): none but "no freight" when freight is not shown,
+        /// built into the price when it is built in, per unit or weight when it comes from the
+        /// product, and every mode otherwise.
+        /// </summary>
+        public List<EntidadeGenerica> GetPVFreteModalidade(int UtilizaFreteTipo)
+        {
+            PVFreteModalidade[] Modalidades;
+            switch ((PVUtilizaFreteTipo)UtilizaFreteTipo)
+            {
+                case PVUtilizaFreteTipo.NaoExibir:
+                    Modalidades = new[] { PVFreteModalidade.SEM_FRETE };
+                    break;
+                case PVUtilizaFreteTipo.Embutir:
+                    Modalidades = new[] { PVFreteModalidade.EmbutidoNoPreco };
+                    break;
+                case PVUtilizaFreteTipo.Produto:
+                case PVUtilizaFreteTipo.UNITARIO:
+                    Modalidades = new[] { PVFreteModalidade.Unidade, PVFreteModalidade.Peso };
+                    break;
+                default:
+                    Modalidades = (PVFreteModalidade[])Enum.GetValues(typeof(PVFreteModalidade));
+                    break;
+            }
+            return Modalidades.Select(m => new EntidadeGenerica
+            {
+                Chave = (long)m,
+                ID = (long)m,
+                Nome = CRM.ObjectExtensions.GetEnumDescription(m),
+                Valor = CRM.ObjectExtensions.GetEnumDescription(m)
+            }).ToList();
+        }
+
+        /// <summary>
+        /// The base date of the payment condition's due dates: today plus the condition's grace
+        /// days. Null when the condition does not exist.
+        /// </summary>
+        public async Task<DateTime?> GetDataBaseCondicaoByIDPVCondicaoPagamento(long IDPVCondicaoPagamento)
+        {
+            var Condicao = await new PVCondicaoPagamentoDAO(TransactionDB, Controller).GetAsync(IDPVCondicaoPagamento);
+            if (Condicao == null)
+                return null;
+            return Contexto.Instance.DataHoraAtual.Date.AddDays(Condicao.NumeroDiasCarencia);
+        }
+
+        /// <summary>
+        /// A base date must not be in the past and must fall inside the payment condition's
+        /// validity; otherwise a RegraNegocioException says why.
+        /// </summary>
+        public async Task ValidarDataBaseAsync(long IDPVCondicaoPagamento, DateTime DataBase)
+        {
+            if (DataBase.Date < Contexto.Instance.DataHoraAtual.Date)
+                throw new RegraNegocioException("A data base não pode ser anterior à data atual.");
+
+            var Condicao = await new PVCondicaoPagamentoDAO(TransactionDB, Controller).GetAsync(IDPVCondicaoPagamento);
+            if (Condicao == null)
+                throw new RegraNegocioException("Condição de pagamento não encontrada.");
+            if ((Condicao.DataHoraInicioVigencia != null && DataBase.Date < Condicao.DataHoraInicioVigencia.Value.Date) ||
+                (Condicao.DataHoraFimVigencia != null && DataBase.Date > Condicao.DataHoraFimVigencia.Value.Date))
+                throw new RegraNegocioException("A data base está fora da vigência da condição de pagamento.");
         }
     }
 }

@@ -66,5 +66,39 @@ namespace CRM.Regras.regras
                 return 0m;
             return PVPedidoParcela.Valor / ValorProdutoAgricolaTroca.Value;
         }
+
+        /// <summary>
+        /// Deletes the saved instalments of the list; with ExcluirDependencias, also their bank
+        /// data, cheques and used machinery.
+        /// </summary>
+        public void Excluir(List<PVPedidoParcela> Parcelas, bool ExcluirDependencias = false)
+        {
+            foreach (var Parcela in Parcelas ?? new List<PVPedidoParcela>())
+            {
+                if (Parcela.IDPVPedidoParcela <= 0)
+                    continue;
+                if (ExcluirDependencias)
+                {
+                    Parcela.DadosBancarios?.ForEach(x => new PVPedidoDadoBancarioBO(TransactionDB, Controller).Excluir(x.IDPVPedidoDadoBancario));
+                    Parcela.DadosCheques?.ForEach(x => new PVPedidoDadoChequeBO(TransactionDB, Controller).Excluir(x.IDPVPedidoDadoCheque));
+                    Parcela.MaquinariosUsado?.ForEach(x => new PVPedidoMaquinarioUsadoBO(TransactionDB, Controller).Excluir(x.IDPVPedidoMaquinarioUsado));
+                }
+                Excluir(Parcela.IDPVPedidoParcela);
+            }
+        }
+
+        /// <summary>
+        /// Saves the instalments; with RecalculaPorCambio, their values are converted by the
+        /// exchange rate first (value times the rate).
+        /// </summary>
+        public void Salvar(List<PVPedidoParcela> Parcelas, TabelaDeCambioItem TabelaDeCambioItem, bool RecalculaPorCambio = false)
+        {
+            foreach (var Parcela in Parcelas ?? new List<PVPedidoParcela>())
+            {
+                if (RecalculaPorCambio && TabelaDeCambioItem != null)
+                    Parcela.Valor = Math.Round(Parcela.Valor * TabelaDeCambioItem.Cotacao, 2);
+                Salvar(Parcela);
+            }
+        }
     }
 }

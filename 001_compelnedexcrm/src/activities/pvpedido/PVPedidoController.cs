@@ -12,7 +12,7 @@ namespace com.pelnedex.crm.activities.pvpedido
     /// <summary>
     /// All state is static, so it is shared by every screen and persists until reset.
     /// </summary>
-    public class PVPedidoController
+    public partial class PVPedidoController
     {
         public static PVPedido pvPedido { get; set; } = new PVPedido();
         public static PVPedido pvPedidoAuxiliarEdicao { get; set; } = new PVPedido();

@@ -9,6 +9,7 @@ using System.Reflection;
 using System.Threading.Tasks;
 using Android.Content;
 using com.pelnedex.crm.arquitetura.cm.geral;
+using DCConsoleLog = com.pelnedex.crm.arquitetura.cm.geral.DCConsoleLog;
 using CRM.DAO;
 using CRM.DAO.dao;
 using CRM.DAO.interfaces;

@@ -47,7 +47,7 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public List<object> ProdutosValorMinimo { get; set; }
         [Column("SOLICITAAVALISTA")]
-        public bool SolicitaAvalista { get; set; }
+        public SolicitaAvalista SolicitaAvalista { get; set; }
         [Column("TAXADEJUROS")]
         public decimal? TaxaDeJuros { get; set; }
         [Column("TIPOCALCULODIAS")]

@@ -31,7 +31,7 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public string Cambio { get; set; }
         [Column("CARGAPALETIZADA")]
-        public bool CargaPaletizada { get; set; }
+        public bool? CargaPaletizada { get; set; }
         [Column("CASASDECIMAISTWOCOMPANYCODE")]
         public int? CasasDecimaisTwoCompanyCode { get; set; }
         [Column("CHAVEERP")]
@@ -217,7 +217,7 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public List<PVPedidoItem> Itens { get; set; }
         [NotMapped]
-        public List<object> ItensSelecionadosSubstituicao { get; set; }
+        public List<PVPedidoItem> ItensSelecionadosSubstituicao { get; set; }
         [NotMapped]
         public List<PVPedidoItem> ItensSubstituicao { get; set; }
         [NotMapped]
@@ -407,5 +407,8 @@ namespace CRM.Entidades.entidades
         public decimal ValorTotalLiquidoCambio { get; set; }
         [Column("VLPEDIDO")]
         public string VlPedido { get; set; }
+        /// <summary>The order's price table (PVTabelaPreco).</summary>
+        [NotMapped]
+        public PVTabelaPreco TabelaPreco => PVTabelaPreco;
     }
 }

@@ -23,7 +23,7 @@ namespace CRM.Entidades.entidades
         [Column("IDPVPEDIDO")]
         public long IDPVPedido { get; set; }
         [Column("IDPVTIPODOCUMENTOCOBRANCA")]
-        public long IDPVTipoDocumentoCobranca { get; set; }
+        public long? IDPVTipoDocumentoCobranca { get; set; }
         [NotMapped]
         public List<PVPedidoMaquinarioUsado> MaquinariosUsado { get; set; }
         [Column("NUMERO")]

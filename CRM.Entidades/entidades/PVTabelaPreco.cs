@@ -61,5 +61,8 @@ namespace CRM.Entidades.entidades
         public bool TipoDescontoPadraoIncondicional { get; set; }
         [Column("TP")]
         public string Tp { get; set; }
+        /// <summary>The region the price table applies to, when loaded.</summary>
+        [NotMapped]
+        public Regiao Regiao { get; set; }
     }
 }

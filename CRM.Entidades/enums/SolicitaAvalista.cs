@@ -2,7 +2,8 @@ namespace CRM.Entidades.enums
 {
     public enum SolicitaAvalista
     {
-        Sim,
-        Opcional
+        Nao = 0,
+        Sim = 1,
+        Opcional = 2
     }
 }

@@ -37,7 +37,8 @@ namespace CRM.Regras.regras
             var PVTipoDocumentoCobrancaDAO = new PVTipoDocumentoCobrancaDAO(TransactionDB, Controller);
             foreach (var Parcela in Lista)
             {
-                Parcela.PVTipoDocumentoCobrancaEntidade = await PVTipoDocumentoCobrancaDAO.GetAsync(Parcela.IDPVTipoDocumentoCobranca);
+                if (Parcela.IDPVTipoDocumentoCobranca.HasValue)
+                    Parcela.PVTipoDocumentoCobrancaEntidade = await PVTipoDocumentoCobrancaDAO.GetAsync(Parcela.IDPVTipoDocumentoCobranca.Value);
                 Parcela.DadosBancarios = await new PVPedidoDadoBancarioBO(TransactionDB, Controller).GetListByParcelaAsync(Parcela.IDPVPedidoParcela, true);
                 Parcela.DadosCheques = await new PVPedidoDadoChequeBO(TransactionDB, Controller).GetListByParcelaAsync(Parcela.IDPVPedidoParcela, true);
                 Parcela.MaquinariosUsado = await new PVPedidoMaquinarioUsadoBO(TransactionDB, Controller).GetListByParcelaAsync(Parcela.IDPVPedidoParcela, true);

@@ -4,7 +4,7 @@ namespace CRM.Entidades.container
 {
     public class ContainerPVPedidoLimiteDeCreditoHistorico
     {
-        public string Codigo { get; set; }
+        public long? Codigo { get; set; }
         public DateTime? DataUtilizacao { get; set; }
         public decimal? ValorUtilizado { get; set; }
         public long? IDLIMITECREDITO { get; set; }

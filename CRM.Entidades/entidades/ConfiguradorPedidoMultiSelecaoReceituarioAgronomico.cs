@@ -13,7 +13,7 @@ namespace CRM.Entidades.entidades
         [Key] [Column("IDCONFIGURADORPEDIDOMULTISELECAORECEITUARIOAGRONOMICO")]
         public long IDConfiguradorPedidoMultiSelecaoReceituarioAgronomico { get; set; }
         [NotMapped]
-        public DateTime DataFimVigencia { get; set; }
+        public DateTime? DataFimVigencia { get; set; }
         [Column("IDCONFIGURADORPEDIDOMULTISELECAO")]
         public long? IDConfiguradorPedidoMultiSelecao { get; set; }
         [NotMapped]

@@ -16,5 +16,11 @@ namespace CRM.Entidades.entidades
         public DateTime? DataInicioVigencia { get; set; }
         [Column("IDEMAILFERTILIZANTES")]
         public long? IDEmailFertilizantes { get; set; }
+        /// <summary>Extra address of the setup, as the branch recipients query reads it.</summary>
+        [NotMapped]
+        public string Email { get; set; }
+        /// <summary>E-mail of a user of the setup, as the branch recipients query reads it.</summary>
+        [NotMapped]
+        public string EmailUsuarios { get; set; }
     }
 }

@@ -13,7 +13,7 @@ namespace CRM.Entidades.entidades
         [Column("CHAVEERP")]
         public string ChaveErp { get; set; }
         [Column("CUSTOUNITARIO")]
-        public decimal CustoUnitario { get; set; }
+        public decimal? CustoUnitario { get; set; }
         [Column("DATACADASTRO")]
         public DateTime? DataCadastro { get; set; }
         [Column("DATAFIMVIGENCIA")]

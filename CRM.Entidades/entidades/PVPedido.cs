@@ -217,7 +217,7 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public List<PVPedidoItem> Itens { get; set; }
         [NotMapped]
-        public List<object> ItensSelecionadosSubstituicao { get; set; }
+        public List<PVPedidoItem> ItensSelecionadosSubstituicao { get; set; }
         [NotMapped]
         public List<PVPedidoItem> ItensSubstituicao { get; set; }
         [NotMapped]
@@ -278,8 +278,22 @@ namespace CRM.Entidades.entidades
         public PVFreteTipo? PVFreteTipo { get; set; }
         [Column("PVFRETETIPODESCRICAO")]
         public string PVFreteTipoDescricao { get; set; }
+        /// <summary>
+        /// The freight type as a selector entry (key = the PVFreteTipo value, Valor = its
+        /// description) unless one was set.
+        /// </summary>
         [NotMapped]
-        public object PVFreteTipoSeletor { get; set; }
+        public EntidadeGenerica PVFreteTipoSeletor
+        {
+            get => _PVFreteTipoSeletor ?? new EntidadeGenerica
+            {
+                Chave = PVFreteTipo.HasValue ? (long)PVFreteTipo.Value : -1,
+                ChaveString = PVFreteTipo?.ToString(),
+                Valor = PVFreteTipoDescricao ?? PVFreteTipo?.ToString()
+            };
+            set => _PVFreteTipoSeletor = value;
+        }
+        private EntidadeGenerica _PVFreteTipoSeletor;
         [NotMapped]
         public Estoque PVLocalEstoqueEntidade { get; set; }
         [NotMapped]

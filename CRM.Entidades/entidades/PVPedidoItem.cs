@@ -197,7 +197,7 @@ namespace CRM.Entidades.entidades
         [Column("MCM")]
         public string MCM { get; set; }
         [Column("MARGEMCLASSEDEPRODUTO")]
-        public string MargemClasseDeProduto { get; set; }
+        public decimal? MargemClasseDeProduto { get; set; }
         [Column("MARGEMPERCENTUAL")]
         public decimal? MargemPercentual { get; set; }
         [Column("MENSAGEMDEVALIDACAO")]

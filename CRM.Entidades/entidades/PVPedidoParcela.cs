@@ -14,8 +14,22 @@ namespace CRM.Entidades.entidades
         public long IDPVPedidoParcela { get; set; }
         [Column("COMPOEVALORENTRADA")]
         public CompoeValorDeEnum CompoeValorEntrada { get; set; }
+        /// <summary>
+        /// Whether the instalment makes up the down payment, as a selector entry (key and
+        /// ChaveString = the CompoeValorDeEnum value) unless one was set.
+        /// </summary>
         [NotMapped]
-        public object CompoeValorEntradaSeletor { get; set; }
+        public EntidadeGenerica CompoeValorEntradaSeletor
+        {
+            get => _CompoeValorEntradaSeletor ?? new EntidadeGenerica
+            {
+                Chave = (long)CompoeValorEntrada,
+                ChaveString = CompoeValorEntrada.ToString(),
+                Valor = CompoeValorEntrada.ToString()
+            };
+            set => _CompoeValorEntradaSeletor = value;
+        }
+        private EntidadeGenerica _CompoeValorEntradaSeletor;
         [NotMapped]
         public List<PVPedidoDadoBancario> DadosBancarios { get; set; }
         [NotMapped]

@@ -126,5 +126,9 @@ namespace CRM.Entidades.entidades
         public int VersaoLayout { get; set; }
         [Column("VOLUMECUBICO")]
         public decimal? VolumeCubico { get; set; }
-    }
+        /// <summary>The product asks for the delivery date to be typed in the order item (not
+        /// pre-filled); the product table holds no such column, so it is set by the caller.</summary>
+        [NotMapped]
+        public bool? InformarDataEntregaManual { get; set; }
+}
 }

@@ -13,7 +13,7 @@ namespace CRM.Entidades.entidades
         [Key] [Column("IDTIPODEVENDA")]
         public long IdTipoDeVenda { get; set; }
         [NotMapped]
-        public DateTime DataFimVigencia { get; set; }
+        public DateTime? DataFimVigencia { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
         [NotMapped]

@@ -18,8 +18,13 @@ namespace CRM.Regras.regras
     {
         private readonly ConfiguradorGeralDePedidoDAO ConfiguradorGeralDePedidoDAO;
 
+        private readonly ITransactionDB TransactionDB;
+        private readonly DralaTraController Controller;
+
         public ConfiguradorGeralDePedidoBO(ITransactionDB TransactionDB = null, DralaTraController Controller = null)
         {
+            this.TransactionDB = TransactionDB;
+            this.Controller = Controller;
             ConfiguradorGeralDePedidoDAO = new ConfiguradorGeralDePedidoDAO(TransactionDB, Controller);
         }
 

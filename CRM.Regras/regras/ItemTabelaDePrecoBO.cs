@@ -30,5 +30,19 @@ namespace CRM.Regras.regras
         {
             return ItemTabelaDePrecoDAO.GetGenericAsync(ID, CamposConsulta, CondicaoConsulta);
         }
+
+        /// <summary>
+        /// The price-table item; with ApenasVigente only while in force today (null once its
+        /// validity has ended or before it starts).
+        /// </summary>
+        public async Task<ItemTabelaDePreco> GetAsync(long IDItemTabelaDePreco, bool ApenasVigente)
+        {
+            var Item = await ItemTabelaDePrecoDAO.GetAsync(IDItemTabelaDePreco);
+            if (Item != null && ApenasVigente
+                && ((Item.DataInicioVigencia != null && Item.DataInicioVigencia.Value.Date > DateTime.Today)
+                    || (Item.DataFimVigencia != null && Item.DataFimVigencia.Value.Date < DateTime.Today)))
+                return null;
+            return Item;
+        }
     }
 }

@@ -15,8 +15,13 @@ namespace CRM.Regras.regras
     {
         private readonly PVPedidoAnexoDAO PVPedidoAnexoDAO;
 
+        private readonly ITransactionDB TransactionDB;
+        private readonly DralaTraController Controller;
+
         public PVPedidoAnexoBO(ITransactionDB TransactionDB = null, DralaTraController Controller = null)
         {
+            this.TransactionDB = TransactionDB;
+            this.Controller = Controller;
             PVPedidoAnexoDAO = new PVPedidoAnexoDAO(TransactionDB, Controller);
         }
 
@@ -33,6 +38,17 @@ namespace CRM.Regras.regras
         public System.Threading.Tasks.Task<List<Entidades.entidades.PVPedidoAnexo>> GetListByPedidoAsync(long IDPVPedido)
         {
             return PVPedidoAnexoDAO.GetListByPedidoAsync(IDPVPedido);
+        }
+
+        /// <summary>
+        /// The attachment; with CarregaCategoria its document category comes with it.
+        /// </summary>
+        public async System.Threading.Tasks.Task<Entidades.entidades.PVPedidoAnexo> GetAsync(long IDPVPedidoAnexo, bool CarregaCategoria)
+        {
+            var PVPedidoAnexo = await PVPedidoAnexoDAO.GetGenericAsync(IDPVPedidoAnexo);
+            if (PVPedidoAnexo != null && CarregaCategoria)
+                PVPedidoAnexo.CategoriaDocumentosEntidade = await new CategoriaDocumentosDAO(TransactionDB, Controller).GetGenericAsync(PVPedidoAnexo.IDCategoriaDocumento);
+            return PVPedidoAnexo;
         }
     }
 }

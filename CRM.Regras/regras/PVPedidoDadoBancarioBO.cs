@@ -75,5 +75,35 @@ namespace CRM.Regras.regras
         {
             return PVPedidoDadoBancarioDAO.GetGenericAsync(ID, CamposConsulta, CondicaoConsulta);
         }
+
+        /// <summary>
+        /// The bank data; with CarregaDependencias also its bank and branch.
+        /// </summary>
+        public async Task<PVPedidoDadoBancario> GetAsync(long IDPVPedidoDadoBancario, bool CarregaDependencias)
+        {
+            var DadoBancario = await PVPedidoDadoBancarioDAO.GetAsync(IDPVPedidoDadoBancario);
+            if (DadoBancario != null && CarregaDependencias)
+                await CarregaDependenciasAsync(new List<PVPedidoDadoBancario> { DadoBancario });
+            return DadoBancario;
+        }
+
+        /// <summary>
+        /// Saves the bank data under the order it is attached to (PVPedidoEntidade); with
+        /// AtualizarPedido the record also takes its place in that order's bank-data list held in
+        /// memory.
+        /// </summary>
+        public void Salvar(PVPedidoDadoBancario PVPedidoDadoBancario, bool AtualizarPedido)
+        {
+            var PVPedido = PVPedidoDadoBancario.PVPedidoEntidade;
+            if (PVPedido != null)
+                PVPedidoDadoBancario.IDPVPedido = PVPedido.IDPVPedido;
+            PVPedidoDadoBancarioDAO.Salvar(PVPedidoDadoBancario);
+            if (AtualizarPedido && PVPedido != null)
+            {
+                PVPedido.DadosBancarios ??= new List<PVPedidoDadoBancario>();
+                PVPedido.DadosBancarios.RemoveAll(d => d.IDPVPedidoDadoBancario == PVPedidoDadoBancario.IDPVPedidoDadoBancario);
+                PVPedido.DadosBancarios.Add(PVPedidoDadoBancario);
+            }
+        }
     }
 }

@@ -21,11 +21,11 @@ namespace CRM.Regras.regras
         private readonly ITransactionDB TransactionDB;
         private readonly DralaTraController Controller;
 
-        public PVPedidoItemBO(ITransactionDB TransactionDB = null, DralaTraController Controller = null)
+        public PVPedidoItemBO(ITransactionDB transactionDB = null, DralaTraController Controller = null)
         {
-            this.TransactionDB = TransactionDB;
+            this.TransactionDB = transactionDB;
             this.Controller = Controller;
-            PVPedidoItemDAO = new PVPedidoItemDAO(TransactionDB, Controller);
+            PVPedidoItemDAO = new PVPedidoItemDAO(transactionDB, Controller);
         }
 
         public Task<PVPedidoItem> GetAsync(long IDPVPedidoItem)

@@ -117,7 +117,7 @@ namespace com.pelnedex.crm.activities.pedido
                     return false;
                 }
 
-                if (!RegraItemPedido.ValidaCampoValorLiquidoUnitario(ovTXT_ValorLiquidoUnitario.Text, itemTabelaPreco, RegraAtendimento.atendimento.dataInicio).isValido)
+                if (!RegraItemPedido.ValidaCampoValorLiquidoUnitario(ovTXT_ValorLiquidoUnitario.Text, itemTabelaPreco, RegraAtendimento.atendimento.dataInicio).Item1)
                 {
                     ovTXT_ValorLiquidoUnitario.RequestFocus();
                     MostrarMensagens();

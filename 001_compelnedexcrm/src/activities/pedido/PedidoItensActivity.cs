@@ -269,7 +269,7 @@ namespace com.pelnedex.crm.activities.pedido
             var simboloMonetario = DCConfiguracoesMonetarias.GetNumberFormatter(true, DCConfiguracoesMonetarias.GetMoedaPadrao(EnumMoedaPadrao.Empresa), TipoMonetario.DivisaoTransacional).CurrencySymbol;
             foreach (var f in CRMActivity.FormElements)
             {
-                f.Label.Text = DCExtension.ReplaceDC(f.Label.Text, "SIMBOLO_MONETARIO", simboloMonetario.Trim());
+                f.Label.Text = DCExtension.ReplaceDC(f.Label.Text, "SIMBOLO_MONETARIO", simboloMonetario.Trim(), false);
             }
             // Validation is built with the inverse of permiteEditarAtendimentoRetroativo as its
             // second argument.

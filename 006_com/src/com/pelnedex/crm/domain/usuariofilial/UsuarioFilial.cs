@@ -15,7 +15,7 @@ namespace com.pelnedex.crm.domain.usuariofilial
         public long? idUsuario { get; set; }
 
         [Column("IDFILIAL")]
-        public long? idFilial { get; set; }
+        public long idFilial { get; set; }
 
         [Column("DESCRICAO")]
         public string descricao { get; set; }

@@ -73,6 +73,15 @@ namespace com.pelnedex.crm.arquitetura.cm.geral
         }
 
         /// <summary>
+        /// The default currency's format, with the first argument named as the order screens name
+        /// it (whether the currency symbol is shown).
+        /// </summary>
+        public static NumberFormatInfo GetNumberFormatter(bool blnSimbolo)
+        {
+            return GetNumberFormatter(blnSimbolo, null, TipoMonetario.PADRAO, (int?)null);
+        }
+
+        /// <summary>
         /// The same format, with the first argument named as the expense screens name it (whether
         /// the currency symbol is shown).
         /// </summary>

@@ -58,7 +58,7 @@ namespace CRM_Mobile.Domain.com.pelnedex.cm.interfaces
         /// quantity are passed so the change can be worked out, and Acao selects the kind of
         /// change.
         /// </summary>
-        Task ListaItensCampanhaProdutoSuperior_ComplementarAsync(long IDProdutoSuperior, decimal quantidade, decimal QuantidadeAnterior, long IDCondicaoTabelaPreco, int Acao);
+        Task ListaItensCampanhaProdutoSuperior_ComplementarAsync(long IDProdutoSuperior, decimal quantidade, decimal QuantidadeAnterior, long IDCondicaoTabelaPreco, int Acao = 0);
 
         Task ItensCampanhaProdutoSuperiorQtdMinAsync();
 

@@ -2,11 +2,11 @@ namespace CRM.Entidades.container
 {
     public class ContainerPVPedidoDetalheProdutor
     {
-        public string listProducaoEntregue { get; set; }
-        public string listInsumoAdquirido { get; set; }
-        public string listCreditos { get; set; }
-        public string listTitulos { get; set; }
-        public string listCompras { get; set; }
-        public string listPedidos { get; set; }
+        public System.Collections.Generic.List<ContainerPVPedidoDetalheProdutorProducaoEntregue> listProducaoEntregue { get; set; }
+        public System.Collections.Generic.List<ContainerPVPedidoDetalheProdutorInsumoAdquirido> listInsumoAdquirido { get; set; }
+        public System.Collections.Generic.List<ContainerPVPedidoDetalheProdutorCreditos> listCreditos { get; set; }
+        public System.Collections.Generic.List<ContainerPVPedidoDetalheProdutorTitulos> listTitulos { get; set; }
+        public System.Collections.Generic.List<ContainerPVPedidoDetalheProdutorCompras> listCompras { get; set; }
+        public System.Collections.Generic.List<ContainerPVPedidoDetalheProdutorPedidos> listPedidos { get; set; }
     }
 }

@@ -17,5 +17,10 @@ namespace CRM.Entidades.entidades
         public string Descricao { get; set; }
         [Column("IDGRUPOEMPRESARIAL")]
         public long? IDGrupoEmpresarial { get; set; }
+
+        public override string ToString()
+        {
+            return Descricao;
+        }
     }
 }

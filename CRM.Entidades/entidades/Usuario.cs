@@ -21,7 +21,7 @@ namespace CRM.Entidades.entidades
         [Column("CONDICAODEPAGAMENTOFIXA")]
         public string Condicaodepagamentofixa { get; set; }
         [Column("CONSULTAESTOQUE")]
-        public string Consultaestoque { get; set; }
+        public int? Consultaestoque { get; set; }
         [Column("CONSULTAESTOQUETABELAPRECOESTOQUE")]
         public decimal? Consultaestoquetabelaprecoestoque { get; set; }
         [Column("CREA")]

@@ -231,13 +231,13 @@ namespace com.pelnedex.crm.activities.pvpedido
             try
             {
                 StyleSheet styles = new StyleSheet();
-                // The HTML is wrapped in html and body tags because HTMLWorker expects a complete
+                // The HTML is wrapped in html and body tags because HtmlWorker expects a complete
                 // document. The body leading is set to 16.
                 styles.LoadStyle("body", "leading", "16,0");
                 styles.LoadStyle("span", "color", "red");
                 styles.LoadStyle("table", "margin", "200");
 
-                var items = iTextSharp.text.html.simpleparser.HTMLWorker.ParseToList(new System.IO.StringReader("<html><head></head><body> " + html + "</body></html>"), styles);
+                var items = iTextSharp.text.html.simpleparser.HtmlWorker.ParseToList(new System.IO.StringReader("<html><head></head><body> " + html + "</body></html>"), styles);
 
                 foreach (var item in items)
                 {

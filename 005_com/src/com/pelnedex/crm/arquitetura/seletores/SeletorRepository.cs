@@ -348,9 +348,13 @@ namespace com.pelnedex.crm.arquitetura.seletores
             return await TipoNegociacaoRepository.Instance.findTipoNegociacaoAsync();
         }
 
-        public static List<CondicaoDePagamento> CondicaoDePagamento(DateTime? dataAtendimento, long? idLocalFaturamento, bool restringeFilial = false)
+        /// <summary>
+        /// Payment conditions for an order: by the order's date (pedidoDataCadastro), billing site
+        /// (pedidoIDLocal) and, with restringeLocal, the user's delivery branches.
+        /// </summary>
+        public static List<CondicaoDePagamento> CondicaoDePagamento(DateTime? pedidoDataCadastro, long? pedidoIDLocal, bool restringeLocal = false)
         {
-            return CondicaoDePagamentoRepository.Instance.findCondicaoDePagamento(dataAtendimento, idLocalFaturamento, restringeFilial);
+            return CondicaoDePagamentoRepository.Instance.findCondicaoDePagamento(pedidoDataCadastro, pedidoIDLocal, restringeLocal);
         }
 
         public static async Task<List<CondicaoDePagamento>> CondicaoDePagamentoAsync(DateTime? dataAtendimento, long? idLocalFaturamento)

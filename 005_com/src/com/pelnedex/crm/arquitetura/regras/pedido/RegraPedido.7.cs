@@ -39,6 +39,15 @@ namespace com.pelnedex.crm.arquitetura.regras.pedido
 //INICIO PLANOINSUMO
 
 
+		/// <summary>
+		/// The order screen's name for GerarPedidoPlanoSafra: the visit, the order and the planned
+		/// inputs of the crop plan.
+		/// </summary>
+		public static Task<Tuple<Atendimento, Pedido, List<InsumoPlanejado>>> GerarPedidoPorPlanoSafraAsync(Int64 IDPlanoDeInsumo, Int64 IDParceiro)
+		{
+			return GerarPedidoPlanoSafra(IDPlanoDeInsumo, IDParceiro);
+		}
+
 		public static async Task<Tuple<Atendimento, Pedido, List<InsumoPlanejado>>> GerarPedidoPlanoSafra(Int64 IDPlanoDeInsumo, Int64 IDParceiro)
 		{
 			// Builds a draft order from a crop input plan for the partner; the visit is opened or

@@ -14,14 +14,16 @@ namespace CRM.Regras.regras
     public partial class PVPedidoItemBO
     {
         /// <summary>
-        /// The item; with CarregaEntidades its product, price table, delivery branch/site, crop,
+        /// The item (null without an id); with CarregaEntidades its product, price table, delivery branch/site, crop,
         /// season and class come with it (else only its own columns). CarregaPedido brings its
         /// order, CarregaItensDoPedido that order's items, CarregaTabelaDeCambio the order's
         /// exchange-table item.
         /// </summary>
-        public async Task<PVPedidoItem> GetAsync(long IDPVPedidoItem, bool CarregaEntidades, bool CarregaPedido, bool CarregaItensDoPedido, bool CarregaTabelaDeCambio)
+        public async Task<PVPedidoItem> GetAsync(long? IDPVPedidoItem, bool CarregaEntidades, bool CarregaPedido, bool CarregaItensDoPedido, bool CarregaTabelaDeCambio)
         {
-            var Item = CarregaEntidades ? await PVPedidoItemDAO.GetNewAsync(IDPVPedidoItem) : await PVPedidoItemDAO.GetAsync(IDPVPedidoItem);
+            if (IDPVPedidoItem == null)
+                return null;
+            var Item = CarregaEntidades ? await PVPedidoItemDAO.GetNewAsync(IDPVPedidoItem.Value) : await PVPedidoItemDAO.GetAsync(IDPVPedidoItem.Value);
             if (Item == null)
                 return null;
             if (CarregaPedido || CarregaItensDoPedido || CarregaTabelaDeCambio)

@@ -69,5 +69,46 @@ namespace CRM.Entidades.entidades
         public string produto { get; set; }
         [NotMapped]
         public decimal valor { get => Valor; set => Valor = value; }
+
+        /// <summary>
+        /// A level of the machinery hierarchy of product classes (1 group, 2 brand, 3 line,
+        /// 4 family); levels are equal when their numbers are.
+        /// </summary>
+        public class NivelMaquinario
+        {
+            public static readonly NivelMaquinario Grupo = new NivelMaquinario(1, "Grupo");
+            public static readonly NivelMaquinario Marca = new NivelMaquinario(2, "Marca");
+            public static readonly NivelMaquinario Linha = new NivelMaquinario(3, "Linha");
+            public static readonly NivelMaquinario Familia = new NivelMaquinario(4, "Família");
+
+            public int Nivel { get; set; }
+            public string Descricao { get; set; }
+
+            public NivelMaquinario() { }
+
+            public NivelMaquinario(int Nivel, string Descricao)
+            {
+                this.Nivel = Nivel;
+                this.Descricao = Descricao;
+            }
+
+            public static NivelMaquinario PorNivel(int Nivel)
+            {
+                switch (Nivel)
+                {
+                    case 1: return Grupo;
+                    case 2: return Marca;
+                    case 3: return Linha;
+                    case 4: return Familia;
+                    default: return new NivelMaquinario(Nivel, Nivel.ToString());
+                }
+            }
+
+            public override bool Equals(object obj) => obj is NivelMaquinario outro && outro.Nivel == Nivel;
+            public override int GetHashCode() => Nivel;
+            public static bool operator ==(NivelMaquinario a, NivelMaquinario b) => ReferenceEquals(a, b) || (a is not null && a.Equals(b));
+            public static bool operator !=(NivelMaquinario a, NivelMaquinario b) => !(a == b);
+            public override string ToString() => Descricao;
+        }
     }
 }

@@ -27,11 +27,11 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public long IDUsuarioCadastro { get; set; }
         [NotMapped]
-        public List<object> ListaCampanhaOfertaTroca { get; set; }
+        public List<PVCampanhaOfertaTroca> ListaCampanhaOfertaTroca { get; set; }
         [NotMapped]
         public List<PVCampanhaTrocaItem> ListaCampanhaTrocaItem { get; set; }
         [NotMapped]
-        public List<object> ListaClasse { get; set; }
+        public List<PVCampanhaOfertaClasseDeProduto> ListaClasse { get; set; }
         [Column("TIPOCAMPANHAOFERTA")]
         public PVTipoCampanhaOferta TipoCampanhaOferta { get; set; }
         [Column("VALORMINIMOCAMPANHA")]

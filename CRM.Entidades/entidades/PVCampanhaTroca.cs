@@ -31,6 +31,9 @@ namespace CRM.Entidades.entidades
         public long IDUsuarioCadastro { get; set; }
         [NotMapped]
         public string Nome { get; set; }
+        /// <summary>Product group the exchange campaign is for (narrows the crop-plan lookup of the item screen).</summary>
+        [NotMapped]
+        public string GrupoProduto { get; set; }
         [Column("QUANTIDADECASASQTDTOTALENTREGA")]
         public int QuantidadeCasasQTDTotalEntrega { get; set; }
         [Column("SOLICITAARMAZENAGEM")]

@@ -45,7 +45,7 @@ namespace CRM.Entidades.entidades
         [Column("POSTECIPACAOACRESCIMO")]
         public string Postecipacaoacrescimo { get; set; }
         [NotMapped]
-        public List<object> ProdutosValorMinimo { get; set; }
+        public List<PVCondicaoPagamentoProdutoValorMinimo> ProdutosValorMinimo { get; set; }
         [Column("SOLICITAAVALISTA")]
         public bool SolicitaAvalista { get; set; }
         [Column("TAXADEJUROS")]

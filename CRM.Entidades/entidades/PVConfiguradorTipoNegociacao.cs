@@ -119,7 +119,7 @@ namespace CRM.Entidades.entidades
         [Column("TIPOAPLICACAODOCUMENTOCOBRANCA")]
         public PVTipoAplicacaoDocumentoCobrancaEmun TipoAplicacaoDocumentoCobranca { get; set; }
         [Column("TIPOCONTROLECOTAPRODUTO")]
-        public int TipoControleCotaProduto { get; set; }
+        public PVTipoControleCotaProduto TipoControleCotaProduto { get; set; }
         [Column("ULTIMAACESSADAENTIDADEEXTERNA")]
         public string UltimaAcessadaEntidadeExterna { get; set; }
         [NotMapped]

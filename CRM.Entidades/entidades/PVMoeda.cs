@@ -24,6 +24,12 @@ namespace CRM.Entidades.entidades
         public string Posicaoprefixo { get; set; }
         [Column("SIMBOLO")]
         public string Simbolo { get; set; }
+        /// <summary>The currency's key in the ERP (its code).</summary>
+        [NotMapped]
+        public string CRMExternalKey => Codigo.ToString();
+        /// <summary>The currency's id.</summary>
+        [NotMapped]
+        public long ID => IDPVMoeda;
         [Column("SIMBOLOAGRUPAMENTO")]
         public string SimboloAgrupamento { get; set; }
         [Column("SIMBOLODECIMAL")]

@@ -59,7 +59,7 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public ConfiguradorGeralDePedido ConfiguradorGeralDePedido { get; set; }
         [NotMapped]
-        public object CotacaoFrete { get; set; }
+        public PVCotacaoFrete CotacaoFrete { get; set; } = new PVCotacaoFrete();
         [NotMapped]
         public Cultura CulturaEntidade { get; set; }
         [NotMapped]
@@ -98,8 +98,18 @@ namespace CRM.Entidades.entidades
         public string DescricaoCondicaoPagamento { get; set; }
         [Column("DISTANCIACOBRAR")]
         public decimal? DistanciaCobrar { get; set; }
+        /// <summary>
+        /// The order's currency data as the item screen reads it (its currency and the currency
+        /// code in use); unless set, built over PVMoedaEntidade.
+        /// </summary>
         [NotMapped]
-        public object Entidade { get; set; }
+        public PVPedidoMoedaDados Entidade
+        {
+            get => _Entidade ??= new PVPedidoMoedaDados { MoedaEntidade = PVMoedaEntidade, Moeda = PVMoedaEntidade?.Codigo ?? 1 };
+            set => _Entidade = value;
+        }
+        private PVPedidoMoedaDados _Entidade;
+
         [NotMapped]
         public EstoqueCiclo EstoqueCicloEntidade { get; set; }
         [NotMapped]
@@ -221,7 +231,7 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public List<PVPedidoItem> ItensSubstituicao { get; set; }
         [NotMapped]
-        public List<object> ListaCampanhaOfertaItemAuxiliar { get; set; }
+        public List<PVPedidoItemCampanhaOferta> ListaCampanhaOfertaItemAuxiliar { get; set; }
         [NotMapped]
         public List<PVCampanhaOfertaVolumeFinanceiro> ListaRegraVolumeFinanceiro { get; set; }
         [NotMapped]
@@ -266,8 +276,9 @@ namespace CRM.Entidades.entidades
         public PVCampanhaTroca PVCampanhaTrocaEntidade { get; set; }
         [NotMapped]
         public PVCampanhaTrocaProdutoAgricolaValor PVCampanhaTrocaProdutoAgricolaValorEntidade { get; set; }
-        [Column("PVCONDICAOPAGAMENTO")]
-        public string PVCondicaoPagamento { get; set; }
+        /// <summary>The order's payment condition under the name the item screen reads.</summary>
+        [NotMapped]
+        public PVCondicaoPagamento PVCondicaoPagamento { get => PVCondicaoPagamentoEntidade; set => PVCondicaoPagamentoEntidade = value; }
         [NotMapped]
         public PVCondicaoPagamento PVCondicaoPagamentoEntidade { get; set; }
         [NotMapped]

@@ -13,7 +13,7 @@ namespace CRM.Entidades.entidades
         [Key] [Column("IDPVPEDIDOITEM")]
         public long IDPVPedidoItem { get; set; }
         [Column("ABATERREPASSEDAMARGEM")]
-        public string AbaterRepasseDaMargem { get; set; }
+        public bool AbaterRepasseDaMargem { get; set; }
         [Column("ACRESCIMOPERCENTUAL")]
         public decimal? AcrescimoPercentual { get; set; }
         [Column("ACRESCIMOVALOR")]
@@ -39,7 +39,7 @@ namespace CRM.Entidades.entidades
         [Column("COMISSAOVALOR")]
         public decimal? Comissaovalor { get; set; }
         [NotMapped]
-        public List<object> CondicoesPagamentoProduto { get; set; }
+        public List<PVCondicaoPagamento> CondicoesPagamentoProduto { get; set; }
         [NotMapped]
         public int Count { get; set; }
         [NotMapped]
@@ -63,7 +63,7 @@ namespace CRM.Entidades.entidades
         [Column("DESCONTOINCONDICIONALPERCENTUAL")]
         public decimal? DescontoIncondicionalPercentual { get; set; }
         [Column("DESCONTOINCONDICIONALVALOR")]
-        public decimal DescontoIncondicionalValor { get; set; }
+        public decimal? DescontoIncondicionalValor { get; set; }
         [Column("DESCONTOMAXIMOPERCENTUAL")]
         public decimal? DescontoMaximoPercentual { get; set; }
         [Column("DESCONTOOFERTAPERCENTUAL")]
@@ -143,7 +143,7 @@ namespace CRM.Entidades.entidades
         [Column("IDPVCAMPANHAOFERTA")]
         public long? IDPVCampanhaOferta { get; set; }
         [NotMapped]
-        public List<object> IDPVCampanhaTrocaItem { get; set; }
+        public List<string> IDPVCampanhaTrocaItem { get; set; }
         [Column("IDPVPEDIDO")]
         public long IDPVPedido { get; set; }
         [Column("IDPVPEDIDOITEMMOTIVOSUBSTITUICAO")]
@@ -189,7 +189,7 @@ namespace CRM.Entidades.entidades
         [Column("ITEMDOPEDIDO")]
         public string ItemdoPedido { get; set; }
         [NotMapped]
-        public List<object> ListaCampanhaOfertaItem { get; set; }
+        public List<PVPedidoItemCampanhaOferta> ListaCampanhaOfertaItem { get; set; }
         [NotMapped]
         public List<PVPedidoItemEntregaDetalhada> ListaPrevisaoEntregaDetalhada { get; set; }
         [NotMapped]
@@ -198,12 +198,21 @@ namespace CRM.Entidades.entidades
         public string MCM { get; set; }
         [Column("MARGEMCLASSEDEPRODUTO")]
         public decimal? MargemClasseDeProduto { get; set; }
+        /// <summary>IVA (tax substitution margin) percentage used in the item's price with taxes.</summary>
+        [NotMapped]
+        public decimal? IVAPercentualUtilizado { get; set; }
+        /// <summary>ICMS percentage used in the item's price with taxes.</summary>
+        [NotMapped]
+        public decimal? PereccIcmsUtilizado { get; set; }
+        /// <summary>The item's net unit price as the discount recalculation reads it (null until priced).</summary>
+        [NotMapped]
+        public decimal? ValorUnitarioLiquidoItem => ValorUnitarioLiquido != 0m ? ValorUnitarioLiquido : (decimal?)null;
         [Column("MARGEMPERCENTUAL")]
         public decimal? MargemPercentual { get; set; }
         [Column("MENSAGEMDEVALIDACAO")]
         public string MensagemDeValidacao { get; set; }
         [NotMapped]
-        public List<object> NotaRemessaInstrucoes { get; set; }
+        public List<PVPedidoItemValor> NotaRemessaInstrucoes { get; set; } = new List<PVPedidoItemValor>();
         [Column("OBSERVACAO")]
         public string Observacao { get; set; }
         [NotMapped]
@@ -307,9 +316,9 @@ namespace CRM.Entidades.entidades
         [Column("RECOMPOSICAO")]
         public bool Recomposicao { get; set; }
         [Column("REPASSECAMPANHAOFERTAPERCENTUAL")]
-        public decimal RepasseCampanhaOfertaPercentual { get; set; }
+        public decimal? RepasseCampanhaOfertaPercentual { get; set; }
         [Column("REPASSECAMPANHAOFERTAVALOR")]
-        public decimal RepasseCampanhaOfertaValor { get; set; }
+        public decimal? RepasseCampanhaOfertaValor { get; set; }
         [NotMapped]
         public Safra SafraEntidade { get; set; }
         [Column("SALDOQUANTIDADESUBSTITUICAO")]

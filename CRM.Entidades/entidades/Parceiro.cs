@@ -106,7 +106,7 @@ namespace CRM.Entidades.entidades
         [Column("PROSPECT")]
         public decimal? Prospect { get; set; }
         [Column("RECEBEPREMIACAO")]
-        public bool? Recebepremiacao { get; set; }
+        public bool Recebepremiacao { get; set; }
         [Column("REVENDA")]
         public decimal? Revenda { get; set; }
         [Column("TEREOS")]

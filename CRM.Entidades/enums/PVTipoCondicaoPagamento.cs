@@ -3,6 +3,7 @@ namespace CRM.Entidades.enums
     public enum PVTipoCondicaoPagamento
     {
         PagamentoAVista,
-        VencimentoFixo
+        VencimentoFixo,
+        POR_UNIDADE
     }
 }

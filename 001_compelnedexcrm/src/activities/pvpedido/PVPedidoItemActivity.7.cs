@@ -654,8 +654,8 @@ namespace com.pelnedex.crm.activities.pvpedido
             // The quota is fetched only when daily quota is in use and the real-time message or
             // individualized control is on, and only while the quota field is hidden or shows
             // zero. Convert.ToDecimal throws on text that is not numeric.
-            if ((PVPedidoController.pvPedido.PVConfiguradorTipoNegociacaoEntidade.PVConfiguradorTipoNegociacao.ExibirMensagemCotaTempoRealPedido ||
-                PVPedidoController.pvPedido.PVConfiguradorTipoNegociacaoEntidade.PVConfiguradorTipoNegociacao.TipoControleCotaProduto == PVTipoControleCotaProduto.INDIVIDUALIZADO) &&
+            if ((PVPedidoController.pvPedido.PVConfiguradorTipoNegociacaoEntidade.ExibirMensagemCotaTempoRealPedido ||
+                PVPedidoController.pvPedido.PVConfiguradorTipoNegociacaoEntidade.TipoControleCotaProduto == PVTipoControleCotaProduto.INDIVIDUALIZADO) &&
                 PVPedidoController.pvPedido.PVConfiguradorTipoNegociacaoEntidade.UtilizaCota == PVUtilizaCotaTipo.DIARIA &&
                 (ovLL_CotaDisponivelProduto.Visibility == ViewStates.Gone || Convert.ToDecimal(ovTXT_CotaDisponivelProduto.Text) == 0))
             {

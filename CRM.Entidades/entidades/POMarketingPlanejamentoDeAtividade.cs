@@ -66,13 +66,13 @@ namespace CRM.Entidades.entidades
         public long? IDAtividadeMes9 { get; set; }
         [Column("IDATIVIDADEPARAMES")]
         public long IDAtividadeParaMes { get; set; }
-        [NotMapped]
+        [Column("IDCULTURA")]
         public long IDCultura { get; set; }
         [Column("IDDOR")]
         public long IDDor { get; set; }
         [Column("IDPOMARKETINGGERAL")]
         public long? IDPOMarketingGeral { get; set; }
-        [NotMapped]
+        [Column("IDPARCEIRO")]
         public long IDParceiro { get; set; }
         [NotMapped]
         public Parceiro ParceiroEntidade { get; set; }

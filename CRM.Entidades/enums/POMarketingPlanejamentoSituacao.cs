@@ -2,6 +2,7 @@ namespace CRM.Entidades.enums
 {
     public enum POMarketingPlanejamentoSituacao
     {
-        Pendente
+        Pendente,
+        Realizada
     }
 }

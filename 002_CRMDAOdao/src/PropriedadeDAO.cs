@@ -341,5 +341,61 @@ namespace CRM.DAO.dao
                 return oSQL.Open<ContainerPropriedadeExportacaoSHP>();
             }
         }
+
+        /// <summary>
+        /// The properties of the sites the user reaches (those of the partner, or of partners whose
+        /// superior it is, when IDParceiro is given), each with its site's id, description, address
+        /// and phone and the real-estate link; the description filter matches any part, ignoring
+        /// case. Ordered by the property's description.
+        /// </summary>
+        private void PreparaSQLBuscaPropriedade(ISQLQuery oSQL, long IDUsuario, long? IDParceiro, string Descricao)
+        {
+            oSQL.SQL = $@"SELECT {GetStringPersistableAttributes("PROPRIEDADE")},
+                                 PROPRIEDADE.DESCRICAO AS NOME,
+                                 LOCAL.IDLOCAL AS IDLOCAL,
+                                 LOCAL.DESCRICAO AS DESCRICAOLOCAL,
+                                 LOCAL.ENDERECO AS ENDERECO,
+                                 LOCAL.TELEFONE AS TELEFONE,
+                                 VINCULOIMOBILIARIO.IDVINCULOIMOBILIARIO AS VI_IDVINCULOIMOBILIARIO
+                            FROM PROPRIEDADE
+                           INNER JOIN VINCULOIMOBILIARIO ON VINCULOIMOBILIARIO.IDPROPRIEDADE = PROPRIEDADE.IDPROPRIEDADE
+                           INNER JOIN LOCAL ON LOCAL.IDLOCAL = VINCULOIMOBILIARIO.IDLOCAL
+                           INNER JOIN PARCEIRO ON PARCEIRO.IDPARCEIRO = LOCAL.IDPARCEIRO
+                           WHERE COALESCE(LOCAL.ATIVO, 1) = 1 ";
+            if (IDParceiro.HasValue)
+            {
+                oSQL.SQL += " AND (PARCEIRO.IDPARCEIRO = @IDPARCEIRO OR PARCEIRO.IDPARCEIROSUPERIOR = @IDPARCEIRO) ";
+                oSQL.ParamByName["IDPARCEIRO"] = IDParceiro.Value;
+            }
+            if (!string.IsNullOrWhiteSpace(Descricao))
+            {
+                oSQL.SQL += " AND UPPER(PROPRIEDADE.DESCRICAO) LIKE @DESCRICAO ";
+                oSQL.ParamByName["DESCRICAO"] = "%" + Descricao.Trim().ToUpper() + "%";
+            }
+            if (Contexto.Instance.ContextoWeb())
+                oSQL.SQL += " AND LOCAL.IDLOCAL IN (SELECT IDLOCAL FROM SP_LOCALPORUSUARIOHIERARQUIA(@IDUSUARIO)) ";
+            else
+                oSQL.SQL += " AND LOCAL.IDLOCAL IN (" + CRM.DAO.utils.Attributes.KeyValueAttribute.GetFirst("Descricao", DCEnums.Procedures.SP_LOCALPORUSUARIO).GetValue<string>() + ") ";
+            oSQL.SQL += " ORDER BY PROPRIEDADE.DESCRICAO";
+            oSQL.ParamByName["IDUSUARIO"] = IDUsuario;
+        }
+
+        public List<Propriedade> BuscaPropriedade(long IDUsuario, long? IDParceiro, string Descricao)
+        {
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
+            {
+                PreparaSQLBuscaPropriedade(oSQL, IDUsuario, IDParceiro, Descricao);
+                return oSQL.Open<Propriedade>();
+            }
+        }
+
+        public async System.Threading.Tasks.Task<List<Propriedade>> BuscaPropriedadeAsync(long IDUsuario, long? IDParceiro, string Descricao)
+        {
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
+            {
+                PreparaSQLBuscaPropriedade(oSQL, IDUsuario, IDParceiro, Descricao);
+                return await oSQL.OpenAsync<Propriedade>(false);
+            }
+        }
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using CRM.Entidades.sincronizador;
@@ -9,7 +10,15 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPVPEDIDOITEMENTREGADETALHADAHISTORICO")]
         public long IDPVPedidoItemEntregaDetalhadaHistorico { get; set; }
+        [Column("DATAMOVIMENTO")]
+        public DateTime? DataMovimento { get; set; }
+        [Column("DATAPREVISAOENTREGA")]
+        public DateTime? DataPrevisaoEntrega { get; set; }
         [Column("IDPVPEDIDOITEM")]
         public long? IDPVPedidoItem { get; set; }
+        [Column("OBSERVACAO")]
+        public string Observacao { get; set; }
+        [Column("QUANTIDADE")]
+        public decimal? Quantidade { get; set; }
     }
 }

@@ -45656,7 +45656,11 @@ CREATE TRIGGER CRMSYNC_DELETE_pvpedidoitementregadetalhada AFTER DELETE
 
 CREATE TABLE "pvpedidoitementregadetalhadahistorico" (
     "idpvpedidoitementregadetalhadahistorico" INTEGER NOT NULL CONSTRAINT "PK_pvpedidoitementregadetalhadahistorico" PRIMARY KEY AUTOINCREMENT,
+    "datamovimento" TEXT NULL,
+    "dataprevisaoentrega" TEXT NULL,
     "idpvpedidoitem" INTEGER NULL,
+    "observacao" TEXT NULL,
+    "quantidade" TEXT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),

@@ -10,7 +10,7 @@ namespace CRM.Entidades.container
         public long? IDChave { get; set; }
         public DateTime? Datahora { get; set; }
         public string Situacao { get; set; }
-        public int ID { get; set; }
+        public long ID { get; set; }
         public FluxoDeAtividadeEtapaAtividadeAtividade Atividade { get; set; }
         public long? IDPlantio { get; set; }
         public long? IDFluxoDeAtividadeEtapa { get; set; }

@@ -17,8 +17,13 @@ namespace CRM.Regras.regras
     {
         private readonly FluxoDeAtividadeAcompanhamentoAtividadeDAO FluxoDeAtividadeAcompanhamentoAtividadeDAO;
 
+        private readonly ITransactionDB TransactionDB;
+        private readonly DralaTraController Controller;
+
         public FluxoDeAtividadeAcompanhamentoAtividadeBO(ITransactionDB TransactionDB = null, DralaTraController Controller = null)
         {
+            this.TransactionDB = TransactionDB;
+            this.Controller = Controller;
             FluxoDeAtividadeAcompanhamentoAtividadeDAO = new FluxoDeAtividadeAcompanhamentoAtividadeDAO(TransactionDB, Controller);
         }
 

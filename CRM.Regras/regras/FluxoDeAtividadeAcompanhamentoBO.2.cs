@@ -34,5 +34,22 @@ namespace CRM.Regras.regras
             if (Fluxo.IDTalhaoFisico != null)
                 Fluxo.TalhaofisicoEntidade = new TalhaoFisicoDAO(TransactionDB, Controller).Get(Fluxo.IDTalhaoFisico.Value);
         }
+
+        /// <summary>
+        /// The follow-up flow with the dependencies asked for: its property, its season, its field.
+        /// </summary>
+        public async Task<FluxoDeAtividadeAcompanhamento> GetAsync(long IDFluxoDeAtividadeAcompanhamento, bool CarregaPropriedade, bool CarregaSafra, bool CarregaTalhaoFisico)
+        {
+            var Fluxo = await FluxoDeAtividadeAcompanhamentoDAO.GetAsync(IDFluxoDeAtividadeAcompanhamento);
+            if (Fluxo == null)
+                return null;
+            if (CarregaPropriedade && Fluxo.IDPropriedade != null)
+                Fluxo.PropriedadeEntidade = new PropriedadeDAO(TransactionDB, Controller).Get(Fluxo.IDPropriedade.Value);
+            if (CarregaSafra && Fluxo.IDSafra != null)
+                Fluxo.SafraEntidade = new SafraDAO(TransactionDB, Controller).Get(Fluxo.IDSafra.Value, false);
+            if (CarregaTalhaoFisico && Fluxo.IDTalhaoFisico != null)
+                Fluxo.TalhaofisicoEntidade = new TalhaoFisicoDAO(TransactionDB, Controller).Get(Fluxo.IDTalhaoFisico.Value);
+            return Fluxo;
+        }
     }
 }

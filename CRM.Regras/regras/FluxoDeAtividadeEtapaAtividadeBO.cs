@@ -25,5 +25,15 @@ namespace CRM.Regras.regras
         {
             return FluxoDeAtividadeEtapaAtividadeDAO.GetListaAtividadesPorFluxoDeAtividade(IDFluxoDeAtividade);
         }
+
+        /// <summary>
+        /// The flow's stage activities of the kind named (the activity's name, case ignored, as
+        /// "VISTORIA" or "RECOMENDACAO").
+        /// </summary>
+        public List<FluxoDeAtividadeEtapaAtividade> GetListaAtividadesPorFluxoDeAtividade(Int64 IDFluxoDeAtividade, string Atividade)
+        {
+            return FluxoDeAtividadeEtapaAtividadeDAO.GetListaAtividadesPorFluxoDeAtividade(IDFluxoDeAtividade)
+                .FindAll(x => string.Equals(x.Atividade.ToString(), Atividade, StringComparison.OrdinalIgnoreCase));
+        }
     }
 }

@@ -17,8 +17,13 @@ namespace CRM.Regras.regras
     {
         private readonly TalhaoFisicoDAO TalhaoFisicoDAO;
 
+        private readonly ITransactionDB TransactionDB;
+        private readonly DralaTraController Controller;
+
         public TalhaoFisicoBO(ITransactionDB TransactionDB = null, DralaTraController Controller = null)
         {
+            this.TransactionDB = TransactionDB;
+            this.Controller = Controller;
             TalhaoFisicoDAO = new TalhaoFisicoDAO(TransactionDB, Controller);
         }
 

@@ -1,0 +1,87 @@
+using CRM.DAO;
+using CRM.DAO.dao;
+using CRM.Entidades.container;
+using CRM.Entidades.entidades;
+using CRM.Entidades.enums;
+using System;
+using System.Linq;
+
+namespace CRM.Regras.regras
+{
+    public partial class FluxoDeAtividadeAcompanhamentoAtividadeBO
+    {
+        /// <summary>
+        /// Links a record to the follow-up flow in the flow's link table ("ID" + Tabela as key,
+        /// Chave naming the record's id column); an existing link is kept as it is.
+        /// </summary>
+        public bool SalvarVinculo(ContainerFluxoDeAtividadeAcompanhamentoAtividadeListagem Vinculo, string Tabela, string Chave)
+        {
+            if (Vinculo.ID <= 0)
+                Vinculo.ID = (Controller ?? DralaTraController.Instance).GetNextID(Tabela, string.Empty, null, TransactionDB);
+            return FluxoDeAtividadeAcompanhamentoAtividadeDAO.GravarVinculoComFluxo(Vinculo, Tabela, Chave);
+        }
+
+        /// <summary>
+        /// Links the activity's record (IDChave) to its follow-up flow and stage, in the link
+        /// table of the activity (or the Tabela/Chave it names).
+        /// </summary>
+        public bool GravaVinculoComFluxoDeAtividade(FluxoDeAtividadeAcompanhamentoAtividade Atividade)
+        {
+            var (Tabela, Chave) = !string.IsNullOrEmpty(Atividade.Tabela) && !string.IsNullOrEmpty(Atividade.Chave)
+                ? (Atividade.Tabela, Atividade.Chave)
+                : TabelaDeVinculo(Atividade.Atividade);
+            if (Tabela == null)
+                return false;
+            return SalvarVinculo(new ContainerFluxoDeAtividadeAcompanhamentoAtividadeListagem
+            {
+                IDFluxoDeAtividadeAcompanhamento = Atividade.IDFluxoDeAtividadeAcompanhamento,
+                IDChave = Atividade.IDChave,
+                IDFluxoDeAtividadeEtapa = Atividade.IDFluxoDeAtividadeEtapa,
+                Atividade = Atividade.Atividade
+            }, Tabela, Chave);
+        }
+
+        /// <summary>The link table of each activity kind and the column holding the record's id.</summary>
+        private static (string Tabela, string Chave) TabelaDeVinculo(FluxoDeAtividadeEtapaAtividadeAtividade Atividade)
+        {
+            switch (Atividade.ToString().ToUpperInvariant())
+            {
+                case "SERVICO":
+                case "SERVICOATENDIMENTO": return ("FLUXODEATIVIDADEACOMPANHAMENTOSERVICO", "IDSERVICO");
+                case "VISTORIA": return ("FLUXODEATIVIDADEACOMPANHAMENTOVISTORIA", "IDVISTORIA");
+                case "RECOMENDACAO":
+                case "RECOMENDAR": return ("FLUXODEATIVIDADEACOMPANHAMENTORECOMENDACAO", "IDRECOMENDACAO");
+                case "PLANTIO":
+                case "PLANTIOCOLHEITA": return ("FLUXODEATIVIDADEACOMPANHAMENTOPLANTIO", "IDPLANTIO");
+                case "COLHEITA":
+                case "FLUXODEATIVIDADEACOMPANHAMENTOCOLHEITA": return ("FLUXODEATIVIDADEACOMPANHAMENTOCOLHEITA", "IDCOLHEITA");
+                case "PREPLANTIO": return ("FLUXODEATIVIDADEACOMPANHAMENTOPREPLANTIO", "IDPREPLANTIO");
+                case "OCORRENCIA":
+                case "OCORRENCIAIDENTIFICADA": return ("FLUXODEATIVIDADEACOMPANHAMENTOOCORRENCIA", "IDOCORRENCIAIDENTIFICADA");
+                default: return (null, null);
+            }
+        }
+
+        /// <summary>
+        /// "OK" when the activity may be saved: no follow-up flow holds its key (the flow given,
+        /// or the one of season, property link and plot), or the flow is in progress and has the
+        /// activity among its stages' activities; otherwise the message saying why not.
+        /// </summary>
+        public string VerificaSePodeSalvarAtividadeComBaseNoFluxo(FluxoDeAtividadeAcompanhamentoAtividade Atividade)
+        {
+            var FluxoBO = new FluxoDeAtividadeAcompanhamentoBO(TransactionDB, Controller);
+            var Fluxo = Atividade.IDFluxoDeAtividadeAcompanhamento > 0
+                ? FluxoBO.Get(Atividade.IDFluxoDeAtividadeAcompanhamento)
+                : FluxoBO.VerificaExistenciaFluxo(Atividade.IDSafra, Atividade.IDVinculoImobiliario, Atividade.IDTalhaoFisico);
+            if (Fluxo == null)
+                return "OK";
+            if (Fluxo.Situacao != FluxoDeAtividadeAcompanhamentoSituacao.EmAndamento)
+                return "O fluxo de atividade deste acompanhamento não está em andamento.";
+
+            string Nome = Atividade.Atividade.ToString();
+            bool FazParte = new FluxoDeAtividadeEtapaAtividadeDAO(TransactionDB, Controller).GetListaAtividadesPorFluxoDeAtividade(Fluxo.IDFluxoDeAtividade)
+                .Any(x => string.Equals(x.Atividade.ToString(), Nome, StringComparison.OrdinalIgnoreCase));
+            return FazParte ? "OK" : $"A atividade {Nome} não faz parte do fluxo de atividade deste acompanhamento.";
+        }
+    }
+}

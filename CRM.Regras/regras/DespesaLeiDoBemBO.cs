@@ -41,5 +41,19 @@ namespace CRM.Regras.regras
                 DespesaLeiDoBem.IDDespesaLeiDoBem = (Controller ?? DralaTraController.Instance).GetNextID("DESPESALEIDOBEM", "", null, TransactionDB);
             DespesaLeiDoBemDAO.SaveChanges(DespesaLeiDoBem);
         }
+
+        /// <summary>
+        /// Saves the share after checking that, with the other shares of the same expense in
+        /// ListaDespesaLeiDoBem (when given), the shares do not pass 100 % of the expense.
+        /// </summary>
+        public void Salvar(DespesaLeiDoBem DespesaLeiDoBem, List<DespesaLeiDoBem> ListaDespesaLeiDoBem)
+        {
+            decimal Total = DespesaLeiDoBem.Percentual + (ListaDespesaLeiDoBem ?? new List<DespesaLeiDoBem>())
+                .Where(x => x.IDDespesaViagem == DespesaLeiDoBem.IDDespesaViagem && x.IDDespesaLeiDoBem != DespesaLeiDoBem.IDDespesaLeiDoBem)
+                .Sum(x => x.Percentual);
+            if (Total > 100)
+                throw new InvalidOperationException($"A soma dos percentuais da Lei do Bem desta despesa ({Total:N2} %) ultrapassa 100 %.");
+            Salvar(DespesaLeiDoBem);
+        }
     }
 }

@@ -64,5 +64,11 @@ namespace CRM.Regras.regras
         {
             return ParceiroDAO.GetPorIDParceiroEPorIDParceiroSuperior(IDParceiro, IDParceiroSuperior);
         }
+
+        /// <summary>The partners with Lei do Bem services of the user's wallet in the trip's period.</summary>
+        public Task<List<Parceiro>> BuscaParceiroServicoLeiDoBemAsync(long IDUsuario, DateTime DataSaida, DateTime? DataChegada, string ilike)
+        {
+            return BuscaParceiroServicoLeiDoBemAsync(new List<long> { IDUsuario }, DataSaida, DataChegada, ilike);
+        }
     }
 }

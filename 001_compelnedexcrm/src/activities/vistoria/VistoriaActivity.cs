@@ -2346,7 +2346,8 @@ namespace com.pelnedex.crm.activities.vistoria
                         }
 
                         produtividadePrevista = string.Format("{0:N}", item.ProdutividadePrevista.Value) + " " + unidadePadrao;
-                        producao = string.Format("{0:N}", item.Producao.Value) + " " + unidadePadrao;
+                        // The inspection's production comes from its query already formatted with its unit.
+                        producao = item.Producao;
                     }
 
                     reportPDF.AdicionaLabelTexto(InserePontosParaRelatorio(GetString(Resource.String.VARIEDADE).ToUpper(), 20), item.Variedade, 110, 0, 9, true, 21);

@@ -49,7 +49,7 @@ namespace com.pelnedex.crm.domain.ocorrenciavistoria
         public decimal? ProdutividadeCalculada { get; set; }
 
         [Ignore]
-        public decimal? ProdutividadeTotal { get; set; }
+        public decimal ProdutividadeTotal { get; set; }
 
         [Ignore]
         public decimal ProdutividadePlano { get; set; }

@@ -44,7 +44,12 @@ namespace CRM.Entidades.entidades
         public string Observacao { get; set; }
         [Column("TELEFONECONTATO")]
         public string TelefoneContato { get; set; }
-        [Column("CHECK")]
-        public string check { get; set; }
+        /// <summary>Ticked in the visit list (screen state only).</summary>
+        [NotMapped]
+        public bool check { get; set; }
+        [NotMapped]
+        public long? IDPropriedade { get; set; }
+        [NotMapped]
+        public string DescricaoServico { get; set; }
     }
 }

@@ -30,5 +30,14 @@ namespace CRM.Regras.regras
         {
             SolicitacaoDeVisitaDAO.SalvarJustificativa(IDsolicitacaoDeVisita, justificativa);
         }
+
+        /// <summary>
+        /// The professional's visit requests made in the period (whole days), not cancelled, of
+        /// the partner (-1: every partner).
+        /// </summary>
+        public List<SolicitacaoDeVisita> ConsultaVisita(long IDProfissional, long? IDParceiro, DateTime? DataInicio, DateTime? DataTermino)
+        {
+            return SolicitacaoDeVisitaDAO.GetSolicitacaoVisita(IDProfissional, IDParceiro ?? -1, DataInicio, DataTermino) ?? new List<SolicitacaoDeVisita>();
+        }
     }
 }

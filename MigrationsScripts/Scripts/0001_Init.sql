@@ -52486,7 +52486,6 @@ CREATE TABLE "solicitacaodevisita" (
     "justificativadecancelamento" TEXT NULL,
     "motivosolicitacao" TEXT NULL,
     "telefonecontato" TEXT NULL,
-    "check" TEXT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),

@@ -557,5 +557,14 @@ namespace com.pelnedex.crm.arquitetura.repository.parceiro
 
             return outObject;
         }
+
+        /// <summary>
+        /// The partners of the user's superiors; with somaColaborador the user's own partners are
+        /// added to them.
+        /// </summary>
+        public Task<List<Parceiro>> FindParceirosDoUsuarioSuperiorAsync(bool somaColaborador, long? idParceiro = null, string nome = "", bool mostrarSomenteAtivos = true, long? IdCidade = null, int limit = 0)
+        {
+            return findParceirosDoUsuarioEUsuarioSuperiorAsync(idParceiro, nome, mostrarSomenteAtivos, !somaColaborador, IdCidade, true, limit);
+        }
     }
 }

@@ -98,5 +98,25 @@ namespace com.pelnedex.crm.arquitetura.repository.simulacaotroca
                                                            WHERE IST.IDSIMULACAOTROCA = ?
                                                            ORDER BY P.DESCRICAO", IDSimulacaoTroca) ?? new List<RelatorioItensSimulacaoTroca>();
         }
+
+        /// <summary>
+        /// Every simulation, with the same joined names as GetPorID; an empty list when the query
+        /// fails.
+        /// </summary>
+        public List<SimulacaoTroca> Select()
+        {
+            return Select<SimulacaoTroca>(@"SELECT ST.*,
+                                                   L.DESCRICAO AS LOCAL_DESCRICAO,
+                                                   S.DESCRICAO AS SILO_DESCRICAO,
+                                                   PA.NOME AS PARCEIRO_NOME,
+                                                   CT.ANO || ' - ' || PT.DESCRICAO AS CAMPANHATROCA_DESCRICAO,
+                                                   PT.DESCRICAO AS PRODUTO_DESCRICAO
+                                              FROM SIMULACAOTROCA ST
+                                              LEFT JOIN LOCAL L ON L.IDLOCAL = ST.IDLOCAL
+                                              LEFT JOIN SILO S ON S.IDSILO = ST.IDSILO
+                                              LEFT JOIN PARCEIRO PA ON PA.IDPARCEIRO = ST.IDPARCEIRO
+                                              LEFT JOIN CAMPANHATROCA CT ON CT.IDCAMPANHATROCA = ST.IDCAMPANHATROCA
+                                              LEFT JOIN PRODUTO PT ON PT.IDPRODUTO = CT.IDPRODUTOTROCA") ?? new List<SimulacaoTroca>();
+        }
     }
 }

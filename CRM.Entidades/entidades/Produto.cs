@@ -41,7 +41,7 @@ namespace CRM.Entidades.entidades
         [Column("FATORCONVERSAOULTIMAATUALIZACAO")]
         public decimal? Fatorconversaoultimaatualizacao { get; set; }
         [NotMapped]
-        public object GrupoRemessaEntidade { get; set; }
+        public ProdutoGrupoRemessa GrupoRemessaEntidade { get; set; }
         [NotMapped]
         public long? IDClasseDeProduto { get; set; }
         [Column("IDFILIALORIGEM")]
@@ -129,4 +129,9 @@ namespace CRM.Entidades.entidades
         [Column("INFORMARDATAENTREGAMANUAL")]
         public bool? InformarDataEntregaManual { get; set; }
     }
+        /// <summary>The product asks for the delivery date to be typed in the order item (not
+        /// pre-filled); the product table holds no such column, so it is set by the caller.</summary>
+        [NotMapped]
+        public bool? InformarDataEntregaManual { get; set; }
+}
 }

@@ -36,10 +36,9 @@ namespace CRM.Regras.regras
         }
 
         /// <summary>
-        /// The workflow with the dependencies asked for: its season, its physical field and its
-        /// property, each loaded only when its flag is set.
+        /// The follow-up flow with the dependencies asked for: its property, its season, its field.
         /// </summary>
-        public async Task<FluxoDeAtividadeAcompanhamento> GetAsync(long IDFluxoDeAtividadeAcompanhamento, bool CarregaSafra, bool CarregaTalhaoFisico, bool CarregaPropriedade)
+        public async Task<FluxoDeAtividadeAcompanhamento> GetAsync(long IDFluxoDeAtividadeAcompanhamento, bool CarregaPropriedade, bool CarregaSafra, bool CarregaTalhaoFisico)
         {
             var Fluxo = await FluxoDeAtividadeAcompanhamentoDAO.GetAsync(IDFluxoDeAtividadeAcompanhamento);
             if (Fluxo == null)

@@ -26,9 +26,14 @@ namespace CRM.Regras.regras
             return FluxoDeAtividadeEtapaAtividadeDAO.GetListaAtividadesPorFluxoDeAtividade(IDFluxoDeAtividade);
         }
 
-        public List<FluxoDeAtividadeEtapaAtividade> GetListaAtividadesPorFluxoDeAtividade(Int64 IDFluxoDeAtividade, string DescricaoDaEtapa)
+        /// <summary>
+        /// The flow's stage activities of the kind named (the activity's name, case ignored, as
+        /// "VISTORIA" or "RECOMENDACAO").
+        /// </summary>
+        public List<FluxoDeAtividadeEtapaAtividade> GetListaAtividadesPorFluxoDeAtividade(Int64 IDFluxoDeAtividade, string Atividade)
         {
-            return FluxoDeAtividadeEtapaAtividadeDAO.GetListaAtividadesPorFluxoDeAtividade(IDFluxoDeAtividade, DescricaoDaEtapa);
+            return FluxoDeAtividadeEtapaAtividadeDAO.GetListaAtividadesPorFluxoDeAtividade(IDFluxoDeAtividade)
+                .FindAll(x => string.Equals(x.Atividade.ToString(), Atividade, StringComparison.OrdinalIgnoreCase));
         }
     }
 }

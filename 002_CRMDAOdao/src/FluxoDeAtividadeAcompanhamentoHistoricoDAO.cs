@@ -61,5 +61,26 @@ namespace CRM.DAO.dao
                 return oSQL.Open<FluxoDeAtividadeAcompanhamentoHistorico>();
             }
         }
+    
+        /// <summary>
+        /// The follow-up's history for its history screen, newest first: the moment and the name
+        /// of the user who made each change.
+        /// </summary>
+        public async Task<List<CRM.Entidades.container.ContainerBuscaFluxoDeAtividadeAcompanhamentoHistorico>> GetListHistoricoAsync(Int64 IDFluxoDeAtividadeAcompanhamento)
+        {
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, true, false))
+            {
+                oSQL.SQL = @"SELECT H.DATAHORA AS DATAHORA,
+                                    U.NOME AS USUARIO
+                               FROM FLUXODEATIVIDADEACOMPANHAMENTOHISTORICO H
+                               LEFT JOIN USUARIO U ON U.IDUSUARIO = H.IDUSUARIO
+                              WHERE H.IDFLUXODEATIVIDADEACOMPANHAMENTO = @IDFLUXODEATIVIDADEACOMPANHAMENTO
+                              ORDER BY H.DATAHORA DESC";
+
+                oSQL.ParamByName["IDFLUXODEATIVIDADEACOMPANHAMENTO"] = IDFluxoDeAtividadeAcompanhamento;
+
+                return await oSQL.OpenAsync<CRM.Entidades.container.ContainerBuscaFluxoDeAtividadeAcompanhamentoHistorico>(false);
+            }
+        }
     }
 }

@@ -30,5 +30,14 @@ namespace CRM.Regras.regras
         {
             return ConfiguradorAvaliacaoDAO.GetGenericAsync(ID, CamposConsulta, CondicaoConsulta);
         }
+    
+        /// <summary>
+        /// The configurator; the bool form the screens use (its technical items are read by
+        /// their own DAO where needed).
+        /// </summary>
+        public Task<ConfiguradorAvaliacao> GetAsync(long IDConfiguradorAvaliacao, bool CarregaDependencias)
+        {
+            return ConfiguradorAvaliacaoDAO.GetAsync(IDConfiguradorAvaliacao);
+        }
     }
 }

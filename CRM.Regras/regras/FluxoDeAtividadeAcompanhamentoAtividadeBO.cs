@@ -16,9 +16,13 @@ namespace CRM.Regras.regras
     public partial class FluxoDeAtividadeAcompanhamentoAtividadeBO
     {
         private readonly FluxoDeAtividadeAcompanhamentoAtividadeDAO FluxoDeAtividadeAcompanhamentoAtividadeDAO;
+        private readonly ITransactionDB TransactionDB;
+        private readonly DralaTraController Controller;
 
         public FluxoDeAtividadeAcompanhamentoAtividadeBO(ITransactionDB TransactionDB = null, DralaTraController Controller = null)
         {
+            this.TransactionDB = TransactionDB;
+            this.Controller = Controller;
             FluxoDeAtividadeAcompanhamentoAtividadeDAO = new FluxoDeAtividadeAcompanhamentoAtividadeDAO(TransactionDB, Controller);
         }
 
@@ -70,6 +74,21 @@ namespace CRM.Regras.regras
         public Task<ContainerFluxoDeAtividadeAcompanhamentoAtividadeListagem> GetVinculoPorAtividadeAsync(string Tabela, string Chave, long IDChave)
         {
             return FluxoDeAtividadeAcompanhamentoAtividadeDAO.GetVinculoPorAtividadeAsync(Tabela, Chave, IDChave);
+        }
+    
+        /// <summary>
+        /// Links a record (its id in the column ColunaIDVinculo of the link table Tabela) to the
+        /// follow-up flow, unless the link already exists. The link row takes the next id.
+        /// </summary>
+        public bool InserirVinculo(long idFluxoDeAtividade, long idVinculo, string Tabela, string ColunaIDVinculo)
+        {
+            var Vinculo = new ContainerFluxoDeAtividadeAcompanhamentoAtividadeListagem
+            {
+                ID = Convert.ToInt32((Controller ?? DralaTraController.Instance).GetNextID(Tabela, "", null, TransactionDB)),
+                IDFluxoDeAtividadeAcompanhamento = idFluxoDeAtividade,
+                IDChave = idVinculo
+            };
+            return FluxoDeAtividadeAcompanhamentoAtividadeDAO.GravarVinculoComFluxo(Vinculo, Tabela, ColunaIDVinculo);
         }
     }
 }

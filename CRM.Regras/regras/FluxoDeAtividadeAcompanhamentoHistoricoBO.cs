@@ -1,9 +1,12 @@
 using CRM.DAO;
 using CRM.DAO.dao;
 using CRM.DAO.interfaces;
+using CRM.Entidades.container;
 using CRM.Entidades.entidades;
 using CRM.Entidades.enums;
 using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
 
 namespace CRM.Regras.regras
 {
@@ -89,6 +92,11 @@ namespace CRM.Regras.regras
                 default:
                     return null;
             }
+        }
+    
+        public Task<List<ContainerBuscaFluxoDeAtividadeAcompanhamentoHistorico>> GetListHistoricoAsync(long IDFluxoDeAtividadeAcompanhamento)
+        {
+            return FluxoDeAtividadeAcompanhamentoHistoricoDAO.GetListHistoricoAsync(IDFluxoDeAtividadeAcompanhamento);
         }
     }
 }

@@ -16,8 +16,13 @@ namespace CRM.Regras.regras
     {
         private readonly PlantioColheitaComplementoDAO PlantioColheitaComplementoDAO;
 
+        private readonly ITransactionDB TransactionDB;
+        private readonly DralaTraController Controller;
+
         public PlantioColheitaComplementoBO(ITransactionDB TransactionDB = null, DralaTraController Controller = null)
         {
+            this.TransactionDB = TransactionDB;
+            this.Controller = Controller;
             PlantioColheitaComplementoDAO = new PlantioColheitaComplementoDAO(TransactionDB, Controller);
         }
 
@@ -29,6 +34,21 @@ namespace CRM.Regras.regras
         public void Salvar(PlantioColheitaComplemento PlantioColheitaComplemento)
         {
             PlantioColheitaComplementoDAO.Salvar(PlantioColheitaComplemento);
+        }
+    
+        /// <summary>
+        /// The complement; with CarregaDependencias also its stand and stage.
+        /// </summary>
+        public PlantioColheitaComplemento Get(long IDPlantioColheitaComplemento, bool CarregaDependencias)
+        {
+            var Complemento = PlantioColheitaComplementoDAO.Get(IDPlantioColheitaComplemento);
+            if (Complemento == null || !CarregaDependencias)
+                return Complemento;
+            if (Complemento.IDStand != null)
+                Complemento.StandEntidade = new StandDAO(TransactionDB, Controller).Get(Complemento.IDStand.Value);
+            if (Complemento.IDEstagio != null)
+                Complemento.EstagioEntidade = new EstagioDAO(TransactionDB, Controller).GetGeneric(Complemento.IDEstagio.Value);
+            return Complemento;
         }
     }
 }

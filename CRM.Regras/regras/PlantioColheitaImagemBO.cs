@@ -40,5 +40,17 @@ namespace CRM.Regras.regras
         {
             return PlantioColheitaImagemDAO.GetListPorPlantioColheita(IDPlantioColheita);
         }
+    
+        /// <summary>
+        /// The harvest's images; with SemImagem only their records (name, note), the picture
+        /// bytes dropped, for callers that only count or list them.
+        /// </summary>
+        public List<PlantioColheitaImagem> GetListPorPlantioColheita(long IDPlantioColheita, bool SemImagem)
+        {
+            var Imagens = PlantioColheitaImagemDAO.GetListPorPlantioColheita(IDPlantioColheita);
+            if (SemImagem)
+                Imagens.ForEach(i => i.Imagem = null);
+            return Imagens;
+        }
     }
 }

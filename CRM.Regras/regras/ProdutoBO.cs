@@ -116,6 +116,23 @@ namespace CRM.Regras.regras
             return Produto;
         }
 
+        /// <summary>
+        /// The product as GetAsync(IDProduto, CarregaDependencias) reads it; with
+        /// CarregaUnidadesDeMedida its units of measure (stock and sale) are read as well.
+        /// </summary>
+        public async Task<Produto> GetAsync(long IDProduto, bool CarregaDependencias, bool CarregaUnidadesDeMedida)
+        {
+            var Produto = await GetAsync(IDProduto, CarregaDependencias);
+            if (Produto == null || CarregaDependencias || !CarregaUnidadesDeMedida)
+                return Produto;
+            var UnidadeDeMedidaDAO = new UnidadeDeMedidaDAO(TransactionDB, Controller);
+            if (Produto.IDUnidadeDeMedida != null)
+                Produto.UnidadeDeMedidaEntidade = await UnidadeDeMedidaDAO.GetGenericAsync(Produto.IDUnidadeDeMedida.Value);
+            if (Produto.IDUnidadeDeMedidaVenda != null)
+                Produto.UnidadeDeMedidaVendaEntidade = await UnidadeDeMedidaDAO.GetGenericAsync(Produto.IDUnidadeDeMedidaVenda.Value);
+            return Produto;
+        }
+
         public Task<List<Produto>> GetListProdutoByListaIDProdutoAsync(IEnumerable<long> ListaIDProduto)
         {
             return ProdutoDAO.GetListByListaIDProdutoAsync(ListaIDProduto);

@@ -54,5 +54,33 @@ namespace CRM.Regras.regras
         {
             return PropriedadeDAO.GetListPorParceiroAsync(IDParceiro, IDPropriedade, apenasLocaisAtivos, apenasLocaisDoUsuarioContexto, arrendamentoOuPosseVigentes, IncluirParceiroSuperior, idLocal);
         }
+    
+        /// <summary>
+        /// The partner's properties as GetListPorParceiro gives them; with CarregaCidade each
+        /// with its city.
+        /// </summary>
+        public List<Propriedade> GetListPorParceiro(long IDParceiro, long? IDPropriedade, bool apenasLocaisAtivos, bool apenasLocaisDoUsuarioContexto, bool arrendamentoOuPosseVigentes, bool IncluirParceiroSuperior, bool CarregaCidade)
+        {
+            var Propriedades = PropriedadeDAO.GetListPorParceiro(IDParceiro, IDPropriedade, apenasLocaisAtivos, apenasLocaisDoUsuarioContexto, arrendamentoOuPosseVigentes, IncluirParceiroSuperior);
+            if (CarregaCidade)
+                CarregaCidadePropriedades(Propriedades);
+            return Propriedades;
+        }
+
+        public async System.Threading.Tasks.Task<List<Propriedade>> GetListPorParceiroAsync(long IDParceiro, long? IDPropriedade, bool apenasLocaisAtivos, bool apenasLocaisDoUsuarioContexto, bool arrendamentoOuPosseVigentes, bool IncluirParceiroSuperior, long? idLocal, bool CarregaCidade)
+        {
+            var Propriedades = await PropriedadeDAO.GetListPorParceiroAsync(IDParceiro, IDPropriedade, apenasLocaisAtivos, apenasLocaisDoUsuarioContexto, arrendamentoOuPosseVigentes, IncluirParceiroSuperior, idLocal);
+            if (CarregaCidade)
+                CarregaCidadePropriedades(Propriedades);
+            return Propriedades;
+        }
+
+        private void CarregaCidadePropriedades(List<Propriedade> Propriedades)
+        {
+            var CidadeDAO = new CidadeDAO(TransactionDB, Controller);
+            foreach (var Propriedade in Propriedades)
+                if (Propriedade.IDCidade > 0)
+                    Propriedade.CidadeEntidade = CidadeDAO.Get(Propriedade.IDCidade);
+        }
     }
 }

@@ -56,5 +56,13 @@ namespace CRM.Regras.regras
         {
             return SafraDAO.GetListAtivasPorCulturaAsync(IDCultura, apenasVigentes);
         }
+    
+        /// <summary>
+        /// The seasons of the context's business group whose description matches q.
+        /// </summary>
+        public List<Safra> GetListPorGrupoEmpresarial(string q)
+        {
+            return SafraDAO.GetListPorGrupoEmpresarial(null, q);
+        }
     }
 }

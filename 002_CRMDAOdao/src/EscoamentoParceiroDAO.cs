@@ -210,5 +210,18 @@ namespace CRM.DAO.dao
                 oSQL.ExecSQL();
             }
         }
+    
+        /// <summary>
+        /// The code the next product-outflow record takes: one above the highest numeric code
+        /// stored (1 when there is none).
+        /// </summary>
+        public async Task<long> GetNextCodigoAsync()
+        {
+            using (var oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, true, false))
+            {
+                oSQL.SQL = "SELECT COALESCE(MAX(CAST(CODIGO AS INTEGER)), 0) + 1 FROM ESCOAMENTOPARCEIRO";
+                return await oSQL.OpenFirstOrDefaultAsync<long>();
+            }
+        }
     }
 }

@@ -25,5 +25,15 @@ namespace CRM.Regras.regras
         {
             return CondicoesGeraisProdutoDAO.GetList();
         }
+    
+        /// <summary>
+        /// The products' general sale conditions; with SomentePreenchidas only those whose text is
+        /// filled.
+        /// </summary>
+        public List<CondicoesGeraisProduto> GetList(bool SomentePreenchidas)
+        {
+            var Condicoes = CondicoesGeraisProdutoDAO.GetList();
+            return SomentePreenchidas ? Condicoes.FindAll(c => !string.IsNullOrEmpty(c.CondicoesGeraisDeVendaProduto)) : Condicoes;
+        }
     }
 }

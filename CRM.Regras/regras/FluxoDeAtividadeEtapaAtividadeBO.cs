@@ -25,5 +25,15 @@ namespace CRM.Regras.regras
         {
             return FluxoDeAtividadeEtapaAtividadeDAO.GetListaAtividadesPorFluxoDeAtividade(IDFluxoDeAtividade);
         }
+    
+        /// <summary>
+        /// The flow's activities of one kind, named as the screens name it ("COLHEITA", ...;
+        /// the case of the name does not matter).
+        /// </summary>
+        public List<FluxoDeAtividadeEtapaAtividade> GetListaAtividadesPorFluxoDeAtividade(Int64 IDFluxoDeAtividade, string Atividade)
+        {
+            return FluxoDeAtividadeEtapaAtividadeDAO.GetListaAtividadesPorFluxoDeAtividade(IDFluxoDeAtividade)
+                .FindAll(a => string.Equals(a.Atividade.ToString(), Atividade, StringComparison.OrdinalIgnoreCase));
+        }
     }
 }

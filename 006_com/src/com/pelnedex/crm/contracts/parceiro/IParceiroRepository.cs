@@ -30,6 +30,9 @@ namespace com.pelnedex.crm.contracts.parceiro
         /// </summary>
         List<Parceiro> findParceirosDoUsuario(long? idParceiro = null, string nome = "", bool mostrarSomenteAtivos = true, bool somentedoUsuarioSuperior = false, int limit = 0);
 
+        /// <summary>The user's partners; with isSomenteFisica only natural persons.</summary>
+        List<Parceiro> findParceirosDoUsuario(long? idParceiro, string nome, bool? isSomenteFisica);
+
         List<Parceiro> findParceirosDoUsuarioSuperior(long? idParceiro = null, string nome = "", bool mostrarSomenteAtivos = true, long? IdCidade = null, int limit = 0, bool ConsultarLead = false);
 
         List<Parceiro> findParceirosDoUsuarioSuperiorOportunidade(long? idParceiro = null, string nome = "", bool mostrarSomenteAtivos = true, long? IdCidade = null, int limit = 0, bool ConsultarLead = false);

@@ -19,5 +19,24 @@ namespace com.pelnedex.crm.arquitetura.repository.parceiro
         {
             return findParceirosDoUsuarioEUsuarioSuperiorAsync(idParceiro, "", true, false, null, true, 0, false, null, false);
         }
+    
+        /// <summary>
+        /// The user's partners whose name matches p_value (the search the partner fields make as
+        /// the user types).
+        /// </summary>
+        public List<Parceiro> findParceirosDoUsuario(string p_value)
+        {
+            return findParceirosDoUsuario(null, p_value ?? "");
+        }
+
+        /// <summary>
+        /// The user's partners (narrowed to one id and name when given); with isSomenteFisica only
+        /// natural persons (TIPOPESSOA 1).
+        /// </summary>
+        public List<Parceiro> findParceirosDoUsuario(long? idParceiro, string nome, bool? isSomenteFisica)
+        {
+            var parceiros = findParceirosDoUsuario(idParceiro, nome ?? "");
+            return isSomenteFisica == true ? parceiros.FindAll(p => p.tipoPessoa == 1) : parceiros;
+        }
     }
 }

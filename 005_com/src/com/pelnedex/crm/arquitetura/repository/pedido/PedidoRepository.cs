@@ -701,5 +701,22 @@ namespace com.pelnedex.crm.arquitetura.repository.pedido
                                             ORDER BY IP.IDITEMPEDIDO",
                                          new object[] { exibirSocio ? 1 : 0, exibirSocio ? 1 : 0, MobileContext.Instance.getIdUsuario(), IDPedido }) ?? new List<PedidoDeVenda>();
         }
+    
+        /// <summary>
+        /// The barter campaign of the order's items (its description and the campaign's
+        /// commercial unit) for the printed barter sales order; null when no item of the order
+        /// names a campaign.
+        /// </summary>
+        public PedidoDeVenda GetDadosTroca(long IDPedido)
+        {
+            return Select<PedidoDeVenda>(@"SELECT CT.DESCRICAO AS DESCRICAO_CAMPANHA_TROCA,
+                                                  COALESCE(UMC.SIGLA, '') AS UNIDADE_MEDIDA_TROCA
+                                             FROM ITEMPEDIDO IP
+                                            INNER JOIN CAMPANHATROCA CT ON CT.IDCAMPANHATROCA = IP.IDCAMPANHATROCA
+                                             LEFT JOIN UNIDADEDEMEDIDA UMC ON UMC.IDUNIDADEDEMEDIDA = CT.IDUNIDADEMEDIDACOMERCIAL
+                                            WHERE IP.IDPEDIDO = ?
+                                            ORDER BY IP.IDITEMPEDIDO
+                                            LIMIT 1", new object[] { IDPedido })?.FirstOrDefault();
+        }
     }
 }

@@ -4,7 +4,7 @@ namespace CRM.Entidades.container
 {
     public class ContainerBuscaEscoamentoParceiro
     {
-        public string IDEscoamentoParceiro { get; set; }
+        public long IDEscoamentoParceiro { get; set; }
         public string DescricaoSafra { get; set; }
         public string VendaDiretaDescricao { get; set; }
         public string DescricaoParceiro { get; set; }

@@ -6,6 +6,26 @@ namespace CRM.Entidades.container
 {
     public class ContainerSSFiltro
     {
+        public ContainerSSFiltro() { }
+
+        /// <summary>
+        /// A copy of another filter (the filter dialog edits a copy of the active one).
+        /// </summary>
+        public ContainerSSFiltro(ContainerSSFiltro Filtro)
+        {
+            if (Filtro == null)
+                return;
+            TipoDeAtendimento = Filtro.TipoDeAtendimento;
+            DataFiltro = Filtro.DataFiltro;
+            Servico = Filtro.Servico;
+            Parceiro = Filtro.Parceiro;
+            CodSolicitacao = Filtro.CodSolicitacao;
+            DocOrigem = Filtro.DocOrigem;
+            Prioridade = Filtro.Prioridade;
+            MaquinaParada = Filtro.MaquinaParada;
+            Situacao = Filtro.Situacao;
+        }
+
         public TipoDeAtendimento TipoDeAtendimento { get; set; }
         public DateTime DataFiltro { get; set; }
         public Servico Servico { get; set; }

@@ -15,9 +15,13 @@ namespace CRM.Regras.regras
     public partial class SSProdutoBO
     {
         private readonly SSProdutoDAO SSProdutoDAO;
+        private readonly ITransactionDB TransactionDB;
+        private readonly DralaTraController Controller;
 
         public SSProdutoBO(ITransactionDB TransactionDB = null, DralaTraController Controller = null)
         {
+            this.TransactionDB = TransactionDB;
+            this.Controller = Controller;
             SSProdutoDAO = new SSProdutoDAO(TransactionDB, Controller);
         }
 
@@ -44,6 +48,17 @@ namespace CRM.Regras.regras
         public bool Remover(long ID)
         {
             return SSProdutoDAO.Remove(ID);
+        }
+    
+        /// <summary>
+        /// The request's product line; with CarregaDependencias also its product.
+        /// </summary>
+        public async Task<SSProduto> GetAsync(long IDSSProduto, bool CarregaDependencias)
+        {
+            var SSProduto = await SSProdutoDAO.GetAsync(IDSSProduto);
+            if (SSProduto != null && CarregaDependencias)
+                SSProduto.ProdutoEntidade = await new ProdutoDAO(TransactionDB, Controller).GetGenericAsync(SSProduto.IDProduto);
+            return SSProduto;
         }
     }
 }

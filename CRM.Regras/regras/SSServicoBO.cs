@@ -17,9 +17,13 @@ namespace CRM.Regras.regras
     public partial class SSServicoBO
     {
         private readonly SSServicoDAO SSServicoDAO;
+        private readonly ITransactionDB TransactionDB;
+        private readonly DralaTraController Controller;
 
         public SSServicoBO(ITransactionDB TransactionDB = null, DralaTraController Controller = null)
         {
+            this.TransactionDB = TransactionDB;
+            this.Controller = Controller;
             SSServicoDAO = new SSServicoDAO(TransactionDB, Controller);
         }
 
@@ -41,6 +45,36 @@ namespace CRM.Regras.regras
         public void Salvar(SSServico entity)
         {
             SSServicoDAO.SaveChanges(entity);
+        }
+    
+        /// <summary>
+        /// The service of a request; with CarregaDependencias also the service it names and its
+        /// hour entries.
+        /// </summary>
+        public SSServico Get(long IDSSServico, bool CarregaDependencias)
+        {
+            var SSServico = SSServicoDAO.Get(IDSSServico);
+            if (SSServico != null && CarregaDependencias)
+                CarregaDependenciasServico(SSServico);
+            return SSServico;
+        }
+
+        /// <summary>
+        /// The services of a request as the execution screen edits them; with CarregaDependencias
+        /// each with its service and hour entries.
+        /// </summary>
+        public async Task<List<SSServico>> GetByListParaEdicaoAsync(long IDSSSolicitacao, bool CarregaDependencias)
+        {
+            var Lista = await SSServicoDAO.GetByListAsync(IDSSSolicitacao);
+            if (CarregaDependencias)
+                Lista.ForEach(CarregaDependenciasServico);
+            return Lista;
+        }
+
+        private void CarregaDependenciasServico(SSServico SSServico)
+        {
+            SSServico.ServicoEntidade = new ServicoDAO(TransactionDB, Controller).GetGeneric(SSServico.IDServico);
+            SSServico.listLancamentos = new SSServicoLancamentoDAO(TransactionDB, Controller).GetListByIDSSServico(SSServico.IDSSServico);
         }
     }
 }

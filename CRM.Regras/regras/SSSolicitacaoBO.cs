@@ -17,9 +17,13 @@ namespace CRM.Regras.regras
     public partial class SSSolicitacaoBO
     {
         private readonly SSSolicitacaoDAO SSSolicitacaoDAO;
+        private readonly ITransactionDB TransactionDB;
+        private readonly DralaTraController Controller;
 
         public SSSolicitacaoBO(ITransactionDB TransactionDB = null, DralaTraController Controller = null)
         {
+            this.TransactionDB = TransactionDB;
+            this.Controller = Controller;
             SSSolicitacaoDAO = new SSSolicitacaoDAO(TransactionDB, Controller);
         }
 
@@ -46,6 +50,55 @@ namespace CRM.Regras.regras
         public Task SalvarAsync(SSSolicitacao entity)
         {
             return SSSolicitacaoDAO.SaveChangesAsync(entity);
+        }
+    
+        /// <summary>
+        /// The request; with CarregaDependencias also its partner, site and request type,
+        /// with CarregaServicos also its services (each with its service and hour entries).
+        /// </summary>
+        public SSSolicitacao Get(long IDSSSolicitacao, bool CarregaDependencias, bool CarregaServicos)
+        {
+            var SSSolicitacao = SSSolicitacaoDAO.Get(IDSSSolicitacao);
+            if (SSSolicitacao == null)
+                return null;
+            if (CarregaDependencias)
+                CarregaDependenciasSolicitacao(SSSolicitacao);
+            if (CarregaServicos)
+                SSSolicitacao.SSServicoLista = new SSServicoBO(TransactionDB, Controller).GetByListParaEdicaoAsync(IDSSSolicitacao, true).GetAwaiter().GetResult();
+            return SSSolicitacao;
+        }
+
+        /// <summary>
+        /// The request; with CarregaDependencias also its partner, site, request type and
+        /// services.
+        /// </summary>
+        public async Task<SSSolicitacao> GetAsync(long IDSSSolicitacao, bool CarregaDependencias)
+        {
+            var SSSolicitacao = await SSSolicitacaoDAO.GetAsync(IDSSSolicitacao);
+            if (SSSolicitacao == null || !CarregaDependencias)
+                return SSSolicitacao;
+            CarregaDependenciasSolicitacao(SSSolicitacao);
+            SSSolicitacao.SSServicoLista = await new SSServicoBO(TransactionDB, Controller).GetByListParaEdicaoAsync(IDSSSolicitacao, true);
+            return SSSolicitacao;
+        }
+
+        private void CarregaDependenciasSolicitacao(SSSolicitacao SSSolicitacao)
+        {
+            if (SSSolicitacao.IDParceiro.HasValue)
+                SSSolicitacao.ParceiroEntidade = new ParceiroDAO(TransactionDB, Controller).GetPorID(SSSolicitacao.IDParceiro.Value, true);
+            if (SSSolicitacao.IDLocal.HasValue)
+                SSSolicitacao.LocalEntidade = new LocalDAO(TransactionDB, Controller).GetGeneric(SSSolicitacao.IDLocal.Value);
+            if (SSSolicitacao.IDTiposDeSolicitacaoDeServico.HasValue)
+                SSSolicitacao.TiposDeSolicitacaoDeServicoEntidade = new TiposDeSolicitacaoDeServicoDAO(TransactionDB, Controller).Get(SSSolicitacao.IDTiposDeSolicitacaoDeServico.Value);
+        }
+
+        /// <summary>
+        /// Moves the request to the given situation and saves it.
+        /// </summary>
+        public void AtualizaSituacaoSolicitacao(SSSolicitacao SSSolicitacao, SSSolicitacao_Situacao Situacao)
+        {
+            SSSolicitacao.Situacao = (int)Situacao;
+            SSSolicitacaoDAO.AtualizaSituacaoSolicitacao(SSSolicitacao);
         }
     }
 }

@@ -5,7 +5,7 @@ namespace CRM.Entidades.container
 {
     public class ContainerBuscaOrdemCarregamento
     {
-        public string IDOrdemCarregamento { get; set; }
+        public long IDOrdemCarregamento { get; set; }
         public string Codigo { get; set; }
         public OrdemCarregamentoStatus Status { get; set; }
         public string Parceiro { get; set; }

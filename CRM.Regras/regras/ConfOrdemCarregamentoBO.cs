@@ -25,5 +25,14 @@ namespace CRM.Regras.regras
         {
             return ConfOrdemCarregamentoDAO.GetFirst();
         }
+    
+        /// <summary>
+        /// The loading-order configuration (the first row), as the screens ask for it with their
+        /// dependencies flag; the configuration has no related records to read.
+        /// </summary>
+        public ConfOrdemCarregamento GetFirst(bool CarregaDependencias)
+        {
+            return ConfOrdemCarregamentoDAO.GetFirst();
+        }
     }
 }

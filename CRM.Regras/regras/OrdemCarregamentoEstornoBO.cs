@@ -21,9 +21,9 @@ namespace CRM.Regras.regras
             OrdemCarregamentoEstornoDAO = new OrdemCarregamentoEstornoDAO(TransactionDB, Controller);
         }
 
-        public void Salvar(OrdemCarregamentoEstorno OrdemCarregamentoEstorno)
+        public Task Salvar(OrdemCarregamentoEstorno OrdemCarregamentoEstorno)
         {
-            OrdemCarregamentoEstornoDAO.Salvar(OrdemCarregamentoEstorno);
+            return OrdemCarregamentoEstornoDAO.SalvarAsync(OrdemCarregamentoEstorno);
         }
     }
 }

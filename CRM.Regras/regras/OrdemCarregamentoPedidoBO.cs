@@ -96,5 +96,16 @@ namespace CRM.Regras.regras
             pedido.SaldoACarregar = pedido.ListaOrdemCarregamentoPedidoItem.Sum(i => i.SaldoACarregar);
         }
 
+    
+        /// <summary>
+        /// Removes the order's link to the loading order with its items.
+        /// </summary>
+        public bool Excluir(OrdemCarregamentoPedido OrdemCarregamentoPedido)
+        {
+            var ItemDAO = new OrdemCarregamentoPedidoItemDAO(TransactionDB, Controller);
+            foreach (var Item in ItemDAO.GetListPorOrdemCarregamentoPedidoAsync(OrdemCarregamentoPedido.IDOrdemCarregamentoPedido).GetAwaiter().GetResult())
+                ItemDAO.Remove(Item.IDOrdemCarregamentoPedidoItem);
+            return OrdemCarregamentoPedidoDAO.Remove(OrdemCarregamentoPedido.IDOrdemCarregamentoPedido);
+        }
     }
 }

@@ -67,5 +67,25 @@ namespace CRM.Regras.regras
         {
             PVPedidoItemDAO.Excluir(IDPVPedidoItem);
         }
+    
+        /// <summary>
+        /// The order item with the parts the caller asks for: its order, its product, its
+        /// delivery site and its crop.
+        /// </summary>
+        public async Task<PVPedidoItem> GetAsync(long IDPVPedidoItem, bool CarregaPedido, bool CarregaProduto, bool CarregaLocalEntrega, bool CarregaCultura)
+        {
+            var Item = await PVPedidoItemDAO.GetAsync(IDPVPedidoItem);
+            if (Item == null)
+                return null;
+            if (CarregaPedido)
+                Item.PVPedidoEntidade = new PVPedidoDAO(TransactionDB, Controller).GetPedido(Item.IDPVPedido);
+            if (CarregaProduto)
+                Item.ProdutoEntidade = await new ProdutoDAO(TransactionDB, Controller).GetGenericAsync(Item.IDProduto);
+            if (CarregaLocalEntrega && Item.IDLocalEntrega.HasValue)
+                Item.LocalEntregaEntidade = await new LocalDAO(TransactionDB, Controller).GetGenericAsync(Item.IDLocalEntrega.Value);
+            if (CarregaCultura && Item.IDCultura.HasValue)
+                Item.CulturaEntidade = await new CulturaDAO(TransactionDB, Controller).GetAsync(Item.IDCultura.Value);
+            return Item;
+        }
     }
 }

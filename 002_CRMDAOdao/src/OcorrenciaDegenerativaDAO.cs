@@ -72,5 +72,19 @@ namespace CRM.DAO.dao
         {
             Remove(IDOcorrenciaDegenerativa);
         }
+    
+        /// <summary>
+        /// The degenerative occurrence with the given integration key (the key the map
+        /// incidences carry); null when none has it.
+        /// </summary>
+        public async Task<Ocorrenciadegenerativa> GetPorChaveIntegracaoAsync(string ChaveIntegracao)
+        {
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
+            {
+                oSQL.SQL = "SELECT " + GetStringPersistableAttributes() + " FROM OCORRENCIADEGENERATIVA WHERE CHAVEINTEGRACAO = @CHAVEINTEGRACAO";
+                oSQL.ParamByName["CHAVEINTEGRACAO"] = ChaveIntegracao;
+                return await oSQL.OpenFirstOrDefaultAsync<Ocorrenciadegenerativa>();
+            }
+        }
     }
 }

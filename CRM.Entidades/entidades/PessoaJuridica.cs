@@ -51,6 +51,6 @@ namespace CRM.Entidades.entidades
         [Column("DATAFUNDACAO")]
         public DateTime? dataFundacao { get; set; }
         [Column("NUMEROFUNCIONARIOS")]
-        public string numeroFuncionarios { get; set; }
+        public decimal? numeroFuncionarios { get; set; }
     }
 }

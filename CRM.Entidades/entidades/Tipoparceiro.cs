@@ -19,6 +19,10 @@ namespace CRM.Entidades.entidades
         public string Descricao { get; set; }
         [Column("IDGRUPOEMPRESARIAL")]
         public long? IDGrupoEmpresarial { get; set; }
+        /// <summary>Partners of this type must have a note on their sites (the site screen asks for it).</summary>
+        [Column("OBRIGATORIOINFORMAROBSERVACAONOLOCAL")]
+        [SqliteDefault("0")]
+        public bool ObrigatorioInformarObservacaoNoLocal { get; set; }
         [Column("USINA")]
         public string Usina { get; set; }
     }

@@ -24,5 +24,18 @@ namespace CRM.Regras.regras
         {
             return ContratoMonitoramentoTalhaoFisicoDAO.GetListPorParceiroSafraPropriedadeETalhaoFisicoAsync(IDParceiro, IDSafra, IDPropriedade, IDTalhaoFisico);
         }
+    
+        /// <summary>
+        /// The field's monitoring contracts; with SomenteVigentes only those in force now.
+        /// </summary>
+        public async Task<List<Entidades.entidades.ContratoMonitoramentoTalhaoFisico>> GetListPorParceiroSafraPropriedadeETalhaoFisicoAsync(long IDParceiro, long IDSafra, long IDPropriedade, long IDTalhaoFisico, bool SomenteVigentes)
+        {
+            var Contratos = await ContratoMonitoramentoTalhaoFisicoDAO.GetListPorParceiroSafraPropriedadeETalhaoFisicoAsync(IDParceiro, IDSafra, IDPropriedade, IDTalhaoFisico);
+            if (!SomenteVigentes)
+                return Contratos;
+            var Agora = Contexto.Instance.DataHoraAtual;
+            return Contratos.FindAll(c => (c.DataHoraInicioVigencia == null || c.DataHoraInicioVigencia <= Agora)
+                                       && (c.DataHoraFimVigencia == null || c.DataHoraFimVigencia >= Agora));
+        }
     }
 }

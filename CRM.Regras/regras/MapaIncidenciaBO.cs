@@ -15,9 +15,13 @@ namespace CRM.Regras.regras
     public partial class MapaIncidenciaBO
     {
         private readonly MapaIncidenciaDAO MapaIncidenciaDAO;
+        private readonly ITransactionDB TransactionDB;
+        private readonly DralaTraController Controller;
 
         public MapaIncidenciaBO(ITransactionDB TransactionDB = null, DralaTraController Controller = null)
         {
+            this.TransactionDB = TransactionDB;
+            this.Controller = Controller;
             MapaIncidenciaDAO = new MapaIncidenciaDAO(TransactionDB, Controller);
         }
 
@@ -29,6 +33,36 @@ namespace CRM.Regras.regras
         public Task<MapaIncidencia> GetAsync(long ID, Expression<Func<MapaIncidencia, object>>[] CamposConsulta = null, Expression<Func<MapaIncidencia, object>> CondicaoConsulta = null)
         {
             return MapaIncidenciaDAO.GetGenericAsync(ID, CamposConsulta, CondicaoConsulta);
+        }
+    
+        /// <summary>
+        /// The request's incidences; with CarregaOcorrencia each with the degenerative occurrence
+        /// of its integration key (an empty occurrence when the key names none, so the screen can
+        /// still group it).
+        /// </summary>
+        public async Task<List<MapaIncidencia>> GetListaPorMapaSolicitacaoAsync(long IDMapaSolicitacao, bool CarregaOcorrencia)
+        {
+            var Incidencias = await MapaIncidenciaDAO.GetListaPorMapaSolicitacaoAsync(IDMapaSolicitacao);
+            if (CarregaOcorrencia)
+                foreach (var Incidencia in Incidencias)
+                    await CarregaOcorrenciaAsync(Incidencia);
+            return Incidencias;
+        }
+
+        public async Task<MapaIncidencia> GetAsync(long IDMapaIncidencia, bool CarregaOcorrencia)
+        {
+            var Incidencia = await MapaIncidenciaDAO.GetGenericAsync(IDMapaIncidencia);
+            if (Incidencia != null && CarregaOcorrencia)
+                await CarregaOcorrenciaAsync(Incidencia);
+            return Incidencia;
+        }
+
+        private async Task CarregaOcorrenciaAsync(MapaIncidencia Incidencia)
+        {
+            Incidencia.OcorrenciaDegenerativaEntidade = (string.IsNullOrEmpty(Incidencia.ChaveIntegracao)
+                ? null
+                : await new OcorrenciaDegenerativaDAO(TransactionDB, Controller).GetPorChaveIntegracaoAsync(Incidencia.ChaveIntegracao))
+                ?? new Ocorrenciadegenerativa();
         }
     }
 }

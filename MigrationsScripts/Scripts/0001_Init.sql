@@ -56617,6 +56617,7 @@ CREATE TABLE "tipoparceiro" (
     "cor" TEXT NULL,
     "descricao" TEXT NULL,
     "idgrupoempresarial" INTEGER NULL,
+    "obrigatorioinformarobservacaonolocal" INTEGER NOT NULL DEFAULT (0),
     "usina" TEXT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),

@@ -41,6 +41,7 @@ using Filial = com.pelnedex.crm.domain.filial.Filial;
 using Environment = System.Environment;
 using Cidade = com.pelnedex.crm.domain.cidade.Cidade;
 using com.pelnedex.crm.arquitetura.repository.local;
+using TipoParceiro = CRM.Entidades.entidades.Tipoparceiro;
 
 namespace com.pelnedex.crm.activities.local
 {

@@ -83,5 +83,25 @@ namespace CRM.Regras.regras
             avaliacaoMaquinaAplicada.Situacao = AvaliacaoMaquinaSituacao.Finalizada;
             avaliacaoMaquinaAplicadaDAO.Salvar(avaliacaoMaquinaAplicada);
         }
+    
+        /// <summary>
+        /// The machine evaluation's technical evaluation, started (new id, today, the user as
+        /// evaluator) when there is none yet.
+        /// </summary>
+        public AvaliacaoTecnicaAplicada GetOuIniciaPorAvaliacaoMaquina(long IDAvaliacaoMaquinaAplicada)
+        {
+            var Avaliacao = AvaliacaoTecnicaAplicadaDAO.Get(IDAvaliacaoMaquinaAplicada);
+            if (Avaliacao != null)
+                return Avaliacao;
+            Avaliacao = new AvaliacaoTecnicaAplicada
+            {
+                IDAvaliacaoTecnicaAplicada = (Controller ?? DralaTraController.Instance).GetNextID("AVALIACAOTECNICAAPLICADA", "", null, TransactionDB),
+                IDAvaliacaoMaquinaAplicada = IDAvaliacaoMaquinaAplicada,
+                DataAvaliacao = Contexto.Instance.DataHoraAtual,
+                UsuarioAvaliador = Contexto.Instance.Usuario?.Nome
+            };
+            AvaliacaoTecnicaAplicadaDAO.Salvar(Avaliacao);
+            return Avaliacao;
+        }
     }
 }

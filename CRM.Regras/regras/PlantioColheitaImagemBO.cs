@@ -80,14 +80,15 @@ namespace CRM.Regras.regras
         }
 
         /// <summary>
-        /// The images of a planting/harvest record; with SemAtendimento they come whether or not the
-        /// record has a visit (name defaulted to its id), otherwise as stored.
+        /// The harvest's images; with SemImagem only their records (name, note), the picture
+        /// bytes dropped, for callers that only count or list them.
         /// </summary>
-        public List<PlantioColheitaImagem> GetListPorPlantioColheita(long IDPlantioColheita, bool SemAtendimento)
+        public List<PlantioColheitaImagem> GetListPorPlantioColheita(long IDPlantioColheita, bool SemImagem)
         {
-            return SemAtendimento
-                ? PlantioColheitaImagemDAO.GetListaImagensPorPlantioColheitaSemAtendimento(IDPlantioColheita)
-                : PlantioColheitaImagemDAO.GetListPorPlantioColheita(IDPlantioColheita);
+            var Imagens = PlantioColheitaImagemDAO.GetListPorPlantioColheita(IDPlantioColheita);
+            if (SemImagem)
+                Imagens.ForEach(i => i.Imagem = null);
+            return Imagens;
         }
     }
 }

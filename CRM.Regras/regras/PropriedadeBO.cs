@@ -56,21 +56,31 @@ namespace CRM.Regras.regras
         }
     
         /// <summary>
-        /// As GetListPorParceiro; with umaPorPropriedade, a property reached through several sites
-        /// comes once (its first site), as the pickers list it. Without it, one row a site, as the
-        /// search by site description needs.
+        /// The partner's properties as GetListPorParceiro gives them; with CarregaCidade each
+        /// with its city.
         /// </summary>
-        public List<Propriedade> GetListPorParceiro(long IDParceiro, long? IDPropriedade, bool apenasLocaisAtivos, bool apenasLocaisDoUsuarioContexto, bool arrendamentoOuPosseVigentes, bool IncluirParceiroSuperior, bool umaPorPropriedade)
+        public List<Propriedade> GetListPorParceiro(long IDParceiro, long? IDPropriedade, bool apenasLocaisAtivos, bool apenasLocaisDoUsuarioContexto, bool arrendamentoOuPosseVigentes, bool IncluirParceiroSuperior, bool CarregaCidade)
         {
-            var lista = PropriedadeDAO.GetListPorParceiro(IDParceiro, IDPropriedade, apenasLocaisAtivos, apenasLocaisDoUsuarioContexto, arrendamentoOuPosseVigentes, IncluirParceiroSuperior);
-            return umaPorPropriedade ? lista.GroupBy(p => p.IDPropriedade).Select(g => g.First()).ToList() : lista;
+            var Propriedades = PropriedadeDAO.GetListPorParceiro(IDParceiro, IDPropriedade, apenasLocaisAtivos, apenasLocaisDoUsuarioContexto, arrendamentoOuPosseVigentes, IncluirParceiroSuperior);
+            if (CarregaCidade)
+                CarregaCidadePropriedades(Propriedades);
+            return Propriedades;
         }
 
-        /// <inheritdoc cref="GetListPorParceiro(long, long?, bool, bool, bool, bool, bool)"/>
-        public async System.Threading.Tasks.Task<List<Propriedade>> GetListPorParceiroAsync(long IDParceiro, long? IDPropriedade, bool apenasLocaisAtivos, bool apenasLocaisDoUsuarioContexto, bool arrendamentoOuPosseVigentes, bool IncluirParceiroSuperior, long? idLocal, bool umaPorPropriedade)
+        public async System.Threading.Tasks.Task<List<Propriedade>> GetListPorParceiroAsync(long IDParceiro, long? IDPropriedade, bool apenasLocaisAtivos, bool apenasLocaisDoUsuarioContexto, bool arrendamentoOuPosseVigentes, bool IncluirParceiroSuperior, long? idLocal, bool CarregaCidade)
         {
-            var lista = await PropriedadeDAO.GetListPorParceiroAsync(IDParceiro, IDPropriedade, apenasLocaisAtivos, apenasLocaisDoUsuarioContexto, arrendamentoOuPosseVigentes, IncluirParceiroSuperior, idLocal);
-            return umaPorPropriedade ? lista.GroupBy(p => p.IDPropriedade).Select(g => g.First()).ToList() : lista;
+            var Propriedades = await PropriedadeDAO.GetListPorParceiroAsync(IDParceiro, IDPropriedade, apenasLocaisAtivos, apenasLocaisDoUsuarioContexto, arrendamentoOuPosseVigentes, IncluirParceiroSuperior, idLocal);
+            if (CarregaCidade)
+                CarregaCidadePropriedades(Propriedades);
+            return Propriedades;
+        }
+
+        private void CarregaCidadePropriedades(List<Propriedade> Propriedades)
+        {
+            var CidadeDAO = new CidadeDAO(TransactionDB, Controller);
+            foreach (var Propriedade in Propriedades)
+                if (Propriedade.IDCidade > 0)
+                    Propriedade.CidadeEntidade = CidadeDAO.Get(Propriedade.IDCidade);
         }
     }
 }

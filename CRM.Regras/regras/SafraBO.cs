@@ -67,5 +67,14 @@ namespace CRM.Regras.regras
                 safra.CulturaEntidade = new CulturaDAO().Get(safra.IDCultura);
             return safra;
         }
+
+    
+        /// <summary>
+        /// The seasons of the context's business group whose description matches q.
+        /// </summary>
+        public List<Safra> GetListPorGrupoEmpresarial(string q)
+        {
+            return SafraDAO.GetListPorGrupoEmpresarial(null, q);
+        }
     }
 }

@@ -11,7 +11,7 @@ namespace CRM.Entidades.entidades
         [Key] [Column("IDSERVICO")]
         public long idservico { get; set; }
         [Column("ACAO_CORRETIVA")]
-        public string Acao_Corretiva { get; set; }
+        public bool Acao_Corretiva { get; set; }
         [Column("ATIVIDADEGERENCIAL")]
         public string Atividadegerencial { get; set; }
         [Column("ATIVO")]

@@ -170,5 +170,18 @@ namespace CRM.Regras.regras
         {
             ValidarPedidoObservacao(PVPedido);
         }
+            /// <summary>
+        /// The sales order already made for a billable service of the visit: the latest one tied to
+        /// the service (and to the visit, when the order records it), or null when there is none
+        /// yet and the order screen starts a new one from the service.
+        /// </summary>
+        public async Task<PVPedido> CarregaPVPedidoPorServicoAtendimento(long IDServicoAtendimento, long IDAtendimento)
+        {
+            var pedidos = await PVPedidoDAO.GetListByListIDServicoAtendimento(new[] { IDServicoAtendimento });
+            return pedidos
+                .Where(x => !x.IDAtendimento.HasValue || x.IDAtendimento.Value == IDAtendimento)
+                .OrderByDescending(x => x.IDPVPedido)
+                .FirstOrDefault();
+        }
     }
 }

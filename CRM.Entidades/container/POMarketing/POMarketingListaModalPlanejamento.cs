@@ -6,7 +6,7 @@ namespace CRM.Entidades.container.POMarketing
 {
     public class POMarketingListaModalPlanejamento
     {
-        public long? IDParceiro { get; set; }
+        public long IDParceiro { get; set; }
         public long? IDAtendimento { get; set; }
         public long IDPOMarketingPlanejamentoDeAtividade { get; set; }
         public long ID { get; set; }

@@ -52,7 +52,6 @@ namespace com.pelnedex.crm.activities.atendimento
     using static global::com.pelnedex.crm.arquitetura.cm.geral.DCUtils;
     using static global::com.pelnedex.crm.arquitetura.regras.atendimento.RegraAtendimento;
     using static global::com.pelnedex.crm.arquitetura.regras.parceiro.RegraParceiro;
-    using ServiceAgendaParceiro = global::com.pelnedex.crm.domain.agenda.ServiceAgendaParceiro;
     using DralaTra = global::com.pelnedex.crm.arquitetura.cm.geral.DralaTra;
     using global::com.pelnedex.crm.arquitetura.repository.agenda;
 
@@ -470,7 +469,7 @@ namespace com.pelnedex.crm.activities.atendimento
                             local_descricao = atendimento.LocalDescricao,
                             idServicoAtendimento = DralaTra.getInstance().getNextID("SERVICOATENDIMENTO"),
                             novo = true,
-                            requerSafra = this.PlanejamentoAtividades.Atividade.Requersafra ?? false,
+                            requerSafra = this.PlanejamentoAtividades.Atividade.RequerSafra ?? false,
                             requerOportunidade = this.PlanejamentoAtividades.Atividade.Requeroportunidade ?? false,
                             RequerTempo = this.PlanejamentoAtividades.Atividade.RequerTempo ?? false,
                             icone = this.PlanejamentoAtividades.Atividade.Icone,

@@ -299,7 +299,7 @@ namespace com.pelnedex.crm.activities.atendimento
 			this.abreSeletorPopupLimitado(nomenclaturaParceiro, parceList, (View)sender, (s1, e1) =>
 			{
 				var item = e1.Parent.GetItemAtPosition(e1.Position);
-				this.parceiroSelecionado = item as Parceiro;
+				this.parceiroSelecionado = item.Cast<Parceiro>();
 				// Not awaited; the contact and customer text fill in after the selection handler
 				// returns.
 				CarregaDadoDoParceiro();

@@ -21,6 +21,32 @@ namespace com.pelnedex.crm.utils
             this.Tipo = tipo;
         }
 
+        /// <summary>
+        /// The point of a location; one without coordinates (or with text that is no number) is
+        /// 0,0, which the callers read as "no position".
+        /// </summary>
+        public LatLngMaps(global::com.pelnedex.crm.domain.local.Local local)
+            : this(Coordenada(local?.latitude), Coordenada(local?.longitude))
+        {
+        }
+
+        /// <summary>
+        /// The point of a property; one without coordinates is 0,0 like a location's.
+        /// </summary>
+        public LatLngMaps(global::com.pelnedex.crm.domain.propriedade.Propriedade propriedade)
+            : this(Coordenada(propriedade?.latitude), Coordenada(propriedade?.longitude))
+        {
+        }
+
+        /// <summary>A coordinate stored as text, with either '.' or ',' as decimal mark.</summary>
+        private static double Coordenada(string valor)
+        {
+            if (string.IsNullOrWhiteSpace(valor))
+                return 0;
+            double coordenada;
+            return double.TryParse(valor.Trim().Replace(',', '.'), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out coordenada) ? coordenada : 0;
+        }
+
         public double latitude { get; set; }
 
         public double longitude { get; set; }

@@ -1070,6 +1070,23 @@ namespace CRM.DAO.dao
 
         }
 
-
+        /// <summary>
+        /// The sales orders made in a visit (PVPEDIDO.IDATENDIMENTO), newest first.
+        /// </summary>
+        public List<PVPedido> GetListPorAtendimento(long IDAtendimento)
+        {
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(this.TransactionDB, true))
+            {
+                oSQL.SQL = @"SELECT 
+	                            " + this.GetStringPersistableAttributes() + @"
+                            FROM 
+                                PVPEDIDO 
+                            WHERE 
+                                IDATENDIMENTO = @IDATENDIMENTO
+                            ORDER BY IDPVPEDIDO DESC";
+                oSQL.ParamByName["IDATENDIMENTO"] = IDAtendimento;
+                return oSQL.Open<PVPedido>();
+            }
+        }
     }
 }

@@ -67,6 +67,11 @@ namespace CRM.Regras.regras
         /// service (SERVICOATENDIMENTO) recorded in it. The description is not a stored column,
         /// so it cannot be the test.
         /// </summary>
+        public bool LiberaParaFinalizar(long? IDAtendimento)
+        {
+            return IDAtendimento.HasValue && LiberaParaFinalizar(IDAtendimento.Value);
+        }
+
         public bool LiberaParaFinalizar(long IDAtendimento)
         {
             if (AtendimentoDAO.GetGeneric(IDAtendimento) == null)

@@ -27,7 +27,6 @@ using CRM.Entidades.entidades;
 using CRM.Entidades;
 using Xamarin.Essentials;
 using static Android.Views.ViewGroup;
-using CRMChat.ClientRocket.Dto;
 
 namespace com.pelnedex.crm.activities.atendimento
 {

@@ -698,6 +698,14 @@ namespace com.pelnedex.crm.arquitetura.cm.geral {
         public static string PLANTIO_CARREGAR_ASSISTENTE { get { return "PLANTIO_CARREGAR_ASSISTENTE"; } }
         public static string PLANTIO_IRRIGACAO_PADRAO { get { return "PLANTIO_IRRIGACAO_PADRAO"; } }
         public static string PLANTIO_SEGURO_PADRAO { get { return "PLANTIO_SEGURO_PADRAO"; } }
+        /// <summary>"0": the visit types only record visits, they are not finished in the app.</summary>
+        public static string ATENDIMENTO_PERMITEFINALIZARANDAMENTO { get { return "ATENDIMENTO_PERMITEFINALIZARANDAMENTO"; } }
+        /// <summary>"1": the visit's involved parties are confirmed together with its activities.</summary>
+        public static string ATENDIMENTO_UTILIZAATIVIDADE { get { return "ATENDIMENTO_UTILIZAATIVIDADE"; } }
+        /// <summary>"0": the user's profile may not edit a saved visit (it only views it).</summary>
+        public static string PERFIL_PERMITEEDICAOATENDIMENTO { get { return "PERFIL_PERMITEEDICAOATENDIMENTO"; } }
+        /// <summary>Where the user's profile records its visit activities (DCOrigemAtividade, as a number).</summary>
+        public static string PERFIL_ORIGEMATIVIDADE { get { return "PERFIL_ORIGEMATIVIDADE"; } }
     }
 
 }

@@ -31,7 +31,6 @@ using com.pelnedex.crm.com.pelnedex.crm.activities.pulverizacao;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.activities.credito;
 using com.pelnedex.crm.activities.ocorrenciaidentificada;
-using com.pelnedex.crm.activities.sincronizacao.solicitacao;
 
 namespace com.pelnedex.crm.activities.atendimento
 {

@@ -19,9 +19,6 @@ namespace CRM.Regras.regras
         private readonly ITransactionDB TransactionDB;
         private readonly DralaTraController Controller;
 
-        private readonly ITransactionDB TransactionDB;
-        private readonly DralaTraController Controller;
-
         public FluxoDeAtividadeAcompanhamentoAtividadeBO(ITransactionDB TransactionDB = null, DralaTraController Controller = null)
         {
             this.TransactionDB = TransactionDB;

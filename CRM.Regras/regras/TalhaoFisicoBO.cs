@@ -41,14 +41,6 @@ namespace CRM.Regras.regras
         {
             return TalhaoFisicoDAO.GetGenericAsync(ID, CamposConsulta, CondicaoConsulta);
         }
-    
-        /// <summary>
-        /// The plot, as the screens ask for it with their dependencies flag (TalhaoFisicoDAO reads
-        /// the whole row).
-        /// </summary>
-        public Task<Talhaofisico> GetAsync(long IDTalhaoFisico, bool CarregaDependencias)
-        {
-            return TalhaoFisicoDAO.GetAsync(IDTalhaoFisico);
-        }
+
     }
 }

@@ -19,8 +19,9 @@ namespace CRM.Entidades.entidades
         public string Email { get; set; }
         [Column("EXIBIRASSINATURASOLMERA")]
         public bool ExibirAssinaturaSOLMERA { get; set; }
-        [Column("LISTATIVIDADECULTURAEMAIL")]
-        public string ListAtividadeCulturaEmail { get; set; }
+        /// <summary>The addresses set for a crop and activity pair (CONFIGURADORRTRATIVIDADECULTURAEMAIL).</summary>
+        [NotMapped]
+        public System.Collections.Generic.List<ConfiguradorSOLMERAAtividadeCulturaEmail> ListAtividadeCulturaEmail { get; set; } = new System.Collections.Generic.List<ConfiguradorSOLMERAAtividadeCulturaEmail>();
         [Column("NOMENCLATURA")]
         public string Nomenclatura { get; set; }
     }

@@ -9,5 +9,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFIGURADORSOLMERAATIVIDADECULTURAEMAIL")]
         public long IDConfiguradorSOLMERAAtividadeCulturaEmail { get; set; }
+        [Column("IDCONFIGURADORRTR")]
+        public long? IDConfiguradorSOLMERA { get; set; }
+        [Column("IDCULTURA")]
+        public long? IDCultura { get; set; }
+        [Column("IDSERVICO")]
+        public long? IDServico { get; set; }
+        [Column("EMAIL")]
+        public string Email { get; set; }
     }
 }

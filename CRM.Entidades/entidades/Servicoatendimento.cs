@@ -32,7 +32,7 @@ namespace CRM.Entidades.entidades
         [Column("SA")]
         public string Sa { get; set; }
         [NotMapped]
-        public object SafraEntidadde { get; set; }
+        public Safra SafraEntidadde { get; set; }
         [Column("TEMPO")]
         public string Tempo { get; set; }
         [Column("IDSAFRA")]

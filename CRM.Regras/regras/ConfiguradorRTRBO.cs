@@ -15,15 +15,25 @@ namespace CRM.Regras.regras
     public partial class ConfiguradorRTRBO
     {
         private readonly ConfiguradorRTRDAO ConfiguradorRTRDAO;
+        private readonly ITransactionDB TransactionDB;
+        private readonly DralaTraController Controller;
 
         public ConfiguradorRTRBO(ITransactionDB TransactionDB = null, DralaTraController Controller = null)
         {
             ConfiguradorRTRDAO = new ConfiguradorRTRDAO(TransactionDB, Controller);
+            this.TransactionDB = TransactionDB;
+            this.Controller = Controller;
         }
 
+        /// <summary>
+        /// The configuration, with the addresses set for each crop and activity pair.
+        /// </summary>
         public ConfiguradorSOLMERA GetFirst()
         {
-            return ConfiguradorRTRDAO.GetFirst();
+            var configurador = ConfiguradorRTRDAO.GetFirst();
+            if (configurador != null)
+                configurador.ListAtividadeCulturaEmail = new ConfiguradorSOLMERAAtividadeCulturaEmailDAO(TransactionDB, Controller).GetListPorIDConfiguradorSOLMERA(configurador.IDConfiguradorSOLMERA);
+            return configurador;
         }
 
         public string GetNomenclatura()

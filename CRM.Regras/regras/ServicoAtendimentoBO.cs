@@ -16,10 +16,26 @@ namespace CRM.Regras.regras
     public partial class ServicoAtendimentoBO
     {
         private readonly ServicoAtendimentoDAO ServicoAtendimentoDAO;
+        private readonly ITransactionDB TransactionDB;
+        private readonly DralaTraController Controller;
 
         public ServicoAtendimentoBO(ITransactionDB TransactionDB = null, DralaTraController Controller = null)
         {
             ServicoAtendimentoDAO = new ServicoAtendimentoDAO(TransactionDB, Controller);
+            this.TransactionDB = TransactionDB;
+            this.Controller = Controller;
+        }
+
+        /// <summary>
+        /// The service of the visit with its season (SafraEntidadde); with ApenasSafrasAtivas a
+        /// season no longer active is left out, as SafraDAO.Get does.
+        /// </summary>
+        public Servicoatendimento Get(long IDServicoAtendimento, bool ApenasSafrasAtivas)
+        {
+            var servico = ServicoAtendimentoDAO.Get(IDServicoAtendimento);
+            if (servico != null && servico.idsafra > 0)
+                servico.SafraEntidadde = new SafraDAO(TransactionDB, Controller).Get(servico.idsafra, ApenasSafrasAtivas);
+            return servico;
         }
 
         public Servicoatendimento Get(long IDServicoAtendimento)

@@ -93,7 +93,7 @@ namespace com.pelnedex.crm.activities.atendimento
 
                     var configuracao = ConfiguracaoRepository.Instance.GetValorConfiguracao(DCConfiguracao.AGENDA_LIMITEDIASVINCULARATENDIMENTO);
                     int dias = !string.IsNullOrEmpty(configuracao) ? Convert.ToInt32(configuracao) : 30;
-                    var agendas = AgendaRepository.Instance.GetAgendasPendentesPorDias(atendimento.idParceiro, dias, Contexto.Instance.DataHoraAtual, atendimento.IDLead);
+                    var agendas = AgendaRepository.Instance.GetAgendasPendentesPorDias(atendimento.idParceiro, dias, global::CRM.DAO.Contexto.Instance.DataHoraAtual, atendimento.IDLead);
                     return new Tuple<bool, string>(agendas.Count > 0, null);
                 });
             }
@@ -134,7 +134,7 @@ namespace com.pelnedex.crm.activities.atendimento
         {
             var activity = Start.currentActivity;
             var intent = new Intent(activity, typeof(ConsultaAgendaActivity));
-            intent.PutExtra("tipoConsulta", (int)DCEnums.TipoBuscaAgenda.AGENDA);
+            intent.PutExtra("tipoConsulta", (int)global::com.pelnedex.crm.utils.enuns.DCEnums.TipoBuscaAgenda.REALIZAR);
             activity.StartActivity(intent);
         }
 
@@ -149,7 +149,7 @@ namespace com.pelnedex.crm.activities.atendimento
             if (atendimento == null || !idAtendimento.HasValue || atendimento.idAtendimento != idAtendimento.Value)
                 return Task.FromResult(false);
 
-            var hoje = Contexto.Instance.DataHoraAtual.Date;
+            var hoje = global::CRM.DAO.Contexto.Instance.DataHoraAtual.Date;
             var configuracao = ConfiguracaoRepository.Instance.GetValorConfiguracao(DCConfiguracao.AGENDA_LIMITEDIASVINCULARATENDIMENTO);
             int dias = !string.IsNullOrEmpty(configuracao) ? Convert.ToInt32(configuracao) : 30;
             List<Agenda> agendas = AgendaRepository.Instance.GetAgendasPendentesPorDias(atendimento.idParceiro, dias, hoje, atendimento.IDLead)

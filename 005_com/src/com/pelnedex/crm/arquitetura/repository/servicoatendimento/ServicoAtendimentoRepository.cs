@@ -514,6 +514,15 @@ namespace com.pelnedex.crm.arquitetura.repository.servicoatendimento
             return ListResult;
         }
 
+        /// <summary>
+        /// With somenteClassificacao, only the services recorded in the visit (the checked ones of
+        /// the list); otherwise every service, recorded or not.
+        /// </summary>
+        public List<ServicoAtendimento> findServicoAtendimento(long idAtendimento, bool somenteClassificacao)
+        {
+            return findServicoAtendimento(idAtendimento, check: (bool?)somenteClassificacao);
+        }
+
         public List<ServicoAtendimento> findServicoAtendimento(long idAtendimento, bool? check = null, long? idServicoAtendimento = null, bool ignorarExcluidos = false)
         {
             // "DESATIVADO" is the value that means no visibility filter. Any other value is a SQL

@@ -1,0 +1,106 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Threading.Tasks;
+using Android.App;
+using com.pelnedex.crm.domain.servicoatendimento;
+using com.pelnedex.crm.utils;
+using CRM.Regras.regras;
+using iTextSharp.text;
+
+namespace com.pelnedex.crm.activities.relatorio
+{
+    /// <summary>
+    /// The SOLMERA report of a visit's records, written with ReportSolmeraPdf into the app's
+    /// CRM_Arquivos folder: CriarRelatorio builds it and gives back the file's path, GetContent
+    /// reads the file for the e-mail attachment.
+    /// </summary>
+    public class SOLMERAActivity
+    {
+        private const float LARGURA_IMAGEM = 160;
+        private const float ALTURA_IMAGEM = 120;
+
+        private readonly Activity context;
+
+        public SOLMERAActivity()
+        {
+        }
+
+        public SOLMERAActivity(Activity context)
+        {
+            this.context = context;
+        }
+
+        /// <summary>
+        /// One section a service: its description, partner, date, season, property, location and
+        /// observation, then its pictures (each with its observation), two a row. The file is
+        /// named after the kind of record and the first service's visit.
+        /// </summary>
+        public async Task<string> CriarRelatorio(string tipo, List<ServicoAtendimento> servicos)
+        {
+            var titulo = new ConfiguradorRTRBO().GetNomenclatura();
+            if (string.IsNullOrEmpty(titulo))
+                titulo = "SOLMERA";
+
+            long idAtendimento = servicos.Count > 0 ? servicos[0].idAtendimento ?? 0 : 0;
+            var pdf = new ReportSolmeraPdf($"{tipo}_{idAtendimento}_{DateTime.Now:yyyyMMddHHmmss}.pdf");
+            pdf.IniciaPDF($"{titulo} - {tipo}");
+            pdf.AdicionaTextoDestaqueXY(titulo, 0, pdf.PosicaoY, 10);
+            pdf.AvancaPonteiro(20);
+
+            foreach (var servico in servicos)
+            {
+                await pdf.VerificaNovaPagina(pdf.PosicaoY + 90);
+                pdf.AdicionaTextoDestaqueXY(servico.servico_descricao, 0, pdf.PosicaoY);
+                pdf.AvancaPonteiro(16);
+                await Linha(pdf, "Parceiro", servico.parceiro_nome);
+                await Linha(pdf, "Data", servico.dataAtendimento?.ToShortDateString());
+                await Linha(pdf, "Safra", servico.safra_descricao);
+                await Linha(pdf, "Propriedade", servico.propriedade_descricao);
+                await Linha(pdf, "Local", servico.local_descricao);
+                await Linha(pdf, "Observação", servico.observacao);
+                pdf.AvancaPonteiro(6);
+
+                int coluna = 0;
+                foreach (var imagem in servico.listServicoAtendimentoImagem ?? new List<com.pelnedex.crm.domain.servicoatendimentoimagem.ServicoAtendimentoImagem>())
+                {
+                    if (imagem.imagem == null || imagem.imagem.Length == 0)
+                        continue;
+                    if (coluna == 0)
+                        await pdf.VerificaNovaPagina(pdf.PosicaoY + ALTURA_IMAGEM + 20);
+                    float x = coluna * (pdf.LarguraUtildaPagina / 2);
+                    pdf.AdicionaImagemXY(imagem.imagem, x, pdf.PosicaoY, LARGURA_IMAGEM, ALTURA_IMAGEM, Element.ALIGN_CENTER);
+                    pdf.AdicionaTextoXY(imagem.observacao ?? string.Empty, x, pdf.PosicaoY + ALTURA_IMAGEM + 2);
+                    coluna++;
+                    if (coluna == 2)
+                    {
+                        coluna = 0;
+                        pdf.AvancaPonteiro(ALTURA_IMAGEM + 16);
+                    }
+                }
+                if (coluna != 0)
+                    pdf.AvancaPonteiro(ALTURA_IMAGEM + 16);
+                pdf.AvancaPonteiro(10);
+            }
+
+            return pdf.TerminaPDF();
+        }
+
+        /// <summary>The bytes of the report file at caminho; none when there is no such file.</summary>
+        public byte[] GetContent(string caminho)
+        {
+            if (string.IsNullOrEmpty(caminho) || !File.Exists(caminho))
+                return null;
+            return File.ReadAllBytes(caminho);
+        }
+
+        private static async Task Linha(ReportSolmeraPdf pdf, string rotulo, string valor)
+        {
+            if (string.IsNullOrEmpty(valor))
+                return;
+            await pdf.VerificaNovaPagina(pdf.PosicaoY + 12);
+            pdf.AdicionaLabelTextoXY(rotulo + ":", valor, 80, 0, pdf.PosicaoY);
+            pdf.AvancaPonteiro(12);
+        }
+    }
+}

@@ -94,5 +94,25 @@ namespace CRM.DAO.dao
             }
         }
 
+        /// <summary>
+        /// The items of the exchange tables whose input currency is the given one and whose
+        /// validity covers the date (open ends count as in force), latest table first.
+        /// </summary>
+        public async Task<List<TabelaDeCambioItem>> GetListVigentesPorMoedaAsync(long IDMoeda, DateTime Data)
+        {
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, true))
+            {
+                oSQL.SQL = $@"SELECT {GetStringPersistableAttributes("I")}
+                                FROM TABELADECAMBIOITEM I
+                               INNER JOIN TABELADECAMBIO T ON T.IDTABELADECAMBIO = I.IDTABELADECAMBIO
+                               WHERE T.IDMOEDADEENTRADA = @IDMOEDA
+                                 AND (T.DATAINICIOVIGENCIA IS NULL OR DATE(T.DATAINICIOVIGENCIA) <= DATE(@DATA))
+                                 AND (T.DATAFIMVIGENCIA IS NULL OR DATE(T.DATAFIMVIGENCIA) >= DATE(@DATA))
+                               ORDER BY T.DATAINICIOVIGENCIA DESC";
+                oSQL.ParamByName["IDMOEDA"] = IDMoeda;
+                oSQL.ParamByName["DATA"] = Data.ToString("yyyy-MM-dd");
+                return await oSQL.OpenAsync<TabelaDeCambioItem>(false);
+            }
+        }
     }
 }

@@ -129,7 +129,7 @@ namespace CRM.Entidades.entidades
         [Column("IDCIDADEDESTINO")]
         public long IDCidadeDestino { get; set; }
         [NotMapped]
-        public long IDClasseDeProduto { get; set; }
+        public long? IDClasseDeProduto { get; set; }
         [Column("IDCULTURA")]
         public long? IDCultura { get; set; }
         [Column("IDFILIALENTREGA")]
@@ -157,7 +157,7 @@ namespace CRM.Entidades.entidades
         [Column("IDPVTABELADEPRECO")]
         public long IDPVTabelaDePreco { get; set; }
         [Column("IDPVTABELAPRECO")]
-        public long IDPVTabelaPreco { get; set; }
+        public long? IDPVTabelaPreco { get; set; }
         [Column("IDPVTABELAPRECOITEM")]
         public long? IDPVTabelaPrecoItem { get; set; }
         [Column("IDPVTABELAPRECOITEMCONDICAO")]

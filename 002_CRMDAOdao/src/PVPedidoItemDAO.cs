@@ -2,6 +2,7 @@ using CRM.DAO.interfaces;
 using CRM.Entidades;
 using CRM.Entidades.container;
 using CRM.Entidades.entidades;
+using CRM.Entidades.enums;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -530,5 +531,34 @@ namespace CRM.DAO.dao
 				return oSQL.Open<PVPedidoItem>();
 			}
 		}
+
+        /// <summary>
+        /// Quantity of the product in the partner's orders sold up to the date (of the
+        /// negotiation type when given), cancelled and rejected orders left out.
+        /// </summary>
+        public async Task<decimal> GetQuantidadeProdutoParceiroAteAsync(long IDProduto, long IDParceiro, DateTime Data, long? IDPVTipoDeNegociacao)
+        {
+            using (var oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, true))
+            {
+                oSQL.SQL = @"SELECT COALESCE(SUM(I.QUANTIDADE), 0)
+                               FROM PVPEDIDOITEM I
+                              INNER JOIN PVPEDIDO P ON P.IDPVPEDIDO = I.IDPVPEDIDO
+                              WHERE I.IDPRODUTO = @IDPRODUTO
+                                AND P.IDPARCEIRO = @IDPARCEIRO
+                                AND DATE(P.DATAVENDA) <= DATE(@DATA)
+                                AND P.SITUACAO NOT IN (@CANCELADO, @REPROVADO)";
+                oSQL.ParamByName["IDPRODUTO"] = IDProduto;
+                oSQL.ParamByName["IDPARCEIRO"] = IDParceiro;
+                oSQL.ParamByName["DATA"] = Data.ToString("yyyy-MM-dd");
+                oSQL.ParamByName["CANCELADO"] = (int)PVPedidoSituacao.Cancelado;
+                oSQL.ParamByName["REPROVADO"] = (int)PVPedidoSituacao.Reprovado;
+                if (IDPVTipoDeNegociacao != null)
+                {
+                    oSQL.SQL += " AND P.IDPVTIPODENEGOCIACAO = @IDPVTIPODENEGOCIACAO";
+                    oSQL.ParamByName["IDPVTIPODENEGOCIACAO"] = IDPVTipoDeNegociacao.Value;
+                }
+                return await oSQL.OpenFirstOrDefaultAsync<decimal>();
+            }
+        }
 	}
 }

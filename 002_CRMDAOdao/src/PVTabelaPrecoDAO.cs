@@ -2081,5 +2081,27 @@ namespace CRM.DAO.dao
                 return cmd.Open<PVTabelaPreco>();
             }
         }
+
+        /// <summary>
+        /// Of the given tables, those with an item for a product of the class.
+        /// </summary>
+        public async Task<List<long>> GetListIDsComProdutoDaClasseAsync(IEnumerable<long> IDsTabelaPreco, long IDClasseDeProduto)
+        {
+            var IDs = IDsTabelaPreco.ToList();
+            if (IDs.Count == 0)
+                return new List<long>();
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, true))
+            {
+                oSQL.SQL = $@"SELECT DISTINCT I.IDPVTABELAPRECO
+                                FROM PVTABELAPRECOITEM I
+                               INNER JOIN PRODUTOCLASSE PC ON PC.IDPRODUTO = I.IDPRODUTO
+                               WHERE PC.IDCLASSEDEPRODUTO = @IDCLASSEDEPRODUTO
+                                 AND I.IDPVTABELAPRECO IN ({string.Join(",", IDs.Select((_, i) => "@T" + i))})";
+                oSQL.ParamByName["IDCLASSEDEPRODUTO"] = IDClasseDeProduto;
+                for (int i = 0; i < IDs.Count; i++)
+                    oSQL.ParamByName["T" + i] = IDs[i];
+                return await oSQL.OpenAsync<long>();
+            }
+        }
     }
 }

@@ -37,5 +37,27 @@ namespace CRM.DAO.dao
                 oSQL.ParamByName["IDSAFRA"] = iDSafra;
             }
         }
+
+        /// <summary>
+        /// The partner's input plans in force (no end date or not past it) on the branch (or on
+        /// no branch) whose planned inputs include the product.
+        /// </summary>
+        public async System.Threading.Tasks.Task<System.Collections.Generic.List<Entidades.entidades.Planodeinsumo>> GetListComProdutoPorParceiroAsync(long IDParceiro, long IDProduto, long IDFilial)
+        {
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(this.TransactionDB, true))
+            {
+                oSQL.SQL = $@"SELECT DISTINCT {this.GetStringPersistableAttributes("P")}
+                                FROM PLANODEINSUMO P
+                               INNER JOIN INSUMOPLANEJADO I ON I.IDPLANODEINSUMO = P.IDPLANODEINSUMO
+                               WHERE P.IDPARCEIRO = @IDPARCEIRO
+                                 AND I.IDPRODUTO = @IDPRODUTO
+                                 AND (P.IDFILIAL IS NULL OR P.IDFILIAL = @IDFILIAL)
+                                 AND (P.DATAFIMVIGENCIA IS NULL OR DATE(P.DATAFIMVIGENCIA) >= DATE('now'))";
+                oSQL.ParamByName["IDPARCEIRO"] = IDParceiro;
+                oSQL.ParamByName["IDPRODUTO"] = IDProduto;
+                oSQL.ParamByName["IDFILIAL"] = IDFilial;
+                return await oSQL.OpenAsync<Entidades.entidades.Planodeinsumo>();
+            }
+        }
     }
 }

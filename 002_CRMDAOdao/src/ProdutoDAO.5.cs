@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using CRM.Entidades.container;
 using System.Threading.Tasks;
 using System;
+using System.Linq;
 
 namespace CRM.DAO.dao
 {
@@ -462,5 +463,47 @@ namespace CRM.DAO.dao
 				return oSQL.Open<Produto>();
 			}
 		}
+
+        /// <summary>
+        /// Active products for an order item: of the class (or a class below it) when given, with
+        /// an item in the price table when one is given (-1 = any), matching the text on code or
+        /// description, and under the superior product (only those with one when asked).
+        /// </summary>
+        public async Task<List<Produto>> GetListParaItemPedidoAsync(long? IDClasseDeProduto, long IDPVTabelaPreco, string ChaveBusca, long? IDProdutoSuperior, bool SomenteComProdutoSuperior)
+        {
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, true))
+            {
+                oSQL.SQL = $@"SELECT {GetStringPersistableAttributes("P")}
+                                FROM PRODUTO P
+                               WHERE COALESCE(P.ATIVO, 1) = 1";
+                if (IDClasseDeProduto != null)
+                {
+                    var Classes = new ClasseDeProdutoDAO(TransactionDB, Controller).GetListClasseDeProdutoInferior(IDClasseDeProduto.Value).Select(c => c.IDClasseDeProduto).ToList();
+                    Classes.Add(IDClasseDeProduto.Value);
+                    oSQL.SQL += $" AND EXISTS (SELECT 1 FROM PRODUTOCLASSE PC WHERE PC.IDPRODUTO = P.IDPRODUTO AND PC.IDCLASSEDEPRODUTO IN ({string.Join(",", Classes.Select((_, i) => "@C" + i))}))";
+                    for (int i = 0; i < Classes.Count; i++)
+                        oSQL.ParamByName["C" + i] = Classes[i];
+                }
+                if (IDPVTabelaPreco != -1)
+                {
+                    oSQL.SQL += " AND EXISTS (SELECT 1 FROM PVTABELAPRECOITEM I WHERE I.IDPRODUTO = P.IDPRODUTO AND I.IDPVTABELAPRECO = @IDPVTABELAPRECO)";
+                    oSQL.ParamByName["IDPVTABELAPRECO"] = IDPVTabelaPreco;
+                }
+                if (!string.IsNullOrWhiteSpace(ChaveBusca))
+                {
+                    oSQL.SQL += " AND (P.DESCRICAO LIKE @BUSCA OR P.CODIGO LIKE @BUSCA)";
+                    oSQL.ParamByName["BUSCA"] = "%" + ChaveBusca.Trim() + "%";
+                }
+                if (IDProdutoSuperior != null)
+                {
+                    oSQL.SQL += " AND P.IDPRODUTOSUPERIOR = @IDPRODUTOSUPERIOR";
+                    oSQL.ParamByName["IDPRODUTOSUPERIOR"] = IDProdutoSuperior.Value;
+                }
+                else if (SomenteComProdutoSuperior)
+                    oSQL.SQL += " AND P.IDPRODUTOSUPERIOR IS NOT NULL";
+                oSQL.SQL += " ORDER BY P.DESCRICAO";
+                return await oSQL.OpenAsync<Produto>();
+            }
+        }
     }
 }

@@ -61,5 +61,20 @@ namespace CRM.Entidades.entidades
         public bool TipoDescontoPadraoIncondicional { get; set; }
         [Column("TP")]
         public string Tp { get; set; }
+
+        /// <summary>
+        /// The table as the item screen lists it: its description, its term in days and, when the
+        /// payment condition charges interest, that interest (with the given decimal places).
+        /// </summary>
+        public string DescricaoComPrazoEValorAdicional(PVCondicaoPagamento pvCondicaoPagamento = null, int casasDecimais = 2)
+        {
+            string Texto = Descricao;
+            if (DiasPrev > 0)
+                Texto += $" - {DiasPrev:0} dias";
+            decimal Juros = pvCondicaoPagamento?.TaxaDeJuros ?? 0m;
+            if (Juros > 0m)
+                Texto += " + " + Math.Round(Juros, casasDecimais).ToString("N" + casasDecimais) + "% a.m.";
+            return Texto;
+        }
     }
 }

@@ -130,5 +130,9 @@ namespace CRM.Entidades.entidades
         /// pre-filled); the product table holds no such column, so it is set by the caller.</summary>
         [NotMapped]
         public bool? InformarDataEntregaManual { get; set; }
+
+        /// <summary>The product's code in the ERP (its ERP key).</summary>
+        [NotMapped]
+        public string CodigoERP => ChaveErp;
 }
 }

@@ -93,5 +93,52 @@ namespace CRM.Regras.regras
         {
             return ClasseDeProdutoDAO.GetListAtivasDoGrupoEmpresarialByNivelAsync(NivelFamilia, idClasseDeProdutoSuperiorEdependente, Descricao);
         }
+
+        /// <summary>
+        /// The classes below the class (all levels), added to the list given, which is returned.
+        /// </summary>
+        public List<ClasseDeProduto> GetListClasseDeProdutoInferior(long IDClasseDeProduto, List<ClasseDeProduto> ListaClasses)
+        {
+            ListaClasses ??= new List<ClasseDeProduto>();
+            ListaClasses.AddRange(ClasseDeProdutoDAO.GetListClasseDeProdutoInferior(IDClasseDeProduto));
+            return ListaClasses;
+        }
+
+        /// <summary>
+        /// The active classes a sale may take: those under the class given, else the product's
+        /// class with its lower classes, else the top-level ones.
+        /// </summary>
+        public async Task<List<ClasseDeProduto>> GetListClasseDeProdutoVendaAsync(long? IDClasseDeProduto, long? IDProduto)
+        {
+            if (IDClasseDeProduto == null && IDProduto != null)
+                IDClasseDeProduto = await ClasseDeProdutoDAO.GetIDClasseDeProdutoByProdutoAsync(IDProduto.Value);
+            if (IDClasseDeProduto == null)
+                return await ClasseDeProdutoDAO.GetListAtivasDoGrupoEmpresarialSemClasseSuperiorAsync();
+            var Lista = new List<ClasseDeProduto>();
+            var Classe = await ClasseDeProdutoDAO.GetAsync(IDClasseDeProduto.Value);
+            if (Classe != null)
+                Lista.Add(Classe);
+            Lista.AddRange(ClasseDeProdutoDAO.GetListClasseDeProdutoInferior(IDClasseDeProduto.Value).Where(c => c.Ativo != false));
+            return Lista;
+        }
+
+        /// <summary>
+        /// The active machinery classes of a level (group, brand, line, family), under the class
+        /// given; the product's class when a product is given and no class. Without a level, the
+        /// classes a sale may take.
+        /// </summary>
+        public async Task<List<ClasseDeProduto>> GetClasseDeProdutoPorNivelAsync(Maquina.NivelMaquinario NivelMaquinario, long? IDClasseDeProduto, long? IDProduto)
+        {
+            if (NivelMaquinario == null)
+                return await GetListClasseDeProdutoVendaAsync(IDClasseDeProduto, IDProduto);
+            var Lista = await ClasseDeProdutoDAO.GetListAtivasDoGrupoEmpresarialByNivelAsync(NivelMaquinario.Nivel, IDClasseDeProduto);
+            if (IDProduto != null)
+            {
+                long? IDClasseDoProduto = await ClasseDeProdutoDAO.GetIDClasseDeProdutoByProdutoAsync(IDProduto.Value);
+                if (IDClasseDoProduto != null && Lista.Any(c => c.IDClasseDeProduto == IDClasseDoProduto))
+                    Lista = Lista.Where(c => c.IDClasseDeProduto == IDClasseDoProduto).ToList();
+            }
+            return Lista;
+        }
     }
 }

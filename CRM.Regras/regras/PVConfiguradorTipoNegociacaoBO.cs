@@ -25,5 +25,25 @@ namespace CRM.Regras.regras
         {
             return PVConfiguradorTipoNegociacaoDAO.GetAsync(IDPVConfiguradorTipoNegociacao);
         }
+
+        private readonly PVConfiguradorTipoNegociacao Configurador;
+
+        /// <summary>Rules over the given negotiation-type configurator.</summary>
+        public PVConfiguradorTipoNegociacaoBO(PVConfiguradorTipoNegociacao Configurador) : this()
+        {
+            this.Configurador = Configurador;
+        }
+
+        /// <summary>
+        /// The partner's points on the product up to the date: the quantity of the product in the
+        /// partner's orders of the configurator's negotiation type sold until then (none without a
+        /// product).
+        /// </summary>
+        public Task<decimal> GetResumoPontosAsync(Produto Produto, long IDParceiro, DateTime Data)
+        {
+            if (Produto == null)
+                return Task.FromResult(0m);
+            return new PVPedidoItemDAO().GetQuantidadeProdutoParceiroAteAsync(Produto.IDProduto, IDParceiro, Data, Configurador?.IDPVTipoDeNegociacao);
+        }
     }
 }

@@ -162,5 +162,14 @@ namespace CRM.Regras.regras
                 Produto.UnidadeDeMedidaVendaEntidade = await UnidadeDeMedidaDAO.GetGenericAsync(Produto.IDUnidadeDeMedidaVenda.Value);
             return Produto;
         }
+
+        /// <summary>
+        /// Products an order item may take (see ProdutoDAO.GetListParaItemPedidoAsync): the payment
+        /// condition and its extra days bear on the table's price, not on which products it has.
+        /// </summary>
+        public Task<List<Produto>> BuscaListaProdutoComRegraComDiasAdicionaisAsync(long? IDClasseDeProduto, long IDPVTabelaPreco, string ChaveBusca, long? IDPVCondicaoPagamento, bool ConsiderarDiasAdicionais, long? IDProdutoSuperior, bool SomenteComProdutoSuperior)
+        {
+            return ProdutoDAO.GetListParaItemPedidoAsync(IDClasseDeProduto, IDPVTabelaPreco, ChaveBusca, IDProdutoSuperior, SomenteComProdutoSuperior);
+        }
     }
 }

@@ -292,7 +292,7 @@ namespace com.pelnedex.crm.activities.pvpedido
 		{
 			// This first result is overwritten below by the class-based search; only the second
 			// list decides the selection.
-			listProduto = await BuscaProduto(produtoSuperiorID: produtoSuperior?.IDProduto);
+			listProduto = await BuscaProduto(IDProdutoSuperior: produtoSuperior?.IDProduto);
 			ovTXT_Produto.Text = string.Empty;
 
 			var containerBuscaProdutoParametro = new ContainerBuscaProdutoParametro

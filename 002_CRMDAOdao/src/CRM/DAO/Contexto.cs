@@ -291,5 +291,10 @@ namespace CRM.DAO
         {
             await GetContextoSessaoAsync();
         }
+
+        /// <summary>
+        /// Name of the branch parameter holding the price table used when none is chosen.
+        /// </summary>
+        public const string GLOBALIDTabelaPreco = "GLOBALIDTABELAPRECO";
     }
 }

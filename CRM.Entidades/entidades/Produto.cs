@@ -130,5 +130,9 @@ namespace CRM.Entidades.entidades
         /// pre-filled).</summary>
         [Column("INFORMARDATAENTREGAMANUAL")]
         public bool? InformarDataEntregaManual { get; set; }
+
+        /// <summary>The product's code in the ERP (its ERP key).</summary>
+        [NotMapped]
+        public string CodigoERP => ChaveErp;
     }
 }

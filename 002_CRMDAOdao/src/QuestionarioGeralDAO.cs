@@ -1,5 +1,6 @@
 using CRM.DAO.interfaces;
 using CRM.Entidades.entidades;
+using System.Collections.Generic;
 using System.Threading.Tasks;
 
 namespace CRM.DAO.dao
@@ -19,6 +20,22 @@ namespace CRM.DAO.dao
         public Task<QuestionarioGeral> GetAsync(long IDQuestionarioGeral)
         {
             return GetGenericAsync(IDQuestionarioGeral);
+        }
+
+        /// <summary>The questionnaires of one kind (TIPOQUESTIONARIO), or all when none, by description.</summary>
+        public async Task<List<QuestionarioGeral>> GetListAsync(int? TipoQuestionario)
+        {
+            using (var oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
+            {
+                oSQL.SQL = "SELECT " + GetStringPersistableAttributes() + " FROM QUESTIONARIOGERAL";
+                if (TipoQuestionario.HasValue)
+                {
+                    oSQL.SQL += " WHERE TIPOQUESTIONARIO = @TIPOQUESTIONARIO";
+                    oSQL.ParamByName["TIPOQUESTIONARIO"] = TipoQuestionario.Value;
+                }
+                oSQL.SQL += " ORDER BY DESCRICAO";
+                return await oSQL.OpenAsync<QuestionarioGeral>();
+            }
         }
     }
 }

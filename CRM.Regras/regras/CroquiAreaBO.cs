@@ -25,5 +25,20 @@ namespace CRM.Regras.regras
         {
             return CroquiAreaDAO.GetListAsync(SomenteAreasSemPropriedade);
         }
+
+        /// <summary>
+        /// Deletes the sketch; with RemoverPontos its points first (false when the caller has
+        /// already deleted them).
+        /// </summary>
+        public bool Remover(long IDCroquiArea, bool RemoverPontos)
+        {
+            if (RemoverPontos)
+            {
+                var pontoDAO = new CroquiAreaPontoDAO(CroquiAreaDAO.TransactionDB);
+                foreach (var ponto in pontoDAO.GetListPontosPorIDCroquiAreaSincrono(IDCroquiArea))
+                    pontoDAO.Remove(ponto.idcroquiareaponto);
+            }
+            return CroquiAreaDAO.Remove(IDCroquiArea);
+        }
     }
 }

@@ -85,5 +85,14 @@ namespace CRM.Regras.regras
                 configuracoes[chave] = configuracoesBO.GetValorConfiguracao(chave) ?? "0";
             return configuracoes;
         }
+
+        /// <summary>
+        /// Whether the planting of the partner, season and property already has a later activity
+        /// (a harvest recorded from it), which locks its key fields.
+        /// </summary>
+        public bool VerificarSeExisteAtividadesDoPlantio(long IDParceiro, long IDSafra, long IDVinculoImobiliario)
+        {
+            return PlantioColheitaDAO.ExisteColheitaDeOrigemPlantio(IDParceiro, IDSafra, IDVinculoImobiliario);
+        }
     }
 }

@@ -36,5 +36,21 @@ namespace CRM.Regras.regras
         {
             return PropriedadePontoDAO.SaveChangesAsync(entity);
         }
+
+        /// <summary>
+        /// The property's outline points split into its polygons: in drawing order, each point
+        /// marked PontoInicio starts a new polygon.
+        /// </summary>
+        public async Task<List<List<PropriedadePonto>>> GetListPorIdProrpriedadePoligonosAsync(long IDPropriedade)
+        {
+            var poligonos = new List<List<PropriedadePonto>>();
+            foreach (var ponto in (await PropriedadePontoDAO.GetListPorPropriedadeAsync(IDPropriedade)).OrderBy(p => p.Ordem))
+            {
+                if (poligonos.Count == 0 || ponto.PontoInicio == 1)
+                    poligonos.Add(new List<PropriedadePonto>());
+                poligonos[poligonos.Count - 1].Add(ponto);
+            }
+            return poligonos;
+        }
     }
 }

@@ -17466,7 +17466,7 @@ CREATE TABLE "croquiarea" (
     "idcroquiarea" INTEGER NOT NULL CONSTRAINT "PK_croquiarea" PRIMARY KEY AUTOINCREMENT,
     "areasempropriedade" TEXT NULL,
     "datacadastro" TEXT NULL,
-    "halqueire" TEXT NULL,
+    "halqueire" REAL NULL,
     "idparceiro" INTEGER NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),

@@ -99,7 +99,7 @@ namespace com.pelnedex.crm.domain.vinculoimobiliario
         public decimal? propriedade_distanciaFilial { get; set; }
 
         [Column("PROPRIEDADE_IDCIDADE")]
-        public string propriedade_idCidade { get; set; }
+        public long? propriedade_idCidade { get; set; }
 
         [Column("PROPRIEDADE_IDUNIDADEFEDERATIVA")]
         public long? propriedade_idUnidadeFederativa { get; set; }

@@ -50,5 +50,16 @@ namespace CRM.Regras.regras
                 Complemento.EstagioEntidade = new EstagioDAO(TransactionDB, Controller).GetGeneric(Complemento.IDEstagio.Value);
             return Complemento;
         }
+
+        /// <summary>
+        /// Saves the complement; a new one (id 0) takes the next id first, from the controller
+        /// given (the shared one when none).
+        /// </summary>
+        public void Salvar(PlantioColheitaComplemento PlantioColheitaComplemento, DralaTraController Controller)
+        {
+            if (PlantioColheitaComplemento.IDPlantioColheitaComplemento <= 0)
+                PlantioColheitaComplemento.IDPlantioColheitaComplemento = (Controller ?? this.Controller ?? DralaTraController.Instance).GetNextID("PLANTIOCOLHEITACOMPLEMENTO", "", null, TransactionDB);
+            PlantioColheitaComplementoDAO.Salvar(PlantioColheitaComplemento);
+        }
     }
 }

@@ -563,5 +563,24 @@ namespace com.pelnedex.crm.arquitetura.repository.configuracao
                 return false;
             }
         }
+
+        /// <summary>
+        /// The device user's settings as the records made on the device carry them: DSKey is this
+        /// device's database key (DBID from the first sync), or empty before any sync.
+        /// </summary>
+        public static ConfiguracaoUsuarioDispositivo Usuario
+        {
+            get
+            {
+                long dbid = com.pelnedex.crm.arquitetura.cm.geral.DCSincronizacao.Instance.getDBID();
+                return new ConfiguracaoUsuarioDispositivo { DSKey = dbid > 0 ? dbid.ToString() : string.Empty };
+            }
+        }
+
+        /// <summary>The device user's settings (see Usuario).</summary>
+        public class ConfiguracaoUsuarioDispositivo
+        {
+            public string DSKey { get; set; }
+        }
     }
 }

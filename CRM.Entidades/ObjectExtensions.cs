@@ -60,3 +60,21 @@ namespace System
         }
     }
 }
+
+namespace System.Collections.Generic
+{
+    /// <summary>
+    /// Chunck on a list, as the property screen calls it: the list cut into consecutive groups of
+    /// at most tamanho items, in order (the last group may be shorter).
+    /// </summary>
+    public static class ListChunckExtensions
+    {
+        public static List<List<T>> Chunck<T>(this List<T> lista, int tamanho)
+        {
+            var grupos = new List<List<T>>();
+            for (int i = 0; i < lista.Count; i += tamanho)
+                grupos.Add(lista.GetRange(i, Math.Min(tamanho, lista.Count - i)));
+            return grupos;
+        }
+    }
+}

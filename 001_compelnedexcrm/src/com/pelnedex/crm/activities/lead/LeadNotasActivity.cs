@@ -68,7 +68,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.lead
                 // several timeline items. If nothing matches, Nota is null and the next line
                 // throws.
                 Nota = LeadController.ContainerCadastroLead.LinhaDoTempo
-                    .Where(x => x.IdOrigem == LeadController.NotaSelecionada && x.Tipo != TipoOporacaoLeadTimeLineEnum.Nenhum)
+                    .Where(x => x.IdOrigem == LeadController.NotaSelecionada && x.TipoOperacao != TipoOporacaoLeadTimeLineEnum.Nenhum)
                     .FirstOrDefault();
                 // Only the literal "<p>" and "</p>" tags are removed. Any other tag left over
                 // marks the note as rich HTML, which locks editing and hides Save.

@@ -122,6 +122,14 @@ namespace System
         /// Troca uma String por outra; com manterMaiusculoMinusculo a procura distingue
         /// maiúsculas de minúsculas, sem ele as ignora.
         /// </summary>
+        /// <summary>
+        /// Troca uma String por outra; com caseInsensitive a procura ignora maiúsculas e minúsculas.
+        /// </summary>
+        public static string ReplaceDC( this string input, string find, string replace, bool? caseInsensitive )
+        {
+            return input.ReplaceDC( find, replace, manterMaiusculoMinusculo: caseInsensitive != true, matchWholeWord: false );
+        }
+
         public static string ReplaceDC( this string input, string find, string replace, bool manterMaiusculoMinusculo, bool matchWholeWord = false )
         {
             string sRegPadrao = matchWholeWord ? string.Format( @"\b{0}\b", find ) : find;
@@ -218,6 +226,16 @@ namespace System
         /// <param name="numeroCasasDecimais"></param>
         /// <param name="ConfiguracaoMascara"></param>
         /// <returns></returns>
+        /// <summary>
+        /// Percentual com ou sem o símbolo: com plusSymbol o texto leva " %" ao fim (12,5 %), sem ele
+        /// só o número, como o ToPercentual sem o símbolo.
+        /// </summary>
+        public static String ToPercentual( this decimal input, bool plusSymbol, Int32 numeroCasasDecimais = 0 )
+        {
+            string texto = input.ToPercentual( numeroCasasDecimais );
+            return plusSymbol ? texto + " %" : texto;
+        }
+
         public static String ToPercentual( this decimal input, Int32 numeroCasasDecimais = 0, bool ConfiguracaoMascara = false )
         {
             // The value is shown as given and is not multiplied by 100 as the "P" format would do,
@@ -361,6 +379,21 @@ namespace System
         /// <param name="numberFormatInfo">Formato da String que vai ser transformada</param>
         /// <param name="ConfiguracaoMascara"></param>
         /// <returns>Valor Decimal transformado ou null</returns>
+        /// <summary>
+        /// Com strictConvert o texto só é aceito se for um número escrito na cultura atual (ou no
+        /// formato dado), sem o ajuste que a conversão comum faz dos separadores; o que não for
+        /// número dá null. Sem strictConvert é a conversão comum.
+        /// </summary>
+        public static decimal? ToDecimal( this string input, bool strictConvert, NumberFormatInfo numberFormatInfo = null )
+        {
+            if( !strictConvert )
+                return input.ToDecimal( numberFormatInfo );
+            if( string.IsNullOrWhiteSpace( input ) )
+                return null;
+            decimal valor;
+            return decimal.TryParse( input.Trim(), NumberStyles.Number, (IFormatProvider)numberFormatInfo ?? CultureInfo.CurrentCulture, out valor ) ? valor : (decimal?)null;
+        }
+
         public static decimal? ToDecimal( this string input, NumberFormatInfo numberFormatInfo = null, bool ConfiguracaoMascara = false )
         {
             if(string.IsNullOrEmpty(input))

@@ -73,6 +73,27 @@ namespace com.pelnedex.crm.arquitetura.cm.geral
         }
 
         /// <summary>
+        /// The format of a currency named casasDecimais by the input-plan screens (a Moeda, whose
+        /// decimal places and separators are used; a number gives the default currency with that
+        /// many decimal places), with or without its symbol (usarPrefixoNumerico).
+        /// </summary>
+        public static NumberFormatInfo GetNumberFormatter(object casasDecimais, bool usarPrefixoNumerico = true)
+        {
+            if (casasDecimais is Moeda moeda)
+                return GetNumberFormatter(usarPrefixoNumerico, moeda, TipoMonetario.PADRAO, (int?)null);
+            return GetNumberFormatter(usarPrefixoNumerico, null, TipoMonetario.PADRAO, casasDecimais == null ? (int?)null : Convert.ToInt32(casasDecimais));
+        }
+
+        /// <summary>
+        /// The default currency's format with its symbol; with getFormateacaoEspecial the fixed
+        /// Brazilian separators (',' decimals, '.' thousands) whatever the currency's own are.
+        /// </summary>
+        public static NumberFormatInfo GetNumberFormatter(bool getFormateacaoEspecial, TipoMonetario tipoMonetario = TipoMonetario.PADRAO)
+        {
+            return GetNumberFormatter(getFormateacaoEspecial, null, tipoMonetario, true);
+        }
+
+        /// <summary>
         /// The default currency's format, with the first argument named as the order screens name
         /// it (whether the currency symbol is shown).
         /// </summary>

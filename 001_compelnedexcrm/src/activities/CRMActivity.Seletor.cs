@@ -39,12 +39,54 @@ namespace com.pelnedex.crm.activities
         }
 
         /// <summary>
-        /// The picker of the sketches found near the capture position (property screen): the general
-        /// picker, with the search box from the start when preSearch.
+        /// The picker of the sketches found near the capture position (property screen). Unlike
+        /// the general picker it stays open after a pick: evento gets, with the pick, the action
+        /// that closes it, and runs it once the pick went through. The search box shows from the
+        /// start with preSearch (or for more than five items).
         /// </summary>
-        public void abreSeletorPopupColetarCroqui<TResult>(string title, IList objects, View view, EventHandler<AdapterView.ItemClickEventArgs> evento, Func<TResult> function = null, EventHandler<DialogClickEventArgs> eventoFechar = null, EventHandler<DialogClickEventArgs> eventoLimpar = null, bool preSearch = false)
+        public void abreSeletorPopupColetarCroqui<TResult>(string title, IList objects, View view, Action<object, AdapterView.ItemClickEventArgs, Action> evento, Func<TResult> function = null, EventHandler<DialogClickEventArgs> eventoFechar = null, EventHandler<DialogClickEventArgs> eventoLimpar = null, bool preSearch = false)
         {
-            abreSeletorPopup(title, objects, view, evento, function, eventoFechar, eventoLimpar, preSearch: preSearch);
+            try
+            {
+                limpaJanela();
+                var convertView = LayoutInflater.Inflate(Resource.Layout.seletor_template_dinamico_full_screen, null);
+                var customTitle = Android.Views.View.Inflate(this, Resource.Layout.layout_title_alert, null);
+                alertDialogRef = new AlertDialog.Builder(this).Create();
+                alertDialogRef.SetView(convertView);
+                alertDialogRef.SetCustomTitle(customTitle);
+                customTitle.FindViewById<TextView>(Resource.Id.title).Text = title;
+                alertDialogRef.SetButton(GetString(Resource.String.cancel), eventoFechar ?? ((s, e) => limpaJanela()));
+                if (eventoLimpar != null)
+                    alertDialogRef.SetButton2(GetString(Resource.String.limpar), eventoLimpar);
+
+                var ovTXT_Seletor = convertView.FindViewById<EditText>(Resource.Id.OVtxt_Seletor);
+                var lv = convertView.FindViewById<ListView>(Resource.Id.LV_Itens);
+                var vwLocadorDadosSelecao = convertView.FindViewById<LinearLayout>(Resource.Id.linearlayout_locadorDadosSelecao);
+                var vwDivisorPesquisa = convertView.FindViewById<View>(Resource.Id.divisor_TXT_Seletor);
+                convertView.FindViewById<Spinner>(Resource.Id.OVspn_Seletor).Visibility = ViewStates.Gone;
+
+                bool vazio = objects == null || objects.Count == 0;
+                bool pesquisa = !vazio && (preSearch || objects.Count > 5);
+                vwLocadorDadosSelecao.Visibility = vazio ? ViewStates.Visible : ViewStates.Gone;
+                ovTXT_Seletor.Visibility = vwDivisorPesquisa.Visibility = pesquisa ? ViewStates.Visible : ViewStates.Gone;
+                if (!vazio)
+                {
+                    if (pesquisa)
+                        ovTXT_Seletor.AfterTextChanged += (s, e) =>
+                        {
+                            chave = ovTXT_Seletor.Text.Trim();
+                            lv.Adapter = getArrayAdapter(this, objects, Resource.Layout.seletor_item_template_dinamico_full_screen, chave);
+                        };
+                    lv.Adapter = getArrayAdapter(this, objects, Resource.Layout.seletor_item_template_dinamico_full_screen);
+                    lv.ItemClick += (s, e) => evento(s, e, limpaJanela);
+                }
+                alertDialogRef.Show();
+                alertDialogRef.SetOnKeyListener(this);
+            }
+            catch
+            {
+                limpaJanela();
+            }
         }
 
         /// <summary>
@@ -232,6 +274,24 @@ namespace com.pelnedex.crm.activities
         }
 
         /// <summary>
+        /// The actions a screen always offers on its field's action picker (it fills the list
+        /// once); insereItemNoSeletorAcao puts them back into an action list.
+        /// </summary>
+        public List<ItemSeletorAcao> ItensBaseSeletorAcao { get; } = new List<ItemSeletorAcao>();
+
+        /// <summary>
+        /// Puts the screen's base actions at the start of the list, each one not there yet (by its
+        /// request code), keeping the actions the list already holds after them.
+        /// </summary>
+        public void insereItemNoSeletorAcao(List<ItemSeletorAcao> acoes)
+        {
+            if (acoes == null)
+                return;
+            var faltando = ItensBaseSeletorAcao.Where(b => !acoes.Any(a => a.requestCode == b.requestCode)).ToList();
+            acoes.InsertRange(0, faltando);
+        }
+
+        /// <summary>
         /// The picker of the actions the screen offers on the field: picking one runs it with its
         /// request code; closing the picker runs eventoFecharSeletor.
         /// </summary>
@@ -282,6 +342,22 @@ namespace com.pelnedex.crm.activities
                     origem.CopyTo(destino);
             }
             return path;
+        }
+    }
+
+}
+
+namespace com.pelnedex.crm
+{
+    /// <summary>
+    /// The picker over a typed list (IList&lt;T&gt;, which is no IList): the list is handed to
+    /// the general picker as a list of its items.
+    /// </summary>
+    public static class CRMActivitySeletorExtensions
+    {
+        public static void abreSeletorPopup<TResult, TItem>(this activities.CRMActivity tela, string title, IList<TItem> objects, View view, EventHandler<AdapterView.ItemClickEventArgs> evento, Func<TResult> function = null, EventHandler<DialogClickEventArgs> eventoFechar = null, EventHandler<DialogClickEventArgs> eventoLimpar = null)
+        {
+            tela.abreSeletorPopup(title, objects == null ? null : new List<TItem>(objects), view, evento, function, eventoFechar, eventoLimpar);
         }
     }
 }

@@ -13,7 +13,7 @@ namespace com.pelnedex.crm.utils
         {
             try
             {
-                await tela.TatuFaltaAsync(AlterouTabelaPreco: true);
+                await tela.CalculaValorUnitarioETotal(AlterouTabelaPreco: true);
             }
             catch (Exception ex)
             {

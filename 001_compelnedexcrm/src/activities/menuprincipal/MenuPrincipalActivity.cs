@@ -1985,7 +1985,7 @@ namespace com.pelnedex.crm.activities.menuprincipal
                 string msg = $@"As viagens a seguir possuem despesas com lançamento de anexos pendentes:";
                 foreach (var viagem in ListaViagen)
                 {
-                    msg += $"\n- Data Saída: {viagem.Datasaida.Date.ToShortDateString()}";
+                    msg += $"\n- Data Saída: {viagem.DataSaida?.Date.ToShortDateString()}";
                 }
 
                 var resultado = await Show_Dialog.Alert(GetString(Resource.String.label_attention),

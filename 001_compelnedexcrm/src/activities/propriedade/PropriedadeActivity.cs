@@ -56,6 +56,7 @@ using com.pelnedex.crm.domain.vinculoimobiliario;
 using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.componentes;
 using com.pelnedex.crm.utils.enuns;
+using com.pelnedex.crm.utils.maps;
 using CRM.Regras.regras;
 using Newtonsoft.Json.Linq;
 using System.Net.Http;

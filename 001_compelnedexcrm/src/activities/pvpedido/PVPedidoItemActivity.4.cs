@@ -605,7 +605,7 @@ namespace com.pelnedex.crm.activities.pvpedido
 		/// Recalculates the unit price, discounts, freight, PIS/COFINS and commission of the item
 		/// from the current form. The flags tell it which field the user changed.
 		/// </summary>
-		async Task CalculaValorUnitarioETotal(bool alterouValorUnitarioItem = false, bool alterouAcrescimo = false, bool alterouDescontoComercial = false, bool calcularFrete = false
+		internal async Task CalculaValorUnitarioETotal(bool alterouValorUnitarioItem = false, bool alterouAcrescimo = false, bool alterouDescontoComercial = false, bool calcularFrete = false
                                             , bool calcularDescontosPrevistos = true, bool CalculaDescontoCamapanhaOferta = true, bool AtribuirValorUnitario = false
                                             , bool AlterouQuantidade = false , decimal QuantidadeAnterior = 0, bool voltaDasInformacoesEntrega = false,bool AlterouTabelaPreco = false, decimal? Quantidade = null, bool CarregaPrecoTabela = true)
         {

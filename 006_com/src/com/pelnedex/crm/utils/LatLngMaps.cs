@@ -13,6 +13,12 @@ namespace com.pelnedex.crm.utils
             this.longitude = longitude;
         }
 
+        public LatLngMaps(double latitude, double longitude, bool pontoInicio)
+            : this(latitude, longitude)
+        {
+            this.PontoInicio = pontoInicio;
+        }
+
         public LatLngMaps(double latitude, double longitude, bool pontoInicio, string valor, string tipo)
             : this(latitude, longitude)
         {

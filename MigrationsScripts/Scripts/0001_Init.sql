@@ -14284,7 +14284,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorquestionarioavulso AFTER DELETE
 
 CREATE TABLE "configuradorrebanho" (
     "idconfiguradorrebanho" INTEGER NOT NULL CONSTRAINT "PK_configuradorrebanho" PRIMARY KEY AUTOINCREMENT,
-    "obrigargruposlactacao" TEXT NULL,
+    "obrigargruposlactacao" INTEGER NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -37724,6 +37724,7 @@ CREATE TRIGGER CRMSYNC_DELETE_plantelideal AFTER DELETE
 
 CREATE TABLE "plantiocolheita" (
     "idplantiocolheita" INTEGER NOT NULL CONSTRAINT "PK_plantiocolheita" PRIMARY KEY AUTOINCREMENT,
+    "area" TEXT NOT NULL DEFAULT (0),
     "areaacolher" TEXT NULL,
     "colheitamultipla" TEXT NULL,
     "datafinal" TEXT NULL,

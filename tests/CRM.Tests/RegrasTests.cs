@@ -13,6 +13,7 @@ using CRM.DAO.interfaces;
 using CRM.DAO.SQLite;
 using CRM.Entidades.container;
 using CRM.Entidades.entidades;
+using CRM.Entidades.enums;
 using CRM.Regras.exception;
 using CRM.Regras.regras;
 using Xunit;
@@ -371,6 +372,103 @@ namespace CRM.Tests
             Assert.True(item.PodeExcluir(linha, ref mensagem));
             linha.IDStatusCotacao = 3;
             Assert.False(item.PodeExcluir(linha, ref mensagem));
+        }
+
+        [Fact]
+        public void ChavePlantio_AreaSomaOsPlantiosDaChaveETalhaoVazioSoCasaComPlantioSemTalhao()
+        {
+            CriarTabela<Atendimento>();
+            CriarTabela<Plantiocolheita>();
+            CriarTabela<Vinculoimobiliario>();
+            CriarTabela<Propriedade>();
+            CriarTabela<Safra>();
+            Executar("INSERT INTO ATENDIMENTO (IDATENDIMENTO, IDPARCEIRO, IDUSUARIO) VALUES (1, 7, 5)");
+            Executar("INSERT INTO PROPRIEDADE (IDPROPRIEDADE, DESCRICAO) VALUES (3, 'Sede')");
+            Executar("INSERT INTO VINCULOIMOBILIARIO (IDVINCULOIMOBILIARIO, IDPROPRIEDADE) VALUES (20, 3)");
+            Executar("INSERT INTO SAFRA (IDSAFRA) VALUES (5)");
+            foreach (var (id, talhao, area) in new[] { (100L, 8L, 2.5M), (101L, 8L, 4M), (102L, 9L, 10M) })
+                Executar("INSERT INTO PLANTIOCOLHEITA (IDPLANTIOCOLHEITA, IDATENDIMENTO, IDVINCULOIMOBILIARIO, IDSAFRA, IDTALHAOFISICO, AREA) VALUES (@ID, 1, 20, 5, @TALHAO, @AREA)",
+                    new Dictionary<string, object> { ["ID"] = id, ["TALHAO"] = talhao, ["AREA"] = area });
+
+            var bo = new ContainerChavePlantioBO();
+            Assert.Equal(6.5M, bo.GetAreaByChavePlantio(new ContainerChavePlantio { IdParceiro = 7, IdSafra = 5, IdPropriedade = 3, IdTalhaoFisico = 8 }));
+            Assert.Null(bo.GetAreaByChavePlantio(new ContainerChavePlantio { IdParceiro = 7, IdSafra = 5, IdPropriedade = 3 }));
+            Assert.Equal(3, bo.GetListIdPlantioByChavePlantio(new ContainerChavePlantio { IdParceiro = 7, IdSafra = 5, IdPropriedade = 3 }, true).Count);
+        }
+
+        [Fact]
+        public void SituacaoPVPedido_PedidoEmDigitacaoFicaAbertoComAFilialEOsItensAcompanham()
+        {
+            var item = new PVPedidoItem { Situacao = PVPedidoSituacao.Novo };
+            var pedido = new PVPedido { Situacao = PVPedidoSituacao.Novo, Itens = new List<PVPedidoItem> { item } };
+            var bo = new BuscaSituacaoPVPedidoBO();
+
+            bo.AtualizaSituacaoPedido(pedido, BuscaSituacaoPedidoAcaoOrigem.AlterarDadosGerais);
+            Assert.Equal(PVPedidoSituacao.Novo, pedido.Situacao);
+
+            pedido.IDFilial = 4;
+            bo.AtualizaSituacaoPedido(pedido, BuscaSituacaoPedidoAcaoOrigem.EVENTO_SELECAO_DE_FILIAL);
+            Assert.Equal(PVPedidoSituacao.Aberto, pedido.Situacao);
+            Assert.Equal(PVPedidoSituacao.Aberto, item.Situacao);
+
+            pedido.Situacao = PVPedidoSituacao.EmCorrecao;
+            bo.AtualizaSituacaoPedido(pedido, BuscaSituacaoPedidoAcaoOrigem.AlterarDadosGerais);
+            Assert.Equal(PVPedidoSituacao.EmCorrecao, pedido.Situacao);
+            Assert.True(pedido.SituacaoEmCorrecao);
+
+            pedido.Situacao = PVPedidoSituacao.Aprovado;
+            bo.AtualizaSituacaoPedido(pedido, BuscaSituacaoPedidoAcaoOrigem.AlterarDadosGerais);
+            Assert.Equal(PVPedidoSituacao.Aprovado, pedido.Situacao);
+        }
+
+        [Fact]
+        public void DespesaViagem_LimiteDiarioContaOGuardadoAsOutrasDaViagemEAExcecaoEmVigor()
+        {
+            CriarTabela<Despesaviagem>();
+            CriarTabela<Despesa>();
+            CriarTabela<Viagem>();
+            CriarTabela<Rateiodespesaviagem>();
+            CriarTabela<Usuariodespesa>();
+            CriarTabela<ExcecaoDeDespesa>();
+            var dia = new DateTime(2027, 2, 10);
+            Executar("INSERT INTO DESPESA (IDDESPESA, DESCRICAO) VALUES (2, 'Almoço')");
+            Executar("INSERT INTO VIAGEM (IDVIAGEM, IDUSUARIOVIAGEM, REQUISICAO) VALUES (30, 5, 0)");
+            Executar("INSERT INTO DESPESAVIAGEM (IDDESPESAVIAGEM, IDDESPESA, IDVIAGEM, DATA, VALOR, QUANTIDADE) VALUES (40, 2, 30, @DATA, 50, 1)",
+                new Dictionary<string, object> { ["DATA"] = dia });
+            Executar("INSERT INTO USUARIODESPESA (IDUSUARIODESPESA, IDUSUARIO, IDDESPESA, VALOR, VALORMENSAL) VALUES (1, 5, 2, 100, 1000)");
+
+            var bo = new DespesaViagemBO();
+            string mensagem = "";
+            var outra = new Despesaviagem { iddespesaviagem = 41, iddespesa = 2, Data = dia, Valor = 30 };
+            Assert.True(bo.ValidaDespesa(5, new Despesaviagem { iddespesaviagem = -1, iddespesa = 2, Data = dia, Valor = 20 }, new List<Despesaviagem> { outra }, ref mensagem));
+            Assert.False(bo.ValidaDespesa(5, new Despesaviagem { iddespesaviagem = -1, iddespesa = 2, Data = dia, Valor = 21 }, new List<Despesaviagem> { outra }, ref mensagem));
+            Assert.Contains("limite diário", mensagem);
+
+            Executar("INSERT INTO EXCECAODEDESPESA (IDEXCECAODEDESPESA, IDUSUARIO, IDDESPESA, VALOR, DATAINICIOVIGENCIA, DATAFIMVIGENCIA) VALUES (1, 5, 2, 150, @INICIO, @FIM)",
+                new Dictionary<string, object> { ["INICIO"] = dia.AddDays(-1), ["FIM"] = dia.AddDays(1) });
+            mensagem = "";
+            Assert.True(bo.ValidaDespesa(5, new Despesaviagem { iddespesaviagem = -1, iddespesa = 2, Data = dia, Valor = 21 }, new List<Despesaviagem> { outra }, ref mensagem));
+        }
+
+        [Fact]
+        public async Task AcompanhamentoDePedido_SituacaoDoItemPeloQueFoiFaturado()
+        {
+            CriarTabela<PVPedidoItem>();
+            CriarTabela<Produto>();
+            CriarTabela<UnidadeDeMedida>();
+            CriarTabela<PVPedidoItemNotaFiscal>();
+            Executar("INSERT INTO PRODUTO (IDPRODUTO, CODIGO, DESCRICAO, IDUNIDADEDEMEDIDA) VALUES (1, 'A1', 'Adubo', 3)");
+            Executar("INSERT INTO UNIDADEDEMEDIDA (IDUNIDADEDEMEDIDA, SIGLA) VALUES (3, 'SC')");
+            foreach (var id in new[] { 10L, 11L, 12L })
+                Executar("INSERT INTO PVPEDIDOITEM (IDPVPEDIDOITEM, IDPVPEDIDO, IDPRODUTO, QUANTIDADE, VALORUNITARIOLIQUIDO, VALORTOTALLIQUIDO) VALUES (@ID, 9, 1, 10, 5, 50)",
+                    new Dictionary<string, object> { ["ID"] = id });
+            Executar("INSERT INTO PVPEDIDOITEMNOTAFISCAL (IDPVPEDIDOITEMNOTAFISCAL, IDPVPEDIDOITEM, QUANTIDADE, VALORUNITARIO, NUMERONOTAFISCAL, DATAMOVIMENTO) VALUES (1, 11, 4, 5, '77', '2027-01-05 00:00:00')");
+            Executar("INSERT INTO PVPEDIDOITEMNOTAFISCAL (IDPVPEDIDOITEMNOTAFISCAL, IDPVPEDIDOITEM, QUANTIDADE, VALORUNITARIO, NUMERONOTAFISCAL, DATAMOVIMENTO) VALUES (2, 12, 10, 5, '78', '2027-01-06 00:00:00')");
+
+            var itens = await new ContainerAcompanhamentoDePedidoBO().GetDadosItensAsync(9);
+            Assert.Equal(new[] { "Pendente", "Parcialmente atendido", "Atendido" }, itens.Select(x => x.Situacao).ToArray());
+            Assert.Equal("A1 - Adubo", itens[0].CodigoNomeProduto);
+            Assert.Equal("SC", itens[0].NomeUnidadeDeMedida);
         }
     }
 }

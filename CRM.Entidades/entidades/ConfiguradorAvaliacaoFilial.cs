@@ -17,10 +17,10 @@ namespace CRM.Entidades.entidades
         [Column("IDTIPOAVALIACAO")]
         public long? IDTipoAvaliacao { get; set; }
         [NotMapped]
-        public List<object> ListConfiguradorAvaliacaoComercialFilialUsuario { get; set; }
+        public List<ConfiguradorAvaliacaoFilialUsuario> ListConfiguradorAvaliacaoComercialFilialUsuario { get; set; }
         [NotMapped]
-        public List<object> ListConfiguradorAvaliacaoFinanceiraFilialUsuario { get; set; }
+        public List<ConfiguradorAvaliacaoFilialUsuario> ListConfiguradorAvaliacaoFinanceiraFilialUsuario { get; set; }
         [NotMapped]
-        public List<object> ListConfiguradorAvaliacaoTecnicaFilialUsuario { get; set; }
+        public List<ConfiguradorAvaliacaoFilialUsuario> ListConfiguradorAvaliacaoTecnicaFilialUsuario { get; set; }
     }
 }

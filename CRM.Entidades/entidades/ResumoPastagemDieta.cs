@@ -17,5 +17,10 @@ namespace CRM.Entidades.entidades
         public int Cor { get; set; }
         public string DescricaoProduto { get; set; }
         public long IdProduto { get; set; }
+        /// <summary>The feed's intake and, per unit of it, its dry matter, crude protein and total digestible nutrients.</summary>
+        public decimal? Consumo { get; set; }
+        public decimal? MateriaSeca { get; set; }
+        public decimal? ProteinaBruta { get; set; }
+        public decimal? NutrientesDigestiveisTotais { get; set; }
     }
 }

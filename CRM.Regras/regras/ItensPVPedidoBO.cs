@@ -1,3 +1,4 @@
+using System;
 using CRM.DAO;
 using CRM.DAO.dao;
 using CRM.DAO.interfaces;
@@ -24,13 +25,25 @@ namespace CRM.Regras.regras
             PVPedidoItemDAO = new PVPedidoItemDAO(TransactionDB, Controller);
         }
 
+        /// <summary>The messages of the items the last SalvarItens could not save.</summary>
+        public List<string> ListErros { get; } = new List<string>();
+
+        /// <summary>Saves every item it can; an item that fails leaves its message in ListErros and the others are still saved.</summary>
         public async Task SalvarItens(List<PVPedidoItem> Itens)
         {
+            ListErros.Clear();
             foreach (var Item in Itens ?? new List<PVPedidoItem>())
             {
-                if (Item.IDPVPedidoItem <= 0)
-                    Item.IDPVPedidoItem = (Controller ?? DralaTraController.Instance).GetNextID("PVPEDIDOITEM", "", null, TransactionDB);
-                await PVPedidoItemDAO.Salvar(Item);
+                try
+                {
+                    if (Item.IDPVPedidoItem <= 0)
+                        Item.IDPVPedidoItem = (Controller ?? DralaTraController.Instance).GetNextID("PVPEDIDOITEM", "", null, TransactionDB);
+                    await PVPedidoItemDAO.Salvar(Item);
+                }
+                catch (Exception ex)
+                {
+                    ListErros.Add(ex.Message);
+                }
             }
         }
     }

@@ -14284,7 +14284,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorquestionarioavulso AFTER DELETE
 
 CREATE TABLE "configuradorrebanho" (
     "idconfiguradorrebanho" INTEGER NOT NULL CONSTRAINT "PK_configuradorrebanho" PRIMARY KEY AUTOINCREMENT,
-    "obrigargruposlactacao" TEXT NULL,
+    "obrigargruposlactacao" INTEGER NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -37724,6 +37724,7 @@ CREATE TRIGGER CRMSYNC_DELETE_plantelideal AFTER DELETE
 
 CREATE TABLE "plantiocolheita" (
     "idplantiocolheita" INTEGER NOT NULL CONSTRAINT "PK_plantiocolheita" PRIMARY KEY AUTOINCREMENT,
+    "area" TEXT NOT NULL DEFAULT (0),
     "areaacolher" TEXT NULL,
     "colheitamultipla" TEXT NULL,
     "datafinal" TEXT NULL,
@@ -38719,7 +38720,9 @@ CREATE TABLE "pomarketingplanejamentodeatividade" (
     "idatividademes8" INTEGER NULL,
     "idatividademes9" INTEGER NULL,
     "idatividadeparames" INTEGER NOT NULL,
+    "idcultura" INTEGER NOT NULL,
     "iddor" INTEGER NOT NULL,
+    "idparceiro" INTEGER NOT NULL,
     "idpomarketinggeral" INTEGER NULL,
     "pompa" TEXT NULL,
     "quantidademes1" TEXT NULL,
@@ -45654,7 +45657,11 @@ CREATE TRIGGER CRMSYNC_DELETE_pvpedidoitementregadetalhada AFTER DELETE
 
 CREATE TABLE "pvpedidoitementregadetalhadahistorico" (
     "idpvpedidoitementregadetalhadahistorico" INTEGER NOT NULL CONSTRAINT "PK_pvpedidoitementregadetalhadahistorico" PRIMARY KEY AUTOINCREMENT,
+    "datamovimento" TEXT NULL,
+    "dataprevisaoentrega" TEXT NULL,
     "idpvpedidoitem" INTEGER NULL,
+    "observacao" TEXT NULL,
+    "quantidade" TEXT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -52480,7 +52487,6 @@ CREATE TABLE "solicitacaodevisita" (
     "justificativadecancelamento" TEXT NULL,
     "motivosolicitacao" TEXT NULL,
     "telefonecontato" TEXT NULL,
-    "check" TEXT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),

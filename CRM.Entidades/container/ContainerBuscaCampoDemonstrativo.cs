@@ -10,7 +10,7 @@ namespace CRM.Entidades.container
         public string Parceiro { get; set; }
         public string NomeUsuarioResponsavel { get; set; }
         public string Propriedade { get; set; }
-        public decimal? AreaTotal { get; set; }
+        public decimal AreaTotal { get; set; }
         public string SafraDescricao { get; set; }
         public long? IDCAMPODEMONSTRATIVO { get; set; }
         public long? IDPARCEIRO { get; set; }

@@ -8,11 +8,13 @@ namespace CRM.Entidades.container
         public long IDCategoriaProduto { get; set; }
         public string Produto { get; set; }
         public string UnidadeMedida { get; set; }
-        public decimal? SaldoDisponivelDolar { get; set; }
-        public decimal? SaldoDisponivelReal { get; set; }
-        public decimal? SaldoFisicoDolar { get; set; }
-        public decimal? SaldoFisicoReal { get; set; }
+        public decimal SaldoDisponivelDolar { get; set; }
+        public decimal SaldoDisponivelReal { get; set; }
+        public decimal SaldoFisicoDolar { get; set; }
+        public decimal SaldoFisicoReal { get; set; }
         public long? IDFIlial { get; set; }
+        /// <summary>The branch picked as filter (IDFIlial), shown on each row.</summary>
+        public CRM.Entidades.entidades.Filial FiltroFilialEntidade { get; set; }
         public long? IDProduto { get; set; }
         public long? IDRegistrante { get; set; }
         public string? FiltroProduto { get; set; }

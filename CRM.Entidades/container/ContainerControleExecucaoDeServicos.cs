@@ -12,7 +12,7 @@ namespace CRM.Entidades.container
         public string DescricaoParceiro { get; set; }
         public string DescricaoTipoDeSolicitacao { get; set; }
         public string? DescricaoMaquinario { get; set; }
-        public DateTime? DataHoraInicio { get; set; }
-        public DateTime? DataHoraFim { get; set; }
+        public DateTime DataHoraInicio { get; set; }
+        public DateTime DataHoraFim { get; set; }
     }
 }

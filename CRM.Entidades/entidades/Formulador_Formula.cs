@@ -39,5 +39,11 @@ namespace CRM.Entidades.entidades
         public decimal? ValorFinal { get; set; }
         [Column("VALOREMBALAGEM")]
         public decimal? Valorembalagem { get; set; }
+        /// <summary>The formula's position among its branch's formulas in a solver result.</summary>
+        [NotMapped]
+        public int Index { get; set; }
+        /// <summary>The formula's total cost a ton in a solver result.</summary>
+        [NotMapped]
+        public decimal? ValorTotal { get; set; }
     }
 }

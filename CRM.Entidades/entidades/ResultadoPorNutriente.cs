@@ -2,9 +2,9 @@ namespace CRM.Entidades.entidades
 {
     public class ResultadoPorNutriente
     {
-        public int Diferenca { get; set; }
-        public string Formulado { get; set; }
+        public decimal Diferenca { get; set; }
+        public decimal Formulado { get; set; }
         public string Nutriente { get; set; }
-        public string Requisitado { get; set; }
+        public decimal? Requisitado { get; set; }
     }
 }

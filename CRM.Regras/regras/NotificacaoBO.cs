@@ -43,5 +43,14 @@ namespace CRM.Regras.regras
                 entity.IDNotificacao = (Controller ?? DralaTraController.Instance).GetNextID("NOTIFICACAO", "", null, TransactionDB);
             NotificacaoDAO.SaveChanges(entity);
         }
+
+        /// <summary>
+        /// Stores the notification as read.
+        /// </summary>
+        public void SalvarComoLida(Notificacao entity)
+        {
+            entity.Lida = 1;
+            NotificacaoDAO.SaveChanges(entity);
+        }
     }
 }

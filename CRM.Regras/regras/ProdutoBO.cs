@@ -97,6 +97,14 @@ namespace CRM.Regras.regras
         }
 
         /// <summary>
+        /// The product; with CarregaDependencias its classes, registrant and units as well.
+        /// </summary>
+        public Produto Get(long IDProduto, bool CarregaDependencias)
+        {
+            return GetAsync(IDProduto, CarregaDependencias).GetAwaiter().GetResult();
+        }
+
+        /// <summary>
         /// The product; with CarregaDependencias its classes, registrant and units of measure are
         /// read as well.
         /// </summary>

@@ -85,7 +85,7 @@ namespace com.pelnedex.crm.adapters
             txtTipoDescricao.Text = item.tipo_descricao;
             txtSituacaoDescricao.Text = item.situacao_descricao;
             // Value shown as currency with the shared formatter ("C").
-            txtValor.Text = item.valor.ToString("C", configMonetaria);
+            txtValor.Text = item.valor?.ToString("C", configMonetaria);
             txtCidade.Text = item.cidade_descricao;
             txtAno.Text = item.ano.ToString();
             // An empty or null chassis is shown as "N/D" so the column is never left blank.

@@ -82,7 +82,7 @@ namespace com.pelnedex.crm.adapters
 
 			// The class lookup runs on every row bind; index 0 is read as the class and index 1 as
 			// the subclass, and either may be null.
-			var classes = RegraMaquina.GetClasseDeProduto(produto: item.idProduto);
+			var classes = RegraMaquina.GetClasseDeProduto(null, item.idProduto);
 			ClasseProduto subclasse = null;
 			if (classes[1] != null)
 			{

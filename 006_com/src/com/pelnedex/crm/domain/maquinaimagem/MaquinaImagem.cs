@@ -24,7 +24,7 @@ namespace com.pelnedex.crm.domain.maquinaimagem
         public string observacao { get; set; }
 
         [Column("DATACADASTRO")]
-        public DateTime? dataCadastro { get; set; }
+        public DateTime dataCadastro { get; set; }
 
         [Column("IDCATEGORIADOCUMENTOS")]
         public long? IDCategoriaDocumentos { get; set; }

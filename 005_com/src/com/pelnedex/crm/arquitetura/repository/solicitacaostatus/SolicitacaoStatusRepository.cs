@@ -56,5 +56,15 @@ namespace com.pelnedex.crm.arquitetura.repository.solicitacaostatus
                 return false;
             }
         }
+        /// <summary>
+        /// The request's status history, newest first.
+        /// </summary>
+        public System.Threading.Tasks.Task<System.Collections.Generic.List<SolicitacaoStatus>> GetSolicitacaoStatusPorSolicitacaoAsync(long IDSolicitacao)
+        {
+            return SelectAsync<SolicitacaoStatus>(@"SELECT IDSOLICITACAOSTATUS, IDSTATUSSOLICITACAO, IDSOLICITACAO, IDUSUARIO, DESCRICAO, DATAHORACADASTRO
+                                                       FROM SOLICITACAOSTATUS
+                                                      WHERE IDSOLICITACAO = ?
+                                                      ORDER BY DATAHORACADASTRO DESC", new object[] { IDSolicitacao });
+        }
     }
 }

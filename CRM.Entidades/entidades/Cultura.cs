@@ -32,7 +32,7 @@ namespace CRM.Entidades.entidades
         [Column("NOMENCLATURAAREAPLANOSAFRA")]
         public decimal? NomenclaturaAreaPlanoSafra { get; set; }
         [Column("PERENE")]
-        public bool? Perene { get; set; }
+        public bool Perene { get; set; }
         [Column("PRODUTIVIDADEMEDIA")]
         public decimal? ProdutividadeMedia { get; set; }
         [Column("VALORMEDIOMAQUINA")]

@@ -21,12 +21,13 @@ namespace CRM.Entidades.entidades
         [Column("LOCALEVENTO")]
         public string LocalEvento { get; set; }
         [Column("STATUSDESCRICAO")]
-        public int StatusDescricao { get; set; }
+        public string StatusDescricao { get; set; }
         [Column("TOTALCONFIRMADOS")]
         public decimal TotalConfirmados { get; set; }
         [Column("TOTALCONVIDADOS")]
         public decimal TotalConvidados { get; set; }
+        /// <summary>The event's visibility with its description, as its picker shows it.</summary>
         [NotMapped]
-        public object VisibilidadeSeletor { get; set; }
+        public ItemSeletorValor VisibilidadeSeletor { get; set; }
     }
 }

@@ -1,5 +1,6 @@
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades;
 using CRM.Entidades.enums;
 using CRM.Entidades.sincronizador;
 
@@ -12,8 +13,9 @@ namespace CRM.Entidades.entidades
         public long IDFluxoDeAtividadeEtapaAtividade { get; set; }
         [Column("ATIVIDADE")]
         public FluxoDeAtividadeEtapaAtividadeAtividade Atividade { get; set; }
+        /// <summary>The activity with its description, as its picker shows it.</summary>
         [NotMapped]
-        public object AtividadeSeletor { get; set; }
+        public ItemSeletorValor AtividadeSeletor => new ItemSeletorValor(Atividade, Atividade.GetEnumDescription());
         [Column("IDFLUXODEATIVIDADEETAPA")]
         public long IDFluxoDeAtividadeEtapa { get; set; }
         [Column("OBRIGATORIA")]

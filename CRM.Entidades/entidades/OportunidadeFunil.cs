@@ -9,8 +9,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDOPORTUNIDADEFUNIL")]
         public long IDOportunidadeFunil { get; set; }
-        [Column("LISTAETAPAS")]
-        public string ListaEtapas { get; set; }
+        /// <summary>The funnel's stages (OportunidadeBO.GetFunisByUsuarioContexto fills them).</summary>
+        [NotMapped]
+        public System.Collections.Generic.List<OportunidadeFunilEtapa> ListaEtapas { get; set; } = new System.Collections.Generic.List<OportunidadeFunilEtapa>();
         [NotMapped]
         public string Nome { get; set; }
         [Column("IDOPORTUNIDADE_FUNIL")]

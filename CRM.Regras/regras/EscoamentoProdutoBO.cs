@@ -16,9 +16,11 @@ namespace CRM.Regras.regras
     public partial class EscoamentoProdutoBO
     {
         private readonly EscoamentoProdutoDAO EscoamentoProdutoDAO;
+        private readonly EscoamentoProdutoPeriodoDAO EscoamentoProdutoPeriodoDAO;
 
         public EscoamentoProdutoBO(ITransactionDB TransactionDB = null, DralaTraController Controller = null, int LimitResultados = 0)
         {
+            EscoamentoProdutoPeriodoDAO = new EscoamentoProdutoPeriodoDAO(TransactionDB, Controller);
             EscoamentoProdutoDAO = new EscoamentoProdutoDAO(TransactionDB, Controller, LimitResultados);
         }
 
@@ -29,6 +31,19 @@ namespace CRM.Regras.regras
 
         public void Excluir(long IDREscoamentoProduto)
         {
+            EscoamentoProdutoDAO.Excluir(IDREscoamentoProduto);
+        }
+
+        /// <summary>
+        /// Deletes the product of the outflow; with ExcluirPeriodos its periods go first.
+        /// </summary>
+        public void Excluir(long IDREscoamentoProduto, bool ExcluirPeriodos)
+        {
+            if (ExcluirPeriodos)
+            {
+                foreach (var periodo in EscoamentoProdutoPeriodoDAO.GetListEscoamentoProdutoPeriodos(IDREscoamentoProduto) ?? new List<EscoamentoProdutoPeriodo>())
+                    EscoamentoProdutoPeriodoDAO.Excluir(periodo.IDEscoamentoProdutoPeriodo);
+            }
             EscoamentoProdutoDAO.Excluir(IDREscoamentoProduto);
         }
     }

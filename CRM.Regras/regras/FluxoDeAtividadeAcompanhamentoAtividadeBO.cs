@@ -27,6 +27,15 @@ namespace CRM.Regras.regras
             return FluxoDeAtividadeAcompanhamentoAtividadeDAO.GetListPorAtividade(IDFluxoDeAtividadeAcompanhamento, Tabela, Chave, IDFluxoDeAtividade, IDFluxoDeAtividadeEtapa, IDPlantio, TabelaAtividade);
         }
 
+        /// <summary>
+        /// The follow-up's records of the activity table for the stage (and planting), with no
+        /// activity-flow filter.
+        /// </summary>
+        public List<ContainerFluxoDeAtividadeAcompanhamentoAtividadeListagem> GetListPorAtividade(long? IDFluxoDeAtividadeAcompanhamento, string Tabela, string Chave, long? IDFluxoDeAtividadeEtapa, long? IDPlantio)
+        {
+            return GetListPorAtividade(IDFluxoDeAtividadeAcompanhamento, Tabela, Chave, null, IDFluxoDeAtividadeEtapa, IDPlantio);
+        }
+
         public List<ContainerFluxoDeAtividadeAcompanhamentoAreaPlantioListagem> GetListAreasPlantio(long IDFluxoDeAtividadeAcompanhamento)
         {
             return FluxoDeAtividadeAcompanhamentoAtividadeDAO.GetListAreasPlantio(IDFluxoDeAtividadeAcompanhamento);

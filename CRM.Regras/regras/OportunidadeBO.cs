@@ -28,9 +28,15 @@ namespace CRM.Regras.regras
             return OportuniadeDAO.GetOportunidadesComAlertaCompraFuturaAsync();
         }
 
+        /// <summary>
+        /// The funnels the user works with, each with its stages and their open opportunities.
+        /// </summary>
         public List<OportunidadeFunil> GetFunisByUsuarioContexto()
         {
-            return OportuniadeDAO.GetFunisByUsuarioContexto();
+            var funis = OportuniadeDAO.GetFunisByUsuarioContexto() ?? new List<OportunidadeFunil>();
+            foreach (var funil in funis)
+                funil.ListaEtapas = OportuniadeDAO.GetEtapasByIdFunil(funil.idoportunidade_funil) ?? new List<OportunidadeFunilEtapa>();
+            return funis;
         }
 
         public ContainerKPITotalDeOportunidadesAtivasPorEtapa GetDadosDeOportunidadeByEtapa(long IDEtapa)

@@ -24,6 +24,14 @@ namespace CRM.Regras.regras
             KPIOportunidadeDAO = new KPIOportunidadeDAO(TransactionDB, Controller);
         }
 
+        /// <summary>
+        /// The logged-in user's opportunity KPI records of the template.
+        /// </summary>
+        public List<KPIOportunidade> GetByUsuario(TemplateKPI template)
+        {
+            return GetByUsuario(Contexto.Instance.IDUsuario, template);
+        }
+
         public List<KPIOportunidade> GetByUsuario(long IDUsuario, TemplateKPI template)
         {
             return KPIOportunidadeDAO.GetByUsuario(IDUsuario, template);

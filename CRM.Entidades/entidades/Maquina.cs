@@ -84,6 +84,16 @@ namespace CRM.Entidades.entidades
             public int Nivel { get; set; }
             public string Descricao { get; set; }
 
+            /// <summary>The hierarchy levels in use for machines (null = not used): group, brand,
+            /// line and family.</summary>
+            public int? NivelMaquinaGrupo { get; set; }
+            public int? NivelMaquinaMarca { get; set; }
+            public int? NivelMaquinaLinha { get; set; }
+            public int? NivelMaquinaFamilia { get; set; }
+
+            /// <summary>The level of the product classes below the machine levels in use.</summary>
+            public int NivelClasseDeProduto => (NivelMaquinaFamilia ?? NivelMaquinaLinha ?? NivelMaquinaMarca ?? NivelMaquinaGrupo ?? (Nivel - 1)) + 1;
+
             public NivelMaquinario() { }
 
             public NivelMaquinario(int Nivel, string Descricao)

@@ -4,7 +4,7 @@ namespace CRM.Entidades.entidades
 {
     public class PVCampanhaOfertaVolumeFinanceiro
     {
-        public List<object> Itens { get; set; }
+        public List<PVPedidoItem> Itens { get; set; }
         public bool TotalLimiteAtingido { get; set; }
     }
 }

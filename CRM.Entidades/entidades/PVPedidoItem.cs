@@ -244,7 +244,7 @@ namespace CRM.Entidades.entidades
         [Column("PVTIPODOCCOBRANCA")]
         public string PVTipoDocCobranca { get; set; }
         [Column("PAGADORTRANSFERENCIADOCUMENTAL")]
-        public int PagadorTransferenciaDocumental { get; set; }
+        public PVPedidoPagadorTransferenciaDocumental PagadorTransferenciaDocumental { get; set; }
         [Column("PEDIDODECOMPRA")]
         public string PedidodeCompra { get; set; }
         [Column("PERCDESCONTO")]

@@ -123,15 +123,15 @@ namespace CRM.Regras.regras
         }
 
         /// <summary>
-        /// The active machinery classes of a level (group, brand, line, family), under the class
-        /// given; the product's class when a product is given and no class. Without a level, the
+        /// The active product classes of the level below the machine levels in use, under the
+        /// class given; the product's class when a product is given and no class. Without a level, the
         /// classes a sale may take.
         /// </summary>
         public async Task<List<ClasseDeProduto>> GetClasseDeProdutoPorNivelAsync(Maquina.NivelMaquinario NivelMaquinario, long? IDClasseDeProduto, long? IDProduto)
         {
             if (NivelMaquinario == null)
                 return await GetListClasseDeProdutoVendaAsync(IDClasseDeProduto, IDProduto);
-            var Lista = await ClasseDeProdutoDAO.GetListAtivasDoGrupoEmpresarialByNivelAsync(NivelMaquinario.Nivel, IDClasseDeProduto);
+            var Lista = await ClasseDeProdutoDAO.GetListAtivasDoGrupoEmpresarialByNivelAsync(NivelMaquinario.NivelClasseDeProduto, IDClasseDeProduto);
             if (IDProduto != null)
             {
                 long? IDClasseDoProduto = await ClasseDeProdutoDAO.GetIDClasseDeProdutoByProdutoAsync(IDProduto.Value);

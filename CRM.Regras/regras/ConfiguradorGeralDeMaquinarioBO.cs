@@ -10,8 +10,8 @@ namespace CRM.Regras.regras
     /// <summary>
     /// The company's machinery settings, kept in CONFIGURACOES: NIVEL_MAQUINARIO_PAI (the levels
     /// above the machine, nearest first, comma separated: 1 group, 2 brand, 3 line, 4 family)
-    /// and NIVEL_MAQUINA_GRUPO (the level that groups machines). Group above the machine and
-    /// group level when nothing is set.
+    /// and NIVEIS_MAQUINA (the levels in use, all four when nothing is set); the grouping level
+    /// carries the levels in use.
     /// </summary>
     public class ConfiguradorGeralDeMaquinarioBO
     {
@@ -29,11 +29,19 @@ namespace CRM.Regras.regras
                 var Niveis = (ConfiguracoesDAO.GetValorConfiguracao("NIVEL_MAQUINARIO_PAI") ?? "1")
                     .Split(',').Select(n => int.TryParse(n.Trim(), out int Nivel) ? Nivel : 0).Where(n => n > 0)
                     .Select(Maquina.NivelMaquinario.PorNivel).ToList();
-                int.TryParse(ConfiguracoesDAO.GetValorConfiguracao("NIVEL_MAQUINA_GRUPO"), out int NivelGrupo);
+                var EmUso = (ConfiguracoesDAO.GetValorConfiguracao("NIVEIS_MAQUINA") ?? "1,2,3,4")
+                    .Split(',').Select(n => int.TryParse(n.Trim(), out int Nivel) ? Nivel : 0).ToList();
+                var Grupo = new Maquina.NivelMaquinario(1, "Grupo")
+                {
+                    NivelMaquinaGrupo = EmUso.Contains(1) ? 1 : (int?)null,
+                    NivelMaquinaMarca = EmUso.Contains(2) ? 2 : (int?)null,
+                    NivelMaquinaLinha = EmUso.Contains(3) ? 3 : (int?)null,
+                    NivelMaquinaFamilia = EmUso.Contains(4) ? 4 : (int?)null
+                };
                 return new ConfiguradorGeralDeMaquinario
                 {
                     NivelMaquinarioPai = Niveis.Count > 0 ? Niveis : new System.Collections.Generic.List<Maquina.NivelMaquinario> { Maquina.NivelMaquinario.Grupo },
-                    NivelMaquinaGrupo = Maquina.NivelMaquinario.PorNivel(NivelGrupo > 0 ? NivelGrupo : 1)
+                    NivelMaquinaGrupo = Grupo
                 };
             });
         }

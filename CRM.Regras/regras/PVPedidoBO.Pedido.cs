@@ -209,5 +209,46 @@ namespace CRM.Regras.regras
                     }).ToList()
                 }).ToList();
         }
+
+        /// <summary>
+        /// The location of a delivery point (a site; 0 = none chosen, no location). The
+        /// modality does not change where the point is.
+        /// </summary>
+        public async Task<ContainerLocalizacaoEntrega> BuscarLocalizacaoEntrega(long IDPontoDeEntrega, long IDModalidade)
+        {
+            if (IDPontoDeEntrega <= 0)
+                return null;
+            var Local = await new LocalDAO(TransactionDB, Controller).GetGenericAsync(IDPontoDeEntrega);
+            return Local == null ? null : new ContainerLocalizacaoEntrega
+            {
+                IDPontoDeEntrega = Local.IDLocal,
+                DescricaoPontoEntrega = Local.Descricao,
+                Latitude = Local.Latitude,
+                Longitude = Local.Longitude
+            };
+        }
+
+        /// <summary>
+        /// The item's delivery forecast: its detailed deliveries (date and quantity) or, without
+        /// them, its forecast date for the whole quantity (the order's delivery start when the
+        /// item has none). No forecast without any date.
+        /// </summary>
+        public Task<List<PVPrevisaoEntregaItem>> BuscarPrevisoesItem(PVPedidoItem PVPedidoItem, PVPedido PVPedido)
+        {
+            var Previsao = new PVPrevisaoEntregaItem { IDPVPedidoItem = PVPedidoItem.IDPVPedidoItem };
+            if (PVPedidoItem.ListaPrevisaoEntregaDetalhada != null && PVPedidoItem.ListaPrevisaoEntregaDetalhada.Count > 0)
+                Previsao.PVPrevisaoEntregaDesdobramento = PVPedidoItem.ListaPrevisaoEntregaDetalhada
+                    .OrderBy(e => e.DataPrevisaoEntrega)
+                    .Select(e => new PVPrevisaoEntregaDesdobramento { DataPrevisao = e.DataPrevisaoEntrega, Quantidade = e.Quantidade }).ToList();
+            else
+            {
+                DateTime? Data = PVPedidoItem.DataPrevisaoEntrega ?? PVPedido?.DataInicioEntrega;
+                if (Data != null)
+                    Previsao.PVPrevisaoEntregaDesdobramento.Add(new PVPrevisaoEntregaDesdobramento { DataPrevisao = Data, Quantidade = PVPedidoItem.Quantidade });
+            }
+            return Task.FromResult(Previsao.PVPrevisaoEntregaDesdobramento.Count > 0
+                ? new List<PVPrevisaoEntregaItem> { Previsao }
+                : new List<PVPrevisaoEntregaItem>());
+        }
     }
 }

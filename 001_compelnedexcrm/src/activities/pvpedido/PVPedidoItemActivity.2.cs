@@ -16,6 +16,7 @@ using CRM.Regras.regras;
 using CRM.DAO;
 using CRM.DAO.interfaces;
 using CRM.Entidades.entidades;
+using CRM.Entidades.container;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.arquitetura;
 using com.pelnedex.crm.utils;
@@ -568,7 +569,7 @@ namespace com.pelnedex.crm.activities.pvpedido
         async Task RecalcularValorDescontoItem()
         {
             // Nothing is recalculated until the item has a net unit price.
-            if (this.pvPedidoItem != null && this.pvPedidoItem.ValorUnitarioLiquidoItem != null)
+            if (pvPedidoItem != null && pvPedidoItem.ValorUnitarioLiquidoItem != null)
             {
                 if (this.produto != null)
                 {
@@ -580,9 +581,9 @@ namespace com.pelnedex.crm.activities.pvpedido
 
                     // The null check above guarantees a value here. The 0 fallback only satisfies
                     // the nullable type.
-                    decimal valorUnitarioItem = this.pvPedidoItem.ValorUnitarioLiquidoItem ?? 0;
+                    decimal valorUnitarioItem = pvPedidoItem.ValorUnitarioLiquidoItem ?? 0;
 
-                    ValorDescontoCalculado valorDescontoCalculado = await new PVPedidoItemBO().RecalcularValorDescontoItemAsync(valorUnitarioItem, this.pereccIcms, this.pvPedidoItem, this.produto, PVPedidoController.pvPedido);
+                    ValorDescontoCalculado valorDescontoCalculado = await new PVPedidoItemBO().RecalcularValorDescontoItemAsync(valorUnitarioItem, this.pereccIcms, pvPedidoItem, this.produto, PVPedidoController.pvPedido);
 
                     #region TXT_DescontoComercialValor
                     this.ovTXT_DescontoComercialValor.SetDecimal(valorDescontoCalculado.DescontoComercialCalculo);
@@ -609,7 +610,7 @@ namespace com.pelnedex.crm.activities.pvpedido
                 // after discounts when a product exists.
                 this.RecarregarValorTotalUnitario();
 
-                ValorDescontoCalculado valorDescontoCalculadoImposto = await new PVPedidoItemBO().RecalcularValorTotalItemComImpostoAsync(this.pvPedidoItem, pvPedidoItem.IVAPercentualUtilizado, pvPedidoItem.PereccIcmsUtilizado, pvPedido);
+                ValorDescontoCalculado valorDescontoCalculadoImposto = await new PVPedidoItemBO().RecalcularValorTotalItemComImpostoAsync(pvPedidoItem, pvPedidoItem.IVAPercentualUtilizado, pvPedidoItem.PereccIcmsUtilizado, pvPedido);
                 // The total with taxes is formatted as currency of the order's currency. For
                 // example, 1234.5 shows with that currency's symbol and two decimal places.
                 this.ovLBL_ValorTotalItemImposto.Text = valorDescontoCalculadoImposto.ValorTotalItemImposto12.ToString("C", CRM.Regras.BO.BusinessBase.GetMoedaPadraoAplicacao(PVPedidoController.pvPedido.PVMoedaEntidade));

@@ -19,6 +19,7 @@ using com.pelnedex.crm.utils;
 using com.pelnedex.crm.utils.componentes;
 using Drarator.Commom;
 using CRM.Entidades.enums;
+using CRM.Regras.regras;
 using CRMSync.Common.Exceptions;
 using com.pelnedex.crm;
 

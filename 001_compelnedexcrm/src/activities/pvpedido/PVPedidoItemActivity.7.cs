@@ -310,7 +310,7 @@ namespace com.pelnedex.crm.activities.pvpedido
                             || (Familia.Item == null && Familia.Classe.PvCampanhaTroca == null))))
                     {
                         bool existe = false;
-                        long quantidadePedidoItem;
+                        decimal quantidadePedidoItem;
 
                         foreach (PVCampanhaTrocaItem campanhaTrocaItem in pvCampanhaOferta.ListaCampanhaTrocaItem)
                         {
@@ -425,7 +425,7 @@ namespace com.pelnedex.crm.activities.pvpedido
                         // quantity is zero and any positive minimum turns the markers red. For
                         // example, with 30 on screen, 50 stored and a minimum of 100, the total of
                         // 80 fails.
-                        long quantidade = !ModoVisualizacaoItem ? pvPedidoItem.Quantidade +
+                        decimal quantidade = !ModoVisualizacaoItem ? pvPedidoItem.Quantidade +
                             PVPedidoController.pvPedido.Itens.Where(x => x.IDProduto == produto.IDProduto &&
                             x.CondicoesPagamentoProduto.Count(s => s.IDPVCondicaoPagamento == pvCondicaoPagamento.IDPVCondicaoPagamento) > 0).Sum(x => x.Quantidade) : 0;
 

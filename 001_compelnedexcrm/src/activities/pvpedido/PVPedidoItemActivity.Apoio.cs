@@ -10,7 +10,7 @@ using CRM.Entidades;
 using CRM.Entidades.container;
 using CRM.Entidades.entidades;
 using CRM.Entidades.enums;
-using CRM.Entidades.wrappers;
+using com.pelnedex.crm.arquitetura.cm.geral;
 using CRM.Regras.regras;
 
 namespace com.pelnedex.crm.activities.pvpedido
@@ -68,7 +68,7 @@ namespace com.pelnedex.crm.activities.pvpedido
         long? IDPontoDeEntrega;
         string DescricaoPontoEntrega;
         ContainerLocalizacaoEntrega ErpLocalizacao;
-        PVEntregaParametro pvEntregaParametro = new PVEntregaParametro();
+        PVEntregaParametro pvEntregaParametro = new PVEntregaBO().GetParametro();
         #endregion
 
         /// <summary>
@@ -76,7 +76,7 @@ namespace com.pelnedex.crm.activities.pvpedido
         /// </summary>
         void ovTXT_Safra_SelectedEvent(object sender, EventArgs e)
         {
-            if (sender is PlanoDeInsumo plano && plano.IDSafra != null)
+            if (sender is CRM.Entidades.wrappers.PlanoDeInsumo plano && plano.IDSafra != null)
             {
                 safra = new SafraBO().Get(plano.IDSafra.Value);
                 ovTXT_Safra.Text = safra?.Descricao;
@@ -89,7 +89,7 @@ namespace com.pelnedex.crm.activities.pvpedido
         /// </summary>
         void ovTXT_Cultura_SelectedEvent(object sender, EventArgs e)
         {
-            if (sender is PlanoDeInsumo plano && plano.IDCultura != null)
+            if (sender is CRM.Entidades.wrappers.PlanoDeInsumo plano && plano.IDCultura != null)
             {
                 cultura = new CulturaBO().Get(plano.IDCultura.Value);
                 ovTXT_Cultura.Text = cultura?.Descricao;

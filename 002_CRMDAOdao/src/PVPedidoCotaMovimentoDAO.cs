@@ -1,6 +1,7 @@
 using CRM.DAO.interfaces;
 using CRM.Entidades.entidades;
 using System;
+using System.Collections.Generic;
 using System.Threading.Tasks;
 
 namespace CRM.DAO.dao
@@ -51,6 +52,26 @@ namespace CRM.DAO.dao
                 oSQL.ParamByName["IDPVPEDIDOCOTAMOVIMENTO"] = IDPVPedidoCotaMovimento;
                 oSQL.ParamByName["DATAHORAPROCESSADO"] = Contexto.Instance.DataHoraAtual;
                 oSQL.ExecSQL();
+            }
+        }
+
+        /// <summary>
+        /// The quota movements of the order's items, not deleted, with the item's product.
+        /// </summary>
+        public async Task<List<CRM.Entidades.container.ContainerCotaPedidoItem>> GetListPorPedidoAsync(long IDPVPedido)
+        {
+            using (var oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, true))
+            {
+                oSQL.SQL = @"SELECT CAST(I.IDPRODUTO AS TEXT) AS IDPRODUTO,
+                                    I.IDPVPEDIDOITEM AS IDPVPEDIDOITEM,
+                                    M.IDPVPEDIDOCOTAMOVIMENTO AS IDPVPEDIDOHLENTIDADE,
+                                    COALESCE(M.QUANTIDADEUTILIZADA, 0) AS QUANTIDADE
+                               FROM PVPEDIDOCOTAMOVIMENTO M
+                              INNER JOIN PVPEDIDOITEM I ON I.IDPVPEDIDOITEM = M.IDPVPEDIDOITEM
+                              WHERE I.IDPVPEDIDO = @IDPVPEDIDO
+                                AND COALESCE(M.EXCLUIDO, '0') NOT IN ('1', 'S', 'true')";
+                oSQL.ParamByName["IDPVPEDIDO"] = IDPVPedido;
+                return await oSQL.OpenAsync<CRM.Entidades.container.ContainerCotaPedidoItem>();
             }
         }
     }

@@ -134,5 +134,15 @@ namespace CRM.Entidades.entidades
         /// <summary>The product's code in the ERP (its ERP key).</summary>
         [NotMapped]
         public string CodigoERP => ChaveErp;
+
+        /// <summary>ICMS rate of the product in the current order (loaded for the order).</summary>
+        [NotMapped]
+        public decimal? AliquotaICMS { get; set; }
+        /// <summary>Rate of the product's currency in the current order (1 = the order's currency).</summary>
+        [NotMapped]
+        public decimal CotacaoMoeda { get; set; } = 1m;
+        /// <summary>The product leaves the branch on consignment (conditional output).</summary>
+        [NotMapped]
+        public bool CondicionalFilialSaida { get; set; }
 }
 }

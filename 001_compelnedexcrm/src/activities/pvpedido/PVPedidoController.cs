@@ -36,6 +36,40 @@ namespace com.pelnedex.crm.activities.pvpedido
         public static List<ContainerBuscaPrecoRetorno> listaContainerBuscaPrecoRetorno { get; set; }
 
         /// <summary>
+        /// Values the item screen recorded as last changed; cleared when the price table changes.
+        /// </summary>
+        public static List<ContainerUltimaAlteracao> listUltimaAlteracao { get; set; } = new List<ContainerUltimaAlteracao>();
+
+        /// <summary>
+        /// The quota kind (grammage) the order's quota screens work with (0 = any).
+        /// </summary>
+        public static long IDCotaTipoGramatura { get; set; } = 0;
+
+        /// <summary>
+        /// The saved item being opened for editing (null for a new item).
+        /// </summary>
+        public static PVPedidoItem carregaItem { get; set; }
+
+        /// <summary>
+        /// Quotas of the product carried into a new item, for the quota screen to edit.
+        /// </summary>
+        public static List<ContainerCotaPedidoItem> listCotaParaOEditar { get; set; } = new List<ContainerCotaPedidoItem>();
+
+        /// <summary>
+        /// Quota movements to remove when the item is saved.
+        /// </summary>
+        public static List<long> listIDCotaRemover { get; set; } = new List<long>();
+
+        /// <summary>
+        /// Whether the order is priced by price table: it has a table, or some item uses one.
+        /// </summary>
+        public bool RetornaUsaTabela()
+        {
+            return pvPedido != null && (pvPedido.PVTabelaPreco != null || pvPedido.PeloMenosUmItemUsaTabelaPreco
+                                        || (pvPedido.Itens?.Exists(i => i.IDPVTabelaPreco != null) ?? false));
+        }
+
+        /// <summary>
         /// Read once per process and cached; later parameter changes or a different branch are not
         /// seen until the cache field is cleared.
         /// </summary>

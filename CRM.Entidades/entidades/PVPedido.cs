@@ -59,7 +59,7 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public ConfiguradorGeralDePedido ConfiguradorGeralDePedido { get; set; }
         [NotMapped]
-        public object CotacaoFrete { get; set; }
+        public PVCotacaoFrete CotacaoFrete { get; set; } = new PVCotacaoFrete();
         [NotMapped]
         public Cultura CulturaEntidade { get; set; }
         [NotMapped]
@@ -98,8 +98,18 @@ namespace CRM.Entidades.entidades
         public string DescricaoCondicaoPagamento { get; set; }
         [Column("DISTANCIACOBRAR")]
         public decimal? DistanciaCobrar { get; set; }
+        /// <summary>
+        /// The order's currency data as the item screen reads it (its currency and the currency
+        /// code in use); unless set, built over PVMoedaEntidade.
+        /// </summary>
         [NotMapped]
-        public object Entidade { get; set; }
+        public PVPedidoMoedaDados Entidade
+        {
+            get => _Entidade ??= new PVPedidoMoedaDados { MoedaEntidade = PVMoedaEntidade, Moeda = PVMoedaEntidade?.Codigo ?? 1 };
+            set => _Entidade = value;
+        }
+        private PVPedidoMoedaDados _Entidade;
+
         [NotMapped]
         public EstoqueCiclo EstoqueCicloEntidade { get; set; }
         [NotMapped]
@@ -151,7 +161,7 @@ namespace CRM.Entidades.entidades
         [Column("IDGRUPOEMPRESARIAL")]
         public long IDGrupoEmpresarial { get; set; }
         [Column("IDLOCALCOBRANCA")]
-        public long IDLocalCobranca { get; set; }
+        public long? IDLocalCobranca { get; set; }
         [Column("IDLOCALENTREGA")]
         public long? IDLocalEntrega { get; set; }
         [Column("IDLOCALFATURAMENTO")]
@@ -177,7 +187,7 @@ namespace CRM.Entidades.entidades
         [Column("IDPVTIPODENEGOCIACAO")]
         public long IDPVTipoDeNegociacao { get; set; }
         [Column("IDPVTIPODOCUMENTOCOBRANCA")]
-        public long IDPVTipoDocumentoCobranca { get; set; }
+        public long? IDPVTipoDocumentoCobranca { get; set; }
         [Column("IDPVTIPOPEDIDO")]
         public long IDPVTipoPedido { get; set; }
         [Column("IDPARCEIRO")]
@@ -197,7 +207,7 @@ namespace CRM.Entidades.entidades
         [Column("IDTABELADECAMBIO")]
         public long? IDTabelaDeCambio { get; set; }
         [Column("IDTABELAPRECOFRETE")]
-        public long IDTabelaPrecoFrete { get; set; }
+        public long? IDTabelaPrecoFrete { get; set; }
         [NotMapped]
         public long? IDTipoDeAtendimento { get; set; }
         [Column("IDTIPOVEICULO")]
@@ -217,11 +227,11 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public List<PVPedidoItem> Itens { get; set; }
         [NotMapped]
-        public List<object> ItensSelecionadosSubstituicao { get; set; }
+        public List<PVPedidoItem> ItensSelecionadosSubstituicao { get; set; }
         [NotMapped]
         public List<PVPedidoItem> ItensSubstituicao { get; set; }
         [NotMapped]
-        public List<object> ListaCampanhaOfertaItemAuxiliar { get; set; }
+        public List<PVPedidoItemCampanhaOferta> ListaCampanhaOfertaItemAuxiliar { get; set; }
         [NotMapped]
         public List<PVCampanhaOfertaVolumeFinanceiro> ListaRegraVolumeFinanceiro { get; set; }
         [NotMapped]
@@ -266,8 +276,9 @@ namespace CRM.Entidades.entidades
         public PVCampanhaTroca PVCampanhaTrocaEntidade { get; set; }
         [NotMapped]
         public PVCampanhaTrocaProdutoAgricolaValor PVCampanhaTrocaProdutoAgricolaValorEntidade { get; set; }
-        [Column("PVCONDICAOPAGAMENTO")]
-        public string PVCondicaoPagamento { get; set; }
+        /// <summary>The order's payment condition under the name the item screen reads.</summary>
+        [NotMapped]
+        public PVCondicaoPagamento PVCondicaoPagamento { get => PVCondicaoPagamentoEntidade; set => PVCondicaoPagamentoEntidade = value; }
         [NotMapped]
         public PVCondicaoPagamento PVCondicaoPagamentoEntidade { get; set; }
         [NotMapped]
@@ -278,8 +289,22 @@ namespace CRM.Entidades.entidades
         public PVFreteTipo? PVFreteTipo { get; set; }
         [Column("PVFRETETIPODESCRICAO")]
         public string PVFreteTipoDescricao { get; set; }
+        /// <summary>
+        /// The freight type as a selector entry (key = the PVFreteTipo value, Valor = its
+        /// description) unless one was set.
+        /// </summary>
         [NotMapped]
-        public object PVFreteTipoSeletor { get; set; }
+        public EntidadeGenerica PVFreteTipoSeletor
+        {
+            get => _PVFreteTipoSeletor ?? new EntidadeGenerica
+            {
+                Chave = PVFreteTipo.HasValue ? (long)PVFreteTipo.Value : -1,
+                ChaveString = PVFreteTipo?.ToString(),
+                Valor = PVFreteTipoDescricao ?? PVFreteTipo?.ToString()
+            };
+            set => _PVFreteTipoSeletor = value;
+        }
+        private EntidadeGenerica _PVFreteTipoSeletor;
         [NotMapped]
         public Estoque PVLocalEstoqueEntidade { get; set; }
         [NotMapped]

@@ -310,7 +310,7 @@ namespace com.pelnedex.crm.activities.pvpedido
                             || (Familia.Item == null && Familia.Classe.PvCampanhaTroca == null))))
                     {
                         bool existe = false;
-                        long quantidadePedidoItem;
+                        decimal quantidadePedidoItem;
 
                         foreach (PVCampanhaTrocaItem campanhaTrocaItem in pvCampanhaOferta.ListaCampanhaTrocaItem)
                         {
@@ -425,7 +425,7 @@ namespace com.pelnedex.crm.activities.pvpedido
                         // quantity is zero and any positive minimum turns the markers red. For
                         // example, with 30 on screen, 50 stored and a minimum of 100, the total of
                         // 80 fails.
-                        long quantidade = !ModoVisualizacaoItem ? pvPedidoItem.Quantidade +
+                        decimal quantidade = !ModoVisualizacaoItem ? pvPedidoItem.Quantidade +
                             PVPedidoController.pvPedido.Itens.Where(x => x.IDProduto == produto.IDProduto &&
                             x.CondicoesPagamentoProduto.Count(s => s.IDPVCondicaoPagamento == pvCondicaoPagamento.IDPVCondicaoPagamento) > 0).Sum(x => x.Quantidade) : 0;
 
@@ -654,8 +654,8 @@ namespace com.pelnedex.crm.activities.pvpedido
             // The quota is fetched only when daily quota is in use and the real-time message or
             // individualized control is on, and only while the quota field is hidden or shows
             // zero. Convert.ToDecimal throws on text that is not numeric.
-            if ((PVPedidoController.pvPedido.PVConfiguradorTipoNegociacaoEntidade.PVConfiguradorTipoNegociacao.ExibirMensagemCotaTempoRealPedido ||
-                PVPedidoController.pvPedido.PVConfiguradorTipoNegociacaoEntidade.PVConfiguradorTipoNegociacao.TipoControleCotaProduto == PVTipoControleCotaProduto.INDIVIDUALIZADO) &&
+            if ((PVPedidoController.pvPedido.PVConfiguradorTipoNegociacaoEntidade.ExibirMensagemCotaTempoRealPedido ||
+                PVPedidoController.pvPedido.PVConfiguradorTipoNegociacaoEntidade.TipoControleCotaProduto == PVTipoControleCotaProduto.INDIVIDUALIZADO) &&
                 PVPedidoController.pvPedido.PVConfiguradorTipoNegociacaoEntidade.UtilizaCota == PVUtilizaCotaTipo.DIARIA &&
                 (ovLL_CotaDisponivelProduto.Visibility == ViewStates.Gone || Convert.ToDecimal(ovTXT_CotaDisponivelProduto.Text) == 0))
             {

@@ -108,7 +108,7 @@ namespace com.pelnedex.crm
             }
             catch (Exception ex)
             {
-                DCConsoleLog.Log("NominatimLocation: " + ex.Message);
+                arquitetura.cm.geral.DCConsoleLog.Log("NominatimLocation: " + ex.Message);
                 return null;
             }
         }

@@ -36,5 +36,16 @@ namespace CRM.Regras.regras
         {
             return PropriedadePontoDAO.SaveChangesAsync(entity);
         }
+    
+        /// <summary>
+        /// The points of the property (of one of its fields when given); none when no property
+        /// is chosen.
+        /// </summary>
+        public async Task<List<PropriedadePonto>> GetListPorPropriedadeAsync(long? IDPropriedade, long? IDTalhaoFisico)
+        {
+            if (!IDPropriedade.HasValue)
+                return new List<PropriedadePonto>();
+            return await PropriedadePontoDAO.GetListPorPropriedadeAsync(IDPropriedade.Value, IDTalhaoFisico);
+        }
     }
 }

@@ -397,5 +397,53 @@ namespace com.pelnedex.crm.activities.execucaodeservicos
                 regraSSSolicitacao.AtualizaSituacaoSolicitacao(SSSolicitacao, SSSolicitacao_Situacao.Concluida);
             }
         }
+    
+        /// <summary>
+        /// The service's hour entries must lie within a shift of the work schedule of the
+        /// request's responsible work post (at the context branch), on a weekday the shift covers;
+        /// a shift with no end time recorded runs to the end of its day. turnos gives the
+        /// schedule's shifts for the message. With no responsible post or no schedule there is
+        /// nothing to check.
+        /// </summary>
+        private bool ValidaLancamentoTurnos(SSServico servico, out List<JornadaDeTrabalhoTurnosDeTrabalho> turnos)
+        {
+            turnos = new List<JornadaDeTrabalhoTurnosDeTrabalho>();
+            if (servico?.IDSSSolicitacao == null)
+                return true;
+            var solicitacao = new SSSolicitacaoBO().Get(servico.IDSSSolicitacao.Value);
+            if (solicitacao?.IDPostoDeTrabalhoResponsavel == null)
+                return true;
+            turnos = new CRM.DAO.dao.JornadaDeTrabalhoTurnosDeTrabalhoDAO().GetByIDPostoDeTrabalhoEIDFilial(Instance.IDFilial, solicitacao.IDPostoDeTrabalhoResponsavel.Value);
+            if (turnos.Count == 0)
+                return true;
+
+            var lancamentos = servico.listLancamentos ?? new CRM.DAO.dao.SSServicoLancamentoDAO().GetListByIDSSServico(servico.IDSSServico);
+            foreach (var lancamento in lancamentos)
+            {
+                var inicio = lancamento.DataHoraInicio;
+                var fim = lancamento.DataHoraFim ?? inicio;
+                bool dentroDeUmTurno = turnos.Any(t => TurnoCobreODia(t, inicio.DayOfWeek)
+                                                       && fim.Date == inicio.Date
+                                                       && inicio.TimeOfDay >= t.HoraEntrada.TimeOfDay
+                                                       && (t.HoraSaida.TimeOfDay == TimeSpan.Zero || fim.TimeOfDay <= t.HoraSaida.TimeOfDay));
+                if (!dentroDeUmTurno)
+                    return false;
+            }
+            return true;
+        }
+
+        private static bool TurnoCobreODia(JornadaDeTrabalhoTurnosDeTrabalho turno, DayOfWeek dia)
+        {
+            switch (dia)
+            {
+                case DayOfWeek.Sunday: return turno.Domingo;
+                case DayOfWeek.Monday: return turno.Segunda;
+                case DayOfWeek.Tuesday: return turno.Terca;
+                case DayOfWeek.Wednesday: return turno.Quarta;
+                case DayOfWeek.Thursday: return turno.Quinta;
+                case DayOfWeek.Friday: return turno.Sexta;
+                default: return turno.Sabado;
+            }
+        }
     }
 }

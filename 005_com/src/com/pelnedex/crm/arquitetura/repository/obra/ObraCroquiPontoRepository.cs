@@ -99,5 +99,14 @@ namespace com.pelnedex.crm.arquitetura.repository.obra
         {
             return Delete("OBRACROQUIPONTO", "IDOBRACROQUIPONTO", idObraCroquiPonto);
         }
+    
+        /// <summary>
+        /// Whether the area of the work already has a collected point.
+        /// </summary>
+        public bool ExisteObraCroquiPontoPorNomeArea(long idObra, string nomeArea)
+        {
+            return ExecuteScalar<long>("SELECT COUNT(*) FROM OBRACROQUIPONTO WHERE IDOBRA = ? AND NOMEAREA = ?",
+                                       new object[] { idObra, nomeArea }) > 0;
+        }
     }
 }

@@ -17,8 +17,13 @@ namespace CRM.Regras.regras
     {
         private readonly TalhaoFisicoDAO TalhaoFisicoDAO;
 
+        private readonly ITransactionDB TransactionDB;
+        private readonly DralaTraController Controller;
+
         public TalhaoFisicoBO(ITransactionDB TransactionDB = null, DralaTraController Controller = null)
         {
+            this.TransactionDB = TransactionDB;
+            this.Controller = Controller;
             TalhaoFisicoDAO = new TalhaoFisicoDAO(TransactionDB, Controller);
         }
 
@@ -36,7 +41,9 @@ namespace CRM.Regras.regras
         {
             return TalhaoFisicoDAO.GetGenericAsync(ID, CamposConsulta, CondicaoConsulta);
         }
-    
+
+#if TALHAOFISICOBO_OUTRA_VERSAO
+        // Second copy of GetAsync(long, bool); the one built is in TalhaoFisicoBO.2.cs.
         /// <summary>
         /// The plot, as the screens ask for it with their dependencies flag (TalhaoFisicoDAO reads
         /// the whole row).
@@ -45,5 +52,6 @@ namespace CRM.Regras.regras
         {
             return TalhaoFisicoDAO.GetAsync(IDTalhaoFisico);
         }
+#endif
     }
 }

@@ -45,9 +45,9 @@ namespace CRM.Entidades.entidades
         [Column("POSTECIPACAOACRESCIMO")]
         public string Postecipacaoacrescimo { get; set; }
         [NotMapped]
-        public List<object> ProdutosValorMinimo { get; set; }
+        public List<PVCondicaoPagamentoProdutoValorMinimo> ProdutosValorMinimo { get; set; }
         [Column("SOLICITAAVALISTA")]
-        public bool SolicitaAvalista { get; set; }
+        public SolicitaAvalista SolicitaAvalista { get; set; }
         [Column("TAXADEJUROS")]
         public decimal? TaxaDeJuros { get; set; }
         [Column("TIPOCALCULODIAS")]

@@ -42,6 +42,44 @@ namespace CRM.Regras.regras
         }
     
         /// <summary>
+        /// The image record; without CarregarImagem its bytes are left out (only the data shown
+        /// around the picture).
+        /// </summary>
+        public PlantioColheitaImagem Get(long IDPlantioColheitaImagem, bool CarregarImagem)
+        {
+            var imagem = PlantioColheitaImagemDAO.Get(IDPlantioColheitaImagem);
+            if (imagem != null && !CarregarImagem)
+                imagem.Imagem = null;
+            return imagem;
+        }
+
+        /// <summary>
+        /// Deletes the image; with EmTransacao the delete runs in a transaction of its own.
+        /// </summary>
+        public void Excluir(long IDPlantioColheitaImagem, bool EmTransacao)
+        {
+            if (!EmTransacao)
+            {
+                PlantioColheitaImagemDAO.Excluir(IDPlantioColheitaImagem);
+                return;
+            }
+            using (var TransactionDB = Contexto.Util.TransactionDBNewInstance())
+            {
+                try
+                {
+                    TransactionDB.BeginTransaction();
+                    new PlantioColheitaImagemDAO(TransactionDB).Excluir(IDPlantioColheitaImagem);
+                    TransactionDB.Commit();
+                }
+                catch
+                {
+                    TransactionDB.Rollback();
+                    throw;
+                }
+            }
+        }
+
+        /// <summary>
         /// The harvest's images; with SemImagem only their records (name, note), the picture
         /// bytes dropped, for callers that only count or list them.
         /// </summary>

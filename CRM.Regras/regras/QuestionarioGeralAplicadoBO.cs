@@ -37,7 +37,46 @@ namespace CRM.Regras.regras
         {
             return QuestionarioGeralAplicadoDAO.SalvarAsync(QuestionarioGeralAplicado);
         }
-            /// <summary>
+
+        /// <summary>
+        /// The applied questionnaire; with CarregarQuestionario its questionnaire comes in
+        /// QuestionarioGeralEntidade with its questions (and, with CarregarDocumentos, its related
+        /// documents).
+        /// </summary>
+        public async Task<QuestionarioGeralAplicado> GetAsync(Int64 IDQuestionarioGeralAplicado, bool CarregarQuestionario, bool CarregarDocumentos)
+        {
+            var aplicado = await QuestionarioGeralAplicadoDAO.GetAsync(IDQuestionarioGeralAplicado);
+            if (aplicado != null && CarregarQuestionario)
+                aplicado.QuestionarioGeralEntidade = await CarregaQuestionarioAsync(aplicado.IDQuestionarioGeral, CarregarDocumentos);
+            return aplicado;
+        }
+
+        /// <summary>
+        /// A blank applied questionnaire of the model (not saved; id -1), with the model's
+        /// questions and related documents to answer.
+        /// </summary>
+        public async Task<QuestionarioGeralAplicado> GetNovoAsync(Int64 IDQuestionarioGeral)
+        {
+            return new QuestionarioGeralAplicado
+            {
+                IDQuestionarioGeralAplicado = -1,
+                IDQuestionarioGeral = IDQuestionarioGeral,
+                IDUsuarioCadastro = Contexto.Instance.IDUsuario,
+                DataHoraCadastro = Contexto.Instance.DataHoraAtual,
+                DataHoraAtualizacao = Contexto.Instance.DataHoraAtual,
+                QuestionarioGeralEntidade = await CarregaQuestionarioAsync(IDQuestionarioGeral, true)
+            };
+        }
+
+        private async Task<QuestionarioGeral> CarregaQuestionarioAsync(Int64 IDQuestionarioGeral, bool CarregarDocumentos)
+        {
+            var questionario = await new QuestionarioGeralBO(TransactionDB, Controller).GetAsync(IDQuestionarioGeral, CarregarDocumentos);
+            if (questionario != null)
+                questionario.listaQuestionarioGeralQuestao = await new QuestionarioGeralQuestaoDAO(TransactionDB, Controller).GetListPorQuestionarioGeralAsync(IDQuestionarioGeral);
+            return questionario;
+        }
+
+        /// <summary>
         /// The questionnaires the visit's services call for: each questionnaire linked to one of
         /// the services (QUESTIONARIOGERALSERVICO) and in force on the visit's date. One the visit
         /// does not hold yet for that service is created open (Aberto) and tied to the visit and

@@ -2803,7 +2803,6 @@ CREATE TABLE "avalista" (
     "regimecasamentodescricao" TEXT NULL,
     "situacao" INTEGER NOT NULL,
     "tipopessoa" INTEGER NOT NULL,
-    "tipopessoadescricao" INTEGER NOT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -6251,6 +6250,7 @@ CREATE TABLE "classedeproduto" (
     "quantidadepadrao" TEXT NULL,
     "quantidadepadraoultimaatualizacao" TEXT NULL,
     "solicitapagadortransferenciadocumental" INTEGER NOT NULL,
+    "listaremfornecedordoparceiro" INTEGER NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -10163,6 +10163,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorclassedeservico AFTER DELETE
 
 CREATE TABLE "configuradorclassificacaodeparceiro" (
     "idconfiguradorclassificacaodeparceiro" INTEGER NOT NULL CONSTRAINT "PK_configuradorclassificacaodeparceiro" PRIMARY KEY AUTOINCREMENT,
+    "exigirconfiguracaoprincipal" INTEGER NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -12911,6 +12912,7 @@ CREATE TABLE "configuradorlead" (
     "setornomenclatura" TEXT NULL,
     "telefoneexibir" INTEGER NOT NULL,
     "telefonenomenclatura" TEXT NULL,
+    "exibirmensagemadicionaroportunidadeaoconverter" INTEGER NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -13960,6 +13962,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorpedidomultiselecaotipodevenda AFTER DE
 
 CREATE TABLE "configuradorplanodeinsumos" (
     "idconfiguradorplanodeinsumos" INTEGER NOT NULL CONSTRAINT "PK_configuradorplanodeinsumos" PRIMARY KEY AUTOINCREMENT,
+    "dataentregapadrao" INTEGER NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -28046,6 +28049,19 @@ CREATE TRIGGER CRMSYNC_DELETE_lancamentopotencialcliente AFTER DELETE
                                         END;
 
 
+CREATE TABLE "setorlead" (
+    "idsetorlead" INTEGER NOT NULL CONSTRAINT "PK_setorlead" PRIMARY KEY AUTOINCREMENT,
+    "ativo" INTEGER NOT NULL DEFAULT (1),
+    "descricao" TEXT NULL,
+    "idgrupoempresarial" INTEGER NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
+    "synchronization_key" varchar(40) NULL,
+    "synced" INTEGER NOT NULL DEFAULT (0)
+);
+
+
 CREATE TABLE "lead" (
     "idlead" INTEGER NOT NULL CONSTRAINT "PK_lead" PRIMARY KEY AUTOINCREMENT,
     "ativo" INTEGER NULL,
@@ -28056,12 +28072,12 @@ CREATE TABLE "lead" (
     "endereco" TEXT NULL,
     "facebook" TEXT NULL,
     "homepage" TEXT NULL,
-    "idcidade" INTEGER NOT NULL,
+    "idcidade" INTEGER NULL,
     "idetapalead" INTEGER NOT NULL,
     "idgrupoempresarial" INTEGER NULL,
-    "idorigemlead" INTEGER NOT NULL,
+    "idorigemlead" INTEGER NULL,
     "idparceiro" INTEGER NULL,
-    "idsetorlead" INTEGER NOT NULL,
+    "idsetorlead" INTEGER NULL,
     "idusuario" INTEGER NOT NULL,
     "idusuariocadastro" INTEGER NULL,
     "instagram" TEXT NULL,
@@ -28135,6 +28151,7 @@ CREATE TABLE "leadanexo" (
     "excluido" INTEGER NOT NULL,
     "idlead" INTEGER NULL,
     "nomeanexo" TEXT NULL,
+    "anexo" BLOB NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -28201,7 +28218,7 @@ CREATE TABLE "leadinformacoesadicionais" (
     "idleadinformacoesadicionais" INTEGER NOT NULL CONSTRAINT "PK_leadinformacoesadicionais" PRIMARY KEY AUTOINCREMENT,
     "idconfiguradorleadadicionais" INTEGER NOT NULL,
     "idlead" INTEGER NOT NULL,
-    "valortratado" TEXT NOT NULL,
+    "valor" TEXT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -32126,6 +32143,11 @@ CREATE TABLE "oportunidadeconfiguradorobrigatoriedadeporetapa" (
     "oportunidadeorigem" INTEGER NOT NULL,
     "oportunidadeprobabilidadedefechamento" INTEGER NOT NULL,
     "oportunidadevalor" INTEGER NOT NULL,
+    "oportunidadeproduto" INTEGER NOT NULL DEFAULT (0),
+    "oportunidadedatafechamentoesperada" INTEGER NOT NULL DEFAULT (0),
+    "revenda" INTEGER NOT NULL DEFAULT (0),
+    "vendedorrevenda" INTEGER NOT NULL DEFAULT (0),
+    "telefonevendedorrevenda" INTEGER NOT NULL DEFAULT (0),
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -40228,6 +40250,7 @@ CREATE TABLE "produto" (
     "tipoproduto" INTEGER NOT NULL,
     "versaolayout" INTEGER NOT NULL,
     "volumecubico" TEXT NULL,
+    "informardataentregamanual" INTEGER NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -54742,7 +54765,7 @@ CREATE TRIGGER CRMSYNC_DELETE_tabelaprecofretefreteporproduto AFTER DELETE
 CREATE TABLE "talhaofisico" (
     "idtalhaofisico" INTEGER NOT NULL CONSTRAINT "PK_talhaofisico" PRIMARY KEY AUTOINCREMENT,
     "areacroqui" TEXT NULL,
-    "cultivavel" TEXT NULL,
+    "cultivavel" NUMERIC NULL,
     "cultivaveldescricao" TEXT NULL,
     "idunidadedemedida" INTEGER NULL,
     "idtipodearea" INTEGER NULL,

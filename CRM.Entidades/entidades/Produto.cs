@@ -41,7 +41,7 @@ namespace CRM.Entidades.entidades
         [Column("FATORCONVERSAOULTIMAATUALIZACAO")]
         public decimal? Fatorconversaoultimaatualizacao { get; set; }
         [NotMapped]
-        public object GrupoRemessaEntidade { get; set; }
+        public ProdutoGrupoRemessa GrupoRemessaEntidade { get; set; }
         [NotMapped]
         public long? IDClasseDeProduto { get; set; }
         [Column("IDFILIALORIGEM")]
@@ -126,5 +126,9 @@ namespace CRM.Entidades.entidades
         public int VersaoLayout { get; set; }
         [Column("VOLUMECUBICO")]
         public decimal? VolumeCubico { get; set; }
+        /// <summary>The product asks for the delivery date to be typed in the order item (not
+        /// pre-filled).</summary>
+        [Column("INFORMARDATAENTREGAMANUAL")]
+        public bool? InformarDataEntregaManual { get; set; }
     }
 }

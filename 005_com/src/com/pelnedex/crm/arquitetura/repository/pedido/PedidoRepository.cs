@@ -307,6 +307,33 @@ namespace com.pelnedex.crm.arquitetura.repository.pedido
         }
 
         /// <summary>
+        /// The products the seller (the user in session when idVendedor is null) may sell on the
+        /// reference date at the branch in session, whose description or code holds chave; with
+        /// filterBySuperiores only products other products hang from. The database keeps no
+        /// product by city, so idCidade narrows nothing.
+        /// </summary>
+        public Task<List<Produto>> findProdutosDoVendedor_ConsultaProdutoAsync(DateTime dataReferencia, long? idCidade = null, long? idVendedor = null, bool filterBySuperiores = false, string chave = null)
+        {
+            string d = dataReferencia.ToString("yyyy-MM-dd");
+            var parametros = new List<object> { idVendedor ?? MobileContext.Instance.getIdUsuario(), MobileContext.Instance.getIdFilial(), d, d, d };
+            string sql = SQL_PRODUTOS_DO_VENDEDOR;
+            if (filterBySuperiores)
+                sql += " AND P.IDPRODUTO IN (SELECT IDPRODUTOSUPERIOR FROM PRODUTO WHERE IDPRODUTOSUPERIOR IS NOT NULL) ";
+            if (!string.IsNullOrEmpty(chave))
+            {
+                sql += " AND (UPPER(P.DESCRICAO) LIKE ? OR P.CODIGO LIKE ?) ";
+                parametros.Add("%" + chave.ToUpper() + "%");
+                parametros.Add("%" + chave + "%");
+            }
+            return SelectListAsync(sql + " ORDER BY P.DESCRICAO", parametros.ToArray());
+        }
+
+        private async Task<List<Produto>> SelectListAsync(string sql, object[] parametros)
+        {
+            return await SelectAsync<Produto>(sql, parametros) ?? new List<Produto>();
+        }
+
+        /// <summary>
         /// The active products other products hang from, of the registrant (any when null), whose
         /// description contains descricao.
         /// </summary>
@@ -700,6 +727,23 @@ namespace com.pelnedex.crm.arquitetura.repository.pedido
                                             WHERE P.IDPEDIDO = ?
                                             ORDER BY IP.IDITEMPEDIDO",
                                          new object[] { exibirSocio ? 1 : 0, exibirSocio ? 1 : 0, MobileContext.Instance.getIdUsuario(), IDPedido }) ?? new List<PedidoDeVenda>();
+        }
+    
+        /// <summary>
+        /// The barter campaign of the order's items (its description and the campaign's
+        /// commercial unit) for the printed barter sales order; null when no item of the order
+        /// names a campaign.
+        /// </summary>
+        public PedidoDeVenda GetDadosTroca(long IDPedido)
+        {
+            return Select<PedidoDeVenda>(@"SELECT CT.DESCRICAO AS DESCRICAO_CAMPANHA_TROCA,
+                                                  COALESCE(UMC.SIGLA, '') AS UNIDADE_MEDIDA_TROCA
+                                             FROM ITEMPEDIDO IP
+                                            INNER JOIN CAMPANHATROCA CT ON CT.IDCAMPANHATROCA = IP.IDCAMPANHATROCA
+                                             LEFT JOIN UNIDADEDEMEDIDA UMC ON UMC.IDUNIDADEDEMEDIDA = CT.IDUNIDADEMEDIDACOMERCIAL
+                                            WHERE IP.IDPEDIDO = ?
+                                            ORDER BY IP.IDITEMPEDIDO
+                                            LIMIT 1", new object[] { IDPedido })?.FirstOrDefault();
         }
     }
 }

@@ -129,7 +129,7 @@ namespace CRM.Entidades.entidades
         [Column("IDCIDADEDESTINO")]
         public long IDCidadeDestino { get; set; }
         [NotMapped]
-        public long IDClasseDeProduto { get; set; }
+        public long? IDClasseDeProduto { get; set; }
         [Column("IDCULTURA")]
         public long? IDCultura { get; set; }
         [Column("IDFILIALENTREGA")]

@@ -293,6 +293,11 @@ namespace CRM.DAO
         }
 
         /// <summary>
+        /// Name of the branch parameter holding the price table used when none is chosen.
+        /// </summary>
+        public const string GLOBALIDTabelaPreco = "GLOBALIDTABELAPRECO";
+
+        /// <summary>
         /// The key a picker filters its rows by, from the data a field carries: the text trimmed,
         /// in lower case and without accents (as the pickers compare their rows).
         /// </summary>

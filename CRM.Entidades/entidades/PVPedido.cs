@@ -31,7 +31,7 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public string Cambio { get; set; }
         [Column("CARGAPALETIZADA")]
-        public bool CargaPaletizada { get; set; }
+        public bool? CargaPaletizada { get; set; }
         [Column("CASASDECIMAISTWOCOMPANYCODE")]
         public int? CasasDecimaisTwoCompanyCode { get; set; }
         [Column("CHAVEERP")]
@@ -432,5 +432,8 @@ namespace CRM.Entidades.entidades
         public decimal ValorTotalLiquidoCambio { get; set; }
         [Column("VLPEDIDO")]
         public string VlPedido { get; set; }
+        /// <summary>The order's price table (PVTabelaPreco).</summary>
+        [NotMapped]
+        public PVTabelaPreco TabelaPreco => PVTabelaPreco;
     }
 }

@@ -70,7 +70,7 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public List<ConfiguradorGeralDePedidoSemaforo> ListConfiguradorGeralDePedidoSemaforoProduto { get; set; }
         [Column("LOCALENTREGACOMCOORDENADA")]
-        public ConfiguradorGeralDePedidoOpcoesEnum? LocalEntregaComCoordenada { get; set; }
+        public bool? LocalEntregaComCoordenada { get; set; }
         [Column("NOMENCLATURACLASSEDEPRODUTOS_CONSULTAPRECOESTOQUE")]
         public string NomenclaturaClasseDeProdutos_ConsultaPrecoEstoque { get; set; }
         [Column("NOMENCLATURACOTACAO")]
@@ -123,7 +123,7 @@ namespace CRM.Entidades.entidades
         [Column("PRODUTOSCOMCHASSI")]
         public PRODUTOS_COM_CHASSI ProdutosComChassi { get; set; }
         [Column("QTDEMAXIMAOBSERVACAO")]
-        public decimal QTDEMaximaObservacao { get; set; }
+        public int QTDEMaximaObservacao { get; set; }
         [Column("UTILIZAPEDIDOAREADENEGOCIO")]
         public UTILIZA_PEDIDO_AREA_NEGOCIO UtilizaPedidoAreadeNegocio { get; set; }
         [Column("UTILIZASEMAFOROINDICATIVOMARGEM")]

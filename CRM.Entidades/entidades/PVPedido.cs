@@ -1,3 +1,4 @@
+using System.Linq;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
@@ -435,5 +436,37 @@ namespace CRM.Entidades.entidades
         /// <summary>The order's price table (PVTabelaPreco).</summary>
         [NotMapped]
         public PVTabelaPreco TabelaPreco => PVTabelaPreco;
+        /// <summary>When the order was registered.</summary>
+        [NotMapped]
+        public DateTime? Data => DataHoraCadastro;
+        /// <summary>The order's number (its code).</summary>
+        [NotMapped]
+        public string Numero => Codigo;
+        /// <summary>The order's delivery place.</summary>
+        [NotMapped]
+        public long? IDPVLocalEntrega => IDLocalEntrega;
+        /// <summary>The financial log entry the order's delivery customer came from.</summary>
+        [Column("IDFINANCEIROLOG")]
+        public long? IDFinanceiroLog { get; set; }
+        /// <summary>The state (UF) where the order's service is rendered: that of its delivery place.</summary>
+        [Column("IDUFPRESTACAOSERVICO")]
+        public long? IDUFPrestacaoServico { get; set; }
+        /// <summary>Whether another order is associated with this one (its position changed).</summary>
+        [NotMapped]
+        public bool HaPedidoAssociado { get; set; }
+
+        /// <summary>
+        /// True when the order repeats a product in two of its lines while its negotiation type
+        /// does not allow repeated items: the batch of items cannot be saved so.
+        /// </summary>
+        public bool VerificarItensLote()
+        {
+            if (PVConfiguradorTipoNegociacaoEntidade == null || PVConfiguradorTipoNegociacaoEntidade.PermitirPVPedidoItemRepetido || Itens == null)
+                return false;
+            return Itens.Where(x => !x.Excluido).GroupBy(x => x.IDProduto).Any(g => g.Count() > 1);
+        }
+        /// <summary>The reason the seller gave for an order that needs approval.</summary>
+        [Column("MOTIVOAPROVACAO")]
+        public string MotivoAprovacao { get; set; }
     }
 }

@@ -88,5 +88,27 @@ namespace CRM.DAO.dao
                 return qry.Open<PVPedido>();
             }
         }
+
+        /// <summary>
+        /// The exchange tables in force for the currency that the deal type may use: those linked
+        /// to it, or every one when the deal type has no link.
+        /// </summary>
+        public List<TabelaDeCambio> GetListVigentesByParametros(long IDPVTipoDeNegociacao, long IDPVMoeda)
+        {
+            using (ISQLQuery qry = Contexto.Util.SQLQueryNewInstance(TransactionDB, true))
+            {
+                qry.SQL = $@"SELECT {GetStringPersistableAttributes("TC")}
+                                FROM TABELADECAMBIO TC
+                                WHERE CURRENT_DATE BETWEEN DATE(TC.DATAINICIOVIGENCIA) AND COALESCE(DATE(TC.DATAFIMVIGENCIA), CURRENT_DATE)
+                                AND TC.IDMOEDADEENTRADA = @IDPVMOEDA
+                                AND (EXISTS(SELECT 1 FROM TABELADECAMBIOTIPODENEGOCIACAO TN WHERE TN.IDTABELADECAMBIO = TC.IDTABELADECAMBIO AND TN.IDPVTIPODENEGOCIACAO = @IDPVTIPODENEGOCIACAO)
+                                     OR NOT EXISTS(SELECT 1 FROM TABELADECAMBIOTIPODENEGOCIACAO TN WHERE TN.IDPVTIPODENEGOCIACAO = @IDPVTIPODENEGOCIACAO))";
+
+                qry.ParamByName["IDPVMOEDA"] = IDPVMoeda;
+                qry.ParamByName["IDPVTIPODENEGOCIACAO"] = IDPVTipoDeNegociacao;
+
+                return qry.Open<TabelaDeCambio>();
+            }
+        }
     }
 }

@@ -10,7 +10,7 @@ namespace CRM.Entidades.container
         public bool Troca { get; set; }
         public long IDMoeda { get; set; }
         public long IDFilialCadastro { get; set; }
-        public long IDAreadenegocio { get; set; }
+        public long? IDAreadenegocio { get; set; }
         public string ILikeDescricao { get; set; }
         public long? IDPVCondicaoPagamento { get; set; }
     }

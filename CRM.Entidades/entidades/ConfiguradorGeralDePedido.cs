@@ -70,7 +70,7 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public List<ConfiguradorGeralDePedidoSemaforo> ListConfiguradorGeralDePedidoSemaforoProduto { get; set; }
         [Column("LOCALENTREGACOMCOORDENADA")]
-        public bool? LocalEntregaComCoordenada { get; set; }
+        public ConfiguradorGeralDePedidoOpcoesEnum? LocalEntregaComCoordenada { get; set; }
         [Column("NOMENCLATURACLASSEDEPRODUTOS_CONSULTAPRECOESTOQUE")]
         public string NomenclaturaClasseDeProdutos_ConsultaPrecoEstoque { get; set; }
         [Column("NOMENCLATURACOTACAO")]
@@ -138,5 +138,8 @@ namespace CRM.Entidades.entidades
         public ColetaAssinatura ValidarColetaAssinatura { get; set; }
         [Column("VALIDARITEMZERADO")]
         public SimNaoEnum ValidarItemZerado { get; set; }
+        /// <summary>Whether the palletized-load choice on the order's closing asks for confirmation.</summary>
+        [Column("CARGAPALETIZADA")]
+        public ConfiguradorGeralDePedidoOpcoesEnum? CargaPaletizada { get; set; }
     }
 }

@@ -310,8 +310,8 @@ namespace CRM.Entidades.entidades
         public Estoque PVLocalEstoqueEntidade { get; set; }
         [NotMapped]
         public PVMoeda PVMoedaEntidade { get; set; }
-        [Column("PVPEDIDOPARCELAENTIDADELISTA")]
-        public string PVPedidoParcelaEntidadeLista { get; set; }
+        [NotMapped]
+        public List<PVPedidoParcela> PVPedidoParcelaEntidadeLista { get; set; }
         [NotMapped]
         public PVPedidoReferenciado PVPedidoReferenciadoEntidade { get; set; }
         [NotMapped]
@@ -380,7 +380,7 @@ namespace CRM.Entidades.entidades
         [Column("TIPOAVALISTA")]
         public TipoAvalistaEnum TipoAvalista { get; set; }
         [Column("TIPOOPERACAO")]
-        public int TipoOperacao { get; set; }
+        public int? TipoOperacao { get; set; }
         [NotMapped]
         public TipoVeiculo TipoVeiculoEntidade { get; set; }
         [Column("TROCA")]

@@ -36,7 +36,7 @@ namespace CRM.Entidades.entidades
         [Column("NAOPERMITIRCOMPRASAVISTAPFPARCEIRO")]
         public bool NaoPermitirComprasAVistaPFParceiro { get; set; }
         [Column("PVCAMBIOECOMISSAO")]
-        public string PVCambioEComissao { get; set; }
+        public PVCambioEComissao PVCambioEComissao { get; set; }
         [Column("RECALCULAPARCELA")]
         public bool RecalculaParcela { get; set; }
         [Column("TROCA")]

@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
         public long IDTabelaDeCambioTipoDeNegociacao { get; set; }
         [Column("IDTABELADECAMBIO")]
         public long? IDTabelaDeCambio { get; set; }
+        [Column("IDPVTIPODENEGOCIACAO")]
+        public long? IDPVTipoDeNegociacao { get; set; }
     }
 }

@@ -1,7 +1,9 @@
 namespace CRM.Entidades.enums
 {
+    /// <summary>Whether a deal type asks for an exchange rate and a commission on the order.</summary>
     public enum PVCambioEComissao
     {
-        NaoHabilitado
+        NaoHabilitado = 0,
+        Habilitado = 1
     }
 }

@@ -25,5 +25,17 @@ namespace CRM.Regras.regras
         {
             return PVConfiguradorTipoNegociacaoDAO.GetAsync(IDPVConfiguradorTipoNegociacao);
         }
+
+        /// <summary>
+        /// The configurator a sales order takes: the one for the deal type in the branch, else the
+        /// deal type's without branch, else the general one.
+        /// </summary>
+        public async Task<PVConfiguradorTipoNegociacao> GetParaPedidoVendaAsync(long IDPVTipoDeNegociacao, long IDFilial)
+        {
+            var DAO = PVConfiguradorTipoNegociacaoDAO;
+            return await DAO.GetEspecificoTipoNegociacaoFilialAsync(IDPVTipoDeNegociacao, IDFilial)
+                ?? await DAO.GetEspecificoTipoNegociacaoSemFilialAsync(IDPVTipoDeNegociacao)
+                ?? await DAO.GetEspecificoSemTipoNegociacaoSemFilialAsync();
+        }
     }
 }

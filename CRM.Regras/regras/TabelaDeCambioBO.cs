@@ -26,5 +26,10 @@ namespace CRM.Regras.regras
         {
             return TabelaDeCambioDAO.GetListVigentesByParametros(IDPVMoeda);
         }
+
+        public List<TabelaDeCambio> GetListVigentesByParametros(long IDPVTipoDeNegociacao, long IDPVMoeda)
+        {
+            return TabelaDeCambioDAO.GetListVigentesByParametros(IDPVTipoDeNegociacao, IDPVMoeda);
+        }
     }
 }

@@ -54,6 +54,14 @@ namespace com.pelnedex.crm.activities.pvpedido
             }
         }
 
+        /// <summary>The order was saved from the closing tab: finalizing is allowed and the user is told.</summary>
+        public void Salvo()
+        {
+            PVPedidoController.LiberaFinalizar = true;
+            InvalidateOptionsMenu();
+            Toast.MakeText(this, Drarator.Commom.TZ.MSG_PVPEDIDO_GRAVADO_SUCESSO(PVPedido?.Codigo), ToastLength.Short).Show();
+        }
+
         /// <summary>Tells the user how an operation ended.</summary>
         public void TratarErroOuSucesso(bool sucesso, string mensagem)
         {

@@ -186,7 +186,7 @@ namespace com.pelnedex.crm.fragments.pvpedido
                 this.ControlaCampoValorPorTonelada();
                 // recalculoPrecos is true but recalcular is false, so the total is refreshed for
                 // display without rerunning the full recalculation.
-                this.ovTXT_ValorTotal.Text = (this.GetRecalcularValorTotalLiquido(recalcular: false, recalculoPrecos: true)).ToNumero(2, false, false, true);
+                this.ovTXT_ValorTotal.Text = (this.GetRecalcularValorTotalLiquido(false, true)).ToNumero(2, false, false, true);
 
                 // The vehicle chosen by the calculation replaces the current one. A later retry or
                 // recalculation starts from it.

@@ -2,7 +2,10 @@ using System;
 using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
+using Android.App;
+using Android.Content;
 using Android.Views;
+using Android.Widget;
 using com.pelnedex.crm.activities.pvpedido;
 using CRM.Entidades.entidades;
 using CRM.Regras.regras;
@@ -89,6 +92,51 @@ namespace com.pelnedex.crm.fragments.pvpedido
         public static string OnlyNumbers(this string texto)
         {
             return new string(texto.Where(char.IsDigit).ToArray());
+        }
+    }
+
+    /// <summary>A message to show in a dialog.</summary>
+    public class SimpleView
+    {
+        public string Text { get; set; }
+    }
+
+    /// <summary>
+    /// A confirmation dialog of the app's own layout over the screen in front: the message, a
+    /// confirm and a back button.
+    /// </summary>
+    public class DialogHelperCrm
+    {
+        private readonly SimpleView mensagem;
+        private readonly int layout;
+        private readonly string textoPositivo;
+        private readonly string textoNegativo;
+        private readonly EventHandler<DialogClickEventArgs> positivo;
+        private readonly EventHandler<DialogClickEventArgs> negativo;
+
+        public DialogHelperCrm(SimpleView mensagem, int layout, string textoPositivo, string textoNegativo,
+            EventHandler<DialogClickEventArgs> positivo, EventHandler<DialogClickEventArgs> negativo)
+        {
+            this.mensagem = mensagem;
+            this.layout = layout;
+            this.textoPositivo = textoPositivo;
+            this.textoNegativo = textoNegativo;
+            this.positivo = positivo;
+            this.negativo = negativo;
+        }
+
+        public void Abre()
+        {
+            Activity activity = Start.currentActivity;
+            var conteudo = LayoutInflater.From(activity).Inflate(layout, null) as ViewGroup;
+            conteudo?.AddView(new TextView(activity) { Text = mensagem?.Text });
+
+            new AlertDialog.Builder(activity)
+                .SetView(conteudo)
+                .SetCancelable(false)
+                .SetPositiveButton(textoPositivo, positivo)
+                .SetNegativeButton(textoNegativo, negativo)
+                .Show();
         }
     }
 }

@@ -34,13 +34,13 @@ namespace com.pelnedex.crm.fragments.pvpedido
             ovTXT_LocalEntrega.Text = string.Empty;
 
             // ComCoordenadas is true unless the order configurator explicitly sets
-            // LocalEntregaComCoordenada to false; a null configurator or a null setting both count
+            // LocalEntregaComCoordenada to Nao; a null configurator or a null setting both count
             // as true. Sites of lower-level partners are included.
             ContainerBuscaLocal busca = await BuscaLocalBO.BuscaLocalAsync(new ContainerBuscaLocal
             {
                 ListIDParceiro = new List<long> { parceiro.IDParceiro },
                 TrazLocalParceiroInferior = true,
-                ComCoordenadas = ConfiguradorGeralDePedido?.LocalEntregaComCoordenada != false ? true : false
+                ComCoordenadas = ConfiguradorGeralDePedido?.LocalEntregaComCoordenada != CRM.Entidades.enums.ConfiguradorGeralDePedidoOpcoesEnum.Nao ? true : false
             });
 
             List<Local> trazLocal = busca.ReturnListLocalEntrega;

@@ -14,6 +14,7 @@ namespace com.pelnedex.crm.fragments.pvpedido {
     using global::com.pelnedex.crm.arquitetura.cm.geral;
     using global::com.pelnedex.crm.utils;
     using global::com.pelnedex.crm.utils.componentes;
+    using CRM;
     using CRM.DAO;
     using CRM.DAO.interfaces;
     using CRM.Entidades.entidades;

@@ -298,8 +298,8 @@ namespace com.pelnedex.crm.fragments.pvpedido
                 }
                 else if (pvCondicaoPagamento.DataBaseModalidade == 4)
                 {
-                    if (pvCondicaoPagamento.TipoCalculoDias == 3 ||
-                        pvCondicaoPagamento.TipoCalculoDias == 4)
+                    if ((int?)pvCondicaoPagamento.TipoCalculoDias == 3 ||
+                        (int?)pvCondicaoPagamento.TipoCalculoDias == 4)
                         alterandoOcultarDataBase = true;
                 }
                 if (alterandoOcultarDataBase)

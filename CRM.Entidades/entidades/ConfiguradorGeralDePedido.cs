@@ -123,7 +123,7 @@ namespace CRM.Entidades.entidades
         [Column("PRODUTOSCOMCHASSI")]
         public PRODUTOS_COM_CHASSI ProdutosComChassi { get; set; }
         [Column("QTDEMAXIMAOBSERVACAO")]
-        public decimal QTDEMaximaObservacao { get; set; }
+        public int QTDEMaximaObservacao { get; set; }
         [Column("UTILIZAPEDIDOAREADENEGOCIO")]
         public UTILIZA_PEDIDO_AREA_NEGOCIO UtilizaPedidoAreadeNegocio { get; set; }
         [Column("UTILIZASEMAFOROINDICATIVOMARGEM")]
@@ -138,5 +138,8 @@ namespace CRM.Entidades.entidades
         public ColetaAssinatura ValidarColetaAssinatura { get; set; }
         [Column("VALIDARITEMZERADO")]
         public SimNaoEnum ValidarItemZerado { get; set; }
+        /// <summary>Whether the palletized-load choice on the order's closing asks for confirmation.</summary>
+        [Column("CARGAPALETIZADA")]
+        public ConfiguradorGeralDePedidoOpcoesEnum? CargaPaletizada { get; set; }
     }
 }

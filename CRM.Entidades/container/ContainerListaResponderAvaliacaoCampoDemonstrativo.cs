@@ -13,7 +13,7 @@ namespace CRM.Entidades.container
         public string SafraDescricao { get; set; }
         public DateTime? DataHoraAtualizacao { get; set; }
         public long IDQuestionarioGeralAplicado { get; set; }
-        public long? IDQuestionarioGeral { get; set; }
-        public long? IDCampoDemonstrativo { get; set; }
+        public long IDQuestionarioGeral { get; set; }
+        public long IDCampoDemonstrativo { get; set; }
     }
 }

@@ -75,7 +75,7 @@ namespace CRM.Entidades.entidades
         [Column("IDUSUARIORESPONSAVEL")]
         public long? IDUsuarioResponsavel { get; set; }
         [Column("JUSTIFICATIVAAREA")]
-        public decimal JustificativaArea { get; set; }
+        public string JustificativaArea { get; set; }
         [Column("JUSTIFICATIVACANCELAMENTO")]
         public string JustificativaCancelamento { get; set; }
         [NotMapped]
@@ -132,5 +132,25 @@ namespace CRM.Entidades.entidades
         public Usuario UsuarioResponsavelEntidade { get; set; }
         [NotMapped]
         public Variedade VariedadeEntidade { get; set; }
+
+        /// <summary>While a draft or returned for correction, the field's data may still change.</summary>
+        [NotMapped]
+        public bool estaPendente => Situacao == CampoDemonstrativoStatus.Rascunho || Situacao == CampoDemonstrativoStatus.Devolvido;
+
+        /// <summary>The field's region (a mesoregion), as IDRegiao.</summary>
+        [NotMapped]
+        public long IDMesoregiao { get { return IDRegiao ?? 0; } set { IDRegiao = value; } }
+
+        /// <summary>The sales channel, as IDParceiroCanal.</summary>
+        [NotMapped]
+        public long? idCanal { get { return IDParceiroCanal; } set { IDParceiroCanal = value; } }
+
+        /// <summary>The planting type, as IDTipoDePlantio (0 for none).</summary>
+        [NotMapped]
+        public long IDTipodeplantio { get { return IDTipoDePlantio ?? 0; } set { IDTipoDePlantio = value; } }
+
+        /// <summary>For a field copied from another, where the original one's record came from.</summary>
+        [NotMapped]
+        public string OriginalIDCampodemoPath { get; set; }
     }
 }

@@ -14,7 +14,7 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public decimal? Area { get; set; }
         [Column("AREAPROPRIEDADE")]
-        public decimal AreaPropriedade { get; set; }
+        public decimal? AreaPropriedade { get; set; }
         public CampoDemonstrativoProdutoConcorrente CloneEntity()
         {
             return (CampoDemonstrativoProdutoConcorrente)MemberwiseClone();

@@ -15,7 +15,7 @@ namespace CRM.Entidades.entidades
         [Column("ASSINATURA")]
         public byte[] Assinatura { get; set; }
         [Column("DATAHORAATUALIZACAO")]
-        public DateTime DataHoraAtualizacao { get; set; }
+        public DateTime? DataHoraAtualizacao { get; set; }
         [Column("DATAHORACADASTRO")]
         public DateTime DataHoraCadastro { get; set; }
         [Column("IDCAMPODEMONSTRATIVO")]
@@ -38,5 +38,7 @@ namespace CRM.Entidades.entidades
         public CampoDemonstrativoProduto CampoDemonstrativoProdutoEntidade { get; set; }
         [NotMapped]
         public System.Collections.Generic.List<QuestionarioGeralAplicadoProduto> listaQuestionarioGeralAplicadoProduto { get; set; } = new System.Collections.Generic.List<QuestionarioGeralAplicadoProduto>();
+        [NotMapped]
+        public System.Collections.Generic.List<QuestionarioGeralAplicadoResposta> listaQuestionarioGeralAplicadoResposta { get; set; } = new System.Collections.Generic.List<QuestionarioGeralAplicadoResposta>();
     }
 }

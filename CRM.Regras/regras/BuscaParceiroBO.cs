@@ -81,5 +81,13 @@ namespace CRM.Regras.regras
         {
             return ParceiroDAO.GetListParceirosDoUsuarioSuperiorAsync(IDParceiro, parceiroNome ?? string.Empty, mostrarSomenteAtivos, IDCidade, limit);
         }
+
+        /// <summary>
+        /// The partners a demonstration field may be opened for: the same portfolio search.
+        /// </summary>
+        public ContainerBuscaParceiro BuscaParceiroDemonstrativo(ContainerBuscaParceiro Param)
+        {
+            return BuscaParceiro(Param);
+        }
     }
 }

@@ -19,9 +19,18 @@ namespace CRM.Regras.regras
     {
         private readonly CidadeDAO CidadeDAO;
 
+        private readonly bool ComUF;
+
         public CidadeBO(ITransactionDB TransactionDB = null, DralaTraController Controller = null, int LimitResultados = 0)
         {
             CidadeDAO = new CidadeDAO(TransactionDB, Controller, LimitResultados);
+        }
+
+        /// <summary>ComUF: the cities GetCidade gives carry the state in their description.</summary>
+        public CidadeBO(ITransactionDB TransactionDB, DralaTraController Controller, int LimitResultados, bool ComUF)
+            : this(TransactionDB, Controller, LimitResultados)
+        {
+            this.ComUF = ComUF;
         }
 
         public Task<Cidade> GetAsync(long ID, Expression<Func<Cidade, object>>[] CamposConsulta = null, Expression<Func<Cidade, object>> CondicaoConsulta = null)
@@ -57,6 +66,18 @@ namespace CRM.Regras.regras
         public Task<List<Cidade>> GetListCidadesPorUsuarioAsync(bool mostraCidadesSemParceiro = false, long? IDParceiro = null)
         {
             return CidadeDAO.GetListCidadesPorUsuarioAsync(mostraCidadesSemParceiro ? null : IDParceiro);
+        }
+
+        /// <summary>The city; with ComUF its description carries the state, as Get does.</summary>
+        public Task<Cidade> GetAsync(long IDCidade, bool ComUF)
+        {
+            return Task.Run(() => Get(IDCidade, ComUF));
+        }
+
+        /// <summary>The city, with its state in the description when the BO was made ComUF.</summary>
+        public Cidade GetCidade(long IDCidade)
+        {
+            return Get(IDCidade, ComUF);
         }
     }
 }

@@ -16,9 +16,14 @@ namespace CRM.Regras.regras
     {
         private readonly ConfiguradorCampoDemonstrativoDAO ConfiguradorCampoDemonstrativoDAO;
 
+        private readonly ITransactionDB TransactionDB;
+        private readonly DralaTraController Controller;
+
         public ConfiguradorCampoDemonstrativoBO(ITransactionDB TransactionDB = null, DralaTraController Controller = null)
         {
             ConfiguradorCampoDemonstrativoDAO = new ConfiguradorCampoDemonstrativoDAO(TransactionDB, Controller);
+            this.TransactionDB = TransactionDB;
+            this.Controller = Controller;
         }
 
         public ConfiguradorCampoDemonstrativo GetFirst()
@@ -29,6 +34,20 @@ namespace CRM.Regras.regras
         public Task<ConfiguradorCampoDemonstrativo> GetFirstAsync()
         {
             return ConfiguradorCampoDemonstrativoDAO.GetFirstAsync();
+        }
+
+        /// <summary>
+        /// The configuration; with CarregaDependencias also its additional and editable fields.
+        /// </summary>
+        public ConfiguradorCampoDemonstrativo GetFirst(bool CarregaDependencias)
+        {
+            var configurador = GetFirst();
+            if (configurador != null && CarregaDependencias)
+            {
+                configurador.ListConfiguradorCampoDemonstrativoCamposAdicionais = new ConfiguradorCampoDesmonstrativoCamposAdicionaisDAO(TransactionDB, Controller).GetListByIDConfiguradorCampoDemonstrativo(configurador.IDConfiguradorCampoDemonstrativo);
+                configurador.ListConfiguradorCampoDemonstrativoCamposEditaveis = new ConfiguradorCampoDemonstrativoCamposEditaveisDAO(TransactionDB, Controller).GetListByIDConfiguradorCampoDemonstrativo(configurador.IDConfiguradorCampoDemonstrativo);
+            }
+            return configurador;
         }
     }
 }

@@ -41,5 +41,14 @@ namespace CRM.Regras.regras
         {
             return CulturaDAO.GetGenericAsync(ID, CamposConsulta, CondicaoConsulta);
         }
+
+        /// <summary>
+        /// The crop as the screens ask for it with their dependencies flag; a crop has no related
+        /// records of its own to load, so the row is the whole answer.
+        /// </summary>
+        public Task<Cultura> GetAsync(long IDCultura, bool CarregaDependencias)
+        {
+            return GetAsync(IDCultura);
+        }
     }
 }

@@ -86,5 +86,84 @@ namespace CRM.Regras.regras
             }
             return questionarios;
         }
+
+        /// <summary>
+        /// Throws, with the reason, when the applied questionnaire cannot be answered: it does not
+        /// exist or it is no longer open.
+        /// </summary>
+        public async Task PermiteResponder(long IDQuestionarioGeralAplicado)
+        {
+            var aplicado = await QuestionarioGeralAplicadoDAO.GetAsync(IDQuestionarioGeralAplicado);
+            if (aplicado == null)
+                throw new Exception("Avaliação não encontrada.");
+            if (aplicado.Situacao != QuestionarioGeralAplicadoSituacao.Aberto)
+                throw new Exception("Esta avaliação não está em aberto e não pode ser respondida.");
+        }
+
+        /// <summary>
+        /// The applied questionnaire with the parts asked for: its questionnaire (with the
+        /// questions, and the related documents), its products, its demonstration field (with the
+        /// field's season) and the field's product.
+        /// </summary>
+        public async Task<QuestionarioGeralAplicado> GetAsync(long IDQuestionarioGeralAplicado, bool CarregaQuestionarioGeral, bool CarregaQuestoes, bool CarregaRespostas,
+            bool CarregaProdutos, bool CarregaCampoDemonstrativo, bool CarregaCampoDemonstrativoProduto, bool CarregaSafra, bool CarregaDocumentosRelacionados)
+        {
+            var aplicado = await QuestionarioGeralAplicadoDAO.GetAsync(IDQuestionarioGeralAplicado);
+            if (aplicado == null)
+                return null;
+
+            if (CarregaQuestionarioGeral)
+            {
+                aplicado.QuestionarioGeralEntidade = await new QuestionarioGeralBO(TransactionDB, Controller).GetAsync(aplicado.IDQuestionarioGeral, CarregaDocumentosRelacionados);
+                if (aplicado.QuestionarioGeralEntidade != null && CarregaQuestoes)
+                    aplicado.QuestionarioGeralEntidade.listaQuestionarioGeralQuestao = await new QuestionarioGeralQuestaoDAO(TransactionDB, Controller).GetListPorQuestionarioGeralAsync(aplicado.IDQuestionarioGeral);
+            }
+            if (CarregaRespostas)
+                aplicado.listaQuestionarioGeralAplicadoResposta = await new QuestionarioGeralAplicadoRespostaDAO(TransactionDB, Controller).GetListByIDQuestionarioGeralAplicado(IDQuestionarioGeralAplicado);
+            if (CarregaProdutos)
+                aplicado.listaQuestionarioGeralAplicadoProduto = await new QuestionarioGeralAplicadoProdutoDAO(TransactionDB, Controller).GetListByIDQustionarioGeralAplicadoAsync(IDQuestionarioGeralAplicado);
+            if (CarregaCampoDemonstrativo && aplicado.IDCampoDemonstrativo.HasValue)
+            {
+                aplicado.CampoDemonstrativoEntidade = await new CampoDemonstrativoDAO(TransactionDB, Controller).GetAsync(aplicado.IDCampoDemonstrativo.Value);
+                if (aplicado.CampoDemonstrativoEntidade?.IDSafra != null && CarregaSafra)
+                    aplicado.CampoDemonstrativoEntidade.SafraEntidade = new SafraDAO(TransactionDB, Controller).Get(aplicado.CampoDemonstrativoEntidade.IDSafra.Value, false);
+            }
+            if (CarregaCampoDemonstrativoProduto && aplicado.IDCampoDemonstrativoProduto.HasValue)
+                aplicado.CampoDemonstrativoProdutoEntidade = await new CampoDemonstrativoProdutoDAO(TransactionDB, Controller).GetAsync(aplicado.IDCampoDemonstrativoProduto.Value);
+            return aplicado;
+        }
+
+        /// <summary>
+        /// Saves the applied questionnaire; with SalvarProdutos also its products, and with
+        /// SalvarRespostas the answers given (after removing the ones stored before, when
+        /// ExcluirRespostasAnteriores), each tied to it.
+        /// </summary>
+        public async Task SalvarAsync(QuestionarioGeralAplicado QuestionarioGeralAplicado, bool SalvarProdutos, bool SalvarRespostas, bool ExcluirRespostasAnteriores, List<QuestionarioGeralAplicadoResposta> Respostas)
+        {
+            await QuestionarioGeralAplicadoDAO.SalvarAsync(QuestionarioGeralAplicado);
+            long id = QuestionarioGeralAplicado.IDQuestionarioGeralAplicado;
+
+            if (SalvarProdutos)
+            {
+                var produtoDAO = new QuestionarioGeralAplicadoProdutoDAO(TransactionDB, Controller);
+                foreach (var produto in QuestionarioGeralAplicado.listaQuestionarioGeralAplicadoProduto ?? new List<QuestionarioGeralAplicadoProduto>())
+                {
+                    produto.IDQuestionarioGeralAplicado = id;
+                    await produtoDAO.SalvarAsync(produto);
+                }
+            }
+            if (SalvarRespostas)
+            {
+                var respostaDAO = new QuestionarioGeralAplicadoRespostaDAO(TransactionDB, Controller);
+                if (ExcluirRespostasAnteriores)
+                    foreach (var anterior in await respostaDAO.GetListByIDQuestionarioGeralAplicado(id))
+                        respostaDAO.Excluir(anterior.IDQuestionarioGeralAplicadoResposta);
+                foreach (var resposta in Respostas ?? QuestionarioGeralAplicado.listaQuestionarioGeralAplicadoResposta ?? new List<QuestionarioGeralAplicadoResposta>())
+                {
+                    resposta.IDQuestionarioGeralAplicado = id;
+                    await respostaDAO.SalvarAsync(resposta);
+                }
+            }
+        }
     }
 }

@@ -37,5 +37,11 @@ namespace CRM.Regras.regras
         {
             return RegistranteDAO.GetGenericAsync(ID, CamposConsulta, CondicaoConsulta);
         }
+
+        /// <summary>Every registrant, for the pickers that filter the list themselves.</summary>
+        public List<Registrante> GetList()
+        {
+            return GetList(string.Empty);
+        }
     }
 }

@@ -4,6 +4,7 @@ using CRM.DAO.interfaces;
 using CRM.Entidades.entidades;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Linq.Expressions;
 using System.Threading.Tasks;
 
@@ -29,6 +30,12 @@ namespace CRM.Regras.regras
         public Task<List<Tipodeplantio>> GetTipoDePlantioAsync()
         {
             return TipoDePlantioDAO.GetTipoDePlantioAsync();
+        }
+
+        /// <summary>The planting type of the id, or null.</summary>
+        public Tipodeplantio GetTipoDePlantio(long IDTipoDePlantio)
+        {
+            return GetTipoDePlantio().FirstOrDefault(x => x.idtipodeplantio == IDTipoDePlantio);
         }
     }
 }

@@ -92,8 +92,9 @@ namespace CRM.Entidades.entidades
         public Parceiro ParceiroEntidade { get; set; }
         [NotMapped]
         public Potencialniveltecnologico PotencialNivelTecnologicoEntidade { get; set; }
+        /// <summary>The technology-level potential chosen for the field (its id).</summary>
         [Column("POTENCIALNIVELTECNOLOGICO")]
-        public string Potencialniveltecnologico { get; set; }
+        public long Potencialniveltecnologico { get; set; }
         [Column("PRODUTIVIDADECONCORRENTE")]
         public decimal? ProdutividadeConcorrente { get; set; }
         [Column("PRODUTIVIDADEPRODUTOS")]

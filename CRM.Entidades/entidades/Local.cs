@@ -9,6 +9,14 @@ namespace CRM.Entidades.entidades
     [Table("LOCAL")]
     public class Local : SyncEntity
     {
+        /// <summary>The street address (ENDERECO), as the property screens name it.</summary>
+        [NotMapped]
+        public string Logradouro { get => Endereco; set => Endereco = value; }
+
+        /// <summary>The main phone (TELEFONE), as the property screens name it.</summary>
+        [NotMapped]
+        public string Telefone1 { get => Telefone; set => Telefone = value; }
+
         [Key] [Column("IDLOCAL")]
         public long IDLocal { get; set; }
         [Column("ALTITUDE")]

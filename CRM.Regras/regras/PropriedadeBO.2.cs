@@ -2,6 +2,7 @@ using CRM.DAO.dao;
 using CRM.Entidades.entidades;
 using System;
 using System.Globalization;
+using System.Linq;
 using System.Threading.Tasks;
 
 namespace CRM.Regras.regras
@@ -19,9 +20,42 @@ namespace CRM.Regras.regras
             return Propriedade;
         }
 
-        public Task<Local> GetLocalAsync(long IDLocal)
+        /// <summary>
+        /// The place of a property (Local, with its address and phone) and the total area of the
+        /// property kept there; null when there is no such place.
+        /// </summary>
+        public async Task<CRM.Entidades.container.ContainerLocalPropriedade> GetLocalAsync(long IDLocal)
         {
-            return new LocalDAO(TransactionDB, Controller).GetPorIDAsync(IDLocal);
+            var local = await new LocalDAO(TransactionDB, Controller).GetPorIDAsync(IDLocal);
+            if (local == null)
+                return null;
+            var propriedade = (await PropriedadeDAO.GetAllAsync()).FirstOrDefault(x => x.IDLocal == IDLocal);
+            return new CRM.Entidades.container.ContainerLocalPropriedade { Local = local, Area = propriedade?.AreaTotal };
+        }
+
+        /// <summary>
+        /// The partner's properties in the form the demonstration field asks for: active places
+        /// only when somenteAtivos; leased or owned ones in force when apenasArrendamentos or
+        /// carregarArrendamentos; the partner's own (not its parent's) when apenasPropriedade;
+        /// those in the state idUnidadeFederativa when it is above 0; each with its place when
+        /// carregarLocal.
+        /// </summary>
+        public async Task<System.Collections.Generic.List<Propriedade>> GetListPorParceiroAsync(long idParceiro, long? idPropriedade, bool somenteAtivos, bool apenasPropriedade,
+            bool apenasArrendamentos, bool carregarArrendamentos, bool carregarLocal, long idUnidadeFederativa)
+        {
+            var propriedades = await PropriedadeDAO.GetListPorParceiroAsync(idParceiro, idPropriedade, somenteAtivos, true, apenasArrendamentos || carregarArrendamentos, !apenasPropriedade);
+            if (idUnidadeFederativa > 0)
+            {
+                var cidadeDAO = new CidadeDAO(TransactionDB, Controller);
+                propriedades = propriedades.Where(x => cidadeDAO.Get(x.IDCidade)?.IDUnidadeFederativa == idUnidadeFederativa).ToList();
+            }
+            if (carregarLocal)
+            {
+                var localDAO = new LocalDAO(TransactionDB, Controller);
+                foreach (var propriedade in propriedades.Where(x => x.IDLocal.HasValue))
+                    propriedade.Local = localDAO.GetPorID(propriedade.IDLocal.Value);
+            }
+            return propriedades;
         }
 
         /// <summary>

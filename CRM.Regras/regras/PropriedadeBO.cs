@@ -45,7 +45,7 @@ namespace CRM.Regras.regras
             return PropriedadeDAO.GetPorDescricaoAsync(descricao);
         }
 
-        public List<Propriedade> GetListPorParceiro(long IDParceiro, long? IDPropriedade, bool apenasLocaisAtivos = true, bool apenasLocaisDoUsuarioContexto = true, bool arrendamentoOuPosseVigentes = false, bool IncluirParceiroSuperior = true)
+        public List<Propriedade> GetListPorParceiro(long IDParceiro, long? IDPropriedade = null, bool apenasLocaisAtivos = true, bool apenasLocaisDoUsuarioContexto = true, bool arrendamentoOuPosseVigentes = false, bool IncluirParceiroSuperior = true)
         {
             return PropriedadeDAO.GetListPorParceiro(IDParceiro, IDPropriedade, apenasLocaisAtivos, apenasLocaisDoUsuarioContexto, arrendamentoOuPosseVigentes, IncluirParceiroSuperior);
         }

@@ -168,7 +168,7 @@ namespace com.pelnedex.crm.activities.campodemonstrativo
             {
                 PropriedadeSelecionado = ObjectTypeHelper.Cast<Propriedade>(e1.Parent.GetItemAtPosition(e1.Position));
                 ovTXT_Propriedade.Text = PropriedadeSelecionado.Nome;
-                ovTXT_AreaTotal.Text = PropriedadeSelecionado.AreaTotal;
+                ovTXT_AreaTotal.Text = PropriedadeSelecionado.AreaTotal?.ToString();
                 ovTXT_Endereco.Text = PropriedadeSelecionado.Endereco;
                 ovTXT_Telefone.Text = PropriedadeSelecionado.Telefone;
 
@@ -380,7 +380,7 @@ namespace com.pelnedex.crm.activities.campodemonstrativo
             {
                 PropriedadeSelecionado = await new PropriedadeBO(null, null).GetAsync(selecionada.IDPropriedade);
                 ovTXT_Propriedade.Text = PropriedadeSelecionado.Nome;
-                ovTXT_AreaTotal.Text = PropriedadeSelecionado.AreaTotal;
+                ovTXT_AreaTotal.Text = PropriedadeSelecionado.AreaTotal?.ToString();
                 ovTXT_Endereco.Text = PropriedadeSelecionado.Endereco;
                 ovTXT_Telefone.Text = PropriedadeSelecionado.Telefone;
 

@@ -18,9 +18,6 @@ namespace CRM.Regras.regras
     public partial class EscoamentoProdutoBO
     {
         private readonly EscoamentoProdutoDAO EscoamentoProdutoDAO;
-        private readonly EscoamentoProdutoPeriodoDAO EscoamentoProdutoPeriodoDAO;
-        }
-
         private readonly ITransactionDB TransactionDB;
         private readonly DralaTraController Controller;
         private readonly EscoamentoProdutoPeriodoDAO EscoamentoProdutoPeriodoDAO;
@@ -42,21 +39,6 @@ namespace CRM.Regras.regras
         {
             EscoamentoProdutoDAO.Excluir(IDREscoamentoProduto);
         }
-
-        /// <summary>
-        /// Deletes the product of the outflow; with ExcluirPeriodos its periods go first.
-        /// </summary>
-        public void Excluir(long IDREscoamentoProduto, bool ExcluirPeriodos)
-        {
-            if (ExcluirPeriodos)
-            {
-                foreach (var periodo in EscoamentoProdutoPeriodoDAO.GetListEscoamentoProdutoPeriodos(IDREscoamentoProduto) ?? new List<EscoamentoProdutoPeriodo>())
-                    EscoamentoProdutoPeriodoDAO.Excluir(periodo.IDEscoamentoProdutoPeriodo);
-            }
-            EscoamentoProdutoDAO.Excluir(IDREscoamentoProduto);
-        }
-        }
-
     
         /// <summary>
         /// New, unsaved outflow lines (id -1) for the products, each with one empty period a
@@ -136,9 +118,6 @@ namespace CRM.Regras.regras
             var Invalido = Periodos.FirstOrDefault(p => p.Quantidade % Fracao != 0);
             if (Invalido != null)
                 throw new RegraNegocioException(string.Format("A quantidade do período {0} do produto {1} deve ser múltipla de {2}.", Invalido.Periodo, Produto.Descricao, Fracao));
-
-        }
-
         }
 
         /// <summary>

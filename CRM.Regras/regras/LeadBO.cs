@@ -42,12 +42,5 @@ namespace CRM.Regras.regras
         {
             return LeadDAO.SalvarAsync(_Lead);
         }
-        /// <summary>
-        /// Whether the lead is past its stage's limit (the flag its listing query sets).
-        /// </summary>
-        public bool VerificaEtapaVencida(Lead Lead)
-        {
-            return Lead != null && Lead.VerificaEtapaVencida;
-        }
     }
 }

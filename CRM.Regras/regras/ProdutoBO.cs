@@ -170,8 +170,6 @@ namespace CRM.Regras.regras
             return Task.Run(() => ProdutoDAO.GetListAtivosPorDescricaoAsync(Descricao, Limite)).GetAwaiter().GetResult();
         }
 
-        }
-
 #if PRODUTOBO_OUTRA_VERSAO
         // Second copy of GetAsync(long, bool, bool) (from h-app-pv); the one built is above.
         /// <summary>

@@ -13,9 +13,6 @@ namespace com.pelnedex.crm.utils
             this.longitude = longitude;
         }
 
-
-        }
-
         /// <summary>A polygon point that does or does not start a new ring.</summary>
         public LatLngMaps(double latitude, double longitude, bool pontoInicio)
             : this(latitude, longitude)

@@ -78,7 +78,7 @@ namespace CRM.Tests
         [Fact]
         public void PedidoVendaNegociacaoTroca_GetCommodity_LeAsCulturasDaTrocaVigenteAtivaNoEsquemaDoEF()
         {
-            Executar($"INSERT INTO CULTURA (IDCULTURA, DESCRICAO, {Sync}) VALUES (1, 'Soja', {SyncValores}), (2, 'Soja Safrinha', {SyncValores}), (3, 'Milho', {SyncValores})");
+            Executar($"INSERT INTO CULTURA (IDCULTURA, DESCRICAO, PERENE, {Sync}) VALUES (1, 'Soja', 0, {SyncValores}), (2, 'Soja Safrinha', 0, {SyncValores}), (3, 'Milho', 0, {SyncValores})");
             // Condition 10 is in force; condition 11 (same payment condition and table) ended last month.
             Executar($@"INSERT INTO CONDICAOTABELAPRECO (IDCONDICAOTABELAPRECO, IDCONDICAODEPAGAMENTO, IDTABELADEPRECO, DATAINICIOVIGENCIA, DATAFIMVIGENCIA, {Sync})
                         VALUES (10, 5, 7, DATE('now', '-30 days'), NULL, {SyncValores}),

@@ -61,6 +61,9 @@ namespace CRM.Entidades.entidades
         public bool TipoDescontoPadraoIncondicional { get; set; }
         [Column("TP")]
         public string Tp { get; set; }
+        /// <summary>The region the price table applies to, when loaded.</summary>
+        [NotMapped]
+        public Regiao Regiao { get; set; }
 
         /// <summary>
         /// The table as the item screen lists it: its description, its term in days and, when the

@@ -134,7 +134,6 @@ namespace CRM.Entidades.entidades
         /// <summary>The product's code in the ERP (its ERP key).</summary>
         [NotMapped]
         public string CodigoERP => ChaveErp;
-    }
 
         /// <summary>ICMS rate of the product in the current order (loaded for the order).</summary>
         [NotMapped]
@@ -145,5 +144,5 @@ namespace CRM.Entidades.entidades
         /// <summary>The product leaves the branch on consignment (conditional output).</summary>
         [NotMapped]
         public bool CondicionalFilialSaida { get; set; }
-}
+    }
 }

@@ -60,5 +60,19 @@ namespace CRM.DAO.dao
         {
             this.Remove(_Pivo);
         }
+
+        /// <summary>The pivots on the site; with Proprio only the producer's own (a pivot not marked counts as own).</summary>
+        public async Task<List<Pivo>> GetListPorLocalAsync(long IDLocal, bool Proprio)
+        {
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
+            {
+                oSQL.SQL = @"SELECT " + this.GetStringPersistableAttributes() + @"
+                               FROM PIVO
+                              WHERE IDLOCAL = @IDLOCAL " + (Proprio ? " AND COALESCE(PROPRIO, 1) = 1 " : "") + @"
+                              ORDER BY NOME";
+                oSQL.ParamByName["IDLOCAL"] = IDLocal;
+                return await oSQL.OpenAsync<Pivo>();
+            }
+        }
     }
 }

@@ -73,5 +73,28 @@ namespace CRM.Regras.regras
         {
             return int.TryParse(ConfiguracoesDAO.GetValorConfiguracao(Chave, IDUsuario)?.Trim(), out int Valor) ? Valor : ValorPadrao;
         }
+
+        /// <summary>
+        /// The machinery hierarchy levels in use (NIVEIS_MAQUINA: group 1, brand 2, line 3,
+        /// family 4; all four when not set), those not in use left null.
+        /// </summary>
+        public Maquina.NivelMaquinario GetConfiguracaoNivelMaquinario()
+        {
+            var EmUso = (ConfiguracoesDAO.GetValorConfiguracao("NIVEIS_MAQUINA") ?? "1,2,3,4")
+                .Split(',').Select(n => int.TryParse(n.Trim(), out int Nivel) ? Nivel : 0).ToList();
+            return new Maquina.NivelMaquinario(1, "Grupo")
+            {
+                NivelMaquinaGrupo = EmUso.Contains(1) ? 1 : (int?)null,
+                NivelMaquinaMarca = EmUso.Contains(2) ? 2 : (int?)null,
+                NivelMaquinaLinha = EmUso.Contains(3) ? 3 : (int?)null,
+                NivelMaquinaFamilia = EmUso.Contains(4) ? 4 : (int?)null
+            };
+        }
+
+        /// <inheritdoc cref="GetConfiguracaoNivelMaquinario"/>
+        public Task<Maquina.NivelMaquinario> GetConfiguracaoNivelMaquinarioAsync()
+        {
+            return Task.Run(GetConfiguracaoNivelMaquinario);
+        }
     }
 }

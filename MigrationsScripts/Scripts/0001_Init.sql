@@ -27785,7 +27785,9 @@ CREATE TRIGGER CRMSYNC_DELETE_kpiatendimento AFTER DELETE
 
 CREATE TABLE "kpinotasemitidas" (
     "idkpinotasemitidas" INTEGER NOT NULL CONSTRAINT "PK_kpinotasemitidas" PRIMARY KEY AUTOINCREMENT,
+    "data" TEXT NULL,
     "idusuario" INTEGER NULL,
+    "valor" TEXT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -37327,6 +37329,11 @@ CREATE TRIGGER CRMSYNC_DELETE_pessoajuridica AFTER DELETE
 CREATE TABLE "pivo" (
     "idpivo" INTEGER NOT NULL CONSTRAINT "PK_pivo" PRIMARY KEY AUTOINCREMENT,
     "marca" TEXT NULL,
+    "nome" TEXT NULL,
+    "area" TEXT NULL,
+    "idlocal" INTEGER NULL,
+    "proprio" INTEGER NULL,
+    "tipo" TEXT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),

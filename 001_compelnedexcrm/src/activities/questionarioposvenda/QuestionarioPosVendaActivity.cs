@@ -24,6 +24,8 @@ using Android.OS;
 using Android.Views;
 using Android.Widget;
 
+using com.pelnedex.crm.activities.assinaturaatendimento;
+
 namespace com.pelnedex.crm.activities.questionarioposvenda
 {
     /// <summary>

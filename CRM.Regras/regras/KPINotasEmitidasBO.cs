@@ -19,10 +19,10 @@ namespace CRM.Regras.regras
             KPINotasEmitidasDAO = new KPINotasEmitidasDAO(TransactionDB, Controller);
         }
 
-        /// <summary>(current month, previous month, two months before) of the context's user.</summary>
-        public Tuple<decimal, decimal, decimal> GetValoresUltimosTresMesesByUsuario()
+        /// <summary>(current month, previous month, two months before) of the user (the context's when none is given).</summary>
+        public Tuple<decimal, decimal, decimal> GetValoresUltimosTresMesesByUsuario(long? IDUsuario = null)
         {
-            var Registros = KPINotasEmitidasDAO.GetByUsuario(Contexto.Instance.IDUsuario).Where(x => x.Data.HasValue).ToList();
+            var Registros = KPINotasEmitidasDAO.GetByUsuario(IDUsuario ?? Contexto.Instance.IDUsuario).Where(x => x.Data.HasValue).ToList();
             var MesAtual = new DateTime(Contexto.Instance.DataHoraAtual.Year, Contexto.Instance.DataHoraAtual.Month, 1);
             decimal DoMes(DateTime Inicio) => Registros.Where(x => x.Data.Value >= Inicio && x.Data.Value < Inicio.AddMonths(1)).Sum(x => x.Valor ?? 0);
             return Tuple.Create(DoMes(MesAtual), DoMes(MesAtual.AddMonths(-1)), DoMes(MesAtual.AddMonths(-2)));

@@ -470,5 +470,43 @@ namespace CRM.Tests
             Assert.Equal("A1 - Adubo", itens[0].CodigoNomeProduto);
             Assert.Equal("SC", itens[0].NomeUnidadeDeMedida);
         }
+
+        [Fact]
+        public void FluxoDeAtividade_AtividadeSoSalvaComFluxoEmAndamentoQueATem()
+        {
+            CriarTabela<FluxoDeAtividadeAcompanhamento>();
+            CriarTabela<FluxoDeAtividade>();
+            CriarTabela<FluxoDeAtividadeEtapa>();
+            CriarTabela<FluxoDeAtividadeEtapaAtividade>();
+            Executar("INSERT INTO FLUXODEATIVIDADEACOMPANHAMENTO (IDFLUXODEATIVIDADEACOMPANHAMENTO, IDFLUXODEATIVIDADE, IDPARCEIRO, SITUACAO) VALUES (1, 10, 7, 1)");
+            Executar("INSERT INTO FLUXODEATIVIDADEACOMPANHAMENTO (IDFLUXODEATIVIDADEACOMPANHAMENTO, IDFLUXODEATIVIDADE, IDPARCEIRO, SITUACAO) VALUES (2, 10, 7, 2)");
+            Executar("INSERT INTO FLUXODEATIVIDADE (IDFLUXODEATIVIDADE, DESCRICAO) VALUES (10, 'Soja')");
+            Executar("INSERT INTO FLUXODEATIVIDADEETAPA (IDFLUXODEATIVIDADEETAPA, IDFLUXODEATIVIDADE, DESCRICAO) VALUES (20, 10, 'Campo')");
+            Executar("INSERT INTO FLUXODEATIVIDADEETAPAATIVIDADE (IDFLUXODEATIVIDADEETAPAATIVIDADE, IDFLUXODEATIVIDADEETAPA, ATIVIDADE) VALUES (30, 20, @ATIVIDADE)",
+                new Dictionary<string, object> { ["ATIVIDADE"] = (int)FluxoDeAtividadeEtapaAtividadeAtividade.Vistoria });
+
+            var bo = new FluxoDeAtividadeAcompanhamentoAtividadeBO();
+            Assert.Equal("OK", bo.VerificaSePodeSalvarAtividadeComBaseNoFluxo(new FluxoDeAtividadeAcompanhamentoAtividade { IDFluxoDeAtividadeAcompanhamento = 1, Atividade = FluxoDeAtividadeEtapaAtividadeAtividade.Vistoria }));
+            Assert.NotEqual("OK", bo.VerificaSePodeSalvarAtividadeComBaseNoFluxo(new FluxoDeAtividadeAcompanhamentoAtividade { IDFluxoDeAtividadeAcompanhamento = 1, Atividade = FluxoDeAtividadeEtapaAtividadeAtividade.Recomendacao }));
+            Assert.NotEqual("OK", bo.VerificaSePodeSalvarAtividadeComBaseNoFluxo(new FluxoDeAtividadeAcompanhamentoAtividade { IDFluxoDeAtividadeAcompanhamento = 2, Atividade = FluxoDeAtividadeEtapaAtividadeAtividade.Vistoria }));
+            Assert.Single(new FluxoDeAtividadeEtapaAtividadeBO().GetListaAtividadesPorFluxoDeAtividade(10, "VISTORIA"));
+        }
+
+        [Fact]
+        public void KPINotasEmitidas_SomaOValorDoUsuarioEmCadaUmDosTresUltimosMeses()
+        {
+            CriarTabela<KPINotasEmitidas>();
+            var mes = new DateTime(Contexto.Instance.DataHoraAtual.Year, Contexto.Instance.DataHoraAtual.Month, 1);
+            var linhas = new[] { (1L, 5L, mes, 100M), (2L, 5L, mes.AddDays(3), 50M), (3L, 5L, mes.AddMonths(-1), -20M),
+                                 (4L, 5L, mes.AddMonths(-2).AddDays(1), 30M), (5L, 5L, mes.AddMonths(-3), 999M), (6L, 6L, mes, 999M) };
+            foreach (var (id, usuario, data, valor) in linhas)
+                Executar("INSERT INTO KPINOTASEMITIDAS (IDKPINOTASEMITIDAS, IDUSUARIO, DATA, VALOR) VALUES (@ID, @USUARIO, @DATA, @VALOR)",
+                    new Dictionary<string, object> { ["ID"] = id, ["USUARIO"] = usuario, ["DATA"] = data, ["VALOR"] = valor });
+
+            var valores = new KPINotasEmitidasBO().GetValoresUltimosTresMesesByUsuario(5);
+            Assert.Equal(150M, valores.Item1);
+            Assert.Equal(-20M, valores.Item2);
+            Assert.Equal(30M, valores.Item3);
+        }
     }
 }

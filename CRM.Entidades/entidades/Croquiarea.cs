@@ -18,7 +18,7 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public string Descricao { get; set; }
         [Column("HALQUEIRE")]
-        public string Halqueire { get; set; }
+        public double Halqueire { get; set; }
         [Column("IDPARCEIRO")]
         public long? IDParceiro { get; set; }
         [NotMapped]

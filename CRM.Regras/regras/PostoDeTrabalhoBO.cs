@@ -30,5 +30,14 @@ namespace CRM.Regras.regras
         {
             return PostoDeTrabalhoDAO.Get(IDPostoDeTrabalho);
         }
+
+        /// <summary>
+        /// The work post, in the form the other BOs take (with its dependencies); a work post has
+        /// no records of its own to load, so this is the post itself.
+        /// </summary>
+        public PostoDeTrabalho Get(long IDPostoDeTrabalho, bool CarregaDependencias)
+        {
+            return PostoDeTrabalhoDAO.Get(IDPostoDeTrabalho);
+        }
     }
 }

@@ -16,7 +16,7 @@ namespace com.pelnedex.crm.domain.Titulos
         public decimal Valor { get; set; }
 
         [Column("NUMEROTITULO")]
-        public decimal? NumeroTitulo { get; set; }
+        public string NumeroTitulo { get; set; }
 
         [Column("TIPODOCUMENTOCOBRANCA")]
         public string TipoDocumentoCobranca { get; set; }
@@ -25,7 +25,7 @@ namespace com.pelnedex.crm.domain.Titulos
         public string NumeroParcela { get; set; }
 
         [Column("DATAVENCIMENTO")]
-        public DateTime? DataVencimento { get; set; }
+        public DateTime DataVencimento { get; set; }
 
         [Column("DATAPAGAMENTO")]
         public DateTime? DataPagamento { get; set; }

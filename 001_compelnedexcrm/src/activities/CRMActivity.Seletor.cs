@@ -33,9 +33,87 @@ namespace com.pelnedex.crm.activities
             abreSeletorPopup<DBNull>(title, objects, view, evento);
         }
 
-        public void abreSeletorPopup<TResult>(int title, IList objects, View view, EventHandler<AdapterView.ItemClickEventArgs> evento, Func<TResult> function = null, EventHandler<DialogClickEventArgs> eventoFechar = null, EventHandler<DialogClickEventArgs> eventoLimpar = null, List<Item> objectsSubSeletor = null, bool cancelable = true, bool preSearch = false, bool allowNull = false, bool autoSelect = false, bool ignoreNulos = false, bool adicionarNenhum = false, EventHandler<DialogClickEventArgs> nenhum = null, bool adicionarBtnVoltar = true)
+        public void abreSeletorPopup<TResult>(int title, IList objects, View view, EventHandler<AdapterView.ItemClickEventArgs> evento, Func<TResult> function = null, EventHandler<DialogClickEventArgs> eventoFechar = null, EventHandler<DialogClickEventArgs> eventoLimpar = null, List<Item> objectsSubSeletor = null, bool cancelable = true, bool preSearch = false, bool allowNull = false, bool autoSelect = false, bool ignoreNulos = false, bool adicionarNenhum = false, EventHandler<DialogClickEventArgs> nenhum = null, bool adicionarBtnVoltar = true, bool ordenar = false, Func<TResult> selectedItemNull = null, EventHandler<DialogClickEventArgs> deselect = null, Func<TResult> todos = null, bool adicionarTodas = false, List<Item> consulta = null, bool incluirBotaoAgrupamentoProdutosSelecao = false, bool showAdd = true, EventHandler<DialogClickEventArgs> buttonDelete = null, Func<TResult> limpaFiltro = null)
         {
-            abreSeletorPopup(GetString(title), objects, view, evento, function, eventoFechar, eventoLimpar, objectsSubSeletor, cancelable, preSearch, allowNull, autoSelect, ignoreNulos, adicionarNenhum, nenhum, adicionarBtnVoltar);
+            abreSeletorPopup(GetString(title), objects, view, evento, function, eventoFechar, eventoLimpar, objectsSubSeletor, cancelable, preSearch, allowNull, autoSelect, ignoreNulos, adicionarNenhum, nenhum, adicionarBtnVoltar, ordenar, selectedItemNull, deselect, todos, adicionarTodas, consulta, incluirBotaoAgrupamentoProdutosSelecao, showAdd, buttonDelete, limpaFiltro);
+        }
+
+        /// <summary>
+        /// The picker of the sketches found near the capture position (property screen). Unlike
+        /// the general picker it stays open after a pick: evento gets, with the pick, the action
+        /// that closes it, and runs it once the pick went through. The search box shows from the
+        /// start with preSearch (or for more than five items).
+        /// </summary>
+        public void abreSeletorPopupColetarCroqui<TResult>(string title, IList objects, View view, Action<object, AdapterView.ItemClickEventArgs, Action> evento, Func<TResult> function = null, EventHandler<DialogClickEventArgs> eventoFechar = null, EventHandler<DialogClickEventArgs> eventoLimpar = null, bool preSearch = false)
+        {
+            try
+            {
+                limpaJanela();
+                var convertView = LayoutInflater.Inflate(Resource.Layout.seletor_template_dinamico_full_screen, null);
+                var customTitle = Android.Views.View.Inflate(this, Resource.Layout.layout_title_alert, null);
+                alertDialogRef = new AlertDialog.Builder(this).Create();
+                alertDialogRef.SetView(convertView);
+                alertDialogRef.SetCustomTitle(customTitle);
+                customTitle.FindViewById<TextView>(Resource.Id.title).Text = title;
+                alertDialogRef.SetButton(GetString(Resource.String.cancel), eventoFechar ?? ((s, e) => limpaJanela()));
+                if (eventoLimpar != null)
+                    alertDialogRef.SetButton2(GetString(Resource.String.limpar), eventoLimpar);
+
+                var ovTXT_Seletor = convertView.FindViewById<EditText>(Resource.Id.OVtxt_Seletor);
+                var lv = convertView.FindViewById<ListView>(Resource.Id.LV_Itens);
+                var vwLocadorDadosSelecao = convertView.FindViewById<LinearLayout>(Resource.Id.linearlayout_locadorDadosSelecao);
+                var vwDivisorPesquisa = convertView.FindViewById<View>(Resource.Id.divisor_TXT_Seletor);
+                convertView.FindViewById<Spinner>(Resource.Id.OVspn_Seletor).Visibility = ViewStates.Gone;
+
+                bool vazio = objects == null || objects.Count == 0;
+                bool pesquisa = !vazio && (preSearch || objects.Count > 5);
+                vwLocadorDadosSelecao.Visibility = vazio ? ViewStates.Visible : ViewStates.Gone;
+                ovTXT_Seletor.Visibility = vwDivisorPesquisa.Visibility = pesquisa ? ViewStates.Visible : ViewStates.Gone;
+                if (!vazio)
+                {
+                    if (pesquisa)
+                        ovTXT_Seletor.AfterTextChanged += (s, e) =>
+                        {
+                            chave = ovTXT_Seletor.Text.Trim();
+                            lv.Adapter = getArrayAdapter(this, objects, Resource.Layout.seletor_item_template_dinamico_full_screen, chave);
+                        };
+                    lv.Adapter = getArrayAdapter(this, objects, Resource.Layout.seletor_item_template_dinamico_full_screen);
+                    lv.ItemClick += (s, e) => evento(s, e, limpaJanela);
+                }
+                alertDialogRef.Show();
+                alertDialogRef.SetOnKeyListener(this);
+            }
+            catch
+            {
+                limpaJanela();
+            }
+        }
+
+        /// <summary>
+        /// The order item picker (abreSeletorPopup2) with its title given by resource id; with
+        /// enableProgressBar the loading dialog shows while the picker is built.
+        /// </summary>
+        public void abreSeletorPopup2<TResult>(int title, IList objects, bool preSearch, View view, EventHandler<AdapterView.ItemClickEventArgs> evento, Func<TResult> function = null, EventHandler<DialogClickEventArgs> eventoFechar = null, EventHandler<DialogClickEventArgs> eventoLimpar = null, List<Item> objectsSubSeletor = null, bool cancelable = true, Action<object, AdapterView.ItemClickEventArgs> eventoFinalExecusao = null, bool forcarSeletorVisivel = false, bool enableProgressBar = false)
+        {
+            var progresso = enableProgressBar ? new utils.componentes.TransparentProgressDialog(this) : null;
+            progresso?.Show();
+            try
+            {
+                abreSeletorPopup2(GetString(title), objects, preSearch, view, evento, function, eventoFechar, eventoLimpar, objectsSubSeletor, cancelable, eventoFinalExecusao, forcarSeletorVisivel);
+            }
+            finally
+            {
+                progresso?.Dismiss();
+            }
+        }
+
+        /// <summary>
+        /// The form whose sixth argument is the clear action (eventoLimpar) and the seventh the
+        /// close action.
+        /// </summary>
+        public void abreSeletorPopup<TResult>(int title, IList objects, View view, EventHandler<AdapterView.ItemClickEventArgs> evento, Func<TResult> function, EventHandler<DialogClickEventArgs> eventoLimpar, object eventoFechar)
+        {
+            abreSeletorPopup(GetString(title), objects, view, evento, function, eventoFechar as EventHandler<DialogClickEventArgs>, eventoLimpar);
         }
 
         /// <summary>
@@ -47,11 +125,21 @@ namespace com.pelnedex.crm.activities
         /// (emptying the field) even without eventoLimpar; autoSelect picks the only item at once;
         /// ignoreNulos leaves null items out; adicionarNenhum adds a "none" button running nenhum
         /// and emptying the field; adicionarBtnVoltar false leaves the cancel button out.
+        /// The other names the screens use: ordenar lists the items in the order of their text;
+        /// selectedItemNull, todos and limpaFiltro stand for function; deselect and buttonDelete for
+        /// eventoLimpar; consulta for objectsSubSeletor; adicionarTodas adds an "all" button that
+        /// empties the field (no single item chosen). showAdd and incluirBotaoAgrupamentoProdutosSelecao
+        /// name buttons this picker does not offer (no add or grouping action is given with them).
         /// </summary>
-        public void abreSeletorPopup<TResult>(string title, IList objects, View view, EventHandler<AdapterView.ItemClickEventArgs> evento, Func<TResult> function = null, EventHandler<DialogClickEventArgs> eventoFechar = null, EventHandler<DialogClickEventArgs> eventoLimpar = null, List<Item> objectsSubSeletor = null, bool cancelable = true, bool preSearch = false, bool allowNull = false, bool autoSelect = false, bool ignoreNulos = false, bool adicionarNenhum = false, EventHandler<DialogClickEventArgs> nenhum = null, bool adicionarBtnVoltar = true)
+        public void abreSeletorPopup<TResult>(string title, IList objects, View view, EventHandler<AdapterView.ItemClickEventArgs> evento, Func<TResult> function = null, EventHandler<DialogClickEventArgs> eventoFechar = null, EventHandler<DialogClickEventArgs> eventoLimpar = null, List<Item> objectsSubSeletor = null, bool cancelable = true, bool preSearch = false, bool allowNull = false, bool autoSelect = false, bool ignoreNulos = false, bool adicionarNenhum = false, EventHandler<DialogClickEventArgs> nenhum = null, bool adicionarBtnVoltar = true, bool ordenar = false, Func<TResult> selectedItemNull = null, EventHandler<DialogClickEventArgs> deselect = null, Func<TResult> todos = null, bool adicionarTodas = false, List<Item> consulta = null, bool incluirBotaoAgrupamentoProdutosSelecao = false, bool showAdd = true, EventHandler<DialogClickEventArgs> buttonDelete = null, Func<TResult> limpaFiltro = null)
         {
+            function = function ?? selectedItemNull ?? todos ?? limpaFiltro;
+            eventoLimpar = eventoLimpar ?? deselect ?? buttonDelete;
+            objectsSubSeletor = objectsSubSeletor ?? consulta;
             try
             {
+                if (ordenar && objects != null)
+                    objects = objects.Cast<object>().OrderBy(o => o?.ToString(), StringComparer.CurrentCulture).ToList();
                 if (ignoreNulos && objects != null)
                     objects = objects.Cast<object>().Where(o => o != null).ToList();
                 if (autoSelect && objects != null && objects.Count == 1 && view != null && evento != null)
@@ -85,6 +173,13 @@ namespace com.pelnedex.crm.activities
                         {
                             if (view is TextView campoNenhum) campoNenhum.Text = string.Empty;
                             nenhum?.Invoke(s, e);
+                            limpaJanela();
+                        });
+
+                    if (adicionarTodas)
+                        alertDialogRef.SetButton3(GetString(Resource.String.todos), (s, e) =>
+                        {
+                            if (view is TextView campoTodos) campoTodos.Text = string.Empty;
                             limpaJanela();
                         });
 
@@ -168,14 +263,32 @@ namespace com.pelnedex.crm.activities
             abreSeletorPopup(title, objects, view as View, evento);
         }
 
-        public void abreSeletorPopup<TResult>(int title, IList objects, object view, EventHandler<AdapterView.ItemClickEventArgs> evento, Func<TResult> function = null, EventHandler<DialogClickEventArgs> eventoFechar = null, EventHandler<DialogClickEventArgs> eventoLimpar = null, List<Item> objectsSubSeletor = null, bool cancelable = true, bool preSearch = false, bool allowNull = false, bool autoSelect = false, bool ignoreNulos = false, bool adicionarNenhum = false, EventHandler<DialogClickEventArgs> nenhum = null, bool adicionarBtnVoltar = true)
+        public void abreSeletorPopup<TResult>(int title, IList objects, object view, EventHandler<AdapterView.ItemClickEventArgs> evento, Func<TResult> function = null, EventHandler<DialogClickEventArgs> eventoFechar = null, EventHandler<DialogClickEventArgs> eventoLimpar = null, List<Item> objectsSubSeletor = null, bool cancelable = true, bool preSearch = false, bool allowNull = false, bool autoSelect = false, bool ignoreNulos = false, bool adicionarNenhum = false, EventHandler<DialogClickEventArgs> nenhum = null, bool adicionarBtnVoltar = true, bool ordenar = false, Func<TResult> selectedItemNull = null, EventHandler<DialogClickEventArgs> deselect = null, Func<TResult> todos = null, bool adicionarTodas = false, List<Item> consulta = null, bool incluirBotaoAgrupamentoProdutosSelecao = false, bool showAdd = true, EventHandler<DialogClickEventArgs> buttonDelete = null, Func<TResult> limpaFiltro = null)
         {
-            abreSeletorPopup(title, objects, view as View, evento, function, eventoFechar, eventoLimpar, objectsSubSeletor, cancelable, preSearch, allowNull, autoSelect, ignoreNulos, adicionarNenhum, nenhum, adicionarBtnVoltar);
+            abreSeletorPopup(title, objects, view as View, evento, function, eventoFechar, eventoLimpar, objectsSubSeletor, cancelable, preSearch, allowNull, autoSelect, ignoreNulos, adicionarNenhum, nenhum, adicionarBtnVoltar, ordenar, selectedItemNull, deselect, todos, adicionarTodas, consulta, incluirBotaoAgrupamentoProdutosSelecao, showAdd, buttonDelete, limpaFiltro);
         }
 
-        public void abreSeletorPopup<TResult>(string title, IList objects, object view, EventHandler<AdapterView.ItemClickEventArgs> evento, Func<TResult> function = null, EventHandler<DialogClickEventArgs> eventoFechar = null, EventHandler<DialogClickEventArgs> eventoLimpar = null, List<Item> objectsSubSeletor = null, bool cancelable = true, bool preSearch = false, bool allowNull = false, bool autoSelect = false, bool ignoreNulos = false, bool adicionarNenhum = false, EventHandler<DialogClickEventArgs> nenhum = null, bool adicionarBtnVoltar = true)
+        public void abreSeletorPopup<TResult>(string title, IList objects, object view, EventHandler<AdapterView.ItemClickEventArgs> evento, Func<TResult> function = null, EventHandler<DialogClickEventArgs> eventoFechar = null, EventHandler<DialogClickEventArgs> eventoLimpar = null, List<Item> objectsSubSeletor = null, bool cancelable = true, bool preSearch = false, bool allowNull = false, bool autoSelect = false, bool ignoreNulos = false, bool adicionarNenhum = false, EventHandler<DialogClickEventArgs> nenhum = null, bool adicionarBtnVoltar = true, bool ordenar = false, Func<TResult> selectedItemNull = null, EventHandler<DialogClickEventArgs> deselect = null, Func<TResult> todos = null, bool adicionarTodas = false, List<Item> consulta = null, bool incluirBotaoAgrupamentoProdutosSelecao = false, bool showAdd = true, EventHandler<DialogClickEventArgs> buttonDelete = null, Func<TResult> limpaFiltro = null)
         {
-            abreSeletorPopup(title, objects, view as View, evento, function, eventoFechar, eventoLimpar, objectsSubSeletor, cancelable, preSearch, allowNull, autoSelect, ignoreNulos, adicionarNenhum, nenhum, adicionarBtnVoltar);
+            abreSeletorPopup(title, objects, view as View, evento, function, eventoFechar, eventoLimpar, objectsSubSeletor, cancelable, preSearch, allowNull, autoSelect, ignoreNulos, adicionarNenhum, nenhum, adicionarBtnVoltar, ordenar, selectedItemNull, deselect, todos, adicionarTodas, consulta, incluirBotaoAgrupamentoProdutosSelecao, showAdd, buttonDelete, limpaFiltro);
+        }
+
+        /// <summary>
+        /// The actions a screen always offers on its field's action picker (it fills the list
+        /// once); insereItemNoSeletorAcao puts them back into an action list.
+        /// </summary>
+        public List<ItemSeletorAcao> ItensBaseSeletorAcao { get; } = new List<ItemSeletorAcao>();
+
+        /// <summary>
+        /// Puts the screen's base actions at the start of the list, each one not there yet (by its
+        /// request code), keeping the actions the list already holds after them.
+        /// </summary>
+        public void insereItemNoSeletorAcao(List<ItemSeletorAcao> acoes)
+        {
+            if (acoes == null)
+                return;
+            var faltando = ItensBaseSeletorAcao.Where(b => !acoes.Any(a => a.requestCode == b.requestCode)).ToList();
+            acoes.InsertRange(0, faltando);
         }
 
         /// <summary>
@@ -193,12 +306,12 @@ namespace com.pelnedex.crm.activities
         }
 
         /// <summary>The picker of abreSeletorPopup, opened on the UI thread; ends once it shows.</summary>
-        public Task abreSeletorPopupAsync<TResult>(int title, IList objects, View view, EventHandler<AdapterView.ItemClickEventArgs> evento, Func<TResult> function = null, EventHandler<DialogClickEventArgs> eventoFechar = null, EventHandler<DialogClickEventArgs> eventoLimpar = null, List<Item> objectsSubSeletor = null, bool cancelable = true, bool preSearch = false, bool allowNull = false, bool autoSelect = false, bool ignoreNulos = false, bool adicionarNenhum = false, EventHandler<DialogClickEventArgs> nenhum = null, bool adicionarBtnVoltar = true)
+        public Task abreSeletorPopupAsync<TResult>(int title, IList objects, View view, EventHandler<AdapterView.ItemClickEventArgs> evento, Func<TResult> function = null, EventHandler<DialogClickEventArgs> eventoFechar = null, EventHandler<DialogClickEventArgs> eventoLimpar = null, List<Item> objectsSubSeletor = null, bool cancelable = true, bool preSearch = false, bool allowNull = false, bool autoSelect = false, bool ignoreNulos = false, bool adicionarNenhum = false, EventHandler<DialogClickEventArgs> nenhum = null, bool adicionarBtnVoltar = true, bool ordenar = false, Func<TResult> selectedItemNull = null, EventHandler<DialogClickEventArgs> deselect = null, Func<TResult> todos = null, bool adicionarTodas = false, List<Item> consulta = null, bool incluirBotaoAgrupamentoProdutosSelecao = false, bool showAdd = true, EventHandler<DialogClickEventArgs> buttonDelete = null, Func<TResult> limpaFiltro = null)
         {
             var aberto = new TaskCompletionSource<bool>();
             RunOnUiThread(() =>
             {
-                abreSeletorPopup(title, objects, view, evento, function, eventoFechar, eventoLimpar, objectsSubSeletor, cancelable, preSearch, allowNull, autoSelect, ignoreNulos, adicionarNenhum, nenhum, adicionarBtnVoltar);
+                abreSeletorPopup(title, objects, view, evento, function, eventoFechar, eventoLimpar, objectsSubSeletor, cancelable, preSearch, allowNull, autoSelect, ignoreNulos, adicionarNenhum, nenhum, adicionarBtnVoltar, ordenar, selectedItemNull, deselect, todos, adicionarTodas, consulta, incluirBotaoAgrupamentoProdutosSelecao, showAdd, buttonDelete, limpaFiltro);
                 aberto.TrySetResult(true);
             });
             return aberto.Task;
@@ -229,6 +342,22 @@ namespace com.pelnedex.crm.activities
                     origem.CopyTo(destino);
             }
             return path;
+        }
+    }
+
+}
+
+namespace com.pelnedex.crm
+{
+    /// <summary>
+    /// The picker over a typed list (IList&lt;T&gt;, which is no IList): the list is handed to
+    /// the general picker as a list of its items.
+    /// </summary>
+    public static class CRMActivitySeletorExtensions
+    {
+        public static void abreSeletorPopup<TResult, TItem>(this activities.CRMActivity tela, string title, IList<TItem> objects, View view, EventHandler<AdapterView.ItemClickEventArgs> evento, Func<TResult> function = null, EventHandler<DialogClickEventArgs> eventoFechar = null, EventHandler<DialogClickEventArgs> eventoLimpar = null)
+        {
+            tela.abreSeletorPopup(title, objects == null ? null : new List<TItem>(objects), view, evento, function, eventoFechar, eventoLimpar);
         }
     }
 }

@@ -1,4 +1,7 @@
+using System.Collections.Generic;
+using System.Threading.Tasks;
 using Android.App;
+using Android.Content;
 using Android.Content.PM;
 using Android.OS;
 using Android.Views;
@@ -7,21 +10,22 @@ using com.pelnedex.crm.adapters.solicitacao;
 using com.pelnedex.crm.arquitetura.regras.solicitacao;
 using com.pelnedex.crm.arquitetura.repository.solicitacaonota;
 using com.pelnedex.crm.arquitetura.repository.solicitacaostatus;
-using System.Threading.Tasks;
+using com.pelnedex.crm.domain.solicitacaonota;
+using com.pelnedex.crm.domain.solicitacaostatus;
+using com.pelnedex.crm.utils;
 
 namespace com.pelnedex.crm.activities.sincronizacao.solicitacao
 {
     /// <summary>
-    /// The history of the current request (RegraSolicitacao.solicitacao, set before this screen
-    /// opens): its statuses, newest first, and its notes. The request screen refills itself when
-    /// this one closes.
+    /// History of the current request (RegraSolicitacao.solicitacao): its statuses in the order
+    /// they were recorded and its notes; a tap on a note lists the note's attachments.
     /// </summary>
     [Activity(Label = "ConsultaSolicitacaoHistoricoActivity", ConfigurationChanges = ConfigChanges.Orientation | ConfigChanges.ScreenSize | ConfigChanges.KeyboardHidden)]
     public class ConsultaSolicitacaoHistoricoActivity : CRMActivity
     {
-        private ListView ovLV_Historico => FindViewById<ListView>(Resource.Id.ovLV_SolicitacaoHistorico);
-        private ListView ovLV_Notas => FindViewById<ListView>(Resource.Id.ovLV_SolicitacaoNotas);
-        private LinearLayout empty => FindViewById<LinearLayout>(Resource.Id.empty);
+        private ListView ovLV_Historico { get { return FindViewById<ListView>(Resource.Id.LV_SolicitacaoHistorico); } }
+        private ListView ovLV_Nota { get { return FindViewById<ListView>(Resource.Id.LV_SolicitacaoNota); } }
+        private LinearLayout empty { get { return FindViewById<LinearLayout>(Resource.Id.empty); } }
 
         public ConsultaSolicitacaoHistoricoActivity() : base(Resource.String.solicitacao_historico_titulo, "", true)
         {
@@ -30,26 +34,42 @@ namespace com.pelnedex.crm.activities.sincronizacao.solicitacao
         protected async override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
+            if (FechandoActivity())
+                return;
 
             SetContentView(Resource.Layout.layout_consulta_solicitacao_historico);
-
-            SetProgressBarIndeterminateVisibility(true);
-            await PreencheHistorico();
-            SetProgressBarIndeterminateVisibility(false);
+            ovLV_Nota.ItemClick += OvLV_Nota_ItemClick;
+            await PreencheListas();
         }
 
-        private async Task PreencheHistorico()
+        private async Task PreencheListas()
         {
             long idSolicitacao = RegraSolicitacao.solicitacao.IDSolicitacao;
-            var status = await SolicitacaoStatusRepository.Instance.GetSolicitacaoStatusPorSolicitacaoAsync(idSolicitacao) ?? new System.Collections.Generic.List<domain.solicitacaostatus.SolicitacaoStatus>();
-            var notas = await SolicitacaoNotaRepository.Instance.GetSolicitacaoNotaPorSolicitacaoAsync(idSolicitacao) ?? new System.Collections.Generic.List<domain.solicitacaonota.SolicitacaoNota>();
-
+            var status = await SolicitacaoStatusRepository.Instance.GetSolicitacaoStatusPorSolicitacaoAsync(idSolicitacao);
+            var notas = await SolicitacaoNotaRepository.Instance.GetSolicitacaoNotaPorSolicitacaoAsync(idSolicitacao);
             RunOnUiThread(() =>
             {
-                ovLV_Historico.Adapter = new SolicitacaoHistoricoAdapter(this, status);
-                ovLV_Notas.Adapter = new SolicitacaoNotaAdapter(this, notas);
-                empty.Visibility = status.Count + notas.Count > 0 ? ViewStates.Gone : ViewStates.Visible;
+                ovLV_Historico.Adapter = new SolicitacaoHistoricoAdapter(this, status ?? new List<SolicitacaoStatus>());
+                ovLV_Nota.Adapter = new SolicitacaoNotaAdapter(this, notas ?? new List<SolicitacaoNota>());
+                empty.Visibility = ovLV_Historico.Adapter.Count + ovLV_Nota.Adapter.Count > 0 ? ViewStates.Gone : ViewStates.Visible;
             });
+        }
+
+        private void OvLV_Nota_ItemClick(object sender, AdapterView.ItemClickEventArgs e)
+        {
+            var nota = ((AdapterView)e.Parent).GetItemAtPosition(e.Position).Cast<SolicitacaoNota>();
+            var intent = new Intent(this, typeof(ConsultaSolicitacaoNotaAnexoActivity));
+            intent.PutExtra("IDSolicitacaoNota", nota.IDSolicitacaoNota.ToString());
+            intent.PutExtra("IDUsuario", nota.IDUsuario?.ToString());
+            intent.PutExtra("IDUsuarioCriador", nota.IDUsuarioCriador?.ToString());
+            intent.PutExtra("DataHoraCadastro", nota.DataHoraCadastro.ToString());
+            StartActivityForResult(intent, 0);
+        }
+
+        protected async override void OnActivityResult(int requestCode, Result resultCode, Intent data)
+        {
+            base.OnActivityResult(requestCode, resultCode, data);
+            await PreencheListas();
         }
     }
 }

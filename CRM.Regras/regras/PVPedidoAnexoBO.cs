@@ -40,6 +40,19 @@ namespace CRM.Regras.regras
             return PVPedidoAnexoDAO.GetListByPedidoAsync(IDPVPedido);
         }
 
+        /// <summary>The order's attachments; with CarregaDependencias, each with its document category.</summary>
+        public async System.Threading.Tasks.Task<List<Entidades.entidades.PVPedidoAnexo>> GetListByPedidoAsync(long IDPVPedido, bool CarregaDependencias)
+        {
+            var Lista = await PVPedidoAnexoDAO.GetListByPedidoAsync(IDPVPedido);
+            if (CarregaDependencias && Lista != null)
+            {
+                var CategoriaDocumentosDAO = new CategoriaDocumentosDAO(TransactionDB, Controller);
+                foreach (var Anexo in Lista)
+                    Anexo.CategoriaDocumentosEntidade = await CategoriaDocumentosDAO.GetAsync(Anexo.IDCategoriaDocumento);
+            }
+            return Lista;
+        }
+
         /// <summary>
         /// The attachment; with CarregaCategoria its document category comes with it.
         /// </summary>

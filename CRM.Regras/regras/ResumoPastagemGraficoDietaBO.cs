@@ -9,11 +9,10 @@ using System.Threading.Tasks;
 namespace CRM.Regras.regras
 {
     /// <summary>
-    /// The diet side of a dairy herd inspection's pasture chart: one row per feed (product) with
-    /// what the herd's diets consume of it in each month of the year (daily intake × 30 × animals),
-    /// for the chosen animal categories, through DietaPastagemManualDAO.
+    /// The diet-consumption chart of a dairy-herd inspection: one line a pasture product, its
+    /// monthly consumption by the herd's diets (through DietaPastagemManualDAO).
     /// </summary>
-    public class ResumoPastagemGraficoDietaBO
+    public partial class ResumoPastagemGraficoDietaBO
     {
         private readonly DietaPastagemManualDAO DietaPastagemManualDAO;
 
@@ -23,33 +22,26 @@ namespace CRM.Regras.regras
         }
 
         /// <summary>
-        /// The monthly consumption of each feed; with ConsumoDiario each month holds the daily
-        /// figure (the month's divided by 30) instead.
+        /// The consumption per product and month in the year, for the animal categories given (all
+        /// when none). With ApenasComConsumo, products with no consumption in any month are left out.
+        /// Colours are left at 0 for the screen to assign.
         /// </summary>
-        public async Task<List<ResumoPastagemDieta>> GetDadosGraficoDietaAsync(long IDVistoria, int Ano, List<long> IDsCategoriaAnimal, bool ConsumoDiario)
+        public async Task<List<ResumoPastagemDieta>> GetDadosGraficoDietaAsync(long IDVistoria, int Ano, List<long> IdsCategoria, bool ApenasComConsumo)
         {
-            var Consumos = await DietaPastagemManualDAO.GetConsumosDeDietasPorIdVistoriaAnoECategoriaAnimalAsync(IDVistoria, Ano, IDsCategoriaAnimal)
-                ?? new List<DietaPastagemManual>();
-            decimal Divisor = ConsumoDiario ? 30 : 1;
-            decimal? Soma(IEnumerable<decimal?> Valores) => Valores.Any(v => v.HasValue) ? Valores.Sum(v => v ?? 0) / Divisor : (decimal?)null;
-
-            return Consumos.GroupBy(x => x.IDProduto).Select(g => new ResumoPastagemDieta
+            var consumos = await DietaPastagemManualDAO.GetConsumosDeDietasPorIdVistoriaAnoECategoriaAnimalAsync(IDVistoria, Ano, IdsCategoria);
+            var resumo = consumos.Select(c => new ResumoPastagemDieta
             {
-                IdProduto = g.Key,
-                DescricaoProduto = g.First().PastagemDescricao,
-                ConsumoMes1 = Soma(g.Select(x => x.Consumo_Mes1)),
-                ConsumoMes2 = Soma(g.Select(x => x.Consumo_Mes2)),
-                ConsumoMes3 = Soma(g.Select(x => x.Consumo_Mes3)),
-                ConsumoMes4 = Soma(g.Select(x => x.Consumo_Mes4)),
-                ConsumoMes5 = Soma(g.Select(x => x.Consumo_Mes5)),
-                ConsumoMes6 = Soma(g.Select(x => x.Consumo_Mes6)),
-                ConsumoMes7 = Soma(g.Select(x => x.Consumo_Mes7)),
-                ConsumoMes8 = Soma(g.Select(x => x.Consumo_Mes8)),
-                ConsumoMes9 = Soma(g.Select(x => x.Consumo_Mes9)),
-                ConsumoMes10 = Soma(g.Select(x => x.Consumo_Mes10)),
-                ConsumoMes11 = Soma(g.Select(x => x.Consumo_Mes11)),
-                ConsumoMes12 = Soma(g.Select(x => x.Consumo_Mes12))
+                IdProduto = c.IDProduto,
+                DescricaoProduto = c.PastagemDescricao,
+                ConsumoMes1 = c.Consumo_Mes1, ConsumoMes2 = c.Consumo_Mes2, ConsumoMes3 = c.Consumo_Mes3,
+                ConsumoMes4 = c.Consumo_Mes4, ConsumoMes5 = c.Consumo_Mes5, ConsumoMes6 = c.Consumo_Mes6,
+                ConsumoMes7 = c.Consumo_Mes7, ConsumoMes8 = c.Consumo_Mes8, ConsumoMes9 = c.Consumo_Mes9,
+                ConsumoMes10 = c.Consumo_Mes10, ConsumoMes11 = c.Consumo_Mes11, ConsumoMes12 = c.Consumo_Mes12
             }).ToList();
+            if (ApenasComConsumo)
+                resumo = resumo.Where(r => new[] { r.ConsumoMes1, r.ConsumoMes2, r.ConsumoMes3, r.ConsumoMes4, r.ConsumoMes5, r.ConsumoMes6,
+                                                   r.ConsumoMes7, r.ConsumoMes8, r.ConsumoMes9, r.ConsumoMes10, r.ConsumoMes11, r.ConsumoMes12 }.Any(v => (v ?? 0) != 0)).ToList();
+            return resumo;
         }
     }
 }

@@ -57,5 +57,21 @@ namespace CRM.DAO.dao
         public new async Task SalvarAsync(Formulador_Formula Formulador_Formula) => await base.SaveChangesAsync(Formulador_Formula);
 
         public void Excluir(long IDFormulador_Calculo) => base.Remove(IDFormulador_Calculo);
+    
+        /// <summary>
+        /// The formulas worked out for a formulation, the chosen one first, then by branch.
+        /// </summary>
+        public async Task<System.Collections.Generic.List<Formulador_Formula>> GetListPorFormuladorAsync(long IDFormulador)
+        {
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
+            {
+                oSQL.SQL = "SELECT " + GetStringPersistableAttributes() + @"
+                              FROM FORMULADOR_FORMULA
+                             WHERE IDFORMULADOR = @IDFORMULADOR
+                             ORDER BY CASE WHEN SELECIONADA = '1' THEN 0 ELSE 1 END, IDFILIAL, IDFORMULADOR_FORMULA";
+                oSQL.ParamByName["IDFORMULADOR"] = IDFormulador;
+                return await oSQL.OpenAsync<Formulador_Formula>();
+            }
+        }
     }
 }

@@ -26,5 +26,20 @@ namespace CRM.Regras.regras
         {
             return FormuladorDAO.GetFormuladosAsync(IDCidade, IDParceiro, data, tipoBusca);
         }
+    
+        public Task<List<Formulador_Formula>> GetFormulasAsync(long IDFormulador)
+        {
+            return new Formulador_FormulaDAO().GetListPorFormuladorAsync(IDFormulador);
+        }
+
+        public Task<List<ResultadoPorNutriente>> GetResultadoPorNutrienteAsync(long IDFormulador_Formula)
+        {
+            return FormuladorDAO.GetResultadoPorNutrienteAsync(IDFormulador_Formula);
+        }
+
+        public Task<List<ResultadoPorMateriaPrima>> GetResultadoPorMateriaPrimaAsync(long IDFormulador_Formula)
+        {
+            return FormuladorDAO.GetResultadoPorMateriaPrimaAsync(IDFormulador_Formula);
+        }
     }
 }

@@ -25,5 +25,13 @@ namespace CRM.Regras.regras
         {
             return MateriaPrimaDAO.GetMateriaPrimaFormuladorAsync(IDLinhaProduto, granulados, farelados, semGranul, fonteN, fonteP, fonteK, micronutrientes);
         }
+    
+        /// <summary>
+        /// Every raw material of the product line, whatever its physical form or nutrient source.
+        /// </summary>
+        public Task<List<MateriaPrima>> GetMateriaPrimaFormuladorAsync(long IDLinhaProduto)
+        {
+            return MateriaPrimaDAO.GetMateriaPrimaFormuladorAsync(IDLinhaProduto, true, true, true, false, false, false, false);
+        }
     }
 }

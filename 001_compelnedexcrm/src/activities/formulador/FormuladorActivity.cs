@@ -274,7 +274,7 @@ namespace com.pelnedex.crm.activities.formulador
                 case Resource.Id.ovMnuMateriaPrima:
                     // Raw materials depend on the chosen city, so the screen does not open without
                     // one. A null city or a city with no ID both block it.
-                    if (!RegraFormulador.CidadeSelecionada?.IDCidade.HasValue ?? true)
+                    if (!(RegraFormulador.CidadeSelecionada?.IDCidade).HasValue)
                         this.MostraMensagem(string.Empty, GetString(Resource.String.InformacoesObrigatorias, GetString(Resource.String.City)));
 
                     else

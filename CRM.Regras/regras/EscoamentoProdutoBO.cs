@@ -18,9 +18,9 @@ namespace CRM.Regras.regras
     public partial class EscoamentoProdutoBO
     {
         private readonly EscoamentoProdutoDAO EscoamentoProdutoDAO;
-        private readonly EscoamentoProdutoPeriodoDAO EscoamentoProdutoPeriodoDAO;
         private readonly ITransactionDB TransactionDB;
         private readonly DralaTraController Controller;
+        private readonly EscoamentoProdutoPeriodoDAO EscoamentoProdutoPeriodoDAO;
 
         public EscoamentoProdutoBO(ITransactionDB TransactionDB = null, DralaTraController Controller = null, int LimitResultados = 0)
         {
@@ -37,19 +37,6 @@ namespace CRM.Regras.regras
 
         public void Excluir(long IDREscoamentoProduto)
         {
-            EscoamentoProdutoDAO.Excluir(IDREscoamentoProduto);
-        }
-
-        /// <summary>
-        /// Deletes the product of the outflow; with ExcluirPeriodos its periods go first.
-        /// </summary>
-        public void Excluir(long IDREscoamentoProduto, bool ExcluirPeriodos)
-        {
-            if (ExcluirPeriodos)
-            {
-                foreach (var periodo in EscoamentoProdutoPeriodoDAO.GetListEscoamentoProdutoPeriodos(IDREscoamentoProduto) ?? new List<EscoamentoProdutoPeriodo>())
-                    EscoamentoProdutoPeriodoDAO.Excluir(periodo.IDEscoamentoProdutoPeriodo);
-            }
             EscoamentoProdutoDAO.Excluir(IDREscoamentoProduto);
         }
     
@@ -131,6 +118,19 @@ namespace CRM.Regras.regras
             var Invalido = Periodos.FirstOrDefault(p => p.Quantidade % Fracao != 0);
             if (Invalido != null)
                 throw new RegraNegocioException(string.Format("A quantidade do período {0} do produto {1} deve ser múltipla de {2}.", Invalido.Periodo, Produto.Descricao, Fracao));
+        }
+
+        /// <summary>
+        /// Deletes the product of the outflow; with ExcluirPeriodos its periods go first.
+        /// </summary>
+        public void Excluir(long IDREscoamentoProduto, bool ExcluirPeriodos)
+        {
+            if (ExcluirPeriodos)
+            {
+                foreach (var periodo in EscoamentoProdutoPeriodoDAO.GetListEscoamentoProdutoPeriodos(IDREscoamentoProduto) ?? new List<EscoamentoProdutoPeriodo>())
+                    EscoamentoProdutoPeriodoDAO.Excluir(periodo.IDEscoamentoProdutoPeriodo);
+            }
+            EscoamentoProdutoDAO.Excluir(IDREscoamentoProduto);
         }
     }
 }

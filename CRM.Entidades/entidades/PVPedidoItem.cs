@@ -195,7 +195,7 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public Local LocalEntregaEntidade { get; set; }
         [Column("MCM")]
-        public string MCM { get; set; }
+        public decimal MCM { get; set; }
         [Column("MARGEMCLASSEDEPRODUTO")]
         public decimal? MargemClasseDeProduto { get; set; }
         /// <summary>IVA (tax substitution margin) percentage used in the item's price with taxes.</summary>

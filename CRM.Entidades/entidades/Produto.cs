@@ -111,7 +111,7 @@ namespace CRM.Entidades.entidades
         [Column("REQUERDADOSDEFERTILIZANTE")]
         public bool RequerDadosDeFertilizante { get; set; }
         [Column("REQUERSAFRA")]
-        public bool? RequerSafra { get; set; }
+        public int? RequerSafra { get; set; }
         [Column("SEMENTE")]
         public int? Semente { get; set; }
         [Column("TIPOFRETE")]

@@ -160,11 +160,11 @@ namespace CRM.Regras.regras
 
         /// <summary>
         /// Unit cost of a bonus (free) item: the unit cost configured for it, else the base
-        /// price.
+        /// price (0 without either).
         /// </summary>
-        public decimal? GetCustoUnitarioDosItensBonificados(decimal? PrecoBase, decimal? CustoUnitario)
+        public decimal GetCustoUnitarioDosItensBonificados(decimal? PrecoBase, decimal? CustoUnitario)
         {
-            return CustoUnitario ?? PrecoBase;
+            return CustoUnitario ?? PrecoBase ?? 0m;
         }
 
         /// <summary>

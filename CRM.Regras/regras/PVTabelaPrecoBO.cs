@@ -58,7 +58,7 @@ namespace CRM.Regras.regras
         /// The first table in force that meets the condition (the projection names what the
         /// caller reads; tables are read whole).
         /// </summary>
-        public async Task<PVTabelaPreco> GetEntidadeAsync(Expression<Func<PVTabelaPreco, object>> Campo, Expression<Func<PVTabelaPreco, bool>> Condicao)
+        public async Task<PVTabelaPreco> GetEntidadeAsync(Func<dynamic, object> Campo, Expression<Func<PVTabelaPreco, bool>> Condicao)
         {
             var Vigentes = await PVTabelaPrecoDAO.GetListVigentesAsync(null);
             return Vigentes.FirstOrDefault(Condicao.Compile());

@@ -48,7 +48,7 @@ namespace CRM.Entidades.entidades
         [Column("ENDERECO")]
         public string Endereco { get; set; }
         [Column("FATURAMENTOENTREGA")]
-        public bool FaturamentoEntrega { get; set; }
+        public bool? FaturamentoEntrega { get; set; }
         [Column("FAX")]
         public string Fax { get; set; }
         [Column("IDCIDADE")]

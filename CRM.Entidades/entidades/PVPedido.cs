@@ -138,7 +138,7 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public long? ID { get; set; }
         [NotMapped]
-        public long IDAreadenegocio { get; set; }
+        public long? IDAreadenegocio { get; set; }
         [Column("IDATENDIMENTO")]
         public long? IDAtendimento { get; set; }
         [Column("IDCLIENTE")]
@@ -152,7 +152,7 @@ namespace CRM.Entidades.entidades
         [Column("IDFILIAL")]
         public long IDFilial { get; set; }
         [Column("IDFILIALCENTRODISTRIBUICAO")]
-        public long IDFilialCentroDistribuicao { get; set; }
+        public long? IDFilialCentroDistribuicao { get; set; }
         [NotMapped]
         public long? IDFilialEntrega { get; set; }
         [Column("IDFILIALFATURAMENTO")]
@@ -194,7 +194,7 @@ namespace CRM.Entidades.entidades
         [Column("IDPARCEIRO")]
         public long IDParceiro { get; set; }
         [NotMapped]
-        public long IDParceiroEntrega { get; set; }
+        public long? IDParceiroEntrega { get; set; }
         [Column("IDPESSOA")]
         public long IDPessoa { get; set; }
         [Column("IDPLANODEINSUMO")]

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
@@ -18,8 +19,9 @@ namespace CRM.Entidades.entidades
         public string Descricao { get; set; }
         [Column("IDMOEDADEENTRADA")]
         public long? Idmoedadeentrada { get; set; }
-        [Column("LISTATABELADECAMBIOITENS")]
-        public string ListaTabelaDeCambioItens { get; set; }
+        /// <summary>The table's monthly quotes (TABELADECAMBIOITEM), loaded by TabelaDeCambioBO.</summary>
+        [NotMapped]
+        public List<TabelaDeCambioItem> ListaTabelaDeCambioItens { get; set; } = new List<TabelaDeCambioItem>();
         [NotMapped]
         public PVMoeda MoedaDeSaidaEntidade { get; set; }
     }

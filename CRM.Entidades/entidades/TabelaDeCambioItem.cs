@@ -15,5 +15,10 @@ namespace CRM.Entidades.entidades
         public decimal CotacaoVenda { get; set; }
         [Column("IDTABELADECAMBIO")]
         public long? IDTabelaDeCambio { get; set; }
+        /// <summary>Month (1-12) the quote applies to.</summary>
+        [Column("MESDEAPLICACAO")]
+        public int MesDeAplicacao { get; set; }
+        [Column("ANODEAPLICACAO")]
+        public int AnoDeAplicacao { get; set; }
     }
 }

@@ -19,17 +19,27 @@ namespace CRM.Regras.regras
 
         public TabelaDeCambioBO(ITransactionDB TransactionDB = null, DralaTraController Controller = null)
         {
+            this.TransactionDB = TransactionDB;
+            this.Controller = Controller;
             TabelaDeCambioDAO = new TabelaDeCambioDAO(TransactionDB, Controller);
         }
+
+        private readonly ITransactionDB TransactionDB;
+        private readonly DralaTraController Controller;
 
         public List<TabelaDeCambio> GetListVigentesByParametros(long IDPVMoeda)
         {
             return TabelaDeCambioDAO.GetListVigentesByParametros(IDPVMoeda);
         }
 
+        /// <summary>The exchange tables in force for the deal type and currency, each with its monthly quotes.</summary>
         public List<TabelaDeCambio> GetListVigentesByParametros(long IDPVTipoDeNegociacao, long IDPVMoeda)
         {
-            return TabelaDeCambioDAO.GetListVigentesByParametros(IDPVTipoDeNegociacao, IDPVMoeda);
+            var Tabelas = TabelaDeCambioDAO.GetListVigentesByParametros(IDPVTipoDeNegociacao, IDPVMoeda);
+            var ItemDAO = new TabelaDeCambioItemDAO(TransactionDB, Controller);
+            foreach (var Tabela in Tabelas)
+                Tabela.ListaTabelaDeCambioItens = ItemDAO.GetListByTabelaDeCambio(Tabela.IDTabelaDeCambio);
+            return Tabelas;
         }
     }
 }

@@ -1,3 +1,4 @@
+using System.Linq;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
@@ -31,7 +32,7 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public string Cambio { get; set; }
         [Column("CARGAPALETIZADA")]
-        public bool CargaPaletizada { get; set; }
+        public bool? CargaPaletizada { get; set; }
         [Column("CASASDECIMAISTWOCOMPANYCODE")]
         public int? CasasDecimaisTwoCompanyCode { get; set; }
         [Column("CHAVEERP")]
@@ -137,7 +138,7 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public long? ID { get; set; }
         [NotMapped]
-        public long IDAreadenegocio { get; set; }
+        public long? IDAreadenegocio { get; set; }
         [Column("IDATENDIMENTO")]
         public long? IDAtendimento { get; set; }
         [Column("IDCLIENTE")]
@@ -151,7 +152,7 @@ namespace CRM.Entidades.entidades
         [Column("IDFILIAL")]
         public long IDFilial { get; set; }
         [Column("IDFILIALCENTRODISTRIBUICAO")]
-        public long IDFilialCentroDistribuicao { get; set; }
+        public long? IDFilialCentroDistribuicao { get; set; }
         [NotMapped]
         public long? IDFilialEntrega { get; set; }
         [Column("IDFILIALFATURAMENTO")]
@@ -193,7 +194,7 @@ namespace CRM.Entidades.entidades
         [Column("IDPARCEIRO")]
         public long IDParceiro { get; set; }
         [NotMapped]
-        public long IDParceiroEntrega { get; set; }
+        public long? IDParceiroEntrega { get; set; }
         [Column("IDPESSOA")]
         public long IDPessoa { get; set; }
         [Column("IDPLANODEINSUMO")]
@@ -309,8 +310,8 @@ namespace CRM.Entidades.entidades
         public Estoque PVLocalEstoqueEntidade { get; set; }
         [NotMapped]
         public PVMoeda PVMoedaEntidade { get; set; }
-        [Column("PVPEDIDOPARCELAENTIDADELISTA")]
-        public string PVPedidoParcelaEntidadeLista { get; set; }
+        [NotMapped]
+        public List<PVPedidoParcela> PVPedidoParcelaEntidadeLista { get; set; }
         [NotMapped]
         public PVPedidoReferenciado PVPedidoReferenciadoEntidade { get; set; }
         [NotMapped]
@@ -379,7 +380,7 @@ namespace CRM.Entidades.entidades
         [Column("TIPOAVALISTA")]
         public TipoAvalistaEnum TipoAvalista { get; set; }
         [Column("TIPOOPERACAO")]
-        public int TipoOperacao { get; set; }
+        public int? TipoOperacao { get; set; }
         [NotMapped]
         public TipoVeiculo TipoVeiculoEntidade { get; set; }
         [Column("TROCA")]
@@ -432,5 +433,40 @@ namespace CRM.Entidades.entidades
         public decimal ValorTotalLiquidoCambio { get; set; }
         [Column("VLPEDIDO")]
         public string VlPedido { get; set; }
+        /// <summary>The order's price table (PVTabelaPreco).</summary>
+        [NotMapped]
+        public PVTabelaPreco TabelaPreco => PVTabelaPreco;
+        /// <summary>When the order was registered.</summary>
+        [NotMapped]
+        public DateTime? Data => DataHoraCadastro;
+        /// <summary>The order's number (its code).</summary>
+        [NotMapped]
+        public string Numero => Codigo;
+        /// <summary>The order's delivery place.</summary>
+        [NotMapped]
+        public long? IDPVLocalEntrega => IDLocalEntrega;
+        /// <summary>The financial log entry the order's delivery customer came from.</summary>
+        [Column("IDFINANCEIROLOG")]
+        public long? IDFinanceiroLog { get; set; }
+        /// <summary>The state (UF) where the order's service is rendered: that of its delivery place.</summary>
+        [Column("IDUFPRESTACAOSERVICO")]
+        public long? IDUFPrestacaoServico { get; set; }
+        /// <summary>Whether another order is associated with this one (its position changed).</summary>
+        [NotMapped]
+        public bool HaPedidoAssociado { get; set; }
+
+        /// <summary>
+        /// True when the order repeats a product in two of its lines while its negotiation type
+        /// does not allow repeated items: the batch of items cannot be saved so.
+        /// </summary>
+        public bool VerificarItensLote()
+        {
+            if (PVConfiguradorTipoNegociacaoEntidade == null || PVConfiguradorTipoNegociacaoEntidade.PermitirPVPedidoItemRepetido || Itens == null)
+                return false;
+            return Itens.Where(x => !x.Excluido).GroupBy(x => x.IDProduto).Any(g => g.Count() > 1);
+        }
+        /// <summary>The reason the seller gave for an order that needs approval.</summary>
+        [Column("MOTIVOAPROVACAO")]
+        public string MotivoAprovacao { get; set; }
     }
 }

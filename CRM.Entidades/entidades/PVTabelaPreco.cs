@@ -76,5 +76,8 @@ namespace CRM.Entidades.entidades
                 Texto += " + " + Math.Round(Juros, casasDecimais).ToString("N" + casasDecimais) + "% a.m.";
             return Texto;
         }
+        /// <summary>The region the price table applies to, when loaded.</summary>
+        [NotMapped]
+        public Regiao Regiao { get; set; }
     }
 }

@@ -45,5 +45,17 @@ namespace CRM.Regras.regras
                 return Task.FromResult(0m);
             return new PVPedidoItemDAO().GetQuantidadeProdutoParceiroAteAsync(Produto.IDProduto, IDParceiro, Data, Configurador?.IDPVTipoDeNegociacao);
         }
+
+        /// <summary>
+        /// The configurator a sales order takes: the one for the deal type in the branch, else the
+        /// deal type's without branch, else the general one.
+        /// </summary>
+        public async Task<PVConfiguradorTipoNegociacao> GetParaPedidoVendaAsync(long IDPVTipoDeNegociacao, long IDFilial)
+        {
+            var DAO = PVConfiguradorTipoNegociacaoDAO;
+            return await DAO.GetEspecificoTipoNegociacaoFilialAsync(IDPVTipoDeNegociacao, IDFilial)
+                ?? await DAO.GetEspecificoTipoNegociacaoSemFilialAsync(IDPVTipoDeNegociacao)
+                ?? await DAO.GetEspecificoSemTipoNegociacaoSemFilialAsync();
+        }
     }
 }

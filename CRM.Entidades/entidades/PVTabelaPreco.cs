@@ -61,9 +61,6 @@ namespace CRM.Entidades.entidades
         public bool TipoDescontoPadraoIncondicional { get; set; }
         [Column("TP")]
         public string Tp { get; set; }
-        /// <summary>The region the price table applies to, when loaded.</summary>
-        [NotMapped]
-        public Regiao Regiao { get; set; }
 
         /// <summary>
         /// The table as the item screen lists it: its description, its term in days and, when the
@@ -79,5 +76,8 @@ namespace CRM.Entidades.entidades
                 Texto += " + " + Math.Round(Juros, casasDecimais).ToString("N" + casasDecimais) + "% a.m.";
             return Texto;
         }
+        /// <summary>The region the price table applies to, when loaded.</summary>
+        [NotMapped]
+        public Regiao Regiao { get; set; }
     }
 }

@@ -89,7 +89,7 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public PVMoeda PVMoedaEntidade { get; set; }
         [NotMapped]
-        public List<object> PVValoresTipoNegociacao { get; set; }
+        public List<PVValoresTipoNegociacao> PVValoresTipoNegociacao { get; set; }
         [Column("PERMITEADICIONAROBSERVACAOFRETEVALOR")]
         public bool PermiteAdicionarObservacaoFreteValor { get; set; }
         [Column("PERMITEALTERARPVPEDIDOVALOREMPENHO")]

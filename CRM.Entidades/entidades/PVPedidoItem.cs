@@ -155,7 +155,7 @@ namespace CRM.Entidades.entidades
         [Column("IDPVPRODUTO")]
         public long? IDPVProduto { get; set; }
         [Column("IDPVTABELADEPRECO")]
-        public long IDPVTabelaDePreco { get; set; }
+        public long? IDPVTabelaDePreco { get; set; }
         [Column("IDPVTABELAPRECO")]
         public long? IDPVTabelaPreco { get; set; }
         [Column("IDPVTABELAPRECOITEM")]
@@ -241,8 +241,8 @@ namespace CRM.Entidades.entidades
         public PVTabelaPrecoItemProjecao PVTabelaPrecoItemProjecaoEntidade { get; set; }
         [NotMapped]
         public PVTipoDeNegociacao PVTipoDeNegociacaoEntidade { get; set; }
-        [Column("PVTIPODOCCOBRANCA")]
-        public string PVTipoDocCobranca { get; set; }
+        [NotMapped]
+        public PVTipoDocumentoCobranca PVTipoDocCobranca { get; set; }
         [Column("PAGADORTRANSFERENCIADOCUMENTAL")]
         public int PagadorTransferenciaDocumental { get; set; }
         [Column("PEDIDODECOMPRA")]

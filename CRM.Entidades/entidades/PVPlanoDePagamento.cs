@@ -1,9 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations.Schema;
 using CRM.Entidades.enums;
 
 namespace CRM.Entidades.entidades
 {
+    /// <summary>A crop-season payment plan an order line may follow.</summary>
+    [Table("PVPLANODEPAGAMENTO")]
     public class PVPlanoDePagamento
     {
         public string AgruparPorVencimento { get; set; }
@@ -34,5 +37,12 @@ namespace CRM.Entidades.entidades
         public decimal QuantidadeBase { get; set; }
         public PVTipoDePlanoDePagamentoEnum TipoDePlano { get; set; }
         public bool? TrataValoresIndependentesDaNegociacaoDoPedido { get; set; }
+        /// <summary>The crop season the plan belongs to.</summary>
+        [Column("IDSAFRA")]
+        public long? IDSafra { get; set; }
+        [Column("DATAHORAINICIOVIGENCIA")]
+        public DateTime? DataHoraInicioVigencia { get; set; }
+        [Column("DATAHORAFIMVIGENCIA")]
+        public DateTime? DataHoraFimVigencia { get; set; }
     }
 }

@@ -43,5 +43,8 @@ namespace CRM.Entidades.entidades
         public bool Troca { get; set; }
         [Column("UTILIZAFLAG")]
         public bool? Utilizaflag { get; set; }
+        /// <summary>When the deal type applies the billing document to an order line.</summary>
+        [Column("APLICACAODOCUMENTOCOBRANCA")]
+        public PVTipoAplicacaoDocCobranca? AplicacaoDocumentoCobranca { get; set; }
     }
 }

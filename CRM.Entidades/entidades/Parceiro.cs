@@ -177,5 +177,8 @@ namespace CRM.Entidades.entidades
         public System.Collections.Generic.List<DAP> listDAP { get; set; }
         [NotMapped]
         public bool bloquearEdicao { get; set; }
+        /// <summary>"F" for a natural person, "J" for a company.</summary>
+        [Column("NATUREZADOPARCEIRO")]
+        public string NaturezaDoParceiro { get; set; }
     }
 }

@@ -24,5 +24,8 @@ namespace CRM.Entidades.entidades
         public bool? Dolar { get; set; }
         [Column("IDGRUPOEMPRESARIAL")]
         public long? IDGrupoEmpresarial { get; set; }
+        /// <summary>The price table's id as order lines store it.</summary>
+        [NotMapped]
+        public long IDPVTabelaDePreco => IDTabelaDePreco;
     }
 }

@@ -10,7 +10,7 @@ namespace CRM.Entidades.entidades
         [Key] [Column("IDTIPODEATENDIMENTO")]
         public long IDTipoDeAtendimento { get; set; }
         [Column("ADICIONATODOSOSPLANOSDASAFRANOVOPEDIDO")]
-        public string AdicionaTodosOsPlanosDaSafraNovoPedido { get; set; }
+        public bool? AdicionaTodosOsPlanosDaSafraNovoPedido { get; set; }
         [Column("ATIVO")]
         public bool? Ativo { get; set; }
         [Column("BLOQUEIOCADASTRODISTANCIA")]

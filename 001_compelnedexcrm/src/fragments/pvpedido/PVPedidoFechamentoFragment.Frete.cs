@@ -6,6 +6,7 @@ using Android.App;
 using Android.Content;
 using Android.Views;
 using Android.Widget;
+using com.pelnedex.crm.activities;
 using com.pelnedex.crm.activities.pvpedido;
 using CRM.Entidades.entidades;
 using CRM.Regras.regras;

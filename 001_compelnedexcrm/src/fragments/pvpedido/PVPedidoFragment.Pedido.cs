@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using Android.App;
+using Android.Views;
 using Android.Widget;
 using com.pelnedex.crm.activities;
 using com.pelnedex.crm.activities.pvpedido;
@@ -22,6 +23,19 @@ namespace com.pelnedex.crm.fragments.pvpedido
     {
         /// <summary>1 when the order was quoted (nothing sets it yet, so the box stays as it is).</summary>
         int pvPedidoCotado;
+
+        /// <summary>The adapter of the crop-plan lines (none is attached to the header yet).</summary>
+        BaseAdapter pvCondicaoPagamentoAdapter;
+        /// <summary>The price of the plans not negotiated (none is chosen on the header yet).</summary>
+        PVPreco pvPrecoNaoNegociado;
+        /// <summary>The partner rule in force for the order (none is loaded on the header yet).</summary>
+        object pvRegraParceiroEntity;
+        /// <summary>The price table new crop-plan lines take (none is chosen on the header yet).</summary>
+        TabelaDePreco PVTabelaDePreco;
+
+        /// <summary>The messages about the crop-plan lines, in the objective and in the list view.</summary>
+        LinearLayout ovFLE_MensagemItens_Objetiva => view.FindViewById<LinearLayout>(Resource.Id.ovFLE_MensagemItens_Objetiva);
+        LinearLayout ovFLE_MensagemItens_Lista => view.FindViewById<LinearLayout>(Resource.Id.ovFLE_MensagemItens_Lista);
 
         ValidarMotivoPVPedido validarMotivoPVPedido;
 
@@ -208,6 +222,40 @@ namespace com.pelnedex.crm.fragments.pvpedido
                 })
                 .SetNegativeButton("Voltar", (s, e) => callBack(new ContainerResultDialog { DialogResult = DialogResult.No }))
                 .Show();
+        }
+    }
+
+    /// <summary>The order screen's items tab, refreshed when the header changes its lines.</summary>
+    public class PVItensPedidoFragment
+    {
+        private readonly ConsultaPVPedidoItemFragment fragment;
+
+        private PVItensPedidoFragment(ConsultaPVPedidoItemFragment fragment)
+        {
+            this.fragment = fragment;
+        }
+
+        /// <summary>The items tab of the order screen in front.</summary>
+        public static PVItensPedidoFragment GetFragment()
+        {
+            return new PVItensPedidoFragment((Start.currentActivity as PVPedidoPrincipalActivity)?.consultaPVPedidoItemFragment);
+        }
+
+        /// <summary>Fills the items tab again from the order.</summary>
+        public async void UpdateListAdapters()
+        {
+            if (fragment != null)
+                await fragment.PreencheTela(preencheu => { });
+        }
+    }
+
+    internal static class MensagensItensExtensoes
+    {
+        /// <summary>Removes the messages shown in the area.</summary>
+        public static Task ClearAsync(this ViewGroup area)
+        {
+            area?.RemoveAllViews();
+            return Task.CompletedTask;
         }
     }
 }

@@ -89,6 +89,12 @@ namespace com.pelnedex.crm.fragments.pvpedido
             return simNao ? (valor ? "Sim" : "Não") : valor.ToString();
         }
 
+        /// <summary>The date as the date fields show it (short date).</summary>
+        public static string DataString(this DateTime data)
+        {
+            return data.ToShortDateString();
+        }
+
         /// <summary>The digits of the text only. Example: "1.250 km" gives "1250".</summary>
         public static string OnlyNumbers(this string texto)
         {

@@ -7,6 +7,7 @@ using Android.Widget;
 using com.pelnedex.crm.activities;
 using com.pelnedex.crm.activities.pvpedido;
 using com.pelnedex.crm.arquitetura.cm.geral;
+using com.pelnedex.crm.utils;
 using CRM.DAO.dao;
 using CRM.Entidades.constantes;
 using CRM.Entidades.entidades;
@@ -52,27 +53,25 @@ namespace com.pelnedex.crm.fragments.pvpedido
             pvPedido.DataMovimento = DateTime.Today;
             if (pvPedido.IDFilial == 0)
                 pvPedido.IDFilial = MobileContext.Instance.getIdFilial();
-            filialMovimento ??= MobileContext.Instance.getFilial();
 
             ovLBL_DataHoraPedido.Text = DateTime.Now.ToString(DCUtils.ObterFormatoData("dd/MM/yyyy HH:mm"));
             ovLBL_PedidoNumero.Text = string.Empty;
             ovTXT_Situacao.Text = CRM.ObjectExtensions.GetEnumDescription(pvPedido.Situacao);
             ovTXT_DataMovimento.Text = pvPedido.DataMovimento.ToShortDateString();
-            ovTXT_FilialMovimento.Text = filialMovimento?.Descricao ?? string.Empty;
+            ovTXT_FilialMovimento.Text = filialMovimento?.Descricao ?? MobileContext.Instance.getFilialDescricao() ?? string.Empty;
 
             return Task.CompletedTask;
         }
 
         /// <summary>
-        /// The freight type, its charging mode and the delivery place are required when the
-        /// negotiation type uses freight.
+        /// The freight type and the delivery place are required when the negotiation type uses
+        /// freight.
         /// </summary>
         private void RequiredoTipoFreteELocalEntrega(PVConfiguradorTipoNegociacao pvConfiguradorTipoNegociacao)
         {
             var utilizaFrete = pvConfiguradorTipoNegociacao != null && pvConfiguradorTipoNegociacao.UtilizaFreteTipo != PVUtilizaFreteTipo.NaoExibir;
 
             ovTXT_FreteTipo.attr_isRequired = utilizaFrete;
-            ovTXT_FreteModalidade.attr_isRequired = utilizaFrete;
             ovTXT_LocalEntrega.attr_isRequired = utilizaFrete;
         }
 

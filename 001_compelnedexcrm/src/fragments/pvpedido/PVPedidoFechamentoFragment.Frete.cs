@@ -6,6 +6,7 @@ using Android.App;
 using Android.Content;
 using Android.Views;
 using Android.Widget;
+using com.pelnedex.crm.activities;
 using com.pelnedex.crm.activities.pvpedido;
 using CRM.Entidades.entidades;
 using CRM.Regras.regras;
@@ -86,6 +87,12 @@ namespace com.pelnedex.crm.fragments.pvpedido
         public static string ToString(this bool valor, bool simNao)
         {
             return simNao ? (valor ? "Sim" : "Não") : valor.ToString();
+        }
+
+        /// <summary>The date as the date fields show it (short date).</summary>
+        public static string DataString(this DateTime data)
+        {
+            return data.ToShortDateString();
         }
 
         /// <summary>The digits of the text only. Example: "1.250 km" gives "1250".</summary>

@@ -2,10 +2,12 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using Android.App;
+using Android.Views;
 using Android.Widget;
 using com.pelnedex.crm.activities;
 using com.pelnedex.crm.activities.pvpedido;
 using com.pelnedex.crm.arquitetura.cm.geral;
+using com.pelnedex.crm.utils;
 using CRM.DAO.dao;
 using CRM.Entidades.constantes;
 using CRM.Entidades.entidades;
@@ -23,6 +25,19 @@ namespace com.pelnedex.crm.fragments.pvpedido
         /// <summary>1 when the order was quoted (nothing sets it yet, so the box stays as it is).</summary>
         int pvPedidoCotado;
 
+        /// <summary>The adapter of the crop-plan lines (none is attached to the header yet).</summary>
+        BaseAdapter pvCondicaoPagamentoAdapter;
+        /// <summary>The price of the plans not negotiated (none is chosen on the header yet).</summary>
+        PVPreco pvPrecoNaoNegociado;
+        /// <summary>The partner rule in force for the order (none is loaded on the header yet).</summary>
+        object pvRegraParceiroEntity;
+        /// <summary>The price table new crop-plan lines take (none is chosen on the header yet).</summary>
+        TabelaDePreco PVTabelaDePreco;
+
+        /// <summary>The messages about the crop-plan lines, in the objective and in the list view.</summary>
+        LinearLayout ovFLE_MensagemItens_Objetiva => view.FindViewById<LinearLayout>(Resource.Id.ovFLE_MensagemItens_Objetiva);
+        LinearLayout ovFLE_MensagemItens_Lista => view.FindViewById<LinearLayout>(Resource.Id.ovFLE_MensagemItens_Lista);
+
         ValidarMotivoPVPedido validarMotivoPVPedido;
 
         /// <summary>Asks the seller for the reason of an order that needs approval.</summary>
@@ -38,27 +53,25 @@ namespace com.pelnedex.crm.fragments.pvpedido
             pvPedido.DataMovimento = DateTime.Today;
             if (pvPedido.IDFilial == 0)
                 pvPedido.IDFilial = MobileContext.Instance.getIdFilial();
-            filialMovimento ??= MobileContext.Instance.getFilial();
 
             ovLBL_DataHoraPedido.Text = DateTime.Now.ToString(DCUtils.ObterFormatoData("dd/MM/yyyy HH:mm"));
             ovLBL_PedidoNumero.Text = string.Empty;
             ovTXT_Situacao.Text = CRM.ObjectExtensions.GetEnumDescription(pvPedido.Situacao);
             ovTXT_DataMovimento.Text = pvPedido.DataMovimento.ToShortDateString();
-            ovTXT_FilialMovimento.Text = filialMovimento?.Descricao ?? string.Empty;
+            ovTXT_FilialMovimento.Text = filialMovimento?.Descricao ?? MobileContext.Instance.getFilialDescricao() ?? string.Empty;
 
             return Task.CompletedTask;
         }
 
         /// <summary>
-        /// The freight type, its charging mode and the delivery place are required when the
-        /// negotiation type uses freight.
+        /// The freight type and the delivery place are required when the negotiation type uses
+        /// freight.
         /// </summary>
         private void RequiredoTipoFreteELocalEntrega(PVConfiguradorTipoNegociacao pvConfiguradorTipoNegociacao)
         {
             var utilizaFrete = pvConfiguradorTipoNegociacao != null && pvConfiguradorTipoNegociacao.UtilizaFreteTipo != PVUtilizaFreteTipo.NaoExibir;
 
             ovTXT_FreteTipo.attr_isRequired = utilizaFrete;
-            ovTXT_FreteModalidade.attr_isRequired = utilizaFrete;
             ovTXT_LocalEntrega.attr_isRequired = utilizaFrete;
         }
 
@@ -208,6 +221,40 @@ namespace com.pelnedex.crm.fragments.pvpedido
                 })
                 .SetNegativeButton("Voltar", (s, e) => callBack(new ContainerResultDialog { DialogResult = DialogResult.No }))
                 .Show();
+        }
+    }
+
+    /// <summary>The order screen's items tab, refreshed when the header changes its lines.</summary>
+    public class PVItensPedidoFragment
+    {
+        private readonly ConsultaPVPedidoItemFragment fragment;
+
+        private PVItensPedidoFragment(ConsultaPVPedidoItemFragment fragment)
+        {
+            this.fragment = fragment;
+        }
+
+        /// <summary>The items tab of the order screen in front.</summary>
+        public static PVItensPedidoFragment GetFragment()
+        {
+            return new PVItensPedidoFragment((Start.currentActivity as PVPedidoPrincipalActivity)?.consultaPVPedidoItemFragment);
+        }
+
+        /// <summary>Fills the items tab again from the order.</summary>
+        public async void UpdateListAdapters()
+        {
+            if (fragment != null)
+                await fragment.PreencheTela(preencheu => { });
+        }
+    }
+
+    internal static class MensagensItensExtensoes
+    {
+        /// <summary>Removes the messages shown in the area.</summary>
+        public static Task ClearAsync(this ViewGroup area)
+        {
+            area?.RemoveAllViews();
+            return Task.CompletedTask;
         }
     }
 }

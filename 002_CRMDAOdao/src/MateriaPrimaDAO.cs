@@ -1,5 +1,6 @@
 using CRM.DAO.interfaces;
 using CRM.Entidades.entidades;
+using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 
@@ -112,6 +113,26 @@ namespace CRM.DAO.dao
             {
                 PreparaSQLGetMateriaPrimaFormulador(oSQL, IDLinhaProduto, granulados, farelados, semGranul, fonteN, fonteP, fonteK, micronutrientes);
                 return await oSQL.OpenAsync<MateriaPrima>();
+            }
+        }
+    
+        /// <summary>
+        /// The product's price in force on the date (PRECOPRODUTO); null when it has none.
+        /// </summary>
+        public decimal? GetPrecoVigente(long IDProduto, DateTime Data)
+        {
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
+            {
+                oSQL.SQL = @"SELECT VALOR
+                               FROM PRECOPRODUTO
+                              WHERE IDPRODUTO = @IDPRODUTO
+                                AND DATE(DATAINICIAL) <= DATE(@DATA)
+                                AND (DATAFINAL IS NULL OR DATE(DATAFINAL) >= DATE(@DATA))
+                              ORDER BY DATAINICIAL DESC
+                              LIMIT 1";
+                oSQL.ParamByName["IDPRODUTO"] = IDProduto;
+                oSQL.ParamByName["DATA"] = Data;
+                return oSQL.OpenFirstOrDefault<decimal?>();
             }
         }
     }

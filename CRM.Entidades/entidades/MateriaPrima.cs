@@ -15,5 +15,17 @@ namespace CRM.Entidades.entidades
         public string Codigo { get; set; }
         [NotMapped]
         public string Descricao { get; set; }
+        /// <summary>The raw material's product (the formulator's raw-material query gives it).</summary>
+        [NotMapped]
+        public long IDProduto { get; set; }
+        /// <summary>Nitrogen in the raw material, in percent.</summary>
+        [NotMapped]
+        public decimal N { get; set; }
+        /// <summary>Phosphate soluble in neutral ammonium citrate, in percent.</summary>
+        [NotMapped]
+        public decimal PCNA { get; set; }
+        /// <summary>Potassium in the raw material, in percent.</summary>
+        [NotMapped]
+        public decimal K { get; set; }
     }
 }

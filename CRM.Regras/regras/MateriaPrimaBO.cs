@@ -33,5 +33,13 @@ namespace CRM.Regras.regras
         {
             return MateriaPrimaDAO.GetMateriaPrimaFormuladorAsync(IDLinhaProduto, true, true, true, false, false, false, false);
         }
+    
+        /// <summary>
+        /// The raw material's price a unit (kg) in force today; 0 when it has none.
+        /// </summary>
+        public decimal GetPrecoVigente(MateriaPrima MateriaPrima)
+        {
+            return MateriaPrimaDAO.GetPrecoVigente(MateriaPrima.IDProduto, Contexto.Instance.DataHoraAtual) ?? 0m;
+        }
     }
 }

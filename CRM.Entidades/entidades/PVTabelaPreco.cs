@@ -11,6 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPVTABELAPRECO")]
         public long IDPVTabelaPreco { get; set; }
+        /// <summary>The table's items read with it (a price search fills the ones it found).</summary>
+        [NotMapped]
+        public System.Collections.Generic.List<PVTabelaPrecoItem> ListPVTabelaPrecoItem { get; set; } = new System.Collections.Generic.List<PVTabelaPrecoItem>();
         [Column("ANTECIPACAOMODALIDADECALCULO")]
         public string Antecipacaomodalidadecalculo { get; set; }
         [Column("CODIGO")]

@@ -36,7 +36,7 @@ using DCConfiguracao = com.pelnedex.crm.arquitetura.cm.geral.DCConfiguracao;
 namespace com.pelnedex.crm.activities.fluxodeatividadeacompanhamento
 {
 	// Inside the namespace, so it is not hidden by com.pelnedex.crm.ConfiguracaoApp.
-	using ConfiguracaoApp = com.pelnedex.crm.domain.configuracao.Configuracao;
+	using ConfiguracaoApp = global::com.pelnedex.crm.domain.configuracao.Configuracao;
 	/// <summary>
 	/// Orientation, screen size and layout changes are handled in place, so rotating keeps the
 	/// chosen filters, the loaded list and the list/tab mode instead of recreating the activity.

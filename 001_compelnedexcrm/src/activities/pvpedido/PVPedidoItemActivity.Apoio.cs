@@ -268,7 +268,7 @@ namespace com.pelnedex.crm.activities.pvpedido
         {
             if (produto == null)
                 return 0m;
-            var cotaDisponivel = await new CRM.DAO.dao.QuantidadeCotaDAO().GetValorProdutoByIDProdutoAsync(PVPedidoController.pvPedido.IDAreadenegocio, produto.IDProduto);
+            var cotaDisponivel = await new CRM.DAO.dao.QuantidadeCotaDAO().GetValorProdutoByIDProdutoAsync(PVPedidoController.pvPedido.IDAreadenegocio ?? 0, produto.IDProduto);
             decimal.TryParse(cotaDisponivel?.COTADISPONIVEL, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out decimal cota);
             decimal jaPedido = PVPedidoController.pvPedido.Itens?.Where(i => i.IDProduto == produto.IDProduto && i.IDPVPedidoItem != pvPedidoItem?.IDPVPedidoItem).Sum(i => i.Quantidade) ?? 0m;
             return Math.Max(0m, cota - jaPedido);

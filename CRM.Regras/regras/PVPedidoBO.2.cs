@@ -267,6 +267,21 @@ namespace CRM.Regras.regras
             if ((Condicao.DataHoraInicioVigencia != null && DataBase.Date < Condicao.DataHoraInicioVigencia.Value.Date) ||
                 (Condicao.DataHoraFimVigencia != null && DataBase.Date > Condicao.DataHoraFimVigencia.Value.Date))
                 throw new RegraNegocioException("A data base está fora da vigência da condição de pagamento.");
+
+        }
+
+        /// <summary>
+        /// The sales order already made for a billable service of the visit: the latest one tied to
+        /// the service (and to the visit, when the order records it), or null when there is none
+        /// yet and the order screen starts a new one from the service.
+        /// </summary>
+        public async Task<PVPedido> CarregaPVPedidoPorServicoAtendimento(long IDServicoAtendimento, long IDAtendimento)
+        {
+            var pedidos = await PVPedidoDAO.GetListByListIDServicoAtendimento(new[] { IDServicoAtendimento });
+            return pedidos
+                .Where(x => !x.IDAtendimento.HasValue || x.IDAtendimento.Value == IDAtendimento)
+                .OrderByDescending(x => x.IDPVPedido)
+                .FirstOrDefault();
         }
     }
 }

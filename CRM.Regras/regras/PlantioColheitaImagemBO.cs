@@ -40,5 +40,55 @@ namespace CRM.Regras.regras
         {
             return PlantioColheitaImagemDAO.GetListPorPlantioColheita(IDPlantioColheita);
         }
+    
+        /// <summary>
+        /// The image record; without CarregarImagem its bytes are left out (only the data shown
+        /// around the picture).
+        /// </summary>
+        public PlantioColheitaImagem Get(long IDPlantioColheitaImagem, bool CarregarImagem)
+        {
+            var imagem = PlantioColheitaImagemDAO.Get(IDPlantioColheitaImagem);
+            if (imagem != null && !CarregarImagem)
+                imagem.Imagem = null;
+            return imagem;
+        }
+
+        /// <summary>
+        /// Deletes the image; with EmTransacao the delete runs in a transaction of its own.
+        /// </summary>
+        public void Excluir(long IDPlantioColheitaImagem, bool EmTransacao)
+        {
+            if (!EmTransacao)
+            {
+                PlantioColheitaImagemDAO.Excluir(IDPlantioColheitaImagem);
+                return;
+            }
+            using (var TransactionDB = Contexto.Util.TransactionDBNewInstance())
+            {
+                try
+                {
+                    TransactionDB.BeginTransaction();
+                    new PlantioColheitaImagemDAO(TransactionDB).Excluir(IDPlantioColheitaImagem);
+                    TransactionDB.Commit();
+                }
+                catch
+                {
+                    TransactionDB.Rollback();
+                    throw;
+                }
+            }
+        }
+
+        /// <summary>
+        /// The harvest's images; with SemImagem only their records (name, note), the picture
+        /// bytes dropped, for callers that only count or list them.
+        /// </summary>
+        public List<PlantioColheitaImagem> GetListPorPlantioColheita(long IDPlantioColheita, bool SemImagem)
+        {
+            var Imagens = PlantioColheitaImagemDAO.GetListPorPlantioColheita(IDPlantioColheita);
+            if (SemImagem)
+                Imagens.ForEach(i => i.Imagem = null);
+            return Imagens;
+        }
     }
 }

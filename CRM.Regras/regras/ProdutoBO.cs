@@ -97,6 +97,14 @@ namespace CRM.Regras.regras
         }
 
         /// <summary>
+        /// The product; with CarregaDependencias its classes, registrant and units as well.
+        /// </summary>
+        public Produto Get(long IDProduto, bool CarregaDependencias)
+        {
+            return GetAsync(IDProduto, CarregaDependencias).GetAwaiter().GetResult();
+        }
+
+        /// <summary>
         /// The product; with CarregaDependencias its classes, registrant and units of measure are
         /// read as well.
         /// </summary>
@@ -161,6 +169,15 @@ namespace CRM.Regras.regras
             if (Produto.IDUnidadeDeMedidaVenda != null)
                 Produto.UnidadeDeMedidaVendaEntidade = await UnidadeDeMedidaDAO.GetGenericAsync(Produto.IDUnidadeDeMedidaVenda.Value);
             return Produto;
+        }
+
+        /// <summary>
+        /// Products an order item may take (see ProdutoDAO.GetListParaItemPedidoAsync): the payment
+        /// condition and its extra days bear on the table's price, not on which products it has.
+        /// </summary>
+        public Task<List<Produto>> BuscaListaProdutoComRegraComDiasAdicionaisAsync(long? IDClasseDeProduto, long IDPVTabelaPreco, string ChaveBusca, long? IDPVCondicaoPagamento, bool ConsiderarDiasAdicionais, long? IDProdutoSuperior, bool SomenteComProdutoSuperior)
+        {
+            return ProdutoDAO.GetListParaItemPedidoAsync(IDClasseDeProduto, IDPVTabelaPreco, ChaveBusca, IDProdutoSuperior, SomenteComProdutoSuperior);
         }
     }
 }

@@ -287,7 +287,7 @@ namespace com.pelnedex.crm.fragments.pvpedido
             ovTXT_LocalCobranca.Text = localCobranca?.RazaoSocial ??
                                         localCobranca?.Descricao;
 
-            var tipoNegociacao = await new PVConfiguradorTipoNegociacaoBO(null)
+            var tipoNegociacao = await new PVConfiguradorTipoNegociacaoBO((CRM.DAO.interfaces.ITransactionDB)null)
                 .GetAsync(pvPedido.IDPVConfiguradorTipoNegociacao);
 
             #region ADICIONAL E SINAL
@@ -865,7 +865,7 @@ namespace com.pelnedex.crm.fragments.pvpedido
                                                                     QtdKm = Convert.ToDecimal(ovTXT_DistanciaKM.Text),
                                                                     QtdEntrega = itensPedido.Count,
                                                                     ValorTotalPedido = itensPedido.Sum(x => x.ValorTotalLiquido),
-                                                                    QuilometragemTipoFrete = (await new PVConfiguradorTipoNegociacaoBO(null).GetAsync(pvPedido.IDPVConfiguradorTipoNegociacao))
+                                                                    QuilometragemTipoFrete = (await new PVConfiguradorTipoNegociacaoBO((CRM.DAO.interfaces.ITransactionDB)null).GetAsync(pvPedido.IDPVConfiguradorTipoNegociacao))
                                                                                             .QuilometragemTipoFrete,
                                                                     CategoriaDeFreteDoPedido = itensPedido[0].ProdutoEntidade.GrupoRemessaEntidade?.CategoriaDeFrete
                                                                 });

@@ -30,6 +30,8 @@ namespace com.pelnedex.crm.contracts.parceiro
         /// </summary>
         List<Parceiro> findParceirosDoUsuario(long? idParceiro = null, string nome = "", bool mostrarSomenteAtivos = true, bool somentedoUsuarioSuperior = false, int limit = 0);
 
+        /// <summary>The user's partners; with isSomenteFisica only natural persons.</summary>
+        List<Parceiro> findParceirosDoUsuario(long? idParceiro, string nome, bool? isSomenteFisica);
         /// <summary>The session user's active partners whose name holds nomePesquisa (the form the partner picker dialog calls).</summary>
         List<Parceiro> findParceirosDoUsuario(long? idUsuario, string nomePesquisa, bool trazerNomeSocial, bool somenteParceiroRelacao, long agrupamentoId);
 

@@ -11,6 +11,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPVTABELAPRECO")]
         public long IDPVTabelaPreco { get; set; }
+        /// <summary>The table's items read with it (a price search fills the ones it found).</summary>
+        [NotMapped]
+        public System.Collections.Generic.List<PVTabelaPrecoItem> ListPVTabelaPrecoItem { get; set; } = new System.Collections.Generic.List<PVTabelaPrecoItem>();
         [Column("ANTECIPACAOMODALIDADECALCULO")]
         public string Antecipacaomodalidadecalculo { get; set; }
         [Column("CODIGO")]
@@ -61,9 +64,6 @@ namespace CRM.Entidades.entidades
         public bool TipoDescontoPadraoIncondicional { get; set; }
         [Column("TP")]
         public string Tp { get; set; }
-        /// <summary>The region the price table applies to, when loaded.</summary>
-        [NotMapped]
-        public Regiao Regiao { get; set; }
 
         /// <summary>
         /// The table as the item screen lists it: its description, its term in days and, when the
@@ -79,5 +79,8 @@ namespace CRM.Entidades.entidades
                 Texto += " + " + Math.Round(Juros, casasDecimais).ToString("N" + casasDecimais) + "% a.m.";
             return Texto;
         }
+        /// <summary>The region the price table applies to, when loaded.</summary>
+        [NotMapped]
+        public Regiao Regiao { get; set; }
     }
 }

@@ -626,5 +626,28 @@ namespace CRM.DAO.dao
                 return _PastagemProduto == null ? new Pastagemproduto() : _PastagemProduto;
             }
         }
+    
+        /// <summary>
+        /// The nutritional composition (dry matter, crude protein, total digestible nutrients)
+        /// of the products given, one row a product that has one.
+        /// </summary>
+        public async Task<List<ResumoPastagemDieta>> GetComposicaoProdutosAsync(List<long> IDsProduto)
+        {
+            if (IDsProduto == null || IDsProduto.Count == 0)
+                return new List<ResumoPastagemDieta>();
+            using (ISQLQuery oSql = Contexto.Util.SQLQueryNewInstance(TransactionDB))
+            {
+                var Parametros = IDsProduto.Select((id, i) => "@IDPRODUTO" + i).ToList();
+                oSql.SQL = @"SELECT IDPRODUTO AS IDPRODUTO,
+                                    MATERIASECA AS MATERIASECA,
+                                    PROTEINABRUTA AS PROTEINABRUTA,
+                                    NUTDIGTOTAIS AS NUTRIENTESDIGESTIVEISTOTAIS
+                               FROM COMPOSICAOPRODUTO
+                              WHERE IDPRODUTO IN (" + string.Join(", ", Parametros) + ")";
+                for (int i = 0; i < IDsProduto.Count; i++)
+                    oSql.ParamByName["IDPRODUTO" + i] = IDsProduto[i];
+                return await oSql.OpenAsync<ResumoPastagemDieta>();
+            }
+        }
     }
 }

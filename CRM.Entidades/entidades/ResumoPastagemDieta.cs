@@ -17,5 +17,13 @@ namespace CRM.Entidades.entidades
         public int Cor { get; set; }
         public string DescricaoProduto { get; set; }
         public long IdProduto { get; set; }
+        /// <summary>The product's daily consumption a head, when known.</summary>
+        public decimal? Consumo { get; set; }
+        /// <summary>Dry matter of the product (COMPOSICAOPRODUTO), as a fraction.</summary>
+        public decimal? MateriaSeca { get; set; }
+        /// <summary>Crude protein of the product (COMPOSICAOPRODUTO).</summary>
+        public decimal? ProteinaBruta { get; set; }
+        /// <summary>Total digestible nutrients of the product (COMPOSICAOPRODUTO).</summary>
+        public decimal? NutrientesDigestiveisTotais { get; set; }
     }
 }

@@ -38,6 +38,16 @@ namespace CRM.Regras.regras
                 ConsumoMes7 = c.Consumo_Mes7, ConsumoMes8 = c.Consumo_Mes8, ConsumoMes9 = c.Consumo_Mes9,
                 ConsumoMes10 = c.Consumo_Mes10, ConsumoMes11 = c.Consumo_Mes11, ConsumoMes12 = c.Consumo_Mes12
             }).ToList();
+            var composicoes = await DietaPastagemManualDAO.GetComposicaoProdutosAsync(resumo.Select(r => r.IdProduto).Distinct().ToList());
+            foreach (var item in resumo)
+            {
+                var composicao = composicoes.FirstOrDefault(c => c.IdProduto == item.IdProduto);
+                if (composicao == null)
+                    continue;
+                item.MateriaSeca = composicao.MateriaSeca;
+                item.ProteinaBruta = composicao.ProteinaBruta;
+                item.NutrientesDigestiveisTotais = composicao.NutrientesDigestiveisTotais;
+            }
             if (ApenasComConsumo)
                 resumo = resumo.Where(r => new[] { r.ConsumoMes1, r.ConsumoMes2, r.ConsumoMes3, r.ConsumoMes4, r.ConsumoMes5, r.ConsumoMes6,
                                                    r.ConsumoMes7, r.ConsumoMes8, r.ConsumoMes9, r.ConsumoMes10, r.ConsumoMes11, r.ConsumoMes12 }.Any(v => (v ?? 0) != 0)).ToList();

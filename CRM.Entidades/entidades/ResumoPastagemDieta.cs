@@ -21,6 +21,13 @@ namespace CRM.Entidades.entidades
         public decimal? Consumo { get; set; }
         public decimal? MateriaSeca { get; set; }
         public decimal? ProteinaBruta { get; set; }
+        /// <summary>The product's daily consumption a head, when known.</summary>
+        public decimal? Consumo { get; set; }
+        /// <summary>Dry matter of the product (COMPOSICAOPRODUTO), as a fraction.</summary>
+        public decimal? MateriaSeca { get; set; }
+        /// <summary>Crude protein of the product (COMPOSICAOPRODUTO).</summary>
+        public decimal? ProteinaBruta { get; set; }
+        /// <summary>Total digestible nutrients of the product (COMPOSICAOPRODUTO).</summary>
         public decimal? NutrientesDigestiveisTotais { get; set; }
     }
 }

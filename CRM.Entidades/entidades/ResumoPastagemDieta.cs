@@ -17,10 +17,6 @@ namespace CRM.Entidades.entidades
         public int Cor { get; set; }
         public string DescricaoProduto { get; set; }
         public long IdProduto { get; set; }
-        /// <summary>The feed's intake and, per unit of it, its dry matter, crude protein and total digestible nutrients.</summary>
-        public decimal? Consumo { get; set; }
-        public decimal? MateriaSeca { get; set; }
-        public decimal? ProteinaBruta { get; set; }
         /// <summary>The product's daily consumption a head, when known.</summary>
         public decimal? Consumo { get; set; }
         /// <summary>Dry matter of the product (COMPOSICAOPRODUTO), as a fraction.</summary>

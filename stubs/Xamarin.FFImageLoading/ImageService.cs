@@ -45,5 +45,7 @@ namespace FFImageLoading.Work
         internal int Height { get; private set; }
         public TaskParameter DownSample(int width = 0, int height = 0, bool? allowUpscale = null) { Width = width; Height = height; return this; }
         public TaskParameter DownSampleInDip(int width = 0, int height = 0, bool? allowUpscale = null) => DownSample(width, height, allowUpscale);
+        /// <summary>Loads the image into the view (the same as the extension, for callers that do not import FFImageLoading).</summary>
+        public void Into(Android.Widget.ImageView imageView) => global::FFImageLoading.TaskParameterPlatformExtensions.Into(this, imageView);
     }
 }

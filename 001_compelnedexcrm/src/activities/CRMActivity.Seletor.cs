@@ -33,9 +33,9 @@ namespace com.pelnedex.crm.activities
             abreSeletorPopup<DBNull>(title, objects, view, evento);
         }
 
-        public void abreSeletorPopup<TResult>(int title, IList objects, View view, EventHandler<AdapterView.ItemClickEventArgs> evento, Func<TResult> function = null, EventHandler<DialogClickEventArgs> eventoFechar = null, EventHandler<DialogClickEventArgs> eventoLimpar = null, List<Item> objectsSubSeletor = null, bool cancelable = true, bool preSearch = false, bool allowNull = false, bool autoSelect = false, bool ignoreNulos = false, bool adicionarNenhum = false, EventHandler<DialogClickEventArgs> nenhum = null, bool adicionarBtnVoltar = true, bool ordenar = false, Func<TResult> selectedItemNull = null, EventHandler<DialogClickEventArgs> deselect = null, Func<TResult> todos = null, bool adicionarTodas = false, List<Item> consulta = null, bool incluirBotaoAgrupamentoProdutosSelecao = false, bool showAdd = true, EventHandler<DialogClickEventArgs> buttonDelete = null, Func<TResult> limpaFiltro = null)
+        public void abreSeletorPopup<TResult>(int title, IList objects, View view, EventHandler<AdapterView.ItemClickEventArgs> evento, Func<TResult> function = null, EventHandler<DialogClickEventArgs> eventoFechar = null, EventHandler<DialogClickEventArgs> eventoLimpar = null, List<Item> objectsSubSeletor = null, bool cancelable = true, bool preSearch = false, bool allowNull = false, bool autoSelect = false, bool ignoreNulos = false, bool adicionarNenhum = false, EventHandler<DialogClickEventArgs> nenhum = null, bool adicionarBtnVoltar = true, bool ordenar = false, Func<TResult> selectedItemNull = null, EventHandler<DialogClickEventArgs> deselect = null, Func<TResult> todos = null, bool adicionarTodas = false, List<Item> consulta = null, bool incluirBotaoAgrupamentoProdutosSelecao = false, bool showAdd = true, EventHandler<DialogClickEventArgs> buttonDelete = null, Func<TResult> limpaFiltro = null, bool comSugestao = false, EventHandler<DialogClickEventArgs> btnLimpar_Click = null, object options = null, bool showBtnLimpar = false)
         {
-            abreSeletorPopup(GetString(title), objects, view, evento, function, eventoFechar, eventoLimpar, objectsSubSeletor, cancelable, preSearch, allowNull, autoSelect, ignoreNulos, adicionarNenhum, nenhum, adicionarBtnVoltar, ordenar, selectedItemNull, deselect, todos, adicionarTodas, consulta, incluirBotaoAgrupamentoProdutosSelecao, showAdd, buttonDelete, limpaFiltro);
+            abreSeletorPopup(GetString(title), objects, view, evento, function, eventoFechar, eventoLimpar, objectsSubSeletor, cancelable, preSearch, allowNull, autoSelect, ignoreNulos, adicionarNenhum, nenhum, adicionarBtnVoltar, ordenar, selectedItemNull, deselect, todos, adicionarTodas, consulta, incluirBotaoAgrupamentoProdutosSelecao, showAdd, buttonDelete, limpaFiltro, comSugestao, btnLimpar_Click, options, showBtnLimpar);
         }
 
         /// <summary>
@@ -107,6 +107,12 @@ namespace com.pelnedex.crm.activities
             }
         }
 
+        /// <summary>The form whose fifth argument is named currentselection (the function).</summary>
+        public void abreSeletorPopup<TResult>(string title, IList objects, View view, EventHandler<AdapterView.ItemClickEventArgs> evento, Func<TResult> currentselection, EventHandler<DialogClickEventArgs> eventoFechar, EventHandler<DialogClickEventArgs> eventoLimpar, List<Item> objectsSubSeletor, bool? allowNull)
+        {
+            abreSeletorPopup(title, objects, view, evento, currentselection, eventoFechar, eventoLimpar, objectsSubSeletor, cancelable: true, allowNull: allowNull ?? false);
+        }
+
         /// <summary>
         /// The form whose sixth argument is the clear action (eventoLimpar) and the seventh the
         /// close action.
@@ -130,11 +136,15 @@ namespace com.pelnedex.crm.activities
         /// eventoLimpar; consulta for objectsSubSeletor; adicionarTodas adds an "all" button that
         /// empties the field (no single item chosen). showAdd and incluirBotaoAgrupamentoProdutosSelecao
         /// name buttons this picker does not offer (no add or grouping action is given with them).
+        /// comSugestao shows the search box from the start (preSearch); btnLimpar_Click stands for
+        /// eventoLimpar and showBtnLimpar for allowNull; options carries nothing this picker reads.
         /// </summary>
-        public void abreSeletorPopup<TResult>(string title, IList objects, View view, EventHandler<AdapterView.ItemClickEventArgs> evento, Func<TResult> function = null, EventHandler<DialogClickEventArgs> eventoFechar = null, EventHandler<DialogClickEventArgs> eventoLimpar = null, List<Item> objectsSubSeletor = null, bool cancelable = true, bool preSearch = false, bool allowNull = false, bool autoSelect = false, bool ignoreNulos = false, bool adicionarNenhum = false, EventHandler<DialogClickEventArgs> nenhum = null, bool adicionarBtnVoltar = true, bool ordenar = false, Func<TResult> selectedItemNull = null, EventHandler<DialogClickEventArgs> deselect = null, Func<TResult> todos = null, bool adicionarTodas = false, List<Item> consulta = null, bool incluirBotaoAgrupamentoProdutosSelecao = false, bool showAdd = true, EventHandler<DialogClickEventArgs> buttonDelete = null, Func<TResult> limpaFiltro = null)
+        public void abreSeletorPopup<TResult>(string title, IList objects, View view, EventHandler<AdapterView.ItemClickEventArgs> evento, Func<TResult> function = null, EventHandler<DialogClickEventArgs> eventoFechar = null, EventHandler<DialogClickEventArgs> eventoLimpar = null, List<Item> objectsSubSeletor = null, bool cancelable = true, bool preSearch = false, bool allowNull = false, bool autoSelect = false, bool ignoreNulos = false, bool adicionarNenhum = false, EventHandler<DialogClickEventArgs> nenhum = null, bool adicionarBtnVoltar = true, bool ordenar = false, Func<TResult> selectedItemNull = null, EventHandler<DialogClickEventArgs> deselect = null, Func<TResult> todos = null, bool adicionarTodas = false, List<Item> consulta = null, bool incluirBotaoAgrupamentoProdutosSelecao = false, bool showAdd = true, EventHandler<DialogClickEventArgs> buttonDelete = null, Func<TResult> limpaFiltro = null, bool comSugestao = false, EventHandler<DialogClickEventArgs> btnLimpar_Click = null, object options = null, bool showBtnLimpar = false)
         {
             function = function ?? selectedItemNull ?? todos ?? limpaFiltro;
-            eventoLimpar = eventoLimpar ?? deselect ?? buttonDelete;
+            eventoLimpar = eventoLimpar ?? deselect ?? buttonDelete ?? btnLimpar_Click;
+            preSearch = preSearch || comSugestao;
+            allowNull = allowNull || showBtnLimpar;
             objectsSubSeletor = objectsSubSeletor ?? consulta;
             try
             {
@@ -263,14 +273,28 @@ namespace com.pelnedex.crm.activities
             abreSeletorPopup(title, objects, view as View, evento);
         }
 
-        public void abreSeletorPopup<TResult>(int title, IList objects, object view, EventHandler<AdapterView.ItemClickEventArgs> evento, Func<TResult> function = null, EventHandler<DialogClickEventArgs> eventoFechar = null, EventHandler<DialogClickEventArgs> eventoLimpar = null, List<Item> objectsSubSeletor = null, bool cancelable = true, bool preSearch = false, bool allowNull = false, bool autoSelect = false, bool ignoreNulos = false, bool adicionarNenhum = false, EventHandler<DialogClickEventArgs> nenhum = null, bool adicionarBtnVoltar = true, bool ordenar = false, Func<TResult> selectedItemNull = null, EventHandler<DialogClickEventArgs> deselect = null, Func<TResult> todos = null, bool adicionarTodas = false, List<Item> consulta = null, bool incluirBotaoAgrupamentoProdutosSelecao = false, bool showAdd = true, EventHandler<DialogClickEventArgs> buttonDelete = null, Func<TResult> limpaFiltro = null)
+        public void abreSeletorPopup<TResult>(int title, IList objects, object view, EventHandler<AdapterView.ItemClickEventArgs> evento, Func<TResult> function = null, EventHandler<DialogClickEventArgs> eventoFechar = null, EventHandler<DialogClickEventArgs> eventoLimpar = null, List<Item> objectsSubSeletor = null, bool cancelable = true, bool preSearch = false, bool allowNull = false, bool autoSelect = false, bool ignoreNulos = false, bool adicionarNenhum = false, EventHandler<DialogClickEventArgs> nenhum = null, bool adicionarBtnVoltar = true, bool ordenar = false, Func<TResult> selectedItemNull = null, EventHandler<DialogClickEventArgs> deselect = null, Func<TResult> todos = null, bool adicionarTodas = false, List<Item> consulta = null, bool incluirBotaoAgrupamentoProdutosSelecao = false, bool showAdd = true, EventHandler<DialogClickEventArgs> buttonDelete = null, Func<TResult> limpaFiltro = null, bool comSugestao = false, EventHandler<DialogClickEventArgs> btnLimpar_Click = null, object options = null, bool showBtnLimpar = false)
         {
-            abreSeletorPopup(title, objects, view as View, evento, function, eventoFechar, eventoLimpar, objectsSubSeletor, cancelable, preSearch, allowNull, autoSelect, ignoreNulos, adicionarNenhum, nenhum, adicionarBtnVoltar, ordenar, selectedItemNull, deselect, todos, adicionarTodas, consulta, incluirBotaoAgrupamentoProdutosSelecao, showAdd, buttonDelete, limpaFiltro);
+            abreSeletorPopup(title, objects, view as View, evento, function, eventoFechar, eventoLimpar, objectsSubSeletor, cancelable, preSearch, allowNull, autoSelect, ignoreNulos, adicionarNenhum, nenhum, adicionarBtnVoltar, ordenar, selectedItemNull, deselect, todos, adicionarTodas, consulta, incluirBotaoAgrupamentoProdutosSelecao, showAdd, buttonDelete, limpaFiltro, comSugestao, btnLimpar_Click, options, showBtnLimpar);
         }
 
-        public void abreSeletorPopup<TResult>(string title, IList objects, object view, EventHandler<AdapterView.ItemClickEventArgs> evento, Func<TResult> function = null, EventHandler<DialogClickEventArgs> eventoFechar = null, EventHandler<DialogClickEventArgs> eventoLimpar = null, List<Item> objectsSubSeletor = null, bool cancelable = true, bool preSearch = false, bool allowNull = false, bool autoSelect = false, bool ignoreNulos = false, bool adicionarNenhum = false, EventHandler<DialogClickEventArgs> nenhum = null, bool adicionarBtnVoltar = true, bool ordenar = false, Func<TResult> selectedItemNull = null, EventHandler<DialogClickEventArgs> deselect = null, Func<TResult> todos = null, bool adicionarTodas = false, List<Item> consulta = null, bool incluirBotaoAgrupamentoProdutosSelecao = false, bool showAdd = true, EventHandler<DialogClickEventArgs> buttonDelete = null, Func<TResult> limpaFiltro = null)
+        public void abreSeletorPopup<TResult>(string title, IList objects, object view, EventHandler<AdapterView.ItemClickEventArgs> evento, Func<TResult> function = null, EventHandler<DialogClickEventArgs> eventoFechar = null, EventHandler<DialogClickEventArgs> eventoLimpar = null, List<Item> objectsSubSeletor = null, bool cancelable = true, bool preSearch = false, bool allowNull = false, bool autoSelect = false, bool ignoreNulos = false, bool adicionarNenhum = false, EventHandler<DialogClickEventArgs> nenhum = null, bool adicionarBtnVoltar = true, bool ordenar = false, Func<TResult> selectedItemNull = null, EventHandler<DialogClickEventArgs> deselect = null, Func<TResult> todos = null, bool adicionarTodas = false, List<Item> consulta = null, bool incluirBotaoAgrupamentoProdutosSelecao = false, bool showAdd = true, EventHandler<DialogClickEventArgs> buttonDelete = null, Func<TResult> limpaFiltro = null, bool comSugestao = false, EventHandler<DialogClickEventArgs> btnLimpar_Click = null, object options = null, bool showBtnLimpar = false)
         {
-            abreSeletorPopup(title, objects, view as View, evento, function, eventoFechar, eventoLimpar, objectsSubSeletor, cancelable, preSearch, allowNull, autoSelect, ignoreNulos, adicionarNenhum, nenhum, adicionarBtnVoltar, ordenar, selectedItemNull, deselect, todos, adicionarTodas, consulta, incluirBotaoAgrupamentoProdutosSelecao, showAdd, buttonDelete, limpaFiltro);
+            abreSeletorPopup(title, objects, view as View, evento, function, eventoFechar, eventoLimpar, objectsSubSeletor, cancelable, preSearch, allowNull, autoSelect, ignoreNulos, adicionarNenhum, nenhum, adicionarBtnVoltar, ordenar, selectedItemNull, deselect, todos, adicionarTodas, consulta, incluirBotaoAgrupamentoProdutosSelecao, showAdd, buttonDelete, limpaFiltro, comSugestao, btnLimpar_Click, options, showBtnLimpar);
+        }
+
+        /// <summary>Hides the soft keyboard of the field in focus.</summary>
+        public void HideKeyboard()
+        {
+            DroidUtils.EscondeTeclado(this);
+        }
+
+        /// <summary>Hides the soft keyboard and takes the focus off the field that had it.</summary>
+        public void HideSoftKeyboard()
+        {
+            var foco = CurrentFocus;
+            DroidUtils.EscondeTeclado(this);
+            foco?.ClearFocus();
         }
 
         /// <summary>
@@ -305,13 +329,25 @@ namespace com.pelnedex.crm.activities
             eventoFechar: eventoFecharSeletor == null ? null : (s, e) => { limpaJanela(); eventoFecharSeletor(); });
         }
 
-        /// <summary>The picker of abreSeletorPopup, opened on the UI thread; ends once it shows.</summary>
-        public Task abreSeletorPopupAsync<TResult>(int title, IList objects, View view, EventHandler<AdapterView.ItemClickEventArgs> evento, Func<TResult> function = null, EventHandler<DialogClickEventArgs> eventoFechar = null, EventHandler<DialogClickEventArgs> eventoLimpar = null, List<Item> objectsSubSeletor = null, bool cancelable = true, bool preSearch = false, bool allowNull = false, bool autoSelect = false, bool ignoreNulos = false, bool adicionarNenhum = false, EventHandler<DialogClickEventArgs> nenhum = null, bool adicionarBtnVoltar = true, bool ordenar = false, Func<TResult> selectedItemNull = null, EventHandler<DialogClickEventArgs> deselect = null, Func<TResult> todos = null, bool adicionarTodas = false, List<Item> consulta = null, bool incluirBotaoAgrupamentoProdutosSelecao = false, bool showAdd = true, EventHandler<DialogClickEventArgs> buttonDelete = null, Func<TResult> limpaFiltro = null)
+        /// <summary>The async picker with no function to give its result type (DBNull).</summary>
+        public Task abreSeletorPopupAsync(string title, IList objects, View view, EventHandler<AdapterView.ItemClickEventArgs> evento, EventHandler<DialogClickEventArgs> eventoFechar = null, EventHandler<DialogClickEventArgs> eventoLimpar = null, bool incluirBotaoAgrupamentoProdutosSelecao = false)
         {
             var aberto = new TaskCompletionSource<bool>();
             RunOnUiThread(() =>
             {
-                abreSeletorPopup(title, objects, view, evento, function, eventoFechar, eventoLimpar, objectsSubSeletor, cancelable, preSearch, allowNull, autoSelect, ignoreNulos, adicionarNenhum, nenhum, adicionarBtnVoltar, ordenar, selectedItemNull, deselect, todos, adicionarTodas, consulta, incluirBotaoAgrupamentoProdutosSelecao, showAdd, buttonDelete, limpaFiltro);
+                abreSeletorPopup<DBNull>(title, objects, view, evento, null, eventoFechar, eventoLimpar, incluirBotaoAgrupamentoProdutosSelecao: incluirBotaoAgrupamentoProdutosSelecao);
+                aberto.TrySetResult(true);
+            });
+            return aberto.Task;
+        }
+
+        /// <summary>The picker of abreSeletorPopup, opened on the UI thread; ends once it shows.</summary>
+        public Task abreSeletorPopupAsync<TResult>(int title, IList objects, View view, EventHandler<AdapterView.ItemClickEventArgs> evento, Func<TResult> function = null, EventHandler<DialogClickEventArgs> eventoFechar = null, EventHandler<DialogClickEventArgs> eventoLimpar = null, List<Item> objectsSubSeletor = null, bool cancelable = true, bool preSearch = false, bool allowNull = false, bool autoSelect = false, bool ignoreNulos = false, bool adicionarNenhum = false, EventHandler<DialogClickEventArgs> nenhum = null, bool adicionarBtnVoltar = true, bool ordenar = false, Func<TResult> selectedItemNull = null, EventHandler<DialogClickEventArgs> deselect = null, Func<TResult> todos = null, bool adicionarTodas = false, List<Item> consulta = null, bool incluirBotaoAgrupamentoProdutosSelecao = false, bool showAdd = true, EventHandler<DialogClickEventArgs> buttonDelete = null, Func<TResult> limpaFiltro = null, bool comSugestao = false, EventHandler<DialogClickEventArgs> btnLimpar_Click = null, object options = null, bool showBtnLimpar = false)
+        {
+            var aberto = new TaskCompletionSource<bool>();
+            RunOnUiThread(() =>
+            {
+                abreSeletorPopup(title, objects, view, evento, function, eventoFechar, eventoLimpar, objectsSubSeletor, cancelable, preSearch, allowNull, autoSelect, ignoreNulos, adicionarNenhum, nenhum, adicionarBtnVoltar, ordenar, selectedItemNull, deselect, todos, adicionarTodas, consulta, incluirBotaoAgrupamentoProdutosSelecao, showAdd, buttonDelete, limpaFiltro, comSugestao, btnLimpar_Click, options, showBtnLimpar);
                 aberto.TrySetResult(true);
             });
             return aberto.Task;

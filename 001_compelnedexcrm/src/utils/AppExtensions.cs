@@ -40,6 +40,40 @@ namespace com.pelnedex.crm.utils
             DCUtils.MostraMensagem(mensagem, posicao);
         }
 
+        /// <summary>The bytes of the file at the path (DroidUtils.PathToByte).</summary>
+        public static byte[] PathToByte(this string caminho)
+        {
+            return DroidUtils.PathToByte(caminho);
+        }
+
+        /// <summary>The rich text (HTML) made ready for Html.FromHtml (HtmlUtils.RichHtmlParser).</summary>
+        public static string RichHtmlParser(this string html)
+        {
+            return HtmlUtils.RichHtmlParser(html);
+        }
+
+        /// <summary>
+        /// Writes the bytes as a file of that name in the device's Downloads folder; false when
+        /// there is nothing to write or the file could not be written.
+        /// </summary>
+        public static bool SalvarEmDownloads(this string nomeArquivo, byte[] conteudo)
+        {
+            if (string.IsNullOrEmpty(nomeArquivo) || conteudo == null)
+                return false;
+            try
+            {
+                var pasta = Android.OS.Environment.GetExternalStoragePublicDirectory(Android.OS.Environment.DirectoryDownloads).AbsolutePath;
+                System.IO.Directory.CreateDirectory(pasta);
+                System.IO.File.WriteAllBytes(System.IO.Path.Combine(pasta, System.IO.Path.GetFileName(nomeArquivo)), conteudo);
+                return true;
+            }
+            catch (System.Exception ex)
+            {
+                DroidUtils.Loga(ex.Message);
+                return false;
+            }
+        }
+
         /// <summary>Number of decimal places the value is written with.</summary>
         public static int GetNumeroCasasDecimais(this decimal valor)
         {

@@ -64,6 +64,27 @@ namespace com.pelnedex.crm.utils
 			return System.Text.RegularExpressions.Regex.IsMatch(input, htmlPattern);
 		}
 
+		static Regex reNomenclatura = new Regex(@"{{(NOMENCLATURA_\w+)}}", RegexOptions.Compiled);
+
+		/// <summary>
+		/// The text with each "{{NOMENCLATURA_X}}" key replaced by the name the setting NOMENCLATURA_X
+		/// gives (the partner's general name falls back to the user's partner nomenclature); a key
+		/// with no setting is left as it is.
+		/// </summary>
+		public static string TraduzirNomenclatura(this string str)
+		{
+			if (string.IsNullOrEmpty(str))
+				return str;
+			return reNomenclatura.Replace(str, match =>
+			{
+				string chave = match.Groups[1].Value;
+				string valor = new CRM.Regras.regras.ConfiguracoesBO().GetValorConfiguracao(chave);
+				if (string.IsNullOrEmpty(valor) && chave == "NOMENCLATURA_PARCEIRO_GERAL")
+					valor = global::com.pelnedex.crm.arquitetura.cm.geral.MobileContext.Instance?.getNomenclaturaProdutor();
+				return string.IsNullOrEmpty(valor) ? match.Value : valor;
+			});
+		}
+
 		public static string CasoSejaVazioNulo(this string value)
 		{
 			// Only the empty string maps to null. Whitespace is kept.

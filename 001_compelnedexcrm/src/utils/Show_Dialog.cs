@@ -547,7 +547,7 @@ namespace com.pelnedex.crm.utils
         /// Multi-line text editor prefilled with valor. Both buttons return the trimmed text, and
         /// Cancelou tells them apart.
         /// </summary>
-        public static async Task<TextAreaResult> AbreTelaTextAreaAsync(string titulo, string valor)
+        public static async Task<TextAreaResult> AbreTelaTextAreaAsync(string titulo, string valor = null)
         {
             var tcs = new TaskCompletionSource<TextAreaResult>();
             var alertBuilder = new AlertDialog.Builder(Start.currentActivity);

@@ -58,7 +58,8 @@ namespace com.pelnedex.crm.fragments.pvpedido
             var utilizaFrete = pvConfiguradorTipoNegociacao != null && pvConfiguradorTipoNegociacao.UtilizaFreteTipo != PVUtilizaFreteTipo.NaoExibir;
 
             ovTXT_FreteTipo.attr_isRequired = utilizaFrete;
-            ovTXT_FreteModalidade.attr_isRequired = utilizaFrete;
+            if (ovTXT_FreteModalidade is global::com.pelnedex.crm.utils.componentes.CustomFormEditText freteModalidade)
+                freteModalidade.attr_isRequired = utilizaFrete;
             ovTXT_LocalEntrega.attr_isRequired = utilizaFrete;
         }
 
@@ -141,7 +142,7 @@ namespace com.pelnedex.crm.fragments.pvpedido
         {
             if (await new PVPedidoBO().GetExists(pvPedido.IDPVPedido))
                 return true;
-            DroidUtils.MostraMensagem($"Pedido {pvPedido.Codigo} não encontrado.");
+            global::com.pelnedex.crm.utils.DroidUtils.MostraMensagem($"Pedido {pvPedido.Codigo} não encontrado.");
             return false;
         }
     }

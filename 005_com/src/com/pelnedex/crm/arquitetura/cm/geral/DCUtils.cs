@@ -210,6 +210,11 @@ namespace com.pelnedex.crm.arquitetura.cm.geral
             MostraMensagem(titulo, mensagem, position, new object[0]);
         }
 
+        public static void MostraMensagem(string titulo, string mensagem, DCMessagePosition? posicaoMensagem)
+        {
+            MostraMensagem(titulo, mensagem, posicaoMensagem ?? DCMessagePosition.BOTTOM, new object[0]);
+        }
+
         /// <summary>
         /// Reports a handled error with where it happened and the SQL and values that ran.
         /// </summary>

@@ -205,6 +205,22 @@ namespace com.pelnedex.crm.activities
         }
 
 
+        /// <summary>The limited picker opened from an event handler's sender (an object that is the field's view).</summary>
+        public void abreSeletorPopupLimitado(string title, IList objects, object view, EventHandler<Android.Widget.AdapterView.ItemClickEventArgs> evento,
+            Func<string,IList> function = null,EventHandler<Android.Content.DialogClickEventArgs> eventoFechar = null, EventHandler<Android.Content.DialogClickEventArgs> eventoLimpar = null,List<Item> objectsSubSeletor = null, bool cancelable = true, Action<object, Android.Widget.AdapterView.ItemClickEventArgs> eventoFinalExecusao = null, bool includePesquisar = true, bool showNoneOption = false,
+            Func<string, IList> filterBy = null, EventHandler<Android.Content.DialogClickEventArgs> cancelDialog = null, bool naoRenomearBotaoNegativo = false, bool blinking = false)
+        {
+            abreSeletorPopupLimitado(title, objects, view as View, evento, function, eventoFechar, eventoLimpar, objectsSubSeletor, cancelable, eventoFinalExecusao, includePesquisar, showNoneOption, filterBy, cancelDialog, naoRenomearBotaoNegativo, blinking);
+        }
+
+        /// <summary>The async limited picker opened from an event handler's sender.</summary>
+        public Task abreSeletorPopupLimitadoAsync(string title, IList objects, object view, EventHandler<Android.Widget.AdapterView.ItemClickEventArgs> evento,
+            Func<string,Task<IList>> function = null, EventHandler<Android.Content.DialogClickEventArgs> eventoFechar = null, EventHandler<Android.Content.DialogClickEventArgs> eventoLimpar = null, List<Item> objectsSubSeletor = null, bool cancelable = true, Action<object, Android.Widget.AdapterView.ItemClickEventArgs> eventoFinalExecusao = null,
+            Func<string, Task<IList>> onSearchChanged = null, EventHandler onDismiss = null)
+        {
+            return abreSeletorPopupLimitadoAsync(title, objects, view as View, evento, function, eventoFechar, eventoLimpar, objectsSubSeletor, cancelable, eventoFinalExecusao, onSearchChanged, onDismiss);
+        }
+
         /// <summary>The form whose sixth argument is named stub (the close action) and the seventh the clear action.</summary>
         public void abreSeletorPopupLimitado(string title, IList objects, View view, EventHandler<Android.Widget.AdapterView.ItemClickEventArgs> evento,
             Func<string, IList> function, EventHandler<Android.Content.DialogClickEventArgs> stub, EventHandler<Android.Content.DialogClickEventArgs> eventoLimpar, bool blinking)

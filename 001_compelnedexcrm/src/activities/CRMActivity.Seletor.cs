@@ -283,6 +283,26 @@ namespace com.pelnedex.crm.activities
             abreSeletorPopup(title, objects, view as View, evento, function, eventoFechar, eventoLimpar, objectsSubSeletor, cancelable, preSearch, allowNull, autoSelect, ignoreNulos, adicionarNenhum, nenhum, adicionarBtnVoltar, ordenar, selectedItemNull, deselect, todos, adicionarTodas, consulta, incluirBotaoAgrupamentoProdutosSelecao, showAdd, buttonDelete, limpaFiltro, comSugestao, btnLimpar_Click, options, showBtnLimpar);
         }
 
+        /// <summary>The list adapter of getArrayAdapter for this screen (the form the screens call on themselves).</summary>
+        public ArrayAdapter getArrayAdapter(IList objects, int? resource)
+        {
+            return getArrayAdapter(this, objects, resource);
+        }
+
+        /// <summary>
+        /// The picker form whose sixth argument is a flag: with it the search box shows from the
+        /// start (preSearch).
+        /// </summary>
+        public void abreSeletorPopup<TResult>(string title, IList objects, View view, EventHandler<AdapterView.ItemClickEventArgs> evento, Func<TResult> function, bool preSearch)
+        {
+            abreSeletorPopup(title, objects, view, evento, function, cancelable: true, preSearch: preSearch);
+        }
+
+        public void abreSeletorPopup<TResult>(int title, IList objects, View view, EventHandler<AdapterView.ItemClickEventArgs> evento, Func<TResult> function, bool preSearch)
+        {
+            abreSeletorPopup(GetString(title), objects, view, evento, function, cancelable: true, preSearch: preSearch);
+        }
+
         /// <summary>Hides the soft keyboard of the field in focus.</summary>
         public void HideKeyboard()
         {

@@ -33,6 +33,12 @@ namespace com.pelnedex.crm.utils
                     : propertyInfo.GetValue(obj, null) as T;
         }
 
+        /// <summary>The same for an item held as object: a Java wrapper is unwrapped, anything else is taken as it is.</summary>
+        public static T Cast<T>(object obj) where T : class
+        {
+            return obj is Java.Lang.Object java ? Cast<T>(java) : obj as T;
+        }
+
         //Utilizando reflection para conectar as views com o layout...
         public static void WireUpViews(this Activity activity)
         {

@@ -684,6 +684,8 @@ namespace Android.App
             public Builder SetNeutralButton(string text, EventHandler<DialogClickEventArgs> h) => Btn(DialogInterface.ButtonNeutral, text, h);
             public Builder SetNeutralButton(int id, EventHandler<DialogClickEventArgs> h) => Btn(DialogInterface.ButtonNeutral, S(id), h);
             public Builder SetNeutralButton(Java.Lang.ICharSequence text, EventHandler<DialogClickEventArgs> h) => Btn(DialogInterface.ButtonNeutral, text?.ToString(), h);
+            public Builder SetNeutralButton(string text, IDialogInterfaceOnClickListener l) => Btn(DialogInterface.ButtonNeutral, text, null, l);
+            public Builder SetNeutralButton(int id, IDialogInterfaceOnClickListener l) => Btn(DialogInterface.ButtonNeutral, S(id), null, l);
 
             public Builder SetItems(string[] items, EventHandler<DialogClickEventArgs> h) { proto.Items = items; proto.ItemsHandler = h; return this; }
             public Builder SetItems(int itemsId, EventHandler<DialogClickEventArgs> h) => SetItems(context.Resources.GetStringArray(itemsId), h);

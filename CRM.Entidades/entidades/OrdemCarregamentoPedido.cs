@@ -7,7 +7,7 @@ using CRM.Entidades.sincronizador;
 namespace CRM.Entidades.entidades
 {
     [Table("ORDEMCARREGAMENTOPEDIDO")]
-    public class OrdemCarregamentoPedido : SyncEntity
+    public class OrdemCarregamentoPedido : EntityControle
     {
         [Key] [Column("IDORDEMCARREGAMENTOPEDIDO")]
         public long IDOrdemCarregamentoPedido { get; set; }

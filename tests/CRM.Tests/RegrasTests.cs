@@ -11,6 +11,7 @@ using CRM.DAO.contexto;
 using CRM.DAO.dao;
 using CRM.DAO.interfaces;
 using CRM.DAO.SQLite;
+using CRM.Entidades;
 using CRM.Entidades.container;
 using CRM.Entidades.entidades;
 using CRM.Entidades.enums;
@@ -507,6 +508,19 @@ namespace CRM.Tests
             Assert.Equal(150M, valores.Item1);
             Assert.Equal(-20M, valores.Item2);
             Assert.Equal(30M, valores.Item3);
+        }
+
+        [Fact]
+        public async Task Combo_RegistrosPeloIdPelaDescricaoEDaEmpresa()
+        {
+            CriarTabela<ProdutoGrupoRemessa>();
+            foreach (var (id, descricao, empresa) in new[] { (1L, "Granel", (long?)3), (2L, "Big bag", (long?)3), (3L, "Granel fino", (long?)4), (4L, "Granel comum", (long?)null) })
+                Executar("INSERT INTO PRODUTOGRUPOREMESSA (IDPRODUTOGRUPOREMESSA, DESCRICAO, IDEMPRESA) VALUES (@ID, @DESCRICAO, @EMPRESA)",
+                    new Dictionary<string, object> { ["ID"] = id, ["DESCRICAO"] = descricao, ["EMPRESA"] = empresa });
+
+            var bo = new ComboBO();
+            Assert.Equal("Big bag", (await bo.AutoCompleteAsync<ProdutoGrupoRemessa>(new FiltroAutoComplete { IDCombo = "2", IDEmpresa = "3", Filtro = "" })).Single().Descricao);
+            Assert.Equal(new long[] { 1, 4 }, (await bo.AutoCompleteAsync<ProdutoGrupoRemessa>(new FiltroAutoComplete { IDEmpresa = "3", Filtro = "granel" })).Select(x => x.IDProdutoGrupoRemessa).OrderBy(x => x).ToArray());
         }
     }
 }

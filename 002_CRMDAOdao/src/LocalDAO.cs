@@ -1521,5 +1521,16 @@ namespace CRM.DAO.dao
                 return await oSQL.OpenFirstOrDefaultAsync<Local>();
             }
         }
+
+        /// <summary>A place with the postal code (digits compared, dashes and dots ignored); null when none.</summary>
+        public async Task<Local> GetPrimeiroPorCEPAsync(string CEP)
+        {
+            using (var oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
+            {
+                oSQL.SQL = $@"SELECT {GetStringPersistableAttributes("L")} FROM LOCAL L WHERE REPLACE(REPLACE(L.CEP, '-', ''), '.', '') = @CEP LIMIT 1";
+                oSQL.ParamByName["CEP"] = CEP;
+                return await oSQL.OpenFirstOrDefaultAsync<Local>();
+            }
+        }
     }
 }

@@ -81,20 +81,28 @@ namespace com.pelnedex.crm
     }
 
     /// <summary>
-    /// Looks a postal code up in the geocoding service (Nominatim's search API) whose address is
-    /// the NOMINATIM_URL parameter (127.0.0.1 by default), and measures distances from the found
-    /// point.
+    /// Finds the point of a postal code: the city of a place on the device with that postal code,
+    /// else the geocoding service (Nominatim's search API) whose address is the NOMINATIM_URL
+    /// parameter (127.0.0.1 by default); and measures distances from the found point.
     /// </summary>
     public static class NominatimLocation
     {
         public const string PARAM_NOMINATIM_URL = "NOMINATIM_URL";
         public const string URL_PADRAO = "http://127.0.0.1:8090/";
 
-        /// <summary>The first point the service finds for the postal code in Brazil; null when none or the service does not answer.</summary>
+        /// <summary>
+        /// The point of the postal code: the city of a place with it (its city coordinates, else
+        /// its own), else the first point the service finds in Brazil; null when none is found or
+        /// the service does not answer.
+        /// </summary>
         public static async Task<PontoLocalizacao> GetLocationFromziPcode(string cep)
         {
             if (string.IsNullOrWhiteSpace(cep))
                 return null;
+            var local = await new LocalDAO(null).GetPrimeiroPorCEPAsync(new string(cep.Where(char.IsDigit).ToArray()));
+            var pontoLocal = local == null ? null : (PontoLocalizacao.De(local.LatitudeCidade, local.LongitudeCidade) ?? local.PontoLocalizacao);
+            if (pontoLocal != null)
+                return pontoLocal;
             var url = (ConfiguracaoApp.Valor(PARAM_NOMINATIM_URL) ?? URL_PADRAO).TrimEnd('/') +
                       "/search?format=json&country=Brazil&postalcode=" + Uri.EscapeDataString(cep.Trim());
             try

@@ -8,8 +8,8 @@ using System.Threading.Tasks;
 namespace CRM.Regras.regras
 {
     /// <summary>
-    /// The partner's credit limit in a season and what was invoiced to it and is still to fall
-    /// due, for the dashboard's credit card, through LimiteCreditoDAO.
+    /// Reads a partner's credit limit, through LimiteCreditoDAO: the limit of a crop season and
+    /// the invoiced amounts still to fall due.
     /// </summary>
     public class ContainerBuscaLimiteCreditoBO
     {
@@ -20,13 +20,17 @@ namespace CRM.Regras.regras
             LimiteCreditoDAO = new LimiteCreditoDAO(TransactionDB, Controller);
         }
 
-        /// <summary>The partner's limit in the season; null when none is registered.</summary>
+        /// <summary>
+        /// The partner's credit limit in the crop season, or null when it has none.
+        /// </summary>
         public Task<LimiteCredito> BuscaLimiteCreditoAsync(long IDParceiro, long IDSafra)
         {
             return LimiteCreditoDAO.GetContainerPVPedidoLimiteDeCreditoParceiroSafraAsync(IDParceiro, IDSafra);
         }
 
-        /// <summary>The partner's invoiced values still to fall due.</summary>
+        /// <summary>
+        /// The partner's invoiced amounts still to fall due.
+        /// </summary>
         public async Task<List<LimiteCreditoFaturadoAVencer>> BuscaLimiteCreditoAVencerAsync(long IDParceiro)
         {
             return await LimiteCreditoDAO.GetContainerLimiteCreditoFaturadoAVencerAsync(IDParceiro) ?? new List<LimiteCreditoFaturadoAVencer>();

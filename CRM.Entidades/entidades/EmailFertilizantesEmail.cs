@@ -16,8 +16,8 @@ namespace CRM.Entidades.entidades
         public DateTime? DataInicioVigencia { get; set; }
         [Column("IDEMAILFERTILIZANTES")]
         public long? IDEmailFertilizantes { get; set; }
-        /// <summary>Extra address of the setup, as the branch recipients query reads it.</summary>
-        [NotMapped]
+        /// <summary>Extra address of the setup.</summary>
+        [Column("EMAIL")]
         public string Email { get; set; }
         /// <summary>E-mail of a user of the setup, as the branch recipients query reads it.</summary>
         [NotMapped]

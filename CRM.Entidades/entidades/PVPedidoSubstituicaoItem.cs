@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
         public long IDPVPedidoSubstituicaoItem { get; set; }
         [Column("IDPVPEDIDOSUBSTITUICAO")]
         public long? IDPVPEDIDOSUBSTITUICAO { get; set; }
+        [Column("IDPVPEDIDOITEM")]
+        public long? IDPVPedidoItem { get; set; }
     }
 }

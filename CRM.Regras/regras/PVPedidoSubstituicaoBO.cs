@@ -2,6 +2,7 @@ using CRM.DAO;
 using CRM.DAO.dao;
 using CRM.DAO.interfaces;
 using CRM.Entidades.entidades;
+using System.Linq;
 using System.Threading.Tasks;
 
 namespace CRM.Regras.regras
@@ -42,7 +43,8 @@ namespace CRM.Regras.regras
         {
             var Selecionados = PVPedido.ItensSelecionadosSubstituicao ?? new System.Collections.Generic.List<PVPedidoItem>();
             var SubstituicaoItens = await new PVPedidoSubstituicaoItemDAO(TransactionDB, Controller).GetListByPedidoAsync(PVPedido.IDPVPedido);
-            if (SubstituicaoItens.Count != Selecionados.Count)
+            if (SubstituicaoItens.Count != Selecionados.Count
+                || Selecionados.Any(x => !SubstituicaoItens.Exists(s => s.IDPVPedidoItem == x.IDPVPedidoItem)))
                 return true;
 
             var Salvos = await new PVPedidoItemDAO(TransactionDB, Controller).GetListByPedidoAsync(PVPedido.IDPVPedido);

@@ -18958,6 +18958,7 @@ CREATE TABLE "emailfertilizantesemail" (
     "idemailfertilizantesemail" INTEGER NOT NULL CONSTRAINT "PK_emailfertilizantesemail" PRIMARY KEY AUTOINCREMENT,
     "datafimvigencia" TEXT NULL,
     "datainiciovigencia" TEXT NULL,
+    "email" TEXT NULL,
     "idemailfertilizantes" INTEGER NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
@@ -46296,6 +46297,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvpedidosubstituicao AFTER DELETE
 
 CREATE TABLE "pvpedidosubstituicaoitem" (
     "idpvpedidosubstituicaoitem" INTEGER NOT NULL CONSTRAINT "PK_pvpedidosubstituicaoitem" PRIMARY KEY AUTOINCREMENT,
+    "idpvpedidoitem" INTEGER NULL,
     "idpvpedidosubstituicao" INTEGER NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),

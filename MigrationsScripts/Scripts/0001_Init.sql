@@ -18958,6 +18958,7 @@ CREATE TABLE "emailfertilizantesemail" (
     "idemailfertilizantesemail" INTEGER NOT NULL CONSTRAINT "PK_emailfertilizantesemail" PRIMARY KEY AUTOINCREMENT,
     "datafimvigencia" TEXT NULL,
     "datainiciovigencia" TEXT NULL,
+    "email" TEXT NULL,
     "idemailfertilizantes" INTEGER NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
@@ -27785,7 +27786,9 @@ CREATE TRIGGER CRMSYNC_DELETE_kpiatendimento AFTER DELETE
 
 CREATE TABLE "kpinotasemitidas" (
     "idkpinotasemitidas" INTEGER NOT NULL CONSTRAINT "PK_kpinotasemitidas" PRIMARY KEY AUTOINCREMENT,
+    "data" TEXT NULL,
     "idusuario" INTEGER NULL,
+    "valor" TEXT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -37327,6 +37330,11 @@ CREATE TRIGGER CRMSYNC_DELETE_pessoajuridica AFTER DELETE
 CREATE TABLE "pivo" (
     "idpivo" INTEGER NOT NULL CONSTRAINT "PK_pivo" PRIMARY KEY AUTOINCREMENT,
     "marca" TEXT NULL,
+    "nome" TEXT NULL,
+    "area" TEXT NULL,
+    "idlocal" INTEGER NULL,
+    "proprio" INTEGER NULL,
+    "tipo" TEXT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -46289,6 +46297,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvpedidosubstituicao AFTER DELETE
 
 CREATE TABLE "pvpedidosubstituicaoitem" (
     "idpvpedidosubstituicaoitem" INTEGER NOT NULL CONSTRAINT "PK_pvpedidosubstituicaoitem" PRIMARY KEY AUTOINCREMENT,
+    "idpvpedidoitem" INTEGER NULL,
     "idpvpedidosubstituicao" INTEGER NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),

@@ -64,8 +64,8 @@ namespace com.pelnedex.crm.fragments.pvpedido
         }
 
         /// <summary>
-        /// The freight type and the delivery place are required when the negotiation type uses
-        /// freight.
+        /// The freight type, its charging mode (when its field is a form field) and the delivery
+        /// place are required when the negotiation type uses freight.
         /// </summary>
         private void RequiredoTipoFreteELocalEntrega(PVConfiguradorTipoNegociacao pvConfiguradorTipoNegociacao)
         {

@@ -11,5 +11,18 @@ namespace CRM.Entidades.entidades
         public long IDPivo { get; set; }
         [Column("MARCA")]
         public string Marca { get; set; }
+        [Column("NOME")]
+        public string Nome { get; set; }
+        [Column("AREA")]
+        public decimal? Area { get; set; }
+        [Column("IDLOCAL")]
+        public long? IDLocal { get; set; }
+        [Column("IDPIVOTIPO")]
+        public long? IDPivotipo { get; set; }
+        /// <summary>The pivot belongs to the place's owner (not to a third party).</summary>
+        [Column("PROPRIO")]
+        public bool? Proprio { get; set; }
+        [NotMapped]
+        public Pivotipo Pivotipo { get; set; }
     }
 }

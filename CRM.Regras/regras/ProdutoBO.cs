@@ -96,6 +96,12 @@ namespace CRM.Regras.regras
             return ProdutoDAO.GetGeneric(IDProduto);
         }
 
+        /// <summary>The product as GetAsync(IDProduto, CarregaDependencias) reads it, for the synchronous callers.</summary>
+        public Produto Get(long IDProduto, bool CarregaDependencias)
+        {
+            return Task.Run(() => GetAsync(IDProduto, CarregaDependencias)).Result;
+        }
+
         /// <summary>
         /// The product; with CarregaDependencias its classes, registrant and units of measure are
         /// read as well.

@@ -13,5 +13,11 @@ namespace com.pelnedex.crm.domain.oportunidade
 
         [Column("NOME")]
         public string Nome { get; set; }
+
+        /// <summary>The funnel's name as the pickers show it.</summary>
+        [Ignore]
+        public string Descricao { get { return Nome; } set { Nome = value; } }
+
+        public override string ToString() => Nome;
     }
 }

@@ -16,5 +16,7 @@ namespace com.pelnedex.crm.domain.tipoocorrencia
 
         [Column("DESCRICAO")]
         public string descricao { get; set; }
+
+        public override string ToString() => descricao;
     }
 }

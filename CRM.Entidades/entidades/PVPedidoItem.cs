@@ -13,7 +13,7 @@ namespace CRM.Entidades.entidades
         [Key] [Column("IDPVPEDIDOITEM")]
         public long IDPVPedidoItem { get; set; }
         [Column("ABATERREPASSEDAMARGEM")]
-        public string AbaterRepasseDaMargem { get; set; }
+        public bool AbaterRepasseDaMargem { get; set; }
         [Column("ACRESCIMOPERCENTUAL")]
         public decimal? AcrescimoPercentual { get; set; }
         [Column("ACRESCIMOVALOR")]
@@ -39,7 +39,7 @@ namespace CRM.Entidades.entidades
         [Column("COMISSAOVALOR")]
         public decimal? Comissaovalor { get; set; }
         [NotMapped]
-        public List<object> CondicoesPagamentoProduto { get; set; }
+        public List<PVCondicaoPagamento> CondicoesPagamentoProduto { get; set; }
         [NotMapped]
         public int Count { get; set; }
         [NotMapped]
@@ -63,7 +63,7 @@ namespace CRM.Entidades.entidades
         [Column("DESCONTOINCONDICIONALPERCENTUAL")]
         public decimal? DescontoIncondicionalPercentual { get; set; }
         [Column("DESCONTOINCONDICIONALVALOR")]
-        public decimal DescontoIncondicionalValor { get; set; }
+        public decimal? DescontoIncondicionalValor { get; set; }
         [Column("DESCONTOMAXIMOPERCENTUAL")]
         public decimal? DescontoMaximoPercentual { get; set; }
         [Column("DESCONTOOFERTAPERCENTUAL")]
@@ -129,7 +129,7 @@ namespace CRM.Entidades.entidades
         [Column("IDCIDADEDESTINO")]
         public long IDCidadeDestino { get; set; }
         [NotMapped]
-        public long IDClasseDeProduto { get; set; }
+        public long? IDClasseDeProduto { get; set; }
         [Column("IDCULTURA")]
         public long? IDCultura { get; set; }
         [Column("IDFILIALENTREGA")]
@@ -143,7 +143,7 @@ namespace CRM.Entidades.entidades
         [Column("IDPVCAMPANHAOFERTA")]
         public long? IDPVCampanhaOferta { get; set; }
         [NotMapped]
-        public List<object> IDPVCampanhaTrocaItem { get; set; }
+        public List<string> IDPVCampanhaTrocaItem { get; set; }
         [Column("IDPVPEDIDO")]
         public long IDPVPedido { get; set; }
         [Column("IDPVPEDIDOITEMMOTIVOSUBSTITUICAO")]
@@ -157,7 +157,7 @@ namespace CRM.Entidades.entidades
         [Column("IDPVTABELADEPRECO")]
         public long IDPVTabelaDePreco { get; set; }
         [Column("IDPVTABELAPRECO")]
-        public long IDPVTabelaPreco { get; set; }
+        public long? IDPVTabelaPreco { get; set; }
         [Column("IDPVTABELAPRECOITEM")]
         public long? IDPVTabelaPrecoItem { get; set; }
         [Column("IDPVTABELAPRECOITEMCONDICAO")]
@@ -189,7 +189,7 @@ namespace CRM.Entidades.entidades
         [Column("ITEMDOPEDIDO")]
         public string ItemdoPedido { get; set; }
         [NotMapped]
-        public List<object> ListaCampanhaOfertaItem { get; set; }
+        public List<PVPedidoItemCampanhaOferta> ListaCampanhaOfertaItem { get; set; }
         [NotMapped]
         public List<PVPedidoItemEntregaDetalhada> ListaPrevisaoEntregaDetalhada { get; set; }
         [NotMapped]
@@ -197,13 +197,22 @@ namespace CRM.Entidades.entidades
         [Column("MCM")]
         public string MCM { get; set; }
         [Column("MARGEMCLASSEDEPRODUTO")]
-        public string MargemClasseDeProduto { get; set; }
+        public decimal? MargemClasseDeProduto { get; set; }
+        /// <summary>IVA (tax substitution margin) percentage used in the item's price with taxes.</summary>
+        [NotMapped]
+        public decimal? IVAPercentualUtilizado { get; set; }
+        /// <summary>ICMS percentage used in the item's price with taxes.</summary>
+        [NotMapped]
+        public decimal? PereccIcmsUtilizado { get; set; }
+        /// <summary>The item's net unit price as the discount recalculation reads it (null until priced).</summary>
+        [NotMapped]
+        public decimal? ValorUnitarioLiquidoItem => ValorUnitarioLiquido != 0m ? ValorUnitarioLiquido : (decimal?)null;
         [Column("MARGEMPERCENTUAL")]
         public decimal? MargemPercentual { get; set; }
         [Column("MENSAGEMDEVALIDACAO")]
         public string MensagemDeValidacao { get; set; }
         [NotMapped]
-        public List<object> NotaRemessaInstrucoes { get; set; }
+        public List<PVPedidoItemValor> NotaRemessaInstrucoes { get; set; } = new List<PVPedidoItemValor>();
         [Column("OBSERVACAO")]
         public string Observacao { get; set; }
         [NotMapped]
@@ -235,7 +244,7 @@ namespace CRM.Entidades.entidades
         [Column("PVTIPODOCCOBRANCA")]
         public string PVTipoDocCobranca { get; set; }
         [Column("PAGADORTRANSFERENCIADOCUMENTAL")]
-        public int PagadorTransferenciaDocumental { get; set; }
+        public PVPedidoPagadorTransferenciaDocumental PagadorTransferenciaDocumental { get; set; }
         [Column("PEDIDODECOMPRA")]
         public string PedidodeCompra { get; set; }
         [Column("PERCDESCONTO")]
@@ -307,9 +316,9 @@ namespace CRM.Entidades.entidades
         [Column("RECOMPOSICAO")]
         public bool Recomposicao { get; set; }
         [Column("REPASSECAMPANHAOFERTAPERCENTUAL")]
-        public decimal RepasseCampanhaOfertaPercentual { get; set; }
+        public decimal? RepasseCampanhaOfertaPercentual { get; set; }
         [Column("REPASSECAMPANHAOFERTAVALOR")]
-        public decimal RepasseCampanhaOfertaValor { get; set; }
+        public decimal? RepasseCampanhaOfertaValor { get; set; }
         [NotMapped]
         public Safra SafraEntidade { get; set; }
         [Column("SALDOQUANTIDADESUBSTITUICAO")]

@@ -41,7 +41,7 @@ namespace CRM.Entidades.entidades
         [Column("FATORCONVERSAOULTIMAATUALIZACAO")]
         public decimal? Fatorconversaoultimaatualizacao { get; set; }
         [NotMapped]
-        public object GrupoRemessaEntidade { get; set; }
+        public ProdutoGrupoRemessa GrupoRemessaEntidade { get; set; }
         [NotMapped]
         public long? IDClasseDeProduto { get; set; }
         [Column("IDFILIALORIGEM")]
@@ -126,5 +126,23 @@ namespace CRM.Entidades.entidades
         public int VersaoLayout { get; set; }
         [Column("VOLUMECUBICO")]
         public decimal? VolumeCubico { get; set; }
-    }
+        /// <summary>The product asks for the delivery date to be typed in the order item (not
+        /// pre-filled); the product table holds no such column, so it is set by the caller.</summary>
+        [NotMapped]
+        public bool? InformarDataEntregaManual { get; set; }
+
+        /// <summary>The product's code in the ERP (its ERP key).</summary>
+        [NotMapped]
+        public string CodigoERP => ChaveErp;
+
+        /// <summary>ICMS rate of the product in the current order (loaded for the order).</summary>
+        [NotMapped]
+        public decimal? AliquotaICMS { get; set; }
+        /// <summary>Rate of the product's currency in the current order (1 = the order's currency).</summary>
+        [NotMapped]
+        public decimal CotacaoMoeda { get; set; } = 1m;
+        /// <summary>The product leaves the branch on consignment (conditional output).</summary>
+        [NotMapped]
+        public bool CondicionalFilialSaida { get; set; }
+}
 }

@@ -20,11 +20,13 @@ namespace CRM.Regras.regras
         private readonly EscoamentoProdutoDAO EscoamentoProdutoDAO;
         private readonly ITransactionDB TransactionDB;
         private readonly DralaTraController Controller;
+        private readonly EscoamentoProdutoPeriodoDAO EscoamentoProdutoPeriodoDAO;
 
         public EscoamentoProdutoBO(ITransactionDB TransactionDB = null, DralaTraController Controller = null, int LimitResultados = 0)
         {
             this.TransactionDB = TransactionDB;
             this.Controller = Controller;
+            EscoamentoProdutoPeriodoDAO = new EscoamentoProdutoPeriodoDAO(TransactionDB, Controller);
             EscoamentoProdutoDAO = new EscoamentoProdutoDAO(TransactionDB, Controller, LimitResultados);
         }
 
@@ -116,6 +118,19 @@ namespace CRM.Regras.regras
             var Invalido = Periodos.FirstOrDefault(p => p.Quantidade % Fracao != 0);
             if (Invalido != null)
                 throw new RegraNegocioException(string.Format("A quantidade do período {0} do produto {1} deve ser múltipla de {2}.", Invalido.Periodo, Produto.Descricao, Fracao));
+        }
+
+        /// <summary>
+        /// Deletes the product of the outflow; with ExcluirPeriodos its periods go first.
+        /// </summary>
+        public void Excluir(long IDREscoamentoProduto, bool ExcluirPeriodos)
+        {
+            if (ExcluirPeriodos)
+            {
+                foreach (var periodo in EscoamentoProdutoPeriodoDAO.GetListEscoamentoProdutoPeriodos(IDREscoamentoProduto) ?? new List<EscoamentoProdutoPeriodo>())
+                    EscoamentoProdutoPeriodoDAO.Excluir(periodo.IDEscoamentoProdutoPeriodo);
+            }
+            EscoamentoProdutoDAO.Excluir(IDREscoamentoProduto);
         }
     }
 }

@@ -28,14 +28,36 @@ namespace CRM.Regras.regras
             return OportuniadeDAO.GetOportunidadesComAlertaCompraFuturaAsync();
         }
 
+        /// <summary>
+        /// The funnels the user works with, each with its stages and their open opportunities.
+        /// </summary>
         public List<OportunidadeFunil> GetFunisByUsuarioContexto()
         {
-            return OportuniadeDAO.GetFunisByUsuarioContexto();
+            var funis = OportuniadeDAO.GetFunisByUsuarioContexto() ?? new List<OportunidadeFunil>();
+            foreach (var funil in funis)
+                funil.ListaEtapas = OportuniadeDAO.GetEtapasByIdFunil(funil.idoportunidade_funil) ?? new List<OportunidadeFunilEtapa>();
+            return funis;
         }
 
         public ContainerKPITotalDeOportunidadesAtivasPorEtapa GetDadosDeOportunidadeByEtapa(long IDEtapa)
         {
             return OportuniadeDAO.GetDadosDeOportunidadeByEtapa(IDEtapa);
+        }
+
+        /// <summary>
+        /// The funnel's gauge setting (any stage), or null when the funnel has none.
+        /// </summary>
+        public Task<ConfiguradorGestaoOportunidadesTermometro> GetConfigTermometrotapaFunilAsync(long IDFunil)
+        {
+            return new ConfiguradorGestaoOportunidadesTermometroDAO().GetPorIDFunilAsync(IDFunil);
+        }
+
+        /// <summary>
+        /// The gauge setting of the stage of the funnel, or null when that stage has none.
+        /// </summary>
+        public Task<ConfiguradorGestaoOportunidadesTermometro> GetConfigTermometroFunilEtapaAsync(long IDEtapa, long IDFunil)
+        {
+            return new ConfiguradorGestaoOportunidadesTermometroDAO().GetPorIDFunilEEtapaAsync(IDEtapa, IDFunil);
         }
     }
 }

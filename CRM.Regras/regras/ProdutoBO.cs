@@ -96,10 +96,12 @@ namespace CRM.Regras.regras
             return ProdutoDAO.GetGeneric(IDProduto);
         }
 
-        /// <summary>The product as GetAsync(IDProduto, CarregaDependencias) reads it, for the synchronous callers.</summary>
+        /// <summary>
+        /// The product; with CarregaDependencias its classes, registrant and units as well.
+        /// </summary>
         public Produto Get(long IDProduto, bool CarregaDependencias)
         {
-            return Task.Run(() => GetAsync(IDProduto, CarregaDependencias)).Result;
+            return GetAsync(IDProduto, CarregaDependencias).GetAwaiter().GetResult();
         }
 
         /// <summary>
@@ -166,6 +168,15 @@ namespace CRM.Regras.regras
         public List<Produto> GetProdutosAtivos(string Descricao, int Limite)
         {
             return Task.Run(() => ProdutoDAO.GetListAtivosPorDescricaoAsync(Descricao, Limite)).GetAwaiter().GetResult();
+        }
+
+        /// <summary>
+        /// Products an order item may take (see ProdutoDAO.GetListParaItemPedidoAsync): the payment
+        /// condition and its extra days bear on the table's price, not on which products it has.
+        /// </summary>
+        public Task<List<Produto>> BuscaListaProdutoComRegraComDiasAdicionaisAsync(long? IDClasseDeProduto, long IDPVTabelaPreco, string ChaveBusca, long? IDPVCondicaoPagamento, bool ConsiderarDiasAdicionais, long? IDProdutoSuperior, bool SomenteComProdutoSuperior)
+        {
+            return ProdutoDAO.GetListParaItemPedidoAsync(IDClasseDeProduto, IDPVTabelaPreco, ChaveBusca, IDProdutoSuperior, SomenteComProdutoSuperior);
         }
     }
 }

@@ -14284,7 +14284,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorquestionarioavulso AFTER DELETE
 
 CREATE TABLE "configuradorrebanho" (
     "idconfiguradorrebanho" INTEGER NOT NULL CONSTRAINT "PK_configuradorrebanho" PRIMARY KEY AUTOINCREMENT,
-    "obrigargruposlactacao" TEXT NULL,
+    "obrigargruposlactacao" INTEGER NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -32126,6 +32126,11 @@ CREATE TABLE "oportunidadeconfiguradorobrigatoriedadeporetapa" (
     "oportunidadeorigem" INTEGER NOT NULL,
     "oportunidadeprobabilidadedefechamento" INTEGER NOT NULL,
     "oportunidadevalor" INTEGER NOT NULL,
+    "oportunidadeproduto" INTEGER NOT NULL DEFAULT (0),
+    "oportunidadedatafechamentoesperada" INTEGER NOT NULL DEFAULT (0),
+    "revenda" INTEGER NOT NULL DEFAULT (0),
+    "vendedorrevenda" INTEGER NOT NULL DEFAULT (0),
+    "telefonevendedorrevenda" INTEGER NOT NULL DEFAULT (0),
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -37724,6 +37729,7 @@ CREATE TRIGGER CRMSYNC_DELETE_plantelideal AFTER DELETE
 
 CREATE TABLE "plantiocolheita" (
     "idplantiocolheita" INTEGER NOT NULL CONSTRAINT "PK_plantiocolheita" PRIMARY KEY AUTOINCREMENT,
+    "area" TEXT NOT NULL DEFAULT (0),
     "areaacolher" TEXT NULL,
     "colheitamultipla" TEXT NULL,
     "datafinal" TEXT NULL,
@@ -52486,7 +52492,6 @@ CREATE TABLE "solicitacaodevisita" (
     "justificativadecancelamento" TEXT NULL,
     "motivosolicitacao" TEXT NULL,
     "telefonecontato" TEXT NULL,
-    "check" TEXT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),

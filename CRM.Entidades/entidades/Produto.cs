@@ -127,8 +127,8 @@ namespace CRM.Entidades.entidades
         [Column("VOLUMECUBICO")]
         public decimal? VolumeCubico { get; set; }
         /// <summary>The product asks for the delivery date to be typed in the order item (not
-        /// pre-filled); the product table holds no such column, so it is set by the caller.</summary>
-        [NotMapped]
+        /// pre-filled).</summary>
+        [Column("INFORMARDATAENTREGAMANUAL")]
         public bool? InformarDataEntregaManual { get; set; }
 
         /// <summary>The product's code in the ERP (its ERP key).</summary>
@@ -144,5 +144,5 @@ namespace CRM.Entidades.entidades
         /// <summary>The product leaves the branch on consignment (conditional output).</summary>
         [NotMapped]
         public bool CondicionalFilialSaida { get; set; }
-}
+    }
 }

@@ -46,6 +46,36 @@ namespace CRM.Regras.regras
         {
             SSServicoDAO.SaveChanges(entity);
         }
+
+        /// <summary>
+        /// Stores the signature taken on the service in its saved row, leaving the row's other
+        /// columns as they were saved.
+        /// </summary>
+        public async Task AtualizarAssinaturaAsync(SSServico servico)
+        {
+            var salvo = await SSServicoDAO.GetAsync(servico.IDSSServico);
+            if (salvo == null)
+                return;
+            salvo.Assinatura = servico.Assinatura;
+            await SSServicoDAO.AtualizarAsync(salvo);
+        }
+
+        /// <summary>
+        /// The services of the request; with CarregarServico each comes with its service
+        /// (ServicoEntidade).
+        /// </summary>
+        public async Task<List<SSServico>> GetByListAsync(long IDSSSolicitacao, bool CarregarServico)
+        {
+            var servicos = await SSServicoDAO.GetByListAsync(IDSSSolicitacao);
+            if (CarregarServico)
+            {
+                var servicoDAO = new ServicoDAO(SSServicoDAO.TransactionDB);
+                foreach (var servico in servicos)
+                    servico.ServicoEntidade = servicoDAO.GetGeneric(servico.IDServico);
+            }
+            return servicos;
+        }
+
     
         /// <summary>
         /// The service of a request; with CarregaDependencias also the service it names and its

@@ -7,15 +7,15 @@ namespace IntegracaoServers
     public static class Program
     {
         /// <summary>
-        /// IntegracaoServers openweather|sentinelhub|torlaren [port] [data file]
-        /// (the data file: places for openweather, seed records for torlaren; an instance id for
+        /// IntegracaoServers openweather|sentinelhub|torlaren|credito [port] [data file]
+        /// (the data file: places for openweather, seed records for torlaren, credit records for credito; an instance id for
         /// sentinelhub).
         /// </summary>
         public static async Task<int> Main(string[] args)
         {
             if (args.Length < 1)
             {
-                Console.Error.WriteLine("uso: IntegracaoServers openweather|sentinelhub|torlaren [porta] [arquivo de dados|instancia]");
+                Console.Error.WriteLine("uso: IntegracaoServers openweather|sentinelhub|torlaren|credito [porta] [arquivo de dados|instancia]");
                 return 2;
             }
             int port = args.Length > 1 ? int.Parse(args[1]) : 0;
@@ -27,6 +27,7 @@ namespace IntegracaoServers
                 case "openweather": server = new OpenWeatherServer(data); break;
                 case "sentinelhub": server = new SentinelHubServer(data); break;
                 case "torlaren": server = new TorlaRenServer(data); break;
+                case "credito": server = new CreditoServer(data); break;
                 default:
                     Console.Error.WriteLine("servidor desconhecido: " + args[0]);
                     return 2;

@@ -12,6 +12,7 @@ namespace CRM.Regras.regras
 
     /// The invoiced-sales KPI (LOCALNOTAFISCAL through KPINotasEmitidasDAO) of the logged-in
     /// user.
+
     /// </summary>
     public class KPINotasEmitidasBO
     {
@@ -24,6 +25,9 @@ namespace CRM.Regras.regras
 
         /// <summary>(current month, previous month, two months before) of the user (the context's when none is given).</summary>
         public Tuple<decimal, decimal, decimal> GetValoresUltimosTresMesesByUsuario(long? IDUsuario = null)
+
+        /// <summary>(current month, previous month, two months before) of the context's user.</summary>
+        public Tuple<decimal, decimal, decimal> GetValoresUltimosTresMesesByUsuario()
         {
             var Registros = KPINotasEmitidasDAO.GetByUsuario(IDUsuario ?? Contexto.Instance.IDUsuario).Where(x => x.Data.HasValue).ToList();
             var MesAtual = new DateTime(Contexto.Instance.DataHoraAtual.Year, Contexto.Instance.DataHoraAtual.Month, 1);
@@ -51,6 +55,7 @@ namespace CRM.Regras.regras
             decimal DoMes(DateTime mes) => dados.Where(d => d.DATA.Value.Year == mes.Year && d.DATA.Value.Month == mes.Month).Sum(d => d.VALOR ?? 0);
 
             return Tuple.Create(DoMes(inicioMesAtual), DoMes(inicioMesAtual.AddMonths(-1)), DoMes(inicio));
+
         }
     }
 }

@@ -10,6 +10,6 @@ namespace CRM.Entidades.entidades
         [Key] [Column("IDCONFIGURADORREBANHO")]
         public long IDConfiguradorRebanho { get; set; }
         [Column("OBRIGARGRUPOSLACTACAO")]
-        public string ObrigarGruposLactacao { get; set; }
+        public CRM.Entidades.enums.SimNaoEnum? ObrigarGruposLactacao { get; set; }
     }
 }

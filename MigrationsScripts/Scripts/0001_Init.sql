@@ -14287,7 +14287,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorquestionarioavulso AFTER DELETE
 
 CREATE TABLE "configuradorrebanho" (
     "idconfiguradorrebanho" INTEGER NOT NULL CONSTRAINT "PK_configuradorrebanho" PRIMARY KEY AUTOINCREMENT,
-    "obrigargruposlactacao" TEXT NULL,
+    "obrigargruposlactacao" INTEGER NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),

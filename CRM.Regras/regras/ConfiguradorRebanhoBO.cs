@@ -1,0 +1,29 @@
+using CRM.DAO;
+using CRM.DAO.dao;
+using CRM.DAO.interfaces;
+using CRM.Entidades.entidades;
+
+namespace CRM.Regras.regras
+{
+    /// <summary>
+    /// Rules over ConfiguradorRebanho: the herd settings, through ConfiguradorRebanhoDAO.
+    /// </summary>
+    public partial class ConfiguradorRebanhoBO
+    {
+        private readonly ConfiguradorRebanhoDAO ConfiguradorRebanhoDAO;
+
+        public ConfiguradorRebanhoBO(ITransactionDB TransactionDB = null, DralaTraController Controller = null)
+        {
+            ConfiguradorRebanhoDAO = new ConfiguradorRebanhoDAO(TransactionDB, Controller);
+        }
+
+        /// <summary>
+        /// The herd settings in force (the app's database holds those of the context's group);
+        /// null when none were received.
+        /// </summary>
+        public ConfiguradorRebanho GetConfiguracaoPorContexto()
+        {
+            return ConfiguradorRebanhoDAO.GetFirst();
+        }
+    }
+}

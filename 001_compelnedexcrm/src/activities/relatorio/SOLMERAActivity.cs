@@ -62,7 +62,7 @@ namespace com.pelnedex.crm.activities.relatorio
                 pdf.AvancaPonteiro(6);
 
                 int coluna = 0;
-                foreach (var imagem in servico.listServicoAtendimentoImagem ?? new List<com.pelnedex.crm.domain.servicoatendimentoimagem.ServicoAtendimentoImagem>())
+                foreach (var imagem in servico.listServicoAtendimentoImagem ?? new List<global::com.pelnedex.crm.domain.servicoatendimentoimagem.ServicoAtendimentoImagem>())
                 {
                     if (imagem.imagem == null || imagem.imagem.Length == 0)
                         continue;

@@ -10,10 +10,6 @@ namespace CRM.Regras.regras
     /// ConfiguradorRebanhoDAO.
     /// </summary>
     public class ConfiguradorRebanhoBO
-
-    /// Rules over ConfiguradorRebanho: the herd settings, through ConfiguradorRebanhoDAO.
-    /// </summary>
-    public partial class ConfiguradorRebanhoBO
     {
         private readonly ConfiguradorRebanhoDAO ConfiguradorRebanhoDAO;
 
@@ -23,11 +19,6 @@ namespace CRM.Regras.regras
         }
 
         /// <summary>The settings of the user's context; null when none is registered.</summary>
-
-        /// <summary>
-        /// The herd settings in force (the app's database holds those of the context's group);
-        /// null when none were received.
-        /// </summary>
         public ConfiguradorRebanho GetConfiguracaoPorContexto()
         {
             return ConfiguradorRebanhoDAO.GetFirst();

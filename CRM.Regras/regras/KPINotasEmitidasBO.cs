@@ -9,10 +9,6 @@ namespace CRM.Regras.regras
     /// <summary>
     /// The invoices-issued indicator of the dashboard: the user's invoiced value in the current
     /// month and in each of the two before it, from the daily totals of KPINOTASEMITIDAS.
-
-    /// The invoiced-sales KPI (LOCALNOTAFISCAL through KPINotasEmitidasDAO) of the logged-in
-    /// user.
-
     /// </summary>
     public class KPINotasEmitidasBO
     {
@@ -25,37 +21,11 @@ namespace CRM.Regras.regras
 
         /// <summary>(current month, previous month, two months before) of the user (the context's when none is given).</summary>
         public Tuple<decimal, decimal, decimal> GetValoresUltimosTresMesesByUsuario(long? IDUsuario = null)
-
-        /// <summary>(current month, previous month, two months before) of the context's user.</summary>
-        public Tuple<decimal, decimal, decimal> GetValoresUltimosTresMesesByUsuario()
         {
             var Registros = KPINotasEmitidasDAO.GetByUsuario(IDUsuario ?? Contexto.Instance.IDUsuario).Where(x => x.Data.HasValue).ToList();
             var MesAtual = new DateTime(Contexto.Instance.DataHoraAtual.Year, Contexto.Instance.DataHoraAtual.Month, 1);
             decimal DoMes(DateTime Inicio) => Registros.Where(x => x.Data.Value >= Inicio && x.Data.Value < Inicio.AddMonths(1)).Sum(x => x.Valor ?? 0);
             return Tuple.Create(DoMes(MesAtual), DoMes(MesAtual.AddMonths(-1)), DoMes(MesAtual.AddMonths(-2)));
-        }
-
-        /// <summary>
-        /// The user's invoiced value of the current month (Item1), of the month before (Item2)
-        /// and of two months before (Item3); zeros where nothing is read.
-        /// </summary>
-        public Tuple<decimal, decimal, decimal> GetValoresUltimosTresMesesByUsuario()
-        {
-            DateTime hoje = DateTime.Today;
-            DateTime inicioMesAtual = new DateTime(hoje.Year, hoje.Month, 1);
-            DateTime inicio = inicioMesAtual.AddMonths(-2);
-            DateTime fim = inicioMesAtual.AddMonths(1).AddTicks(-1);
-            long IDUsuario = Contexto.Instance.IDUsuario;
-
-            var dados = (KPINotasEmitidasDAO.GetDados(inicio, fim).GetAwaiter().GetResult()
-                         ?? new System.Collections.Generic.List<CRM.Entidades.container.ContainerKPINotasEmitidasConsulta>())
-                        .Where(d => d.IDUSUARIO == IDUsuario && d.DATA != null)
-                        .ToList();
-
-            decimal DoMes(DateTime mes) => dados.Where(d => d.DATA.Value.Year == mes.Year && d.DATA.Value.Month == mes.Month).Sum(d => d.VALOR ?? 0);
-
-            return Tuple.Create(DoMes(inicioMesAtual), DoMes(inicioMesAtual.AddMonths(-1)), DoMes(inicio));
-
         }
     }
 }

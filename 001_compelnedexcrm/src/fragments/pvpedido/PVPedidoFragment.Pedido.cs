@@ -72,8 +72,6 @@ namespace com.pelnedex.crm.fragments.pvpedido
             var utilizaFrete = pvConfiguradorTipoNegociacao != null && pvConfiguradorTipoNegociacao.UtilizaFreteTipo != PVUtilizaFreteTipo.NaoExibir;
 
             ovTXT_FreteTipo.attr_isRequired = utilizaFrete;
-
-
             if (ovTXT_FreteModalidade is global::com.pelnedex.crm.utils.componentes.CustomFormEditText freteModalidade)
                 freteModalidade.attr_isRequired = utilizaFrete;
             ovTXT_LocalEntrega.attr_isRequired = utilizaFrete;

@@ -30,6 +30,9 @@ namespace com.pelnedex.crm.domain.usuario
         public bool? lembrarSenha { get; set; }
         [Column("LICENCIADO")]
         public bool? licenciado { get; set; }
+        /// <summary>The licence field as the menu's licence check reads it (decoded there).</summary>
+        [Ignore]
+        public string Licenciado => licenciado?.ToString();
         [Column("ROOT")]
         public bool? root { get; set; }
         [Column("EXIBESEGMENTACAO")]

@@ -209,6 +209,8 @@ namespace com.pelnedex.crm.activities.plantio
                 new FluxoDeAtividadeAcompanhamentoHistoricoBO(null).SalvarHistoricoFluxo(IDPlantio.Value, FluxoDeAtividadeEtapaAtividadeAtividade.PLANTIO, FluxoDeAtividadeAcompanhamentoHistoricoOperacao.EDICAO);
             }
 
+#if PLANTIO_IMAGENS_PLANO_DE_VOO
+            // Left out: flight plans (their table, entity, images) are held by no part of the tree.
             if (ValidaImagens)
             {
                 // Images from another flight plan are copied only when the attendance has no
@@ -218,6 +220,7 @@ namespace com.pelnedex.crm.activities.plantio
                     await Task.Run(() => new ImagemBO(null, null).SalvarImagensDeOutroPlanoDeVoo(dadosAtendimento.IDPlanoDeVooReferenciaRM));
                 }
             }
+#endif
 
             callBack(true);
         }

@@ -107,10 +107,19 @@ namespace com.pelnedex.crm.activities
             }
         }
 
-        /// <summary>The form whose fifth argument is named currentselection (the function).</summary>
-        public void abreSeletorPopup<TResult>(string title, IList objects, View view, EventHandler<AdapterView.ItemClickEventArgs> evento, Func<TResult> currentselection, EventHandler<DialogClickEventArgs> eventoFechar, EventHandler<DialogClickEventArgs> eventoLimpar, List<Item> objectsSubSeletor, bool? allowNull)
+        /// <summary>
+        /// The form whose fifth argument is named currentselection (the function); its close action
+        /// is taken as object, so calls that do not name currentselection keep the general form.
+        /// </summary>
+        public void abreSeletorPopup<TResult>(string title, IList objects, View view, EventHandler<AdapterView.ItemClickEventArgs> evento, Func<TResult> currentselection, object eventoFechar, EventHandler<DialogClickEventArgs> eventoLimpar = null, List<Item> objectsSubSeletor = null, bool allowNull = false)
         {
-            abreSeletorPopup(title, objects, view, evento, currentselection, eventoFechar, eventoLimpar, objectsSubSeletor, cancelable: true, allowNull: allowNull ?? false);
+            abreSeletorPopup(title, objects, view, evento, currentselection, eventoFechar as EventHandler<DialogClickEventArgs>, eventoLimpar, objectsSubSeletor, cancelable: true, allowNull: allowNull);
+        }
+
+        /// <summary>The picker by title resource id with no function to give its result type (DBNull).</summary>
+        public void abreSeletorPopup(int title, IList objects, View view, EventHandler<AdapterView.ItemClickEventArgs> evento, object function, EventHandler<DialogClickEventArgs> eventoFechar, bool comSugestao = false, EventHandler<DialogClickEventArgs> eventoLimpar = null)
+        {
+            abreSeletorPopup<DBNull>(GetString(title), objects, view, evento, null, eventoFechar, eventoLimpar, comSugestao: comSugestao);
         }
 
         /// <summary>
@@ -284,7 +293,7 @@ namespace com.pelnedex.crm.activities
         }
 
         /// <summary>The list adapter of getArrayAdapter for this screen (the form the screens call on themselves).</summary>
-        public ArrayAdapter getArrayAdapter(IList objects, int? resource)
+        public ArrayAdapter getArrayAdapter(IList objects, int? resource = null)
         {
             return getArrayAdapter(this, objects, resource);
         }

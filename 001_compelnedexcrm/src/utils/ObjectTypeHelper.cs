@@ -33,6 +33,12 @@ namespace com.pelnedex.crm.utils
                     : propertyInfo.GetValue(obj, null) as T;
         }
 
+        /// <summary>The text of the value, or an empty text for null.</summary>
+        public static string ToString(object valor)
+        {
+            return valor?.ToString() ?? string.Empty;
+        }
+
         /// <summary>The same for an item held as object: a Java wrapper is unwrapped, anything else is taken as it is.</summary>
         public static T Cast<T>(object obj) where T : class
         {

@@ -31,5 +31,12 @@ namespace com.pelnedex.crm.utils.componentes
             layout.AddView(iv, new LinearLayout.LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent));
             SetContentView(layout, new ViewGroup.LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent));
         }
+
+        /// <summary>Sets the title and gives back the dialog, so that Show can follow.</summary>
+        public new TransparentProgressDialog SetTitle(string titulo)
+        {
+            base.SetTitle(titulo);
+            return this;
+        }
     }
 }

@@ -199,9 +199,10 @@ namespace Android.Gms.Maps.Model
         public int StrokeColor { get; private set; } = unchecked((int)0xFF000000);
         public float StrokeWidth { get; private set; } = 10;
         public float ZIndex { get; private set; }
-        public bool Geodesic { get; set; }
-        public bool Clickable { get; set; }
-        public bool Visible { get; set; } = true;
+        internal bool IsGeodesic, IsClickable, IsVisible = true;
+        public PolygonOptions Geodesic(bool geodesic) { IsGeodesic = geodesic; return this; }
+        public PolygonOptions Clickable(bool clickable) { IsClickable = clickable; return this; }
+        public PolygonOptions Visible(bool visible) { IsVisible = visible; return this; }
         public PolygonOptions Add(LatLng point) { PointList.Add(point); return this; }
         public PolygonOptions Add(params LatLng[] points) { PointList.AddRange(points); return this; }
         public PolygonOptions AddAll(IEnumerable<LatLng> points) { PointList.AddRange(points); return this; }
@@ -210,8 +211,8 @@ namespace Android.Gms.Maps.Model
         public PolygonOptions InvokeStrokeColor(int color) { StrokeColor = color; return this; }
         public PolygonOptions InvokeStrokeWidth(float width) { StrokeWidth = width; return this; }
         public PolygonOptions InvokeZIndex(float zIndex) { ZIndex = zIndex; return this; }
-        public PolygonOptions InvokeGeodesic(bool geodesic) { Geodesic = geodesic; return this; }
-        public PolygonOptions InvokeClickable(bool clickable) { Clickable = clickable; return this; }
+        public PolygonOptions InvokeGeodesic(bool geodesic) => Geodesic(geodesic);
+        public PolygonOptions InvokeClickable(bool clickable) => Clickable(clickable);
     }
 
     public sealed class Polygon : Java.Lang.Object
@@ -221,7 +222,7 @@ namespace Android.Gms.Maps.Model
         {
             this.map = map;
             Points = o.PointList.ToList(); Holes = o.HoleList.ToList(); FillColor = o.FillColor; StrokeColor = o.StrokeColor;
-            StrokeWidth = o.StrokeWidth; ZIndex = o.ZIndex; Geodesic = o.Geodesic; Clickable = o.Clickable; Visible = o.Visible;
+            StrokeWidth = o.StrokeWidth; ZIndex = o.ZIndex; Geodesic = o.IsGeodesic; Clickable = o.IsClickable; Visible = o.IsVisible;
         }
         public string Id { get; } = "pg" + Guid.NewGuid().ToString("N").Substring(0, 6);
         public IList<LatLng> Points { get; set; }
@@ -324,8 +325,9 @@ namespace Android.Gms.Maps.Model
         internal BitmapDescriptor Image;
         internal LatLngBounds Bounds;
         internal float ZIndexValue, TransparencyValue;
-        public bool Visible { get; set; } = true;
-        public bool Clickable { get; set; }
+        internal bool IsVisible = true, IsClickable;
+        public GroundOverlayOptions Visible(bool visible) { IsVisible = visible; return this; }
+        public GroundOverlayOptions Clickable(bool clickable) { IsClickable = clickable; return this; }
         public GroundOverlayOptions InvokeImage(BitmapDescriptor image) { Image = image; return this; }
         public GroundOverlayOptions PositionFromBounds(LatLngBounds bounds) { Bounds = bounds; return this; }
         public GroundOverlayOptions InvokeZIndex(float zIndex) { ZIndexValue = zIndex; return this; }
@@ -335,7 +337,7 @@ namespace Android.Gms.Maps.Model
     public sealed class GroundOverlay : Java.Lang.Object
     {
         readonly Android.Gms.Maps.GoogleMap map;
-        internal GroundOverlay(Android.Gms.Maps.GoogleMap map, GroundOverlayOptions o) { this.map = map; Bounds = o.Bounds; ZIndex = o.ZIndexValue; Transparency = o.TransparencyValue; Visible = o.Visible; Clickable = o.Clickable; }
+        internal GroundOverlay(Android.Gms.Maps.GoogleMap map, GroundOverlayOptions o) { this.map = map; Bounds = o.Bounds; ZIndex = o.ZIndexValue; Transparency = o.TransparencyValue; Visible = o.IsVisible; Clickable = o.IsClickable; }
         public LatLngBounds Bounds { get; set; }
         public float ZIndex { get; set; }
         public float Transparency { get; set; }

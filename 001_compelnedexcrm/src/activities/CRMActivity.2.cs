@@ -205,6 +205,20 @@ namespace com.pelnedex.crm.activities
         }
 
 
+        /// <summary>
+        /// The limited picker whose search reloads the list with a query that takes no text: the
+        /// list it gives is narrowed to the items whose text holds what was typed.
+        /// </summary>
+        public void abreSeletorPopupLimitado<T>(string title, IList objects, View view, EventHandler<Android.Widget.AdapterView.ItemClickEventArgs> evento,
+            Func<Task<List<T>>> recarrega, EventHandler<Android.Content.DialogClickEventArgs> eventoFechar = null, EventHandler<Android.Content.DialogClickEventArgs> eventoLimpar = null)
+        {
+            _ = abreSeletorPopupLimitadoAsync(title, objects, view, evento, async texto =>
+            {
+                var lista = await recarrega() ?? new List<T>();
+                return (IList)lista.Where(i => string.IsNullOrEmpty(texto) || (i?.ToString() ?? string.Empty).IndexOf(texto, StringComparison.OrdinalIgnoreCase) >= 0).ToList();
+            }, eventoFechar, eventoLimpar);
+        }
+
         /// <summary>The limited picker opened from an event handler's sender (an object that is the field's view).</summary>
         public void abreSeletorPopupLimitado(string title, IList objects, object view, EventHandler<Android.Widget.AdapterView.ItemClickEventArgs> evento,
             Func<string,IList> function = null,EventHandler<Android.Content.DialogClickEventArgs> eventoFechar = null, EventHandler<Android.Content.DialogClickEventArgs> eventoLimpar = null,List<Item> objectsSubSeletor = null, bool cancelable = true, Action<object, Android.Widget.AdapterView.ItemClickEventArgs> eventoFinalExecusao = null, bool includePesquisar = true, bool showNoneOption = false,

@@ -140,5 +140,25 @@ namespace com.pelnedex.crm.utils
         {
             return Task.WhenAll(itens.Select(trabalho));
         }
+
+        /// <summary>Runs the work for every item, at most maxParalelo at a time, and ends when all have ended.</summary>
+        public static async Task ParallelForEachAsync<T>(this IEnumerable<T> itens, Func<T, Task> trabalho, int maxParalelo)
+        {
+            using (var vagas = new System.Threading.SemaphoreSlim(Math.Max(1, maxParalelo)))
+            {
+                await Task.WhenAll(itens.Select(async item =>
+                {
+                    await vagas.WaitAsync();
+                    try
+                    {
+                        await trabalho(item);
+                    }
+                    finally
+                    {
+                        vagas.Release();
+                    }
+                }));
+            }
+        }
     }
 }

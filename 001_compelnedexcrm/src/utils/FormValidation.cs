@@ -258,9 +258,9 @@ namespace com.pelnedex.crm.utils
         }
 
         /// <summary>The fields given as an array (PrepareValidation of the list).</summary>
-        public void PrepareValidation(ItemForm[] items, bool bloqueia = false, bool bloqueiaBotoes = true, PVMoeda pvMoeda = null)
+        public void PrepareValidation(ItemForm[] items, bool bloqueia = false, bool bloqueiaBotoes = true, PVMoeda pvMoeda = null, bool reset = false, PVMoeda pvMoedaEntidade = null)
         {
-            PrepareValidation(new List<ItemForm>(items ?? new ItemForm[0]), bloqueia, bloqueiaBotoes, pvMoeda);
+            PrepareValidation(new List<ItemForm>(items ?? new ItemForm[0]), bloqueia, bloqueiaBotoes, pvMoeda, reset, pvMoedaEntidade);
         }
 
         /// <summary>
@@ -324,8 +324,16 @@ namespace com.pelnedex.crm.utils
         /// Adds the currency symbol and the " *" marker to labels, and can disable every input.
         /// Calling it repeatedly yields the same label text.
         /// </summary>
-        public void PrepareValidation(List<ItemForm> items, bool bloqueia = false, bool bloqueiaBotoes = true, PVMoeda pvMoeda = null)
+        /// <remarks>
+        /// reset enables every input first, so a field an earlier call blocked comes back when this
+        /// call does not block; pvMoedaEntidade is the currency under the name the order screens give.
+        /// </remarks>
+        public void PrepareValidation(List<ItemForm> items, bool bloqueia = false, bool bloqueiaBotoes = true, PVMoeda pvMoeda = null, bool reset = false, PVMoeda pvMoedaEntidade = null)
         {
+            pvMoeda = pvMoeda ?? pvMoedaEntidade;
+            if (reset)
+                foreach (var item in items.Where(i => i?.Input != null))
+                    item.Input.Enabled = true;
             foreach (var itemForm in items)
             {
                 if (itemForm.Input != null)

@@ -87,7 +87,7 @@ namespace com.pelnedex.crm.activities.avaliacaodemaquinausada
 
             ovTXT_ValorUnitarioItem.FocusChange += OvTXT_ValorUnitarioItem_FocusChange;
 
-            FormElements = (List<View>)el.ItensMenu(ovTL_Parent);
+            FormElements = el.ItensMenu(ovTL_Parent);
             fv.PrepareValidation(FormElements, false, true);
             AvaliacaoTecnicaItemProdutoAplicado = new AvaliacaoTecnicaItemProdutoAplicado();
             IDAvaliacaoTecnicaItemProdutoAplicado = this.Intent.GetLongExtra("IdAvaliacaoTecnicaItemProdutoAplicado", -1);
@@ -561,7 +561,7 @@ namespace com.pelnedex.crm.activities.avaliacaodemaquinausada
         {
             // The form element list is rebuilt when another activity returns, so validation covers
             // the current views.
-            FormElements = (List<View>)el.ItensMenu(ovTL_Parent);
+            FormElements = el.ItensMenu(ovTL_Parent);
             base.OnActivityResult(requestCode, resultCode, data);
         }
 

@@ -122,8 +122,9 @@ namespace com.pelnedex.crm.fragments.pvpedido
     {
         /// <summary>
         /// Saves the order being edited with its billing document. Once saved, an order with
-        /// alerts that was not released yet raises AlertaPVPedidoBloqueioAprovacaoException, and an
-        /// order past the partner's credit limit raises AlertaPVPedidoAtendeCreditoRotativoException.
+        /// alerts for which the seller gave no reason yet raises
+        /// AlertaPVPedidoBloqueioAprovacaoException, and an order past the partner's credit limit
+        /// raises AlertaPVPedidoAtendeCreditoRotativoException.
         /// </summary>
         public static async Task<ContainerSalvarPedido> Salvar(this PVPedidoBO pvPedidoBO, PVTipoDocumentoCobranca tpd)
         {
@@ -137,7 +138,7 @@ namespace com.pelnedex.crm.fragments.pvpedido
             await pvPedidoBO.Salvar(pedido, pedido.TabelaDeCambioItemEntidade, true);
 
             var alertas = PVPedidoController.GetAlertasByPedido();
-            if (pedido.ValidarAlertaBloqueioAprovacao && alertas.Count > 0)
+            if (alertas.Count > 0 && string.IsNullOrWhiteSpace(pedido.MotivoAprovacao))
                 throw new AlertaPVPedidoBloqueioAprovacaoException(string.Join(Environment.NewLine, alertas.Select(a => a.Mensagem)));
 
             var limite = await pvPedidoBO.ValidaLimiteDeCreditoAsync(pedido);

@@ -4399,10 +4399,10 @@ CREATE TABLE "campodemonstrativo" (
     "idsafra" INTEGER NULL,
     "idusuariocadastro" INTEGER NOT NULL,
     "idusuarioresponsavel" INTEGER NULL,
-    "justificativaarea" TEXT NOT NULL,
+    "justificativaarea" TEXT NULL,
     "justificativacancelamento" TEXT NULL,
     "observacaoresultado" TEXT NULL,
-    "potencialniveltecnologico" TEXT NULL,
+    "potencialniveltecnologico" INTEGER NOT NULL,
     "produtividadeconcorrente" TEXT NULL,
     "produtividadeprodutos" TEXT NULL,
     "resultadofinal" INTEGER NULL,
@@ -5203,7 +5203,7 @@ CREATE TRIGGER CRMSYNC_DELETE_campodemonstrativoponto AFTER DELETE
 
 CREATE TABLE "campodemonstrativoproduto" (
     "idcampodemonstrativoproduto" INTEGER NOT NULL CONSTRAINT "PK_campodemonstrativoproduto" PRIMARY KEY AUTOINCREMENT,
-    "areapropriedade" TEXT NOT NULL,
+    "areapropriedade" TEXT NULL,
     "idcampodemonstrativo" INTEGER NOT NULL,
     "idestagio" INTEGER NOT NULL,
     "idproduto" INTEGER NULL,
@@ -5274,7 +5274,7 @@ CREATE TRIGGER CRMSYNC_DELETE_campodemonstrativoproduto AFTER DELETE
 
 CREATE TABLE "campodemonstrativoprodutoconcorrente" (
     "idcampodemonstrativoprodutoconcorrente" INTEGER NOT NULL CONSTRAINT "PK_campodemonstrativoprodutoconcorrente" PRIMARY KEY AUTOINCREMENT,
-    "areapropriedade" TEXT NOT NULL,
+    "areapropriedade" TEXT NULL,
     "idcampodemonstrativo" INTEGER NOT NULL,
     "idestagio" INTEGER NOT NULL,
     "idregistrante" INTEGER NULL,
@@ -14687,7 +14687,6 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorsolicitacaoservico AFTER DELETE
 CREATE TABLE "configuradorsolmera" (
     "idconfiguradorsolmera" INTEGER NOT NULL CONSTRAINT "PK_configuradorsolmera" PRIMARY KEY AUTOINCREMENT,
     "exibirassinaturasolmera" INTEGER NOT NULL,
-    "listatividadeculturaemail" TEXT NULL,
     "nomenclatura" TEXT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
@@ -14945,6 +14944,10 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorsolmeraassistenciatecnicaenvioemailpor
 
 CREATE TABLE "configuradorsolmeraatividadeculturaemail" (
     "idconfiguradorsolmeraatividadeculturaemail" INTEGER NOT NULL CONSTRAINT "PK_configuradorsolmeraatividadeculturaemail" PRIMARY KEY AUTOINCREMENT,
+    "idconfiguradorrtr" INTEGER NULL,
+    "idcultura" INTEGER NULL,
+    "idservico" INTEGER NULL,
+    "email" TEXT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -47942,7 +47945,7 @@ CREATE TRIGGER CRMSYNC_DELETE_questionariogeral_atendimento AFTER DELETE
 CREATE TABLE "questionariogeralaplicado" (
     "idquestionariogeralaplicado" INTEGER NOT NULL CONSTRAINT "PK_questionariogeralaplicado" PRIMARY KEY AUTOINCREMENT,
     "assinatura" BLOB NULL,
-    "datahoraatualizacao" TEXT NOT NULL,
+    "datahoraatualizacao" TEXT NULL,
     "datahoracadastro" TEXT NOT NULL,
     "idcampodemonstrativo" INTEGER NULL,
     "idcampodemonstrativoproduto" INTEGER NULL,
@@ -51786,7 +51789,7 @@ CREATE TRIGGER CRMSYNC_DELETE_serviceemailanexo AFTER DELETE
 
 CREATE TABLE "servico" (
     "idservico" INTEGER NOT NULL CONSTRAINT "PK_servico" PRIMARY KEY AUTOINCREMENT,
-    "acao_corretiva" TEXT NULL,
+    "acao_corretiva" INTEGER NOT NULL,
     "atividadegerencial" TEXT NULL,
     "ativo" INTEGER NULL,
     "codigo" TEXT NULL,

@@ -151,13 +151,16 @@ namespace com.pelnedex.crm.activities.oportunidade
         }
 
         /// <summary>
-        /// Puts the opportunity form, with the values loaded into it, into the page's scroll view.
+        /// Puts the opportunity form, with the values loaded into it, into the page's scroll view,
+        /// and lists its fields in FormElements.
         /// </summary>
         private void CreateElements()
         {
             formulario ??= LayoutInflater.Inflate(Resource.Layout.OportunidadeFormulario, scrollView, false);
             if (formulario.Parent == null)
                 scrollView.AddView(formulario);
+            // The form's fields, as the checks and the validation read them.
+            FormElements = el.ItensMenu(ovSCV_Page, false);
         }
 
         /// <summary>

@@ -6,9 +6,10 @@ using CRM.Entidades.entidades;
 namespace CRM.Regras.regras
 {
     /// <summary>
-    /// Rules over ConfiguradorRebanho: the herd settings, through ConfiguradorRebanhoDAO.
+    /// The dairy herd settings in force (whether lactation groups are required), through
+    /// ConfiguradorRebanhoDAO.
     /// </summary>
-    public partial class ConfiguradorRebanhoBO
+    public class ConfiguradorRebanhoBO
     {
         private readonly ConfiguradorRebanhoDAO ConfiguradorRebanhoDAO;
 
@@ -17,10 +18,7 @@ namespace CRM.Regras.regras
             ConfiguradorRebanhoDAO = new ConfiguradorRebanhoDAO(TransactionDB, Controller);
         }
 
-        /// <summary>
-        /// The herd settings in force (the app's database holds those of the context's group);
-        /// null when none were received.
-        /// </summary>
+        /// <summary>The settings of the user's context; null when none is registered.</summary>
         public ConfiguradorRebanho GetConfiguracaoPorContexto()
         {
             return ConfiguradorRebanhoDAO.GetFirst();

@@ -17466,7 +17466,7 @@ CREATE TABLE "croquiarea" (
     "idcroquiarea" INTEGER NOT NULL CONSTRAINT "PK_croquiarea" PRIMARY KEY AUTOINCREMENT,
     "areasempropriedade" TEXT NULL,
     "datacadastro" TEXT NULL,
-    "halqueire" TEXT NULL,
+    "halqueire" REAL NULL,
     "idparceiro" INTEGER NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
@@ -37746,6 +37746,7 @@ CREATE TRIGGER CRMSYNC_DELETE_plantelideal AFTER DELETE
 
 CREATE TABLE "plantiocolheita" (
     "idplantiocolheita" INTEGER NOT NULL CONSTRAINT "PK_plantiocolheita" PRIMARY KEY AUTOINCREMENT,
+    "area" TEXT NOT NULL DEFAULT (0),
     "areaacolher" TEXT NULL,
     "colheitamultipla" TEXT NULL,
     "datafinal" TEXT NULL,

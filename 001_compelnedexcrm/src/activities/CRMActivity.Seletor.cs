@@ -33,18 +33,60 @@ namespace com.pelnedex.crm.activities
             abreSeletorPopup<DBNull>(title, objects, view, evento);
         }
 
-        public void abreSeletorPopup<TResult>(int title, IList objects, View view, EventHandler<AdapterView.ItemClickEventArgs> evento, Func<TResult> function = null, EventHandler<DialogClickEventArgs> eventoFechar = null, EventHandler<DialogClickEventArgs> eventoLimpar = null, List<Item> objectsSubSeletor = null, bool cancelable = true, bool preSearch = false, bool allowNull = false, bool autoSelect = false, bool ignoreNulos = false, bool adicionarNenhum = false, EventHandler<DialogClickEventArgs> nenhum = null, bool adicionarBtnVoltar = true, bool ordenar = false, Func<TResult> selectedItemNull = null, EventHandler<DialogClickEventArgs> deselect = null, Func<TResult> todos = null, bool adicionarTodas = false, List<Item> consulta = null, bool incluirBotaoAgrupamentoProdutosSelecao = false, bool showAdd = true, EventHandler<DialogClickEventArgs> buttonDelete = null, Func<TResult> limpaFiltro = null)
+        public void abreSeletorPopup<TResult>(int title, IList objects, View view, EventHandler<AdapterView.ItemClickEventArgs> evento, Func<TResult> function = null, EventHandler<DialogClickEventArgs> eventoFechar = null, EventHandler<DialogClickEventArgs> eventoLimpar = null, List<Item> objectsSubSeletor = null, bool cancelable = true, bool preSearch = false, bool allowNull = false, bool autoSelect = false, bool ignoreNulos = false, bool adicionarNenhum = false, EventHandler<DialogClickEventArgs> nenhum = null, bool adicionarBtnVoltar = true, bool ordenar = false, Func<TResult> selectedItemNull = null, EventHandler<DialogClickEventArgs> deselect = null, Func<TResult> todos = null, bool adicionarTodas = false, List<Item> consulta = null, bool incluirBotaoAgrupamentoProdutosSelecao = false, bool showAdd = true, EventHandler<DialogClickEventArgs> buttonDelete = null, Func<TResult> limpaFiltro = null, bool comSugestao = false, EventHandler<DialogClickEventArgs> btnLimpar_Click = null, object options = null, bool showBtnLimpar = false)
         {
-            abreSeletorPopup(GetString(title), objects, view, evento, function, eventoFechar, eventoLimpar, objectsSubSeletor, cancelable, preSearch, allowNull, autoSelect, ignoreNulos, adicionarNenhum, nenhum, adicionarBtnVoltar, ordenar, selectedItemNull, deselect, todos, adicionarTodas, consulta, incluirBotaoAgrupamentoProdutosSelecao, showAdd, buttonDelete, limpaFiltro);
+            abreSeletorPopup(GetString(title), objects, view, evento, function, eventoFechar, eventoLimpar, objectsSubSeletor, cancelable, preSearch, allowNull, autoSelect, ignoreNulos, adicionarNenhum, nenhum, adicionarBtnVoltar, ordenar, selectedItemNull, deselect, todos, adicionarTodas, consulta, incluirBotaoAgrupamentoProdutosSelecao, showAdd, buttonDelete, limpaFiltro, comSugestao, btnLimpar_Click, options, showBtnLimpar);
         }
 
         /// <summary>
-        /// The picker of the sketches found near the capture position (property screen): the general
-        /// picker, with the search box from the start when preSearch.
+        /// The picker of the sketches found near the capture position (property screen). Unlike
+        /// the general picker it stays open after a pick: evento gets, with the pick, the action
+        /// that closes it, and runs it once the pick went through. The search box shows from the
+        /// start with preSearch (or for more than five items).
         /// </summary>
-        public void abreSeletorPopupColetarCroqui<TResult>(string title, IList objects, View view, EventHandler<AdapterView.ItemClickEventArgs> evento, Func<TResult> function = null, EventHandler<DialogClickEventArgs> eventoFechar = null, EventHandler<DialogClickEventArgs> eventoLimpar = null, bool preSearch = false)
+        public void abreSeletorPopupColetarCroqui<TResult>(string title, IList objects, View view, Action<object, AdapterView.ItemClickEventArgs, Action> evento, Func<TResult> function = null, EventHandler<DialogClickEventArgs> eventoFechar = null, EventHandler<DialogClickEventArgs> eventoLimpar = null, bool preSearch = false)
         {
-            abreSeletorPopup(title, objects, view, evento, function, eventoFechar, eventoLimpar, preSearch: preSearch);
+            try
+            {
+                limpaJanela();
+                var convertView = LayoutInflater.Inflate(Resource.Layout.seletor_template_dinamico_full_screen, null);
+                var customTitle = Android.Views.View.Inflate(this, Resource.Layout.layout_title_alert, null);
+                alertDialogRef = new AlertDialog.Builder(this).Create();
+                alertDialogRef.SetView(convertView);
+                alertDialogRef.SetCustomTitle(customTitle);
+                customTitle.FindViewById<TextView>(Resource.Id.title).Text = title;
+                alertDialogRef.SetButton(GetString(Resource.String.cancel), eventoFechar ?? ((s, e) => limpaJanela()));
+                if (eventoLimpar != null)
+                    alertDialogRef.SetButton2(GetString(Resource.String.limpar), eventoLimpar);
+
+                var ovTXT_Seletor = convertView.FindViewById<EditText>(Resource.Id.OVtxt_Seletor);
+                var lv = convertView.FindViewById<ListView>(Resource.Id.LV_Itens);
+                var vwLocadorDadosSelecao = convertView.FindViewById<LinearLayout>(Resource.Id.linearlayout_locadorDadosSelecao);
+                var vwDivisorPesquisa = convertView.FindViewById<View>(Resource.Id.divisor_TXT_Seletor);
+                convertView.FindViewById<Spinner>(Resource.Id.OVspn_Seletor).Visibility = ViewStates.Gone;
+
+                bool vazio = objects == null || objects.Count == 0;
+                bool pesquisa = !vazio && (preSearch || objects.Count > 5);
+                vwLocadorDadosSelecao.Visibility = vazio ? ViewStates.Visible : ViewStates.Gone;
+                ovTXT_Seletor.Visibility = vwDivisorPesquisa.Visibility = pesquisa ? ViewStates.Visible : ViewStates.Gone;
+                if (!vazio)
+                {
+                    if (pesquisa)
+                        ovTXT_Seletor.AfterTextChanged += (s, e) =>
+                        {
+                            chave = ovTXT_Seletor.Text.Trim();
+                            lv.Adapter = getArrayAdapter(this, objects, Resource.Layout.seletor_item_template_dinamico_full_screen, chave);
+                        };
+                    lv.Adapter = getArrayAdapter(this, objects, Resource.Layout.seletor_item_template_dinamico_full_screen);
+                    lv.ItemClick += (s, e) => evento(s, e, limpaJanela);
+                }
+                alertDialogRef.Show();
+                alertDialogRef.SetOnKeyListener(this);
+            }
+            catch
+            {
+                limpaJanela();
+            }
         }
 
         /// <summary>
@@ -63,6 +105,12 @@ namespace com.pelnedex.crm.activities
             {
                 progresso?.Dismiss();
             }
+        }
+
+        /// <summary>The form whose fifth argument is named currentselection (the function).</summary>
+        public void abreSeletorPopup<TResult>(string title, IList objects, View view, EventHandler<AdapterView.ItemClickEventArgs> evento, Func<TResult> currentselection, EventHandler<DialogClickEventArgs> eventoFechar, EventHandler<DialogClickEventArgs> eventoLimpar, List<Item> objectsSubSeletor, bool? allowNull)
+        {
+            abreSeletorPopup(title, objects, view, evento, currentselection, eventoFechar, eventoLimpar, objectsSubSeletor, cancelable: true, allowNull: allowNull ?? false);
         }
 
         /// <summary>
@@ -88,11 +136,15 @@ namespace com.pelnedex.crm.activities
         /// eventoLimpar; consulta for objectsSubSeletor; adicionarTodas adds an "all" button that
         /// empties the field (no single item chosen). showAdd and incluirBotaoAgrupamentoProdutosSelecao
         /// name buttons this picker does not offer (no add or grouping action is given with them).
+        /// comSugestao shows the search box from the start (preSearch); btnLimpar_Click stands for
+        /// eventoLimpar and showBtnLimpar for allowNull; options carries nothing this picker reads.
         /// </summary>
-        public void abreSeletorPopup<TResult>(string title, IList objects, View view, EventHandler<AdapterView.ItemClickEventArgs> evento, Func<TResult> function = null, EventHandler<DialogClickEventArgs> eventoFechar = null, EventHandler<DialogClickEventArgs> eventoLimpar = null, List<Item> objectsSubSeletor = null, bool cancelable = true, bool preSearch = false, bool allowNull = false, bool autoSelect = false, bool ignoreNulos = false, bool adicionarNenhum = false, EventHandler<DialogClickEventArgs> nenhum = null, bool adicionarBtnVoltar = true, bool ordenar = false, Func<TResult> selectedItemNull = null, EventHandler<DialogClickEventArgs> deselect = null, Func<TResult> todos = null, bool adicionarTodas = false, List<Item> consulta = null, bool incluirBotaoAgrupamentoProdutosSelecao = false, bool showAdd = true, EventHandler<DialogClickEventArgs> buttonDelete = null, Func<TResult> limpaFiltro = null)
+        public void abreSeletorPopup<TResult>(string title, IList objects, View view, EventHandler<AdapterView.ItemClickEventArgs> evento, Func<TResult> function = null, EventHandler<DialogClickEventArgs> eventoFechar = null, EventHandler<DialogClickEventArgs> eventoLimpar = null, List<Item> objectsSubSeletor = null, bool cancelable = true, bool preSearch = false, bool allowNull = false, bool autoSelect = false, bool ignoreNulos = false, bool adicionarNenhum = false, EventHandler<DialogClickEventArgs> nenhum = null, bool adicionarBtnVoltar = true, bool ordenar = false, Func<TResult> selectedItemNull = null, EventHandler<DialogClickEventArgs> deselect = null, Func<TResult> todos = null, bool adicionarTodas = false, List<Item> consulta = null, bool incluirBotaoAgrupamentoProdutosSelecao = false, bool showAdd = true, EventHandler<DialogClickEventArgs> buttonDelete = null, Func<TResult> limpaFiltro = null, bool comSugestao = false, EventHandler<DialogClickEventArgs> btnLimpar_Click = null, object options = null, bool showBtnLimpar = false)
         {
             function = function ?? selectedItemNull ?? todos ?? limpaFiltro;
-            eventoLimpar = eventoLimpar ?? deselect ?? buttonDelete;
+            eventoLimpar = eventoLimpar ?? deselect ?? buttonDelete ?? btnLimpar_Click;
+            preSearch = preSearch || comSugestao;
+            allowNull = allowNull || showBtnLimpar;
             objectsSubSeletor = objectsSubSeletor ?? consulta;
             try
             {
@@ -221,14 +273,66 @@ namespace com.pelnedex.crm.activities
             abreSeletorPopup(title, objects, view as View, evento);
         }
 
-        public void abreSeletorPopup<TResult>(int title, IList objects, object view, EventHandler<AdapterView.ItemClickEventArgs> evento, Func<TResult> function = null, EventHandler<DialogClickEventArgs> eventoFechar = null, EventHandler<DialogClickEventArgs> eventoLimpar = null, List<Item> objectsSubSeletor = null, bool cancelable = true, bool preSearch = false, bool allowNull = false, bool autoSelect = false, bool ignoreNulos = false, bool adicionarNenhum = false, EventHandler<DialogClickEventArgs> nenhum = null, bool adicionarBtnVoltar = true, bool ordenar = false, Func<TResult> selectedItemNull = null, EventHandler<DialogClickEventArgs> deselect = null, Func<TResult> todos = null, bool adicionarTodas = false, List<Item> consulta = null, bool incluirBotaoAgrupamentoProdutosSelecao = false, bool showAdd = true, EventHandler<DialogClickEventArgs> buttonDelete = null, Func<TResult> limpaFiltro = null)
+        public void abreSeletorPopup<TResult>(int title, IList objects, object view, EventHandler<AdapterView.ItemClickEventArgs> evento, Func<TResult> function = null, EventHandler<DialogClickEventArgs> eventoFechar = null, EventHandler<DialogClickEventArgs> eventoLimpar = null, List<Item> objectsSubSeletor = null, bool cancelable = true, bool preSearch = false, bool allowNull = false, bool autoSelect = false, bool ignoreNulos = false, bool adicionarNenhum = false, EventHandler<DialogClickEventArgs> nenhum = null, bool adicionarBtnVoltar = true, bool ordenar = false, Func<TResult> selectedItemNull = null, EventHandler<DialogClickEventArgs> deselect = null, Func<TResult> todos = null, bool adicionarTodas = false, List<Item> consulta = null, bool incluirBotaoAgrupamentoProdutosSelecao = false, bool showAdd = true, EventHandler<DialogClickEventArgs> buttonDelete = null, Func<TResult> limpaFiltro = null, bool comSugestao = false, EventHandler<DialogClickEventArgs> btnLimpar_Click = null, object options = null, bool showBtnLimpar = false)
         {
-            abreSeletorPopup(title, objects, view as View, evento, function, eventoFechar, eventoLimpar, objectsSubSeletor, cancelable, preSearch, allowNull, autoSelect, ignoreNulos, adicionarNenhum, nenhum, adicionarBtnVoltar, ordenar, selectedItemNull, deselect, todos, adicionarTodas, consulta, incluirBotaoAgrupamentoProdutosSelecao, showAdd, buttonDelete, limpaFiltro);
+            abreSeletorPopup(title, objects, view as View, evento, function, eventoFechar, eventoLimpar, objectsSubSeletor, cancelable, preSearch, allowNull, autoSelect, ignoreNulos, adicionarNenhum, nenhum, adicionarBtnVoltar, ordenar, selectedItemNull, deselect, todos, adicionarTodas, consulta, incluirBotaoAgrupamentoProdutosSelecao, showAdd, buttonDelete, limpaFiltro, comSugestao, btnLimpar_Click, options, showBtnLimpar);
         }
 
-        public void abreSeletorPopup<TResult>(string title, IList objects, object view, EventHandler<AdapterView.ItemClickEventArgs> evento, Func<TResult> function = null, EventHandler<DialogClickEventArgs> eventoFechar = null, EventHandler<DialogClickEventArgs> eventoLimpar = null, List<Item> objectsSubSeletor = null, bool cancelable = true, bool preSearch = false, bool allowNull = false, bool autoSelect = false, bool ignoreNulos = false, bool adicionarNenhum = false, EventHandler<DialogClickEventArgs> nenhum = null, bool adicionarBtnVoltar = true, bool ordenar = false, Func<TResult> selectedItemNull = null, EventHandler<DialogClickEventArgs> deselect = null, Func<TResult> todos = null, bool adicionarTodas = false, List<Item> consulta = null, bool incluirBotaoAgrupamentoProdutosSelecao = false, bool showAdd = true, EventHandler<DialogClickEventArgs> buttonDelete = null, Func<TResult> limpaFiltro = null)
+        public void abreSeletorPopup<TResult>(string title, IList objects, object view, EventHandler<AdapterView.ItemClickEventArgs> evento, Func<TResult> function = null, EventHandler<DialogClickEventArgs> eventoFechar = null, EventHandler<DialogClickEventArgs> eventoLimpar = null, List<Item> objectsSubSeletor = null, bool cancelable = true, bool preSearch = false, bool allowNull = false, bool autoSelect = false, bool ignoreNulos = false, bool adicionarNenhum = false, EventHandler<DialogClickEventArgs> nenhum = null, bool adicionarBtnVoltar = true, bool ordenar = false, Func<TResult> selectedItemNull = null, EventHandler<DialogClickEventArgs> deselect = null, Func<TResult> todos = null, bool adicionarTodas = false, List<Item> consulta = null, bool incluirBotaoAgrupamentoProdutosSelecao = false, bool showAdd = true, EventHandler<DialogClickEventArgs> buttonDelete = null, Func<TResult> limpaFiltro = null, bool comSugestao = false, EventHandler<DialogClickEventArgs> btnLimpar_Click = null, object options = null, bool showBtnLimpar = false)
         {
-            abreSeletorPopup(title, objects, view as View, evento, function, eventoFechar, eventoLimpar, objectsSubSeletor, cancelable, preSearch, allowNull, autoSelect, ignoreNulos, adicionarNenhum, nenhum, adicionarBtnVoltar, ordenar, selectedItemNull, deselect, todos, adicionarTodas, consulta, incluirBotaoAgrupamentoProdutosSelecao, showAdd, buttonDelete, limpaFiltro);
+            abreSeletorPopup(title, objects, view as View, evento, function, eventoFechar, eventoLimpar, objectsSubSeletor, cancelable, preSearch, allowNull, autoSelect, ignoreNulos, adicionarNenhum, nenhum, adicionarBtnVoltar, ordenar, selectedItemNull, deselect, todos, adicionarTodas, consulta, incluirBotaoAgrupamentoProdutosSelecao, showAdd, buttonDelete, limpaFiltro, comSugestao, btnLimpar_Click, options, showBtnLimpar);
+        }
+
+        /// <summary>The list adapter of getArrayAdapter for this screen (the form the screens call on themselves).</summary>
+        public ArrayAdapter getArrayAdapter(IList objects, int? resource)
+        {
+            return getArrayAdapter(this, objects, resource);
+        }
+
+        /// <summary>
+        /// The picker form whose sixth argument is a flag: with it the search box shows from the
+        /// start (preSearch).
+        /// </summary>
+        public void abreSeletorPopup<TResult>(string title, IList objects, View view, EventHandler<AdapterView.ItemClickEventArgs> evento, Func<TResult> function, bool preSearch)
+        {
+            abreSeletorPopup(title, objects, view, evento, function, cancelable: true, preSearch: preSearch);
+        }
+
+        public void abreSeletorPopup<TResult>(int title, IList objects, View view, EventHandler<AdapterView.ItemClickEventArgs> evento, Func<TResult> function, bool preSearch)
+        {
+            abreSeletorPopup(GetString(title), objects, view, evento, function, cancelable: true, preSearch: preSearch);
+        }
+
+        /// <summary>Hides the soft keyboard of the field in focus.</summary>
+        public void HideKeyboard()
+        {
+            DroidUtils.EscondeTeclado(this);
+        }
+
+        /// <summary>Hides the soft keyboard and takes the focus off the field that had it.</summary>
+        public void HideSoftKeyboard()
+        {
+            var foco = CurrentFocus;
+            DroidUtils.EscondeTeclado(this);
+            foco?.ClearFocus();
+        }
+
+        /// <summary>
+        /// The actions a screen always offers on its field's action picker (it fills the list
+        /// once); insereItemNoSeletorAcao puts them back into an action list.
+        /// </summary>
+        public List<ItemSeletorAcao> ItensBaseSeletorAcao { get; } = new List<ItemSeletorAcao>();
+
+        /// <summary>
+        /// Puts the screen's base actions at the start of the list, each one not there yet (by its
+        /// request code), keeping the actions the list already holds after them.
+        /// </summary>
+        public void insereItemNoSeletorAcao(List<ItemSeletorAcao> acoes)
+        {
+            if (acoes == null)
+                return;
+            var faltando = ItensBaseSeletorAcao.Where(b => !acoes.Any(a => a.requestCode == b.requestCode)).ToList();
+            acoes.InsertRange(0, faltando);
         }
 
         /// <summary>
@@ -245,13 +349,25 @@ namespace com.pelnedex.crm.activities
             eventoFechar: eventoFecharSeletor == null ? null : (s, e) => { limpaJanela(); eventoFecharSeletor(); });
         }
 
-        /// <summary>The picker of abreSeletorPopup, opened on the UI thread; ends once it shows.</summary>
-        public Task abreSeletorPopupAsync<TResult>(int title, IList objects, View view, EventHandler<AdapterView.ItemClickEventArgs> evento, Func<TResult> function = null, EventHandler<DialogClickEventArgs> eventoFechar = null, EventHandler<DialogClickEventArgs> eventoLimpar = null, List<Item> objectsSubSeletor = null, bool cancelable = true, bool preSearch = false, bool allowNull = false, bool autoSelect = false, bool ignoreNulos = false, bool adicionarNenhum = false, EventHandler<DialogClickEventArgs> nenhum = null, bool adicionarBtnVoltar = true, bool ordenar = false, Func<TResult> selectedItemNull = null, EventHandler<DialogClickEventArgs> deselect = null, Func<TResult> todos = null, bool adicionarTodas = false, List<Item> consulta = null, bool incluirBotaoAgrupamentoProdutosSelecao = false, bool showAdd = true, EventHandler<DialogClickEventArgs> buttonDelete = null, Func<TResult> limpaFiltro = null)
+        /// <summary>The async picker with no function to give its result type (DBNull).</summary>
+        public Task abreSeletorPopupAsync(string title, IList objects, View view, EventHandler<AdapterView.ItemClickEventArgs> evento, EventHandler<DialogClickEventArgs> eventoFechar = null, EventHandler<DialogClickEventArgs> eventoLimpar = null, bool incluirBotaoAgrupamentoProdutosSelecao = false)
         {
             var aberto = new TaskCompletionSource<bool>();
             RunOnUiThread(() =>
             {
-                abreSeletorPopup(title, objects, view, evento, function, eventoFechar, eventoLimpar, objectsSubSeletor, cancelable, preSearch, allowNull, autoSelect, ignoreNulos, adicionarNenhum, nenhum, adicionarBtnVoltar, ordenar, selectedItemNull, deselect, todos, adicionarTodas, consulta, incluirBotaoAgrupamentoProdutosSelecao, showAdd, buttonDelete, limpaFiltro);
+                abreSeletorPopup<DBNull>(title, objects, view, evento, null, eventoFechar, eventoLimpar, incluirBotaoAgrupamentoProdutosSelecao: incluirBotaoAgrupamentoProdutosSelecao);
+                aberto.TrySetResult(true);
+            });
+            return aberto.Task;
+        }
+
+        /// <summary>The picker of abreSeletorPopup, opened on the UI thread; ends once it shows.</summary>
+        public Task abreSeletorPopupAsync<TResult>(int title, IList objects, View view, EventHandler<AdapterView.ItemClickEventArgs> evento, Func<TResult> function = null, EventHandler<DialogClickEventArgs> eventoFechar = null, EventHandler<DialogClickEventArgs> eventoLimpar = null, List<Item> objectsSubSeletor = null, bool cancelable = true, bool preSearch = false, bool allowNull = false, bool autoSelect = false, bool ignoreNulos = false, bool adicionarNenhum = false, EventHandler<DialogClickEventArgs> nenhum = null, bool adicionarBtnVoltar = true, bool ordenar = false, Func<TResult> selectedItemNull = null, EventHandler<DialogClickEventArgs> deselect = null, Func<TResult> todos = null, bool adicionarTodas = false, List<Item> consulta = null, bool incluirBotaoAgrupamentoProdutosSelecao = false, bool showAdd = true, EventHandler<DialogClickEventArgs> buttonDelete = null, Func<TResult> limpaFiltro = null, bool comSugestao = false, EventHandler<DialogClickEventArgs> btnLimpar_Click = null, object options = null, bool showBtnLimpar = false)
+        {
+            var aberto = new TaskCompletionSource<bool>();
+            RunOnUiThread(() =>
+            {
+                abreSeletorPopup(title, objects, view, evento, function, eventoFechar, eventoLimpar, objectsSubSeletor, cancelable, preSearch, allowNull, autoSelect, ignoreNulos, adicionarNenhum, nenhum, adicionarBtnVoltar, ordenar, selectedItemNull, deselect, todos, adicionarTodas, consulta, incluirBotaoAgrupamentoProdutosSelecao, showAdd, buttonDelete, limpaFiltro, comSugestao, btnLimpar_Click, options, showBtnLimpar);
                 aberto.TrySetResult(true);
             });
             return aberto.Task;
@@ -282,6 +398,22 @@ namespace com.pelnedex.crm.activities
                     origem.CopyTo(destino);
             }
             return path;
+        }
+    }
+
+}
+
+namespace com.pelnedex.crm
+{
+    /// <summary>
+    /// The picker over a typed list (IList&lt;T&gt;, which is no IList): the list is handed to
+    /// the general picker as a list of its items.
+    /// </summary>
+    public static class CRMActivitySeletorExtensions
+    {
+        public static void abreSeletorPopup<TResult, TItem>(this activities.CRMActivity tela, string title, IList<TItem> objects, View view, EventHandler<AdapterView.ItemClickEventArgs> evento, Func<TResult> function = null, EventHandler<DialogClickEventArgs> eventoFechar = null, EventHandler<DialogClickEventArgs> eventoLimpar = null)
+        {
+            tela.abreSeletorPopup(title, objects == null ? null : new List<TItem>(objects), view, evento, function, eventoFechar, eventoLimpar);
         }
     }
 }

@@ -11,6 +11,7 @@ using CRM.DAO.contexto;
 using CRM.DAO.dao;
 using CRM.DAO.interfaces;
 using CRM.DAO.SQLite;
+using CRM.Entidades;
 using CRM.Entidades.container;
 using CRM.Entidades.entidades;
 using CRM.Entidades.enums;
@@ -469,6 +470,57 @@ namespace CRM.Tests
             Assert.Equal(new[] { "Pendente", "Parcialmente atendido", "Atendido" }, itens.Select(x => x.Situacao).ToArray());
             Assert.Equal("A1 - Adubo", itens[0].CodigoNomeProduto);
             Assert.Equal("SC", itens[0].NomeUnidadeDeMedida);
+        }
+
+        [Fact]
+        public void FluxoDeAtividade_AtividadeSoSalvaComFluxoEmAndamentoQueATem()
+        {
+            CriarTabela<FluxoDeAtividadeAcompanhamento>();
+            CriarTabela<FluxoDeAtividade>();
+            CriarTabela<FluxoDeAtividadeEtapa>();
+            CriarTabela<FluxoDeAtividadeEtapaAtividade>();
+            Executar("INSERT INTO FLUXODEATIVIDADEACOMPANHAMENTO (IDFLUXODEATIVIDADEACOMPANHAMENTO, IDFLUXODEATIVIDADE, IDPARCEIRO, SITUACAO) VALUES (1, 10, 7, 1)");
+            Executar("INSERT INTO FLUXODEATIVIDADEACOMPANHAMENTO (IDFLUXODEATIVIDADEACOMPANHAMENTO, IDFLUXODEATIVIDADE, IDPARCEIRO, SITUACAO) VALUES (2, 10, 7, 2)");
+            Executar("INSERT INTO FLUXODEATIVIDADE (IDFLUXODEATIVIDADE, DESCRICAO) VALUES (10, 'Soja')");
+            Executar("INSERT INTO FLUXODEATIVIDADEETAPA (IDFLUXODEATIVIDADEETAPA, IDFLUXODEATIVIDADE, DESCRICAO) VALUES (20, 10, 'Campo')");
+            Executar("INSERT INTO FLUXODEATIVIDADEETAPAATIVIDADE (IDFLUXODEATIVIDADEETAPAATIVIDADE, IDFLUXODEATIVIDADEETAPA, ATIVIDADE) VALUES (30, 20, @ATIVIDADE)",
+                new Dictionary<string, object> { ["ATIVIDADE"] = (int)FluxoDeAtividadeEtapaAtividadeAtividade.Vistoria });
+
+            var bo = new FluxoDeAtividadeAcompanhamentoAtividadeBO();
+            Assert.Equal("OK", bo.VerificaSePodeSalvarAtividadeComBaseNoFluxo(new FluxoDeAtividadeAcompanhamentoAtividade { IDFluxoDeAtividadeAcompanhamento = 1, Atividade = FluxoDeAtividadeEtapaAtividadeAtividade.Vistoria }));
+            Assert.NotEqual("OK", bo.VerificaSePodeSalvarAtividadeComBaseNoFluxo(new FluxoDeAtividadeAcompanhamentoAtividade { IDFluxoDeAtividadeAcompanhamento = 1, Atividade = FluxoDeAtividadeEtapaAtividadeAtividade.Recomendacao }));
+            Assert.NotEqual("OK", bo.VerificaSePodeSalvarAtividadeComBaseNoFluxo(new FluxoDeAtividadeAcompanhamentoAtividade { IDFluxoDeAtividadeAcompanhamento = 2, Atividade = FluxoDeAtividadeEtapaAtividadeAtividade.Vistoria }));
+            Assert.Single(new FluxoDeAtividadeEtapaAtividadeBO().GetListaAtividadesPorFluxoDeAtividade(10, "VISTORIA"));
+        }
+
+        [Fact]
+        public void KPINotasEmitidas_SomaOValorDoUsuarioEmCadaUmDosTresUltimosMeses()
+        {
+            CriarTabela<KPINotasEmitidas>();
+            var mes = new DateTime(Contexto.Instance.DataHoraAtual.Year, Contexto.Instance.DataHoraAtual.Month, 1);
+            var linhas = new[] { (1L, 5L, mes, 100M), (2L, 5L, mes.AddDays(3), 50M), (3L, 5L, mes.AddMonths(-1), -20M),
+                                 (4L, 5L, mes.AddMonths(-2).AddDays(1), 30M), (5L, 5L, mes.AddMonths(-3), 999M), (6L, 6L, mes, 999M) };
+            foreach (var (id, usuario, data, valor) in linhas)
+                Executar("INSERT INTO KPINOTASEMITIDAS (IDKPINOTASEMITIDAS, IDUSUARIO, DATA, VALOR) VALUES (@ID, @USUARIO, @DATA, @VALOR)",
+                    new Dictionary<string, object> { ["ID"] = id, ["USUARIO"] = usuario, ["DATA"] = data, ["VALOR"] = valor });
+
+            var valores = new KPINotasEmitidasBO().GetValoresUltimosTresMesesByUsuario(5);
+            Assert.Equal(150M, valores.Item1);
+            Assert.Equal(-20M, valores.Item2);
+            Assert.Equal(30M, valores.Item3);
+        }
+
+        [Fact]
+        public async Task Combo_RegistrosPeloIdPelaDescricaoEDaEmpresa()
+        {
+            CriarTabela<ProdutoGrupoRemessa>();
+            foreach (var (id, descricao, empresa) in new[] { (1L, "Granel", (long?)3), (2L, "Big bag", (long?)3), (3L, "Granel fino", (long?)4), (4L, "Granel comum", (long?)null) })
+                Executar("INSERT INTO PRODUTOGRUPOREMESSA (IDPRODUTOGRUPOREMESSA, DESCRICAO, IDEMPRESA) VALUES (@ID, @DESCRICAO, @EMPRESA)",
+                    new Dictionary<string, object> { ["ID"] = id, ["DESCRICAO"] = descricao, ["EMPRESA"] = empresa });
+
+            var bo = new ComboBO();
+            Assert.Equal("Big bag", (await bo.AutoCompleteAsync<ProdutoGrupoRemessa>(new FiltroAutoComplete { IDCombo = "2", IDEmpresa = "3", Filtro = "" })).Single().Descricao);
+            Assert.Equal(new long[] { 1, 4 }, (await bo.AutoCompleteAsync<ProdutoGrupoRemessa>(new FiltroAutoComplete { IDEmpresa = "3", Filtro = "granel" })).Select(x => x.IDProdutoGrupoRemessa).OrderBy(x => x).ToArray());
         }
     }
 }

@@ -1,190 +1,176 @@
 using System;
-using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 using Android.App;
-using Android.Content;
 using Android.Content.PM;
 using Android.OS;
-using Android.Views;
 using Android.Widget;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.arquitetura.regras.atendimento;
 using com.pelnedex.crm.arquitetura.repository.ocorrenciaidentificada;
+using com.pelnedex.crm.arquitetura.repository.propriedade;
 using com.pelnedex.crm.arquitetura.repository.safra;
-using com.pelnedex.crm.arquitetura.repository.vinculoimobiliario;
 using com.pelnedex.crm.domain.niveldecomprometimento;
 using com.pelnedex.crm.domain.ocorrenciadegenerativa;
 using com.pelnedex.crm.domain.ocorrenciaidentificada;
+using com.pelnedex.crm.domain.propriedade;
 using com.pelnedex.crm.domain.safra;
 using com.pelnedex.crm.domain.tipoocorrencia;
-using com.pelnedex.crm.domain.vinculoimobiliario;
 using com.pelnedex.crm.utils;
 
 namespace com.pelnedex.crm.activities.ocorrenciaidentificada
 {
     /// <summary>
-    /// An occurrence identified on the producer of the visit being edited
-    /// (RegraAtendimento.atendimento): the season and property it was found on, the occurrence
-    /// (chosen by its type), the commitment level, the loss percentage, the specification, the
-    /// technical recommendations and whether it needs control. Opened with
-    /// "idOcorrenciaIdentificada" to edit one (-1 or absent: a new one in the visit); saving or
-    /// deleting closes the screen with Ok.
+    /// One occurrence (pest, disease, damage) identified in the visit being edited
+    /// (RegraAtendimento.atendimento): the one of the "idOcorrenciaIdentificada" extra, or a new
+    /// one for the visit's partner when the extra is missing or -1. Season, property, kind,
+    /// occurrence and level are picked from their lists; saving writes it through
+    /// OcorrenciaIdentificadaRepository and closes the screen with Result.Ok.
     /// </summary>
     [Activity(Label = "OcorrenciaIdentificadaActivity", ConfigurationChanges = ConfigChanges.Orientation | ConfigChanges.KeyboardHidden | ConfigChanges.ScreenSize)]
     public class OcorrenciaIdentificadaActivity : CRMActivity
     {
-        private Spinner ovSP_Safra => FindViewById<Spinner>(Resource.Id.ovSP_Safra);
-        private Spinner ovSP_Propriedade => FindViewById<Spinner>(Resource.Id.ovSP_Propriedade);
-        private Spinner ovSP_TipoOcorrencia => FindViewById<Spinner>(Resource.Id.ovSP_TipoOcorrencia);
-        private Spinner ovSP_Ocorrencia => FindViewById<Spinner>(Resource.Id.ovSP_Ocorrencia);
-        private Spinner ovSP_NivelComprometimento => FindViewById<Spinner>(Resource.Id.ovSP_NivelComprometimento);
-        private EditText ovTXT_PercentualPerda => FindViewById<EditText>(Resource.Id.ovTXT_PercentualPerda);
-        private EditText ovTXT_Especificacao => FindViewById<EditText>(Resource.Id.ovTXT_Especificacao);
-        private EditText ovTXT_Recomendacoes => FindViewById<EditText>(Resource.Id.ovTXT_Recomendacoes);
-        private CheckBox ovCB_NecessitaControle => FindViewById<CheckBox>(Resource.Id.ovCB_NecessitaControle);
+        EditText ovTXT_Safra => FindViewById<EditText>(Resource.Id.ovTXT_OcorrenciaSafra);
+        EditText ovTXT_Propriedade => FindViewById<EditText>(Resource.Id.ovTXT_OcorrenciaPropriedade);
+        EditText ovTXT_Tipo => FindViewById<EditText>(Resource.Id.ovTXT_OcorrenciaTipo);
+        EditText ovTXT_Degenerativa => FindViewById<EditText>(Resource.Id.ovTXT_OcorrenciaDegenerativa);
+        EditText ovTXT_Nivel => FindViewById<EditText>(Resource.Id.ovTXT_OcorrenciaNivel);
+        EditText ovTXT_Perda => FindViewById<EditText>(Resource.Id.ovTXT_OcorrenciaPerda);
+        EditText ovTXT_Produtividade => FindViewById<EditText>(Resource.Id.ovTXT_OcorrenciaProdutividade);
+        EditText ovTXT_Especificacao => FindViewById<EditText>(Resource.Id.ovTXT_OcorrenciaEspecificacao);
+        EditText ovTXT_Recomendacoes => FindViewById<EditText>(Resource.Id.ovTXT_OcorrenciaRecomendacoes);
+        CheckBox ovCB_NecessitaControle => FindViewById<CheckBox>(Resource.Id.ovCB_OcorrenciaNecessitaControle);
+        Button ovBTN_Salvar => FindViewById<Button>(Resource.Id.ovBTN_OcorrenciaSalvar);
 
-        private OcorrenciaIdentificadaRepository repositorio = OcorrenciaIdentificadaRepository.Instance;
-        private OcorrenciaIdentificada ocorrencia;
-        private List<Safra> safras = new List<Safra>();
-        private List<VinculoImobiliario> propriedades = new List<VinculoImobiliario>();
-        private List<TipoOcorrencia> tipos = new List<TipoOcorrencia>();
-        private List<OcorrenciaDegenerativa> ocorrenciasDoTipo = new List<OcorrenciaDegenerativa>();
-        private List<NivelDeComprometimento> niveis = new List<NivelDeComprometimento>();
+        OcorrenciaIdentificada ocorrencia;
+        long? idTipoOcorrencia;
 
-        public OcorrenciaIdentificadaActivity() : base(Resource.String.ocorrenciaidentificada_titulo, "")
+        protected override void OnCreate(Bundle bundle)
         {
-        }
-
-        protected override void OnCreate(Bundle savedInstanceState)
-        {
-            base.OnCreate(savedInstanceState);
+            base.OnCreate(bundle);
             if (FechandoActivity())
                 return;
 
             SetContentView(Resource.Layout.ocorrencia_identificada);
+            Title = GetString(Resource.String.ocorrencia_titulo);
 
             long idOcorrencia = Intent.GetLongExtra("idOcorrenciaIdentificada", -1);
-            ocorrencia = idOcorrencia > 0 ? repositorio.findOcorrenciaIdentificada(idOcorrencia) : null;
+            ocorrencia = idOcorrencia != -1 ? OcorrenciaIdentificadaRepository.Instance.findOcorrenciaIdentificada(idOcorrencia) : null;
             if (ocorrencia == null)
+                ocorrencia = new OcorrenciaIdentificada { idOcorrenciaIdentificada = -1, idAtendimento = RegraAtendimento.atendimento?.idAtendimento };
+            idTipoOcorrencia = ocorrencia.idTipoOcorrencia;
+
+            PreencheCampos();
+
+            ovTXT_Safra.Click += (s, e) =>
             {
-                ocorrencia = new OcorrenciaIdentificada
+                var safras = SafraRepository.Instance.findSafrasDoGrupo(MobileContext.Instance.getIdGrupoEmpresarial());
+                abreSeletorPopup(GetString(Resource.String.ocorrencia_safra), safras, ovTXT_Safra, (s1, e1) =>
                 {
-                    idOcorrenciaIdentificada = -1,
-                    idAtendimento = RegraAtendimento.atendimento?.idAtendimento
-                };
-            }
+                    var safra = safras[e1.Position];
+                    ocorrencia.idSafra = safra.idSafra;
+                    ovTXT_Safra.Text = safra.ToString();
+                });
+            };
+            ovTXT_Propriedade.Click += (s, e) =>
+            {
+                var idParceiro = RegraAtendimento.atendimento?.idParceiro ?? 0;
+                var propriedades = PropriedadeRepository.Instance.findPropriedadesDoParceiro(idParceiro);
+                abreSeletorPopup(GetString(Resource.String.ocorrencia_propriedade), propriedades, ovTXT_Propriedade, (s1, e1) =>
+                {
+                    var propriedade = propriedades[e1.Position];
+                    ocorrencia.idPropriedade = propriedade.idPropriedade;
+                    ovTXT_Propriedade.Text = propriedade.ToString();
+                });
+            };
+            ovTXT_Tipo.Click += (s, e) =>
+            {
+                var tipos = OcorrenciaIdentificadaRepository.Instance.findTipoOcorrencia();
+                abreSeletorPopup(GetString(Resource.String.ocorrencia_tipo), tipos, ovTXT_Tipo, (s1, e1) =>
+                {
+                    var tipo = tipos[e1.Position];
+                    // Another kind clears the occurrence picked for the previous one.
+                    if (idTipoOcorrencia != tipo.idTipoOcorrencia)
+                    {
+                        ocorrencia.idOcorrenciaDegenerativa = 0;
+                        ovTXT_Degenerativa.Text = string.Empty;
+                    }
+                    idTipoOcorrencia = tipo.idTipoOcorrencia;
+                    ocorrencia.idTipoOcorrencia = tipo.idTipoOcorrencia;
+                    ovTXT_Tipo.Text = tipo.ToString();
+                });
+            };
+            ovTXT_Degenerativa.Click += (s, e) =>
+            {
+                if (!idTipoOcorrencia.HasValue)
+                    return;
+                var ocorrencias = OcorrenciaIdentificadaRepository.Instance.findOcorrenciaPorTipo(idTipoOcorrencia.Value);
+                abreSeletorPopup(GetString(Resource.String.ocorrencia_degenerativa), ocorrencias, ovTXT_Degenerativa, (s1, e1) =>
+                {
+                    var degenerativa = ocorrencias[e1.Position];
+                    ocorrencia.idOcorrenciaDegenerativa = degenerativa.idOcorrenciaDegenerativa;
+                    ovTXT_Degenerativa.Text = degenerativa.ToString();
+                });
+            };
+            ovTXT_Nivel.Click += (s, e) =>
+            {
+                var niveis = OcorrenciaIdentificadaRepository.Instance.findNivelComprometimento();
+                abreSeletorPopup(GetString(Resource.String.ocorrencia_nivel_comprometimento), niveis, ovTXT_Nivel, (s1, e1) =>
+                {
+                    var nivel = niveis[e1.Position];
+                    ocorrencia.idNivelDeComprometimento = nivel.idNivelDeComprometimento;
+                    ovTXT_Nivel.Text = nivel.ToString();
+                });
+            };
+            ovBTN_Salvar.Click += (s, e) => Salvar();
+        }
 
-            long idParceiro = RegraAtendimento.atendimento?.idParceiro ?? 0;
-            safras = SafraRepository.Instance.findSafrasDoGrupo(MobileContext.Instance.getIdGrupoEmpresarial(), null, false, true) ?? new List<Safra>();
-            propriedades = VinculoImobiliarioRepository.Instance.FindPropriedadesParceiroAssistenciaTecnica(idParceiro) ?? new List<VinculoImobiliario>();
-            tipos = repositorio.findTipoOcorrencia() ?? new List<TipoOcorrencia>();
-            niveis = repositorio.findNivelComprometimento() ?? new List<NivelDeComprometimento>();
-
-            Preenche(ovSP_Safra, safras.Select(s => s.descricao), safras.FindIndex(s => s.idSafra == ocorrencia.idSafra));
-            Preenche(ovSP_Propriedade, propriedades.Select(p => p.local_descricao), propriedades.FindIndex(p => p.idVinculoImobiliario == ocorrencia.idVinculoImobiliario));
-            Preenche(ovSP_TipoOcorrencia, tipos.Select(t => t.descricao), tipos.FindIndex(t => t.idTipoOcorrencia == ocorrencia.idTipoOcorrencia));
-            Preenche(ovSP_NivelComprometimento, niveis.Select(n => n.descricao), niveis.FindIndex(n => n.idNivelDeComprometimento == ocorrencia.idNivelDeComprometimento));
-            PreencheOcorrenciasDoTipo();
-            ovSP_TipoOcorrencia.ItemSelected += (s, e) => PreencheOcorrenciasDoTipo();
-
-            ovTXT_PercentualPerda.Text = ocorrencia.percentualDePerda?.ToString("N2") ?? string.Empty;
+        void PreencheCampos()
+        {
+            ovTXT_Safra.Text = ocorrencia.safra_descricao;
+            ovTXT_Propriedade.Text = ocorrencia.propriedade_descricao;
+            ovTXT_Tipo.Text = ocorrencia.tipoOcorrencia_descricao;
+            ovTXT_Degenerativa.Text = ocorrencia.ocorrenciaDegenerativa_descricao;
+            ovTXT_Nivel.Text = ocorrencia.nivelComprometimento_descricao;
+            ovTXT_Perda.Text = ocorrencia.percentualDePerda?.ToString();
+            ovTXT_Produtividade.Text = ocorrencia.produtividadePrevista?.ToString();
             ovTXT_Especificacao.Text = ocorrencia.especificacao;
             ovTXT_Recomendacoes.Text = ocorrencia.recomendacoesTecnicas;
             ovCB_NecessitaControle.Checked = ocorrencia.necessitaControle;
         }
 
-        private void Preenche(Spinner spinner, IEnumerable<string> itens, int selecionado)
-        {
-            spinner.Adapter = new ArrayAdapter<string>(this, Android.Resource.Layout.SimpleSpinnerItem, itens.Select(i => i ?? string.Empty).ToList());
-            if (selecionado >= 0)
-                spinner.SetSelection(selecionado);
-        }
-
         /// <summary>
-        /// The occurrences of the chosen type; the stored occurrence stays chosen when it is among
-        /// them.
+        /// Season, occurrence and loss are required; a blocked occurrence is only shown.
         /// </summary>
-        private void PreencheOcorrenciasDoTipo()
+        void Salvar()
         {
-            int posicaoTipo = ovSP_TipoOcorrencia.SelectedItemPosition;
-            ocorrenciasDoTipo = posicaoTipo >= 0 && posicaoTipo < tipos.Count
-                ? repositorio.findOcorrenciaPorTipo(tipos[posicaoTipo].idTipoOcorrencia) ?? new List<OcorrenciaDegenerativa>()
-                : new List<OcorrenciaDegenerativa>();
-            Preenche(ovSP_Ocorrencia, ocorrenciasDoTipo.Select(o => o.descricao), ocorrenciasDoTipo.FindIndex(o => o.idOcorrenciaDegenerativa == ocorrencia.idOcorrenciaDegenerativa));
-        }
-
-        private static T Selecionado<T>(Spinner spinner, List<T> lista) where T : class
-        {
-            int posicao = spinner.SelectedItemPosition;
-            return posicao >= 0 && posicao < lista.Count ? lista[posicao] : null;
-        }
-
-        public override bool OnCreateOptionsMenu(IMenu menu)
-        {
-            if (FechandoActivity())
-                return false;
-            MenuInflater.Inflate(Resource.Menu.SalvarExcluir, menu);
-            menu.FindItem(Resource.Id.menu_salvar).SetVisible(true);
-            menu.FindItem(Resource.Id.menu_excluir).SetVisible(ocorrencia.idOcorrenciaIdentificada > 0);
-            return base.OnCreateOptionsMenu(menu);
-        }
-
-        public override bool OnOptionsItemSelected(IMenuItem item)
-        {
-            switch (item.ItemId)
+            if (ocorrencia.bloqueado)
             {
-                case Resource.Id.menu_salvar:
-                    if (Salvar())
-                    {
-                        DCStatics.salvouRegistro = true;
-                        SetResult(Result.Ok);
-                        Finish();
-                    }
-                    break;
-                case Resource.Id.menu_excluir:
-                    this.abreConfirmacao(Resource.String.dialog_msg_atencao, Resource.String.deseja_excluir, (s1, e1) =>
-                    {
-                        if (repositorio.Excluir(ocorrencia.idOcorrenciaIdentificada))
-                        {
-                            SetResult(Result.Ok);
-                            Finish();
-                        }
-                    }, (s1, e1) => { });
-                    break;
-            }
-            return base.OnOptionsItemSelected(item);
-        }
-
-        private bool Salvar()
-        {
-            var safra = Selecionado(ovSP_Safra, safras);
-            var propriedade = Selecionado(ovSP_Propriedade, propriedades);
-            var ocorrenciaDegenerativa = Selecionado(ovSP_Ocorrencia, ocorrenciasDoTipo);
-            if (safra == null || propriedade == null || ocorrenciaDegenerativa == null)
-            {
-                DroidUtils.MostraMensagem(GetString(Resource.String.ocorrenciaidentificada_informe_safra_ocorrencia));
-                return false;
+                Finish();
+                return;
             }
 
-            decimal percentualPerda;
-            decimal.TryParse(ovTXT_PercentualPerda.Text, NumberStyles.Number, CultureInfo.CurrentCulture, out percentualPerda);
+            decimal perda;
+            if (ocorrencia.idSafra <= 0 || ocorrencia.idOcorrenciaDegenerativa <= 0 || !decimal.TryParse(ovTXT_Perda.Text, out perda))
+            {
+                DroidUtils.MostraMensagem(GetString(Resource.String.ocorrencia_obrigatorios));
+                return;
+            }
 
-            ocorrencia.idSafra = safra.idSafra;
-            ocorrencia.idVinculoImobiliario = propriedade.idVinculoImobiliario;
-            ocorrencia.idPropriedade = propriedade.idPropriedade;
-            ocorrencia.idTipoOcorrencia = Selecionado(ovSP_TipoOcorrencia, tipos)?.idTipoOcorrencia;
-            ocorrencia.idOcorrenciaDegenerativa = ocorrenciaDegenerativa.idOcorrenciaDegenerativa;
-            ocorrencia.idNivelDeComprometimento = Selecionado(ovSP_NivelComprometimento, niveis)?.idNivelDeComprometimento;
-            ocorrencia.percentualDePerda = percentualPerda;
+            decimal produtividade;
+            ocorrencia.percentualDePerda = perda;
+            ocorrencia.produtividadePrevista = decimal.TryParse(ovTXT_Produtividade.Text, out produtividade) ? produtividade : (decimal?)null;
             ocorrencia.especificacao = ovTXT_Especificacao.Text;
             ocorrencia.recomendacoesTecnicas = ovTXT_Recomendacoes.Text;
             ocorrencia.necessitaControle = ovCB_NecessitaControle.Checked;
+            ocorrencia.idAtendimento = ocorrencia.idAtendimento ?? RegraAtendimento.atendimento?.idAtendimento;
 
-            if (!repositorio.Salvar(ocorrencia))
-                return false;
-            DroidUtils.MostraMensagem(GetString(Resource.String.ocorrenciaidentificada_salva));
-            return true;
+            if (OcorrenciaIdentificadaRepository.Instance.Salvar(ocorrencia))
+            {
+                DCStatics.salvouRegistro = true;
+                DroidUtils.MostraMensagem(GetString(Resource.String.ocorrencia_salva));
+                SetResult(Result.Ok);
+                Finish();
+            }
         }
     }
 }

@@ -179,9 +179,9 @@ namespace CRM.Entidades.entidades
         [Column("IDPVCONFIGURADORTIPONEGOCIACAO")]
         public long IdPVConfiguradorTipoNegociacao { get; set; }
         [Column("IMPOSTOCOFINS")]
-        public string ImpostoCOFINS { get; set; }
+        public decimal? ImpostoCOFINS { get; set; }
         [Column("IMPOSTOPIS")]
-        public string ImpostoPIS { get; set; }
+        public decimal? ImpostoPIS { get; set; }
         [Column("ISNOVO")]
         public bool IsNovo { get; set; }
         [Column("ISPRECOMANUAL")]

@@ -4159,6 +4159,8 @@ CREATE TRIGGER CRMSYNC_DELETE_campanhaprodutosuperiorqtdmin AFTER DELETE
 
 CREATE TABLE "campanharegradesconto" (
     "idcampanharegradesconto" INTEGER NOT NULL CONSTRAINT "PK_campanharegradesconto" PRIMARY KEY AUTOINCREMENT,
+    "datafimvigencia" TEXT NULL,
+    "datainiciovigencia" TEXT NULL,
     "idcampanha" INTEGER NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),

@@ -33,6 +33,9 @@ namespace com.pelnedex.crm.activities.pedidomultiselecao
         private long idLocalEntrega;
         private List<PedidoMultiSelecaoVencimento> vencimentos = new List<PedidoMultiSelecaoVencimento>();
 
+        /// <summary>Raised once the due dates are on screen (the order rows enable their due-date button again).</summary>
+        public static event EventHandler<bool> CarregouMultiSelecaoConsultaVencimentosActivityEvent;
+
         public MultiSelecaoConsultaVencimentosActivity() : base(Resource.String.pedidovenda_vencimentos, string.Empty, false, false) { }
 
         protected override void OnCreate(Bundle savedInstanceState)
@@ -65,6 +68,7 @@ namespace com.pelnedex.crm.activities.pedidomultiselecao
                 vencimentos = PedidoMultiSelecaoVencimentoRepository.Instance.findPedidoVencimentoPorCondicaoLocal(idCondicaoDePagamento, idLocalEntrega) ?? new List<PedidoMultiSelecaoVencimento>();
                 ovLV_Vencimentos.Adapter = new PedidoMultiSelecaoVencimentoAdapter(this, vencimentos);
                 empty.Visibility = vencimentos.Count > 0 ? ViewStates.Gone : ViewStates.Visible;
+                CarregouMultiSelecaoConsultaVencimentosActivityEvent?.Invoke(this, true);
             }
             catch (Exception ex)
             {

@@ -15,7 +15,7 @@ using com.pelnedex.crm.activities.pedido;
 using Android.Content.Res;
 using Newtonsoft.Json;
 using CRM.Entidades;
-using static CRM.Entidades.CondicaoPagamento;
+using static CRM.Entidades.constantes.CondicaoPagamento;
 using com.pelnedex.crm.arquitetura.regras.pedido;
 using System.Globalization;
 using Android.Graphics;

@@ -122,7 +122,7 @@ namespace com.pelnedex.crm.activities.pedidomultiselecao
 				RegraPedidoMultiSelecao.pedidoMultiSelecao.statusgpsAtendimento = coletarPosicao ? services.location.CRM_GPS.Status : null;
 
 				// ExecuteTask returns a task of the inner task, hence the double await.
-				if (await await DroidUtils.ExecuteTask<Task<bool>>(async () =>  {
+				if (await await DroidUtils.ExecuteTask<System.Threading.Tasks.Task<bool>>(async () =>  {
 					Tuple< bool, List<Pedido> > retorno = RegraPedidoMultiSelecao.GerarPedidos(listResumoGerarPedido);
 					// Notice emails are sent only after orders were generated and the list is not
 					// null.

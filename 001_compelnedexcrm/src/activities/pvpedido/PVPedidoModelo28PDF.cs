@@ -139,10 +139,10 @@ namespace com.pelnedex.crm.activities.pvpedido
 
             pageSize = PageSize.A4;
             margins = new PDFMargin(
-                    top: 10,
-                    left: 15,
-                    right: 20,
-                    bottom: 80,
+                    Top: 10,
+                    Left: 15,
+                    Right: 20,
+                    Bottom: 80,
                     unit: PDFUnit.Pixels
                 );
 

@@ -23,6 +23,15 @@ namespace com.pelnedex.crm.utils
     /// </summary>
     public static class AppExtensions
     {
+        /// <summary>
+        /// The description of a value kept as text (a work shift's name as the table stores it):
+        /// the text itself.
+        /// </summary>
+        public static string GetEnumDescription(this string valor)
+        {
+            return valor;
+        }
+
         /// <summary>Shows the text as a message on the screen in front.</summary>
         public static void MostraMensagem(this string mensagem)
         {

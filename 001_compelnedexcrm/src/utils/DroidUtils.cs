@@ -95,6 +95,12 @@ namespace com.pelnedex.crm.utils
             Start.currentActivity.StartActivity(intent);
         }
 
+        /// <summary>Opens the screen from the one in front with the options (no result expected).</summary>
+        public static void AbreActivity(Intent intent, Bundle options)
+        {
+            Start.currentActivity.StartActivity(intent, options);
+        }
+
         /// <summary>Opens the screen from the one in front; its result returns there under requestCode.</summary>
         public static void AbreActivity(Intent intent, int requestCode, Bundle options = null)
         {

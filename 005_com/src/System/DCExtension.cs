@@ -125,7 +125,7 @@ namespace System
         /// <summary>
         /// Troca uma String por outra; com caseInsensitive a procura ignora maiúsculas e minúsculas.
         /// </summary>
-        public static string ReplaceDC( this string input, string find, string replace, bool? caseInsensitive )
+        public static string ReplaceDC( this string input, string find, string replace, bool? caseInsensitive = null )
         {
             return input.ReplaceDC( find, replace, manterMaiusculoMinusculo: caseInsensitive != true, matchWholeWord: false );
         }
@@ -392,6 +392,13 @@ namespace System
                 return null;
             decimal valor;
             return decimal.TryParse( input.Trim(), NumberStyles.Number, (IFormatProvider)numberFormatInfo ?? CultureInfo.CurrentCulture, out valor ) ? valor : (decimal?)null;
+        }
+
+        /// <summary>O texto como número; com bDecimal false as casas decimais são descartadas.</summary>
+        public static decimal? ToDecimal( this string input, bool bDecimal, bool ConfiguracaoMascara = false )
+        {
+            decimal? valor = input.ToDecimal( (NumberFormatInfo)null, ConfiguracaoMascara );
+            return bDecimal || valor == null ? valor : decimal.Truncate( valor.Value );
         }
 
         public static decimal? ToDecimal( this string input, NumberFormatInfo numberFormatInfo = null, bool ConfiguracaoMascara = false )

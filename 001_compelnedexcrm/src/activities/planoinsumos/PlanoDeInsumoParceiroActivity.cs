@@ -688,7 +688,7 @@ namespace com.pelnedex.crm.activities.planoinsumos
 
             // The double await is needed because the background call returns a task that itself
             // has to be awaited.
-            if (listSeletorLocais == null) listSeletorLocais = await await DroidUtils.ExecuteTask(() => { return localDAO.GetLocalPadraoParceiroAtendimentoAsync(RegraAtendimento.atendimento.idParceiro, false); });
+            if (listSeletorLocais == null) listSeletorLocais = await await DroidUtils.ExecuteTask<System.Threading.Tasks.Task<List<Local>>>(() => { return localDAO.GetLocalPadraoParceiroAtendimentoAsync(RegraAtendimento.atendimento.idParceiro, false); });
 
             abreSeletorPopup<DBNull>(Resource.String.planodeinsumoparceiro_selecionar_locais_titulo, listSeletorLocais, (View)sender,
                 (s1, e1) =>

@@ -1189,7 +1189,7 @@ namespace com.pelnedex.crm.activities.recomendacao
             // previous screen, and the flag is cleared.
             if (FluxoDeAtividadeAcompanhamentoController.LancamentoAvulsoParaOFluxo)
             {
-                Intent form = new Intent(Application.Context, typeof(MenuPrincipalActivity));
+                Intent form = new Intent(Android.App.Application.Context, typeof(MenuPrincipalActivity));
                 FluxoDeAtividadeAcompanhamentoController.LancamentoAvulsoParaOFluxo = false;
                 DroidUtils.AbreActivity(form, 0);
                 return;

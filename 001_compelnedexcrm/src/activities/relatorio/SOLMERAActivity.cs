@@ -3,6 +3,9 @@ using System.Collections.Generic;
 using System.IO;
 using System.Threading.Tasks;
 using Android.App;
+using Android.Content.PM;
+using com.pelnedex.crm.arquitetura.cm.geral;
+using com.pelnedex.crm.arquitetura.repository.servicoatendimento;
 using com.pelnedex.crm.domain.servicoatendimento;
 using com.pelnedex.crm.utils;
 using CRM.Regras.regras;
@@ -13,14 +16,53 @@ namespace com.pelnedex.crm.activities.relatorio
     /// <summary>
     /// The SOLMERA report of a visit's records, written with ReportSolmeraPdf into the app's
     /// CRM_Arquivos folder: CriarRelatorio builds it and gives back the file's path, GetContent
-    /// reads the file for the e-mail attachment.
+    /// reads the file for the e-mail attachment. Opened as a screen (main menu, a lead's timeline with
+    /// IDLEAD, or IDPARCEIRO) it reports the user's services with pictures of that partner or lead
+    /// and shows the PDF.
     /// </summary>
-    public class SOLMERAActivity
+    [Activity(Label = "SOLMERAActivity", ConfigurationChanges = ConfigChanges.Orientation | ConfigChanges.ScreenSize)]
+    public class SOLMERAActivity : CRMActivity
     {
         private const float LARGURA_IMAGEM = 160;
         private const float ALTURA_IMAGEM = 120;
 
         private readonly Activity context;
+
+        protected override void OnCreate(global::Android.OS.Bundle bundle)
+        {
+            base.OnCreate(bundle);
+            long? IDLead = long.TryParse(Intent.GetStringExtra("IDLEAD"), out long lead) ? lead : (long?)null;
+            long IDParceiro = Intent.GetLongExtra("IDPARCEIRO", 0);
+            ExibirProgressBar(true);
+            Task.Run(async () =>
+            {
+                string caminho = null;
+                try
+                {
+                    var servicos = ServicoAtendimentoRepository.Instance.findServicosSOLMERA(null, IDParceiro, null, true, IDLead);
+                    caminho = await CriarRelatorio("SOLMERA", servicos);
+                }
+                catch (Exception ex)
+                {
+                    RunOnUiThread(() => DCUtils.MostraMensagem(string.Empty, ex.Message));
+                }
+
+                RunOnUiThread(() =>
+                {
+                    ExibirProgressBar(false);
+                    try
+                    {
+                        if (!string.IsNullOrEmpty(caminho))
+                            StartActivity(GetIntentPDF(caminho));
+                    }
+                    catch (Exception)
+                    {
+                        DCUtils.MostraMensagem(string.Empty, GetString(Resource.String.MSG_INFORME_ERROABRIRARQUIVO));
+                    }
+                    Finish();
+                });
+            });
+        }
 
         public SOLMERAActivity()
         {

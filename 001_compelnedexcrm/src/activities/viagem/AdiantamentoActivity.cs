@@ -35,15 +35,15 @@ namespace com.pelnedex.crm.activities.viagem
         /// by every instance.
         /// </summary>
         public static string simboloMonetario = DCConfiguracoesMonetarias.GetNumberFormatter(
-        monetario: true,
-        moedaPadrao: DCConfiguracoesMonetarias.GetMoedaPadrao(),
-        tipoMonetario: TipoMonetario.Nenhum)
+        true,
+        DCConfiguracoesMonetarias.GetMoedaPadrao(),
+        TipoMonetario.Nenhum)
         .CurrencySymbol.Trim();
 
         private NumberFormatInfo configMonetario = DCConfiguracoesMonetarias.GetNumberFormatter(
-        monetario: false,
-        moedaPadrao: DCConfiguracoesMonetarias.GetMoedaPadrao(),
-        tipoMonetario: TipoMonetario.Nenhum);
+        false,
+        DCConfiguracoesMonetarias.GetMoedaPadrao(),
+        TipoMonetario.Nenhum);
 
         protected async override void OnCreate(Bundle savedInstanceState)
         {

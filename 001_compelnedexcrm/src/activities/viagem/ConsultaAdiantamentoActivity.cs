@@ -30,14 +30,14 @@ namespace com.pelnedex.crm.activities.viagem
         private LinearLayout ovEmpty => FindViewById<LinearLayout>(Resource.Id.ovEmpty);
 
         private NumberFormatInfo configMonetariaSemPrefixo = DCConfiguracoesMonetarias.GetNumberFormatter(
-        monetario: false,
-        moedaPadrao: DCConfiguracoesMonetarias.GetMoedaPadrao(),
-        tipoMonetario: TipoMonetario.Nenhum);
+        false,
+        DCConfiguracoesMonetarias.GetMoedaPadrao(),
+        TipoMonetario.Nenhum);
 
         private NumberFormatInfo configMonetariaComPrefixo = DCConfiguracoesMonetarias.GetNumberFormatter(
-        monetario: true,
-        moedaPadrao: DCConfiguracoesMonetarias.GetMoedaPadrao(),
-        tipoMonetario: TipoMonetario.Nenhum);
+        true,
+        DCConfiguracoesMonetarias.GetMoedaPadrao(),
+        TipoMonetario.Nenhum);
 
         private IMenu iMenu;
         protected override void OnCreate(Bundle savedInstanceState)

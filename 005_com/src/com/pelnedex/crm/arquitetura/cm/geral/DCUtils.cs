@@ -190,6 +190,18 @@ namespace com.pelnedex.crm.arquitetura.cm.geral
 
         // The named forms the screens call (msg:, message:, messageFormat:, position:, posicaoMensagem:);
         // each shows the message as the forms above do.
+        /// <summary>The string resource's message, with the argument named as callers name it (msg: or message:).</summary>
+        public static void MostraMensagem(int? msg = null, int? message = null)
+        {
+            MostraMensagem((msg ?? message).Value, DCMessagePosition.BOTTOM);
+        }
+
+        /// <summary>The message of any value (its text) at the position.</summary>
+        public static void MostraMensagem(object mensagem, DCMessagePosition posicao)
+        {
+            MostraMensagem(mensagem?.ToString(), posicao);
+        }
+
         public static void MostraMensagem(string msg)
         {
             MostraMensagem(string.Empty, msg, DCMessagePosition.BOTTOM);

@@ -125,7 +125,13 @@ namespace System
         /// <summary>
         /// Troca uma String por outra; com caseInsensitive a procura ignora maiúsculas e minúsculas.
         /// </summary>
-        public static string ReplaceDC( this string input, string find, string replace, bool? caseInsensitive = null )
+        /// <summary>Troca uma String por outra (chamada como DCExtension.ReplaceDC(texto, procura, troca)).</summary>
+        public static string ReplaceDC( string input, string find, string replace )
+        {
+            return input.ReplaceDC( find, replace, false );
+        }
+
+        public static string ReplaceDC( this string input, string find, string replace, bool? caseInsensitive )
         {
             return input.ReplaceDC( find, replace, manterMaiusculoMinusculo: caseInsensitive != true, matchWholeWord: false );
         }

@@ -25,5 +25,10 @@ namespace CRM.Regras.regras
         {
             return ContainerBuscaFrequenciaDeAtividadesDAO.GetListLocalDeFaturamentoPorIDFrequenciaDeAtividadesLocalFaturamentoProdutoAsync(IDFrequenciaDeAtividadesLocalFaturamentoProduto);
         }
+
+        public Task<List<ContainerBuscaFrequenciaDeAtividades>> GetListLocalDeFaturamentoPorIDFrequenciaDeAtividadesDoParceiroAsync(long? IDFrequenciaDeAtividadesDoParceiro)
+        {
+            return ContainerBuscaFrequenciaDeAtividadesDAO.GetListLocalDeFaturamentoPorIDFrequenciaDeAtividadesDoParceiroAsync(IDFrequenciaDeAtividadesDoParceiro);
+        }
     }
 }

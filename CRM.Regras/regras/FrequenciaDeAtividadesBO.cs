@@ -25,5 +25,10 @@ namespace CRM.Regras.regras
         {
             return FrequenciaDeAtividadesDAO.Salvar(FrequenciaDeAtividades);
         }
+
+        public FrequenciaDeAtividades GetPorParceiro(long IDParceiro)
+        {
+            return FrequenciaDeAtividadesDAO.GetPorParceiro(IDParceiro);
+        }
     }
 }

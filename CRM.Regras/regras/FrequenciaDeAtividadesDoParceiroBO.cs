@@ -25,5 +25,10 @@ namespace CRM.Regras.regras
         {
             return FrequenciaDeAtividadesDoParceiroDAO.Salvar(FrequenciaDeAtividadesDoParceiro);
         }
+
+        public List<FrequenciaDeAtividadesDoParceiro> GetListPorFrequenciaDeAtividades(long IDFrequenciaDeAtividades)
+        {
+            return FrequenciaDeAtividadesDoParceiroDAO.GetListPorFrequenciaDeAtividades(IDFrequenciaDeAtividades);
+        }
     }
 }

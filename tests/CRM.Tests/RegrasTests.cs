@@ -522,5 +522,26 @@ namespace CRM.Tests
             Assert.Equal("Big bag", (await bo.AutoCompleteAsync<ProdutoGrupoRemessa>(new FiltroAutoComplete { IDCombo = "2", IDEmpresa = "3", Filtro = "" })).Single().Descricao);
             Assert.Equal(new long[] { 1, 4 }, (await bo.AutoCompleteAsync<ProdutoGrupoRemessa>(new FiltroAutoComplete { IDEmpresa = "3", Filtro = "granel" })).Select(x => x.IDProdutoGrupoRemessa).OrderBy(x => x).ToArray());
         }
+
+        [Fact]
+        public void UsuarioContratado_AposATolerancia_ConfereALicencaERecusaSemContatoComACentral()
+        {
+            Executar("CREATE TABLE DCLOGSTATE (IDDCLOGSTATE INTEGER PRIMARY KEY, DATAHORAFIM TEXT)");
+            var bo = new UsuarioContratadoBO();
+            var contrato = new UsuarioContratado { DataToleranciaInicial = DateTime.Today.AddDays(5), TempoSemContatoComACentral = 3 };
+            Assert.False(bo.ValidaDataToleranciaInicialETempoSemContatoComACentral(contrato, 7));
+
+            contrato.DataToleranciaInicial = DateTime.Today.AddDays(-1);
+            Assert.Throws<RegraNegocioException>(() => bo.ValidaDataToleranciaInicialETempoSemContatoComACentral(contrato, 7));
+
+            Executar("INSERT INTO DCLOGSTATE (IDDCLOGSTATE, DATAHORAFIM) VALUES (1, @FIM)",
+                new Dictionary<string, object> { ["FIM"] = DateTime.Now.AddDays(-10).ToString("yyyy-MM-dd HH:mm:ss") });
+            var erro = Assert.Throws<RegraNegocioException>(() => bo.ValidaDataToleranciaInicialETempoSemContatoComACentral(contrato, 7));
+            Assert.Contains("|", erro.Message);
+
+            Executar("INSERT INTO DCLOGSTATE (IDDCLOGSTATE, DATAHORAFIM) VALUES (2, @FIM)",
+                new Dictionary<string, object> { ["FIM"] = DateTime.Now.AddDays(-1).ToString("yyyy-MM-dd HH:mm:ss") });
+            Assert.True(bo.ValidaDataToleranciaInicialETempoSemContatoComACentral(contrato, 7));
+        }
     }
 }

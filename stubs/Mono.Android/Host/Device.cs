@@ -150,8 +150,10 @@ namespace Android.Host
             AppAssembly = app;
             DataFolder = Path.GetFullPath(dataFolder);
             Directory.CreateDirectory(DataFolder);
-            // On a device the personal folder is the app's files folder.
+            // On a device the personal folder is the app's files folder. .NET on Unix takes
+            // SpecialFolder.Personal from XDG_DOCUMENTS_DIR (else HOME/Documents), so both are set.
             Environment.SetEnvironmentVariable("HOME", FilesDir);
+            Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", FilesDir);
             Manifest = Manifest.Load(manifestPath);
             PackageName = Manifest.Package;
             VersionName = Manifest.VersionName;

@@ -255,6 +255,9 @@ namespace Android.Host
             if (Android.Resource.FrameworkXml(id) is string builtin) return XElement.Parse(builtin);
             if (!byId.TryGetValue(id, out var v)) throw new Android.Content.Res.Resources.NotFoundException("Resource ID #0x" + id.ToString("x"));
             var path = Path.Combine(ResourcesDir ?? "", v.kind, v.name + ".xml");
+            // The build lowercases resource file names (AF_ListaGenerica.xml is af_listagenerica).
+            if (!File.Exists(path) && Directory.Exists(Path.GetDirectoryName(path)))
+                path = Directory.GetFiles(Path.GetDirectoryName(path), "*.xml").FirstOrDefault(f => string.Equals(Path.GetFileName(f), v.name + ".xml", StringComparison.OrdinalIgnoreCase)) ?? path;
             if (!File.Exists(path)) throw new Android.Content.Res.Resources.NotFoundException("File res/" + v.kind + "/" + v.name + ".xml from ID #0x" + id.ToString("x"));
             return XElement.Load(path);
         }

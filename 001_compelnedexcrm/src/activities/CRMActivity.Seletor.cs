@@ -383,14 +383,15 @@ namespace com.pelnedex.crm.activities
         }
 
         /// <summary>
-        /// Path of the app's database (database.db in the app's personal folder); quem names the
-        /// caller in the log.
+        /// Path of the app's database (database.db in the app's personal folder), copied from the
+        /// app's asset of that name on the first start (the app's connection opens it read-write
+        /// without creating it); quem names the caller in the log.
         /// </summary>
         public string SetupBanco(string quem)
         {
             var path = Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal), "database.db");
             Android.Util.Log.Info("_Pelnedex CRM", $"SetupBanco {quem}: {path}");
-            return path;
+            return SetupBanco(path, "database.db");
         }
 
         /// <summary>

@@ -106,8 +106,10 @@ namespace com.pelnedex.crm.arquitetura.cm.geral
             if (MobileContext.Instance?.databasePath == null)
                 return null;
 
+            // Create: a new base switches to databaseNew.db / databaseNewTemp.db before they exist
+            // (DCSincronizacao.connectDataBaseNew updates the schema of the file it opens).
             return new SQLiteAsyncConnection(MobileContext.Instance.databasePath,
-                SQLiteOpenFlags.ReadWrite | SQLiteOpenFlags.FullMutex, false);
+                SQLiteOpenFlags.ReadWrite | SQLiteOpenFlags.Create | SQLiteOpenFlags.FullMutex, false);
         }
 
     }

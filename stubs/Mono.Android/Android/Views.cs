@@ -982,6 +982,7 @@ namespace Android.Views
                 if ((string)c.Attribute(A + "checkable") == "true") item.SetCheckable(true);
                 if ((string)c.Attribute(A + "checked") == "true") item.SetChecked(true);
                 if ((string)c.Attribute(A + "icon") is string icon && Device.Resources.Reference(icon) is int iconId && iconId != 0) item.SetIcon(iconId);
+                if ((string)c.Attributes().FirstOrDefault(a => a.Name.LocalName == "actionLayout") is string actionLayout && Device.Resources.Reference(actionLayout) is int layoutId && layoutId != 0) item.SetActionView(layoutId);
             }
         }
 

@@ -95,13 +95,22 @@ namespace com.pelnedex.crm.activities.sincronizacao
 
         /// <summary>
         /// The sync ended. When it ended well the user goes on to the main menu (the one already
-        /// open comes to the front).
+        /// open comes to the front), logged in first when the sync names one (the demo's user01):
+        /// the shared DAO context on the database the sync left open, the login and the session.
         /// </summary>
         private void SincronizacaoFinalizada()
         {
             SincronizacaoEncerrada();
             if (!finalizadoOK)
                 return;
+            if (_userLogado != null)
+            {
+                CRM.Regras.Application.IniciaContextoComumSmart(ContextoUtil.Instance, _databasePath, Cultura, null);
+                ContextoUtil.Instance.LimparContextoAtual();
+                if (!ContextoLogin(MobileContext.Instance, _userLogado))
+                    DCSincronizacao.Instance.sincronizacaoNecesaria = true;
+                menuprincipal.MenuPrincipalActivity.usuario = _userLogado;
+            }
             var menu = new Intent(this, typeof(menuprincipal.MenuPrincipalActivity));
             menu.SetFlags(ActivityFlags.ClearTop | ActivityFlags.NewTask);
             StartActivity(menu);

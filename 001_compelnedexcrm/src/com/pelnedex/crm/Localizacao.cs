@@ -25,8 +25,6 @@ namespace com.pelnedex.crm
     /// </summary>
     public class DCPontoLocalizacao : PontoLocalizacao
     {
-        private const double RaioTerraMetros = 6371000d;
-
         public double? Latitude2 { get; set; }
         public double? Longitude2 { get; set; }
 
@@ -38,15 +36,10 @@ namespace com.pelnedex.crm
             return DistanciaMetros(Latitude.Value, Longitude.Value, Latitude2.Value, Longitude2.Value);
         }
 
-        /// <summary>Haversine distance in metres between two points given in decimal degrees.</summary>
+        /// <summary>Great-circle distance in metres between two points given in decimal degrees.</summary>
         public static double DistanciaMetros(double latitude1, double longitude1, double latitude2, double longitude2)
         {
-            double rad(double graus) => graus * Math.PI / 180d;
-            var dLat = rad(latitude2 - latitude1);
-            var dLon = rad(longitude2 - longitude1);
-            var a = Math.Sin(dLat / 2) * Math.Sin(dLat / 2) +
-                    Math.Cos(rad(latitude1)) * Math.Cos(rad(latitude2)) * Math.Sin(dLon / 2) * Math.Sin(dLon / 2);
-            return RaioTerraMetros * 2 * Math.Atan2(Math.Sqrt(a), Math.Sqrt(1 - a));
+            return utils.maps.Maps.calculaDistanciaMetrosDoisPontos(latitude1, longitude1, latitude2, longitude2);
         }
 
         /// <summary>Whole kilometres between two points; null when either point or a coordinate is missing.</summary>

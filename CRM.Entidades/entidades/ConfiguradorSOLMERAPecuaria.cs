@@ -4,11 +4,13 @@ using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
-    [Table("CONFIGURADORSOLMERAPECUARIA")]
+    [Table("CONFIGURADORRTRPECUARIA")]
     public class ConfiguradorSOLMERAPecuaria : SyncEntity
     {
-        [Key] [Column("IDCONFIGURADORSOLMERAPECUARIA")]
+        [Key] [Column("IDCONFIGURADORRTRPECUARIA")]
         public long IDConfiguradorSOLMERAPecuaria { get; set; }
+        [Column("IDGRUPOEMPRESARIAL")]
+        public long? IDGrupoEmpresarial { get; set; }
         [Column("NOMENCLATURASOLMERAPECUARIA")]
         public string NomenclaturaSOLMERAPecuaria { get; set; }
     }

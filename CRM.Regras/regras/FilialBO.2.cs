@@ -9,11 +9,14 @@ namespace CRM.Regras.regras
     public partial class FilialBO
     {
         /// <summary>
-        /// The branch; with CarregarLocal, also its address (Local), as the reports print it.
+        /// The branch with its company and business group (the session's branch, ContextoUtil);
+        /// with CarregarLocal, also its address (Local), as the reports print it.
         /// </summary>
         public Filial Get(long IDFilial, bool CarregarLocal)
         {
             var Filial = FilialDAO.Get(IDFilial);
+            if (Filial != null)
+                CarregarEmpresa(Filial);
             if (CarregarLocal && Filial != null)
                 Filial.LocalEntidade = GetLocalCompleto(Filial.IDLocal);
             return Filial;
@@ -22,9 +25,24 @@ namespace CRM.Regras.regras
         public async Task<Filial> GetAsync(long IDFilial, bool CarregarLocal)
         {
             var Filial = await FilialDAO.GetAsync(IDFilial);
+            if (Filial != null)
+                CarregarEmpresa(Filial);
             if (CarregarLocal && Filial != null)
                 Filial.LocalEntidade = GetLocalCompleto(Filial.IDLocal);
             return Filial;
+        }
+
+        /// <summary>
+        /// The company is the EMPRESA row of the branch's partner (EMPRESA.IDPARCEIRO, as the
+        /// branch lists join it); a branch with no such row keeps 0.
+        /// </summary>
+        private void CarregarEmpresa(Filial Filial)
+        {
+            var Empresa = new EmpresaDAO(TransactionDB, Controller).Get(Filial.IDParceiro);
+            if (Empresa == null)
+                return;
+            Filial.IDEmpresa = Filial.IDParceiro;
+            Filial.IDGrupoEmpresarial = Empresa.IDGrupoEmpresarial ?? 0;
         }
 
         /// <summary>

@@ -14686,9 +14686,9 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorsolicitacaoservico AFTER DELETE
                                         END;
 
 
-CREATE TABLE "configuradorsolmera" (
-    "idconfiguradorsolmera" INTEGER NOT NULL CONSTRAINT "PK_configuradorsolmera" PRIMARY KEY AUTOINCREMENT,
-    "exibirassinaturasolmera" INTEGER NOT NULL,
+CREATE TABLE "configuradorrtr" (
+    "idconfiguradorrtr" INTEGER NOT NULL CONSTRAINT "PK_configuradorrtr" PRIMARY KEY AUTOINCREMENT,
+    "exibirassinaturartr" INTEGER NOT NULL,
     "nomenclatura" TEXT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
@@ -14698,57 +14698,57 @@ CREATE TABLE "configuradorsolmera" (
 );
 
 
-DROP TRIGGER IF EXISTS CRMSYNC_INSERT_configuradorsolmera;
+DROP TRIGGER IF EXISTS CRMSYNC_INSERT_configuradorrtr;
 
 
-CREATE TRIGGER CRMSYNC_INSERT_configuradorsolmera BEFORE INSERT 
-                                            ON "configuradorsolmera" FOR EACH ROW
+CREATE TRIGGER CRMSYNC_INSERT_configuradorrtr BEFORE INSERT 
+                                            ON "configuradorrtr" FOR EACH ROW
                                             WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
                                             BEGIN
                                                 INSERT OR IGNORE INTO controlesincronizacao 
                                                         (table_name, local_timestamp,local_synced) 
-                                                    VALUES ('configuradorsolmera', datetime('now','localtime'),0);
+                                                    VALUES ('configuradorrtr', datetime('now','localtime'),0);
                                                     
                                                 UPDATE controlesincronizacao
                                                     SET local_timestamp = datetime('now','localtime'),
                                                         local_synced = 0
-                                                    WHERE table_name = 'configuradorsolmera';
+                                                    WHERE table_name = 'configuradorrtr';
                                             END;
 
 
-DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_configuradorsolmera;
+DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_configuradorrtr;
 
 
-CREATE TRIGGER CRMSYNC_UPDATE_configuradorsolmera BEFORE UPDATE 
-                                            ON "configuradorsolmera" FOR EACH ROW
+CREATE TRIGGER CRMSYNC_UPDATE_configuradorrtr BEFORE UPDATE 
+                                            ON "configuradorrtr" FOR EACH ROW
                                             WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
                                             BEGIN
-                                                UPDATE configuradorsolmera
+                                                UPDATE configuradorrtr
                                                 SET UPDATED_AT = datetime('now','localtime'),
                                                     SYNCED=0
-                                                WHERE idconfiguradorsolmera = OLD.idconfiguradorsolmera;
+                                                WHERE idconfiguradorrtr = OLD.idconfiguradorrtr;
 
                                                 INSERT OR IGNORE INTO controlesincronizacao 
                                                         (table_name, local_timestamp,local_synced) 
-                                                    VALUES ('configuradorsolmera', datetime('now','localtime'),0);
+                                                    VALUES ('configuradorrtr', datetime('now','localtime'),0);
                                                     
                                                 UPDATE controlesincronizacao
                                                     SET local_timestamp = datetime('now','localtime'),
                                                         local_synced = 0
-                                                    WHERE table_name = 'configuradorsolmera';
+                                                    WHERE table_name = 'configuradorrtr';
                                             END;
 
 
-DROP TRIGGER IF EXISTS CRMSYNC_DELETE_configuradorsolmera;
+DROP TRIGGER IF EXISTS CRMSYNC_DELETE_configuradorrtr;
 
 
-CREATE TRIGGER CRMSYNC_DELETE_configuradorsolmera AFTER DELETE 
-                                        ON "configuradorsolmera" FOR EACH ROW
+CREATE TRIGGER CRMSYNC_DELETE_configuradorrtr AFTER DELETE 
+                                        ON "configuradorrtr" FOR EACH ROW
                                         WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorsolmera',datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorrtr',datetime('now','localtime'));
                                         END;
 
 
@@ -15012,8 +15012,9 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorsolmeraatividadeculturaemail AFTER DEL
                                         END;
 
 
-CREATE TABLE "configuradorsolmerapecuaria" (
-    "idconfiguradorsolmerapecuaria" INTEGER NOT NULL CONSTRAINT "PK_configuradorsolmerapecuaria" PRIMARY KEY AUTOINCREMENT,
+CREATE TABLE "configuradorrtrpecuaria" (
+    "idconfiguradorrtrpecuaria" INTEGER NOT NULL CONSTRAINT "PK_configuradorrtrpecuaria" PRIMARY KEY AUTOINCREMENT,
+    "idgrupoempresarial" INTEGER NULL,
     "nomenclaturasolmerapecuaria" TEXT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
@@ -15023,57 +15024,57 @@ CREATE TABLE "configuradorsolmerapecuaria" (
 );
 
 
-DROP TRIGGER IF EXISTS CRMSYNC_INSERT_configuradorsolmerapecuaria;
+DROP TRIGGER IF EXISTS CRMSYNC_INSERT_configuradorrtrpecuaria;
 
 
-CREATE TRIGGER CRMSYNC_INSERT_configuradorsolmerapecuaria BEFORE INSERT 
-                                            ON "configuradorsolmerapecuaria" FOR EACH ROW
+CREATE TRIGGER CRMSYNC_INSERT_configuradorrtrpecuaria BEFORE INSERT 
+                                            ON "configuradorrtrpecuaria" FOR EACH ROW
                                             WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
                                             BEGIN
                                                 INSERT OR IGNORE INTO controlesincronizacao 
                                                         (table_name, local_timestamp,local_synced) 
-                                                    VALUES ('configuradorsolmerapecuaria', datetime('now','localtime'),0);
+                                                    VALUES ('configuradorrtrpecuaria', datetime('now','localtime'),0);
                                                     
                                                 UPDATE controlesincronizacao
                                                     SET local_timestamp = datetime('now','localtime'),
                                                         local_synced = 0
-                                                    WHERE table_name = 'configuradorsolmerapecuaria';
+                                                    WHERE table_name = 'configuradorrtrpecuaria';
                                             END;
 
 
-DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_configuradorsolmerapecuaria;
+DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_configuradorrtrpecuaria;
 
 
-CREATE TRIGGER CRMSYNC_UPDATE_configuradorsolmerapecuaria BEFORE UPDATE 
-                                            ON "configuradorsolmerapecuaria" FOR EACH ROW
+CREATE TRIGGER CRMSYNC_UPDATE_configuradorrtrpecuaria BEFORE UPDATE 
+                                            ON "configuradorrtrpecuaria" FOR EACH ROW
                                             WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
                                             BEGIN
-                                                UPDATE configuradorsolmerapecuaria
+                                                UPDATE configuradorrtrpecuaria
                                                 SET UPDATED_AT = datetime('now','localtime'),
                                                     SYNCED=0
-                                                WHERE idconfiguradorsolmerapecuaria = OLD.idconfiguradorsolmerapecuaria;
+                                                WHERE idconfiguradorrtrpecuaria = OLD.idconfiguradorrtrpecuaria;
 
                                                 INSERT OR IGNORE INTO controlesincronizacao 
                                                         (table_name, local_timestamp,local_synced) 
-                                                    VALUES ('configuradorsolmerapecuaria', datetime('now','localtime'),0);
+                                                    VALUES ('configuradorrtrpecuaria', datetime('now','localtime'),0);
                                                     
                                                 UPDATE controlesincronizacao
                                                     SET local_timestamp = datetime('now','localtime'),
                                                         local_synced = 0
-                                                    WHERE table_name = 'configuradorsolmerapecuaria';
+                                                    WHERE table_name = 'configuradorrtrpecuaria';
                                             END;
 
 
-DROP TRIGGER IF EXISTS CRMSYNC_DELETE_configuradorsolmerapecuaria;
+DROP TRIGGER IF EXISTS CRMSYNC_DELETE_configuradorrtrpecuaria;
 
 
-CREATE TRIGGER CRMSYNC_DELETE_configuradorsolmerapecuaria AFTER DELETE 
-                                        ON "configuradorsolmerapecuaria" FOR EACH ROW
+CREATE TRIGGER CRMSYNC_DELETE_configuradorrtrpecuaria AFTER DELETE 
+                                        ON "configuradorrtrpecuaria" FOR EACH ROW
                                         WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorsolmerapecuaria',datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorrtrpecuaria',datetime('now','localtime'));
                                         END;
 
 
@@ -29050,7 +29051,8 @@ CREATE TABLE "local" (
     "dataultimaatualizacao" TEXT NULL,
     "dataendereco" TEXT NULL,
     "descricao" TEXT NULL,
-    "eliminado" TEXT NULL,
+    "eliminado" INTEGER NULL,
+    "email" TEXT NULL,
     "endereco" TEXT NULL,
     "faturamentoentrega" INTEGER NOT NULL,
     "fax" TEXT NULL,
@@ -44518,6 +44520,7 @@ CREATE TABLE "pvpedido" (
     "idcliente" INTEGER NOT NULL,
     "idcultura" INTEGER NULL,
     "idestoqueciclo" INTEGER NULL,
+    "idfinanceirolog" INTEGER NULL,
     "idfilial" INTEGER NOT NULL,
     "idfilialcentrodistribuicao" INTEGER NOT NULL,
     "idfilialfaturamento" INTEGER NOT NULL,
@@ -44544,6 +44547,7 @@ CREATE TABLE "pvpedido" (
     "idtabeladecambio" INTEGER NULL,
     "idtabelaprecofrete" INTEGER NOT NULL,
     "idtipoveiculo" INTEGER NULL,
+    "idufprestacaoservico" INTEGER NULL,
     "idusuariocadastro" INTEGER NOT NULL,
     "idusuarioultimaalteracao" INTEGER NOT NULL,
     "informacoescomplementaresdanotafiscal" TEXT NULL,
@@ -44555,6 +44559,7 @@ CREATE TABLE "pvpedido" (
     "margempercentual" TEXT NOT NULL,
     "modalidade" INTEGER NULL,
     "modosubstituicao" INTEGER NOT NULL,
+    "motivoaprovacao" TEXT NULL,
     "nomenclaturapedido" TEXT NULL,
     "numerodiascarencia" INTEGER NULL,
     "observacao" TEXT NULL,

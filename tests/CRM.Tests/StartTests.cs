@@ -41,6 +41,8 @@ namespace CRM.Tests
             var menu = saida.IndexOf("activity: com.pelnedex.crm.activities.menuprincipal.MenuPrincipalActivity", StringComparison.Ordinal);
             Assert.True(sincronizacao >= 0 && menu > sincronizacao, saida);
             Assert.DoesNotContain("Não foi possivel concluir a operação", saida);
+            // The demo user's branch profile grants the menu's entries.
+            Assert.Matches(@"GridView #ovGV_ItemMenu \([1-9][0-9]* rows\)", saida);
             Assert.True(File.Exists(Path.Combine(dados, "files", "database.db")));
             Directory.Delete(dados, true);
         }

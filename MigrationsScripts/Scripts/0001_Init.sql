@@ -57676,6 +57676,8 @@ CREATE TRIGGER CRMSYNC_DELETE_usuariocentrodecusto AFTER DELETE
 
 CREATE TABLE "usuariocontratado" (
     "idusuariocontratado" INTEGER NOT NULL CONSTRAINT "PK_usuariocontratado" PRIMARY KEY AUTOINCREMENT,
+    "datatoleranciainicial" TEXT NULL,
+    "temposemcontatocomacentral" INTEGER NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),

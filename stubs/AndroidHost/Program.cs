@@ -35,6 +35,7 @@ namespace AndroidHost
         {
             string data = Environment.GetEnvironmentVariable("ANDROID_HOST_DATA") ?? "android-data";
             string app = "compelnedexcrm";
+            bool boot = false;
             for (int i = 0; i < args.Length; i++)
             {
                 switch (args[i])
@@ -43,8 +44,18 @@ namespace AndroidHost
                     case "--app": app = args[++i]; break;
                     case "--idle-ms": idleMillis = int.Parse(args[++i]); break;
                     case "--max-ms": maxMillis = int.Parse(args[++i]); break;
+                    case "--boot": boot = true; break;
+                    case "--location":
+                        {
+                            var c = args[++i].Split(',').Select(x => double.Parse(x, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+                            Android.Locations.LocationManager.Current = new Android.Locations.Location(Android.Locations.LocationManager.GpsProvider)
+                            { Latitude = c[0], Longitude = c[1], Altitude = c.Length > 2 ? c[2] : 0, Accuracy = 5 };
+                            break;
+                        }
                     case "-h": case "--help":
-                        Console.WriteLine("usage: AndroidHost [--data FOLDER] [--app ASSEMBLY-NAME-OR-DLL] [--idle-ms N] [--max-ms N]\n" + Usage);
+                        Console.WriteLine("usage: AndroidHost [--data FOLDER] [--app ASSEMBLY-NAME-OR-DLL] [--idle-ms N] [--max-ms N] [--boot] [--location LAT,LON[,ALT]]\n" +
+                            "  --boot      the device has just booted: BOOT_COMPLETED reaches the manifest's receivers before the app opens\n" +
+                            "  --location  the device's GPS position (none when not given)\n" + Usage);
                         return 0;
                 }
             }
@@ -53,6 +64,11 @@ namespace AndroidHost
             var assembly = app.EndsWith(".dll") ? Assembly.LoadFrom(Path.GetFullPath(app)) : Assembly.Load(app);
             Device.Boot(assembly, Path.Combine(baseDir, "Properties", "AndroidManifest.xml"), Path.Combine(baseDir, "Resources"), data);
             Console.WriteLine("data folder: " + Device.DataFolder);
+            if (boot)
+            {
+                Device.BootCompleted();
+                Device.Pump(idleMillis, maxMillis);
+            }
             try
             {
                 Device.StartLauncher();

@@ -100,8 +100,8 @@ namespace com.pelnedex.crm.activities
                 }
 
                 // Services start only for the main "database.db" and only when CRMService is not
-                // already running. LocationService has no check of its own; it is started only
-                // together with CRMService.
+                // already running. LocationService and KeepMeAlive have no check of their own; they
+                // are started only together with CRMService.
                 if(MobileContext.Instance != null && contexto.databasePath.EndsWith("database.db") && !DroidUtils.IsServiceRunning(typeof(CRMService)))
                 {
                     Log ("INICIOU O SERVICO");
@@ -114,6 +114,8 @@ namespace com.pelnedex.crm.activities
                     var LocationIntent = new Intent (this, typeof(LocationService));
                     LocationIntent.SetFlags (ActivityFlags.NewTask);
                     StartService (LocationIntent); 
+
+                    StartService (new Intent (this, typeof(utils.servicos.KeepMeAlive)));
                 } 
 
 

@@ -94,7 +94,7 @@ namespace Android.Locations
     public class Location : Java.Lang.Object
     {
         public Location(string provider) { Provider = provider; Time = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(); }
-        public Location(Location l) { Provider = l.Provider; Latitude = l.Latitude; Longitude = l.Longitude; Accuracy = l.Accuracy; Time = l.Time; }
+        public Location(Location l) { Provider = l.Provider; Latitude = l.Latitude; Longitude = l.Longitude; Altitude = l.Altitude; Accuracy = l.Accuracy; Time = l.Time; }
         public string Provider { get; set; }
         public double Latitude { get; set; }
         public double Longitude { get; set; }

@@ -203,6 +203,18 @@ namespace Android.Host
         static readonly Dictionary<string, Type> typeCache = new Dictionary<string, Type>();
         static bool referencesLoaded;
 
+        /// <summary>The system's broadcast at the end of a device boot (BOOT_COMPLETED) to the
+        /// receivers the manifest declares for it.</summary>
+        public static void BootCompleted()
+        {
+            var intent = new Intent(Intent.ActionBootCompleted);
+            foreach (var r in Manifest.Receivers.Where(r => r.Actions.Contains(intent.Action)))
+            {
+                var type = FindType(r.Name);
+                if (type != null) RunOnUi(() => ((BroadcastReceiver)Create(type)).OnReceive(Application, intent));
+            }
+        }
+
         public static void StartLauncher()
         {
             var name = Manifest.LauncherActivity ?? throw new InvalidOperationException("the manifest names no launcher activity");
@@ -259,6 +271,7 @@ namespace Android.Host
         public string ApplicationName;
         public string LauncherActivity;
         public readonly List<string> Activities = new List<string>();
+        public readonly List<(string Name, List<string> Actions)> Receivers = new List<(string, List<string>)>();
 
         public static Manifest Load(string path)
         {
@@ -282,6 +295,9 @@ namespace Android.Host
                     f.Elements("category").Any(x => (string)x.Attribute(a + "name") == "android.intent.category.LAUNCHER"));
                 if (launcher && m.LauncherActivity == null) m.LauncherActivity = name;
             }
+            foreach (var rec in app.Elements("receiver"))
+                m.Receivers.Add((Qualify(m.Package, (string)rec.Attribute(a + "name")),
+                    rec.Elements("intent-filter").SelectMany(f => f.Elements("action")).Select(x => (string)x.Attribute(a + "name")).ToList()));
             return m;
         }
 

@@ -19,6 +19,9 @@ namespace com.pelnedex.crm.services.receiver
 				try
 				{
 					var appPath = new CRMActivity().SetupBanco("OnReceive() @ BootReceiver");
+					// After a boot the process is new: the DAO context is opened on the database before
+					// the culture is read from it (as CRMService.GetContext does).
+					CRM.Regras.Application.IniciaContextoComumSmart(utils.ContextoUtil.Instance, appPath, null, null);
 					var cultura = utils.ContextoUtil.Instance.GetContextoAtual().GetCultura();
 					var context2 = new arquitetura.cm.geral.MobileContext(appPath, cultura);
 					context2.setFileSystem(PCLStorage.FileSystem.Current);

@@ -26,7 +26,8 @@ namespace com.pelnedex.crm.activities.parceiro
     /// One image of the partner held by RegraParceiro (extra "idParceiroImagem"; empty for a new
     /// image taken from the file in "pathImagem"). Tapping the picture picks or captures another
     /// one. Saving and deleting change the partner's image list in memory through
-    /// RegraParceiroImagem; the partner's save writes it.
+    /// RegraParceiroImagem; the partner's save writes it. The images of other records of the partner
+    /// derive from it and override the layout, the picker's title and the image's load, save and delete.
     /// </summary>
     [Activity(Label = "ParceiroImagemActivity", ConfigurationChanges = ConfigChanges.Orientation | ConfigChanges.ScreenSize)]
     public class ParceiroImagemActivity : CRMActivity
@@ -37,7 +38,7 @@ namespace com.pelnedex.crm.activities.parceiro
         private ParceiroImagem parceiroImagem;
         private File dir;
         private File file;
-        private string pathImagem;
+        protected string pathImagem;
         private Bitmap bitmap;
         private byte[] imageByte;
         private bool alterouBitmap;
@@ -49,22 +50,10 @@ namespace com.pelnedex.crm.activities.parceiro
             if (FechandoActivity())
                 return;
 
-            SetContentView(Resource.Layout.form_parceiroimagem);
+            SetContentView(Formulario);
 
-            if (!string.IsNullOrEmpty(Intent.GetStringExtra("idParceiroImagem")))
-            {
-                var tuple = RegraParceiroImagem.FindParceiroImagem(Convert.ToInt64(Intent.GetStringExtra("idParceiroImagem")), true);
-                if (!tuple.Item2)
-                {
-                    DCUtils.MostraMensagem(string.Empty, tuple.Item3);
-                    return;
-                }
-                parceiroImagem = tuple.Item1;
-                ovTXT_Observacao.Text = parceiroImagem.observacao;
-                imageByte = parceiroImagem.imagem;
-                bitmap = DroidUtils.LoadAndResizeBitmap(parceiroImagem.imagem, 480, 640);
-                ovIV_Imagem.SetImageBitmap(bitmap);
-            }
+            if (!CarregaImagem())
+                return;
 
             if (!string.IsNullOrEmpty(Intent.GetStringExtra("pathImagem")))
             {
@@ -79,6 +68,53 @@ namespace com.pelnedex.crm.activities.parceiro
             ovIV_Imagem.Click += ovIV_Imagem_Click;
         }
 
+        protected virtual int Formulario => Resource.Layout.form_parceiroimagem;
+
+        protected virtual int TituloSeletor => Resource.String.parceiro_imagem;
+
+        protected virtual bool TemImagem => parceiroImagem != null;
+
+        /// <summary>Shows the image of the extras; false when it is not found (the message is shown).</summary>
+        protected virtual bool CarregaImagem()
+        {
+            if (string.IsNullOrEmpty(Intent.GetStringExtra("idParceiroImagem")))
+                return true;
+            var tuple = RegraParceiroImagem.FindParceiroImagem(Convert.ToInt64(Intent.GetStringExtra("idParceiroImagem")), true);
+            if (!tuple.Item2)
+            {
+                DCUtils.MostraMensagem(string.Empty, tuple.Item3);
+                return false;
+            }
+            parceiroImagem = tuple.Item1;
+            MostraImagem(parceiroImagem.imagem, parceiroImagem.observacao);
+            return true;
+        }
+
+        protected void MostraImagem(byte[] imagem, string observacao)
+        {
+            ovTXT_Observacao.Text = observacao;
+            imageByte = imagem;
+            bitmap = DroidUtils.LoadAndResizeBitmap(imagem, 480, 640);
+            ovIV_Imagem.SetImageBitmap(bitmap);
+        }
+
+        /// <summary>Deletes the image shown; answers the message to show.</summary>
+        protected virtual string ExcluiImagem() => RegraParceiroImagem.Excluir(parceiroImagem.idParceiroImagem, true).Item2;
+
+        /// <summary>Saves the image shown (new or changed) with its note.</summary>
+        protected virtual Tuple<bool, string> GravaImagem(byte[] imagem, string observacao)
+        {
+            if (parceiroImagem == null)
+                parceiroImagem = new ParceiroImagem { dataCadastro = Contexto.Instance.DataHoraAtual, imagemNome = System.IO.Path.GetFileName(pathImagem) };
+            else
+                parceiroImagem.DataModificacao = Contexto.Instance.DataHoraAtual;
+
+            parceiroImagem.idParceiro = RegraParceiro.parceiro.idParceiro;
+            parceiroImagem.imagem = imagem;
+            parceiroImagem.observacao = observacao;
+            return RegraParceiroImagem.SalvarOuAtualizar(parceiroImagem, true);
+        }
+
         private async void SetImagem()
         {
             bitmap = await DroidUtils.ExecuteTask(() => { return DroidUtils.LoadAndResizeBitmap(pathImagem, 480, 640); });
@@ -91,7 +127,7 @@ namespace com.pelnedex.crm.activities.parceiro
                 return;
 
             file = null;
-            abreSeletorPopupImagem(GetString(Resource.String.parceiro_imagem), (s1, e1) =>
+            abreSeletorPopupImagem(GetString(TituloSeletor), (s1, e1) =>
             {
                 DroidUtils.SelecionarImagem();
             },
@@ -125,7 +161,7 @@ namespace com.pelnedex.crm.activities.parceiro
                 return false;
 
             MenuInflater.Inflate(Resource.Menu.form, menu);
-            menu.FindItem(Resource.Id.menu_remove).SetVisible(parceiroImagem != null && !RegraParceiro.parceiro.bloquearEdicao);
+            menu.FindItem(Resource.Id.menu_remove).SetVisible(TemImagem && !RegraParceiro.parceiro.bloquearEdicao);
             menu.FindItem(Resource.Id.menu_save).SetVisible(!RegraParceiro.parceiro.bloquearEdicao);
             return base.OnCreateOptionsMenu(menu);
         }
@@ -137,8 +173,7 @@ namespace com.pelnedex.crm.activities.parceiro
                 case Resource.Id.menu_remove:
                     abreConfirmacao(Resource.String.titulo_confirmacao, Resource.String.certeza_que_deseja_excluir, (s1, e1) =>
                     {
-                        var tuple = RegraParceiroImagem.Excluir(parceiroImagem.idParceiroImagem, true);
-                        DCUtils.MostraMensagem(string.Empty, tuple.Item2);
+                        DCUtils.MostraMensagem(string.Empty, ExcluiImagem());
                         SetResult(Result.Ok);
                         Finish();
                     }, (s1, e1) => { });
@@ -177,16 +212,7 @@ namespace com.pelnedex.crm.activities.parceiro
                 if (imageByte == null)
                     return;
 
-                if (parceiroImagem == null)
-                    parceiroImagem = new ParceiroImagem { dataCadastro = Contexto.Instance.DataHoraAtual, imagemNome = System.IO.Path.GetFileName(pathImagem) };
-                else
-                    parceiroImagem.DataModificacao = Contexto.Instance.DataHoraAtual;
-
-                parceiroImagem.idParceiro = RegraParceiro.parceiro.idParceiro;
-                parceiroImagem.imagem = imageByte;
-                parceiroImagem.observacao = ovTXT_Observacao.Text;
-
-                var tuple = RegraParceiroImagem.SalvarOuAtualizar(parceiroImagem, true);
+                var tuple = GravaImagem(imageByte, ovTXT_Observacao.Text);
                 DCUtils.MostraMensagem(string.Empty, tuple.Item2);
                 if (tuple.Item1)
                 {

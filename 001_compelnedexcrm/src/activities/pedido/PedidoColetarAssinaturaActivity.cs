@@ -20,14 +20,15 @@ namespace com.pelnedex.crm.activities.pedido
     /// Collects the customer's signature for an order: the one of the extra "idpedido" when opened
     /// from the sales query ("fromConsultaVendas"), otherwise the order in RegraPedido. A stored
     /// signature is shown behind the drawing area; Clear wipes both, Save renders the area to PNG
-    /// into the order's assinatura, saves the order and returns Ok.
+    /// into the order's assinatura, saves the order and returns Ok. Other orders' signature screens
+    /// derive from it and override AssinaturaSalva and GravaAssinatura.
     /// </summary>
     [Activity(Label = "PedidoColetarAssinaturaActivity", ConfigurationChanges = ConfigChanges.KeyboardHidden | ConfigChanges.ScreenSize | ConfigChanges.Orientation)]
     public class PedidoColetarAssinaturaActivity : CRMActivity
     {
         Assinatura assinatura;
         Pedido pedido;
-        View assinaturaView;
+        protected View assinaturaView;
         ImageView imageView;
         Bitmap bitmap;
 
@@ -46,11 +47,7 @@ namespace com.pelnedex.crm.activities.pedido
             assinatura = new Assinatura(this);
             assinatura.SetBackgroundColor(Color.White);
 
-            pedido = Intent.GetBooleanExtra("fromConsultaVendas", false)
-                ? PedidoRepository.Instance.GetPorID(Convert.ToInt64(Intent.GetStringExtra("idpedido")))
-                : RegraPedido.pedido;
-
-            var assinaturaSalva = pedido.assinatura;
+            var assinaturaSalva = AssinaturaSalva();
             if (assinaturaSalva != null && assinaturaSalva.Length > 0)
             {
                 imageView = new ImageView(this);
@@ -82,6 +79,22 @@ namespace com.pelnedex.crm.activities.pedido
             };
         }
 
+        /// <summary>The stored signature of the order this screen signs.</summary>
+        protected virtual byte[] AssinaturaSalva()
+        {
+            pedido = Intent.GetBooleanExtra("fromConsultaVendas", false)
+                ? PedidoRepository.Instance.GetPorID(Convert.ToInt64(Intent.GetStringExtra("idpedido")))
+                : RegraPedido.pedido;
+            return pedido.assinatura;
+        }
+
+        /// <summary>Puts the PNG into the order and saves it.</summary>
+        protected virtual bool GravaAssinatura(byte[] png)
+        {
+            pedido.assinatura = png;
+            return PedidoRepository.Instance.Salvar(pedido);
+        }
+
         private bool Salvar(View v)
         {
             if (bitmap == null)
@@ -93,9 +106,8 @@ namespace com.pelnedex.crm.activities.pedido
                 using (var stream = new MemoryStream())
                 {
                     bitmap.Compress(Bitmap.CompressFormat.Png, 90, stream);
-                    pedido.assinatura = stream.ToArray();
+                    return GravaAssinatura(stream.ToArray());
                 }
-                return PedidoRepository.Instance.Salvar(pedido);
             }
             catch (Exception e)
             {

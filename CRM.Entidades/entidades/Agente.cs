@@ -1,6 +1,7 @@
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using CRM.Entidades.sincronizador;
+using Newtonsoft.Json;
 
 namespace CRM.Entidades.entidades
 {
@@ -15,9 +16,9 @@ namespace CRM.Entidades.entidades
         public string Nome { get; set; }
         [NotMapped]
         public decimal Participacao { get; set; }
-        [NotMapped]
+        [NotMapped] [JsonIgnore]
         public long idAgente { get => IDAgente; set => IDAgente = value; }
-        [NotMapped]
+        [NotMapped] [JsonIgnore]
         public string nome { get => Nome; set => Nome = value; }
     }
 }

@@ -1,6 +1,7 @@
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using CRM.Entidades.sincronizador;
+using Newtonsoft.Json;
 
 namespace CRM.Entidades.entidades
 {
@@ -15,7 +16,7 @@ namespace CRM.Entidades.entidades
         public int? Codigo { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
-        [NotMapped]
+        [NotMapped] [JsonIgnore]
         public string descricao { get => Descricao; set => Descricao = value; }
     }
 }

@@ -3,6 +3,7 @@ using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using CRM.Entidades.container;
 using CRM.Entidades.sincronizador;
+using Newtonsoft.Json;
 
 namespace CRM.Entidades.entidades
 {
@@ -57,7 +58,7 @@ namespace CRM.Entidades.entidades
         public string horaInicio { get; set; }
         [NotMapped]
         public long id { get; set; }
-        [NotMapped]
+        [NotMapped] [JsonIgnore]
         public long idParceiro { get => IDParceiro; set => IDParceiro = value; }
         [Column("IDUSUARIO")]
         public long idUsuario { get; set; }

@@ -1,6 +1,7 @@
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using CRM.Entidades.sincronizador;
+using Newtonsoft.Json;
 
 namespace CRM.Entidades.entidades
 {
@@ -12,10 +13,10 @@ namespace CRM.Entidades.entidades
         [Column("CHAVE")]
         public string Chave { get; set; }
         [Column("IDUSUARIO")]
-        public long IDUsuario { get; set; }
+        public long? IDUsuario { get; set; }
         [Column("VALOR")]
         public string Valor { get; set; }
-        [NotMapped]
+        [NotMapped] [JsonIgnore]
         public string valor { get => Valor; set => Valor = value; }
     }
 }

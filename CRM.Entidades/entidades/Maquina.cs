@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using CRM.Entidades.sincronizador;
+using Newtonsoft.Json;
 
 namespace CRM.Entidades.entidades
 {
@@ -57,17 +58,17 @@ namespace CRM.Entidades.entidades
         public Produto ProdutoEntidade { get; set; }
         [Column("VALOR")]
         public decimal Valor { get; set; }
-        [NotMapped]
+        [NotMapped] [JsonIgnore]
         public string ano { get => Ano; set => Ano = value; }
         [Column("HORIMETRO")]
         public string horimetro { get; set; }
-        [NotMapped]
+        [NotMapped] [JsonIgnore]
         public long? idProduto { get => IDProduto; set => IDProduto = value; }
-        [NotMapped]
+        [NotMapped] [JsonIgnore]
         public string potencia { get => Potencia; set => Potencia = value; }
         [NotMapped]
         public string produto { get; set; }
-        [NotMapped]
+        [NotMapped] [JsonIgnore]
         public decimal valor { get => Valor; set => Valor = value; }
 
         /// <summary>

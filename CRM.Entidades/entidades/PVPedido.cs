@@ -5,6 +5,7 @@ using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using CRM.Entidades.enums;
 using CRM.Entidades.sincronizador;
+using Newtonsoft.Json;
 
 namespace CRM.Entidades.entidades
 {
@@ -181,7 +182,7 @@ namespace CRM.Entidades.entidades
         public long IDPVConfiguradorTipoNegociacao { get; set; }
         [Column("IDPVMOEDA")]
         public long IDPVMoeda { get; set; }
-        [NotMapped]
+        [NotMapped] [JsonIgnore]
         public long IDPVPEDIDO { get => IDPVPedido; set => IDPVPedido = value; }
         [NotMapped]
         public long IDPVTabelaPreco { get; set; }

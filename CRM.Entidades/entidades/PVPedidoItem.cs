@@ -4,6 +4,7 @@ using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using CRM.Entidades.enums;
 using CRM.Entidades.sincronizador;
+using Newtonsoft.Json;
 
 namespace CRM.Entidades.entidades
 {
@@ -391,7 +392,7 @@ namespace CRM.Entidades.entidades
         public decimal ValorUnitarioSemTabela { get; set; }
         [Column("VALORUNITARIOTABELAPRECO")]
         public decimal ValorUnitarioTabelaPreco { get; set; }
-        [NotMapped]
+        [NotMapped] [JsonIgnore]
         public Produto produto { get => Produto; set => Produto = value; }
     }
 }

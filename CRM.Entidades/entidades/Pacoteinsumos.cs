@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using CRM.Entidades.sincronizador;
+using Newtonsoft.Json;
 
 namespace CRM.Entidades.entidades
 {
@@ -30,7 +31,7 @@ namespace CRM.Entidades.entidades
         public decimal? QuantidadeMinima { get; set; }
         [Column("VALOREMDOLAR")]
         public decimal? Valoremdolar { get; set; }
-        [NotMapped]
+        [NotMapped] [JsonIgnore]
         public long? idproduto { get => IDProduto; set => IDProduto = value; }
     }
 }

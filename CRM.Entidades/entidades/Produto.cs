@@ -3,6 +3,7 @@ using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using CRM.Entidades.enums;
 using CRM.Entidades.sincronizador;
+using Newtonsoft.Json;
 
 namespace CRM.Entidades.entidades
 {
@@ -64,7 +65,7 @@ namespace CRM.Entidades.entidades
         public long? IDUnidadeDeMedida { get; set; }
         [Column("IDUNIDADEDEMEDIDAVENDA")]
         public long? IDUnidadeDeMedidaVenda { get; set; }
-        [NotMapped]
+        [NotMapped] [JsonIgnore]
         public long IdProduto { get => IDProduto; set => IDProduto = value; }
         [Column("IDMODALIDADEFRETE")]
         public long? Idmodalidadefrete { get; set; }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using CRM.Entidades.sincronizador;
+using Newtonsoft.Json;
 
 namespace CRM.Entidades.entidades
 {
@@ -67,7 +68,7 @@ namespace CRM.Entidades.entidades
         public string TipoPropriedade { get; set; }
         [NotMapped]
         public UnidadeDeMedida UnidadeDeMedidaEntidade { get; set; }
-        [NotMapped]
+        [NotMapped] [JsonIgnore]
         public decimal? areaTotal { get => AreaTotal; set => AreaTotal = value; }
         [Column("DESCRICAO")]
         public string descricao { get; set; }

@@ -1,6 +1,7 @@
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using CRM.Entidades.sincronizador;
+using Newtonsoft.Json;
 
 namespace CRM.Entidades.entidades
 {
@@ -19,7 +20,7 @@ namespace CRM.Entidades.entidades
         public long? IDGrupoEmpresarial { get; set; }
         [Column("SIGLA")]
         public string Sigla { get; set; }
-        [NotMapped]
+        [NotMapped] [JsonIgnore]
         public long idtipodocumentocobranca { get => IDTipoDocumentoCobranca; set => IDTipoDocumentoCobranca = value; }
     }
 }

@@ -1,6 +1,7 @@
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using CRM.Entidades.sincronizador;
+using Newtonsoft.Json;
 
 namespace CRM.Entidades.entidades
 {
@@ -26,7 +27,7 @@ namespace CRM.Entidades.entidades
         public string Nome { get; set; }
         [Column("SIGLA")]
         public string Sigla { get; set; }
-        [NotMapped]
+        [NotMapped] [JsonIgnore]
         public long idUnidadeDeMedida { get => IDUnidadeDeMedida; set => IDUnidadeDeMedida = value; }
     }
 }

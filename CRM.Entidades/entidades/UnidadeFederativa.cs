@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using CRM.Entidades.sincronizador;
+using Newtonsoft.Json;
 
 namespace CRM.Entidades.entidades
 {
@@ -32,7 +33,7 @@ namespace CRM.Entidades.entidades
         public string Uf { get; set; }
         [Column("DESCRICAO")]
         public string descricao { get; set; }
-        [NotMapped]
+        [NotMapped] [JsonIgnore]
         public string sigla { get => Sigla; set => Sigla = value; }
     }
 }

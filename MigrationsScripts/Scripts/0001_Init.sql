@@ -8355,7 +8355,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configcotasareanegocioproduto AFTER DELETE
 CREATE TABLE "configuracoes" (
     "idconfiguracao" INTEGER NOT NULL CONSTRAINT "PK_configuracoes" PRIMARY KEY AUTOINCREMENT,
     "chave" TEXT NULL,
-    "idusuario" INTEGER NOT NULL,
+    "idusuario" INTEGER NULL,
     "valor" TEXT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
@@ -10768,6 +10768,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorescoamentodeproduto AFTER DELETE
 CREATE TABLE "configuradorgeraldepedido" (
     "idconfiguradorgeraldepedido" INTEGER NOT NULL CONSTRAINT "PK_configuradorgeraldepedido" PRIMARY KEY AUTOINCREMENT,
     "bloquearlocaisrestricao" INTEGER NOT NULL,
+    "cargapaletizada" INTEGER NULL,
     "dividepedidopor" INTEGER NOT NULL,
     "exibirclassedeprodutos_consultaprecoestoque" INTEGER NOT NULL,
     "exibirfilial_consultaprecoestoque" INTEGER NOT NULL,
@@ -21423,6 +21424,7 @@ CREATE TRIGGER CRMSYNC_DELETE_faixamargemtabeladepreco AFTER DELETE
 
 CREATE TABLE "faixaprecofrete" (
     "idfaixaprecofrete" INTEGER NOT NULL CONSTRAINT "PK_faixaprecofrete" PRIMARY KEY AUTOINCREMENT,
+    "bonificacaokm" TEXT NULL,
     "datacadastro" TEXT NULL,
     "datafimvigencia" TEXT NULL,
     "datainiciovigencia" TEXT NULL,
@@ -34123,6 +34125,7 @@ CREATE TABLE "parceiro" (
     "intercooperado" INTEGER NULL,
     "length" INTEGER NOT NULL,
     "linkedin" TEXT NULL,
+    "naturezadoparceiro" TEXT NULL,
     "observacao" TEXT NULL,
     "parceiropadraoconflito" TEXT NULL,
     "parecerconsultor" TEXT NULL,
@@ -40600,6 +40603,73 @@ CREATE TRIGGER CRMSYNC_DELETE_produtocultura AFTER DELETE
                                         END;
 
 
+CREATE TABLE "produtogruporemessa" (
+    "idprodutogruporemessa" INTEGER NOT NULL CONSTRAINT "PK_produtogruporemessa" PRIMARY KEY AUTOINCREMENT,
+    "categoriadefrete" INTEGER NULL,
+    "descricao" TEXT NULL,
+    "idempresa" INTEGER NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
+    "synchronization_key" varchar(40) NULL,
+    "synced" INTEGER NOT NULL DEFAULT (0)
+);
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_INSERT_produtogruporemessa;
+
+
+CREATE TRIGGER CRMSYNC_INSERT_produtogruporemessa BEFORE INSERT 
+                                            ON "produtogruporemessa" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('produtogruporemessa', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'produtogruporemessa';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_produtogruporemessa;
+
+
+CREATE TRIGGER CRMSYNC_UPDATE_produtogruporemessa BEFORE UPDATE 
+                                            ON "produtogruporemessa" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                UPDATE produtogruporemessa
+                                                SET UPDATED_AT = datetime('now','localtime'),
+                                                    SYNCED=0
+                                                WHERE idprodutogruporemessa = OLD.idprodutogruporemessa;
+
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('produtogruporemessa', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'produtogruporemessa';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_DELETE_produtogruporemessa;
+
+
+CREATE TRIGGER CRMSYNC_DELETE_produtogruporemessa AFTER DELETE 
+                                        ON "produtogruporemessa" FOR EACH ROW
+                                        WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                             AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
+                                        BEGIN
+                                            INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'produtogruporemessa',datetime('now','localtime'));
+                                        END;
+
+
 CREATE TABLE "produtosuportamonitor" (
     "idprodutosuportamonitor" INTEGER NOT NULL CONSTRAINT "PK_produtosuportamonitor" PRIMARY KEY AUTOINCREMENT,
     "adaptado" INTEGER NULL,
@@ -44521,6 +44591,7 @@ CREATE TABLE "pvpedido" (
     "idfilial" INTEGER NOT NULL,
     "idfilialcentrodistribuicao" INTEGER NOT NULL,
     "idfilialfaturamento" INTEGER NOT NULL,
+    "idfinanceirolog" INTEGER NULL,
     "idgrupoempresarial" INTEGER NOT NULL,
     "idlocalcobranca" INTEGER NOT NULL,
     "idlocalentrega" INTEGER NULL,
@@ -44544,6 +44615,7 @@ CREATE TABLE "pvpedido" (
     "idtabeladecambio" INTEGER NULL,
     "idtabelaprecofrete" INTEGER NOT NULL,
     "idtipoveiculo" INTEGER NULL,
+    "idufprestacaoservico" INTEGER NULL,
     "idusuariocadastro" INTEGER NOT NULL,
     "idusuarioultimaalteracao" INTEGER NOT NULL,
     "informacoescomplementaresdanotafiscal" TEXT NULL,
@@ -44555,6 +44627,7 @@ CREATE TABLE "pvpedido" (
     "margempercentual" TEXT NOT NULL,
     "modalidade" INTEGER NULL,
     "modosubstituicao" INTEGER NOT NULL,
+    "motivoaprovacao" TEXT NULL,
     "nomenclaturapedido" TEXT NULL,
     "numerodiascarencia" INTEGER NULL,
     "observacao" TEXT NULL,
@@ -46366,6 +46439,78 @@ CREATE TRIGGER CRMSYNC_DELETE_pvpedidosubstituicaoitem AFTER DELETE
                                         END;
 
 
+CREATE TABLE "pvpreco" (
+    "idpvpreco" INTEGER NOT NULL CONSTRAINT "PK_pvpreco" PRIMARY KEY AUTOINCREMENT,
+    "grao" INTEGER NULL,
+    "idlocal" INTEGER NULL,
+    "idpvmoeda" INTEGER NULL,
+    "idpvproduto" INTEGER NULL,
+    "idpvtipodenegociacao" INTEGER NULL,
+    "idsafra" INTEGER NULL,
+    "numerodiavencimento" INTEGER NULL,
+    "valor" TEXT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
+    "synchronization_key" varchar(40) NULL,
+    "synced" INTEGER NOT NULL DEFAULT (0)
+);
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_INSERT_pvpreco;
+
+
+CREATE TRIGGER CRMSYNC_INSERT_pvpreco BEFORE INSERT 
+                                            ON "pvpreco" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('pvpreco', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'pvpreco';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_pvpreco;
+
+
+CREATE TRIGGER CRMSYNC_UPDATE_pvpreco BEFORE UPDATE 
+                                            ON "pvpreco" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                UPDATE pvpreco
+                                                SET UPDATED_AT = datetime('now','localtime'),
+                                                    SYNCED=0
+                                                WHERE idpvpreco = OLD.idpvpreco;
+
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('pvpreco', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'pvpreco';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_DELETE_pvpreco;
+
+
+CREATE TRIGGER CRMSYNC_DELETE_pvpreco AFTER DELETE 
+                                        ON "pvpreco" FOR EACH ROW
+                                        WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                             AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
+                                        BEGIN
+                                            INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pvpreco',datetime('now','localtime'));
+                                        END;
+
+
 CREATE TABLE "pvtabelapreco" (
     "idpvtabelapreco" INTEGER NOT NULL CONSTRAINT "PK_pvtabelapreco" PRIMARY KEY AUTOINCREMENT,
     "antecipacaomodalidadecalculo" TEXT NULL,
@@ -47515,6 +47660,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvtabelaprecousuario AFTER DELETE
 
 CREATE TABLE "pvtipodenegociacao" (
     "idpvtipodenegociacao" INTEGER NOT NULL CONSTRAINT "PK_pvtipodenegociacao" PRIMARY KEY AUTOINCREMENT,
+    "aplicacaodocumentocobranca" INTEGER NULL,
     "ativo" INTEGER NULL,
     "categoria" INTEGER NOT NULL,
     "categoriamaquinarios" INTEGER NOT NULL,
@@ -54300,9 +54446,11 @@ CREATE TRIGGER CRMSYNC_DELETE_tabeladecambiofilial AFTER DELETE
 
 CREATE TABLE "tabeladecambioitem" (
     "idtabeladecambioitem" INTEGER NOT NULL CONSTRAINT "PK_tabeladecambioitem" PRIMARY KEY AUTOINCREMENT,
+    "anodeaplicacao" INTEGER NOT NULL,
     "cotacao" TEXT NOT NULL,
     "cotacaovenda" TEXT NOT NULL,
     "idtabeladecambio" INTEGER NULL,
+    "mesdeaplicacao" INTEGER NOT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -54367,6 +54515,7 @@ CREATE TRIGGER CRMSYNC_DELETE_tabeladecambioitem AFTER DELETE
 
 CREATE TABLE "tabeladecambiotipodenegociacao" (
     "idtabeladecambiotipodenegociacao" INTEGER NOT NULL CONSTRAINT "PK_tabeladecambiotipodenegociacao" PRIMARY KEY AUTOINCREMENT,
+    "idpvtipodenegociacao" INTEGER NULL,
     "idtabeladecambio" INTEGER NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
@@ -54577,6 +54726,7 @@ CREATE TABLE "tabelaprecofrete" (
     "descricao" TEXT NULL,
     "exibirvalorportonelada" INTEGER NOT NULL,
     "idgrupoempresarial" INTEGER NOT NULL,
+    "idpvmoeda" INTEGER NULL,
     "ilike" TEXT NULL,
     "somenteclientesassociados" INTEGER NOT NULL,
     "tbfrete" TEXT NULL,
@@ -54649,6 +54799,7 @@ CREATE TRIGGER CRMSYNC_DELETE_tabelaprecofrete AFTER DELETE
 
 CREATE TABLE "tabelaprecofretefreteporclassedeproduto" (
     "idtabelaprecofretefreteporclassedeproduto" INTEGER NOT NULL CONSTRAINT "PK_tabelaprecofretefreteporclassedeproduto" PRIMARY KEY AUTOINCREMENT,
+    "idclassedeproduto" INTEGER NULL,
     "idtabelaprecofrete" INTEGER NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
@@ -54714,6 +54865,7 @@ CREATE TRIGGER CRMSYNC_DELETE_tabelaprecofretefreteporclassedeproduto AFTER DELE
 
 CREATE TABLE "tabelaprecofretefreteporproduto" (
     "idtabelaprecofretefreteporproduto" INTEGER NOT NULL CONSTRAINT "PK_tabelaprecofretefreteporproduto" PRIMARY KEY AUTOINCREMENT,
+    "idproduto" INTEGER NULL,
     "idtabelaprecofrete" INTEGER NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
@@ -57671,6 +57823,8 @@ CREATE TRIGGER CRMSYNC_DELETE_usuariocentrodecusto AFTER DELETE
 
 CREATE TABLE "usuariocontratado" (
     "idusuariocontratado" INTEGER NOT NULL CONSTRAINT "PK_usuariocontratado" PRIMARY KEY AUTOINCREMENT,
+    "datatoleranciainicial" TEXT NULL,
+    "temposemcontatocomacentral" INTEGER NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),

@@ -78,6 +78,9 @@ namespace com.pelnedex.crm.activities.sincronizacao
             {
                 finalizadoOK = false;
                 IniciaSincronizacaoNewSync = new Sincronizador(loginConfig, appConfig);
+                // A new base is synced into an empty file: its schema comes from the migrations first.
+                if (_novaBase)
+                    IniciaSincronizacaoNewSync.Migrate(DroidUtils.GetHostInfoNewSncy(this));
                 AtualizaProcessamentoNewSncy(new ItemSinc { descricao = TZ.TXT_INICIANDOPROCESSODESINCRONIZACAODABASEDEDADOS(), finalizado = false });
                 if (enviarBase == 0 && tipoSync == 0 && !_novaBase)
                 {
@@ -102,7 +105,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
                             return;
                         }
 
-                        AtualizaProcessamentoNewSncy(new ItemSinc { descricao = TZ.TXT_PROCESSODEVALIDACAODOSDADOSCONCLUIDO() });
+                        AtualizaProcessamentoNewSncy(new ItemSinc { descricao = TZ.TXT_PROCESSODESINCRONIZACAOFINALIZADO(), finalizado = true });
 
                         await VerificarScripts(appConfig.RootPath + Preferencias.LOGSFilename);
                     })

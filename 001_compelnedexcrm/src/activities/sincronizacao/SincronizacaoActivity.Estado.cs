@@ -95,14 +95,22 @@ namespace com.pelnedex.crm.activities.sincronizacao
 
         /// <summary>
         /// The sync ended. When it ended well the user goes on to the main menu (the one already
-        /// open comes to the front), logged in first when the sync names one (the demo's user01):
+        /// open comes to the front), logged in first when the sync names one (the demo's user01,
+        /// or the user of a new base, which first takes database.db's place):
         /// the shared DAO context on the database the sync left open, the login and the session.
         /// </summary>
-        private void SincronizacaoFinalizada()
+        private async void SincronizacaoFinalizada()
         {
             SincronizacaoEncerrada();
             if (!finalizadoOK)
                 return;
+            if (DCSincronizacao.Instance.novaBase)
+            {
+                await DCSincronizacao.Instance.renameDataBaseNewsncy();
+                DCConnectionSinc.GetConnectionSinc().ChangeDatabase("database.db");
+                _databasePath = contexto.databasePath;
+                _userLogado = UsuarioDAO.GetPorLogin(ovTXT_Usuario.Text);
+            }
             if (_userLogado != null)
             {
                 CRM.Regras.Application.IniciaContextoComumSmart(ContextoUtil.Instance, _databasePath, Cultura, null);

@@ -1,6 +1,13 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading.Tasks;
+using Microsoft.Data.Sqlite;
+using Newtonsoft.Json.Linq;
+using SyncServer;
 using Xunit;
 
 namespace CRM.Tests
@@ -11,30 +18,14 @@ namespace CRM.Tests
     /// </summary>
     public class StartTests
     {
+        /// <summary>The user the seed (Semente) gives the sync server, and its password there.</summary>
+        public const string Usuario = "ana", Senha = "s3nha";
+
         [Fact]
         public void PrimeiroInicioLoginDemoChegaAoMenuPrincipal()
         {
-            var saidaTeste = AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar);
-            var configuracao = Path.GetFileName(Path.GetDirectoryName(saidaTeste));
-            var raiz = saidaTeste;
-            while (!File.Exists(Path.Combine(raiz, "CRM.sln")))
-                raiz = Path.GetDirectoryName(raiz);
-            var runner = Path.Combine(raiz, "stubs", "AndroidHost", "bin", configuracao, Path.GetFileName(saidaTeste), "AndroidHost.dll");
-            var dados = Path.Combine(Path.GetTempPath(), "crm-start-" + Guid.NewGuid().ToString("N"));
-
-            var inicio = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
-            foreach (var a in new[] { runner, "--data", dados }) inicio.ArgumentList.Add(a);
-            using var processo = Process.Start(inicio);
-            processo.StandardInput.WriteLine("screen");
-            processo.StandardInput.WriteLine("type ovTXT_Usuario user01");
-            processo.StandardInput.WriteLine("type ovTXT_Senha <demo-password>");
-            processo.StandardInput.WriteLine("tap ovBTN_Sincronizar");
-            processo.StandardInput.WriteLine("screen");
-            processo.StandardInput.WriteLine("quit");
-            processo.StandardInput.Close();
-            processo.StandardError.ReadToEndAsync();
-            var saida = processo.StandardOutput.ReadToEnd();
-            Assert.True(processo.WaitForExit(120000));
+            var dados = NovaPasta();
+            var saida = Executar(dados, "screen", "type ovTXT_Usuario user01", "type ovTXT_Senha <demo-password>", "tap ovBTN_Sincronizar", "screen");
 
             // The splash found no user and opened the sync screen; the demo login ends on the menu.
             var sincronizacao = saida.IndexOf("activity: com.pelnedex.crm.activities.sincronizacao.SincronizacaoActivity", StringComparison.Ordinal);
@@ -43,6 +34,136 @@ namespace CRM.Tests
             Assert.DoesNotContain("Não foi possivel concluir a operação", saida);
             Assert.True(File.Exists(Path.Combine(dados, "files", "database.db")));
             Directory.Delete(dados, true);
+        }
+
+        [Fact]
+        public async Task PrimeiroInicioLoginPorSincronizacaoChegaAoMenuESegundoInicioVaiDireto()
+        {
+            var dados = NovaPasta();
+            var saida = await ExecutarComServidor(Semente(@"{ ""Cultura"": [ { ""IDCultura"": 10, ""Descricao"": ""Soja"" } ] }"), dados,
+                LoginSincronizacao(Usuario, Senha).Append("screen").ToArray());
+
+            Assert.Contains("activity: com.pelnedex.crm.activities.menuprincipal.MenuPrincipalActivity", saida);
+            Assert.DoesNotContain("Não foi possivel concluir a operação", saida);
+            using (var banco = new SqliteConnection("Data Source=" + Path.Combine(dados, "files", "database.db") + ";Pooling=false"))
+            {
+                banco.Open();
+                var comando = banco.CreateCommand();
+                comando.CommandText = "select descricao from cultura where idcultura = 10";
+                Assert.Equal("Soja", comando.ExecuteScalar());
+                comando.CommandText = "select login from usuario where idusuario = 7";
+                Assert.Equal(Usuario, comando.ExecuteScalar());
+            }
+
+            // The second start finds the synced user and goes from the splash to the menu.
+            var segunda = Executar(dados, "screen");
+            Assert.DoesNotContain("SincronizacaoActivity", segunda);
+            Assert.Contains("activity: com.pelnedex.crm.activities.menuprincipal.MenuPrincipalActivity", segunda);
+            Directory.Delete(dados, true);
+        }
+
+        [Fact]
+        public async Task SenhaErradaNaSincronizacaoFicaNaTelaComAMensagem()
+        {
+            var dados = NovaPasta();
+            var saida = await ExecutarComServidor(Semente(), dados, LoginSincronizacao(Usuario, "errada").Append("screen").ToArray());
+
+            Assert.Contains("Não foi possível efetuar o login para sincronização: Usuário ou senha inválidos", saida);
+            Assert.DoesNotContain("MenuPrincipalActivity", saida);
+            Assert.Contains("Button #ovBTN_Sincronizar \"Sincronizar\"\n", saida.Replace("\r", ""));
+            Directory.Delete(dados, true);
+        }
+
+        // ---- shared by the tests that drive the runner ----
+
+        /// <summary>A new, empty data folder for the runner.</summary>
+        public static string NovaPasta() => Path.Combine(Path.GetTempPath(), "crm-start-" + Guid.NewGuid().ToString("N"));
+
+        /// <summary>
+        /// The sync screen's login against the sync server: protocol 2.0, host 127.0.0.1, the
+        /// server's port ("{porta}", filled by ExecutarComServidor), user and password, then the
+        /// button. A good login ends on the main menu.
+        /// </summary>
+        public static string[] LoginSincronizacao(string usuario, string senha) => new[]
+        {
+            "tap ovSP_VersaoSync", "pick LV_Itens 1", "type ovTXT_Host 127.0.0.1", "type ovTXT_Porta {porta}",
+            "type ovTXT_Usuario " + usuario, "type ovTXT_Senha " + senha, "tap ovBTN_Sincronizar"
+        };
+
+        /// <summary>
+        /// The seed (JSON text, stubs/SyncServer/README.md) of the user Usuario/Senha with what its
+        /// login and main menu read, plus the given records: a JSON object of entity name to rows,
+        /// e.g. { "Parceiro": [ { "IDParceiro": 1, "Nome": "..." } ] }; each entity named is sent.
+        /// </summary>
+        public static string Semente(string registros = null)
+        {
+            var semente = JObject.Parse(File.ReadAllText(Path.Combine(Raiz(), "stubs", "SyncServer", "seed.example.json")));
+            foreach (var entidade in JObject.Parse(registros ?? "{}").Properties())
+            {
+                if (!((JArray)semente["tabelas"]).Any(t => (string)t == entidade.Name))
+                    ((JArray)semente["tabelas"]).Add(entidade.Name);
+                var linhas = (JArray)(semente["registros"][entidade.Name] ??= new JArray());
+                foreach (var linha in (JArray)entidade.Value)
+                    linhas.Add(linha);
+            }
+            return semente.ToString();
+        }
+
+        /// <summary>
+        /// Starts the sync server stand-in on a free port of 127.0.0.1 with the seed (JSON text),
+        /// runs the runner on the data folder with the commands ("{porta}" becomes the server's
+        /// port), stops the server and gives the runner's output.
+        /// </summary>
+        public static async Task<string> ExecutarComServidor(string semente, string dados, params string[] comandos)
+        {
+            var pasta = Path.Combine(Path.GetTempPath(), "crm-servidor-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(pasta);
+            File.WriteAllText(Path.Combine(pasta, "semente.json"), semente);
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var porta = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+
+            var servidor = await SyncServerHost.StartAsync(porta, Path.Combine(pasta, "semente.json"), Path.Combine(pasta, "servidor.db"));
+            try
+            {
+                return await Task.Run(() => Executar(dados, comandos.Select(c => c.Replace("{porta}", porta.ToString())).ToArray()));
+            }
+            finally
+            {
+                await servidor.StopAsync();
+                await servidor.DisposeAsync();
+                SqliteConnection.ClearAllPools();
+                try { Directory.Delete(pasta, true); } catch (IOException) { }
+            }
+        }
+
+        /// <summary>The built runner on the data folder with the commands typed in, one a line; its output.</summary>
+        public static string Executar(string dados, params string[] comandos)
+        {
+            var saidaTeste = AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar);
+            var configuracao = Path.GetFileName(Path.GetDirectoryName(saidaTeste));
+            var runner = Path.Combine(Raiz(), "stubs", "AndroidHost", "bin", configuracao, Path.GetFileName(saidaTeste), "AndroidHost.dll");
+
+            var inicio = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
+            foreach (var a in new[] { runner, "--data", dados }) inicio.ArgumentList.Add(a);
+            using var processo = Process.Start(inicio);
+            foreach (var comando in comandos)
+                processo.StandardInput.WriteLine(comando);
+            processo.StandardInput.WriteLine("quit");
+            processo.StandardInput.Close();
+            processo.StandardError.ReadToEndAsync();
+            var saida = processo.StandardOutput.ReadToEnd();
+            Assert.True(processo.WaitForExit(120000));
+            return saida;
+        }
+
+        private static string Raiz()
+        {
+            var raiz = AppContext.BaseDirectory;
+            while (!File.Exists(Path.Combine(raiz, "CRM.sln")))
+                raiz = Path.GetDirectoryName(raiz);
+            return raiz;
         }
     }
 }

@@ -4,10 +4,10 @@ using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
-    [Table("CONFIGURADORSOLMERA")]
+    [Table("CONFIGURADORRTR")]
     public class ConfiguradorSOLMERA : SyncEntity
     {
-        [Key] [Column("IDCONFIGURADORSOLMERA")]
+        [Key] [Column("IDCONFIGURADORRTR")]
         public long IDConfiguradorSOLMERA { get; set; }
         [NotMapped]
         public bool ComunicaCriador { get; set; }
@@ -17,7 +17,7 @@ namespace CRM.Entidades.entidades
         public bool ComunicaTodosSuperiores { get; set; }
         [NotMapped]
         public string Email { get; set; }
-        [Column("EXIBIRASSINATURASOLMERA")]
+        [Column("EXIBIRASSINATURARTR")]
         public bool ExibirAssinaturaSOLMERA { get; set; }
         /// <summary>The addresses set for a crop and activity pair (CONFIGURADORRTRATIVIDADECULTURAEMAIL).</summary>
         [NotMapped]

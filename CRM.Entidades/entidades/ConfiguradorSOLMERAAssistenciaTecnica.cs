@@ -4,10 +4,10 @@ using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
-    [Table("CONFIGURADORSOLMERAASSISTENCIATECNICA")]
+    [Table("CONFIGURADORRTRASSISTENCIATECNICA")]
     public class ConfiguradorSOLMERAAssistenciaTecnica : SyncEntity
     {
-        [Key] [Column("IDCONFIGURADORSOLMERAASSISTENCIATECNICA")]
+        [Key] [Column("IDCONFIGURADORRTRASSISTENCIATECNICA")]
         public long IDConfiguradorSOLMERAAssistenciaTecnica { get; set; }
     }
 }

@@ -4,10 +4,10 @@ using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
-    [Table("CONFIGURADORSOLMERAASSISTENCIATECNICAATIVIDADESEMAIL")]
+    [Table("CONFIGURADORRTRASSISTENCIATECNICAATIVIDADESEMAIL")]
     public class ConfiguradorSOLMERAAssistenciaTecnicaAtividadesEmail : SyncEntity
     {
-        [Key] [Column("IDCONFIGURADORSOLMERAASSISTENCIATECNICAATIVIDADESEMAIL")]
+        [Key] [Column("IDCONFIGURADORRTRASSISTENCIATECNICAATIVIDADESEMAIL")]
         public long IDConfiguradorSOLMERAAssistenciaTecnicaAtividadesEmail { get; set; }
     }
 }

@@ -4,10 +4,10 @@ using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
-    [Table("CONFIGURADORSOLMERAASSISTENCIATECNICAENVIOEMAILPORCULTURA")]
+    [Table("CONFIGURADORRTRASSISTENCIATECNICAENVIOEMAILPORCULTURA")]
     public class ConfiguradorSOLMERAAssistenciaTecnicaEnvioEmailPorCultura : SyncEntity
     {
-        [Key] [Column("IDCONFIGURADORSOLMERAASSISTENCIATECNICAENVIOEMAILPORCULTURA")]
+        [Key] [Column("IDCONFIGURADORRTRASSISTENCIATECNICAENVIOEMAILPORCULTURA")]
         public long IDConfiguradorSOLMERAAssistenciaTecnicaEnvioEmailPorCultura { get; set; }
     }
 }

@@ -4,10 +4,10 @@ using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
-    [Table("CONFIGURADORSOLMERAATIVIDADECULTURAEMAIL")]
+    [Table("CONFIGURADORRTRATIVIDADECULTURAEMAIL")]
     public class ConfiguradorSOLMERAAtividadeCulturaEmail : SyncEntity
     {
-        [Key] [Column("IDCONFIGURADORSOLMERAATIVIDADECULTURAEMAIL")]
+        [Key] [Column("IDCONFIGURADORRTRATIVIDADECULTURAEMAIL")]
         public long IDConfiguradorSOLMERAAtividadeCulturaEmail { get; set; }
         [Column("IDCONFIGURADORRTR")]
         public long? IDConfiguradorSOLMERA { get; set; }

@@ -4,12 +4,12 @@ using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
-    [Table("CONFIGURADORSOLMERAPECUARIA")]
+    [Table("CONFIGURADORRTRPECUARIA")]
     public class ConfiguradorSOLMERAPecuaria : SyncEntity
     {
-        [Key] [Column("IDCONFIGURADORSOLMERAPECUARIA")]
+        [Key] [Column("IDCONFIGURADORRTRPECUARIA")]
         public long IDConfiguradorSOLMERAPecuaria { get; set; }
-        [Column("NOMENCLATURASOLMERAPECUARIA")]
+        [Column("NOMENCLATURARTRPECUARIA")]
         public string NomenclaturaSOLMERAPecuaria { get; set; }
     }
 }

@@ -4,10 +4,10 @@ using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
-    [Table("CONFIGURADORSOLMERAPECUARIAIMAGEM")]
+    [Table("CONFIGURADORRTRPECUARIAIMAGEM")]
     public class ConfiguradorSOLMERAPecuariaImagem : SyncEntity
     {
-        [Key] [Column("IDCONFIGURADORSOLMERAPECUARIAIMAGEM")]
+        [Key] [Column("IDCONFIGURADORRTRPECUARIAIMAGEM")]
         public long IDConfiguradorSOLMERAPecuariaImagem { get; set; }
     }
 }

@@ -50,8 +50,8 @@ namespace CRM.Entidades.entidades
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
         [Column("ELIMINADO")]
-        public string Eliminado { get; set; }
-        [NotMapped]
+        public bool? Eliminado { get; set; }
+        [Column("EMAIL")]
         public string Email { get; set; }
         [Column("ENDERECO")]
         public string Endereco { get; set; }

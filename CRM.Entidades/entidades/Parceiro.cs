@@ -48,7 +48,7 @@ namespace CRM.Entidades.entidades
         [Column("DIASVENCIDOS")]
         public int DiasVencidos { get; set; }
         [Column("ELIMINADO")]
-        public string Eliminado { get; set; }
+        public bool? Eliminado { get; set; }
         [Column("FACEBOOK")]
         public string Facebook { get; set; }
         [Column("HOMEPAGE")]

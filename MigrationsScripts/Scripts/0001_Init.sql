@@ -14687,9 +14687,9 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorsolicitacaoservico AFTER DELETE
                                         END;
 
 
-CREATE TABLE "configuradorsolmera" (
-    "idconfiguradorsolmera" INTEGER NOT NULL CONSTRAINT "PK_configuradorsolmera" PRIMARY KEY AUTOINCREMENT,
-    "exibirassinaturasolmera" INTEGER NOT NULL,
+CREATE TABLE "configuradorrtr" (
+    "idconfiguradorrtr" INTEGER NOT NULL CONSTRAINT "PK_configuradorrtr" PRIMARY KEY AUTOINCREMENT,
+    "exibirassinaturartr" INTEGER NOT NULL,
     "nomenclatura" TEXT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
@@ -14699,62 +14699,62 @@ CREATE TABLE "configuradorsolmera" (
 );
 
 
-DROP TRIGGER IF EXISTS CRMSYNC_INSERT_configuradorsolmera;
+DROP TRIGGER IF EXISTS CRMSYNC_INSERT_configuradorrtr;
 
 
-CREATE TRIGGER CRMSYNC_INSERT_configuradorsolmera BEFORE INSERT 
-                                            ON "configuradorsolmera" FOR EACH ROW
+CREATE TRIGGER CRMSYNC_INSERT_configuradorrtr BEFORE INSERT 
+                                            ON "configuradorrtr" FOR EACH ROW
                                             WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
                                             BEGIN
                                                 INSERT OR IGNORE INTO controlesincronizacao 
                                                         (table_name, local_timestamp,local_synced) 
-                                                    VALUES ('configuradorsolmera', datetime('now','localtime'),0);
+                                                    VALUES ('configuradorrtr', datetime('now','localtime'),0);
                                                     
                                                 UPDATE controlesincronizacao
                                                     SET local_timestamp = datetime('now','localtime'),
                                                         local_synced = 0
-                                                    WHERE table_name = 'configuradorsolmera';
+                                                    WHERE table_name = 'configuradorrtr';
                                             END;
 
 
-DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_configuradorsolmera;
+DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_configuradorrtr;
 
 
-CREATE TRIGGER CRMSYNC_UPDATE_configuradorsolmera BEFORE UPDATE 
-                                            ON "configuradorsolmera" FOR EACH ROW
+CREATE TRIGGER CRMSYNC_UPDATE_configuradorrtr BEFORE UPDATE 
+                                            ON "configuradorrtr" FOR EACH ROW
                                             WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
                                             BEGIN
-                                                UPDATE configuradorsolmera
+                                                UPDATE configuradorrtr
                                                 SET UPDATED_AT = datetime('now','localtime'),
                                                     SYNCED=0
-                                                WHERE idconfiguradorsolmera = OLD.idconfiguradorsolmera;
+                                                WHERE idconfiguradorrtr = OLD.idconfiguradorrtr;
 
                                                 INSERT OR IGNORE INTO controlesincronizacao 
                                                         (table_name, local_timestamp,local_synced) 
-                                                    VALUES ('configuradorsolmera', datetime('now','localtime'),0);
+                                                    VALUES ('configuradorrtr', datetime('now','localtime'),0);
                                                     
                                                 UPDATE controlesincronizacao
                                                     SET local_timestamp = datetime('now','localtime'),
                                                         local_synced = 0
-                                                    WHERE table_name = 'configuradorsolmera';
+                                                    WHERE table_name = 'configuradorrtr';
                                             END;
 
 
-DROP TRIGGER IF EXISTS CRMSYNC_DELETE_configuradorsolmera;
+DROP TRIGGER IF EXISTS CRMSYNC_DELETE_configuradorrtr;
 
 
-CREATE TRIGGER CRMSYNC_DELETE_configuradorsolmera AFTER DELETE 
-                                        ON "configuradorsolmera" FOR EACH ROW
+CREATE TRIGGER CRMSYNC_DELETE_configuradorrtr AFTER DELETE 
+                                        ON "configuradorrtr" FOR EACH ROW
                                         WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorsolmera',datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorrtr',datetime('now','localtime'));
                                         END;
 
 
-CREATE TABLE "configuradorsolmeraassistenciatecnica" (
-    "idconfiguradorsolmeraassistenciatecnica" INTEGER NOT NULL CONSTRAINT "PK_configuradorsolmeraassistenciatecnica" PRIMARY KEY AUTOINCREMENT,
+CREATE TABLE "configuradorrtrassistenciatecnica" (
+    "idconfiguradorrtrassistenciatecnica" INTEGER NOT NULL CONSTRAINT "PK_configuradorrtrassistenciatecnica" PRIMARY KEY AUTOINCREMENT,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -14763,62 +14763,62 @@ CREATE TABLE "configuradorsolmeraassistenciatecnica" (
 );
 
 
-DROP TRIGGER IF EXISTS CRMSYNC_INSERT_configuradorsolmeraassistenciatecnica;
+DROP TRIGGER IF EXISTS CRMSYNC_INSERT_configuradorrtrassistenciatecnica;
 
 
-CREATE TRIGGER CRMSYNC_INSERT_configuradorsolmeraassistenciatecnica BEFORE INSERT 
-                                            ON "configuradorsolmeraassistenciatecnica" FOR EACH ROW
+CREATE TRIGGER CRMSYNC_INSERT_configuradorrtrassistenciatecnica BEFORE INSERT 
+                                            ON "configuradorrtrassistenciatecnica" FOR EACH ROW
                                             WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
                                             BEGIN
                                                 INSERT OR IGNORE INTO controlesincronizacao 
                                                         (table_name, local_timestamp,local_synced) 
-                                                    VALUES ('configuradorsolmeraassistenciatecnica', datetime('now','localtime'),0);
+                                                    VALUES ('configuradorrtrassistenciatecnica', datetime('now','localtime'),0);
                                                     
                                                 UPDATE controlesincronizacao
                                                     SET local_timestamp = datetime('now','localtime'),
                                                         local_synced = 0
-                                                    WHERE table_name = 'configuradorsolmeraassistenciatecnica';
+                                                    WHERE table_name = 'configuradorrtrassistenciatecnica';
                                             END;
 
 
-DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_configuradorsolmeraassistenciatecnica;
+DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_configuradorrtrassistenciatecnica;
 
 
-CREATE TRIGGER CRMSYNC_UPDATE_configuradorsolmeraassistenciatecnica BEFORE UPDATE 
-                                            ON "configuradorsolmeraassistenciatecnica" FOR EACH ROW
+CREATE TRIGGER CRMSYNC_UPDATE_configuradorrtrassistenciatecnica BEFORE UPDATE 
+                                            ON "configuradorrtrassistenciatecnica" FOR EACH ROW
                                             WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
                                             BEGIN
-                                                UPDATE configuradorsolmeraassistenciatecnica
+                                                UPDATE configuradorrtrassistenciatecnica
                                                 SET UPDATED_AT = datetime('now','localtime'),
                                                     SYNCED=0
-                                                WHERE idconfiguradorsolmeraassistenciatecnica = OLD.idconfiguradorsolmeraassistenciatecnica;
+                                                WHERE idconfiguradorrtrassistenciatecnica = OLD.idconfiguradorrtrassistenciatecnica;
 
                                                 INSERT OR IGNORE INTO controlesincronizacao 
                                                         (table_name, local_timestamp,local_synced) 
-                                                    VALUES ('configuradorsolmeraassistenciatecnica', datetime('now','localtime'),0);
+                                                    VALUES ('configuradorrtrassistenciatecnica', datetime('now','localtime'),0);
                                                     
                                                 UPDATE controlesincronizacao
                                                     SET local_timestamp = datetime('now','localtime'),
                                                         local_synced = 0
-                                                    WHERE table_name = 'configuradorsolmeraassistenciatecnica';
+                                                    WHERE table_name = 'configuradorrtrassistenciatecnica';
                                             END;
 
 
-DROP TRIGGER IF EXISTS CRMSYNC_DELETE_configuradorsolmeraassistenciatecnica;
+DROP TRIGGER IF EXISTS CRMSYNC_DELETE_configuradorrtrassistenciatecnica;
 
 
-CREATE TRIGGER CRMSYNC_DELETE_configuradorsolmeraassistenciatecnica AFTER DELETE 
-                                        ON "configuradorsolmeraassistenciatecnica" FOR EACH ROW
+CREATE TRIGGER CRMSYNC_DELETE_configuradorrtrassistenciatecnica AFTER DELETE 
+                                        ON "configuradorrtrassistenciatecnica" FOR EACH ROW
                                         WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorsolmeraassistenciatecnica',datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorrtrassistenciatecnica',datetime('now','localtime'));
                                         END;
 
 
-CREATE TABLE "configuradorsolmeraassistenciatecnicaatividadesemail" (
-    "idconfiguradorsolmeraassistenciatecnicaatividadesemail" INTEGER NOT NULL CONSTRAINT "PK_configuradorsolmeraassistenciatecnicaatividadesemail" PRIMARY KEY AUTOINCREMENT,
+CREATE TABLE "configuradorrtrassistenciatecnicaatividadesemail" (
+    "idconfiguradorrtrassistenciatecnicaatividadesemail" INTEGER NOT NULL CONSTRAINT "PK_configuradorrtrassistenciatecnicaatividadesemail" PRIMARY KEY AUTOINCREMENT,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -14827,62 +14827,62 @@ CREATE TABLE "configuradorsolmeraassistenciatecnicaatividadesemail" (
 );
 
 
-DROP TRIGGER IF EXISTS CRMSYNC_INSERT_configuradorsolmeraassistenciatecnicaatividadesemail;
+DROP TRIGGER IF EXISTS CRMSYNC_INSERT_configuradorrtrassistenciatecnicaatividadesemail;
 
 
-CREATE TRIGGER CRMSYNC_INSERT_configuradorsolmeraassistenciatecnicaatividadesemail BEFORE INSERT 
-                                            ON "configuradorsolmeraassistenciatecnicaatividadesemail" FOR EACH ROW
+CREATE TRIGGER CRMSYNC_INSERT_configuradorrtrassistenciatecnicaatividadesemail BEFORE INSERT 
+                                            ON "configuradorrtrassistenciatecnicaatividadesemail" FOR EACH ROW
                                             WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
                                             BEGIN
                                                 INSERT OR IGNORE INTO controlesincronizacao 
                                                         (table_name, local_timestamp,local_synced) 
-                                                    VALUES ('configuradorsolmeraassistenciatecnicaatividadesemail', datetime('now','localtime'),0);
+                                                    VALUES ('configuradorrtrassistenciatecnicaatividadesemail', datetime('now','localtime'),0);
                                                     
                                                 UPDATE controlesincronizacao
                                                     SET local_timestamp = datetime('now','localtime'),
                                                         local_synced = 0
-                                                    WHERE table_name = 'configuradorsolmeraassistenciatecnicaatividadesemail';
+                                                    WHERE table_name = 'configuradorrtrassistenciatecnicaatividadesemail';
                                             END;
 
 
-DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_configuradorsolmeraassistenciatecnicaatividadesemail;
+DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_configuradorrtrassistenciatecnicaatividadesemail;
 
 
-CREATE TRIGGER CRMSYNC_UPDATE_configuradorsolmeraassistenciatecnicaatividadesemail BEFORE UPDATE 
-                                            ON "configuradorsolmeraassistenciatecnicaatividadesemail" FOR EACH ROW
+CREATE TRIGGER CRMSYNC_UPDATE_configuradorrtrassistenciatecnicaatividadesemail BEFORE UPDATE 
+                                            ON "configuradorrtrassistenciatecnicaatividadesemail" FOR EACH ROW
                                             WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
                                             BEGIN
-                                                UPDATE configuradorsolmeraassistenciatecnicaatividadesemail
+                                                UPDATE configuradorrtrassistenciatecnicaatividadesemail
                                                 SET UPDATED_AT = datetime('now','localtime'),
                                                     SYNCED=0
-                                                WHERE idconfiguradorsolmeraassistenciatecnicaatividadesemail = OLD.idconfiguradorsolmeraassistenciatecnicaatividadesemail;
+                                                WHERE idconfiguradorrtrassistenciatecnicaatividadesemail = OLD.idconfiguradorrtrassistenciatecnicaatividadesemail;
 
                                                 INSERT OR IGNORE INTO controlesincronizacao 
                                                         (table_name, local_timestamp,local_synced) 
-                                                    VALUES ('configuradorsolmeraassistenciatecnicaatividadesemail', datetime('now','localtime'),0);
+                                                    VALUES ('configuradorrtrassistenciatecnicaatividadesemail', datetime('now','localtime'),0);
                                                     
                                                 UPDATE controlesincronizacao
                                                     SET local_timestamp = datetime('now','localtime'),
                                                         local_synced = 0
-                                                    WHERE table_name = 'configuradorsolmeraassistenciatecnicaatividadesemail';
+                                                    WHERE table_name = 'configuradorrtrassistenciatecnicaatividadesemail';
                                             END;
 
 
-DROP TRIGGER IF EXISTS CRMSYNC_DELETE_configuradorsolmeraassistenciatecnicaatividadesemail;
+DROP TRIGGER IF EXISTS CRMSYNC_DELETE_configuradorrtrassistenciatecnicaatividadesemail;
 
 
-CREATE TRIGGER CRMSYNC_DELETE_configuradorsolmeraassistenciatecnicaatividadesemail AFTER DELETE 
-                                        ON "configuradorsolmeraassistenciatecnicaatividadesemail" FOR EACH ROW
+CREATE TRIGGER CRMSYNC_DELETE_configuradorrtrassistenciatecnicaatividadesemail AFTER DELETE 
+                                        ON "configuradorrtrassistenciatecnicaatividadesemail" FOR EACH ROW
                                         WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorsolmeraassistenciatecnicaatividadesemail',datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorrtrassistenciatecnicaatividadesemail',datetime('now','localtime'));
                                         END;
 
 
-CREATE TABLE "configuradorsolmeraassistenciatecnicaenvioemailporcultura" (
-    "idconfiguradorsolmeraassistenciatecnicaenvioemailporcultura" INTEGER NOT NULL CONSTRAINT "PK_configuradorsolmeraassistenciatecnicaenvioemailporcultura" PRIMARY KEY AUTOINCREMENT,
+CREATE TABLE "configuradorrtrassistenciatecnicaenvioemailporcultura" (
+    "idconfiguradorrtrassistenciatecnicaenvioemailporcultura" INTEGER NOT NULL CONSTRAINT "PK_configuradorrtrassistenciatecnicaenvioemailporcultura" PRIMARY KEY AUTOINCREMENT,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -14891,62 +14891,62 @@ CREATE TABLE "configuradorsolmeraassistenciatecnicaenvioemailporcultura" (
 );
 
 
-DROP TRIGGER IF EXISTS CRMSYNC_INSERT_configuradorsolmeraassistenciatecnicaenvioemailporcultura;
+DROP TRIGGER IF EXISTS CRMSYNC_INSERT_configuradorrtrassistenciatecnicaenvioemailporcultura;
 
 
-CREATE TRIGGER CRMSYNC_INSERT_configuradorsolmeraassistenciatecnicaenvioemailporcultura BEFORE INSERT 
-                                            ON "configuradorsolmeraassistenciatecnicaenvioemailporcultura" FOR EACH ROW
+CREATE TRIGGER CRMSYNC_INSERT_configuradorrtrassistenciatecnicaenvioemailporcultura BEFORE INSERT 
+                                            ON "configuradorrtrassistenciatecnicaenvioemailporcultura" FOR EACH ROW
                                             WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
                                             BEGIN
                                                 INSERT OR IGNORE INTO controlesincronizacao 
                                                         (table_name, local_timestamp,local_synced) 
-                                                    VALUES ('configuradorsolmeraassistenciatecnicaenvioemailporcultura', datetime('now','localtime'),0);
+                                                    VALUES ('configuradorrtrassistenciatecnicaenvioemailporcultura', datetime('now','localtime'),0);
                                                     
                                                 UPDATE controlesincronizacao
                                                     SET local_timestamp = datetime('now','localtime'),
                                                         local_synced = 0
-                                                    WHERE table_name = 'configuradorsolmeraassistenciatecnicaenvioemailporcultura';
+                                                    WHERE table_name = 'configuradorrtrassistenciatecnicaenvioemailporcultura';
                                             END;
 
 
-DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_configuradorsolmeraassistenciatecnicaenvioemailporcultura;
+DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_configuradorrtrassistenciatecnicaenvioemailporcultura;
 
 
-CREATE TRIGGER CRMSYNC_UPDATE_configuradorsolmeraassistenciatecnicaenvioemailporcultura BEFORE UPDATE 
-                                            ON "configuradorsolmeraassistenciatecnicaenvioemailporcultura" FOR EACH ROW
+CREATE TRIGGER CRMSYNC_UPDATE_configuradorrtrassistenciatecnicaenvioemailporcultura BEFORE UPDATE 
+                                            ON "configuradorrtrassistenciatecnicaenvioemailporcultura" FOR EACH ROW
                                             WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
                                             BEGIN
-                                                UPDATE configuradorsolmeraassistenciatecnicaenvioemailporcultura
+                                                UPDATE configuradorrtrassistenciatecnicaenvioemailporcultura
                                                 SET UPDATED_AT = datetime('now','localtime'),
                                                     SYNCED=0
-                                                WHERE idconfiguradorsolmeraassistenciatecnicaenvioemailporcultura = OLD.idconfiguradorsolmeraassistenciatecnicaenvioemailporcultura;
+                                                WHERE idconfiguradorrtrassistenciatecnicaenvioemailporcultura = OLD.idconfiguradorrtrassistenciatecnicaenvioemailporcultura;
 
                                                 INSERT OR IGNORE INTO controlesincronizacao 
                                                         (table_name, local_timestamp,local_synced) 
-                                                    VALUES ('configuradorsolmeraassistenciatecnicaenvioemailporcultura', datetime('now','localtime'),0);
+                                                    VALUES ('configuradorrtrassistenciatecnicaenvioemailporcultura', datetime('now','localtime'),0);
                                                     
                                                 UPDATE controlesincronizacao
                                                     SET local_timestamp = datetime('now','localtime'),
                                                         local_synced = 0
-                                                    WHERE table_name = 'configuradorsolmeraassistenciatecnicaenvioemailporcultura';
+                                                    WHERE table_name = 'configuradorrtrassistenciatecnicaenvioemailporcultura';
                                             END;
 
 
-DROP TRIGGER IF EXISTS CRMSYNC_DELETE_configuradorsolmeraassistenciatecnicaenvioemailporcultura;
+DROP TRIGGER IF EXISTS CRMSYNC_DELETE_configuradorrtrassistenciatecnicaenvioemailporcultura;
 
 
-CREATE TRIGGER CRMSYNC_DELETE_configuradorsolmeraassistenciatecnicaenvioemailporcultura AFTER DELETE 
-                                        ON "configuradorsolmeraassistenciatecnicaenvioemailporcultura" FOR EACH ROW
+CREATE TRIGGER CRMSYNC_DELETE_configuradorrtrassistenciatecnicaenvioemailporcultura AFTER DELETE 
+                                        ON "configuradorrtrassistenciatecnicaenvioemailporcultura" FOR EACH ROW
                                         WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorsolmeraassistenciatecnicaenvioemailporcultura',datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorrtrassistenciatecnicaenvioemailporcultura',datetime('now','localtime'));
                                         END;
 
 
-CREATE TABLE "configuradorsolmeraatividadeculturaemail" (
-    "idconfiguradorsolmeraatividadeculturaemail" INTEGER NOT NULL CONSTRAINT "PK_configuradorsolmeraatividadeculturaemail" PRIMARY KEY AUTOINCREMENT,
+CREATE TABLE "configuradorrtratividadeculturaemail" (
+    "idconfiguradorrtratividadeculturaemail" INTEGER NOT NULL CONSTRAINT "PK_configuradorrtratividadeculturaemail" PRIMARY KEY AUTOINCREMENT,
     "idconfiguradorrtr" INTEGER NULL,
     "idcultura" INTEGER NULL,
     "idservico" INTEGER NULL,
@@ -14959,63 +14959,63 @@ CREATE TABLE "configuradorsolmeraatividadeculturaemail" (
 );
 
 
-DROP TRIGGER IF EXISTS CRMSYNC_INSERT_configuradorsolmeraatividadeculturaemail;
+DROP TRIGGER IF EXISTS CRMSYNC_INSERT_configuradorrtratividadeculturaemail;
 
 
-CREATE TRIGGER CRMSYNC_INSERT_configuradorsolmeraatividadeculturaemail BEFORE INSERT 
-                                            ON "configuradorsolmeraatividadeculturaemail" FOR EACH ROW
+CREATE TRIGGER CRMSYNC_INSERT_configuradorrtratividadeculturaemail BEFORE INSERT 
+                                            ON "configuradorrtratividadeculturaemail" FOR EACH ROW
                                             WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
                                             BEGIN
                                                 INSERT OR IGNORE INTO controlesincronizacao 
                                                         (table_name, local_timestamp,local_synced) 
-                                                    VALUES ('configuradorsolmeraatividadeculturaemail', datetime('now','localtime'),0);
+                                                    VALUES ('configuradorrtratividadeculturaemail', datetime('now','localtime'),0);
                                                     
                                                 UPDATE controlesincronizacao
                                                     SET local_timestamp = datetime('now','localtime'),
                                                         local_synced = 0
-                                                    WHERE table_name = 'configuradorsolmeraatividadeculturaemail';
+                                                    WHERE table_name = 'configuradorrtratividadeculturaemail';
                                             END;
 
 
-DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_configuradorsolmeraatividadeculturaemail;
+DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_configuradorrtratividadeculturaemail;
 
 
-CREATE TRIGGER CRMSYNC_UPDATE_configuradorsolmeraatividadeculturaemail BEFORE UPDATE 
-                                            ON "configuradorsolmeraatividadeculturaemail" FOR EACH ROW
+CREATE TRIGGER CRMSYNC_UPDATE_configuradorrtratividadeculturaemail BEFORE UPDATE 
+                                            ON "configuradorrtratividadeculturaemail" FOR EACH ROW
                                             WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
                                             BEGIN
-                                                UPDATE configuradorsolmeraatividadeculturaemail
+                                                UPDATE configuradorrtratividadeculturaemail
                                                 SET UPDATED_AT = datetime('now','localtime'),
                                                     SYNCED=0
-                                                WHERE idconfiguradorsolmeraatividadeculturaemail = OLD.idconfiguradorsolmeraatividadeculturaemail;
+                                                WHERE idconfiguradorrtratividadeculturaemail = OLD.idconfiguradorrtratividadeculturaemail;
 
                                                 INSERT OR IGNORE INTO controlesincronizacao 
                                                         (table_name, local_timestamp,local_synced) 
-                                                    VALUES ('configuradorsolmeraatividadeculturaemail', datetime('now','localtime'),0);
+                                                    VALUES ('configuradorrtratividadeculturaemail', datetime('now','localtime'),0);
                                                     
                                                 UPDATE controlesincronizacao
                                                     SET local_timestamp = datetime('now','localtime'),
                                                         local_synced = 0
-                                                    WHERE table_name = 'configuradorsolmeraatividadeculturaemail';
+                                                    WHERE table_name = 'configuradorrtratividadeculturaemail';
                                             END;
 
 
-DROP TRIGGER IF EXISTS CRMSYNC_DELETE_configuradorsolmeraatividadeculturaemail;
+DROP TRIGGER IF EXISTS CRMSYNC_DELETE_configuradorrtratividadeculturaemail;
 
 
-CREATE TRIGGER CRMSYNC_DELETE_configuradorsolmeraatividadeculturaemail AFTER DELETE 
-                                        ON "configuradorsolmeraatividadeculturaemail" FOR EACH ROW
+CREATE TRIGGER CRMSYNC_DELETE_configuradorrtratividadeculturaemail AFTER DELETE 
+                                        ON "configuradorrtratividadeculturaemail" FOR EACH ROW
                                         WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorsolmeraatividadeculturaemail',datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorrtratividadeculturaemail',datetime('now','localtime'));
                                         END;
 
 
-CREATE TABLE "configuradorsolmerapecuaria" (
-    "idconfiguradorsolmerapecuaria" INTEGER NOT NULL CONSTRAINT "PK_configuradorsolmerapecuaria" PRIMARY KEY AUTOINCREMENT,
-    "nomenclaturasolmerapecuaria" TEXT NULL,
+CREATE TABLE "configuradorrtrpecuaria" (
+    "idconfiguradorrtrpecuaria" INTEGER NOT NULL CONSTRAINT "PK_configuradorrtrpecuaria" PRIMARY KEY AUTOINCREMENT,
+    "nomenclaturartrpecuaria" TEXT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -15024,62 +15024,62 @@ CREATE TABLE "configuradorsolmerapecuaria" (
 );
 
 
-DROP TRIGGER IF EXISTS CRMSYNC_INSERT_configuradorsolmerapecuaria;
+DROP TRIGGER IF EXISTS CRMSYNC_INSERT_configuradorrtrpecuaria;
 
 
-CREATE TRIGGER CRMSYNC_INSERT_configuradorsolmerapecuaria BEFORE INSERT 
-                                            ON "configuradorsolmerapecuaria" FOR EACH ROW
+CREATE TRIGGER CRMSYNC_INSERT_configuradorrtrpecuaria BEFORE INSERT 
+                                            ON "configuradorrtrpecuaria" FOR EACH ROW
                                             WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
                                             BEGIN
                                                 INSERT OR IGNORE INTO controlesincronizacao 
                                                         (table_name, local_timestamp,local_synced) 
-                                                    VALUES ('configuradorsolmerapecuaria', datetime('now','localtime'),0);
+                                                    VALUES ('configuradorrtrpecuaria', datetime('now','localtime'),0);
                                                     
                                                 UPDATE controlesincronizacao
                                                     SET local_timestamp = datetime('now','localtime'),
                                                         local_synced = 0
-                                                    WHERE table_name = 'configuradorsolmerapecuaria';
+                                                    WHERE table_name = 'configuradorrtrpecuaria';
                                             END;
 
 
-DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_configuradorsolmerapecuaria;
+DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_configuradorrtrpecuaria;
 
 
-CREATE TRIGGER CRMSYNC_UPDATE_configuradorsolmerapecuaria BEFORE UPDATE 
-                                            ON "configuradorsolmerapecuaria" FOR EACH ROW
+CREATE TRIGGER CRMSYNC_UPDATE_configuradorrtrpecuaria BEFORE UPDATE 
+                                            ON "configuradorrtrpecuaria" FOR EACH ROW
                                             WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
                                             BEGIN
-                                                UPDATE configuradorsolmerapecuaria
+                                                UPDATE configuradorrtrpecuaria
                                                 SET UPDATED_AT = datetime('now','localtime'),
                                                     SYNCED=0
-                                                WHERE idconfiguradorsolmerapecuaria = OLD.idconfiguradorsolmerapecuaria;
+                                                WHERE idconfiguradorrtrpecuaria = OLD.idconfiguradorrtrpecuaria;
 
                                                 INSERT OR IGNORE INTO controlesincronizacao 
                                                         (table_name, local_timestamp,local_synced) 
-                                                    VALUES ('configuradorsolmerapecuaria', datetime('now','localtime'),0);
+                                                    VALUES ('configuradorrtrpecuaria', datetime('now','localtime'),0);
                                                     
                                                 UPDATE controlesincronizacao
                                                     SET local_timestamp = datetime('now','localtime'),
                                                         local_synced = 0
-                                                    WHERE table_name = 'configuradorsolmerapecuaria';
+                                                    WHERE table_name = 'configuradorrtrpecuaria';
                                             END;
 
 
-DROP TRIGGER IF EXISTS CRMSYNC_DELETE_configuradorsolmerapecuaria;
+DROP TRIGGER IF EXISTS CRMSYNC_DELETE_configuradorrtrpecuaria;
 
 
-CREATE TRIGGER CRMSYNC_DELETE_configuradorsolmerapecuaria AFTER DELETE 
-                                        ON "configuradorsolmerapecuaria" FOR EACH ROW
+CREATE TRIGGER CRMSYNC_DELETE_configuradorrtrpecuaria AFTER DELETE 
+                                        ON "configuradorrtrpecuaria" FOR EACH ROW
                                         WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorsolmerapecuaria',datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorrtrpecuaria',datetime('now','localtime'));
                                         END;
 
 
-CREATE TABLE "configuradorsolmerapecuariaimagem" (
-    "idconfiguradorsolmerapecuariaimagem" INTEGER NOT NULL CONSTRAINT "PK_configuradorsolmerapecuariaimagem" PRIMARY KEY AUTOINCREMENT,
+CREATE TABLE "configuradorrtrpecuariaimagem" (
+    "idconfiguradorrtrpecuariaimagem" INTEGER NOT NULL CONSTRAINT "PK_configuradorrtrpecuariaimagem" PRIMARY KEY AUTOINCREMENT,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -15088,57 +15088,57 @@ CREATE TABLE "configuradorsolmerapecuariaimagem" (
 );
 
 
-DROP TRIGGER IF EXISTS CRMSYNC_INSERT_configuradorsolmerapecuariaimagem;
+DROP TRIGGER IF EXISTS CRMSYNC_INSERT_configuradorrtrpecuariaimagem;
 
 
-CREATE TRIGGER CRMSYNC_INSERT_configuradorsolmerapecuariaimagem BEFORE INSERT 
-                                            ON "configuradorsolmerapecuariaimagem" FOR EACH ROW
+CREATE TRIGGER CRMSYNC_INSERT_configuradorrtrpecuariaimagem BEFORE INSERT 
+                                            ON "configuradorrtrpecuariaimagem" FOR EACH ROW
                                             WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
                                             BEGIN
                                                 INSERT OR IGNORE INTO controlesincronizacao 
                                                         (table_name, local_timestamp,local_synced) 
-                                                    VALUES ('configuradorsolmerapecuariaimagem', datetime('now','localtime'),0);
+                                                    VALUES ('configuradorrtrpecuariaimagem', datetime('now','localtime'),0);
                                                     
                                                 UPDATE controlesincronizacao
                                                     SET local_timestamp = datetime('now','localtime'),
                                                         local_synced = 0
-                                                    WHERE table_name = 'configuradorsolmerapecuariaimagem';
+                                                    WHERE table_name = 'configuradorrtrpecuariaimagem';
                                             END;
 
 
-DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_configuradorsolmerapecuariaimagem;
+DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_configuradorrtrpecuariaimagem;
 
 
-CREATE TRIGGER CRMSYNC_UPDATE_configuradorsolmerapecuariaimagem BEFORE UPDATE 
-                                            ON "configuradorsolmerapecuariaimagem" FOR EACH ROW
+CREATE TRIGGER CRMSYNC_UPDATE_configuradorrtrpecuariaimagem BEFORE UPDATE 
+                                            ON "configuradorrtrpecuariaimagem" FOR EACH ROW
                                             WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
                                             BEGIN
-                                                UPDATE configuradorsolmerapecuariaimagem
+                                                UPDATE configuradorrtrpecuariaimagem
                                                 SET UPDATED_AT = datetime('now','localtime'),
                                                     SYNCED=0
-                                                WHERE idconfiguradorsolmerapecuariaimagem = OLD.idconfiguradorsolmerapecuariaimagem;
+                                                WHERE idconfiguradorrtrpecuariaimagem = OLD.idconfiguradorrtrpecuariaimagem;
 
                                                 INSERT OR IGNORE INTO controlesincronizacao 
                                                         (table_name, local_timestamp,local_synced) 
-                                                    VALUES ('configuradorsolmerapecuariaimagem', datetime('now','localtime'),0);
+                                                    VALUES ('configuradorrtrpecuariaimagem', datetime('now','localtime'),0);
                                                     
                                                 UPDATE controlesincronizacao
                                                     SET local_timestamp = datetime('now','localtime'),
                                                         local_synced = 0
-                                                    WHERE table_name = 'configuradorsolmerapecuariaimagem';
+                                                    WHERE table_name = 'configuradorrtrpecuariaimagem';
                                             END;
 
 
-DROP TRIGGER IF EXISTS CRMSYNC_DELETE_configuradorsolmerapecuariaimagem;
+DROP TRIGGER IF EXISTS CRMSYNC_DELETE_configuradorrtrpecuariaimagem;
 
 
-CREATE TRIGGER CRMSYNC_DELETE_configuradorsolmerapecuariaimagem AFTER DELETE 
-                                        ON "configuradorsolmerapecuariaimagem" FOR EACH ROW
+CREATE TRIGGER CRMSYNC_DELETE_configuradorrtrpecuariaimagem AFTER DELETE 
+                                        ON "configuradorrtrpecuariaimagem" FOR EACH ROW
                                         WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorsolmerapecuariaimagem',datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorrtrpecuariaimagem',datetime('now','localtime'));
                                         END;
 
 
@@ -20295,7 +20295,7 @@ CREATE TABLE "evento" (
     "idevento" INTEGER NOT NULL CONSTRAINT "PK_evento" PRIMARY KEY AUTOINCREMENT,
     "idgrupoempresarial" INTEGER NULL,
     "localevento" TEXT NULL,
-    "statusdescricao" INTEGER NOT NULL,
+    "statusdescricao" INTEGER NULL,
     "totalconfirmados" TEXT NOT NULL,
     "totalconvidados" TEXT NOT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
@@ -27152,7 +27152,7 @@ CREATE TRIGGER CRMSYNC_DELETE_itempedidovendareprocessado AFTER DELETE
 CREATE TABLE "itemtabeladepreco" (
     "iditemtabeladepreco" INTEGER NOT NULL CONSTRAINT "PK_itemtabeladepreco" PRIMARY KEY AUTOINCREMENT,
     "chaveerp" TEXT NULL,
-    "custounitario" TEXT NOT NULL,
+    "custounitario" TEXT NULL,
     "datacadastro" TEXT NULL,
     "datafimvigencia" TEXT NULL,
     "datainiciovigencia" TEXT NULL,
@@ -29052,9 +29052,10 @@ CREATE TABLE "local" (
     "dataultimaatualizacao" TEXT NULL,
     "dataendereco" TEXT NULL,
     "descricao" TEXT NULL,
-    "eliminado" TEXT NULL,
+    "eliminado" INTEGER NULL,
+    "email" TEXT NULL,
     "endereco" TEXT NULL,
-    "faturamentoentrega" INTEGER NOT NULL,
+    "faturamentoentrega" INTEGER NULL,
     "fax" TEXT NULL,
     "idcidade" INTEGER NULL,
     "idfilial" INTEGER NULL,
@@ -34103,7 +34104,7 @@ CREATE TABLE "parceiro" (
     "datavencimento" TEXT NULL,
     "descricao" TEXT NULL,
     "diasvencidos" INTEGER NOT NULL,
-    "eliminado" TEXT NULL,
+    "eliminado" INTEGER NULL,
     "facebook" TEXT NULL,
     "homepage" TEXT NULL,
     "idatendimento" INTEGER NULL,
@@ -44558,7 +44559,7 @@ CREATE TABLE "pvpedido" (
     "assinatura" BLOB NULL,
     "atendido" TEXT NULL,
     "cfop" TEXT NULL,
-    "cargapaletizada" INTEGER NOT NULL,
+    "cargapaletizada" INTEGER NULL,
     "casasdecimaistwocompanycode" INTEGER NULL,
     "chaveerp" TEXT NULL,
     "codigo" TEXT NULL,
@@ -44589,11 +44590,11 @@ CREATE TABLE "pvpedido" (
     "idcultura" INTEGER NULL,
     "idestoqueciclo" INTEGER NULL,
     "idfilial" INTEGER NOT NULL,
-    "idfilialcentrodistribuicao" INTEGER NOT NULL,
+    "idfilialcentrodistribuicao" INTEGER NULL,
     "idfilialfaturamento" INTEGER NOT NULL,
     "idfinanceirolog" INTEGER NULL,
     "idgrupoempresarial" INTEGER NOT NULL,
-    "idlocalcobranca" INTEGER NOT NULL,
+    "idlocalcobranca" INTEGER NULL,
     "idlocalentrega" INTEGER NULL,
     "idlocalfaturamento" INTEGER NOT NULL,
     "idoportunidade" INTEGER NULL,
@@ -44604,7 +44605,7 @@ CREATE TABLE "pvpedido" (
     "idpvconfiguradortiponegociacao" INTEGER NOT NULL,
     "idpvmoeda" INTEGER NOT NULL,
     "idpvtipodenegociacao" INTEGER NOT NULL,
-    "idpvtipodocumentocobranca" INTEGER NOT NULL,
+    "idpvtipodocumentocobranca" INTEGER NULL,
     "idpvtipopedido" INTEGER NOT NULL,
     "idparceiro" INTEGER NOT NULL,
     "idpessoa" INTEGER NOT NULL,
@@ -44613,7 +44614,7 @@ CREATE TABLE "pvpedido" (
     "idsafra" INTEGER NULL,
     "idservicoatendimento" INTEGER NULL,
     "idtabeladecambio" INTEGER NULL,
-    "idtabelaprecofrete" INTEGER NOT NULL,
+    "idtabelaprecofrete" INTEGER NULL,
     "idtipoveiculo" INTEGER NULL,
     "idufprestacaoservico" INTEGER NULL,
     "idusuariocadastro" INTEGER NOT NULL,
@@ -44653,7 +44654,7 @@ CREATE TABLE "pvpedido" (
     "tipoaplicacaodoccobranca" INTEGER NULL,
     "tipoaplicacaodoccobrancaenum" INTEGER NULL,
     "tipoavalista" INTEGER NOT NULL,
-    "tipooperacao" INTEGER NOT NULL,
+    "tipooperacao" INTEGER NULL,
     "troca" INTEGER NOT NULL,
     "trocaafixar" TEXT NULL,
     "validaralertabloqueioaprovacao" INTEGER NOT NULL,
@@ -45447,7 +45448,7 @@ CREATE TABLE "pvpedidoitem" (
     "descontocomercialpercentual" TEXT NULL,
     "descontocomercialvalor" TEXT NULL,
     "descontoincondicionalpercentual" TEXT NULL,
-    "descontoincondicionalvalor" TEXT NOT NULL,
+    "descontoincondicionalvalor" TEXT NULL,
     "descontomaximopercentual" TEXT NULL,
     "descontoofertapercentual" TEXT NULL,
     "descontoofertavalor" TEXT NOT NULL,
@@ -45488,8 +45489,8 @@ CREATE TABLE "pvpedidoitem" (
     "idpvplanodepagamento" INTEGER NOT NULL,
     "idpvplanopagamento" INTEGER NOT NULL,
     "idpvproduto" INTEGER NULL,
-    "idpvtabeladepreco" INTEGER NOT NULL,
-    "idpvtabelapreco" INTEGER NOT NULL,
+    "idpvtabeladepreco" INTEGER NULL,
+    "idpvtabelapreco" INTEGER NULL,
     "idpvtabelaprecoitem" INTEGER NULL,
     "idpvtabelaprecoitemcondicao" INTEGER NULL,
     "idpvtabelaprecoitemprojecao" INTEGER NULL,
@@ -45541,8 +45542,8 @@ CREATE TABLE "pvpedidoitem" (
     "quantidadeprodutoagricolatroca" TEXT NOT NULL,
     "rdescricao" TEXT NULL,
     "recomposicao" INTEGER NOT NULL,
-    "repassecampanhaofertapercentual" TEXT NOT NULL,
-    "repassecampanhaofertavalor" TEXT NOT NULL,
+    "repassecampanhaofertapercentual" TEXT NULL,
+    "repassecampanhaofertavalor" TEXT NULL,
     "saldoquantidadesubstituicao" TEXT NULL,
     "situacaoerp" INTEGER NOT NULL,
     "tratavaloresindependentesdanegociacaodopedido" INTEGER NULL,
@@ -46102,7 +46103,7 @@ CREATE TABLE "pvpedidoparcela" (
     "idpvpedidoparcela" INTEGER NOT NULL CONSTRAINT "PK_pvpedidoparcela" PRIMARY KEY AUTOINCREMENT,
     "compoevalorentrada" INTEGER NOT NULL,
     "idpvpedido" INTEGER NOT NULL,
-    "idpvtipodocumentocobranca" INTEGER NOT NULL,
+    "idpvtipodocumentocobranca" INTEGER NULL,
     "numero" INTEGER NOT NULL,
     "observacao" TEXT NULL,
     "taxadejuros" TEXT NULL,

@@ -101,7 +101,7 @@ namespace CRMSync.Common.Database.Native
         public string GetInsertCommand(bool hasId)
         {
             var columns = metadata.Columns.Where(c => hasId || c.Value != metadata.KeyField).ToList();
-            return $"insert into {metadata.TableName} ({string.Join(", ", columns.Select(c => c.Key))}) values ({string.Join(", ", columns.Select(c => "@" + c.Value))})";
+            return $"insert into {metadata.TableName} ({string.Join(", ", columns.Select(c => Quote(c.Key)))}) values ({string.Join(", ", columns.Select(c => "@" + c.Value))})";
         }
 
         /// <summary>
@@ -113,7 +113,7 @@ namespace CRMSync.Common.Database.Native
             var columns = (withByteArray ? metadata.Columns : metadata.ColumnsNotByteArray).Where(c => c.Value != metadata.KeyField).ToList();
             if (columns.Count == 0)
                 columns = metadata.Columns.Where(c => c.Value == metadata.KeyField).ToList();
-            return $"update {metadata.TableName} set {string.Join(", ", columns.Select(c => $"{c.Key} = @{c.Value}"))} where {metadata.KeyColumn} = @{metadata.KeyField}";
+            return $"update {metadata.TableName} set {string.Join(", ", columns.Select(c => $"{Quote(c.Key)} = @{c.Value}"))} where {metadata.KeyColumn} = @{metadata.KeyField}";
         }
 
         public string GetUpdateEntityCommand(bool withByteArray)
@@ -161,7 +161,7 @@ namespace CRMSync.Common.Database.Native
             var column = metadata.GetColumnOfProperty(propertyName);
             if (column == null)
                 throw new ArgumentException($"Propriedade {propertyName} não é coluna de {metadata.TableName}.");
-            return column;
+            return Quote(column);
         }
 
         private string Where(IDictionary<string, object> parameters)
@@ -172,9 +172,15 @@ namespace CRMSync.Common.Database.Native
             return " where " + string.Join(" and ", conditions);
         }
 
+        /// <summary>A column name in double quotes, so one named like a keyword (check) is taken as a name.</summary>
+        private static string Quote(string column)
+        {
+            return "\"" + column + "\"";
+        }
+
         private static string SelectList(IDictionary<string, string> columns)
         {
-            return string.Join(", ", columns.Select(c => $"{c.Key} as {c.Value}"));
+            return string.Join(", ", columns.Select(c => $"{Quote(c.Key)} as {c.Value}"));
         }
 
         private class ExpressionTranslator

@@ -83,6 +83,8 @@ namespace CRM.Entidades.entidades
         public string Prazovencimentosenha { get; set; }
         [Column("RECEBERDADOSMULTISELECAO")]
         public string Receberdadosmultiselecao { get; set; }
+        [Column("RESTRINGIRFILIALENTREGA")]
+        public bool? RestringirFilialEntrega { get; set; }
         [Column("ROOT")]
         public decimal Root { get; set; }
         [Column("SENHA")]

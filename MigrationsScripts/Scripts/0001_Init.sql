@@ -57471,6 +57471,7 @@ CREATE TABLE "usuario" (
     "notificacaosolicitacao" TEXT NULL,
     "prazovencimentosenha" TEXT NULL,
     "receberdadosmultiselecao" TEXT NULL,
+    "restringirfilialentrega" INTEGER NULL,
     "root" TEXT NOT NULL,
     "senha" TEXT NULL,
     "temp_produtosvigentesporusuario" TEXT NULL,
@@ -58475,6 +58476,75 @@ CREATE TRIGGER CRMSYNC_DELETE_usuarioproduto AFTER DELETE
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
                                             VALUES (OLD.SYNCHRONIZATION_KEY,'usuarioproduto',datetime('now','localtime'));
+                                        END;
+
+
+CREATE TABLE "usuariolocal" (
+    "idusuariolocal" INTEGER NOT NULL CONSTRAINT "PK_usuariolocal" PRIMARY KEY AUTOINCREMENT,
+    "chaveerp" TEXT NULL,
+    "datafimvigencia" TEXT NULL,
+    "datainiciovigencia" TEXT NULL,
+    "idlocal" INTEGER NULL,
+    "idusuario" INTEGER NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
+    "synchronization_key" varchar(40) NULL,
+    "synced" INTEGER NOT NULL DEFAULT (0)
+);
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_INSERT_usuariolocal;
+
+
+CREATE TRIGGER CRMSYNC_INSERT_usuariolocal BEFORE INSERT 
+                                            ON "usuariolocal" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('usuariolocal', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'usuariolocal';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_usuariolocal;
+
+
+CREATE TRIGGER CRMSYNC_UPDATE_usuariolocal BEFORE UPDATE 
+                                            ON "usuariolocal" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                UPDATE usuariolocal
+                                                SET UPDATED_AT = datetime('now','localtime'),
+                                                    SYNCED=0
+                                                WHERE idusuariolocal = OLD.idusuariolocal;
+
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('usuariolocal', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'usuariolocal';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_DELETE_usuariolocal;
+
+
+CREATE TRIGGER CRMSYNC_DELETE_usuariolocal AFTER DELETE 
+                                        ON "usuariolocal" FOR EACH ROW
+                                        WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                             AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
+                                        BEGIN
+                                            INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'usuariolocal',datetime('now','localtime'));
                                         END;
 
 

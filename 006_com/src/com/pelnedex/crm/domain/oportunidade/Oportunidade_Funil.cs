@@ -14,6 +14,9 @@ namespace com.pelnedex.crm.domain.oportunidade
         [Column("NOME")]
         public string Nome { get; set; }
 
+        [Column("ATIVO")]
+        public bool? Ativo { get; set; }
+
         /// <summary>The funnel's name as the pickers show it.</summary>
         [Ignore]
         public string Descricao { get { return Nome; } set { Nome = value; } }

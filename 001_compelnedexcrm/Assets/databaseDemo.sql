@@ -4,6 +4,8 @@
 -- compares (not stored here).
 INSERT INTO usuario (idusuario, login, nome, ativo, root, usachat, notificacaonaofechamento)
 VALUES (1, 'user01', 'Usuário de demonstração', 1, 0, 0, 0);
+-- The device's database id of the demo user (the menu's access-block lookup starts from it).
+INSERT INTO dcdbid (iddcdbid, dbid, idusuario, inicioultimatransmissao, transmisaofinalizada) VALUES (1, 1, 1, '2000-01-01', 1);
 
 -- The demo user's branch (what the login's branch lookup joins: FILIAL, LOCAL, PARCEIRO, EMPRESA,
 -- USUARIOFILIAL), open from 2000 on with no end.

@@ -6,6 +6,8 @@ INSERT INTO usuario (idusuario, login, nome, ativo, root, usachat, notificacaona
 VALUES (1, 'user01', 'Usuário de demonstração', 1, 0, 0, 0);
 -- The device's database id of the demo user (the menu's access-block lookup starts from it).
 INSERT INTO dcdbid (iddcdbid, dbid, idusuario, inicioultimatransmissao, transmisaofinalizada) VALUES (1, 1, 1, '2000-01-01', 1);
+-- The device's id range (DralaTra.getNextID issues new records' ids from it, counting down).
+INSERT INTO dralatra (iddralatra, sequencia, inicioatual, finalatual, solicitafaixa) VALUES (1, 1000000, 1000000, 900000, 0);
 
 -- The demo user's branch (what the login's branch lookup joins: FILIAL, LOCAL, PARCEIRO, EMPRESA,
 -- USUARIOFILIAL), open from 2000 on with no end.

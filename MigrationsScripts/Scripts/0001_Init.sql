@@ -44594,7 +44594,6 @@ CREATE TABLE "pvpedido" (
     "idfilial" INTEGER NOT NULL,
     "idfilialcentrodistribuicao" INTEGER NOT NULL,
     "idfilialfaturamento" INTEGER NOT NULL,
-    "idfinanceirolog" INTEGER NULL,
     "idgrupoempresarial" INTEGER NOT NULL,
     "idlocalcobranca" INTEGER NOT NULL,
     "idlocalentrega" INTEGER NULL,

@@ -10,6 +10,9 @@ namespace CRM.Entidades.entidades
         [Key] [Column("IDCONFIGURADORRTRPECUARIA")]
         public long IDConfiguradorSOLMERAPecuaria { get; set; }
         [Column("NOMENCLATURARTRPECUARIA")]
+        [Column("IDGRUPOEMPRESARIAL")]
+        public long? IDGrupoEmpresarial { get; set; }
+        [Column("NOMENCLATURASOLMERAPECUARIA")]
         public string NomenclaturaSOLMERAPecuaria { get; set; }
     }
 }

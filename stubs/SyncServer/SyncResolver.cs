@@ -174,13 +174,14 @@ namespace SyncServer
         }
 
         /// <summary>
-        /// Consecutive ranges of 100000 ids, the first from 1000001 to 1100000.
+        /// Consecutive ranges of 100000 ids, each given from its top down (the client issues ids
+        /// from inicio down to fim, DralaTra), the first from 1100000 to 1000001.
         /// </summary>
         private JObject NovaFaixa()
         {
-            var ultimo = (long?)store.Scalar("select max(fim) from faixa") ?? 1000000;
-            var inicio = ultimo + 1;
-            var fim = ultimo + TamanhoFaixa;
+            var ultimo = (long?)store.Scalar("select max(inicio) from faixa") ?? 1000000;
+            var inicio = ultimo + TamanhoFaixa;
+            var fim = ultimo + 1;
             store.Execute("insert into faixa (inicio, fim) values (@inicio, @fim)", ("@inicio", inicio), ("@fim", fim));
             return new JObject { ["inicio"] = inicio, ["fim"] = fim };
         }

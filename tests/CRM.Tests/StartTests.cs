@@ -47,6 +47,8 @@ namespace CRM.Tests
 
             Assert.Contains("activity: com.pelnedex.crm.activities.menuprincipal.MenuPrincipalActivity", saida);
             Assert.DoesNotContain("Não foi possivel concluir a operação", saida);
+            // The synced branch profile grants the menu's entries.
+            Assert.Matches(@"GridView #ovGV_ItemMenu \([1-9][0-9]* rows\)", saida);
             using (var banco = new SqliteConnection("Data Source=" + Path.Combine(dados, "files", "database.db") + ";Pooling=false"))
             {
                 banco.Open();
@@ -60,6 +62,7 @@ namespace CRM.Tests
             // The second start finds the synced user and goes from the splash to the menu.
             var segunda = Executar(dados, "screen");
             Assert.DoesNotContain("SincronizacaoActivity", segunda);
+            Assert.DoesNotContain("fora da faixa", segunda);
             Assert.Contains("activity: com.pelnedex.crm.activities.menuprincipal.MenuPrincipalActivity", segunda);
             Directory.Delete(dados, true);
         }

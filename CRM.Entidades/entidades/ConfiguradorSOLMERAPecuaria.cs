@@ -9,7 +9,6 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFIGURADORRTRPECUARIA")]
         public long IDConfiguradorSOLMERAPecuaria { get; set; }
-        [Column("NOMENCLATURARTRPECUARIA")]
         [Column("IDGRUPOEMPRESARIAL")]
         public long? IDGrupoEmpresarial { get; set; }
         [Column("NOMENCLATURASOLMERAPECUARIA")]

@@ -15015,7 +15015,6 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorrtratividadeculturaemail AFTER DELETE
 
 CREATE TABLE "configuradorrtrpecuaria" (
     "idconfiguradorrtrpecuaria" INTEGER NOT NULL CONSTRAINT "PK_configuradorrtrpecuaria" PRIMARY KEY AUTOINCREMENT,
-    "nomenclaturartrpecuaria" TEXT NULL,
     "idgrupoempresarial" INTEGER NULL,
     "nomenclaturasolmerapecuaria" TEXT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),

@@ -76,6 +76,21 @@ namespace CRM.Tests
             Directory.Delete(dados, true);
         }
 
+        [Fact]
+        public void CRMServiceColetaOPontoDoGpsAposOLogin()
+        {
+            // The sync screen starts CRMService as it closes; its first tick (20 s) takes the
+            // device's position and GravaPonto appends it to gps.txt in the personal folder.
+            var dados = NovaPasta();
+            ExecutarComOpcoes(dados, new[] { "--location", "-23.5,-46.6,760" },
+                "type ovTXT_Usuario user01", "type ovTXT_Senha <demo-password>", "tap ovBTN_Sincronizar", "wait 23000");
+
+            var pontos = Path.Combine(dados, "files", "gps.txt");
+            Assert.True(File.Exists(pontos));
+            Assert.Contains(";-23.5;-46.6;760", File.ReadAllText(pontos));
+            Directory.Delete(dados, true);
+        }
+
         // ---- shared by the tests that drive the runner ----
 
         /// <summary>A new, empty data folder for the runner.</summary>
@@ -141,14 +156,17 @@ namespace CRM.Tests
         }
 
         /// <summary>The built runner on the data folder with the commands typed in, one a line; its output.</summary>
-        public static string Executar(string dados, params string[] comandos)
+        public static string Executar(string dados, params string[] comandos) => ExecutarComOpcoes(dados, new string[0], comandos);
+
+        /// <summary>As Executar, with the runner's options (--location, --boot).</summary>
+        public static string ExecutarComOpcoes(string dados, string[] opcoes, params string[] comandos)
         {
             var saidaTeste = AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar);
             var configuracao = Path.GetFileName(Path.GetDirectoryName(saidaTeste));
             var runner = Path.Combine(Raiz(), "stubs", "AndroidHost", "bin", configuracao, Path.GetFileName(saidaTeste), "AndroidHost.dll");
 
             var inicio = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
-            foreach (var a in new[] { runner, "--data", dados }) inicio.ArgumentList.Add(a);
+            foreach (var a in new[] { runner, "--data", dados }.Concat(opcoes)) inicio.ArgumentList.Add(a);
             using var processo = Process.Start(inicio);
             foreach (var comando in comandos)
                 processo.StandardInput.WriteLine(comando);

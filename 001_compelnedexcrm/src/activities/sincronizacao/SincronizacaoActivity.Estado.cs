@@ -108,6 +108,8 @@ namespace com.pelnedex.crm.activities.sincronizacao
             {
                 await DCSincronizacao.Instance.renameDataBaseNewsncy();
                 DCConnectionSinc.GetConnectionSinc().ChangeDatabase("database.db");
+                // As connectDataBaseNew does for a new base: the tables the sync's schema lacks.
+                AtualizacaoDB.AtualizaBancoDeDados(null, null);
                 _databasePath = contexto.databasePath;
                 _userLogado = UsuarioDAO.GetPorLogin(ovTXT_Usuario.Text);
             }

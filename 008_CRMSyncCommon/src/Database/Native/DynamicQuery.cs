@@ -96,12 +96,13 @@ namespace CRMSync.Common.Database.Native
         }
 
         /// <summary>
-        /// Insert of every column; without hasId the key column is left to the database.
+        /// Insert of every column (names quoted: PARCEIRO has a column named check); without hasId
+        /// the key column is left to the database.
         /// </summary>
         public string GetInsertCommand(bool hasId)
         {
             var columns = metadata.Columns.Where(c => hasId || c.Value != metadata.KeyField).ToList();
-            return $"insert into {metadata.TableName} ({string.Join(", ", columns.Select(c => c.Key))}) values ({string.Join(", ", columns.Select(c => "@" + c.Value))})";
+            return $"insert into {metadata.TableName} ({string.Join(", ", columns.Select(c => $"\"{c.Key}\""))}) values ({string.Join(", ", columns.Select(c => "@" + c.Value))})";
         }
 
         /// <summary>
@@ -113,7 +114,7 @@ namespace CRMSync.Common.Database.Native
             var columns = (withByteArray ? metadata.Columns : metadata.ColumnsNotByteArray).Where(c => c.Value != metadata.KeyField).ToList();
             if (columns.Count == 0)
                 columns = metadata.Columns.Where(c => c.Value == metadata.KeyField).ToList();
-            return $"update {metadata.TableName} set {string.Join(", ", columns.Select(c => $"{c.Key} = @{c.Value}"))} where {metadata.KeyColumn} = @{metadata.KeyField}";
+            return $"update {metadata.TableName} set {string.Join(", ", columns.Select(c => $"\"{c.Key}\" = @{c.Value}"))} where {metadata.KeyColumn} = @{metadata.KeyField}";
         }
 
         public string GetUpdateEntityCommand(bool withByteArray)
@@ -174,7 +175,7 @@ namespace CRMSync.Common.Database.Native
 
         private static string SelectList(IDictionary<string, string> columns)
         {
-            return string.Join(", ", columns.Select(c => $"{c.Key} as {c.Value}"));
+            return string.Join(", ", columns.Select(c => $"\"{c.Key}\" as {c.Value}"));
         }
 
         private class ExpressionTranslator

@@ -983,6 +983,7 @@ namespace Android.Views
                 if ((string)c.Attribute(A + "checked") == "true") item.SetChecked(true);
                 if ((string)c.Attribute(A + "icon") is string icon && Device.Resources.Reference(icon) is int iconId && iconId != 0) item.SetIcon(iconId);
                 if ((string)c.Attributes().FirstOrDefault(a => a.Name.LocalName == "actionLayout") is string actionLayout && Device.Resources.Reference(actionLayout) is int layoutId && layoutId != 0) item.SetActionView(layoutId);
+                if ((string)c.Attributes().FirstOrDefault(a => a.Name.LocalName == "actionViewClass") is string actionViewClass && Device.FindType(actionViewClass) is Type viewClass) item.SetActionView((View)Activator.CreateInstance(viewClass, menu.Context));
             }
         }
 

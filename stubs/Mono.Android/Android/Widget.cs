@@ -581,8 +581,9 @@ namespace Android.Widget
     public class SearchView : LinearLayout
     {
         string query = "";
-        public SearchView(Context context) : base(context) { }
-        public SearchView(Context context, IAttributeSet attrs) : base(context, attrs) { }
+        internal const int SearchSrcTextId = 0x010203f0;
+        public SearchView(Context context) : base(context) { AddView(new EditText(context) { Id = SearchSrcTextId }); }
+        public SearchView(Context context, IAttributeSet attrs) : base(context, attrs) { AddView(new EditText(context) { Id = SearchSrcTextId }); }
         public event EventHandler<QueryTextChangeEventArgs> QueryTextChange;
         public event EventHandler<QueryTextSubmitEventArgs> QueryTextSubmit;
         public event EventHandler<CloseEventArgs> Close;

@@ -31,6 +31,9 @@ namespace Android.Host
         public ResourceTable()
         {
             AddClass(typeof(Android.Resource), true);
+            // the platform SearchView's own text field (no public R constant names it)
+            byId[Android.Widget.SearchView.SearchSrcTextId] = ("id", "android:search_src_text");
+            byName["id/android:search_src_text"] = Android.Widget.SearchView.SearchSrcTextId;
         }
 
         public void Load(Assembly app, string resourcesDir)

@@ -11,6 +11,8 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONFIGURADORLEAD")]
         public long IDConfiguradorLead { get; set; }
+        [Column("IDGRUPOEMPRESARIAL")]
+        public long? IDGrupoEmpresarial { get; set; }
         [Column("ATRIBUIDOPARANOMENCLATURA")]
         public string AtribuidoParaNomenclatura { get; set; }
         [Column("BAIRROEXIBIR")]

@@ -12915,6 +12915,7 @@ CREATE TABLE "configuradorlead" (
     "telefoneexibir" INTEGER NOT NULL,
     "telefonenomenclatura" TEXT NULL,
     "exibirmensagemadicionaroportunidadeaoconverter" INTEGER NULL,
+    "idgrupoempresarial" INTEGER NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),

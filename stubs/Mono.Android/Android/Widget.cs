@@ -615,8 +615,8 @@ namespace Android.Widget
         public TabHost(Context context) : base(context) { }
         public TabHost(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public int CurrentTab { get; set; }
-        public TabWidget TabWidget { get; } = null;
-        public void Setup() { }
+        public TabWidget TabWidget { get; private set; }
+        public void Setup() { TabWidget = TabWidget ?? new TabWidget(Context); }
         public TabSpec NewTabSpec(string tag) => new TabSpec(tag);
         public void AddTab(TabSpec spec) { tags.Add(spec.Tag); }
         readonly System.Collections.Generic.List<string> tags = new System.Collections.Generic.List<string>();

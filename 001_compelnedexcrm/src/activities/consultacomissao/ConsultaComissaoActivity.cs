@@ -47,7 +47,9 @@ namespace com.pelnedex.crm.activities.consultacomissao
         private async System.Threading.Tasks.Task PreencheLista()
         {
             ovTXT_ComissaoMesAno.Text = Mes.ToString("MMMM - yyyy").ToUpper();
-            var comissoes = await new ContainerConsultaComissaoDAO().GetComissaoByIDUsuarioEIDsFiliaisAsync(Contexto.Instance.IDUsuario, Mes.Year, Mes.Month)
+            // Every branch of the user ("todas as filiais").
+            var IDsFiliais = (new FilialDAO().GetFiliaisDoUsuarioPerfilWeb(Contexto.Instance.IDUsuario) ?? new List<Filial>()).Select(f => f.IDFilial).ToList();
+            var comissoes = await new ContainerConsultaComissaoDAO().GetComissaoByIDUsuarioEIDsFiliaisAsync(Contexto.Instance.IDUsuario, Mes.Year, Mes.Month, IDsFiliais)
                             ?? new List<Comissao>();
             var container = new ContainerConsultaComissao { ListUsuariosComissao = new List<ContainerConsultaComissaoUsuarioFilial>() };
             if (comissoes.Count > 0)

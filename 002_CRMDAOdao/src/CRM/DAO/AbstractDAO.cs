@@ -312,8 +312,9 @@ namespace CRM.DAO
             // name.
             if (CamposIgnoraveis.Any(x => x.ToUpper() == field.ToUpper()))
                 return null;
-            // Each column is aliased to its property name so results map back onto T.
-            return $"{Alias}.{field} AS {pi.Name}".ToUpper();
+            // Each column is aliased to its property name so results map back onto T; both are
+            // quoted, as some column names are SQL keywords (CHECK).
+            return $"{Alias}.\"{field}\" AS \"{pi.Name}\"".ToUpper();
         }
         #endregion
         public IEnumerable<PropertyInfo> GetListPersistableTableProperties(Type type = null)

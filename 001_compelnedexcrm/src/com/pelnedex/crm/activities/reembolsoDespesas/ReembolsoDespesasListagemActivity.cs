@@ -39,8 +39,9 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.reembolsoDespesas
             try
             {
                 // A request may have been saved or sent on the request screen, so the list is
-                // read again whenever this screen comes back.
-                var lista = await new SolicitacaoReembolsoDAO().GetContainerListagemComFiltrosAsync(null, null, Contexto.Instance.IDUsuario, null, null, null, null)
+                // read again whenever this screen comes back. On the device the user's own id
+                // stands for the server's user hierarchy.
+                var lista = await new SolicitacaoReembolsoDAO().GetContainerListagemComFiltrosAsync(null, null, Contexto.Instance.IDUsuario, null, null, null, null, new[] { Contexto.Instance.IDUsuario })
                             ?? new List<ContainerListagemSolicitacaoReembolso>();
                 ovVP_Listagem.Adapter = new ReembolsoDespesasListagemPrincipalAdapter(this, lista);
             }

@@ -44591,7 +44591,6 @@ CREATE TABLE "pvpedido" (
     "idcliente" INTEGER NOT NULL,
     "idcultura" INTEGER NULL,
     "idestoqueciclo" INTEGER NULL,
-    "idfinanceirolog" INTEGER NULL,
     "idfilial" INTEGER NOT NULL,
     "idfilialcentrodistribuicao" INTEGER NOT NULL,
     "idfilialfaturamento" INTEGER NOT NULL,

@@ -188,6 +188,8 @@ namespace CRMSync.Common.Database.Native
             return string.Join(", ", columns.Select(c => $"{Quote(c.Key)} as {c.Value}"));
 
             return string.Join(", ", columns.Select(c => $"\"{c.Key}\" as {c.Value}"));
+
+            return string.Join(", ", columns.Select(c => $"\"{c.Key}\" as \"{c.Value}\""));
         }
 
         private class ExpressionTranslator

@@ -103,8 +103,6 @@ namespace CRMSync.Common.Database.Native
         {
             var columns = metadata.Columns.Where(c => hasId || c.Value != metadata.KeyField).ToList();
             return $"insert into {metadata.TableName} ({string.Join(", ", columns.Select(c => Quote(c.Key)))}) values ({string.Join(", ", columns.Select(c => "@" + c.Value))})";
-
-            return $"insert into {metadata.TableName} ({string.Join(", ", columns.Select(c => $"\"{c.Key}\""))}) values ({string.Join(", ", columns.Select(c => "@" + c.Value))})";
         }
 
         /// <summary>
@@ -117,8 +115,6 @@ namespace CRMSync.Common.Database.Native
             if (columns.Count == 0)
                 columns = metadata.Columns.Where(c => c.Value == metadata.KeyField).ToList();
             return $"update {metadata.TableName} set {string.Join(", ", columns.Select(c => $"{Quote(c.Key)} = @{c.Value}"))} where {metadata.KeyColumn} = @{metadata.KeyField}";
-
-            return $"update {metadata.TableName} set {string.Join(", ", columns.Select(c => $"\"{c.Key}\" = @{c.Value}"))} where {metadata.KeyColumn} = @{metadata.KeyField}";
         }
 
         public string GetUpdateEntityCommand(bool withByteArray)
@@ -186,10 +182,6 @@ namespace CRMSync.Common.Database.Native
         private static string SelectList(IDictionary<string, string> columns)
         {
             return string.Join(", ", columns.Select(c => $"{Quote(c.Key)} as {c.Value}"));
-
-            return string.Join(", ", columns.Select(c => $"\"{c.Key}\" as {c.Value}"));
-
-            return string.Join(", ", columns.Select(c => $"\"{c.Key}\" as \"{c.Value}\""));
         }
 
         private class ExpressionTranslator

@@ -34091,7 +34091,7 @@ CREATE TRIGGER CRMSYNC_DELETE_parametrogrid AFTER DELETE
 
 CREATE TABLE "parceiro" (
     "idparceiro" INTEGER NOT NULL CONSTRAINT "PK_parceiro" PRIMARY KEY AUTOINCREMENT,
-    "anonimizado" TEXT NULL,
+    "anonimizado" NUMERIC NULL,
     "bloqueado" INTEGER NULL,
     "bloqueio" INTEGER NULL,
     "motivobloqueio" INTEGER NULL,

@@ -96,7 +96,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
         /// <summary>
         /// The sync ended. When it ended well the user goes on to the main menu (the one already
         /// open comes to the front), logged in first when the sync names one (the demo's user01,
-        /// or the user of a new base, which first takes database.db's place):
+        /// or the user of a new base, which first takes database.db's place and gets the app's update):
         /// the shared DAO context on the database the sync left open, the login and the session.
         /// </summary>
         private async void SincronizacaoFinalizada()
@@ -108,6 +108,8 @@ namespace com.pelnedex.crm.activities.sincronizacao
             {
                 await DCSincronizacao.Instance.renameDataBaseNewsncy();
                 DCConnectionSinc.GetConnectionSinc().ChangeDatabase("database.db");
+                // The app's own tables and columns (the splash's update) on the base the sync built.
+                AtualizacaoDB.AtualizaBancoDeDados(null, null);
                 _databasePath = contexto.databasePath;
                 _userLogado = UsuarioDAO.GetPorLogin(ovTXT_Usuario.Text);
             }

@@ -25,14 +25,14 @@ namespace CRM.Tests
             (4, "Agenda de trabalho", "agendatrabalho.AgendaTrabalhoActivity", null),
             (5, "Consultas", "atendimento.ConsultaAtendimentoActivity", "Produtor Semente"),
             (6, "Controle de receituários e insumos", "atendimento.AtendimentoProdutorActivity", null),
-            (9, "Relatório de viagem", "viagem.ConsultaViagemActivity", null),
+            (9, "Relatório de viagem", "viagem.ConsultaViagemActivity", "Destino semente"),
             (10, "Parceiro", "parceiro.ConsultaParceiroActivity", "Produtor Semente"),
             (11, "Cadastro de Parceiros", "parceiro.ConsultaCadastroParceiroActivity", null),
             (12, "Cadastro de propriedades", "propriedade.ConsultaPropriedadeActivity", null),
             (13, "Acompanhamento de safra", "acompanhamentosafra.ConsultaAcompanhamentoSafraActivity", null),
             (14, "Croquis", "croqui.ConsultaCroquiActivity", null),
             (15, "Correio de mensagens", "correiomensagem.CorreioMensagemActivity", null),
-            (16, "Ação corretiva do atendimento pós-venda", "acaocorretiva.ConsultaAcaoCorretivaActivity", null),
+            (16, "Ação corretiva do atendimento pós-venda", "acaocorretiva.ConsultaAcaoCorretivaActivity", "Ação semente"),
             (17, "Preço e estoque de produtos", "precoestoque.ConsultaPrecoEstoqueActivity", null),
             (18, "Extrato de vendas", "consultapedido.ConsultaVendasActivity", null),
             (19, "Painel", "configuracoes.ConfiguracoesActivity", "Filial Semente"),
@@ -74,8 +74,8 @@ namespace CRM.Tests
 
         /// <summary>
         /// The base seed (user, settings) plus the user's branch with its access profile granting
-        /// this group's menu items, a partner with its farm, and the farm's visit and consultation
-        /// of today.
+        /// this group's menu items, a partner with its farm, the farm's visit and consultation of
+        /// today, a trip of today and a corrective action.
         /// </summary>
         static string Semente()
         {
@@ -117,6 +117,15 @@ namespace CRM.Tests
                 {
                     ["idagenda"] = 100, ["Descricao"] = "Visita semente", ["IDLocal"] = 100, ["IDFilial"] = 1, ["IDParceiro"] = 100, ["IDUsuario"] = idUsuario,
                     ["Idusuarioagendador"] = idUsuario, ["DataHoraInicio"] = hoje + "T10:00:00", ["DataHoraFim"] = hoje + "T11:00:00", ["Realizada"] = false, ["Cancelada"] = false
+                }),
+                ["Viagem"] = new JArray(new JObject
+                {
+                    ["IDViagem"] = 100, ["Origem"] = "Filial", ["Destino"] = "Destino semente", ["DataSaida"] = hoje + "T08:00:00", ["IDFilial"] = 1,
+                    ["IDUsuario"] = idUsuario, ["IDUsuarioViagem"] = idUsuario
+                }),
+                ["Acaocorretiva"] = new JArray(new JObject
+                {
+                    ["IDAcaoCorretiva"] = 100, ["Descricao"] = "Ação semente", ["IDParceiro"] = 1, ["IDUsuario"] = idUsuario, ["DataCadastro"] = hoje
                 }),
                 ["Atendimento"] = new JArray(new JObject
                 {

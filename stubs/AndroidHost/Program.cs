@@ -198,6 +198,9 @@ namespace AndroidHost
             var found = resId != 0 ? views.FirstOrDefault(v => v.Id == resId) : null;
             found = found ?? views.OfType<TextView>().FirstOrDefault(t => t.Text == id)
                           ?? views.OfType<TextView>().FirstOrDefault(t => t.Hint == id);
+            // a row of a list on screen by its text (the rows are drawn by the list's adapter)
+            found = found ?? views.OfType<AdapterView>().SelectMany(l => Enumerable.Range(0, l.Count).Select(r => l.RowView(r)))
+                          .SelectMany(Shown).OfType<TextView>().FirstOrDefault(t => t.Text == id);
             if (found == null) throw new ArgumentException("no view \"" + id + "\" on screen");
             return found;
         }

@@ -10,15 +10,15 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPVPEDIDOHISTORICOSITUACAO")]
         public long IDPVPedidoHistoricoSituacao { get; set; }
-        [NotMapped]
+        [Column("DATAENTREGA")]
         public DateTime? DataEntrega { get; set; }
-        [NotMapped]
+        [Column("DATAHORAMOVIMENTO")]
         public DateTime DataHoraMovimento { get; set; }
         [Column("ENVIAREMAIL")]
         public bool EnviarEmail { get; set; }
         [Column("IDPVPEDIDO")]
         public long IDPVPedido { get; set; }
-        [NotMapped]
+        [Column("IDUSUARIO")]
         public long IDUsuario { get; set; }
         [Column("OBSERVACAO")]
         public string Observacao { get; set; }

@@ -45362,8 +45362,11 @@ CREATE TRIGGER CRMSYNC_DELETE_pvpedidodadocheque AFTER DELETE
 
 CREATE TABLE "pvpedidohistoricosituacao" (
     "idpvpedidohistoricosituacao" INTEGER NOT NULL CONSTRAINT "PK_pvpedidohistoricosituacao" PRIMARY KEY AUTOINCREMENT,
+    "dataentrega" TEXT NULL,
+    "datahoramovimento" TEXT NOT NULL,
     "enviaremail" INTEGER NOT NULL,
     "idpvpedido" INTEGER NOT NULL,
+    "idusuario" INTEGER NOT NULL,
     "observacao" TEXT NULL,
     "setor" TEXT NULL,
     "situacao" INTEGER NOT NULL,

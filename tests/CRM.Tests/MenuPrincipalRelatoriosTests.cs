@@ -40,7 +40,7 @@ namespace CRM.Tests
                 ("Diagnóstico", "obra.ConsultaObraActivity", null, new[] { "back" }),
                 ("Solicitações", "sincronizacao.solicitacao.ConsultaSolicitacaoActivity", null, new[] { "back" }),
                 ("Compra e venda já cadastrada", "maquinasavenda.ConsultaMaquinasAVendaActivity", null, new[] { "back" }),
-                ("Preços e vendas", "pvpedido.ConsultaPVPedidoPrincipalActivity", null, new[] { "back" }),
+                ("Preços e vendas", "pvpedido.ConsultaPVPedidoPrincipalActivity", "PV-REL-1 | Produtor Relatorios", new[] { "back" }),
                 ("Serviços obrigatórios", "servicoatendimento.ConsultaServicosObrigatoriosActivity", null, new[] { "back" }),
             };
 
@@ -76,12 +76,14 @@ namespace CRM.Tests
         /// <summary>
         /// The shared seed with the user in force as a technician of its branch (the branch's
         /// places are its portfolio), the livestock SOLMERA configurator the menu titles its entry
-        /// with, and a producer founded on today's day and month with its farm in the branch.
+        /// with, a producer founded on today's day and month with its farm in the branch, and a
+        /// sales order of today the user registered for it.
         /// </summary>
         static string Semente()
         {
             var semente = JObject.Parse(StartTests.Semente());
             var registros = (JObject)semente["registros"];
+            var hoje = DateTime.Today.ToString("yyyy-MM-dd");
             registros["Usuario"][0]["Datainiciovigenciatecnico"] = "2000-01-01";
             registros["UsuarioFilial"][0]["Enviausuarios"] = "1";
             var novos = new JObject
@@ -89,6 +91,14 @@ namespace CRM.Tests
                 ["ConfiguradorSOLMERAPecuaria"] = new JArray(new JObject { ["IDConfiguradorSOLMERAPecuaria"] = 1, ["IDGrupoEmpresarial"] = 1, ["NomenclaturaSOLMERAPecuaria"] = "SOLMERA Pecuária" }),
                 ["Parceiro"] = new JArray(new JObject { ["IDParceiro"] = 100, ["nome"] = "Produtor Relatorios", ["ativo"] = 1, ["IDGrupoEmpresarial"] = 1, ["idLocalPadrao"] = 100 }),
                 ["Local"] = new JArray(new JObject { ["IDLocal"] = 100, ["Descricao"] = "Fazenda Relatorios", ["Ativo"] = true, ["Eliminado"] = false, ["IDParceiro"] = 100, ["IDFilial"] = 1, ["FaturamentoEntrega"] = false }),
+                ["PVMoeda"] = new JArray(new JObject { ["IDPVMoeda"] = 1, ["Ativo"] = true, ["Codigo"] = 1, ["DataHoraCadastro"] = "2020-01-01T00:00:00", ["Descricao"] = "Real", ["Simbolo"] = "R$" }),
+                ["PVTipoDeNegociacao"] = new JArray(new JObject { ["IDPVTipoDeNegociacao"] = 1, ["Ativo"] = true, ["Codigo"] = "1", ["DataHoraCadastro"] = "2020-01-01T00:00:00", ["Descricao"] = "Venda" }),
+                ["PVPedido"] = new JArray(new JObject
+                {
+                    ["IDPVPedido"] = 100, ["Codigo"] = "PV-REL-1", ["DataHoraCadastro"] = hoje + "T09:00:00", ["DataMovimento"] = hoje + "T09:00:00", ["IDFilial"] = 1,
+                    ["IDFilialCentroDistribuicao"] = 1, ["IDFilialFaturamento"] = 1, ["IDGrupoEmpresarial"] = 1, ["IDPVMoeda"] = 1, ["IDPVTipoDeNegociacao"] = 1,
+                    ["IDParceiro"] = 100, ["IDUsuarioCadastro"] = registros["Usuario"][0]["IDUsuario"], ["Situacao"] = 1
+                }),
                 ["PessoaJuridica"] = new JArray(new JObject { ["IDPessoaJuridica"] = 100, ["dataFundacao"] = "1990-" + DateTime.Today.ToString("MM-dd") }),
             };
             foreach (var entidade in novos.Properties())

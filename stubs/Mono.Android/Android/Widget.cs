@@ -581,8 +581,9 @@ namespace Android.Widget
     public class SearchView : LinearLayout
     {
         string query = "";
-        public SearchView(Context context) : base(context) { }
-        public SearchView(Context context, IAttributeSet attrs) : base(context, attrs) { }
+        internal const int SearchSrcTextId = 0x010203f0;
+        public SearchView(Context context) : base(context) { AddView(new EditText(context) { Id = SearchSrcTextId }); }
+        public SearchView(Context context, IAttributeSet attrs) : base(context, attrs) { AddView(new EditText(context) { Id = SearchSrcTextId }); }
         public event EventHandler<QueryTextChangeEventArgs> QueryTextChange;
         public event EventHandler<QueryTextSubmitEventArgs> QueryTextSubmit;
         public event EventHandler<CloseEventArgs> Close;
@@ -614,8 +615,8 @@ namespace Android.Widget
         public TabHost(Context context) : base(context) { }
         public TabHost(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public int CurrentTab { get; set; }
-        public TabWidget TabWidget { get; } = null;
-        public void Setup() { }
+        public TabWidget TabWidget { get; private set; }
+        public void Setup() { TabWidget = TabWidget ?? new TabWidget(Context); }
         public TabSpec NewTabSpec(string tag) => new TabSpec(tag);
         public void AddTab(TabSpec spec) { tags.Add(spec.Tag); }
         readonly System.Collections.Generic.List<string> tags = new System.Collections.Generic.List<string>();

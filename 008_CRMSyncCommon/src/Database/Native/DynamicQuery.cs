@@ -96,7 +96,8 @@ namespace CRMSync.Common.Database.Native
         }
 
         /// <summary>
-        /// Insert of every column; without hasId the key column is left to the database.
+        /// Insert of every column (names quoted: PARCEIRO has a column named check); without hasId
+        /// the key column is left to the database.
         /// </summary>
         public string GetInsertCommand(bool hasId)
         {

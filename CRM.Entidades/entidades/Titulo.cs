@@ -24,6 +24,8 @@ namespace CRM.Entidades.entidades
         public string NumeroParcela { get; set; }
         [Column("NUMEROTITULO")]
         public string NumeroTitulo { get; set; }
+        [Column("TIPODOCUMENTOCOBRANCA")]
+        public string TipoDocumentoCobranca { get; set; }
         [Column("VALOR")]
         public decimal? Valor { get; set; }
         [Column("VALORABERTO")]

@@ -57380,6 +57380,7 @@ CREATE TABLE "titulo" (
     "idparceiro" INTEGER NULL,
     "numeroparcela" TEXT NULL,
     "numerotitulo" TEXT NULL,
+    "tipodocumentocobranca" TEXT NULL,
     "valor" TEXT NULL,
     "valoraberto" TEXT NULL,
     "valorpago" TEXT NULL,

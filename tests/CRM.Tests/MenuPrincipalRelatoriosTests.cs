@@ -19,7 +19,8 @@ namespace CRM.Tests
         [Fact]
         public async Task CadaEntradaAbreSuaTelaEVoltaAoMenu()
         {
-            // (menu text, activity or PDF the entry opens, a text its screen shows, commands that leave it)
+            // (menu text, activity or PDF the entry opens, a text its screen shows, commands that leave it);
+            // the titles screen lists when its search is pressed.
             var entradas = new (string item, string abre, string mostra, string[] sai)[]
             {
                 ("SOLMERA", "CRM_Arquivos/SOLMERA_", null, new string[0]),
@@ -31,7 +32,7 @@ namespace CRM.Tests
                 ("Simulação de troca", "simulacaotroca.ConsultaSimulacaoTrocaActivity", null, new[] { "back" }),
                 ("Pedidos a faturar", "É necessário um Tipo de Atendimento configurado", null, new[] { "dialog Ok" }),
                 ("Atendimento de itens", "pedidomultiselecao.ConsultaProdutoMultiSelecaoActivity", null, new[] { "back" }),
-                ("Títulos", "titulos.ConsultaTitulosActivity", null, new[] { "back" }),
+                ("Títulos", "titulos.ConsultaTitulosActivity", "TIT-REL-1", new[] { "back" }),
                 ("Pedidos e plantios", "pedido.PedidoActivity", null, new[] { "back", "dialog Não" }),
                 ("Formulador", "formulador.ConsultaFormuladorActivity", null, new[] { "back" }),
                 ("Cotações", "cotacao.CotacaoConsultaActivity", null, new[] { "back" }),
@@ -46,7 +47,8 @@ namespace CRM.Tests
 
             var comandos = StartTests.LoginSincronizacao(StartTests.Usuario, StartTests.Senha).ToList();
             foreach (var e in entradas)
-                comandos.AddRange(new[] { "tap \"" + e.item + "\"", "screen" }.Concat(e.sai).Append("screen"));
+                comandos.AddRange(new[] { "tap \"" + e.item + "\"" }.Concat(e.item == "Títulos" ? new[] { "tap TitulosMenuLayout_ovBTN_Buscar" } : new string[0])
+                    .Append("screen").Concat(e.sai).Append("screen"));
             var dados = StartTests.NovaPasta();
             var saida = (await StartTests.ExecutarComServidor(Semente(), dados, comandos.ToArray())).Replace("\r", "");
 
@@ -76,8 +78,8 @@ namespace CRM.Tests
         /// <summary>
         /// The shared seed with the user in force as a technician of its branch (the branch's
         /// places are its portfolio), the livestock SOLMERA configurator the menu titles its entry
-        /// with, a producer founded on today's day and month with its farm in the branch, and a
-        /// sales order of today the user registered for it.
+        /// with, a producer founded on today's day and month with its farm in the branch, its open
+        /// title due today and a sales order of today the user registered for it.
         /// </summary>
         static string Semente()
         {
@@ -91,6 +93,11 @@ namespace CRM.Tests
                 ["ConfiguradorSOLMERAPecuaria"] = new JArray(new JObject { ["IDConfiguradorSOLMERAPecuaria"] = 1, ["IDGrupoEmpresarial"] = 1, ["NomenclaturaSOLMERAPecuaria"] = "SOLMERA Pecuária" }),
                 ["Parceiro"] = new JArray(new JObject { ["IDParceiro"] = 100, ["nome"] = "Produtor Relatorios", ["ativo"] = 1, ["IDGrupoEmpresarial"] = 1, ["idLocalPadrao"] = 100 }),
                 ["Local"] = new JArray(new JObject { ["IDLocal"] = 100, ["Descricao"] = "Fazenda Relatorios", ["Ativo"] = true, ["Eliminado"] = false, ["IDParceiro"] = 100, ["IDFilial"] = 1, ["FaturamentoEntrega"] = false }),
+                ["Titulo"] = new JArray(new JObject
+                {
+                    ["IDTitulo"] = 100, ["Descricao"] = "Duplicata", ["IDParceiro"] = 100, ["NumeroTitulo"] = "TIT-REL-1", ["NumeroParcela"] = "1",
+                    ["DataVencimento"] = hoje + "T00:00:00", ["Valor"] = 150.0
+                }),
                 ["PVMoeda"] = new JArray(new JObject { ["IDPVMoeda"] = 1, ["Ativo"] = true, ["Codigo"] = 1, ["DataHoraCadastro"] = "2020-01-01T00:00:00", ["Descricao"] = "Real", ["Simbolo"] = "R$" }),
                 ["PVTipoDeNegociacao"] = new JArray(new JObject { ["IDPVTipoDeNegociacao"] = 1, ["Ativo"] = true, ["Codigo"] = "1", ["DataHoraCadastro"] = "2020-01-01T00:00:00", ["Descricao"] = "Venda" }),
                 ["PVPedido"] = new JArray(new JObject

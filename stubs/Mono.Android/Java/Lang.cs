@@ -135,12 +135,31 @@ namespace Java.Lang
         public static implicit operator String(string s) => s == null ? null : new String(s);
     }
 
-    public abstract class Number : Object
+    public abstract class Number : Object, IConvertible
     {
         public abstract double DoubleValue();
         public virtual int IntValue() => (int)DoubleValue();
         public virtual long LongValue() => (long)DoubleValue();
         public virtual float FloatValue() => (float)DoubleValue();
+
+        // as Mono.Android's boxed numbers: Convert.ToInt64(number) and the like take their value
+        TypeCode IConvertible.GetTypeCode() => TypeCode.Object;
+        bool IConvertible.ToBoolean(IFormatProvider p) => LongValue() != 0;
+        byte IConvertible.ToByte(IFormatProvider p) => (byte)LongValue();
+        char IConvertible.ToChar(IFormatProvider p) => (char)LongValue();
+        DateTime IConvertible.ToDateTime(IFormatProvider p) => throw new InvalidCastException();
+        decimal IConvertible.ToDecimal(IFormatProvider p) => (decimal)DoubleValue();
+        double IConvertible.ToDouble(IFormatProvider p) => DoubleValue();
+        short IConvertible.ToInt16(IFormatProvider p) => (short)LongValue();
+        int IConvertible.ToInt32(IFormatProvider p) => IntValue();
+        long IConvertible.ToInt64(IFormatProvider p) => LongValue();
+        sbyte IConvertible.ToSByte(IFormatProvider p) => (sbyte)LongValue();
+        float IConvertible.ToSingle(IFormatProvider p) => FloatValue();
+        string IConvertible.ToString(IFormatProvider p) => ToString();
+        object IConvertible.ToType(Type t, IFormatProvider p) => System.Convert.ChangeType(DoubleValue(), t, p);
+        ushort IConvertible.ToUInt16(IFormatProvider p) => (ushort)LongValue();
+        uint IConvertible.ToUInt32(IFormatProvider p) => (uint)LongValue();
+        ulong IConvertible.ToUInt64(IFormatProvider p) => (ulong)LongValue();
     }
 
     public sealed class Integer : Number, IComparable

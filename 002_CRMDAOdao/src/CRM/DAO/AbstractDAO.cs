@@ -314,7 +314,7 @@ namespace CRM.DAO
                 return null;
             // Each column is aliased to its property name so results map back onto T; both are
             // quoted, as some column names are SQL keywords (CHECK).
-            return $"{Alias}.\"{field}\" AS \"{pi.Name}\"".ToUpper();
+            return $"{Alias}.[{field}] AS [{pi.Name}]".ToUpper();
         }
         #endregion
         public IEnumerable<PropertyInfo> GetListPersistableTableProperties(Type type = null)

@@ -101,7 +101,7 @@ namespace CRMSync.Common.Database.Native
         public string GetInsertCommand(bool hasId)
         {
             var columns = metadata.Columns.Where(c => hasId || c.Value != metadata.KeyField).ToList();
-            return $"insert into {metadata.TableName} ({string.Join(", ", columns.Select(c => $"\"{c.Key}\""))}) values ({string.Join(", ", columns.Select(c => "@" + c.Value))})";
+            return $"insert into {metadata.TableName} ({string.Join(", ", columns.Select(c => $"[{c.Key}]"))}) values ({string.Join(", ", columns.Select(c => "@" + c.Value))})";
         }
 
         /// <summary>
@@ -113,7 +113,7 @@ namespace CRMSync.Common.Database.Native
             var columns = (withByteArray ? metadata.Columns : metadata.ColumnsNotByteArray).Where(c => c.Value != metadata.KeyField).ToList();
             if (columns.Count == 0)
                 columns = metadata.Columns.Where(c => c.Value == metadata.KeyField).ToList();
-            return $"update {metadata.TableName} set {string.Join(", ", columns.Select(c => $"\"{c.Key}\" = @{c.Value}"))} where {metadata.KeyColumn} = @{metadata.KeyField}";
+            return $"update {metadata.TableName} set {string.Join(", ", columns.Select(c => $"[{c.Key}] = @{c.Value}"))} where {metadata.KeyColumn} = @{metadata.KeyField}";
         }
 
         public string GetUpdateEntityCommand(bool withByteArray)
@@ -174,7 +174,7 @@ namespace CRMSync.Common.Database.Native
 
         private static string SelectList(IDictionary<string, string> columns)
         {
-            return string.Join(", ", columns.Select(c => $"\"{c.Key}\" as \"{c.Value}\""));
+            return string.Join(", ", columns.Select(c => $"[{c.Key}] as [{c.Value}]"));
         }
 
         private class ExpressionTranslator

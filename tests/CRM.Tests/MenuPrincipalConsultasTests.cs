@@ -1,0 +1,90 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Threading.Tasks;
+using Xunit;
+
+namespace CRM.Tests
+{
+    /// <summary>
+    /// The main menu's consultation entries (machine evaluations to planned activities), each
+    /// opened from the grid in one runner session after a sync login that brought the user's
+    /// branch, the entries' permissions and a record for the screens that list one.
+    /// </summary>
+    public class MenuPrincipalConsultasTests
+    {
+        // grid text -> activity opened -> text of the seeded record it lists (null: no list to check)
+        static readonly (string Item, string Tela, string Registro)[] Entradas =
+        {
+            ("Avaliação de máquina usada", "avaliacaodemaquinausada.ConsultaAvaliacaoDeMaquinaUsadaActivity", null),
+            ("Campo demonstrativo", "campodemonstrativo.ConsultaCampoDemonstrativoActivity", null),
+            ("Escoamento de produtos", "escoamentoProduto.ConsultaEscoamentoParceiroActivity", null),
+            ("Ordem de carregamento", "ordemcarregamento.ConsultaOrdemCarregamentoActivity", null),
+            ("Substituição de itens", "pvpedido.ConsultaPVPedidoSubstituicaoItensActivity", null),
+            ("Dashboard", "dashboard.ConsultaDashboardPrincipalActivity", null),
+            ("Consulta de preço e estoque de produtos", "consultas.ConsultaDePrecoEEstoqueDeProdutosActivity", null),
+            ("Avaliações de campo demonstrativo", "campodemonstrativo.ConsultaCampoDemonstrativoAvaliacoesActivity", null),
+            ("Atendimento via chat", "atendimentoviachat.AtendimentoViaChatPrincipalActivity", "05/01/2026"),
+            ("Visualização de questionário", "questionariogeral.ConsultaQuestionarioGeralActivity", null),
+            ("Consulta de comissão", "consultacomissao.ConsultaComissaoActivity", null),
+            ("Relatório de pedidos em aberto", "RelatorioDePedidosEmAberto.PedidosEmAbertoActivity", null),
+            ("Lead", "lead.LeadListagemActivity", null),
+            ("Gestão de eventos", "gestaodeeventos.GestaoDeEventosListagemActivity", null),
+            ("Reembolso de despesas", "reembolsoDespesas.ReembolsoDespesasListagemActivity", null),
+        };
+
+        // the DCPermissao codes of the entries (CadastroParceiro_Visualizar is 204)
+        static readonly long[] Permissoes = { 627, 204, 631, 636, 637, 660, 668, 9781, 670, 695, 733, 20039, 811, 9826, 9810, 9822, 875, 881, 899, 903 };
+
+        [Fact]
+        public async Task CadaEntradaDeConsultaAbreSuaTelaListaORegistroSemeadoEVoltaAoMenu()
+        {
+            var registros = @"{
+                ""GrupoEmpresarial"": [ { ""IDGrupoEmpresarial"": 1, ""Descricao"": ""Grupo de teste"" } ],
+                ""Parceiro"": [ { ""IDParceiro"": 1, ""nome"": ""Empresa de teste"", ""ativo"": 1, ""IDGrupoEmpresarial"": 1 } ],
+                ""Empresa"": [ { ""IDEmpresa"": 1, ""Descricao"": ""Empresa de teste"", ""IDGrupoEmpresarial"": 1, ""IDParceiro"": 1 } ],
+                ""Local"": [ { ""IDLocal"": 1, ""Descricao"": ""Filial de teste"", ""Ativo"": true, ""Eliminado"": false, ""FaturamentoEntrega"": false, ""IDParceiro"": 1 } ],
+                ""Filial"": [ { ""IDFilial"": 1, ""Descricao"": ""Filial de teste"", ""Sigla"": ""T"", ""IDLocal"": 1, ""IDParceiro"": 1 } ],
+                ""UsuarioFilial"": [ { ""IDUsuarioFilial"": 1, ""IDUsuario"": 7, ""idFilial"": 1, ""DataInicioVigencia"": ""2000-01-01"" } ],
+                ""PerfilAcessoWEB"": [ { ""IDPerfilAcessoWEB"": 1, ""Descricao"": ""Perfil de teste"", ""Ambiente"": ""M"", ""IDParceiro"": 1 } ],
+                ""ConfiguradorDeWidgets"": [ { ""IDConfiguradorDeWidgets"": 1, ""IDPerfilAcessoWEB"": 1 } ],
+                ""ConfiguradorDeWidgetsKPI"": [ { ""IDConfiguradorDeWidgetsKPI"": 1, ""IDConfiguradorDeWidgets"": 1 } ],
+                ""KPI"": [ { ""IDKPIPK"": 1, ""IDKPI"": 0, ""IDConfiguradorDeWidgetsKPI"": 1 } ],
+                ""PerfilUsuarioFilialWeb"": [ { ""IDPerfilUsuarioFilialWeb"": 1, ""IDFilial"": 1, ""IDPerfilAcessoWEB"": 1, ""IDUsuario"": 7, ""DataInicioVigencia"": ""2000-01-01"" } ],
+                ""ItemMenuWEB"": [ " + string.Join(", ", Permissoes.Select(p => $@"{{ ""IDItemMenuWeb"": {p}, ""Descricao"": ""{p}"" }}")) + @" ],
+                ""PermissaoWEB"": [ " + string.Join(", ", Permissoes.Select(p => $@"{{ ""IDPermissaoWEB"": {p}, ""IDItemMenuWeb"": {p}, ""IDPerfilAcessoWEB"": 1 }}")) + @" ],
+                ""AtendimentoViaChatConversa"": [ { ""IDAtendimentoViaChatConversa"": 1, ""IDUsuario"": 7, ""Canal"": ""c1"", ""DataUltimaMensagemRecebida"": ""2026-01-05T10:00:00"" } ],
+                ""Evento"": [ { ""IDEvento"": 1, ""IDGrupoEmpresarial"": 1, ""Descricao"": ""Dia de campo semeado"", ""StatusDescricao"": ""Aberto"", ""LocalEvento"": ""Sede"", ""DataHoraInicio"": ""2026-01-10T08:00:00"", ""DataHoraFim"": ""2026-01-10T18:00:00"" } ]
+            }";
+            var dados = StartTests.NovaPasta();
+            var comandos = StartTests.LoginSincronizacao(StartTests.Usuario, StartTests.Senha).Append("screen").ToList();
+            var saida = await StartTests.ExecutarComServidor(StartTests.Semente(registros), dados, comandos.ToArray());
+            var menu = Regex.Matches(saida, @"^\s+(\d+) (.+)$", RegexOptions.Multiline).ToDictionary(m => m.Groups[2].Value.Trim(), m => m.Groups[1].Value);
+
+            // one session: each entry, its screen, back to the menu
+            comandos = new List<string> { "screen" };
+            foreach (var entrada in Entradas)
+            {
+                Assert.True(menu.ContainsKey(entrada.Item), entrada.Item + " not in the menu:\n" + saida);
+                comandos.AddRange(new[] { "pick ovGV_ItemMenu " + menu[entrada.Item], "screen", "back", "screen" });
+            }
+            saida = StartTests.Executar(dados, comandos.ToArray());
+
+            var telas = saida.Split("activity: ").Skip(1).ToList();
+            Assert.True(telas.Count >= 1 + 2 * Entradas.Length, saida);
+            for (int i = 0; i < Entradas.Length; i++)
+            {
+                var tela = telas[1 + 2 * i];
+                Assert.StartsWith("com.pelnedex.crm.", tela);
+                Assert.True(tela.Split('\n')[0].Contains(Entradas[i].Tela + " "), tela);
+                if (Entradas[i].Registro != null)
+                    Assert.True(tela.Contains(Entradas[i].Registro), tela);
+                Assert.StartsWith("com.pelnedex.crm.activities.menuprincipal.MenuPrincipalActivity", telas[2 + 2 * i]);
+            }
+            Assert.False(saida.Contains("Não foi possivel concluir a operação"), saida);
+            Directory.Delete(dados, true);
+        }
+    }
+}

@@ -47,6 +47,8 @@ namespace CRM.Tests
 
             Assert.Contains("activity: com.pelnedex.crm.activities.menuprincipal.MenuPrincipalActivity", saida);
             Assert.DoesNotContain("Não foi possivel concluir a operação", saida);
+            // The synced branch profile grants the menu's entries.
+            Assert.Matches(@"GridView #ovGV_ItemMenu \([1-9][0-9]* rows\)", saida);
             using (var banco = new SqliteConnection("Data Source=" + Path.Combine(dados, "files", "database.db") + ";Pooling=false"))
             {
                 banco.Open();
@@ -60,6 +62,7 @@ namespace CRM.Tests
             // The second start finds the synced user and goes from the splash to the menu.
             var segunda = Executar(dados, "screen");
             Assert.DoesNotContain("SincronizacaoActivity", segunda);
+            Assert.DoesNotContain("fora da faixa", segunda);
             Assert.Contains("activity: com.pelnedex.crm.activities.menuprincipal.MenuPrincipalActivity", segunda);
             Directory.Delete(dados, true);
         }
@@ -73,6 +76,21 @@ namespace CRM.Tests
             Assert.Contains("Não foi possível efetuar o login para sincronização: Usuário ou senha inválidos", saida);
             Assert.DoesNotContain("MenuPrincipalActivity", saida);
             Assert.Contains("Button #ovBTN_Sincronizar \"Sincronizar\"\n", saida.Replace("\r", ""));
+            Directory.Delete(dados, true);
+        }
+
+        [Fact]
+        public void CRMServiceColetaOPontoDoGpsAposOLogin()
+        {
+            // The sync screen starts CRMService as it closes; its first tick (20 s) takes the
+            // device's position and GravaPonto appends it to gps.txt in the personal folder.
+            var dados = NovaPasta();
+            ExecutarComOpcoes(dados, new[] { "--location", "-23.5,-46.6,760" },
+                "type ovTXT_Usuario user01", "type ovTXT_Senha <demo-password>", "tap ovBTN_Sincronizar", "wait 23000");
+
+            var pontos = Path.Combine(dados, "files", "gps.txt");
+            Assert.True(File.Exists(pontos));
+            Assert.Contains(";-23.5;-46.6;760", File.ReadAllText(pontos));
             Directory.Delete(dados, true);
         }
 
@@ -141,14 +159,17 @@ namespace CRM.Tests
         }
 
         /// <summary>The built runner on the data folder with the commands typed in, one a line; its output.</summary>
-        public static string Executar(string dados, params string[] comandos)
+        public static string Executar(string dados, params string[] comandos) => ExecutarComOpcoes(dados, new string[0], comandos);
+
+        /// <summary>As Executar, with the runner's options (--location, --boot).</summary>
+        public static string ExecutarComOpcoes(string dados, string[] opcoes, params string[] comandos)
         {
             var saidaTeste = AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar);
             var configuracao = Path.GetFileName(Path.GetDirectoryName(saidaTeste));
             var runner = Path.Combine(Raiz(), "stubs", "AndroidHost", "bin", configuracao, Path.GetFileName(saidaTeste), "AndroidHost.dll");
 
             var inicio = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
-            foreach (var a in new[] { runner, "--data", dados }) inicio.ArgumentList.Add(a);
+            foreach (var a in new[] { runner, "--data", dados }.Concat(opcoes)) inicio.ArgumentList.Add(a);
             using var processo = Process.Start(inicio);
             foreach (var comando in comandos)
                 processo.StandardInput.WriteLine(comando);

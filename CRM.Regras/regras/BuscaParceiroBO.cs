@@ -28,6 +28,13 @@ namespace CRM.Regras.regras
         /// </summary>
         public ContainerBuscaParceiro BuscaParceiro(ContainerBuscaParceiro Param, List<long> ListaIDUsuario = null)
         {
+            // The credit-proposal portfolio query is the server's (ILIKE); on the device the
+            // context user's portfolio is searched with LIKE (ParceiroDAO.GetParceiros).
+            if (!Contexto.Instance.ContextoWeb())
+            {
+                Param.ReturnListParceiro = ParceiroDAO.GetParceiros(Param.IDGrupoEmpresarial, true, Param.IlikeNomeParceiro ?? string.Empty, Param.Limit);
+                return Param;
+            }
             Param.ReturnListParceiro = ParceiroDAO.GetParceiroCarteiraUsuarioPropostaCredito(ListaIDUsuario ?? new List<long> { Param.IDUsuario },
                 Param.IDFilial, Param.IDGrupoEmpresarial, Param.IlikeNomeParceiro ?? string.Empty, Param.Limit > 0 ? Param.Limit : (long?)null);
             return Param;

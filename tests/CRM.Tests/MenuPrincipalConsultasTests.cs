@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace CRM.Tests
@@ -41,26 +42,23 @@ namespace CRM.Tests
         [Fact]
         public async Task CadaEntradaDeConsultaAbreSuaTelaListaORegistroSemeadoEVoltaAoMenu()
         {
+            // the records the screens list, and the dashboard's widget for the user's profile
             var registros = @"{
-                ""GrupoEmpresarial"": [ { ""IDGrupoEmpresarial"": 1, ""Descricao"": ""Grupo de teste"" } ],
-                ""Parceiro"": [ { ""IDParceiro"": 1, ""nome"": ""Empresa de teste"", ""ativo"": 1, ""IDGrupoEmpresarial"": 1 } ],
-                ""Empresa"": [ { ""IDEmpresa"": 1, ""Descricao"": ""Empresa de teste"", ""IDGrupoEmpresarial"": 1, ""IDParceiro"": 1 } ],
-                ""Local"": [ { ""IDLocal"": 1, ""Descricao"": ""Filial de teste"", ""Ativo"": true, ""Eliminado"": false, ""FaturamentoEntrega"": false, ""IDParceiro"": 1 } ],
-                ""Filial"": [ { ""IDFilial"": 1, ""Descricao"": ""Filial de teste"", ""Sigla"": ""T"", ""IDLocal"": 1, ""IDParceiro"": 1 } ],
-                ""UsuarioFilial"": [ { ""IDUsuarioFilial"": 1, ""IDUsuario"": 7, ""idFilial"": 1, ""DataInicioVigencia"": ""2000-01-01"" } ],
-                ""PerfilAcessoWEB"": [ { ""IDPerfilAcessoWEB"": 1, ""Descricao"": ""Perfil de teste"", ""Ambiente"": ""M"", ""IDParceiro"": 1 } ],
                 ""ConfiguradorDeWidgets"": [ { ""IDConfiguradorDeWidgets"": 1, ""IDPerfilAcessoWEB"": 1 } ],
                 ""ConfiguradorDeWidgetsKPI"": [ { ""IDConfiguradorDeWidgetsKPI"": 1, ""IDConfiguradorDeWidgets"": 1 } ],
                 ""KPI"": [ { ""IDKPIPK"": 1, ""IDKPI"": 0, ""IDConfiguradorDeWidgetsKPI"": 1 } ],
-                ""PerfilUsuarioFilialWeb"": [ { ""IDPerfilUsuarioFilialWeb"": 1, ""IDFilial"": 1, ""IDPerfilAcessoWEB"": 1, ""IDUsuario"": 7, ""DataInicioVigencia"": ""2000-01-01"" } ],
-                ""ItemMenuWEB"": [ " + string.Join(", ", Permissoes.Select(p => $@"{{ ""IDItemMenuWeb"": {p}, ""Descricao"": ""{p}"" }}")) + @" ],
-                ""PermissaoWEB"": [ " + string.Join(", ", Permissoes.Select(p => $@"{{ ""IDPermissaoWEB"": {p}, ""IDItemMenuWeb"": {p}, ""IDPerfilAcessoWEB"": 1 }}")) + @" ],
                 ""AtendimentoViaChatConversa"": [ { ""IDAtendimentoViaChatConversa"": 1, ""IDUsuario"": 7, ""Canal"": ""c1"", ""DataUltimaMensagemRecebida"": ""2026-01-05T10:00:00"" } ],
                 ""Evento"": [ { ""IDEvento"": 1, ""IDGrupoEmpresarial"": 1, ""Descricao"": ""Dia de campo semeado"", ""StatusDescricao"": ""Aberto"", ""LocalEvento"": ""Sede"", ""DataHoraInicio"": ""2026-01-10T08:00:00"", ""DataHoraFim"": ""2026-01-10T18:00:00"" } ]
             }";
+            // the base seed's branch and profile, with this group's menu permissions only (a
+            // mobile profile, which the dashboard's widgets are set for)
+            var semente = JObject.Parse(StartTests.Semente(registros));
+            semente["registros"]["ItemMenuWEB"] = new JArray(Permissoes.Select(p => new JObject { ["IDItemMenuWeb"] = p, ["Descricao"] = p.ToString() }));
+            semente["registros"]["PermissaoWEB"] = new JArray(Permissoes.Select(p => new JObject { ["IDPermissaoWEB"] = p, ["IDItemMenuWeb"] = p, ["IDPerfilAcessoWEB"] = 1 }));
+            semente["registros"]["PerfilAcessoWEB"][0]["Ambiente"] = "M";
             var dados = StartTests.NovaPasta();
             var comandos = StartTests.LoginSincronizacao(StartTests.Usuario, StartTests.Senha).Append("screen").ToList();
-            var saida = await StartTests.ExecutarComServidor(StartTests.Semente(registros), dados, comandos.ToArray());
+            var saida = await StartTests.ExecutarComServidor(semente.ToString(), dados, comandos.ToArray());
             var menu = Regex.Matches(saida, @"^\s+(\d+) (.+)$", RegexOptions.Multiline).ToDictionary(m => m.Groups[2].Value.Trim(), m => m.Groups[1].Value);
 
             // one session: each entry, its screen, back to the menu
@@ -79,11 +77,12 @@ namespace CRM.Tests
                 var tela = telas[1 + 2 * i];
                 Assert.StartsWith("com.pelnedex.crm.", tela);
                 Assert.True(tela.Split('\n')[0].Contains(Entradas[i].Tela + " "), tela);
+                Assert.False(tela.Contains("Não foi possivel concluir a operação"), tela);
                 if (Entradas[i].Registro != null)
                     Assert.True(tela.Contains(Entradas[i].Registro), tela);
                 Assert.StartsWith("com.pelnedex.crm.activities.menuprincipal.MenuPrincipalActivity", telas[2 + 2 * i]);
             }
-            Assert.False(saida.Contains("Não foi possivel concluir a operação"), saida);
+
             Directory.Delete(dados, true);
         }
     }

@@ -44605,6 +44605,7 @@ CREATE TABLE "pvpedido" (
     "idcliente" INTEGER NOT NULL,
     "idcultura" INTEGER NULL,
     "idestoqueciclo" INTEGER NULL,
+    "idfinanceirolog" INTEGER NULL,
     "idfilial" INTEGER NOT NULL,
     "idfilialcentrodistribuicao" INTEGER NULL,
     "idfilialfaturamento" INTEGER NOT NULL,

@@ -16,24 +16,29 @@ namespace CRM.Tests
     /// </summary>
     public class MenuPrincipalConsultasTests
     {
-        // grid text -> activity opened -> text of the seeded record it lists (null: no list to check)
-        static readonly (string Item, string Tela, string Registro)[] Entradas =
+        // grid text -> activity opened -> text of the seeded record it lists (null: no list to
+        // check) -> what the user does to get back (a screen that opens on its filter dialog
+        // closes it first; the activity flow's cancel without a flow closes the screen)
+        static readonly (string Item, string Tela, string Registro, string Volta)[] Entradas =
         {
-            ("Avaliação de máquina usada", "avaliacaodemaquinausada.ConsultaAvaliacaoDeMaquinaUsadaActivity", null),
-            ("Campo demonstrativo", "campodemonstrativo.ConsultaCampoDemonstrativoActivity", null),
-            ("Escoamento de produtos", "escoamentoProduto.ConsultaEscoamentoParceiroActivity", null),
-            ("Ordem de carregamento", "ordemcarregamento.ConsultaOrdemCarregamentoActivity", null),
-            ("Substituição de itens", "pvpedido.ConsultaPVPedidoSubstituicaoItensActivity", null),
-            ("Dashboard", "dashboard.ConsultaDashboardPrincipalActivity", null),
-            ("Consulta de preço e estoque de produtos", "consultas.ConsultaDePrecoEEstoqueDeProdutosActivity", null),
-            ("Avaliações de campo demonstrativo", "campodemonstrativo.ConsultaCampoDemonstrativoAvaliacoesActivity", null),
-            ("Atendimento via chat", "atendimentoviachat.AtendimentoViaChatPrincipalActivity", "05/01/2026"),
-            ("Visualização de questionário", "questionariogeral.ConsultaQuestionarioGeralActivity", null),
-            ("Consulta de comissão", "consultacomissao.ConsultaComissaoActivity", null),
-            ("Relatório de pedidos em aberto", "RelatorioDePedidosEmAberto.PedidosEmAbertoActivity", null),
-            ("Lead", "lead.LeadListagemActivity", null),
-            ("Gestão de eventos", "gestaodeeventos.GestaoDeEventosListagemActivity", null),
-            ("Reembolso de despesas", "reembolsoDespesas.ReembolsoDespesasListagemActivity", null),
+            ("Avaliação de máquina usada", "avaliacaodemaquinausada.ConsultaAvaliacaoDeMaquinaUsadaActivity", null, "back"),
+            ("Campo demonstrativo", "campodemonstrativo.ConsultaCampoDemonstrativoActivity", null, "back"),
+            ("Escoamento de produtos", "escoamentoProduto.ConsultaEscoamentoParceiroActivity", null, "back"),
+            ("Ordem de carregamento", "ordemcarregamento.ConsultaOrdemCarregamentoActivity", null, "back"),
+            ("Substituição de itens", "pvpedido.ConsultaPVPedidoSubstituicaoItensActivity", null, "back"),
+            ("Fluxo de atividade", "fluxodeatividadeacompanhamento.ConsultaFluxoDeAtividadeAcompanhamentoPrincipalActivity", null, "dialog negative"),
+            ("Dashboard", "dashboard.ConsultaDashboardPrincipalActivity", null, "back"),
+            ("Consulta de preço e estoque de produtos", "consultas.ConsultaDePrecoEEstoqueDeProdutosActivity", null, "back"),
+            ("Avaliações de campo demonstrativo", "campodemonstrativo.ConsultaCampoDemonstrativoAvaliacoesActivity", null, "back"),
+            ("Atendimento via chat", "atendimentoviachat.AtendimentoViaChatPrincipalActivity", "05/01/2026", "back"),
+            ("Visualização de questionário", "questionariogeral.ConsultaQuestionarioGeralActivity", null, "back"),
+            ("Consulta de comissão", "consultacomissao.ConsultaComissaoActivity", null, "back"),
+            ("Relatório de pedidos em aberto", "RelatorioDePedidosEmAberto.PedidosEmAbertoActivity", null, "back"),
+            ("Lead", "lead.LeadListagemActivity", null, "back"),
+            ("Gestão de eventos", "gestaodeeventos.GestaoDeEventosListagemActivity", null, "back"),
+            ("Reembolso de despesas", "reembolsoDespesas.ReembolsoDespesasListagemActivity", null, "back"),
+            ("Realizar atividades planejadas", "RealizarAtividaedsPlanejadas.RealizarAtividadesPlanejadasListagemActivity", null, "dialog negative\nback"),
+            ("Mapas", "mapas.MapasActivity", null, "back"),
         };
 
         // the DCPermissao codes of the entries (CadastroParceiro_Visualizar is 204)
@@ -66,7 +71,7 @@ namespace CRM.Tests
             foreach (var entrada in Entradas)
             {
                 Assert.True(menu.ContainsKey(entrada.Item), entrada.Item + " not in the menu:\n" + saida);
-                comandos.AddRange(new[] { "pick ovGV_ItemMenu " + menu[entrada.Item], "screen", "back", "screen" });
+                comandos.AddRange(new[] { "pick ovGV_ItemMenu " + menu[entrada.Item], "screen" }.Concat(entrada.Volta.Split('\n')).Append("screen"));
             }
             saida = StartTests.Executar(dados, comandos.ToArray());
 

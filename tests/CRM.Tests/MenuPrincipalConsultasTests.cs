@@ -34,7 +34,7 @@ namespace CRM.Tests
             ("Visualização de questionário", "questionariogeral.ConsultaQuestionarioGeralActivity", null, "back"),
             ("Consulta de comissão", "consultacomissao.ConsultaComissaoActivity", null, "back"),
             ("Relatório de pedidos em aberto", "RelatorioDePedidosEmAberto.PedidosEmAbertoActivity", null, "back"),
-            ("Lead", "lead.LeadListagemActivity", null, "back"),
+            ("Lead", "lead.LeadListagemActivity", "Lead semeado", "back"),
             ("Gestão de eventos", "gestaodeeventos.GestaoDeEventosListagemActivity", null, "back"),
             ("Reembolso de despesas", "reembolsoDespesas.ReembolsoDespesasListagemActivity", null, "back"),
             ("Realizar atividades planejadas", "RealizarAtividaedsPlanejadas.RealizarAtividadesPlanejadasListagemActivity", null, "dialog negative\nback"),
@@ -53,6 +53,8 @@ namespace CRM.Tests
                 ""ConfiguradorDeWidgetsKPI"": [ { ""IDConfiguradorDeWidgetsKPI"": 1, ""IDConfiguradorDeWidgets"": 1 } ],
                 ""KPI"": [ { ""IDKPIPK"": 1, ""IDKPI"": 0, ""IDConfiguradorDeWidgetsKPI"": 1 } ],
                 ""AtendimentoViaChatConversa"": [ { ""IDAtendimentoViaChatConversa"": 1, ""IDUsuario"": 7, ""Canal"": ""c1"", ""DataUltimaMensagemRecebida"": ""2026-01-05T10:00:00"" } ],
+                ""EtapaLead"": [ { ""IDEtapaLead"": 1, ""Descricao"": ""Prospecção"", ""Ativo"": true } ],
+                ""Lead"": [ { ""IDLead"": 1, ""IDEtapaLead"": 1, ""IDGrupoEmpresarial"": 1, ""IDUsuario"": 7, ""Ativo"": true, ""Nome"": ""Lead semeado"" } ],
                 ""Evento"": [ { ""IDEvento"": 1, ""IDGrupoEmpresarial"": 1, ""Descricao"": ""Dia de campo semeado"", ""StatusDescricao"": ""Aberto"", ""LocalEvento"": ""Sede"", ""DataHoraInicio"": ""2026-01-10T08:00:00"", ""DataHoraFim"": ""2026-01-10T18:00:00"" } ]
             }";
             // the base seed's branch and profile, with this group's menu permissions only (a

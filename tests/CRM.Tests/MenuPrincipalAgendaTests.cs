@@ -101,8 +101,8 @@ namespace CRM.Tests
             {
                 ["GrupoEmpresarial"] = new JArray(new JObject { ["IDGrupoEmpresarial"] = 1, ["Descricao"] = "Grupo Semente" }),
                 ["Parceiro"] = new JArray(
-                    new JObject { ["IDParceiro"] = 1, ["nome"] = "Empresa Semente", ["ativo"] = 1, ["Eliminado"] = "0", ["Anonimizado"] = 0, ["IDGrupoEmpresarial"] = 1 },
-                    new JObject { ["IDParceiro"] = 100, ["nome"] = "Produtor Semente", ["ativo"] = 1, ["Eliminado"] = "0", ["Anonimizado"] = 0, ["IDGrupoEmpresarial"] = 1, ["idLocalPadrao"] = 100 }),
+                    new JObject { ["IDParceiro"] = 1, ["nome"] = "Empresa Semente", ["ativo"] = 1, ["Eliminado"] = false, ["Anonimizado"] = 0, ["IDGrupoEmpresarial"] = 1 },
+                    new JObject { ["IDParceiro"] = 100, ["nome"] = "Produtor Semente", ["ativo"] = 1, ["Eliminado"] = false, ["Anonimizado"] = 0, ["IDGrupoEmpresarial"] = 1, ["idLocalPadrao"] = 100 }),
                 ["Empresa"] = new JArray(new JObject { ["IDEmpresa"] = 1, ["Descricao"] = "Empresa Semente", ["IDGrupoEmpresarial"] = 1, ["IDParceiro"] = 1 }),
                 ["Local"] = new JArray(
                     new JObject { ["IDLocal"] = 1, ["Descricao"] = "Filial Semente", ["Ativo"] = true, ["Eliminado"] = false, ["IDParceiro"] = 1, ["IDFilial"] = 1, ["FaturamentoEntrega"] = false },

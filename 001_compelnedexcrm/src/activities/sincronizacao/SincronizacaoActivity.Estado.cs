@@ -109,8 +109,6 @@ namespace com.pelnedex.crm.activities.sincronizacao
                 await DCSincronizacao.Instance.renameDataBaseNewsncy();
                 DCConnectionSinc.GetConnectionSinc().ChangeDatabase("database.db");
                 // As connectDataBaseNew does for a new base: the tables the sync's schema lacks.
-
-                // The app's own tables and columns (the splash's update) on the base the sync built.
                 AtualizacaoDB.AtualizaBancoDeDados(null, null);
                 _databasePath = contexto.databasePath;
                 _userLogado = UsuarioDAO.GetPorLogin(ovTXT_Usuario.Text);

@@ -158,6 +158,21 @@ namespace CRM.Tests
             }
         }
 
+        /// <summary>
+        /// Writes into the data folder's database.db (after a login) what the sync does not deliver
+        /// (tables with no CRM.Entidades entity): the SQL, with its values as @p0, @p1, ...
+        /// </summary>
+        public static void Gravar(string dados, string sql, params object[] valores)
+        {
+            using var banco = new SqliteConnection("Data Source=" + Path.Combine(dados, "files", "database.db") + ";Pooling=false");
+            banco.Open();
+            using var comando = banco.CreateCommand();
+            comando.CommandText = sql;
+            for (int i = 0; i < valores.Length; i++)
+                comando.Parameters.AddWithValue("@p" + i, valores[i] ?? DBNull.Value);
+            comando.ExecuteNonQuery();
+        }
+
         /// <summary>The built runner on the data folder with the commands typed in, one a line; its output.</summary>
         public static string Executar(string dados, params string[] comandos) => ExecutarComOpcoes(dados, new string[0], comandos);
 

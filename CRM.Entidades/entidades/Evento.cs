@@ -10,11 +10,11 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDEVENTO")]
         public long IDEvento { get; set; }
-        [NotMapped]
+        [Column("DATAHORAFIM")]
         public DateTime DataHoraFim { get; set; }
-        [NotMapped]
+        [Column("DATAHORAINICIO")]
         public DateTime DataHoraInicio { get; set; }
-        [NotMapped]
+        [Column("DESCRICAO")]
         public string Descricao { get; set; }
         [Column("IDGRUPOEMPRESARIAL")]
         public long? IDGrupoEmpresarial { get; set; }
@@ -26,8 +26,11 @@ namespace CRM.Entidades.entidades
         public decimal TotalConfirmados { get; set; }
         [Column("TOTALCONVIDADOS")]
         public decimal TotalConvidados { get; set; }
-        /// <summary>The event's visibility with its description, as its picker shows it.</summary>
+        /// <summary>
+        /// The event's visibility with its description, as its picker shows it. EVENTO holds no
+        /// visibility on the device, so an event read from it has an empty entry (no key, no text).
+        /// </summary>
         [NotMapped]
-        public ItemSeletorValor VisibilidadeSeletor { get; set; }
+        public ItemSeletorValor VisibilidadeSeletor { get; set; } = new ItemSeletorValor(null, string.Empty);
     }
 }

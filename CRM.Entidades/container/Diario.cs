@@ -7,7 +7,8 @@ namespace CRM.Entidades.container
         public string Chuva { get; set; }
         public string VentoVelocidade { get; set; }
         public string Umidade { get; set; }
-        public string DDD { get; set; }
+        /// <summary>The day's abbreviated weekday name (of Dia, which the forecast sets).</summary>
+        public string DDD => $"{Dia:ddd}";
         public string TemperaturaMaxima { get; set; }
         public string TemperaturaMinima { get; set; }
         public string Icone { get; set; }

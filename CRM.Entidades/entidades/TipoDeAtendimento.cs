@@ -27,5 +27,7 @@ namespace CRM.Entidades.entidades
         public long? IDGrupoEmpresarial { get; set; }
         [Column("TIPOBLOQUEIODISTANCIA")]
         public int? Tipobloqueiodistancia { get; set; }
+
+        public override string ToString() => Descricao;
     }
 }

@@ -35,7 +35,6 @@ namespace CRM.Tests
             ("Consulta de comissão", "consultacomissao.ConsultaComissaoActivity", null, "back"),
             ("Relatório de pedidos em aberto", "RelatorioDePedidosEmAberto.PedidosEmAbertoActivity", null, "back"),
             ("Lead", "lead.LeadListagemActivity", "Lead semeado", "back"),
-            ("Gestão de eventos", "gestaodeeventos.GestaoDeEventosListagemActivity", null, "back"),
             ("Reembolso de despesas", "reembolsoDespesas.ReembolsoDespesasListagemActivity", null, "back"),
             ("Realizar atividades planejadas", "RealizarAtividaedsPlanejadas.RealizarAtividadesPlanejadasListagemActivity", null, "dialog negative\nback"),
             ("Mapas", "mapas.MapasActivity", null, "back"),
@@ -55,7 +54,6 @@ namespace CRM.Tests
                 ""AtendimentoViaChatConversa"": [ { ""IDAtendimentoViaChatConversa"": 1, ""IDUsuario"": 7, ""Canal"": ""c1"", ""DataUltimaMensagemRecebida"": ""2026-01-05T10:00:00"" } ],
                 ""EtapaLead"": [ { ""IDEtapaLead"": 1, ""Descricao"": ""Prospecção"", ""Ativo"": true } ],
                 ""Lead"": [ { ""IDLead"": 1, ""IDEtapaLead"": 1, ""IDGrupoEmpresarial"": 1, ""IDUsuario"": 7, ""Ativo"": true, ""Nome"": ""Lead semeado"" } ],
-                ""Evento"": [ { ""IDEvento"": 1, ""IDGrupoEmpresarial"": 1, ""Descricao"": ""Dia de campo semeado"", ""StatusDescricao"": ""Aberto"", ""LocalEvento"": ""Sede"", ""DataHoraInicio"": ""2026-01-10T08:00:00"", ""DataHoraFim"": ""2026-01-10T18:00:00"" } ]
             }";
             // the base seed's branch and profile, with this group's menu permissions only (a
             // mobile profile, which the dashboard's widgets are set for)

@@ -24278,7 +24278,7 @@ CREATE TABLE "formulador_formula" (
     "idpvtabelapreco" INTEGER NULL,
     "idcodificacao" INTEGER NULL,
     "peso" TEXT NULL,
-    "selecionada" TEXT NULL,
+    "selecionada" INTEGER NULL,
     "valor" TEXT NULL,
     "valorfinal" TEXT NULL,
     "valorembalagem" TEXT NULL,

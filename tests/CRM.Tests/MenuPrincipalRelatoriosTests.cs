@@ -19,67 +19,99 @@ namespace CRM.Tests
         [Fact]
         public async Task CadaEntradaAbreSuaTelaEVoltaAoMenu()
         {
-            // (menu text, activity or PDF the entry opens, a text its screen shows, commands that leave it);
-            // the titles screen lists when its search is pressed.
-            var entradas = new (string item, string abre, string mostra, string[] sai)[]
+            // (menu text, activity or PDF the entry opens, commands typed on its screen as a user
+            // would, a text its screen then shows, commands that leave it).
+            var nada = new string[0];
+            var entradas = new (string item, string abre, string[] entra, string mostra, string[] sai)[]
             {
-                ("SOLMERA", "CRM_Arquivos/SOLMERA_", null, new string[0]),
-                ("SOLMERA Pecuária", "CRM_Arquivos/SOLMERAPecuaria_", null, new string[0]),
-                ("Consulta de comissões", "acompanhamentocomissoes.ConsultaAcompanhamentoComissoesActivity", null, new[] { "back" }),
-                ("Aniversariantes", "aniversariantes.ConsultaAniversariantesActivity", "Produtor Relatorios", new[] { "back" }),
-                ("Oportunidades", "oportunidade.ConsultaFunil", null, new[] { "back" }),
-                ("Cargas entregues", "cargaentregue.ConsultaCargaEntregueActivity", null, new[] { "back" }),
-                ("Simulação de troca", "simulacaotroca.ConsultaSimulacaoTrocaActivity", null, new[] { "back" }),
-                ("Pedidos a faturar", "É necessário um Tipo de Atendimento configurado", null, new[] { "dialog Ok" }),
-                ("Atendimento de itens", "pedidomultiselecao.ConsultaProdutoMultiSelecaoActivity", null, new[] { "back" }),
-                ("Títulos", "titulos.ConsultaTitulosActivity", "TIT-REL-1", new[] { "back" }),
-                ("Pedidos e plantios", "pedido.PedidoActivity", null, new[] { "back", "dialog Não" }),
-                ("Formulador", "formulador.ConsultaFormuladorActivity", null, new[] { "back" }),
-                ("Cotações", "cotacao.CotacaoConsultaActivity", null, new[] { "back" }),
-                ("Frequência de atividades", "frequenciadeatividades.ConsultaFrequenciaDeAtividadesActivity", null, new[] { "back" }),
-                ("Pedido de venda", "pedidovendaporprofissional.PedidoVendaPorProfissionalActivity", null, new[] { "back" }),
-                ("Diagnóstico", "obra.ConsultaObraActivity", null, new[] { "back" }),
-                ("Solicitações", "sincronizacao.solicitacao.ConsultaSolicitacaoActivity", null, new[] { "back" }),
-                ("Compra e venda já cadastrada", "maquinasavenda.ConsultaMaquinasAVendaActivity", null, new[] { "back" }),
-                ("Preços e vendas", "pvpedido.ConsultaPVPedidoPrincipalActivity", "PV-REL-1 | Produtor Relatorios", new[] { "back" }),
-                ("Serviços obrigatórios", "servicoatendimento.ConsultaServicosObrigatoriosActivity", null, new[] { "back" }),
+                ("SOLMERA", "CRM_Arquivos/SOLMERA_", nada, null, nada),
+                ("SOLMERA Pecuária", "CRM_Arquivos/SOLMERAPecuaria_", nada, null, nada),
+                ("Consulta de comissões", "acompanhamentocomissoes.ConsultaAcompanhamentoComissoesActivity", nada, "0 Comissão paga adiantada em ", new[] { "back" }),
+                ("Aniversariantes", "aniversariantes.ConsultaAniversariantesActivity", nada, "Produtor Relatorios", new[] { "back" }),
+                ("Oportunidades", "oportunidade.ConsultaFunil", nada, "0 Produtor Relatorios | Fazenda Relatorios", new[] { "back" }),
+                // The producer selector lists the producer; with a crop the report goes to a viewer.
+                ("Cargas entregues", "cargaentregue.ConsultaCargaEntregueActivity", new[] { "tap txt_produtor" }, "0 Produtor Relatorios",
+                    new[] { "pick LV_Itens 0", "tap txt_cultura", "pick LV_Itens 0", "tap btn_gerar", "back" }),
+                ("Simulação de troca", "simulacaotroca.ConsultaSimulacaoTrocaActivity", nada, "Produtor Relatorios | Soja Troca | BARTER-REL-1", new[] { "back" }),
+                // Opens with the configured visit type; its list query is PostgreSQL SQL (INTERVAL).
+                ("Pedidos a faturar", "pedidomultiselecao.ConsultaMultiSelecaoSalvoActivity", nada, null, new[] { "back" }),
+                ("Atendimento de itens", "pedidomultiselecao.ConsultaProdutoMultiSelecaoActivity", nada, null, new[] { "back" }),
+                ("Títulos", "titulos.ConsultaTitulosActivity", new[] { "tap TitulosMenuLayout_ovBTN_Buscar" }, "TIT-REL-1", new[] { "back" }),
+                ("Pedidos e plantios", "pedido.PedidoActivity", nada, null, new[] { "back", "dialog Não" }),
+                // The list fills when a date is chosen.
+                ("Formulador", "formulador.ConsultaFormuladorActivity", new[] { "tap ovTXT_Data", "dialog Button ok" }, "Produtor Relatorios | FORM-REL-1 | COD-REL-1", new[] { "back" }),
+                ("Cotações", "cotacao.CotacaoConsultaActivity", nada, "0 Produtor Relatorios", new[] { "back" }),
+                ("Frequência de atividades", "frequenciadeatividades.ConsultaFrequenciaDeAtividadesActivity", new[] { "tap ovTXT_Parceiro", "pick LV_Itens 0" },
+                    "0 Fazenda Relatorios | Atividade Relatorios (Visita) | 30", new[] { "back" }),
+                ("Pedido de venda", "pedidovendaporprofissional.PedidoVendaPorProfissionalActivity", new[] { "tap ovBTN_Buscar" }, "0 Produtor Relatorios", new[] { "back" }),
+                ("Diagnóstico", "obra.ConsultaObraActivity", nada, "0 Obra Relatorios", new[] { "back" }),
+                ("Solicitações", "sincronizacao.solicitacao.ConsultaSolicitacaoActivity", nada, null, new[] { "back" }),
+                // The result replaces the filter; the first back brings the filter again.
+                ("Compra e venda já cadastrada", "maquinasavenda.ConsultaMaquinasAVendaActivity", new[] { "tap BTN_Consultar" }, "0 Trator Relatorios", new[] { "back", "back" }),
+                ("Preços e vendas", "pvpedido.ConsultaPVPedidoPrincipalActivity", nada, "PV-REL-1 | Produtor Relatorios", new[] { "back" }),
+                ("Serviços obrigatórios", "servicoatendimento.ConsultaServicosObrigatoriosActivity", new[] { "tap ovBTN_Consultar" }, "0 Produtor Relatorios | Cliente Relatorios", new[] { "back", "back" }),
             };
 
-            var comandos = StartTests.LoginSincronizacao(StartTests.Usuario, StartTests.Senha).ToList();
-            foreach (var e in entradas)
-                comandos.AddRange(new[] { "tap \"" + e.item + "\"" }.Concat(e.item == "Títulos" ? new[] { "tap TitulosMenuLayout_ovBTN_Buscar" } : new string[0])
-                    .Append("screen").Concat(e.sai).Append("screen"));
+            // The sync login brings the seeded records; what the sync cannot deliver is written
+            // into the synced database, and a second start (straight to the menu) opens each entry.
             var dados = StartTests.NovaPasta();
-            var saida = (await StartTests.ExecutarComServidor(Semente(), dados, comandos.ToArray())).Replace("\r", "");
+            var login = await StartTests.ExecutarComServidor(Semente(), dados, StartTests.LoginSincronizacao(StartTests.Usuario, StartTests.Senha).Append("screen").ToArray());
+            Assert.Contains(Menu, login);
+            Gravar(dados);
+
+            var comandos = entradas.SelectMany(e => new[] { "tap \"" + e.item + "\"" }.Concat(e.entra).Append("screen").Concat(e.sai).Append("screen")).ToArray();
+            var saida = StartTests.Executar(dados, comandos).Replace("\r", "");
 
             // One screen print after the entry and one after leaving it, in the order typed.
             var telas = saida.Split("\nactivity: ").Skip(1).Select(t => "activity: " + t).ToArray();
             Assert.True(telas.Length == 2 * entradas.Length, saida);
             for (int i = 0; i < entradas.Length; i++)
             {
-                var (item, abre, mostra, _) = entradas[i];
+                var (item, abre, _, mostra, _) = entradas[i];
                 var aberta = telas[2 * i];
                 var depois = telas[2 * i + 1];
                 if (abre.StartsWith("CRM_Arquivos/"))
                     Assert.Contains("sent to another app: Intent { act=android.intent.action.VIEW dat=file://" + dados + "/files/" + abre, aberta);
-                else if (abre.Contains("Activity") || abre.Contains("ConsultaFunil"))
-                    Assert.True(aberta.StartsWith("activity: com.pelnedex.crm.activities." + abre), item + ":\n" + aberta);
                 else
-                    Assert.Contains(abre, aberta);
+                    Assert.True(aberta.StartsWith("activity: com.pelnedex.crm.activities." + abre), item + ":\n" + aberta);
                 if (mostra != null)
-                    Assert.Contains(mostra, aberta);
+                    Assert.True(aberta.Contains(mostra), item + ":\n" + aberta);
                 Assert.DoesNotContain("Não foi possivel concluir a operação", aberta);
                 Assert.True(depois.StartsWith(Menu), item + ":\n" + depois);
             }
+            Assert.NotEmpty(System.IO.Directory.GetFiles(System.IO.Path.Combine(dados, "files", "CRM_Arquivos"), "CARGAENTREGUE_*.pdf"));
             Assert.DoesNotContain("error:", saida);
             System.IO.Directory.Delete(dados, true);
+        }
+
+        /// <summary>
+        /// What the sync does not deliver (tables with no CRM.Entidades entity), for the seeded
+        /// producer: a commission payment, the funnel and its stage the seeded opportunity is on,
+        /// a barter simulation on the seeded campaign, a work of a work type, and the required
+        /// visits of the seeded service.
+        /// </summary>
+        static void Gravar(string dados)
+        {
+            var hoje = DateTime.Today.ToString("yyyy-MM-dd");
+            StartTests.Gravar(dados, "INSERT INTO HISTORICOPAGAMENTOSDECOMISSAO (IDHISTORICOPAGAMENTOSDECOMISSAO, IDPARCEIRO, DESCRICAOPAGAMENTO, DATAPAGAMENTOCOMISSAO, VALORPAGO) VALUES (@p0, @p1, @p2, @p3, @p4)",
+                100, 100, "Adiantamento", hoje + " 00:00:00", 321.5);
+            StartTests.Gravar(dados, "INSERT INTO OPORTUNIDADE_FUNIL (IDOPORTUNIDADE_FUNIL, NOME, ATIVO) VALUES (@p0, @p1, @p2)", 100, "Funil Relatorios", 1);
+            StartTests.Gravar(dados, "INSERT INTO OPORTUNIDADE_FUNIL_ETAPA (IDOPORTUNIDADE_FUNIL_ETAPA, IDOPORTUNIDADE_FUNIL, NOME, ORDEM) VALUES (@p0, @p1, @p2, @p3)", 100, 100, "Prospeccao", 1);
+            StartTests.Gravar(dados, "INSERT INTO SIMULACAOTROCA (IDSIMULACAOTROCA, IDCAMPANHATROCA, IDPARCEIRO, IDLOCAL, DATACADASTRO, CODIGOBARTER) VALUES (@p0, @p1, @p2, @p3, @p4, @p5)",
+                100, 100, 100, 100, hoje + " 09:00:00", "BARTER-REL-1");
+            StartTests.Gravar(dados, "INSERT INTO TIPODEOBRA (IDTIPODEOBRA, DESCRICAO, ATIVO) VALUES (@p0, @p1, @p2)", 100, "Reforma", 1);
+            StartTests.Gravar(dados, "INSERT INTO OBRA (IDOBRA, DESCRICAO, DATAINICIO, IDPARCEIRO, IDTIPODEOBRA, IDGRUPOEMPRESARIAL, IDUSUARIO) VALUES (@p0, @p1, @p2, @p3, @p4, @p5, @p6)",
+                100, "Obra Relatorios", hoje + " 00:00:00", 100, 100, 1, 7);
+            StartTests.Gravar(dados, "INSERT INTO SERVICOVISITASOBRIGATORIAS (IDSERVICOVISITASOBRIGATORIAS, IDSERVICO, NUMERODEVISITAS, DATAINICIOVIGENCIA) VALUES (@p0, @p1, @p2, @p3)",
+                100, 100, 3, "2000-01-01 00:00:00");
         }
 
         /// <summary>
         /// The shared seed with the user in force as a technician of its branch (the branch's
         /// places are its portfolio), the livestock SOLMERA configurator the menu titles its entry
         /// with, a producer founded on today's day and month with its farm in the branch, its open
-        /// title due today and a sales order of today the user registered for it.
+        /// title due today and a sales order of today the user registered for it, and the records
+        /// each other entry lists (below).
         /// </summary>
         static string Semente()
         {
@@ -108,6 +140,44 @@ namespace CRM.Tests
                 }),
                 ["PessoaJuridica"] = new JArray(new JObject { ["IDPessoaJuridica"] = 100, ["dataFundacao"] = "1990-" + DateTime.Today.ToString("MM-dd") }),
             };
+            // For the other entries: the user linked to the producer (commissions), its opportunity
+            // on the funnel stage the test writes, the visit type the multi-selection orders need, a
+            // visit of today with a quotation and a sales order, a machine for sale, a service
+            // required of the producer's partner type, the barter campaign, the activity frequency
+            // of its farm, a formulation of today and a crop.
+            var outros = JObject.Parse((@"{
+                'Usuarioparceiro': [ { 'IDUsuarioparceiro': 100, 'IDUsuario': 7, 'IDParceiro': 100, 'DataInicioVigencia': '2000-01-01T00:00:00' } ],
+                'Oportunidade': [ { 'IDOportunidade': 100, 'IDOportunidade_Funil_Etapa': 100, 'IDParceiro': 100, 'IDUsuario': 7, 'IDLocal': 100, 'Descricao': 'Oportunidade Relatorios', 'Situacao': 0, 'DataHora': 'HOJET08:00:00' } ],
+                'TipoDeAtendimento': [ { 'IDTipoDeAtendimento': 100, 'Descricao': 'Visita Relatorios', 'Ativo': true, 'IDGrupoEmpresarial': 1 } ],
+                'Configuracao': [ { 'IDConfiguracao': 100, 'Chave': 'PARAM_IDATENDIMENTO_PEDIDOMULTISELECAO', 'Valor': '100' },
+                                  { 'IDConfiguracao': 101, 'Chave': 'PARAM_NIVEL_MAQUINA_GRUPO', 'Valor': '1' } ],
+                'Atendimento': [ { 'IDAtendimento': 100, 'DataInicio': 'HOJET00:00:00', 'horaInicio': '10:00', 'Datacadastro': 'HOJET00:00:00', 'IDFilial': 1, 'IDParceiro': 100, 'idUsuario': 7, 'IDLocal': 100, 'IDTipoDeAtendimento': 100 } ],
+                'Cotacao': [ { 'IDCotacao': 100, 'IDAtendimento': 100, 'DataCadastro': 'HOJET09:00:00', 'DataValidadeCotacao': 'HOJET00:00:00', 'IDStatusCotacao': 1 } ],
+                'CotacaoItem': [ { 'IDCotacaoItem': 100, 'IDCotacao': 100, 'Quantidade': 2, 'ValorTotal': 500 } ],
+                'PedidoVenda': [ { 'IDPedidoVenda': 100, 'IDAtendimento': 100, 'Codigo': 'PED-REL-1', 'DataCadastro': 'HOJET09:00:00', 'Finalizado': true, 'Aprovado': true } ],
+                'Produto': [ { 'IDProduto': 100, 'Descricao': 'Trator Relatorios', 'Codigo': 'TR-1', 'Ativo': true, 'IDGrupoEmpresarial': 1 },
+                             { 'IDProduto': 101, 'Descricao': 'Soja Troca', 'Codigo': 'SJ-1', 'Ativo': true, 'IDGrupoEmpresarial': 1 } ],
+                'ProdutoClasse': [ { 'IDProdutoClasse': 100, 'IDProduto': 100, 'IDClasseDeProduto': 100 } ],
+                'Maquina': [ { 'IDMaquina': 100, 'IDProduto': 100, 'Ano': '2015', 'DisponivelParaVenda': '1', 'Valor': 1000 } ],
+                'ParceiroMaquina': [ { 'IDParceiroMaquina': 100, 'IDMaquina': 100, 'IDParceiro': 100, 'IDLocal': 100, 'DataInicioVigencia': '2000-01-01T00:00:00' } ],
+                'Tipoparceiro': [ { 'IDTipoParceiro': 100, 'Descricao': 'Cliente Relatorios', 'Ativo': true, 'IDGrupoEmpresarial': 1 } ],
+                'Parceirotipoparceiro': [ { 'IDParceiroTipoParceiro': 100, 'IDParceiro': 100, 'IDTipoParceiro': 100, 'DataInicioVigencia': '2000-01-01T00:00:00' } ],
+                'Servico': [ { 'idservico': 100, 'Descricao': 'Visita tecnica', 'Ativo': true, 'IDGrupoEmpresarial': 1 } ],
+                'Servicotipoparceiro': [ { 'IDServicotipoparceiro': 100, 'IDServico': 100, 'IDTipoParceiro': 100, 'Ativo': true } ],
+                'CampanhaTroca': [ { 'IDCampanhaTroca': 100, 'Ano': 2026, 'IDProdutoTroca': 101, 'Ativo': true, 'IDGrupoEmpresarial': 1 } ],
+                'FrequenciaDeAtividades': [ { 'IDFrequenciaDeAtividades': 100, 'IDParceiro': 100, 'IDFilial': 1, 'IDGrupoEmpresarial': 1 } ],
+                'FrequenciaDeAtividadesDoParceiro': [ { 'IDFrequenciaDeAtividadesDoParceiro': 100, 'IDFrequenciaDeAtividades': 100, 'Atividade': 'Atividade Relatorios', 'Modulo': 'Visita', 'Diaspararecorrencia': 30 } ],
+                'FrequenciaDeAtividadesLocalFaturamentoProduto': [ { 'IDFrequenciaDeAtividadesLocalFaturamentoProduto': 100, 'IDFrequenciaDeAtividades': 100, 'IDFrequenciaDeAtividadesDoParceiro': 100, 'IDLocal': 100 } ],
+                'UnidadeFederativa': [ { 'idUnidadeFederativa': 100, 'Sigla': 'PR', 'descricao': 'Parana' } ],
+                'Cidade': [ { 'IDCidade': 100, 'Descricao': 'Cidade Relatorios', 'IDUnidadeFederativa': 100 } ],
+                'Embalagem': [ { 'IDEmbalagem': 100, 'Descricao': 'Saco 50 kg', 'Ativo': true } ],
+                'LinhaProduto': [ { 'IDLinhaProduto': 100, 'Descricao': 'Linha Relatorios', 'Codigo': 'LR', 'Ativo': true } ],
+                'Formulador': [ { 'IDFormulador': 100, 'IDUsuario': 7, 'IDCidade': 100, 'IDParceiro': 100, 'IDLocal': 100, 'IDEmbalagem': 100, 'IDLinhaProduto': 100, 'DataHora': 'HOJET08:00:00', 'Formulacao': 'FORM-REL-1', 'Agricola': '1', 'TipoFrete': 1 } ],
+                'Formulador_Formula': [ { 'IDFormulador_Formula': 100, 'IDFormulador': 100, 'IDFilial': 1, 'Selecionada': '1', 'Codificacao': 'COD-REL-1' } ],
+                'Cultura': [ { 'IDCultura': 100, 'Descricao': 'Soja', 'Ativo': true } ]
+            }").Replace("HOJE", hoje));
+            foreach (var entidade in outros.Properties())
+                novos[entidade.Name] = novos[entidade.Name] is JArray mais ? new JArray(mais.Concat(entidade.Value)) : entidade.Value;
             foreach (var entidade in novos.Properties())
             {
                 if (registros[entidade.Name] is JArray linhas)

@@ -37,7 +37,8 @@ namespace CRM.Tests
                 ("Pedidos a faturar", "pedidomultiselecao.ConsultaMultiSelecaoSalvoActivity", nada, null, new[] { "back" }),
                 ("Atendimento de itens", "pedidomultiselecao.ConsultaProdutoMultiSelecaoActivity", nada, null, new[] { "back" }),
                 ("Títulos", "titulos.ConsultaTitulosActivity", new[] { "tap TitulosMenuLayout_ovBTN_Buscar" }, "TIT-REL-1", new[] { "back" }),
-                ("Pedidos e plantios", "pedido.PedidoActivity", nada, null, new[] { "back", "dialog Não" }),
+                // The customer selector lists the partners the user is the superior of.
+                ("Pedidos e plantios", "pedido.PedidoActivity", new[] { "tap ovTXT_ParceiroAtendimento" }, "0 Produtor Relatorios", new[] { "back", "back", "dialog Não" }),
                 // The list fills when a date is chosen.
                 ("Formulador", "formulador.ConsultaFormuladorActivity", new[] { "tap ovTXT_Data", "dialog Button ok" }, "Produtor Relatorios | FORM-REL-1 | COD-REL-1", new[] { "back" }),
                 ("Cotações", "cotacao.CotacaoConsultaActivity", nada, "0 Produtor Relatorios", new[] { "back" }),
@@ -45,7 +46,7 @@ namespace CRM.Tests
                     "0 Fazenda Relatorios | Atividade Relatorios (Visita) | 30", new[] { "back" }),
                 ("Pedido de venda", "pedidovendaporprofissional.PedidoVendaPorProfissionalActivity", new[] { "tap ovBTN_Buscar" }, "0 Produtor Relatorios", new[] { "back" }),
                 ("Diagnóstico", "obra.ConsultaObraActivity", nada, "0 Obra Relatorios", new[] { "back" }),
-                ("Solicitações", "sincronizacao.solicitacao.ConsultaSolicitacaoActivity", nada, null, new[] { "back" }),
+                ("Solicitações", "sincronizacao.solicitacao.ConsultaSolicitacaoActivity", nada, "0 SOL-REL-1 - Produtor Relatorios", new[] { "back" }),
                 // The result replaces the filter; the first back brings the filter again.
                 ("Compra e venda já cadastrada", "maquinasavenda.ConsultaMaquinasAVendaActivity", new[] { "tap BTN_Consultar" }, "0 Trator Relatorios", new[] { "back", "back" }),
                 ("Preços e vendas", "pvpedido.ConsultaPVPedidoPrincipalActivity", nada, "PV-REL-1 | Produtor Relatorios", new[] { "back" }),
@@ -109,9 +110,9 @@ namespace CRM.Tests
         /// <summary>
         /// The shared seed with the user in force as a technician of its branch (the branch's
         /// places are its portfolio), the livestock SOLMERA configurator the menu titles its entry
-        /// with, a producer founded on today's day and month with its farm in the branch, its open
-        /// title due today and a sales order of today the user registered for it, and the records
-        /// each other entry lists (below).
+        /// with, a producer founded on today's day and month with its farm in the branch (the user
+        /// its superior), its open title due today and a sales order of today the user registered
+        /// for it, and the records each other entry lists (below).
         /// </summary>
         static string Semente()
         {
@@ -123,7 +124,11 @@ namespace CRM.Tests
             var novos = new JObject
             {
                 ["ConfiguradorSOLMERAPecuaria"] = new JArray(new JObject { ["IDConfiguradorSOLMERAPecuaria"] = 1, ["IDGrupoEmpresarial"] = 1, ["NomenclaturaSOLMERAPecuaria"] = "SOLMERA Pecuária" }),
-                ["Parceiro"] = new JArray(new JObject { ["IDParceiro"] = 100, ["nome"] = "Produtor Relatorios", ["ativo"] = 1, ["IDGrupoEmpresarial"] = 1, ["idLocalPadrao"] = 100 }),
+                ["Parceiro"] = new JArray(new JObject
+                {
+                    ["IDParceiro"] = 100, ["nome"] = "Produtor Relatorios", ["ativo"] = 1, ["IDGrupoEmpresarial"] = 1, ["idLocalPadrao"] = 100,
+                    ["Eliminado"] = false, ["Anonimizado"] = 0, ["idParceiroSuperior"] = registros["Usuario"][0]["IDUsuario"]
+                }),
                 ["Local"] = new JArray(new JObject { ["IDLocal"] = 100, ["Descricao"] = "Fazenda Relatorios", ["Ativo"] = true, ["Eliminado"] = false, ["IDParceiro"] = 100, ["IDFilial"] = 1, ["FaturamentoEntrega"] = false }),
                 ["Titulo"] = new JArray(new JObject
                 {
@@ -144,7 +149,7 @@ namespace CRM.Tests
             // on the funnel stage the test writes, the visit type the multi-selection orders need, a
             // visit of today with a quotation and a sales order, a machine for sale, a service
             // required of the producer's partner type, the barter campaign, the activity frequency
-            // of its farm, a formulation of today and a crop.
+            // of its farm, a formulation of today, a crop and a request the user made for the producer.
             var outros = JObject.Parse((@"{
                 'Usuarioparceiro': [ { 'IDUsuarioparceiro': 100, 'IDUsuario': 7, 'IDParceiro': 100, 'DataInicioVigencia': '2000-01-01T00:00:00' } ],
                 'Oportunidade': [ { 'IDOportunidade': 100, 'IDOportunidade_Funil_Etapa': 100, 'IDParceiro': 100, 'IDUsuario': 7, 'IDLocal': 100, 'Descricao': 'Oportunidade Relatorios', 'Situacao': 0, 'DataHora': 'HOJET08:00:00' } ],
@@ -174,7 +179,12 @@ namespace CRM.Tests
                 'LinhaProduto': [ { 'IDLinhaProduto': 100, 'Descricao': 'Linha Relatorios', 'Codigo': 'LR', 'Ativo': true } ],
                 'Formulador': [ { 'IDFormulador': 100, 'IDUsuario': 7, 'IDCidade': 100, 'IDParceiro': 100, 'IDLocal': 100, 'IDEmbalagem': 100, 'IDLinhaProduto': 100, 'DataHora': 'HOJET08:00:00', 'Formulacao': 'FORM-REL-1', 'Agricola': '1', 'TipoFrete': 1 } ],
                 'Formulador_Formula': [ { 'IDFormulador_Formula': 100, 'IDFormulador': 100, 'IDFilial': 1, 'Selecionada': '1', 'Codificacao': 'COD-REL-1' } ],
-                'Cultura': [ { 'IDCultura': 100, 'Descricao': 'Soja', 'Ativo': true } ]
+                'Cultura': [ { 'IDCultura': 100, 'Descricao': 'Soja', 'Ativo': true } ],
+                'Areadenegocio': [ { 'idareadenegocio': 100, 'Descricao': 'Comercial', 'Ativo': true } ],
+                'Tiposolicitacao': [ { 'IDTipoSolicitacao': 100, 'Descricao': 'Reclamacao', 'Ativo': true, 'IDAreaDeNegocio': 100 } ],
+                'Solicitacaostatus': [ { 'IDSolicitacaoStatus': 100, 'Descricao': 'Aberta', 'IDSolicitacao': 100, 'IDStatusSolicitacao': 1 } ],
+                'Solicitacao': [ { 'IDSolicitacao': 100, 'Codigo': 'SOL-REL-1', 'IDUsuario': 7, 'IDUsuarioCriador': 7, 'IDParceiro': 100, 'IDFilial': 1, 'IDTipoSolicitacao': 100,
+                                   'IDAreaDeNegocio': 100, 'IDSolicitacaoStatus': 100, 'DataHoraCadastro': 'HOJET09:00:00', 'Descricao': 'Solicitacao Relatorios' } ]
             }").Replace("HOJE", hoje));
             foreach (var entidade in outros.Properties())
                 novos[entidade.Name] = novos[entidade.Name] is JArray mais ? new JArray(mais.Concat(entidade.Value)) : entidade.Value;

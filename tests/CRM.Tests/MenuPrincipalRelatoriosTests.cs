@@ -35,7 +35,7 @@ namespace CRM.Tests
                 ("Simulação de troca", "simulacaotroca.ConsultaSimulacaoTrocaActivity", nada, "Produtor Relatorios | Soja Troca | BARTER-REL-1", new[] { "back" }),
                 // Opens with the configured visit type; its list query is PostgreSQL SQL (INTERVAL).
                 ("Pedidos a faturar", "pedidomultiselecao.ConsultaMultiSelecaoSalvoActivity", nada, null, new[] { "back" }),
-                ("Atendimento de itens", "pedidomultiselecao.ConsultaProdutoMultiSelecaoActivity", nada, null, new[] { "back" }),
+                ("Atendimento de itens", "pedidomultiselecao.ConsultaProdutoMultiSelecaoActivity", nada, "0 Adubo Relatorios", new[] { "back" }),
                 ("Títulos", "titulos.ConsultaTitulosActivity", new[] { "tap TitulosMenuLayout_ovBTN_Buscar" }, "TIT-REL-1", new[] { "back" }),
                 // The customer selector lists the partners the user is the superior of.
                 ("Pedidos e plantios", "pedido.PedidoActivity", new[] { "tap ovTXT_ParceiroAtendimento" }, "0 Produtor Relatorios", new[] { "back", "back", "dialog Não" }),
@@ -120,6 +120,7 @@ namespace CRM.Tests
             var registros = (JObject)semente["registros"];
             var hoje = DateTime.Today.ToString("yyyy-MM-dd");
             registros["Usuario"][0]["Datainiciovigenciatecnico"] = "2000-01-01";
+            registros["Usuario"][0]["Datainiciovigenciavendedor"] = "2000-01-01";
             registros["UsuarioFilial"][0]["Enviausuarios"] = "1";
             var novos = new JObject
             {
@@ -149,20 +150,25 @@ namespace CRM.Tests
             // on the funnel stage the test writes, the visit type the multi-selection orders need, a
             // visit of today with a quotation and a sales order, a machine for sale, a service
             // required of the producer's partner type, the barter campaign, the activity frequency
-            // of its farm, a formulation of today, a crop and a request the user made for the producer.
+            // of its farm, a formulation of today, a crop, a request the user made for the producer, and a
+            // product the user (a seller too) may sell on a price table with a payment term at its
+            // branch. The multi-selection's classes come without a level (TEMP_CLASSEDEPRODUTO
+            // holds only id and description), so its group level is 0.
             var outros = JObject.Parse((@"{
                 'Usuarioparceiro': [ { 'IDUsuarioparceiro': 100, 'IDUsuario': 7, 'IDParceiro': 100, 'DataInicioVigencia': '2000-01-01T00:00:00' } ],
                 'Oportunidade': [ { 'IDOportunidade': 100, 'IDOportunidade_Funil_Etapa': 100, 'IDParceiro': 100, 'IDUsuario': 7, 'IDLocal': 100, 'Descricao': 'Oportunidade Relatorios', 'Situacao': 0, 'DataHora': 'HOJET08:00:00' } ],
                 'TipoDeAtendimento': [ { 'IDTipoDeAtendimento': 100, 'Descricao': 'Visita Relatorios', 'Ativo': true, 'IDGrupoEmpresarial': 1 } ],
                 'Configuracao': [ { 'IDConfiguracao': 100, 'Chave': 'PARAM_IDATENDIMENTO_PEDIDOMULTISELECAO', 'Valor': '100' },
-                                  { 'IDConfiguracao': 101, 'Chave': 'PARAM_NIVEL_MAQUINA_GRUPO', 'Valor': '1' } ],
+                                  { 'IDConfiguracao': 101, 'Chave': 'PARAM_NIVEL_MAQUINA_GRUPO', 'Valor': '1' },
+                                  { 'IDConfiguracao': 102, 'Chave': 'NIVEL_SELETORDEGRUPO', 'Valor': '0' } ],
                 'Atendimento': [ { 'IDAtendimento': 100, 'DataInicio': 'HOJET00:00:00', 'horaInicio': '10:00', 'Datacadastro': 'HOJET00:00:00', 'IDFilial': 1, 'IDParceiro': 100, 'idUsuario': 7, 'IDLocal': 100, 'IDTipoDeAtendimento': 100 } ],
                 'Cotacao': [ { 'IDCotacao': 100, 'IDAtendimento': 100, 'DataCadastro': 'HOJET09:00:00', 'DataValidadeCotacao': 'HOJET00:00:00', 'IDStatusCotacao': 1 } ],
                 'CotacaoItem': [ { 'IDCotacaoItem': 100, 'IDCotacao': 100, 'Quantidade': 2, 'ValorTotal': 500 } ],
                 'PedidoVenda': [ { 'IDPedidoVenda': 100, 'IDAtendimento': 100, 'Codigo': 'PED-REL-1', 'DataCadastro': 'HOJET09:00:00', 'Finalizado': true, 'Aprovado': true } ],
                 'Produto': [ { 'IDProduto': 100, 'Descricao': 'Trator Relatorios', 'Codigo': 'TR-1', 'Ativo': true, 'IDGrupoEmpresarial': 1 },
-                             { 'IDProduto': 101, 'Descricao': 'Soja Troca', 'Codigo': 'SJ-1', 'Ativo': true, 'IDGrupoEmpresarial': 1 } ],
-                'ProdutoClasse': [ { 'IDProdutoClasse': 100, 'IDProduto': 100, 'IDClasseDeProduto': 100 } ],
+                             { 'IDProduto': 101, 'Descricao': 'Soja Troca', 'Codigo': 'SJ-1', 'Ativo': true, 'IDGrupoEmpresarial': 1 },
+                             { 'IDProduto': 200, 'Descricao': 'Adubo Relatorios', 'Codigo': 'AD-1', 'Ativo': true, 'IDGrupoEmpresarial': 1, 'IDUnidadeDeMedidaVenda': 200, 'IDUnidadeDeMedida': 200 } ],
+                'ProdutoClasse': [ { 'IDProdutoClasse': 100, 'IDProduto': 100, 'IDClasseDeProduto': 100 }, { 'IDProdutoClasse': 200, 'IDProduto': 200, 'IDClasseDeProduto': 200 } ],
                 'Maquina': [ { 'IDMaquina': 100, 'IDProduto': 100, 'Ano': '2015', 'DisponivelParaVenda': '1', 'Valor': 1000 } ],
                 'ParceiroMaquina': [ { 'IDParceiroMaquina': 100, 'IDMaquina': 100, 'IDParceiro': 100, 'IDLocal': 100, 'DataInicioVigencia': '2000-01-01T00:00:00' } ],
                 'Tipoparceiro': [ { 'IDTipoParceiro': 100, 'Descricao': 'Cliente Relatorios', 'Ativo': true, 'IDGrupoEmpresarial': 1 } ],
@@ -184,7 +190,16 @@ namespace CRM.Tests
                 'Tiposolicitacao': [ { 'IDTipoSolicitacao': 100, 'Descricao': 'Reclamacao', 'Ativo': true, 'IDAreaDeNegocio': 100 } ],
                 'Solicitacaostatus': [ { 'IDSolicitacaoStatus': 100, 'Descricao': 'Aberta', 'IDSolicitacao': 100, 'IDStatusSolicitacao': 1 } ],
                 'Solicitacao': [ { 'IDSolicitacao': 100, 'Codigo': 'SOL-REL-1', 'IDUsuario': 7, 'IDUsuarioCriador': 7, 'IDParceiro': 100, 'IDFilial': 1, 'IDTipoSolicitacao': 100,
-                                   'IDAreaDeNegocio': 100, 'IDSolicitacaoStatus': 100, 'DataHoraCadastro': 'HOJET09:00:00', 'Descricao': 'Solicitacao Relatorios' } ]
+                                   'IDAreaDeNegocio': 100, 'IDSolicitacaoStatus': 100, 'DataHoraCadastro': 'HOJET09:00:00', 'Descricao': 'Solicitacao Relatorios' } ],
+                'ClasseDeProduto': [ { 'IDClasseDeProduto': 200, 'Descricao': 'Grupo Relatorios', 'Ativo': true, 'IDGrupoEmpresarial': 1 } ],
+                'UnidadeDeMedida': [ { 'IDUnidadeDeMedida': 200, 'Sigla': 'SC', 'Descricao': 'Saco' } ],
+                'UsuarioProduto': [ { 'IDUsuarioProduto': 200, 'IDUsuario': 7, 'IDProduto': 200, 'IDFilial': 1, 'DataInicioVigencia': '2000-01-01T00:00:00' } ],
+                'CondicaoDePagamento': [ { 'IDCondicaoDePagamento': 200, 'Descricao': 'A vista', 'Ativo': true, 'DataInicioVigencia': '2000-01-01T00:00:00' } ],
+                'PrazoCondicaoDePagamento': [ { 'IDPrazoCondicaoDePagamento': 200, 'IDCondicaoDePagamento': 200, 'DiasDeVencimento': 30 } ],
+                'TabelaDePreco': [ { 'IDTabelaDePreco': 200, 'Descricao': 'Tabela Relatorios', 'DataInicioVigencia': '2000-01-01T00:00:00', 'IDGrupoEmpresarial': 1 } ],
+                'ItemTabelaDePreco': [ { 'IDItemTabelaDePreco': 200, 'IDTabelaDePreco': 200, 'IDProduto': 200, 'Preco': 100, 'DataInicioVigencia': '2000-01-01T00:00:00' } ],
+                'CondicaoTabelaPreco': [ { 'IDcondicaotabelapreco': 200, 'IDCondicaoDePagamento': 200, 'IDTabelaDePreco': 200, 'DataInicioVigencia': '2000-01-01T00:00:00' } ],
+                'Condicaotabelaprecofilial': [ { 'IDCondicaotabelaprecofilial': 200, 'IDcondicaotabelapreco': 200, 'IDFilial': 1, 'DataInicioVigencia': '2000-01-01T00:00:00' } ]
             }").Replace("HOJE", hoje));
             foreach (var entidade in outros.Properties())
                 novos[entidade.Name] = novos[entidade.Name] is JArray mais ? new JArray(mais.Concat(entidade.Value)) : entidade.Value;

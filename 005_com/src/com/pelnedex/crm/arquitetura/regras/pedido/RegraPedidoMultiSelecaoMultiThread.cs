@@ -44,7 +44,7 @@ namespace com.pelnedex.crm.arquitetura.regras.pedido
 
         /// <summary>
         /// The products of the class (and the classes under it) at the user's branch, with no
-        /// order.
+        /// order: one row a product, carrying its payment terms, price tables and price items.
         /// </summary>
         public async Task<List<ItemPedidoMultiSelecao>> findProdutosDaClasseComTabelaPrecoAsync(long idClasse, DateTime dataAtendimento, int inicio, int quantidade)
         {
@@ -57,7 +57,7 @@ namespace com.pelnedex.crm.arquitetura.regras.pedido
                                                              SELECT IDCLASSEDEPRODUTO FROM SUBCLASSES) ";
 
             var linhas = await itemPedidoMultiSelecaoDAO.findLinhasProdutosTabelaPrecoAsync(0, MobileContext.Instance.getIdFilial(), -1, dataAtendimento.Date, filtro, new List<object> { idClasse });
-            return Paginar(await CalcularPrecosAsync(linhas, dataAtendimento.Date), inicio, quantidade);
+            return Paginar(PorProduto(await CalcularPrecosAsync(linhas, dataAtendimento.Date)), inicio, quantidade);
         }
 
         /// <summary>
@@ -87,6 +87,16 @@ namespace com.pelnedex.crm.arquitetura.regras.pedido
             })));
 
             return partes.SelectMany(p => p).ToList();
+        }
+
+        /// <summary>
+        /// One row a product (its first), with the tree of payment terms, price tables and price
+        /// items the screens' columns are built from.
+        /// </summary>
+        private static List<ItemPedidoMultiSelecao> PorProduto(List<ItemPedidoMultiSelecao> linhas)
+        {
+            itemPedidoMultiSelecaoDAO.listProdutoCondicaoDePagamentoItemTabelaPreco(linhas, 0);
+            return linhas.GroupBy(l => l.idProduto).Select(g => g.First()).ToList();
         }
 
         private static List<ItemPedidoMultiSelecao> Paginar(List<ItemPedidoMultiSelecao> itens, int inicio, int quantidade)

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using com.pelnedex.crm.utils.enuns;
@@ -15,38 +16,61 @@ namespace CRM.Tests
     {
         const string Menu = "activity: com.pelnedex.crm.activities.menuprincipal.MenuPrincipalActivity";
 
-        // Grid position and text -> the screen it opens and a record of the seed it lists (null: a form, no list).
-        static readonly (int posicao, string item, string tela, string registro)[] Entradas =
+        // A day of the seeded visit request, typed into its search form (a date whose short form
+        // has ten characters, as the screen takes them).
+        static readonly DateTime DiaSolicitacao = new DateTime(2026, 11, 20);
+
+        // Grid position and text -> the screen it opens, what the user types there before the
+        // print, and a record of the seed it lists (null: a form, no list).
+        static readonly (int posicao, string item, string tela, string[] acoes, string registro)[] Entradas =
         {
-            (0, "Agenda de visitas", "agenda.ConsultaAgendaActivity", "Visita semente"),
-            (22, "Solicitações de visita", "solicitacaovisita.ConsultaSolicitacaoVisitaActivity", null),
-            (1, "Planejamento do dia", "planejamentoagenda.ConsultaPlanejamentoAgendaActivity", "Produtor Semente"),
-            (3, "Informações do parceiro", "informacoesparceiro.ConsultaInformacoesDoParceiroActivity", "Produtor Semente"),
-            (4, "Agenda de trabalho", "agendatrabalho.AgendaTrabalhoActivity", null),
-            (5, "Consultas", "atendimento.ConsultaAtendimentoActivity", "Produtor Semente"),
-            (6, "Controle de receituários e insumos", "atendimento.AtendimentoProdutorActivity", null),
-            (9, "Relatório de viagem", "viagem.ConsultaViagemActivity", "Destino semente"),
-            (10, "Parceiro", "parceiro.ConsultaParceiroActivity", "Produtor Semente"),
-            (11, "Cadastro de Parceiros", "parceiro.ConsultaCadastroParceiroActivity", null),
-            (12, "Cadastro de propriedades", "propriedade.ConsultaPropriedadeActivity", null),
-            (13, "Acompanhamento de safra", "acompanhamentosafra.ConsultaAcompanhamentoSafraActivity", null),
-            (14, "Croquis", "croqui.ConsultaCroquiActivity", null),
-            (15, "Correio de mensagens", "correiomensagem.CorreioMensagemActivity", null),
-            (16, "Ação corretiva do atendimento pós-venda", "acaocorretiva.ConsultaAcaoCorretivaActivity", "Ação semente"),
-            (17, "Preço e estoque de produtos", "precoestoque.ConsultaPrecoEstoqueActivity", null),
-            (18, "Extrato de vendas", "consultapedido.ConsultaVendasActivity", null),
-            (19, "Painel", "configuracoes.ConfiguracoesActivity", "Filial Semente"),
-            (24, "Base de dados", "basededados.BaseDeDadosActivity", null),
+            (0, "Agenda de visitas", "agenda.ConsultaAgendaActivity", new string[0], "Visita semente"),
+            (22, "Solicitações de visita", "solicitacaovisita.ConsultaSolicitacaoVisitaActivity", new[]
+            {
+                "type parceiro_txt_DataInicio " + DiaSolicitacao.ToShortDateString(), "type parceiro_txt_DataTerminio " + DiaSolicitacao.ToShortDateString(),
+                "tap parceiro_btn_Consultar"
+            }, "Produtor Semente | Propriedade semente"),
+            (1, "Planejamento do dia", "planejamentoagenda.ConsultaPlanejamentoAgendaActivity", new string[0], "Produtor Semente"),
+            (3, "Informações do parceiro", "informacoesparceiro.ConsultaInformacoesDoParceiroActivity", new string[0], "Produtor Semente"),
+            (4, "Agenda de trabalho", "agendatrabalho.AgendaTrabalhoActivity", new[] { "tap ovTXT_ParceiroAgendaTrabalho", "pick LV_Itens 1" }, "0 Produtor Semente"),
+            (5, "Consultas", "atendimento.ConsultaAtendimentoActivity", new string[0], "Produtor Semente"),
+            (6, "Controle de receituários e insumos", "atendimento.AtendimentoProdutorActivity", new string[0], null),
+            (9, "Relatório de viagem", "viagem.ConsultaViagemActivity", new string[0], "Destino semente"),
+            (10, "Parceiro", "parceiro.ConsultaParceiroActivity", new string[0], "Produtor Semente"),
+            (11, "Cadastro de Parceiros", "parceiro.ConsultaCadastroParceiroActivity", new string[0], null),
+            (12, "Cadastro de propriedades", "propriedade.ConsultaPropriedadeActivity", new string[0], "Propriedade semente | Cidade Semente - SP"),
+            (13, "Acompanhamento de safra", "acompanhamentosafra.ConsultaAcompanhamentoSafraActivity", new string[0], "| 37 | 12 | 31"),
+            (14, "Croquis", "croqui.ConsultaCroquiActivity", new string[0], "Croqui semente"),
+            (15, "Correio de mensagens", "correiomensagem.CorreioMensagemActivity", new string[0], "Mensagem semente | Ana"),
+            (16, "Ação corretiva do atendimento pós-venda", "acaocorretiva.ConsultaAcaoCorretivaActivity", new string[0], "Ação semente"),
+            (17, "Preço e estoque de produtos", "precoestoque.ConsultaPrecoEstoqueActivity", new string[0], null),
+            (18, "Extrato de vendas", "consultapedido.ConsultaVendasActivity", new string[0], null),
+            (19, "Painel", "configuracoes.ConfiguracoesActivity", new string[0], "Filial Semente"),
+            (24, "Base de dados", "basededados.BaseDeDadosActivity", new string[0], null),
         };
 
         [Fact]
         public async Task CadaEntradaAbreSuaTelaComORegistroSemeadoEVoltaAoMenu()
         {
             var dados = StartTests.NovaPasta();
-            var comandos = StartTests.LoginSincronizacao(StartTests.Usuario, StartTests.Senha).ToList();
+            var login = await StartTests.ExecutarComServidor(Semente(), dados, StartTests.LoginSincronizacao(StartTests.Usuario, StartTests.Senha).Append("screen").ToArray());
+            Assert.Contains(Menu, login);
+
+            // What the sync cannot deliver (tables with no entity), written after the login.
+            var hoje = DateTime.Today.ToString("yyyy-MM-dd") + " 08:00:00";
+            StartTests.Gravar(dados, "INSERT INTO VINCULOIMOBILIARIO (IDVINCULOIMOBILIARIO, IDLOCAL, IDPROPRIEDADE, IDPARCEIRO) VALUES (@p0, @p1, @p2, @p3)", 100, 100, 100, 100);
+            StartTests.Gravar(dados, "INSERT INTO ACOMPANHAMENTOSAFRA (IDACOMPANHAMENTOSAFRA, DATACADASTRO, IDUSUARIO, QUANTIDADECHUVA, TEMPERATURAMIN, TEMPERATURAMAX) VALUES (@p0, @p1, @p2, @p3, @p4, @p5)",
+                100, hoje, IdUsuario, 37, 12, 31);
+            StartTests.Gravar(dados, "INSERT INTO CORREIOMENSAGEM (IDCORREIOMENSAGEM, ASSUNTO, MENSAGEM, IDUSUARIO, DATACADASTRO) VALUES (@p0, @p1, @p2, @p3, @p4)",
+                100, "Mensagem semente", "Texto semente", IdUsuario, hoje);
+            StartTests.Gravar(dados, "INSERT INTO CORREIOMENSAGEMUSUARIO (IDCORREIOMENSAGEMUSUARIO, IDCORREIOMENSAGEM, IDUSUARIO) VALUES (@p0, @p1, @p2)", 100, 100, IdUsuario);
+            StartTests.Gravar(dados, "INSERT INTO CROQUIACESSO (IDCROQUIACESSO, DESCRICAO, IDUSUARIO, DATACADASTRO, IDPARCEIRO) VALUES (@p0, @p1, @p2, @p3, @p4)",
+                100, "Croqui semente", IdUsuario, hoje, 100);
+
+            var comandos = new List<string>();
             foreach (var e in Entradas)
-                comandos.AddRange(new[] { "pick ovGV_ItemMenu " + e.posicao, "screen", "back", "screen" });
-            var saida = (await StartTests.ExecutarComServidor(Semente(), dados, comandos.ToArray())).Replace("\r", "");
+                comandos.AddRange(new[] { "pick ovGV_ItemMenu " + e.posicao }.Concat(e.acoes).Concat(new[] { "screen", "back", "screen" }));
+            var saida = StartTests.Executar(dados, comandos.ToArray()).Replace("\r", "");
 
             // The screens in the order opened, each followed by the menu again.
             var telas = saida.Split('\n').Where(l => l.StartsWith("activity: ")).ToList();
@@ -64,6 +88,8 @@ namespace CRM.Tests
             }
             System.IO.Directory.Delete(dados, true);
         }
+
+        static long IdUsuario => (long)JObject.Parse(StartTests.Semente())["registros"]["Usuario"][0]["IDUsuario"];
 
         /// <summary>The n-th screen print of the output (from its activity line to the next).</summary>
         static string Trecho(string saida, int n)
@@ -132,7 +158,22 @@ namespace CRM.Tests
                     ["IDAtendimento"] = 100, ["DataInicio"] = hoje, ["horaInicio"] = "10:00", ["Datacadastro"] = hoje, ["IDFilial"] = 1, ["IDParceiro"] = 100,
                     ["idUsuario"] = idUsuario, ["IDLocal"] = 100
                 }),
+                ["SolicitacaoDeVisita"] = new JArray(new JObject
+                {
+                    ["IDSolicitacaoDeVisita"] = 100, ["DataSolicitacao"] = DiaSolicitacao.ToString("yyyy-MM-dd") + "T09:00:00", ["IDUsuario"] = idUsuario,
+                    ["IDParceiro"] = 100, ["IDLocal"] = 100, ["IDVinculoImobiliario"] = 100, ["Motivosolicitacao"] = "Solicitação semente"
+                }),
+                ["UnidadeFederativa"] = new JArray(new JObject { ["idUnidadeFederativa"] = 1, ["Sigla"] = "SP", ["Descricao"] = "São Paulo" }),
+                ["Cidade"] = new JArray(new JObject { ["IDCidade"] = 1, ["Descricao"] = "Cidade Semente", ["IDUnidadeFederativa"] = 1 }),
+                ["UnidadeDeMedida"] = new JArray(new JObject { ["IDUnidadeDeMedida"] = 1, ["Sigla"] = "ha", ["Descricao"] = "Hectare" }),
+                ["Propriedade"] = new JArray(new JObject
+                {
+                    ["IDPropriedade"] = 100, ["descricao"] = "Propriedade semente", ["DataSync"] = hoje, ["IDCidade"] = 1, ["idunidadedemedida"] = 1
+                }),
+                ["Posse"] = new JArray(new JObject { ["IDPosse"] = 100 }),
+                ["UsuarioLocal"] = new JArray(new JObject { ["IDUsuarioLocal"] = 100, ["IDUsuario"] = idUsuario, ["IDLocal"] = 100, ["DataInicioVigencia"] = "2000-01-01" }),
             };
+            ((JArray)semente["registros"]["Configuracao"]).Add(new JObject { ["IDConfiguracao"] = 100, ["Chave"] = "PARAM_HORARIO_INICIO_TRABALHO", ["Valor"] = "08:00" });
             foreach (var entidade in registros.Properties())
             {
                 ((JArray)semente["tabelas"]).Add(entidade.Name);

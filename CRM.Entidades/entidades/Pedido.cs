@@ -24,11 +24,25 @@ namespace CRM.Entidades.entidades
         public long? IDAtendimento { get; set; }
         [Column("IDCONDICAODEPAGAMENTO")]
         public long? IDCondicaoDePagamento { get; set; }
+        [Column("IDFILIAL")]
+        public long? IDFilial { get; set; }
         [Column("IDLOCALENTREGA")]
         public long? IDLocalEntrega { get; set; }
+        [Column("IDLOCALFATURAMENTO")]
+        public long? IDLocalFaturamento { get; set; }
+        [Column("IDPARCEIRO")]
+        public long? IDParceiro { get; set; }
+        [Column("IDPARCEIROENTREGA")]
+        public long? IDParceiroEntrega { get; set; }
         [NotMapped]
         public long IDSafra { get; set; }
+        [Column("IDTIPODOCUMENTOCOBRANCA")]
+        public long? IDTipoDocumentoCobranca { get; set; }
+        [Column("IDTIPONEGOCIACAO")]
+        public long? IDTipoNegociacao { get; set; }
         [Column("PARCIALMENTEATENDIDO")]
         public bool? Parcialmenteatendido { get; set; }
+        [Column("STATUS")]
+        public string Status { get; set; }
     }
 }

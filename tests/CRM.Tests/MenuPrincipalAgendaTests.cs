@@ -21,32 +21,33 @@ namespace CRM.Tests
         static readonly DateTime DiaSolicitacao = new DateTime(2026, 11, 20);
 
         // Grid position and text -> the screen it opens, what the user types there before the
-        // print, and a record of the seed it lists (null: a form, no list).
-        static readonly (int posicao, string item, string tela, string[] acoes, string registro)[] Entradas =
+        // print, and a record of the seed it lists (null: a form, no list); back leaves it, or
+        // twice where the first back takes a result view back to its search form.
+        static readonly (int posicao, string item, string tela, string[] acoes, string registro, int voltas)[] Entradas =
         {
-            (0, "Agenda de visitas", "agenda.ConsultaAgendaActivity", new string[0], "Visita semente"),
+            (0, "Agenda de visitas", "agenda.ConsultaAgendaActivity", new string[0], "Visita semente", 1),
             (22, "Solicitações de visita", "solicitacaovisita.ConsultaSolicitacaoVisitaActivity", new[]
             {
                 "type parceiro_txt_DataInicio " + DiaSolicitacao.ToShortDateString(), "type parceiro_txt_DataTerminio " + DiaSolicitacao.ToShortDateString(),
                 "tap parceiro_btn_Consultar"
-            }, "Produtor Semente | Propriedade semente"),
-            (1, "Planejamento do dia", "planejamentoagenda.ConsultaPlanejamentoAgendaActivity", new string[0], "Produtor Semente"),
-            (3, "Informações do parceiro", "informacoesparceiro.ConsultaInformacoesDoParceiroActivity", new string[0], "Produtor Semente"),
-            (4, "Agenda de trabalho", "agendatrabalho.AgendaTrabalhoActivity", new[] { "tap ovTXT_ParceiroAgendaTrabalho", "pick LV_Itens 1" }, "0 Produtor Semente"),
-            (5, "Consultas", "atendimento.ConsultaAtendimentoActivity", new string[0], "Produtor Semente"),
-            (6, "Controle de receituários e insumos", "atendimento.AtendimentoProdutorActivity", new string[0], null),
-            (9, "Relatório de viagem", "viagem.ConsultaViagemActivity", new string[0], "Destino semente"),
-            (10, "Parceiro", "parceiro.ConsultaParceiroActivity", new string[0], "Produtor Semente"),
-            (11, "Cadastro de Parceiros", "parceiro.ConsultaCadastroParceiroActivity", new string[0], null),
-            (12, "Cadastro de propriedades", "propriedade.ConsultaPropriedadeActivity", new string[0], "Propriedade semente | Cidade Semente - SP"),
-            (13, "Acompanhamento de safra", "acompanhamentosafra.ConsultaAcompanhamentoSafraActivity", new string[0], "| 37 | 12 | 31"),
-            (14, "Croquis", "croqui.ConsultaCroquiActivity", new string[0], "Croqui semente"),
-            (15, "Correio de mensagens", "correiomensagem.CorreioMensagemActivity", new string[0], "Mensagem semente | Ana"),
-            (16, "Ação corretiva do atendimento pós-venda", "acaocorretiva.ConsultaAcaoCorretivaActivity", new string[0], "Ação semente"),
-            (17, "Preço e estoque de produtos", "precoestoque.ConsultaPrecoEstoqueActivity", new string[0], null),
-            (18, "Extrato de vendas", "consultapedido.ConsultaVendasActivity", new string[0], null),
-            (19, "Painel", "configuracoes.ConfiguracoesActivity", new string[0], "Filial Semente"),
-            (24, "Base de dados", "basededados.BaseDeDadosActivity", new string[0], null),
+            }, "Produtor Semente | Propriedade semente", 1),
+            (1, "Planejamento do dia", "planejamentoagenda.ConsultaPlanejamentoAgendaActivity", new string[0], "Produtor Semente", 1),
+            (3, "Informações do parceiro", "informacoesparceiro.ConsultaInformacoesDoParceiroActivity", new string[0], "Produtor Semente", 1),
+            (4, "Agenda de trabalho", "agendatrabalho.AgendaTrabalhoActivity", new[] { "tap ovTXT_ParceiroAgendaTrabalho", "pick LV_Itens 1" }, "0 Produtor Semente", 1),
+            (5, "Consultas", "atendimento.ConsultaAtendimentoActivity", new string[0], "Produtor Semente", 1),
+            (6, "Controle de receituários e insumos", "atendimento.AtendimentoProdutorActivity", new string[0], null, 1),
+            (9, "Relatório de viagem", "viagem.ConsultaViagemActivity", new string[0], "Destino semente", 1),
+            (10, "Parceiro", "parceiro.ConsultaParceiroActivity", new string[0], "Produtor Semente", 1),
+            (11, "Cadastro de Parceiros", "parceiro.ConsultaCadastroParceiroActivity", new string[0], null, 1),
+            (12, "Cadastro de propriedades", "propriedade.ConsultaPropriedadeActivity", new string[0], "Propriedade semente | Cidade Semente - SP", 1),
+            (13, "Acompanhamento de safra", "acompanhamentosafra.ConsultaAcompanhamentoSafraActivity", new string[0], "| 37 | 12 | 31", 1),
+            (14, "Croquis", "croqui.ConsultaCroquiActivity", new string[0], "Croqui semente", 1),
+            (15, "Correio de mensagens", "correiomensagem.CorreioMensagemActivity", new string[0], "Mensagem semente | Ana", 1),
+            (16, "Ação corretiva do atendimento pós-venda", "acaocorretiva.ConsultaAcaoCorretivaActivity", new string[0], "Ação semente", 1),
+            (17, "Preço e estoque de produtos", "precoestoque.ConsultaPrecoEstoqueActivity", new[] { "tap ovCB_SemVinculoTabela", "tap ovBTN_Consultar" }, "0 Produto semente", 2),
+            (18, "Extrato de vendas", "consultapedido.ConsultaVendasActivity", new[] { "tap btn_consultar" }, "Produtor Semente | " + DateTime.Today.ToShortDateString() + " | PED-100 | EM ABERTO", 1),
+            (19, "Painel", "configuracoes.ConfiguracoesActivity", new string[0], "Filial Semente", 1),
+            (24, "Base de dados", "basededados.BaseDeDadosActivity", new string[0], null, 1),
         };
 
         [Fact]
@@ -69,7 +70,7 @@ namespace CRM.Tests
 
             var comandos = new List<string>();
             foreach (var e in Entradas)
-                comandos.AddRange(new[] { "pick ovGV_ItemMenu " + e.posicao }.Concat(e.acoes).Concat(new[] { "screen", "back", "screen" }));
+                comandos.AddRange(new[] { "pick ovGV_ItemMenu " + e.posicao }.Concat(e.acoes).Append("screen").Concat(Enumerable.Repeat("back", e.voltas)).Append("screen"));
             var saida = StartTests.Executar(dados, comandos.ToArray()).Replace("\r", "");
 
             // The screens in the order opened, each followed by the menu again.
@@ -172,6 +173,13 @@ namespace CRM.Tests
                 }),
                 ["Posse"] = new JArray(new JObject { ["IDPosse"] = 100 }),
                 ["UsuarioLocal"] = new JArray(new JObject { ["IDUsuarioLocal"] = 100, ["IDUsuario"] = idUsuario, ["IDLocal"] = 100, ["DataInicioVigencia"] = "2000-01-01" }),
+                ["Produto"] = new JArray(new JObject { ["IDProduto"] = 100, ["Descricao"] = "Produto semente", ["Ativo"] = true, ["Disponivel"] = 1, ["IDGrupoEmpresarial"] = 1 }),
+                ["TabelaDePreco"] = new JArray(new JObject { ["IDTabelaDePreco"] = 100, ["Descricao"] = "Tabela semente", ["IDGrupoEmpresarial"] = 1, ["DataInicioVigencia"] = "2000-01-01" }),
+                ["ItemTabelaDePreco"] = new JArray(new JObject { ["IDItemTabelaDePreco"] = 100, ["IDTabelaDePreco"] = 100, ["IDProduto"] = 100, ["Preco"] = 123.45 }),
+                ["Pedido"] = new JArray(new JObject
+                {
+                    ["IDPedido"] = 100, ["Codigo"] = "PED-100", ["DataCadastro"] = hoje + "T08:00:00", ["IDFilial"] = 1, ["IDParceiro"] = 100, ["Status"] = "EM ABERTO", ["Finalizado"] = false
+                }),
             };
             ((JArray)semente["registros"]["Configuracao"]).Add(new JObject { ["IDConfiguracao"] = 100, ["Chave"] = "PARAM_HORARIO_INICIO_TRABALHO", ["Valor"] = "08:00" });
             foreach (var entidade in registros.Properties())

@@ -235,6 +235,7 @@ namespace com.pelnedex.crm.arquitetura.cm.geral
             { "OCORRENCIAIDENTIFICADA", "AREA" },
             { "PARCEIRO", "EMAIL" },
             { "PASTAGEMPRODUTO", "AREA" },
+            { "PEDIDO", "IDSAFRA" },
             { "PEDIDOVENDA", "CAMPANHA" },
             { "PESSOAFISICA", "OPERADORA" },
             { "PESSOAFISICACOMPLEMENTAR", "OPERADORA" },

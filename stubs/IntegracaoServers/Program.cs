@@ -7,15 +7,15 @@ namespace IntegracaoServers
     public static class Program
     {
         /// <summary>
-        /// IntegracaoServers openweather|sentinelhub|torlaren|credito [port] [data file]
-        /// (the data file: places for openweather, seed records for torlaren, credit records for credito; an instance id for
+        /// IntegracaoServers openweather|sentinelhub|torlaren|credito|cadastrocliente [port] [data file]
+        /// (the data file: places for openweather, seed records for torlaren, credit records for credito, partner records for cadastrocliente; an instance id for
         /// sentinelhub).
         /// </summary>
         public static async Task<int> Main(string[] args)
         {
             if (args.Length < 1)
             {
-                Console.Error.WriteLine("uso: IntegracaoServers openweather|sentinelhub|torlaren|credito [porta] [arquivo de dados|instancia]");
+                Console.Error.WriteLine("uso: IntegracaoServers openweather|sentinelhub|torlaren|credito|cadastrocliente [porta] [arquivo de dados|instancia]");
                 return 2;
             }
             int port = args.Length > 1 ? int.Parse(args[1]) : 0;
@@ -28,6 +28,7 @@ namespace IntegracaoServers
                 case "sentinelhub": server = new SentinelHubServer(data); break;
                 case "torlaren": server = new TorlaRenServer(data); break;
                 case "credito": server = new CreditoServer(data); break;
+                case "cadastrocliente": server = new CadastroClienteServer(data); break;
                 default:
                     Console.Error.WriteLine("servidor desconhecido: " + args[0]);
                     return 2;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using com.pelnedex.crm.utils.enuns;
+using IntegracaoServers;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -38,7 +39,7 @@ namespace CRM.Tests
             (6, "Controle de receituários e insumos", "atendimento.AtendimentoProdutorActivity", new string[0], null, 1),
             (9, "Relatório de viagem", "viagem.ConsultaViagemActivity", new string[0], "Destino semente", 1),
             (10, "Parceiro", "parceiro.ConsultaParceiroActivity", new string[0], "Produtor Semente", 1),
-            (11, "Cadastro de Parceiros", "parceiro.ConsultaCadastroParceiroActivity", new string[0], null, 1),
+            (11, "Cadastro de Parceiros", "parceiro.ConsultaCadastroParceiroActivity", new[] { "type ovTXT_Nome cadastro", "tap ovBT_Consultar" }, "200 - Cliente Cadastro Semente", 1),
             (12, "Cadastro de propriedades", "propriedade.ConsultaPropriedadeActivity", new string[0], "Propriedade semente | Cidade Semente - SP", 1),
             (13, "Acompanhamento de safra", "acompanhamentosafra.ConsultaAcompanhamentoSafraActivity", new string[0], "| 37 | 12 | 31", 1),
             (14, "Croquis", "croqui.ConsultaCroquiActivity", new string[0], "Croqui semente", 1),
@@ -54,7 +55,17 @@ namespace CRM.Tests
         public async Task CadaEntradaAbreSuaTelaComORegistroSemeadoEVoltaAoMenu()
         {
             var dados = StartTests.NovaPasta();
-            var login = await StartTests.ExecutarComServidor(Semente(), dados, StartTests.LoginSincronizacao(StartTests.Usuario, StartTests.Senha).Append("screen").ToArray());
+            // The customer-registration web service the partner registration search asks, with its partner.
+            var parceirosCadastro = dados + "-cadastrocliente.json";
+            System.IO.File.WriteAllText(parceirosCadastro, new JArray(new JObject
+            {
+                ["idParceiro"] = 200, ["codigo"] = 200, ["nome"] = "Cliente Cadastro Semente", ["tipoPessoa"] = 1, ["idGrupoEmpresarial"] = 1,
+                ["pessoaFisica"] = new JObject { ["cpf"] = "12345678909" }, ["localpadrao"] = new JObject { ["cidade"] = new JObject { ["descricao"] = "Cidade Semente" } }
+            }).ToString());
+            await using var cadastroCliente = new CadastroClienteServer(parceirosCadastro);
+            await cadastroCliente.StartAsync();
+
+            var login = await StartTests.ExecutarComServidor(Semente(cadastroCliente.Url + "parceiros"), dados, StartTests.LoginSincronizacao(StartTests.Usuario, StartTests.Senha).Append("screen").ToArray());
             Assert.Contains(Menu, login);
 
             // What the sync cannot deliver (tables with no entity), written after the login.
@@ -88,6 +99,7 @@ namespace CRM.Tests
                     Assert.Contains(Entradas[i].registro, tela);
             }
             System.IO.Directory.Delete(dados, true);
+            System.IO.File.Delete(parceirosCadastro);
         }
 
         static long IdUsuario => (long)JObject.Parse(StartTests.Semente())["registros"]["Usuario"][0]["IDUsuario"];
@@ -104,7 +116,7 @@ namespace CRM.Tests
         /// this group's menu items, a partner with its farm, the farm's visit and consultation of
         /// today, a trip of today and a corrective action.
         /// </summary>
-        static string Semente()
+        static string Semente(string urlCadastroCliente)
         {
             var hoje = DateTime.Today.ToString("yyyy-MM-dd");
             var semente = JObject.Parse(StartTests.Semente());
@@ -182,6 +194,7 @@ namespace CRM.Tests
                 }),
             };
             ((JArray)semente["registros"]["Configuracao"]).Add(new JObject { ["IDConfiguracao"] = 100, ["Chave"] = "PARAM_HORARIO_INICIO_TRABALHO", ["Valor"] = "08:00" });
+            ((JArray)semente["registros"]["Configuracao"]).Add(new JObject { ["IDConfiguracao"] = 101, ["Chave"] = "PARAM_URL_WEBSERVICE_CADASTROCLIENTE", ["Valor"] = urlCadastroCliente });
             foreach (var entidade in registros.Properties())
             {
                 ((JArray)semente["tabelas"]).Add(entidade.Name);

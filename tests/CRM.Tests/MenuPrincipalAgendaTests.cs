@@ -36,7 +36,7 @@ namespace CRM.Tests
             (3, "Informações do parceiro", "informacoesparceiro.ConsultaInformacoesDoParceiroActivity", new string[0], "Produtor Semente", 1),
             (4, "Agenda de trabalho", "agendatrabalho.AgendaTrabalhoActivity", new[] { "tap ovTXT_ParceiroAgendaTrabalho", "pick LV_Itens 1" }, "0 Produtor Semente", 1),
             (5, "Consultas", "atendimento.ConsultaAtendimentoActivity", new string[0], "Produtor Semente", 1),
-            (6, "Controle de receituários e insumos", "atendimento.AtendimentoProdutorActivity", new string[0], null, 1),
+            (6, "Controle de receituários e insumos", "atendimento.AtendimentoProdutorActivity", new string[0], "0 Produtor Semente", 1),
             (9, "Relatório de viagem", "viagem.ConsultaViagemActivity", new string[0], "Destino semente", 1),
             (10, "Parceiro", "parceiro.ConsultaParceiroActivity", new string[0], "Produtor Semente", 1),
             (11, "Cadastro de Parceiros", "parceiro.ConsultaCadastroParceiroActivity", new[] { "type ovTXT_Nome cadastro", "tap ovBT_Consultar" }, "200 - Cliente Cadastro Semente", 1),

@@ -631,27 +631,27 @@ namespace com.pelnedex.crm.arquitetura.repository.atendimentoprodutor
                                                  WHERE (? = -1 OR V.IDSAFRA = ?) 
                                                  GROUP BY A.IDPARCEIRO) VISTORIA ON VISTORIA.IDPARCEIRO = PARCEIRO.IDPARCEIRO
                                      LEFT JOIN (SELECT MAX(VISTORIA.DATACADASTRO) AS DATA_VISTORIA, 
-                                                       IDPARCEIRO 
+                                                       ATENDIMENTO.IDPARCEIRO 
                                                   FROM VISTORIA  
                                                  INNER JOIN ATENDIMENTO ON ATENDIMENTO.IDATENDIMENTO = VISTORIA.IDATENDIMENTO 
                                                  WHERE (? = -1 OR VISTORIA.IDSAFRA = ?) 
                                                  GROUP BY ATENDIMENTO.IDPARCEIRO) VII ON VII.IDPARCEIRO = PARCEIRO.IDPARCEIRO 
                                      LEFT JOIN (SELECT PRODUTIVIDADEDOPRODUTOR AS PRODUT_VISTORIA, 
                                                        VISTORIA.DATACADASTRO AS DATA_VISTORIA, 
-                                                       IDPARCEIRO 
+                                                       ATENDIMENTO.IDPARCEIRO 
                                                   FROM VISTORIA  
                                                  INNER JOIN ATENDIMENTO ON ATENDIMENTO.IDATENDIMENTO = VISTORIA.IDATENDIMENTO 
                                                  WHERE (? = -1 OR VISTORIA.IDSAFRA = ?)) V ON V.IDPARCEIRO = PARCEIRO.IDPARCEIRO 
                                                                                           AND V.DATA_VISTORIA = VII.DATA_VISTORIA 
                                      LEFT JOIN (SELECT MAX(OI.DATACADASTRO) AS DATA_OCORRENCIA, 
-                                                       IDPARCEIRO  
+                                                       ATENDIMENTO.IDPARCEIRO  
                                                   FROM OCORRENCIAIDENTIFICADA OI 
                                                  INNER JOIN ATENDIMENTO ON ATENDIMENTO.IDATENDIMENTO = OI.IDATENDIMENTO 
                                                  WHERE (? = -1 OR OI.IDSAFRA = ?) 
                                                  GROUP BY ATENDIMENTO.IDPARCEIRO) OII ON OII.IDPARCEIRO = PARCEIRO.IDPARCEIRO  
                                      LEFT JOIN (SELECT PRODUTIVIDADEDOPRODUTOR AS PRODUT_OI, 
                                                        OI.DATACADASTRO AS DATA_OCORRENCIA, 
-                                                       IDPARCEIRO 
+                                                       ATENDIMENTO.IDPARCEIRO 
                                                   FROM OCORRENCIAIDENTIFICADA OI 
                                                  INNER JOIN ATENDIMENTO ON ATENDIMENTO.IDATENDIMENTO = OI.IDATENDIMENTO 
                                                  WHERE (? = -1 OR OI.IDSAFRA = ?)) OI ON OI.IDPARCEIRO = PARCEIRO.IDPARCEIRO 

@@ -11,7 +11,8 @@ namespace CRM.Tests
 {
     /// <summary>
     /// The main menu's agenda, partner and consult entries, each opened from the grid after a login
-    /// through the sync, listing the records the sync brought, and back to the menu.
+    /// through the sync, listing the records the sync brought (or the test wrote, for tables with no
+    /// entity), after the search a user types where the screen lists only then, and back to the menu.
     /// </summary>
     public class MenuPrincipalAgendaTests
     {
@@ -114,7 +115,9 @@ namespace CRM.Tests
         /// <summary>
         /// The base seed (user, settings) plus the user's branch with its access profile granting
         /// this group's menu items, a partner with its farm, the farm's visit and consultation of
-        /// today, a trip of today and a corrective action.
+        /// today, a trip of today, a corrective action, a visit request on the farm's property (held
+        /// through the user's site, USUARIOLOCAL), a product on a price table, an order of today, and
+        /// the settings the screens read (start of work, the customer-registration web service).
         /// </summary>
         static string Semente(string urlCadastroCliente)
         {

@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using com.pelnedex.crm.utils.enuns;
+using IntegracaoServers;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -9,44 +11,79 @@ namespace CRM.Tests
 {
     /// <summary>
     /// The main menu's agenda, partner and consult entries, each opened from the grid after a login
-    /// through the sync, listing the records the sync brought, and back to the menu.
+    /// through the sync, listing the records the sync brought (or the test wrote, for tables with no
+    /// entity), after the search a user types where the screen lists only then, and back to the menu.
     /// </summary>
     public class MenuPrincipalAgendaTests
     {
         const string Menu = "activity: com.pelnedex.crm.activities.menuprincipal.MenuPrincipalActivity";
 
-        // Grid position and text -> the screen it opens and a record of the seed it lists (null: a form, no list).
-        static readonly (int posicao, string item, string tela, string registro)[] Entradas =
+        // A day of the seeded visit request, typed into its search form (a date whose short form
+        // has ten characters, as the screen takes them).
+        static readonly DateTime DiaSolicitacao = new DateTime(2026, 11, 20);
+
+        // Grid position and text -> the screen it opens, what the user types there before the
+        // print, and a record of the seed it lists (null: a form, no list); back leaves it, or
+        // twice where the first back takes a result view back to its search form.
+        static readonly (int posicao, string item, string tela, string[] acoes, string registro, int voltas)[] Entradas =
         {
-            (0, "Agenda de visitas", "agenda.ConsultaAgendaActivity", "Visita semente"),
-            (22, "Solicitações de visita", "solicitacaovisita.ConsultaSolicitacaoVisitaActivity", null),
-            (1, "Planejamento do dia", "planejamentoagenda.ConsultaPlanejamentoAgendaActivity", "Produtor Semente"),
-            (3, "Informações do parceiro", "informacoesparceiro.ConsultaInformacoesDoParceiroActivity", "Produtor Semente"),
-            (4, "Agenda de trabalho", "agendatrabalho.AgendaTrabalhoActivity", null),
-            (5, "Consultas", "atendimento.ConsultaAtendimentoActivity", "Produtor Semente"),
-            (6, "Controle de receituários e insumos", "atendimento.AtendimentoProdutorActivity", null),
-            (9, "Relatório de viagem", "viagem.ConsultaViagemActivity", "Destino semente"),
-            (10, "Parceiro", "parceiro.ConsultaParceiroActivity", "Produtor Semente"),
-            (11, "Cadastro de Parceiros", "parceiro.ConsultaCadastroParceiroActivity", null),
-            (12, "Cadastro de propriedades", "propriedade.ConsultaPropriedadeActivity", null),
-            (13, "Acompanhamento de safra", "acompanhamentosafra.ConsultaAcompanhamentoSafraActivity", null),
-            (14, "Croquis", "croqui.ConsultaCroquiActivity", null),
-            (15, "Correio de mensagens", "correiomensagem.CorreioMensagemActivity", null),
-            (16, "Ação corretiva do atendimento pós-venda", "acaocorretiva.ConsultaAcaoCorretivaActivity", "Ação semente"),
-            (17, "Preço e estoque de produtos", "precoestoque.ConsultaPrecoEstoqueActivity", null),
-            (18, "Extrato de vendas", "consultapedido.ConsultaVendasActivity", null),
-            (19, "Painel", "configuracoes.ConfiguracoesActivity", "Filial Semente"),
-            (24, "Base de dados", "basededados.BaseDeDadosActivity", null),
+            (0, "Agenda de visitas", "agenda.ConsultaAgendaActivity", new string[0], "Visita semente", 1),
+            (22, "Solicitações de visita", "solicitacaovisita.ConsultaSolicitacaoVisitaActivity", new[]
+            {
+                "type parceiro_txt_DataInicio " + DiaSolicitacao.ToShortDateString(), "type parceiro_txt_DataTerminio " + DiaSolicitacao.ToShortDateString(),
+                "tap parceiro_btn_Consultar"
+            }, "Produtor Semente | Propriedade semente", 1),
+            (1, "Planejamento do dia", "planejamentoagenda.ConsultaPlanejamentoAgendaActivity", new string[0], "Produtor Semente", 1),
+            (3, "Informações do parceiro", "informacoesparceiro.ConsultaInformacoesDoParceiroActivity", new string[0], "Produtor Semente", 1),
+            (4, "Agenda de trabalho", "agendatrabalho.AgendaTrabalhoActivity", new[] { "tap ovTXT_ParceiroAgendaTrabalho", "pick LV_Itens 1" }, "0 Produtor Semente", 1),
+            (5, "Consultas", "atendimento.ConsultaAtendimentoActivity", new string[0], "Produtor Semente", 1),
+            (6, "Controle de receituários e insumos", "atendimento.AtendimentoProdutorActivity", new string[0], "0 Produtor Semente", 1),
+            (9, "Relatório de viagem", "viagem.ConsultaViagemActivity", new string[0], "Destino semente", 1),
+            (10, "Parceiro", "parceiro.ConsultaParceiroActivity", new string[0], "Produtor Semente", 1),
+            (11, "Cadastro de Parceiros", "parceiro.ConsultaCadastroParceiroActivity", new[] { "type ovTXT_Nome cadastro", "tap ovBT_Consultar" }, "200 - Cliente Cadastro Semente", 1),
+            (12, "Cadastro de propriedades", "propriedade.ConsultaPropriedadeActivity", new string[0], "Propriedade semente | Cidade Semente - SP", 1),
+            (13, "Acompanhamento de safra", "acompanhamentosafra.ConsultaAcompanhamentoSafraActivity", new string[0], "| 37 | 12 | 31", 1),
+            (14, "Croquis", "croqui.ConsultaCroquiActivity", new string[0], "Croqui semente", 1),
+            (15, "Correio de mensagens", "correiomensagem.CorreioMensagemActivity", new string[0], "Mensagem semente | Ana", 1),
+            (16, "Ação corretiva do atendimento pós-venda", "acaocorretiva.ConsultaAcaoCorretivaActivity", new string[0], "Ação semente", 1),
+            (17, "Preço e estoque de produtos", "precoestoque.ConsultaPrecoEstoqueActivity", new[] { "tap ovCB_SemVinculoTabela", "tap ovBTN_Consultar" }, "0 Produto semente", 2),
+            (18, "Extrato de vendas", "consultapedido.ConsultaVendasActivity", new[] { "tap btn_consultar" }, "Produtor Semente | " + DateTime.Today.ToShortDateString() + " | PED-100 | EM ABERTO", 1),
+            (19, "Painel", "configuracoes.ConfiguracoesActivity", new string[0], "Filial Semente", 1),
+            (24, "Base de dados", "basededados.BaseDeDadosActivity", new string[0], null, 1),
         };
 
         [Fact]
         public async Task CadaEntradaAbreSuaTelaComORegistroSemeadoEVoltaAoMenu()
         {
             var dados = StartTests.NovaPasta();
-            var comandos = StartTests.LoginSincronizacao(StartTests.Usuario, StartTests.Senha).ToList();
+            // The customer-registration web service the partner registration search asks, with its partner.
+            var parceirosCadastro = dados + "-cadastrocliente.json";
+            System.IO.File.WriteAllText(parceirosCadastro, new JArray(new JObject
+            {
+                ["idParceiro"] = 200, ["codigo"] = 200, ["nome"] = "Cliente Cadastro Semente", ["tipoPessoa"] = 1, ["idGrupoEmpresarial"] = 1,
+                ["pessoaFisica"] = new JObject { ["cpf"] = "12345678909" }, ["localpadrao"] = new JObject { ["cidade"] = new JObject { ["descricao"] = "Cidade Semente" } }
+            }).ToString());
+            await using var cadastroCliente = new CadastroClienteServer(parceirosCadastro);
+            await cadastroCliente.StartAsync();
+
+            var login = await StartTests.ExecutarComServidor(Semente(cadastroCliente.Url + "parceiros"), dados, StartTests.LoginSincronizacao(StartTests.Usuario, StartTests.Senha).Append("screen").ToArray());
+            Assert.Contains(Menu, login);
+
+            // What the sync cannot deliver (tables with no entity), written after the login.
+            var hoje = DateTime.Today.ToString("yyyy-MM-dd") + " 08:00:00";
+            StartTests.Gravar(dados, "INSERT INTO VINCULOIMOBILIARIO (IDVINCULOIMOBILIARIO, IDLOCAL, IDPROPRIEDADE, IDPARCEIRO) VALUES (@p0, @p1, @p2, @p3)", 100, 100, 100, 100);
+            StartTests.Gravar(dados, "INSERT INTO ACOMPANHAMENTOSAFRA (IDACOMPANHAMENTOSAFRA, DATACADASTRO, IDUSUARIO, QUANTIDADECHUVA, TEMPERATURAMIN, TEMPERATURAMAX) VALUES (@p0, @p1, @p2, @p3, @p4, @p5)",
+                100, hoje, IdUsuario, 37, 12, 31);
+            StartTests.Gravar(dados, "INSERT INTO CORREIOMENSAGEM (IDCORREIOMENSAGEM, ASSUNTO, MENSAGEM, IDUSUARIO, DATACADASTRO) VALUES (@p0, @p1, @p2, @p3, @p4)",
+                100, "Mensagem semente", "Texto semente", IdUsuario, hoje);
+            StartTests.Gravar(dados, "INSERT INTO CORREIOMENSAGEMUSUARIO (IDCORREIOMENSAGEMUSUARIO, IDCORREIOMENSAGEM, IDUSUARIO) VALUES (@p0, @p1, @p2)", 100, 100, IdUsuario);
+            StartTests.Gravar(dados, "INSERT INTO CROQUIACESSO (IDCROQUIACESSO, DESCRICAO, IDUSUARIO, DATACADASTRO, IDPARCEIRO) VALUES (@p0, @p1, @p2, @p3, @p4)",
+                100, "Croqui semente", IdUsuario, hoje, 100);
+
+            var comandos = new List<string>();
             foreach (var e in Entradas)
-                comandos.AddRange(new[] { "pick ovGV_ItemMenu " + e.posicao, "screen", "back", "screen" });
-            var saida = (await StartTests.ExecutarComServidor(Semente(), dados, comandos.ToArray())).Replace("\r", "");
+                comandos.AddRange(new[] { "pick ovGV_ItemMenu " + e.posicao }.Concat(e.acoes).Append("screen").Concat(Enumerable.Repeat("back", e.voltas)).Append("screen"));
+            var saida = StartTests.Executar(dados, comandos.ToArray()).Replace("\r", "");
 
             // The screens in the order opened, each followed by the menu again.
             var telas = saida.Split('\n').Where(l => l.StartsWith("activity: ")).ToList();
@@ -63,7 +100,10 @@ namespace CRM.Tests
                     Assert.Contains(Entradas[i].registro, tela);
             }
             System.IO.Directory.Delete(dados, true);
+            System.IO.File.Delete(parceirosCadastro);
         }
+
+        static long IdUsuario => (long)JObject.Parse(StartTests.Semente())["registros"]["Usuario"][0]["IDUsuario"];
 
         /// <summary>The n-th screen print of the output (from its activity line to the next).</summary>
         static string Trecho(string saida, int n)
@@ -75,9 +115,11 @@ namespace CRM.Tests
         /// <summary>
         /// The base seed (user, settings) plus the user's branch with its access profile granting
         /// this group's menu items, a partner with its farm, the farm's visit and consultation of
-        /// today, a trip of today and a corrective action.
+        /// today, a trip of today, a corrective action, a visit request on the farm's property (held
+        /// through the user's site, USUARIOLOCAL), a product on a price table, an order of today, and
+        /// the settings the screens read (start of work, the customer-registration web service).
         /// </summary>
-        static string Semente()
+        static string Semente(string urlCadastroCliente)
         {
             var hoje = DateTime.Today.ToString("yyyy-MM-dd");
             var semente = JObject.Parse(StartTests.Semente());
@@ -132,7 +174,30 @@ namespace CRM.Tests
                     ["IDAtendimento"] = 100, ["DataInicio"] = hoje, ["horaInicio"] = "10:00", ["Datacadastro"] = hoje, ["IDFilial"] = 1, ["IDParceiro"] = 100,
                     ["idUsuario"] = idUsuario, ["IDLocal"] = 100
                 }),
+                ["SolicitacaoDeVisita"] = new JArray(new JObject
+                {
+                    ["IDSolicitacaoDeVisita"] = 100, ["DataSolicitacao"] = DiaSolicitacao.ToString("yyyy-MM-dd") + "T09:00:00", ["IDUsuario"] = idUsuario,
+                    ["IDParceiro"] = 100, ["IDLocal"] = 100, ["IDVinculoImobiliario"] = 100, ["Motivosolicitacao"] = "Solicitação semente"
+                }),
+                ["UnidadeFederativa"] = new JArray(new JObject { ["idUnidadeFederativa"] = 1, ["Sigla"] = "SP", ["Descricao"] = "São Paulo" }),
+                ["Cidade"] = new JArray(new JObject { ["IDCidade"] = 1, ["Descricao"] = "Cidade Semente", ["IDUnidadeFederativa"] = 1 }),
+                ["UnidadeDeMedida"] = new JArray(new JObject { ["IDUnidadeDeMedida"] = 1, ["Sigla"] = "ha", ["Descricao"] = "Hectare" }),
+                ["Propriedade"] = new JArray(new JObject
+                {
+                    ["IDPropriedade"] = 100, ["descricao"] = "Propriedade semente", ["DataSync"] = hoje, ["IDCidade"] = 1, ["idunidadedemedida"] = 1
+                }),
+                ["Posse"] = new JArray(new JObject { ["IDPosse"] = 100 }),
+                ["UsuarioLocal"] = new JArray(new JObject { ["IDUsuarioLocal"] = 100, ["IDUsuario"] = idUsuario, ["IDLocal"] = 100, ["DataInicioVigencia"] = "2000-01-01" }),
+                ["Produto"] = new JArray(new JObject { ["IDProduto"] = 100, ["Descricao"] = "Produto semente", ["Ativo"] = true, ["Disponivel"] = 1, ["IDGrupoEmpresarial"] = 1 }),
+                ["TabelaDePreco"] = new JArray(new JObject { ["IDTabelaDePreco"] = 100, ["Descricao"] = "Tabela semente", ["IDGrupoEmpresarial"] = 1, ["DataInicioVigencia"] = "2000-01-01" }),
+                ["ItemTabelaDePreco"] = new JArray(new JObject { ["IDItemTabelaDePreco"] = 100, ["IDTabelaDePreco"] = 100, ["IDProduto"] = 100, ["Preco"] = 123.45 }),
+                ["Pedido"] = new JArray(new JObject
+                {
+                    ["IDPedido"] = 100, ["Codigo"] = "PED-100", ["DataCadastro"] = hoje + "T08:00:00", ["IDFilial"] = 1, ["IDParceiro"] = 100, ["Status"] = "EM ABERTO", ["Finalizado"] = false
+                }),
             };
+            ((JArray)semente["registros"]["Configuracao"]).Add(new JObject { ["IDConfiguracao"] = 100, ["Chave"] = "PARAM_HORARIO_INICIO_TRABALHO", ["Valor"] = "08:00" });
+            ((JArray)semente["registros"]["Configuracao"]).Add(new JObject { ["IDConfiguracao"] = 101, ["Chave"] = "PARAM_URL_WEBSERVICE_CADASTROCLIENTE", ["Valor"] = urlCadastroCliente });
             foreach (var entidade in registros.Properties())
             {
                 ((JArray)semente["tabelas"]).Add(entidade.Name);

@@ -25,7 +25,7 @@ namespace CRM.Entidades.container
         public decimal ValorUnitario { get; set; }
         public decimal? ValorUnitarioNaoSocio { get; set; }
         public decimal? Quantidade { get; set; }
-        public string SaidaPrevista { get; set; }
+        public decimal? SaidaPrevista { get; set; }
         public decimal? SaldoDisponivelFisico { get; set; }
         public decimal? PorcentagemDescontoMaximoTabelaPrecoItem { get; set; }
         public string RetornoConsultaPreco { get; set; }

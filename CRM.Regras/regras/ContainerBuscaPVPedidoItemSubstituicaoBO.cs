@@ -25,6 +25,9 @@ namespace CRM.Regras.regras
 
         public Task<List<ContainerBuscaPVPedidoItemSubstituicao>> GetListParaGridSubstituicaoItensAsync(ContainerBuscaPVPedidoItemSubstituicaoParam Parametros)
         {
+            // the grid lists the orders the users registered; with none given, the logged-in user's
+            if (Parametros.ListIDUsuarioCadastro == null || Parametros.ListIDUsuarioCadastro.Count == 0)
+                Parametros.ListIDUsuarioCadastro = new List<long> { Contexto.Instance.IDUsuario };
             return ContainerBuscaPVPedidoItemSubstituicaoDAO.GetListParaGridSubstituicaoItensAsync(Parametros);
         }
     }

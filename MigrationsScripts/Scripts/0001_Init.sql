@@ -22736,6 +22736,8 @@ CREATE TRIGGER CRMSYNC_DELETE_fluxodeatividadeetapaatividade AFTER DELETE
 
 CREATE TABLE "fluxodeatividadefilial" (
     "idfluxodeatividadefilial" INTEGER NOT NULL CONSTRAINT "PK_fluxodeatividadefilial" PRIMARY KEY AUTOINCREMENT,
+    "datafimvigencia" TEXT NULL,
+    "datainiciovigencia" TEXT NULL,
     "idfilial" INTEGER NULL,
     "idfluxodeatividade" INTEGER NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
@@ -22802,6 +22804,8 @@ CREATE TRIGGER CRMSYNC_DELETE_fluxodeatividadefilial AFTER DELETE
 
 CREATE TABLE "fluxodeatividadeperfilacesso" (
     "idfluxodeatividadeperfilacesso" INTEGER NOT NULL CONSTRAINT "PK_fluxodeatividadeperfilacesso" PRIMARY KEY AUTOINCREMENT,
+    "datafimvigencia" TEXT NULL,
+    "datainiciovigencia" TEXT NULL,
     "idfluxodeatividade" INTEGER NULL,
     "idperfilacessoweb" INTEGER NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),

@@ -62,6 +62,14 @@ namespace com.pelnedex.crm.activities.avaliacaodemaquinausada
             try
             {
                 lista = await new ContainerBuscaAvaliacaoAplicadaDAO().GetListParaGridAvaliacaoAplicada(null) ?? new List<ContainerBuscaAvaliacaoAplicada>();
+                // the row's stage icons: the evaluation's three stages in their order
+                foreach (var item in lista)
+                    item.ListEtapa = new List<ContainerBuscaAvaliacaoAplicada>
+                    {
+                        new ContainerBuscaAvaliacaoAplicada { Etapa = AvaliacaoMaquinaEtapa.Lead },
+                        new ContainerBuscaAvaliacaoAplicada { Etapa = AvaliacaoMaquinaEtapa.Orcamento },
+                        new ContainerBuscaAvaliacaoAplicada { Etapa = AvaliacaoMaquinaEtapa.Venda }
+                    };
                 ovLV_Listagem.Adapter = new ConsultaAvaliacaoDeMaquinaUsadaPrincipalAdapter(this, lista);
                 empty.Visibility = lista.Count > 0 ? ViewStates.Gone : ViewStates.Visible;
             }

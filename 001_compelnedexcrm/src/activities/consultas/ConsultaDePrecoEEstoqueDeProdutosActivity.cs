@@ -107,6 +107,8 @@ namespace com.pelnedex.crm.activities.consultas
                     decimal quantidade = estoque.Sum(x => x.quantidade ?? 0);
                     retorno.Add(new ContainerBuscaPrecoEEstoque
                     {
+                        // these price tables carry no negotiation type: the row is a product's, not a machine's
+                        PVTipoDeNegociacaoEntidade = new CRM.Entidades.entidades.PVTipoDeNegociacao(),
                         Produto = tabela.produto_descricao,
                         PVTabelaPreco = tabela.Descricao,
                         Filial = filial?.descricao ?? string.Join(", ", estoque.Select(x => x.filial_descricao).Where(x => !string.IsNullOrEmpty(x)).Distinct()),

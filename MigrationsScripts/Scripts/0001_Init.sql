@@ -58653,6 +58653,20 @@ CREATE TRIGGER CRMSYNC_DELETE_usuarioproduto AFTER DELETE
                                         END;
 
 
+CREATE TABLE "usuariohierarquia" (
+    "idusuariohierarquia" INTEGER NOT NULL CONSTRAINT "PK_usuariohierarquia" PRIMARY KEY AUTOINCREMENT,
+    "finaldominio" TEXT NULL,
+    "idusuario" INTEGER NULL,
+    "idusuariohierarquiasuperior" INTEGER NULL,
+    "iniciodominio" TEXT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
+    "synchronization_key" varchar(40) NULL,
+    "synced" INTEGER NOT NULL DEFAULT (0)
+);
+
+
 CREATE TABLE "usuariolocal" (
     "idusuariolocal" INTEGER NOT NULL CONSTRAINT "PK_usuariolocal" PRIMARY KEY AUTOINCREMENT,
     "chaveerp" TEXT NULL,

@@ -16,29 +16,38 @@ namespace CRM.Tests
     /// </summary>
     public class MenuPrincipalConsultasTests
     {
-        // grid text -> activity opened -> text of the seeded record it lists (null: no list to
-        // check) -> what the user does to get back (a screen that opens on its filter dialog
-        // closes it first; the activity flow's cancel without a flow closes the screen)
+        // grid text -> activity opened -> text of the seeded record it lists (null: lists none,
+        // see the README) -> what the user does to get back (a screen that opens on its filter
+        // dialog closes it first; the activity flow's cancel without a flow closes the screen)
         static readonly (string Item, string Tela, string Registro, string Volta)[] Entradas =
         {
-            ("Avaliação de máquina usada", "avaliacaodemaquinausada.ConsultaAvaliacaoDeMaquinaUsadaActivity", null, "back"),
-            ("Campo demonstrativo", "campodemonstrativo.ConsultaCampoDemonstrativoActivity", null, "back"),
-            ("Escoamento de produtos", "escoamentoProduto.ConsultaEscoamentoParceiroActivity", null, "back"),
-            ("Ordem de carregamento", "ordemcarregamento.ConsultaOrdemCarregamentoActivity", null, "back"),
+            ("Avaliação de máquina usada", "avaliacaodemaquinausada.ConsultaAvaliacaoDeMaquinaUsadaActivity", "Trator semeado", "back"),
+            ("Campo demonstrativo", "campodemonstrativo.ConsultaCampoDemonstrativoActivity", "CD-77 | Rascunho", "back"),
+            ("Escoamento de produtos", "escoamentoProduto.ConsultaEscoamentoParceiroActivity", "ESC-41", "back"),
+            ("Ordem de carregamento", "ordemcarregamento.ConsultaOrdemCarregamentoActivity", "5521 |", "back"),
             ("Substituição de itens", "pvpedido.ConsultaPVPedidoSubstituicaoItensActivity", null, "back"),
-            ("Fluxo de atividade", "fluxodeatividadeacompanhamento.ConsultaFluxoDeAtividadeAcompanhamentoPrincipalActivity", null, "dialog negative"),
-            ("Dashboard", "dashboard.ConsultaDashboardPrincipalActivity", null, "back"),
-            ("Consulta de preço e estoque de produtos", "consultas.ConsultaDePrecoEEstoqueDeProdutosActivity", null, "back"),
-            ("Avaliações de campo demonstrativo", "campodemonstrativo.ConsultaCampoDemonstrativoAvaliacoesActivity", null, "back"),
+            ("Fluxo de atividade", "fluxodeatividadeacompanhamento.ConsultaFluxoDeAtividadeAcompanhamentoPrincipalActivity", "Safra semeada", "back"),
+            ("Dashboard", "dashboard.ConsultaDashboardPrincipalActivity", "\"Oportunidades\"", "back"),
+            ("Consulta de preço e estoque de produtos", "consultas.ConsultaDePrecoEEstoqueDeProdutosActivity", "Trator semeado", "back\nback"),
+            ("Avaliações de campo demonstrativo", "campodemonstrativo.ConsultaCampoDemonstrativoAvaliacoesActivity", "CD-77 - Questionário semeado", "back"),
             ("Atendimento via chat", "atendimentoviachat.AtendimentoViaChatPrincipalActivity", "05/01/2026", "back"),
-            ("Visualização de questionário", "questionariogeral.ConsultaQuestionarioGeralActivity", null, "back"),
-            ("Consulta de comissão", "consultacomissao.ConsultaComissaoActivity", null, "back"),
+            ("Visualização de questionário", "questionariogeral.ConsultaQuestionarioGeralActivity", "Questionário semeado |", "back"),
+            ("Consulta de comissão", "consultacomissao.ConsultaComissaoActivity", " 123.45 |", "back"),
             ("Relatório de pedidos em aberto", "RelatorioDePedidosEmAberto.PedidosEmAbertoActivity", null, "back"),
             ("Lead", "lead.LeadListagemActivity", "Lead semeado", "back"),
             ("Gestão de eventos", "gestaodeeventos.GestaoDeEventosListagemActivity", null, "back"),
-            ("Reembolso de despesas", "reembolsoDespesas.ReembolsoDespesasListagemActivity", null, "back"),
+            ("Reembolso de despesas", "reembolsoDespesas.ReembolsoDespesasListagemActivity", "Palestra reembolsável", "back"),
             ("Realizar atividades planejadas", "RealizarAtividaedsPlanejadas.RealizarAtividadesPlanejadasListagemActivity", null, "dialog negative\nback"),
             ("Mapas", "mapas.MapasActivity", null, "back"),
+        };
+
+        // what the user does on a screen that lists only after a choice or a search; the record
+        // is looked for on the screen this leaves
+        static readonly Dictionary<string, string> Acoes = new Dictionary<string, string>
+        {
+            ["Fluxo de atividade"] = "tap ovTXT_Fluxo\npick LV_Itens 0\ndialog positive",
+            ["Consulta de preço e estoque de produtos"] = "tap consultaprecoestoque_BTN_Consultar",
+            ["Visualização de questionário"] = "tap ovBTN_Buscar",
         };
 
         // the DCPermissao codes of the entries (CadastroParceiro_Visualizar is 204)
@@ -47,7 +56,10 @@ namespace CRM.Tests
         [Fact]
         public async Task CadaEntradaDeConsultaAbreSuaTelaListaORegistroSemeadoEVoltaAoMenu()
         {
-            // the records the screens list, and the dashboard's widget for the user's profile
+            // the records the screens list: a producer with a farm in the branch's portfolio, its
+            // machine evaluation, demonstration field and its evaluation, product outflow, loading
+            // order, activity flow follow-up, reimbursable visit, a price table item with stock,
+            // a questionnaire, and the dashboard's widget for the user's profile
             var registros = @"{
                 ""ConfiguradorDeWidgets"": [ { ""IDConfiguradorDeWidgets"": 1, ""IDPerfilAcessoWEB"": 1 } ],
                 ""ConfiguradorDeWidgetsKPI"": [ { ""IDConfiguradorDeWidgetsKPI"": 1, ""IDConfiguradorDeWidgets"": 1 } ],
@@ -55,39 +67,94 @@ namespace CRM.Tests
                 ""AtendimentoViaChatConversa"": [ { ""IDAtendimentoViaChatConversa"": 1, ""IDUsuario"": 7, ""Canal"": ""c1"", ""DataUltimaMensagemRecebida"": ""2026-01-05T10:00:00"" } ],
                 ""EtapaLead"": [ { ""IDEtapaLead"": 1, ""Descricao"": ""Prospecção"", ""Ativo"": true } ],
                 ""Lead"": [ { ""IDLead"": 1, ""IDEtapaLead"": 1, ""IDGrupoEmpresarial"": 1, ""IDUsuario"": 7, ""Ativo"": true, ""Nome"": ""Lead semeado"" } ],
-                ""Evento"": [ { ""IDEvento"": 1, ""IDGrupoEmpresarial"": 1, ""Descricao"": ""Dia de campo semeado"", ""StatusDescricao"": ""Aberto"", ""LocalEvento"": ""Sede"", ""DataHoraInicio"": ""2026-01-10T08:00:00"", ""DataHoraFim"": ""2026-01-10T18:00:00"" } ]
+                ""Evento"": [ { ""IDEvento"": 1, ""IDGrupoEmpresarial"": 1, ""Descricao"": ""Dia de campo semeado"", ""StatusDescricao"": ""Aberto"", ""LocalEvento"": ""Sede"", ""DataHoraInicio"": ""2026-01-10T08:00:00"", ""DataHoraFim"": ""2026-01-10T18:00:00"" } ],
+                ""Parceiro"": [ { ""IDParceiro"": 2, ""nome"": ""Produtor semeado"", ""ativo"": 1, ""IDGrupoEmpresarial"": 1 } ],
+                ""Local"": [ { ""IDLocal"": 2, ""IDParceiro"": 2, ""IDFilial"": 1, ""Descricao"": ""Sede do produtor"", ""Ativo"": true, ""Eliminado"": false } ],
+                ""Propriedade"": [ { ""IDPropriedade"": 1, ""descricao"": ""Fazenda semeada"" } ],
+                ""Vinculoimobiliario"": [ { ""IDVinculoImobiliario"": 1, ""idpropriedade"": 1, ""idlocal"": 2 } ],
+                ""Safra"": [ { ""IDSafra"": 1, ""Descricao"": ""Safra semeada"" } ],
+                ""Produto"": [ { ""IDProduto"": 1, ""Descricao"": ""Trator semeado"", ""Ativo"": true } ],
+                ""Maquina"": [ { ""IDMaquina"": 1, ""IDProduto"": 1, ""IDParceiro"": 2 } ],
+                ""ParceiroMaquina"": [ { ""IDParceiroMaquina"": 1, ""IDMaquina"": 1, ""IDParceiro"": 2 } ],
+                ""ConfiguradorAvaliacao"": [ { ""IDConfiguradorAvaliacao"": 1, ""Descricao"": ""Avaliação padrão"", ""Ativo"": true, ""DataHoraCadastro"": ""2026-01-05T10:00:00"" } ],
+                ""AvaliacaoMaquinaAplicada"": [ { ""IDAvaliacaoMaquinaAplicada"": 1, ""Codigo"": 1, ""IDConfiguradorAvaliacao"": 1, ""IDEtapa"": 1, ""IDFilial"": 1, ""IDMaquina"": 1, ""IDParceiro"": 2, ""IDUsuarioCadastro"": 7, ""Situacao"": 1, ""DataHoraCadastro"": ""2026-01-05T10:00:00"", ""DataHoraUltimaAlteracao"": ""2026-01-05T10:00:00"" } ],
+                ""ConfiguradorCampoDemonstrativo"": [ { ""IDConfiguradorCampoDemonstrativo"": 1 } ],
+                ""ConfiguradorCampoDemonstrativoStatus"": [ { ""IDConfiguradorCampoDemonstrativoStatus"": 1, ""IDConfiguradorCampoDemonstrativo"": 1, ""Status"": 1, ""DescricaoStatus"": ""Rascunho"" } ],
+                ""CampoDemonstrativo"": [ { ""IDCampoDemonstrativo"": 1, ""Codigo"": ""CD-77"", ""IDParceiro"": 2, ""IDPropriedade"": 1, ""IDUsuarioCadastro"": 7, ""IDFilial"": 1, ""Situacao"": 1, ""DataHoraCadastro"": ""2026-01-05T10:00:00"", ""AreaCampoDemonstrativo"": 10 } ],
+                ""QuestionarioGeral"": [ { ""IDQuestionarioGeral"": 1, ""Descricao"": ""Questionário semeado"" } ],
+                ""QuestionarioGeralAplicado"": [ { ""IDQuestionarioGeralAplicado"": 1, ""IDQuestionarioGeral"": 1, ""IDCampoDemonstrativo"": 1, ""Situacao"": 1, ""IDUsuarioCadastro"": 7, ""DataHoraCadastro"": ""2026-01-05T10:00:00"", ""DataHoraAtualizacao"": ""2026-01-05T10:00:00"" } ],
+                ""EscoamentoParceiro"": [ { ""IDEscoamentoParceiro"": 1, ""Codigo"": ""ESC-41"", ""IDParceiro"": 2, ""IDPropriedade"": 1, ""Status"": 1, ""DataHoraCadastro"": ""2026-01-05T10:00:00"" } ],
+                ""OrdemCarregamento"": [ { ""IDOrdemCarregamento"": 1, ""Codigo"": 5521, ""Status"": 1, ""IDParceiro"": 2, ""IDUsuarioCadastro"": 7, ""DataHoraCadastro"": ""2026-01-05T10:00:00"" } ],
+                ""OrdemCarregamentoPedido"": [ { ""IDOrdemCarregamentoPedido"": 1, ""IDOrdemCarregamento"": 1, ""IDParceiro"": 2, ""IDPVPedido"": 1 } ],
+                ""FluxoDeAtividade"": [ { ""IDFluxoDeAtividade"": 1, ""Descricao"": ""Fluxo semeado"", ""DataInicioVigencia"": ""2020-01-01T00:00:00"" } ],
+                ""FluxoDeAtividadeFilial"": [ { ""IDFluxoDeAtividadeFilial"": 1, ""IDFluxoDeAtividade"": 1, ""IDFilial"": 1, ""DataInicioVigencia"": ""2020-01-01T00:00:00"" } ],
+                ""FluxoDeAtividadePerfilAcessoMovel"": [ { ""IDFluxoDeAtividadePerfilAcessoMovel"": 1, ""IDFluxoDeAtividade"": 1, ""IDPerfilAcessoWEB"": 1, ""DataInicioVigencia"": ""2020-01-01T00:00:00"" } ],
+                ""FluxoDeAtividadeAcompanhamento"": [ { ""IDFluxoDeAtividadeAcompanhamento"": 1, ""IDFluxoDeAtividade"": 1, ""IDSafra"": 1, ""IDParceiro"": 2, ""IDPropriedade"": 1, ""IDUsuarioCadastro"": 7, ""Situacao"": 1 } ],
+                ""Servico"": [ { ""idservico"": 1, ""Descricao"": ""Palestra reembolsável"", ""Marketingreembolsavel"": ""1"", ""Ativo"": true } ],
+                ""Atendimento"": [ { ""IDAtendimento"": 1, ""IDFilial"": 1, ""idUsuario"": 7, ""IDParceiro"": 2, ""DataInicio"": ""2026-01-05T10:00:00"" } ],
+                ""Servicoatendimento"": [ { ""idservicoatendimento"": 1, ""IDAtendimento"": 1, ""idservico"": 1 } ],
+                ""ConfiguradorGeralDePedido"": [ { ""IDConfiguradorGeralDePedido"": 1, ""IDGrupoEmpresarial"": 1 } ],
+                ""CondicaoDePagamento"": [ { ""IDCondicaoDePagamento"": 1, ""Descricao"": ""À vista"" } ],
+                ""TabelaDePreco"": [ { ""IDTabelaDePreco"": 1, ""Descricao"": ""Tabela semeada"", ""DataInicioVigencia"": ""2020-01-01T00:00:00"", ""IDGrupoEmpresarial"": 1 } ],
+                ""CondicaoTabelaPreco"": [ { ""IDcondicaotabelapreco"": 1, ""IDTabelaDePreco"": 1, ""IDCondicaoDePagamento"": 1, ""DataInicioVigencia"": ""2020-01-01T00:00:00"" } ],
+                ""Condicaotabelaprecofilial"": [ { ""IDCondicaotabelaprecofilial"": 1, ""IDcondicaotabelapreco"": 1, ""IDFilial"": 1, ""DataInicioVigencia"": ""2020-01-01T00:00:00"" } ],
+                ""ItemTabelaDePreco"": [ { ""IDItemTabelaDePreco"": 1, ""IDTabelaDePreco"": 1, ""IDProduto"": 1, ""Preco"": 99.5, ""DataInicioVigencia"": ""2020-01-01T00:00:00"" } ],
+                ""Estoque"": [ { ""IDEstoque"": 1, ""IDProduto"": 1, ""IDFilial"": 1, ""Quantidade"": 12, ""IDCondicaoDePagamento"": 1, ""DataHoraAtualizacao"": ""2026-01-05T10:00:00"" } ]
             }";
             // the base seed's branch and profile, with this group's menu permissions only (a
-            // mobile profile, which the dashboard's widgets are set for)
+            // mobile profile, which the dashboard's widgets are set for); the user is a technician
+            // and seller in force (portfolio, price conditions) and the branch sends its users'
+            // locations to the portfolio
             var semente = JObject.Parse(StartTests.Semente(registros));
             semente["registros"]["ItemMenuWEB"] = new JArray(Permissoes.Select(p => new JObject { ["IDItemMenuWeb"] = p, ["Descricao"] = p.ToString() }));
             semente["registros"]["PermissaoWEB"] = new JArray(Permissoes.Select(p => new JObject { ["IDPermissaoWEB"] = p, ["IDItemMenuWeb"] = p, ["IDPerfilAcessoWEB"] = 1 }));
             semente["registros"]["PerfilAcessoWEB"][0]["Ambiente"] = "M";
+            semente["registros"]["Usuario"][0]["Datainiciovigenciatecnico"] = "2020-01-01T00:00:00";
+            semente["registros"]["Usuario"][0]["Datainiciovigenciavendedor"] = "2020-01-01T00:00:00";
+            semente["registros"]["UsuarioFilial"][0]["Enviausuarios"] = "1";
             var dados = StartTests.NovaPasta();
             var comandos = StartTests.LoginSincronizacao(StartTests.Usuario, StartTests.Senha).Append("screen").ToList();
             var saida = await StartTests.ExecutarComServidor(semente.ToString(), dados, comandos.ToArray());
             var menu = Regex.Matches(saida, @"^\s+(\d+) (.+)$", RegexOptions.Multiline).ToDictionary(m => m.Groups[2].Value.Trim(), m => m.Groups[1].Value);
 
-            // one session: each entry, its screen, back to the menu
+            // this month's commission of the user in the branch: the entity the sync delivers
+            // does not carry the branch, user and date the screen filters on
+            StartTests.Gravar(dados, @"INSERT INTO COMISSAO (IDCOMISSAO, IDFILIAL, IDUSUARIO, DATAMOVIMENTO, RAZAOSOCIAL, VALORCOMISSAO, VALORPREVISTOCOMISSAO,
+                                      VALORDEVOLUCAO, VALORNOTAFISCAL, VALORRECEBIMENTO, DIASATRASOVENCIMENTOPARCELA) VALUES (@p0, @p1, @p2, @p3, @p4, @p5, @p6, @p7, @p8, @p9, @p10)",
+                1, 1, 7, DateTime.Today.ToString("yyyy-MM-dd"), "Produtor semeado", 123.45, 200, 0, 1000, 0, 0);
+
+            // one session: each entry, its screen, what the user does to list, back to the menu
             comandos = new List<string> { "screen" };
+            var telaDaLista = new List<int>();
+            int telas = 1;
             foreach (var entrada in Entradas)
             {
                 Assert.True(menu.ContainsKey(entrada.Item), entrada.Item + " not in the menu:\n" + saida);
-                comandos.AddRange(new[] { "pick ovGV_ItemMenu " + menu[entrada.Item], "screen" }.Concat(entrada.Volta.Split('\n')).Append("screen"));
+                comandos.AddRange(new[] { "pick ovGV_ItemMenu " + menu[entrada.Item], "screen" });
+                telas++;
+                if (Acoes.TryGetValue(entrada.Item, out var acoes))
+                {
+                    comandos.AddRange(acoes.Split('\n').Append("screen"));
+                    telas++;
+                }
+                telaDaLista.Add(telas - 1);
+                comandos.AddRange(entrada.Volta.Split('\n').Append("screen"));
+                telas++;
             }
             saida = StartTests.Executar(dados, comandos.ToArray());
 
-            var telas = saida.Split("activity: ").Skip(1).ToList();
-            Assert.True(telas.Count >= 1 + 2 * Entradas.Length, saida);
+            var impressas = saida.Split("activity: ").Skip(1).ToList();
+            Assert.True(impressas.Count >= telas, saida);
             for (int i = 0; i < Entradas.Length; i++)
             {
-                var tela = telas[1 + 2 * i];
+                var tela = impressas[telaDaLista[i] - (Acoes.ContainsKey(Entradas[i].Item) ? 1 : 0)];
                 Assert.StartsWith("com.pelnedex.crm.", tela);
                 Assert.True(tela.Split('\n')[0].Contains(Entradas[i].Tela + " "), tela);
-                Assert.False(tela.Contains("Não foi possivel concluir a operação"), tela);
+                var lista = impressas[telaDaLista[i]];
+                Assert.False(tela.Contains("Não foi possivel concluir a operação") || lista.Contains("Não foi possivel concluir a operação"), lista);
                 if (Entradas[i].Registro != null)
-                    Assert.True(tela.Contains(Entradas[i].Registro), tela);
-                Assert.StartsWith("com.pelnedex.crm.activities.menuprincipal.MenuPrincipalActivity", telas[2 + 2 * i]);
+                    Assert.True(lista.Contains(Entradas[i].Registro), Entradas[i].Item + ":\n" + lista);
+                Assert.StartsWith("com.pelnedex.crm.activities.menuprincipal.MenuPrincipalActivity", impressas[telaDaLista[i] + 1]);
             }
 
             Directory.Delete(dados, true);

@@ -37,7 +37,7 @@ namespace CRM.Tests
             ("Lead", "lead.LeadListagemActivity", "Lead semeado", "back"),
             ("Gestão de eventos", "gestaodeeventos.GestaoDeEventosListagemActivity", null, "back"),
             ("Reembolso de despesas", "reembolsoDespesas.ReembolsoDespesasListagemActivity", "Palestra reembolsável", "back"),
-            ("Realizar atividades planejadas", "RealizarAtividaedsPlanejadas.RealizarAtividadesPlanejadasListagemActivity", null, "dialog negative\nback"),
+            ("Realizar atividades planejadas", "RealizarAtividaedsPlanejadas.RealizarAtividadesPlanejadasListagemActivity", "Produtor semeado | Palestra reembolsável | 0/2", "back"),
             ("Mapas", "mapas.MapasActivity", null, "back"),
         };
 
@@ -48,6 +48,7 @@ namespace CRM.Tests
             ["Fluxo de atividade"] = "tap ovTXT_Fluxo\npick LV_Itens 0\ndialog positive",
             ["Consulta de preço e estoque de produtos"] = "tap consultaprecoestoque_BTN_Consultar",
             ["Visualização de questionário"] = "tap ovBTN_Buscar",
+            ["Realizar atividades planejadas"] = "tap ovTXT_Planejamento\ntap ovTXT_Mes\npick LV_Itens 0\ndialog positive",
         };
 
         // the DCPermissao codes of the entries (CadastroParceiro_Visualizar is 204)
@@ -58,8 +59,9 @@ namespace CRM.Tests
         {
             // the records the screens list: a producer with a farm in the branch's portfolio, its
             // machine evaluation, demonstration field and its evaluation, product outflow, loading
-            // order, activity flow follow-up, reimbursable visit, a price table item with stock,
-            // a questionnaire, and the dashboard's widget for the user's profile
+            // order, activity flow follow-up, reimbursable visit planned in a marketing plan, a
+            // price table item with stock, a questionnaire, and the dashboard's widget for the
+            // user's profile
             var registros = @"{
                 ""ConfiguradorDeWidgets"": [ { ""IDConfiguradorDeWidgets"": 1, ""IDPerfilAcessoWEB"": 1 } ],
                 ""ConfiguradorDeWidgetsKPI"": [ { ""IDConfiguradorDeWidgetsKPI"": 1, ""IDConfiguradorDeWidgets"": 1 } ],
@@ -99,6 +101,10 @@ namespace CRM.Tests
                 ""CondicaoTabelaPreco"": [ { ""IDcondicaotabelapreco"": 1, ""IDTabelaDePreco"": 1, ""IDCondicaoDePagamento"": 1, ""DataInicioVigencia"": ""2020-01-01T00:00:00"" } ],
                 ""Condicaotabelaprecofilial"": [ { ""IDCondicaotabelaprecofilial"": 1, ""IDcondicaotabelapreco"": 1, ""IDFilial"": 1, ""DataInicioVigencia"": ""2020-01-01T00:00:00"" } ],
                 ""ItemTabelaDePreco"": [ { ""IDItemTabelaDePreco"": 1, ""IDTabelaDePreco"": 1, ""IDProduto"": 1, ""Preco"": 99.5, ""DataInicioVigencia"": ""2020-01-01T00:00:00"" } ],
+                ""POMarketingVersao"": [ { ""IDPOMarketingVersao"": 1, ""IDPOMarketing"": 1 } ],
+                ""POMarketingGeral"": [ { ""IDPOMarketingGeral"": 1, ""IDPOMarketingVersao"": 1 } ],
+                ""ConfiguradorMarketing"": [ { ""IDConfiguradorMarketing"": 1, ""IDGrupoEmpresarial"": 1 } ],
+                ""POMarketingPlanejamentoDeAtividade"": [ { ""IDPOMarketingPlanejamentoDeAtividade"": 1, ""IDPOMarketingGeral"": 1, ""IDParceiro"": 2, ""IDAtividadeMes1"": 1, ""QuantidadeMes1"": 2 } ],
                 ""Estoque"": [ { ""IDEstoque"": 1, ""IDProduto"": 1, ""IDFilial"": 1, ""Quantidade"": 12, ""IDCondicaoDePagamento"": 1, ""DataHoraAtualizacao"": ""2026-01-05T10:00:00"" } ]
             }";
             // the base seed's branch and profile, with this group's menu permissions only (a
@@ -112,6 +118,9 @@ namespace CRM.Tests
             semente["registros"]["Usuario"][0]["Datainiciovigenciatecnico"] = "2020-01-01T00:00:00";
             semente["registros"]["Usuario"][0]["Datainiciovigenciavendedor"] = "2020-01-01T00:00:00";
             semente["registros"]["UsuarioFilial"][0]["Enviausuarios"] = "1";
+            // the user's marketing plan of this year (the planned activities' screen picks it)
+            semente["registros"]["POMarketing"] = new JArray(new JObject { ["IDPOMarketing"] = 1, ["IDUsuario"] = 7, ["Ano"] = DateTime.Today.Year.ToString(), ["Situacao"] = 1, ["Codigo"] = "PO-1" });
+            ((JArray)semente["tabelas"]).Add("POMarketing");
             var dados = StartTests.NovaPasta();
             var comandos = StartTests.LoginSincronizacao(StartTests.Usuario, StartTests.Senha).Append("screen").ToList();
             var saida = await StartTests.ExecutarComServidor(semente.ToString(), dados, comandos.ToArray());

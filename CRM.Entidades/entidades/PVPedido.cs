@@ -5,7 +5,6 @@ using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using CRM.Entidades.enums;
 using CRM.Entidades.sincronizador;
-using Newtonsoft.Json;
 
 namespace CRM.Entidades.entidades
 {
@@ -182,8 +181,12 @@ namespace CRM.Entidades.entidades
         public long IDPVConfiguradorTipoNegociacao { get; set; }
         [Column("IDPVMOEDA")]
         public long IDPVMoeda { get; set; }
-        [NotMapped] [JsonIgnore]
-        public long IDPVPEDIDO { get => IDPVPedido; set => IDPVPedido = value; }
+        /// <summary>
+        /// The key column's name, which SQL parameters take (nameof). A name, not a second key
+        /// property: a property of that name is the key's wire name under the sync client's
+        /// camel-case reading ("idpvpedido") and, ignored, made the key arrive as 0.
+        /// </summary>
+        public const string IDPVPEDIDO = "IDPVPEDIDO";
         [NotMapped]
         public long IDPVTabelaPreco { get; set; }
         [Column("IDPVTIPODENEGOCIACAO")]

@@ -25,7 +25,7 @@ namespace CRM.Tests
             ("Campo demonstrativo", "campodemonstrativo.ConsultaCampoDemonstrativoActivity", "CD-77 | Rascunho", "back"),
             ("Escoamento de produtos", "escoamentoProduto.ConsultaEscoamentoParceiroActivity", "ESC-41", "back"),
             ("Ordem de carregamento", "ordemcarregamento.ConsultaOrdemCarregamentoActivity", "5521 |", "back"),
-            ("Substituição de itens", "pvpedido.ConsultaPVPedidoSubstituicaoItensActivity", null, "back"),
+            ("Substituição de itens", "pvpedido.ConsultaPVPedidoSubstituicaoItensActivity", "PV-3301 | Produtor semeado", "back"),
             ("Fluxo de atividade", "fluxodeatividadeacompanhamento.ConsultaFluxoDeAtividadeAcompanhamentoPrincipalActivity", "Safra semeada", "back"),
             ("Dashboard", "dashboard.ConsultaDashboardPrincipalActivity", "\"Oportunidades\"", "back"),
             ("Consulta de preço e estoque de produtos", "consultas.ConsultaDePrecoEEstoqueDeProdutosActivity", "Trator semeado", "back\nback"),
@@ -59,7 +59,9 @@ namespace CRM.Tests
         {
             // the records the screens list: a producer with a farm in the branch's portfolio, its
             // machine evaluation, demonstration field and its evaluation, product outflow, loading
-            // order, activity flow follow-up, reimbursable visit planned in a marketing plan, a
+            // order and the sales order whose item waits for substitution (reason 3, the status
+            // a new PVPedidoSubstituicao holds), activity flow follow-up, reimbursable visit
+            // planned in a marketing plan, a
             // price table item with stock, a questionnaire, and the dashboard's widget for the
             // user's profile
             var registros = @"{
@@ -95,6 +97,10 @@ namespace CRM.Tests
                 ""Servico"": [ { ""idservico"": 1, ""Descricao"": ""Palestra reembolsável"", ""Marketingreembolsavel"": ""1"", ""Ativo"": true } ],
                 ""Atendimento"": [ { ""IDAtendimento"": 1, ""IDFilial"": 1, ""idUsuario"": 7, ""IDParceiro"": 2, ""DataInicio"": ""2026-01-05T10:00:00"" } ],
                 ""Servicoatendimento"": [ { ""idservicoatendimento"": 1, ""IDAtendimento"": 1, ""idservico"": 1 } ],
+                ""PVMoeda"": [ { ""IDPVMoeda"": 1, ""Simbolo"": ""R$"", ""Codigo"": 1, ""Descricao"": ""Real"", ""SimboloDecimal"": "","", ""SimboloAgrupamento"": ""."", ""Ativo"": true } ],
+                ""PVConfiguradorTipoNegociacao"": [ { ""IDPVConfiguradorTipoNegociacao"": 1, ""IDPVMoeda"": 1 } ],
+                ""PVPedido"": [ { ""IDPVPedido"": 1, ""Codigo"": ""PV-3301"", ""IDParceiro"": 2, ""ValorTotalLiquido"": 150, ""DataMovimento"": ""2026-01-05T10:00:00"", ""Situacao"": 1, ""IDPVConfiguradorTipoNegociacao"": 1, ""IDUsuarioCadastro"": 7 } ],
+                ""PVPedidoItem"": [ { ""IDPVPedidoItem"": 1, ""IDPVPedido"": 1, ""IDProduto"": 1, ""SituacaoERP"": 0, ""IDPVPedidoItemMotivoSubstituicao"": 3 } ],
                 ""ConfiguradorGeralDePedido"": [ { ""IDConfiguradorGeralDePedido"": 1, ""IDGrupoEmpresarial"": 1 } ],
                 ""CondicaoDePagamento"": [ { ""IDCondicaoDePagamento"": 1, ""Descricao"": ""À vista"" } ],
                 ""TabelaDePreco"": [ { ""IDTabelaDePreco"": 1, ""Descricao"": ""Tabela semeada"", ""DataInicioVigencia"": ""2020-01-01T00:00:00"", ""IDGrupoEmpresarial"": 1 } ],

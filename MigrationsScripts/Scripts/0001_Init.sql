@@ -58653,6 +58653,28 @@ CREATE TRIGGER CRMSYNC_DELETE_usuarioproduto AFTER DELETE
                                         END;
 
 
+CREATE TABLE "pvpedidosfaturamentoemaberto" (
+    "idpvpedidosfaturamentoemaberto" INTEGER NOT NULL CONSTRAINT "PK_pvpedidosfaturamentoemaberto" PRIMARY KEY AUTOINCREMENT,
+    "codigoempresa" TEXT NULL,
+    "codigoparceiro" TEXT NULL,
+    "codigoproduto" TEXT NULL,
+    "dataemissao" TEXT NULL,
+    "devolvida" TEXT NULL,
+    "documento" TEXT NULL,
+    "entregue" TEXT NULL,
+    "faturada" TEXT NULL,
+    "parceiro" TEXT NULL,
+    "produto" TEXT NULL,
+    "saldo" TEXT NULL,
+    "valorliquido" TEXT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
+    "synchronization_key" varchar(40) NULL,
+    "synced" INTEGER NOT NULL DEFAULT (0)
+);
+
+
 CREATE TABLE "usuariohierarquia" (
     "idusuariohierarquia" INTEGER NOT NULL CONSTRAINT "PK_usuariohierarquia" PRIMARY KEY AUTOINCREMENT,
     "finaldominio" TEXT NULL,

@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
+using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
@@ -33,7 +35,7 @@ namespace CRM.Tests
             ("Atendimento via chat", "atendimentoviachat.AtendimentoViaChatPrincipalActivity", "05/01/2026", "back"),
             ("Visualização de questionário", "questionariogeral.ConsultaQuestionarioGeralActivity", "Questionário semeado |", "back"),
             ("Consulta de comissão", "consultacomissao.ConsultaComissaoActivity", " 123.45 |", "back"),
-            ("Relatório de pedidos em aberto", "RelatorioDePedidosEmAberto.PedidosEmAbertoActivity", null, "back"),
+            ("Relatório de pedidos em aberto", "RelatorioDePedidosEmAberto.PedidosEmAbertoActivity", "PedidosEmAberto.pdf typ=application/pdf", "back"),
             ("Lead", "lead.LeadListagemActivity", "Lead semeado", "back"),
             ("Gestão de eventos", "gestaodeeventos.GestaoDeEventosListagemActivity", null, "back"),
             ("Reembolso de despesas", "reembolsoDespesas.ReembolsoDespesasListagemActivity", "Palestra reembolsável", "back"),
@@ -48,6 +50,7 @@ namespace CRM.Tests
             ["Fluxo de atividade"] = "tap ovTXT_Fluxo\npick LV_Itens 0\ndialog positive",
             ["Consulta de preço e estoque de produtos"] = "tap consultaprecoestoque_BTN_Consultar",
             ["Visualização de questionário"] = "tap ovBTN_Buscar",
+            ["Relatório de pedidos em aberto"] = "tap fPedidoEmAberto_BTN_GerarRelatorio",
             ["Realizar atividades planejadas"] = "tap ovTXT_Planejamento\ntap ovTXT_Mes\npick LV_Itens 0\ndialog positive",
         };
 
@@ -72,8 +75,8 @@ namespace CRM.Tests
                 ""EtapaLead"": [ { ""IDEtapaLead"": 1, ""Descricao"": ""Prospecção"", ""Ativo"": true } ],
                 ""Lead"": [ { ""IDLead"": 1, ""IDEtapaLead"": 1, ""IDGrupoEmpresarial"": 1, ""IDUsuario"": 7, ""Ativo"": true, ""Nome"": ""Lead semeado"" } ],
                 ""Evento"": [ { ""IDEvento"": 1, ""IDGrupoEmpresarial"": 1, ""Descricao"": ""Dia de campo semeado"", ""StatusDescricao"": ""Aberto"", ""LocalEvento"": ""Sede"", ""DataHoraInicio"": ""2026-01-10T08:00:00"", ""DataHoraFim"": ""2026-01-10T18:00:00"" } ],
-                ""Parceiro"": [ { ""IDParceiro"": 2, ""nome"": ""Produtor semeado"", ""ativo"": 1, ""IDGrupoEmpresarial"": 1 } ],
-                ""Local"": [ { ""IDLocal"": 2, ""IDParceiro"": 2, ""IDFilial"": 1, ""Descricao"": ""Sede do produtor"", ""Ativo"": true, ""Eliminado"": false } ],
+                ""Parceiro"": [ { ""IDParceiro"": 2, ""nome"": ""Produtor semeado"", ""ativo"": 1, ""IDGrupoEmpresarial"": 1, ""Codigo"": 33 } ],
+                ""Local"": [ { ""IDLocal"": 2, ""IDParceiro"": 2, ""IDFilial"": 1, ""Descricao"": ""Sede do produtor"", ""Ativo"": true, ""Eliminado"": false, ""Codigo"": 22 } ],
                 ""Propriedade"": [ { ""IDPropriedade"": 1, ""descricao"": ""Fazenda semeada"" } ],
                 ""Vinculoimobiliario"": [ { ""IDVinculoImobiliario"": 1, ""idpropriedade"": 1, ""idlocal"": 2 } ],
                 ""Safra"": [ { ""IDSafra"": 1, ""Descricao"": ""Safra semeada"" } ],
@@ -138,6 +141,12 @@ namespace CRM.Tests
                                       VALORDEVOLUCAO, VALORNOTAFISCAL, VALORRECEBIMENTO, DIASATRASOVENCIMENTOPARCELA) VALUES (@p0, @p1, @p2, @p3, @p4, @p5, @p6, @p7, @p8, @p9, @p10)",
                 1, 1, 7, DateTime.Today.ToString("yyyy-MM-dd"), "Produtor semeado", 123.45, 200, 0, 1000, 0, 0);
 
+            // an order line of the producer still to deliver, as the ERP leaves it for the open
+            // orders report (no entity: the sync does not deliver it)
+            StartTests.Gravar(dados, @"INSERT INTO PVPEDIDOSFATURAMENTOEMABERTO (CODIGOEMPRESA, CODIGOPARCEIRO, PARCEIRO, CODIGOPRODUTO, PRODUTO, ENTREGUE, SALDO, VALORLIQUIDO, DOCUMENTO)
+                                      SELECT L.CODIGO, P.CODIGO, P.NOME, @p0, @p1, @p2, @p3, @p4, @p5 FROM LOCAL L, PARCEIRO P WHERE L.IDLOCAL = @p6 AND P.IDPARCEIRO = @p7",
+                "T-1", "Trator semeado", 1, 3, 99.5, "NF-77", 2, 2);
+
             // one session: each entry, its screen, what the user does to list, back to the menu
             comandos = new List<string> { "screen" };
             var telaDaLista = new List<int>();
@@ -172,7 +181,29 @@ namespace CRM.Tests
                 Assert.StartsWith("com.pelnedex.crm.activities.menuprincipal.MenuPrincipalActivity", impressas[telaDaLista[i] + 1]);
             }
 
+            // the open orders report the screen handed to the PDF viewer lists the order line
+            Assert.Contains("T-1 - Trator semeado", TextoDoPdf(Path.Combine(dados, "files", "CRM_Arquivos", "PedidosEmAberto.pdf")));
+
             Directory.Delete(dados, true);
+        }
+
+        // the text drawn in a PDF: its deflated streams inflated, one after another
+        private static string TextoDoPdf(string arquivo)
+        {
+            var bytes = File.ReadAllBytes(arquivo);
+            var pdf = Encoding.Latin1.GetString(bytes);
+            var texto = new StringBuilder();
+            foreach (Match inicio in Regex.Matches(pdf, "(?<!end)stream\r?\n"))
+            {
+                int de = inicio.Index + inicio.Length, ate = pdf.IndexOf("endstream", de, StringComparison.Ordinal);
+                try
+                {
+                    using var leitor = new StreamReader(new ZLibStream(new MemoryStream(bytes, de, ate - de), CompressionMode.Decompress), Encoding.Latin1);
+                    texto.Append(leitor.ReadToEnd());
+                }
+                catch (InvalidDataException) { }
+            }
+            return texto.ToString();
         }
     }
 }

@@ -22736,6 +22736,8 @@ CREATE TRIGGER CRMSYNC_DELETE_fluxodeatividadeetapaatividade AFTER DELETE
 
 CREATE TABLE "fluxodeatividadefilial" (
     "idfluxodeatividadefilial" INTEGER NOT NULL CONSTRAINT "PK_fluxodeatividadefilial" PRIMARY KEY AUTOINCREMENT,
+    "datafimvigencia" TEXT NULL,
+    "datainiciovigencia" TEXT NULL,
     "idfilial" INTEGER NULL,
     "idfluxodeatividade" INTEGER NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
@@ -22802,6 +22804,8 @@ CREATE TRIGGER CRMSYNC_DELETE_fluxodeatividadefilial AFTER DELETE
 
 CREATE TABLE "fluxodeatividadeperfilacesso" (
     "idfluxodeatividadeperfilacesso" INTEGER NOT NULL CONSTRAINT "PK_fluxodeatividadeperfilacesso" PRIMARY KEY AUTOINCREMENT,
+    "datafimvigencia" TEXT NULL,
+    "datainiciovigencia" TEXT NULL,
     "idfluxodeatividade" INTEGER NULL,
     "idperfilacessoweb" INTEGER NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
@@ -58675,6 +58679,42 @@ CREATE TRIGGER CRMSYNC_DELETE_usuarioproduto AFTER DELETE
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
                                             VALUES (OLD.SYNCHRONIZATION_KEY,'usuarioproduto',datetime('now','localtime'));
                                         END;
+
+
+CREATE TABLE "pvpedidosfaturamentoemaberto" (
+    "idpvpedidosfaturamentoemaberto" INTEGER NOT NULL CONSTRAINT "PK_pvpedidosfaturamentoemaberto" PRIMARY KEY AUTOINCREMENT,
+    "codigoempresa" TEXT NULL,
+    "codigoparceiro" TEXT NULL,
+    "codigoproduto" TEXT NULL,
+    "dataemissao" TEXT NULL,
+    "devolvida" TEXT NULL,
+    "documento" TEXT NULL,
+    "entregue" TEXT NULL,
+    "faturada" TEXT NULL,
+    "parceiro" TEXT NULL,
+    "produto" TEXT NULL,
+    "saldo" TEXT NULL,
+    "valorliquido" TEXT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
+    "synchronization_key" varchar(40) NULL,
+    "synced" INTEGER NOT NULL DEFAULT (0)
+);
+
+
+CREATE TABLE "usuariohierarquia" (
+    "idusuariohierarquia" INTEGER NOT NULL CONSTRAINT "PK_usuariohierarquia" PRIMARY KEY AUTOINCREMENT,
+    "finaldominio" TEXT NULL,
+    "idusuario" INTEGER NULL,
+    "idusuariohierarquiasuperior" INTEGER NULL,
+    "iniciodominio" TEXT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
+    "synchronization_key" varchar(40) NULL,
+    "synced" INTEGER NOT NULL DEFAULT (0)
+);
 
 
 CREATE TABLE "usuariolocal" (

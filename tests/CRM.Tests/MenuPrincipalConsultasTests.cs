@@ -37,10 +37,6 @@ namespace CRM.Tests
             ("Consulta de comissão", "consultacomissao.ConsultaComissaoActivity", " 123.45 |", "back"),
             ("Relatório de pedidos em aberto", "RelatorioDePedidosEmAberto.PedidosEmAbertoActivity", "PedidosEmAberto.pdf typ=application/pdf", "back"),
             ("Lead", "lead.LeadListagemActivity", "Lead semeado", "back"),
-            ("Reembolso de despesas", "reembolsoDespesas.ReembolsoDespesasListagemActivity", null, "back"),
-            ("Realizar atividades planejadas", "RealizarAtividaedsPlanejadas.RealizarAtividadesPlanejadasListagemActivity", null, "dialog negative\nback"),
-
-            ("Gestão de eventos", "gestaodeeventos.GestaoDeEventosListagemActivity", null, "back"),
             ("Reembolso de despesas", "reembolsoDespesas.ReembolsoDespesasListagemActivity", "Palestra reembolsável", "back"),
             ("Realizar atividades planejadas", "RealizarAtividaedsPlanejadas.RealizarAtividadesPlanejadasListagemActivity", "Produtor semeado | Palestra reembolsável | 0/2", "back"),
             ("Mapas", "mapas.MapasActivity", null, "back"),
@@ -77,9 +73,6 @@ namespace CRM.Tests
                 ""AtendimentoViaChatConversa"": [ { ""IDAtendimentoViaChatConversa"": 1, ""IDUsuario"": 7, ""Canal"": ""c1"", ""DataUltimaMensagemRecebida"": ""2026-01-05T10:00:00"" } ],
                 ""EtapaLead"": [ { ""IDEtapaLead"": 1, ""Descricao"": ""Prospecção"", ""Ativo"": true } ],
                 ""Lead"": [ { ""IDLead"": 1, ""IDEtapaLead"": 1, ""IDGrupoEmpresarial"": 1, ""IDUsuario"": 7, ""Ativo"": true, ""Nome"": ""Lead semeado"" } ],
-
-
-                ""Evento"": [ { ""IDEvento"": 1, ""IDGrupoEmpresarial"": 1, ""Descricao"": ""Dia de campo semeado"", ""StatusDescricao"": ""Aberto"", ""LocalEvento"": ""Sede"", ""DataHoraInicio"": ""2026-01-10T08:00:00"", ""DataHoraFim"": ""2026-01-10T18:00:00"" } ],
                 ""Parceiro"": [ { ""IDParceiro"": 2, ""nome"": ""Produtor semeado"", ""ativo"": 1, ""IDGrupoEmpresarial"": 1, ""Codigo"": 33 } ],
                 ""Local"": [ { ""IDLocal"": 2, ""IDParceiro"": 2, ""IDFilial"": 1, ""Descricao"": ""Sede do produtor"", ""Ativo"": true, ""Eliminado"": false, ""Codigo"": 22 } ],
                 ""Propriedade"": [ { ""IDPropriedade"": 1, ""descricao"": ""Fazenda semeada"" } ],

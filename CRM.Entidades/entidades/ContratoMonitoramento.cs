@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.enums;
 using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
@@ -23,8 +24,8 @@ namespace CRM.Entidades.entidades
         [Column("IDSAFRA")]
         public long? IDSafra { get; set; }
         [Column("MONITORAMENTONDVI")]
-        public string MonitoramentoNDVI { get; set; }
+        public SimNaoEnum MonitoramentoNDVI { get; set; }
         [Column("MONITORAMENTOPROCESSAMENTOIMAGENS")]
-        public string MonitoramentoProcessamentoImagens { get; set; }
+        public SimNaoEnum MonitoramentoProcessamentoImagens { get; set; }
     }
 }

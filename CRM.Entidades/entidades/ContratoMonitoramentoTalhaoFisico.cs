@@ -18,6 +18,8 @@ namespace CRM.Entidades.entidades
         public DateTime? DataHoraFimVigencia { get; set; }
         [Column("DATAHORAINICIOVIGENCIA")]
         public DateTime? DataHoraInicioVigencia { get; set; }
+        [Column("IDCONTRATOMONITORAMENTO")]
+        public long? IDContratoMonitoramento { get; set; }
         [Column("IDTALHAOFISICO")]
         public long? IDTalhaoFisico { get; set; }
     }

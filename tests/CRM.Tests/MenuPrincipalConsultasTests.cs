@@ -39,7 +39,7 @@ namespace CRM.Tests
             ("Lead", "lead.LeadListagemActivity", "Lead semeado", "back"),
             ("Reembolso de despesas", "reembolsoDespesas.ReembolsoDespesasListagemActivity", "Palestra reembolsável", "back"),
             ("Realizar atividades planejadas", "RealizarAtividaedsPlanejadas.RealizarAtividadesPlanejadasListagemActivity", "Produtor semeado | Palestra reembolsável | 0/2", "back"),
-            ("Mapas", "mapas.MapasActivity", null, "back"),
+            ("Mapas", "mapas.MapasActivity", "SOLICITAÇÃO 4417 | Talhão monitorado | solicitado em 05/01/2026", "back\nback"),
         };
 
         // what the user does on a screen that lists only after a choice or a search; the record
@@ -51,6 +51,8 @@ namespace CRM.Tests
             ["Visualização de questionário"] = "tap ovBTN_Buscar",
             ["Relatório de pedidos em aberto"] = "tap fPedidoEmAberto_BTN_GerarRelatorio",
             ["Realizar atividades planejadas"] = "tap ovTXT_Planejamento\ntap ovTXT_Mes\npick LV_Itens 0\ndialog positive",
+            // the map requests: the filters open first, partner, season, property and field in turn
+            ["Mapas"] = "tap ovBTN_MapasSolicitacoes\ntap ovTXT_Parceiro\npick LV_Itens 0\ntap ovTXT_Safra\npick LV_Itens 0\ntap ovTXT_Propriedade\npick LV_Itens 0\ntap ovTXT_TalhaoFisico\npick LV_Itens 0\ndialog positive",
         };
 
         // the DCPermissao codes of the entries (CadastroParceiro_Visualizar is 204)
@@ -64,8 +66,9 @@ namespace CRM.Tests
             // order and the sales order whose item waits for substitution (reason 3, the status
             // a new PVPedidoSubstituicao holds), activity flow follow-up, reimbursable visit
             // planned in a marketing plan, a
-            // price table item with stock, a questionnaire, and the dashboard's widget for the
-            // user's profile
+            // price table item with stock, a questionnaire, the dashboard's widget for the
+            // user's profile, and a map request of a field under the producer's monitoring
+            // contract (season, owned farm with its city and unit, field)
             var registros = @"{
                 ""ConfiguradorDeWidgets"": [ { ""IDConfiguradorDeWidgets"": 1, ""IDPerfilAcessoWEB"": 1 } ],
                 ""ConfiguradorDeWidgetsKPI"": [ { ""IDConfiguradorDeWidgetsKPI"": 1, ""IDConfiguradorDeWidgets"": 1 } ],
@@ -73,11 +76,11 @@ namespace CRM.Tests
                 ""AtendimentoViaChatConversa"": [ { ""IDAtendimentoViaChatConversa"": 1, ""IDUsuario"": 7, ""Canal"": ""c1"", ""DataUltimaMensagemRecebida"": ""2026-01-05T10:00:00"" } ],
                 ""EtapaLead"": [ { ""IDEtapaLead"": 1, ""Descricao"": ""Prospecção"", ""Ativo"": true } ],
                 ""Lead"": [ { ""IDLead"": 1, ""IDEtapaLead"": 1, ""IDGrupoEmpresarial"": 1, ""IDUsuario"": 7, ""Ativo"": true, ""Nome"": ""Lead semeado"" } ],
-                ""Parceiro"": [ { ""IDParceiro"": 2, ""nome"": ""Produtor semeado"", ""ativo"": 1, ""IDGrupoEmpresarial"": 1, ""Codigo"": 33 } ],
+                ""Parceiro"": [ { ""IDParceiro"": 2, ""nome"": ""Produtor semeado"", ""ativo"": 1, ""Eliminado"": false, ""IDGrupoEmpresarial"": 1, ""Codigo"": 33 } ],
                 ""Local"": [ { ""IDLocal"": 2, ""IDParceiro"": 2, ""IDFilial"": 1, ""Descricao"": ""Sede do produtor"", ""Ativo"": true, ""Eliminado"": false, ""Codigo"": 22 } ],
-                ""Propriedade"": [ { ""IDPropriedade"": 1, ""descricao"": ""Fazenda semeada"" } ],
-                ""Vinculoimobiliario"": [ { ""IDVinculoImobiliario"": 1, ""idpropriedade"": 1, ""idlocal"": 2 } ],
-                ""Safra"": [ { ""IDSafra"": 1, ""Descricao"": ""Safra semeada"" } ],
+                ""Propriedade"": [ { ""IDPropriedade"": 1, ""descricao"": ""Fazenda semeada"" }, { ""IDPropriedade"": 3, ""descricao"": ""Fazenda monitorada"", ""idunidadedemedida"": 1, ""IDCidade"": 1 } ],
+                ""Vinculoimobiliario"": [ { ""IDVinculoImobiliario"": 1, ""idpropriedade"": 1, ""idlocal"": 2 }, { ""IDVinculoImobiliario"": 3, ""idpropriedade"": 3, ""idlocal"": 2 } ],
+                ""Safra"": [ { ""IDSafra"": 1, ""Descricao"": ""Safra semeada"" }, { ""IDSafra"": 3, ""Descricao"": ""Safra monitorada"", ""IDCultura"": 1, ""Ativo"": true, ""IDGrupoEmpresarial"": 1 } ],
                 ""Produto"": [ { ""IDProduto"": 1, ""Descricao"": ""Trator semeado"", ""Ativo"": true } ],
                 ""Maquina"": [ { ""IDMaquina"": 1, ""IDProduto"": 1, ""IDParceiro"": 2 } ],
                 ""ParceiroMaquina"": [ { ""IDParceiroMaquina"": 1, ""IDMaquina"": 1, ""IDParceiro"": 2 } ],
@@ -112,7 +115,16 @@ namespace CRM.Tests
                 ""POMarketingGeral"": [ { ""IDPOMarketingGeral"": 1, ""IDPOMarketingVersao"": 1 } ],
                 ""ConfiguradorMarketing"": [ { ""IDConfiguradorMarketing"": 1, ""IDGrupoEmpresarial"": 1 } ],
                 ""POMarketingPlanejamentoDeAtividade"": [ { ""IDPOMarketingPlanejamentoDeAtividade"": 1, ""IDPOMarketingGeral"": 1, ""IDParceiro"": 2, ""IDAtividadeMes1"": 1, ""QuantidadeMes1"": 2 } ],
-                ""Estoque"": [ { ""IDEstoque"": 1, ""IDProduto"": 1, ""IDFilial"": 1, ""Quantidade"": 12, ""IDCondicaoDePagamento"": 1, ""DataHoraAtualizacao"": ""2026-01-05T10:00:00"" } ]
+                ""Estoque"": [ { ""IDEstoque"": 1, ""IDProduto"": 1, ""IDFilial"": 1, ""Quantidade"": 12, ""IDCondicaoDePagamento"": 1, ""DataHoraAtualizacao"": ""2026-01-05T10:00:00"" } ],
+                ""UnidadeDeMedida"": [ { ""IDUnidadeDeMedida"": 1, ""Sigla"": ""ha"", ""Descricao"": ""Hectare"" } ],
+                ""UnidadeFederativa"": [ { ""idUnidadeFederativa"": 1, ""Sigla"": ""PR"", ""descricao"": ""Paraná"" } ],
+                ""Cidade"": [ { ""IDCidade"": 1, ""Descricao"": ""Cascavel"", ""IDUnidadeFederativa"": 1 } ],
+                ""Cultura"": [ { ""IDCultura"": 1, ""Descricao"": ""Soja"", ""Ativo"": true } ],
+                ""Posse"": [ { ""IDPosse"": 3 } ],
+                ""Talhaofisico"": [ { ""idtalhaofisico"": 1, ""Nome"": ""Talhão monitorado"", ""IDUnidadeDeMedida"": 1 } ],
+                ""ContratoMonitoramento"": [ { ""IDContratoMonitoramento"": 1, ""IDParceiro"": 2, ""IDSafra"": 3, ""IDPropriedade"": 3, ""DataHoraInicioVigencia"": ""2020-01-01T00:00:00"", ""MonitoramentoProcessamentoImagens"": 1 } ],
+                ""ContratoMonitoramentoTalhaoFisico"": [ { ""IDContratoMonitoramentoTalhaoFisico"": 1, ""IDContratoMonitoramento"": 1, ""IDTalhaoFisico"": 1, ""DataHoraInicioVigencia"": ""2020-01-01T00:00:00"" } ],
+                ""MapaSolicitacao"": [ { ""IDMapaSolicitacao"": 4417, ""IDContratoMonitoramentoTalhaoFisico"": 1, ""DataAvaliacao"": ""2026-01-05T10:00:00"" } ]
             }";
             // the base seed's branch and profile, with this group's menu permissions only (a
             // mobile profile, which the dashboard's widgets are set for); the user is a technician
@@ -144,6 +156,11 @@ namespace CRM.Tests
             StartTests.Gravar(dados, @"INSERT INTO PVPEDIDOSFATURAMENTOEMABERTO (CODIGOEMPRESA, CODIGOPARCEIRO, PARCEIRO, CODIGOPRODUTO, PRODUTO, ENTREGUE, SALDO, VALORLIQUIDO, DOCUMENTO)
                                       SELECT L.CODIGO, P.CODIGO, P.NOME, @p0, @p1, @p2, @p3, @p4, @p5 FROM LOCAL L, PARCEIRO P WHERE L.IDLOCAL = @p6 AND P.IDPARCEIRO = @p7",
                 "T-1", "Trator semeado", 1, 3, 99.5, "NF-77", 2, 2);
+
+            // the monitored field on the farm's real-estate link (no entity: the sync does not
+            // deliver it)
+            StartTests.Gravar(dados, "INSERT INTO VINCULOIMOBILIARIOTALHAOFISICO (IDVINCULOIMOBILIARIOTALHAOFISICO, IDVINCULOIMOBILIARIO, IDTALHAOFISICO, IDPROPRIEDADE) VALUES (@p0, @p1, @p2, @p3)",
+                1, 3, 1, 3);
 
             // one session: each entry, its screen, what the user does to list, back to the menu
             comandos = new List<string> { "screen" };

@@ -25,7 +25,7 @@ namespace AndroidHost
   dialog BUTTON        press a button of the dialog in front: positive, negative, neutral, its text, or an item's position or text
   menu ID              pick an item of the open context/popup menu or of the options menu (ID: id name or title; home: the up button)
   back                 the back key
-  wait MS              let the app work for MS milliseconds
+  wait MS [ACTIVITY]   let the app work for MS milliseconds (or until ACTIVITY is on top)
   quit";
 
         static int idleMillis = 500;
@@ -146,7 +146,14 @@ namespace AndroidHost
                 case "dialog": PressDialog(string.Join(" ", parts.Skip(1))); break;
                 case "menu": PickMenu(Arg(parts, 1)); break;
                 case "back": Back(); break;
-                case "wait": Device.Pump(int.Parse(Arg(parts, 1)), int.Parse(Arg(parts, 1))); break;
+                case "wait":
+                    {
+                        int ms = int.Parse(Arg(parts, 1));
+                        if (parts.Count < 3) { Device.Pump(ms, ms); break; }
+                        var fim = Environment.TickCount64 + ms;
+                        while (Environment.TickCount64 < fim && Device.Current?.GetType().Name != parts[2]) Device.Pump(100, 200);
+                        break;
+                    }
                 case "help": Console.WriteLine(Usage); break;
                 default: Console.WriteLine("unknown command; " + Usage); break;
             }

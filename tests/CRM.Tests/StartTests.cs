@@ -71,7 +71,7 @@ namespace CRM.Tests
         public async Task SenhaErradaNaSincronizacaoFicaNaTelaComAMensagem()
         {
             var dados = NovaPasta();
-            var saida = await ExecutarComServidor(Semente(), dados, LoginSincronizacao(Usuario, "errada").Append("screen").ToArray());
+            var saida = await ExecutarComServidor(Semente(), dados, LoginSincronizacao(Usuario, "errada", false).Append("screen").ToArray());
 
             Assert.Contains("Não foi possível efetuar o login para sincronização: Usuário ou senha inválidos", saida);
             Assert.DoesNotContain("MenuPrincipalActivity", saida);
@@ -102,13 +102,14 @@ namespace CRM.Tests
         /// <summary>
         /// The sync screen's login against the sync server: protocol 2.0, host 127.0.0.1, the
         /// server's port ("{porta}", filled by ExecutarComServidor), user and password, then the
-        /// button. A good login ends on the main menu.
+        /// button. A good login ends on the main menu, which the runner waits for (the sync's
+        /// network waits leave the app idle) unless the login is expected to fail.
         /// </summary>
-        public static string[] LoginSincronizacao(string usuario, string senha) => new[]
+        public static string[] LoginSincronizacao(string usuario, string senha, bool chegaAoMenu = true) => new[]
         {
             "tap ovSP_VersaoSync", "pick LV_Itens 1", "type ovTXT_Host 127.0.0.1", "type ovTXT_Porta {porta}",
             "type ovTXT_Usuario " + usuario, "type ovTXT_Senha " + senha, "tap ovBTN_Sincronizar"
-        };
+        }.Concat(chegaAoMenu ? new[] { "wait 100000 MenuPrincipalActivity" } : new string[0]).ToArray();
 
         /// <summary>
         /// The seed (JSON text, stubs/SyncServer/README.md) of the user Usuario/Senha with what its

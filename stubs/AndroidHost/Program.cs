@@ -20,7 +20,7 @@ namespace AndroidHost
   screen               the current activity's views, open dialogs, menus and the toasts since the last command
   tap ID               tap a view (ID: its id name, ""its text"", or NAME@ROW for a view in a list row)
   longtap ID [POSITION]  long-press a view, or a row of a list
-  type ID TEXT         put TEXT into a text field (in a date dialog: type date YYYY-MM-DD)
+  type ID TEXT         put TEXT into a text field (in a date dialog: type date YYYY-MM-DD; a search menu item: search TEXT)
   pick ID POSITION     pick a row of a list, spinner, auto-complete or radio group (expandable lists: G or G.C; action bar tabs: pick tabs N)
   dialog BUTTON        press a button of the dialog in front: positive, negative, neutral, its text, or an item's position or text
   menu ID              pick an item of the open context/popup menu or of the options menu (ID: id name or title; home: the up button)
@@ -239,6 +239,13 @@ namespace AndroidHost
             {
                 var d = DateTime.ParseExact(text, "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture);
                 dp.UpdateDate(d.Year, d.Month - 1, d.Day);
+                return;
+            }
+            // a search view in the action bar (a menu item's action view): the query typed and submitted
+            int itemId = Device.Resources.Id("id", id);
+            if (itemId != 0 && Device.Current?.OptionsMenu?.AllItems().FirstOrDefault(i => i.ItemId == itemId && i.IsVisible)?.ActionView is SearchView sv)
+            {
+                sv.SetQuery(text, true);
                 return;
             }
             var v = Find(id) as TextView ?? throw new ArgumentException(id + " is not a text field");

@@ -36,6 +36,12 @@ namespace CRM.Tests
                 // Opens with the configured visit type; its list query is PostgreSQL SQL (INTERVAL).
                 ("Pedidos a faturar", "pedidomultiselecao.ConsultaMultiSelecaoSalvoActivity", nada, null, new[] { "back" }),
                 ("Atendimento de itens", "pedidomultiselecao.ConsultaProdutoMultiSelecaoActivity", nada, "0 Adubo Relatorios", new[] { "back" }),
+                // The visit's saved multi-selection order opens its item grid; the product search
+                // lists the product on the products table the entry above built (one row a payment
+                // term). Back on the visit, its partner selector opens; saving closes the visit.
+                ("Consultas", "pedidomultiselecao.ConsultaMultiSelecaoActivity",
+                    new[] { "pick LV_Atendimento 0", "menu menu_pedido_multiselecao", "pick ovLV_MultiSelecaoSalvo 0", "type orNavegaMultiSelecaoPesquisar Adubo" },
+                    "0 Adubo Relatorios", new[] { "back", "back", "dialog Cancelar", "menu menu_salvar", "back" }),
                 ("Títulos", "titulos.ConsultaTitulosActivity", new[] { "tap TitulosMenuLayout_ovBTN_Buscar" }, "TIT-REL-1", new[] { "back" }),
                 // The customer selector lists the partners the user is the superior of.
                 ("Pedidos e plantios", "pedido.PedidoActivity", new[] { "tap ovTXT_ParceiroAtendimento" }, "0 Produtor Relatorios", new[] { "back", "back", "dialog Não" }),
@@ -148,7 +154,8 @@ namespace CRM.Tests
             };
             // For the other entries: the user linked to the producer (commissions), its opportunity
             // on the funnel stage the test writes, the visit type the multi-selection orders need, a
-            // visit of today with a quotation and a sales order, a machine for sale, a service
+            // visit of today (its start hour not after the clock's) with a quotation, a sales order
+            // and a saved multi-selection order at the user's branch, a machine for sale, a service
             // required of the producer's partner type, the barter campaign, the activity frequency
             // of its farm, a formulation of today, a crop, a request the user made for the producer, and a
             // product the user (a seller too) may sell on a price table with a payment term at its
@@ -161,9 +168,11 @@ namespace CRM.Tests
                 'Configuracao': [ { 'IDConfiguracao': 100, 'Chave': 'PARAM_IDATENDIMENTO_PEDIDOMULTISELECAO', 'Valor': '100' },
                                   { 'IDConfiguracao': 101, 'Chave': 'PARAM_NIVEL_MAQUINA_GRUPO', 'Valor': '1' },
                                   { 'IDConfiguracao': 102, 'Chave': 'NIVEL_SELETORDEGRUPO', 'Valor': '0' } ],
-                'Atendimento': [ { 'IDAtendimento': 100, 'DataInicio': 'HOJET00:00:00', 'horaInicio': '10:00', 'Datacadastro': 'HOJET00:00:00', 'IDFilial': 1, 'IDParceiro': 100, 'idUsuario': 7, 'IDLocal': 100, 'IDTipoDeAtendimento': 100 } ],
+                'Atendimento': [ { 'IDAtendimento': 100, 'DataInicio': 'HOJET00:00:00', 'horaInicio': '00:00', 'Datacadastro': 'HOJET00:00:00', 'IDFilial': 1, 'IDParceiro': 100, 'idUsuario': 7, 'IDLocal': 100, 'IDTipoDeAtendimento': 100 } ],
                 'Cotacao': [ { 'IDCotacao': 100, 'IDAtendimento': 100, 'DataCadastro': 'HOJET09:00:00', 'DataValidadeCotacao': 'HOJET00:00:00', 'IDStatusCotacao': 1 } ],
                 'CotacaoItem': [ { 'IDCotacaoItem': 100, 'IDCotacao': 100, 'Quantidade': 2, 'ValorTotal': 500 } ],
+                'Pedidomultiselecao': [ { 'IDPedidoMultiSelecao': 100, 'IDAtendimento': 100, 'DataCadastro': 'HOJET09:00:00', 'IDUsuario': 7, 'Pedidfilial': '1', 'Idfilialentrega_itens': 1,
+                                          'Pedidlocalfaturamento': 100, 'Pedidparceiroatendimento': 100 } ],
                 'PedidoVenda': [ { 'IDPedidoVenda': 100, 'IDAtendimento': 100, 'Codigo': 'PED-REL-1', 'DataCadastro': 'HOJET09:00:00', 'Finalizado': true, 'Aprovado': true } ],
                 'Produto': [ { 'IDProduto': 100, 'Descricao': 'Trator Relatorios', 'Codigo': 'TR-1', 'Ativo': true, 'IDGrupoEmpresarial': 1 },
                              { 'IDProduto': 101, 'Descricao': 'Soja Troca', 'Codigo': 'SJ-1', 'Ativo': true, 'IDGrupoEmpresarial': 1 },

@@ -601,10 +601,13 @@ namespace Android.Widget
         {
             query = q ?? "";
             QueryTextChange?.Invoke(this, new QueryTextChangeEventArgs(false, query));
+            queryTextListener?.OnQueryTextChange(query);
             if (submit) QueryTextSubmit?.Invoke(this, new QueryTextSubmitEventArgs(false, query));
+            if (submit) queryTextListener?.OnQueryTextSubmit(query);
         }
-        public void SetOnQueryTextListener(IOnQueryTextListener l) { }
-        public interface IOnQueryTextListener : IJavaObject { }
+        IOnQueryTextListener queryTextListener;
+        public void SetOnQueryTextListener(IOnQueryTextListener l) { queryTextListener = l; }
+        public interface IOnQueryTextListener : IJavaObject { bool OnQueryTextChange(string newText); bool OnQueryTextSubmit(string query); }
         public class QueryTextChangeEventArgs : EventArgs { public QueryTextChangeEventArgs(bool handled, string newText) { Handled = handled; NewText = newText; } public bool Handled { get; set; } public string NewText { get; } }
         public class QueryTextSubmitEventArgs : EventArgs { public QueryTextSubmitEventArgs(bool handled, string query) { Handled = handled; Query = query; } public bool Handled { get; set; } public string Query { get; } }
         public class CloseEventArgs : EventArgs { public bool Handled { get; set; } }

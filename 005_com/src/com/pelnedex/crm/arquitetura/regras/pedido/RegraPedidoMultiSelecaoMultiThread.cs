@@ -22,7 +22,8 @@ namespace com.pelnedex.crm.arquitetura.regras.pedido
 
         /// <summary>
         /// The order's products whose description holds descricaoProduto, in every class, for the
-        /// delivery branch and billing site, leaving out the removed payment terms.
+        /// delivery branch and billing site, leaving out the removed payment terms: one row a
+        /// product, carrying its payment terms, price tables and price items.
         /// </summary>
         public async Task<List<ItemPedidoMultiSelecao>> findProdutosDaClasseComTabelaPrecoAsync(long idPedidoMultiSelecao, long idFilialEntrega, long idLocalFaturamento, String descricaoProduto,
                                                                                                 DateTime? dataAtendimento, List<CondicaoDePagamento> filtroCondicaoDePagamentoRemovidas,
@@ -39,7 +40,7 @@ namespace com.pelnedex.crm.arquitetura.regras.pedido
             }
 
             var linhas = await itemPedidoMultiSelecaoDAO.findLinhasProdutosTabelaPrecoAsync(idPedidoMultiSelecao, idFilialEntrega, idLocalFaturamento, data, filtro, parametrosFiltro);
-            return Paginar(await CalcularPrecosAsync(linhas, data), inicio, quantidade);
+            return Paginar(PorProduto(await CalcularPrecosAsync(linhas, data), idPedidoMultiSelecao), inicio, quantidade);
         }
 
         /// <summary>
@@ -57,7 +58,7 @@ namespace com.pelnedex.crm.arquitetura.regras.pedido
                                                              SELECT IDCLASSEDEPRODUTO FROM SUBCLASSES) ";
 
             var linhas = await itemPedidoMultiSelecaoDAO.findLinhasProdutosTabelaPrecoAsync(0, MobileContext.Instance.getIdFilial(), -1, dataAtendimento.Date, filtro, new List<object> { idClasse });
-            return Paginar(PorProduto(await CalcularPrecosAsync(linhas, dataAtendimento.Date)), inicio, quantidade);
+            return Paginar(PorProduto(await CalcularPrecosAsync(linhas, dataAtendimento.Date), 0), inicio, quantidade);
         }
 
         /// <summary>
@@ -91,11 +92,11 @@ namespace com.pelnedex.crm.arquitetura.regras.pedido
 
         /// <summary>
         /// One row a product (its first), with the tree of payment terms, price tables and price
-        /// items the screens' columns are built from.
+        /// items the screens' columns are built from (item counts of the order given, 0 for none).
         /// </summary>
-        private static List<ItemPedidoMultiSelecao> PorProduto(List<ItemPedidoMultiSelecao> linhas)
+        private static List<ItemPedidoMultiSelecao> PorProduto(List<ItemPedidoMultiSelecao> linhas, long idPedidoMultiSelecao)
         {
-            itemPedidoMultiSelecaoDAO.listProdutoCondicaoDePagamentoItemTabelaPreco(linhas, 0);
+            itemPedidoMultiSelecaoDAO.listProdutoCondicaoDePagamentoItemTabelaPreco(linhas, idPedidoMultiSelecao);
             return linhas.GroupBy(l => l.idProduto).Select(g => g.First()).ToList();
         }
 

@@ -38,10 +38,10 @@ namespace CRM.Tests
                 ("Atendimento de itens", "pedidomultiselecao.ConsultaProdutoMultiSelecaoActivity", nada, "0 Adubo Relatorios", new[] { "back" }),
                 // The visit's saved multi-selection order opens its item grid; the product search
                 // lists the product on the products table the entry above built (one row a payment
-                // term). Back on the visit, its partner selector opens; saving closes the visit.
+                // term). Back on the visit, saving closes it.
                 ("Consultas", "pedidomultiselecao.ConsultaMultiSelecaoActivity",
                     new[] { "pick LV_Atendimento 0", "menu menu_pedido_multiselecao", "pick ovLV_MultiSelecaoSalvo 0", "type orNavegaMultiSelecaoPesquisar Adubo" },
-                    "0 Adubo Relatorios", new[] { "back", "back", "dialog Cancelar", "menu menu_salvar", "back" }),
+                    "0 Adubo Relatorios", new[] { "back", "back", "menu menu_salvar", "back" }),
                 ("Títulos", "titulos.ConsultaTitulosActivity", new[] { "tap TitulosMenuLayout_ovBTN_Buscar" }, "TIT-REL-1", new[] { "back" }),
                 // The customer selector lists the partners the user is the superior of.
                 ("Pedidos e plantios", "pedido.PedidoActivity", new[] { "tap ovTXT_ParceiroAtendimento" }, "0 Produtor Relatorios", new[] { "back", "back", "dialog Não" }),

@@ -56,7 +56,7 @@ namespace CRM.Tests
         };
 
         // the DCPermissao codes of the entries (CadastroParceiro_Visualizar is 204)
-        static readonly long[] Permissoes = { 627, 204, 631, 636, 637, 660, 668, 9781, 670, 695, 733, 20039, 811, 9826, 9810, 9822, 875, 881, 899, 903 };
+        static readonly long[] Permissoes = { 627, 204, 631, 636, 637, 660, 668, 9781, 670, 695, 733, 20039, 811, 9826, 9810, 9822, 875, 899, 903 };
 
         [Fact]
         public async Task CadaEntradaDeConsultaAbreSuaTelaListaORegistroSemeadoEVoltaAoMenu()

@@ -393,17 +393,20 @@ namespace Android.Support.V4.View
     public class ViewPager : ViewGroup
     {
         PagerAdapter adapter;
-        int current;
+        int current, offscreenPageLimit = 1;
+        bool populatePending;
         readonly Dictionary<int, Java.Lang.Object> pages = new Dictionary<int, Java.Lang.Object>();
         readonly List<IOnPageChangeListener> listeners = new List<IOnPageChangeListener>();
-        public ViewPager(Context context) : base(context) { }
-        public ViewPager(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        protected ViewPager(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
+        readonly PagerObserver observer;
+        public ViewPager(Context context) : base(context) { observer = new PagerObserver(this); }
+        public ViewPager(Context context, IAttributeSet attrs) : base(context, attrs) { observer = new PagerObserver(this); }
+        protected ViewPager(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { observer = new PagerObserver(this); }
 
         public event EventHandler<PageSelectedEventArgs> PageSelected;
         public event EventHandler<PageScrolledEventArgs> PageScrolled;
         public event EventHandler<PageScrollStateChangedEventArgs> PageScrollStateChanged;
-        public int OffscreenPageLimit { get; set; } = 1;
+        /// <summary>Pages kept on each side of the current one; setting it lays the pages out again.</summary>
+        public int OffscreenPageLimit { get => offscreenPageLimit; set { offscreenPageLimit = Math.Max(1, value); PopulateLater(); } }
         public int PageMargin { get; set; }
         public virtual bool PagingEnabledHost { get; set; } = true;
 
@@ -412,11 +415,29 @@ namespace Android.Support.V4.View
             get => adapter;
             set
             {
+                adapter?.UnregisterDataSetObserver(observer);
                 adapter = value;
                 pages.Clear();
                 current = 0;
-                if (adapter != null && adapter.Count > 0) Device.RunOnUi(() => ShowPage(0));
+                adapter?.RegisterDataSetObserver(observer);
+                PopulateLater();
             }
+        }
+
+        /// <summary>Like Android's layout pass after a change: the pages are made once the caller has returned.</summary>
+        void PopulateLater()
+        {
+            if (populatePending || adapter == null) return;
+            populatePending = true;
+            Device.Post(() => { populatePending = false; if (adapter != null && adapter.Count > 0) ShowPage(Math.Min(current, adapter.Count - 1)); });
+        }
+
+        /// <summary>Listens to the adapter, as Android's pager does: a data change lays the pages out again.</summary>
+        class PagerObserver : Android.Database.DataSetObserver
+        {
+            readonly ViewPager pager;
+            public PagerObserver(ViewPager pager) { this.pager = pager; }
+            public override void OnChanged() => pager.PopulateLater();
         }
 
         public int CurrentItem { get => current; set => SetCurrentItem(value, true); }
@@ -431,14 +452,16 @@ namespace Android.Support.V4.View
             foreach (var l in listeners.ToList()) l.OnPageSelected(item);
         }
 
+        /// <summary>Makes the page and its neighbours up to OffscreenPageLimit on each side, and shows the page.</summary>
         void ShowPage(int item)
         {
-            if (!pages.TryGetValue(item, out var obj))
-            {
-                adapter.StartUpdate(this);
-                pages[item] = obj = adapter.InstantiateItem(this, item);
-                adapter.FinishUpdate(this);
-            }
+            current = item;
+            adapter.StartUpdate(this);
+            int first = Math.Max(0, item - offscreenPageLimit), last = Math.Min(adapter.Count - 1, item + offscreenPageLimit);
+            foreach (var i in new[] { item }.Concat(Enumerable.Range(first, last - first + 1)))
+                if (!pages.ContainsKey(i)) pages[i] = adapter.InstantiateItem(this, i);
+            adapter.FinishUpdate(this);
+            var obj = pages[item];
             adapter.SetPrimaryItem(this, item, obj);
             for (int i = 0; i < ChildCount; i++)
             {

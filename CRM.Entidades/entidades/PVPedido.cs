@@ -12,7 +12,7 @@ namespace CRM.Entidades.entidades
     public class PVPedido : SyncEntity
     {
         [Key] [Column("IDPVPEDIDO")]
-        public long IDPVPedido { get; set; }
+        public long IDPVPedido { get; set; } = -1;
         [NotMapped]
         public List<PVPedidoAnexo> Anexos { get; set; }
         [NotMapped]

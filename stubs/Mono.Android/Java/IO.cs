@@ -93,6 +93,7 @@ namespace Java.IO
         public System.Threading.Tasks.Task WriteAsync(byte[] buffer, int offset, int count) => stream.WriteAsync(buffer, offset, count);
         public System.Threading.Tasks.Task WriteAsync(byte[] buffer) => stream.WriteAsync(buffer, 0, buffer.Length);
         public virtual void Close() => stream.Dispose();
+        protected override void Dispose(bool disposing) { if (disposing) stream?.Dispose(); base.Dispose(disposing); }
         public static implicit operator Stream(OutputStream o) => o.stream;
     }
 

@@ -23,7 +23,7 @@ namespace AndroidHost
   type ID TEXT         put TEXT into a text field (in a date dialog: type date YYYY-MM-DD; a search menu item: search TEXT)
   pick ID POSITION     pick a row of a list, spinner, auto-complete or radio group (expandable lists: G or G.C; action bar tabs: pick tabs N)
   dialog BUTTON        press a button of the dialog in front: positive, negative, neutral, its text, or an item's position or text
-  menu ID              pick an item of the open context/popup menu or of the options menu (ID: id name or title; home: the up button)
+  menu ID              pick an item of the open context/popup menu or of the options menu (ID: id name or title; home: the up button; an item with a clickable action view: a tap on the view)
   back                 the back key
   wait MS [ACTIVITY]   let the app work for MS milliseconds (or until ACTIVITY is on top)
   quit";
@@ -355,6 +355,8 @@ namespace AndroidHost
             if (popup) { PopupHost.Pick(item); return; }
             bool wasContext = menu.IsContext;
             ViewHost.OpenMenu = null;
+            // an action bar item shown as its action view: the tap reaches the view
+            if (!wasContext && item.ActionView is View actionView && actionView.HasOwnClickHandlers) { Tap(actionView); return; }
             if (item.RaiseClick()) return;
             if (item.Intent != null) { act.StartActivity(item.Intent); return; }
             act.OnMenuItemSelected(wasContext ? (int)WindowFeatures.ContextMenu : 0, item);

@@ -1231,6 +1231,33 @@ namespace Android.Widget
         public event EventHandler<GroupExpandEventArgs> GroupExpand;
         public event EventHandler<GroupCollapseEventArgs> GroupCollapse;
         public IExpandableListAdapter ExpandableListAdapter => expandableAdapter;
+        /// <summary>As Android's getAdapter(): with an expandable adapter, the rows it shows (its groups and the children of the expanded ones).</summary>
+        public override IListAdapter Adapter { get => base.Adapter ?? (expandableAdapter == null ? null : new VisibleRows(this)); set => base.Adapter = value; }
+        sealed class VisibleRows : BaseAdapter
+        {
+            readonly ExpandableListView list;
+            public VisibleRows(ExpandableListView list) { this.list = list; }
+            List<(int group, int child)> Rows()
+            {
+                var a = list.expandableAdapter;
+                var rows = new List<(int, int)>();
+                for (int g = 0; g < a.GroupCount; g++)
+                {
+                    rows.Add((g, -1));
+                    if (list.IsGroupExpanded(g)) for (int c = 0; c < a.GetChildrenCount(g); c++) rows.Add((g, c));
+                }
+                return rows;
+            }
+            public override int Count => Rows().Count;
+            public override Java.Lang.Object GetItem(int position) { var (g, c) = Rows()[position]; return c < 0 ? list.expandableAdapter.GetGroup(g) : list.expandableAdapter.GetChild(g, c); }
+            public override long GetItemId(int position) { var (g, c) = Rows()[position]; return c < 0 ? list.expandableAdapter.GetGroupId(g) : list.expandableAdapter.GetChildId(g, c); }
+            public override View GetView(int position, View convertView, ViewGroup parent)
+            {
+                var (g, c) = Rows()[position];
+                return c < 0 ? list.expandableAdapter.GetGroupView(g, list.IsGroupExpanded(g), convertView, parent)
+                    : list.expandableAdapter.GetChildView(g, c, c == list.expandableAdapter.GetChildrenCount(g) - 1, convertView, parent);
+            }
+        }
         public void SetAdapter(IExpandableListAdapter adapter) { expandableAdapter = adapter; expanded.Clear(); }
         public bool ExpandGroup(int groupPos) { bool added = expanded.Add(groupPos); if (added) { expandableAdapter?.OnGroupExpanded(groupPos); GroupExpand?.Invoke(this, new GroupExpandEventArgs(groupPos)); } return added; }
         public bool ExpandGroup(int groupPos, bool animate) => ExpandGroup(groupPos);

@@ -706,6 +706,7 @@ namespace Android.Views
             if (Attr("clickable") is string cl) view.Clickable = cl == "true";
             if (Attr("tag") is string tg) view.Tag = res.ResolveText(tg);
             if (Attr("contentDescription") is string cd) view.ContentDescription = res.ResolveText(cd);
+            if (Attr("background") is string bg) view.Background = BackgroundDrawable(bg);
             int w = Size(Attr("layout_width")), h = Size(Attr("layout_height"));
             view.LayoutParameters = new ViewGroup.MarginLayoutParams(w, h);
             if (view is Android.Widget.TextView tv)
@@ -735,6 +736,21 @@ namespace Android.Views
                     if (m == null) throw new Java.Lang.IllegalStateException("Could not find method " + handler + "(View) in the activity " + target.GetType().FullName);
                     m.Invoke(target, new object[] { view });
                 };
+        }
+
+        // android:background: a colour, or a drawable resource (a <shape> file is a GradientDrawable of its solid colour)
+        static Android.Graphics.Drawables.Drawable BackgroundDrawable(string value)
+        {
+            var res = Device.Resources;
+            int id = res.Reference(value);
+            if (id == 0) return value.StartsWith("#") ? new Android.Graphics.Drawables.ColorDrawable(new Android.Graphics.Color(ResourceTable.ParseColor(value))) : null;
+            if (res.Kind(id) == "color") return new Android.Graphics.Drawables.ColorDrawable(new Android.Graphics.Color(res.GetColor(id)));
+            XElement xml;
+            try { xml = res.LoadXml(id); } catch (Android.Content.Res.Resources.NotFoundException) { return new Android.Graphics.Drawables.ResourceDrawable(id); }
+            if (xml.Name.LocalName != "shape") return new Android.Graphics.Drawables.ResourceDrawable(id);
+            var shape = new Android.Graphics.Drawables.GradientDrawable();
+            if ((string)xml.Element("solid")?.Attribute(A + "color") is string solid) shape.SetColor(res.Reference(solid) is int c && c != 0 ? res.GetColor(c) : ResourceTable.ParseColor(solid));
+            return shape;
         }
 
         static int Size(string v) => v == "match_parent" || v == "fill_parent" ? -1 : v == "wrap_content" || v == null ? -2 : (int)ResourceTable.ParseDimension(v);

@@ -966,6 +966,8 @@ namespace Android.Widget
             var old = rows[position];
             var v = RawAdapter.GetView(position, old, this);
             if (v != null) { v.AttachedContext = Context; if (v.Parent == null) v.Parent = this; }
+            // making the row may change the data (an endless list loading its next page), which drops the kept rows
+            while (rows.Count <= position) rows.Add(null);
             rows[position] = v;
             return v;
         }

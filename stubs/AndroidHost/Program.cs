@@ -45,6 +45,11 @@ namespace AndroidHost
                     case "--idle-ms": idleMillis = int.Parse(args[++i]); break;
                     case "--max-ms": maxMillis = int.Parse(args[++i]); break;
                     case "--boot": boot = true; break;
+                    case "--timezone":
+                        // the device's time zone (an IANA id, e.g. Etc/GMT-8): the local time the app reads
+                        Environment.SetEnvironmentVariable("TZ", args[++i]);
+                        TimeZoneInfo.ClearCachedData();
+                        break;
                     case "--location":
                         {
                             var c = args[++i].Split(',').Select(x => double.Parse(x, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
@@ -53,9 +58,10 @@ namespace AndroidHost
                             break;
                         }
                     case "-h": case "--help":
-                        Console.WriteLine("usage: AndroidHost [--data FOLDER] [--app ASSEMBLY-NAME-OR-DLL] [--idle-ms N] [--max-ms N] [--boot] [--location LAT,LON[,ALT]]\n" +
+                        Console.WriteLine("usage: AndroidHost [--data FOLDER] [--app ASSEMBLY-NAME-OR-DLL] [--idle-ms N] [--max-ms N] [--boot] [--location LAT,LON[,ALT]] [--timezone ZONE]\n" +
                             "  --boot      the device has just booted: BOOT_COMPLETED reaches the manifest's receivers before the app opens\n" +
-                            "  --location  the device's GPS position (none when not given)\n" + Usage);
+                            "  --location  the device's GPS position (none when not given)\n" +
+                            "  --timezone  the device's time zone, an IANA id such as Etc/GMT-8 (the host's when not given)\n" + Usage);
                         return 0;
                 }
             }

@@ -7,15 +7,15 @@ namespace IntegracaoServers
     public static class Program
     {
         /// <summary>
-        /// IntegracaoServers openweather|sentinelhub|torlaren|credito|cadastrocliente [port] [data file]
-        /// (the data file: places for openweather, seed records for torlaren, credit records for credito, partner records for cadastrocliente; an instance id for
-        /// sentinelhub).
+        /// IntegracaoServers openweather|sentinelhub|torlaren|credito|cadastrocliente|coletaponto [port] [data file]
+        /// (the data file: places for openweather, seed records for torlaren, credit records for credito, partner records for cadastrocliente,
+        /// the file the received points are appended to for coletaponto; an instance id for sentinelhub).
         /// </summary>
         public static async Task<int> Main(string[] args)
         {
             if (args.Length < 1)
             {
-                Console.Error.WriteLine("uso: IntegracaoServers openweather|sentinelhub|torlaren|credito|cadastrocliente [porta] [arquivo de dados|instancia]");
+                Console.Error.WriteLine("uso: IntegracaoServers openweather|sentinelhub|torlaren|credito|cadastrocliente|coletaponto [porta] [arquivo de dados|instancia]");
                 return 2;
             }
             int port = args.Length > 1 ? int.Parse(args[1]) : 0;
@@ -29,6 +29,7 @@ namespace IntegracaoServers
                 case "torlaren": server = new TorlaRenServer(data); break;
                 case "credito": server = new CreditoServer(data); break;
                 case "cadastrocliente": server = new CadastroClienteServer(data); break;
+                case "coletaponto": server = new ColetaPontoServer(data); break;
                 default:
                     Console.Error.WriteLine("servidor desconhecido: " + args[0]);
                     return 2;

@@ -6,6 +6,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Threading.Tasks;
 using Microsoft.Data.Sqlite;
+using IntegracaoServers;
 using Newtonsoft.Json.Linq;
 using SyncServer;
 using Xunit;
@@ -92,6 +93,30 @@ namespace CRM.Tests
             Assert.True(File.Exists(pontos));
             Assert.Contains(";-23.5;-46.6;760", File.ReadAllText(pontos));
             Directory.Delete(dados, true);
+        }
+
+        [Fact]
+        public async Task InicioNoBootEnviaOsPontosAoServicoDeColetaDePonto()
+        {
+            // On a boot BootReceiver starts AndroidLocationService, which posts the device's
+            // position every 10 s in working hours (8:00 to 18:18, out of lunch) to the string
+            // url_api_coleta_ponto_boot (127.0.0.1:5302); the device's zone makes it ten o'clock.
+            var dados = NovaPasta();
+            var pontos = dados + "-pontos.txt";
+            await using var coletaPonto = new ColetaPontoServer(pontos);
+            await coletaPonto.StartAsync(5302);
+            Assert.Contains("MenuPrincipalActivity", await ExecutarComServidor(Semente(), dados, LoginSincronizacao(Usuario, Senha).Append("screen").ToArray()));
+
+            int horas = ((10 - DateTime.UtcNow.Hour) % 24 + 24) % 24;
+            if (horas > 14) horas -= 24;
+            ExecutarComOpcoes(dados, new[] { "--boot", "--location", "-23.5,-46.6,760", "--timezone", "Etc/GMT" + (horas > 0 ? "-" : "+") + Math.Abs(horas) }, "wait 15000");
+
+            var ponto = JObject.Parse(File.ReadLines(pontos).First());
+            Assert.Equal(234, (long)ponto["IDUsuario"]);
+            Assert.Equal(-23.5, (double)ponto["Latitude"]);
+            Assert.Equal(-46.6, (double)ponto["Longitude"]);
+            Directory.Delete(dados, true);
+            File.Delete(pontos);
         }
 
         // ---- shared by the tests that drive the runner ----

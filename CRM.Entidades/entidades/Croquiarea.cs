@@ -15,12 +15,14 @@ namespace CRM.Entidades.entidades
         public decimal? Areasempropriedade { get; set; }
         [Column("DATACADASTRO")]
         public DateTime? DataCadastro { get; set; }
-        [NotMapped]
+        [Column("DESCRICAO")]
         public string Descricao { get; set; }
-        [Column("HALQUEIRE")]
+        [NotMapped]
         public double Halqueire { get; set; }
         [Column("IDPARCEIRO")]
         public long? IDParceiro { get; set; }
+        [Column("IDUSUARIO")]
+        public long? IDUsuario { get; set; }
         [NotMapped]
         public string Observacao { get; set; }
         [NotMapped]

@@ -31,7 +31,7 @@ namespace CRM.Entidades.entidades
         public long? Idcodificacao { get; set; }
         [Column("PESO")]
         public decimal? Peso { get; set; }
-        [Column("SELECIONADA")]
+        [Column("SELECIONADA", TypeName = "INTEGER")]
         public string Selecionada { get; set; }
         [Column("VALOR")]
         public decimal? Valor { get; set; }

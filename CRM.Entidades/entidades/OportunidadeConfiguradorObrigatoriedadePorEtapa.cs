@@ -26,15 +26,15 @@ namespace CRM.Entidades.entidades
         public OportunidadeConfiguradorObrigatoriedadeValorEnum OportunidadeProbabilidadeDeFechamento { get; set; }
         [Column("OPORTUNIDADEVALOR")]
         public OportunidadeConfiguradorObrigatoriedadeValorEnum OportunidadeValor { get; set; }
-        [Column("OPORTUNIDADEPRODUTO")]
+        [Column("OPORTUNIDADEPRODUTO")] [SqliteDefault("0")]
         public OportunidadeConfiguradorObrigatoriedadeValorEnum OportunidadeProduto { get; set; }
-        [Column("OPORTUNIDADEDATAFECHAMENTOESPERADA")]
+        [Column("OPORTUNIDADEDATAFECHAMENTOESPERADA")] [SqliteDefault("0")]
         public OportunidadeConfiguradorObrigatoriedadeValorEnum OportunidadeDataFechamentoEsperada { get; set; }
-        [Column("REVENDA")]
+        [Column("REVENDA")] [SqliteDefault("0")]
         public OportunidadeConfiguradorObrigatoriedadeValorEnum Revenda { get; set; }
-        [Column("VENDEDORREVENDA")]
+        [Column("VENDEDORREVENDA")] [SqliteDefault("0")]
         public OportunidadeConfiguradorObrigatoriedadeValorEnum VendedorRevenda { get; set; }
-        [Column("TELEFONEVENDEDORREVENDA")]
+        [Column("TELEFONEVENDEDORREVENDA")] [SqliteDefault("0")]
         public OportunidadeConfiguradorObrigatoriedadeValorEnum TelefoneVendedorRevenda { get; set; }
     }
 }

@@ -11,7 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPARCEIRO")]
         public long IDParceiro { get; set; }
-        [Column("ANONIMIZADO")]
+        [Column("ANONIMIZADO", TypeName = "NUMERIC")]
         public decimal? Anonimizado { get; set; }
         [Column("BLOQUEADO")]
         public bool? Bloqueado { get; set; }
@@ -105,7 +105,7 @@ namespace CRM.Entidades.entidades
         public decimal? Prestaservicomaquinaterceiro { get; set; }
         [Column("PROSPECT")]
         public decimal? Prospect { get; set; }
-        [Column("RECEBEPREMIACAO")]
+        [Column("RECEBEPREMIACAO")] [SqliteDefault("0")]
         public bool Recebepremiacao { get; set; }
         [Column("REVENDA")]
         public decimal? Revenda { get; set; }

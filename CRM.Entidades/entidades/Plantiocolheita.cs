@@ -10,7 +10,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPLANTIOCOLHEITA")]
         public long idplantiocolheita { get; set; }
-        [Column("AREA")]
+        [Column("AREA")] [SqliteDefault("0")]
         public decimal Area { get; set; }
         [Column("AREAACOLHER")]
         public decimal? AreaAColher { get; set; }

@@ -10,7 +10,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDSETORLEAD")]
         public long IDSetorLead { get; set; }
-        [Column("ATIVO")]
+        [Column("ATIVO")] [SqliteDefault("1")]
         public bool Ativo { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }

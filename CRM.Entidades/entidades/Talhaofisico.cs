@@ -13,7 +13,7 @@ namespace CRM.Entidades.entidades
         public decimal Area { get; set; }
         [Column("AREACROQUI")]
         public decimal? Areacroqui { get; set; }
-        [Column("CULTIVAVEL")]
+        [Column("CULTIVAVEL", TypeName = "NUMERIC")]
         public decimal? Cultivavel { get; set; }
         [Column("CULTIVAVELDESCRICAO")]
         public string CultivavelDescricao { get; set; }

@@ -6868,7 +6868,7 @@ CREATE TABLE "comissao" (
     "numeroparcela" TEXT NULL,
     "numeropedido" TEXT NULL,
     "razaosocial" TEXT NULL,
-    "valorcomissao" TEXT NULL,
+    "valorcomissao" TEXT NOT NULL,
     "valordevolucao" TEXT NOT NULL,
     "valornotafiscal" TEXT NOT NULL,
     "valorparcela" TEXT NULL,
@@ -10779,7 +10779,6 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorescoamentodeproduto AFTER DELETE
 CREATE TABLE "configuradorgeraldepedido" (
     "idconfiguradorgeraldepedido" INTEGER NOT NULL CONSTRAINT "PK_configuradorgeraldepedido" PRIMARY KEY AUTOINCREMENT,
     "bloquearlocaisrestricao" INTEGER NOT NULL,
-    "cargapaletizada" INTEGER NULL,
     "dividepedidopor" INTEGER NOT NULL,
     "exibirclassedeprodutos_consultaprecoestoque" INTEGER NOT NULL,
     "exibirfilial_consultaprecoestoque" INTEGER NOT NULL,
@@ -10830,7 +10829,7 @@ CREATE TABLE "configuradorgeraldepedido" (
     "permitirpedidorepique" INTEGER NOT NULL,
     "permitirvendacomrecomposicao" INTEGER NOT NULL,
     "produtoscomchassi" INTEGER NOT NULL,
-    "qtdemaximaobservacao" TEXT NOT NULL,
+    "qtdemaximaobservacao" INTEGER NOT NULL,
     "utilizapedidoareadenegocio" INTEGER NOT NULL,
     "utilizasemaforoindicativomargem" INTEGER NOT NULL,
     "utilizarcentrodistribuicao" INTEGER NOT NULL,
@@ -10838,6 +10837,7 @@ CREATE TABLE "configuradorgeraldepedido" (
     "utilizartipofretepor" INTEGER NOT NULL,
     "validarcoletaassinatura" INTEGER NOT NULL,
     "validaritemzerado" INTEGER NOT NULL,
+    "cargapaletizada" INTEGER NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -12893,6 +12893,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorjornadatrabalhousuario AFTER DELETE
 
 CREATE TABLE "configuradorlead" (
     "idconfiguradorlead" INTEGER NOT NULL CONSTRAINT "PK_configuradorlead" PRIMARY KEY AUTOINCREMENT,
+    "idgrupoempresarial" INTEGER NULL,
     "atribuidoparanomenclatura" TEXT NULL,
     "bairroexibir" INTEGER NOT NULL,
     "bairronomenclatura" TEXT NULL,
@@ -12926,8 +12927,7 @@ CREATE TABLE "configuradorlead" (
     "setornomenclatura" TEXT NULL,
     "telefoneexibir" INTEGER NOT NULL,
     "telefonenomenclatura" TEXT NULL,
-    "exibirmensagemadicionaroportunidadeaoconverter" INTEGER NULL,
-    "idgrupoempresarial" INTEGER NULL,
+    "exibirmensagemadicionaroportunidadeaoconverter" INTEGER NOT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -14365,340 +14365,6 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorrebanho AFTER DELETE
                                         END;
 
 
-CREATE TABLE "configuradorsegmentacao" (
-    "idconfiguradorsegmentacao" INTEGER NOT NULL CONSTRAINT "PK_configuradorsegmentacao" PRIMARY KEY AUTOINCREMENT,
-    "descricao" TEXT NULL,
-    "fimvigencia" TEXT NULL,
-    "idquestionariogeral" INTEGER NULL,
-    "idusuarioatualizacao" INTEGER NOT NULL,
-    "ilike" TEXT NULL,
-    "iniciovigencia" TEXT NULL,
-    "perfilsegmentacao" INTEGER NOT NULL,
-    "periodo" TEXT NULL,
-    "tiposegmentacao" INTEGER NULL,
-    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
-    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
-    "versionsync" INTEGER NOT NULL DEFAULT (0),
-    "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL DEFAULT (0)
-);
-
-
-DROP TRIGGER IF EXISTS CRMSYNC_INSERT_configuradorsegmentacao;
-
-
-CREATE TRIGGER CRMSYNC_INSERT_configuradorsegmentacao BEFORE INSERT 
-                                            ON "configuradorsegmentacao" FOR EACH ROW
-                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
-                                            BEGIN
-                                                INSERT OR IGNORE INTO controlesincronizacao 
-                                                        (table_name, local_timestamp,local_synced) 
-                                                    VALUES ('configuradorsegmentacao', datetime('now','localtime'),0);
-                                                    
-                                                UPDATE controlesincronizacao
-                                                    SET local_timestamp = datetime('now','localtime'),
-                                                        local_synced = 0
-                                                    WHERE table_name = 'configuradorsegmentacao';
-                                            END;
-
-
-DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_configuradorsegmentacao;
-
-
-CREATE TRIGGER CRMSYNC_UPDATE_configuradorsegmentacao BEFORE UPDATE 
-                                            ON "configuradorsegmentacao" FOR EACH ROW
-                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
-                                            BEGIN
-                                                UPDATE configuradorsegmentacao
-                                                SET UPDATED_AT = datetime('now','localtime'),
-                                                    SYNCED=0
-                                                WHERE idconfiguradorsegmentacao = OLD.idconfiguradorsegmentacao;
-
-                                                INSERT OR IGNORE INTO controlesincronizacao 
-                                                        (table_name, local_timestamp,local_synced) 
-                                                    VALUES ('configuradorsegmentacao', datetime('now','localtime'),0);
-                                                    
-                                                UPDATE controlesincronizacao
-                                                    SET local_timestamp = datetime('now','localtime'),
-                                                        local_synced = 0
-                                                    WHERE table_name = 'configuradorsegmentacao';
-                                            END;
-
-
-DROP TRIGGER IF EXISTS CRMSYNC_DELETE_configuradorsegmentacao;
-
-
-CREATE TRIGGER CRMSYNC_DELETE_configuradorsegmentacao AFTER DELETE 
-                                        ON "configuradorsegmentacao" FOR EACH ROW
-                                        WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
-                                             AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
-                                        BEGIN
-                                            INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorsegmentacao',datetime('now','localtime'));
-                                        END;
-
-
-CREATE TABLE "configuradorsegmentacaofilial" (
-    "idconfiguradorsegmentacaofilial" INTEGER NOT NULL CONSTRAINT "PK_configuradorsegmentacaofilial" PRIMARY KEY AUTOINCREMENT,
-    "idconfiguradorsegmentacao" INTEGER NULL,
-    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
-    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
-    "versionsync" INTEGER NOT NULL DEFAULT (0),
-    "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL DEFAULT (0)
-);
-
-
-DROP TRIGGER IF EXISTS CRMSYNC_INSERT_configuradorsegmentacaofilial;
-
-
-CREATE TRIGGER CRMSYNC_INSERT_configuradorsegmentacaofilial BEFORE INSERT 
-                                            ON "configuradorsegmentacaofilial" FOR EACH ROW
-                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
-                                            BEGIN
-                                                INSERT OR IGNORE INTO controlesincronizacao 
-                                                        (table_name, local_timestamp,local_synced) 
-                                                    VALUES ('configuradorsegmentacaofilial', datetime('now','localtime'),0);
-                                                    
-                                                UPDATE controlesincronizacao
-                                                    SET local_timestamp = datetime('now','localtime'),
-                                                        local_synced = 0
-                                                    WHERE table_name = 'configuradorsegmentacaofilial';
-                                            END;
-
-
-DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_configuradorsegmentacaofilial;
-
-
-CREATE TRIGGER CRMSYNC_UPDATE_configuradorsegmentacaofilial BEFORE UPDATE 
-                                            ON "configuradorsegmentacaofilial" FOR EACH ROW
-                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
-                                            BEGIN
-                                                UPDATE configuradorsegmentacaofilial
-                                                SET UPDATED_AT = datetime('now','localtime'),
-                                                    SYNCED=0
-                                                WHERE idconfiguradorsegmentacaofilial = OLD.idconfiguradorsegmentacaofilial;
-
-                                                INSERT OR IGNORE INTO controlesincronizacao 
-                                                        (table_name, local_timestamp,local_synced) 
-                                                    VALUES ('configuradorsegmentacaofilial', datetime('now','localtime'),0);
-                                                    
-                                                UPDATE controlesincronizacao
-                                                    SET local_timestamp = datetime('now','localtime'),
-                                                        local_synced = 0
-                                                    WHERE table_name = 'configuradorsegmentacaofilial';
-                                            END;
-
-
-DROP TRIGGER IF EXISTS CRMSYNC_DELETE_configuradorsegmentacaofilial;
-
-
-CREATE TRIGGER CRMSYNC_DELETE_configuradorsegmentacaofilial AFTER DELETE 
-                                        ON "configuradorsegmentacaofilial" FOR EACH ROW
-                                        WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
-                                             AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
-                                        BEGIN
-                                            INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorsegmentacaofilial',datetime('now','localtime'));
-                                        END;
-
-
-CREATE TABLE "configuradorsincronizacaotempomaximofilial" (
-    "idconfiguradorsincronizacaotempomaximofilial" INTEGER NOT NULL CONSTRAINT "PK_configuradorsincronizacaotempomaximofilial" PRIMARY KEY AUTOINCREMENT,
-    "idfilial" INTEGER NULL,
-    "temposincronizacao" INTEGER NULL,
-    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
-    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
-    "versionsync" INTEGER NOT NULL DEFAULT (0),
-    "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL DEFAULT (0)
-);
-
-
-DROP TRIGGER IF EXISTS CRMSYNC_INSERT_configuradorsincronizacaotempomaximofilial;
-
-
-CREATE TRIGGER CRMSYNC_INSERT_configuradorsincronizacaotempomaximofilial BEFORE INSERT 
-                                            ON "configuradorsincronizacaotempomaximofilial" FOR EACH ROW
-                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
-                                            BEGIN
-                                                INSERT OR IGNORE INTO controlesincronizacao 
-                                                        (table_name, local_timestamp,local_synced) 
-                                                    VALUES ('configuradorsincronizacaotempomaximofilial', datetime('now','localtime'),0);
-                                                    
-                                                UPDATE controlesincronizacao
-                                                    SET local_timestamp = datetime('now','localtime'),
-                                                        local_synced = 0
-                                                    WHERE table_name = 'configuradorsincronizacaotempomaximofilial';
-                                            END;
-
-
-DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_configuradorsincronizacaotempomaximofilial;
-
-
-CREATE TRIGGER CRMSYNC_UPDATE_configuradorsincronizacaotempomaximofilial BEFORE UPDATE 
-                                            ON "configuradorsincronizacaotempomaximofilial" FOR EACH ROW
-                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
-                                            BEGIN
-                                                UPDATE configuradorsincronizacaotempomaximofilial
-                                                SET UPDATED_AT = datetime('now','localtime'),
-                                                    SYNCED=0
-                                                WHERE idconfiguradorsincronizacaotempomaximofilial = OLD.idconfiguradorsincronizacaotempomaximofilial;
-
-                                                INSERT OR IGNORE INTO controlesincronizacao 
-                                                        (table_name, local_timestamp,local_synced) 
-                                                    VALUES ('configuradorsincronizacaotempomaximofilial', datetime('now','localtime'),0);
-                                                    
-                                                UPDATE controlesincronizacao
-                                                    SET local_timestamp = datetime('now','localtime'),
-                                                        local_synced = 0
-                                                    WHERE table_name = 'configuradorsincronizacaotempomaximofilial';
-                                            END;
-
-
-DROP TRIGGER IF EXISTS CRMSYNC_DELETE_configuradorsincronizacaotempomaximofilial;
-
-
-CREATE TRIGGER CRMSYNC_DELETE_configuradorsincronizacaotempomaximofilial AFTER DELETE 
-                                        ON "configuradorsincronizacaotempomaximofilial" FOR EACH ROW
-                                        WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
-                                             AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
-                                        BEGIN
-                                            INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorsincronizacaotempomaximofilial',datetime('now','localtime'));
-                                        END;
-
-
-CREATE TABLE "configuradorsolicitacao" (
-    "idconfiguradorsolicitacao" INTEGER NOT NULL CONSTRAINT "PK_configuradorsolicitacao" PRIMARY KEY AUTOINCREMENT,
-    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
-    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
-    "versionsync" INTEGER NOT NULL DEFAULT (0),
-    "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL DEFAULT (0)
-);
-
-
-DROP TRIGGER IF EXISTS CRMSYNC_INSERT_configuradorsolicitacao;
-
-
-CREATE TRIGGER CRMSYNC_INSERT_configuradorsolicitacao BEFORE INSERT 
-                                            ON "configuradorsolicitacao" FOR EACH ROW
-                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
-                                            BEGIN
-                                                INSERT OR IGNORE INTO controlesincronizacao 
-                                                        (table_name, local_timestamp,local_synced) 
-                                                    VALUES ('configuradorsolicitacao', datetime('now','localtime'),0);
-                                                    
-                                                UPDATE controlesincronizacao
-                                                    SET local_timestamp = datetime('now','localtime'),
-                                                        local_synced = 0
-                                                    WHERE table_name = 'configuradorsolicitacao';
-                                            END;
-
-
-DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_configuradorsolicitacao;
-
-
-CREATE TRIGGER CRMSYNC_UPDATE_configuradorsolicitacao BEFORE UPDATE 
-                                            ON "configuradorsolicitacao" FOR EACH ROW
-                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
-                                            BEGIN
-                                                UPDATE configuradorsolicitacao
-                                                SET UPDATED_AT = datetime('now','localtime'),
-                                                    SYNCED=0
-                                                WHERE idconfiguradorsolicitacao = OLD.idconfiguradorsolicitacao;
-
-                                                INSERT OR IGNORE INTO controlesincronizacao 
-                                                        (table_name, local_timestamp,local_synced) 
-                                                    VALUES ('configuradorsolicitacao', datetime('now','localtime'),0);
-                                                    
-                                                UPDATE controlesincronizacao
-                                                    SET local_timestamp = datetime('now','localtime'),
-                                                        local_synced = 0
-                                                    WHERE table_name = 'configuradorsolicitacao';
-                                            END;
-
-
-DROP TRIGGER IF EXISTS CRMSYNC_DELETE_configuradorsolicitacao;
-
-
-CREATE TRIGGER CRMSYNC_DELETE_configuradorsolicitacao AFTER DELETE 
-                                        ON "configuradorsolicitacao" FOR EACH ROW
-                                        WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
-                                             AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
-                                        BEGIN
-                                            INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorsolicitacao',datetime('now','localtime'));
-                                        END;
-
-
-CREATE TABLE "configuradorsolicitacaoservico" (
-    "idconfiguradorsolicitacaoservico" INTEGER NOT NULL CONSTRAINT "PK_configuradorsolicitacaoservico" PRIMARY KEY AUTOINCREMENT,
-    "idgrupoempresarial" INTEGER NULL,
-    "maquinaparada" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
-    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
-    "versionsync" INTEGER NOT NULL DEFAULT (0),
-    "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL DEFAULT (0)
-);
-
-
-DROP TRIGGER IF EXISTS CRMSYNC_INSERT_configuradorsolicitacaoservico;
-
-
-CREATE TRIGGER CRMSYNC_INSERT_configuradorsolicitacaoservico BEFORE INSERT 
-                                            ON "configuradorsolicitacaoservico" FOR EACH ROW
-                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
-                                            BEGIN
-                                                INSERT OR IGNORE INTO controlesincronizacao 
-                                                        (table_name, local_timestamp,local_synced) 
-                                                    VALUES ('configuradorsolicitacaoservico', datetime('now','localtime'),0);
-                                                    
-                                                UPDATE controlesincronizacao
-                                                    SET local_timestamp = datetime('now','localtime'),
-                                                        local_synced = 0
-                                                    WHERE table_name = 'configuradorsolicitacaoservico';
-                                            END;
-
-
-DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_configuradorsolicitacaoservico;
-
-
-CREATE TRIGGER CRMSYNC_UPDATE_configuradorsolicitacaoservico BEFORE UPDATE 
-                                            ON "configuradorsolicitacaoservico" FOR EACH ROW
-                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
-                                            BEGIN
-                                                UPDATE configuradorsolicitacaoservico
-                                                SET UPDATED_AT = datetime('now','localtime'),
-                                                    SYNCED=0
-                                                WHERE idconfiguradorsolicitacaoservico = OLD.idconfiguradorsolicitacaoservico;
-
-                                                INSERT OR IGNORE INTO controlesincronizacao 
-                                                        (table_name, local_timestamp,local_synced) 
-                                                    VALUES ('configuradorsolicitacaoservico', datetime('now','localtime'),0);
-                                                    
-                                                UPDATE controlesincronizacao
-                                                    SET local_timestamp = datetime('now','localtime'),
-                                                        local_synced = 0
-                                                    WHERE table_name = 'configuradorsolicitacaoservico';
-                                            END;
-
-
-DROP TRIGGER IF EXISTS CRMSYNC_DELETE_configuradorsolicitacaoservico;
-
-
-CREATE TRIGGER CRMSYNC_DELETE_configuradorsolicitacaoservico AFTER DELETE 
-                                        ON "configuradorsolicitacaoservico" FOR EACH ROW
-                                        WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
-                                             AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
-                                        BEGIN
-                                            INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorsolicitacaoservico',datetime('now','localtime'));
-                                        END;
-
-
 CREATE TABLE "configuradorrtr" (
     "idconfiguradorrtr" INTEGER NOT NULL CONSTRAINT "PK_configuradorrtr" PRIMARY KEY AUTOINCREMENT,
     "exibirassinaturartr" INTEGER NOT NULL,
@@ -15152,6 +14818,340 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorrtrpecuariaimagem AFTER DELETE
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
                                             VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorrtrpecuariaimagem',datetime('now','localtime'));
+                                        END;
+
+
+CREATE TABLE "configuradorsegmentacao" (
+    "idconfiguradorsegmentacao" INTEGER NOT NULL CONSTRAINT "PK_configuradorsegmentacao" PRIMARY KEY AUTOINCREMENT,
+    "descricao" TEXT NULL,
+    "fimvigencia" TEXT NULL,
+    "idquestionariogeral" INTEGER NULL,
+    "idusuarioatualizacao" INTEGER NOT NULL,
+    "ilike" TEXT NULL,
+    "iniciovigencia" TEXT NULL,
+    "perfilsegmentacao" INTEGER NOT NULL,
+    "periodo" TEXT NULL,
+    "tiposegmentacao" INTEGER NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
+    "synchronization_key" varchar(40) NULL,
+    "synced" INTEGER NOT NULL DEFAULT (0)
+);
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_INSERT_configuradorsegmentacao;
+
+
+CREATE TRIGGER CRMSYNC_INSERT_configuradorsegmentacao BEFORE INSERT 
+                                            ON "configuradorsegmentacao" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('configuradorsegmentacao', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'configuradorsegmentacao';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_configuradorsegmentacao;
+
+
+CREATE TRIGGER CRMSYNC_UPDATE_configuradorsegmentacao BEFORE UPDATE 
+                                            ON "configuradorsegmentacao" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                UPDATE configuradorsegmentacao
+                                                SET UPDATED_AT = datetime('now','localtime'),
+                                                    SYNCED=0
+                                                WHERE idconfiguradorsegmentacao = OLD.idconfiguradorsegmentacao;
+
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('configuradorsegmentacao', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'configuradorsegmentacao';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_DELETE_configuradorsegmentacao;
+
+
+CREATE TRIGGER CRMSYNC_DELETE_configuradorsegmentacao AFTER DELETE 
+                                        ON "configuradorsegmentacao" FOR EACH ROW
+                                        WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                             AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
+                                        BEGIN
+                                            INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorsegmentacao',datetime('now','localtime'));
+                                        END;
+
+
+CREATE TABLE "configuradorsegmentacaofilial" (
+    "idconfiguradorsegmentacaofilial" INTEGER NOT NULL CONSTRAINT "PK_configuradorsegmentacaofilial" PRIMARY KEY AUTOINCREMENT,
+    "idconfiguradorsegmentacao" INTEGER NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
+    "synchronization_key" varchar(40) NULL,
+    "synced" INTEGER NOT NULL DEFAULT (0)
+);
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_INSERT_configuradorsegmentacaofilial;
+
+
+CREATE TRIGGER CRMSYNC_INSERT_configuradorsegmentacaofilial BEFORE INSERT 
+                                            ON "configuradorsegmentacaofilial" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('configuradorsegmentacaofilial', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'configuradorsegmentacaofilial';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_configuradorsegmentacaofilial;
+
+
+CREATE TRIGGER CRMSYNC_UPDATE_configuradorsegmentacaofilial BEFORE UPDATE 
+                                            ON "configuradorsegmentacaofilial" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                UPDATE configuradorsegmentacaofilial
+                                                SET UPDATED_AT = datetime('now','localtime'),
+                                                    SYNCED=0
+                                                WHERE idconfiguradorsegmentacaofilial = OLD.idconfiguradorsegmentacaofilial;
+
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('configuradorsegmentacaofilial', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'configuradorsegmentacaofilial';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_DELETE_configuradorsegmentacaofilial;
+
+
+CREATE TRIGGER CRMSYNC_DELETE_configuradorsegmentacaofilial AFTER DELETE 
+                                        ON "configuradorsegmentacaofilial" FOR EACH ROW
+                                        WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                             AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
+                                        BEGIN
+                                            INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorsegmentacaofilial',datetime('now','localtime'));
+                                        END;
+
+
+CREATE TABLE "configuradorsincronizacaotempomaximofilial" (
+    "idconfiguradorsincronizacaotempomaximofilial" INTEGER NOT NULL CONSTRAINT "PK_configuradorsincronizacaotempomaximofilial" PRIMARY KEY AUTOINCREMENT,
+    "idfilial" INTEGER NULL,
+    "temposincronizacao" INTEGER NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
+    "synchronization_key" varchar(40) NULL,
+    "synced" INTEGER NOT NULL DEFAULT (0)
+);
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_INSERT_configuradorsincronizacaotempomaximofilial;
+
+
+CREATE TRIGGER CRMSYNC_INSERT_configuradorsincronizacaotempomaximofilial BEFORE INSERT 
+                                            ON "configuradorsincronizacaotempomaximofilial" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('configuradorsincronizacaotempomaximofilial', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'configuradorsincronizacaotempomaximofilial';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_configuradorsincronizacaotempomaximofilial;
+
+
+CREATE TRIGGER CRMSYNC_UPDATE_configuradorsincronizacaotempomaximofilial BEFORE UPDATE 
+                                            ON "configuradorsincronizacaotempomaximofilial" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                UPDATE configuradorsincronizacaotempomaximofilial
+                                                SET UPDATED_AT = datetime('now','localtime'),
+                                                    SYNCED=0
+                                                WHERE idconfiguradorsincronizacaotempomaximofilial = OLD.idconfiguradorsincronizacaotempomaximofilial;
+
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('configuradorsincronizacaotempomaximofilial', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'configuradorsincronizacaotempomaximofilial';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_DELETE_configuradorsincronizacaotempomaximofilial;
+
+
+CREATE TRIGGER CRMSYNC_DELETE_configuradorsincronizacaotempomaximofilial AFTER DELETE 
+                                        ON "configuradorsincronizacaotempomaximofilial" FOR EACH ROW
+                                        WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                             AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
+                                        BEGIN
+                                            INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorsincronizacaotempomaximofilial',datetime('now','localtime'));
+                                        END;
+
+
+CREATE TABLE "configuradorsolicitacao" (
+    "idconfiguradorsolicitacao" INTEGER NOT NULL CONSTRAINT "PK_configuradorsolicitacao" PRIMARY KEY AUTOINCREMENT,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
+    "synchronization_key" varchar(40) NULL,
+    "synced" INTEGER NOT NULL DEFAULT (0)
+);
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_INSERT_configuradorsolicitacao;
+
+
+CREATE TRIGGER CRMSYNC_INSERT_configuradorsolicitacao BEFORE INSERT 
+                                            ON "configuradorsolicitacao" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('configuradorsolicitacao', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'configuradorsolicitacao';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_configuradorsolicitacao;
+
+
+CREATE TRIGGER CRMSYNC_UPDATE_configuradorsolicitacao BEFORE UPDATE 
+                                            ON "configuradorsolicitacao" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                UPDATE configuradorsolicitacao
+                                                SET UPDATED_AT = datetime('now','localtime'),
+                                                    SYNCED=0
+                                                WHERE idconfiguradorsolicitacao = OLD.idconfiguradorsolicitacao;
+
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('configuradorsolicitacao', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'configuradorsolicitacao';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_DELETE_configuradorsolicitacao;
+
+
+CREATE TRIGGER CRMSYNC_DELETE_configuradorsolicitacao AFTER DELETE 
+                                        ON "configuradorsolicitacao" FOR EACH ROW
+                                        WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                             AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
+                                        BEGIN
+                                            INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorsolicitacao',datetime('now','localtime'));
+                                        END;
+
+
+CREATE TABLE "configuradorsolicitacaoservico" (
+    "idconfiguradorsolicitacaoservico" INTEGER NOT NULL CONSTRAINT "PK_configuradorsolicitacaoservico" PRIMARY KEY AUTOINCREMENT,
+    "idgrupoempresarial" INTEGER NULL,
+    "maquinaparada" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
+    "synchronization_key" varchar(40) NULL,
+    "synced" INTEGER NOT NULL DEFAULT (0)
+);
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_INSERT_configuradorsolicitacaoservico;
+
+
+CREATE TRIGGER CRMSYNC_INSERT_configuradorsolicitacaoservico BEFORE INSERT 
+                                            ON "configuradorsolicitacaoservico" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('configuradorsolicitacaoservico', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'configuradorsolicitacaoservico';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_configuradorsolicitacaoservico;
+
+
+CREATE TRIGGER CRMSYNC_UPDATE_configuradorsolicitacaoservico BEFORE UPDATE 
+                                            ON "configuradorsolicitacaoservico" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                UPDATE configuradorsolicitacaoservico
+                                                SET UPDATED_AT = datetime('now','localtime'),
+                                                    SYNCED=0
+                                                WHERE idconfiguradorsolicitacaoservico = OLD.idconfiguradorsolicitacaoservico;
+
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('configuradorsolicitacaoservico', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'configuradorsolicitacaoservico';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_DELETE_configuradorsolicitacaoservico;
+
+
+CREATE TRIGGER CRMSYNC_DELETE_configuradorsolicitacaoservico AFTER DELETE 
+                                        ON "configuradorsolicitacaoservico" FOR EACH ROW
+                                        WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                             AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
+                                        BEGIN
+                                            INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorsolicitacaoservico',datetime('now','localtime'));
                                         END;
 
 
@@ -17486,8 +17486,9 @@ CREATE TABLE "croquiarea" (
     "idcroquiarea" INTEGER NOT NULL CONSTRAINT "PK_croquiarea" PRIMARY KEY AUTOINCREMENT,
     "areasempropriedade" TEXT NULL,
     "datacadastro" TEXT NULL,
-    "halqueire" REAL NULL,
+    "descricao" TEXT NULL,
     "idparceiro" INTEGER NULL,
+    "idusuario" INTEGER NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -17761,7 +17762,7 @@ CREATE TABLE "cultura" (
     "idunidademedidasemeadura" INTEGER NULL,
     "idunidademedidasemeaduraarea" INTEGER NULL,
     "nomenclaturaareaplanosafra" TEXT NULL,
-    "perene" INTEGER NULL,
+    "perene" INTEGER NOT NULL,
     "produtividademedia" TEXT NULL,
     "valormediomaquina" TEXT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
@@ -18978,8 +18979,8 @@ CREATE TABLE "emailfertilizantesemail" (
     "idemailfertilizantesemail" INTEGER NOT NULL CONSTRAINT "PK_emailfertilizantesemail" PRIMARY KEY AUTOINCREMENT,
     "datafimvigencia" TEXT NULL,
     "datainiciovigencia" TEXT NULL,
-    "email" TEXT NULL,
     "idemailfertilizantes" INTEGER NULL,
+    "email" TEXT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -20307,12 +20308,12 @@ CREATE TRIGGER CRMSYNC_DELETE_etapaprocesso AFTER DELETE
 
 CREATE TABLE "evento" (
     "idevento" INTEGER NOT NULL CONSTRAINT "PK_evento" PRIMARY KEY AUTOINCREMENT,
-    "datahorafim" TEXT NULL,
-    "datahorainicio" TEXT NULL,
+    "datahorafim" TEXT NOT NULL,
+    "datahorainicio" TEXT NOT NULL,
     "descricao" TEXT NULL,
     "idgrupoempresarial" INTEGER NULL,
     "localevento" TEXT NULL,
-    "statusdescricao" INTEGER NULL,
+    "statusdescricao" TEXT NULL,
     "totalconfirmados" TEXT NOT NULL,
     "totalconvidados" TEXT NOT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
@@ -21441,7 +21442,6 @@ CREATE TRIGGER CRMSYNC_DELETE_faixamargemtabeladepreco AFTER DELETE
 
 CREATE TABLE "faixaprecofrete" (
     "idfaixaprecofrete" INTEGER NOT NULL CONSTRAINT "PK_faixaprecofrete" PRIMARY KEY AUTOINCREMENT,
-    "bonificacaokm" TEXT NULL,
     "datacadastro" TEXT NULL,
     "datafimvigencia" TEXT NULL,
     "datainiciovigencia" TEXT NULL,
@@ -21461,6 +21461,7 @@ CREATE TABLE "faixaprecofrete" (
     "tipofrete" INTEGER NULL,
     "valorfinal" TEXT NULL,
     "valorkm" TEXT NULL,
+    "bonificacaokm" TEXT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -27814,8 +27815,8 @@ CREATE TRIGGER CRMSYNC_DELETE_kpiatendimento AFTER DELETE
 
 CREATE TABLE "kpinotasemitidas" (
     "idkpinotasemitidas" INTEGER NOT NULL CONSTRAINT "PK_kpinotasemitidas" PRIMARY KEY AUTOINCREMENT,
-    "data" TEXT NULL,
     "idusuario" INTEGER NULL,
+    "data" TEXT NULL,
     "valor" TEXT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
@@ -28080,19 +28081,6 @@ CREATE TRIGGER CRMSYNC_DELETE_lancamentopotencialcliente AFTER DELETE
                                         END;
 
 
-CREATE TABLE "setorlead" (
-    "idsetorlead" INTEGER NOT NULL CONSTRAINT "PK_setorlead" PRIMARY KEY AUTOINCREMENT,
-    "ativo" INTEGER NOT NULL DEFAULT (1),
-    "descricao" TEXT NULL,
-    "idgrupoempresarial" INTEGER NULL,
-    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
-    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
-    "versionsync" INTEGER NOT NULL DEFAULT (0),
-    "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL DEFAULT (0)
-);
-
-
 CREATE TABLE "lead" (
     "idlead" INTEGER NOT NULL CONSTRAINT "PK_lead" PRIMARY KEY AUTOINCREMENT,
     "ativo" INTEGER NULL,
@@ -28179,10 +28167,10 @@ CREATE TRIGGER CRMSYNC_DELETE_lead AFTER DELETE
 
 CREATE TABLE "leadanexo" (
     "idleadanexo" INTEGER NOT NULL CONSTRAINT "PK_leadanexo" PRIMARY KEY AUTOINCREMENT,
+    "anexo" BLOB NULL,
     "excluido" INTEGER NOT NULL,
     "idlead" INTEGER NULL,
     "nomeanexo" TEXT NULL,
-    "anexo" BLOB NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -32244,7 +32232,6 @@ CREATE TRIGGER CRMSYNC_DELETE_oportunidadeconfiguradorobrigatoriedadeporetapa AF
 
 CREATE TABLE "oportunidadefunil" (
     "idoportunidadefunil" INTEGER NOT NULL CONSTRAINT "PK_oportunidadefunil" PRIMARY KEY AUTOINCREMENT,
-    "listaetapas" TEXT NULL,
     "idoportunidade_funil" INTEGER NOT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
@@ -32445,7 +32432,7 @@ CREATE TABLE "oportunidademotivodadonaofechamento" (
     "dadodenaofechamento" INTEGER NOT NULL,
     "idoportunidademotivo" INTEGER NULL,
     "nomenclatura" TEXT NULL,
-    "obrigatorio" INTEGER NULL,
+    "obrigatorio" INTEGER NOT NULL,
     "ordem" INTEGER NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
@@ -32511,8 +32498,8 @@ CREATE TRIGGER CRMSYNC_DELETE_oportunidademotivodadonaofechamento AFTER DELETE
 
 CREATE TABLE "oportunidademotivonaofechamento" (
     "idoportunidademotivonaofechamento" INTEGER NOT NULL CONSTRAINT "PK_oportunidademotivonaofechamento" PRIMARY KEY AUTOINCREMENT,
-    "ano" TEXT NULL,
-    "comproudaconcorrencia" TEXT NULL,
+    "ano" INTEGER NULL,
+    "comproudaconcorrencia" INTEGER NOT NULL,
     "descricaomotivonaofechamento" TEXT NULL,
     "idbancocooperativa" INTEGER NOT NULL,
     "iddepartamentogeradorinsatisfacao" INTEGER NOT NULL,
@@ -32531,9 +32518,9 @@ CREATE TABLE "oportunidademotivonaofechamento" (
     "idusuariocadastro" INTEGER NULL,
     "indisponibilidadedeestoque" INTEGER NOT NULL,
     "precoconcorrente" TEXT NOT NULL,
-    "pretendecomprarnofuturo" TEXT NULL,
-    "programaralerta" TEXT NULL,
-    "tempomes" TEXT NULL,
+    "pretendecomprarnofuturo" INTEGER NOT NULL,
+    "programaralerta" INTEGER NOT NULL,
+    "tempomes" INTEGER NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -34147,14 +34134,13 @@ CREATE TABLE "parceiro" (
     "intercooperado" INTEGER NULL,
     "length" INTEGER NOT NULL,
     "linkedin" TEXT NULL,
-    "naturezadoparceiro" TEXT NULL,
     "observacao" TEXT NULL,
     "parceiropadraoconflito" TEXT NULL,
     "parecerconsultor" TEXT NULL,
     "parecergerente" TEXT NULL,
     "prestaservicomaquinaterceiro" TEXT NULL,
     "prospect" TEXT NULL,
-    "recebepremiacao" INTEGER NULL,
+    "recebepremiacao" INTEGER NOT NULL DEFAULT (0),
     "revenda" TEXT NULL,
     "tereos" TEXT NULL,
     "torlelio" INTEGER NULL,
@@ -34170,6 +34156,7 @@ CREATE TABLE "parceiro" (
     "nome" TEXT NULL,
     "numeromatricula" TEXT NULL,
     "tipopessoa" TEXT NOT NULL,
+    "naturezadoparceiro" TEXT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -38789,8 +38776,8 @@ CREATE TABLE "pomarketingplanejamentodeatividade" (
     "idatividadeparames" INTEGER NOT NULL,
     "idcultura" INTEGER NOT NULL,
     "iddor" INTEGER NOT NULL,
-    "idparceiro" INTEGER NOT NULL,
     "idpomarketinggeral" INTEGER NULL,
+    "idparceiro" INTEGER NOT NULL,
     "pompa" TEXT NULL,
     "quantidademes1" TEXT NULL,
     "quantidademes10" TEXT NULL,
@@ -40634,9 +40621,9 @@ CREATE TRIGGER CRMSYNC_DELETE_produtocultura AFTER DELETE
 
 CREATE TABLE "produtogruporemessa" (
     "idprodutogruporemessa" INTEGER NOT NULL CONSTRAINT "PK_produtogruporemessa" PRIMARY KEY AUTOINCREMENT,
-    "categoriadefrete" INTEGER NULL,
     "descricao" TEXT NULL,
     "idempresa" INTEGER NULL,
+    "categoriadefrete" INTEGER NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -43794,7 +43781,7 @@ CREATE TABLE "pvconfiguradortiponegociacao" (
     "informadadosbancarios" INTEGER NOT NULL,
     "informadadosmaquinariousado" INTEGER NOT NULL,
     "informafatordescontocomissao" INTEGER NOT NULL,
-    "informardadoscheques" TEXT NULL,
+    "informardadoscheques" INTEGER NOT NULL,
     "notificarvendedorlimitecreditoindisponivel" INTEGER NOT NULL,
     "numerodiasparaentrega" REAL NOT NULL,
     "numerodiasvalidadepedido" INTEGER NULL,
@@ -44617,7 +44604,6 @@ CREATE TABLE "pvpedido" (
     "idcliente" INTEGER NOT NULL,
     "idcultura" INTEGER NULL,
     "idestoqueciclo" INTEGER NULL,
-    "idfinanceirolog" INTEGER NULL,
     "idfilial" INTEGER NOT NULL,
     "idfilialcentrodistribuicao" INTEGER NULL,
     "idfilialfaturamento" INTEGER NOT NULL,
@@ -44644,7 +44630,6 @@ CREATE TABLE "pvpedido" (
     "idtabeladecambio" INTEGER NULL,
     "idtabelaprecofrete" INTEGER NULL,
     "idtipoveiculo" INTEGER NULL,
-    "idufprestacaoservico" INTEGER NULL,
     "idusuariocadastro" INTEGER NOT NULL,
     "idusuarioultimaalteracao" INTEGER NOT NULL,
     "informacoescomplementaresdanotafiscal" TEXT NULL,
@@ -44656,18 +44641,15 @@ CREATE TABLE "pvpedido" (
     "margempercentual" TEXT NOT NULL,
     "modalidade" INTEGER NULL,
     "modosubstituicao" INTEGER NOT NULL,
-    "motivoaprovacao" TEXT NULL,
     "nomenclaturapedido" TEXT NULL,
     "numerodiascarencia" INTEGER NULL,
     "observacao" TEXT NULL,
     "observacaofechamento" TEXT NULL,
     "observacaofrete" TEXT NULL,
     "observacoes" TEXT NULL,
-    "pvcondicaopagamento" TEXT NULL,
     "pvfretemodalidade" INTEGER NOT NULL,
     "pvfretetipo" INTEGER NULL,
     "pvfretetipodescricao" TEXT NULL,
-    "pvpedidoparcelaentidadelista" TEXT NULL,
     "parcelasvalorminimovalidas" INTEGER NOT NULL,
     "pelomenosumitemusatabelapreco" INTEGER NOT NULL,
     "percentualdedesconto" TEXT NULL,
@@ -44702,6 +44684,9 @@ CREATE TABLE "pvpedido" (
     "valortotalliquidocalculado" TEXT NOT NULL,
     "valortotalliquidocambio" TEXT NOT NULL,
     "vlpedido" TEXT NULL,
+    "idfinanceirolog" INTEGER NULL,
+    "idufprestacaoservico" INTEGER NULL,
+    "motivoaprovacao" TEXT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -45462,7 +45447,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvpedidohistoricosituacao AFTER DELETE
 
 CREATE TABLE "pvpedidoitem" (
     "idpvpedidoitem" INTEGER NOT NULL CONSTRAINT "PK_pvpedidoitem" PRIMARY KEY AUTOINCREMENT,
-    "abaterrepassedamargem" TEXT NULL,
+    "abaterrepassedamargem" INTEGER NOT NULL,
     "acrescimopercentual" TEXT NULL,
     "acrescimovalor" TEXT NULL,
     "bonificado" INTEGER NOT NULL,
@@ -45534,14 +45519,13 @@ CREATE TABLE "pvpedidoitem" (
     "isnovo" INTEGER NOT NULL,
     "isprecomanual" INTEGER NOT NULL,
     "itemdopedido" TEXT NULL,
-    "mcm" TEXT NULL,
+    "mcm" TEXT NOT NULL,
     "margemclassedeproduto" TEXT NULL,
     "margempercentual" TEXT NULL,
     "mensagemdevalidacao" TEXT NULL,
     "observacao" TEXT NULL,
     "pvpedidoitemsugestao" TEXT NULL,
     "pvpreco" TEXT NOT NULL,
-    "pvtipodoccobranca" TEXT NULL,
     "pagadortransferenciadocumental" INTEGER NOT NULL,
     "pedidodecompra" TEXT NULL,
     "percdesconto" TEXT NOT NULL,
@@ -46335,6 +46319,82 @@ CREATE TRIGGER CRMSYNC_DELETE_pvpedidoservicoatendimento AFTER DELETE
                                         END;
 
 
+CREATE TABLE "pvpedidosfaturamentoemaberto" (
+    "idpvpedidosfaturamentoemaberto" INTEGER NOT NULL CONSTRAINT "PK_pvpedidosfaturamentoemaberto" PRIMARY KEY AUTOINCREMENT,
+    "codigoempresa" TEXT NULL,
+    "codigoparceiro" TEXT NULL,
+    "codigoproduto" TEXT NULL,
+    "dataemissao" TEXT NULL,
+    "devolvida" INTEGER NULL,
+    "documento" TEXT NULL,
+    "entregue" NUMERIC NULL,
+    "faturada" TEXT NULL,
+    "parceiro" TEXT NULL,
+    "produto" TEXT NULL,
+    "saldo" NUMERIC NULL,
+    "valorliquido" NUMERIC NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
+    "synchronization_key" varchar(40) NULL,
+    "synced" INTEGER NOT NULL DEFAULT (0)
+);
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_INSERT_pvpedidosfaturamentoemaberto;
+
+
+CREATE TRIGGER CRMSYNC_INSERT_pvpedidosfaturamentoemaberto BEFORE INSERT 
+                                            ON "pvpedidosfaturamentoemaberto" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('pvpedidosfaturamentoemaberto', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'pvpedidosfaturamentoemaberto';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_pvpedidosfaturamentoemaberto;
+
+
+CREATE TRIGGER CRMSYNC_UPDATE_pvpedidosfaturamentoemaberto BEFORE UPDATE 
+                                            ON "pvpedidosfaturamentoemaberto" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                UPDATE pvpedidosfaturamentoemaberto
+                                                SET UPDATED_AT = datetime('now','localtime'),
+                                                    SYNCED=0
+                                                WHERE idpvpedidosfaturamentoemaberto = OLD.idpvpedidosfaturamentoemaberto;
+
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('pvpedidosfaturamentoemaberto', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'pvpedidosfaturamentoemaberto';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_DELETE_pvpedidosfaturamentoemaberto;
+
+
+CREATE TRIGGER CRMSYNC_DELETE_pvpedidosfaturamentoemaberto AFTER DELETE 
+                                        ON "pvpedidosfaturamentoemaberto" FOR EACH ROW
+                                        WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                             AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
+                                        BEGIN
+                                            INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pvpedidosfaturamentoemaberto',datetime('now','localtime'));
+                                        END;
+
+
 CREATE TABLE "pvpedidosubstituicao" (
     "idpvpedidosubstituicao" INTEGER NOT NULL CONSTRAINT "PK_pvpedidosubstituicao" PRIMARY KEY AUTOINCREMENT,
     "codigo" TEXT NULL,
@@ -46407,8 +46467,8 @@ CREATE TRIGGER CRMSYNC_DELETE_pvpedidosubstituicao AFTER DELETE
 
 CREATE TABLE "pvpedidosubstituicaoitem" (
     "idpvpedidosubstituicaoitem" INTEGER NOT NULL CONSTRAINT "PK_pvpedidosubstituicaoitem" PRIMARY KEY AUTOINCREMENT,
-    "idpvpedidoitem" INTEGER NULL,
     "idpvpedidosubstituicao" INTEGER NULL,
+    "idpvpedidoitem" INTEGER NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -46473,12 +46533,12 @@ CREATE TRIGGER CRMSYNC_DELETE_pvpedidosubstituicaoitem AFTER DELETE
 
 CREATE TABLE "pvpreco" (
     "idpvpreco" INTEGER NOT NULL CONSTRAINT "PK_pvpreco" PRIMARY KEY AUTOINCREMENT,
-    "grao" INTEGER NULL,
-    "idlocal" INTEGER NULL,
-    "idpvmoeda" INTEGER NULL,
     "idpvproduto" INTEGER NULL,
     "idpvtipodenegociacao" INTEGER NULL,
+    "idpvmoeda" INTEGER NULL,
     "idsafra" INTEGER NULL,
+    "idlocal" INTEGER NULL,
+    "grao" INTEGER NULL,
     "numerodiavencimento" INTEGER NULL,
     "valor" TEXT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
@@ -47692,7 +47752,6 @@ CREATE TRIGGER CRMSYNC_DELETE_pvtabelaprecousuario AFTER DELETE
 
 CREATE TABLE "pvtipodenegociacao" (
     "idpvtipodenegociacao" INTEGER NOT NULL CONSTRAINT "PK_pvtipodenegociacao" PRIMARY KEY AUTOINCREMENT,
-    "aplicacaodocumentocobranca" INTEGER NULL,
     "ativo" INTEGER NULL,
     "categoria" INTEGER NOT NULL,
     "categoriamaquinarios" INTEGER NOT NULL,
@@ -47704,10 +47763,11 @@ CREATE TABLE "pvtipodenegociacao" (
     "idgrupoempresarial" INTEGER NULL,
     "idusuariocadastro" INTEGER NOT NULL,
     "naopermitircomprasavistapfparceiro" INTEGER NOT NULL,
-    "pvcambioecomissao" TEXT NULL,
+    "pvcambioecomissao" INTEGER NOT NULL,
     "recalculaparcela" INTEGER NOT NULL,
     "troca" INTEGER NOT NULL,
     "utilizaflag" INTEGER NULL,
+    "aplicacaodocumentocobranca" INTEGER NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -47839,7 +47899,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvtipodenegociacaodocumentoreferenciado AFTER DELE
 
 CREATE TABLE "pvtipodocumentocobranca" (
     "idpvtipodocumentocobranca" INTEGER NOT NULL CONSTRAINT "PK_pvtipodocumentocobranca" PRIMARY KEY AUTOINCREMENT,
-    "ativo" INTEGER NULL,
+    "ativo" INTEGER NOT NULL,
     "descricao" TEXT NULL,
     "idbancocooperativa" INTEGER NULL,
     "idusuariocadastro" INTEGER NULL,
@@ -52353,6 +52413,73 @@ CREATE TRIGGER CRMSYNC_DELETE_servicotipoparceiro AFTER DELETE
                                         END;
 
 
+CREATE TABLE "setorlead" (
+    "idsetorlead" INTEGER NOT NULL CONSTRAINT "PK_setorlead" PRIMARY KEY AUTOINCREMENT,
+    "ativo" INTEGER NOT NULL DEFAULT (1),
+    "descricao" TEXT NULL,
+    "idgrupoempresarial" INTEGER NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
+    "synchronization_key" varchar(40) NULL,
+    "synced" INTEGER NOT NULL DEFAULT (0)
+);
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_INSERT_setorlead;
+
+
+CREATE TRIGGER CRMSYNC_INSERT_setorlead BEFORE INSERT 
+                                            ON "setorlead" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('setorlead', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'setorlead';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_setorlead;
+
+
+CREATE TRIGGER CRMSYNC_UPDATE_setorlead BEFORE UPDATE 
+                                            ON "setorlead" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                UPDATE setorlead
+                                                SET UPDATED_AT = datetime('now','localtime'),
+                                                    SYNCED=0
+                                                WHERE idsetorlead = OLD.idsetorlead;
+
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('setorlead', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'setorlead';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_DELETE_setorlead;
+
+
+CREATE TRIGGER CRMSYNC_DELETE_setorlead AFTER DELETE 
+                                        ON "setorlead" FOR EACH ROW
+                                        WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                             AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
+                                        BEGIN
+                                            INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'setorlead',datetime('now','localtime'));
+                                        END;
+
+
 CREATE TABLE "silo" (
     "idsilo" INTEGER NOT NULL CONSTRAINT "PK_silo" PRIMARY KEY AUTOINCREMENT,
     "descricao" TEXT NULL,
@@ -54369,7 +54496,6 @@ CREATE TABLE "tabeladecambio" (
     "datafimvigencia" TEXT NULL,
     "datainiciovigencia" TEXT NULL,
     "idmoedadeentrada" INTEGER NULL,
-    "listatabeladecambioitens" TEXT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -54499,11 +54625,11 @@ CREATE TRIGGER CRMSYNC_DELETE_tabeladecambiofilial AFTER DELETE
 
 CREATE TABLE "tabeladecambioitem" (
     "idtabeladecambioitem" INTEGER NOT NULL CONSTRAINT "PK_tabeladecambioitem" PRIMARY KEY AUTOINCREMENT,
-    "anodeaplicacao" INTEGER NOT NULL,
     "cotacao" TEXT NOT NULL,
     "cotacaovenda" TEXT NOT NULL,
     "idtabeladecambio" INTEGER NULL,
     "mesdeaplicacao" INTEGER NOT NULL,
+    "anodeaplicacao" INTEGER NOT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -54568,8 +54694,8 @@ CREATE TRIGGER CRMSYNC_DELETE_tabeladecambioitem AFTER DELETE
 
 CREATE TABLE "tabeladecambiotipodenegociacao" (
     "idtabeladecambiotipodenegociacao" INTEGER NOT NULL CONSTRAINT "PK_tabeladecambiotipodenegociacao" PRIMARY KEY AUTOINCREMENT,
-    "idpvtipodenegociacao" INTEGER NULL,
     "idtabeladecambio" INTEGER NULL,
+    "idpvtipodenegociacao" INTEGER NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -54779,7 +54905,6 @@ CREATE TABLE "tabelaprecofrete" (
     "descricao" TEXT NULL,
     "exibirvalorportonelada" INTEGER NOT NULL,
     "idgrupoempresarial" INTEGER NOT NULL,
-    "idpvmoeda" INTEGER NULL,
     "ilike" TEXT NULL,
     "somenteclientesassociados" INTEGER NOT NULL,
     "tbfrete" TEXT NULL,
@@ -54788,6 +54913,7 @@ CREATE TABLE "tabelaprecofrete" (
     "utilizarvaloradicionalentrega" INTEGER NOT NULL,
     "editarvalorbase" INTEGER NOT NULL,
     "exibirdistanciacobrar" INTEGER NOT NULL,
+    "idpvmoeda" INTEGER NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -54852,8 +54978,8 @@ CREATE TRIGGER CRMSYNC_DELETE_tabelaprecofrete AFTER DELETE
 
 CREATE TABLE "tabelaprecofretefreteporclassedeproduto" (
     "idtabelaprecofretefreteporclassedeproduto" INTEGER NOT NULL CONSTRAINT "PK_tabelaprecofretefreteporclassedeproduto" PRIMARY KEY AUTOINCREMENT,
-    "idclassedeproduto" INTEGER NULL,
     "idtabelaprecofrete" INTEGER NULL,
+    "idclassedeproduto" INTEGER NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -54918,8 +55044,8 @@ CREATE TRIGGER CRMSYNC_DELETE_tabelaprecofretefreteporclassedeproduto AFTER DELE
 
 CREATE TABLE "tabelaprecofretefreteporproduto" (
     "idtabelaprecofretefreteporproduto" INTEGER NOT NULL CONSTRAINT "PK_tabelaprecofretefreteporproduto" PRIMARY KEY AUTOINCREMENT,
-    "idproduto" INTEGER NULL,
     "idtabelaprecofrete" INTEGER NULL,
+    "idproduto" INTEGER NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -55591,7 +55717,7 @@ CREATE TRIGGER CRMSYNC_DELETE_tipobloqueiopedidovenda AFTER DELETE
 
 CREATE TABLE "tipodeatendimento" (
     "idtipodeatendimento" INTEGER NOT NULL CONSTRAINT "PK_tipodeatendimento" PRIMARY KEY AUTOINCREMENT,
-    "adicionatodososplanosdasafranovopedido" TEXT NULL,
+    "adicionatodososplanosdasafranovopedido" INTEGER NULL,
     "ativo" INTEGER NULL,
     "bloqueiocadastrodistancia" INTEGER NULL,
     "codigo" TEXT NULL,
@@ -57645,7 +57771,7 @@ CREATE TABLE "usuario" (
     "autologin" TEXT NULL,
     "chaveerp" TEXT NULL,
     "condicaodepagamentofixa" TEXT NULL,
-    "consultaestoque" TEXT NULL,
+    "consultaestoque" INTEGER NULL,
     "consultaestoquetabelaprecoestoque" TEXT NULL,
     "crea" TEXT NULL,
     "datacadastro" TEXT NULL,
@@ -58340,6 +58466,74 @@ CREATE TRIGGER CRMSYNC_DELETE_usuariofilial AFTER DELETE
                                         END;
 
 
+CREATE TABLE "usuariohierarquia" (
+    "idusuariohierarquia" INTEGER NOT NULL CONSTRAINT "PK_usuariohierarquia" PRIMARY KEY AUTOINCREMENT,
+    "finaldominio" NUMERIC NULL,
+    "idusuario" INTEGER NULL,
+    "idusuariohierarquiasuperior" INTEGER NULL,
+    "iniciodominio" NUMERIC NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
+    "synchronization_key" varchar(40) NULL,
+    "synced" INTEGER NOT NULL DEFAULT (0)
+);
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_INSERT_usuariohierarquia;
+
+
+CREATE TRIGGER CRMSYNC_INSERT_usuariohierarquia BEFORE INSERT 
+                                            ON "usuariohierarquia" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('usuariohierarquia', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'usuariohierarquia';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_usuariohierarquia;
+
+
+CREATE TRIGGER CRMSYNC_UPDATE_usuariohierarquia BEFORE UPDATE 
+                                            ON "usuariohierarquia" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                UPDATE usuariohierarquia
+                                                SET UPDATED_AT = datetime('now','localtime'),
+                                                    SYNCED=0
+                                                WHERE idusuariohierarquia = OLD.idusuariohierarquia;
+
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('usuariohierarquia', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'usuariohierarquia';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_DELETE_usuariohierarquia;
+
+
+CREATE TRIGGER CRMSYNC_DELETE_usuariohierarquia AFTER DELETE 
+                                        ON "usuariohierarquia" FOR EACH ROW
+                                        WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                             AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
+                                        BEGIN
+                                            INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'usuariohierarquia',datetime('now','localtime'));
+                                        END;
+
+
 CREATE TABLE "usuariolicenciamentolog" (
     "idusuariolicenciamentolog" INTEGER NOT NULL CONSTRAINT "PK_usuariolicenciamentolog" PRIMARY KEY AUTOINCREMENT,
     "decriptado" TEXT NULL,
@@ -58402,6 +58596,75 @@ CREATE TRIGGER CRMSYNC_DELETE_usuariolicenciamentolog AFTER DELETE
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
                                             VALUES (OLD.SYNCHRONIZATION_KEY,'usuariolicenciamentolog',datetime('now','localtime'));
+                                        END;
+
+
+CREATE TABLE "usuariolocal" (
+    "idusuariolocal" INTEGER NOT NULL CONSTRAINT "PK_usuariolocal" PRIMARY KEY AUTOINCREMENT,
+    "chaveerp" TEXT NULL,
+    "datafimvigencia" TEXT NULL,
+    "datainiciovigencia" TEXT NULL,
+    "idlocal" INTEGER NULL,
+    "idusuario" INTEGER NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
+    "synchronization_key" varchar(40) NULL,
+    "synced" INTEGER NOT NULL DEFAULT (0)
+);
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_INSERT_usuariolocal;
+
+
+CREATE TRIGGER CRMSYNC_INSERT_usuariolocal BEFORE INSERT 
+                                            ON "usuariolocal" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('usuariolocal', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'usuariolocal';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_usuariolocal;
+
+
+CREATE TRIGGER CRMSYNC_UPDATE_usuariolocal BEFORE UPDATE 
+                                            ON "usuariolocal" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                UPDATE usuariolocal
+                                                SET UPDATED_AT = datetime('now','localtime'),
+                                                    SYNCED=0
+                                                WHERE idusuariolocal = OLD.idusuariolocal;
+
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('usuariolocal', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'usuariolocal';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_DELETE_usuariolocal;
+
+
+CREATE TRIGGER CRMSYNC_DELETE_usuariolocal AFTER DELETE 
+                                        ON "usuariolocal" FOR EACH ROW
+                                        WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                             AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
+                                        BEGIN
+                                            INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'usuariolocal',datetime('now','localtime'));
                                         END;
 
 
@@ -58679,111 +58942,6 @@ CREATE TRIGGER CRMSYNC_DELETE_usuarioproduto AFTER DELETE
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
                                             VALUES (OLD.SYNCHRONIZATION_KEY,'usuarioproduto',datetime('now','localtime'));
-                                        END;
-
-
-CREATE TABLE "pvpedidosfaturamentoemaberto" (
-    "idpvpedidosfaturamentoemaberto" INTEGER NOT NULL CONSTRAINT "PK_pvpedidosfaturamentoemaberto" PRIMARY KEY AUTOINCREMENT,
-    "codigoempresa" TEXT NULL,
-    "codigoparceiro" TEXT NULL,
-    "codigoproduto" TEXT NULL,
-    "dataemissao" TEXT NULL,
-    "devolvida" TEXT NULL,
-    "documento" TEXT NULL,
-    "entregue" TEXT NULL,
-    "faturada" TEXT NULL,
-    "parceiro" TEXT NULL,
-    "produto" TEXT NULL,
-    "saldo" TEXT NULL,
-    "valorliquido" TEXT NULL,
-    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
-    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
-    "versionsync" INTEGER NOT NULL DEFAULT (0),
-    "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL DEFAULT (0)
-);
-
-
-CREATE TABLE "usuariohierarquia" (
-    "idusuariohierarquia" INTEGER NOT NULL CONSTRAINT "PK_usuariohierarquia" PRIMARY KEY AUTOINCREMENT,
-    "finaldominio" TEXT NULL,
-    "idusuario" INTEGER NULL,
-    "idusuariohierarquiasuperior" INTEGER NULL,
-    "iniciodominio" TEXT NULL,
-    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
-    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
-    "versionsync" INTEGER NOT NULL DEFAULT (0),
-    "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL DEFAULT (0)
-);
-
-
-CREATE TABLE "usuariolocal" (
-    "idusuariolocal" INTEGER NOT NULL CONSTRAINT "PK_usuariolocal" PRIMARY KEY AUTOINCREMENT,
-    "chaveerp" TEXT NULL,
-    "datafimvigencia" TEXT NULL,
-    "datainiciovigencia" TEXT NULL,
-    "idlocal" INTEGER NULL,
-    "idusuario" INTEGER NULL,
-    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
-    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
-    "versionsync" INTEGER NOT NULL DEFAULT (0),
-    "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL DEFAULT (0)
-);
-
-
-DROP TRIGGER IF EXISTS CRMSYNC_INSERT_usuariolocal;
-
-
-CREATE TRIGGER CRMSYNC_INSERT_usuariolocal BEFORE INSERT 
-                                            ON "usuariolocal" FOR EACH ROW
-                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
-                                            BEGIN
-                                                INSERT OR IGNORE INTO controlesincronizacao 
-                                                        (table_name, local_timestamp,local_synced) 
-                                                    VALUES ('usuariolocal', datetime('now','localtime'),0);
-                                                    
-                                                UPDATE controlesincronizacao
-                                                    SET local_timestamp = datetime('now','localtime'),
-                                                        local_synced = 0
-                                                    WHERE table_name = 'usuariolocal';
-                                            END;
-
-
-DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_usuariolocal;
-
-
-CREATE TRIGGER CRMSYNC_UPDATE_usuariolocal BEFORE UPDATE 
-                                            ON "usuariolocal" FOR EACH ROW
-                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
-                                            BEGIN
-                                                UPDATE usuariolocal
-                                                SET UPDATED_AT = datetime('now','localtime'),
-                                                    SYNCED=0
-                                                WHERE idusuariolocal = OLD.idusuariolocal;
-
-                                                INSERT OR IGNORE INTO controlesincronizacao 
-                                                        (table_name, local_timestamp,local_synced) 
-                                                    VALUES ('usuariolocal', datetime('now','localtime'),0);
-                                                    
-                                                UPDATE controlesincronizacao
-                                                    SET local_timestamp = datetime('now','localtime'),
-                                                        local_synced = 0
-                                                    WHERE table_name = 'usuariolocal';
-                                            END;
-
-
-DROP TRIGGER IF EXISTS CRMSYNC_DELETE_usuariolocal;
-
-
-CREATE TRIGGER CRMSYNC_DELETE_usuariolocal AFTER DELETE 
-                                        ON "usuariolocal" FOR EACH ROW
-                                        WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
-                                             AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
-                                        BEGIN
-                                            INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,'usuariolocal',datetime('now','localtime'));
                                         END;
 
 

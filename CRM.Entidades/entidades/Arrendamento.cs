@@ -14,5 +14,7 @@ namespace CRM.Entidades.entidades
         public DateTime? DataTermino { get; set; }
         [Column("IDARRENDAMENTOSEQ")]
         public long? Idarrendamentoseq { get; set; }
+        [Column("CHAVEERP")]
+        public string ChaveERP { get; set; }
     }
 }

@@ -20,5 +20,7 @@ namespace CRM.Entidades.entidades
         public long? IDUsuario { get; set; }
         [Column("SITUACAO")]
         public int? Situacao { get; set; }
+        [Column("JUSTIFICATIVA")]
+        public string Justificativa { get; set; }
     }
 }

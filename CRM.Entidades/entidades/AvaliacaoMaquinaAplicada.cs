@@ -22,7 +22,7 @@ namespace CRM.Entidades.entidades
         [Column("DATAHORACADASTRO")]
         public DateTime DataHoraCadastro { get; set; }
         [Column("DATAHORAULTIMAALTERACAO")]
-        public DateTime DataHoraUltimaAlteracao { get; set; }
+        public DateTime? DataHoraUltimaAlteracao { get; set; }
         [NotMapped]
         public string DescricaoConfigurador { get; set; }
         [NotMapped]

@@ -62,7 +62,7 @@ namespace CRM.Entidades.entidades
         [Column("QUANTIDADE")]
         public decimal Quantidade { get; set; }
         [Column("QUANTIDADESALDO")]
-        public decimal QuantidadeSaldo { get; set; }
+        public decimal? QuantidadeSaldo { get; set; }
         [NotMapped]
         public int Status { get; set; }
         [Column("TIPOITEM")]

@@ -14,7 +14,7 @@ namespace CRM.Entidades.entidades
         public DateTime? DataCotacao { get; set; }
         [Column("IDSAFRA")]
         public long? IDSafra { get; set; }
-        [NotMapped]
+        [Column("VALOR")]
         public decimal Valor { get; set; }
     }
 }

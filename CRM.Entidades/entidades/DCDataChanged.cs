@@ -22,7 +22,7 @@ namespace CRM.Entidades.entidades
         [Column("ID")]
         public long ID { get; set; }
         [Column("IDUSUARIO")]
-        public long IDUsuario { get; set; }
+        public long? IDUsuario { get; set; }
         [Column("IDDCDATACHANGEDLOG")]
         public long? Iddcdatachangedlog { get; set; }
         [Column("ORIGEM")]

@@ -13,9 +13,9 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDDCLOGESTATISTICA")]
         public long iddclogestatistica { get; set; }
-        [NotMapped]
+        [Column("DATAHORAFIM")]
         public DateTime DataHoraFim { get; set; }
-        [NotMapped]
+        [Column("DATAHORAINICIO")]
         public DateTime DataHoraInicio { get; set; }
         [Column("TIPOESTATISTICA")]
         public string tipoestatistica { get; set; }

@@ -10,11 +10,15 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDFLUXODEATIVIDADEACOMPANHAMENTOJUSTIFICATIVA")]
         public long IDFluxoDeAtividadeAcompanhamentoJustificativa { get; set; }
-        [NotMapped]
+        [Column("DATAHORACADASTRO")]
         public DateTime DataHoraCadastro { get; set; }
+        [Column("IDFLUXODEATIVIDADEACOMPANHAMENTO")]
+        public long? IDFluxoDeAtividadeAcompanhamento { get; set; }
+        [Column("IDFLUXODEATIVIDADEETAPA")]
+        public long? IDFluxoDeAtividadeEtapa { get; set; }
         [Column("IDJUSTIFICATIVA")]
         public long? IDJustificativa { get; set; }
-        [NotMapped]
+        [Column("IDUSUARIOCADASTRO")]
         public long IDUsuarioCadastro { get; set; }
     }
 }

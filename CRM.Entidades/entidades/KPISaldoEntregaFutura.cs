@@ -16,7 +16,7 @@ namespace CRM.Entidades.entidades
         public long? IDParceiro { get; set; }
         [NotMapped]
         public string NomeParceiro { get; set; }
-        [NotMapped]
+        [Column("SALDOMESATUAL")]
         public decimal SaldoMesAtual { get; set; }
     }
 }

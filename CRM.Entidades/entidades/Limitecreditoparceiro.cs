@@ -24,5 +24,9 @@ namespace CRM.Entidades.entidades
         public decimal? ValorUtilizado { get; set; }
         [Column("VALORLIMITE")]
         public decimal? Valorlimite { get; set; }
+        [Column("IDAREADENEGOCIO")]
+        public long? IDAreaDeNegocio { get; set; }
+        [Column("VALORUTILIZADOCARTEIRA")]
+        public decimal? ValorUtilizadoCarteira { get; set; }
     }
 }

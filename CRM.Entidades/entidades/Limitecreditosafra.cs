@@ -18,5 +18,11 @@ namespace CRM.Entidades.entidades
         public long? IDParceiro { get; set; }
         [Column("IDSAFRA")]
         public long? IDSafra { get; set; }
+        [Column("VALORLIMITE")]
+        public decimal? ValorLimite { get; set; }
+        [Column("VALORUTILIZADO")]
+        public decimal? ValorUtilizado { get; set; }
+        [Column("VALORUTILIZADOCARTEIRA")]
+        public decimal? ValorUtilizadoCarteira { get; set; }
     }
 }

@@ -46,5 +46,7 @@ namespace CRM.Entidades.entidades
         public decimal? Quantidade { get; set; }
         [Column("VALOR")]
         public decimal? Valor { get; set; }
+        [Column("TIPOOPERACAO")]
+        public string TipoOperacao { get; set; }
     }
 }

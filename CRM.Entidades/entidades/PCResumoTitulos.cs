@@ -19,5 +19,9 @@ namespace CRM.Entidades.entidades
         public int? Ordem { get; set; }
         [Column("VENCIDO")]
         public string Vencido { get; set; }
+        [Column("QUANTIDADE")]
+        public decimal? Quantidade { get; set; }
+        [Column("VALOR")]
+        public decimal? Valor { get; set; }
     }
 }

@@ -108,5 +108,29 @@ namespace CRM.Entidades.entidades
         public int RealizadaParaMes { get; set; }
         [NotMapped]
         public List<POMarketingPlanejamentoDeAtividadeRealizada> listRealizadas { get; set; }
+        [Column("VALORMES1")]
+        public decimal? ValorMes1 { get; set; }
+        [Column("VALORMES10")]
+        public decimal? ValorMes10 { get; set; }
+        [Column("VALORMES11")]
+        public decimal? ValorMes11 { get; set; }
+        [Column("VALORMES12")]
+        public decimal? ValorMes12 { get; set; }
+        [Column("VALORMES2")]
+        public decimal? ValorMes2 { get; set; }
+        [Column("VALORMES3")]
+        public decimal? ValorMes3 { get; set; }
+        [Column("VALORMES4")]
+        public decimal? ValorMes4 { get; set; }
+        [Column("VALORMES5")]
+        public decimal? ValorMes5 { get; set; }
+        [Column("VALORMES6")]
+        public decimal? ValorMes6 { get; set; }
+        [Column("VALORMES7")]
+        public decimal? ValorMes7 { get; set; }
+        [Column("VALORMES8")]
+        public decimal? ValorMes8 { get; set; }
+        [Column("VALORMES9")]
+        public decimal? ValorMes9 { get; set; }
     }
 }

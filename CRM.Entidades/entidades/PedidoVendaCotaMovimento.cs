@@ -22,5 +22,7 @@ namespace CRM.Entidades.entidades
         public string Processado { get; set; }
         [Column("QUANTIDADEUTILIZADA")]
         public decimal? Quantidadeutilizada { get; set; }
+        [Column("OBSERVACAO")]
+        public string Observacao { get; set; }
     }
 }

@@ -80,5 +80,9 @@ namespace CRM.Entidades.entidades
         public string rg { get; set; }
         [Column("SEXO")]
         public decimal sexo { get; set; }
+        [Column("CHAVEERP")]
+        public string ChaveERP { get; set; }
+        [Column("OPERADORACELULAR")]
+        public string OperadoraCelular { get; set; }
     }
 }

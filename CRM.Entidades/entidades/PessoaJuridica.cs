@@ -52,5 +52,13 @@ namespace CRM.Entidades.entidades
         public DateTime? dataFundacao { get; set; }
         [Column("NUMEROFUNCIONARIOS")]
         public decimal? numeroFuncionarios { get; set; }
+        [Column("BLOQUEADO")] [SqliteDefault("0")]
+        public bool Bloqueado { get; set; }
+        [Column("CHAVEERP")]
+        public string ChaveERP { get; set; }
+        [Column("IDREGIMETRIBUTARIO")]
+        public long? IDRegimeTributario { get; set; }
+        [Column("TIPOCLIENTE")]
+        public int? TipoCliente { get; set; }
     }
 }

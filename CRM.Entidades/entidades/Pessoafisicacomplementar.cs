@@ -24,5 +24,7 @@ namespace CRM.Entidades.entidades
         public long? IDPessoaFisica { get; set; }
         [Column("IDPESSOAFISICACOMPLEMENTARSEQ")]
         public long? Idpessoafisicacomplementarseq { get; set; }
+        [Column("CHAVEERP")]
+        public string ChaveERP { get; set; }
     }
 }

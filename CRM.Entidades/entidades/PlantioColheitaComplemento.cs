@@ -24,11 +24,11 @@ namespace CRM.Entidades.entidades
         public long IDPlantioColheita { get; set; }
         [Column("IDSTAND")]
         public long? IDStand { get; set; }
-        [Column("IRRIGADO")]
+        [Column("IRRIGADO")] [SqliteDefault("0")]
         public int Irrigado { get; set; }
         [Column("PLANTASPORMETRO")]
         public decimal? PlantasPorMetro { get; set; }
-        [Column("POSSUISEGURO")]
+        [Column("POSSUISEGURO")] [SqliteDefault("0")]
         public int PossuiSeguro { get; set; }
         [Column("SEMEADURA")]
         public decimal? Semeadura { get; set; }
@@ -38,5 +38,11 @@ namespace CRM.Entidades.entidades
         public Stand StandEntidade { get; set; }
         [Column("RECOMENDACAOCOMPRA")]
         public string recomendacaoCompra { get; set; }
+        [Column("DATAHORACADASTRO")]
+        public DateTime? DataHoraCadastro { get; set; }
+        [Column("IDUSUARIOCADASTRO")]
+        public long? IDUsuarioCadastro { get; set; }
+        [Column("SEMENTE")]
+        public int? Semente { get; set; }
     }
 }

@@ -14,5 +14,7 @@ namespace CRM.Entidades.entidades
         public DateTime? DataVenda { get; set; }
         [Column("IDPOSSESEQ")]
         public long? Idposseseq { get; set; }
+        [Column("CHAVEERP")]
+        public string ChaveERP { get; set; }
     }
 }

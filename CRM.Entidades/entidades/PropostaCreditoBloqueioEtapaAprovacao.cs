@@ -22,5 +22,7 @@ namespace CRM.Entidades.entidades
         public int? Situacao { get; set; }
         [Column("VALORSUGERIDO")]
         public decimal? Valorsugerido { get; set; }
+        [Column("JUSTIFICATIVA")]
+        public string Justificativa { get; set; }
     }
 }

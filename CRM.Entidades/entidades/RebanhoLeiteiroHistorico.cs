@@ -27,7 +27,7 @@ namespace CRM.Entidades.entidades
         public long IdRaca { get; set; }
         [Column("IDVISTORIAREBANHOLEITEIRO")]
         public long IdVistoriaRebanhoLeiteiro { get; set; }
-        [Column("MOSTRASEPARADORDATA")]
+        [NotMapped]
         public bool MostraSeparadorData { get; set; }
         [Column("NUMEROANIMAIS")]
         public decimal NumeroAnimais { get; set; }

@@ -80,5 +80,7 @@ namespace CRM.Entidades.entidades
         public string variedade_descricao { get; set; }
         [Column("VAZAOTANQUE")]
         public decimal? vazaoTanque { get; set; }
+        [Column("AREA")]
+        public decimal? Area { get; set; }
     }
 }

@@ -97,5 +97,7 @@ namespace CRM.Entidades.entidades
         public string UsuarioGerente { get; set; }
         [Column("VENDEPRODUTOSEMPRECO")]
         public decimal? Vendeprodutosempreco { get; set; }
+        [Column("SOLICITARSENHA")]
+        public bool? SolicitarSenha { get; set; }
     }
 }

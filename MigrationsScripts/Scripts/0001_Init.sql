@@ -1042,6 +1042,7 @@ CREATE TABLE "arrendamento" (
     "idarrendamento" INTEGER NOT NULL CONSTRAINT "PK_arrendamento" PRIMARY KEY AUTOINCREMENT,
     "datatermino" TEXT NULL,
     "idarrendamentoseq" INTEGER NULL,
+    "chaveerp" TEXT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -1606,6 +1607,7 @@ CREATE TABLE "avaliacaocampodemonstrativobloqueioetapaaprovacao" (
     "idavaliacaocampodemonstrativobloqueioetapa" INTEGER NULL,
     "idusuario" INTEGER NULL,
     "situacao" INTEGER NULL,
+    "justificativa" TEXT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -2070,7 +2072,7 @@ CREATE TABLE "avaliacaomaquinaaplicada" (
     "idavaliacaomaquinaaplicada" INTEGER NOT NULL CONSTRAINT "PK_avaliacaomaquinaaplicada" PRIMARY KEY AUTOINCREMENT,
     "codigo" INTEGER NOT NULL,
     "datahoracadastro" TEXT NOT NULL,
-    "datahoraultimaalteracao" TEXT NOT NULL,
+    "datahoraultimaalteracao" TEXT NULL,
     "idconfiguradoravaliacao" INTEGER NOT NULL,
     "idetapa" INTEGER NOT NULL,
     "idfilial" INTEGER NOT NULL,
@@ -15560,6 +15562,71 @@ CREATE TRIGGER CRMSYNC_DELETE_consentimentolgpd AFTER DELETE
                                         END;
 
 
+CREATE TABLE "consumoanimal" (
+    "idconsumoanimal" INTEGER NOT NULL CONSTRAINT "PK_consumoanimal" PRIMARY KEY AUTOINCREMENT,
+    "idraca" INTEGER NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
+    "synchronization_key" varchar(40) NULL,
+    "synced" INTEGER NOT NULL DEFAULT (0)
+);
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_INSERT_consumoanimal;
+
+
+CREATE TRIGGER CRMSYNC_INSERT_consumoanimal BEFORE INSERT 
+                                            ON "consumoanimal" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('consumoanimal', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'consumoanimal';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_consumoanimal;
+
+
+CREATE TRIGGER CRMSYNC_UPDATE_consumoanimal BEFORE UPDATE 
+                                            ON "consumoanimal" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                UPDATE consumoanimal
+                                                SET UPDATED_AT = datetime('now','localtime'),
+                                                    SYNCED=0
+                                                WHERE idconsumoanimal = OLD.idconsumoanimal;
+
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('consumoanimal', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'consumoanimal';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_DELETE_consumoanimal;
+
+
+CREATE TRIGGER CRMSYNC_DELETE_consumoanimal AFTER DELETE 
+                                        ON "consumoanimal" FOR EACH ROW
+                                        WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                             AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
+                                        BEGIN
+                                            INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'consumoanimal',datetime('now','localtime'));
+                                        END;
+
+
 CREATE TABLE "containeretapavisivel" (
     "idcontaineretapavisivel" INTEGER NOT NULL CONSTRAINT "PK_containeretapavisivel" PRIMARY KEY AUTOINCREMENT,
     "idusuario" INTEGER NULL,
@@ -15867,6 +15934,7 @@ CREATE TABLE "contratofuturotalhaofisico" (
     "datahorainiciovigencia" TEXT NULL,
     "idcontratofuturo" INTEGER NULL,
     "idtalhaofisico" INTEGER NULL,
+    "area" TEXT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -16398,6 +16466,74 @@ CREATE TRIGGER CRMSYNC_DELETE_controleflorestal AFTER DELETE
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
                                             VALUES (OLD.SYNCHRONIZATION_KEY,'controleflorestal',datetime('now','localtime'));
+                                        END;
+
+
+CREATE TABLE "controlelimitecredito" (
+    "idcontrolelimitecredito" INTEGER NOT NULL CONSTRAINT "PK_controlelimitecredito" PRIMARY KEY AUTOINCREMENT,
+    "idlimitecredito" INTEGER NULL,
+    "idpedido" INTEGER NULL,
+    "idpvpedido" INTEGER NULL,
+    "valorutilizado" TEXT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
+    "synchronization_key" varchar(40) NULL,
+    "synced" INTEGER NOT NULL DEFAULT (0)
+);
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_INSERT_controlelimitecredito;
+
+
+CREATE TRIGGER CRMSYNC_INSERT_controlelimitecredito BEFORE INSERT 
+                                            ON "controlelimitecredito" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('controlelimitecredito', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'controlelimitecredito';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_controlelimitecredito;
+
+
+CREATE TRIGGER CRMSYNC_UPDATE_controlelimitecredito BEFORE UPDATE 
+                                            ON "controlelimitecredito" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                UPDATE controlelimitecredito
+                                                SET UPDATED_AT = datetime('now','localtime'),
+                                                    SYNCED=0
+                                                WHERE idcontrolelimitecredito = OLD.idcontrolelimitecredito;
+
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('controlelimitecredito', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'controlelimitecredito';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_DELETE_controlelimitecredito;
+
+
+CREATE TRIGGER CRMSYNC_DELETE_controlelimitecredito AFTER DELETE 
+                                        ON "controlelimitecredito" FOR EACH ROW
+                                        WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                             AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
+                                        BEGIN
+                                            INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'controlelimitecredito',datetime('now','localtime'));
                                         END;
 
 
@@ -17132,7 +17268,7 @@ CREATE TABLE "cotacaoitem" (
     "percentualcomissaoagente" TEXT NOT NULL,
     "percentualdesconto" TEXT NOT NULL,
     "quantidade" TEXT NOT NULL,
-    "quantidadesaldo" TEXT NOT NULL,
+    "quantidadesaldo" TEXT NULL,
     "tipoitem" INTEGER NOT NULL,
     "unidademedidavenda" TEXT NULL,
     "valoralvo" TEXT NOT NULL,
@@ -17276,6 +17412,7 @@ CREATE TABLE "cotacaoptax" (
     "idcotacaoptax" INTEGER NOT NULL CONSTRAINT "PK_cotacaoptax" PRIMARY KEY AUTOINCREMENT,
     "datacotacao" TEXT NULL,
     "idsafra" INTEGER NULL,
+    "valor" TEXT NOT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -17982,7 +18119,7 @@ CREATE TABLE "dcdatachanged" (
     "datacadastro" TEXT NULL,
     "dbid" TEXT NOT NULL,
     "id" INTEGER NOT NULL,
-    "idusuario" INTEGER NOT NULL,
+    "idusuario" INTEGER NULL,
     "iddcdatachangedlog" INTEGER NULL,
     "origem" TEXT NULL,
     "syncid" INTEGER NOT NULL,
@@ -18016,6 +18153,8 @@ CREATE TABLE "dcerrolog" (
 
 CREATE TABLE "dclogestatistica" (
     "iddclogestatistica" INTEGER NOT NULL CONSTRAINT "PK_dclogestatistica" PRIMARY KEY AUTOINCREMENT,
+    "datahorafim" TEXT NOT NULL,
+    "datahorainicio" TEXT NOT NULL,
     "tipoestatistica" TEXT NULL
 );
 
@@ -21798,6 +21937,72 @@ CREATE TRIGGER CRMSYNC_DELETE_filial AFTER DELETE
                                         END;
 
 
+CREATE TABLE "filialembalagem" (
+    "idfilialembalagem" INTEGER NOT NULL CONSTRAINT "PK_filialembalagem" PRIMARY KEY AUTOINCREMENT,
+    "idembalagem" INTEGER NULL,
+    "idfilial" INTEGER NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
+    "synchronization_key" varchar(40) NULL,
+    "synced" INTEGER NOT NULL DEFAULT (0)
+);
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_INSERT_filialembalagem;
+
+
+CREATE TRIGGER CRMSYNC_INSERT_filialembalagem BEFORE INSERT 
+                                            ON "filialembalagem" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('filialembalagem', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'filialembalagem';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_filialembalagem;
+
+
+CREATE TRIGGER CRMSYNC_UPDATE_filialembalagem BEFORE UPDATE 
+                                            ON "filialembalagem" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                UPDATE filialembalagem
+                                                SET UPDATED_AT = datetime('now','localtime'),
+                                                    SYNCED=0
+                                                WHERE idfilialembalagem = OLD.idfilialembalagem;
+
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('filialembalagem', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'filialembalagem';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_DELETE_filialembalagem;
+
+
+CREATE TRIGGER CRMSYNC_DELETE_filialembalagem AFTER DELETE 
+                                        ON "filialembalagem" FOR EACH ROW
+                                        WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                             AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
+                                        BEGIN
+                                            INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'filialembalagem',datetime('now','localtime'));
+                                        END;
+
+
 CREATE TABLE "filialregiao" (
     "idfilialregiao" INTEGER NOT NULL CONSTRAINT "PK_filialregiao" PRIMARY KEY AUTOINCREMENT,
     "datafimvigencia" TEXT NULL,
@@ -22403,6 +22608,145 @@ CREATE TRIGGER CRMSYNC_DELETE_fluxodeatividadeacompanhamento AFTER DELETE
                                         END;
 
 
+CREATE TABLE "fluxodeatividadeacompanhamentoagenda" (
+    "idfluxodeatividadeacompanhamentoagenda" INTEGER NOT NULL CONSTRAINT "PK_fluxodeatividadeacompanhamentoagenda" PRIMARY KEY AUTOINCREMENT,
+    "datahoracadastro" TEXT NULL,
+    "idfluxodeatividadeacompanhamento" INTEGER NULL,
+    "idfluxodeatividadeetapa" INTEGER NULL,
+    "idagenda" INTEGER NULL,
+    "idusuariocadastro" INTEGER NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
+    "synchronization_key" varchar(40) NULL,
+    "synced" INTEGER NOT NULL DEFAULT (0)
+);
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_INSERT_fluxodeatividadeacompanhamentoagenda;
+
+
+CREATE TRIGGER CRMSYNC_INSERT_fluxodeatividadeacompanhamentoagenda BEFORE INSERT 
+                                            ON "fluxodeatividadeacompanhamentoagenda" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('fluxodeatividadeacompanhamentoagenda', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'fluxodeatividadeacompanhamentoagenda';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_fluxodeatividadeacompanhamentoagenda;
+
+
+CREATE TRIGGER CRMSYNC_UPDATE_fluxodeatividadeacompanhamentoagenda BEFORE UPDATE 
+                                            ON "fluxodeatividadeacompanhamentoagenda" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                UPDATE fluxodeatividadeacompanhamentoagenda
+                                                SET UPDATED_AT = datetime('now','localtime'),
+                                                    SYNCED=0
+                                                WHERE idfluxodeatividadeacompanhamentoagenda = OLD.idfluxodeatividadeacompanhamentoagenda;
+
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('fluxodeatividadeacompanhamentoagenda', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'fluxodeatividadeacompanhamentoagenda';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_DELETE_fluxodeatividadeacompanhamentoagenda;
+
+
+CREATE TRIGGER CRMSYNC_DELETE_fluxodeatividadeacompanhamentoagenda AFTER DELETE 
+                                        ON "fluxodeatividadeacompanhamentoagenda" FOR EACH ROW
+                                        WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                             AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
+                                        BEGIN
+                                            INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'fluxodeatividadeacompanhamentoagenda',datetime('now','localtime'));
+                                        END;
+
+
+CREATE TABLE "fluxodeatividadeacompanhamentocolheita" (
+    "idfluxodeatividadeacompanhamentocolheita" INTEGER NOT NULL CONSTRAINT "PK_fluxodeatividadeacompanhamentocolheita" PRIMARY KEY AUTOINCREMENT,
+    "datahoracadastro" TEXT NULL,
+    "idfluxodeatividadeacompanhamento" INTEGER NULL,
+    "idfluxodeatividadeetapa" INTEGER NULL,
+    "idcolheita" INTEGER NULL,
+    "idplantio" INTEGER NULL,
+    "idusuariocadastro" INTEGER NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
+    "synchronization_key" varchar(40) NULL,
+    "synced" INTEGER NOT NULL DEFAULT (0)
+);
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_INSERT_fluxodeatividadeacompanhamentocolheita;
+
+
+CREATE TRIGGER CRMSYNC_INSERT_fluxodeatividadeacompanhamentocolheita BEFORE INSERT 
+                                            ON "fluxodeatividadeacompanhamentocolheita" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('fluxodeatividadeacompanhamentocolheita', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'fluxodeatividadeacompanhamentocolheita';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_fluxodeatividadeacompanhamentocolheita;
+
+
+CREATE TRIGGER CRMSYNC_UPDATE_fluxodeatividadeacompanhamentocolheita BEFORE UPDATE 
+                                            ON "fluxodeatividadeacompanhamentocolheita" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                UPDATE fluxodeatividadeacompanhamentocolheita
+                                                SET UPDATED_AT = datetime('now','localtime'),
+                                                    SYNCED=0
+                                                WHERE idfluxodeatividadeacompanhamentocolheita = OLD.idfluxodeatividadeacompanhamentocolheita;
+
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('fluxodeatividadeacompanhamentocolheita', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'fluxodeatividadeacompanhamentocolheita';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_DELETE_fluxodeatividadeacompanhamentocolheita;
+
+
+CREATE TRIGGER CRMSYNC_DELETE_fluxodeatividadeacompanhamentocolheita AFTER DELETE 
+                                        ON "fluxodeatividadeacompanhamentocolheita" FOR EACH ROW
+                                        WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                             AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
+                                        BEGIN
+                                            INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'fluxodeatividadeacompanhamentocolheita',datetime('now','localtime'));
+                                        END;
+
+
 CREATE TABLE "fluxodeatividadeacompanhamentohistorico" (
     "idfluxodeatividadeacompanhamentohistorico" INTEGER NOT NULL CONSTRAINT "PK_fluxodeatividadeacompanhamentohistorico" PRIMARY KEY AUTOINCREMENT,
     "datahora" TEXT NULL,
@@ -22472,7 +22816,11 @@ CREATE TRIGGER CRMSYNC_DELETE_fluxodeatividadeacompanhamentohistorico AFTER DELE
 
 CREATE TABLE "fluxodeatividadeacompanhamentojustificativa" (
     "idfluxodeatividadeacompanhamentojustificativa" INTEGER NOT NULL CONSTRAINT "PK_fluxodeatividadeacompanhamentojustificativa" PRIMARY KEY AUTOINCREMENT,
+    "datahoracadastro" TEXT NOT NULL,
+    "idfluxodeatividadeacompanhamento" INTEGER NULL,
+    "idfluxodeatividadeetapa" INTEGER NULL,
     "idjustificativa" INTEGER NULL,
+    "idusuariocadastro" INTEGER NOT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -22537,8 +22885,12 @@ CREATE TRIGGER CRMSYNC_DELETE_fluxodeatividadeacompanhamentojustificativa AFTER 
 
 CREATE TABLE "fluxodeatividadeacompanhamentoocorrencia" (
     "idfluxodeatividadeacompanhamentoocorrencia" INTEGER NOT NULL CONSTRAINT "PK_fluxodeatividadeacompanhamentoocorrencia" PRIMARY KEY AUTOINCREMENT,
+    "datahoracadastro" TEXT NULL,
     "idfluxodeatividadeacompanhamento" INTEGER NULL,
+    "idfluxodeatividadeetapa" INTEGER NULL,
     "idocorrenciaidentificada" INTEGER NULL,
+    "idplantio" INTEGER NULL,
+    "idusuariocadastro" INTEGER NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -22598,6 +22950,423 @@ CREATE TRIGGER CRMSYNC_DELETE_fluxodeatividadeacompanhamentoocorrencia AFTER DEL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
                                             VALUES (OLD.SYNCHRONIZATION_KEY,'fluxodeatividadeacompanhamentoocorrencia',datetime('now','localtime'));
+                                        END;
+
+
+CREATE TABLE "fluxodeatividadeacompanhamentoplantio" (
+    "idfluxodeatividadeacompanhamentoplantio" INTEGER NOT NULL CONSTRAINT "PK_fluxodeatividadeacompanhamentoplantio" PRIMARY KEY AUTOINCREMENT,
+    "datahoracadastro" TEXT NULL,
+    "idfluxodeatividadeacompanhamento" INTEGER NULL,
+    "idfluxodeatividadeetapa" INTEGER NULL,
+    "idplantio" INTEGER NULL,
+    "idusuariocadastro" INTEGER NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
+    "synchronization_key" varchar(40) NULL,
+    "synced" INTEGER NOT NULL DEFAULT (0)
+);
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_INSERT_fluxodeatividadeacompanhamentoplantio;
+
+
+CREATE TRIGGER CRMSYNC_INSERT_fluxodeatividadeacompanhamentoplantio BEFORE INSERT 
+                                            ON "fluxodeatividadeacompanhamentoplantio" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('fluxodeatividadeacompanhamentoplantio', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'fluxodeatividadeacompanhamentoplantio';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_fluxodeatividadeacompanhamentoplantio;
+
+
+CREATE TRIGGER CRMSYNC_UPDATE_fluxodeatividadeacompanhamentoplantio BEFORE UPDATE 
+                                            ON "fluxodeatividadeacompanhamentoplantio" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                UPDATE fluxodeatividadeacompanhamentoplantio
+                                                SET UPDATED_AT = datetime('now','localtime'),
+                                                    SYNCED=0
+                                                WHERE idfluxodeatividadeacompanhamentoplantio = OLD.idfluxodeatividadeacompanhamentoplantio;
+
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('fluxodeatividadeacompanhamentoplantio', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'fluxodeatividadeacompanhamentoplantio';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_DELETE_fluxodeatividadeacompanhamentoplantio;
+
+
+CREATE TRIGGER CRMSYNC_DELETE_fluxodeatividadeacompanhamentoplantio AFTER DELETE 
+                                        ON "fluxodeatividadeacompanhamentoplantio" FOR EACH ROW
+                                        WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                             AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
+                                        BEGIN
+                                            INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'fluxodeatividadeacompanhamentoplantio',datetime('now','localtime'));
+                                        END;
+
+
+CREATE TABLE "fluxodeatividadeacompanhamentopreplantio" (
+    "idfluxodeatividadeacompanhamentopreplantio" INTEGER NOT NULL CONSTRAINT "PK_fluxodeatividadeacompanhamentopreplantio" PRIMARY KEY AUTOINCREMENT,
+    "datahoracadastro" TEXT NULL,
+    "idfluxodeatividadeacompanhamento" INTEGER NULL,
+    "idfluxodeatividadeetapa" INTEGER NULL,
+    "idpreplantio" INTEGER NULL,
+    "idusuariocadastro" INTEGER NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
+    "synchronization_key" varchar(40) NULL,
+    "synced" INTEGER NOT NULL DEFAULT (0)
+);
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_INSERT_fluxodeatividadeacompanhamentopreplantio;
+
+
+CREATE TRIGGER CRMSYNC_INSERT_fluxodeatividadeacompanhamentopreplantio BEFORE INSERT 
+                                            ON "fluxodeatividadeacompanhamentopreplantio" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('fluxodeatividadeacompanhamentopreplantio', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'fluxodeatividadeacompanhamentopreplantio';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_fluxodeatividadeacompanhamentopreplantio;
+
+
+CREATE TRIGGER CRMSYNC_UPDATE_fluxodeatividadeacompanhamentopreplantio BEFORE UPDATE 
+                                            ON "fluxodeatividadeacompanhamentopreplantio" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                UPDATE fluxodeatividadeacompanhamentopreplantio
+                                                SET UPDATED_AT = datetime('now','localtime'),
+                                                    SYNCED=0
+                                                WHERE idfluxodeatividadeacompanhamentopreplantio = OLD.idfluxodeatividadeacompanhamentopreplantio;
+
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('fluxodeatividadeacompanhamentopreplantio', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'fluxodeatividadeacompanhamentopreplantio';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_DELETE_fluxodeatividadeacompanhamentopreplantio;
+
+
+CREATE TRIGGER CRMSYNC_DELETE_fluxodeatividadeacompanhamentopreplantio AFTER DELETE 
+                                        ON "fluxodeatividadeacompanhamentopreplantio" FOR EACH ROW
+                                        WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                             AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
+                                        BEGIN
+                                            INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'fluxodeatividadeacompanhamentopreplantio',datetime('now','localtime'));
+                                        END;
+
+
+CREATE TABLE "fluxodeatividadeacompanhamentoquestionario" (
+    "idfluxodeatividadeacompanhamentoquestionario" INTEGER NOT NULL CONSTRAINT "PK_fluxodeatividadeacompanhamentoquestionario" PRIMARY KEY AUTOINCREMENT,
+    "datahoracadastro" TEXT NULL,
+    "idfluxodeatividadeacompanhamento" INTEGER NULL,
+    "idfluxodeatividadeetapa" INTEGER NULL,
+    "idquestionario" INTEGER NULL,
+    "idplantio" INTEGER NULL,
+    "idusuariocadastro" INTEGER NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
+    "synchronization_key" varchar(40) NULL,
+    "synced" INTEGER NOT NULL DEFAULT (0)
+);
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_INSERT_fluxodeatividadeacompanhamentoquestionario;
+
+
+CREATE TRIGGER CRMSYNC_INSERT_fluxodeatividadeacompanhamentoquestionario BEFORE INSERT 
+                                            ON "fluxodeatividadeacompanhamentoquestionario" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('fluxodeatividadeacompanhamentoquestionario', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'fluxodeatividadeacompanhamentoquestionario';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_fluxodeatividadeacompanhamentoquestionario;
+
+
+CREATE TRIGGER CRMSYNC_UPDATE_fluxodeatividadeacompanhamentoquestionario BEFORE UPDATE 
+                                            ON "fluxodeatividadeacompanhamentoquestionario" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                UPDATE fluxodeatividadeacompanhamentoquestionario
+                                                SET UPDATED_AT = datetime('now','localtime'),
+                                                    SYNCED=0
+                                                WHERE idfluxodeatividadeacompanhamentoquestionario = OLD.idfluxodeatividadeacompanhamentoquestionario;
+
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('fluxodeatividadeacompanhamentoquestionario', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'fluxodeatividadeacompanhamentoquestionario';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_DELETE_fluxodeatividadeacompanhamentoquestionario;
+
+
+CREATE TRIGGER CRMSYNC_DELETE_fluxodeatividadeacompanhamentoquestionario AFTER DELETE 
+                                        ON "fluxodeatividadeacompanhamentoquestionario" FOR EACH ROW
+                                        WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                             AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
+                                        BEGIN
+                                            INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'fluxodeatividadeacompanhamentoquestionario',datetime('now','localtime'));
+                                        END;
+
+
+CREATE TABLE "fluxodeatividadeacompanhamentorecomendacao" (
+    "idfluxodeatividadeacompanhamentorecomendacao" INTEGER NOT NULL CONSTRAINT "PK_fluxodeatividadeacompanhamentorecomendacao" PRIMARY KEY AUTOINCREMENT,
+    "datahoracadastro" TEXT NULL,
+    "idfluxodeatividadeacompanhamento" INTEGER NULL,
+    "idfluxodeatividadeetapa" INTEGER NULL,
+    "idrecomendacao" INTEGER NULL,
+    "idplantio" INTEGER NULL,
+    "idusuariocadastro" INTEGER NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
+    "synchronization_key" varchar(40) NULL,
+    "synced" INTEGER NOT NULL DEFAULT (0)
+);
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_INSERT_fluxodeatividadeacompanhamentorecomendacao;
+
+
+CREATE TRIGGER CRMSYNC_INSERT_fluxodeatividadeacompanhamentorecomendacao BEFORE INSERT 
+                                            ON "fluxodeatividadeacompanhamentorecomendacao" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('fluxodeatividadeacompanhamentorecomendacao', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'fluxodeatividadeacompanhamentorecomendacao';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_fluxodeatividadeacompanhamentorecomendacao;
+
+
+CREATE TRIGGER CRMSYNC_UPDATE_fluxodeatividadeacompanhamentorecomendacao BEFORE UPDATE 
+                                            ON "fluxodeatividadeacompanhamentorecomendacao" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                UPDATE fluxodeatividadeacompanhamentorecomendacao
+                                                SET UPDATED_AT = datetime('now','localtime'),
+                                                    SYNCED=0
+                                                WHERE idfluxodeatividadeacompanhamentorecomendacao = OLD.idfluxodeatividadeacompanhamentorecomendacao;
+
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('fluxodeatividadeacompanhamentorecomendacao', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'fluxodeatividadeacompanhamentorecomendacao';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_DELETE_fluxodeatividadeacompanhamentorecomendacao;
+
+
+CREATE TRIGGER CRMSYNC_DELETE_fluxodeatividadeacompanhamentorecomendacao AFTER DELETE 
+                                        ON "fluxodeatividadeacompanhamentorecomendacao" FOR EACH ROW
+                                        WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                             AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
+                                        BEGIN
+                                            INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'fluxodeatividadeacompanhamentorecomendacao',datetime('now','localtime'));
+                                        END;
+
+
+CREATE TABLE "fluxodeatividadeacompanhamentoservico" (
+    "idfluxodeatividadeacompanhamentoservico" INTEGER NOT NULL CONSTRAINT "PK_fluxodeatividadeacompanhamentoservico" PRIMARY KEY AUTOINCREMENT,
+    "datahoracadastro" TEXT NULL,
+    "idfluxodeatividadeacompanhamento" INTEGER NULL,
+    "idfluxodeatividadeetapa" INTEGER NULL,
+    "idservico" INTEGER NULL,
+    "idusuariocadastro" INTEGER NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
+    "synchronization_key" varchar(40) NULL,
+    "synced" INTEGER NOT NULL DEFAULT (0)
+);
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_INSERT_fluxodeatividadeacompanhamentoservico;
+
+
+CREATE TRIGGER CRMSYNC_INSERT_fluxodeatividadeacompanhamentoservico BEFORE INSERT 
+                                            ON "fluxodeatividadeacompanhamentoservico" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('fluxodeatividadeacompanhamentoservico', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'fluxodeatividadeacompanhamentoservico';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_fluxodeatividadeacompanhamentoservico;
+
+
+CREATE TRIGGER CRMSYNC_UPDATE_fluxodeatividadeacompanhamentoservico BEFORE UPDATE 
+                                            ON "fluxodeatividadeacompanhamentoservico" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                UPDATE fluxodeatividadeacompanhamentoservico
+                                                SET UPDATED_AT = datetime('now','localtime'),
+                                                    SYNCED=0
+                                                WHERE idfluxodeatividadeacompanhamentoservico = OLD.idfluxodeatividadeacompanhamentoservico;
+
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('fluxodeatividadeacompanhamentoservico', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'fluxodeatividadeacompanhamentoservico';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_DELETE_fluxodeatividadeacompanhamentoservico;
+
+
+CREATE TRIGGER CRMSYNC_DELETE_fluxodeatividadeacompanhamentoservico AFTER DELETE 
+                                        ON "fluxodeatividadeacompanhamentoservico" FOR EACH ROW
+                                        WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                             AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
+                                        BEGIN
+                                            INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'fluxodeatividadeacompanhamentoservico',datetime('now','localtime'));
+                                        END;
+
+
+CREATE TABLE "fluxodeatividadeacompanhamentovistoria" (
+    "idfluxodeatividadeacompanhamentovistoria" INTEGER NOT NULL CONSTRAINT "PK_fluxodeatividadeacompanhamentovistoria" PRIMARY KEY AUTOINCREMENT,
+    "datahoracadastro" TEXT NULL,
+    "idfluxodeatividadeacompanhamento" INTEGER NULL,
+    "idfluxodeatividadeetapa" INTEGER NULL,
+    "idvistoria" INTEGER NULL,
+    "idplantio" INTEGER NULL,
+    "idusuariocadastro" INTEGER NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
+    "synchronization_key" varchar(40) NULL,
+    "synced" INTEGER NOT NULL DEFAULT (0)
+);
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_INSERT_fluxodeatividadeacompanhamentovistoria;
+
+
+CREATE TRIGGER CRMSYNC_INSERT_fluxodeatividadeacompanhamentovistoria BEFORE INSERT 
+                                            ON "fluxodeatividadeacompanhamentovistoria" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('fluxodeatividadeacompanhamentovistoria', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'fluxodeatividadeacompanhamentovistoria';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_fluxodeatividadeacompanhamentovistoria;
+
+
+CREATE TRIGGER CRMSYNC_UPDATE_fluxodeatividadeacompanhamentovistoria BEFORE UPDATE 
+                                            ON "fluxodeatividadeacompanhamentovistoria" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                UPDATE fluxodeatividadeacompanhamentovistoria
+                                                SET UPDATED_AT = datetime('now','localtime'),
+                                                    SYNCED=0
+                                                WHERE idfluxodeatividadeacompanhamentovistoria = OLD.idfluxodeatividadeacompanhamentovistoria;
+
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('fluxodeatividadeacompanhamentovistoria', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'fluxodeatividadeacompanhamentovistoria';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_DELETE_fluxodeatividadeacompanhamentovistoria;
+
+
+CREATE TRIGGER CRMSYNC_DELETE_fluxodeatividadeacompanhamentovistoria AFTER DELETE 
+                                        ON "fluxodeatividadeacompanhamentovistoria" FOR EACH ROW
+                                        WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                             AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
+                                        BEGIN
+                                            INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'fluxodeatividadeacompanhamentovistoria',datetime('now','localtime'));
                                         END;
 
 
@@ -27951,6 +28720,7 @@ CREATE TABLE "kpisaldoentregafutura" (
     "idkpisaldoentregafutura" INTEGER NOT NULL CONSTRAINT "PK_kpisaldoentregafutura" PRIMARY KEY AUTOINCREMENT,
     "datamovimento" TEXT NULL,
     "idparceiro" INTEGER NULL,
+    "saldomesatual" TEXT NOT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -28848,6 +29618,8 @@ CREATE TABLE "limitecreditoparceiro" (
     "lc" TEXT NULL,
     "valorutilizado" TEXT NULL,
     "valorlimite" TEXT NULL,
+    "idareadenegocio" INTEGER NULL,
+    "valorutilizadocarteira" TEXT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -28916,6 +29688,9 @@ CREATE TABLE "limitecreditosafra" (
     "idfilial" INTEGER NULL,
     "idparceiro" INTEGER NULL,
     "idsafra" INTEGER NULL,
+    "valorlimite" TEXT NULL,
+    "valorutilizado" TEXT NULL,
+    "valorutilizadocarteira" TEXT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -29168,6 +29943,7 @@ CREATE TABLE "localnotafiscal" (
     "quant" TEXT NULL,
     "quantidade" TEXT NULL,
     "valor" TEXT NULL,
+    "tipooperacao" TEXT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -29501,6 +30277,74 @@ CREATE TRIGGER CRMSYNC_DELETE_logparceiroalterado AFTER DELETE
                                         END;
 
 
+CREATE TABLE "mapa" (
+    "idmapa" INTEGER NOT NULL CONSTRAINT "PK_mapa" PRIMARY KEY AUTOINCREMENT,
+    "codigo" TEXT NULL,
+    "datafimvigencia" TEXT NULL,
+    "datainiciovigencia" TEXT NULL,
+    "descricao" TEXT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
+    "synchronization_key" varchar(40) NULL,
+    "synced" INTEGER NOT NULL DEFAULT (0)
+);
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_INSERT_mapa;
+
+
+CREATE TRIGGER CRMSYNC_INSERT_mapa BEFORE INSERT 
+                                            ON "mapa" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('mapa', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'mapa';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_mapa;
+
+
+CREATE TRIGGER CRMSYNC_UPDATE_mapa BEFORE UPDATE 
+                                            ON "mapa" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                UPDATE mapa
+                                                SET UPDATED_AT = datetime('now','localtime'),
+                                                    SYNCED=0
+                                                WHERE idmapa = OLD.idmapa;
+
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('mapa', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'mapa';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_DELETE_mapa;
+
+
+CREATE TRIGGER CRMSYNC_DELETE_mapa AFTER DELETE 
+                                        ON "mapa" FOR EACH ROW
+                                        WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                             AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
+                                        BEGIN
+                                            INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'mapa',datetime('now','localtime'));
+                                        END;
+
+
 CREATE TABLE "mapaaplicacao" (
     "idmapaaplicacao" INTEGER NOT NULL CONSTRAINT "PK_mapaaplicacao" PRIMARY KEY AUTOINCREMENT,
     "idmapasolicitacao" INTEGER NULL,
@@ -29630,6 +30474,74 @@ CREATE TRIGGER CRMSYNC_DELETE_mapaaplicacaoincidencia AFTER DELETE
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
                                             VALUES (OLD.SYNCHRONIZATION_KEY,'mapaaplicacaoincidencia',datetime('now','localtime'));
+                                        END;
+
+
+CREATE TABLE "mapagrupo" (
+    "idmapagrupo" INTEGER NOT NULL CONSTRAINT "PK_mapagrupo" PRIMARY KEY AUTOINCREMENT,
+    "codigo" TEXT NULL,
+    "datafimvigencia" TEXT NULL,
+    "datainiciovigencia" TEXT NULL,
+    "idgrupoempresarial" INTEGER NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
+    "synchronization_key" varchar(40) NULL,
+    "synced" INTEGER NOT NULL DEFAULT (0)
+);
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_INSERT_mapagrupo;
+
+
+CREATE TRIGGER CRMSYNC_INSERT_mapagrupo BEFORE INSERT 
+                                            ON "mapagrupo" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('mapagrupo', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'mapagrupo';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_mapagrupo;
+
+
+CREATE TRIGGER CRMSYNC_UPDATE_mapagrupo BEFORE UPDATE 
+                                            ON "mapagrupo" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                UPDATE mapagrupo
+                                                SET UPDATED_AT = datetime('now','localtime'),
+                                                    SYNCED=0
+                                                WHERE idmapagrupo = OLD.idmapagrupo;
+
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('mapagrupo', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'mapagrupo';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_DELETE_mapagrupo;
+
+
+CREATE TRIGGER CRMSYNC_DELETE_mapagrupo AFTER DELETE 
+                                        ON "mapagrupo" FOR EACH ROW
+                                        WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                             AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
+                                        BEGIN
+                                            INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'mapagrupo',datetime('now','localtime'));
                                         END;
 
 
@@ -31003,6 +31915,71 @@ CREATE TRIGGER CRMSYNC_DELETE_modalidadefinanciamento AFTER DELETE
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
                                             VALUES (OLD.SYNCHRONIZATION_KEY,'modalidadefinanciamento',datetime('now','localtime'));
+                                        END;
+
+
+CREATE TABLE "motivoaprovacaoreprovacaopedido" (
+    "idmotivoaprovacaoreprovacaopedido" INTEGER NOT NULL CONSTRAINT "PK_motivoaprovacaoreprovacaopedido" PRIMARY KEY AUTOINCREMENT,
+    "descricao" TEXT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
+    "synchronization_key" varchar(40) NULL,
+    "synced" INTEGER NOT NULL DEFAULT (0)
+);
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_INSERT_motivoaprovacaoreprovacaopedido;
+
+
+CREATE TRIGGER CRMSYNC_INSERT_motivoaprovacaoreprovacaopedido BEFORE INSERT 
+                                            ON "motivoaprovacaoreprovacaopedido" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('motivoaprovacaoreprovacaopedido', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'motivoaprovacaoreprovacaopedido';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_motivoaprovacaoreprovacaopedido;
+
+
+CREATE TRIGGER CRMSYNC_UPDATE_motivoaprovacaoreprovacaopedido BEFORE UPDATE 
+                                            ON "motivoaprovacaoreprovacaopedido" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                UPDATE motivoaprovacaoreprovacaopedido
+                                                SET UPDATED_AT = datetime('now','localtime'),
+                                                    SYNCED=0
+                                                WHERE idmotivoaprovacaoreprovacaopedido = OLD.idmotivoaprovacaoreprovacaopedido;
+
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('motivoaprovacaoreprovacaopedido', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'motivoaprovacaoreprovacaopedido';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_DELETE_motivoaprovacaoreprovacaopedido;
+
+
+CREATE TRIGGER CRMSYNC_DELETE_motivoaprovacaoreprovacaopedido AFTER DELETE 
+                                        ON "motivoaprovacaoreprovacaopedido" FOR EACH ROW
+                                        WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                             AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
+                                        BEGIN
+                                            INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'motivoaprovacaoreprovacaopedido',datetime('now','localtime'));
                                         END;
 
 
@@ -35241,6 +36218,8 @@ CREATE TABLE "pcresumotitulos" (
     "idparceiro" INTEGER NULL,
     "ordem" INTEGER NULL,
     "vencido" TEXT NULL,
+    "quantidade" TEXT NULL,
+    "valor" TEXT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -36280,6 +37259,7 @@ CREATE TABLE "pedidovendacotamovimento" (
     "idpedidovendacotaproduto" INTEGER NULL,
     "processado" TEXT NULL,
     "quantidadeutilizada" TEXT NULL,
+    "observacao" TEXT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -36637,8 +37617,11 @@ CREATE TRIGGER CRMSYNC_DELETE_pedidovendavencimento AFTER DELETE
                                         END;
 
 
-CREATE TABLE "perfilacessocrmvallerix" (
-    "idperfilacessocrmvallerix" INTEGER NOT NULL CONSTRAINT "PK_perfilacessocrmvallerix" PRIMARY KEY AUTOINCREMENT,
+CREATE TABLE "perfilacessocrmvistra" (
+    "idperfilacessocrmvistra" INTEGER NOT NULL CONSTRAINT "PK_perfilacessocrmvistra" PRIMARY KEY AUTOINCREMENT,
+    "codigovistra" TEXT NULL,
+    "datahoracadastro" TEXT NULL,
+    "idperfilacesso" INTEGER NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -36647,57 +37630,57 @@ CREATE TABLE "perfilacessocrmvallerix" (
 );
 
 
-DROP TRIGGER IF EXISTS CRMSYNC_INSERT_perfilacessocrmvallerix;
+DROP TRIGGER IF EXISTS CRMSYNC_INSERT_perfilacessocrmvistra;
 
 
-CREATE TRIGGER CRMSYNC_INSERT_perfilacessocrmvallerix BEFORE INSERT 
-                                            ON "perfilacessocrmvallerix" FOR EACH ROW
+CREATE TRIGGER CRMSYNC_INSERT_perfilacessocrmvistra BEFORE INSERT 
+                                            ON "perfilacessocrmvistra" FOR EACH ROW
                                             WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
                                             BEGIN
                                                 INSERT OR IGNORE INTO controlesincronizacao 
                                                         (table_name, local_timestamp,local_synced) 
-                                                    VALUES ('perfilacessocrmvallerix', datetime('now','localtime'),0);
+                                                    VALUES ('perfilacessocrmvistra', datetime('now','localtime'),0);
                                                     
                                                 UPDATE controlesincronizacao
                                                     SET local_timestamp = datetime('now','localtime'),
                                                         local_synced = 0
-                                                    WHERE table_name = 'perfilacessocrmvallerix';
+                                                    WHERE table_name = 'perfilacessocrmvistra';
                                             END;
 
 
-DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_perfilacessocrmvallerix;
+DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_perfilacessocrmvistra;
 
 
-CREATE TRIGGER CRMSYNC_UPDATE_perfilacessocrmvallerix BEFORE UPDATE 
-                                            ON "perfilacessocrmvallerix" FOR EACH ROW
+CREATE TRIGGER CRMSYNC_UPDATE_perfilacessocrmvistra BEFORE UPDATE 
+                                            ON "perfilacessocrmvistra" FOR EACH ROW
                                             WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
                                             BEGIN
-                                                UPDATE perfilacessocrmvallerix
+                                                UPDATE perfilacessocrmvistra
                                                 SET UPDATED_AT = datetime('now','localtime'),
                                                     SYNCED=0
-                                                WHERE idperfilacessocrmvallerix = OLD.idperfilacessocrmvallerix;
+                                                WHERE idperfilacessocrmvistra = OLD.idperfilacessocrmvistra;
 
                                                 INSERT OR IGNORE INTO controlesincronizacao 
                                                         (table_name, local_timestamp,local_synced) 
-                                                    VALUES ('perfilacessocrmvallerix', datetime('now','localtime'),0);
+                                                    VALUES ('perfilacessocrmvistra', datetime('now','localtime'),0);
                                                     
                                                 UPDATE controlesincronizacao
                                                     SET local_timestamp = datetime('now','localtime'),
                                                         local_synced = 0
-                                                    WHERE table_name = 'perfilacessocrmvallerix';
+                                                    WHERE table_name = 'perfilacessocrmvistra';
                                             END;
 
 
-DROP TRIGGER IF EXISTS CRMSYNC_DELETE_perfilacessocrmvallerix;
+DROP TRIGGER IF EXISTS CRMSYNC_DELETE_perfilacessocrmvistra;
 
 
-CREATE TRIGGER CRMSYNC_DELETE_perfilacessocrmvallerix AFTER DELETE 
-                                        ON "perfilacessocrmvallerix" FOR EACH ROW
+CREATE TRIGGER CRMSYNC_DELETE_perfilacessocrmvistra AFTER DELETE 
+                                        ON "perfilacessocrmvistra" FOR EACH ROW
                                         WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,'perfilacessocrmvallerix',datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'perfilacessocrmvistra',datetime('now','localtime'));
                                         END;
 
 
@@ -37134,6 +38117,8 @@ CREATE TABLE "pessoafisica" (
     "fonetrabalho" TEXT NULL,
     "rg" TEXT NULL,
     "sexo" TEXT NOT NULL,
+    "chaveerp" TEXT NULL,
+    "operadoracelular" TEXT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -37205,6 +38190,7 @@ CREATE TABLE "pessoafisicacomplementar" (
     "idoperadora" INTEGER NULL,
     "idpessoafisica" INTEGER NULL,
     "idpessoafisicacomplementarseq" INTEGER NULL,
+    "chaveerp" TEXT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -37289,6 +38275,10 @@ CREATE TABLE "pessoajuridica" (
     "cgc" TEXT NULL,
     "datafundacao" TEXT NULL,
     "numerofuncionarios" TEXT NULL,
+    "bloqueado" INTEGER NOT NULL DEFAULT (0),
+    "chaveerp" TEXT NULL,
+    "idregimetributario" INTEGER NULL,
+    "tipocliente" INTEGER NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -37875,12 +38865,15 @@ CREATE TABLE "plantiocolheitacomplemento" (
     "idestagio" INTEGER NULL,
     "idplantiocolheita" INTEGER NOT NULL,
     "idstand" INTEGER NULL,
-    "irrigado" INTEGER NOT NULL,
+    "irrigado" INTEGER NOT NULL DEFAULT (0),
     "plantaspormetro" TEXT NULL,
-    "possuiseguro" INTEGER NOT NULL,
+    "possuiseguro" INTEGER NOT NULL DEFAULT (0),
     "semeadura" TEXT NULL,
     "sementespormetro" TEXT NULL,
     "recomendacaocompra" TEXT NULL,
+    "datahoracadastro" TEXT NULL,
+    "idusuariocadastro" INTEGER NULL,
+    "semente" INTEGER NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -38793,6 +39786,18 @@ CREATE TABLE "pomarketingplanejamentodeatividade" (
     "quantidademes9" TEXT NULL,
     "quantidadeparames" TEXT NOT NULL,
     "realizadaparames" INTEGER NOT NULL,
+    "valormes1" TEXT NULL,
+    "valormes10" TEXT NULL,
+    "valormes11" TEXT NULL,
+    "valormes12" TEXT NULL,
+    "valormes2" TEXT NULL,
+    "valormes3" TEXT NULL,
+    "valormes4" TEXT NULL,
+    "valormes5" TEXT NULL,
+    "valormes6" TEXT NULL,
+    "valormes7" TEXT NULL,
+    "valormes8" TEXT NULL,
+    "valormes9" TEXT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -39192,6 +40197,7 @@ CREATE TABLE "posse" (
     "idposse" INTEGER NOT NULL CONSTRAINT "PK_posse" PRIMARY KEY AUTOINCREMENT,
     "datavenda" TEXT NULL,
     "idposseseq" INTEGER NULL,
+    "chaveerp" TEXT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -40978,6 +41984,7 @@ CREATE TABLE "propostacreditobloqueioetapaaprovacao" (
     "idusuario" INTEGER NULL,
     "situacao" INTEGER NULL,
     "valorsugerido" TEXT NULL,
+    "justificativa" TEXT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -49085,7 +50092,6 @@ CREATE TABLE "rebanholeiteirohistorico" (
     "idcategoriaanimal" INTEGER NOT NULL,
     "idraca" INTEGER NOT NULL,
     "idvistoriarebanholeiteiro" INTEGER NOT NULL,
-    "mostraseparadordata" INTEGER NOT NULL,
     "numeroanimais" TEXT NOT NULL,
     "situacao" INTEGER NOT NULL,
     "idtalhaofisico" INTEGER NULL,
@@ -49338,6 +50344,7 @@ CREATE TABLE "recomendacao" (
     "unidademedida_descricaoqtdest" TEXT NULL,
     "variedade_descricao" TEXT NULL,
     "vazaotanque" TEXT NULL,
+    "area" TEXT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -53794,6 +54801,72 @@ CREATE TRIGGER CRMSYNC_DELETE_solicitacaostatus AFTER DELETE
                                         END;
 
 
+CREATE TABLE "sspostodetrabalho" (
+    "idsspostodetrabalho" INTEGER NOT NULL CONSTRAINT "PK_sspostodetrabalho" PRIMARY KEY AUTOINCREMENT,
+    "idpostodetrabalho" INTEGER NULL,
+    "idssservico" INTEGER NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
+    "synchronization_key" varchar(40) NULL,
+    "synced" INTEGER NOT NULL DEFAULT (0)
+);
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_INSERT_sspostodetrabalho;
+
+
+CREATE TRIGGER CRMSYNC_INSERT_sspostodetrabalho BEFORE INSERT 
+                                            ON "sspostodetrabalho" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('sspostodetrabalho', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'sspostodetrabalho';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_sspostodetrabalho;
+
+
+CREATE TRIGGER CRMSYNC_UPDATE_sspostodetrabalho BEFORE UPDATE 
+                                            ON "sspostodetrabalho" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                UPDATE sspostodetrabalho
+                                                SET UPDATED_AT = datetime('now','localtime'),
+                                                    SYNCED=0
+                                                WHERE idsspostodetrabalho = OLD.idsspostodetrabalho;
+
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('sspostodetrabalho', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'sspostodetrabalho';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_DELETE_sspostodetrabalho;
+
+
+CREATE TRIGGER CRMSYNC_DELETE_sspostodetrabalho AFTER DELETE 
+                                        ON "sspostodetrabalho" FOR EACH ROW
+                                        WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                             AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
+                                        BEGIN
+                                            INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'sspostodetrabalho',datetime('now','localtime'));
+                                        END;
+
+
 CREATE TABLE "ssproduto" (
     "idssproduto" INTEGER NOT NULL CONSTRAINT "PK_ssproduto" PRIMARY KEY AUTOINCREMENT,
     "idsssolicitacao" INTEGER NOT NULL,
@@ -56779,6 +57852,74 @@ CREATE TRIGGER CRMSYNC_DELETE_tipoinsatisfacao AFTER DELETE
                                         END;
 
 
+CREATE TABLE "tipomapa" (
+    "idtipomapa" INTEGER NOT NULL CONSTRAINT "PK_tipomapa" PRIMARY KEY AUTOINCREMENT,
+    "codigo" TEXT NULL,
+    "datafimvigencia" TEXT NULL,
+    "datainiciovigencia" TEXT NULL,
+    "descricao" TEXT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
+    "synchronization_key" varchar(40) NULL,
+    "synced" INTEGER NOT NULL DEFAULT (0)
+);
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_INSERT_tipomapa;
+
+
+CREATE TRIGGER CRMSYNC_INSERT_tipomapa BEFORE INSERT 
+                                            ON "tipomapa" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('tipomapa', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'tipomapa';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_tipomapa;
+
+
+CREATE TRIGGER CRMSYNC_UPDATE_tipomapa BEFORE UPDATE 
+                                            ON "tipomapa" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                UPDATE tipomapa
+                                                SET UPDATED_AT = datetime('now','localtime'),
+                                                    SYNCED=0
+                                                WHERE idtipomapa = OLD.idtipomapa;
+
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('tipomapa', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'tipomapa';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_DELETE_tipomapa;
+
+
+CREATE TRIGGER CRMSYNC_DELETE_tipomapa AFTER DELETE 
+                                        ON "tipomapa" FOR EACH ROW
+                                        WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                             AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
+                                        BEGIN
+                                            INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'tipomapa',datetime('now','localtime'));
+                                        END;
+
+
 CREATE TABLE "tiponegociacao" (
     "idtiponegociacao" INTEGER NOT NULL CONSTRAINT "PK_tiponegociacao" PRIMARY KEY AUTOINCREMENT,
     "ativo" INTEGER NULL,
@@ -57805,6 +58946,7 @@ CREATE TABLE "usuario" (
     "usachat" INTEGER NOT NULL,
     "usuariogerente" TEXT NULL,
     "vendeprodutosempreco" TEXT NULL,
+    "solicitarsenha" INTEGER NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),

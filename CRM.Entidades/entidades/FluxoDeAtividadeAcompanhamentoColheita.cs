@@ -1,0 +1,27 @@
+using System;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
+
+namespace CRM.Entidades.entidades
+{
+    /// <summary>Link of a harvest to an activity-flow follow-up stage (FluxoDeAtividadeAcompanhamentoAtividadeDAO writes and lists it).</summary>
+    [Table("FLUXODEATIVIDADEACOMPANHAMENTOCOLHEITA")]
+    public class FluxoDeAtividadeAcompanhamentoColheita : SyncEntity
+    {
+        [Key] [Column("IDFLUXODEATIVIDADEACOMPANHAMENTOCOLHEITA")]
+        public long IDFluxoDeAtividadeAcompanhamentoColheita { get; set; }
+        [Column("DATAHORACADASTRO")]
+        public DateTime? DataHoraCadastro { get; set; }
+        [Column("IDFLUXODEATIVIDADEACOMPANHAMENTO")]
+        public long? IDFluxoDeAtividadeAcompanhamento { get; set; }
+        [Column("IDFLUXODEATIVIDADEETAPA")]
+        public long? IDFluxoDeAtividadeEtapa { get; set; }
+        [Column("IDCOLHEITA")]
+        public long? IDColheita { get; set; }
+        [Column("IDPLANTIO")]
+        public long? IDPlantio { get; set; }
+        [Column("IDUSUARIOCADASTRO")]
+        public long? IDUsuarioCadastro { get; set; }
+    }
+}

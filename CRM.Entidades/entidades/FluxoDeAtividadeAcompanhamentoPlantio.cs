@@ -1,0 +1,25 @@
+using System;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.sincronizador;
+
+namespace CRM.Entidades.entidades
+{
+    /// <summary>Link of a planting to an activity-flow follow-up stage (FluxoDeAtividadeAcompanhamentoAtividadeDAO writes and lists it).</summary>
+    [Table("FLUXODEATIVIDADEACOMPANHAMENTOPLANTIO")]
+    public class FluxoDeAtividadeAcompanhamentoPlantio : SyncEntity
+    {
+        [Key] [Column("IDFLUXODEATIVIDADEACOMPANHAMENTOPLANTIO")]
+        public long IDFluxoDeAtividadeAcompanhamentoPlantio { get; set; }
+        [Column("DATAHORACADASTRO")]
+        public DateTime? DataHoraCadastro { get; set; }
+        [Column("IDFLUXODEATIVIDADEACOMPANHAMENTO")]
+        public long? IDFluxoDeAtividadeAcompanhamento { get; set; }
+        [Column("IDFLUXODEATIVIDADEETAPA")]
+        public long? IDFluxoDeAtividadeEtapa { get; set; }
+        [Column("IDPLANTIO")]
+        public long? IDPlantio { get; set; }
+        [Column("IDUSUARIOCADASTRO")]
+        public long? IDUsuarioCadastro { get; set; }
+    }
+}

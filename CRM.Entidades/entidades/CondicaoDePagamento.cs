@@ -74,5 +74,7 @@ namespace CRM.Entidades.entidades
         public bool? Troca { get; set; }
         [Column("VALORPARCELASFIXO")]
         public decimal? Valorparcelasfixo { get; set; }
+        [Column("IDLOCAL")]
+        public long? IDLocal { get; set; }
     }
 }

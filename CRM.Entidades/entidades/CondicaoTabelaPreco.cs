@@ -24,5 +24,7 @@ namespace CRM.Entidades.entidades
         public long? IDTabelaPrecoFrete { get; set; }
         [Column("IDTIPONEGOCIACAO")]
         public long? IDTipoNegociacao { get; set; }
+        [Column("TROCA")]
+        public bool? Troca { get; set; }
     }
 }

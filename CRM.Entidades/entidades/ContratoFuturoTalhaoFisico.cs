@@ -20,7 +20,7 @@ namespace CRM.Entidades.entidades
         public long? IDContratoFuturo { get; set; }
         [Column("IDTALHAOFISICO")]
         public long? IDTalhaoFisico { get; set; }
-        [Column("AREA")]
+        [Column("AREA", TypeName = "NUMERIC")]
         public decimal? Area { get; set; }
     }
 }

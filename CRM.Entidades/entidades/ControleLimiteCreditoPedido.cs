@@ -16,7 +16,9 @@ namespace CRM.Entidades.entidades
         public long? IDPedido { get; set; }
         [Column("IDPVPEDIDO")]
         public long? IDPVPedido { get; set; }
-        [Column("VALORUTILIZADO")]
+        [Column("VALORUTILIZADO", TypeName = "NUMERIC")]
         public decimal? ValorUtilizado { get; set; }
+        [Column("IDLIMITECREDITOSAFRA")]
+        public long? IDLimiteCreditoSafra { get; set; }
     }
 }

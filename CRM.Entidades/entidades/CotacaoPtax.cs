@@ -14,7 +14,7 @@ namespace CRM.Entidades.entidades
         public DateTime? DataCotacao { get; set; }
         [Column("IDSAFRA")]
         public long? IDSafra { get; set; }
-        [Column("VALOR")]
+        [Column("VALOR", TypeName = "NUMERIC")]
         public decimal Valor { get; set; }
     }
 }

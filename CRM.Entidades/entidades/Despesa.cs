@@ -21,5 +21,7 @@ namespace CRM.Entidades.entidades
         public int? ObrigarAnexos { get; set; }
         [Column("QUANTIDADEMINIMAIMAGEM")]
         public decimal? QuantidadeMinimaImagem { get; set; }
+        [Column("OBRIGAROBSERVACAO")]
+        public bool? ObrigarObservacao { get; set; }
     }
 }

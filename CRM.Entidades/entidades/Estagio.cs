@@ -23,5 +23,7 @@ namespace CRM.Entidades.entidades
         public string Observacao { get; set; }
         [Column("SIGLA")]
         public string Sigla { get; set; }
+        [Column("CAMPODEMONSTRATIVO")]
+        public bool? CampoDemonstrativo { get; set; }
     }
 }

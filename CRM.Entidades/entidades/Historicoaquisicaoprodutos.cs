@@ -13,5 +13,11 @@ namespace CRM.Entidades.entidades
         public long? IDClasseDeProduto { get; set; }
         [Column("IDPARCEIRO")]
         public long? IDParceiro { get; set; }
+        [Column("AQUISICAOPRIMEIROANO", TypeName = "NUMERIC")]
+        public decimal? AquisicaoPrimeiroAno { get; set; }
+        [Column("AQUISICAOSEGUNDOANO", TypeName = "NUMERIC")]
+        public decimal? AquisicaoSegundoAno { get; set; }
+        [Column("AQUISICAOTERCEIROANO", TypeName = "NUMERIC")]
+        public decimal? AquisicaoTerceiroAno { get; set; }
     }
 }

@@ -13,5 +13,11 @@ namespace CRM.Entidades.entidades
         public long? IDCultura { get; set; }
         [Column("IDPARCEIRO")]
         public long? IDParceiro { get; set; }
+        [Column("PRODUCAOPRIMEIROANO", TypeName = "NUMERIC")]
+        public decimal? ProducaoPrimeiroAno { get; set; }
+        [Column("PRODUCAOSEGUNDOANO", TypeName = "NUMERIC")]
+        public decimal? ProducaoSegundoAno { get; set; }
+        [Column("PRODUCAOTERCEIROANO", TypeName = "NUMERIC")]
+        public decimal? ProducaoTerceiroAno { get; set; }
     }
 }

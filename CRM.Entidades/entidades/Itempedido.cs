@@ -116,5 +116,9 @@ namespace CRM.Entidades.entidades
         public decimal? Valorpremiacaoitemtabeladepreco { get; set; }
         [Column("VOLUMEEXPEDIDO")]
         public decimal? Volumeexpedido { get; set; }
+        [Column("IDCAMPANHATROCA")]
+        public long? IDCampanhaTroca { get; set; }
+        [Column("TOTAL", TypeName = "NUMERIC")]
+        public decimal? Total { get; set; }
     }
 }

@@ -16,7 +16,7 @@ namespace CRM.Entidades.entidades
         public long? IDParceiro { get; set; }
         [NotMapped]
         public string NomeParceiro { get; set; }
-        [Column("SALDOMESATUAL")]
+        [Column("SALDOMESATUAL", TypeName = "NUMERIC")]
         public decimal SaldoMesAtual { get; set; }
     }
 }

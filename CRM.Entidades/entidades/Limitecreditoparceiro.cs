@@ -26,7 +26,7 @@ namespace CRM.Entidades.entidades
         public decimal? Valorlimite { get; set; }
         [Column("IDAREADENEGOCIO")]
         public long? IDAreaDeNegocio { get; set; }
-        [Column("VALORUTILIZADOCARTEIRA")]
+        [Column("VALORUTILIZADOCARTEIRA", TypeName = "NUMERIC")]
         public decimal? ValorUtilizadoCarteira { get; set; }
     }
 }

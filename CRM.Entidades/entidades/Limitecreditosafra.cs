@@ -18,11 +18,11 @@ namespace CRM.Entidades.entidades
         public long? IDParceiro { get; set; }
         [Column("IDSAFRA")]
         public long? IDSafra { get; set; }
-        [Column("VALORLIMITE")]
+        [Column("VALORLIMITE", TypeName = "NUMERIC")]
         public decimal? ValorLimite { get; set; }
-        [Column("VALORUTILIZADO")]
+        [Column("VALORUTILIZADO", TypeName = "NUMERIC")]
         public decimal? ValorUtilizado { get; set; }
-        [Column("VALORUTILIZADOCARTEIRA")]
+        [Column("VALORUTILIZADOCARTEIRA", TypeName = "NUMERIC")]
         public decimal? ValorUtilizadoCarteira { get; set; }
     }
 }

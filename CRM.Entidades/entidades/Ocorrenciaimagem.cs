@@ -17,5 +17,7 @@ namespace CRM.Entidades.entidades
         public string ImagemNome { get; set; }
         [Column("ORDEM")]
         public int? Ordem { get; set; }
+        [Column("OBSERVACAO")]
+        public string Observacao { get; set; }
     }
 }

@@ -19,9 +19,9 @@ namespace CRM.Entidades.entidades
         public int? Ordem { get; set; }
         [Column("VENCIDO")]
         public string Vencido { get; set; }
-        [Column("QUANTIDADE")]
+        [Column("QUANTIDADE", TypeName = "NUMERIC")]
         public decimal? Quantidade { get; set; }
-        [Column("VALOR")]
+        [Column("VALOR", TypeName = "NUMERIC")]
         public decimal? Valor { get; set; }
     }
 }

@@ -108,29 +108,29 @@ namespace CRM.Entidades.entidades
         public int RealizadaParaMes { get; set; }
         [NotMapped]
         public List<POMarketingPlanejamentoDeAtividadeRealizada> listRealizadas { get; set; }
-        [Column("VALORMES1")]
+        [Column("VALORMES1", TypeName = "NUMERIC")]
         public decimal? ValorMes1 { get; set; }
-        [Column("VALORMES10")]
+        [Column("VALORMES10", TypeName = "NUMERIC")]
         public decimal? ValorMes10 { get; set; }
-        [Column("VALORMES11")]
+        [Column("VALORMES11", TypeName = "NUMERIC")]
         public decimal? ValorMes11 { get; set; }
-        [Column("VALORMES12")]
+        [Column("VALORMES12", TypeName = "NUMERIC")]
         public decimal? ValorMes12 { get; set; }
-        [Column("VALORMES2")]
+        [Column("VALORMES2", TypeName = "NUMERIC")]
         public decimal? ValorMes2 { get; set; }
-        [Column("VALORMES3")]
+        [Column("VALORMES3", TypeName = "NUMERIC")]
         public decimal? ValorMes3 { get; set; }
-        [Column("VALORMES4")]
+        [Column("VALORMES4", TypeName = "NUMERIC")]
         public decimal? ValorMes4 { get; set; }
-        [Column("VALORMES5")]
+        [Column("VALORMES5", TypeName = "NUMERIC")]
         public decimal? ValorMes5 { get; set; }
-        [Column("VALORMES6")]
+        [Column("VALORMES6", TypeName = "NUMERIC")]
         public decimal? ValorMes6 { get; set; }
-        [Column("VALORMES7")]
+        [Column("VALORMES7", TypeName = "NUMERIC")]
         public decimal? ValorMes7 { get; set; }
-        [Column("VALORMES8")]
+        [Column("VALORMES8", TypeName = "NUMERIC")]
         public decimal? ValorMes8 { get; set; }
-        [Column("VALORMES9")]
+        [Column("VALORMES9", TypeName = "NUMERIC")]
         public decimal? ValorMes9 { get; set; }
     }
 }

@@ -44,5 +44,21 @@ namespace CRM.Entidades.entidades
         public bool? Parcialmenteatendido { get; set; }
         [Column("STATUS")]
         public string Status { get; set; }
+        [Column("APROVADO")]
+        public bool? Aprovado { get; set; }
+        [Column("BLOQUEADO")]
+        public bool? Bloqueado { get; set; }
+        [Column("EXPEDIDO", TypeName = "NUMERIC")]
+        public decimal? Expedido { get; set; }
+        [Column("FRETECIF")]
+        public bool? FreteCif { get; set; }
+        [Column("INTEGRADO", TypeName = "NUMERIC")]
+        public decimal? Integrado { get; set; }
+        [Column("OBSERVACAO")]
+        public string Observacao { get; set; }
+        [Column("ORDEMDECOMPRA")]
+        public string OrdemDeCompra { get; set; }
+        [Column("REGRABLOQUEIO")]
+        public string RegraBloqueio { get; set; }
     }
 }

@@ -13,5 +13,7 @@ namespace CRM.Entidades.entidades
         public long? IDParceiro { get; set; }
         [Column("IDSAFRA")]
         public long? IDSafra { get; set; }
+        [Column("PENDENTE", TypeName = "NUMERIC")]
+        public decimal? Pendente { get; set; }
     }
 }

@@ -9,15 +9,15 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPROPRIEDADEPONTO")]
         public long IDPropriedadePonto { get; set; }
-        [NotMapped]
+        [Column("ALTITUDE")]
         public string Altitude { get; set; }
-        [NotMapped]
+        [Column("DESCRICAO")]
         public string Descricao { get; set; }
         [Column("IDPROPRIEDADE")]
         public long IDPropriedade { get; set; }
         [Column("IDTALHAOFISICO")]
         public long? IDTalhaoFisico { get; set; }
-        [NotMapped]
+        [Column("IDUSUARIO")]
         public long IDUsuario { get; set; }
         [Column("LATITUDE")]
         public string Latitude { get; set; }
@@ -25,9 +25,9 @@ namespace CRM.Entidades.entidades
         public string Longitude { get; set; }
         [NotMapped]
         public string Observacao { get; set; }
-        [NotMapped]
+        [Column("ORDEM")]
         public int Ordem { get; set; }
-        [NotMapped]
+        [Column("PONTOINICIO")]
         public int PontoInicio { get; set; }
     }
 }

@@ -24,5 +24,7 @@ namespace CRM.Entidades.entidades
         public long? IDVistoriaRebanhoLeiteiro { get; set; }
         [Column("NUMEROANIMAIS")]
         public int Numeroanimais { get; set; }
+        [Column("IDTALHAOFISICO")]
+        public long? IDTalhaoFisico { get; set; }
     }
 }

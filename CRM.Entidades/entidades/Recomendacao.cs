@@ -80,7 +80,7 @@ namespace CRM.Entidades.entidades
         public string variedade_descricao { get; set; }
         [Column("VAZAOTANQUE")]
         public decimal? vazaoTanque { get; set; }
-        [Column("AREA")]
+        [Column("AREA", TypeName = "NUMERIC")]
         public decimal? Area { get; set; }
     }
 }

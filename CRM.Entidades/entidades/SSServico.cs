@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
@@ -27,5 +28,9 @@ namespace CRM.Entidades.entidades
         public SSSolicitacao_Situacao_Servico Situacao { get; set; }
         [NotMapped]
         public List<SSServicoLancamento> listLancamentos { get; set; }
+        [Column("DATAHORAFIM")]
+        public DateTime? DataHoraFim { get; set; }
+        [Column("DATAHORAINICIO")]
+        public DateTime? DataHoraInicio { get; set; }
     }
 }

@@ -20,5 +20,7 @@ namespace CRM.Entidades.entidades
         public long? IDStatusSolicitacao { get; set; }
         [Column("SS")]
         public string Ss { get; set; }
+        [Column("IDUSUARIO")]
+        public long? IDUsuario { get; set; }
     }
 }

@@ -28,5 +28,7 @@ namespace CRM.Entidades.entidades
         public decimal? PesoUnidadeAnimal { get; set; }
         [NotMapped]
         public decimal Peso_Total { get; set; }
+        [Column("IDTIPOANIMAL")]
+        public long? IDTipoAnimal { get; set; }
     }
 }

@@ -34,5 +34,8 @@ namespace com.pelnedex.crm.domain.oportunidade
 
         [Column("PERMITEALTERARSITUACAOPARAEXCLUIDA")]
         public bool PermiteAlterarSituacaoParaExcluida { get; set; }
+
+        [Column("DIASTOLERANCIA")]
+        public int? diasTolerancia { get; set; }
     }
 }

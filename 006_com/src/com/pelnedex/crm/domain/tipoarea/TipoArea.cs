@@ -16,5 +16,8 @@ namespace com.pelnedex.crm.domain.tipoarea
 
         [Column("IDGRUPOEMPRESARIAL")]
         public long? idGrupoEmpresarial { get; set; }
+
+        [Column("AREAALOCACAOREBANHO")]
+        public bool? areaAlocacaoRebanho { get; set; }
     }
 }

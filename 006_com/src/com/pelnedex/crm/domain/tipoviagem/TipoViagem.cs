@@ -22,5 +22,8 @@ namespace com.pelnedex.crm.domain.tipoviagem
 
         [Column("REQUERSERVICOATENDIMENTO")]
         public bool requerServicoAtendimento { get; set; }
+
+        [Column("IDGRUPOEMPRESARIAL")]
+        public long? idGrupoEmpresarial { get; set; }
     }
 }

@@ -12,8 +12,8 @@ INSERT INTO dralatra (iddralatra, sequencia, inicioatual, finalatual, solicitafa
 -- The demo user's branch (what the login's branch lookup joins: FILIAL, LOCAL, PARCEIRO, EMPRESA,
 -- USUARIOFILIAL), open from 2000 on with no end.
 INSERT INTO grupoempresarial (idgrupoempresarial, descricao) VALUES (1, 'Grupo de demonstração');
-INSERT INTO parceiro (idparceiro, nome, ativo, diasvencidos, length, "check", isprodutorvazio, tipopessoa, idgrupoempresarial)
-VALUES (1, 'Empresa de demonstração', 1, 0, 0, 0, 0, 'J', 1);
+INSERT INTO parceiro (idparceiro, nome, ativo, tipopessoa, idgrupoempresarial)
+VALUES (1, 'Empresa de demonstração', 1, 'J', 1);
 INSERT INTO empresa (idempresa, descricao, idgrupoempresarial, idparceiro) VALUES (1, 'Empresa de demonstração', 1, 1);
 INSERT INTO local (idlocal, descricao, ativo, eliminado, idparceiro, faturamentoentrega, outrafilial)
 VALUES (1, 'Filial de demonstração', 1, 0, 1, 0, 0);

@@ -25,7 +25,7 @@ namespace CRM.Entidades.entidades
         [Column("IDFILIAL")]
         public long IDFilial { get; set; }
         [Column("IDGRUPODECOMPRA")]
-        public long IDGrupoDeCompra { get; set; }
+        public long? IDGrupoDeCompra { get; set; }
         [Column("IDLEAD")]
         public long? IDLead { get; set; }
         [Column("IDLOCAL")]
@@ -63,7 +63,7 @@ namespace CRM.Entidades.entidades
         [Column("IDUSUARIO")]
         public long idUsuario { get; set; }
         [Column("IDVIAGEM")]
-        public long idViagem { get; set; }
+        public long? idViagem { get; set; }
         [Column("LATITUDE")]
         public string latitude { get; set; }
         [Column("LONGITUDE")]

@@ -76,5 +76,7 @@ namespace CRM.Entidades.entidades
         public decimal? Valorparcelasfixo { get; set; }
         [Column("IDLOCAL")]
         public long? IDLocal { get; set; }
+        [Column("IDFILIAL")]
+        public long? IDFilial { get; set; }
     }
 }

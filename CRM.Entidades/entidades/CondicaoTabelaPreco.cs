@@ -26,5 +26,7 @@ namespace CRM.Entidades.entidades
         public long? IDTipoNegociacao { get; set; }
         [Column("TROCA")]
         public bool? Troca { get; set; }
+        [Column("EXIBIRVALORPRODUTO")]
+        public bool? ExibirValorProduto { get; set; }
     }
 }

@@ -37,7 +37,7 @@ namespace CRM.Entidades.entidades
         [Column("IDLOCALFATURAMENTO")]
         public long IDLocalFaturamento { get; set; }
         [Column("IDPVMOEDA")]
-        public long IDPVMoeda { get; set; }
+        public long? IDPVMoeda { get; set; }
         [Column("IDSAFRA")]
         public long IDSafra { get; set; }
         [Column("IDSTATUSCOTACAO")]
@@ -52,7 +52,7 @@ namespace CRM.Entidades.entidades
         public string Parceiro { get; set; }
         [NotMapped]
         public decimal QtdeItens { get; set; }
-        [Column("STATUS")]
+        [Column("STATUS")] [SqliteDefault("1")]
         public int Status { get; set; }
         [Column("TIPOFRETE")]
         public int TipoFrete { get; set; }

@@ -22,7 +22,7 @@ namespace CRM.Entidades.entidades
         [Column("IDUSUARIO")]
         public long IdUsuario { get; set; }
         [Column("INICIOULTIMATRANSMISSAO")]
-        public DateTime InicioUltimaTransmissao { get; set; }
+        public DateTime? InicioUltimaTransmissao { get; set; }
         [Column("LASTCLIENTLOG")]
         public long? Lastclientlog { get; set; }
         [Column("LASTSERVERLOG")]

@@ -23,5 +23,13 @@ namespace CRM.Entidades.entidades
         public decimal? QuantidadeMinimaImagem { get; set; }
         [Column("OBRIGAROBSERVACAO")]
         public bool? ObrigarObservacao { get; set; }
+        [Column("OBRIGARDOCUMENTO")]
+        public bool? ObrigarDocumento { get; set; }
+        [Column("OBRIGARFORNECEDOR")]
+        public bool? ObrigarFornecedor { get; set; }
+        [Column("OBRIGARKMATUAL")]
+        public bool? ObrigarKmAtual { get; set; }
+        [Column("QUANTIDADEMINIMAOBSERVACAO")]
+        public int? QuantidadeMinimaObservacao { get; set; }
     }
 }

@@ -23,7 +23,7 @@ namespace CRM.Entidades.entidades
         [Column("SEQUENCIA")]
         public int? Sequencia { get; set; }
         [Column("SOLICITAFAIXA")]
-        public bool SolicitaFaixa { get; set; }
+        public bool? SolicitaFaixa { get; set; }
         [Column("SOLICITARFAIXA")]
         public string Solicitarfaixa { get; set; }
         [Column("ULTIMASEQUENCIA")]

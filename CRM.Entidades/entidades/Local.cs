@@ -98,7 +98,7 @@ namespace CRM.Entidades.entidades
         [Column("OBSERVACAO")]
         public string Observacao { get; set; }
         [Column("OUTRAFILIAL")]
-        public bool OutraFilial { get; set; }
+        public bool? OutraFilial { get; set; }
         [NotMapped]
         public Parceiro ParceiroEntidade { get; set; }
         /// <summary>The location's point, from its own coordinates.</summary>

@@ -26,7 +26,7 @@ namespace CRM.Entidades.entidades
         public string Descricao { get; set; }
         [Column("DESCRICAOMOTIVONAOFECHAMENTO")]
         public string DescricaoMotivoNaoFechamento { get; set; }
-        [Column("GERARPEDIDO")]
+        [NotMapped]
         public bool GerarPedido { get; set; }
         [Column("IDAGENDA")]
         public long? IDAgenda { get; set; }

@@ -1,23 +1,27 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using CRM.Entidades.enums;
+using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
     /// <summary>A crop-season payment plan an order line may follow.</summary>
     [Table("PVPLANODEPAGAMENTO")]
-    public class PVPlanoDePagamento
+    public class PVPlanoDePagamento : SyncEntity
     {
         public string AgruparPorVencimento { get; set; }
         public string CodigoPlano { get; set; }
         public string ComissaoFinanceira { get; set; }
         public DateTime DataPosicao { get; set; }
         public string GTIN { get; set; }
+        [Key]
         public long IDPVPlanoDePagamento { get; set; }
         public long IDPVProduto { get; set; }
         public PVTipoAplicacaoDocCobranca IDPVTipoAplicacaoDocCobranca { get; set; }
         public long IDPVTipoDocCobranca { get; set; }
+        [NotMapped]
         public List<object> IDsPVPlanoDePagamentoAgrupado { get; set; }
         public string PVItemDeCobrancaAutomatica { get; set; }
         public decimal PercentualAbono { get; set; }

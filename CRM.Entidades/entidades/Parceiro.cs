@@ -45,7 +45,7 @@ namespace CRM.Entidades.entidades
         public DateTime? Datavencimento { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
-        [Column("DIASVENCIDOS")]
+        [NotMapped]
         public int DiasVencidos { get; set; }
         [Column("ELIMINADO")]
         public bool? Eliminado { get; set; }
@@ -87,7 +87,7 @@ namespace CRM.Entidades.entidades
         public string Instagram { get; set; }
         [Column("INTERCOOPERADO")]
         public bool? Intercooperado { get; set; }
-        [Column("LENGTH")]
+        [NotMapped]
         public int Length { get; set; }
         [Column("LINKEDIN")]
         public string Linkedin { get; set; }
@@ -119,7 +119,7 @@ namespace CRM.Entidades.entidades
         public bool? Utilizaservicomaquinaterceiro { get; set; }
         [Column("ATIVO")]
         public int ativo { get; set; }
-        [Column("CHECK")]
+        [NotMapped]
         public bool check { get; set; }
         [NotMapped]
         public string email { get; set; }
@@ -129,7 +129,7 @@ namespace CRM.Entidades.entidades
         public long? idLocalPadrao { get; set; }
         [Column("IDPARCEIROSUPERIOR")]
         public long? idParceiroSuperior { get; set; }
-        [Column("ISPRODUTORVAZIO")]
+        [NotMapped]
         public bool isProdutorVazio { get; set; }
         [NotMapped]
         public List<BemPatrimonial> listBemPatrimonial { get; set; }

@@ -30,7 +30,7 @@ namespace CRM.Entidades.entidades
         [Column("AVALISTATELEFONE")]
         public string AvalistaTelefone { get; set; }
         [Column("AVALISTATIPOPESSOA")]
-        public TipoDePessoaEnum AvalistaTipoPessoa { get; set; }
+        public TipoDePessoaEnum? AvalistaTipoPessoa { get; set; }
         [Column("CPFCONJUGE")]
         public string CPFconjuge { get; set; }
         [Column("CHAVEERP")]
@@ -42,7 +42,7 @@ namespace CRM.Entidades.entidades
         [Column("DATACRIADO")]
         public DateTime? Datacriado { get; set; }
         [Column("IDAVALISTA")]
-        public long IDAvalista { get; set; }
+        public long? IDAvalista { get; set; }
         [Column("IDESTADOCIVIL")]
         public long? IDEstadoCivil { get; set; }
         [Column("IDPARCEIRO")]

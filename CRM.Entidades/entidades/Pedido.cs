@@ -60,5 +60,11 @@ namespace CRM.Entidades.entidades
         public string OrdemDeCompra { get; set; }
         [Column("REGRABLOQUEIO")]
         public string RegraBloqueio { get; set; }
+        [Column("COMMODITECULTURA")]
+        public string CommoditeCultura { get; set; }
+        [Column("COMMODITEVALORVENDA", TypeName = "NUMERIC")]
+        public decimal? CommoditeValorVenda { get; set; }
+        [Column("IDSOCIO")]
+        public long? IDSocio { get; set; }
     }
 }

@@ -69,6 +69,6 @@ namespace CRM.Entidades.entidades
         [Column("VALIDARCOTA")]
         public int? ValidarCota { get; set; }
         [Column("VALORMARGEM")]
-        public decimal ValorMargem { get; set; }
+        public decimal? ValorMargem { get; set; }
     }
 }

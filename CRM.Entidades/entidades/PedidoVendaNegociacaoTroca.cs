@@ -25,13 +25,13 @@ namespace CRM.Entidades.entidades
         [Column("IDSILO")]
         public long? IDSilo { get; set; }
         [Column("PERCENTUALFACS")]
-        public decimal PercentualFACS { get; set; }
+        public decimal? PercentualFACS { get; set; }
         [Column("PERCENTUALFETHAB")]
-        public decimal PercentualFETHAB { get; set; }
+        public decimal? PercentualFETHAB { get; set; }
         [Column("PERCENTUALFUNRURAL")]
-        public decimal PercentualFUNRURAL { get; set; }
+        public decimal? PercentualFUNRURAL { get; set; }
         [Column("PERCENTUALSENAR")]
-        public decimal PercentualSENAR { get; set; }
+        public decimal? PercentualSENAR { get; set; }
         [Column("PREFIXADODOLLAR")]
         public decimal? Prefixadodollar { get; set; }
         [Column("PREFIXADOREAIS")]
@@ -45,13 +45,13 @@ namespace CRM.Entidades.entidades
         [Column("VALORLIQUIDO")]
         public decimal ValorLiquido { get; set; }
         [Column("VALORUNITARIOFACS")]
-        public decimal ValorUnitarioFACS { get; set; }
+        public decimal? ValorUnitarioFACS { get; set; }
         [Column("VALORUNITARIOFETHAB")]
-        public decimal ValorUnitarioFETHAB { get; set; }
+        public decimal? ValorUnitarioFETHAB { get; set; }
         [Column("VALORUNITARIOFUNRURAL")]
-        public decimal ValorUnitarioFUNRURAL { get; set; }
+        public decimal? ValorUnitarioFUNRURAL { get; set; }
         [Column("VALORUNITARIOSENAR")]
-        public decimal ValorUnitarioSENAR { get; set; }
+        public decimal? ValorUnitarioSENAR { get; set; }
         [Column("VALORORIGINAL")]
         public decimal? Valororiginal { get; set; }
         [Column("VALORPTAX")]

@@ -31,7 +31,7 @@ namespace CRM.Entidades.entidades
         [Column("DATACADASTRO")]
         public DateTime? DataCadastro { get; set; }
         [Column("DATASYNC")]
-        public DateTime DataSync { get; set; }
+        public DateTime? DataSync { get; set; }
         [NotMapped]
         public string DescricaoLocal { get; set; }
         [Column("DISTANCIAFILIAL")]

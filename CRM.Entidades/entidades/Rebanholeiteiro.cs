@@ -26,5 +26,9 @@ namespace CRM.Entidades.entidades
         public int Numeroanimais { get; set; }
         [Column("IDTALHAOFISICO")]
         public long? IDTalhaoFisico { get; set; }
+        [Column("CONSUMOSILAGEM", TypeName = "NUMERIC")]
+        public decimal? ConsumoSilagem { get; set; }
+        [Column("IDPRODUTO")]
+        public long? IDProduto { get; set; }
     }
 }

@@ -36,7 +36,7 @@ namespace CRM.Entidades.entidades
         [Column("TEMPO")]
         public string Tempo { get; set; }
         [Column("IDSAFRA")]
-        public long idsafra { get; set; }
+        public long? idsafra { get; set; }
         [Column("IDSERVICO")]
         public long idservico { get; set; }
     }

@@ -34,7 +34,7 @@ namespace CRM.Regras.regras
         {
             var servico = ServicoAtendimentoDAO.Get(IDServicoAtendimento);
             if (servico != null && servico.idsafra > 0)
-                servico.SafraEntidadde = new SafraDAO(TransactionDB, Controller).Get(servico.idsafra, ApenasSafrasAtivas);
+                servico.SafraEntidadde = new SafraDAO(TransactionDB, Controller).Get(servico.idsafra.Value, ApenasSafrasAtivas);
             return servico;
         }
 

@@ -1112,7 +1112,7 @@ CREATE TABLE "atendimento" (
     "datacadastro" TEXT NOT NULL,
     "endereco" TEXT NULL,
     "idfilial" INTEGER NOT NULL,
-    "idgrupodecompra" INTEGER NOT NULL,
+    "idgrupodecompra" INTEGER NULL,
     "idlead" INTEGER NULL,
     "idlocal" INTEGER NULL,
     "idparceiro" INTEGER NOT NULL,
@@ -1125,7 +1125,7 @@ CREATE TABLE "atendimento" (
     "horafim" TEXT NULL,
     "horainicio" TEXT NULL,
     "idusuario" INTEGER NOT NULL,
-    "idviagem" INTEGER NOT NULL,
+    "idviagem" INTEGER NULL,
     "latitude" TEXT NULL,
     "longitude" TEXT NULL,
     "statusgps" TEXT NULL,
@@ -7043,6 +7043,7 @@ CREATE TABLE "condicaodepagamento" (
     "troca" INTEGER NULL,
     "valorparcelasfixo" TEXT NULL,
     "idlocal" INTEGER NULL,
+    "idfilial" INTEGER NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -7182,6 +7183,7 @@ CREATE TABLE "condicaotabelapreco" (
     "idtabelaprecofrete" INTEGER NULL,
     "idtiponegociacao" INTEGER NULL,
     "troca" INTEGER NULL,
+    "exibirvalorproduto" INTEGER NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -16969,13 +16971,13 @@ CREATE TABLE "cotacao" (
     "idembalagem" INTEGER NOT NULL,
     "idfilialdistribuicao" INTEGER NOT NULL,
     "idlocalfaturamento" INTEGER NOT NULL,
-    "idpvmoeda" INTEGER NOT NULL,
+    "idpvmoeda" INTEGER NULL,
     "idsafra" INTEGER NOT NULL,
     "idstatuscotacao" INTEGER NULL,
     "idtiponegociacao" INTEGER NOT NULL,
     "moeda" TEXT NULL,
     "observacao" TEXT NULL,
-    "status" INTEGER NOT NULL,
+    "status" INTEGER NOT NULL DEFAULT (1),
     "tipofrete" INTEGER NOT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
@@ -18137,7 +18139,7 @@ CREATE TABLE "dcdbid" (
     "fimultimatransmissao" TEXT NULL,
     "fimultimatransmissaobase" TEXT NULL,
     "idusuario" INTEGER NOT NULL,
-    "inicioultimatransmissao" TEXT NOT NULL,
+    "inicioultimatransmissao" TEXT NULL,
     "lastclientlog" INTEGER NULL,
     "lastserverlog" INTEGER NULL,
     "transmisaofinalizada" INTEGER NULL
@@ -18276,6 +18278,10 @@ CREATE TABLE "despesa" (
     "obrigaranexos" INTEGER NULL,
     "quantidademinimaimagem" TEXT NULL,
     "obrigarobservacao" INTEGER NULL,
+    "obrigardocumento" INTEGER NULL,
+    "obrigarfornecedor" INTEGER NULL,
+    "obrigarkmatual" INTEGER NULL,
+    "quantidademinimaobservacao" INTEGER NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -18977,7 +18983,7 @@ CREATE TABLE "dralatra" (
     "inicioatual" INTEGER NULL,
     "inicioprox" INTEGER NULL,
     "sequencia" INTEGER NULL,
-    "solicitafaixa" INTEGER NOT NULL,
+    "solicitafaixa" INTEGER NULL,
     "solicitarfaixa" TEXT NULL,
     "ultimasequencia" INTEGER NULL
 );
@@ -29872,7 +29878,7 @@ CREATE TABLE "local" (
     "numeroempregado" TEXT NULL,
     "numeroparcelas" TEXT NULL,
     "observacao" TEXT NULL,
-    "outrafilial" INTEGER NOT NULL,
+    "outrafilial" INTEGER NULL,
     "telefone" TEXT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
@@ -33057,7 +33063,6 @@ CREATE TABLE "oportunidade_produto" (
     "dataprevisaodefaturamento" TEXT NULL,
     "descricao" TEXT NULL,
     "descricaomotivonaofechamento" TEXT NULL,
-    "gerarpedido" INTEGER NOT NULL,
     "idagenda" INTEGER NULL,
     "idcontato" INTEGER NULL,
     "idlocal" INTEGER NULL,
@@ -35102,7 +35107,6 @@ CREATE TABLE "parceiro" (
     "dataultimaatualizacao" TEXT NULL,
     "datavencimento" TEXT NULL,
     "descricao" TEXT NULL,
-    "diasvencidos" INTEGER NOT NULL,
     "eliminado" INTEGER NULL,
     "facebook" TEXT NULL,
     "homepage" TEXT NULL,
@@ -35123,7 +35127,6 @@ CREATE TABLE "parceiro" (
     "imagemlogo" TEXT NULL,
     "instagram" TEXT NULL,
     "intercooperado" INTEGER NULL,
-    "length" INTEGER NOT NULL,
     "linkedin" TEXT NULL,
     "observacao" TEXT NULL,
     "parceiropadraoconflito" TEXT NULL,
@@ -35138,11 +35141,9 @@ CREATE TABLE "parceiro" (
     "urlkml" TEXT NULL,
     "utilizaservicomaquinaterceiro" INTEGER NULL,
     "ativo" INTEGER NOT NULL,
-    "check" INTEGER NOT NULL,
     "idlocal" INTEGER NULL,
     "idlocalpadrao" INTEGER NULL,
     "idparceirosuperior" INTEGER NULL,
-    "isprodutorvazio" INTEGER NOT NULL,
     "matricula" TEXT NULL,
     "nome" TEXT NULL,
     "numeromatricula" TEXT NULL,
@@ -35286,13 +35287,13 @@ CREATE TABLE "parceiroavalista" (
     "avalistaregimecasamentodescricao" TEXT NULL,
     "avalistasituacaodescricao" TEXT NULL,
     "avalistatelefone" TEXT NULL,
-    "avalistatipopessoa" INTEGER NOT NULL,
+    "avalistatipopessoa" INTEGER NULL,
     "cpfconjuge" TEXT NULL,
     "chaveerp" TEXT NULL,
     "cpf" TEXT NULL,
     "dataalterado" TEXT NULL,
     "datacriado" TEXT NULL,
-    "idavalista" INTEGER NOT NULL,
+    "idavalista" INTEGER NULL,
     "idestadocivil" INTEGER NULL,
     "idparceiro" INTEGER NOT NULL,
     "idparceiroselecionado" INTEGER NULL,
@@ -36386,6 +36387,9 @@ CREATE TABLE "pedido" (
     "observacao" TEXT NULL,
     "ordemdecompra" TEXT NULL,
     "regrabloqueio" TEXT NULL,
+    "commoditecultura" TEXT NULL,
+    "commoditevalorvenda" NUMERIC NULL,
+    "idsocio" INTEGER NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -36568,7 +36572,7 @@ CREATE TABLE "pedidovenda" (
     "parcialmenteatendido" INTEGER NULL,
     "troca" INTEGER NULL,
     "validarcota" INTEGER NULL,
-    "valormargem" TEXT NOT NULL,
+    "valormargem" TEXT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -37491,20 +37495,20 @@ CREATE TABLE "pedidovendanegociacaotroca" (
     "idlocalentrega" INTEGER NULL,
     "idpedidovenda" INTEGER NULL,
     "idsilo" INTEGER NULL,
-    "percentualfacs" TEXT NOT NULL,
-    "percentualfethab" TEXT NOT NULL,
-    "percentualfunrural" TEXT NOT NULL,
-    "percentualsenar" TEXT NOT NULL,
+    "percentualfacs" TEXT NULL,
+    "percentualfethab" TEXT NULL,
+    "percentualfunrural" TEXT NULL,
+    "percentualsenar" TEXT NULL,
     "prefixadodollar" TEXT NULL,
     "prefixadoreais" TEXT NULL,
     "quantidadeentregar" TEXT NULL,
     "valorcommodity" TEXT NULL,
     "valorfixado" TEXT NULL,
     "valorliquido" TEXT NOT NULL,
-    "valorunitariofacs" TEXT NOT NULL,
-    "valorunitariofethab" TEXT NOT NULL,
-    "valorunitariofunrural" TEXT NOT NULL,
-    "valorunitariosenar" TEXT NOT NULL,
+    "valorunitariofacs" TEXT NULL,
+    "valorunitariofethab" TEXT NULL,
+    "valorunitariofunrural" TEXT NULL,
+    "valorunitariosenar" TEXT NULL,
     "valororiginal" TEXT NULL,
     "valorptax" TEXT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
@@ -42484,7 +42488,7 @@ CREATE TABLE "propriedade" (
     "codigo" TEXT NULL,
     "dataalteracao" TEXT NULL,
     "datacadastro" TEXT NULL,
-    "datasync" TEXT NOT NULL,
+    "datasync" TEXT NULL,
     "distanciafilial" TEXT NULL,
     "idcidade" INTEGER NOT NULL,
     "idgrupoempresarial" INTEGER NULL,
@@ -47566,6 +47570,99 @@ CREATE TRIGGER CRMSYNC_DELETE_pvpedidosubstituicaoitem AFTER DELETE
                                         END;
 
 
+CREATE TABLE "pvplanodepagamento" (
+    "idpvplanodepagamento" INTEGER NOT NULL CONSTRAINT "PK_pvplanodepagamento" PRIMARY KEY AUTOINCREMENT,
+    "agruparporvencimento" TEXT NULL,
+    "codigoplano" TEXT NULL,
+    "comissaofinanceira" TEXT NULL,
+    "dataposicao" TEXT NOT NULL,
+    "gtin" TEXT NULL,
+    "idpvproduto" INTEGER NOT NULL,
+    "idpvtipoaplicacaodoccobranca" INTEGER NOT NULL,
+    "idpvtipodoccobranca" INTEGER NOT NULL,
+    "pvitemdecobrancaautomatica" TEXT NULL,
+    "percentualabono" TEXT NOT NULL,
+    "percentualconveniocalculado" TEXT NOT NULL,
+    "percentualdescontoconvenio" TEXT NOT NULL,
+    "percentualfuturoscalculado" TEXT NOT NULL,
+    "percentualjurosporreserva" TEXT NOT NULL,
+    "percentualmaisbasiscalculado" TEXT NOT NULL,
+    "percentualmaisparidadecalculado" TEXT NOT NULL,
+    "percentualsobrecotacao" TEXT NOT NULL,
+    "percentualtaxajurosconvenio" TEXT NOT NULL,
+    "permitealterartabeladepreco" INTEGER NOT NULL,
+    "permiteeditarvalordesconto" INTEGER NOT NULL,
+    "permiteeditarvalorgrao" INTEGER NOT NULL,
+    "permiteeditarvalortaxa" INTEGER NOT NULL,
+    "preco" TEXT NOT NULL,
+    "quantidadebase" TEXT NOT NULL,
+    "tipodeplano" INTEGER NOT NULL,
+    "tratavaloresindependentesdanegociacaodopedido" INTEGER NULL,
+    "idsafra" INTEGER NULL,
+    "datahorainiciovigencia" TEXT NULL,
+    "datahorafimvigencia" TEXT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
+    "synchronization_key" varchar(40) NULL,
+    "synced" INTEGER NOT NULL DEFAULT (0)
+);
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_INSERT_pvplanodepagamento;
+
+
+CREATE TRIGGER CRMSYNC_INSERT_pvplanodepagamento BEFORE INSERT 
+                                            ON "pvplanodepagamento" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('pvplanodepagamento', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'pvplanodepagamento';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_pvplanodepagamento;
+
+
+CREATE TRIGGER CRMSYNC_UPDATE_pvplanodepagamento BEFORE UPDATE 
+                                            ON "pvplanodepagamento" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                UPDATE pvplanodepagamento
+                                                SET UPDATED_AT = datetime('now','localtime'),
+                                                    SYNCED=0
+                                                WHERE idpvplanodepagamento = OLD.idpvplanodepagamento;
+
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('pvplanodepagamento', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'pvplanodepagamento';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_DELETE_pvplanodepagamento;
+
+
+CREATE TRIGGER CRMSYNC_DELETE_pvplanodepagamento AFTER DELETE 
+                                        ON "pvplanodepagamento" FOR EACH ROW
+                                        WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                             AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
+                                        BEGIN
+                                            INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pvplanodepagamento',datetime('now','localtime'));
+                                        END;
+
+
 CREATE TABLE "pvpreco" (
     "idpvpreco" INTEGER NOT NULL CONSTRAINT "PK_pvpreco" PRIMARY KEY AUTOINCREMENT,
     "idpvproduto" INTEGER NULL,
@@ -50052,6 +50149,8 @@ CREATE TABLE "rebanholeiteiro" (
     "idvistoriarebanholeiteiro" INTEGER NULL,
     "numeroanimais" INTEGER NOT NULL,
     "idtalhaofisico" INTEGER NULL,
+    "consumosilagem" NUMERIC NULL,
+    "idproduto" INTEGER NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -53190,7 +53289,7 @@ CREATE TABLE "servicoatendimento" (
     "quilometragem" TEXT NULL,
     "sa" TEXT NULL,
     "tempo" TEXT NULL,
-    "idsafra" INTEGER NOT NULL,
+    "idsafra" INTEGER NULL,
     "idservico" INTEGER NOT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),

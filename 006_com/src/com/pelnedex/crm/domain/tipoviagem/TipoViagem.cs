@@ -25,5 +25,8 @@ namespace com.pelnedex.crm.domain.tipoviagem
 
         [Column("IDGRUPOEMPRESARIAL")]
         public long? idGrupoEmpresarial { get; set; }
+
+        [Column("ATIVO")]
+        public bool? ativo { get; set; }
     }
 }

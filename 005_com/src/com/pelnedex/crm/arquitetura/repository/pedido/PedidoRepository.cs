@@ -703,7 +703,7 @@ namespace com.pelnedex.crm.arquitetura.repository.pedido
                                                   COALESCE(P.COMMODITEVALORVENDA, 0) AS VALORUNDCOMERCIAL,
                                                   IP.DATAPREVISAOENTREGA AS DATAPREVISAOENTREGA,
                                                   TDV.DESCRICAO AS TIPODEVENDADESCRICAO, TDO.DESCRICAO AS TIPODEORDEMDESCRICAO,
-                                                  PR.IDCLASSEDEPRODUTO AS IDCLASSEDEPRODUTO
+                                                  (SELECT MIN(PC.IDCLASSEDEPRODUTO) FROM PRODUTOCLASSE PC WHERE PC.IDPRODUTO = PR.IDPRODUTO) AS IDCLASSEDEPRODUTO
                                              FROM PEDIDO P
                                             INNER JOIN ITEMPEDIDO IP ON IP.IDPEDIDO = P.IDPEDIDO
                                              LEFT JOIN PRODUTO PR ON PR.IDPRODUTO = IP.IDPRODUTO

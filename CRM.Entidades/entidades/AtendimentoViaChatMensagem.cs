@@ -27,7 +27,7 @@ namespace CRM.Entidades.entidades
         public long? IDParceiro { get; set; }
         [Column("IDUSUARIO")]
         public long IDUsuario { get; set; }
-        [NotMapped]
+        [Column("MENSAGEM")]
         public string Mensagem { get; set; }
         [Column("ORIGEM")]
         public EOrigemMensagemAtendimentoViaChat Origem { get; set; }

@@ -29,7 +29,7 @@ namespace CRM.Entidades.entidades
         public string Icone { get; set; }
         [Column("INFORMARDATAENTREGAMANUAL")]
         public bool? InformarDataEntregaManual { get; set; }
-        [Column("MAQUINARIO")]
+        [Column("MAQUINARIO", TypeName = "NUMERIC")]
         public string Maquinario { get; set; }
         [NotMapped]
         public string Nome { get; set; }
@@ -37,7 +37,7 @@ namespace CRM.Entidades.entidades
         public string Ordenacao_comfiltro { get; set; }
         [Column("PERCENTUALCORRECAO")]
         public decimal? PercentualCorrecao { get; set; }
-        [Column("QUANTIDADEPADRAO")]
+        [Column("QUANTIDADEPADRAO", TypeName = "NUMERIC")]
         public decimal? Quantidadepadrao { get; set; }
         [Column("QUANTIDADEPADRAOULTIMAATUALIZACAO")]
         public decimal? Quantidadepadraoultimaatualizacao { get; set; }

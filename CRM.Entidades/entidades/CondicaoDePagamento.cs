@@ -66,7 +66,7 @@ namespace CRM.Entidades.entidades
         public decimal? PrazoInicialCobrancaJuros { get; set; }
         [Column("PRAZOMAXIMO")]
         public int? Prazomaximo { get; set; }
-        [Column("REPROCESSARPRECOBASEVENCIMENTOS")]
+        [Column("REPROCESSARPRECOBASEVENCIMENTOS", TypeName = "NUMERIC")]
         public decimal? ReprocessarPrecoBaseVencimentos { get; set; }
         [Column("TOLERANCIADIASDEVENCIMENTO")]
         public int? Toleranciadiasdevencimento { get; set; }

@@ -35,7 +35,7 @@ namespace CRM.Entidades.entidades
         public bool Perene { get; set; }
         [Column("PRODUTIVIDADEMEDIA")]
         public decimal? ProdutividadeMedia { get; set; }
-        [Column("VALORMEDIOMAQUINA")]
+        [Column("VALORMEDIOMAQUINA", TypeName = "NUMERIC")]
         public decimal? Valormediomaquina { get; set; }
     }
 }

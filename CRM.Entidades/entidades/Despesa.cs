@@ -19,7 +19,7 @@ namespace CRM.Entidades.entidades
         public long? Iddespesasuperior { get; set; }
         [Column("OBRIGARANEXOS")]
         public int? ObrigarAnexos { get; set; }
-        [Column("QUANTIDADEMINIMAIMAGEM")]
+        [Column("QUANTIDADEMINIMAIMAGEM", TypeName = "NUMERIC")]
         public decimal? QuantidadeMinimaImagem { get; set; }
         [Column("OBRIGAROBSERVACAO")]
         public bool? ObrigarObservacao { get; set; }

@@ -14,5 +14,6 @@ namespace CRM.Entidades.entidades
         public long ValorLong { get; set; }
         public string ValorString { get; set; }
         public string descricao { get; set; }
+        public override string ToString() => ValorString ?? Valor ?? Nome ?? descricao;
     }
 }

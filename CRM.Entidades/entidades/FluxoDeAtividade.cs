@@ -20,5 +20,6 @@ namespace CRM.Entidades.entidades
         public string Descricao { get; set; }
         [Column("PREVISAODURACAODIAS")]
         public string Previsaoduracaodias { get; set; }
+        public override string ToString() => Descricao;
     }
 }

@@ -42,7 +42,7 @@ namespace CRM.Entidades.entidades
         public string Mododeaplicacao { get; set; }
         [Column("NUMERODEPLANTAS")]
         public string NumeroDePlantas { get; set; }
-        [Column("NUMERODEUNIDADESDOPRODUTO")]
+        [Column("NUMERODEUNIDADESDOPRODUTO", TypeName = "NUMERIC")]
         public string Numerodeunidadesdoproduto { get; set; }
         [Column("PESOMILSEMENTES")]
         public decimal? PesoMilSementes { get; set; }

@@ -12,7 +12,7 @@ namespace CRM.Entidades.entidades
         public long IDItemPedidoVenda { get; set; }
         [Column("AREAPEDIDO")]
         public decimal? Areapedido { get; set; }
-        [Column("CUSTOUNITARIO")]
+        [Column("CUSTOUNITARIO", TypeName = "NUMERIC")]
         public decimal? CustoUnitario { get; set; }
         [Column("CUSTOUNITARIOBASE")]
         public decimal? CustoUnitarioBase { get; set; }
@@ -58,7 +58,7 @@ namespace CRM.Entidades.entidades
         public decimal? QuantidadeAtendida { get; set; }
         [Column("QUANTIDADEEXCEDENTE")]
         public decimal? QuantidadeExcedente { get; set; }
-        [Column("TOTALSEMDESCONTO")]
+        [Column("TOTALSEMDESCONTO", TypeName = "NUMERIC")]
         public decimal? TotalSemDesconto { get; set; }
         [Column("VALORACRESCIMO")]
         public decimal? ValorAcrescimo { get; set; }

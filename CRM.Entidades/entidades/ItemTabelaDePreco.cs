@@ -26,7 +26,7 @@ namespace CRM.Entidades.entidades
         public DateTime? Datafimvigenciapontualidade { get; set; }
         [Column("DATALIMITEVENCIMENTO")]
         public DateTime? Datalimitevencimento { get; set; }
-        [Column("DESCONTOMAXIMO")]
+        [Column("DESCONTOMAXIMO", TypeName = "NUMERIC")]
         public decimal? DescontoMaximo { get; set; }
         [Column("IDPRODUTO")]
         public long? IDProduto { get; set; }

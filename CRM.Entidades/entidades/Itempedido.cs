@@ -76,7 +76,7 @@ namespace CRM.Entidades.entidades
         public decimal? Percentualtroca { get; set; }
         [Column("QUANTIDADE")]
         public decimal? Quantidade { get; set; }
-        [Column("QUANTIDADEEXPEDIDA")]
+        [Column("QUANTIDADEEXPEDIDA", TypeName = "NUMERIC")]
         public decimal? Quantidadeexpedida { get; set; }
         [Column("QUINZENA")]
         public string Quinzena { get; set; }
@@ -96,7 +96,7 @@ namespace CRM.Entidades.entidades
         public decimal? ValorComissao { get; set; }
         [Column("VALORDESCONTO")]
         public decimal? ValorDesconto { get; set; }
-        [Column("VALORFRETEUNITARIO")]
+        [Column("VALORFRETEUNITARIO", TypeName = "NUMERIC")]
         public decimal? ValorFreteUnitario { get; set; }
         [Column("VALORPREMIACAO")]
         public decimal? ValorPremiacao { get; set; }

@@ -22,7 +22,7 @@ namespace CRM.Entidades.entidades
         public string Lc { get; set; }
         [Column("VALORUTILIZADO")]
         public decimal? ValorUtilizado { get; set; }
-        [Column("VALORLIMITE")]
+        [Column("VALORLIMITE", TypeName = "NUMERIC")]
         public decimal? Valorlimite { get; set; }
         [Column("IDAREADENEGOCIO")]
         public long? IDAreaDeNegocio { get; set; }

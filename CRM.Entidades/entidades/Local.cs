@@ -37,7 +37,7 @@ namespace CRM.Entidades.entidades
         public Cidade CidadeEntidade { get; set; }
         [Column("CIDADEENTIDADE_DESCRICAO")]
         public string CidadeEntidade_Descricao { get; set; }
-        [Column("COBRANCA")]
+        [Column("COBRANCA", TypeName = "NUMERIC")]
         public string Cobranca { get; set; }
         [Column("CODIGO")]
         public int? Codigo { get; set; }

@@ -10,7 +10,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDLOCALNOTAFISCAL")]
         public long IDLocalNotaFiscal { get; set; }
-        [Column("CANCELADO")]
+        [Column("CANCELADO", TypeName = "NUMERIC")]
         public string Cancelado { get; set; }
         [Column("DATA")]
         public DateTime? Data { get; set; }
@@ -38,7 +38,7 @@ namespace CRM.Entidades.entidades
         public string NumeroNotaFiscal { get; set; }
         [Column("NUMEROPEDIDO")]
         public string NumeroPedido { get; set; }
-        [Column("PERCETUALCOMISSAOCONFIRMADA")]
+        [Column("PERCETUALCOMISSAOCONFIRMADA", TypeName = "NUMERIC")]
         public decimal? Percetualcomissaoconfirmada { get; set; }
         [Column("QUANT")]
         public string Quant { get; set; }

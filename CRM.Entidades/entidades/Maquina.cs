@@ -28,7 +28,7 @@ namespace CRM.Entidades.entidades
         public string DescricaoOferta { get; set; }
         [NotMapped]
         public string DescricaoProduto { get; set; }
-        [Column("DISPONIVELPARAVENDA")]
+        [Column("DISPONIVELPARAVENDA", TypeName = "NUMERIC")]
         public string DisponivelParaVenda { get; set; }
         [Column("IDEMPRESACONCORRENTE")]
         public long? IDEmpresaConcorrente { get; set; }

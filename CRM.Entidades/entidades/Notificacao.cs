@@ -13,10 +13,10 @@ namespace CRM.Entidades.entidades
         public long IDNotificacao { get; set; }
         [Column("DATACADASTRO")]
         public DateTime DataCadastro { get; set; }
-        [NotMapped]
+        [Column("DESCRICAO")]
         public string Descricao { get; set; }
-        [NotMapped]
-        public long IDOrigem { get; set; }
+        [Column("IDORIGEM")]
+        public long? IDOrigem { get; set; }
         [Column("IDUSUARIO")]
         public long IDUsuario { get; set; }
         [Column("IDUSUARIOCADASTRO")]
@@ -29,7 +29,7 @@ namespace CRM.Entidades.entidades
         public string NomeUsuarioCadastro { get; set; }
         [Column("TIPO")]
         public DCTipoNotificacao Tipo { get; set; }
-        [NotMapped]
+        [Column("TITULO")]
         public string Titulo { get; set; }
     }
 }

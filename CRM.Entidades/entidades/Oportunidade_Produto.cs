@@ -66,7 +66,7 @@ namespace CRM.Entidades.entidades
         public decimal? Perc_probabilidade_fechamento { get; set; }
         [NotMapped]
         public Produto ProdutoEntidade { get; set; }
-        [Column("QUANTIDADE")]
+        [Column("QUANTIDADE", TypeName = "NUMERIC")]
         public decimal? Quantidade { get; set; }
         [NotMapped]
         public decimal QuantidadeDisponivel { get; set; }

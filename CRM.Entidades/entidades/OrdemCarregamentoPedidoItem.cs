@@ -32,7 +32,7 @@ namespace CRM.Entidades.entidades
         public string Observacao { get; set; }
         [NotMapped]
         public PVPedidoItem PVPedidoItemEntidade { get; set; }
-        [Column("SALDOACARREGAR")]
+        [Column("SALDOACARREGAR", TypeName = "NUMERIC")]
         public decimal SaldoACarregar { get; set; }
         [Column("SALDODISPONIVEL")]
         public decimal SaldoDisponivel { get; set; }

@@ -13,29 +13,29 @@ namespace CRM.Entidades.entidades
         public long? IDPOMarketingPotencialOrcamento { get; set; }
         [Column("IDPRODUTO")]
         public long? IDProduto { get; set; }
-        [Column("QUANTIDADEMES1")]
+        [Column("QUANTIDADEMES1", TypeName = "NUMERIC")]
         public decimal? QuantidadeMes1 { get; set; }
-        [Column("QUANTIDADEMES10")]
+        [Column("QUANTIDADEMES10", TypeName = "NUMERIC")]
         public decimal? QuantidadeMes10 { get; set; }
-        [Column("QUANTIDADEMES11")]
+        [Column("QUANTIDADEMES11", TypeName = "NUMERIC")]
         public decimal? QuantidadeMes11 { get; set; }
-        [Column("QUANTIDADEMES12")]
+        [Column("QUANTIDADEMES12", TypeName = "NUMERIC")]
         public decimal? QuantidadeMes12 { get; set; }
-        [Column("QUANTIDADEMES2")]
+        [Column("QUANTIDADEMES2", TypeName = "NUMERIC")]
         public decimal? QuantidadeMes2 { get; set; }
-        [Column("QUANTIDADEMES3")]
+        [Column("QUANTIDADEMES3", TypeName = "NUMERIC")]
         public decimal? QuantidadeMes3 { get; set; }
-        [Column("QUANTIDADEMES4")]
+        [Column("QUANTIDADEMES4", TypeName = "NUMERIC")]
         public decimal? QuantidadeMes4 { get; set; }
-        [Column("QUANTIDADEMES5")]
+        [Column("QUANTIDADEMES5", TypeName = "NUMERIC")]
         public decimal? QuantidadeMes5 { get; set; }
-        [Column("QUANTIDADEMES6")]
+        [Column("QUANTIDADEMES6", TypeName = "NUMERIC")]
         public decimal? QuantidadeMes6 { get; set; }
-        [Column("QUANTIDADEMES7")]
+        [Column("QUANTIDADEMES7", TypeName = "NUMERIC")]
         public decimal? QuantidadeMes7 { get; set; }
-        [Column("QUANTIDADEMES8")]
+        [Column("QUANTIDADEMES8", TypeName = "NUMERIC")]
         public decimal? QuantidadeMes8 { get; set; }
-        [Column("QUANTIDADEMES9")]
+        [Column("QUANTIDADEMES9", TypeName = "NUMERIC")]
         public decimal? QuantidadeMes9 { get; set; }
     }
 }

@@ -95,7 +95,7 @@ namespace CRM.Entidades.entidades
         public decimal DescontoPontualidadeValor { get; set; }
         [Column("DESCONTOPROMOCIONALREFERENCIA")]
         public decimal DescontoPromocionalReferencia { get; set; }
-        [Column("DESCONTOPONTUALIDADELVALOR")]
+        [Column("DESCONTOPONTUALIDADELVALOR", TypeName = "NUMERIC")]
         public decimal? Descontopontualidadelvalor { get; set; }
         [Column("DESCONTOTOTAL")]
         public decimal? Descontototal { get; set; }

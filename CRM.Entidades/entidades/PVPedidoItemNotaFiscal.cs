@@ -16,7 +16,7 @@ namespace CRM.Entidades.entidades
         public long? IDPVPedidoItem { get; set; }
         [Column("NUMERONOTAFISCAL")]
         public string NumeroNotaFiscal { get; set; }
-        [Column("QUANTIDADE")]
+        [Column("QUANTIDADE", TypeName = "NUMERIC")]
         public decimal? Quantidade { get; set; }
         [Column("VALORUNITARIO")]
         public decimal? ValorUnitario { get; set; }

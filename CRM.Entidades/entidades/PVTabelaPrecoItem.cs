@@ -12,7 +12,7 @@ namespace CRM.Entidades.entidades
         public long IDPVTabelaPrecoItem { get; set; }
         [Column("ACRESCIMOPOSTECIPACAO")]
         public string Acrescimopostecipacao { get; set; }
-        [Column("CUSTOUNITARIO")]
+        [Column("CUSTOUNITARIO", TypeName = "NUMERIC")]
         public decimal CustoUnitario { get; set; }
         [Column("DATAHORACADASTRO")]
         public DateTime DataHoraCadastro { get; set; }
@@ -54,7 +54,7 @@ namespace CRM.Entidades.entidades
         public string Pontualidadecondicional { get; set; }
         [Column("PONTUALIDADEDATALIMITEVENCIMENTO")]
         public string Pontualidadedatalimitevencimento { get; set; }
-        [Column("PRECO")]
+        [Column("PRECO", TypeName = "NUMERIC")]
         public decimal? Preco { get; set; }
         [Column("PRECOMINIMO")]
         public decimal? PrecoMinimo { get; set; }
@@ -67,7 +67,7 @@ namespace CRM.Entidades.entidades
         public decimal? Preconaosocio { get; set; }
         [NotMapped]
         public Produto ProdutoEntidade { get; set; }
-        [Column("PROMOCAO")]
+        [Column("PROMOCAO", TypeName = "NUMERIC")]
         public string Promocao { get; set; }
         [Column("QUANTIDADEMAXIMAITEM")]
         public decimal? QuantidadeMaximaItem { get; set; }

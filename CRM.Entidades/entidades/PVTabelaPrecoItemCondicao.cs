@@ -20,7 +20,7 @@ namespace CRM.Entidades.entidades
         public long? IDPVTabelaPrecoItem { get; set; }
         [Column("IDUSUARIOCADASTRO")]
         public long IDUsuarioCadastro { get; set; }
-        [Column("PRECO")]
+        [Column("PRECO", TypeName = "NUMERIC")]
         public decimal? Preco { get; set; }
     }
 }

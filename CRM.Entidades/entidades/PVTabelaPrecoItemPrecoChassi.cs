@@ -22,7 +22,7 @@ namespace CRM.Entidades.entidades
         public long? IDProdutoChassi { get; set; }
         [NotMapped]
         public long IDUsuarioCadastro { get; set; }
-        [Column("PRECO")]
+        [Column("PRECO", TypeName = "NUMERIC")]
         public decimal? Preco { get; set; }
         [Column("PRECONAOSOCIO")]
         public decimal? Preconaosocio { get; set; }

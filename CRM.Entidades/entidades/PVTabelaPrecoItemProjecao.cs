@@ -22,7 +22,7 @@ namespace CRM.Entidades.entidades
         public decimal? Descontopadrao { get; set; }
         [Column("IDPVTABELAPRECOITEM")]
         public long? IDPVTabelaPrecoItem { get; set; }
-        [Column("PRECO")]
+        [Column("PRECO", TypeName = "NUMERIC")]
         public decimal? Preco { get; set; }
         [Column("VENCIMENTODATABASE")]
         public string VencimentoDataBase { get; set; }

@@ -27,7 +27,7 @@ namespace CRM.Entidades.entidades
         public decimal? Preco { get; set; }
         [Column("QUANTIDADE")]
         public decimal? Quantidade { get; set; }
-        [Column("QUANTIDADEMINIMA")]
+        [Column("QUANTIDADEMINIMA", TypeName = "NUMERIC")]
         public decimal? QuantidadeMinima { get; set; }
         [Column("VALOREMDOLAR")]
         public decimal? Valoremdolar { get; set; }

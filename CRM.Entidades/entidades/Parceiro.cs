@@ -121,7 +121,7 @@ namespace CRM.Entidades.entidades
         public int ativo { get; set; }
         [NotMapped]
         public bool check { get; set; }
-        [NotMapped]
+        [Column("EMAIL")]
         public string email { get; set; }
         [Column("IDLOCAL")]
         public long? idLocal { get; set; }
@@ -180,5 +180,6 @@ namespace CRM.Entidades.entidades
         /// <summary>"F" for a natural person, "J" for a company.</summary>
         [Column("NATUREZADOPARCEIRO")]
         public string NaturezaDoParceiro { get; set; }
+        public override string ToString() => nome;
     }
 }

@@ -9,7 +9,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPARCEIROASSOCIADO")]
         public long IDParceiroassociado { get; set; }
-        [Column("ASSOCIADO")]
+        [Column("ASSOCIADO", TypeName = "NUMERIC")]
         public string Associado { get; set; }
         [Column("IDPARCEIRO")]
         public long? IDParceiro { get; set; }

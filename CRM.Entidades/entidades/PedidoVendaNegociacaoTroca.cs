@@ -42,7 +42,7 @@ namespace CRM.Entidades.entidades
         public decimal? ValorCommodity { get; set; }
         [Column("VALORFIXADO")]
         public decimal? ValorFixado { get; set; }
-        [Column("VALORLIQUIDO")]
+        [Column("VALORLIQUIDO", TypeName = "NUMERIC")]
         public decimal ValorLiquido { get; set; }
         [Column("VALORUNITARIOFACS")]
         public decimal? ValorUnitarioFACS { get; set; }

@@ -66,7 +66,7 @@ namespace CRM.Entidades.entidades
         public string Prestacaoservico { get; set; }
         [Column("PRODUCAOFIDELIZADA")]
         public string Producaofidelizada { get; set; }
-        [Column("PRODUTIVIDADEPREVISTA")]
+        [Column("PRODUTIVIDADEPREVISTA", TypeName = "NUMERIC")]
         public decimal? ProdutividadePrevista { get; set; }
         [Column("QUANTIDADESERVICO")]
         public decimal? Quantidadeservico { get; set; }

@@ -23,11 +23,11 @@ namespace CRM.Entidades.entidades
         public string Nome { get; set; }
         [Column("VALOR")]
         public decimal? Valor { get; set; }
-        [Column("VALORMINIMO")]
+        [Column("VALORMINIMO", TypeName = "NUMERIC")]
         public decimal? ValorMinimo { get; set; }
         [Column("VALOREMDOLAR")]
         public decimal? Valoremdolar { get; set; }
-        [Column("VALORINDEXADOR")]
+        [Column("VALORINDEXADOR", TypeName = "NUMERIC")]
         public decimal? Valorindexador { get; set; }
         [Column("VOLUMETON")]
         public decimal? Volumeton { get; set; }

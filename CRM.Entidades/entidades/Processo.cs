@@ -34,9 +34,9 @@ namespace CRM.Entidades.entidades
         public decimal? ProcessoFaixaMargemTabelaDePreco { get; set; }
         [Column("PROCESSOAPROVACAOFAIXACOMISSAO")]
         public decimal? Processoaprovacaofaixacomissao { get; set; }
-        [Column("PROCESSOAPROVACAOSEGMENTACAOCLASSEDEPRODUTO")]
+        [Column("PROCESSOAPROVACAOSEGMENTACAOCLASSEDEPRODUTO", TypeName = "NUMERIC")]
         public string Processoaprovacaosegmentacaoclassedeproduto { get; set; }
-        [Column("PROCESSOAPROVACAOSEGMENTACAOFAIXADESCONTO")]
+        [Column("PROCESSOAPROVACAOSEGMENTACAOFAIXADESCONTO", TypeName = "NUMERIC")]
         public decimal? Processoaprovacaosegmentacaofaixadesconto { get; set; }
         [Column("PROCESSODESCONTO")]
         public decimal? Processodesconto { get; set; }

@@ -37,7 +37,7 @@ namespace CRM.Entidades.entidades
         public int Disponivel { get; set; }
         [Column("DOSE")]
         public decimal Dose { get; set; }
-        [Column("FATORCONVERSAO")]
+        [Column("FATORCONVERSAO", TypeName = "NUMERIC")]
         public decimal? FatorConversao { get; set; }
         [Column("FATORCONVERSAOULTIMAATUALIZACAO")]
         public decimal? Fatorconversaoultimaatualizacao { get; set; }
@@ -79,7 +79,7 @@ namespace CRM.Entidades.entidades
         public string Ipp { get; set; }
         [Column("IPPOBSERVACAO")]
         public string Ippobservacao { get; set; }
-        [Column("MAQUINARIO")]
+        [Column("MAQUINARIO", TypeName = "NUMERIC")]
         public string Maquinario { get; set; }
         [Column("MARCA")]
         public string Marca { get; set; }

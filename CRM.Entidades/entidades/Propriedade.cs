@@ -84,5 +84,6 @@ namespace CRM.Entidades.entidades
         public long? vi_idVinculoImobiliario { get; set; }
         [NotMapped]
         public List<PropriedadePonto> ListaPontos { get; set; }
+        public override string ToString() => descricao;
     }
 }

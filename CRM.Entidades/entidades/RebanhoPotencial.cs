@@ -32,11 +32,11 @@ namespace CRM.Entidades.entidades
         public long? IDUsuario { get; set; }
         [Column("MEDIAPRODUCAOLITROS")]
         public decimal MediaProducaoLitros { get; set; }
-        [Column("NUMERODEANIMAIS")]
+        [Column("NUMERODEANIMAIS", TypeName = "NUMERIC")]
         public decimal NumeroDeAnimais { get; set; }
-        [Column("POTENCIAL")]
+        [Column("POTENCIAL", TypeName = "NUMERIC")]
         public decimal Potencial { get; set; }
-        [Column("POTENCIALTOTAL")]
+        [Column("POTENCIALTOTAL", TypeName = "NUMERIC")]
         public decimal PotencialTotal { get; set; }
         [Column("PRODUCAODELITROS")]
         public decimal ProducaoDeLitros { get; set; }

@@ -44,11 +44,11 @@ namespace CRM.Entidades.entidades
         public int anoInicioVigencia { get; set; }
         [NotMapped]
         public AtividadeEconomica atividadeEconomica { get; set; }
-        [Column("CUSTO")]
+        [Column("CUSTO", TypeName = "NUMERIC")]
         public decimal? custo { get; set; }
         [Column("IDATIVIDADEECONOMICA")]
         public long idAtividadeEconomica { get; set; }
-        [Column("VALOR")]
+        [Column("VALOR", TypeName = "NUMERIC")]
         public decimal? valor { get; set; }
         /// <summary>Marked for removal when the partner is saved.</summary>
         [NotMapped]

@@ -32,7 +32,7 @@ namespace CRM.Entidades.entidades
         public string Nome { get; set; }
         [Column("REGIONAL")]
         public string Regional { get; set; }
-        [Column("RESTRITO")]
+        [Column("RESTRITO", TypeName = "NUMERIC")]
         public string Restrito { get; set; }
     }
 }

@@ -42,5 +42,6 @@ namespace CRM.Entidades.entidades
         public string SiglaUnidMedEspacamento { get; set; }
         [NotMapped]
         public Cultura CulturaEntidade { get; set; }
+        public override string ToString() => Descricao;
     }
 }

@@ -9,7 +9,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDSAZONALIDADEPRODUTO")]
         public long IDSazonalidadeproduto { get; set; }
-        [Column("CONTINUO")]
+        [Column("CONTINUO", TypeName = "NUMERIC")]
         public string Continuo { get; set; }
         [Column("IDPRODUTO")]
         public long? IDProduto { get; set; }

@@ -51,5 +51,6 @@ namespace CRM.Entidades.entidades
         public long? IDPropriedade { get; set; }
         [NotMapped]
         public string DescricaoServico { get; set; }
+        public override string ToString() => NomeParceiro;
     }
 }

@@ -11,7 +11,7 @@ namespace CRM.Entidades.entidades
         public long idtipoorigemclienteoportunidade { get; set; }
         [Column("ATIVO")]
         public int? Ativo { get; set; }
-        [Column("CLIENTE")]
+        [Column("CLIENTE", TypeName = "NUMERIC")]
         public string Cliente { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }

@@ -23,7 +23,7 @@ namespace CRM.Entidades.entidades
         [Column("OBRIGATORIOINFORMAROBSERVACAONOLOCAL")]
         [SqliteDefault("0")]
         public bool ObrigatorioInformarObservacaoNoLocal { get; set; }
-        [Column("USINA")]
+        [Column("USINA", TypeName = "NUMERIC")]
         public string Usina { get; set; }
     }
 }

@@ -95,7 +95,7 @@ namespace CRM.Entidades.entidades
         public bool UsaChat { get; set; }
         [Column("USUARIOGERENTE")]
         public string UsuarioGerente { get; set; }
-        [Column("VENDEPRODUTOSEMPRECO")]
+        [Column("VENDEPRODUTOSEMPRECO", TypeName = "NUMERIC")]
         public decimal? Vendeprodutosempreco { get; set; }
         [Column("SOLICITARSENHA")]
         public bool? SolicitarSenha { get; set; }

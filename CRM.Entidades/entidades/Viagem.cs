@@ -57,11 +57,11 @@ namespace CRM.Entidades.entidades
         [Column("ORIGEM")]
         public string Origem { get; set; }
         [Column("REQUISICAO")]
-        public string Requisicao { get; set; }
+        public bool? Requisicao { get; set; }
         [Column("REQUISICAOCANCELADA")]
-        public string Requisicaocancelada { get; set; }
+        public bool? Requisicaocancelada { get; set; }
         [Column("REQUISICAOFECHADA")]
-        public string Requisicaofechada { get; set; }
+        public bool? Requisicaofechada { get; set; }
         [Column("VALOR")]
         public decimal? Valor { get; set; }
     }

@@ -16,5 +16,7 @@ namespace com.pelnedex.crm.domain.obra
 
         [Column("ATIVO")]
         public bool ativo { get; set; }
+
+        public override string ToString() => descricao;
     }
 }

@@ -53,5 +53,7 @@ namespace com.pelnedex.crm.domain.solicitacao
 
         [Column("REQUERNFPEDIDO")]
         public bool RequerNfPedido { get; set; }
+
+        public override string ToString() => Descricao;
     }
 }

@@ -33,5 +33,7 @@ namespace com.pelnedex.crm.domain.usuario
         /// </summary>
         [Ignore]
         public bool Checked { get; set; }
+
+        public override string ToString() => Nome;
     }
 }

@@ -28,5 +28,7 @@ namespace com.pelnedex.crm.domain.veiculo
 
         [Column("PLACA")]
         public string Placa { get; set; }
+
+        public override string ToString() => descricao;
     }
 }

@@ -74,9 +74,5 @@ namespace CRM.Entidades.entidades
         public bool? Troca { get; set; }
         [Column("VALORPARCELASFIXO")]
         public decimal? Valorparcelasfixo { get; set; }
-        [Column("IDLOCAL")]
-        public long? IDLocal { get; set; }
-        [Column("IDFILIAL")]
-        public long? IDFilial { get; set; }
     }
 }

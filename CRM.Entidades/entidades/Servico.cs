@@ -18,9 +18,9 @@ namespace CRM.Entidades.entidades
         public bool? Ativo { get; set; }
         [Column("CODIGO")]
         public string Codigo { get; set; }
-        [Column("DATAHORAFIM")]
+        [NotMapped]
         public DateTime? DataHoraFim { get; set; }
-        [Column("DATAHORAINICIO")]
+        [NotMapped]
         public DateTime? DataHoraInicio { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }

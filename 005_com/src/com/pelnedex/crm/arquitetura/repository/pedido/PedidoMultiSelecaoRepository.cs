@@ -1117,8 +1117,9 @@ namespace com.pelnedex.crm.arquitetura.repository.pedido
                             WHERE L.IDLOCAL = ?
                               AND EXISTS (SELECT 1
                                             FROM CONDICAODEPAGAMENTO CP
-                                           WHERE CP.IDLOCAL = L.IDLOCAL
-                                             AND CP.IDFILIAL = ?
+                                           INNER JOIN CONDICAOPAGAMENTOFILIAL CPF ON CPF.IDCONDICAOPAGAMENTO = CP.IDCONDICAODEPAGAMENTO
+                                           WHERE CPF.IDLOCALFATURAMENTO = L.IDLOCAL
+                                             AND CPF.IDFILIAL = ?
                                              AND (CP.DATAINICIOVIGENCIA IS NULL OR ? >= CP.DATAINICIOVIGENCIA)
                                              AND (CP.DATAFIMVIGENCIA IS NULL OR ? <= CP.DATAFIMVIGENCIA))";
             string data = dataAtendimento.ToString("dd/MM/yyyy");

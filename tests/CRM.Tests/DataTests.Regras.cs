@@ -93,6 +93,26 @@ namespace CRM.Tests
         }
 
         [Fact]
+        public void NewPartnerAndNewVisitAreStoredWithoutTheValuesTheirInsertsLeaveOut()
+        {
+            Inserir("DRALATRA", new { SEQUENCIA = 1000, INICIOATUAL = 1000, FINALATUAL = 900 });
+            var novo = new Parceiro
+            {
+                novo = true, nome = "Produtor novo", tipoPessoa = (decimal)DCTipoPessoa.FISICA,
+                pessoaFisica = new PessoaFisica { cpf = "55566677788", sexo = 1, PessoaPoliticamenteExposta = 0 },
+                listLocal = new List<Local> { new Local { idLocal = 5, novo = true } }
+            };
+
+            Assert.Equal(Tuple.Create(true, (string)null), RegraParceiro.SalvarOuAtualizar(novo, "Informe um endereço."));
+            var idVisita = com.pelnedex.crm.arquitetura.repository.atendimento.AtendimentoRepository.Instance.InsertOrUpdateAtendimento(
+                new com.pelnedex.crm.domain.atendimento.Atendimento { idAtendimento = -1, idParceiro = novo.idParceiro, horaInicio = "10:00" });
+
+            var cx = MobileConnection.connection;
+            Assert.Equal("Produtor novo", cx.ExecuteScalar<string>("SELECT NOME FROM PARCEIRO WHERE IDPARCEIRO = ?", novo.idParceiro));
+            Assert.Equal(1, cx.ExecuteScalar<int>("SELECT COUNT(*) FROM ATENDIMENTO WHERE IDATENDIMENTO = ? AND IDPARCEIRO = ? AND IDGRUPODECOMPRA IS NULL AND IDVIAGEM IS NULL", idVisita, novo.idParceiro));
+        }
+
+        [Fact]
         public void CompanySavedAsAnIndividualLosesItsCompanyRow()
         {
             CarteiraDoUsuario();

@@ -19,7 +19,17 @@ namespace CRM.Entidades.entidades
         public long? Iddespesasuperior { get; set; }
         [Column("OBRIGARANEXOS")]
         public int? ObrigarAnexos { get; set; }
-        [Column("QUANTIDADEMINIMAIMAGEM")]
+        [Column("QUANTIDADEMINIMAIMAGEM", TypeName = "NUMERIC")]
         public decimal? QuantidadeMinimaImagem { get; set; }
+        [Column("OBRIGAROBSERVACAO")]
+        public bool? ObrigarObservacao { get; set; }
+        [Column("OBRIGARDOCUMENTO")]
+        public bool? ObrigarDocumento { get; set; }
+        [Column("OBRIGARFORNECEDOR")]
+        public bool? ObrigarFornecedor { get; set; }
+        [Column("OBRIGARKMATUAL")]
+        public bool? ObrigarKmAtual { get; set; }
+        [Column("QUANTIDADEMINIMAOBSERVACAO")]
+        public int? QuantidadeMinimaObservacao { get; set; }
     }
 }

@@ -37,7 +37,7 @@ namespace CRM.Entidades.entidades
         public Cidade CidadeEntidade { get; set; }
         [Column("CIDADEENTIDADE_DESCRICAO")]
         public string CidadeEntidade_Descricao { get; set; }
-        [Column("COBRANCA")]
+        [Column("COBRANCA", TypeName = "NUMERIC")]
         public string Cobranca { get; set; }
         [Column("CODIGO")]
         public int? Codigo { get; set; }
@@ -98,7 +98,7 @@ namespace CRM.Entidades.entidades
         [Column("OBSERVACAO")]
         public string Observacao { get; set; }
         [Column("OUTRAFILIAL")]
-        public bool OutraFilial { get; set; }
+        public bool? OutraFilial { get; set; }
         [NotMapped]
         public Parceiro ParceiroEntidade { get; set; }
         /// <summary>The location's point, from its own coordinates.</summary>

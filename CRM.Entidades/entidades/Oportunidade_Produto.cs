@@ -26,7 +26,7 @@ namespace CRM.Entidades.entidades
         public string Descricao { get; set; }
         [Column("DESCRICAOMOTIVONAOFECHAMENTO")]
         public string DescricaoMotivoNaoFechamento { get; set; }
-        [Column("GERARPEDIDO")]
+        [NotMapped]
         public bool GerarPedido { get; set; }
         [Column("IDAGENDA")]
         public long? IDAgenda { get; set; }
@@ -66,7 +66,7 @@ namespace CRM.Entidades.entidades
         public decimal? Perc_probabilidade_fechamento { get; set; }
         [NotMapped]
         public Produto ProdutoEntidade { get; set; }
-        [Column("QUANTIDADE")]
+        [Column("QUANTIDADE", TypeName = "NUMERIC")]
         public decimal? Quantidade { get; set; }
         [NotMapped]
         public decimal QuantidadeDisponivel { get; set; }

@@ -11,7 +11,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDPARCEIRO")]
         public long IDParceiro { get; set; }
-        [Column("ANONIMIZADO")]
+        [Column("ANONIMIZADO", TypeName = "NUMERIC")]
         public decimal? Anonimizado { get; set; }
         [Column("BLOQUEADO")]
         public bool? Bloqueado { get; set; }
@@ -45,7 +45,7 @@ namespace CRM.Entidades.entidades
         public DateTime? Datavencimento { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
-        [Column("DIASVENCIDOS")]
+        [NotMapped]
         public int DiasVencidos { get; set; }
         [Column("ELIMINADO")]
         public bool? Eliminado { get; set; }
@@ -87,7 +87,7 @@ namespace CRM.Entidades.entidades
         public string Instagram { get; set; }
         [Column("INTERCOOPERADO")]
         public bool? Intercooperado { get; set; }
-        [Column("LENGTH")]
+        [NotMapped]
         public int Length { get; set; }
         [Column("LINKEDIN")]
         public string Linkedin { get; set; }
@@ -105,7 +105,7 @@ namespace CRM.Entidades.entidades
         public decimal? Prestaservicomaquinaterceiro { get; set; }
         [Column("PROSPECT")]
         public decimal? Prospect { get; set; }
-        [Column("RECEBEPREMIACAO")]
+        [Column("RECEBEPREMIACAO")] [SqliteDefault("0")]
         public bool Recebepremiacao { get; set; }
         [Column("REVENDA")]
         public decimal? Revenda { get; set; }
@@ -119,9 +119,9 @@ namespace CRM.Entidades.entidades
         public bool? Utilizaservicomaquinaterceiro { get; set; }
         [Column("ATIVO")]
         public int ativo { get; set; }
-        [Column("CHECK")]
-        public bool check { get; set; }
         [NotMapped]
+        public bool check { get; set; }
+        [Column("EMAIL")]
         public string email { get; set; }
         [Column("IDLOCAL")]
         public long? idLocal { get; set; }
@@ -129,7 +129,7 @@ namespace CRM.Entidades.entidades
         public long? idLocalPadrao { get; set; }
         [Column("IDPARCEIROSUPERIOR")]
         public long? idParceiroSuperior { get; set; }
-        [Column("ISPRODUTORVAZIO")]
+        [NotMapped]
         public bool isProdutorVazio { get; set; }
         [NotMapped]
         public List<BemPatrimonial> listBemPatrimonial { get; set; }
@@ -180,5 +180,6 @@ namespace CRM.Entidades.entidades
         /// <summary>"F" for a natural person, "J" for a company.</summary>
         [Column("NATUREZADOPARCEIRO")]
         public string NaturezaDoParceiro { get; set; }
+        public override string ToString() => nome;
     }
 }

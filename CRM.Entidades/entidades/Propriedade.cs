@@ -31,7 +31,7 @@ namespace CRM.Entidades.entidades
         [Column("DATACADASTRO")]
         public DateTime? DataCadastro { get; set; }
         [Column("DATASYNC")]
-        public DateTime DataSync { get; set; }
+        public DateTime? DataSync { get; set; }
         [NotMapped]
         public string DescricaoLocal { get; set; }
         [Column("DISTANCIAFILIAL")]
@@ -84,5 +84,6 @@ namespace CRM.Entidades.entidades
         public long? vi_idVinculoImobiliario { get; set; }
         [NotMapped]
         public List<PropriedadePonto> ListaPontos { get; set; }
+        public override string ToString() => descricao;
     }
 }

@@ -24,5 +24,11 @@ namespace CRM.Entidades.entidades
         public long? IDVistoriaRebanhoLeiteiro { get; set; }
         [Column("NUMEROANIMAIS")]
         public int Numeroanimais { get; set; }
+        [Column("IDTALHAOFISICO")]
+        public long? IDTalhaoFisico { get; set; }
+        [Column("CONSUMOSILAGEM", TypeName = "NUMERIC")]
+        public decimal? ConsumoSilagem { get; set; }
+        [Column("IDPRODUTO")]
+        public long? IDProduto { get; set; }
     }
 }

@@ -1042,6 +1042,7 @@ CREATE TABLE "arrendamento" (
     "idarrendamento" INTEGER NOT NULL CONSTRAINT "PK_arrendamento" PRIMARY KEY AUTOINCREMENT,
     "datatermino" TEXT NULL,
     "idarrendamentoseq" INTEGER NULL,
+    "chaveerp" TEXT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -1111,7 +1112,7 @@ CREATE TABLE "atendimento" (
     "datacadastro" TEXT NOT NULL,
     "endereco" TEXT NULL,
     "idfilial" INTEGER NOT NULL,
-    "idgrupodecompra" INTEGER NOT NULL,
+    "idgrupodecompra" INTEGER NULL,
     "idlead" INTEGER NULL,
     "idlocal" INTEGER NULL,
     "idparceiro" INTEGER NOT NULL,
@@ -1124,7 +1125,7 @@ CREATE TABLE "atendimento" (
     "horafim" TEXT NULL,
     "horainicio" TEXT NULL,
     "idusuario" INTEGER NOT NULL,
-    "idviagem" INTEGER NOT NULL,
+    "idviagem" INTEGER NULL,
     "latitude" TEXT NULL,
     "longitude" TEXT NULL,
     "statusgps" TEXT NULL,
@@ -1267,6 +1268,7 @@ CREATE TABLE "atendimentoviachatmensagem" (
     "idmsgservidor" INTEGER NOT NULL,
     "idparceiro" INTEGER NULL,
     "idusuario" INTEGER NOT NULL,
+    "mensagem" TEXT NULL,
     "origem" INTEGER NOT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
@@ -1606,6 +1608,7 @@ CREATE TABLE "avaliacaocampodemonstrativobloqueioetapaaprovacao" (
     "idavaliacaocampodemonstrativobloqueioetapa" INTEGER NULL,
     "idusuario" INTEGER NULL,
     "situacao" INTEGER NULL,
+    "justificativa" TEXT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -2070,7 +2073,7 @@ CREATE TABLE "avaliacaomaquinaaplicada" (
     "idavaliacaomaquinaaplicada" INTEGER NOT NULL CONSTRAINT "PK_avaliacaomaquinaaplicada" PRIMARY KEY AUTOINCREMENT,
     "codigo" INTEGER NOT NULL,
     "datahoracadastro" TEXT NOT NULL,
-    "datahoraultimaalteracao" TEXT NOT NULL,
+    "datahoraultimaalteracao" TEXT NULL,
     "idconfiguradoravaliacao" INTEGER NOT NULL,
     "idetapa" INTEGER NOT NULL,
     "idfilial" INTEGER NOT NULL,
@@ -6246,10 +6249,10 @@ CREATE TABLE "classedeproduto" (
     "idgrupoempresarial" INTEGER NULL,
     "icone" TEXT NULL,
     "informardataentregamanual" INTEGER NULL,
-    "maquinario" TEXT NULL,
+    "maquinario" NUMERIC NULL,
     "ordenacao_comfiltro" TEXT NULL,
     "percentualcorrecao" TEXT NULL,
-    "quantidadepadrao" TEXT NULL,
+    "quantidadepadrao" NUMERIC NULL,
     "quantidadepadraoultimaatualizacao" TEXT NULL,
     "solicitapagadortransferenciadocumental" INTEGER NOT NULL,
     "listaremfornecedordoparceiro" INTEGER NULL,
@@ -6868,7 +6871,7 @@ CREATE TABLE "comissao" (
     "numeroparcela" TEXT NULL,
     "numeropedido" TEXT NULL,
     "razaosocial" TEXT NULL,
-    "valorcomissao" TEXT NULL,
+    "valorcomissao" TEXT NOT NULL,
     "valordevolucao" TEXT NOT NULL,
     "valornotafiscal" TEXT NOT NULL,
     "valorparcela" TEXT NULL,
@@ -7036,7 +7039,7 @@ CREATE TABLE "condicaodepagamento" (
     "pontualidadedesconto" TEXT NULL,
     "prazoinicialcobrancajuros" TEXT NULL,
     "prazomaximo" INTEGER NULL,
-    "reprocessarprecobasevencimentos" TEXT NULL,
+    "reprocessarprecobasevencimentos" NUMERIC NULL,
     "toleranciadiasdevencimento" INTEGER NULL,
     "troca" INTEGER NULL,
     "valorparcelasfixo" TEXT NULL,
@@ -7178,6 +7181,8 @@ CREATE TABLE "condicaotabelapreco" (
     "idtabeladepreco" INTEGER NULL,
     "idtabelaprecofrete" INTEGER NULL,
     "idtiponegociacao" INTEGER NULL,
+    "troca" INTEGER NULL,
+    "exibirvalorproduto" INTEGER NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -10779,7 +10784,6 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorescoamentodeproduto AFTER DELETE
 CREATE TABLE "configuradorgeraldepedido" (
     "idconfiguradorgeraldepedido" INTEGER NOT NULL CONSTRAINT "PK_configuradorgeraldepedido" PRIMARY KEY AUTOINCREMENT,
     "bloquearlocaisrestricao" INTEGER NOT NULL,
-    "cargapaletizada" INTEGER NULL,
     "dividepedidopor" INTEGER NOT NULL,
     "exibirclassedeprodutos_consultaprecoestoque" INTEGER NOT NULL,
     "exibirfilial_consultaprecoestoque" INTEGER NOT NULL,
@@ -10830,7 +10834,7 @@ CREATE TABLE "configuradorgeraldepedido" (
     "permitirpedidorepique" INTEGER NOT NULL,
     "permitirvendacomrecomposicao" INTEGER NOT NULL,
     "produtoscomchassi" INTEGER NOT NULL,
-    "qtdemaximaobservacao" TEXT NOT NULL,
+    "qtdemaximaobservacao" INTEGER NOT NULL,
     "utilizapedidoareadenegocio" INTEGER NOT NULL,
     "utilizasemaforoindicativomargem" INTEGER NOT NULL,
     "utilizarcentrodistribuicao" INTEGER NOT NULL,
@@ -10838,6 +10842,7 @@ CREATE TABLE "configuradorgeraldepedido" (
     "utilizartipofretepor" INTEGER NOT NULL,
     "validarcoletaassinatura" INTEGER NOT NULL,
     "validaritemzerado" INTEGER NOT NULL,
+    "cargapaletizada" INTEGER NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -12893,6 +12898,7 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorjornadatrabalhousuario AFTER DELETE
 
 CREATE TABLE "configuradorlead" (
     "idconfiguradorlead" INTEGER NOT NULL CONSTRAINT "PK_configuradorlead" PRIMARY KEY AUTOINCREMENT,
+    "idgrupoempresarial" INTEGER NULL,
     "atribuidoparanomenclatura" TEXT NULL,
     "bairroexibir" INTEGER NOT NULL,
     "bairronomenclatura" TEXT NULL,
@@ -12926,8 +12932,7 @@ CREATE TABLE "configuradorlead" (
     "setornomenclatura" TEXT NULL,
     "telefoneexibir" INTEGER NOT NULL,
     "telefonenomenclatura" TEXT NULL,
-    "exibirmensagemadicionaroportunidadeaoconverter" INTEGER NULL,
-    "idgrupoempresarial" INTEGER NULL,
+    "exibirmensagemadicionaroportunidadeaoconverter" INTEGER NOT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -14365,340 +14370,6 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorrebanho AFTER DELETE
                                         END;
 
 
-CREATE TABLE "configuradorsegmentacao" (
-    "idconfiguradorsegmentacao" INTEGER NOT NULL CONSTRAINT "PK_configuradorsegmentacao" PRIMARY KEY AUTOINCREMENT,
-    "descricao" TEXT NULL,
-    "fimvigencia" TEXT NULL,
-    "idquestionariogeral" INTEGER NULL,
-    "idusuarioatualizacao" INTEGER NOT NULL,
-    "ilike" TEXT NULL,
-    "iniciovigencia" TEXT NULL,
-    "perfilsegmentacao" INTEGER NOT NULL,
-    "periodo" TEXT NULL,
-    "tiposegmentacao" INTEGER NULL,
-    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
-    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
-    "versionsync" INTEGER NOT NULL DEFAULT (0),
-    "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL DEFAULT (0)
-);
-
-
-DROP TRIGGER IF EXISTS CRMSYNC_INSERT_configuradorsegmentacao;
-
-
-CREATE TRIGGER CRMSYNC_INSERT_configuradorsegmentacao BEFORE INSERT 
-                                            ON "configuradorsegmentacao" FOR EACH ROW
-                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
-                                            BEGIN
-                                                INSERT OR IGNORE INTO controlesincronizacao 
-                                                        (table_name, local_timestamp,local_synced) 
-                                                    VALUES ('configuradorsegmentacao', datetime('now','localtime'),0);
-                                                    
-                                                UPDATE controlesincronizacao
-                                                    SET local_timestamp = datetime('now','localtime'),
-                                                        local_synced = 0
-                                                    WHERE table_name = 'configuradorsegmentacao';
-                                            END;
-
-
-DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_configuradorsegmentacao;
-
-
-CREATE TRIGGER CRMSYNC_UPDATE_configuradorsegmentacao BEFORE UPDATE 
-                                            ON "configuradorsegmentacao" FOR EACH ROW
-                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
-                                            BEGIN
-                                                UPDATE configuradorsegmentacao
-                                                SET UPDATED_AT = datetime('now','localtime'),
-                                                    SYNCED=0
-                                                WHERE idconfiguradorsegmentacao = OLD.idconfiguradorsegmentacao;
-
-                                                INSERT OR IGNORE INTO controlesincronizacao 
-                                                        (table_name, local_timestamp,local_synced) 
-                                                    VALUES ('configuradorsegmentacao', datetime('now','localtime'),0);
-                                                    
-                                                UPDATE controlesincronizacao
-                                                    SET local_timestamp = datetime('now','localtime'),
-                                                        local_synced = 0
-                                                    WHERE table_name = 'configuradorsegmentacao';
-                                            END;
-
-
-DROP TRIGGER IF EXISTS CRMSYNC_DELETE_configuradorsegmentacao;
-
-
-CREATE TRIGGER CRMSYNC_DELETE_configuradorsegmentacao AFTER DELETE 
-                                        ON "configuradorsegmentacao" FOR EACH ROW
-                                        WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
-                                             AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
-                                        BEGIN
-                                            INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorsegmentacao',datetime('now','localtime'));
-                                        END;
-
-
-CREATE TABLE "configuradorsegmentacaofilial" (
-    "idconfiguradorsegmentacaofilial" INTEGER NOT NULL CONSTRAINT "PK_configuradorsegmentacaofilial" PRIMARY KEY AUTOINCREMENT,
-    "idconfiguradorsegmentacao" INTEGER NULL,
-    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
-    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
-    "versionsync" INTEGER NOT NULL DEFAULT (0),
-    "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL DEFAULT (0)
-);
-
-
-DROP TRIGGER IF EXISTS CRMSYNC_INSERT_configuradorsegmentacaofilial;
-
-
-CREATE TRIGGER CRMSYNC_INSERT_configuradorsegmentacaofilial BEFORE INSERT 
-                                            ON "configuradorsegmentacaofilial" FOR EACH ROW
-                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
-                                            BEGIN
-                                                INSERT OR IGNORE INTO controlesincronizacao 
-                                                        (table_name, local_timestamp,local_synced) 
-                                                    VALUES ('configuradorsegmentacaofilial', datetime('now','localtime'),0);
-                                                    
-                                                UPDATE controlesincronizacao
-                                                    SET local_timestamp = datetime('now','localtime'),
-                                                        local_synced = 0
-                                                    WHERE table_name = 'configuradorsegmentacaofilial';
-                                            END;
-
-
-DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_configuradorsegmentacaofilial;
-
-
-CREATE TRIGGER CRMSYNC_UPDATE_configuradorsegmentacaofilial BEFORE UPDATE 
-                                            ON "configuradorsegmentacaofilial" FOR EACH ROW
-                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
-                                            BEGIN
-                                                UPDATE configuradorsegmentacaofilial
-                                                SET UPDATED_AT = datetime('now','localtime'),
-                                                    SYNCED=0
-                                                WHERE idconfiguradorsegmentacaofilial = OLD.idconfiguradorsegmentacaofilial;
-
-                                                INSERT OR IGNORE INTO controlesincronizacao 
-                                                        (table_name, local_timestamp,local_synced) 
-                                                    VALUES ('configuradorsegmentacaofilial', datetime('now','localtime'),0);
-                                                    
-                                                UPDATE controlesincronizacao
-                                                    SET local_timestamp = datetime('now','localtime'),
-                                                        local_synced = 0
-                                                    WHERE table_name = 'configuradorsegmentacaofilial';
-                                            END;
-
-
-DROP TRIGGER IF EXISTS CRMSYNC_DELETE_configuradorsegmentacaofilial;
-
-
-CREATE TRIGGER CRMSYNC_DELETE_configuradorsegmentacaofilial AFTER DELETE 
-                                        ON "configuradorsegmentacaofilial" FOR EACH ROW
-                                        WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
-                                             AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
-                                        BEGIN
-                                            INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorsegmentacaofilial',datetime('now','localtime'));
-                                        END;
-
-
-CREATE TABLE "configuradorsincronizacaotempomaximofilial" (
-    "idconfiguradorsincronizacaotempomaximofilial" INTEGER NOT NULL CONSTRAINT "PK_configuradorsincronizacaotempomaximofilial" PRIMARY KEY AUTOINCREMENT,
-    "idfilial" INTEGER NULL,
-    "temposincronizacao" INTEGER NULL,
-    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
-    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
-    "versionsync" INTEGER NOT NULL DEFAULT (0),
-    "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL DEFAULT (0)
-);
-
-
-DROP TRIGGER IF EXISTS CRMSYNC_INSERT_configuradorsincronizacaotempomaximofilial;
-
-
-CREATE TRIGGER CRMSYNC_INSERT_configuradorsincronizacaotempomaximofilial BEFORE INSERT 
-                                            ON "configuradorsincronizacaotempomaximofilial" FOR EACH ROW
-                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
-                                            BEGIN
-                                                INSERT OR IGNORE INTO controlesincronizacao 
-                                                        (table_name, local_timestamp,local_synced) 
-                                                    VALUES ('configuradorsincronizacaotempomaximofilial', datetime('now','localtime'),0);
-                                                    
-                                                UPDATE controlesincronizacao
-                                                    SET local_timestamp = datetime('now','localtime'),
-                                                        local_synced = 0
-                                                    WHERE table_name = 'configuradorsincronizacaotempomaximofilial';
-                                            END;
-
-
-DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_configuradorsincronizacaotempomaximofilial;
-
-
-CREATE TRIGGER CRMSYNC_UPDATE_configuradorsincronizacaotempomaximofilial BEFORE UPDATE 
-                                            ON "configuradorsincronizacaotempomaximofilial" FOR EACH ROW
-                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
-                                            BEGIN
-                                                UPDATE configuradorsincronizacaotempomaximofilial
-                                                SET UPDATED_AT = datetime('now','localtime'),
-                                                    SYNCED=0
-                                                WHERE idconfiguradorsincronizacaotempomaximofilial = OLD.idconfiguradorsincronizacaotempomaximofilial;
-
-                                                INSERT OR IGNORE INTO controlesincronizacao 
-                                                        (table_name, local_timestamp,local_synced) 
-                                                    VALUES ('configuradorsincronizacaotempomaximofilial', datetime('now','localtime'),0);
-                                                    
-                                                UPDATE controlesincronizacao
-                                                    SET local_timestamp = datetime('now','localtime'),
-                                                        local_synced = 0
-                                                    WHERE table_name = 'configuradorsincronizacaotempomaximofilial';
-                                            END;
-
-
-DROP TRIGGER IF EXISTS CRMSYNC_DELETE_configuradorsincronizacaotempomaximofilial;
-
-
-CREATE TRIGGER CRMSYNC_DELETE_configuradorsincronizacaotempomaximofilial AFTER DELETE 
-                                        ON "configuradorsincronizacaotempomaximofilial" FOR EACH ROW
-                                        WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
-                                             AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
-                                        BEGIN
-                                            INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorsincronizacaotempomaximofilial',datetime('now','localtime'));
-                                        END;
-
-
-CREATE TABLE "configuradorsolicitacao" (
-    "idconfiguradorsolicitacao" INTEGER NOT NULL CONSTRAINT "PK_configuradorsolicitacao" PRIMARY KEY AUTOINCREMENT,
-    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
-    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
-    "versionsync" INTEGER NOT NULL DEFAULT (0),
-    "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL DEFAULT (0)
-);
-
-
-DROP TRIGGER IF EXISTS CRMSYNC_INSERT_configuradorsolicitacao;
-
-
-CREATE TRIGGER CRMSYNC_INSERT_configuradorsolicitacao BEFORE INSERT 
-                                            ON "configuradorsolicitacao" FOR EACH ROW
-                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
-                                            BEGIN
-                                                INSERT OR IGNORE INTO controlesincronizacao 
-                                                        (table_name, local_timestamp,local_synced) 
-                                                    VALUES ('configuradorsolicitacao', datetime('now','localtime'),0);
-                                                    
-                                                UPDATE controlesincronizacao
-                                                    SET local_timestamp = datetime('now','localtime'),
-                                                        local_synced = 0
-                                                    WHERE table_name = 'configuradorsolicitacao';
-                                            END;
-
-
-DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_configuradorsolicitacao;
-
-
-CREATE TRIGGER CRMSYNC_UPDATE_configuradorsolicitacao BEFORE UPDATE 
-                                            ON "configuradorsolicitacao" FOR EACH ROW
-                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
-                                            BEGIN
-                                                UPDATE configuradorsolicitacao
-                                                SET UPDATED_AT = datetime('now','localtime'),
-                                                    SYNCED=0
-                                                WHERE idconfiguradorsolicitacao = OLD.idconfiguradorsolicitacao;
-
-                                                INSERT OR IGNORE INTO controlesincronizacao 
-                                                        (table_name, local_timestamp,local_synced) 
-                                                    VALUES ('configuradorsolicitacao', datetime('now','localtime'),0);
-                                                    
-                                                UPDATE controlesincronizacao
-                                                    SET local_timestamp = datetime('now','localtime'),
-                                                        local_synced = 0
-                                                    WHERE table_name = 'configuradorsolicitacao';
-                                            END;
-
-
-DROP TRIGGER IF EXISTS CRMSYNC_DELETE_configuradorsolicitacao;
-
-
-CREATE TRIGGER CRMSYNC_DELETE_configuradorsolicitacao AFTER DELETE 
-                                        ON "configuradorsolicitacao" FOR EACH ROW
-                                        WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
-                                             AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
-                                        BEGIN
-                                            INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorsolicitacao',datetime('now','localtime'));
-                                        END;
-
-
-CREATE TABLE "configuradorsolicitacaoservico" (
-    "idconfiguradorsolicitacaoservico" INTEGER NOT NULL CONSTRAINT "PK_configuradorsolicitacaoservico" PRIMARY KEY AUTOINCREMENT,
-    "idgrupoempresarial" INTEGER NULL,
-    "maquinaparada" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
-    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
-    "versionsync" INTEGER NOT NULL DEFAULT (0),
-    "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL DEFAULT (0)
-);
-
-
-DROP TRIGGER IF EXISTS CRMSYNC_INSERT_configuradorsolicitacaoservico;
-
-
-CREATE TRIGGER CRMSYNC_INSERT_configuradorsolicitacaoservico BEFORE INSERT 
-                                            ON "configuradorsolicitacaoservico" FOR EACH ROW
-                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
-                                            BEGIN
-                                                INSERT OR IGNORE INTO controlesincronizacao 
-                                                        (table_name, local_timestamp,local_synced) 
-                                                    VALUES ('configuradorsolicitacaoservico', datetime('now','localtime'),0);
-                                                    
-                                                UPDATE controlesincronizacao
-                                                    SET local_timestamp = datetime('now','localtime'),
-                                                        local_synced = 0
-                                                    WHERE table_name = 'configuradorsolicitacaoservico';
-                                            END;
-
-
-DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_configuradorsolicitacaoservico;
-
-
-CREATE TRIGGER CRMSYNC_UPDATE_configuradorsolicitacaoservico BEFORE UPDATE 
-                                            ON "configuradorsolicitacaoservico" FOR EACH ROW
-                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
-                                            BEGIN
-                                                UPDATE configuradorsolicitacaoservico
-                                                SET UPDATED_AT = datetime('now','localtime'),
-                                                    SYNCED=0
-                                                WHERE idconfiguradorsolicitacaoservico = OLD.idconfiguradorsolicitacaoservico;
-
-                                                INSERT OR IGNORE INTO controlesincronizacao 
-                                                        (table_name, local_timestamp,local_synced) 
-                                                    VALUES ('configuradorsolicitacaoservico', datetime('now','localtime'),0);
-                                                    
-                                                UPDATE controlesincronizacao
-                                                    SET local_timestamp = datetime('now','localtime'),
-                                                        local_synced = 0
-                                                    WHERE table_name = 'configuradorsolicitacaoservico';
-                                            END;
-
-
-DROP TRIGGER IF EXISTS CRMSYNC_DELETE_configuradorsolicitacaoservico;
-
-
-CREATE TRIGGER CRMSYNC_DELETE_configuradorsolicitacaoservico AFTER DELETE 
-                                        ON "configuradorsolicitacaoservico" FOR EACH ROW
-                                        WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
-                                             AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
-                                        BEGIN
-                                            INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorsolicitacaoservico',datetime('now','localtime'));
-                                        END;
-
-
 CREATE TABLE "configuradorrtr" (
     "idconfiguradorrtr" INTEGER NOT NULL CONSTRAINT "PK_configuradorrtr" PRIMARY KEY AUTOINCREMENT,
     "exibirassinaturartr" INTEGER NOT NULL,
@@ -15155,6 +14826,340 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorrtrpecuariaimagem AFTER DELETE
                                         END;
 
 
+CREATE TABLE "configuradorsegmentacao" (
+    "idconfiguradorsegmentacao" INTEGER NOT NULL CONSTRAINT "PK_configuradorsegmentacao" PRIMARY KEY AUTOINCREMENT,
+    "descricao" TEXT NULL,
+    "fimvigencia" TEXT NULL,
+    "idquestionariogeral" INTEGER NULL,
+    "idusuarioatualizacao" INTEGER NOT NULL,
+    "ilike" TEXT NULL,
+    "iniciovigencia" TEXT NULL,
+    "perfilsegmentacao" INTEGER NOT NULL,
+    "periodo" TEXT NULL,
+    "tiposegmentacao" INTEGER NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
+    "synchronization_key" varchar(40) NULL,
+    "synced" INTEGER NOT NULL DEFAULT (0)
+);
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_INSERT_configuradorsegmentacao;
+
+
+CREATE TRIGGER CRMSYNC_INSERT_configuradorsegmentacao BEFORE INSERT 
+                                            ON "configuradorsegmentacao" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('configuradorsegmentacao', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'configuradorsegmentacao';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_configuradorsegmentacao;
+
+
+CREATE TRIGGER CRMSYNC_UPDATE_configuradorsegmentacao BEFORE UPDATE 
+                                            ON "configuradorsegmentacao" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                UPDATE configuradorsegmentacao
+                                                SET UPDATED_AT = datetime('now','localtime'),
+                                                    SYNCED=0
+                                                WHERE idconfiguradorsegmentacao = OLD.idconfiguradorsegmentacao;
+
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('configuradorsegmentacao', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'configuradorsegmentacao';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_DELETE_configuradorsegmentacao;
+
+
+CREATE TRIGGER CRMSYNC_DELETE_configuradorsegmentacao AFTER DELETE 
+                                        ON "configuradorsegmentacao" FOR EACH ROW
+                                        WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                             AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
+                                        BEGIN
+                                            INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorsegmentacao',datetime('now','localtime'));
+                                        END;
+
+
+CREATE TABLE "configuradorsegmentacaofilial" (
+    "idconfiguradorsegmentacaofilial" INTEGER NOT NULL CONSTRAINT "PK_configuradorsegmentacaofilial" PRIMARY KEY AUTOINCREMENT,
+    "idconfiguradorsegmentacao" INTEGER NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
+    "synchronization_key" varchar(40) NULL,
+    "synced" INTEGER NOT NULL DEFAULT (0)
+);
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_INSERT_configuradorsegmentacaofilial;
+
+
+CREATE TRIGGER CRMSYNC_INSERT_configuradorsegmentacaofilial BEFORE INSERT 
+                                            ON "configuradorsegmentacaofilial" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('configuradorsegmentacaofilial', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'configuradorsegmentacaofilial';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_configuradorsegmentacaofilial;
+
+
+CREATE TRIGGER CRMSYNC_UPDATE_configuradorsegmentacaofilial BEFORE UPDATE 
+                                            ON "configuradorsegmentacaofilial" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                UPDATE configuradorsegmentacaofilial
+                                                SET UPDATED_AT = datetime('now','localtime'),
+                                                    SYNCED=0
+                                                WHERE idconfiguradorsegmentacaofilial = OLD.idconfiguradorsegmentacaofilial;
+
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('configuradorsegmentacaofilial', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'configuradorsegmentacaofilial';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_DELETE_configuradorsegmentacaofilial;
+
+
+CREATE TRIGGER CRMSYNC_DELETE_configuradorsegmentacaofilial AFTER DELETE 
+                                        ON "configuradorsegmentacaofilial" FOR EACH ROW
+                                        WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                             AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
+                                        BEGIN
+                                            INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorsegmentacaofilial',datetime('now','localtime'));
+                                        END;
+
+
+CREATE TABLE "configuradorsincronizacaotempomaximofilial" (
+    "idconfiguradorsincronizacaotempomaximofilial" INTEGER NOT NULL CONSTRAINT "PK_configuradorsincronizacaotempomaximofilial" PRIMARY KEY AUTOINCREMENT,
+    "idfilial" INTEGER NULL,
+    "temposincronizacao" INTEGER NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
+    "synchronization_key" varchar(40) NULL,
+    "synced" INTEGER NOT NULL DEFAULT (0)
+);
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_INSERT_configuradorsincronizacaotempomaximofilial;
+
+
+CREATE TRIGGER CRMSYNC_INSERT_configuradorsincronizacaotempomaximofilial BEFORE INSERT 
+                                            ON "configuradorsincronizacaotempomaximofilial" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('configuradorsincronizacaotempomaximofilial', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'configuradorsincronizacaotempomaximofilial';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_configuradorsincronizacaotempomaximofilial;
+
+
+CREATE TRIGGER CRMSYNC_UPDATE_configuradorsincronizacaotempomaximofilial BEFORE UPDATE 
+                                            ON "configuradorsincronizacaotempomaximofilial" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                UPDATE configuradorsincronizacaotempomaximofilial
+                                                SET UPDATED_AT = datetime('now','localtime'),
+                                                    SYNCED=0
+                                                WHERE idconfiguradorsincronizacaotempomaximofilial = OLD.idconfiguradorsincronizacaotempomaximofilial;
+
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('configuradorsincronizacaotempomaximofilial', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'configuradorsincronizacaotempomaximofilial';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_DELETE_configuradorsincronizacaotempomaximofilial;
+
+
+CREATE TRIGGER CRMSYNC_DELETE_configuradorsincronizacaotempomaximofilial AFTER DELETE 
+                                        ON "configuradorsincronizacaotempomaximofilial" FOR EACH ROW
+                                        WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                             AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
+                                        BEGIN
+                                            INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorsincronizacaotempomaximofilial',datetime('now','localtime'));
+                                        END;
+
+
+CREATE TABLE "configuradorsolicitacao" (
+    "idconfiguradorsolicitacao" INTEGER NOT NULL CONSTRAINT "PK_configuradorsolicitacao" PRIMARY KEY AUTOINCREMENT,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
+    "synchronization_key" varchar(40) NULL,
+    "synced" INTEGER NOT NULL DEFAULT (0)
+);
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_INSERT_configuradorsolicitacao;
+
+
+CREATE TRIGGER CRMSYNC_INSERT_configuradorsolicitacao BEFORE INSERT 
+                                            ON "configuradorsolicitacao" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('configuradorsolicitacao', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'configuradorsolicitacao';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_configuradorsolicitacao;
+
+
+CREATE TRIGGER CRMSYNC_UPDATE_configuradorsolicitacao BEFORE UPDATE 
+                                            ON "configuradorsolicitacao" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                UPDATE configuradorsolicitacao
+                                                SET UPDATED_AT = datetime('now','localtime'),
+                                                    SYNCED=0
+                                                WHERE idconfiguradorsolicitacao = OLD.idconfiguradorsolicitacao;
+
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('configuradorsolicitacao', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'configuradorsolicitacao';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_DELETE_configuradorsolicitacao;
+
+
+CREATE TRIGGER CRMSYNC_DELETE_configuradorsolicitacao AFTER DELETE 
+                                        ON "configuradorsolicitacao" FOR EACH ROW
+                                        WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                             AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
+                                        BEGIN
+                                            INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorsolicitacao',datetime('now','localtime'));
+                                        END;
+
+
+CREATE TABLE "configuradorsolicitacaoservico" (
+    "idconfiguradorsolicitacaoservico" INTEGER NOT NULL CONSTRAINT "PK_configuradorsolicitacaoservico" PRIMARY KEY AUTOINCREMENT,
+    "idgrupoempresarial" INTEGER NULL,
+    "maquinaparada" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
+    "synchronization_key" varchar(40) NULL,
+    "synced" INTEGER NOT NULL DEFAULT (0)
+);
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_INSERT_configuradorsolicitacaoservico;
+
+
+CREATE TRIGGER CRMSYNC_INSERT_configuradorsolicitacaoservico BEFORE INSERT 
+                                            ON "configuradorsolicitacaoservico" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('configuradorsolicitacaoservico', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'configuradorsolicitacaoservico';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_configuradorsolicitacaoservico;
+
+
+CREATE TRIGGER CRMSYNC_UPDATE_configuradorsolicitacaoservico BEFORE UPDATE 
+                                            ON "configuradorsolicitacaoservico" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                UPDATE configuradorsolicitacaoservico
+                                                SET UPDATED_AT = datetime('now','localtime'),
+                                                    SYNCED=0
+                                                WHERE idconfiguradorsolicitacaoservico = OLD.idconfiguradorsolicitacaoservico;
+
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('configuradorsolicitacaoservico', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'configuradorsolicitacaoservico';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_DELETE_configuradorsolicitacaoservico;
+
+
+CREATE TRIGGER CRMSYNC_DELETE_configuradorsolicitacaoservico AFTER DELETE 
+                                        ON "configuradorsolicitacaoservico" FOR EACH ROW
+                                        WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                             AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
+                                        BEGIN
+                                            INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorsolicitacaoservico',datetime('now','localtime'));
+                                        END;
+
+
 CREATE TABLE "configuradorvinculolocal" (
     "idconfiguradorvinculolocal" INTEGER NOT NULL CONSTRAINT "PK_configuradorvinculolocal" PRIMARY KEY AUTOINCREMENT,
     "formadevinculolocal" INTEGER NOT NULL,
@@ -15560,6 +15565,71 @@ CREATE TRIGGER CRMSYNC_DELETE_consentimentolgpd AFTER DELETE
                                         END;
 
 
+CREATE TABLE "consumoanimal" (
+    "idconsumoanimal" INTEGER NOT NULL CONSTRAINT "PK_consumoanimal" PRIMARY KEY AUTOINCREMENT,
+    "idraca" INTEGER NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
+    "synchronization_key" varchar(40) NULL,
+    "synced" INTEGER NOT NULL DEFAULT (0)
+);
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_INSERT_consumoanimal;
+
+
+CREATE TRIGGER CRMSYNC_INSERT_consumoanimal BEFORE INSERT 
+                                            ON "consumoanimal" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('consumoanimal', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'consumoanimal';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_consumoanimal;
+
+
+CREATE TRIGGER CRMSYNC_UPDATE_consumoanimal BEFORE UPDATE 
+                                            ON "consumoanimal" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                UPDATE consumoanimal
+                                                SET UPDATED_AT = datetime('now','localtime'),
+                                                    SYNCED=0
+                                                WHERE idconsumoanimal = OLD.idconsumoanimal;
+
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('consumoanimal', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'consumoanimal';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_DELETE_consumoanimal;
+
+
+CREATE TRIGGER CRMSYNC_DELETE_consumoanimal AFTER DELETE 
+                                        ON "consumoanimal" FOR EACH ROW
+                                        WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                             AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
+                                        BEGIN
+                                            INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'consumoanimal',datetime('now','localtime'));
+                                        END;
+
+
 CREATE TABLE "containeretapavisivel" (
     "idcontaineretapavisivel" INTEGER NOT NULL CONSTRAINT "PK_containeretapavisivel" PRIMARY KEY AUTOINCREMENT,
     "idusuario" INTEGER NULL,
@@ -15867,6 +15937,7 @@ CREATE TABLE "contratofuturotalhaofisico" (
     "datahorainiciovigencia" TEXT NULL,
     "idcontratofuturo" INTEGER NULL,
     "idtalhaofisico" INTEGER NULL,
+    "area" NUMERIC NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -16401,6 +16472,75 @@ CREATE TRIGGER CRMSYNC_DELETE_controleflorestal AFTER DELETE
                                         END;
 
 
+CREATE TABLE "controlelimitecredito" (
+    "idcontrolelimitecredito" INTEGER NOT NULL CONSTRAINT "PK_controlelimitecredito" PRIMARY KEY AUTOINCREMENT,
+    "idlimitecredito" INTEGER NULL,
+    "idpedido" INTEGER NULL,
+    "idpvpedido" INTEGER NULL,
+    "valorutilizado" NUMERIC NULL,
+    "idlimitecreditosafra" INTEGER NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
+    "synchronization_key" varchar(40) NULL,
+    "synced" INTEGER NOT NULL DEFAULT (0)
+);
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_INSERT_controlelimitecredito;
+
+
+CREATE TRIGGER CRMSYNC_INSERT_controlelimitecredito BEFORE INSERT 
+                                            ON "controlelimitecredito" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('controlelimitecredito', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'controlelimitecredito';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_controlelimitecredito;
+
+
+CREATE TRIGGER CRMSYNC_UPDATE_controlelimitecredito BEFORE UPDATE 
+                                            ON "controlelimitecredito" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                UPDATE controlelimitecredito
+                                                SET UPDATED_AT = datetime('now','localtime'),
+                                                    SYNCED=0
+                                                WHERE idcontrolelimitecredito = OLD.idcontrolelimitecredito;
+
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('controlelimitecredito', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'controlelimitecredito';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_DELETE_controlelimitecredito;
+
+
+CREATE TRIGGER CRMSYNC_DELETE_controlelimitecredito AFTER DELETE 
+                                        ON "controlelimitecredito" FOR EACH ROW
+                                        WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                             AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
+                                        BEGIN
+                                            INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'controlelimitecredito',datetime('now','localtime'));
+                                        END;
+
+
 CREATE TABLE "controleprodutosemcarteiraeinsumosaplicados" (
     "idcontroleprodutosemcarteiraeinsumosaplicados" INTEGER NOT NULL CONSTRAINT "PK_controleprodutosemcarteiraeinsumosaplicados" PRIMARY KEY AUTOINCREMENT,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
@@ -16830,13 +16970,13 @@ CREATE TABLE "cotacao" (
     "idembalagem" INTEGER NOT NULL,
     "idfilialdistribuicao" INTEGER NOT NULL,
     "idlocalfaturamento" INTEGER NOT NULL,
-    "idpvmoeda" INTEGER NOT NULL,
+    "idpvmoeda" INTEGER NULL,
     "idsafra" INTEGER NOT NULL,
     "idstatuscotacao" INTEGER NULL,
     "idtiponegociacao" INTEGER NOT NULL,
     "moeda" TEXT NULL,
     "observacao" TEXT NULL,
-    "status" INTEGER NOT NULL,
+    "status" INTEGER NOT NULL DEFAULT (1),
     "tipofrete" INTEGER NOT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
@@ -17132,7 +17272,7 @@ CREATE TABLE "cotacaoitem" (
     "percentualcomissaoagente" TEXT NOT NULL,
     "percentualdesconto" TEXT NOT NULL,
     "quantidade" TEXT NOT NULL,
-    "quantidadesaldo" TEXT NOT NULL,
+    "quantidadesaldo" TEXT NULL,
     "tipoitem" INTEGER NOT NULL,
     "unidademedidavenda" TEXT NULL,
     "valoralvo" TEXT NOT NULL,
@@ -17276,6 +17416,7 @@ CREATE TABLE "cotacaoptax" (
     "idcotacaoptax" INTEGER NOT NULL CONSTRAINT "PK_cotacaoptax" PRIMARY KEY AUTOINCREMENT,
     "datacotacao" TEXT NULL,
     "idsafra" INTEGER NULL,
+    "valor" NUMERIC NOT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -17486,8 +17627,9 @@ CREATE TABLE "croquiarea" (
     "idcroquiarea" INTEGER NOT NULL CONSTRAINT "PK_croquiarea" PRIMARY KEY AUTOINCREMENT,
     "areasempropriedade" TEXT NULL,
     "datacadastro" TEXT NULL,
-    "halqueire" REAL NULL,
+    "descricao" TEXT NULL,
     "idparceiro" INTEGER NULL,
+    "idusuario" INTEGER NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -17761,9 +17903,9 @@ CREATE TABLE "cultura" (
     "idunidademedidasemeadura" INTEGER NULL,
     "idunidademedidasemeaduraarea" INTEGER NULL,
     "nomenclaturaareaplanosafra" TEXT NULL,
-    "perene" INTEGER NULL,
+    "perene" INTEGER NOT NULL,
     "produtividademedia" TEXT NULL,
-    "valormediomaquina" TEXT NULL,
+    "valormediomaquina" NUMERIC NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -17981,7 +18123,7 @@ CREATE TABLE "dcdatachanged" (
     "datacadastro" TEXT NULL,
     "dbid" TEXT NOT NULL,
     "id" INTEGER NOT NULL,
-    "idusuario" INTEGER NOT NULL,
+    "idusuario" INTEGER NULL,
     "iddcdatachangedlog" INTEGER NULL,
     "origem" TEXT NULL,
     "syncid" INTEGER NOT NULL,
@@ -17996,7 +18138,7 @@ CREATE TABLE "dcdbid" (
     "fimultimatransmissao" TEXT NULL,
     "fimultimatransmissaobase" TEXT NULL,
     "idusuario" INTEGER NOT NULL,
-    "inicioultimatransmissao" TEXT NOT NULL,
+    "inicioultimatransmissao" TEXT NULL,
     "lastclientlog" INTEGER NULL,
     "lastserverlog" INTEGER NULL,
     "transmisaofinalizada" INTEGER NULL
@@ -18015,6 +18157,8 @@ CREATE TABLE "dcerrolog" (
 
 CREATE TABLE "dclogestatistica" (
     "iddclogestatistica" INTEGER NOT NULL CONSTRAINT "PK_dclogestatistica" PRIMARY KEY AUTOINCREMENT,
+    "datahorafim" TEXT NOT NULL,
+    "datahorainicio" TEXT NOT NULL,
     "tipoestatistica" TEXT NULL
 );
 
@@ -18131,7 +18275,12 @@ CREATE TABLE "despesa" (
     "idgrupoempresarial" INTEGER NULL,
     "iddespesasuperior" INTEGER NULL,
     "obrigaranexos" INTEGER NULL,
-    "quantidademinimaimagem" TEXT NULL,
+    "quantidademinimaimagem" NUMERIC NULL,
+    "obrigarobservacao" INTEGER NULL,
+    "obrigardocumento" INTEGER NULL,
+    "obrigarfornecedor" INTEGER NULL,
+    "obrigarkmatual" INTEGER NULL,
+    "quantidademinimaobservacao" INTEGER NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -18833,7 +18982,7 @@ CREATE TABLE "dralatra" (
     "inicioatual" INTEGER NULL,
     "inicioprox" INTEGER NULL,
     "sequencia" INTEGER NULL,
-    "solicitafaixa" INTEGER NOT NULL,
+    "solicitafaixa" INTEGER NULL,
     "solicitarfaixa" TEXT NULL,
     "ultimasequencia" INTEGER NULL
 );
@@ -18978,8 +19127,8 @@ CREATE TABLE "emailfertilizantesemail" (
     "idemailfertilizantesemail" INTEGER NOT NULL CONSTRAINT "PK_emailfertilizantesemail" PRIMARY KEY AUTOINCREMENT,
     "datafimvigencia" TEXT NULL,
     "datainiciovigencia" TEXT NULL,
-    "email" TEXT NULL,
     "idemailfertilizantes" INTEGER NULL,
+    "email" TEXT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -19808,6 +19957,7 @@ CREATE TABLE "estagio" (
     "multiseletorchecked" INTEGER NOT NULL,
     "observacao" TEXT NULL,
     "sigla" TEXT NULL,
+    "campodemonstrativo" INTEGER NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -20307,12 +20457,12 @@ CREATE TRIGGER CRMSYNC_DELETE_etapaprocesso AFTER DELETE
 
 CREATE TABLE "evento" (
     "idevento" INTEGER NOT NULL CONSTRAINT "PK_evento" PRIMARY KEY AUTOINCREMENT,
-    "datahorafim" TEXT NULL,
-    "datahorainicio" TEXT NULL,
+    "datahorafim" TEXT NOT NULL,
+    "datahorainicio" TEXT NOT NULL,
     "descricao" TEXT NULL,
     "idgrupoempresarial" INTEGER NULL,
     "localevento" TEXT NULL,
-    "statusdescricao" INTEGER NULL,
+    "statusdescricao" TEXT NULL,
     "totalconfirmados" TEXT NOT NULL,
     "totalconvidados" TEXT NOT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
@@ -21441,7 +21591,6 @@ CREATE TRIGGER CRMSYNC_DELETE_faixamargemtabeladepreco AFTER DELETE
 
 CREATE TABLE "faixaprecofrete" (
     "idfaixaprecofrete" INTEGER NOT NULL CONSTRAINT "PK_faixaprecofrete" PRIMARY KEY AUTOINCREMENT,
-    "bonificacaokm" TEXT NULL,
     "datacadastro" TEXT NULL,
     "datafimvigencia" TEXT NULL,
     "datainiciovigencia" TEXT NULL,
@@ -21461,6 +21610,7 @@ CREATE TABLE "faixaprecofrete" (
     "tipofrete" INTEGER NULL,
     "valorfinal" TEXT NULL,
     "valorkm" TEXT NULL,
+    "bonificacaokm" TEXT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -21794,6 +21944,72 @@ CREATE TRIGGER CRMSYNC_DELETE_filial AFTER DELETE
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
                                             VALUES (OLD.SYNCHRONIZATION_KEY,'filial',datetime('now','localtime'));
+                                        END;
+
+
+CREATE TABLE "filialembalagem" (
+    "idfilialembalagem" INTEGER NOT NULL CONSTRAINT "PK_filialembalagem" PRIMARY KEY AUTOINCREMENT,
+    "idembalagem" INTEGER NULL,
+    "idfilial" INTEGER NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
+    "synchronization_key" varchar(40) NULL,
+    "synced" INTEGER NOT NULL DEFAULT (0)
+);
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_INSERT_filialembalagem;
+
+
+CREATE TRIGGER CRMSYNC_INSERT_filialembalagem BEFORE INSERT 
+                                            ON "filialembalagem" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('filialembalagem', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'filialembalagem';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_filialembalagem;
+
+
+CREATE TRIGGER CRMSYNC_UPDATE_filialembalagem BEFORE UPDATE 
+                                            ON "filialembalagem" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                UPDATE filialembalagem
+                                                SET UPDATED_AT = datetime('now','localtime'),
+                                                    SYNCED=0
+                                                WHERE idfilialembalagem = OLD.idfilialembalagem;
+
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('filialembalagem', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'filialembalagem';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_DELETE_filialembalagem;
+
+
+CREATE TRIGGER CRMSYNC_DELETE_filialembalagem AFTER DELETE 
+                                        ON "filialembalagem" FOR EACH ROW
+                                        WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                             AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
+                                        BEGIN
+                                            INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'filialembalagem',datetime('now','localtime'));
                                         END;
 
 
@@ -22402,6 +22618,145 @@ CREATE TRIGGER CRMSYNC_DELETE_fluxodeatividadeacompanhamento AFTER DELETE
                                         END;
 
 
+CREATE TABLE "fluxodeatividadeacompanhamentoagenda" (
+    "idfluxodeatividadeacompanhamentoagenda" INTEGER NOT NULL CONSTRAINT "PK_fluxodeatividadeacompanhamentoagenda" PRIMARY KEY AUTOINCREMENT,
+    "datahoracadastro" TEXT NULL,
+    "idfluxodeatividadeacompanhamento" INTEGER NULL,
+    "idfluxodeatividadeetapa" INTEGER NULL,
+    "idagenda" INTEGER NULL,
+    "idusuariocadastro" INTEGER NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
+    "synchronization_key" varchar(40) NULL,
+    "synced" INTEGER NOT NULL DEFAULT (0)
+);
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_INSERT_fluxodeatividadeacompanhamentoagenda;
+
+
+CREATE TRIGGER CRMSYNC_INSERT_fluxodeatividadeacompanhamentoagenda BEFORE INSERT 
+                                            ON "fluxodeatividadeacompanhamentoagenda" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('fluxodeatividadeacompanhamentoagenda', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'fluxodeatividadeacompanhamentoagenda';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_fluxodeatividadeacompanhamentoagenda;
+
+
+CREATE TRIGGER CRMSYNC_UPDATE_fluxodeatividadeacompanhamentoagenda BEFORE UPDATE 
+                                            ON "fluxodeatividadeacompanhamentoagenda" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                UPDATE fluxodeatividadeacompanhamentoagenda
+                                                SET UPDATED_AT = datetime('now','localtime'),
+                                                    SYNCED=0
+                                                WHERE idfluxodeatividadeacompanhamentoagenda = OLD.idfluxodeatividadeacompanhamentoagenda;
+
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('fluxodeatividadeacompanhamentoagenda', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'fluxodeatividadeacompanhamentoagenda';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_DELETE_fluxodeatividadeacompanhamentoagenda;
+
+
+CREATE TRIGGER CRMSYNC_DELETE_fluxodeatividadeacompanhamentoagenda AFTER DELETE 
+                                        ON "fluxodeatividadeacompanhamentoagenda" FOR EACH ROW
+                                        WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                             AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
+                                        BEGIN
+                                            INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'fluxodeatividadeacompanhamentoagenda',datetime('now','localtime'));
+                                        END;
+
+
+CREATE TABLE "fluxodeatividadeacompanhamentocolheita" (
+    "idfluxodeatividadeacompanhamentocolheita" INTEGER NOT NULL CONSTRAINT "PK_fluxodeatividadeacompanhamentocolheita" PRIMARY KEY AUTOINCREMENT,
+    "datahoracadastro" TEXT NULL,
+    "idfluxodeatividadeacompanhamento" INTEGER NULL,
+    "idfluxodeatividadeetapa" INTEGER NULL,
+    "idcolheita" INTEGER NULL,
+    "idplantio" INTEGER NULL,
+    "idusuariocadastro" INTEGER NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
+    "synchronization_key" varchar(40) NULL,
+    "synced" INTEGER NOT NULL DEFAULT (0)
+);
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_INSERT_fluxodeatividadeacompanhamentocolheita;
+
+
+CREATE TRIGGER CRMSYNC_INSERT_fluxodeatividadeacompanhamentocolheita BEFORE INSERT 
+                                            ON "fluxodeatividadeacompanhamentocolheita" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('fluxodeatividadeacompanhamentocolheita', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'fluxodeatividadeacompanhamentocolheita';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_fluxodeatividadeacompanhamentocolheita;
+
+
+CREATE TRIGGER CRMSYNC_UPDATE_fluxodeatividadeacompanhamentocolheita BEFORE UPDATE 
+                                            ON "fluxodeatividadeacompanhamentocolheita" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                UPDATE fluxodeatividadeacompanhamentocolheita
+                                                SET UPDATED_AT = datetime('now','localtime'),
+                                                    SYNCED=0
+                                                WHERE idfluxodeatividadeacompanhamentocolheita = OLD.idfluxodeatividadeacompanhamentocolheita;
+
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('fluxodeatividadeacompanhamentocolheita', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'fluxodeatividadeacompanhamentocolheita';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_DELETE_fluxodeatividadeacompanhamentocolheita;
+
+
+CREATE TRIGGER CRMSYNC_DELETE_fluxodeatividadeacompanhamentocolheita AFTER DELETE 
+                                        ON "fluxodeatividadeacompanhamentocolheita" FOR EACH ROW
+                                        WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                             AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
+                                        BEGIN
+                                            INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'fluxodeatividadeacompanhamentocolheita',datetime('now','localtime'));
+                                        END;
+
+
 CREATE TABLE "fluxodeatividadeacompanhamentohistorico" (
     "idfluxodeatividadeacompanhamentohistorico" INTEGER NOT NULL CONSTRAINT "PK_fluxodeatividadeacompanhamentohistorico" PRIMARY KEY AUTOINCREMENT,
     "datahora" TEXT NULL,
@@ -22471,7 +22826,11 @@ CREATE TRIGGER CRMSYNC_DELETE_fluxodeatividadeacompanhamentohistorico AFTER DELE
 
 CREATE TABLE "fluxodeatividadeacompanhamentojustificativa" (
     "idfluxodeatividadeacompanhamentojustificativa" INTEGER NOT NULL CONSTRAINT "PK_fluxodeatividadeacompanhamentojustificativa" PRIMARY KEY AUTOINCREMENT,
+    "datahoracadastro" TEXT NOT NULL,
+    "idfluxodeatividadeacompanhamento" INTEGER NULL,
+    "idfluxodeatividadeetapa" INTEGER NULL,
     "idjustificativa" INTEGER NULL,
+    "idusuariocadastro" INTEGER NOT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -22536,8 +22895,12 @@ CREATE TRIGGER CRMSYNC_DELETE_fluxodeatividadeacompanhamentojustificativa AFTER 
 
 CREATE TABLE "fluxodeatividadeacompanhamentoocorrencia" (
     "idfluxodeatividadeacompanhamentoocorrencia" INTEGER NOT NULL CONSTRAINT "PK_fluxodeatividadeacompanhamentoocorrencia" PRIMARY KEY AUTOINCREMENT,
+    "datahoracadastro" TEXT NULL,
     "idfluxodeatividadeacompanhamento" INTEGER NULL,
+    "idfluxodeatividadeetapa" INTEGER NULL,
     "idocorrenciaidentificada" INTEGER NULL,
+    "idplantio" INTEGER NULL,
+    "idusuariocadastro" INTEGER NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -22597,6 +22960,423 @@ CREATE TRIGGER CRMSYNC_DELETE_fluxodeatividadeacompanhamentoocorrencia AFTER DEL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
                                             VALUES (OLD.SYNCHRONIZATION_KEY,'fluxodeatividadeacompanhamentoocorrencia',datetime('now','localtime'));
+                                        END;
+
+
+CREATE TABLE "fluxodeatividadeacompanhamentoplantio" (
+    "idfluxodeatividadeacompanhamentoplantio" INTEGER NOT NULL CONSTRAINT "PK_fluxodeatividadeacompanhamentoplantio" PRIMARY KEY AUTOINCREMENT,
+    "datahoracadastro" TEXT NULL,
+    "idfluxodeatividadeacompanhamento" INTEGER NULL,
+    "idfluxodeatividadeetapa" INTEGER NULL,
+    "idplantio" INTEGER NULL,
+    "idusuariocadastro" INTEGER NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
+    "synchronization_key" varchar(40) NULL,
+    "synced" INTEGER NOT NULL DEFAULT (0)
+);
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_INSERT_fluxodeatividadeacompanhamentoplantio;
+
+
+CREATE TRIGGER CRMSYNC_INSERT_fluxodeatividadeacompanhamentoplantio BEFORE INSERT 
+                                            ON "fluxodeatividadeacompanhamentoplantio" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('fluxodeatividadeacompanhamentoplantio', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'fluxodeatividadeacompanhamentoplantio';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_fluxodeatividadeacompanhamentoplantio;
+
+
+CREATE TRIGGER CRMSYNC_UPDATE_fluxodeatividadeacompanhamentoplantio BEFORE UPDATE 
+                                            ON "fluxodeatividadeacompanhamentoplantio" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                UPDATE fluxodeatividadeacompanhamentoplantio
+                                                SET UPDATED_AT = datetime('now','localtime'),
+                                                    SYNCED=0
+                                                WHERE idfluxodeatividadeacompanhamentoplantio = OLD.idfluxodeatividadeacompanhamentoplantio;
+
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('fluxodeatividadeacompanhamentoplantio', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'fluxodeatividadeacompanhamentoplantio';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_DELETE_fluxodeatividadeacompanhamentoplantio;
+
+
+CREATE TRIGGER CRMSYNC_DELETE_fluxodeatividadeacompanhamentoplantio AFTER DELETE 
+                                        ON "fluxodeatividadeacompanhamentoplantio" FOR EACH ROW
+                                        WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                             AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
+                                        BEGIN
+                                            INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'fluxodeatividadeacompanhamentoplantio',datetime('now','localtime'));
+                                        END;
+
+
+CREATE TABLE "fluxodeatividadeacompanhamentopreplantio" (
+    "idfluxodeatividadeacompanhamentopreplantio" INTEGER NOT NULL CONSTRAINT "PK_fluxodeatividadeacompanhamentopreplantio" PRIMARY KEY AUTOINCREMENT,
+    "datahoracadastro" TEXT NULL,
+    "idfluxodeatividadeacompanhamento" INTEGER NULL,
+    "idfluxodeatividadeetapa" INTEGER NULL,
+    "idpreplantio" INTEGER NULL,
+    "idusuariocadastro" INTEGER NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
+    "synchronization_key" varchar(40) NULL,
+    "synced" INTEGER NOT NULL DEFAULT (0)
+);
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_INSERT_fluxodeatividadeacompanhamentopreplantio;
+
+
+CREATE TRIGGER CRMSYNC_INSERT_fluxodeatividadeacompanhamentopreplantio BEFORE INSERT 
+                                            ON "fluxodeatividadeacompanhamentopreplantio" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('fluxodeatividadeacompanhamentopreplantio', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'fluxodeatividadeacompanhamentopreplantio';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_fluxodeatividadeacompanhamentopreplantio;
+
+
+CREATE TRIGGER CRMSYNC_UPDATE_fluxodeatividadeacompanhamentopreplantio BEFORE UPDATE 
+                                            ON "fluxodeatividadeacompanhamentopreplantio" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                UPDATE fluxodeatividadeacompanhamentopreplantio
+                                                SET UPDATED_AT = datetime('now','localtime'),
+                                                    SYNCED=0
+                                                WHERE idfluxodeatividadeacompanhamentopreplantio = OLD.idfluxodeatividadeacompanhamentopreplantio;
+
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('fluxodeatividadeacompanhamentopreplantio', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'fluxodeatividadeacompanhamentopreplantio';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_DELETE_fluxodeatividadeacompanhamentopreplantio;
+
+
+CREATE TRIGGER CRMSYNC_DELETE_fluxodeatividadeacompanhamentopreplantio AFTER DELETE 
+                                        ON "fluxodeatividadeacompanhamentopreplantio" FOR EACH ROW
+                                        WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                             AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
+                                        BEGIN
+                                            INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'fluxodeatividadeacompanhamentopreplantio',datetime('now','localtime'));
+                                        END;
+
+
+CREATE TABLE "fluxodeatividadeacompanhamentoquestionario" (
+    "idfluxodeatividadeacompanhamentoquestionario" INTEGER NOT NULL CONSTRAINT "PK_fluxodeatividadeacompanhamentoquestionario" PRIMARY KEY AUTOINCREMENT,
+    "datahoracadastro" TEXT NULL,
+    "idfluxodeatividadeacompanhamento" INTEGER NULL,
+    "idfluxodeatividadeetapa" INTEGER NULL,
+    "idquestionario" INTEGER NULL,
+    "idplantio" INTEGER NULL,
+    "idusuariocadastro" INTEGER NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
+    "synchronization_key" varchar(40) NULL,
+    "synced" INTEGER NOT NULL DEFAULT (0)
+);
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_INSERT_fluxodeatividadeacompanhamentoquestionario;
+
+
+CREATE TRIGGER CRMSYNC_INSERT_fluxodeatividadeacompanhamentoquestionario BEFORE INSERT 
+                                            ON "fluxodeatividadeacompanhamentoquestionario" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('fluxodeatividadeacompanhamentoquestionario', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'fluxodeatividadeacompanhamentoquestionario';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_fluxodeatividadeacompanhamentoquestionario;
+
+
+CREATE TRIGGER CRMSYNC_UPDATE_fluxodeatividadeacompanhamentoquestionario BEFORE UPDATE 
+                                            ON "fluxodeatividadeacompanhamentoquestionario" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                UPDATE fluxodeatividadeacompanhamentoquestionario
+                                                SET UPDATED_AT = datetime('now','localtime'),
+                                                    SYNCED=0
+                                                WHERE idfluxodeatividadeacompanhamentoquestionario = OLD.idfluxodeatividadeacompanhamentoquestionario;
+
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('fluxodeatividadeacompanhamentoquestionario', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'fluxodeatividadeacompanhamentoquestionario';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_DELETE_fluxodeatividadeacompanhamentoquestionario;
+
+
+CREATE TRIGGER CRMSYNC_DELETE_fluxodeatividadeacompanhamentoquestionario AFTER DELETE 
+                                        ON "fluxodeatividadeacompanhamentoquestionario" FOR EACH ROW
+                                        WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                             AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
+                                        BEGIN
+                                            INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'fluxodeatividadeacompanhamentoquestionario',datetime('now','localtime'));
+                                        END;
+
+
+CREATE TABLE "fluxodeatividadeacompanhamentorecomendacao" (
+    "idfluxodeatividadeacompanhamentorecomendacao" INTEGER NOT NULL CONSTRAINT "PK_fluxodeatividadeacompanhamentorecomendacao" PRIMARY KEY AUTOINCREMENT,
+    "datahoracadastro" TEXT NULL,
+    "idfluxodeatividadeacompanhamento" INTEGER NULL,
+    "idfluxodeatividadeetapa" INTEGER NULL,
+    "idrecomendacao" INTEGER NULL,
+    "idplantio" INTEGER NULL,
+    "idusuariocadastro" INTEGER NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
+    "synchronization_key" varchar(40) NULL,
+    "synced" INTEGER NOT NULL DEFAULT (0)
+);
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_INSERT_fluxodeatividadeacompanhamentorecomendacao;
+
+
+CREATE TRIGGER CRMSYNC_INSERT_fluxodeatividadeacompanhamentorecomendacao BEFORE INSERT 
+                                            ON "fluxodeatividadeacompanhamentorecomendacao" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('fluxodeatividadeacompanhamentorecomendacao', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'fluxodeatividadeacompanhamentorecomendacao';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_fluxodeatividadeacompanhamentorecomendacao;
+
+
+CREATE TRIGGER CRMSYNC_UPDATE_fluxodeatividadeacompanhamentorecomendacao BEFORE UPDATE 
+                                            ON "fluxodeatividadeacompanhamentorecomendacao" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                UPDATE fluxodeatividadeacompanhamentorecomendacao
+                                                SET UPDATED_AT = datetime('now','localtime'),
+                                                    SYNCED=0
+                                                WHERE idfluxodeatividadeacompanhamentorecomendacao = OLD.idfluxodeatividadeacompanhamentorecomendacao;
+
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('fluxodeatividadeacompanhamentorecomendacao', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'fluxodeatividadeacompanhamentorecomendacao';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_DELETE_fluxodeatividadeacompanhamentorecomendacao;
+
+
+CREATE TRIGGER CRMSYNC_DELETE_fluxodeatividadeacompanhamentorecomendacao AFTER DELETE 
+                                        ON "fluxodeatividadeacompanhamentorecomendacao" FOR EACH ROW
+                                        WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                             AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
+                                        BEGIN
+                                            INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'fluxodeatividadeacompanhamentorecomendacao',datetime('now','localtime'));
+                                        END;
+
+
+CREATE TABLE "fluxodeatividadeacompanhamentoservico" (
+    "idfluxodeatividadeacompanhamentoservico" INTEGER NOT NULL CONSTRAINT "PK_fluxodeatividadeacompanhamentoservico" PRIMARY KEY AUTOINCREMENT,
+    "datahoracadastro" TEXT NULL,
+    "idfluxodeatividadeacompanhamento" INTEGER NULL,
+    "idfluxodeatividadeetapa" INTEGER NULL,
+    "idservico" INTEGER NULL,
+    "idusuariocadastro" INTEGER NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
+    "synchronization_key" varchar(40) NULL,
+    "synced" INTEGER NOT NULL DEFAULT (0)
+);
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_INSERT_fluxodeatividadeacompanhamentoservico;
+
+
+CREATE TRIGGER CRMSYNC_INSERT_fluxodeatividadeacompanhamentoservico BEFORE INSERT 
+                                            ON "fluxodeatividadeacompanhamentoservico" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('fluxodeatividadeacompanhamentoservico', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'fluxodeatividadeacompanhamentoservico';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_fluxodeatividadeacompanhamentoservico;
+
+
+CREATE TRIGGER CRMSYNC_UPDATE_fluxodeatividadeacompanhamentoservico BEFORE UPDATE 
+                                            ON "fluxodeatividadeacompanhamentoservico" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                UPDATE fluxodeatividadeacompanhamentoservico
+                                                SET UPDATED_AT = datetime('now','localtime'),
+                                                    SYNCED=0
+                                                WHERE idfluxodeatividadeacompanhamentoservico = OLD.idfluxodeatividadeacompanhamentoservico;
+
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('fluxodeatividadeacompanhamentoservico', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'fluxodeatividadeacompanhamentoservico';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_DELETE_fluxodeatividadeacompanhamentoservico;
+
+
+CREATE TRIGGER CRMSYNC_DELETE_fluxodeatividadeacompanhamentoservico AFTER DELETE 
+                                        ON "fluxodeatividadeacompanhamentoservico" FOR EACH ROW
+                                        WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                             AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
+                                        BEGIN
+                                            INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'fluxodeatividadeacompanhamentoservico',datetime('now','localtime'));
+                                        END;
+
+
+CREATE TABLE "fluxodeatividadeacompanhamentovistoria" (
+    "idfluxodeatividadeacompanhamentovistoria" INTEGER NOT NULL CONSTRAINT "PK_fluxodeatividadeacompanhamentovistoria" PRIMARY KEY AUTOINCREMENT,
+    "datahoracadastro" TEXT NULL,
+    "idfluxodeatividadeacompanhamento" INTEGER NULL,
+    "idfluxodeatividadeetapa" INTEGER NULL,
+    "idvistoria" INTEGER NULL,
+    "idplantio" INTEGER NULL,
+    "idusuariocadastro" INTEGER NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
+    "synchronization_key" varchar(40) NULL,
+    "synced" INTEGER NOT NULL DEFAULT (0)
+);
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_INSERT_fluxodeatividadeacompanhamentovistoria;
+
+
+CREATE TRIGGER CRMSYNC_INSERT_fluxodeatividadeacompanhamentovistoria BEFORE INSERT 
+                                            ON "fluxodeatividadeacompanhamentovistoria" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('fluxodeatividadeacompanhamentovistoria', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'fluxodeatividadeacompanhamentovistoria';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_fluxodeatividadeacompanhamentovistoria;
+
+
+CREATE TRIGGER CRMSYNC_UPDATE_fluxodeatividadeacompanhamentovistoria BEFORE UPDATE 
+                                            ON "fluxodeatividadeacompanhamentovistoria" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                UPDATE fluxodeatividadeacompanhamentovistoria
+                                                SET UPDATED_AT = datetime('now','localtime'),
+                                                    SYNCED=0
+                                                WHERE idfluxodeatividadeacompanhamentovistoria = OLD.idfluxodeatividadeacompanhamentovistoria;
+
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('fluxodeatividadeacompanhamentovistoria', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'fluxodeatividadeacompanhamentovistoria';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_DELETE_fluxodeatividadeacompanhamentovistoria;
+
+
+CREATE TRIGGER CRMSYNC_DELETE_fluxodeatividadeacompanhamentovistoria AFTER DELETE 
+                                        ON "fluxodeatividadeacompanhamentovistoria" FOR EACH ROW
+                                        WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                             AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
+                                        BEGIN
+                                            INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'fluxodeatividadeacompanhamentovistoria',datetime('now','localtime'));
                                         END;
 
 
@@ -25648,6 +26428,9 @@ CREATE TABLE "historicoaquisicaoprodutos" (
     "idhistoricoaquisicaoprodutos" INTEGER NOT NULL CONSTRAINT "PK_historicoaquisicaoprodutos" PRIMARY KEY AUTOINCREMENT,
     "idclassedeproduto" INTEGER NULL,
     "idparceiro" INTEGER NULL,
+    "aquisicaoprimeiroano" NUMERIC NULL,
+    "aquisicaosegundoano" NUMERIC NULL,
+    "aquisicaoterceiroano" NUMERIC NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -25714,6 +26497,9 @@ CREATE TABLE "historicoproducaoentregue" (
     "idhistoricoproducaoentregue" INTEGER NOT NULL CONSTRAINT "PK_historicoproducaoentregue" PRIMARY KEY AUTOINCREMENT,
     "idcultura" INTEGER NULL,
     "idparceiro" INTEGER NULL,
+    "producaoprimeiroano" NUMERIC NULL,
+    "producaosegundoano" NUMERIC NULL,
+    "producaoterceiroano" NUMERIC NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -26415,7 +27201,7 @@ CREATE TABLE "insumoplanejado" (
     "idunidadedemedidaqtdest" INTEGER NULL,
     "mododeaplicacao" TEXT NULL,
     "numerodeplantas" TEXT NULL,
-    "numerodeunidadesdoproduto" TEXT NULL,
+    "numerodeunidadesdoproduto" NUMERIC NULL,
     "pesomilsementes" TEXT NULL,
     "quantidaderecomendada" TEXT NULL,
     "quantidadesemente" TEXT NULL,
@@ -26787,7 +27573,7 @@ CREATE TABLE "itempedido" (
     "percentualpremiacaoitemtabeladepreco" TEXT NULL,
     "percentualtroca" TEXT NULL,
     "quantidade" TEXT NULL,
-    "quantidadeexpedida" TEXT NULL,
+    "quantidadeexpedida" NUMERIC NULL,
     "quinzena" TEXT NULL,
     "receituarioagronomico" TEXT NULL,
     "roteiro" TEXT NULL,
@@ -26797,7 +27583,7 @@ CREATE TABLE "itempedido" (
     "valoracrescimo" TEXT NULL,
     "valorcomissao" TEXT NULL,
     "valordesconto" TEXT NULL,
-    "valorfreteunitario" TEXT NULL,
+    "valorfreteunitario" NUMERIC NULL,
     "valorpremiacao" TEXT NULL,
     "valorcomissaoagente" TEXT NULL,
     "valordescontounitario" TEXT NULL,
@@ -26807,6 +27593,8 @@ CREATE TABLE "itempedido" (
     "valorpostergacaoantecipacao" TEXT NULL,
     "valorpremiacaoitemtabeladepreco" TEXT NULL,
     "volumeexpedido" TEXT NULL,
+    "idcampanhatroca" INTEGER NULL,
+    "total" NUMERIC NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -26872,7 +27660,7 @@ CREATE TRIGGER CRMSYNC_DELETE_itempedido AFTER DELETE
 CREATE TABLE "itempedidovenda" (
     "iditempedidovenda" INTEGER NOT NULL CONSTRAINT "PK_itempedidovenda" PRIMARY KEY AUTOINCREMENT,
     "areapedido" TEXT NULL,
-    "custounitario" TEXT NULL,
+    "custounitario" NUMERIC NULL,
     "custounitariobase" TEXT NULL,
     "dataentregaitem" TEXT NULL,
     "datahoraalteracaocomissao" TEXT NULL,
@@ -26895,7 +27683,7 @@ CREATE TABLE "itempedidovenda" (
     "quantidade" TEXT NULL,
     "quantidadeatendida" TEXT NULL,
     "quantidadeexcedente" TEXT NULL,
-    "totalsemdesconto" TEXT NULL,
+    "totalsemdesconto" NUMERIC NULL,
     "valoracrescimo" TEXT NULL,
     "valordesconto" TEXT NULL,
     "valordescontocampanha" TEXT NULL,
@@ -27180,7 +27968,7 @@ CREATE TABLE "itemtabeladepreco" (
     "data_base" TEXT NULL,
     "datafimvigenciapontualidade" TEXT NULL,
     "datalimitevencimento" TEXT NULL,
-    "descontomaximo" TEXT NULL,
+    "descontomaximo" NUMERIC NULL,
     "idproduto" INTEGER NULL,
     "idtabeladepreco" INTEGER NULL,
     "observacao" TEXT NULL,
@@ -27814,8 +28602,8 @@ CREATE TRIGGER CRMSYNC_DELETE_kpiatendimento AFTER DELETE
 
 CREATE TABLE "kpinotasemitidas" (
     "idkpinotasemitidas" INTEGER NOT NULL CONSTRAINT "PK_kpinotasemitidas" PRIMARY KEY AUTOINCREMENT,
-    "data" TEXT NULL,
     "idusuario" INTEGER NULL,
+    "data" TEXT NULL,
     "valor" TEXT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
@@ -27950,6 +28738,7 @@ CREATE TABLE "kpisaldoentregafutura" (
     "idkpisaldoentregafutura" INTEGER NOT NULL CONSTRAINT "PK_kpisaldoentregafutura" PRIMARY KEY AUTOINCREMENT,
     "datamovimento" TEXT NULL,
     "idparceiro" INTEGER NULL,
+    "saldomesatual" NUMERIC NOT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -28080,19 +28869,6 @@ CREATE TRIGGER CRMSYNC_DELETE_lancamentopotencialcliente AFTER DELETE
                                         END;
 
 
-CREATE TABLE "setorlead" (
-    "idsetorlead" INTEGER NOT NULL CONSTRAINT "PK_setorlead" PRIMARY KEY AUTOINCREMENT,
-    "ativo" INTEGER NOT NULL DEFAULT (1),
-    "descricao" TEXT NULL,
-    "idgrupoempresarial" INTEGER NULL,
-    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
-    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
-    "versionsync" INTEGER NOT NULL DEFAULT (0),
-    "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL DEFAULT (0)
-);
-
-
 CREATE TABLE "lead" (
     "idlead" INTEGER NOT NULL CONSTRAINT "PK_lead" PRIMARY KEY AUTOINCREMENT,
     "ativo" INTEGER NULL,
@@ -28179,10 +28955,10 @@ CREATE TRIGGER CRMSYNC_DELETE_lead AFTER DELETE
 
 CREATE TABLE "leadanexo" (
     "idleadanexo" INTEGER NOT NULL CONSTRAINT "PK_leadanexo" PRIMARY KEY AUTOINCREMENT,
+    "anexo" BLOB NULL,
     "excluido" INTEGER NOT NULL,
     "idlead" INTEGER NULL,
     "nomeanexo" TEXT NULL,
-    "anexo" BLOB NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -28859,7 +29635,9 @@ CREATE TABLE "limitecreditoparceiro" (
     "idparceiro" INTEGER NULL,
     "lc" TEXT NULL,
     "valorutilizado" TEXT NULL,
-    "valorlimite" TEXT NULL,
+    "valorlimite" NUMERIC NULL,
+    "idareadenegocio" INTEGER NULL,
+    "valorutilizadocarteira" NUMERIC NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -28928,6 +29706,9 @@ CREATE TABLE "limitecreditosafra" (
     "idfilial" INTEGER NULL,
     "idparceiro" INTEGER NULL,
     "idsafra" INTEGER NULL,
+    "valorlimite" NUMERIC NULL,
+    "valorutilizado" NUMERIC NULL,
+    "valorutilizadocarteira" NUMERIC NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -29067,7 +29848,7 @@ CREATE TABLE "local" (
     "cnpj" TEXT NULL,
     "chaveerp" TEXT NULL,
     "cidadeentidade_descricao" TEXT NULL,
-    "cobranca" TEXT NULL,
+    "cobranca" NUMERIC NULL,
     "codigo" INTEGER NULL,
     "datacadastro" TEXT NULL,
     "dataultimaatualizacao" TEXT NULL,
@@ -29096,7 +29877,7 @@ CREATE TABLE "local" (
     "numeroempregado" TEXT NULL,
     "numeroparcelas" TEXT NULL,
     "observacao" TEXT NULL,
-    "outrafilial" INTEGER NOT NULL,
+    "outrafilial" INTEGER NULL,
     "telefone" TEXT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
@@ -29162,7 +29943,7 @@ CREATE TRIGGER CRMSYNC_DELETE_local AFTER DELETE
 
 CREATE TABLE "localnotafiscal" (
     "idlocalnotafiscal" INTEGER NOT NULL CONSTRAINT "PK_localnotafiscal" PRIMARY KEY AUTOINCREMENT,
-    "cancelado" TEXT NULL,
+    "cancelado" NUMERIC NULL,
     "data" TEXT NULL,
     "idareadenegocio" INTEGER NULL,
     "idfilial" INTEGER NULL,
@@ -29176,10 +29957,11 @@ CREATE TABLE "localnotafiscal" (
     "lnf" TEXT NULL,
     "numeronotafiscal" TEXT NULL,
     "numeropedido" TEXT NULL,
-    "percetualcomissaoconfirmada" TEXT NULL,
+    "percetualcomissaoconfirmada" NUMERIC NULL,
     "quant" TEXT NULL,
     "quantidade" TEXT NULL,
     "valor" TEXT NULL,
+    "tipooperacao" TEXT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -29513,6 +30295,74 @@ CREATE TRIGGER CRMSYNC_DELETE_logparceiroalterado AFTER DELETE
                                         END;
 
 
+CREATE TABLE "mapa" (
+    "idmapa" INTEGER NOT NULL CONSTRAINT "PK_mapa" PRIMARY KEY AUTOINCREMENT,
+    "codigo" TEXT NULL,
+    "datafimvigencia" TEXT NULL,
+    "datainiciovigencia" TEXT NULL,
+    "descricao" TEXT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
+    "synchronization_key" varchar(40) NULL,
+    "synced" INTEGER NOT NULL DEFAULT (0)
+);
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_INSERT_mapa;
+
+
+CREATE TRIGGER CRMSYNC_INSERT_mapa BEFORE INSERT 
+                                            ON "mapa" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('mapa', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'mapa';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_mapa;
+
+
+CREATE TRIGGER CRMSYNC_UPDATE_mapa BEFORE UPDATE 
+                                            ON "mapa" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                UPDATE mapa
+                                                SET UPDATED_AT = datetime('now','localtime'),
+                                                    SYNCED=0
+                                                WHERE idmapa = OLD.idmapa;
+
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('mapa', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'mapa';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_DELETE_mapa;
+
+
+CREATE TRIGGER CRMSYNC_DELETE_mapa AFTER DELETE 
+                                        ON "mapa" FOR EACH ROW
+                                        WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                             AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
+                                        BEGIN
+                                            INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'mapa',datetime('now','localtime'));
+                                        END;
+
+
 CREATE TABLE "mapaaplicacao" (
     "idmapaaplicacao" INTEGER NOT NULL CONSTRAINT "PK_mapaaplicacao" PRIMARY KEY AUTOINCREMENT,
     "idmapasolicitacao" INTEGER NULL,
@@ -29642,6 +30492,74 @@ CREATE TRIGGER CRMSYNC_DELETE_mapaaplicacaoincidencia AFTER DELETE
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
                                             VALUES (OLD.SYNCHRONIZATION_KEY,'mapaaplicacaoincidencia',datetime('now','localtime'));
+                                        END;
+
+
+CREATE TABLE "mapagrupo" (
+    "idmapagrupo" INTEGER NOT NULL CONSTRAINT "PK_mapagrupo" PRIMARY KEY AUTOINCREMENT,
+    "codigo" TEXT NULL,
+    "datafimvigencia" TEXT NULL,
+    "datainiciovigencia" TEXT NULL,
+    "idgrupoempresarial" INTEGER NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
+    "synchronization_key" varchar(40) NULL,
+    "synced" INTEGER NOT NULL DEFAULT (0)
+);
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_INSERT_mapagrupo;
+
+
+CREATE TRIGGER CRMSYNC_INSERT_mapagrupo BEFORE INSERT 
+                                            ON "mapagrupo" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('mapagrupo', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'mapagrupo';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_mapagrupo;
+
+
+CREATE TRIGGER CRMSYNC_UPDATE_mapagrupo BEFORE UPDATE 
+                                            ON "mapagrupo" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                UPDATE mapagrupo
+                                                SET UPDATED_AT = datetime('now','localtime'),
+                                                    SYNCED=0
+                                                WHERE idmapagrupo = OLD.idmapagrupo;
+
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('mapagrupo', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'mapagrupo';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_DELETE_mapagrupo;
+
+
+CREATE TRIGGER CRMSYNC_DELETE_mapagrupo AFTER DELETE 
+                                        ON "mapagrupo" FOR EACH ROW
+                                        WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                             AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
+                                        BEGIN
+                                            INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'mapagrupo',datetime('now','localtime'));
                                         END;
 
 
@@ -30186,7 +31104,7 @@ CREATE TABLE "maquina" (
     "dataatualizacao" TEXT NULL,
     "datacadastro" TEXT NULL,
     "descricaooferta" TEXT NULL,
-    "disponivelparavenda" TEXT NULL,
+    "disponivelparavenda" NUMERIC NULL,
     "idempresaconcorrente" INTEGER NULL,
     "idlocal" INTEGER NULL,
     "idparceiro" INTEGER NULL,
@@ -31018,6 +31936,71 @@ CREATE TRIGGER CRMSYNC_DELETE_modalidadefinanciamento AFTER DELETE
                                         END;
 
 
+CREATE TABLE "motivoaprovacaoreprovacaopedido" (
+    "idmotivoaprovacaoreprovacaopedido" INTEGER NOT NULL CONSTRAINT "PK_motivoaprovacaoreprovacaopedido" PRIMARY KEY AUTOINCREMENT,
+    "descricao" TEXT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
+    "synchronization_key" varchar(40) NULL,
+    "synced" INTEGER NOT NULL DEFAULT (0)
+);
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_INSERT_motivoaprovacaoreprovacaopedido;
+
+
+CREATE TRIGGER CRMSYNC_INSERT_motivoaprovacaoreprovacaopedido BEFORE INSERT 
+                                            ON "motivoaprovacaoreprovacaopedido" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('motivoaprovacaoreprovacaopedido', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'motivoaprovacaoreprovacaopedido';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_motivoaprovacaoreprovacaopedido;
+
+
+CREATE TRIGGER CRMSYNC_UPDATE_motivoaprovacaoreprovacaopedido BEFORE UPDATE 
+                                            ON "motivoaprovacaoreprovacaopedido" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                UPDATE motivoaprovacaoreprovacaopedido
+                                                SET UPDATED_AT = datetime('now','localtime'),
+                                                    SYNCED=0
+                                                WHERE idmotivoaprovacaoreprovacaopedido = OLD.idmotivoaprovacaoreprovacaopedido;
+
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('motivoaprovacaoreprovacaopedido', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'motivoaprovacaoreprovacaopedido';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_DELETE_motivoaprovacaoreprovacaopedido;
+
+
+CREATE TRIGGER CRMSYNC_DELETE_motivoaprovacaoreprovacaopedido AFTER DELETE 
+                                        ON "motivoaprovacaoreprovacaopedido" FOR EACH ROW
+                                        WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                             AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
+                                        BEGIN
+                                            INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'motivoaprovacaoreprovacaopedido',datetime('now','localtime'));
+                                        END;
+
+
 CREATE TABLE "motivocompraobjecao" (
     "idmotivocompraobjecao" INTEGER NOT NULL CONSTRAINT "PK_motivocompraobjecao" PRIMARY KEY AUTOINCREMENT,
     "ativo" INTEGER NULL,
@@ -31225,10 +32208,13 @@ CREATE TRIGGER CRMSYNC_DELETE_niveltecnologico AFTER DELETE
 CREATE TABLE "notificacao" (
     "idnotificacao" INTEGER NOT NULL CONSTRAINT "PK_notificacao" PRIMARY KEY AUTOINCREMENT,
     "datacadastro" TEXT NOT NULL,
+    "descricao" TEXT NULL,
+    "idorigem" INTEGER NULL,
     "idusuario" INTEGER NOT NULL,
     "idusuariocadastro" INTEGER NOT NULL,
     "lida" INTEGER NOT NULL,
     "tipo" INTEGER NOT NULL,
+    "titulo" TEXT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -31844,6 +32830,7 @@ CREATE TABLE "ocorrenciaimagem" (
     "imagem" TEXT NULL,
     "imagemnome" TEXT NULL,
     "ordem" INTEGER NULL,
+    "observacao" TEXT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -32078,7 +33065,6 @@ CREATE TABLE "oportunidade_produto" (
     "dataprevisaodefaturamento" TEXT NULL,
     "descricao" TEXT NULL,
     "descricaomotivonaofechamento" TEXT NULL,
-    "gerarpedido" INTEGER NOT NULL,
     "idagenda" INTEGER NULL,
     "idcontato" INTEGER NULL,
     "idlocal" INTEGER NULL,
@@ -32096,7 +33082,7 @@ CREATE TABLE "oportunidade_produto" (
     "idtipoorigemclienteoportunidade" INTEGER NULL,
     "moeda" TEXT NULL,
     "perc_probabilidade_fechamento" TEXT NULL,
-    "quantidade" TEXT NULL,
+    "quantidade" NUMERIC NULL,
     "realizada" TEXT NULL,
     "situacao" INTEGER NULL,
     "telefonevendedorrevenda" TEXT NULL,
@@ -32244,7 +33230,6 @@ CREATE TRIGGER CRMSYNC_DELETE_oportunidadeconfiguradorobrigatoriedadeporetapa AF
 
 CREATE TABLE "oportunidadefunil" (
     "idoportunidadefunil" INTEGER NOT NULL CONSTRAINT "PK_oportunidadefunil" PRIMARY KEY AUTOINCREMENT,
-    "listaetapas" TEXT NULL,
     "idoportunidade_funil" INTEGER NOT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
@@ -32445,7 +33430,7 @@ CREATE TABLE "oportunidademotivodadonaofechamento" (
     "dadodenaofechamento" INTEGER NOT NULL,
     "idoportunidademotivo" INTEGER NULL,
     "nomenclatura" TEXT NULL,
-    "obrigatorio" INTEGER NULL,
+    "obrigatorio" INTEGER NOT NULL,
     "ordem" INTEGER NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
@@ -32511,8 +33496,8 @@ CREATE TRIGGER CRMSYNC_DELETE_oportunidademotivodadonaofechamento AFTER DELETE
 
 CREATE TABLE "oportunidademotivonaofechamento" (
     "idoportunidademotivonaofechamento" INTEGER NOT NULL CONSTRAINT "PK_oportunidademotivonaofechamento" PRIMARY KEY AUTOINCREMENT,
-    "ano" TEXT NULL,
-    "comproudaconcorrencia" TEXT NULL,
+    "ano" INTEGER NULL,
+    "comproudaconcorrencia" INTEGER NOT NULL,
     "descricaomotivonaofechamento" TEXT NULL,
     "idbancocooperativa" INTEGER NOT NULL,
     "iddepartamentogeradorinsatisfacao" INTEGER NOT NULL,
@@ -32531,9 +33516,9 @@ CREATE TABLE "oportunidademotivonaofechamento" (
     "idusuariocadastro" INTEGER NULL,
     "indisponibilidadedeestoque" INTEGER NOT NULL,
     "precoconcorrente" TEXT NOT NULL,
-    "pretendecomprarnofuturo" TEXT NULL,
-    "programaralerta" TEXT NULL,
-    "tempomes" TEXT NULL,
+    "pretendecomprarnofuturo" INTEGER NOT NULL,
+    "programaralerta" INTEGER NOT NULL,
+    "tempomes" INTEGER NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -33014,7 +33999,7 @@ CREATE TABLE "ordemcarregamentopedidoitem" (
     "idordemcarregamentopedido" INTEGER NULL,
     "idpvpedidoitem" INTEGER NOT NULL,
     "idusuariocadastro" INTEGER NOT NULL,
-    "saldoacarregar" TEXT NOT NULL,
+    "saldoacarregar" NUMERIC NOT NULL,
     "saldodisponivel" TEXT NOT NULL,
     "totalacarregar" TEXT NOT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
@@ -33222,7 +34207,7 @@ CREATE TABLE "pacoteinsumos" (
     "pi" TEXT NULL,
     "preco" TEXT NULL,
     "quantidade" TEXT NULL,
-    "quantidademinima" TEXT NULL,
+    "quantidademinima" NUMERIC NULL,
     "valoremdolar" TEXT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
@@ -34124,7 +35109,6 @@ CREATE TABLE "parceiro" (
     "dataultimaatualizacao" TEXT NULL,
     "datavencimento" TEXT NULL,
     "descricao" TEXT NULL,
-    "diasvencidos" INTEGER NOT NULL,
     "eliminado" INTEGER NULL,
     "facebook" TEXT NULL,
     "homepage" TEXT NULL,
@@ -34145,31 +35129,29 @@ CREATE TABLE "parceiro" (
     "imagemlogo" TEXT NULL,
     "instagram" TEXT NULL,
     "intercooperado" INTEGER NULL,
-    "length" INTEGER NOT NULL,
     "linkedin" TEXT NULL,
-    "naturezadoparceiro" TEXT NULL,
     "observacao" TEXT NULL,
     "parceiropadraoconflito" TEXT NULL,
     "parecerconsultor" TEXT NULL,
     "parecergerente" TEXT NULL,
     "prestaservicomaquinaterceiro" TEXT NULL,
     "prospect" TEXT NULL,
-    "recebepremiacao" INTEGER NULL,
+    "recebepremiacao" INTEGER NOT NULL DEFAULT (0),
     "revenda" TEXT NULL,
     "tereos" TEXT NULL,
     "torlelio" INTEGER NULL,
     "urlkml" TEXT NULL,
     "utilizaservicomaquinaterceiro" INTEGER NULL,
     "ativo" INTEGER NOT NULL,
-    "check" INTEGER NOT NULL,
+    "email" TEXT NULL,
     "idlocal" INTEGER NULL,
     "idlocalpadrao" INTEGER NULL,
     "idparceirosuperior" INTEGER NULL,
-    "isprodutorvazio" INTEGER NOT NULL,
     "matricula" TEXT NULL,
     "nome" TEXT NULL,
     "numeromatricula" TEXT NULL,
     "tipopessoa" TEXT NOT NULL,
+    "naturezadoparceiro" TEXT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -34234,7 +35216,7 @@ CREATE TRIGGER CRMSYNC_DELETE_parceiro AFTER DELETE
 
 CREATE TABLE "parceiroassociado" (
     "idparceiroassociado" INTEGER NOT NULL CONSTRAINT "PK_parceiroassociado" PRIMARY KEY AUTOINCREMENT,
-    "associado" TEXT NULL,
+    "associado" NUMERIC NULL,
     "idparceiro" INTEGER NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
@@ -34308,13 +35290,13 @@ CREATE TABLE "parceiroavalista" (
     "avalistaregimecasamentodescricao" TEXT NULL,
     "avalistasituacaodescricao" TEXT NULL,
     "avalistatelefone" TEXT NULL,
-    "avalistatipopessoa" INTEGER NOT NULL,
+    "avalistatipopessoa" INTEGER NULL,
     "cpfconjuge" TEXT NULL,
     "chaveerp" TEXT NULL,
     "cpf" TEXT NULL,
     "dataalterado" TEXT NULL,
     "datacriado" TEXT NULL,
-    "idavalista" INTEGER NOT NULL,
+    "idavalista" INTEGER NULL,
     "idestadocivil" INTEGER NULL,
     "idparceiro" INTEGER NOT NULL,
     "idparceiroselecionado" INTEGER NULL,
@@ -35254,6 +36236,8 @@ CREATE TABLE "pcresumotitulos" (
     "idparceiro" INTEGER NULL,
     "ordem" INTEGER NULL,
     "vencido" TEXT NULL,
+    "quantidade" NUMERIC NULL,
+    "valor" NUMERIC NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -35398,6 +36382,17 @@ CREATE TABLE "pedido" (
     "idtiponegociacao" INTEGER NULL,
     "parcialmenteatendido" INTEGER NULL,
     "status" TEXT NULL,
+    "aprovado" INTEGER NULL,
+    "bloqueado" INTEGER NULL,
+    "expedido" NUMERIC NULL,
+    "fretecif" INTEGER NULL,
+    "integrado" NUMERIC NULL,
+    "observacao" TEXT NULL,
+    "ordemdecompra" TEXT NULL,
+    "regrabloqueio" TEXT NULL,
+    "commoditecultura" TEXT NULL,
+    "commoditevalorvenda" NUMERIC NULL,
+    "idsocio" INTEGER NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -35580,7 +36575,7 @@ CREATE TABLE "pedidovenda" (
     "parcialmenteatendido" INTEGER NULL,
     "troca" INTEGER NULL,
     "validarcota" INTEGER NULL,
-    "valormargem" TEXT NOT NULL,
+    "valormargem" TEXT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -36293,6 +37288,7 @@ CREATE TABLE "pedidovendacotamovimento" (
     "idpedidovendacotaproduto" INTEGER NULL,
     "processado" TEXT NULL,
     "quantidadeutilizada" TEXT NULL,
+    "observacao" TEXT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -36502,20 +37498,20 @@ CREATE TABLE "pedidovendanegociacaotroca" (
     "idlocalentrega" INTEGER NULL,
     "idpedidovenda" INTEGER NULL,
     "idsilo" INTEGER NULL,
-    "percentualfacs" TEXT NOT NULL,
-    "percentualfethab" TEXT NOT NULL,
-    "percentualfunrural" TEXT NOT NULL,
-    "percentualsenar" TEXT NOT NULL,
+    "percentualfacs" TEXT NULL,
+    "percentualfethab" TEXT NULL,
+    "percentualfunrural" TEXT NULL,
+    "percentualsenar" TEXT NULL,
     "prefixadodollar" TEXT NULL,
     "prefixadoreais" TEXT NULL,
     "quantidadeentregar" TEXT NULL,
     "valorcommodity" TEXT NULL,
     "valorfixado" TEXT NULL,
-    "valorliquido" TEXT NOT NULL,
-    "valorunitariofacs" TEXT NOT NULL,
-    "valorunitariofethab" TEXT NOT NULL,
-    "valorunitariofunrural" TEXT NOT NULL,
-    "valorunitariosenar" TEXT NOT NULL,
+    "valorliquido" NUMERIC NOT NULL,
+    "valorunitariofacs" TEXT NULL,
+    "valorunitariofethab" TEXT NULL,
+    "valorunitariofunrural" TEXT NULL,
+    "valorunitariosenar" TEXT NULL,
     "valororiginal" TEXT NULL,
     "valorptax" TEXT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
@@ -36650,8 +37646,11 @@ CREATE TRIGGER CRMSYNC_DELETE_pedidovendavencimento AFTER DELETE
                                         END;
 
 
-CREATE TABLE "perfilacessocrmvallerix" (
-    "idperfilacessocrmvallerix" INTEGER NOT NULL CONSTRAINT "PK_perfilacessocrmvallerix" PRIMARY KEY AUTOINCREMENT,
+CREATE TABLE "perfilacessocrmvistra" (
+    "idperfilacessocrmvistra" INTEGER NOT NULL CONSTRAINT "PK_perfilacessocrmvistra" PRIMARY KEY AUTOINCREMENT,
+    "codigovistra" TEXT NULL,
+    "datahoracadastro" TEXT NULL,
+    "idperfilacesso" INTEGER NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -36660,57 +37659,57 @@ CREATE TABLE "perfilacessocrmvallerix" (
 );
 
 
-DROP TRIGGER IF EXISTS CRMSYNC_INSERT_perfilacessocrmvallerix;
+DROP TRIGGER IF EXISTS CRMSYNC_INSERT_perfilacessocrmvistra;
 
 
-CREATE TRIGGER CRMSYNC_INSERT_perfilacessocrmvallerix BEFORE INSERT 
-                                            ON "perfilacessocrmvallerix" FOR EACH ROW
+CREATE TRIGGER CRMSYNC_INSERT_perfilacessocrmvistra BEFORE INSERT 
+                                            ON "perfilacessocrmvistra" FOR EACH ROW
                                             WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
                                             BEGIN
                                                 INSERT OR IGNORE INTO controlesincronizacao 
                                                         (table_name, local_timestamp,local_synced) 
-                                                    VALUES ('perfilacessocrmvallerix', datetime('now','localtime'),0);
+                                                    VALUES ('perfilacessocrmvistra', datetime('now','localtime'),0);
                                                     
                                                 UPDATE controlesincronizacao
                                                     SET local_timestamp = datetime('now','localtime'),
                                                         local_synced = 0
-                                                    WHERE table_name = 'perfilacessocrmvallerix';
+                                                    WHERE table_name = 'perfilacessocrmvistra';
                                             END;
 
 
-DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_perfilacessocrmvallerix;
+DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_perfilacessocrmvistra;
 
 
-CREATE TRIGGER CRMSYNC_UPDATE_perfilacessocrmvallerix BEFORE UPDATE 
-                                            ON "perfilacessocrmvallerix" FOR EACH ROW
+CREATE TRIGGER CRMSYNC_UPDATE_perfilacessocrmvistra BEFORE UPDATE 
+                                            ON "perfilacessocrmvistra" FOR EACH ROW
                                             WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
                                             BEGIN
-                                                UPDATE perfilacessocrmvallerix
+                                                UPDATE perfilacessocrmvistra
                                                 SET UPDATED_AT = datetime('now','localtime'),
                                                     SYNCED=0
-                                                WHERE idperfilacessocrmvallerix = OLD.idperfilacessocrmvallerix;
+                                                WHERE idperfilacessocrmvistra = OLD.idperfilacessocrmvistra;
 
                                                 INSERT OR IGNORE INTO controlesincronizacao 
                                                         (table_name, local_timestamp,local_synced) 
-                                                    VALUES ('perfilacessocrmvallerix', datetime('now','localtime'),0);
+                                                    VALUES ('perfilacessocrmvistra', datetime('now','localtime'),0);
                                                     
                                                 UPDATE controlesincronizacao
                                                     SET local_timestamp = datetime('now','localtime'),
                                                         local_synced = 0
-                                                    WHERE table_name = 'perfilacessocrmvallerix';
+                                                    WHERE table_name = 'perfilacessocrmvistra';
                                             END;
 
 
-DROP TRIGGER IF EXISTS CRMSYNC_DELETE_perfilacessocrmvallerix;
+DROP TRIGGER IF EXISTS CRMSYNC_DELETE_perfilacessocrmvistra;
 
 
-CREATE TRIGGER CRMSYNC_DELETE_perfilacessocrmvallerix AFTER DELETE 
-                                        ON "perfilacessocrmvallerix" FOR EACH ROW
+CREATE TRIGGER CRMSYNC_DELETE_perfilacessocrmvistra AFTER DELETE 
+                                        ON "perfilacessocrmvistra" FOR EACH ROW
                                         WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,'perfilacessocrmvallerix',datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'perfilacessocrmvistra',datetime('now','localtime'));
                                         END;
 
 
@@ -37147,6 +38146,8 @@ CREATE TABLE "pessoafisica" (
     "fonetrabalho" TEXT NULL,
     "rg" TEXT NULL,
     "sexo" TEXT NOT NULL,
+    "chaveerp" TEXT NULL,
+    "operadoracelular" TEXT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -37218,6 +38219,7 @@ CREATE TABLE "pessoafisicacomplementar" (
     "idoperadora" INTEGER NULL,
     "idpessoafisica" INTEGER NULL,
     "idpessoafisicacomplementarseq" INTEGER NULL,
+    "chaveerp" TEXT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -37302,6 +38304,10 @@ CREATE TABLE "pessoajuridica" (
     "cgc" TEXT NULL,
     "datafundacao" TEXT NULL,
     "numerofuncionarios" TEXT NULL,
+    "bloqueado" INTEGER NOT NULL DEFAULT (0),
+    "chaveerp" TEXT NULL,
+    "idregimetributario" INTEGER NULL,
+    "tipocliente" INTEGER NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -37595,7 +38601,7 @@ CREATE TABLE "planodeinsumo" (
     "potencialdecompradolar" TEXT NULL,
     "prestacaoservico" TEXT NULL,
     "producaofidelizada" TEXT NULL,
-    "produtividadeprevista" TEXT NULL,
+    "produtividadeprevista" NUMERIC NULL,
     "quantidadeservico" TEXT NULL,
     "taxaservico" TEXT NULL,
     "volumeton" TEXT NULL,
@@ -37888,12 +38894,15 @@ CREATE TABLE "plantiocolheitacomplemento" (
     "idestagio" INTEGER NULL,
     "idplantiocolheita" INTEGER NOT NULL,
     "idstand" INTEGER NULL,
-    "irrigado" INTEGER NOT NULL,
+    "irrigado" INTEGER NOT NULL DEFAULT (0),
     "plantaspormetro" TEXT NULL,
-    "possuiseguro" INTEGER NOT NULL,
+    "possuiseguro" INTEGER NOT NULL DEFAULT (0),
     "semeadura" TEXT NULL,
     "sementespormetro" TEXT NULL,
     "recomendacaocompra" TEXT NULL,
+    "datahoracadastro" TEXT NULL,
+    "idusuariocadastro" INTEGER NULL,
+    "semente" INTEGER NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -38501,18 +39510,18 @@ CREATE TABLE "pomarketingdistribuicaoorcamento" (
     "idpomarketingdistribuicaoorcamento" INTEGER NOT NULL CONSTRAINT "PK_pomarketingdistribuicaoorcamento" PRIMARY KEY AUTOINCREMENT,
     "idpomarketingpotencialorcamento" INTEGER NULL,
     "idproduto" INTEGER NULL,
-    "quantidademes1" TEXT NULL,
-    "quantidademes10" TEXT NULL,
-    "quantidademes11" TEXT NULL,
-    "quantidademes12" TEXT NULL,
-    "quantidademes2" TEXT NULL,
-    "quantidademes3" TEXT NULL,
-    "quantidademes4" TEXT NULL,
-    "quantidademes5" TEXT NULL,
-    "quantidademes6" TEXT NULL,
-    "quantidademes7" TEXT NULL,
-    "quantidademes8" TEXT NULL,
-    "quantidademes9" TEXT NULL,
+    "quantidademes1" NUMERIC NULL,
+    "quantidademes10" NUMERIC NULL,
+    "quantidademes11" NUMERIC NULL,
+    "quantidademes12" NUMERIC NULL,
+    "quantidademes2" NUMERIC NULL,
+    "quantidademes3" NUMERIC NULL,
+    "quantidademes4" NUMERIC NULL,
+    "quantidademes5" NUMERIC NULL,
+    "quantidademes6" NUMERIC NULL,
+    "quantidademes7" NUMERIC NULL,
+    "quantidademes8" NUMERIC NULL,
+    "quantidademes9" NUMERIC NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -38789,8 +39798,8 @@ CREATE TABLE "pomarketingplanejamentodeatividade" (
     "idatividadeparames" INTEGER NOT NULL,
     "idcultura" INTEGER NOT NULL,
     "iddor" INTEGER NOT NULL,
-    "idparceiro" INTEGER NOT NULL,
     "idpomarketinggeral" INTEGER NULL,
+    "idparceiro" INTEGER NOT NULL,
     "pompa" TEXT NULL,
     "quantidademes1" TEXT NULL,
     "quantidademes10" TEXT NULL,
@@ -38806,6 +39815,18 @@ CREATE TABLE "pomarketingplanejamentodeatividade" (
     "quantidademes9" TEXT NULL,
     "quantidadeparames" TEXT NOT NULL,
     "realizadaparames" INTEGER NOT NULL,
+    "valormes1" NUMERIC NULL,
+    "valormes10" NUMERIC NULL,
+    "valormes11" NUMERIC NULL,
+    "valormes12" NUMERIC NULL,
+    "valormes2" NUMERIC NULL,
+    "valormes3" NUMERIC NULL,
+    "valormes4" NUMERIC NULL,
+    "valormes5" NUMERIC NULL,
+    "valormes6" NUMERIC NULL,
+    "valormes7" NUMERIC NULL,
+    "valormes8" NUMERIC NULL,
+    "valormes9" NUMERIC NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -39205,6 +40226,7 @@ CREATE TABLE "posse" (
     "idposse" INTEGER NOT NULL CONSTRAINT "PK_posse" PRIMARY KEY AUTOINCREMENT,
     "datavenda" TEXT NULL,
     "idposseseq" INTEGER NULL,
+    "chaveerp" TEXT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -39411,6 +40433,7 @@ CREATE TABLE "potencialfaturamentopendente" (
     "idpotencialfaturamentopendente" INTEGER NOT NULL CONSTRAINT "PK_potencialfaturamentopendente" PRIMARY KEY AUTOINCREMENT,
     "idparceiro" INTEGER NULL,
     "idsafra" INTEGER NULL,
+    "pendente" NUMERIC NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -39482,9 +40505,9 @@ CREATE TABLE "potencialniveltecnologico" (
     "idindexador" INTEGER NULL,
     "nome" TEXT NULL,
     "valor" TEXT NULL,
-    "valorminimo" TEXT NULL,
+    "valorminimo" NUMERIC NULL,
     "valoremdolar" TEXT NULL,
-    "valorindexador" TEXT NULL,
+    "valorindexador" NUMERIC NULL,
     "volumeton" TEXT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
@@ -40107,8 +41130,8 @@ CREATE TABLE "processo" (
     "processofaixamargemsubgrupo" TEXT NULL,
     "processofaixamargemtabeladepreco" TEXT NULL,
     "processoaprovacaofaixacomissao" TEXT NULL,
-    "processoaprovacaosegmentacaoclassedeproduto" TEXT NULL,
-    "processoaprovacaosegmentacaofaixadesconto" TEXT NULL,
+    "processoaprovacaosegmentacaoclassedeproduto" NUMERIC NULL,
+    "processoaprovacaosegmentacaofaixadesconto" NUMERIC NULL,
     "processodesconto" TEXT NULL,
     "processoedicaofaixacomissao" TEXT NULL,
     "processofaixadesconto" TEXT NULL,
@@ -40258,7 +41281,7 @@ CREATE TABLE "produto" (
     "descricao" TEXT NULL,
     "disponivel" INTEGER NOT NULL,
     "dose" TEXT NOT NULL,
-    "fatorconversao" TEXT NULL,
+    "fatorconversao" NUMERIC NULL,
     "fatorconversaoultimaatualizacao" TEXT NULL,
     "idfilialorigem" INTEGER NULL,
     "idgrupoempresarial" INTEGER NULL,
@@ -40276,7 +41299,7 @@ CREATE TABLE "produto" (
     "industrializado" INTEGER NOT NULL,
     "ipp" TEXT NULL,
     "ippobservacao" TEXT NULL,
-    "maquinario" TEXT NULL,
+    "maquinario" NUMERIC NULL,
     "marca" TEXT NULL,
     "naturezafisica" TEXT NULL,
     "nome" TEXT NULL,
@@ -40634,9 +41657,9 @@ CREATE TRIGGER CRMSYNC_DELETE_produtocultura AFTER DELETE
 
 CREATE TABLE "produtogruporemessa" (
     "idprodutogruporemessa" INTEGER NOT NULL CONSTRAINT "PK_produtogruporemessa" PRIMARY KEY AUTOINCREMENT,
-    "categoriadefrete" INTEGER NULL,
     "descricao" TEXT NULL,
     "idempresa" INTEGER NULL,
+    "categoriadefrete" INTEGER NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -40991,6 +42014,7 @@ CREATE TABLE "propostacreditobloqueioetapaaprovacao" (
     "idusuario" INTEGER NULL,
     "situacao" INTEGER NULL,
     "valorsugerido" TEXT NULL,
+    "justificativa" TEXT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -41467,7 +42491,7 @@ CREATE TABLE "propriedade" (
     "codigo" TEXT NULL,
     "dataalteracao" TEXT NULL,
     "datacadastro" TEXT NULL,
-    "datasync" TEXT NOT NULL,
+    "datasync" TEXT NULL,
     "distanciafilial" TEXT NULL,
     "idcidade" INTEGER NOT NULL,
     "idgrupoempresarial" INTEGER NULL,
@@ -41541,10 +42565,15 @@ CREATE TRIGGER CRMSYNC_DELETE_propriedade AFTER DELETE
 
 CREATE TABLE "propriedadeponto" (
     "idpropriedadeponto" INTEGER NOT NULL CONSTRAINT "PK_propriedadeponto" PRIMARY KEY AUTOINCREMENT,
+    "altitude" TEXT NULL,
+    "descricao" TEXT NULL,
     "idpropriedade" INTEGER NOT NULL,
     "idtalhaofisico" INTEGER NULL,
+    "idusuario" INTEGER NOT NULL,
     "latitude" TEXT NULL,
     "longitude" TEXT NULL,
+    "ordem" INTEGER NOT NULL,
+    "pontoinicio" INTEGER NOT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -43794,7 +44823,7 @@ CREATE TABLE "pvconfiguradortiponegociacao" (
     "informadadosbancarios" INTEGER NOT NULL,
     "informadadosmaquinariousado" INTEGER NOT NULL,
     "informafatordescontocomissao" INTEGER NOT NULL,
-    "informardadoscheques" TEXT NULL,
+    "informardadoscheques" INTEGER NOT NULL,
     "notificarvendedorlimitecreditoindisponivel" INTEGER NOT NULL,
     "numerodiasparaentrega" REAL NOT NULL,
     "numerodiasvalidadepedido" INTEGER NULL,
@@ -44617,7 +45646,6 @@ CREATE TABLE "pvpedido" (
     "idcliente" INTEGER NOT NULL,
     "idcultura" INTEGER NULL,
     "idestoqueciclo" INTEGER NULL,
-    "idfinanceirolog" INTEGER NULL,
     "idfilial" INTEGER NOT NULL,
     "idfilialcentrodistribuicao" INTEGER NULL,
     "idfilialfaturamento" INTEGER NOT NULL,
@@ -44644,7 +45672,6 @@ CREATE TABLE "pvpedido" (
     "idtabeladecambio" INTEGER NULL,
     "idtabelaprecofrete" INTEGER NULL,
     "idtipoveiculo" INTEGER NULL,
-    "idufprestacaoservico" INTEGER NULL,
     "idusuariocadastro" INTEGER NOT NULL,
     "idusuarioultimaalteracao" INTEGER NOT NULL,
     "informacoescomplementaresdanotafiscal" TEXT NULL,
@@ -44656,18 +45683,15 @@ CREATE TABLE "pvpedido" (
     "margempercentual" TEXT NOT NULL,
     "modalidade" INTEGER NULL,
     "modosubstituicao" INTEGER NOT NULL,
-    "motivoaprovacao" TEXT NULL,
     "nomenclaturapedido" TEXT NULL,
     "numerodiascarencia" INTEGER NULL,
     "observacao" TEXT NULL,
     "observacaofechamento" TEXT NULL,
     "observacaofrete" TEXT NULL,
     "observacoes" TEXT NULL,
-    "pvcondicaopagamento" TEXT NULL,
     "pvfretemodalidade" INTEGER NOT NULL,
     "pvfretetipo" INTEGER NULL,
     "pvfretetipodescricao" TEXT NULL,
-    "pvpedidoparcelaentidadelista" TEXT NULL,
     "parcelasvalorminimovalidas" INTEGER NOT NULL,
     "pelomenosumitemusatabelapreco" INTEGER NOT NULL,
     "percentualdedesconto" TEXT NULL,
@@ -44702,6 +45726,9 @@ CREATE TABLE "pvpedido" (
     "valortotalliquidocalculado" TEXT NOT NULL,
     "valortotalliquidocambio" TEXT NOT NULL,
     "vlpedido" TEXT NULL,
+    "idfinanceirolog" INTEGER NULL,
+    "idufprestacaoservico" INTEGER NULL,
+    "motivoaprovacao" TEXT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -45462,7 +46489,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvpedidohistoricosituacao AFTER DELETE
 
 CREATE TABLE "pvpedidoitem" (
     "idpvpedidoitem" INTEGER NOT NULL CONSTRAINT "PK_pvpedidoitem" PRIMARY KEY AUTOINCREMENT,
-    "abaterrepassedamargem" TEXT NULL,
+    "abaterrepassedamargem" INTEGER NOT NULL,
     "acrescimopercentual" TEXT NULL,
     "acrescimovalor" TEXT NULL,
     "bonificado" INTEGER NOT NULL,
@@ -45495,7 +46522,7 @@ CREATE TABLE "pvpedidoitem" (
     "descontopontualidadepercentual" TEXT NULL,
     "descontopontualidadevalor" TEXT NOT NULL,
     "descontopromocionalreferencia" TEXT NOT NULL,
-    "descontopontualidadelvalor" TEXT NULL,
+    "descontopontualidadelvalor" NUMERIC NULL,
     "descontototal" TEXT NULL,
     "dscporcentagem" TEXT NOT NULL,
     "excluido" INTEGER NOT NULL,
@@ -45534,14 +46561,13 @@ CREATE TABLE "pvpedidoitem" (
     "isnovo" INTEGER NOT NULL,
     "isprecomanual" INTEGER NOT NULL,
     "itemdopedido" TEXT NULL,
-    "mcm" TEXT NULL,
+    "mcm" TEXT NOT NULL,
     "margemclassedeproduto" TEXT NULL,
     "margempercentual" TEXT NULL,
     "mensagemdevalidacao" TEXT NULL,
     "observacao" TEXT NULL,
     "pvpedidoitemsugestao" TEXT NULL,
     "pvpreco" TEXT NOT NULL,
-    "pvtipodoccobranca" TEXT NULL,
     "pagadortransferenciadocumental" INTEGER NOT NULL,
     "pedidodecompra" TEXT NULL,
     "percdesconto" TEXT NOT NULL,
@@ -45999,7 +47025,7 @@ CREATE TABLE "pvpedidoitemnotafiscal" (
     "datamovimento" TEXT NULL,
     "idpvpedidoitem" INTEGER NULL,
     "numeronotafiscal" TEXT NULL,
-    "quantidade" TEXT NULL,
+    "quantidade" NUMERIC NULL,
     "valorunitario" TEXT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
@@ -46335,6 +47361,82 @@ CREATE TRIGGER CRMSYNC_DELETE_pvpedidoservicoatendimento AFTER DELETE
                                         END;
 
 
+CREATE TABLE "pvpedidosfaturamentoemaberto" (
+    "idpvpedidosfaturamentoemaberto" INTEGER NOT NULL CONSTRAINT "PK_pvpedidosfaturamentoemaberto" PRIMARY KEY AUTOINCREMENT,
+    "codigoempresa" TEXT NULL,
+    "codigoparceiro" TEXT NULL,
+    "codigoproduto" TEXT NULL,
+    "dataemissao" TEXT NULL,
+    "devolvida" INTEGER NULL,
+    "documento" TEXT NULL,
+    "entregue" NUMERIC NULL,
+    "faturada" TEXT NULL,
+    "parceiro" TEXT NULL,
+    "produto" TEXT NULL,
+    "saldo" NUMERIC NULL,
+    "valorliquido" NUMERIC NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
+    "synchronization_key" varchar(40) NULL,
+    "synced" INTEGER NOT NULL DEFAULT (0)
+);
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_INSERT_pvpedidosfaturamentoemaberto;
+
+
+CREATE TRIGGER CRMSYNC_INSERT_pvpedidosfaturamentoemaberto BEFORE INSERT 
+                                            ON "pvpedidosfaturamentoemaberto" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('pvpedidosfaturamentoemaberto', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'pvpedidosfaturamentoemaberto';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_pvpedidosfaturamentoemaberto;
+
+
+CREATE TRIGGER CRMSYNC_UPDATE_pvpedidosfaturamentoemaberto BEFORE UPDATE 
+                                            ON "pvpedidosfaturamentoemaberto" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                UPDATE pvpedidosfaturamentoemaberto
+                                                SET UPDATED_AT = datetime('now','localtime'),
+                                                    SYNCED=0
+                                                WHERE idpvpedidosfaturamentoemaberto = OLD.idpvpedidosfaturamentoemaberto;
+
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('pvpedidosfaturamentoemaberto', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'pvpedidosfaturamentoemaberto';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_DELETE_pvpedidosfaturamentoemaberto;
+
+
+CREATE TRIGGER CRMSYNC_DELETE_pvpedidosfaturamentoemaberto AFTER DELETE 
+                                        ON "pvpedidosfaturamentoemaberto" FOR EACH ROW
+                                        WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                             AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
+                                        BEGIN
+                                            INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pvpedidosfaturamentoemaberto',datetime('now','localtime'));
+                                        END;
+
+
 CREATE TABLE "pvpedidosubstituicao" (
     "idpvpedidosubstituicao" INTEGER NOT NULL CONSTRAINT "PK_pvpedidosubstituicao" PRIMARY KEY AUTOINCREMENT,
     "codigo" TEXT NULL,
@@ -46407,8 +47509,8 @@ CREATE TRIGGER CRMSYNC_DELETE_pvpedidosubstituicao AFTER DELETE
 
 CREATE TABLE "pvpedidosubstituicaoitem" (
     "idpvpedidosubstituicaoitem" INTEGER NOT NULL CONSTRAINT "PK_pvpedidosubstituicaoitem" PRIMARY KEY AUTOINCREMENT,
-    "idpvpedidoitem" INTEGER NULL,
     "idpvpedidosubstituicao" INTEGER NULL,
+    "idpvpedidoitem" INTEGER NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -46471,14 +47573,107 @@ CREATE TRIGGER CRMSYNC_DELETE_pvpedidosubstituicaoitem AFTER DELETE
                                         END;
 
 
+CREATE TABLE "pvplanodepagamento" (
+    "idpvplanodepagamento" INTEGER NOT NULL CONSTRAINT "PK_pvplanodepagamento" PRIMARY KEY AUTOINCREMENT,
+    "agruparporvencimento" TEXT NULL,
+    "codigoplano" TEXT NULL,
+    "comissaofinanceira" TEXT NULL,
+    "dataposicao" TEXT NOT NULL,
+    "gtin" TEXT NULL,
+    "idpvproduto" INTEGER NOT NULL,
+    "idpvtipoaplicacaodoccobranca" INTEGER NOT NULL,
+    "idpvtipodoccobranca" INTEGER NOT NULL,
+    "pvitemdecobrancaautomatica" TEXT NULL,
+    "percentualabono" TEXT NOT NULL,
+    "percentualconveniocalculado" TEXT NOT NULL,
+    "percentualdescontoconvenio" TEXT NOT NULL,
+    "percentualfuturoscalculado" TEXT NOT NULL,
+    "percentualjurosporreserva" TEXT NOT NULL,
+    "percentualmaisbasiscalculado" TEXT NOT NULL,
+    "percentualmaisparidadecalculado" TEXT NOT NULL,
+    "percentualsobrecotacao" TEXT NOT NULL,
+    "percentualtaxajurosconvenio" TEXT NOT NULL,
+    "permitealterartabeladepreco" INTEGER NOT NULL,
+    "permiteeditarvalordesconto" INTEGER NOT NULL,
+    "permiteeditarvalorgrao" INTEGER NOT NULL,
+    "permiteeditarvalortaxa" INTEGER NOT NULL,
+    "preco" TEXT NOT NULL,
+    "quantidadebase" TEXT NOT NULL,
+    "tipodeplano" INTEGER NOT NULL,
+    "tratavaloresindependentesdanegociacaodopedido" INTEGER NULL,
+    "idsafra" INTEGER NULL,
+    "datahorainiciovigencia" TEXT NULL,
+    "datahorafimvigencia" TEXT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
+    "synchronization_key" varchar(40) NULL,
+    "synced" INTEGER NOT NULL DEFAULT (0)
+);
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_INSERT_pvplanodepagamento;
+
+
+CREATE TRIGGER CRMSYNC_INSERT_pvplanodepagamento BEFORE INSERT 
+                                            ON "pvplanodepagamento" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('pvplanodepagamento', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'pvplanodepagamento';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_pvplanodepagamento;
+
+
+CREATE TRIGGER CRMSYNC_UPDATE_pvplanodepagamento BEFORE UPDATE 
+                                            ON "pvplanodepagamento" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                UPDATE pvplanodepagamento
+                                                SET UPDATED_AT = datetime('now','localtime'),
+                                                    SYNCED=0
+                                                WHERE idpvplanodepagamento = OLD.idpvplanodepagamento;
+
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('pvplanodepagamento', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'pvplanodepagamento';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_DELETE_pvplanodepagamento;
+
+
+CREATE TRIGGER CRMSYNC_DELETE_pvplanodepagamento AFTER DELETE 
+                                        ON "pvplanodepagamento" FOR EACH ROW
+                                        WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                             AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
+                                        BEGIN
+                                            INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'pvplanodepagamento',datetime('now','localtime'));
+                                        END;
+
+
 CREATE TABLE "pvpreco" (
     "idpvpreco" INTEGER NOT NULL CONSTRAINT "PK_pvpreco" PRIMARY KEY AUTOINCREMENT,
-    "grao" INTEGER NULL,
-    "idlocal" INTEGER NULL,
-    "idpvmoeda" INTEGER NULL,
     "idpvproduto" INTEGER NULL,
     "idpvtipodenegociacao" INTEGER NULL,
+    "idpvmoeda" INTEGER NULL,
     "idsafra" INTEGER NULL,
+    "idlocal" INTEGER NULL,
+    "grao" INTEGER NULL,
     "numerodiavencimento" INTEGER NULL,
     "valor" TEXT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
@@ -46908,7 +48103,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvtabelaprecofilial AFTER DELETE
 CREATE TABLE "pvtabelaprecoitem" (
     "idpvtabelaprecoitem" INTEGER NOT NULL CONSTRAINT "PK_pvtabelaprecoitem" PRIMARY KEY AUTOINCREMENT,
     "acrescimopostecipacao" TEXT NULL,
-    "custounitario" TEXT NOT NULL,
+    "custounitario" NUMERIC NOT NULL,
     "datahoracadastro" TEXT NOT NULL,
     "datahorafimvigencia" TEXT NULL,
     "datahorainiciovigencia" TEXT NOT NULL,
@@ -46928,11 +48123,11 @@ CREATE TABLE "pvtabelaprecoitem" (
     "pontualidadedesconto" TEXT NULL,
     "pontualidadecondicional" TEXT NULL,
     "pontualidadedatalimitevencimento" TEXT NULL,
-    "preco" TEXT NULL,
+    "preco" NUMERIC NULL,
     "precominimo" TEXT NULL,
     "precomaximo" TEXT NULL,
     "preconaosocio" TEXT NULL,
-    "promocao" TEXT NULL,
+    "promocao" NUMERIC NULL,
     "quantidademaximaitem" TEXT NULL,
     "quantidademinimaitem" TEXT NULL,
     "tabite" TEXT NULL,
@@ -47006,7 +48201,7 @@ CREATE TABLE "pvtabelaprecoitemcondicao" (
     "idpvcondicaopagamento" INTEGER NULL,
     "idpvtabelaprecoitem" INTEGER NULL,
     "idusuariocadastro" INTEGER NOT NULL,
-    "preco" TEXT NULL,
+    "preco" NUMERIC NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -47143,7 +48338,7 @@ CREATE TABLE "pvtabelaprecoitemprecochassi" (
     "datahorainiciovigencia" TEXT NULL,
     "idpvtabelaprecoitem" INTEGER NULL,
     "idprodutochassi" INTEGER NULL,
-    "preco" TEXT NULL,
+    "preco" NUMERIC NULL,
     "preconaosocio" TEXT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
@@ -47215,7 +48410,7 @@ CREATE TABLE "pvtabelaprecoitemprojecao" (
     "datahoracadastro" TEXT NOT NULL,
     "descontopadrao" TEXT NULL,
     "idpvtabelaprecoitem" INTEGER NULL,
-    "preco" TEXT NULL,
+    "preco" NUMERIC NULL,
     "vencimentodatabase" TEXT NULL,
     "vencimentodatalimite" TEXT NULL,
     "idusuariocadastro" INTEGER NOT NULL,
@@ -47692,7 +48887,6 @@ CREATE TRIGGER CRMSYNC_DELETE_pvtabelaprecousuario AFTER DELETE
 
 CREATE TABLE "pvtipodenegociacao" (
     "idpvtipodenegociacao" INTEGER NOT NULL CONSTRAINT "PK_pvtipodenegociacao" PRIMARY KEY AUTOINCREMENT,
-    "aplicacaodocumentocobranca" INTEGER NULL,
     "ativo" INTEGER NULL,
     "categoria" INTEGER NOT NULL,
     "categoriamaquinarios" INTEGER NOT NULL,
@@ -47704,10 +48898,11 @@ CREATE TABLE "pvtipodenegociacao" (
     "idgrupoempresarial" INTEGER NULL,
     "idusuariocadastro" INTEGER NOT NULL,
     "naopermitircomprasavistapfparceiro" INTEGER NOT NULL,
-    "pvcambioecomissao" TEXT NULL,
+    "pvcambioecomissao" INTEGER NOT NULL,
     "recalculaparcela" INTEGER NOT NULL,
     "troca" INTEGER NOT NULL,
     "utilizaflag" INTEGER NULL,
+    "aplicacaodocumentocobranca" INTEGER NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -47839,7 +49034,7 @@ CREATE TRIGGER CRMSYNC_DELETE_pvtipodenegociacaodocumentoreferenciado AFTER DELE
 
 CREATE TABLE "pvtipodocumentocobranca" (
     "idpvtipodocumentocobranca" INTEGER NOT NULL CONSTRAINT "PK_pvtipodocumentocobranca" PRIMARY KEY AUTOINCREMENT,
-    "ativo" INTEGER NULL,
+    "ativo" INTEGER NOT NULL,
     "descricao" TEXT NULL,
     "idbancocooperativa" INTEGER NULL,
     "idusuariocadastro" INTEGER NULL,
@@ -48956,6 +50151,9 @@ CREATE TABLE "rebanholeiteiro" (
     "idregiao" INTEGER NULL,
     "idvistoriarebanholeiteiro" INTEGER NULL,
     "numeroanimais" INTEGER NOT NULL,
+    "idtalhaofisico" INTEGER NULL,
+    "consumosilagem" NUMERIC NULL,
+    "idproduto" INTEGER NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -49025,7 +50223,6 @@ CREATE TABLE "rebanholeiteirohistorico" (
     "idcategoriaanimal" INTEGER NOT NULL,
     "idraca" INTEGER NOT NULL,
     "idvistoriarebanholeiteiro" INTEGER NOT NULL,
-    "mostraseparadordata" INTEGER NOT NULL,
     "numeroanimais" TEXT NOT NULL,
     "situacao" INTEGER NOT NULL,
     "idtalhaofisico" INTEGER NULL,
@@ -49103,9 +50300,9 @@ CREATE TABLE "rebanhopotencial" (
     "idtipoanimal" INTEGER NOT NULL,
     "idusuario" INTEGER NULL,
     "mediaproducaolitros" TEXT NOT NULL,
-    "numerodeanimais" TEXT NOT NULL,
-    "potencial" TEXT NOT NULL,
-    "potencialtotal" TEXT NOT NULL,
+    "numerodeanimais" NUMERIC NOT NULL,
+    "potencial" NUMERIC NOT NULL,
+    "potencialtotal" NUMERIC NOT NULL,
     "producaodelitros" TEXT NOT NULL,
     "utilizainseminacaoartificial" INTEGER NOT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
@@ -49187,9 +50384,9 @@ CREATE TABLE "receita" (
     "valorvendaunitarioprodutividade" TEXT NULL,
     "anofimvigencia" TEXT NOT NULL,
     "anoiniciovigencia" INTEGER NOT NULL,
-    "custo" TEXT NULL,
+    "custo" NUMERIC NULL,
     "idatividadeeconomica" INTEGER NOT NULL,
-    "valor" TEXT NULL,
+    "valor" NUMERIC NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -49278,6 +50475,7 @@ CREATE TABLE "recomendacao" (
     "unidademedida_descricaoqtdest" TEXT NULL,
     "variedade_descricao" TEXT NULL,
     "vazaotanque" TEXT NULL,
+    "area" NUMERIC NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -49559,7 +50757,7 @@ CREATE TABLE "regiao" (
     "idusuario" INTEGER NULL,
     "nome" TEXT NULL,
     "regional" TEXT NULL,
-    "restrito" TEXT NULL,
+    "restrito" NUMERIC NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -51281,6 +52479,21 @@ CREATE TRIGGER CRMSYNC_DELETE_resumofinanceiro AFTER DELETE
 CREATE TABLE "resumotitulosatrasados" (
     "idresumotitulosatrasados" INTEGER NOT NULL CONSTRAINT "PK_resumotitulosatrasados" PRIMARY KEY AUTOINCREMENT,
     "idparceiro" INTEGER NULL,
+    "descricao1" TEXT NULL,
+    "quantidade1" NUMERIC NULL,
+    "valor1" NUMERIC NULL,
+    "descricao2" TEXT NULL,
+    "quantidade2" NUMERIC NULL,
+    "valor2" NUMERIC NULL,
+    "descricao3" TEXT NULL,
+    "quantidade3" NUMERIC NULL,
+    "valor3" NUMERIC NULL,
+    "descricao4" TEXT NULL,
+    "quantidade4" NUMERIC NULL,
+    "valor4" NUMERIC NULL,
+    "descricao5" TEXT NULL,
+    "quantidade5" NUMERIC NULL,
+    "valor5" NUMERIC NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -51553,7 +52766,7 @@ CREATE TRIGGER CRMSYNC_DELETE_saidadeinsumoaplicado AFTER DELETE
 
 CREATE TABLE "sazonalidadeproduto" (
     "idsazonalidadeproduto" INTEGER NOT NULL CONSTRAINT "PK_sazonalidadeproduto" PRIMARY KEY AUTOINCREMENT,
-    "continuo" TEXT NULL,
+    "continuo" NUMERIC NULL,
     "idproduto" INTEGER NULL,
     "mes10_prod" TEXT NULL,
     "mes11_prod" TEXT NULL,
@@ -51975,8 +53188,6 @@ CREATE TABLE "servico" (
     "atividadegerencial" TEXT NULL,
     "ativo" INTEGER NULL,
     "codigo" TEXT NULL,
-    "datahorafim" TEXT NULL,
-    "datahorainicio" TEXT NULL,
     "descricao" TEXT NULL,
     "enviaremail" TEXT NULL,
     "exibeemrelatorios" INTEGER NULL,
@@ -52079,7 +53290,7 @@ CREATE TABLE "servicoatendimento" (
     "quilometragem" TEXT NULL,
     "sa" TEXT NULL,
     "tempo" TEXT NULL,
-    "idsafra" INTEGER NOT NULL,
+    "idsafra" INTEGER NULL,
     "idservico" INTEGER NOT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
@@ -52350,6 +53561,73 @@ CREATE TRIGGER CRMSYNC_DELETE_servicotipoparceiro AFTER DELETE
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
                                             VALUES (OLD.SYNCHRONIZATION_KEY,'servicotipoparceiro',datetime('now','localtime'));
+                                        END;
+
+
+CREATE TABLE "setorlead" (
+    "idsetorlead" INTEGER NOT NULL CONSTRAINT "PK_setorlead" PRIMARY KEY AUTOINCREMENT,
+    "ativo" INTEGER NOT NULL DEFAULT (1),
+    "descricao" TEXT NULL,
+    "idgrupoempresarial" INTEGER NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
+    "synchronization_key" varchar(40) NULL,
+    "synced" INTEGER NOT NULL DEFAULT (0)
+);
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_INSERT_setorlead;
+
+
+CREATE TRIGGER CRMSYNC_INSERT_setorlead BEFORE INSERT 
+                                            ON "setorlead" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('setorlead', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'setorlead';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_setorlead;
+
+
+CREATE TRIGGER CRMSYNC_UPDATE_setorlead BEFORE UPDATE 
+                                            ON "setorlead" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                UPDATE setorlead
+                                                SET UPDATED_AT = datetime('now','localtime'),
+                                                    SYNCED=0
+                                                WHERE idsetorlead = OLD.idsetorlead;
+
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('setorlead', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'setorlead';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_DELETE_setorlead;
+
+
+CREATE TRIGGER CRMSYNC_DELETE_setorlead AFTER DELETE 
+                                        ON "setorlead" FOR EACH ROW
+                                        WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                             AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
+                                        BEGIN
+                                            INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'setorlead',datetime('now','localtime'));
                                         END;
 
 
@@ -53605,6 +54883,7 @@ CREATE TABLE "solicitacaostatus" (
     "idsolicitacao" INTEGER NULL,
     "idstatussolicitacao" INTEGER NULL,
     "ss" TEXT NULL,
+    "idusuario" INTEGER NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -53664,6 +54943,72 @@ CREATE TRIGGER CRMSYNC_DELETE_solicitacaostatus AFTER DELETE
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
                                             VALUES (OLD.SYNCHRONIZATION_KEY,'solicitacaostatus',datetime('now','localtime'));
+                                        END;
+
+
+CREATE TABLE "sspostodetrabalho" (
+    "idsspostodetrabalho" INTEGER NOT NULL CONSTRAINT "PK_sspostodetrabalho" PRIMARY KEY AUTOINCREMENT,
+    "idpostodetrabalho" INTEGER NULL,
+    "idssservico" INTEGER NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
+    "synchronization_key" varchar(40) NULL,
+    "synced" INTEGER NOT NULL DEFAULT (0)
+);
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_INSERT_sspostodetrabalho;
+
+
+CREATE TRIGGER CRMSYNC_INSERT_sspostodetrabalho BEFORE INSERT 
+                                            ON "sspostodetrabalho" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('sspostodetrabalho', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'sspostodetrabalho';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_sspostodetrabalho;
+
+
+CREATE TRIGGER CRMSYNC_UPDATE_sspostodetrabalho BEFORE UPDATE 
+                                            ON "sspostodetrabalho" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                UPDATE sspostodetrabalho
+                                                SET UPDATED_AT = datetime('now','localtime'),
+                                                    SYNCED=0
+                                                WHERE idsspostodetrabalho = OLD.idsspostodetrabalho;
+
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('sspostodetrabalho', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'sspostodetrabalho';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_DELETE_sspostodetrabalho;
+
+
+CREATE TRIGGER CRMSYNC_DELETE_sspostodetrabalho AFTER DELETE 
+                                        ON "sspostodetrabalho" FOR EACH ROW
+                                        WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                             AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
+                                        BEGIN
+                                            INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'sspostodetrabalho',datetime('now','localtime'));
                                         END;
 
 
@@ -53740,6 +55085,8 @@ CREATE TABLE "ssservico" (
     "idservico" INTEGER NOT NULL,
     "requerassinatura" INTEGER NOT NULL,
     "situacao" INTEGER NOT NULL,
+    "datahorafim" TEXT NULL,
+    "datahorainicio" TEXT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -54369,7 +55716,6 @@ CREATE TABLE "tabeladecambio" (
     "datafimvigencia" TEXT NULL,
     "datainiciovigencia" TEXT NULL,
     "idmoedadeentrada" INTEGER NULL,
-    "listatabeladecambioitens" TEXT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -54499,11 +55845,11 @@ CREATE TRIGGER CRMSYNC_DELETE_tabeladecambiofilial AFTER DELETE
 
 CREATE TABLE "tabeladecambioitem" (
     "idtabeladecambioitem" INTEGER NOT NULL CONSTRAINT "PK_tabeladecambioitem" PRIMARY KEY AUTOINCREMENT,
-    "anodeaplicacao" INTEGER NOT NULL,
     "cotacao" TEXT NOT NULL,
     "cotacaovenda" TEXT NOT NULL,
     "idtabeladecambio" INTEGER NULL,
     "mesdeaplicacao" INTEGER NOT NULL,
+    "anodeaplicacao" INTEGER NOT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -54568,8 +55914,8 @@ CREATE TRIGGER CRMSYNC_DELETE_tabeladecambioitem AFTER DELETE
 
 CREATE TABLE "tabeladecambiotipodenegociacao" (
     "idtabeladecambiotipodenegociacao" INTEGER NOT NULL CONSTRAINT "PK_tabeladecambiotipodenegociacao" PRIMARY KEY AUTOINCREMENT,
-    "idpvtipodenegociacao" INTEGER NULL,
     "idtabeladecambio" INTEGER NULL,
+    "idpvtipodenegociacao" INTEGER NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -54779,7 +56125,6 @@ CREATE TABLE "tabelaprecofrete" (
     "descricao" TEXT NULL,
     "exibirvalorportonelada" INTEGER NOT NULL,
     "idgrupoempresarial" INTEGER NOT NULL,
-    "idpvmoeda" INTEGER NULL,
     "ilike" TEXT NULL,
     "somenteclientesassociados" INTEGER NOT NULL,
     "tbfrete" TEXT NULL,
@@ -54788,6 +56133,7 @@ CREATE TABLE "tabelaprecofrete" (
     "utilizarvaloradicionalentrega" INTEGER NOT NULL,
     "editarvalorbase" INTEGER NOT NULL,
     "exibirdistanciacobrar" INTEGER NOT NULL,
+    "idpvmoeda" INTEGER NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -54852,8 +56198,8 @@ CREATE TRIGGER CRMSYNC_DELETE_tabelaprecofrete AFTER DELETE
 
 CREATE TABLE "tabelaprecofretefreteporclassedeproduto" (
     "idtabelaprecofretefreteporclassedeproduto" INTEGER NOT NULL CONSTRAINT "PK_tabelaprecofretefreteporclassedeproduto" PRIMARY KEY AUTOINCREMENT,
-    "idclassedeproduto" INTEGER NULL,
     "idtabelaprecofrete" INTEGER NULL,
+    "idclassedeproduto" INTEGER NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -54918,8 +56264,8 @@ CREATE TRIGGER CRMSYNC_DELETE_tabelaprecofretefreteporclassedeproduto AFTER DELE
 
 CREATE TABLE "tabelaprecofretefreteporproduto" (
     "idtabelaprecofretefreteporproduto" INTEGER NOT NULL CONSTRAINT "PK_tabelaprecofretefreteporproduto" PRIMARY KEY AUTOINCREMENT,
-    "idproduto" INTEGER NULL,
     "idtabelaprecofrete" INTEGER NULL,
+    "idproduto" INTEGER NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -55591,7 +56937,7 @@ CREATE TRIGGER CRMSYNC_DELETE_tipobloqueiopedidovenda AFTER DELETE
 
 CREATE TABLE "tipodeatendimento" (
     "idtipodeatendimento" INTEGER NOT NULL CONSTRAINT "PK_tipodeatendimento" PRIMARY KEY AUTOINCREMENT,
-    "adicionatodososplanosdasafranovopedido" TEXT NULL,
+    "adicionatodososplanosdasafranovopedido" INTEGER NULL,
     "ativo" INTEGER NULL,
     "bloqueiocadastrodistancia" INTEGER NULL,
     "codigo" TEXT NULL,
@@ -56653,6 +57999,74 @@ CREATE TRIGGER CRMSYNC_DELETE_tipoinsatisfacao AFTER DELETE
                                         END;
 
 
+CREATE TABLE "tipomapa" (
+    "idtipomapa" INTEGER NOT NULL CONSTRAINT "PK_tipomapa" PRIMARY KEY AUTOINCREMENT,
+    "codigo" TEXT NULL,
+    "datafimvigencia" TEXT NULL,
+    "datainiciovigencia" TEXT NULL,
+    "descricao" TEXT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
+    "synchronization_key" varchar(40) NULL,
+    "synced" INTEGER NOT NULL DEFAULT (0)
+);
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_INSERT_tipomapa;
+
+
+CREATE TRIGGER CRMSYNC_INSERT_tipomapa BEFORE INSERT 
+                                            ON "tipomapa" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('tipomapa', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'tipomapa';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_tipomapa;
+
+
+CREATE TRIGGER CRMSYNC_UPDATE_tipomapa BEFORE UPDATE 
+                                            ON "tipomapa" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                UPDATE tipomapa
+                                                SET UPDATED_AT = datetime('now','localtime'),
+                                                    SYNCED=0
+                                                WHERE idtipomapa = OLD.idtipomapa;
+
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('tipomapa', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'tipomapa';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_DELETE_tipomapa;
+
+
+CREATE TRIGGER CRMSYNC_DELETE_tipomapa AFTER DELETE 
+                                        ON "tipomapa" FOR EACH ROW
+                                        WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                             AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
+                                        BEGIN
+                                            INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'tipomapa',datetime('now','localtime'));
+                                        END;
+
+
 CREATE TABLE "tiponegociacao" (
     "idtiponegociacao" INTEGER NOT NULL CONSTRAINT "PK_tiponegociacao" PRIMARY KEY AUTOINCREMENT,
     "ativo" INTEGER NULL,
@@ -56793,7 +58207,7 @@ CREATE TRIGGER CRMSYNC_DELETE_tipooperacao AFTER DELETE
 CREATE TABLE "tipoorigemclienteoportunidade" (
     "idtipoorigemclienteoportunidade" INTEGER NOT NULL CONSTRAINT "PK_tipoorigemclienteoportunidade" PRIMARY KEY AUTOINCREMENT,
     "ativo" INTEGER NULL,
-    "cliente" TEXT NULL,
+    "cliente" NUMERIC NULL,
     "descricao" TEXT NULL,
     "lead" INTEGER NOT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
@@ -56866,7 +58280,7 @@ CREATE TABLE "tipoparceiro" (
     "descricao" TEXT NULL,
     "idgrupoempresarial" INTEGER NULL,
     "obrigatorioinformarobservacaonolocal" INTEGER NOT NULL DEFAULT (0),
-    "usina" TEXT NULL,
+    "usina" NUMERIC NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -57645,7 +59059,7 @@ CREATE TABLE "usuario" (
     "autologin" TEXT NULL,
     "chaveerp" TEXT NULL,
     "condicaodepagamentofixa" TEXT NULL,
-    "consultaestoque" TEXT NULL,
+    "consultaestoque" INTEGER NULL,
     "consultaestoquetabelaprecoestoque" TEXT NULL,
     "crea" TEXT NULL,
     "datacadastro" TEXT NULL,
@@ -57678,7 +59092,8 @@ CREATE TABLE "usuario" (
     "temp_produtosvigentesporusuario" TEXT NULL,
     "usachat" INTEGER NOT NULL,
     "usuariogerente" TEXT NULL,
-    "vendeprodutosempreco" TEXT NULL,
+    "vendeprodutosempreco" NUMERIC NULL,
+    "solicitarsenha" INTEGER NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -58340,6 +59755,74 @@ CREATE TRIGGER CRMSYNC_DELETE_usuariofilial AFTER DELETE
                                         END;
 
 
+CREATE TABLE "usuariohierarquia" (
+    "idusuariohierarquia" INTEGER NOT NULL CONSTRAINT "PK_usuariohierarquia" PRIMARY KEY AUTOINCREMENT,
+    "finaldominio" NUMERIC NULL,
+    "idusuario" INTEGER NULL,
+    "idusuariohierarquiasuperior" INTEGER NULL,
+    "iniciodominio" NUMERIC NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
+    "synchronization_key" varchar(40) NULL,
+    "synced" INTEGER NOT NULL DEFAULT (0)
+);
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_INSERT_usuariohierarquia;
+
+
+CREATE TRIGGER CRMSYNC_INSERT_usuariohierarquia BEFORE INSERT 
+                                            ON "usuariohierarquia" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('usuariohierarquia', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'usuariohierarquia';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_usuariohierarquia;
+
+
+CREATE TRIGGER CRMSYNC_UPDATE_usuariohierarquia BEFORE UPDATE 
+                                            ON "usuariohierarquia" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                UPDATE usuariohierarquia
+                                                SET UPDATED_AT = datetime('now','localtime'),
+                                                    SYNCED=0
+                                                WHERE idusuariohierarquia = OLD.idusuariohierarquia;
+
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('usuariohierarquia', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'usuariohierarquia';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_DELETE_usuariohierarquia;
+
+
+CREATE TRIGGER CRMSYNC_DELETE_usuariohierarquia AFTER DELETE 
+                                        ON "usuariohierarquia" FOR EACH ROW
+                                        WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                             AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
+                                        BEGIN
+                                            INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'usuariohierarquia',datetime('now','localtime'));
+                                        END;
+
+
 CREATE TABLE "usuariolicenciamentolog" (
     "idusuariolicenciamentolog" INTEGER NOT NULL CONSTRAINT "PK_usuariolicenciamentolog" PRIMARY KEY AUTOINCREMENT,
     "decriptado" TEXT NULL,
@@ -58402,6 +59885,75 @@ CREATE TRIGGER CRMSYNC_DELETE_usuariolicenciamentolog AFTER DELETE
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
                                             VALUES (OLD.SYNCHRONIZATION_KEY,'usuariolicenciamentolog',datetime('now','localtime'));
+                                        END;
+
+
+CREATE TABLE "usuariolocal" (
+    "idusuariolocal" INTEGER NOT NULL CONSTRAINT "PK_usuariolocal" PRIMARY KEY AUTOINCREMENT,
+    "chaveerp" TEXT NULL,
+    "datafimvigencia" TEXT NULL,
+    "datainiciovigencia" TEXT NULL,
+    "idlocal" INTEGER NULL,
+    "idusuario" INTEGER NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
+    "synchronization_key" varchar(40) NULL,
+    "synced" INTEGER NOT NULL DEFAULT (0)
+);
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_INSERT_usuariolocal;
+
+
+CREATE TRIGGER CRMSYNC_INSERT_usuariolocal BEFORE INSERT 
+                                            ON "usuariolocal" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('usuariolocal', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'usuariolocal';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_usuariolocal;
+
+
+CREATE TRIGGER CRMSYNC_UPDATE_usuariolocal BEFORE UPDATE 
+                                            ON "usuariolocal" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                UPDATE usuariolocal
+                                                SET UPDATED_AT = datetime('now','localtime'),
+                                                    SYNCED=0
+                                                WHERE idusuariolocal = OLD.idusuariolocal;
+
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('usuariolocal', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'usuariolocal';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_DELETE_usuariolocal;
+
+
+CREATE TRIGGER CRMSYNC_DELETE_usuariolocal AFTER DELETE 
+                                        ON "usuariolocal" FOR EACH ROW
+                                        WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                             AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
+                                        BEGIN
+                                            INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'usuariolocal',datetime('now','localtime'));
                                         END;
 
 
@@ -58679,111 +60231,6 @@ CREATE TRIGGER CRMSYNC_DELETE_usuarioproduto AFTER DELETE
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
                                             VALUES (OLD.SYNCHRONIZATION_KEY,'usuarioproduto',datetime('now','localtime'));
-                                        END;
-
-
-CREATE TABLE "pvpedidosfaturamentoemaberto" (
-    "idpvpedidosfaturamentoemaberto" INTEGER NOT NULL CONSTRAINT "PK_pvpedidosfaturamentoemaberto" PRIMARY KEY AUTOINCREMENT,
-    "codigoempresa" TEXT NULL,
-    "codigoparceiro" TEXT NULL,
-    "codigoproduto" TEXT NULL,
-    "dataemissao" TEXT NULL,
-    "devolvida" TEXT NULL,
-    "documento" TEXT NULL,
-    "entregue" TEXT NULL,
-    "faturada" TEXT NULL,
-    "parceiro" TEXT NULL,
-    "produto" TEXT NULL,
-    "saldo" TEXT NULL,
-    "valorliquido" TEXT NULL,
-    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
-    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
-    "versionsync" INTEGER NOT NULL DEFAULT (0),
-    "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL DEFAULT (0)
-);
-
-
-CREATE TABLE "usuariohierarquia" (
-    "idusuariohierarquia" INTEGER NOT NULL CONSTRAINT "PK_usuariohierarquia" PRIMARY KEY AUTOINCREMENT,
-    "finaldominio" TEXT NULL,
-    "idusuario" INTEGER NULL,
-    "idusuariohierarquiasuperior" INTEGER NULL,
-    "iniciodominio" TEXT NULL,
-    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
-    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
-    "versionsync" INTEGER NOT NULL DEFAULT (0),
-    "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL DEFAULT (0)
-);
-
-
-CREATE TABLE "usuariolocal" (
-    "idusuariolocal" INTEGER NOT NULL CONSTRAINT "PK_usuariolocal" PRIMARY KEY AUTOINCREMENT,
-    "chaveerp" TEXT NULL,
-    "datafimvigencia" TEXT NULL,
-    "datainiciovigencia" TEXT NULL,
-    "idlocal" INTEGER NULL,
-    "idusuario" INTEGER NULL,
-    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
-    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
-    "versionsync" INTEGER NOT NULL DEFAULT (0),
-    "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL DEFAULT (0)
-);
-
-
-DROP TRIGGER IF EXISTS CRMSYNC_INSERT_usuariolocal;
-
-
-CREATE TRIGGER CRMSYNC_INSERT_usuariolocal BEFORE INSERT 
-                                            ON "usuariolocal" FOR EACH ROW
-                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
-                                            BEGIN
-                                                INSERT OR IGNORE INTO controlesincronizacao 
-                                                        (table_name, local_timestamp,local_synced) 
-                                                    VALUES ('usuariolocal', datetime('now','localtime'),0);
-                                                    
-                                                UPDATE controlesincronizacao
-                                                    SET local_timestamp = datetime('now','localtime'),
-                                                        local_synced = 0
-                                                    WHERE table_name = 'usuariolocal';
-                                            END;
-
-
-DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_usuariolocal;
-
-
-CREATE TRIGGER CRMSYNC_UPDATE_usuariolocal BEFORE UPDATE 
-                                            ON "usuariolocal" FOR EACH ROW
-                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
-                                            BEGIN
-                                                UPDATE usuariolocal
-                                                SET UPDATED_AT = datetime('now','localtime'),
-                                                    SYNCED=0
-                                                WHERE idusuariolocal = OLD.idusuariolocal;
-
-                                                INSERT OR IGNORE INTO controlesincronizacao 
-                                                        (table_name, local_timestamp,local_synced) 
-                                                    VALUES ('usuariolocal', datetime('now','localtime'),0);
-                                                    
-                                                UPDATE controlesincronizacao
-                                                    SET local_timestamp = datetime('now','localtime'),
-                                                        local_synced = 0
-                                                    WHERE table_name = 'usuariolocal';
-                                            END;
-
-
-DROP TRIGGER IF EXISTS CRMSYNC_DELETE_usuariolocal;
-
-
-CREATE TRIGGER CRMSYNC_DELETE_usuariolocal AFTER DELETE 
-                                        ON "usuariolocal" FOR EACH ROW
-                                        WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
-                                             AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
-                                        BEGIN
-                                            INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,'usuariolocal',datetime('now','localtime'));
                                         END;
 
 
@@ -59345,9 +60792,9 @@ CREATE TABLE "viagem" (
     "longitudesaida" TEXT NULL,
     "observacao" TEXT NULL,
     "origem" TEXT NULL,
-    "requisicao" TEXT NULL,
-    "requisicaocancelada" TEXT NULL,
-    "requisicaofechada" TEXT NULL,
+    "requisicao" INTEGER NULL,
+    "requisicaocancelada" INTEGER NULL,
+    "requisicaofechada" INTEGER NULL,
     "valor" TEXT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
@@ -59936,6 +61383,7 @@ CREATE TABLE "vistoriarebanholeiteiro" (
     "idvinculoimobiliario" INTEGER NULL,
     "idsistemaproducao" INTEGER NULL,
     "pesounidadeanimal" TEXT NULL,
+    "idtipoanimal" INTEGER NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),

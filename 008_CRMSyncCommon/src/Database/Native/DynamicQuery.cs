@@ -173,7 +173,7 @@ namespace CRMSync.Common.Database.Native
             return " where " + string.Join(" and ", conditions);
         }
 
-        /// <summary>A column name in double quotes, so one named like a keyword (check) is taken as a name.</summary>
+        /// <summary>A column name or alias in double quotes, so one named like a keyword (check) is taken as a name.</summary>
         private static string Quote(string column)
         {
             return "\"" + column + "\"";
@@ -181,7 +181,7 @@ namespace CRMSync.Common.Database.Native
 
         private static string SelectList(IDictionary<string, string> columns)
         {
-            return string.Join(", ", columns.Select(c => $"{Quote(c.Key)} as {c.Value}"));
+            return string.Join(", ", columns.Select(c => $"{Quote(c.Key)} as {Quote(c.Value)}"));
         }
 
         private class ExpressionTranslator

@@ -65,6 +65,8 @@ namespace com.pelnedex.crm.utils
 
 
                 _socket = new Socket(AddressFamily.InterNetworkV6, SocketType.Stream, ProtocolType.Tcp);
+                // Android's socket takes IPv4 addresses too; .NET opens an IPv6 socket as IPv6-only.
+                _socket.DualMode = true;
 
                 SocketAsyncEventArgs SAEA = new SocketAsyncEventArgs();
                 if (!tipo.Equals("IP"))
@@ -78,17 +80,21 @@ namespace com.pelnedex.crm.utils
 
 
 
-                SAEA.Completed += (s, e) =>
+                EventHandler<SocketAsyncEventArgs> concluido = (s, e) =>
                 {
                     retorno = e.SocketError.ToString();
                     SocketConnect(this, e);
                     _clientDone.Set();
                 };
+                SAEA.Completed += concluido;
 
                 // Reset before ConnectAsync so a signal left by an earlier operation cannot
                 // release the wait at once.
                 _clientDone.Reset();
-                _socket.ConnectAsync(SAEA);
+                // .NET completes an operation at once when it can, without raising Completed
+                // (Android's socket always raised it): the handler then runs here.
+                if (!_socket.ConnectAsync(SAEA))
+                    concluido(this, SAEA);
                 // The wait result is ignored; on timeout retorno is still "".
                 _clientDone.WaitOne(TIMEOUT_54SEGUNDOS);
                 return retorno;
@@ -124,15 +130,17 @@ namespace com.pelnedex.crm.utils
                         UserToken = null
                     };
 
-                    SAEA.Completed += (s, e) =>
+                    EventHandler<SocketAsyncEventArgs> concluido = (s, e) =>
                     {
                         retorno = e.SocketError;
                         _clientDone.Set();
                     };
+                    SAEA.Completed += concluido;
 
                     SAEA.SetBuffer(data, 0, data.Length);
                     _clientDone.Reset();
-                    _socket.SendAsync(SAEA);
+                    if (!_socket.SendAsync(SAEA))
+                        concluido(this, SAEA);
                     _clientDone.WaitOne(TIMEOUT_54SEGUNDOS);
 
                     return retorno;
@@ -169,7 +177,7 @@ namespace com.pelnedex.crm.utils
 
                     SAEA.SetBuffer(new byte[size], 0, len);
 
-                    SAEA.Completed += (s, e) =>
+                    EventHandler<SocketAsyncEventArgs> concluido = (s, e) =>
                     {
                         if (e.SocketError == SocketError.Success)
                         {
@@ -183,6 +191,7 @@ namespace com.pelnedex.crm.utils
                         }
                         _clientDone.Set();
                     };
+                    SAEA.Completed += concluido;
 
                     // Keep reading while short of len and either under 1200 reads with no empty
                     // read, or under 10 consecutive empty reads. Ten empty reads in a row end the
@@ -202,7 +211,8 @@ namespace com.pelnedex.crm.utils
                             {
                                 _clientDone.Reset();
 
-                                _socket.ReceiveAsync(SAEA);
+                                if (!_socket.ReceiveAsync(SAEA))
+                                    concluido(this, SAEA);
 
                                 // No timeout here: each read waits until its completion fires.
                                 _clientDone.WaitOne();

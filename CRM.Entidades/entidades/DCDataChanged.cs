@@ -18,10 +18,12 @@ namespace CRM.Entidades.entidades
         [Column("DATACADASTRO")]
         public DateTime? DataCadastro { get; set; }
         [Column("DBID")]
+        [SqliteDefault("0")]
         public decimal DbID { get; set; }
         [Column("ID")]
         public long ID { get; set; }
         [Column("IDUSUARIO")]
+        [SqliteDefault("0")]
         public long IDUsuario { get; set; }
         [Column("IDDCDATACHANGEDLOG")]
         public long? Iddcdatachangedlog { get; set; }

@@ -22,6 +22,7 @@ namespace CRM.Entidades.entidades
         [Column("IDUSUARIO")]
         public long IdUsuario { get; set; }
         [Column("INICIOULTIMATRANSMISSAO")]
+        [SqliteDefault("datetime('now','localtime')")]
         public DateTime InicioUltimaTransmissao { get; set; }
         [Column("LASTCLIENTLOG")]
         public long? Lastclientlog { get; set; }

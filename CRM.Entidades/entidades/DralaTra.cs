@@ -23,6 +23,7 @@ namespace CRM.Entidades.entidades
         [Column("SEQUENCIA")]
         public int? Sequencia { get; set; }
         [Column("SOLICITAFAIXA")]
+        [SqliteDefault("0")]
         public bool SolicitaFaixa { get; set; }
         [Column("SOLICITARFAIXA")]
         public string Solicitarfaixa { get; set; }

@@ -17979,9 +17979,9 @@ CREATE TABLE "dcdatachanged" (
     "iddcdatachanged" INTEGER NOT NULL CONSTRAINT "PK_dcdatachanged" PRIMARY KEY AUTOINCREMENT,
     "command" TEXT NOT NULL,
     "datacadastro" TEXT NULL,
-    "dbid" TEXT NOT NULL,
+    "dbid" TEXT NOT NULL DEFAULT (0),
     "id" INTEGER NOT NULL,
-    "idusuario" INTEGER NOT NULL,
+    "idusuario" INTEGER NOT NULL DEFAULT (0),
     "iddcdatachangedlog" INTEGER NULL,
     "origem" TEXT NULL,
     "syncid" INTEGER NOT NULL,
@@ -17996,7 +17996,7 @@ CREATE TABLE "dcdbid" (
     "fimultimatransmissao" TEXT NULL,
     "fimultimatransmissaobase" TEXT NULL,
     "idusuario" INTEGER NOT NULL,
-    "inicioultimatransmissao" TEXT NOT NULL,
+    "inicioultimatransmissao" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "lastclientlog" INTEGER NULL,
     "lastserverlog" INTEGER NULL,
     "transmisaofinalizada" INTEGER NULL
@@ -18833,7 +18833,7 @@ CREATE TABLE "dralatra" (
     "inicioatual" INTEGER NULL,
     "inicioprox" INTEGER NULL,
     "sequencia" INTEGER NULL,
-    "solicitafaixa" INTEGER NOT NULL,
+    "solicitafaixa" INTEGER NOT NULL DEFAULT (0),
     "solicitarfaixa" TEXT NULL,
     "ultimasequencia" INTEGER NULL
 );

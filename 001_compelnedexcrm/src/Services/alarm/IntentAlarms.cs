@@ -18,6 +18,10 @@ namespace com.pelnedex.crm.services.alarm
 
         public static void CriaAlarmesAgenda(Context context)
         {
+            // A new base's sync ends before its user logs in: no user yet, no appointments of it.
+            var usuario = CRM.DAO.Contexto.Instance.ContextoSessao?.Usuario;
+            if (usuario == null)
+                return;
             var agora = CRM.DAO.Contexto.Instance.DataHoraAtual;
             List<Agenda> agendas;
             using (var oSQL = ContextoUtil.Instance.SQLQueryNewInstance())
@@ -28,7 +32,7 @@ namespace com.pelnedex.crm.services.alarm
                                 AND A.DATAHORAINICIO BETWEEN @AGORA AND @FIMDODIA
                                 AND COALESCE(A.CANCELADA, 0) = 0
                                 AND COALESCE(A.REALIZADA, 0) = 0";
-                oSQL.ParamByName["IDUSUARIO"] = CRM.DAO.Contexto.Instance.IDUsuario;
+                oSQL.ParamByName["IDUSUARIO"] = usuario.IDUsuario;
                 oSQL.ParamByName["AGORA"] = agora;
                 oSQL.ParamByName["FIMDODIA"] = agora.Date.AddDays(1).AddTicks(-1);
                 agendas = oSQL.Open<Agenda>();

@@ -1,10 +1,13 @@
 using System;
 using System.Net;
+using System.Threading.Tasks;
 using Android.Content;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.domain.item;
 using com.pelnedex.crm.utils;
 using Android.Widget;
+using CRMSync.Client.Models;
+using CRMSync.Client.Sincronizador;
 
 namespace com.pelnedex.crm.activities.sincronizacao
 {
@@ -28,10 +31,16 @@ namespace com.pelnedex.crm.activities.sincronizacao
             AtualizaProcessamentoNewSncy(item);
         }
 
-        /// <summary>Adds the message to the processing list; concluido marks it as the sync's last one.</summary>
+        /// <summary>
+        /// Adds the message to the processing list; concluido marks it as the sync's last one (the
+        /// server closed the session with it), after which the fields can be changed and the sync
+        /// run again.
+        /// </summary>
         private void AtualizaProcessamento(string descricao, bool concluido = false)
         {
             AtualizaProcessamento(new ItemSinc { descricao = descricao, finalizado = concluido });
+            if (concluido)
+                SincronizacaoEncerrada();
         }
 
         /// <summary>Clears the previous run's messages and locks the fields while the sync runs.</summary>
@@ -75,15 +84,34 @@ namespace com.pelnedex.crm.activities.sincronizacao
         }
 
         /// <summary>
-        /// The first protocol's sync: connects to the host and port (an address given as digits
+        /// The first protocol's sync: the user and password the exchange sends (the password as
+        /// the app keeps it: typed for a new base, kept in the field otherwise), then, for a new
+        /// base, the empty base the server's logs fill (databaseNew.db with the sync's schema, run
+        /// on its working copy, connectDataBaseNew, which exit moves to database.db when the
+        /// session ends well); then it connects to the host and port (an address given as digits
         /// is taken as it is, a name is looked up) and runs the exchange (execute).
         /// </summary>
-        private void Sincronizar()
+        private async void Sincronizar()
         {
             SincronizacaoIniciada();
+            login = ovTXT_Usuario.Text;
+            senha = Criptografia.CodificaSenha(DCSincronizacao.Instance.novaBase ? ovTXT_Senha.Text : Criptografia.DecodificaSenha(ovTXT_Senha.Text));
+            remoteHost = ovTXT_Host.Text;
+            porta = Convert.ToInt32(ovTXT_Porta.Text);
+            sincOK = false;
+            try
+            {
+                if (DCSincronizacao.Instance.novaBase)
+                    await PreparaBaseNova();
+            }
+            catch (Exception ex)
+            {
+                AtualizaProcessamento(new ItemSinc { descricao = GetString(Resource.String.problemas_sync) + " " + ex.GetBaseException().Message, erro = true });
+                return;
+            }
             socket = new SocketClient();
-            var tipo = IPAddress.TryParse(ovTXT_Host.Text, out _) ? "IP" : "DNS";
-            var resultado = socket.Connect(ovTXT_Host.Text, Convert.ToInt32(ovTXT_Porta.Text), tipo);
+            var tipo = IPAddress.TryParse(remoteHost, out _) ? "IP" : "DNS";
+            var resultado = await Task.Run(() => socket.Connect(remoteHost, porta, tipo));
             if (resultado != System.Net.Sockets.SocketError.Success.ToString())
             {
                 AtualizaProcessamento(new ItemSinc { descricao = GetString(Resource.String.txt_erro_de_comunicacao) + " " + resultado, erro = true });
@@ -91,6 +119,27 @@ namespace com.pelnedex.crm.activities.sincronizacao
                 return;
             }
             execute();
+        }
+
+        /// <summary>
+        /// A new base of the first protocol: databaseNew.db (where ValidaConexaoDeInicializacao
+        /// put the connection) gets the sync's schema from the migrations, as the demo's base and
+        /// the new protocol's new base do, and the sync goes on in its working copy with the
+        /// tables of this data stack (connectDataBaseNew).
+        /// </summary>
+        private async Task PreparaBaseNova()
+        {
+            var pasta = DCUtils.GetLocalStorage().Path;
+            var configuracao = new ApplicationConfig
+            {
+                ConnectionString = "Filename=" + System.IO.Path.Combine(pasta, "databaseNew.db"),
+                RootPath = pasta
+            };
+            // The migration works on the file only; the address it asks for is not reached.
+            var acesso = new LoginConfig { User = login, Url = "http://" + remoteHost + ":" + porta + "/graphql" };
+            var hostInfo = DroidUtils.GetHostInfoNewSncy(this);
+            await Task.Run(() => new Sincronizador(acesso, configuracao).Migrate(hostInfo));
+            await DCSincronizacao.Instance.connectDataBaseNew();
         }
 
         /// <summary>

@@ -10,16 +10,18 @@ using com.pelnedex.crm.arquitetura.cm.geral;
 namespace com.pelnedex.crm.activities.sincronizacao
 {
     /// <summary>
-    /// Packages of the first sync protocol as the receiving loop reads them: the size in 8 ASCII
-    /// digits, then the bytes (a DCPACKAGE document whose Command is the protocol's number).
+    /// Packages of the first sync protocol as the receiving loop reads them and the socket's ping
+    /// sends them: the size in 8 ASCII digits, then the bytes zipped (a DCPACKAGE document whose
+    /// Command is the protocol's number).
     /// </summary>
     public partial class SincronizacaoActivity
     {
-        /// <summary>Sends the bytes with their size ahead; protocolo names the package in the log.</summary>
+        /// <summary>Sends the bytes zipped with their size ahead; protocolo names the package in the log.</summary>
         private Task EnviaPacote(byte[] pacote, string protocolo)
         {
             return Task.Run(() =>
             {
+                pacote = DCUtils.Zip(pacote, "sync", 9);
                 var tamanho = Encoding.ASCII.GetBytes(pacote.Length.ToString("D8"));
                 var dados = new byte[tamanho.Length + pacote.Length];
                 tamanho.CopyTo(dados, 0);
@@ -58,17 +60,16 @@ namespace com.pelnedex.crm.activities.sincronizacao
         }
 
         /// <summary>
-        /// Answers the server: the package's Command becomes the protocol's number and its Object
-        /// the content; the document goes as the receiving loop's packages do (inner XML and a new
-        /// line).
+        /// Answers the server: a package of its own whose Command is the protocol's number and
+        /// whose Object is the content (the nodes the loop passes may belong to an earlier package:
+        /// after DCINITLOG its comNode is not the Command of its dcPackageNode); the document goes
+        /// as the receiving loop's packages do (inner XML and a new line).
         /// </summary>
         private async Task EnviaResposta(XElement dcPackageNode, XElement comNode, XElement objNode, Encoding uni, DCProtocol protocolo, string conteudo)
         {
-            comNode.Value = ((int)protocolo).ToString();
-            objNode.Value = conteudo ?? string.Empty;
-            if (objNode.Parent == null)
-                dcPackageNode.Add(objNode);
-            var documento = new XElement("DOC", dcPackageNode);
+            var documento = new XElement("DOC", new XElement("DCPACKAGE",
+                new XElement("Command", ((int)protocolo).ToString()),
+                new XElement("Object", conteudo ?? string.Empty)));
             var xmlReader = documento.CreateReader();
             xmlReader.MoveToContent();
             await EnviaPacote(uni.GetBytes(xmlReader.ReadInnerXml() + "\n"), protocolo.ToString());

@@ -58,8 +58,8 @@ namespace com.pelnedex.crm.arquitetura.cm.geral
 
         /// <summary>
         /// Codes of the socket protocol the sync screen's log run (SincronizacaoActivity.executaLogAsync)
-        /// exchanges in DCPACKAGE/Command. Neither 007 nor the sync server stand-in speak it (they speak
-        /// GraphQL), so its codes get values of their own, apart from every code above.
+        /// exchanges in DCPACKAGE/Command (the sync server stand-in's socket listener builds with this
+        /// file); its codes have values of their own, apart from every code above.
         /// </summary>
         DCBANKEND = 100,
         DCCLIENTREQUEST = 101,

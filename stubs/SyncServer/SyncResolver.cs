@@ -167,7 +167,7 @@ namespace SyncServer
 
         // Controle da sessão
 
-        private JObject NovoDbId(long idUsuario)
+        public JObject NovoDbId(long idUsuario)
         {
             store.Execute("insert into dbid (idusuario, criado) values (@id, @at)", ("@id", idUsuario), ("@at", SyncStore.FormatDate(DateTime.Now)));
             return new JObject { ["iddatabase"] = (long)store.Scalar("select max(iddatabase) from dbid"), ["idusuario"] = idUsuario };
@@ -177,7 +177,7 @@ namespace SyncServer
         /// Consecutive ranges of 100000 ids, each given from its top down (the client issues ids
         /// from inicio down to fim, DralaTra), the first from 1100000 to 1000001.
         /// </summary>
-        private JObject NovaFaixa()
+        public JObject NovaFaixa()
         {
             var ultimo = (long?)store.Scalar("select max(inicio) from faixa") ?? 1000000;
             var inicio = ultimo + TamanhoFaixa;

@@ -19,9 +19,10 @@ namespace SyncServer
     {
         /// <summary>
         /// Starts the server on 127.0.0.1:port with a new database at databasePath filled from the
-        /// seed file (users, settings, the tables users receive and their records).
+        /// seed file (users, settings, the tables users receive and their records); with a
+        /// socketPort, also the first protocol's listener on it, from the same store.
         /// </summary>
-        public static async Task<WebApplication> StartAsync(int port, string seedPath, string databasePath)
+        public static async Task<WebApplication> StartAsync(int port, string seedPath, string databasePath, int? socketPort = null)
         {
             if (File.Exists(databasePath))
                 File.Delete(databasePath);
@@ -51,6 +52,13 @@ namespace SyncServer
                 await context.Response.Body.WriteAsync(conteudo);
             });
             app.MapPost("/api/streamingdb", async context => await ReceberBanco(context, store));
+
+            if (socketPort != null)
+            {
+                var listener = new SocketSyncListener(store, resolver, socketPort.Value, port);
+                listener.Start();
+                app.Lifetime.ApplicationStopping.Register(listener.Stop);
+            }
 
             await app.StartAsync();
             return app;

@@ -47,11 +47,16 @@ namespace com.pelnedex.crm.activities.sincronizacao
                         RootPath = pasta,
                         RequestTimeoutInSeconds = 60,
                     };
+                    // The sync server's address as the sync screen builds it: the kept host (external
+                    // when the sync's default says so) and the port of the protocol it last answered on.
+                    var propriedades = DCProperties.getInstance();
+                    var host = propriedades.getSincDefault() != null && propriedades.getSincDefault().Equals("EXTERNA") ? propriedades.getHostNewSyncExterno() : propriedades.getHostNewSyncInterno();
+                    var porta = DroidUtils.TipoProtocoloNewSync() == "http://" ? propriedades.getPortHttpNewSync() : propriedades.getPortHttpsNewSync();
                     var loginConfig = new LoginConfig
                     {
                         User = usuario.login,
                         Password = Criptografia.DecodificaSenha(usuario.senha),
-                        Url = "http://localhost:5000/graphql"
+                        Url = await DroidUtils.CheckReturnAccessUrlApi(host, porta)
                     };
                     await new Sincronizador(loginConfig, appConfig).EnviarArquivos(new[] { Path.Combine(pasta, "database.db") }, DroidUtils.GetHostInfoNewSncy(this),
                         mensagem => RunOnUiThread(() => ovTV_Status.Text = mensagem.Progressao >= 0 ? $"{mensagem.Mensagem} {mensagem.Progressao}%" : mensagem.Mensagem));

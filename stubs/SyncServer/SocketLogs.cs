@@ -208,34 +208,47 @@ namespace SyncServer
                 antes[registro.Id] = valores;
             }
 
-            try
+            // A column of the device's table that the entity lacks is kept too, under its own name.
+            var extras = new List<string>();
+            var numero = 0;
+            var sql = Regex.Replace(consulta, @"\?", _ => "@p" + (++numero));
+            while (true)
             {
-                var numero = 0;
-                var sql = Regex.Replace(consulta, @"\?", _ => "@p" + (++numero));
-                Executar(conexao, sql, parametros.Select(p => ValorDoCliente(p.Tipo, p.Valor)).ToArray(), "@p", 1);
-            }
-            catch (SqliteException ex)
-            {
-                return ex.Message + ": " + consulta;
+                try
+                {
+                    Executar(conexao, sql, parametros.Select(p => ValorDoCliente(p.Tipo, p.Valor)).ToArray(), "@p", 1);
+                    break;
+                }
+                catch (SqliteException ex) when (Regex.Match(ex.Message, @"no such column: (\w+)") is var falta && falta.Success && !extras.Contains(falta.Groups[1].Value.ToLowerInvariant()))
+                {
+                    extras.Add(falta.Groups[1].Value.ToLowerInvariant());
+                    Executar(conexao, $"alter table \"{tabela}\" add column \"{extras.Last()}\"");
+                }
+                catch (SqliteException ex)
+                {
+                    return ex.Message + ": " + consulta;
+                }
             }
 
             var depois = new HashSet<long>();
             using (var comando = conexao.CreateCommand())
             {
-                comando.CommandText = $"select {string.Join(", ", colunas.Select(c => "\"" + c.Coluna + "\""))} from \"{tabela}\"";
+                comando.CommandText = $"select {string.Join(", ", colunas.Select(c => c.Coluna).Concat(extras).Select(c => "\"" + c + "\""))} from \"{tabela}\"";
                 using var leitor = comando.ExecuteReader();
                 var posicaoChave = colunas.FindIndex(c => c.Coluna == chave);
                 while (leitor.Read())
                 {
-                    var valores = Enumerable.Range(0, colunas.Count).Select(i => leitor.IsDBNull(i) ? null : leitor.GetValue(i)).ToArray();
+                    var valores = Enumerable.Range(0, colunas.Count + extras.Count).Select(i => leitor.IsDBNull(i) ? null : leitor.GetValue(i)).ToArray();
                     var id = Convert.ToInt64(valores[posicaoChave]);
                     depois.Add(id);
-                    if (antes.TryGetValue(id, out var anteriores) && anteriores.Zip(valores, Igual).All(x => x))
+                    if (antes.TryGetValue(id, out var anteriores) && anteriores.Concat(extras.Select(e => (object)null)).Zip(valores, Igual).All(x => x))
                         continue;
 
                     var dados = registros.TryGetValue(id, out var existente) ? (JObject)existente.Dados.DeepClone() : new JObject();
                     for (int i = 0; i < colunas.Count; i++)
                         dados[colunas[i].Propriedade.Name.ToLowerInvariant()] = ValorJson(valores[i], colunas[i].Propriedade.PropertyType);
+                    for (int i = 0; i < extras.Count; i++)
+                        dados[extras[i]] = ValorJson(valores[colunas.Count + i], typeof(object));
                     store.Save(tipo.Name, tabela, id, dados);
                 }
             }
@@ -307,6 +320,8 @@ namespace SyncServer
         {
             if (valor == null)
                 return JValue.CreateNull();
+            if (tipo == typeof(object))
+                return JToken.FromObject(valor is byte[] conteudo ? Convert.ToBase64String(conteudo) : valor);
             tipo = Nullable.GetUnderlyingType(tipo) ?? tipo;
             if (tipo == typeof(bool))
                 return valor is string texto ? texto == "1" || string.Equals(texto, "true", StringComparison.OrdinalIgnoreCase) : Convert.ToDouble(valor, CultureInfo.InvariantCulture) != 0;

@@ -803,7 +803,8 @@ namespace com.pelnedex.crm.activities.sincronizacao {
 
                 finalizado = true;
 
-                // The session ended well (DCBANKEND, exit has put the new base in place): the user goes on as at the end of the new protocol's sync.
+                // The session ended well (DCBANKEND; exit has put a new base in place): the user
+                // goes on as at the end of the new protocol's sync.
                 if (sincOK)
                     RunOnUiThread(() => { finalizadoOK = true; SincronizacaoFinalizada(); });
             }

@@ -18,11 +18,13 @@ namespace CRM.Entidades.entidades
         [Column("DATACADASTRO")]
         public DateTime? DataCadastro { get; set; }
         [Column("DBID")]
+        [SqliteDefault("0")]
         public decimal DbID { get; set; }
         [Column("ID")]
         public long ID { get; set; }
         [Column("IDUSUARIO")]
-        public long? IDUsuario { get; set; }
+        [SqliteDefault("0")]
+        public long IDUsuario { get; set; }
         [Column("IDDCDATACHANGEDLOG")]
         public long? Iddcdatachangedlog { get; set; }
         [Column("ORIGEM")]

@@ -22,7 +22,8 @@ namespace CRM.Entidades.entidades
         [Column("IDUSUARIO")]
         public long IdUsuario { get; set; }
         [Column("INICIOULTIMATRANSMISSAO")]
-        public DateTime? InicioUltimaTransmissao { get; set; }
+        [SqliteDefault("datetime('now','localtime')")]
+        public DateTime InicioUltimaTransmissao { get; set; }
         [Column("LASTCLIENTLOG")]
         public long? Lastclientlog { get; set; }
         [Column("LASTSERVERLOG")]

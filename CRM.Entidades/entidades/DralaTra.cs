@@ -23,7 +23,8 @@ namespace CRM.Entidades.entidades
         [Column("SEQUENCIA")]
         public int? Sequencia { get; set; }
         [Column("SOLICITAFAIXA")]
-        public bool? SolicitaFaixa { get; set; }
+        [SqliteDefault("0")]
+        public bool SolicitaFaixa { get; set; }
         [Column("SOLICITARFAIXA")]
         public string Solicitarfaixa { get; set; }
         [Column("ULTIMASEQUENCIA")]

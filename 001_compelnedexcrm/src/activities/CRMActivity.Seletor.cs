@@ -23,9 +23,15 @@ namespace com.pelnedex.crm.activities
         /// <summary>Name of the screen, for the logs and messages of the services.</summary>
         public string activityName => GetType().Name;
 
+        /// <summary>
+        /// The picker's title from its resource id; some screens give a layout there (the rows'
+        /// layout of their picker), which names no title.
+        /// </summary>
+        string TituloSeletor(int title) => Resources.GetResourceTypeName(title) == "string" ? GetString(title) : string.Empty;
+
         public void abreSeletorPopup(int title, IList objects, View view, EventHandler<AdapterView.ItemClickEventArgs> evento)
         {
-            abreSeletorPopup<DBNull>(GetString(title), objects, view, evento);
+            abreSeletorPopup<DBNull>(TituloSeletor(title), objects, view, evento);
         }
 
         public void abreSeletorPopup(string title, IList objects, View view, EventHandler<AdapterView.ItemClickEventArgs> evento)
@@ -35,7 +41,7 @@ namespace com.pelnedex.crm.activities
 
         public void abreSeletorPopup<TResult>(int title, IList objects, View view, EventHandler<AdapterView.ItemClickEventArgs> evento, Func<TResult> function = null, EventHandler<DialogClickEventArgs> eventoFechar = null, EventHandler<DialogClickEventArgs> eventoLimpar = null, List<Item> objectsSubSeletor = null, bool cancelable = true, bool preSearch = false, bool allowNull = false, bool autoSelect = false, bool ignoreNulos = false, bool adicionarNenhum = false, EventHandler<DialogClickEventArgs> nenhum = null, bool adicionarBtnVoltar = true, bool ordenar = false, Func<TResult> selectedItemNull = null, EventHandler<DialogClickEventArgs> deselect = null, Func<TResult> todos = null, bool adicionarTodas = false, List<Item> consulta = null, bool incluirBotaoAgrupamentoProdutosSelecao = false, bool showAdd = true, EventHandler<DialogClickEventArgs> buttonDelete = null, Func<TResult> limpaFiltro = null, bool comSugestao = false, EventHandler<DialogClickEventArgs> btnLimpar_Click = null, object options = null, bool showBtnLimpar = false)
         {
-            abreSeletorPopup(GetString(title), objects, view, evento, function, eventoFechar, eventoLimpar, objectsSubSeletor, cancelable, preSearch, allowNull, autoSelect, ignoreNulos, adicionarNenhum, nenhum, adicionarBtnVoltar, ordenar, selectedItemNull, deselect, todos, adicionarTodas, consulta, incluirBotaoAgrupamentoProdutosSelecao, showAdd, buttonDelete, limpaFiltro, comSugestao, btnLimpar_Click, options, showBtnLimpar);
+            abreSeletorPopup(TituloSeletor(title), objects, view, evento, function, eventoFechar, eventoLimpar, objectsSubSeletor, cancelable, preSearch, allowNull, autoSelect, ignoreNulos, adicionarNenhum, nenhum, adicionarBtnVoltar, ordenar, selectedItemNull, deselect, todos, adicionarTodas, consulta, incluirBotaoAgrupamentoProdutosSelecao, showAdd, buttonDelete, limpaFiltro, comSugestao, btnLimpar_Click, options, showBtnLimpar);
         }
 
         /// <summary>
@@ -99,7 +105,7 @@ namespace com.pelnedex.crm.activities
             progresso?.Show();
             try
             {
-                abreSeletorPopup2(GetString(title), objects, preSearch, view, evento, function, eventoFechar, eventoLimpar, objectsSubSeletor, cancelable, eventoFinalExecusao, forcarSeletorVisivel);
+                abreSeletorPopup2(TituloSeletor(title), objects, preSearch, view, evento, function, eventoFechar, eventoLimpar, objectsSubSeletor, cancelable, eventoFinalExecusao, forcarSeletorVisivel);
             }
             finally
             {
@@ -119,7 +125,7 @@ namespace com.pelnedex.crm.activities
         /// <summary>The picker by title resource id with no function to give its result type (DBNull).</summary>
         public void abreSeletorPopup(int title, IList objects, View view, EventHandler<AdapterView.ItemClickEventArgs> evento, object function, EventHandler<DialogClickEventArgs> eventoFechar, bool comSugestao = false, EventHandler<DialogClickEventArgs> eventoLimpar = null)
         {
-            abreSeletorPopup<DBNull>(GetString(title), objects, view, evento, null, eventoFechar, eventoLimpar, comSugestao: comSugestao);
+            abreSeletorPopup<DBNull>(TituloSeletor(title), objects, view, evento, null, eventoFechar, eventoLimpar, comSugestao: comSugestao);
         }
 
         /// <summary>
@@ -128,7 +134,7 @@ namespace com.pelnedex.crm.activities
         /// </summary>
         public void abreSeletorPopup<TResult>(int title, IList objects, View view, EventHandler<AdapterView.ItemClickEventArgs> evento, Func<TResult> function, EventHandler<DialogClickEventArgs> eventoLimpar, object eventoFechar)
         {
-            abreSeletorPopup(GetString(title), objects, view, evento, function, eventoFechar as EventHandler<DialogClickEventArgs>, eventoLimpar);
+            abreSeletorPopup(TituloSeletor(title), objects, view, evento, function, eventoFechar as EventHandler<DialogClickEventArgs>, eventoLimpar);
         }
 
         /// <summary>
@@ -309,7 +315,7 @@ namespace com.pelnedex.crm.activities
 
         public void abreSeletorPopup<TResult>(int title, IList objects, View view, EventHandler<AdapterView.ItemClickEventArgs> evento, Func<TResult> function, bool preSearch)
         {
-            abreSeletorPopup(GetString(title), objects, view, evento, function, cancelable: true, preSearch: preSearch);
+            abreSeletorPopup(TituloSeletor(title), objects, view, evento, function, cancelable: true, preSearch: preSearch);
         }
 
         /// <summary>Hides the soft keyboard of the field in focus.</summary>

@@ -461,8 +461,10 @@ namespace Android.App
         public virtual void SetContentView(int layoutResID) => SetContentView(LayoutInflater.Inflate(layoutResID, null));
         public virtual void SetContentView(View view) { content = view; view.AttachedContext = Context; }
         public virtual void SetContentView(View view, ViewGroup.LayoutParams @params) => SetContentView(view);
-        public View FindViewById(int id) => ContentView?.FindViewById(id);
+        public View FindViewById(int id) => ContentView?.FindViewById(id) ?? Frame?.FindViewById(id);
         public T FindViewById<T>(int id) where T : View => (T)FindViewById(id);
+        /// <summary>The framework's own views around the content (an alert's panel and message).</summary>
+        internal virtual View Frame => null;
         public virtual void SetTitle(int titleId) => TitleText = Context.GetString(titleId);
         public virtual void SetTitle(string title) => TitleText = title;
         public virtual void SetTitle(Java.Lang.ICharSequence title) => TitleText = title?.ToString();
@@ -550,6 +552,21 @@ namespace Android.App
         internal AlertDialog(Context context, int themeResId, bool internalMarker) : base(context, themeResId) { }
 
         public override View ContentView => CustomView ?? base.ContentView;
+        /// <summary>The platform alert layout's internal content panel (no public R constant names it).</summary>
+        internal const int ContentPanelId = 0x010203f1;
+        View frame;
+        internal override View Frame
+        {
+            get
+            {
+                if (frame != null) return frame;
+                var panel = new LinearLayout(Context) { Id = ContentPanelId };
+                panel.AddView(new TextView(Context) { Id = Android.Resource.Id.Message, Text = Message });
+                var root = new LinearLayout(Context);
+                root.AddView(panel);
+                return frame = root;
+            }
+        }
         public ListView ListView
         {
             get

@@ -621,7 +621,7 @@ namespace Android.Content.Res
         public string GetResourceName(int id) => Device.PackageName + ":" + Device.Resources.Kind(id) + "/" + Device.Resources.Name(id);
         public string GetResourceEntryName(int id) => Device.Resources.Name(id);
         public string GetResourceTypeName(int id) => Device.Resources.Kind(id);
-        public int GetIdentifier(string name, string defType, string defPackage) => name.Contains('/') ? Device.Resources.Reference("@" + name) : Device.Resources.Id(defType, name);
+        public int GetIdentifier(string name, string defType, string defPackage) => name.Contains('/') ? Device.Resources.Reference("@" + name) : Device.Resources.Id(defType, (defPackage == "android" ? "android:" : "") + name);
         public System.IO.Stream OpenRawResource(int id) => global::System.IO.File.OpenRead(global::System.IO.Path.Combine(Device.Resources.ResourcesDir, "raw", Device.Resources.Name(id)));
 
         // Android formats with java.util.Formatter: %s, %d, %1$s ... become .NET composite format items

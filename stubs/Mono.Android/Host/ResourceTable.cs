@@ -34,6 +34,8 @@ namespace Android.Host
             // the platform SearchView's own text field (no public R constant names it)
             byId[Android.Widget.SearchView.SearchSrcTextId] = ("id", "android:search_src_text");
             byName["id/android:search_src_text"] = Android.Widget.SearchView.SearchSrcTextId;
+            byId[Android.App.AlertDialog.ContentPanelId] = ("id", "android:contentPanel");
+            byName["id/android:contentPanel"] = Android.App.AlertDialog.ContentPanelId;
         }
 
         public void Load(Assembly app, string resourcesDir)
@@ -130,6 +132,8 @@ namespace Android.Host
         {
             if (byId.TryGetValue(id, out var v) && v.name.StartsWith("android:"))
                 return Android.Resource.FrameworkString(v.name.Substring(8));
+            // a file resource's value is its path in the package, as Android's getString gives it
+            if (v.kind == "layout" || v.kind == "menu" || v.kind == "xml") return "res/" + v.kind + "/" + v.name.ToLowerInvariant() + ".xml";
             var e = Value(id) ?? throw new Android.Content.Res.Resources.NotFoundException("String resource ID #0x" + id.ToString("x"));
             return Text(e);
         }

@@ -41856,6 +41856,72 @@ CREATE TRIGGER CRMSYNC_DELETE_profissao AFTER DELETE
                                         END;
 
 
+CREATE TABLE "propertiestag" (
+    "idpropertiestag" INTEGER NOT NULL CONSTRAINT "PK_propertiestag" PRIMARY KEY AUTOINCREMENT,
+    "nome" TEXT NULL,
+    "padrao" TEXT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
+    "synchronization_key" varchar(40) NULL,
+    "synced" INTEGER NOT NULL DEFAULT (0)
+);
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_INSERT_propertiestag;
+
+
+CREATE TRIGGER CRMSYNC_INSERT_propertiestag BEFORE INSERT 
+                                            ON "propertiestag" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('propertiestag', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'propertiestag';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_propertiestag;
+
+
+CREATE TRIGGER CRMSYNC_UPDATE_propertiestag BEFORE UPDATE 
+                                            ON "propertiestag" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                UPDATE propertiestag
+                                                SET UPDATED_AT = datetime('now','localtime'),
+                                                    SYNCED=0
+                                                WHERE idpropertiestag = OLD.idpropertiestag;
+
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('propertiestag', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'propertiestag';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_DELETE_propertiestag;
+
+
+CREATE TRIGGER CRMSYNC_DELETE_propertiestag AFTER DELETE 
+                                        ON "propertiestag" FOR EACH ROW
+                                        WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                             AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
+                                        BEGIN
+                                            INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'propertiestag',datetime('now','localtime'));
+                                        END;
+
+
 CREATE TABLE "propostacredito" (
     "idpropostacredito" INTEGER NOT NULL CONSTRAINT "PK_propostacredito" PRIMARY KEY AUTOINCREMENT,
     "codigo" TEXT NULL,

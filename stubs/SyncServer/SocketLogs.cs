@@ -63,7 +63,7 @@ namespace SyncServer
         /// id, the server's address) and every record of the tables users receive, the user's own
         /// with the password as the device keeps it.
         /// </summary>
-        public List<LogSincronizacao> BaseNova(long idUsuario, string senha, IEnumerable<(string Nome, string Valor)> propriedades)
+        public List<LogSincronizacao> BaseNova(long idUsuario, string senha)
         {
             var logs = new List<LogSincronizacao>();
             foreach (var (tabela, tipo) in Tabelas())
@@ -73,11 +73,6 @@ namespace SyncServer
                     ("Int64", tabela.ToString()), ("String", EntityUtils.GetTableName(tipo).ToUpperInvariant()), ("String", chave), ("Int64", tabela.ToString()), ("Int64", "500")));
             }
             logs.Add(Log("INSERT INTO DCSYNCID (SYNCID) VALUES (?)", ("Int64", "1")));
-
-            long idPropriedade = 0;
-            foreach (var (nome, valor) in propriedades)
-                logs.Add(Log("INSERT INTO PROPERTIESTAG (IDPROPERTIESTAG, NOME, PADRAO) VALUES (?, ?, ?)",
-                    ("Int64", (++idPropriedade).ToString()), ("String", nome), ("String", valor)));
 
             foreach (var (_, tipo) in Tabelas())
                 foreach (var registro in store.Find(tipo.Name, DateTime.MinValue, -1, 0))

@@ -319,17 +319,7 @@ namespace SyncServer
             private void PreparaLogsDoServidor()
             {
                 if (novaBase)
-                {
-                    var propriedades = new List<(string, string)>
-                    {
-                        ("HOST_SINCRONIZACAO_INT", "127.0.0.1"), ("HOST_SINCRONIZACAO_EXT", "127.0.0.1"),
-                        ("HOST_SINCRONIZACAO_INT_NEW_SYNC", "127.0.0.1"), ("HOST_SINCRONIZACAO_EXT_NEW_SYNC", "127.0.0.1"),
-                        ("TIPO_HOST", "IP"), ("SINCRONIZACAO_DEFAULT", "INTERNA"),
-                        ("PORTA", servidor.porta.ToString(CultureInfo.InvariantCulture)),
-                        ("PORTA_HTTP_NEW_SYNC", servidor.portaHttp.ToString(CultureInfo.InvariantCulture)),
-                    };
-                    logsServidor = servidor.logs.BaseNova(idUsuario, senha, propriedades);
-                }
+                    logsServidor = servidor.logs.BaseNova(idUsuario, senha);
                 else
                 {
                     var ultima = (string)Store.Scalar("select ultimasessao from dispositivo where dbid = @dbid", ("@dbid", dbid));

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Threading.Tasks;
+using CRM.Entidades.entidades;
 using CRMSync.Common.Reflections;
 using CRMSync.Common.Utils;
 using Microsoft.AspNetCore.Builder;
@@ -31,6 +32,7 @@ namespace SyncServer
             var resolver = new SyncResolver(store);
             if (!string.IsNullOrEmpty(seedPath))
                 Seed(store, resolver, JObject.Parse(File.ReadAllText(seedPath)));
+            Endereco(store, port, socketPort);
 
             var builder = WebApplication.CreateSlimBuilder();
             builder.Logging.ClearProviders();
@@ -134,6 +136,27 @@ namespace SyncServer
         {
             context.Response.ContentType = "application/json";
             return context.Response.WriteAsync(value.ToString(Formatting.None));
+        }
+
+        /// <summary>
+        /// The server's address as the devices keep it (PROPERTIESTAG, sent with the records of both
+        /// protocols), unless the seed gives its own: host 127.0.0.1, the socket and HTTP ports.
+        /// </summary>
+        private static void Endereco(SyncStore store, int port, int? socketPort)
+        {
+            if (Convert.ToInt64(store.Scalar("select count(*) from tabela where tipo = @tipo", ("@tipo", nameof(PropertiesTag)))) > 0)
+                return;
+            store.Execute("insert into tabela (idtable, tablename, tipo) values ((select coalesce(max(idtable), 0) + 1 from tabela), 'PROPERTIESTAG', @tipo)", ("@tipo", nameof(PropertiesTag)));
+            var propriedades = new[]
+            {
+                ("HOST_SINCRONIZACAO_INT", "127.0.0.1"), ("HOST_SINCRONIZACAO_EXT", "127.0.0.1"),
+                ("HOST_SINCRONIZACAO_INT_NEW_SYNC", "127.0.0.1"), ("HOST_SINCRONIZACAO_EXT_NEW_SYNC", "127.0.0.1"),
+                ("TIPO_HOST", "IP"), ("SINCRONIZACAO_DEFAULT", "INTERNA"),
+                ("PORTA", (socketPort ?? 9051).ToString()), ("PORTA_HTTP_NEW_SYNC", port.ToString()),
+            };
+            for (int i = 0; i < propriedades.Length; i++)
+                store.Save(nameof(PropertiesTag), "PROPERTIESTAG", i + 1,
+                    new JObject { ["idpropertiestag"] = i + 1, ["nome"] = propriedades[i].Item1, ["padrao"] = propriedades[i].Item2 });
         }
 
         /// <summary>

@@ -9,6 +9,7 @@ using Android.Views;
 using Android.Widget;
 
 using com.pelnedex.crm.adapters.viagem;
+using com.pelnedex.crm.arquitetura.regras.viagem;
 using com.pelnedex.crm.arquitetura.repository.viagem;
 using com.pelnedex.crm.domain.despesaviagem;
 
@@ -17,7 +18,9 @@ namespace com.pelnedex.crm.activities.viagem
     /// <summary>
     /// The expenses of one trip (DespesaAdapter). A touch opens the expense in DespesaViagemActivity;
     /// the add entry opens it empty, unless the trip is already approved. The trip's id, approval
-    /// and departure km arrive as string extras and are passed on to the expense screen.
+    /// and departure km arrive as string extras and are passed on to the expense screen. As the
+    /// expense summary does, the list read becomes the shared trip's (RegraViagem.viagem), which the
+    /// expense screen's save checks the other expenses against.
     /// </summary>
     [Activity(Label = "ConsultaDespesaViagemActivity", ConfigurationChanges = Android.Content.PM.ConfigChanges.KeyboardHidden | Android.Content.PM.ConfigChanges.Orientation | Android.Content.PM.ConfigChanges.ScreenSize)]
     public class ConsultaDespesaViagemActivity : CRMActivity
@@ -53,6 +56,7 @@ namespace com.pelnedex.crm.activities.viagem
             listDespesas = string.IsNullOrEmpty(idViagem)
                 ? new List<DespesaViagem>()
                 : ViagemRepository.Instance.findDespesasViagem(Convert.ToInt64(idViagem));
+            RegraViagem.viagem.listDespesaViagem = listDespesas;
             ovLV_Despesas.Adapter = new DespesaAdapter(this, listDespesas);
             ovLL_Empty.Visibility = listDespesas.Count == 0 ? ViewStates.Visible : ViewStates.Gone;
         }

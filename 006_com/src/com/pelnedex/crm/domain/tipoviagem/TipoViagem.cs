@@ -28,5 +28,7 @@ namespace com.pelnedex.crm.domain.tipoviagem
 
         [Column("ATIVO")]
         public bool? ativo { get; set; }
+
+        public override string ToString() => descricao;
     }
 }

@@ -128,10 +128,11 @@ namespace com.pelnedex.crm.domain.viagem
         public bool coletaPonto { get; set; }
 
         /// <summary>
-        /// The trip may still be changed (not closed for approval).
+        /// The trip may still be changed (not closed for approval): true as read, the trip screen
+        /// sets it false where it locks the trip (no query reads it).
         /// </summary>
-        [Column("PERMITIRALTERACAO")]
-        public bool permitirAlteracao { get; set; }
+        [Ignore]
+        public bool permitirAlteracao { get; set; } = true;
 
         // The trip's children kept in memory while it is edited, saved with it.
         [Ignore]

@@ -47,7 +47,7 @@ namespace CRM.Entidades.entidades
         [Column("POTENCIAL")]
         public decimal? Potencial { get; set; }
         [NotMapped]
-        public List<EscoamentoProduto> Produtos { get; set; }
+        public List<EscoamentoProduto> Produtos { get; set; } = new List<EscoamentoProduto>();
         [NotMapped]
         public Propriedade PropriedadeEntidade { get; set; }
         [Column("QUANTIDADECUSTOMERSHARE")]

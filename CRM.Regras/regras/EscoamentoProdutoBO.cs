@@ -30,9 +30,13 @@ namespace CRM.Regras.regras
             EscoamentoProdutoDAO = new EscoamentoProdutoDAO(TransactionDB, Controller, LimitResultados);
         }
 
-        public Task<List<EscoamentoProduto>> GetListEscoamentoProdutoAsync(long IDEscoamentoParceiro, List<long> IDsProdutos = null)
+        public async Task<List<EscoamentoProduto>> GetListEscoamentoProdutoAsync(long IDEscoamentoParceiro, List<long> IDsProdutos = null)
         {
-            return EscoamentoProdutoDAO.GetListEscoamentoProdutoAsync(IDEscoamentoParceiro, IDsProdutos);
+            // Each line with its periods, which the screens total and validate.
+            var Produtos = await EscoamentoProdutoDAO.GetListEscoamentoProdutoAsync(IDEscoamentoParceiro, IDsProdutos);
+            foreach (var Produto in Produtos)
+                Produto.Periodos = await EscoamentoProdutoPeriodoDAO.GetListEscoamentoProdutoPeriodosAsync(Produto.IDEscoamentoProduto);
+            return Produtos;
         }
 
         public void Excluir(long IDREscoamentoProduto)

@@ -101,7 +101,9 @@ namespace CRM.Regras.regras
         /// </summary>
         public Produto Get(long IDProduto, bool CarregaDependencias)
         {
-            return GetAsync(IDProduto, CarregaDependencias).GetAwaiter().GetResult();
+            // Off the caller's context: a list row binding it on the UI thread waited for its own
+            // continuations.
+            return Task.Run(() => GetAsync(IDProduto, CarregaDependencias)).GetAwaiter().GetResult();
         }
 
         /// <summary>

@@ -5,6 +5,9 @@ using System.Threading.Tasks;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.domain.solicitacao;
 using com.pelnedex.crm.domain.solicitacaonivelpriorizacao;
+using com.pelnedex.crm.domain.solicitacaostatus;
+using com.pelnedex.crm.arquitetura.repository.solicitacaostatus;
+using com.pelnedex.crm.utils.enuns;
 
 namespace com.pelnedex.crm.arquitetura.repository.solicitacao
 {
@@ -110,6 +113,16 @@ namespace com.pelnedex.crm.arquitetura.repository.solicitacao
         public bool Salvar(Solicitacao solicitacao)
         {
             bool inserir = solicitacao.IDSolicitacao <= 0 || !ExisteSolicitacao(solicitacao.IDSolicitacao);
+            if (inserir)
+            {
+                // A new request is the logged-in user's, made by them at their branch.
+                if (solicitacao.IDUsuario <= 0)
+                    solicitacao.IDUsuario = MobileContext.Instance.getIdUsuario();
+                if (solicitacao.IDUsuarioCriador <= 0)
+                    solicitacao.IDUsuarioCriador = MobileContext.Instance.getIdUsuario();
+                if (solicitacao.IDFilial <= 0)
+                    solicitacao.IDFilial = MobileContext.Instance.getIdFilial();
+            }
             solicitacao.DataUltimaAtualizacao = DateTime.Now;
             object[] valores =
             {
@@ -133,8 +146,18 @@ namespace com.pelnedex.crm.arquitetura.repository.solicitacao
                 {
                     solicitacao.DataHoraCadastro = DateTime.Now;
                 }
-                return Insert("INSERT INTO SOLICITACAO (IDSOLICITACAO, DATAHORACADASTRO, " + colunas + ") VALUES (?, ?, " + string.Join(", ", valores.Select(v => "?")) + ")",
-                              new object[] { solicitacao.IDSolicitacao, solicitacao.DataHoraCadastro }.Concat(valores).ToArray()) == 1;
+                if (Insert("INSERT INTO SOLICITACAO (IDSOLICITACAO, DATAHORACADASTRO, " + colunas + ") VALUES (?, ?, " + string.Join(", ", valores.Select(v => "?")) + ")",
+                           new object[] { solicitacao.IDSolicitacao, solicitacao.DataHoraCadastro }.Concat(valores).ToArray()) != 1)
+                    return false;
+                if (solicitacao.IDSolicitacaoStatus > 0)
+                    return true;
+                // It starts open: its first status row becomes its current status.
+                var status = new SolicitacaoStatus { IDSolicitacao = solicitacao.IDSolicitacao, IDStatusSolicitacao = (long)DCStatusSolicitacao.Aberta, Descricao = solicitacao.DescricaoSolicitacaoStatus };
+                if (!SolicitacaoStatusRepository.Instance.Salvar(status))
+                    return false;
+                solicitacao.IDSolicitacaoStatus = status.IDSolicitacaoStatus;
+                solicitacao.IDStatusSolicitacao = status.IDStatusSolicitacao;
+                return true;
             }
 
             return Execute("UPDATE SOLICITACAO SET " + string.Join(", ", colunas.Split(',').Select(c => c.Trim() + " = ?")) + " WHERE IDSOLICITACAO = ?",

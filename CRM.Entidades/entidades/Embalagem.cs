@@ -18,5 +18,7 @@ namespace CRM.Entidades.entidades
         /// <summary>Discount per kilogram that the packaging gives on a quotation item.</summary>
         [NotMapped]
         public decimal? Desconto { get; set; }
+
+        public override string ToString() => Descricao;
     }
 }

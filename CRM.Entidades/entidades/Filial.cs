@@ -38,5 +38,7 @@ namespace CRM.Entidades.entidades
         /// <summary>The point the distance to this record is measured to, when one is known.</summary>
         [NotMapped]
         public PontoLocalizacao PontoLocalizacao { get; set; }
+
+        public override string ToString() => Descricao;
     }
 }

@@ -9,7 +9,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDFLUXODEATIVIDADEETAPA")]
         public long IDFluxoDeAtividadeEtapa { get; set; }
-        [NotMapped]
+        [Column("COR")]
         public string Cor { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }

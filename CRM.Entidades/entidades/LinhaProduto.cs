@@ -17,5 +17,7 @@ namespace CRM.Entidades.entidades
         public string Codigo { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
+
+        public override string ToString() => Descricao;
     }
 }

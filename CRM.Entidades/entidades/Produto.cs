@@ -83,6 +83,9 @@ namespace CRM.Entidades.entidades
         public string Maquinario { get; set; }
         [Column("MARCA")]
         public string Marca { get; set; }
+        /// <summary>The product is a raw material of the fertilizer formulator (null counts as one).</summary>
+        [Column("MATERIAPRIMA")]
+        public bool? MateriaPrima { get; set; }
         [Column("NATUREZAFISICA")]
         public string Naturezafisica { get; set; }
         [Column("NOME")]

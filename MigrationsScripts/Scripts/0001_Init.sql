@@ -7009,6 +7009,86 @@ CREATE TRIGGER CRMSYNC_DELETE_competenciacomissao AFTER DELETE
                                         END;
 
 
+CREATE TABLE "composicaoprodutoformulador" (
+    "idcomposicaoprodutoformulador" INTEGER NOT NULL CONSTRAINT "PK_composicaoprodutoformulador" PRIMARY KEY AUTOINCREMENT,
+    "idproduto" INTEGER NOT NULL,
+    "n" TEXT NULL,
+    "pcna" TEXT NULL,
+    "k" TEXT NULL,
+    "zn" TEXT NULL,
+    "b" TEXT NULL,
+    "ca" TEXT NULL,
+    "s" TEXT NULL,
+    "mo" TEXT NULL,
+    "mn" TEXT NULL,
+    "cu" TEXT NULL,
+    "ptot" TEXT NULL,
+    "ph2o" TEXT NULL,
+    "pacd" TEXT NULL,
+    "mg" TEXT NULL,
+    "si" TEXT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
+    "synchronization_key" varchar(40) NULL,
+    "synced" INTEGER NOT NULL DEFAULT (0)
+);
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_INSERT_composicaoprodutoformulador;
+
+
+CREATE TRIGGER CRMSYNC_INSERT_composicaoprodutoformulador BEFORE INSERT 
+                                            ON "composicaoprodutoformulador" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('composicaoprodutoformulador', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'composicaoprodutoformulador';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_composicaoprodutoformulador;
+
+
+CREATE TRIGGER CRMSYNC_UPDATE_composicaoprodutoformulador BEFORE UPDATE 
+                                            ON "composicaoprodutoformulador" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                UPDATE composicaoprodutoformulador
+                                                SET UPDATED_AT = datetime('now','localtime'),
+                                                    SYNCED=0
+                                                WHERE idcomposicaoprodutoformulador = OLD.idcomposicaoprodutoformulador;
+
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('composicaoprodutoformulador', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'composicaoprodutoformulador';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_DELETE_composicaoprodutoformulador;
+
+
+CREATE TRIGGER CRMSYNC_DELETE_composicaoprodutoformulador AFTER DELETE 
+                                        ON "composicaoprodutoformulador" FOR EACH ROW
+                                        WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                             AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
+                                        BEGIN
+                                            INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'composicaoprodutoformulador',datetime('now','localtime'));
+                                        END;
+
+
 CREATE TABLE "condicaodepagamento" (
     "idcondicaodepagamento" INTEGER NOT NULL CONSTRAINT "PK_condicaodepagamento" PRIMARY KEY AUTOINCREMENT,
     "acrescimodepostergacao" TEXT NULL,
@@ -23382,6 +23462,7 @@ CREATE TRIGGER CRMSYNC_DELETE_fluxodeatividadeacompanhamentovistoria AFTER DELET
 
 CREATE TABLE "fluxodeatividadeetapa" (
     "idfluxodeatividadeetapa" INTEGER NOT NULL CONSTRAINT "PK_fluxodeatividadeetapa" PRIMARY KEY AUTOINCREMENT,
+    "cor" TEXT NULL,
     "descricao" TEXT NULL,
     "idfluxodeatividade" INTEGER NULL,
     "ordem" INTEGER NULL,
@@ -41301,6 +41382,7 @@ CREATE TABLE "produto" (
     "ippobservacao" TEXT NULL,
     "maquinario" NUMERIC NULL,
     "marca" TEXT NULL,
+    "materiaprima" INTEGER NULL,
     "naturezafisica" TEXT NULL,
     "nome" TEXT NULL,
     "peso" TEXT NOT NULL,

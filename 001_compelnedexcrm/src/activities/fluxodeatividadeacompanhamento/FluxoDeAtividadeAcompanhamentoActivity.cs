@@ -74,7 +74,7 @@ namespace com.pelnedex.crm.activities.fluxodeatividadeacompanhamento
 
         private async void OvTXT_Safra_Click(object sender, EventArgs e)
         {
-            var safras = await DroidUtils.EditText<List<Safra>>(async () => await new SafraBO().GetListPorFluxoDeAtividadeAsync(), sender, true);
+            var safras = await DroidUtils.EditText<List<Safra>>(async () => await new SafraBO().GetListPorGrupoEmpresarialAsync(), sender, true);
             abreSeletorPopupLimitado(GetString(Resource.String.safra_txt), safras, (View)sender, (s1, e1) =>
             {
                 safra = ObjectTypeHelper.Cast<Safra>(e1.Parent.GetItemAtPosition(e1.Position));

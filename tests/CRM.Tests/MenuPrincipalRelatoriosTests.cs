@@ -24,7 +24,8 @@ namespace CRM.Tests
             var nada = new string[0];
             var entradas = new (string item, string abre, string[] entra, string mostra, string[] sai)[]
             {
-                ("SOLMERA", "CRM_Arquivos/SOLMERA_", nada, null, nada),
+                // The report is of the partner picked (the menu names none).
+                ("SOLMERA", "CRM_Arquivos/SOLMERA_", new[] { "pick LV_Itens 0" }, null, nada),
                 ("SOLMERA Pecuária", "CRM_Arquivos/SOLMERAPecuaria_", nada, null, nada),
                 ("Consulta de comissões", "acompanhamentocomissoes.ConsultaAcompanhamentoComissoesActivity", nada, "0 Comissão paga adiantada em ", new[] { "back" }),
                 ("Aniversariantes", "aniversariantes.ConsultaAniversariantesActivity", nada, "Produtor Relatorios", new[] { "back" }),

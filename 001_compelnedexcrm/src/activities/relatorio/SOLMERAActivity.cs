@@ -4,7 +4,10 @@ using System.IO;
 using System.Threading.Tasks;
 using Android.App;
 using Android.Content.PM;
+using Android.Views;
 using com.pelnedex.crm.arquitetura.cm.geral;
+using com.pelnedex.crm.arquitetura.repository.parceiro;
+using com.pelnedex.crm.domain.parceiro;
 using com.pelnedex.crm.arquitetura.repository.servicoatendimento;
 using com.pelnedex.crm.domain.servicoatendimento;
 using com.pelnedex.crm.utils;
@@ -18,7 +21,7 @@ namespace com.pelnedex.crm.activities.relatorio
     /// CRM_Arquivos folder: CriarRelatorio builds it and gives back the file's path, GetContent
     /// reads the file for the e-mail attachment. Opened as a screen (main menu, a lead's timeline with
     /// IDLEAD, or IDPARCEIRO) it reports the user's services with pictures of that partner or lead
-    /// and shows the PDF.
+    /// and shows the PDF; from the main menu, of the partner the user picks.
     /// </summary>
     [Activity(Label = "SOLMERAActivity", ConfigurationChanges = ConfigChanges.Orientation | ConfigChanges.ScreenSize)]
     public class SOLMERAActivity : CRMActivity
@@ -28,11 +31,28 @@ namespace com.pelnedex.crm.activities.relatorio
 
         private readonly Activity context;
 
-        protected override void OnCreate(global::Android.OS.Bundle bundle)
+        protected override async void OnCreate(global::Android.OS.Bundle bundle)
         {
             base.OnCreate(bundle);
             long? IDLead = long.TryParse(Intent.GetStringExtra("IDLEAD"), out long lead) ? lead : (long?)null;
             long IDParceiro = Intent.GetLongExtra("IDPARCEIRO", 0);
+            if (IDLead != null || IDParceiro != 0)
+            {
+                Gerar(IDParceiro, IDLead);
+                return;
+            }
+
+            // The main menu names no partner: the user picks one of theirs, as on the other
+            // partner screens, and the report is of that partner; closing the picker leaves.
+            var parceiros = await ParceiroRepository.Instance.FindParceirosDoUsuarioSuperiorAsync(null, null, true, null, 200);
+            abreSeletorPopup<DBNull>(MobileContext.Instance.getNomenclaturaProdutor(GetString(Resource.String.default_partner_terminology)), parceiros, (View)null, (s1, e1) =>
+            {
+                Gerar(ObjectTypeHelper.Cast<Parceiro>(e1.Parent.GetItemAtPosition(e1.Position)).idParceiro, null);
+            }, eventoFechar: (s1, e1) => Finish());
+        }
+
+        private void Gerar(long IDParceiro, long? IDLead)
+        {
             ExibirProgressBar(true);
             Task.Run(async () =>
             {

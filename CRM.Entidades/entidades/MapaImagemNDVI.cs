@@ -16,7 +16,7 @@ namespace CRM.Entidades.entidades
         public string Histograma { get; set; }
         [Column("IDMAPASOLICITACAOIMAGEMNDVI")]
         public long IDMapaSolicitacaoImagemNDVI { get; set; }
-        [NotMapped]
+        [Column("IMAGEM")]
         public byte[] Imagem { get; set; }
     }
 }

@@ -30649,6 +30649,7 @@ CREATE TABLE "mapaimagemndvi" (
     "datahoraimagem" TEXT NOT NULL,
     "histograma" TEXT NULL,
     "idmapasolicitacaoimagemndvi" INTEGER NOT NULL,
+    "imagem" BLOB NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),

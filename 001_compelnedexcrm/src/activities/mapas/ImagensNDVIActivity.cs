@@ -180,7 +180,11 @@ namespace com.pelnedex.crm.activities.mapas
             FindViewById<ImageButton>( Resource.Id.ibGraficoNDVITexto ).Click += MostrarGrafico;
 
             InicializaMap();
-            await PreencheTela();
+            // Without a field there is nothing to show: the filters open first.
+            if( Filtros.TalhaoFisicoEntidade == null )
+                this.AbrirFiltros( this.Class.SimpleName );
+            else
+                await PreencheTela();
         }
 
         private void MostrarGrafico( object sender, EventArgs e )

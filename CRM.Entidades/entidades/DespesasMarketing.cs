@@ -15,5 +15,7 @@ namespace CRM.Entidades.entidades
         public string Descricao { get; set; }
         [Column("IDDESPESAMARKETING")]
         public long? IDDespesaMarketing { get; set; }
+
+        public override string ToString() => Descricao;
     }
 }

@@ -10,10 +10,13 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDSOLICITACAOREEMBOLSODESPESAS")]
         public long IDSolicitacaoReembolsoDespesas { get; set; }
-        [NotMapped]
+        [Column("DATA")]
         public DateTime Data { get; set; }
+        /// <summary>The marketing expense (DESPESASMARKETING.IDDESPESAMARKETING) the row is of.</summary>
+        [Column("IDDESPESAMARKETING")]
+        public long? IDDespesaMarketing { get; set; }
         [NotMapped]
-        public Despesa DespesasEntidade { get; set; }
+        public DespesasMarketing DespesasEntidade { get; set; }
         [Column("IDSOLICITACAOREEMBOLSO")]
         public long? IDSolicitacaoReembolso { get; set; }
         [Column("IDSOLICITACAOREEMBOLSOGERAL")]

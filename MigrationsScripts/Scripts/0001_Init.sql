@@ -54626,6 +54626,8 @@ CREATE TRIGGER CRMSYNC_DELETE_solicitacaoreembolsobloqueioetapaaprovacao AFTER D
 
 CREATE TABLE "solicitacaoreembolsodespesas" (
     "idsolicitacaoreembolsodespesas" INTEGER NOT NULL CONSTRAINT "PK_solicitacaoreembolsodespesas" PRIMARY KEY AUTOINCREMENT,
+    "data" TEXT NOT NULL,
+    "iddespesamarketing" INTEGER NULL,
     "idsolicitacaoreembolso" INTEGER NULL,
     "idsolicitacaoreembolsogeral" INTEGER NULL,
     "investimentototal" TEXT NULL,

@@ -62,6 +62,9 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.reembolsoDespesas
             {
                 long idGeral = container.Geral.IDSolicitacaoReembolsoGeral;
                 container.Geral.Despesas = new SolicitacaoReembolsoDespesasDAO().GetSolicitacaoReembolsoDespesasByGeral(idGeral);
+                // Each expense with its marketing expense, whose description its card shows.
+                var despesasMarketingDAO = new DespesasMarketingDAO();
+                container.Geral.Despesas.ForEach(d => d.DespesasEntidade = d.IDDespesaMarketing.HasValue ? despesasMarketingDAO.Get(d.IDDespesaMarketing.Value) : null);
                 container.Geral.Produtos = new SolicitacaoReembolsoProdutosDAO().GetListProdutosByGeral(idGeral);
                 container.Geral.Palestrantes = new SolicitacaoReembolsoPalestrantesDAO().GetPalestrantesByIDSolicitacaoReembolsoGeral(idGeral);
             }

@@ -16,7 +16,7 @@ using CRM.Entidades.entidades;
 namespace com.pelnedex.crm.com.pelnedex.crm.activities.reembolsoDespesas
 {
     /// <summary>
-    /// The expenses of the request being edited (ReembolsoDespesasController.ContainerReembolsoDespesas); the adapter removes rows and calls onEvent, which refills the list. A tap opens the expense's attachments.
+    /// The expenses of the request being edited (ReembolsoDespesasController.ContainerReembolsoDespesas); the adapter removes rows and calls onEvent, which refills the list. A tap opens the expense's attachments; the add action opens a new expense (ReembolsoDespesasDespesaActivity).
     /// </summary>
     [Activity(Label = "ReembolsoDespesasDespesasListagemActivity", ConfigurationChanges = ConfigChanges.KeyboardHidden | ConfigChanges.Orientation | ConfigChanges.ScreenSize)]
     public class ReembolsoDespesasDespesasListagemActivity : CRMActivity, ReembolsoDespesasDespesasListagemAdapter.EventListener
@@ -53,6 +53,27 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.reembolsoDespesas
         {
             PreencherLista();
             return Task.CompletedTask;
+        }
+
+        public override bool OnCreateOptionsMenu(IMenu menu)
+        {
+            if (FechandoActivity()) return false;
+            MenuInflater.Inflate(Resource.Menu.reembolso_despesas_lista_menu, menu);
+            menu.FindItem(Resource.Id.menu_add_registro).SetVisible(!ReembolsoDespesasController.IsVisualizando);
+            return base.OnCreateOptionsMenu(menu);
+        }
+
+        public override bool OnOptionsItemSelected(IMenuItem item)
+        {
+            if (item.ItemId == Resource.Id.menu_add_registro)
+                StartActivityForResult(new Intent(this, typeof(ReembolsoDespesasDespesaActivity)), 0);
+            return base.OnOptionsItemSelected(item);
+        }
+
+        protected override void OnActivityResult(int requestCode, Result resultCode, Intent data)
+        {
+            base.OnActivityResult(requestCode, resultCode, data);
+            PreencherLista();
         }
     }
 }

@@ -37,7 +37,7 @@ namespace com.pelnedex.crm.arquitetura.regras.agendatrabalho
 
                 foreach (var parc in listParceiro)
                 {
-                    var novaAgenda = new Agenda();
+                    var novaAgenda = new Agenda { idUsuario = MobileContext.Instance.getIdUsuario(), idUsuarioAgendador = MobileContext.Instance.getIdUsuario(), idFilial = MobileContext.Instance.getIdFilial() };
                     novaAgenda.idParceiro = parc.idParceiro;
                     novaAgenda.idLocal = parc.idLocalPadrao;
                     try
@@ -134,17 +134,15 @@ namespace com.pelnedex.crm.arquitetura.regras.agendatrabalho
 
                 foreach (var parc in listLocais)
                 {
-                    var novaAgenda = new Agenda();
+                    var novaAgenda = new Agenda { idUsuario = MobileContext.Instance.getIdUsuario(), idUsuarioAgendador = MobileContext.Instance.getIdUsuario(), idFilial = MobileContext.Instance.getIdFilial() };
                     // Once set, data keeps the same value for every remaining location.
                     data = data != null ? (DateTime?)data : Contexto.Instance.DataHoraAtual;
                     novaAgenda.descricao = parc.Parceiro;
                     novaAgenda.idParceiro = parc.IDParceiro;
                     novaAgenda.idLocal = parc.IDLocal;
                     novaAgenda.local = parc.Local;
-                    // The date is written as dd/MM/yyyy and parsed back with the current culture,
-                    // so parsing relies on that culture accepting day-first dates.
-                    novaAgenda.dataHoraInicio = Convert.ToDateTime(data.Value.ToString("dd/MM/yyyy") + " " + horario_inicio_trabalho);
-                    novaAgenda.dataHoraFim = Convert.ToDateTime(data.Value.ToString("dd/MM/yyyy") + " " + horario_fim_trabalho);
+                    novaAgenda.dataHoraInicio = Convert.ToDateTime(data.Value.ToShortDateString() + " " + horario_inicio_trabalho);
+                    novaAgenda.dataHoraFim = Convert.ToDateTime(data.Value.ToShortDateString() + " " + horario_fim_trabalho);
                     novaAgenda.pendente = true;
 
                     // The location's opportunity is attached only when the service requires one.

@@ -109,6 +109,15 @@ namespace com.pelnedex.crm.activities.agenda
 
             nova.IDLead = LongExtra("IDLead");
             nova.IDSolicitacaoDeVisita = LongExtra("IDSolicitacaoDeVisita");
+            // A visit request is scheduled for its partner and farm.
+            var solicitacao = nova.IDSolicitacaoDeVisita.HasValue ? new CRM.Regras.regras.SolicitacaoDeVisitaBO().Get(nova.IDSolicitacaoDeVisita.Value) : null;
+            if (solicitacao != null)
+            {
+                nova.idParceiro = solicitacao.IDParceiro;
+                nova.parceiro_nome = solicitacao.NomeParceiro;
+                nova.idLocal = solicitacao.IDLocal;
+                nova.local_nome = solicitacao.IDLocal.HasValue ? LocalRepository.Instance.GetPorID(solicitacao.IDLocal.Value)?.descLocal : null;
+            }
             nova.idServico = LongExtra("IDServico");
 
             // Opportunity screens send the id as an int ("idOportunidade") or, from the alert, as

@@ -26,9 +26,9 @@ namespace CRM.Tests
                 var passos = new List<string>();
                 contexto.Migrate((mensagem, total) => passos.Add(mensagem + " " + total), _ => passos.Add("script"));
 
-                Assert.Equal(new[] { "Atualizando o banco de dados... 1", "script" }, passos);
+                Assert.Equal(new[] { "Atualizando o banco de dados... 2", "script", "script" }, passos);
                 Assert.False(contexto.IsMigrationPending());
-                Assert.Equal(new List<string> { "0001_INIT" }, contexto.ListExecutedMigrations());
+                Assert.Equal(new List<string> { "0001_INIT", "20220309173827_V93_1" }, contexto.ListExecutedMigrations());
 
                 using var conexao = new SqliteConnection("Data Source=" + arquivo);
                 conexao.Open();

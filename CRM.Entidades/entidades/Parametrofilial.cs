@@ -16,6 +16,6 @@ namespace CRM.Entidades.entidades
         [Column("IDPARAMETRO")]
         public long? IDParametro { get; set; }
         [Column("VALOR")]
-        public decimal? Valor { get; set; }
+        public string Valor { get; set; }
     }
 }

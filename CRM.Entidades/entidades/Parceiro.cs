@@ -47,8 +47,8 @@ namespace CRM.Entidades.entidades
         public string Descricao { get; set; }
         [NotMapped]
         public int DiasVencidos { get; set; }
-        [Column("ELIMINADO")]
-        public bool? Eliminado { get; set; }
+        [Column("ELIMINADO")] [SqliteDefault("0")]
+        public bool Eliminado { get; set; }
         [Column("FACEBOOK")]
         public string Facebook { get; set; }
         [Column("HOMEPAGE")]

@@ -49,7 +49,7 @@ namespace CRM.Entidades.entidades
         [Column("ORGAOEXPEDIDOR")]
         public string Orgaoexpedidor { get; set; }
         [Column("PESSOAPOLITICAMENTEEXPOSTA")]
-        public long PessoaPoliticamenteExposta { get; set; }
+        public long? PessoaPoliticamenteExposta { get; set; }
         [Column("RENDAMENSAL")]
         public decimal? Rendamensal { get; set; }
         [Column("TIMEFUTEBOL")]
@@ -79,7 +79,7 @@ namespace CRM.Entidades.entidades
         [Column("RG")]
         public string rg { get; set; }
         [Column("SEXO")]
-        public decimal sexo { get; set; }
+        public decimal? sexo { get; set; }
         [Column("CHAVEERP")]
         public string ChaveERP { get; set; }
         [Column("OPERADORACELULAR")]

@@ -55,10 +55,14 @@ namespace CRM.Entidades
             return Enum.GetValues(typeof(T)).Cast<T>().FirstOrDefault();
         }
 
+        /// <summary>
+        /// A blank e-mail passes (the forms check it even where the field is hidden or optional;
+        /// their own validation makes it required).
+        /// </summary>
         public static bool ValidaEmail(string email)
         {
             if (string.IsNullOrWhiteSpace(email))
-                return false;
+                return true;
             return Regex.IsMatch(email.Trim(), @"^[^@\s]+@[^@\s]+\.[^@\s]+$");
         }
 

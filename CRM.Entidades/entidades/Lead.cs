@@ -32,7 +32,7 @@ namespace CRM.Entidades.entidades
         [Column("ENDERECO")]
         public string Endereco { get; set; }
         [NotMapped]
-        public EtapaLead EtapaLeadEntidade { get; set; }
+        public EtapaLead EtapaLeadEntidade { get; set; } = new EtapaLead();
         [Column("FACEBOOK")]
         public string Facebook { get; set; }
         [Column("HOMEPAGE")]
@@ -56,11 +56,11 @@ namespace CRM.Entidades.entidades
         [Column("INSTAGRAM")]
         public string Instagram { get; set; }
         [NotMapped]
-        public List<LeadAnexo> LeadAnexos { get; set; }
+        public List<LeadAnexo> LeadAnexos { get; set; } = new List<LeadAnexo>();
         [NotMapped]
-        public List<LeadInformacoesAdicionais> LeadInformacoesAdicionais { get; set; }
+        public List<LeadInformacoesAdicionais> LeadInformacoesAdicionais { get; set; } = new List<LeadInformacoesAdicionais>();
         [NotMapped]
-        public List<LeadProduto> LeadProdutos { get; set; }
+        public List<LeadProduto> LeadProdutos { get; set; } = new List<LeadProduto>();
         [Column("LINKEDIN")]
         public string Linkedin { get; set; }
         [Column("NOME")]

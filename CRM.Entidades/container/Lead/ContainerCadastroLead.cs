@@ -10,6 +10,6 @@ namespace CRM.Entidades.container.Lead
         public int BloquearEdicaoCPFCNPJ { get; set; }
         public int UtilizaRUC { get; set; }
         public entidades.Lead Lead { get; set; }
-        public List<ItemDCTimeLineLead> LinhaDoTempo { get; set; }
+        public List<ItemDCTimeLineLead> LinhaDoTempo { get; set; } = new List<ItemDCTimeLineLead>();
     }
 }

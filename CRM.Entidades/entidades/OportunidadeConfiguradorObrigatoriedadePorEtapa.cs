@@ -5,14 +5,12 @@ using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
-    [Table("OPORTUNIDADECONFIGURADOROBRIGATORIEDADEPORETAPA")]
+    [Table("OPORTUNIDADECONFIGOBRIGATORIEDADEETAPA")]
     public class OportunidadeConfiguradorObrigatoriedadePorEtapa : SyncEntity
     {
-        [Key] [Column("IDOPORTUNIDADECONFIGURADOROBRIGATORIEDADEPORETAPA")]
-        public long IDOportunidadeConfiguradorObrigatoriedadePorEtapa { get; set; }
-        [NotMapped]
+        [Column("ATIVO")]
         public int Ativo { get; set; }
-        [Column("IDOPORTUNIDADECONFIGOBRIGATORIEDADEETAPA")]
+        [Key] [Column("IDOPORTUNIDADECONFIGOBRIGATORIEDADEETAPA")]
         public long IDOportunidadeConfigObrigatoriedadeEtapa { get; set; }
         [Column("IDOPORTUNIDADEFUNILETAPA")]
         public long IDOportunidadeFuniletapa { get; set; }

@@ -33152,9 +33152,9 @@ CREATE TRIGGER CRMSYNC_DELETE_oportunidade_produto AFTER DELETE
                                         END;
 
 
-CREATE TABLE "oportunidadeconfiguradorobrigatoriedadeporetapa" (
-    "idoportunidadeconfiguradorobrigatoriedadeporetapa" INTEGER NOT NULL CONSTRAINT "PK_oportunidadeconfiguradorobrigatoriedadeporetapa" PRIMARY KEY AUTOINCREMENT,
-    "idoportunidadeconfigobrigatoriedadeetapa" INTEGER NOT NULL,
+CREATE TABLE "oportunidadeconfigobrigatoriedadeetapa" (
+    "idoportunidadeconfigobrigatoriedadeetapa" INTEGER NOT NULL CONSTRAINT "PK_oportunidadeconfigobrigatoriedadeetapa" PRIMARY KEY AUTOINCREMENT,
+    "ativo" INTEGER NOT NULL,
     "idoportunidadefuniletapa" INTEGER NOT NULL,
     "oportunidadecontato" INTEGER NOT NULL,
     "oportunidadelocal" INTEGER NOT NULL,
@@ -33174,57 +33174,57 @@ CREATE TABLE "oportunidadeconfiguradorobrigatoriedadeporetapa" (
 );
 
 
-DROP TRIGGER IF EXISTS CRMSYNC_INSERT_oportunidadeconfiguradorobrigatoriedadeporetapa;
+DROP TRIGGER IF EXISTS CRMSYNC_INSERT_oportunidadeconfigobrigatoriedadeetapa;
 
 
-CREATE TRIGGER CRMSYNC_INSERT_oportunidadeconfiguradorobrigatoriedadeporetapa BEFORE INSERT 
-                                            ON "oportunidadeconfiguradorobrigatoriedadeporetapa" FOR EACH ROW
+CREATE TRIGGER CRMSYNC_INSERT_oportunidadeconfigobrigatoriedadeetapa BEFORE INSERT 
+                                            ON "oportunidadeconfigobrigatoriedadeetapa" FOR EACH ROW
                                             WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
                                             BEGIN
                                                 INSERT OR IGNORE INTO controlesincronizacao 
                                                         (table_name, local_timestamp,local_synced) 
-                                                    VALUES ('oportunidadeconfiguradorobrigatoriedadeporetapa', datetime('now','localtime'),0);
+                                                    VALUES ('oportunidadeconfigobrigatoriedadeetapa', datetime('now','localtime'),0);
                                                     
                                                 UPDATE controlesincronizacao
                                                     SET local_timestamp = datetime('now','localtime'),
                                                         local_synced = 0
-                                                    WHERE table_name = 'oportunidadeconfiguradorobrigatoriedadeporetapa';
+                                                    WHERE table_name = 'oportunidadeconfigobrigatoriedadeetapa';
                                             END;
 
 
-DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_oportunidadeconfiguradorobrigatoriedadeporetapa;
+DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_oportunidadeconfigobrigatoriedadeetapa;
 
 
-CREATE TRIGGER CRMSYNC_UPDATE_oportunidadeconfiguradorobrigatoriedadeporetapa BEFORE UPDATE 
-                                            ON "oportunidadeconfiguradorobrigatoriedadeporetapa" FOR EACH ROW
+CREATE TRIGGER CRMSYNC_UPDATE_oportunidadeconfigobrigatoriedadeetapa BEFORE UPDATE 
+                                            ON "oportunidadeconfigobrigatoriedadeetapa" FOR EACH ROW
                                             WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
                                             BEGIN
-                                                UPDATE oportunidadeconfiguradorobrigatoriedadeporetapa
+                                                UPDATE oportunidadeconfigobrigatoriedadeetapa
                                                 SET UPDATED_AT = datetime('now','localtime'),
                                                     SYNCED=0
-                                                WHERE idoportunidadeconfiguradorobrigatoriedadeporetapa = OLD.idoportunidadeconfiguradorobrigatoriedadeporetapa;
+                                                WHERE idoportunidadeconfigobrigatoriedadeetapa = OLD.idoportunidadeconfigobrigatoriedadeetapa;
 
                                                 INSERT OR IGNORE INTO controlesincronizacao 
                                                         (table_name, local_timestamp,local_synced) 
-                                                    VALUES ('oportunidadeconfiguradorobrigatoriedadeporetapa', datetime('now','localtime'),0);
+                                                    VALUES ('oportunidadeconfigobrigatoriedadeetapa', datetime('now','localtime'),0);
                                                     
                                                 UPDATE controlesincronizacao
                                                     SET local_timestamp = datetime('now','localtime'),
                                                         local_synced = 0
-                                                    WHERE table_name = 'oportunidadeconfiguradorobrigatoriedadeporetapa';
+                                                    WHERE table_name = 'oportunidadeconfigobrigatoriedadeetapa';
                                             END;
 
 
-DROP TRIGGER IF EXISTS CRMSYNC_DELETE_oportunidadeconfiguradorobrigatoriedadeporetapa;
+DROP TRIGGER IF EXISTS CRMSYNC_DELETE_oportunidadeconfigobrigatoriedadeetapa;
 
 
-CREATE TRIGGER CRMSYNC_DELETE_oportunidadeconfiguradorobrigatoriedadeporetapa AFTER DELETE 
-                                        ON "oportunidadeconfiguradorobrigatoriedadeporetapa" FOR EACH ROW
+CREATE TRIGGER CRMSYNC_DELETE_oportunidadeconfigobrigatoriedadeetapa AFTER DELETE 
+                                        ON "oportunidadeconfigobrigatoriedadeetapa" FOR EACH ROW
                                         WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,'oportunidadeconfiguradorobrigatoriedadeporetapa',datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'oportunidadeconfigobrigatoriedadeetapa',datetime('now','localtime'));
                                         END;
 
 

@@ -176,11 +176,16 @@ namespace com.pelnedex.crm.activities.oportunidade
         /// </summary>
         public void AbreOportunidade(itFunil item)
         {
+            // The screen's first fill-in reads a site, contact or reseller id of 0 as none (before
+            // it reloads the stored opportunity), so the ids it has not loaded yet go as 0.
             OportunidadeActivity.oportunidade = new Oportunidade
             {
                 IDOportunidade = item.idOportunidade,
                 IDOportunidade_Funil = item.idFunil,
-                IDOportunidade_Funil_Etapa = item.idFunilEtapa
+                IDOportunidade_Funil_Etapa = item.idFunilEtapa,
+                IDLocal = 0,
+                IDContato = 0,
+                IDRevenda = 0
             };
 
             var intent = new Intent(this, typeof(OportunidadeActivity));

@@ -8,6 +8,7 @@ using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.com.pelnedex.crm.utils.DynamicInputsCore;
 using com.pelnedex.crm.arquitetura.repository.configuracao;
 using com.pelnedex.crm.arquitetura.repository.contato;
+using com.pelnedex.crm.arquitetura.repository.funil;
 using com.pelnedex.crm.arquitetura.repository.local;
 using com.pelnedex.crm.arquitetura.repository.oportunidade;
 using com.pelnedex.crm.arquitetura.repository.parceiro;
@@ -126,7 +127,70 @@ namespace com.pelnedex.crm.activities.oportunidade
             base.OnCreate(savedInstanceState);
             SetContentView(Resource.Layout.OportunidadeActivity);
 
+            // A visit's save prompt (position -1) opens a new opportunity of the visit's partner
+            // and site in the funnel chosen there (no contact or reseller yet: 0, as the fill-in
+            // reads them).
+            if (Intent.GetIntExtra("posicaoAtual", 0) == -1)
+            {
+                oportunidade = new global::com.pelnedex.crm.domain.oportunidade.Oportunidade
+                {
+                    IDOportunidade_Funil = Intent.GetIntExtra("idFunil", 0),
+                    IDParceiro = Intent.GetIntExtra("idParceiro", 0),
+                    IDLocal = Intent.GetIntExtra("idLocal", 0),
+                    IDContato = 0,
+                    IDRevenda = 0
+                };
+                Intent.PutExtra("newOportunidade", true);
+            }
+
             await PreparaTela();
+
+            // The funnel's stages as tabs, the opportunity's own stage (a new one starts at the
+            // first) marked, and its values in the form.
+            etapas = (await FunilRepository.Instance.findEtapaAsync(idFunil)).OrderBy(x => x.Ordem).ToList();
+            if (oportunidade.IDOportunidade_Funil_Etapa == 0 && etapas.Count > 0)
+                oportunidade.IDOportunidade_Funil_Etapa = etapas[0].IDOportunidade_Funil_Etapa;
+            posAtual = Math.Max(0, etapas.FindIndex(x => x.IDOportunidade_Funil_Etapa == oportunidade.IDOportunidade_Funil_Etapa));
+            PreencheCampos();
+            await PreencheEtapas(posAtual);
+        }
+
+        /// <summary>
+        /// The opportunity's own values in the form (client, site, contact and reseller are filled
+        /// by PreparaTela).
+        /// </summary>
+        private void PreencheCampos()
+        {
+            ovTXT_Codigo.Text = oportunidade.Codigo;
+            ovTXT_Descricao.Text = oportunidade.Descricao;
+            if (oportunidade.Valor.HasValue)
+                ovTXT_Valor.Text = String.Format(configMonetaria, "{0:C}", oportunidade.Valor.Value);
+            ovTXT_Data.Text = oportunidade.DataFechamentoEsperada?.ToShortDateString();
+            ovTXT_DataFaturamento.Text = oportunidade.DataPrevisaoFaturamento?.ToShortDateString();
+            ovTXT_Probabilidade.Text = oportunidade.ProbabilidadeDeFechamento?.ToString("0");
+            ovTXT_Situacao.Text = SituacaoAndroidOportunidade().FirstOrDefault(x => x.idSituacaoOportunidade == oportunidade.Situacao)?.descricao;
+        }
+
+        public override bool OnCreateOptionsMenu(IMenu menu)
+        {
+            MenuInflater.Inflate(Resource.Menu.menu_salvar, menu);
+            foreach (var id in new[] { Resource.Id.m_Salvar, Resource.Id.m_Excluir, Resource.Id.m_Relatorio, Resource.Id.m_Assinatura, Resource.Id.m_Imagem, Resource.Id.action_salvar, Resource.Id.menu_cancelar })
+                menu.FindItem(id)?.SetVisible(false);
+            return base.OnCreateOptionsMenu(menu);
+        }
+
+        /// <summary>
+        /// Saving first checks whether the save is blocked (ValidaSalvamento), then validates and
+        /// saves through SalvarOportunidade.
+        /// </summary>
+        public override bool OnOptionsItemSelected(IMenuItem item)
+        {
+            if (item.ItemId == Resource.Id.menu_salvar)
+            {
+                ValidaSalvamento();
+                return true;
+            }
+            return base.OnOptionsItemSelected(item);
         }
 
         // The opportunity form, inflated once: PreparaTela fills its fields while loading and

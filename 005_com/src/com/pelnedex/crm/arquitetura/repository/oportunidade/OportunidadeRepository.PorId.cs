@@ -16,12 +16,22 @@ namespace com.pelnedex.crm.arquitetura.repository.oportunidade
         }
 
         /// <summary>
-        /// The whole opportunity with this id (its products and services folded in); null when
-        /// there is none.
+        /// The whole opportunity with this id (its products and services folded in, its client,
+        /// site and contact loaded from their ids as the screen shows them); null when there is
+        /// none.
         /// </summary>
         public async Task<Oportunidade> getById(long idOportunidade)
         {
-            return (await GetOportunidadesSync(idOportunidade))?.FirstOrDefault();
+            var oportunidade = (await GetOportunidadesSync(idOportunidade))?.FirstOrDefault();
+            if (oportunidade == null)
+                return null;
+            if (oportunidade.IDParceiro != 0)
+                oportunidade.Parceiro = await parceiro.ParceiroRepository.Instance.GetParceiroPorId(oportunidade.IDParceiro) ?? oportunidade.Parceiro;
+            if ((oportunidade.IDLocal ?? 0) != 0)
+                oportunidade.Local = await local.LocalRepository.Instance.GetLocalPorIdAsync(oportunidade.IDLocal.Value) ?? oportunidade.Local;
+            if ((oportunidade.IDContato ?? 0) != 0)
+                oportunidade.Contato = await contato.ContatoRepository.Instance.getContatoPorIdAsync(oportunidade.IDContato.Value) ?? oportunidade.Contato;
+            return oportunidade;
         }
     }
 }

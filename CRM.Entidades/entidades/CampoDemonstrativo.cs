@@ -61,7 +61,7 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public long? IDPotencialNivelTecnologico { get; set; }
         [Column("IDPROPRIEDADE")]
-        public long IDPropriedade { get; set; }
+        public long? IDPropriedade { get; set; }
         [NotMapped]
         public long? IDRegiao { get; set; }
         [Column("IDSAFRA")]
@@ -79,9 +79,9 @@ namespace CRM.Entidades.entidades
         [Column("JUSTIFICATIVACANCELAMENTO")]
         public string JustificativaCancelamento { get; set; }
         [NotMapped]
-        public List<CampoDemonstrativoProduto> ListaProduto { get; set; }
+        public List<CampoDemonstrativoProduto> ListaProduto { get; set; } = new List<CampoDemonstrativoProduto>();
         [NotMapped]
-        public List<CampoDemonstrativoProdutoConcorrente> ListaProdutoConcorrente { get; set; }
+        public List<CampoDemonstrativoProdutoConcorrente> ListaProdutoConcorrente { get; set; } = new List<CampoDemonstrativoProdutoConcorrente>();
         [NotMapped]
         public string Observacao { get; set; }
         [Column("OBSERVACAORESULTADO")]
@@ -110,7 +110,7 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public Safra SafraEntidade { get; set; }
         [Column("SITUACAO")]
-        public CampoDemonstrativoStatus Situacao { get; set; }
+        public CampoDemonstrativoStatus Situacao { get; set; } = CampoDemonstrativoStatus.Rascunho;
         [Column("SITUACAOCAMPODEMONSTRATIVO")]
         public int? SituacaoCampoDemonstrativo { get; set; }
         [NotMapped]
@@ -142,9 +142,9 @@ namespace CRM.Entidades.entidades
         [NotMapped]
         public long IDMesoregiao { get { return IDRegiao ?? 0; } set { IDRegiao = value; } }
 
-        /// <summary>The sales channel, as IDParceiroCanal.</summary>
+        /// <summary>The sales channel, as IDParceiroCanal (0 for none).</summary>
         [NotMapped]
-        public long? idCanal { get { return IDParceiroCanal; } set { IDParceiroCanal = value; } }
+        public long idCanal { get { return IDParceiroCanal ?? 0; } set { IDParceiroCanal = value; } }
 
         /// <summary>The planting type, as IDTipoDePlantio (0 for none).</summary>
         [NotMapped]

@@ -59,7 +59,7 @@ namespace CRM.Regras.regras
             if (campo.IDSafra.HasValue)
                 campo.SafraEntidade = new SafraDAO(TransactionDB, Controller).Get(campo.IDSafra.Value, false);
             if (campo.IDPropriedade > 0)
-                campo.PropriedadeEntidade = new PropriedadeDAO(TransactionDB, Controller).Get(campo.IDPropriedade);
+                campo.PropriedadeEntidade = new PropriedadeDAO(TransactionDB, Controller).Get(campo.IDPropriedade.Value);
             if (campo.PropriedadeEntidade?.IDCidade > 0)
                 campo.CidadeEntidade = new CidadeDAO(TransactionDB, Controller).Get(campo.PropriedadeEntidade.IDCidade);
             campo.ListaProduto = await new CampoDemonstrativoProdutoDAO(TransactionDB, Controller).GetListPorCampoDemonstrativoAsync(IDCampoDemonstrativo);

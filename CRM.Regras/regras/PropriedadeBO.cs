@@ -35,9 +35,10 @@ namespace CRM.Regras.regras
             return PropriedadeDAO.Get(IDPropriedade);
         }
 
-        public System.Threading.Tasks.Task<Propriedade> GetAsync(long IDPropriedade)
+        /// <summary>The property; callers holding an optional property id pass it as it is (none: null).</summary>
+        public System.Threading.Tasks.Task<Propriedade> GetAsync(long? IDPropriedade)
         {
-            return PropriedadeDAO.GetAsync(IDPropriedade);
+            return PropriedadeDAO.GetAsync(IDPropriedade.GetValueOrDefault());
         }
 
         public System.Threading.Tasks.Task<Propriedade> GetPorDescricaoAsync(string descricao)

@@ -4400,7 +4400,7 @@ CREATE TABLE "campodemonstrativo" (
     "idfilial" INTEGER NOT NULL,
     "idparceiro" INTEGER NOT NULL,
     "idpedido" INTEGER NULL,
-    "idpropriedade" INTEGER NOT NULL,
+    "idpropriedade" INTEGER NULL,
     "idsafra" INTEGER NULL,
     "idusuariocadastro" INTEGER NOT NULL,
     "idusuarioresponsavel" INTEGER NULL,

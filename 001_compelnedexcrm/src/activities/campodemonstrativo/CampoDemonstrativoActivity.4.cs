@@ -126,7 +126,7 @@ namespace com.pelnedex.crm.activities.campodemonstrativo
         /// </summary>
         private async Task SetCpfCpnj(Parceiro parceiro)
         {
-            switch (parceiro.tipoPessoa)
+            switch (parceiro?.tipoPessoa)
             {
                 case 0:
                     var qcnpj = await new PessoaJuridicaBO(null, null).GetAsync(parceiro.IDParceiro);
@@ -259,6 +259,7 @@ namespace com.pelnedex.crm.activities.campodemonstrativo
             abreSeletorPopupLimitado(GetString(Resource.String.Safra), listaSafrasDisponiveis, sender as View, (s1, e1) =>
             {
                 var item = ObjectTypeHelper.Cast<Safra>(e1.Parent.GetItemAtPosition(e1.Position));
+                ovAUT_Safra_ItemClick(sender, e1);
 
                 // Picking a season clears the selected crop unless the crop field's text equals
                 // the chosen season's description.
@@ -371,7 +372,7 @@ namespace com.pelnedex.crm.activities.campodemonstrativo
             // The tax id is loaded before the name is shown and the producer field is enabled or
             // disabled.
             await SetCpfCpnj(ParceiroSelecionado);
-            ovTXT_Parceiro.Text = ParceiroSelecionado.nome;
+            ovTXT_Parceiro.Text = ParceiroSelecionado?.nome;
             ovTXT_Parceiro.Enabled = selecionada.estaPendente;
 
             // The property is optional on a record; without one, the property, address, phone and
@@ -394,17 +395,16 @@ namespace com.pelnedex.crm.activities.campodemonstrativo
                 }
             }
 
-            ovTXT_Email.Text = ParceiroSelecionado.email;
+            ovTXT_Email.Text = ParceiroSelecionado?.email;
 
             RegiaoSelecionada = new RegiaoBO(null, null).Get(selecionada.IDMesoregiao);
-            ovTXT_Regiao.Text = RegiaoSelecionada.Descricao;
+            ovTXT_Regiao.Text = RegiaoSelecionada?.Descricao;
             ovTXT_Regiao.Enabled = selecionada.estaPendente;
 
             VerificarCultivar(null, selecionada.OriginalIDCampodemoPath);
 
-            // idCanal is cast to long, so the record is assumed to always hold a channel.
             CanalSelecionado = new ParceiroCanalBO(null, null).GetParceiroCanal((long)selecionada.idCanal);
-            ovTXT_Canal.Text = CanalSelecionado.Descricao;
+            ovTXT_Canal.Text = CanalSelecionado?.Descricao;
             ovTXT_Canal.Enabled = selecionada.estaPendente;
 
             // A planting type id of 0 is treated as none selected, leaving that field empty and

@@ -47,8 +47,8 @@ namespace CRM.Regras.regras
         }
 
         /// <summary>
-        /// The field; with CarregaDependencias also its season, property and city, and its own and
-        /// competitors' products.
+        /// The field; with CarregaDependencias also its partner (with its person data), season,
+        /// property and city, and its own and competitors' products.
         /// </summary>
         public async Task<CampoDemonstrativo> GetAsync(long IDCampoDemonstrativo, bool CarregaDependencias)
         {
@@ -56,6 +56,12 @@ namespace CRM.Regras.regras
             if (campo == null || !CarregaDependencias)
                 return campo;
 
+            campo.ParceiroEntidade = await new ParceiroDAO(TransactionDB, Controller).GetPorIDAsync(campo.IDParceiro, true);
+            if (campo.ParceiroEntidade != null)
+            {
+                campo.ParceiroEntidade.pessoaFisica = await new PessoaFisicaDAO(TransactionDB, Controller).GetAsyncPorParceiro(campo.IDParceiro);
+                campo.ParceiroEntidade.pessoaJuridica = await new PessoaJuridicaDAO(TransactionDB, Controller).GetAsyncPorParceiro(campo.IDParceiro);
+            }
             if (campo.IDSafra.HasValue)
                 campo.SafraEntidade = new SafraDAO(TransactionDB, Controller).Get(campo.IDSafra.Value, false);
             if (campo.IDPropriedade > 0)

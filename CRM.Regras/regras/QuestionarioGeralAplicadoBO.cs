@@ -33,9 +33,44 @@ namespace CRM.Regras.regras
             return QuestionarioGeralAplicadoDAO.GetAsync(IDQuestionarioGeralAplicado);
         }
 
+        /// <summary>
+        /// Saves the applied questionnaire and, when its questions are loaded, the answers the
+        /// questionnaire screens hold in each question (ContainerQuestionarioGeralPreVisualizacao),
+        /// in place of the ones stored before.
+        /// </summary>
         public Task SalvarAsync(QuestionarioGeralAplicado QuestionarioGeralAplicado)
         {
-            return QuestionarioGeralAplicadoDAO.SalvarAsync(QuestionarioGeralAplicado);
+            var questoes = QuestionarioGeralAplicado.QuestionarioGeralEntidade?.listaQuestionarioGeralQuestao;
+            if (questoes == null)
+                return QuestionarioGeralAplicadoDAO.SalvarAsync(QuestionarioGeralAplicado);
+            return SalvarAsync(QuestionarioGeralAplicado, false, true, true, questoes.SelectMany(RespostasDaQuestao).ToList());
+        }
+
+        /// <summary>
+        /// A question's answers as stored: text, number, date (dd/MM/yyyy HH:mm:ss) and yes/no (1/0)
+        /// in Resposta, a chosen option (or each of several) by its id, a matrix by cell.
+        /// </summary>
+        private static IEnumerable<QuestionarioGeralAplicadoResposta> RespostasDaQuestao(QuestionarioGeralQuestao Questao)
+        {
+            var tela = Questao.ContainerQuestionarioGeralPreVisualizacao;
+            if (tela == null)
+                yield break;
+            string texto = tela.RespostaTexto
+                ?? tela.RespostaDecimal?.ToString(System.Globalization.CultureInfo.InvariantCulture)
+                ?? tela.RespostaData?.ToString("dd/MM/yyyy HH:mm:ss")
+                ?? (tela.RespostaBool.HasValue ? (tela.RespostaBool.Value ? "1" : "0") : null);
+            if (!string.IsNullOrEmpty(texto) || tela.RespostaOpcao != null)
+                yield return new QuestionarioGeralAplicadoResposta { IDQuestionarioGeralQuestao = Questao.IDQuestionarioGeralQuestao, Resposta = texto, IDQuestionarioGeralQuestaoOpcao = tela.RespostaOpcao?.IDQuestionarioGeralQuestaoOpcao };
+            foreach (var opcao in tela.ListRespostaOpcao ?? new List<QuestionarioGeralQuestaoOpcao>())
+                yield return new QuestionarioGeralAplicadoResposta { IDQuestionarioGeralQuestao = Questao.IDQuestionarioGeralQuestao, IDQuestionarioGeralQuestaoOpcao = opcao.IDQuestionarioGeralQuestaoOpcao, Resposta = opcao.DescricaoOpcao };
+            foreach (var celula in tela.ListRespostaMatriz ?? new List<ContainerQuestionarioGeralMatrizPreVisualizacao>())
+                yield return new QuestionarioGeralAplicadoResposta
+                {
+                    IDQuestionarioGeralQuestao = Questao.IDQuestionarioGeralQuestao,
+                    Idopcaolinhamatriz = celula.IDQuestionarioGeralQuestaoOpcaoLinha,
+                    Idopcaocolunamatriz = celula.IDQuestionarioGeralQuestaoOpcaoColuna,
+                    Resposta = celula.RespostaString ?? celula.Resposta?.ToString(System.Globalization.CultureInfo.InvariantCulture)
+                };
         }
 
         /// <summary>

@@ -18,7 +18,7 @@ namespace AndroidHost
     {
         const string Usage = @"commands:
   screen               the current activity's views, open dialogs, menus and the toasts since the last command
-  tap ID               tap a view (ID: its id name, ""its text"", or NAME@ROW for a view in a list row)
+  tap ID               tap a view (ID: its id name, ""its text"", its hint or content description, or NAME@ROW for a view in a list row)
   longtap ID [POSITION]  long-press a view, or a row of a list
   type ID TEXT         put TEXT into a text field (in a date dialog: type date YYYY-MM-DD; a search menu item: search TEXT)
   pick ID POSITION     pick a row of a list, spinner, auto-complete or radio group (expandable lists: G or G.C; action bar tabs: pick tabs N)
@@ -210,7 +210,8 @@ namespace AndroidHost
             int resId = id.StartsWith("android:") ? Device.Resources.Id("id", id) : Device.Resources.Id("id", id);
             var found = resId != 0 ? views.FirstOrDefault(v => v.Id == resId) : null;
             found = found ?? views.OfType<TextView>().FirstOrDefault(t => t.Text == id)
-                          ?? views.OfType<TextView>().FirstOrDefault(t => t.Hint == id);
+                          ?? views.OfType<TextView>().FirstOrDefault(t => t.Hint == id)
+                          ?? views.FirstOrDefault(v => v.ContentDescription == id);
             // a row of a list on screen by its text (the rows are drawn by the list's adapter)
             found = found ?? views.OfType<AdapterView>().SelectMany(l => Enumerable.Range(0, l.Count).Select(r => l.RowView(r)))
                           .SelectMany(Shown).OfType<TextView>().FirstOrDefault(t => t.Text == id);

@@ -9,21 +9,19 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDAVALIACAOTECNICAITEMPRODUTOAPLICADO")]
         public long IDAvaliacaoTecnicaItemProdutoAplicado { get; set; }
-        [Column("CAI")]
-        public string Cai { get; set; }
-        [NotMapped]
+        [Column("DESCRICAOPRODUTO")]
         public string DescricaoProduto { get; set; }
         [Column("IDAVALIACAOTECNICAITEMAPLICADO")]
         public long IDAvaliacaoTecnicaItemAplicado { get; set; }
-        [NotMapped]
+        [Column("IDPRODUTO")]
         public long? IDProduto { get; set; }
         [NotMapped]
         public Produto ProdutoEntidade { get; set; }
-        [NotMapped]
+        [Column("QUANTIDADE", TypeName = "NUMERIC")]
         public decimal Quantidade { get; set; }
-        [NotMapped]
+        [Column("VALORTOTAL", TypeName = "NUMERIC")]
         public decimal ValorTotal { get; set; }
-        [NotMapped]
+        [Column("VALORUNITARIO", TypeName = "NUMERIC")]
         public decimal ValorUnitario { get; set; }
     }
 }

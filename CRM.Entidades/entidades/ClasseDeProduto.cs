@@ -47,5 +47,6 @@ namespace CRM.Entidades.entidades
         public string Superiores { get; set; }
         [Column("LISTAREMFORNECEDORDOPARCEIRO")]
         public bool? ListarEmFornecedorDoParceiro { get; set; }
+        public override string ToString() => Descricao;
     }
 }

@@ -30,5 +30,7 @@ namespace CRM.Entidades.entidades
         public long? IDUsuarioCadastro { get; set; }
         [Column("MOTIVOBAIXA")]
         public string MotivoBaixa { get; set; }
+        [Column("CHAVEERP")]
+        public string ChaveERP { get; set; }
     }
 }

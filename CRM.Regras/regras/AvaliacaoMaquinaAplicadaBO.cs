@@ -25,8 +25,8 @@ namespace CRM.Regras.regras
         }
 
         /// <summary>
-        /// The evaluation; with CarregarDependencias also its configurator, machine, partner and
-        /// technical evaluation.
+        /// The evaluation; with CarregarDependencias also its configurator, machine (with its
+        /// product), requesting user, partner, branch and technical evaluation.
         /// </summary>
         public async Task<AvaliacaoMaquinaAplicada> GetAsync(long IDAvaliacaoMaquinaAplicada, bool CarregarDependencias = false)
         {
@@ -35,7 +35,11 @@ namespace CRM.Regras.regras
                 return avaliacao;
             avaliacao.ConfiguradorAvaliacaoEntidade = await new ConfiguradorAvaliacaoDAO(TransactionDB, Controller).GetGenericAsync(avaliacao.IDConfiguradorAvaliacao);
             avaliacao.MaquinaEntidade = await new MaquinaDAO(TransactionDB, Controller).GetAsync(avaliacao.IDMaquina);
+            if (avaliacao.MaquinaEntidade?.IDProduto != null)
+                avaliacao.MaquinaEntidade.ProdutoEntidade = await new ProdutoDAO(TransactionDB, Controller).GetGenericAsync(avaliacao.MaquinaEntidade.IDProduto.Value);
+            avaliacao.UsuarioEntidade = await new UsuarioDAO(TransactionDB, Controller).GetAsync(avaliacao.IDUsuarioCadastro);
             avaliacao.Parceiro = new ParceiroDAO(TransactionDB, Controller).GetPorID(avaliacao.IDParceiro, true);
+            avaliacao.Filial = await new FilialBO(TransactionDB, Controller).GetAsync(avaliacao.IDFilial, false);
             avaliacao.AvaliacaoTecnicaAplicada = await new AvaliacaoTecnicaAplicadaDAO(TransactionDB, Controller).GetAsync(IDAvaliacaoMaquinaAplicada);
             return avaliacao;
         }

@@ -16,8 +16,11 @@ namespace CRM.Regras.regras
     {
         private readonly AvaliacaoTecnicaItemProdutoAplicadoDAO AvaliacaoTecnicaItemProdutoAplicadoDAO;
 
+        private readonly DralaTraController Controller;
+
         public AvaliacaoTecnicaItemProdutoAplicadoBO(ITransactionDB TransactionDB = null, DralaTraController Controller = null, int LimitResultados = 0)
         {
+            this.Controller = Controller;
             AvaliacaoTecnicaItemProdutoAplicadoDAO = new AvaliacaoTecnicaItemProdutoAplicadoDAO(TransactionDB, Controller, LimitResultados);
         }
 
@@ -26,8 +29,11 @@ namespace CRM.Regras.regras
             return AvaliacaoTecnicaItemProdutoAplicadoDAO.Get(IDAvaliacaoTecnicaItemProdutoAplicado);
         }
 
+        /// <summary>Saves the part or service line; a new line (id 0) takes the next id first.</summary>
         public void Salvar(AvaliacaoTecnicaItemProdutoAplicado AvaliacaoTecnicaItemProdutoAplicado)
         {
+            if (AvaliacaoTecnicaItemProdutoAplicado.IDAvaliacaoTecnicaItemProdutoAplicado <= 0)
+                AvaliacaoTecnicaItemProdutoAplicado.IDAvaliacaoTecnicaItemProdutoAplicado = (Controller ?? DralaTraController.Instance).GetNextID("AVALIACAOTECNICAITEMPRODUTOAPLICADO");
             AvaliacaoTecnicaItemProdutoAplicadoDAO.Salvar(AvaliacaoTecnicaItemProdutoAplicado);
         }
 

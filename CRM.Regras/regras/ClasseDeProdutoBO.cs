@@ -131,22 +131,32 @@ namespace CRM.Regras.regras
         }
 
         /// <summary>
-        /// The active product classes of the level below the machine levels in use, under the
-        /// class given; the product's class when a product is given and no class. Without a level, the
-        /// classes a sale may take.
+        /// A machine's classes by level: given a product and no class, the product's class at each
+        /// machine level (group, brand, line and family, in that order; null where the level is not
+        /// in use or the product's class tree does not reach it). Otherwise the active product
+        /// classes of the level below the machine levels in use, under the class given. Without a
+        /// level, the classes a sale may take.
         /// </summary>
         public async Task<List<ClasseDeProduto>> GetClasseDeProdutoPorNivelAsync(Maquina.NivelMaquinario NivelMaquinario, long? IDClasseDeProduto, long? IDProduto)
         {
             if (NivelMaquinario == null)
                 return await GetListClasseDeProdutoVendaAsync(IDClasseDeProduto, IDProduto);
-            var Lista = await ClasseDeProdutoDAO.GetListAtivasDoGrupoEmpresarialByNivelAsync(NivelMaquinario.NivelClasseDeProduto, IDClasseDeProduto);
-            if (IDProduto != null)
+            if (IDClasseDeProduto == null && IDProduto != null)
             {
-                long? IDClasseDoProduto = await ClasseDeProdutoDAO.GetIDClasseDeProdutoByProdutoAsync(IDProduto.Value);
-                if (IDClasseDoProduto != null && Lista.Any(c => c.IDClasseDeProduto == IDClasseDoProduto))
-                    Lista = Lista.Where(c => c.IDClasseDeProduto == IDClasseDoProduto).ToList();
+                // The product's class and its superiors, from the top (level 1) down.
+                var Caminho = new List<ClasseDeProduto>();
+                for (var IDClasse = await ClasseDeProdutoDAO.GetIDClasseDeProdutoByProdutoAsync(IDProduto.Value); IDClasse != null && Caminho.All(c => c.IDClasseDeProduto != IDClasse);)
+                {
+                    var Classe = await ClasseDeProdutoDAO.GetAsync(IDClasse.Value);
+                    if (Classe == null)
+                        break;
+                    Caminho.Insert(0, Classe);
+                    IDClasse = Classe.IDClasseDeProdutoSuperior;
+                }
+                return new[] { NivelMaquinario.NivelMaquinaGrupo, NivelMaquinario.NivelMaquinaMarca, NivelMaquinario.NivelMaquinaLinha, NivelMaquinario.NivelMaquinaFamilia }
+                    .Select(Nivel => Nivel.HasValue && Nivel.Value >= 1 && Nivel.Value <= Caminho.Count ? Caminho[Nivel.Value - 1] : null).ToList();
             }
-            return Lista;
+            return await ClasseDeProdutoDAO.GetListAtivasDoGrupoEmpresarialByNivelAsync(NivelMaquinario.NivelClasseDeProduto, IDClasseDeProduto);
         }
     }
 }

@@ -101,7 +101,7 @@ namespace CRM.Regras.regras
         /// </summary>
         public Produto Get(long IDProduto, bool CarregaDependencias)
         {
-            return GetAsync(IDProduto, CarregaDependencias).GetAwaiter().GetResult();
+            return Task.Run(() => GetAsync(IDProduto, CarregaDependencias)).GetAwaiter().GetResult();
         }
 
         /// <summary>

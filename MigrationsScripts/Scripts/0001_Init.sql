@@ -2667,8 +2667,12 @@ CREATE TRIGGER CRMSYNC_DELETE_avaliacaotecnicaitemaplicado AFTER DELETE
 
 CREATE TABLE "avaliacaotecnicaitemprodutoaplicado" (
     "idavaliacaotecnicaitemprodutoaplicado" INTEGER NOT NULL CONSTRAINT "PK_avaliacaotecnicaitemprodutoaplicado" PRIMARY KEY AUTOINCREMENT,
-    "cai" TEXT NULL,
+    "descricaoproduto" TEXT NULL,
     "idavaliacaotecnicaitemaplicado" INTEGER NOT NULL,
+    "idproduto" INTEGER NULL,
+    "quantidade" NUMERIC NOT NULL,
+    "valortotal" NUMERIC NOT NULL,
+    "valorunitario" NUMERIC NOT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -35730,6 +35734,7 @@ CREATE TABLE "parceiromaquina" (
     "idusuarioatualizacao" INTEGER NULL,
     "idusuariocadastro" INTEGER NULL,
     "motivobaixa" TEXT NULL,
+    "chaveerp" TEXT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),

@@ -37,6 +37,7 @@ namespace CRM.Entidades.container
         public decimal? ValorTotal { get; set; }
         public string Descricao_Servico { get; set; }
         public string DescricaoPerfilSegmentacao { get; set; }
-        public Atendimento AtendimentoPosVenda { get; set; }
+        /// <summary>The post-sale visit the questionnaire comes from (IDAtendimento -1 when none).</summary>
+        public Atendimento AtendimentoPosVenda { get; set; } = new Atendimento { IDAtendimento = -1 };
     }
 }

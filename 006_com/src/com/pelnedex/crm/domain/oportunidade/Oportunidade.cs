@@ -239,7 +239,7 @@ namespace com.pelnedex.crm.domain.oportunidade
         public decimal? valorOportunidadeProduto { get; set; }
 
         [Ignore]
-        public System.Collections.Generic.List<Oportunidade_Produto> Produtos { get; set; }
+        public System.Collections.Generic.List<Oportunidade_Produto> Produtos { get; set; } = new System.Collections.Generic.List<Oportunidade_Produto>();
 
         [Ignore]
         public System.Collections.Generic.List<OportunidadeMaquina> Maquinas { get; set; }

@@ -101,6 +101,8 @@ namespace CRM.Regras.regras
         /// </summary>
         public Produto Get(long IDProduto, bool CarregaDependencias)
         {
+            // Off the caller's context: a list row binding it on the UI thread waited for its own
+            // continuations.
             return Task.Run(() => GetAsync(IDProduto, CarregaDependencias)).GetAwaiter().GetResult();
         }
 

@@ -203,7 +203,7 @@ namespace CRM.Tests
         }
 
         // the text drawn in a PDF: its deflated streams inflated, one after another
-        private static string TextoDoPdf(string arquivo)
+        internal static string TextoDoPdf(string arquivo)
         {
             var bytes = File.ReadAllBytes(arquivo);
             var pdf = Encoding.Latin1.GetString(bytes);

@@ -1,0 +1,270 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using Microsoft.Data.Sqlite;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace CRM.Tests
+{
+    /// <summary>
+    /// One sync login (FluxosCriacaoTests.Login) brings the partners, farms, services, requests,
+    /// opportunities, demonstration fields, evaluations and questionnaires of issue 23's screens;
+    /// each test starts the runner on a copy of that folder and creates or opens, from the main
+    /// menu, what a user does there.
+    /// </summary>
+    public class FluxosCriacaoTests : IClassFixture<FluxosCriacaoTests.Login>, IDisposable
+    {
+        private readonly Login login;
+        private readonly List<string> copias = new List<string>();
+
+        public FluxosCriacaoTests(Login login) { this.login = login; }
+
+        public void Dispose() => copias.ForEach(c => Directory.Delete(c, true));
+
+        [Fact]
+        public void PlanejamentoDoDiaPlanejaDuasFazendas()
+        {
+            var (dados, saida) = Executar("tap \"Planejamento do dia\"", "menu adicionar_item_alterar", "tap ovTXT_Servico", "pick LV_Itens 0",
+                "pick ovLV_Locais 0", "pick ovLV_Locais 1", "menu menu_SaveItem", "screen");
+
+            Assert.Contains("ListView #consultaAgenda_LV_Agenda (3 rows)", saida);
+            Assert.Contains("Cliente Empresa | Pendente", saida);
+            Assert.Contains("Produtor Dois | Pendente", saida);
+            Assert.Equal(2L, Escalar(dados, "SELECT COUNT(*) FROM AGENDA WHERE IDAGENDA <> 100 AND IDUSUARIO = 7 AND IDFILIAL = 1"));
+        }
+
+        [Fact]
+        public void AgendaDeTrabalhoListaNaAgendaDeVisitas()
+        {
+            var (dados, saida) = Executar("tap \"Agenda de trabalho\"", "tap ovTXT_ParceiroAgendaTrabalho", "tap \"Produtor Dois\"", "tap ovTXT_ParceiroAgendaTrabalho",
+                "tap \"Cliente Empresa\"", "tap ovTXT_ServicosAgendaTrabalho", "tap \"Visita técnica\"", "type ovTXT_DescricaoAgendaTrabalho Rota semanal",
+                "menu mnu_agenda_trabalho_salvar", "tap \"Agenda de visitas\"", "screen");
+
+            Assert.Contains("toast: \"Agenda de trabalho salva.\"", saida);
+            Assert.Contains("Produtor: Produtor Dois | " + DateTime.Today.ToShortDateString() + " | Status agenda pendente | Rota semanal | Fazenda Dois", saida);
+            Assert.Contains("Produtor: Cliente Empresa | " + DateTime.Today.ToShortDateString() + " | Status agenda pendente | Rota semanal | Sede Cliente", saida);
+            Assert.Equal(2L, Escalar(dados, "SELECT COUNT(*) FROM AGENDA WHERE DESCRICAO = 'Rota semanal' AND IDUSUARIO = 7 AND IDUSUARIOAGENDADOR = 7 AND IDFILIAL = 1"));
+        }
+
+        [Fact]
+        public void SolicitacaoAgendadaERecusada()
+        {
+            var dia = new DateTime(2026, 11, 20).ToShortDateString();
+            var (dados, saida) = Executar("tap \"Solicitações de visita\"", "type parceiro_txt_DataInicio " + dia, "type parceiro_txt_DataTerminio " + dia,
+                "tap parceiro_btn_Consultar", "longtap servico_lv 0", "screen", "tap item_Agendar", "dialog positive", "screen", "type agenda_TXT_HoraInicio 09:00",
+                "menu menu_salvar", "pick servico_lv 1", "menu modelo_menu_recusar", "type consulta_solicitacao_visita_edt_recusar_visita Sem disponibilidade",
+                "menu menu_salvar_atualizar", "screen");
+
+            Assert.Contains("message: \"Alerta registro get value new line: Produtor Semente\"", saida);
+            Assert.Matches("#agenda_TXT_Produtor[^\n]*\"Produtor Semente\"", saida);
+            Assert.Contains("EditText #agenda_TXT_Local \"Fazenda Semente\"", saida);
+            Assert.Equal(1L, Escalar(dados, "SELECT COUNT(*) FROM AGENDA WHERE IDSOLICITACAODEVISITA = 100 AND IDPARCEIRO = 100 AND IDLOCAL = 100 AND IDUSUARIO = 7"));
+            Assert.Equal(1L, Escalar(dados, "SELECT COUNT(*) FROM SOLICITACAODEVISITA WHERE IDSOLICITACAODEVISITA = 101 AND JUSTIFICATIVADECANCELAMENTO = 'Sem disponibilidade'"));
+            Assert.Contains("ListView #servico_lv (1 rows)\n      0 Produtor Semente |", saida);
+        }
+
+        [Fact]
+        public void InformacoesDoParceiroAbremEGeramOPdf()
+        {
+            var (dados, saida) = Executar("tap \"Informações do parceiro\"", "pick ovLV_InformacoesParceiro 2", "screen", "back", "pick ovLV_InformacoesParceiro 0", "screen",
+                "menu G_GerarPDF", "type ovTXT_NomeAssinaturaInformacoesParceiro Ana Assinante", "tap ovBTN_GerarPDFInformacoesParceiro", "screen");
+
+            Assert.Contains("TextView #ovLBL_PJ_CNPJ \"11222333000181\"", saida);
+            Assert.Contains("TextView #ovLBL_PF_CPF \"12345678909\"", saida);
+            Assert.Contains("TextView \"Contato Semente\"", saida);
+            Assert.DoesNotContain("toast:", saida);
+            var pdf = MenuPrincipalConsultasTests.TextoDoPdf(Path.Combine(dados, "files", "CRM_Arquivos", "InformacoesParceiro_100.pdf"));
+            Assert.Contains("(PRODUTOR SEMENTE)", pdf);
+            Assert.Contains("(12345678909)", pdf);
+        }
+
+        [Fact]
+        public void DoisParceirosNovosComLocalListam()
+        {
+            var local = new[] { "menu mnu_locais", "menu ovMI_Novo", "type ovTXT_Descricao Fazenda Nova", "type ovTXT_Endereco Estrada Nova 2", "menu MenuLocal_Salvar", "back", "menu mnu_salvar" };
+            var (dados, saida) = Executar(new[] { "tap \"Parceiro\"", "menu menu_incluir", "menu mnu_salvar", "screen",
+                "tap ovRB_PessoaFisica", "type ovTXT_Nome Produtor Novo", "type ovTXT_Cpf 52998224725" }.Concat(local)
+                .Concat(new[] { "menu menu_incluir", "tap ovRB_PessoaJuridica", "type ovTXT_Nome Empresa Nova", "type ovTXT_Cnpj 11444777000161" }).Concat(local).Append("screen").ToArray());
+
+            Assert.Contains("Parceiro sem local cadastrado.", saida);
+            Assert.Matches(@"ListView #ovLV_Parceiro \(5 rows\)(\n\s+\d .*)*\n\s+\d Empresa Nova\n", saida);
+            Assert.Matches(@"ListView #ovLV_Parceiro \(5 rows\)(\n\s+\d .*)*\n\s+\d Produtor Novo\n", saida);
+            Assert.Equal(2L, Escalar(dados, "SELECT COUNT(*) FROM PARCEIRO P JOIN LOCAL L ON L.IDLOCAL = P.IDLOCALPADRAO WHERE P.NOME IN ('Produtor Novo', 'Empresa Nova') AND L.DESCRICAO = 'Fazenda Nova'"));
+        }
+
+        [Fact]
+        public void DoisLeadsNovosListam()
+        {
+            var (_, saida) = Executar("tap \"Lead\"", "menu mnu_lead_novo", "menu action_salvar", "screen", "tap ovTXT_Etapa", "pick LV_Itens 0", "type ovTXT_Nome Lead Um",
+                "menu action_salvar", "menu mnu_lead_novo", "tap ovTXT_Etapa", "pick LV_Itens 1", "type ovTXT_Nome Lead Dois", "menu action_salvar", "screen");
+
+            Assert.Contains("#ovTXT_Nome error=\"Campo obrigatório\"", saida);
+            Assert.Matches(@"ListView #lv_leadListagem \(2 rows\)\n\s+0 Lead Dois \|.*\| Qualificação\n\s+1 Lead Um \|.*\| Prospecção\n", saida);
+        }
+
+        [Fact]
+        public void OportunidadeAbreSalvaEDuasNascemDaVisita()
+        {
+            var daVisita = new[]
+            {
+                "menu menu_salvar", "tap ovTXT_Funil", "dialog 0", "dialog positive", "dialog negative", "dialog negative", "type ovTXT_Valor 2500", "type ovTXT_Data 12/31/2026",
+                "type ovTXT_Probabilidade 40", "type ovTXT_VendaDiretaFabrica Não", "tap ovTXT_Contato", "pick LV_Itens 0", "menu menu_salvar"
+            };
+            var (dados, saida) = Executar(new[] { "tap \"Oportunidades\"", "tap \"Produtor Dois\"", "screen", "back", "tap \"Produtor Semente\"",
+                "type ovTXT_Descricao Oportunidade editada", "type ovTXT_Valor 1500", "type ovTXT_Data 12/31/2026", "type ovTXT_Probabilidade 50",
+                "type ovTXT_VendaDiretaFabrica Não", "menu menu_salvar", "back", "tap \"Consultas\"", "pick LV_Atendimento 0" }
+                .Concat(daVisita).Append("pick LV_Atendimento 0").Concat(daVisita).Concat(new[] { "back", "tap \"Oportunidades\"", "screen" }).ToArray());
+
+            Assert.Contains("CustomFormEditText #ovTXT_Cliente \"Produtor Dois\"", saida);
+            Assert.Equal(1L, Escalar(dados, "SELECT COUNT(*) FROM OPORTUNIDADE WHERE IDOPORTUNIDADE = 100 AND DESCRICAO = 'Oportunidade editada' AND CAST(PERC_PROBABILIDADE_FECHAMENTO AS REAL) = 50"));
+            Assert.Equal(2L, Escalar(dados, "SELECT COUNT(*) FROM OPORTUNIDADE WHERE IDOPORTUNIDADE NOT IN (100, 101) AND IDPARCEIRO = 100 AND IDLOCAL = 100 AND IDOPORTUNIDADE_FUNIL_ETAPA = 100"));
+            Assert.Contains("ListView (4 rows)", saida);
+            Assert.Contains("Produtor Semente | 2,500.00 | Contato Semente | Fazenda Semente |", saida);
+        }
+
+        [Fact]
+        public void DoisCamposDemonstrativosEUmaAvaliacao()
+        {
+            var campo = new[]
+            {
+                "menu mnu_campodemonstrativo_novo", "tap ovTXT_Parceiro", "tap \"Produtor Semente\"", "tap ovTXT_Propriedade", "pick LV_Itens 0", "tap ovTXT_Safra", "pick LV_Itens 0",
+                "type ovTXT_AreaCampoDemonstrativo 10", "menu m_Salvar"
+            };
+            var (dados, saida) = Executar(new[] { "tap \"Campo demonstrativo\"" }.Concat(campo).Concat(campo).Concat(new[] { "screen", "back",
+                "tap \"Avaliações de campo demonstrativo\"", "pick ovLV_ListagemAvaliacoesCampoDemonstrativo 0", "pick viewpager 1",
+                "type ovTXT_Resposta0 Boa germinação", "menu IMenuCampoDemonstrativoFinalizarPesquisa", "screen" }).ToArray());
+
+            Assert.Contains("ListView #ovLV_ListagemCampoDemonstrativo (3 rows)", saida);
+            Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(saida, @"\d+CD \| Rascunho \| Produtor Semente \| Ana \| Propriedade semente \| 10\.00 \| Safra 2026/27").Count);
+            Assert.Contains("toast: \"Avaliação gravada.\"", saida);
+            Assert.Equal(1L, Escalar(dados, "SELECT COUNT(*) FROM QUESTIONARIOGERALAPLICADORESPOSTA WHERE IDQUESTIONARIOGERALAPLICADO = 400 AND IDQUESTIONARIOGERALQUESTAO = 301 AND RESPOSTA = 'Boa germinação'"));
+        }
+
+        [Fact]
+        public void AvaliacaoDeMaquinaRespondidaEQuestionarioVisualizado()
+        {
+            var (dados, saida) = Executar("tap \"Avaliação de máquina usada\"", "pick ovLV_ListagemAvaliacaoMaquinaUsada 0", "screen", "tap ovBTN_IniciarAvaliacao",
+                "tap ovBT_AdicionarProduto", "tap ovBTN_SelecionarProduto", "pick LV_Itens 0", "type ovTXT_Quantidade 2", "menu itensMenu_salvar", "screen",
+                "tap ovBT_QuestionarioProximo", "back", "back", "tap \"Visualização de questionário\"", "pick ovLV_Listagem 0", "pick viewpager 1", "screen");
+
+            Assert.Contains("EditText #ovTXT_Familia \"Família Semente\"", saida);
+            Assert.Matches(@"ListView #ovLV_Produtos \(1 rows\)\n\s+0 Trator usado \| 2 \|", saida);
+            Assert.Equal(1L, Escalar(dados, "SELECT COUNT(*) FROM AVALIACAOTECNICAITEMPRODUTOAPLICADO P JOIN AVALIACAOTECNICAITEMAPLICADO I ON I.IDAVALIACAOTECNICAITEMAPLICADO = P.IDAVALIACAOTECNICAITEMAPLICADO JOIN AVALIACAOTECNICAAPLICADA A ON A.IDAVALIACAOTECNICAAPLICADA = I.IDAVALIACAOTECNICAAPLICADA WHERE A.IDAVALIACAOMAQUINAAPLICADA = 600 AND P.IDPRODUTO = 500 AND P.QUANTIDADE = 2"));
+            Assert.Contains("TextView \"Como está a germinação?\"", saida);
+        }
+
+        private (string dados, string saida) Executar(params string[] comandos)
+        {
+            var dados = StartTests.NovaPasta();
+            copias.Add(dados);
+            foreach (var arquivo in Directory.GetFiles(login.Dados, "*", SearchOption.AllDirectories))
+            {
+                var destino = Path.Combine(dados, Path.GetRelativePath(login.Dados, arquivo));
+                Directory.CreateDirectory(Path.GetDirectoryName(destino));
+                File.Copy(arquivo, destino);
+            }
+            return (dados, StartTests.Executar(dados, comandos).Replace("\r", ""));
+        }
+
+        private static long Escalar(string dados, string sql)
+        {
+            using var banco = new SqliteConnection("Data Source=" + Path.Combine(dados, "files", "database.db") + ";Pooling=false");
+            banco.Open();
+            using var comando = banco.CreateCommand();
+            comando.CommandText = sql;
+            return Convert.ToInt64(comando.ExecuteScalar());
+        }
+
+        public class Login : IAsyncLifetime
+        {
+            public string Dados { get; } = StartTests.NovaPasta();
+
+            public async Task InitializeAsync()
+            {
+                var saida = await StartTests.ExecutarComServidor(Semente(), Dados, StartTests.LoginSincronizacao(StartTests.Usuario, StartTests.Senha).Append("screen").ToArray());
+                Assert.Contains("MenuPrincipalActivity", saida);
+                // the opportunity funnel (device tables, no entity)
+                StartTests.Gravar(Dados, "INSERT INTO OPORTUNIDADE_FUNIL (IDOPORTUNIDADE_FUNIL, NOME, ATIVO) VALUES (@p0, @p1, @p2)", 100, "Funil Semente", 1);
+                StartTests.Gravar(Dados, "INSERT INTO OPORTUNIDADE_FUNIL_ETAPA (IDOPORTUNIDADE_FUNIL_ETAPA, IDOPORTUNIDADE_FUNIL, NOME, ORDEM) VALUES (@p0, @p1, @p2, @p3), (@p4, @p1, @p5, @p6)",
+                    100, 100, "Prospeccao", 1, 101, "Proposta", 2);
+            }
+
+            public Task DisposeAsync()
+            {
+                Directory.Delete(Dados, true);
+                return Task.CompletedTask;
+            }
+
+            private static string Semente()
+            {
+                // the branch parameters the partner screens read (PERMITIR_INCLUSAO_PARCEIRO shows "Incluir")
+                var parametros = new[] { ("PERMITIR_INCLUSAO_PARCEIRO", "1"), ("VERIFICA_TECNICODOPRODUTOR", "0"), ("AREA", "1"), ("ACOMPANHAMENTOSAFRA_OBRIGATORIO", "0"),
+                    ("PARCEIRO_EDITAR_TIPO", "0"), ("BLOQUEAR_INCLUSAO_LOCAL", "0"), ("CIDADELOCAL_OBRIGATORIO", "0"), ("COLETA_PONTO_LOCAL_OBRIGATORIO", "0"), ("LIBERAR_CNPJ_DUPLICADO", "0") };
+                var registros = JObject.Parse((@"{
+                'Parceiro': [{'IDParceiro': 100, 'nome': 'Produtor Semente', 'Descricao': 'Produtor de soja', 'ativo': 1, 'Eliminado': false, 'Anonimizado': 0, 'IDGrupoEmpresarial': 1, 'idLocalPadrao': 100, 'TipoPessoa': 1},
+                             {'IDParceiro': 101, 'nome': 'Produtor Dois', 'ativo': 1, 'Eliminado': false, 'Anonimizado': 0, 'IDGrupoEmpresarial': 1, 'idLocalPadrao': 101, 'TipoPessoa': 1},
+                             {'IDParceiro': 102, 'nome': 'Cliente Empresa', 'Descricao': 'Revenda', 'ativo': 1, 'Eliminado': false, 'Anonimizado': 0, 'IDGrupoEmpresarial': 1, 'idLocalPadrao': 102, 'TipoPessoa': 2}],
+                'Local': [{'IDLocal': 100, 'Descricao': 'Fazenda Semente', 'Endereco': 'Estrada 5', 'Ativo': true, 'Eliminado': false, 'IDParceiro': 100, 'IDFilial': 1, 'IDCidade': 1},
+                          {'IDLocal': 101, 'Descricao': 'Fazenda Dois', 'Endereco': 'Estrada 6', 'Ativo': true, 'Eliminado': false, 'IDParceiro': 101, 'IDFilial': 1, 'IDCidade': 1},
+                          {'IDLocal': 102, 'Descricao': 'Sede Cliente', 'Endereco': 'Rua 7', 'Ativo': true, 'Eliminado': false, 'IDParceiro': 102, 'IDFilial': 1, 'IDCidade': 1}],
+                'UsuarioLocal': [{'IDUsuarioLocal': 100, 'IDUsuario': 7, 'IDLocal': 100, 'DataInicioVigencia': '2000-01-01'}, {'IDUsuarioLocal': 101, 'IDUsuario': 7, 'IDLocal': 101, 'DataInicioVigencia': '2000-01-01'},
+                                 {'IDUsuarioLocal': 102, 'IDUsuario': 7, 'IDLocal': 102, 'DataInicioVigencia': '2000-01-01'}],
+                'Usuarioparceiro': [{'IDUsuarioparceiro': 100, 'IDUsuario': 7, 'IDParceiro': 100, 'DataInicioVigencia': '2000-01-01T00:00:00'}, {'IDUsuarioparceiro': 101, 'IDUsuario': 7, 'IDParceiro': 101, 'DataInicioVigencia': '2000-01-01T00:00:00'}],
+                'UnidadeFederativa': [{'idUnidadeFederativa': 1, 'Sigla': 'SP', 'Descricao': 'São Paulo'}],
+                'Cidade': [{'IDCidade': 1, 'Descricao': 'Cidade Semente', 'IDUnidadeFederativa': 1}],
+                'UnidadeDeMedida': [{'IDUnidadeDeMedida': 1, 'Sigla': 'ha', 'Descricao': 'Hectare'}],
+                'Propriedade': [{'IDPropriedade': 100, 'descricao': 'Propriedade semente', 'IDCidade': 1, 'idunidadedemedida': 1}],
+                'Vinculoimobiliario': [{'IDVinculoImobiliario': 100, 'IDLocal': 100, 'IDPropriedade': 100, 'IDParceiro': 100}, {'IDVinculoImobiliario': 101, 'IDLocal': 101, 'IDPropriedade': 100, 'IDParceiro': 101}],
+                'Posse': [{'IDPosse': 100}],
+                'PessoaFisica': [{'IDPessoaFisica': 100, 'Bloqueado': false, 'cpf': '12345678909', 'sexo': 1}, {'IDPessoaFisica': 101, 'Bloqueado': false, 'cpf': '98765432100', 'sexo': 0}],
+                'PessoaJuridica': [{'IDPessoaJuridica': 102, 'cgc': '11222333000181'}],
+                'Contato': [{'IDContato': 100, 'IDParceiro': 100, 'nome': 'Contato Semente', 'Ativo': true}],
+                'SolicitacaoDeVisita': [{'IDSolicitacaoDeVisita': 100, 'DataSolicitacao': '2026-11-20T09:00:00', 'IDUsuario': 7, 'IDParceiro': 100, 'IDLocal': 100, 'IDVinculoImobiliario': 100},
+                                        {'IDSolicitacaoDeVisita': 101, 'DataSolicitacao': '2026-11-20T10:00:00', 'IDUsuario': 7, 'IDParceiro': 101, 'IDLocal': 101, 'IDVinculoImobiliario': 101}],
+                'Agenda': [{'idagenda': 100, 'Descricao': 'Visita semente', 'IDLocal': 100, 'IDFilial': 1, 'IDParceiro': 100, 'IDUsuario': 7, 'Idusuarioagendador': 7, 'DataHoraInicio': 'HOJET10:00:00', 'DataHoraFim': 'HOJET11:00:00', 'Realizada': false, 'Cancelada': false}],
+                'Servico': [{'idservico': 10, 'Descricao': 'Visita técnica', 'Ativo': true, 'IDGrupoEmpresarial': 1, 'HabilitarMsgNovaOportunidade': true}],
+                'Atendimento': [{'IDAtendimento': 700, 'DataInicio': 'HOJE', 'horaInicio': '00:00', 'Datacadastro': 'HOJE', 'IDFilial': 1, 'IDParceiro': 100, 'idUsuario': 7, 'IDLocal': 100}],
+                'Servicoatendimento': [{'idservicoatendimento': 700, 'IDAtendimento': 700, 'idservico': 10, 'IDLocal': 100}],
+                'Grupoparametro': [{'IDGrupoparametro': 1, 'Descricao': 'Geral'}],
+                'ConfiguradorLead': [{'IDConfiguradorLead': 1, 'IDGrupoEmpresarial': 1, 'NomeExibir': 7}],
+                'EtapaLead': [{'IDEtapaLead': 1, 'Descricao': 'Prospecção', 'Ativo': true, 'Ordem': 1}, {'IDEtapaLead': 2, 'Descricao': 'Qualificação', 'Ativo': true, 'Ordem': 2}],
+                'Oportunidade': [{'IDOportunidade': 100, 'IDOportunidade_Funil_Etapa': 100, 'IDParceiro': 100, 'IDUsuario': 7, 'IDLocal': 100, 'Descricao': 'Oportunidade com local', 'Situacao': 0, 'DataHora': 'HOJET08:00:00'},
+                                 {'IDOportunidade': 101, 'IDOportunidade_Funil_Etapa': 100, 'IDParceiro': 101, 'IDUsuario': 7, 'Descricao': 'Oportunidade sem local', 'Situacao': 0, 'DataHora': 'HOJET08:00:00'}],
+                'Cultura': [{'IDCultura': 10, 'Descricao': 'Soja', 'Ativo': true}],
+                'Safra': [{'IDSafra': 10, 'Descricao': 'Safra 2026/27', 'Ativo': true, 'IDCultura': 10, 'IDGrupoEmpresarial': 1}],
+                'ConfiguradorCampoDemonstrativo': [{'IDConfiguradorCampoDemonstrativo': 1, 'AreaMaxima': 1000, 'Regiao': 1}],
+                'ConfiguradorCampoDemonstrativoStatus': [{'IDConfiguradorCampoDemonstrativoStatus': 1, 'IDConfiguradorCampoDemonstrativo': 1, 'Status': 1, 'DescricaoStatus': 'Rascunho'}],
+                'CampoDemonstrativo': [{'IDCampoDemonstrativo': 200, 'Codigo': 'CD-200', 'IDParceiro': 100, 'IDPropriedade': 100, 'IDSafra': 10, 'IDFilial': 1, 'IDUsuarioCadastro': 7, 'Situacao': 1, 'AreaCampoDemonstrativo': 5, 'DataHoraCadastro': 'HOJET08:00:00'}],
+                'QuestionarioGeral': [{'IDQuestionarioGeral': 300, 'Descricao': 'Avaliação de germinação', 'DataInicioVigencia': '2000-01-01T00:00:00'}],
+                'QuestionarioGeralQuestao': [{'IDQuestionarioGeralQuestao': 301, 'IDQuestionarioGeral': 300, 'Descricao': 'Como está a germinação?', 'TipoOpcao': 6, 'Ordem': 1, 'DataHoraCadastro': 'HOJET08:00:00', 'IDUsuarioCadastro': 7}],
+                'QuestionarioGeralAplicado': [{'IDQuestionarioGeralAplicado': 400, 'IDQuestionarioGeral': 300, 'IDCampoDemonstrativo': 200, 'IDUsuarioCadastro': 7, 'Situacao': 0, 'DataHoraCadastro': 'HOJET08:00:00'}],
+                'Produto': [{'IDProduto': 500, 'Descricao': 'Trator usado', 'Ativo': true, 'IDGrupoEmpresarial': 1}],
+                'ClasseDeProduto': [{'IDClasseDeProduto': 501, 'Descricao': 'Tratores', 'Ativo': true, 'IDGrupoEmpresarial': 1}, {'IDClasseDeProduto': 502, 'Descricao': 'Marca Semente', 'Ativo': true, 'IDGrupoEmpresarial': 1, 'IDClasseDeProdutoSuperior': 501},
+                                    {'IDClasseDeProduto': 503, 'Descricao': 'Linha Semente', 'Ativo': true, 'IDGrupoEmpresarial': 1, 'IDClasseDeProdutoSuperior': 502}, {'IDClasseDeProduto': 504, 'Descricao': 'Família Semente', 'Ativo': true, 'IDGrupoEmpresarial': 1, 'IDClasseDeProdutoSuperior': 503}],
+                'ProdutoClasse': [{'IDProdutoClasse': 500, 'IDProduto': 500, 'IDClasseDeProduto': 504}],
+                'Maquina': [{'IDMaquina': 500, 'IDProduto': 500, 'IDParceiro': 100, 'Ano': '2015', 'Valor': 100000}],
+                'ParceiroMaquina': [{'IDParceiroMaquina': 500, 'IDMaquina': 500, 'IDParceiro': 100, 'IDLocal': 100, 'DataInicioVigencia': '2000-01-01T00:00:00'}],
+                'ConfiguradorAvaliacao': [{'IDConfiguradorAvaliacao': 1, 'Descricao': 'Avaliação padrão', 'Ativo': true, 'DataHoraCadastro': '2020-01-01T00:00:00', 'IDUsuarioCadastro': 7}],
+                'ConfiguradorAvaliacaoFilial': [{'IDConfiguradorAvaliacaoFilial': 1, 'IDConfiguradorAvaliacao': 1, 'IDFilial': 1, 'IDTipoAvaliacao': 0}],
+                'ConfiguradorAvaliacaoFilialUsuario': [{'IDConfiguradorAvaliacaoFilialUsuario': 1, 'IDConfiguradorAvaliacao': 1, 'IDConfiguradorAvaliacaoFilial': 1, 'IDTipoAvaliacao': 0, 'IDUsuario': 7}],
+                'ConfiguradorAvaliacaoTecnicaItem': [{'IDConfiguradorAvaliacaoTecnicaItem': 1, 'IDConfiguradorAvaliacao': 1, 'IDProduto': 500}],
+                'AvaliacaoMaquinaAplicada': [{'IDAvaliacaoMaquinaAplicada': 600, 'Codigo': 600, 'IDConfiguradorAvaliacao': 1, 'IDMaquina': 500, 'IDParceiro': 100, 'IDUsuarioCadastro': 7, 'IDFilial': 1, 'IDEtapa': 1, 'Situacao': 1, 'DataHoraCadastro': 'HOJET08:00:00'}],
+                'Configuracao': [{'IDConfiguracao': 100, 'Chave': 'PARAM_HORARIO_INICIO_TRABALHO', 'Valor': '08:00'}, {'IDConfiguracao': 101, 'Chave': 'CONFIG_MONETARIA_MOEDA', 'Valor': '1'}]
+                }").Replace("HOJE", DateTime.Today.ToString("yyyy-MM-dd")));
+                registros["Parametro"] = new JArray(parametros.Select((p, i) => new JObject { ["idparametro"] = i + 1, ["Nome"] = p.Item1, ["IDGrupoparametro"] = 1 }));
+                registros["Parametrofilial"] = new JArray(parametros.Select((p, i) => new JObject { ["idparametrofilial"] = i + 1, ["IDParametro"] = i + 1, ["IDFilial"] = 1, ["Valor"] = p.Item2, ["Descricao"] = p.Item1 }));
+
+                // the user a technician in force, its branch sending its places, and the partner form's places item (209)
+                var semente = JObject.Parse(StartTests.Semente(registros.ToString()));
+                semente["registros"]["Usuario"][0]["Datainiciovigenciatecnico"] = "2000-01-01";
+                semente["registros"]["UsuarioFilial"][0]["Enviausuarios"] = "1";
+                ((JArray)semente["registros"]["ItemMenuWEB"]).Add(new JObject { ["IDItemMenuWeb"] = 209, ["Descricao"] = "Locais" });
+                ((JArray)semente["registros"]["PermissaoWEB"]).Add(new JObject { ["IDPermissaoWEB"] = 209, ["IDItemMenuWeb"] = 209, ["IDPerfilAcessoWEB"] = 1 });
+                return semente.ToString();
+            }
+        }
+    }
+}

@@ -15,5 +15,7 @@ namespace CRM.Entidades.entidades
         public string Descricao { get; set; }
         [Column("ORDEM")]
         public int? Ordem { get; set; }
+
+        public override string ToString() => Descricao;
     }
 }

@@ -25,7 +25,7 @@ namespace CRM.Entidades.entidades
         public string CorPadraoEtapaVencida { get; set; }
         [Column("DATAHORACADASTRO")]
         public DateTime? DataHoraCadastro { get; set; }
-        [NotMapped]
+        [Column("EMAIL")]
         public string Email { get; set; }
         [NotMapped]
         public string Empresa { get; set; }

@@ -28880,6 +28880,7 @@ CREATE TABLE "lead" (
     "cep" TEXT NULL,
     "corpadraoetapavencida" TEXT NULL,
     "datahoracadastro" TEXT NULL,
+    "email" TEXT NULL,
     "endereco" TEXT NULL,
     "facebook" TEXT NULL,
     "homepage" TEXT NULL,

@@ -99,10 +99,12 @@ namespace CRM.Tests
         public void DoisLeadsNovosListam()
         {
             var (_, saida) = Executar("tap \"Lead\"", "menu mnu_lead_novo", "menu action_salvar", "screen", "tap ovTXT_Etapa", "pick LV_Itens 0", "type ovTXT_Nome Lead Um",
-                "menu action_salvar", "menu mnu_lead_novo", "tap ovTXT_Etapa", "pick LV_Itens 1", "type ovTXT_Nome Lead Dois", "menu action_salvar", "screen");
+                "type ovTXT_Email lead@um.com", "menu action_salvar", "menu mnu_lead_novo", "tap ovTXT_Etapa", "screen", "pick LV_Itens 1", "type ovTXT_Nome Lead Dois",
+                "menu action_salvar", "screen");
 
             Assert.Contains("#ovTXT_Nome error=\"Campo obrigatório\"", saida);
-            Assert.Matches(@"ListView #lv_leadListagem \(2 rows\)\n\s+0 Lead Dois \|.*\| Qualificação\n\s+1 Lead Um \|.*\| Prospecção\n", saida);
+            Assert.Matches(@"ListView #LV_Itens \(2 rows\)\n\s+0 Prospecção\n\s+1 Qualificação\n", saida);
+            Assert.Matches(@"ListView #lv_leadListagem \(2 rows\)\n\s+0 Lead Dois \|.*\| Qualificação\n\s+1 Lead Um \| lead@um\.com \|.*\| Prospecção\n", saida);
         }
 
         [Fact]

@@ -16,7 +16,11 @@ namespace CRM.Regras.regras
         {
             var Filial = FilialDAO.Get(IDFilial);
             if (Filial != null)
+            {
                 CarregarEmpresa(Filial);
+                // the branch's name is its place's (L.DESCRICAO AS DESCRICAOFILIAL in the branch lists)
+                Filial.DescricaoFilial = GetLocalCompleto(Filial.IDLocal)?.Descricao;
+            }
             if (CarregarLocal && Filial != null)
                 Filial.LocalEntidade = GetLocalCompleto(Filial.IDLocal);
             return Filial;
@@ -26,7 +30,11 @@ namespace CRM.Regras.regras
         {
             var Filial = await FilialDAO.GetAsync(IDFilial);
             if (Filial != null)
+            {
                 CarregarEmpresa(Filial);
+                // the branch's name is its place's (L.DESCRICAO AS DESCRICAOFILIAL in the branch lists)
+                Filial.DescricaoFilial = GetLocalCompleto(Filial.IDLocal)?.Descricao;
+            }
             if (CarregarLocal && Filial != null)
                 Filial.LocalEntidade = GetLocalCompleto(Filial.IDLocal);
             return Filial;

@@ -19,7 +19,7 @@ namespace CRM.Regras.regras
             {
                 CarregarEmpresa(Filial);
                 // the branch's name is its place's (L.DESCRICAO AS DESCRICAOFILIAL in the branch lists)
-                Filial.DescricaoFilial = GetLocalCompleto(Filial.IDLocal)?.Descricao;
+                Filial.DescricaoFilial = new LocalDAO(TransactionDB, Controller).GetGeneric(Filial.IDLocal)?.Descricao;
             }
             if (CarregarLocal && Filial != null)
                 Filial.LocalEntidade = GetLocalCompleto(Filial.IDLocal);
@@ -33,7 +33,7 @@ namespace CRM.Regras.regras
             {
                 CarregarEmpresa(Filial);
                 // the branch's name is its place's (L.DESCRICAO AS DESCRICAOFILIAL in the branch lists)
-                Filial.DescricaoFilial = GetLocalCompleto(Filial.IDLocal)?.Descricao;
+                Filial.DescricaoFilial = new LocalDAO(TransactionDB, Controller).GetGeneric(Filial.IDLocal)?.Descricao;
             }
             if (CarregarLocal && Filial != null)
                 Filial.LocalEntidade = GetLocalCompleto(Filial.IDLocal);

@@ -153,6 +153,8 @@ namespace CRM.Tests
                 "tap ovBT_QuestionarioProximo", "back", "back", "tap \"Visualização de questionário\"", "pick ovLV_Listagem 0", "pick viewpager 1", "screen");
 
             Assert.Contains("EditText #ovTXT_Familia \"Família Semente\"", saida);
+            Assert.Contains("EditText #ovTXT_Filial \"Matriz\"", saida);
+            Assert.DoesNotContain("toast:", saida);
             Assert.Matches(@"ListView #ovLV_Produtos \(1 rows\)\n\s+0 Trator usado \| 2 \|", saida);
             Assert.Equal(1L, Escalar(dados, "SELECT COUNT(*) FROM AVALIACAOTECNICAITEMPRODUTOAPLICADO P JOIN AVALIACAOTECNICAITEMAPLICADO I ON I.IDAVALIACAOTECNICAITEMAPLICADO = P.IDAVALIACAOTECNICAITEMAPLICADO JOIN AVALIACAOTECNICAAPLICADA A ON A.IDAVALIACAOTECNICAAPLICADA = I.IDAVALIACAOTECNICAAPLICADA WHERE A.IDAVALIACAOMAQUINAAPLICADA = 600 AND P.IDPRODUTO = 500 AND P.QUANTIDADE = 2"));
             Assert.Contains("TextView \"Como está a germinação?\"", saida);

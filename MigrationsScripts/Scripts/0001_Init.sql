@@ -2667,8 +2667,12 @@ CREATE TRIGGER CRMSYNC_DELETE_avaliacaotecnicaitemaplicado AFTER DELETE
 
 CREATE TABLE "avaliacaotecnicaitemprodutoaplicado" (
     "idavaliacaotecnicaitemprodutoaplicado" INTEGER NOT NULL CONSTRAINT "PK_avaliacaotecnicaitemprodutoaplicado" PRIMARY KEY AUTOINCREMENT,
-    "cai" TEXT NULL,
+    "descricaoproduto" TEXT NULL,
     "idavaliacaotecnicaitemaplicado" INTEGER NOT NULL,
+    "idproduto" INTEGER NULL,
+    "quantidade" NUMERIC NOT NULL,
+    "valortotal" NUMERIC NOT NULL,
+    "valorunitario" NUMERIC NOT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -4400,7 +4404,7 @@ CREATE TABLE "campodemonstrativo" (
     "idfilial" INTEGER NOT NULL,
     "idparceiro" INTEGER NOT NULL,
     "idpedido" INTEGER NULL,
-    "idpropriedade" INTEGER NOT NULL,
+    "idpropriedade" INTEGER NULL,
     "idsafra" INTEGER NULL,
     "idusuariocadastro" INTEGER NOT NULL,
     "idusuarioresponsavel" INTEGER NULL,
@@ -28957,6 +28961,7 @@ CREATE TABLE "lead" (
     "cep" TEXT NULL,
     "corpadraoetapavencida" TEXT NULL,
     "datahoracadastro" TEXT NULL,
+    "email" TEXT NULL,
     "endereco" TEXT NULL,
     "facebook" TEXT NULL,
     "homepage" TEXT NULL,
@@ -33234,9 +33239,9 @@ CREATE TRIGGER CRMSYNC_DELETE_oportunidade_produto AFTER DELETE
                                         END;
 
 
-CREATE TABLE "oportunidadeconfiguradorobrigatoriedadeporetapa" (
-    "idoportunidadeconfiguradorobrigatoriedadeporetapa" INTEGER NOT NULL CONSTRAINT "PK_oportunidadeconfiguradorobrigatoriedadeporetapa" PRIMARY KEY AUTOINCREMENT,
-    "idoportunidadeconfigobrigatoriedadeetapa" INTEGER NOT NULL,
+CREATE TABLE "oportunidadeconfigobrigatoriedadeetapa" (
+    "idoportunidadeconfigobrigatoriedadeetapa" INTEGER NOT NULL CONSTRAINT "PK_oportunidadeconfigobrigatoriedadeetapa" PRIMARY KEY AUTOINCREMENT,
+    "ativo" INTEGER NOT NULL,
     "idoportunidadefuniletapa" INTEGER NOT NULL,
     "oportunidadecontato" INTEGER NOT NULL,
     "oportunidadelocal" INTEGER NOT NULL,
@@ -33256,57 +33261,57 @@ CREATE TABLE "oportunidadeconfiguradorobrigatoriedadeporetapa" (
 );
 
 
-DROP TRIGGER IF EXISTS CRMSYNC_INSERT_oportunidadeconfiguradorobrigatoriedadeporetapa;
+DROP TRIGGER IF EXISTS CRMSYNC_INSERT_oportunidadeconfigobrigatoriedadeetapa;
 
 
-CREATE TRIGGER CRMSYNC_INSERT_oportunidadeconfiguradorobrigatoriedadeporetapa BEFORE INSERT 
-                                            ON "oportunidadeconfiguradorobrigatoriedadeporetapa" FOR EACH ROW
+CREATE TRIGGER CRMSYNC_INSERT_oportunidadeconfigobrigatoriedadeetapa BEFORE INSERT 
+                                            ON "oportunidadeconfigobrigatoriedadeetapa" FOR EACH ROW
                                             WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
                                             BEGIN
                                                 INSERT OR IGNORE INTO controlesincronizacao 
                                                         (table_name, local_timestamp,local_synced) 
-                                                    VALUES ('oportunidadeconfiguradorobrigatoriedadeporetapa', datetime('now','localtime'),0);
+                                                    VALUES ('oportunidadeconfigobrigatoriedadeetapa', datetime('now','localtime'),0);
                                                     
                                                 UPDATE controlesincronizacao
                                                     SET local_timestamp = datetime('now','localtime'),
                                                         local_synced = 0
-                                                    WHERE table_name = 'oportunidadeconfiguradorobrigatoriedadeporetapa';
+                                                    WHERE table_name = 'oportunidadeconfigobrigatoriedadeetapa';
                                             END;
 
 
-DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_oportunidadeconfiguradorobrigatoriedadeporetapa;
+DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_oportunidadeconfigobrigatoriedadeetapa;
 
 
-CREATE TRIGGER CRMSYNC_UPDATE_oportunidadeconfiguradorobrigatoriedadeporetapa BEFORE UPDATE 
-                                            ON "oportunidadeconfiguradorobrigatoriedadeporetapa" FOR EACH ROW
+CREATE TRIGGER CRMSYNC_UPDATE_oportunidadeconfigobrigatoriedadeetapa BEFORE UPDATE 
+                                            ON "oportunidadeconfigobrigatoriedadeetapa" FOR EACH ROW
                                             WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
                                             BEGIN
-                                                UPDATE oportunidadeconfiguradorobrigatoriedadeporetapa
+                                                UPDATE oportunidadeconfigobrigatoriedadeetapa
                                                 SET UPDATED_AT = datetime('now','localtime'),
                                                     SYNCED=0
-                                                WHERE idoportunidadeconfiguradorobrigatoriedadeporetapa = OLD.idoportunidadeconfiguradorobrigatoriedadeporetapa;
+                                                WHERE idoportunidadeconfigobrigatoriedadeetapa = OLD.idoportunidadeconfigobrigatoriedadeetapa;
 
                                                 INSERT OR IGNORE INTO controlesincronizacao 
                                                         (table_name, local_timestamp,local_synced) 
-                                                    VALUES ('oportunidadeconfiguradorobrigatoriedadeporetapa', datetime('now','localtime'),0);
+                                                    VALUES ('oportunidadeconfigobrigatoriedadeetapa', datetime('now','localtime'),0);
                                                     
                                                 UPDATE controlesincronizacao
                                                     SET local_timestamp = datetime('now','localtime'),
                                                         local_synced = 0
-                                                    WHERE table_name = 'oportunidadeconfiguradorobrigatoriedadeporetapa';
+                                                    WHERE table_name = 'oportunidadeconfigobrigatoriedadeetapa';
                                             END;
 
 
-DROP TRIGGER IF EXISTS CRMSYNC_DELETE_oportunidadeconfiguradorobrigatoriedadeporetapa;
+DROP TRIGGER IF EXISTS CRMSYNC_DELETE_oportunidadeconfigobrigatoriedadeetapa;
 
 
-CREATE TRIGGER CRMSYNC_DELETE_oportunidadeconfiguradorobrigatoriedadeporetapa AFTER DELETE 
-                                        ON "oportunidadeconfiguradorobrigatoriedadeporetapa" FOR EACH ROW
+CREATE TRIGGER CRMSYNC_DELETE_oportunidadeconfigobrigatoriedadeetapa AFTER DELETE 
+                                        ON "oportunidadeconfigobrigatoriedadeetapa" FOR EACH ROW
                                         WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
                                              AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
                                         BEGIN
                                             INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,'oportunidadeconfiguradorobrigatoriedadeporetapa',datetime('now','localtime'));
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'oportunidadeconfigobrigatoriedadeetapa',datetime('now','localtime'));
                                         END;
 
 
@@ -35191,7 +35196,7 @@ CREATE TABLE "parceiro" (
     "dataultimaatualizacao" TEXT NULL,
     "datavencimento" TEXT NULL,
     "descricao" TEXT NULL,
-    "eliminado" INTEGER NULL,
+    "eliminado" INTEGER NOT NULL DEFAULT (0),
     "facebook" TEXT NULL,
     "homepage" TEXT NULL,
     "idatendimento" INTEGER NULL,
@@ -35812,6 +35817,7 @@ CREATE TABLE "parceiromaquina" (
     "idusuarioatualizacao" INTEGER NULL,
     "idusuariocadastro" INTEGER NULL,
     "motivobaixa" TEXT NULL,
+    "chaveerp" TEXT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "versionsync" INTEGER NOT NULL DEFAULT (0),
@@ -38220,14 +38226,14 @@ CREATE TABLE "pessoafisica" (
     "nomepai" TEXT NULL,
     "numerodependentes" TEXT NULL,
     "orgaoexpedidor" TEXT NULL,
-    "pessoapoliticamenteexposta" INTEGER NOT NULL,
+    "pessoapoliticamenteexposta" INTEGER NULL,
     "rendamensal" TEXT NULL,
     "timefutebol" TEXT NULL,
     "cpf" TEXT NULL,
     "datanascimento" TEXT NULL,
     "fonetrabalho" TEXT NULL,
     "rg" TEXT NULL,
-    "sexo" TEXT NOT NULL,
+    "sexo" TEXT NULL,
     "chaveerp" TEXT NULL,
     "operadoracelular" TEXT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),

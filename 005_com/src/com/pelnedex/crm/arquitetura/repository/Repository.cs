@@ -245,12 +245,13 @@ namespace com.pelnedex.crm.arquitetura.repository
         {
             // Accents are stripped only when the SQL has no bound values. In that case any
             // literals are part of the text. For example, WHERE NOME = 'São' becomes WHERE NOME =
-            // 'Sao'. Bound values are never altered.
-            if (values.Length == 0)
+            // 'Sao'. Bound values are never altered. A null array (a bare null argument binds
+            // here) counts as no values, as in ExecuteScalarAsync.
+            if (values == null || values.Length == 0)
             {
                 sql = RemoveAcentos(sql);
             }
-            return this.connection.ExecuteScalar<T>(sql + " " + order, values);
+            return this.connection.ExecuteScalar<T>(sql + " " + order, values ?? new object[] { });
         }
 
         public Task<T> ExecuteScalarAsync<T>(string sql, object value, string order = "") where T : new()

@@ -9,13 +9,15 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCROQUIAREAPONTO")]
         public long idcroquiareaponto { get; set; }
-        [NotMapped]
+        [Column("ALTITUDE")]
         public string Altitude { get; set; }
-        [Column("DISTANCIA")]
+        [Column("DESCRICAO")]
+        public string Descricao { get; set; }
+        [Column("DISTANCIA")] [SqliteDefault("0")]
         public double Distancia { get; set; }
-        [NotMapped]
+        [Column("LATITUDE")]
         public string Latitude { get; set; }
-        [NotMapped]
+        [Column("LONGITUDE")]
         public string Longitude { get; set; }
         [Column("ORDEM")]
         public int Ordem { get; set; }

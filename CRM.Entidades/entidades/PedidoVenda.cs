@@ -64,8 +64,8 @@ namespace CRM.Entidades.entidades
         public bool? Parcialmenteatendido { get; set; }
         [NotMapped]
         public decimal PercentualMargem { get; set; }
-        [Column("TROCA")]
-        public bool? Troca { get; set; }
+        [Column("TROCA")] [SqliteDefault("0")]
+        public bool Troca { get; set; }
         [Column("VALIDARCOTA")]
         public int? ValidarCota { get; set; }
         [Column("VALORMARGEM")]

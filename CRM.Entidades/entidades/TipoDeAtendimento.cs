@@ -15,6 +15,8 @@ namespace CRM.Entidades.entidades
         public bool? Ativo { get; set; }
         [Column("BLOQUEIOCADASTRODISTANCIA")]
         public bool? Bloqueiocadastrodistancia { get; set; }
+        [Column("CHAVEERP")]
+        public string ChaveERP { get; set; }
         [Column("CODIGO")]
         public string Codigo { get; set; }
         [Column("CONSIGNADO")]

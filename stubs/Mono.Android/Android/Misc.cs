@@ -163,11 +163,22 @@ namespace Android.Locations
         public IList<string> GetProviders(Criteria criteria, bool enabledOnly) => AllProviders;
         public string GetBestProvider(Criteria criteria, bool enabledOnly) => GpsProvider;
         public Location GetLastKnownLocation(string provider) => Current == null ? null : new Location(Current) { Provider = provider };
+        /// <summary>
+        /// The first fix comes at once; with no minimum distance (the device does not move) a new
+        /// fix follows every minTime ms while the listener is registered, as on a device.
+        /// </summary>
         public void RequestLocationUpdates(string provider, long minTime, float minDistance, ILocationListener listener)
         {
             listeners.Add(listener);
             if (Current != null) Device.Post(() => listener.OnLocationChanged(new Location(Current) { Provider = provider }));
+            if (minDistance <= 0 && minTime > 0) Repete(provider, minTime, listener);
         }
+        void Repete(string provider, long minTime, ILocationListener listener) => Device.PostDelayed(() =>
+        {
+            if (!listeners.Contains(listener)) return;
+            if (Current != null) listener.OnLocationChanged(new Location(Current) { Provider = provider });
+            Repete(provider, minTime, listener);
+        }, minTime);
         public void RequestSingleUpdate(string provider, ILocationListener listener, Android.OS.Looper looper) => RequestLocationUpdates(provider, 0, 0, listener);
         public void RemoveUpdates(ILocationListener listener) => listeners.Remove(listener);
         public bool AddGpsStatusListener(GpsStatus.IListener listener) => true;

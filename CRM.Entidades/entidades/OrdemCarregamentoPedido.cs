@@ -9,14 +9,16 @@ namespace CRM.Entidades.entidades
     [Table("ORDEMCARREGAMENTOPEDIDO")]
     public class OrdemCarregamentoPedido : EntityControle
     {
+        /// <summary>-1 marks a line not yet saved (the line screen reads it so).</summary>
         [Key] [Column("IDORDEMCARREGAMENTOPEDIDO")]
-        public long IDOrdemCarregamentoPedido { get; set; }
+        public long IDOrdemCarregamentoPedido { get; set; } = -1;
         [Column("DATAHORACADASTRO")]
         public DateTime DataHoraCadastro { get; set; }
         [Column("IDORDEMCARREGAMENTO")]
         public long IDOrdemCarregamento { get; set; }
+        /// <summary>-1 while no sales order is chosen.</summary>
         [Column("IDPVPEDIDO")]
-        public long IDPVPedido { get; set; }
+        public long IDPVPedido { get; set; } = -1;
         [Column("IDPARCEIRO")]
         public long? IDParceiro { get; set; }
         [Column("IDUSUARIOCADASTRO")]

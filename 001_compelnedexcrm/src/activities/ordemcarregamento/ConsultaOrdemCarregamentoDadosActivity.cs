@@ -131,7 +131,7 @@ namespace com.pelnedex.crm.activities.ordemcarregamento
             else
             {
 
-                IListAdapter eadapter = new ConsultaOrdemCarregamentoDadosAdapter(this, res);
+                IListAdapter eadapter = new ConsultaOrdemCarregamentoDadosAdapter(this, new List<OrdemCarregamentoPedido>());
 
                 eadapter = new InfinitoAdapterAsync<OrdemCarregamentoPedido>(eadapter, 50, SelecionaRegistrosAsync, parametros);
             }

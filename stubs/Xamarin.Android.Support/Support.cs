@@ -319,8 +319,20 @@ namespace Android.Support.V4.App
                 container.AddView(page);
                 manager.Add(page.Id, f, "android:switcher:" + container.Id + ":" + GetItemId(position));
                 f.PageView = page;
+                if (f != primario) { f.SetMenuVisibility(false); f.UserVisibleHint = false; }
             }
             return f;
+        }
+        Fragment primario;
+        /// <summary>As Android's adapter: the page shown is the one visible to the user (its
+        /// UserVisibleHint and menu visibility true), the page it replaces no longer is.</summary>
+        public override void SetPrimaryItem(ViewGroup container, int position, Java.Lang.Object @object)
+        {
+            var f = @object as Fragment;
+            if (f == primario) return;
+            if (primario != null) { primario.SetMenuVisibility(false); primario.UserVisibleHint = false; }
+            if (f != null) { f.SetMenuVisibility(true); f.UserVisibleHint = true; }
+            primario = f;
         }
         public override void DestroyItem(ViewGroup container, int position, Java.Lang.Object @object) { }
         public override bool IsViewFromObject(Android.Views.View view, Java.Lang.Object @object) => @object is Fragment f && (f.View == view || f.PageView == view);
@@ -402,7 +414,20 @@ namespace Android.Support.V4.View
         public ViewPager(Context context, IAttributeSet attrs) : base(context, attrs) { observer = new PagerObserver(this); }
         protected ViewPager(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { observer = new PagerObserver(this); }
 
-        public event EventHandler<PageSelectedEventArgs> PageSelected;
+        /// <summary>As in Xamarin, a handler of the event is a page-change listener, called in
+        /// registration order with the listeners added before and after it.</summary>
+        public event EventHandler<PageSelectedEventArgs> PageSelected
+        {
+            add => listeners.Add(new PageSelectedListener(this, value));
+            remove => listeners.Remove(listeners.OfType<PageSelectedListener>().FirstOrDefault(l => l.Handler == value));
+        }
+        sealed class PageSelectedListener : SimpleOnPageChangeListener
+        {
+            readonly ViewPager pager;
+            public readonly EventHandler<PageSelectedEventArgs> Handler;
+            public PageSelectedListener(ViewPager pager, EventHandler<PageSelectedEventArgs> handler) { this.pager = pager; Handler = handler; }
+            public override void OnPageSelected(int position) => Handler(pager, new PageSelectedEventArgs(position));
+        }
         public event EventHandler<PageScrolledEventArgs> PageScrolled;
         public event EventHandler<PageScrollStateChangedEventArgs> PageScrollStateChanged;
         /// <summary>Pages kept on each side of the current one; setting it lays the pages out again.</summary>
@@ -448,7 +473,6 @@ namespace Android.Support.V4.View
             current = item;
             ShowPage(item);
             if (!changed) return;
-            PageSelected?.Invoke(this, new PageSelectedEventArgs(item));
             foreach (var l in listeners.ToList()) l.OnPageSelected(item);
         }
 

@@ -757,9 +757,9 @@ namespace CRM.DAO.SQLite
                 else
                     _Objeto = entidadePrincipal;
 
-                // A column attribute name is preferred over the raw alias, matched on the
-                // lowercased field.
-                var _CampoAjustado = PropertyCacheDC<object>.GetListPersistableTablePropertiesAllColumnAttribute(_Objeto.GetType()).FirstOrDefault(s => s.Key == _Campo.ToLower()).Key;
+                // The property whose column attribute names the field (lowercased) is preferred
+                // over the raw alias (created_at is CreatedAt).
+                var _CampoAjustado = PropertyCacheDC<object>.GetListPersistableTablePropertiesAllColumnAttribute(_Objeto.GetType()).FirstOrDefault(s => s.Key == _Campo.ToLower()).Value?.Name;
                 if (_CampoAjustado != null)
                     _Campo = _CampoAjustado;
                 var _Property = _Objeto.GetType().GetProperty(_Campo, BindingFlags.Public | BindingFlags.IgnoreCase | BindingFlags.Instance);

@@ -2,7 +2,7 @@ namespace CRM.Entidades.container
 {
     public class ContainerBuscaPVPedidoItemSubstituicao
     {
-        public string IDPVPedido { get; set; }
+        public long IDPVPedido { get; set; }
         public string Codigo { get; set; }
         public string Parceiro { get; set; }
         public string DataMovimento { get; set; }

@@ -115,5 +115,6 @@ namespace CRM.Entidades.entidades
         public UnidadeFederativa UnidadeFederativaEntidade { get; set; }
         [NotMapped]
         public List<Vinculoimobiliario> listVinculoImobiliario { get; set; }
+        public override string ToString() => Descricao;
     }
 }

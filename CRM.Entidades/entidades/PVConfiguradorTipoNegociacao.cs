@@ -63,7 +63,7 @@ namespace CRM.Entidades.entidades
         [Column("INFORMARDADOSCHEQUES")]
         public bool InformarDadosCheques { get; set; }
         [NotMapped]
-        public List<AreadeNegocioPVConfiguradorTipoNegociacao> ListaAreadeNegocioPVConfiguradorTipoNegociacao { get; set; }
+        public List<AreadeNegocioPVConfiguradorTipoNegociacao> ListaAreadeNegocioPVConfiguradorTipoNegociacao { get; set; } = new List<AreadeNegocioPVConfiguradorTipoNegociacao>();
         [NotMapped]
         public List<PVConfiguradorTipoNegociacaoObservacao> ListaObservacao { get; set; }
         [NotMapped]

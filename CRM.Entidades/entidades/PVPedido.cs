@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using CRM.Entidades.anotacoes;
 using CRM.Entidades.enums;
 using CRM.Entidades.sincronizador;
 
@@ -61,7 +62,7 @@ namespace CRM.Entidades.entidades
         public ConfiguradorGeralDePedido ConfiguradorGeralDePedido { get; set; }
         [NotMapped]
         public PVCotacaoFrete CotacaoFrete { get; set; } = new PVCotacaoFrete();
-        [NotMapped]
+        [NotMapped, Mapped, ForeignKey("IDCultura")]
         public Cultura CulturaEntidade { get; set; }
         [NotMapped]
         public List<PVPedidoDadoBancario> DadosBancarios { get; set; }
@@ -117,11 +118,13 @@ namespace CRM.Entidades.entidades
         public Filial Filial { get; set; }
         [NotMapped]
         public Filial FilialCentroDistribuicaoEntidade { get; set; }
-        [NotMapped]
+        /// <summary>The order's branch. This and the other navigations marked Mapped are joined on the
+        /// foreign key they name when the DAO loads the order with them (PVPedidoDAO.GetNewAsync).</summary>
+        [NotMapped, Mapped, ForeignKey("IDFilial")]
         public Filial FilialEntidade { get; set; }
         [NotMapped]
         public Filial FilialEntregaEntidade { get; set; }
-        [NotMapped]
+        [NotMapped, Mapped, ForeignKey("IDFilialFaturamento")]
         public Filial FilialFaturamentoEntidade { get; set; }
         [Column("FRETEDISTANCIAKM")]
         public decimal? FreteDistanciaKm { get; set; }
@@ -137,7 +140,7 @@ namespace CRM.Entidades.entidades
         public string Hipoteca { get; set; }
         [NotMapped]
         public long? ID { get; set; }
-        [NotMapped]
+        [Column("IDAREADENEGOCIO")]
         public long? IDAreadenegocio { get; set; }
         [Column("IDATENDIMENTO")]
         public long? IDAtendimento { get; set; }
@@ -229,8 +232,9 @@ namespace CRM.Entidades.entidades
         public bool IsServicoAtendimento { get; set; }
         [Column("ISSUBSTITUICAO")]
         public bool IsSubstituicao { get; set; }
+        /// <summary>The order's items; a new order starts with none.</summary>
         [NotMapped]
-        public List<PVPedidoItem> Itens { get; set; }
+        public List<PVPedidoItem> Itens { get; set; } = new List<PVPedidoItem>();
         [NotMapped]
         public List<PVPedidoItem> ItensSelecionadosSubstituicao { get; set; }
         [NotMapped]
@@ -239,18 +243,18 @@ namespace CRM.Entidades.entidades
         public List<PVPedidoItemCampanhaOferta> ListaCampanhaOfertaItemAuxiliar { get; set; }
         [NotMapped]
         public List<PVCampanhaOfertaVolumeFinanceiro> ListaRegraVolumeFinanceiro { get; set; }
-        [NotMapped]
+        [NotMapped, Mapped, ForeignKey("IDLocalCobranca")]
         public Local LocalCobrancaEntidade { get; set; }
-        [NotMapped]
+        [NotMapped, Mapped, ForeignKey("IDLocalEntrega")]
         public Local LocalEntregaEntidade { get; set; }
         [Column("LOCALENTREGALATITUDE")]
         public string LocalEntregaLatitude { get; set; }
         [Column("LOCALENTREGALONGITUDE")]
         public string LocalEntregaLongitude { get; set; }
-        [NotMapped]
+        [NotMapped, Mapped, ForeignKey("IDLocalFaturamento")]
         public Local LocalFaturamentoEntidade { get; set; }
         [NotMapped]
-        public List<PVPedidoMaquinarioUsado> MaquinariosUsado { get; set; }
+        public List<PVPedidoMaquinarioUsado> MaquinariosUsado { get; set; } = new List<PVPedidoMaquinarioUsado>();
         [Column("MARGEMPERCENTUAL")]
         public decimal MargemPercentual { get; set; }
         [Column("MODALIDADE")]
@@ -275,18 +279,18 @@ namespace CRM.Entidades.entidades
         public Oportunidade OportunidadeEntidade { get; set; }
         [NotMapped]
         public Campanha PVCampanhaEntidade { get; set; }
-        [NotMapped]
+        [NotMapped, Mapped, ForeignKey("IDPVCampanhaOferta")]
         public PVCampanhaOferta PVCampanhaOfertaEntidade { get; set; }
-        [NotMapped]
+        [NotMapped, Mapped, ForeignKey("IDPVCampanhaTroca")]
         public PVCampanhaTroca PVCampanhaTrocaEntidade { get; set; }
-        [NotMapped]
+        [NotMapped, Mapped, ForeignKey("IDPVCampanhaTrocaProdutoAgricolaValor")]
         public PVCampanhaTrocaProdutoAgricolaValor PVCampanhaTrocaProdutoAgricolaValorEntidade { get; set; }
         /// <summary>The order's payment condition under the name the item screen reads.</summary>
         [NotMapped]
         public PVCondicaoPagamento PVCondicaoPagamento { get => PVCondicaoPagamentoEntidade; set => PVCondicaoPagamentoEntidade = value; }
-        [NotMapped]
+        [NotMapped, Mapped, ForeignKey("IDPVCondicaoPagamento")]
         public PVCondicaoPagamento PVCondicaoPagamentoEntidade { get; set; }
-        [NotMapped]
+        [NotMapped, Mapped, ForeignKey("IDPVConfiguradorTipoNegociacao")]
         public PVConfiguradorTipoNegociacao PVConfiguradorTipoNegociacaoEntidade { get; set; }
         [Column("PVFRETEMODALIDADE")]
         public PVFreteModalidade PVFreteModalidade { get; set; }
@@ -312,7 +316,7 @@ namespace CRM.Entidades.entidades
         private EntidadeGenerica _PVFreteTipoSeletor;
         [NotMapped]
         public Estoque PVLocalEstoqueEntidade { get; set; }
-        [NotMapped]
+        [NotMapped, Mapped, ForeignKey("IDPVMoeda")]
         public PVMoeda PVMoedaEntidade { get; set; }
         [NotMapped]
         public List<PVPedidoParcela> PVPedidoParcelaEntidadeLista { get; set; }
@@ -325,9 +329,9 @@ namespace CRM.Entidades.entidades
         /// <summary>The order's price table under the name the closing screen reads.</summary>
         [NotMapped]
         public PVTabelaPreco PVTabelaPrecoEntidade { get => PVTabelaPreco; set => PVTabelaPreco = value; }
-        [NotMapped]
+        [NotMapped, Mapped, ForeignKey("IDPVTipoDeNegociacao")]
         public PVTipoDeNegociacao PVTipoDeNegociacaoEntidade { get; set; }
-        [NotMapped]
+        [NotMapped, Mapped, ForeignKey("IDPVTipoDocumentoCobranca")]
         public PVTipoDocumentoCobranca PVTipoDocumentoCobrancaEntidade { get; set; }
         [NotMapped]
         public Pedido PVTipoPedidoEntidade { get; set; }
@@ -337,14 +341,16 @@ namespace CRM.Entidades.entidades
         public bool PainelAtendimentos { get; set; }
         [NotMapped]
         public string Parceiro { get; set; }
-        [NotMapped]
+        [NotMapped, Mapped, ForeignKey("IDParceiro")]
         public Parceiro ParceiroEntidade { get; set; }
         [NotMapped]
         public Parceiro ParceiroEntregaEntidade { get; set; }
         [NotMapped]
         public List<PVPedidoParcela> Parcelas { get; set; }
-        [Column("PARCELASVALORMINIMOVALIDAS")]
-        public bool ParcelasValorMinimoValidas { get; set; }
+        /// <summary>Whether the instalments reach the billing document's minimum instalment value
+        /// (true until a check says otherwise; no SQL stores it).</summary>
+        [NotMapped]
+        public bool ParcelasValorMinimoValidas { get; set; } = true;
         [Column("PELOMENOSUMITEMUSATABELAPRECO")]
         public bool PeloMenosUmItemUsaTabelaPreco { get; set; }
         [Column("PERCENTUALDEDESCONTO")]
@@ -363,7 +369,7 @@ namespace CRM.Entidades.entidades
         public bool? Repique { get; set; }
         [Column("REPROCESSAITENS")]
         public bool ReprocessaItens { get; set; }
-        [NotMapped]
+        [NotMapped, Mapped, ForeignKey("IDSafra")]
         public Safra SafraEntidade { get; set; }
         [Column("SITUACAO")]
         public PVPedidoSituacao Situacao { get; set; }
@@ -385,7 +391,7 @@ namespace CRM.Entidades.entidades
         public TipoAvalistaEnum TipoAvalista { get; set; }
         [Column("TIPOOPERACAO")]
         public int? TipoOperacao { get; set; }
-        [NotMapped]
+        [NotMapped, Mapped, ForeignKey("IDTipoVeiculo")]
         public TipoVeiculo TipoVeiculoEntidade { get; set; }
         [Column("TROCA")]
         public bool Troca { get; set; }

@@ -54,6 +54,9 @@ namespace CRM.Entidades.entidades
         public string Postecipacaomodalidadecalculo { get; set; }
         [Column("TABELAPRECOFRETECONDICAO")]
         public decimal? Tabelaprecofretecondicao { get; set; }
+        /// <summary>0 normal orders, 1 barter orders, 2 both (the payment-term search filters on it).</summary>
+        [Column("TABELAPRECOTROCA")]
+        public int? TabelaPrecoTroca { get; set; }
         [Column("TIPODESCONTOPADRAO")]
         public TipoDescontoPadrao TipoDescontoPadrao { get; set; }
         [Column("TIPODESCONTOPADRAOCOMERCIAL")]
@@ -82,5 +85,6 @@ namespace CRM.Entidades.entidades
         /// <summary>The region the price table applies to, when loaded.</summary>
         [NotMapped]
         public Regiao Regiao { get; set; }
+        public override string ToString() => Descricao;
     }
 }

@@ -145,5 +145,6 @@ namespace CRM.Entidades.entidades
         /// <summary>The product leaves the branch on consignment (conditional output).</summary>
         [NotMapped]
         public bool CondicionalFilialSaida { get; set; }
+        public override string ToString() => Descricao;
     }
 }

@@ -14,6 +14,8 @@ namespace CRM.Entidades.entidades
         public long IDTabelaPrecoFrete { get; set; }
         [Column("CODIGO")]
         public decimal? Codigo { get; set; }
+        [Column("CHAVEERP")]
+        public string ChaveERP { get; set; }
         [Column("DATAFIMVIGENCIA")]
         public DateTime? DataFimVigencia { get; set; }
         [Column("DATAINICIOVIGENCIA")]

@@ -11,5 +11,7 @@ namespace CRM.Entidades.entidades
         public long IDTipoDocumentoCobrancaConfiguradorTipoNegociacao { get; set; }
         [Column("IDAREADENEGOCIOPVCONFIGURADORTIPONEGOCIACAO")]
         public long? IDAreadeNegocioPVConfiguradorTipoNegociacao { get; set; }
+        [Column("IDTIPODOCUMENTOCOBRANCA")]
+        public long? IDTipoDocumentoCobranca { get; set; }
     }
 }

@@ -20,7 +20,11 @@ namespace CRM.Regras.regras
         private readonly ITransactionDB TransactionDB;
         private readonly DralaTraController Controller;
 
-        public BuscaCondicaoPagamentoBO(ITransactionDB TransactionDB = null, DralaTraController Controller = null, int LimitResultados = 0)
+        /// <summary>
+        /// LimitResultados caps the conditions listed; the search in the order's price table always
+        /// writes it as its LIMIT, so it defaults to the app's result limit (100), not 0 (none).
+        /// </summary>
+        public BuscaCondicaoPagamentoBO(ITransactionDB TransactionDB = null, DralaTraController Controller = null, int LimitResultados = 100)
         {
             this.TransactionDB = TransactionDB;
             this.Controller = Controller;

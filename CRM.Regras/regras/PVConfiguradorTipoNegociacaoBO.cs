@@ -16,8 +16,13 @@ namespace CRM.Regras.regras
     {
         private readonly PVConfiguradorTipoNegociacaoDAO PVConfiguradorTipoNegociacaoDAO;
 
+        private readonly ITransactionDB TransactionDB;
+        private readonly DralaTraController Controller;
+
         public PVConfiguradorTipoNegociacaoBO(ITransactionDB TransactionDB = null, DralaTraController Controller = null)
         {
+            this.TransactionDB = TransactionDB;
+            this.Controller = Controller;
             PVConfiguradorTipoNegociacaoDAO = new PVConfiguradorTipoNegociacaoDAO(TransactionDB, Controller);
         }
 
@@ -48,14 +53,17 @@ namespace CRM.Regras.regras
 
         /// <summary>
         /// The configurator a sales order takes: the one for the deal type in the branch, else the
-        /// deal type's without branch, else the general one.
+        /// deal type's without branch, else the general one; with its observation fields.
         /// </summary>
         public async Task<PVConfiguradorTipoNegociacao> GetParaPedidoVendaAsync(long IDPVTipoDeNegociacao, long IDFilial)
         {
             var DAO = PVConfiguradorTipoNegociacaoDAO;
-            return await DAO.GetEspecificoTipoNegociacaoFilialAsync(IDPVTipoDeNegociacao, IDFilial)
+            var configurador = await DAO.GetEspecificoTipoNegociacaoFilialAsync(IDPVTipoDeNegociacao, IDFilial)
                 ?? await DAO.GetEspecificoTipoNegociacaoSemFilialAsync(IDPVTipoDeNegociacao)
                 ?? await DAO.GetEspecificoSemTipoNegociacaoSemFilialAsync();
+            if (configurador != null)
+                configurador.ListaObservacao = new PVConfiguradorTipoNegociacaoObservacaoDAO(TransactionDB, Controller).GetListObservacaoByIDPVConfiguradorTipoNegociacao(configurador.IDPVConfiguradorTipoNegociacao);
+            return configurador;
         }
     }
 }

@@ -176,8 +176,8 @@ namespace CRM.Regras.regras
 
         /// <summary>
         /// Saves the order with the exchange rate of its currency: the net total converted by the
-        /// rate is stored with it. With Validar, the order's note is checked first. True when the
-        /// order was written.
+        /// rate is stored with it. With Validar, the order's note is checked first. A new order
+        /// (-1) takes its id and code from the device's id range. True when the order was written.
         /// </summary>
         public async Task<bool> Salvar(PVPedido PVPedido, TabelaDeCambioItem TabelaDeCambioItem, bool Validar = true)
         {
@@ -185,6 +185,13 @@ namespace CRM.Regras.regras
                 return false;
             if (Validar)
                 ValidarPedidoObservacao(PVPedido);
+            if (PVPedido.IDPVPedido == -1)
+            {
+                var Ids = Controller ?? DralaTraController.Instance;
+                PVPedido.IDPVPedido = Ids.GetNextID("PVPEDIDO", TransactionDB: TransactionDB);
+                if (string.IsNullOrEmpty(PVPedido.Codigo))
+                    PVPedido.Codigo = Ids.GetProxCodigoS("PVPEDIDO", "CODIGO", TransactionDB);
+            }
 
             PVPedido.TabelaDeCambioItemEntidade = TabelaDeCambioItem ?? PVPedido.TabelaDeCambioItemEntidade;
             PVPedido.ValorTotalLiquidoCambio = PVPedido.ValorTotalLiquido * (PVPedido.TabelaDeCambioItemEntidade?.Cotacao ?? 1m);

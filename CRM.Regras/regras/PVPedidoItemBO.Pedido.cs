@@ -40,11 +40,22 @@ namespace CRM.Regras.regras
         /// <summary>
         /// Saves the item with its net total recalculated and, when the order is priced in
         /// another currency, its exchange-table item; then brings the order's totals up to date.
+        /// The first item of a new order (-1) saves the order first; a new item (-1) takes its id
+        /// from the device's id range.
         /// </summary>
         public async Task Salvar(PVPedidoItem PVPedidoItem, TabelaDeCambioItem TabelaDeCambioItem)
         {
             if (PVPedidoItem.Quantidade <= 0)
                 throw new RegraNegocioException(Drarator.Commom.TZ.MSG_PVPEDIDO_QUANTIDADEDEVESERMAIORQUEZERO());
+            var Pedido = PVPedidoItem.PVPedidoEntidade;
+            if (PVPedidoItem.IDPVPedido == -1 && Pedido != null)
+            {
+                if (Pedido.IDPVPedido == -1)
+                    await new PVPedidoBO(TransactionDB, Controller).Salvar(Pedido, TabelaDeCambioItem, false);
+                PVPedidoItem.IDPVPedido = Pedido.IDPVPedido;
+            }
+            if (PVPedidoItem.IDPVPedidoItem == -1)
+                PVPedidoItem.IDPVPedidoItem = (Controller ?? CRM.DAO.DralaTraController.Instance).GetNextID("PVPEDIDOITEM", TransactionDB: TransactionDB);
             if (TabelaDeCambioItem != null)
             {
                 PVPedidoItem.TabelaDeCambioItemEntidade = TabelaDeCambioItem;

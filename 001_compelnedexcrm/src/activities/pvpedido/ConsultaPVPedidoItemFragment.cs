@@ -66,8 +66,8 @@ namespace com.pelnedex.crm.activities.pvpedido
         }
 
         /// <summary>
-        /// Reloads the items of the order from storage and shows them; the callback gets whether
-        /// the list was filled.
+        /// Reloads the items of the order (with their products) from storage and shows them; the
+        /// callback gets whether the list was filled.
         /// </summary>
         public async Task PreencheTela(Action<bool> callBack)
         {
@@ -77,7 +77,11 @@ namespace com.pelnedex.crm.activities.pvpedido
                 ovBTN_AdicionarItem.Visibility = PVPedidoController.ModoVisualizacao ? ViewStates.Gone : ViewStates.Visible;
 
                 if (PVPedidoController.pvPedido.IDPVPedido != -1)
+                {
                     PVPedidoController.pvPedido.Itens = await new PVPedidoItemBO().GetListByPedidoAsync(PVPedidoController.pvPedido.IDPVPedido);
+                    foreach (var item in PVPedidoController.pvPedido.Itens)
+                        item.ProdutoEntidade ??= await new ProdutoBO().GetAsync(item.IDProduto);
+                }
 
                 await PreencheListView();
                 preencheu = true;

@@ -387,7 +387,7 @@ namespace com.pelnedex.crm.activities.pvpedido
                 DroidUtils.MostraMensagem("Preencha 'Classe de produto', antes de 'Produto'.", GravityFlags.CenterHorizontal);
                 return;
             }
-            var listaProdutos = await DroidUtils.EditText(() => BuscaProduto(IDClasseDeProduto, PVPedidoController.pvPedido.PVTabelaPreco.IDPVTabelaPreco, null, PVPedidoController.pvPedido?.PVCondicaoPagamento?.IDPVCondicaoPagamento), sender);
+            var listaProdutos = await DroidUtils.EditText(() => BuscaProduto(IDClasseDeProduto, PVPedidoController.pvPedido.PVTabelaPreco?.IDPVTabelaPreco ?? -1, null, PVPedidoController.pvPedido?.PVCondicaoPagamento?.IDPVCondicaoPagamento), sender);
             abreSeletorPopupAsync(GetString(Resource.String.pvpedido_pvpedidoitem_produto), listaProdutos, (View)sender, async (s1, e1) =>
             {
                 produto = ObjectTypeHelper.Cast<Produto>(((AdapterView)e1.Parent).GetItemAtPosition(e1.Position));

@@ -143,6 +143,34 @@ namespace com.pelnedex.crm.activities.pvpedido
         }
 
         /// <summary>
+        /// Looks the product's price up in the chosen price table (BuscaPreco) and shows it: the
+        /// base price the item's recalculation starts from, with the table item's discounts and
+        /// quantity limits; a product just picked first gets its data on screen
+        /// (PreencheDadosProduto). Without a product or a table nothing is looked up.
+        /// </summary>
+        internal async Task CarregaPrecoTabela()
+        {
+            if (produto == null || pvTabelaPreco == null)
+                return;
+            if (IDProdutoSelecionado != produto.IDProduto)
+                await PreencheDadosProduto(produto.IDProduto);
+            var preco = await BuscaPreco(pvTabelaPreco.IDPVTabelaPreco);
+            TX_PRECO_PRODUTO(PVPedidoController.pvPedido, ref pvTabelaPreco, ref produto, false, true);
+            containerBuscaPrecoPorPedidoOuContacaoRetorno = new ContainerBuscaPrecoPorPedidoOuContacaoRetorno
+            {
+                PrecoBase = PVPedidoItemBO.MontarValorConvertido(PVPedidoController.pvPedido?.TabelaDeCambioItemEntidade, preco.valorOriginalTabelaPreco ?? 0m),
+                PercentualDescontoIncondicional = pvTabelaPrecoItem?.Descontoincondicional,
+                PercentualDescontoComercial = pvTabelaPrecoItem?.DescontoComercial,
+                Pontualidadecondicional = pvTabelaPrecoItem?.PontualidadeDesconto,
+                QuantidadeMinimaItem = pvTabelaPrecoItem?.QuantidadeMinimaItem ?? 0m,
+                QuantidadeMaximaItem = pvTabelaPrecoItem?.QuantidadeMaximaItem ?? 0m,
+                IDPVTabelaPrecoItem = pvTabelaPrecoItem?.IDPVTabelaPrecoItem,
+                TipoDescontoPadrao = pvTabelaPreco.TipoDescontoPadrao
+            };
+            PreencheValoresProduto();
+        }
+
+        /// <summary>
         /// The payment plan of the item, as the order's items hold it (null when none has it).
         /// </summary>
         PVPlanoDePagamento GetDadosDoPlanoPagamento(long IDPVPlanoPagamento)

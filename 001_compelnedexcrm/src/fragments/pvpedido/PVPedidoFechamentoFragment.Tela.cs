@@ -41,7 +41,8 @@ namespace com.pelnedex.crm.fragments.pvpedido
             set => PVPedidoController.JaAcessouFechamento = value;
         }
 
-        ConfiguradorGeralDePedido configuradorGeral;
+        /// <summary>The general order settings the order screen loaded.</summary>
+        ConfiguradorGeralDePedido configuradorGeral => activity.ConfiguradorGeralDePedido;
         PVCondicaoPagamento pvCondicaoPagamento;
         Local localCobranca;
         PVTipoDocumentoCobranca pvTipoDocumentoCobranca;
@@ -135,6 +136,22 @@ namespace com.pelnedex.crm.fragments.pvpedido
         CustomFormEditText ovTXT_ValorTotalLiquido => view.FindViewById<CustomFormEditText>(Resource.Id.ovTXT_ValorTotalLiquido);
         CustomFormEditText ovTXT_ValorTotalLiquidoCambio => view.FindViewById<CustomFormEditText>(Resource.Id.ovTXT_ValorTotalLiquidoCambio);
         CustomFormEditText ovTXT_ValorTotalLiquidoOrigem => view.FindViewById<CustomFormEditText>(Resource.Id.ovTXT_ValorTotalLiquidoOrigem);
+
+        /// <summary>
+        /// The pager shows the closing tab: it is filled from the order as the header and the items
+        /// left it (the screen's first fill runs before a new order has a negotiation type or
+        /// items).
+        /// </summary>
+        public override bool UserVisibleHint
+        {
+            get => base.UserVisibleHint;
+            set
+            {
+                base.UserVisibleHint = value;
+                if (value && view != null && pvPedido?.PVConfiguradorTipoNegociacaoEntidade != null)
+                    activity.PreencheTelaFechamento();
+            }
+        }
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {

@@ -339,7 +339,9 @@ namespace com.pelnedex.crm.fragments.pvpedido
 
                 // Order matters: the screen is filled first, then field locks are applied from the
                 // loaded values, then the dependent lists and condition rules.
+                await CarregaCamposEdicao();
                 await PreencheTelaEdicao();
+                PreencheDependentesTipoNegociacaoEdicao();
                 await ControlaComponentesAposInclusaoDeItem();
                 ControlaComponentesEdicaoPedido();
                 await CarregarDependenciasMenosItens();

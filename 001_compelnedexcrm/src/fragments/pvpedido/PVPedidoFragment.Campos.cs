@@ -15,7 +15,7 @@ namespace com.pelnedex.crm.fragments.pvpedido
     /// </summary>
     public partial class PVPedidoFragment
     {
-        List<ItemForm> formElements;
+        List<ItemForm> formElements = new List<ItemForm>();
         PVPedido pvPedido => PVPedidoController.pvPedido;
         /// <summary>The order controller the header's storage option works through.</summary>
         PVPedidoController pvPedidoController = new PVPedidoController();

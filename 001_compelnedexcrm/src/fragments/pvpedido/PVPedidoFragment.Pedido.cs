@@ -8,6 +8,7 @@ using com.pelnedex.crm.activities;
 using com.pelnedex.crm.activities.pvpedido;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.utils;
+using CRM.DAO;
 using CRM.DAO.dao;
 using CRM.Entidades.constantes;
 using CRM.Entidades.entidades;
@@ -45,22 +46,57 @@ namespace com.pelnedex.crm.fragments.pvpedido
 
         /// <summary>
         /// Fills the header of a new order: it is open, registered now, moves today in the
-        /// logged-in branch.
+        /// logged-in branch (the branch the negotiation type and payment term are looked up in).
         /// </summary>
-        private Task PreencheTelaInclusao()
+        private async Task PreencheTelaInclusao()
         {
             pvPedido.Situacao = PVPedidoSituacao.Aberto;
             pvPedido.DataMovimento = DateTime.Today;
             if (pvPedido.IDFilial == 0)
                 pvPedido.IDFilial = MobileContext.Instance.getIdFilial();
+            filialMovimento ??= await new FilialBO().GetAsync(pvPedido.IDFilial);
 
             ovLBL_DataHoraPedido.Text = DateTime.Now.ToString(DCUtils.ObterFormatoData("dd/MM/yyyy HH:mm"));
             ovLBL_PedidoNumero.Text = string.Empty;
             ovTXT_Situacao.Text = CRM.ObjectExtensions.GetEnumDescription(pvPedido.Situacao);
             ovTXT_DataMovimento.Text = pvPedido.DataMovimento.ToShortDateString();
             ovTXT_FilialMovimento.Text = filialMovimento?.Descricao ?? MobileContext.Instance.getFilialDescricao() ?? string.Empty;
+        }
 
-            return Task.CompletedTask;
+        /// <summary>
+        /// Takes the header's choices from the stored order (as the save writes them back) and shows
+        /// its status and movement date (as a new order's fill does): its branch, partner, places,
+        /// negotiation type with its settings, currency, payment term, crop, season, barter campaign
+        /// and the user's business area it names.
+        /// </summary>
+        private async Task CarregaCamposEdicao()
+        {
+            filialMovimento = pvPedido.FilialEntidade;
+            parceiro = pvPedido.ParceiroEntidade;
+            localFaturamento = pvPedido.LocalFaturamentoEntidade;
+            localEntrega = pvPedido.LocalEntregaEntidade;
+            pvTipoDeNegociacao = pvPedido.PVTipoDeNegociacaoEntidade;
+            if (pvTipoDeNegociacao != null)
+                pvTipoDeNegociacao.ConfiguradorTipoNegociacao ??= pvPedido.PVConfiguradorTipoNegociacaoEntidade;
+            pvMoeda = pvPedido.PVMoedaEntidade;
+            pvCondicaoPagamento = pvPedido.IDPVCondicaoPagamento == null ? null : pvPedido.PVCondicaoPagamentoEntidade;
+            cultura = pvPedido.IDCultura == null ? null : pvPedido.CulturaEntidade;
+            safra = pvPedido.IDSafra == null ? null : pvPedido.SafraEntidade;
+            pvCampanhaTroca = pvPedido.IDPVCampanhaTroca == null ? null : pvPedido.PVCampanhaTrocaEntidade;
+            ovTXT_Situacao.Text = CRM.ObjectExtensions.GetEnumDescription(pvPedido.Situacao);
+            ovTXT_DataMovimento.Text = pvPedido.DataMovimento.ToShortDateString();
+            areadenegocio = (await AreaDeNegocioBO.GetAreasNegocioUsuarioAsync(Contexto.Instance.IDUsuario))?.FirstOrDefault(a => a.idareadenegocio == pvPedido.IDAreadenegocio);
+        }
+
+        /// <summary>
+        /// Writing the stored order's negotiation type clears the crop, season and payment term
+        /// it governs; they show the stored order's again, as their pickers leave them.
+        /// </summary>
+        private void PreencheDependentesTipoNegociacaoEdicao()
+        {
+            ovTXT_Cultura.Text = cultura?.Descricao;
+            ovTXT_Safra.Text = safra?.Descricao;
+            ovTXT_CondicaoPagamento.Text = pvCondicaoPagamento?.Descricao;
         }
 
         /// <summary>

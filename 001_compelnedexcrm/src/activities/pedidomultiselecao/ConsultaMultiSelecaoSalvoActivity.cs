@@ -78,8 +78,10 @@ namespace com.pelnedex.crm.activities.pedidomultiselecao
             try
             {
                 var dao = new PedidoMultiSelecaoDAO();
+                // Out of a visit the last ten orders of every visit are listed (-1); the other
+                // overload is the server's query (PostgreSQL intervals).
                 salvos = foraDoAtendimento
-                    ? await dao.GetListUltimosPedidosSalvos()
+                    ? await dao.GetListUltimosPedidosSalvos(-1)
                     : await dao.GetListUltimosPedidosSalvos(idAtendimento, false);
                 var adapter = new ConsultaMultiSelecaoSalvoAdapter(this, new List<ContainerBuscaMultiSelecaoSalvo>(salvos));
 

@@ -758,11 +758,12 @@ namespace CRM.DAO.SQLite
                     _Objeto = entidadePrincipal;
 
                 // The property whose column attribute names the field (lowercased) is preferred
-                // over the raw alias (created_at is CreatedAt).
+                // over the raw alias (created_at is CreatedAt), and is found by its own name
+                // before any casing (an entity may also hold a lower-case alias of it).
                 var _CampoAjustado = PropertyCacheDC<object>.GetListPersistableTablePropertiesAllColumnAttribute(_Objeto.GetType()).FirstOrDefault(s => s.Key == _Campo.ToLower()).Value?.Name;
                 if (_CampoAjustado != null)
                     _Campo = _CampoAjustado;
-                var _Property = _Objeto.GetType().GetProperty(_Campo, BindingFlags.Public | BindingFlags.IgnoreCase | BindingFlags.Instance);
+                var _Property = _Objeto.GetType().GetProperty(_Campo, BindingFlags.Public | BindingFlags.Instance) ?? _Objeto.GetType().GetProperty(_Campo, BindingFlags.Public | BindingFlags.IgnoreCase | BindingFlags.Instance);
                 var _ValueReaderItem = readerItem[_Field];
 
                 // A field with no matching property leaves _Property null and throws here.

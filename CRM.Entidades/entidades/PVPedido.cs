@@ -24,7 +24,7 @@ namespace CRM.Entidades.entidades
         public byte[] Assinatura { get; set; }
         [Column("ATENDIDO")]
         public string Atendido { get; set; }
-        [NotMapped]
+        [NotMapped, Mapped, ForeignKey("IDAtendimento")]
         public Atendimento AtendimentoEntidade { get; set; }
         [NotMapped]
         public List<PVPedidoAvalista> Avalistas { get; set; }
@@ -118,8 +118,9 @@ namespace CRM.Entidades.entidades
         public Filial Filial { get; set; }
         [NotMapped]
         public Filial FilialCentroDistribuicaoEntidade { get; set; }
-        /// <summary>The order's branch. This and the other navigations marked Mapped are joined on the
-        /// foreign key they name when the DAO loads the order with them (PVPedidoDAO.GetNewAsync).</summary>
+        /// <summary>The order's branch. This and the other navigations marked Mapped (the visit's
+        /// too) are joined on the foreign key they name when the DAO loads the order with them
+        /// (PVPedidoDAO.GetNewAsync).</summary>
         [NotMapped, Mapped, ForeignKey("IDFilial")]
         public Filial FilialEntidade { get; set; }
         [NotMapped]

@@ -77,7 +77,7 @@ namespace com.pelnedex.crm.arquitetura.repository.pedido
                               AND (? = 0 OR EXISTS (SELECT 1 FROM PRODUTO P WHERE P.IDPRODUTOSUPERIOR = TMP.IDPRODUTO))
                               AND EXISTS (SELECT 1
                                             FROM PRAZOCONDICAODEPAGAMENTO PCP
-                                           WHERE PCP.IDCONDICAODEPAGAMENTO = TMP.IDCONDICAODEPAGAMENTO
+                                           WHERE (PCP.IDCONDICAODEPAGAMENTO = TMP.IDCONDICAODEPAGAMENTO OR TMP.IDCONDICAODEPAGAMENTO = -1)
                                              AND (PCP.DATAVENCIMENTO IS NULL OR DATE(PCP.DATAVENCIMENTO) >= DATE(?)))
                             GROUP BY TMP.IDPRODUTO, TMP.CODIGO, TMP.DESCRICAO
                             ORDER BY TMP.DESCRICAO";
@@ -90,8 +90,10 @@ namespace com.pelnedex.crm.arquitetura.repository.pedido
 
         /// <summary>
         /// Product rows of the user's work table (one per product, payment term, price table and
-        /// order item), valid on the date at the branch and, unless -1, billing site, with the
-        /// quantity and discount already in the order (idPedidoMultiSelecao; 0 for none) and the
+        /// order item; a table built for a branch and billing site with one price table has one
+        /// row a product, term -1, taken while any term is live and given as term 0, as the
+        /// single-table class query does), valid on the date at the branch and, unless -1, billing
+        /// site, with the quantity and discount already in the order (idPedidoMultiSelecao; 0 for none) and the
         /// table prices corrected by the term's percentage. filtro (SQL on TMP, with its values in
         /// parametrosFiltro) narrows the rows.
         /// </summary>
@@ -116,7 +118,7 @@ namespace com.pelnedex.crm.arquitetura.repository.pedido
                                   ROUND(TMP.PRECOMAXIMOTABELADEPRECO * ((100+COALESCE(TMP.PERCENTUALCORRECAOCONDICAODEPAGAMENTO*1.0, 0))/100),3) AS PRECOMAXIMOTABELADEPRECO,
                                   ROUND(TMP.PRECOMINIMOITEMTABELADEPRECO * ((100+COALESCE(TMP.PERCENTUALCORRECAOCONDICAODEPAGAMENTO*1.0, 0))/100),3) AS PRECOMINIMOTABELADEPRECO,
                                   TMP.DESCONTOMAXIMOTEMTABELADEPRECO AS DESCONTOMAXIMOTABELADEPRECO,
-                                  TMP.IDCONDICAODEPAGAMENTO AS IDCONDICAODEPAGAMENTO,
+                                  MAX(TMP.IDCONDICAODEPAGAMENTO, 0) AS IDCONDICAODEPAGAMENTO,
                                   TMP.DESCRICAOCONDICAODEPAGAMENTO AS DESCRICAOCONDICAODEPAGAMENTO,
                                   IPMS.IDITEMPEDIDOMULTISELECAO AS IDITEMPEDIDOMULTISELECAO,
                                   COALESCE(IPMS.QUANTIDADE, 0) AS QUANTIDADE,
@@ -137,7 +139,7 @@ namespace com.pelnedex.crm.arquitetura.repository.pedido
                               AND (? = -1 OR TMP.IDLOCAL IS NULL OR TMP.IDLOCAL = ?)
                               AND EXISTS (SELECT 1
                                             FROM PRAZOCONDICAODEPAGAMENTO PCP
-                                           WHERE PCP.IDCONDICAODEPAGAMENTO = TMP.IDCONDICAODEPAGAMENTO
+                                           WHERE (PCP.IDCONDICAODEPAGAMENTO = TMP.IDCONDICAODEPAGAMENTO OR TMP.IDCONDICAODEPAGAMENTO = -1)
                                              AND (PCP.DATAVENCIMENTO IS NULL OR DATE(PCP.DATAVENCIMENTO) >= DATE(?)))
                               " + (filtro ?? "") + @"
                             GROUP BY TMP.IDPRODUTO, TMP.IDCONDICAODEPAGAMENTO, TMP.IDTABELADEPRECO, IPMS.IDITEMPEDIDOMULTISELECAO

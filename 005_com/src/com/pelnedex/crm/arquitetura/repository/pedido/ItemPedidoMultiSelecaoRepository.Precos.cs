@@ -93,9 +93,9 @@ namespace com.pelnedex.crm.arquitetura.repository.pedido
         /// order item; a table built for a branch and billing site with one price table has one
         /// row a product, term -1, taken while any term is live and given as term 0, as the
         /// single-table class query does), valid on the date at the branch and, unless -1, billing
-        /// site, with the quantity and discount already in the order (idPedidoMultiSelecao; 0 for none) and the
-        /// table prices corrected by the term's percentage. filtro (SQL on TMP, with its values in
-        /// parametrosFiltro) narrows the rows.
+        /// site, with the quantity and discount already in the order (idPedidoMultiSelecao; 0 for
+        /// none) and the table prices corrected by the term's percentage. filtro (SQL on TMP, with
+        /// its values in parametrosFiltro) narrows the rows.
         /// </summary>
         public async Task<List<ItemPedidoMultiSelecao>> findLinhasProdutosTabelaPrecoAsync(long idPedidoMultiSelecao, long idFilial, long idLocalFaturamento, DateTime dataAtendimento,
                                                                                             string filtro, List<object> parametrosFiltro)

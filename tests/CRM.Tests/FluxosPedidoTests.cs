@@ -59,24 +59,28 @@ namespace CRM.Tests
         }
 
         [Fact]
-        public void GradeDoPedidoMultiSelecaoAbertaDiretoAchaOProdutoPesquisadoEAbreSeuPreco()
+        public void GradeDoPedidoMultiSelecaoAbertaDiretoAchaOProdutoPesquisadoESalvaSeuItem()
         {
-            // the branch parameters the price cell and its detail read (value 0), written into
-            // this copy only: with branch parameters present, the other screens ask for theirs
-            var (_, saida) = Executar(new string[0], dados =>
+            // the branch parameters the price cell, its detail and its save read (prices by table and
+            // payment term on, the rest 0), written into this copy only: with branch parameters
+            // present, the other screens ask for theirs
+            var (dados, saida) = Executar(new string[0], dados =>
             {
                 StartTests.Gravar(dados, "INSERT INTO GRUPOPARAMETRO (IDGRUPOPARAMETRO, DESCRICAO) VALUES (@p0, @p1)", 900, "Pedido");
-                foreach (var (id, nome) in new[] { (900, "PERMITIR_ALTERACAO_FILIALENTREGA_ITEMPEDIDO"), (901, "TIPO_DE_PAGAMENTO_ITEM_PEDIDO") })
+                var nomes = ("HABILITAR_PRECOS_POR_TABELA_E_CONDICAO_PEDIDO_MULTI_SELECAO EXIBIR_CAMPO_PERCENTUALDESCONTOADICIONAL_ITEMPEDIDO EXIBIR_CAMPO_PERCENTUALDESCONTOALCADA_ITEMPEDIDO EXIBIR_CAMPO_PERCENTUALDESCONTOFORNECEDOR_ITEMPEDIDO OCULTAR_CAMPO_RA_NO_CRM OCULTAR_OBSERVACAO_ITEMPEDIDO PERMITIR_ALTERACAO_DATAENTREGA_ITEMPEDIDO PERMITIR_ALTERACAO_FILIALENTREGA_ITEMPEDIDO PREV_ENTREGA_ITEM_PEDIDO RA_ITEM_PEDIDO REQUERER_RA_ITEM_PEDIDO REQUERER_SAFRA REQUERER_TIPO_DE_ORDEM_CONF REQUERER_TIPO_DE_VENDA_ITEM_PEDIDO REQUERER_TIPO_ORDEM_ITEM_PEDIDO REQUER_PREV_ENTREGA_ITEM_PEDIDO TIPO_DE_PAGAMENTO_ITEM_PEDIDO TIPO_DE_VENDA_ITEM_PEDIDO TIPO_ORDEM_ITEM_PEDIDO ACOMPANHAMENTOSAFRA_OBRIGATORIO HABILITAR_FRETE_PEDIDO_MULTI_SELECAO EXIBIR_CODIGO_DESCRICAO_PRODUTO").Split(' ');
+                for (int i = 0; i < nomes.Length; i++)
                 {
-                    StartTests.Gravar(dados, "INSERT INTO PARAMETRO (IDPARAMETRO, IDGRUPOPARAMETRO, NOME) VALUES (@p0, @p1, @p2)", id, 900, nome);
-                    StartTests.Gravar(dados, "INSERT INTO PARAMETROFILIAL (IDPARAMETROFILIAL, IDFILIAL, IDPARAMETRO, VALOR) VALUES (@p0, @p1, @p0, @p2)", id, 1, 0);
+                    StartTests.Gravar(dados, "INSERT INTO PARAMETRO (IDPARAMETRO, IDGRUPOPARAMETRO, NOME) VALUES (@p0, @p1, @p2)", 900 + i, 900, nomes[i]);
+                    StartTests.Gravar(dados, "INSERT INTO PARAMETROFILIAL (IDPARAMETROFILIAL, IDFILIAL, IDPARAMETRO, VALOR) VALUES (@p0, @p1, @p0, @p2)", 900 + i, 1, i == 0 ? 1 : 0);
                 }
-            }, "tap \"Pedidos a faturar\"", "pick ovLV_MultiSelecaoSalvo 0", "type orNavegaMultiSelecaoPesquisar Adubo", "screen", "tap \"10,00\"", "wait 2000", "screen");
+            }, "tap \"Pedidos a faturar\"", "pick ovLV_MultiSelecaoSalvo 0", "type orNavegaMultiSelecaoPesquisar Adubo", "screen", "tap \"10,00\"", "wait 2000", "screen",
+                "type vMTXT_Quantidade 5", "type vMTXT_Preco 10", "tap vDBTN_OK", "wait 3000");
 
             Assert.DoesNotContain("Nível fora do range!!", saida);
             Assert.Contains("ListView #ovLV_ItensProduto (1 rows)\n      0 Adubo Pedido", saida);
-            Assert.Contains("activity: com.pelnedex.crm.activities.pedidomultiselecao.MultiSelecaoDetalhadoActivity", saida);
-            Assert.Contains("#vDTXT_Titulo \"Adubo Pedido |  Tabela Pedido\"", saida);
+            Assert.Contains("#vDTXT_Titulo \"Adubo Pedido | A vista| Tabela Pedido\"", saida);
+            // the detail's OK saves the item, within the price table's limits
+            Assert.Equal("5.0|10.0", Texto(dados, "SELECT QUANTIDADE || '|' || VALORLIQUIDOUNITARIO FROM ITEMPEDIDOMULTISELECAO WHERE IDPEDIDOMULTISELECAO = 100 AND IDPRODUTO = 200"));
         }
 
         [Fact]
@@ -218,6 +222,7 @@ namespace CRM.Tests
                 var registros = JObject.Parse((@"{
                 'Parceiro': [{'IDParceiro': 100, 'nome': 'Produtor Pedido', 'ativo': 1, 'IDGrupoEmpresarial': 1, 'idLocalPadrao': 100, 'Eliminado': false, 'Anonimizado': 0, 'idParceiroSuperior': 7, 'Codigo': 100}, {'IDParceiro': 101, 'nome': 'Produtor Dois', 'ativo': 1, 'IDGrupoEmpresarial': 1, 'idLocalPadrao': 101, 'Eliminado': false, 'Anonimizado': 0, 'idParceiroSuperior': 7, 'Codigo': 101}],
                 'Local': [{'IDLocal': 100, 'Descricao': 'Fazenda Pedido', 'Ativo': true, 'Eliminado': false, 'IDParceiro': 100, 'IDFilial': 1, 'FaturamentoEntrega': true, 'Codigo': 100, 'IDCidade': 100}, {'IDLocal': 101, 'Descricao': 'Fazenda Dois', 'Ativo': true, 'Eliminado': false, 'IDParceiro': 101, 'IDFilial': 1, 'FaturamentoEntrega': true, 'Codigo': 101, 'IDCidade': 100}],
+                'Usuarioempresa': [{'IDUsuarioempresa': 100, 'IDParceiro': 1, 'IDUsuario': 7}],
                 'Usuarioparceiro': [{'IDUsuarioparceiro': 100, 'IDUsuario': 7, 'IDParceiro': 100, 'DataInicioVigencia': '2000-01-01T00:00:00'}, {'IDUsuarioparceiro': 101, 'IDUsuario': 7, 'IDParceiro': 101, 'DataInicioVigencia': '2000-01-01T00:00:00'}],
                 'Propriedade': [{'IDPropriedade': 100, 'descricao': 'Propriedade Pedido', 'idunidadedemedida': 200, 'IDCidade': 100}],
                 'Vinculoimobiliario': [{'IDVinculoImobiliario': 100, 'idpropriedade': 100, 'idlocal': 100}],
@@ -233,7 +238,7 @@ namespace CRM.Tests
                 'CondicaoDePagamento': [{'IDCondicaoDePagamento': 200, 'Descricao': 'A vista', 'Ativo': true, 'DataInicioVigencia': '2000-01-01T00:00:00'}],
                 'PrazoCondicaoDePagamento': [{'IDPrazoCondicaoDePagamento': 200, 'IDCondicaoDePagamento': 200, 'DiasDeVencimento': 30}],
                 'TabelaDePreco': [{'IDTabelaDePreco': 200, 'Descricao': 'Tabela Pedido', 'DataInicioVigencia': '2000-01-01T00:00:00', 'IDGrupoEmpresarial': 1}],
-                'ItemTabelaDePreco': [{'IDItemTabelaDePreco': 200, 'IDTabelaDePreco': 200, 'IDProduto': 200, 'Preco': 10, 'DataInicioVigencia': '2000-01-01T00:00:00'}, {'IDItemTabelaDePreco': 201, 'IDTabelaDePreco': 200, 'IDProduto': 201, 'Preco': 20, 'DataInicioVigencia': '2000-01-01T00:00:00'}],
+                'ItemTabelaDePreco': [{'IDItemTabelaDePreco': 200, 'IDTabelaDePreco': 200, 'IDProduto': 200, 'Preco': 10, 'PrecoMinimo': 5, 'PrecoMaximo': 50, 'DataInicioVigencia': '2000-01-01T00:00:00'}, {'IDItemTabelaDePreco': 201, 'IDTabelaDePreco': 200, 'IDProduto': 201, 'Preco': 20, 'PrecoMinimo': 5, 'PrecoMaximo': 50, 'DataInicioVigencia': '2000-01-01T00:00:00'}],
                 'CondicaoTabelaPreco': [{'IDcondicaotabelapreco': 200, 'IDCondicaoDePagamento': 200, 'IDTabelaDePreco': 200, 'DataInicioVigencia': '2000-01-01T00:00:00'}],
                 'Condicaotabelaprecofilial': [{'IDCondicaotabelaprecofilial': 200, 'IDcondicaotabelapreco': 200, 'IDFilial': 1, 'DataInicioVigencia': '2000-01-01T00:00:00'}],
                 'PVMoeda': [{'IDPVMoeda': 1, 'Ativo': true, 'Codigo': 1, 'DataHoraCadastro': '2020-01-01T00:00:00', 'Descricao': 'Real', 'Simbolo': 'R$', 'SimboloDecimal': ',', 'SimboloAgrupamento': '.'}],

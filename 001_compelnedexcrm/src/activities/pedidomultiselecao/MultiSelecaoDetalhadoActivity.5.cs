@@ -61,7 +61,7 @@ namespace com.pelnedex.crm.activities.pedidomultiselecao
 
                 switch (v.Id)
                 {
-                    case Resource.Id.btnExcluir:
+                    case Resource.Id.vDBTN_Excluir:
 
                         // Deletion happens only inside the confirmation callback; the negative
                         // handler does nothing, so cancelling leaves the item and the screen
@@ -95,7 +95,7 @@ namespace com.pelnedex.crm.activities.pedidomultiselecao
                         }, (object s1, DialogClickEventArgs e1) => { });
                         break;
 
-                    case Resource.Id.btnSalvar:
+                    case Resource.Id.vDBTN_OK:
 
                         try
                         {
@@ -132,7 +132,7 @@ namespace com.pelnedex.crm.activities.pedidomultiselecao
 
                         break;
 
-                    case Resource.Id.btnVoltar:
+                    case Resource.Id.vDBTN_Fechar:
 
                         // Going back still refreshes the listing first, so changes made by the
                         // per-item buttons below are reflected even without saving.

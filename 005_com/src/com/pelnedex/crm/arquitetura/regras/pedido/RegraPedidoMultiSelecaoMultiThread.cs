@@ -82,8 +82,10 @@ namespace com.pelnedex.crm.arquitetura.regras.pedido
             {
                 Repository repositoryJoin = new Repository();
                 return linhas.Skip(t * tamanho).Take(tamanho)
-                             .Select(l => RegraPedidoMultiSelecao.CalcularPrecoItemDeAcordoComTabela(l, dataAtendimento, null, repositoryJoin))
-                             .Where(i => i != null)
+                             .Select(l => (linha: l, item: RegraPedidoMultiSelecao.CalcularPrecoItemDeAcordoComTabela(l, dataAtendimento, null, repositoryJoin)))
+                             .Where(c => c.item != null)
+                             // the priced copy keeps its row's table limits, which the item's detail checks
+                             .Select(c => { c.item.precoMaximoTabelaDePreco = c.linha.precoMaximoTabelaDePreco; c.item.precoMinimoTabelaDePreco = c.linha.precoMinimoTabelaDePreco; return c.item; })
                              .ToList();
             })));
 

@@ -99,6 +99,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
                         IDPOMarketingPlanejamentoDeAtividade = x.IDPOMarketingPlanejamentoDeAtividade,
                         IDParceiro = x.IDParceiro,
                         IDAtividade = x.IDAtividadeParaMes,
+                        Atividade = x.AtividadeParaMes,
                         Mes = Filtros.Mes,
                         AtividadeDescricao = x.AtividadeParaMes?.Descricao,
                         ParceiroDescricao = x.ParceiroEntidade?.nome,

@@ -30,12 +30,14 @@ namespace com.pelnedex.crm.activities.plantio
         /// <summary>
         /// Copies the cultivation plan into the planting: the plan itself, its season, property
         /// link, plot, cultivar, planting type, area, expected productivity, units and dates, and
-        /// its observation when the planting has none.
+        /// its observation when the planting has none. A new planting (none yet on the screen)
+        /// starts here.
         /// </summary>
         public Plantio AtualizarPorPlanoDeCultivo(Plantio plantio, PlanoPlantio planoCultivo, DralaTraController Controller)
         {
-            if (plantio == null || planoCultivo == null)
+            if (planoCultivo == null)
                 return plantio;
+            plantio ??= new Plantio();
 
             plantio.idPlanoCultivo = planoCultivo.idPlanoPlantio;
             plantio.PlanoCultivo_descricao = planoCultivo.descricao;
@@ -76,12 +78,12 @@ namespace com.pelnedex.crm.activities.plantio
 
         /// <summary>
         /// Ties a new planting to the visit being recorded on this device (its visit id, when it
-        /// has none) and stamps the time of the change, as the planting save requires.
+        /// has none) and stamps the time of the change, as the planting save requires. A new
+        /// planting (none yet on the screen) starts here.
         /// </summary>
         public Plantio AtualizarPorImeiSafra(Plantio plantio, DralaTraController Controller)
         {
-            if (plantio == null)
-                return plantio;
+            plantio ??= new Plantio();
             if (!plantio.idAtendimento.HasValue && RegraAtendimento.atendimento != null && RegraAtendimento.atendimento.idAtendimento > 0)
                 plantio.idAtendimento = RegraAtendimento.atendimento.idAtendimento;
             plantio.DataHoraUltimaAtualizacao = Contexto.Instance.DataHoraAtual;

@@ -284,8 +284,10 @@ namespace com.pelnedex.crm.arquitetura.repository.safra
         }
 
         /// <summary>
-        /// The active cultivars (VARIEDADE, named by their product) of the season's crop. With a
-        /// partner or a physical plot, only the ones planted there in the season.
+        /// The active cultivars (VARIEDADE, named by their product) of the season's crop. The
+        /// partner and physical plot the planting screen passes do not narrow the list: a new
+        /// planting takes any cultivar of the crop (one already planted there in the season would
+        /// only meet the planting's duplicate check).
         /// </summary>
         public List<Cultivar> findCultivaresDaCultura(long idSafra, long? idCultivar = null, long? IDParceiro = null, long? IDTalhaoFisico = null)
         {
@@ -299,22 +301,6 @@ namespace com.pelnedex.crm.arquitetura.repository.safra
             {
                 sql += " AND V.IDVARIEDADE = ? ";
                 parametros.Add(idCultivar.Value);
-            }
-            if (IDParceiro != null || IDTalhaoFisico != null)
-            {
-                sql += " AND V.IDVARIEDADE IN (SELECT PC.IDVARIEDADE FROM PLANTIOCOLHEITA PC INNER JOIN ATENDIMENTO A ON A.IDATENDIMENTO = PC.IDATENDIMENTO WHERE PC.IDSAFRA = ? ";
-                parametros.Add(idSafra);
-                if (IDParceiro != null)
-                {
-                    sql += " AND A.IDPARCEIRO = ? ";
-                    parametros.Add(IDParceiro.Value);
-                }
-                if (IDTalhaoFisico != null)
-                {
-                    sql += " AND PC.IDTALHAOFISICO = ? ";
-                    parametros.Add(IDTalhaoFisico.Value);
-                }
-                sql += ") ";
             }
             return Select<Cultivar>(sql + " ORDER BY P.DESCRICAO", parametros.ToArray()) ?? new List<Cultivar>();
         }

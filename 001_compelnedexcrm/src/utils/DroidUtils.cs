@@ -90,9 +90,13 @@ namespace com.pelnedex.crm.utils
                 mostra();
         }
 
+        /// <summary>
+        /// Opens the screen from the one in front for a result under request code 0: the callers'
+        /// OnActivityResult refresh their lists on that code when the child closes (it sets Ok).
+        /// </summary>
         public static void AbreActivity(Intent intent)
         {
-            Start.currentActivity.StartActivity(intent);
+            Start.currentActivity.StartActivityForResult(intent, 0);
         }
 
         /// <summary>Opens the screen from the one in front with the options (no result expected).</summary>

@@ -61,7 +61,7 @@ namespace com.pelnedex.crm.activities.insumo
         private TableLayout ovLL_Insumo => FindViewById<TableLayout>(Resource.Id.ll_insumo);
         private LinearLayout ovLL_Valor => FindViewById<LinearLayout>(Resource.Id.ll_Valor);
         private LinearLayout ovLL_ValorTotal => FindViewById<LinearLayout>(Resource.Id.ll_ValorTotal);
-        private TableRow ovCheckUtilizaCalculadora => FindViewById<TableRow>(Resource.Id.checkBox_utilizaCalculadora);
+        private TableRow ovCheckUtilizaCalculadora => FindViewById<TableRow>(Resource.Id.TR_UtilizaCalculadora);
         private TableRow ovTR_BtnCalculadora => FindViewById<TableRow>(Resource.Id.TR_BtnCalculadora);
         private TableRow ovDoseArea => FindViewById<TableRow>(Resource.Id.Dose_Area_ll);
         private Button ovBT_Calculadora => FindViewById<Button>(Resource.Id.btn_Calculadora);

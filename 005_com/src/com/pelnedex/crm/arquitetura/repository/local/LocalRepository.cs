@@ -222,9 +222,15 @@ namespace com.pelnedex.crm.arquitetura.repository.local
             return findLocaisPorParceiroAtendimento(idParceiro, true);
         }
 
+        /// <summary>
+        /// The partner's site list: each site names itself by its own description (DescricaoLocal,
+        /// which the list's row and the site screen show), its address beside it.
+        /// </summary>
         public List<Local> findListaLocaisPorParceiro(long idParceiro, bool porUsuarioSuperior, bool trazerApenasAtivos = false, bool countParceiros = false, bool recebeuDeParceiro = false)
         {
-            return findLocaisPorParceiro(idParceiro, porUsuarioSuperior, trazerApenasAtivos, countParceiros, true, recebeuDeParceiro, false);
+            var locais = findLocaisPorParceiro(idParceiro, porUsuarioSuperior, trazerApenasAtivos, countParceiros, true, recebeuDeParceiro, false);
+            locais.ForEach(l => l.DescricaoLocal = l.descricao);
+            return locais;
         }
 
         /// <summary>

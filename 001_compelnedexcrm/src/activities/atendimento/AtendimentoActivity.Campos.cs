@@ -51,6 +51,9 @@ namespace com.pelnedex.crm.activities.atendimento
             }
         }
 
+        /// <summary>The partner picked on the screen (none before a pick).</summary>
+        internal long? IDParceiroSelecionado => parceiroSelecionado?.idParceiro;
+
         /// <summary>The nearest of the partner's locations, whichever it is.</summary>
         private global::com.pelnedex.crm.domain.local.Local RetornaLocalMaisProximo()
         {

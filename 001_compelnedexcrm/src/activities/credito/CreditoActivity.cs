@@ -13,10 +13,11 @@ using com.pelnedex.crm.utils;
 namespace com.pelnedex.crm.activities.credito
 {
     /// <summary>
-    /// The credit situation of the partner of the visit being edited, read online from the
-    /// credit service (parameter CREDITO_URL, 127.0.0.1 by default). GetToken signs in to the
-    /// service with the user's login and, once it answers with a token, opens this screen, which
-    /// asks the service for the partner's limit, used and available values.
+    /// The credit situation of the partner of the visit being edited (the "idParceiro" extra),
+    /// read online from the credit service (parameter CREDITO_URL, 127.0.0.1 by default).
+    /// GetToken signs in to the service with the user's login and, once it answers with a token,
+    /// opens this screen, which asks the service for the partner's limit, used and available
+    /// values.
     /// </summary>
     [Activity(Label = "CreditoActivity", ConfigurationChanges = ConfigChanges.Orientation | ConfigChanges.KeyboardHidden | ConfigChanges.ScreenSize)]
     public class CreditoActivity : CRMActivity
@@ -65,7 +66,10 @@ namespace com.pelnedex.crm.activities.credito
                     DroidUtils.MostraMensagem(activity.GetString(Resource.String.credito_sem_token));
                     return;
                 }
-                activity.StartActivity(new Intent(activity, typeof(CreditoActivity)));
+                // The partner picked on the visit screen in front, else the visit's own.
+                var intent = new Intent(activity, typeof(CreditoActivity));
+                intent.PutExtra("idParceiro", ((activity as atendimento.AtendimentoActivity)?.IDParceiroSelecionado ?? RegraAtendimento.atendimento?.idParceiro ?? 0).ToString());
+                activity.StartActivity(intent);
             }
             catch (Exception ex)
             {
@@ -82,7 +86,7 @@ namespace com.pelnedex.crm.activities.credito
             SetContentView(Resource.Layout.credito);
             Title = GetString(Resource.String.credito_titulo);
 
-            long idParceiro = RegraAtendimento.atendimento?.idParceiro ?? 0;
+            long idParceiro = Convert.ToInt64(Intent.GetStringExtra("idParceiro") ?? "0");
             try
             {
                 var credito = await DCRestClient.GetData<CreditoParceiro>(Url($"credito?idParceiro={idParceiro}&token={Uri.EscapeDataString(token ?? string.Empty)}"),

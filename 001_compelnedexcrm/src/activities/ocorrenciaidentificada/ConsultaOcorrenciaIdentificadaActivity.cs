@@ -16,7 +16,8 @@ namespace com.pelnedex.crm.activities.ocorrenciaidentificada
     /// <summary>
     /// The occurrences identified in the visit being edited (RegraAtendimento.atendimento), listed
     /// with OcorrenciaIdentificadaAdapter; a tap opens OcorrenciaIdentificadaActivity with the
-    /// occurrence's "idOcorrenciaIdentificada". The list is read again when that screen returns.
+    /// occurrence's "idOcorrenciaIdentificada", the add item opens it for a new one. The list is
+    /// read again when that screen returns.
     /// </summary>
     [Activity(Label = "ConsultaOcorrenciaIdentificadaActivity", ConfigurationChanges = ConfigChanges.Orientation | ConfigChanges.KeyboardHidden | ConfigChanges.ScreenSize)]
     public class ConsultaOcorrenciaIdentificadaActivity : CRMActivity
@@ -42,6 +43,23 @@ namespace com.pelnedex.crm.activities.ocorrenciaidentificada
             };
 
             PreencheLista();
+        }
+
+        public override bool OnCreateOptionsMenu(IMenu menu)
+        {
+            if (FechandoActivity())
+                return false;
+
+            MenuInflater.Inflate(Resource.Menu.menu_add, menu);
+            menu.FindItem(Resource.Id.menu_add_registro).SetVisible(RegraAtendimento.PermiteEditarAtendimentoRetroativo(RegraAtendimento.atendimento));
+            return base.OnCreateOptionsMenu(menu);
+        }
+
+        public override bool OnOptionsItemSelected(IMenuItem item)
+        {
+            if (item.ItemId == Resource.Id.menu_add_registro)
+                StartActivityForResult(new Intent(this, typeof(OcorrenciaIdentificadaActivity)), 0);
+            return base.OnOptionsItemSelected(item);
         }
 
         protected override void OnActivityResult(int requestCode, Result resultCode, Intent data)

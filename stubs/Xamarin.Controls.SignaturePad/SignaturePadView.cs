@@ -1,10 +1,12 @@
-// Stand-in for Xamarin.Controls.SignaturePad: the pad keeps the strokes it is given; its image is
-// a bitmap of the pad's size (no drawing here).
+// Stand-in for Xamarin.Controls.SignaturePad: the pad keeps the strokes it is given or drawn by
+// touch (a touch down starts a stroke at its point, later points extend it); its image is a bitmap
+// of the pad's size (no drawing here).
 using System.Collections.Generic;
 using System.Linq;
 using Android.Content;
 using Android.Graphics;
 using Android.Util;
+using Android.Views;
 using Android.Widget;
 
 namespace SignaturePad
@@ -41,6 +43,15 @@ namespace SignaturePad
 
         public void LoadStrokes(PointF[][] loaded) { strokes.Clear(); strokes.AddRange(loaded); }
         public void Clear() => strokes.Clear();
+
+        public override bool OnTouchEvent(MotionEvent e)
+        {
+            if (e.Action == MotionEventActions.Down)
+                strokes.Add(new[] { new PointF(e.GetX(), e.GetY()) });
+            else if (strokes.Count > 0 && (e.Action == MotionEventActions.Move || e.Action == MotionEventActions.Up))
+                strokes[strokes.Count - 1] = strokes[strokes.Count - 1].Append(new PointF(e.GetX(), e.GetY())).ToArray();
+            return true;
+        }
 
         public Bitmap GetImage(bool shouldCrop = true, bool keepAspectRatio = true) =>
             Bitmap.CreateBitmap(Width > 0 ? Width : 400, Height > 0 ? Height : 200, Bitmap.Config.Argb8888);

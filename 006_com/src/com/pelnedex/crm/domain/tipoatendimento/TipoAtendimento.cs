@@ -34,5 +34,7 @@ namespace com.pelnedex.crm.domain.tipoatendimento
 
         [Column("IDGRUPOEMPRESARIAL")]
         public long? idGrupoEmpresarial { get; set; }
+
+        public override string ToString() => descricao;
     }
 }

@@ -14,13 +14,15 @@ namespace CRM.Entidades.entidades
         public string Canal { get; set; }
         [Column("DATAULTIMAMENSAGEMRECEBIDA")]
         public DateTime? DataUltimaMensagemRecebida { get; set; }
-        [NotMapped]
+        [Column("EMAIL")]
         public string Email { get; set; }
+        [Column("IDPARCEIRO")]
+        public long? IDParceiro { get; set; }
         [Column("IDUSUARIO")]
         public long? IDUsuario { get; set; }
         [Column("MSGNAOLIDAS")]
         public int MsgNaoLidas { get; set; }
-        [NotMapped]
+        [Column("PARCEIRONOME")]
         public string ParceiroNome { get; set; }
         [Column("CHECK")]
         public bool check { get; set; }

@@ -71,8 +71,9 @@ namespace com.pelnedex.crm.activities.atendimentoviachat
             {
                 var mensagem = new AtendimentoViaChatMensagem
                 {
-                    IDAtendimentoViaChatMensagem = -1,
+                    IDAtendimentoViaChatMensagem = DralaTraController.Instance.GetNextID("ATENDIMENTOVIACHATMENSAGEM", "", null, null),
                     IDAtendimentoViaChatConversa = conversa.IDAtendimentoViaChatConversa,
+                    IDParceiro = conversa.IDParceiro,
                     DataMensagem = Contexto.Instance.DataHoraAtual,
                     Email = conversa.Email,
                     EmailUsuario = Contexto.Instance.Usuario?.Email ?? string.Empty,

@@ -67,12 +67,14 @@ namespace com.pelnedex.crm.arquitetura.repository.pedido
         }
 
         /// <summary>
-        /// Inserts the order when no row has its id yet (taking a new id when it has none) and
-        /// updates it otherwise.
+        /// Inserts the order when no row has its id yet (taking a new id when it has none, and the
+        /// user's branch when it names none) and updates it otherwise.
         /// </summary>
         public bool Salvar(Pedido pedido)
         {
             bool inserir = pedido.idPedido <= 0 || !ExistePedido(pedido.idPedido);
+            if (inserir && pedido.idFilial <= 0)
+                pedido.idFilial = MobileContext.Instance.getIdFilial();
             object[] valores =
             {
                 pedido.idAtendimento, pedido.idFilial, pedido.idParceiro, pedido.idLocalFaturamento, pedido.idLocalEntrega,

@@ -346,8 +346,10 @@ namespace Android.Widget
             var item = adapter.GetItem(position);
             Text = item?.ToString();
             var row = adapter.GetView(position, null, null);
-            ItemClick?.Invoke(this, new AdapterView.ItemClickEventArgs(null, row, position, adapter.GetItemId(position)));
-            OnItemClickListener?.OnItemClick(null, row, position, adapter.GetItemId(position));
+            // the click comes from the drop-down's list, which shows the field's adapter
+            var lista = new ListView(Context) { Adapter = adapter };
+            ItemClick?.Invoke(this, new AdapterView.ItemClickEventArgs(lista, row, position, adapter.GetItemId(position)));
+            OnItemClickListener?.OnItemClick(lista, row, position, adapter.GetItemId(position));
         }
     }
 

@@ -41,6 +41,39 @@ namespace CRM.Regras.regras
             }, Tabela, Chave);
         }
 
+        /// <summary>
+        /// RegraAtendimento's relay (FluxoDeAtividadeAcompanhamentoAtividadeBOImpl): links a visit's
+        /// service saved in a flow to that follow-up and stage.
+        /// </summary>
+        public bool GravaVinculoComFluxoDeAtividadeData(long? IDServicoAtendimento, long IDFluxoDeAtividadeAcompanhamento, long IDFluxoDeAtividadeEtapa)
+        {
+            return IDServicoAtendimento.HasValue && GravaVinculoComFluxoDeAtividade(new FluxoDeAtividadeAcompanhamentoAtividade
+            {
+                IDChave = IDServicoAtendimento.Value,
+                IDFluxoDeAtividadeAcompanhamento = IDFluxoDeAtividadeAcompanhamento,
+                IDFluxoDeAtividadeEtapa = IDFluxoDeAtividadeEtapa,
+                Atividade = FluxoDeAtividadeEtapaAtividadeAtividade.SERVICO
+            });
+        }
+
+        /// <summary>
+        /// RegraAtendimento's relay: a visit's service saved outside a flow joins the follow-up in
+        /// progress of its season and property link, at the first stage that has services among
+        /// its activities; with no such follow-up or stage it stays loose.
+        /// </summary>
+        public void SalvarAtividadeAvulsaNoFluxoData(long? IDSafra, long? IDVinculoImobiliario, long? IDServicoAtendimento)
+        {
+            if (!IDSafra.HasValue || !IDVinculoImobiliario.HasValue || !IDServicoAtendimento.HasValue)
+                return;
+            var Fluxo = new FluxoDeAtividadeAcompanhamentoBO(TransactionDB, Controller).VerificaExistenciaFluxo(IDSafra.Value, IDVinculoImobiliario.Value);
+            if (Fluxo == null || Fluxo.Situacao != FluxoDeAtividadeAcompanhamentoSituacao.EmAndamento)
+                return;
+            var Etapa = new FluxoDeAtividadeEtapaAtividadeDAO(TransactionDB, Controller).GetListaAtividadesPorFluxoDeAtividade(Fluxo.IDFluxoDeAtividade)
+                .FirstOrDefault(x => x.Atividade == FluxoDeAtividadeEtapaAtividadeAtividade.SERVICO);
+            if (Etapa != null)
+                GravaVinculoComFluxoDeAtividadeData(IDServicoAtendimento, Fluxo.IDFluxoDeAtividadeAcompanhamento, Etapa.IDFluxoDeAtividadeEtapa);
+        }
+
         /// <summary>The link table of each activity kind and the column holding the record's id.</summary>
         private static (string Tabela, string Chave) TabelaDeVinculo(FluxoDeAtividadeEtapaAtividadeAtividade Atividade)
         {

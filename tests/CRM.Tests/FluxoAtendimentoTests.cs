@@ -1,0 +1,186 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using Microsoft.Data.Sqlite;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace CRM.Tests
+{
+    /// <summary>
+    /// The visit (issue 22): one sync login (FluxoAtendimentoTests.Login) brings two producers with
+    /// their farms, services, a season with a cultivar, a planned activity and a chat conversation;
+    /// each test starts the runner on a copy of that folder and does one step from the main menu.
+    /// </summary>
+    public class FluxoAtendimentoTests : IClassFixture<FluxoAtendimentoTests.Login>, IDisposable
+    {
+        private readonly Login login;
+        private readonly List<string> copias = new List<string>();
+
+        public FluxoAtendimentoTests(Login login) { this.login = login; }
+
+        public void Dispose() => copias.ForEach(c => Directory.Delete(c, true));
+
+        // partner, farm, a service on the farm in the season, saved (the screen closes on the list)
+        static readonly string[] NovaVisita =
+        {
+            "tap \"Consultas\"", "menu adicionarAtendimento", "tap ovTXT_Produtor", "pick LV_Itens 0", "tap ovTXT_Local", "pick LV_Itens 0",
+            "menu menu_item_servico", "menu menu_addNew", "pick ovLV_Propriedade 1", "tap ovTXT_Propriedade", "pick LV_Itens 0",
+            "tap ovTXT_Safra", "pick LV_Itens 0", "menu menu_save", "back"
+        };
+
+        [Fact]
+        public void VisitaSalvaEFinalizadaListaNasConsultasEAtividadePlanejadaTrazSeuServico()
+        {
+            var hoje = DateTime.Today.ToShortDateString();
+            // saved first with no partner
+            var (dados, saida) = Executar(NovaVisita.Take(2).Concat(new[] { "menu menu_salvar", "screen" }).Concat(NovaVisita.Skip(2)).Concat(new[]
+                {
+                    "menu menu_salvar", "screen", "pick LV_Atendimento 0", "type ovTXT_DataTermino " + hoje, "type ovTXT_HoraTermino 23:59", "menu menu_salvar", "back",
+                    "tap \"Realizar atividades planejadas\"", "tap ovTXT_Planejamento", "tap ovTXT_Mes", "pick LV_Itens 0", "dialog positive",
+                    "pick ovLV_Listagem 0", "menu menu_salvar", "wait 2000"
+                }).ToArray());
+
+            Assert.Contains("#ovTXT_Produtor error=\"Selecione parceiro: Produtor\"", saida);
+            Assert.Matches(@"ListView #LV_Atendimento \(1 rows\)\n\s+0 " + System.Text.RegularExpressions.Regex.Escape(hoje) + @" \| Produtor Alfa \| \d\d:\d\d \| Serviço\n", saida);
+            Assert.Equal(1L, Escalar(dados, "SELECT COUNT(*) FROM ATENDIMENTO A JOIN SERVICOATENDIMENTO SA USING (IDATENDIMENTO) WHERE A.IDPARCEIRO = 100 AND A.IDLOCAL = 100 AND A.HORAFIM = '23:59' AND A.DATAFIM IS NOT NULL AND SA.IDSERVICO = 100 AND SA.IDVINCULOIMOBILIARIO = 100 AND SA.IDSAFRA = 100"));
+            // the planned activity's visit: Produtor Beta with the planned service
+            Assert.Equal(1L, Escalar(dados, "SELECT COUNT(*) FROM ATENDIMENTO A JOIN SERVICOATENDIMENTO SA USING (IDATENDIMENTO) WHERE A.IDPARCEIRO = 101 AND SA.IDSERVICO = 101"));
+        }
+
+        [Fact]
+        public void MenuDaVisitaAbreSuasTelasEPlantioEhSalvo()
+        {
+            // each item the visit's menu handles, on a saved visit reopened from the list
+            var telas = new (string Item, string Tela)[]
+            {
+                ("menu_prePlantio", "preplantio.ConsultaPrePlantioActivity"), ("menu_rebanholeiteiro", "rebanholeiteiro.ConsultaVistoriaRebanhoLeiteiroActivity"),
+                ("menu_controlesanitario", "controlesanitario.ConsultaControleSanitarioActivity"), ("menu_analiseLeite", "leite.ConsultaAnaliseLeiteActivity"),
+                ("menu_planoinsumos", "planoinsumos.ConsultaPlanoInsumosActivity"), ("menu_locais_parceiro", "local.ConsultaLocalActivity"),
+                ("menu_pedido", "pedido.ConsultaPedidoActivity"), ("menu_pedido_multiselecao", "pedidomultiselecao.ConsultaMultiSelecaoSalvoActivity"),
+                ("menu_questionarios", "questionario.ConsultaQuestionarioActivity"), ("menu_flag_ocorrencia", "ocorrenciaidentificada.ConsultaOcorrenciaIdentificadaActivity"),
+                ("menu_justificativa", "pedido.ConsultaJustificativaActivity"), ("menu_assinatura_documento", "assinaturaatendimento.AssinaturaActivity"),
+            };
+            var comandos = NovaVisita.Concat(new[] { "menu menu_salvar", "pick LV_Atendimento 0" }).ToList();
+            foreach (var (item, _) in telas)
+                comandos.AddRange(new[] { "menu " + item, "wait 1000", "screen", "back" });
+            comandos.AddRange(new[]
+            {
+                "menu menu_plantio", "wait 1000", "menu menu_btn_incluir_novo", "wait 1000", "tap ovTXT_Safra", "wait 500", "pick LV_Itens 0",
+                "tap ovTXT_Propriedade", "wait 1000", "pick LV_Itens 0", "tap ovTXT_Cultivar", "wait 500", "pick LV_Itens 0", "type ovTXT_AreaPlantio 20",
+                "menu action_salvar", "wait 1000"
+            });
+            var (dados, saida) = Executar(comandos.ToArray());
+
+            foreach (var (item, tela) in telas)
+                Assert.Contains("activity: com.pelnedex.crm.activities." + tela, saida);
+            Assert.Equal(1L, Escalar(dados, "SELECT COUNT(*) FROM PLANTIOCOLHEITA PC JOIN ATENDIMENTO A USING (IDATENDIMENTO) WHERE A.IDPARCEIRO = 100 AND PC.IDVARIEDADE = 200 AND PC.IDSAFRA = 100 AND CAST(PC.AREA AS REAL) = 20"));
+        }
+
+        [Fact]
+        public void ControleDeReceituariosAbreODetalheDoProdutorESuasPropriedades()
+        {
+            var (_, saida) = Executar("tap \"Controle de receituários e insumos\"", "pick ovLV_AtendimentoProdutor 0", "screen", "tap item_produtor_row_cultivavel@0", "screen");
+
+            Assert.Contains("0 Produtor Alfa | Área cultivável | 0 | Serviços | 0 |", saida);
+            Assert.Contains("activity: com.pelnedex.crm.activities.propriedade.ConsultaPropriedadeActivity", saida);
+            Assert.Matches(@"ListView #ovLV_Propriedade \(1 rows\)\n\s+0 Sitio Alfa \| Londrina - PR \| Produtor Alfa \|", saida);
+        }
+
+        [Fact]
+        public void MensagemEnviadaNaConversaEhGravadaComOParceiroELista()
+        {
+            var (dados, saida) = Executar("tap \"Atendimento via chat\"", "screen", "pick ovLV_ConversasAtendimentoViaChat 0",
+                "type ovTXT_MensagemAtendimentoViaChat Bom dia, produtor", "tap ovBTN_EnviarAtendimentoViaChat", "screen");
+
+            Assert.Contains("0 Produtor Alfa | alfa@exemplo.com |", saida);
+            Assert.Matches(@"ListView #ovLV_MensagensAtendimentoViaChat \(1 rows\)\n\s+0 Hoje \| ana@exemplo.com \| Bom dia, produtor \|", saida);
+            Assert.Equal(1L, Escalar(dados, "SELECT COUNT(*) FROM ATENDIMENTOVIACHATMENSAGEM WHERE IDPARCEIRO = 100 AND IDATENDIMENTOVIACHATCONVERSA = 100 AND MENSAGEM = 'Bom dia, produtor' AND IDATENDIMENTOVIACHATMENSAGEM > 0"));
+        }
+
+        // ---- shared ----
+
+        /// <summary>The runner on a copy of the logged-in folder with the commands; the copy and the output.</summary>
+        private (string dados, string saida) Executar(params string[] comandos)
+        {
+            var dados = StartTests.NovaPasta();
+            copias.Add(dados);
+            foreach (var arquivo in Directory.GetFiles(login.Dados, "*", SearchOption.AllDirectories))
+            {
+                var destino = Path.Combine(dados, Path.GetRelativePath(login.Dados, arquivo));
+                Directory.CreateDirectory(Path.GetDirectoryName(destino));
+                File.Copy(arquivo, destino);
+            }
+            return (dados, StartTests.Executar(dados, comandos).Replace("\r", ""));
+        }
+
+        private static long Escalar(string dados, string sql)
+        {
+            using var banco = new SqliteConnection("Data Source=" + Path.Combine(dados, "files", "database.db") + ";Pooling=false");
+            banco.Open();
+            using var comando = banco.CreateCommand();
+            comando.CommandText = sql;
+            return Convert.ToInt64(comando.ExecuteScalar());
+        }
+
+        /// <summary>The sync login on a folder with the visit's seed.</summary>
+        public class Login : IAsyncLifetime
+        {
+            public string Dados { get; } = StartTests.NovaPasta();
+
+            public async Task InitializeAsync()
+            {
+                var saida = await StartTests.ExecutarComServidor(Semente(), Dados, StartTests.LoginSincronizacao(StartTests.Usuario, StartTests.Senha).Append("screen").ToArray());
+                Assert.Contains("MenuPrincipalActivity", saida);
+            }
+
+            public Task DisposeAsync()
+            {
+                Directory.Delete(Dados, true);
+                return Task.CompletedTask;
+            }
+
+            private static string Semente()
+            {
+                var mes = DateTime.Today.Month;
+                var registros = JObject.Parse((@"{
+                'Parceiro': [{'IDParceiro': 100, 'nome': 'Produtor Alfa', 'ativo': 1, 'IDGrupoEmpresarial': 1, 'idLocalPadrao': 100, 'Eliminado': false, 'Anonimizado': 0, 'Codigo': 100},
+                             {'IDParceiro': 101, 'nome': 'Produtor Beta', 'ativo': 1, 'IDGrupoEmpresarial': 1, 'idLocalPadrao': 101, 'Eliminado': false, 'Anonimizado': 0, 'Codigo': 101}],
+                'Local': [{'IDLocal': 100, 'Descricao': 'Fazenda Alfa', 'Ativo': true, 'Eliminado': false, 'IDParceiro': 100, 'IDFilial': 1, 'FaturamentoEntrega': false, 'IDCidade': 100},
+                          {'IDLocal': 101, 'Descricao': 'Fazenda Beta', 'Ativo': true, 'Eliminado': false, 'IDParceiro': 101, 'IDFilial': 1, 'FaturamentoEntrega': false, 'IDCidade': 100}],
+                'Usuarioparceiro': [{'IDUsuarioparceiro': 100, 'IDUsuario': 7, 'IDParceiro': 100, 'DataInicioVigencia': '2000-01-01T00:00:00'},
+                                    {'IDUsuarioparceiro': 101, 'IDUsuario': 7, 'IDParceiro': 101, 'DataInicioVigencia': '2000-01-01T00:00:00'}],
+                'Propriedade': [{'IDPropriedade': 100, 'descricao': 'Sitio Alfa', 'IDLocal': 100, 'IDCidade': 100, 'idunidadedemedida': 100, 'AreaTotal': 50, 'AreaFormatada': '50,00 ha'}],
+                'Vinculoimobiliario': [{'IDVinculoImobiliario': 100, 'idpropriedade': 100, 'idlocal': 100, 'IDParceiro': 100, 'Descricao': 'Sitio Alfa'}],
+                'Posse': [{'IDPosse': 100}],
+                'UnidadeFederativa': [{'idUnidadeFederativa': 100, 'Sigla': 'PR', 'descricao': 'Parana'}],
+                'Cidade': [{'IDCidade': 100, 'Descricao': 'Londrina', 'IDUnidadeFederativa': 100}],
+                'UnidadeDeMedida': [{'IDUnidadeDeMedida': 100, 'Sigla': 'ha', 'Descricao': 'Hectare'}],
+                'Cultura': [{'IDCultura': 100, 'Descricao': 'Soja', 'Ativo': true}],
+                'Safra': [{'IDSafra': 100, 'Descricao': 'Safra 26/27', 'IDCultura': 100, 'Ativo': true, 'IDGrupoEmpresarial': 1, 'DataInicio': '2026-09-01T00:00:00', 'DataFim': '2027-02-28T00:00:00'}],
+                'Produto': [{'IDProduto': 200, 'Descricao': 'Soja BRS 100', 'Codigo': 'SJ-100', 'Ativo': true, 'IDGrupoEmpresarial': 1, 'IDUnidadeDeMedida': 100}],
+                'Variedade': [{'IDVariedade': 200, 'IDProduto': 200, 'IDCultura': 100, 'Ativo': 1, 'Ciclo': 120}],
+                'PVMoeda': [{'IDPVMoeda': 1, 'Simbolo': 'R$ ', 'Codigo': 1, 'Descricao': 'Real', 'SimboloDecimal': ',', 'SimboloAgrupamento': '.', 'Ativo': true}],
+                'Servico': [{'idservico': 100, 'Descricao': 'Visita tecnica', 'Ativo': true, 'IDGrupoEmpresarial': 1}, {'idservico': 101, 'Descricao': 'Assistencia', 'Ativo': true, 'IDGrupoEmpresarial': 1}],
+                'AtendimentoViaChatConversa': [{'IDAtendimentoViaChatConversa': 100, 'IDUsuario': 7, 'IDParceiro': 100, 'ParceiroNome': 'Produtor Alfa', 'Email': 'alfa@exemplo.com', 'Canal': 'c100', 'DataUltimaMensagemRecebida': '2026-01-05T10:00:00'}],
+                'POMarketing': [{'IDPOMarketing': 100, 'IDUsuario': 7, 'Ano': 'ANO', 'Situacao': 1, 'Codigo': 'PO-1'}],
+                'POMarketingVersao': [{'IDPOMarketingVersao': 100, 'IDPOMarketing': 100}],
+                'POMarketingGeral': [{'IDPOMarketingGeral': 100, 'IDPOMarketingVersao': 100}],
+                'ConfiguradorMarketing': [{'IDConfiguradorMarketing': 100, 'IDGrupoEmpresarial': 1}],
+                'POMarketingPlanejamentoDeAtividade': [{'IDPOMarketingPlanejamentoDeAtividade': 100, 'IDPOMarketingGeral': 100, 'IDParceiro': 101, 'IDAtividadeMesMES': 101, 'QuantidadeMesMES': 1}]
+                }").Replace("ANO", DateTime.Today.Year.ToString()).Replace("MES'", mes + "'"));
+
+                // the user a technician and seller in force (portfolio), with the e-mail the chat's
+                // messages show, its branch sending its places to the portfolio
+                var semente = JObject.Parse(StartTests.Semente(registros.ToString()));
+                semente["registros"]["Usuario"][0]["Datainiciovigenciatecnico"] = "2000-01-01";
+                semente["registros"]["Usuario"][0]["Datainiciovigenciavendedor"] = "2000-01-01";
+                semente["registros"]["Usuario"][0]["Email"] = "ana@exemplo.com";
+                semente["registros"]["UsuarioFilial"][0]["Enviausuarios"] = "1";
+                return semente.ToString();
+            }
+        }
+    }
+}

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.Data.Sqlite;
+using IntegracaoServers;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -51,7 +52,7 @@ namespace CRM.Tests
         }
 
         [Fact]
-        public void MenuDaVisitaAbreSuasTelasEPlantioEhSalvo()
+        public void MenuDaVisitaAbreSuasTelasPlantioEhSalvoECreditoMostraOLimite()
         {
             // each item the visit's menu handles, on a saved visit reopened from the list
             var telas = new (string Item, string Tela)[]
@@ -74,8 +75,18 @@ namespace CRM.Tests
             });
             var (dados, saida) = Executar(comandos.ToArray());
 
+            // a second start: the branch parameter CREDITO_URL names the credit service's stand-in
+            // (written here, not seeded: once the branch has a parameter, a parameter the sync did
+            // not bring is a missing one, and the planting screen reads AREA), the visit's credit
+            StartTests.Gravar(dados, "INSERT INTO GRUPOPARAMETRO (IDGRUPOPARAMETRO, DESCRICAO) VALUES (@p0, @p1)", 100, "Integracoes");
+            StartTests.Gravar(dados, "INSERT INTO PARAMETRO (IDPARAMETRO, IDGRUPOPARAMETRO, NOME) VALUES (@p0, @p0, @p1)", 100, "CREDITO_URL");
+            StartTests.Gravar(dados, "INSERT INTO PARAMETROFILIAL (IDPARAMETROFILIAL, IDPARAMETRO, IDFILIAL, VALOR) VALUES (@p0, @p0, @p1, @p2)", 100, 1, login.UrlCredito);
+            saida += StartTests.Executar(dados, "tap \"Consultas\"", "pick LV_Atendimento 0", "menu menu_credito", "wait 2000", "screen").Replace("\r", "");
+
             foreach (var (item, tela) in telas)
                 Assert.Contains("activity: com.pelnedex.crm.activities." + tela, saida);
+            // the credit service's record of the partner (CREDITO_URL, the fixture's stand-in)
+            Assert.Contains("#ovTXT_Credito \"Limite: 50,000.00\\nUtilizado: 12,000.00\\nDisponível: 38,000.00\\nSituação: Liberado\\n", saida);
             Assert.Equal(1L, Escalar(dados, "SELECT COUNT(*) FROM PLANTIOCOLHEITA PC JOIN ATENDIMENTO A USING (IDATENDIMENTO) WHERE A.IDPARCEIRO = 100 AND PC.IDVARIEDADE = 200 AND PC.IDSAFRA = 100 AND CAST(PC.AREA AS REAL) = 20"));
         }
 
@@ -125,22 +136,33 @@ namespace CRM.Tests
             return Convert.ToInt64(comando.ExecuteScalar());
         }
 
-        /// <summary>The sync login on a folder with the visit's seed.</summary>
+        /// <summary>
+        /// The sync login on a folder with the visit's seed, and the credit service's stand-in
+        /// (its address the branch parameter CREDITO_URL of the seed) for the tests' lifetime.
+        /// </summary>
         public class Login : IAsyncLifetime
         {
             public string Dados { get; } = StartTests.NovaPasta();
+            private readonly string creditos = Path.Combine(Path.GetTempPath(), "crm-creditos-" + Guid.NewGuid().ToString("N") + ".json");
+            private CreditoServer credito;
 
             public async Task InitializeAsync()
             {
+                File.WriteAllText(creditos, @"[ { ""idParceiro"": 100, ""limite"": 50000, ""utilizado"": 12000, ""situacao"": ""Liberado"", ""vencimento"": ""2027-06-30"" } ]");
+                credito = new CreditoServer(creditos);
+                await credito.StartAsync();
                 var saida = await StartTests.ExecutarComServidor(Semente(), Dados, StartTests.LoginSincronizacao(StartTests.Usuario, StartTests.Senha).Append("screen").ToArray());
                 Assert.Contains("MenuPrincipalActivity", saida);
             }
 
-            public Task DisposeAsync()
+            public async Task DisposeAsync()
             {
+                await credito.DisposeAsync();
+                File.Delete(creditos);
                 Directory.Delete(Dados, true);
-                return Task.CompletedTask;
             }
+
+            public string UrlCredito => credito.Url;
 
             private static string Semente()
             {

@@ -52,7 +52,7 @@ namespace CRM.Tests
         }
 
         [Fact]
-        public void MenuDaVisitaAbreSuasTelasPlantioEhSalvoECreditoMostraOLimite()
+        public void MenuDaVisitaAbreSuasTelasAssinaturaEPlantioSaoSalvosECreditoMostraOLimite()
         {
             // each item the visit's menu handles, on a saved visit reopened from the list
             var telas = new (string Item, string Tela)[]
@@ -62,13 +62,15 @@ namespace CRM.Tests
                 ("menu_planoinsumos", "planoinsumos.ConsultaPlanoInsumosActivity"), ("menu_locais_parceiro", "local.ConsultaLocalActivity"),
                 ("menu_pedido", "pedido.ConsultaPedidoActivity"), ("menu_pedido_multiselecao", "pedidomultiselecao.ConsultaMultiSelecaoSalvoActivity"),
                 ("menu_questionarios", "questionario.ConsultaQuestionarioActivity"), ("menu_flag_ocorrencia", "ocorrenciaidentificada.ConsultaOcorrenciaIdentificadaActivity"),
-                ("menu_justificativa", "pedido.ConsultaJustificativaActivity"), ("menu_assinatura_documento", "assinaturaatendimento.AssinaturaActivity"),
+                ("menu_justificativa", "pedido.ConsultaJustificativaActivity"),
             };
             var comandos = NovaVisita.Concat(new[] { "menu menu_salvar", "pick LV_Atendimento 0" }).ToList();
             foreach (var (item, _) in telas)
                 comandos.AddRange(new[] { "menu " + item, "wait 1000", "screen", "back" });
             comandos.AddRange(new[]
             {
+                // signed on the pad (a touch) and saved into the visit
+                "menu menu_assinatura_documento", "wait 1000", "tap assinaturaatendimento_SP_Assinatura", "tap assinaturaatendimento_BTN_Salvar", "wait 1000",
                 "menu menu_plantio", "wait 1000", "menu menu_btn_incluir_novo", "wait 1000", "tap ovTXT_Safra", "wait 500", "pick LV_Itens 0",
                 "tap ovTXT_Propriedade", "wait 1000", "pick LV_Itens 0", "tap ovTXT_Cultivar", "wait 500", "pick LV_Itens 0", "type ovTXT_AreaPlantio 20",
                 "menu action_salvar", "wait 1000"
@@ -87,6 +89,7 @@ namespace CRM.Tests
                 Assert.Contains("activity: com.pelnedex.crm.activities." + tela, saida);
             // the credit service's record of the partner (CREDITO_URL, the fixture's stand-in)
             Assert.Contains("#ovTXT_Credito \"Limite: 50,000.00\\nUtilizado: 12,000.00\\nDisponível: 38,000.00\\nSituação: Liberado\\n", saida);
+            Assert.Equal(1L, Escalar(dados, "SELECT COUNT(*) FROM ATENDIMENTO WHERE IDPARCEIRO = 100 AND HEX(SUBSTR(ASSINATURA, 2, 3)) = '504E47'"));
             Assert.Equal(1L, Escalar(dados, "SELECT COUNT(*) FROM PLANTIOCOLHEITA PC JOIN ATENDIMENTO A USING (IDATENDIMENTO) WHERE A.IDPARCEIRO = 100 AND PC.IDVARIEDADE = 200 AND PC.IDSAFRA = 100 AND CAST(PC.AREA AS REAL) = 20"));
         }
 

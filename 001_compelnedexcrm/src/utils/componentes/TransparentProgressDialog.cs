@@ -38,5 +38,13 @@ namespace com.pelnedex.crm.utils.componentes
             base.SetTitle(titulo);
             return this;
         }
+
+        /// <summary>The screens show it inside a using block: leaving the block closes it.</summary>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                Dismiss();
+            base.Dispose(disposing);
+        }
     }
 }

@@ -288,7 +288,7 @@ namespace com.pelnedex.crm.fragments.pvpedido
                 {
                     activity.Salvo();
 
-                    callBack?.Invoke(false);
+                    callBack?.Invoke(true);
                 }
             }
         }

@@ -60,6 +60,7 @@ namespace CRM.Regras.regras
             var Parcelas = await new BuscaParcelaBO(TransactionDB, Controller).BuscaParcelasAsync(new ContainerBuscaParcelaParam
             {
                 IDPVCondicaoPagamento = PVPedido.IDPVCondicaoPagamento.Value,
+                TipoBusca = ContainerBuscaParcelaTipoBusca.BuscaPorCondicaoDePagamento,
                 PVCondicaoPagamentoEntidade = PVPedido.PVCondicaoPagamentoEntidade,
                 DataBase = PVPedido.DataBaseCondicao ?? DateTime.Today,
                 ValorTotal = PVPedido.ValorTotalComFrete ?? PVPedido.ValorTotalLiquido,

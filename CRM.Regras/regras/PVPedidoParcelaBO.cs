@@ -46,8 +46,13 @@ namespace CRM.Regras.regras
             return Lista;
         }
 
+        /// <summary>
+        /// Saves the instalment; a new one (no ID yet) gets the next ID of PVPEDIDOPARCELA first.
+        /// </summary>
         public void Salvar(PVPedidoParcela PVPedidoParcela)
         {
+            if (PVPedidoParcela.IDPVPedidoParcela <= 0)
+                PVPedidoParcela.IDPVPedidoParcela = (Controller ?? DralaTraController.Instance).GetNextID("PVPEDIDOPARCELA", TransactionDB: TransactionDB);
             PVPedidoParcelaDAO.Salvar(PVPedidoParcela);
         }
 

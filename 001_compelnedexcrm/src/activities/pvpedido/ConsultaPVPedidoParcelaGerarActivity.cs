@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 
 using Android.App;
@@ -18,10 +20,11 @@ using CRM.Regras.regras;
 namespace com.pelnedex.crm.activities.pvpedido
 {
     /// <summary>
-    /// Lists the installments generated for the current PVPedidoController order (the closing
-    /// screen saves the order, which regenerates them, before opening this one) with
-    /// PVPedidoParcelaGerarAdapter. The extra "mudouTipoDocumento" goes to the adapter. A row opens
-    /// PVPedidoParcelaActivity on that installment; the list reloads on return and after a delete.
+    /// Lists the installments of the current PVPedidoController order (the closing screen saves
+    /// the order before opening this one) with PVPedidoParcelaGerarAdapter; an order with none
+    /// gets them generated from its payment condition and saved. The extra "mudouTipoDocumento"
+    /// goes to the adapter. A row opens PVPedidoParcelaActivity on that installment; the list
+    /// reloads on return and after a delete.
     /// </summary>
     [Activity(Label = "ConsultaPVPedidoParcelaGerarActivity", ConfigurationChanges = ConfigChanges.Orientation | ConfigChanges.KeyboardHidden | ConfigChanges.ScreenSize)]
     public class ConsultaPVPedidoParcelaGerarActivity : CRMActivity, PVPedidoParcelaGerarAdapter.EventListener
@@ -54,6 +57,8 @@ namespace com.pelnedex.crm.activities.pvpedido
             try
             {
                 var parcelas = await new PVPedidoParcelaBO().GetListByPedidoAsync(PVPedidoController.pvPedido.IDPVPedido);
+                if (parcelas.Count == 0)
+                    parcelas = await GerarParcelas();
                 PVPedidoController.pvPedido.Parcelas = parcelas;
                 var adapter = new PVPedidoParcelaGerarAdapter(this, parcelas, this, mudouTipoDocumento);
 
@@ -67,6 +72,27 @@ namespace com.pelnedex.crm.activities.pvpedido
             {
                 DCUtils.MostraMensagem(ex.Message);
             }
+        }
+
+        /// <summary>
+        /// The order's installments from its payment condition (number, due date, value over its
+        /// total), saved.
+        /// </summary>
+        private async Task<List<PVPedidoParcela>> GerarParcelas()
+        {
+            var pvPedido = PVPedidoController.pvPedido;
+            var parcelas = (await new BuscaCondicaoPagamentoBO().BuscaParcelasPorCondicaoAsyncOff(pvPedido))?.Select(x => new PVPedidoParcela
+            {
+                Numero = x.NumeroParcela,
+                Vencimento = x.DataVencimento,
+                Valor = x.ValorParcela,
+                IDPVPedido = pvPedido.IDPVPedido,
+                PVPedidoEntidade = pvPedido,
+                Observacao = x.Observacao,
+                RecalculaParcela = x.RecalculaParcela
+            }).ToList() ?? new List<PVPedidoParcela>();
+            new PVPedidoParcelaBO().Salvar(parcelas, pvPedido.TabelaDeCambioItemEntidade, false);
+            return parcelas;
         }
 
         protected override async void OnActivityResult(int requestCode, [GeneratedEnum] Result resultCode, Intent data)

@@ -34,7 +34,7 @@ namespace CRM.Tests
                 "tap TXT_Cultura", "pick LV_Itens 0", "tap TXT_Safra", "pick LV_Itens 0", "menu action_salvar" };
             var cabecalho = new[] { "tap \"Preços e vendas\"", "menu add", "tap ovTXT_Parceiro", "pick LV_Itens 0", "tap ovTXT_TipoNegociacao", "pick LV_Itens 0" };
             var (dados, saida) = Executar(cabecalho.Concat(new[] { "tap ovTXT_CondicaoPagamento", "pick LV_Itens 0", "pick tabs 1" }).Concat(item(0, 5)).Concat(item(1, 2))
-                .Concat(new[] { "screen", "pick tabs 2", "wait 1000", "screen", "type ovTXT_ValorFreteNegociado 15", "pick tabs 0", "menu itm_okPVPedido", "screen" })
+                .Concat(new[] { "screen", "pick tabs 2", "wait 1000", "screen", "type ovTXT_ValorFreteNegociado 15", "tap ovBTN_Vencimentos", "screen", "back", "pick tabs 0", "menu itm_okPVPedido", "screen" })
                 // an order with no items: the app's message, and it is not saved
                 .Concat(cabecalho.Skip(1)).Concat(new[] { "menu itm_okPVPedido", "screen", "back", "screen" }).ToArray());
 
@@ -46,6 +46,9 @@ namespace CRM.Tests
             Assert.Equal(1L, Escalar(dados, "SELECT COUNT(*) FROM PVPEDIDO WHERE IDPVPEDIDO NOT IN (300, 301, 302)"));
             Assert.Equal("100|1|15|90", Texto(dados, "SELECT IDPARCEIRO || '|' || IDPVCONDICAOPAGAMENTO || '|' || CAST(FRETEVALORNEGOCIADO AS INTEGER) || '|' || CAST(VALORTOTALLIQUIDO AS INTEGER) FROM PVPEDIDO WHERE IDPVPEDIDO NOT IN (300, 301, 302)"));
             Assert.Equal("200:5,201:2", Texto(dados, "SELECT GROUP_CONCAT(IDPRODUTO || ':' || CAST(QUANTIDADE AS INTEGER)) FROM (SELECT * FROM PVPEDIDOITEM WHERE IDPVPEDIDO NOT IN (300, 301, 302) ORDER BY IDPRODUTO)"));
+            // "Vencimentos" made the payment term's two instalments over the total, and they stay
+            Assert.Contains("ListView #lvParcelas (2 rows)", saida);
+            Assert.Equal($"1|{DateTime.Today.AddDays(30):yyyy-MM-dd}|45,2|{DateTime.Today.AddDays(60):yyyy-MM-dd}|45", Texto(dados, "SELECT GROUP_CONCAT(NUMERO || '|' || DATE(VENCIMENTO) || '|' || CAST(VALOR AS INTEGER)) FROM (SELECT * FROM PVPEDIDOPARCELA WHERE IDPVPEDIDO NOT IN (300, 301, 302) ORDER BY NUMERO)"));
         }
 
         [Fact]
@@ -245,7 +248,7 @@ namespace CRM.Tests
                 'PVTipoDeNegociacao': [{'IDPVTipoDeNegociacao': 1, 'Ativo': true, 'Codigo': '1', 'DataHoraCadastro': '2020-01-01T00:00:00', 'Descricao': 'Venda', 'IDGrupoEmpresarial': 1}],
                 'PVConfiguradorTipoNegociacao': [{'IDPVConfiguradorTipoNegociacao': 1, 'IDPVMoeda': 1, 'IDGrupoEmpresarial': 1, 'ExibirValores': true, 'UtilizaFreteTipo': 3, 'ExibirDadosCobrancaVctoFechamento': 2, 'ExibirValorFrete': true, 'VencimentoAPartirDoPedido': 3, 'EditarValorCalculado': 1, 'FreteTipo': 0}],
                 'PVCondicaoPagamento': [{'IDPVCondicaoPagamento': 1, 'Descricao': '30 dias', 'DataHoraInicioVigencia': '2020-01-01T00:00:00', 'IDGrupoEmpresarial': 1}],
-                'PVCondicaoPagamentoParcela': [{'IDPVCondicaoPagamentoParcela': 1, 'IDPVCondicaoPagamento': 1, 'Parcela': 1, 'DiasVencimento': 30, 'DataHoraInicioVigencia': '2020-01-01T00:00:00'}],
+                'PVCondicaoPagamentoParcela': [{'IDPVCondicaoPagamentoParcela': 1, 'IDPVCondicaoPagamento': 1, 'Parcela': 1, 'DiasVencimento': 30, 'DataHoraInicioVigencia': '2020-01-01T00:00:00'}, {'IDPVCondicaoPagamentoParcela': 2, 'IDPVCondicaoPagamento': 1, 'Parcela': 2, 'DiasVencimento': 60, 'DataHoraInicioVigencia': '2020-01-01T00:00:00'}],
                 'PVTabelaPreco': [{'IDPVTabelaPreco': 1, 'Descricao': 'Tabela PV', 'IDPVMoeda': 1, 'IDGrupoEmpresarial': 1, 'DataHoraInicioVigencia': '2020-01-01T00:00:00', 'TabelaPrecoTroca': 0}],
                 'PVTabelaPrecoCondicao': [{'IDPVTabelaPrecoCondicao': 1, 'IDPVTabelaPreco': 1, 'IDPVCondicaoPagamento': 1, 'DataHoraInicioVigencia': '2020-01-01T00:00:00'}],
                 'PVTabelaPrecoItem': [{'IDPVTabelaPrecoItem': 1, 'IDPVTabelaPreco': 1, 'IDProduto': 200, 'Preco': 10, 'DataHoraInicioVigencia': '2020-01-01T00:00:00'}, {'IDPVTabelaPrecoItem': 2, 'IDPVTabelaPreco': 1, 'IDProduto': 201, 'Preco': 20, 'DataHoraInicioVigencia': '2020-01-01T00:00:00'}],

@@ -167,45 +167,14 @@ namespace CRM.Tests
         /// <summary>The runner on a copy of the logged-in folder with the commands; the copy and the output.</summary>
         private (string dados, string saida) Executar(params string[] comandos)
         {
-            var dados = StartTests.NovaPasta();
+            var dados = StartTests.CopiaDe(login.Dados);
             copias.Add(dados);
-            foreach (var arquivo in Directory.GetFiles(login.Dados, "*", SearchOption.AllDirectories))
-            {
-                var destino = Path.Combine(dados, Path.GetRelativePath(login.Dados, arquivo));
-                Directory.CreateDirectory(Path.GetDirectoryName(destino));
-                File.Copy(arquivo, destino);
-            }
             return (dados, StartTests.Executar(dados, comandos).Replace("\r", ""));
         }
 
-        private static long Escalar(string dados, string sql)
-        {
-            using var banco = new SqliteConnection("Data Source=" + Path.Combine(dados, "files", "database.db") + ";Pooling=false");
-            banco.Open();
-            using var comando = banco.CreateCommand();
-            comando.CommandText = sql;
-            return Convert.ToInt64(comando.ExecuteScalar());
-        }
+        private static long Escalar(string dados, string sql) => Convert.ToInt64(StartTests.Valor(dados, sql));
 
-        /// <summary>The text the PDF's content streams show (Tj strings), deflated ones inflated.</summary>
-        private static string TextoPdf(string caminho)
-        {
-            var bytes = File.ReadAllBytes(caminho);
-            var pdf = Encoding.Latin1.GetString(bytes);
-            var texto = new StringBuilder();
-            foreach (Match m in Regex.Matches(pdf, "(?<!end)stream\r?\n"))
-            {
-                int inicio = m.Index + m.Length, fim = pdf.IndexOf("endstream", inicio, StringComparison.Ordinal);
-                try
-                {
-                    using var zlib = new ZLibStream(new MemoryStream(bytes, inicio, fim - inicio), CompressionMode.Decompress);
-                    using var leitor = new StreamReader(zlib, Encoding.Latin1);
-                    texto.Append(leitor.ReadToEnd());
-                }
-                catch (InvalidDataException) { texto.Append(pdf, inicio, fim - inicio); }
-            }
-            return texto.ToString();
-        }
+        private static string TextoPdf(string caminho) => MenuPrincipalConsultasTests.TextoDoPdf(caminho);
 
         /// <summary>
         /// The sync login on a folder, then what the sync cannot bring written into its database:

@@ -162,25 +162,12 @@ namespace CRM.Tests
 
         private (string dados, string saida) Executar(params string[] comandos)
         {
-            var dados = StartTests.NovaPasta();
+            var dados = StartTests.CopiaDe(login.Dados);
             copias.Add(dados);
-            foreach (var arquivo in Directory.GetFiles(login.Dados, "*", SearchOption.AllDirectories))
-            {
-                var destino = Path.Combine(dados, Path.GetRelativePath(login.Dados, arquivo));
-                Directory.CreateDirectory(Path.GetDirectoryName(destino));
-                File.Copy(arquivo, destino);
-            }
             return (dados, StartTests.Executar(dados, comandos).Replace("\r", ""));
         }
 
-        private static long Escalar(string dados, string sql)
-        {
-            using var banco = new SqliteConnection("Data Source=" + Path.Combine(dados, "files", "database.db") + ";Pooling=false");
-            banco.Open();
-            using var comando = banco.CreateCommand();
-            comando.CommandText = sql;
-            return Convert.ToInt64(comando.ExecuteScalar());
-        }
+        private static long Escalar(string dados, string sql) => Convert.ToInt64(StartTests.Valor(dados, sql));
 
         public class Login : IAsyncLifetime
         {

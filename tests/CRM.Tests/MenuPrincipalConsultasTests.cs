@@ -202,7 +202,7 @@ namespace CRM.Tests
             Directory.Delete(dados, true);
         }
 
-        // the text drawn in a PDF: its deflated streams inflated, one after another
+        // the text drawn in a PDF: its streams one after another, deflated ones inflated
         internal static string TextoDoPdf(string arquivo)
         {
             var bytes = File.ReadAllBytes(arquivo);
@@ -216,7 +216,7 @@ namespace CRM.Tests
                     using var leitor = new StreamReader(new ZLibStream(new MemoryStream(bytes, de, ate - de), CompressionMode.Decompress), Encoding.Latin1);
                     texto.Append(leitor.ReadToEnd());
                 }
-                catch (InvalidDataException) { }
+                catch (InvalidDataException) { texto.Append(pdf, de, ate - de); }
             }
             return texto.ToString();
         }

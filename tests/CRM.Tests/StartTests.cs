@@ -124,6 +124,29 @@ namespace CRM.Tests
         /// <summary>A new, empty data folder for the runner.</summary>
         public static string NovaPasta() => Path.Combine(Path.GetTempPath(), "crm-start-" + Guid.NewGuid().ToString("N"));
 
+        /// <summary>A new folder holding a copy of the data folder (a logged-in base the flow tests share).</summary>
+        public static string CopiaDe(string dados)
+        {
+            var copia = NovaPasta();
+            foreach (var arquivo in Directory.GetFiles(dados, "*", SearchOption.AllDirectories))
+            {
+                var destino = Path.Combine(copia, Path.GetRelativePath(dados, arquivo));
+                Directory.CreateDirectory(Path.GetDirectoryName(destino));
+                File.Copy(arquivo, destino);
+            }
+            return copia;
+        }
+
+        /// <summary>The first value of a query on the folder's database.db, as text.</summary>
+        public static string Valor(string dados, string sql)
+        {
+            using var banco = new SqliteConnection("Data Source=" + Path.Combine(dados, "files", "database.db") + ";Pooling=false");
+            banco.Open();
+            using var comando = banco.CreateCommand();
+            comando.CommandText = sql;
+            return Convert.ToString(comando.ExecuteScalar());
+        }
+
         /// <summary>
         /// The sync screen's login against the sync server: protocol 2.0, host 127.0.0.1, the
         /// server's port ("{porta}", filled by ExecutarComServidor), user and password, then the

@@ -69,6 +69,8 @@ namespace CRM.Tests
                 comandos.AddRange(new[] { "menu " + item, "wait 1000", "screen", "back" });
             comandos.AddRange(new[]
             {
+                // the sales order: its own screen, a new one offers the visit's partner's farm for billing
+                "menu menu_pedido_pv", "wait 1000", "menu pedidoVenda_produto_menu_adicionar", "wait 1000", "tap ovTXT_PedidoVendaLocalFaturamento", "wait 1000", "screen", "back", "back", "back",
                 // signed on the pad (a touch) and saved into the visit
                 "menu menu_assinatura_documento", "wait 1000", "tap assinaturaatendimento_SP_Assinatura", "tap assinaturaatendimento_BTN_Salvar", "wait 1000",
                 "menu menu_plantio", "wait 1000", "menu menu_btn_incluir_novo", "wait 1000", "tap ovTXT_Safra", "wait 500", "pick LV_Itens 0",
@@ -87,6 +89,9 @@ namespace CRM.Tests
 
             foreach (var (item, tela) in telas)
                 Assert.Contains("activity: com.pelnedex.crm.activities." + tela, saida);
+            Assert.Contains("activity: com.pelnedex.crm.activities.pedidovenda.PedidoVendaNegociacaoActivity", saida);
+            Assert.Matches(@"ListView #LV_Itens \(1 rows\)\n\s+0 Fazenda Alfa - Londrina - PR\n", saida);
+            Assert.DoesNotContain("Não foi possivel concluir a operação", saida);
             // the credit service's record of the partner (CREDITO_URL, the fixture's stand-in)
             Assert.Contains("#ovTXT_Credito \"Limite: 50,000.00\\nUtilizado: 12,000.00\\nDisponível: 38,000.00\\nSituação: Liberado\\n", saida);
             Assert.Equal(1L, Escalar(dados, "SELECT COUNT(*) FROM ATENDIMENTO WHERE IDPARCEIRO = 100 AND HEX(SUBSTR(ASSINATURA, 2, 3)) = '504E47'"));

@@ -89,7 +89,9 @@ namespace com.pelnedex.crm.arquitetura.repository.parceiro
             // The user id is substituted after wrapping, so every @IDUSUARIO gets it, whether it
             // sits in the body or in the filter. It is inserted as text, not bound.
             sql = sql.Replace("@IDUSUARIO", MobileContext.Instance.getIdUsuario().ToString());
-            return Select<object>(sql, args).ToList().Count > 0;
+            // Rows of the partner entity: the served sqlite-net (1.11) cannot map rows of object
+            // (its mapping walks the base types past object and throws).
+            return Select<Parceiro>(sql, args).ToList().Count > 0;
         }
 
         public List<EstadoCivil> findEstadoCivil()

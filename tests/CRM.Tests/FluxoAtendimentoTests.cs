@@ -71,6 +71,9 @@ namespace CRM.Tests
             {
                 // the sales order: its own screen, a new one offers the visit's partner's farm for billing
                 "menu menu_pedido_pv", "wait 1000", "menu pedidoVenda_produto_menu_adicionar", "wait 1000", "tap ovTXT_PedidoVendaLocalFaturamento", "wait 1000", "screen", "back", "back", "back",
+                // the questionnaire answered and saved
+                "menu menu_questionarios", "wait 1000", "pick ovLV_Questionarios 0", "wait 1000", "tap ovTXT_OpcaoItemQuestionario", "wait 500", "pick LV_Itens 1",
+                "menu Atualizar", "wait 1000", "back",
                 // signed on the pad (a touch) and saved into the visit
                 "menu menu_assinatura_documento", "wait 1000", "tap assinaturaatendimento_SP_Assinatura", "tap assinaturaatendimento_BTN_Salvar", "wait 1000",
                 "menu menu_plantio", "wait 1000", "menu menu_btn_incluir_novo", "wait 1000", "tap ovTXT_Safra", "wait 500", "pick LV_Itens 0",
@@ -94,6 +97,7 @@ namespace CRM.Tests
             Assert.DoesNotContain("Não foi possivel concluir a operação", saida);
             // the credit service's record of the partner (CREDITO_URL, the fixture's stand-in)
             Assert.Contains("#ovTXT_Credito \"Limite: 50,000.00\\nUtilizado: 12,000.00\\nDisponível: 38,000.00\\nSituação: Liberado\\n", saida);
+            Assert.Equal(1L, Escalar(dados, "SELECT COUNT(*) FROM ITEMQUESTIONARIOAPLICADO IA JOIN QUESTIONARIOAPLICADO QA USING (IDQUESTIONARIOAPLICADO) JOIN ATENDIMENTO A USING (IDATENDIMENTO) WHERE A.IDPARCEIRO = 100 AND QA.IDQUESTIONARIO = 100 AND IA.IDOPCAOITEMQUESTIONARIO = 101"));
             Assert.Equal(1L, Escalar(dados, "SELECT COUNT(*) FROM ATENDIMENTO WHERE IDPARCEIRO = 100 AND HEX(SUBSTR(ASSINATURA, 2, 3)) = '504E47'"));
             Assert.Equal(1L, Escalar(dados, "SELECT COUNT(*) FROM PLANTIOCOLHEITA PC JOIN ATENDIMENTO A USING (IDATENDIMENTO) WHERE A.IDPARCEIRO = 100 AND PC.IDVARIEDADE = 200 AND PC.IDSAFRA = 100 AND CAST(PC.AREA AS REAL) = 20"));
         }
@@ -161,6 +165,11 @@ namespace CRM.Tests
                 await credito.StartAsync();
                 var saida = await StartTests.ExecutarComServidor(Semente(), Dados, StartTests.LoginSincronizacao(StartTests.Usuario, StartTests.Senha).Append("screen").ToArray());
                 Assert.Contains("MenuPrincipalActivity", saida);
+                // a questionnaire in force for every user and partner, one question with two
+                // options (its item tables are the device's own: written after the login)
+                StartTests.Gravar(Dados, "INSERT INTO QUESTIONARIO (IDQUESTIONARIO, DESCRICAO, DATAINICIOVIGENCIA) VALUES (@p0, @p1, @p2)", 100, "Pesquisa de safra", "2000-01-01");
+                StartTests.Gravar(Dados, "INSERT INTO ITEMQUESTIONARIO (IDITEMQUESTIONARIO, IDQUESTIONARIO, DESCRICAO, OBRIGATORIO, ORDEM, VALORNUMERICO) VALUES (@p0, @p0, @p1, 1, 1, 0)", 100, "Como esta a lavoura?");
+                StartTests.Gravar(Dados, "INSERT INTO OPCAOITEMQUESTIONARIO (IDOPCAOITEMQUESTIONARIO, IDITEMQUESTIONARIO, VALOR, PESO) VALUES (@p0, 100, @p1, 1), (@p2, 100, @p3, 0)", 100, "Boa", 101, "Ruim");
             }
 
             public async Task DisposeAsync()

@@ -41,7 +41,9 @@ namespace CRM.Tests
                 {
                     "menu menu_salvar", "screen", "pick LV_Atendimento 0", "type ovTXT_DataTermino " + hoje, "type ovTXT_HoraTermino 23:59", "menu menu_salvar", "back",
                     "tap \"Realizar atividades planejadas\"", "tap ovTXT_Planejamento", "tap ovTXT_Mes", "pick LV_Itens 0", "dialog positive",
-                    "pick ovLV_Listagem 0", "menu menu_salvar", "wait 2000"
+                    "pick ovLV_Listagem 0", "menu menu_salvar", "wait 2000",
+                    // the partner's history: "Consultas" narrowed to a partner picked from the field's list
+                    "back", "tap \"Consultas\"", "type TXT_Produtor Alf", "wait 2000", "pick TXT_Produtor 0", "wait 1000", "screen"
                 }).ToArray());
 
             Assert.Contains("#ovTXT_Produtor error=\"Selecione parceiro: Produtor\"", saida);
@@ -49,6 +51,8 @@ namespace CRM.Tests
             Assert.Equal(1L, Escalar(dados, "SELECT COUNT(*) FROM ATENDIMENTO A JOIN SERVICOATENDIMENTO SA USING (IDATENDIMENTO) WHERE A.IDPARCEIRO = 100 AND A.IDLOCAL = 100 AND A.HORAFIM = '23:59' AND A.DATAFIM IS NOT NULL AND SA.IDSERVICO = 100 AND SA.IDVINCULOIMOBILIARIO = 100 AND SA.IDSAFRA = 100"));
             // the planned activity's visit: Produtor Beta with the planned service
             Assert.Equal(1L, Escalar(dados, "SELECT COUNT(*) FROM ATENDIMENTO A JOIN SERVICOATENDIMENTO SA USING (IDATENDIMENTO) WHERE A.IDPARCEIRO = 101 AND SA.IDSERVICO = 101"));
+            var historico = saida.Substring(saida.LastIndexOf("activity:"));
+            Assert.Matches(@"ListView #LV_Atendimento \(1 rows\)\n\s+0 " + System.Text.RegularExpressions.Regex.Escape(hoje) + @" \| Produtor Alfa \|", historico);
         }
 
         [Fact]

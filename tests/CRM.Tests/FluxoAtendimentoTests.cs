@@ -78,6 +78,8 @@ namespace CRM.Tests
                 // the questionnaire answered and saved
                 "menu menu_questionarios", "wait 1000", "pick ovLV_Questionarios 0", "wait 1000", "tap ovTXT_OpcaoItemQuestionario", "wait 500", "pick LV_Itens 1",
                 "menu Atualizar", "wait 1000", "back",
+                // the input plan's report: the open plans, a long tap, "Sim"
+                "menu menu_planoinsumos", "wait 1000", "tap ovCB_EmAberto", "longtap ovLV_PlanoDeInsumo 0", "dialog positive", "wait 1000", "back",
                 // signed on the pad (a touch) and saved into the visit
                 "menu menu_assinatura_documento", "wait 1000", "tap assinaturaatendimento_SP_Assinatura", "tap assinaturaatendimento_BTN_Salvar", "wait 1000",
                 "menu menu_plantio", "wait 1000", "menu menu_btn_incluir_novo", "wait 1000", "tap ovTXT_Safra", "wait 500", "pick LV_Itens 0",
@@ -102,6 +104,9 @@ namespace CRM.Tests
             // the credit service's record of the partner (CREDITO_URL, the fixture's stand-in)
             Assert.Contains("#ovTXT_Credito \"Limite: 50,000.00\\nUtilizado: 12,000.00\\nDisponível: 38,000.00\\nSituação: Liberado\\n", saida);
             Assert.Equal(1L, Escalar(dados, "SELECT COUNT(*) FROM ITEMQUESTIONARIOAPLICADO IA JOIN QUESTIONARIOAPLICADO QA USING (IDQUESTIONARIOAPLICADO) JOIN ATENDIMENTO A USING (IDATENDIMENTO) WHERE A.IDPARCEIRO = 100 AND QA.IDQUESTIONARIO = 100 AND IA.IDOPCAOITEMQUESTIONARIO = 101"));
+            var plano = FluxosPedidoTests.TextoPdf(Path.Combine(dados, "files", "CRM_Arquivos", "PlanoDeInsumo_900.pdf"));
+            foreach (var texto in new[] { "(Produtor Alfa)", "(Pacote Soja)", "(PI-900)", "(Soja BRS 100)", "(1,500.00)" })
+                Assert.Contains(texto, plano);
             Assert.Equal(1L, Escalar(dados, "SELECT COUNT(*) FROM ATENDIMENTO WHERE IDPARCEIRO = 100 AND HEX(SUBSTR(ASSINATURA, 2, 3)) = '504E47'"));
             Assert.Equal(1L, Escalar(dados, "SELECT COUNT(*) FROM PLANTIOCOLHEITA PC JOIN ATENDIMENTO A USING (IDATENDIMENTO) WHERE A.IDPARCEIRO = 100 AND PC.IDVARIEDADE = 200 AND PC.IDSAFRA = 100 AND CAST(PC.AREA AS REAL) = 20"));
         }
@@ -173,6 +178,13 @@ namespace CRM.Tests
                 // options (its item tables are the device's own: written after the login)
                 StartTests.Gravar(Dados, "INSERT INTO QUESTIONARIO (IDQUESTIONARIO, DESCRICAO, DATAINICIOVIGENCIA) VALUES (@p0, @p1, @p2)", 100, "Pesquisa de safra", "2000-01-01");
                 StartTests.Gravar(Dados, "INSERT INTO ITEMQUESTIONARIO (IDITEMQUESTIONARIO, IDQUESTIONARIO, DESCRICAO, OBRIGATORIO, ORDEM, VALORNUMERICO) VALUES (@p0, @p0, @p1, 1, 1, 0)", 100, "Como esta a lavoura?");
+                // an input plan of Produtor Alfa (device tables) made on an earlier, finished visit
+                StartTests.Gravar(Dados, "INSERT INTO ATENDIMENTO (IDATENDIMENTO, DATAINICIO, DATACADASTRO, DATAFIM, HORAINICIO, HORAFIM, IDFILIAL, IDPARCEIRO, IDUSUARIO, IDLOCAL) VALUES (@p0, @p1, @p1, @p1, '08:00', '09:00', 1, 100, 7, 100)", 900, "2026-01-10 00:00:00");
+                StartTests.Gravar(Dados, "INSERT INTO LISTADEPRECO (IDLISTADEPRECO, DESCRICAO, DATAINICIOVIGENCIA, ATIVO) VALUES (@p0, @p1, '2000-01-01', 1)", 900, "Lista 26/27");
+                StartTests.Gravar(Dados, "INSERT INTO PACOTEPLANODEINSUMO (IDPACOTEPLANODEINSUMO, DESCRICAO, IDCULTURA, IDSAFRA, IDEMPRESA, ATIVO, DATAINICIOVIGENCIA) VALUES (@p0, @p1, 100, 100, 1, 1, '2000-01-01')", 900, "Pacote Soja");
+                StartTests.Gravar(Dados, "INSERT INTO LISTAPRECOPACOTEDEINSUMO (IDLISTADEPRECO, IDPACOTEPLANODEINSUMO) VALUES (@p0, @p0)", 900);
+                StartTests.Gravar(Dados, "INSERT INTO PLANODEINSUMOPARCEIRO (IDPLANODEINSUMOPARCEIRO, IDATENDIMENTO, IDEMPRESA, IDLOCAL, IDCULTURA, IDSAFRA, IDFILIALPREVFATURAMENTO, IDPACOTEPLANODEINSUMO, IDPARCEIRO, IDUSUARIO, DATAHORACADASTRO, SITUACAO, VALORTOTALLIQUIDO, IDENTIFICACAO, SEQUENCIA) VALUES (@p0, @p0, 1, 100, 100, 100, 1, @p0, 100, 7, @p1, @p2, 1500, @p3, 1)", 900, "2026-01-10 00:00:00", "EM ABERTO", "PI-900");
+                StartTests.Gravar(Dados, "INSERT INTO ITEMPLANODEINSUMOPARCEIRO (IDITEMPLANODEINSUMOPARCEIRO, IDPLANODEINSUMOPARCEIRO, TIPO, IDPRODUTO, IDLISTADEPRECO, QUANTIDADE, VALORUNITARIOLIQUIDO, VALORTOTALLIQUIDO, SITUACAO) VALUES (@p0, @p0, @p1, 200, @p0, 150, 10, 1500, @p2)", 900, "Semente", "EM ABERTO");
                 StartTests.Gravar(Dados, "INSERT INTO OPCAOITEMQUESTIONARIO (IDOPCAOITEMQUESTIONARIO, IDITEMQUESTIONARIO, VALOR, PESO) VALUES (@p0, 100, @p1, 1), (@p2, 100, @p3, 0)", 100, "Boa", 101, "Ruim");
             }
 
@@ -222,6 +234,8 @@ namespace CRM.Tests
                 semente["registros"]["Usuario"][0]["Datainiciovigenciavendedor"] = "2000-01-01";
                 semente["registros"]["Usuario"][0]["Email"] = "ana@exemplo.com";
                 semente["registros"]["UsuarioFilial"][0]["Enviausuarios"] = "1";
+                // the company's address heads the input plan's report
+                semente["registros"]["Parceiro"][0]["idLocalPadrao"] = 1;
                 return semente.ToString();
             }
         }

@@ -167,7 +167,7 @@ namespace CRM.Tests
         }
 
         /// <summary>The text the PDF's content streams show (Tj strings), deflated ones inflated.</summary>
-        private static string TextoPdf(string caminho)
+        internal static string TextoPdf(string caminho)
         {
             var bytes = File.ReadAllBytes(caminho);
             var pdf = Encoding.Latin1.GetString(bytes);

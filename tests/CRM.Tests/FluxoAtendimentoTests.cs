@@ -41,7 +41,9 @@ namespace CRM.Tests
                 {
                     "menu menu_salvar", "screen", "pick LV_Atendimento 0", "type ovTXT_DataTermino " + hoje, "type ovTXT_HoraTermino 23:59", "menu menu_salvar", "back",
                     "tap \"Realizar atividades planejadas\"", "tap ovTXT_Planejamento", "tap ovTXT_Mes", "pick LV_Itens 0", "dialog positive",
-                    "pick ovLV_Listagem 0", "menu menu_salvar", "wait 2000"
+                    "pick ovLV_Listagem 0", "menu menu_salvar", "wait 2000",
+                    // the partner's history: "Consultas" narrowed to a partner picked from the field's list
+                    "back", "tap \"Consultas\"", "type TXT_Produtor Alf", "wait 2000", "pick TXT_Produtor 0", "wait 1000", "screen"
                 }).ToArray());
 
             Assert.Contains("#ovTXT_Produtor error=\"Selecione parceiro: Produtor\"", saida);
@@ -49,6 +51,8 @@ namespace CRM.Tests
             Assert.Equal(1L, Escalar(dados, "SELECT COUNT(*) FROM ATENDIMENTO A JOIN SERVICOATENDIMENTO SA USING (IDATENDIMENTO) WHERE A.IDPARCEIRO = 100 AND A.IDLOCAL = 100 AND A.HORAFIM = '23:59' AND A.DATAFIM IS NOT NULL AND SA.IDSERVICO = 100 AND SA.IDVINCULOIMOBILIARIO = 100 AND SA.IDSAFRA = 100"));
             // the planned activity's visit: Produtor Beta with the planned service
             Assert.Equal(1L, Escalar(dados, "SELECT COUNT(*) FROM ATENDIMENTO A JOIN SERVICOATENDIMENTO SA USING (IDATENDIMENTO) WHERE A.IDPARCEIRO = 101 AND SA.IDSERVICO = 101"));
+            var historico = saida.Substring(saida.LastIndexOf("activity:"));
+            Assert.Matches(@"ListView #LV_Atendimento \(1 rows\)\n\s+0 " + System.Text.RegularExpressions.Regex.Escape(hoje) + @" \| Produtor Alfa \|", historico);
         }
 
         [Fact]
@@ -69,6 +73,13 @@ namespace CRM.Tests
                 comandos.AddRange(new[] { "menu " + item, "wait 1000", "screen", "back" });
             comandos.AddRange(new[]
             {
+                // the sales order: its own screen, a new one offers the visit's partner's farm for billing
+                "menu menu_pedido_pv", "wait 1000", "menu pedidoVenda_produto_menu_adicionar", "wait 1000", "tap ovTXT_PedidoVendaLocalFaturamento", "wait 1000", "screen", "back", "back", "back",
+                // the questionnaire answered and saved
+                "menu menu_questionarios", "wait 1000", "pick ovLV_Questionarios 0", "wait 1000", "tap ovTXT_OpcaoItemQuestionario", "wait 500", "pick LV_Itens 1",
+                "menu Atualizar", "wait 1000", "back",
+                // the input plan's report: the open plans, a long tap, "Sim"
+                "menu menu_planoinsumos", "wait 1000", "tap ovCB_EmAberto", "longtap ovLV_PlanoDeInsumo 0", "dialog positive", "wait 1000", "back",
                 // signed on the pad (a touch) and saved into the visit
                 "menu menu_assinatura_documento", "wait 1000", "tap assinaturaatendimento_SP_Assinatura", "tap assinaturaatendimento_BTN_Salvar", "wait 1000",
                 "menu menu_plantio", "wait 1000", "menu menu_btn_incluir_novo", "wait 1000", "tap ovTXT_Safra", "wait 500", "pick LV_Itens 0",
@@ -87,8 +98,15 @@ namespace CRM.Tests
 
             foreach (var (item, tela) in telas)
                 Assert.Contains("activity: com.pelnedex.crm.activities." + tela, saida);
+            Assert.Contains("activity: com.pelnedex.crm.activities.pedidovenda.PedidoVendaNegociacaoActivity", saida);
+            Assert.Matches(@"ListView #LV_Itens \(1 rows\)\n\s+0 Fazenda Alfa - Londrina - PR\n", saida);
+            Assert.DoesNotContain("Não foi possivel concluir a operação", saida);
             // the credit service's record of the partner (CREDITO_URL, the fixture's stand-in)
             Assert.Contains("#ovTXT_Credito \"Limite: 50,000.00\\nUtilizado: 12,000.00\\nDisponível: 38,000.00\\nSituação: Liberado\\n", saida);
+            Assert.Equal(1L, Escalar(dados, "SELECT COUNT(*) FROM ITEMQUESTIONARIOAPLICADO IA JOIN QUESTIONARIOAPLICADO QA USING (IDQUESTIONARIOAPLICADO) JOIN ATENDIMENTO A USING (IDATENDIMENTO) WHERE A.IDPARCEIRO = 100 AND QA.IDQUESTIONARIO = 100 AND IA.IDOPCAOITEMQUESTIONARIO = 101"));
+            var plano = MenuPrincipalConsultasTests.TextoDoPdf(Path.Combine(dados, "files", "CRM_Arquivos", "PlanoDeInsumo_900.pdf"));
+            foreach (var texto in new[] { "(Produtor Alfa)", "(Pacote Soja)", "(PI-900)", "(Soja BRS 100)", "(1,500.00)" })
+                Assert.Contains(texto, plano);
             Assert.Equal(1L, Escalar(dados, "SELECT COUNT(*) FROM ATENDIMENTO WHERE IDPARCEIRO = 100 AND HEX(SUBSTR(ASSINATURA, 2, 3)) = '504E47'"));
             Assert.Equal(1L, Escalar(dados, "SELECT COUNT(*) FROM PLANTIOCOLHEITA PC JOIN ATENDIMENTO A USING (IDATENDIMENTO) WHERE A.IDPARCEIRO = 100 AND PC.IDVARIEDADE = 200 AND PC.IDSAFRA = 100 AND CAST(PC.AREA AS REAL) = 20"));
         }
@@ -119,25 +137,12 @@ namespace CRM.Tests
         /// <summary>The runner on a copy of the logged-in folder with the commands; the copy and the output.</summary>
         private (string dados, string saida) Executar(params string[] comandos)
         {
-            var dados = StartTests.NovaPasta();
+            var dados = StartTests.CopiaDe(login.Dados);
             copias.Add(dados);
-            foreach (var arquivo in Directory.GetFiles(login.Dados, "*", SearchOption.AllDirectories))
-            {
-                var destino = Path.Combine(dados, Path.GetRelativePath(login.Dados, arquivo));
-                Directory.CreateDirectory(Path.GetDirectoryName(destino));
-                File.Copy(arquivo, destino);
-            }
             return (dados, StartTests.Executar(dados, comandos).Replace("\r", ""));
         }
 
-        private static long Escalar(string dados, string sql)
-        {
-            using var banco = new SqliteConnection("Data Source=" + Path.Combine(dados, "files", "database.db") + ";Pooling=false");
-            banco.Open();
-            using var comando = banco.CreateCommand();
-            comando.CommandText = sql;
-            return Convert.ToInt64(comando.ExecuteScalar());
-        }
+        private static long Escalar(string dados, string sql) => Convert.ToInt64(StartTests.Valor(dados, sql));
 
         /// <summary>
         /// The sync login on a folder with the visit's seed, and the credit service's stand-in
@@ -156,6 +161,18 @@ namespace CRM.Tests
                 await credito.StartAsync();
                 var saida = await StartTests.ExecutarComServidor(Semente(), Dados, StartTests.LoginSincronizacao(StartTests.Usuario, StartTests.Senha).Append("screen").ToArray());
                 Assert.Contains("MenuPrincipalActivity", saida);
+                // a questionnaire in force for every user and partner, one question with two
+                // options (its item tables are the device's own: written after the login)
+                StartTests.Gravar(Dados, "INSERT INTO QUESTIONARIO (IDQUESTIONARIO, DESCRICAO, DATAINICIOVIGENCIA) VALUES (@p0, @p1, @p2)", 100, "Pesquisa de safra", "2000-01-01");
+                StartTests.Gravar(Dados, "INSERT INTO ITEMQUESTIONARIO (IDITEMQUESTIONARIO, IDQUESTIONARIO, DESCRICAO, OBRIGATORIO, ORDEM, VALORNUMERICO) VALUES (@p0, @p0, @p1, 1, 1, 0)", 100, "Como esta a lavoura?");
+                // an input plan of Produtor Alfa (device tables) made on an earlier, finished visit
+                StartTests.Gravar(Dados, "INSERT INTO ATENDIMENTO (IDATENDIMENTO, DATAINICIO, DATACADASTRO, DATAFIM, HORAINICIO, HORAFIM, IDFILIAL, IDPARCEIRO, IDUSUARIO, IDLOCAL) VALUES (@p0, @p1, @p1, @p1, '08:00', '09:00', 1, 100, 7, 100)", 900, "2026-01-10 00:00:00");
+                StartTests.Gravar(Dados, "INSERT INTO LISTADEPRECO (IDLISTADEPRECO, DESCRICAO, DATAINICIOVIGENCIA, ATIVO) VALUES (@p0, @p1, '2000-01-01', 1)", 900, "Lista 26/27");
+                StartTests.Gravar(Dados, "INSERT INTO PACOTEPLANODEINSUMO (IDPACOTEPLANODEINSUMO, DESCRICAO, IDCULTURA, IDSAFRA, IDEMPRESA, ATIVO, DATAINICIOVIGENCIA) VALUES (@p0, @p1, 100, 100, 1, 1, '2000-01-01')", 900, "Pacote Soja");
+                StartTests.Gravar(Dados, "INSERT INTO LISTAPRECOPACOTEDEINSUMO (IDLISTADEPRECO, IDPACOTEPLANODEINSUMO) VALUES (@p0, @p0)", 900);
+                StartTests.Gravar(Dados, "INSERT INTO PLANODEINSUMOPARCEIRO (IDPLANODEINSUMOPARCEIRO, IDATENDIMENTO, IDEMPRESA, IDLOCAL, IDCULTURA, IDSAFRA, IDFILIALPREVFATURAMENTO, IDPACOTEPLANODEINSUMO, IDPARCEIRO, IDUSUARIO, DATAHORACADASTRO, SITUACAO, VALORTOTALLIQUIDO, IDENTIFICACAO, SEQUENCIA) VALUES (@p0, @p0, 1, 100, 100, 100, 1, @p0, 100, 7, @p1, @p2, 1500, @p3, 1)", 900, "2026-01-10 00:00:00", "EM ABERTO", "PI-900");
+                StartTests.Gravar(Dados, "INSERT INTO ITEMPLANODEINSUMOPARCEIRO (IDITEMPLANODEINSUMOPARCEIRO, IDPLANODEINSUMOPARCEIRO, TIPO, IDPRODUTO, IDLISTADEPRECO, QUANTIDADE, VALORUNITARIOLIQUIDO, VALORTOTALLIQUIDO, SITUACAO) VALUES (@p0, @p0, @p1, 200, @p0, 150, 10, 1500, @p2)", 900, "Semente", "EM ABERTO");
+                StartTests.Gravar(Dados, "INSERT INTO OPCAOITEMQUESTIONARIO (IDOPCAOITEMQUESTIONARIO, IDITEMQUESTIONARIO, VALOR, PESO) VALUES (@p0, 100, @p1, 1), (@p2, 100, @p3, 0)", 100, "Boa", 101, "Ruim");
             }
 
             public async Task DisposeAsync()
@@ -204,6 +221,8 @@ namespace CRM.Tests
                 semente["registros"]["Usuario"][0]["Datainiciovigenciavendedor"] = "2000-01-01";
                 semente["registros"]["Usuario"][0]["Email"] = "ana@exemplo.com";
                 semente["registros"]["UsuarioFilial"][0]["Enviausuarios"] = "1";
+                // the company's address heads the input plan's report
+                semente["registros"]["Parceiro"][0]["idLocalPadrao"] = 1;
                 return semente.ToString();
             }
         }

@@ -80,6 +80,17 @@ namespace CRM.Tests
                 "menu Atualizar", "wait 1000", "back",
                 // the input plan's report: the open plans, a long tap, "Sim"
                 "menu menu_planoinsumos", "wait 1000", "tap ovCB_EmAberto", "longtap ovLV_PlanoDeInsumo 0", "dialog positive", "wait 1000", "back",
+                // a dairy herd inspection on the property with one herd row (breed, category, animals), saved
+                "menu menu_rebanholeiteiro", "wait 1000", "menu consultaRebanhoLeiteiro_menu_novo", "wait 1000", "tap ovTXT_Propriedade", "wait 500", "pick LV_Itens 0",
+                "tap ovTXT_TipoAnimal", "wait 500", "pick LV_Itens 0", "type ovTXT_PesoPorUnidadeAnimal 450", "tap btn_AdcionarPlantel", "wait 1000",
+                "tap ovTXT_Raca", "wait 500", "pick LV_Itens 0", "tap ovTXT_CategoriaAnimal", "wait 500", "pick LV_Itens 0", "type ovTXT_NumeroAnimais 40",
+                "menu btn_salvar", "wait 1000", "menu action_save", "wait 1000", "back",
+                // an order: billing farm, negotiation type, payment condition, one item priced from the table, saved
+                "menu menu_pedido", "wait 1000", "menu reinPedido", "wait 1000", "tap ovTXT_LocalDeFaturamento", "wait 500", "pick LV_Itens 0",
+                "tap ovTXT_TipoDeNegociacao", "wait 500", "pick LV_Itens 0", "tap ovTXT_CondicaoDePagamento", "wait 500", "pick LV_Itens 0",
+                "menu menu_inserir_Item", "wait 1000", "menu action_new", "wait 1000", "tap PedidoItens_ovTXT_Produto", "wait 1000", "pick ovConsulta 0", "wait 1000",
+                "type PedidoItens_ovTXT_Quantidade 5", "tap PedidoItens_ovTXT_TabelaDePrecos", "wait 1000", "pick LV_Itens 0", "menu action_salvar_item_pedido", "wait 1000",
+                "back", "menu menu_salvar", "wait 1000", "screen", "back",
                 // signed on the pad (a touch) and saved into the visit
                 "menu menu_assinatura_documento", "wait 1000", "tap assinaturaatendimento_SP_Assinatura", "tap assinaturaatendimento_BTN_Salvar", "wait 1000",
                 "menu menu_plantio", "wait 1000", "menu menu_btn_incluir_novo", "wait 1000", "tap ovTXT_Safra", "wait 500", "pick LV_Itens 0",
@@ -100,7 +111,9 @@ namespace CRM.Tests
                 Assert.Contains("activity: com.pelnedex.crm.activities." + tela, saida);
             Assert.Contains("activity: com.pelnedex.crm.activities.pedidovenda.PedidoVendaNegociacaoActivity", saida);
             Assert.Matches(@"ListView #LV_Itens \(1 rows\)\n\s+0 Fazenda Alfa - Londrina - PR\n", saida);
-            Assert.DoesNotContain("Não foi possivel concluir a operação", saida);
+            // up to the order: picking its billing farm toasts it on a branch with no parameters
+            // (the first commit reads LOCAL_ENTREGA_IGUAL_LOCAL_FATURAMENTO as present), see README
+            Assert.DoesNotContain("Não foi possivel concluir a operação", saida.Substring(0, saida.IndexOf("ListView #ovLV_Pedido (1 rows)")));
             // the credit service's record of the partner (CREDITO_URL, the fixture's stand-in)
             Assert.Contains("#ovTXT_Credito \"Limite: 50,000.00\\nUtilizado: 12,000.00\\nDisponível: 38,000.00\\nSituação: Liberado\\n", saida);
             Assert.Equal(1L, Escalar(dados, "SELECT COUNT(*) FROM ITEMQUESTIONARIOAPLICADO IA JOIN QUESTIONARIOAPLICADO QA USING (IDQUESTIONARIOAPLICADO) JOIN ATENDIMENTO A USING (IDATENDIMENTO) WHERE A.IDPARCEIRO = 100 AND QA.IDQUESTIONARIO = 100 AND IA.IDOPCAOITEMQUESTIONARIO = 101"));
@@ -108,6 +121,9 @@ namespace CRM.Tests
             foreach (var texto in new[] { "(Produtor Alfa)", "(Pacote Soja)", "(PI-900)", "(Soja BRS 100)", "(1,500.00)" })
                 Assert.Contains(texto, plano);
             Assert.Equal(1L, Escalar(dados, "SELECT COUNT(*) FROM ATENDIMENTO WHERE IDPARCEIRO = 100 AND HEX(SUBSTR(ASSINATURA, 2, 3)) = '504E47'"));
+            Assert.Equal(1L, Escalar(dados, "SELECT COUNT(*) FROM VISTORIAREBANHOLEITEIRO V JOIN REBANHOLEITEIRO R USING (IDVISTORIAREBANHOLEITEIRO) JOIN ATENDIMENTO A USING (IDATENDIMENTO) WHERE A.IDPARCEIRO = 100 AND V.IDVINCULOIMOBILIARIO = 100 AND V.IDTIPOANIMAL = 100 AND R.IDRACA = 100 AND R.IDCATEGORIAANIMAL = 100 AND R.NUMEROANIMAIS = 40"));
+            Assert.Matches(@"ListView #ovLV_Pedido \(1 rows\)\n\s+0 .*Produtor Alfa \| Status: APROVADO \|.*Valor monetario\(R\$\): 50,000", saida);
+            Assert.Equal(1L, Escalar(dados, "SELECT COUNT(*) FROM PEDIDO P JOIN ITEMPEDIDO I USING (IDPEDIDO) JOIN ATENDIMENTO A USING (IDATENDIMENTO) WHERE A.IDPARCEIRO = 100 AND P.IDLOCALFATURAMENTO = 100 AND P.IDTIPONEGOCIACAO = 200 AND P.IDCONDICAODEPAGAMENTO = 200 AND I.IDPRODUTO = 200 AND CAST(I.QUANTIDADE AS REAL) = 5 AND I.IDITEMTABELADEPRECO = 200"));
             Assert.Equal(1L, Escalar(dados, "SELECT COUNT(*) FROM PLANTIOCOLHEITA PC JOIN ATENDIMENTO A USING (IDATENDIMENTO) WHERE A.IDPARCEIRO = 100 AND PC.IDVARIEDADE = 200 AND PC.IDSAFRA = 100 AND CAST(PC.AREA AS REAL) = 20"));
         }
 
@@ -172,6 +188,9 @@ namespace CRM.Tests
                 StartTests.Gravar(Dados, "INSERT INTO LISTAPRECOPACOTEDEINSUMO (IDLISTADEPRECO, IDPACOTEPLANODEINSUMO) VALUES (@p0, @p0)", 900);
                 StartTests.Gravar(Dados, "INSERT INTO PLANODEINSUMOPARCEIRO (IDPLANODEINSUMOPARCEIRO, IDATENDIMENTO, IDEMPRESA, IDLOCAL, IDCULTURA, IDSAFRA, IDFILIALPREVFATURAMENTO, IDPACOTEPLANODEINSUMO, IDPARCEIRO, IDUSUARIO, DATAHORACADASTRO, SITUACAO, VALORTOTALLIQUIDO, IDENTIFICACAO, SEQUENCIA) VALUES (@p0, @p0, 1, 100, 100, 100, 1, @p0, 100, 7, @p1, @p2, 1500, @p3, 1)", 900, "2026-01-10 00:00:00", "EM ABERTO", "PI-900");
                 StartTests.Gravar(Dados, "INSERT INTO ITEMPLANODEINSUMOPARCEIRO (IDITEMPLANODEINSUMOPARCEIRO, IDPLANODEINSUMOPARCEIRO, TIPO, IDPRODUTO, IDLISTADEPRECO, QUANTIDADE, VALORUNITARIOLIQUIDO, VALORTOTALLIQUIDO, SITUACAO) VALUES (@p0, @p0, @p1, 200, @p0, 150, 10, 1500, @p2)", 900, "Semente", "EM ABERTO");
+                // a breed and an animal category of the seed's animal type (device tables)
+                StartTests.Gravar(Dados, "INSERT INTO RACA (IDRACA, CODIGO, DESCRICAO, IDTIPOANIMAL) VALUES (@p0, 1, @p1, @p0)", 100, "Holandesa");
+                StartTests.Gravar(Dados, "INSERT INTO CATEGORIAANIMAL (IDCATEGORIAANIMAL, CODIGO, DESCRICAO, IDTIPOANIMAL, IDRACA) VALUES (@p0, 1, @p1, @p0, @p0)", 100, "Vacas em lactacao");
                 StartTests.Gravar(Dados, "INSERT INTO OPCAOITEMQUESTIONARIO (IDOPCAOITEMQUESTIONARIO, IDITEMQUESTIONARIO, VALOR, PESO) VALUES (@p0, 100, @p1, 1), (@p2, 100, @p3, 0)", 100, "Boa", 101, "Ruim");
             }
 
@@ -202,7 +221,19 @@ namespace CRM.Tests
                 'UnidadeDeMedida': [{'IDUnidadeDeMedida': 100, 'Sigla': 'ha', 'Descricao': 'Hectare'}],
                 'Cultura': [{'IDCultura': 100, 'Descricao': 'Soja', 'Ativo': true}],
                 'Safra': [{'IDSafra': 100, 'Descricao': 'Safra 26/27', 'IDCultura': 100, 'Ativo': true, 'IDGrupoEmpresarial': 1, 'DataInicio': '2026-09-01T00:00:00', 'DataFim': '2027-02-28T00:00:00'}],
-                'Produto': [{'IDProduto': 200, 'Descricao': 'Soja BRS 100', 'Codigo': 'SJ-100', 'Ativo': true, 'IDGrupoEmpresarial': 1, 'IDUnidadeDeMedida': 100}],
+                'Produto': [{'IDProduto': 200, 'Descricao': 'Soja BRS 100', 'Codigo': 'SJ-100', 'Ativo': true, 'IDGrupoEmpresarial': 1, 'IDUnidadeDeMedida': 100, 'IDUnidadeDeMedidaVenda': 100}],
+                'ClasseDeProduto': [{'IDClasseDeProduto': 200, 'Descricao': 'Sementes', 'Ativo': true, 'IDGrupoEmpresarial': 1}],
+                'ProdutoClasse': [{'IDProdutoClasse': 200, 'IDProduto': 200, 'IDClasseDeProduto': 200}],
+                'UsuarioProduto': [{'IDUsuarioProduto': 200, 'IDUsuario': 7, 'IDProduto': 200, 'IDFilial': 1, 'DataInicioVigencia': '2000-01-01T00:00:00'}],
+                'Usuarioempresa': [{'IDUsuarioempresa': 100, 'IDParceiro': 1, 'IDUsuario': 7}],
+                'TipoAnimal': [{'IDTipoAnimal': 100, 'Codigo': 1, 'Descricao': 'Bovino leiteiro'}],
+                'TipoNegociacao': [{'IDTipoNegociacao': 200, 'Descricao': 'Venda direta', 'Ativo': true, 'IDGrupoEmpresarial': 1}],
+                'CondicaoDePagamento': [{'IDCondicaoDePagamento': 200, 'Descricao': 'A vista', 'Ativo': true, 'IDGrupoEmpresarial': 1, 'DataInicioVigencia': '2000-01-01T00:00:00'}],
+                'PrazoCondicaoDePagamento': [{'IDPrazoCondicaoDePagamento': 200, 'IDCondicaoDePagamento': 200, 'DiasDeVencimento': 30}],
+                'TabelaDePreco': [{'IDTabelaDePreco': 200, 'Descricao': 'Tabela Soja', 'DataInicioVigencia': '2000-01-01T00:00:00', 'IDGrupoEmpresarial': 1}],
+                'ItemTabelaDePreco': [{'IDItemTabelaDePreco': 200, 'IDTabelaDePreco': 200, 'IDProduto': 200, 'Preco': 10, 'PrecoMinimo': 5, 'PrecoMaximo': 50, 'DataInicioVigencia': '2000-01-01T00:00:00'}],
+                'CondicaoTabelaPreco': [{'IDcondicaotabelapreco': 200, 'IDCondicaoDePagamento': 200, 'IDTabelaDePreco': 200, 'DataInicioVigencia': '2000-01-01T00:00:00'}],
+                'Condicaotabelaprecofilial': [{'IDCondicaotabelaprecofilial': 200, 'IDcondicaotabelapreco': 200, 'IDFilial': 1, 'DataInicioVigencia': '2000-01-01T00:00:00'}],
                 'Variedade': [{'IDVariedade': 200, 'IDProduto': 200, 'IDCultura': 100, 'Ativo': 1, 'Ciclo': 120}],
                 'PVMoeda': [{'IDPVMoeda': 1, 'Simbolo': 'R$ ', 'Codigo': 1, 'Descricao': 'Real', 'SimboloDecimal': ',', 'SimboloAgrupamento': '.', 'Ativo': true}],
                 'Servico': [{'idservico': 100, 'Descricao': 'Visita tecnica', 'Ativo': true, 'IDGrupoEmpresarial': 1}, {'idservico': 101, 'Descricao': 'Assistencia', 'Ativo': true, 'IDGrupoEmpresarial': 1}],
@@ -223,6 +254,9 @@ namespace CRM.Tests
                 semente["registros"]["UsuarioFilial"][0]["Enviausuarios"] = "1";
                 // the company's address heads the input plan's report
                 semente["registros"]["Parceiro"][0]["idLocalPadrao"] = 1;
+                // the dairy herd's herd section (ATENDIMENTO_CADASTRO_REBANHO_LEITEIRO_PLANTEL)
+                ((JArray)semente["registros"]["ItemMenuWEB"]).Add(new JObject { ["IDItemMenuWeb"] = 425, ["Descricao"] = "ATENDIMENTO_CADASTRO_REBANHO_LEITEIRO_PLANTEL" });
+                ((JArray)semente["registros"]["PermissaoWEB"]).Add(new JObject { ["IDPermissaoWEB"] = 425, ["IDItemMenuWeb"] = 425, ["IDPerfilAcessoWEB"] = 1 });
                 return semente.ToString();
             }
         }

@@ -96,7 +96,7 @@ namespace CRM.Tests
         [Fact]
         public void NovoAcompanhamentoDeFluxoNumaSafraSemAcompanhamento()
         {
-            var (_, saida) = Executar("tap \"Fluxo de atividade\"", "tap ovTXT_Fluxo", "pick LV_Itens 0", "dialog Ok txt", "menu action_new_item",
+            var (_, saida) = Executar("tap \"Fluxo de atividade\"", "tap ovTXT_Fluxo", "pick LV_Itens 0", "dialog OK", "menu action_new_item",
                 "tap novofluxo_TXT_Parceiro", "tap \"Produtor Fluxos\"", "tap novofluxo_TXT_Safra", "pick LV_Itens 0", "tap novofluxo_TXT_Propriedade", "pick LV_Itens 0",
                 "tap novofluxo_TXT_Fluxo", "pick LV_Itens 0", "menu menu_salvar", "screen", "back", "screen");
 

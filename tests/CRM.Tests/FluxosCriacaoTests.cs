@@ -44,8 +44,8 @@ namespace CRM.Tests
                 "menu mnu_agenda_trabalho_salvar", "tap \"Agenda de visitas\"", "screen");
 
             Assert.Contains("toast: \"Agenda de trabalho salva.\"", saida);
-            Assert.Contains("Produtor: Produtor Dois | " + DateTime.Today.ToShortDateString() + " | Status agenda pendente | Rota semanal | Fazenda Dois", saida);
-            Assert.Contains("Produtor: Cliente Empresa | " + DateTime.Today.ToShortDateString() + " | Status agenda pendente | Rota semanal | Sede Cliente", saida);
+            Assert.Contains("Produtor: Produtor Dois | " + DateTime.Today.ToShortDateString() + " | Pendente | Rota semanal | Fazenda Dois", saida);
+            Assert.Contains("Produtor: Cliente Empresa | " + DateTime.Today.ToShortDateString() + " | Pendente | Rota semanal | Sede Cliente", saida);
             Assert.Equal(2L, Escalar(dados, "SELECT COUNT(*) FROM AGENDA WHERE DESCRICAO = 'Rota semanal' AND IDUSUARIO = 7 AND IDUSUARIOAGENDADOR = 7 AND IDFILIAL = 1"));
         }
 
@@ -58,7 +58,7 @@ namespace CRM.Tests
                 "menu menu_salvar", "pick servico_lv 1", "menu modelo_menu_recusar", "type consulta_solicitacao_visita_edt_recusar_visita Sem disponibilidade",
                 "menu menu_salvar_atualizar", "screen");
 
-            Assert.Contains("message: \"Alerta registro get value new line: Produtor Semente\"", saida);
+            Assert.Contains("message: \"Produtor Semente\nDeseja agendar esta visita?\"", saida);
             Assert.Matches("#agenda_TXT_Produtor[^\n]*\"Produtor Semente\"", saida);
             Assert.Contains("EditText #agenda_TXT_Local \"Fazenda Semente\"", saida);
             Assert.Equal(1L, Escalar(dados, "SELECT COUNT(*) FROM AGENDA WHERE IDSOLICITACAODEVISITA = 100 AND IDPARCEIRO = 100 AND IDLOCAL = 100 AND IDUSUARIO = 7"));

@@ -56,7 +56,7 @@ namespace CRM.Tests
         {
             var (_, saida) = Executar("tap \"Preços e vendas\"", "pick lvPedidos 0", "pick tabs 1", "screen", "back", "back", "tap \"Substituição de itens\"", "pick lvListagem 0", "pick tabs 1", "screen");
 
-            Assert.Contains("0 Adubo Pedido | Título quantidade: | 3.0000 | Título valorunitario R$: | 10.00 | 30.00", saida);
+            Assert.Contains("0 Adubo Pedido | Quantidade: | 3.0000 | Valor unitário R$: | 10.00 | 30.00", saida);
             Assert.Contains("ListView #ovLV_PVPedidoItensSubstituicao (1 rows)\n            0 Adubo Pedido | Quantidade: | 3.000 | Valor unitário R$: | 10.00 | 30.00", saida);
             Assert.DoesNotContain("toast:", saida);
         }

@@ -47,7 +47,7 @@ namespace CRM.Tests
                 // The customer selector lists the partners the user is the superior of.
                 ("Pedidos e plantios", "pedido.PedidoActivity", new[] { "tap ovTXT_ParceiroAtendimento" }, "0 Produtor Relatorios", new[] { "back", "back", "dialog Não" }),
                 // The list fills when a date is chosen.
-                ("Formulador", "formulador.ConsultaFormuladorActivity", new[] { "tap ovTXT_Data", "dialog Button ok" }, "Produtor Relatorios | FORM-REL-1 | COD-REL-1", new[] { "back" }),
+                ("Formulador", "formulador.ConsultaFormuladorActivity", new[] { "tap ovTXT_Data", "dialog OK" }, "Produtor Relatorios | FORM-REL-1 | COD-REL-1", new[] { "back" }),
                 ("Cotações", "cotacao.CotacaoConsultaActivity", nada, "0 Produtor Relatorios", new[] { "back" }),
                 ("Frequência de atividades", "frequenciadeatividades.ConsultaFrequenciaDeAtividadesActivity", new[] { "tap ovTXT_Parceiro", "pick LV_Itens 0" },
                     "0 Fazenda Relatorios | Atividade Relatorios (Visita) | 30", new[] { "back" }),

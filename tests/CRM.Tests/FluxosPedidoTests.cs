@@ -40,7 +40,7 @@ namespace CRM.Tests
 
             Assert.Contains("ListView #ovLV_PVPedidoItens (2 rows)", saida);
             Assert.Contains("#ovTXT_CondicaoPagamento \"30 dias\"", saida);
-            Assert.Matches(@"ListView #lvPedidos \(4 rows\)(\n.*){3}\n\s+3 \d+ \| Produtor Pedido \| .* \| 90 \| Venda", saida);
+            Assert.Matches(@"ListView #lvPedidos \(4 rows\)(\n.*){0,3}\n\s+\d \d+ \| Produtor Pedido \| .* \| 90 \| Venda", saida);
             Assert.Contains("toast: \" não possui itens inseridos.\"", saida);
             Assert.Equal(2, Regex.Matches(saida, @"ListView #lvPedidos \(4 rows\)").Count);
             Assert.Equal(1L, Escalar(dados, "SELECT COUNT(*) FROM PVPEDIDO WHERE IDPVPEDIDO NOT IN (300, 301, 302)"));

@@ -148,6 +148,37 @@ namespace CRM.Tests
             Assert.Equal(1L, Escalar(dados, "SELECT COUNT(*) FROM ATENDIMENTOVIACHATMENSAGEM WHERE IDPARCEIRO = 100 AND IDATENDIMENTOVIACHATCONVERSA = 100 AND MENSAGEM = 'Bom dia, produtor' AND IDATENDIMENTOVIACHATMENSAGEM > 0"));
         }
 
+        [Fact]
+        public void InsumoAplicadoSemProdutoEhPedidoEComDoseEhSalvoNaVisita()
+        {
+            var (dados, saida) = Executar(NovaVisita.Concat(new[]
+            {
+                "menu menu_salvar", "pick LV_Atendimento 0", "menu menu_insumo_aplicado", "wait 1000", "menu action_add", "wait 1000",
+                "type txt_area 10", "type txt_dosagem 2", "menu item_confirmar", "screen", "tap txt_safra", "wait 500", "pick LV_Itens 0",
+                "tap txt_classeproduto", "pick LV_Itens 0", "tap txt_produto", "pick LV_Itens 0", "type txt_area 10", "type txt_dosagem 2", "tap txt_observacao",
+                "menu item_confirmar", "wait 1000", "screen", "back", "menu menu_salvar", "wait 1000"
+            }).ToArray());
+
+            Assert.Contains("#txt_produto error=\"Campo obrigatório\"", saida);
+            Assert.Matches(@"ListView #ovLV_InsumoAplicado \(1 rows\)\n\s+0 Safra 26/27 \| 10,00 \| 2,00 \|.*\| Soja BRS 100 \|", saida);
+            Assert.Equal(1L, Escalar(dados, "SELECT COUNT(*) FROM INSUMOAPLICADO I JOIN ATENDIMENTO A USING (IDATENDIMENTO) WHERE A.IDPARCEIRO = 100 AND I.IDPRODUTO = 200 AND I.IDSAFRA = 100 AND CAST(I.QUANTIDADE AS REAL) = 2 AND CAST(I.QUANTIDADETOTAL AS REAL) = 20"));
+        }
+
+        [Fact]
+        public void PlanoDeCultivoSemProdutividadeEhPedidoEComElaEhSalvoELista()
+        {
+            var (dados, saida) = Executar(NovaVisita.Concat(new[]
+            {
+                "menu menu_salvar", "pick LV_Atendimento 0", "menu menu_planos_cultivo", "wait 1000", "menu menu_novo_atendimento", "wait 1000",
+                "tap txt_Safra", "wait 500", "pick LV_Itens 0", "tap txt_Propriedade", "wait 500", "pick LV_Itens 0", "tap txt_Area", "wait 500", "pick LV_Itens 0",
+                "menu action_save", "screen", "type txt_ProdutividadePrevista 60", "menu action_save", "wait 1000", "screen"
+            }).ToArray());
+
+            Assert.Contains("#txt_ProdutividadePrevista error=\"Campo obrigatório\"", saida);
+            Assert.Matches(@"ListView #ovLV_planocultivo \(1 rows\)\n\s+0 Safra 26/27 \| 20.00 \| Sitio Alfa \|", saida);
+            Assert.Equal(1L, Escalar(dados, "SELECT COUNT(*) FROM TALHAO T JOIN ATENDIMENTO A USING (IDATENDIMENTO) WHERE A.IDPARCEIRO = 100 AND T.IDTALHAOFISICO = 300 AND T.IDSAFRA = 100 AND CAST(T.AREA AS REAL) = 20 AND CAST(T.PRODUTIVIDADEPREVISTA AS REAL) = 60"));
+        }
+
         // ---- shared ----
 
         /// <summary>The runner on a copy of the logged-in folder with the commands; the copy and the output.</summary>
@@ -191,6 +222,9 @@ namespace CRM.Tests
                 // a breed and an animal category of the seed's animal type (device tables)
                 StartTests.Gravar(Dados, "INSERT INTO RACA (IDRACA, CODIGO, DESCRICAO, IDTIPOANIMAL) VALUES (@p0, 1, @p1, @p0)", 100, "Holandesa");
                 StartTests.Gravar(Dados, "INSERT INTO CATEGORIAANIMAL (IDCATEGORIAANIMAL, CODIGO, DESCRICAO, IDTIPOANIMAL, IDRACA) VALUES (@p0, 1, @p1, @p0, @p0)", 100, "Vacas em lactacao");
+                // a field of the first property for the crop plan (its area is no column the sync carries)
+                StartTests.Gravar(Dados, "INSERT INTO TALHAOFISICO (IDTALHAOFISICO, NOME, AREA, IDUNIDADEDEMEDIDA, CULTIVAVEL) VALUES (@p0, @p1, 20, 100, 1)", 300, "Talhao Norte");
+                StartTests.Gravar(Dados, "INSERT INTO VINCULOIMOBILIARIOTALHAOFISICO (IDVINCULOIMOBILIARIOTALHAOFISICO, IDVINCULOIMOBILIARIO, IDTALHAOFISICO, IDPROPRIEDADE) VALUES (@p0, 100, @p0, 100)", 300);
                 StartTests.Gravar(Dados, "INSERT INTO OPCAOITEMQUESTIONARIO (IDOPCAOITEMQUESTIONARIO, IDITEMQUESTIONARIO, VALOR, PESO) VALUES (@p0, 100, @p1, 1), (@p2, 100, @p3, 0)", 100, "Boa", 101, "Ruim");
             }
 
@@ -236,6 +270,7 @@ namespace CRM.Tests
                 'Condicaotabelaprecofilial': [{'IDCondicaotabelaprecofilial': 200, 'IDcondicaotabelapreco': 200, 'IDFilial': 1, 'DataInicioVigencia': '2000-01-01T00:00:00'}],
                 'Variedade': [{'IDVariedade': 200, 'IDProduto': 200, 'IDCultura': 100, 'Ativo': 1, 'Ciclo': 120}],
                 'PVMoeda': [{'IDPVMoeda': 1, 'Simbolo': 'R$ ', 'Codigo': 1, 'Descricao': 'Real', 'SimboloDecimal': ',', 'SimboloAgrupamento': '.', 'Ativo': true}],
+                'Configuracao': [{'IDConfiguracao': 100, 'Chave': 'AREA', 'Valor': '100'}],
                 'Servico': [{'idservico': 100, 'Descricao': 'Visita tecnica', 'Ativo': true, 'IDGrupoEmpresarial': 1}, {'idservico': 101, 'Descricao': 'Assistencia', 'Ativo': true, 'IDGrupoEmpresarial': 1}],
                 'AtendimentoViaChatConversa': [{'IDAtendimentoViaChatConversa': 100, 'IDUsuario': 7, 'IDParceiro': 100, 'ParceiroNome': 'Produtor Alfa', 'Email': 'alfa@exemplo.com', 'Canal': 'c100', 'DataUltimaMensagemRecebida': '2026-01-05T10:00:00'}],
                 'POMarketing': [{'IDPOMarketing': 100, 'IDUsuario': 7, 'Ano': 'ANO', 'Situacao': 1, 'Codigo': 'PO-1'}],
@@ -251,6 +286,8 @@ namespace CRM.Tests
                 semente["registros"]["Usuario"][0]["Datainiciovigenciatecnico"] = "2000-01-01";
                 semente["registros"]["Usuario"][0]["Datainiciovigenciavendedor"] = "2000-01-01";
                 semente["registros"]["Usuario"][0]["Email"] = "ana@exemplo.com";
+                // Produtor Alfa a natural person (the applied inputs' add asks for one)
+                semente["registros"]["Parceiro"][1]["TipoPessoa"] = 1;
                 semente["registros"]["UsuarioFilial"][0]["Enviausuarios"] = "1";
                 // the company's address heads the input plan's report
                 semente["registros"]["Parceiro"][0]["idLocalPadrao"] = 1;

@@ -111,10 +111,16 @@ namespace CRM.Tests
         public void CroquiDeAreaSalvaComSeusPontosELista()
         {
             var (dados, saida) = Executar(new[] { "--location", "-23.5,-46.6,760" }, null, "tap \"Croquis\"", "tap ovRB_Area", "menu mXNovo", "type Croqui_ovTXT_Descricao Area teste",
-                "tap Croqui_ovBTN_ColetaPonto", "wait 2500", "tap Croqui_ovBTN_ColetaPonto", "wait 2500", "tap Croqui_ovBTN_ColetaPonto", "wait 500", "menu PontoColeta_menu_salvar", "screen");
+                "tap Croqui_ovBTN_ColetaPonto", "wait 2500", "tap Croqui_ovBTN_ColetaPonto", "wait 2500", "tap Croqui_ovBTN_ColetaPonto", "wait 500", "menu PontoColeta_menu_salvar", "screen",
+                // an access sketch: "Acesso" unticks "Área" (one group) and lists the access sketches
+                "tap ovRB_Acesso", "menu mXNovo", "type Croqui_ovTXT_Descricao Acesso teste", "tap Croqui_ovBTN_ColetaPonto", "wait 2500", "tap Croqui_ovBTN_ColetaPonto",
+                "wait 500", "menu PontoColeta_menu_salvar", "screen");
 
             Assert.Matches(@"ListView #ovLV_Croquis \(1 rows\)\n\s+0 .* \| Area teste", saida);
             Assert.Equal(3L, Escalar(dados, "SELECT COUNT(*) FROM CROQUIAREAPONTO WHERE LATITUDE = -23.5 AND ALTITUDE = 760"));
+            Assert.Matches(@"ListView #ovLV_Croquis \(1 rows\)\n\s+0 .* \| Acesso teste\n", saida.Substring(saida.LastIndexOf("activity:")));
+            Assert.Equal("Acesso teste", Texto(dados, "SELECT GROUP_CONCAT(DESCRICAO) FROM CROQUIACESSO"));
+            Assert.Equal("Area teste", Texto(dados, "SELECT GROUP_CONCAT(DESCRICAO) FROM CROQUIAREA"));
         }
 
         [Fact]

@@ -4,5 +4,6 @@ namespace CRM.Entidades.container
     {
         public int ID { get; set; }
         public string Descricao { get; set; }
+        public override string ToString() => Descricao;
     }
 }

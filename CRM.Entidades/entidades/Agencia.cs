@@ -15,5 +15,6 @@ namespace CRM.Entidades.entidades
         public string Descricao { get; set; }
         [Column("IDBANCOCOOPERATIVA")]
         public long? IDBancoCooperativa { get; set; }
+        public override string ToString() => Descricao;
     }
 }

@@ -20,5 +20,6 @@ namespace CRM.Entidades.entidades
         public long idAgente { get => IDAgente; set => IDAgente = value; }
         [NotMapped] [JsonIgnore]
         public string nome { get => Nome; set => Nome = value; }
+        public override string ToString() => Nome;
     }
 }

@@ -18,5 +18,6 @@ namespace CRM.Entidades.entidades
         public string Descricao { get; set; }
         [NotMapped] [JsonIgnore]
         public string descricao { get => Descricao; set => Descricao = value; }
+        public override string ToString() => Descricao;
     }
 }

@@ -22,5 +22,6 @@ namespace CRM.Entidades.entidades
         public int DiasValidarVigencia { get; set; }
         [Column("TIPODEDOCUMENTO")]
         public int TipoDeDocumento { get; set; }
+        public override string ToString() => Descricao;
     }
 }

@@ -24,5 +24,7 @@ namespace CRM.Entidades.entidades
         /// <summary>The city's point, from its coordinates.</summary>
         [NotMapped]
         public PontoLocalizacao PontoLocalizacao => PontoLocalizacao.De(Latitude, Longitude);
+        /// <summary>The pickers' queries give DESCRICAO as "description - state".</summary>
+        public override string ToString() => Descricao;
     }
 }

@@ -17,5 +17,6 @@ namespace CRM.Entidades.entidades
         public long? IDFilial { get; set; }
         [Column("IDGRUPOEMPRESARIAL")]
         public long? IDGrupoEmpresarial { get; set; }
+        public override string ToString() => Descricao;
     }
 }

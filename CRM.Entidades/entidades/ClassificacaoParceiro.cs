@@ -13,5 +13,6 @@ namespace CRM.Entidades.entidades
         public string Descricao { get; set; }
         [Column("IDITEMCLASSIFICACAOPARCEIRO")]
         public long? IDItemClassificacaoParceiro { get; set; }
+        public override string ToString() => Descricao;
     }
 }

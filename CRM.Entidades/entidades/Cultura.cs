@@ -37,5 +37,6 @@ namespace CRM.Entidades.entidades
         public decimal? ProdutividadeMedia { get; set; }
         [Column("VALORMEDIOMAQUINA", TypeName = "NUMERIC")]
         public decimal? Valormediomaquina { get; set; }
+        public override string ToString() => Descricao;
     }
 }

@@ -13,5 +13,6 @@ namespace CRM.Entidades.entidades
         public string Descricao { get; set; }
         [Column("EC")]
         public string Ec { get; set; }
+        public override string ToString() => Descricao;
     }
 }

@@ -18,5 +18,6 @@ namespace CRM.Entidades.entidades
         public DateTime? DataInicioVigencia { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
+        public override string ToString() => Descricao;
     }
 }

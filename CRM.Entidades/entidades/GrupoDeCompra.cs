@@ -22,5 +22,6 @@ namespace CRM.Entidades.entidades
         public long? IDParceiro { get; set; }
         [Column("IDTIPOGRUPODECOMPRA")]
         public long? IDTipoGrupoDeCompra { get; set; }
+        public override string ToString() => Descricao;
     }
 }

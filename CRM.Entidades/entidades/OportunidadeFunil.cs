@@ -16,5 +16,6 @@ namespace CRM.Entidades.entidades
         public string Nome { get; set; }
         [Column("IDOPORTUNIDADE_FUNIL")]
         public long idoportunidade_funil { get; set; }
+        public override string ToString() => Nome;
     }
 }

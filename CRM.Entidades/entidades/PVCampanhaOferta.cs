@@ -36,5 +36,6 @@ namespace CRM.Entidades.entidades
         public PVTipoCampanhaOferta TipoCampanhaOferta { get; set; }
         [Column("VALORMINIMOCAMPANHA")]
         public decimal ValorMinimoCampanha { get; set; }
+        public override string ToString() => Descricao;
     }
 }

@@ -46,5 +46,6 @@ namespace CRM.Entidades.entidades
         public PVCampanhaTrocaSolicitaModalidade SolicitaModalidade { get; set; }
         [Column("SOLICITAPOSICAO")]
         public PVCampanhaTrocaSolicitaPosicao SolicitaPosicao { get; set; }
+        public override string ToString() => Nome;
     }
 }

@@ -62,5 +62,6 @@ namespace CRM.Entidades.entidades
         public bool UtilizaVencimentoFixo { get; set; }
         [Column("VENCIMENTODIASUTEIS")]
         public PVCondicaoVencimentoDiasUteis VencimentoDiasUteis { get; set; }
+        public override string ToString() => Descricao;
     }
 }

@@ -15,5 +15,6 @@ namespace CRM.Entidades.entidades
         public long? IDPVPedido { get; set; }
         [Column("IDPVPEDIDOREFERENCIA")]
         public long? Idpvpedidoreferencia { get; set; }
+        public override string ToString() => Descricao;
     }
 }

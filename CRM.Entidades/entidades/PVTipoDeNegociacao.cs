@@ -46,5 +46,6 @@ namespace CRM.Entidades.entidades
         /// <summary>When the deal type applies the billing document to an order line.</summary>
         [Column("APLICACAODOCUMENTOCOBRANCA")]
         public PVTipoAplicacaoDocCobranca? AplicacaoDocumentoCobranca { get; set; }
+        public override string ToString() => Descricao;
     }
 }

@@ -26,5 +26,6 @@ namespace CRM.Entidades.entidades
         public string Ptdc { get; set; }
         [Column("VALORMINIMODAPARCELA")]
         public decimal? ValorMinimoDaParcela { get; set; }
+        public override string ToString() => Descricao;
     }
 }

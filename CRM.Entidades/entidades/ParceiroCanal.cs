@@ -17,5 +17,6 @@ namespace CRM.Entidades.entidades
         public long? Idparceirocliente { get; set; }
         [NotMapped]
         public string nomeCliente { get; set; }
+        public override string ToString() => Descricao;
     }
 }

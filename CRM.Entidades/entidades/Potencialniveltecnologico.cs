@@ -31,5 +31,6 @@ namespace CRM.Entidades.entidades
         public decimal? Valorindexador { get; set; }
         [Column("VOLUMETON")]
         public decimal? Volumeton { get; set; }
+        public override string ToString() => Nome;
     }
 }

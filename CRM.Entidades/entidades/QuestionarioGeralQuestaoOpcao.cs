@@ -28,5 +28,6 @@ namespace CRM.Entidades.entidades
         public string Pontuacao { get; set; }
         [Column("CHECK")]
         public bool check { get; set; }
+        public override string ToString() => DescricaoOpcao;
     }
 }

@@ -34,5 +34,6 @@ namespace CRM.Entidades.entidades
         public string Regional { get; set; }
         [Column("RESTRITO", TypeName = "NUMERIC")]
         public string Restrito { get; set; }
+        public override string ToString() => Nome;
     }
 }

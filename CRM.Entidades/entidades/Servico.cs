@@ -74,5 +74,6 @@ namespace CRM.Entidades.entidades
         public bool? Requeroportunidade { get; set; }
         [Column("SV")]
         public string Sv { get; set; }
+        public override string ToString() => Descricao;
     }
 }

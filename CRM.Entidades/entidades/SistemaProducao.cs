@@ -13,5 +13,6 @@ namespace CRM.Entidades.entidades
         public bool? Ativo { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
+        public override string ToString() => Descricao;
     }
 }

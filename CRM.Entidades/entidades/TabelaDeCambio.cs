@@ -24,5 +24,6 @@ namespace CRM.Entidades.entidades
         public List<TabelaDeCambioItem> ListaTabelaDeCambioItens { get; set; } = new List<TabelaDeCambioItem>();
         [NotMapped]
         public PVMoeda MoedaDeSaidaEntidade { get; set; }
+        public override string ToString() => Descricao;
     }
 }

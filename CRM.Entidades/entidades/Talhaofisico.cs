@@ -27,5 +27,6 @@ namespace CRM.Entidades.entidades
         public string TipoDeAreaDescricao { get; set; }
         [NotMapped]
         public string siglaUnidadeDeMedida { get; set; }
+        public override string ToString() => Nome;
     }
 }

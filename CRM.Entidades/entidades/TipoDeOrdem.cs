@@ -20,5 +20,6 @@ namespace CRM.Entidades.entidades
         public List<long> ListIDClassesHierarquiaInferiores { get; set; }
         [Column("OBRIGATORIEDADE")]
         public ConfiguracaoPedidoMultiSelecao Obrigatoriedade { get; set; }
+        public override string ToString() => Descricao;
     }
 }

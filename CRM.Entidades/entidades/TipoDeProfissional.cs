@@ -11,5 +11,6 @@ namespace CRM.Entidades.entidades
         public long IdTipoDeProfissional { get; set; }
         [Column("DESCRICAO")]
         public string Descricao { get; set; }
+        public override string ToString() => Descricao;
     }
 }

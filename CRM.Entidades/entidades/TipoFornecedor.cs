@@ -18,5 +18,6 @@ namespace CRM.Entidades.entidades
         public string Descricao { get; set; }
         [NotMapped]
         public long IDUsuarioCadastro { get; set; }
+        public override string ToString() => Descricao;
     }
 }

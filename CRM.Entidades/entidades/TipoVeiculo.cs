@@ -37,5 +37,6 @@ namespace CRM.Entidades.entidades
         /// <summary>The description followed by the capacity, when there is one.</summary>
         [NotMapped]
         public string DescricaoComCapacidade => string.IsNullOrWhiteSpace(Capacidade) ? Descricao : $"{Descricao} ({Capacidade})";
+        public override string ToString() => DescricaoComCapacidade;
     }
 }

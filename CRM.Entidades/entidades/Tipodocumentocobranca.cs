@@ -22,5 +22,6 @@ namespace CRM.Entidades.entidades
         public string Sigla { get; set; }
         [NotMapped] [JsonIgnore]
         public long idtipodocumentocobranca { get => IDTipoDocumentoCobranca; set => IDTipoDocumentoCobranca = value; }
+        public override string ToString() => Descricao;
     }
 }

@@ -17,5 +17,6 @@ namespace CRM.Entidades.entidades
         public string Descricao { get; set; }
         [Column("LEAD")]
         public int Lead { get; set; }
+        public override string ToString() => Descricao;
     }
 }

@@ -28,5 +28,6 @@ namespace CRM.Entidades.entidades
         public long idFilial { get; set; }
         [NotMapped]
         public bool vigente { get; set; }
+        public override string ToString() => descricao;
     }
 }

@@ -21,5 +21,6 @@ namespace CRM.Entidades.entidades
         public long? IDProduto { get; set; }
         [Column("PADRAO")]
         public string Padrao { get; set; }
+        public override string ToString() => Descricao;
     }
 }

@@ -54,5 +54,6 @@ namespace com.pelnedex.crm.domain.agente
 
         [Ignore]
         public decimal? Participacao { get; set; }
+        public override string ToString() => nome;
     }
 }

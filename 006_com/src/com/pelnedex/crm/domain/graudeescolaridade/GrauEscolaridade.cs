@@ -19,5 +19,6 @@ namespace com.pelnedex.crm.domain.graudeescolaridade
 
         [Column("ATIVO")]
         public bool ativo { get; set; }
+        public override string ToString() => Descricao;
     }
 }

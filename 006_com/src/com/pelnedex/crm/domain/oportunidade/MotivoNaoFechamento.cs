@@ -45,5 +45,6 @@ namespace com.pelnedex.crm.domain.oportunidade
 
         [Ignore]
         public int Position { get; set; }
+        public override string ToString() => NomeMotivoNaoFechamento;
     }
 }

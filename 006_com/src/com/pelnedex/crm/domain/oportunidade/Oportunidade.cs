@@ -246,5 +246,6 @@ namespace com.pelnedex.crm.domain.oportunidade
 
         [Ignore]
         public System.Collections.Generic.List<com.pelnedex.crm.domain.servicoatendimento.ServicoAtendimento> ServicosAtendimento { get; set; }
+        public override string ToString() => DescricaoComSituacao;
     }
 }

@@ -12,5 +12,6 @@ namespace com.pelnedex.crm.domain.oportunidade
 
         [Ignore]
         public string descricao { get; set; }
+        public override string ToString() => descricao;
     }
 }

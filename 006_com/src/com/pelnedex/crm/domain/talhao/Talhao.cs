@@ -82,5 +82,6 @@ namespace com.pelnedex.crm.domain.talhao
 
         [Column("DATAPREVISTACOLHEITA")]
         public DateTime? dataPrevistaColheita { get; set; }
+        public override string ToString() => descricao;
     }
 }

@@ -48,5 +48,6 @@ namespace com.pelnedex.crm.domain.talhao
 
         [SQLite.Ignore]
         public decimal areaTalhaoComTipoSetor { get { return AreaTalhaoFisico; } set { AreaTalhaoFisico = value; } }
+        public override string ToString() => Nome;
     }
 }

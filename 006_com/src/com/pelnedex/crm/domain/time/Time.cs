@@ -12,5 +12,6 @@ namespace com.pelnedex.crm.domain.time
 
         [Column("NOMETIME")]
         public string nomeTime { get; set; }
+        public override string ToString() => nomeTime;
     }
 }

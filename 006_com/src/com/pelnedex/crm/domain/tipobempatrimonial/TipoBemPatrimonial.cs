@@ -13,5 +13,6 @@ namespace com.pelnedex.crm.domain.tipobempatrimonial
 
         [Column("DESCRICAO")]
         public string descricao { get; set; }
+        public override string ToString() => descricao;
     }
 }

@@ -22,5 +22,6 @@ namespace com.pelnedex.crm.domain.tipodocumentocobranca
 
         [Column("ATIVO")]
         public bool? ativo { get; set; }
+        public override string ToString() => descricao;
     }
 }

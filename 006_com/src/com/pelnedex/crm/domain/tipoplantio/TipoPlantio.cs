@@ -19,5 +19,6 @@ namespace com.pelnedex.crm.domain.tipoplantio
         /// </summary>
         [Column("PADRAO")]
         public int padrao { get; set; }
+        public override string ToString() => descricao;
     }
 }

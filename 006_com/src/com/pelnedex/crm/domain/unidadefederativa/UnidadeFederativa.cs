@@ -16,5 +16,6 @@ namespace com.pelnedex.crm.domain.unidadefederativa
 
         [Column("DESCRICAO")]
         public string descricao { get; set; }
+        public override string ToString() => descricao;
     }
 }

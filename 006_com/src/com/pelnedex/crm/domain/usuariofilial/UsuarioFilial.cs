@@ -40,5 +40,6 @@ namespace com.pelnedex.crm.domain.usuariofilial
 
         [Column("VIGENTE")]
         public bool vigente { get; set; }
+        public override string ToString() => descricao;
     }
 }

@@ -195,5 +195,6 @@ namespace com.pelnedex.crm.domain.viagem
 
         [Ignore]
         public List<TipoPavimentacao> listTipoPavimentacao { get; set; }
+        public override string ToString() => Descricao_Apresentacao;
     }
 }

@@ -103,5 +103,6 @@ namespace com.pelnedex.crm.domain.vinculoimobiliario
 
         [Column("PROPRIEDADE_IDUNIDADEFEDERATIVA")]
         public long? propriedade_idUnidadeFederativa { get; set; }
+        public override string ToString() => Descricao;
     }
 }

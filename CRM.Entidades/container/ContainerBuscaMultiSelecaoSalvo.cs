@@ -6,7 +6,7 @@ namespace CRM.Entidades.container
     {
         public string Parceiro { get; set; }
         public string Filial { get; set; }
-        public object? Valor { get; set; }
+        public decimal? Valor { get; set; }
         public DateTime? DataCadastro { get; set; }
         public long IDPEDIDOMULTISELECAO { get; set; }
         public string TIPONEGOCIACAO { get; set; }

@@ -4,6 +4,7 @@ using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using CRM.Entidades.enums;
 using CRM.Entidades.sincronizador;
+using Newtonsoft.Json;
 
 namespace CRM.Entidades.entidades
 {
@@ -105,8 +106,8 @@ namespace CRM.Entidades.entidades
         public Regiao RegiaoEntidade { get; set; }
         [Column("RESULTADOFINAL")]
         public CampoDemonstrativoResultadoFinal? ResultadoFinal { get; set; }
-        [NotMapped]
-        public long Safra { get; set; }
+        [NotMapped] [JsonIgnore]
+        public long Safra { get => IDSafra ?? 0; set => IDSafra = value; }
         [NotMapped]
         public Safra SafraEntidade { get; set; }
         [Column("SITUACAO")]

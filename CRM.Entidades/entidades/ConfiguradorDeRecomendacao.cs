@@ -5,11 +5,13 @@ using CRM.Entidades.sincronizador;
 
 namespace CRM.Entidades.entidades
 {
-    [Table("CONFIGURADORDERECOMENDACAO")]
+    [Table("CONFIGURADORRECOMENDACAO")]
     public class ConfiguradorDeRecomendacao : SyncEntity
     {
-        [Key] [Column("IDCONFIGURADORDERECOMENDACAO")]
+        [Key] [Column("IDCONFIGURADORRECOMENDACAO")]
         public long IDConfiguradorDeRecomendacao { get; set; }
+        [Column("IDGRUPOEMPRESARIAL")]
+        public long? IDGrupoEmpresarial { get; set; }
         [Column("TIPORECOMENDACAO")]
         public TipoDeRecomendacaoEnum TipoRecomendacao { get; set; }
     }

@@ -10,7 +10,7 @@ namespace CRM.Entidades.entidades
     {
         [Key] [Column("IDCONTRATOMONITORAMENTOTALHAOFISICO")]
         public long IDContratoMonitoramentoTalhaoFisico { get; set; }
-        [NotMapped]
+        [Column("AREA", TypeName = "NUMERIC")]
         public decimal Area { get; set; }
         [Column("CHAVEINTEGRACAO")]
         public string ChaveIntegracao { get; set; }

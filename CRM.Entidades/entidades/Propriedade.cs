@@ -58,8 +58,8 @@ namespace CRM.Entidades.entidades
         public List<Vistoriarebanholeiteiro> ListaVistoriaRebanhoLeiteiro { get; set; }
         [NotMapped]
         public Local Local { get; set; }
-        [NotMapped]
-        public string Nome { get; set; }
+        [NotMapped] [JsonIgnore]
+        public string Nome { get => descricao; set => descricao = value; }
         [NotMapped]
         public Posse PosseEntidade { get; set; }
         [NotMapped]

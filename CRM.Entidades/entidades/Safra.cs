@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using CRM.Entidades.sincronizador;
+using Newtonsoft.Json;
 
 namespace CRM.Entidades.entidades
 {
@@ -34,8 +35,8 @@ namespace CRM.Entidades.entidades
         public long? IDGrupoEmpresarial { get; set; }
         [Column("ILIKE")]
         public string Ilike { get; set; }
-        [NotMapped]
-        public string Nome { get; set; }
+        [NotMapped] [JsonIgnore]
+        public string Nome { get => Descricao; set => Descricao = value; }
         [Column("ORIGINACAOPORSILO")]
         public bool OriginacaoPorSilo { get; set; }
         [NotMapped]

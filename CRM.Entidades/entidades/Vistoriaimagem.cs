@@ -13,6 +13,10 @@ namespace CRM.Entidades.entidades
         public long? IDVistoria { get; set; }
         [Column("IMAGEM")]
         public byte[] Imagem { get; set; }
+        [Column("IMAGEMNOME")]
+        public string ImagemNome { get; set; }
+        [Column("ORDEM")]
+        public int? Ordem { get; set; }
         [Column("OBSERVACAO")]
         public string Observacao { get; set; }
     }

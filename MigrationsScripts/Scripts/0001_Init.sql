@@ -10595,71 +10595,6 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradordeareadeatuacaousuario AFTER DELETE
                                         END;
 
 
-CREATE TABLE "configuradorderecomendacao" (
-    "idconfiguradorderecomendacao" INTEGER NOT NULL CONSTRAINT "PK_configuradorderecomendacao" PRIMARY KEY AUTOINCREMENT,
-    "tiporecomendacao" INTEGER NOT NULL,
-    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
-    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
-    "versionsync" INTEGER NOT NULL DEFAULT (0),
-    "synchronization_key" varchar(40) NULL,
-    "synced" INTEGER NOT NULL DEFAULT (0)
-);
-
-
-DROP TRIGGER IF EXISTS CRMSYNC_INSERT_configuradorderecomendacao;
-
-
-CREATE TRIGGER CRMSYNC_INSERT_configuradorderecomendacao BEFORE INSERT 
-                                            ON "configuradorderecomendacao" FOR EACH ROW
-                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
-                                            BEGIN
-                                                INSERT OR IGNORE INTO controlesincronizacao 
-                                                        (table_name, local_timestamp,local_synced) 
-                                                    VALUES ('configuradorderecomendacao', datetime('now','localtime'),0);
-                                                    
-                                                UPDATE controlesincronizacao
-                                                    SET local_timestamp = datetime('now','localtime'),
-                                                        local_synced = 0
-                                                    WHERE table_name = 'configuradorderecomendacao';
-                                            END;
-
-
-DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_configuradorderecomendacao;
-
-
-CREATE TRIGGER CRMSYNC_UPDATE_configuradorderecomendacao BEFORE UPDATE 
-                                            ON "configuradorderecomendacao" FOR EACH ROW
-                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
-                                            BEGIN
-                                                UPDATE configuradorderecomendacao
-                                                SET UPDATED_AT = datetime('now','localtime'),
-                                                    SYNCED=0
-                                                WHERE idconfiguradorderecomendacao = OLD.idconfiguradorderecomendacao;
-
-                                                INSERT OR IGNORE INTO controlesincronizacao 
-                                                        (table_name, local_timestamp,local_synced) 
-                                                    VALUES ('configuradorderecomendacao', datetime('now','localtime'),0);
-                                                    
-                                                UPDATE controlesincronizacao
-                                                    SET local_timestamp = datetime('now','localtime'),
-                                                        local_synced = 0
-                                                    WHERE table_name = 'configuradorderecomendacao';
-                                            END;
-
-
-DROP TRIGGER IF EXISTS CRMSYNC_DELETE_configuradorderecomendacao;
-
-
-CREATE TRIGGER CRMSYNC_DELETE_configuradorderecomendacao AFTER DELETE 
-                                        ON "configuradorderecomendacao" FOR EACH ROW
-                                        WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
-                                             AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
-                                        BEGIN
-                                            INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
-                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorderecomendacao',datetime('now','localtime'));
-                                        END;
-
-
 CREATE TABLE "configuradordewidgets" (
     "idconfiguradordewidgets" INTEGER NOT NULL CONSTRAINT "PK_configuradordewidgets" PRIMARY KEY AUTOINCREMENT,
     "datacopia" TEXT NULL,
@@ -14457,6 +14392,72 @@ CREATE TRIGGER CRMSYNC_DELETE_configuradorrebanho AFTER DELETE
                                         END;
 
 
+CREATE TABLE "configuradorrecomendacao" (
+    "idconfiguradorrecomendacao" INTEGER NOT NULL CONSTRAINT "PK_configuradorrecomendacao" PRIMARY KEY AUTOINCREMENT,
+    "idgrupoempresarial" INTEGER NULL,
+    "tiporecomendacao" INTEGER NOT NULL,
+    "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
+    "versionsync" INTEGER NOT NULL DEFAULT (0),
+    "synchronization_key" varchar(40) NULL,
+    "synced" INTEGER NOT NULL DEFAULT (0)
+);
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_INSERT_configuradorrecomendacao;
+
+
+CREATE TRIGGER CRMSYNC_INSERT_configuradorrecomendacao BEFORE INSERT 
+                                            ON "configuradorrecomendacao" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('configuradorrecomendacao', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'configuradorrecomendacao';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_UPDATE_configuradorrecomendacao;
+
+
+CREATE TRIGGER CRMSYNC_UPDATE_configuradorrecomendacao BEFORE UPDATE 
+                                            ON "configuradorrecomendacao" FOR EACH ROW
+                                            WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                            BEGIN
+                                                UPDATE configuradorrecomendacao
+                                                SET UPDATED_AT = datetime('now','localtime'),
+                                                    SYNCED=0
+                                                WHERE idconfiguradorrecomendacao = OLD.idconfiguradorrecomendacao;
+
+                                                INSERT OR IGNORE INTO controlesincronizacao 
+                                                        (table_name, local_timestamp,local_synced) 
+                                                    VALUES ('configuradorrecomendacao', datetime('now','localtime'),0);
+                                                    
+                                                UPDATE controlesincronizacao
+                                                    SET local_timestamp = datetime('now','localtime'),
+                                                        local_synced = 0
+                                                    WHERE table_name = 'configuradorrecomendacao';
+                                            END;
+
+
+DROP TRIGGER IF EXISTS CRMSYNC_DELETE_configuradorrecomendacao;
+
+
+CREATE TRIGGER CRMSYNC_DELETE_configuradorrecomendacao AFTER DELETE 
+                                        ON "configuradorrecomendacao" FOR EACH ROW
+                                        WHEN (select coalesce(transmisaofinalizada,true) from dcdbid)
+                                             AND OLD.SYNCHRONIZATION_KEY IS NOT NULL
+                                        BEGIN
+                                            INSERT INTO DELETEDRECORD(SYNCHRONIZATION_KEY,TABLE_NAME,DELETED_AT) 
+                                            VALUES (OLD.SYNCHRONIZATION_KEY,'configuradorrecomendacao',datetime('now','localtime'));
+                                        END;
+
+
 CREATE TABLE "configuradorrtr" (
     "idconfiguradorrtr" INTEGER NOT NULL CONSTRAINT "PK_configuradorrtr" PRIMARY KEY AUTOINCREMENT,
     "exibirassinaturartr" INTEGER NOT NULL,
@@ -16161,6 +16162,7 @@ CREATE TRIGGER CRMSYNC_DELETE_contratomonitoramento AFTER DELETE
 
 CREATE TABLE "contratomonitoramentotalhaofisico" (
     "idcontratomonitoramentotalhaofisico" INTEGER NOT NULL CONSTRAINT "PK_contratomonitoramentotalhaofisico" PRIMARY KEY AUTOINCREMENT,
+    "area" NUMERIC NOT NULL,
     "chaveintegracao" TEXT NULL,
     "datahorafimvigencia" TEXT NULL,
     "datahorainiciovigencia" TEXT NULL,
@@ -61346,6 +61348,8 @@ CREATE TABLE "vistoriaimagem" (
     "idvistoriaimagem" INTEGER NOT NULL CONSTRAINT "PK_vistoriaimagem" PRIMARY KEY AUTOINCREMENT,
     "idvistoria" INTEGER NULL,
     "imagem" BLOB NULL,
+    "imagemnome" TEXT NULL,
+    "ordem" INTEGER NULL,
     "observacao" TEXT NULL,
     "created_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),
     "updated_at" TEXT NOT NULL DEFAULT (datetime('now','localtime')),

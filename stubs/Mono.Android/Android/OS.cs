@@ -46,7 +46,8 @@ namespace Android.OS
         public void PutStringArrayList(string key, IList<string> value) => Put(key, value?.ToList());
         public void PutCharSequence(string key, Java.Lang.ICharSequence value) => Put(key, value?.ToString());
 
-        public string GetString(string key) => map.TryGetValue(key, out var v) ? v?.ToString() : null;
+        /// <summary>As Android: a value of another type (a long put as an extra) reads as null.</summary>
+        public string GetString(string key) => map.TryGetValue(key, out var v) ? v as string : null;
         public string GetString(string key, string defaultValue) => GetString(key) ?? defaultValue;
         public int GetInt(string key) => GetInt(key, 0);
         public int GetInt(string key, int defaultValue) => map.TryGetValue(key, out var v) && v is int i ? i : defaultValue;

@@ -602,8 +602,9 @@ namespace com.pelnedex.crm.activities.recomendacao
         }
 
         /// <summary>
-        /// Validates the screen, copies it into the recommendation and saves it: into the open
-        /// visit's list, or to the database inside an activity flow (with the flow's history). An
+        /// Validates the screen, copies it into the recommendation and saves it to the database
+        /// (inside an activity flow, with the flow's history), where the list and the recommendation
+        /// screen's save read it, as the delete removes it from there. An
         /// annual crop needs a planting for the key, a perennial one an inspection. The callback
         /// gets whether it was saved.
         /// </summary>
@@ -638,7 +639,7 @@ namespace com.pelnedex.crm.activities.recomendacao
                         }
                         else
                         {
-                            Tuple<bool, string> resultado = RegraRecomendacao.SalvarOuAtualizar(recomendacao, true);
+                            Tuple<bool, string> resultado = RegraRecomendacao.SalvarOuAtualizar(recomendacao);
                             if (!resultado.Item1)
                                 throw new Exception(resultado.Item2);
                             salvou = true;

@@ -1580,10 +1580,9 @@ namespace com.pelnedex.crm.activities.vistoria
         }
 
         /// <summary>
-        /// Validates the screen, copies it into the inspection and saves it: into the open visit's
-        /// list when the inspection is stand-alone, to the database inside a workflow, where the
-        /// link to the workflow and its history are written too. The callback gets whether it was
-        /// saved.
+        /// Validates the screen, copies it into the inspection and saves it to the database, where
+        /// the list and its pictures read it; inside a workflow the link to the workflow and its
+        /// history are written too. The callback gets whether it was saved.
         /// </summary>
         private async void SalvarAsync(Action<bool> aoSalvar)
         {
@@ -1594,15 +1593,14 @@ namespace com.pelnedex.crm.activities.vistoria
                 {
                     AssociaValoresCampos();
                     bool novo = vistoria.novo;
-                    bool emMemoria = IDFluxoDeAtividadeAcompanhamento == -1;
 
-                    Tuple<bool, string> resultado = await Task.Run(() => RegraVistoria.SalvarOuAtualizar(vistoria, emMemoria));
+                    Tuple<bool, string> resultado = await Task.Run(() => RegraVistoria.SalvarOuAtualizar(vistoria));
                     if (!resultado.Item1)
                         throw new Exception(resultado.Item2);
 
                     IDVistoria = vistoria.idVistoria;
 
-                    if (!emMemoria)
+                    if (IDFluxoDeAtividadeAcompanhamento != -1)
                     {
                         if (!GravaVinculoComFluxoDeAtividadeAcompanhamento())
                             throw new Exception(GetString(Resource.String.vistoria_vinculo_fluxo_nao_gravado));

@@ -24,7 +24,7 @@ namespace com.pelnedex.crm.domain.ocorrenciavistoria
         [Column("AREA")]
         public decimal? Area { get; set; }
 
-        [Column("PRODUTIVIDADEPRODUTOR")]
+        [Column("PRODUTIVIDADEDOPRODUTOR")]
         public decimal? ProdutividadeProdutor { get; set; }
 
         [Column("PRODUTIVIDADEPREVISTA")]

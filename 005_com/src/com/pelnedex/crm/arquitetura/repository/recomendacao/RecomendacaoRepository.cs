@@ -31,7 +31,7 @@ namespace com.pelnedex.crm.arquitetura.repository.recomendacao
 
         private const string SQL_RECOMENDACAO = @"SELECT R.IDRECOMENDACAO, R.IDATENDIMENTO, A.IDPARCEIRO, R.IDPROPRIEDADE, R.IDVINCULOIMOBILIARIO, R.IDTALHAO,
                                                          R.IDTALHAOFISICO, R.IDSAFRA, R.IDVARIEDADE, R.IDPRODUTO, PC.IDCLASSEDEPRODUTO AS IDCLASSEPRODUTO,
-                                                         R.IDOCORRENCIAIDENTIFICADA, R.DATARECOMENDACAO, R.QUANTIDADE,
+                                                         R.IDOCORRENCIAIDENTIFICADA, R.DATARECOMENDACAO, R.QUANTIDADE, R.AREA,
                                                          R.IDUNIDADEDEMEDIDA AS IDUNIDADEMEDIDA, R.IDUNIDADEDEMEDIDAAREA AS IDUNIDADEMEDIDAAREA, R.IDUNIDADEMEDIDAQTDEST,
                                                          R.CAPACIDADETANQUE, R.VAZAOTANQUE, R.MODOAPLICACAO, R.OBSERVACAO, R.IDFLUXODEATIVIDADEACOMPANHAMENTO,
                                                          PAR.NOME AS PARCEIRO_DESCRICAO, PROP.DESCRICAO AS PROPRIEDADE_DESCRICAO,
@@ -71,11 +71,11 @@ namespace com.pelnedex.crm.arquitetura.repository.recomendacao
                 recomendacao.idTalhaoFisico, recomendacao.idSafra, recomendacao.idVariedade, recomendacao.idProduto,
                 recomendacao.idOcorrenciaIdentificada, recomendacao.dataRecomendacao, recomendacao.quantidade, recomendacao.idUnidadeMedida,
                 recomendacao.idUnidadeMedidaArea, recomendacao.idUnidadeMedidaQtDest, recomendacao.capacidadeTanque, recomendacao.vazaoTanque,
-                recomendacao.modoAplicacao, recomendacao.observacao, recomendacao.IDFluxoDeAtividadeAcompanhamento
+                recomendacao.modoAplicacao, recomendacao.observacao, recomendacao.IDFluxoDeAtividadeAcompanhamento, recomendacao.area
             };
             const string colunas = "IDATENDIMENTO, IDPROPRIEDADE, IDVINCULOIMOBILIARIO, IDTALHAO, IDTALHAOFISICO, IDSAFRA, IDVARIEDADE, IDPRODUTO, " +
                                    "IDOCORRENCIAIDENTIFICADA, DATARECOMENDACAO, QUANTIDADE, IDUNIDADEDEMEDIDA, IDUNIDADEDEMEDIDAAREA, IDUNIDADEMEDIDAQTDEST, " +
-                                   "CAPACIDADETANQUE, VAZAOTANQUE, MODOAPLICACAO, OBSERVACAO, IDFLUXODEATIVIDADEACOMPANHAMENTO";
+                                   "CAPACIDADETANQUE, VAZAOTANQUE, MODOAPLICACAO, OBSERVACAO, IDFLUXODEATIVIDADEACOMPANHAMENTO, AREA";
 
             if (inserir)
             {

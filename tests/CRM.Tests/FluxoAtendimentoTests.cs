@@ -127,6 +127,65 @@ namespace CRM.Tests
             Assert.Equal(1L, Escalar(dados, "SELECT COUNT(*) FROM PLANTIOCOLHEITA PC JOIN ATENDIMENTO A USING (IDATENDIMENTO) WHERE A.IDPARCEIRO = 100 AND PC.IDVARIEDADE = 200 AND PC.IDSAFRA = 100 AND CAST(PC.AREA AS REAL) = 20"));
         }
 
+        // on the reopened visit: a planting of the season, property and cultivar, the key a
+        // recommendation's and an inspection's save look for
+        static readonly string[] PlantioNaVisita =
+        {
+            "menu menu_salvar", "pick LV_Atendimento 0", "wait 1000", "menu menu_plantio", "wait 1000", "menu menu_btn_incluir_novo", "wait 1000",
+            "tap ovTXT_Safra", "wait 500", "pick LV_Itens 0", "tap ovTXT_Propriedade", "wait 1000", "screen", "pick LV_Itens 0", "tap ovTXT_Cultivar", "wait 500",
+            "pick LV_Itens 0", "type ovTXT_AreaPlantio 20", "menu action_salvar", "wait 1000", "back"
+        };
+
+        [Fact]
+        public void SeletoresDaVisitaMostramCulturaTipoDeJustificativaEPropriedade()
+        {
+            var (_, saida) = Executar(NovaVisita.Concat(new[]
+            {
+                "menu menu_salvar", "pick LV_Atendimento 0", "wait 1000",
+                "menu menu_prePlantio", "wait 1000", "menu menu_add_registro", "wait 1000", "tap ovTXT_CulturaAnterior", "wait 500", "screen", "back", "back", "back",
+                "menu menu_justificativa", "wait 1000", "menu action_new", "wait 1000", "tap ovXPECIFICOJUSTIFICATIVATXT_TipoDeJustificativa", "wait 500", "screen", "back", "back", "back",
+                "menu menu_insumo_aplicado", "wait 1000", "tap ovTXT_Propriedade", "wait 500", "screen", "back", "back",
+                "menu atendimento_btn_planoSafraTel", "wait 1000", "menu incluirPlanoSafra", "wait 1000", "tap ovTXT_Propriedade", "wait 500", "screen"
+            }).ToArray());
+
+            // pre-planting's previous crop, the justification's type, the applied input's and season plan's property
+            foreach (var linha in new[] { "0 Soja", "0 Chuva forte", "0 Sitio Alfa", "0 Sitio Alfa - Fazenda Alfa" })
+                Assert.Matches(@"ListView #LV_Itens \(1 rows\)\n\s+" + System.Text.RegularExpressions.Regex.Escape(linha) + "\n", saida);
+        }
+
+        [Fact]
+        public void RecomendacaoComProdutoEhSalvaELista()
+        {
+            var (dados, saida) = Executar(NovaVisita.Concat(PlantioNaVisita).Concat(new[]
+            {
+                "menu menu_recomendacao", "wait 1000", "menu activity_menu_plantio_plus", "wait 1000", "tap ovTXT_Safra", "wait 500", "pick LV_Itens 0",
+                "tap ovTXT_Propriedade", "wait 500", "pick LV_Itens 0", "tap ovTXT_Variedade", "wait 500", "pick LV_Itens 0", "menu menu_avancar", "wait 1500",
+                "menu IdHeader_consultaRecomendacao_incluirProduto", "wait 2000", "tap txt_recomendacaoProduto_produto", "wait 500", "pick LV_Itens 0",
+                "type txt_recomendacaoProduto_dosagem 2", "type txt_recomendacaoProduto_area 10", "menu action_recomendacaoProduto_confirmar", "wait 1500", "screen",
+                "back", "wait 1000", "menu menu_salvar", "wait 1500", "screen"
+            }).ToArray());
+
+            Assert.Matches(@"ListView #LV_Itens \(1 rows\)\n\s+0 Sitio Alfa\n", saida);
+            Assert.Matches(@"ListView #ListView_activity_recomendacao_manuten_recomendacao \(1 rows\)\n\s+0 .* \| Soja BRS 100 \|", saida);
+            Assert.Matches(@"ListView #activity_consulta_recomendacoes_list \(1 rows\)\n\s+0 Safra 26/27 \| Produtor: Produtor Alfa \| .*: Sitio Alfa \|", saida);
+            Assert.DoesNotContain("toast:", saida);
+            Assert.Equal(1L, Escalar(dados, "SELECT COUNT(*) FROM RECOMENDACAO R JOIN ATENDIMENTO A USING (IDATENDIMENTO) WHERE A.IDPARCEIRO = 100 AND R.IDPRODUTO = 200 AND R.IDSAFRA = 100 AND R.IDVINCULOIMOBILIARIO = 100 AND CAST(R.QUANTIDADE AS REAL) = 2 AND CAST(R.AREA AS REAL) = 10"));
+        }
+
+        [Fact]
+        public void VistoriaEhSalvaELista()
+        {
+            var (dados, saida) = Executar(NovaVisita.Concat(PlantioNaVisita).Concat(new[]
+            {
+                "menu menu_vistoria", "wait 1000", "menu ovMenuConsultaNovo", "wait 1500", "tap TXT_Safra", "wait 500", "pick LV_Itens 0", "tap TXT_Propriedade", "wait 500",
+                "pick LV_Itens 0", "tap TXT_Variedade", "wait 500", "pick LV_Itens 0", "type TXT_Observacao Lavoura uniforme", "menu m_Salvar", "wait 1500", "screen"
+            }).ToArray());
+
+            Assert.Matches(@"ListView #ovLV_Vistoria \(1 rows\)\n\s+0 Safra 26/27 \| 20.00 \| Sitio Alfa \|", saida);
+            Assert.DoesNotContain("toast:", saida);
+            Assert.Equal(1L, Escalar(dados, "SELECT COUNT(*) FROM VISTORIA V JOIN ATENDIMENTO A USING (IDATENDIMENTO) WHERE A.IDPARCEIRO = 100 AND V.IDSAFRA = 100 AND V.IDVINCULOIMOBILIARIO = 100 AND V.IDVARIEDADE = 200 AND V.OBSERVACAO = 'Lavoura uniforme'"));
+        }
+
         [Fact]
         public void ControleDeReceituariosAbreODetalheDoProdutorESuasPropriedades()
         {
@@ -236,6 +295,7 @@ namespace CRM.Tests
                 'Condicaotabelaprecofilial': [{'IDCondicaotabelaprecofilial': 200, 'IDcondicaotabelapreco': 200, 'IDFilial': 1, 'DataInicioVigencia': '2000-01-01T00:00:00'}],
                 'Variedade': [{'IDVariedade': 200, 'IDProduto': 200, 'IDCultura': 100, 'Ativo': 1, 'Ciclo': 120}],
                 'PVMoeda': [{'IDPVMoeda': 1, 'Simbolo': 'R$ ', 'Codigo': 1, 'Descricao': 'Real', 'SimboloDecimal': ',', 'SimboloAgrupamento': '.', 'Ativo': true}],
+                'Tipodejustificativa': [{'IDTipoDeJustificativa': 100, 'Codigo': 'J1', 'Descricao': 'Chuva forte', 'IDGrupoEmpresarial': 1}],
                 'Servico': [{'idservico': 100, 'Descricao': 'Visita tecnica', 'Ativo': true, 'IDGrupoEmpresarial': 1}, {'idservico': 101, 'Descricao': 'Assistencia', 'Ativo': true, 'IDGrupoEmpresarial': 1}],
                 'AtendimentoViaChatConversa': [{'IDAtendimentoViaChatConversa': 100, 'IDUsuario': 7, 'IDParceiro': 100, 'ParceiroNome': 'Produtor Alfa', 'Email': 'alfa@exemplo.com', 'Canal': 'c100', 'DataUltimaMensagemRecebida': '2026-01-05T10:00:00'}],
                 'POMarketing': [{'IDPOMarketing': 100, 'IDUsuario': 7, 'Ano': 'ANO', 'Situacao': 1, 'Codigo': 'PO-1'}],

@@ -107,10 +107,12 @@ namespace CRM.Tests
         [Fact]
         public void FormuladorCalculaEMostraAFormula()
         {
-            var (_, saida) = Executar("tap \"Formulador\"", "menu action_novo_formulador", "tap ovTXT_Cidade", "pick LV_Itens 0", "tap ovTXT_Produtor", "pick LV_Itens 0",
+            var (_, saida) = Executar("tap \"Formulador\"", "menu action_novo_formulador", "tap ovTXT_Cidade", "screen", "pick LV_Itens 0", "tap ovTXT_Produtor", "pick LV_Itens 0",
                 "tap ovTXT_Local", "pick LV_Itens 0", "tap ovRB_CIF", "type ovTXT_N 10", "type ovTXT_P 20", "type ovTXT_K 10", "tap ovBTN_Resultado", "dialog Sim",
                 "wait 5000 FormuladorResultadoInicialActivity", "screen", "pick ovLV_FormuladorSeletor 0", "pick ovLV_FormuladorSeletor 0", "screen");
 
+            // the city picker: description - state
+            Assert.Matches(@"ListView #LV_Itens \(1 rows\)\n\s+0 Londrina - PR\n", saida);
             Assert.Matches(@"ListView #ovLV_FormuladorSeletor \(1 rows\)\n\s+0 Matriz \|", saida);
             // the cheapest ton of 10-20-10 from urea (45-0-0), MAP (11-52-0) and potash (0-0-60)
             Assert.Contains("0 Cloreto de potassio | 166", saida);
@@ -138,6 +140,7 @@ namespace CRM.Tests
                 "tap ovTXT_Propriedade", "pick LV_Itens 0", "tap ovTXT_TalhaoFisico", "pick LV_Itens 0", "dialog positive", "wait 3000", "screen");
 
             Assert.Contains("TextView #tvTalhao \"TALHAO NORTE\"", saida);
+            Assert.Contains("TextView #tvAreaTalhao \"20 ha\"", saida);
             Assert.Contains("\"" + new DateTime(2026, 1, 20).ToShortDateString() + "\" tag=\"IMAGEMNDVI_TEXTO\"", saida);
             Assert.Contains("\"" + new DateTime(2026, 1, 10).ToShortDateString() + "\" tag=\"IMAGEMNDVI_TEXTO\"", saida);
             Assert.DoesNotContain("toast:", saida);

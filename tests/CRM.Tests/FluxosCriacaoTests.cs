@@ -146,6 +146,15 @@ namespace CRM.Tests
         }
 
         [Fact]
+        public void CampoDemonstrativoAbertoMostraPropriedadeESafra()
+        {
+            var (_, saida) = Executar("tap \"Campo demonstrativo\"", "pick ovLV_ListagemCampoDemonstrativo 0", "wait 2000", "screen");
+
+            Assert.Contains("#ovTXT_Propriedade \"Propriedade semente\"", saida);
+            Assert.Contains("#ovTXT_Safra \"Safra 2026/27\"", saida);
+        }
+
+        [Fact]
         public void AvaliacaoDeMaquinaRespondidaEQuestionarioVisualizado()
         {
             var (dados, saida) = Executar("tap \"Avaliação de máquina usada\"", "pick ovLV_ListagemAvaliacaoMaquinaUsada 0", "screen", "tap ovBTN_IniciarAvaliacao",

@@ -87,6 +87,16 @@ namespace CRM.Tests
         }
 
         [Fact]
+        public void PedidoMultiSelecaoComItemListaComSeuValor()
+        {
+            // an item on the seeded saved order (a device table): "Pedidos a faturar" and the visit's saved orders
+            var (_, saida) = Executar(new string[0], dados => StartTests.Gravar(dados, "INSERT INTO ITEMPEDIDOMULTISELECAO (IDITEMPEDIDOMULTISELECAO, IDPEDIDOMULTISELECAO, IDPRODUTO, QUANTIDADE, VALORLIQUIDOUNITARIO, VALORDESCONTO) VALUES (@p0, @p0, @p1, 5, 10, 1)", 100, 200),
+                "tap \"Pedidos a faturar\"", "wait 1000", "screen", "back", "tap \"Consultas\"", "pick LV_Atendimento 0", "wait 1000", "menu menu_pedido_multiselecao", "wait 1000", "screen");
+
+            Assert.Equal(2, Regex.Matches(saida, @"ListView #ovLV_MultiSelecaoSalvo \(1 rows\)\n\s+0 .*R\$45,00").Count);
+        }
+
+        [Fact]
         public void PdfDoPedidoDeVendaTrazOPrecoUnitario()
         {
             var (dados, saida) = Executar("tap \"Pedido de venda\"", "tap ovBTN_Buscar", "longtap ovLV_Pedidos 0", "screen");

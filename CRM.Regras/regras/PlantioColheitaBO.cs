@@ -76,8 +76,16 @@ namespace CRM.Regras.regras
                 DCConfiguracao.COLHEITA_EXIBICAO_DECENDIO,
                 DCConfiguracao.COLHEITA_EXIBICAO_IMAGEM,
                 DCConfiguracao.COLHEITA_EXIBICAO_OBSERVACAO,
+                DCConfiguracao.COLHEITA_EXIBICAO_PLANOCULTIVO,
+                DCConfiguracao.COLHEITA_EXIBICAO_STAND,
+                DCConfiguracao.COLHEITA_EXIBICAO_DATAINICIODATATERMINO,
+                DCConfiguracao.COLHEITA_EXIBICAO_PLANTASPORMETRO,
+                DCConfiguracao.COLHEITA_EXIBICAO_PRODUTIVIDADE,
+                DCConfiguracao.COLHEITA_EXIBICAO_PRODUCAOTOTAL,
                 DCConfiguracao.COLHEITA_OBSERVACAO_CARACTERESMINIMOS,
                 DCConfiguracao.EXIBIR_AREA_A_COLHER,
+                DCConfiguracao.EXIBIR_ENTREGA_AREA_A_COLHER,
+                DCConfiguracao.EXIBIR_PRODUTIVIDADE_AREA_A_COLHER,
                 DCConfiguracao.ATENDIMENTO_VALIDARLOCALATENDIMENTOATIVIDADES
             };
             var configuracoes = new Dictionary<string, string>();

@@ -24,6 +24,8 @@ namespace com.pelnedex.crm.activities.colheita
         /// </summary>
         private async void SalvarAsync(Action<bool> callBack)
         {
+            // A new harvest is checked against an empty one, so what was typed counts as a change.
+            colheita ??= new global::com.pelnedex.crm.domain.colheita.Colheita { novo = true };
             if (!await ValidaColheita())
             {
                 callBack(false);

@@ -354,18 +354,14 @@ namespace com.pelnedex.crm.arquitetura.repository.safra
         }
 
         /// <summary>
-        /// As above over several seasons, given as a comma-separated list of ids.
+        /// As above over the seasons of that description (the season plan passes its season's),
+        /// on every property link when idVinculoImobiliario is -1.
         /// </summary>
         public decimal findAreaCultivavelUtilizada(long idParceiro, string safra, long idVinculoImobiliario, long iDPlanoInsumo)
         {
-            var ids = (safra ?? "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(s => long.Parse(s.Trim())).ToList();
-            if (ids.Count == 0)
-                return 0;
-            var valores = new List<object> { idParceiro, idVinculoImobiliario, iDPlanoInsumo };
-            valores.AddRange(ids.Cast<object>());
-            return SomaArea(@"SELECT COALESCE(SUM(AREA), 0) FROM PLANODEINSUMO
-                               WHERE IDPARCEIRO = ? AND IDVINCULOIMOBILIARIO = ? AND IDPLANODEINSUMO <> ?
-                                 AND IDSAFRA IN (" + string.Join(", ", ids.Select(i => "?")) + ")", valores.ToArray());
+            return SomaArea(@"SELECT COALESCE(SUM(PI.AREA), 0) FROM PLANODEINSUMO PI JOIN SAFRA S ON S.IDSAFRA = PI.IDSAFRA
+                               WHERE PI.IDPARCEIRO = ? AND S.DESCRICAO = ? AND (? = -1 OR PI.IDVINCULOIMOBILIARIO = ?) AND PI.IDPLANODEINSUMO <> ?",
+                            idParceiro, safra, idVinculoImobiliario, idVinculoImobiliario, iDPlanoInsumo);
         }
 
         public decimal findAreaPlanoInsumos(long idSafra, long idParceiro, long? idPropriedade)

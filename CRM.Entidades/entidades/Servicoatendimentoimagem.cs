@@ -17,7 +17,7 @@ namespace CRM.Entidades.entidades
         [Column("IDSERVICOATENDIMENTO")]
         public long? IDServicoAtendimento { get; set; }
         [Column("IMAGEM")]
-        public string Imagem { get; set; }
+        public byte[] Imagem { get; set; }
         [Column("IMAGEMNOME")]
         public string ImagemNome { get; set; }
         [Column("IMAGEMDESTAQUE")]

@@ -53522,7 +53522,7 @@ CREATE TABLE "servicoatendimentoimagem" (
     "datacadastro" TEXT NULL,
     "descricao" TEXT NULL,
     "idservicoatendimento" INTEGER NULL,
-    "imagem" TEXT NULL,
+    "imagem" BLOB NULL,
     "imagemnome" TEXT NULL,
     "imagemdestaque" TEXT NULL,
     "latitude" TEXT NULL,

@@ -165,6 +165,7 @@ namespace SyncServer
         ///   "configuracoes": [{ "chave", "valor" }],
         ///   "tabelas": ["Cultura", ...] (entity or table names: what users receive),
         ///   "registros": { "Cultura": [{ "idcultura": 10, "descricao": "Soja" }] } }
+        /// (a byte[] field given in base 64 is stored as the record's file).
         /// </summary>
         private static void Seed(SyncStore store, SyncResolver resolver, JObject seed)
         {
@@ -195,6 +196,9 @@ namespace SyncServer
                 {
                     var dados = new JObject(registro.Properties().Select(p => new JProperty(p.Name.ToLowerInvariant(), p.Value)));
                     store.Save(type.Name, EntityUtils.GetTableName(type), dados.Value<long>(key), dados);
+                    // a file field (byte[]) given in base 64 is the record's file, sent as uploads are
+                    foreach (var campo in TypeUtils.GetByteArrayFields(type).Select(p => p.Name.ToLowerInvariant()).Where(c => dados[c]?.Type == JTokenType.String))
+                        resolver.SalvarArquivo(type.Name, dados.Value<long>(key).ToString(), campo, Convert.FromBase64String((string)dados[campo]));
                 }
             }
         }

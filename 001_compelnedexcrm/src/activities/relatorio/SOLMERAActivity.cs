@@ -60,6 +60,8 @@ namespace com.pelnedex.crm.activities.relatorio
                 try
                 {
                     var servicos = ServicoAtendimentoRepository.Instance.findServicosSOLMERA(null, IDParceiro, null, true, IDLead);
+                    foreach (var servico in servicos)
+                        servico.listServicoAtendimentoImagem = ServicoAtendimentoRepository.Instance.findServicoAtendimentoImagens(servico.idServicoAtendimento.Value);
                     caminho = await CriarRelatorio("SOLMERA", servicos);
                 }
                 catch (Exception ex)

@@ -243,24 +243,11 @@ namespace CRM.DAO.dao {
 
                 oSQL.ParamByName["IDAREADENEGOCIO"] = IDAreaDeNegociacao;
 
-                // The second branch lists columns by name, and their count and order must match
-                // GetStringPersistableAttributes("PTDN") or the UNION fails or maps columns
-                // wrongly. It filters neither ATIVO nor the business group on the outer rows; only
-                // the NOT IN subquery does.
+                // The second branch takes the same columns as the first, so the UNION lines up. It
+                // filters neither ATIVO nor the business group on the outer rows; only the NOT IN
+                // subquery does.
                 uniaoTabelaSemVinculoArea = @"UNION ALL
-                                SELECT PTDN.IDPVTIPODENEGOCIACAO AS IDPVTIPODENEGOCIACAO,
-                                       PTDN.IDGRUPOEMPRESARIAL AS IDGRUPOEMPRESARIAL,
-                                       PTDN.DESCRICAO AS DESCRICAO,
-                                       PTDN.CODIGO AS CODIGO,
-                                       PTDN.CATEGORIA AS CATEGORIA,
-                                       PTDN.ATIVO AS ATIVO,
-                                       PTDN.IDUSUARIOCADASTRO AS IDUSUARIOCADASTRO,
-                                       PTDN.DATAHORACADASTRO AS DATAHORACADASTRO,
-                                       PTDN.CHAVEERP AS CHAVEERP,
-                                       PTDN.TROCA AS TROCA,
-                                       PTDN.UTILIZAFLAG AS UTILIZAFLAG,
-                                       PTDN.RECALCULAPARCELA AS RECALCULAPARCELA,
-                                       PTDN.COTACAOMANUALDOPEDIDO AS COTACAOMANUALDOPEDIDO
+                                SELECT " + this.GetStringPersistableAttributes("PTDN") + @"
                                 FROM PVTIPODENEGOCIACAO PTDN
                                 WHERE PTDN.IDPVTIPODENEGOCIACAO NOT IN
                                     (SELECT DISTINCT PTDN.IDPVTIPODENEGOCIACAO

@@ -2,9 +2,9 @@ namespace CRM.Entidades.enums
 {
     public enum UTILIZA_PEDIDO_AREA_NEGOCIO
     {
-        Utiliza,
-        NaoUtiliza,
-        SIM,
-        NAO
+        Utiliza = 1,
+        NaoUtiliza = 0,
+        SIM = 1,
+        NAO = 0
     }
 }

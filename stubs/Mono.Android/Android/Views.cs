@@ -586,7 +586,9 @@ namespace Android.Views
             }
         }
 
-        internal static View FocusedIn(View root) => Focused != null && Walk(root).Contains(Focused) ? Focused : null;
+        // a list's rows are its children on a device, so a field focused in a row is the screen's focus
+        internal static View FocusedIn(View root) => Focused != null && Walk(root).Any(v => v == Focused
+            || v is Android.Widget.AdapterView l && l.rows.Any(r => r != null && Walk(r).Contains(Focused))) ? Focused : null;
 
         /// <summary>The context or options menu the runner may pick from.</summary>
         public static Menu OpenMenu { get; internal set; }

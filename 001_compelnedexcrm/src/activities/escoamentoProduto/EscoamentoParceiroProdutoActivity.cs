@@ -171,6 +171,8 @@ namespace com.pelnedex.crm.activities.escoamentoProduto
 
         private async void Salvar()
         {
+            // The field typed in last (price, a period's quantity) stores its value when it loses focus.
+            DroidUtils.ClearFocus();
             if (produto == null || escoamentoProduto == null)
             {
                 ovTXT_Produto.Error = GetString(Resource.String.label_informe_produto);

@@ -79,6 +79,7 @@ namespace com.pelnedex.crm.activities.ocorrenciaidentificada
                 {
                     var propriedade = propriedades[e1.Position];
                     ocorrencia.idPropriedade = propriedade.idPropriedade;
+                    ocorrencia.idVinculoImobiliario = propriedade.vi_idVinculoImobiliario;
                     ovTXT_Propriedade.Text = propriedade.ToString();
                 });
             };

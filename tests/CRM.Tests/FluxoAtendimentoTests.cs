@@ -95,7 +95,11 @@ namespace CRM.Tests
                 "menu menu_assinatura_documento", "wait 1000", "tap assinaturaatendimento_SP_Assinatura", "tap assinaturaatendimento_BTN_Salvar", "wait 1000",
                 "menu menu_plantio", "wait 1000", "menu menu_btn_incluir_novo", "wait 1000", "tap ovTXT_Safra", "wait 500", "pick LV_Itens 0",
                 "tap ovTXT_Propriedade", "wait 1000", "pick LV_Itens 0", "tap ovTXT_Cultivar", "wait 500", "pick LV_Itens 0", "type ovTXT_AreaPlantio 20",
-                "menu action_salvar", "wait 1000"
+                "menu action_salvar", "wait 1000", "back",
+                // an occurrence flagged on the property, saved and listed with it
+                "menu menu_flag_ocorrencia", "wait 1000", "menu menu_add_registro", "wait 1000", "tap ovTXT_OcorrenciaSafra", "wait 300", "pick LV_Itens 0",
+                "tap ovTXT_OcorrenciaPropriedade", "wait 300", "pick LV_Itens 0", "tap ovTXT_OcorrenciaTipo", "wait 300", "pick LV_Itens 0",
+                "tap ovTXT_OcorrenciaDegenerativa", "wait 300", "pick LV_Itens 0", "type ovTXT_OcorrenciaPerda 10", "tap ovBTN_OcorrenciaSalvar", "wait 1000", "screen"
             });
             var (dados, saida) = Executar(comandos.ToArray());
 
@@ -125,6 +129,41 @@ namespace CRM.Tests
             Assert.Matches(@"ListView #ovLV_Pedido \(1 rows\)\n\s+0 .*Produtor Alfa \| Status: APROVADO \|.*Valor monetario\(R\$\): 50,000", saida);
             Assert.Equal(1L, Escalar(dados, "SELECT COUNT(*) FROM PEDIDO P JOIN ITEMPEDIDO I USING (IDPEDIDO) JOIN ATENDIMENTO A USING (IDATENDIMENTO) WHERE A.IDPARCEIRO = 100 AND P.IDLOCALFATURAMENTO = 100 AND P.IDTIPONEGOCIACAO = 200 AND P.IDCONDICAODEPAGAMENTO = 200 AND I.IDPRODUTO = 200 AND CAST(I.QUANTIDADE AS REAL) = 5 AND I.IDITEMTABELADEPRECO = 200"));
             Assert.Equal(1L, Escalar(dados, "SELECT COUNT(*) FROM PLANTIOCOLHEITA PC JOIN ATENDIMENTO A USING (IDATENDIMENTO) WHERE A.IDPARCEIRO = 100 AND PC.IDVARIEDADE = 200 AND PC.IDSAFRA = 100 AND CAST(PC.AREA AS REAL) = 20"));
+            Assert.Matches(@"ListView #ovLV_OcorrenciaIdentificada \(1 rows\)\n\s+0 .*\| Propriedade: Sitio Alfa - Fazenda Alfa \| Ocorrência degenerativa: Lagarta \|", saida);
+            Assert.Equal(1L, Escalar(dados, "SELECT COUNT(*) FROM OCORRENCIAIDENTIFICADA WHERE IDVINCULOIMOBILIARIO = 100 AND IDOCORRENCIADEGENERATIVA = 100"));
+        }
+
+        [Fact]
+        public void ColheitaDoPlantioDaPropriedadeEhSalvaELista()
+        {
+            // a planting of the property on the earlier visit, written into this copy only (the
+            // menu test plants the same property and season, which a second planting may not)
+            var (dados, saida) = Executar(d => StartTests.Gravar(d, "INSERT INTO PLANTIOCOLHEITA (IDPLANTIOCOLHEITA, TIPO, IDATENDIMENTO, IDSAFRA, IDVINCULOIMOBILIARIO, IDPROPRIEDADE, IDVARIEDADE, AREA) VALUES (@p0, 1, @p0, 100, 100, 100, 200, 30)", 900),
+                NovaVisita.Concat(new[]
+            {
+                "menu menu_salvar", "pick LV_Atendimento 0", "menu menu_colheita", "wait 1000", "menu mnu_colheita_nova", "wait 1500", "tap ovTXT_Safra", "wait 500", "pick LV_Itens 0",
+                "tap ovTXT_Propriedade", "wait 1000", "pick LV_Itens 0", "tap ovTXT_Variedade", "wait 500", "pick LV_Itens 0", "type ovTXT_Producao 1500",
+                "menu menuItem_salvar", "wait 1500", "screen"
+            }).ToArray());
+
+            Assert.Matches(@"ListView #ovLV_ConsultaColheita \(1 rows\)\n\s+0 Safra 26/27 \| 30 \| Sitio Alfa - Fazenda Alfa \|", saida);
+            Assert.Equal(1L, Escalar(dados, "SELECT COUNT(*) FROM PLANTIOCOLHEITA WHERE TIPO = 0 AND IDSAFRA = 100 AND IDVINCULOIMOBILIARIO = 100 AND IDVARIEDADE = 200 AND CAST(PRODUCAO AS REAL) = 1500"));
+        }
+
+        [Fact]
+        public void PlanoSafraDaVisitaEhSalvoELista()
+        {
+            // the plan's list keeps the visit's plans in memory: the new one lists once the visit is opened again
+            var (dados, saida) = Executar(NovaVisita.Concat(new[]
+            {
+                "menu menu_salvar", "pick LV_Atendimento 0", "menu atendimento_btn_planoSafraTel", "wait 1000", "menu incluirPlanoSafra", "wait 1500",
+                "tap ovTXT_Safra", "wait 500", "pick LV_Itens 0", "tap ovTXT_Propriedade", "wait 500", "pick LV_Itens 0", "type ovTXT_Area 20",
+                "tap ovTXT_NivelTecnologico", "wait 500", "pick LV_Itens 0", "type ovTXT_PotencialCompra 1000", "type ovTXT_ProdutividadePrevista 60",
+                "menu menu_salvar", "wait 1500", "back", "menu menu_salvar", "wait 1000", "pick LV_Atendimento 0", "menu atendimento_btn_planoSafraTel", "wait 1000", "screen"
+            }).ToArray());
+
+            Assert.Matches(@"ListView #LV_PlanoSafra \(1 rows\)\n\s+0 Safra 26/27 \| 20.00 ", saida);
+            Assert.Equal(1L, Escalar(dados, "SELECT COUNT(*) FROM PLANODEINSUMO WHERE IDSAFRA = 100 AND IDVINCULOIMOBILIARIO = 100 AND IDNIVELTECNOLOGICO = 100 AND CAST(AREA AS REAL) = 20"));
         }
 
         [Fact]
@@ -155,6 +194,15 @@ namespace CRM.Tests
         {
             var dados = StartTests.CopiaDe(login.Dados);
             copias.Add(dados);
+            return (dados, StartTests.Executar(dados, comandos).Replace("\r", ""));
+        }
+
+        /// <summary>As Executar, with what is written into the copy first.</summary>
+        private (string dados, string saida) Executar(Action<string> antes, params string[] comandos)
+        {
+            var dados = StartTests.CopiaDe(login.Dados);
+            copias.Add(dados);
+            antes(dados);
             return (dados, StartTests.Executar(dados, comandos).Replace("\r", ""));
         }
 
@@ -242,7 +290,10 @@ namespace CRM.Tests
                 'POMarketingVersao': [{'IDPOMarketingVersao': 100, 'IDPOMarketing': 100}],
                 'POMarketingGeral': [{'IDPOMarketingGeral': 100, 'IDPOMarketingVersao': 100}],
                 'ConfiguradorMarketing': [{'IDConfiguradorMarketing': 100, 'IDGrupoEmpresarial': 1}],
-                'POMarketingPlanejamentoDeAtividade': [{'IDPOMarketingPlanejamentoDeAtividade': 100, 'IDPOMarketingGeral': 100, 'IDParceiro': 101, 'IDAtividadeMesMES': 101, 'QuantidadeMesMES': 1}]
+                'POMarketingPlanejamentoDeAtividade': [{'IDPOMarketingPlanejamentoDeAtividade': 100, 'IDPOMarketingGeral': 100, 'IDParceiro': 101, 'IDAtividadeMesMES': 101, 'QuantidadeMesMES': 1}],
+                'Niveltecnologico': [{'IDNivelTecnologico': 100, 'Codigo': '1', 'Descricao': 'Alto', 'Ativo': true, 'IDGrupoEmpresarial': 1}],
+                'Tipodeocorrencia': [{'IDTipoDeOcorrencia': 100, 'Codigo': '1', 'Descricao': 'Praga', 'IDGrupoEmpresarial': 1}],
+                'Ocorrenciadegenerativa': [{'IDOcorrenciaDegenerativa': 100, 'Codigo': '1', 'Descricao': 'Lagarta', 'IDGrupoEmpresarial': 1, 'IDTipoDeOcorrencia': 100}]
                 }").Replace("ANO", DateTime.Today.Year.ToString()).Replace("MES'", mes + "'"));
 
                 // the user a technician and seller in force (portfolio), with the e-mail the chat's

@@ -68,9 +68,11 @@ namespace CRM.Tests
                 "menu action_produtos", "menu menAdicionarEscoamentoProduto", "tap escoamentoproduto_TXT_Produto", "pick LV_Itens 0",
                 "type ovTXT_Quantidade@0 10", "type escoamentoproduto_TXT_Preco 5", "menu menu_salvar", "back", "menu action_Salvar"
             };
-            var (_, saida) = Executar(new[] { "tap \"Escoamento de produtos\"" }.Concat(escoamento).Concat(escoamento).Append("screen").ToArray());
+            var (dados, saida) = Executar(new[] { "tap \"Escoamento de produtos\"" }.Concat(escoamento).Concat(escoamento).Append("screen").ToArray());
 
             Assert.Matches(@"ListView #OV_LV_Listagem \(2 rows\)\n\s+0 Safra 25/26 \| Produtor Fluxos \| Sitio Fluxos \| 2\n\s+1 Safra 25/26 \| Produtor Fluxos \| Sitio Fluxos \| 1", saida);
+            // the price typed last before the save is applied: 10 units at 5 in each outflow
+            Assert.Equal("20|100", StartTests.Valor(dados, "SELECT CAST(SUM(QUANTIDADE) AS INTEGER) || '|' || CAST(SUM(VALOR) AS INTEGER) FROM ESCOAMENTOPRODUTOPERIODO"));
         }
 
         [Fact]
@@ -127,6 +129,8 @@ namespace CRM.Tests
             Assert.Contains("sent to another app", saida);
             Assert.Contains("(Visita tecnica Fluxos)", pdfs["SOLMERA"]);
             Assert.Contains("(Produtor Fluxos)", pdfs["SOLMERA"]);
+            // the service's picture, drawn as an inline 10x10 image
+            Assert.Contains("BI\n/W 10\n/H 10", pdfs["SOLMERA"]);
             Assert.Contains("(Bovino leiteiro)", pdfs["SOLMERAPecuaria"]);
             Assert.Contains("(120)", pdfs["SOLMERAPecuaria"]);
         }
@@ -253,7 +257,7 @@ namespace CRM.Tests
                 'Atendimento': [{'IDAtendimento': 100, 'DataInicio': 'HOJET08:00:00', 'horaInicio': '08:00', 'Datacadastro': 'HOJET00:00:00', 'IDFilial': 1, 'IDParceiro': 100, 'idUsuario': 7, 'IDLocal': 100},
                                 {'IDAtendimento': 101, 'DataInicio': 'HOJET09:00:00', 'horaInicio': '09:00', 'Datacadastro': 'HOJET00:00:00', 'IDFilial': 1, 'IDParceiro': 100, 'idUsuario': 7, 'IDLocal': 100}],
                 'Servicoatendimento': [{'idservicoatendimento': 100, 'IDAtendimento': 100, 'idservico': 100, 'IDVinculoImobiliario': 100, 'idsafra': 100, 'Observacao': 'Lavoura vistoriada'}, {'idservicoatendimento': 101, 'IDAtendimento': 101, 'idservico': 101}],
-                'Servicoatendimentoimagem': [{'IDServicoatendimentoimagem': 100, 'IDServicoAtendimento': 100, 'Imagem': 'iVBORw0KGgo=', 'Descricao': 'Foto'}],
+                'Servicoatendimentoimagem': [{'IDServicoatendimentoimagem': 100, 'IDServicoAtendimento': 100, 'Imagem': 'iVBORw0KGgoAAAANSUhEUgAAAAoAAAAKCAIAAAACUFjqAAAAEklEQVR4nGNQWOCABzGMSmNDAIQ6ZAH3vGCmAAAAAElFTkSuQmCC', 'Descricao': 'Foto'}],
                 'TipoAnimal': [{'IDTipoAnimal': 100, 'Codigo': 1, 'Descricao': 'Bovino leiteiro'}],
                 'Vistoriarebanholeiteiro': [{'IDVistoriaRebanhoLeiteiro': 100, 'IDAtendimento': 100, 'IDVinculoImobiliario': 100, 'IDTipoAnimal': 100, 'DataCadastro': 'HOJET00:00:00', 'PesoUnidadeAnimal': 450, 'Peso_Total': 45000}],
                 'Rebanholeiteiro': [{'idrebanholeiteiro': '100', 'IDVistoriaRebanhoLeiteiro': 100, 'Numeroanimais': 120}],

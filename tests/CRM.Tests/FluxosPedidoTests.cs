@@ -32,7 +32,7 @@ namespace CRM.Tests
         {
             string[] item(int produto, int quantidade) => new[] { "tap ovBTN_AdicionarItem", "tap TXT_Produto", "pick LV_Itens " + produto, "type TXT_Quantidade " + quantidade,
                 "tap TXT_Cultura", "pick LV_Itens 0", "tap TXT_Safra", "pick LV_Itens 0", "menu action_salvar" };
-            var cabecalho = new[] { "tap \"Preços e vendas\"", "menu add", "tap ovTXT_Parceiro", "pick LV_Itens 0", "tap ovTXT_TipoNegociacao", "pick LV_Itens 0" };
+            var cabecalho = new[] { "tap \"Preços e vendas\"", "menu add", "tap ovTXT_AreaDeNegocio", "wait 500", "pick LV_Itens 0", "tap ovTXT_Parceiro", "pick LV_Itens 0", "tap ovTXT_TipoNegociacao", "pick LV_Itens 0" };
             var (dados, saida) = Executar(cabecalho.Concat(new[] { "tap ovTXT_CondicaoPagamento", "pick LV_Itens 0", "pick tabs 1" }).Concat(item(0, 5)).Concat(item(1, 2))
                 .Concat(new[] { "screen", "pick tabs 2", "wait 1000", "screen", "type ovTXT_ValorFreteNegociado 15", "tap ovBTN_Vencimentos", "screen", "back", "pick tabs 0", "menu itm_okPVPedido", "screen" })
                 // an order with no items: the app's message, and it is not saved
@@ -40,7 +40,8 @@ namespace CRM.Tests
 
             Assert.Contains("ListView #ovLV_PVPedidoItens (2 rows)", saida);
             Assert.Contains("#ovTXT_CondicaoPagamento \"30 dias\"", saida);
-            Assert.Matches(@"ListView #lvPedidos \(4 rows\)(\n.*){3}\n\s+3 \d+ \| Produtor Pedido \| .* \| 90 \| Venda", saida);
+            // newest first: the seeded orders are of 09:00 today, so the new one's row depends on the hour
+            Assert.Matches(@"ListView #lvPedidos \(4 rows\)(\n.*){0,3}\n\s+\d \d+ \| Produtor Pedido \| .* \| 90 \| Venda", saida);
             Assert.Contains("toast: \" não possui itens inseridos.\"", saida);
             Assert.Equal(2, Regex.Matches(saida, @"ListView #lvPedidos \(4 rows\)").Count);
             Assert.Equal(1L, Escalar(dados, "SELECT COUNT(*) FROM PVPEDIDO WHERE IDPVPEDIDO NOT IN (300, 301, 302)"));
@@ -49,6 +50,13 @@ namespace CRM.Tests
             // "Vencimentos" made the payment term's two instalments over the total, and they stay
             Assert.Contains("ListView #lvParcelas (2 rows)", saida);
             Assert.Equal($"1|{DateTime.Today.AddDays(30):yyyy-MM-dd}|45,2|{DateTime.Today.AddDays(60):yyyy-MM-dd}|45", Texto(dados, "SELECT GROUP_CONCAT(NUMERO || '|' || DATE(VENCIMENTO) || '|' || CAST(VALOR AS INTEGER)) FROM (SELECT * FROM PVPEDIDOPARCELA WHERE IDPVPEDIDO NOT IN (300, 301, 302) ORDER BY NUMERO)"));
+            // after a restart the new order opens with its business area, negotiation type and items
+            var codigo = Texto(dados, "SELECT CODIGO FROM PVPEDIDO WHERE IDPVPEDIDO NOT IN (300, 301, 302)");
+            var reaberto = StartTests.Executar(dados, "tap \"Preços e vendas\"", "tap \"" + codigo + "\"", "wait 1500", "screen", "pick tabs 1", "screen").Replace("\r", "");
+            Assert.Contains("#ovTXT_AreaDeNegocio \"Área Pedido\"", reaberto);
+            Assert.Contains("#ovTXT_TipoNegociacao \"Venda\"", reaberto);
+            Assert.Contains("ListView #ovLV_PVPedidoItens (2 rows)", reaberto);
+            Assert.DoesNotContain("Object reference not set", reaberto);
         }
 
         [Fact]
@@ -77,13 +85,18 @@ namespace CRM.Tests
                     StartTests.Gravar(dados, "INSERT INTO PARAMETROFILIAL (IDPARAMETROFILIAL, IDFILIAL, IDPARAMETRO, VALOR) VALUES (@p0, @p1, @p0, @p2)", 900 + i, 1, i == 0 ? 1 : 0);
                 }
             }, "tap \"Pedidos a faturar\"", "pick ovLV_MultiSelecaoSalvo 0", "type orNavegaMultiSelecaoPesquisar Adubo", "screen", "tap \"10,00\"", "wait 2000", "screen",
-                "type vMTXT_Quantidade 5", "type vMTXT_Preco 10", "tap vDBTN_OK", "wait 3000");
+                "type vMTXT_Quantidade 5", "type vMTXT_Preco 10", "tap vDBTN_OK", "wait 3000", "screen");
 
             Assert.DoesNotContain("Nível fora do range!!", saida);
             Assert.Contains("ListView #ovLV_ItensProduto (1 rows)\n      0 Adubo Pedido", saida);
             Assert.Contains("#vDTXT_Titulo \"Adubo Pedido | A vista| Tabela Pedido\"", saida);
             // the detail's OK saves the item, within the price table's limits
             Assert.Equal("5.0|10.0", Texto(dados, "SELECT QUANTIDADE || '|' || VALORLIQUIDOUNITARIO FROM ITEMPEDIDOMULTISELECAO WHERE IDPEDIDOMULTISELECAO = 100 AND IDPRODUTO = 200"));
+            // and closes the detail: the grid is back, its row with the item's quantity
+            var grade = saida.Substring(saida.LastIndexOf("activity:"));
+            Assert.StartsWith("activity: com.pelnedex.crm.activities.pedidomultiselecao.ConsultaMultiSelecaoActivity", grade);
+            Assert.Matches(@"ListView #ovLV_Itens \(1 rows\)\n\s+0 10,00 \| 5 \|", grade);
+            Assert.DoesNotContain("Object reference not set", saida);
         }
 
         [Fact]
@@ -241,6 +254,10 @@ namespace CRM.Tests
                 semente["registros"]["Usuario"][0]["Datainiciovigenciavendedor"] = "2000-01-01T00:00:00";
                 semente["registros"]["UsuarioFilial"][0]["Enviausuarios"] = "1";
                 semente["registros"]["Local"][0]["IDCidade"] = 100;
+                // the multi-selection item's total reads the branch place's code and, as billing
+                // place, the company's default place
+                semente["registros"]["Local"][0]["Codigo"] = 1;
+                semente["registros"]["Parceiro"][0]["idLocalPadrao"] = 1;
                 return semente.ToString();
             }
         }

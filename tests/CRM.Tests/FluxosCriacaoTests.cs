@@ -154,6 +154,7 @@ namespace CRM.Tests
 
             Assert.Contains("#ovTXT_Propriedade \"Propriedade semente\"", saida);
             Assert.Contains("#ovTXT_Safra \"Safra 2026/27\"", saida);
+            Assert.Contains("#ovTXT_AreaCampoDemonstrativo \"5.00\"", saida);
         }
 
         [Fact]

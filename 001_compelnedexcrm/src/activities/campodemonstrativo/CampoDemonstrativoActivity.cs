@@ -236,6 +236,7 @@ namespace com.pelnedex.crm.activities.campodemonstrativo
             // fields are enabled, then the extra fields are set up. The validator captures the
             // form's elements only after all three, so it sees the final state of the fields.
             await PreencheTela();
+            await PreencheCampos();
             ControlaComponentes();
             InicializaCamposAdicionais();
 

@@ -265,6 +265,8 @@ namespace AndroidHost
             var v = Find(id) as TextView ?? throw new ArgumentException(id + " is not a text field");
             if (!v.Enabled) { Console.WriteLine("(" + Screen.Name(v) + " is disabled)"); return; }
             v.RequestFocus();
+            // the focus change may make the screen again (a list's rows): the text goes into the field then on screen, as a user taps it again
+            for (int i = 0; i < 3 && Find(id) is TextView atual && atual != v; i++) { v = atual; v.RequestFocus(); }
             v.Text = text;
             if (v is AutoCompleteTextView ac && ac.Adapter is IFilterable f && text.Length >= ac.Threshold)
                 f.Filter?.InvokeFilter(text);

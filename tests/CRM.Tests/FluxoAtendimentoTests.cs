@@ -158,13 +158,18 @@ namespace CRM.Tests
         {
             var (dados, saida) = Executar(NovaVisita.Concat(PlantioNaVisita).Concat(new[]
             {
-                "menu menu_recomendacao", "wait 1000", "menu activity_menu_plantio_plus", "wait 1000", "tap ovTXT_Safra", "wait 500", "pick LV_Itens 0",
+                // saved empty first: the recommendation, then its product
+                "menu menu_recomendacao", "wait 1000", "menu activity_menu_plantio_plus", "wait 1000", "menu menu_salvar", "screen",
+                "tap ovTXT_Safra", "wait 500", "pick LV_Itens 0",
                 "tap ovTXT_Propriedade", "wait 500", "pick LV_Itens 0", "tap ovTXT_Variedade", "wait 500", "pick LV_Itens 0", "menu menu_avancar", "wait 1500",
-                "menu IdHeader_consultaRecomendacao_incluirProduto", "wait 2000", "tap txt_recomendacaoProduto_produto", "wait 500", "pick LV_Itens 0",
+                "menu IdHeader_consultaRecomendacao_incluirProduto", "wait 2000", "menu action_recomendacaoProduto_confirmar", "screen",
+                "tap txt_recomendacaoProduto_produto", "wait 500", "pick LV_Itens 0",
                 "type txt_recomendacaoProduto_dosagem 2", "type txt_recomendacaoProduto_area 10", "menu action_recomendacaoProduto_confirmar", "wait 1500", "screen",
                 "back", "wait 1000", "menu menu_salvar", "wait 1500", "screen"
             }).ToArray());
 
+            Assert.Contains("#ovTXT_Safra error=\"Campo obrigatório\"", saida);
+            Assert.Contains("#txt_recomendacaoProduto_produto error=\"Campo obrigatório\"", saida);
             Assert.Matches(@"ListView #LV_Itens \(1 rows\)\n\s+0 Sitio Alfa\n", saida);
             Assert.Matches(@"ListView #ListView_activity_recomendacao_manuten_recomendacao \(1 rows\)\n\s+0 .* \| Soja BRS 100 \|", saida);
             Assert.Matches(@"ListView #activity_consulta_recomendacoes_list \(1 rows\)\n\s+0 Safra 26/27 \| Produtor: Produtor Alfa \| .*: Sitio Alfa \|", saida);
@@ -177,10 +182,13 @@ namespace CRM.Tests
         {
             var (dados, saida) = Executar(NovaVisita.Concat(PlantioNaVisita).Concat(new[]
             {
-                "menu menu_vistoria", "wait 1000", "menu ovMenuConsultaNovo", "wait 1500", "tap TXT_Safra", "wait 500", "pick LV_Itens 0", "tap TXT_Propriedade", "wait 500",
+                "menu menu_vistoria", "wait 1000", "menu ovMenuConsultaNovo", "wait 1500", "menu m_Salvar", "wait 1500", "screen",
+                "tap TXT_Safra", "wait 500", "pick LV_Itens 0", "tap TXT_Propriedade", "wait 500",
                 "pick LV_Itens 0", "tap TXT_Variedade", "wait 500", "pick LV_Itens 0", "type TXT_Observacao Lavoura uniforme", "menu m_Salvar", "wait 1500", "screen"
             }).ToArray());
 
+            // saved empty first
+            Assert.Contains("#TXT_Safra error=\"Campo obrigatório\"", saida);
             Assert.Matches(@"ListView #ovLV_Vistoria \(1 rows\)\n\s+0 Safra 26/27 \| 20.00 \| Sitio Alfa \|", saida);
             Assert.DoesNotContain("toast:", saida);
             Assert.Equal(1L, Escalar(dados, "SELECT COUNT(*) FROM VISTORIA V JOIN ATENDIMENTO A USING (IDATENDIMENTO) WHERE A.IDPARCEIRO = 100 AND V.IDSAFRA = 100 AND V.IDVINCULOIMOBILIARIO = 100 AND V.IDVARIEDADE = 200 AND V.OBSERVACAO = 'Lavoura uniforme'"));

@@ -183,13 +183,16 @@ namespace CRM.Tests
                 "menu menu_salvar", "pick LV_Atendimento 0", "wait 1000",
                 "menu menu_prePlantio", "wait 1000", "menu menu_add_registro", "wait 1000", "tap ovTXT_CulturaAnterior", "wait 500", "screen", "back", "back", "back",
                 "menu menu_justificativa", "wait 1000", "menu action_new", "wait 1000", "tap ovXPECIFICOJUSTIFICATIVATXT_TipoDeJustificativa", "wait 500", "screen", "back", "back", "back",
-                "menu menu_insumo_aplicado", "wait 1000", "tap ovTXT_Propriedade", "wait 500", "screen", "back", "back",
+                "menu menu_insumo_aplicado", "wait 1000", "tap ovTXT_Propriedade", "wait 500", "screen", "pick LV_Itens 0", "screen", "back",
                 "menu atendimento_btn_planoSafraTel", "wait 1000", "menu incluirPlanoSafra", "wait 1000", "tap ovTXT_Propriedade", "wait 500", "screen"
             }).ToArray());
 
             // pre-planting's previous crop, the justification's type, the applied input's and season plan's property
             foreach (var linha in new[] { "0 Soja", "0 Chuva forte", "0 Sitio Alfa", "0 Sitio Alfa - Fazenda Alfa" })
                 Assert.Matches(@"ListView #LV_Itens \(1 rows\)\n\s+" + System.Text.RegularExpressions.Regex.Escape(linha) + "\n", saida);
+            // the applied input's list filtered by the property picked (a property link)
+            Assert.Contains("EditText #ovTXT_Propriedade \"Sitio Alfa\"", saida);
+            Assert.DoesNotContain("error: Object reference", saida);
         }
 
         [Fact]

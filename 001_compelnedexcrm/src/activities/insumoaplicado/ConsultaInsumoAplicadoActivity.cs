@@ -39,7 +39,7 @@ namespace com.pelnedex.crm.activities.insumoaplicado
         private string nomenclaturaParceiro { get {return MobileContext.Instance.getNomenclaturaProdutor(GetString(Resource.String.label_parceiro)); } }
         private long idParceiro;
         private long idAtendimento;
-        private Propriedade propriedadeSelecionado = null;
+        private VinculoImobiliario propriedadeSelecionado = null;
         private EditText ovTXT_Propriedade { get { return FindViewById<EditText>(Resource.Id.ovTXT_Propriedade); } }
         private InsumoAplicado insumoAplicado = null;
         private ListView ovLV_InsumoAplicado { get { return FindViewById<ListView>(Resource.Id.ovLV_InsumoAplicado); } }
@@ -123,8 +123,8 @@ namespace com.pelnedex.crm.activities.insumoaplicado
             this.abreSeletorPopup(Resource.String.label_propriedade, this.listSelectorPropriedade, (View)sender, (s1, e1) =>
             {
                 var s = e1.Parent.GetItemAtPosition(e1.Position);
-                this.propriedadeSelecionado = s.Cast<Propriedade>();
-                ((EditText)sender).Text = propriedadeSelecionado.descricao;
+                this.propriedadeSelecionado = s.Cast<VinculoImobiliario>();
+                ((EditText)sender).Text = propriedadeSelecionado.propriedade_descricao;
                 PreencheListInsumoAplicado();
             }, () =>
             {

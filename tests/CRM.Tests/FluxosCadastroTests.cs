@@ -138,6 +138,20 @@ namespace CRM.Tests
         }
 
         [Fact]
+        public void SolicitacaoDeMapaDeAplicacaoMostraAAreaDoTalhaoEPedeUmaIncidencia()
+        {
+            var (_, saida) = Executar("tap \"Mapas\"", "tap ovBTN_MapasSolicitacoes", "tap ovTXT_Parceiro", "pick LV_Itens 0", "tap ovTXT_Safra", "pick LV_Itens 0",
+                "tap ovTXT_Propriedade", "pick LV_Itens 0", "tap ovTXT_TalhaoFisico", "pick LV_Itens 0", "dialog positive", "wait 2000", "pick ovLV_Solicitacoes 0", "wait 2000",
+                "screen", "menu ovActionSave", "wait 1000", "screen");
+
+            // the contract link's area, and the save action the screen shows (shared Mapas menu)
+            Assert.Contains("TextView #ovTXT_TalhaoFisicoArea \"20 ha\"", saida);
+            Assert.Contains("#ovActionSave \"Salvar\"", saida);
+            Assert.Contains("Selecione ao menos uma incidência para o mapa de aplicação.", saida);
+            Assert.DoesNotContain("Não foi possivel concluir a operação", saida);
+        }
+
+        [Fact]
         public void ImagensNDVIAbremNosFiltrosEListamAsImagensDoTalhao()
         {
             var (_, saida) = Executar("tap \"Mapas\"", "tap ovBTN_MapasImagensNDVI", "tap ovTXT_Parceiro", "pick LV_Itens 0", "tap ovTXT_Safra", "pick LV_Itens 0",
@@ -267,6 +281,7 @@ namespace CRM.Tests
                 'Talhaofisico': [{'idtalhaofisico': 100, 'Nome': 'Talhao Norte', 'Area': 20, 'IDUnidadeDeMedida': 100}],
                 'ContratoMonitoramento': [{'IDContratoMonitoramento': 100, 'IDParceiro': 100, 'IDSafra': 100, 'IDPropriedade': 100, 'DataHoraInicioVigencia': '2020-01-01T00:00:00', 'MonitoramentoNDVI': 1, 'MonitoramentoProcessamentoImagens': 1}],
                 'ContratoMonitoramentoTalhaoFisico': [{'IDContratoMonitoramentoTalhaoFisico': 100, 'IDContratoMonitoramento': 100, 'IDTalhaoFisico': 100, 'Area': 20, 'DataHoraInicioVigencia': '2020-01-01T00:00:00'}],
+                'MapaSolicitacao': [{'IDMapaSolicitacao': 100, 'IDContratoMonitoramentoTalhaoFisico': 100, 'DataAvaliacao': '2026-01-05T10:00:00'}],
                 'MapaSolicitacaoImagemNDVI': [{'IDMapaSolicitacaoImagemNDVI': 100, 'IDContratoMonitoramentoTalhaoFisico': 100, 'IDTalhaoFisico': 100, 'DataInicial': '2026-01-01T00:00:00', 'DataFinal': '2026-02-01T00:00:00', 'DataHoraFinalizacao': '2026-02-01T00:00:00'}],
                 'MapaImagemNDVI': [{'IDMapaImagemNDVI': 100, 'IDMapaSolicitacaoImagemNDVI': 100, 'DataHoraImagem': '2026-01-10T10:00:00'}, {'IDMapaImagemNDVI': 101, 'IDMapaSolicitacaoImagemNDVI': 100, 'DataHoraImagem': '2026-01-20T10:00:00'}],
                 'PropriedadePonto': [{'IDPropriedadePonto': 100, 'IDPropriedade': 100, 'IDTalhaoFisico': 100, 'IDUsuario': 7, 'Latitude': '-23.30', 'Longitude': '-51.10', 'Ordem': 1, 'PontoInicio': 1},

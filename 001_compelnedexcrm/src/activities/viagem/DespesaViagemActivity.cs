@@ -1176,7 +1176,7 @@ namespace com.pelnedex.crm.activities.viagem
             if (!RegraViagem.viagem.requisicao && despesaEntidade.ObrigarObservacao == 1
                 && numeroCaracteres.Length < despesaEntidade.QuantidadeMinimaObservacao)
             {
-                DCUtils.MostraMensagem(string.Empty, Resource.String.txt_min_obser_despesa_viagem);
+                DCUtils.MostraMensagem(string.Empty, string.Format(GetString(Resource.String.txt_min_obser_despesa_viagem), despesaEntidade.QuantidadeMinimaObservacao));
                 return false;
             }
 

@@ -97,7 +97,7 @@ namespace CRM.Tests
                 "tap ovTXT_Propriedade", "wait 1000", "pick LV_Itens 0", "tap ovTXT_Cultivar", "wait 500", "pick LV_Itens 0", "type ovTXT_AreaPlantio 20",
                 "menu action_salvar", "wait 1000", "back",
                 // an occurrence flagged on the property, saved and listed with it
-                "menu menu_flag_ocorrencia", "wait 1000", "menu menu_add_registro", "wait 1000", "tap ovTXT_OcorrenciaSafra", "wait 300", "pick LV_Itens 0",
+                "menu menu_flag_ocorrencia", "wait 1000", "menu menu_add_registro", "wait 1000", "screen", "tap ovTXT_OcorrenciaSafra", "wait 300", "pick LV_Itens 0",
                 "tap ovTXT_OcorrenciaPropriedade", "wait 300", "pick LV_Itens 0", "tap ovTXT_OcorrenciaTipo", "wait 300", "pick LV_Itens 0",
                 "tap ovTXT_OcorrenciaDegenerativa", "wait 300", "pick LV_Itens 0", "type ovTXT_OcorrenciaPerda 10", "tap ovBTN_OcorrenciaSalvar", "wait 1000", "screen"
             });
@@ -129,6 +129,9 @@ namespace CRM.Tests
             Assert.Matches(@"ListView #ovLV_Pedido \(1 rows\)\n\s+0 .*Produtor Alfa \| Status: APROVADO \|.*Valor monetario\(R\$\): 50,000", saida);
             Assert.Equal(1L, Escalar(dados, "SELECT COUNT(*) FROM PEDIDO P JOIN ITEMPEDIDO I USING (IDPEDIDO) JOIN ATENDIMENTO A USING (IDATENDIMENTO) WHERE A.IDPARCEIRO = 100 AND P.IDLOCALFATURAMENTO = 100 AND P.IDTIPONEGOCIACAO = 200 AND P.IDCONDICAODEPAGAMENTO = 200 AND I.IDPRODUTO = 200 AND CAST(I.QUANTIDADE AS REAL) = 5 AND I.IDITEMTABELADEPRECO = 200"));
             Assert.Equal(1L, Escalar(dados, "SELECT COUNT(*) FROM PLANTIOCOLHEITA PC JOIN ATENDIMENTO A USING (IDATENDIMENTO) WHERE A.IDPARCEIRO = 100 AND PC.IDVARIEDADE = 200 AND PC.IDSAFRA = 100 AND CAST(PC.AREA AS REAL) = 20"));
+            // the occurrence's form holds the fields its class uses, not the other version's spinners
+            var ocorrencia = saida.Substring(saida.IndexOf("activity: com.pelnedex.crm.activities.ocorrenciaidentificada.OcorrenciaIdentificadaActivity"));
+            Assert.DoesNotContain("Spinner", ocorrencia.Substring(0, ocorrencia.IndexOf("activity:", 1)));
             Assert.Matches(@"ListView #ovLV_OcorrenciaIdentificada \(1 rows\)\n\s+0 .*\| Propriedade: Sitio Alfa - Fazenda Alfa \| Ocorrência degenerativa: Lagarta \|", saida);
             Assert.Equal(1L, Escalar(dados, "SELECT COUNT(*) FROM OCORRENCIAIDENTIFICADA WHERE IDVINCULOIMOBILIARIO = 100 AND IDOCORRENCIADEGENERATIVA = 100"));
         }
@@ -266,6 +269,8 @@ namespace CRM.Tests
             }).ToArray());
 
             Assert.Contains("#txt_produto error=\"Campo obrigatório\"", saida);
+            // the product's pick and the area typed set the quantities' decimals (their views cast as CustomFormEditText)
+            Assert.DoesNotContain("error:", saida);
             Assert.Matches(@"ListView #ovLV_InsumoAplicado \(1 rows\)\n\s+0 Safra 26/27 \| 10,00 \| 2,00 \|.*\| Soja BRS 100 \|", saida);
             Assert.Equal(1L, Escalar(dados, "SELECT COUNT(*) FROM INSUMOAPLICADO I JOIN ATENDIMENTO A USING (IDATENDIMENTO) WHERE A.IDPARCEIRO = 100 AND I.IDPRODUTO = 200 AND I.IDSAFRA = 100 AND CAST(I.QUANTIDADE AS REAL) = 2 AND CAST(I.QUANTIDADETOTAL AS REAL) = 20"));
         }
@@ -276,10 +281,11 @@ namespace CRM.Tests
             var (dados, saida) = Executar(NovaVisita.Concat(new[]
             {
                 "menu menu_salvar", "pick LV_Atendimento 0", "menu menu_planos_cultivo", "wait 1000", "menu menu_novo_atendimento", "wait 1000",
-                "tap txt_Safra", "wait 500", "pick LV_Itens 0", "tap txt_Propriedade", "wait 500", "pick LV_Itens 0", "tap txt_Area", "wait 500", "pick LV_Itens 0",
-                "menu action_save", "screen", "type txt_ProdutividadePrevista 60", "menu action_save", "wait 1000", "screen"
+                "tap txt_Safra", "wait 500", "pick LV_Itens 0", "tap txt_Propriedade", "wait 500", "pick LV_Itens 0", "menu action_save", "screen",
+                "tap txt_Area", "wait 500", "pick LV_Itens 0", "menu action_save", "screen", "type txt_ProdutividadePrevista 60", "menu action_save", "wait 1000", "screen"
             }).ToArray());
 
+            Assert.Contains("#txt_Area error=\"Campo obrigatório\"", saida);
             Assert.Contains("#txt_ProdutividadePrevista error=\"Campo obrigatório\"", saida);
             Assert.Matches(@"ListView #ovLV_planocultivo \(1 rows\)\n\s+0 Safra 26/27 \| 20.00 \| Sitio Alfa \|", saida);
             Assert.Equal(1L, Escalar(dados, "SELECT COUNT(*) FROM TALHAO T JOIN ATENDIMENTO A USING (IDATENDIMENTO) WHERE A.IDPARCEIRO = 100 AND T.IDTALHAOFISICO = 300 AND T.IDSAFRA = 100 AND CAST(T.AREA AS REAL) = 20 AND CAST(T.PRODUTIVIDADEPREVISTA AS REAL) = 60"));

@@ -135,12 +135,13 @@ namespace CRM.Tests
                 "menu mnu_campodemonstrativo_novo", "tap ovTXT_Parceiro", "tap \"Produtor Semente\"", "tap ovTXT_Propriedade", "pick LV_Itens 0", "tap ovTXT_Safra", "pick LV_Itens 0",
                 "type ovTXT_AreaCampoDemonstrativo 10", "menu m_Salvar"
             };
-            // the first saved with nothing filled: the required field's message
-            var (dados, saida) = Executar(new[] { "tap \"Campo demonstrativo\"", "menu mnu_campodemonstrativo_novo", "menu m_Salvar", "screen" }.Concat(campo.Skip(1)).Concat(campo).Concat(new[] { "screen", "back",
+            // the first saved with nothing filled, then with the area alone: the required fields' messages
+            var (dados, saida) = Executar(new[] { "tap \"Campo demonstrativo\"", "menu mnu_campodemonstrativo_novo", "menu m_Salvar", "screen", "type ovTXT_AreaCampoDemonstrativo 10", "menu m_Salvar", "screen" }.Concat(campo.Skip(1)).Concat(campo).Concat(new[] { "screen", "back",
                 "tap \"Avaliações de campo demonstrativo\"", "pick ovLV_ListagemAvaliacoesCampoDemonstrativo 0", "pick viewpager 1",
                 "type ovTXT_Resposta0 Boa germinação", "menu IMenuCampoDemonstrativoFinalizarPesquisa", "screen" }).ToArray());
 
             Assert.Contains("#ovTXT_AreaCampoDemonstrativo error=\"Campo obrigatório\"", saida);
+            Assert.Contains("#ovTXT_Parceiro error=\"Campo obrigatório\"", saida);
             Assert.Contains("ListView #ovLV_ListagemCampoDemonstrativo (3 rows)", saida);
             Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(saida, @"\d+CD \| Rascunho \| Produtor Semente \| Ana \| Propriedade semente \| 10\.00 \| Safra 2026/27").Count);
             Assert.Contains("toast: \"Avaliação gravada.\"", saida);

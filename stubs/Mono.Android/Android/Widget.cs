@@ -467,6 +467,8 @@ namespace Android.Widget
         }
         public override void AddView(View child, int index)
         {
+            // like Android's group, a button without an id gets a generated one, so its check is reported by id
+            if (child is RadioButton noId && noId.Id == NoId) noId.Id = GenerateViewId();
             base.AddView(child, index);
             if (child is RadioButton rb && rb.Checked) checkedId = rb.Id;
         }

@@ -109,10 +109,13 @@ namespace CRM.Tests
         [Fact]
         public void FormuladorCalculaEMostraAFormula()
         {
-            var (_, saida) = Executar("tap \"Formulador\"", "menu action_novo_formulador", "tap ovTXT_Cidade", "screen", "pick LV_Itens 0", "tap ovTXT_Produtor", "pick LV_Itens 0",
+            var (_, saida) = Executar("tap \"Formulador\"", "tap \"Cidade\"", "screen", "menu action_novo_formulador", "tap ovTXT_Cidade", "screen", "pick LV_Itens 0", "tap ovTXT_Produtor", "pick LV_Itens 0",
                 "tap ovTXT_Local", "pick LV_Itens 0", "tap ovRB_CIF", "type ovTXT_N 10", "type ovTXT_P 20", "type ovTXT_K 10", "tap ovBTN_Resultado", "dialog Sim",
                 "wait 5000 FormuladorResultadoInicialActivity", "screen", "pick ovLV_FormuladorSeletor 0", "pick ovLV_FormuladorSeletor 0", "screen");
 
+            // the list's filter: the city button unticks "Clientes" (one group) and the search turns to cities
+            Assert.Contains("RadioButton #RBT_Clientes \"Clientes\" [unchecked]", saida);
+            Assert.Contains("TextView #ovLB_Busca \"Cidade\"", saida);
             // the city picker: description - state
             Assert.Matches(@"ListView #LV_Itens \(1 rows\)\n\s+0 Londrina - PR\n", saida);
             Assert.Matches(@"ListView #ovLV_FormuladorSeletor \(1 rows\)\n\s+0 Matriz \|", saida);

@@ -87,12 +87,15 @@ namespace CRM.Tests
             var local = new[] { "menu mnu_locais", "menu ovMI_Novo", "type ovTXT_Descricao Fazenda Nova", "type ovTXT_Endereco Estrada Nova 2", "menu MenuLocal_Salvar", "back", "menu mnu_salvar" };
             var (dados, saida) = Executar(new[] { "tap \"Parceiro\"", "menu menu_incluir", "menu mnu_salvar", "screen",
                 "tap ovRB_PessoaFisica", "type ovTXT_Nome Produtor Novo", "type ovTXT_Cpf 52998224725" }.Concat(local)
-                .Concat(new[] { "menu menu_incluir", "tap ovRB_PessoaJuridica", "type ovTXT_Nome Empresa Nova", "type ovTXT_Cnpj 11444777000161" }).Concat(local).Append("screen").ToArray());
+                .Concat(new[] { "menu menu_incluir", "tap ovRB_PessoaFisica", "tap ovRB_PessoaJuridica", "type ovTXT_Nome Empresa Nova", "type ovTXT_Cnpj 11444777000161" }).Concat(local).Append("screen").ToArray());
 
             Assert.Contains("Parceiro sem local cadastrado.", saida);
             Assert.Matches(@"ListView #ovLV_Parceiro \(5 rows\)(\n\s+\d .*)*\n\s+\d Empresa Nova\n", saida);
             Assert.Matches(@"ListView #ovLV_Parceiro \(5 rows\)(\n\s+\d .*)*\n\s+\d Produtor Novo\n", saida);
             Assert.Equal(2L, Escalar(dados, "SELECT COUNT(*) FROM PARCEIRO P JOIN LOCAL L ON L.IDLOCAL = P.IDLOCALPADRAO WHERE P.NOME IN ('Produtor Novo', 'Empresa Nova') AND L.DESCRICAO = 'Fazenda Nova'"));
+            // each saved as the type ticked last (one group: "Jurídica" unticks "Física")
+            Assert.Equal(2L, Escalar(dados, "SELECT COUNT(*) FROM PARCEIRO P LEFT JOIN PESSOAFISICA PF ON PF.IDPESSOAFISICA = P.IDPARCEIRO LEFT JOIN PESSOAJURIDICA PJ ON PJ.IDPESSOAJURIDICA = P.IDPARCEIRO " +
+                "WHERE (P.NOME = 'Produtor Novo' AND CAST(P.TIPOPESSOA AS REAL) = 1 AND PF.CPF = '52998224725') OR (P.NOME = 'Empresa Nova' AND CAST(P.TIPOPESSOA AS REAL) = 0 AND PJ.CGC = '11444777000161')"));
         }
 
         [Fact]

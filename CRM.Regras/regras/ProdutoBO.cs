@@ -172,27 +172,6 @@ namespace CRM.Regras.regras
             return Task.Run(() => ProdutoDAO.GetListAtivosPorDescricaoAsync(Descricao, Limite)).GetAwaiter().GetResult();
         }
 
-#if PRODUTOBO_OUTRA_VERSAO
-        // Second copy of GetAsync(long, bool, bool) (from h-app-pv); the one built is above.
-        /// <summary>
-        /// The product as GetAsync(IDProduto, CarregaDependencias) reads it; with
-        /// CarregaUnidadesDeMedida its units of measure (stock and sale) come with it even when
-        /// the other dependencies are not read.
-        /// </summary>
-        public async Task<Produto> GetAsync(long IDProduto, bool CarregaDependencias, bool CarregaUnidadesDeMedida)
-        {
-            var Produto = await GetAsync(IDProduto, CarregaDependencias);
-            if (Produto == null || CarregaDependencias || !CarregaUnidadesDeMedida)
-                return Produto;
-            var UnidadeDeMedidaDAO = new UnidadeDeMedidaDAO(TransactionDB, Controller);
-            if (Produto.IDUnidadeDeMedida != null)
-                Produto.UnidadeDeMedidaEntidade = await UnidadeDeMedidaDAO.GetGenericAsync(Produto.IDUnidadeDeMedida.Value);
-            if (Produto.IDUnidadeDeMedidaVenda != null)
-                Produto.UnidadeDeMedidaVendaEntidade = await UnidadeDeMedidaDAO.GetGenericAsync(Produto.IDUnidadeDeMedidaVenda.Value);
-            return Produto;
-        }
-#endif
-
         /// <summary>
         /// Products an order item may take (see ProdutoDAO.GetListParaItemPedidoAsync): the payment
         /// condition and its extra days bear on the table's price, not on which products it has.

@@ -41,17 +41,5 @@ namespace CRM.Regras.regras
         {
             return TalhaoFisicoDAO.GetGenericAsync(ID, CamposConsulta, CondicaoConsulta);
         }
-
-#if TALHAOFISICOBO_OUTRA_VERSAO
-        // Second copy of GetAsync(long, bool); the one built is in TalhaoFisicoBO.2.cs.
-        /// <summary>
-        /// The plot, as the screens ask for it with their dependencies flag (TalhaoFisicoDAO reads
-        /// the whole row).
-        /// </summary>
-        public Task<Talhaofisico> GetAsync(long IDTalhaoFisico, bool CarregaDependencias)
-        {
-            return TalhaoFisicoDAO.GetAsync(IDTalhaoFisico);
-        }
-#endif
     }
 }

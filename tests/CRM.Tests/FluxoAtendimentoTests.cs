@@ -208,18 +208,21 @@ namespace CRM.Tests
                 "tap ovTXT_Safra", "wait 500", "pick LV_Itens 0",
                 "tap ovTXT_Propriedade", "wait 500", "pick LV_Itens 0", "tap ovTXT_Variedade", "wait 500", "pick LV_Itens 0", "menu menu_avancar", "wait 1500",
                 "menu IdHeader_consultaRecomendacao_incluirProduto", "wait 2000", "menu action_recomendacaoProduto_confirmar", "screen",
-                "tap txt_recomendacaoProduto_produto", "wait 500", "pick LV_Itens 0",
-                "type txt_recomendacaoProduto_dosagem 2", "type txt_recomendacaoProduto_area 10", "menu action_recomendacaoProduto_confirmar", "wait 1500", "screen",
+                "tap txt_recomendacaoProduto_classeProduto", "wait 500", "pick LV_Itens 0", "tap txt_recomendacaoProduto_produto", "wait 500", "screen", "pick LV_Itens 0",
+                "type txt_recomendacaoProduto_dosagem 2", "type txt_recomendacaoProduto_area 10", "screen", "menu action_recomendacaoProduto_confirmar", "wait 1500", "screen",
                 "back", "wait 1000", "menu menu_salvar", "wait 1500", "screen"
             }).ToArray());
 
             Assert.Contains("#ovTXT_Safra error=\"Campo obrigatório\"", saida);
             Assert.Contains("#txt_recomendacaoProduto_produto error=\"Campo obrigatório\"", saida);
             Assert.Matches(@"ListView #LV_Itens \(1 rows\)\n\s+0 Sitio Alfa\n", saida);
+            // the class picked (the user's) lists its product, whose unit the dose shows
+            Assert.Matches(@"ListView #LV_Itens \(1 rows\)\n\s+0 Soja BRS 100\n", saida);
+            Assert.Contains("#label_recomendacaoProduto_dosagem \"Dosagem (ha/ha) *\"", saida);
             Assert.Matches(@"ListView #ListView_activity_recomendacao_manuten_recomendacao \(1 rows\)\n\s+0 .* \| Soja BRS 100 \|", saida);
             Assert.Matches(@"ListView #activity_consulta_recomendacoes_list \(1 rows\)\n\s+0 Safra 26/27 \| Produtor: Produtor Alfa \| .*: Sitio Alfa \|", saida);
             Assert.DoesNotContain("toast:", saida);
-            Assert.Equal(1L, Escalar(dados, "SELECT COUNT(*) FROM RECOMENDACAO R JOIN ATENDIMENTO A USING (IDATENDIMENTO) WHERE A.IDPARCEIRO = 100 AND R.IDPRODUTO = 200 AND R.IDSAFRA = 100 AND R.IDVINCULOIMOBILIARIO = 100 AND CAST(R.QUANTIDADE AS REAL) = 2 AND CAST(R.AREA AS REAL) = 10"));
+            Assert.Equal(1L, Escalar(dados, "SELECT COUNT(*) FROM RECOMENDACAO R JOIN ATENDIMENTO A USING (IDATENDIMENTO) WHERE A.IDPARCEIRO = 100 AND R.IDPRODUTO = 200 AND R.IDSAFRA = 100 AND R.IDVINCULOIMOBILIARIO = 100 AND CAST(R.QUANTIDADE AS REAL) = 2 AND CAST(R.AREA AS REAL) = 10 AND R.IDUNIDADEDEMEDIDA = 100 AND R.IDUNIDADEMEDIDAQTDEST = 100"));
         }
 
         [Fact]
@@ -382,7 +385,7 @@ namespace CRM.Tests
                 'Produto': [{'IDProduto': 200, 'Descricao': 'Soja BRS 100', 'Codigo': 'SJ-100', 'Ativo': true, 'IDGrupoEmpresarial': 1, 'IDUnidadeDeMedida': 100, 'IDUnidadeDeMedidaVenda': 100}],
                 'ClasseDeProduto': [{'IDClasseDeProduto': 200, 'Descricao': 'Sementes', 'Ativo': true, 'IDGrupoEmpresarial': 1}],
                 'ProdutoClasse': [{'IDProdutoClasse': 200, 'IDProduto': 200, 'IDClasseDeProduto': 200}],
-                'UsuarioProduto': [{'IDUsuarioProduto': 200, 'IDUsuario': 7, 'IDProduto': 200, 'IDFilial': 1, 'DataInicioVigencia': '2000-01-01T00:00:00'}],
+                'UsuarioProduto': [{'IDUsuarioProduto': 200, 'IDUsuario': 7, 'IDProduto': 200, 'IDClasseDeProduto': 200, 'IDFilial': 1, 'DataInicioVigencia': '2000-01-01T00:00:00'}],
                 'Usuarioempresa': [{'IDUsuarioempresa': 100, 'IDParceiro': 1, 'IDUsuario': 7}],
                 'TipoAnimal': [{'IDTipoAnimal': 100, 'Codigo': 1, 'Descricao': 'Bovino leiteiro'}],
                 'TipoNegociacao': [{'IDTipoNegociacao': 200, 'Descricao': 'Venda direta', 'Ativo': true, 'IDGrupoEmpresarial': 1}],

@@ -196,14 +196,19 @@ namespace com.pelnedex.crm.arquitetura.repository.recomendacao
         }
 
         /// <summary>
-        /// Every active product, by description.
+        /// Every active product, by description, with what the recommendation's product screen
+        /// reads: its class (one row a class it is in; the screen filters by the class picked) and
+        /// its unit with the unit's symbol (the dose's label and the recommendation's unit).
         /// </summary>
         public async Task<List<Produto>> findProdutosSync2()
         {
-            return await SelectAsync<Produto>(@"SELECT DISTINCT P.IDPRODUTO, P.CODIGO, P.DESCRICAO
+            return await SelectAsync<Produto>(@"SELECT DISTINCT P.IDPRODUTO, P.CODIGO, P.DESCRICAO, PC.IDCLASSEDEPRODUTO,
+                                                       P.IDUNIDADEDEMEDIDA AS IDUNIDADEDEMEDIDAPADRAO, UM.SIGLA
                                                   FROM PRODUTO P
-                                                 WHERE COALESCE(P.ATIVO, 1) = 1
-                                                 ORDER BY P.DESCRICAO") ?? new List<Produto>();
+                                                  LEFT JOIN PRODUTOCLASSE PC ON PC.IDPRODUTO = P.IDPRODUTO
+                                                  LEFT JOIN UNIDADEDEMEDIDA UM ON UM.IDUNIDADEDEMEDIDA = P.IDUNIDADEDEMEDIDA
+                                                 WHERE COALESCE(P.ATIVO, ?) = ?
+                                                 ORDER BY P.DESCRICAO", new object[] { 1, 1 }) ?? new List<Produto>();
         }
 
         public Produto findProduto(long idProduto)

@@ -131,8 +131,15 @@ namespace CRM.Tests
             Assert.Contains("sent to another app", saida);
             Assert.Contains("(Visita tecnica Fluxos)", pdfs["SOLMERA"]);
             Assert.Contains("(Produtor Fluxos)", pdfs["SOLMERA"]);
-            // the service's picture, drawn as an inline 10x10 image
+            // the service's pictures, drawn as inline 10x10 images: two a row sharing their top, the
+            // third under them, each observation (a text stands on its Y) under its picture
             Assert.Contains("BI\n/W 10\n/H 10", pdfs["SOLMERA"]);
+            float Numero(Match m, int grupo) => float.Parse(m.Groups[grupo].Value, System.Globalization.CultureInfo.InvariantCulture);
+            var imagens = Regex.Matches(pdfs["SOLMERA"], @"q \S+ 0 0 (\S+) (\S+) (\S+) cm\nBI").Select(m => (X: Numero(m, 2), Base: Numero(m, 3), Topo: Numero(m, 3) + Numero(m, 1))).ToList();
+            var observacoes = Regex.Matches(pdfs["SOLMERA"], @"1 0 0 1 \S+ (\S+) Tm\n\(Foto (\d)\)Tj").OrderBy(m => m.Groups[2].Value).Select(m => Numero(m, 1)).ToList();
+            Assert.Equal(3, imagens.Count);
+            Assert.True(imagens[0].Topo == imagens[1].Topo && imagens[1].X > imagens[0].X && imagens[2].Topo < observacoes[0], string.Join(" ", imagens));
+            Assert.All(imagens.Zip(observacoes), p => Assert.InRange(p.Second, p.First.Base - 12, p.First.Base - 1));
             Assert.Contains("(Bovino leiteiro)", pdfs["SOLMERAPecuaria"]);
             Assert.Contains("(120)", pdfs["SOLMERAPecuaria"]);
         }
@@ -274,7 +281,9 @@ namespace CRM.Tests
                 'Atendimento': [{'IDAtendimento': 100, 'DataInicio': 'HOJET08:00:00', 'horaInicio': '08:00', 'Datacadastro': 'HOJET00:00:00', 'IDFilial': 1, 'IDParceiro': 100, 'idUsuario': 7, 'IDLocal': 100},
                                 {'IDAtendimento': 101, 'DataInicio': 'HOJET09:00:00', 'horaInicio': '09:00', 'Datacadastro': 'HOJET00:00:00', 'IDFilial': 1, 'IDParceiro': 100, 'idUsuario': 7, 'IDLocal': 100}],
                 'Servicoatendimento': [{'idservicoatendimento': 100, 'IDAtendimento': 100, 'idservico': 100, 'IDVinculoImobiliario': 100, 'idsafra': 100, 'Observacao': 'Lavoura vistoriada'}, {'idservicoatendimento': 101, 'IDAtendimento': 101, 'idservico': 101}],
-                'Servicoatendimentoimagem': [{'IDServicoatendimentoimagem': 100, 'IDServicoAtendimento': 100, 'Imagem': 'iVBORw0KGgoAAAANSUhEUgAAAAoAAAAKCAIAAAACUFjqAAAAEklEQVR4nGNQWOCABzGMSmNDAIQ6ZAH3vGCmAAAAAElFTkSuQmCC', 'Descricao': 'Foto'}],
+                'Servicoatendimentoimagem': [{'IDServicoatendimentoimagem': 100, 'IDServicoAtendimento': 100, 'Imagem': 'iVBORw0KGgoAAAANSUhEUgAAAAoAAAAKCAIAAAACUFjqAAAAEklEQVR4nGNQWOCABzGMSmNDAIQ6ZAH3vGCmAAAAAElFTkSuQmCC', 'Descricao': 'Foto', 'Observacao': 'Foto 1', 'Ordem': 1},
+                                             {'IDServicoatendimentoimagem': 101, 'IDServicoAtendimento': 100, 'Imagem': 'iVBORw0KGgoAAAANSUhEUgAAAAoAAAAKCAIAAAACUFjqAAAAEklEQVR4nGNQWOCABzGMSmNDAIQ6ZAH3vGCmAAAAAElFTkSuQmCC', 'Observacao': 'Foto 2', 'Ordem': 2},
+                                             {'IDServicoatendimentoimagem': 102, 'IDServicoAtendimento': 100, 'Imagem': 'iVBORw0KGgoAAAANSUhEUgAAAAoAAAAKCAIAAAACUFjqAAAAEklEQVR4nGNQWOCABzGMSmNDAIQ6ZAH3vGCmAAAAAElFTkSuQmCC', 'Observacao': 'Foto 3', 'Ordem': 3}],
                 'TipoAnimal': [{'IDTipoAnimal': 100, 'Codigo': 1, 'Descricao': 'Bovino leiteiro'}],
                 'Vistoriarebanholeiteiro': [{'IDVistoriaRebanhoLeiteiro': 100, 'IDAtendimento': 100, 'IDVinculoImobiliario': 100, 'IDTipoAnimal': 100, 'DataCadastro': 'HOJET00:00:00', 'PesoUnidadeAnimal': 450, 'Peso_Total': 45000}],
                 'Rebanholeiteiro': [{'idrebanholeiteiro': '100', 'IDVistoriaRebanhoLeiteiro': 100, 'Numeroanimais': 120}],

@@ -125,25 +125,33 @@ namespace com.pelnedex.crm.activities.relatorio
                 await Linha(pdf, "Observação", servico.observacao);
                 pdf.AvancaPonteiro(6);
 
+                // Both pictures of a row and their observations are placed from the row's top (a
+                // text stands on its Y, so an observation's Y is 10 points under the picture);
+                // drawing moves PosicaoY down to the lower of the two observations, and the next
+                // row starts 5 points under it.
                 int coluna = 0;
+                float topo = 0;
                 foreach (var imagem in servico.listServicoAtendimentoImagem ?? new List<global::com.pelnedex.crm.domain.servicoatendimentoimagem.ServicoAtendimentoImagem>())
                 {
                     if (imagem.imagem == null || imagem.imagem.Length == 0)
                         continue;
                     if (coluna == 0)
+                    {
                         await pdf.VerificaNovaPagina(pdf.PosicaoY + ALTURA_IMAGEM + 20);
+                        topo = pdf.PosicaoY;
+                    }
                     float x = coluna * (pdf.LarguraUtildaPagina / 2);
-                    pdf.AdicionaImagemXY(imagem.imagem, x, pdf.PosicaoY, LARGURA_IMAGEM, ALTURA_IMAGEM, Element.ALIGN_CENTER);
-                    pdf.AdicionaTextoXY(imagem.observacao ?? string.Empty, x, pdf.PosicaoY + ALTURA_IMAGEM + 2);
+                    pdf.AdicionaImagemXY(imagem.imagem, x, topo, LARGURA_IMAGEM, ALTURA_IMAGEM, Element.ALIGN_CENTER);
+                    pdf.AdicionaTextoXY(imagem.observacao ?? string.Empty, x, topo + ALTURA_IMAGEM + 10);
                     coluna++;
                     if (coluna == 2)
                     {
                         coluna = 0;
-                        pdf.AvancaPonteiro(ALTURA_IMAGEM + 16);
+                        pdf.AvancaPonteiro(5);
                     }
                 }
                 if (coluna != 0)
-                    pdf.AvancaPonteiro(ALTURA_IMAGEM + 16);
+                    pdf.AvancaPonteiro(5);
                 pdf.AvancaPonteiro(10);
             }
 

@@ -67,12 +67,13 @@ namespace com.pelnedex.crm
                     {
                         ContainerDadosMotivo containerDadosMotivo = await new VisualizarOportunidadeBO().GetDadosMotivoAsync(activity.IDOportunidade);
                         
-                        // When there is no reason, the early return skips callBack(true), so the
-                        // caller gets no signal on the empty path.
+                        // When there is no reason, callBack(true) is called before the early
+                        // return, so the caller still gets a signal on the empty path.
                         if (containerDadosMotivo == null)
                         {
                             ovTR_NenhumRegistro.Visibility = ViewStates.Visible;
                             ovTR_Motivo.Visibility = ViewStates.Gone;
+                            callBack(true);
                             return;
                         }
                         else
@@ -133,6 +134,7 @@ namespace com.pelnedex.crm
                 tr.LayoutParameters = (new ViewGroup.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent));//wrap content
 
                 LinearLayout ll_motivo_formacao = new LinearLayout(new Android.Views.ContextThemeWrapper(this.Context, Resource.Style.Widget_AppCompat_LinearLayout));
+                ll_motivo_formacao.Orientation = Orientation.Vertical;
 
                 TextView tv_motivo_formacao_label = new TextView(new Android.Views.ContextThemeWrapper(this.Context, Resource.Style.FontStyle_Normal_Light_Small), null, 0);
                 tv_motivo_formacao_label.LayoutParameters = (new ViewGroup.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent));//wrap content

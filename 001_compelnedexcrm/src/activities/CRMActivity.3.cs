@@ -73,12 +73,13 @@ namespace com.pelnedex.crm.activities
             {
                 if (exibirCancelar)
                 {
-                    // This Cancel button does not cancel the token, so after it the awaiting
-                    // caller resumes only when the 3-minute timeout fires.
+                    // This Cancel button cancels the token, so the awaiting caller resumes as soon
+                    // as it is pressed.
                     alertBuilder.SetNeutralButton(Resource.String.Cancelar, new EventHandler<DialogClickEventArgs>((sender, args) =>
                     {
                         ((AlertDialog)sender).Dismiss();
                         alertBuilder = null;
+                        cancellationToken.Cancel();
                     }));
                 }
                 alertBuilder.SetPositiveButton(textoEventoSim, (sender, args) =>
@@ -125,9 +126,8 @@ namespace com.pelnedex.crm.activities
         
         public async Task abreAlertaAsync(int Title, string Mensagem)
         {
-            // Same 3-minute cap as the confirmation dialog; the OK button below never cancels the
-            // token, so this task always takes the full timeout to complete even after the user
-            // has closed the alert.
+            // Same 3-minute cap as the confirmation dialog; the OK button below cancels the
+            // token, so this task completes as soon as the user presses OK.
             var cancellationToken = new System.Threading.CancellationTokenSource();
             cancellationToken.CancelAfter(TimeSpan.FromMinutes(3));
 
@@ -140,6 +140,7 @@ namespace com.pelnedex.crm.activities
             {
                 ((AlertDialog)sender).Dismiss();
                 alertBuilder = null;
+                cancellationToken.Cancel();
             }));
             
             try

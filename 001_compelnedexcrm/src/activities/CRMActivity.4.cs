@@ -421,8 +421,8 @@ namespace com.pelnedex.crm.activities
                     return;
                 }
 
-                var strOnlyNumeric = Regex.Replace(CPF, "/[a-z]/ig", "");
-                strOnlyNumeric = Regex.Replace(strOnlyNumeric, @"/\W/ig", "");
+                var strOnlyNumeric = Regex.Replace(CPF, "[a-z]", "", RegexOptions.IgnoreCase);
+                strOnlyNumeric = Regex.Replace(strOnlyNumeric, @"\W", "");
 
                 if (CPF.Equals(strOnlyNumeric))
                     maskCPF(et);
@@ -564,8 +564,8 @@ namespace com.pelnedex.crm.activities
                     return;
                 }
 
-                var strOnlyNumeric = Regex.Replace(CNPJ, "/[a-z]/ig", "");
-                strOnlyNumeric = Regex.Replace(strOnlyNumeric, @"/\W/ig", "");
+                var strOnlyNumeric = Regex.Replace(CNPJ, "[a-z]", "", RegexOptions.IgnoreCase);
+                strOnlyNumeric = Regex.Replace(strOnlyNumeric, @"\W", "");
 
                 if (CNPJ.Equals(strOnlyNumeric))
                     maskCNPJ(et);
@@ -770,7 +770,7 @@ namespace com.pelnedex.crm.activities
         }
         public static int Convert_px2dp(int px)
         {
-            return (int)Android.Util.TypedValue.ApplyDimension(Android.Util.ComplexUnitType.Px, px, Android.App.Application.Context.Resources.DisplayMetrics);
+            return (int)(px / Android.App.Application.Context.Resources.DisplayMetrics.Density);
         }
     }
 }

@@ -100,8 +100,7 @@ namespace com.pelnedex.crm.activities
                     return;
                 }
                 // The timer is created once and shared through a field. Its Elapsed handler
-                // captures this call's views and objects, so a timer left over from another dialog
-                // would refresh that dialog instead.
+                // captures this call's views and objects; closing the dialog drops it.
                 if (timerCompleteSeletorPopup == null)
                 {
                     timerCompleteSeletorPopup = new Timer();
@@ -119,18 +118,25 @@ namespace com.pelnedex.crm.activities
                             {
                                 this.RunOnUiThread(async () =>
                                 {
-                                    customTitle.FindViewById<ProgressBar>(Resource.Id.seletor_produto_progress).Visibility = Android.Views.ViewStates.Visible;
-                                    // The text is read again when the timer fires, not taken from
-                                    // the keystroke that started it, so the search uses everything
-                                    // typed during the delay.
-                                    CRMActivity.chave = convertView.FindViewById<EditText>(Resource.Id.txt_seletor).Text.Trim();
-                                    objects = await global::com.pelnedex.crm.arquitetura.repository.produto.ProdutoRepository.Instance.findProdutoPorUsuarioComTabelaDePrecoVigenteViaCondicaoDePagamentoPedidoAsync(CRMActivity.chave, global::com.pelnedex.crm.arquitetura.regras.pedido.RegraPedido.pedido.idCondicaoPagamento, global::com.pelnedex.crm.arquitetura.regras.atendimento.RegraAtendimento.atendimento.dataInicio, view.Tag == null ? default(long?) : ((JavaObject<long?>)view.Tag)?.Value);
-                                    var adapter = getArrayAdapter(this, objects);
-                                    lv.Adapter = adapter;
-                                    customTitle.FindViewById<ProgressBar>(Resource.Id.seletor_produto_progress).Visibility = Android.Views.ViewStates.Invisible;
-                                    // The empty-state panel is shown only on this search path; the
-                                    // full reload for empty text leaves it as it was.
-                                    ovEmpty.Visibility = objects.Count == 0 ? Android.Views.ViewStates.Visible : Android.Views.ViewStates.Gone;
+                                    try
+                                    {
+                                        customTitle.FindViewById<ProgressBar>(Resource.Id.seletor_produto_progress).Visibility = Android.Views.ViewStates.Visible;
+                                        // The text is read again when the timer fires, not taken from
+                                        // the keystroke that started it, so the search uses everything
+                                        // typed during the delay.
+                                        CRMActivity.chave = convertView.FindViewById<EditText>(Resource.Id.txt_seletor).Text.Trim();
+                                        objects = await global::com.pelnedex.crm.arquitetura.repository.produto.ProdutoRepository.Instance.findProdutoPorUsuarioComTabelaDePrecoVigenteViaCondicaoDePagamentoPedidoAsync(CRMActivity.chave, global::com.pelnedex.crm.arquitetura.regras.pedido.RegraPedido.pedido.idCondicaoPagamento, global::com.pelnedex.crm.arquitetura.regras.atendimento.RegraAtendimento.atendimento.dataInicio, view.Tag == null ? default(long?) : ((JavaObject<long?>)view.Tag)?.Value);
+                                        var adapter = getArrayAdapter(this, objects);
+                                        lv.Adapter = adapter;
+                                        customTitle.FindViewById<ProgressBar>(Resource.Id.seletor_produto_progress).Visibility = Android.Views.ViewStates.Invisible;
+                                        // The empty-state panel is shown only on this search path; the
+                                        // full reload for empty text leaves it as it was.
+                                        ovEmpty.Visibility = objects.Count == 0 ? Android.Views.ViewStates.Visible : Android.Views.ViewStates.Gone;
+                                    }
+                                    catch
+                                    {
+                                        customTitle.FindViewById<ProgressBar>(Resource.Id.seletor_produto_progress).Visibility = Android.Views.ViewStates.Invisible;
+                                    }
                                 });
                             }
                             catch
@@ -203,6 +209,8 @@ namespace com.pelnedex.crm.activities
 			// and navigation resume there.
 			alertDialogRef.DismissEvent += delegate
 			{
+				timerCompleteSeletorPopup?.Stop();
+				timerCompleteSeletorPopup = null;
 				view?.RequestFocus();
 			};
 			ovTXT_Seletor.OnFocusChangeListener = new TextViewFocusChangeListener(this);
@@ -270,7 +278,7 @@ namespace com.pelnedex.crm.activities
 					return;
 				}
 				// The timer is built only once per field value and is never set to null on
-				// Elapsed, so it is reused across searches until an item is clicked.
+				// Elapsed, so it is reused across searches until an item is clicked or the dialog closes.
 				if (timerCompleteSeletorPopup == null)
 				{
 					ArrayAdapter adapter = null;
@@ -285,14 +293,21 @@ namespace com.pelnedex.crm.activities
 							{
 								this.RunOnUiThread(async () =>
 								{
-									customTitle.FindViewById<ProgressBar>(Resource.Id.seletor_produto_progress).Visibility = Android.Views.ViewStates.Visible;
-									// This assigns the handler's local chave, re-read from the
-									// text box at fire time.
-									chave = convertView.FindViewById<EditText>(Resource.Id.txt_seletor).Text.Trim();
-									objects = await PedidoRepository.Instance.findProdutosSuperioresAsync(view.Tag == null ? default(long?) : ((JavaObject<long?>)view.Tag)?.Value, chave);
-									adapter = getArrayAdapter(this, objects);
-									lv.Adapter = adapter;
-									customTitle.FindViewById<ProgressBar>(Resource.Id.seletor_produto_progress).Visibility = Android.Views.ViewStates.Invisible;
+									try
+									{
+										customTitle.FindViewById<ProgressBar>(Resource.Id.seletor_produto_progress).Visibility = Android.Views.ViewStates.Visible;
+										// This assigns the handler's local chave, re-read from the
+										// text box at fire time.
+										chave = convertView.FindViewById<EditText>(Resource.Id.txt_seletor).Text.Trim();
+										objects = await PedidoRepository.Instance.findProdutosSuperioresAsync(view.Tag == null ? default(long?) : ((JavaObject<long?>)view.Tag)?.Value, chave);
+										adapter = getArrayAdapter(this, objects);
+										lv.Adapter = adapter;
+										customTitle.FindViewById<ProgressBar>(Resource.Id.seletor_produto_progress).Visibility = Android.Views.ViewStates.Invisible;
+									}
+									catch
+									{
+										customTitle.FindViewById<ProgressBar>(Resource.Id.seletor_produto_progress).Visibility = Android.Views.ViewStates.Invisible;
+									}
 								});
 							}
 							catch
@@ -322,6 +337,11 @@ namespace com.pelnedex.crm.activities
 			{
 				timerCompleteSeletorPopup = null;
 				limpaJanela();
+			};
+			alertDialogRef.DismissEvent += delegate
+			{
+				timerCompleteSeletorPopup?.Stop();
+				timerCompleteSeletorPopup = null;
 			};
 			lv.ItemSelected += delegate (object sender, AdapterView.ItemSelectedEventArgs e)
 			{
@@ -417,13 +437,20 @@ namespace com.pelnedex.crm.activities
                             {
                                 this.RunOnUiThread(async () =>
                                 {
-                                    customTitle.FindViewById<ProgressBar>(Resource.Id.seletor_produto_progress).Visibility = Android.Views.ViewStates.Visible;
-                                    var tupla = view.Tag == null ? null : ((JavaObject<Tuple<long?, long?>>)view.Tag)?.Value;
-                                    objects = await global::com.pelnedex.crm.arquitetura.repository.pedido.PedidoRepository.Instance.findProdutosDoVendedor_ConsultaProdutoAsync(dataReferencia: CRM.DAO.Contexto.Instance.DataHoraAtual.Date, idCidade: tupla?.Item1, idVendedor: tupla?.Item2, filterBySuperiores: false, chave: chave);
-                                    adapter = getArrayAdapter(this, objects);
-                                    lv.Adapter = adapter;
-                                    adapter.NotifyDataSetChanged();
-                                    customTitle.FindViewById<ProgressBar>(Resource.Id.seletor_produto_progress).Visibility = Android.Views.ViewStates.Invisible;
+                                    try
+                                    {
+                                        customTitle.FindViewById<ProgressBar>(Resource.Id.seletor_produto_progress).Visibility = Android.Views.ViewStates.Visible;
+                                        var tupla = view.Tag == null ? null : ((JavaObject<Tuple<long?, long?>>)view.Tag)?.Value;
+                                        objects = await global::com.pelnedex.crm.arquitetura.repository.pedido.PedidoRepository.Instance.findProdutosDoVendedor_ConsultaProdutoAsync(dataReferencia: CRM.DAO.Contexto.Instance.DataHoraAtual.Date, idCidade: tupla?.Item1, idVendedor: tupla?.Item2, filterBySuperiores: false, chave: chave);
+                                        adapter = getArrayAdapter(this, objects);
+                                        lv.Adapter = adapter;
+                                        adapter.NotifyDataSetChanged();
+                                        customTitle.FindViewById<ProgressBar>(Resource.Id.seletor_produto_progress).Visibility = Android.Views.ViewStates.Invisible;
+                                    }
+                                    catch
+                                    {
+                                        customTitle.FindViewById<ProgressBar>(Resource.Id.seletor_produto_progress).Visibility = Android.Views.ViewStates.Invisible;
+                                    }
                                 });
                             }
                             catch
@@ -505,20 +532,26 @@ namespace com.pelnedex.crm.activities
                 {
                     this.RunOnUiThread(async () =>
                     {
-                        // This branch has no try/catch, so a failed load leaves the progress bar
-                        // visible.
-                        customTitle.FindViewById<ProgressBar>(Resource.Id.seletor_produto_progress).Visibility = Android.Views.ViewStates.Visible;
+                        // A failed load hides the progress bar in the catch below.
+                        try
+                        {
+                            customTitle.FindViewById<ProgressBar>(Resource.Id.seletor_produto_progress).Visibility = Android.Views.ViewStates.Visible;
 
-                        // The cast has no null-conditional operator, so a Tag of any other type
-                        // throws here.
-                        var tupla = view.Tag == null ? null : ((JavaObject<Tuple<long?, long?>>)view.Tag).Value;
-                        objects = await PedidoRepository.Instance.findProdutosDoVendedor_ConsultaProdutoAsync(dataReferencia: CRM.DAO.Contexto.Instance.DataHoraAtual.Date, idCidade: tupla?.Item1, idVendedor: tupla?.Item2, filterBySuperiores: false, chave: chave);
+                            // The cast has no null-conditional operator, so a Tag of any other type
+                            // throws here.
+                            var tupla = view.Tag == null ? null : ((JavaObject<Tuple<long?, long?>>)view.Tag).Value;
+                            objects = await PedidoRepository.Instance.findProdutosDoVendedor_ConsultaProdutoAsync(dataReferencia: CRM.DAO.Contexto.Instance.DataHoraAtual.Date, idCidade: tupla?.Item1, idVendedor: tupla?.Item2, filterBySuperiores: false, chave: chave);
 
-                        lv.Adapter = getArrayAdapter(this, objects);
+                            lv.Adapter = getArrayAdapter(this, objects);
 
-                        // Gone is used here, while the failure path uses Invisible; the title
-                        // layout may shift between the two.
-                        customTitle.FindViewById<ProgressBar>(Resource.Id.seletor_produto_progress).Visibility = Android.Views.ViewStates.Gone;
+                            // Gone is used here, while the failure path uses Invisible; the title
+                            // layout may shift between the two.
+                            customTitle.FindViewById<ProgressBar>(Resource.Id.seletor_produto_progress).Visibility = Android.Views.ViewStates.Gone;
+                        }
+                        catch
+                        {
+                            customTitle.FindViewById<ProgressBar>(Resource.Id.seletor_produto_progress).Visibility = Android.Views.ViewStates.Invisible;
+                        }
                     });
                     return;
                 }
@@ -541,17 +574,24 @@ namespace com.pelnedex.crm.activities
                             {
                                 this.RunOnUiThread(async () =>
                                 {
-                                    customTitle.FindViewById<ProgressBar>(Resource.Id.seletor_produto_progress).Visibility = Android.Views.ViewStates.Visible;
+                                    try
+                                    {
+                                        customTitle.FindViewById<ProgressBar>(Resource.Id.seletor_produto_progress).Visibility = Android.Views.ViewStates.Visible;
 
-                                    // The shared chave field is refreshed from the text box so the
-                                    // query matches what is on screen when the timer fires.
-                                    chave = ovTXT_Seletor.Text.Trim();
-                                    var tupla = view.Tag == null ? null : ((JavaObject<Tuple<long?, long?>>)view.Tag).Value;
-                                    objects = await PedidoRepository.Instance.findProdutosDoVendedor_ConsultaProdutoAsync(dataReferencia: CRM.DAO.Contexto.Instance.DataHoraAtual.Date, idCidade: tupla?.Item1, idVendedor: tupla?.Item2, filterBySuperiores: false, chave: chave);
-                                    adapter = getArrayAdapter(this, objects);
-                                    lv.Adapter = adapter;
+                                        // The shared chave field is refreshed from the text box so the
+                                        // query matches what is on screen when the timer fires.
+                                        chave = ovTXT_Seletor.Text.Trim();
+                                        var tupla = view.Tag == null ? null : ((JavaObject<Tuple<long?, long?>>)view.Tag).Value;
+                                        objects = await PedidoRepository.Instance.findProdutosDoVendedor_ConsultaProdutoAsync(dataReferencia: CRM.DAO.Contexto.Instance.DataHoraAtual.Date, idCidade: tupla?.Item1, idVendedor: tupla?.Item2, filterBySuperiores: false, chave: chave);
+                                        adapter = getArrayAdapter(this, objects);
+                                        lv.Adapter = adapter;
 
-                                    customTitle.FindViewById<ProgressBar>(Resource.Id.seletor_produto_progress).Visibility = Android.Views.ViewStates.Gone;
+                                        customTitle.FindViewById<ProgressBar>(Resource.Id.seletor_produto_progress).Visibility = Android.Views.ViewStates.Gone;
+                                    }
+                                    catch
+                                    {
+                                        customTitle.FindViewById<ProgressBar>(Resource.Id.seletor_produto_progress).Visibility = Android.Views.ViewStates.Invisible;
+                                    }
                                 });
                             }
                             catch

@@ -67,8 +67,8 @@ namespace com.pelnedex.crm.activities
 
         /// <summary>
         /// Opens a search pop-up whose list is filled by function, called with the current search
-        /// term. Only one pop-up may be open at a time: alertDialogRef stays set until OK or Limpar
-        /// clears it, and while it is set this method returns without doing anything.
+        /// term. Only one pop-up may be open at a time: alertDialogRef stays set until the pop-up
+        /// is closed, and while it is set this method returns without doing anything.
         /// </summary>
         private void OnSearch(View view, string titulo, Func<string, IList> function)
         {
@@ -107,11 +107,18 @@ namespace com.pelnedex.crm.activities
                         {
                             RunOnUiThread(() =>
                             {
-                                lv = convertView.FindViewById<ListView>(Resource.Id.lvSeletor);
-                                customTitle.FindViewById<ProgressBar>(Resource.Id.progressBar1).Visibility = ViewStates.Visible;
-                                objects = function(chave);
-                                lv.Adapter = getArrayAdapter(this, objects);
-                                customTitle.FindViewById<ProgressBar>(Resource.Id.progressBar1).Visibility = ViewStates.Invisible;
+                                try
+                                {
+                                    lv = convertView.FindViewById<ListView>(Resource.Id.lvSeletor);
+                                    customTitle.FindViewById<ProgressBar>(Resource.Id.progressBar1).Visibility = ViewStates.Visible;
+                                    objects = function(chave);
+                                    lv.Adapter = getArrayAdapter(this, objects);
+                                    customTitle.FindViewById<ProgressBar>(Resource.Id.progressBar1).Visibility = ViewStates.Invisible;
+                                }
+                                catch
+                                {
+                                    customTitle.FindViewById<ProgressBar>(Resource.Id.progressBar1).Visibility = ViewStates.Invisible;
+                                }
                             });
                         }
                         catch
@@ -152,20 +159,27 @@ namespace com.pelnedex.crm.activities
                                 {
                                     RunOnUiThread(() =>
                                     {
-                                        customTitle.FindViewById<ProgressBar>(Resource.Id.progressBar1).Visibility = ViewStates.Visible;
+                                        try
+                                        {
+                                            customTitle.FindViewById<ProgressBar>(Resource.Id.progressBar1).Visibility = ViewStates.Visible;
 
-                                        objects = function(chave);
+                                            objects = function(chave);
 
-                                        if (objects == null)
-                                            objects = new List<object>();
+                                            if (objects == null)
+                                                objects = new List<object>();
 
-                                        adapter = getArrayAdapter(this, objects);
+                                            adapter = getArrayAdapter(this, objects);
 
-                                        lv.Adapter = adapter;
+                                            lv.Adapter = adapter;
 
-                                        adapter.NotifyDataSetChanged();
+                                            adapter.NotifyDataSetChanged();
 
-                                        customTitle.FindViewById<ProgressBar>(Resource.Id.progressBar1).Visibility = ViewStates.Invisible;
+                                            customTitle.FindViewById<ProgressBar>(Resource.Id.progressBar1).Visibility = ViewStates.Invisible;
+                                        }
+                                        catch (System.Exception)
+                                        {
+                                            customTitle.FindViewById<ProgressBar>(Resource.Id.progressBar1).Visibility = ViewStates.Invisible;
+                                        }
                                     });
                                 }
                                 catch (System.Exception)
@@ -205,6 +219,7 @@ namespace com.pelnedex.crm.activities
                 builderWithItems.SetView(convertView);
                 builderWithItems.SetCustomTitle(customTitle);
                 alertDialogRef = builderWithItems.Show();
+                alertDialogRef.DismissEvent += delegate { alertDialogRef = null; };
                 // Choosing an item drops the timer reference, so the next pop-up starts with a new
                 // timer, and calls limpaJanela.
                 lv.ItemClick += delegate
@@ -256,11 +271,18 @@ namespace com.pelnedex.crm.activities
                             // reload finishes after this handler has already returned.
                             RunOnUiThread(async () =>
                             {
-                                lv = convertView.FindViewById<ListView>(Resource.Id.lvSeletor);
-                                customTitle.FindViewById<ProgressBar>(Resource.Id.progressBar1).Visibility = ViewStates.Visible;
-                                objects = await function(chave);
-                                lv.Adapter = getArrayAdapter(this, objects);
-                                customTitle.FindViewById<ProgressBar>(Resource.Id.progressBar1).Visibility = ViewStates.Invisible;
+                                try
+                                {
+                                    lv = convertView.FindViewById<ListView>(Resource.Id.lvSeletor);
+                                    customTitle.FindViewById<ProgressBar>(Resource.Id.progressBar1).Visibility = ViewStates.Visible;
+                                    objects = await function(chave);
+                                    lv.Adapter = getArrayAdapter(this, objects);
+                                    customTitle.FindViewById<ProgressBar>(Resource.Id.progressBar1).Visibility = ViewStates.Invisible;
+                                }
+                                catch
+                                {
+                                    customTitle.FindViewById<ProgressBar>(Resource.Id.progressBar1).Visibility = ViewStates.Invisible;
+                                }
                             });
                         }
                         catch
@@ -292,17 +314,24 @@ namespace com.pelnedex.crm.activities
                                 {
                                     RunOnUiThread(async () =>
                                     {
-                                        customTitle.FindViewById<ProgressBar>(Resource.Id.progressBar1).Visibility = ViewStates.Visible;
+                                        try
+                                        {
+                                            customTitle.FindViewById<ProgressBar>(Resource.Id.progressBar1).Visibility = ViewStates.Visible;
 
-                                        objects = await function(chave);
+                                            objects = await function(chave);
 
-                                        adapter = getArrayAdapter(this, objects ?? new List<object>());
+                                            adapter = getArrayAdapter(this, objects ?? new List<object>());
 
-                                        lv.Adapter = adapter;
+                                            lv.Adapter = adapter;
 
-                                        adapter.NotifyDataSetChanged();
+                                            adapter.NotifyDataSetChanged();
 
-                                        customTitle.FindViewById<ProgressBar>(Resource.Id.progressBar1).Visibility = ViewStates.Invisible;
+                                            customTitle.FindViewById<ProgressBar>(Resource.Id.progressBar1).Visibility = ViewStates.Invisible;
+                                        }
+                                        catch (System.Exception)
+                                        {
+                                            customTitle.FindViewById<ProgressBar>(Resource.Id.progressBar1).Visibility = ViewStates.Invisible;
+                                        }
                                     });
                                 }
                                 catch (System.Exception)
@@ -336,6 +365,7 @@ namespace com.pelnedex.crm.activities
                 builderWithItems.SetView(convertView);
                 builderWithItems.SetCustomTitle(customTitle);
                 alertDialogRef = builderWithItems.Show();
+                alertDialogRef.DismissEvent += delegate { alertDialogRef = null; };
                 lv.ItemClick += delegate
                 {
                     timerCompleteSeletorPopup = null;
@@ -486,32 +516,39 @@ namespace com.pelnedex.crm.activities
                                 {
                                     RunOnUiThread(async () =>
                                     {
-                                        customTitle.FindViewById<ProgressBar>(Resource.Id.progressBar1).Visibility = ViewStates.Visible;
-
-                                        switch (tela)
+                                        try
                                         {
-                                            case SeletorProdutoTela.CAMPANHATROCA:
-                                                objects = CampanhaTrocaRepository.Instance.GetProdutosDisponiveisPorCampanhaTroca(parametros[0], parametros[1], chave);
-                                                break;
-                                            case SeletorProdutoTela.PRODUTOS_SUPERIORES:
-                                                objects = await PedidoRepository.Instance.findProdutosSuperioresAsync(view.Tag == null ? null : ((JavaObject<long?>)view.Tag)?.Value);
-                                                break;
-                                            case SeletorProdutoTela.PRODUTOS_VENDEDOR:
-                                                var tagget = view.Tag != null ? ((JavaObject<Tuple<long?, long?>>)view.Tag)?.Value : null;
-                                                // Only in the delayed search does the seller query
-                                                // receive chave, so the seller's products are
-                                                // filtered by the typed term only after the pause.
-                                                objects = await PedidoRepository.Instance.findProdutosDoVendedor_ConsultaProdutoAsync(Contexto.Instance.DataHoraAtual.Date, tagget.Item1, false, tagget.Item2, chave);
-                                                break;
+                                            customTitle.FindViewById<ProgressBar>(Resource.Id.progressBar1).Visibility = ViewStates.Visible;
+
+                                            switch (tela)
+                                            {
+                                                case SeletorProdutoTela.CAMPANHATROCA:
+                                                    objects = CampanhaTrocaRepository.Instance.GetProdutosDisponiveisPorCampanhaTroca(parametros[0], parametros[1], chave);
+                                                    break;
+                                                case SeletorProdutoTela.PRODUTOS_SUPERIORES:
+                                                    objects = await PedidoRepository.Instance.findProdutosSuperioresAsync(view.Tag == null ? null : ((JavaObject<long?>)view.Tag)?.Value);
+                                                    break;
+                                                case SeletorProdutoTela.PRODUTOS_VENDEDOR:
+                                                    var tagget = view.Tag != null ? ((JavaObject<Tuple<long?, long?>>)view.Tag)?.Value : null;
+                                                    // Only in the delayed search does the seller query
+                                                    // receive chave, so the seller's products are
+                                                    // filtered by the typed term only after the pause.
+                                                    objects = await PedidoRepository.Instance.findProdutosDoVendedor_ConsultaProdutoAsync(Contexto.Instance.DataHoraAtual.Date, tagget.Item1, false, tagget.Item2, chave);
+                                                    break;
+                                            }
+
+                                            adapter = getArrayAdapter(this, objects);
+
+                                            lv.Adapter = adapter;
+
+                                            adapter.NotifyDataSetChanged();
+
+                                            customTitle.FindViewById<ProgressBar>(Resource.Id.progressBar1).Visibility = ViewStates.Invisible;
                                         }
-
-                                        adapter = getArrayAdapter(this, objects);
-
-                                        lv.Adapter = adapter;
-
-                                        adapter.NotifyDataSetChanged();
-
-                                        customTitle.FindViewById<ProgressBar>(Resource.Id.progressBar1).Visibility = ViewStates.Invisible;
+                                        catch
+                                        {
+                                            customTitle.FindViewById<ProgressBar>(Resource.Id.progressBar1).Visibility = ViewStates.Invisible;
+                                        }
                                     });
                                 }
                                 catch
@@ -548,6 +585,7 @@ namespace com.pelnedex.crm.activities
                 builderWithItems.SetView(convertView);
                 builderWithItems.SetCustomTitle(customTitle);
                 alertDialogRef = builderWithItems.Show();
+                alertDialogRef.DismissEvent += delegate { alertDialogRef = null; };
 
                 lv.ItemClick += delegate
                 {

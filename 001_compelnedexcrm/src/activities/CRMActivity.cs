@@ -156,7 +156,7 @@ namespace com.pelnedex.crm.activities
 
 											// Yields between items so a long list does not hold
 											// the UI thread in one stretch.
-											await Task.Delay(1).ConfigureAwait(false);
+											await Task.Delay(1);
 										}
 
 										((BaseAdapter)lv.Adapter).NotifyDataSetChanged();
@@ -270,8 +270,8 @@ namespace com.pelnedex.crm.activities
 					}
 					else
 					{
-						// With a sub-selector present the list gets no adapter here; the spinner
-						// handler below then casts lv.Adapter.
+						// With a sub-selector present the list gets its adapter in the sub-selector
+						// block below.
 						if (objectsSubSeletor == null)
 						{
 							if (objects.Count > 5)
@@ -315,6 +315,7 @@ namespace com.pelnedex.crm.activities
 						line.Visibility = ViewStates.Visible;
 						spinner.Visibility = ViewStates.Visible;
 						spinner.Adapter = getArrayAdapter(this, objectsSubSeletor, null);
+						lv.Adapter = getArrayAdapter(this, objects, Resource.Layout.window_pedido_seletor_itens2);
 						spinner.ItemSelected += (s, args) =>
 						{
 							var item = (CRM.Entidades.Item)spinner.GetItemAtPosition((int)args.Id);
@@ -447,6 +448,7 @@ namespace com.pelnedex.crm.activities
 						line.Visibility = ViewStates.Visible;
 						spinner.Visibility = ViewStates.Visible;
 						spinner.Adapter = getArrayAdapter(this, objectsSubSeletor, null);
+						lv.Adapter = getArrayAdapter(this, objects, Resource.Layout.window_pedido_seletor_itens2);
 						spinner.ItemSelected += (s, args) =>
 						{
 							var item = (CRM.Entidades.Item)spinner.GetItemAtPosition((int)args.Id);
@@ -549,6 +551,7 @@ namespace com.pelnedex.crm.activities
 								spinner.Visibility = ViewStates.Gone;
 								line.Visibility = ViewStates.Visible;
 
+								var ultimoTextChange = CRM.DAO.Contexto.Instance.DataHoraAtual;
 								ovTXT_Seletor.AfterTextChanged += (s, arg) =>
 								{
 									// Criando um Task para poder dar um delay de 1 segundo.
@@ -556,7 +559,7 @@ namespace com.pelnedex.crm.activities
 									Task tarefa = Task.Delay(1000);
 
 									// recebe a data e hora do último texto que foi inserido
-									var ultimoTextChange = CRM.DAO.Contexto.Instance.DataHoraAtual;
+									ultimoTextChange = CRM.DAO.Contexto.Instance.DataHoraAtual;
 
 									// executa em task quando o delay for efetuado
 									tarefa.ContinueWith((t) =>
@@ -592,7 +595,7 @@ namespace com.pelnedex.crm.activities
 															foreach (pedidoProdutoTabela.obj_produtoTabela_list obj in objsRetorno)
 																itensLista.Add(obj);
 
-															getArrayAdapter(this, itensLista, Resource.Layout.window_pedido_seletor_itens2, view.Tag.ToString());
+															lv.Adapter = getArrayAdapter(this, itensLista, Resource.Layout.window_pedido_seletor_itens2, view.Tag.ToString());
 															break;
 														default:
 															break;
@@ -632,6 +635,7 @@ namespace com.pelnedex.crm.activities
 						line.Visibility = ViewStates.Visible;
 						spinner.Visibility = ViewStates.Visible;
 						spinner.Adapter = getArrayAdapter(this, objectsSubSeletor, null);
+						lv.Adapter = getArrayAdapter(this, objects, Resource.Layout.window_pedido_seletor_itens2);
 						spinner.ItemSelected += (s, args) =>
 						{
 							var item = (CRM.Entidades.Item)spinner.GetItemAtPosition((int)args.Id);
@@ -667,7 +671,7 @@ namespace com.pelnedex.crm.activities
 											}
 
 											var chave = DroidUtils.getDataHash(tela.GetType().Name);
-											getArrayAdapter(this, itensLista, Resource.Layout.window_pedido_seletor_itens2, view.Tag.ToString());
+											lv.Adapter = getArrayAdapter(this, itensLista, Resource.Layout.window_pedido_seletor_itens2, view.Tag.ToString());
 										}
 										ovTXT_Seletor.Enabled = true;
 									});

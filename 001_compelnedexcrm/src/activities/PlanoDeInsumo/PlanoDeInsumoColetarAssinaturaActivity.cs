@@ -88,6 +88,7 @@ namespace com.pelnedex.crm.activities.PlanoDeInsumo
             ovBTN_GerarPlanoDeInsumoAssinaturaLimpar.SetOnClickListener(new ButtonClickListener(this));
             ovBTN_GerarPlanoDeInsumoAssinaturaSalvar.SetOnClickListener(new ButtonClickListener(this));
 
+            permiteEditarAtendimentoRetroativo = RegraAtendimento.PermiteEditarAtendimentoRetroativo(RegraAtendimento.atendimento);
             controlaComponentes(fromConsultaPlanoDeInsumo);
         }
 
@@ -118,11 +119,10 @@ namespace com.pelnedex.crm.activities.PlanoDeInsumo
         }
 
         /// <summary>
-        /// Evaluated once, when the type is first used, from whatever RegraAtendimento.atendimento
-        /// holds at that moment. Later activities reuse that value even if the current atendimento
-        /// has changed.
+        /// Evaluated in OnCreate from whatever RegraAtendimento.atendimento holds when the screen
+        /// is opened.
         /// </summary>
-        private static bool permiteEditarAtendimentoRetroativo = RegraAtendimento.PermiteEditarAtendimentoRetroativo(RegraAtendimento.atendimento);
+        private static bool permiteEditarAtendimentoRetroativo;
 
         class ButtonClickListener : Java.Lang.Object, View.IOnClickListener
         {
@@ -149,8 +149,8 @@ namespace com.pelnedex.crm.activities.PlanoDeInsumo
                         // the bitmap.
                         context.assinaturaView.DrawingCacheEnabled = true;
                         context.assinatura.Save(context.assinaturaView);
-                        // Result.Ok is set even if Save caught an exception and only showed a
-                        // toast.
+                        // Result.Ok is only set when Save stored the signature.
+                        if (context.bitmapData == null) break;
                         context.SetResult(Result.Ok);
                         context.Finish();
                         break;
@@ -229,6 +229,7 @@ namespace com.pelnedex.crm.activities.PlanoDeInsumo
                 catch (Exception e)
                 {
                     DCUtils.EnviaInsights(e);
+                    activity.bitmapData = null;
                     Toast.MakeText(activity, e.Message, ToastLength.Long).Show();
                 }
             }

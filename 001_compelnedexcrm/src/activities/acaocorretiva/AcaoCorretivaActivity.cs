@@ -594,9 +594,9 @@ namespace com.pelnedex.crm.activities.acaocorretiva
                     acaoCorretiva.ListaAgendaServico = new List<AgendaServico>();
                 }
 
-                // The chosen service is appended to whatever services the action already has.
-                // IDAgenda is -1 when the action has no agenda id or it is 0.
-                if (ServicoAtendimento != null)
+                // The chosen service is appended to the services the action already has, unless it
+                // is already among them. IDAgenda is -1 when the action has no agenda id or it is 0.
+                if (ServicoAtendimento != null && !acaoCorretiva.ListaAgendaServico.Any(s => s.IDServico == ServicoAtendimento.idServico))
                 {
                     acaoCorretiva.ListaAgendaServico.Add(new AgendaServico()
                     {
@@ -634,18 +634,20 @@ namespace com.pelnedex.crm.activities.acaocorretiva
                     }
                     else
                     {
-                        // A false result from the repository shows no message and falls through to
-                        // the final return.
+                        // A false result from the repository shows no message and keeps the
+                        // screen open.
                         if (acaoCorretivaRep.InsertOrUpdateAcaoCorretiva(acaoCorretiva))
                         {
                             DCUtils.MostraMensagem(string.Empty, Resource.String.MsgDadosWifiSucesso, DCMessagePosition.Bottom);
                             return true;
                         }
+                        return false;
                     }
                 }
                 catch (Exception ex)
                 {
                     DCUtils.MostraMensagem(string.Empty, "ex.Message: " + ex.Message, DCMessagePosition.Bottom);
+                    return false;
                 }
             }
 

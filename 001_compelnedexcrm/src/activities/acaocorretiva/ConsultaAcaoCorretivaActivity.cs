@@ -218,7 +218,6 @@ namespace com.pelnedex.crm.activities.acaocorretiva
             if (concluida != null)
             {
                 parametros[0] = concluida;
-                parametros[1] = 0;
                 listAcaoCorretiva = acaoCorretivaRep.findAcoesCorretiva((decimal?)parametros[0], ovTXT_DataCadastro.Text.ParseDateTime(), (int)parametros[1], 50);
             }
             else

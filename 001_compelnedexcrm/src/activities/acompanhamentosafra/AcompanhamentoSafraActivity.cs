@@ -246,7 +246,7 @@ namespace com.pelnedex.crm.activities.acompanhamentosafra
             {
                 DCUtils.MostraMensagem(string.Empty, "ex.Message: " + ex.Message);
             }            
-            return true;
+            return false;
         }
     
         private bool Excluir()

@@ -261,9 +261,8 @@ namespace com.pelnedex.crm.activities.acompanhamentosafra
             {
                 DCUtils.MostraMensagem(msg: "ex.Message: " + ex.Message);
             }
-            // This path also returns true, so the screen closes after an exception or a false
-            // result from the repository.
-            return true;
+            // An exception or a false result from the repository keeps the screen open.
+            return false;
         }
         private bool Excluir()
         {

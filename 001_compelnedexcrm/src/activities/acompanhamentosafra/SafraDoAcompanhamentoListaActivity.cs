@@ -221,9 +221,9 @@ namespace com.pelnedex.crm.activities.acompanhamentosafra
                 parametros = param;
             }
 
-            // The fetch always asks the repository for offset 0 and 50 rows, whatever parametros
-            // holds, and replaces the list field instead of appending to it.
-            this.listSafraDoAcompanhamento = safrasDoAcompanhamentoRep.findSafraDoAcompanhamento_Acompanhamento(idAcompanhamentoSafra, 0, 50);
+            // The fetch asks the repository for 50 rows from the offset held in parametros, and
+            // replaces the list field instead of appending to it.
+            this.listSafraDoAcompanhamento = safrasDoAcompanhamentoRep.findSafraDoAcompanhamento_Acompanhamento(idAcompanhamentoSafra, Convert.ToInt32(parametros[0]), 50);
 
             return listSafraDoAcompanhamento;
         }

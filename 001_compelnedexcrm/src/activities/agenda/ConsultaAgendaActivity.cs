@@ -326,8 +326,8 @@ namespace com.pelnedex.crm.activities.agenda
 
             ListView listView = FindViewById<ListView>(Resource.Id.consultaagenda_LV_Agenda);
 
-            // When the query returns null or no rows, only the empty message is shown. The adapter
-            // is not replaced.
+            // When the query returns null or no rows, the list is cleared and the empty message is
+            // shown.
             if (agendaList != null && agendaList.Count > 0)
             {
                 listView.Adapter = new ConsultaAgendaAdapter(this, agendaList, tipoBuscaAgenda);
@@ -335,6 +335,7 @@ namespace com.pelnedex.crm.activities.agenda
             }
             else
             {
+                listView.Adapter = null;
                 ovEmptyMessage.Visibility = ViewStates.Visible;
             }
         }

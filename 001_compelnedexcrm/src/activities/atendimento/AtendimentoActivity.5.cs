@@ -83,9 +83,8 @@ namespace com.pelnedex.crm.activities.atendimento
             {
                 global::com.pelnedex.crm.domain.agenda.Agenda agenda = AgendaRepository.Instance.GetPorID((long)idAgenda);
 
-                // The agenda is dereferenced here before the null check on the next line, so a
-                // missing agenda fails at this point.
-                if ((agenda.ListaAgendaServico != null && agenda.ListaAgendaServico.Count > 0) || _fromAgenda)
+                // A missing agenda skips the comparison.
+                if (agenda != null && ((agenda.ListaAgendaServico != null && agenda.ListaAgendaServico.Count > 0) || _fromAgenda))
                 {
                     if (agenda != null)
                     {
@@ -107,7 +106,7 @@ namespace com.pelnedex.crm.activities.atendimento
                         // service screen is told to offer the agenda services, and _fromAgenda is
                         // cleared. For example, agenda services {3, 7} against visit services {3}
                         // leave {7}, so the flag is set.
-                        if (agenda.ListaAgendaServico.Select(id => id.IDServico).ToList().Except(lstAtendimentoSevicoBD.Select(id2 => id2.idServico).ToList()).ToList().Count() > 0)
+                        if (agenda.ListaAgendaServico != null && agenda.ListaAgendaServico.Select(id => id.IDServico).ToList().Except((lstAtendimentoSevicoBD ?? new List<ServicoAtendimento>()).Select(id2 => id2.idServico).ToList()).ToList().Count() > 0)
                         {
                             _fromAgenda = false;
                             InserirServicoAtendimentoActivity._servicosAgenda = true;
@@ -182,10 +181,9 @@ namespace com.pelnedex.crm.activities.atendimento
                         return false;
                     }
 
-                    // The departure time is compared by time of day alone, whatever the dates, so
-                    // a visit on a later day than departure is still rejected when its time is
-                    // earlier than the departure time.
-                    if (horaDeSaidaDaViagem.CompareTo(horaAtendimentoConvertida) > 0)
+                    // The departure time is compared only when the visit is on the departure day;
+                    // a visit on a later day may start at any time.
+                    if (dataAtendimento.Date.CompareTo(dataSaidaDaViagem) == 0 && horaDeSaidaDaViagem.CompareTo(horaAtendimentoConvertida) > 0)
                     {
                         DCUtils.MostraMensagem(DC.COR_03__TITULO_Label_ALERTA, DC.COL_33__VALIDACAO__HORA_ATENDIMENTO_ANTERIOR_HORASAIDA, DCMessagePosition.TOP);
                         return false;

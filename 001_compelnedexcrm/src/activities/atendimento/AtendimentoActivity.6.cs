@@ -187,12 +187,12 @@ namespace com.pelnedex.crm.activities.atendimento{
                     // turned on.
                     if (elementosLabelHabilitados == null)
                     {
-                        elementosLabelHabilitados = CRMActivity.FormElements.Where(s => s.Label != null && s.Label.Enabled);
+                        elementosLabelHabilitados = CRMActivity.FormElements.Where(s => s.Label != null && s.Label.Enabled).ToList();
                     }
 
                     if (elementosInputHabilitados == null)
                     {
-                        elementosInputHabilitados = CRMActivity.FormElements.Where(s => s.Input != null && s.Input.Enabled);
+                        elementosInputHabilitados = CRMActivity.FormElements.Where(s => s.Input != null && s.Input.Enabled).ToList();
                     }
 
                     foreach (var label in elementosLabelHabilitados)
@@ -520,7 +520,7 @@ namespace com.pelnedex.crm.activities.atendimento{
                 var listaCroquis = RegraCroqui.ListCroquiPontoPorPropriedadeECroqui(idPropriedade);
                 foreach (var croqui in listaCroquis)
                 {
-                    List<LatLngMaps> listLatLgn = croqui.Select(x => new LatLngMaps(Convert.ToDouble(x.latitude.Replace('.', ',')), Convert.ToDouble(x.longitude.Replace('.', ',')))).ToList();
+                    List<LatLngMaps> listLatLgn = croqui.Select(x => new LatLngMaps(Convert.ToDouble(x.latitude.Replace(',', '.'), System.Globalization.CultureInfo.InvariantCulture), Convert.ToDouble(x.longitude.Replace(',', '.'), System.Globalization.CultureInfo.InvariantCulture))).ToList();
                     // Inside the fenced polygon is always accepted. Otherwise the device may still
                     // be accepted when it lies within distanciaAtendimento of the boundary.
                     if (listLatLgn.Count > 0 && PolyUtil.ContainsLocation(latLng, listLatLgn, true))
@@ -562,7 +562,7 @@ namespace com.pelnedex.crm.activities.atendimento{
                             for (int i = 0; i < 2; i++)
                             {
                                 double headingInterval = SphericalUtil.ComputeDistanceBetween(pontos[i], pontos[i + 1]) / 100;
-                                double heading = SphericalUtil.ComputeAngleBetween(pontos[i], pontos[i + 1]);
+                                double heading = SphericalUtil.ComputeHeading(pontos[i], pontos[i + 1]);
                                 for (int j = 1; j <= 100; j++)
                                 {
                                     LatLngMaps pontoPoligono = SphericalUtil.ComputeOffset(pontos[i], headingInterval * j, heading);

@@ -32,6 +32,15 @@ namespace com.pelnedex.crm.utils
         }
 
         /// <summary>
+        /// Initial heading from "de" to "para", in degrees clockwise from north (-180..180).
+        /// </summary>
+        public static double ComputeHeading(LatLngMaps de, LatLngMaps para)
+        {
+            double lat1 = Rad(de.latitude), lat2 = Rad(para.latitude), dLng = Rad(para.longitude - de.longitude);
+            return Graus(Math.Atan2(Math.Sin(dLng) * Math.Cos(lat2), Math.Cos(lat1) * Math.Sin(lat2) - Math.Sin(lat1) * Math.Cos(lat2) * Math.Cos(dLng)));
+        }
+
+        /// <summary>
         /// The point reached from "de" after the distance (metres) along the heading (degrees
         /// clockwise from north).
         /// </summary>

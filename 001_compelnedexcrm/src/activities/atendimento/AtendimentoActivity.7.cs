@@ -92,9 +92,9 @@ namespace com.pelnedex.crm.activities.atendimento
             return "";
         }
 
-        private void SalvaERespondeQuestionarioGeralMultiplos()
+        private async void SalvaERespondeQuestionarioGeralMultiplos()
         {
-            SalvarOuAtualizar(false);
+            await SalvarOuAtualizar(false);
 
             Intent intent = new Intent(this, typeof(com.pelnedex.crm.activities.questionariogeral.ConsultaQuestionarioGeralActivity));
             StartActivityForResult(intent, 0);
@@ -340,12 +340,11 @@ namespace com.pelnedex.crm.activities.atendimento
                     arquitetura.regras.atendimento.RegraAtendimento.LimparMemoria();
 
                     FechandoActivity();
-                    // The Finish branch above does not return, so when SomenteVoltarAoMenuInicial
-                    // was set the change check below still runs after the activity has begun
-                    // closing.
+                    // The activity is closing here, so the change check below is skipped.
                     base.OnBackPressed();
                     SetResult(Result.Canceled);
                     this.Finish();
+                    return;
                 }
 
                 // && binds tighter than ||, so AlterouRegistro() is only guarded by the null

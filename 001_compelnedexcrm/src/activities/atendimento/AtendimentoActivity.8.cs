@@ -204,6 +204,7 @@ namespace com.pelnedex.crm.activities.atendimento
                 }
             }
             int diasParaVencer = 0;
+            bool haPrevencimento = false;
 
             // An empty list (not null) means no registration items exist. It can only raise the
             // "no supplier" warning, and only when the flag configuration asks for it.
@@ -262,8 +263,10 @@ namespace com.pelnedex.crm.activities.atendimento
                         // time starts one.
                         if (diasParaVencer <= QuantidadeAntesDiasVencimento)
                         {
-                            mensagemPrevencimento = string.Format(GetString(Resource.String.msg_cadastro_vencimento)) + (nome != null ? nome : "") + string.Format(GetString(Resource.String.msg_cadastro_pendente));
-
+                            if (mensagemPrevencimento == null)
+                                mensagemPrevencimento = string.Format(GetString(Resource.String.msg_cadastro_vencimento)) + (nome != null ? nome : "") + string.Format(GetString(Resource.String.msg_cadastro_pendente));
+                            if (diasParaVencer >= 1)
+                                haPrevencimento = true;
                         }
                         switch (resultado.ItemCadastro.ToString())
                         {
@@ -465,10 +468,10 @@ namespace com.pelnedex.crm.activities.atendimento
                 this.abreConfirmacao(Resource.String.atencao, mensagemVencimento, null, null, false);
             }
 
-            // Depends on diasParaVencer from the last item processed, not on any item. It stays 0
-            // on the no-records path, so the supplier message opened above is not shown a second
-            // time.
-            if (tamanhoConfiguracoes > 0 && mensagemPrevencimento != null && diasParaVencer >= 1)
+            // Depends on whether any item processed had days left in the warning window. It stays
+            // false on the no-records path, so the supplier message opened above is not shown a
+            // second time.
+            if (tamanhoConfiguracoes > 0 && mensagemPrevencimento != null && haPrevencimento)
             {
                 this.abreConfirmacao(Resource.String.atencao, mensagemPrevencimento, null, null, false);
             }

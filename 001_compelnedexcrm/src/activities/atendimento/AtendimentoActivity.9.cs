@@ -244,11 +244,10 @@ namespace com.pelnedex.crm.activities.atendimento
             string tipoAtendimentoPadraoPedidoVenda = configuracaoDAO.GetConfiguracao(DCConfiguracao.TIPO_DE_ATENDIMENTO_PADRAO_PEDIDO_VENDA)?.valor;
             // A missing configuration converts to id 0.
             tipoAtendimentoSelecionadoPedidoVenda = TipoAtendimentoRepository.Instance.GetPorID(Convert.ToInt64(tipoAtendimentoPadraoPedidoVenda));
-            // RegraAtendimento.atendimento is dereferenced here before the null check below, so a
-            // null visit throws at this line.
-            atendimentoTemPedidoVenda = new PedidoVendaRepository().ExistePedidoVendaPorAtendimento(RegraAtendimento.atendimento.idAtendimento);
+            // RegraAtendimento.atendimento is dereferenced only after the null check below.
             if (RegraAtendimento.atendimento != null)
             {
+                atendimentoTemPedidoVenda = new PedidoVendaRepository().ExistePedidoVendaPorAtendimento(RegraAtendimento.atendimento.idAtendimento);
                 if (atendimentoTemPedidoVenda)
                 {
                     if (tipoAtendimentoSelecionadoPedidoVenda != null)
@@ -351,10 +350,15 @@ namespace com.pelnedex.crm.activities.atendimento
                     };
 
                     // When the visit came from the schedule and several entries exist, no dialog
-                    // opens and ValidaMensagemNovaAgenda is not called from this branch.
+                    // opens and no entry is linked.
                     if (!aux)
                     {
                         abreConfirmacao(Resource.String.atencao, Resource.String.varias_agendas_mesma_data, yesEvents3, noEvents3);
+                    }
+                    else
+                    {
+                        result = "Não";
+                        ValidaMensagemNovaAgenda(salvandoAntecipado, result);
                     }
 
                     break;

@@ -35,6 +35,7 @@ using Microcharts.Droid;
 using OsmSharp.Math.Geo;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using static com.pelnedex.crm.arquitetura.cm.geral.DCConfiguracao;
@@ -157,9 +158,8 @@ namespace com.pelnedex.crm.activities.atendimento
         private long IDFilial { get { return Contexto.Instance.IDFilial; } }
 
         /// <summary>
-        /// True when the visit being created is not tied to a pending schedule, or when the
-        /// activity was opened with a schedule. Callers then open the target screen themselves;
-        /// otherwise the schedule flow in CriaAtendimento opens it.
+        /// True when the visit being created is not tied to a pending schedule. Callers then open
+        /// the target screen themselves; otherwise the schedule flow in CriaAtendimento opens it.
         /// </summary>
         public bool SemAgenda { get; private set; }
 
@@ -192,7 +192,7 @@ namespace com.pelnedex.crm.activities.atendimento
             #region Navegador Por Agenda
             // Entry from mandatory visits. It runs before base.OnCreate and opens the service
             // screen straight away for the given partner, forwarding the service id on the
-            // produtor. The partner id is also passed as the list position to reselect.
+            // produtor. The list is loaded without a position to reselect.
             if (!string.IsNullOrEmpty(Intent.GetStringExtra("IDServicoVisitasObrigatorias")))
             {
                 var IdParceiro = Convert.ToInt64(Intent.GetStringExtra("IDParceiro"));
@@ -200,7 +200,7 @@ namespace com.pelnedex.crm.activities.atendimento
                 Produtor produtor = new Produtor();
                 acoes = null;
                 
-                PreencheListProdutores(IDParceiroAtendimento: null, UltimaPosicao: Convert.ToInt32(IdParceiro));
+                PreencheListProdutores(IDParceiroAtendimento: null);
                 produtor = atendimentoProdutorDAO.GetProdutor(IdParceiro);
                 produtor.servicos = (decimal)IDServico;
                 // abreTela and the list refresh look up the partner through the shared current
@@ -376,10 +376,10 @@ namespace com.pelnedex.crm.activities.atendimento
                 case 2://Data de Atendimento
                     // Partners with a visit come first, newest first. The date and the stored time
                     // text are combined into one DateTime, so two visits on the same day are
-                    // ordered by time. Parsing uses the device culture, and the hour text must be
+                    // ordered by time. Parsing uses a fixed culture, and the hour text must be
                     // parseable.
                     return produtorList.OrderByDescending(x => x.dataUltimoAtendimento.HasValue)
-                        .ThenByDescending(x => x.dataUltimoAtendimento.HasValue ? DateTime.Parse(x.dataUltimoAtendimento.Value.ToString("dd/MM/yyyy") + " " + x.horaUltimoAtendimento) : x.dataUltimoAtendimento).ThenBy(x => x.nome).ToList();
+                        .ThenByDescending(x => x.dataUltimoAtendimento.HasValue ? DateTime.Parse(x.dataUltimoAtendimento.Value.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) + " " + x.horaUltimoAtendimento, CultureInfo.InvariantCulture) : x.dataUltimoAtendimento).ThenBy(x => x.nome).ToList();
                 default://Ordem Alfabética
                     return produtorList.OrderBy(x => x.nome).ToList();
             }
@@ -730,7 +730,11 @@ namespace com.pelnedex.crm.activities.atendimento
                     }
                     else
                     {
-                        DroidUtils.AbreActivity(abrirTelaIntent(tipo, produtor).Result, requestCode: 0);
+                        var intentTipo = abrirTelaIntent(tipo, produtor).Result;
+                        if (SemAgenda)
+                        {
+                            DroidUtils.AbreActivity(intentTipo, requestCode: 0);
+                        }
                     }
                 }
             }
@@ -764,7 +768,7 @@ namespace com.pelnedex.crm.activities.atendimento
             // tied to that schedule.
             if (idAgenda != null)
             {
-                SemAgenda = true;
+                SemAgenda = false;
                 await CriaAtendimento(produtor, intent, true, false);
             }
             else
@@ -820,10 +824,12 @@ namespace com.pelnedex.crm.activities.atendimento
                             RegraAtendimento.atendimento.idAgenda = agendas[0].idAgenda;
                             idAgenda = RegraAtendimento.atendimento.idAgenda;
                             await CriaAtendimento(produtor, intent, salvandoAntecipado, verificarAgendasPendentes: false);
+                            idAgenda = null;
                         }, async delegate (object s, DialogClickEventArgs e)
                         {
                             SemAgenda = true;
                             await CriaAtendimento(produtor, intent, salvandoAntecipado, verificarAgendasPendentes: false);
+                            intent.PutExtra("idAtendimento", RegraAtendimento.atendimento.idAtendimento.ToString());
                             DroidUtils.AbreActivity(intent, requestCode: 0);
                         }, permitirFechar: false, exibirCancelar: false);
                         // A dialog is now pending, so the method must not run the after-save
@@ -843,6 +849,7 @@ namespace com.pelnedex.crm.activities.atendimento
                                       RegraAtendimento.atendimento.idAgenda = ObjectTypeHelper.Cast<Agenda>(e1.Parent.GetItemAtPosition(e1.Position)).idAgenda;
                                       idAgenda = RegraAtendimento.atendimento.idAgenda;
                                       await CriaAtendimento(produtor, intent, salvandoAntecipado, verificarAgendasPendentes: false);
+                                      idAgenda = null;
                                       if (SemAgenda)
                                       {
                                           DroidUtils.AbreActivity(intent, requestCode: 0);
@@ -852,11 +859,13 @@ namespace com.pelnedex.crm.activities.atendimento
                                  async delegate (object s2, DialogClickEventArgs e2)
                                  {
                                      await CriaAtendimento(produtor, intent, salvandoAntecipado, verificarAgendasPendentes: false);
+                                     intent.PutExtra("idAtendimento", RegraAtendimento.atendimento.idAtendimento.ToString());
                                      DroidUtils.AbreActivity(intent, requestCode: 0);
                                  });
                             }, async delegate (object s, DialogClickEventArgs e)
                             {
                                 await CriaAtendimento(produtor, intent, salvandoAntecipado, verificarAgendasPendentes: false);
+                                intent.PutExtra("idAtendimento", RegraAtendimento.atendimento.idAtendimento.ToString());
                                 DroidUtils.AbreActivity(intent, requestCode: 0);
                             }, permitirFechar: false, exibirCancelar: false);
                         tupla = new Tuple<bool, string>(false, "Chamada do método SalvarOuAtualizar com flag verificarAgendasPendentes = true");

@@ -109,11 +109,12 @@ namespace com.pelnedex.crm.activities.avaliacaodemaquinausada
         {
             if (!ovTXT_ValorUnitarioItem.Text.IsNullOrEmpty())
             {
-                // Convert.ToDecimal uses the current culture, so a value typed with the other
-                // decimal separator can throw or be read differently. The result is rounded to two
+                // decimal.TryParse uses the current culture, so a value typed with the other
+                // decimal separator can be ignored or read differently. The result is rounded to two
                 // places before it becomes the unit price.
-                var data = Convert.ToDecimal(ovTXT_ValorUnitarioItem.Text);
-                ValorUnitario = data.ToNumero(2);
+                decimal data;
+                if (decimal.TryParse(ovTXT_ValorUnitarioItem.Text, out data))
+                    ValorUnitario = data.ToNumero(2);
             }
             CalculaValorTotal();
         }
@@ -124,7 +125,9 @@ namespace com.pelnedex.crm.activities.avaliacaodemaquinausada
             {
                 // An emptied field leaves Quantidade at its last value, so the total is still
                 // recalculated with the old quantity.
-                Quantidade = Convert.ToDecimal(ovTXT_Quantidade.Text);
+                decimal qtd;
+                if (decimal.TryParse(ovTXT_Quantidade.Text, out qtd))
+                    Quantidade = qtd;
             }
             CalculaValorTotal();
         }

@@ -158,10 +158,9 @@ namespace com.pelnedex.crm.activities.campodemonstrativo
                 };
             }
 
-            // This reads the configurator without the null check made above, so a missing
-            // configurator throws here.
+            // With no configurator the default title is used.
             abreSeletorPopupLimitado(
-                !string.IsNullOrEmpty(CampoDemonstrativoController.ConfiguradorCampoDemonstrativo.CampoAdicionalUnidadeMedida.NomenclaturaCampo) ?
+                !string.IsNullOrEmpty(CampoDemonstrativoController.ConfiguradorCampoDemonstrativo?.CampoAdicionalUnidadeMedida.NomenclaturaCampo) ?
                     CampoDemonstrativoController.ConfiguradorCampoDemonstrativo.CampoAdicionalUnidadeMedida.NomenclaturaCampo
                     : Drarator.Commom.TZ.MENU_UNIDADE_DE_MEDIDA()
                     , listaUM
@@ -202,7 +201,8 @@ namespace com.pelnedex.crm.activities.campodemonstrativo
             // order does not follow the enum values.
             LstUnidadesDeMedida.Sort((a1, a2) => a1.Nome.CompareTo(a2.Nome));
             EventHandler<DialogClickEventArgs>? cancelDialog = null;
-            if (CampoDemonstrativoController.ConfiguradorCampoDemonstrativo.CampoAdicionalResultadoFinal.Obrigatoriedade != ConfiguradorCampoDemonstrativoObrigatoriedade.Obrigatorio)
+            if (CampoDemonstrativoController.ConfiguradorCampoDemonstrativo != null &&
+                CampoDemonstrativoController.ConfiguradorCampoDemonstrativo.CampoAdicionalResultadoFinal.Obrigatoriedade != ConfiguradorCampoDemonstrativoObrigatoriedade.Obrigatorio)
             {
                 cancelDialog = delegate
                 {
@@ -210,7 +210,7 @@ namespace com.pelnedex.crm.activities.campodemonstrativo
                 };
             }
             abreSeletorPopupLimitado(
-                    !string.IsNullOrEmpty(CampoDemonstrativoController.ConfiguradorCampoDemonstrativo.CampoAdicionalResultadoFinal.NomenclaturaCampo) ?
+                    !string.IsNullOrEmpty(CampoDemonstrativoController.ConfiguradorCampoDemonstrativo?.CampoAdicionalResultadoFinal.NomenclaturaCampo) ?
                         CampoDemonstrativoController.ConfiguradorCampoDemonstrativo.CampoAdicionalResultadoFinal.NomenclaturaCampo
                         : Drarator.Commom.TZ.MENU_UNIDADE_DE_MEDIDA()
                         , LstUnidadesDeMedida

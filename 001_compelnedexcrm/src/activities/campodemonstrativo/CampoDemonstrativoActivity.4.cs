@@ -294,12 +294,13 @@ namespace com.pelnedex.crm.activities.campodemonstrativo
                 ((EditText)sender).Text = CanalSelecionado.Descricao;
             }, (descricao) =>
             {
-                // The filtered search builds fresh parameters without IDParceiro, so typing a
-                // filter lists channels for the branch and user without the producer restriction.
+                // The filtered search builds fresh parameters with the same producer restriction,
+                // so typing a filter lists only channels of the selected producer.
                 parametrosBusca = new ContainerBuscaParceiroCanal
                 {
                     IDFilial = Contexto.Instance.IDFilial,
-                    IDUsuario = Contexto.Instance.IDUsuario
+                    IDUsuario = Contexto.Instance.IDUsuario,
+                    IDParceiro = ParceiroSelecionado?.IDParceiro ?? -1
                 };
 
                 return new ParceiroCanalBO(null, null).BuscaParceiroCanal(parametrosBusca).ReturnListParceiroCanal.Where(s => s.Descricao.ToUpper().Contains(descricao.ToUpper())).ToList();

@@ -49,6 +49,8 @@ namespace com.pelnedex.crm.activities.campodemonstrativo
                 return;
             }
 
+            ExisteCamposObrigatorioFechamento = false;
+
             #region DataPlantio
 
             if (CampoDemonstrativoController.ConfiguradorCampoDemonstrativo?.CampoAdicionalDataPlantio != null)
@@ -68,11 +70,9 @@ namespace com.pelnedex.crm.activities.campodemonstrativo
                                     || CampoDemonstrativoController.CampoDemonstrativo.Situacao == CampoDemonstrativoStatus.Rejeitado
                                     || CampoDemonstrativoController.CampoDemonstrativo.Situacao == CampoDemonstrativoStatus.AguardandoConfirmacao));
 
-                // Each field block below assigns this flag again rather than combining it with the
-                // earlier value. After the method runs, it holds the result of the last configured
-                // field in block order. Reordering the blocks or skipping one changes the final
-                // value.
-                ExisteCamposObrigatorioFechamento = podeEditar ? podeEditar : false;
+                // Each field block below combines this flag with the earlier value. After the
+                // method runs, it is true when any configured field is editable.
+                ExisteCamposObrigatorioFechamento = ExisteCamposObrigatorioFechamento || podeEditar;
 
                 // Only Sempre marks the input as required. Ambiente leaves attr_isRequired
                 // untouched and only widens the set of statuses in which the field can be edited.
@@ -116,7 +116,7 @@ namespace com.pelnedex.crm.activities.campodemonstrativo
                                     || CampoDemonstrativoController.CampoDemonstrativo.Situacao == CampoDemonstrativoStatus.Rejeitado
                                     || CampoDemonstrativoController.CampoDemonstrativo.Situacao == CampoDemonstrativoStatus.AguardandoConfirmacao));
 
-                ExisteCamposObrigatorioFechamento = Condicao ? Condicao : false;
+                ExisteCamposObrigatorioFechamento = ExisteCamposObrigatorioFechamento || Condicao;
 
                 if (CampoDemonstrativoController.ConfiguradorCampoDemonstrativo.CampoAdicionalDataColheita.Obrigatoriedade == ConfiguradorCampoDemonstrativoObrigatoriedade.Sempre)
                 {
@@ -155,7 +155,7 @@ namespace com.pelnedex.crm.activities.campodemonstrativo
                                     || CampoDemonstrativoController.CampoDemonstrativo.Situacao == CampoDemonstrativoStatus.Rejeitado
                                     || CampoDemonstrativoController.CampoDemonstrativo.Situacao == CampoDemonstrativoStatus.AguardandoConfirmacao));
 
-                ExisteCamposObrigatorioFechamento = Condicao ? Condicao : false;
+                ExisteCamposObrigatorioFechamento = ExisteCamposObrigatorioFechamento || Condicao;
 
                 if (CampoDemonstrativoController.ConfiguradorCampoDemonstrativo.CampoAdicionalDataInicioTratamento.Obrigatoriedade == ConfiguradorCampoDemonstrativoObrigatoriedade.Sempre)
                 {
@@ -195,7 +195,7 @@ namespace com.pelnedex.crm.activities.campodemonstrativo
                                     || CampoDemonstrativoController.CampoDemonstrativo.Situacao == CampoDemonstrativoStatus.Rejeitado
                                     || CampoDemonstrativoController.CampoDemonstrativo.Situacao == CampoDemonstrativoStatus.AguardandoConfirmacao));
 
-                ExisteCamposObrigatorioFechamento = Condicao ? Condicao : false;
+                ExisteCamposObrigatorioFechamento = ExisteCamposObrigatorioFechamento || Condicao;
 
                 if (CampoDemonstrativoController.ConfiguradorCampoDemonstrativo.CampoAdicionalProdutividadeProdutos.Obrigatoriedade == ConfiguradorCampoDemonstrativoObrigatoriedade.Sempre)
                 {
@@ -235,7 +235,7 @@ namespace com.pelnedex.crm.activities.campodemonstrativo
                                     || CampoDemonstrativoController.CampoDemonstrativo.Situacao == CampoDemonstrativoStatus.Rejeitado
                                     || CampoDemonstrativoController.CampoDemonstrativo.Situacao == CampoDemonstrativoStatus.AguardandoConfirmacao));
 
-                ExisteCamposObrigatorioFechamento = Condicao ? Condicao : false;
+                ExisteCamposObrigatorioFechamento = ExisteCamposObrigatorioFechamento || Condicao;
 
                 if (CampoDemonstrativoController.ConfiguradorCampoDemonstrativo.CampoAdicionalProdutividadeConcorrente.Obrigatoriedade == ConfiguradorCampoDemonstrativoObrigatoriedade.Sempre)
                 {
@@ -273,7 +273,7 @@ namespace com.pelnedex.crm.activities.campodemonstrativo
                                     || CampoDemonstrativoController.CampoDemonstrativo.Situacao == CampoDemonstrativoStatus.Rejeitado
                                     || CampoDemonstrativoController.CampoDemonstrativo.Situacao == CampoDemonstrativoStatus.AguardandoConfirmacao));
 
-                ExisteCamposObrigatorioFechamento = Condicao ? Condicao : false;
+                ExisteCamposObrigatorioFechamento = ExisteCamposObrigatorioFechamento || Condicao;
 
                 if (CampoDemonstrativoController.ConfiguradorCampoDemonstrativo.CampoAdicionalUnidadeMedida.Obrigatoriedade == ConfiguradorCampoDemonstrativoObrigatoriedade.Sempre)
                 {
@@ -320,7 +320,7 @@ namespace com.pelnedex.crm.activities.campodemonstrativo
                                     || CampoDemonstrativoController.CampoDemonstrativo.Situacao == CampoDemonstrativoStatus.Rejeitado
                                     || CampoDemonstrativoController.CampoDemonstrativo.Situacao == CampoDemonstrativoStatus.AguardandoConfirmacao));
 
-                ExisteCamposObrigatorioFechamento = Condicao ? Condicao : false;
+                ExisteCamposObrigatorioFechamento = ExisteCamposObrigatorioFechamento || Condicao;
 
                 if (CampoDemonstrativoController.ConfiguradorCampoDemonstrativo.CampoAdicionalResultadoFinal.Obrigatoriedade == ConfiguradorCampoDemonstrativoObrigatoriedade.Sempre)
                 {
@@ -366,7 +366,7 @@ namespace com.pelnedex.crm.activities.campodemonstrativo
                                     || CampoDemonstrativoController.CampoDemonstrativo.Situacao == CampoDemonstrativoStatus.Rejeitado
                                     || CampoDemonstrativoController.CampoDemonstrativo.Situacao == CampoDemonstrativoStatus.AguardandoConfirmacao));
 
-                ExisteCamposObrigatorioFechamento = Condicao ? Condicao : false;
+                ExisteCamposObrigatorioFechamento = ExisteCamposObrigatorioFechamento || Condicao;
 
                 if (CampoDemonstrativoController.ConfiguradorCampoDemonstrativo.CampoAdicionalObservacaoResultado.Obrigatoriedade == ConfiguradorCampoDemonstrativoObrigatoriedade.Sempre)
                 {

@@ -208,13 +208,13 @@ namespace com.pelnedex.crm.activities.campodemonstrativo
         #endregion
         #region Contato
         /// <summary>
-        /// Lists the contacts of the selected partner whose upper-cased name contains the typed
-        /// text.
+        /// Lists the contacts of the selected partner whose upper-cased name contains the
+        /// upper-cased typed text.
         /// </summary>
         private IList GetMultiContato(string descricao)
         {
             // With no partner selected, -1 is passed as the partner id.
-            return new ContatoBO().GetListByParceiroAsync(ParceiroSelecionado?.IDParceiro ?? -1).Result.Where(c => c.nome.ToUpper().Contains(descricao)).ToList();
+            return new ContatoBO().GetListByParceiroAsync(ParceiroSelecionado?.IDParceiro ?? -1).Result.Where(c => c.nome.ToUpper().Contains(descricao.ToUpper())).ToList();
         }
         /// <summary>
         /// Returns every contact of the selected partner without applying the text filter.

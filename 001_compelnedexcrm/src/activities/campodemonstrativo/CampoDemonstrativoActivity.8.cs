@@ -60,8 +60,8 @@ namespace com.pelnedex.crm.activities.campodemonstrativo
 
             // The list is reloaded for the chosen property, and the first match replaces the item
             // taken from the adapter so that area, local and city come from the full record. An
-            // empty result leaves this null, and the next line then throws.
-            PropriedadeSelecionado = lst.FirstOrDefault();
+            // empty result keeps the item taken from the adapter.
+            PropriedadeSelecionado = lst.FirstOrDefault() ?? PropriedadeSelecionado;
 
             ovTXT_AreaTotal.Text = PropriedadeSelecionado.areaTotal?.ToString("N2") ?? "";
 

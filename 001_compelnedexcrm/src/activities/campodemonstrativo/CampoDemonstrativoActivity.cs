@@ -204,14 +204,15 @@ namespace com.pelnedex.crm.activities.campodemonstrativo
                 tpd.Show();
                 try
                 {
-                    // If this load throws, the message is shown and the code below still runs.
-                    // CampoDemonstrativoController.CampoDemonstrativo then keeps whatever it held
-                    // before this screen, which may be a plot from an earlier screen or null.
+                    // If this load throws, the message is shown and the screen closes without
+                    // running the code below, so no earlier or null plot is shown or edited.
                     CampoDemonstrativoController.CampoDemonstrativo = await new CRM.Regras.regras.CampoDemonstrativoBO().GetAsync(IDCampoDemonstrativo, true);
                 }
                 catch (Exception ex)
                 {
                     DCUtils.MostraMensagem(ex.Message, DCMessagePosition.BOTTOM);
+                    Finish();
+                    return;
                 }
                 finally
                 {

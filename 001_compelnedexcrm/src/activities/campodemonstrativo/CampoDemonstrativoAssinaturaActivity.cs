@@ -148,12 +148,9 @@ namespace com.pelnedex.crm.activities.campodemonstrativo
                     case Resource.Id.ovBTN_Salvar:
                         {
                             context.assinaturaView.DrawingCacheEnabled = true;
-                            // Save is not awaited, so the activity finishes while the save is
-                            // still running.
+                            // Save sets the result and finishes the activity only after the
+                            // record has been stored.
                             context.assinatura.Save(context.assinaturaView);
-
-                            context.SetResult(Result.Ok);
-                            context.Finish();
                             break;
                         }
                 }
@@ -225,6 +222,9 @@ namespace com.pelnedex.crm.activities.campodemonstrativo
 
                     var regra = new CRM.Regras.regras.CampoDemonstrativoBO();
                     await regra.SalvarAsync(CampoDemonstrativoController.CampoDemonstrativo, false, null, true, false);
+
+                    activity.SetResult(Result.Ok);
+                    activity.Finish();
                 }
                 catch (Exception error)
                 {

@@ -637,8 +637,7 @@ namespace com.pelnedex.crm.activities.campodemonstrativo
         public async override void OnBackPressed()
         {
             if (CampoDemonstrativoController.CampoDemonstrativo.SomenteLeitura
-                || CampoDemonstrativoProduto == null
-                || CampoDemonstrativoProdutoConcorrente == null)
+                || CampoDemonstrativoProduto == null)
             {
                 if (CampoDemonstrativoProduto != null &&
                     CampoDemonstrativoProduto.IDCampoDemonstrativoProduto == -1 && !editando)
@@ -656,7 +655,7 @@ namespace com.pelnedex.crm.activities.campodemonstrativo
                         return;
                     }
                 }
-                if (CampoDemonstrativoProdutoConConrrenteJaFoiSalvo())
+                if (CampoDemonstrativoProdutoConcorrente != null && CampoDemonstrativoProdutoConConrrenteJaFoiSalvo())
                 {
                     ControlesDaTela(false);
                     if (!ValidarCampoDemonstrativoProdutoConCorrente(CampoDemonstrativoProdutoConcorrente))
@@ -667,6 +666,9 @@ namespace com.pelnedex.crm.activities.campodemonstrativo
                 }
 
 
+                // The item as it was before the form is copied into it; leaving without saving
+                // puts it back in the list, so the edits are dropped.
+                var semAssociacao = (CampoDemonstrativoProduto)CRM.DAO.DeepCopyByExpressionTrees.CloneEntity(CampoDemonstrativoProduto);
                 // When the form does not validate, the record is treated as changed so the user is
                 // asked before leaving.
                 var retorno = AssociaValoresCampos() ? await AlterouRegistro(CampoDemonstrativoProduto) : true;
@@ -681,7 +683,13 @@ namespace com.pelnedex.crm.activities.campodemonstrativo
                                     base.OnBackPressed();
                             });
                         }, (s, a) =>
-                        { base.OnBackPressed(); }
+                        {
+                            var lista = CampoDemonstrativoController.CampoDemonstrativo.ListaProduto;
+                            var i = lista?.FindIndex(c => ReferenceEquals(c, CampoDemonstrativoProduto)) ?? -1;
+                            if (i >= 0)
+                                lista[i] = semAssociacao;
+                            base.OnBackPressed();
+                        }
                     );
                 else
                     base.OnBackPressed();
@@ -953,9 +961,9 @@ namespace com.pelnedex.crm.activities.campodemonstrativo
         /// </summary>
         private void CalculaValorTotal()
         {
-            // Skipped while the per-area total is empty, so the overall total is only set after a
-            // per-area value exists.
-            if (!string.IsNullOrEmpty(ovTXT_TotalPorHA.Text))
+            // Skipped while the per-area total is empty or no unit is selected, so the overall
+            // total is only set after a per-area value exists.
+            if (!string.IsNullOrEmpty(ovTXT_TotalPorHA.Text) && UnidadeDeMedidaSelecionada != null)
             {
                 decimal? totalPorHA = string.IsNullOrEmpty(ovTXT_Area.Text) ? 0 : ovTXT_Area.Text.ToDecimal();
                 decimal? area = string.IsNullOrEmpty(ovTXT_TotalPorHA.Text) ? 0 : ovTXT_TotalPorHA.Text.ToDecimal();
@@ -963,8 +971,6 @@ namespace com.pelnedex.crm.activities.campodemonstrativo
 
                 total = (totalPorHA * area);
 
-                // Assumes a unit is selected; a non-empty per-area total is only produced when one
-                // is.
                 string unidade = UnidadeDeMedidaSelecionada.Sigla.ToUpper();
                 switch (unidade)
                 {

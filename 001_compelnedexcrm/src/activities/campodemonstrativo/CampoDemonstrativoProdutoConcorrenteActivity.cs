@@ -356,9 +356,7 @@ namespace com.pelnedex.crm.activities.campodemonstrativo
 
         private async void OvTXT_Registrante_Click(object sender, EventArgs e)
         {
-            // The registrant search compares against the upper-cased description without
-            // upper-casing the typed text. Lower-case input therefore matches only characters that
-            // have no case.
+            // The registrant search upper-cases both the description and the typed text.
             List<Registrante> lRegistrante = await DroidUtils.EditText(async () => await new RegistranteBO().GetListAsync(), sender);
             abreSeletorPopupLimitado(GetString(Resource.String.main_campodemonstrativoatividaderegistrante_title), lRegistrante, sender as View, (s1, e1) =>
             {
@@ -367,7 +365,7 @@ namespace com.pelnedex.crm.activities.campodemonstrativo
             },
            descricao =>
            {
-               return new RegistranteBO().GetList().Where(c => c.Descricao.ToUpper().Contains(descricao)).ToList();
+               return new RegistranteBO().GetList().Where(c => c.Descricao.ToUpper().Contains(descricao.ToUpper())).ToList();
            }, null, (ev, ar) =>
            {
                RegistranteSelecionado = null;
@@ -548,9 +546,9 @@ namespace com.pelnedex.crm.activities.campodemonstrativo
                 return;
             }
 
-            // A new entry with id -1 is removed from the list by id. This drops the first unsaved
-            // entry found, which may not be the one being edited.
-            if (CampoDemonstrativoProdutoConcorrente != null && CampoDemonstrativoProdutoConcorrente.IDCampoDemonstrativoProdutoConcorrente == -1)
+            // A new entry with id -1 not opened by position is removed from the list by id. This
+            // drops the first unsaved entry found, which may not be the one being edited.
+            if (CampoDemonstrativoProdutoConcorrente != null && CampoDemonstrativoProdutoConcorrente.IDCampoDemonstrativoProdutoConcorrente == -1 && posicao == -1)
             {
                 var item = CampoDemonstrativoController.CampoDemonstrativo.ListaProdutoConcorrente.Where(s => s.IDCampoDemonstrativoProdutoConcorrente == CampoDemonstrativoProdutoConcorrente.IDCampoDemonstrativoProdutoConcorrente).FirstOrDefault();
                 CampoDemonstrativoController.CampoDemonstrativo.ListaProdutoConcorrente.Remove(item);
@@ -584,7 +582,7 @@ namespace com.pelnedex.crm.activities.campodemonstrativo
                     });
                 }, (s, a) =>
                 {
-                    CampoDemonstrativoProdutoConcorrente item = CampoDemonstrativoController.CampoDemonstrativo.ListaProdutoConcorrente.Where(c => c.IDCampoDemonstrativoProdutoConcorrente == CampoDemonstrativoProdutoConcorrente.IDCampoDemonstrativoProdutoConcorrente).FirstOrDefault();
+                    CampoDemonstrativoProdutoConcorrente item = CampoDemonstrativoController.CampoDemonstrativo.ListaProdutoConcorrente.Where(c => ReferenceEquals(c, CampoDemonstrativoProdutoConcorrente)).FirstOrDefault();
                     if(item != null)
                     {
                         CampoDemonstrativoController.CampoDemonstrativo.ListaProdutoConcorrente.Remove(item);
@@ -793,10 +791,9 @@ namespace com.pelnedex.crm.activities.campodemonstrativo
         }
         private void CalculaValorTotal()
         {
-            // Nothing happens while the per-hectare field is empty. When it is filled, a unit is
-            // expected to be selected, because its abbreviation is read below without a null
-            // check.
-            if (!string.IsNullOrEmpty(ovTXT_TotalPorHA.Text))
+            // Nothing happens while the per-hectare field is empty or no unit is selected,
+            // because the unit's abbreviation is read below.
+            if (!string.IsNullOrEmpty(ovTXT_TotalPorHA.Text) && UnidadeDeMedidaSelecionada != null)
             {
                 decimal? valorDosagem = string.IsNullOrEmpty(ovTXT_Area.Text) ? 0 : ovTXT_Area.Text.ToDecimal();
                 decimal? valorTotalPorHA = string.IsNullOrEmpty(ovTXT_TotalPorHA.Text) ? 0 : ovTXT_TotalPorHA.Text.ToDecimal();

@@ -107,15 +107,25 @@ namespace com.pelnedex.crm.activities.cargaentregue
             DateTime? DataInicio = null;
             if (!string.IsNullOrEmpty(ovTXT_DataInicio.Text))
             {
-                // Convert.ToDateTime parses with the current culture and throws on text it cannot
-                // read, so the field must hold a date in that format.
-                DataInicio = Convert.ToDateTime(this.ovTXT_DataInicio.Text);
+                // DateTime.TryParse reads with the current culture; text it cannot read is refused
+                // with a message.
+                if (!DateTime.TryParse(this.ovTXT_DataInicio.Text, out DateTime dtInicio))
+                {
+                    DCUtils.MostraMensagem(string.Empty, GetString(Resource.String.mp_campo_invalido, "Data de Início"));
+                    return;
+                }
+                DataInicio = dtInicio;
             }
             
             DateTime? DataFim = null;
             if (!string.IsNullOrEmpty(ovTXT_DataFim.Text))
             {
-                DataFim = Convert.ToDateTime(this.ovTXT_DataFim.Text);
+                if (!DateTime.TryParse(this.ovTXT_DataFim.Text, out DateTime dtFim))
+                {
+                    DCUtils.MostraMensagem(string.Empty, GetString(Resource.String.mp_campo_invalido, "Data de Término"));
+                    return;
+                }
+                DataFim = dtFim;
             }
 
             // An end date alone is refused below, while a start date alone is allowed and leaves

@@ -80,6 +80,8 @@ namespace com.pelnedex.crm.activities.clima
         private string Latitude { get; set; }
         private string Longitude { get; set; }
 
+        private TaskCompletionSource<bool> coordenadasProntas;
+
         List<View> views { get; set; }
         IEnumerable<ScrollView> scrollviews { get; set; }
 
@@ -355,9 +357,9 @@ namespace com.pelnedex.crm.activities.clima
                             DCUtils.MostraMensagem("Selecione uma " + this.GetString(Resource.String.lblPropriedade) + "...");
                             return;
                         }
-                        // The initial load also passes the property's link ID, and .Value throws
-                        // when that ID is null; the search lambda below does not pass it.
-                        var carregamento_Selector = await DroidUtils.EditText(async () => (await MapasBO.BuscarTalhoesAsync("", Filtros.IDParceiro, -1, Filtros.IDPropriedade, Filtros.PropriedadeEntidade.vi_idVinculoImobiliario.Value)).ToList(), sender, true);
+                        // The initial load also passes the property's link ID when it has one; the
+                        // search lambda below does not pass it.
+                        var carregamento_Selector = await DroidUtils.EditText(async () => (await MapasBO.BuscarTalhoesAsync("", Filtros.IDParceiro, -1, Filtros.IDPropriedade, Filtros.PropriedadeEntidade.vi_idVinculoImobiliario ?? -1)).ToList(), sender, true);
 
                         await abreSeletorPopupLimitadoAsync(
                        this.GetString(Resource.String.lblTalhão), carregamento_Selector, (View)sender,
@@ -551,7 +553,7 @@ namespace com.pelnedex.crm.activities.clima
             }
             catch (Exception ex)
             {
-                DroidUtils.MostraMensagem(ex.Message);
+                RunOnUiThread(() => DroidUtils.MostraMensagem(ex.Message));
 
                 return new ContainerDadosClima();
             }
@@ -577,7 +579,7 @@ namespace com.pelnedex.crm.activities.clima
                     // With the map hidden, the report leaves out the map snapshot.
                     isMapVisible = false;
 
-                    ContainerDadosClima = GetDadosClimaticos(true);
+                    ContainerDadosClima = await Task.Run(() => GetDadosClimaticos(true));
                     // An empty weather result becomes an exception so the catch below shows the
                     // localized error message.
                     if (!ContainerDadosClima.Preenchido)
@@ -605,13 +607,15 @@ namespace com.pelnedex.crm.activities.clima
                 else
                 {
                     // Drawing the property runs first so Latitude and Longitude are set before the
-                    // weather request; the camera step is posted to the map view, so the
-                    // coordinates it sets may arrive after this request.
+                    // weather request; the camera step is posted to the map view, so the request
+                    // waits until that step signals it has run.
+                    var pronto = coordenadasProntas = new TaskCompletionSource<bool>();
                     OnMapReady(googleMapAux);
+                    await pronto.Task;
 
                     isMapVisible = true;
 
-                    ContainerDadosClima = GetDadosClimaticos(false);
+                    ContainerDadosClima = await Task.Run(() => GetDadosClimaticos(false));
                     if (!ContainerDadosClima.Preenchido)
                     {
                         throw new Exception(Drarator.Commom.TZ.TXT_CLIMA_ERRO_RECUPERACAODEDADOSCLIMATICOS());
@@ -943,6 +947,8 @@ namespace com.pelnedex.crm.activities.clima
         /// </summary>
         public async void OnMapReady(GoogleMap googleMap)
         {
+            // The reload waiting on this call; a later reload gets its own.
+            var pronto = coordenadasProntas;
             try
             {
                 googleMap.UiSettings.ZoomGesturesEnabled = true;
@@ -957,6 +963,7 @@ namespace com.pelnedex.crm.activities.clima
                 // Without a property only the listeners are registered; no shapes or camera move.
                 if (Filtros.ParceiroEntidade == null || Filtros.PropriedadeEntidade == null)
                 {
+                    pronto?.TrySetResult(true);
                     return;
                 }
 
@@ -1047,11 +1054,16 @@ namespace com.pelnedex.crm.activities.clima
                         {
                             DroidUtils.MostraMensagem(ex.Message);
                         }
+                        finally
+                        {
+                            pronto?.TrySetResult(true);
+                        }
                     }
                 );
             }
             catch (Exception ex)
             {
+                pronto?.TrySetResult(true);
                 DroidUtils.MostraMensagem(ex.Message);
             }
         }

@@ -536,11 +536,10 @@ namespace com.pelnedex.crm.activities.colheita
             long IDTalhaoFisico = TalhaoFisicoSelecionado?.idtalhaofisico ?? -1;
 
             // Perennial crops list the varieties from inspections; other crops list them from
-            // plantings, which needs a property.
-            if (this.culturaPerene == 1)
+            // plantings. Both need a property.
+            if (this.culturaPerene == 1 && propriedadeSelecionado != null)
             {
-                // On the perennial path safraSelecionado and propriedadeSelecionado are
-                // dereferenced without a null check.
+                // On the perennial path safraSelecionado is dereferenced without a null check.
                 this.listSelectorVariedade = await this.VariedadeBO.GetVariedadesPorVistoriaAsync(IDTalhaoFisico, this.safraSelecionado.idSafra, this.propriedadeSelecionado.idVinculoImobiliario);
             }
             else

@@ -64,6 +64,8 @@ namespace com.pelnedex.crm.activities.colheita
             // is actually saved.
             if (vstNovaColheita)
                 ColheitaProdutividadeByOriginacaoList = new ColheitaProdutividadeBO().GetOriginacaoPorSafra(IDSafra, IDPropriedade);
+            else
+                ColheitaProdutividadeByOriginacaoList = new List<ColheitaProdutividade>();
 
             ListarDados();
         }

@@ -333,8 +333,9 @@ namespace com.pelnedex.crm.activities.colheita
             ServicoAtendimento sa = new ServicoAtendimento();
 
             // CriaAtendimento must run first, since it fills RegraAtendimento.atendimento whose id
-            // is copied on the next line. idParceiro.Value throws for a location without a
-            // partner.
+            // is copied on the next line. A location without a partner is skipped.
+            if (!local.idParceiro.HasValue)
+                return false;
             CriaAtendimento(local.idParceiro.Value, local);
 
             sa.idAtendimento = RegraAtendimento.atendimento.idAtendimento;

@@ -261,6 +261,9 @@ namespace com.pelnedex.crm.activities.consultapedido
             // counted twice.
             this.pedidosSelecionados.Clear();
 
+            if (this.ovLV_Vendas.Adapter == null)
+                return;
+
             for (int i = 0; i < this.ovLV_Vendas.Adapter.Count; i++)
             {
                 // Every row follows the current state of the select-all box, not the selecionar
@@ -452,7 +455,7 @@ namespace com.pelnedex.crm.activities.consultapedido
                     pedidoDeVenda[0].unidadeMedidaTroca = resul.unidadeMedidaTroca.ToUpper();
                 }
 
-                relatorioVenda.CreateReportHeader(titulo.ToUpper(), SubstituiNomenclatura(pedidoDeVenda[0].descricaoCampanhaTroca).ToUpper(), pedidoDeVenda[0]);
+                relatorioVenda.CreateReportHeader(titulo.ToUpper(), (SubstituiNomenclatura(pedidoDeVenda[0].descricaoCampanhaTroca) ?? string.Empty).ToUpper(), pedidoDeVenda[0]);
 
                 // Itens do pedido
                 float posY = relatorioVenda.PosicaoY;

@@ -36,7 +36,11 @@ namespace com.pelnedex.crm.activities.consultas
 			// finished.
 			ConfiguradorGeralDePedido = await new ConfiguradorGeralDePedidoBO().GetByIDGrupoEmpresarialAsync();
 
+			if (ConsultaDePrecoEEstoqueDeProdutosController.parametros == null || ConsultaDePrecoEEstoqueDeProdutosController.retorno == null) return;
+
 			ovLV_Resultado.Adapter = new ConsultaDePrecoEEstoqueDeProdutosAdapter(this, ConsultaDePrecoEEstoqueDeProdutosController.retorno, await new PVPedidoBO().GetQuantidadeCasasDecimaisAsync(), ConfiguradorGeralDePedido);
+
+			if (ConsultaDePrecoEEstoqueDeProdutosController.parametros == null || ConsultaDePrecoEEstoqueDeProdutosController.retorno == null) return;
 
 			if (ovLV_Resultado.Adapter.Count > 0)
 			{

@@ -245,8 +245,12 @@ namespace com.pelnedex.crm.activities.consultas
         /// </summary>
         private void startTimer()
         {
-            // A new Timer is created on each call and assigned to the field. TimerElapsed stops
-            // whichever timer the field holds when it runs.
+            // The previous timer is stopped before a new one is assigned to the field, since
+            // TimerElapsed stops only the timer the field holds when it runs.
+            if (timer != null)
+            {
+                timer.Stop();
+            }
             timer = new System.Timers.Timer();
             timer.Enabled = true;
             timer.Interval = 400;

@@ -156,9 +156,10 @@ namespace com.pelnedex.crm.activities.controlesanitario
 
             if (resultCode == Result.Ok)
             {
-                // After an Ok result the list is reloaded without the milk-analysis filter used in
-                // OnCreate, so controls requiring analysis can appear.
-                RegraAtendimento.atendimento.listControleSanitario = ControleSanitarioRebanhoDAO.GetControleSanitarioRebanhoPorParceiro(RegraAtendimento.atendimento.idParceiro).ToList();
+                // After an Ok result the list is reloaded with the same milk-analysis filter used in
+                // OnCreate.
+                var isPossuiAnalise = _analiseLeiteDAO.PossuiAnalisePorParceiroParaoAnoAtual(RegraAtendimento.atendimento.idParceiro);
+                RegraAtendimento.atendimento.listControleSanitario = ControleSanitarioRebanhoDAO.GetControleSanitarioRebanhoPorParceiro(RegraAtendimento.atendimento.idParceiro).ToList().Where(C => isPossuiAnalise || !C.RequerAnaliseLeite).ToList();
             }
 
             // The current radio choice is reapplied on any result so the list shows the reloaded

@@ -18,6 +18,7 @@ using CRM.DAO;
 using System.Linq;
 using com.pelnedex.crm.arquitetura.repository.controlesanitario;
 using com.pelnedex.crm.arquitetura.regras.controlesanitario;
+using com.pelnedex.crm.arquitetura.repository.leite;
 
 namespace com.pelnedex.crm.activities.controlesanitario
 {
@@ -242,6 +243,9 @@ namespace com.pelnedex.crm.activities.controlesanitario
 
                 var item = e1.Parent.GetItemAtPosition(e1.Position);
                 controleSanitario = ObjectTypeHelper.Cast<ControleSanitario>(item);
+                var filial = ControleSanitarioFilialRepository.Instance.GetPorIDControleSanitarioEIDFilial(controleSanitario.IDControleSanitario, Contexto.Instance.IDFilial).FirstOrDefault();
+                if (filial != null)
+                    controleSanitario.IDControleSanitarioFilial = filial.IDControleSanitarioFilial;
                 (sender as TextView).Text = controleSanitario.Descricao;
             }, () => DBNull.Value);
         }
@@ -254,7 +258,10 @@ namespace com.pelnedex.crm.activities.controlesanitario
         {
             ///Lista que contém todos os controle sanitario que o parceiro tem acesso
             if (RegraAtendimento.atendimento.listControleSanitario == null || RegraAtendimento.atendimento.listControleSanitario.Count() == 0)
-                RegraAtendimento.atendimento.listControleSanitario = controleSanitarioRebanhoDAO.GetControleSanitarioRebanhoPorParceiro(RegraAtendimento.atendimento.idParceiro).ToList();
+            {
+                var isPossuiAnalise = AnaliseLeiteRepository.Instance.PossuiAnalisePorParceiroParaoAnoAtual(RegraAtendimento.atendimento.idParceiro);
+                RegraAtendimento.atendimento.listControleSanitario = controleSanitarioRebanhoDAO.GetControleSanitarioRebanhoPorParceiro(RegraAtendimento.atendimento.idParceiro).ToList().Where(C => isPossuiAnalise || !C.RequerAnaliseLeite).ToList();
+            }
 
             var todosControleSanitario = new List<ControleSanitario>();
             var controleSanitariosEmAndamento = RegraAtendimento.atendimento.listControleSanitario

@@ -164,14 +164,14 @@ namespace com.pelnedex.crm.activities.controlesanitario
         /// </summary>
         bool SalvarOuAtualizar()
         {
-            // The parent record and a selected product are both required below; without them this
-            // throws instead of returning false.
             if (!fv.Validate(FormElements)) return false;
 
-            // The item is tied to the parent record on every save, so a new item takes the id of
-            // the record loaded from the intent.
-            itemContSanRebanho.IDControleSanitarioRebanho = controleSanitarioRebanho.IDControleSanitarioRebanho;
-            itemContSanRebanho.IDProduto = produto.idProduto;
+            // A new item takes the id of the record loaded from the intent; an item opened from
+            // the list comes without it and keeps its own record and product.
+            if (controleSanitarioRebanho != null)
+                itemContSanRebanho.IDControleSanitarioRebanho = controleSanitarioRebanho.IDControleSanitarioRebanho;
+            if (produto != null)
+                itemContSanRebanho.IDProduto = produto.idProduto;
 
             var retorno = RegraControleSanitarioRebanho.SalvarOuAtualizarItemContSanRebanho(itemContSanRebanho);
 

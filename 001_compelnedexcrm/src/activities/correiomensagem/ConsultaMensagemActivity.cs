@@ -56,6 +56,7 @@ namespace com.pelnedex.crm.activities.correiomensagem
 
         void SetStatusMensagem()
         {
+            if (correioMensagem == null) { return; }
             correioMensagemDAO.updateCorreioMensagemUsuario(correioMensagem.idCorreioMensagemUsuario, Contexto.Instance.DataHoraAtual);
         }
 
@@ -76,7 +77,7 @@ namespace com.pelnedex.crm.activities.correiomensagem
 
             PreencheTela();
             // The message is stamped with the current time only after the screen is filled, and
-            // even when no message was found for the ids.
+            // only when a message was found for the ids.
             SetStatusMensagem();
         }
 

@@ -61,12 +61,13 @@ namespace com.pelnedex.crm.activities.correiomensagem
             ovTXT_Grupo.Click += ovTXT_Grupo_Click;
             ovLV_Usuario.ItemClick += LV_Usuario_ItemClick;
             ovLV_Usuario.Scroll += ovLV_Usuario_Scroll;
-            // A comma-separated id list from the caller marks users as already chosen. It only
-            // sets the check state of the rows and does not fill listGrupoUsuario.
+            // A comma-separated id list from the caller marks users as already chosen. It sets the
+            // check state of the rows, and the rows checked on the first load fill listGrupoUsuario.
             listUsuario = Intent.GetStringExtra("listUsuario");
             // This runs before the search handler is attached, so the first load is not triggered
             // twice.
             SelecionarUsuarios();
+            listGrupoUsuario.AddRange(list.Where(x => x.Checked));
             ovTXT_Usuario.TextChanged += ovTXT_Usuario_TextChanged;
         }
 
@@ -213,16 +214,15 @@ namespace com.pelnedex.crm.activities.correiomensagem
 
         private void AdicionaUsuarioLista(UsuarioMultiSelecao grupoUsuarioEscolhido, bool adiciona)
         {
-            // A user who is already present is removed in the else branch even when adiciona is
-            // true. Also, Contains and Remove compare by reference, so entries from an earlier
-            // reload of list do not match.
-            if (adiciona && !listGrupoUsuario.Contains(grupoUsuarioEscolhido))
+            // Users are matched by id, so entries from an earlier reload of list still match, and a
+            // user who is already present is kept when adiciona is true.
+            if (adiciona && !listGrupoUsuario.Any(u => u.Id == grupoUsuarioEscolhido.Id))
             {
                 listGrupoUsuario.Add(grupoUsuarioEscolhido);
             }
-            else
+            else if (!adiciona)
             {
-                listGrupoUsuario.Remove(grupoUsuarioEscolhido);
+                listGrupoUsuario.RemoveAll(u => u.Id == grupoUsuarioEscolhido.Id);
             }
 
         }

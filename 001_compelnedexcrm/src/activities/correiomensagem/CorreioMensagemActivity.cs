@@ -170,8 +170,7 @@ namespace com.pelnedex.crm.activities.correiomensagem
                 listCorreioMensagem = _rep.findCorreioMensagemSaida(dateDialog);
             }
 
-            // When the query returns nothing, the previous adapter stays on the ListView behind
-            // the empty view.
+            // When the query returns nothing, the adapter is cleared and the empty view is shown.
             if (listCorreioMensagem.Count > 0)
             {
                 ovListMensagens.Adapter = new CorreioMensagemAdapter(this, listCorreioMensagem);
@@ -179,6 +178,7 @@ namespace com.pelnedex.crm.activities.correiomensagem
             }
             else
             {
+                ovListMensagens.Adapter = null;
                 semregistro.Visibility = ViewStates.Visible;
             }
         }

@@ -454,9 +454,8 @@ namespace com.pelnedex.crm.activities.cotacao
 
 
             ovTXT_UnidadeMedidaVenda.Text = CotacaoBO.CotacaoSelecionada.Item.UnidadeMedidaVenda;
-            // ValorTabela and ValorUnitario are read with .Value, so an item opened for editing
-            // must already carry both or this throws.
-            ovTXT_ValorTabela.Text = SetDecimal(CotacaoBO.CotacaoSelecionada.Item.ValorTabela.Value, true);
+            // A null ValorTabela or ValorUnitario leaves its field empty.
+            ovTXT_ValorTabela.Text = SetDecimal(CotacaoBO.CotacaoSelecionada.Item.ValorTabela, true);
             ovTXT_Quantidade.Text = CotacaoBO.CotacaoSelecionada.Item.Quantidade?.ToString();
             // Total without discount, e.g. 10 units at 25.00 gives 250.00; a null quantity or
             // price leaves the field empty.
@@ -486,7 +485,7 @@ namespace com.pelnedex.crm.activities.cotacao
             ovTXT_ValorUnitarioFreteNegociado.Text = SetDecimal(CotacaoBO.CotacaoSelecionada.Item.Quantidade.GetValueOrDefault() * CotacaoBO.CotacaoSelecionada.Item.FreteUnitarioNegociadoValor.GetValueOrDefault(), true);
             ovTXT_Total.Text = SetDecimal(CotacaoBO.CotacaoSelecionada.Item.TotalValor, true);
 
-            ovTXT_ValorLiquidoUnitario.Text = SetDecimal(CotacaoBO.CotacaoSelecionada.Item.ValorUnitario.Value, true);
+            ovTXT_ValorLiquidoUnitario.Text = SetDecimal(CotacaoBO.CotacaoSelecionada.Item.ValorUnitario, true);
             ovTXT_ComissaoAgente.Text = SetDecimal(CotacaoBO.CotacaoSelecionada.Item.AgenteComissao, false, true, 4);
             ovTXT_Observacao.Text = CotacaoBO.CotacaoSelecionada.Item.Observacao;
 
@@ -533,9 +532,14 @@ namespace com.pelnedex.crm.activities.cotacao
 
                             Finish();
                         }
+                        else
+                        {
+                            itemCotacao = null;
+                        }
                     }
                     catch (Exception e)
                     {
+                        itemCotacao = null;
                         DCUtils.MostraMensagem("", "Não foi possível gravar o Item: " + e.Message);
                     }
 
@@ -922,27 +926,34 @@ namespace com.pelnedex.crm.activities.cotacao
             var list = await DroidUtils.ExecuteTask(() => new EmbalagemDAO(null, null).GetEmbalagensAtivasEVinculadasAFiliais());
             abreSeletorPopup(Resource.String.buscar_embalagem, list, sender, (s1, e1) =>
             {
-                // The chosen packaging is set on the quote; the item keeps its own until it is
-                // next copied.
-                CotacaoBO.CotacaoSelecionada.Embalagem = ObjectTypeHelper.Cast<Embalagem>(e1.Parent.GetItemAtPosition(e1.Position));
-                ovTXT_Embalagem.Text = CotacaoBO.CotacaoSelecionada.Embalagem.Descricao;
+                // The chosen packaging is set on the item, and its packaging discount is
+                // recomputed.
+                AtualizaEmbalagemItem(ObjectTypeHelper.Cast<Embalagem>(e1.Parent.GetItemAtPosition(e1.Position)));
+                ovTXT_Embalagem.Text = CotacaoBO.CotacaoSelecionada.Item.Embalagem.Descricao;
 
             }, () => DBNull.Value, null, (s2, e2) =>
             {
-                // Clearing the packaging clears it on the quote, not on the item.
-                CotacaoBO.CotacaoSelecionada.Embalagem = null;
+                // Clearing the packaging clears it on the item.
+                AtualizaEmbalagemItem(null);
             });
         }
 
+        private void AtualizaEmbalagemItem(Embalagem embalagem)
+        {
+            CotacaoBO.CotacaoSelecionada.Item.Embalagem = embalagem;
+            CotacaoBO.CotacaoSelecionada.Item.EmbalagemValor = embalagem?.Desconto * (1000 * CotacaoBO.CotacaoSelecionada.Item.FatorConversaoParaKG).GetValueOrDefault();
+            PreencheTela();
+        }
+
         /// <summary>
-        /// Reads the branch from the quote but writes it to the item, so the text shown after a
-        /// selection is the quote's branch.
+        /// Reads and writes the item's branch, so the text shown after a selection is the chosen
+        /// branch.
         /// </summary>
         private Filial filialDistribuicaoItem
         {
             get
             {
-                return CotacaoBO.CotacaoSelecionada.CentroDistribuicao;
+                return CotacaoBO.CotacaoSelecionada.Item.CentroDistribuicao;
             }
             set
             {
@@ -973,6 +984,7 @@ namespace com.pelnedex.crm.activities.cotacao
                 filialDistribuicaoItem = new Filial()
                 {
                     IDFilial = usuarioFilial.idFilial,
+                    Descricao = usuarioFilial.descricao,
                     LocalEntidade = new Local() { Descricao = usuarioFilial.descricao },
                 };
 
@@ -1360,9 +1372,11 @@ namespace com.pelnedex.crm.activities.cotacao
                     break;
 
                 case "freteNegociado":
-                    // The negotiated freight is stored as typed, even though the screen shows it
-                    // as a line total in PreencheTela.
-                    CotacaoBO.CotacaoSelecionada.Item.FreteUnitarioNegociadoValor = GetDecimal(ovTXT_ValorUnitarioFreteNegociado.Text);
+                    // The negotiated freight is typed as the line total that PreencheTela shows,
+                    // and is stored per unit.
+                    var quantidadeFrete = CotacaoBO.CotacaoSelecionada.Item.Quantidade.GetValueOrDefault();
+                    var freteNegociadoTotal = GetDecimal(ovTXT_ValorUnitarioFreteNegociado.Text);
+                    CotacaoBO.CotacaoSelecionada.Item.FreteUnitarioNegociadoValor = quantidadeFrete > 0 ? freteNegociadoTotal / quantidadeFrete : freteNegociadoTotal;
                     break;
             }
 

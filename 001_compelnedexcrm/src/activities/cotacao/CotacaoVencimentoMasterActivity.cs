@@ -21,7 +21,7 @@ namespace com.pelnedex.crm.activities.cotacao
         bool loaded = false;
         /// <summary>
         /// Both static fields take the selected quote's currency when the class is first used. They
-        /// are not recomputed for a later quote.
+        /// are recomputed for the selected quote each time the list is filled.
         /// </summary>
         public static NumberFormatInfo configMonetaria = DCConfiguracoesMonetarias.GetNumberFormatter(false, DCConfiguracoesMonetarias.GetMoedaRealOuDolar(CRM.Regras.regras.CotacaoBO.CotacaoSelecionada.Moeda));
         public static string simboloMonetario = DCConfiguracoesMonetarias.GetNumberFormatter(true, DCConfiguracoesMonetarias.GetMoedaRealOuDolar(CRM.Regras.regras.CotacaoBO.CotacaoSelecionada.Moeda)).CurrencySymbol;
@@ -65,6 +65,8 @@ namespace com.pelnedex.crm.activities.cotacao
 
             // Sums ValorTotal across every due date; with none the sum is zero. The symbol is
             // prefixed by hand while the number uses format "C" with configMonetaria.
+            configMonetaria = DCConfiguracoesMonetarias.GetNumberFormatter(false, DCConfiguracoesMonetarias.GetMoedaRealOuDolar(CotacaoBO.CotacaoSelecionada.Moeda));
+            simboloMonetario = DCConfiguracoesMonetarias.GetNumberFormatter(true, DCConfiguracoesMonetarias.GetMoedaRealOuDolar(CotacaoBO.CotacaoSelecionada.Moeda)).CurrencySymbol;
             TXT_Total.Text = "TOTAL VENCIMENTOS: " + simboloMonetario + " " + CotacaoBO.DBCotacaoVencimento.Sum(s => s.ValorTotal).ToString("C", configMonetaria);
             LIN_Empty.Visibility = (CotacaoBO.DBCotacaoVencimento.Count > 0) ? ViewStates.Gone : ViewStates.Visible;
             // The adapter gets only the context, so it has to read the due dates from the same

@@ -985,15 +985,15 @@ namespace com.pelnedex.crm.activities.croqui
                                 }
                             }
                         }
-                        base.OnBackPressed();
                         SetResult(Result.Ok);
+                        base.OnBackPressed();
 
                     }
                     );
                 return;
             }
-            base.OnBackPressed();
             SetResult(Result.Ok);
+            base.OnBackPressed();
         }
 
         protected override void OnStop()

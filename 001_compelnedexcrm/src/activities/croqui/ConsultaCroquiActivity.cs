@@ -236,7 +236,7 @@ namespace com.pelnedex.crm.activities.croqui
                 case Resource.Id.mXVisualizaCroqui:
                     // The map opens only when the list has rows. An empty list shows a message
                     // instead.
-                    if (ovLV_Croquis.Adapter.Count > 0)
+                    if (ovLV_Croquis.Adapter?.Count > 0)
                     {
                         Intent mapsActivity = new Intent(this, typeof(VisualizarCroquiMapsActivity));
                         // The property id is passed under the idCroqui key.
@@ -390,7 +390,7 @@ namespace com.pelnedex.crm.activities.croqui
                         if (parametrosCroquiListArea == null || !parametrosCroquiListArea.Equals(parametrosArea) || croquiListArea == null)
                         {
                             parametrosCroquiListArea = idPar + "-" + data + "-" + "area";
-                            croquiListArea = await SelecionaRegistrosAsync(parametros);
+                            croquiListArea = await SelecionaRegistrosAsync(new object[] { 0 });
                         }
                         
                         IListAdapter adapter = new ConsultaCroquiAdapter(this, croquiListArea);
@@ -428,7 +428,7 @@ namespace com.pelnedex.crm.activities.croqui
 
             // This runs even after an exception, so the empty message follows whatever adapter is
             // set.
-            if (ovLV_Croquis.Adapter.Count > 0) ovEmptyMessage.Visibility = ViewStates.Gone;
+            if (ovLV_Croquis.Adapter != null && ovLV_Croquis.Adapter.Count > 0) ovEmptyMessage.Visibility = ViewStates.Gone;
             else ovEmptyMessage.Visibility = ViewStates.Visible;
         }
 

@@ -78,14 +78,15 @@ namespace com.pelnedex.crm.activities.croqui
                 if(!sucesso)
                     return;
 
-                // If no point has the requested id, croquiPonto is null and PreencheCampos throws.
+                // If no point has the requested id, croquiPonto is null and PreencheCampos is skipped.
                 croquiPonto = listaPonto.Where(s => s.idCroquiPonto == idCroquiPonto).FirstOrDefault();
 
             }
             else
                 croquiPonto = croquiDao.findCroquiPonto(tableCroqui, tableCroquiPonto, idCroqui.ToString(),string.Empty).Where(s => s.idCroquiPonto == idCroquiPonto).FirstOrDefault();
 
-            PreencheCampos();
+            if (croquiPonto != null)
+                PreencheCampos();
 
         }
 

@@ -102,9 +102,17 @@ namespace com.pelnedex.crm.activities.escoamentoProduto
             }
             else
             {
-                // This replaces the Produtos list with what is stored, so in-memory records that
-                // were never saved are dropped on each reload.
-                EscoamentoParceiroController.EscoamentoParceiro.Produtos = await new EscoamentoProdutoBO().GetListEscoamentoProdutoAsync(EscoamentoParceiroController.EscoamentoParceiro.IDEscoamentoParceiro);
+                // This replaces the Produtos list with what is stored, keeping in-memory records
+                // that were never saved and whose product is not already stored.
+                var salvos = await new EscoamentoProdutoBO().GetListEscoamentoProdutoAsync(EscoamentoParceiroController.EscoamentoParceiro.IDEscoamentoParceiro);
+                var pendentes = EscoamentoParceiroController.EscoamentoParceiro.Produtos?
+                    .Where(p => !(p.IDEscoamentoProduto > 0) && (salvos is null || !salvos.Any(s => s.IDProduto == p.IDProduto)))
+                    .ToList();
+                if (salvos is not null && pendentes is not null)
+                {
+                    salvos.AddRange(pendentes);
+                }
+                EscoamentoParceiroController.EscoamentoParceiro.Produtos = salvos;
                 items = EscoamentoParceiroController.EscoamentoParceiro.Produtos;
             }
             // When the crop plan returns null, items stays an empty list, so the screen still

@@ -126,6 +126,7 @@ namespace com.pelnedex.crm.adapters.escoamentoProdutos
                         // list is filtered.
                         new EscoamentoProdutoBO()
                             .Excluir(item.IDEscoamentoProduto, true);
+                        EscoamentoParceiroController.EscoamentoParceiro.Produtos.Remove(item);
 
                         // Counts the products left in the controller's cached list, not in this
                         // adapter's list.

@@ -492,11 +492,11 @@ namespace com.pelnedex.crm.activities.escoamentoProduto
                         return false;
                   }
 
-                  // Every product without periods gets the period list returned for the record's
-                  // IDSafra. Products that already have periods keep them.
+                  // Every product without periods gets the period list returned for the selected
+                  // season. Products that already have periods keep them.
                   if (EscoamentoParceiroController.EscoamentoParceiro.Produtos.Any(x => x.Periodos.Count == 0))
                   {
-                        List<EscoamentoProdutoPeriodo> escoamentoProdutoPeriodos = new CRM.Regras.regras.EscoamentoProdutoPeriodoBO().GetListEscoamentoProdutoPeriodo(EscoamentoParceiroController.EscoamentoParceiro.IDSafra);
+                        List<EscoamentoProdutoPeriodo> escoamentoProdutoPeriodos = new CRM.Regras.regras.EscoamentoProdutoPeriodoBO().GetListEscoamentoProdutoPeriodo(SafraSelecionada.IDSafra);
 
                         foreach (var record in EscoamentoParceiroController.EscoamentoParceiro.Produtos.Where(x => x.Periodos.Count == 0))
                         {
@@ -529,9 +529,9 @@ namespace com.pelnedex.crm.activities.escoamentoProduto
 
                         EscoamentoParceiroController.EscoamentoParceiro.VendaDireta = VendaDiretaSelecionado == EscoamentoProdutoVendaDireta.Sim ? true : false;
 
-                        // DateTime.MinValue means no end date was picked in this session, so it is
-                        // stored as null rather than as a minimum date.
-                        EscoamentoParceiroController.EscoamentoParceiro.DataHoraTermino = DataSelecionada == DateTime.MinValue ? (DateTime?)null : DataSelecionada;
+                        // DateTime.MinValue means no end date was picked in this session, so the
+                        // record keeps the end date it already holds rather than a minimum date.
+                        EscoamentoParceiroController.EscoamentoParceiro.DataHoraTermino = DataSelecionada == DateTime.MinValue ? EscoamentoParceiroController.EscoamentoParceiro.DataHoraTermino : DataSelecionada;
 
                         //Parte de baixo da tela
                         IdSafraSalva = SafraSelecionada.IDSafra;

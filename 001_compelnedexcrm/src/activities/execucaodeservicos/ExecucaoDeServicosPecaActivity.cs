@@ -101,9 +101,13 @@ namespace com.pelnedex.crm.activities.execucaodeservicos
                 valorAtual = ((TextView)(EditText)sender).Text;
             }
 
-            if (!valorAtual.Equals(((TextView)(EditText)sender).Text) && !e.HasFocus)
+            if (!string.Equals(valorAtual, ((TextView)(EditText)sender).Text) && !e.HasFocus)
             {
                 VerificaQuantidadeFracao();
+            }
+            else if (!e.HasFocus)
+            {
+                valorAtual = null;
             }
         }
 
@@ -129,6 +133,8 @@ namespace com.pelnedex.crm.activities.execucaodeservicos
                 else
                     valorAtual = null;
             }
+            else
+                valorAtual = null;
         }
 
         private async void OvTXT_Produto_Click(object sender, EventArgs e)

@@ -189,6 +189,12 @@ namespace com.pelnedex.crm.activities.execucaodeservicos
 
         private void AtualizaAdapter()
         {
+            if (_SSServico == null)
+            {
+                ovEmpty.Visibility = ViewStates.Visible;
+                return;
+            }
+
             // Uses the same end-time filter as the total above, so the list and the hours shown
             // always match.
             ovLV_Servicos_Horas.Adapter = new SSServicoHorasAdapter(this, _SSServico.listLancamentos.Where(x => x.DataHoraFim.HasValue).ToList());
@@ -264,7 +270,8 @@ namespace com.pelnedex.crm.activities.execucaodeservicos
 
             // Reloads the service so that a signature or hours saved by another screen show up
             // here.
-            this._SSServico = new SSServicoBO().Get(_SSServico.IDSSServico, true);
+            if (this._SSServico != null)
+                this._SSServico = new SSServicoBO().Get(_SSServico.IDSSServico, true);
             this.PreencheTela();
         }
 
@@ -311,7 +318,7 @@ namespace com.pelnedex.crm.activities.execucaodeservicos
 
                     _SSServico.Situacao = SSSolicitacao_Situacao_Servico.Finalizada;
 
-                    new SSServicoBO().Salvar(_SSServico);
+                    new SSServicoBO(transactionDB).Salvar(_SSServico);
 
                     // Must run inside the same transaction and after Salvar. The check below then
                     // sees this service as finished, and the request status commits or rolls back

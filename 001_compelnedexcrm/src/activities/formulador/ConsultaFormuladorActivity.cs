@@ -69,6 +69,7 @@ namespace com.pelnedex.crm.activities.formulador
 			try
 			{
 				await CarregaClientes();
+				this.loaded = true;
 				await PreencheLista();
 			}
 			finally

@@ -436,10 +436,10 @@ namespace com.pelnedex.crm.activities.informacoesparceiro
                 );
 
             Y += 20;
-            // Descricao is uppercased without a null check, so a partner without a description
-            // throws here.
+            // Descricao falls back to an empty string, so a partner without a description leaves
+            // this field blank.
             AdicionaTextoXY(
-                 parceiro.Descricao.ToUpper(),
+                 (parceiro.Descricao ?? "").ToUpper(),
                 new PDFLocation(X, Y),
                 size: new PDFSize(Width, Height),
                 fonte: COURIER_8,
@@ -526,7 +526,7 @@ namespace com.pelnedex.crm.activities.informacoesparceiro
 
             Y += 20;
             AdicionaTextoXY(
-                 parceiro.localpadrao?.Endereco.ToUpper(),
+                 parceiro.localpadrao?.Endereco?.ToUpper(),
                 new PDFLocation(X, Y),
                 size: new PDFSize(Width, Height),
                 fonte: COURIER_8,

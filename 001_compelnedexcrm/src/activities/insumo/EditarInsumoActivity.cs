@@ -307,9 +307,12 @@ namespace com.pelnedex.crm.activities.insumo
                 item.Label.Text = item.Label.Text.ReplaceDC("SIMBOLO_MONETARIO", simboloMonetario, true);
             }
 
-            // This is a static event, so each time the screen is created another handler is added
-            // and none is removed. Every live or finished instance receives the calculator result.
-            InsumoCalculadoraSementeActivity.RetornoCalculadoraSemenete += delegate(object sender, ValoresCalculadora e)
+            // This is a static event, so the handler added here is removed when the screen is
+            // destroyed.
+            InsumoCalculadoraSementeActivity.RetornoCalculadoraSemenete += RetornoCalculadoraSemente;
+        }
+
+        private void RetornoCalculadoraSemente(object sender, ValoresCalculadora e)
             {
                 try
                 {
@@ -339,8 +342,12 @@ namespace com.pelnedex.crm.activities.insumo
                 {
                     DroidUtils.MostraMensagem(ex.Message);
                 }
-            };
-            
+            }
+
+        protected override void OnDestroy()
+        {
+            InsumoCalculadoraSementeActivity.RetornoCalculadoraSemenete -= RetornoCalculadoraSemente;
+            base.OnDestroy();
         }
 
         private void OvBT_Calculadora_Click(object sender, EventArgs e)
@@ -695,9 +702,8 @@ namespace com.pelnedex.crm.activities.insumo
                 {
                     return false;
                 }
-                // The duplicate check only runs when an existing item is edited. New items (id 0)
-                // skip it.
-                if ((insumoPlanejado.idInsumoPlanejado != 0) && (InsumoPlanejadoJaExiste(produto)))
+                // The duplicate check only runs for new items (id 0). Edited items skip it.
+                if ((insumoPlanejado.idInsumoPlanejado == 0) && (InsumoPlanejadoJaExiste(produto)))
                 {
                     return false;
                 }
@@ -811,7 +817,7 @@ namespace com.pelnedex.crm.activities.insumo
                 {
                     // This sets planoinsumo_valortotal to valor_total only when
                     // planoinsumo_valortotal already had a value, and to 0 otherwise.
-                    insumoPlanejado.planoinsumo_valortotal = insumoPlanejado.planoinsumo_valortotal.HasValue ? insumoPlanejado.valor_total.Value : 0;
+                    insumoPlanejado.planoinsumo_valortotal = insumoPlanejado.planoinsumo_valortotal.HasValue ? insumoPlanejado.valor_total ?? 0 : 0;
                     insumoPlanejado.valor_total = insumoPlanejado.valor_total ?? 0;
                 }
                 else

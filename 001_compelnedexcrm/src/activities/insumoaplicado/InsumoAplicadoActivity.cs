@@ -260,7 +260,7 @@ namespace com.pelnedex.crm.activities.insumoaplicado
                 // produtoSelecionado is set by InicializaSeletores just above. It is either loaded
                 // from the repository or built from the record, so it is never null here, though
                 // quantidadeFracao may be.
-                decimal quantidadeFracionaProduto = produtoSelecionado.quantidadeFracao ?? 1;
+                decimal quantidadeFracionaProduto = produtoSelecionado.quantidadeFracao > 0 ? produtoSelecionado.quantidadeFracao.Value : 1;
                 var numeroCasasDecimaisProduto = quantidadeFracionaProduto.GetNumeroCasasDecimais();
 
                 ((CustomFormEditText)ovTXT_Compra).SetCasasDecimais(numeroCasasDecimaisProduto);

@@ -133,7 +133,7 @@ namespace com.pelnedex.crm.activities.leite
 
                 //Resumo: VolumeTotal e MediaVolume
                 ovTXT_VolumeTotal.TextFormatted = Html.FromHtml(string.Format(textFormat, Android.App.Application.Context.Resources.GetString(Resource.String.lbl_total), listAnaliseLeite.Where(s => s.Volume.HasValue).Sum(s => s.Volume).Value));
-                ovTXT_MediaVolume.TextFormatted = Html.FromHtml(string.Format(textFormat, Android.App.Application.Context.Resources.GetString(Resource.String.lbl_media), listAnaliseLeite.Where(s => s.Volume.HasValue).Average(s => s.Volume).Value));
+                ovTXT_MediaVolume.TextFormatted = Html.FromHtml(string.Format(textFormat, Android.App.Application.Context.Resources.GetString(Resource.String.lbl_media), listAnaliseLeite.Where(s => s.Volume.HasValue).Average(s => s.Volume).GetValueOrDefault()));
             }
             else
             {

@@ -155,9 +155,9 @@ namespace com.pelnedex.crm.activities.local
                 // it until something clears the list.
                 if (RegraParceiro.parceiro.listLocal == null)
                     RegraParceiro.parceiro.listLocal = localRep.findListaLocaisPorParceiro(idParceiro, false, false, false, recebeuDeParceiro);
-                if (!string.IsNullOrEmpty(listarLocaisEspecificos))
-                    RegraParceiro.parceiro.listLocal = RegraParceiro.parceiro.listLocal.Where(w => listarLocaisEspecificos.Split(',').Contains(w.idLocal.ToString())).ToList();
                 listLocais = RegraParceiro.parceiro.listLocal;
+                if (!string.IsNullOrEmpty(listarLocaisEspecificos))
+                    listLocais = RegraParceiro.parceiro.listLocal.Where(w => listarLocaisEspecificos.Split(',').Contains(w.idLocal.ToString())).ToList();
             }
 
             ovLV_Local.Adapter = new LocalAdapter(this, listLocais);

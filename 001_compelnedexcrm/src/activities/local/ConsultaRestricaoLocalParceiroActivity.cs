@@ -117,6 +117,7 @@ namespace com.pelnedex.crm.activities.local
                 ovLV_Restricoes.Adapter = new LocalTipoRestricaoAdapter(this, RegraLocal.local.listLocalRestricao.Where(s => s.IDLocal == IdLocal).OrderByDescending(s => s.DataHoraCadastro).ToList());
                 return;
             }
+            ovLV_Restricoes.Adapter = null;
             ovEmpty.Visibility = Android.Views.ViewStates.Visible;
         }
     }

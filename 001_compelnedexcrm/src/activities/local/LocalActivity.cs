@@ -415,6 +415,7 @@ namespace com.pelnedex.crm.activities.local
                     // Clearing the city also clears the state, so the user starts again from the
                     // state.
                     cidade = null;
+                    ovTXT_Cidade.Text = null;
                     unidadeFederativa = null;
                     ovTXT_Estado.Text = "";
 
@@ -670,9 +671,9 @@ namespace com.pelnedex.crm.activities.local
                 local.cobranca = ovCB_Cobranca.Checked ? Convert.ToDecimal(true) : Convert.ToDecimal(false);
                 local.listLocalRestricao = RegraLocal.local.listLocalRestricao;
                 local.RegraConsultaRegiao = regraConsultaRegioes;
-                // The region id is copied only under the mandatory rule; other rules leave
-                // RegiaoRegiaoLocal untouched.
-                if(regraConsultaRegioes == (int)RegraConsultaRegiaoLocal.Obrigatorio)
+                // The region id is copied only under the mandatory rule and when a region is
+                // chosen; otherwise RegiaoRegiaoLocal is left untouched.
+                if(regraConsultaRegioes == (int)RegraConsultaRegiaoLocal.Obrigatorio && regiao != null)
                 {
                     local.RegiaoRegiaoLocal = regiao.IDRegiao;
                 }

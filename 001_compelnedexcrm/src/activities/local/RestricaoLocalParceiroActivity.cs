@@ -148,20 +148,16 @@ namespace com.pelnedex.crm.activities.local
             // read below.
             if (!CRMActivity.fv.Validate(CRMActivity.FormElements)) return false;
 
-            localTipoRestricao.IDTipoRestricaoLocalParceiro = tipoRestricaoLocalParceiroSelecionado.IDTipoRestricaoLocalParceiro;
-            localTipoRestricao.DescricaoTipoRestricaoParceiro = tipoRestricaoLocalParceiroSelecionado.Descricao;
-            localTipoRestricao.DataInicioVigencia = Convert.ToDateTime(ovTXT_DataInicioVigencia.Text);
+            var dataInicio = Convert.ToDateTime(ovTXT_DataInicioVigencia.Text);
+            var dataFim = localTipoRestricao.DataFimVigencia;
             if (!string.IsNullOrEmpty(ovTXT_DataFimVigencia.Text))
-                localTipoRestricao.DataFimVigencia = Convert.ToDateTime(ovTXT_DataFimVigencia.Text);
-            // The registration time is reset on every save, so an edited restriction moves to the
-            // top of the list.
-            localTipoRestricao.DataHoraCadastro = DateTime.Now;
+                dataFim = Convert.ToDateTime(ovTXT_DataFimVigencia.Text);
 
             // With no end date the order check is skipped; an open-ended restriction is always
             // accepted here.
             if (!string.IsNullOrEmpty(ovTXT_DataFimVigencia.Text))
             {
-                if (localTipoRestricao.DataInicioVigencia > localTipoRestricao.DataFimVigencia)
+                if (dataInicio > dataFim)
                 {
                     DCUtils.MostraMensagem(string.Empty, Resource.String.data_inicio_maior_que_data_fim, DCMessagePosition.Bottom);
                     return false;
@@ -169,18 +165,25 @@ namespace com.pelnedex.crm.activities.local
             }
 
             // Only restrictions of the same type on the same location can conflict.
-            var listaRestricao = localRestricaoRepo.GetLocalTipoRestricao(localTipoRestricao.IDLocal).Where(x => x.IDTipoRestricaoLocalParceiro == localTipoRestricao.IDTipoRestricaoLocalParceiro).ToList();
+            var listaRestricao = localRestricaoRepo.GetLocalTipoRestricao(localTipoRestricao.IDLocal).Where(x => x.IDTipoRestricaoLocalParceiro == tipoRestricaoLocalParceiroSelecionado.IDTipoRestricaoLocalParceiro).ToList();
             foreach (var item in listaRestricao)
             {
-                // Conflict means the new start date falls inside another record's period, e.g.
-                // start 10/03 against 01/03–31/03. When the other record has no end date, the
-                // upper comparison with null is false, so it never blocks.
-                if (localTipoRestricao.IDLocalTipoRestricao != item.IDLocalTipoRestricao && localTipoRestricao.DataInicioVigencia >= item.DataInicioVigencia && localTipoRestricao.DataInicioVigencia <= item.DataFimVigencia)
+                // Conflict means the two periods overlap, e.g. 10/03–15/04 against 01/03–31/03.
+                // A missing end date counts as an open-ended period.
+                if (localTipoRestricao.IDLocalTipoRestricao != item.IDLocalTipoRestricao && (item.DataFimVigencia == null || dataInicio <= item.DataFimVigencia) && (dataFim == null || dataFim >= item.DataInicioVigencia))
                 {
-                    DCUtils.MostraMensagem(string.Empty, $"Já existe uma restrição com o tipo {localTipoRestricao.DescricaoTipoRestricaoParceiro} vigente", DCMessagePosition.Bottom);
+                    DCUtils.MostraMensagem(string.Empty, $"Já existe uma restrição com o tipo {tipoRestricaoLocalParceiroSelecionado.Descricao} vigente", DCMessagePosition.Bottom);
                     return false;
                 }
             }
+
+            localTipoRestricao.IDTipoRestricaoLocalParceiro = tipoRestricaoLocalParceiroSelecionado.IDTipoRestricaoLocalParceiro;
+            localTipoRestricao.DescricaoTipoRestricaoParceiro = tipoRestricaoLocalParceiroSelecionado.Descricao;
+            localTipoRestricao.DataInicioVigencia = dataInicio;
+            localTipoRestricao.DataFimVigencia = dataFim;
+            // The registration time is reset on every save, so an edited restriction moves to the
+            // top of the list.
+            localTipoRestricao.DataHoraCadastro = DateTime.Now;
 
             // The message is shown whether the save succeeded or not; the screen closes only on
             // success.

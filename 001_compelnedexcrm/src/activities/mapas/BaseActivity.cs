@@ -157,8 +157,8 @@ namespace com.pelnedex.crm.activities.mapas
         {
             if (Filtros == null) { Filtros = new ContainerFiltroMapas(); }
 
-            // The task completes only when the execute button is accepted with valid data.
-            // Reopening the dialog leaves this task waiting.
+            // The task completes when the execute button is accepted with valid data, or with
+            // the result of the dialog reopened over it.
             var tcs = new TaskCompletionSource<ContainerFiltroMapas>();
             View view = null;
 
@@ -182,6 +182,7 @@ namespace com.pelnedex.crm.activities.mapas
                         {
                             DCUtils.MostraMensagem("Selecione um " + GetString(Resource.String.talhao) + "...");
                             Filtros = await AbrirFiltros(Filtros, CallerClassName);
+                            tcs.TrySetResult(Filtros);
                             return;
                         }
 
@@ -201,8 +202,9 @@ namespace com.pelnedex.crm.activities.mapas
                                 {
                                     DCUtils.MostraMensagem("O conjunto de dados refere-se a um Contrato que não possui acesso ao Monitoramento por NDVI.");
                                     // When access is refused, a new dialog opens with the same
-                                    // filters, and this dialog's task is never completed.
+                                    // filters, and this dialog's task completes with its result.
                                     Filtros = await AbrirFiltros(Filtros, CallerClassName);
+                                    tcs.TrySetResult(Filtros);
                                 }
                                 else
                                 {
@@ -221,6 +223,7 @@ namespace com.pelnedex.crm.activities.mapas
                                 {
                                     DCUtils.MostraMensagem("O conjunto de dados refere-se a um Contrato que não possui acesso ao Monitoramento por Processamento de Imagens.");
                                     Filtros = await AbrirFiltros(Filtros, CallerClassName);
+                                    tcs.TrySetResult(Filtros);
                                 }
                                 else
                                 {
@@ -425,8 +428,8 @@ namespace com.pelnedex.crm.activities.mapas
                         if (Filtros.PropriedadeEntidade == null) { DCUtils.MostraMensagem("Selecione uma " + GetString(Resource.String.propriedade) + "..."); return; }
 
                         // The initial field list is narrowed by the property's real-estate link
-                        // id. The Value access requires that id to be set.
-                        List<Talhaofisico> talhoes = await DroidUtils.EditText(async () => { return (await MapasBO.BuscarTalhoesAsync("", Filtros.IDParceiro, Filtros.IDSafra, Filtros.IDPropriedade, Filtros.PropriedadeEntidade.vi_idVinculoImobiliario.Value, true)).ToList(); }, sender, true);
+                        // id. Without that id, -1 is passed, as in the text search.
+                        List<Talhaofisico> talhoes = await DroidUtils.EditText(async () => { return (await MapasBO.BuscarTalhoesAsync("", Filtros.IDParceiro, Filtros.IDSafra, Filtros.IDPropriedade, Filtros.PropriedadeEntidade.vi_idVinculoImobiliario ?? -1, true)).ToList(); }, sender, true);
 
                         await this.abreSeletorPopupLimitadoAsync(
                             GetString(Resource.String.talhao),

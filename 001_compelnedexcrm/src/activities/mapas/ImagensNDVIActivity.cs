@@ -377,9 +377,10 @@ namespace com.pelnedex.crm.activities.mapas
                 if( imagem == null ) return;
 
                 // The current overlay fades out before the new one is added. The old GroundOverlay
-                // is only hidden, not removed, so each selection leaves an invisible overlay on
-                // the map until RemoveImagensDoMapa clears the latest one.
+                // is then removed from the map, so selections do not leave hidden overlays behind.
                 await FadeOut( ImagemNDVINoMapa );
+                RemoveImagensDoMapa();
+                ImagemNDVINoMapa = null;
                 LinearLayout llImagensNDVI = (LinearLayout)itemNDVI.Parent;
 
                 if( llImagensNDVI == null ) return;

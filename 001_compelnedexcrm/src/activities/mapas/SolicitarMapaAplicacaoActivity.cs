@@ -175,11 +175,11 @@ namespace com.pelnedex.crm.activities.mapas
                                 TableLayout.AddView(tr);
                             }
 
-                            // After a picker is opened, FormElements points at the dialog's table,
-                            // so the validation in Salvar runs on those elements rather than on
-                            // ovRL_Parent's.
-                            FormElements = el.ItensMenu(TableLayout);
-                            fv.PrepareValidation(FormElements);
+                            // The dialog's table gets its own validation preparation, while
+                            // FormElements keeps ovRL_Parent's elements for the validation in
+                            // Salvar.
+                            var elementosIncidencia = el.ItensMenu(TableLayout);
+                            fv.PrepareValidation(elementosIncidencia);
 
                             AlertDialog.Builder alert = new AlertDialog.Builder(this);
                             alert.SetView(view);
@@ -276,8 +276,8 @@ namespace com.pelnedex.crm.activities.mapas
                                 TableLayout.AddView(tr);
                             }
 
-                            FormElements = el.ItensMenu(TableLayout);
-                            fv.PrepareValidation(FormElements);
+                            var elementosMaquinario = el.ItensMenu(TableLayout);
+                            fv.PrepareValidation(elementosMaquinario);
 
                             AlertDialog.Builder alertDialog = new AlertDialog.Builder(this);
                             alertDialog.SetView(view);

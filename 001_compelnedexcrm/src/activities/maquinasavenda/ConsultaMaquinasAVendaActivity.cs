@@ -245,6 +245,7 @@ namespace com.pelnedex.crm.activities.maquinasavenda
             catch (Exception e)
             {
                 SetProgressBarIndeterminateVisibility(false);
+                ovBTN_Consultar.Enabled = true;
                 // Exceptions from the query are reported and not rethrown, so the screen stays
                 // open.
                 DCUtils.EnviaInsights(e);

@@ -672,6 +672,7 @@ namespace com.pelnedex.crm.activities.menuprincipal
                 // The check runs again every 2.5 s as long as NotificaTotalMsgChat stays true. The
                 // counter is only redrawn when the chat client raises NotificarTelaInicial, and
                 // that flag is then reset.
+                handlerChat.RemoveCallbacksAndMessages(null);
                 handlerChat.PostDelayed(VerificaMensagensNaoLidasChat, 2500);
             }
         }
@@ -689,6 +690,7 @@ namespace com.pelnedex.crm.activities.menuprincipal
                     ExibeTotaldeNotificacoes(item, total);
                 }
 
+                handlerChat.RemoveCallbacksAndMessages(null);
                 handlerChat.PostDelayed(VerificaMensagensNaoLidasChat, 2500);
             }
         }
@@ -1486,6 +1488,8 @@ namespace com.pelnedex.crm.activities.menuprincipal
 
         protected override void OnDestroy()
         {
+            NotificaTotalMsgChat = false;
+            handlerChat.RemoveCallbacksAndMessages(null);
             base.OnDestroy();
         }
 

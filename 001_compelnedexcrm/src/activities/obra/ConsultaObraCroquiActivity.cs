@@ -135,14 +135,14 @@ namespace com.pelnedex.crm.activities.obra
             if (listPedidoVenda != null)
             {
                 adapter = new ObraCroquiAdapter(this, listPedidoVenda);
-                // Above 40 rows the endless adapter takes over. The query below ignores the
-                // offset, so any page it fetches holds the full list again.
+                // Above 40 rows the endless adapter takes over. The query below already returns
+                // the full list, so further pages hold no rows.
                 if (listPedidoVenda.Count > 40)
                 {
                     adapter = new InfinitoAdapterAsync<ObraCroquiPonto>(
                         actualAdapter: adapter,
                         batchSize: 50,
-                        selectionAction: SelecionaRegistrosAsync,
+                        selectionAction: p => Task.FromResult(new List<ObraCroquiPonto>()),
                         parametros: parametros);
                 }
 

@@ -199,7 +199,7 @@ namespace com.pelnedex.crm.activities.obra
 
 			RunOnUiThread(async () =>
 			{
-				if (AssociaValoresCampos())
+				if (fv.Validate(FormElements))
 				{
 					var salvou = await RegraObraCroqui.SalvarObraCroquiDescricao(RegraObra.obra.idObra, this.obraCroquiPonto.nomeArea, ovTXT_Descricao.Text.Trim());
 					callback?.Invoke(salvou);

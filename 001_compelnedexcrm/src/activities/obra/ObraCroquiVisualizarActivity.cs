@@ -71,6 +71,7 @@ namespace com.pelnedex.crm.activities.obra
         public async void OnMapReady(GoogleMap googleMap)
         {
             googleMapAux = googleMap;
+            googleMap.SetOnCameraChangeListener(this);
             listPontosCroqui = RegraObraCroqui.ProcessaPontosCroqui(await ObraCroquiPontoRepository.Instance.GetObraCroquiPontosPorNomeArea(RegraObra.obra.idObra, nomeArea));
 
             if (tipo == "AREA")

@@ -80,7 +80,7 @@ namespace com.pelnedex.crm.activities.obra
                     // Finishes only when the delete rule reports success; cancel does nothing.
                     abreConfirmacao(Resource.String.pergunta_remover, Resource.String.remover_maquina, (s1, e1) =>
                     {
-                        if (RegraObraMaquina.ExcluirObraMaquina(obraMaquina.idObraMaquina))
+                        if (obraMaquina != null && RegraObraMaquina.ExcluirObraMaquina(obraMaquina.idObraMaquina))
                             Finish();
 
                     }, (s1, e1) => { });
@@ -151,7 +151,7 @@ namespace com.pelnedex.crm.activities.obra
             // validation.
             ovTL_Parent.RequestFocus();
 
-            if (!fv.Validate(FormElements))
+            if (obraMaquina == null || !fv.Validate(FormElements))
             {
                 return false;
             }

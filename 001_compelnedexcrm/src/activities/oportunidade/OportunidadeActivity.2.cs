@@ -276,7 +276,7 @@ namespace com.pelnedex.crm.activities.oportunidade
                     oportunidade.IDLocal = oportunidade.Local.idLocal;                   
                     ((TextView)oportunidade_Local).Text = oportunidade.Local.descLocal;
                 }
-                else if(oportunidade.IDLocal != 0)
+                else if(oportunidade.IDLocal != 0 && oportunidade.IDLocal != null)
                 {
                     oportunidade.Local = await localDAO.GetLocalPorIdAsync(Convert.ToInt64(oportunidade.IDLocal));
                     ((TextView)oportunidade_Local).Text = oportunidade.Local.descLocal;
@@ -291,7 +291,7 @@ namespace com.pelnedex.crm.activities.oportunidade
                     oportunidade.IDContato = oportunidade.Contato.idContato;
                     ((TextView)oportunidade_Contato).Text = oportunidade.Contato.nome;
                 }
-                else if(oportunidade.IDContato != 0)
+                else if(oportunidade.IDContato != 0 && oportunidade.IDContato != null)
                 {
                     oportunidade.Contato = await contatoDAO.getContatoPorIdAsync((long)oportunidade.IDContato);
                     ((TextView)oportunidade_Contato).Text = oportunidade.Contato.nome;
@@ -301,7 +301,7 @@ namespace com.pelnedex.crm.activities.oportunidade
                     ((TextView)oportunidade_Contato).Text = oportunidade.NomeContato;
                     oportunidade.Contato.nome = oportunidade.NomeContato;
                 }
-                if (oportunidade.IDRevenda != 0)
+                if (oportunidade.IDRevenda != 0 && oportunidade.IDRevenda != null)
                 {
                     oportunidade.Revenda = await parceiroDAO.GetParceiroPorId((long)oportunidade.IDRevenda);
                     ((TextView)oportunidade_Revenda).Text = oportunidade.Revenda.nome;

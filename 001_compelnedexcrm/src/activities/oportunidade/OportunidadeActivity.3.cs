@@ -469,7 +469,7 @@ namespace com.pelnedex.crm.activities.oportunidade
                 return true;
 
             // Verifica se foi alterado o campo NomeLocal
-            if (opor.NomeLocal.Equals(ovTXT_Local.Text) == false)
+            if ((opor.NomeLocal ?? string.Empty).Equals(ovTXT_Local.Text) == false)
                 return true;
 
             // Verifica se foi alterado o campo MotivoNaoFechamento
@@ -535,7 +535,7 @@ namespace com.pelnedex.crm.activities.oportunidade
                 return true;
 
             // Verifica se foi alterado o campo NomeLocal
-            if (opor.NomeLocal.Equals(ovTXT_Local.Text) == false)
+            if ((opor.NomeLocal ?? string.Empty).Equals(ovTXT_Local.Text) == false)
                 return true;
 
             // Verifica se foi alterado o campo MotivoNaoFechamento

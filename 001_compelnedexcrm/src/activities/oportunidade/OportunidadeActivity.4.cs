@@ -122,7 +122,7 @@ namespace com.pelnedex.crm.activities.oportunidade
                                         // chosen, IDGrupo is null and the query runs over level 2
                                         // with no parent filter.
                                         var IDMarca = ((SeletorClass)_ListaDeCamposDinamicosMotivoNaoFechamento.Where(x => x.CampoNome == "IDMarca").First().Valor)?.Id;
-                                        var IDGrupo = ((SeletorClass)_ListaDeCamposDinamicosMotivoNaoFechamento.Where(x => x.CampoNome == "IDGRupo").First().Valor)?.Id;
+                                        var IDGrupo = ((SeletorClass)_ListaDeCamposDinamicosMotivoNaoFechamento.Where(x => x.CampoNome == "IDGRupo").FirstOrDefault()?.Valor)?.Id;
                                         var listaClasseProduto = await DroidUtils.EditTextTask(async () =>
                                             await ClasseProdutoRepository.Instance.GetClassesDeProdutoPorNivelAsync(RegraMaquina.nivelMarca.Value, 2, IDGrupo, IDMarca, comSugestoes: true), (EditText)sender);
                                         abreSeletorPopup(Resource.Layout.spinner_inflater, listaClasseProduto, (View)sender

@@ -190,12 +190,13 @@ namespace com.pelnedex.crm.activities.oportunidade
                 // together with the new child state.
                 input.UpdateInput();
                 // With exactly one department, it is assigned to every child as the value. This
-                // happens after the refreshes above, so no UpdateInput call follows it here.
+                // happens after the refreshes above, so each child is refreshed again here.
                 if (_departamentos.Count == 1)
                 {
                     input.Childs.ForEach(x =>
                     {
                         x.Valor = new SeletorClass { Id = _departamentos.First().IdDepartamentoGeradorInsatisfacao, Descricao = _departamentos.First().Descricao };
+                        x.UpdateInput();
                     });
                 }
             };

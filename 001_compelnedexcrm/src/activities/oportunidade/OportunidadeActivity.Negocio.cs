@@ -116,10 +116,8 @@ namespace com.pelnedex.crm.activities.oportunidade
                                         }
                                         oportunidade.MotivoNaoFechamento.TempoMes = child.Valor;
                                     }
-                                    // ProgramarAlerta is read from the parent input's selector,
-                                    // not the child's, so it mirrors the parent choice; the
-                                    // child's own value is ignored.
-                                    if (child.CampoNome == "ProgramarAlerta") oportunidade.MotivoNaoFechamento.ProgramarAlerta = ((SeletorClass)input.Valor).Id != 0 ? true : false;
+                                    // ProgramarAlerta is read from the child input's own selector.
+                                    if (child.CampoNome == "ProgramarAlerta") oportunidade.MotivoNaoFechamento.ProgramarAlerta = ((SeletorClass)child.Valor).Id != 0 ? true : false;
                                     if (child.CampoNome == "IDDepartamentoGeradorInsatisfacao") oportunidade.MotivoNaoFechamento.IDDepartamentoGeradorInsatisfacao = ((SeletorClass)child.Valor)?.Id;
                                     if (child.CampoNome == "IDBancoCooperativa") oportunidade.MotivoNaoFechamento.IDBancoCooperativa = ((SeletorClass)child.Valor)?.Id;
                                 }

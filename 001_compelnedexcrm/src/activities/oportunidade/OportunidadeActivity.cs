@@ -62,8 +62,8 @@ namespace com.pelnedex.crm.activities.oportunidade
                     // the loop.
                     foreach (var item in oportunidade.Produtos)
                     {
-                        // When Concorrentes is null, hasValue keeps the result left by the
-                        // previous product, or the value it held before the loop.
+                        // When Concorrentes is null, the product has no competitor.
+                        hasValue = false;
                         if (item.Concorrentes != null)
                             hasValue = item.Concorrentes.Where(x => x.IDOportunidade_Produto.Equals(item.IDOportunidade_Produto) 
                             && x.IDEmpresaConcorrente != 0 && x.IDProduto.GetValueOrDefault() != 0).Select(x => x).ToList().Count > 0;
@@ -296,16 +296,15 @@ namespace com.pelnedex.crm.activities.oportunidade
                 string[] data = ovTXT_DataMesAno.Text.Split('/');
                 int? mes = data[0].ToInt();
                 // The year part is checked for length before it is converted. The ranges below
-                // then keep it within 1900–2999, and the month only has an upper bound of 12.
+                // then keep it within 1900–2999, and the month within 1–12.
                 if (data[1].Length > 4)
                 {
                     DCUtils.MostraMensagem(GetString(Resource.String.bl_error_attention), GetString(Resource.String.msg_data_invalida), DCMessagePosition.BOTTOM);
                     return false;
                 }
                 int? ano = data[1].ToInt();
-                // Month 0 or a negative month passes this test and reaches the DateTime
-                // constructor when a deadline is configured.
-                if (mes > 12)
+                // Months outside 1–12 are rejected before reaching the DateTime constructor.
+                if (mes < 1 || mes > 12)
                 {
                     DCUtils.MostraMensagem(GetString(Resource.String.bl_error_attention), GetString(Resource.String.msg_data_opor_menor_atual), DCMessagePosition.BOTTOM);
                     return false;
@@ -376,9 +375,8 @@ namespace com.pelnedex.crm.activities.oportunidade
             oportunidade.Valor = string.IsNullOrEmpty(ovTXT_Valor.Text) ? 0 : DCConfiguracoesMonetarias.ParseCurrency(ovTXT_Valor.Text, this.configMonetaria);
             oportunidade.DescricaoMotivoNaoFechamento = ovTXT_DescricaoMotivoNaoFechamento.Text;
             oportunidade.NomeMotivoNaoFechamento = ovTXT_MotivoNaoFechamento.Text;
-            // Stores 1 when a machine type was selected and 0 when none was, not the selected
-            // value.
-            oportunidade.TipoDeMaquina = Convert.ToInt64(tipoDeMaquinaSelecionado.HasValue);
+            // Stores the selected machine type, or 0 when none was selected.
+            oportunidade.TipoDeMaquina = tipoDeMaquinaSelecionado.HasValue ? Convert.ToInt64(tipoDeMaquinaSelecionado.Value) : 0;
             oportunidade.IDMotivoCompraObjecao = MotivoCompraObjecaoSelecionado?.IDMotivoCompraObjecao;
             oportunidade.TelefoneVendedorRevenda = ovTXT_TelefoneVendedorRevenda.Text;
             oportunidade.VendedorRevenda = ovTXT_VendedorRevenda.Text;

@@ -232,11 +232,13 @@ namespace com.pelnedex.crm.activities.oportunidade
                 oportunidade.TelefoneVendedorRevenda = ovTXT_TelefoneVendedorRevenda.Text;
                 oportunidade.VendedorRevenda = ovTXT_VendedorRevenda.Text;
 
-                // Won (1) and lost (2) each stamp their own date with the device time and clear
-                // the other. Any other status clears both.
+                // Won (1) and lost (2) each keep their stored date, or stamp the device time when
+                // there is none, and clear the other. Any other status clears both. The screen's
+                // copy is loaded without these dates, so they are read from the stored row.
+                var gravada = new OportuniadeDAO().Get(oportunidade.IDOportunidade);
                 if (oportunidade.Situacao == 1)
                 {
-                    oportunidade.DataOportunidadeGanha = DateTime.Now;
+                    oportunidade.DataOportunidadeGanha ??= gravada?.DataOportunidadeGanha ?? DateTime.Now;
                     if (oportunidade.DataOportunidadePerdida != null)
                     {
                         oportunidade.DataOportunidadePerdida = null;
@@ -244,7 +246,7 @@ namespace com.pelnedex.crm.activities.oportunidade
                 }
                 else if (oportunidade.Situacao == 2)
                 {
-                    oportunidade.DataOportunidadePerdida = DateTime.Now;
+                    oportunidade.DataOportunidadePerdida ??= gravada?.DataOportunidadePerdida ?? DateTime.Now;
                     if (oportunidade.DataOportunidadeGanha != null)
                     {
                         oportunidade.DataOportunidadeGanha = null;
@@ -295,6 +297,10 @@ namespace com.pelnedex.crm.activities.oportunidade
                     // The previous reason is read before the new one is saved. Otherwise the
                     // comparison below would see the new values on both sides.
                     OportunidadeMotivoNaoFechamento motivoOld = new OportunidadeMotivoNaoFechamentoBO().GetPorIDOportunidade(oportunidade.IDOportunidade);
+                    if (historico != null)
+                    {
+                        historico.MotivoNaoFechamento = motivoOld == null ? null : new CRM_Mobile.Domain.com.pelnedex.cm.domain.oportunidade.OportunidadeMotivoNaoFechamento { IDOportunidadeMotivo = motivoOld.IDOportunidadeMotivo };
+                    }
                     await new OportunidadeMotivoNaoFechamentoBO().SalvarAsync(motivoNaoFechamento);
 
                     // A history entry is written only when the reason ID changes, including when
@@ -350,9 +356,9 @@ namespace com.pelnedex.crm.activities.oportunidade
                                 if (oportunidade.MotivoNaoFechamento != null &&
                                     oportunidade.DataOportunidadePerdida != null)
                                 {
-                                    // Copied from only three fields, historico.MotivoNaoFechamento
-                                    // is never filled here. So any lost reason on a lost deal sets
-                                    // the flag.
+                                    // historico.MotivoNaoFechamento holds the reason stored before
+                                    // the save, so only a new or changed lost reason on a lost
+                                    // deal sets the flag.
                                     if (historico.MotivoNaoFechamento == null ||
                                         (historico.MotivoNaoFechamento != null && historico.MotivoNaoFechamento.IDOportunidadeMotivo != oportunidade.MotivoNaoFechamento.IDOportunidadeMotivo))
                                     {

@@ -510,6 +510,7 @@ namespace com.pelnedex.crm.activities.oportunidade
                     Java.Lang.Object itemString = e1.Parent.GetItemAtPosition(e1.Position);
                     this.oportunidade = itemString.Cast<Oportunidade>();
                     this.OportunidadeServico_ovTXT_Oportunidade.Text = this.oportunidade.Descricao;
+                    this.localList = null;
                 },
                 () => DBNull.Value);
         }
@@ -549,7 +550,7 @@ namespace com.pelnedex.crm.activities.oportunidade
         {
             // A partner id of 0 means there is no partner to list contacts from, so a message is
             // shown instead of the picker.
-            if (oportunidade.IDParceiro != 0)
+            if (oportunidade != null && oportunidade.IDParceiro != 0)
             {
                 var contatos = new List<Contato>();
                 contatos = _repContato.findContatos(oportunidade.IDParceiro);
@@ -583,11 +584,14 @@ namespace com.pelnedex.crm.activities.oportunidade
         }
 
         /// <summary>
-        /// Locations are loaded once per screen on a background task and then reused; an empty
+        /// Locations are loaded once per opportunity on a background task and then reused; an empty
         /// result is loaded again on the next click.
         /// </summary>
         private async void OportunidadeServico_ovTXT_Local_Click(object sender, EventArgs e)
         {
+            if (oportunidade == null)
+                return;
+
             if (localList == null || localList.Count == 0)
                 localList = await DroidUtils.ExecuteTask(() => repLocal.findLocaisPorParceiro(oportunidade.IDParceiro, true));
 
@@ -659,7 +663,7 @@ namespace com.pelnedex.crm.activities.oportunidade
                 DCUtils.MostraMensagem(GetString(Resource.String.lbllstservico), msg, DCMessagePosition.BOTTOM_LONG);
                 return;
             }
-            if (servico.idServicoAtendimento != 0 && (servico.listServicoAtendimentoImagem != null))
+            if (servico.idServicoAtendimento.GetValueOrDefault() != 0 && (servico.listServicoAtendimentoImagem != null))
             {               
                 // Only images marked new, changed or deleted are written. The checks run in that
                 // order, so an image that is both new and deleted is inserted, and one that is
@@ -709,7 +713,7 @@ namespace com.pelnedex.crm.activities.oportunidade
             // otherwise it shows the error message and stays open.
             EventHandler<Android.Content.DialogClickEventArgs> callVoltarAoMenu = (s, e) =>
             {
-                if (servico.idServicoAtendimento != 0)
+                if (servico.idServicoAtendimento.GetValueOrDefault() != 0)
                 {
                     DCUtils.MostraMensagem(
                         GetString(Resource.String.Oportunidade),
@@ -821,7 +825,7 @@ namespace com.pelnedex.crm.activities.oportunidade
                     },
             (s, e) =>
                     {
-                        if (servico.idServicoAtendimento != 0)
+                        if (servico.idServicoAtendimento.GetValueOrDefault() != 0)
                         {
                             DCUtils.MostraMensagem(
                         GetString(Resource.String.Oportunidade),
@@ -842,7 +846,7 @@ namespace com.pelnedex.crm.activities.oportunidade
             }
             else
             {
-                if (servico.idServicoAtendimento != 0)
+                if (servico.idServicoAtendimento.GetValueOrDefault() != 0)
                 {
                     DCUtils.MostraMensagem(
                 GetString(Resource.String.Oportunidade),
@@ -894,7 +898,7 @@ namespace com.pelnedex.crm.activities.oportunidade
 
             RegraAtendimento.atendimento.endereco = local?.endereco;
 
-            RegraAtendimento.atendimento.contato = oportunidade.NomeContato;
+            RegraAtendimento.atendimento.contato = contato != null ? contato.nome : oportunidade.NomeContato;
             RegraAtendimento.atendimento.idFilial = CRM.DAO.Contexto.Instance.IDFilial;
             RegraAtendimento.atendimento.idUsuario = CRM.DAO.Contexto.Instance.IDUsuario;
 

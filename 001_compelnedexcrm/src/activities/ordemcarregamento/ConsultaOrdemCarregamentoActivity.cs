@@ -403,9 +403,8 @@ namespace com.pelnedex.crm.activities.ordemcarregamento
                 {
                     IListAdapter adapter = new ConsultaOrdemCarregamentoAdapter(this, lista);
 
-                    // Only lists longer than 40 rows get wrapped in the endless adapter, which
-                    // loads further pages of 50 through SelecionaRegistrosAsync, starting from the
-                    // parametros value just set by the first load.
+                    // Only lists longer than 40 rows get wrapped in the endless adapter. The first
+                    // load already holds every row, so its page requests return none.
                     if (lista.Count > 40)
                         adapter = new InfinitoAdapterAsync<ContainerBuscaOrdemCarregamento>(adapter, 50, SelecionaRegistrosAsync, parametros);
 
@@ -442,6 +441,8 @@ namespace com.pelnedex.crm.activities.ordemcarregamento
             else
             {
                 parametros = param;
+                // The query below has no paging, so the first load already holds every row.
+                return new List<ContainerBuscaOrdemCarregamento>();
             }
 
             // Filters come from the dialog's last confirmed result; a null

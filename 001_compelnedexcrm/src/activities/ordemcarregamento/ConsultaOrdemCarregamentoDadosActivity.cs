@@ -103,17 +103,25 @@ namespace com.pelnedex.crm.activities.ordemcarregamento
 
         /// <summary>
         /// Async void, so OnCreate hides the progress indicator and attaches the click handler
-        /// before the list is filled, and an exception thrown here is not observed by any caller.
+        /// before the list is filled; a failed fetch is shown as a message.
         /// </summary>
         public async void PreencheTela()
         {
             List<OrdemCarregamentoPedido> res = null;
-            res = await SelecionaRegistrosAsync();
+            try
+            {
+                res = await SelecionaRegistrosAsync();
+            }
+            catch (Exception e)
+            {
+                Toast.MakeText(this, e.Message, ToastLength.Long).Show();
+                return;
+            }
             if (res != null)
             {
                 IListAdapter eadapter = new ConsultaOrdemCarregamentoDadosAdapter(this, res);
                 // Endless paging is only wrapped on when the first fetch returns more than 40
-                // rows; it requests pages of 50 through this same method.
+                // rows; the first fetch already holds every row, so its page requests return none.
                 if (res.Count > 40)
                     eadapter = new InfinitoAdapterAsync<OrdemCarregamentoPedido>(eadapter, 50, SelecionaRegistrosAsync, parametros);
 
@@ -148,6 +156,8 @@ namespace com.pelnedex.crm.activities.ordemcarregamento
             else
             {
                 parametros = param;
+                // The query below has no paging, so the first load already holds every row.
+                return new List<OrdemCarregamentoPedido>();
             }
             // An IDOrdemCarregamento of -1 yields null, and PreencheTela then leaves the current
             // adapter and empty view as they are.
@@ -159,11 +169,10 @@ namespace com.pelnedex.crm.activities.ordemcarregamento
             {
 
 
-                // Only rows with a nonzero IDPVPedido are listed and summed; the second argument
-                // is passed as true on every call, including page loads.
+                // Only rows with a nonzero IDPVPedido are listed and summed.
                 var ListaOrdemCarregamentoPedido = (List<OrdemCarregamentoPedido>)(await OrdemCarregamentoPedidoBO.GetListPorOrdemCarregamentoSmartAsync(OrdemCarregamentoController.OrdemCarregamento.IDOrdemCarregamento, true)).Where(x => x.IDPVPedido != 0).ToList();
-                // The total is rewritten from the current fetch on each call, so after a page load
-                // it shows that fetch's sum. Example: balances 10, 5.5 and 0 display as 15.5.
+                // The total is rewritten from the current fetch on each call. Example: balances
+                // 10, 5.5 and 0 display as 15.5.
                 FindViewById<TextView>(Resource.Id.ConsultaOrdemCarregamentoListView_TonelagemACarregarTXT).Text = ListaOrdemCarregamentoPedido.Sum(x => x.SaldoACarregar).ToString();
                 return ListaOrdemCarregamentoPedido;
 

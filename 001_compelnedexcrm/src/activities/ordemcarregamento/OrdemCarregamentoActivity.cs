@@ -559,9 +559,9 @@ namespace com.pelnedex.crm.activities.ordemcarregamento
             }
 
             
-            // AssociaValoresCampos returning false means the form did not validate. The
-            // confirmation offers to save, which validates again, or to leave without saving.
-            if (!AssociaValoresCampos()) {
+            // When the form validates and differs from the stored order, the confirmation
+            // offers to save or to leave without saving.
+            if (AssociaValoresCampos() && await AlterouRegistro(OrdemCarregamentoController.OrdemCarregamento)) {
                 this.abreConfirmacao(Resource.String.REGRA_Atencao, Resource.String.MSG_GERAL_ALTEROU_REGISTRO, (s, a) => {
                     Salvar(callback: (bool salvou) =>
                     {
@@ -629,9 +629,8 @@ namespace com.pelnedex.crm.activities.ordemcarregamento
                 OrdemCarregamentoController.OrdemCarregamento = await OrdemCarregamentoBO.GetAsync(IDOrdemCarregamento, false, false);
                 OrdemCarregamentoBO.CarregaAtributos(OrdemCarregamentoController.OrdemCarregamento);
             }
-            // Calling OnCreateOptionsMenu here inflates the menu again into the same menu object.
-            // It relies on iMenu having been set by an earlier menu creation.
-            OnCreateOptionsMenu(iMenu);
+            // The menu is invalidated so the framework rebuilds it from a cleared menu.
+            InvalidateOptionsMenu();
             
             base.OnActivityResult(requestCode, resultCode, data);
 

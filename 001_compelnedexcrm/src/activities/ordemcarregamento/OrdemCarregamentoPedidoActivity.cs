@@ -251,7 +251,13 @@ namespace com.pelnedex.crm.activities.ordemcarregamento
 						 }
 					 }
 				 }
-				 catch { }
+				 catch
+				 {
+					 PedidoSelecionado = null;
+					 ovTXT_Pedido.Text = "";
+					 ovTXT_FreteTipo.Text = "";
+					 OrdemCarregamentoPedidoController.OrdemCarregamentoPedido.ListaOrdemCarregamentoPedidoItem = new List<OrdemCarregamentoPedidoItem>();
+				 }
 				 finally
 				 {
 					 tpd.Dismiss();
@@ -527,7 +533,12 @@ namespace com.pelnedex.crm.activities.ordemcarregamento
 				}
 				if (ovTXT_SaldoACarregar.Text != null && ovTXT_SaldoACarregar.Text != "")
 				{
-					OrdemCarregamentoPedidoController.OrdemCarregamentoPedido.SaldoACarregarFixo = Convert.ToDecimal(ovTXT_SaldoACarregar.Text);
+					decimal saldoACarregarFixo = Convert.ToDecimal(ovTXT_SaldoACarregar.Text);
+					if (IDOrdemCarregamentoPedido != -1)
+					{
+						saldoACarregarFixo += Convert.ToDecimal(OrdemCarregamentoPedidoController.OrdemCarregamentoPedido.SaldoACarregar);
+					}
+					OrdemCarregamentoPedidoController.OrdemCarregamentoPedido.SaldoACarregarFixo = saldoACarregarFixo;
 				}
 
 				// A null partner selection also clears the partner on the entity.

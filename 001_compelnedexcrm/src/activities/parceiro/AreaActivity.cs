@@ -103,9 +103,9 @@ namespace com.pelnedex.crm.activities.parceiro
                     return;
 
                 area = _area.Item1;
-                // This throws if the stored crop is no longer in listCultura, because
-                // FirstOrDefault returns null.
-                cultura = listCultura.Where(s => s.idCultura == area.idCultura).FirstOrDefault();
+                // If the stored crop is no longer in listCultura, the area's own crop data is used.
+                cultura = listCultura.Where(s => s.idCultura == area.idCultura).FirstOrDefault()
+                    ?? new Cultura { descricao = area.cultura_descricao };
 
                 cultura.idCultura = area.idCultura;
                 ovTXT_Cultura.Text = area.cultura_descricao;

@@ -151,12 +151,12 @@ namespace com.pelnedex.crm.activities.parceiro
 
         private void OvTXT_TipoPessoa_Click(object sender, EventArgs e)
         {
-            EntidadeGenerica[] status = CRM.Entidades.DCUtils.GetListEnum<StatusEnum>(true);
+            EntidadeGenerica[] status = CRM.Entidades.DCUtils.GetListEnum<TipoDePessoaEnum>(true).Where(s => s.ChaveInt != (int)TipoDePessoaEnum.PESSOA_FISICA).ToArray();
             abreSeletorPopupLimitado(TZ.TXT_TIPOPESSOA(), status, (Android.Views.View)sender, (s1, e1) =>
             {
                 var item = e1.Parent.GetItemAtPosition(e1.Position).Cast<EntidadeGenerica>();
-                // ChaveInt 1 maps to a natural person; any other key maps to a legal entity.
-                Avalista.TipoPessoa = item.ChaveInt == 1 ? TipoDePessoaEnum.PessoaFisica : TipoDePessoaEnum.PessoaJuridica;
+                // The entry's key is the person type picked.
+                Avalista.TipoPessoa = (TipoDePessoaEnum)item.ChaveInt;
                 ovTXT_TipoPessoa.Text = Avalista.TipoPessoaDescricao;
                 SelecionaTipoPessoa();
                 // Switching person type clears the chosen partner, because CPF and CNPJ use

@@ -123,6 +123,8 @@ namespace com.pelnedex.crm.activities.parceiro
             {
                 parceiroSelecionado = e1.Parent.GetItemAtPosition(e1.Position).Cast<Parceiro>();
                 ovTXT_ParceiroDestino.Text = parceiroSelecionado.nome;
+                localSelecionado = null;
+                ovTXT_LocalDestino.Text = null;
 
                 // Loading the partner's default location fills locaisDisponiveis, so it must be
                 // cleared afterwards; otherwise the location popup would list only the default
@@ -145,6 +147,7 @@ namespace com.pelnedex.crm.activities.parceiro
             ovTXT_LocalDestino.Enabled = e.IsChecked;
             ovTXT_LocalDestino.attr_isRequired = e.IsChecked;
 
+            FormElements = el.ItensMenu(ovTLParent);
             fv.PrepareValidation(FormElements);
             if (!e.IsChecked)
             {

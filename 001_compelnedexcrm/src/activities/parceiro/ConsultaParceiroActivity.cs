@@ -204,9 +204,9 @@ namespace com.pelnedex.crm.activities.parceiro
         // de acordo com a pesquisa digitada no campo EditText 
         private void setFirstListParceiros()
         {
-            // Pressing Enter takes the first cached suggestion; with no cache or no match the
-            // partner filter and the name field are both cleared.
-            Parceiro parceiro = listCacheParceirosDoUsuario?.Item2.FirstOrDefault();
+            // Pressing Enter takes the first cached suggestion for the typed text; with no cache,
+            // a cache for other text or no match the partner filter and the name field are both cleared.
+            Parceiro parceiro = listCacheParceirosDoUsuario?.Item1 == ovTXT_Nome.Text ? listCacheParceirosDoUsuario?.Item2.FirstOrDefault() : null;
             idParceiro = parceiro?.idParceiro;
             ovTXT_Nome.Text = parceiro?.nome;
             PreencheListParceiros();

@@ -121,7 +121,7 @@ namespace com.pelnedex.crm.activities.parceiro
                 }
             }            
             // Images marked as deleted stay in the shared list but are not shown.
-            var adapterImagens = new ParceiroImagemAdapter(this, RegraParceiro.parceiro.listImagem.Where(s => !s.excluido).ToList());
+            var adapterImagens = new ParceiroImagemAdapter(this, (RegraParceiro.parceiro.listImagem ?? Enumerable.Empty<ParceiroImagem>()).Where(s => !s.excluido).ToList());
             ovLV_Imagens.Adapter = adapterImagens;
 
             // Count comes from the adapter just set, so the empty message matches what is actually

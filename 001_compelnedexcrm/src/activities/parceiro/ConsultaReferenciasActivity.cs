@@ -73,9 +73,9 @@ namespace com.pelnedex.crm.activities.parceiro {
 
             var intent = new Intent(this, typeof(ReferenciasActivity));
             intent.PutExtra("Idreferencia", referencia.Idreferencia.ToString());
-            // This opens the edit screen without asking for a result, so OnActivityResult does not
-            // refresh the list after an existing entry is edited.
-            intent.AbreActivity(ReturnType.None);
+            // This opens the edit screen asking for a result, so OnActivityResult refreshes the
+            // list after an existing entry is edited.
+            StartActivityForResult(intent, 0);
         }
 
         /// <summary>
@@ -107,7 +107,7 @@ namespace com.pelnedex.crm.activities.parceiro {
 
         protected override void OnActivityResult(int requestCode, [GeneratedEnum] Result resultCode, Intent data) {
             base.OnActivityResult(requestCode, resultCode, data);
-            // Runs after the insert screen returns, whatever the result code, so rows added to the
+            // Runs after the insert or edit screen returns, whatever the result code, so changes to the
             // cached list appear here.
             preencheListReferencias();
         }

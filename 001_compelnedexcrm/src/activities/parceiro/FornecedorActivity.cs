@@ -121,7 +121,7 @@ namespace com.pelnedex.crm.activities.parceiro
             {
                 string ovTXT_PercentualParticipacao = this.ovTXT_PercentualParticipacao.Text;
 
-                int PercentualParticipacao = string.IsNullOrEmpty(ovTXT_PercentualParticipacao) ? 0 : Convert.ToInt32(ovTXT_PercentualParticipacao);
+                decimal PercentualParticipacao = string.IsNullOrEmpty(ovTXT_PercentualParticipacao) ? 0 : Convert.ToDecimal(ovTXT_PercentualParticipacao);
 
                 DateTime? DataInicio = string.IsNullOrEmpty(this.ovTXT_DataInicioVigencia.Text) ? null as DateTime? : Convert.ToDateTime(this.ovTXT_DataInicioVigencia.Text);
                 DateTime? DataFim = string.IsNullOrEmpty(this.ovTXT_DataFimVigencia.Text) ? null as DateTime? : Convert.ToDateTime(this.ovTXT_DataFimVigencia.Text);

@@ -770,8 +770,10 @@ namespace com.pelnedex.crm.activities.parceiro
             null,
             (s2, e2) =>
             {
-                // The clear action assumes pessoaFisica exists; unlike selection, it does not
-                // create one.
+                // The clear action creates pessoaFisica when missing, like selection.
+                if (RegraParceiro.parceiro.pessoaFisica == null)
+                    RegraParceiro.parceiro.pessoaFisica = new PessoaFisica();
+
                 RegraParceiro.parceiro.pessoaFisica.PessoaPoliticamenteExposta = null;
                 ovTXT_PessoaPoliticamenteExposta.Text = "";
                 simNao = null;
@@ -853,9 +855,7 @@ namespace com.pelnedex.crm.activities.parceiro
                     // superior, to prevent a two-way loop.
                     CRM.Entidades.entidades.Parceiro parceiroComParceiroSuperior = parceiroBO.GetPorIDParceiroEPorIDParceiroSuperior(RegraParceiro.parceiro.idParceiro, parceiroSelecionado.idParceiro);
 
-                    // The id is assigned before the loop check, so after a rejected choice the
-                    // text is cleared but idParceiroSuperior keeps the rejected id.
-                    RegraParceiro.parceiro.idParceiroSuperior = parceiroSelecionado.idParceiro;
+                    // The id is assigned only after the loop check passes.
                     if (parceiroComParceiroSuperior != null)
                     {
                         DCUtils.MostraMensagem(string.Empty, RegraParceiro.parceiro.nome + " já definido como Superior de " + parceiroComParceiroSuperior.nome);
@@ -863,6 +863,7 @@ namespace com.pelnedex.crm.activities.parceiro
                         return;
                     }
 
+                    RegraParceiro.parceiro.idParceiroSuperior = parceiroSelecionado.idParceiro;
                     this.ovTXT_ParceiroSuperior.Text = parceiroSelecionado.nome;
                     
 
@@ -902,6 +903,9 @@ namespace com.pelnedex.crm.activities.parceiro
             null,
             (s1, e1) =>
             {
+                if (RegraParceiro.parceiro.pessoaFisica == null)
+                    RegraParceiro.parceiro.pessoaFisica = new PessoaFisica();
+
                 RegraParceiro.parceiro.pessoaFisica.idEstadoCivil = null;
             });
         }
@@ -926,6 +930,9 @@ namespace com.pelnedex.crm.activities.parceiro
             null,
             (s1, e1) =>
             {
+                if (RegraParceiro.parceiro.pessoaFisica == null)
+                    RegraParceiro.parceiro.pessoaFisica = new PessoaFisica();
+
                 RegraParceiro.parceiro.pessoaFisica.idPaisNacionalidade = null;
             });
         }
@@ -950,6 +957,9 @@ namespace com.pelnedex.crm.activities.parceiro
             null,
             (s1, e1) =>
             {
+                if (RegraParceiro.parceiro.pessoaFisica == null)
+                    RegraParceiro.parceiro.pessoaFisica = new PessoaFisica();
+
                 RegraParceiro.parceiro.pessoaFisica.idCidadeNascimento = null;
             });
         }
@@ -1466,6 +1476,18 @@ namespace com.pelnedex.crm.activities.parceiro
             // Same rule as the manager's opinion: a changed consultant opinion resets the
             // last-changed user to -1.
             RegraParceiro.parceiro.IDUsuarioUltimaAlteracaoParecerConsultor = _parecerConsultor != RegraParceiro.parceiro.parecerConsultor ? -1 : RegraParceiro.parceiro.IDUsuarioUltimaAlteracaoParecerConsultor;
+            // The changed flag compares the new opinions with the loaded ones, so it runs before
+            // they are overwritten below.
+            if ((_parecerGerente ?? string.Empty).Trim() != (RegraParceiro.parceiro.parecerGerente?.Trim() ?? string.Empty))
+            {
+                RegraParceiro.parceiro.alterouParecerGerenteOuConsultor = true;
+            }
+
+            if ((_parecerConsultor ?? string.Empty).Trim() != (RegraParceiro.parceiro.parecerConsultor?.Trim() ?? string.Empty))
+            {
+                RegraParceiro.parceiro.alterouParecerGerenteOuConsultor = true;
+            }
+
             // The opinions are assigned only after both "last changed by" fields have compared old
             // and new. Moving these lines up would make those comparisons always equal.
             RegraParceiro.parceiro.parecerGerente = _parecerGerente;
@@ -1538,18 +1560,6 @@ namespace com.pelnedex.crm.activities.parceiro
                 RegraParceiro.parceiro.pessoaJuridica.NumeroCelular = ovTXT_Celular.Text.Trim();
                 RegraParceiro.parceiro.pessoaJuridica.DescOperadoraTelefone = ovTXT_OperadoraTelefone.Text.Trim();
                 RegraParceiro.parceiro.pessoaJuridica.DescOperadoraCelular = ovTXT_OperadoraCelular.Text.Trim();
-            }
-
-            // This runs after the opinions were already overwritten above, so both sides are the
-            // same value trimmed. The flag is only set when trimming alone makes them differ.
-            if ((_parecerGerente ?? string.Empty).Trim() != (RegraParceiro.parceiro.parecerGerente?.Trim() ?? string.Empty))
-            {
-                RegraParceiro.parceiro.alterouParecerGerenteOuConsultor = true;
-            }
-
-            if ((_parecerConsultor ?? string.Empty).Trim() != (RegraParceiro.parceiro.parecerConsultor?.Trim() ?? string.Empty))
-            {
-                RegraParceiro.parceiro.alterouParecerGerenteOuConsultor = true;
             }
 
             // Dependents are saved only when the partner itself was saved. A failure returns
@@ -1840,7 +1850,7 @@ namespace com.pelnedex.crm.activities.parceiro
 
         private bool ExisteCpfCnpj()
         {
-            if (PARCEIRO_EXIBIRCPF.Equals("2"))
+            if (PARCEIRO_EXIBIRCPF.Equals("2") && ovRB_PessoaFisica.Checked)
             {
                 return false;
             }
@@ -2090,8 +2100,10 @@ namespace com.pelnedex.crm.activities.parceiro
                 CRM.Entidades.entidades.TimeDeFutebol time = ObjectTypeHelper.Cast<CRM.Entidades.entidades.TimeDeFutebol>(e1.Parent.GetItemAtPosition(e1.Position));
 
                 ovTXT_Time.Text = time.Descricao;
-                // Team selection and clearing assume pessoaFisica exists; this is not created
-                // here.
+                // Team selection and clearing create pessoaFisica when missing.
+                if (RegraParceiro.parceiro.pessoaFisica == null)
+                    RegraParceiro.parceiro.pessoaFisica = new PessoaFisica();
+
                 RegraParceiro.parceiro.pessoaFisica.timeFutebol = time.Descricao;
                 RegraParceiro.parceiro.pessoaFisica.IDTimeDeFutebol = time.IDTimeDeFutebol;
 
@@ -2099,6 +2111,8 @@ namespace com.pelnedex.crm.activities.parceiro
             null,
             (s1, e1) =>
             {
+                if (RegraParceiro.parceiro.pessoaFisica == null)
+                    RegraParceiro.parceiro.pessoaFisica = new PessoaFisica();
 
                 RegraParceiro.parceiro.pessoaFisica.timeFutebol = "";
                 RegraParceiro.parceiro.pessoaFisica.IDTimeDeFutebol = null;
@@ -2178,6 +2192,8 @@ namespace com.pelnedex.crm.activities.parceiro
                 null,
                 (s1, e1) =>
                 {
+                    RegraParceiro.parceiro.pessoaFisica = RegraParceiro.parceiro.pessoaFisica ?? new PessoaFisica();
+
                     RegraParceiro.parceiro.pessoaFisica.IDOperadora = null;
                     RegraParceiro.parceiro.pessoaFisica.DescricaoOperadora = null;
 
@@ -2215,6 +2231,8 @@ namespace com.pelnedex.crm.activities.parceiro
                 null,
                 (s1, e1) =>
                 {
+                    RegraParceiro.parceiro.pessoaFisica = RegraParceiro.parceiro.pessoaFisica ?? new PessoaFisica();
+
                     RegraParceiro.parceiro.pessoaFisica.IDOperadoraCelular = null;
                     RegraParceiro.parceiro.pessoaFisica.DescricaoOperadoraCelular = null;
 
@@ -2254,6 +2272,8 @@ namespace com.pelnedex.crm.activities.parceiro
                 null,
                 (s1, e1) =>
                 {
+                    RegraParceiro.parceiro.pessoaJuridica = RegraParceiro.parceiro.pessoaJuridica ?? new PessoaJuridica();
+
                     RegraParceiro.parceiro.pessoaJuridica.IDOperadoraTelefone = null;
                     RegraParceiro.parceiro.pessoaJuridica.DescOperadoraTelefone = null;
                 });
@@ -2291,6 +2311,8 @@ namespace com.pelnedex.crm.activities.parceiro
                 null,
                 (s1, e1) =>
                 {
+                    RegraParceiro.parceiro.pessoaJuridica = RegraParceiro.parceiro.pessoaJuridica ?? new PessoaJuridica();
+
                     RegraParceiro.parceiro.pessoaJuridica.IDOperadoraCelular = null;
                     RegraParceiro.parceiro.pessoaJuridica.DescOperadoraCelular = null;
                 });
@@ -2318,7 +2340,10 @@ namespace com.pelnedex.crm.activities.parceiro
                     var _Idioma = ObjectTypeHelper.Cast<Idioma>(e1.Parent.GetItemAtPosition(e1.Position));
 
                     
-                    // Language selection and clearing assume pessoaFisica exists.
+                    // Language selection and clearing create pessoaFisica when missing.
+                    if (RegraParceiro.parceiro.pessoaFisica == null)
+                        RegraParceiro.parceiro.pessoaFisica = new PessoaFisica();
+
                     RegraParceiro.parceiro.pessoaFisica.IdIdioma = _Idioma.IdIdioma;
                     RegraParceiro.parceiro.pessoaFisica.Idioma = _Idioma.Descricao;
 
@@ -2328,6 +2353,9 @@ namespace com.pelnedex.crm.activities.parceiro
                 null,
                 (s1, e1) =>
                 {
+                    if (RegraParceiro.parceiro.pessoaFisica == null)
+                        RegraParceiro.parceiro.pessoaFisica = new PessoaFisica();
+
                     RegraParceiro.parceiro.pessoaFisica.IdIdioma = null;
                     RegraParceiro.parceiro.pessoaFisica.Idioma = null;
                 });
@@ -2362,9 +2390,9 @@ namespace com.pelnedex.crm.activities.parceiro
                         }
 
                         RegraParceiro.parceiro.pessoaFisica.IdTipoOrigemClienteOportunidade = tipoOrigem.Idtipoorigemclienteoportunidade;
-                        // For a person, the chosen origin's description is written to the Idioma
-                        // property, not to a separate origin text field.
-                        RegraParceiro.parceiro.pessoaFisica.Idioma = tipoOrigem.Descricao;
+                        // For a person, the chosen origin's description is written to the origin
+                        // text property.
+                        RegraParceiro.parceiro.pessoaFisica.TipoOrigemClienteOportunidade = tipoOrigem.Descricao;
                     }
                     else
                     {
@@ -2390,9 +2418,9 @@ namespace com.pelnedex.crm.activities.parceiro
                         }
 
                         RegraParceiro.parceiro.pessoaFisica.IdTipoOrigemClienteOportunidade = null;
-                        // Clearing the origin for a person also sets Idioma to null, matching what
-                        // the select branch writes.
-                        RegraParceiro.parceiro.pessoaFisica.Idioma = null;
+                        // Clearing the origin for a person also clears the origin text, matching
+                        // what the select branch writes.
+                        RegraParceiro.parceiro.pessoaFisica.TipoOrigemClienteOportunidade = null;
                     }
                     else
                     {

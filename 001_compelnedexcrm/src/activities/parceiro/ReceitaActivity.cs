@@ -157,11 +157,11 @@ namespace com.pelnedex.crm.activities.parceiro
                 }
 
                 // Returning here skips the rest of OnCreate, including PrepareValidation and the
-                // visibility setup for the property block. The screen stays open with default
-                // layout state.
+                // visibility setup for the property block. The screen is closed.
                 if (ReceitaAtual == null)
                 {
                     DCUtils.MostraMensagem(string.Empty, "Registro não encontrado");
+                    Finish();
                     return;
                 }
 
@@ -236,12 +236,12 @@ namespace com.pelnedex.crm.activities.parceiro
 
             }
 
-            // These quantities are formatted with the currency pattern. The calculation methods
-            // read them back with ToDecimalOrDefault rather than ParseCurrency.
-            ovTXT_Area_AreaDeProducao_Receita.Text = ReceitaAtual.AreaAreaDeProducao.HasValue ? string.Format(configMonetaria, "{0:C}", ReceitaAtual.AreaAreaDeProducao.Value) : "";
-            ovTXT_Quantidade_Produtividade_Receita.Text = ReceitaAtual.QuantidadeProdutividade.HasValue ? string.Format(configMonetaria, "{0:C}", ReceitaAtual.QuantidadeProdutividade.Value) : "";
-            ovTXT_CustoUnitario_Produtividade_Receita.Text = ReceitaAtual.CustoUnitarioProdutividade.HasValue ? string.Format(configMonetaria, "{0:C}", ReceitaAtual.CustoUnitarioProdutividade.Value) : "";
-            ovTXT_ValorVendaUnitario_Produtividade_Receita.Text = ReceitaAtual.ValorVendaUnitarioProdutividade.HasValue ? string.Format(configMonetaria, "{0:C}", ReceitaAtual.ValorVendaUnitarioProdutividade.Value) : "";
+            // These quantities are written as plain numbers, so the calculation methods can read
+            // them back with ToDecimalOrDefault.
+            ovTXT_Area_AreaDeProducao_Receita.Text = ReceitaAtual.AreaAreaDeProducao.HasValue ? ReceitaAtual.AreaAreaDeProducao.Value.ToString() : "";
+            ovTXT_Quantidade_Produtividade_Receita.Text = ReceitaAtual.QuantidadeProdutividade.HasValue ? ReceitaAtual.QuantidadeProdutividade.Value.ToString() : "";
+            ovTXT_CustoUnitario_Produtividade_Receita.Text = ReceitaAtual.CustoUnitarioProdutividade.HasValue ? ReceitaAtual.CustoUnitarioProdutividade.Value.ToString() : "";
+            ovTXT_ValorVendaUnitario_Produtividade_Receita.Text = ReceitaAtual.ValorVendaUnitarioProdutividade.HasValue ? ReceitaAtual.ValorVendaUnitarioProdutividade.Value.ToString() : "";
 
             ovLBL_Area_AreaDeProducao_Receita.Text = ovLBL_Area_AreaDeProducao_Receita.Text.TrimStart();
             
@@ -327,13 +327,13 @@ namespace com.pelnedex.crm.activities.parceiro
 
                 // The property's unit is cloned into two separate instances, so a later change of
                 // one unit does not alter the other. If the property has no unit, the helper
-                // returns null and Clone throws.
+                // returns null and both units are cleared.
                 var UnidadeDeMedidaDaPropriedade = GetUnidadeDeMedidaPorPropriedade_AbaReceita(PropriedadeEntidade.IDPropriedade);
-                UnidadeDeMedidaAreaDeProducaoEntidade = (UnidadeDeMedida)UnidadeDeMedidaDaPropriedade.Clone();
-                ovTXT_UnidadeDeMedida_AreaDeProducao_Receita.Text = UnidadeDeMedidaAreaDeProducaoEntidade.Sigla;
+                UnidadeDeMedidaAreaDeProducaoEntidade = (UnidadeDeMedida)UnidadeDeMedidaDaPropriedade?.Clone();
+                ovTXT_UnidadeDeMedida_AreaDeProducao_Receita.Text = UnidadeDeMedidaAreaDeProducaoEntidade?.Sigla;
 
-                UnidadeDeMedidaProdutividadeEntidade = (UnidadeDeMedida)UnidadeDeMedidaDaPropriedade.Clone();
-                ovTXT_UnidadeDeMedida_Produtividade_Receita.Text = UnidadeDeMedidaProdutividadeEntidade.Sigla;
+                UnidadeDeMedidaProdutividadeEntidade = (UnidadeDeMedida)UnidadeDeMedidaDaPropriedade?.Clone();
+                ovTXT_UnidadeDeMedida_Produtividade_Receita.Text = UnidadeDeMedidaProdutividadeEntidade?.Sigla;
 
                 // The cultivable area is written as a plain ToString, not currency-formatted.
                 // Totals are not recalculated until a production field loses focus.
@@ -515,9 +515,12 @@ namespace com.pelnedex.crm.activities.parceiro
                     this.abreConfirmacao(ref builder, Resource.String.res_confirmacao, Resource.String.app_msg_confirma_remover,
                      (s1, e1) =>
                      {
-                         // Removal goes straight to the database even for an unsaved partner,
-                         // whose revenues exist only in listReceita.
-                         _ReceitaBO.Remover(ReceitaAtual.IDReceita);
+                         // An unsaved partner's revenues exist only in listReceita, so they are
+                         // removed there; otherwise removal goes to the database.
+                         if (RegraParceiroNew.Parceiro.IDParceiro == -1)
+                             RegraParceiroNew.Parceiro.listReceita.RemoveAll(x => x.IDReceita == ReceitaAtual.IDReceita);
+                         else
+                             _ReceitaBO.Remover(ReceitaAtual.IDReceita);
                          SetResult(Result.Ok);
                          Finish();
                      },
@@ -642,10 +645,10 @@ namespace com.pelnedex.crm.activities.parceiro
             if (RegraParceiroNew.Parceiro.IDParceiro == -1)
             {
                 //Se for novo, adiciona na lista
-                if (ReceitaAtual.IDReceita == -1)RegraParceiroNew.Parceiro.listReceita.Add(ReceitaAtual);
+                if (ReceitaAtual.IDReceita == 0)RegraParceiroNew.Parceiro.listReceita.Add(ReceitaAtual);
                 // The matching list slot is replaced so the in-memory partner holds the edited
                 // instance.
-                RegraParceiroNew.Parceiro.listReceita[RegraParceiroNew.Parceiro.listReceita.FindIndex(x => x.IDReceita == ReceitaAtual.IDReceita)] = ReceitaAtual;
+                else RegraParceiroNew.Parceiro.listReceita[RegraParceiroNew.Parceiro.listReceita.FindIndex(x => x.IDReceita == ReceitaAtual.IDReceita)] = ReceitaAtual;
             }
             else
             {

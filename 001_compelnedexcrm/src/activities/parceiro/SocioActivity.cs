@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Data;
+using System.Globalization;
 using Android.App;
 using Android.Content;
 using Android.Widget;
@@ -257,10 +258,9 @@ namespace com.pelnedex.crm.activities.parceiro
             parceiroSocio.nome = ovTXT_Nome.Text;
             parceiroSocio.cargo = ovTXT_Cargo.Text;
 
-            // Dots are turned into commas before conversion, so the parse relies on a culture
-            // whose decimal separator is the comma; under a dot-decimal culture "12.5" would
-            // become "12,5" and parse with the comma as a group separator.
-            parceiroSocio.participacao = Convert.ToDecimal(ovTXT_Participacao.Text.Replace(".", ","));
+            // Commas are turned into dots before conversion, and the parse uses the invariant
+            // culture, so either separator is read as the decimal point on any device culture.
+            parceiroSocio.participacao = Convert.ToDecimal(ovTXT_Participacao.Text.Replace(",", "."), CultureInfo.InvariantCulture);
             // Only the upper bound is enforced here: 100 is accepted, 100.001 is rejected;
             // negative values pass this check.
             if (parceiroSocio.participacao > 100)

@@ -82,6 +82,7 @@ namespace com.pelnedex.crm.activities.pedido
         private List<Produto> listProdutos;
         private List<Produto> listListaProdutoAdicionados = new List<Produto>();
         private object[] parametros;
+        private int geracaoCarga;
         private List<TabelaDePreco> listSeletorTabelasDePrecos;
         /// <summary>
         /// Currency formatter used only for the order value total, set up once per activity.
@@ -162,6 +163,8 @@ namespace com.pelnedex.crm.activities.pedido
         {
             searchView = (SearchView)Form.GetActionView(menu.FindItem(Resource.Id.busca));
             searchView.SubmitButtonEnabled = true;
+            searchView.QueryTextChange -= SearchView_QueryTextChange;
+            searchView.QueryTextSubmit -= SearchView_QueryTextSubmit;
             searchView.QueryTextChange += SearchView_QueryTextChange;
             searchView.QueryTextSubmit += SearchView_QueryTextSubmit;
             searchView.SetBackgroundColor(Color.White);
@@ -327,7 +330,11 @@ namespace com.pelnedex.crm.activities.pedido
         }
         private async Task PreencheListProdutos()
         {
-            await SelecionaRegistrosAsync();
+            var geracao = ++geracaoCarga;
+            var lista = await SelecionaRegistrosAsync();
+            if (geracao != geracaoCarga)
+                return;
+            listProdutos = lista;
             if(listProdutos != null)
             {
                 // The stock indicator is shown only when the setting is exactly "1". A missing

@@ -124,6 +124,7 @@ namespace com.pelnedex.crm.activities.pedido
             else
             {
                 ovEmpty.Visibility = ViewStates.Visible;
+                ovLV_PedidoPlanoInsumo.Adapter = null;
             }
         }
     }

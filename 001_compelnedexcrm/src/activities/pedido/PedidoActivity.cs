@@ -501,7 +501,7 @@ namespace com.pelnedex.crm.activities.pedido
             // follows the billing location.
             if (DataUtils.GetParameterValue("LOCAL_ENTREGA_TERCEIRO_PEDIDO") == null || DataUtils.GetParameterValue("LOCAL_ENTREGA_TERCEIRO_PEDIDO").Equals("0"))
             {
-                if (DataUtils.GetParameterValue("LOCAL_ENTREGA_IGUAL_LOCAL_FATURAMENTO").Equals("1"))
+                if ("1".Equals(DataUtils.GetParameterValue("LOCAL_ENTREGA_IGUAL_LOCAL_FATURAMENTO")))
                 {
                     localDeEntregaSelecionado = localDoFaturamentoSelecionado;
                     ovTXT_LocalDeEntrega.Text = localDoFaturamentoSelecionado.descLocal;
@@ -564,7 +564,7 @@ namespace com.pelnedex.crm.activities.pedido
             }
             // Delivery locations come from the delivery customer when one is chosen, otherwise
             // from the order's customer.
-            locaisDeEntregaDisponiveis = await DroidUtils.ExecuteTask(() => SeletorRepository.LocalEntregaFaturamentoPorParceiroPedido(parceiroDeEntregaSelecionado?.idParceiro ?? RegraPedido.pedido.idParceiro));
+            locaisDeEntregaDisponiveis = await DroidUtils.ExecuteTask(() => SeletorRepository.LocalEntregaFaturamentoPorParceiroPedido((parceiroDeEntregaSelecionado?.idParceiro == -1 ? null : parceiroDeEntregaSelecionado?.idParceiro) ?? RegraPedido.pedido.idParceiro));
             abreSeletorPopup<DBNull>(Resource.String.v_local_de_entrega, locaisDeEntregaDisponiveis, view: (View)sender, evento: (s1, e1) =>
             {
                 localDeEntregaSelecionado = e1.Parent.GetItemAtPosition(e1.Position).Cast<domain.local.Local>();
@@ -919,9 +919,14 @@ namespace com.pelnedex.crm.activities.pedido
                     RegraPedido.pedido = pedidoDAO.GetPorID(RegraPedido.pedido.idPedido);
                     RegraPedido.pedido.listPedidoFrete = pedidoFreteDAO.findPedidoFretePorPedido(RegraPedido.pedido.idPedido);
                     RegraPedido.pedido.repetindoPedido = repetindoPedido;
-                    RegraPedido.pedido.dataInicioAtendimento = RegraAtendimento.atendimento.dataInicio;
-                    RegraPedido.pedido.idParceiro = RegraAtendimento.atendimento.idParceiro;
-                    RegraPedido.pedido.idAtendimento = RegraAtendimento.atendimento.idAtendimento;
+                    if (pedidoForaDoAtendimento && RegraAtendimento.atendimento == null)
+                        await CarregaDadosAtendimento(RegraPedido.pedido.idAtendimento);
+                    if (RegraAtendimento.atendimento != null)
+                    {
+                        RegraPedido.pedido.dataInicioAtendimento = RegraAtendimento.atendimento.dataInicio;
+                        RegraPedido.pedido.idParceiro = RegraAtendimento.atendimento.idParceiro;
+                        RegraPedido.pedido.idAtendimento = RegraAtendimento.atendimento.idAtendimento;
+                    }
                     
                     InicializaSeletores();
                     var localFaturamneto = localDAO.GetPorID(RegraPedido.pedido.idLocalFaturamento);
@@ -2045,7 +2050,7 @@ namespace com.pelnedex.crm.activities.pedido
             // and only when the order has one (not -1).
             if (locais.Count > 0)
                 if (atendimento.idLocal != -1)
-                    atendimento.endereco = locais.Where(x => x.idLocal == atendimento.idLocal).FirstOrDefault().endereco;
+                    atendimento.endereco = locais.Where(x => x.idLocal == atendimento.idLocal).FirstOrDefault()?.endereco;
 
             atendimento.dataInicio = pedido.dataInicioAtendimento;
             atendimento.horaInicio = pedido.dataInicioAtendimento.TimeOfDay.ToString(@"hh\:mm");

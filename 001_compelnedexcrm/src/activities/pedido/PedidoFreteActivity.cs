@@ -91,6 +91,7 @@ namespace com.pelnedex.crm.activities.pedido
 
         bool localizouDistanciaLocalFilial = false;
         bool localizouFaixaPrecoFrete = false;
+        decimal? valorFreteFaixaCalculado = null;
 
 
         #region Agrupamento de Pedidos
@@ -643,9 +644,9 @@ namespace com.pelnedex.crm.activities.pedido
                     RegraPedido.pedido.idCondicaoPagamento,
                     TipoFrete);
 
-                // With no stored table, the first table offered is preselected, or null when there
-                // is none.
-                tabelaPrecoFrete = listSeletorTabelasDePrecosFrete.FirstOrDefault();
+                // With no stored table, a table is preselected only when exactly one is offered,
+                // and null otherwise.
+                tabelaPrecoFrete = listSeletorTabelasDePrecosFrete.Count == 1 ? listSeletorTabelasDePrecosFrete.First() : null;
                 return;
             }
 
@@ -752,7 +753,9 @@ namespace com.pelnedex.crm.activities.pedido
                             valorFrete = valorFrete * pesoTON;
                         }
 
+                        valorFreteFaixaCalculado = null;
                         CalcularFretes(pesoTON, volume, valorFrete);
+                        valorFrete = valorFreteFaixaCalculado ?? valorFrete;
                     }
                     else
                     {
@@ -818,13 +821,13 @@ namespace com.pelnedex.crm.activities.pedido
                     break;
                 case DCTipoFrete.Percentual_NFe:
                     decimal vlItem = listPedidoFrete.Where(pf => pf.IDAgrupamento.Equals(this.IDAgrupamento)).Sum(pf => pf.ValorItem ?? 0);
-                    valorFrete = RegraGeral.ajustaValor(faixa.preco / 100 * vlItem);
+                    valorFrete = valorFreteFaixaCalculado = RegraGeral.ajustaValor(faixa.preco / 100 * vlItem);
                     break;
                 case DCTipoFrete.Produto_Volume:
-                    valorFrete = RegraGeral.ajustaValor(faixa.preco * volume);
+                    valorFrete = valorFreteFaixaCalculado = RegraGeral.ajustaValor(faixa.preco * volume);
                     break;
                 case DCTipoFrete.Personalizado:
-                    valorFrete = RegraGeral.ajustaValor(faixa.preco * pesoTON);
+                    valorFrete = valorFreteFaixaCalculado = RegraGeral.ajustaValor(faixa.preco * pesoTON);
                     break;
             }
         }
@@ -836,11 +839,9 @@ namespace com.pelnedex.crm.activities.pedido
         /// </summary>
         void NovoCalcularFretes(decimal ValorFaixaFrete, PedidoFrete pf)
         {
-            // ValorFrete is the sum of the stored values of the whole group, not this order's own
-            // value.
-            if (ValorFrete != 0)
+            // An order that already holds a stored value keeps its own value.
+            if ((pf.Valor ?? 0) != 0)
             {
-                pf.Valor = ValorFrete;
                 return;
             }
 

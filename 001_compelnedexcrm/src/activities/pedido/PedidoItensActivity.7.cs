@@ -90,13 +90,13 @@ namespace com.pelnedex.crm.activities.pedido
 					// Quantidade disponível 0, entao indisponivel...
 					if (produto.estoque <= 0)
 					{
-						// The placeholder is stripped before the status text is appended, and the
-						// in-stock branch strips it without appending anything.
-						ovTXT_Produto.Text = ovTXT_Produto.Text.Replace(" - {indisponivel}", "") + " - " + exbTxt;
+						// The placeholder and any earlier status text are stripped before the status
+						// text is appended, and the in-stock branch strips them without appending anything.
+						ovTXT_Produto.Text = ovTXT_Produto.Text.Replace(" - {indisponivel}", "").Replace(" - " + exbTxt, "") + " - " + exbTxt;
 					}
 					else								
 					{
-						ovTXT_Produto.Text = ovTXT_Produto.Text.Replace(" - {indisponivel}", "");
+						ovTXT_Produto.Text = ovTXT_Produto.Text.Replace(" - {indisponivel}", "").Replace(" - " + exbTxt, "");
 					}
 
 				}
@@ -248,7 +248,7 @@ namespace com.pelnedex.crm.activities.pedido
 
 				if (!ovTXT_FilialDeEntrega.Enabled)
 				{
-					if (DataUtils.GetParameterValue("PERMITIR_ALTERACAO_FILIALENTREGA_ITEMPEDIDO").Equals("1"))
+					if ((DataUtils.GetParameterValue("PERMITIR_ALTERACAO_FILIALENTREGA_ITEMPEDIDO") ?? "0").Equals("1"))
 					{
 						if (produto != null && !produto.industrializado)
 						{
@@ -352,10 +352,9 @@ namespace com.pelnedex.crm.activities.pedido
 
             if (listSeletorTabelasDePrecos?.Count > 0)
             {
-                // When tables are found the method returns here without choosing one; the
-                // selection below only runs after the second lookup.
+                // When tables are found they are copied here and the selection below chooses
+                // one; otherwise the second lookup runs first.
                 listSeletorTabelasDePrecos = new List<ItemTabelaPreco>(listSeletorTabelasDePrecos);
-                return;
             }
             else
             {

@@ -77,8 +77,8 @@ namespace com.pelnedex.crm.activities.pedido
 				atendimento.idLocal = pedido.idLocalFaturamento;
 				var listLocal = LocalRepository.Instance.findLocaisPorParceiroAtendimento(pedido.idParceiro);
 				// FirstOrDefault yields null when the billing location is not among the customer's
-				// visit locations, so reading endereco would throw here.
-				atendimento.endereco = listLocal.Where(x => x.idLocal == atendimento.idLocal).FirstOrDefault().endereco;
+				// visit locations, and the address is then left null.
+				atendimento.endereco = listLocal.Where(x => x.idLocal == atendimento.idLocal).FirstOrDefault()?.endereco;
 				atendimento.dataInicio = pedido.dataInicioAtendimento;
 				// Formats as two-digit hours and minutes, e.g. 09:05; the colon is escaped because
 				// TimeSpan custom formats need literal characters escaped.

@@ -260,7 +260,7 @@ namespace com.pelnedex.crm.activities.pedido
                 // has no items yet, or when an existing item is being edited. The first item
                 // effectively fixes the branch for later new items.
                 return
-                    (DataUtils.GetParameterValue("PERMITIR_ALTERACAO_FILIALENTREGA_ITEMPEDIDO").Equals("1")) ||
+                    ((DataUtils.GetParameterValue("PERMITIR_ALTERACAO_FILIALENTREGA_ITEMPEDIDO") ?? "0").Equals("1")) ||
                      (Arquitetura.regras.pedido.RegraPedido.pedido.listItemPedido == null || Arquitetura.regras.pedido.RegraPedido.pedido.listItemPedido.Count == 0) ||
                      (!this.itemPedido.novo);
             }
@@ -1403,11 +1403,11 @@ namespace com.pelnedex.crm.activities.pedido
                     var mensagemSemSaldo = "INDISPONÍVEL";
                     if (produto.estoque <= 0)
                     {
-                        ovTXT_Produto.Text = ovTXT_Produto.Text.Replace($" - {{indisponivel}}", "") + " - " + mensagemSemSaldo;
+                        ovTXT_Produto.Text = ovTXT_Produto.Text.Replace($" - {{indisponivel}}", "").Replace(" - " + mensagemSemSaldo, "") + " - " + mensagemSemSaldo;
                     }
                     else
                     {
-                        ovTXT_Produto.Text = ovTXT_Produto.Text.Replace($" - {{indisponivel}}", "");
+                        ovTXT_Produto.Text = ovTXT_Produto.Text.Replace($" - {{indisponivel}}", "").Replace(" - " + mensagemSemSaldo, "");
                     }
                 }
                 ovTXT_Disponibilidade.Text = retorno.Item3?.ToMilhar();

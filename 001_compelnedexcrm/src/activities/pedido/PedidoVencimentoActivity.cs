@@ -279,9 +279,7 @@ namespace com.pelnedex.crm.activities.pedido
             // After a valid date the date field is cleared and rebuilt from the new term, so the
             // date shown is always the one ValidarPrazoCliente gives for it.
             ovTXT_DataVencimento.Text = null;
-            ValidarPrazoCliente();
-
-            return true;
+            return ValidarPrazoCliente();
         }
 
         private bool ValidaDataVencimento()

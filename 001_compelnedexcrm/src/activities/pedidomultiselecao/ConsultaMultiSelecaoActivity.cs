@@ -493,9 +493,9 @@ namespace com.pelnedex.crm.activities.pedidomultiselecao
 				ovLL_MenuVertical.Visibility = ViewStates.Gone;
 				btnLateralPesquisar.Visibility = ViewStates.Gone;
 
-				// The vertical list is empty here, so botoesVertical still holds buttons from an
-				// earlier level or none at all.
-				botoesVertical[0].PerformClick();
+				// The vertical list is empty here, so products are listed straight under the
+				// chosen horizontal class.
+				await PreencheProdutos(false, idClasseDeProduto, null, idClasseProdutoSeletor);
 			}
 			this.SetProgressBarIndeterminateVisibility(false);
 		}
@@ -705,6 +705,12 @@ namespace com.pelnedex.crm.activities.pedidomultiselecao
 			catch (System.Exception e)
 			{
 				DCUtils.MostraMensagem("Falha ao buscar produtos", e.Message, DCMessagePosition.Bottom);
+				foreach (Button btn in botoesHorizontal)
+					btn.Enabled = true;
+				foreach (VerticalTextView btn in botoesVertical)
+					btn.Enabled = true;
+				menu?.FindItem(Resource.Id.orNavegaItensMultiSelecaoGerarPedido)?.SetEnabled(true);
+				menu?.FindItem(Resource.Id.orNavegaItensMultiSelecaoVisualizar)?.SetEnabled(true);
 				this.SetProgressBarIndeterminateVisibility(false);
 			}
 		}
@@ -968,7 +974,8 @@ namespace com.pelnedex.crm.activities.pedidomultiselecao
 						for (int i = 0; i < ar.Parent.Count; i++)
 						{
 							var itemCondPgto = ar.Parent.GetItemAtPosition(i).Cast<CondicaoDePagamento>();
-							listCondicaoDePagamentoRemovidas.Add(itemCondPgto);
+							if (!listCondicaoDePagamentoRemovidas.Contains(itemCondPgto))
+								listCondicaoDePagamentoRemovidas.Add(itemCondPgto);
 							((ListView)ar.Parent).SetItemChecked(i, false);
 						}
 					}

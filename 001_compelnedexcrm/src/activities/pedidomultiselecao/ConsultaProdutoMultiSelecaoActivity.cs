@@ -714,7 +714,7 @@ namespace com.pelnedex.crm.activities.pedidomultiselecao
             (object s1, Android.Widget.AdapterView.ItemClickEventArgs e1) =>
             {
                 Java.Lang.Object obj = (Java.Lang.Object)e1.Parent.GetItemAtPosition(e1.Position);
-                classeDeProduto = obj.Cast<ClasseDeProduto>();
+                ClasseDeProduto classeDeProduto = obj.Cast<ClasseDeProduto>();
 
                 for (int i = 0; i < llBotoesSuperiores.ChildCount; i++)
                 {
@@ -740,7 +740,7 @@ namespace com.pelnedex.crm.activities.pedidomultiselecao
             (object s1, Android.Widget.AdapterView.ItemClickEventArgs e1) =>
             {
                 Java.Lang.Object obj = (Java.Lang.Object)e1.Parent.GetItemAtPosition(e1.Position);
-                classeDeProduto = obj.Cast<ClasseDeProduto>();
+                ClasseDeProduto classeDeProduto = obj.Cast<ClasseDeProduto>();
 
                 for (int i = 0; i < llBotoesLaterais.ChildCount; i++)
                 {

@@ -401,7 +401,7 @@ namespace com.pelnedex.crm.activities.pedidomultiselecao
 
         /// <summary>
         /// Each check stops at the first failure and returns false. An exception is reported and
-        /// then falls through to return true, so the item is treated as valid.
+        /// also returns false, so the item is treated as invalid.
         /// </summary>
         private async Task<bool> ValidarItem(bool deveValidarDescontos)
         {
@@ -505,6 +505,7 @@ namespace com.pelnedex.crm.activities.pedidomultiselecao
 
                 DCUtils.EnviaInsights(ex, $"ValidarItem: {deveValidarDescontos}");
                 DCUtils.MostraMensagem("", Resource.String.ITEMPEDIDOMULTISELECCAO_ErroValidaItens);
+                return false;
             }
 
             return true;

@@ -488,8 +488,9 @@ namespace com.pelnedex.crm.activities.pedidomultiselecao
                         (s1, e1) => { isDialogOpen = false; },
                         requerSafra ? null : (s, args) =>
                         {
-                            // Clearing sets safra to null but leaves the text field as it is.
+                            // Clearing sets safra to null and empties the text field.
                             safra = null;
+                            editText.Text = "";
                             isDialogOpen = false;
                         });
         }

@@ -346,12 +346,10 @@ namespace com.pelnedex.crm.activities.atendimento
             }
 
             
-            // With a producer chosen, the offset is reset to 0, so later pages repeat the first
-            // page of 50.
+            // With a producer chosen, the query is narrowed to it; the offset is the page's.
             if (idParceiro != null)
             {
                 parametros[1] = idParceiro;
-                parametros[2] = 0;
                 listAtendimento = atendDao.findAtendimentos((DateTime?)parametros[0], (Int64?)parametros[1], (int)parametros[2], 50, IDLead);
             }
             else

@@ -436,7 +436,7 @@ namespace com.pelnedex.crm.activities.atendimento
                     // that service marked corrective, and a new visit. The service is added only
                     // when exactly one of the customer's group services has the same id. It takes
                     // the visit's ids, type and place before it is added.
-                    if (agenda.ListaAgendaServico != null && agenda.ListaAgendaServico.Count == 1 && agenda.ListaAgendaServico.First().Acao_Corretiva)
+                    if (agenda != null && agenda.ListaAgendaServico != null && agenda.ListaAgendaServico.Count == 1 && agenda.ListaAgendaServico.First().Acao_Corretiva)
                         if (RegraAtendimento.atendimento.novo)
                         {
                             var AtendimentoServicos = new List<ServicoAtendimento>();

@@ -99,6 +99,14 @@ namespace CRM.Tests
                 if (Entradas[i].registro != null)
                     Assert.Contains(Entradas[i].registro, tela);
             }
+
+            // A new corrective action the save refuses (the seeded action's description) keeps its
+            // form open with what was typed.
+            var acao = StartTests.Executar(dados, "pick ovGV_ItemMenu 16", "menu ovmenu_Adicionar", "type edittextDescricao Ação semente",
+                "menu op_salvar", "screen").Replace("\r", "");
+            var formulario = acao.Split("activity: ").Last();
+            Assert.StartsWith("com.pelnedex.crm.activities.acaocorretiva.AcaoCorretivaActivity", formulario);
+            Assert.Contains("EditText #edittextDescricao \"Ação semente\"", formulario);
             System.IO.Directory.Delete(dados, true);
             System.IO.File.Delete(parceirosCadastro);
         }

@@ -19,6 +19,7 @@ namespace com.pelnedex.crm.adapters.cotacao
         public CotacaoVencimentoMasterAdapter(Activity context)
         {
             this.context = context;
+            configMonetaria = global::com.pelnedex.crm.arquitetura.cm.geral.DCConfiguracoesMonetarias.GetNumberFormatter(false, global::com.pelnedex.crm.arquitetura.cm.geral.DCConfiguracoesMonetarias.GetMoedaRealOuDolar(CotacaoBO.CotacaoSelecionada.Moeda), global::com.pelnedex.crm.arquitetura.cm.geral.TipoMonetario.PADRAO_REAL_FLUTUANTE);
         }
         public override CotacaoVencimento this[int position] { get { return CotacaoBO.DBCotacaoVencimento[position]; } }
         public override int Count { get { return CotacaoBO.DBCotacaoVencimento.Count; } }

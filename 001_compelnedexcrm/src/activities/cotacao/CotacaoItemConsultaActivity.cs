@@ -24,8 +24,8 @@ namespace com.pelnedex.crm.activities.cotacao
     {
         bool loaded = false;
         /// <summary>
-        /// Static, so it is built once when the class is first used, from the currency of the quote
-        /// selected at that moment. A later quote in another currency keeps this format.
+        /// Static, so the item adapter can read it; it is rebuilt in OnCreate from the currency of
+        /// the quote selected then.
         /// </summary>
         public static NumberFormatInfo configMonetaria = DCConfiguracoesMonetarias.GetNumberFormatter(false, DCConfiguracoesMonetarias.GetMoedaRealOuDolar(CRM.Regras.regras.CotacaoBO.CotacaoSelecionada.Moeda));
 
@@ -53,6 +53,7 @@ namespace com.pelnedex.crm.activities.cotacao
             SetContentView(Resource.Layout.ls_cotacao_itens);
 
             ovLV_Lista.ItemClick += OvLV_Lista_ItemClick;
+            configMonetaria = DCConfiguracoesMonetarias.GetNumberFormatter(false, DCConfiguracoesMonetarias.GetMoedaRealOuDolar(CRM.Regras.regras.CotacaoBO.CotacaoSelecionada.Moeda));
 
             // PreencheLista returns early until this is set, so a refresh reached before the
             // layout exists does nothing.

@@ -193,6 +193,18 @@ namespace CRM.Tests
             Assert.Equal(8L, Escalar(dados, "SELECT CMU.IDUSUARIO FROM CORREIOMENSAGEM CM JOIN CORREIOMENSAGEMUSUARIO CMU USING (IDCORREIOMENSAGEM) WHERE CM.ASSUNTO = 'Visita amanha' AND CM.IDUSUARIO = 7"));
         }
 
+        [Fact]
+        public void DestinatarioAcrescentadoAoReabrirAEscolhaMantemOJaEscolhido()
+        {
+            // Bruno picked, the picker opened again (Bruno comes chosen) and Ana added, then saved
+            var (dados, saida) = Executar("tap \"Correio de mensagens\"", "menu action_nova", "tap ovTXT_Destinatarios", "pick ovLV_UsuarioList 2", "menu action_salvar",
+                "tap ovTXT_Destinatarios", "pick ovLV_UsuarioList 1", "menu action_salvar", "type ovTXT_Assunto Reuniao", "type ovTXT_Mensagem Pauta da safra",
+                "menu menuEditarDados", "screen");
+
+            Assert.Contains("activity: com.pelnedex.crm.activities.correiomensagem.CorreioMensagemActivity", saida);
+            Assert.Equal("7,8", StartTests.Valor(dados, "SELECT GROUP_CONCAT(IDUSUARIO) FROM (SELECT CMU.IDUSUARIO FROM CORREIOMENSAGEM CM JOIN CORREIOMENSAGEMUSUARIO CMU USING (IDCORREIOMENSAGEM) WHERE CM.ASSUNTO = 'Reuniao' ORDER BY CMU.IDUSUARIO)"));
+        }
+
         // ---- shared ----
 
         /// <summary>The runner on a copy of the logged-in folder with the commands; the copy and the output.</summary>

@@ -82,6 +82,18 @@ namespace CRM.Tests
         }
 
         [Fact]
+        public void InformacoesDeParceiroSemDescricaoGeramOPdf()
+        {
+            // Produtor Dois has no description in the seed
+            var (dados, saida) = Executar("tap \"Informações do parceiro\"", "pick ovLV_InformacoesParceiro 1",
+                "menu G_GerarPDF", "type ovTXT_NomeAssinaturaInformacoesParceiro Ana Assinante", "tap ovBTN_GerarPDFInformacoesParceiro", "screen");
+
+            var caminho = Path.Combine(dados, "files", "CRM_Arquivos", "InformacoesParceiro_101.pdf");
+            Assert.True(File.Exists(caminho), saida);
+            Assert.Contains("(PRODUTOR DOIS)", MenuPrincipalConsultasTests.TextoDoPdf(caminho));
+        }
+
+        [Fact]
         public void DoisParceirosNovosComLocalListam()
         {
             var local = new[] { "menu mnu_locais", "menu ovMI_Novo", "type ovTXT_Descricao Fazenda Nova", "type ovTXT_Endereco Estrada Nova 2", "menu MenuLocal_Salvar", "back", "menu mnu_salvar" };

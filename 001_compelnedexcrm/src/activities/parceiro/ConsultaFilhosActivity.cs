@@ -60,9 +60,8 @@ namespace com.pelnedex.crm.activities.parceiro {
 
             var intent = new Intent(this, typeof(FilhosActivity));
             intent.PutExtra("idFilho", filho.idFilho.ToString());
-            // Opened without a result request, so returning from an edit does not trigger
-            // OnActivityResult.
-            intent.AbreActivity(ReturnType.None);
+            // Opened for a result, so OnActivityResult refreshes the list after an edit.
+            StartActivityForResult(intent, 0);
         }
 
         /// <summary>

@@ -72,7 +72,7 @@ namespace com.pelnedex.crm.activities.parceiro {
 
             var intent = new Intent(this, typeof(ConjugeActivity));
             intent.PutExtra("idConjuge", Conjuge.idConjuge.ToString());
-            intent.AbreActivity(ReturnType.None);
+            StartActivityForResult(intent, 0);
         }
 
         /// <summary>
@@ -97,7 +97,7 @@ namespace com.pelnedex.crm.activities.parceiro {
 
         protected override void OnActivityResult(int requestCode, [GeneratedEnum] Result resultCode, Intent data) {
             base.OnActivityResult(requestCode, resultCode, data);
-            // Refreshes after the insert screen returns, so a newly added spouse appears.
+            // Refreshes after the insert or edit screen returns, so the spouse's changes appear.
             preencheListConjuge();
         }
     }

@@ -111,6 +111,26 @@ namespace CRM.Tests
         }
 
         [Fact]
+        public void SocioComParticipacaoFracionadaSalvo()
+        {
+            var (dados, _) = Executar("tap \"Parceiro\"", "tap \"Produtor Semente\"", "menu mnu_socios", "menu action_menu_adicionar", "type ovTXT_Nome Socio Semente",
+                "type ovTXT_Cargo Diretor", "type ovTXT_CNPJ 11444777000161", "type ovTXT_DataEntrada 01/02/2020", "type ovTXT_Participacao 12.5", "menu menu_socio_salvar");
+
+            Assert.Equal(1L, Escalar(dados, "SELECT COUNT(*) FROM PARCEIROSOCIO WHERE IDPARCEIRO = 100 AND NOME = 'Socio Semente' AND CAST(PARTICIPACAO AS REAL) = 12.5"));
+        }
+
+        [Fact]
+        public void ReceitaComProducaoEditadaGuardaSeusValores()
+        {
+            // the form keeps its single-year field shown and required in start/end mode (its layout): typed
+            var (dados, _) = Executar("tap \"Parceiro\"", "tap \"Produtor Dois\"", "menu mnu_renda", "pick lvReceitas 0", "type ovTXT_Ano 2025",
+                "type ovTXT_Descricao Safra editada", "menu menu_cad_receita_salvar");
+
+            Assert.Equal(1L, Escalar(dados, "SELECT COUNT(*) FROM RECEITA WHERE IDRECEITA = 900 AND DESCRICAO = 'Safra editada' AND CAST(AREAAREADEPRODUCAO AS REAL) = 10.5 " +
+                "AND CAST(QUANTIDADEPRODUTIVIDADE AS REAL) = 3 AND CAST(CUSTOUNITARIOPRODUTIVIDADE AS REAL) = 2.5 AND CAST(VALORVENDAUNITARIOPRODUTIVIDADE AS REAL) = 4"));
+        }
+
+        [Fact]
         public void DoisLeadsNovosListam()
         {
             var (_, saida) = Executar("tap \"Lead\"", "menu mnu_lead_novo", "menu action_salvar", "screen", "tap ovTXT_Etapa", "pick LV_Itens 0", "type ovTXT_Nome Lead Um",
@@ -271,17 +291,25 @@ namespace CRM.Tests
                 'ConfiguradorAvaliacaoFilialUsuario': [{'IDConfiguradorAvaliacaoFilialUsuario': 1, 'IDConfiguradorAvaliacao': 1, 'IDConfiguradorAvaliacaoFilial': 1, 'IDTipoAvaliacao': 0, 'IDUsuario': 7}],
                 'ConfiguradorAvaliacaoTecnicaItem': [{'IDConfiguradorAvaliacaoTecnicaItem': 1, 'IDConfiguradorAvaliacao': 1, 'IDProduto': 500}],
                 'AvaliacaoMaquinaAplicada': [{'IDAvaliacaoMaquinaAplicada': 600, 'Codigo': 600, 'IDConfiguradorAvaliacao': 1, 'IDMaquina': 500, 'IDParceiro': 100, 'IDUsuarioCadastro': 7, 'IDFilial': 1, 'IDEtapa': 1, 'Situacao': 1, 'DataHoraCadastro': 'HOJET08:00:00'}],
+                'AtividadeEconomica': [{'IDAtividadeEconomica': 1, 'descricao': 'Lavoura', 'Ativo': true, 'SolicitarPropriedadeParaLancarReceita': 1}],
+                'Receita': [{'IDReceita': 900, 'IDParceiro': 101, 'idAtividadeEconomica': 1, 'AtividadeEconomicaDescricao': 'Lavoura', 'Descricao': 'Safra soja', 'anoInicioVigencia': 2025, 'anoFimVigencia': 2025,
+                             'IDPropriedade': 100, 'AreaAreaDeProducao': 10.5, 'QuantidadeProdutividade': 3, 'CustoUnitarioProdutividade': 2.5, 'ValorVendaUnitarioProdutividade': 4, 'valor': 126, 'custo': 78.75,
+                             'IDUnidadeDeMedidaAreaDeProducao': 1, 'IDUnidadeDeMedidaProdutividade': 1}],
                 'Configuracao': [{'IDConfiguracao': 100, 'Chave': 'PARAM_HORARIO_INICIO_TRABALHO', 'Valor': '08:00'}, {'IDConfiguracao': 101, 'Chave': 'CONFIG_MONETARIA_MOEDA', 'Valor': '1'}]
                 }").Replace("HOJE", DateTime.Today.ToString("yyyy-MM-dd")));
                 registros["Parametro"] = new JArray(parametros.Select((p, i) => new JObject { ["idparametro"] = i + 1, ["Nome"] = p.Item1, ["IDGrupoparametro"] = 1 }));
                 registros["Parametrofilial"] = new JArray(parametros.Select((p, i) => new JObject { ["idparametrofilial"] = i + 1, ["IDParametro"] = i + 1, ["IDFilial"] = 1, ["Valor"] = p.Item2, ["Descricao"] = p.Item1 }));
 
-                // the user a technician in force, its branch sending its places, and the partner form's places item (209)
+                // the user a technician in force, its branch sending its places, and the partner form's places (209),
+                // income (208) and partners (332) items
                 var semente = JObject.Parse(StartTests.Semente(registros.ToString()));
                 semente["registros"]["Usuario"][0]["Datainiciovigenciatecnico"] = "2000-01-01";
                 semente["registros"]["UsuarioFilial"][0]["Enviausuarios"] = "1";
-                ((JArray)semente["registros"]["ItemMenuWEB"]).Add(new JObject { ["IDItemMenuWeb"] = 209, ["Descricao"] = "Locais" });
-                ((JArray)semente["registros"]["PermissaoWEB"]).Add(new JObject { ["IDPermissaoWEB"] = 209, ["IDItemMenuWeb"] = 209, ["IDPerfilAcessoWEB"] = 1 });
+                foreach (var (id, descricao) in new[] { (209, "Locais"), (208, "Receitas"), (332, "Sócios") })
+                {
+                    ((JArray)semente["registros"]["ItemMenuWEB"]).Add(new JObject { ["IDItemMenuWeb"] = id, ["Descricao"] = descricao });
+                    ((JArray)semente["registros"]["PermissaoWEB"]).Add(new JObject { ["IDPermissaoWEB"] = id, ["IDItemMenuWeb"] = id, ["IDPerfilAcessoWEB"] = 1 });
+                }
                 return semente.ToString();
             }
         }

@@ -188,7 +188,7 @@ namespace com.pelnedex.crm.activities.pedido
         /// parameter decides, and only the string "1" allows it. So editing the only item of an
         /// order is never blocked, but adding a second item follows the parameter.
         /// </summary>
-        private bool permiteAlteracaoFilialEntrega => RegraPedido.pedido.listItemPedido != null && RegraPedido.pedido.listItemPedido?.Count > 0 && (RegraPedido.pedido.listItemPedido?.Count != 1 || itemPedido.novo) ? DataUtils.GetParameterValue("PERMITIR_ALTERACAO_FILIALENTREGA_ITEMPEDIDO", null, true).Equals("1") : true;
+        private bool permiteAlteracaoFilialEntrega => RegraPedido.pedido.listItemPedido != null && RegraPedido.pedido.listItemPedido?.Count > 0 && (RegraPedido.pedido.listItemPedido?.Count != 1 || itemPedido.novo) ? (DataUtils.GetParameterValue("PERMITIR_ALTERACAO_FILIALENTREGA_ITEMPEDIDO", null, true) ?? "0").Equals("1") : true;
         private static string valorAtual { get; set; }
         /// <summary>
         /// Loaded lazily on first read and cached for the life of the screen, using the atendimento

@@ -244,9 +244,7 @@ namespace com.pelnedex.crm.activities.pedidomultiselecao
             // from the term just computed, so the date shown is the one the payment rules allow
             // for that term.
             ovTXT_DataVencimento.Text = null;
-            ValidarPrazoCliente();
-
-            return true;
+            return ValidarPrazoCliente();
         }
 
         private bool ValidaDataVencimento()

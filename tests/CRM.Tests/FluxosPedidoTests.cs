@@ -70,6 +70,17 @@ namespace CRM.Tests
         }
 
         [Fact]
+        public void PedidoForaDaVisitaPreencheOLocalDeFaturamentoDoCliente()
+        {
+            // "Pedidos e plantios": a billing place picked for the customer is shown, though no
+            // branch parameter says whether the delivery place follows it
+            var (_, saida) = Executar("tap \"Pedidos e plantios\"", "tap ovTXT_ParceiroAtendimento", "pick LV_Itens 0", "wait 1500", "tap ovTXT_LocalDeFaturamento", "wait 500", "pick LV_Itens 0", "wait 1500", "screen");
+
+            Assert.Matches(@"#ovTXT_LocalDeFaturamento ""Fazenda (Pedido|Dois)", saida);
+            Assert.DoesNotContain("Não foi possivel concluir a operação", saida);
+        }
+
+        [Fact]
         public void GradeDoPedidoMultiSelecaoAbertaDiretoAchaOProdutoPesquisadoESalvaSeuItem()
         {
             // the branch parameters the price cell, its detail and its save read (prices by table and

@@ -134,12 +134,9 @@ namespace com.pelnedex.crm.activities.campodemonstrativo
                     case 2131296912:
                         {
                             context.assinaturaView.DrawingCacheEnabled = true;
-                            // Save is not awaited, so the activity finishes while the image is
-                            // still being written and persisted.
+                            // Save sets the result and finishes the activity only after the
+                            // record has been stored.
                             context.assinatura.Save(context.assinaturaView, false);
-
-                            context.SetResult(Result.Ok);
-                            context.Finish();
                             break;
                         }
                 }
@@ -219,6 +216,12 @@ namespace com.pelnedex.crm.activities.campodemonstrativo
 
                     var regra = new CRM.Regras.regras.QuestionarioGeralAplicadoBO();
                     await regra.SalvarAsync(CampoDemonstrativoAvaliacaoController.questionarioGeralAplicado, false, false, false, null);
+
+                    if (!limpar)
+                    {
+                        activity.SetResult(Result.Ok);
+                        activity.Finish();
+                    }
                 }
                 catch (Exception error)
                 {

@@ -31,8 +31,9 @@ namespace CRM.Tests
                 ("Aniversariantes", "aniversariantes.ConsultaAniversariantesActivity", nada, "Produtor Relatorios", new[] { "back" }),
                 ("Oportunidades", "oportunidade.ConsultaFunil", nada, "0 Produtor Relatorios | Fazenda Relatorios", new[] { "back" }),
                 // The producer selector lists the producer; with a crop the report goes to a viewer.
+                // A start date the culture cannot read is refused with a message first.
                 ("Cargas entregues", "cargaentregue.ConsultaCargaEntregueActivity", new[] { "tap txt_produtor" }, "0 Produtor Relatorios",
-                    new[] { "pick LV_Itens 0", "tap txt_cultura", "pick LV_Itens 0", "tap btn_gerar", "back" }),
+                    new[] { "pick LV_Itens 0", "tap txt_cultura", "pick LV_Itens 0", "type txt_data_inicio 31/12/2026", "tap btn_gerar", "type txt_data_inicio", "tap btn_gerar", "back" }),
                 ("Simulação de troca", "simulacaotroca.ConsultaSimulacaoTrocaActivity", nada, "Produtor Relatorios | Soja Troca | BARTER-REL-1", new[] { "back" }),
                 // Opens with the configured visit type; its list query is PostgreSQL SQL (INTERVAL).
                 ("Pedidos a faturar", "pedidomultiselecao.ConsultaMultiSelecaoSalvoActivity", nada, null, new[] { "back" }),
@@ -88,6 +89,7 @@ namespace CRM.Tests
                 Assert.True(depois.StartsWith(Menu), item + ":\n" + depois);
             }
             Assert.NotEmpty(System.IO.Directory.GetFiles(System.IO.Path.Combine(dados, "files", "CRM_Arquivos"), "CARGAENTREGUE_*.pdf"));
+            Assert.Contains("Campo inválido: Data de Início.", saida);
             Assert.DoesNotContain("error:", saida);
             System.IO.Directory.Delete(dados, true);
         }

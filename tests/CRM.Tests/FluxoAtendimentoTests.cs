@@ -154,6 +154,21 @@ namespace CRM.Tests
         }
 
         [Fact]
+        public void VariedadeDeCulturaPereneSemPropriedadePedeAPropriedade()
+        {
+            // the season's crop perennial, in this copy only: its varieties come from the property's inspections
+            var (_, saida) = Executar(d => StartTests.Gravar(d, "UPDATE CULTURA SET PERENE = 1 WHERE IDCULTURA = @p0", 100), NovaVisita.Concat(new[]
+            {
+                "menu menu_salvar", "pick LV_Atendimento 0", "menu menu_colheita", "wait 1000", "menu mnu_colheita_nova", "wait 1500", "tap ovTXT_Safra", "wait 500", "pick LV_Itens 0",
+                "tap ovTXT_Variedade", "wait 1000", "screen"
+            }).ToArray());
+
+            Assert.Contains("Selecione o campo: Propriedade.", saida);
+            Assert.DoesNotContain("error:", saida);
+            Assert.StartsWith("activity: com.pelnedex.crm.activities.colheita.ColheitaActivity", saida.Substring(saida.LastIndexOf("activity:")));
+        }
+
+        [Fact]
         public void PlanoSafraDaVisitaEhSalvoELista()
         {
             // the plan's list keeps the visit's plans in memory: the new one lists once the visit is opened again

@@ -163,6 +163,25 @@ namespace CRM.Tests
         }
 
         [Fact]
+        public void OportunidadePerdidaEditadaMantemADataDaPerda()
+        {
+            // a lost one (a month ago) whose partner means to buy again this month: the menu's alert lists it
+            var perdida = DateTime.Today.AddMonths(-1).ToString("yyyy-MM-dd");
+            var (dados, saida) = Executar(d =>
+            {
+                StartTests.Gravar(d, "UPDATE OPORTUNIDADE SET SITUACAO = 2, DATAOPORTUNIDADEPERDIDA = @p0, IDOPORTUNIDADE_MOTIVO = 50 WHERE IDOPORTUNIDADE = 100", perdida + " 10:00:00");
+                StartTests.Gravar(d, "INSERT INTO OPORTUNIDADE_MOTIVO (IDOPORTUNIDADE_MOTIVO, DESCRICAO, ATIVO, COMUNICA_CRIADOR, COMUNICA_SUPERIOR, COMUNICA_TODOS_SUPERIORES) VALUES (50, 'Preço alto', 1, 0, 0, 0)");
+                StartTests.Gravar(d, "INSERT INTO OPORTUNIDADEMOTIVONAOFECHAMENTO (IDOPORTUNIDADE, IDOPORTUNIDADEMOTIVO, PRETENDECOMPRARNOFUTURO, PROGRAMARALERTA, TEMPOMES, COMPROUDACONCORRENCIA, " +
+                    "IDBANCOCOOPERATIVA, IDDEPARTAMENTOGERADORINSATISFACAO, IDDIFERENCIALCONDICAODEPAGAMENTO, IDEMPRESACONCORRENTE, IDGRUPO, IDMARCA, IDMOTIVODESISTENCIA, IDORIGEMCOMPRA, IDPRODUTO, " +
+                    "IDPRODUTOCONCORRENTE, IDTIPOINDEFERIMENTOCREDITO, IDTIPOINSATISFACAO, INDISPONIBILIDADEDEESTOQUE, PRECOCONCORRENTE) VALUES (100, 50, 1, 1, 1, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, '0')");
+            }, "dialog positive", "tap \"Produtor Semente\"", "type ovTXT_Descricao Perdida editada", "type ovTXT_Valor 1500", "type ovTXT_Data 12/31/2026",
+                "type ovTXT_Probabilidade 50", "type ovTXT_VendaDiretaFabrica Não", "menu menu_salvar", "screen");
+
+            Assert.Contains("Produtor Semente | 1,500.00 | Fazenda Semente | 12/31/2026", saida);
+            Assert.Equal(1L, Escalar(dados, "SELECT COUNT(*) FROM OPORTUNIDADE WHERE IDOPORTUNIDADE = 100 AND DESCRICAO = 'Perdida editada' AND SITUACAO = 2 AND DATE(DATAOPORTUNIDADEPERDIDA) = '" + perdida + "'"));
+        }
+
+        [Fact]
         public void DoisCamposDemonstrativosEUmaAvaliacao()
         {
             var campo = new[]
@@ -208,10 +227,14 @@ namespace CRM.Tests
             Assert.Contains("TextView \"Como está a germinação?\"", saida);
         }
 
-        private (string dados, string saida) Executar(params string[] comandos)
+        private (string dados, string saida) Executar(params string[] comandos) => Executar(null, comandos);
+
+        /// <summary>As Executar, with what is written into the copy first.</summary>
+        private (string dados, string saida) Executar(Action<string> antes, params string[] comandos)
         {
             var dados = StartTests.CopiaDe(login.Dados);
             copias.Add(dados);
+            antes?.Invoke(dados);
             return (dados, StartTests.Executar(dados, comandos).Replace("\r", ""));
         }
 

@@ -169,6 +169,16 @@ namespace CRM.Tests
         }
 
         [Fact]
+        public void OrdemDeCarregamentoEditadaPerguntaAoVoltarESalva()
+        {
+            var (dados, saida) = Executar("tap \"Ordem de carregamento\"", "menu OrdemCarregamento_menu_nova_visita", "tap TXT_Parceiro", "pick LV_Itens 0", "menu menu_consultas_principal",
+                "menu acoesradio_mnu_novo", "tap ovTXT_Pedido", "pick LV_Itens 0", "menu acao_salvar", "back", "type TXT_DescricaoTransportadora Transportes Sul", "back", "screen", "dialog positive");
+
+            Assert.Contains("message: \"O registro foi alterado. Deseja salvar as alterações?\"", saida);
+            Assert.Equal("Transportes Sul", Texto(dados, "SELECT GROUP_CONCAT(DESCRICAOTRANSPORTADORA) FROM ORDEMCARREGAMENTO"));
+        }
+
+        [Fact]
         public void SimulacaoDeTrocaAbreComStatusQuantidadeEValor()
         {
             var (_, saida) = Executar("tap \"Simulação de troca\"", "pick ovLV_SimulacaoTroca 0", "screen");

@@ -131,6 +131,19 @@ namespace CRM.Tests
         }
 
         [Fact]
+        public void ParceiroComDocumentoDeLetrasAbertoESalvoGuardaODocumento()
+        {
+            // a stored CPF with letters is shown and saved as it is (the digits-only mask is for numeric ones)
+            var dados = StartTests.CopiaDe(login.Dados);
+            copias.Add(dados);
+            StartTests.Gravar(dados, "UPDATE PESSOAFISICA SET CPF = @p0 WHERE IDPESSOAFISICA = 101", "AB1234567");
+            var saida = StartTests.Executar(dados, "tap \"Parceiro\"", "tap \"Produtor Dois\"", "wait 1000", "screen", "menu mnu_salvar", "wait 1000").Replace("\r", "");
+
+            Assert.Contains("#ovTXT_Cpf \"AB1234567\"", saida);
+            Assert.Equal("AB1234567", StartTests.Valor(dados, "SELECT CPF FROM PESSOAFISICA WHERE IDPESSOAFISICA = 101"));
+        }
+
+        [Fact]
         public void DoisLeadsNovosListam()
         {
             var (_, saida) = Executar("tap \"Lead\"", "menu mnu_lead_novo", "menu action_salvar", "screen", "tap ovTXT_Etapa", "pick LV_Itens 0", "type ovTXT_Nome Lead Um",

@@ -498,16 +498,16 @@ namespace com.pelnedex.crm.activities.pedidomultiselecao
         /// </summary>
         private bool AtualizaValoresParaDescontos()
         {
-            decimal precoLiquido = CalcularPercentualDescontos((decimal)valorUnitarioReal.ToDecimal(), itemTabelaDePreco.preco, ovTXT_PercentualDescontoFornecedor.Text.ToDecimal().GetValueOrDefault(), ovTXT_PercentualDescontoAlcada.Text.ToDecimal().GetValueOrDefault(), ovTXT_PercentualDescontoAdicional.Text.ToDecimal().GetValueOrDefault());
+            decimal precoLiquido = CalcularPercentualDescontos(valorUnitarioReal.ToDecimal().GetValueOrDefault(), itemTabelaDePreco.preco, ovTXT_PercentualDescontoFornecedor.Text.ToDecimal().GetValueOrDefault(), ovTXT_PercentualDescontoAlcada.Text.ToDecimal().GetValueOrDefault(), ovTXT_PercentualDescontoAdicional.Text.ToDecimal().GetValueOrDefault());
             // The price is formatted and parsed back through the currency settings, so the stored
             // net value is rounded the same way it is shown. Negative results are clamped to 0.
             var valorconvertido = string.Format(configMonetaria, "{0:C}", (precoLiquido > 0 ? precoLiquido : 0));
 
             itemPedidoMultiSelecao.valorLiquidoUnitario = DCConfiguracoesMonetarias.ParseCurrency(valorconvertido, configMonetaria);
-            // The field text is kept with 5 decimal places, and it is also the base used when the
-            // price is later marked as manual.
+            // The stored value is kept with 5 decimal places, and it is also the base used when the
+            // price is later marked as manual. The field shows the currency's decimal places.
             valorUnitarioReal = (precoLiquido > 0 ? precoLiquido : 0).ToNumero(5);
-            ovTXT_Preco.Text = valorUnitarioReal;
+            ovTXT_Preco.Text = (precoLiquido > 0 ? precoLiquido : 0).ToString("F" + configMonetaria.CurrencyDecimalDigits, configMonetaria);
             return true;
         }
 

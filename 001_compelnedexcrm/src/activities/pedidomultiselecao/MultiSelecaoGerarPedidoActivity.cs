@@ -55,7 +55,7 @@ namespace com.pelnedex.crm.activities.pedidomultiselecao
 			ovBTN_GerarPedidoAssinatura.SetOnClickListener(this);
 			ovBTN_GerarPedidos.SetOnClickListener(this);
 			// atribuindo click aos eventos de retorno das activities responsávels pelo registro da assinatura e montagem da tela
-			MultiSelecaoColetarAssinaturaActivity.CarregouMultiSelecaoColetarAssinaturaActivityEvent += (s, a) => { ovBTN_GerarPedidoAssinatura.Enabled = true; };
+			MultiSelecaoColetarAssinaturaActivity.CarregouMultiSelecaoColetarAssinaturaActivityEvent += CarregouAssinatura;
 			// Aguardar resposta da consulta da lista
 			listResumoGerarPedido = await ItemPedidoMultiSelecaoRepository.Instance.findItensPedidoMultiSelecaoAsync(RegraPedidoMultiSelecao.pedidoMultiSelecao.idPedidoMultiSelecao);
 			// Executar a listagem de dados da consulta sem usar paginação
@@ -67,6 +67,15 @@ namespace com.pelnedex.crm.activities.pedidomultiselecao
 			ovTXT_GerarPedidoValor.Text = ovTXT_GerarPedidoValor.Text.Replace("SIMBOLO_MONETARIO", simboloMonetario.Trim());
 			// Informar que a tela está carregada
 			CarregouMultiSelecaoGerarPedidoActivityEvent (string.Empty, true);
+		}
+
+		void CarregouAssinatura(object s, bool a) {
+			ovBTN_GerarPedidoAssinatura.Enabled = true;
+		}
+
+		protected override void OnDestroy() {
+			MultiSelecaoColetarAssinaturaActivity.CarregouMultiSelecaoColetarAssinaturaActivityEvent -= CarregouAssinatura;
+			base.OnDestroy();
 		}
 
 		/// <summary>

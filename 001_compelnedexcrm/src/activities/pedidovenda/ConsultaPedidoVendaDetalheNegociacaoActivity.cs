@@ -380,7 +380,7 @@ namespace com.pelnedex.crm.activities.pedidovenda
 
                     // An empty or unreadable discount becomes 0.
                     Item.percentualDesconto = ovTXT_PercentualDesconto.Text.ToDecimal().GetValueOrDefault();
-                    Item.valorUnitario = ovTXT_ValorUnitario.Text.ToDecimal(configMonetaria).Value;
+                    Item.valorUnitario = ovTXT_ValorUnitario.Text.ToDecimal(configMonetaria) ?? Item.valorUnitario;
 
                     // The string tells GetValoresAsync which field the user typed: "ValorUnitario"
                     // when the total radio button is checked, otherwise "PercentualDesconto". The
@@ -579,7 +579,7 @@ namespace com.pelnedex.crm.activities.pedidovenda
                     case TipoCampanha.Padrao:
                         foreach (ItemPedidoVenda item in listItemPedidoVenda)
                         {
-                            if (item.idProdutoSuperior.ToString() == null) // SE NÃO FOR ITEM SUPERIOR
+                            if (item.idProdutoSuperior == 0) // SE NÃO FOR ITEM SUPERIOR
                                 continue;
 
                             long IDCampanha = await CampanhaBO.GetCampanhaCondicaoTabelaPrecoAsync((long)IDTabelaDePreco, (long)IDCondicaoDePagamento);

@@ -158,16 +158,24 @@ namespace com.pelnedex.crm.activities.pedidovenda
         }
 
         /// <summary>
-        /// Campaign rules are loaded from the first page of items before the list is shown. When
-        /// more than 40 items exist, the endless adapter fetches pages of 50, and those later pages
-        /// are not included in the campaign load.
+        /// Campaign rules are loaded from all pages of items before the list is shown. When
+        /// more than 40 items exist, the endless adapter fetches pages of 50 for display.
         /// </summary>
         private async Task PreencheListProduto()
         {
             listItemPedidoVenda = await SelecionaRegistrosAsync();
             if (listItemPedidoVenda != null)
             {
-                await CarregaRegrasCampanhaAsync(listItemPedidoVenda, IDTabelaPreco, IDCondicaoDePagamento);
+                var listaItensCampanha = new List<ItemPedidoVenda>(listItemPedidoVenda);
+                var pagina = listItemPedidoVenda;
+                while (pagina != null && pagina.Count >= 50)
+                {
+                    pagina = await ItemPedidoVendaRepository.Instance.GetItemPedidoVendaAsync(RegraPedidoVendaNegociacao.pedidoVenda.idPedidoVenda, default, listaItensCampanha.Count, 50);
+                    if (pagina != null)
+                        listaItensCampanha.AddRange(pagina);
+                }
+
+                await CarregaRegrasCampanhaAsync(listaItensCampanha, IDTabelaPreco, IDCondicaoDePagamento);
 
                 adapter = new PedidoVendaProdutoAdapter(this, listItemPedidoVenda);
                 if (listItemPedidoVenda.Count > 40)

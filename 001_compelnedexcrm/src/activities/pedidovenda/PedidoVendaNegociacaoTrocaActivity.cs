@@ -417,15 +417,14 @@ namespace com.pelnedex.crm.activities.pedidovenda
         IMenu iMenu;
 
         /// <summary>
-        /// A finalized order, or one with ValidarCota == 1, skips saving and reports success, so
-        /// the caller closes the screen without writing anything.
+        /// A finalized order, or one with ValidarCota == 1 whose fields are locked, skips saving
+        /// and reports success, so the caller closes the screen without writing anything.
         /// </summary>
         async void Salvar(Action<bool> callback)
         {
-            // This check ignores VerificaSeBloqueiaCamposAoFinalizarPedido, unlike
-            // OnCreateOptionsMenu, so a ValidarCota order never saves even when its fields stay
-            // editable.
-            if (RegraPedidoVendaNegociacao.pedidoVenda.finalizado || RegraPedidoVendaNegociacao.pedidoVenda.ValidarCota == 1)
+            // Same rule as OnCreateOptionsMenu: a ValidarCota order skips saving only when the
+            // rule locks its fields.
+            if (RegraPedidoVendaNegociacao.pedidoVenda.finalizado || ((RegraPedidoVendaNegociacao.pedidoVenda.ValidarCota == 1) && RegraPedidoVendaNegociacao.VerificaSeBloqueiaCamposAoFinalizarPedido))
             {
                 callback(true); return;
             }

@@ -64,7 +64,7 @@ namespace com.pelnedex.crm.activities.pedidovenda
 		{
 			// Finished or quota-locked orders skip saving but report success, so the caller still
 			// closes the screen.
-			if (RegraPedidoVendaNegociacao.pedidoVenda.finalizado || RegraPedidoVendaNegociacao.pedidoVenda.ValidarCota == 1) return true;
+			if (RegraPedidoVendaNegociacao.pedidoVenda.finalizado || RegraPedidoVendaNegociacao.pedidoVenda.ValidarCota == 1 && RegraPedidoVendaNegociacao.VerificaSeBloqueiaCamposAoFinalizarPedido) return true;
 
 			// Trimmed text is compared with the stored note, with null counting as empty, so edits
 			// that only add surrounding spaces never reach the repository.

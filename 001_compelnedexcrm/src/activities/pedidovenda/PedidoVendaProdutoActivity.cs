@@ -196,7 +196,6 @@ namespace com.pelnedex.crm.activities.pedidovenda
             ovTXT_ValorDose.FocusChange += OvTXT_ValorDose_FocusChange;
             ovTXT_NAplicacao.FocusChange += OvTXT_NAplicacao_FocusChange;
             ovTXT_AreaPedido.FocusChange += OvTXT_AreaPedido_FocusChange;
-            ovTXT_Quantidade.FocusChange += OvTXT_Quantidade_FocusChange;
             ovTXT_PercentualDesconto.FocusChange += OvTXT_PercentualDesconto_FocusChange;
             ovTXT_ValorDesconto.FocusChange += OvTXT_ValorDesconto_FocusChange;
             ovTXT_ValorLiquidoUnitario.FocusChange += OvTXT_ValorLiquidoUnitario_FocusChange;
@@ -408,10 +407,13 @@ namespace com.pelnedex.crm.activities.pedidovenda
             {
                 // Whatever this line had put into the campaign lists is removed before the new
                 // product is picked. The new product is inserted on the next recalculation,
-                // because the tracking fields are then zero or hold the old product.
+                // because the tracking fields are then zero.
                 if (IDProdutoOld != 0 || QuantidadeOld != 0)
                 {
                     Remover_ListaItensCampanhaProdutoSuperior_Complementar(IDProdutoSuperiorOld, QuantidadeOld, IDTabelaPreco, IDCondicaoDePagamento);
+                    IDProdutoOld = 0;
+                    IDProdutoSuperiorOld = 0;
+                    QuantidadeOld = 0;
                 }
 
                 produto = ObjectTypeHelper.Cast<Produto>(e1.Parent.GetItemAtPosition(e1.Position));
@@ -1043,7 +1045,7 @@ namespace com.pelnedex.crm.activities.pedidovenda
             itemPedidoVenda.idUnidadeMedidaVenda = produto.idUnidadeDeMedidaVenda.Value;
             itemPedidoVenda.idUnidadeMedida = produto.idUnidadeDeMedida.Value;
             itemPedidoVenda.CustoUnitario = produto.custoUnitario;
-            itemPedidoVenda.DataEntregaItem = Convert.ToDateTime(ovTXT_DataEntregaItem.Text);
+            itemPedidoVenda.DataEntregaItem = string.IsNullOrEmpty(ovTXT_DataEntregaItem.Text) ? (DateTime?)null : Convert.ToDateTime(ovTXT_DataEntregaItem.Text);
 
             return true;
         }
@@ -1096,8 +1098,7 @@ namespace com.pelnedex.crm.activities.pedidovenda
         private async void Salvar(Action<bool> callback)
         {
 
-            // The delivery date is checked first, because AssociaValoresCampos converts it with no
-            // empty check.
+            // The delivery date is checked first, because a line is not saved without it.
             if (string.IsNullOrEmpty(ovTXT_DataEntregaItem.Text))
             {
                 DCUtils.MostraMensagem(string.Empty, TZ.MSG_DATA_ENTREGA());

@@ -168,8 +168,8 @@ namespace com.pelnedex.crm.activities.planejamentoagenda
 
             SetProgressBarIndeterminateVisibility(false);
             var ovLV_Agenda = FindViewById<ListView>(Resource.Id.consultaAgenda_LV_Agenda);
-            // When the result is empty the adapter is left unchanged, so the list keeps showing
-            // the previous query's rows under the empty message.
+            // When the result is empty the list is given an empty adapter and the empty message
+            // is shown.
             if (agendaList.Count > 0)
             {
                 ovLV_Agenda.Adapter = new ConsultaPlanejamentoAgendaAdapter(this, agendaList);
@@ -177,6 +177,7 @@ namespace com.pelnedex.crm.activities.planejamentoagenda
             }
             else
             {
+                ovLV_Agenda.Adapter = new ConsultaPlanejamentoAgendaAdapter(this, agendaList);
                 ovEmptyMessage.Visibility = ViewStates.Visible;
             }
 

@@ -33,10 +33,10 @@ namespace com.pelnedex.crm.activities.planejamentoagenda
 {
     /// <summary>
     /// Screen for choosing a service and the partner locations to plan on the date picked in
-    /// ConsultaPlanejamentoAgendaActivity. Keyboard, layout and orientation changes are declared,
+    /// ConsultaPlanejamentoAgendaActivity. Keyboard, layout, orientation and screen size changes are declared,
     /// so rotating keeps the checked locations instead of recreating the activity.
     /// </summary>
-    [Activity(Label = "PlanejamentoAgendaActivity", ConfigurationChanges = Android.Content.PM.ConfigChanges.KeyboardHidden | Android.Content.PM.ConfigChanges.ScreenLayout | Android.Content.PM.ConfigChanges.Orientation)]
+    [Activity(Label = "PlanejamentoAgendaActivity", ConfigurationChanges = Android.Content.PM.ConfigChanges.KeyboardHidden | Android.Content.PM.ConfigChanges.ScreenLayout | Android.Content.PM.ConfigChanges.Orientation | Android.Content.PM.ConfigChanges.ScreenSize)]
     public class PlanejamentoAgendaActivity : CRMActivity, AdapterView.IOnItemClickListener
     {
         IServicoAtendimentoRepository repServicoAtendimento = ServicoAtendimentoRepository.Instance;
@@ -176,7 +176,7 @@ namespace com.pelnedex.crm.activities.planejamentoagenda
                                 {
                                     // Without this reset, locations checked under the old service
                                     // would save with no opportunity.
-                                    listLocalParceiro.ForEach(x => { x.Check = false; x.IDOportunidade = default(long?); });
+                                    adapterLV.GetItems().ToList().ForEach(x => { x.Check = false; x.IDOportunidade = default(long?); });
                                     adapterLV.NotifyDataSetChanged();
                                     fv.PrepareValidation(FormElements);
                                 }

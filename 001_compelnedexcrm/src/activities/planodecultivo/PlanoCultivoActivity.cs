@@ -166,6 +166,15 @@ namespace com.pelnedex.crm.activities.planodecultivo
             if (!Intent.GetStringExtra("idPlanoPlantio").IsNullOrEmpty())
                 idPlanoPlantio = Convert.ToInt64(Intent.GetStringExtra("idPlanoPlantio"));
 
+            if (idPlanoPlantio == null && bundle == null)
+            {
+                parceiroArrendatario_nome = null;
+                idParceiroArrendatario = null;
+                quantidadeProducao = null;
+                percentualProducao = null;
+                valorArrendamento = null;
+            }
+
             ovTLL_DadosSemente.Visibility = ViewStates.Gone;
             // Each optional block is first hidden and then shown only when its branch parameter
             // reads "1"; a null parameter falls back to "0".
@@ -346,30 +355,25 @@ namespace com.pelnedex.crm.activities.planodecultivo
                 case Resource.Id.action_delete:
 
                     QuestionarioAplicado questionario = null;
+                    QuestionarioAplicado questionarioAplicado = null;
                     if (RegraAtendimento.atendimento.listQuestionario != null && RegraAtendimento.atendimento.listQuestionario.Count > 0)
                     {
                         questionario = RegraAtendimento.atendimento.listQuestionario.Where(
                             x => (!x.pendente || x.excluido) && x.idSafra == planoPlantio.idSafra
                         ).FirstOrDefault();
 
-                        // This compares the questionnaire's field id with the plan id and marks
-                        // the match as deleted, even when the deletion is later cancelled or
-                        // refused.
-                        QuestionarioAplicado questionarioAplicado = RegraAtendimento.atendimento.listQuestionario
+                        // This compares the questionnaire's field id with the plan id; the match
+                        // is marked as deleted only once the deletion succeeds.
+                        questionarioAplicado = RegraAtendimento.atendimento.listQuestionario
                             .Where(
                                 o => o.idTalhao == planoPlantio.idPlanoPlantio
                             ).FirstOrDefault();
-                        if (questionarioAplicado != null)
-                        {
-                            questionarioAplicado.excluido = true;
-                        }
                     }
 
                     if (questionario == null)
                     {
-                        // idAtendimento.Value throws when the screen was opened without an
-                        // attendance id.
-                        questionario = questionarioAplicadoDao.findQuestionarios(idParceiro, RegraAtendimento.atendimento.dataInicio, new string[] { planoPlantio.idSafra.ToString() }, idAtendimento.Value).Where(
+                        // When the screen was opened without an attendance id, 0 is passed.
+                        questionario = questionarioAplicadoDao.findQuestionarios(idParceiro, RegraAtendimento.atendimento.dataInicio, new string[] { planoPlantio.idSafra.ToString() }, idAtendimento.GetValueOrDefault()).Where(
                             x => !x.pendente  && x.idSafra == planoPlantio.idSafra
                         ).FirstOrDefault();
                     }
@@ -381,7 +385,7 @@ namespace com.pelnedex.crm.activities.planodecultivo
                     }
 
                     abreConfirmacao(Resource.String.CRMMobile_Excluir, Resource.String.CRMMobile_Exclamacao_Excluir,
-                        (s1, e1) => { if (Excluir()) { Finish(); } },
+                        (s1, e1) => { if (Excluir()) { if (questionarioAplicado != null) { questionarioAplicado.excluido = true; } Finish(); } },
                         (s1, e1) => { },
                         false, false);
 
@@ -693,7 +697,7 @@ namespace com.pelnedex.crm.activities.planodecultivo
                         InicializaSelecionados(planoPlantio);
                         ((TextView)ovTXT_Safra).Text = planoPlantio.safra_descricao;
                         ((TextView)ovTXT_Propriedade).Text = planoPlantio.propriedade_descricao;
-                        ((TextView)ovTXT_Area).Text = talhaoSelecionado.descricao;
+                        ((TextView)ovTXT_Area).Text = talhaoSelecionado?.descricao;
                         // Falls back to the name stored in the plan when the field looked up has
                         // no description.
                         if (((TextView)ovTXT_Area).Text.IsNullOrEmpty())

@@ -138,6 +138,7 @@ namespace com.pelnedex.crm.activities.planoinsumos
             else
             {
                 this.ovEmpty.Visibility = ViewStates.Visible;
+                this.ovLV_ItemPlanoDeInsumoParceiro.Adapter = null;
             }
         }
 

@@ -307,7 +307,10 @@ namespace com.pelnedex.crm.activities.planoinsumos
                 ovLV_PlanoDeInsumo.Adapter = new PlanoDeInsumoParceiroAdapter(this, listaPlanoDeInsumoParceiro);
             }
             else
+            {
                 ovEmpty.Visibility = ViewStates.Visible;
+                ovLV_PlanoDeInsumo.Adapter = null;
+            }
         }
 
         protected override void OnActivityResult(int requestCode, Result resultCode, Intent data)

@@ -531,7 +531,7 @@ namespace com.pelnedex.crm.activities.planoinsumos
                     ovTXT_DataDeEntrega.Text = RegraItemPlanoDeInsumoParceiro.itemPlanoDeInsumoParceiro.DataDeEntrega?.ToShortDateString();
 
                     ovTXT_DataBase.Text = RegraPlanoDeInsumoParceiro.pacotePlanoDeInsumo.DataBase.ToShortDateString();
-                    ovTXT_FilialDeFaturamento.Text = RegraItemPlanoDeInsumoParceiro.itemPlanoDeInsumoParceiro.FilialPrevisaoFaturamento;
+                    ovTXT_FilialDeFaturamento.Text = filialDeFaturamentoSelecionada != null ? filialDeFaturamentoSelecionada.descricaoLocal : RegraItemPlanoDeInsumoParceiro.itemPlanoDeInsumoParceiro.FilialPrevisaoFaturamento;
 
                     ovTXT_Tipo.Text = RegraItemPlanoDeInsumoParceiro.itemPlanoDeInsumoParceiro.Tipo;
                     ovTXT_Situacao.Text = RegraItemPlanoDeInsumoParceiro.itemPlanoDeInsumoParceiro.Situacao;

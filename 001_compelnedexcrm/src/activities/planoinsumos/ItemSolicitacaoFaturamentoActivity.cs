@@ -183,15 +183,19 @@ namespace com.pelnedex.crm.activities.planoinsumos
 
         private bool Salvar()
         {
+            var quantidadePendenteAnterior = RegraSolicitacaoFaturamento.itemSolicitacaoFaturamento.QuantidadePendente;
+            var valorPendenteAnterior = RegraSolicitacaoFaturamento.itemSolicitacaoFaturamento.ValorPendente;
             // Item fields are only changed after every check passes, so a failed check leaves the
             // item as it was.
             if (!associaValoresCampos())
                 return false;
 
             // When the item cannot be saved, the rule's messages are shown and the screen stays
-            // open, even though the quantities above were already changed in memory.
+            // open, with the pending quantity and value put back as they were before saving.
             if (!RegraSolicitacaoFaturamento.SalvarOuAtualizarItem())
             {
+                RegraSolicitacaoFaturamento.itemSolicitacaoFaturamento.QuantidadePendente = quantidadePendenteAnterior;
+                RegraSolicitacaoFaturamento.itemSolicitacaoFaturamento.ValorPendente = valorPendenteAnterior;
                 MostrarMensagens(GravityFlags.Center);
                 return false;
             }

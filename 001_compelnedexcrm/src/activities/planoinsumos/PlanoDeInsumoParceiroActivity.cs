@@ -117,7 +117,7 @@ namespace com.pelnedex.crm.activities.planoinsumos
                     RegraPlanoDeInsumoParceiro.planoDeInsumoParceiro.DataHoraCadastro = Contexto.Instance.DataHoraAtual;
                     RegraPlanoDeInsumoParceiro.planoDeInsumoParceiro.DataHoraUltimaAlteracao = Contexto.Instance.DataHoraAtual;
                 }
-                RegraPlanoDeInsumoParceiro.planoDeInsumoParceiro = DCUtils.CloneObject(itemTela);
+                else RegraPlanoDeInsumoParceiro.planoDeInsumoParceiro = DCUtils.CloneObject(itemTela);
                 // Reopening a PENDENTE plan turns it back into EM ABERTO and clears the export
                 // message, so editing it starts a fresh export cycle.
                 if (RegraPlanoDeInsumoParceiro.planoDeInsumoParceiro.Situacao == "PENDENTE")
@@ -292,7 +292,7 @@ namespace com.pelnedex.crm.activities.planoinsumos
             {
                 return true;
             }
-            else if (!RegraPlanoDeInsumoParceiro.validaDataPagamentoDataAtendimento(ovTXT_DataPrimeiroPagamento.Text.ParseDateTime().Value))
+            else if (!RegraPlanoDeInsumoParceiro.validaDataPagamentoDataAtendimento(ovTXT_DataPrimeiroPagamento.Text.ParseDateTime()))
             {
                 MostrarMensagens();
                 return false;
@@ -540,6 +540,7 @@ namespace com.pelnedex.crm.activities.planoinsumos
             localSelecionado = new Local();
             localSelecionado.idLocal = RegraPlanoDeInsumoParceiro.planoDeInsumoParceiro.IDLocal;
             localSelecionado.descricao = RegraPlanoDeInsumoParceiro.planoDeInsumoParceiro.Local;
+            localSelecionado.endereco = RegraPlanoDeInsumoParceiro.planoDeInsumoParceiro.Local;
 
             filialDeFaturamentoSelecionada = new Filial();
             filialDeFaturamentoSelecionada.idFilial = (long)RegraPlanoDeInsumoParceiro.planoDeInsumoParceiro.IDFilialPrevFaturamento;

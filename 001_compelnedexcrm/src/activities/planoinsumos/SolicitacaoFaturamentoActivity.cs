@@ -425,11 +425,12 @@ namespace com.pelnedex.crm.activities.planoinsumos
 
         private void atualizaLista(List<ItemSolicitacaoFaturamento> itens)
         {
-            // An empty list only shows the empty view and leaves the adapter untouched, so the
-            // previous rows stay in it.
+            // An empty list shows the empty view and clears any rows already in the adapter.
             if (itens == null || itens.Count == 0)
             {
                 this.ovEmpty.Visibility = ViewStates.Visible;
+                if (ovLV_ItemSolicitacaoFaturamento.Adapter != null)
+                    ((ItemSolicitacaoFaturamentoAdapter)ovLV_ItemSolicitacaoFaturamento.Adapter).update(new List<ItemSolicitacaoFaturamento>());
                 return;
             }
             else
@@ -464,13 +465,14 @@ namespace com.pelnedex.crm.activities.planoinsumos
             RegraSolicitacaoFaturamento.solicitacaoFaturamento.IDFilialSolicitacao = filialSolicitacaoSelecionada.idFilial;
             RegraSolicitacaoFaturamento.solicitacaoFaturamento.FilialSolicitacao = filialSolicitacaoSelecionada.descricaoLocal;
             RegraSolicitacaoFaturamento.solicitacaoFaturamento.Observacao = ovTXT_ObservacaoSolicitacao.Text;
-            // The counts cover every item in ListItemSolicitacaoFaturamento, not only those of
-            // this request. Products 7, 7 and 9 give 2 distinct products.
-            RegraSolicitacaoFaturamento.solicitacaoFaturamento.QuantidadeProdutos = RegraSolicitacaoFaturamento.solicitacaoFaturamento.ListItemSolicitacaoFaturamento.Select(x => x.IDProduto).ToArray().Distinct().Count();
+            // The counts cover only the items of this request that are not deleted. Products 7, 7
+            // and 9 give 2 distinct products.
+            var itensDaSolicitacao = RegraSolicitacaoFaturamento.solicitacaoFaturamento.ListItemSolicitacaoFaturamento.Where(x => !x.excluido && x.IDSolicitacaoFaturamento == RegraSolicitacaoFaturamento.solicitacaoFaturamento.IDSolicitacaoFaturamento).ToList();
+            RegraSolicitacaoFaturamento.solicitacaoFaturamento.QuantidadeProdutos = itensDaSolicitacao.Select(x => x.IDProduto).ToArray().Distinct().Count();
             // Null attended quantities are skipped by Sum. Convert.ToInt32 rounds half to even, so
             // a total of 2.5 gives 2 and 3.5 gives 4.
-            RegraSolicitacaoFaturamento.solicitacaoFaturamento.QuantidadeItens = Convert.ToInt32(RegraSolicitacaoFaturamento.solicitacaoFaturamento.ListItemSolicitacaoFaturamento.Sum(x => x.QuantidadeAtendida).GetValueOrDefault());
-            RegraSolicitacaoFaturamento.solicitacaoFaturamento.Valor = RegraSolicitacaoFaturamento.solicitacaoFaturamento.ListItemSolicitacaoFaturamento.Sum(x => x.ValorAtendido).GetValueOrDefault();
+            RegraSolicitacaoFaturamento.solicitacaoFaturamento.QuantidadeItens = Convert.ToInt32(itensDaSolicitacao.Sum(x => x.QuantidadeAtendida).GetValueOrDefault());
+            RegraSolicitacaoFaturamento.solicitacaoFaturamento.Valor = itensDaSolicitacao.Sum(x => x.ValorAtendido).GetValueOrDefault();
             return true;
         }
 

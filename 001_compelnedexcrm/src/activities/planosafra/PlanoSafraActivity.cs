@@ -419,11 +419,12 @@ namespace com.pelnedex.crm.activities.planosafra
         private void RecalcularAtribuirPotencialTotal()
         {
             // Production is recomputed first so a changed area is reflected. The unit-based total
-            // is written, then replaced by the typed total only when the season lock is 1.
+            // is written, then replaced by the total shown before it only when the season lock is 1.
+            string potencialTotalAnterior = ovTXT_PotencialTotal.Text;
             CalculaProducao();
             CalculaPotencialTotal();
-            if (!ovTXT_PotencialTotal.Text.IsNullOrEmpty())
-                CalculaPotencialTotal(DCConfiguracoesMonetarias.ParseCurrency(ovTXT_PotencialTotal.Text, configMonetaria));
+            if (safra != null && !potencialTotalAnterior.IsNullOrEmpty())
+                CalculaPotencialTotal(DCConfiguracoesMonetarias.ParseCurrency(potencialTotalAnterior, configMonetaria));
             else
                 CalculaPotencialTotal();
             CalculaPotencialTotalDolar();
@@ -825,7 +826,7 @@ namespace com.pelnedex.crm.activities.planosafra
             // Totals and volume are refreshed first so the saved values match the current area.
             RecalcularAtribuirPotencialTotal();
             // A season past its inclusion limit date blocks every save, not only new plans.
-            if (ovTXT_Safra.Text != null && safra.LimiteInclusaoPlanoSafra != null && ((DateTime)safra.LimiteInclusaoPlanoSafra).Date < Contexto.Instance.DataHoraAtual.Date)
+            if (safra != null && safra.LimiteInclusaoPlanoSafra != null && ((DateTime)safra.LimiteInclusaoPlanoSafra).Date < Contexto.Instance.DataHoraAtual.Date)
             {
                 DCUtils.MostraMensagem(Resource.String.ov_str_Cadastro_Erro_Validacao, Resource.String.ov_str_Cadastro_Erro_Validacao_PlanoSafra_Limite_Edicao);
                 return false;
@@ -1560,7 +1561,8 @@ namespace com.pelnedex.crm.activities.planosafra
                 // Rounds up to the next multiple. For example, 7 with fraction 3 gives 7 % 3 = 1,
                 // so the result is 7 + (3 - 1) = 9. Callers only reach this when the quantity is
                 // not already a multiple, so an exact multiple is never raised by a whole step.
-                return Quantidade + (QuantidadeFracao - (Quantidade % QuantidadeFracao));
+                decimal resto = Quantidade % QuantidadeFracao;
+                return resto < 0 ? Quantidade - resto : Quantidade + (QuantidadeFracao - resto);
             }
         }
     }

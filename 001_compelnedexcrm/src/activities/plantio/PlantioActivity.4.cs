@@ -265,7 +265,7 @@ namespace com.pelnedex.crm.activities.plantio
                     // stay consistent with those activities. This unconditionally overrides the
                     // Enabled states set earlier for plan and plot. Season and property are always
                     // locked when editing.
-                    if (plantioColheitaBO.VerificarSeExisteAtividadesDoPlantio(IDParceiro, plantio.idSafra, plantio.idVinculoImobiliario.Value))
+                    if (plantioColheitaBO.VerificarSeExisteAtividadesDoPlantio(IDParceiro, plantio.idSafra, RegistroInternoPropriedade))
                     {
                         ovTXT_PlanoCultivo.Enabled = false;
                         ovTXT_AreaTalhao.Enabled = false;

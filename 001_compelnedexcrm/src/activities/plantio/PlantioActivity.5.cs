@@ -305,8 +305,8 @@ namespace com.pelnedex.crm.activities.plantio
                 {
                     nivelTecnologicoSelecionado = (listSelectorNivelTecnologico ?? safraRep.findNivelTecnologicoDoGrupo(false)).Where(s => s.idNivelTecnologico == vpi.idNivelTecnologico.Value).FirstOrDefault();
                     // A plan level id with no match in the list leaves nivelTecnologicoSelecionado
-                    // null, and reading descricao then throws.
-                    this.ovTXT_NivelTecnologico.Text = this.nivelTecnologicoSelecionado.descricao;
+                    // null, and the text then stays empty.
+                    this.ovTXT_NivelTecnologico.Text = this.nivelTecnologicoSelecionado?.descricao;
                 }
 
                 this.ovTXT_PotencialDeCompra.Text = !vpi.potencialDeCompra.HasValue
@@ -427,10 +427,10 @@ namespace com.pelnedex.crm.activities.plantio
                 }
 
                 // The cultivar follows the plan; a plan cultivar missing from the crop's list
-                // leaves cultivarSelecionado null, and the next line then throws.
+                // leaves cultivarSelecionado null, and the text then stays empty.
                 cultivarSelecionado = safraRep.findCultivaresDaCultura(safraSelecionado.idSafra, null, null, null).Where(s => s.idCultivar == planoCultivoSelecionado.idCultivar).FirstOrDefault();
 
-                ovTXT_Cultivar.Text = cultivarSelecionado.descricao;
+                ovTXT_Cultivar.Text = cultivarSelecionado?.descricao;
             }
             else
             {

@@ -139,7 +139,7 @@ namespace com.pelnedex.crm.activities.plantio
                     // Atualiza os dados do plantio com base nos dados de plano de plantio selecionado
                     this.plantio = plantioBO.AtualizarPorPlanoDeCultivo(this.plantio, this.planoCultivoSelecionado, null);
                 }
-                else
+                else if (this.propriedadeSelecionado?.idVinculoImobiliario != null && this.cultivarSelecionado?.idCultivar != null)
                 {
                     // Valida se já existe um plantio cadastrado com os dados informados.
                     List<Plantio> existePlantioParaSalvar =
@@ -363,7 +363,7 @@ namespace com.pelnedex.crm.activities.plantio
             }
 
             //cultivar
-            if (!(cultivarSelecionado != null ? (decimal?)cultivarSelecionado.idCultivar : default(decimal?)).Equals(this.plantio.idPlanoCultivo))
+            if (!(cultivarSelecionado != null ? (decimal?)cultivarSelecionado.idCultivar : default(decimal?)).Equals(this.plantio.idVariedade))
             {
                 RegistroAlterado = true;
                 return true;

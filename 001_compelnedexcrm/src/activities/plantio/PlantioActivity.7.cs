@@ -139,7 +139,7 @@ namespace com.pelnedex.crm.activities.plantio
           reportPDF.AdicionaLabelTextoXY(InserePontosParaRelatorio(this.GetString(Resource.String.Plantio_Plantas_M), 18), containerSolmeraPlantio.PlantasPorMetro?.ToString(), 105f, 254f, posY);
           posY = reportPDF.PosicaoY;
           reportPDF.AdicionaLabelTexto(InserePontosParaRelatorio(TZ.TXT_PRODUCAO(), 20), producaoEsperada, 110f);
-          string str6 = string.Format("{0:0.000}", (object) containerSolmeraPlantio.AreaPlantio.Value).Replace(".", ",") + " " + empty;
+          string str6 = containerSolmeraPlantio.AreaPlantio.HasValue ? string.Format("{0:0.000}", (object) containerSolmeraPlantio.AreaPlantio.Value).Replace(".", ",") + " " + empty : "";
           reportPDF.AdicionaLabelTextoXY(InserePontosParaRelatorio(TZ.TXT_AREA_PLANTIO(), 18), str6, 105f, 254f, posY);
           posY = reportPDF.PosicaoY;
           reportPDF.AdicionaLabelTextoXY(InserePontosParaRelatorio(TZ.TXT_DATAINICIO(), 18), containerSolmeraPlantio.DataInicial.HasValue ? containerSolmeraPlantio.DataInicial.Value.ToString("dd/MM/yyyy") : "", 105f, 254f, posY);
@@ -155,7 +155,7 @@ namespace com.pelnedex.crm.activities.plantio
           int Qtd = TextMeter.MeasureTextSize(containerSolmeraPlantio.Observacao, (double) reportPDF.LarguraUtildaPagina, 10.0, "Consolas").Height + 20;
           reportPDF.AdicionaCaixaDeTextoXY(containerSolmeraPlantio.Observacao, 0.0f, reportPDF.PosicaoY, reportPDF.LarguraUtildaPagina, (float) Qtd);
         }
-        plantioColheitaImagemList = new PlantioColheitaImagemBO().GetListPorPlantioColheita(IDPlantio.Value);
+        plantioColheitaImagemList = new PlantioColheitaImagemBO().GetListPorPlantioColheita((long) containerSolmeraPlantio.IDPlantio);
         // When the report moves to a new page, posY is reset to the pointer's previous value, so
         // the XY placements that follow stay on the new page.
         reportPDF.eventoAoMudarPagina = new Action(() => posY = reportPDF.PosicaoYAnterior);

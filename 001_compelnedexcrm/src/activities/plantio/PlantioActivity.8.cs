@@ -115,6 +115,9 @@ namespace com.pelnedex.crm.activities.plantio
                 ovTXT_Decendio1.Tag = 0;
                 ovTXT_Decendio2.Tag = 0;
                 ovTXT_Decendio3.Tag = 0;
+                ovTR_Decendio1.Visibility = ViewStates.Gone;
+                ovTR_Decendio2.Visibility = ViewStates.Gone;
+                ovTR_Decendio3.Visibility = ViewStates.Gone;
                 foreach (ConfiguradorPlantioDecendio ConfiguradorPlantioDecendio in ConfiguradorPlantioDecendioList)
                 {
                     i++;

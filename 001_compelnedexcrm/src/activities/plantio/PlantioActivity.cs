@@ -95,7 +95,7 @@ namespace com.pelnedex.crm.activities.plantio
         private List<TipoPlantio> listSelectorTipoPlantio;
         private List<Cultivar> listSelectorCultivar;
         private List<NivelTecnologico> listSelectorNivelTecnologico;
-        private List<TalhaoFisico> ListSeletorAreaTalhao;
+        private List<TalhaoFisico> ListSeletorAreaTalhao = new List<TalhaoFisico>();
         private List<Stand> listSeletorStand;
         private List<Estadio> listSeletorEstadio;
 
@@ -237,7 +237,7 @@ namespace com.pelnedex.crm.activities.plantio
                 requerPropriedade = GetString(Resource.String.requer_propriedade_plantio) == "1" ? true : false;
                 requerNivelTecnologico = GetString(Resource.String.requer_nivel_tecnologico_plantio) == "1" ? true : false;
                 // .Result blocks the UI thread until the configuration lookup finishes.
-                Configuracoes = App.BuscarConfiguracoesAsync(new string[] { DCConfiguracao.ATENDIMENTO_VALIDARLOCALATENDIMENTOATIVIDADES }).Result;
+                Configuracoes = App.BuscarConfiguracoesAsync(new string[] { DCConfiguracao.ATENDIMENTO_VALIDARLOCALATENDIMENTOATIVIDADES, DCConfiguracao.PLANTIO_CARREGAR_ASSISTENTE, DCConfiguracao.PLANTIO_IRRIGACAO_PADRAO, DCConfiguracao.PLANTIO_SEGURO_PADRAO }).Result;
                 // Treated as true only when the key exists with the value "1". A null dictionary
                 // or a missing key means false.
                 ATENDIMENTO_VALIDARLOCALATENDIMENTOATIVIDADES = ((Configuracoes ?? new Dictionary<string, string>()).ContainsKey(DCConfiguracao.ATENDIMENTO_VALIDARLOCALATENDIMENTOATIVIDADES) && Configuracoes[DCConfiguracao.ATENDIMENTO_VALIDARLOCALATENDIMENTOATIVIDADES] == "1") ? true : false;
@@ -410,10 +410,9 @@ namespace com.pelnedex.crm.activities.plantio
                     List<TalhaoFisico> ListTalhaoFisicoSelecionado = new List<TalhaoFisico>();
                     // Plots are offered only when there is no service visit (IDAtendimento 0).
                     // With a visit, the plot list stays empty.
-                    if (IDAtendimento == 0)
+                    if (IDAtendimento == 0 && propriedadeSelecionado != null)
                     {
-                        // propriedadeSelecionado must already be set here, because its
-                        // idPropriedade is read with no null check.
+                        // Plots are read only once a property has been selected.
                         var ListAux = talhaoRep.RetornaTalhaoFisicoPorIDSafraIDPropriedade(IDSafra, propriedadeSelecionado.idPropriedade).Where(x => x.talhao.Ativo == true).ToList();
 
                         var safraSelecionadaAnterior = safraRep.RetornaSafraAnteriorSQLITE(safraSelecionado);
@@ -489,8 +488,9 @@ namespace com.pelnedex.crm.activities.plantio
                     ovTXT_PossuiSeguro.Click += delegate (object sender, EventArgs e) { OvTXT_SeletorSimNao_Click(sender, e, ovTXT_PossuiSeguro.Id.NomeRecurso()); };
 
                     //Safra Atendimento
-                    safraSelecionado2 = safraRep.RetornaSafraPorId((long)plantio.idSafraPlantio);
+                    if (plantio?.idSafraPlantio != null) safraSelecionado2 = safraRep.RetornaSafraPorId((long)plantio.idSafraPlantio);
 
+                    FabRes.FAB_Salvar_Register.Click -= SaveForm;
                     FabRes.FAB_Salvar_Register.Click += SaveForm;
                 }
 
@@ -508,10 +508,10 @@ namespace com.pelnedex.crm.activities.plantio
                 }
                 else
                 {
-                    ovTXT_Irrigado.Text = plantio.irrigado == true ? TZ.TXT_SIM() : TZ.TXT_NAO();
-                    IrrigadoSelecionado.ID = plantio.irrigado == true ? 1 : 0;
-                    ovTXT_PossuiSeguro.Text = plantio.possuiSeguro == true ? TZ.TXT_SIM() : TZ.TXT_NAO();
-                    PossuiSeguroSelecionado.ID = plantio.possuiSeguro == true ? 1 : 0;
+                    ovTXT_Irrigado.Text = plantio?.irrigado == true ? TZ.TXT_SIM() : TZ.TXT_NAO();
+                    IrrigadoSelecionado.ID = plantio?.irrigado == true ? 1 : 0;
+                    ovTXT_PossuiSeguro.Text = plantio?.possuiSeguro == true ? TZ.TXT_SIM() : TZ.TXT_NAO();
+                    PossuiSeguroSelecionado.ID = plantio?.possuiSeguro == true ? 1 : 0;
                 }
 
                 // In create mode the season comes from the activity flow context when one is
@@ -539,13 +539,12 @@ namespace com.pelnedex.crm.activities.plantio
                 }
 
                 // The step is looked up across all nested subitems. If nothing matches
-                // IDFluxoDeAtividadeEtapa, etapa is null and the next line throws, ending setup
-                // through the catch.
+                // IDFluxoDeAtividadeEtapa, etapa is null and the location check is skipped.
                 AtividadeEtapaItem etapa = AtividadeContext.Lista.ConvertAll(x => x.Itens).Flatten(x => x.Subitens).FirstOrDefault(x => x.IDFluxoDeAtividadeEtapa == IDFluxoDeAtividadeEtapa);
 
                 // The location check runs only for form steps of the PLANTIO or PLANO flows, and
                 // only when the visit-location setting is on.
-                if (((etapa.Fluxo == "PLANTIO" || etapa.Fluxo == "PLANO") && etapa.EtapaTipo == "FORM" && ATENDIMENTO_VALIDARLOCALATENDIMENTOATIVIDADES))
+                if ((etapa != null && (etapa.Fluxo == "PLANTIO" || etapa.Fluxo == "PLANO") && etapa.EtapaTipo == "FORM" && ATENDIMENTO_VALIDARLOCALATENDIMENTOATIVIDADES))
                 {
                     DroidUtils.ValidaLocalAutalFlutuanteAsync(this);
                 }
@@ -642,12 +641,12 @@ namespace com.pelnedex.crm.activities.plantio
 
         /// <summary>
         /// Reads safraSelecionado, which may still be null the first time this runs in OnCreate. In
-        /// that case the exception goes to the catch block.
+        /// that case the productivity unit is left empty.
         /// </summary>
         private void AtualizaTitulosUnidadeMedida()
         {
-            ovLBL_ProdutividadePrevista.Text = GetString(Resource.String.tela_plantio_label_produtividade_cultura).Replace("MEDIDA_PRODUTIVIDADE", safraSelecionado.siglaUnidMedProdutividade).Replace("MEDIDA_AREA", MobileContext.Instance.getUnidadeMedidaAreaConfig());
-            ovLBL_Producao.Text = GetString(Resource.String.tela_plantio_label_producao).Replace("MEDIDA_PRODUTIVIDADE", safraSelecionado.siglaUnidMedProdutividade);
+            ovLBL_ProdutividadePrevista.Text = GetString(Resource.String.tela_plantio_label_produtividade_cultura).Replace("MEDIDA_PRODUTIVIDADE", safraSelecionado?.siglaUnidMedProdutividade ?? "").Replace("MEDIDA_AREA", MobileContext.Instance.getUnidadeMedidaAreaConfig());
+            ovLBL_Producao.Text = GetString(Resource.String.tela_plantio_label_producao).Replace("MEDIDA_PRODUTIVIDADE", safraSelecionado?.siglaUnidMedProdutividade ?? "");
         }
 
         public override bool OnCreateOptionsMenu(IMenu menu)

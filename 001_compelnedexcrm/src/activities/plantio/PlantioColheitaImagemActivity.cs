@@ -202,6 +202,8 @@ namespace com.pelnedex.crm.activities.plantio
         {
             try
             {
+                bool salvou = true;
+
                 // Guards against a second save tap while one is in progress.
                 if (!salvando)
                 {
@@ -235,10 +237,11 @@ namespace com.pelnedex.crm.activities.plantio
                                     var tamanhoImagemConfig = result.Item2;
 
                                     // Too large: a message is shown and the inner task returns
-                                    // without saving. Control then reaches Finish below anyway.
+                                    // without saving, and the activity stays open.
                                     if (tamanhoImagemPermitido == false)
                                     {
                                         DCUtils.MostraMensagem(string.Empty, string.Format(GetString(Resource.String.imagem_tamanho_excedido), tamanhoImagemConfig));
+                                        salvou = false;
                                         return;
                                     }
                                 }
@@ -248,8 +251,8 @@ namespace com.pelnedex.crm.activities.plantio
                                     alterouBitmap = false;
                                 }
 
-                                // Always builds a new entity with no ID, so an edit saves a new
-                                // record rather than updating the loaded one.
+                                // Reuses the loaded entity, so an edit updates the existing
+                                // record.
                                 SalvarPlantioColheitaImagemImagem();
                             }
                         }
@@ -270,6 +273,7 @@ namespace com.pelnedex.crm.activities.plantio
                             if (tamanhoImagemPermitido == false)
                             {
                                 DCUtils.MostraMensagem(string.Empty, string.Format(GetString(Resource.String.imagem_tamanho_excedido), tamanhoImagemConfig));
+                                salvou = false;
                                 return;
                             }
 
@@ -277,10 +281,11 @@ namespace com.pelnedex.crm.activities.plantio
                         }
                     });
                 }
-                // Runs after the task whether it saved, stopped on the size limit or skipped
-                // because a save was running.
+                // Runs after the task whether it saved or skipped because a save was running; a
+                // stop on the size limit keeps the activity open.
                 salvando = false;
-                Finish();
+                if (salvou)
+                    Finish();
             }
             catch (Exception ex)
             {
@@ -294,7 +299,8 @@ namespace com.pelnedex.crm.activities.plantio
         {
             // The note is read from the EditText, so this runs off the UI thread when called from
             // Salvar.
-            plantioColheitaImagem = new PlantioColheitaImagem();
+            if (plantioColheitaImagem == null)
+                plantioColheitaImagem = new PlantioColheitaImagem();
             plantioColheitaImagem.IDPlantioColheita = IDPlantioColheita;
             plantioColheitaImagem.ImagemNome = null;
             plantioColheitaImagem.Imagem = imageByte;
@@ -331,8 +337,7 @@ namespace com.pelnedex.crm.activities.plantio
         }
 
         /// <summary>
-        /// True only for a loaded record whose image was touched; changing just the note does not
-        /// count.
+        /// True only for a loaded record whose image was touched or whose note was changed.
         /// </summary>
         private bool AlterouRegistro()
         {
@@ -340,6 +345,9 @@ namespace com.pelnedex.crm.activities.plantio
                 return false;
 
             if (alterouBitmap)
+                return true;
+
+            if ((ovTXT_Observacao.Text ?? string.Empty) != (plantioColheitaImagem.Observacao ?? string.Empty))
                 return true;
 
             return false;

@@ -708,15 +708,14 @@ namespace com.pelnedex.crm.activities.precoestoque
         private async Task PreencheEstoque(long _IDProduto)
         {
 
-            // Cache key built as "product-date-condition", e.g. product 42, today, condition 7
-            // gives "42-<date>-7"; a null condition leaves the last part empty.
-            var parametros = string.Format("{0}-{1}-{2}", _IDProduto, Contexto.Instance.DataHoraAtual.Date, (decimal?)condicaoPagamento?.idCondicaoPagamento);
+            // Cache key built as "product-date-condition-branch-exceptions", e.g. product 42, today,
+            // condition 7 starts with "42-<date>-7"; a null condition or branch leaves its part empty.
+            var parametros = string.Format("{0}-{1}-{2}-{3}-{4}", _IDProduto, Contexto.Instance.DataHoraAtual.Date, (decimal?)condicaoPagamento?.idCondicaoPagamento, (decimal?)filial?.idFilial, string.Join(",", listEx?.Select(x => x.IDRegistrante.ToString()) ?? new string[0]));
 
             ovLV_PrecoEstoque.Enabled = false;
 
-            // Stock is fetched again only when product, today's date or payment condition changed;
-            // branch and the exception list are not in the key, so changing only the branch reuses
-            // the cached rows.
+            // Stock is fetched again only when product, today's date, payment condition, branch or
+            // the exception list changed.
             if (listPrecoEstoque == null || !parametros.Equals(parametrosSelectorPrecoEstoque))
             {
                 SetProgressBarIndeterminateVisibility(true);
@@ -764,15 +763,14 @@ namespace com.pelnedex.crm.activities.precoestoque
             if ((listPrecoEstoque?.Count ?? 0) > 0)
             {
                 ovLV_PrecoEstoque.Adapter = new PrecoEstoqueAdapter(this, listPrecoEstoque.OrderBy(s => s.filial_descricao).ToList());
+                ovLV_PrecoEstoque.LayoutParameters.Height = ViewGroup.LayoutParams.WrapContent;
 
                 ovLV_PrecoEstoque.Enabled = true;
             }
             else
             {
                 ovLV_PrecoEstoque.Adapter = null;
-                // A zero height hides the list entirely; it stays zero until
-                // ValidaHabilitarCampoInformacoesProdutoIntegrado sets a new height, which only
-                // happens when a branch is chosen.
+                // A zero height hides the list entirely; it stays zero until stock is found again.
                 ovLV_PrecoEstoque.LayoutParameters.Height = 0;
             }
 

@@ -141,7 +141,7 @@ namespace com.pelnedex.crm.activities.propriedade
         {
             Lista = TipoDeEspecieFlorestalFaixaEtariaEspecieRepository.Instance.GetAreasDoTalhao(IDTalhaoFisico);
             ovTXT_TotalArea.Text = Lista.Sum(o => o.Area.GetValueOrDefault()).ToString("n2");
-            // With no entries, the adapter is left unchanged and only the empty view is shown.
+            // With no entries, the adapter is given the empty list and the empty view is shown.
             if (Lista.Count > 0)
             {
                 ovLV_Areas.Adapter = new AreaEspecieFlorestalAdapter(this, Lista);
@@ -149,6 +149,7 @@ namespace com.pelnedex.crm.activities.propriedade
             }
             else
             {
+                ovLV_Areas.Adapter = new AreaEspecieFlorestalAdapter(this, Lista);
                 ovEmpty.Visibility = ViewStates.Visible;
             }
         }

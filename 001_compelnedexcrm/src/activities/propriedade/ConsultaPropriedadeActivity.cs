@@ -224,17 +224,26 @@ namespace com.pelnedex.crm.activities.propriedade
 					RegraParceiro.parceiro.listPropriedade = this.propriedadeDAO.findPropriedades((string)parametros[0], null, (int)parametros[2], 50);
 				}
 			}
+			else if (this.idParceiro == null)
+			{
+				this.listPropriedade = this.propriedadeDAO.findPropriedades((string)parametros[0], null, (int)parametros[2], 50);
+			}
 
 			if (!string.IsNullOrEmpty(this.listarPropriedadesEspecificas))
 			{
 				// The filter keeps only properties with a missing latitude or longitude whose id
 				// is in the list, e.g. "12,15" with property 15 lacking coordinates keeps only 15.
-				RegraParceiro.parceiro.listPropriedade = RegraParceiro.parceiro.listPropriedade.Where(w => (string.IsNullOrEmpty(w.latitude) || string.IsNullOrEmpty(w.longitude)) && this.listarPropriedadesEspecificas.Split(',').Contains(w.idPropriedade.ToString())).ToList();
+				var origem = RegraParceiro.parceiro != null ? RegraParceiro.parceiro.listPropriedade : this.listPropriedade;
+				var filtrada = origem.Where(w => (string.IsNullOrEmpty(w.latitude) || string.IsNullOrEmpty(w.longitude)) && this.listarPropriedadesEspecificas.Split(',').Contains(w.idPropriedade.ToString())).ToList();
+				if (RegraParceiro.parceiro != null)
+					RegraParceiro.parceiro.listPropriedade = filtrada;
+				else
+					this.listPropriedade = filtrada;
 			}
 
-			// The returned list always comes from RegraParceiro.parceiro, so this assumes that
-			// shared producer is set.
-			this.listPropriedade = RegraParceiro.parceiro.listPropriedade;
+			// When the shared producer in RegraParceiro is set, the returned list comes from it.
+			if (RegraParceiro.parceiro != null)
+				this.listPropriedade = RegraParceiro.parceiro.listPropriedade;
 
 			return this.listPropriedade;
 		}

@@ -123,8 +123,8 @@ namespace com.pelnedex.crm.activities.propriedade
         {
             listTalhao = repProp.findTalhaoDoVinculoImobiliario(idVinculoImobiliario);
 
-            // With no plots the old adapter is left in place; only the empty-state panel is shown
-            // on top of it.
+            // With no plots the old adapter is replaced by an empty one and the empty-state panel
+            // is shown.
             if (listTalhao.Count > 0)
             {
                 ovLV_Talhao.Adapter = new TalhaoAdapter(this, listTalhao);                
@@ -132,6 +132,7 @@ namespace com.pelnedex.crm.activities.propriedade
             }
             else
             {
+                ovLV_Talhao.Adapter = new TalhaoAdapter(this, listTalhao);
                 ovEmpty.Visibility = ViewStates.Visible;
             }
         }

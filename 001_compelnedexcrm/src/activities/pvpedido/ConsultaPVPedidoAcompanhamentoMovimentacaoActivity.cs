@@ -40,11 +40,13 @@ namespace com.pelnedex.crm.activities.pvpedido
 		}
 
         /// <summary>
-        /// Async void, so nothing awaits it. Errors from the data load escape before the UI block,
-        /// and the progress view is then never hidden.
+        /// Async void, so nothing awaits it. Errors from the data load are shown as a message,
+        /// and the progress view is then hidden.
         /// </summary>
         public async void PreencheTela()
         {
+            try
+            {
             var ListaVencimentosPedido = await new ContainerAcompanhamentoDePedidoBO().GetDadosNotasFiscaisItensAsync(this.IDPVPedidoItem);
 
             // Building the adapter, setting the empty message and hiding the progress view all
@@ -72,6 +74,15 @@ namespace com.pelnedex.crm.activities.pvpedido
                     progress.Visibility = ViewStates.Gone;
                 }
             });
+            }
+            catch (Exception ex)
+            {
+                RunOnUiThread(() =>
+                {
+                    global::com.pelnedex.crm.utils.DroidUtils.MostraMensagem(ex.Message, GravityFlags.Center);
+                    progress.Visibility = ViewStates.Gone;
+                });
+            }
         }
     }
 }

@@ -42,9 +42,9 @@ namespace com.pelnedex.crm.activities.pvpedido
         {
             base.OnCreate(savedInstanceState);
 
-            // This replaces the layout passed to the base constructor, so lvParcelas and empty
+            // This sets the same layout passed to the base constructor, so lvParcelas and empty
             // must exist in this one or the lookups return null.
-            SetContentView(Resource.Layout.ProgramarVisita);
+            SetContentView(Resource.Layout.prog_pv_pedido_parcela);
 
             PreencheTela();
 

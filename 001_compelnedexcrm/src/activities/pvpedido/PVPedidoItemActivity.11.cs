@@ -220,9 +220,9 @@ namespace com.pelnedex.crm.activities.pvpedido
                 if (produto is null) return;
 
                 CalculaValorPercentualComissao(ovTXT_ComissaoPercentual.Text.ToDecimal());
-                // The configurator entity is dereferenced here without a null check; with no
-                // configurator, the early return above is skipped and this line throws.
-                if (!PVPedidoController.pvPedido.PVConfiguradorTipoNegociacaoEntidade.UtilizaTabelaComissao) return;
+                // With no configurator, the early return above is skipped and this line returns
+                // instead.
+                if (PVPedidoController.pvPedido.PVConfiguradorTipoNegociacaoEntidade?.UtilizaTabelaComissao != true) return;
 
                 var valorDeBus = default(decimal);
                 // The reference price is the typed unit price when the product may be sold without
@@ -258,7 +258,7 @@ namespace com.pelnedex.crm.activities.pvpedido
             {
                 // Business-rule failures are shown only when a commission table is in use;
                 // otherwise they are swallowed silently.
-                if (PVPedidoController.pvPedido.PVConfiguradorTipoNegociacaoEntidade.UtilizaTabelaComissao)
+                if (PVPedidoController.pvPedido.PVConfiguradorTipoNegociacaoEntidade?.UtilizaTabelaComissao == true)
                     DCUtils.MostraMensagem(ex.Message, DCMessagePosition.MIDDLE);
             }
 

@@ -28,7 +28,7 @@ namespace com.pelnedex.crm.activities.pvpedido
         /// </summary>
         private async Task AtualizarFreteAsync()
         {
-            if (pvPedidoItem.FreteValorUnitarioNegociado != null)
+            if (pvPedidoItem.FreteValorPorUnidadeNegociado != null)
             {
                 // When the negotiation is per unit, the per-unit value is kept as is; otherwise it
                 // is multiplied by the typed quantity. An unparsable quantity counts as 0, so the
@@ -58,13 +58,16 @@ namespace com.pelnedex.crm.activities.pvpedido
                 // or product class, depending on the general order configuration.
                 if(configuradorGeralDePedido.UtilizarTipoFretePor == ConfiguradorGeralDePedidoTipoFreteEnum.TIPOPRODUTO)
                 {
-                    var tabelaPrecoFretes = await new TabelaPrecoFreteBO()
-                                   .GetVigentesByTabelaPrecoAsync(
-                                    pvTabelaPreco.IDPVTabelaPreco, pvPedidoItem.PVPedidoEntidade.IDPVMoeda, pvPedidoItem.ProdutoEntidade.TipoFrete);
-                    // A table is assigned only when exactly one table is in force. With none or
-                    // several, any existing IDTabelaPrecoFrete is left unchanged.
-                    if (tabelaPrecoFretes.Count == 1 && PVPedidoController.pvPedido.PVConfiguradorTipoNegociacaoEntidade.UtilizaFreteTipo == PVUtilizaFreteTipo.UNITARIO)
-                        pvPedidoItem.IDTabelaPrecoFrete = tabelaPrecoFretes[0].IDTabelaPrecoFrete;
+                    if (pvPedidoItem.ProdutoEntidade != null)
+                    {
+                        var tabelaPrecoFretes = await new TabelaPrecoFreteBO()
+                                       .GetVigentesByTabelaPrecoAsync(
+                                        pvTabelaPreco.IDPVTabelaPreco, pvPedidoItem.PVPedidoEntidade.IDPVMoeda, pvPedidoItem.ProdutoEntidade.TipoFrete);
+                        // A table is assigned only when exactly one table is in force. With none or
+                        // several, any existing IDTabelaPrecoFrete is left unchanged.
+                        if (tabelaPrecoFretes.Count == 1 && PVPedidoController.pvPedido.PVConfiguradorTipoNegociacaoEntidade.UtilizaFreteTipo == PVUtilizaFreteTipo.UNITARIO)
+                            pvPedidoItem.IDTabelaPrecoFrete = tabelaPrecoFretes[0].IDTabelaPrecoFrete;
+                    }
                 }
                 else
                 {

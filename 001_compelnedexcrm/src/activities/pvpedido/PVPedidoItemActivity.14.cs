@@ -37,6 +37,7 @@ namespace com.pelnedex.crm.activities.pvpedido
             progressDialog.SetCancelable(false);
             progressDialog.Show();
 
+            ITransactionDB transaction = null;
             try
             {
                 decimal? PrecoUnitario = null;
@@ -45,7 +46,7 @@ namespace com.pelnedex.crm.activities.pvpedido
                 decimal? PercDesconto = null;
                 bool FlExcecao = false;
 
-                var transaction = kernel.Create<ITransactionDB>();
+                transaction = kernel.Create<ITransactionDB>();
                 var containerBuscaCampanhaOfertaParam = new ContainerBuscaCampanhaOfertaParam();
                 var pvPedidoItemBO = new PVPedidoItemBO(transaction);
 
@@ -205,7 +206,7 @@ namespace com.pelnedex.crm.activities.pvpedido
                 {
                     //VerificaFidelidade
                     if (RdBtnFidelidade.Checked && FlExcecao == false)
-                        valorImposto = valorImposto = new PVPedidoItemBO().BuscaValorImpostoFidelidade(Produto.ProdutoId.Value, TabelaDePreco.TabelaDePrecoId.Value, cenarioFiscal.PVPedidoItem.TabelaDePreco.CodTabVendaProtheus, false, pvPedido.ClienteId.Value, Produto.Protheus.CodigoProduto);
+                        valorImposto = valorImposto = new PVPedidoItemBO().BuscaValorImpostoFidelidade(Produto.ProdutoId.Value, TabelaDePreco.TabelaDePrecoId.Value, TabelaDePreco.CodTabVendaProtheus, false, pvPedido.ClienteId.Value, Produto.Protheus.CodigoProduto);
                     else
                     {
                         if (UtilizaReduzidoImposto)
@@ -215,7 +216,7 @@ namespace com.pelnedex.crm.activities.pvpedido
                             // The reduced rate replaces the discount-based rate here, so tax comes
                             // from the gross amount and the rate difference, not from the tax
                             // base.
-                            valorImposto = PrecoUnitario * qtdItem * (impostoEncontrado - impostoNoDesconto);
+                            valorImposto = PrecoUnitario * qtdItem * (impostoEncontrado - impostoNoDesconto) / 100;
                         }
                         else
                         {
@@ -257,7 +258,7 @@ namespace com.pelnedex.crm.activities.pvpedido
                 {
                     PrecoUnitario = PrecoUnitario.Value,
                     Quantidade = Quantidade.ToDecimal(),
-                    DscPorcentagem = Parcial ? PercDesconto.Value : 0,
+                    DscPorcentagem = Parcial ? (PercDesconto ?? 0) : 0,
                     ValorDesconto = Parcial ? DescontoItemSemImposto.Value : 0,
                     ValorImposto = valorImposto ?? valorImposto,
                     ValorTotalItem = Parcial ? DescontoItemComImposto.Value + (canalDistribuicao.Vendedor.PercDesconto ?? 0) + (PVPedidoItemSelecionado.DescontoSeguradora ?? 0) : 0,
@@ -272,7 +273,7 @@ namespace com.pelnedex.crm.activities.pvpedido
                 };
 
                 // The item is saved in the same transaction used for the lookups above. That
-                // transaction is closed only if the save succeeds.
+                // transaction is closed after the save, or in the catch block on failure.
                 var dao = kernel.Create<PVPedidoItemBO>(transaction);
                 await dao.SalvaItemMetodoEspecifico(item, NumeroLote ?? 0, NumeroPedidoCampanha ?? 0, NumeroPedidoOferta ?? 0, CRMSession.Configuracao.UsuarioGerente, false);
 
@@ -282,6 +283,7 @@ namespace com.pelnedex.crm.activities.pvpedido
             {
                 // Any failure in the lookups or the save is shown as a toast, and the dialog is
                 // dismissed before returning.
+                transaction?.Close();
                 CRMErrors.Toast(this, e);
                 progressDialog.Dismiss();
                 return;

@@ -159,7 +159,6 @@ namespace com.pelnedex.crm.activities.pvpedido
 														retorno.DescontoPontualidade;
 													item.DescontoPontualidadeCondicionallValorOferta =
 														retorno.DescontoPontualidade.Value;
-													descontoPontualidadePercentual = retorno.DescontoPontualidadePorcentagem;
 													item.DescontoPontualidadeCondicionalPercentual =
 														retorno.DescontoPontualidadePorcentagem.Value;
 													item.IDPVCampanhaOferta = retorno.IDPVCamapanhaOferta;
@@ -301,14 +300,37 @@ namespace com.pelnedex.crm.activities.pvpedido
 												ovTXT_ValorUnitarioItem.Text =
 													this.ValorUnitario.ToNumero(casasDecimais,
 														truncar: CortaValorCalculoEExibicao);
-												descontoPontualidadeValor = 0M;
+												item.DescontoPVCampanhaOfertaValor = null;
+												item.DescontoPVCampanhaOfertaPorcentagem = null;
 											}
 											else
 											{
+												item.ValorUnitarioLiquido = item.ValorUnitarioBase;
 												item.DescontoPVCampanhaOfertaValor = null;
 												item.DescontoPVCampanhaOfertaPorcentagem = null;
 												alterado = true;
 											}
+										}
+										else if (item.DescontoPVCampanhaOfertaPorTipoParceiroValor > 0M)
+										{
+											if (item.IDPVPedidoItem == pvPedidoItem.IDPVPedidoItem)
+											{
+												ovTR_DescontoPVCampanhaOferta.Visibility = ViewStates.Gone;
+												ovTXT_ValorDescontoPVCampanhaOferta.Text = string.Empty;
+												ovTXT_PorcentagemDescontoPVCampanhaOferta.Text = string.Empty;
+												this.ValorUnitario = item.ValorUnitarioLiquido;
+												ovTXT_ValorUnitarioItem.Text =
+													this.ValorUnitario.ToNumero(casasDecimais,
+														truncar: CortaValorCalculoEExibicao);
+											}
+											else
+											{
+												item.ValorUnitarioLiquido = item.ValorUnitarioBase;
+												alterado = true;
+											}
+
+											item.DescontoPVCampanhaOfertaPorTipoParceiroValor = null;
+											item.DescontoPVCampanhaOfertaPorTipoParceiroPorcentagem = null;
 										}
 
 										if (pvPedido.ReprocessaItens)
@@ -370,6 +392,11 @@ namespace com.pelnedex.crm.activities.pvpedido
 							catch (Exception ex)
 							{
 								transaction.Rollback();
+								if (pvPedidoItem.IDPVPedidoItem == -1)
+								{
+									PVPedidoController.pvPedido?.Itens?.Remove(pvPedidoItem);
+								}
+
 								// A "Busy" error from the database shows a wait-while-saving
 								// message instead of the raw text.
 								if (ex.Message.Contains("Busy"))

@@ -55,8 +55,11 @@ namespace com.pelnedex.crm.activities.pvpedido
                         containerBuscaPrecoPorPedidoOuContacaoRetorno = retorno.PrecoPedidoCotacao;
                 }
 
-                // This dereference assumes a price container exists; when BuscaPreco returns null
-                // on the first load, the field stays null here.
+                // When BuscaPreco returns null on the first load, the field stays null and 0 is
+                // returned.
+                if (containerBuscaPrecoPorPedidoOuContacaoRetorno == null)
+                    return 0;
+
                 decimal precoBase = containerBuscaPrecoPorPedidoOuContacaoRetorno.PrecoBase;
                 decimal valor = precoBase;
                 decimal acrescimo = ovTXT_AcrescimoValor.Text.ToDecimal().GetValueOrDefault();
@@ -85,9 +88,11 @@ namespace com.pelnedex.crm.activities.pvpedido
                     // Total discount is spread over the whole line and then divided by quantity to
                     // get a unit value. Example: base 10, quantity 4, surcharge 2, discount 6
                     // gives (40 + 2 - 6) / 4 = 9. A zero or blank quantity makes GetValueOrDefault
-                    // return 0, and the decimal division then throws DivideByZeroException.
-                    valor = (precoBase * ovTXT_Quantidade.Text.ToDecimal().GetValueOrDefault() * 100 + acrescimo * 100 - desconto * 100) * 100 / 10000
-                        / ovTXT_Quantidade.Text.ToDecimal().GetValueOrDefault();
+                    // return 0, and the base price is then kept.
+                    decimal quantidade = ovTXT_Quantidade.Text.ToDecimal().GetValueOrDefault();
+                    if (quantidade != 0)
+                        valor = (precoBase * quantidade * 100 + acrescimo * 100 - desconto * 100) * 100 / 10000
+                            / quantidade;
                 }
 
                 // Rounding to casasDecimais happens before the clamp, so the value returned keeps

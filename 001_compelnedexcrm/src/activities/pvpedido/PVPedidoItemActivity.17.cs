@@ -84,7 +84,7 @@ public partial class PVPedidoItemActivity : CRMActivity {
 
         await abreSeletorPopupLimitadoAsync(GetString(Resource.String.produto), listProduto, (View)sender,
             (s, e) => {
-                var pvSeletorDialog = (sender as DialogEditTextObject);
+                var pvSeletorDialog = (s as DialogEditTextObject);
                 try {
                     // A negative position means nothing was picked, so the current product is left
                     // as it is.

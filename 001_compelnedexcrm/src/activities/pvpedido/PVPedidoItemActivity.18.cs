@@ -97,13 +97,14 @@ namespace com.pelnedex.crm.activities.pvpedido
 				// The clone is taken before the item list or totals are touched, so the catch
 				// below can put back the order as it was before this save.
 				var pvPedidoClone = PVPedidoController.pvPedido.Clone() as PVPedido;
+				CRM.Entidades.entidades.PVPedidoItem pedidoItem = null;
 
 				try
 				{
 					transactionDB.BeginTransaction();
 					
 					/// Retira item da lista de itens do pedido (se estiver) e adiciona novamente com o valor total atualizado
-					var pedidoItem = PVPedidoController.pvPedido.Itens.FirstOrDefault(x => x.IDPVPedidoItem == PVPedidoItemActivity.pvPedidoItem.IDPVPedidoItem);
+					pedidoItem = PVPedidoController.pvPedido.Itens.FirstOrDefault(x => x.IDPVPedidoItem == PVPedidoItemActivity.pvPedidoItem.IDPVPedidoItem);
 					// Removing the entry by IDPVPedidoItem before adding keeps one line per item,
 					// so an edited item replaces its old version and the sums over Itens count it
 					// once.
@@ -118,6 +119,8 @@ namespace com.pelnedex.crm.activities.pvpedido
 						// and the save is refused.
 						if (PVPedidoController.pvPedido.Itens.Where(s => s.ProdutoEntidade.TipoFrete != TabelaPrecoTipoFrete.NAO_CALCULADO).GroupBy(s => s.ProdutoEntidade.TipoFrete).Count() > 1)
 						{
+							PVPedidoController.pvPedido.Itens.Remove(PVPedidoItemActivity.pvPedidoItem);
+							if (pedidoItem != null) PVPedidoController.pvPedido.Itens.Add(pedidoItem);
 							MostraMensagem(messages.MSG_PVPEDIDO_PRODIFERENTESTIPOSDEFRETE(), GravityFlags.Center);
 							callBack(false);
 							return;
@@ -218,9 +221,10 @@ namespace com.pelnedex.crm.activities.pvpedido
 
 					/// Retira o item novo que havia sido colocado no pedido mas não confirmado por conta do transaction
 					var removeLinhaAntiga = PVPedidoController.pvPedido.Itens.FirstOrDefault(x => x.IDPVPedidoItem == PVPedidoItemActivity.pvPedidoItem.IDPVPedidoItem);
-					// Drops the entry with this item's ID from the restored order, whether it was
-					// the earlier version of an edited item or absent.
+					// Drops the entry with this item's ID from the restored order and puts back
+					// the earlier version of an edited item, if there was one.
 					PVPedidoController.pvPedido.Itens.Remove(removeLinhaAntiga);
+					if (pedidoItem != null) PVPedidoController.pvPedido.Itens.Add(pedidoItem);
 
 					MostraMensagem(e.Message, GravityFlags.Center);
 					callBack(false);

@@ -267,6 +267,10 @@ namespace com.pelnedex.crm.activities.pvpedido
                     DCUtils.MostraMensagem(RegraEx.Message);
                     ovTXT_Quantidade.Text = valorAtual;
                 }
+                catch (Exception ex)
+                {
+                    DCUtils.MostraMensagem(ex.Message);
+                }
                 finally
                 {
                     tarefaEvent.TrySetResult((EditText)sender);

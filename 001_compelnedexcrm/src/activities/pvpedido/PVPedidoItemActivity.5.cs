@@ -34,9 +34,9 @@ namespace com.pelnedex.crm.activities.pvpedido
                 // Weight is divided by 1000 and multiplied by the quantity to get the total
                 // tonnage, then freight is divided by it. For example, a freight of 500 with Peso
                 // 25 and quantity 40 gives 25 / 1000 * 40 = 1, so 500 per ton. A null freight or
-                // weight gives a null result. A zero quantity or weight makes the decimal division
-                // throw.
-                decimal? valorPorTonelada = valorFrete / ((pvPedidoItem.ProdutoEntidade.Peso / 1000) * quantidade);
+                // weight gives a null result, as does a zero quantity. A zero weight makes the
+                // decimal division throw.
+                decimal? valorPorTonelada = quantidade == 0 ? null : valorFrete / ((pvPedidoItem.ProdutoEntidade.Peso / 1000) * quantidade);
                 ovTXT_ValorPorTonelada.Text = valorPorTonelada.ToNumero(casasDecimais);
             }
         }
@@ -86,7 +86,7 @@ namespace com.pelnedex.crm.activities.pvpedido
                 {
                     nivelMaquinario = await GetNivelMaquinario();
                 }
-                if (!nivelMaquinario.NivelMaquinaGrupo.HasValue)
+                if (nivelMaquinario?.NivelMaquinaGrupo == null)
                 {
                     ovTR_Grupo.Visibility = ViewStates.Gone;
                 }
@@ -95,7 +95,7 @@ namespace com.pelnedex.crm.activities.pvpedido
                     ovTR_Grupo.Visibility = ViewStates.Visible;
                 }
 
-                if (!nivelMaquinario.NivelMaquinaMarca.HasValue)
+                if (nivelMaquinario?.NivelMaquinaMarca == null)
                 {
                     ovTR_Marca.Visibility = ViewStates.Gone;
                 }
@@ -104,7 +104,7 @@ namespace com.pelnedex.crm.activities.pvpedido
                     ovTR_Marca.Visibility = ViewStates.Visible;
                 }
 
-                if (!nivelMaquinario.NivelMaquinaLinha.HasValue)
+                if (nivelMaquinario?.NivelMaquinaLinha == null)
                 {
                     ovTR_Linha.Visibility = ViewStates.Gone;
                 }
@@ -113,7 +113,7 @@ namespace com.pelnedex.crm.activities.pvpedido
                     ovTR_Linha.Visibility = ViewStates.Visible;
                 }
 
-                if (!nivelMaquinario.NivelMaquinaFamilia.HasValue)
+                if (nivelMaquinario?.NivelMaquinaFamilia == null)
                 {
                     ovTR_Familia.Visibility = ViewStates.Gone;
                 }
@@ -551,12 +551,14 @@ namespace com.pelnedex.crm.activities.pvpedido
             {
                 listClasseDeProduto = lista;
                 // A single result is chosen automatically and the machinery level fields are
-                // re-evaluated. With several results, the user picks one.
+                // re-evaluated, except when the list was loaded by product alone under machinery
+                // categories. With several results, the user picks one.
                 if (lista.Count == 1)
                 {
                     classeDeProduto = lista[0];
                     ovTXT_ClasseDeProduto.Text = lista[0].Descricao;
-                    LiberaCamposCategoriaMaquinarios();
+                    if (IDClasseDeProduto != null || !PVPedidoController.pvPedido.PVTipoDeNegociacaoEntidade.CategoriaMaquinarios)
+                        LiberaCamposCategoriaMaquinarios();
                 }
             }
         }

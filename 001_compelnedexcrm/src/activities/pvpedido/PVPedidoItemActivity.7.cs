@@ -297,22 +297,21 @@ namespace com.pelnedex.crm.activities.pvpedido
                 // with no such lines listFamilias stays empty and Familia below is null.
                 if (lstItensAtendidosPelaClassesCampanha != null && lstItensAtendidosPelaClassesCampanha.Count > 0)
                     listFamilias = await new ContainerCalculaMargemBO().CalculaItensFamilia(PVPedidoController.pvPedido);
-                // This test reads the screen's current campaign, pvCampanhaOferta, and not the
-                // loop variable.
-                if (pvCampanhaOferta.ListaCampanhaOfertaTroca.Count > 0 || pvCampanhaOferta.ListaClasse.Count > 0)
+                // This test reads the campaign of the current loop iteration.
+                if (pvCampanhaOfertaItem.ListaCampanhaOfertaTroca.Count > 0 || pvCampanhaOfertaItem.ListaClasse.Count > 0)
                 {
                     ContainerCalculaMargemFamilia Familia = listFamilias.FirstOrDefault(x => (x.Item != null && x.Item.Item.IDProduto == produto.IDProduto)
                   || (x.Classe != null && x.Classe.IDClasseDeProduto == classeDeProduto?.IDClasseDeProduto));
 
                     if ((Familia != null &&
-                        ((Familia.Item != null && Familia.Item.PvCampanhaTroca != null && pvCampanhaOferta.ListaCampanhaOfertaTroca.Any(x => x.PVCampanhaTroca.IDPVCampanhaTroca == Familia.Item.PvCampanhaTroca.IDPVCampanhaTroca))
-                            || (Familia.Classe != null && Familia.Classe.PvCampanhaTroca != null && pvCampanhaOferta.ListaCampanhaOfertaTroca.Any(x => x.PVCampanhaTroca.IDPVCampanhaTroca == Familia.Classe.PvCampanhaTroca.IDPVCampanhaTroca))
+                        ((Familia.Item != null && Familia.Item.PvCampanhaTroca != null && pvCampanhaOfertaItem.ListaCampanhaOfertaTroca.Any(x => x.PVCampanhaTroca.IDPVCampanhaTroca == Familia.Item.PvCampanhaTroca.IDPVCampanhaTroca))
+                            || (Familia.Classe != null && Familia.Classe.PvCampanhaTroca != null && pvCampanhaOfertaItem.ListaCampanhaOfertaTroca.Any(x => x.PVCampanhaTroca.IDPVCampanhaTroca == Familia.Classe.PvCampanhaTroca.IDPVCampanhaTroca))
                             || (Familia.Item == null && Familia.Classe.PvCampanhaTroca == null))))
                     {
                         bool existe = false;
                         decimal quantidadePedidoItem;
 
-                        foreach (PVCampanhaTrocaItem campanhaTrocaItem in pvCampanhaOferta.ListaCampanhaTrocaItem)
+                        foreach (PVCampanhaTrocaItem campanhaTrocaItem in pvCampanhaOfertaItem.ListaCampanhaTrocaItem)
                         {
                             foreach (PVCampanhaTrocaItemItemTroca campanhaTrocaItemTroca in campanhaTrocaItem.PDCampanhaTrocaItemItemTroca)
                             {
@@ -557,25 +556,31 @@ namespace com.pelnedex.crm.activities.pvpedido
                     PVPedidoController.pvPedido.Itens.Add(pvPedidoItem);
                 }
 
-                ContainerExibirMargem RetornoMargem = await new ExibirMargemBO().BuscarAcessoECalcularMagemAsync(
-                new ContainerExibirMargemParam
+                ContainerExibirMargem RetornoMargem;
+                try
                 {
-                    IDPerfilAcesso = MobileContext.Instance.getIdPerfilAcessoWeb(),
-                    ContainerCalculaMargemGeralParam = new ContainerCalculaMargemGeralParam()
+                    RetornoMargem = await new ExibirMargemBO().BuscarAcessoECalcularMagemAsync(
+                    new ContainerExibirMargemParam
                     {
-                        Pedido = PVPedidoController.pvPedido,
-                        Item = pvPedidoItem
-                    }
-                }, true);
-
-                if (PVPedidoController.ModoSubstituicao)
-                {
-                    PVPedidoController.pvPedido.Itens = itens;
+                        IDPerfilAcesso = MobileContext.Instance.getIdPerfilAcessoWeb(),
+                        ContainerCalculaMargemGeralParam = new ContainerCalculaMargemGeralParam()
+                        {
+                            Pedido = PVPedidoController.pvPedido,
+                            Item = pvPedidoItem
+                        }
+                    }, true);
                 }
+                finally
+                {
+                    if (PVPedidoController.ModoSubstituicao)
+                    {
+                        PVPedidoController.pvPedido.Itens = itens;
+                    }
 
-                // Every line with ID -1 is removed, not only the one added above.
-                if (pvPedidoItem != null && pvPedidoItem.IDPVPedidoItem == -1)
-                    PVPedidoController.pvPedido.Itens.RemoveAll(s => s.IDPVPedidoItem == -1);
+                    // Every line with ID -1 is removed, not only the one added above.
+                    if (pvPedidoItem != null && pvPedidoItem.IDPVPedidoItem == -1)
+                        PVPedidoController.pvPedido.Itens.RemoveAll(s => s.IDPVPedidoItem == -1);
+                }
 
                 return RetornoMargem;
             }

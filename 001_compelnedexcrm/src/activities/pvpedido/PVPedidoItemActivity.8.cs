@@ -74,7 +74,7 @@ namespace com.pelnedex.crm.activities.pvpedido
                 if (this.ovTR_ClasseDeProduto.Visibility == ViewStates.Visible)
                 {
                     this.classeDeProduto = this.produto.ProdutoClasse.Select(s => s.ClasseDeProdutoEntidade).FirstOrDefault();
-                    this.ovTXT_ClasseDeProduto.Text = this.classeDeProduto.Descricao;
+                    this.ovTXT_ClasseDeProduto.Text = this.classeDeProduto?.Descricao ?? string.Empty;
                     await this.VerificaSeClasseMostraRecomposicao();
                 }
                 else
@@ -147,11 +147,12 @@ namespace com.pelnedex.crm.activities.pvpedido
         {
             this.classeDeProdutoMarca = ObjectTypeHelper.Cast<ClasseDeProduto>(e1.Parent.GetItemAtPosition(e1.Position));
             ((EditText)sender).Text = this.classeDeProdutoMarca.Descricao;
-            // Picking a brand fills its parent group and clears family, class and product, so the
+            // Picking a brand fills its parent group and clears line, family, class and product, so the
             // narrower choices never point outside the new brand; a brand with no parent is looked
             // up with id -1.
             this.classeDeProdutoGrupo = ClasseDeProdutoBO.Get(this.classeDeProdutoMarca.IDClasseDeProdutoSuperior ?? -1);
             this.ovTXT_Grupo.Text = this.classeDeProdutoGrupo.Descricao;
+            this.classeDeProdutoLinha = null;
             this.classeDeProdutoFamilia = null;
             this.classeDeProduto = null;
             this.produto = null;

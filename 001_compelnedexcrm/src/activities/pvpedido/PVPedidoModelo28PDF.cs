@@ -965,7 +965,7 @@ namespace com.pelnedex.crm.activities.pvpedido
             AdicionaTextoXY(context.GetString(Resource.String.lblCGC).ToUpper() + ":", new PDFLocation(pdfLocation2, PosicaoY), ARIAL_7, new PDFSize(93, Height, PDFUnit.Pixels));
             AdicionaTextoXY(CpfCnpjPVCad_ParceiroEntidade, new PDFLocation(pdfLocation2, PosicaoY + 15), ARIAL_BOLD_8, new PDFSize(93, Height, PDFUnit.Pixels));
 
-            var LocalEntrega_Endereco = PVPedido.LocalEntregaEntidade != null ? PVPedido.LocalEntregaEntidade.Endereco + " - " + lblCidade + " - " + lblSigla : " - ";
+            var LocalEntrega_Endereco = PVPedido.LocalEntregaEntidade != null ? PVPedido.LocalEntregaEntidade.Endereco + " - " + PVPedido.LocalEntregaEntidade.CidadeEntidade?.Descricao + " - " + PVPedido.LocalEntregaEntidade.CidadeEntidade?.UnidadefederativaEntidade?.Sigla : " - ";
             // Cut to 64 characters to fit the delivery-address box.
             if (LocalEntrega_Endereco.Length > 64)
                 LocalEntrega_Endereco = LocalEntrega_Endereco.Substring(0, 64);

@@ -767,8 +767,8 @@ namespace com.pelnedex.crm.activities.pvpedido
                 // 0.5, so 50%. The ratio is floored to a whole percent, then the image is centred
                 // in both directions.
                 case PDFImageSizing.Squeeze:
-                    float diffX = Math.Min(image.Width, size_convertido.Width) / Math.Max(image.Width, size_convertido.Width);
-                    float diffY = Math.Min(image.Height, size_convertido.Height) / Math.Max(image.Height, size_convertido.Height);
+                    float diffX = size_convertido.Width / image.Width;
+                    float diffY = size_convertido.Height / image.Height;
                     float diff;
                     if (image.Width > size_convertido.Width || image.Height > size_convertido.Height)
                     {
@@ -776,7 +776,7 @@ namespace com.pelnedex.crm.activities.pvpedido
                     }
                     else
                     {
-                        diff = Math.Max(diffX, diffY);
+                        diff = Math.Min(diffX, diffY);
                     }
 
                     diff = (float)Math.Floor(diff * 100);

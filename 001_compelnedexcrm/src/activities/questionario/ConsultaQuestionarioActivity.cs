@@ -190,7 +190,7 @@ namespace com.pelnedex.crm.activities.questionario
                 // Questionnaires with an empty service list apply to every service, so they are
                 // always added back after the filter. One with a null list is skipped by the
                 // filter above.
-                questionarios.AddRange(RegraAtendimento.atendimento.listQuestionario.Where(x => x.listServicoQuestionario.Count == 0));
+                questionarios.AddRange(RegraAtendimento.atendimento.listQuestionario.Where(x => x.listServicoQuestionario != null && x.listServicoQuestionario.Count == 0));
 
                 switch (args.CheckedId)
                 {

@@ -702,6 +702,7 @@ namespace com.pelnedex.crm.activities.questionario
             // retry without re-entering actions.
             if (!retorno.Item1)
             {
+                listIndex = itemQuestionarioList.Count - 1;
                 return;
             }
 

@@ -398,9 +398,12 @@ namespace com.pelnedex.crm.activities.questionarioposvenda
             }
             else
             {
-                // Reusing a header also points the shared visit state at that header's visit.
-                // IDAtendimento.Value throws if the header has no visit.
-                global::com.pelnedex.crm.arquitetura.regras.atendimento.RegraAtendimento.atendimento.idAtendimento = QuestionarioPosVendaAplicado.IDAtendimento.Value;
+                // Reusing a header also points the shared visit state at that header's visit, when
+                // it has one.
+                if (QuestionarioPosVendaAplicado.IDAtendimento.HasValue)
+                {
+                    global::com.pelnedex.crm.arquitetura.regras.atendimento.RegraAtendimento.atendimento.idAtendimento = QuestionarioPosVendaAplicado.IDAtendimento.Value;
+                }
                 IDQuestionarioPosVendaAplicado = QuestionarioPosVendaAplicado.IDQuestionarioPosVendaAplicado.Value;
             }
             // Both branches end up taking the id from the header entity. After a fresh insert, the
@@ -417,19 +420,16 @@ namespace com.pelnedex.crm.activities.questionarioposvenda
             {
                 if (itemQuestionarioPosVenda.listOpcoesQuestionarioPosVenda.Where((OpcaoItemQuestionarioPosVenda s) => s.Checked).Count() > 0)
                 {
-                    // The old rows for each checked value are removed first, so saving the same
-                    // choices again replaces them instead of adding duplicates. A failed delete
-                    // shows a message but does not stop the save.
-                    foreach (OpcaoItemQuestionarioPosVenda item in itemQuestionarioPosVenda.listOpcoesQuestionarioPosVenda)
+                    // The old rows of this question are removed first, so saving again replaces
+                    // them, including options no longer ticked, instead of adding duplicates. A
+                    // failed delete shows a message but does not stop the save.
+                    ItemQuestionarioPosVendaAplicado itemQuestionarioPosVendaAplicadoBanco;
+                    while ((itemQuestionarioPosVendaAplicadoBanco = itemQuestionarioPosVendaAplicadoDAO.GetItemQuestionarioPosVendaAplicado(IDQuestionarioPosVendaAplicado, QuestionarioPosVenda.listItemQuestionarioPosVenda[listIndex.Value].IDItemQuestionarioPosVenda.Value)) != null)
                     {
-                        if (!item.Checked)
-                        {
-                            continue;
-                        }
-                        ItemQuestionarioPosVendaAplicado itemQuestionarioPosVendaAplicadoBanco = itemQuestionarioPosVendaAplicadoDAO.GetItemQuestionarioPosVendaAplicadoBanco(item.Valor);
-                        if (itemQuestionarioPosVendaAplicadoBanco != null && !itemQuestionarioPosVendaAplicadoDAO.Excluir(itemQuestionarioPosVendaAplicadoBanco.IDItemQuestionarioPosVendaAplicado.Value))
+                        if (!itemQuestionarioPosVendaAplicadoDAO.Excluir(itemQuestionarioPosVendaAplicadoBanco.IDItemQuestionarioPosVendaAplicado.Value))
                         {
                             global::com.pelnedex.crm.arquitetura.cm.geral.DCUtils.MostraMensagem(GetString(Resource.String.QuestionarioPosVendaDel), global::com.pelnedex.crm.arquitetura.cm.geral.DCMessagePosition.Top);
+                            break;
                         }
                     }
                     // One answer row and one option link are written per checked option. For
@@ -582,8 +582,8 @@ namespace com.pelnedex.crm.activities.questionarioposvenda
         /// </summary>
         private void HabilitaTipoQuestionario(QuestionarioPosVenda questionarioPosVenda)
         {
-            // Clears the observation, the pick-list field and the radio buttons. The number and
-            // text fields are set per type below.
+            // Clears the observation, the pick-list and free-text fields and the radio buttons.
+            // The number and text fields are set per type below.
             LimparDados();
             questionarioPosVenda.listItemQuestionarioPosVenda = itemquestionarioPosVendaDAO.GetItensQuestionarioPosVenda(questionarioPosVenda.IDQuestionarioPosVenda.Value);
             // From here on listIndex is never null, which the .Value calls in this class rely on.
@@ -591,11 +591,13 @@ namespace com.pelnedex.crm.activities.questionarioposvenda
             QuestionarioPosVendaAplicado questionarioAplicado = questionarioPosVendaAplicadoDAO.GetQuestionarioPosVendaAplicado(IDQuestionarioPosVenda);
             if (questionarioAplicado != null)
             {
-                // An existing applied questionnaire puts its signature and visit into the shared
-                // visit state before the question is drawn. IDAtendimento.Value throws if the
-                // visit is missing.
+                // An existing applied questionnaire puts its signature and visit, when it has one,
+                // into the shared visit state before the question is drawn.
                 global::com.pelnedex.crm.arquitetura.regras.atendimento.RegraAtendimento.atendimento.assinatura = questionarioAplicado.Assinatura;
-                global::com.pelnedex.crm.arquitetura.regras.atendimento.RegraAtendimento.atendimento.idAtendimento = questionarioAplicado.IDAtendimento.Value;
+                if (questionarioAplicado.IDAtendimento.HasValue)
+                {
+                    global::com.pelnedex.crm.arquitetura.regras.atendimento.RegraAtendimento.atendimento.idAtendimento = questionarioAplicado.IDAtendimento.Value;
+                }
             }
             tipoQuestao = questionarioPosVenda.ItemQuestionarioPosVendaTipo;
             switch (questionarioPosVenda.ItemQuestionarioPosVendaTipo)
@@ -656,6 +658,7 @@ namespace com.pelnedex.crm.activities.questionarioposvenda
                     }
                 case 2m:
                     {
+                        itemQuestionarioPosVenda.listOpcoesQuestionarioPosVenda = null;
                         ovLL_CheckBoxSimNao.Visibility = ViewStates.Visible;
                         ovLL_OpcoesComSeletor.Visibility = ViewStates.Gone;
                         ovLL_OpcoesTipoTexto.Visibility = ViewStates.Gone;
@@ -745,14 +748,20 @@ namespace com.pelnedex.crm.activities.questionarioposvenda
                 // Finish still runs right after on this path.
                 if (questionarioPosVendaAplicadoDAO.RequerAssinatura(IDQuestionarioPosVenda))
                 {
-                    global::com.pelnedex.crm.arquitetura.regras.atendimento.RegraAtendimento.atendimento.idAtendimento = QuestionarioPosVendaAplicado.IDAtendimento.Value;
+                    if (QuestionarioPosVendaAplicado.IDAtendimento.HasValue)
+                    {
+                        global::com.pelnedex.crm.arquitetura.regras.atendimento.RegraAtendimento.atendimento.idAtendimento = QuestionarioPosVendaAplicado.IDAtendimento.Value;
+                    }
                     Intent intent = new Intent(this, typeof(AssinaturaActivity));
                     intent.PutExtra("QuestionarioPosVenda", true.ToString());
                     StartActivityForResult(intent, 0);
                 }
-                // Links the visit to the schedule entry. IDAgenda.Value and IDAtendimento.Value
-                // both throw if either is missing.
-                global::com.pelnedex.crm.arquitetura.repository.agenda.AgendaRepository.Instance.insertAgendaAtendimento(IDAgenda.Value, QuestionarioPosVendaAplicado.IDAtendimento.Value);
+                // Links the visit to the schedule entry when both a schedule id and a visit are
+                // present.
+                if (IDAgenda.HasValue && QuestionarioPosVendaAplicado.IDAtendimento.HasValue)
+                {
+                    global::com.pelnedex.crm.arquitetura.repository.agenda.AgendaRepository.Instance.insertAgendaAtendimento(IDAgenda.Value, QuestionarioPosVendaAplicado.IDAtendimento.Value);
+                }
                 Finish();
             }
             else
@@ -766,14 +775,15 @@ namespace com.pelnedex.crm.activities.questionarioposvenda
         private void LimparDados()
         {
             ovTXT_Observacao.Text = string.Empty;
+            ovTXT_OpcaoItemQuestionarioTexto.Text = string.Empty;
             vTXT_OpcaoItemQuestionario.Text = string.Empty;
             ovRB_Sim.Checked = false;
             ovRB_Nao.Checked = false;
         }
 
         /// <summary>
-        /// Moves one question back. It does nothing at index 0, and only refreshes the counter
-        /// there.
+        /// Moves one question back. At index 0 it stays on the current question and reloads
+        /// it.
         /// </summary>
         private void Anterior()
         {
@@ -784,6 +794,10 @@ namespace com.pelnedex.crm.activities.questionarioposvenda
                 QuestionarioPosVenda = listQuestionarioPosVenda[listIndex.Value];
                 ovTV_ItemQuestionarioAplicado.Text = QuestionarioPosVenda.ItemQuestionarioPosVendaDescricao;
                 LimparDados();
+                HabilitaTipoQuestionario(QuestionarioPosVenda);
+            }
+            else
+            {
                 HabilitaTipoQuestionario(QuestionarioPosVenda);
             }
             ovTXT_NumeroQuestoes.Text = string.Format(GetString(Resource.String.formatacao_item), listIndex.GetValueOrDefault() + 1, listQuestionarioPosVenda.Count);
@@ -803,9 +817,9 @@ namespace com.pelnedex.crm.activities.questionarioposvenda
                 atendimento.idTipoAtendimento = null;
                 atendimento.idLocal = ((!IDLocal.HasValue) ? ((long?)null) : new long?(IDLocal.Value));
                 List<global::com.pelnedex.crm.domain.local.Local> list = global::com.pelnedex.crm.arquitetura.repository.local.LocalRepository.Instance.findLocaisPorParceiroAtendimento(IDParceiro.Value, true);
-                // Throws NullReferenceException if the partner has no location. The address comes
-                // from the first location found.
-                atendimento.endereco = list.FirstOrDefault().endereco;
+                // The address comes from the first location found, and is left unset when the
+                // partner has no location.
+                atendimento.endereco = list.FirstOrDefault()?.endereco;
                 atendimento.dataInicio = Contexto.Instance.DataHoraAtual.Date;
                 // The time is formatted as hours and minutes from the TimeSpan. For example,
                 // 14:05:30 becomes "14:05".

@@ -197,6 +197,7 @@ namespace com.pelnedex.crm.activities.rebanholeiteiro
                     }
                     
                 }
+                await PreencheTela();
             }
 
             base.OnActivityResult(requestCode, resultCode, data);

@@ -106,9 +106,14 @@ namespace com.pelnedex.crm.activities.rebanholeiteiro
                 return;
             }
 
-            // Convert.ToDecimal throws FormatException on text that is not a number in the current
-            // culture, and nothing in this handler catches it.
-            decimal LitrosProdutLeite = Convert.ToDecimal(ovTXT_LitrosLeiteDia.Text);
+            // Text that is not a number in the current culture clears the index, as empty text
+            // does.
+            if (!decimal.TryParse(ovTXT_LitrosLeiteDia.Text, out decimal LitrosProdutLeite))
+            {
+                indiceProdutLeite = null;
+                ovTXT_IndiceProdutLeite.Text = "";
+                return;
+            }
             // The index may be null; the description then becomes null and the label shows
             // nothing.
             indiceProdutLeite = RegraRebanhoLactantes.recuperaIndiceProdutLeite(LitrosProdutLeite);

@@ -246,23 +246,27 @@ namespace com.pelnedex.crm.activities.rebanholeiteiro
                         {
                             try
                             {
-                                // Manual pasture entries of each diet are deleted before the group
-                                // itself is removed. This uses the list shown on screen, so the
+                                // Manual pasture entries of each diet are read before the group
+                                // and its diets are removed (the lookup joins the diet) and deleted
+                                // once the group is. This uses the list shown on screen, so the
                                 // list must be loaded first.
+                                var dietaPastagemManualBO = new DietaPastagemManualBO();
+                                var listToDeleteCriterio = new List<DietaPastagemManual>();
                                 foreach (DietaRebanhoLeiteiro dietaRebanhoLeiteiro in listDietaRebanhoLeiteiro)
-                                {
-                                    var dietaPastagemManualBO = new DietaPastagemManualBO();
-                                    var listToDeleteCriterio = dietaPastagemManualBO.GetListDietaPastagemManualPorIdDieta(dietaRebanhoLeiteiro.IDDietaRebanhoLeiteiro);
-                                    foreach (DietaPastagemManual dietaPastagemManual in listToDeleteCriterio)
-                                    {
-                                        dietaPastagemManualBO.Excluir(dietaPastagemManual.IdDietaPastagemManual);
-                                    }
-                                }
+                                    listToDeleteCriterio.AddRange(dietaPastagemManualBO.GetListDietaPastagemManualPorIdDieta(dietaRebanhoLeiteiro.IDDietaRebanhoLeiteiro));
 
                                 var res = RegraRebanhoLactantes.Excluir(rebanhoLactantes.IDRebanhoLactantes);
                                 // Item2 of the rule's result is the user-facing message. The
-                                // screen closes with Ok even when that message reports a failure.
+                                // screen closes with Ok only when Item1 reports success.
                                 DCUtils.MostraMensagem(string.Empty, res.Item2);
+                                if (!res.Item1)
+                                    return;
+
+                                foreach (DietaPastagemManual dietaPastagemManual in listToDeleteCriterio)
+                                {
+                                    dietaPastagemManualBO.Excluir(dietaPastagemManual.IdDietaPastagemManual);
+                                }
+
                                 SetResult(Result.Ok, null);
                                 Finish();
                             }

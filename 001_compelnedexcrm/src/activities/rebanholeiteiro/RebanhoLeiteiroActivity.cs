@@ -276,7 +276,7 @@ namespace com.pelnedex.crm.activities.rebanholeiteiro
                 var rebanhoCat = rebanhoL.Descricao_CategoriaAnimal.ToUpper();
                 // Only herd-level diets are listed. Diets tied to an individual animal or to a
                 // lactating group are filtered out.
-                listDietaRebanhoLeiteiro = dietaRebanhoLeiteiroDAO.findDietasRebanhoLeiteiro((long)IDVistoriaRebanhoLeiteiro, (long)IDRebanhoLeiteiro).Where(x => x.IDAnimalRebanhoLeiteiro == null && x.IDRebanhoLactantes == null).ToList();
+                listDietaRebanhoLeiteiro = dietaRebanhoLeiteiroDAO.findDietasRebanhoLeiteiro((long)(IDVistoriaRebanhoLeiteiro ?? rebanhoLeiteiro.IDVistoriaRebanhoLeiteiro), (long)IDRebanhoLeiteiro).Where(x => x.IDAnimalRebanhoLeiteiro == null && x.IDRebanhoLactantes == null).ToList();
             }
 
             if (listDietaRebanhoLeiteiro != null)
@@ -634,6 +634,7 @@ namespace com.pelnedex.crm.activities.rebanholeiteiro
                     {
                         var itemSelected = e1.Parent.GetItemAtPosition(e1.Position);
                         racaSelecionada = ObjectTypeHelper.Cast<Raca>(itemSelected);
+                        categoriasAnimaisDisponiveis = null;
 
                         // A breed and category pair may appear only once per inspection. A
                         // duplicate clears the choice and the field.
@@ -654,7 +655,7 @@ namespace com.pelnedex.crm.activities.rebanholeiteiro
         private async void ovTXT_CategoriaAnimal_Click(object sender, EventArgs e)
         {
             // The category picker needs a breed first, because categories are loaded by the
-            // breed's animal type and id. The list is loaded once.
+            // breed's animal type and id. The list is loaded once per breed selection.
             if (racaSelecionada is null) return;
             if (categoriasAnimaisDisponiveis is null) categoriasAnimaisDisponiveis = await DroidUtils.ExecuteTask(() => categoriaAnimalDAO.SelectPorTipoAnimal(racaSelecionada.IDTipoAnimal, racaSelecionada.IDRaca));
 
@@ -701,7 +702,7 @@ namespace com.pelnedex.crm.activities.rebanholeiteiro
             // For a saved group whose head count changed and has filled diets, confirming deletes
             // every manual pasture entry of its diets before continuing. Cancelling skips the
             // callback, so nothing is saved.
-            if (rebanhoLeiteiro.IDRebanhoLeiteiro != -1 && rebanhoLeiteiro.NumeroAnimais != Convert.ToInt32(ovTXT_NumeroAnimais.Text) && listDietaRebanhoLeiteiro != null && listDietaRebanhoLeiteiro.Count() > 0 && contemDietaPreenchida)
+            if (rebanhoLeiteiro.IDRebanhoLeiteiro != -1 && ovTXT_NumeroAnimais.Text.ToInt(false) is int numeroAnimaisInformado && rebanhoLeiteiro.NumeroAnimais != numeroAnimaisInformado && listDietaRebanhoLeiteiro != null && listDietaRebanhoLeiteiro.Count() > 0 && contemDietaPreenchida)
             {
                 this.abreConfirmacao(Resource.String.aviso, GetString(Resource.String.rebanholeiteiro_dieta_numDeAnimaisDiferentesDieta),
                     delegate
@@ -831,7 +832,7 @@ namespace com.pelnedex.crm.activities.rebanholeiteiro
                 rebanhoLeiteiro.IDRaca != racaSelecionada.IDRaca ||
                 rebanhoLeiteiro.IDCategoriaAnimal != categoriaAnimalSelecionada.IDCategoriaAnimal ||
                 (rebanhoLeiteiro.IDTalhaoFisico != talhaoFisicoSelecionado?.IDTalhaoFisico) ||
-                rebanhoLeiteiro.NumeroAnimais != ovTXT_NumeroAnimais.Text.ToInt(false).Value ||
+                rebanhoLeiteiro.NumeroAnimais != ovTXT_NumeroAnimais.Text.ToInt(false) ||
                 (rebanhoLeiteiro.DataLevantamento != ovTXT_DataLevantamento.Text.ParseDateTime())) return true;
 
             return false;

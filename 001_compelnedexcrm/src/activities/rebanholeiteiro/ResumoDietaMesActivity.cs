@@ -259,12 +259,12 @@ namespace com.pelnedex.crm.activities.rebanholeiteiro
 
 
 
-                        if (resumo.Consumo != null)
+                        if (resumo.Consumo != null && necessarioMS != 0)
                         {
                             // A recorded daily consumption overrides the share: consumption ×
                             // dry-matter fraction × 30 days, plus the monthly extra, as a
-                            // percentage of the MS requirement. This division assumes necessarioMS
-                            // is not 0.
+                            // percentage of the MS requirement. It is skipped when necessarioMS
+                            // is 0.
                             resumo.valorPercentual = ((decimal)resumo.Consumo * (decimal)resumo.MateriaSeca * 30 + consumoExtraPorMesMateriaOrganica) * 100 / necessarioMS;
                             resumo.valorPercentualMaximo = resumo.valorPercentual;
                         }

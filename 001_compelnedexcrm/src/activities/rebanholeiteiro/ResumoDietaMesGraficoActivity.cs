@@ -252,6 +252,9 @@ namespace com.pelnedex.crm.activities.rebanholeiteiro
 
         private async void PreencheTela()
         {
+            if (IDVistoriaRebanhoLeiteiro == null)
+                return;
+
             // MIN_PERCENTUAL is the 100 that turns ratios into percentages. It is also shown as a
             // feed's share when the dry matter need is zero.
             var MIN_PERCENTUAL = 100;

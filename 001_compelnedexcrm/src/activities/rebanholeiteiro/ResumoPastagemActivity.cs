@@ -154,7 +154,7 @@ namespace com.pelnedex.crm.activities.rebanholeiteiro
         private void ovBT_Menos_Click(object sender, EventArgs e)
         {
             // Convert.ToInt32 throws if the year field is not a whole number. The same applies to
-            // the + button and to PreencheTela.
+            // the + button.
             ovTXT_Ano.Text = (Convert.ToInt32(ovTXT_Ano.Text) - 1).ToString();
         }
 
@@ -360,7 +360,7 @@ namespace com.pelnedex.crm.activities.rebanholeiteiro
             // each fill.
             if (ovTL_Tabela.ChildCount > 1) ovTL_Tabela.RemoveViews(1, ovTL_Tabela.ChildCount - 1);
 
-            int Ano = Convert.ToInt32(ovTXT_Ano.Text);
+            if (!int.TryParse(ovTXT_Ano.Text, out int Ano)) return;
 
             string listCategoria = String.Join(",",categoriasSelecionadas.Select(ca => ca.IDCategoriaAnimal));
             // When every available category is selected, an empty string is sent instead of the
@@ -376,6 +376,7 @@ namespace com.pelnedex.crm.activities.rebanholeiteiro
             {
                 ovLL_Vazio.Visibility = ViewStates.Visible;
                 ovTL_Tabela.Visibility = ViewStates.Gone;
+                FindViewById<FrameLayout>(Resource.Id.grafico_pastagem).RemoveAllViews();
                 return;
             }
             ovLL_Vazio.Visibility = ViewStates.Gone;

@@ -369,7 +369,7 @@ namespace com.pelnedex.crm.activities.rebanholeiteiro
                                 // Uses the pasture list loaded by the last refresh. Plans hidden
                                 // by permission were never loaded, so no manual pastures are
                                 // removed through this loop.
-                                foreach (var pastagem in listPlanoPastagem)
+                                foreach (var pastagem in listPlanoPastagem ?? new List<PastagemProduto>())
                                 {
                                     var pastagensManuais = new PastagemManualBO().GetListPastagemManualPorIdPastagemProduto(pastagem.IDPastagemProduto);
                                     foreach (var pastagemManual in pastagensManuais)
@@ -671,9 +671,9 @@ namespace com.pelnedex.crm.activities.rebanholeiteiro
                 {
                     intent.PutExtra("IDAnimalRebanhoLeiteiro", animalRebanhoLeiteiro.IDAnimalRebanhoLeiteiro.ToString());
                 }
-                // Passes the ID received in the Intent, which is null for an inspection created on
-                // this screen.
-                intent.PutExtra("IDVistoriaRebanhoLeiteiro", IDVistoriaRebanhoLeiteiro.ToString());
+                // Passes the ID of the inspection entity, which is set for an inspection created on
+                // this screen as well.
+                intent.PutExtra("IDVistoriaRebanhoLeiteiro", vistoriaRebanhoLeiteiro.IDVistoriaRebanhoLeiteiro.ToString());
                 DroidUtils.AbreActivity(intent);
             }
             catch (Exception ex)

@@ -177,14 +177,14 @@ namespace com.pelnedex.crm.activities.rebanhopotencial
                     var reanhoPotencialTipoAniaml = rebanhoPotencialRepository.GetRebanhoPotencialTipoAnimalUltimoRegistroPorTipoAnimal(IDPropriedade, DataUltimoLevantamento, Convert.ToInt64(tipoAnimalSelecionado.IDTipoAnimal.ToString()));
                     DataLevantamento = DataUltimoLevantamento;
                     NumeroAnimaisRebanho = Convert.ToDecimal(reanhoPotencialTipoAniaml.NumeroAnimais);
-                    // In this path the total is the per-animal potential times the head count,
-                    // e.g. 120 × 40 = 4800, and it is shown with ToNumero. PreencheTela instead
-                    // shows Potencial directly, formatted with ToMoeda.
+                    // In this path the per-type query gives the per-animal potential, so the total
+                    // is it times the head count, e.g. 25 × 40 = 1000, shown with ToMoeda as in
+                    // PreencheTela.
                     ValorPotencialTotalRebanho = reanhoPotencialTipoAniaml.Potencial * NumeroAnimaisRebanho;
 
                     ovTXT_DataLevantamento.Text = DataLevantamento.Date.ToString("dd/MM/yyyy");
                     ovTXT_Rebanho_NumeroAnimaisValor.Text = NumeroAnimaisRebanho.ToNumero();
-                    ovTXT_Rebanho_ValorPotencialTotal.Text = ValorPotencialTotalRebanho.ToNumero();
+                    ovTXT_Rebanho_ValorPotencialTotal.Text = ValorPotencialTotalRebanho.ToMoeda();
                 }
                 else
                 {
@@ -237,8 +237,9 @@ namespace com.pelnedex.crm.activities.rebanhopotencial
         private void PreencheTela()
         {
             RebanhoPotencial rebanhoPotencial = rebanhoPotencialRepository.GetRebanhoPotencialUltimoLevantamento(IDPropriedade);
-            // This assumes the property has at least one survey. A null result throws here, and
-            // the exception is caught by the handler in OnCreate.
+            // A property with no survey leaves the screen unfilled.
+            if (rebanhoPotencial == null)
+                return;
             var reanhoPotencialTipoAniaml = rebanhoPotencialRepository.GetRebanhoPotencialTipoAnimalUltimoRegistro(IDPropriedade, rebanhoPotencial.DataLevantamento);
             // The type shown on first load is the one from the latest record of the latest survey.
             // It is not chosen by the user.

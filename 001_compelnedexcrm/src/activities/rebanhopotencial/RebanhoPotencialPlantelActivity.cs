@@ -545,6 +545,10 @@ namespace com.pelnedex.crm.activities.rebanhopotencial
 			if (string.IsNullOrEmpty(ovTXT_NumeroAnimais.Text) && string.IsNullOrEmpty(ovTXT_ValorPotencial.Text)) return;
 
 			calculaValorPotencialTotal();
+
+			// The average depends on the head count as well.
+			if (!string.IsNullOrEmpty(ovTXT_Producao.Text) && !string.IsNullOrEmpty(ovTXT_NumeroAnimais.Text))
+				calculaValorMedio();
 		}
 		void calculaValorPotencialTotal()
 		{

@@ -223,7 +223,7 @@ namespace com.pelnedex.crm.activities.recomendacao
         {
             // Inside an activity flow the partner comes from the shared recommendation; otherwise
             // it comes from the visit. 0 or -1 then falls back to the idParceiro extra.
-            long idParceiro = (RegraRecomendacao.recomendacao.IDFluxoDeAtividadeAcompanhamento ?? -1) != -1 ?
+            long idParceiro = (RegraRecomendacao.recomendacao?.IDFluxoDeAtividadeAcompanhamento ?? -1) != -1 ?
                 RegraRecomendacao.recomendacao.idParceiro : RegraAtendimento.atendimento.idParceiro;
 
             if (!Intent.GetStringExtra("idParceiro").IsNullOrEmpty())

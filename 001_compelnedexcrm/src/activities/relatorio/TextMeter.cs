@@ -30,10 +30,11 @@ namespace com.pelnedex.crm.activities.relatorio
         public static class TextMeterImplementation
         {
             /// <summary>
-            /// Cached for the whole process after the first named font; a later call with a
-            /// different font name still gets the first font.
+            /// Cached for the most recently named font; a call with a different font name
+            /// replaces it.
             /// </summary>
             private static Typeface textTypeface;
+            private static string textTypefaceName;
 
             /// <summary>
             /// Measures the size of the text.
@@ -72,7 +73,11 @@ namespace com.pelnedex.crm.activities.relatorio
                 // A null font name always uses the system default and never touches the cache.
                 if (fontName is null)
                     return Typeface.Default;
-                textTypeface = textTypeface ?? Typeface.Create(fontName, TypefaceStyle.Normal);
+                if (textTypeface is null || textTypefaceName != fontName)
+                {
+                    textTypeface = Typeface.Create(fontName, TypefaceStyle.Normal);
+                    textTypefaceName = fontName;
+                }
                 return textTypeface;
             }
         }

@@ -476,6 +476,7 @@ namespace com.pelnedex.crm.activities.servicoatendimento
                 hora = Convert.ToInt32(tempo.Split(':')[0]);
                 minuto = Convert.ToInt32(tempo.Split(':')[1]);
             }
+            this.tempo = string.Format("{0}:{1}", hora.ToString("00"), minuto.ToString("00"));
             NumberPickerDialog dialog = new NumberPickerDialog(
                 this,
                 GetString(Resource.String.TituloPicker),
@@ -753,7 +754,7 @@ namespace com.pelnedex.crm.activities.servicoatendimento
             {
                 if (picker.Id == Resource.Id.NumberPickerHora)
                 {
-                    // tempo keeps the last "HH:MM" built here, starting at "00:00"; each wheel
+                    // tempo keeps the "HH:MM" set when the picker opened and rebuilt here; each wheel
                     // replaces its own half, e.g. hour 7 on "00:30" gives "07:30".
                     tempo = string.Format("{0}:{1}", newVal.ToString("00"), tempo.Split(':')[1]);
                 }

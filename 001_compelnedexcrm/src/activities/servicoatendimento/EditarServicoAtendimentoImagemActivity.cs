@@ -246,9 +246,6 @@ namespace com.pelnedex.crm.activities.servicoatendimento {
             if (!this.permiteEditarAtendimentoRetroativo) return;
 
             file = null;
-            // Set before the user picks, so cancelling the picker still marks the image as changed
-            // and the next save rereads it.
-            alterouBitmap = true;
             abreSeletorPopupImagem(GetString(Resource.String.LABEL_ADICIONAR_IMAGEM),
                 new EventHandler((s1, e1) => {
                     DroidUtils.SelecionarImagem();
@@ -417,7 +414,7 @@ namespace com.pelnedex.crm.activities.servicoatendimento {
                     var result = EmFluxo ? RegraServicoAtendimentoImagem.SalvarOuAtualizar(servicoAtendimentoImagem, false, true) : RegraServicoAtendimentoImagem.SalvarOuAtualizar(servicoAtendimentoImagem, true);
                     // Checked before the opportunity link so a failed save does not add the image
                     // to the in-memory service list.
-                    if (!result.Item1) { return; }
+                    if (!result.Item1) { DCUtils.MostraMensagem(string.Empty, result.Item2); return; }
                     // The save rule is expected to fill the new id; keeping it here lets later
                     // logic treat the record as existing.
                     if (servicoAtendimentoImagem.idServicoAtendimentoImagem != null) {
@@ -493,6 +490,7 @@ namespace com.pelnedex.crm.activities.servicoatendimento {
                         if (resultCode == Result.Ok && data != null) {
                             Android.Net.Uri uri = data.Data;
                             pathImagem = DroidUtils.GetPathToImage(uri);
+                            alterouBitmap = true;
                             SetImagem();
                             if (System.IO.File.Exists(pathImagem)) {
                                 FFImageLoading.ImageService.Instance.LoadFile(pathImagem).DownSample().Into(ovIV_Imagem);
@@ -511,6 +509,7 @@ namespace com.pelnedex.crm.activities.servicoatendimento {
                         this.SendBroadcast(mediaScanIntent);
                         if (this.file != null && this.file.Exists()) {
                             pathImagem = file.Path;
+                            alterouBitmap = true;
                             SetImagem();
                             if (System.IO.File.Exists(pathImagem)) {
                                 FFImageLoading.ImageService.Instance.LoadFile(pathImagem).DownSample().Into(ovIV_Imagem);

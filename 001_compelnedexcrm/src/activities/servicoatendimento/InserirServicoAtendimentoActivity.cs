@@ -144,7 +144,10 @@ namespace com.pelnedex.crm.activities.servicoatendimento
             var listaPedidoServicoAtendimento = await new PVPedidoServicoAtendimentoBO().GetPedidosGeradosByIDAtendimento(idAtendimento ?? -1);
 
             if (listaPedidoServicoAtendimento.Count > 0)
+            {
                 SomenteLeitura = true;
+                InvalidateOptionsMenu();
+            }
 
             // The static flag set by the agenda opens the new-service screen at once; it is reset
             // in OnDestroy so later openings don't repeat it.
@@ -169,7 +172,8 @@ namespace com.pelnedex.crm.activities.servicoatendimento
             // Chama a tela de Novo Serviço Atendimento
             Intent intent = new Intent(this, typeof(ServicoAtendimentoActivity));
             intent.PutExtra("idParceiro", idParceiro.ToString());
-            intent.PutExtra("idAtendimento", idAtendimento.Value.ToString());
+            if (idAtendimento.HasValue)
+                intent.PutExtra("idAtendimento", idAtendimento.Value.ToString());
             intent.PutExtra("parceiro_nome", parceiro_nome);
             intent.PutExtra("idTipoAtendimento", idTipoAtendimento.ToString());
             intent.PutExtra("IDFluxoDeAtividadeAcompanhamento", IDFluxoDeAtividadeAcompanhamento);

@@ -157,8 +157,8 @@ namespace com.pelnedex.crm.activities.servicoatendimento
             var intent = new Intent(this, typeof(EditarServicoAtendimentoImagemActivity));
             if (SAImagem.idServicoAtendimentoImagem != null)
             {
-                // The selected image id is kept in a field, so a gallery or camera result that
-                // follows sends it to the editor again.
+                // The selected image id is kept in a field. It is cleared before a new image is
+                // picked or captured.
                 idServicoAtendimentoImagem = Convert.ToInt64(SAImagem.idServicoAtendimentoImagem);
                 intent.PutExtra("idServicoAtendimentoImagem", SAImagem.idServicoAtendimentoImagem.ToString());
             }
@@ -202,6 +202,7 @@ namespace com.pelnedex.crm.activities.servicoatendimento
                     // file is cleared before the chooser opens so that result code 2 cannot reuse
                     // the path of an earlier capture when the camera yields no new file.
                     file = null;
+                    idServicoAtendimentoImagem = null;
 
                     abreSeletorPopupImagem(
                         GetString(Resource.String.txt_seleciona_imagem),
@@ -248,10 +249,9 @@ namespace com.pelnedex.crm.activities.servicoatendimento
                 }
             }
 
-            // Later OrderBy/OrderByDescending calls replace the earlier sort key instead of
-            // refining it, so the list ends up ordered by dataCadastro descending and ordem does
-            // not break ties. Excluded images (excluido) are dropped before the adapter sees them.
-            list = list.Where(s => !s.excluido).OrderBy(s => s.ordem).OrderByDescending(s => s.dataCadastro).ToList();
+            // The list is ordered by ordem, with dataCadastro descending breaking ties. Excluded
+            // images (excluido) are dropped before the adapter sees them.
+            list = list.Where(s => !s.excluido).OrderBy(s => s.ordem).ThenByDescending(s => s.dataCadastro).ToList();
             // The adapter is created once and reused. When it already exists, the list is passed
             // to Update instead.
             if (ovGV_Imagens.Adapter == null)

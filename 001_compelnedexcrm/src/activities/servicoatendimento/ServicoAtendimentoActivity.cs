@@ -88,8 +88,8 @@ namespace com.pelnedex.crm.activities.servicoatendimento
         FluxoDeAtividadeAcompanhamentoHistoricoOperacao Operacao;
         /// <summary>
         /// This is static and outlives the activity, so every instance shares it. OnCreate and
-        /// ControlaServicoPorFluxoDeAtividade overwrite it, and SalvarAsync only reloads it when it
-        /// is null.
+        /// ControlaServicoPorFluxoDeAtividade overwrite it, and SalvarAsync reloads it in workflow
+        /// mode.
         /// </summary>
         public static FluxoDeAtividadeAcompanhamento FluxoDeAtividadeAcompanhamento = new FluxoDeAtividadeAcompanhamento();
         long IDFluxoDeAtividadeAcompanhamento = -1;
@@ -260,9 +260,13 @@ namespace com.pelnedex.crm.activities.servicoatendimento
                     var fatvinculo = new FluxoDeAtividadeAcompanhamentoAtividadeBO().GetVinculoPorAtividade("FLUXODEATIVIDADEACOMPANHAMENTOSERVICO", "IDSERVICO", (long)IDServico);
                     if (fatvinculo != null)
                         FluxoDeAtividadeAcompanhamento = new FluxoDeAtividadeAcompanhamentoBO().Get((long)fatvinculo.IDFluxoDeAtividadeAcompanhamento, false);
+                    else
+                        FluxoDeAtividadeAcompanhamento = null;
                 }
-                // FluxoDeAtividadeAcompanhamento is static, so a value from an earlier instance of
-                // this screen can still be here when no link was found.
+                else
+                    FluxoDeAtividadeAcompanhamento = new FluxoDeAtividadeAcompanhamentoBO().Get(IDFluxoDeAtividadeAcompanhamento, false);
+                // FluxoDeAtividadeAcompanhamento is static, so it is set above for this screen and
+                // is null when no link was found.
                 if (FluxoDeAtividadeAcompanhamento != null)
                     SomenteLeitura = (FluxoDeAtividadeAcompanhamento.Situacao == FluxoDeAtividadeAcompanhamentoSituacao.FECHADO);
             }
@@ -410,13 +414,13 @@ namespace com.pelnedex.crm.activities.servicoatendimento
             try
             {
                 // When the context already has a selected property that is in this partner's list,
-                // the field gets that property's id as text, not its description, and propriedade
-                // is left unchanged.
+                // the field gets that property's description and propriedade is set to it.
                 if (MobileContext.Instance.getRowPropriedade() != null && propriedadeList != null)
                 {
                     if (propriedadeList.Any(x => x.idVinculoImobiliario == ((VinculoImobiliario)MobileContext.Instance.getRowPropriedade()).idVinculoImobiliario))
                     {
-                        ovTXT_Propriedade.Text = propriedadeList.First(s => s.idVinculoImobiliario == ((VinculoImobiliario)MobileContext.Instance.getRowPropriedade()).idVinculoImobiliario).idVinculoImobiliario.ToString();
+                        propriedade = propriedadeList.First(s => s.idVinculoImobiliario == ((VinculoImobiliario)MobileContext.Instance.getRowPropriedade()).idVinculoImobiliario);
+                        ovTXT_Propriedade.Text = propriedade.propriedade_descricao;
                     }
                 }
             }
@@ -465,9 +469,8 @@ namespace com.pelnedex.crm.activities.servicoatendimento
             long? idLocal = -1;
             if (ATENDIMENTO_VALIDARLOCALATENDIMENTOATIVIDADES && RegraAtendimento.atendimento.idLocal != null)
                 idLocal = RegraAtendimento.atendimento.idLocal;
-            // This reads idParceiro from the string extra and not from IDParceiro. A partner
-            // passed only as a long extra gives 0 here.
-            propriedadeList = VinculoImobiliarioRepository.Instance.FindPropriedadesParceiroServico(Convert.ToInt64(Intent.GetStringExtra("idParceiro")), true, idLocal);
+            // The partner comes from IDParceiro, which init reads from either extra.
+            propriedadeList = VinculoImobiliarioRepository.Instance.FindPropriedadesParceiroServico(IDParceiro, true, idLocal);
         }
 
         private void ovTXT_Local_Click(object sender, System.EventArgs e)
@@ -666,8 +669,7 @@ namespace com.pelnedex.crm.activities.servicoatendimento
                 //Criar Fluxo de Atividade
                 if (IDFluxoDeAtividadeAcompanhamento != -1 && (idAtendimento == 0 || idAtendimento == -1))
                 {
-                    if (FluxoDeAtividadeAcompanhamento == null)
-                        FluxoDeAtividadeAcompanhamento = new FluxoDeAtividadeAcompanhamentoBO().Get(IDFluxoDeAtividadeAcompanhamento, true);
+                    FluxoDeAtividadeAcompanhamento = new FluxoDeAtividadeAcompanhamentoBO().Get(IDFluxoDeAtividadeAcompanhamento, true);
                     //Fluxo de Atividade
                     var atendimento = await SalvarAtendimentoViaFluxo(FluxoDeAtividadeAcompanhamento, idLocal);
                     await VinculaAtendimentoAAgendaPendente(atendimento);
@@ -748,6 +750,11 @@ namespace com.pelnedex.crm.activities.servicoatendimento
                         ret = RegraServicoAtendimento.SalvarOuAtualizar(item, true, false);
 
                     DCUtils.MostraMensagem(String.Empty, ret.Item2, DCMessagePosition.Bottom);
+                    if (!ret.Item1)
+                    {
+                        callBack(false);
+                        return;
+                    }
 
                     if (configServ)
                     {

@@ -234,9 +234,9 @@ namespace com.pelnedex.crm.activities.simulacaotroca
                 if (campanhaTroca != null && campanhaTroca.ArredondarUnidadeMedidaBaseETotal)
                     TotalBaseItensSimulacaoTroca = Math.Ceiling(TotalBaseItensSimulacaoTroca);
 
-                // campanhaTroca is dereferenced here without a null guard, so this branch requires
-                // a campaign to have been loaded.
-                Decimal TotalComercialItensSimulacaoTroca = ListItens.Sum(ist => Math.Round(ist.TotalComercial ?? 0, campanhaTroca.CasasDecimais_ValorComercial));
+                // Without a loaded campaign, the commercial total uses the currency decimals of
+                // the value total.
+                Decimal TotalComercialItensSimulacaoTroca = ListItens.Sum(ist => Math.Round(ist.TotalComercial ?? 0, campanhaTroca?.CasasDecimais_ValorComercial ?? configMonetariaSemPrefixo.CurrencyDecimalDigits));
 
                 // Ceiling drops the fraction even when the configured decimals are non-zero.
                 // Example: 45.10 is shown as 45.00 with 2 decimals.
@@ -250,7 +250,7 @@ namespace com.pelnedex.crm.activities.simulacaotroca
                 ovTXT_TotalBase.Text = TotalBaseItensSimulacaoTroca.ToNumero(2);
 
                 ovLL_TotalComercial.Visibility = ViewStates.Visible;
-                ovTXT_TotalComercial.Text = TotalComercialItensSimulacaoTroca.ToNumero(campanhaTroca.CasasDecimais_ValorComercial);
+                ovTXT_TotalComercial.Text = TotalComercialItensSimulacaoTroca.ToNumero(campanhaTroca?.CasasDecimais_ValorComercial ?? configMonetariaSemPrefixo.CurrencyDecimalDigits);
             }
 
             // Campaigns with TipoCampanhaInsumo 0 hide every total and the value line. This runs

@@ -51,15 +51,17 @@ namespace com.pelnedex.crm.activities.simulacaotroca
             // The grand total is written even when the list is empty, giving "0.00" in the current
             // culture's format.
             ovTXT_TotalItens.Text = Produtos.Sum(o => o.total).ToString("n2");
-            // With no items the adapter is not replaced, so after OnActivityResult a previously
-            // set adapter can remain while the empty panel shows.
+            // With no items an empty adapter replaces any previous one, and the empty panel shows.
             if (Produtos.Count() > 0)
             {
                 ovEmpty.Visibility = Android.Views.ViewStates.Gone;
                 ovLV_Itens.Adapter = new ItemPedidoSimulacaoTrocaAdapter(this, Produtos);
             }
             else
+            {
                 ovEmpty.Visibility = Android.Views.ViewStates.Visible;
+                ovLV_Itens.Adapter = new ItemPedidoSimulacaoTrocaAdapter(this, Produtos);
+            }
         }
         private List<ItemPedido> MontaItens()
         {

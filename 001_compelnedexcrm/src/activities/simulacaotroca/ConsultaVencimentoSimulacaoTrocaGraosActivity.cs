@@ -271,12 +271,12 @@ namespace com.pelnedex.crm.activities.simulacaotroca
 
                 var varDataVencimento = Contexto.Instance.DataHoraAtual.Date;
 
-                if (Prazo.DiasVencimento != null)
+                if (Prazo?.DiasVencimento != null)
                 {
                     VencimentoDays = (int)Prazo.DiasVencimento.Value;
                     varDataVencimento = Contexto.Instance.DataHoraAtual.Date.AddDays(VencimentoDays);
                 }
-                if (Prazo.DataVencimento != null)
+                if (Prazo?.DataVencimento != null)
                 {
                     varDataVencimento = Prazo.DataVencimento.Value;
                     VencimentoDays = (int)(varDataVencimento - Contexto.Instance.DataHoraAtual.Date).TotalDays;
@@ -320,10 +320,10 @@ namespace com.pelnedex.crm.activities.simulacaotroca
         #region PROTEGIDOS
         private void PreencheListVencimentoSimulacaoTroca(bool Banco)
         {
-            // The data is reloaded only when the list is still null. OnCreate has normally loaded
+            // The data is reloaded only when the list is still null or empty. OnCreate has normally loaded
             // it already, so an empty result here triggers RedefinirVencimentos to build the
             // installments from the campaign terms.
-            if (Banco && listVencimentoSimulacaoTroca == null)
+            if (Banco && (listVencimentoSimulacaoTroca == null || listVencimentoSimulacaoTroca.Count == 0))
             {
                 listVencimentoSimulacaoTroca = VencimentoSimulacaoTrocaRepository.Instance.GetVencimentosPorSimulacaoTroca(IDSimulacaoTroca);
                 if (listVencimentoSimulacaoTroca.Count == 0)

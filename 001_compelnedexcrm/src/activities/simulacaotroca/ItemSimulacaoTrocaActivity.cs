@@ -664,7 +664,11 @@ namespace com.pelnedex.crm.activities.simulacaotroca
                     {
                         // Instalments are recalculated only after the delete succeeds, so the
                         // deleted line's value leaves the totals.
-                        if (itemSimulacaoTrocaDAO.Excluir(itemSimulacaoTroca.IDItemSimulacaoTroca))
+                        if (itemSimulacaoTroca == null)
+                        {
+                            Finish();
+                        }
+                        else if (itemSimulacaoTrocaDAO.Excluir(itemSimulacaoTroca.IDItemSimulacaoTroca))
                         {
                             RecalcularVencimentos();
                             SetResult(Result.Ok);
@@ -1053,8 +1057,8 @@ namespace com.pelnedex.crm.activities.simulacaotroca
         }
 
         /// <summary>
-        /// Copies the screen into the line, creating a new line when none was loaded. Quantity is
-        /// read with .Value, so an empty quantity field throws here.
+        /// Copies the screen into the line, creating a new line when none was loaded. An empty
+        /// quantity field leaves the quantity null.
         /// </summary>
         private bool AssociaValoresCampos()
         {
@@ -1070,7 +1074,7 @@ namespace com.pelnedex.crm.activities.simulacaotroca
             itemSimulacaoTroca.Area = ovTXT_Area.Text.ToDecimal().GetValueOrDefault();
             itemSimulacaoTroca.NumeroAplicacao = ovTXT_NumeroAplicacao.Text.ToInt().GetValueOrDefault();
             itemSimulacaoTroca.QuantidadeCalculada = ovTXT_QuantidadeCalculada.Text.ToDecimal();
-            itemSimulacaoTroca.Quantidade = ovTXT_Quantidade.Text.ToDecimal().Value;
+            itemSimulacaoTroca.Quantidade = ovTXT_Quantidade.Text.ToDecimal();
             itemSimulacaoTroca.Valor = ovTXT_Valor.Text.ToDecimalOrDefault();
             itemSimulacaoTroca.ValorProdutoPostergacao = ovTXT_ValorProdutoPostergacao.Text.ToDecimal().GetValueOrDefault();
             itemSimulacaoTroca.ValorTotalPostergacao = ovTXT_ValorPostergacao.Text.ToDecimalOrDefault();
@@ -1227,13 +1231,19 @@ namespace com.pelnedex.crm.activities.simulacaotroca
                                 // The base-unit total divides each term's share by that term's
                                 // exchange value when habilitarPrazos is on, and by the campaign's
                                 // ValorTroca otherwise. It is then multiplied by the quantity.
-                                valorTotalPrazo += alguma / (habilitarPrazos ? prazo.Valor : campanhaTroca.ValorTroca) * quantidade.Value;
+                                if (prazo.Valor != 0)
+                                {
+                                    valorTotalPrazo += alguma / (habilitarPrazos ? prazo.Valor : campanhaTroca.ValorTroca) * quantidade.Value;
+                                }
                             }
                             else
                             {
                                 var alguma = Math.Round(valorProduto / prazos.Count, (int)campanhaTroca.CasasDecimais);
                                 valorProdutoPostergacao += alguma;
-                                valorTotalPrazo += alguma / (habilitarPrazos ? prazo.Valor : campanhaTroca.ValorTroca) * quantidade.Value;
+                                if (prazo.Valor != 0)
+                                {
+                                    valorTotalPrazo += alguma / (habilitarPrazos ? prazo.Valor : campanhaTroca.ValorTroca) * quantidade.Value;
+                                }
                             }
                         }
                         // The deferred total is the deferred unit price (the sum of the term
@@ -1254,13 +1264,19 @@ namespace com.pelnedex.crm.activities.simulacaotroca
                             // removed instalments do not dilute the price.
                             var alguma = Math.Round(valorProduto / vencimentos.Where(s => !s.Removido.Equals(1)).ToList().Count * taxajurosADia, (int)campanhaTroca.CasasDecimais);
                             valorProdutoPostergacao += alguma;
-                            valorTotalPrazo += alguma / (habilitarPrazos ? v.ValorPrazo : campanhaTroca.ValorTroca) * quantidade.Value;
+                            if (v.ValorPrazo != 0)
+                            {
+                                valorTotalPrazo += alguma / (habilitarPrazos ? v.ValorPrazo : campanhaTroca.ValorTroca) * quantidade.Value;
+                            }
                         }
                         else
                         {
                             var alguma = Math.Round(valorProduto / vencimentos.Where(s => !s.Removido.Equals(1)).ToList().Count, (int)campanhaTroca.CasasDecimais);
                             valorProdutoPostergacao += alguma;
-                            valorTotalPrazo += alguma / (habilitarPrazos ? v.ValorPrazo : campanhaTroca.ValorTroca) * quantidade.Value;
+                            if (v.ValorPrazo != 0)
+                            {
+                                valorTotalPrazo += alguma / (habilitarPrazos ? v.ValorPrazo : campanhaTroca.ValorTroca) * quantidade.Value;
+                            }
                         }
                     }
                     valorTotalBase = Math.Round(valorProdutoPostergacao.Value * quantidade.Value, (int)campanhaTroca.CasasDecimais);

@@ -339,7 +339,7 @@ namespace com.pelnedex.crm.activities.simulacaotroca
             ovTXT_NumeroAplicacao.Text = itemSimulacaoTroca.NumeroAplicacao.ToString();
             ovTXT_QuantidadeCalculada.Text = itemSimulacaoTroca.QuantidadeCalculada?.ToNumero(3) ?? "";
             ovTXT_QuantidadeCalculadaSigla.Text = itemSimulacaoTroca.Sigla_Venda?.ToString() ?? "";
-            ovTXT_QuantidadeCalculadaUnBase.Text = Convert.ToString((Convert.ToDecimal(itemSimulacaoTroca.Dose.ToString()) * Convert.ToDecimal(itemSimulacaoTroca.Area.ToString())
+            ovTXT_QuantidadeCalculadaUnBase.Text = Convert.ToString((Convert.ToDecimal(itemSimulacaoTroca.Dose.ToString()) * (itemSimulacaoTroca.Area ?? 0)
                                                     * Convert.ToDecimal(itemSimulacaoTroca.NumeroAplicacao.ToString())).ToNumero(3)) ?? "";            ovTXT_QuantidadeCalculadaUnBaseSigla.Text = itemSimulacaoTroca.UnidadeMedidaQuantidade?.ToString() ?? "";
             ovTXT_Quantidade.Text = itemSimulacaoTroca.Quantidade?.ToNumero(3) ?? "";
             ovTXT_QuantidadeSigla.Text = itemSimulacaoTroca.Sigla_Venda?.ToString() ?? "";
@@ -468,18 +468,18 @@ namespace com.pelnedex.crm.activities.simulacaotroca
                 return true;
             if (!produtoSelecionado.idProduto.Equals(itemSimulacaoTroca.IDProduto))
                 return true;
-            if (!ovTXT_Dose.Text.ToDecimal().Value.Equals(itemSimulacaoTroca.Dose))
+            if (!ovTXT_Dose.Text.ToDecimal().Equals(itemSimulacaoTroca.Dose))
                 return true;
-            if (!ovTXT_Area.Text.ToDecimal().Value.Equals(itemSimulacaoTroca.Area))
+            if (!ovTXT_Area.Text.ToDecimal().Equals(itemSimulacaoTroca.Area))
                 return true;
-            if (!ovTXT_NumeroAplicacao.Text.ToInt().Value.Equals(itemSimulacaoTroca.NumeroAplicacao))
+            if (!ovTXT_NumeroAplicacao.Text.ToInt().Equals(itemSimulacaoTroca.NumeroAplicacao))
                 return true;
             if (!String.IsNullOrEmpty(ovTXT_QuantidadeCalculada.Text))
             {
                 if (!ovTXT_QuantidadeCalculada.Text.ToDecimal().Value.Equals(itemSimulacaoTroca.QuantidadeCalculada))
                     return true;
             }
-            if (!ovTXT_Quantidade.Text.ToDecimal().Value.Equals(itemSimulacaoTroca.Quantidade))
+            if (!ovTXT_Quantidade.Text.ToDecimal().Equals(itemSimulacaoTroca.Quantidade))
                 return true;
             if (!DCConfiguracoesMonetarias.ParseCurrency(ovTXT_Total.Text, configMonetariaSemPrefixo).Equals(itemSimulacaoTroca.Valor))
                 return true;
@@ -511,7 +511,7 @@ namespace com.pelnedex.crm.activities.simulacaotroca
         private bool ValidarQuantidadeItens()
         {
             long? IdProduto = produtoSelecionado.idProduto;
-            decimal? Quantidade = ovTXT_Quantidade.Text.ToDecimal().Value;
+            decimal? Quantidade = ovTXT_Quantidade.Text.ToDecimal();
             if (IdProduto != null)
             {
                 decimal Quantidademinima = campanhaTrocaDAO.GetQuantidadeMinimaItem(simulacaoTroca.IDCampanhaTroca, IdProduto.Value);
@@ -793,8 +793,8 @@ namespace com.pelnedex.crm.activities.simulacaotroca
         }
 
         /// <summary>
-        /// Copies the form into the item and creates it if it is new. Quantity and total must
-        /// parse, because .Value is called on them. Empty dose, area or number of applications
+        /// Copies the form into the item and creates it if it is new. The total must
+        /// parse, because .Value is called on it. Empty dose, area or number of applications
         /// become 0.
         /// </summary>
         private bool AssociaValoresCampos()
@@ -811,7 +811,7 @@ namespace com.pelnedex.crm.activities.simulacaotroca
             itemSimulacaoTroca.Area = ovTXT_Area.Text.ToDecimal().GetValueOrDefault();
             itemSimulacaoTroca.NumeroAplicacao = ovTXT_NumeroAplicacao.Text.ToInt().GetValueOrDefault();
             itemSimulacaoTroca.QuantidadeCalculada = ovTXT_QuantidadeCalculada.Text.ToDecimal();
-            itemSimulacaoTroca.Quantidade = ovTXT_Quantidade.Text.ToDecimal().Value;
+            itemSimulacaoTroca.Quantidade = ovTXT_Quantidade.Text.ToDecimal();
             decimal? valor = DCConfiguracoesMonetarias.ParseCurrency(ovTXT_Total.Text, configMonetariaSemPrefixo);
             itemSimulacaoTroca.Valor = valor.Value;
             return true;

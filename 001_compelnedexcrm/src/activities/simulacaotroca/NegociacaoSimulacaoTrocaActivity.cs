@@ -207,7 +207,11 @@ namespace com.pelnedex.crm.activities.simulacaotroca
             // down.
             vencAux.ValorPrazo = valorPrazo.Value / campanhaTroca.FatorConversao;
 
-            if (campanhaTroca.ArredondarUnidadeMedidaBase == true)
+            if (vencimentoSimulacaoTroca.ValorPrazo == 0)
+            {
+                vencimentoSimulacaoTroca.ValorUndBase = 0;
+            }
+            else if (campanhaTroca.ArredondarUnidadeMedidaBase == true)
             {
                 vencimentoSimulacaoTroca.ValorUndBase = Math.Ceiling((vencimentoSimulacaoTroca.Valor) / vencimentoSimulacaoTroca.ValorPrazo);
             }
@@ -361,16 +365,17 @@ namespace com.pelnedex.crm.activities.simulacaotroca
                             decimal? valorIten = (((decimal?)(itemvalorUnitarioProduto.GetValueOrDefault() / listaVencimentos.Count) * valorComPostergado) * (itemSimulacaoTroca.Quantidade ?? (itemSimulacaoTroca.QuantidadeCalculada ?? 0)));
 
                             // This mirrors the per-instalment sum in Salvar, so an item's
-                            // TotalBase matches what the instalments accumulate for it. Here there
-                            // is no zero check on ValorPrazo, so a zero ValorPrazo with prazos
-                            // enabled throws.
-                            totalCommodity += Math.Round(((decimal)valorIten / (habilitarPrazos == false ? campanhaTroca.ValorTroca : vencimento.ValorPrazo)), 6);
+                            // TotalBase matches what the instalments accumulate for it, with the
+                            // same zero check on ValorPrazo.
+                            if (vencimento.ValorPrazo != 0)
+                                totalCommodity += Math.Round(((decimal)valorIten / (habilitarPrazos == false ? campanhaTroca.ValorTroca : vencimento.ValorPrazo)), 6);
                         }
                         else
                         {
                             decimal? itemvalorUnitarioProduto = itemSimulacaoTroca.ValorUnitarioProduto;
                             decimal? valorIten = ((decimal?)(itemvalorUnitarioProduto.GetValueOrDefault() / listaVencimentos.Count) * (itemSimulacaoTroca.Quantidade ?? (itemSimulacaoTroca.QuantidadeCalculada ?? 0)));
-                            totalCommodity += Math.Round(((decimal)valorIten / (habilitarPrazos == false ? campanhaTroca.ValorTroca : vencimento.ValorPrazo)), 6);
+                            if (vencimento.ValorPrazo != 0)
+                                totalCommodity += Math.Round(((decimal)valorIten / (habilitarPrazos == false ? campanhaTroca.ValorTroca : vencimento.ValorPrazo)), 6);
                         }
 
                     }

@@ -774,12 +774,12 @@ namespace com.pelnedex.crm.activities.sincronizacao {
                                       var appPackageName = Start.currentActivity.PackageName;
                                       try
                                       {
-                                          StartActivity(new Intent(Intent.Action,
+                                          StartActivity(new Intent(Android.Content.Intent.ActionView,
                                                                     Android.Net.Uri.Parse("market://details?id=" + appPackageName)));
                                       }
                                       catch (Android.Content.ActivityNotFoundException)
                                       {
-                                          StartActivity(new Intent(Intent.Action,
+                                          StartActivity(new Intent(Android.Content.Intent.ActionView,
                                                                    Android.Net.Uri.Parse("https://play.google.com/store/apps/details?id="
                                                                       + appPackageName)));
                                       }

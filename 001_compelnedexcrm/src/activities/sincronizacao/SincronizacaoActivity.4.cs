@@ -108,7 +108,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
                         AtualizaProcessamentoNewSncy(new ItemSinc { descricao = TZ.TXT_PROCESSODESINCRONIZACAOFINALIZADO(), finalizado = true });
 
                         await VerificarScripts(appConfig.RootPath + Preferencias.LOGSFilename);
-                    })
+                    }).Unwrap()
                     ;
 
                 if(enviarBase == -1 && finalizadoOK) {

@@ -500,15 +500,16 @@ namespace com.pelnedex.crm.activities.sincronizacao
 
         /// <summary>
         /// A leftover backup of the new database is copied back and then deleted, so an interrupted
-        /// earlier download resumes from the backup. The paths are relative file names, not
-        /// combined with the database folder.
+        /// earlier download resumes from the backup. The paths are combined with the personal
+        /// folder that holds the database files.
         /// </summary>
         private async void VerificarBaseNewTemp()
         {
-            if (System.IO.File.Exists("databaseNewBackup.db"))
+            string pasta = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
+            if (System.IO.File.Exists(Path.Combine(pasta, "databaseNewBackup.db")))
             {
-                await DCUtils.CopiarArquivo("databaseNewBackup.db", "databaseNew.db");
-                System.IO.File.Delete("databaseNewBackup.db");
+                await DCUtils.CopiarArquivo(Path.Combine(pasta, "databaseNewBackup.db"), Path.Combine(pasta, "databaseNew.db"));
+                System.IO.File.Delete(Path.Combine(pasta, "databaseNewBackup.db"));
             }
         }
 

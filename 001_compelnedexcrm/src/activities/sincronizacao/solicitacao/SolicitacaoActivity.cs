@@ -229,6 +229,8 @@ namespace com.pelnedex.crm.activities.sincronizacao.solicitacao
                 // because both belong to the partner.
                 PreencheDadosDoContatoDoLocal(null);
                 PreencheDadosDoContatoParceiro(null);
+                local = null;
+                contato = null;
             }, async (nome) =>
             {
                 return await ParceiroRepository.Instance.FindParceirosDoUsuarioSuperiorAsync(nome: nome, limit: 200);
@@ -237,6 +239,8 @@ namespace com.pelnedex.crm.activities.sincronizacao.solicitacao
                 // The on-screen fields are cleared first, then the partner itself is cleared.
                 PreencheDadosDoContatoDoLocal(null);
                 PreencheDadosDoContatoParceiro(null);
+                local = null;
+                contato = null;
                 parceiro = null;
             });           
         }

@@ -171,8 +171,8 @@ namespace com.pelnedex.crm.activities.sincronizacao.solicitacao
 
         #region Preenche Tela
         /// <summary>
-        /// New lines (-1) skip loading. If the stored record is missing, solicitacaoProduto becomes
-        /// null and later saves or deletes will dereference it.
+        /// New lines (-1) skip loading. If the stored record is missing, a message is shown and the
+        /// screen closes.
         /// </summary>
         private async Task PreencheTela()
         {
@@ -183,6 +183,7 @@ namespace com.pelnedex.crm.activities.sincronizacao.solicitacao
                 if (solicitacaoProduto == null)
                 {
                     DCUtils.MostraMensagem(GetString(Resource.String.msg_registro_nao_encontrado));
+                    Finish();
                     return;
                 }
 
@@ -256,15 +257,15 @@ namespace com.pelnedex.crm.activities.sincronizacao.solicitacao
             await abreSeletorPopupLimitadoAsync(GetString(Resource.String.label_produto), listSeletorProduto, (View)sender, async (s1, e1) =>
             {
                 Java.Lang.Object objeto = e1.Parent.GetItemAtPosition(e1.Position);
-                produto = ObjectTypeHelper.Cast<Produto>(objeto);
-                // A product may appear only once per request. The duplicate is rejected after
-                // produto has been reassigned, so produto holds the rejected item while the field
-                // still shows the earlier text.
-                if (await SolicitacaoProdutoRepository.Instance.GetProdutoSolicitacaoAsync(RegraSolicitacao.solicitacao.IDSolicitacao, produto.idProduto) != null)
+                var selecionado = ObjectTypeHelper.Cast<Produto>(objeto);
+                // A product may appear only once per request. A duplicate is rejected before
+                // produto is reassigned, so produto keeps the earlier choice.
+                if (await SolicitacaoProdutoRepository.Instance.GetProdutoSolicitacaoAsync(RegraSolicitacao.solicitacao.IDSolicitacao, selecionado.idProduto) != null)
                 {
                     DCUtils.MostraMensagem(GetString(Resource.String.msg_erro_produto_indisponivel2));
                     return;
                 }
+                produto = selecionado;
                 ((TextView)sender).Text = produto.ToString();
                 ovTXT_Embagem.Text = produto.Embalagem;
             }, async (nome) =>

@@ -127,7 +127,7 @@ namespace com.pelnedex.crm.activities.sincronizacao.solicitacao
                     {
                         this.abreConfirmacao(Resource.String.confirmacao_atencao, Resource.String.msg_deletar, (s1, e1) =>
                         {
-                            if (SolicitacaoSeguidorRepository.Instance.Remover(solicitacaoSeguidor.IDSolicitacaoSeguidor))
+                            if (solicitacaoSeguidor is null || SolicitacaoSeguidorRepository.Instance.Remover(solicitacaoSeguidor.IDSolicitacaoSeguidor))
                             {
                                 Finish();
                             }

@@ -12,6 +12,7 @@ using com.pelnedex.crm.utils.componentes;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 using Android.Views;
 using Android.Content;
 using CRM.DAO;
@@ -154,14 +155,14 @@ namespace com.pelnedex.crm.activities.solicitacaovisita
 
 
             // Each request date is rebuilt as its first ten characters plus the configured
-            // start-of-work time. The first ten characters hold the whole date only when the
-            // current culture prints the date that way, for example dd/MM/yyyy. A date of
-            // 05/03/2024 with a start time of 08:00 becomes 05/03/2024 08:00.
+            // start-of-work time. The date is printed as yyyy-MM-dd whatever the current culture,
+            // so the first ten characters always hold the whole date. A date of
+            // 2024-03-05 with a start time of 08:00 becomes 2024-03-05 08:00.
             foreach (SolicitacaoDeVisita obj in ListaVisita)
             {
-                var data = obj.DataSolicitacao.ToString();
+                var data = string.Format(CultureInfo.InvariantCulture, "{0:yyyy-MM-dd}", obj.DataSolicitacao);
                 data = data.Substring(0, 10);
-                obj.DataSolicitacao = Convert.ToDateTime(data + " " + horarioInicioTrabalho);
+                obj.DataSolicitacao = Convert.ToDateTime(data + " " + horarioInicioTrabalho, CultureInfo.InvariantCulture);
             }
 
             // A new adapter is built on every reload. The SolicitacoesDeVisitaSelecionados list is
@@ -458,8 +459,8 @@ namespace com.pelnedex.crm.activities.solicitacaovisita
 
         /// <summary>
         /// Toggles the row's check box and mirrors its state in SolicitacoesDeVisitaSelecionados.
-        /// The membership test matches by id, but Remove uses the list's own equality, so an object
-        /// from a reload may fail to be removed.
+        /// The membership test and the removal both match by id, so an object from a reload is
+        /// removed as well.
         /// </summary>
         public void OnItemClick(AdapterView parent, View view, int position, long id)
         {
@@ -472,7 +473,7 @@ namespace com.pelnedex.crm.activities.solicitacaovisita
 
             if ((check.Checked == false) && (SolicitacoesDeVisitaSelecionados.Where(s => s.IDSolicitacaoDeVisita == solicitacaoDeVisita.IDSolicitacaoDeVisita).Count() > 0))
             {
-                SolicitacoesDeVisitaSelecionados.Remove(solicitacaoDeVisita);
+                SolicitacoesDeVisitaSelecionados.RemoveAll(s => s.IDSolicitacaoDeVisita == solicitacaoDeVisita.IDSolicitacaoDeVisita);
             }
             else
             {

@@ -210,7 +210,7 @@ namespace com.pelnedex.crm.activities.viagem
                 despesaViagem.listRateioDespesaViagem = listRateioDespesaViagem;
             }
 
-            if(listRateioDespesaViagem != null || listRateioDespesaViagem.Count != 0)
+            if(listRateioDespesaViagem != null)
             {
                 this.valorRateioPendente = ValorRateioPendente(listRateioDespesaViagem);
                 // Percentage of the total still unallocated, e.g. 25.00 pending of 100.00 gives

@@ -261,7 +261,7 @@ namespace com.pelnedex.crm.activities.viagem
                             imagemEmBytes = await ImageUtils.ProcessaTratamentoImagemAsync(imagemEmBytes, grauDeRotacaoImagem, true);
                             // A null result from processing stops the save before anything is
                             // written.
-                            if (imagemEmBytes == null) return;
+                            if (imagemEmBytes == null) { salvando = false; return; }
 
                             despesaAnexo = despesaAnexo ?? new DespesaAnexo();
                             despesaAnexo.idDespesaAnexo = IDDespesaAnexo.Value;
@@ -276,13 +276,13 @@ namespace com.pelnedex.crm.activities.viagem
 
                             var (sucesso, msg) = RegraDespesaAnexo.SalvarOuAtualizar(despesaAnexo, false);
                             DCUtils.MostraMensagem(string.Empty, msg);
-                            if (!sucesso) return;
+                            if (!sucesso) { salvando = false; return; }
                         }
                     }
                     else
                     {
                         imagemEmBytes = await ImageUtils.ProcessaTratamentoImagemAsync(imagemEmBytes, grauDeRotacaoImagem, true);
-                        if (imagemEmBytes == null) return;
+                        if (imagemEmBytes == null) { salvando = false; return; }
 
                         despesaAnexo = despesaAnexo ?? new DespesaAnexo();
                         despesaAnexo.idDespesaViagem = IDDespesaViagem;
@@ -296,7 +296,7 @@ namespace com.pelnedex.crm.activities.viagem
 
                         var (sucesso, msg) = RegraDespesaAnexo.SalvarOuAtualizar(despesaAnexo, false);
                         DCUtils.MostraMensagem(string.Empty, msg);
-                        if (!sucesso) return;
+                        if (!sucesso) { salvando = false; return; }
                     }
                     salvando = false;
                 }
@@ -387,7 +387,7 @@ namespace com.pelnedex.crm.activities.viagem
                 // The degree counter is what is passed to image processing on save. The displayed
                 // bitmap is rotated independently of it.
                 if (grauDeRotacaoImagem == 360)
-                    grauDeRotacaoImagem = 90;
+                    grauDeRotacaoImagem = 0;
 
                 grauDeRotacaoImagem += 90;
                 // Each tap rotates the displayed bitmap by 90 degrees. The cast assumes the view

@@ -437,8 +437,14 @@ namespace com.pelnedex.crm.activities.viagem
                   {
                       // The picked row is read back as the Parceiro built for the list, so only
                       // ID, description and name are filled.
+                      var idParceiroAnterior = parceiroSelecionado?.idParceiro;
                       parceiroSelecionado = ((AdapterView)s1).GetItemAtPosition(e1.Position).Cast<Parceiro>();
                       ovTXT_Parceiro.Text = parceiroSelecionado.nome;
+                      if (idParceiroAnterior != parceiroSelecionado.idParceiro)
+                      {
+                          servicoSelecionado = null;
+                          ovTXT_Servico.Text = string.Empty;
+                      }
                   }, () => { return DBNull.Value; }, null, (object s1, DialogClickEventArgs e1) =>
                   {
                       // Cancelling the picker clears the selection, so the service picker will

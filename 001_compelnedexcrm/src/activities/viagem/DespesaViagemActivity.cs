@@ -631,7 +631,7 @@ namespace com.pelnedex.crm.activities.viagem
                 this.LIN_Fornecedor.Visibility = ViewStates.Visible;
                 this.LIN_SeletorFornecedor.Visibility = this.ovCMB_Fornecedor.Visibility = ViewStates.Gone;
                 this.ovTXT_Fornecedor.Text = string.Empty;
-                this.ovCMB_Fornecedor.attr_isRequired = true;
+                this.ovCMB_Fornecedor.attr_isRequired = false;
                 if (ViagemFornecedorObrigatorio)
                 {
                     this.ovTXT_Fornecedor.attr_isRequired = true;
@@ -732,11 +732,11 @@ namespace com.pelnedex.crm.activities.viagem
 
                 case EnumModoCalculo.TOTAL:       //Valor Total
 
-                    if (IsNumberMaiorQueZero(quantidade) && IsNumberMaiorQueZero(valorTotal))
+                    if (IsNumberMaiorQueZero(quantidade) && IsNumberMaiorQueZero(valorTotal) && IsNumberMaiorQueZero(valorCambio))
                     {
                         // Total-to-unit divides by quantity and exchange rate in that order, e.g.
                         // total 120, quantity 3, rate 2 gives unit 20; both divisors are checked
-                        // above zero or defaulted to 1, so no division by zero here.
+                        // above zero, so no division by zero here.
                         valorUnitario = valorTotal / quantidade / valorCambio;
                     }
                     else if (!IsNumberMaiorQueZero(quantidade) && IsNumberMaiorQueZero(valorTotal) && IsNumberMaiorQueZero(valorUnitario))
@@ -1151,6 +1151,7 @@ namespace com.pelnedex.crm.activities.viagem
                 if (this.ValorAlterado)
                 {
                     this.ValorAlterado = false;
+                    despesaViagem.valor = DCConfiguracoesMonetarias.ParseCurrency(this.ovTXT_ValorTotal.Text, this.configMonetariaSemPrefixo);
                     ViagemRepository.Instance.GetListLeiDoBemPorDespesaViagem(despesaViagem.idDespesaViagem).ForEach(l =>
                     {
                         // Percent is divided by 100 before multiplying, so a percentage of 25

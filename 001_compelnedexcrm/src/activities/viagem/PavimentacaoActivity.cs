@@ -120,12 +120,11 @@ namespace com.pelnedex.crm.activities.viagem
                     if (tp.kmParcial == 0)
                     {
                         tp.kmParcial = KmTotal - somaKmParcial;
-                        // A negative remainder is clamped to 0 for the kilometres but not for the
-                        // cost below, which still uses KmTotal minus the sum. For example, 100 km
-                        // total with 120 already entered gives 0 km but a cost of -20 times the
-                        // rate.
+                        // A negative remainder is clamped to 0 for the kilometres, and the cost
+                        // below uses the clamped kilometres. For example, 100 km total with 120
+                        // already entered gives 0 km and a cost of 0.
                         if (tp.kmParcial < 0) tp.kmParcial = 0;
-                        tp.kmTotal = (KmTotal - somaKmParcial) * Convert.ToDecimal(tp.valorParcial);
+                        tp.kmTotal = tp.kmParcial * Convert.ToDecimal(tp.valorParcial);
                     }
                 }
             }

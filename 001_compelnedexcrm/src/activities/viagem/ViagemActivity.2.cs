@@ -191,7 +191,7 @@ namespace com.pelnedex.crm.activities.viagem
 
                 DatePickerDialog dateDialog = new DatePickerDialog(this, (s1, e1) =>
                 {
-                    ((TextView)sender).Text = string.Format("{0}/{1}/{2}", e1.Date.Day.ToString("00"), (e1.Date.Month + 1).ToString("00"), e1.Date.Year.ToString("0000"));
+                    ((TextView)sender).Text = string.Format("{0}/{1}/{2}", e1.Date.Day.ToString("00"), e1.Date.Month.ToString("00"), e1.Date.Year.ToString("0000"));
 
                     ovTXT_DataSaida.attr_viewValue = DateTime.Parse(e1.Date.ToString());
                     ovTXT_DataStatusGPS.attr_viewValue = DateTime.Parse(e1.Date.ToString());

@@ -50,13 +50,14 @@ namespace com.pelnedex.crm.activities.viagem
 
                 // Must run before the awaiting-approval flags are computed, because those read
                 // validouDespesa and validouAnexo set here.
-                validaDespesasEAnexos(RegraViagem.viagem);
+                if (RegraViagem.viagem != null)
+                    validaDespesasEAnexos(RegraViagem.viagem);
 
                 // A trip counts as awaiting approval only once it has an arrival date and either
                 // an arrival km or no vehicle (idVeiculo null or 0), is not deleted, approved,
                 // answered or justified.
                 bool viagem_aguardando_aprovacao = (RegraViagem.viagem != null && RegraViagem.viagem.excluido == false && !RegraViagem.viagem.aprovada && RegraViagem.viagem.idJustificativa == null && !RegraViagem.viagem.Respondido && RegraViagem.viagem.dataChegada != null && (RegraViagem.viagem.kmChegada != null || (RegraViagem.viagem.idVeiculo ?? 0) == 0));
-                bool ExisteDespesaAnexoValidacao = RegraViagem.viagem.validouDespesa && RegraViagem.viagem.validouAnexo;
+                bool ExisteDespesaAnexoValidacao = RegraViagem.viagem != null && RegraViagem.viagem.validouDespesa && RegraViagem.viagem.validouAnexo;
                 // The stored flag also requires both expense and attachment checks to pass, so a
                 // finished trip with pending expenses or attachments stays editable and shows the
                 // message below instead of being locked.
@@ -64,7 +65,7 @@ namespace com.pelnedex.crm.activities.viagem
                 
                 // Only one message is shown: missing expenses take priority over missing
                 // attachments.
-                if ((!RegraViagem.viagem.aprovada) && viagem_aguardando_aprovacao && !ExisteDespesaAnexoValidacao)
+                if (viagem_aguardando_aprovacao && (!RegraViagem.viagem.aprovada) && !ExisteDespesaAnexoValidacao)
                 {
                     if (!RegraViagem.viagem.validouDespesa)
                     {
@@ -76,11 +77,11 @@ namespace com.pelnedex.crm.activities.viagem
                     }
                 }
 
-                if (RegraViagem.viagem.idViagemRequisicao != null)
+                if (RegraViagem.viagem != null && RegraViagem.viagem.idViagemRequisicao != null)
                 {
                     viagemRequisicao = viagemDAO.findViagem(RegraViagem.viagem.idViagemRequisicao.Value);
 
-                    if (viagemRequisicao.valor.HasValue)
+                    if (viagemRequisicao != null && viagemRequisicao.valor.HasValue)
                     {
                         var nfi = DCConfiguracoesMonetarias.GetNumberFormatter(true, DCConfiguracoesMonetarias.GetMoedaPadrao(EnumMoedaPadrao.EUROPEIA), TipoMonetario.SEM_SIMBOLO);
 
@@ -94,7 +95,7 @@ namespace com.pelnedex.crm.activities.viagem
 
                     // Uses ToString rather than Descricao_Apresentacao directly, so the text shown
                     // depends on how the request object renders itself.
-                    TXT_Requisicao.Text = viagemRequisicao.ToString();
+                    TXT_Requisicao.Text = viagemRequisicao != null ? viagemRequisicao.ToString() : string.Empty;
                 }
 
                 if (RegraViagem.viagem != null)
@@ -106,9 +107,9 @@ namespace com.pelnedex.crm.activities.viagem
                     
                     idTipoViagemAtual = RegraViagem.viagem.idTipoViagem;
                     veiculo = new Veiculo();
-                    // idVeiculo is read with .Value, so a loaded trip is expected to carry a
-                    // vehicle id, which may be 0 for trips without a vehicle.
-                    veiculo.idVeiculo = RegraViagem.viagem.idVeiculo.Value;
+                    // A null idVeiculo is read as 0, the value used for trips without a
+                    // vehicle.
+                    veiculo.idVeiculo = RegraViagem.viagem.idVeiculo ?? 0;
                     veiculo.placa = RegraViagem.viagem.veiculo_placa;
                     veiculo.descricao = RegraViagem.viagem.veiculo_placa;
 

@@ -67,7 +67,7 @@ namespace com.pelnedex.crm.activities.viagem
                 !ovTXT_KmSaida.Text.ToDecimal().Equals(RegraViagem.viagem.kmSaida) ||
                 !ovTXT_KmChegada.Text.ToDecimal().Equals(RegraViagem.viagem.kmChegada) ||
                 !(ovTXT_Observacao.Text.Trim().Equals(RegraViagem.viagem.observacao ?? string.Empty)) ||
-                !(veiculo.idVeiculo.Equals(RegraViagem.viagem.idVeiculo)) ||
+                !((veiculo?.idVeiculo).Equals(RegraViagem.viagem.idVeiculo)) ||
                 !(ovTXT_Origem.Text.Trim().Equals(RegraViagem.viagem.origem ?? string.Empty)) ||
                 !(ovTXT_Destino.Text.Trim().Equals(RegraViagem.viagem.destino ?? string.Empty)) ||
                 !(ovTXT_KmTotal.Text.ToDecimal().Equals(RegraViagem.viagem.kmTotal)))

@@ -381,7 +381,7 @@ namespace com.pelnedex.crm.activities.viagem {
             } else {
                 // If expense checks fail on an editable trip, the screen stays open; read-only
                 // trips close anyway.
-                if (!RegraViagem.viagem.permitirAlteracao || !permitirAlteracaoViagem) {
+                if (RegraViagem.viagem?.permitirAlteracao == false || !permitirAlteracaoViagem) {
                     RegraViagem.LimparMemoria();
                     base.OnBackPressed();
                     base.SetResult(Android.App.Result.Canceled);

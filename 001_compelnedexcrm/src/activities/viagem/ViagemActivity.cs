@@ -161,8 +161,8 @@ namespace com.pelnedex.crm.activities.viagem
 
             if (RegraViagem.viagem != null && !RegraViagem.viagem.requisicao)
             {
-                // At this point tipoViagem has not been assigned yet in OnCreate, so this branch
-                // depends on the field holding a value before initPage runs.
+                // tipoViagem is resolved here from the loaded trip, before initPage runs.
+                tipoViagem = viagemDAO.findTipoViagem().FirstOrDefault(w => w.idTipoViagem == RegraViagem.viagem.idTipoViagem);
                 if (tipoViagem != null && tipoViagem.requerPreAprovacao)
                 {
                     LIN_RequisicaoAssociada.Visibility = ViewStates.Visible;

@@ -298,9 +298,9 @@ namespace com.pelnedex.crm.activities.vistoria
                             this.listVariedadeSelecionada = await this.VariedadeBO.GetVariedadesPorPlantioAsync((this.TalhaoFisicoSelecionado == null ? -1 : this.TalhaoFisicoSelecionado.idtalhaofisico), this.safraSelecionado.idSafra, this.propriedadeSelecionado.idVinculoImobiliario);
                         }
                     }
-                    // A single candidate is selected automatically. With zero or several, the user
-                    // has to choose.
-                    this.VariedadeSelecionada = this.listVariedadeSelecionada != null && this.listVariedadeSelecionada.Count() == 1 ? this.listVariedadeSelecionada[0] : null;
+                    // When the planting gave no variety, a single candidate is selected automatically.
+                    // With zero or several, the user has to choose.
+                    this.VariedadeSelecionada = this.VariedadeSelecionada ?? (this.listVariedadeSelecionada != null && this.listVariedadeSelecionada.Count() == 1 ? this.listVariedadeSelecionada[0] : null);
 
                     ovTXT_Safra.Text = safraSelecionado?.descricao;
                     // propriedadeSelecionado and its areaCultivavel are dereferenced without a
@@ -1934,7 +1934,7 @@ namespace com.pelnedex.crm.activities.vistoria
                 var areaAdicionar = ovTXT_AreaPlantio.Text.ToDecimal();
                 if (this.AreaVistoriaSalva == null || areaAdicionar.GetValueOrDefault() != this.AreaVistoriaSalva)
                 {
-                    var areaDisponivel = PropriedadeVista == null ? null : RegraVistoria.GetAreaDisponivel(RegraAtendimento.atendimento.idParceiro, PropriedadeVista.idPropriedade);
+                    var areaDisponivel = PropriedadeVista == null ? null : RegraVistoria.GetAreaDisponivel(IDFluxoDeAtividadeAcompanhamento != -1 ? IDParceiro.Value : RegraAtendimento.atendimento.idParceiro, PropriedadeVista.idPropriedade);
                     _VALIDAAREA = true;
                     // The saved area is added back because this inspection's own area was already
                     // taken from what is available. Without it, editing an existing inspection
@@ -1976,17 +1976,17 @@ namespace com.pelnedex.crm.activities.vistoria
             // not parse, the product is null and Convert.ToDecimal turns it into 0.
             decimal? producao = ovTXT_ProdutividadeDoProdutor.Text.ToDecimal().GetValueOrDefault(this.vistoria?.produtividadeDoProdutor ?? 0) * ovTXT_AreaPlantio.Text.ToDecimal();
             ovTXT_Producao.Text = Convert.ToDecimal(producao).ToMetros();
-            // The forecast-yield field is filled with the same production figure, not with
-            // result.ProdutividadeTotal. That rules value is written only to the inspection object
-            // below.
-            ovTXT_ProdutividadePrevista.Text = Convert.ToDecimal(producao).ToMetros();
+            // The forecast-yield field is filled with result.ProdutividadeCalculada, the per-area
+            // yield the rules multiply by the area for their total; the same value is written to
+            // the inspection object below.
+            ovTXT_ProdutividadePrevista.Text = Convert.ToDecimal(result.ProdutividadeCalculada).ToMetros();
 
             // Only an inspection object whose id is not -1 has its production and forecast kept in
             // step here.
             if (this.vistoria != null && this.vistoria.idVistoria != -1)
             {
                 this.vistoria.producao = producao.Value;
-                this.vistoria.produtividadePrevista = result.ProdutividadeTotal;
+                this.vistoria.produtividadePrevista = result.ProdutividadeCalculada.GetValueOrDefault();
             }
 
             PlantioColheita p = RegraVistoria.GetDataInicioTerminoVistoria(PropriedadeVista?.idVinculoImobiliario ?? -1, this.safraSelecionado?.idSafra ?? -1, this.VariedadeSelecionada?.IDVariedade, this.TalhaoFisicoSelecionado?.idtalhaofisico);

@@ -172,9 +172,7 @@ namespace com.pelnedex.crm.activities.vistoria
                 return;
 
             file = null;
-            // Marked as changed before the user picks anything, so cancelling the picker still
-            // counts as a picture change when saving.
-            alterouBitmap = true;
+            // Marked as changed only in OnActivityResult, once a picture is picked or captured.
             abreSeletorPopupImagem(GetString(Resource.String.popup_imagens), (s1, e1) =>
             {
                 DroidUtils.SelecionarImagem();
@@ -242,6 +240,7 @@ namespace com.pelnedex.crm.activities.vistoria
                 #region salvar
                 // The salvando flag stops a second tap from starting a parallel save while one is
                 // still running.
+                bool falhou = false;
                 if (!salvando)
                     await DroidUtils.ExecuteTask(async () =>
                     {
@@ -282,9 +281,9 @@ namespace com.pelnedex.crm.activities.vistoria
                                     if (!resultTamanho.Item1)
                                     {
                                         DCUtils.MostraMensagem(String.Empty, String.Format(GetString(Resource.String.aviso_imagem_limite_tamanho), resultTamanho.Item2));
-                                        // Returning here leaves salvando unchanged inside the
-                                        // task, and the code after the await still resets it and
-                                        // closes the screen without saving.
+                                        // Returning here marks the save as failed, so the code
+                                        // after the await resets salvando and keeps the screen open.
+                                        falhou = true;
                                         return;
                                     }
                                 }
@@ -306,7 +305,10 @@ namespace com.pelnedex.crm.activities.vistoria
                                 var result = RegraVistoriaImagem.SalvarOuAtualizar(ocorrenciaVistoriaImagem);
                                 DCUtils.MostraMensagem(String.Empty, result.Item2);
                                 if (!result.Item1)
+                                {
+                                    falhou = true;
                                     return;
+                                }
                             }
                         }
                         else
@@ -326,6 +328,7 @@ namespace com.pelnedex.crm.activities.vistoria
                             if (!resultTamanho.Item1)
                             {
                                 DCUtils.MostraMensagem(String.Empty, String.Format(GetString(Resource.String.aviso_imagem_limite_tamanho), resultTamanho.Item2));
+                                falhou = true;
                                 return;
                             }
                             ocorrenciaVistoriaImagem = ocorrenciaVistoriaImagem ?? new OcorrenciaVistoriaImagem();
@@ -339,13 +342,18 @@ namespace com.pelnedex.crm.activities.vistoria
                             var result = RegraVistoriaImagem.SalvarOuAtualizar(ocorrenciaVistoriaImagem);
                             DCUtils.MostraMensagem(String.Empty, result.Item2);
                             if (!result.Item1)
+                            {
+                                falhou = true;
                                 return;
+                            }
                         }
                         #endregion
                     });
-                // This runs after every return inside the task, so the screen closes after a
-                // failed save as well as a successful one.
+                // This runs after every return inside the task; the screen stays open after a
+                // failed save and closes otherwise.
                 salvando = false;
+                if (falhou)
+                    return;
                 //Finaliza a Activity
                 this.Finish();
             }

@@ -16,6 +16,7 @@ namespace com.pelnedex.crm.adapters
     public class CadastrosComplementaresListViewAdapter : ArrayAdapter<SituacaoCadastralParceiroActivity.SituacaoCadastralComplementarItemController>
     {
         Activity context;
+        Android.Content.Res.ColorStateList corPadrao;
         public List<SituacaoCadastralParceiroActivity.SituacaoCadastralComplementarItemController> items { get; set; }
 
         public CadastrosComplementaresListViewAdapter(Activity context, List<SituacaoCadastralParceiroActivity.SituacaoCadastralComplementarItemController> list)
@@ -53,13 +54,18 @@ namespace com.pelnedex.crm.adapters
             var item = items[position];
 
             var titulo = view.FindViewById<TextView>(Resource.Id.TextTitle);
+            if (corPadrao == null && convertView == null)
+                corPadrao = titulo.TextColors;
             // Produces, for example, "Obras (3)" from a description and a count of 3.
             titulo.Text = string.Format("{0} ({1})", item.Descricao, item.Quantidade);
-            // Red is set but never reset, so a recycled row that was once red stays red for a
-            // later row with PintarDeVermelho false.
+            // Red is set when flagged; otherwise the layout's own colour is restored for recycled rows.
             if (item.PintarDeVermelho)
             {
                 titulo.SetTextColor(Color.Red);
+            }
+            else if (corPadrao != null)
+            {
+                titulo.SetTextColor(corPadrao);
             }
 
             return view;

@@ -167,7 +167,7 @@ namespace com.pelnedex.crm.adapters
             {
                 ovLBL_Nome.Text = item.ParceiroSocio.nome;
                 ovLBL_Cargo.Text = string.IsNullOrEmpty(item.ParceiroSocio.cargo) ? "N/D" : item.ParceiroSocio.cargo;
-                ovLBL_CPF.Text = string.IsNullOrEmpty(item.Filho?.cpf) ? "N/D" : item.Filho.cpf;
+                ovLBL_CPF.Text = string.IsNullOrEmpty(item.ParceiroSocio.cpfCnpj) ? "N/D" : item.ParceiroSocio.cpfCnpj;
                 ovLBL_DataEntrada.Text = item.ParceiroSocio.dataEntrada.ToString("dd/MM/yyyy");
                 // The share is printed as its plain ToString plus a percent sign, so 12.5 shows as
                 // "12.5%" in the current culture's number format.

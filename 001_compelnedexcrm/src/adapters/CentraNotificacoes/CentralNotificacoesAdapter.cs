@@ -65,9 +65,8 @@ namespace com.pelnedex.crm.adapters.CentraNotificacoes
 
 		public override Java.Lang.Object GetGroup(int groupPosition)
 		{
-		   // This returns the item one past the group position, so the last group has no item at
-		   // this index.
-		   return new JavaObject<Notificacao>(itens.ElementAt(groupPosition + 1));
+		   // This returns the item at the group position.
+		   return new JavaObject<Notificacao>(itens.ElementAt(groupPosition));
         }
 
         public override long GetGroupId(int groupPosition)

@@ -39,8 +39,8 @@ namespace com.pelnedex.crm.adapters.ExecucaoDeServicos
             return position;
         }
         /// <summary>
-        /// The bitmap is set only when a new row is inflated; a recycled view keeps the image it
-        /// was first given, so this relies on rows not being reused for other positions.
+        /// The bitmap is set on every call, so a recycled view always shows the image of the
+        /// position it is being used for.
         /// </summary>
         public override View GetView(int position, View convertView, ViewGroup parent)
         {
@@ -48,20 +48,24 @@ namespace com.pelnedex.crm.adapters.ExecucaoDeServicos
             if (convertView == null)
             {
                 convertView = context.LayoutInflater.Inflate(Resource.Layout.ExecucaoDeServicosImagensDoServicoListItemLayput, null);
-
-                ImageView ovIV_Imagem = convertView.FindViewById<ImageView>(Resource.Id.ovIV_Imagem);
-
-                byte[] data = item.Imagem;
-
-                // Items with no image data get an empty ImageView.
-                if (data != null)
-                {
-                    // Decodes and scales the stored bytes down to 90 by 120 before showing them.
-                    Bitmap image = DroidUtils.LoadAndResizeBitmap(data, 90, 120);
-                    ovIV_Imagem.SetImageBitmap(image);
-                }
-
             }
+
+            ImageView ovIV_Imagem = convertView.FindViewById<ImageView>(Resource.Id.ovIV_Imagem);
+
+            byte[] data = item.Imagem;
+
+            // Items with no image data get an empty ImageView.
+            if (data != null)
+            {
+                // Decodes and scales the stored bytes down to 90 by 120 before showing them.
+                Bitmap image = DroidUtils.LoadAndResizeBitmap(data, 90, 120);
+                ovIV_Imagem.SetImageBitmap(image);
+            }
+            else
+            {
+                ovIV_Imagem.SetImageBitmap(null);
+            }
+
             return convertView;
         }
 

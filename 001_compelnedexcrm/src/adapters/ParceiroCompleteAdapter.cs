@@ -115,10 +115,11 @@ namespace com.pelnedex.crm.adapters
                     {
                         var autocomplete = results.Values.ToArray().Select(r => r.Cast<Parceiro>()).ToList();
 
-                        // itens is replaced first, so GetView indexes the new results; AddAll then
-                        // also appends them to the base adapter's list.
+                        // itens is replaced first, so GetView indexes the new results; the base
+                        // adapter's list is then cleared and refilled with the same results.
                         _adapter.itens = autocomplete;
 
+                        _adapter.Clear();
                         _adapter.AddAll(autocomplete);
                         _adapter.NotifyDataSetChanged();
                     }

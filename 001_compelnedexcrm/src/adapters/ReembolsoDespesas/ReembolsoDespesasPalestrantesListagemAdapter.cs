@@ -90,11 +90,9 @@ namespace com.pelnedex.crm.adapters.ReembolsoDespesas
             holder.ovTXT_Palestrante.Text = item.Descricao;
 
             // The text is written back to the item only when focus changes, so a name typed
-            // without leaving the field is not stored. The handler is added on every bind, so
-            // recycled rows gain extra handlers.
-            holder.ovTXT_Palestrante.FocusChange += (sender, e) => { 
-                item.Descricao = ((CustomFormRoundedEditText)sender).Text;
-            };
+            // without leaving the field is not stored. The listener is replaced on every bind, so
+            // it writes only to the item bound now.
+            holder.ovTXT_Palestrante.OnFocusChangeListener = new PalestranteFocusListener(item);
 
             // In view-only mode the name is locked, the delete button is hidden and the name field
             // takes the freed width.
@@ -115,6 +113,21 @@ namespace com.pelnedex.crm.adapters.ReembolsoDespesas
 
             return convertView;
 
+        }
+
+        private class PalestranteFocusListener : Java.Lang.Object, View.IOnFocusChangeListener
+        {
+            private SolicitacaoReembolsoPalestrantes palestrante;
+
+            public PalestranteFocusListener(SolicitacaoReembolsoPalestrantes palestrante)
+            {
+                this.palestrante = palestrante;
+            }
+
+            public void OnFocusChange(View v, bool hasFocus)
+            {
+                palestrante.Descricao = ((CustomFormRoundedEditText)v).Text;
+            }
         }
 
         /// <summary>

@@ -43,6 +43,8 @@ namespace com.pelnedex.crm.adapters.ReembolsoDespesas
         /// </summary>
         private EventListener listener;
 
+        private readonly Dictionary<View, EventHandler> produtoClickHandlers = new Dictionary<View, EventHandler>();
+
         public ReembolsoDespesasProdutosListagemAdapter(global::com.pelnedex.crm.com.pelnedex.crm.activities.reembolsoDespesas.ReembolsoDespesasProdutosListagemActivity context, List<SolicitacaoReembolsoProdutos> list, EventListener _listener) : base(context, Android.Resource.Layout.SimpleListItem1, (IList<SolicitacaoReembolsoProdutos>)list)
         {
             this.context = context;
@@ -93,9 +95,9 @@ namespace com.pelnedex.crm.adapters.ReembolsoDespesas
             holder.Card.Background = drawable;
 
             holder.ovTXT_produto.Text = item.ProdutoEntidade?.Descricao;
-            // The handler is added every time the row is bound; a recycled view keeps its earlier
-            // handlers, so one tap can run the lookup more than once.
-            holder.ovTXT_produto.Click += async (sender, e) => {
+            // The handler is replaced every time the row is bound, so a recycled view runs only
+            // the handler for the item it shows now.
+            EventHandler produtoClick = async (sender, e) => {
 
                 var produtosBO = new ProdutoBO(null, null, 0);
                 // Products are looked up for the request's user and the current branch, with an
@@ -120,6 +122,10 @@ namespace com.pelnedex.crm.adapters.ReembolsoDespesas
 
                 }, () => DBNull.Value, null, (s1, e1) => { ((EditText)sender).Text = null; item.ProdutoEntidade = null; item.IDProduto = 0; }, null, true, false);
             };
+            if (produtoClickHandlers.TryGetValue(holder.ovTXT_produto, out EventHandler produtoClickAnterior))
+                holder.ovTXT_produto.Click -= produtoClickAnterior;
+            produtoClickHandlers[holder.ovTXT_produto] = produtoClick;
+            holder.ovTXT_produto.Click += produtoClick;
 
             // In view-only mode the field is disabled, the delete button is hidden and the product
             // field takes the freed width.

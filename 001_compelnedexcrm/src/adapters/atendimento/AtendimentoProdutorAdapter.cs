@@ -255,7 +255,7 @@ namespace com.pelnedex.crm.adapters.atendimento
             }
             private void startTimer()
             {
-                // Fires every 400 ms until a tick finds the table still Visible and hides it. A
+                // Fires once after 400 ms and hides the table if it is still Visible. A
                 // new timer is made on each collapse.
                 timer = new System.Timers.Timer();
                 timer.Enabled = true;
@@ -265,6 +265,10 @@ namespace com.pelnedex.crm.adapters.atendimento
             }
             private void TimerElapsed(object sender, System.Timers.ElapsedEventArgs e)
             {
+                System.Timers.Timer elapsedTimer = (System.Timers.Timer)sender;
+                elapsedTimer.Stop();
+                elapsedTimer.Elapsed -= TimerElapsed;
+                elapsedTimer.Dispose();
                 // System.Timers raises Elapsed on a pool thread, so the view is changed on the UI
                 // thread.
                 activity.RunOnUiThread(() =>
@@ -274,7 +278,6 @@ namespace com.pelnedex.crm.adapters.atendimento
                     if (detalhe.Visibility == ViewStates.Visible)
                     {
                         detalhe.Visibility = ViewStates.Gone;
-                        timer.Stop();
                         detalhe.Clickable = true;
                     }
                 });

@@ -168,7 +168,7 @@ namespace com.pelnedex.crm.adapters.avaliacaodemaquinausada
                 // and the appraisal is not Ativa, or if the appraisal is Aguardando. In the
                 // example, Lead is always green, Orcamento is green unless the appraisal is Ativa,
                 // and Venda is green only while it is Aguardando.
-                bool isAtiva=item.ListEtapa.GetRange(0,etapaIndex).Contains(item.ListEtapa[i]) && item.Situacao != AvaliacaoMaquinaSituacao.Ativa || item.Situacao == AvaliacaoMaquinaSituacao.Aguardando || i == etapaIndex && item.Situacao != AvaliacaoMaquinaSituacao.Ativa || i<etapaIndex;
+                bool isAtiva=item.ListEtapa.GetRange(0,Math.Max(etapaIndex, 0)).Contains(item.ListEtapa[i]) && item.Situacao != AvaliacaoMaquinaSituacao.Ativa || item.Situacao == AvaliacaoMaquinaSituacao.Aguardando || i == etapaIndex && item.Situacao != AvaliacaoMaquinaSituacao.Ativa || i<etapaIndex;
                 switch(item.ListEtapa[i].Etapa)
                 {
                     case AvaliacaoMaquinaEtapa.Lead:

@@ -77,6 +77,10 @@ namespace com.pelnedex.crm.adapters.campodemonstrativo
                 // resolution, to keep list memory low.
                 ovIM_Imagem.SetImageBitmap(DroidUtils.LoadAndResizeBitmap(ImagemByte, 90, 120));
             }
+            else
+            {
+                ovIM_Imagem.SetImageBitmap(null);
+            }
 
             return convertView;
         }

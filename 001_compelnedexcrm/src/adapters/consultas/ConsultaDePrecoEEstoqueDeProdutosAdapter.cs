@@ -113,9 +113,10 @@ namespace com.pelnedex.crm.adapters.consultas
 
             btChassi.Text = FAUtil.GetCheatSheet("info-circle");
             btChassi.SetTypeface(Typefaces.get(context, "fonts/fontawesome-webfont.ttf"), Android.Graphics.TypefaceStyle.Normal);
-            // This subscribes again each time a row is bound, so a recycled row can hold several
-            // handlers; the PopUpAberto flag is what keeps a single tap from opening more than one
+            // The handler is removed before subscribing, so a recycled row holds only one
+            // handler; the PopUpAberto flag is what keeps a single tap from opening more than one
             // popup.
+            btChassi.Click -= OvBNT_InfoChassi_Click;
             btChassi.Click += OvBNT_InfoChassi_Click;
 
             TextView txtInfoValorDataAtualizacao = convertView.FindViewById<TextView>(Resource.Id.OvTXT_ValorDataAtualizacao);
@@ -136,6 +137,8 @@ namespace com.pelnedex.crm.adapters.consultas
             {
                 TableRowClasseProduto.Visibility = ViewStates.Gone;
                 txtInfoClasseProduto.Text = null;
+                TRowMarca.Visibility = ViewStates.Visible;
+                TRowLinha.Visibility = ViewStates.Visible;
                 txtInfoGrupo.Text = item.Grupo;
                 txtInfoMarca.Text = item.Marca;
                 txtInfoLinha.Text = item.Linha;

@@ -290,8 +290,10 @@ namespace com.pelnedex.crm.adapters.dashboard
                                         // The percentage is computed by parsing the numbers back
                                         // out of the two text views filled above. It depends on
                                         // both views existing and on their text converting to
-                                        // decimal. A planned value of zero would divide by zero.
-                                        porcentagem = (float)((100 * Convert.ToDecimal(viewHolder.ovTXT_AtendimentosRealizados.Text)) / Convert.ToDecimal(viewHolder.ovTXT_AtendimentosPlanejados.Text));
+                                        // decimal. A planned value of zero leaves the percentage at 0.
+                                        decimal planejados = Convert.ToDecimal(viewHolder.ovTXT_AtendimentosPlanejados.Text);
+                                        if (planejados != 0)
+                                            porcentagem = (float)((100 * Convert.ToDecimal(viewHolder.ovTXT_AtendimentosRealizados.Text)) / planejados);
                                         viewHolder.ovTXT_Porcentagem.Text = porcentagem.ToString("F2") + "%";
                                     }
                                     if (!KPisJaCarregadas.Where(x => x.Key == item.IDKPI).Any())
@@ -513,6 +515,8 @@ namespace com.pelnedex.crm.adapters.dashboard
                 else
                     ((DashboardTotalDeOportunidadesAtivasPorEtapaAdapter)ovLV_Funil.Adapter).Atualiza(itens);
 
+                if (!KPisJaCarregadas.Where(x => x.Key == item.IDKPI).Any())
+                    KPisJaCarregadas.Add(item.IDKPI, convertView);
                 return convertView;
             }
             catch (Exception e)
@@ -537,10 +541,8 @@ namespace com.pelnedex.crm.adapters.dashboard
                 // this card is built, a funnel change rebuilds using this item's title.
                 TotalDeOportunidadesAtivasPorEtapa = item;
 
-                // Same reuse rule as the funnel card. A view inflated for another card can arrive
-                // here, and then the lookups below may return null.
-                if (convertView == null)
-                    convertView = LayoutInflater.From(context).Inflate(Resource.Layout.item_parceiro_limite_credito, null, false);
+                // Unlike the funnel card, this card always inflates its own layout.
+                convertView = LayoutInflater.From(context).Inflate(Resource.Layout.item_parceiro_limite_credito, null, false);
 
                 TextView ovBT_BuscarLimiteCredito = convertView.FindViewById<TextView>(Resource.Id.ovBT_BuscarLimiteCredito);
                 ovBT_BuscarLimiteCredito.Text = FAUtil.GetCheatSheet("search") + " " + context.GetString(Resource.String.txt_pesquisar).ToUpper();
@@ -703,8 +705,11 @@ namespace com.pelnedex.crm.adapters.dashboard
             {
                 try
                 {
-                    txtTotalDisponivel.Text = "$ " + _totalDisponivel.ToNumero();
-                    txtTotalUtilizado.Text = "$ " + _totalUtilizado.ToNumero();
+                    context.RunOnUiThread(() =>
+                    {
+                        txtTotalDisponivel.Text = "$ " + _totalDisponivel.ToNumero();
+                        txtTotalUtilizado.Text = "$ " + _totalUtilizado.ToNumero();
+                    });
                     pb.SetProgress(_max, true);
                     _max -= 1;
                 }
@@ -786,10 +791,10 @@ namespace com.pelnedex.crm.adapters.dashboard
 
         void MontaKPIsOportunidade(out View convertView, ViewHolder viewHolder, DateTimeFormatInfo dtfi, KPI item, out decimal variacao, string Formato="QTDE")
         {
-            // Filters by month only, with no year, so records from the same month in any year are
-            // summed together. Here January's previous month is 12 of any year.
-            List<KPIOportunidade> listKPIOportunidadesMesAnterior = new KPIOportunidadeBO().GetByUsuario(item.Template).Where(x => NumeroMesPassado == x.DataRegistro.Month).ToList();
-            List<KPIOportunidade> listKPIOportunidadesMesAtual = new KPIOportunidadeBO().GetByUsuario(item.Template).Where(x => NumeroMesAtual == x.DataRegistro.Month).ToList();
+            // Filters by month and year. In January the previous month is December of the
+            // previous year.
+            List<KPIOportunidade> listKPIOportunidadesMesAnterior = new KPIOportunidadeBO().GetByUsuario(item.Template).Where(x => NumeroMesPassado == x.DataRegistro.Month && (NumeroMesAtual == 1 ? NumeroAnoPassado : NumeroAnoAtual) == x.DataRegistro.Year).ToList();
+            List<KPIOportunidade> listKPIOportunidadesMesAtual = new KPIOportunidadeBO().GetByUsuario(item.Template).Where(x => NumeroMesAtual == x.DataRegistro.Month && NumeroAnoAtual == x.DataRegistro.Year).ToList();
             decimal totalDeOportunidadesGanhasMesAnterior = listKPIOportunidadesMesAnterior.Sum(x => x.Dados_Oportunidades);
             decimal totalDeOportunidadesGanhasMesAtual = listKPIOportunidadesMesAtual.Sum(x => x.Dados_Oportunidades);
             variacao = totalDeOportunidadesGanhasMesAnterior == 0 ? (totalDeOportunidadesGanhasMesAtual == 0 ? 0 : 100) : ((totalDeOportunidadesGanhasMesAnterior - totalDeOportunidadesGanhasMesAtual) / totalDeOportunidadesGanhasMesAnterior) * -100;

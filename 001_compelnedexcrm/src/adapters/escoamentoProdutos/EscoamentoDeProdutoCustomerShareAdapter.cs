@@ -142,8 +142,8 @@ namespace com.pelnedex.crm.adapters.escoamentoProdutos
             }
             else
             {
-                // In the remaining modes, such as ValorTotal, only the quantity views are hidden
-                // and none of the value texts are filled in.
+                // In the remaining modes, such as ValorTotal, the quantity views are hidden
+                // and only the value texts are filled in.
                 holder.ovTXT_QuantidadeEscoada.Visibility = ViewStates.Gone;
                 holder.ovTXT_QuantidadePotencial.Visibility = ViewStates.Gone;
                 holder.ovTXT_CustomerShareQuantidade.Visibility = ViewStates.Gone;
@@ -151,6 +151,10 @@ namespace com.pelnedex.crm.adapters.escoamentoProdutos
                 holder.ovTXT_ValorQuantidadeEscoada.Visibility = ViewStates.Gone;
                 holder.ovTXT_ValorQuantidadePotencial.Visibility = ViewStates.Gone;
                 holder.ovTXT_ValorCustomerShareQuantidade.Visibility = ViewStates.Gone;
+
+                holder.ovTXT_ValorPotencial.Text = item.Potencial.GetValueOrDefault().ToString("N2");
+                holder.ovTXT_ValorPorcetagemCustomerShare.Text = item.CustomerShare.GetValueOrDefault().ToString("N2");
+                holder.ovTXT_ValorEscoado.Text = item.ValorEscoado.GetValueOrDefault().ToString("N2");
             }
 
             // The label's own text is the format string; once the {0} placeholder is filled on the

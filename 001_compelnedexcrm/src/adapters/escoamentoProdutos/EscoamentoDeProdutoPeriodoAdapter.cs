@@ -28,6 +28,18 @@ namespace com.pelnedex.crm.adapters.escoamentoProdutos
 
         private List<EscoamentoProdutoPeriodo> itens { get; set; }
 
+        private readonly Dictionary<View, EventHandler<View.FocusChangeEventArgs>> focusHandlers =
+            new Dictionary<View, EventHandler<View.FocusChangeEventArgs>>();
+
+        private void SetFocusHandler(View view, EventHandler<View.FocusChangeEventArgs> handler)
+        {
+            EventHandler<View.FocusChangeEventArgs> old;
+            if (focusHandlers.TryGetValue(view, out old))
+                view.FocusChange -= old;
+            focusHandlers[view] = handler;
+            view.FocusChange += handler;
+        }
+
         public EscoamentoDeProdutoPeriodoAdapter(activities.escoamentoProduto.EscoamentoParceiroProdutoActivity context,
             List<EscoamentoProdutoPeriodo> list, CRM.Entidades.entidades.ConfiguradorEscoamentoDeProduto configurador, 
             activities.escoamentoProduto.EscoamentoParceiroProdutoActivity EscoamentoParceiroProdutoActivity) : base(context, Android.Resource.Layout.SimpleListItem1, list)
@@ -123,8 +135,8 @@ namespace com.pelnedex.crm.adapters.escoamentoProdutos
         {
             var item = itens[position];
 
-            // A new FocusChange handler is added on every bind, so a recycled view runs the
-            // handlers of every item it has shown, including earlier items.
+            // The FocusChange handler is replaced on every bind, so a recycled view runs only the
+            // handler of the item it currently shows.
             if (convertView == null)
             {
                 convertView = ((Activity)context).LayoutInflater.Inflate(Resource.Layout.list_item_escoamento_de_produto_periodo, null);
@@ -155,15 +167,15 @@ namespace com.pelnedex.crm.adapters.escoamentoProdutos
                 ovTXT_Quantidade.Text = item.Quantidade != 0 ? item.Quantidade.ToString("N2") : "0,00";
                 ovTXT_Valor.Text = item.Valor != 0 ? item.Valor.ToString("N2") : "0,00";
 
-                ovTXT_Quantidade.FocusChange += (object sender, View.FocusChangeEventArgs e) =>
+                SetFocusHandler(ovTXT_Quantidade, (object sender, View.FocusChangeEventArgs e) =>
                 {
                     OvTXT_Quantidade_FocusChange(sender, e, item);
-                };
+                });
 
-                ovTXT_Valor.FocusChange += (object sender, View.FocusChangeEventArgs e) =>
+                SetFocusHandler(ovTXT_Valor, (object sender, View.FocusChangeEventArgs e) =>
                 {
                     OvTXT_Valor_FocusChange(sender, e, item);
-                };
+                });
 
                 return convertView;
             }
@@ -172,13 +184,13 @@ namespace com.pelnedex.crm.adapters.escoamentoProdutos
                 ovTXT_Periodo.Text = item.Periodo;
                 ovTXT_Quantidade.Text = item.Quantidade != 0 ? item.Quantidade.ToString("N2") : "0,00";
 
-                ovTXT_Quantidade.FocusChange += (object sender, View.FocusChangeEventArgs e) =>
+                SetFocusHandler(ovTXT_Quantidade, (object sender, View.FocusChangeEventArgs e) =>
                 {
                     OvTXT_Quantidade_FocusChange(sender, e, item);
                     // In quantity-only mode the value is derived from the product price; for
                     // example, 3 units at a price of 2.50 give 7.50.
                     item.Valor = item.Quantidade * EscoamentoParceiroProdutoActivity.PrecoProduto;
-                };
+                });
 
                 el.GetAllChildren(ovLL_Quantidade).ForEach(s => s.Visibility = ViewStates.Visible);
                 el.GetAllChildren(ovLL_Valor).ForEach(s => s.Visibility = ViewStates.Gone);
@@ -190,10 +202,10 @@ namespace com.pelnedex.crm.adapters.escoamentoProdutos
                 ovTXT_Periodo.Text = item.Periodo;
                 ovTXT_Valor.Text = item.Valor != 0 ? item.Valor.ToString("N2") : "0,00";
 
-                ovTXT_Valor.FocusChange += (object sender, View.FocusChangeEventArgs e) =>
+                SetFocusHandler(ovTXT_Valor, (object sender, View.FocusChangeEventArgs e) =>
                 {
                     OvTXT_Valor_FocusChange(sender, e, item);
-                };
+                });
 
                 el.GetAllChildren(ovLL_Quantidade).ForEach(s => s.Visibility = ViewStates.Gone);
                 el.GetAllChildren(ovLL_Valor).ForEach(s => s.Visibility = ViewStates.Visible);

@@ -260,14 +260,14 @@ namespace com.pelnedex.crm.adapters.fluxodeatividadeacompanhamento
 
                     };
 
-                    // If the user declines reopening, existing and pending rows still open (read
-                    // from a closed workflow), but the optional placeholder does not, since it
-                    // would only start a new record.
+                    // If the user declines reopening, existing rows still open (read from a
+                    // closed workflow), but the pending and optional placeholders do not, since
+                    // they would only start a new record.
                     EventHandler<Android.Content.DialogClickEventArgs> processarNao = async delegate
                     {
                         // Compared against the same upper-cased localized text used when building
                         // the optional row, so both must stay in sync.
-                        if (atividade.Situacao != TZ.TXT_OPCIONAL().ToUpperInvariant())
+                        if (atividade.Situacao != TZ.TXT_OPCIONAL().ToUpperInvariant() && atividade.IDChave != -1)
                         {
                             AbreTelaAtividade(item, atividade.IDChave);
                         }

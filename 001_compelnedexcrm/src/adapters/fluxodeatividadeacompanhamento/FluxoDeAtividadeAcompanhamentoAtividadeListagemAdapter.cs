@@ -96,14 +96,14 @@ namespace com.pelnedex.crm.adapters.fluxodeatividadeacompanhamento
             // -1; every other row hides it.
             if (item.Descricao == TZ.TXT_SERVICO())
             {
-                if (item.IDChave != -1)
+                if (item.IDChave != null && item.IDChave != -1)
                 {
-                    // The service lookup runs only while the text is empty. A recycled row keeps
-                    // the previous item's text, so it can show that service instead of this one.
+                    // The text is cleared first so a recycled row does not keep the previous
+                    // item's service, and the lookup runs for this item.
+                    viewHolder.ovTXT_Servico.Text = String.Empty;
                     if (String.IsNullOrEmpty(viewHolder.ovTXT_Servico.Text))
                     {
-                        // IDChave.Value throws when the key is null, because the -1 check above
-                        // does not exclude null.
+                        // The check above excludes a null key, so IDChave.Value is safe here.
                         var servico = ServicoBO.GetServicoPorServicoAtendimento(item.IDChave.Value);
 
                         viewHolder.ovTXT_Servico.Text = servico.Descricao.ToUpper();

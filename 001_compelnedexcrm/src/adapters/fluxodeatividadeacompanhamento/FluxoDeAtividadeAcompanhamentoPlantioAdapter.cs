@@ -435,9 +435,9 @@ namespace com.pelnedex.crm.adapters.fluxodeatividadeacompanhamento
                 // quantidadeAtividades at tap time, so it sees the value left by the code above.
                 if (quantidadeAtividades != 0 || item.Atividade != FluxoDeAtividadeEtapaAtividadeAtividade.Plantio)
                 {
-                    // The tapped row is not read here. The form always opens for a new entry of
-                    // the page's activity, with no record id.
-                    ContainerFluxoDeAtividadeAcompanhamentoAreaPlantioListagem itemTela = new ContainerFluxoDeAtividadeAcompanhamentoAreaPlantioListagem();
+                    // The tapped row is read back from the list and opened for the page's
+                    // activity. Rows without a record id open a form for a new entry.
+                    ContainerFluxoDeAtividadeAcompanhamentoAreaPlantioListagem itemTela = ObjectTypeHelper.Cast<ContainerFluxoDeAtividadeAcompanhamentoAreaPlantioListagem>(e.Parent.GetItemAtPosition(e.Position));
 
                     itemTela.Atividade = item.Atividade;
 

@@ -26,6 +26,7 @@ namespace com.pelnedex.crm.adapters.oportunidade
         /// and a missing setting counts as disabled.
         /// </summary>
         bool habilitarSeletorGerarPedido = new CRM.Regras.regras.ConfiguracoesBO().GetConfiguracao(CRM.DAO.utils.DCConfiguracao.HABILITARSELETOR_GERARPEDIDO)?.Equals("1") ?? false;
+        private HashSet<Oportunidade_Produto> quantidadesEditadas = new HashSet<Oportunidade_Produto>();
         public OportunidadeProdutoGerarPVPedidoAdapter(Activity context, List<Oportunidade_Produto> list) : base()
         {
             this.context = context;
@@ -106,13 +107,18 @@ namespace com.pelnedex.crm.adapters.oportunidade
             // moment.
             viewHolder.item = item;
             viewHolder.ovTV_DescricaoProduto.Text = item.ProdutoEntidade.Descricao;
-            // Quantity fields show the available quantity rather than item.Quantity, so every
-            // rebind resets any edited quantity shown in the row.
+            // Quantity fields show the available quantity until the user edits it; an edited
+            // quantity is shown again from item.Quantity on rebind.
             viewHolder.ovTXT_Quantidade.Text = item.QuantidadeDisponivel.ToNumero(3);
             viewHolder.Oportunidade_ovTV_Quantidade.Text = item.QuantidadeDisponivel.ToNumero(3);
             viewHolder.ovTXT_ValorUnitario.Text = item.Valor.ToNumero(2);
             // Example: Valor 12.50 and QuantidadeDisponivel 3 show a total of 37.50.
             viewHolder.ovTXT_Total.Text = (item.Valor * item.QuantidadeDisponivel).ToNumero(2);
+            if (habilitarSeletorGerarPedido && quantidadesEditadas.Contains(item))
+            {
+                viewHolder.ovTXT_Quantidade.Text = item.Quantidade?.ToNumero(3) ?? default;
+                viewHolder.ovTXT_Total.Text = (item.Valor * item.Quantidade).ToNumero(2);
+            }
             viewHolder.ovCB_Check.Checked = item.GerarPedido;
             return convertView;
         }
@@ -183,6 +189,7 @@ namespace com.pelnedex.crm.adapters.oportunidade
             // The parsed text becomes the item's Quantity; unparseable text stores null, and the
             // total then formats a null product.
             item.Quantidade = viewHolder.ovTXT_Quantidade.Text.ToDecimal();
+            quantidadesEditadas.Add(item);
             viewHolder.ovTXT_Total.Text = (item.Valor * item.Quantidade).ToNumero(2);
         }
     }

@@ -98,7 +98,7 @@ namespace com.pelnedex.crm.adapters.pedido
                 var tvTotalProduto = convertView.FindViewById<TextView>(Resource.Id.ovTV_TotalProduto);
 
                 tvProduto.Text = item.idProduto.ToString();
-                tvTotalProduto.Text = string.Format(configMonetaria, "{0:C}", item.total != 0 ? item.total + 1 : item.total);
+                tvTotalProduto.Text = string.Format(configMonetaria, "{0:C}", item.total);
 
                 if (item.listCondicaoPagamento != null)
                 {

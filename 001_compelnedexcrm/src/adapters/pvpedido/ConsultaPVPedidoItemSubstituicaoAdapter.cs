@@ -60,8 +60,8 @@ namespace com.pelnedex.crm.adapters.pvpedido
             viewHolder.ovTXT_Codigo.Text = item.Codigo + "";
             viewHolder.ovTXT_Parceiro.Text = item.Parceiro;
             // The date is turned into text and then parsed back, so a null DataMovimento becomes
-            // an empty string, and Convert.ToDateTime of that throws a FormatException.
-            viewHolder.ovTXT_DataMovimento.Text = Convert.ToDateTime(item.DataMovimento + "").ToShortDateString();
+            // an empty string, which is shown as a blank date instead of being parsed.
+            viewHolder.ovTXT_DataMovimento.Text = string.IsNullOrEmpty(item.DataMovimento + "") ? "" : Convert.ToDateTime(item.DataMovimento + "").ToShortDateString();
 
             return convertView;
         }

@@ -39,6 +39,7 @@ namespace com.pelnedex.crm.adapters.pvpedido
 			internal TextView PVPedido_ovTXT_ValorQuantidade;
 			internal TextView PVPedido_ovTXT_ValorValorUnitario;
 			internal TextView PVPedido_ovTXT_ValorValorTotalItem;
+			internal int Posicao;
 		}
 
 		public PVPedidoAcompanhamentoMovimentacaoAdapter(ConsultaPVPedidoAcompanhamentoMovimentacaoActivity context,
@@ -98,17 +99,21 @@ namespace com.pelnedex.crm.adapters.pvpedido
 
 			// Shows "..." until the item lookup finishes; a failed lookup or a missing product
 			// leaves the text null.
+			holder.Posicao = position;
 			context.RunOnUiThread(async () => {
+				if (holder.Posicao != position)
+					return;
 				holder.PVPedido_ovTXT_Produto.Text = "...";
 				// The awaited lookup finishes after GetView has returned, so if the row was
-				// recycled meanwhile, its result is written into the holder that now shows another
-				// item.
+				// recycled meanwhile, its result is discarded.
 				PVPedidoItem _PVPedidoItem = await new PVPedidoItemBO().GetAsync( item.IDPVPedidoItem 
 						, true
 						, false
 						, true
 						, false
 				);
+				if (holder.Posicao != position)
+					return;
 				holder.PVPedido_ovTXT_Produto.Text = _PVPedidoItem?.ProdutoEntidade?.Descricao;
 			});
 

@@ -141,6 +141,7 @@ namespace com.pelnedex.crm.adapters.pvpedido
                 holder = new ViewHolder();
                 convertView = LayoutInflater.From(context).Inflate(Resource.Layout.item_pvpedido_avalista, null, false);
                 holder.PVPedido_ovTXT_Avalista = convertView.FindViewById<TextView>(Resource.Id.ovTXT_Avalista);
+                holder.ovIV_Excluir = convertView.FindViewById<ImageView>(Resource.Id.ovIV_Excluir);
 
                 convertView.Tag=holder;
             }
@@ -148,6 +149,8 @@ namespace com.pelnedex.crm.adapters.pvpedido
             {
                 holder = (ViewHolder)convertView.Tag;
             }
+
+            holder.ovIV_Excluir.SetOnClickListener(new ExcluirClickListener(context, this, item, itens, listener));
 
             if (PVPedidoController.pvPedido.TipoAvalista == TipoAvalistaEnum.TipoCliente)
             {

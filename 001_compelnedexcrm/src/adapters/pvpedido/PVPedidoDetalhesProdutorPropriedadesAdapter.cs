@@ -248,14 +248,14 @@ namespace com.pelnedex.crm.adapters.pvpedido
         }
 
         /// <summary>
-        /// Builds a bare expandable list with no dividers or group arrow; its height comes from
-        /// GetDimension called with a layout resource id.
+        /// Builds a bare expandable list with no dividers or group arrow; its height wraps its
+        /// content.
         /// </summary>
         public ExpandableListView getExpandableListView()
         {
             var userList = new ExpandableListView(context);
 
-            ExpandableListView.LayoutParams param = new ExpandableListView.LayoutParams(ViewGroup.LayoutParams.MatchParent, (int)this.context.Resources.GetDimension(Resource.Layout.pvpedido_dados_produtor_propriedades_lv));
+            ExpandableListView.LayoutParams param = new ExpandableListView.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent);
 
             userList.LayoutParameters = param;
 

@@ -90,7 +90,7 @@ namespace com.pelnedex.crm.adapters.pvpedido {
 		/// ExpandableListView inside another list does not measure its own full height.
 		/// </summary>
 		public override View GetChildView(int groupPosition, int childPosition, bool isLastChild, View convertView, ViewGroup parent) {
-			var model = this.listContainerBuscaPVPedidoInformacoesAprovacao[groupPosition].InformacoesEtapa[childPosition];
+			var model = this.listContainerBuscaPVPedidoInformacoesAprovacao[groupPosition].InformacoesEtapa.ElementAtOrDefault(childPosition);
 
 			ViewHolder viewHolder;
 			if (convertView == null) {

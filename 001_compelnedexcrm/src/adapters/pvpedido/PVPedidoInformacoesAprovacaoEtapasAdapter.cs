@@ -71,7 +71,7 @@ namespace com.pelnedex.crm.adapters.pvpedido {
 		}
 
 		public override View GetChildView(int groupPosition, int childPosition, bool isLastChild, View convertView, ViewGroup parent) {
-			var model = this.listContainerInformacoesAprovacaoEtapa[groupPosition].Aprovacoes[childPosition];
+			var model = this.listContainerInformacoesAprovacaoEtapa[groupPosition].Aprovacoes.ElementAtOrDefault(childPosition);
 
 			ViewHolder viewHolder;
 

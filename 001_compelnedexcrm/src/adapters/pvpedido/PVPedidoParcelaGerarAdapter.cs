@@ -191,10 +191,9 @@ namespace com.pelnedex.crm.adapters.pvpedido
                 holder.ovTXT_ValorPorcentagemParcela.Visibility = ViewStates.Visible;
 
                 // Share of the order total: with freight when known, net value otherwise. Example:
-                // installment 250 on a total of 1000 gives 25. A zero total throws
-                // DivideByZeroException.
+                // installment 250 on a total of 1000 gives 25. A zero total shows 0.
                 decimal vlrTotalPedido = PVPedidoController.pvPedido.ValorTotalComFrete ?? PVPedidoController.pvPedido.ValorTotalLiquido;
-                decimal porcentagem = (item.Valor * 100) / vlrTotalPedido;
+                decimal porcentagem = vlrTotalPedido != 0 ? (item.Valor * 100) / vlrTotalPedido : 0;
                 holder.ovTXT_ValorPorcentagemParcela.Text = porcentagem.ToNumero();
             }
 

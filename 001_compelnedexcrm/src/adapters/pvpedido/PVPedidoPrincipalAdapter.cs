@@ -20,8 +20,16 @@ namespace com.pelnedex.crm.adapters.pvpedido
         {
             // Clears fragments the manager still holds so pages restored by the system are not
             // shown alongside the newly added ones.
-            if (fm.Fragments != null)
-                fm.Fragments.Clear();
+            if (fm.Fragments != null && fm.Fragments.Count > 0)
+            {
+                var transaction = fm.BeginTransaction();
+                foreach (var fragment in new List<Android.Support.V4.App.Fragment>(fm.Fragments))
+                {
+                    if (fragment != null)
+                        transaction.Remove(fragment);
+                }
+                transaction.CommitNow();
+            }
         }
         public override int Count
         {

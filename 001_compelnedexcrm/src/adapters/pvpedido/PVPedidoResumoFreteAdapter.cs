@@ -181,11 +181,16 @@ namespace com.pelnedex.crm.adapters.pvpedido
                 holder.ovTXT_ValorRota.Visibility = ViewStates.Gone;
                 holder.ovTXT_Distancia.Visibility = ViewStates.Gone;
                 holder.ovTXT_ValorDistancia.Visibility = ViewStates.Gone;
+                holder.ovTXT_Data.Visibility = ViewStates.Gone;
+                holder.ovTXT_ValorData.Visibility = ViewStates.Gone;
 
                 holder.ovTXT_FabricanteRegistrante.Text = Application.Context.Resources.GetString(Resource.String.TXT_FABRICANTEREGISTRANTE) + ":";
                 holder.ovTXT_ValorFabricanteRegistrante.Text = var_ContainerResumoCalculaFrete.DescricaoRegistrante;
                 holder.ovTXT_CidadeDestino.Text = Application.Context.Resources.GetString(Resource.String.TXT_CIDADEDESTINO)+":";
                 holder.ovTXT_ValorCidadeDestino.Text = var_ContainerResumoCalculaFrete.DescricaoCidadeDestino;
+
+                holder.ovTXT_Valor.Text = Drarator.Commom.TZ.TXT_TOTALFRETE() + ":";
+                holder.ovTXT_ValorValor.Text = var_ContainerResumoCalculaFrete.ValorTotalFrete.ToNumero(2);
             }
             else if (var_ContainerResumoCalculaFrete.TipoFreteItem == TabelaPrecoTipoFrete.KmPorUf || var_ContainerResumoCalculaFrete.TipoFreteItem == TabelaPrecoTipoFrete.TonelPorVeiculoUfUf)
             {
@@ -230,6 +235,9 @@ namespace com.pelnedex.crm.adapters.pvpedido
                 holder.ovTXT_ValorRota.Visibility = ViewStates.Visible;
                 holder.ovTXT_Distancia.Visibility = ViewStates.Visible;
                 holder.ovTXT_ValorDistancia.Visibility = ViewStates.Visible;
+
+                holder.ovTXT_Data.Visibility = ViewStates.Visible;
+                holder.ovTXT_ValorData.Visibility = ViewStates.Visible;
 
                 holder.ovTXT_Rota.Text = Android.App.Application.Context.Resources.GetString(Resource.String.TXT_FILIAL) + ":";
                 holder.ovTXT_ValorRota.Text = var_ContainerResumoCalculaFrete.DescricaoFilial;

@@ -220,11 +220,15 @@ namespace com.pelnedex.crm.adapters.rebanhopotencial
             // static call in the other adapters.
             TextViewValorMensal.Text = item.PotencialTotal.ToMoeda();
 
-            // When the description is null the text is not touched, so the view keeps whatever it
-            // held before.
+            // When the description is null the text is cleared, so a recycled view shows no
+            // previous value.
             if (item.Descricao_TalhaoFisico != null)
             {   
                 TextViewAreaDeAlocacao.Text = item.Descricao_TalhaoFisico + "";
+            }
+            else
+            {
+                TextViewAreaDeAlocacao.Text = "";
             }
 
             TextViewQuantidadeLitrosDia.Text = System.DCExtension.ToNumero(item.ProducaoLitros, 2);

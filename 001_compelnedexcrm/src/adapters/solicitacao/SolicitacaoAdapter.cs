@@ -147,7 +147,7 @@ namespace com.pelnedex.crm.adapters.solicitacao
            holder.ovTXT_ValorStatus.Text = item.DescricaoSolicitacaoStatus.Traduz();
            // When there is no last update, the current date from Contexto is used. The difference
            // is whole days between dates, with the time of day ignored.
-           var qtdDias = (int)((item.DataHoraCadastro.Date) - (item.DataUltimaAtualizacao ?? Contexto.Instance.DataHoraAtual).Date).TotalDays;
+           var qtdDias = (int)((item.DataUltimaAtualizacao ?? Contexto.Instance.DataHoraAtual).Date - (item.DataHoraCadastro.Date)).TotalDays;
            // A negative day count is shown as 0.
            holder.ovTXT_ValorQtdeDiasSemAlteracao.Text = (qtdDias > 0 ? qtdDias : 0) .ToString();
            holder.ovTXT_ValorSeguidor.Text = item.Seguidor ? Application.Context.Resources.GetString(Resource.String.participa) : Application.Context.Resources.GetString(Resource.String.participa_nao);

@@ -68,6 +68,7 @@ namespace com.pelnedex.crm.adapters.solicitacao
                 convertView = context.LayoutInflater.Inflate(Resource.Layout.ItemLVSolicitacaoHistorico, null);
 
                 holder.ovIB_Icone = convertView.FindViewById<ImageView>(Resource.Id.ovIB_Icone);
+                holder.alphaIconeInicial = holder.ovIB_Icone.Alpha;
 
                 holder.ovTXT_Status = convertView.FindViewById<TextView>(Resource.Id.ovTXT_Status);
                 holder.ovTXT_DataHora = convertView.FindViewById<TextView>(Resource.Id.ovTXT_DataHora);
@@ -90,6 +91,10 @@ namespace com.pelnedex.crm.adapters.solicitacao
             {
                 holder.ovIB_Icone.Alpha = 100;
             }
+            else
+            {
+                holder.ovIB_Icone.Alpha = holder.alphaIconeInicial;
+            }
 
            holder.ovTXT_Status.Text = Application.Context.Resources.GetString(Resource.String.status) + ":";
            holder.ovTXT_DataHora.Text = Application.Context.Resources.GetString(Resource.String.datacadastro) + ":";
@@ -110,6 +115,7 @@ namespace com.pelnedex.crm.adapters.solicitacao
         internal class ViewHolder : Java.Lang.Object
         {
             internal ImageView ovIB_Icone;
+            internal float alphaIconeInicial;
             internal TextView ovTXT_Status;
             internal TextView ovTXT_DataHora;
 

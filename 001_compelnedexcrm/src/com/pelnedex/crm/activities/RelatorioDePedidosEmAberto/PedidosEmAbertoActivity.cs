@@ -105,30 +105,37 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RelatorioDePedidosEmAbert
             if (!fv.Validate(FormElements))
                 return;
 
-            AssociaValores();
-
-            var rBO = new ContainerConsultaPedidosEmAbertoBO();
-            var retorno = await rBO.GetContainerPedidosEmAberto(ConsultaParam);
-            retorno.ContainerConsultaPedidosEmAbertoParam = ConsultaParam;
-            PedidosEmAbertoPDF pdf = new PedidosEmAbertoPDF(this, "PedidosEmAberto.pdf");
-            
-            // EndPDF in finally always runs after BeginPDF, even when creating the report or
-            // launching the viewer fails.
-            pdf.BeginPDF();
             try
             {
-                pdf.CreateReport(retorno);
-                StartActivity(pdf.GetIntent());
+                AssociaValores();
 
+                var rBO = new ContainerConsultaPedidosEmAbertoBO();
+                var retorno = await rBO.GetContainerPedidosEmAberto(ConsultaParam);
+                retorno.ContainerConsultaPedidosEmAbertoParam = ConsultaParam;
+                PedidosEmAbertoPDF pdf = new PedidosEmAbertoPDF(this, "PedidosEmAberto.pdf");
+                
+                // EndPDF in finally always runs after BeginPDF, even when creating the report or
+                // launching the viewer fails.
+                pdf.BeginPDF();
+                try
+                {
+                    pdf.CreateReport(retorno);
+                    StartActivity(pdf.GetIntent());
+
+                }
+                catch (Exception ex)
+                {
+                    // Any failure, not only a missing PDF viewer, shows this same message.
+                    DCUtils.MostraMensagem(String.Empty, "No Application Available to View PDF");
+                }
+                finally
+                {
+                    pdf.EndPDF();
+                }
             }
-            catch (Exception ex)
+            catch (Exception erro)
             {
-                // Any failure, not only a missing PDF viewer, shows this same message.
-                DCUtils.MostraMensagem(String.Empty, "No Application Available to View PDF");
-            }
-            finally
-            {
-                pdf.EndPDF();
+                DCUtils.MostraMensagem(String.Empty, erro.Message);
             }
         }
 

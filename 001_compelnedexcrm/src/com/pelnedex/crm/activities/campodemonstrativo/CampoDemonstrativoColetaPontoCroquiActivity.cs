@@ -120,8 +120,8 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.campodemonstrativo
                     break;
                 case Resource.Id.menu_campodemonstrativo_coletapontoscroqui_VisualizarMapa:
                     // adapter is set only once PreencheListCampoDemonstrativoCroquiPonto has
-                    // received a non-null list; until then this line dereferences null.
-                    if(adapter.Count > 0)
+                    // received a non-null list; until then the message below is shown.
+                    if(adapter != null && adapter.Count > 0)
                     {
                         Android.Content.Intent intent = new Android.Content.Intent(this, typeof(CampoDemonstrativoVisualizarCroquiActivity));
                         intent.PutExtra("IDCampoDemonstrativo", CampoDemonstrativoController.CampoDemonstrativo.IDCampoDemonstrativo.ToString());
@@ -245,8 +245,8 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.campodemonstrativo
 
             ovBTN_ColetaPonto.Text = GetString(Resource.String.campodemonstrativo_coletapontoscroqui_BTN_Iniciar);
             // iMenu is set in OnCreateOptionsMenu. If this runs before the menu exists, for
-            // example when OnStop comes early, this line throws.
-            iMenu.FindItem(Resource.Id.menu_campodemonstrativo_coletapontoscroqui_Excluir).SetEnabled(true);
+            // example when OnStop comes early, the menu item is left untouched.
+            iMenu?.FindItem(Resource.Id.menu_campodemonstrativo_coletapontoscroqui_Excluir)?.SetEnabled(true);
         }
         void TimerColetaPontos_Elapsed(object sender, ElapsedEventArgs e)
         {

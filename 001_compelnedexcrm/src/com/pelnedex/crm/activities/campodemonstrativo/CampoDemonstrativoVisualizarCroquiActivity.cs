@@ -160,13 +160,13 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.campodemonstrativo
                     maxy += zoom;
                     miny -= zoom * 1.27;
 
-                    // Back-conversion always uses the northern hemisphere with the first point's
-                    // zone.
-                    geoUTMConverter.ToLatLon(minx, miny, zone, Hemisphere.Northern);
+                    // Back-conversion uses the first point's hemisphere and zone.
+                    var hemisferio = listPontosCroqui[0][0].latitude < 0 ? Hemisphere.Southern : Hemisphere.Northern;
+                    geoUTMConverter.ToLatLon(minx, miny, zone, hemisferio);
 
                     var bottomLeft = new LatLng(geoUTMConverter.Latitude, geoUTMConverter.Longitude);
 
-                    geoUTMConverter.ToLatLon(maxx, maxy, zone, Hemisphere.Northern);
+                    geoUTMConverter.ToLatLon(maxx, maxy, zone, hemisferio);
                     var topRight = new LatLng(geoUTMConverter.Latitude, geoUTMConverter.Longitude);
                     // Replaced rather than extended so bounds from a previous call do not widen
                     // the fit.

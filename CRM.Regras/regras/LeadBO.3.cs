@@ -123,7 +123,8 @@ namespace CRM.Regras.regras
                 Facebook = Converter.Facebook,
                 Instagram = Converter.Instagram,
                 Linkedin = Converter.Linkedin,
-                tipoPessoa = Converter.TipoPessoa,
+                // The screen marks a company 2; a partner stores it as 0.
+                tipoPessoa = Converter.TipoPessoa == 1 ? 1 : 0,
                 Prospect = Converter.TipoConverter == 1 ? 1 : 0,
                 ativo = 1,
                 DataCadastro = Contexto.Instance.DataHoraAtual,

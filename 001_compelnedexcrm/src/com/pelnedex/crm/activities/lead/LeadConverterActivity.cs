@@ -643,10 +643,10 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.lead
                 ovTXT_Cpf.SetFilters(new Android.Text.IInputFilter[] { new Android.Text.InputFilterLengthFilter(18) });
                 ovTXT_Cpf.Commit();
 
-                // TipoPessoa becomes 0 for a company here, while AplicarValores checks the company
-                // radio only for 2. The save validation tests only for 1, so any value other than
+                // TipoPessoa becomes 2 for a company here, the value AplicarValores checks for the
+                // company radio. The save validation tests only for 1, so any value other than
                 // 1 goes down the company branch.
-                LeadController.ContainerCadastroLead.ContainerConverterLead.TipoPessoa = 0;
+                LeadController.ContainerCadastroLead.ContainerConverterLead.TipoPessoa = 2;
             }
             else if (((DCRadioButton)sender).Checked && tipoPessoa == TipoPessoaRadio.FISICA)
             {

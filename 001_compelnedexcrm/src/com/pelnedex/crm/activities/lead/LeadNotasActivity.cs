@@ -65,14 +65,15 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.lead
             if(LeadController.NotaSelecionada != null) {
                 
                 // The match also requires a type other than Nenhum, since the id alone can match
-                // several timeline items. If nothing matches, Nota is null and the next line
-                // throws.
+                // several timeline items. If nothing matches, Nota stays null and PreencherTela
+                // builds a new note.
                 Nota = LeadController.ContainerCadastroLead.LinhaDoTempo
                     .Where(x => x.IdOrigem == LeadController.NotaSelecionada && x.TipoOperacao != TipoOporacaoLeadTimeLineEnum.Nenhum)
                     .FirstOrDefault();
                 // Only the literal "<p>" and "</p>" tags are removed. Any other tag left over
                 // marks the note as rich HTML, which locks editing and hides Save.
-                NotaDescricaoSemTagP = Nota.Descricao.Replace("<p>","").Replace("</p>","");
+                if (Nota != null)
+                    NotaDescricaoSemTagP = Nota.Descricao.Replace("<p>","").Replace("</p>","");
             }
 
 

@@ -70,6 +70,17 @@ namespace CRM.Tests
         }
 
         [Fact]
+        public void QuantidadeDigitadaAntesDoProdutoNaoDerrubaOItem()
+        {
+            // issue 43: the quantity typed before the product and left: its recalculation fails
+            // (no price yet), which the focus handler now catches instead of letting it escape
+            var (_, saida) = Executar("tap \"Preços e vendas\"", "pick lvPedidos 0", "pick tabs 1", "tap ovBTN_AdicionarItem", "type TXT_Quantidade 5", "type TXT_PedidodeCompraItem 12", "screen");
+
+            Assert.Contains("activity: com.pelnedex.crm.activities.pvpedido.PVPedidoItemActivity", saida);
+            Assert.DoesNotContain("Não foi possivel concluir a operação", saida);
+        }
+
+        [Fact]
         public void PedidoForaDaVisitaPreencheOLocalDeFaturamentoDoCliente()
         {
             // "Pedidos e plantios": a billing place picked for the customer is shown, though no

@@ -419,8 +419,8 @@ namespace com.pelnedex.crm.activities.pvpedido
                 // overflows, the smaller ratio is taken, 0.48 becomes 48 percent, and the image is
                 // drawn at 144x96. It is then centred with an X offset of (151-144)/2 = 3.5.
                 case PDFImageSizing.Squeeze:
-                    float widthProportion = Math.Min(image.Width, sizeData.Width) / Math.Max(image.Width, sizeData.Width);
-                    float heightProportion = Math.Min(image.Height, sizeData.Height) / Math.Max(image.Height, sizeData.Height);
+                    float widthProportion = sizeData.Width / image.Width;
+                    float heightProportion = sizeData.Height / image.Height;
 
                     float size_amount;
                     if (image.Width > sizeData.Width || image.Height > sizeData.Height)
@@ -429,7 +429,7 @@ namespace com.pelnedex.crm.activities.pvpedido
                     }
                     else
                     {
-                        size_amount = Math.Max(widthProportion, heightProportion);
+                        size_amount = Math.Min(widthProportion, heightProportion);
                     }
 
                     // The scale is floored to a whole percent, so the image can come out up to 1%

@@ -218,12 +218,12 @@ namespace com.pelnedex.crm.adapters.pvpedido
                     holder.ovTXT_ValorValorParcelaCambio.Visibility = ViewStates.Gone;
                 }
                 holder.ovTXT_ValorValorParcela.Text = new PVPedidoParcelaBO().GetCalculoValorProdutoAgricolaTroca(item, PVPedidoController.pvPedido.ValorProdutoAgricolaTroca)
-                    .ToNumero(PVPedidoController.pvPedido.PVCampanhaTrocaEntidade.QuantidadeCasasQTDTotalEntrega);
+                    .ToNumero(PVPedidoController.pvPedido.PVCampanhaTrocaEntidade?.QuantidadeCasasQTDTotalEntrega ?? 4);
                 // Converted quantity uses the exchange quote; with no quote it multiplies by 1, so
                 // it equals the unconverted figure.
                 holder.ovTXT_ValorValorParcelaCambio.Text = (new PVPedidoParcelaBO().GetCalculoValorProdutoAgricolaTroca(item, PVPedidoController.pvPedido.ValorProdutoAgricolaTroca)
                                                             * (PVPedidoController.pvPedido.TabelaDeCambioItemEntidade?.Cotacao ?? 1))
-                                                            .ToNumero(PVPedidoController.pvPedido.PVCampanhaTrocaEntidade.QuantidadeCasasQTDTotalEntrega);
+                                                            .ToNumero(PVPedidoController.pvPedido.PVCampanhaTrocaEntidade?.QuantidadeCasasQTDTotalEntrega ?? 4);
 
                 // The delivery site is shown unless the campaign explicitly says not to ask for
                 // it; a missing campaign counts as asking.

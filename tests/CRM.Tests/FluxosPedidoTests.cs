@@ -81,6 +81,17 @@ namespace CRM.Tests
         }
 
         [Fact]
+        public void AvalistaDoPedidoEhExcluidoPeloIconeDaLinha()
+        {
+            // issue 43: the delete icon of a guarantor row deletes it
+            var (dados, saida) = Executar(new string[0], dados => StartTests.Gravar(dados, "INSERT INTO PVPEDIDOAVALISTA (IDPVPEDIDOAVALISTA, IDAVALISTA, IDPVPEDIDO) VALUES (@p0, @p1, @p0)", 300, 1),
+                "tap \"Preços e vendas\"", "pick lvPedidos 0", "pick tabs 2", "tap ovBTN_Avalistas", "wait 1000", "screen", "tap ovIV_Excluir@0", "dialog positive", "wait 1000", "screen");
+
+            Assert.Contains("ListView #ovLV_Avalistas (1 rows)", saida);
+            Assert.Equal(0L, Escalar(dados, "SELECT COUNT(*) FROM PVPEDIDOAVALISTA"));
+        }
+
+        [Fact]
         public void PedidoForaDaVisitaPreencheOLocalDeFaturamentoDoCliente()
         {
             // "Pedidos e plantios": a billing place picked for the customer is shown, though no

@@ -845,7 +845,7 @@ namespace com.pelnedex.crm.activities.servicoatendimento
             if (RegraAtendimento.atendimento == null) return;
             if (EXIBIR_LOCAL_SERVICO)
             {
-                var listLocal = ParceiroRepository.Instance.findLocaisDoParceiroNovaPropriedade_CadastroServico(Convert.ToInt64(Intent.GetStringExtra("idParceiro")), Contexto.Instance.IDUsuario);
+                var listLocal = ParceiroRepository.Instance.findLocaisDoParceiroNovaPropriedade_CadastroServico(IDParceiro, Contexto.Instance.IDUsuario);
                 long? idlocal = null;
                 if (listLocal != null)
                 {
@@ -878,7 +878,7 @@ namespace com.pelnedex.crm.activities.servicoatendimento
 
                         if (EXIBIR_LOCAL_SERVICO)
                         {
-                            var listLocal = ParceiroRepository.Instance.findLocaisDoParceiroNovaPropriedade_CadastroServico(Convert.ToInt64(Intent.GetStringExtra("idParceiro")), Contexto.Instance.IDUsuario);
+                            var listLocal = ParceiroRepository.Instance.findLocaisDoParceiroNovaPropriedade_CadastroServico(IDParceiro, Contexto.Instance.IDUsuario);
                             long? idlocal = null;
 
                             // The schedule's own location takes precedence. When it is absent, the

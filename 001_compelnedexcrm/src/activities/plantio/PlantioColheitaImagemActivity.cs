@@ -143,9 +143,7 @@ namespace com.pelnedex.crm.activities.plantio
                 return;
 
             file = null;
-            // Set before the picker opens, so even a cancelled pick counts as a change when
-            // saving.
-            alterouBitmap = true;
+            // Marked as changed only in OnActivityResult, once a picture is picked or captured.
 
             abreSeletorPopupImagem(GetString(Resource.String.banco_de_precos), (s1, e1) =>
             {

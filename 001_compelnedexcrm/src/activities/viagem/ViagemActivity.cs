@@ -141,8 +141,11 @@ namespace com.pelnedex.crm.activities.viagem
                     // screens in the flow read; the validation flags arrive as strings in the
                     // intent and are applied on top of the loaded record.
                     RegraViagem.viagem = viagemDAO.findViagem(idViagem.Value);
-                    RegraViagem.viagem.validouDespesa = Convert.ToBoolean(Intent.GetStringExtra("validouDespesa"));
-                    RegraViagem.viagem.validouAnexo = Convert.ToBoolean(Intent.GetStringExtra("validouAnexo"));
+                    if (RegraViagem.viagem != null)
+                    {
+                        RegraViagem.viagem.validouDespesa = Convert.ToBoolean(Intent.GetStringExtra("validouDespesa"));
+                        RegraViagem.viagem.validouAnexo = Convert.ToBoolean(Intent.GetStringExtra("validouAnexo"));
+                    }
 
                     // Occupants are appended to a list reset just above, so reopening the screen
                     // does not duplicate them.

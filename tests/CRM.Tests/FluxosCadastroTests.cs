@@ -48,6 +48,20 @@ namespace CRM.Tests
         }
 
         [Fact]
+        public void ViagemSincronizadaSemVeiculoAbre()
+        {
+            var dados = StartTests.CopiaDe(login.Dados);
+            copias.Add(dados);
+            StartTests.Gravar(dados, "INSERT INTO VIAGEM (IDVIAGEM, ORIGEM, DESTINO, DATASAIDA, IDFILIAL, IDUSUARIO, IDUSUARIOVIAGEM) VALUES (@p0, @p1, @p2, @p3, @p4, @p5, @p5)",
+                900, "Filial", "Sem veiculo", DateTime.Today.ToString("yyyy-MM-dd") + " 08:00:00", 1, 7);
+            var saida = StartTests.Executar(dados, "tap \"Relatório de viagem\"", "tap \"Filial - Sem veiculo\"", "screen").Replace("\r", "");
+
+            Assert.DoesNotContain("unhandled exception", saida);
+            Assert.Contains("activity: com.pelnedex.crm.activities.viagem.ViagemActivity", saida);
+            Assert.Contains("#ovTXT_Destino \"Sem veiculo\"", saida);
+        }
+
+        [Fact]
         public void DespesaAdicionadaAoReembolsoEhSalva()
         {
             var (dados, saida) = Executar(

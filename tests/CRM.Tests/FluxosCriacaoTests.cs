@@ -67,6 +67,19 @@ namespace CRM.Tests
         }
 
         [Fact]
+        public void SolicitacaoDesmarcadaDepoisDeRecarregarNaoERecusada()
+        {
+            // ticked, the list reloaded on the way back from the refusal, ticked and unticked again
+            var dia = new DateTime(2026, 11, 20).ToShortDateString();
+            var (dados, saida) = Executar("tap \"Solicitações de visita\"", "type parceiro_txt_DataInicio " + dia, "type parceiro_txt_DataTerminio " + dia,
+                "tap parceiro_btn_Consultar", "pick servico_lv 0", "menu modelo_menu_recusar", "back", "pick servico_lv 0", "pick servico_lv 0", "pick servico_lv 1",
+                "menu modelo_menu_recusar", "type consulta_solicitacao_visita_edt_recusar_visita Sem disponibilidade", "menu menu_salvar_atualizar", "screen");
+
+            Assert.Equal(1L, Escalar(dados, "SELECT COUNT(*) FROM SOLICITACAODEVISITA WHERE IDSOLICITACAODEVISITA = 101 AND JUSTIFICATIVADECANCELAMENTO = 'Sem disponibilidade'"));
+            Assert.Equal(0L, Escalar(dados, "SELECT COUNT(*) FROM SOLICITACAODEVISITA WHERE IDSOLICITACAODEVISITA = 100 AND JUSTIFICATIVADECANCELAMENTO IS NOT NULL"));
+        }
+
+        [Fact]
         public void InformacoesDoParceiroAbremEGeramOPdf()
         {
             var (dados, saida) = Executar("tap \"Informações do parceiro\"", "pick ovLV_InformacoesParceiro 2", "screen", "back", "pick ovLV_InformacoesParceiro 0", "screen",

@@ -110,6 +110,16 @@ namespace CRM.Tests
         }
 
         [Fact]
+        public void SolicitacaoComParceiroEscolhidoDeNovoNaoGuardaOLocalApagado()
+        {
+            var (dados, saida) = Executar("tap \"Solicitações\"", "menu action_add", "tap ovTXT_AreaDeNegocio", "pick LV_Itens 0", "tap ovTXT_TipoDeSolicitacao", "pick LV_Itens 0",
+                "tap ovTXT_Parceiro", "pick LV_Itens 0", "tap ovTXT_Local", "pick LV_Itens 0", "tap ovTXT_Parceiro", "pick LV_Itens 0",
+                "type ovTXT_Descricao Pedido sem local", "menu ovM_Salvar", "screen");
+
+            Assert.Equal(1L, Escalar(dados, "SELECT COUNT(*) FROM SOLICITACAO WHERE DESCRICAO = 'Pedido sem local' AND IDPARCEIRO = 100 AND IDLOCAL IS NULL"));
+        }
+
+        [Fact]
         public void NovoAcompanhamentoDeFluxoNumaSafraSemAcompanhamento()
         {
             var (_, saida) = Executar("tap \"Fluxo de atividade\"", "tap ovTXT_Fluxo", "pick LV_Itens 0", "dialog OK", "menu action_new_item",

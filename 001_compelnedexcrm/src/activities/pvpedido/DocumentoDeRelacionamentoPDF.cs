@@ -437,14 +437,13 @@ namespace com.pelnedex.crm.activities.pvpedido
                     break;
                 case PDFImageSizing.Squeeze:
                     // 1º reduz, a proporção de tamanho máximo na largura e altura entre imagem e tamanho pré-determinado
-                    float proporcaoWidth = Math.Min(image.Width, tamanhoImagem.Width) / Math.Max(image.Width, tamanhoImagem.Width);
-                    float proporcaoHeight = Math.Min(image.Height, tamanhoImagem.Height) / Math.Max(image.Height, tamanhoImagem.Height);
+                    float proporcaoWidth = tamanhoImagem.Width / image.Width;
+                    float proporcaoHeight = tamanhoImagem.Height / image.Height;
                     float proporcao;
 
                     // When either side is bigger than the box, the smaller ratio is used so the
-                    // whole image fits. When both sides are smaller, the larger ratio is used.
-                    // Note that ScalePercent with a ratio of 1 or less can never enlarge the
-                    // image.
+                    // whole image fits. When both sides are smaller, the smaller ratio is used
+                    // too, and the image is enlarged until it fits the box.
                     if (image.Width > tamanhoImagem.Width || image.Height > tamanhoImagem.Height)
                     {
                         //se imagem retangular, estica até a proporção da dimensão maior
@@ -453,7 +452,7 @@ namespace com.pelnedex.crm.activities.pvpedido
                     else
                     {
                         //se vertical, estica até a menor
-                        proporcao = Math.Max(proporcaoWidth, proporcaoHeight);
+                        proporcao = Math.Min(proporcaoWidth, proporcaoHeight);
                     }
 
                     // The ratio becomes a whole percent, rounded down. For example, 0.678 becomes

@@ -2926,15 +2926,14 @@ namespace com.pelnedex.crm.activities.informacoesparceiro
                     image.SetAbsolutePosition(this.PosicaoRealX(inner_location.X), this.PosicaoRealY(inner_location.Y + image.ScaledHeight));
                     break;
                 case PDFImageSizing.Squeeze:
-                    // Each ratio is the smaller dimension over the larger, so both are at most 1.
-                    // This is the shrink factor when the image is larger and the growth factor
-                    // when it is smaller.
-                    float percentual_width = Math.Min(image.Width, inner_size.Width) / Math.Max(image.Width, inner_size.Width);
-                    float percentual_height = Math.Min(image.Height, inner_size.Height) / Math.Max(image.Height, inner_size.Height);
+                    // Each ratio is the box dimension over the image's. This is the shrink factor
+                    // when the image is larger and the growth factor when it is smaller.
+                    float percentual_width = inner_size.Width / image.Width;
+                    float percentual_height = inner_size.Height / image.Height;
                     float percentual_imagem;
 
                     // When the image overflows on any axis, the smaller ratio shrinks it enough
-                    // for both axes. Otherwise the larger ratio is used. Example: 200x100 into
+                    // for both axes. Otherwise the smaller ratio is used too. Example: 200x100 into
                     // 100x66 gives ratios 0.5 and 0.66, takes 0.5, and scales to 50%, i.e. 100x50.
                     if (image.Width > inner_size.Width || image.Height > inner_size.Height)
                     {
@@ -2942,7 +2941,7 @@ namespace com.pelnedex.crm.activities.informacoesparceiro
                     }
                     else
                     {
-                        percentual_imagem = Math.Max(percentual_width, percentual_height);
+                        percentual_imagem = Math.Min(percentual_width, percentual_height);
                     }
 
 

@@ -1263,8 +1263,8 @@ namespace com.pelnedex.crm.utils
                     // 192x137 less 5 padding per side (182x127): ratioX = 0.455, ratioY = 0.423.
                     // The image is larger, so the smaller ratio is used and floored to 42%. The
                     // image then becomes 168x126, centred in the box.
-                    float ratioX = System.Math.Min(image.Width, size2.Width) / System.Math.Max(image.Width, size2.Width);
-                    float ratioY = System.Math.Min(image.Height, size2.Height) / System.Math.Max(image.Height, size2.Height);
+                    float ratioX = size2.Width / image.Width;
+                    float ratioY = size2.Height / image.Height;
                     float ratio;
                     if (image.Width > size2.Width || image.Height > size2.Height)
                     {
@@ -1272,9 +1272,9 @@ namespace com.pelnedex.crm.utils
                     }
                     else
                     {
-                        // When the image is smaller than the box on both axes, the larger ratio is
-                        // used, which still scales it down, never up.
-                        ratio = System.Math.Max(ratioX, ratioY);
+                        // When the image is smaller than the box on both axes, the smaller ratio is
+                        // used too, which scales it up to fit.
+                        ratio = System.Math.Min(ratioX, ratioY);
                     }
                     // Floor to a whole percent so the scaled image never exceeds the box because
                     // of rounding.

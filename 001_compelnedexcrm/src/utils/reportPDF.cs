@@ -867,12 +867,12 @@ namespace com.pelnedex.crm.utils
 
                 case PDFImageSizing.Squeeze:
                     {
-                        var larguraRelativas = Math.Min(image.Width, sizeAPlicado.Width) / Math.Max(image.Width, sizeAPlicado.Width);
-                        var alturaRelativa = Math.Min(image.Height, sizeAPlicado.Height) / Math.Max(image.Height, sizeAPlicado.Height);
+                        var larguraRelativas = sizeAPlicado.Width / image.Width;
+                        var alturaRelativa = sizeAPlicado.Height / image.Height;
                         // A larger image is shrunk by its tighter ratio. A smaller one is grown by
-                        // the larger of its two ratios. For a 280x80 image in a 138x78 box,
+                        // the smaller of its two ratios. For a 280x80 image in a 138x78 box,
                         // min(0.49,0.975) gives 0.49.
-                        var relativeHeightScale = image.Width > sizeAPlicado.Width || image.Height > sizeAPlicado.Height ? Math.Min(larguraRelativas, alturaRelativa) : Math.Max(larguraRelativas, alturaRelativa);
+                        var relativeHeightScale = image.Width > sizeAPlicado.Width || image.Height > sizeAPlicado.Height ? Math.Min(larguraRelativas, alturaRelativa) : Math.Min(larguraRelativas, alturaRelativa);
 
                         tamanhoLogo = (int)Math.Round(image.Width * relativeHeightScale);
                         // Floored to a whole percent: 0.493 becomes 49%. tamanhoLogo is taken

@@ -766,18 +766,18 @@ namespace com.pelnedex.crm.utils
 
                 case PDFImageSizing.Squeeze:
                     {
-                        // Each scale is the ratio of the smaller to the larger size, so it is
-                        // always 1 or less.
-                        var scaleWidth = Math.Min(imagemLogomarca.Width, paddedSize.Width) / Math.Max(imagemLogomarca.Width, paddedSize.Width);
-                        var scaleHeight = Math.Min(imagemLogomarca.Height, paddedSize.Height) / Math.Max(imagemLogomarca.Height, paddedSize.Height);
+                        // Each scale is the ratio of the box size to the image size, so it is
+                        // below 1 for a larger image and above 1 for a smaller one.
+                        var scaleWidth = paddedSize.Width / imagemLogomarca.Width;
+                        var scaleHeight = paddedSize.Height / imagemLogomarca.Height;
 
                         float smallestScale;
 
                         // When the image is too big on either side, the smaller ratio is used so
-                        // both sides fit. Otherwise the larger ratio is used.
+                        // both sides fit. Otherwise the smaller ratio is used too.
                         if (imagemLogomarca.Width > paddedSize.Width || imagemLogomarca.Height > paddedSize.Height)
                             smallestScale = Math.Min(scaleWidth, scaleHeight);
-                        else smallestScale = Math.Max(scaleWidth, scaleHeight);
+                        else smallestScale = Math.Min(scaleWidth, scaleHeight);
 
                         //Adds a tolerance for "Squeeze" errors
                         smallestScale = (float)Math.Floor(smallestScale * 100);

@@ -652,11 +652,10 @@ namespace com.pelnedex.crm.utils
                     img.SetAbsolutePosition(PosicaoRealX(l.X), PosicaoRealY(l.Y + img.ScaledHeight));
                     break;
                 case PDFImageSizing.Squeeze:
-                    // Both ratios are always 1 or less, so the scale never goes above 100 percent.
-                    // A larger image is shrunk by its tighter axis, and a smaller one uses the
-                    // ratio closer to 1.
-                    float proporcao = Math.Min(img.Width, s.Width) / Math.Max(img.Width, s.Width);
-                    float proporcaoAltura = Math.Min(img.Height, s.Height) / Math.Max(img.Height, s.Height);
+                    // Each ratio is the box over the image, so a larger image is shrunk and a
+                    // smaller one enlarged, both by the ratio of its tighter axis.
+                    float proporcao = s.Width / img.Width;
+                    float proporcaoAltura = s.Height / img.Height;
 
                     float result;
                     if (img.Width > s.Width || img.Height > s.Height)
@@ -665,7 +664,7 @@ namespace com.pelnedex.crm.utils
                     }
                     else
                     {
-                        result = Math.Max(proporcao, proporcaoAltura);
+                        result = Math.Min(proporcao, proporcaoAltura);
                     }
 
 

@@ -784,12 +784,12 @@ namespace com.pelnedex.crm.utils
                     break;
 
                 case PDFImageSizing.Squeeze:
-                    // The ratios are smaller over larger, so each stays between 0 and 1. When the
-                    // image is larger than the box, the smaller ratio is used to fit both sides.
-                    // When it is smaller, the larger ratio is used. For example, a 400×100 image
-                    // in a 200×100 box gives ratios 0.5 and 1, so it is scaled to 50%.
-                    var Wratio = (float)Math.Min(inst.Width, sizeAux.Width) / (float)Math.Max(inst.Width, sizeAux.Width);
-                    var Hratio = (float)Math.Min(inst.Height, sizeAux.Height) / (float)Math.Max(inst.Height, sizeAux.Height);
+                    // Each ratio is box over image, so it is below 1 where the image is larger.
+                    // The smaller ratio is used, shrinking a larger image and enlarging a smaller
+                    // one to fit both sides. For example, a 400×100 image in a 200×100 box gives
+                    // ratios 0.5 and 1, so it is scaled to 50%.
+                    var Wratio = (float)sizeAux.Width / (float)inst.Width;
+                    var Hratio = (float)sizeAux.Height / (float)inst.Height;
 
                     float ratio = 0;
                     if (inst.Width > sizeAux.Width || inst.Height > sizeAux.Height)
@@ -798,7 +798,7 @@ namespace com.pelnedex.crm.utils
                     }
                     else
                     {
-                        ratio = Math.Max(Wratio, Hratio);
+                        ratio = Math.Min(Wratio, Hratio);
                     }
 
                     // ScalePercent takes a whole percentage, so the ratio becomes a percent

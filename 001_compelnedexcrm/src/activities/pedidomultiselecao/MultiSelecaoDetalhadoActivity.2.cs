@@ -525,8 +525,7 @@ namespace com.pelnedex.crm.activities.pedidomultiselecao
 
             decimal ValorTabela = this.itemTabelaDePreco.preco + itemPedidoMultiSelecao.ValorPostergacaoUnitario.GetValueOrDefault() + itemPedidoMultiSelecao.ValorFreteUnitario.GetValueOrDefault();
 
-            // Value throws if the real unit value does not parse.
-            var novoPercentualDesconto = CalcularPercentualDescontoAlcada(ValorTabela, valorUnitarioReal.ToDecimal().Value);
+            var novoPercentualDesconto = CalcularPercentualDescontoAlcada(ValorTabela, valorUnitarioReal.ToDecimal().GetValueOrDefault());
 
             if (ApresentarMensagem)
             {

@@ -142,8 +142,7 @@ namespace com.pelnedex.crm.activities.pedidomultiselecao
 				progressDialog.Show();
 
 				// These static events receive child-screen signals to re-enable menu items and
-				// refresh values. The handlers keep this instance reachable from the static
-				// events.
+				// refresh values. OnDestroy detaches the handlers.
 				MultiSelecaoCarrinhoActivity.CarregouMultiSelecaoCarrinhoActivityEvent += HdcCarregouMultiSelecaoCarrinhoActivityEvent;
 				MultiSelecaoGerarPedidoActivity.CarregouMultiSelecaoGerarPedidoActivityEvent += HdcCarregouMultiSelecaoGerarPedidoActivityEvent;
 				MultiSelecaoDetalhadoActivity.atualizaValoresListagemActivityEvent += Hdc_atualizaValoresListagemActivityEvent;
@@ -1185,6 +1184,14 @@ namespace com.pelnedex.crm.activities.pedidomultiselecao
 		public override void OnBackPressed()
 		{
 			base.OnBackPressed();
+		}
+
+		protected override void OnDestroy()
+		{
+			MultiSelecaoCarrinhoActivity.CarregouMultiSelecaoCarrinhoActivityEvent -= HdcCarregouMultiSelecaoCarrinhoActivityEvent;
+			MultiSelecaoGerarPedidoActivity.CarregouMultiSelecaoGerarPedidoActivityEvent -= HdcCarregouMultiSelecaoGerarPedidoActivityEvent;
+			MultiSelecaoDetalhadoActivity.atualizaValoresListagemActivityEvent -= Hdc_atualizaValoresListagemActivityEvent;
+			base.OnDestroy();
 		}
 
 		void HdcCarregouMultiSelecaoCarrinhoActivityEvent(object e, bool a)

@@ -225,9 +225,7 @@ namespace com.pelnedex.crm.activities.pedidovenda
                         foreach (ItemPedidoVenda itemPedidov in listItemPedidoVenda)
                         {
                             
-                            // The ToString of a value is never null, so this skips only items
-                            // whose superior product prints as empty.
-                            if (itemPedidov.idProdutoSuperior.ToString() != "")
+                            if (itemPedidov.idProdutoSuperior != 0)
                             {
                                 // The same lookup is repeated for every item, since its arguments
                                 // do not depend on the item.

@@ -1324,7 +1324,7 @@ namespace com.pelnedex.crm.activities.pedidovenda
                         foreach (ItemPedidoVenda itemPedidoVenda in listItemPedidoVenda)
                         {
 
-                            if (itemPedidoVenda.idProdutoSuperior.ToString() != null)
+                            if (itemPedidoVenda.idProdutoSuperior != 0)
                             {
 
                                 var IDCampanhaCondicaoTabelaPreco = await CampanhaBO.GetCampanhaCondicaoTabelaPrecoAsync(IDTabelaDePreco, IDCondicaoDePagamento);

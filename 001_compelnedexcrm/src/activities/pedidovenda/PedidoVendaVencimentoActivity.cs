@@ -311,9 +311,9 @@ namespace com.pelnedex.crm.activities.pedidovenda
 
         private async void Salvar(Action<bool> callback)
         {
-            // A finished order, or one whose ValidarCota is 1, reports success without validating
-            // or saving, so the caller closes the screen and any edits are dropped.
-            if (RegraPedidoVendaNegociacao.pedidoVenda.finalizado || RegraPedidoVendaNegociacao.pedidoVenda.ValidarCota == 1)
+            // A finished order, or one whose ValidarCota is 1 with its fields locked, reports success
+            // without validating or saving, so the caller closes the screen.
+            if (RegraPedidoVendaNegociacao.pedidoVenda.finalizado || RegraPedidoVendaNegociacao.pedidoVenda.ValidarCota == 1 && RegraPedidoVendaNegociacao.VerificaSeBloqueiaCamposAoFinalizarPedido)
             {
                 callback(true);
                 return;

@@ -133,6 +133,29 @@ namespace CRM.Tests
         }
 
         [Fact]
+        public void PrecoApagadoNoDetalheDaGradeEDescontoDepoisRecalculamESalvam()
+        {
+            // the grade test's branch parameters, with the authority discount shown
+            var (dados, saida) = Executar(new string[0], dados =>
+            {
+                StartTests.Gravar(dados, "INSERT INTO GRUPOPARAMETRO (IDGRUPOPARAMETRO, DESCRICAO) VALUES (@p0, @p1)", 900, "Pedido");
+                var nomes = ("HABILITAR_PRECOS_POR_TABELA_E_CONDICAO_PEDIDO_MULTI_SELECAO EXIBIR_CAMPO_PERCENTUALDESCONTOADICIONAL_ITEMPEDIDO EXIBIR_CAMPO_PERCENTUALDESCONTOALCADA_ITEMPEDIDO EXIBIR_CAMPO_PERCENTUALDESCONTOFORNECEDOR_ITEMPEDIDO OCULTAR_CAMPO_RA_NO_CRM OCULTAR_OBSERVACAO_ITEMPEDIDO PERMITIR_ALTERACAO_DATAENTREGA_ITEMPEDIDO PERMITIR_ALTERACAO_FILIALENTREGA_ITEMPEDIDO PREV_ENTREGA_ITEM_PEDIDO RA_ITEM_PEDIDO REQUERER_RA_ITEM_PEDIDO REQUERER_SAFRA REQUERER_TIPO_DE_ORDEM_CONF REQUERER_TIPO_DE_VENDA_ITEM_PEDIDO REQUERER_TIPO_ORDEM_ITEM_PEDIDO REQUER_PREV_ENTREGA_ITEM_PEDIDO TIPO_DE_PAGAMENTO_ITEM_PEDIDO TIPO_DE_VENDA_ITEM_PEDIDO TIPO_ORDEM_ITEM_PEDIDO ACOMPANHAMENTOSAFRA_OBRIGATORIO HABILITAR_FRETE_PEDIDO_MULTI_SELECAO EXIBIR_CODIGO_DESCRICAO_PRODUTO").Split(' ');
+                for (int i = 0; i < nomes.Length; i++)
+                {
+                    StartTests.Gravar(dados, "INSERT INTO PARAMETRO (IDPARAMETRO, IDGRUPOPARAMETRO, NOME) VALUES (@p0, @p1, @p2)", 900 + i, 900, nomes[i]);
+                    StartTests.Gravar(dados, "INSERT INTO PARAMETROFILIAL (IDPARAMETROFILIAL, IDFILIAL, IDPARAMETRO, VALOR) VALUES (@p0, @p1, @p0, @p2)", 900 + i, 1, i == 0 || i == 2 ? 1 : 0);
+                }
+            }, "tap \"Pedidos a faturar\"", "pick ovLV_MultiSelecaoSalvo 0", "type orNavegaMultiSelecaoPesquisar Adubo", "tap \"10,00\"", "wait 2000",
+                "type vMTXT_Quantidade 5", "type vMTXT_Preco ", "tap vMTXT_Quantidade", "wait 500", "type vMTXT_PercentualDescontoAlcada 5", "tap vMTXT_Quantidade", "wait 500", "screen", "tap vDBTN_OK", "wait 3000", "screen");
+
+            // the emptied price counts as 0 and the 5 % discount is taken off the table price (10 x 0.95 x 5);
+            // the net price written back to the field is read as such by the save
+            Assert.Contains("#vDTXT_ValorTotal \"Valor total (R$): 47,50\"", saida);
+            Assert.Equal("5.0|9.5", Texto(dados, "SELECT QUANTIDADE || '|' || VALORLIQUIDOUNITARIO FROM ITEMPEDIDOMULTISELECAO WHERE IDPEDIDOMULTISELECAO = 100 AND IDPRODUTO = 200"));
+            Assert.DoesNotContain("error:", saida);
+        }
+
+        [Fact]
         public void PedidoMultiSelecaoComItemListaComSeuValor()
         {
             // an item on the seeded saved order (a device table): "Pedidos a faturar" and the visit's saved orders

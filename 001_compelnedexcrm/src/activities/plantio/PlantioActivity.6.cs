@@ -86,8 +86,7 @@ namespace com.pelnedex.crm.activities.plantio
             this.plantio.dataInicial = ovTXT_DataInicial.Text.ParseDateTime();
             this.plantio.dataFinal = ovTXT_DataFinal.Text.ParseDateTime();
             this.plantio.PrevisaoColheita = ovTXT_PrevisaoColheita.Text.ParseDateTime();
-            // .Value throws when the area field is empty or not a number.
-            this.plantio.area = ovTXT_AreaPlantio.Text.ToDecimal().Value;
+            this.plantio.area = ovTXT_AreaPlantio.Text.ToDecimal();
             this.plantio.idNivelTecnologico = this.nivelTecnologicoSelecionado?.idNivelTecnologico;
             this.plantio.nivelTecnologico_descricao = this.nivelTecnologicoSelecionado?.descricao;
             this.plantio.produtividadePrevista = ovTXT_ProdutividadePrevista.Text.ToDecimal();

@@ -194,6 +194,21 @@ namespace CRM.Tests
         };
 
         [Fact]
+        public void PlantioSemCultivarEhSalvo()
+        {
+            // the season, the property and the area, no cultivar (the duplicate check needs one)
+            var (dados, saida) = Executar(NovaVisita.Concat(new[]
+            {
+                "menu menu_salvar", "pick LV_Atendimento 0", "wait 1000", "menu menu_plantio", "wait 1000", "menu menu_btn_incluir_novo", "wait 1000",
+                "tap ovTXT_Safra", "wait 500", "pick LV_Itens 0", "tap ovTXT_Propriedade", "wait 1000", "pick LV_Itens 0", "type ovTXT_AreaPlantio 20",
+                "menu action_salvar", "wait 1000", "screen"
+            }).ToArray());
+
+            Assert.DoesNotContain("Não foi possivel concluir a operação", saida);
+            Assert.Equal(1L, Escalar(dados, "SELECT COUNT(*) FROM PLANTIOCOLHEITA PC JOIN ATENDIMENTO A USING (IDATENDIMENTO) WHERE A.IDPARCEIRO = 100 AND PC.IDVARIEDADE IS NULL AND PC.IDSAFRA = 100 AND PC.IDVINCULOIMOBILIARIO = 100 AND CAST(PC.AREA AS REAL) = 20"));
+        }
+
+        [Fact]
         public void SeletoresDaVisitaMostramCulturaTipoDeJustificativaEPropriedade()
         {
             var (_, saida) = Executar(NovaVisita.Concat(new[]

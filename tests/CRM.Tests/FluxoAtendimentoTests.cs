@@ -327,6 +327,24 @@ namespace CRM.Tests
             Assert.Equal(1L, Escalar(dados, "SELECT COUNT(*) FROM TALHAO T JOIN ATENDIMENTO A USING (IDATENDIMENTO) WHERE A.IDPARCEIRO = 100 AND T.IDTALHAOFISICO = 300 AND T.IDSAFRA = 100 AND CAST(T.AREA AS REAL) = 20 AND CAST(T.PRODUTIVIDADEPREVISTA AS REAL) = 60"));
         }
 
+        // a saved visit's dairy herd inspection on the property with one herd row (breed, category, 40 animals), the herd row saved
+        static readonly string[] VistoriaComPlantel = NovaVisita.Concat(new[]
+        {
+            "menu menu_salvar", "pick LV_Atendimento 0", "menu menu_rebanholeiteiro", "wait 1000", "menu consultaRebanhoLeiteiro_menu_novo", "wait 1000",
+            "tap ovTXT_Propriedade", "wait 500", "pick LV_Itens 0", "tap ovTXT_TipoAnimal", "wait 500", "pick LV_Itens 0", "type ovTXT_PesoPorUnidadeAnimal 450",
+            "tap btn_AdcionarPlantel", "wait 1000", "tap ovTXT_Raca", "wait 500", "pick LV_Itens 0", "tap ovTXT_CategoriaAnimal", "wait 500", "pick LV_Itens 0",
+            "type ovTXT_NumeroAnimais 40", "menu btn_salvar", "wait 1000"
+        }).ToArray();
+
+        [Fact]
+        public void PlantelComNumeroDeAnimaisApagadoPedeOCampo()
+        {
+            var (_, saida) = Executar(VistoriaComPlantel.Concat(new[] { "pick ovLV_Plantel 0", "wait 1000", "type ovTXT_NumeroAnimais", "menu btn_salvar", "wait 1000", "screen" }).ToArray());
+
+            Assert.Contains("#ovTXT_NumeroAnimais error=\"Campo obrigatório\"", saida);
+            Assert.DoesNotContain("toast:", saida);
+        }
+
         // ---- shared ----
 
         /// <summary>The runner on a copy of the logged-in folder with the commands; the copy and the output.</summary>

@@ -345,6 +345,15 @@ namespace CRM.Tests
             Assert.DoesNotContain("toast:", saida);
         }
 
+        [Fact]
+        public void ResumoDaPastagemComOAnoApagadoSegueAberto()
+        {
+            var (_, saida) = Executar(VistoriaComPlantel.Concat(new[] { "tap btn_Resumo", "wait 2000", "type ovTXT_Ano", "type ovTXT_Ano 2025", "wait 1000", "screen" }).ToArray());
+
+            Assert.Contains("EditText #ovTXT_Ano \"2025\"", saida);
+            Assert.DoesNotContain("error:", saida);
+        }
+
         // ---- shared ----
 
         /// <summary>The runner on a copy of the logged-in folder with the commands; the copy and the output.</summary>

@@ -354,6 +354,19 @@ namespace CRM.Tests
             Assert.DoesNotContain("error:", saida);
         }
 
+        [Fact]
+        public void VistoriaExcluidaLevaSeuEstoqueDeSilagem()
+        {
+            // the inspection saved, then (a second start) its silage stock written and the inspection deleted from the list
+            var (dados, _) = Executar(VistoriaComPlantel.Append("menu action_save").ToArray());
+            StartTests.Gravar(dados, "INSERT INTO VISTORIASILAGEMESTOQUE (IDVISTORIAREBANHOLEITEIRO, IDPRODUTOSILAGEM, DATAESTOQUE, ESTOQUE) SELECT MAX(IDVISTORIAREBANHOLEITEIRO), 200, @p0, 10 FROM VISTORIAREBANHOLEITEIRO", DateTime.Today.ToString("yyyy-MM-dd"));
+            StartTests.Executar(dados, "tap \"Consultas\"", "pick LV_Atendimento 0", "menu menu_rebanholeiteiro", "wait 1000", "pick consultaVistoriaRebanhoLeiteiro_ovLV 0", "wait 1000",
+                "menu action_confirm", "dialog positive", "wait 2000");
+
+            Assert.Equal(0L, Escalar(dados, "SELECT COUNT(*) FROM VISTORIAREBANHOLEITEIRO"));
+            Assert.Equal(0L, Escalar(dados, "SELECT COUNT(*) FROM VISTORIASILAGEMESTOQUE"));
+        }
+
         // ---- shared ----
 
         /// <summary>The runner on a copy of the logged-in folder with the commands; the copy and the output.</summary>

@@ -439,10 +439,9 @@ namespace com.pelnedex.crm.adapters.dashboard
                 // card after a selection.
                 TotalDeOportunidadesAtivasPorEtapa = item;
 
-                // The layout is inflated only when no view is held yet. Otherwise the funnel is
-                // drawn into whatever view the previous card left in the shared field.
-                if (convertView == null)
-                    convertView = LayoutInflater.From(context).Inflate(Resource.Layout.item_total_oportunidades_ativas_por_etapa, null, false);
+                // A funnel change redraws the card's own cached view; the first build inflates its
+                // layout, never the view another card left in the shared field.
+                convertView = KPisJaCarregadas.TryGetValue(item.IDKPI, out View funilView) ? funilView : LayoutInflater.From(context).Inflate(Resource.Layout.item_total_oportunidades_ativas_por_etapa, null, false);
 
                 int _color = 0;
                 _color = GetContextColor(_color);
@@ -541,7 +540,7 @@ namespace com.pelnedex.crm.adapters.dashboard
                 // this card is built, a funnel change rebuilds using this item's title.
                 TotalDeOportunidadesAtivasPorEtapa = item;
 
-                // Unlike the funnel card, this card always inflates its own layout.
+                // This card always inflates its own layout.
                 convertView = LayoutInflater.From(context).Inflate(Resource.Layout.item_parceiro_limite_credito, null, false);
 
                 TextView ovBT_BuscarLimiteCredito = convertView.FindViewById<TextView>(Resource.Id.ovBT_BuscarLimiteCredito);

@@ -279,8 +279,8 @@ namespace com.pelnedex.crm.activities.obra
 			ovTXT_Tempo.Enabled = true;
 			ovCB_Automatica.Enabled = true;
 			ovBTN_ColetaPonto.Text = GetString(Resource.String.btn_IniciarColeta);
-			iMenu.FindItem(Resource.Id.mnu_Excluir).SetEnabled(true);
-			iMenu.FindItem(Resource.Id.mnu_Visualizar).SetEnabled(true);
+			iMenu?.FindItem(Resource.Id.mnu_Excluir).SetEnabled(true);
+			iMenu?.FindItem(Resource.Id.mnu_Visualizar).SetEnabled(true);
 		}
 
 		private void TimerColetaPontos_Elapsed(object sender, ElapsedEventArgs e)

@@ -143,7 +143,7 @@ namespace com.pelnedex.crm.activities.obra
 					}, (s1, e1) => { }, false, false);
 					break;
 				case Resource.Id.mnu_Visualizar:
-					if (adapter.Count > 0)
+					if (adapter != null && adapter.Count > 0)
 					{
 						var intent = new Intent(this, typeof(ObraCroquiVisualizarActivity));
 						intent.PutExtra("tipo", obraCroquiPonto.tipo);

@@ -184,6 +184,20 @@ namespace CRM.Tests
             Assert.Equal(1L, Escalar(dados, "SELECT COUNT(*) FROM PLANODEINSUMO WHERE IDSAFRA = 100 AND IDVINCULOIMOBILIARIO = 100 AND IDNIVELTECNOLOGICO = 100 AND CAST(AREA AS REAL) = 20"));
         }
 
+        [Fact]
+        public void PlanoSafraSalvoSemSafraPedeOsCampos()
+        {
+            // no season picked (none preset): the save asks for the fields instead of failing
+            var (_, saida) = Executar(NovaVisita.Concat(new[]
+            {
+                "menu menu_salvar", "pick LV_Atendimento 0", "menu atendimento_btn_planoSafraTel", "wait 1000", "menu incluirPlanoSafra", "wait 1500",
+                "type ovTXT_Area 20", "type ovTXT_PotencialCompra 1000", "type ovTXT_ProdutividadePrevista 60", "menu menu_salvar", "wait 1000", "screen"
+            }).ToArray());
+
+            Assert.Contains("toast: \"Selecione o campo Nivel tecnológico.\"", saida);
+            Assert.StartsWith("activity: com.pelnedex.crm.activities.planosafra.PlanoSafraActivity", saida.Substring(saida.LastIndexOf("activity:")));
+        }
+
         // on the reopened visit: a planting of the season, property and cultivar, the key a
         // recommendation's and an inspection's save look for
         static readonly string[] PlantioNaVisita =

@@ -381,6 +381,21 @@ namespace CRM.Tests
             Assert.Equal(0L, Escalar(dados, "SELECT COUNT(*) FROM VISTORIASILAGEMESTOQUE"));
         }
 
+        [Fact]
+        public void PlanoDeCultivoNovoNaoLevaOArrendamentoDoPlanoAbertoAntes()
+        {
+            // a plan of the earlier visit with a lease (5 of the field's 20), opened and left, then a new plan saved
+            var (dados, _) = Executar(d => StartTests.Gravar(d, "INSERT INTO TALHAO (IDTALHAO, IDATENDIMENTO, AREA, IDTALHAOFISICO, IDSAFRA, NOME, IDUNIDADEDEMEDIDAAREA, IDUNIDADEDEMEDIDAPRODUTIVIDADE, PRODUTIVIDADEPREVISTA, IDPARCEIROARRENDATARIO, PERCENTUALPRODUCAO, VALORARRENDAMENTO, QUANTIDADEDAPRODUCAO) VALUES (@p0, 900, 5, 300, 100, @p1, 100, 100, 50, 101, 10, 500, 30)", 901, "Lavoura sul"),
+                NovaVisita.Concat(new[]
+            {
+                "menu menu_salvar", "pick LV_Atendimento 0", "menu menu_planos_cultivo", "wait 1000", "pick ovLV_planocultivo 0", "wait 1500", "back", "wait 500",
+                "menu menu_novo_atendimento", "wait 1000", "tap txt_Safra", "wait 500", "pick LV_Itens 0", "tap txt_Propriedade", "wait 500", "pick LV_Itens 0",
+                "tap txt_Area", "wait 500", "pick LV_Itens 0", "type txt_ProdutividadePrevista 60", "menu action_save", "wait 1000"
+            }).ToArray());
+
+            Assert.Equal(1L, Escalar(dados, "SELECT COUNT(*) FROM TALHAO WHERE IDTALHAO <> 901 AND IDTALHAOFISICO = 300 AND IDPARCEIROARRENDATARIO IS NULL AND PERCENTUALPRODUCAO IS NULL AND VALORARRENDAMENTO IS NULL AND QUANTIDADEDAPRODUCAO IS NULL"));
+        }
+
         // ---- shared ----
 
         /// <summary>The runner on a copy of the logged-in folder with the commands; the copy and the output.</summary>

@@ -9,7 +9,7 @@ namespace CRM.Entidades.entidades
     public class FrequenciaDeAtividadesLocalFaturamentoProduto : SyncEntity
     {
         [Key] [Column("IDFREQUENCIADEATIVIDADESLOCALFATURAMENTOPRODUTO")]
-        public long IDFrequenciaDeAtividadesLocalFaturamentoProduto { get; set; }
+        public long IDFrequenciaDeAtividadesLocalFaturamentoProduto { get; set; } = -1;
         [Column("IDFREQUENCIADEATIVIDADES")]
         public long IDFrequenciaDeAtividades { get; set; }
         [Column("IDFREQUENCIADEATIVIDADESDOPARCEIRO")]

@@ -21,8 +21,11 @@ namespace CRM.Regras.regras
             FrequenciaDeAtividadesDAO = new FrequenciaDeAtividadesDAO(TransactionDB, Controller);
         }
 
+        /// <summary>Saves it; a new one (id 0 or -1) gets the next id of its sequence first.</summary>
         public Task Salvar(FrequenciaDeAtividades FrequenciaDeAtividades)
         {
+            if (FrequenciaDeAtividades.IDFrequenciaDeAtividades <= 0)
+                FrequenciaDeAtividades.IDFrequenciaDeAtividades = DralaTraController.Instance.GetNextID("FREQUENCIADEATIVIDADES", "", null, FrequenciaDeAtividadesDAO.TransactionDB);
             return FrequenciaDeAtividadesDAO.Salvar(FrequenciaDeAtividades);
         }
 

@@ -21,8 +21,11 @@ namespace CRM.Regras.regras
             FrequenciaDeAtividadesDoParceiroDAO = new FrequenciaDeAtividadesDoParceiroDAO(TransactionDB, Controller);
         }
 
+        /// <summary>Saves it; a new one (id 0 or -1) gets the next id of its sequence first.</summary>
         public Task Salvar(FrequenciaDeAtividadesDoParceiro FrequenciaDeAtividadesDoParceiro)
         {
+            if (FrequenciaDeAtividadesDoParceiro.IDFrequenciaDeAtividadesDoParceiro <= 0)
+                FrequenciaDeAtividadesDoParceiro.IDFrequenciaDeAtividadesDoParceiro = DralaTraController.Instance.GetNextID("FREQUENCIADEATIVIDADESDOPARCEIRO", "", null, FrequenciaDeAtividadesDoParceiroDAO.TransactionDB);
             return FrequenciaDeAtividadesDoParceiroDAO.Salvar(FrequenciaDeAtividadesDoParceiro);
         }
 

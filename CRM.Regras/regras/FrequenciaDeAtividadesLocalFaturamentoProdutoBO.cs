@@ -21,8 +21,11 @@ namespace CRM.Regras.regras
             FrequenciaDeAtividadesLocalFaturamentoProdutoDAO = new FrequenciaDeAtividadesLocalFaturamentoProdutoDAO(TransactionDB, Controller);
         }
 
+        /// <summary>Saves it; a new one (id 0 or -1) gets the next id of its sequence first.</summary>
         public void Salvar(FrequenciaDeAtividadesLocalFaturamentoProduto FrequenciaDeAtividadesLocalFaturamentoProduto)
         {
+            if (FrequenciaDeAtividadesLocalFaturamentoProduto.IDFrequenciaDeAtividadesLocalFaturamentoProduto <= 0)
+                FrequenciaDeAtividadesLocalFaturamentoProduto.IDFrequenciaDeAtividadesLocalFaturamentoProduto = DralaTraController.Instance.GetNextID("FREQUENCIADEATIVIDADESLOCALFATURAMENTOPRODUTO", "", null, FrequenciaDeAtividadesLocalFaturamentoProdutoDAO.TransactionDB);
             FrequenciaDeAtividadesLocalFaturamentoProdutoDAO.Salvar(FrequenciaDeAtividadesLocalFaturamentoProduto);
         }
 
@@ -36,9 +39,13 @@ namespace CRM.Regras.regras
             return FrequenciaDeAtividadesLocalFaturamentoProdutoDAO.GetAsync(IDFrequenciaDeAtividadesLocalFaturamentoProduto);
         }
 
+        /// <summary>The billing location with its stored products, as the screen's save reads them.</summary>
         public FrequenciaDeAtividadesLocalFaturamentoProduto Get(long IDFrequenciaDeAtividadesLocalFaturamentoProduto)
         {
-            return FrequenciaDeAtividadesLocalFaturamentoProdutoDAO.Get(IDFrequenciaDeAtividadesLocalFaturamentoProduto);
+            var registro = FrequenciaDeAtividadesLocalFaturamentoProdutoDAO.Get(IDFrequenciaDeAtividadesLocalFaturamentoProduto);
+            if (registro != null)
+                registro.listaFrequenciaDeAtividadesProduto = new FrequenciaDeAtividadesProdutoBO().GetListProdtoList(IDFrequenciaDeAtividadesLocalFaturamentoProduto);
+            return registro;
         }
 
         public FrequenciaDeAtividadesDoParceiro VerificarDuplicidadeDoLocal(long IDLocal)

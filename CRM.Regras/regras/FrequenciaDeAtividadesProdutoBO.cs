@@ -26,8 +26,11 @@ namespace CRM.Regras.regras
             return FrequenciaDeAtividadesProdutoDAO.GetListProdtoList(IDFrequenciaDeAtividadesLocalFaturamentoProduto);
         }
 
+        /// <summary>Saves it; a new one (id 0 or -1) gets the next id of its sequence first.</summary>
         public void Salvar(FrequenciaDeAtividadesProduto FrequenciaDeAtividadesProduto)
         {
+            if (FrequenciaDeAtividadesProduto.IDFrequenciaDeAtividadesProduto <= 0)
+                FrequenciaDeAtividadesProduto.IDFrequenciaDeAtividadesProduto = DralaTraController.Instance.GetNextID("FREQUENCIADEATIVIDADESPRODUTO", "", null, FrequenciaDeAtividadesProdutoDAO.TransactionDB);
             FrequenciaDeAtividadesProdutoDAO.Salvar(FrequenciaDeAtividadesProduto);
         }
 

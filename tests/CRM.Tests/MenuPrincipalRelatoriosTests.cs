@@ -50,8 +50,11 @@ namespace CRM.Tests
                 // The list fills when a date is chosen.
                 ("Formulador", "formulador.ConsultaFormuladorActivity", new[] { "tap ovTXT_Data", "dialog OK" }, "Produtor Relatorios | FORM-REL-1 | COD-REL-1", new[] { "back" }),
                 ("Cotações", "cotacao.CotacaoConsultaActivity", nada, "0 Produtor Relatorios", new[] { "back" }),
-                ("Frequência de atividades", "frequenciadeatividades.ConsultaFrequenciaDeAtividadesActivity", new[] { "tap ovTXT_Parceiro", "pick LV_Itens 0" },
-                    "0 Fazenda Relatorios | Atividade Relatorios (Visita) | 30", new[] { "back" }),
+                // A new billing location with a product is saved and listed beside the seeded one.
+                ("Frequência de atividades", "frequenciadeatividades.ConsultaFrequenciaDeAtividadesActivity", new[] { "tap ovTXT_Parceiro", "pick LV_Itens 0", "menu action_novo", "wait 1000",
+                    "tap ovTXT_LocalDeFaturamento", "wait 500", "pick LV_Itens 0", "tap ovBT_Acao_Adicionar_Produto", "wait 1000", "tap ovTXT_Produto", "wait 500", "pick LV_Itens 0",
+                    "type ovTXT_Quantidade 5", "type ovTXT_DiasParaRecorrencia 30", "menu menu_save", "wait 1000", "menu action_salvar", "wait 1000" },
+                    "ovLV_Listagem (2 rows)\n      0 Fazenda Relatorios | Atividade Relatorios (Visita) | 30", new[] { "back" }),
                 ("Pedido de venda", "pedidovendaporprofissional.PedidoVendaPorProfissionalActivity", new[] { "tap ovBTN_Buscar" }, "0 Produtor Relatorios", new[] { "back" }),
                 ("Diagnóstico", "obra.ConsultaObraActivity", nada, "0 Obra Relatorios", new[] { "back" }),
                 ("Solicitações", "sincronizacao.solicitacao.ConsultaSolicitacaoActivity", nada, "0 SOL-REL-1 - Produtor Relatorios", new[] { "back" }),

@@ -174,6 +174,12 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.originacao
                 // the editor.
                 _list = RegraAtendimento.atendimento.listPlanoDeInsumo.Where(s => s.idPlanoDeInsumo == idPlanoInsumo).Select(s => s.listOriginacao).FirstOrDefault();
                 PlanoDeInsumo PlanoDeInsumo = RegraAtendimento.atendimento.listPlanoDeInsumo.Where(s => s.idPlanoDeInsumo == idPlanoInsumo).FirstOrDefault();
+                if (PlanoDeInsumo == null)
+                {
+                    ovLV_Originacoes.Adapter = null;
+                    ovEmptyMessage.Visibility = ViewStates.Visible;
+                    return;
+                }
 
 
                 if (_list == null)

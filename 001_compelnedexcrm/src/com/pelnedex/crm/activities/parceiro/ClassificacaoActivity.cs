@@ -106,41 +106,50 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.parceiro
 
         /// <summary>
         /// OnCreate calls this without awaiting it, so an exception thrown here after the first
-        /// await is not caught by the try block in OnCreate.
+        /// await is caught and reported here, not by the try block in OnCreate.
         /// </summary>
         private async Task CarregarParceiroClassificacao()
         {
-            SetProgressBarIndeterminateVisibility(true);
-
-            //verifica se é alteração
-            if (IDParceiroClassificacao != -1)
+            try
             {
-                //recupera o objeto
-                ParceiroClassificacao = await new ParceiroClassificacaoBO().GetAsync(IDParceiroClassificacao);
+                SetProgressBarIndeterminateVisibility(true);
 
-                //Popula os campos na tela
-                ovTXT_ItemClassificacao.Text = ParceiroClassificacao.ItemClassificacaoParceiroEntidade?.Descricao;
-                // In edit mode item, classification and start date are locked; only the end date
-                // and the main flag can still change.
-                ovTXT_ItemClassificacao.Enabled = false;
-                ovTXT_Classificacao.Text = ParceiroClassificacao.ClassificacaoParceiroEntidade?.Descricao;
-                ovTXT_Classificacao.Enabled = false;
-                ovTXT_DataInicioVigencia.Text = ParceiroClassificacao.DataInicioVigencia.ToShortDateString();
-                ovTXT_DataInicioVigencia.Enabled = false;
-                ovTXT_DataFimVigencia.Text = ParceiroClassificacao.DataFimVigencia?.ToShortDateString();
-                // The Yes/No text shown here must match the resource strings that
-                // ovTXT_ClassificacaoPrincipal_Click compares against.
-                ovTXT_ClassificacaoPrincipal.Text = ParceiroClassificacao.Principal ? GetString(Resource.String.sim) : GetString(Resource.String.nao);
+                //verifica se é alteração
+                if (IDParceiroClassificacao != -1)
+                {
+                    //recupera o objeto
+                    ParceiroClassificacao = await new ParceiroClassificacaoBO().GetAsync(IDParceiroClassificacao);
+
+                    //Popula os campos na tela
+                    ovTXT_ItemClassificacao.Text = ParceiroClassificacao.ItemClassificacaoParceiroEntidade?.Descricao;
+                    // In edit mode item, classification and start date are locked; only the end date
+                    // and the main flag can still change.
+                    ovTXT_ItemClassificacao.Enabled = false;
+                    ovTXT_Classificacao.Text = ParceiroClassificacao.ClassificacaoParceiroEntidade?.Descricao;
+                    ovTXT_Classificacao.Enabled = false;
+                    ovTXT_DataInicioVigencia.Text = ParceiroClassificacao.DataInicioVigencia.ToShortDateString();
+                    ovTXT_DataInicioVigencia.Enabled = false;
+                    ovTXT_DataFimVigencia.Text = ParceiroClassificacao.DataFimVigencia?.ToShortDateString();
+                    // The Yes/No text shown here must match the resource strings that
+                    // ovTXT_ClassificacaoPrincipal_Click compares against.
+                    ovTXT_ClassificacaoPrincipal.Text = ParceiroClassificacao.Principal ? GetString(Resource.String.sim) : GetString(Resource.String.nao);
+                }
+                else
+                {
+                    // A new record starts as not main, so the confirmation step in ValidarESalvar is
+                    // skipped unless the user picks Yes.
+                    ParceiroClassificacao = new ParceiroClassificacao();
+                    ovTXT_ClassificacaoPrincipal.Text = GetString(Resource.String.nao);
+                }
+
+                SetProgressBarIndeterminateVisibility(false);
             }
-            else
+            catch (Exception ex)
             {
-                // A new record starts as not main, so the confirmation step in ValidarESalvar is
-                // skipped unless the user picks Yes.
-                ParceiroClassificacao = new ParceiroClassificacao();
-                ovTXT_ClassificacaoPrincipal.Text = GetString(Resource.String.nao);
+                SetProgressBarIndeterminateVisibility(false);
+                DCUtils.MostraMensagem("", $"ex.Message: {ex.Message}");
+                DCUtils.EnviaInsights(ex);
             }
-
-            SetProgressBarIndeterminateVisibility(false);
         }
 
         #region Events
@@ -336,19 +345,28 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.parceiro
                     if (ListParceiroClassificacao != null && ListParceiroClassificacao.Count > 0 && ListParceiroClassificacao.Any(x => x.IDParceiroClassificacao != ParceiroClassificacao.IDParceiroClassificacao && x.Principal))
                     {
                         SetProgressBarIndeterminateVisibility(false);
-                        // The confirmation callback runs after this method has returned, so
-                        // exceptions there are not caught by the catch below.
+                        // The confirmation callback runs after this method has returned, so it
+                        // catches and reports its own exceptions.
                         this.abreConfirmacao(
                             Resource.Drawable.icone_principal,
                             GetString(Resource.String.msg_atualizacao_ovTXT_ClassificacaoPrincipal_sim_nao),
                             async (s2, e2) =>
                             {
-                                SetProgressBarIndeterminateVisibility(true);
-                                // Other main flags are cleared before the save, so a failure in
-                                // between can leave the partner with no main classification.
-                                await AtualizarClassificacaoPrincipal(ListParceiroClassificacao.Where(x => x.IDParceiroClassificacao != ParceiroClassificacao.IDParceiroClassificacao && x.Principal).ToList());
-                                //atualiza as classificações no banco de dados
-                                await Salvar(PCP);
+                                try
+                                {
+                                    SetProgressBarIndeterminateVisibility(true);
+                                    // Other main flags are cleared before the save, so a failure in
+                                    // between can leave the partner with no main classification.
+                                    await AtualizarClassificacaoPrincipal(ListParceiroClassificacao.Where(x => x.IDParceiroClassificacao != ParceiroClassificacao.IDParceiroClassificacao && x.Principal).ToList());
+                                    //atualiza as classificações no banco de dados
+                                    await Salvar(PCP);
+                                }
+                                catch (Exception ex2)
+                                {
+                                    SetProgressBarIndeterminateVisibility(false);
+                                    DCUtils.MostraMensagem("", $"ex.Message: {ex2.Message}");
+                                    DCUtils.EnviaInsights(ex2);
+                                }
                             },
                             (s2, e2) => { });
                     }

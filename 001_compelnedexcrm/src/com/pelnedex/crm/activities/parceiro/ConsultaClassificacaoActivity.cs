@@ -107,13 +107,14 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.parceiro
 
                 this.ovEmpty.Visibility = ViewStates.Gone;
 
-                // The adapter is replaced only when rows exist; with an empty result the old
-                // adapter stays and only the empty view is shown.
+                // The adapter is replaced when rows exist; with an empty result the adapter is
+                // cleared and the empty view is shown.
                 ovLV_Classificacao.Adapter = new ParceiroClassificacaoAdapter(this, colecaoParceiroClassificacaoParceiro.ListParceiroClassificacao);
 
             }
             else
             {
+                ovLV_Classificacao.Adapter = null;
                 this.ovEmpty.Visibility = ViewStates.Visible;
             }
         }
@@ -204,10 +205,13 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.parceiro
             // pre-fill below never dereference null.
             ContainerFiltroParceiroClassificacao = ContainerFiltroParceiroClassificacao ?? new ContainerFiltroParceiroClassificacao();
             
-            // The old-filter field holds the same instance that the pickers mutate, so Cancel
-            // returns the edited filter, not a snapshot; only a copy taken here would make Cancel
-            // undo picker choices.
+            // The old-filter field holds the same instance that the pickers mutate, so the values
+            // the pickers change are saved here and restored on Cancel.
             this.ContainerFiltroParceiroClassificacaoOLD = ContainerFiltroParceiroClassificacao;
+            var idItemAnterior = ContainerFiltroParceiroClassificacao.IDItemClassificacaoParceiro;
+            var itemAnterior = ContainerFiltroParceiroClassificacao.ItemClassificacaoParceiroEntidade;
+            var idClassificacaoAnterior = ContainerFiltroParceiroClassificacao.IDClassificacaoParceiro;
+            var classificacaoAnterior = ContainerFiltroParceiroClassificacao.ClassificacaoParceiroEntidade;
 
             try
             {
@@ -365,10 +369,13 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.parceiro
                         }));
                         alertDialog.SetButton2(GetString(Resource.String.Cancelar), ((sender, args) =>
                         {
-                            // Completes with the instance saved before the dialog opened; since
-                            // the pickers edit that same instance, item and classification picks
-                            // made before Cancel stay in effect, and only the typed dates are not
+                            // Restores the item and classification saved before the dialog opened,
+                            // so picks made before Cancel are discarded, and the typed dates are not
                             // re-read.
+                            ContainerFiltroParceiroClassificacao.IDItemClassificacaoParceiro = idItemAnterior;
+                            ContainerFiltroParceiroClassificacao.ItemClassificacaoParceiroEntidade = itemAnterior;
+                            ContainerFiltroParceiroClassificacao.IDClassificacaoParceiro = idClassificacaoAnterior;
+                            ContainerFiltroParceiroClassificacao.ClassificacaoParceiroEntidade = classificacaoAnterior;
                             tcs.SetResult(this.ContainerFiltroParceiroClassificacaoOLD);
 
                             ((AlertDialog)sender).Dismiss();

@@ -222,7 +222,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.pulverizacao
 				ovTXT_Dose.Text = null;
 				ovTXT_UnidadeDeMedida.Text = null;
 
-				ovTXT_Produto.Enabled = false;
+				ovTXT_Produto.Enabled = true;
 
 			}
 			);

@@ -227,11 +227,11 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.pvpedido
                 PVPedidoAnexo.NomeArquivo = "arquivo.jpg";
           
                 
-                // Bytes already on the attachment take precedence over the picked file; the file
-                // path is only read when Documento is null. The total rotation is applied at save
+                // A picked file takes precedence over the bytes already on the attachment; Documento
+                // is only used when there is no file path. The total rotation is applied at save
                 // time, not on each tap.
-                PVPedidoAnexo.Documento =
-                    await ImageUtils.ProcessaTratamentoImagemAsync((PVPedidoAnexo.Documento ?? File.ReadAllBytes(caminhoDoArquivoDaImagem)), grauDeRotacaoImagem,true);
+                var documento =
+                    await ImageUtils.ProcessaTratamentoImagemAsync((string.IsNullOrEmpty(caminhoDoArquivoDaImagem) ? PVPedidoAnexo.Documento : File.ReadAllBytes(caminhoDoArquivoDaImagem)), grauDeRotacaoImagem,true);
            
             
                 PVPedidoAnexo.Descricao = ovTXT_Descricao.Text;
@@ -243,11 +243,12 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.pvpedido
                     PVPedidoAnexo.IDCategoriaDocumento = categoriaDocumentosSelecionada.IDCategoriaDocumentos;
                 }
                 
-            // Fields are copied onto the attachment before validation, so a failed validation
-            // leaves them assigned but not saved.
+            // Fields other than the image are copied onto the attachment before validation, so a
+            // failed validation leaves them assigned but not saved.
             if (!fv.Validate(formElements))
                 return false;
 
+            PVPedidoAnexo.Documento = documento;
             return true;
         }
 

@@ -223,13 +223,14 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.rebanholeiteiro
         {
             // IDVistoriaRebanhoLeiteiro.Value throws when the intent carried no id, since the
             // field then stays null. Inside OnCreate that exception lands in its catch block.
-            listEstoquePreSecado = await (new VistoriaPreSecadoEstoqueBO()).BuscarVistoriaPreSecadoEstoque(IDVistoriaRebanhoLeiteiro.Value);
+            var resultado = await (new VistoriaPreSecadoEstoqueBO()).BuscarVistoriaPreSecadoEstoque(IDVistoriaRebanhoLeiteiro.Value);
 
             // When the lookup returns null the previous adapter and list stay bound, and the
             // item-click handler keeps indexing the old field value only if it was set; if it was
             // never set, a tap would index a null list.
-            if (listEstoquePreSecado == null)
+            if (resultado == null)
                 return;
+            listEstoquePreSecado = resultado;
 
             IListAdapter adapter = new VistoriaPreSecadoEstoqueAdapter(this, listEstoquePreSecado, this);
 
@@ -258,10 +259,11 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.rebanholeiteiro
 
         async Task PreencheEstoqueFeno()
         {
-            listEstoqueFeno = await (new VistoriaFenoEstoqueBO()).BuscarVistoriaFenoEstoque(IDVistoriaRebanhoLeiteiro.Value);
+            var resultado = await (new VistoriaFenoEstoqueBO()).BuscarVistoriaFenoEstoque(IDVistoriaRebanhoLeiteiro.Value);
 
-            if (listEstoqueFeno == null)
+            if (resultado == null)
                 return;
+            listEstoqueFeno = resultado;
 
             IListAdapter adapter = new VistoriaFenoEstoqueAdapter(this, listEstoqueFeno, this);
 
@@ -279,10 +281,11 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.rebanholeiteiro
 
         async Task PreencheEstoqueRacao()
         {
-            listEstoqueRacao = await (new VistoriaRacaoEstoqueBO()).BuscarVistoriaRacaoEstoque(IDVistoriaRebanhoLeiteiro.Value);
+            var resultado = await (new VistoriaRacaoEstoqueBO()).BuscarVistoriaRacaoEstoque(IDVistoriaRebanhoLeiteiro.Value);
 
-            if (listEstoqueRacao == null)
+            if (resultado == null)
                 return;
+            listEstoqueRacao = resultado;
 
             IListAdapter adapter = new VistoriaRacaoEstoqueAdapter(this, listEstoqueRacao, this);
 
@@ -301,10 +304,11 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.rebanholeiteiro
         async Task PreencheEstoqueSilagem()
         {
 
-            listEstoqueSilagem = await (new VistoriaSilagemEstoqueBO()).BuscarVistoriaSilagemEstoque(IDVistoriaRebanhoLeiteiro.Value);
+            var resultado = await (new VistoriaSilagemEstoqueBO()).BuscarVistoriaSilagemEstoque(IDVistoriaRebanhoLeiteiro.Value);
 
-            if (listEstoqueSilagem == null)
+            if (resultado == null)
                 return;
+            listEstoqueSilagem = resultado;
 
             IListAdapter adapter = new VistoriaSilagemEstoqueAdapter(this, listEstoqueSilagem, this);
 

@@ -212,13 +212,13 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.rebanholeiteiro
                     // lists are still rebuilt below and end up empty.
                     if (rebanhoLeiteiroPotencialUltimoRegistro.Count > 0)
                     {
-                        listaRebanhoLeiteiroPotencialAnimalPorRaca = rebanhoLeiteiroPotencialUltimoRegistroFiltrado.Where(x => ((x.idtipoanimal == IDTipoAnimal) && (x.DataLevantamento >= dataultimolevantamento))).ToList();
-                        listaRebanhoLeiteiroPotencialRaca = rebanhoLeiteiroPotencialUltimoRegistro.Where(x => ((x.idtipoanimal == IDTipoAnimal) && (x.DataLevantamento >= dataultimolevantamento))).ToList();
+                        listaRebanhoLeiteiroPotencialAnimalPorRaca = rebanhoLeiteiroPotencialUltimoRegistroFiltrado.Where(x => ((x.idtipoanimal == tipoAnimalSelecionado.IDTipoAnimal) && (x.DataLevantamento >= dataultimolevantamento))).ToList();
+                        listaRebanhoLeiteiroPotencialRaca = rebanhoLeiteiroPotencialUltimoRegistro.Where(x => ((x.idtipoanimal == tipoAnimalSelecionado.IDTipoAnimal) && (x.DataLevantamento >= dataultimolevantamento))).ToList();
 
                         DataLevantamento = dataultimolevantamento.Value;
                         NumeroAnimaisRebanho = listaRebanhoLeiteiroPotencialAnimalPorRaca.Sum(x => x.NumeroAnimais);
 
-                        ValorPotencialTotalRebanho = listaRebanhoLeiteiroPotencialAnimalPorRaca.Sum(x => x.potencial) * listaRebanhoLeiteiroPotencialAnimalPorRaca.Sum(x => x.NumeroAnimais);
+                        ValorPotencialTotalRebanho = listaRebanhoLeiteiroPotencialAnimalPorRaca.Sum(x => (x.potencial * x.NumeroAnimais));
 
                         if (NOMENCLATURA_TIPOANIMAL != null)
                         {
@@ -227,9 +227,9 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.rebanholeiteiro
                         }
 
 
-                        if (IDTipoAnimal.ToString() != null)
+                        if (tipoAnimalSelecionado.IDTipoAnimal.ToString() != null)
                         {
-                            tipoAnimalSelecionado = tipoAnimalDAO.GetPorID(IDTipoAnimal);
+                            tipoAnimalSelecionado = tipoAnimalDAO.GetPorID(tipoAnimalSelecionado.IDTipoAnimal);
                         }
 
                         ovTXT_TipoAnimalSeletor.Text = tipoAnimalSelecionado?.Descricao;

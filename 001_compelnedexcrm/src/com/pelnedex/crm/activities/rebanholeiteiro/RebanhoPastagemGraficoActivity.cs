@@ -110,7 +110,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.rebanholeiteiro
 
 			if (tipoGraficoSelecionado.Id == 0)
 			{
-				_pastagemDisponiveisParaSelecionar = _pastagemDAO.GetListPastagensProdutoresAno(IDParceiro, IdVistoria, ANO);
+				_pastagemDisponiveisParaSelecionar = _pastagemDAO.GetListPastagensProdutoresAno(IDParceiro, IdVistoria, ANO) ?? new List<PastagemProduto>();
 				_pastagemSelecionadas = _pastagemDisponiveisParaSelecionar;
 
 				if (_pastagemSelecionadas == null)
@@ -776,8 +776,8 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.rebanholeiteiro
 
 		/// <summary>
 		/// Draws random palette indices until one is not already used by a pasture in _ppm.
-		/// Random.Next's upper bound is exclusive, so the last palette entry is never drawn, and if
-		/// every other colour is in use this loop does not end.
+		/// Random.Next's upper bound is exclusive, so the palette count is passed to reach every
+		/// entry; once every colour is in use, a used one is drawn.
 		/// </summary>
 		int GetRandomColor () {
 			int ic = 0;
@@ -785,8 +785,8 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.rebanholeiteiro
 			while(!IsAchou) {
 				// A new Random per attempt is seeded from the clock, so rapid attempts can repeat
 				// the same index.
-				ic = new Random().Next(0, _CoresResourses.Count() - 1);
-				if(_ppm.Where (z => z.cor == _CoresResourses[ic]).Count () == 0) {
+				ic = new Random().Next(0, _CoresResourses.Count());
+				if(_ppm.Where (z => z.cor == _CoresResourses[ic]).Count () == 0 || _CoresResourses.All (c => _ppm.Any (z => z.cor == c))) {
 					IsAchou = true;
 				}
 
@@ -803,7 +803,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.rebanholeiteiro
 			for (int i = 1; i <= 12; i++)
 			{
 				var listItem = await DroidUtils.ExecuteTask(() => GetListPastagemProdutoProducaoMes(i, Ano));
-				foreach (var item in listItem)
+				foreach (var item in listItem ?? new List<PastagemProduto>())
 				{
 					var Mes = await DroidUtils.ExecuteTask(() => new PastagemManualBO().GetValoresProducaoPorIdVistoriaIdProdutoEAno(IdVistoria, item.IDProduto, Ano));
 
@@ -1060,6 +1060,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.rebanholeiteiro
 		/// </summary>
 		private async Task PreencherTela()
 		{
+			ANO = DateTime.Now.Year;
 			ovTXT_Ano.Text = DateTime.Now.Year.ToString();
 			ListDeCoresPorProduto.Clear();
 			if(tipoGraficoSelecionado.Id == 1) {
@@ -1102,7 +1103,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.rebanholeiteiro
 				_Consumo = new DietaPastagemManual();
 				Ovtxt_SeletorLBL.Text = GetString (Resource.String.txt_por_mes);
 
-				_pastagemDisponiveisParaSelecionar = _pastagemDAO.GetListPastagensProdutoresAno (IDParceiro, IdVistoria, ANO);
+				_pastagemDisponiveisParaSelecionar = _pastagemDAO.GetListPastagensProdutoresAno (IDParceiro, IdVistoria, ANO) ?? new List<PastagemProduto> ();
 				_pastagemSelecionadas = _pastagemDisponiveisParaSelecionar;
 
 				if (_pastagemSelecionadas == null)
@@ -1148,7 +1149,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.rebanholeiteiro
 		}
 		private void ovBT_Menos_Click(object sender, EventArgs e)
 		{
-			var i = Convert.ToInt32(ovTXT_Ano.Text);
+			var i = int.TryParse(ovTXT_Ano.Text, out int anoTexto) ? anoTexto : ANO;
 
 			ovTXT_Ano.Text = (i = i - 1).ToString();
 
@@ -1157,7 +1158,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.rebanholeiteiro
 
 		private void ovBT_Mais_Click(object sender, EventArgs e)
 		{
-			var i = Convert.ToInt32(ovTXT_Ano.Text);
+			var i = int.TryParse(ovTXT_Ano.Text, out int anoTexto) ? anoTexto : ANO;
 			ovTXT_Ano.Text = (i = i + 1).ToString();
 
 			ANO = i;
@@ -1352,7 +1353,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.rebanholeiteiro
 									// still refreshes the label and redraws.
 									if (string.IsNullOrEmpty(lista))
 									{
-										_pastagemSelecionadas.Clear();
+										_pastagemSelecionadas = new List<PastagemProduto>();
 										return;
 									}
 									var listaSelecionada = lista.Split(',').ToList();
@@ -1417,11 +1418,11 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.rebanholeiteiro
 									var lista = data.GetStringExtra("listCategoriasSelecionadas");
 									if (string.IsNullOrEmpty(lista))
 									{
-										_categoriasSelecionadas.Clear();
+										_categoriasSelecionadas = new List<CategoriaAnimal>();
 										return;
 									}
 									var listaSelecionada = lista.Split(',').ToList();
-									if (_categoriasSelecionadas.Count == 0)
+									if (listaSelecionada.Count == 0)
 									{
 										_categoriasSelecionadas.Clear();
 										return;

@@ -88,14 +88,19 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.rebanholeiteiro
 
         private async void PreencheTela()
         {
+            // The current stock and its date are always required. The future date's requirement is
+            // toggled separately by the future stock field.
+            ovTXT_Estoque.attr_isRequired = true;
+            ovTXT_DataEstoque.attr_isRequired = true;
+
             // An IDVistoriaSilagemEstoque of -1 marks a record that has not been saved yet. In
             // that case the form is reset with today's date as the stock date.
             if (vistoriaSilagemEstoque.IDVistoriaSilagemEstoque != -1)
             {
                 produtoSilagem = null;
                 // This method is async void and is not awaited. OnCreate carries on before the
-                // product description arrives, and the required flags below are only set after
-                // this lookup completes.
+                // product description arrives; the required flags above are set before this
+                // lookup starts.
                 produtoSilagem = await new ProdutoBO().GetProdutoSilagemAsync(vistoriaSilagemEstoque.IDProdutoSilagem);
                 if (produtoSilagem != null)
                     ovTXT_ProdutoSilagem.Text = produtoSilagem.Descricao;
@@ -111,11 +116,6 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.rebanholeiteiro
                 ovTXT_EstoqueFuturo.Text = string.Empty;
                 ovTXT_Estoque.Text = string.Empty;
             }
-
-            // The current stock and its date are always required. The future date's requirement is
-            // toggled separately by the future stock field.
-            ovTXT_Estoque.attr_isRequired = true;
-            ovTXT_DataEstoque.attr_isRequired = true;
         }
 
         public override bool OnCreateOptionsMenu(IMenu menu)
@@ -235,6 +235,13 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.rebanholeiteiro
             // already on the record.
             if (estoqueFuturoValue != null)
                 vistoriaSilagemEstoque.EstoqueFuturo = estoqueFuturoValue.Value;
+
+            if (produtoSilagem == null) {
+                DCUtils.MostraMensagem(string.Empty, Resource.String.MensagemInformeValorValido,
+                DCMessagePosition.Bottom);
+                ovTXT_ProdutoSilagem.RequestFocus();
+                return false;
+            }
 
             vistoriaSilagemEstoque.ProdutoSilagemEntidade = produtoSilagem;
             vistoriaSilagemEstoque.IDProdutoSilagem = produtoSilagem.IDProduto;

@@ -214,7 +214,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.rebanholeiteiro
             if (!Estoque.HasValue) { DCUtils.MostraMensagem(string.Empty, Resource.String.estoque_navalido); ovTXT_Estoque.RequestFocus(); return false; };
             vistoriaFenoEstoque.Estoque = Estoque.Value;
             vistoriaFenoEstoque.ProdutoFenoEntidade = produtoFeno;
-            vistoriaFenoEstoque.IDProdutoFeno = produtoFeno.IDProduto;
+            vistoriaFenoEstoque.IDProdutoFeno = produtoFeno?.IDProduto ?? 0;
             vistoriaFenoEstoque.IDVistoriaRebanhoLeiteiro = IDVistoriaRebanhoLeiteiro.Value;
             return true;
         }

@@ -214,7 +214,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.rebanholeiteiro
             if (!Estoque.HasValue) { DCUtils.MostraMensagem(string.Empty, Resource.String.estoque_navalido); ovTXT_Estoque.RequestFocus(); return false; };
             vistoriaPreSecadoEstoque.Estoque = Estoque.Value;
             vistoriaPreSecadoEstoque.ProdutoPreSecadoEntidade = produtoPreSecado;
-            vistoriaPreSecadoEstoque.IDProdutoPreSecado = produtoPreSecado.IDProduto;
+            vistoriaPreSecadoEstoque.IDProdutoPreSecado = produtoPreSecado?.IDProduto ?? 0;
             vistoriaPreSecadoEstoque.IDVistoriaRebanhoLeiteiro = IDVistoriaRebanhoLeiteiro.Value;
             return true;
         }

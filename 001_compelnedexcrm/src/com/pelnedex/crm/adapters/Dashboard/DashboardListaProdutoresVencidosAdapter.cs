@@ -60,8 +60,13 @@ namespace com.pelnedex.crm.com.pelnedex.crm.adapters.Dashboard
             }
             else
             {
-                // Recycled views may come from an empty row, and this branch does not set
+                // Recycled views may come from an empty row, so this branch sets
                 // Visibility back to Visible.
+                view.FindViewById<ImageView>(Resource.Id.imgView_ActivityDashboardListaProdutoresVencidos_ordemDataVencimento).Visibility = ViewStates.Visible;
+                view.FindViewById<TextView>(Resource.Id.txtView_AdapterDashboardListaProdutoresVencidos_nome).Visibility = ViewStates.Visible;
+                view.FindViewById<TextView>(Resource.Id.txtView_AdapterDashboardListaProdutoresVencidos_datavencimento).Visibility = ViewStates.Visible;
+                view.FindViewById<TextView>(Resource.Id.txtView_AdapterDashboardListaProdutoresVencidos_diasvencidos).Visibility = ViewStates.Visible;
+                view.FindViewById<TextView>(Resource.Id.txtView_AdapterDashboardListaProdutoresVencidos_numeromatricula).Visibility = ViewStates.Visible;
                 view.FindViewById<TextView>(Resource.Id.txtView_AdapterDashboardListaProdutoresVencidos_nome).Text = item.nome;
                 // A null due date yields just the label with nothing after it.
                 view.FindViewById<TextView>(Resource.Id.txtView_AdapterDashboardListaProdutoresVencidos_datavencimento).Text = "Data Vencimento: " + item.Datavencimento?.ToString("dd/MM/yyyy");

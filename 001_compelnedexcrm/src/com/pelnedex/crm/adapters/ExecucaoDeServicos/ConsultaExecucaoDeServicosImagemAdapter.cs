@@ -61,6 +61,10 @@ namespace com.pelnedex.crm.com.pelnedex.crm.adapters.ExecucaoDeServicos
             {
                 img.SetImageBitmap(DroidUtils.LoadAndResizeBitmap(bytes, 90, 120));
             }
+            else
+            {
+                img.SetImageBitmap(null);
+            }
             return convertView;
         }
     }

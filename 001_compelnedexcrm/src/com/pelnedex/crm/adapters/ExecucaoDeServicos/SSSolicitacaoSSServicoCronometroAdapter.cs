@@ -81,6 +81,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.adapters.ExecucaoDeServicos
             internal LinearLayout ovLL_Cronometro;
             internal Button ovBTN_Play;
             internal Chronometer ChroTimer;
+            internal SSServico SSServico;
         }
 
         /// <summary>
@@ -122,8 +123,8 @@ namespace com.pelnedex.crm.com.pelnedex.crm.adapters.ExecucaoDeServicos
         /// <summary>
         /// Builds a row. The click handlers, the tick handler, the local Ativo flag and the
         /// ContadorController are all created only when a new view is inflated. They capture this
-        /// position's SSServico, so a recycled view keeps the handlers and timer of the service it
-        /// was first built for. Only visibility and the description are refreshed on reuse.
+        /// position's SSServico, so a view is reused only for the service it was first built for.
+        /// Only visibility and the description are refreshed on reuse.
         /// </summary>
         public override View GetView(int position, View convertView, ViewGroup parent)
         {
@@ -136,9 +137,10 @@ namespace com.pelnedex.crm.com.pelnedex.crm.adapters.ExecucaoDeServicos
             // and false on pause or when the summary is opened.
             bool Ativo = false;
 
-            if (convertView == null)
+            if (convertView == null || ((ViewHolder)convertView.Tag).SSServico != SSServico)
             {
                 viewHolder = new ViewHolder();
+                viewHolder.SSServico = SSServico;
                 contadorController = new ContadorController();
                 contadorController.Contador = TimeSpan.Zero;
 

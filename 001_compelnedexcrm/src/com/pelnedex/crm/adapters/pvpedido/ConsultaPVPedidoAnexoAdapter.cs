@@ -80,6 +80,8 @@ namespace com.pelnedex.crm.com.pelnedex.crm.adapters.pvpedido
             // Rows with no document bytes skip the image load entirely.
             if (item.Documento != null)
                 FFImageLoading.ImageService.Instance.LoadStream(ct => { var tcs = new System.Threading.Tasks.TaskCompletionSource<System.IO.Stream>(); tcs.TrySetResult(new System.IO.MemoryStream(item.Documento)); return tcs.Task; }).DownSample(width: 200).Into(viewHolder.ovIV_Imagem);
+            else
+                viewHolder.ovIV_Imagem.SetImageDrawable(null);
 
             return convertView;
         }

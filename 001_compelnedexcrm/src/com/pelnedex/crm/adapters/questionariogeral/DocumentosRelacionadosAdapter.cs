@@ -86,14 +86,18 @@ namespace com.pelnedex.crm.com.pelnedex.crm.adapters.questionariogeral
 
             // The description is for display only and cannot be edited.
             etDescricaoDocumento.Enabled = false;
-            // Click handlers are added with +=, so a recycled row runs every handler it has picked
-            // up, one per bind, and each one reads Documentos at the position it captured.
-            btnExibirDocumento.Click += new EventHandler((object sender, System.EventArgs e) =>
+            // The click handler is added once, when the row is inflated, and reads the position
+            // stored in the button's Tag at each bind.
+            btnExibirDocumento.Tag = position;
+            if (convertView == null)
             {
-                var documentoSelecionado = Documentos[position];
+                btnExibirDocumento.Click += new EventHandler((object sender, System.EventArgs e) =>
+                {
+                    var documentoSelecionado = Documentos[(int)((View)sender).Tag];
 
-                ExibirRelatorio(documentoSelecionado);
-            });
+                    ExibirRelatorio(documentoSelecionado);
+                });
+            }
 
             return view;
         }
@@ -101,8 +105,8 @@ namespace com.pelnedex.crm.com.pelnedex.crm.adapters.questionariogeral
         #region Funções
 
         /// <summary>
-        /// The progress dialog is dismissed on every path: here when the document is null,
-        /// otherwise by GerarORelatorio.
+        /// The progress dialog is dismissed on every path: here when the document is null or the
+        /// HTML cannot be built, otherwise by GerarORelatorio.
         /// </summary>
         private async Task ExibirDocumentoDeRelacionamento(DocumentoDeRelacionamento DocumentoDeRelacionamento)
         {
@@ -119,7 +123,16 @@ namespace com.pelnedex.crm.com.pelnedex.crm.adapters.questionariogeral
             var pdf = new DocumentoDeRelacionamentoPDF(context, DocumentoDeRelacionamento.Descricao + ".pdf");
             // Images are written to temporary files while the HTML is built; rendering waits below
             // so those files are there first.
-            var html = pdf.GravaImagensTEmporariamenteEPreparaHTML(DocumentoDeRelacionamento, ConsultaQuestionarioGeral, CampoDemonstrativo);
+            string html;
+            try
+            {
+                html = pdf.GravaImagensTEmporariamenteEPreparaHTML(DocumentoDeRelacionamento, ConsultaQuestionarioGeral, CampoDemonstrativo);
+            }
+            catch
+            {
+                tpd.Dismiss();
+                throw;
+            }
 
             // The report is rendered five seconds later, on the thread that created the Handler.
             new Android.OS.Handler().PostDelayed(() =>
@@ -153,14 +166,13 @@ namespace com.pelnedex.crm.com.pelnedex.crm.adapters.questionariogeral
         }
 
         /// <summary>
-        /// The task that is started is not awaited, so this catch only sees errors thrown before
-        /// its first await.
+        /// The task that is started is awaited, so this catch sees the errors it raises.
         /// </summary>
         public async Task ExibirRelatorio(DocumentoDeRelacionamento DocumentoDeRelacionamento)
         {
             try
             {
-                ExibirDocumentoDeRelacionamento(DocumentoDeRelacionamento);
+                await ExibirDocumentoDeRelacionamento(DocumentoDeRelacionamento);
             }
             catch (Exception ex) { DroidUtils.MostraMensagem(ex.Message); }
         }

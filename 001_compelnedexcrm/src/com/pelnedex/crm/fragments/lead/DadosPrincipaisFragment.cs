@@ -133,6 +133,13 @@ namespace com.pelnedex.crm.com.pelnedex.crm.fragments.lead
 		{
 			try
 			{
+				this.ovTXT_Cep.AfterTextChanged -= ovTXT_Cep_AfterTextChanged;
+				this.ovTXT_Telefone.AfterTextChanged -= ovTXT_Fone_AfterTextChanged;
+				this.ovTXT_Celular.AfterTextChanged -= ovTXT_Fone_AfterTextChanged;
+				this.ovTXT_Etapa.Click -= OvTXT_Etapa_Click;
+				this.ovTXT_Setor.Click -= OvTXT_Setor_Click;
+				this.ovTXT_Origem.Click -= OvTXT_Origem_Click;
+				this.ovTXT_Cidade.Click -= OvTXT_Cidade_Click;
 				ConfiguraInformacoesPrincipais();
 				ConfiguraInformacoesDeEndereco();
 				// An IDLead of -1 marks a lead that has never been saved, so there are no stored

@@ -208,6 +208,8 @@ namespace com.pelnedex.crm.com.pelnedex.crm.fragments.questionariogeral
                         editValue.ContentDescription = "ovTXT_Data" + id.ToString();
                         editValue.Id = id;
                         editValue.Enabled = !QuestionarioGeralController.ModoVisualizacao;
+                        editValue.attr_isRequired = item.Obrigatorio;
+                        editValue.Commit();
                         editValue.Click += delegate (object sender, EventArgs e)
 
                         {

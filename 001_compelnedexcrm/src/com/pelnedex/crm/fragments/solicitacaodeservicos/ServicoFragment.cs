@@ -54,14 +54,26 @@ namespace com.pelnedex.crm.com.pelnedex.crm.fragments.solicitacaodeservicos
 
         
 
+        public ServicoFragment()
+        {
+        }
+
         public ServicoFragment(long IDSolicitacao)
         {
             this.IDSolicitacao = IDSolicitacao;
+            var args = new Bundle();
+            args.PutLong("IDSolicitacao", IDSolicitacao);
+            this.Arguments = args;
         }
 
         public override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
+
+            if (this.Arguments != null && this.Arguments.ContainsKey("IDSolicitacao"))
+            {
+                this.IDSolicitacao = this.Arguments.GetLong("IDSolicitacao");
+            }
 
             // This fragment contributes no menu items.
             this.HasOptionsMenu = false;
@@ -139,9 +151,16 @@ namespace com.pelnedex.crm.com.pelnedex.crm.fragments.solicitacaodeservicos
 
             // The list is reloaded first so the request fragment receives the list as changed by
             // the service screen, then redraws its own service list.
-            await AtualizaAdapter();
-            this.activity.solicitacaoFragment.Solicitacao.SSServicoLista = this.Servicos;
-            this.activity.solicitacaoFragment.PreencheListViewServicos();
+            try
+            {
+                await AtualizaAdapter();
+                this.activity.solicitacaoFragment.Solicitacao.SSServicoLista = this.Servicos;
+                this.activity.solicitacaoFragment.PreencheListViewServicos();
+            }
+            catch (System.Exception ex)
+            {
+                DroidUtils.MostraMensagem(ex.Message, GravityFlags.Center);
+            }
             base.OnActivityResult(requestCode, resultCode, data);
         }
 

@@ -101,7 +101,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.fragments.solicitacaodeservicos
         {
             HasOptionsMenu = true;
             TransparentProgressDialog tpd = new TransparentProgressDialog(activity, Resource.Drawable.spinner);
-            tpd.Show();
+            if (view == null) tpd.Show();
             if (ConfiguradorSolicitacaoServico == null)
             {
                 ConfiguradorSolicitacaoServico = new ConfiguradorSolicitacaoServico();

@@ -60,6 +60,10 @@ namespace com.pelnedex.crm.com.pelnedex.crm.fragments.solicitacaodeservicos
                         {
                             await PreencheListViewPecas();
                         }
+                        catch (Exception ex)
+                        {
+                            DCUtils.MostraMensagem((object)("Erro: " + ex.Message), global::com.pelnedex.crm.arquitetura.cm.geral.DCMessagePosition.DCMessagePosition_Bottom);
+                        }
                         finally
                         {
                             tpd.Dismiss();

@@ -67,7 +67,10 @@ namespace com.pelnedex.crm.com.pelnedex.crm.interfaceUtils
 
                 // The output is always PNG whatever the input format. PNG is lossless, so the
                 // quality value 100 has no effect.
+                stream.Position = 0;
+                stream.SetLength(0);
                 await rotateBitmap.CompressAsync(Android.Graphics.Bitmap.CompressFormat.Png, 100, stream);
+                stream.Position = 0;
 
                 return stream;
             }
@@ -109,7 +112,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.interfaceUtils
             using (var stream = new MemoryStream())
             {
                 await rotateBitmap.CompressAsync(Android.Graphics.Bitmap.CompressFormat.Png, 100, stream);
-                await stream.CopyToAsync(stream);
+                File.WriteAllBytes(path, stream.ToArray());
                 return path;
             }
         }

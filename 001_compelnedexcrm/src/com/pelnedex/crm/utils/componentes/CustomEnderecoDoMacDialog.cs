@@ -34,6 +34,13 @@ namespace com.pelnedex.crm.com.pelnedex.crm.utils.componentes
         View _view;
 
         /// <summary>
+        /// Construtor usado pelo sistema ao recriar o diálogo
+        /// </summary>
+        public CustomEnderecoDoMacDialog()
+        {
+        }
+
+        /// <summary>
         /// Construtor
         /// </summary>
         public CustomEnderecoDoMacDialog(Context context, string titulo, EventHandler<DialogClickEventArgs> evento, EventHandler<DialogClickEventArgs> eventoCancelar)
@@ -46,6 +53,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.utils.componentes
 
         public override Dialog OnCreateDialog(Bundle savedState)
         {
+            if (_context == null) _context = Activity;
             LayoutInflater inflater = (LayoutInflater)_context.GetSystemService(Context.LayoutInflaterService);
             _view = inflater.Inflate(Resource.Layout.custom_endereco_do_mac_dialog, null);
 

@@ -85,6 +85,8 @@ namespace com.pelnedex.crm.fragments.campodemonstrativoavaliacao
             // Swaps the MEDIDA_AREA and MEDIDA_PRODUTIVIDADE placeholders in the labels for the
             // configured unit symbols. This runs after the load finishes and needs the view to
             // exist.
+            if (view == null)
+                return;
             foreach (var item in el.ItensMenu(ovTL_Parent, true, true, true))
             {
                 if (item.Label.Text.Contains("MEDIDA_AREA"))

@@ -115,7 +115,7 @@ namespace com.pelnedex.crm.fragments.pvpedido
         /// </summary>
         private async void OvTXT_ValorFreteNegociado_FocusChange(object sender, View.FocusChangeEventArgs e)
         {
-            if (PVPedidoController.pvPedido.PVConfiguradorTipoNegociacaoEntidade.UtilizaFreteTipo == PVUtilizaFreteTipo.UtilizaFrete)
+            if (PVPedidoController.pvPedido.PVConfiguradorTipoNegociacaoEntidade?.UtilizaFreteTipo == PVUtilizaFreteTipo.UtilizaFrete)
             {
                 ovTXT_ValorTotalComFrete.Text = (ovTXT_ValorTotal.Text.ToDecimal() +
                                                  (!ovTXT_ValorFreteNegociado.Text.IsNullOrEmpty()

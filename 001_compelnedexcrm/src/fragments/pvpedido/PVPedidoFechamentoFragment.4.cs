@@ -330,7 +330,7 @@ namespace com.pelnedex.crm.fragments.pvpedido
 
         /// <summary>
         /// Same as GetRecalcularValorTotalLiquido without the resultado base and without the
-        /// machinery deduction. Here per-item freight is never multiplied by quantity.
+        /// machinery deduction. Per-item freight follows the same PorUnidade rule.
         /// </summary>
         public decimal GetRecalcularValorTotalLiquidoSemMaquina()
         {
@@ -356,7 +356,9 @@ namespace com.pelnedex.crm.fragments.pvpedido
             else
             {
                 ValorTotalLiquido = ValorTotalLiquido + PVPedidoController.pvPedido.Itens
-                    .Where(x => x.FreteModalidadeCobranca == PVFreteModalidade.Unidade).Sum(x => (x.FreteValorUnitarioNegociado ?? x.FreteValorUnitarioCalculado.GetValueOrDefault()));
+                    .Where(x => x.FreteModalidadeCobranca == PVFreteModalidade.Unidade).Sum(x => (PVPedidoController.pvPedido?.PVConfiguradorTipoNegociacaoEntidade?.ValorUnitarioFreteNegociado == PVValorUnitárioFreteNegociado.PorUnidade)
+                        ? (x.FreteValorUnitarioNegociado ?? x.FreteValorUnitarioCalculado.GetValueOrDefault()) * x.Quantidade
+                        : (x.FreteValorUnitarioNegociado ?? x.FreteValorUnitarioCalculado.GetValueOrDefault()));
             }
 
             decimal ValorRecursoProprio = ovTXT_ValorRecursoProprio.Text.ToDecimal().GetValueOrDefault();

@@ -132,15 +132,15 @@ namespace com.pelnedex.crm.fragments.pvpedido
 
             var configuracao = pvPedido.PVConfiguradorTipoNegociacaoEntidade as PVConfiguradorTipoNegociacao;
 
-            var noStringFirstWord = (configuracao?.UltimaAcessadaEntidadeExterna?.Replace(" ", null))
-                                    .ToLower();
+            var noStringFirstWord = configuracao?.UltimaAcessadaEntidadeExterna?.Replace(" ", null)
+                                    ?.ToLower();
 
             // The last accessed external entity is matched by substring against the type names
             // Local, Filial and Empresa, with spaces removed and lowercased. An empty value also
             // enters this block.
-            if (string.IsNullOrWhiteSpace(noStringFirstWord) ||
+            if (noStringFirstWord != null && (string.IsNullOrWhiteSpace(noStringFirstWord) ||
                 entidadesEsperadas.Any(q => noStringFirstWord
-                        .Contains(q.Name.ToLower())))
+                        .Contains(q.Name.ToLower()))))
             {
                 var siglaEntidadeUltimoAcesso = entidadesEsperadas.FirstOrDefault(h => noStringFirstWord
                                            .Contains(h.Name.ToLower()));
@@ -164,7 +164,7 @@ namespace com.pelnedex.crm.fragments.pvpedido
 
             }
 
-            var siglaEntidadeUltimoAcesso1 = entidadesEsperadas.FirstOrDefault(h => noStringFirstWord
+            var siglaEntidadeUltimoAcesso1 = entidadesEsperadas.FirstOrDefault(h => noStringFirstWord != null && noStringFirstWord
                                            .Contains(h.Name.ToLower()));
 
             if (siglaEntidadeUltimoAcesso1 != null)
@@ -787,6 +787,12 @@ namespace com.pelnedex.crm.fragments.pvpedido
 
                         activity.CrmSyncClient.Log.GerarLog(enums.SeverityLevelEnum.Information, "Mobile Pegaento Distancia cobrar e calculando valor tonelada" + activity.DbSqliteProvider.DBSqlite.DBName);
 
+                        if (distanciaLocalFilial == null)
+                        {
+                            ExibirDialogInformacao(activity.GetString(Resource.String.MSG_DistanciaKm));
+                            return;
+                        }
+
                         // Total weight is the sum of product weight times quantity over the order
                         // items. Example: 10 units of 25 and 4 units of 50 give 450. The distance
                         // must be non-null here, because .Value is read.
@@ -827,9 +833,9 @@ namespace com.pelnedex.crm.fragments.pvpedido
                         var tabelaPrecoBO = new TabelaPrecoFreteBO(null);
 
                         // Distance and table freight are recalculated only when the newly found
-                        // distance is greater than the distance stored on the order. A shorter or
-                        // equal distance keeps the current values.
-                        if ((int)pvPedido.FreteDistanciaKm.Value < distanciaLocalFilial)
+                        // distance is greater than the distance stored on the order, or when none
+                        // is stored. A shorter or equal distance keeps the current values.
+                        if (distanciaLocalFilial != null && (pvPedido.FreteDistanciaKm == null || (int)pvPedido.FreteDistanciaKm.Value < distanciaLocalFilial))
                         {
                             pvPedido.FreteDistanciaKm = Convert.ToInt32(distanciaLocalFilial);
 
@@ -852,8 +858,8 @@ namespace com.pelnedex.crm.fragments.pvpedido
                                 }
 
                                 // Delivery count is the number of items. The order value is the
-                                // sum of the items' net totals. The kilometres are read again from
-                                // the screen field, not from the distance found above.
+                                // sum of the items' net totals. The kilometres are the distance
+                                // found above.
                                 pvPedido.FreteValorCalculado = await tabelaPrecoBO.GetValorFreteCalculado(
                                                                 new TabelaPrecoFreteCalculoDTO()
                                                                 {
@@ -862,7 +868,7 @@ namespace com.pelnedex.crm.fragments.pvpedido
                                                                     TipoFrete = itensPedido[0].ProdutoEntidade.TipoFrete,
                                                                     IDProdutoGrupoRemessa = itensPedido[0].ProdutoEntidade.IDGrupoRemessa,
                                                                     PesoPedidoTotal = itensPedido.Sum(x => x.ProdutoEntidade.Peso * x.Quantidade),
-                                                                    QtdKm = Convert.ToDecimal(ovTXT_DistanciaKM.Text),
+                                                                    QtdKm = Convert.ToDecimal(distanciaLocalFilial),
                                                                     QtdEntrega = itensPedido.Count,
                                                                     ValorTotalPedido = itensPedido.Sum(x => x.ValorTotalLiquido),
                                                                     QuilometragemTipoFrete = (await new PVConfiguradorTipoNegociacaoBO((CRM.DAO.interfaces.ITransactionDB)null).GetAsync(pvPedido.IDPVConfiguradorTipoNegociacao))
@@ -931,11 +937,6 @@ namespace com.pelnedex.crm.fragments.pvpedido
                 // The first due date is copied before old installments are deleted, so
                 // installments rebuilt later use the date now on screen.
                 pvPedido.DataPrimeiraParcela = ovTXT_DataPrimeiroVencimento.Date;
-                
-                if (remontaParcelas == true)
-                {
-                    await new PVPedidoParcelaBO(null, Context).Excluir(pvPedido.Parcelas);
-                }
             }
             
             // Components are refreshed before the fields are copied into the order, so the billing
@@ -952,6 +953,11 @@ namespace com.pelnedex.crm.fragments.pvpedido
             // save.
             if (validarPedido == false || activity.AvaliablePoint == null)
             {
+                if (remontaParcelas == true && pvPedido.PVConfiguradorTipoNegociacaoEntidade.ExibirDadosCobrancaVctoFechamento != PVDadosCobrancaVencimentoFechamentoEnum.NaoExibir)
+                {
+                    await new PVPedidoParcelaBO(null, Context).Excluir(pvPedido.Parcelas);
+                }
+
                 pvPedido.IDLocalCobranca = pvPedido.PVConfiguradorTipoNegociacaoEntidade.ExibirDadosCobrancaVctoFechamento != PVDadosCobrancaVencimentoFechamentoEnum.NaoExibir ? 
                     pvPedido.LocalCobrancaEntidade?.IDLocal : (long?)null;
                 
@@ -1104,7 +1110,7 @@ namespace com.pelnedex.crm.fragments.pvpedido
 
             if (activity.consultaPVPedidoItemFragment != null || (int)resultCode == 33)
             {
-                await activity.consultaPVPedidoItemFragment.PreencheTela((preencheu) => { });
+                await (activity.consultaPVPedidoItemFragment?.PreencheTela((preencheu) => { }) ?? Task.CompletedTask);
             }
 
             var valor = GetRecalcularValorTotalLiquido(true, false);

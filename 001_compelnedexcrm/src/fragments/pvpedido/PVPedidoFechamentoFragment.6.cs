@@ -332,17 +332,18 @@ namespace com.pelnedex.crm.fragments.pvpedido
                         listPVPedidoParcela = await BuscarECarregarParcelasSemTabela(numeroDiasCarencia ?? 0);
                     }
 
-                    // Compound interest is applied to the installments currently on the order,
-                    // before they are deleted below.
-                    if (PVPedidoController.pvPedido.PVCondicaoPagamentoEntidade?.ModalidadeDoCalculoDeJuros == ModalidadeDeCalculoDeJuros.Juroscomposto)
-                    {
-                        PVPedidoController.pvPedido.Parcelas = await PVPedidoController.CalcularJuros(PVPedidoController.pvPedido.Parcelas);
-                    }
-
                     // The old installments have to be deleted while the order still refers to
                     // them. Reassigning first would lose the list to delete.
                     await Task.Run(() => new PVPedidoParcelaBO().Excluir(PVPedidoController.pvPedido.Parcelas, true));
                     PVPedidoController.pvPedido.Parcelas = listPVPedidoParcela;
+
+                    // Compound interest is applied to the new installments once they are the
+                    // order's (CalcularJuros recalculates the order's own installments).
+                    if (PVPedidoController.pvPedido.PVCondicaoPagamentoEntidade?.ModalidadeDoCalculoDeJuros == ModalidadeDeCalculoDeJuros.Juroscomposto)
+                    {
+                        PVPedidoController.pvPedido.Parcelas = listPVPedidoParcela = await PVPedidoController.CalcularJuros(listPVPedidoParcela);
+                    }
+
                     // The new installments are stored before the order itself, so the order's save
                     // sees the replacement list.
                     await Task.Run(() => new PVPedidoParcelaBO().Salvar(listPVPedidoParcela, PVPedidoController.pvPedido.TabelaDeCambioItemEntidade, false));

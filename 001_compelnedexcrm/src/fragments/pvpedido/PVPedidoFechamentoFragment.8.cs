@@ -88,7 +88,7 @@ namespace com.pelnedex.crm.fragments.pvpedido
                     // when that exists, so the typed value stays only as a fallback.
                     PVPedidoController.pvPedido.FreteDistanciaKm = (decimal?)distanciaKm;
                     var distanciaKmCalculado = await this.GetDistanciaLocalFilialAsync();
-                    PVPedidoController.pvPedido.FreteDistanciaKm = (decimal?)(distanciaKmCalculado ?? distanciaKm);
+                    PVPedidoController.pvPedido.FreteDistanciaKm = (decimal?)((distanciaKmCalculado.HasValue && distanciaKmCalculado != 0) ? distanciaKmCalculado : distanciaKm);
 
                     // A computed distance of zero counts as unavailable, so the field is left
                     // editable for a manual value.
@@ -196,9 +196,9 @@ namespace com.pelnedex.crm.fragments.pvpedido
                 if (PVPedidoController.pvPedido.PVConfiguradorTipoNegociacaoEntidade.UtilizaFreteTipo == PVUtilizaFreteTipo.AdicionarAoValorTotalDaNota)
                 {
                     // A negotiated freight typed in the field takes priority over the calculated
-                    // freight of the first item.
+                    // freight of the order.
                     this.ovTXT_ValorTotalComFrete.Text = (
-                        this.ovTXT_ValorTotal.Text.ToDecimal() + (!String.IsNullOrEmpty(this.ovTXT_ValorFreteNegociado.Text) ? this.ovTXT_ValorFreteNegociado.Text.ToDecimal() : (containerCalculaFreteItensLista[0]?.ValorFreteItemCalculado))
+                        this.ovTXT_ValorTotal.Text.ToDecimal() + (!String.IsNullOrEmpty(this.ovTXT_ValorFreteNegociado.Text) ? this.ovTXT_ValorFreteNegociado.Text.ToDecimal() : (PVPedidoController.pvPedido.FreteValorCalculado))
                     ).ToNumero(2);
 
                     PVPedidoController.pvPedido.ValorTotalComFrete = this.ovTXT_ValorTotalComFrete.Text.ToDecimal();
@@ -243,10 +243,9 @@ namespace com.pelnedex.crm.fragments.pvpedido
                     this.tipoVeiculo = lista.FirstOrDefault();
                     PVPedidoController.pvPedido.IDTipoVeiculo = this.tipoVeiculo?.IDTipoVeiculo;
                     this.ovTXT_TipoVeiculo.Text = this.tipoVeiculo?.DescricaoComCapacidade;
-                    // CalculaValorFreteAsync returns at once while a table is set. Restoring the
-                    // table just above therefore makes this call a no-op apart from that early
-                    // return.
-                    await this.CalculaValorFreteAsync();
+                    // The calculation runs again with the restored table and the first vehicle
+                    // type.
+                    await this.MontaDescricao();
                 }
                 else
                 {

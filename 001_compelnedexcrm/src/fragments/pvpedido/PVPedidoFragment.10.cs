@@ -32,6 +32,8 @@ namespace com.pelnedex.crm.fragments.pvpedido
         {
             localEntrega = null;
             ovTXT_LocalEntrega.Text = string.Empty;
+            PVPedidoController.pvPedido.LocalEntregaLatitude = default;
+            PVPedidoController.pvPedido.LocalEntregaLongitude = default;
 
             // ComCoordenadas is true unless the order configurator explicitly sets
             // LocalEntregaComCoordenada to Nao; a null configurator or a null setting both count
@@ -52,8 +54,8 @@ namespace com.pelnedex.crm.fragments.pvpedido
                 ovTXT_LocalEntrega.Text = localEntrega.Descricao;
                 // Salva campos em pvpedido
                 PVPedidoController.pvPedido.LocalEntregaLatitude = localEntrega.Latitude;
-                // The coordinates are written only in this branch, so values from an earlier pick
-                // stay on the order when no single site is found.
+                // The coordinates are cleared above, so they stay empty when no single site is
+                // found.
                 PVPedidoController.pvPedido.LocalEntregaLongitude = localEntrega.Longitude;
             }
 

@@ -139,6 +139,8 @@ namespace com.pelnedex.crm.fragments.pvpedido
                 data = date;
             }, data.Year, data.Month - 1, data.Day);
 
+            bool limpou = false;
+
             dataPicker.SetButton(GetString(2131558446), delegate (object s1, DialogClickEventArgs e1)
             {
                 ((EditText)sender).Text = dataPicker.DatePicker.DateTime.ToShortDateString();
@@ -146,6 +148,7 @@ namespace com.pelnedex.crm.fragments.pvpedido
 
             dataPicker.SetButton2(GetString(2131558484), delegate (object s1, DialogClickEventArgs e1)
             {
+                limpou = true;
                 ((EditText)sender).Text = "";
             });
 
@@ -162,7 +165,7 @@ namespace com.pelnedex.crm.fragments.pvpedido
             {
                 // se acontecer de pelo muda a orientacao da tela ao tentar fechar o picker, simular clique nos ov dates
 
-                if (!dataPicker.DatePicker.DateTime.DataString().Equals(((EditText)sender).Text))
+                if (!limpou && !dataPicker.DatePicker.DateTime.DataString().Equals(((EditText)sender).Text))
                 {
                     ((EditText)sender).Text = dataPicker.DatePicker.DateTime.ToShortDateString();
                 }
@@ -790,8 +793,8 @@ namespace com.pelnedex.crm.fragments.pvpedido
 
         /// <summary>
         /// Safra and Cultura are editable only when the order has no stored items and no exchange
-        /// agricultural product (null or -1). The NaoDigitar and
-        /// NaoObrigatoriosHabilitadosEeditaveis options disable them in all cases.
+        /// agricultural product (null or -1). The NaoDigitar option disables them in all cases, and
+        /// NaoObrigatoriosHabilitadosEeditaveis enables them in all cases.
         /// </summary>
         private async Task EnabledSafraECultura()
         {
@@ -832,8 +835,8 @@ namespace com.pelnedex.crm.fragments.pvpedido
 
                     case (PVTipoNegociacaoObrigatorioSafraECulturaPedido.NaoObrigatoriosHabilitadosEeditaveis):
                         {
-                            ovTXT_Cultura.Enabled = false;
-                            ovTXT_Safra.Enabled = false;
+                            ovTXT_Cultura.Enabled = true;
+                            ovTXT_Safra.Enabled = true;
                             break;
                         }
                 }

@@ -429,7 +429,10 @@ namespace com.pelnedex.crm.fragments.pvpedido
             {
                 // Clearing the season also reloads the credit limit setup and removes the stock
                 // cycle.
+                pvCondicaoPagamento = null;
+                ovTXT_CondicaoPagamento.Text = string.Empty;
                 safra = null;
+                ((EditText)sender).Text = string.Empty;
                 await PreencheConfiguracaoLimiteDeCredito(grupoDeCompra?.IDGrupoDeCompra);
 
                 EstoqueCiclo = null;

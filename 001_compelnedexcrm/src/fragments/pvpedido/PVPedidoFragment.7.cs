@@ -128,7 +128,7 @@ namespace com.pelnedex.crm.fragments.pvpedido
                     {
                         DateTime? DataVencimentoFixa = null;
                         DataVencimentoFixa = dataBaseCondicao;
-                        ovTXT_DataBaseVencimento.Text = DataVencimentoFixa.Value.ToShortDateString();
+                        ovTXT_DataBaseVencimento.Text = DataVencimentoFixa?.ToShortDateString() ?? "";
                         ovTXT_DataBaseVencimento.Enabled = false;
 
                     }

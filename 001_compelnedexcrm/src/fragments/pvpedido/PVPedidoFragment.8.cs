@@ -229,9 +229,10 @@ namespace com.pelnedex.crm.fragments.pvpedido
             ovTV_ObservacaoDoPedido.Text = NomenclaturaObservacaoDoPedido.ToString() != null && NomenclaturaObservacaoDoPedido.ToString() != "" ? NomenclaturaObservacaoDoPedido : Drarator.Commom.TZ.TXT_OBSERVACAO(); ;
             ovTV_InformacoesComplementares_NotaFiscal.Text = NomenclaturaInformacoesComplementares.ToString() != null && NomenclaturaInformacoesComplementares.ToString() != "" ? NomenclaturaInformacoesComplementares : Drarator.Commom.TZ.TXT_PVPEDIDO_INFONOTAFISCAL();
 
-            // These lines only ever set required to true and never reset it, so a required flag
-            // from an earlier type stays until LimpaValoresDoConfiguradorTipoNegociacao clears the
-            // observation.
+            // The observation line only ever sets required to true and never resets it, so a
+            // required flag from an earlier type stays until LimpaValoresDoConfiguradorTipoNegociacao
+            // clears the observation. The complementary information flag follows the current type and
+            // the general order configuration.
             if ((pvConfiguradorTipoNegociacao.ObrigatorioObservacaoPedido || requerObservacaoPedido))
             {
                 ovTXT_Observacao.attr_isRequired = true;
@@ -240,6 +241,10 @@ namespace com.pelnedex.crm.fragments.pvpedido
             if (requerInformacoesComplementares)
             {
                 ovTXT_NotaFiscal.attr_isRequired = true;
+            }
+            else
+            {
+                ovTXT_NotaFiscal.attr_isRequired = ConfiguradorGeralDePedido?.ExibirInformacoesComplementaresDaNotaFiscal == ExibirInformacoesComplementaresDaNotaFiscal.ExibirObrigatorio;
             }
 
             // Crop and season text is written only when the order has no input plan, meaning a

@@ -312,10 +312,10 @@ namespace com.pelnedex.crm.fragments.pvpedido
             foreach (Local local in locais)
             {
                 List<LocalTipoRestricao> listBuscaLocalTipoRestricao = await new TipoRestricaoLocalParceiroBO().GetListAsync(local.IDLocal);
-                // Each loop pass replaces the list, so only the restrictions of the last place are
-                // kept. A restriction with no end date, or one ending after today, counts as
+                // Each loop pass adds to the list, so the restrictions of every place are kept.
+                // A restriction with no end date, or one ending after today, counts as
                 // active.
-                restricoes = listBuscaLocalTipoRestricao.Where(x => x.DataFimVigencia > DateTime.Today || x.DataFimVigencia == null).ToList();
+                restricoes.AddRange(listBuscaLocalTipoRestricao.Where(x => x.DataFimVigencia > DateTime.Today || x.DataFimVigencia == null));
             }
 
             if (restricoes.Count > 0 && ConfiguradorGeralDePedido.BloquearLocaisRestricao)
@@ -550,9 +550,11 @@ namespace com.pelnedex.crm.fragments.pvpedido
                             {
                                 AtualizarListaItens = true;
                                 List<PVPedidoItem> listPVItemAAtualizar = new List<PVPedidoItem>();
+                                // The plan the found line had before this loop moves it to the new one.
+                                long idPlanoDoItem = ItemDoPedido.PVPlanoDePagamento.IDPVPlanoDePagamento;
                                 foreach (PVPedidoItem item in PVPedidoController.pvPedido.Itens)
                                 {
-                                    if (item.IDPVProduto != null && item.PVPlanoDePagamento != null)
+                                    if (item.IDPVProduto != null && item.PVPlanoDePagamento != null && item.PVPlanoDePagamento.IDPVPlanoDePagamento == idPlanoDoItem)
                                     {
                                         //preciso verificar se existe o item com o plano novo, evitando conflitos.
                                         PVPedidoItem ItemDoPedidoValidado = PVPedidoController.pvPedido.Itens.Where(i => i.PVPlanoDePagamento?.IDPVPlanoDePagamento == planoPag.IDPVPlanoDePagamento).FirstOrDefault();
@@ -574,14 +576,12 @@ namespace com.pelnedex.crm.fragments.pvpedido
 
                                 if (listPVItemAAtualizar.Count > 0)
                                 {
-                                    // Lines are replaced by position. The i-th updated item is
-                                    // paired with the i-th product line that has a plan, and with
-                                    // the index looked up through Equals.
-                                    List<PVPedidoItem> listPVItem = PVPedidoController.pvPedido.Itens.Where(p => p.IDPVProduto != null && p.PVPlanoDePagamento != null).ToList(); ;
+                                    // Each updated item is written back at its own index, looked
+                                    // up through Equals.
                                     int max = listPVItemAAtualizar.Count();
                                     for (int i = 0; i < max; i++)
                                     {
-                                        int index = PVPedidoController.pvPedido.Itens.FindIndex(x => x.Equals(listPVItem[i])); ;
+                                        int index = PVPedidoController.pvPedido.Itens.FindIndex(x => x.Equals(listPVItemAAtualizar[i])); ;
                                         if (index >= 0)
                                             PVPedidoController.pvPedido.Itens[index] = listPVItemAAtualizar[i];
                                     }
@@ -678,13 +678,14 @@ namespace com.pelnedex.crm.fragments.pvpedido
 
                     if (pvRegraParceiroEntity != null)
                     {
-                        // PVPreco and parceiroEntrega are dereferenced here with no null check, so
-                        // this rule needs a matching price and a delivery partner whenever
-                        // pvRegraParceiroEntity is set. A price with due day 0 or null counts as a
+                        // parceiroEntrega is dereferenced here with no null check, so this rule
+                        // needs a delivery partner whenever pvRegraParceiroEntity is set; with no
+                        // matching price the rule does not apply. A price with due day 0 or null counts as a
                         // cash sale for a natural person ("F"), and the plan is skipped and
                         // counted as not added.
                         if (tn_linha.NaoPermitirComprasAVistaPFParceiro
                             && (parceiroEntrega.NaturezaDoParceiro == "F")
+                            && PVPreco != null
                             && (PVPreco.NumeroDiaVencimento == 0 || PVPreco.NumeroDiaVencimento == null))
                         {
                             DroidUtils.MostraMensagem(Drarator.Commom.TZ.MSG_PVPEDIDO_REGRANAOPERMITEPF_NEGOCIACAO().Replace("{{NOMENCLATURA_PARCEIRO_GERAL}}", nomenclaturaParceiro), Android.Views.GravityFlags.CenterVertical);
@@ -765,7 +766,7 @@ namespace com.pelnedex.crm.fragments.pvpedido
                         }
                         //validar se a moeda é real, zerar o valor da cotacao
                         PVMoeda pvMoeda = pvMoedaEntities.FirstOrDefault(p => p.IDPVMoeda == pvPedido.IDPVMoeda);
-                        // For the "R$" currency the rate is set to 0 before the division below.
+                        // For the "R$" currency the rate is set to 0 and the price is not converted.
                         if (pvMoeda != null && pvMoeda.SimboloRepresentativo == "R$")
                         {
                             cotacao = 0;
@@ -774,7 +775,7 @@ namespace com.pelnedex.crm.fragments.pvpedido
                         // The goods price is divided by the exchange rate and rounded to 2 places,
                         // halves away from zero. Example: 1000 / 5.3 = 188.679... becomes 188.68.
                         // Negative results are clamped to 0.
-                        decimal PrecoMoeda = Math.Round(item_linha.PrecoMercadoria.Value / cotacao, 2, MidpointRounding.AwayFromZero);
+                        decimal PrecoMoeda = cotacao == 0 ? item_linha.PrecoMercadoria.Value : Math.Round(item_linha.PrecoMercadoria.Value / cotacao, 2, MidpointRounding.AwayFromZero);
                         if (PrecoMoeda < 0)
                         {
                             PrecoMoeda = 0;

@@ -60,11 +60,12 @@ namespace com.pelnedex.crm.utils
         {
             if (ContextoAtual == null) 
             {
-                ContextoAtual = new ContextoSessao();
+                var contexto = new ContextoSessao();
                 var usuario = await new UsuarioBO().GetAsync(MobileContext.Instance.getIdUsuario());
-                ContextoAtual.Usuario = usuario;
-                ContextoAtual.UsuarioLogin = usuario;
-                ContextoAtual.Filial = await new FilialBO().GetAsync(MobileContext.Instance.getIdFilial(), true);
+                contexto.Usuario = usuario;
+                contexto.UsuarioLogin = usuario;
+                contexto.Filial = await new FilialBO().GetAsync(MobileContext.Instance.getIdFilial(), true);
+                ContextoAtual = contexto;
             }
 
             return ContextoAtual;

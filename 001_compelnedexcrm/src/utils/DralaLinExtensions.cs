@@ -34,10 +34,12 @@ namespace com.pelnedex.crm.utils
 				// an empty dictionary.
 				string result = re.Replace(str, match => dicionario[match.Groups[1].Value]);
 				// Translated values may contain further keys, so replacing repeats until none are
-				// left.
-				if (result.Contains("{{TZ_"))
+				// left. Nesting deeper than the dictionary has entries means keys reference each other.
+				int passes = 0;
+				while (re.IsMatch(result))
 				{
-					return TraduzTrdz(result, dicionario);
+					if (++passes > dicionario.Count) return "[ND]";
+					result = re.Replace(result, match => dicionario[match.Groups[1].Value]);
 				}
 
 				return result;

@@ -152,12 +152,11 @@ namespace com.pelnedex.crm.utils
 
                     case Type.Cnpj:
                         //Se desabilitar a validação do CPF ou CNPJ, nao valida o campo...
-                        if (DESABILITAR_VALIDACAO_CPF_CNPJ)
+                        if (DESABILITAR_VALIDACAO_CPF_CNPJ || (!item.attr_isRequired && string.IsNullOrEmpty(item.Text)))
                             error = string.Empty;
                         else
                         {
-                            // Unlike the CPF case, there is no shortcut for an empty optional
-                            // field here.
+                            // As in the CPF case, an empty optional field is not checked.
                             string cpfcnpj = MobileContext.Instance.getAtivaRuc();
                             if (cpfcnpj.Equals("1") && !ValidaRUC(item.getCPF(), 11))
                                 error = Start.currentActivity.GetString(Resource.String.invalid_ruc);
@@ -372,14 +371,14 @@ namespace com.pelnedex.crm.utils
                                     }
                                 }
 
-                                if (((CustomFormEditText)itemForm.Input).attr_isRequired)
+                                if (itemForm.Input is CustomFormEditText && ((CustomFormEditText)itemForm.Input).attr_isRequired)
                                 {
                                     if (!itemForm.Label.Text.Contains(" *"))
                                     {
                                         itemForm.Label.Text = $"{itemForm.Label.Text} *";
                                     }
                                 }
-                                else if (itemForm.Label.Text.Contains(" *"))
+                                else if (itemForm.Input is CustomFormEditText && itemForm.Label.Text.Contains(" *"))
                                 {
                                     itemForm.Label.Text = itemForm.Label.Text.Replace(" *", "");
                                 }

@@ -16,16 +16,20 @@ namespace com.pelnedex.crm.utils
 				{
 					foreach (string itemStyle in item.Attributes.Where(x => x.Name == "style").FirstOrDefault().Value.Split(";"))
 					{
-						if (!itemStyle.Contains("background-color") && itemStyle.Contains("color"))
+						if (itemStyle.Split(':')[0].Trim() == "color")
 						{
 							// A declaration such as "color: rgb(255, 0, 0)" becomes three numbers
-							// and then "#FF0000". Declarations containing background-color are
-							// skipped.
-							string[] colorText = itemStyle.Replace("color:", string.Empty).Replace(";", string.Empty).Replace("rgb(", string.Empty).Replace(")", string.Empty).Split(",");
-							string colorHEX = $"#{Convert.ToInt32(colorText[0]):X2}{Convert.ToInt32(colorText[1]):X2}{Convert.ToInt32(colorText[2]):X2}";
+							// and then "#FF0000". Declarations of other properties, such as
+							// background-color, are skipped. Other color values are used as given.
+							string colorValue = itemStyle.Substring(itemStyle.IndexOf(':') + 1).Trim();
+							string colorHEX = colorValue;
+							if (colorValue.StartsWith("rgb("))
+							{
+								string[] colorText = colorValue.Replace("rgb(", string.Empty).Replace(")", string.Empty).Split(",");
+								colorHEX = $"#{Convert.ToInt32(colorText[0]):X2}{Convert.ToInt32(colorText[1]):X2}{Convert.ToInt32(colorText[2]):X2}";
+							}
 
-							item.AppendChild(HtmlNode.CreateNode("<font color='" + colorHEX + "'>" + item.InnerHtml + "</font>"));
-							item.RemoveChild(item.FirstChild);
+							item.InnerHtml = "<font color='" + colorHEX + "'>" + item.InnerHtml + "</font>";
 							item.Attributes.RemoveAll();
 						}
 					}

@@ -63,9 +63,18 @@ namespace com.pelnedex.crm.utils
 		private async void Init(bool newImage = true)
 		{
 			if (newImage)
-				_image = await CropImage();
+			{
+				try
+				{
+					_image = await CropImage();
+				}
+				catch (System.Exception)
+				{
+					return;
+				}
+			}
 			else
-				_image = DroidUtils.ByteArrayToBitmap(DroidUtils.PathToByte(_imageRef));
+				_image = DroidUtils.ByteArrayToBitmap(DroidUtils.PathToByte(_imagePath));
 
 			_imageRotate = _image;
 			_ovImagemView.SetImageBitmap(_image);

@@ -89,7 +89,7 @@ namespace com.pelnedex.crm.utils
 							// The label is the view attr_labelLevel places earlier in the filtered
 							// list, the previous view by default. Offsets count only views that
 							// passed the type filter.
-							var labelCandidate = views[i - level];
+							var labelCandidate = (i - level >= 0 && i - level < views.Count) ? views[i - level] : null;
 							if (labelCandidate is TextView)
 							{
 								itemForm.Label = labelCandidate as TextView;

@@ -232,6 +232,7 @@ namespace com.pelnedex.crm.utils
                 // Se não couber, cria uma nova página
                 NovaPagina();
                 realY = (pageSize.Height - marginTop - ultimaPosicaoY);
+                ultimaPosicaoY += height;
             }
             else ultimaPosicaoY = Math.Max(Y + height, ultimaPosicaoY);
 
@@ -345,7 +346,7 @@ namespace com.pelnedex.crm.utils
             var llx = GetRealY(Y, size.Height);
             var lly = GetRealX(X + width);
             ColumnText ct = new ColumnText(cb);
-            ct.AddText(new Phrase(texto, new iTextSharp.text.Font(fonte)));
+            ct.AddText(new Phrase(texto, new iTextSharp.text.Font(fonte, (float)fonteSize)));
             
             ct.SetSimpleColumn(lly - width, llx, lly, llx - size.Height, (float)this.fonteSize, Element.ALIGN_CENTER); 
             ct.Go(false);
@@ -428,7 +429,7 @@ namespace com.pelnedex.crm.utils
                     Y = ultimaPosicaoY;
                 }
 
-                img.SetAbsolutePosition(GetRealX(100 - img.ScaledWidth / 2), GetRealY(Y + img.Height + 20, 0));
+                img.SetAbsolutePosition(GetRealX(100 - img.ScaledWidth / 2), GetRealY(Y + img.ScaledHeight + 20, 0));
                 cb.AddImage(img, true);
                 AvancaPonteiro(5);
             }

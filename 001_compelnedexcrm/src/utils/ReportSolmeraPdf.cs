@@ -249,8 +249,8 @@ namespace com.pelnedex.crm.utils
         }
         /// <summary>
         /// Converts a top-based Y into PDF space and moves ultimaPosicaoY down to Y + height. If
-        /// the result would land in the footer area, it starts a new page and returns marginTop
-        /// instead.
+        /// the result would land in the footer area, it starts a new page and places the content
+        /// at the cursor left after the header instead.
         /// </summary>
         private float GetRealY(float Y, float height)
         {
@@ -259,7 +259,9 @@ namespace com.pelnedex.crm.utils
             if (result - footerHeight < marginBottom)
             {
                 NovaPagina();
-                result = marginTop;
+                Y = ultimaPosicaoY;
+                result = pageSize.Height - marginTop - Y;
+                ultimaPosicaoY = Y + height;
             }
             else
             {
@@ -335,13 +337,14 @@ namespace com.pelnedex.crm.utils
                 return false;
 
             Cor = Cor == null ? iTextSharp.text.Color.BLACK : Cor;
+            float realY = GetRealY(Y, fontSize + 1);
             BeginText();
             cb.SetColorStroke(Cor);
             cb.SetColorFill(Cor);
             cb.SetFontAndSize(bold ? fonteBold : fonte, fontSize);
             // GetRealY reserves fontSize + 1 points, so successive AdicionaTexto calls at PosicaoY
             // stack one line apart.
-            cb.ShowTextAligned(alinhamento, texto, GetRealX(X), GetRealY(Y, fontSize + 1), 0);
+            cb.ShowTextAligned(alinhamento, texto, GetRealX(X), realY, 0);
             EndText();
             return true;
         }
@@ -458,13 +461,13 @@ namespace com.pelnedex.crm.utils
                 bitmap.Recycle();
                 using (var stream = new MemoryStream())
                 {
-                    result.Compress(Android.Graphics.Bitmap.CompressFormat.Jpeg, 0, stream);
+                    result.Compress(Android.Graphics.Bitmap.CompressFormat.Jpeg, 100, stream);
                     imagem = stream.ToArray();
                 }
 
 
                 Image img = Image.GetInstance(DroidUtils.ResizeWidthImage(imagem, 200));
-                img.ScalePercent(Math.Min(scale, 49));//referência para 200x200
+                img.ScalePercent(scale > 0 ? Math.Min(scale, 49) : 49);//referência para 200x200
                 img.BackgroundColor = iTextSharp.text.Color.WHITE;
 
 
@@ -474,7 +477,7 @@ namespace com.pelnedex.crm.utils
                     Y = ultimaPosicaoY;
 
 
-                img.SetAbsolutePosition(GetRealX(100 - (img.ScaledWidth / 2)), GetRealY(Y + img.Height + 20, 0));
+                img.SetAbsolutePosition(GetRealX(100 - (img.ScaledWidth / 2)), GetRealY(Y + img.ScaledHeight + 20, 0));
                 cb.AddImage(img, true);
                 AvancaPonteiro(5);
             }
@@ -494,8 +497,9 @@ namespace com.pelnedex.crm.utils
                 return false;
 
             cb.SetLineWidth(0);
-            cb.MoveTo(GetRealX(X1), GetRealY(Y, 1F));
-            cb.LineTo(GetRealX(X2), GetRealY(Y, 1F));
+            float realY = GetRealY(Y, 1F);
+            cb.MoveTo(GetRealX(X1), realY);
+            cb.LineTo(GetRealX(X2), realY);
             cb.Stroke();
             return true;
         }

@@ -102,9 +102,10 @@ namespace com.pelnedex.crm.utils.componentes
                         ovTXT_Produtor.ItemClick += (sender, args) =>
                         {
                             // The partner is found again by trimmed text; two partners with the
-                            // same descricao resolve to the first, and no match leaves extras
-                            // null.
-                            var extras = parcList.Where(s => s.descricao == ovTXT_Produtor.Text.Trim()).FirstOrDefault();
+                            // same descricao resolve to the first, and no match records
+                            // nothing.
+                            var extras = parcList.Where(s => s.descricao != null && s.descricao.Trim() == ovTXT_Produtor.Text.Trim()).FirstOrDefault();
+                            if (extras == null) return;
                             SetRetorno(new ItemRetorno { Chave = filter, Id = extras.idParceiro, Descricao = extras.descricao });
                         };
 
@@ -124,9 +125,9 @@ namespace com.pelnedex.crm.utils.componentes
                             var itemData = retorno.Where(s => s.Chave == "data").FirstOrDefault();
                             if (itemData != null)
                             {
-                                // The stored value must parse back with DateTime.Parse; it was
-                                // written with the app's date format.
-                                data = DateTime.Parse(itemData.Descricao);
+                                // The stored value is parsed back with the app's date format,
+                                // which it was written with.
+                                data = DateTime.Parse(itemData.Descricao, MobileContext.Instance.getDateTimeFormat());
                             }
                         }
 

@@ -29,6 +29,7 @@ namespace com.pelnedex.crm.utils.servicos
 
             // This method will be called when our service is started
 
+            _timer?.Dispose();
             _timer = new System.Timers.Timer(TimerWait);
             // Each start command builds a new timer and stores it in _timer.
             _timer.Elapsed += (sender, e) =>

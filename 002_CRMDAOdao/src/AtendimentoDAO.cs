@@ -568,7 +568,7 @@ namespace CRM.DAO.dao
 
         public int GetSequenciaNumeroOrdemServico(long iDAtendimento)
         {
-            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance())
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, true))
             {
                 // Rows with a null number count as 0 inside MAX. For example, stored numbers 5 and
                 // 3 plus a null give MAX(5, 3, 0) + 1 = 6. The maximum is taken over the whole

@@ -38,6 +38,8 @@ namespace CRM.DAO.dao
         /// </summary>
         public List<AvaliacaoCampoDemonstrativoBloqueioEtapa> GetListPendentesByAvaliacaoCampoDemonstrativo(AvaliacaoCampoDemonstrativoBloqueioEtapaSituacao SituacaoAvaliacaoCampoDemonstrativo, long[] IDsQuestionarioAplicadoCampoDemonstrativo)
         {
+            if (IDsQuestionarioAplicadoCampoDemonstrativo.Length == 0)
+                return new List<AvaliacaoCampoDemonstrativoBloqueioEtapa>();
             using (var oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 // One named parameter per id keeps the values out of the SQL text; three ids give

@@ -231,7 +231,7 @@ namespace CRM.DAO.dao
             {
                 // The id and code are drawn before the insert, so they are consumed even if the
                 // insert affects no row.
-                var lngId = Controller.GetNextID("AVALIACAOMAQUINAAPLICADA", "IDAVALIACAOMAQUINAAPLICADA");
+                var lngId = Controller.GetNextID("AVALIACAOMAQUINAAPLICADA", "IDAVALIACAOMAQUINAAPLICADA", null, TransactionDB);
                 var intCodigo = Controller.GetProxCodigoSmart("AVALIACAOMAQUINAAPLICADA", "CODIGO");
 
                 sql.SQL = @"INSERT 

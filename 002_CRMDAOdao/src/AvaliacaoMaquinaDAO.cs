@@ -91,7 +91,7 @@ namespace CRM.DAO.dao
                 oSQL.SQL = @"SELECT " + GetStringPersistableAttributes("C") + @"
                                 FROM AVALIACAOMAQUINA C
                                WHERE C.IDGRUPOEMPRESARIAL = @IDGRUPOEMPRESARIAL
-                                 AND CURRENT_TIMESTAMP BETWEEN C.DATAINICIOVIGENCIA AND COALESCE(C.DATAFIMVIGENCIA, CURRENT_TIMESTAMP) 
+                                 AND CURRENT_TIMESTAMP BETWEEN COALESCE(C.DATAINICIOVIGENCIA, CURRENT_TIMESTAMP) AND COALESCE(C.DATAFIMVIGENCIA, CURRENT_TIMESTAMP) 
                                      " + Descricao + @"
                                ORDER BY C.IDAVALIACAOMAQUINA
                                " + (Limit.GetValueOrDefault() == 0 ? "" : "LIMIT " + Limit.ToString()) + @" ";

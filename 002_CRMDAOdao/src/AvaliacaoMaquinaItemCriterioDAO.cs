@@ -74,8 +74,7 @@ namespace CRM.DAO.dao
             {
                 query.SQL = string.Format(@"SELECT {0}
                             FROM AVALIACAOMAQUINAITEMCRITERIO
-                           WHERE IDAVALIACAOMAQUINAITEMCRIERIO = {1} AND IDAVALIACAOTECNICAAPLICADA {2}", GetStringPersistableAttributes(), IDAvaliacaoMaquinaItem, IDAvaliacaoTecnicaAplicada);
-                PreparaSQLGet(query);
+                           WHERE IDAVALIACAOMAQUINAITEMCRIERIO = {1} AND IDAVALIACAOTECNICAAPLICADA = {2}", GetStringPersistableAttributes(), IDAvaliacaoMaquinaItem, IDAvaliacaoTecnicaAplicada);
                 return query.OpenFirstOrDefault<AvaliacaoMaquinaItemCriterio>();
             }
         }

@@ -60,15 +60,15 @@ namespace CRM.DAO.dao
         }
 
         /// <summary>
-        /// The returned task is not awaited here, so the query is disposed as soon as OpenAsync
-        /// returns its task.
+        /// The task is awaited inside the using block, so the query is disposed only after the
+        /// read completes.
         /// </summary>
-        public Task<List<Avalista>> GetAllAtivosAsync(String like = "", List<long> IDsJaInseridos = null)
+        public async Task<List<Avalista>> GetAllAtivosAsync(String like = "", List<long> IDsJaInseridos = null)
         {
             using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 PreparaSQLGetTodosAtivos(oSQL, like, IDsJaInseridos);
-                return oSQL.OpenAsync<Avalista>();
+                return await oSQL.OpenAsync<Avalista>();
             }
         }
         #endregion
@@ -105,12 +105,12 @@ namespace CRM.DAO.dao
             }
         }
 
-        public Task<List<Avalista>> GetAvalistasAssociadosUmParceiroAsync(long IDParceiro, bool SomenteAtivos = true)
+        public async Task<List<Avalista>> GetAvalistasAssociadosUmParceiroAsync(long IDParceiro, bool SomenteAtivos = true)
         {
             using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 PreparaSQLGetAvalistasAssociadosUmParceiro(oSQL, IDParceiro, SomenteAtivos);
-                return oSQL.OpenAsync<Avalista>();
+                return await oSQL.OpenAsync<Avalista>();
             }
         }
 
@@ -136,6 +136,9 @@ namespace CRM.DAO.dao
         #region -> GetListByListID
         public List<Avalista> GetListByListID(List<long> IDs)
         {
+            if (IDs != null && IDs.Count == 0)
+                return new List<Avalista>();
+
             using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 // The IDs are joined with commas, so [3, 7] produces "IN (3,7)".
@@ -158,12 +161,12 @@ namespace CRM.DAO.dao
             }
         }     
 
-        public Task<List<Avalista>> GetAllByIDNotInParceiroAvalistaAsync(bool apenasAtivos = true)
+        public async Task<List<Avalista>> GetAllByIDNotInParceiroAvalistaAsync(bool apenasAtivos = true)
         {
             using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 GetSQLGetAllByIDNotInParceiroAvalista(oSQL, apenasAtivos);
-                return oSQL.OpenAsync<Avalista>();
+                return await oSQL.OpenAsync<Avalista>();
             }
         }
 

@@ -296,11 +296,7 @@ namespace CRM.DAO
 
             if (string.IsNullOrWhiteSpace(Alias))
                 Alias = type.GetCustomAttribute<System.ComponentModel.DataAnnotations.Schema.TableAttribute>()?.Name ?? type.Name;
-            IEnumerable<string> camposCompletos = new String[0];
-            foreach (PropertyInfo pi in GetListPersistableTableProperties())
-            {
-                var y = camposCompletos.Intersect(GetListPersistableTableProperties(pi.PropertyType).Select(x => GetStringPersistableAttribute(Alias, x, CamposIgnoraveis)));
-            }
+            IEnumerable<string> camposCompletos = GetListPersistableTableProperties(type).Select(x => GetStringPersistableAttribute(Alias, x, CamposIgnoraveis));
             return string.Join(", ", camposCompletos);
         }
 
@@ -363,7 +359,7 @@ namespace CRM.DAO
             using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, true, false))
             {
                 IEnumerable<PropertyInfo> listPersistableTableProperties = this.GetListPersistableTableProperties();
-                IEnumerable<String> columns = listPersistableTableProperties.Select(x => x.GetCustomAttribute<System.ComponentModel.DataAnnotations.Schema.ColumnAttribute>()?.Name.ToUpper()
+                IEnumerable<String> columns = listPersistableTableProperties.Select(x => x.GetCustomAttribute<System.ComponentModel.DataAnnotations.Schema.ColumnAttribute>()?.Name?.ToUpper()
                                          ?? x.Name.ToUpper());
 
                 string columnList = string.Join(", ", columns);
@@ -675,6 +671,10 @@ namespace CRM.DAO
             {
                 operador = "<>";
             }
+            if (leftNode is UnaryExpression && ((UnaryExpression)leftNode).Operand is MemberExpression)
+            {
+                leftNode = ((UnaryExpression)leftNode).Operand;
+            }
             if (leftNode is MemberExpression)
             {
                 MemberExpression membroLeft = leftNode as MemberExpression;
@@ -686,9 +686,9 @@ namespace CRM.DAO
                 listaIncludes.RemoveAt(0);
                 listaIncludes.Insert(0, typeof(T).Name);
                 listaIncludes.RemoveAt(listaIncludes.LastIndexOf(membroLeft.Member.Name)); //Remover a ultima entidade por conta que o campo pertence a ela
-                // Only the column name from ColumnAttribute is appended; a property without that
-                // attribute yields an empty name after the dot.
-                string str = string.Join("_X_", listaIncludes) + "." + membroLeft.Member.GetCustomAttribute<System.ComponentModel.DataAnnotations.Schema.ColumnAttribute>()?.Name;
+                // The column name from ColumnAttribute is appended; a property without that
+                // attribute uses its member name.
+                string str = string.Join("_X_", listaIncludes) + "." + (membroLeft.Member.GetCustomAttribute<System.ComponentModel.DataAnnotations.Schema.ColumnAttribute>()?.Name ?? membroLeft.Member.Name);
                 // The parameter key reuses the same path with dots turned into "_X_", so each
                 // compared column gets its own parameter name, e.g. "Pedido_X_Cliente.ID" becomes
                 // "Pedido_X_Cliente_X_ID".
@@ -730,12 +730,16 @@ namespace CRM.DAO
             if (rightNode is UnaryExpression)
             {
                 UnaryExpression rightExpression = rightNode as UnaryExpression;
-                // A nullable or enum constant appears doubly converted on the right side; the
-                // inner constant is taken as the parameter value.
+                // A nullable or enum constant appears singly or doubly converted on the right side;
+                // the inner constant is taken as the parameter value.
                 if (rightExpression.Operand is UnaryExpression && ((UnaryExpression)rightExpression.Operand).Operand is ConstantExpression)
                 {
                     ConstantExpression constantExpression = ((UnaryExpression)rightExpression.Operand).Operand as ConstantExpression;
                     oSQL.ParamByName[key] = constantExpression.Value;
+                }
+                else if (rightExpression.Operand is ConstantExpression)
+                {
+                    oSQL.ParamByName[key] = ((ConstantExpression)rightExpression.Operand).Value;
                 }
             }
 

@@ -124,6 +124,8 @@ namespace CRM.DAO
                 // they come from that consultant's portfolio SQL, and Parceiros is not used.
                 if (IDUsuarioConsultor == -1 || IDUsuarioConsultor == Instance.IDUsuario)
                 {
+                    if (Parceiros.Count == 0)
+                        return new List<ClienteLancamentoPotencialCliente>();
                     // The RIGHT JOIN keeps every allowed partner even when it has no row for this
                     // entry; such partners come back with -1 IDs and status 1. Example: entry 10
                     // has a row for partner 5 with status 3, and Parceiros holds 5 and 7. The

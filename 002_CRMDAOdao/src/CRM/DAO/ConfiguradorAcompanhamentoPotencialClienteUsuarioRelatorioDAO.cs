@@ -62,6 +62,8 @@ namespace CRM.DAO
         {
             // The IDs are joined once and reused in all three IN lists; 4 and 9 become "4,9".
             string sIDConsultorParam =String.Join(",", IDConsultorList);
+            if (IDConsultorList.Count == 0)
+                return new List<ConfiguradorAcompanhamentoPotencialClienteUsuarioRelatorio>();
             using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(this.TransactionDB))
             {
                 oSQL.SQL = @"SELECT " + this.GetStringPersistableAttributes(null) + @"

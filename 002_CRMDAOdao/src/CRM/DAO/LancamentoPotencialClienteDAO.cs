@@ -246,7 +246,7 @@ namespace CRM.DAO
 					                    COALESCE((KC.KGREALIZADO / (SLPC.AREACULTIVAVEL * PVRS.POTENCIALRECEBIMENTO)) * 100, 0) AS POTENCIAL,
 					                    COALESCE(TOTAL.AREACULTIVAVEL, 0) AS AREACULTIVAVEL,
 					                    COALESCE(TOTAL.POTENCIALEMKG, 0) AS POTENCIALEMKG,
-                                        COALESCE(SUM(PARCEIROATENDIMENTO.QTDATENDIMENTO), 0) AS QUANTIDADEVISITAS
+                                        COALESCE(PARCEIROATENDIMENTO.QTDATENDIMENTO, 0) AS QUANTIDADEVISITAS
                                     FROM LANCAMENTOPOTENCIALCLIENTE LPC
                                     INNER JOIN SP_USUARIOHIERARQUIA(@IDUSUARIO) UH on UH.IDUSUARIO = LPC.IDUSUARIORESPONSAVEL
                                     INNER JOIN CLIENTELANCAMENTOPOTENCIALCLIENTE CLPC ON LPC.IDLANCAMENTOPOTENCIALCLIENTE = CLPC.IDLANCAMENTOPOTENCIALCLIENTE
@@ -424,9 +424,9 @@ namespace CRM.DAO
                 SQL.ParamByName["IDUSUARIO"] = IDUsuario;
                 SQL.ParamByName["IDUSUARIOCONSULTOR"] = IDUsuarioConsultor != null ? IDUsuarioConsultor : -1;
                 SQL.ParamByName["IDPARCEIRO"] = IDParceiro != null ? IDParceiro : -1;
-                // As in the receipt report, only a status whose integer value is 0 removes the
-                // status filter.
-                SQL.ParamByName["STATUS"] = (int?)status ?? -1;
+                // As in the receipt report, a status whose integer value is 0 removes the status
+                // filter, and so does no status at all.
+                SQL.ParamByName["STATUS"] = (int?)status ?? 0;
                 SQL.ParamByName["DATAINICIO"] = inicioVigencia;
                 SQL.ParamByName["DATAFIM"] = fimVigencia;
 

@@ -27,6 +27,7 @@ namespace CRM.DAO.log {
             } else if (sql.Split(' ')[0].Equals("INSERT")) {
                 sql = sql.Replace("INSERT", "");
                 sql = sql.Replace("INTO", "");
+                sql = sql.Replace(" VALUES ", " ( ");
                 sql = sql.Trim();
                 ret.TableName = sql.Split('(')[0].Trim();
                 ret.Command = 1;

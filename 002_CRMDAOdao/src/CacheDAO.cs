@@ -144,13 +144,13 @@ namespace CRM.DAO.dao
                 // The names are joined into one alternation with \b on both sides, so a name must
                 // appear as a whole word. "produto" does not match inside "produtoclasse", while
                 // "produtoclasse" itself does. Matching ignores case.
-                var tables = Regex.Match(sql, $@"\b({String.Join("|", cacheList)})\b", RegexOptions.IgnoreCase);
-                if (tables.Success)
+                var tables = Regex.Matches(sql, $@"\b({String.Join("|", cacheList)})\b", RegexOptions.IgnoreCase);
+                if (tables.Count > 0)
                 {
                     var list = new List<string>();
-                    for (int i = 0; i < tables.Captures.Count; i++)
+                    for (int i = 0; i < tables.Count; i++)
                     {
-                        list.Add(tables.Captures[i].Value);
+                        list.Add(tables[i].Value);
                     }
                     return list;
                 }

@@ -102,7 +102,7 @@ namespace CRM.DAO.dao
                 if (DataHoraFinalVigencia.HasValue)
                 {
                     query.SQL += @" AND CVTP.DATAHORAINICIOVIGENCIA <= @DATAHORAFIMVIGENCIA 
-                                    AND (CVTP.DATAHORAFIMVIGENCIA >= @DATAHORAFIMVIGENCIA OR CVTP.DATAHORAFIMVIGENCIA <= @DATAHORAFIMVIGENCIA ) ";
+                                    AND (CVTP.DATAHORAFIMVIGENCIA >= @DATAHORAFIMVIGENCIA OR CVTP.DATAHORAFIMVIGENCIA <= @DATAHORAFIMVIGENCIA OR CVTP.DATAHORAFIMVIGENCIA IS NULL ) ";
                 }
 
                 query.SQL += @" AND CVTP.IDCAMPANHA <> @IDCAMPANHA

@@ -178,7 +178,7 @@ namespace CRM.DAO.dao
             this.SaveChanges(CampanhaMarketingAcao);
         }
 
-        public async void SalvarAsync(CampanhaMarketingAcao CampanhaMarketingAcao)
+        public async Task SalvarAsync(CampanhaMarketingAcao CampanhaMarketingAcao)
         {
             await this.SaveChangesAsync(CampanhaMarketingAcao);
         }

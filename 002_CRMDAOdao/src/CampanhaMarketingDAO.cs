@@ -198,7 +198,7 @@ namespace CRM.DAO.dao
                 // Only null skips the goal filter. A zero value still produces the filter.
                 if (IDCampanhaMarketingObjetivo.HasValue)
                 {
-                    oSQL.SQL += " AND EC.IDCAMPANHAMARKETINGOBJETIVO = @IDCAMPANHAMARKETINGOBJETIVO";
+                    oSQL.SQL += " AND E.IDCAMPANHAMARKETINGOBJETIVO = @IDCAMPANHAMARKETINGOBJETIVO";
                     oSQL.ParamByName["IDCAMPANHAMARKETINGOBJETIVO"] = IDCampanhaMarketingObjetivo;
                 }
                 oSQL.ParamByName["IDGRUPOEMPRESARIAL"] = IDGrupoEmpresarial;
@@ -366,7 +366,7 @@ namespace CRM.DAO.dao
         /// Salva o CampanhaMarketing (Assíncrono)
         /// </summary>
         /// <param name="CampanhaMarketing">CampanhaMarketing a ser persistido</param>
-        public async void SalvarAsync(CampanhaMarketing CampanhaMarketing)
+        public async Task SalvarAsync(CampanhaMarketing CampanhaMarketing)
         {
             await base.SaveChangesAsync(CampanhaMarketing);
         }

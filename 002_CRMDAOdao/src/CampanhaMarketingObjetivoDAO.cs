@@ -189,7 +189,7 @@ namespace CRM.DAO.dao
         /// Salva o CampanhaMarketingObjetivo (Assíncrono)
         /// </summary>
         /// <param name="CampanhaMarketingObjetivo">CampanhaMarketingObjetivo a ser persistido</param>
-        public async void SalvarAsync(CampanhaMarketingObjetivo CampanhaMarketingObjetivo)
+        public async Task SalvarAsync(CampanhaMarketingObjetivo CampanhaMarketingObjetivo)
         {
             await base.SaveChangesAsync(CampanhaMarketingObjetivo);
         }

@@ -98,7 +98,7 @@ namespace CRM.DAO.dao
         {
             SaveChanges(CampanhaMarketingObjetivoItem);
         }
-        public async void SalvarAsync(CampanhaMarketingObjetivoItem CampanhaMarketingObjetivoItem)
+        public async Task SalvarAsync(CampanhaMarketingObjetivoItem CampanhaMarketingObjetivoItem)
         {
             await SaveChangesAsync(CampanhaMarketingObjetivoItem);
         }

@@ -48,10 +48,9 @@ namespace CRM.DAO.dao
         {
             using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
-                // Here VIGENTE compares calendar days only, so a rule ending earlier today still
-                // reads as in force for the whole day.
+                // Here VIGENTE uses the same timestamp test as Get and the sync list method.
                 oSQL.SQL = "SELECT " + GetStringPersistableAttributes() + @",
-                                     DATE(CURRENT_TIMESTAMP) BETWEEN DATE(DATAINICIOVIGENCIA) AND DATE(COALESCE(DATAFIMVIGENCIA, CURRENT_TIMESTAMP)) AS VIGENTE
+                                     CURRENT_TIMESTAMP BETWEEN DATAINICIOVIGENCIA AND COALESCE(DATAFIMVIGENCIA, CURRENT_TIMESTAMP) AS VIGENTE
                                 FROM CAMPANHAREGRADESCONTO
                                WHERE IDCAMPANHA = @IDCAMPANHA";
                 oSQL.ParamByName["IDCAMPANHA"] = IDCampanha;

@@ -57,6 +57,9 @@ namespace CRM.DAO.dao
         /// </summary>
         public async Task<List<CategoriaDocumentos>> GetListByIdsAsync(List<long> IDsCategoriaDocumentos)
         {
+            if (IDsCategoriaDocumentos.Count == 0)
+                return new List<CategoriaDocumentos>();
+
             using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(this.TransactionDB))
             {
                 oSQL.SQL =

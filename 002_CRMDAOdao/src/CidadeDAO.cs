@@ -42,6 +42,7 @@ namespace CRM.DAO.dao
 
         public List<Cidade> GetListByListIDCidade(List<long> ListIDCidade)
         {
+            if (ListIDCidade.Count == 0) return new List<Cidade>();
             using (var oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 PreparaSQLGetListByListIDCidade(ListIDCidade, oSQL);
@@ -327,14 +328,13 @@ namespace CRM.DAO.dao
                     oSQL.ParamByName["Q"] = "%" + q.ToUpper() + "%";
                 }
 
-                // If both a per-call limit and LimitResultados are set, two LIMIT clauses are
-                // appended, for example "... LIMIT 10 LIMIT 50".
+                // If both a per-call limit and LimitResultados are set, only the per-call
+                // limit is appended.
                 if (limiteDeResultados != null)
                 {
                     oSQL.SQL += $" LIMIT {limiteDeResultados}";
                 }
-
-                if (LimitResultados > 0)
+                else if (LimitResultados > 0)
                 {
                     oSQL.SQL += $" LIMIT {LimitResultados}";
                 }

@@ -1,6 +1,7 @@
 using CRM.DAO.interfaces;
 using CRM.Entidades.entidades;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace CRM.DAO.dao
 {
@@ -87,7 +88,7 @@ namespace CRM.DAO.dao
             {
                 oSQL.SQL = $@"SELECT {GetStringPersistableAttributes()}
                                                 FROM CLASSEPRODUTOACRESCIMOPOSTERGACAO 
-                                                        WHERE DATE(CLASSEPRODUTOACRESCIMOPOSTERGACAO.DATAINICIOVIGENCIA) > '{Contexto.Instance.DataHoraAtual.Date}'";
+                                                        WHERE DATE(CLASSEPRODUTOACRESCIMOPOSTERGACAO.DATAINICIOVIGENCIA) > '{Contexto.Instance.DataHoraAtual.Date.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture)}'";
                 oSQL.ParamByName["DATAFIMVIGENCIA"] = ClasseProdutoAcrescimoPostergacao.DataFimVigencia != null ? ClasseProdutoAcrescimoPostergacao.DataFimVigencia.Value.Date : ClasseProdutoAcrescimoPostergacao.DataFimVigencia;
                 return oSQL.Open<ClasseProdutoAcrescimoPostergacao>().Count > 0;
             }

@@ -87,11 +87,10 @@ namespace CRM.DAO.dao
         {
             using (var oSQL = Util.SQLQueryNewInstance(TransactionDB, true))
             {
-                oSQL.SQL = @"SELECT @COLUMN
+                oSQL.SQL = $@"SELECT C.{ColumnName}
                                FROM CONFIGURADORGERALDEPEDIDO C
                               WHERE C.IDGRUPOEMPRESARIAL = @ID ORDER BY IDCONFIGURADORGERALDEPEDIDO DESC LIMIT 1";
 
-                oSQL.ParamByName["COLUMN"] = ColumnName;
                 oSQL.ParamByName["ID"] = IDGrupoEmprearial;
                 return oSQL.OpenFirstOrDefault<object>();
             }

@@ -22,7 +22,7 @@ namespace CRM.DAO.dao
             using (var oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, true))
             {
                 oSQL.SQL = @"SELECT " + GetStringPersistableAttributes("F") + @"
-                                FROM CONFIGURADORJORNADATRABALHOGERAL F
+                                FROM CONFIGURADORJORNADATRABALHOHISTORICO F
                                 WHERE F.IDCONFIGURADORJORNADATRABALHO = @IDCONFIGURADORJORNADATRABALHO
                                 AND F.IDGRUPOEMPRESARIAL = @IDGRUPOEMPRESARIAL";
                 oSQL.ParamByName["IDCONFIGURADORJORNADATRABALHO"] = iDConfiguradorJornadaTrabalho;

@@ -22,7 +22,7 @@ namespace CRM.DAO.dao
             {
                 oSQL.SQL = @"SELECT " + GetStringPersistableAttributes("C") + @"
                                FROM CONFIGURADORLEADADICIONAIS C
-                              WHERE IDCONFIGURADORLEAD = @ID " + (ApenasVisiveis ? " AND EXIBIR = 1 OR EXIBIR = 0" : string.Empty);
+                              WHERE IDCONFIGURADORLEAD = @ID " + (ApenasVisiveis ? " AND EXIBIR = 1" : string.Empty);
 
                 oSQL.ParamByName["ID"] = IDConfiguradorLead;
 

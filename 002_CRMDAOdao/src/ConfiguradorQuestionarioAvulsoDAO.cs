@@ -65,9 +65,9 @@ namespace CRM.DAO.dao
                             FROM CONFIGURADORQUESTIONARIOAVULSO CQA
                            WHERE 1 = 1 ";
 
-            // Both -1 and 0 mean "no filter", so Get(0) or Get(-1) returns the first row of the
-            // whole table instead of nothing.
-            if (IDConfiguradorQuestionarioAvulso != -1 && IDConfiguradorQuestionarioAvulso != 0)
+            // Only -1 means "no filter"; any other ID, zero included, is matched exactly, so
+            // Get(0) returns nothing when no such row exists.
+            if (IDConfiguradorQuestionarioAvulso != -1)
             {
                 oSQL.SQL += " AND CQA.IDCONFIGURADORQUESTIONARIOAVULSO = @IDCONFIGURADORQUESTIONARIOAVULSO ";
                 oSQL.ParamByName["IDCONFIGURADORQUESTIONARIOAVULSO"] = IDConfiguradorQuestionarioAvulso;

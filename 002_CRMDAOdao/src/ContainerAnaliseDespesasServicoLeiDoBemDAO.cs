@@ -275,6 +275,9 @@ namespace CRM.DAO.dao
         /// </summary>
         public List<ContainerAnaliseDespesasServicoLeiDoBemDados> GetListProfisssionaisComDados(long IDFilial, long?[] IDsUsuario)
         {
+            if (IDsUsuario == null || IDsUsuario.Length == 0)
+                return new List<ContainerAnaliseDespesasServicoLeiDoBemDados>();
+
             using (ISQLQuery Qry = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 Qry.SQL = $@"SELECT 

@@ -225,7 +225,7 @@ namespace CRM.DAO.dao {
                         queryFiltroPlantioWhere += string.Format(" AND PL.IDVARIEDADE = {0} ", IDVariedade.Value);
                     }
                 }
-                queryFiltroTalhao = IDTalhaoFisico.HasValue ? string.Format(" AND IDTALHAOFISICO = {0} ", IDTalhaoFisico) : " AND IDTALHAOFISICO IS NULL ";
+                queryFiltroTalhao = IDTalhaoFisico.HasValue ? string.Format(" AND {0}.IDTALHAOFISICO = {1} ", tabela, IDTalhaoFisico) : " AND " + tabela + ".IDTALHAOFISICO IS NULL ";
                 // "COL.TIPO" is written literally and must match the alias in tabela. Its value
                 // occupies {11}, so the later placeholders sit one position higher than in the
                 // sibling queries.

@@ -14,9 +14,9 @@ namespace CRM.DAO.dao {
             : base(TransactionDB, Controller) { }
 
         /// <summary>
-        /// The comparator is followed by "=" in the template, so the tests become "&lt;=" and
-        /// "&gt;=". An activity whose visit and link share the same day appears in both the earlier
-        /// and the later list. ::DATE casts drop the time on both sides.
+        /// The comparator is used alone in the template, so the tests are the strict "&lt;" and
+        /// "&gt;". An activity whose visit and link share the same day appears in neither the earlier
+        /// nor the later list. ::DATE casts drop the time on both sides.
         /// </summary>
         private void PreparaSQLGet(ISQLQuery oSQL, long IDFluxoDeAtividadeAcompanhamento, FluxoDeAtividadeEtapaAtividadeAtividade Atividade, bool DataMaior = false) {
             string comparador = "<";
@@ -30,7 +30,7 @@ namespace CRM.DAO.dao {
                             INNER JOIN FLUXODEATIVIDADEACOMPANHAMENTO FAA ON FAA.IDFLUXODEATIVIDADEACOMPANHAMENTO = FA.IDFLUXODEATIVIDADEACOMPANHAMENTO
                             INNER JOIN {2} T ON T.ID{3} = FA.ID{4}
                             INNER JOIN ATENDIMENTO A ON A.IDATENDIMENTO = T.IDATENDIMENTO
-                                AND A.DATACADASTRO::DATE {5}= FA.DATAHORACADASTRO::DATE
+                                AND A.DATACADASTRO::DATE {5} FA.DATAHORACADASTRO::DATE
                             WHERE FA.IDFLUXODEATIVIDADEACOMPANHAMENTO = {6}", container.Tabela, container.Tabela, container.TabelaAtividade, container.TabelaAtividade, !string.IsNullOrEmpty(container.IDTabelaAuxliar) ? container.IDTabelaAuxliar : container.TabelaAtividade, comparador, IDFluxoDeAtividadeAcompanhamento);
         }
 

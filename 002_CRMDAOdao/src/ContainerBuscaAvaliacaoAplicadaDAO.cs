@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Threading.Tasks;
 using CRM.Entidades.container;
 using CRM.DAO.interfaces;
@@ -44,7 +45,7 @@ namespace CRM.DAO.dao
                 {
                     if (ContainerBuscaAvaliacaoMaquinaAplicadaParam.FimAvaliacao != null)
                     {
-                        whereadc += string.Format(@" AND DATE(AMA.DATAHORACADASTRO) BETWEEN '{0}' AND '{1}' ", ContainerBuscaAvaliacaoMaquinaAplicadaParam.InicioAvaliacao.Value, ContainerBuscaAvaliacaoMaquinaAplicadaParam.FimAvaliacao.Value);
+                        whereadc += string.Format(@" AND DATE(AMA.DATAHORACADASTRO) BETWEEN '{0}' AND '{1}' ", ContainerBuscaAvaliacaoMaquinaAplicadaParam.InicioAvaliacao.Value.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture), ContainerBuscaAvaliacaoMaquinaAplicadaParam.FimAvaliacao.Value.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture));
                     }
                 }
             }

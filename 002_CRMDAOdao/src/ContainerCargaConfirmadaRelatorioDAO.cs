@@ -324,7 +324,7 @@ namespace CRM.DAO.dao
 	                                                    INNER JOIN FREQUENCIADEATIVIDADESPRODUTO FAP ON FAL.IDFREQUENCIADEATIVIDADESLOCALFATURAMENTOPRODUTO = FAP.IDFREQUENCIADEATIVIDADESLOCALFATURAMENTOPRODUTO
 							                                        AND PA.IDPRODUTO = FAP.IDPRODUTO
 	                                                    INNER JOIN PRODUTO PROD ON PA.IDPRODUTO = PROD.IDPRODUTO
-	                                                    INNER JOIN ULTIMOPEDIDO PVP ON PA.IDPVPEDIDO = PVP.IDPVPEDIDO
+	                                                    INNER JOIN ULTIMOPEDIDO PVP ON PA.IDPVPEDIDO = PVP.IDPVPEDIDO AND PA.IDPRODUTO = PVP.IDPRODUTO
 	                                                    LEFT JOIN PVTABELAPRECO TBP ON PVP.IDPVTABELAPRECO = TBP.IDPVTABELAPRECO
 	                                                    LEFT JOIN PVCONDICAOPAGAMENTO CP ON PVP.IDPVCONDICAOPAGAMENTO = CP.IDPVCONDICAOPAGAMENTO
 							                            INNER JOIN UNIDADEDEMEDIDA UM ON PROD.IDUNIDADEDEMEDIDA = UM.IDUNIDADEDEMEDIDA
@@ -464,7 +464,7 @@ namespace CRM.DAO.dao
                 // it would land in the wrong place in the SQL. Grouping by PVP.PRECOUNIT is what
                 // allows that column in VALORTOTAL. As a result, one product appears once for each
                 // distinct newest price among its entries.
-                q.SQL += " GROUP BY PROD.DESCRICAO, UM.SIGLA, PVP.PRECOUNIT";
+                q.SQL += " AND PA.IDPRODUTO = PVP.IDPRODUTO GROUP BY PROD.DESCRICAO, UM.SIGLA, PVP.PRECOUNIT";
 
                 return q.Open<ContainerCargasConfirmadasResumo>();
             }
@@ -622,7 +622,7 @@ namespace CRM.DAO.dao
 
                 // GROUP BY stays after every filter clause. @IDUSUARIO is bound here because the
                 // site subquery references it.
-                q.SQL += " GROUP BY PROD.DESCRICAO, UM.SIGLA, PVP.PRECOUNIT";
+                q.SQL += " AND PA.IDPRODUTO = PVP.IDPRODUTO GROUP BY PROD.DESCRICAO, UM.SIGLA, PVP.PRECOUNIT";
                 q.ParamByName["IDUSUARIO"] = Contexto.Instance.IDUsuario;
 
                 return q.Open<ContainerCargasConfirmadasResumo>();

@@ -42,7 +42,7 @@ namespace CRM.DAO.dao
                             NFE.IDFILIAL, 
                             PVP.IDPVPEDIDO, 
                             COALESCE(PVP.CHAVEERP, ' - ') AS PEDIDOERP,
-                            COALESCE(PVP.CODIGO, ' - ') AS CODIGO, 
+                            PVP.CODIGO AS CODIGO, 
                             PVP.SITUACAO, 
                             PVP.DATAMOVIMENTO AS DATA, 
                             COALESCE(PA.NOME, ' - ') AS NOMEPARCEIRO,
@@ -80,7 +80,7 @@ namespace CRM.DAO.dao
                             SELECT DISTINCT COMISSOES.NOMEUSUARIO, COMISSOES.IDUSUARIO,
                                 SUM(COMISSOES.VALORCONFIRMADO) AS COMISSAOTOTAL
                             FROM COMISSOES
-                            LEFT JOIN PVPEDIDOITEM ITEM ON ITEM.IDPVPEDIDO = COMISSOES.IDPVPEDIDO
+                            LEFT JOIN PVPEDIDOITEM ITEM ON ITEM.IDPVPEDIDO = COMISSOES.IDPVPEDIDO AND ITEM.IDPRODUTO = COMISSOES.IDPRODUTO
 	                        WHERE 1 = 1";
 
                 // The ids are longs, so joining them into the SQL text yields only digits and
@@ -218,7 +218,7 @@ namespace CRM.DAO.dao
 								P.IDUNIDADEDEMEDIDA,
 								0 AS QUANTIDADEFATURADA, 
 								0 AS VALORCONFIRMADO, 
-								0 AS VALORPREVISTO,
+								COALESCE(ITEM.VALORCOMISSAO, ITEM.COMISSAOVALOR) AS VALORPREVISTO,
                                 ITEM.VALORCOMISSAO, 
 								ITEM.QUANTIDADE AS QUANTIDADEPEDIDO, 
 								ITEM.COMISSAOPERCENTUAL,

@@ -39,11 +39,15 @@ namespace CRM.DAO.dao
                 {
                     string formatBase = "yyyy-MM-dd HH:mm:ss";
                     string dataInicioFormatString = "DATETIME('" + containerConsultaPedidosEmAbertoParam.DataInicio.Value.ToString(formatBase) + "')";
-                    string dataFimFormatString = "DATETIME('" + containerConsultaPedidosEmAbertoParam.DataFim.Value.ToString(formatBase) + "')";
-                    // BETWEEN includes both ends. A DataFim of 2024-03-31 00:00:00 therefore
-                    // matches only rows issued at exactly midnight on that day, not the rest of
-                    // it.
-                    whereData = " AND (PEA.DATAEMISSAO BETWEEN " + dataInicioFormatString + " AND " + dataFimFormatString + " )";
+                    bool dataFimSemHora = containerConsultaPedidosEmAbertoParam.DataFim.Value.TimeOfDay == TimeSpan.Zero;
+                    DateTime dataFimLimite = dataFimSemHora ? containerConsultaPedidosEmAbertoParam.DataFim.Value.AddDays(1) : containerConsultaPedidosEmAbertoParam.DataFim.Value;
+                    string dataFimFormatString = "DATETIME('" + dataFimLimite.ToString(formatBase) + "')";
+                    // BETWEEN includes both ends. A DataFim of 2024-03-31 00:00:00 has no time of
+                    // day, so the whole of that day is included by filtering up to the next
+                    // midnight, exclusive.
+                    whereData = dataFimSemHora
+                        ? " AND (PEA.DATAEMISSAO >= " + dataInicioFormatString + " AND PEA.DATAEMISSAO < " + dataFimFormatString + " )"
+                        : " AND (PEA.DATAEMISSAO BETWEEN " + dataInicioFormatString + " AND " + dataFimFormatString + " )";
                 }
             }
 

@@ -65,7 +65,7 @@ namespace CRM.DAO.dao
 						                                       END AS ALTITUDE,
 						                                       TO_CHAR(ATE.DATAINICIO,'dd/MM/yyyy') || ' ' || ATE.HORAINICIO AS DATAINICIO,
                                         					   TO_CHAR(ATE.DATAFIM,'dd/MM/yyyy') || ' ' || ATE.HORAFIM AS DATAFIM,
-                                        					   ROW_NUMBER() OVER(PARTITION BY ATE.IDUSUARIO ORDER BY DATAINICIO DESC) AS RN,
+                                        					   ROW_NUMBER() OVER(PARTITION BY ATE.IDUSUARIO ORDER BY ATE.DATAINICIO DESC, ATE.HORAINICIO DESC) AS RN,
                                         					   ATE.DATAINICIO AS DI,
                                         					   ATE.HORAINICIO AS HI,
                                                                CASE WHEN ATE.IDATENDIMENTO < 1

@@ -21,14 +21,16 @@ namespace CRM.DAO.dao
 
         /// <summary>
         /// Keeps only trimmed comma-separated entries that parse as long, joined by commas.
-        /// Example: "12, 7,abc, 30" becomes "12,7,30". Null becomes an empty string.
+        /// Example: "12, 7,abc, 30" becomes "12,7,30". When no entry is kept, "NULL" is returned,
+        /// so the IN list stays valid and matches nothing.
         /// </summary>
         private static string SomenteIds(object ids)
         {
             var _texto = Convert.ToString(ids) ?? string.Empty;
-            return string.Join(",", _texto.Split(',')
+            var _lista = string.Join(",", _texto.Split(',')
                                           .Select(s => s.Trim())
                                           .Where(s => long.TryParse(s, out long _id)));
+            return _lista.Length > 0 ? _lista : "NULL";
         }
 
         /// <summary>
@@ -113,8 +115,8 @@ namespace CRM.DAO.dao
 
         /// <summary>
         /// Uses the same joins and situation as the header query, so products line up with header
-        /// ids. Because OMNF is joined without DISTINCT, a product row repeats once per reason the
-        /// opportunity has.
+        /// ids. OMNF is reduced to one row per opportunity, so a product row appears once however
+        /// many reasons the opportunity has.
         /// </summary>
         public List<ContainerOportunidadeMotivoFechamentoProdutos> GetListContainerOportunidadeMotivoNaoFechamentoProdutos(List<long> IDSOportunidade)
         {
@@ -135,7 +137,7 @@ namespace CRM.DAO.dao
                         INNER JOIN EMPRESA E ON (E.IDPARCEIRO = P.IDPARCEIRO)
                         INNER JOIN GRUPOEMPRESARIAL GE ON (GE.IDGRUPOEMPRESARIAL = E.IDGRUPOEMPRESARIAL)
                         INNER JOIN USUARIO U ON (U.IDUSUARIO = O.IDUSUARIO)
-                        LEFT JOIN OPORTUNIDADEMOTIVONAOFECHAMENTO OMNF ON (OMNF.IDOPORTUNIDADE = O.IDOPORTUNIDADE)
+                        LEFT JOIN (SELECT IDOPORTUNIDADE, MIN(IDOPORTUNIDADEMOTIVO) AS IDOPORTUNIDADEMOTIVO FROM OPORTUNIDADEMOTIVONAOFECHAMENTO GROUP BY IDOPORTUNIDADE) OMNF ON (OMNF.IDOPORTUNIDADE = O.IDOPORTUNIDADE)
                         LEFT JOIN OPORTUNIDADE_MOTIVO OM ON (OM.IDOPORTUNIDADE_MOTIVO = OMNF.IDOPORTUNIDADEMOTIVO)
                         INNER JOIN OPORTUNIDADE_PRODUTO OP ON (OP.IDOPORTUNIDADE = O.IDOPORTUNIDADE)
                         INNER JOIN PRODUTO PRO ON (PRO.IDPRODUTO = OP.IDPRODUTO)

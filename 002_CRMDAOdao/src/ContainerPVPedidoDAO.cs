@@ -17,7 +17,9 @@ namespace CRM.DAO.dao
             {
                 oSQL.SQL = $@"SELECT 
 	                            {GetStringPersistableAttributes(typeof(PVPedido))}
-                            FROM PVPEDIDO";
+                            FROM PVPEDIDO
+                            WHERE IDPVPEDIDO = @IDPVPEDIDO";
+                oSQL.ParamByName["IDPVPEDIDO"] = IDPVPedido;
                 return await oSQL.OpenFirstOrDefaultAsync<ContainerPVPedido>();
             }
         }

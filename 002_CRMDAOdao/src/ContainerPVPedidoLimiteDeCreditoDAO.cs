@@ -76,9 +76,9 @@ namespace CRM.DAO.dao
 					oSQL.SQL += @" AND IDAREADENEGOCIO = @IDAREADENEGOCIO ";
 					oSQL.ParamByName["IDAREADENEGOCIO"] = IDAreaDeNegocio;
 				}
-				// Ascending DATACADASTRO comes first, so the oldest registered limit is returned.
+				// Descending DATACADASTRO comes first, so the newest registered limit is returned.
 				// Rows with the same date fall back to the highest IDLIMITECREDITO.
-				oSQL.SQL += @" ORDER BY DATACADASTRO,IDLIMITECREDITO DESC ";
+				oSQL.SQL += @" ORDER BY DATACADASTRO DESC,IDLIMITECREDITO DESC ";
 				// Returns the type's default when no row matches.
 				return await oSQL.OpenFirstOrDefaultAsync<ContainerPVPedidoLimiteDeCredito>(false);
 			}

@@ -20,8 +20,8 @@ namespace CRM.DAO.dao
         }
 
         /// <summary>
-        /// Entries that do not parse as long are left out of the IN list, so only numeric text is
-        /// written into the SQL. A null array throws from Where. Rows come back oldest visit first,
+        /// Entries that do not parse as long are left out of the IN list, so only numeric text, or
+        /// NULL when none remain, is written into the SQL. A null array throws from Where. Rows come back oldest visit first,
         /// ordered by A.DATACADASTRO.
         /// </summary>
         public List<ContainerPulverizacaoNovaDados> GetListDadosRelatorioPulverizacaoInformacoes(string[] IDsPulverizacaoNova)
@@ -84,7 +84,7 @@ namespace CRM.DAO.dao
 											P.IDPRODUTO = V.IDPRODUTO
 										LEFT JOIN TALHAOFISICO T ON
 											T.IDTALHAOFISICO = PVC.IDTALHAOFISICO
-										WHERE (PVC.IDPULVERIZACAONOVA IN ({String.Join(",", IDsPulverizacaoNova.Where(id => long.TryParse(id, out _)))}))
+										WHERE (PVC.IDPULVERIZACAONOVA IN ({String.Join(",", IDsPulverizacaoNova.Where(id => long.TryParse(id, out _)).DefaultIfEmpty("NULL"))}))
 										ORDER BY A.DATACADASTRO";
 
                 return oSQL.Open<ContainerPulverizacaoNovaDados>();
@@ -121,7 +121,7 @@ namespace CRM.DAO.dao
 											PVC.BICOUTILIZADO,
 											PVC.AREA AS TAMANHOAREA,
 											PVC.IDTALHAOFISICO,
-											T.NOME || ' - ' || TRIM(REPLACE(REPLACE(REPLACE(CHAR(T.AREA, 'L9G999G999G999D99'), '.', '_'), ',', '.'), '_', ','))AS TALHAOFISICOENTIDADE,
+											T.NOME || ' - ' || TRIM(REPLACE(REPLACE(REPLACE(TO_CHAR(T.AREA, 'L9G999G999G999D99'), '.', '_'), ',', '.'), '_', ','))AS TALHAOFISICOENTIDADE,
 											PVC.IDVARIEDADE,
 											E.DESCRICAO AS DESCRICAOESTAGIO,
 											P.DESCRICAO AS VARIEDADE,

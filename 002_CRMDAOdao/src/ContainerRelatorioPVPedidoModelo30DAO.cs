@@ -48,8 +48,8 @@ namespace CRM.DAO.dao
                                                     PVP.OBSERVACAO AS OBSERVACAOPEDIDO,
 	                                                PVP.PVFRETETIPO AS FRETE,
 	                                                PVPM.SIMBOLO AS MOEDA,
-	                                                PVPCP.ANTECIPACAODESCONTO AS FINANCEIRO,
-	                                                PVPCP.POSTECIPACAOACRESCIMO as DESCANTEC,
+	                                                PVPCP.POSTECIPACAOACRESCIMO AS FINANCEIRO,
+	                                                PVPCP.ANTECIPACAODESCONTO as DESCANTEC,
 	                                                TP.DESCRICAO AS TIPODEVENDA
                                                 FROM PVPEDIDO PVP
                                                 LEFT JOIN FILIAL FF ON FF.IDFILIAL = PVP.IDFILIALFATURAMENTO

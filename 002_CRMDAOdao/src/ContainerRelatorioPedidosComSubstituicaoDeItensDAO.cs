@@ -38,7 +38,7 @@ namespace CRM.DAO.dao
         private string ListDestinos = @"
                                            SELECT 
 	                                            DISTINCT ON (PVS.IDPVPEDIDODESTINO) PVS.IDPVPEDIDODESTINO,
-	                                            PVS.CODIGO AS NPEDIDODESTINO,
+	                                            PVD.CODIGO AS NPEDIDODESTINO,
 	                                            PVS.IDPVPEDIDOORIGEM,
 	                                            PVD.DATAHORACADASTRO AS DATADESTINO,
 	                                            PVD.SITUACAO AS STATUSDESTINO,

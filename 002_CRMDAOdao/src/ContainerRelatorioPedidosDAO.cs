@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using CRM.DAO.interfaces;
 using CRM.Entidades.container;
@@ -69,12 +70,12 @@ namespace CRM.DAO.dao
                     // Both sides are cast to DATE, so times are dropped and the end date takes in
                     // its whole day. The dates go in as text and the database cast reads them.
                     SQL.SQL += " AND PVP.DATAHORACADASTRO::DATE >= @DATAINICIO::DATE ";
-                    SQL.ParamByName["DATAINICIO"] = ContainerBusca.DataInicio.Value.ToString();
+                    SQL.ParamByName["DATAINICIO"] = ContainerBusca.DataInicio.Value.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
                 }
                 if (ContainerBusca.DataFim.HasValue == true)
                 {
                     SQL.SQL += " AND PVP.DATAHORACADASTRO::DATE <= @DATAFIM::DATE ";
-                    SQL.ParamByName["DATAFIM"] = ContainerBusca.DataFim.Value.ToString();
+                    SQL.ParamByName["DATAFIM"] = ContainerBusca.DataFim.Value.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
                 }
                 if (ContainerBusca.IDFilial.HasValue == true)
                 {
@@ -150,6 +151,10 @@ namespace CRM.DAO.dao
         /// </summary>
         public List<ContainerRelatorioPedidos_Item> GetListItensParaRelatorio(List<long> ListaIdPvPedido)
         {
+            if (ListaIdPvPedido.Count == 0)
+            {
+                return new List<ContainerRelatorioPedidos_Item>();
+            }
             using (var SQL = Contexto.Util.SQLQueryNewInstance(this.TransactionDB))
             {
                 SQL.SQL = ListItens;

@@ -51,10 +51,10 @@ namespace CRM.DAO.dao
         /// </summary>
         private const string SQLContainerFechamento = @"
                                             SELECT 
-                                                @IDPVPEDIDO AS IDPVPEDIDO,
+                                                PVP.IDPVPEDIDO AS IDPVPEDIDO,
                                                 PVP.TIPOAPLICACAODOCCOBRANCA AS APLICARDOCUMENTOCOBRANCAENUM,
                                                 PVP.VALOREMPENHO AS VALORPENHOR,
-                                                (SELECT SUM(VALOR) FROM PVPEDIDOPARCELA WHERE IDPVPEDIDO = @IDPVPEDIDO AND COMPOEVALORENTRADA = 1) VALORTOTALENTRADA,
+                                                (SELECT SUM(VALOR) FROM PVPEDIDOPARCELA WHERE IDPVPEDIDO = PVP.IDPVPEDIDO AND COMPOEVALORENTRADA = 1) VALORTOTALENTRADA,
                                                 TDC.DESCRICAO,
                                                 PVP.VALORTOTALITENS,
                                                 PVP.VALORTOTALLIQUIDO

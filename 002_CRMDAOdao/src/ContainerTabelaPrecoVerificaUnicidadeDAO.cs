@@ -83,7 +83,7 @@ namespace CRM.DAO.dao
 	                            AND TAB.IDPVMOEDA = @IDPVMOEDA
 	                            AND (TAB.DATAHORAINICIOVIGENCIA BETWEEN @INICIOVIGENCIA AND @FIMVIGENCIA
 		                            OR COALESCE(TAB.DATAHORAFIMVIGENCIA, @DATAATUAL) BETWEEN @INICIOVIGENCIA AND @FIMVIGENCIA
-                                    OR @INICIOVIGENCIA BETWEEN TAB.DATAHORAINICIOVIGENCIA AND TAB.DATAHORAFIMVIGENCIA
+                                    OR @INICIOVIGENCIA BETWEEN TAB.DATAHORAINICIOVIGENCIA AND COALESCE(TAB.DATAHORAFIMVIGENCIA, @DATAATUAL)
 	                            )";
                 // Excludes the table itself so that a stored table being checked is not reported
                 // as clashing with its own row.

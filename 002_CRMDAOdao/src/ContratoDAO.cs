@@ -228,7 +228,7 @@ namespace CRM.DAO.dao
 		public Contrato GetPorFluxoDeAtividadeAcompanhamento(FluxoDeAtividadeAcompanhamento FluxoDeAtividadeAcompanhamento)
 		{
 			// Unlike the async version, this one filters on the follow-up row's own columns, and
-			// crop and plot are always part of the condition.
+			// crop and plot are added only when present.
 			using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, true, false))
                         {
 				oSQL.SQL = $@"
@@ -237,18 +237,26 @@ namespace CRM.DAO.dao
                     INNER JOIN FLUXODEATIVIDADEACOMPANHAMENTO FAA ON FAA.IDFLUXODEATIVIDADE = CF.IDFLUXODEATIVIDADE
                 WHERE 1 = 1
                     AND CF.IDFLUXODEATIVIDADE = @IDFLUXODEATIVIDADE
-                    AND FAA.IDSAFRA = @IDSAFRA
                     AND FAA.IDPARCEIRO = @IDPARCEIRO
                     AND FAA.IDPROPRIEDADE = @IDPROPRIEDADE
-                    AND FAA.IDTALHAOFISICO = @IDTALHAOFISICO
                 ";
 
 
 				oSQL.ParamByName["IDFLUXODEATIVIDADE"] = FluxoDeAtividadeAcompanhamento.IDFluxoDeAtividade;
-				oSQL.ParamByName["IDSAFRA"] = FluxoDeAtividadeAcompanhamento.IDSafra;
 				oSQL.ParamByName["IDPARCEIRO"] = FluxoDeAtividadeAcompanhamento.IDParceiro;
 				oSQL.ParamByName["IDPROPRIEDADE"] = FluxoDeAtividadeAcompanhamento.IDPropriedade;
-				oSQL.ParamByName["IDTALHAOFISICO"] = FluxoDeAtividadeAcompanhamento.IDTalhaoFisico;
+
+				if (FluxoDeAtividadeAcompanhamento.IDSafra.HasValue)
+				{
+					oSQL.SQL += " AND FAA.IDSAFRA = @IDSAFRA ";
+					oSQL.ParamByName["IDSAFRA"] = FluxoDeAtividadeAcompanhamento.IDSafra;
+				}
+
+				if (FluxoDeAtividadeAcompanhamento.IDTalhaoFisico.HasValue)
+				{
+					oSQL.SQL += " AND FAA.IDTALHAOFISICO = @IDTALHAOFISICO ";
+					oSQL.ParamByName["IDTALHAOFISICO"] = FluxoDeAtividadeAcompanhamento.IDTalhaoFisico;
+				}
 
 
 				return oSQL.OpenFirstOrDefault<Contrato>();

@@ -415,7 +415,8 @@ namespace CRM.DAO.dao
                                 LEFT JOIN CIDADE CID USING (IDCIDADE)
                             WHERE
                                 AT.IDUSUARIO = @IDPROFISSIONAL
-                                AND DATE(AT.DATACADASTRO) BETWEEN DATE(@DATAINI) AND DATE(@DATAFIM)
+                                AND (@DATAINI IS NULL OR DATE(AT.DATACADASTRO) >= DATE(@DATAINI))
+                                AND (@DATAFIM IS NULL OR DATE(AT.DATACADASTRO) <= DATE(@DATAFIM))
                                 AND ( 
                                     (SC.SIGLA = 'AA' AND EXISTS (SELECT 1 
                                                                  FROM COTACAOBLOQUEIO CB
@@ -449,8 +450,8 @@ namespace CRM.DAO.dao
                 // out, because CID.IDUNIDADEFEDERATIVA is then null.
                 SQL.ParamByName["IDUFFATURAMENTO"] = IDUFFaturamento;
                 SQL.ParamByName["IDPARCEIRO"] = IDParceiro;
-                // Both dates must be supplied. If DataInicio or DataFim is null, the BETWEEN test
-                // is unknown and no row comes back. Both bounds are compared by day only and are
+                // A null DataInicio or DataFim leaves that side of the date range open. Both
+                // bounds are compared by day only and are
                 // inclusive, so a range from one day to that same day returns everything
                 // registered on it.
                 SQL.ParamByName["DATAINI"] = DataInicio;

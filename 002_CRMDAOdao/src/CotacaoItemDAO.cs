@@ -140,7 +140,8 @@ namespace CRM.DAO.dao
                                FROM COTACAOITEM C
                                INNER JOIN PRODUTO P ON (P.IDPRODUTO = C.IDPRODUTO)
                                INNER JOIN LOCAL LE ON LE.IDLOCAL = C.IDLOCALENTREGA
-                               INNER JOIN LOCAL LD ON LD.IDLOCAL = C.IDFILIALDISTRIBUICAO
+                               INNER JOIN FILIAL FIL ON FIL.IDFILIAL = C.IDFILIALDISTRIBUICAO
+                               INNER JOIN LOCAL LD ON LD.IDLOCAL = FIL.IDLOCAL
                                INNER JOIN PVTABELAPRECO TP ON TP.IDPVTABELAPRECO = C.IDTABELADEPRECO
                                INNER JOIN SAFRA SA ON SA.IDSAFRA = C.IDSAFRA 
                                LEFT JOIN EMBALAGEM EM ON EM.IDEMBALAGEM = C.IDEMBALAGEM 
@@ -151,8 +152,7 @@ namespace CRM.DAO.dao
 
                 SQL.ParamByName["IDCOTACAOITEM"] = IDCotacaoItem;
 
-                // Null when no row matches. Salvar and SalvarStatusHistorico rely on this to
-                // choose between insert and update.
+                // Null when no row matches.
                 return SQL.OpenFirstOrDefault<CotacaoItem>();
 
             }
@@ -326,18 +326,26 @@ namespace CRM.DAO.dao
 
         }
 
+        private bool ExisteCotacaoItem(long IDCotacaoItem)
+        {
+            using (var SQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
+            {
+                SQL.SQL = @"SELECT C.IDCOTACAOITEM FROM COTACAOITEM C WHERE C.IDCOTACAOITEM = @IDCOTACAOITEM";
+                SQL.ParamByName["IDCOTACAOITEM"] = IDCotacaoItem;
+                return SQL.OpenFirstOrDefault<CotacaoItem>() != null;
+            }
+        }
+
         /// <summary>
-        /// Insert or update is decided only by whether GetCotacaoItem finds a row. Because that
-        /// query uses inner joins, a stored item whose product, locations, price table or harvest
-        /// has no match is treated as new and sent to Inserir.
+        /// Insert or update is decided only by whether a COTACAOITEM row with the item's id
+        /// exists.
         /// </summary>
         public bool Salvar(CotacaoItem CotacaoItem)
         {
-            // GetCotacaoItem runs again in the condition below, and that second result is the one
-            // that decides the branch.
+            // The existence check in the condition below is the one that decides the branch.
             var RetornoCotacao = GetCotacaoItem(CotacaoItem.IDCotacaoItem);
 
-            if (GetCotacaoItem(CotacaoItem.IDCotacaoItem) == null)
+            if (!ExisteCotacaoItem(CotacaoItem.IDCotacaoItem))
             {
                 return Inserir(CotacaoItem);
             }
@@ -347,11 +355,11 @@ namespace CRM.DAO.dao
             }
         }
         /// <summary>
-        /// Same insert-or-update rule as Salvar, with existence decided by GetCotacaoItem.
+        /// Same insert-or-update rule as Salvar, with existence decided by ExisteCotacaoItem.
         /// </summary>
         public bool SalvarStatusHistorico(CotacaoItem CotacaoItem)
         {
-            if (GetCotacaoItem(CotacaoItem.IDCotacaoItem) == null)
+            if (!ExisteCotacaoItem(CotacaoItem.IDCotacaoItem))
             {
                 return Inserir(CotacaoItem);
             }

@@ -332,7 +332,8 @@ namespace CRM.DAO.dao
                     @"
                     SELECT IDPROPOSTACREDITOCENARIO AS ID,
                            IDPROPOSTACREDITOCUSTOPRODUCAO,
-                           IDCENARIOPRODUCAO AS IDCENARIO
+                           IDCENARIOPRODUCAO AS IDCENARIO,
+                           IDCENARIOPRODUCAO
                       FROM PROPOSTACREDITOCENARIO
                      WHERE IDPROPOSTACREDITOCUSTOPRODUCAO = @IDPROPOSTACREDITOCUSTOPRODUCAO";
 
@@ -342,7 +343,7 @@ namespace CRM.DAO.dao
 
                 lista.ForEach(c =>
                 {
-                    c.CenarioCustoProducao = GetCenario(c.id);
+                    c.CenarioCustoProducao = GetCenario(c.idcenarioproducao);
                 });
 
                 return lista;

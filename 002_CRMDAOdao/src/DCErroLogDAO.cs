@@ -31,7 +31,7 @@ namespace CRM.DAO.dao {
                 // DCLogEstatisticaDAO.
                 oSQL.ParamByName["IDDCERROLOG"] = DCErroLog.IDDCErroLog;
                 oSQL.ParamByName["SYNCID"] = DCErroLog.SyncID;
-                oSQL.ParamByName["DBID"] = DCErroLog.SyncID;
+                oSQL.ParamByName["DBID"] = DCErroLog.DbId;
                 oSQL.ParamByName["ERRO"] = DCErroLog.Erro;
                 oSQL.ParamByName["DADO"] = DCErroLog.Dado;
                 

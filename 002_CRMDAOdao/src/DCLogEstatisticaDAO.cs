@@ -20,7 +20,7 @@ namespace CRM.DAO.dao {
                 // underlying type is not int.
                 oSQL.ParamByName["TIPO"] = (Int32)Enum.ToObject(TipoEstatistica.GetType(), TipoEstatistica);
 
-                return await oSQL.OpenFirstOrDefaultAsync<DateTime>();
+                return await oSQL.OpenFirstOrDefaultAsync<DateTime?>();
             }
         }
 

@@ -16,7 +16,7 @@ namespace CRM.DAO.dao {
             using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(this.TransactionDB, true)) {
                 oSQL.SQL = @"SELECT MAX(DATAHORAFIM) AS DATAHORAFIM FROM DCLOGSTATE";
 
-                return await oSQL.OpenFirstOrDefaultAsync<DateTime>();
+                return await oSQL.OpenFirstOrDefaultAsync<DateTime?>();
             }
         }
     }

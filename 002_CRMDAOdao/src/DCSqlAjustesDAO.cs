@@ -29,6 +29,8 @@ namespace CRM.DAO.dao
                 {
                     for (int i = 0; i < sqls.Length; i++)
                     {
+                        if (string.IsNullOrWhiteSpace(sqls[i]))
+                            continue;
                         qry.SQL = sqls[i];
                         qry.ExecSQL();
                     }

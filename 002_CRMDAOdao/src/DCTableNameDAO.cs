@@ -216,9 +216,9 @@ namespace CRM.DAO.dao
         }
 
         /// <summary>
-        /// For each table, each sync column is probed with a one-row SELECT. Any error from the
-        /// probe, not only a missing column, leads to the column being created. Always returns
-        /// true.
+        /// For each table, each sync column is looked up in information_schema.columns. A missing
+        /// column, or any error from the lookup, leads to the column being created. Returns false
+        /// when a column or index cannot be created, true otherwise.
         /// </summary>
         public bool GetCreateColumn(List<DCTableName> ListDCTableName)
         {
@@ -236,26 +236,33 @@ namespace CRM.DAO.dao
                     {
                         try
                         {
-                            oSQL.SQL = @"SELECT " + SccRow.ToString() + @"
-                                                      FROM " + TableName.TableName + " ORDER BY " + SccRow.ToString() + @" LIMIT 1 ";
-                            oSQL.OpenFirstOrDefault<DCTableName>();
+                            oSQL.SQL = @"SELECT column_name FROM information_schema.columns
+                                                      WHERE table_schema = current_schema() AND table_name = @TABLE_NAME
+                                                      AND column_name = @COLUMN_NAME";
+                            oSQL.ParamByName["TABLE_NAME"] = TableName.TableName.ToLower();
+                            oSQL.ParamByName["COLUMN_NAME"] = SccRow.ToString().ToLower();
+                            if (oSQL.Open<EntidadeGenerica>().Count == 0)
+                                throw new InvalidOperationException("Column not found");
 
                         }
                         catch
                         {
 
                             // The column has to exist before an index can be built on it.
-                            CreateColumn(TableName.TableName, SccRow.ToString());
+                            if (CreateColumn(TableName.TableName, SccRow.ToString()) != "success")
+                                return false;
 
                             if ((String)SccRow.ToString() == Column_Updated_at)
                             {
-                                GetCreateINDEX(TableName.TableName, SccRow.ToString(), false);
+                                if (GetCreateINDEX(TableName.TableName, SccRow.ToString(), false) != "success")
+                                    return false;
                             }
                             // The key is a per-row uuid, so its index is unique. updated_at gets a
                             // plain descending index instead.
                             if ((String)SccRow.ToString() == Column_Synchronation_key)
                             {
-                                GetCreateINDEX(TableName.TableName, SccRow.ToString(), true);
+                                if (GetCreateINDEX(TableName.TableName, SccRow.ToString(), true) != "success")
+                                    return false;
                             }
 
                         }

@@ -21,8 +21,8 @@ namespace CRM.DAO.dao
                                 WHERE (D.IDFILIAL = @IDFILIAL AND D.IDGRUPOEMPRESARIAL = @IDGRUPOEMPRESARIAL)
                                        OR TIPODOCUMENTO IN(1, 2) ";
 
-                oSQL.ParamByName["IDFILIAL"] = Contexto.Instance.IDFilial;
-                oSQL.ParamByName["IDGRUPOEMPRESARIAL"] = Contexto.Instance.IDGrupoEmpresarial;
+                oSQL.ParamByName["IDFILIAL"] = iDFilial;
+                oSQL.ParamByName["IDGRUPOEMPRESARIAL"] = iDGrupoEmpresarial;
 
                 return oSQL.Open<DocumentoLGPD>();
             }

@@ -38,6 +38,8 @@ namespace CRM.DAO.dao
 
         public List<Dor> GetListByListIDDor(List<long> ListIDDor)
         {
+            if (ListIDDor.Count == 0)
+                return new List<Dor>();
             using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(base.TransactionDB, true))
             {
                 PreparaSQLGetListByListIDDor(oSQL, ListIDDor);

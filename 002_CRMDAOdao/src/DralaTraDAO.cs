@@ -46,10 +46,9 @@ namespace CRM.DAO.dao
                 qry.ParamByName["SEQUENCIA"] = DralaTra.Sequencia;
                 qry.ParamByName["INICIOATUAL"] = DralaTra.InicioAtual;
                 qry.ParamByName["FINALATUAL"] = DralaTra.FinalAtual;
-                // A null next bound is sent as the literal text "null" rather than as a database
-                // null.
-                qry.ParamByName["INICIOPROX"] = DralaTra.InicioProx?.ToString() ?? "null";
-                qry.ParamByName["FINALPROX"] = DralaTra.FinalProx?.ToString() ?? "null";
+                // A null next bound is sent as a null value, like the other bounds.
+                qry.ParamByName["INICIOPROX"] = DralaTra.InicioProx;
+                qry.ParamByName["FINALPROX"] = DralaTra.FinalProx;
                 qry.ExecSQL();
             }
         }

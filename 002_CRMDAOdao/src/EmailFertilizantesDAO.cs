@@ -53,7 +53,7 @@ namespace CRM.DAO.dao
                                                                     AND CURRENT_DATE BETWEEN CAST(EFR.DATAINICIOVIGENCIA AS DATE) AND COALESCE(CAST(EFR.DATAFIMVIGENCIA AS DATE), CURRENT_DATE)
                            INNER JOIN REGIAO R ON R.IDREGIAO = EFR.IDREGIAO
                            INNER JOIN REGIAOFILIAL FR ON R.IDREGIAO = FR.IDREGIAO
-                                                     AND CURRENT_DATE >= COALESCE(CAST(FR.DATATERMINO AS DATE), CURRENT_DATE)
+                                                     AND CURRENT_DATE <= COALESCE(CAST(FR.DATATERMINO AS DATE), CURRENT_DATE)
                            INNER JOIN FILIAL F ON F.IDFILIAL = FR.IDFILIAL
                                               AND F.IDFILIAL = @IDFILIAL
                            LEFT JOIN EMAILFERTILIZANTESUSUARIO EFU ON EFU.IDEMAILFERTILIZANTES = EF.IDEMAILFERTILIZANTES

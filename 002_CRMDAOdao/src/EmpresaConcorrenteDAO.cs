@@ -48,6 +48,7 @@ namespace CRM.DAO.dao
                                               FROM EMPRESACONCORRENTE EM
                                               LEFT JOIN EMPRESACONCORRENTE_FILIAL FI ON EM.IDEMPRESACONCORRENTE = FI.IDEMPRESACONCORRENTE
                                             WHERE FI.IDEMPRESACONCORRENTE IS NULL
+                                              AND UPPER(EM.DESCRICAO) LIKE '%' || @DESCRICAO || '%'
                                               AND COALESCE(EM.ATIVO,1) = 1 ";
 
                 // A null Descricao throws here. The value is concatenated into the LIKE pattern

@@ -53,7 +53,7 @@ namespace CRM.DAO.dao
                         // The literal is written as '01/month/year' and cast with ::DATE. It is
                         // the first day of that month only when the server reads dates day-first.
                         MESES += string.Format(" SELECT {0} AS MES, {1} AS ANO, '01/{2}/{3}' ::DATE AS PRIMEIRODIA ", x, i, x, i);
-                        if (i <= DateTime.Now.Year && x <= DateTime.Now.Month)
+                        if (i < DateTime.Now.Year || x <= DateTime.Now.Month)
                             MESES += " UNION ALL ";
                     }
                 }

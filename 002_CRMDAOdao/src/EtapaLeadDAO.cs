@@ -48,7 +48,7 @@ namespace CRM.DAO.dao
             {
                 // Orders of zero or below are ignored, and inactive stages still count here,
                 // unlike in the uniqueness checks. With orders 1, 2 and 5 this returns 6.
-                oSQL.SQL = @"SELECT MAX(ORDEM) + 1
+                oSQL.SQL = @"SELECT COALESCE(MAX(ORDEM), 0) + 1
                                 FROM ETAPALEAD WHERE ORDEM > 0";
                 var novaOrdem = oSQL.OpenFirstOrDefault<int>();
                 return novaOrdem;

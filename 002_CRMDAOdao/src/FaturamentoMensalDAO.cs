@@ -20,14 +20,14 @@ namespace CRM.DAO.dao {
                 oSQL.SQL = string.Format(@"SELECT FM.IDPRODUTO,
                                     SUM(ROUND(((FM.VALOR * (FM.QUANTIDADE - FM.QUANTIDADEFATURADA - FM.QUANTIDADECANCELADA))/FM.QUANTIDADE),2)) AS VALOR
 	                            FROM FATURAMENTOMENSAL FM
-                                INNER JOIN PRODUTOCLASSE FC ON FM.IDPRODUTO = FC.IDPRODUTO
+                                INNER JOIN (SELECT DISTINCT IDPRODUTO FROM PRODUTOCLASSE) FC ON FM.IDPRODUTO = FC.IDPRODUTO
                                 INNER JOIN PRODUTO P ON FM.IDPRODUTO = P.IDPRODUTO
 	                            WHERE FM.IDFILIAL = {0} ", IDFilial);
                 if (IDSafra.HasValue) {
                     oSQL.SQL += string.Format(" AND FM.IDSAFRA = {0} ", IDSafra);
                 }
                 if(IDsClasses != null && IDsClasses.Count > 0) {
-                    oSQL.SQL += " AND FC.IDCLASSEDEPRODUTO IN (" + string.Join(", ", IDsClasses) + ") ";
+                    oSQL.SQL += " AND EXISTS (SELECT 1 FROM PRODUTOCLASSE PC WHERE PC.IDPRODUTO = FM.IDPRODUTO AND PC.IDCLASSEDEPRODUTO IN (" + string.Join(", ", IDsClasses) + ")) ";
                 }
                 if (IDRegistrante.HasValue) {
                     oSQL.SQL += string.Format(" AND P.IDREGISTRANTE = {0} ", IDRegistrante);

@@ -58,7 +58,7 @@ namespace CRM.DAO.dao {
                               AND CURRENT_DATE BETWEEN date(COALESCE(PERFILUSUARIOFILIALWEB.DATAINICIOVIGENCIA, CURRENT_DATE)) AND date(COALESCE(PERFILUSUARIOFILIALWEB.DATAFIMVIGENCIA, CURRENT_DATE)) ";
 
             if (idFilial.HasValue) {
-                strSql += " AND FILIAL.IDFILIAL = ?";
+                strSql += " AND FILIAL.IDFILIAL = @IDFILIAL";
             }
 
             if (IDParceiro.HasValue) {
@@ -104,11 +104,13 @@ namespace CRM.DAO.dao {
                               OR PERFILUSUARIOFILIALPOCKET.IDUSUARIO = @IDUSUARIO)
                               AND COALESCE(LOC.ATIVO, 1) = 1 
                               AND LOC.ELIMINADO = 0
-                              AND CURRENT_DATE BETWEEN date(COALESCE(PERFILUSUARIOFILIALWEB.DATAINICIOVIGENCIA, CURRENT_DATE)) AND date(COALESCE(PERFILUSUARIOFILIALWEB.DATAFIMVIGENCIA, CURRENT_DATE)) 
-                              AND CURRENT_DATE BETWEEN date(COALESCE(PERFILUSUARIOFILIALPOCKET.DATAINICIOVIGENCIA, CURRENT_DATE)) AND date(COALESCE(PERFILUSUARIOFILIALPOCKET.DATAFIMVIGENCIA, CURRENT_DATE)) ";
+                              AND ((PERFILUSUARIOFILIALWEB.IDUSUARIO = @IDUSUARIO
+                                    AND CURRENT_DATE BETWEEN date(COALESCE(PERFILUSUARIOFILIALWEB.DATAINICIOVIGENCIA, CURRENT_DATE)) AND date(COALESCE(PERFILUSUARIOFILIALWEB.DATAFIMVIGENCIA, CURRENT_DATE)))
+                                OR (PERFILUSUARIOFILIALPOCKET.IDUSUARIO = @IDUSUARIO
+                                    AND CURRENT_DATE BETWEEN date(COALESCE(PERFILUSUARIOFILIALPOCKET.DATAINICIOVIGENCIA, CURRENT_DATE)) AND date(COALESCE(PERFILUSUARIOFILIALPOCKET.DATAFIMVIGENCIA, CURRENT_DATE)))) ";
 
             if (idFilial.HasValue) {
-                strSql += " AND FILIAL.IDFILIAL = ?";
+                strSql += " AND FILIAL.IDFILIAL = @IDFILIAL";
             }
 
             strSql += " ORDER BY FILIAL.IDFILIAL ";
@@ -276,7 +278,7 @@ namespace CRM.DAO.dao {
                     ilike = string.Empty;
                 } else {
                     valorIlike = "%" + ilike.ToUpper() + "%";
-                    ilike = " AND UPPER(UF.DESCRICAO) LIKE @ILIKE";
+                    ilike = " AND UPPER(LOC.DESCRICAO) LIKE @ILIKE";
                 }
 
                 // IDsUsuario is joined into the IN list, e.g. [3, 7] gives "IN (3,7)", so it needs
@@ -680,7 +682,7 @@ namespace CRM.DAO.dao {
                                                    VALOR FROM CONFIGURACOES 
                                              WHERE CHAVE = 'ID_ULTIMA_FILIAL_USUARIO'
                                                AND IDUSUARIO = @IDUSUARIO
-                                             ORDER BY IDCONFIGURACAO DESC) fc on cast(fc.valor as numeric) = FILIAL.idfilial
+                                             ORDER BY IDCONFIGURACAO DESC LIMIT 1) fc on cast(fc.valor as numeric) = FILIAL.idfilial
                                             WHERE PERFILUSUARIOFILIALWEB.IDUSUARIO = @IDUSUARIO
                                               AND COALESCE(LOC.ATIVO, 1) = 1 
                                               AND LOC.ELIMINADO = 0

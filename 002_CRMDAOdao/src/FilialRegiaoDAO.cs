@@ -43,7 +43,7 @@ namespace CRM.DAO.dao
         /// </summary>
         public string GetLocalCondicaoTRR(string localAlias)
         {
-            return $@" {localAlias}.IDLOCAL IN (
+            return $@" ({localAlias}.IDLOCAL IS NULL OR {localAlias}.IDLOCAL IN (
                                                         SELECT 
                                                             L.IDLOCAL 
                                                         FROM PARCEIRO 
@@ -51,7 +51,7 @@ namespace CRM.DAO.dao
                                                         LEFT JOIN REGIAOLOCAL RL ON RL.IDLOCAL = L.IDLOCAL
                                                         WHERE RL.IDREGIAO IN ({string.Join(",", Contexto.Instance.IdsRegiaoTRR.ToArray())})
                                                         OR L.IDLOCAL IS NULL
-                                                      ) ";
+                                                      )) ";
         }
     }
 }

@@ -130,9 +130,9 @@ namespace CRM.DAO.dao
                     if (oSQL.SQL != string.Empty)
                     {
                         // This is added to the live part's WHERE before the UNION, so a partner
-                        // already in FILTROPOLIVALENTERESULTADO does not also show up as a live
-                        // row.
-                        oSQL.SQL += " AND P.IDPARCEIRO NOT IN (SELECT IDPARCEIRO FROM FILTROPOLIVALENTERESULTADO) ";
+                        // already in this filter's FILTROPOLIVALENTERESULTADO rows does not also
+                        // show up as a live row.
+                        oSQL.SQL += $" AND P.IDPARCEIRO NOT IN (SELECT IDPARCEIRO FROM FILTROPOLIVALENTERESULTADO WHERE IDFILTROPOLIVALENTE = {IDFiltroPolivalente}) ";
                         oSQL.SQL += " UNION ";
                     }
                     // The saved part does not use Clausulas.Where or Clausulas.Joins. It only
@@ -223,7 +223,7 @@ namespace CRM.DAO.dao
                                 WithCarteiraParceiros = new ParceiroDAO().GetSQLCarteiraParceirosPorUsuarios(new List<long>(), Filtro.DadoAlfaNumerico.ToUpper());
                                 break;
                         }
-                        Where += " AND P.IDPARCEIRO IN (SELECT * FROM PARCEIROS) ";
+                        Where += Filtro.Operador == FiltroPolivalenteOperadorEnum.Diferente ? " AND P.IDPARCEIRO NOT IN (SELECT * FROM PARCEIROS) " : " AND P.IDPARCEIRO IN (SELECT * FROM PARCEIROS) ";
                         break;
                     case FiltroPolivalenteDadoReferenteEnum.AreaImovel:
                         // A property link counts when it has no end date, or one that is today or
@@ -232,16 +232,16 @@ namespace CRM.DAO.dao
                         switch (Filtro.Operador)
                         {
                             case FiltroPolivalenteOperadorEnum.Igual:
-                                Where += " AND VI.AREA = @DADONUMERICO ";
+                                Where += " AND VI.AREA = @DADONUMERICO" + IndiceFiltro + " ";
                                 break;
                             case FiltroPolivalenteOperadorEnum.Maior:
-                                Where += " AND VI.AREA >= @DADONUMERICO ";
+                                Where += " AND VI.AREA >= @DADONUMERICO" + IndiceFiltro + " ";
                                 break;
                             case FiltroPolivalenteOperadorEnum.Menor:
-                                Where += " AND VI.AREA <= @DADONUMERICO ";
+                                Where += " AND VI.AREA <= @DADONUMERICO" + IndiceFiltro + " ";
                                 break;
                         }
-                        oSQL.ParamByName["DADONUMERICO"] = Filtro.DadoNumerico;
+                        oSQL.ParamByName["DADONUMERICO" + IndiceFiltro] = Filtro.DadoNumerico;
                         break;
                     case FiltroPolivalenteDadoReferenteEnum.Filial:
                         // Joins the branch of the partner's location, plus the branch's own

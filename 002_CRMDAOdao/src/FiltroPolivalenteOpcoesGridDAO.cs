@@ -35,7 +35,7 @@ namespace CRM.DAO.dao
                 oSQL.SQL = $@"SELECT
                                 {GetStringPersistableAttributes()}
                             FROM FILTROPOLIVALENTEOPCOESGRID WHERE 1 = 1 ";
-                oSQL.SQL += $" AND IDFILTROPOLIVALENTE = {IDFiltroPolivalente}";
+                oSQL.SQL += IDFiltroPolivalente.HasValue ? $" AND IDFILTROPOLIVALENTE = {IDFiltroPolivalente.Value}" : " AND IDFILTROPOLIVALENTE IS NULL";
                 return oSQL.Open<FiltroPolivalenteOpcoesGrid>();
             }
         }

@@ -44,7 +44,7 @@ namespace CRM.DAO.dao
         /// Unlike the sync version, this returns every row for the user as a list. An empty list
         /// means no layout is saved.
         /// </summary>
-        public Task<List<ForecastLayout>> GetForecastLayoutByUsuarioAsync(long IDUsuario)
+        public async Task<List<ForecastLayout>> GetForecastLayoutByUsuarioAsync(long IDUsuario)
         {
             using (ISQLQuery oSQL = Util.SQLQueryNewInstance(TransactionDB))
             {
@@ -59,7 +59,7 @@ namespace CRM.DAO.dao
 
                 oSQL.ParamByName["IDUSUARIO"] = IDUsuario;
 
-                return oSQL.OpenAsync<ForecastLayout>();
+                return await oSQL.OpenAsync<ForecastLayout>();
             }
         }
     }

@@ -137,6 +137,9 @@ namespace CRM.DAO.dao
         /// </summary>
         public List<ForecastModelo> GetByList(long[] IDs)
         {
+            if (IDs.Length == 0)
+                return new List<ForecastModelo>();
+
             using (ISQLQuery oSQL = Util.SQLQueryNewInstance(TransactionDB))
             {
                 oSQL.SQL = String.Format(

@@ -106,7 +106,7 @@ namespace CRM.DAO.dao
         {
             if (!base.GetGenericExists(Fornecedor))
             {
-                Fornecedor.IDTipoFornecedor = Controller.GetNextID("FORNECEDOR", "", TransactionDB: TransactionDB);
+                Fornecedor.idfornecedor = Controller.GetNextID("FORNECEDOR", "", TransactionDB: TransactionDB);
                 Fornecedor.Codigo = Controller.GetProxCodigoS("FORNECEDOR", "CODIGO");
             }
             base.SaveChanges(Fornecedor);

@@ -78,7 +78,9 @@ namespace CRM.DAO.dao
             using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 oSQL.SQL = @" SELECT IDPARCEIRO
-                               FROM FREQUENCIADEATIVIDADES";
+                               FROM FREQUENCIADEATIVIDADES
+                              WHERE IDPARCEIRO = @IDPARCEIRO";
+                oSQL.ParamByName["IDPARCEIRO"] = iDParceiro;
                 return oSQL.OpenFirstOrDefault<long>();
             }
         }

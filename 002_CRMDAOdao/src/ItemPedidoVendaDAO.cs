@@ -665,9 +665,9 @@ WHEN 'DesSegClPd' THEN MAX(UFPM.FAIXAFINAL)
                                            PVB.TIPOBLOQUEIO");
             // Per-class totals. MARGEM is taken from cost: (Σ total − Σ cost × quantity) / Σ total
             // × 100, so 1000 sold at a cost of 800 gives 20. PERCENTUALDESCONTO is Σ discount ×
-            // 100 / Σ undiscounted total, so 50 off 1000 gives 5. Neither has a zero guard, so a
-            // class whose sums are zero makes PostgreSQL raise a division error for the whole
-            // query. QUANTIDADETROCA sums the per-item rounded shares, which can differ from
+            // 100 / Σ undiscounted total, so 50 off 1000 gives 5. When a class's divisor sum is
+            // zero, the value is null. MARGEMVALOR sums each item's total times its own margin.
+            // QUANTIDADETROCA sums the per-item rounded shares, which can differ from
             // rounding the class sum once. CONFIGPEDIDO has the same single-row rule as in the
             // item query.
             string sqlTotais = string.Format(@"SELECT CP.IDCLASSEDEPRODUTO,
@@ -676,9 +676,9 @@ WHEN 'DesSegClPd' THEN MAX(UFPM.FAIXAFINAL)
 							         SUM(ROUND((CASE PED.VALOR_PEDIDO WHEN 0 THEN I.VALORTOTAL ELSE I.VALORTOTAL / PED.VALOR_PEDIDO END) * PED.QTDE_TROCA, CONFIGPEDIDO.QTDE_CASAS_DECIMAIS)) AS QUANTIDADETROCA,
 							         SUM(I.TOTALSEMDESCONTO) AS TOTALSEMDESCONTO,
 							         SUM(I.VALORDESCONTO) AS VALORDESCONTO,
-							         ((SUM(I.VALORTOTAL) - SUM(CUSTOUNITARIO * QUANTIDADE)) / SUM(I.VALORTOTAL)) * 100 AS MARGEM, --SUM(I.MARGEM) AS MARGEM,
-							         (SUM(I.VALORDESCONTO) * 100) / SUM(I.TOTALSEMDESCONTO) AS PERCENTUALDESCONTO,
-							         SUM(I.VALORTOTAL) * (SUM(I.MARGEM) / 100.0) AS MARGEMVALOR,
+							         ((SUM(I.VALORTOTAL) - SUM(CUSTOUNITARIO * QUANTIDADE)) / NULLIF(SUM(I.VALORTOTAL), 0)) * 100 AS MARGEM, --SUM(I.MARGEM) AS MARGEM,
+							         (SUM(I.VALORDESCONTO) * 100) / NULLIF(SUM(I.TOTALSEMDESCONTO), 0) AS PERCENTUALDESCONTO,
+							         SUM(I.VALORTOTAL * (I.MARGEM / 100.0)) AS MARGEMVALOR,
                                      SUM(I.COMISSAO) AS COMISSAO,
 							         (CASE SUM(I.VALORTOTAL) 
 								        WHEN 0 THEN SUM(I.COMISSAO) 
@@ -747,7 +747,7 @@ WHEN 'DesSegClPd' THEN MAX(UFPM.FAIXAFINAL)
 
                                               '' AS ACOESAPROVACAO,
                                               PV.IDCONDICAODEPAGAMENTO,
-                                              (SELECT DATAHORAALTERACAOCOMISSAO 
+                                              (SELECT MAX(DATAHORAALTERACAOCOMISSAO) 
                                                  FROM ITEMPEDIDOVENDA 
                                                 WHERE IDPEDIDOVENDA = @IDPEDIDOVENDA 
                                                   AND DATAHORAALTERACAOCOMISSAO IS NOT NULL) AS DATAHORAALTERACAOCOMISSAO,

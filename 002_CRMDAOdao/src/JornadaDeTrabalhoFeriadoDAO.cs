@@ -116,6 +116,10 @@ namespace CRM.DAO.dao
         {
             using (var oSQL = Contexto.Util.SQLQueryNewInstance(this.TransactionDB, true, false))
             {
+                int anoInicio = (DataInicio ?? DateTime.Now).Year;
+                int anoFim = (DataFinal ?? DateTime.Now).Year;
+                string condicaoFeriado = string.Join(" OR ", Enumerable.Range(anoInicio, Math.Max(anoFim - anoInicio + 1, 1)).Select(ano => string.Format(
+                    "(DATE(CASE WHEN CF.DIA_FIXO = 0 THEN CF.DATAFERIADO ELSE TO_DATE(CF.DIA_MES || '/{0}' , 'DD/MM/YYYY') END) BETWEEN DATE(@DATAHORAINICIO) AND DATE(@DATAHORAFIM))", ano)));
                 oSQL.SQL = string.Format(@"
                             SELECT 1 FROM JORNADADETRABALHOFERIADO JTF
                             INNER JOIN CALENDARIOFERIADO CF ON CF.IDCALENDARIOFERIADO = JTF.IDCALENDARIOFERIADO
@@ -123,14 +127,14 @@ namespace CRM.DAO.dao
                             INNER JOIN JORNADADETRABALHOPOSTOSDETRABALHO JTPT ON JTPT.IDJORNADADETRABALHO = JTF.IDJORNADADETRABALHO
                             LEFT JOIN JORNADADETRABALHOFILIAL JTFL ON JTFL.IDJORNADADETRABALHO = JTF.IDJORNADADETRABALHO
                             WHERE
-                                ((DATE(CASE WHEN CF.DIA_FIXO = 0 THEN CF.DATAFERIADO ELSE TO_DATE(CF.DIA_MES || '/{0}' , 'DD/MM/YYYY') END) BETWEEN DATE(@DATAHORAINICIO) AND DATE(@DATAHORAFIM)))
+                                ({0})
                                 AND (CURRENT_DATE BETWEEN DATE(JTF.DATAINICIOVIGENCIA) AND COALESCE(DATE(JTF.DATAFIMVIGENCIA), CURRENT_DATE))
                                 AND (CURRENT_DATE BETWEEN DATE(JTPT.DATAINICIOVIGENCIA) AND COALESCE(DATE(JTPT.DATAFIMVIGENCIA), CURRENT_DATE))
                                 AND (CURRENT_DATE BETWEEN DATE(JTFL.DATAINICIOVIGENCIA) AND COALESCE(DATE(JTFL.DATAFIMVIGENCIA), CURRENT_DATE) OR JTFL.IDJORNADADETRABALHOFILIAL IS NULL)
                                 AND (CURRENT_DATE BETWEEN DATE(C.DATAINICIOVIGENCIA) AND COALESCE(DATE(C.DATAFIMVIGENCIA), CURRENT_DATE))
                                 AND JTPT.IDPOSTODETRABALHO = @IDPOSTODETRABALHO
                                 AND CF.ATIVO = 1
-								AND (JTFL.IDFILIAL = @IDFILIAL OR JTFL.IDFILIAL IS NULL)", DateTime.Now.Year);
+								AND (JTFL.IDFILIAL = @IDFILIAL OR JTFL.IDFILIAL IS NULL)", condicaoFeriado);
                 oSQL.ParamByName["IDPOSTODETRABALHO"] = IDPostoDeTrabalho;
                 oSQL.ParamByName["IDFILIAL"] = IDFilial;
                 oSQL.ParamByName["DATAHORAINICIO"] = DataInicio;

@@ -1173,7 +1173,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.rebanholeiteiro
 				// Not awaited, so the chart is generated while the pasture lists below are still
 				// being reloaded for the new year.
 				GeraGrafico ();
-				_pastagemDisponiveisParaSelecionar = _pastagemDAO.GetListPastagensProdutoresAno(IDParceiro, IdVistoria, Convert.ToInt32(e.Text.ToString()));
+				_pastagemDisponiveisParaSelecionar = _pastagemDAO.GetListPastagensProdutoresAno(IDParceiro, IdVistoria, Convert.ToInt32(e.Text.ToString())) ?? new List<PastagemProduto>();
 
 				// Keeps "all selected" when the user had chosen all or only one pasture exists for
 				// the year; otherwise the earlier selection is kept as is.

@@ -121,7 +121,7 @@ namespace com.pelnedex.crm.activities.rebanholeiteiro
         {
             list.Clear();
             // The list is replaced, not filled, so the Clear above has no effect on the new list.
-            list = PastagemProdutoDAO.GetListPastagensProdutoresAno(IDParceiro, IdVistoria, ANO);
+            list = PastagemProdutoDAO.GetListPastagensProdutoresAno(IDParceiro, IdVistoria, ANO) ?? new List<PastagemProduto>();
 
             // The "All" row is added only when there are real products, so an empty result still
             // shows the empty view.

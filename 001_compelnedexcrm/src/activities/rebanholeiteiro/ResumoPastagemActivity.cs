@@ -153,14 +153,16 @@ namespace com.pelnedex.crm.activities.rebanholeiteiro
 
         private void ovBT_Menos_Click(object sender, EventArgs e)
         {
-            // Convert.ToInt32 throws if the year field is not a whole number. The same applies to
-            // the + button.
-            ovTXT_Ano.Text = (Convert.ToInt32(ovTXT_Ano.Text) - 1).ToString();
+            // A year field that is not a whole number is left as it is. The same applies to the +
+            // button.
+            if (int.TryParse(ovTXT_Ano.Text, out int ano))
+                ovTXT_Ano.Text = (ano - 1).ToString();
         }
 
         private void ovBT_Mais_Click(object sender, EventArgs e)
         {
-            ovTXT_Ano.Text = (Convert.ToInt32(ovTXT_Ano.Text) + 1).ToString();
+            if (int.TryParse(ovTXT_Ano.Text, out int ano))
+                ovTXT_Ano.Text = (ano + 1).ToString();
         }
 
         private void ovTXT_Ano_TextChanged(object sender, global::Android.Text.TextChangedEventArgs e)

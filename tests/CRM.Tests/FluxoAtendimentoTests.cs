@@ -369,6 +369,31 @@ namespace CRM.Tests
         }
 
         [Fact]
+        public void GraficoDaPastagemComOAnoApagadoVoltaUmAnoNoMenos()
+        {
+            // Issue 45 test: RebanhoPastagemGraficoActivity.cs: minus with the year field cleared threw FormatException
+            var (_, saida) = Executar(VistoriaComPlantel.Concat(new[] { "tap btn_PlanoDePastagem_Grafico", "wait 2000", "type ovTXT_Ano", "tap ovBT_Menos", "wait 1000", "screen" }).ToArray());
+
+            Assert.Contains("EditText #ovTXT_Ano \"" + (DateTime.Now.Year - 1) + "\"", saida);
+            Assert.DoesNotContain("error:", saida);
+        }
+
+        [Fact]
+        public void EstoqueDeFenoSemProdutoPedeOProduto()
+        {
+            // Issue 45 test: FenoEstoqueActivity.cs: saving a hay stock entry with no product threw a null reference in async void Salvar
+            var (dados, saida) = Executar(VistoriaComPlantel.Take(VistoriaComPlantel.Length - 2).Concat(new[]
+            {
+                "tap btn_AdcionarDieta", "wait 1000", "menu menu_visualizacao_estoque", "wait 1000", "tap btn_AdcionarEstoqueFeno", "wait 1000",
+                "type ovTXT_Estoque 10", "menu ovMNI_ok", "wait 1000", "screen"
+            }).ToArray());
+
+            Assert.Contains("Informe o produto de feno.", saida);
+            Assert.DoesNotContain("Não foi possivel concluir a operação", saida);
+            Assert.Equal(0L, Escalar(dados, "SELECT COUNT(*) FROM VISTORIAFENOESTOQUE"));
+        }
+
+        [Fact]
         public void VistoriaExcluidaLevaSeuEstoqueDeSilagem()
         {
             // the inspection saved, then (a second start) its silage stock written and the inspection deleted from the list

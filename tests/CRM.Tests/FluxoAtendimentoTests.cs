@@ -394,6 +394,20 @@ namespace CRM.Tests
         }
 
         [Fact]
+        public void DetalhamentoDoRebanhoSomaOPotencialDeCadaGrupo()
+        {
+            // Issue 45 test: ConsultaRebanhoDetalhamentoActivity.cs: the picked animal type's total was the product of the sums, not the sum of the products
+            var (dados, _) = Executar(VistoriaComPlantel.Append("menu action_save").ToArray());
+            // a second group (10 animals) of the same survey; potentials 2 for the 40 animals and 3 for the 10: 2 x 40 + 3 x 10 = 110
+            StartTests.Gravar(dados, "INSERT INTO REBANHOLEITEIRO (IDREBANHOLEITEIRO, DATALEVANTAMENTO, IDCATEGORIAANIMAL, IDRACA, IDVISTORIAREBANHOLEITEIRO, NUMEROANIMAIS) SELECT @p0, DATALEVANTAMENTO, IDCATEGORIAANIMAL, IDRACA, IDVISTORIAREBANHOLEITEIRO, 10 FROM REBANHOLEITEIRO", "9001");
+            StartTests.Gravar(dados, "INSERT INTO REBANHOLEITEIROPOTENCIAL (IDREBANHOLEITEIROPOTENCIAL, IDREBANHOLEITEIRO, POTENCIAL, POTENCIALTOTAL) SELECT NUMEROANIMAIS, IDREBANHOLEITEIRO, CASE NUMEROANIMAIS WHEN 10 THEN 3 ELSE 2 END, 0 FROM REBANHOLEITEIRO");
+            var saida = StartTests.Executar(dados, "tap \"Consultas\"", "pick LV_Atendimento 0", "menu menu_rebanholeiteiro", "wait 1000", "pick consultaVistoriaRebanhoLeiteiro_ovLV 0", "wait 1000",
+                "menu action_ConsultarEstoque", "wait 1000", "tap ovTXT_TipoAnimalSeletor", "wait 500", "pick LV_Itens 0", "wait 500", "screen").Replace("\r", "");
+
+            Assert.Matches(@"#ovTXT_Rebanho_ValorPotencialTotal ""[^""]*110[.,]00""", saida);
+        }
+
+        [Fact]
         public void VistoriaExcluidaLevaSeuEstoqueDeSilagem()
         {
             // the inspection saved, then (a second start) its silage stock written and the inspection deleted from the list

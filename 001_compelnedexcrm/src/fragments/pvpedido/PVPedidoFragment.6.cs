@@ -358,6 +358,7 @@ namespace com.pelnedex.crm.fragments.pvpedido
             }, () => { return DBNull.Value; }, null, (objSender, obE) =>
             {
                 cultura = null;
+                ((EditText)sender).Text = string.Empty;
                 safra = null;
                 ((EditText)ovTXT_Safra).Text = string.Empty;
                 LimparProdutoAgricola();

@@ -277,9 +277,9 @@ namespace CRM.DAO
                 SQL.ParamByName["IDUSUARIOCONSULTOR"] = IDUsuarioConsultor != null ? IDUsuarioConsultor : -1;
                 // -1 disables the partner filter in every CTE and in the outer query.
                 SQL.ParamByName["IDPARCEIRO"] = IDParceiro != null ? IDParceiro : -1;
-                // Only a status whose integer value is 0 removes the status filter, because the
-                // SQL tests @STATUS against the literal 0.
-                SQL.ParamByName["STATUS"] = (int?)status ?? -1;
+                // A status whose integer value is 0 removes the status filter, because the SQL
+                // tests @STATUS against the literal 0, and so does no status at all.
+                SQL.ParamByName["STATUS"] = (int?)status ?? 0;
                 // Columns are truncated with DATE(...) and compared with BETWEEN, so both ends of
                 // the period are inclusive whole days.
                 SQL.ParamByName["DATAINICIO"] = inicioVigencia;

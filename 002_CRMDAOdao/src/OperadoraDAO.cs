@@ -43,7 +43,7 @@ namespace CRM.DAO.dao
             this.SaveChanges(_operadora);
         }
 
-        public async void SalvarAsync(Operadora _operadora)
+        public async Task SalvarAsync(Operadora _operadora)
         {
             await this.SaveChangesAsync(_operadora);
         }

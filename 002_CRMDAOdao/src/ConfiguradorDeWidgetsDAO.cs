@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using CRM.DAO.interfaces;
 using static CRM.DAO.Contexto;
 using CRM.Entidades.entidades;
@@ -69,22 +70,21 @@ namespace CRM.DAO.dao
                 // Leaves out the configuration passed in, so one being edited is not reported as
                 // overlapping itself.
                 sqlWhere += $" AND CW.IDCONFIGURADORDEWIDGETS <> {IDConfiguradorDeWidgets}";
-                // Takes the first 10 characters of the current culture's date text and turns
-                // slashes into dashes. For example, under a dd/MM/yyyy culture, 25/12/2024 becomes
-                // "25-12-2024", so the result follows the thread culture.
-                var dataIniParam = dataInicioVigencia.ToString().Substring(0, 10).Replace("/", "-");
+                // The dates are written as yyyy-MM-dd, whatever the thread culture; for example
+                // 25/12/2024 becomes "2024-12-25".
+                var dataIniParam = dataInicioVigencia.Value.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
                 // A null end date means an open-ended period and is replaced by the date of
                 // DateTime.MaxValue.
-                var dataFimParam = dataFimVigencia != null ? dataFimVigencia.ToString().Substring(0, 10).Replace("/", "-") : DateTime.MaxValue.ToString().Substring(0, 10).Replace("/", "-");
+                var dataFimParam = dataFimVigencia != null ? dataFimVigencia.Value.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) : DateTime.MaxValue.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
 
                 // There are three overlap cases: the new start falls inside an existing period,
                 // the new end falls inside one, or an existing start falls inside the new period.
                 // A null DATAFIMVIGENCIA counts as open-ended.
                 sqlWhere += $@" AND (('{dataIniParam}' BETWEEN CW.DATAINICIOVIGENCIA
-                            AND COALESCE(CW.DATAFIMVIGENCIA, '{DateTime.MaxValue.ToString().Substring(0, 10).Replace("/", "-")}'))
+                            AND COALESCE(CW.DATAFIMVIGENCIA, '{DateTime.MaxValue.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture)}'))
                             OR ('{dataFimParam}' BETWEEN CW.DATAINICIOVIGENCIA
-                            AND COALESCE(CW.DATAFIMVIGENCIA, '{DateTime.MaxValue.ToString().Substring(0, 10).Replace("/", "-")}')
-                            OR CW.DATAINICIOVIGENCIA BETWEEN DATE('{dataIniParam}') AND COALESCE(DATE('{dataFimParam}'), DATE('{DateTime.MaxValue.ToString().Substring(0, 10).Replace("/", "-")}'))))";
+                            AND COALESCE(CW.DATAFIMVIGENCIA, '{DateTime.MaxValue.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture)}')
+                            OR CW.DATAINICIOVIGENCIA BETWEEN DATE('{dataIniParam}') AND COALESCE(DATE('{dataFimParam}'), DATE('{DateTime.MaxValue.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture)}'))))";
             }
 
             using (var query = Util.SQLQueryNewInstance(TransactionDB, true))

@@ -10,6 +10,9 @@ using CRM.DAO.dao;
 using CRM.DAO.interfaces;
 using CRM.DAO.SQLite;
 using CRM.Entidades.entidades;
+using CRMSync.Data.Native;
+using Microsoft.Data.Sqlite;
+using Microsoft.Extensions.Logging.Abstractions;
 using Xunit;
 
 namespace CRM.Tests
@@ -219,6 +222,39 @@ namespace CRM.Tests
 
             Assert.Equal(new long[] { 1, 2 }, (await dao.GetListPorConfiguradorAniversarioAsync(5)).Select(c => c.IDConfiguradorAniversarioFilial).OrderBy(i => i).ToArray());
             Assert.Empty(await dao.GetListPorConfiguradorAniversarioAsync(7));
+        }
+
+        [Fact]
+        public void Issue45_DAOsNoEsquemaDoDispositivo_CriterioVigenciaFuturaELimiteDeCidades()
+        {
+            // The device's own schema (0001_Init), as a first start creates it.
+            string esquema = Path.Combine(Path.GetTempPath(), "crm-dao-" + Guid.NewGuid().ToString("N") + ".db");
+            new SqlContext(() => new SqliteConnection("Data Source=" + esquema), NullLogger<SqlContext>.Instance).Migrate();
+            SqliteConnection.ClearAllPools();
+            Contexto.AssignNewInstance(TipoContexto.Smart, new TestContextoUtil(), esquema, new CultureInfo("pt-BR"));
+            try
+            {
+                // Issue 45 test: AvaliacaoMaquinaItemCriterioDAO.cs: GetPorAvaliacao ran the unfiltered query instead of the item and evaluation it is given
+                Executar(@"INSERT INTO AVALIACAOMAQUINAITEMCRITERIO (IDAVALIACAOMAQUINAITEMCRITERIO, IDAVALIACAOTECNICAAPLICADA, IDAVALIACAOMAQUINAITEMCRIERIO)
+                            VALUES (1, 50, 10), (2, 50, 11), (3, 51, 11)");
+                Assert.Equal(2, new AvaliacaoMaquinaItemCriterioDAO().GetPorAvaliacao(11, 50).IDAvaliacaoMaquinaItemCriterio);
+
+                // Issue 45 test: ClasseProdutoAcrescimoPostergacaoDAO.cs: today's date written in the thread culture made a past start read as future
+                Executar("INSERT INTO CLASSEPRODUTOACRESCIMOPOSTERGACAO (IDCLASSEPRODUTOACRESCIMOPOSTERGACAO, IDCLASSEPRODUTO, DATAINICIOVIGENCIA) VALUES (1, 5, '2020-01-01 00:00:00')");
+                var postergacao = new ClasseProdutoAcrescimoPostergacao { IDClasseProduto = 5 };
+                Assert.False(new ClasseProdutoAcrescimoPostergacaoDAO().VerificaSeExisteVigenciaFutura(postergacao));
+                Executar("UPDATE CLASSEPRODUTOACRESCIMOPOSTERGACAO SET DATAINICIOVIGENCIA = @DATA", new Dictionary<string, object> { ["DATA"] = DateTime.Today.AddDays(3) });
+                Assert.True(new ClasseProdutoAcrescimoPostergacaoDAO().VerificaSeExisteVigenciaFutura(postergacao));
+
+                // Issue 45 test: CidadeDAO.cs: a per-call limit on a DAO with its own limit gave "LIMIT 1 LIMIT 10"
+                Executar("INSERT INTO UNIDADEFEDERATIVA (IDUNIDADEFEDERATIVA, SIGLA, DESCRICAO) VALUES (1, 'PR', 'Paraná')");
+                Executar("INSERT INTO CIDADE (IDCIDADE, DESCRICAO, IDUNIDADEFEDERATIVA) VALUES (1, 'Curitiba', 1), (2, 'Cascavel', 1)");
+                Assert.Single(new CidadeDAO(null, null, 10).GetList("c", 1));
+            }
+            finally
+            {
+                File.Delete(esquema);
+            }
         }
     }
 }

@@ -84,7 +84,7 @@ namespace CRM.DAO.dao {
                     }
                 }
                 // A null plot means only records without a plot, the same rule as for plantings.
-                queryFiltroTalhao = IDTalhaoFisico.HasValue ? string.Format(" AND IDTALHAOFISICO = {0} ", IDTalhaoFisico) : " AND IDTALHAOFISICO IS NULL ";
+                queryFiltroTalhao = IDTalhaoFisico.HasValue ? string.Format(" AND {0}.IDTALHAOFISICO = {1} ", tabela, IDTalhaoFisico) : " AND " + tabela + ".IDTALHAOFISICO IS NULL ";
                 // The alias fills {0}, {2}–{5}, {8} and {12}. The optional pieces {1}, {6}, {11}
                 // and {13} are empty strings when unused. {1} ends with a comma so that
                 // IDVARIEDADE can follow it.
@@ -134,7 +134,7 @@ namespace CRM.DAO.dao {
                         queryFiltroPlantioWhere += string.Format(" AND PL.IDVARIEDADE = {0} ", IDVariedade.Value);
                     }
                 }
-                queryFiltroTalhao = IDTalhaoFisico.HasValue ? string.Format(" AND IDTALHAOFISICO = {0} ", IDTalhaoFisico) : " AND IDTALHAOFISICO IS NULL ";
+                queryFiltroTalhao = IDTalhaoFisico.HasValue ? string.Format(" AND {0}.IDTALHAOFISICO = {1} ", tabela, IDTalhaoFisico) : " AND " + tabela + ".IDTALHAOFISICO IS NULL ";
                 oSQL.SQL = String.Format(@"SELECT {0}.IDRECOMENDACAO AS IDCHAVE,
                                      {1}
                                      {2}.IDVARIEDADE
@@ -179,7 +179,7 @@ namespace CRM.DAO.dao {
                         queryFiltroPlantioWhere += string.Format(" AND PL.IDVARIEDADE = {0} ", IDVariedade.Value);
                     }
                 }
-                queryFiltroTalhao = IDTalhaoFisico.HasValue ? string.Format(" AND IDTALHAOFISICO = {0} ", IDTalhaoFisico) : " AND IDTALHAOFISICO IS NULL ";
+                queryFiltroTalhao = IDTalhaoFisico.HasValue ? string.Format(" AND {0}.IDTALHAOFISICO = {1} ", tabela, IDTalhaoFisico) : " AND " + tabela + ".IDTALHAOFISICO IS NULL ";
                 oSQL.SQL = String.Format(@"SELECT {0}.IDOCORRENCIAIDENTIFICADA AS IDCHAVE,
                                      {1}
                                      {2}.IDVARIEDADE

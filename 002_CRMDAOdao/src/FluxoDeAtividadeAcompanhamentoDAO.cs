@@ -633,10 +633,9 @@ namespace CRM.DAO.dao
             }
         }
         /// <summary>
-        /// Unlike the listing by future contract, these are INNER JOINs. A follow-up is returned
-        /// only if its flow has at least one profile row and a matching user-profile row, even when
-        /// it would qualify through the contract owner. Profile validity dates are not checked
-        /// here.
+        /// As in the listing by future contract, the profile tables are LEFT JOINs, so a follow-up
+        /// also qualifies through the contract owner when its flow has no profile row or no
+        /// matching user-profile row. Profile validity dates are not checked here.
         /// </summary>
         public FluxoDeAtividadeAcompanhamento VerificaVisualizarFluxo(long IDParceiro, long IDSafra, long IDPropriedade, long? IDTalhaoFisico)
         {
@@ -645,16 +644,16 @@ namespace CRM.DAO.dao
                 string TabelaFluxoAcessoPerfil = "";
                 if (Contexto.Instance.ContextoWeb())
                 {
-                    TabelaFluxoAcessoPerfil = " INNER JOIN FLUXODEATIVIDADEPERFILACESSO FAPA ON FAPA.IDFLUXODEATIVIDADE = FAA.IDFLUXODEATIVIDADE ";
+                    TabelaFluxoAcessoPerfil = " LEFT JOIN FLUXODEATIVIDADEPERFILACESSO FAPA ON FAPA.IDFLUXODEATIVIDADE = FAA.IDFLUXODEATIVIDADE ";
                 }
                 else
                 {
-                    TabelaFluxoAcessoPerfil = " INNER JOIN FLUXODEATIVIDADEPERFILACESSOMOVEL FAPA ON FAPA.IDFLUXODEATIVIDADE = FAA.IDFLUXODEATIVIDADE ";
+                    TabelaFluxoAcessoPerfil = " LEFT JOIN FLUXODEATIVIDADEPERFILACESSOMOVEL FAPA ON FAPA.IDFLUXODEATIVIDADE = FAA.IDFLUXODEATIVIDADE ";
                 }
                 oSQL.SQL = $@"SELECT DISTINCT {GetStringPersistableAttributes("FAA")} FROM FLUXODEATIVIDADEACOMPANHAMENTO FAA
                         {TabelaFluxoAcessoPerfil}
                         INNER JOIN FLUXODEATIVIDADEFILIAL FAF ON FAF.IDFLUXODEATIVIDADE = FAA.IDFLUXODEATIVIDADE
-                        INNER JOIN PERFILUSUARIOFILIALWEB PUFW ON PUFW.IDPERFILACESSOWEB = FAPA.IDPERFILACESSOWEB
+                        LEFT JOIN PERFILUSUARIOFILIALWEB PUFW ON PUFW.IDPERFILACESSOWEB = FAPA.IDPERFILACESSOWEB
                         LEFT JOIN CONTRATOFUTURO CF ON CF.IDFLUXODEATIVIDADE = FAA.IDFLUXODEATIVIDADE
                     WHERE FAA.IDSAFRA = {IDSafra}
                     AND FAA.IDPARCEIRO = {IDParceiro}

@@ -256,5 +256,49 @@ namespace CRM.Tests
                 File.Delete(esquema);
             }
         }
+
+        [Fact]
+        public async Task Issue45_LimiteMaisRecente_PedidosDoUltimoDia_ConfiguracaoDaExibicao()
+        {
+            // Issue 45 test: ContainerPVPedidoLimiteDeCreditoDAO.cs: the oldest credit limit was returned
+            Executar(@"CREATE TABLE LIMITECREDITOPARCEIRO (IDLIMITECREDITO INTEGER PRIMARY KEY, IDPARCEIRO INTEGER, IDAREADENEGOCIO INTEGER,
+                        VALORLIMITE NUMERIC, VALORUTILIZADO NUMERIC, VALORUTILIZADOCARTEIRA NUMERIC, DATAVENCIMENTO TEXT, DATACADASTRO TEXT)");
+            Executar(@"INSERT INTO LIMITECREDITOPARCEIRO (IDLIMITECREDITO, IDPARCEIRO, VALORLIMITE, VALORUTILIZADO, DATACADASTRO)
+                        VALUES (1, 7, 1000, 0, '2024-01-10 00:00:00'), (2, 7, 5000, 500, '2025-06-01 00:00:00')");
+            var limite = await new ContainerPVPedidoLimiteDeCreditoDAO().GetContainerPVPedidoLimiteDeCreditoParceiroAsync(7);
+            Assert.Equal(2, limite.IDLIMITECREDITO);
+            Assert.Equal(4500m, limite.VALORLIMITEDECREDITOSALDODISPONIVEL);
+
+            // Issue 45 test: ContainerConsultaPedidosEmAbertoDAO.cs: orders issued after midnight on the last day were left out
+            Executar("CREATE TABLE LOCAL (IDLOCAL INTEGER PRIMARY KEY, CODIGO TEXT, DESCRICAO TEXT)");
+            Executar("CREATE TABLE PARCEIRO (IDPARCEIRO INTEGER PRIMARY KEY, CODIGO TEXT, NOME TEXT)");
+            Executar(@"CREATE TABLE PVPEDIDOSFATURAMENTOEMABERTO (IDPVPEDIDOSFATURAMENTOEMABERTO INTEGER PRIMARY KEY, CODIGOEMPRESA TEXT,
+                        CODIGOPARCEIRO TEXT, PARCEIRO TEXT, CODIGOPRODUTO TEXT, PRODUTO TEXT, FATURADA TEXT, DEVOLVIDA INTEGER, SALDO NUMERIC,
+                        ENTREGUE NUMERIC, VALORLIQUIDO NUMERIC, DOCUMENTO TEXT, DATAEMISSAO TEXT)");
+            Executar("INSERT INTO LOCAL VALUES (1, '01', 'Matriz')");
+            Executar("INSERT INTO PARCEIRO VALUES (7, '7', 'Produtor')");
+            Executar(@"INSERT INTO PVPEDIDOSFATURAMENTOEMABERTO (IDPVPEDIDOSFATURAMENTOEMABERTO, CODIGOEMPRESA, CODIGOPARCEIRO, SALDO, VALORLIQUIDO, DATAEMISSAO)
+                        VALUES (1, '01', '7', 5, 10, '2026-03-01 09:00:00'), (2, '01', '7', 5, 10, '2026-03-31 10:30:00'), (3, '01', '7', 5, 10, '2026-04-01 08:00:00')");
+            var pedidos = await new ContainerConsultaPedidosEmAbertoDAO().GetListConsultaRelatorio(new CRM.Entidades.container.ContainerConsultaPedidosEmAbertoParam
+            {
+                DataInicio = new DateTime(2026, 3, 1),
+                DataFim = new DateTime(2026, 3, 31)
+            });
+            Assert.Equal(new long[] { 1, 2 }, pedidos.Select(p => p.IDPVPEDIDOSFATURAMENTOEMABERTO).OrderBy(i => i).ToArray());
+
+            // Issue 45 test: ConfiguradorGestaoOportunidadesDataFechamentoDAO.cs: a setting not linked to the funnel's display row was returned
+            Executar("CREATE TABLE CONFIGURADORGESTAOOPORTUNIDADESDATAFECHAMENTO (IDCONFIGURADORGESTAOOPORTUNIDADESDATAFECHAMENTO INTEGER PRIMARY KEY, NOMENCLATURA TEXT, FORMATODATA INTEGER)");
+            Executar(@"CREATE TABLE CONFIGURADORGESTAOOPORTUNIDADESDATAFECHAMENTOEXIBICAO (IDCONFIGURADORGESTAOOPORTUNIDADESDATAFECHAMENTOEXIBICAO INTEGER PRIMARY KEY,
+                        IDCONFIGURADORGESTAOOPORTUNIDADESDATAFECHAMENTO INTEGER, IDOPORTUNIDADE_FUNIL INTEGER, IDOPORTUNIDADE_FUNIL_ETAPA INTEGER, PRAZOMAXIMOCADASTRO INTEGER)");
+            Executar("CREATE TABLE OPORTUNIDADE_FUNIL (IDOPORTUNIDADE_FUNIL INTEGER PRIMARY KEY)");
+            Executar("CREATE TABLE OPORTUNIDADE_FUNIL_ETAPA (IDOPORTUNIDADE_FUNIL_ETAPA INTEGER PRIMARY KEY)");
+            Executar("INSERT INTO CONFIGURADORGESTAOOPORTUNIDADESDATAFECHAMENTO VALUES (1, 'Fechamento', 1), (2, 'Entrega', 2)");
+            Executar("INSERT INTO CONFIGURADORGESTAOOPORTUNIDADESDATAFECHAMENTOEXIBICAO VALUES (1, 2, 10, 20, 30)");
+            Executar("INSERT INTO OPORTUNIDADE_FUNIL VALUES (10)");
+            Executar("INSERT INTO OPORTUNIDADE_FUNIL_ETAPA VALUES (20)");
+            var configuracaoDAO = new ConfiguradorGestaoOportunidadesDataFechamentoDAO();
+            Assert.Equal("Entrega", (await configuracaoDAO.GetConfiguradorGestaoOportunidadesNomenclaturaEDataPorIDFunilEEtapaAsync(10, 20)).Nomenclatura);
+            Assert.Equal("Entrega", (await configuracaoDAO.GetConfiguradorGestaoOportunidadesNomenclaturaEDataPorIDFunilAsync(10)).Nomenclatura);
+        }
     }
 }

@@ -62,7 +62,7 @@ namespace CRM.DAO.dao
             oSQL.SQL = string.Format(@"WITH {0}
                             SELECT DISTINCT {1}
                               FROM REGIAO R 
-                             INNER JOIN REGIAOFILIAL RF      ON RF.IDREGIAO            = R.IDREGIAO AND COALESCE(RF.DATATERMINO, CURRENT_DATE) <= CURRENT_DATE
+                             INNER JOIN REGIAOFILIAL RF      ON RF.IDREGIAO            = R.IDREGIAO AND COALESCE(RF.DATATERMINO, CURRENT_DATE) >= CURRENT_DATE
                              INNER JOIN FILIAL FI            ON FI.IDFILIAL            = RF.IDFILIAL
                              INNER JOIN LOCAL L              ON {2}
                              INNER JOIN CIDADE C             ON C.IDCIDADE             = L.IDCIDADE

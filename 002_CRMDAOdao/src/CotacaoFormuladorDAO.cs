@@ -123,7 +123,8 @@ namespace CRM.DAO.dao
                                FROM COTACAOITEM C
                                INNER JOIN PRODUTO P ON (P.IDPRODUTO = C.IDPRODUTO)
                                INNER JOIN LOCAL LE ON LE.IDLOCAL = C.IDLOCALENTREGA
-                               INNER JOIN LOCAL LD ON LD.IDLOCAL = C.IDFILIALDISTRIBUICAO
+                               INNER JOIN FILIAL FIL ON FIL.IDFILIAL = C.IDFILIALDISTRIBUICAO
+                               INNER JOIN LOCAL LD ON LD.IDLOCAL = FIL.IDLOCAL
                                INNER JOIN TABELADEPRECO TP ON TP.IDTABELADEPRECO = C.IDTABELADEPRECO
                                INNER JOIN SAFRA SA ON SA.IDSAFRA = C.IDSAFRA 
 
@@ -188,7 +189,8 @@ namespace CRM.DAO.dao
                                FROM COTACAOITEM C
                                INNER JOIN PRODUTO P ON (P.IDPRODUTO = C.IDPRODUTO)
                                INNER JOIN LOCAL LE ON LE.IDLOCAL = C.IDLOCALENTREGA
-                               INNER JOIN LOCAL LD ON LD.IDLOCAL = C.IDFILIALDISTRIBUICAO
+                               INNER JOIN FILIAL FIL ON FIL.IDFILIAL = C.IDFILIALDISTRIBUICAO
+                               INNER JOIN LOCAL LD ON LD.IDLOCAL = FIL.IDLOCAL
                                INNER JOIN TABELADEPRECO TP ON TP.IDTABELADEPRECO = C.IDTABELADEPRECO
                                INNER JOIN SAFRA SA ON SA.IDSAFRA = C.IDSAFRA 
 
@@ -253,7 +255,8 @@ namespace CRM.DAO.dao
                                FROM COTACAOITEM C
                                INNER JOIN PRODUTO P ON (P.IDPRODUTO = C.IDPRODUTO)
                                INNER JOIN LOCAL LE ON LE.IDLOCAL = C.IDLOCALENTREGA
-                               INNER JOIN LOCAL LD ON LD.IDLOCAL = C.IDFILIALDISTRIBUICAO
+                               INNER JOIN FILIAL FIL ON FIL.IDFILIAL = C.IDFILIALDISTRIBUICAO
+                               INNER JOIN LOCAL LD ON LD.IDLOCAL = FIL.IDLOCAL
                                INNER JOIN TABELADEPRECO TP ON TP.IDTABELADEPRECO = C.IDTABELADEPRECO
                                INNER JOIN SAFRA SA ON SA.IDSAFRA = C.IDSAFRA 
 

@@ -216,7 +216,8 @@ namespace CRM.DAO.dao
                                FROM COTACAOITEM C
                                INNER JOIN PRODUTO P ON (P.IDPRODUTO = C.IDPRODUTO)
                                INNER JOIN LOCAL LE ON LE.IDLOCAL = C.IDLOCALENTREGA
-                               INNER JOIN LOCAL LD ON LD.IDLOCAL = C.IDFILIALDISTRIBUICAO
+                               INNER JOIN FILIAL FIL ON FIL.IDFILIAL = C.IDFILIALDISTRIBUICAO
+                               INNER JOIN LOCAL LD ON LD.IDLOCAL = FIL.IDLOCAL
                                INNER JOIN PVTABELAPRECO TP ON TP.IDPVTABELAPRECO = C.IDTABELADEPRECO
                                INNER JOIN SAFRA SA ON SA.IDSAFRA = C.IDSAFRA 
                                LEFT JOIN EMBALAGEM EM ON EM.IDEMBALAGEM = C.IDEMBALAGEM 

@@ -199,6 +199,48 @@ namespace CRM.Tests
         }
 
         [Fact]
+        public void DralaTraDAO_GetNextID_GravaLimitesProximosNulosEDesceNoBloco()
+        {
+            // Issue 45 test: DralaTraDAO.cs: a null next bound was stored as the text "null"
+            Executar(@"CREATE TABLE DRALATRA (IDDRALATRA INTEGER PRIMARY KEY, SEQUENCIA INTEGER, INICIOATUAL INTEGER,
+                        FINALATUAL INTEGER, INICIOPROX INTEGER, FINALPROX INTEGER, ULTIMASEQUENCIA INTEGER)");
+            Executar("INSERT INTO DRALATRA (IDDRALATRA, INICIOPROX, FINALPROX) VALUES (1, -1001, -2000)");
+            var dao = new DralaTraDAO();
+
+            Assert.Equal(-1001, dao.GetNextID("TIMEDEFUTEBOL"));
+            Assert.Equal(-1002, dao.GetNextID("TIMEDEFUTEBOL"));
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance())
+            {
+                oSQL.SQL = "SELECT COUNT(*) FROM DRALATRA WHERE INICIOPROX IS NULL AND FINALPROX IS NULL";
+                Assert.Equal(1L, oSQL.OpenFirstOrDefault<long>());
+            }
+        }
+
+        [Fact]
+        public void FornecedorEDCErroLogDAO_Salvar_GravamCadaIdNoSeuCampo()
+        {
+            // Issue 45 test: FornecedorDAO.cs: a new supplier's id went into IDTIPOFORNECEDOR
+            // Issue 45 test: DCErroLogDAO.cs: DBID was written with the sync id
+            Executar(@"CREATE TABLE DRALATRA (IDDRALATRA INTEGER PRIMARY KEY, SEQUENCIA INTEGER, INICIOATUAL INTEGER,
+                        FINALATUAL INTEGER, INICIOPROX INTEGER, FINALPROX INTEGER, ULTIMASEQUENCIA INTEGER)");
+            Executar("INSERT INTO DRALATRA (IDDRALATRA, INICIOPROX, FINALPROX) VALUES (1, -1001, -2000)");
+            Executar(@"CREATE TABLE FORNECEDOR (IDFORNECEDOR INTEGER PRIMARY KEY, CODIGO TEXT, DESCRICAO TEXT, IDCLASSEDEPRODUTO INTEGER,
+                        IDTIPOFORNECEDOR INTEGER, CREATED_AT TEXT, UPDATED_AT TEXT, VERSIONSYNC INTEGER, SYNCHRONIZATION_KEY TEXT, SYNCED INTEGER)");
+            Executar("CREATE TABLE DCERROLOG (IDDCERROLOG INTEGER PRIMARY KEY, DATA TEXT, SYNCID TEXT, DBID TEXT, ERRO TEXT, DADO TEXT)");
+
+            new FornecedorDAO().Salvar(new Fornecedor { Descricao = "Adubos Sul", IDTipoFornecedor = 5 });
+            new DCErroLogDAO().Salvar(new DCErroLog { IDDCErroLog = 1, SyncID = "sync-9", DbId = "db-3", Erro = "falha" });
+
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance())
+            {
+                oSQL.SQL = "SELECT COUNT(*) FROM FORNECEDOR WHERE IDFORNECEDOR = -1001 AND IDTIPOFORNECEDOR = 5";
+                Assert.Equal(1L, oSQL.OpenFirstOrDefault<long>());
+                oSQL.SQL = "SELECT COUNT(*) FROM DCERROLOG WHERE DBID = 'db-3' AND SYNCID = 'sync-9'";
+                Assert.Equal(1L, oSQL.OpenFirstOrDefault<long>());
+            }
+        }
+
+        [Fact]
         public async Task TimeDeFutebolDAO_ListaAtivosEVinculoComPessoa()
         {
             InserirTime(1, "Grêmio", 1);

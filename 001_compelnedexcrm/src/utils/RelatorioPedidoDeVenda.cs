@@ -688,6 +688,7 @@ namespace com.pelnedex.crm.utils
                     // font, each step is (6.75 + 8) × 1.75 = 25.8125. This means the final height
                     // can be up to one step taller than the text needs.
                     end_y -= (fonte.Size + ADICIONAL) * 1.75f;
+                    column.SetText(texto_full);
                     column.SetSimpleColumn(start_x, start_y, end_x, end_y);
                     cont = column.Go(true);
                 }

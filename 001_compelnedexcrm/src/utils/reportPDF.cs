@@ -412,7 +412,7 @@ namespace com.pelnedex.crm.utils
             ColumnText colunaTexto = new ColumnText(cb);
             // The bottom edge is computed with guardaPosicao true, so the cursor ends at Y+altura
             // after the box.
-            colunaTexto.SetSimpleColumn(PosicaoRealX(X), PosicaoRealY(Y), PosicaoRealX(X + largura), PosicaoRealY(Y + altura, true), 10.0f, alinhamento | Element.ALIGN_TOP);
+            colunaTexto.SetSimpleColumn(PosicaoRealX(X), PosicaoRealY(Y), PosicaoRealX(X + largura), PosicaoRealY(Y + altura, true), 10.0f, alinhamento);
             colunaTexto.SetText(frase);
             colunaTexto.Go();
             return true;
@@ -485,7 +485,7 @@ namespace com.pelnedex.crm.utils
 
             Phrase frase = new Phrase(texto, FontFactory.GetFont(bold ? BaseFont.HELVETICA_BOLD : BaseFont.HELVETICA, BaseFont.CP1252, true, fontSize));
             ColumnText colunaTexto = new ColumnText(cb);
-            colunaTexto.SetSimpleColumn(PosicaoRealX(X), PosicaoRealY(Y), PosicaoRealX(X + largura), PosicaoRealY(Y + altura, true), 10.0f, alinhamento | Element.ALIGN_TOP);
+            colunaTexto.SetSimpleColumn(PosicaoRealX(X), PosicaoRealY(Y), PosicaoRealX(X + largura), PosicaoRealY(Y + altura, true), 10.0f, alinhamento);
             colunaTexto.SetText(frase);
             colunaTexto.Go();
             return true;
@@ -501,7 +501,7 @@ namespace com.pelnedex.crm.utils
 
             Phrase frase = new Phrase(texto, FontFactory.GetFont(BaseFont.HELVETICA, BaseFont.CP1252, true, fontSize));
             ColumnText colunaTexto = new ColumnText(cb);
-            colunaTexto.SetSimpleColumn(PosicaoRealX(X), PosicaoRealY(Y), PosicaoRealX(X + largura), PosicaoRealY(Y + altura, true), 10.0f, alinhamento | Element.ALIGN_TOP);
+            colunaTexto.SetSimpleColumn(PosicaoRealX(X), PosicaoRealY(Y), PosicaoRealX(X + largura), PosicaoRealY(Y + altura, true), 10.0f, alinhamento);
             colunaTexto.SetText(frase);
             colunaTexto.Go();
             return true;
@@ -622,7 +622,10 @@ namespace com.pelnedex.crm.utils
                     Y = Y + 20;
             }
             if (retangulo)
+            {
                 AdicionaRetanguloXY(X, Y, PageWidth(), fontSize + 4, null, new CMYKColor(0, 0, 0, .137f));
+                Y = ultimaPosicaoY - (fontSize + 4);
+            }
             return AdicionaTextoXY(texto, X + 4, retangulo ? Y : PosicaoY, true, alinhamentoLabel, fontSize);
         }
 

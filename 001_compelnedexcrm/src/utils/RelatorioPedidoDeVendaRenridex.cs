@@ -583,6 +583,7 @@ namespace com.pelnedex.crm.utils
             while (ColumnText.HasMoreText(status) || tamanhoTexto > 120)
             {
                 columnUpperRightY -= (fonte.Size + leading) * 1.75f;
+                ct.SetText(phrase);
                 ct.SetSimpleColumn(columnLowerLeftX, columnLowerLeftY, columnUpperRightX, columnUpperRightY);
                 status = ct.Go(true);
                 tamanhoTexto = 0;

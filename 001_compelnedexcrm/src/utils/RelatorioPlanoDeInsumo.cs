@@ -1185,6 +1185,7 @@ namespace com.pelnedex.crm.utils
             while (ColumnText.HasMoreText(dados))
             {
                 real_textLocationY2 -= ((fonte.Size + fontSize) * 1.75f);
+                ct.SetText(phrase);
                 ct.SetSimpleColumn(real_textLocationX, real_textLocationY, real_textLocationX2, real_textLocationY2);
                 dados = ct.Go(true);
             }

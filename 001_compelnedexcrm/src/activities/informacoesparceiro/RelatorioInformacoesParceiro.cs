@@ -3132,6 +3132,7 @@ namespace com.pelnedex.crm.activities.informacoesparceiro
                 {
                     maxy -= (fonte.Size + lineSpacing) * 1.75f;
 
+                    columnText.SetText(phrase);
                     columnText.SetSimpleColumn(minx, miny, maxx, maxy);
 
                     status = columnText.Go(true);

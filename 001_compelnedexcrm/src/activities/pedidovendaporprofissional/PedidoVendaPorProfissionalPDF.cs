@@ -965,6 +965,7 @@ namespace com.pelnedex.crm.activities.pedidovendaporprofissional
                 while (ColumnText.HasMoreText(status))
                 {
                     lry -= (fonte.Size + leadingFator) * 1.75f;
+                    columnText.SetText(phrase);
                     columnText.SetSimpleColumn(ulx, uly, lrx, lry);
                     status = columnText.Go(true);
                 }

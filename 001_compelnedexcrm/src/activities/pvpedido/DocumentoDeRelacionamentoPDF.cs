@@ -602,6 +602,7 @@ namespace com.pelnedex.crm.activities.pvpedido
             while (ColumnText.HasMoreText(status))
             {
                 y2 = y2 - (fonte.Size + fixedLeading) * 1.75f;
+                textColumn.SetText(phrase);
                 textColumn.SetSimpleColumn(x1, y1, x2, y2);
                 status = textColumn.Go(true);
             }

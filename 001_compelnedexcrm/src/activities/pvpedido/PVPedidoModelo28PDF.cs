@@ -617,6 +617,7 @@ namespace com.pelnedex.crm.activities.pvpedido
                 // font, the leading is 7.25 and each step is 23.1875 units. The loop ends only
                 // when the text fits.
                 y2 -= (fonte.Size + leading) * 1.75f;
+                ct.SetText(phrase);
                 ct.SetSimpleColumn(x1, y1, x2, y2);
                 status = ct.Go(true);
             }

@@ -710,6 +710,7 @@ namespace com.pelnedex.crm.activities.pvpedido
             while (ColumnText.HasMoreText(status))
             {
                 lowerLeftRealY -= (fonte.Size + leading) * 1.75f;
+                sizeTest.SetText(df);
                 sizeTest.SetSimpleColumn(upperRightX, upperRightY, lowerLeftRealX, lowerLeftRealY);
                 status = sizeTest.Go(true);
             }

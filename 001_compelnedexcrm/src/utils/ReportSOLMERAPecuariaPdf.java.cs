@@ -298,11 +298,12 @@ namespace com.pelnedex.crm.utils
             int alinhamento = PdfContentByte.ALIGN_LEFT, int fontSize = 8)
         {
             if (!_aberto) return false;
+            float realY = GetRealY(Y, fontSize+1);
             this.BeginText();
             cb.SetColorStroke(iTextSharp.text.Color.BLACK);
             cb.SetColorFill(iTextSharp.text.Color.BLACK);
             cb.SetFontAndSize(bold ? fonteBold : fonte, fontSize);
-            cb.ShowTextAligned(alinhamento, texto, GetRealX(X), GetRealY(Y, fontSize+1), 0);
+            cb.ShowTextAligned(alinhamento, texto, GetRealX(X), realY, 0);
             this.EndText();
             return true;
         }
@@ -447,8 +448,9 @@ namespace com.pelnedex.crm.utils
         {
             if (!_aberto) return false;
             cb.SetLineWidth(0);
-            cb.MoveTo(GetRealX(X1), GetRealY(Y, 1));
-            cb.LineTo(GetRealX(X2), GetRealY(Y, 1));
+            float realY = GetRealY(Y, 1);
+            cb.MoveTo(GetRealX(X1), realY);
+            cb.LineTo(GetRealX(X2), realY);
             cb.Stroke();
             return true;
         }

@@ -414,14 +414,13 @@ namespace com.pelnedex.crm.utils
 
                 using (var ms = new MemoryStream())
                 {
-                    finalBitmap.Compress(Android.Graphics.Bitmap.CompressFormat.Jpeg, 0, ms);
+                    finalBitmap.Compress(Android.Graphics.Bitmap.CompressFormat.Jpeg, 100, ms);
                     imagem = ms.ToArray();
                 }
 
                 Image img = Image.GetInstance(DroidUtils.ResizeWidthImage(imagem, 200));
-                // The scale is capped at 49 percent. With the default of 0 the image is scaled to
-                // nothing.
-                img.ScalePercent(Math.Min(scale, 49));
+                // The scale is capped at 49 percent; without one (0) it is 49 percent.
+                img.ScalePercent(scale > 0 ? Math.Min(scale, 49) : 49);
                 img.BackgroundColor = iTextSharp.text.Color.WHITE;
                 // Reserves room for the scaled image plus 30 points of spacing; after a page
                 // break, drawing continues at the new page's pointer.

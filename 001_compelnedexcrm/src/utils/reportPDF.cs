@@ -717,14 +717,14 @@ namespace com.pelnedex.crm.utils
 
                 using (var memoryStream = new MemoryStream())
                 {
-                    // Quality 0 gives the smallest JPEG at the cost of image quality.
-                    clone.Compress(Bitmap.CompressFormat.Jpeg, 0, memoryStream);
+                    clone.Compress(Bitmap.CompressFormat.Jpeg, 100, memoryStream);
                     imagem = memoryStream.ToArray();
                 }
 
                 var image = iTextSharp.text.Image.GetInstance(DroidUtils.ResizeWidthImage(imagem, 200));
                 // Uses the cached scaleFixo when an earlier image set it, otherwise the caller's
-                // scale, capped at 49%.
+                // scale (49% without one), capped at 49%.
+                if (scale <= 0) scale = 49;
                 image.ScalePercent((scaleFixo ?? scale) > 49 ? 49 : scaleFixo ?? scale);
                 image.BackgroundColor = iTextSharp.text.Color.WHITE;
                 if (VerificaNovaPagina(Y + image.ScaledHeight + 30))

@@ -383,7 +383,7 @@ namespace com.pelnedex.crm.utils
             float pPosY = (float)GetRealY(Y, metter.Height);
             float posX = GetRealX(X + width);
             ColumnText ct = new ColumnText(cb);
-            ct.AddText(new Phrase(texto, new Font(fonte)));
+            ct.AddText(new Phrase(texto, new Font(fonte, (float)fonteSize)));
             ct.SetSimpleColumn(posX - width, pPosY, posX, pPosY - metter.Height, (float)fonteSize, Element.ALIGN_CENTER);
 
             ct.Go(false);

@@ -95,6 +95,20 @@ namespace CRM.Tests
         }
 
         [Fact]
+        public void ObservacaoLongaDoLocalSaiInteiraNoPdfDoParceiro()
+        {
+            // Issue 45 test: RelatorioPedidoDeVenda.cs (same fault in RelatorioInformacoesParceiro.cs): a long multiline text was measured on its leftover and cut off
+            var dados = StartTests.CopiaDe(login.Dados);
+            copias.Add(dados);
+            StartTests.Gravar(dados, "UPDATE LOCAL SET OBSERVACAO = @p0 WHERE IDLOCAL = 100", string.Concat(Enumerable.Repeat("Acesso pela estrada vicinal, porteira azul. ", 40)) + "Fim da observacao.");
+            StartTests.Executar(dados, "tap \"Informações do parceiro\"", "pick ovLV_InformacoesParceiro 0", "menu G_GerarPDF", "type ovTXT_NomeAssinaturaInformacoesParceiro Ana Assinante",
+                "tap ovBTN_GerarPDFInformacoesParceiro", "screen");
+
+            var pdf = MenuPrincipalConsultasTests.TextoDoPdf(Path.Combine(dados, "files", "CRM_Arquivos", "InformacoesParceiro_100.pdf"));
+            Assert.Contains("Fim da observacao.", pdf);
+        }
+
+        [Fact]
         public void InformacoesDeParceiroSemDescricaoGeramOPdf()
         {
             // Produtor Dois has no description in the seed

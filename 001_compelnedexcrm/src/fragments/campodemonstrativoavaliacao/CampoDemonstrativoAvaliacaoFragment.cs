@@ -588,6 +588,7 @@ namespace com.pelnedex.crm.fragments.campodemonstrativoavaliacao
                         // again inside ll.
                         editText.Id = id;
                         editText.Enabled = !CampoDemonstrativoAvaliacaoController.ModoVisualizacao;
+                        editText.attr_isRequired = item.Obrigatorio;
 
                         editText.Click += (sender, e) =>
                         {

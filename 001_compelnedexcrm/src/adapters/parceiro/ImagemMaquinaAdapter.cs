@@ -64,6 +64,8 @@ namespace com.pelnedex.crm.adapters.parceiro
 
                 if (imagem != null)
                     imgView.SetImageBitmap(DroidUtils.LoadAndResizeBitmap(imagem, 90, 120));
+                else
+                    imgView.SetImageBitmap(null);
             }
             else
             {

@@ -68,6 +68,10 @@ namespace com.pelnedex.crm.adapters.plantio
                 Bitmap b = DroidUtils.LoadAndResizeBitmap(imagem, 90, 120);
                 img.SetImageBitmap(b);
             }
+            else
+            {
+                img.SetImageBitmap(null);
+            }
 
             return convertView;
         }

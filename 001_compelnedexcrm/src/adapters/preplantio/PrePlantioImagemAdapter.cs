@@ -66,6 +66,10 @@ namespace com.pelnedex.crm.adapters.preplantio
                 Bitmap b = DroidUtils.LoadAndResizeBitmap(imagem, 90, 120);
                 img.SetImageBitmap(b);
             }
+            else
+            {
+                img.SetImageBitmap(null);
+            }
 
             return convertView;
         }

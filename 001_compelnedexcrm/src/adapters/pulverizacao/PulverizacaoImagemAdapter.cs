@@ -57,6 +57,8 @@ namespace com.pelnedex.crm.adapters.pulverizacao
 
             if (bArray != null)
                 imageview.SetImageBitmap(DroidUtils.LoadAndResizeBitmap(bArray, 90, 120));
+            else
+                imageview.SetImageBitmap(null);
 
             return convertView;
         }

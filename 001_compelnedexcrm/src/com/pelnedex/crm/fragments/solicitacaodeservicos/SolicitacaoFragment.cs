@@ -90,11 +90,21 @@ namespace com.pelnedex.crm.com.pelnedex.crm.fragments.solicitacaodeservicos
         /// </summary>
         private ConfiguradorSolicitacaoServico ConfiguradorSolicitacaoServico { get; set; } = new ConfiguradorSolicitacaoServicoBO().GetConfiguradorByGrupoEmpresarial();
 
-        public SolicitacaoFragment(long IDSolicitacao) { this.IDSolicitacao = IDSolicitacao; }
+        public SolicitacaoFragment() { }
+
+        public SolicitacaoFragment(long IDSolicitacao)
+        {
+            this.IDSolicitacao = IDSolicitacao;
+            var args = new Bundle();
+            args.PutLong("IDSolicitacao", IDSolicitacao);
+            this.Arguments = args;
+        }
 
         public async override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
+            if (this.Arguments != null && this.Arguments.ContainsKey("IDSolicitacao"))
+                this.IDSolicitacao = this.Arguments.GetLong("IDSolicitacao");
         }
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)

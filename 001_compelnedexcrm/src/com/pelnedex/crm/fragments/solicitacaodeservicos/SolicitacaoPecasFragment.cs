@@ -32,11 +32,21 @@ namespace com.pelnedex.crm.com.pelnedex.crm.fragments.solicitacaodeservicos
         ListView ovLV_Pecas { get { return view.FindViewById<ListView>(Resource.Id.ovLV_Pecas); } }
         LinearLayout ovLL_Empty { get { return view.FindViewById<LinearLayout>(Resource.Id.ovLL_Empty); } }
         #endregion
-        public SolicitacaoPecasFragment(long IDSolicitacao) { this.IDSolicitacao = IDSolicitacao; }
+        public SolicitacaoPecasFragment() { }
+
+        public SolicitacaoPecasFragment(long IDSolicitacao)
+        {
+            this.IDSolicitacao = IDSolicitacao;
+            var args = new Bundle();
+            args.PutLong("IDSolicitacao", IDSolicitacao);
+            this.Arguments = args;
+        }
 
         public override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
+            if (this.Arguments != null && this.Arguments.ContainsKey("IDSolicitacao"))
+                this.IDSolicitacao = this.Arguments.GetLong("IDSolicitacao");
         }
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)

@@ -138,7 +138,14 @@ namespace com.pelnedex.crm.com.pelnedex.crm.fragments.solicitacaodeservicos
         /// </summary>
         public override async void OnActivityResult(int requestCode, int resultCode, Intent data)
         {
-            await PreencheListViewPecas();
+            try
+            {
+                await PreencheListViewPecas();
+            }
+            catch (Exception ex)
+            {
+                DCUtils.MostraMensagem((object)("Erro: " + ex.Message), global::com.pelnedex.crm.arquitetura.cm.geral.DCMessagePosition.DCMessagePosition_Bottom);
+            }
             base.OnActivityResult(requestCode, resultCode, data);
         }
 

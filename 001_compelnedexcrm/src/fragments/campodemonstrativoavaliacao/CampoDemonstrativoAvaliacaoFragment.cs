@@ -491,7 +491,16 @@ namespace com.pelnedex.crm.fragments.campodemonstrativoavaliacao
             // The output file name is the document description plus ".pdf", so descriptions that
             // repeat map to the same file.
             var pdf = new DocumentoDeRelacionamentoPDF(Context, DocumentoDeRelacionamento.Descricao + ".pdf");
-            var html = pdf.GravaImagensTEmporariamenteEPreparaHTML(DocumentoDeRelacionamento, null, CampoDemonstrativoAvaliacaoController.questionarioGeralAplicado.CampoDemonstrativoEntidade);
+            string html;
+            try
+            {
+                html = pdf.GravaImagensTEmporariamenteEPreparaHTML(DocumentoDeRelacionamento, null, CampoDemonstrativoAvaliacaoController.questionarioGeralAplicado.CampoDemonstrativoEntidade);
+            }
+            catch
+            {
+                tpd.Dismiss();
+                throw;
+            }
             // PDF creation is delayed by a fixed 5000 ms, about 5 seconds, after the images are
             // written to temporary storage. The dialog stays on screen during the wait, and this
             // task completes before the PDF exists.

@@ -267,6 +267,26 @@ namespace CRM.Tests
             Assert.Contains("TextView \"Como está a germinação?\"", saida);
         }
 
+        [Fact]
+        public void DocumentoRelacionadoAbreUmaVezEAvisaQuandoNaoSeMonta()
+        {
+            // Issue 45 test: DocumentosRelacionadosAdapter.cs: a row bound again runs every click handler it picked up, and a document whose HTML cannot be built leaves the progress dialog on with no message
+            var (_, saida) = Executar(dados =>
+            {
+                StartTests.Gravar(dados, "INSERT INTO QUESTIONARIOGERAL (IDQUESTIONARIOGERAL, DESCRICAO, DATAINICIOVIGENCIA, INCLUIRANEXOS, RESPOSTAOBRIGATORIAMOVEL, UTILIZADOCUMENTORELACIONADO) VALUES (@p0, @p1, @p2, 0, 0, 1)", 320, "Termos do produtor", "2000-01-01T00:00:00");
+                StartTests.Gravar(dados, "INSERT INTO DOCUMENTODERELACIONAMENTO (IDDOCUMENTODERELACIONAMENTO, DESCRICAO, TEXTO) VALUES (@p0, @p1, @p2), (@p3, @p4, NULL)", 321, "Termo", "<p>Termo de uso</p>", 322, "Termo vazio");
+                StartTests.Gravar(dados, "INSERT INTO QUESTIONARIOGERALDOCUMENTORELACIONADO (IDQUESTIONARIOGERALDOCUMENTORELACIONADO, IDQUESTIONARIOGERAL, IDDOCUMENTODERELACIONAMENTO) VALUES (@p0, @p1, @p0), (@p2, @p1, @p2)", 321, 320, 322);
+            }, "tap \"Visualização de questionário\"", "pick ovLV_Listagem 1", "pick viewpager 1", "screen", "screen",
+                "tap QuestionarioGeralDocumentoRelacionado_btnExibir@0", "wait 6000", "screen", "tap QuestionarioGeralDocumentoRelacionado_btnExibir@1", "screen");
+
+            // the rows drawn three times, the first document is still made and opened once
+            Assert.Single(System.Text.RegularExpressions.Regex.Matches(saida, @"sent to another app: .*/Termo\.pdf typ=application/pdf"));
+            // the document with no text: its error is told and the progress dialog is gone
+            var vazio = saida.Substring(saida.LastIndexOf("sent to another app:"));
+            Assert.Contains("toast: \"", vazio);
+            Assert.DoesNotContain("dialog:", vazio);
+        }
+
         private (string dados, string saida) Executar(params string[] comandos) => Executar(null, comandos);
 
         /// <summary>As Executar, with what is written into the copy first.</summary>

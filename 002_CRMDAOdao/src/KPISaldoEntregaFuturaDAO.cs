@@ -97,7 +97,7 @@ namespace CRM.DAO.dao
                                     IDPARCEIRO
                                     FROM KPISALDOENTREGAFUTURA KSEF
                                     WHERE DATAMOVIMENTO >= Date(@DATAATUAL) AND DATAMOVIMENTO < Date(@DATAFUTURA)
-                                    AND IDPARCEIRO  IN (" + string.Join(", ", IDsParceiro) + @")
+                                    AND IDPARCEIRO  IN (" + (IDsParceiro.Count == 0 ? "NULL" : string.Join(", ", IDsParceiro)) + @")
                                     GROUP BY IDPARCEIRO
                                     UNION
                                     SELECT
@@ -105,7 +105,7 @@ namespace CRM.DAO.dao
                                     SUM(SALDOMESANTERIOR) AS SALDOMESANTERIOR,
                                     IDPARCEIRO
                                     FROM KPISALDOENTREGAFUTURA KSEF
-                                    WHERE DATAMOVIMENTO >= Date(@DATAANTERIOR) AND DATAMOVIMENTO < Date(@DATAATUAL) AND IDPARCEIRO IN (" + string.Join(", ", IDsParceiro) + @")
+                                    WHERE DATAMOVIMENTO >= Date(@DATAANTERIOR) AND DATAMOVIMENTO < Date(@DATAATUAL) AND IDPARCEIRO IN (" + (IDsParceiro.Count == 0 ? "NULL" : string.Join(", ", IDsParceiro)) + @")
                                     GROUP BY IDPARCEIRO
                               ) AS SUB";
                 // The dates are sent as parameters. The partner IDs are written into the SQL text
@@ -145,7 +145,7 @@ namespace CRM.DAO.dao
                             	FROM KPISALDOENTREGAFUTURA KSEF
                           INNER JOIN PARCEIRO P ON P.IDPARCEIRO = KSEF.IDPARCEIRO
                                WHERE KSEF.DATAMOVIMENTO >= Date(@DATAATUAL)";
-                oSQL.SQL += " AND KSEF.IDPARCEIRO IN(" + string.Join(", ", IDsParceiro) + ")";
+                oSQL.SQL += " AND KSEF.IDPARCEIRO IN(" + (IDsParceiro.Count == 0 ? "NULL" : string.Join(", ", IDsParceiro)) + ")";
                 oSQL.SQL += @" GROUP BY DESCRICAO, KSEF.IDPARCEIRO 
                                 ORDER BY SALDOMESATUAL DESC";
                 oSQL.ParamByName["DATAATUAL"] = dataAtual;
@@ -166,7 +166,7 @@ namespace CRM.DAO.dao
                             	FROM KPISALDOENTREGAFUTURA KSEF
                           INNER JOIN PARCEIRO P ON P.IDPARCEIRO = KSEF.IDPARCEIRO
                                WHERE KSEF.DATAMOVIMENTO >= Date(@DATAATUAL)";
-                oSQL.SQL += " AND KSEF.IDPARCEIRO IN(" + string.Join(", ", IDsParceiro) + ")";
+                oSQL.SQL += " AND KSEF.IDPARCEIRO IN(" + (IDsParceiro.Count == 0 ? "NULL" : string.Join(", ", IDsParceiro)) + ")";
                 oSQL.SQL += @" GROUP BY DESCRICAO, KSEF.IDPARCEIRO 
                                 ORDER BY SALDOMESATUAL DESC";
                 oSQL.ParamByName["DATAATUAL"] = dataAtual;

@@ -73,7 +73,7 @@ namespace CRM.DAO.dao
         public async Task SalvarAsync(LinhaProduto LinhaProduto)
         {
             if (!await GetGenericExistsAsync(LinhaProduto))
-                LinhaProduto.IDLinhaProduto = Controller.GetNextID("LINHAPRODUTO", "", null, TransactionDB);
+                LinhaProduto.IDLinhaProduto = Controller.GetNextID("LINHAPRODUTO", "IDLINHAPRODUTO", null, TransactionDB);
 
             await SaveChangesAsync(LinhaProduto);
         }

@@ -171,6 +171,7 @@ namespace CRM.DAO.dao
                                       FROM LOCAL L
                                       LEFT JOIN CIDADE ON CIDADE.IDCIDADE = L.IDCIDADE
                                       LEFT JOIN UNIDADEFEDERATIVA UF ON UF.IDUNIDADEFEDERATIVA = CIDADE.IDUNIDADEFEDERATIVA
+                                      LEFT JOIN PARCEIRO P ON P.IDPARCEIRO = L.IDPARCEIRO
                                      WHERE L.IDPARCEIRO = @IDPARCEIRO) AS L
                              WHERE COALESCE(ATIVO, 1) = 1";
 
@@ -323,6 +324,7 @@ namespace CRM.DAO.dao
                                       FROM LOCAL L
                                       LEFT JOIN CIDADE ON CIDADE.IDCIDADE = L.IDCIDADE
                                       LEFT JOIN UNIDADEFEDERATIVA UF ON UF.IDUNIDADEFEDERATIVA = CIDADE.IDUNIDADEFEDERATIVA
+                                      LEFT JOIN PARCEIRO P ON P.IDPARCEIRO = L.IDPARCEIRO
                                      WHERE L.IDPARCEIRO = @IDPARCEIRO) AS L
                              WHERE COALESCE(ATIVO, 1) = 1";
 

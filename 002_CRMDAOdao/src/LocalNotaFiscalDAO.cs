@@ -30,7 +30,7 @@ namespace CRM.DAO.dao
 	                                    ) AS VALOR,
                                         LNF.DATA
 	                                    FROM LOCALNOTAFISCAL LNF
-                                        INNER JOIN PRODUTOCLASSE FC ON LNF.IDPRODUTO = FC.IDPRODUTO
+                                        INNER JOIN (SELECT DISTINCT IDPRODUTO FROM PRODUTOCLASSE) FC ON LNF.IDPRODUTO = FC.IDPRODUTO
                                         INNER JOIN PRODUTO P ON LNF.IDPRODUTO = P.IDPRODUTO
 	                                    LEFT JOIN EXCECAOVENDAS EV ON LNF.TIPOOPERACAO = EV.TIPOOPERACAO
 	                                WHERE (EV.TIPOOPERACAO IS NULL OR EV.DESCONSIDERAR = 0) AND COALESCE(LNF.CANCELADO, 0) <> 1 AND 
@@ -48,7 +48,7 @@ namespace CRM.DAO.dao
                 }
                 if (IDsClasses != null && IDsClasses.Count > 0)
                 {
-                    oSQL.SQL += " AND FC.IDCLASSEDEPRODUTO IN (" + string.Join(", ", IDsClasses) + ") ";
+                    oSQL.SQL += " AND EXISTS (SELECT 1 FROM PRODUTOCLASSE PC WHERE PC.IDPRODUTO = LNF.IDPRODUTO AND PC.IDCLASSEDEPRODUTO IN (" + string.Join(", ", IDsClasses) + ")) ";
                 }
                 if (IDRegistrante.HasValue)
                 {

@@ -115,7 +115,7 @@ namespace CRM.DAO.dao
                 // different REP keeps UNION from merging that repeat. Without a start point the
                 // ring is left open.
                 oSQL.SQL = @$"SELECT IDTALHAOFISICO,
-                                     MIN(SUBSTR(LATITUDE, 0, 11)) || ',' || MIN(SUBSTR(LONGITUDE, 0, 11)) || ',' || MAX(SUBSTR(LATITUDE, 0, 11)) || ',' || MAX(SUBSTR(LONGITUDE, 0, 11)) AS BBOX,
+                                     MIN(SUBSTR(LATITUDE, 0, 11)::NUMERIC)::TEXT || ',' || MIN(SUBSTR(LONGITUDE, 0, 11)::NUMERIC)::TEXT || ',' || MAX(SUBSTR(LATITUDE, 0, 11)::NUMERIC)::TEXT || ',' || MAX(SUBSTR(LONGITUDE, 0, 11)::NUMERIC)::TEXT AS BBOX,
                                      (1024 * ((MAX(SUBSTR(LONGITUDE, 0, 11)::FLOAT) - MIN(SUBSTR(LONGITUDE, 0, 11)::FLOAT)) * 100))::INT AS WIDTH,
                                      (1024 * ((MAX(SUBSTR(LATITUDE, 0, 11)::FLOAT) - MIN(SUBSTR(LATITUDE, 0, 11)::FLOAT)) * 100))::INT AS HEIGHT,
                                      (WITH PONTOS AS (SELECT SUBSTR(LATITUDE, 0, 11) || ' ' || SUBSTR(LONGITUDE, 0, 11) AS PONTO, 1 REP, ORDEM 

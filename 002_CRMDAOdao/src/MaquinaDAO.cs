@@ -114,7 +114,7 @@ namespace CRM.DAO.dao
                 switch (TipoMaquinaUsada)
                 {
                     case PVTipoMaquinaUsadoEnum.SomenteNova:
-                        oSQL.SQL = @"SELECT
+                        oSQL.SQL = @"SELECT DISTINCT
                                 M.IDMAQUINA AS IDMAQUINA,
                                 P.DESCRICAO AS DESCRICAO,
                                 M.IDPRODUTO AS IDPRODUTO,

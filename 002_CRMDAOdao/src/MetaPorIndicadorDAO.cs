@@ -159,7 +159,7 @@ namespace CRM.DAO.dao
         /// <summary>
         /// Finds other current targets of the group that have no branch link at all. After the left
         /// join a missing link shows up as F.IDFILIAL IS NULL. An empty metric list drops the
-        /// metric filter. Unlike the branch query, this one does not filter by indicator.
+        /// metric filter. Like the branch query, this one filters by indicator.
         /// </summary>
         public async Task<List<MetaPorIndicador>> GetMetaPorIndicadorCadastradaSemFilialAsync(long IDMetaPorIndicador, string IdMetrica, long Indicador, long IDGrupoEmpresarial)
         {
@@ -182,8 +182,10 @@ namespace CRM.DAO.dao
                                AND  F.IDFILIAL IS NULL                          
                                AND  M.IDMETAPORINDICADOR <> @IDMETAPORINDICADOR
                                " + IdMetrica + @"
-                               AND  M.IDGRUPOEMPRESARIAL = @IDGRUPOEMPRESARIAL";
+                               AND  M.IDGRUPOEMPRESARIAL = @IDGRUPOEMPRESARIAL
+                               AND  M.INDICADOR = @INDICADOR";
                 oSQL.ParamByName["IDMETAPORINDICADOR"] = IDMetaPorIndicador;
+                oSQL.ParamByName["INDICADOR"] = Indicador;
                 oSQL.ParamByName["IDGRUPOEMPRESARIAL"] = IDGrupoEmpresarial;
                 foreach (var parametro in parametrosMetrica)
                 {

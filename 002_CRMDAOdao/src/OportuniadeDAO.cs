@@ -374,15 +374,15 @@ namespace CRM.DAO.dao
         }
 
         /// <summary>
-        /// Selects the same columns as PreparaSQLGetProdutosOportunidade, including the
-        /// IDPRODUTOOPORTUNIDADE alias, and maps them into Oportunidade_Produto.
+        /// Selects the same columns as PreparaSQLGetProdutosOportunidade, but keeps the column
+        /// name IDOPORTUNIDADE_PRODUTO, and maps them into Oportunidade_Produto.
         /// </summary>
         public List<Oportunidade_Produto> GetOportunidadeProdutosDisponivelPVPedido(long IDOportunidade)
         {
             using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance((TransactionDB), true))
             {
                 oSQL.SQL =
-                   @"SELECT DISTINCT A.IDOPORTUNIDADE_PRODUTO AS IDPRODUTOOPORTUNIDADE,
+                   @"SELECT DISTINCT A.IDOPORTUNIDADE_PRODUTO,
                                              A.IDOPORTUNIDADE,
                                              A.IDPRODUTO,
                                              A.IDTABELADEPRECO,

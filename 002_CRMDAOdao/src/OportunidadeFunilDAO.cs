@@ -57,7 +57,7 @@ namespace CRM.DAO.dao
                     oSQL.ParamByName["DESCRICAO"] = "%" + descricao.ToUpper() + "%";
                 }
 
-                oSQL.SQL += "ORDER BY OPORTUNIDADE_FUNIL.NOME";
+                oSQL.SQL += " ORDER BY OPORTUNIDADE_FUNIL.NOME";
 
                 return oSQL.Open<OportunidadeFunil>();
             }

@@ -41,11 +41,12 @@ namespace CRM.DAO.dao
                                     OPP.IDPRODUTO,
                                     OPP.VALOR,
                                     OPP.QUANTIDADE,
-                                    OPP.QUANTIDADE - COALESCE(PVPITEM.QUANTIDADE, 0) AS QUANTIDADEDISPONIVEL
+                                    OPP.QUANTIDADE - COALESCE(SUM(PVPITEM.QUANTIDADE), 0) AS QUANTIDADEDISPONIVEL
                                     FROM 
                                       OPORTUNIDADE_PRODUTO OPP                                 
                                     LEFT JOIN PVPEDIDOITEM PVPITEM ON (PVPITEM.IDOPORTUNIDADE_PRODUTO = OPP.IDOPORTUNIDADE_PRODUTO)
-                                  WHERE OPP.IDOPORTUNIDADE = @IDOPORTUNIDADE";
+                                  WHERE OPP.IDOPORTUNIDADE = @IDOPORTUNIDADE
+                                  GROUP BY OPP.IDOPORTUNIDADE_PRODUTO, OPP.IDOPORTUNIDADE, OPP.IDPRODUTO, OPP.VALOR, OPP.QUANTIDADE";
 
                 oSQL.ParamByName["IDOPORTUNIDADE"] = IDOportunidade;
 
@@ -66,11 +67,12 @@ namespace CRM.DAO.dao
                                     OPP.IDPRODUTO,
                                     OPP.VALOR,
                                     OPP.QUANTIDADE,
-                                    OPP.QUANTIDADE - COALESCE(PVPITEM.QUANTIDADE, 0) AS QUANTIDADEDISPONIVEL
+                                    OPP.QUANTIDADE - COALESCE(SUM(PVPITEM.QUANTIDADE), 0) AS QUANTIDADEDISPONIVEL
                                     FROM 
                                       OPORTUNIDADE_PRODUTO OPP                                 
                                     LEFT JOIN PVPEDIDOITEM PVPITEM ON (PVPITEM.IDOPORTUNIDADE_PRODUTO = OPP.IDOPORTUNIDADE_PRODUTO)
-                                  WHERE OPP.IDOPORTUNIDADE IN ({string.Join(",", parametros)})";
+                                  WHERE OPP.IDOPORTUNIDADE IN ({string.Join(",", parametros)})
+                                  GROUP BY OPP.IDOPORTUNIDADE_PRODUTO, OPP.IDOPORTUNIDADE, OPP.IDPRODUTO, OPP.VALOR, OPP.QUANTIDADE";
 
                 // These names must be the same as those built into the IN list above.
                 for (int i = 0; i < IDsOportunidade.Count; i++)

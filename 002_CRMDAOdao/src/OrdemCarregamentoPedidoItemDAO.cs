@@ -75,7 +75,7 @@ namespace CRM.DAO.dao
         {
             using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, true))
             {
-                PreparaSQLGet(oSQL, ConsideraQuantidadeACarregar: false);
+                PreparaSQLGet(oSQL, IDOrdemCarregamentoPedido: IDOrdemCarregamentoPedido, ConsideraQuantidadeACarregar: false);
 
                 return await oSQL.OpenAsync<OrdemCarregamentoPedidoItem>();
             }

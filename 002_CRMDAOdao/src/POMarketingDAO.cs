@@ -186,6 +186,11 @@ namespace CRM.DAO.dao
                 oSQL.SQL += " AND IDPOMARKETING = @IDPOMARKETING ";
                 oSQL.ParamByName["IDPOMARKETING"] = IDPOMarketing;
             }
+
+            if (apenasAtivos)
+            {
+                oSQL.SQL += " AND COALESCE(SITUACAO, 0) <> 3 ";
+            }
         }
 
         /// <summary>

@@ -59,7 +59,7 @@ namespace CRM.DAO.dao
             {
                 oSQL.SQL = @"SELECT " + this.GetStringPersistableAttributes() + @"
                                 FROM POMARKETINGVERSAO
-                                WHERE IDPOMARKETINGVERSAO IN(" + string.Join(",", ListIDPOMarketing) + ")";
+                                WHERE IDPOMARKETING IN(" + string.Join(",", ListIDPOMarketing) + ")";
                 return oSQL.Open<POMarketingVersao>();
             }
         }

@@ -146,7 +146,7 @@ namespace CRM.DAO.dao
                                     AND(S.DATAFIMVIGENCIA IS NULL OR S.DATAFIMVIGENCIA >= CURRENT_TIMESTAMP)";
                 }
 
-                oSQL.SQL = string.Format($@"SELECT
+                oSQL.SQL = string.Format(@"SELECT
                                 PCO.IDPVCAMPANHAOFERTA,
                                 PCO.TIPOCAMPANHAOFERTA,
                                 PCO.DESCRICAO
@@ -198,7 +198,8 @@ namespace CRM.DAO.dao
                                FROM PVCAMPANHAOFERTA PCO
                                INNER JOIN PVCAMPANHAOFERTATIPOPARCEIRO F ON F.IDPVCAMPANHAOFERTA = PCO.IDPVCAMPANHAOFERTA 
                                WHERE F.IDTIPOPARCEIRO = {idTipoParceiro}
-                               AND (F.DATAFIMVIGENCIA IS NULL OR F.DATAFIMVIGENCIA < CURRENT_DATE) LIMIT 1");
+                               AND F.DATAINICIOVIGENCIA <= CURRENT_TIMESTAMP
+                               AND (F.DATAFIMVIGENCIA IS NULL OR F.DATAFIMVIGENCIA >= CURRENT_TIMESTAMP) LIMIT 1");
 
                 return await oSQL.OpenAsync<PVCampanhaOferta>();
             };
@@ -216,7 +217,8 @@ namespace CRM.DAO.dao
                                FROM PVCAMPANHAOFERTA PCO
                                INNER JOIN PVCAMPANHAOFERTASAFRA F ON F.IDPVCAMPANHAOFERTA = PCO.IDPVCAMPANHAOFERTA 
                                WHERE F.IDSAFRA = {idSafra}
-                               AND (F.DATAFIMVIGENCIA IS NULL OR F.DATAFIMVIGENCIA < CURRENT_DATE) LIMIT 1");
+                               AND F.DATAINICIOVIGENCIA <= CURRENT_TIMESTAMP
+                               AND (F.DATAFIMVIGENCIA IS NULL OR F.DATAFIMVIGENCIA >= CURRENT_TIMESTAMP) LIMIT 1");
 
                 return await oSQL.OpenAsync<PVCampanhaOferta>();
             };
@@ -400,7 +402,7 @@ namespace CRM.DAO.dao
                 if (IDSafra.HasValue)
                 {
                     WhereSafra = string.Format($@" AND (S.IDSAFRA IS NULL OR (S.IDSAFRA = (SELECT DISTINCT IDSAFRA FROM PVCAMPANHAOFERTASAFRA WHERE IDSAFRA = {IDSafra}
-					               AND CURRENT_TIMESTAMP BETWEEN DATETIME(P.DATAINICIOVIGENCIA) AND COALESCE(DATETIME(P.DATAFIMVIGENCIA), CURRENT_TIMESTAMP)
+					               AND CURRENT_TIMESTAMP BETWEEN DATETIME(S.DATAINICIOVIGENCIA) AND COALESCE(DATETIME(S.DATAFIMVIGENCIA), CURRENT_TIMESTAMP)
                                     )))");
                 }
                 else

@@ -88,6 +88,7 @@ namespace CRM.DAO.dao
           					               OR (F.IDFILIAL = (SELECT DISTINCT IDFILIAL
           						            FROM PVCAMPANHAOFERTAFILIAL 
           						            WHERE IDFILIAL = @IDFILIAL            
+                                    AND IDPVCAMPANHAOFERTA = F.IDPVCAMPANHAOFERTA
                                     AND CURRENT_TIMESTAMP BETWEEN DATETIME(DATAINICIOVIGENCIA) AND COALESCE(DATETIME(DATAFIMVIGENCIA), CURRENT_TIMESTAMP)
                                 )))
           
@@ -95,6 +96,7 @@ namespace CRM.DAO.dao
           					                OR (S.IDSAFRA = (SELECT DISTINCT IDSAFRA 
         						                FROM PVCAMPANHAOFERTASAFRA 
           						              WHERE IDSAFRA = @IDSAFRA                
+                                      AND IDPVCAMPANHAOFERTA = S.IDPVCAMPANHAOFERTA
                                       AND CURRENT_TIMESTAMP BETWEEN DATETIME(DATAINICIOVIGENCIA) AND COALESCE(DATETIME(DATAFIMVIGENCIA), CURRENT_TIMESTAMP)
                                )))";
 

@@ -107,7 +107,8 @@ namespace CRM.DAO.dao
                                AND (F.IDFILIAL IS NULL 
           					               OR (F.IDFILIAL = (SELECT DISTINCT IDFILIAL
           						            FROM PVCAMPANHAOFERTAFILIAL 
-          						            WHERE IDFILIAL = @IDFILIAL            
+          						            WHERE IDFILIAL = @IDFILIAL
+                                    AND IDPVCAMPANHAOFERTA = PCO.IDPVCAMPANHAOFERTA
                                     AND CURRENT_TIMESTAMP BETWEEN DATETIME(DATAINICIOVIGENCIA) AND COALESCE(DATETIME(DATAFIMVIGENCIA), CURRENT_TIMESTAMP)
                                 )))
           

@@ -40,6 +40,7 @@ namespace CRM.DAO.dao
                                     P.DATAHORACADASTRO,
                                     P.DATAHORAINICIOVIGENCIA,
                                     P.DATAHORAFIMVIGENCIA,
+                                    P.ENTRADA,
                                     P.CHAVEERP 
                                FROM PVCONDICAOPAGAMENTOPARCELA P 
                               WHERE P.IDPVCONDICAOPAGAMENTOPARCELA = @IDPVCONDICAOPAGAMENTOPARCELA";

@@ -45,7 +45,9 @@ namespace CRM.DAO.dao
 	                                IDPVTIPODENEGOCIACAO,
 	                                IDUSUARIOCADASTRO,
 	                                DATAHORACADASTRO,
+                                    CHAVEERP,
                                     LAYOUTIMPRESSAOPEDIDO,
+                                    LAYOUTIMPRESSAOPEDIDOEMPRESA,
                                     INFORMACAOADICIONALPEDIDO
                                 FROM
 	                                PVCONFIGURADORTIPONEGOCIACAOVINCULOTIPONEGOCIACAO

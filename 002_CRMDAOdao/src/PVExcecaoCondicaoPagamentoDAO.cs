@@ -85,7 +85,7 @@ namespace CRM.DAO.dao
         /// <summary>
         /// Finds the exception in force today for a payment term. A row matches when today is
         /// between start and end, both inclusive, or when its end date is null. An open-ended row
-        /// matches even if its start date is still in the future. Only the ID column is selected,
+        /// matches only once its start date has been reached. Only the ID column is selected,
         /// so the returned object has nothing else filled. With several matches the first unordered
         /// one is returned; with none, null.
         /// </summary>
@@ -98,7 +98,7 @@ namespace CRM.DAO.dao
 	                                     PVEXCECAOCONDICAOPAGAMENTO
 	                                 WHERE 
 	                                      IDPVCONDICAOPAGAMENTO = @IDPVCONDICAOPAGAMENTO
-	                                   AND (CURRENT_DATE BETWEEN DATAINICIOVIGENCIA AND DATAFIMVIGENCIA OR DATAFIMVIGENCIA IS NULL)";
+	                                   AND (CURRENT_DATE BETWEEN DATAINICIOVIGENCIA AND DATAFIMVIGENCIA OR (DATAFIMVIGENCIA IS NULL AND (DATAINICIOVIGENCIA IS NULL OR DATAINICIOVIGENCIA <= CURRENT_DATE)))";
 
                 oSQL.ParamByName["IDPVCONDICAOPAGAMENTO"] = IDCondicaoPagamento;
                 return oSQL.OpenFirstOrDefault<PVExcecaoCondicaoPagamento>();

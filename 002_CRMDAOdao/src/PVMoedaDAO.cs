@@ -99,7 +99,8 @@ namespace CRM.DAO.dao
                                                   SIMBOLODECIMAL,
                                                   ATIVO,
 		                                          IDUSUARIOCADASTRO,
-		                                          DATAHORACADASTRO)
+		                                          DATAHORACADASTRO,
+                                                  POSICAOPREFIXO)
 	                              VALUES (@IDPVMOEDA,
 	                                      @CODIGO,
 	                                      @DESCRICAO,	
@@ -108,9 +109,11 @@ namespace CRM.DAO.dao
                                           @SIMBOLODECIMAL,
                                           @ATIVO,
 	                                      @IDUSUARIOCADASTRO,
-	                                      @DATAHORACADASTRO)";
+	                                      @DATAHORACADASTRO,
+                                          @POSICAOPREFIXO)";
 
                 oSQL.ParamByName["IDPVMOEDA"] = PVMoeda.IDPVMoeda;
+                oSQL.ParamByName["POSICAOPREFIXO"] = PVMoeda.Posicaoprefixo;
                 oSQL.ParamByName["CODIGO"] = PVMoeda.Codigo;
                 oSQL.ParamByName["DESCRICAO"] = PVMoeda.Descricao;
                 oSQL.ParamByName["SIMBOLO"] = PVMoeda.Simbolo;
@@ -140,10 +143,12 @@ namespace CRM.DAO.dao
                                          SIMBOLODECIMAL = @SIMBOLODECIMAL,
                                          ATIVO = @ATIVO,
 		                                 IDUSUARIOCADASTRO = @IDUSUARIOCADASTRO,
-                                         DATAHORACADASTRO = @DATAHORACADASTRO
+                                         DATAHORACADASTRO = @DATAHORACADASTRO,
+                                         POSICAOPREFIXO = @POSICAOPREFIXO
                                   WHERE IDPVMOEDA = @IDPVMOEDA";
 
                 oSQL.ParamByName["IDPVMOEDA"] = PVMoeda.IDPVMoeda;
+                oSQL.ParamByName["POSICAOPREFIXO"] = PVMoeda.Posicaoprefixo;
                 oSQL.ParamByName["CODIGO"] = PVMoeda.Codigo;
                 oSQL.ParamByName["DESCRICAO"] = PVMoeda.Descricao;
                 oSQL.ParamByName["SIMBOLO"] = PVMoeda.Simbolo;

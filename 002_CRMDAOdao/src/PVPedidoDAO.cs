@@ -859,12 +859,13 @@ namespace CRM.DAO.dao
                 oSQL.SQL = oSQL.SQL = @"SELECT 
 	                           1
                             FROM 
-                                PVPEDIDO 
+                                (SELECT SITUACAO
+                                   FROM PVPEDIDO 
+                                  WHERE IDSERVICOATENDIMENTO = @IDSERVICOATENDIMENTO
+                                  ORDER BY DATAHORACADASTRO DESC
+                                  LIMIT 1) ULTIMO
                             WHERE 
-                                IDSERVICOATENDIMENTO = @IDSERVICOATENDIMENTO
-                                AND SITUACAO <> @SITAUACAO
-                            ORDER BY DATAHORACADASTRO DESC
-                            LIMIT 1";
+                                ULTIMO.SITUACAO <> @SITAUACAO";
 
                 oSQL.ParamByName["IDSERVICOATENDIMENTO"] = IDServicoAtendimento;
                 oSQL.ParamByName["SITAUACAO"] = (int)PVPedidoSituacao.Cancelado;

@@ -63,7 +63,7 @@ namespace CRM.DAO.dao
         {
             if (IDsPVTabelaPrecoCondicao == null || IDsPVTabelaPrecoCondicao.Length == 0)
                 IDsPVTabelaPrecoCondicao = new long[] { 0 };
-            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance())
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(this.TransactionDB, true))
             {
                 // The IDs are long values joined as text, so { 3, 7 } gives "IN (3, 7)". Results
                 // from all given conditions are mixed and sorted newest first.

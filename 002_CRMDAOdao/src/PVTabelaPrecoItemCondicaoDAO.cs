@@ -212,7 +212,12 @@ namespace CRM.DAO.dao
 
             using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, true))
             {
-                PreparaSQLGetListByListPVTabelaPrecoItem(ListIDPVTabelaPrecoItem, oSQL);
+                oSQL.SQL = @"SELECT " + GetStringPersistableAttributes("I") + @"
+                                FROM PVTABELAPRECOITEMCONDICAO I
+                                JOIN PVTABELAPRECOITEM IT ON IT.IDPVTABELAPRECOITEM = I.IDPVTABELAPRECOITEM
+                                WHERE I.IDPVTABELAPRECOITEM IN (" + String.Join(",", ListIDPVTabelaPrecoItem) + ")" +
+                           (ListIDProduto != null && ListIDProduto.Length > 0 ? " AND IT.IDPRODUTO IN (" + String.Join(",", ListIDProduto) + ")" : "") +
+                           " ORDER BY I.DATAHORACADASTRO DESC";
                 return oSQL.Open<PVTabelaPrecoItemCondicao>();
             }
         }

@@ -729,7 +729,7 @@ namespace CRM.DAO.dao
                 {
                     whereIDPVCondicaoPagamento += @" AND PVTPIC.IDPVCONDICAOPAGAMENTO = @IDPVCONDICAOPAGAMENTO " +
                                                   @" AND EXISTS (SELECT 1 FROM PVTABELAPRECOCONDICAO SUB
-				                                WHERE SUB.IDPVTABELAPRECO = TAB.IDPVTABELAPRECO
+				                                WHERE SUB.IDPVTABELAPRECO = PVTP.IDPVTABELAPRECO
 				                                AND CURRENT_TIMESTAMP BETWEEN
 					                                DATETIME(SUB.DATAHORAINICIOVIGENCIA)
 					                                AND COALESCE(DATETIME(SUB.DATAHORAFIMVIGENCIA), CURRENT_TIMESTAMP)
@@ -746,21 +746,20 @@ namespace CRM.DAO.dao
                 }
                 oSQL.SQL = @"WITH PRODUTOSORDENADOS AS(
                                 SELECT PROD.*, 0 AS ORDENACAO_FILTRO,
-                                 " + QueryTipoPreco + @",
+                                 " + QueryTipoPreco + @"
                                  " + QueryPreco + @"
                                 FROM PRODUTO PROD
                                 INNER JOIN PVTABELAPRECOITEM PVTPI ON (PVTPI.IDPRODUTO = PROD.IDPRODUTO) AND
                                                                        CURRENT_TIMESTAMP BETWEEN DATETIME(PVTPI.DATAHORAINICIOVIGENCIA) AND
                                                                        COALESCE(DATETIME(PVTPI.DATAHORAFIMVIGENCIA), CURRENT_TIMESTAMP)
-                                INNER JOIN PVTABELAPRECO PVTP ON(PVTP.IDPVTABELAPRECO = PVTPI.IDPVTABELAPRECO AND PVTP.IDGRUPOEMPRESARIAL = 1 AND
+                                INNER JOIN PVTABELAPRECO PVTP ON(PVTP.IDPVTABELAPRECO = PVTPI.IDPVTABELAPRECO AND PVTP.IDGRUPOEMPRESARIAL = @IDGRUPOEMPRESARIAL AND
                                                                       CURRENT_TIMESTAMP BETWEEN DATETIME(PVTP.DATAHORAINICIOVIGENCIA) AND
                                                                       COALESCE(DATETIME(PVTP.DATAHORAFIMVIGENCIA), CURRENT_TIMESTAMP))
 			                                              
                                 LEFT JOIN PVTABELAPRECOITEMPROJECAO PVTPIP ON(PVTPIP.IDPVTABELAPRECOITEM = PVTPI.IDPVTABELAPRECOITEM)
                                 LEFT JOIN PVTABELAPRECOITEMCONDICAO PVTPIC ON(PVTPIC.IDPVTABELAPRECOITEM = PVTPI.IDPVTABELAPRECOITEM)
-                                PVTABELAPRECOUSUARIO
 
-                                WHERE PVTPIC.IDPVCONDICAOPAGAMENTO = @IDPVCONDICAOPAGAMENTO
+                                WHERE 1 = 1 " + whereIDPVCondicaoPagamento + @"
 
                                 ORDER BY ORDENACAO_FILTRO, DESCRICAO
                             )
@@ -770,13 +769,14 @@ namespace CRM.DAO.dao
                                 PROD.IDUNIDADEDEMEDIDAVENDA AS IDUNIDADEDEMEDIDAVENDA, PROD.REQUERSAFRA AS REQUERSAFRA, PROD.PESO AS PESO, PROD.QUANTIDADEAPRESENTACAO AS QUANTIDADEAPRESENTACAO,
                                 PROD.QUANTIDADEFRACAO AS QUANTIDADEFRACAO, PROD.IDPRODUTOSUPERIOR AS IDPRODUTOSUPERIOR, PROD.MAQUINARIO AS MAQUINARIO, PROD.IDMODALIDADEFRETE AS IDMODALIDADEFRETE,
                                 PROD.TIPOFRETE AS TIPOFRETE, PROD.VOLUMECUBICO AS VOLUMECUBICO, PROD.IDFILIALORIGEM AS IDFILIALORIGEM, PROD.EMBALAGEM AS EMBALAGEM, PROD.MATERIAPRIMA AS MATERIAPRIMA,
-                                PROD.IDNATUREZAFISICA AS IDNATUREZAFISICA, PROD.IDLINHAPRODUTO AS IDLINHAPRODUTO, PROD.NATUREZAFISICA AS NATUREZAFISICA, PROD.PRODUTOAGRICOLA AS PRODUTOAGRICOLA,    
+                                PROD.IDNATUREZAFISICA AS IDNATUREZAFISICA, PROD.IDLINHAPRODUTO AS IDLINHAPRODUTO, PROD.NATUREZAFISICA AS NATUREZAFISICA, PROD.PRODUTOAGRICOLA AS PRODUTOAGRICOLA
                             FROM
                                 PRODUTOSORDENADOS PROD
                             WHERE
                                 COALESCE(PROD.ATIVO, 1) = 1
-                                PROD.PRECO IS NOT NULL ORDER BY PROD.IDPRODUTO
+                                AND PROD.PRECO IS NOT NULL ORDER BY PROD.IDPRODUTO
                                 LIMIT 10 ";
+                oSQL.ParamByName["IDGRUPOEMPRESARIAL"] = Contexto.Instance.IDGrupoEmpresarial;
                 return await oSQL.OpenAsync<PVTabelaPrecoItem>();
             }
         }

@@ -181,7 +181,7 @@ namespace CRM.DAO.dao
                     FROM PVTABELAPRECO TABELA
                         INNER JOIN PVTABELAPRECOITEMHISTORICO HIST ON HIST.IDPVTABELAPRECO = TABELA.IDPVTABELAPRECO
                         INNER JOIN PRODUTO P ON P.IDPRODUTO = HIST.IDPRODUTO 
-                        INNER JOIN USUARIO U ON HIST.IDUSUARIO = U.IDUSUARIO 
+                        LEFT JOIN USUARIO U ON HIST.IDUSUARIO = U.IDUSUARIO 
                         INNER JOIN PVMOEDA MOEDA ON MOEDA.IDPVMOEDA = TABELA.IDPVMOEDA 
                             WHERE 1 = 1
                             "+

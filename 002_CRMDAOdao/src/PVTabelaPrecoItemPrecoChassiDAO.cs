@@ -82,8 +82,8 @@ namespace CRM.DAO.dao
             if (IDsPVTabelaPrecoItem == null || IDsPVTabelaPrecoItem.Length == 0)
                 IDsPVTabelaPrecoItem = new long[1];
 
-            // Opened without TransactionDB, unlike the single-item lookups above.
-            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance())
+            // Opened with TransactionDB, like the single-item lookups above.
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 PreparaSQLGetListByListIDPVTabelaPrecoItem(IDsPVTabelaPrecoItem, oSQL);
 
@@ -96,7 +96,7 @@ namespace CRM.DAO.dao
             if (IDsPVTabelaPrecoItem == null || IDsPVTabelaPrecoItem.Length == 0)
                 IDsPVTabelaPrecoItem = new long[1];
 
-            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance())
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 PreparaSQLGetListByListIDPVTabelaPrecoItem(IDsPVTabelaPrecoItem, oSQL);
 

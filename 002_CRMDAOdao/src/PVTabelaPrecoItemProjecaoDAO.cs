@@ -107,7 +107,7 @@ namespace CRM.DAO.dao
 				IDPVTabelaPrecoItem = new long[1];
 			}
 
-			using (var o = Contexto.Util.SQLQueryNewInstance(null))
+			using (var o = Contexto.Util.SQLQueryNewInstance(this.TransactionDB))
 			{
 				// The sync overload always filters by current validity. Use the async overload to
 				// turn that off.
@@ -130,7 +130,7 @@ namespace CRM.DAO.dao
 				IDPVTabelaPrecoItem = new long[1];
 			}
 
-			using (var oSQL = Contexto.Util.SQLQueryNewInstance(null))
+			using (var oSQL = Contexto.Util.SQLQueryNewInstance(this.TransactionDB))
 			{
 				PreparaSQLGetListByListIDPVTabelaPrecoItem(IDPVTabelaPrecoItem, oSQL, ValidarVigencia);
 

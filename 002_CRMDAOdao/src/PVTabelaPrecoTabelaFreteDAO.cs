@@ -31,7 +31,7 @@ namespace CRM.DAO.dao
             {
 				oSQL.SQL = @"SELECT " + this.GetStringPersistableAttributes("P") + @"
                                 FROM PVTABELAPRECOTABELAFRETE P 
-                               ORDER BY P.IDPVTABELAPRECOTABELAFRETEL";
+                               ORDER BY P.IDPVTABELAPRECOTABELAFRETE";
 
 				return oSQL.Open<PVTabelaPrecoTabelaFrete>();
 			}

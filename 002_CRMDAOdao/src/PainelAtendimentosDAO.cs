@@ -730,8 +730,10 @@ namespace CRM.DAO.dao
 			// it. A bill with no due date counts as 0 days overdue and matches only when
 			// NumeroDiasTitulosVencidos is 0.
 			oSQL.SQL = $@"WITH ULTIMAEXECUCAO AS (SELECT MAX(DATAHORA) DATAHORAULTIMAEXECUCAO FROM PAINELATENDIMENTOSEXECUCAOHISTORICO WHERE CONSULTAPARAEXECUCAO = {(int)Entidades.enums.ConfiguradorPainelAtendimentos_ConsultaParaExecucao.TitulosAPagarVencidos})
-                              SELECT DISTINCT LFI.DESCRICAO AS FILIAL, 
+                              SELECT DISTINCT FIL.IDFILIAL,
+                                              LFI.DESCRICAO AS FILIAL, 
                                               CURRENT_DATE AS DATAAGENDA, 
+                                              PAR.IDPARCEIRO,
                                               PAR.NOME AS PARCEIRO,
                                               TIT.NUMEROTITULO,
                                               TIT.VALOR AS VALORPENDENTE,

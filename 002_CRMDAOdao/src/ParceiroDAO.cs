@@ -133,7 +133,7 @@ namespace CRM.DAO.dao
             string Filtro = string.Empty;
             if(!string.IsNullOrEmpty(nome))
             {
-                Filtro = " AND P.NOME ILIKE @NOME ";
+                Filtro = " AND UPPER(P.NOME) LIKE UPPER(@NOME) ";
             }
             if (mostrarSomenteAtivos)
             {
@@ -285,6 +285,9 @@ namespace CRM.DAO.dao
         {
             using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
+                string filtroGrupo = string.IsNullOrEmpty(IDSGrupoEmpresarial)
+                    ? " AND P.IDGRUPOEMPRESARIAL = @IDGRUPOEMPRESARIAL "
+                    : " AND P.IDGRUPOEMPRESARIAL IN (" + string.Join(",", IDSGrupoEmpresarial.Split(',').Select(long.Parse)) + ") ";
                 // Each partner is joined only to its newest type link in force today, the one with
                 // the highest IDPARCEIROTIPOPARCEIRO. The WHERE then keeps a partner only when
                 // that newest link is the requested type; an older link of that type does not
@@ -320,6 +323,7 @@ namespace CRM.DAO.dao
 	                                         LEFT JOIN TIPOPARCEIRO TP ON TP.IDTIPOPARCEIRO = PTP.IDTIPOPARCEIRO 
 	                                                                  AND (TP.ATIVO = 1 OR TP.ATIVO IS NULL)
 	                                    WHERE PTP.IDTIPOPARCEIRO = @IDTIPOPARCEIRO
+                                        " + filtroGrupo + @"
                                         ORDER BY P.NOME";
                 if (string.IsNullOrEmpty(IDSGrupoEmpresarial))
                     oSQL.ParamByName["IDGRUPOEMPRESARIAL"] = Contexto.Instance.IDGrupoEmpresarial;
@@ -480,6 +484,8 @@ namespace CRM.DAO.dao
                     oSQL.ParamByName["IDCIDADE"] = IDCidade;
                 oSQL.ParamByName["IDUSUARIO"] = Contexto.Instance.IDUsuario;
                 oSQL.ParamByName["IDFILIAL"] = Contexto.Instance.IDFilial;
+                if (!string.IsNullOrEmpty(nome))
+                    oSQL.ParamByName["NOME"] = "%" + nome + "%";
                 resultado = oSQL.Open<Parceiro>();
             }
 
@@ -551,6 +557,8 @@ namespace CRM.DAO.dao
                     oSQL.ParamByName["IDCIDADE"] = IDCidade;
                 oSQL.ParamByName["IDUSUARIO"] = Contexto.Instance.IDUsuario;
                 oSQL.ParamByName["IDFILIAL"] = Contexto.Instance.IDFilial;
+                if (!string.IsNullOrEmpty(nome))
+                    oSQL.ParamByName["NOME"] = "%" + nome + "%";
                 resultado = await oSQL.OpenAsync<Parceiro>();
             }
 
@@ -1394,7 +1402,7 @@ namespace CRM.DAO.dao
         {
             using (var oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
-                oSQL.SQL = " SELECT " + GetStringPersistableAttributes("A") + " FROM A.PARCEIROASSOCIADO WHERE A.IDPARCEIRO = @IDPARCEIRO";
+                oSQL.SQL = " SELECT " + GetStringPersistableAttributes(typeof(Parceiroassociado), "A") + " FROM PARCEIROASSOCIADO A WHERE A.IDPARCEIRO = @IDPARCEIRO";
                 oSQL.ParamByName["IDPARCEIRO"] = IDParceiro;
                 return oSQL.OpenFirstOrDefault<Parceiroassociado>();
             }

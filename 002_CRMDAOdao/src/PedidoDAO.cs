@@ -80,10 +80,10 @@ namespace CRM.DAO.dao
                                AND PED.EXPEDIDO IS NULL 
                                AND PED.APROVADO != 1
                                AND COALESCE(PED.CANCELADO, 0) = 0 
-                               AND (SELECT 1 
+                               AND EXISTS (SELECT 1 
                                       FROM PEDIDOAPROVACAO PA
                                      INNER JOIN PEDIDO P ON P.IDPEDIDO = PA.IDPEDIDO
-                                     WHERE P.IDPEDIDO = PED.IDPEDIDO) = 1
+                                     WHERE P.IDPEDIDO = PED.IDPEDIDO)
                              ";
                         break;
                     case DCStatusPedido.EM_ABERTO:

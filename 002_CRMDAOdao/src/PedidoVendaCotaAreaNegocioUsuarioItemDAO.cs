@@ -172,8 +172,8 @@ namespace CRM.DAO.dao
             using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, true))
             {
                 // Returns items of the same user and business area that belong to a quota other
-                // than IDPedidoVendaCota. That quota must be in force today, and the new period's
-                // start or end must fall inside the item's period. A null end date on the quota or
+                // than IDPedidoVendaCota. That quota must be in force today, and the new period must
+                // overlap the item's period. A null end date on the quota or
                 // the item counts as today, and BETWEEN includes both ends. Example: an item for
                 // days 10 to 20 is returned for a new period of days 15 to 30, because day 15 lies
                 // within it.
@@ -187,7 +187,8 @@ namespace CRM.DAO.dao
                             WHERE
                                 (CURRENT_DATE BETWEEN C.DATAINICIOVIGENCIA AND COALESCE(C.DATAFIMVIGENCIA, CURRENT_DATE))
                                 AND ((@DATAINICIOVIGENCIA BETWEEN CAUI.DATAINICIOVIGENCIA AND COALESCE(CAUI.DATAFIMVIGENCIA, CURRENT_DATE))
-                                    OR (@DATAFIMVIGENCIA BETWEEN CAUI.DATAINICIOVIGENCIA AND COALESCE(CAUI.DATAFIMVIGENCIA, CURRENT_DATE)))
+                                    OR (@DATAFIMVIGENCIA BETWEEN CAUI.DATAINICIOVIGENCIA AND COALESCE(CAUI.DATAFIMVIGENCIA, CURRENT_DATE))
+                                    OR (CAUI.DATAINICIOVIGENCIA BETWEEN @DATAINICIOVIGENCIA AND @DATAFIMVIGENCIA))
                                 {mWhereProduto}
                                 AND CA.IDAREADENEGOCIO = @IDAREADENEGOCIO
                                 AND C.IDPEDIDOVENDACOTA <> @IDPEDIDOVENDACOTA 

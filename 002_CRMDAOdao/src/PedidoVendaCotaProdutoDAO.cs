@@ -184,7 +184,7 @@ namespace CRM.DAO.dao
             {
                 // Only this fixed fragment is spliced into the SQL; the value itself goes in as a
                 // parameter.
-                sqlTabPreco = "CT.IDTABELADEPRECO = @IDTABELADEPRECO";
+                sqlTabPreco = "(CT.IDTABELADEPRECO = @IDTABELADEPRECO OR CT.IDTABELADEPRECO IS NULL)";
             }
 
             // The INNER JOIN on PEDIDOVENDACOTAFILIAL requires the quota to be linked to IDFILIAL.
@@ -220,7 +220,7 @@ namespace CRM.DAO.dao
 
             if (IDTabelaDePreco != null)
             {
-                sqlTabPreco = "CT.IDTABELADEPRECO = @IDTABELADEPRECO";
+                sqlTabPreco = "(CT.IDTABELADEPRECO = @IDTABELADEPRECO OR CT.IDTABELADEPRECO IS NULL)";
             }
 
             // The LEFT JOIN on PEDIDOVENDACOTAFILIAL together with CF.IDFILIAL is null keeps only

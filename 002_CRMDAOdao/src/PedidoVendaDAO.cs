@@ -119,14 +119,15 @@ namespace CRM.DAO.dao
         }
 
         /// <summary>
-        /// For a new order only the ID is assigned here, with an empty column name passed to the
-        /// controller. DataCadastro keeps whatever the caller set.
+        /// A new order gets the next ID from the sequence controller, keyed on table and column,
+        /// and DataCadastro from the context clock, as in the sync save.
         /// </summary>
         public async Task SalvarAsync(PedidoVenda PedidoVenda)
         {
             if (!await base.GetGenericExistsAsync(PedidoVenda))
             {
-                PedidoVenda.IDPedidoVenda = this.Controller.GetNextID(nameof(PedidoVenda).ToUpper(), "", null, this.TransactionDB);
+                PedidoVenda.IDPedidoVenda = this.Controller.GetNextID(nameof(PedidoVenda).ToUpper(), nameof(PedidoVenda.IDPedidoVenda).ToUpper(), null, this.TransactionDB);
+                PedidoVenda.DataCadastro = Contexto.Instance.DataHoraAtual;
             }
             await base.SaveChangesAsync(PedidoVenda);
         }

@@ -87,7 +87,7 @@ namespace CRM.DAO.dao
                 {
                     // This is appended after the WHERE clause, so it must start with AND and the
                     // text before it must end in a space.
-                    oSQL.SQL += "AND CURRENT_DATE BETWEEN PFUW.DATAINICIOVIGENCIA AND COALESCE(DATETIME(PFUW.DATAFIMVIGENCIA), CURRENT_TIMESTAMP)";
+                    oSQL.SQL += "AND CURRENT_DATE BETWEEN PFUW.DATAINICIOVIGENCIA AND COALESCE(PFUW.DATAFIMVIGENCIA, CURRENT_TIMESTAMP)";
                 }
 
                 oSQL.ParamByName["IDUSUARIO"] = IDUSUARIO;

@@ -172,8 +172,8 @@ namespace CRM.DAO.dao
         /// <summary>
         /// True when the user has any mobile profile linked to the activity flow through
         /// FLUXODEATIVIDADEPERFILACESSOMOVEL. The assignment's branch must also appear in
-        /// FLUXODEATIVIDADEFILIAL. Validity dates are not checked. Only the row count is used, not
-        /// the selected columns.
+        /// FLUXODEATIVIDADEFILIAL for that flow. Validity dates are not checked. Only the row
+        /// count is used, not the selected columns.
         /// </summary>
         public bool VerificaSePerfilMovelDoUsuarioEstaAtreladoAoFluxoDeAtividade(long IDUsuario, long IDFluxoDeAtividade)
         {
@@ -185,7 +185,7 @@ namespace CRM.DAO.dao
                         INNER JOIN FLUXODEATIVIDADEPERFILACESSOMOVEL FAPAM ON FAPAM.IDPERFILACESSOWEB = PAW.IDPERFILACESSOWEB
                         INNER JOIN FLUXODEATIVIDADE FA ON FA.IDFLUXODEATIVIDADE = FAPAM.IDFLUXODEATIVIDADE
                         INNER JOIN FILIAL F ON F.IDFILIAL = PUFW.IDFILIAL
-                        INNER JOIN FLUXODEATIVIDADEFILIAL FAF ON FAF.IDFILIAL = PUFW.IDFILIAL
+                        INNER JOIN FLUXODEATIVIDADEFILIAL FAF ON FAF.IDFILIAL = PUFW.IDFILIAL AND FAF.IDFLUXODEATIVIDADE = FA.IDFLUXODEATIVIDADE
                         INNER JOIN LOCAL L ON L.IDLOCAL = F.IDLOCAL
                         INNER JOIN USUARIO U ON U.IDUSUARIO = PUFW.IDUSUARIO
                     WHERE PAW.AMBIENTE = 'M' AND U.IDUSUARIO = {IDUsuario} AND FA.IDFLUXODEATIVIDADE = {IDFluxoDeAtividade}";

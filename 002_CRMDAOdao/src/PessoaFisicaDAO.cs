@@ -106,10 +106,13 @@ namespace CRM.DAO.dao
         /// <summary>
         /// Unlike the single-person queries, this reads only PESSOAFISICA columns with no joined
         /// descriptions, so lookup text fields stay empty. The ids go into the IN list as text; an
-        /// empty list produces "IN()".
+        /// empty list returns an empty result without querying.
         /// </summary>
         public List<PessoaFisica> GetListPessoaFisicaByListIDParceiro(List<long> ListIDPessoaFisica)
         {
+            if (ListIDPessoaFisica.Count == 0)
+                return new List<PessoaFisica>();
+
             using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 oSQL.SQL = "SELECT " + GetStringPersistableAttributes() + @"

@@ -28,12 +28,16 @@ namespace CRM.DAO.dao
                             FROM PLANODEINSUMO
                            WHERE 1 = 1 ";
 
-            // The property link and the season filter only as a pair. Both parameters are bound
+            // The property link and the season each filter when given. Both parameters are bound
             // here and nowhere else.
-            if (idvinculoimobiliario.HasValue && iDSafra.HasValue)
+            if (idvinculoimobiliario.HasValue)
             {
-                oSQL.SQL += " AND IDVINCULOIMOBILIARIO = @IDVINCULOIMOBILIARIO AND IDSAFRA = @IDSAFRA";
+                oSQL.SQL += " AND IDVINCULOIMOBILIARIO = @IDVINCULOIMOBILIARIO";
                 oSQL.ParamByName["IDVINCULOIMOBILIARIO"] = idvinculoimobiliario;
+            }
+            if (iDSafra.HasValue)
+            {
+                oSQL.SQL += " AND IDSAFRA = @IDSAFRA";
                 oSQL.ParamByName["IDSAFRA"] = iDSafra;
             }
         }

@@ -418,10 +418,13 @@ namespace CRM.DAO.dao
             {
                 oSQL.SQL = $@"
 
+                    {new ParceiroDAO().GetSQLCarteiraParceirosPorUsuarios(profissionais, "")}
                     SELECT STAND.IDSTAND, STAND.DESCRICAO AS STAND, SAFRA.IDSAFRA, SAFRA.DESCRICAO AS SAFRADESCRICAO, SUM(PC.AREA) AS AREA
                         FROM STAND
                                 LEFT JOIN PLANTIOCOLHEITACOMPLEMENTO PCC ON PCC.IDSTAND = STAND.IDSTAND  
                                 LEFT JOIN PLANTIOCOLHEITA PC ON PCC.IDPLANTIOCOLHEITA = PC.IDPLANTIOCOLHEITA 
+                                INNER JOIN ATENDIMENTO ON ATENDIMENTO.IDATENDIMENTO = PC.IDATENDIMENTO
+                                INNER JOIN PARCEIROS ON ATENDIMENTO.IDPARCEIRO = PARCEIROS.IDPARCEIRO
                                 LEFT JOIN SAFRA ON SAFRA.IDSAFRA = PC.IDSAFRA
                                 WHERE PC.TIPO = 0
                                     AND SAFRA.IDSAFRA IN ({IDSafra})

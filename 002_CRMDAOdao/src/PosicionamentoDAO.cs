@@ -56,7 +56,7 @@ namespace CRM.DAO.dao
                 oSQL.SQL = @"SELECT 
 	                            " + GetStringPersistableAttributes() + @"
                             FROM POSICIONAMENTO
-                            WHERE 1 = 1";
+                            WHERE 1 = 1" + (apenasAtivos ? " AND ATIVO = 1" : "");
                 return oSQL.Open<Posicionamento>();
             }
         }

@@ -29,9 +29,10 @@ namespace CRM.DAO.dao {
 
         /// <summary>
         /// The ids are joined straight into the IN clause, so a list of 1, 2 and 3 yields
-        /// "IN(1,2,3)"; an empty list yields "IN()".
+        /// "IN(1,2,3)"; an empty list returns an empty result without querying.
         /// </summary>
         public List<Problematica> GetListByListIDProblematica(List<long> ListIDProblematica) {
+            if (ListIDProblematica.Count == 0) return new List<Problematica>();
             using ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB);
             oSQL.SQL = $@"SELECT {GetStringPersistableAttributes()}
                             FROM PROBLEMATICA

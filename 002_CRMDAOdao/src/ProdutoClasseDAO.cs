@@ -28,6 +28,8 @@ namespace CRM.DAO.dao
         }
         public List<ProdutoClasse> GetListByListIDProduto(List<long> ListIDProduto)
         {
+            if (ListIDProduto.Count == 0) return new List<ProdutoClasse>();
+
             using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(this.TransactionDB, true))
             {
                 PreparaSQLGetListByListIDProduto(ListIDProduto, oSQL);
@@ -242,6 +244,8 @@ namespace CRM.DAO.dao
 
         public List<long> GetIDProdutoByListaIDClasseDeProduto(List<long> IDsClasseDeProduto)
         {
+            if (IDsClasseDeProduto.Count == 0) return new List<long>();
+
             using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(this.TransactionDB, true))
             {
                 oSQL.SQL = @"SELECT IDPRODUTO FROM PRODUTOCLASSE WHERE IDCLASSEDEPRODUTO IN (" + string.Join(", ", IDsClasseDeProduto) + ")";

@@ -59,6 +59,9 @@ namespace CRM.DAO.dao
         }
         private void PreparaSQLGetListByListIDProduto(List<long> ListIDProduto, ISQLQuery oSQL)
         {
+            if (ListIDProduto == null || ListIDProduto.Count == 0)
+                ListIDProduto = new List<long> { 0 };
+
             oSQL.SQL = $@"  SELECT
                                     {base.GetStringPersistableAttributes("PC")}
                                 FROM 

@@ -168,7 +168,7 @@ namespace CRM.DAO.dao
             oSQL.SQL = $@"SELECT {GetStringPersistableAttributes("P")} 
                                 FROM PRODUTO P 
                                WHERE COALESCE(P.ATIVO, 1) = 1
-                                 AND P.IDPRODUTO IN ({string.Join(", ", ListaIDProduto)})";
+                                 AND P.IDPRODUTO IN ({(ListaIDProduto.Any() ? string.Join(", ", ListaIDProduto) : "NULL")})";
         }
 
         public List<Produto> GetListByListaIDProdutoInativos(IEnumerable<long> ListaIDProduto)
@@ -180,7 +180,7 @@ namespace CRM.DAO.dao
                 SQL.SQL = $@"SELECT {GetStringPersistableAttributes("P")} 
                                 FROM PRODUTO P 
                                WHERE COALESCE(P.ATIVO, 1) = 0 
-                                 AND P.IDPRODUTO IN ({string.Join(", ", ListaIDProduto)})";
+                                 AND P.IDPRODUTO IN ({(ListaIDProduto.Any() ? string.Join(", ", ListaIDProduto) : "NULL")})";
 
                 return SQL.Open<Produto>();
             }
@@ -331,7 +331,7 @@ namespace CRM.DAO.dao
                                     AND UMV.SIGLA <> 'N/A'
                                 LEFT JOIN PRECOPRODUTO PP ON PP.IDPRODUTO = PRO.IDPRODUTO 
                                     AND CURRENT_DATE BETWEEN PP.DATAINICIAL AND COALESCE(PP.DATAFINAL, CURRENT_DATE)
-                                    GROUP BY 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12
+                                    GROUP BY 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12, 13
                                 ORDER BY PRO.DESCRICAO";
             oSQL.ParamByName["IDUSUARIO"] = IDUsuario;
         }

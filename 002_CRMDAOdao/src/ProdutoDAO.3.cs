@@ -171,7 +171,7 @@ namespace CRM.DAO.dao
             }
             else if (containerBuscaProdutoParametro.DataVencimento != null)
             {
-                if (containerBuscaProdutoParametro.BuscaProdutoSemPreco == false)
+                if (containerBuscaProdutoParametro.BuscaProdutoSemPreco == false && containerBuscaProdutoParametro.DataBaseAux != null)
                 {
                     chaveBuscaCondicao = " AND ((PVTPIP.IDPVTABELAPRECOITEMPROJECAO IS NOT NULL AND((DATE(@DATABASEAUX) <= DATE(PVTPIP.VENCIMENTODATALIMITE) ))) OR @PERMITEVENCIMENTOSUPERIORTABELA) ";
 
@@ -190,14 +190,14 @@ namespace CRM.DAO.dao
                 cmdBuscaFilial = " AND (EXISTS(SELECT 1 " +
                                               "FROM PVTABELAPRECOFILIAL TPF\r\n" +
 	                                          "WHERE TPF.IDPVTABELAPRECO = PVTP.IDPVTABELAPRECO\r\n" +
-	                                            "AND TPF.IDFILIAL = @IDFILIAL\r\n" +
+	                                            "AND TPF.IDFILIAL = @IDFILIALCADASTRO\r\n" +
 	                                            "AND CURRENT_TIMESTAMP BETWEEN DATETIME(TPF.DATAHORAINICIOVIGENCIA) AND COALESCE(TPF.DATAHORAFIMVIGENCIA, CURRENT_TIMESTAMP))\r\n" +
 
 						                        "OR NOT EXISTS(SELECT 1 " +
                                                         "FROM PVTABELAPRECOFILIAL TPF\r\n" +
 						                               "WHERE TPF.IDPVTABELAPRECO = PVTP.IDPVTABELAPRECO\r\n" +
 						                                 "AND CURRENT_TIMESTAMP BETWEEN DATETIME(TPF.DATAHORAINICIOVIGENCIA) AND COALESCE(TPF.DATAHORAFIMVIGENCIA, CURRENT_TIMESTAMP)))";
-                oSQL.ParamByName["IDFILIAL"] = containerBuscaProdutoParametro.IDFilialCadastro;
+                oSQL.ParamByName["IDFILIALCADASTRO"] = containerBuscaProdutoParametro.IDFilialCadastro;
             };
 
             string cmdDestinoMercadoria = string.Empty;
@@ -396,8 +396,8 @@ namespace CRM.DAO.dao
                 oSQL.SQL += string.Format(" LIMIT {0}", LimitResultados);
             }
 
-            // Set on every call because the PVTP join always references these. IDFILIAL overwrites
-            // any value set by the branch filter above.
+            // Set on every call because the PVTP join always references these. IDFILIAL is
+            // separate from the IDFILIALCADASTRO value set by the branch filter above.
             oSQL.ParamByName["IDGRUPOEMPRESARIAL"] = Contexto.Instance.IDGrupoEmpresarial;
             oSQL.ParamByName["IDUSUARIO"] = containerBuscaProdutoParametro.IDUsuario;
             oSQL.ParamByName["IDFILIAL"] = containerBuscaProdutoParametro.IDFilial;
@@ -435,7 +435,7 @@ namespace CRM.DAO.dao
                                 WHERE 1 = 1  {whereChaveBusca}
                                 {whereListaJaInseridos}
                                 AND PROD.IDGRUPOEMPRESARIAL = {IdGrupoEmpresarial}
-                                AND PROD.IDPRODUTOSUPERIOR IN (SELECT IDPRODUTOSUPERIOR FROM PRODUTO WHERE IDPRODUTOSUPERIOR IS NOT NULL)
+                                AND PROD.IDPRODUTO IN (SELECT IDPRODUTOSUPERIOR FROM PRODUTO WHERE IDPRODUTOSUPERIOR IS NOT NULL)
 	                            ORDER BY  DESCRICAO
                             )
                             SELECT

@@ -179,9 +179,9 @@ namespace CRM.DAO.dao
 				// A table qualifies when it is linked to this branch and the link is in force, or
 				// when it has no branch link in force at all. A table with no branch restriction
 				// stays visible.
-				oWHeIDFilial = " AND (EXISTS(SELECT 1 FROM PVTABELAPRECOFILIAL TPF\r\n	                                WHERE TPF.IDPVTABELAPRECO = PVTP.IDPVTABELAPRECO\r\n	                                    AND TPF.IDFILIAL = @IDFILIAL\r\n	                                AND CURRENT_TIMESTAMP BETWEEN TPF.DATAHORAINICIOVIGENCIA AND COALESCE(TPF.DATAHORAFIMVIGENCIA, CURRENT_TIMESTAMP))\r\n\r\n                                    OR NOT EXISTS(SELECT 1 FROM PVTABELAPRECOFILIAL TPF\r\n                                        WHERE TPF.IDPVTABELAPRECO = PVTP.IDPVTABELAPRECO\r\n                                           AND CURRENT_TIMESTAMP BETWEEN TPF.DATAHORAINICIOVIGENCIA AND COALESCE(TPF.DATAHORAFIMVIGENCIA, CURRENT_TIMESTAMP)))";
+				oWHeIDFilial = " AND (EXISTS(SELECT 1 FROM PVTABELAPRECOFILIAL TPF\r\n	                                WHERE TPF.IDPVTABELAPRECO = PVTP.IDPVTABELAPRECO\r\n	                                    AND TPF.IDFILIAL = @IDFILIALCADASTRO\r\n	                                AND CURRENT_TIMESTAMP BETWEEN TPF.DATAHORAINICIOVIGENCIA AND COALESCE(TPF.DATAHORAFIMVIGENCIA, CURRENT_TIMESTAMP))\r\n\r\n                                    OR NOT EXISTS(SELECT 1 FROM PVTABELAPRECOFILIAL TPF\r\n                                        WHERE TPF.IDPVTABELAPRECO = PVTP.IDPVTABELAPRECO\r\n                                           AND CURRENT_TIMESTAMP BETWEEN TPF.DATAHORAINICIOVIGENCIA AND COALESCE(TPF.DATAHORAFIMVIGENCIA, CURRENT_TIMESTAMP)))";
 
-				oSQL.ParamByName["IDFILIAL"] = containerBuscaProdutoParametro.IDFilialCadastro;
+				oSQL.ParamByName["IDFILIALCADASTRO"] = containerBuscaProdutoParametro.IDFilialCadastro;
 			}
 
 			string owhereIDUFDestino = string.Empty;
@@ -420,8 +420,8 @@ namespace CRM.DAO.dao
                                             COALESCE(PRO.QUANTIDADEFRACAO, 1) AS QUANTIDADEFRACAO,
                                             PRO.QUANTIDADEAPRESENTACAO AS QUANTIDADEAPRESENTACAO,
                                             CDP.IDCLASSEDEPRODUTO AS IDCLASSEDEPRODUTO,
-                                            MAX(PP.VALOR) AS VALOR, 
-                                            MAX(PP.VALOREMDOLAR) AS VALOREMDOLAR,
+                                            " + (isJoinPrecoProduto ? "MAX(PP.VALOR)" : "NULL") + @" AS VALOR, 
+                                            " + (isJoinPrecoProduto ? "MAX(PP.VALOREMDOLAR)" : "NULL") + @" AS VALOREMDOLAR,
                                             COALESCE(PRO.INDUSTRIALIZADO, 0) = 1 AS INDUSTRIALIZADO
                               FROM PRODUTO PRO
                              INNER JOIN PRODUTOCLASSE PC ON PC.IDPRODUTO = PRO.IDPRODUTO

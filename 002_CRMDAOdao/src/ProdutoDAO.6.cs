@@ -146,11 +146,13 @@ namespace CRM.DAO.dao
 
             // Each non-blank, comma-separated piece is trimmed and parsed as a long, so any
             // non-numeric piece throws FormatException. For example " 3, ,7" yields "3,7". Only
-            // these parsed numbers reach the SQL text.
+            // these parsed numbers, or -1 when there are none, reach the SQL text.
             string listaIDsClasseDeProduto = string.Join(",", (IDClasseDeProduto ?? string.Empty)
                 .Split(',')
                 .Where(x => !string.IsNullOrWhiteSpace(x))
                 .Select(x => long.Parse(x.Trim())));
+            if (listaIDsClasseDeProduto.Length == 0)
+                listaIDsClasseDeProduto = "-1";
 
             using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
@@ -164,7 +166,7 @@ namespace CRM.DAO.dao
                 // The parameter is bound only when the ILIKE filter was appended, so an empty
                 // ilike returns every product of the listed classes.
                 if (!string.IsNullOrEmpty(ilike))
-                    oSQL.ParamByName["ILIKE"] = "%" + ilike + "%";
+                    oSQL.ParamByName["ILIKE"] = "%" + ilike.ToUpper() + "%";
 
                 return oSQL.Open<CRM.Entidades.entidades.Produto>();
             }

@@ -45,7 +45,7 @@ namespace CRM.DAO.dao
                                 P.DESCRICAO AS MONITOR
                                 FROM MAQUINASUPORTAMONITOR MSP
                                 JOIN PRODUTO P ON P.IDPRODUTO = MSP.IDPRODUTOMONITOR
-                              WHERE MSP.IDProdutoSuportaMonitor = {0} ", IDProdutoSuportaMonitor);
+                              WHERE 1 = 1 ", IDProdutoSuportaMonitor);
 
             if (IDProdutoSuportaMonitor.HasValue)
             {
@@ -71,7 +71,7 @@ namespace CRM.DAO.dao
 
             if (IDProduto.HasValue)
             {
-                oSQL.SQL += " AND IDPRODUTO = @IDPRODUTO";
+                oSQL.SQL += " AND PSM.IDPRODUTO = @IDPRODUTO";
                 oSQL.ParamByName["IDPRODUTO"] = IDProduto;
             }
         }

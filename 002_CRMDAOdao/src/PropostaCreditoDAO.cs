@@ -394,7 +394,7 @@ namespace CRM.DAO.dao { public class PropostaCreditoDAO : AbstractDAO<PropostaCr
                 }
                 if (Status != null && Status != "" )
                 {
-                    Status = " AND P.STATUS = @STATUS";
+                    Status = " AND P.SITUACAO = @STATUS";
                 }
                 sql.SQL = string.Format(@"SELECT DISTINCT P.IDPROPOSTACREDITO,
                                      P.CODIGO,

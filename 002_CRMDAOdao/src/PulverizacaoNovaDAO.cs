@@ -52,7 +52,7 @@ namespace CRM.DAO.dao
                             INNER JOIN ATENDIMENTO A ON
 	                            A.IDATENDIMENTO = PVC.IDATENDIMENTO
                             LEFT JOIN TIPODEATENDIMENTO T2 ON
-	                            T2.IDTIPODEATENDIMENTO = A.IDATENDIMENTO
+	                            T2.IDTIPODEATENDIMENTO = A.IDTIPODEATENDIMENTO
                             INNER JOIN USUARIOSHIERARQUIA UH ON
                                 UH.IDUSUARIO = A.IDUSUARIO
                             INNER JOIN USUARIO U ON
@@ -69,12 +69,13 @@ namespace CRM.DAO.dao
                                 V.IDPRODUTO = PROD.IDPRODUTO                            
                             INNER JOIN PARCEIRO PAR ON 
                                 PAR.IDPARCEIRO = A.IDPARCEIRO
-                            WHERE A.DATAINICIO = @DATAINICIO 
+                            WHERE A.DATAINICIO >= @DATAINICIO AND A.DATAINICIO < @DATAFIMDIA 
                             ORDER BY A.DATAINICIO DESC";
 
-                // .Date sets the time to midnight. A.DATAINICIO is compared by equality, so only
-                // start values stored at exactly that moment match.
+                // .Date sets the time to midnight. A.DATAINICIO is matched from that moment up to
+                // the next midnight.
                 oSQL.ParamByName["DATAINICIO"] = Contexto.Instance.DataHoraAtual.Date;
+                oSQL.ParamByName["DATAFIMDIA"] = Contexto.Instance.DataHoraAtual.Date.AddDays(1);
                 oSQL.ParamByName["IDUSUARIO"] = Contexto.Instance.IDUsuario;
                 return oSQL.Open<PulverizacaoNova>();
             }
@@ -153,7 +154,7 @@ namespace CRM.DAO.dao
                             INNER JOIN ATENDIMENTO A ON
 	                            A.IDATENDIMENTO = PVC.IDATENDIMENTO
                             LEFT JOIN TIPODEATENDIMENTO T2 ON
-	                            T2.IDTIPODEATENDIMENTO = A.IDATENDIMENTO
+	                            T2.IDTIPODEATENDIMENTO = A.IDTIPODEATENDIMENTO
                             INNER JOIN USUARIOSHIERARQUIA UH ON
                                 UH.IDUSUARIO = A.IDUSUARIO
                             INNER JOIN USUARIO U ON

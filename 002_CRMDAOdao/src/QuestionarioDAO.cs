@@ -251,7 +251,7 @@ namespace CRM.DAO.dao {
               oSQL.ParamByName["IDPARCEIRO"] = IDParceiro;
               // One value serves every validity check in the query. Visits are matched on the date
               // part of their start.
-              oSQL.ParamByName["DATA"] = Contexto.Instance.DataHoraAtual;
+              oSQL.ParamByName["DATA"] = Contexto.Instance.DataHoraAtual.Date;
               return await oSQL.OpenAsync<Questionario>();
             }
         }

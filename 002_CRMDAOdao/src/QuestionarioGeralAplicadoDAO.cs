@@ -164,8 +164,7 @@ namespace CRM.DAO.dao
             }
 
             if (Filtro.IDProduto != null)
-                SQL += @" OR CD.IDUSUARIORESPONSAVEL IN (" + String.Join(",", Filtro.IDsUsuariosHierarquia) + @") 
-                           AND (@PRODUTO = -1 OR @PRODUTO = CDP.IDPRODUTO)";
+                SQL += @" AND (@PRODUTO = -1 OR @PRODUTO = CDP.IDPRODUTO)";
 
             return SQL;
         }

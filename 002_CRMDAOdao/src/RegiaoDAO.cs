@@ -136,7 +136,7 @@ namespace CRM.DAO.dao
                                     WHERE CURRENT_DATE BETWEEN R.DATAINICIOVIGENCIA AND COALESCE(R.DATAFIMVIGENCIA, CURRENT_DATE)
                                     AND CURRENT_DATE BETWEEN RL.DATAINICIOVIGENCIA AND COALESCE(RL.DATAFIMVIGENCIA, CURRENT_DATE)
                                     AND L.ATIVO=1
-                                    AND L.IDPARCEIRO={1}))
+                                    AND (L.IDPARCEIRO={1} OR {1} = -1)))
                                 SELECT 
                                 DISTINCT SR.IDREGIAO,
                                 SR.NOME,

@@ -58,8 +58,10 @@ namespace CRM.DAO.dao
         {
             using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
-                // The ids are joined into the text; an empty list yields "IN()", which has no
-                // fallback here, unlike the array overloads in RegistranteDAO.
+                // The ids are joined into the text; an empty list returns an empty result
+                // before any query is built.
+                if (ListIDRegistrante.Count == 0)
+                    return new List<RegistranteAreaAtuacao>();
                 oSQL.SQL = @"SELECT " + GetStringPersistableAttributes("RA") + @" 
                                 FROM REGISTRANTEAREAATUACAO RA 
                                 WHERE RA.IDREGISTRANTE IN(" + String.Join(",", ListIDRegistrante) + ")";

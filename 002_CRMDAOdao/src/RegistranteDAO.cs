@@ -356,13 +356,13 @@ namespace CRM.DAO.dao
         }
 
         /// <summary>
-        /// This overload compares the values to R.IDREGISTRANTE and has no guard for an empty list.
+        /// This overload compares the values to R.IDREGISTRANTE; an empty list becomes {0} so the IN list is valid.
         /// </summary>
         private void PreparaSQLGetListByListIDRegistrante(List<long> ListIDRegistrante, ISQLQuery oSQL)
         {
             oSQL.SQL = @"SELECT DISTINCT " + GetStringPersistableAttributes("R") + @" 
                          FROM REGISTRANTE R
-                         WHERE R.IDREGISTRANTE IN (" + String.Join(",", ListIDRegistrante) + ") ";
+                         WHERE R.IDREGISTRANTE IN (" + (ListIDRegistrante.Count == 0 ? "0" : String.Join(",", ListIDRegistrante)) + ") ";
         }
     }
 }

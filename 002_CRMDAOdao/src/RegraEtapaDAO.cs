@@ -121,7 +121,7 @@ namespace CRM.DAO.dao
                 // unfilled by this query.
                 SQL.SQL = @"SELECT RE.ORDEM
                                FROM REGRAETAPA RE
-                               WHERE DATAINICIOVIGENCIA > CURRENT_DATE  OR DATAFIMVIGENCIA < CURRENT_DATE
+                               WHERE CURRENT_DATE BETWEEN DATE(RE.DATAINICIOVIGENCIA) AND DATE(COALESCE(RE.DATAFIMVIGENCIA, CURRENT_DATE))
                               ORDER BY RE.ORDEM";
 
 

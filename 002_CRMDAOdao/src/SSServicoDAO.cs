@@ -44,13 +44,13 @@ namespace CRM.DAO.dao
 
         /// <summary>
         /// With the default IDSSSolicitacao of -1, the query filters on IDSSSOLICITACAO = -1. Alias
-        /// is passed only to the column list.
+        /// prefixes the column list and names the table in the FROM clause.
         /// </summary>
         public List<SSServico> GetByList(long IDSSSolicitacao=-1L, string Alias = null)
         {
             using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, true))
             {
-                oSQL.SQL = String.Format("SELECT {0} FROM SSSERVICO WHERE IDSSSOLICITACAO = {1}",this.GetStringPersistableAttributes(Alias), IDSSSolicitacao);
+                oSQL.SQL = String.Format("SELECT {0} FROM SSSERVICO {2} WHERE IDSSSOLICITACAO = {1}",this.GetStringPersistableAttributes(Alias), IDSSSolicitacao, Alias ?? "");
                 return oSQL.Open<SSServico>(); 
             }
         }
@@ -59,7 +59,7 @@ namespace CRM.DAO.dao
         {
             using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, true))
             {
-                oSQL.SQL = String.Format("SELECT {0} FROM SSSERVICO WHERE IDSSSOLICITACAO = {1}", this.GetStringPersistableAttributes(Alias), IDSSSolicitacao);
+                oSQL.SQL = String.Format("SELECT {0} FROM SSSERVICO {2} WHERE IDSSSOLICITACAO = {1}", this.GetStringPersistableAttributes(Alias), IDSSSolicitacao, Alias ?? "");
                 return await oSQL.OpenAsync<SSServico>();
             }
         }

@@ -62,7 +62,7 @@ namespace CRM.DAO.dao
                                 A.DATAHORAINICIO AS AGENDADATAHORAINICIO,
                                 A.DATAHORAFIM AS AGENDADATAHORAFIM,
                                 (CASE 
-				  				WHEN COUNT(TS.IDSSSERVICO) = COUNT(TSF.IDSSSERVICO) AND A.DATAHORAFIM < CURRENT_TIMESTAMP THEN 2
+				  				WHEN COUNT(DISTINCT TS.IDSSSERVICO) = COUNT(DISTINCT TSF.IDSSSERVICO) AND A.DATAHORAFIM < CURRENT_TIMESTAMP THEN 2
 	                            WHEN A.DATAHORAINICIO < CURRENT_TIMESTAMP AND A.DATAHORAFIM > CURRENT_TIMESTAMP AND S.SITUACAO NOT IN (2,5,7) THEN 3
 	                            WHEN A.DATAHORAFIM < CURRENT_TIMESTAMP AND S.SITUACAO NOT IN (2,5,7) THEN 6
 	                                ELSE S.SITUACAO END) AS SITUACAO
@@ -114,7 +114,7 @@ namespace CRM.DAO.dao
                                 SS.IDTIPODEATENDIMENTO,
                                 SS.IDPOSTODETRABALHORESPONSAVEL,
                                  (CASE 
-				  				    WHEN COUNT(TS.IDSSSERVICO) = COUNT(TSF.IDSSSERVICO) THEN 2
+				  				    WHEN COUNT(DISTINCT TS.IDSSSERVICO) = COUNT(DISTINCT TSF.IDSSSERVICO) AND A.DATAHORAFIM < CURRENT_TIMESTAMP THEN 2
 	                                WHEN A.DATAHORAINICIO < CURRENT_TIMESTAMP AND A.DATAHORAFIM > CURRENT_TIMESTAMP AND SS.SITUACAO NOT IN (2,5,7) THEN 3
 	                                WHEN A.DATAHORAFIM < CURRENT_TIMESTAMP AND SS.SITUACAO NOT IN (2,5,7) THEN 6 
 	                                    ELSE SS.SITUACAO END) AS SITUACAO 
@@ -189,7 +189,7 @@ namespace CRM.DAO.dao
 
             if (!string.IsNullOrEmpty(ilike))
             {
-                addWhere = $" AND CODIGOTIPOSOLICITACAO = '@{ilike.Replace("'", "''")}@'";
+                addWhere = $" AND (S.CODIGO || ' - ' || TSS.DESCRICAO) ILIKE @ILIKE";
             }
 
             using (ISQLQuery oSQL = Util.SQLQueryNewInstance(TransactionDB))
@@ -206,6 +206,8 @@ namespace CRM.DAO.dao
                                 {addWhere}";
 
                 oSQL.ParamByName["IDPOSTODETRABALHORESPONSAVEL"] = IDPostoDeTrabalho;
+                if (!string.IsNullOrEmpty(ilike))
+                    oSQL.ParamByName["ILIKE"] = "%" + ilike + "%";
 
                 return oSQL.Open<SSSolicitacao>();
             }

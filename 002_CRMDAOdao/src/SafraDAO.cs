@@ -346,7 +346,7 @@ namespace CRM.DAO.dao
                              WHERE S.IDSAFRA NOT IN(" + string.Join(", ", listaJaInseridos) + @")                             
                              AND S.IDGRUPOEMPRESARIAL = @IDGRUPOEMPRESARIAL  
                              AND CURRENT_DATE BETWEEN DATETIME(S.DATAINICIO) AND COALESCE(DATETIME(S.DATAFIM), CURRENT_DATE)
-                             AND (S.ATIVO = 1 OR ATIVO IS NOT NULL)";
+                             AND COALESCE(S.ATIVO, 0) = 1";
                 // Appending null adds nothing. The filter must come before ORDER BY, and LIMIT
                 // must come last.
                 oSQL.SQL += IlikeDescricao;

@@ -92,6 +92,8 @@ namespace CRM.DAO.dao
                 if (long.TryParse(Item.Trim(), out IDClasseDeProduto))
                     IDsClasseDeProduto.Add(IDClasseDeProduto.ToString());
             }
+            if (IDsClasseDeProduto.Count == 0)
+                return null;
 
             using (var oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {

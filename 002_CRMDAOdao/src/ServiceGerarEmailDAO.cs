@@ -133,7 +133,7 @@ namespace CRM.DAO.dao
                              LEFT JOIN DATAMOVIMENTO DM on P.IDPVPEDIDO = DM.IDPVPEDIDO
                              LEFT JOIN DIASADICIONAIS D on P.IDPVPEDIDO = D.IDPVPEDIDO
                              WHERE P.IDPVPEDIDO = @IDPVPEDIDO
-                             ORDER BY HS.IDPVPEDIDOHISTORICOSITUACAO DESC, NF.IDPVPEDIDOITEMNOTAFISCAL DESC
+                             ORDER BY HS.IDPVPEDIDOHISTORICOSITUACAO DESC, NF.IDPVPEDIDOITEMNOTAFISCAL DESC NULLS LAST
                              LIMIT 1";
                 // The same parameter feeds both CTEs and the main query.
                 oSQL.ParamByName["IDPVPEDIDO"] = IDPVPedido;

@@ -48,6 +48,8 @@ namespace CRM.DAO.dao
         /// </summary>
         public List<Servicoatendimento> GetServicosPorIDS(List<long> iDS)
         {
+            if (iDS.Count == 0)
+                return new List<Servicoatendimento>();
             var lIDS = String.Join(", ", iDS);
             using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, true, false))
             {

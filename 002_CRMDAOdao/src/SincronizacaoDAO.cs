@@ -12,7 +12,7 @@ namespace CRM.DAO.dao
     /// </summary>
     public class SincronizacaoDAO : AbstractDAO<ControleSincronizacao>
     {
-        public SincronizacaoDAO(ITransactionDB TransactionDB = null, DralaTraController Controller = null, int LimitResultados = 0) : base(null, null) { }
+        public SincronizacaoDAO(ITransactionDB TransactionDB = null, DralaTraController Controller = null, int LimitResultados = 0) : base(TransactionDB, Controller) { }
         /// <summary>
         /// Brings the local database up to the current schema. Each step checks before changing
         /// anything, so calling this repeatedly is harmless. Every step is wrapped on its own so
@@ -1144,14 +1144,12 @@ namespace CRM.DAO.dao
                     if ((await oSQL.OpenAsync<EntidadeGenerica>()).Count == 0)
                     {
                         // Rebuilds plantiocolheitacomplemento when the irrigado column is missing,
-                        // adding irrigado and possuiseguro. Only business columns are copied back,
-                        // so created_at and updated_at get the current time and
-                        // synchronization_key becomes NULL. synced also falls back to its default
-                        // of 0. For example, a row that was synced=1 with a key before the rebuild
-                        // is afterwards synced=0 with no key. The new irrigado and possuiseguro
-                        // are NULL for every copied row.
+                        // adding irrigado and possuiseguro. The sync columns (synchronization_key,
+                        // synced, versionsync, timestamps) are copied as well, so each row keeps
+                        // its sync state. The new irrigado and possuiseguro are NULL for every
+                        // copied row.
                         ExecuteSQL(@"CREATE TABLE plantiocolheitacomplemento_temp AS 
-                                 SELECT IDPLANTIOCOLHEITACOMPLEMENTO, IDPLANTIOCOLHEITA, IDSTAND, DATASEMEADURA, IDESTAGIO, SEMENTE, SEMENTESPORMETRO, PLANTASPORMETRO, DATAFLORADA, SEMEADURA, ESPACAMENTOLINHA, DATAHORACADASTRO, IDUSUARIOCADASTRO
+                                 SELECT IDPLANTIOCOLHEITACOMPLEMENTO, CREATED_AT, UPDATED_AT, VERSIONSYNC, SYNCHRONIZATION_KEY, SYNCED, IDPLANTIOCOLHEITA, IDSTAND, DATASEMEADURA, IDESTAGIO, SEMENTE, SEMENTESPORMETRO, PLANTASPORMETRO, DATAFLORADA, SEMEADURA, ESPACAMENTOLINHA, DATAHORACADASTRO, IDUSUARIOCADASTRO
                                  FROM PLANTIOCOLHEITACOMPLEMENTO|
                                  
                                  
@@ -1186,8 +1184,8 @@ namespace CRM.DAO.dao
                                  )|
                                  
                                  
-                                 INSERT INTO plantiocolheitacomplemento (IDPLANTIOCOLHEITACOMPLEMENTO, IDPLANTIOCOLHEITA, IDSTAND, DATASEMEADURA, IDESTAGIO, SEMENTE, SEMENTESPORMETRO, PLANTASPORMETRO, DATAFLORADA, SEMEADURA, ESPACAMENTOLINHA, DATAHORACADASTRO, IDUSUARIOCADASTRO) 
-                                 SELECT IDPLANTIOCOLHEITACOMPLEMENTO, IDPLANTIOCOLHEITA, IDSTAND, DATASEMEADURA, IDESTAGIO, SEMENTE, SEMENTESPORMETRO, PLANTASPORMETRO, DATAFLORADA, SEMEADURA, ESPACAMENTOLINHA, DATAHORACADASTRO, IDUSUARIOCADASTRO FROM plantiocolheitacomplemento_temp|
+                                 INSERT INTO plantiocolheitacomplemento (IDPLANTIOCOLHEITACOMPLEMENTO, CREATED_AT, UPDATED_AT, VERSIONSYNC, SYNCHRONIZATION_KEY, SYNCED, IDPLANTIOCOLHEITA, IDSTAND, DATASEMEADURA, IDESTAGIO, SEMENTE, SEMENTESPORMETRO, PLANTASPORMETRO, DATAFLORADA, SEMEADURA, ESPACAMENTOLINHA, DATAHORACADASTRO, IDUSUARIOCADASTRO) 
+                                 SELECT IDPLANTIOCOLHEITACOMPLEMENTO, CREATED_AT, UPDATED_AT, VERSIONSYNC, SYNCHRONIZATION_KEY, SYNCED, IDPLANTIOCOLHEITA, IDSTAND, DATASEMEADURA, IDESTAGIO, SEMENTE, SEMENTESPORMETRO, PLANTASPORMETRO, DATAFLORADA, SEMEADURA, ESPACAMENTOLINHA, DATAHORACADASTRO, IDUSUARIOCADASTRO FROM plantiocolheitacomplemento_temp|
                                  
                                  
                                  DROP TABLE plantiocolheitacomplemento_temp|

@@ -32,7 +32,7 @@ namespace CRM.DAO.dao
             // The SQL fragment and the @IDPARCEIRO parameter are added under the same test.
             // Changing one without the other leaves the query with a parameter that is bound but
             // unused, or referenced but unbound.
-            if (IDParceiro.Value != -1)
+            if (IDParceiro.HasValue && IDParceiro.Value != -1)
             {
                 SQLAuxiliarFiltroParceiro = " AND SV.IDPARCEIRO = @IDPARCEIRO";
             }
@@ -75,7 +75,7 @@ namespace CRM.DAO.dao
             {
                 ORMQuery.SQL = SQL;
                 ORMQuery.ParamByName["IDUSUARIO"] = IDUsuario;
-                if (IDParceiro.Value != -1)
+                if (IDParceiro.HasValue && IDParceiro.Value != -1)
                 {
                     ORMQuery.ParamByName["IDPARCEIRO"] = IDParceiro;
                 }

@@ -174,10 +174,10 @@ namespace CRM.DAO.dao
 
             if (dataFim.HasValue)
             {
-                // Both bounds test A.DATAINICIO. The end value is also cut to 00:00, so on the end
-                // day only activities at or before midnight match.
-                strFiltros += " AND A.DATAINICIO <= @DATAFIM";
-                parametros["DATAFIM"] = dataFim.Value.Date;
+                // Both bounds test A.DATAINICIO. The end value is moved to 00:00 of the next day,
+                // so every activity during the end day matches.
+                strFiltros += " AND A.DATAINICIO < @DATAFIM";
+                parametros["DATAFIM"] = dataFim.Value.Date.AddDays(1);
             }
 
             if (IDUsuarioSolicitante.HasValue)

@@ -62,6 +62,10 @@ namespace CRM.DAO.dao
     /// </summary>
     public async Task<List<TabelaDePreco>> GetListByFiliaisAsync(long[] Filiais, DateTime Data, DateTime DataFim)
     {
+      if (Filiais != null && Filiais.Length == 0)
+      {
+        return new List<TabelaDePreco>();
+      }
       using (var oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
       {
         // DISTINCT is needed because one table can match through several conditions or branches. A

@@ -105,6 +105,9 @@ namespace CRM.DAO.dao
         /// </summary>
         public List<Talhaofisico> GetListByIds(List<long> IDsTalhaoFisico)
         {
+            if (IDsTalhaoFisico.Count == 0)
+                return new List<Talhaofisico>();
+
             using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 oSQL.SQL = $@"SELECT {this.GetStringPersistableAttributes()}

@@ -118,7 +118,7 @@ namespace CRM.DAO.dao
                                     USINA
                              FROM TIPOPARCEIRO
                              WHERE IDTIPOPARCEIRO NOT IN(" + string.Join(", ", listaJaInseridos) + @")
-                             AND (ATIVO = 1 OR ATIVO IS NOT NULL)
+                             AND (ATIVO = 1 OR ATIVO IS NULL)
                              AND IDGRUPOEMPRESARIAL = @IDGRUPOEMPRESARIAL ";
                 // The order is fixed: the filter must precede ORDER BY, and LIMIT must come last.
                 oSQL.SQL += IlikeDescricao;

@@ -110,7 +110,8 @@ namespace CRM.DAO.dao
                 // type eligible before the join. When a filter is null its fragment stays empty
                 // and its parameter is never bound.
                 string sSQLWhereTPF = String.Empty,
-                    sSQLWhereFPF = String.Empty;
+                    sSQLWhereFPF = String.Empty,
+                    sSQLWhereDistancia = String.Empty;
 
 
                 if (TabelaPrecoTipoFrete != null)
@@ -127,6 +128,12 @@ namespace CRM.DAO.dao
                     oSQL.ParamByName["IDTABELAPRECOFRETE"] = IDTabelaPrecoFrete;
                 }
 
+                if (Distancia != null)
+                {
+                    sSQLWhereDistancia = " AND CAST(FPF.DISTANCIAIDAVOLTA AS NUMERIC) >= @DISTANCIAIDAVOLTA";
+                    oSQL.ParamByName["DISTANCIAIDAVOLTA"] = Distancia;
+                }
+
                 // Only price tables and price bands whose validity contains today count. A null
                 // end date is read as today, so an open-ended table stays valid. DATE() makes the
                 // check compare days only.
@@ -137,6 +144,7 @@ namespace CRM.DAO.dao
 		                            AND DATE(CURRENT_DATE) BETWEEN DATE(FPF.DATAINICIOVIGENCIA) AND DATE(COALESCE(FPF.DATAFIMVIGENCIA, CURRENT_DATE))
                                     " + sSQLWhereTPF + @"  
                                     " + sSQLWhereFPF + @"
+                                    " + sSQLWhereDistancia + @"
                               )
                               SELECT DISTINCT
                                     " + this.GetStringPersistableAttributes("TV") + @",

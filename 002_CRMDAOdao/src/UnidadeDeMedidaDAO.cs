@@ -31,6 +31,7 @@ namespace CRM.DAO.dao
 
         public List<UnidadeDeMedida> GetListByListIDUnidadeDeMedida(List<long> ListIDUnidadeDeMedida)
         {
+            if (ListIDUnidadeDeMedida != null && ListIDUnidadeDeMedida.Count == 0) return new List<UnidadeDeMedida>();
             using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(this.TransactionDB))
             {
                 this.PreparaSQLGetListByListIDUnidadeDeMedida(ListIDUnidadeDeMedida, oSQL);

@@ -33,6 +33,8 @@ namespace CRM.DAO.dao
 
         public List<UnidadeFederativa> GetListByListIDUnidadeFederativa(List<long> ListIDUnidadeFederativa)
         {
+            if (ListIDUnidadeFederativa.Count == 0)
+                return new List<UnidadeFederativa>();
             using (ISQLQuery lSQLQry = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
                 lSQLQry.SQL = @"SELECT " + GetStringPersistableAttributes("UF") + @"

@@ -98,9 +98,9 @@ namespace CRM.DAO.dao {
                                WHERE PW.IDUSUARIO = {IDUsuario}
                                  AND PW.IDFILIAL = {IDFilial}
                                  AND PA.AMBIENTE = 'W'";
-                List<Usuario> admin = await oSQL.OpenAsync<Usuario>();
+                List<long> admin = await oSQL.OpenAsync<long>();
 
-                return admin != null;
+                return admin != null && admin.Any(x => x == 1);
             }
         }
 
@@ -1531,7 +1531,7 @@ namespace CRM.DAO.dao {
                                  FROM USUARIO U
 	                                    INNER JOIN PERFILUSUARIOFILIALWEB PW ON PW.IDUSUARIO = U.IDUSUARIO
 	                                    INNER JOIN PERFILACESSOWEB PA ON PA.IDPERFILACESSOWEB = PW.IDPERFILACESSOWEB
-	                                WHERE U.IDUSUARIO = 234 AND PA.FORMANAGER = 1 GROUP BY U.IDUSUARIO";
+	                                WHERE PA.FORMANAGER = 1 GROUP BY U.IDUSUARIO";
         }
 
         /// <summary>

@@ -30,7 +30,7 @@ namespace CRM.DAO.dao
                                              L.DESCRICAO AS DESCRICAO,
                                              VF.DATAINICIOVIGENCIA AS DATAINICIOVIGENCIA, 
                                              CASE 
-                                               WHEN STRFTIME('%m', VF.DATAFIMVIGENCIA) > 3000 THEN NULL 
+                                               WHEN CAST(STRFTIME('%Y', VF.DATAFIMVIGENCIA) AS INTEGER) > 3000 THEN NULL 
                                                ELSE VF.DATAFIMVIGENCIA 
                                              END DATAFIMVIGENCIA,
                                              CASE 

@@ -86,14 +86,32 @@ namespace CRM.DAO.dao
         }
 
         /// <summary>
-        /// There is no hierarchy join or user filter here, so the latest record of every user is
-        /// returned. PERMITIRLOCALIZACAOOTEMPOTODO comes back as text: 0 gives 'NÃO', and any other
+        /// Filters like GetListPermissaoDeLocalizacao, returning the latest record per user within the
+        /// hierarchy of the logged-in user. PERMITIRLOCALIZACAOOTEMPOTODO comes back as text: 0 gives 'NÃO', and any other
         /// value, including null, gives 'SIM'.
         /// </summary>
         public async Task<List<Usuarioponto>> GetListPermissaoDeLocalizacaoAsync(List<Usuario> listUsuarios, SituacaoUsuarioEnum situacaoUsuario)
         {
             using (var oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
+                var sWhereUsuarios = string.Empty;
+
+                if(listUsuarios != null && listUsuarios.Count > 0)
+                {
+                    sWhereUsuarios = $"AND UP.IDUSUARIO IN({string.Join(",", listUsuarios.Select(u => u.IDUsuario))})";
+                }
+
+                if(situacaoUsuario == SituacaoUsuarioEnum.ativo)
+                {
+                    sWhereUsuarios += @" AND U.ATIVO  = 1 ";
+                }
+                else if(situacaoUsuario == SituacaoUsuarioEnum.inativo)
+                {
+                    sWhereUsuarios += @" AND U.ATIVO  = 0 ";
+                }
+
+                oSQL.ParamByName["IDUSUARIO"] = Contexto.Instance.IDUsuario;
+
                 oSQL.SQL = @"SELECT 
 	                                U.NOME AS NOMEUSUARIO,
 	                                U.IDUSUARIO,
@@ -108,6 +126,7 @@ namespace CRM.DAO.dao
                                 FROM
 	                                USUARIOPONTO UP
 	                                INNER JOIN USUARIO U ON U.IDUSUARIO = UP.IDUSUARIO
+	                                INNER JOIN SP_USUARIOHIERARQUIA(@IDUSUARIO) UH on UH.IDUSUARIO = U.IDUSUARIO
 	                                INNER JOIN (
 		                                SELECT
 			                                IDUSUARIO,
@@ -117,6 +136,7 @@ namespace CRM.DAO.dao
 		                                GROUP BY
 			                                IDUSUARIO
 	                                ) ULTIMO_USUARIO ON UP.IDUSUARIO = ULTIMO_USUARIO.IDUSUARIO AND UP.DATAHORA = ULTIMO_USUARIO.MAX_DATAHORA
+                                WHERE 1 = 1 " + sWhereUsuarios + @"
                                 ORDER BY
 	                                U.NOME;";
 

@@ -94,6 +94,8 @@ namespace CRM.DAO.dao
 
         public List<Variedade> GetListByListIDCultura(List<long> ListIDCultura)
         {
+            if (ListIDCultura.Count == 0)
+                return new List<Variedade>();
             using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, true))
             {
                 PreparaSQLGetListByListIDCultura(oSQL, ListIDCultura);

@@ -2,6 +2,7 @@ using CRM.Entidades.entidades;
 using CRM.Integracao.OpenWeather.Clients;
 using CRM.Integracao.OpenWeather.Models;
 using System;
+using System.Net;
 using System.Threading.Tasks;
 using CRM.DAO;
 
@@ -26,15 +27,15 @@ namespace CRM.Integracao.OpenWeather.Utils
             var DataLong = Contexto.Instance.DataHoraAtual.ToLongDateString();
             var Wind = WindUtil.GetWindDirectionCardinal(Dados.Wind.Deg);
 
-            // Values go into the markup without HTML encoding; the arrow is turned by the raw wind
+            // City, date and description text are HTML-encoded; the arrow is turned by the raw wind
             // degree, so 0 points up.
             var html = $@"<div class='wrap' style='background: url({AppUrl}/Images/Clima/openweather-bg/{WeatherCode}-791140.jpg) no-repeat;'>
                                  <div class='overlay'></div>
                                  <div class='weather-forecast'>
                                      <div class='box'>
-                                         <div class='location'>{cidade.Descricao}<span class='uf'> / {cidade.UnidadefederativaEntidade.Sigla}</span></div>
-                                         <div class='date'>{DataLong}</div>
-                                         <div class='desc'>{Dados.Weather[0].Description}</div>
+                                         <div class='location'>{WebUtility.HtmlEncode(cidade.Descricao)}<span class='uf'> / {WebUtility.HtmlEncode(cidade.UnidadefederativaEntidade.Sigla)}</span></div>
+                                         <div class='date'>{WebUtility.HtmlEncode(DataLong)}</div>
+                                         <div class='desc'>{WebUtility.HtmlEncode(Dados.Weather[0].Description)}</div>
                                      </div>
                                       <div class='box'>
                                          <div class='temp'>

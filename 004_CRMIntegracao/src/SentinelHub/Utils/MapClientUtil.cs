@@ -61,6 +61,7 @@ namespace CRM.Integracao.SentinelHub.Utils
                     continue;
 
                 var imagens = new List<MapaImagemNDVI>();
+                bool falhou = false;
 
                 ContainerMapaSolicitacaoImagemNDVI parametros = await MapaSolicitacaoImagemNDVIBO.GetContainerMapaSolicitacaoImagemNDVIAsync(solicitacao.IDTalhaoFisico);
 
@@ -110,11 +111,17 @@ namespace CRM.Integracao.SentinelHub.Utils
                             Histograma = stringHistograma
                         });
                     }
-                    catch
+                    catch (Exception ex)
                     {
-
+                        falhou = true;
+                        Console.WriteLine(ex);
                     }
                 }
+
+                // When any interval failed, the request stays in progress and is retried by a
+                // later run.
+                if (falhou)
+                    continue;
 
                 // Images are saved only after every interval has been queried. The request is then
                 // marked finished even when no image was found.

@@ -30,8 +30,9 @@ namespace CRM.Integracao.TorlaRen.RestClients
                 content.Add(new StreamContent(stream), "procUp", stream.Name);
 
                 var response = await Client.PostAsync("/api/uploadDC", content);
-                // Result ignored here, so a failed upload does not surface to the caller.
+                // A failed upload surfaces to the caller as an exception.
                 VerifyStatus(response.StatusCode);
+                response.EnsureSuccessStatusCode();
             }
         }
 
@@ -46,6 +47,7 @@ namespace CRM.Integracao.TorlaRen.RestClients
 
                 var response = await Client.PostAsync("/api/uploadFileProc", content);
                 VerifyStatus(response.StatusCode);
+                response.EnsureSuccessStatusCode();
             }
 
         }

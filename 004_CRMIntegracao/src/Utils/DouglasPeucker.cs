@@ -35,11 +35,11 @@ namespace CRM.Integracao.Utils
             pointIndexsToKeep.Add(lastPoint);
 
             //O último ponto é igual ao primeiro
-            while (Points[firstPoint].Equals(Points[lastPoint]))
+            while (lastPoint > firstPoint && Points[firstPoint].Equals(Points[lastPoint]))
                 lastPoint--;
             // In a closed ring the chord ends at the point before the repeated one, which has to be
             // kept too or that corner of the polygon is lost.
-            if (lastPoint != Points.Count - 1)
+            if (lastPoint > firstPoint && lastPoint != Points.Count - 1)
                 pointIndexsToKeep.Add(lastPoint);
 
             // The recursive pass adds only interior indices that lie farther than the tolerance

@@ -44,7 +44,12 @@ namespace CRM.Integracao.Utils
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            unchecked
+            {
+                int hx = _x == 0 ? 0 : _x.GetHashCode();
+                int hy = _y == 0 ? 0 : _y.GetHashCode();
+                return (hx * 397) ^ hy;
+            }
         }
 
         public override string ToString()

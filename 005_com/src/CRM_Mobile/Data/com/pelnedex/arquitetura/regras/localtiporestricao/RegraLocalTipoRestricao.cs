@@ -77,9 +77,9 @@ namespace CRM_Mobile.Data.com.pelnedex.arquitetura.regras.localtiporestricao
 
                     ret = localTipoRestricaoDAO.Excluir(idLocalTipoRestricao);
 
-                    // The outcome rests on the list copy existing, so the flag returned by the
-                    // repository is overwritten.
-                    ret = lst != null;
+                    // The outcome rests on the flag returned by the repository and on the record
+                    // being found in the list.
+                    ret = ret && local != null;
 
                     if (ret)
                     {

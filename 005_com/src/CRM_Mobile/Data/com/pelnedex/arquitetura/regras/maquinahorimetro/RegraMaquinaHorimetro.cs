@@ -110,7 +110,7 @@ namespace CRM_Mobile.Data.com.pelnedex.arquitetura.regras.maquinahorimetro
 					}
 
 					ret = maquinaHorimetroDAO.Excluir(idMaquinaHorimetro);
-					ret = horimetroApontamento != null;
+					ret = ret && horimetroApontamento != null;
 
 					if (ret)
 					{

@@ -17,9 +17,12 @@ namespace CRM_Mobile.Data.com.pelnedex.arquitetura.regras.rebanhopotencial
             try
             {
                 rebanhoPotencialPlantelDAO.Salvar(rebanhoPotencial);
-                // The returned tuple is ignored. If this second save fails, the failure is
-                // reported there, but this method still returns true.
-                RegrasRebanhoPotencial.SalvarOuAtualizar(rebanhoPotencial);
+                // If this second save fails, its returned tuple is passed back to the caller.
+                var resultado = RegrasRebanhoPotencial.SalvarOuAtualizar(rebanhoPotencial);
+                if (resultado == null || !resultado.Item1)
+                {
+                    return resultado ?? new Tuple<bool, string>(false, null);
+                }
             }
             catch (Exception ex)
             {

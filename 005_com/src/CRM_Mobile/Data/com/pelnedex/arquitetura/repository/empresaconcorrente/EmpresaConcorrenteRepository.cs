@@ -48,7 +48,7 @@ namespace CRM_Mobile.Data.com.pelnedex.arquitetura.repository.empresaconcorrente
                                             E.ATIVO = 1 AND
                                             (A.IDFILIAL = {0} OR A.IDFILIAL IS NULL) AND 
                                             ECP.IDCLASSEDEPRODUTOMARCA = {1} AND 
-                                            ECP.IDCLASSEDEPRODUTOGRUPO = {2}", idFilial, idMarca, idGrupo);
+                                            ECP.IDCLASSEDEPRODUTOGRUPO = {2}", (object)idFilial ?? "NULL", (object)idMarca ?? "NULL", (object)idGrupo ?? "NULL");
             return await base.SelectAsync<EmpresaConcorrente>(cm);
         }
 

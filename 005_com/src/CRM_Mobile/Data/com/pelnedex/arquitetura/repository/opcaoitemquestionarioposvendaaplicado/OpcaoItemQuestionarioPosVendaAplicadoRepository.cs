@@ -46,8 +46,19 @@ namespace CRM_Mobile.Data.com.pelnedex.arquitetura.repository.opcaoitemquestiona
                 opcaoItemQuestionarioPosVendaAplicado.IDOpcaoItemQuestionarioPosVendaAplicado = Convert.ToInt64(DralaTra.getInstance().getNextID("QUESTIONARIOPOSVENDAAPLICADO"));
             }
 
-            // An existing row is not updated, and true is returned.
-            if (operacao == global::com.pelnedex.crm.utils.enuns.DCTipoOperacao.Insert)
+            // An existing row is updated with the current item and chosen option.
+            if (operacao == global::com.pelnedex.crm.utils.enuns.DCTipoOperacao.Update)
+            {
+                sql = @"UPDATE OPCAOITEMQUESTIONARIOPOSVENDAAPLICADO SET IDITEMQUESTIONARIOPOSVENDAAPLICADO = ?, IDOPCAOITEMQUESTIONARIOPOSVENDA = ?
+                                                             WHERE IDOPCAOITEMQUESTIONARIOPOSVENDAAPLICADO = ?";
+
+                param.Add(opcaoItemQuestionarioPosVendaAplicado.IDItemQuestionarioPosVendaAplicado);
+                param.Add(opcaoItemQuestionarioPosVendaAplicado.IDOpcaoItemQuestionarioPosVenda);
+                param.Add(opcaoItemQuestionarioPosVendaAplicado.IDOpcaoItemQuestionarioPosVendaAplicado);
+
+                blnRetorno = Insert(sql, param.ToArray(), true, true) > 0;
+            }
+            else if (operacao == global::com.pelnedex.crm.utils.enuns.DCTipoOperacao.Insert)
             {
                 sql = @"INSERT INTO OPCAOITEMQUESTIONARIOPOSVENDAAPLICADO(IDOPCAOITEMQUESTIONARIOPOSVENDAAPLICADO, IDITEMQUESTIONARIOPOSVENDAAPLICADO, IDOPCAOITEMQUESTIONARIOPOSVENDA)
                                                              VALUES (?,?,?)";

@@ -76,8 +76,8 @@ namespace CRM_Mobile.Data.com.pelnedex.arquitetura.repository.rebanhopotencial
         public bool Excluir(long IDPropriedadeRebanhoPotencial)
         {
 
-            // The link row is removed first, by its own key.
-            Delete("PROPRIEDADEREBANHOPOTENCIAL", "IDPROPRIEDADEREBANHOPOTENCIAL", IDPropriedadeRebanhoPotencial, isProcessoSincronizadorApp: true);
+            // The caller passes the survey key: its link row is removed first, by that key.
+            Delete("PROPRIEDADEREBANHOPOTENCIAL", "IDREBANHOPOTENCIAL", IDPropriedadeRebanhoPotencial, isProcessoSincronizadorApp: true);
 
             // The boolean reflects only this second delete and is true only when it reports
             // exactly one row. The result of the first delete is not checked.
@@ -394,7 +394,7 @@ namespace CRM_Mobile.Data.com.pelnedex.arquitetura.repository.rebanhopotencial
         /// <summary>
         /// An aggregate without GROUP BY always yields one row, so this never returns null. With no
         /// match, NUMERODEANIMAIS is 0 and POTENCIALTOTAL is null. With several matches,
-        /// POTENCIALTOTAL sums them all while NUMERODEANIMAIS comes from just one of the rows. The
+        /// POTENCIALTOTAL and NUMERODEANIMAIS both sum all of the rows. The
         /// WHERE on P.IDPROPRIEDADE also drops rows whose property row is missing, despite the LEFT
         /// JOIN.
         /// </summary>
@@ -411,7 +411,7 @@ namespace CRM_Mobile.Data.com.pelnedex.arquitetura.repository.rebanhopotencial
                              RA.DESCRICAO AS DESCRICAO_RACA,
                              RP.IDCATEGORIAANIMAL,
                              CT.DESCRICAO AS DESCRICAO_CATEGORIAANIMAL,
-                             COALESCE(RP.NUMERODEANIMAIS, 0) as NUMERODEANIMAIS,
+                             COALESCE(SUM(RP.NUMERODEANIMAIS), 0) as NUMERODEANIMAIS,
                              SUM(COALESCE(RP.POTENCIALTOTAL, 0)) as POTENCIALTOTAL
                              
                            FROM REBANHOPOTENCIAL RP 

@@ -110,7 +110,7 @@ namespace CRM_Mobile.Data.com.pelnedex.arquitetura.repository.tipoparceiro
             String SQL = String.Format(@"SELECT IDTIPOPARCEIRO,
                                     DESCRICAO
                                FROM TIPOPARCEIRO
-                               WHERE(ATIVO IS NULL OR ATIVO = 1)
+                               WHERE COALESCE(ATIVO, 0) = 1
                                  AND IDGRUPOEMPRESARIAL = {0}
                                  {1}
                                ORDER BY DESCRICAO", MobileContext.Instance.getIdGrupoEmpresarial(), Where);

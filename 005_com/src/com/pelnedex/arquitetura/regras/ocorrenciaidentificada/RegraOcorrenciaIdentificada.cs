@@ -190,7 +190,7 @@ namespace com.pelnedex.arquitetura.regras.ocorrenciaidentificada
         {
             // The segment starts at the last point of the current record's first polygon, and that
             // polygon must be non-null.
-            var pointInicial = listPCOcorrenciaAtual.FirstOrDefault().Count > 0 ? listPCOcorrenciaAtual.FirstOrDefault()[listPCOcorrenciaAtual.FirstOrDefault().Count - 1] : listPCOcorrenciaAtual.FirstOrDefault()[0];
+            var pointInicial = listPCOcorrenciaAtual.FirstOrDefault().Count > 0 ? listPCOcorrenciaAtual.FirstOrDefault()[listPCOcorrenciaAtual.FirstOrDefault().Count - 1] : pointFinal;
 
             var listPoints = new List<GeoCoordinate>();
             /*************************** Processa subpontos de validação entre os pontos na reta do parceiro  ****************************/

@@ -115,13 +115,13 @@ namespace com.pelnedex.arquitetura.repository.atividade
                                                                       '',
                                                                       ''
                                                                  FROM OPORTUNIDADE_ATIVIDADE 
-                                                                WHERE IDOPORTUNIDADE = @IDOPORTUNIDADE
+                                                                WHERE IDOPORTUNIDADE = ?
                                                                   AND COALESCE(CONCLUIDA, 0) = 1) AS A
                                                         INNER JOIN USUARIO USING(IDUSUARIO)
                                                         ORDER BY A.DATAHORA DESC", 30, 20);
-            // The two bound values fill the positional ? placeholders in order: history first,
-            // then notes.
-            return Select<LinhaDoTempoOportunidade>(sql, new object[] { IDOportunidade, IDOportunidade });
+            // The three bound values fill the positional ? placeholders in order: history first,
+            // then notes, then completed activities.
+            return Select<LinhaDoTempoOportunidade>(sql, new object[] { IDOportunidade, IDOportunidade, IDOportunidade });
         }
 
         /// <summary>
@@ -183,7 +183,7 @@ namespace com.pelnedex.arquitetura.repository.atividade
                 return new List<Oportunidade_Atividade> { new Oportunidade_Atividade() };
             }
 
-            object[] arguments = new object[] { IDAtividade, IDAtividade, IDResponsavel, IDResponsavel, IDTipoAtividade, IDTipoAtividade, IDOportunidade, IDOportunidade, Concluida, Concluida, DataInicial, Datafinal };
+            object[] arguments = new object[] { IDAtividade, IDAtividade, IDResponsavel, IDResponsavel, IDTipoAtividade, IDTipoAtividade, IDOportunidade, IDOportunidade, Concluida, Concluida, DataInicial, DataInicial, Datafinal, Datafinal };
             List<Oportunidade_Atividade> obj = Select<Oportunidade_Atividade>(
                 @"SELECT A.IDOPORTUNIDADE_ATIVIDADE,
                                                        A.IDOPORTUNIDADE_TIPO_ATIVIDADE,
@@ -223,6 +223,8 @@ namespace com.pelnedex.arquitetura.repository.atividade
                                                    AND (A.IDOPORTUNIDADE_TIPO_ATIVIDADE = ? OR -1 = ?)
                                                    AND (A.IDOPORTUNIDADE = ? OR -1 = ?)
                                                    AND (A.CONCLUIDA = ? OR -1 = ?)
+                                                   AND (A.DATAHORA >= ? OR ? IS NULL)
+                                                   AND (A.DATAHORA <= ? OR ? IS NULL)
                                                    " + (Atrasada.Value ? " AND (COALESCE(A.CONCLUIDA, 0) = 0 AND A.DATAHORA < CURRENT_TIMESTAMP)" : ""),
                                                arguments, "ORDER BY A.DATAHORA ASC");
 

@@ -40,7 +40,7 @@ namespace com.pelnedex.arquitetura.repository.condicaotabelapreco
                                         TPF.DESCRICAO AS TABELAPRECOFRETE,
                                         CTP.DATAINICIOVIGENCIA AS DATAINICIOVIGENCIA, 
                                         CASE 
-                                          WHEN strftime('%Y',CTP.DATAFIMVIGENCIA) > 3000 
+                                          WHEN CAST(strftime('%Y',CTP.DATAFIMVIGENCIA) AS INTEGER) > 3000 
                                           THEN NULL 
                                           ELSE CTP.DATAFIMVIGENCIA 
                                         END AS DATAFIMVIGENCIA, 

@@ -190,7 +190,7 @@ namespace com.pelnedex.arquitetura.repository.consultacargaentregue
             }
             else if (DataInicio != null)
             {
-                sql += " AND DATE(DATARECEBIMENTO) >= (?) ";
+                sql += " AND DATE(DATARECEBIMENTO) >= DATE(?) ";
                 arguments.Add(DataInicio.Value);
             }
 

@@ -162,14 +162,14 @@ namespace com.pelnedex.crm.arquitetura.cm.geral
             }
 
             // Only the group separator is stripped before parsing. If it is not ",", a "." is
-            // assumed. Example: "R$ 1.234,56" with group "." becomes "R$ 1234,56" and parses as
-            // 1234.56 with decimal ",". A currency whose group separator is neither "," nor "."
-            // keeps its group marks.
+            // assumed, unless "." is the decimal separator. Example: "R$ 1.234,56" with group "."
+            // becomes "R$ 1234,56" and parses as 1234.56 with decimal ",". A currency whose group
+            // separator is neither "," nor "." keeps its group marks.
             if (numberFormatter.CurrencyGroupSeparator.Equals(","))
             {
                 valor = valor.Replace(",", "");
             }
-            else
+            else if (!numberFormatter.CurrencyDecimalSeparator.Equals("."))
             {
                 valor = valor.Replace(".", "");
             }

@@ -38,9 +38,8 @@ namespace com.pelnedex.crm.arquitetura.cm.geral
         public static DCPropertiesUsuario getInstance()
         {
             var me = DCPropertiesUsuario.me;
-            // The static field is never assigned here, so every call builds a new instance and
-            // starts a new load.
-            return me ?? (new DCPropertiesUsuario());
+            // The first call builds the shared instance and starts its load.
+            return me ?? (DCPropertiesUsuario.me = new DCPropertiesUsuario());
         }
 
         async System.Threading.Tasks.Task loadXML()
@@ -51,11 +50,13 @@ namespace com.pelnedex.crm.arquitetura.cm.geral
             var test = await rootFolder.CheckExistsAsync(_properties);
 
             // When the file is absent it writes one with both values "null".
-            // createArquivoProperties is async void and is not awaited, so the read below can run
-            // before the write finishes.
+            // createArquivoProperties is async void and is not awaited, so the read below is
+            // skipped and both values stay unset.
             if (test.ToString() == ExistenceCheckResult.NotFound.ToString())
             {
                 createArquivoProperties();
+                propertiesUsuarioTag = new PropertiesUsuarioTag();
+                return;
             }
 
             propertiesUsuarioTag = new PropertiesUsuarioTag();
@@ -90,11 +91,10 @@ namespace com.pelnedex.crm.arquitetura.cm.geral
             try
             {
                 var test = await rootFolder.CheckExistsAsync(_properties);
-                var file = await rootFolder.GetFileAsync(_properties);
-                // GetFileAsync runs before the existence check, so when the file is missing the
-                // exception is wrapped and rethrown from the catch.
+                // GetFileAsync runs only when the file exists; otherwise it is created below.
                 if (test.ToString() == ExistenceCheckResult.FileExists.ToString())
                 {
+                    var file = await rootFolder.GetFileAsync(_properties);
                     await file.DeleteAsync();
                 }
 

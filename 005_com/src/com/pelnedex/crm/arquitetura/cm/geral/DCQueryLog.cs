@@ -13,7 +13,7 @@ namespace com.pelnedex.crm.arquitetura.cm.geral
         /// Static and shared by all instances, with no lock and no eviction; it grows with each
         /// distinct statement text.
         /// </summary>
-        private static Dictionary<int, string> consultaCache = new Dictionary<int, string>();
+        private static Dictionary<string, string> consultaCache = new Dictionary<string, string>();
 
 
         private static long consultaCacheHit = 0;
@@ -38,9 +38,8 @@ namespace com.pelnedex.crm.arquitetura.cm.geral
 
         public void setConsulta(string consulta)
         {
-            // The key is only the string hash. Two different statements with the same hash would
-            // get the cached text of the first one.
-            var key = consulta.GetHashCode();
+            // The key is the full statement text, so each distinct statement gets its own entry.
+            var key = consulta;
             if (consultaCache.ContainsKey(key))
             {
                 consultaCacheHit++;

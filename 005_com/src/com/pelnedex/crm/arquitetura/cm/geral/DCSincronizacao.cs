@@ -405,7 +405,10 @@ namespace com.pelnedex.crm.arquitetura.cm.geral
 					await DCUtils.ExcluirArquivo(databaseNewTemp);
 				}
 
-			}catch(Exception) {
+			}catch(Exception e) {
+				this.mensagens.Add (new ItemSinc () {
+					descricao = "Ocorreu um erro ao substituir o banco de dados. " + e.Message, erro = true
+				});
 			}
 		}
 
@@ -435,7 +438,10 @@ namespace com.pelnedex.crm.arquitetura.cm.geral
 					await DCUtils.ExcluirArquivo(databaseNewTemp);
 				}
 
-			}catch(Exception) {
+			}catch(Exception e) {
+				this.mensagens.Add (new ItemSinc () {
+					descricao = "Ocorreu um erro ao substituir o banco de dados. " + e.Message, erro = true
+				});
 			}
 		}
 

@@ -21,7 +21,7 @@ namespace com.pelnedex.crm.arquitetura.cm.geral
                         || _connection.DatabasePath != MobileContext.Instance.databasePath
                         || _connection.Handle == null)
                     {
-                        _connectionSync?.CloseAsync();
+                        _connectionSync?.CloseAsync().Wait();
                         _connection?.Close();
 
                         // Clearing this is required: the connectionSync getter only rebuilds when

@@ -94,6 +94,10 @@ namespace com.pelnedex.crm.arquitetura.regras.agenda
             catch (Exception ex)
             {
                 arquitetura.cm.geral.DCUtils.EnviaInsights(ex, "Erro no método SalvarOuAtualizar");
+                if (!emMemoria)
+                {
+                    agendaDAO.Rollback();
+                }
                 return new Tuple<bool, string>(false, ex.Message);
             }
         }

@@ -117,14 +117,12 @@ namespace com.pelnedex.crm.arquitetura.regras.area
                 if (!emMemoria)
                 {
                     retorno = areaRep.Excluir(idArea);
-                    // When a partner list is loaded, its result overrides the repository's: the
-                    // return value reflects whether the area was found in memory, not whether the
-                    // stored delete succeeded.
+                    // When a partner list is loaded, a successfully deleted area is also flagged
+                    // excluido there; the return value reflects the stored delete.
                     if (RegraParceiro.parceiro.listArea != null)
                     {
                         var l = RegraParceiro.parceiro.listArea.Where(s => s.idArea == idArea).FirstOrDefault();
-                        retorno = l != null;
-                        if (retorno)
+                        if (retorno && l != null)
                         {
                             l.excluido = true;
                         }

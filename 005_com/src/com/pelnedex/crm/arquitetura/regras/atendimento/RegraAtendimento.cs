@@ -679,6 +679,7 @@ namespace com.pelnedex.crm.arquitetura.regras.atendimento
                                             // Billing-request items are handled even when the
                                             // request itself is unchanged, as long as one of its
                                             // items changed.
+                                            if (solFat.ListItemSolicitacaoFaturamento != null)
                                             foreach (var itemSolFat in solFat.ListItemSolicitacaoFaturamento
                                             .Where(s => s.novo || s.alterado || s.excluido))
                                             {
@@ -819,11 +820,11 @@ namespace com.pelnedex.crm.arquitetura.regras.atendimento
                             {
                                 pl.idAtendimento = atendimento.idAtendimento;
 
-                                // The save goes ahead only when exactly one planting matches the
-                                // key of talhao, variety, partner, safra and property. Zero
-                                // matches or several matches are both rejected with the duplicate
-                                // message.
-                                if (PlantioColheitaRepository.Instance.GetListPlantioByChaveValidaUnicidadePlantio(pl.IDTalhaoFisico, pl.idVariedade, atendimento.idParceiro, pl.idSafra, pl.idPropriedade).Count() != 1)
+                                // The save is rejected with the duplicate message when another
+                                // planting already matches the key of talhao, variety, partner,
+                                // safra and property. A new planting may have no match; a changed
+                                // one may match only itself.
+                                if (PlantioColheitaRepository.Instance.GetListPlantioByChaveValidaUnicidadePlantio(pl.IDTalhaoFisico, pl.idVariedade, atendimento.idParceiro, pl.idSafra, pl.idPropriedade).Count() > (pl.novo ? 0 : 1))
                                 {
                                     result = new Tuple<bool, string>(false, "Já existe um plantio com essa combinação de Safra, Propriedade, Talhao e Variedade.");
                                     return result;
@@ -1586,7 +1587,7 @@ namespace com.pelnedex.crm.arquitetura.regras.atendimento
                                                                      select localMaisProximoSecond).Select(s => new
                                                                      {
                                                                          idLocal = s.idLocal,
-                                                                         menorDistancia = new GeoCoordinate(double.Parse(s.latitude, CultureInfo.InvariantCulture), double.Parse(s.longitude, CultureInfo.InvariantCulture)).DistanceReal(geoCoordinate)
+                                                                         menorDistancia = new GeoCoordinate(double.Parse(s.latitude.Replace(",", "."), CultureInfo.InvariantCulture), double.Parse(s.longitude.Replace(",", "."), CultureInfo.InvariantCulture)).DistanceReal(geoCoordinate)
                                                                      })
                                       orderby localMaisProximoFirst.menorDistancia.Value
                                       select localMaisProximoFirst).FirstOrDefault();
@@ -2110,12 +2111,7 @@ namespace com.pelnedex.crm.arquitetura.regras.atendimento
                     return true;
             }
 
-            int ano = atendimento.dataInicio.Year + 47;
-            int mes = atendimento.dataInicio.Month + 47;
-            int dia = atendimento.dataInicio.Day;
-            int soma = (ano + mes + dia);
-
-            String base10 = soma.ToString();
+            String base10 = atendimento.dataInicio.ToShortDateString();
             string horaInicio = atendimento.horaInicio;
             DateTime dataHoraAtendimento;
 

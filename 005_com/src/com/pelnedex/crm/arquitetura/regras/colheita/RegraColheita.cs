@@ -52,8 +52,9 @@ namespace com.pelnedex.crm.arquitetura.regras.colheita
                         colheita.alterado = true;
                         colheita.novo = false;
                         // Replace by id: if no entry matches, FirstOrDefault yields null, Remove
-                        // finds nothing, and the record is simply added. This branch assumes
-                        // listColheita is already non-null.
+                        // finds nothing, and the record is simply added. This branch creates
+                        // listColheita when it is still null.
+                        RegraAtendimento.atendimento.listColheita = (RegraAtendimento.atendimento.listColheita == null ? new List<Colheita>() : RegraAtendimento.atendimento.listColheita);
                         RegraAtendimento.atendimento.listColheita.Remove(RegraAtendimento.atendimento.listColheita.Where(s => s.idColheita == colheita.idColheita).FirstOrDefault());
                         RegraAtendimento.atendimento.listColheita.Add(colheita);
                         // Re-sorting builds a new list, so any caller holding the old list
@@ -140,9 +141,9 @@ namespace com.pelnedex.crm.arquitetura.regras.colheita
             {
                 if (!emMemoria)
                 {
-                    // The visit list is dereferenced without a null check here, so this path
-                    // expects listColheita to be set.
-                    var colheita = RegraAtendimento.atendimento.listColheita.Where(s => s.idColheita == idColheita).FirstOrDefault();
+                    // When listColheita is null there is no entry to flag, and the repository
+                    // delete still runs.
+                    var colheita = RegraAtendimento.atendimento.listColheita?.Where(s => s.idColheita == idColheita).FirstOrDefault();
                     found = (colheita != null);
                     if (found)
                         colheita.excluido = true;
@@ -170,16 +171,20 @@ namespace com.pelnedex.crm.arquitetura.regras.colheita
 
         /// <summary>
         /// Production equals productivity times area, formatted by ToKG. For example, area "2" and
-        /// productivity "3000" give 6000. Returns null if either text is null or empty. .Value
-        /// assumes that any non-empty text converts to a decimal.
+        /// productivity "3000" give 6000. Returns null if either text is null or empty, or does
+        /// not convert to a decimal.
         /// </summary>
         public static string AtualizaProducao(string areaColheitaTxt, string produtividadeColheitaTxt)
         {
             if (!string.IsNullOrEmpty(areaColheitaTxt) && !string.IsNullOrEmpty(produtividadeColheitaTxt))
             {
-                decimal area = areaColheitaTxt.ToDecimal().Value;
-                decimal producao = produtividadeColheitaTxt.ToDecimal().Value * area;
-                return producao.ToKG();
+                decimal? area = areaColheitaTxt.ToDecimal();
+                decimal? produtividade = produtividadeColheitaTxt.ToDecimal();
+                if (area.HasValue && produtividade.HasValue)
+                {
+                    decimal producao = produtividade.Value * area.Value;
+                    return producao.ToKG();
+                }
             }
 
             return null;

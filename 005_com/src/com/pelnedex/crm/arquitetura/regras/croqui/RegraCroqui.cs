@@ -129,7 +129,7 @@ namespace com.pelnedex.crm.arquitetura.regras.croqui
 
                 if (!emMemoria)
                 {
-                    listCroquiPonto = croquiRep.findCroquiPonto(tableCroqui, tableCroquiPonto, idCroqui.ToString(), " ORDER BY DESC");
+                    listCroquiPonto = croquiRep.findCroquiPonto(tableCroqui, tableCroquiPonto, idCroqui.ToString(), " ORDER BY ORDEM, " + tableCroquiPonto + ".ID" + tableCroqui);
                 }
                 else
                 {

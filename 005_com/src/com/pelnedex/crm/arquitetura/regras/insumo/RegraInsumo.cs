@@ -274,11 +274,11 @@ namespace com.pelnedex.crm.arquitetura.regras.insumo
                     else
                     {
                         // Runs only when modoCalc is neither 0, 1 nor 2 and the typed recommended
-                        // quantity or area changed. The fraction test reads the stored
-                        // quantidadeRecomendada but rounds the typed value, so if the stored value
-                        // is already a multiple the typed one is never written back here.
+                        // quantity or area changed. The typed value is taken and raised to the
+                        // next multiple of the pack fraction when it is not already one.
+                        insumoPlanejado.quantidadeRecomendada = qtdeRecomendada.ToDecimal() ?? 0;
                         if (frac > 0 && insumoPlanejado.quantidadeRecomendada % frac != 0)
-                            insumoPlanejado.quantidadeRecomendada = DCUtils.GetProximoMultiplo(qtdeRecomendada.ToDecimal() ?? 0, frac) ?? 0;
+                            insumoPlanejado.quantidadeRecomendada = DCUtils.GetProximoMultiplo(insumoPlanejado.quantidadeRecomendada, frac) ?? 0;
 
                         if (insumoPlanejado.area > 0)
                             insumoPlanejado.dose = (insumoPlanejado.quantidadeRecomendada * qtdapr) / insumoPlanejado.area;

@@ -171,7 +171,7 @@ namespace com.pelnedex.crm.arquitetura.regras.maquina
                 // repeated class is still added before the break.
                 for (int i = 0; i < temp.Count; i++)
                 {
-                    if (temp[i].Contains(c[0].descricao))
+                    if (temp[i] == c[0].descricao)
                     {
                         repetido = true;
                         break;

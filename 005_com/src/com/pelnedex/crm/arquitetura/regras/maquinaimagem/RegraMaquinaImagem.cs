@@ -24,6 +24,7 @@ namespace com.pelnedex.crm.arquitetura.regras.maquinaimagem
                 {
                     // An id of 0 marks a photo never given an id; it draws one from the
                     // "MAQUINAIMAGEM" sequence and is flagged novo.
+                    bool novaImagem = maquinaImagem.idMaquinaImagem == 0;
                     if (maquinaImagem.idMaquinaImagem == 0)
                     {
                         maquinaImagem.idMaquinaImagem = DralaTra.getInstance().getNextID("MAQUINAIMAGEM");
@@ -55,8 +56,9 @@ namespace com.pelnedex.crm.arquitetura.regras.maquinaimagem
                     // Marks the owning machine as changed so its photo list is seen as modified.
                     RegraParceiro.parceiro.listMaquina.Where(s => s.idMaquina == maquinaImagem.idMaquina).FirstOrDefault().alterado = true;
                     // Runs after the id is set, so a new photo's reference gets its freshly
-                    // assigned id; it appends again on every in-memory call.
-                    maquinaImagem.imagemReferencia = string.Format("{0}/is_{1}", maquinaImagem.imagemReferencia, maquinaImagem.idMaquinaImagem);
+                    // assigned id; it appends only when the id was just assigned.
+                    if (novaImagem)
+                        maquinaImagem.imagemReferencia = string.Format("{0}/is_{1}", maquinaImagem.imagemReferencia, maquinaImagem.idMaquinaImagem);
                 }
             }
             catch

@@ -535,6 +535,9 @@ namespace com.pelnedex.crm.arquitetura.regras.parceiro
 
                         result = RegraMaquina.SalvarOuAtualizar(maquina, false);
 
+                        if (!result.Item1)
+                            return result;
+
                         if (maquina.listImagensMaquina != null)
                         {
                             //Salva Imagens da Máquina

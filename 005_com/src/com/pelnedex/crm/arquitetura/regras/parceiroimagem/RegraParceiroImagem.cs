@@ -86,7 +86,8 @@ namespace com.pelnedex.crm.arquitetura.regras.parceiroimagem
                     }
 
                     // Controle para deixar o id único na maior parte do tempo
-                    parceiroImagem.imagemReferencia = string.Format("{0}/is_{1}", parceiroImagem.imagemReferencia, parceiroImagem.idParceiroImagem);
+                    if (parceiroImagem.imagemReferencia?.EndsWith(string.Format("/is_{0}", parceiroImagem.idParceiroImagem)) != true)
+                        parceiroImagem.imagemReferencia = string.Format("{0}/is_{1}", parceiroImagem.imagemReferencia, parceiroImagem.idParceiroImagem);
                 }
             }
             catch (Exception e)
@@ -154,9 +155,14 @@ namespace com.pelnedex.crm.arquitetura.regras.parceiroimagem
             // below keeps that value.
             int tamanhoMaximoKB = 100;
 
-            // A null setting value converts to 0, which makes the limit 0 bytes, so every image
-            // with a size above zero is rejected.
-            try { tamanhoMaximoKB = Convert.ToInt32(ConfiguracaoRepository.Instance.GetConfiguracao(DCConfiguracao.TAMANHO_IMAGEM_PARCEIRO)?.valor); } catch { }
+            // A missing or null setting value keeps the default limit.
+            try
+            {
+                var valorConfiguracao = ConfiguracaoRepository.Instance.GetConfiguracao(DCConfiguracao.TAMANHO_IMAGEM_PARCEIRO)?.valor;
+                if (valorConfiguracao != null)
+                    tamanhoMaximoKB = Convert.ToInt32(valorConfiguracao);
+            }
+            catch { }
 
             // Realiza a conversão para bytes
             int tamanhoMaximoBT = tamanhoMaximoKB * 1024;

@@ -287,7 +287,7 @@ namespace com.pelnedex.crm.arquitetura.regras.pedido
 			decimal valorCalculo = ((valorAcrescimo > 0m) ? valorUnitario : valorBase);
 			decimal valorDesconto = (campo.Equals("valLiq") ? 0m : DCConfiguracoesMonetarias.ParseCurrency(valorDescontoTxt, configMonetaria));
 			decimal percentualDesconto = (campo.Equals("valLiq") ? 0m : (string.IsNullOrEmpty(percentualDescontoTxt) ? 0m : Convert.ToDecimal(percentualDescontoTxt)));
-			if (valorUnitario < valorCalculo && campo == "valLiq")
+			if (valorUnitario < valorCalculo && campo == "valLiq" && quantidade != 0m)
 			{
 				// When the typed net unit price is below the base price, the gap becomes a total
 				// discount value and the flow continues as a "valDesc" edit. Example: base 10,
@@ -329,7 +329,7 @@ namespace com.pelnedex.crm.arquitetura.regras.pedido
 			if (!RegraPedido.descontoSobreValorLiquidoUnitario && valorTabela > 0m && item.valorItemTabelaPreco > item.valorLiquidoUnitario - valorFreteUnitario)
 			{
 				valorDescontoAjustado = (item.valorItemTabelaPreco.Value - (item.valorLiquidoUnitario - valorFreteUnitario)) * item.quantidade;
-				percentualDescontoAjustado = valorDescontoAjustado / (item.valorItemTabelaPreco.Value * item.quantidade) * 100m;
+				percentualDescontoAjustado = (item.valorItemTabelaPreco.Value - (item.valorLiquidoUnitario - valorFreteUnitario)) / item.valorItemTabelaPreco.Value * 100m;
 			}
 
 			item.percentualDesconto = percentualDescontoAjustado;
@@ -478,7 +478,7 @@ namespace com.pelnedex.crm.arquitetura.regras.pedido
 			if (total < totalSemDesconto)
 			{
 				percentualDesconto = RegraGeral.ajustaValor((totalSemDesconto - total) / totalSemDesconto * fatorPercentual);
-				decimal descontosFornecedorAdicional = DCExtension.ToDecimal(percentualDescontoFornecedorTxt).GetValueOrDefault() - DCExtension.ToDecimal(percentualDescontoAdicionalTxt).GetValueOrDefault();
+				decimal descontosFornecedorAdicional = DCExtension.ToDecimal(percentualDescontoFornecedorTxt).GetValueOrDefault() + DCExtension.ToDecimal(percentualDescontoAdicionalTxt).GetValueOrDefault();
 				percentualDesconto = Math.Max((percentualDesconto - descontosFornecedorAdicional).GetValueOrDefault(), 0m);
 			}
 			return new ItemPedido
@@ -1172,7 +1172,7 @@ namespace com.pelnedex.crm.arquitetura.regras.pedido
 			}
 
 			regraPedidoControle.bloqueadoPorDesconto = bloquearPorDesconto;
-			if (!bloqueadoPorDesconto && RegraPedido.regraPedidoControle.bloqueadoPorDesconto && !RegraPedido.regraPedidoControle.aprovacao.idProcesso.HasValue)
+			if (!bloqueadoPorDesconto && RegraPedido.regraPedidoControle.bloqueadoPorDesconto && RegraPedido.regraPedidoControle.aprovacao.idProcesso.HasValue)
 			{
 				RegraGeral.AddMensagemValidacao("O Percentual de Desconto do Item é superior ao Desconto Mínimo configurado no Processo de Aprovação de Pedidos. O Pedido será Bloqueado.");
 				RegraPedido.BloquearPedido();

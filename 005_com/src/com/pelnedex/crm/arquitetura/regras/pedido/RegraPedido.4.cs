@@ -560,13 +560,14 @@ namespace com.pelnedex.crm.arquitetura.regras.pedido
             // An order that is already approved is not approved again, and false is returned.
             if (pedido.aprovado) return false;
 
-            // bloqueadoPorDescontoMaximo is not part of this check, so on its own it does not
-            // prevent approval.
+            // bloqueadoPorDescontoMaximo is part of this check, so on its own it also
+            // prevents approval.
             if (regraPedidoControle.bloqueadoPorParametro ||
                 regraPedidoControle.bloqueadoPorLimiteDeCredito ||
                 regraPedidoControle.bloqueadoPorItens ||
                 regraPedidoControle.bloqueadoPorPremiacao ||
                 regraPedidoControle.bloqueadoPorDesconto ||
+                regraPedidoControle.bloqueadoPorDescontoMaximo ||
                 regraPedidoControle.bloqueadoPorProcesso ||
                 regraPedidoControle.bloqueadoPorEtapaObrigatoria)
             {

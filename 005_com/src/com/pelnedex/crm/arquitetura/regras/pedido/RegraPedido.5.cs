@@ -143,10 +143,9 @@ namespace com.pelnedex.crm.arquitetura.regras.pedido
                 pedido.dataCadastro = Contexto.Instance.DataHoraAtual.Date;
                 if (pedido.dataEntrega != null)
                 {
-                    // The offset is taken as registration minus delivery, then added to today, so
-                    // a delivery 5 days after the old registration lands 5 days before today; the
-                    // sign is reversed relative to the original gap.
-                    TimeSpan diferencaData = (dataRelativo.Date - pedido.dataEntrega.Value.Date);
+                    // The offset is taken as delivery minus registration, then added to today, so
+                    // a delivery 5 days after the old registration lands 5 days after today.
+                    TimeSpan diferencaData = (pedido.dataEntrega.Value.Date - dataRelativo.Date);
                     pedido.dataEntrega = (pedido.dataCadastro + diferencaData).Date;
                 }
                 List<Parceiro> parceirosDoUsuarioSuperior = parceiroDAO.findParceirosDoUsuarioSuperior(pedido.idParceiro);
@@ -266,6 +265,7 @@ namespace com.pelnedex.crm.arquitetura.regras.pedido
                         {
                             // The item is kept but not repriced and not added to the ignored list,
                             // so it is saved with its old values and new ID.
+                            item.idItemPedido = DralaTra.getInstance().getNextID("ITEMPEDIDO");
                             continue;
                         }
 
@@ -318,7 +318,7 @@ namespace com.pelnedex.crm.arquitetura.regras.pedido
                         }
                         // Each block reason is added once only, and its message is shown only the
                         // first time even when several items trip it.
-                        if (idProcessoAprovacaoPedidos.HasValue && descontoMinimoPorProcesso.HasValue && valorTotalDesconto > descontoMinimoPorProcesso.Value)
+                        if (idProcessoAprovacaoPedidos.HasValue && descontoMinimoPorProcesso.HasValue && percentualDesconto > descontoMinimoPorProcesso.Value)
                         {
                             pedido.aprovado = false;
                             pedido.bloqueado = true;
@@ -375,7 +375,7 @@ namespace com.pelnedex.crm.arquitetura.regras.pedido
                             item.valorComissaoAgente = (decimal)valorComissaoAgente;
                         if (item.dataEntrega != null)
                         {
-                            TimeSpan diferencaData = (dataRelativo.Date - item.dataEntrega.Value.Date);
+                            TimeSpan diferencaData = (item.dataEntrega.Value.Date - dataRelativo.Date);
                             item.dataEntrega =
                                 (pedido.dataCadastro + diferencaData).Date;
                         }
@@ -418,14 +418,14 @@ namespace com.pelnedex.crm.arquitetura.regras.pedido
                 {
                     RegraGeral.AddMensagemValidacao(
                         "Não foi possível repetir o Pedido selecionado.");
+                    return new Tuple<bool, long>(false, -1);
                 }
                 else
                 {
                     RegraPedido.SalvarOuAtualizar(RegraAtendimento.atendimento.idAtendimento,
                         RegraAtendimento.atendimento.idParceiro, RegraAtendimento.atendimento.dataInicio, false, false);
                 }
-                // Items are still saved even if saving the order failed, and an item failure only
-                // adds a message; the method returns true either way.
+                // An item failure only adds a message; the method still returns true.
                 foreach (ItemPedido itemPedido in itensPedido)
                 {
                     if (!itemPedidoDAO.Salvar(itemPedido))
@@ -585,10 +585,10 @@ namespace com.pelnedex.crm.arquitetura.regras.pedido
                             drip => Convert.ToDecimal(drip.quantidade)),
                         1);
 
-                // Freight is summed over every row of the same product, across dates and branches.
+                // Freight is summed over the rows of the same product, date and branch.
                 decimal valorFreteTotal =
                     pedidoFrete
-                        .Where(i => i.IDProduto == pf.IDProduto)
+                        .Where(i => i.IDProduto == pf.IDProduto && i.DataEntrega.Equals(pf.DataEntrega) && i.IDFilial.Equals(pf.IDFilial))
                         .Sum(drip => drip.Valor ?? 0);
 
                 foreach (ItemPedido ip in itensModificados)
@@ -626,7 +626,7 @@ namespace com.pelnedex.crm.arquitetura.regras.pedido
         public static bool validaDataVencimentoDataAtendimento(DateTime? dataDeVencimento, DateTime dataInicioAtendimento)
         {
             // The due date is compared by date against the visit start date.
-            if (dataDeVencimento.HasValue && dataDeVencimento.Value.Date < dataInicioAtendimento)
+            if (dataDeVencimento.HasValue && dataDeVencimento.Value.Date < dataInicioAtendimento.Date)
             {
                 RegraGeral.AddMensagemValidacao("A Data de Vencimento do Pedido não pode ser anterior à Data de Início do Atendimento.");
                 return false;

@@ -130,9 +130,8 @@ namespace com.pelnedex.crm.arquitetura.regras.pedido
 				pedido.cancelado = false;
 
 				pedido.idTipoNegociacao = -1;
-				// The visit id is taken from RegraAtendimento.atendimento, not from the visit
-				// returned above, so the two only match when that shared visit is the one in use.
-				pedido.idAtendimento = RegraAtendimento.atendimento.idAtendimento;
+				// The visit id is taken from the visit returned above.
+				pedido.idAtendimento = atendimento.idAtendimento;
 
 				pedido.localFat_descricao = "";
 				pedido.idParceiroEntrega = null;

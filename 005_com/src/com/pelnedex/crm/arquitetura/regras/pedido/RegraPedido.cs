@@ -103,12 +103,16 @@ namespace com.pelnedex.crm.arquitetura.regras.pedido
 
             if (deveFinalizar)
             {
-                // The finalized flag is set on the in-memory order before it is validated, so it
-                // stays set even when ValidaPedidoFinalizado returns false.
+                // The finalized flag is set on the in-memory order before it is validated, and
+                // its previous value is restored when ValidaPedidoFinalizado returns false.
+                bool finalizadoAnterior = pedido.finalizado;
                 pedido.finalizado = true;
 
                 if (!ValidaPedidoFinalizado(pedido))
+                {
+                    pedido.finalizado = finalizadoAnterior;
                     return false;
+                }
             }
 
             Configuracao configuracaoProcesso = configuracaoDAO.GetConfiguracao(DCConfiguracao.PARAM_IDPROCESSO_APROVACAOPEDIDOS);

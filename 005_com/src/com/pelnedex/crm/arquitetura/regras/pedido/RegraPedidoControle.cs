@@ -41,9 +41,9 @@ namespace com.pelnedex.crm.arquitetura.regras.pedido
 
 		public override int GetHashCode()
 		{
-			// The hash comes from the string form and so follows the current culture; equal pairs
-			// give equal strings within one culture, which keeps it consistent with Equals.
-			return ToString().GetHashCode();
+			// The hash comes from the numeric values, so pairs that Equals treats as equal hash alike
+			// whatever their decimal scale.
+			return unchecked(origem.GetHashCode() * 31 + destino.GetHashCode());
 		}
 	}
 

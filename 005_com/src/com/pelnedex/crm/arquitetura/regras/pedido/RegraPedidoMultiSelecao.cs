@@ -278,8 +278,8 @@ namespace com.pelnedex.crm.arquitetura.regras.pedido {
         }
 
         /// <summary>
-        /// Every order is validated before any is saved. A validation failure saves nothing, but a
-        /// failed save of an item or due date only adds a message and still returns true.
+        /// Every order is validated before any is saved. A validation failure saves nothing, and a
+        /// failed save of an item or due date adds a message and returns false.
         /// </summary>
         static bool SalvarPedidos(List<Pedido> listPedidos) {
             // An order with no items stops everything before validation.
@@ -298,12 +298,16 @@ namespace com.pelnedex.crm.arquitetura.regras.pedido {
                 // order before its items and due dates are saved.
                 RegraPedido.pedido = pedido;
                 foreach (var itemPedido in pedido.listItemPedido) {
-                    if (!RegraItemPedido.SalvarOuAtualizar(itemPedido, pedidoMultiSelecao.idAtendimento.Value, pedidoMultiSelecao.pedIdParceiroAtendimento.Value, pedidoMultiSelecao.dataInicio, pedido.deveRemontarFreteVencimentos, true))
+                    if (!RegraItemPedido.SalvarOuAtualizar(itemPedido, pedidoMultiSelecao.idAtendimento.Value, pedidoMultiSelecao.pedIdParceiroAtendimento.Value, pedidoMultiSelecao.dataInicio, pedido.deveRemontarFreteVencimentos, true)) {
                         RegraGeral.AddMensagemValidacao("Pedido com o Item: " + itemPedido.produto + " não foi salvo.");
+                        return false;
+                    }
                 }
 
-                if (!RegraPedido.SalvarVencimentos(pedido.listPedidoVencimento, true))
+                if (!RegraPedido.SalvarVencimentos(pedido.listPedidoVencimento, true)) {
                     RegraGeral.AddMensagemValidacao("Não foi possível salvar os vencimentos do Pedido.");
+                    return false;
+                }
             }
 
             return true;
@@ -380,16 +384,15 @@ namespace com.pelnedex.crm.arquitetura.regras.pedido {
 
         /// <summary>
         /// Builds the order header for one payment term and delivery place group. The term, the
-        /// place and the blocked flag come from the group's first item.
+        /// place come from the group's first item; the order is blocked if any item is blocked.
         /// </summary>
         private static Pedido GetPedido(PedidoMultiSelecao pedidoMultiSelecao, IEnumerable<ItemPedidoMultiSelecao> listItemAgrupado, List<ResumoGerarPedido> listResumoGerarPedido) {
             var pedido = new Pedido();
             pedido.multiSelecaoPedido = true;
 
             try {
-                // Only the first item's blocked flag is read, so a blocked item in a later
-                // position does not block the order.
-                if (listItemAgrupado.Select(s => s.bloqueado).FirstOrDefault()) {
+                // A blocked item in any position blocks the order.
+                if (listItemAgrupado.Any(s => s.bloqueado)) {
                     pedido.pedidoBloqueado = true;
                 } else {
                     pedido.pedidoBloqueado = (DCParametro.getParameterValue("PEDIDO_BLOQUEADO", MobileContext.Instance.getIdFilial(), false) ?? "0").Equals("1");

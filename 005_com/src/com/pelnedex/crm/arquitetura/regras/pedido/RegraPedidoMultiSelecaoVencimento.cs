@@ -70,9 +70,14 @@ namespace com.pelnedex.crm.arquitetura.regras.pedido
         {
             // The old rows are deleted before rebuilding, so the instalments always come from the
             // current payment terms and order total.
-            ExcluirVencimentos(idCondicaoDePagamento, idLocalEntrega);
             Tuple<bool, List<PedidoMultiSelecaoVencimento>, string> retorno = RecuperaPedidoVencimento(idCondicaoDePagamento, idLocalEntrega, string.Empty, idParceiroAtendimento, dataInicioAtendimento);
-            SalvarVencimentos(retorno?.Item2, idCondicaoDePagamento, idLocalEntrega);
+            if (retorno == null || !retorno.Item1)
+            {
+                RegraGeral.AddMensagemValidacao(retorno?.Item3);
+                return;
+            }
+            ExcluirVencimentos(idCondicaoDePagamento, idLocalEntrega);
+            SalvarVencimentos(retorno.Item2, idCondicaoDePagamento, idLocalEntrega);
         }
 
         private static bool SalvarVencimentos(List<PedidoMultiSelecaoVencimento> listPedidoVencimento, long idCondicaoDePagamento, long idLocalEntrega)
@@ -175,26 +180,27 @@ namespace com.pelnedex.crm.arquitetura.regras.pedido
                 bool bloqueioPrazo = parceiroDAO.BloqueioPrazo(idParceiroAtendimento);
                 listParcelas = new List<PedidoMultiSelecaoVencimento>();
 
-                // A partner under a term block gets one instalment for the whole base. The object
-                // built here is never added to listParcelas, so the list stays empty.
+                // A partner under a term block gets one instalment for the whole base.
                 if (bloqueioPrazo)
                 {
                     decimal valor = precoBase;
 
                     parcela.idPedidoMultiSelecao = RegraPedidoMultiSelecao.pedidoMultiSelecao.idPedidoMultiSelecao;
-                    parcela.idPrazoCondicaoDePagamento = listPrazoCondicaoPagamento.FirstOrDefault().idCondicaoDePagamento;
+                    parcela.idCondicaoDePagamento = condicaoDePagamentoDTO.idCondicaoPagamento;
+                    parcela.idLocalEntrega = idLocalEntrega;
+                    parcela.idPrazoCondicaoDePagamento = listPrazoCondicaoPagamento.FirstOrDefault().idPrazoCondicaoDePagamento;
                     parcela.valor = valor;
                     parcela.valorVendedor = valor;
                     parcela.valorTotal = valor;
 
-                    // soma is still null at this point, so soma.Value throws
-                    // InvalidOperationException, and the catch below returns false.
-                    DateTime _dataVencimento = dataInicio.AddDays(Convert.ToDouble(soma.Value)).Date;
+                    // soma is still null at this point, so no days are added and the term is 0.
+                    DateTime _dataVencimento = dataInicio.AddDays(Convert.ToDouble(soma.GetValueOrDefault())).Date;
 
                     parcela.dataVencimento = _dataVencimento;
                     parcela.dataVencimentoPCP = _dataVencimento;
-                    parcela.prazo = soma != null ? Convert.ToDecimal(soma) : default(decimal?);
-                    parcela.prazoPCP = soma != null ? Convert.ToDecimal(soma) : default(decimal?);
+                    parcela.prazo = Convert.ToDecimal(soma.GetValueOrDefault());
+                    parcela.prazoPCP = Convert.ToDecimal(soma.GetValueOrDefault());
+                    listParcelas.Add(parcela);
                 }
 
                 else if (!string.IsNullOrEmpty(numeroParcelasLocal) && !condicaoDePagamentoDTO.numeroParcelasFixo && condicaoDePagamentoDTO.toleranciaDiasVencimento == null)
@@ -768,9 +774,8 @@ namespace com.pelnedex.crm.arquitetura.regras.pedido
             {
                 if (parcelaVencimento.parcela < pedidoVencimento.parcela)
                 {
-                    // This compares the term with the earlier instalment's number, not with its
-                    // term.
-                    if (pedidoVencimento.prazo < parcelaVencimento.parcela && pedidoVencimento.prazo != null)
+                    // This compares the term with the earlier instalment's term.
+                    if (pedidoVencimento.prazo < parcelaVencimento.prazo && pedidoVencimento.prazo != null)
                     {
                         RegraGeral.AddMensagemValidacao("O Prazo não pode ser menor que as parcelas anteriores.");
                         return false;

@@ -267,7 +267,7 @@ namespace com.pelnedex.crm.arquitetura.regras.pedido
             var pedidosVencimento = pedidoVencimentoDAO.GetPorIDPedido(RegraPedido.pedido.idPedido);
             foreach (PedidoVencimento pv in pedidosVencimento)
             {
-                if (pv.parcela < pedidoVencimento.parcela && pedidoVencimento.prazo < pv.parcela)
+                if (pv.parcela < pedidoVencimento.parcela && pedidoVencimento.prazo < pv.prazo)
                 {
                     RegraGeral.AddMensagemValidacao("O Prazo não pode ser menor que as parcelas anteriores.");
                     return false;
@@ -290,6 +290,8 @@ namespace com.pelnedex.crm.arquitetura.regras.pedido
             // term is used instead.
             try { prazoCondPagto = listPrazoCondPagto[parcela]; }
             catch { prazoCondPagto = listPrazoCondPagto.LastOrDefault(); }
+            if (prazoCondPagto == null)
+                return true;
 
             var dtbase = RegraAtendimento.atendimento.dataInicio;
 

@@ -236,9 +236,8 @@ namespace com.pelnedex.crm.arquitetura.regras.pedidovenda
             EtapaProcesso EtapaProcesso = ListaEtapaProcesso.Where(x => x.ValorFinalLimiteCreditoExcedido >= _LimiteNegativo).OrderBy(x => x.ValorInicialLimiteCreditoExcedido).FirstOrDefault();
             if (EtapaProcesso != null)
             {
-                // An approval that already exists for that step is not added again. The match is
-                // on the step only, whatever its Situacao.
-                PedidoVendaBloqueioAprovacao pedidoVendaBloqueioAprovacao = ListaPedidoVendaBloqueioAprovacao.Where(x => x.IDEtapaProcesso == EtapaProcesso.IDEtapaProcesso).FirstOrDefault();
+                // An approval that is already pending for that step is not added again.
+                PedidoVendaBloqueioAprovacao pedidoVendaBloqueioAprovacao = ListaPedidoVendaBloqueioAprovacao.Where(x => x.IDEtapaProcesso == EtapaProcesso.IDEtapaProcesso && x.Situacao == PedidoVendaBloqueioAprovacaoSituacao.pendente.ToString()).FirstOrDefault();
                 if (pedidoVendaBloqueioAprovacao == null)
                 {
                     pedidoVendaBloqueioAprovacao = new PedidoVendaBloqueioAprovacao
@@ -303,8 +302,9 @@ namespace com.pelnedex.crm.arquitetura.regras.pedidovenda
                 if (ListProcesso.Count > 0)
                 {
                     // Discount on the class totals. Example: list 200, charged 150, so 100 - 75 =
-                    // 25%. A class whose list total is 0 throws DivideByZeroException, because
-                    // decimal division by zero throws.
+                    // 25%. A class whose list total is 0 is skipped, because decimal division by
+                    // zero throws.
+                    if (classe.ValorTabela == 0) { continue; }
                     decimal percentualDesconto = 100 - ((classe.ValorPraticado / classe.ValorTabela) * 100);
                     if (ListProcesso[0].Menorfaixadescontovigente != null)
                     {
@@ -458,12 +458,13 @@ namespace com.pelnedex.crm.arquitetura.regras.pedidovenda
                 etapas = etapas.Where(x => _etapaFiltrada != null ? x.DescontoMinimo <= _etapaFiltrada.DescontoMinimo : true).ToList();
 
                 var novoBloqueio = new List<PedidoVendaBloqueioAprovacao>();
+                var aprovacoesExistentes = PedidoVendaBloqueioAprovacaoRepository.Instance.getPedidosVendaBloqueioAprovacao(paraBloqueio.Idpedidovendabloqueio);
                 foreach (var __etapa in etapas)
                 {
-                    // Repeats are checked only against the list built in this loop, not against
-                    // approvals already saved on the block. So an existing block gets a pending
-                    // row for every kept step.
-                    var bloqueioExistente = novoBloqueio.FirstOrDefault(
+                    // Repeats are checked against the list built in this loop and against
+                    // approvals already saved on the block. So only steps with no pending
+                    // approval get a new pending row.
+                    var bloqueioExistente = novoBloqueio.Concat(aprovacoesExistentes).FirstOrDefault(
                         x => x.IDEtapaProcesso == __etapa.IDEtapaProcesso &&
                         x.Situacao == PedidoVendaBloqueioAprovacaoSituacao.pendente.ToString());
                     if (bloqueioExistente == null)
@@ -971,6 +972,7 @@ namespace com.pelnedex.crm.arquitetura.regras.pedidovenda
             bool bloqueia = false;
 
             decimal TotalItens = itens.Sum(i => i.totalSemDesconto);
+            if (TotalItens == 0) { return false; }
             decimal totalItensComDesconto = itens.Sum(i => i.valorTotal);
 
             //Acha o percentual de desconto

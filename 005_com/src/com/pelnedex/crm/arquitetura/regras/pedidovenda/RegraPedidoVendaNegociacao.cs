@@ -68,7 +68,7 @@ namespace com.pelnedex.crm.arquitetura.regras.pedidovenda
             {
                 if (validarPedidoVenda)
                 {
-                    if (!await ValidarPedidoVenda(RegraPedidoVendaNegociacao.pedidoVenda))
+                    if (!await ValidarPedidoVenda(pedidoVenda))
                     {
                         return false;
                     }
@@ -92,6 +92,7 @@ namespace com.pelnedex.crm.arquitetura.regras.pedidovenda
             catch (Exception ex)
             {
                 DCUtils.EnviaInsights(ex);
+                return false;
             }
             return true;
         }
@@ -125,13 +126,13 @@ namespace com.pelnedex.crm.arquitetura.regras.pedidovenda
             {
                 // A dollar price table takes the PTAX quote for the order's registration date as
                 // its base price. Otherwise the base stays 0.
-                var isTrocaDolar = (PedidoVendaNegociacaoTrocaRepository.Instance.TabelaDePrecoIsDolar(RegraPedidoVendaNegociacao.pedidoVenda.idTabelaDePreco.Value) == 1);
+                var isTrocaDolar = (PedidoVendaNegociacaoTrocaRepository.Instance.TabelaDePrecoIsDolar(pedidoVenda.idTabelaDePreco.Value) == 1);
 
                 var precoBase = new decimal();
 
                 if (isTrocaDolar)
                 {
-                    precoBase = CotacaoPtaxRepository.Instance.GetCotacaoPorData(RegraPedidoVendaNegociacao.pedidoVenda.dataCadastro);
+                    precoBase = CotacaoPtaxRepository.Instance.GetCotacaoPorData(pedidoVenda.dataCadastro);
                 }
                 PedidoVendaNegociacaoTrocaRepository.Instance.SavaDadosImpostoTroca(pedidoVenda.idPedidoVenda, isTrocaDolar, precoBase);
             }

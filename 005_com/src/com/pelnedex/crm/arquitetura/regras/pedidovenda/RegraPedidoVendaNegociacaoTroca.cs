@@ -162,7 +162,7 @@ namespace com.pelnedex.crm.arquitetura.regras.pedidovenda
             var valoresNegociacaoTroca = await GetValoresNegociacaoTroca(pedidoVendaNegTroca.idCondicaoTabelaPrecoTroca.Value
                                                                         , idLocalFaturamento
                                                                         , pedidoVendaNegTroca.idCultura);
-			if (valoresNegociacaoTroca == null)
+			if (valoresNegociacaoTroca == null || await PedidoVendaNegociacaoTrocaRepository.Instance.GetCotacao(pedidoVendaNegTroca.idCondicaoTabelaPrecoTroca.Value) == null)
 			{
 				return;
 			}
@@ -300,6 +300,7 @@ namespace com.pelnedex.crm.arquitetura.regras.pedidovenda
 			catch (Exception ex)
 			{
 				DCUtils.EnviaInsights(ex);
+				return false;
 			}
             return true;
         }

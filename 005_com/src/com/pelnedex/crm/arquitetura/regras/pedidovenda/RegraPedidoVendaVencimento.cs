@@ -190,7 +190,8 @@ namespace com.pelnedex.crm.arquitetura.regras.pedidovenda
 
                 // The old rows are deleted first and then saved again with new ids and parcel
                 // numbers 1..n. This keeps the numbering without gaps after a removal.
-                ExcluirVencimentos(vencimentosAnteriores);
+                if (!ExcluirVencimentos(vencimentosAnteriores))
+                    return false;
 
                 // Recupera os Prazos da CondicaoPagamento
                 List<PrazoCondicaoDePagamento> prazos = PrazoCondicaoDePagamentoRepository.Instance.findPrazoCondicaoDePagamento(pedidoVendaVencimento.idCondicaoDePagamento.Value, -1);
@@ -586,20 +587,19 @@ namespace com.pelnedex.crm.arquitetura.regras.pedidovenda
                 decimal totalPedido = await RegraPedidoVendaNegociacao.GetTotalItens(idPedidoVenda, false);
 
                 listPedidoMultiSelecaoVencimento = new List<PedidoVendaVencimento>();
-                // The split uses the count of every term, including those the loop below skips.
-                // With 4 terms and one skipped, only three quarters of the total is assigned.
-                decimal[] valorDividido = divideParcelas(totalPedido, prazos.Count, DCConfiguracoesMonetarias.GetQtdeCasasDecimais(TipoMonetario.PEDIDO));
-                foreach (PrazoCondicaoDePagamento pcp in prazos.Where(s => s.dataVencimento != null || s.diasDeVencimento != null))
+                // The split uses only the terms that have a date or days, which are the ones the
+                // loop below turns into instalments.
+                List<PrazoCondicaoDePagamento> prazosValidos = prazos.Where(s => s.dataVencimento != null || s.diasDeVencimento != null).ToList();
+                decimal[] valorDividido = divideParcelas(totalPedido, prazosValidos.Count, DCConfiguracoesMonetarias.GetQtdeCasasDecimais(TipoMonetario.PEDIDO));
+                foreach (PrazoCondicaoDePagamento pcp in prazosValidos)
                 {
                     pedidoMultiselecaoVencimento = new PedidoVendaVencimento();
                     pedidoMultiselecaoVencimento.idPedidoVenda = idPedidoVenda;
                     pedidoMultiselecaoVencimento.idCondicaoDePagamento = pcp.idCondicaoDePagamento;
                     pedidoMultiselecaoVencimento.idPrazoCondicaoDePagamento = pcp.idPrazoCondicaoDePagamento;
-                    // The index comes from the full list of terms, not from the filtered list.
+                    // The index comes from the filtered list of terms.
                     // This keeps each value tied to the same position the split was made over.
-                    // When some terms have neither a date nor days, their share is left out, and
-                    // the saved instalments then add up to less than the order total.
-                    int index = prazos.IndexOf(pcp);
+                    int index = prazosValidos.IndexOf(pcp);
                     pedidoMultiselecaoVencimento.valor = valorDividido[index];
                     pedidoMultiselecaoVencimento.valorTotal = valorDividido[index];
 
@@ -716,6 +716,8 @@ namespace com.pelnedex.crm.arquitetura.regras.pedidovenda
             catch (Exception ex)
             {
                 DCUtils.EnviaInsights(ex);
+                DCUtils.MostraMensagem(ex.Message, DCMessagePosition.CENTER);
+                return false;
             }
 
             return true;
@@ -740,10 +742,9 @@ namespace com.pelnedex.crm.arquitetura.regras.pedidovenda
 
             foreach (var outroVencimento in otherVencimentos)
             {
-                // The term is compared with the other instalment's parcel number, not with its
-                // term.
+                // The term is compared with the term of each earlier instalment.
                 if (outroVencimento.parcela < pedidoVencimento.parcela
-                    && pedidoVencimento.prazo < outroVencimento.parcela)
+                    && pedidoVencimento.prazo < outroVencimento.prazo)
                 {
                     DCUtils.MostraMensagem("O Prazo não pode ser menor que as parcelas anteriores.", DCMessagePosition.CENTER);
                     return false;

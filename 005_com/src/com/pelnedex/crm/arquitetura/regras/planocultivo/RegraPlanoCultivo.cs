@@ -114,7 +114,7 @@ namespace com.pelnedex.crm.arquitetura.regras.planocultivo
                         planoPlantio.novo = true;
                     
                         // The visit's list is created on the first in-memory insert; the update
-                        // branch below assumes it already exists.
+                        // branch below creates it too when it is still missing.
                         if (RegraAtendimento.atendimento.listPlanoPlantio == null)
                         {
                             RegraAtendimento.atendimento.listPlanoPlantio = new List<PlanoPlantio>();
@@ -128,6 +128,8 @@ namespace com.pelnedex.crm.arquitetura.regras.planocultivo
                     else
                     {
                         planoPlantio.alterado = true;
+                        if (RegraAtendimento.atendimento.listPlanoPlantio == null)
+                            RegraAtendimento.atendimento.listPlanoPlantio = new List<PlanoPlantio>();
                         // Replaces the entry with the same id and re-sorts by id, so the list
                         // keeps one entry per plan in ascending id order. If no entry matches,
                         // FirstOrDefault yields null, Remove does nothing and the plan is simply

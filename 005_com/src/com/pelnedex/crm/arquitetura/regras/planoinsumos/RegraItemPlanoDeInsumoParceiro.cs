@@ -98,9 +98,9 @@ namespace com.pelnedex.crm.arquitetura.regras.planoinsumos
 
         public static bool alterouRegistro()
         {
-            // Looks up the stored copy by IDPlanoDeInsumoParceiro, the plan id, and takes the
-            // first match. If nothing is found, the item counts as changed.
-            ItemPlanoDeInsumoParceiro itemPlanoDeInsumoParceiroOriginal = RegraPlanoDeInsumoParceiro.planoDeInsumoParceiro.ListItemPlanoDeInsumoParceiro.Where(x => x.IDPlanoDeInsumoParceiro == itemPlanoDeInsumoParceiro.IDPlanoDeInsumoParceiro).FirstOrDefault();
+            // Looks up the stored copy by IDItemPlanoDeInsumoParceiro, the item id, and takes the
+            // first match. If there is no list or nothing is found, the item counts as changed.
+            ItemPlanoDeInsumoParceiro itemPlanoDeInsumoParceiroOriginal = RegraPlanoDeInsumoParceiro.planoDeInsumoParceiro.ListItemPlanoDeInsumoParceiro?.Where(x => x.IDItemPlanoDeInsumoParceiro == itemPlanoDeInsumoParceiro.IDItemPlanoDeInsumoParceiro).FirstOrDefault();
             if (itemPlanoDeInsumoParceiroOriginal == null)
                 return true;
 
@@ -512,7 +512,7 @@ namespace com.pelnedex.crm.arquitetura.regras.planoinsumos
             }
             else
             {
-                valorTotal = itemPlanoDeInsumoParceiro.ValorTotalCalculado.GetValueOrDefault();
+                valorTotal = itemPlanoDeInsumoParceiro.ValorTotalCalculado.GetValueOrDefault() - itemPlanoDeInsumoParceiro.ValorTotalAdquirido.GetValueOrDefault();
             }
 
             if (itemPlanoDeInsumoParceiro.PercentualAntecipacao != null)
@@ -532,10 +532,10 @@ namespace com.pelnedex.crm.arquitetura.regras.planoinsumos
             }
 
             itemPlanoDeInsumoParceiro.ValorUnitarioPraticado = null;
-            if (itemPlanoDeInsumoParceiro.Quantidade > 0)
+            if (itemPlanoDeInsumoParceiro.Quantidade > 0 && itemPlanoDeInsumoParceiro.ValorTotalAdquirido != null)
             {
-                // Quantidade > 0 implies it has a value. ValorTotalAdquirido.Value throws if the
-                // total is still null at this point.
+                // Quantidade > 0 implies it has a value. Without an acquired total the practised
+                // price stays null.
                 itemPlanoDeInsumoParceiro.ValorUnitarioPraticado = itemPlanoDeInsumoParceiro.ValorTotalAdquirido.Value / itemPlanoDeInsumoParceiro.Quantidade.Value;
             }
 

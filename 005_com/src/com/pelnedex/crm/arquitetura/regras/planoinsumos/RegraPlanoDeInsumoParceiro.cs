@@ -342,7 +342,7 @@ namespace com.pelnedex.crm.arquitetura.regras.planoinsumos
             if (RegraPlanoDeInsumoParceiro.planoDeInsumoParceiro.ListItemPlanoDeInsumoParceiro?.Any(x => x.alterado || x.novo || x.excluido) != true 
                 && RegraPlanoDeInsumoParceiro.planoDeInsumoParceiro.ListSolicitacaoFaturamento?.Any(x => x.alterado || x.novo || x.excluido) != true)
             {
-                PlanoDeInsumoParceiro existente = RegraAtendimento.atendimento.listPlanoDeInsumoParceiro.Where(x => x.IDPlanoDeInsumoParceiro == RegraPlanoDeInsumoParceiro.planoDeInsumoParceiro.IDPlanoDeInsumoParceiro).FirstOrDefault();
+                PlanoDeInsumoParceiro existente = RegraAtendimento.atendimento.listPlanoDeInsumoParceiro?.Where(x => x.IDPlanoDeInsumoParceiro == RegraPlanoDeInsumoParceiro.planoDeInsumoParceiro.IDPlanoDeInsumoParceiro).FirstOrDefault();
                 if (existente == null)
                 {
                     return true;

@@ -70,6 +70,8 @@ namespace com.pelnedex.crm.arquitetura.regras.planoinsumos
                 else
                 {
                     _solicitacaoFaturamento.alterado = true;
+                    if (_planoDeInsumoParceiro.ListSolicitacaoFaturamento == null)
+                        _planoDeInsumoParceiro.ListSolicitacaoFaturamento = solicitacaoFaturamentoDAO.GetPorIDPlanoDeInsumoParceiro(_planoDeInsumoParceiro.IDPlanoDeInsumoParceiro) ?? new List<SolicitacaoFaturamento>();
                     // Removing by ID and then adding replaces the stored object with the edited
                     // one. If no match exists, FirstOrDefault gives null and Remove does nothing,
                     // so the edited record is simply added.

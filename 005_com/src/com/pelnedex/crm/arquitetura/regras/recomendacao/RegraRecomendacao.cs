@@ -27,7 +27,8 @@ namespace com.pelnedex.crm.arquitetura.regras.recomendacao
             {
                 if (!emMemoria)
                 {
-                    _recomendacaoRep.Salvar(recomendacao, novo);
+                    if (!_recomendacaoRep.Salvar(recomendacao, novo))
+                        return new Tuple<bool, string>(false, "Não foi possível salvar o registro.");
                 }
                 else
                 {
@@ -96,6 +97,7 @@ namespace com.pelnedex.crm.arquitetura.regras.recomendacao
         {
             string erroNaoEncontrado = "Registro não encontrado";
             bool result = false;
+            bool falhou = false;
             try
             {
                 // Every recommendation in the same visit, crop, property, plot, physical plot and
@@ -106,7 +108,10 @@ namespace com.pelnedex.crm.arquitetura.regras.recomendacao
                 {
                     result = Excluir(item.idRecomendacao.Value).Item1;
                     if (!result)
+                    {
                         erroNaoEncontrado = "Não foi possível excluir um ou mais registros.";
+                        falhou = true;
+                    }
                 }
             }
 
@@ -115,7 +120,7 @@ namespace com.pelnedex.crm.arquitetura.regras.recomendacao
                 DCUtils.EnviaInsights(e, "Erro no método Excluir");
                 return new Tuple<bool, string>(false, e.Message);
             }
-            return new Tuple<bool, string>(result, result ? null : erroNaoEncontrado);
+            return new Tuple<bool, string>(result, result && !falhou ? null : erroNaoEncontrado);
         }
 
         public static List<domain.recomendacao.Recomendacao> GetListRecomendacoes(domain.recomendacao.Recomendacao recomendacao)
@@ -136,7 +141,7 @@ namespace com.pelnedex.crm.arquitetura.regras.recomendacao
                     result = _recomendacaoRep.Excluir(idRecomendacao);
                     // After the database delete, the matching in-memory copy is flagged too, so
                     // the open visit stays consistent with the database.
-                    domain.recomendacao.Recomendacao removed = RegraAtendimento.atendimento.listRecomendacoes.Where(s => s.idRecomendacao == idRecomendacao).FirstOrDefault();
+                    domain.recomendacao.Recomendacao removed = RegraAtendimento.atendimento.listRecomendacoes?.Where(s => s.idRecomendacao == idRecomendacao).FirstOrDefault();
                     if (removed != null)
                         removed.excluido = true;
                 }

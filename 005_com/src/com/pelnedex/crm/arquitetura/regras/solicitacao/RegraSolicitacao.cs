@@ -69,9 +69,10 @@ namespace com.pelnedex.crm.arquitetura.regras.solicitacao
             catch (Exception ex)
             {
                 
-                // The exception is reported and then true is returned below, so callers cannot
-                // tell a failed save from a successful one.
+                // The exception is reported and false is returned, so callers can tell a failed
+                // save from a successful one.
                 DCUtils.EnviaInsights(ex, null, null);
+                return false;
             }
 
             return true;
@@ -285,8 +286,8 @@ namespace com.pelnedex.crm.arquitetura.regras.solicitacao
         }
 
         /// <summary>
-        /// Notes may be added only once a request is closed or cancelled, the opposite of the
-        /// editing lock.
+        /// Notes may be added only while a request is not closed or cancelled, matching the
+        /// note editing lock.
         /// </summary>
         public static bool PodeAdicionarNota(Solicitacao solicitacao)
         {
@@ -297,9 +298,9 @@ namespace com.pelnedex.crm.arquitetura.regras.solicitacao
             {
                 case (int)DCStatusSolicitacao.Encerrada:
                 case (int)DCStatusSolicitacao.Cancelada:
-                    return true;
-                default:
                     return false;
+                default:
+                    return true;
             }
         }
 

@@ -160,12 +160,12 @@ namespace com.pelnedex.crm.arquitetura.regras.viagem
                 }
                 else
                 {
-                    if (RegraViagem.viagem.listDespesaViagem != null)
+                    if (RegraViagem.viagem.listAdiantamentoViagem != null)
                     {
                         var item = RegraViagem.viagem.listAdiantamentoViagem.Where(s => s.idAdiantamento == idAdiantamento).FirstOrDefault();
-                        // Success when the item is found, or when listDespesaViagem is empty. The
+                        // Success when the item is found, or when listAdiantamentoViagem is empty. The
                         // item is only flagged excluido, not removed, so it stays in the list.
-                        sucesso = RegraViagem.viagem.listDespesaViagem.Count() == 0 || item != null;
+                        sucesso = RegraViagem.viagem.listAdiantamentoViagem.Count() == 0 || item != null;
                         if (item != null)
                         {
                             item.excluido = true;

@@ -98,10 +98,12 @@ namespace com.pelnedex.crm.arquitetura.regras.viagem
                         d.listDespesaAnexo = d.listDespesaAnexo.OrderBy(s => s.idDespesaAnexo).ToList();
                     }
 
-                    // The reference gets "/is_" and the id appended on every in-memory save, so
-                    // saving the same attachment twice appends twice; the id must already be set
+                    // The reference gets "/is_" and the id appended on an in-memory save unless it
+                    // already ends with them; the id must already be set
                     // here, which the branch above ensures for new records.
-                    despesaAnexo.imagemReferencia = String.Format("{0}/is_{1}", despesaAnexo.imagemReferencia, despesaAnexo.idDespesaAnexo);
+                    string sufixoReferencia = String.Format("/is_{0}", despesaAnexo.idDespesaAnexo);
+                    if (despesaAnexo.imagemReferencia == null || !despesaAnexo.imagemReferencia.EndsWith(sufixoReferencia))
+                        despesaAnexo.imagemReferencia = despesaAnexo.imagemReferencia + sufixoReferencia;
                     despesaAnexo.alterado = true;
 
                 }
@@ -153,7 +155,7 @@ namespace com.pelnedex.crm.arquitetura.regras.viagem
 
         public async static Task<int> GetTamanhoImagemPermitidoAsync()
         {
-            int tamanhoMaximoKB = 100;
+            int tamanhoMaximoKB = 100 * 1024;
             try
             {
                 string configValor = (await ConfiguracaoRepository.Instance.GetConfiguracaoAsync(DCConfiguracao.TAMANHO_IMAGEM))?.valor;
@@ -164,8 +166,8 @@ namespace com.pelnedex.crm.arquitetura.regras.viagem
                     tamanhoMaximoKB = Convert.ToInt32(config?.valor);
                     // This value is multiplied by 1024, unlike the other two checks, which return
                     // the setting unchanged: a setting of 100 yields 102,400 here. When the
-                    // setting is missing or not numeric, the default of 100 is returned without
-                    // multiplying.
+                    // setting is missing or not numeric, the default of 100 KB is returned in
+                    // bytes as well.
                     tamanhoMaximoKB = tamanhoMaximoKB * 1024;
                 }
             }
@@ -204,7 +206,7 @@ namespace com.pelnedex.crm.arquitetura.regras.viagem
             int tamanhoMaximoKB = 100;
             try
             {
-                tamanhoMaximoKB = Convert.ToInt32(ConfiguracaoRepository.Instance.GetConfiguracao(DCConfiguracao.TAMANHO_IMAGEM)?.valor);
+                tamanhoMaximoKB = Convert.ToInt32(ConfiguracaoRepository.Instance.GetConfiguracao(DCConfiguracao.TAMANHO_IMAGEM)?.valor ?? tamanhoMaximoKB.ToString());
             }
             catch { }
 

@@ -308,9 +308,9 @@ namespace com.pelnedex.crm.arquitetura.regras.viagem
                 }
             }
 
-            // Last() throws InvalidOperationException if no share was saved above. That happens
-            // when no person passed the abc.Count == 1 check. The exception is not caught in this
-            // method.
+            // If no share was saved above, which happens when no person passed the
+            // abc.Count == 1 check, false is returned.
+            if (despesaAux.listRateioDespesaViagem == null || !despesaAux.listRateioDespesaViagem.Any(s1 => s1.excluido == false)) { return false; }
             var rateioDespesasValidos = despesaAux.listRateioDespesaViagem.Where(s1 => s1.excluido == false);
             var ultimoRateioDespesa = rateioDespesasValidos.Last();
 

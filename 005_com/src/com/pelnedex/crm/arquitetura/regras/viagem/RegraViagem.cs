@@ -251,7 +251,7 @@ namespace com.pelnedex.crm.arquitetura.regras.viagem
                                     }
                                 }
                             }
-                            desVia.listDespesaAnexo = null;
+                            desVia.listRateioDespesaViagem = null;
                         }
                         if (!result.Item1)
                         {
@@ -262,6 +262,11 @@ namespace com.pelnedex.crm.arquitetura.regras.viagem
                     // Callback runs only when an expense list exists, and only after every expense
                     // has saved without failing.
                     result = Callback();
+
+                    if (!result.Item1)
+                    {
+                        return result;
+                    }
                 }
 
                 if (viagem.listAtendimentoViagem != null)

@@ -121,9 +121,11 @@ namespace com.pelnedex.crm.arquitetura.repository.Titulos
         public bool TitulosVencidos(long idParceiro)
         {            
 
-            // Counts every title due today or earlier, paid or not. Unlike findTitulos, this count
-            // ignores DATAPAGAMENTO and DATATERMINO.
-            string where = " WHERE (TITULO.DATAVENCIMENTO <= CURRENT_DATE) AND (TITULO.IDPARCEIRO  = ?)";
+            // Counts open titles due today or earlier. Like findTitulos, this count excludes
+            // titles whose DATAPAGAMENTO or DATATERMINO is today or earlier.
+            string where = " WHERE (TITULO.DATAVENCIMENTO <= CURRENT_DATE) AND (TITULO.IDPARCEIRO  = ?)" +
+                           " AND (TITULO.DATAPAGAMENTO IS NULL OR TITULO.DATAPAGAMENTO > CURRENT_DATE)" +
+                           " AND (TITULO.DATATERMINO IS NULL OR TITULO.DATATERMINO > CURRENT_DATE)";
 
             int qtd = ExecuteScalar<int>("SELECT COUNT(*) FROM TITULO " + where, new object[] { idParceiro });
             return qtd > 0;

@@ -94,12 +94,12 @@ namespace com.pelnedex.crm.arquitetura.repository.area
 
                 case DCTipoOperacao.Alteracao:
                     // The order must match the placeholders, with idArea last for the WHERE
-                    // clause. idUnidadeMedida is not among the updated columns.
+                    // clause.
                     param = new object[] { entity.idParceiro, entity.idCultura, entity.area,
-                                            entity.participacao, entity.areaArrendada, entity.idArea };
+                                            entity.idUnidadeMedida, entity.participacao, entity.areaArrendada, entity.idArea };
 
                     int a1 = Execute("UPDATE area " +
-                                        "SET idparceiro = ?, idCultura = ?, area = ?, participacao = ?, areaarrendada = ? " +
+                                        "SET idparceiro = ?, idCultura = ?, area = ?, idunidadedemedida = ?, participacao = ?, areaarrendada = ? " +
                                       "WHERE idarea = ?", param, true);
                     return a1 > 0;
 

@@ -70,7 +70,7 @@ namespace com.pelnedex.crm.arquitetura.repository.arquitetura
         public void updateSyncidDCDatabaselog(long syncid, long syncidnovo)
         {
             object[] values = { syncidnovo, syncid };
-            Execute("UPDATE DCANALISALOG SET SYNCID = ? WHERE SYNCID = ?", values);
+            Execute("UPDATE DCDATABASELOG SET SYNCID = ? WHERE SYNCID = ?", values);
         }
 
         public long findMaxSyncID()
@@ -260,8 +260,8 @@ namespace com.pelnedex.crm.arquitetura.repository.arquitetura
 
         public void updateDralaTra(decimal sequencia, decimal? inicioAtual, decimal? finalAtual, decimal? inicioProx = null, decimal? finalProx = null)
         {
-            var inicioProxAux = inicioProx.HasValue ? inicioProx.Value.ToString() : "null";
-            var finalProxAux = finalProx.HasValue ? finalProx.Value.ToString() : "null";
+            var inicioProxAux = inicioProx.HasValue ? inicioProx.Value.ToString() : null;
+            var finalProxAux = finalProx.HasValue ? finalProx.Value.ToString() : null;
             var values = new object[] { sequencia, inicioAtual, finalAtual, inicioProxAux, finalProxAux };
 
             // There is no WHERE clause, so every DRALATRA row is updated.

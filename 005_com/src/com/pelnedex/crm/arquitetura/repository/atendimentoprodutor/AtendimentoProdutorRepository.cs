@@ -86,8 +86,8 @@ namespace com.pelnedex.crm.arquitetura.repository.atendimentoprodutor
         /// Partner ids the user reaches through four routes: a city region, a region-local link, a
         /// direct local link, and a branch. Only locals that are active (a null ATIVO counts as
         /// active) and not eliminated are included. A null end date counts as valid through today.
-        /// UNION removes duplicate ids. The text has three positional placeholders, all filled with
-        /// the user id.
+        /// UNION removes duplicate ids. The text binds three positional values, all filled with
+        /// the user id; the region-local branch reuses the first one through ?1.
         /// </summary>
         private static string parceirosDoUsuario = @"SELECT P.IDPARCEIRO AS ID
                                                        FROM PARCEIRO P  
@@ -109,6 +109,7 @@ namespace com.pelnedex.crm.arquitetura.repository.atendimentoprodutor
                                                       INNER JOIN REGIAO R ON RL.IDREGIAO = R.IDREGIAO
                                                       INNER JOIN USUARIOREGIAO UR ON UR.IDREGIAO = R.IDREGIAO 
                                                                                  AND COALESCE(UR.DATAFIMVIGENCIA, CURRENT_DATE) >= CURRENT_DATE
+                                                                                 AND UR.IDUSUARIO = ?1
                                                       WHERE COALESCE(L.ATIVO, 1) = 1 
                                                         AND L.ELIMINADO = 0
                                                      UNION  
@@ -589,7 +590,7 @@ namespace com.pelnedex.crm.arquitetura.repository.atendimentoprodutor
                                                                          AND DATE(COALESCE(UR.DATAFIMVIGENCIA,CURRENT_DATE)) >= CURRENT_DATE
                                                                          AND USUARIO.IDUSUARIO = ?)
                                               {localCondicaoTRR}
-                                              GROUP BY LOCAL.IDPARCEIRO) VI ON VI.IDPARCEIRO = PARCEIRO.IDPARCEIRO 
+                                              GROUP BY CASE WHEN P.IDPARCEIROSUPERIOR IS NULL THEN P.IDPARCEIRO ELSE P.IDPARCEIROSUPERIOR END) VI ON VI.IDPARCEIRO = PARCEIRO.IDPARCEIRO 
                                      LEFT JOIN (SELECT COUNT(SA.IDSERVICO) AS SERVICOS, 
                                                        A.IDPARCEIRO 
                                                   FROM SERVICOATENDIMENTO SA 
@@ -680,7 +681,7 @@ namespace com.pelnedex.crm.arquitetura.repository.atendimentoprodutor
                                   WHERE COALESCE(PARCEIRO.ATIVO,1) = 1 
                                     AND (AT.IDATENDIMENTO IS NULL OR AT.DATAINICIO = MAXATEND.DATAINICIO)
                                      AND (AG.IDAGENDA IS NULL OR (MAXAGEN.DATAHORAINICIO) IS NULL OR AG.DATAHORAINICIO = (MAXAGEN.DATAHORAINICIO))
-                                     AND PARCEIRO.IDPARCEIROSUPERIOR IS NULL GROUP BY PARCEIRO.IDPARCEIRO  ";
+                                     AND PARCEIRO.IDPARCEIROSUPERIOR IS NULL  ";
 
 
             if (idParceiro != -1)
@@ -692,11 +693,13 @@ namespace com.pelnedex.crm.arquitetura.repository.atendimentoprodutor
             {
                 comando = comando + string.Format(" AND ((CURRENT_DATE BETWEEN PT.DATAINICIOVIGENCIA AND PT.DATAFIMVIGENCIA) OR PT.DATAFIMVIGENCIA IS NULL) AND PT.IDTIPOPARCEIRO = {0} ", idTipoParceiro);
             }
+            comando = comando + " GROUP BY PARCEIRO.IDPARCEIRO ";
             // Values must follow the placeholder order of the text above: two dates for the
             // possession and lease ends, four user ids for the four local-access unions, then
             // safra, safra and user for services, then safra for every remaining filter. SQLite
             // gives @IDSAFRA a single slot (the 14th) at its first occurrence, and its second
-            // occurrence reuses it, so 26 values line up with the query.
+            // occurrence reuses it, so 26 values line up with the query, followed by the partner
+            // id when one is given.
             List<Object> args = new List<object>();
             args.Add(CRM_Mobile.Domain.Contexto.Instance.DataHoraAtual.Date);
             args.Add(CRM_Mobile.Domain.Contexto.Instance.DataHoraAtual.Date);
@@ -724,6 +727,10 @@ namespace com.pelnedex.crm.arquitetura.repository.atendimentoprodutor
             args.Add(idSafra);
             args.Add(idSafra);
             args.Add(idSafra);
+            if (idParceiro != -1)
+            {
+                args.Add(idParceiro);
+            }
 
             try
             {
@@ -991,9 +998,8 @@ namespace com.pelnedex.crm.arquitetura.repository.atendimentoprodutor
                         }
 
                         // Example: ration 2 and silage 3 for a month add (2 + 3) * 30 = 150 to
-                        // that month's supply. If the sum is null, valorAux becomes null and that
-                        // month later reads as 0.
-                        dieta[mes].valorAux += (consumoMes.consumoRacao + consumoMes.consumoSilagem) * gsq;
+                        // that month's supply. A null ration or silage value counts as 0.
+                        dieta[mes].valorAux += ((consumoMes.consumoRacao ?? 0) + (consumoMes.consumoSilagem ?? 0)) * gsq;
                     }
                 }
                 // Runs after all diets, so every month carries the fully reduced need, and the

@@ -34,7 +34,7 @@ namespace com.pelnedex.crm.arquitetura.repository.condicaotabelaprecousuario
                                         CTPR.IDCONDICAOTABELAPRECO,
                                         CTPR.DATAINICIOVIGENCIA,
                                         CASE 
-                                          WHEN STRFTIME('%m', CTPR.DATAFIMVIGENCIA) > 3000 
+                                          WHEN CAST(STRFTIME('%Y', CTPR.DATAFIMVIGENCIA) AS INTEGER) > 3000 
                                           THEN NULL 
                                           ELSE CTPR.DATAFIMVIGENCIA 
                                         END DATAFIMVIGENCIA,
@@ -47,7 +47,7 @@ namespace com.pelnedex.crm.arquitetura.repository.condicaotabelaprecousuario
                                         CTPR.IDCONDICAOTABELAPRECO,
                                         CTPR.DATAINICIOVIGENCIA,
                                         CASE 
-                                          WHEN STRFTIME('%m', CTPR.DATAFIMVIGENCIA) > 3000 
+                                          WHEN CAST(STRFTIME('%Y', CTPR.DATAFIMVIGENCIA) AS INTEGER) > 3000 
                                           THEN NULL 
                                           ELSE CTPR.DATAFIMVIGENCIA 
                                         END DATAFIMVIGENCIA,

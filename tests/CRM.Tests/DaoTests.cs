@@ -300,6 +300,38 @@ namespace CRM.Tests
         }
 
         [Fact]
+        public async Task Issue47_SituacaoDaSolicitacaoDeServicoETiposDeVeiculoPelaDistancia()
+        {
+            // The device's own schema (0001_Init), with a session on business group 1.
+            string esquema = Path.Combine(Path.GetTempPath(), "crm-dao-" + Guid.NewGuid().ToString("N") + ".db");
+            new SqlContext(() => new SqliteConnection("Data Source=" + esquema), NullLogger<SqlContext>.Instance).Migrate();
+            SqliteConnection.ClearAllPools();
+            var sessao = new ContextoSessao { Filial = new Filial { IDFilial = 1, IDGrupoEmpresarial = 1 } };
+            Contexto.AssignNewInstance(TipoContexto.Smart, new TestContextoUtil { Sessao = sessao }, esquema, new CultureInfo("pt-BR"));
+            try
+            {
+                // Issue 47 test: SSSolicitacaoDAO.cs: one of two services executed, agenda ended: not concluded (2) but not done (6)
+                Executar("INSERT INTO SSSOLICITACAO (IDSSSOLICITACAO, PRIORIDADE, SITUACAO) VALUES (1, 0, 1)");
+                Executar("INSERT INTO SSSERVICO (IDSSSERVICO, IDSSSOLICITACAO, IDSERVICO, REQUERASSINATURA, SITUACAO) VALUES (1, 1, 1, 0, 3), (2, 1, 1, 0, 1)");
+                Executar("INSERT INTO AGENDA (IDAGENDA, IDSSSOLICITACAO, DATAHORAINICIO, DATAHORAFIM) VALUES (1, 1, '2024-01-10 08:00:00', '2024-01-10 18:00:00')");
+                Assert.Equal(6, new SSSolicitacaoDAO().Get(1).Situacao);
+
+                // Issue 47 test: TipoVeiculoDAO.cs: the distance was ignored; a band of 150 km fits 80 km, not 200 km
+                Executar("INSERT INTO TIPOVEICULO (IDTIPOVEICULO, ATIVO, CAPACIDADE, TIPOCAPACIDADE, DESCRICAO, IDGRUPOEMPRESARIAL) VALUES (1, 1, '30', 1, 'Truck', 1)");
+                Executar(@"INSERT INTO TABELAPRECOFRETE (IDTABELAPRECOFRETE, DATAINICIOVIGENCIA, TIPOFRETE, IDGRUPOEMPRESARIAL, EXIBIRVALORPORTONELADA, SOMENTECLIENTESASSOCIADOS,
+                            UTILIZARVALORDESCARGA, UTILIZARVALORADICIONALENTREGA, EDITARVALORBASE, EXIBIRDISTANCIACOBRAR) VALUES (1, '2020-01-01', 12, 1, 0, 0, 0, 0, 0, 0)");
+                Executar("INSERT INTO FAIXAPRECOFRETE (IDFAIXAPRECOFRETE, IDTABELAPRECOFRETE, IDTIPOVEICULO, DATAINICIOVIGENCIA, DISTANCIAIDAVOLTA) VALUES (1, 1, 1, '2020-01-01', '150')");
+                var tipoVeiculoDAO = new TipoVeiculoDAO();
+                Assert.Single(await tipoVeiculoDAO.GetListAtivoDoGrupoEmpresarialPorPesoAsync("", 10, 80m));
+                Assert.Empty(await tipoVeiculoDAO.GetListAtivoDoGrupoEmpresarialPorPesoAsync("", 10, 200m));
+            }
+            finally
+            {
+                File.Delete(esquema);
+            }
+        }
+
+        [Fact]
         public async Task Issue45_LimiteMaisRecente_PedidosDoUltimoDia_ConfiguracaoDaExibicao()
         {
             // Issue 45 test: ContainerPVPedidoLimiteDeCreditoDAO.cs: the oldest credit limit was returned

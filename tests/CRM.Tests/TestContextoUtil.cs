@@ -13,8 +13,9 @@ namespace CRM.Tests
     /// </summary>
     internal class TestContextoUtil : IContextoUtil
     {
-        public ContextoSessao GetContextoAtual() => null;
-        public Task<ContextoSessao> GetContextoAtualAsync() => Task.FromResult<ContextoSessao>(null);
+        public ContextoSessao Sessao { get; set; }
+        public ContextoSessao GetContextoAtual() => Sessao;
+        public Task<ContextoSessao> GetContextoAtualAsync() => Task.FromResult(Sessao);
         public void LimparContextoAtual() { }
         public void EnviarEmail(string Modulo, string Assunto, string Conteudo, IEnumerable<string> EmailsDestinatarios) { }
         public ISQLQuery SQLQueryNewInstance(ITransactionDB ITransactionDB = null, bool GravarLog = true, bool UsarTransacaoEmQueries = false)

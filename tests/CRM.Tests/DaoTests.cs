@@ -332,6 +332,27 @@ namespace CRM.Tests
         }
 
         [Fact]
+        public async Task Issue47_AjusteDoEsquema_RecriaPlantioColheitaComplementoMantendoASincronizacao()
+        {
+            // Issue 47 test: SincronizacaoDAO.cs: the rebuild adding IRRIGADO dropped the synced row's key and flag
+            Executar(@"CREATE TABLE PLANTIOCOLHEITACOMPLEMENTO (IDPLANTIOCOLHEITACOMPLEMENTO INTEGER PRIMARY KEY, CREATED_AT TEXT, UPDATED_AT TEXT,
+                        VERSIONSYNC INTEGER, SYNCHRONIZATION_KEY TEXT, SYNCED INTEGER, IDPLANTIOCOLHEITA INTEGER, IDSTAND INTEGER, DATASEMEADURA TEXT,
+                        IDESTAGIO INTEGER, SEMENTE INTEGER, SEMENTESPORMETRO TEXT, PLANTASPORMETRO TEXT, DATAFLORADA TEXT, SEMEADURA TEXT,
+                        ESPACAMENTOLINHA TEXT, DATAHORACADASTRO TEXT, IDUSUARIOCADASTRO INTEGER)");
+            Executar(@"INSERT INTO PLANTIOCOLHEITACOMPLEMENTO (IDPLANTIOCOLHEITACOMPLEMENTO, CREATED_AT, UPDATED_AT, VERSIONSYNC, SYNCHRONIZATION_KEY, SYNCED,
+                        IDPLANTIOCOLHEITA, SEMENTE, DATAHORACADASTRO, IDUSUARIOCADASTRO) VALUES (1, '2024-01-10 08:00:00', '2024-01-10 08:00:00', 3, 'chave-1', 1, 5, 1, '2024-01-10 08:00:00', 7)");
+            Executar("CREATE TABLE __EFMIGRATIONSHISTORY (MIGRATIONID TEXT PRIMARY KEY, PRODUCTVERSION TEXT)");
+
+            await new SincronizacaoDAO().SetAjusteCamposSincronizacao();
+
+            using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance())
+            {
+                oSQL.SQL = "SELECT SYNCHRONIZATION_KEY || '/' || SYNCED || '/' || VERSIONSYNC || '/' || COALESCE(IRRIGADO, '-') AS VALOR FROM PLANTIOCOLHEITACOMPLEMENTO";
+                Assert.Equal("chave-1/1/3/-", oSQL.Open<EntidadeGenerica>().Single().Valor);
+            }
+        }
+
+        [Fact]
         public async Task Issue45_LimiteMaisRecente_PedidosDoUltimoDia_ConfiguracaoDaExibicao()
         {
             // Issue 45 test: ContainerPVPedidoLimiteDeCreditoDAO.cs: the oldest credit limit was returned

@@ -131,6 +131,28 @@ namespace CRM.Tests
         }
 
         [Fact]
+        public void ProducersOfAPartnerTypeAreListedOneByOneWithTheAreaOfTheirSubPartners()
+        {
+            CarteiraDoUsuario();
+            Inserir("PARCEIRO", new { IDPARCEIRO = 5, CODIGO = "C5", NOME = "Filho de Maria", IDGRUPOEMPRESARIAL = GRUPO, IDPARCEIROSUPERIOR = 2, ATIVO = 1, ELIMINADO = 0, ANONIMIZADO = 0 });
+            Inserir("USUARIOFILIAL", new { IDUSUARIOFILIAL = 1, IDUSUARIO = USUARIO, IDFILIAL = FILIAL, DATAINICIOVIGENCIA = "2020-01-01" });
+            foreach (var (parceiro, area) in new[] { (1L, 10), (2L, 20), (4L, 30), (5L, 5) })
+            {
+                Inserir("LOCAL", new { IDLOCAL = 300 + parceiro, IDPARCEIRO = parceiro, IDFILIAL = FILIAL, ATIVO = 1, ELIMINADO = 0 });
+                Inserir("VINCULOIMOBILIARIO", new { IDVINCULOIMOBILIARIO = parceiro, IDLOCAL = 300 + parceiro, AREACULTIVAVEL = area });
+                Inserir("POSSE", new { IDPOSSE = parceiro });
+                Inserir("PARCEIROTIPOPARCEIRO", new { IDPARCEIROTIPOPARCEIRO = parceiro, IDPARCEIRO = parceiro, IDTIPOPARCEIRO = parceiro == 4 ? 6 : 3, DATAINICIOVIGENCIA = "2020-01-01" });
+            }
+            Inserir("TIPOPARCEIRO", new { IDTIPOPARCEIRO = 3, DESCRICAO = "Produtor" });
+
+            var produtores = com.pelnedex.crm.arquitetura.repository.atendimentoprodutor.AtendimentoProdutorRepository.Instance.findProdutoresDaSafra(-1, -1, 3).GetAwaiter().GetResult();
+
+            // Partner 2's area holds its sub-partner's 5; partner 4 is of another type.
+            Assert.Equal(new long[] { 1, 2 }, produtores.Select(p => p.idparceiro).OrderBy(i => i));
+            Assert.Equal(new decimal?[] { 10, 25 }, produtores.OrderBy(p => p.idparceiro).Select(p => p.cultivavel));
+        }
+
+        [Fact]
         public void TablesOfTheRepositoriesAreCreatedOnceAndTheUpdateIsRecorded()
         {
             var cx = MobileConnection.connection;

@@ -132,6 +132,21 @@ namespace CRM.Tests
             Assert.Equal("55566677788", cx.ExecuteScalar<string>("SELECT CPF FROM PESSOAFISICA WHERE IDPESSOAFISICA = 1"));
         }
 
+        [Fact]
+        public void TripSavedTwiceStoresTheExpensesSplitOnceAndReportsAFailedCallback()
+        {
+            Inserir("DRALATRA", new { SEQUENCIA = 1000, INICIOATUAL = 1000, FINALATUAL = 900 });
+            var rateio = new com.pelnedex.crm.domain.despesaviagem.RateioDespesaViagem { novo = true, IDUsuario = USUARIO, IDAreaDeNegocio = 1, PercentualRateio = 100, ValorRateio = 50 };
+            var despesa = new com.pelnedex.crm.domain.despesaviagem.DespesaViagem { idDespesaViagem = 5, alterado = true, valor = 50, listRateioDespesaViagem = new List<com.pelnedex.crm.domain.despesaviagem.RateioDespesaViagem> { rateio } };
+            com.pelnedex.crm.arquitetura.regras.viagem.RegraViagem.viagem = new com.pelnedex.crm.domain.viagem.Viagem { idViagem = 1, listDespesaViagem = new List<com.pelnedex.crm.domain.despesaviagem.DespesaViagem> { despesa } };
+
+            Assert.True(com.pelnedex.crm.arquitetura.regras.viagem.RegraViagem.SalvarOuAtualizarDependentes(() => Tuple.Create(true, (string)null)).Item1);
+            var segunda = com.pelnedex.crm.arquitetura.regras.viagem.RegraViagem.SalvarOuAtualizarDependentes(() => Tuple.Create(false, "falhou"));
+
+            Assert.Equal(1, MobileConnection.connection.ExecuteScalar<int>("SELECT COUNT(*) FROM RATEIODESPESAVIAGEM WHERE IDDESPESAVIAGEM = 5"));
+            Assert.Equal(Tuple.Create(false, "falhou"), segunda);
+        }
+
         private static Parceiro ParceiroRepository_GetPorId(long id)
         {
             return com.pelnedex.crm.arquitetura.repository.parceiro.ParceiroRepository.Instance.GetPorID(id);

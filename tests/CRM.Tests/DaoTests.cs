@@ -353,6 +353,48 @@ namespace CRM.Tests
         }
 
         [Fact]
+        public async Task Issue47_DAOsNoEsquemaDoDispositivo_CotasEParceiroPorNome()
+        {
+            string esquema = Path.Combine(Path.GetTempPath(), "crm-dao-" + Guid.NewGuid().ToString("N") + ".db");
+            new SqlContext(() => new SqliteConnection("Data Source=" + esquema), NullLogger<SqlContext>.Instance).Migrate();
+            SqliteConnection.ClearAllPools();
+            var util = new TestContextoUtil();
+            Contexto.AssignNewInstance(TipoContexto.Smart, util, esquema, new CultureInfo("pt-BR"));
+            try
+            {
+                var hoje = DateTime.Today;
+                Executar("INSERT INTO PEDIDOVENDACOTA (IDPEDIDOVENDACOTA, SITUACAO, DATAINICIOVIGENCIA) VALUES (2, 2, '2020-01-01 00:00:00')");
+
+                // Issue 47 test: PedidoVendaCotaAreaNegocioUsuarioItemDAO.cs: a new period enclosing the item's period was not found
+                Executar("INSERT INTO PEDIDOVENDACOTAAREANEGOCIO (IDPEDIDOVENDACOTAAREANEGOCIO, IDAREADENEGOCIO, IDPEDIDOVENDACOTA) VALUES (3, 1, 2)");
+                Executar("INSERT INTO PEDIDOVENDACOTAAREANEGOCIOUSUARIO (IDPEDIDOVENDACOTAAREANEGOCIOUSUARIO, IDPEDIDOVENDACOTAAREANEGOCIO, IDUSUARIO) VALUES (4, 3, 7)");
+                Executar(@"INSERT INTO PEDIDOVENDACOTAAREANEGOCIOUSUARIOITEM (IDPEDIDOVENDACOTAAREANEGOCIOUSUARIOITEM, IDPEDIDOVENDACOTAAREANEGOCIOUSUARIO, IDPRODUTO, DATAINICIOVIGENCIA, DATAFIMVIGENCIA)
+                            VALUES (5, 4, 50, @INICIO, @FIM)", new Dictionary<string, object> { ["INICIO"] = hoje.AddDays(10), ["FIM"] = hoje.AddDays(20) });
+                Assert.Single(await new PedidoVendaCotaAreaNegocioUsuarioItemDAO().ValidaSeExisteCotaForcaVendas(1, 9, 50, null, 7, hoje.AddDays(5), hoje.AddDays(25)));
+
+                // Issue 47 test: PedidoVendaCotaProdutoDAO.cs: a quota with no price-table link was not found for an order's price table
+                Executar("INSERT INTO PEDIDOVENDACOTAFILIAL (IDPEDIDOVENDACOTAFILIAL, IDPEDIDOVENDACOTA, IDFILIAL) VALUES (6, 2, 1)");
+                Executar("INSERT INTO PEDIDOVENDACOTAPRODUTO (IDPEDIDOVENDACOTAPRODUTO, IDPEDIDOVENDACOTA, IDPRODUTO, QUANTIDADE, DATAINICIOVIGENCIA) VALUES (8, 2, 50, 100, '2020-01-01 00:00:00')");
+                Assert.Equal(8, new PedidoVendaCotaProdutoDAO().GetProdutoByParametros(1, hoje, 4, 50)?.IDPEDIDOVENDACOTAPRODUTO);
+
+                // Issue 47 test: ParceiroDAO.cs: the portfolio's partner search by name failed
+                Executar("INSERT INTO USUARIO (IDUSUARIO, NOME, DATAINICIOVIGENCIATECNICO, NOTIFICACAONAOFECHAMENTO, ROOT, USACHAT) VALUES (7, 'Ana', '2020-01-01 00:00:00', 0, 0, 0)");
+                Executar("INSERT INTO EMPRESA (IDEMPRESA, IDGRUPOEMPRESARIAL, IDPARCEIRO) VALUES (1, 1, 1)");
+                Executar("INSERT INTO FILIAL (IDFILIAL, IDPARCEIRO, IDLOCAL, CENTRODISTRIBUICAO, DMA) VALUES (1, 1, 1, 0, 0)");
+                Executar(@"INSERT INTO PARCEIRO (IDPARCEIRO, NOME, IDGRUPOEMPRESARIAL, ATIVO, TIPOPESSOA) VALUES (1, 'Matriz', 1, 1, 2), (10, 'Produtor Alfa', 1, 1, 1), (11, 'Produtor Beta', 1, 1, 1)");
+                Executar("INSERT INTO LOCAL (IDLOCAL, IDPARCEIRO, IDFILIAL, ATIVO, ELIMINADO) VALUES (1, 1, 1, 1, 0), (10, 10, 1, 1, 0), (11, 11, 1, 1, 0)");
+                Executar("INSERT INTO USUARIOLOCAL (IDUSUARIOLOCAL, IDUSUARIO, IDLOCAL, DATAINICIOVIGENCIA) VALUES (1, 7, 10, '2020-01-01 00:00:00'), (2, 7, 11, '2020-01-01 00:00:00')");
+                util.Sessao = new ContextoSessao { Usuario = new Usuario { IDUsuario = 7 } };
+                util.Sessao.Filial = new Filial { IDFilial = 1, IDGrupoEmpresarial = 1 };
+                Assert.Equal(new long[] { 10 }, (await new ParceiroDAO().GetListParceirosDoUsuarioEUsuarioSuperiorAsync(nome: "alfa")).Select(p => p.IDParceiro).ToArray());
+            }
+            finally
+            {
+                File.Delete(esquema);
+            }
+        }
+
+        [Fact]
         public async Task Issue45_LimiteMaisRecente_PedidosDoUltimoDia_ConfiguracaoDaExibicao()
         {
             // Issue 45 test: ContainerPVPedidoLimiteDeCreditoDAO.cs: the oldest credit limit was returned

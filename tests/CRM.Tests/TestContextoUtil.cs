@@ -9,7 +9,7 @@ namespace CRM.Tests
 {
     /// <summary>
     /// What the app's ContextoUtil does for queries and transactions; statement logging
-    /// (which needs the sync log tables) stays off.
+    /// (which needs the sync log tables) stays off. The session is the one a test sets (none by default).
     /// </summary>
     internal class TestContextoUtil : IContextoUtil
     {

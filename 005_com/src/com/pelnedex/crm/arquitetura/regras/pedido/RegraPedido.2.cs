@@ -131,10 +131,11 @@ namespace com.pelnedex.crm.arquitetura.regras.pedido
 
                     if (!vencimentosPorParcelasLocais)
                     {
-                        var valorParcelaOrigem = divideParcelas(valorTotalPedidoCondicaoPagamento, prazoCondicaoDePagamento.Count, DCConfiguracoesMonetarias.GetQtdeCasasDecimais(TipoMonetario.PEDIDO));
+                        List<PrazoCondicaoDePagamento> prazosComVencimento = prazoCondicaoDePagamento.Where(s => s.dataVencimento != null || s.diasDeVencimento != null).ToList();
+                        var valorParcelaOrigem = divideParcelas(valorTotalPedidoCondicaoPagamento, prazosComVencimento.Count, DCConfiguracoesMonetarias.GetQtdeCasasDecimais(TipoMonetario.PEDIDO));
 
                         //loop na lista de vencimento do pagamento
-                        foreach (PrazoCondicaoDePagamento prazoCpo in prazoCondicaoDePagamento.Where(s => s.dataVencimento != null || s.diasDeVencimento != null))
+                        foreach (PrazoCondicaoDePagamento prazoCpo in prazosComVencimento)
                         {
                             //para cada vencimento criar um pedidoVencimento
                             pedidoVencimento = new PedidoVencimento();
@@ -144,12 +145,8 @@ namespace com.pelnedex.crm.arquitetura.regras.pedido
                             pedidoVencimento.idPrazoCondicaoDePagamento = prazoCpo.idPrazoCondicaoDePagamento;
 
                             //Correção quando com resto de divisão se joga na última parcela
-                            int index = prazoCondicaoDePagamento.IndexOf(prazoCpo);
+                            int index = prazosComVencimento.IndexOf(prazoCpo);
 
-                            // The value is looked up by the position in the full term list, not in
-                            // the filtered sequence, so a skipped term (no date and no days) still
-                            // takes its share and the rounding remainder may sit on a term that
-                            // produces no installment.
                             pedidoVencimento.valor = valorParcelaOrigem[index];
                             pedidoVencimento.valorTotal = valorParcelaOrigem[index];
 

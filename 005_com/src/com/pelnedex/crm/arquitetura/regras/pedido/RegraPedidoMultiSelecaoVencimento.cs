@@ -241,11 +241,11 @@ namespace com.pelnedex.crm.arquitetura.regras.pedido
                 }
                 else
                 {
-                    // Values are split over all terms, but only terms with a date or a day count
-                    // become instalments. IndexOf keeps each one's share lined up with its
-                    // position in the full list.
-                    decimal[] valores = RegraPedido.divideParcelas(precoBase, listPrazoCondicaoPagamento.Count, DCConfiguracoesMonetarias.GetQtdeCasasDecimais(TipoMonetario.PEDIDO));
-                    foreach (PrazoCondicaoDePagamento prazos in listPrazoCondicaoPagamento.Where(s => s.dataVencimento != null || s.diasDeVencimento != null))
+                    // Values are split over the terms with a date or a day count, the ones that
+                    // become instalments.
+                    List<PrazoCondicaoDePagamento> prazosComVencimento = listPrazoCondicaoPagamento.Where(s => s.dataVencimento != null || s.diasDeVencimento != null).ToList();
+                    decimal[] valores = RegraPedido.divideParcelas(precoBase, prazosComVencimento.Count, DCConfiguracoesMonetarias.GetQtdeCasasDecimais(TipoMonetario.PEDIDO));
+                    foreach (PrazoCondicaoDePagamento prazos in prazosComVencimento)
                     {
                         parcela = new PedidoMultiSelecaoVencimento();
                         parcela.idPedidoMultiSelecao = RegraPedidoMultiSelecao.pedidoMultiSelecao.idPedidoMultiSelecao;
@@ -253,7 +253,7 @@ namespace com.pelnedex.crm.arquitetura.regras.pedido
                         parcela.idLocalEntrega = idLocalEntrega;
                         parcela.idPrazoCondicaoDePagamento = prazos.idPrazoCondicaoDePagamento;
 
-                        int index = listPrazoCondicaoPagamento.IndexOf(prazos);
+                        int index = prazosComVencimento.IndexOf(prazos);
 
                         parcela.valor = valores[index];
                         parcela.valorVendedor = valores[index];

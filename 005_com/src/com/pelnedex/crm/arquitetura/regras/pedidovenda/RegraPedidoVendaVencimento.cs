@@ -651,16 +651,17 @@ namespace com.pelnedex.crm.arquitetura.regras.pedidovenda
                 decimal totalPedido = await RegraPedidoVendaNegociacao.GetTotalItens(idPedidoVenda, true);
 
                 listPedidoMultiSelecaoVencimento = new List<PedidoVendaVencimento>();
-                // This split has the same rule as the non-exchange path. It divides by every term,
-                // while only terms with a date or days become instalments.
-                decimal[] valorDividido = divideParcelas(totalPedido, prazos.Count, DCConfiguracoesMonetarias.GetQtdeCasasDecimais(TipoMonetario.PEDIDO));
-                foreach (PrazoCondicaoDePagamento pcp in prazos.Where(s => s.dataVencimento != null || s.diasDeVencimento != null))
+                // This split has the same rule as the non-exchange path. It divides by the terms
+                // with a date or days, the ones that become instalments.
+                List<PrazoCondicaoDePagamento> prazosValidos = prazos.Where(s => s.dataVencimento != null || s.diasDeVencimento != null).ToList();
+                decimal[] valorDividido = divideParcelas(totalPedido, prazosValidos.Count, DCConfiguracoesMonetarias.GetQtdeCasasDecimais(TipoMonetario.PEDIDO));
+                foreach (PrazoCondicaoDePagamento pcp in prazosValidos)
                 {
                     pedidoMultiselecaoVencimento = new PedidoVendaVencimento();
                     pedidoMultiselecaoVencimento.idPedidoVenda = idPedidoVenda;
                     pedidoMultiselecaoVencimento.idCondicaoDePagamento = pcp.idCondicaoDePagamento;
                     pedidoMultiselecaoVencimento.idPrazoCondicaoDePagamento = pcp.idPrazoCondicaoDePagamento;
-                    int index = prazos.IndexOf(pcp);
+                    int index = prazosValidos.IndexOf(pcp);
                     pedidoMultiselecaoVencimento.valor = valorDividido[index];
                     pedidoMultiselecaoVencimento.valorTotal = valorDividido[index];
                     

@@ -304,9 +304,9 @@ namespace com.pelnedex.crm.arquitetura.regras.pedido
                             continue;
                         }
 
-                        // The total discount value of the line is compared against descontoMaximo,
+                        // The discount percentage of the line is compared against descontoMaximo,
                         // and exceeding it blocks the order instead of dropping the item.
-                        if (valorTotalDesconto > descontoMaximo)
+                        if (percentualDesconto > descontoMaximo)
                         {
                             pedido.aprovado = false;
                             pedido.bloqueado = true;

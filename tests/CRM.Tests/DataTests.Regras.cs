@@ -5,11 +5,13 @@ using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.arquitetura.regras.geral;
 using com.pelnedex.crm.arquitetura.regras.parceiro;
 using com.pelnedex.crm.arquitetura.regras.pedido;
+using com.pelnedex.crm.arquitetura.regras.pedidovenda;
 using com.pelnedex.crm.arquitetura.repository.pedido;
 using com.pelnedex.crm.domain.condicaopagamento;
 using com.pelnedex.crm.domain.local;
 using com.pelnedex.crm.domain.parceiro;
 using com.pelnedex.crm.domain.pedido;
+using com.pelnedex.crm.domain.pedidovenda;
 using com.pelnedex.crm.domain.pessoafisica;
 using com.pelnedex.crm.utils.enuns;
 using Xunit;
@@ -79,6 +81,46 @@ namespace CRM.Tests
 
             Assert.False(RegraPedido.validaDataVencimentoDataAtendimento(VISITA.AddDays(-1), VISITA));
             Assert.True(RegraPedido.validaDataVencimentoDataAtendimento(VISITA, VISITA));
+        }
+
+        [Fact]
+        public void DueDateOnTheDayOfAVisitStartedInTheMorningIsAccepted()
+        {
+            RegraPedido.pedido = new Pedido();
+
+            Assert.True(RegraPedido.validaDataVencimentoDataAtendimento(VISITA, VISITA.AddHours(9)));
+        }
+
+        [Fact]
+        public void ItemPriceTypedBeforeTheQuantityIsTakenAndSupplierAndAdditionalDiscountsAddUp()
+        {
+            RegraPedido.pedido = new Pedido();
+            var item = new ItemPedido();
+
+            RegraItemPedido.ModificaValores("valLiq", "", "8", "10", "0", "", "", "0", null, null, item, false);
+            Assert.Equal(0m, item.total);
+
+            // A 20 discount on 100 is 20 %, of which 5 % + 3 % are the supplier's and the additional.
+            Assert.Equal(12m, RegraItemPedido.AtualizaValoresParaValorDesconto("1", "100", "5", "3", "20", "0", null).percentualDesconto);
+        }
+
+        [Fact]
+        public void SalesOrderInstalmentsShareTheWholeTotalWhenATermHasNoDueDay()
+        {
+            Inserir("CONDICAODEPAGAMENTO", new { IDCONDICAODEPAGAMENTO = 40, DESCRICAO = "30/60", IDGRUPOEMPRESARIAL = GRUPO });
+            Inserir("PRAZOCONDICAODEPAGAMENTO", new { IDPRAZOCONDICAODEPAGAMENTO = 1, IDCONDICAODEPAGAMENTO = 40, PARCELA = 1, DIASDEVENCIMENTO = 30 });
+            Inserir("PRAZOCONDICAODEPAGAMENTO", new { IDPRAZOCONDICAODEPAGAMENTO = 2, IDCONDICAODEPAGAMENTO = 40, PARCELA = 2, DIASDEVENCIMENTO = 60 });
+            Inserir("PRAZOCONDICAODEPAGAMENTO", new { IDPRAZOCONDICAODEPAGAMENTO = 3, IDCONDICAODEPAGAMENTO = 40, PARCELA = 3 });
+            Inserir("UNIDADEDEMEDIDA", new { IDUNIDADEDEMEDIDA = 1, SIGLA = "KG", DESCRICAO = "Quilo" });
+            Inserir("CLASSEDEPRODUTO", new { IDCLASSEDEPRODUTO = 5, DESCRICAO = "Adubos", IDGRUPOEMPRESARIAL = GRUPO });
+            Inserir("PRODUTO", new { IDPRODUTO = 1, CODIGO = "P1", DESCRICAO = "Adubo", ATIVO = 1 });
+            Inserir("PRODUTOCLASSE", new { IDPRODUTOCLASSE = 1, IDPRODUTO = 1, IDCLASSEDEPRODUTO = 5 });
+            Inserir("ITEMPEDIDOVENDA", new { IDITEMPEDIDOVENDA = 1, IDPEDIDOVENDA = 70, IDPRODUTO = 1, IDUNIDADEMEDIDAVENDA = 1, IDUNIDADEMEDIDAAREA = 1, IDUNIDADEMEDIDA = 1, QUANTIDADE = 1, VALORTOTAL = 90 });
+            RegraPedidoVendaNegociacao.pedidoVenda = new PedidoVenda { idPedidoVenda = 70, idCondicaoDePagamento = 40 };
+
+            var parcelas = RegraPedidoVendaVencimento.RecuperaPedidoVendaVencimento().GetAwaiter().GetResult();
+
+            Assert.Equal(new[] { 45m, 45m }, parcelas.Select(p => p.valor));
         }
 
         [Fact]

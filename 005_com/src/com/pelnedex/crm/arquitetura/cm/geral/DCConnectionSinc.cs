@@ -36,7 +36,7 @@ namespace com.pelnedex.crm.arquitetura.cm.geral
 		private static SQLiteCommand command { get; set; }
 		private static string stringDocError { get; set; } = null;
 
-		private static Dictionary<int, string> commandTextCache = new Dictionary<int, string>();
+		private static Dictionary<string, string> commandTextCache = new Dictionary<string, string>();
 		private static long commandTextCacheHit = 0;
 		private static long commandTextCacheMiss = 0;
 		public static string DataBaseTemp { get; set; }
@@ -155,14 +155,12 @@ namespace com.pelnedex.crm.arquitetura.cm.geral
 			set
 			{
 				string newCommandText = value;
-				int newCommandHashCode = newCommandText.GetHashCode();
 
-				// The cache is keyed by the string hash code alone, so two different command texts
-				// with the same hash would share one converted text.
-				if (commandTextCache.ContainsKey(newCommandHashCode))
+				// The cache is keyed by the command text itself, so each text keeps its own entry.
+				if (commandTextCache.ContainsKey(value))
 				{
 					commandTextCacheHit++;
-					newCommandText = commandTextCache[newCommandHashCode];
+					newCommandText = commandTextCache[value];
 				}
 				else
 				{
@@ -178,7 +176,7 @@ namespace com.pelnedex.crm.arquitetura.cm.geral
 						j = newCommandText.IndexOf('?');
 					}
 					commandTextCacheMiss++;
-					commandTextCache.Add(newCommandHashCode, newCommandText);
+					commandTextCache.Add(value, newCommandText);
 				}
 				command.CommandText = newCommandText;
 				// The log keeps the original text with '?' placeholders, not the converted '@n'

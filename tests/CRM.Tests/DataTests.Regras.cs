@@ -218,5 +218,31 @@ namespace CRM.Tests
             Assert.Equal(294.12m, total.valorLiquidoUnitario);
             Assert.Equal(29.412m, total.valorDesconto);
         }
+
+        [Fact]
+        public void HerdSurveyDeletedFromItsScreenTakesItsPropertyLinkWithIt()
+        {
+            Inserir("REBANHOPOTENCIAL", new { IDREBANHOPOTENCIAL = 5, DATALEVANTAMENTO = "2026-01-01", AREADEALOCACAO = "0", MEDIAPRODUCAOLITROS = "0", PRODUCAODELITROS = "0" });
+            Inserir("PROPRIEDADEREBANHOPOTENCIAL", new { IDPROPRIEDADEREBANHOPOTENCIAL = 9, IDPROPRIEDADE = 3, IDREBANHOPOTENCIAL = 5 });
+
+            // The survey screen passes the survey's own key.
+            var resultado = CRM_Mobile.Data.com.pelnedex.arquitetura.regras.rebanhopotencial.RegrasRebanhoPotencial.Excluir(5);
+
+            Assert.True(resultado.Item1);
+            var cx = MobileConnection.connection;
+            Assert.Equal(0, cx.ExecuteScalar<int>("SELECT COUNT(*) FROM REBANHOPOTENCIAL"));
+            Assert.Equal(0, cx.ExecuteScalar<int>("SELECT COUNT(*) FROM PROPRIEDADEREBANHOPOTENCIAL"));
+        }
+
+        [Fact]
+        public void AfterSalesAnswerSavedAgainWithAnotherOptionKeepsTheNewOption()
+        {
+            Inserir("OPCAOITEMQUESTIONARIOPOSVENDAAPLICADO", new { IDOPCAOITEMQUESTIONARIOPOSVENDAAPLICADO = 1, IDITEMQUESTIONARIOPOSVENDAAPLICADO = 2, IDOPCAOITEMQUESTIONARIOPOSVENDA = 10 });
+
+            Assert.True(new CRM_Mobile.Data.com.pelnedex.arquitetura.repository.opcaoitemquestionarioposvendaaplicado.OpcaoItemQuestionarioPosVendaAplicadoRepository().Salvar(
+                new CRM_Mobile.Domain.com.pelnedex.cm.domain.opcaoitemquestionarioposvendaaplicado.OpcaoItemQuestionarioPosVendaAplicado { IDOpcaoItemQuestionarioPosVendaAplicado = 1, IDItemQuestionarioPosVendaAplicado = 2, IDOpcaoItemQuestionarioPosVenda = 11 }));
+
+            Assert.Equal(11, MobileConnection.connection.ExecuteScalar<int>("SELECT IDOPCAOITEMQUESTIONARIOPOSVENDA FROM OPCAOITEMQUESTIONARIOPOSVENDAAPLICADO WHERE IDOPCAOITEMQUESTIONARIOPOSVENDAAPLICADO = 1"));
+        }
     }
 }

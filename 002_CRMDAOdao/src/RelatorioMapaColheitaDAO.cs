@@ -13,9 +13,9 @@ namespace CRM.DAO.dao
         private string JoinLocalDaFilial = "L.IDLOCAL = FI.IDLOCAL";
         private string JoinLocalPorFilial = "L.IDFILIAL = FI.IDFILIAL";
         /// <summary>
-        /// This join is used in city mode only. It works because the PRODUCAOCARGA CTE is grouped
-        /// by IDFILIAL in that mode. With PRODUCAO, which only has IDLOCAL, the same join would
-        /// fail to resolve PROD.IDFILIAL.
+        /// This join is used in city mode with loads only. It works because the PRODUCAOCARGA
+        /// CTE is grouped by IDFILIAL in that mode. With PRODUCAO, which only has IDLOCAL, the
+        /// same join would fail to resolve PROD.IDFILIAL.
         /// </summary>
         private string JoinCargaPorFilial = "PROD.IDFILIAL = RF.IDFILIAL";
         private string JoinCargaPorLocal = "PROD.IDLOCAL = L.IDLOCAL";
@@ -79,9 +79,10 @@ namespace CRM.DAO.dao
                             , IsPontosPor.Equals("CIDADE") ? JoinLocalDaFilial : JoinLocalPorFilial
                             , IDSafra
                             , producao
-                            , IsPontosPor.Equals("CIDADE") ? JoinCargaPorFilial : JoinCargaPorLocal
+                            , IsPontosPor.Equals("CIDADE") && producao.Equals("PRODUCAOCARGA") ? JoinCargaPorFilial : JoinCargaPorLocal
                             , IDSafra
                             , string.Join(",", IDsRegiao));
+            oSQL.ParamByName["IDSAFRA"] = IDSafra;
 
             // An empty branch array means no branch filter; a null array throws here.
             if (IDsFilial.Length > 0)
@@ -161,7 +162,7 @@ namespace CRM.DAO.dao
                                          INNER JOIN LOCAL L               ON L.IDLOCAL = VI.IDLOCAL
                                             WHERE 
                                                 PC.IDSAFRA = {0}
-                                        UNION
+                                        UNION ALL
                                         SELECT CA.IDLOCAL, 
                                                CA.IDSAFRA, 
                                                NULL AS PRODUCAO,
@@ -266,23 +267,22 @@ namespace CRM.DAO.dao
         {
             if (ZerarProducao != SimNaoEnum.Sim)
             {
-                // PROD is left-joined, so a location with no harvest yields NULL here, not the
-                // forecast. For example, a forecast of 500 with nothing harvested gives NULL,
-                // while 500 with 120 harvested gives 380.
-                return "PRODUTIVIDADE.PRODUTIVIDADEATUALIZADA - PROD.COLHIDO";
+                // PROD is left-joined, so a location with no harvest counts as zero harvested. For
+                // example, a forecast of 500 with nothing harvested gives 500, while 500 with 120
+                // harvested gives 380.
+                return "PRODUTIVIDADE.PRODUTIVIDADEATUALIZADA - COALESCE(PROD.COLHIDO, 0)";
             }
             else
             {
 
                 // When ZerarProducao is Sim, a location with any planting record for the season
                 // flagged COLHEITAMULTIPLA = 1 shows zero available instead of updated forecast
-                // minus harvested. The subquery must return at most one row; several matching rows
-                // raise a database error.
-                return string.Format(@"CASE WHEN (SELECT COLHEITAMULTIPLA FROM PLANTIOCOLHEITA MULTIPLA
+                // minus harvested. The subquery reduces all matching rows to a single value.
+                return string.Format(@"CASE WHEN (SELECT MAX(COLHEITAMULTIPLA) FROM PLANTIOCOLHEITA MULTIPLA
                                         INNER JOIN VINCULOIMOBILIARIO VINC ON VINC.IDLOCAL = L.IDLOCAL
                                             WHERE MULTIPLA.IDVINCULOIMOBILIARIO = VINC.IDVINCULOIMOBILIARIO
                                             AND MULTIPLA.IDSAFRA = {0} AND COLHEITAMULTIPLA = 1) = 1 THEN 0 
-                                ELSE PRODUTIVIDADE.PRODUTIVIDADEATUALIZADA - PROD.COLHIDO END", IDSafra);
+                                ELSE PRODUTIVIDADE.PRODUTIVIDADEATUALIZADA - COALESCE(PROD.COLHIDO, 0) END", IDSafra);
             }
         }
     }

@@ -395,6 +395,43 @@ namespace CRM.Tests
         }
 
         [Fact]
+        public void Issue47_HistoricoDoRebanhoERecomendacoes_UmaLinhaPorRegistro()
+        {
+            string esquema = Path.Combine(Path.GetTempPath(), "crm-dao-" + Guid.NewGuid().ToString("N") + ".db");
+            new SqlContext(() => new SqliteConnection("Data Source=" + esquema), NullLogger<SqlContext>.Instance).Migrate();
+            SqliteConnection.ClearAllPools();
+            Contexto.AssignNewInstance(TipoContexto.Smart, new TestContextoUtil(), esquema, new CultureInfo("pt-BR"));
+            try
+            {
+                // Issue 47 test: RebanhoLeiteiroHistoricoDAO.cs: a breed with two consumption rows listed each history line twice
+                Executar("CREATE TABLE RACA (IDRACA INTEGER PRIMARY KEY, DESCRICAO TEXT)");
+                Executar("CREATE TABLE CATEGORIAANIMAL (IDCATEGORIAANIMAL INTEGER PRIMARY KEY, DESCRICAO TEXT)");
+                Executar("INSERT INTO RACA VALUES (1, 'Holandesa')");
+                Executar("INSERT INTO CATEGORIAANIMAL VALUES (1, 'Vaca em lactação')");
+                Executar("INSERT INTO CONSUMOANIMAL (IDCONSUMOANIMAL, IDRACA) VALUES (1, 1), (2, 1)");
+                Executar(@"INSERT INTO REBANHOLEITEIROHISTORICO (IDREBANHOLEITEIROHISTORICO, IDVISTORIAREBANHOLEITEIRO, IDRACA, IDCATEGORIAANIMAL,
+                            NUMEROANIMAIS, SITUACAO, DATAHISTORICO, DATALEVANTAMENTO) VALUES (1, 9, 1, 1, 40, 1, '2026-03-01 00:00:00', '2026-03-01 00:00:00')");
+                Assert.Single(new RebanhoLeiteiroHistoricoDAO().GetHistoricosPorVistoria(9));
+
+                // Issue 47 test: RecomendacaoDAO.cs: a product in two classes was listed twice among the visit's recommendations
+                Executar("INSERT INTO USUARIO (IDUSUARIO, NOTIFICACAONAOFECHAMENTO, ROOT, USACHAT) VALUES (7, 0, 0, 0)");
+                Executar("INSERT INTO PARCEIRO (IDPARCEIRO, ATIVO, TIPOPESSOA) VALUES (3, 1, 1)");
+                Executar("INSERT INTO ATENDIMENTO (IDATENDIMENTO, DATAINICIO, DATACADASTRO, IDFILIAL, IDPARCEIRO, IDUSUARIO) VALUES (5, '2026-03-01', '2026-03-01', 1, 3, 7)");
+                Executar(@"INSERT INTO PRODUTO (IDPRODUTO, DESCRICAO, DISPONIVEL, DOSE, IDGRUPOREMESSA, INDUSTRIALIZADO, PESO, PRODUTOTIPO, QUANTIDADEAPRESENTACAO,
+                            REQUERDADOSDEFERTILIZANTE, TIPOFRETE, TIPOPRODUTO, VERSAOLAYOUT) VALUES (11, 'Herbicida', 1, 0, 0, 0, 0, 0, 1, 0, 0, 0, 0)");
+                Executar("INSERT INTO PRODUTOCLASSE (IDPRODUTOCLASSE, IDCLASSEDEPRODUTO, IDPRODUTO) VALUES (1, 20, 11), (2, 21, 11)");
+                Executar("INSERT INTO SAFRA (IDSAFRA, IDCULTURA, ORIGINACAOPORSILO) VALUES (2, 1, 0)");
+                Executar(@"INSERT INTO RECOMENDACAO (IDRECOMENDACAO, IDFLUXODEATIVIDADEACOMPANHAMENTO, DATARECOMENDACAO, IDATENDIMENTO, IDPRODUTO, IDSAFRA, QUANTIDADE, AREA)
+                            VALUES (1, 0, '2026-03-01', 5, 11, 2, 2, 10)");
+                Assert.Single(new RecomendacaoDAO().GetProdutosRecomendacaoPorIDAtendimento(5));
+            }
+            finally
+            {
+                File.Delete(esquema);
+            }
+        }
+
+        [Fact]
         public async Task Issue45_LimiteMaisRecente_PedidosDoUltimoDia_ConfiguracaoDaExibicao()
         {
             // Issue 45 test: ContainerPVPedidoLimiteDeCreditoDAO.cs: the oldest credit limit was returned

@@ -50,7 +50,7 @@ namespace com.pelnedex.crm.arquitetura.repository.recomendacao
                                                     LEFT JOIN VARIEDADE V ON V.IDVARIEDADE = R.IDVARIEDADE
                                                     LEFT JOIN PRODUTO PV ON PV.IDPRODUTO = V.IDPRODUTO
                                                     LEFT JOIN PRODUTO P ON P.IDPRODUTO = R.IDPRODUTO
-                                                    LEFT JOIN PRODUTOCLASSE PC ON PC.IDPRODUTO = R.IDPRODUTO
+                                                    LEFT JOIN (SELECT IDPRODUTO, MIN(IDCLASSEDEPRODUTO) AS IDCLASSEDEPRODUTO FROM PRODUTOCLASSE GROUP BY IDPRODUTO) PC ON PC.IDPRODUTO = R.IDPRODUTO
                                                     LEFT JOIN CLASSEDEPRODUTO CP ON CP.IDCLASSEDEPRODUTO = PC.IDCLASSEDEPRODUTO
                                                     LEFT JOIN UNIDADEDEMEDIDA UM ON UM.IDUNIDADEDEMEDIDA = R.IDUNIDADEDEMEDIDA
                                                     LEFT JOIN UNIDADEDEMEDIDA UMA ON UMA.IDUNIDADEDEMEDIDA = R.IDUNIDADEDEMEDIDAAREA

@@ -9,6 +9,7 @@ using CRM.DAO.contexto;
 using CRM.DAO.dao;
 using CRM.DAO.interfaces;
 using CRM.DAO.SQLite;
+using CRM.DAO.utils;
 using CRM.Entidades.entidades;
 using CRMSync.Data.Native;
 using Microsoft.Data.Sqlite;
@@ -473,6 +474,45 @@ namespace CRM.Tests
             var configuracaoDAO = new ConfiguradorGestaoOportunidadesDataFechamentoDAO();
             Assert.Equal("Entrega", (await configuracaoDAO.GetConfiguradorGestaoOportunidadesNomenclaturaEDataPorIDFunilEEtapaAsync(10, 20)).Nomenclatura);
             Assert.Equal("Entrega", (await configuracaoDAO.GetConfiguradorGestaoOportunidadesNomenclaturaEDataPorIDFunilAsync(10)).Nomenclatura);
+        }
+
+        [Fact]
+        public async Task Issue47_DAOsNoEsquemaDoDispositivo_LocalComNomeDoParceiroECampanhaDeFilialVencida()
+        {
+            string esquema = Path.Combine(Path.GetTempPath(), "crm-dao-" + Guid.NewGuid().ToString("N") + ".db");
+            new SqlContext(() => new SqliteConnection("Data Source=" + esquema), NullLogger<SqlContext>.Instance).Migrate();
+            SqliteConnection.ClearAllPools();
+            var util = new TestContextoUtil();
+            Contexto.AssignNewInstance(TipoContexto.Smart, util, esquema, new CultureInfo("pt-BR"));
+            DCParametro.atualizarParametros();
+            try
+            {
+                // Issue 47 test: LocalDAO.cs: with the partner name shown in the site, the partner's own sites named an alias never joined
+                Executar("INSERT INTO GRUPOPARAMETRO (IDGRUPOPARAMETRO) VALUES (1)");
+                Executar("INSERT INTO PARAMETRO (IDPARAMETRO, IDGRUPOPARAMETRO, NOME) VALUES (1, 1, 'EXIBIR_NOME_PARCEIRO_LOCAL')");
+                Executar("INSERT INTO PARAMETROFILIAL (IDPARAMETROFILIAL, IDPARAMETRO, IDFILIAL, VALOR) VALUES (1, 1, -1, '1')");
+                Executar("INSERT INTO PARCEIRO (IDPARCEIRO, NOME, ATIVO, TIPOPESSOA) VALUES (7, 'Fazenda Boa Vista', 1, 'F')");
+                Executar("INSERT INTO LOCAL (IDLOCAL, IDPARCEIRO, DESCRICAO, ATIVO, ELIMINADO) VALUES (70, 7, 'Sede', 1, 0)");
+                Executar("INSERT INTO USUARIO (IDUSUARIO, NOTIFICACAONAOFECHAMENTO, ROOT, USACHAT, DATAINICIOVIGENCIAVENDEDOR) VALUES (5, 0, '0', 0, '2020-01-01')");
+                Executar("INSERT INTO USUARIOLOCAL (IDUSUARIOLOCAL, IDUSUARIO, IDLOCAL) VALUES (1, 5, 70)");
+                util.Sessao = new CRM.DAO.contexto.ContextoSessao { Usuario = new Usuario { IDUsuario = 5 } };
+                Assert.Equal(new long[] { 70 }, new LocalDAO().GetLocalPadraoParceiroAtendimento(7).Select(l => l.IDLocal).ToArray());
+
+                // Issue 47 test: PVCampanhaOfertaProdutoDAO.cs: an offer whose branch link expired matched while another offer's link to that branch was in force
+                Executar(@"INSERT INTO PVCAMPANHAOFERTA (IDPVCAMPANHAOFERTA, API, IDGRUPOEMPRESARIAL, TIPOCAMPANHAOFERTA, VALORMINIMOCAMPANHA, DATAINICIOVIGENCIA)
+                            VALUES (1, 0, 1, 1, '0', '2020-01-01 00:00:00'), (2, 0, 1, 1, '0', '2020-01-01 00:00:00')");
+                Executar(@"INSERT INTO PVCAMPANHAOFERTAFILIAL (IDPVCAMPANHAOFERTAFILIAL, IDPVCAMPANHAOFERTA, IDFILIAL, DATAHORACADASTRO, DATAINICIOVIGENCIA, DATAFIMVIGENCIA)
+                            VALUES (1, 1, 10, '2020-01-01 00:00:00', '2020-01-01 00:00:00', '2021-01-01 00:00:00'), (2, 2, 10, '2020-01-01 00:00:00', '2020-01-01 00:00:00', NULL)");
+                Executar(@"INSERT INTO PVCAMPANHAOFERTAPRODUTO (IDPVCAMPANHAOFERTAPRODUTO, IDPVCAMPANHAOFERTA, IDPRODUTO, DATAHORACADASTRO, DATAINICIOVIGENCIA)
+                            VALUES (1, 1, 300, '2020-01-01 00:00:00', '2020-01-01 00:00:00'), (2, 2, 300, '2020-01-01 00:00:00', '2020-01-01 00:00:00')");
+                var vigentes = await new PVCampanhaOfertaProdutoDAO().GetVigenteByIDProdutoAsync(300, 10, -1, null, 1);
+                Assert.Equal(new long?[] { 2 }, vigentes.Select(p => p.IDPVCampanhaOferta).ToArray());
+            }
+            finally
+            {
+                DCParametro.atualizarParametros();
+                File.Delete(esquema);
+            }
         }
     }
 }

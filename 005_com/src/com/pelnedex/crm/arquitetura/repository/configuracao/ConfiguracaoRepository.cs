@@ -56,10 +56,10 @@ namespace com.pelnedex.crm.arquitetura.repository.configuracao
         public async Task<bool> GetConfiguracaoBoolAsync(string Chave, string ValorCondicao = "1", long? IDUsuario = null, string ValorSeConfiguracaoNaoExistir = null)
         {
             var configuracao = await this.GetConfiguracaoAsync(Chave, IDUsuario);
-            // A missing row always gives false; the fallback only takes effect when a row exists
+            // A missing row is judged by comparing the condition with the fallback, and so is a row
             // with a null value. Example: the row exists with VALOR NULL, the fallback is "1" and
             // the condition is "1", so the result is true.
-            return (configuracao == null) ? false : (configuracao.valor ?? ValorSeConfiguracaoNaoExistir).Equals(ValorCondicao);
+            return (configuracao == null) ? ValorCondicao.Equals(ValorSeConfiguracaoNaoExistir) : (configuracao.valor ?? ValorSeConfiguracaoNaoExistir).Equals(ValorCondicao);
         }
 
         public Configuracao GetConfiguracao(string chave, long? idUsuario = null)
@@ -133,8 +133,8 @@ namespace com.pelnedex.crm.arquitetura.repository.configuracao
                 }
                 else
                 {
-                    // Without a user id this query has no IDUSUARIO condition, so rows of any user
-                    // or none match. The highest IDCONFIGURACAO wins.
+                    // Without a user id, only global rows (IDUSUARIO IS NULL) match. The highest
+                    // IDCONFIGURACAO wins.
                     return (await this.SelectAsync<Configuracao>(
                         @"SELECT IDCONFIGURACAO, 
                                                                      CHAVE, 
@@ -142,6 +142,7 @@ namespace com.pelnedex.crm.arquitetura.repository.configuracao
                                                                      IDUSUARIO
                                                                 FROM CONFIGURACOES 
                                                                WHERE CHAVE = ?
+                                                                 AND IDUSUARIO IS NULL
                                                                ORDER BY IDCONFIGURACAO DESC"
                         , new object[] { chave }
                     )).FirstOrDefault();

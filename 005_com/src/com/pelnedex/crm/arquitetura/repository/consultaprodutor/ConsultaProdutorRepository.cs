@@ -104,17 +104,18 @@ namespace com.pelnedex.crm.arquitetura.repository.consultaprodutor
         }
         public List<DadosProdutor> findPlanosPlantio(long idParceiro)
         {
-            // One row per safra, with total plot area and plot count. Because every join is inner,
-            // a plot without a physical plot, a property link, a property or a variety is left
+            // One row per safra, with total plot area and plot count. Because every join is inner and
+            // a property link is required, a plot without a physical plot, a property link, a property or a variety is left
             // out. Two plots of 10.5 and 4.5 in one safra give AREA 15 and NUMERO 2.
             return this.Select<DadosProdutor>(" SELECT COALESCE(SUM(TALHAO.AREA),0) AS AREA, COALESCE(COUNT(IDTALHAO),0) AS NUMERO, " +
                         " SAFRA.DESCRICAO AS DESCRICAOSAFRA " +
                         " FROM ATENDIMENTO " +
                         "      INNER JOIN TALHAO ON (ATENDIMENTO.IDATENDIMENTO = TALHAO.IDATENDIMENTO)" +
-                        "      INNER JOIN TALHAOFISICO TF ON (TF.IDTALHAOFISICO = TALHAO.IDTALHAOFISICO)" +
-                        "    INNER JOIN VINCULOIMOBILIARIOTALHAOFISICO VITF ON (VITF.IDTALHAOFISICO = TF.IDTALHAOFISICO)" +
+                        "      INNER JOIN TALHAOFISICO TF ON (TF.IDTALHAOFISICO = TALHAO.IDTALHAOFISICO AND EXISTS (SELECT 1 " +
+                        "    FROM VINCULOIMOBILIARIOTALHAOFISICO VITF " +
                         "    INNER JOIN VINCULOIMOBILIARIO VI ON (VI.IDVINCULOIMOBILIARIO = VITF.IDVINCULOIMOBILIARIO)" +
                         "      INNER JOIN PROPRIEDADE ON (PROPRIEDADE.IDPROPRIEDADE = VI.IDPROPRIEDADE)" +
+                        "      WHERE VITF.IDTALHAOFISICO = TF.IDTALHAOFISICO))" +
                         "      INNER JOIN VARIEDADE ON (TALHAO.IDVARIEDADE = VARIEDADE.IDVARIEDADE)" +
                         "      INNER JOIN SAFRA ON (SAFRA.IDSAFRA = TALHAO.IDSAFRA)" +
                         "  WHERE ATENDIMENTO.IDPARCEIRO = ? AND " +

@@ -496,8 +496,11 @@ namespace com.pelnedex.crm.arquitetura.repository.contato
 	                                            CELULAR2,
 	                                            NOME,
 	                                            EMAIL
-                                           FROM CONTATO
+                                           FROM CONTATO L
                                           WHERE IDPARCEIRO = {0} {1}", idParceiro, where);
+
+            if (filtroSql != "DESATIVADO")
+                sql += string.Format(" AND {0}", filtroSql);
 
             List<object> _params = new List<object>();
             _params.Add(idParceiro);
@@ -528,8 +531,11 @@ namespace com.pelnedex.crm.arquitetura.repository.contato
 	                                            CELULAR2,
 	                                            NOME,
 	                                            EMAIL
-                                           FROM CONTATO
+                                           FROM CONTATO L
                                           WHERE IDPARCEIRO = {0} {1}", idParceiro, where);
+
+            if (filtroSql != "DESATIVADO")
+                sql += string.Format(" AND {0}", filtroSql);
 
             List<object> _params = new List<object>();
             _params.Add(idParceiro);

@@ -214,7 +214,8 @@ namespace com.pelnedex.crm.arquitetura.repository.controlesanitario
             // application reach VALIDADEDAVACINA. Months are days divided by 30 and truncated: 95
             // days give 3 months and fall due at a validity of 3, while 89 days give 2 and do not.
             // The latest application is the row whose DATAAPLICACAO equals the maximum for the
-            // same control, branch validity, property and CONTROLESANITARIOVI. A NULL
+            // same control, branch validity, property and CONTROLESANITARIOVI, and also the
+            // maximum for the same control and property. A NULL
             // CONTROLESANITARIOVI is compared as -1 so that NULLs match each other. When the
             // property was never applied, the missing date becomes today, so both
             // DIASULTIMAAPLICACAO and MESESULTIMAAPLICACAO are 0. The -1 ID matches the new-record
@@ -252,6 +253,10 @@ namespace com.pelnedex.crm.arquitetura.repository.controlesanitario
                                                                                                 AND IDCONTROLESANITARIOFILIAL = CSR.IDCONTROLESANITARIOFILIAL
                                                                                                 AND IDVINCULOIMOBILIARIO = CSR.IDVINCULOIMOBILIARIO
                                                                                                 AND COALESCE(IDCONTROLESANITARIOVI, -1) = COALESCE(CSR.IDCONTROLESANITARIOVI, -1))
+                                                                    AND CSR.DATAAPLICACAO = (SELECT MAX(DATAAPLICACAO)
+                                                                                               FROM CONTROLESANITARIOREBANHO
+                                                                                              WHERE IDCONTROLESANITARIO = CSR.IDCONTROLESANITARIO
+                                                                                                AND IDVINCULOIMOBILIARIO = CSR.IDVINCULOIMOBILIARIO)
                              WHERE CS.ATIVO = 1
                                AND P.IDPARCEIRO = ?
                                AND CSVI.IDCONTROLESANITARIOVI IS NULL
@@ -294,6 +299,10 @@ namespace com.pelnedex.crm.arquitetura.repository.controlesanitario
                                                                                           AND IDCONTROLESANITARIOFILIAL = CSR.IDCONTROLESANITARIOFILIAL
                                                                                           AND IDVINCULOIMOBILIARIO = CSR.IDVINCULOIMOBILIARIO
                                                                                           AND COALESCE(IDCONTROLESANITARIOVI, -1) = COALESCE(CSR.IDCONTROLESANITARIOVI, -1))
+                                                              AND CSR.DATAAPLICACAO = (SELECT MAX(DATAAPLICACAO)
+                                                                                         FROM CONTROLESANITARIOREBANHO
+                                                                                        WHERE IDCONTROLESANITARIO = CSR.IDCONTROLESANITARIO
+                                                                                          AND IDVINCULOIMOBILIARIO = CSR.IDVINCULOIMOBILIARIO)
                        WHERE CS.ATIVO = 1
                          AND P.IDPARCEIRO = ?
                          AND (CSR.IDCONTROLESANITARIOREBANHO IS NULL OR (CAST(JULIANDAY('NOW') - JULIANDAY(CSR.DATAAPLICACAO) AS INT)/30) >= CS.VALIDADEDAVACINA)";

@@ -194,8 +194,6 @@ namespace com.pelnedex.crm.arquitetura.repository.correiomensagem
                                                FROM CORREIOMENSAGEM CM   
                                               INNER JOIN USUARIO U USING(IDUSUARIO)   
                                               INNER JOIN CORREIOMENSAGEMUSUARIO CMU USING(IDCORREIOMENSAGEM)
-                                               LEFT JOIN CORREIOMENSAGEMUSUARIO CMU2 USING(IDCORREIOMENSAGEM)
-                                               LEFT JOIN USUARIO U2 ON U2.IDUSUARIO = CMU2.IDUSUARIO
                                               WHERE CMU.IDUSUARIO = ? " + strWhere, paremetros.ToArray(), "ORDER BY CM.DATACADASTRO DESC");
         }
 

@@ -316,7 +316,7 @@ namespace com.pelnedex.crm.arquitetura.repository.cotacao
             sql = sql.Replace("@IDUSUARIO", MobileContext.Instance.getIdUsuario().ToString());
             sql = sql.Replace("@IDFILIAL", MobileContext.Instance.getIdFilial().ToString());
             sql = sql.Replace("@IDCONDICAODEPAGAMENTO", idCondicaoPagamento.ToString());
-            sql = sql.Replace("@IDUNIDADEFEDERATIVA", idUnidadeFederativa.ToString());
+            sql = sql.Replace("@IDUNIDADEFEDERATIVA", idUnidadeFederativa != null ? idUnidadeFederativa.Value.ToString() : "UF.IDUNIDADEFEDERATIVA");
             return Select<TabelaDePreco>(sql, null, "");
         }
 

@@ -52,15 +52,16 @@ namespace com.pelnedex.crm.arquitetura.repository.cultura
             // A null id returns this empty Cultura. An id that is not in the cache returns null
             // from FirstOrDefault.
             Cultura retorno = new Cultura();
-            if (!hashCulturas.ContainsKey(chave))
+            string chaveAtual = chave;
+            if (!hashCulturas.ContainsKey(chaveAtual))
             {
                 // Loaded once per key; later calls under the same key read from memory.
-                populaHashCulturas();
+                populaHashCulturas(chaveAtual);
             }
 
             if (idCultura != null)
             {
-                retorno = hashCulturas[chave].Where(c => c.idCultura == idCultura).FirstOrDefault();
+                retorno = hashCulturas[chaveAtual].Where(c => c.idCultura == idCultura).FirstOrDefault();
             }
 
             return retorno;
@@ -68,19 +69,25 @@ namespace com.pelnedex.crm.arquitetura.repository.cultura
 
         public List<Cultura> findCulturas()
         {
-            if (!hashCulturas.ContainsKey(chave))
+            string chaveAtual = chave;
+            if (!hashCulturas.ContainsKey(chaveAtual))
             {
-                populaHashCulturas();
+                populaHashCulturas(chaveAtual);
             }
-            return hashCulturas[chave].ToList<Cultura>();
+            return hashCulturas[chaveAtual].ToList<Cultura>();
         }
 
         private void populaHashCulturas()
         {
+            populaHashCulturas(chave);
+        }
+
+        private void populaHashCulturas(string chaveAtual)
+        {
             // Dictionary.Add throws on a duplicate key, so callers check ContainsKey first. Only
             // active cultures are loaded, and a NULL ATIVO counts as active. The LEFT JOINs keep a
             // culture whose unit is missing, with a null SIGLA.
-            hashCulturas.Add(chave, new HashSet<Cultura>(CulturaRepository.Instance.Select<Cultura>(@"SELECT C.IDCULTURA, 
+            hashCulturas.Add(chaveAtual, new HashSet<Cultura>(CulturaRepository.Instance.Select<Cultura>(@"SELECT C.IDCULTURA, 
 	                                                         C.DESCRICAO,
 	                                                         C.IDUNIDADEMEDIDAESPACAMENTO, 
 	                                                         C.IDUNIDADEMEDIDAPRODUTIVIDADE, 

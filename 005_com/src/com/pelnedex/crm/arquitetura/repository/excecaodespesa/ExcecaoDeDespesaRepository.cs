@@ -61,7 +61,7 @@ namespace com.pelnedex.crm.arquitetura.repository.excecaodespesa
                     IDEXCECAODEDESPESA, IDUSUARIO, IDDESPESA, IDGRUPOEMPRESARIAL, IDUSUARIOCADASTRO, VALOR, DATAINICIOVIGENCIA, DATAFIMVIGENCIA, DATAHORACADASTRO    
                     FROM EXCECAODEDESPESA WHERE IDUSUARIO = ? 
                     AND IDDESPESA = ?
-                    AND ? BETWEEN DATAINICIOVIGENCIA AND COALESCE(DATAFIMVIGENCIA, CURRENT_DATE)";
+                    AND ? BETWEEN DATAINICIOVIGENCIA AND COALESCE(DATAFIMVIGENCIA, CURRENT_DATE || ' 00:00:00')";
 
             List<ExcecaoDeDespesa> tempList = base.Select<ExcecaoDeDespesa>(query, new object[] { iDUsuario, IDDespesa, sqlData });
             if (tempList == null)

@@ -61,7 +61,7 @@ namespace com.pelnedex.crm.arquitetura.repository.itemquestionarioaplicado
         /// <summary>
         /// Returns every item of the questionnaire, joined with its answer in the given application
         /// where one exists. The LEFT JOINs keep unanswered items with null answer columns. A
-        /// questionnaire never applied still lists its items through the IS NULL branch.
+        /// questionnaire never applied, or a new application, still lists all its items.
         /// </summary>
         public List<ItemQuestionarioAplicado> findItensQuestionarioAplicado(long idQuestionario, long? idQuestionarioAplicado)
         {
@@ -71,15 +71,15 @@ namespace com.pelnedex.crm.arquitetura.repository.itemquestionarioaplicado
                             .AppendLine("  OIQ.ACAOCORRETIVA AS ACAOCORRETIVA ")
                             .AppendLine(" FROM QUESTIONARIO  Q ")
                             .AppendLine("  INNER JOIN ITEMQUESTIONARIO IQ ON IQ.IDQUESTIONARIO = Q.IDQUESTIONARIO ")
-                            .AppendLine("  LEFT JOIN QUESTIONARIOAPLICADO QA ON Q.IDQUESTIONARIO = QA.IDQUESTIONARIO ")
+                            .AppendLine("  LEFT JOIN QUESTIONARIOAPLICADO QA ON Q.IDQUESTIONARIO = QA.IDQUESTIONARIO AND QA.IDQUESTIONARIOAPLICADO = ? ")
                             .AppendLine("  LEFT JOIN ITEMQUESTIONARIOAPLICADO IQA ON IQA.IDQUESTIONARIOAPLICADO = QA.IDQUESTIONARIOAPLICADO AND IQA.IDITEMQUESTIONARIO = IQ.IDITEMQUESTIONARIO ")
                             .AppendLine("  LEFT JOIN OPCAOITEMQUESTIONARIO OIQ ON OIQ.IDOPCAOITEMQUESTIONARIO = IQA.IDOPCAOITEMQUESTIONARIO")
-                            .AppendLine(" WHERE (QA.IDQUESTIONARIOAPLICADO = ? OR QA.IDQUESTIONARIOAPLICADO IS NULL) AND ")
+                            .AppendLine(" WHERE ")
                             .AppendLine(" Q.IDQUESTIONARIO = ?")
                     .ToString();
 
             // The first value binds the application id and the second the questionnaire id.
-            // Without an application id, -1 is bound, so only the IS NULL branch can match.
+            // Without an application id, -1 is bound, so no application joins and items carry no answers.
             return Select<ItemQuestionarioAplicado>(sql, new object[] { (idQuestionarioAplicado.HasValue ? (decimal)idQuestionarioAplicado.Value : -1), idQuestionario }, " ORDER BY IQ.ORDEM");
         }
     }

@@ -65,7 +65,7 @@ namespace com.pelnedex.crm.arquitetura.repository.itemtabelapreco
                                    QUANTIDADEMAXIMAPORPEDIDO,
                                    DATAINICIOVIGENCIA, 
                                    CASE 
-                                     WHEN STRFTIME('%M', DATAFIMVIGENCIA) > 3000 THEN NULL 
+                                     WHEN CAST(STRFTIME('%Y', DATAFIMVIGENCIA) AS INTEGER) > 3000 THEN NULL 
                                      ELSE DATAFIMVIGENCIA 
                                    END DATAFIMVIGENCIA,
                                    CURRENT_DATE BETWEEN DATE(COALESCE(DATAINICIOVIGENCIA, CURRENT_DATE)) AND DATE(COALESCE(DATAFIMVIGENCIA, CURRENT_DATE)) VIGENTE

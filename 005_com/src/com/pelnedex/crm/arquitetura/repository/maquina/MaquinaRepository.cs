@@ -63,10 +63,10 @@ namespace com.pelnedex.crm.arquitetura.repository.maquina
                         parms.Add(maquina.idMaquina);
                         parms.Add(maquina.prestaServicoTerceiro ? 1 : 0);
                         parms.Add(maquina.idProduto);
-                        parms.Add(maquina.ano.ToString());
-                        parms.Add(maquina.potencia.ToString());
+                        parms.Add(maquina.ano);
+                        parms.Add(maquina.potencia);
                         parms.Add(maquina.chassi);
-                        parms.Add(maquina.horimetro.ToString());
+                        parms.Add(maquina.horimetro);
                         parms.Add(maquina.valor);
                         // DATACADASTRO comes from the context's current time, while DATAALTERACAO
                         // below comes from the device clock.

@@ -107,7 +107,7 @@ namespace com.pelnedex.crm.arquitetura.repository.maquinaavenda
             grupos = new List<ClasseProduto>();
             Configuracao nivelMaquinaGrupo = ConfiguracaoRepository.Instance.GetConfiguracao(DCConfiguracao.NIVEL_MAQUINA_GRUPO);
             int idnivelMaquinaGrupo = 0;
-            int.TryParse(nivelMaquinaGrupo.valor, out idnivelMaquinaGrupo);
+            int.TryParse(nivelMaquinaGrupo?.valor, out idnivelMaquinaGrupo);
 
             // Starts from the classes linked directly to machinery products and collects their
             // ancestors, so the level search can reach the roots.
@@ -122,7 +122,7 @@ namespace com.pelnedex.crm.arquitetura.repository.maquinaavenda
                 IDsClasseProduto = data.Select(x => x.idClasseProdutoSuperior).ToArray();
                 todasClasses.AddRange(data);
             }
-            grupos = this.BuscaClassePorNivel(todasClasses, null, idnivelMaquinaGrupo);
+            grupos = this.BuscaClassePorNivel(todasClasses, null, idnivelMaquinaGrupo) ?? new List<ClasseProduto>();
 
             var retorno = grupos.Distinct().ToList();
 

@@ -133,8 +133,8 @@ namespace com.pelnedex.crm.arquitetura.repository.ocorrenciaidentificada
                                                                                           OI.IDSAFRA
                                                                                         FROM OCORRENCIAIDENTIFICADA OI
                                                                                         INNER JOIN ATENDIMENTO A ON (A.IDATENDIMENTO = OI.IDATENDIMENTO)
-                                                                                        WHERE A.IDPARCEIRO = 0
-                                                                                        AND OI.IDSAFRA = 0
+                                                                                        WHERE A.IDPARCEIRO = ?
+                                                                                        AND OI.IDSAFRA = ?
                                                                                         AND OI.DATACADASTRO IS NOT NULL
                                                                                         
                                                                                         UNION
@@ -150,8 +150,8 @@ namespace com.pelnedex.crm.arquitetura.repository.ocorrenciaidentificada
                                                                                           V.IDSAFRA
                                                                                         FROM VISTORIA V
                                                                                         INNER JOIN ATENDIMENTO A ON (A.IDATENDIMENTO = V.IDATENDIMENTO)
-                                                                                        WHERE A.IDPARCEIRO = 0
-                                                                                        AND V.IDSAFRA = 0
+                                                                                        WHERE A.IDPARCEIRO = ?
+                                                                                        AND V.IDSAFRA = ?
                                                                                         AND V.DATACADASTRO IS NOT NULL ", new object[] { idParceiro, idSafra, idParceiro, idSafra }, " ORDER BY DATACADASTRO ");
 
             if (list == null || list.Count == 0)
@@ -364,7 +364,7 @@ namespace com.pelnedex.crm.arquitetura.repository.ocorrenciaidentificada
                     {
                         areaCultivavel = areaCultivavel + MobileContext.Instance.ConvertStringToDecimal(plantio.area.ToString());
 
-                        var listPlanoDeInsumo = RegraAtendimento.atendimento.listPlanoDeInsumo.Where(pi => pi.excluido == false && pi.idParceiro == idParceiro && pi.idSafra == idSafra && pi.idPropriedade == idPropriedade).ToList();
+                        var listPlanoDeInsumo = RegraAtendimento.atendimento.listPlanoDeInsumo.Where(pi => pi.excluido == false && pi.idParceiro == idParceiro && pi.idSafra == idSafra && pi.idPropriedade == plantio.idPropriedade).ToList();
 
                         if (listPlanoDeInsumo != null && listPlanoDeInsumo.Count > 0)
                         {
@@ -493,7 +493,7 @@ namespace com.pelnedex.crm.arquitetura.repository.ocorrenciaidentificada
                 {
                     // Records with no plot or no property also match, so season-wide events count
                     // toward every plot and property.
-                    andOcorrenciaIdentificada = andOcorrenciaIdentificada + " AND (IDTALHAO = " + idPlanoPlantio.Value.ToString() + " OR IDTALHAO IS NULL) AND (VI.IDPROPRIEDADE = " + idPropriedade.Value.ToString() + " OR VI.IDPROPRIEDADE IS NULL) ";
+                    andOcorrenciaIdentificada = andOcorrenciaIdentificada + " AND (IDTALHAO = " + idPlanoPlantio.Value.ToString() + " OR IDTALHAO IS NULL) " + (idPropriedade != null ? "AND (VI.IDPROPRIEDADE = " + idPropriedade.Value.ToString() + " OR VI.IDPROPRIEDADE IS NULL) " : "");
                 }
                 else if (idPropriedade != null)
                 {
@@ -525,16 +525,17 @@ namespace com.pelnedex.crm.arquitetura.repository.ocorrenciaidentificada
                     parametros = new object[] { idParceiro, idSafra, dataCadastro, idParceiro, idSafra, dataCadastro };
                 }
 
-                List<ProdutividadeDoProdutor> list = Select<ProdutividadeDoProdutor>(@"SELECT VISTORIA.PREVISAOPRODUTIVIDADE, VISTORIA.DATACADASTRO AS DATACADASTRO, 'VISTORIA' AS TIPO, IDPROPRIEDADE, IDTALHAO 
+                List<ProdutividadeDoProdutor> list = Select<ProdutividadeDoProdutor>(@"SELECT VISTORIA.PREVISAOPRODUTIVIDADE, VISTORIA.DATACADASTRO AS DATACADASTRO, 'VISTORIA' AS TIPO, VISTORIA.IDVINCULOIMOBILIARIO, VI.IDPROPRIEDADE, IDTALHAO 
 																				  FROM VISTORIA  
 																				  INNER JOIN ATENDIMENTO ON (VISTORIA.IDATENDIMENTO = ATENDIMENTO.IDATENDIMENTO) 
-                                                                                  WHERE IDPARCEIRO = ? AND IDSAFRA = ? "+ andCadastro2 + andOcorrenciaIdentificada +
+                                                                                  LEFT JOIN VINCULOIMOBILIARIO VI ON (VI.IDVINCULOIMOBILIARIO = VISTORIA.IDVINCULOIMOBILIARIO) 
+                                                                                  WHERE ATENDIMENTO.IDPARCEIRO = ? AND IDSAFRA = ? "+ andCadastro2 + andOcorrenciaIdentificada +
                                                                                   @"UNION
-                                                                                  SELECT OI.PERCENTUALDEPERDA, OI.DATACADASTRO AS DATACADASTRO, 'OCORRENCIA', IDVINCULOIMOBILIARIO, VI.IDPROPRIEDADE, IDTALHAO
+                                                                                  SELECT OI.PERCENTUALDEPERDA, OI.DATACADASTRO AS DATACADASTRO, 'OCORRENCIA', OI.IDVINCULOIMOBILIARIO, VI.IDPROPRIEDADE, IDTALHAO
                                                                                   FROM OCORRENCIAIDENTIFICADA OI 
 																					INNER JOIN ATENDIMENTO ON (OI.IDATENDIMENTO = ATENDIMENTO.IDATENDIMENTO) 
 																					LEFT JOIN VINCULOIMOBILIARIO VI ON (VI.IDVINCULOIMOBILIARIO = OI.IDVINCULOIMOBILIARIO)
-                                                                                  WHERE IDPARCEIRO = ? AND IDSAFRA = ?  "+ andCadastro1 + andOcorrenciaIdentificada,
+                                                                                  WHERE ATENDIMENTO.IDPARCEIRO = ? AND IDSAFRA = ?  "+ andCadastro1 + andOcorrenciaIdentificada,
                                                                                    parametros, " ORDER BY DATACADASTRO DESC ") ;
 
                 if (list == null || list.Count == 0)

@@ -34,6 +34,7 @@ namespace com.pelnedex.crm.arquitetura.repository.ocorrenciaimagem
         {
             List<Object> arParameters = new List<Object>();
             string sql = null;
+            var idAnterior = ocorrenciaImagem.idOcorrenciaImagem;
 
             // An identifier of -1 marks an image not yet stored. Any other value is treated as an
             // existing row to update.
@@ -48,7 +49,9 @@ namespace com.pelnedex.crm.arquitetura.repository.ocorrenciaimagem
 
                 // The parameter order must match the column list. The new identifier comes from
                 // the OCORRENCIAIMAGEM sequence, and the description is stored as IMAGEMNOME.
-                arParameters.Add(DralaTra.getInstance().getNextID("OCORRENCIAIMAGEM"));
+                var novoId = DralaTra.getInstance().getNextID("OCORRENCIAIMAGEM");
+                arParameters.Add(novoId);
+                ocorrenciaImagem.idOcorrenciaImagem = novoId;
                 arParameters.Add(ocorrenciaImagem.idOcorrencia);
                 arParameters.Add(ocorrenciaImagem.imagem);
                 arParameters.Add(ocorrenciaImagem.descricao);
@@ -65,7 +68,19 @@ namespace com.pelnedex.crm.arquitetura.repository.ocorrenciaimagem
                 arParameters.Add(ocorrenciaImagem.idOcorrenciaImagem);
             }
 
-            return Execute(sql, arParameters.ToArray(), true) > 0;
+            bool salvo = false;
+            try
+            {
+                salvo = Execute(sql, arParameters.ToArray(), true) > 0;
+            }
+            finally
+            {
+                if (!salvo)
+                {
+                    ocorrenciaImagem.idOcorrenciaImagem = idAnterior;
+                }
+            }
+            return salvo;
         }
         #endregion
     }

@@ -48,9 +48,9 @@ namespace com.pelnedex.crm.arquitetura.repository.ocorrenciavistoria
                         areaPlantio = ovs.FirstOrDefault().Area.Value;
                     }
                     // ovs is ordered by DATACADASTRO DESC, so the first element is the newest
-                    // event. Its ProdutividadeProdutor must have a value or .Value throws.
+                    // event. A missing ProdutividadeProdutor counts as 0.
                     produtividadePrevista = ovs.FirstOrDefault().ProdutividadePrevista;
-                    produtividadeAnterior = ovs.FirstOrDefault().ProdutividadeProdutor.Value;
+                    produtividadeAnterior = ovs.FirstOrDefault().ProdutividadeProdutor.GetValueOrDefault();
                 }
             }
             if (produtividadeProdutor == null || produtividadeProdutor == 0)
@@ -213,8 +213,7 @@ namespace com.pelnedex.crm.arquitetura.repository.ocorrenciavistoria
                     parametros.Add(idVinculoImobiliario);
                 } else
                 {
-                    w = w + " AND IDVINCULOIMOBILIARIO = ?";
-                    parametros.Add(idVinculoImobiliario);
+                    w = w + " AND IDVINCULOIMOBILIARIO IS NULL";
                 }
 
                 if (idTalhao != -1)

@@ -88,8 +88,8 @@ namespace com.pelnedex.crm.arquitetura.repository.oportunidade
             l = l.Replace("@IDUSUARIO", MobileContext.Instance.getIdUsuario().ToString());
             // Placeholders are filled by text replacement. With the setting at "1" they become
             // empty and inactive sites stay in the list.
-            l = l.Replace("@LOCALATIVO", exibir_oportunidades.Equals("1") ? "" : "AND COALESCE(L.ATIVO, 1) = 1");
             l = l.Replace("@LOCALATIVOLE", exibir_oportunidades.Equals("1") ? "" : "AND COALESCE(LE.ATIVO, 1) = 1");
+            l = l.Replace("@LOCALATIVO", exibir_oportunidades.Equals("1") ? "" : "AND COALESCE(L.ATIVO, 1) = 1");
             n = "";
             cond = "";
             if (filtroVinculoPedido != null)
@@ -312,6 +312,7 @@ namespace com.pelnedex.crm.arquitetura.repository.oportunidade
                                 AND (COALESCE(A.SITUACAO, 0) = ? OR -1 = ?)
                                 AND (B.IDOPORTUNIDADE_FUNIL = ? OR -1 = ?)
                                 AND (A.IDLOCAL IN ({l}) OR A.IDLOCAL IS NULL)
+                                {condRegiaoTRR}
                                 {cond}";
                 }
                 // Added after the SELECT text is built, so it lands in the outer WHERE clause. It
@@ -510,7 +511,7 @@ namespace com.pelnedex.crm.arquitetura.repository.oportunidade
                 // leaves the level at 0.
                 Configuracao nivelMaquinaGrupo = ConfiguracaoRepository.Instance.GetConfiguracao(DCConfiguracao.NIVEL_MAQUINA_GRUPO);
                 int nivel = 0;
-                int.TryParse(nivelMaquinaGrupo.valor, out nivel);
+                int.TryParse(nivelMaquinaGrupo?.valor, out nivel);
 
                 foreach (var item in result2)
                 {

@@ -160,11 +160,10 @@ namespace com.pelnedex.crm.arquitetura.repository.oportunidade
             // The user id is bound twice because each UNION branch has its own placeholder; the
             // optional product id comes third.
             List<object> parametros = new List<object> { idUsuario, idUsuario };
-            // The appended filter attaches to the WHERE of the second UNION branch only; the first
-            // branch still returns every directly granted product of the user.
+            // The optional product filter wraps the whole UNION, so it applies to both branches.
             if (idProduto.HasValue)
             {
-                sql += " AND P.IDPRODUTO = ?";
+                sql = "SELECT * FROM (" + sql + ") WHERE IDPRODUTO = ?";
                 parametros.Add(idProduto.Value);
             }
 
@@ -239,7 +238,7 @@ namespace com.pelnedex.crm.arquitetura.repository.oportunidade
                                                                     AND UP.IDUSUARIO = UP1.IDUSUARIO
                                       WHERE UM.SIGLA <> 'N/A' 
                                         AND CURRENT_DATE BETWEEN UP.DATAINICIOVIGENCIA AND COALESCE(UP.DATAFIMVIGENCIA, CURRENT_DATE)
-                                        AND UP.IDPRODUTO = ?
+                                        AND P.IDPRODUTO = ?
                                         AND COALESCE(P.ATIVO, 1) = 1
                                         AND UP1.IDUSUARIOPRODUTO IS NULL", new object[] { idProduto, idProduto }, "");
         }

@@ -285,6 +285,8 @@ namespace com.pelnedex.crm.arquitetura.repository.oportunidade
                                                             oportunidade.DataOportunidadePerdida,
                                                             oportunidade.IDOportunidadeTermometro,
                                                             oportunidade.VendaDiretaFabrica,
+                                                            oportunidade.IDOportunidade_Motivo,
+                                                            oportunidade.DescricaoMotivoNaoFechamento,
                                                             oportunidade.IDMotivoCompraObjecao,
                                                             oportunidade.IDRevenda,
                                                             oportunidade.TelefoneVendedorRevenda,
@@ -317,11 +319,13 @@ namespace com.pelnedex.crm.arquitetura.repository.oportunidade
                                                                       DATAOPORTUNIDADEPERDIDA,
                                                                       IDOPORTUNIDADETERMOMETRO,
                                                                       VENDADIRETAFABRICA,
+                                                                      IDOPORTUNIDADE_MOTIVO,
+                                                                      DESCRICAOMOTIVONAOFECHAMENTO,
                                                                       IDMOTIVOCOMPRAOBJECAO,
                                                                       IDREVENDA,
                                                                       TELEFONEVENDEDORREVENDA,
                                                                       VENDEDORREVENDA)
-                                                 VALUES (?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?)", parms.ToArray());
+                                                 VALUES (?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?)", parms.ToArray());
 
                         // Children and history are written only when exactly one row was inserted,
                         // while the return below treats any nonzero result as success.

@@ -92,7 +92,7 @@ namespace com.pelnedex.crm.arquitetura.repository.oportunidade
             if (!(oportunidadeOriginal.IDOportunidade_Tipo_Status ?? -1).Equals(oportunidadeAlterada.IDOportunidade_Tipo_Status ?? -1))
             {
                 InsertHistorico(IDOportunidade, TipoOperacaoOportunidade.ALTERACAO_TIPO_STATUS,
-                    GetOportunidadeTipoStatus().Where(x => x.IDOportunidade_Tipo_Status.Equals(oportunidadeOriginal.IDOportunidade_Tipo_Status)).First()?.ToString() ?? ""
+                    GetOportunidadeTipoStatus().Where(x => x.IDOportunidade_Tipo_Status.Equals(oportunidadeOriginal.IDOportunidade_Tipo_Status)).FirstOrDefault()?.ToString() ?? ""
                     , oportunidadeAlterada?.IDOportunidade_Tipo_Status != null ? GetOportunidadeTipoStatus().Where(x => x.IDOportunidade_Tipo_Status.Equals(oportunidadeAlterada.IDOportunidade_Tipo_Status)).First()?.ToString() ?? "" : "");
             }
             // Unlike the expected closing date, the full DateTime is compared here, so a

@@ -218,7 +218,7 @@ namespace com.pelnedex.crm.arquitetura.repository.oportunidade
                 {
                     // Same filters and opportunity columns, without the service and product
                     // columns. The rows are returned as read, with no grouping step.
-                    selectSql = @"SELECT A.IDOPORTUNIDADE,
+                    selectSql = @"SELECT DISTINCT A.IDOPORTUNIDADE,
                                     A.IDPARCEIRO,
                                     A.IDCONTATO,
                                     A.IDOPORTUNIDADE_FUNIL_ETAPA,
@@ -297,9 +297,11 @@ namespace com.pelnedex.crm.arquitetura.repository.oportunidade
 
                     foreach (Oportunidade oportunidade in result)
                     {
+                        var iconeServico = oportunidade.iconeServicoAtendimento;
                         // Rows without a pending agenda service have a NULL service id and drop
                         // out here, which leaves an empty list.
                         oportunidade.ServicosAtendimento = list.Where(s => s.idOportunidadeServicoatendimento == oportunidade.IDOportunidade)
+                            .GroupBy(s => s.iconeServicoAtendimento).Select(g => g.First())
                             .Select(s => new ServicoAtendimento()
                             {
                                 IDOportunidade_Servico = s.idOportunidadeServicoatendimento,
@@ -310,7 +312,7 @@ namespace com.pelnedex.crm.arquitetura.repository.oportunidade
                         // Only rows where the product subquery matched carry this opportunity id.
                         // That subquery inner-joins PRODUTO on IDPRODUTO, so IDPRODUTO is never
                         // NULL in those rows. An opportunity without products gets an empty list.
-                        oportunidade.Produtos = list.Where(s => s.idOportunidadeOportunidadeProduto == oportunidade.IDOportunidade)
+                        oportunidade.Produtos = list.Where(s => s.idOportunidadeOportunidadeProduto == oportunidade.IDOportunidade && Equals(s.iconeServicoAtendimento, iconeServico))
                             .Select(s => new Oportunidade_Produto()
                             {
                                 IDProduto = s.idProdutoOportunidadeProduto.Value,
@@ -475,7 +477,7 @@ namespace com.pelnedex.crm.arquitetura.repository.oportunidade
                 }
                 else
                 {
-                    selectSql = @"SELECT A.IDOPORTUNIDADE,
+                    selectSql = @"SELECT DISTINCT A.IDOPORTUNIDADE,
                                     A.IDPARCEIRO,
                                     A.IDCONTATO,
                                     A.IDOPORTUNIDADE_FUNIL_ETAPA,
@@ -549,7 +551,9 @@ namespace com.pelnedex.crm.arquitetura.repository.oportunidade
 
                     foreach (Oportunidade oportunidade in result)
                     {
+                        var iconeServico = oportunidade.iconeServicoAtendimento;
                         oportunidade.ServicosAtendimento = list.Where(s => s.idOportunidadeServicoatendimento == oportunidade.IDOportunidade)
+                            .GroupBy(s => s.iconeServicoAtendimento).Select(g => g.First())
                             .Select(s => new ServicoAtendimento()
                             {
                                 IDOportunidade_Servico = s.idOportunidadeServicoatendimento,
@@ -557,7 +561,7 @@ namespace com.pelnedex.crm.arquitetura.repository.oportunidade
                             }).ToList()
                         ?? new List<ServicoAtendimento>();
 
-                        oportunidade.Produtos = list.Where(s => s.idOportunidadeOportunidadeProduto == oportunidade.IDOportunidade)
+                        oportunidade.Produtos = list.Where(s => s.idOportunidadeOportunidadeProduto == oportunidade.IDOportunidade && Equals(s.iconeServicoAtendimento, iconeServico))
                             .Select(s => new Oportunidade_Produto()
                             {
                                 IDProduto = s.idProdutoOportunidadeProduto.Value,

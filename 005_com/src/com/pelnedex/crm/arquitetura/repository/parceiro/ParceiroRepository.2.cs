@@ -31,15 +31,18 @@ namespace com.pelnedex.crm.arquitetura.repository.parceiro
             try
             {
                 string filtroNome = string.Empty;
-                // Two LIKE patterns are bound, one upper-case and one lower-case, so a match does
+                // Two LIKE patterns, one upper-case and one lower-case, are bound for the partner's
+                // own name and again for its child partners' names, so a match does
                 // not depend on the case of the typed text. For example, "soja" produces "%SOJA%"
                 // and "%soja%".
                 if (!string.IsNullOrEmpty(nome))
                 {
                     parameterValues.Add($"%{nome.ToUpper()}%");
                     parameterValues.Add($"%{nome.ToLower()}%");
+                    parameterValues.Add($"%{nome.ToUpper()}%");
+                    parameterValues.Add($"%{nome.ToLower()}%");
 
-                    filtroNome = " AND (P.NOME LIKE ? or P.NOME LIKE ?)";
+                    filtroNome = " AND (P.NOME LIKE ? or P.NOME LIKE ? or P.IDPARCEIRO IN (SELECT IDPARCEIROSUPERIOR FROM PARCEIRO WHERE PARCEIRO.NOME LIKE ? or PARCEIRO.NOME LIKE ?))";
                 }
                 if (mostrarSomenteAtivos)
                 {
@@ -47,6 +50,7 @@ namespace com.pelnedex.crm.arquitetura.repository.parceiro
                     // match on that partner. The active-status filter is then not applied.
                     if (idParceiro.HasValue)
                     {
+                        parameterValues.RemoveRange(1, parameterValues.Count - 1);
                         parameterValues.Add(idParceiro.Value);
 
                         filtroNome = " AND P.IDPARCEIRO = ?";

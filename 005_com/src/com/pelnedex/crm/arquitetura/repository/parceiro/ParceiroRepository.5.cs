@@ -88,7 +88,7 @@ namespace com.pelnedex.crm.arquitetura.repository.parceiro
                                                                                       WHERE SEG2.IDPARCEIRO = SEGMENTACAO2.IDPARCEIRO)
                                                                                         AND IDUSUARIO = {1}) SEG ON SEG.IDPARCEIRO = P.IDPARCEIRO  
                                    WHERE P.ELIMINADO = 0
-                                     AND P.ANONIMIZADO = 0
+                                     AND COALESCE(P.ANONIMIZADO, 0) = 0
                                      AND F.IDFILIAL = {2} 
                                      AND L.IDLOCAL IN ({3}) 
                                      {4}

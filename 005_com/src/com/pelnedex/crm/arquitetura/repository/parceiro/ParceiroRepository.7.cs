@@ -262,15 +262,12 @@ namespace com.pelnedex.crm.arquitetura.repository.parceiro
 
                     parameters.Add(idParceiro);
                     parameters.Add(idParceiro);
-                    parameters.Add(idUsuario);
-                    parameters.Add(idUsuario);
-                    parameters.Add(idUsuario);
-                    parameters.Add(idUsuario);
-                    parameters.Add(idUsuario);
-                    parameters.Add(idUsuario);
-                    parameters.Add(idUsuario);
                     parameters.Add(idVinculoImobiliario.Value);
                     parameters.Add(idVinculoImobiliario.Value);
+                    parameters.Add(idUsuario);
+                    parameters.Add(idUsuario);
+                    parameters.Add(idUsuario);
+                    parameters.Add(idUsuario);
                 }
 
                 // The same busy-site rule as the new-property listing applies here: an ownership

@@ -183,7 +183,7 @@ namespace com.pelnedex.crm.arquitetura.repository.parceiro
                     if (idParceiro != null)
                     {
                         args.Add(idParceiro.Value);
-                        sqlIdParceiro = " AND P.IDPARCEIRO = ?";
+                        sqlIdParceiro += " AND P.IDPARCEIRO = ?";
                     }
                     else
                         sqlIdParceiro += " AND P.ATIVO = 1";

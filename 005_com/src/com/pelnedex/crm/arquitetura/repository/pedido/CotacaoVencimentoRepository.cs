@@ -64,11 +64,11 @@ namespace com.pelnedex.crm.arquitetura.repository.pedido
             vns = vns.OrderBy(s => s.dataVencimento).OrderBy(s => s.prazo == null).ToList();
 
             PrazoCondicaoDePagamentoRepository pcpRepo = PrazoCondicaoDePagamentoRepository.Instance;
-            // A null condition id is looked up as -1. The last term of the condition is used for
-            // every unlinked row, so the list must hold at least one entry.
+            // A null condition id is looked up as -1. The last term of the condition, if there is
+            // one, is used for every unlinked row.
             List<com.pelnedex.crm.domain.prazocondicaodepagamento.
                  PrazoCondicaoDePagamento> pcps = pcpRepo.findPrazoCondicaoDePagamento(vns[0].idCondicaoDePagamento ?? -1);
-            com.pelnedex.crm.domain.prazocondicaodepagamento.PrazoCondicaoDePagamento pcp = pcps[pcps.Count - 1];
+            com.pelnedex.crm.domain.prazocondicaodepagamento.PrazoCondicaoDePagamento pcp = pcps.Count > 0 ? pcps[pcps.Count - 1] : null;
 
             int parcela = 1;
             foreach (PedidoVencimento pv in vns)
@@ -79,7 +79,7 @@ namespace com.pelnedex.crm.arquitetura.repository.pedido
 
                 // Rows already linked to a term condition keep their values, and their prazoPCP
                 // and dataVencimentoPCP are left unset.
-                if (pv.idPrazoCondicaoDePagamento != null)
+                if (pv.idPrazoCondicaoDePagamento != null || pcp == null)
                 {
                     continue;
                 }

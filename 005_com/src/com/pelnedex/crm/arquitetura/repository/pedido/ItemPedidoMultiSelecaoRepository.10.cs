@@ -205,10 +205,9 @@ namespace com.pelnedex.crm.arquitetura.repository.pedido {
 						{
 							foreach (var c in p.conveniadaPorProdutos)
 							{
-								// The conditions are loaded per link and scoped to the order id
-								// read from the row. On rows with no order item that id comes from
-								// the left join and may be empty.
-								c.condicionaisProdutos = cpr.FindAll<CondicionaisProduto>(idPedidoMultiSelecao: p.idPedidoMultiSelecao,idConveniadaPorProduto: c.getIdConveniadaPorProduto);
+								// The conditions are loaded per link and scoped to the given order
+								// id, also on rows with no order item.
+								c.condicionaisProdutos = cpr.FindAll<CondicionaisProduto>(idPedidoMultiSelecao: idPedidoMultiSelecao,idConveniadaPorProduto: c.getIdConveniadaPorProduto);
 							}
 						}
 					}

@@ -181,12 +181,14 @@ namespace com.pelnedex.crm.arquitetura.repository.pedido
 						.Select(s1 => new CondicaoDePagamento {
 							idCondicaoPagamento = s1.idCondicaoDePagamento.Value,
 							descricao = s1.descricaoCondicaoDePagamento,
+							diasDeVencimento = s1.diasDeVencimento ?? -1,
+							idFiliaisEstoqueVencido = s1.idFiliaisEstoqueVencido,
 							listTabelaPreco = resultado.Where(s2 => s2.idCondicaoDePagamento == s1.idCondicaoDePagamento)
 								.GroupBy(s2 => s2.idTabelaDePreco)
 								.Select(s2 => s2.FirstOrDefault())
 								.Select(s3 => new TabelaDePreco {
 									IDTabelaDePreco = s3.idTabelaDePreco.Value,
-									Descricao = s3.descricaoItemTabelaPreco,
+									Descricao = s3.descricaoTabelaDePreco,
 									listItemTabelaPreco = resultado.Where(s4 => s4.idCondicaoDePagamento == s3.idCondicaoDePagamento && s4.idTabelaDePreco == s3.idTabelaDePreco && s4.idProduto == item.idProduto)
 										.Select(s5 => new ItemTabelaPreco() {
 											IDTabelaDePreco = s5.idTabelaDePreco.Value,
@@ -379,7 +381,7 @@ namespace com.pelnedex.crm.arquitetura.repository.pedido
 								.Select(s2 => s2.FirstOrDefault())
 								.Select(s3 => new TabelaDePreco {
 									IDTabelaDePreco = s3.idTabelaDePreco.Value,
-									Descricao = s3.descricaoItemTabelaPreco,
+									Descricao = s3.descricaoTabelaDePreco,
 									listItemTabelaPreco = resultado.Where(s4 => s4.idCondicaoDePagamento == s3.idCondicaoDePagamento && s4.idTabelaDePreco == s3.idTabelaDePreco && s4.idProduto == item.idProduto)
 										.Select(s5 => new ItemTabelaPreco() {
 											IDTabelaDePreco = s5.idTabelaDePreco.Value,

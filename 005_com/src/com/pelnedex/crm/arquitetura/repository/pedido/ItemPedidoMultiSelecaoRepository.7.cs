@@ -81,7 +81,7 @@ namespace com.pelnedex.crm.arquitetura.repository.pedido
                                                 TMP.IDCONDICAODEPAGAMENTO AS IDCONDICAODEPAGAMENTO,
                                          	    TMP.DESCRICAOCONDICAODEPAGAMENTO AS DESCRICAOCONDICAODEPAGAMENTO,
                                          	    TMP.IDCLASSEDEPRODUTO AS IDCLASSEPRODUTO,
-                                                COALESCE( (SELECT AVG(COALESCE(PZ.DIASDEVENCIMENTO, ( strftime('%d',PZ.DATAVENCIMENTO) - strftime('%d','now') ))) AS MEDIADIASVENCIMENTO
+                                                COALESCE( (SELECT AVG(COALESCE(PZ.DIASDEVENCIMENTO, ( julianday(date(PZ.DATAVENCIMENTO)) - julianday(date('now')) ))) AS MEDIADIASVENCIMENTO
                                                     FROM PRAZOCONDICAODEPAGAMENTO PZ WHERE (COALESCE(PZ.DATAVENCIMENTO, CURRENT_DATE) >= CURRENT_DATE) 
                                                     AND PZ.IDCONDICAODEPAGAMENTO = TMP.IDCONDICAODEPAGAMENTO
                                                     GROUP BY PZ.IDCONDICAODEPAGAMENTO), TMP.MAXIMODIASVENCIMENTO) AS DIASDEVENCIMENTO,
@@ -121,7 +121,7 @@ namespace com.pelnedex.crm.arquitetura.repository.pedido
                                                 0 AS IDCONDICAODEPAGAMENTO,
                                          	    NULL AS DESCRICAOCONDICAODEPAGAMENTO,
                                          	    TMP.IDCLASSEDEPRODUTO AS IDCLASSEPRODUTO,
-                                                COALESCE( (SELECT AVG(COALESCE(PZ.DIASDEVENCIMENTO, ( strftime('%d',PZ.DATAVENCIMENTO) - strftime('%d','now') ))) AS MEDIADIASVENCIMENTO
+                                                COALESCE( (SELECT AVG(COALESCE(PZ.DIASDEVENCIMENTO, ( julianday(date(PZ.DATAVENCIMENTO)) - julianday(date('now')) ))) AS MEDIADIASVENCIMENTO
                                                     FROM PRAZOCONDICAODEPAGAMENTO PZ WHERE (COALESCE(PZ.DATAVENCIMENTO, CURRENT_DATE) >= CURRENT_DATE) 
                                                     AND PZ.IDCONDICAODEPAGAMENTO = TMP.IDCONDICAODEPAGAMENTO
                                                     GROUP BY PZ.IDCONDICAODEPAGAMENTO), TMP.MAXIMODIASVENCIMENTO) AS DIASDEVENCIMENTO,
@@ -228,7 +228,7 @@ namespace com.pelnedex.crm.arquitetura.repository.pedido
                                                 0 AS IDCONDICAODEPAGAMENTO,
                                                 NULL AS DESCRICAOCONDICAODEPAGAMENTO,
                                                 TMP.IDCLASSEDEPRODUTO AS IDCLASSEPRODUTO,
-                                                COALESCE( (SELECT AVG(COALESCE(PZ.DIASDEVENCIMENTO, ( strftime('%d',PZ.DATAVENCIMENTO) - strftime('%d','now') ))) AS MEDIADIASVENCIMENTO
+                                                COALESCE( (SELECT AVG(COALESCE(PZ.DIASDEVENCIMENTO, ( julianday(date(PZ.DATAVENCIMENTO)) - julianday(date('now')) ))) AS MEDIADIASVENCIMENTO
                                                     FROM PRAZOCONDICAODEPAGAMENTO PZ WHERE (COALESCE(PZ.DATAVENCIMENTO, CURRENT_DATE) >= CURRENT_DATE) 
                                                     AND PZ.IDCONDICAODEPAGAMENTO = TMP.IDCONDICAODEPAGAMENTO
                                                     GROUP BY PZ.IDCONDICAODEPAGAMENTO), TMP.MAXIMODIASVENCIMENTO) AS DIASDEVENCIMENTO,

@@ -881,7 +881,7 @@ namespace com.pelnedex.crm.arquitetura.repository.pedido
 
             if (CompararComADataAtual)
             {
-                if (Convert.ToDateTime(itemPedido.dataEntrega.Value.Date.ToString("dd/MM/yyyy")).Date >= Convert.ToDateTime(MobileContext.Instance.DataHoraAtual.ToString("dd/MM/yyyy")).Date)
+                if (itemPedido.dataEntrega.Value.Date >= MobileContext.Instance.DataHoraAtual.Date)
                 {
                     return itemPedido.dataEntrega.Value.Date >= buscaItemDePedido.dataInicio.Value;
                 }

@@ -184,7 +184,7 @@ namespace com.pelnedex.crm.arquitetura.repository.pedido
             {
                 // Equals is ordinal and case-sensitive, so keys that differ only in letter case
                 // form separate groups.
-                if (!agrupamento.Equals(frete.Agrupamento))
+                if (!string.Equals(agrupamento, frete.Agrupamento))
                 {
                     agrupamento = frete.Agrupamento;
                     idAgrupamento++;

@@ -58,7 +58,7 @@ namespace com.pelnedex.crm.arquitetura.repository.pedido
                                   PMSV.IDLOCALENTREGA AS IDLOCALENTREGA,
                                   PMS.DATACADASTRO AS DATACADASTRO,
                                   DATE(COALESCE(PMSV.DATA, DATE(PMS.DATACADASTRO, CAST('+' || CAST(PMSV.PRAZO + 1 AS TEXT) || ' DAY' AS TEXT)))) DATAVENCIMENTO,
-                                  COALESCE(PMSV.PRAZO, PMSV.DATA - CAST(PMS.DATACADASTRO AS DATE) + 1) PRAZO,
+                                  COALESCE(PMSV.PRAZO, CAST(julianday(DATE(PMSV.DATA)) - julianday(DATE(PMS.DATACADASTRO)) AS INTEGER) + 1) PRAZO,
                                   
                                   CP.IDCONDICAODEPAGAMENTO AS IDCONDICAODEPAGAMENTO,
                                   PCP.IDPRAZOCONDICAODEPAGAMENTO AS IDPRAZOCONDICAODEPAGAMENTO,
@@ -91,9 +91,9 @@ namespace com.pelnedex.crm.arquitetura.repository.pedido
 
             // The first row's condition is used for every row in the list.
             List<PrazoCondicaoDePagamento> prazosSistema = PrazoCondicaoDePagamentoRepository.Instance.findPrazoCondicaoDePagamento(pedidoVencimentoEncontrado[0].idCondicaoDePagamento ?? -1, -1);
-            // Only the last period returned for the condition serves as the fallback. An empty
-            // list throws here, and the early return above does not guard against that.
-            PrazoCondicaoDePagamento prazoSistema = prazosSistema[prazosSistema.Count - 1];
+            // Only the last period returned for the condition serves as the fallback. With an
+            // empty list there is no fallback and unlinked rows keep null fallback values.
+            PrazoCondicaoDePagamento prazoSistema = prazosSistema.LastOrDefault();
 
 
             int parcela = 1;
@@ -104,8 +104,8 @@ namespace com.pelnedex.crm.arquitetura.repository.pedido
                 pm.parcela = parcela++;
 
                 // Rows tied to a term period keep their own values. Only unlinked rows get the
-                // fallback prazoPCP and dataVencimentoPCP.
-                if (pm.idPrazoCondicaoDePagamento != null)
+                // fallback prazoPCP and dataVencimentoPCP, when the condition has a period.
+                if (pm.idPrazoCondicaoDePagamento != null || prazoSistema == null)
                     continue;
 
                 decimal? prazoPCP = null;
@@ -145,7 +145,7 @@ namespace com.pelnedex.crm.arquitetura.repository.pedido
                                   PMSV.IDLOCALENTREGA AS IDLOCALENTREGA,
                                   PMS.DATACADASTRO AS DATACADASTRO,
                                   DATE(COALESCE(PMSV.DATA, DATE(PMS.DATACADASTRO, CAST('+' || CAST(PMSV.PRAZO + 1 AS TEXT) || ' DAY' AS TEXT)))) DATAVENCIMENTO,
-                                  COALESCE(PMSV.PRAZO, PMSV.DATA - CAST(PMS.DATACADASTRO AS DATE) + 1) PRAZO,
+                                  COALESCE(PMSV.PRAZO, CAST(julianday(DATE(PMSV.DATA)) - julianday(DATE(PMS.DATACADASTRO)) AS INTEGER) + 1) PRAZO,
                                   
                                   CP.IDCONDICAODEPAGAMENTO AS IDCONDICAODEPAGAMENTO,
                                   PCP.IDPRAZOCONDICAODEPAGAMENTO AS IDPRAZOCONDICAODEPAGAMENTO,
@@ -170,10 +170,8 @@ namespace com.pelnedex.crm.arquitetura.repository.pedido
             // Same ordering, numbering and fallback as findPedidoVencimentoPorCondicaoLocal.
             pedidoVencimentoEncontrado = (pedidoVencimentoEncontrado.OrderBy(s => s.dataVencimento).OrderBy(s => !s.prazo.HasValue)).ToList();
 
-            // This query covers every condition of the order, yet the fallback uses the first
-            // row's condition for all rows.
-            List<PrazoCondicaoDePagamento> prazosSistema = PrazoCondicaoDePagamentoRepository.Instance.findPrazoCondicaoDePagamento(pedidoVencimentoEncontrado[0].idCondicaoDePagamento ?? -1, -1);
-            PrazoCondicaoDePagamento prazoSistema = prazosSistema[prazosSistema.Count - 1];
+            // This query covers every condition of the order, so each unlinked row takes the
+            // last period of its own condition as the fallback.
 
 
             int parcela = 1;
@@ -182,6 +180,10 @@ namespace com.pelnedex.crm.arquitetura.repository.pedido
                 pm.parcela = parcela++;
 
                 if (pm.idPrazoCondicaoDePagamento != null)
+                    continue;
+
+                PrazoCondicaoDePagamento prazoSistema = PrazoCondicaoDePagamentoRepository.Instance.findPrazoCondicaoDePagamento(pm.idCondicaoDePagamento ?? -1, -1).LastOrDefault();
+                if (prazoSistema == null)
                     continue;
 
                 decimal? prazoPCP = null;
@@ -214,7 +216,7 @@ namespace com.pelnedex.crm.arquitetura.repository.pedido
                                   PMSV.IDLOCALENTREGA AS IDLOCALENTREGA,                               
                                   PMS.DATACADASTRO AS DATACADASTRO,        
                                   DATE(COALESCE(PMSV.DATA, DATE(PMS.DATACADASTRO, CAST('+' || CAST(PMSV.PRAZO + 1 AS TEXT) || ' DAY' AS TEXT)))) DATAVENCIMENTO,
-                                  COALESCE(PMSV.PRAZO, PMSV.DATA - CAST(PMS.DATACADASTRO AS DATE) + 1) PRAZO,
+                                  COALESCE(PMSV.PRAZO, CAST(julianday(DATE(PMSV.DATA)) - julianday(DATE(PMS.DATACADASTRO)) AS INTEGER) + 1) PRAZO,
                                   
                                   CP.IDCONDICAODEPAGAMENTO AS IDCONDICAODEPAGAMENTO,
                                   PCP.IDPRAZOCONDICAODEPAGAMENTO AS IDPRAZOCONDICAODEPAGAMENTO,

@@ -121,7 +121,7 @@ namespace com.pelnedex.crm.arquitetura.repository.pedidovenda
         }
 
         /// <summary>
-        /// Looks up a block by order and block type only, ignoring item and class. With no ORDER
+        /// Looks up a block by order and block type among blocks with neither item nor class. With no ORDER
         /// BY, if several rows match, which one is returned is up to the database. Returns null
         /// when none match.
         /// </summary>
@@ -139,6 +139,8 @@ namespace com.pelnedex.crm.arquitetura.repository.pedidovenda
                                                         P.IDTABELADEPRECO
                                                    FROM PEDIDOVENDABLOQUEIO P
                                                  WHERE IDPEDIDOVENDA = ?
+                                                   AND IDITEMPEDIDOVENDA IS NULL
+                                                   AND IDCLASSEDEPRODUTO IS NULL
                                                    AND TIPOBLOQUEIO = ?", new object[] { IDPedidoVenda, TipoBloqueio }, "").FirstOrDefault();
 
         }
@@ -271,7 +273,7 @@ namespace com.pelnedex.crm.arquitetura.repository.pedidovenda
 
         /// <summary>
         /// Saves every block and then its approvals inside one transaction. Returns false after
-        /// rolling back if an exception reaches this method.
+        /// rolling back if a block is not saved or an exception reaches this method.
         /// </summary>
         public Boolean Salvar(Dictionary<PedidoVendaBloqueio, List<PedidoVendaBloqueioAprovacao>> listaBloqueios)
         {
@@ -289,7 +291,11 @@ namespace com.pelnedex.crm.arquitetura.repository.pedidovenda
                         // This must run before the approvals loop. It sets the block's id to
                         // either the new sequence value or the existing row's id, and the
                         // approvals copy that id.
-                        Salvar(pedidoVendaBloqueio);
+                        if (!Salvar(pedidoVendaBloqueio))
+                        {
+                            Rollback();
+                            return false;
+                        }
                     }
 
                     foreach (PedidoVendaBloqueioAprovacao aprovacao in item.Value)

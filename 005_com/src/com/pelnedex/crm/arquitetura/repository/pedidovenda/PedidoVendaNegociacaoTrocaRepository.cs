@@ -533,8 +533,8 @@ namespace com.pelnedex.crm.arquitetura.repository.pedidovenda
 
                 // These two percentages are stored unrounded. If either divisor comes to zero, the
                 // decimal division throws out of this method, and nothing here catches it.
-                Decimal PercentualFacs = (impostoTrocaDoPedido.ValorUnitarioFacs * 100) / (impostoTrocaDoPedido.ValorFixado - (impostoTrocaDoPedido.PercentualFunrural + impostoTrocaDoPedido.PercentualSenar));
-                Decimal PercentualFethab = (impostoTrocaDoPedido.ValorUnitarioFethab * 100) / (impostoTrocaDoPedido.ValorFixado - (impostoTrocaDoPedido.PercentualFunrural + impostoTrocaDoPedido.PercentualSenar) - impostoTrocaDoPedido.ValorUnitarioFacs);
+                Decimal PercentualFacs = (impostoTrocaDoPedido.ValorUnitarioFacs * 100) / (impostoTrocaDoPedido.ValorFixado - (ValorUnitarioFunrural + ValorUnitarioSenar));
+                Decimal PercentualFethab = (impostoTrocaDoPedido.ValorUnitarioFethab * 100) / (impostoTrocaDoPedido.ValorFixado - (ValorUnitarioFunrural + ValorUnitarioSenar) - impostoTrocaDoPedido.ValorUnitarioFacs);
 
                 // The net value is the fixed price less all four unit amounts, so it uses FACS and
                 // FETHAB after any dollar conversion. For example: 120 - (1.8 + 0.2364 + 0.5 +

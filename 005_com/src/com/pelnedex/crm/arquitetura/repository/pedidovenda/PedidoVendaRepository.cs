@@ -128,7 +128,7 @@ namespace com.pelnedex.crm.arquitetura.repository.pedidovenda
         /// <returns>Retorna uma lista do tipo PedidoVenda</returns>
         public async Task<List<PedidoVenda>> GetPedidosVendaAsync(long? idParceiro, DateTime? dataInicioAtendimento, DateTime? data, string codigo, int startRowIndex = 0, int maximumRows = 50)
         {
-            SP_LOCALPORUSUARIO = SP_LOCALPORUSUARIO.Replace("@IDUSUARIO", MobileContext.Instance.getIdUsuario().ToString());
+            string SP_LOCALPORUSUARIO = this.SP_LOCALPORUSUARIO.Replace("@IDUSUARIO", MobileContext.Instance.getIdUsuario().ToString());
 
             List<object> parametros = new List<object>();
 
@@ -689,7 +689,7 @@ namespace com.pelnedex.crm.arquitetura.repository.pedidovenda
         /// <returns>Retorna um decimal com o Saldo da Area</returns>
         public async Task<decimal> GetAreaPlanoSafraAsync(long idSafra, long idParceiro)
         {
-            SP_LOCALPORUSUARIO = SP_LOCALPORUSUARIO.Replace("@IDUSUARIO", MobileContext.Instance.getIdUsuario().ToString());
+            string SP_LOCALPORUSUARIO = this.SP_LOCALPORUSUARIO.Replace("@IDUSUARIO", MobileContext.Instance.getIdUsuario().ToString());
 
             string condicaoLocaisUser = string.Format(@"SELECT PARCEIRO.IDPARCEIRO,
                                        LOCAL.IDLOCAL
@@ -719,7 +719,7 @@ namespace com.pelnedex.crm.arquitetura.repository.pedidovenda
         /// <returns>Retorna uma lista do tipo PedidoVenda</returns>
         public List<PedidoVenda> GetPedidosVenda(long? idParceiro, DateTime? dataInicioAtendimento, DateTime? data, string codigo, int startRowIndex = 0, int maximumRows = 50)
         {
-            SP_LOCALPORUSUARIO = SP_LOCALPORUSUARIO.Replace("@IDUSUARIO", MobileContext.Instance.getIdUsuario().ToString());
+            string SP_LOCALPORUSUARIO = this.SP_LOCALPORUSUARIO.Replace("@IDUSUARIO", MobileContext.Instance.getIdUsuario().ToString());
 
             List<object> parametros = new List<object>();
 

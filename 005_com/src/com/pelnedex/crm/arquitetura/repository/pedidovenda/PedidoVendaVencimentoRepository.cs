@@ -66,7 +66,7 @@ namespace com.pelnedex.crm.arquitetura.repository.pedidovenda
                     strParams.Add(pedidoVendaVencimento.valorTotal);
                     // The id goes last because it fills the WHERE placeholder.
                     strParams.Add(pedidoVendaVencimento.idPedidoVendaVencimento);
-                    return Execute(sSql, strParams) > 0;
+                    return Execute(sSql, strParams.ToArray()) > 0;
             }
             return false;
         }
@@ -82,7 +82,7 @@ namespace com.pelnedex.crm.arquitetura.repository.pedidovenda
                                   PV.VALOR AS VALOR, 
                                   PV.VALORTOTAL AS VALORTOTAL, 
                                   DATE(COALESCE(PV.DATA, DATE(P.DATACADASTRO, CAST('+' || CAST(PV.PRAZO AS TEXT) || ' DAY' AS TEXT)))) DATAVENCIMENTO,
-                                  COALESCE(PV.PRAZO, PV.DATA - CAST(P.DATACADASTRO AS DATE)) PRAZO,
+                                  COALESCE(PV.PRAZO, CAST(JULIANDAY(DATE(PV.DATA)) - JULIANDAY(DATE(P.DATACADASTRO)) AS INTEGER)) PRAZO,
                                   CP.IDCONDICAODEPAGAMENTO AS IDCONDICAODEPAGAMENTO,
                                   PCP.IDPRAZOCONDICAODEPAGAMENTO AS IDPRAZOCONDICAODEPAGAMENTO,
                                   PCP.DIASDEVENCIMENTO AS DIASDEVENCIMENTO_PCP,
@@ -108,7 +108,7 @@ namespace com.pelnedex.crm.arquitetura.repository.pedidovenda
                                   PVV.VALOR AS VALOR, 
                                   PVV.VALORTOTAL AS VALORTOTAL, 
                                   DATE(COALESCE(PVV.DATA, DATE(PV.DATACADASTRO, CAST('+' || CAST(PVV.PRAZO AS TEXT) || ' DAY' AS TEXT)))) DATAVENCIMENTO,
-                                  COALESCE(PVV.PRAZO, PVV.DATA - CAST(PV.DATACADASTRO AS DATE)) PRAZO,
+                                  COALESCE(PVV.PRAZO, CAST(JULIANDAY(DATE(PVV.DATA)) - JULIANDAY(DATE(PV.DATACADASTRO)) AS INTEGER)) PRAZO,
                                   CP.IDCONDICAODEPAGAMENTO AS IDCONDICAODEPAGAMENTO,
                                   PCP.IDPRAZOCONDICAODEPAGAMENTO AS IDPRAZOCONDICAODEPAGAMENTO,
                                   PCP.DIASDEVENCIMENTO AS DIASDEVENCIMENTO_PCP,

@@ -80,7 +80,7 @@ namespace com.pelnedex.crm.arquitetura.repository.planodeinsumo
                                          " FROM ATENDIMENTO " +   
                                          "  INNER JOIN PLANODEINSUMO PI ON (ATENDIMENTO.IDATENDIMENTO = PI.IDATENDIMENTO) " + 
                                          "  INNER JOIN SAFRA ON (SAFRA.IDSAFRA = PI.IDSAFRA) " + 
-                                         " WHERE IDPARCEIRO = ? AND " + 
+                                         " WHERE ATENDIMENTO.IDPARCEIRO = ? AND " + 
                                          "       (SAFRA.ATIVO = 1 OR SAFRA.ATIVO IS NULL)", args, 
                                          " ORDER BY SAFRA.DESCRICAO ");
         }
@@ -726,7 +726,7 @@ namespace com.pelnedex.crm.arquitetura.repository.planodeinsumo
 
             if (insumoPlanejado != null)
             {
-                if (insumoPlanejado.IdAprovacaoDeInsumoPlanejado == 1)
+                if (ExecuteScalar<int>("SELECT COUNT(1) FROM APROVACAODEINSUMOPLANEJADO WHERE IDINSUMOPLANEJADO = ? AND APROVADO = 1", new Object[] { idinsumoplanejado }, String.Empty) > 0)
                 {
                     throw new Exception(" O insumo planejado foi aprovado e não pode ser removido.");
                 }
@@ -946,17 +946,19 @@ namespace com.pelnedex.crm.arquitetura.repository.planodeinsumo
                         {
                             foreach (InsumoPlanejado ip in pdi.listInsumoPlanejado)
                             {
-                                PacoteInsumos pi = Select<PacoteInsumos>("SELECT PI.PRECO AS PRECO FROM PACOTEINSUMOS AS PI WHERE PI.IDPACOTEINSUMOS = ?", ip.idPacoteInsumosPot).FirstOrDefault();
+                                PacoteInsumos pi = Select<PacoteInsumos>("SELECT PI.PRECO AS PRECO, PI.VALOREMDOLAR AS VALOREMDOLAR FROM PACOTEINSUMOS AS PI WHERE PI.IDPACOTEINSUMOS = ?", ip.idPacoteInsumosPot).FirstOrDefault();
+                                if (pi == null)
+                                    continue;
 
-                                Decimal? valorIndexadorRes = resultado1.Where(s => s.IDINSUMOPLANEJADO == ip.idInsumoPlanejado).FirstOrDefault().PNT_VALORINDEXADOR;
-                                Decimal? valorIndexadorPeloArea = resultado1.Where(s => s.IDINSUMOPLANEJADO == ip.idInsumoPlanejado).FirstOrDefault().VALORINDEXADOR;
+                                Decimal? valorIndexadorRes = resultado1.Where(s => s.IDINSUMOPLANEJADO == ip.idInsumoPlanejado).FirstOrDefault()?.PNT_VALORINDEXADOR;
+                                Decimal? valorIndexadorPeloArea = resultado1.Where(s => s.IDINSUMOPLANEJADO == ip.idInsumoPlanejado).FirstOrDefault()?.VALORINDEXADOR;
 
                                 #region Altera VALOR
-                                IP_NUMERODEUNIDADESDOPRODUTO = IP_NUMERODEUNIDADESDOPRODUTO + ip.numeroUnidades + pi.preco;
+                                IP_NUMERODEUNIDADESDOPRODUTO = (IP_NUMERODEUNIDADESDOPRODUTO ?? 0M) + (ip.numeroUnidades ?? 0M) * pi.preco;
                                 #endregion
 
                                 #region Altera VALOREMDOLAR
-                                IP_NUMERODEUNIDADESDOPRODUTO_VALOREMDOLAR = IP_NUMERODEUNIDADESDOPRODUTO_VALOREMDOLAR + ip.numeroUnidades + pi.valorEmDolar;
+                                IP_NUMERODEUNIDADESDOPRODUTO_VALOREMDOLAR = (IP_NUMERODEUNIDADESDOPRODUTO_VALOREMDOLAR ?? 0M) + (ip.numeroUnidades ?? 0M) * pi.valorEmDolar;
                                 #endregion
 
                                 #region Altera VALORTOTALPORINDEXADOR
@@ -1004,7 +1006,7 @@ namespace com.pelnedex.crm.arquitetura.repository.planodeinsumo
                                 resultado1.Sum(
                                     s =>
                                         s.VALORINDEXADOR > 0M
-                                            ? ((IP_NUMERODEUNIDADESDOPRODUTO ?? s.IP_NUMERODEUNIDADESDOPRODUTO) * s.PI_PRECO) /
+                                            ? (s.IP_NUMERODEUNIDADESDOPRODUTO * s.PI_PRECO) /
                                               s.PNT_VALORINDEXADOR
                                             : null);
 
@@ -1015,7 +1017,7 @@ namespace com.pelnedex.crm.arquitetura.repository.planodeinsumo
                                 resultado1.Sum(
                                     s =>
                                         (s.VALORINDEXADOR > 0M && (PLANODEINSUMO_AREA ?? s.PLANODEINSUMO_AREA) > 0M)
-                                            ? (((IP_NUMERODEUNIDADESDOPRODUTO ?? s.IP_NUMERODEUNIDADESDOPRODUTO) *
+                                            ? ((s.IP_NUMERODEUNIDADESDOPRODUTO *
                                                s.PI_PRECO) / s.PNT_VALORINDEXADOR) /
                                               (PLANODEINSUMO_AREA ?? s.PLANODEINSUMO_AREA)
                                             : null);
@@ -1063,7 +1065,10 @@ namespace com.pelnedex.crm.arquitetura.repository.planodeinsumo
                             uma_sigla = s.Key.uma_sigla,
                             indexador_sigla = s.Key.indexador_sigla,
                             valorMinimo = s.Key.valorMinimo,
-                            volumeTON = s.Key.volumeTON
+                            volumeTON = s.Key.volumeTON,
+                            insumoPlanejado_valorEmDolar = s.First().insumoPlanejado_valorEmDolar,
+                            valorTotal_por_indexador = s.First().valorTotal_por_indexador,
+                            valorTotal_por_indexador_por_area = s.First().valorTotal_por_indexador_por_area
 
                         }).ToList();
 
@@ -1201,10 +1206,8 @@ namespace com.pelnedex.crm.arquitetura.repository.planodeinsumo
                 MobileContext.Instance.getIdUsuario(),
                 MobileContext.Instance.getIdUsuario(),
                 idParceiro,
-                idParceiro,
                 data,
                 idSafra,
-                idParceiro,
                 MobileContext.Instance.getIdUsuario(),
                 MobileContext.Instance.getIdUsuario(),
                 MobileContext.Instance.getIdUsuario(),
@@ -1552,11 +1555,12 @@ SELECT DISTINCT L.IDLOCAL
                             {
                                 retorno.insumoPlanejado_valor = retorno.insumoPlanejado_valor + (ip.numeroUnidades * ip.valor);
                             }
-                            if (plano.potencialDeCompra != null)
+                            if (plano.potencialDeCompra != null && ip == plano.listInsumoPlanejado.First())
                             {
                                 retorno.potencial_compra = retorno.potencial_compra + plano.potencialDeCompraTotal;
                             }
-                            retorno.area = retorno.area + plano.area;
+                            if (ip == plano.listInsumoPlanejado.First())
+                                retorno.area = retorno.area + plano.area;
                         }
                     }
 

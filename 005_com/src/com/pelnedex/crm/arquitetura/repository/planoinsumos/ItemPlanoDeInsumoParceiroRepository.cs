@@ -190,11 +190,10 @@ namespace com.pelnedex.crm.arquitetura.repository.planoinsumos
         public bool Salvar(ItemPlanoDeInsumoParceiro itemPlanoDeInsumoParceiro)
         {
             var argSqlInsert = new List<object>();
-            // Whether the item already exists decides between INSERT and UPDATE. The lookup goes
-            // through GetPorID, so it depends on the INNER joins. An item whose related rows are
-            // absent reads as null and takes the INSERT path even if its id is already in the
-            // table.
-            switch (GetPorID(itemPlanoDeInsumoParceiro.IDItemPlanoDeInsumoParceiro) != null ? DCTipoOperacao.UPDATE : DCTipoOperacao.INSERT)
+            // Whether the item already exists decides between INSERT and UPDATE. The lookup reads
+            // the item table alone, so an item whose related rows are absent still takes the
+            // UPDATE path when its id is already in the table.
+            switch (Select<ItemPlanoDeInsumoParceiro>("SELECT IDITEMPLANODEINSUMOPARCEIRO AS IDITEMPLANODEINSUMOPARCEIRO FROM ITEMPLANODEINSUMOPARCEIRO WHERE IDITEMPLANODEINSUMOPARCEIRO = ?", itemPlanoDeInsumoParceiro.IDItemPlanoDeInsumoParceiro, "").Any() ? DCTipoOperacao.UPDATE : DCTipoOperacao.INSERT)
             {
                 case DCTipoOperacao.INSERT:
                     // The values are added in exactly the order of the column list in the INSERT

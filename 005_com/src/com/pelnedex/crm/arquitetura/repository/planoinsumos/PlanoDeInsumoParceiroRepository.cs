@@ -111,7 +111,7 @@ namespace com.pelnedex.crm.arquitetura.repository.planoinsumos
                                    P.NOME AS PARCEIRO,
                                    COALESCE(P.BLOQUEADO, 0) AS PARCEIROBLOQUEADO,
                                    L.IDLOCAL AS IDLOCAL,
-                                   L.ENDERECO AS LOCAL,
+                                   L.DESCRICAO AS LOCAL,
                                    S.IDSAFRA AS IDSAFRA,
                                    S.DESCRICAO AS SAFRA,
                                    S.CODIGO AS SAFRA_CODIGO,

@@ -444,12 +444,16 @@ namespace com.pelnedex.crm.arquitetura.repository.planoplantio
         }
 
         /// <summary>
-        /// Same query as findPlanoPlantio, but without the location-hierarchy condition on
-        /// VI.IDLOCAL. It can therefore return plans that the synchronous version leaves out.
+        /// Same query as findPlanoPlantio, including the location-hierarchy condition on
+        /// VI.IDLOCAL, run asynchronously.
         /// </summary>
         public async Task<List<PlanoPlantio>> findPlanoPlantioAsync(long idParceiro, long? idPlanoPlantio, long? idVinculoImobiliario)
         {
             var visualizaDados = await ConfiguracaoRepository.Instance.GetFiltroSqlVisualizacaDeDadosAsync("VISUALIZACAODADOS_ASSISTENCIATECNICA", "ATENDIMENTO.IDUSUARIO", "ATENDIMENTO.IDPARCEIRO", "VI.IDLOCAL");
+
+            string strProcCurrentLocais = KeyValueAttribute.GetFirst("Descricao", DCEnums.Procedures.sp_getlocaisasshierarchyenabled).GetValue<string>();
+
+            strProcCurrentLocais = strProcCurrentLocais.Replace("@IDUSUARIO", MobileContext.Instance.getIdUsuario().ToString());
 
             string strSql = @"SELECT TALHAO.IDTALHAO, 
                              COALESCE(TALHAO.NOME, TALHAOFISICO.NOME) AS TALHAO_DESCRICAO, 
@@ -511,7 +515,8 @@ namespace com.pelnedex.crm.arquitetura.repository.planoplantio
                         LEFT JOIN UNIDADEDEMEDIDA UNIPROD ON (TALHAO.IDUNIDADEDEMEDIDAPRODUTIVIDADE = UNIPROD.IDUNIDADEDEMEDIDA)    
                         WHERE (POSSE.IDPOSSE IS NOT NULL OR ARRENDAMENTO.IDARRENDAMENTO IS NOT NULL ) 
                          AND (SAFRA.ATIVO = 1 OR SAFRA.ATIVO IS NULL) 
-                         AND ATENDIMENTO.IDPARCEIRO = ? ";
+                         AND ATENDIMENTO.IDPARCEIRO = ? 
+                         AND  (VI.IDLOCAL IN (" + strProcCurrentLocais + @") OR VI.IDPROPRIEDADE IS NULL) ";
 
             object[] args = new object[] { idParceiro };
 

@@ -23,7 +23,7 @@ namespace com.pelnedex.crm.arquitetura.repository.plantiocolheita
 	{
 		/// <summary>
 		/// Created on first read with no lock. All callers share this instance, including the
-		/// SP_LOCALPORUSUARIO field that the list methods rewrite.
+		/// SP_LOCALPORUSUARIO template that the list methods read.
 		/// </summary>
 		private static PlantioColheitaRepository _Instance = null;
 		public static PlantioColheitaRepository Instance
@@ -536,7 +536,7 @@ namespace com.pelnedex.crm.arquitetura.repository.plantiocolheita
 		{
 			// The supervisor fragment is used inside IN (...), so it must expand to a list or a
 			// subquery of local ids once @IDUSUARIO is substituted.
-			SP_LOCALPORUSUARIO = SP_LOCALPORUSUARIO.Replace("@IDUSUARIO", MobileContext.Instance.getIdUsuario().ToString());
+			string localPorUsuario = SP_LOCALPORUSUARIO.Replace("@IDUSUARIO", MobileContext.Instance.getIdUsuario().ToString());
 
 			object[] p = new object[] { idParceiro };
 
@@ -599,7 +599,7 @@ namespace com.pelnedex.crm.arquitetura.repository.plantiocolheita
                                                          WHERE TIPO = 1 
                                                            AND COALESCE(S.ATIVO, 1) = 1
                                                            AND(A.IDPARCEIRO = ? OR PAR.IDPARCEIROSUPERIOR = {0})
-                                                           AND  (VI.IDLOCAL IN ({1}) OR VI.IDPROPRIEDADE IS NULL) ", p[0], SP_LOCALPORUSUARIO);
+                                                           AND  (VI.IDLOCAL IN ({1}) OR VI.IDPROPRIEDADE IS NULL) ", p[0], localPorUsuario);
 
 			// p is rebuilt so the bound values follow the order of the "?" placeholders in the
 			// final SQL.
@@ -636,7 +636,7 @@ namespace com.pelnedex.crm.arquitetura.repository.plantiocolheita
 																		, "A.IDPARCEIRO"
 																		, "VI.IDLOCAL");
 
-			SP_LOCALPORUSUARIO = SP_LOCALPORUSUARIO.Replace("@IDUSUARIO", MobileContext.Instance.getIdUsuario().ToString());
+			string localPorUsuario = SP_LOCALPORUSUARIO.Replace("@IDUSUARIO", MobileContext.Instance.getIdUsuario().ToString());
 			groupByIsValid = @"SELECT PC.IDPLANTIOCOLHEITA, 
                                                                  PC.AREA, 
                                                                  PC.OBSERVACAO, 
@@ -672,7 +672,7 @@ namespace com.pelnedex.crm.arquitetura.repository.plantiocolheita
                                                            WHERE TIPO = 0 
                                                              AND COALESCE(S.ATIVO, 1) = 1
                                                              AND A.IDPARCEIRO = ?
-                                                             AND  (VI.IDLOCAL IN (" + SP_LOCALPORUSUARIO + @") OR VI.IDPROPRIEDADE IS NULL) 
+                                                             AND  (VI.IDLOCAL IN (" + localPorUsuario + @") OR VI.IDPROPRIEDADE IS NULL) 
                                                ";
 
 			if (idPropriedade.HasValue)
@@ -1451,7 +1451,7 @@ namespace com.pelnedex.crm.arquitetura.repository.plantiocolheita
                             INNER JOIN SAFRA ON (SAFRA.IDSAFRA = PC.IDSAFRA)
 	                            WHERE AT.IDPARCEIRO = {0}
 	                            AND PC.IDSAFRA = {1}
-	                            AND PROPRIEDADE.IDPROPRIEDADE = {2} ", IdParceiro, IdSafra, IdPropriedade);
+	                            AND PROPRIEDADE.IDPROPRIEDADE {2} ", IdParceiro, IdSafra, IdPropriedade.HasValue ? "= " + IdPropriedade.Value : "IS NULL");
 
 			// With ChaveParcial false, a null plot or variety must also be null on the stored
 			// record. With it true, a null leaves that part of the key unfiltered. Example: plot 7

@@ -146,7 +146,7 @@ namespace com.pelnedex.crm.arquitetura.repository.plantiocolheitaplanosafra
 
             var lstFilter = global::com.pelnedex.crm.arquitetura.regras.atendimento.RegraAtendimento.atendimento.listPlanoDeInsumo.Where(pc =>
                    !pc.excluido
-                   && pc.idSafra == IDSafra
+                   && (IDSafra != -1 ? pc.idSafra == IDSafra : true)
                    && pc.idParceiro == IDParceiro
                    && (IDVinculoImobiliario != -1 ? pc.idVinculoImobiliario == IDVinculoImobiliario : true)
                    && (IDNivelTecnologico != null ? pc.idNivelTecnologico == IDNivelTecnologico : true)

@@ -40,11 +40,11 @@ namespace com.pelnedex.crm.arquitetura.repository.processo
                                                                     INNER JOIN CONDICAODEPAGAMENTOPROCESSO USING (IDPROCESSO)
                                                                     WHERE PROCESSO.PROCESSOFAIXAMARGEMSUBGRUPO = 1
                                                                       AND IDCLASSEDEPRODUTO = ?
-                                                                      AND CAST(FAIXAMARGEMSUBGRUPOPRODUTO.DATAINICIOVIGENCIA AS DATE) <= CAST(CURRENT_DATE AS DATE)
-                                                                      AND CAST(FAIXAMARGEMSUBGRUPOPRODUTO.DATAFIMVIGENCIA AS DATE) >= CAST(CURRENT_DATE AS DATE)
+                                                                      AND DATE(FAIXAMARGEMSUBGRUPOPRODUTO.DATAINICIOVIGENCIA) <= DATE(CURRENT_DATE)
+                                                                      AND DATE(FAIXAMARGEMSUBGRUPOPRODUTO.DATAFIMVIGENCIA) >= DATE(CURRENT_DATE)
                                                                       AND CONDICAODEPAGAMENTOPROCESSO.IDCONDICAODEPAGAMENTO = ?
-                                                                      AND CAST(CONDICAODEPAGAMENTOPROCESSO.DATAINICIOVIGENCIA AS DATE) <= CAST(CURRENT_DATE AS DATE) 
-                                                                      AND CAST(COALESCE(CONDICAODEPAGAMENTOPROCESSO.DATAFIMVIGENCIA, CURRENT_DATE) AS DATE) >= CAST(CURRENT_DATE AS DATE)
+                                                                      AND DATE(CONDICAODEPAGAMENTOPROCESSO.DATAINICIOVIGENCIA) <= DATE(CURRENT_DATE) 
+                                                                      AND DATE(COALESCE(CONDICAODEPAGAMENTOPROCESSO.DATAFIMVIGENCIA, CURRENT_DATE)) >= DATE(CURRENT_DATE)
                                                                     ORDER BY FAIXAINICIAL";
 // The class ID comes first and the condition ID second, matching the placeholders rather than the
 // argument order.

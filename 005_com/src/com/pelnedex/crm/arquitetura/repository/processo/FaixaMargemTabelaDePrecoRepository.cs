@@ -42,11 +42,11 @@ namespace com.pelnedex.crm.arquitetura.repository.processo
                                                                                        AND P.ATIVO = 1
                                                                                        AND P.PROCESSOFAIXAMARGEMTABELADEPRECO = 1
                                                                   INNER JOIN CONDICAODEPAGAMENTOPROCESSO CDPP ON CDPP.IDPROCESSO = P.IDPROCESSO
-                                                                                                             AND CAST(CDPP.DATAINICIOVIGENCIA AS DATE) <= CAST(CURRENT_DATE AS DATE) 
-                                                                                                             AND CAST(COALESCE(CDPP.DATAFIMVIGENCIA, CURRENT_DATE) AS DATE) >= CAST(CURRENT_DATE AS DATE)
+                                                                                                             AND DATE(CDPP.DATAINICIOVIGENCIA) <= DATE(CURRENT_DATE) 
+                                                                                                             AND DATE(COALESCE(CDPP.DATAFIMVIGENCIA, CURRENT_DATE)) >= DATE(CURRENT_DATE)
                                                                   WHERE F.IDTABELADEPRECO = ?
-                                                                    AND CAST(F.DATAINICIOVIGENCIA AS DATE) <= CAST(CURRENT_DATE AS DATE)
-                                                                    AND CAST(F.DATAFIMVIGENCIA AS DATE) >= CAST(CURRENT_DATE AS DATE)
+                                                                    AND DATE(F.DATAINICIOVIGENCIA) <= DATE(CURRENT_DATE)
+                                                                    AND DATE(F.DATAFIMVIGENCIA) >= DATE(CURRENT_DATE)
                                                                     AND CDPP.IDCONDICAODEPAGAMENTO = ?
                                                                   ORDER BY FAIXAINICIAL";
 // The table ID comes first and the condition ID second, matching the placeholder order in the SQL,

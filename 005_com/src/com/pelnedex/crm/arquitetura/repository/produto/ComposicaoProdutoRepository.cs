@@ -35,7 +35,7 @@ namespace com.pelnedex.crm.arquitetura.repository.produto
                                                       NUTDIGTOTAIS, 
                                                       CODIGO
                                                  FROM COMPOSICAOPRODUTO
-                                                WHERE IDPRODUTO = ?"
+                                                WHERE IDCOMPOSICAOPRODUTO = ?"
 
                                              , IDComposicaoProduto).FirstOrDefault();
         }

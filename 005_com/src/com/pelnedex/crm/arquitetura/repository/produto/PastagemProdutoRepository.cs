@@ -16,8 +16,8 @@ namespace com.pelnedex.crm.arquitetura.repository.produto
     /// Repository for PASTAGEMPRODUTO rows, the pasture plantings recorded in a dairy-herd
     /// inspection, plus the yield and need calculations built on them. findPastagemProduto,
     /// GetListPastagensProdutoresAno, findPastagemProdutoMes and findPastagemProdutoMesSuperior
-    /// repeat the same twelve-month walk. They differ only in the Producao formula, in which
-    /// products get a cycle length, and in what they collect from each month.
+    /// repeat the same twelve-month walk. They differ only in the Producao formula and in what
+    /// they collect from each month.
     /// </summary>
     public class PastagemProdutoRepository : Repository, IRepository<PastagemProduto>
     {
@@ -371,10 +371,9 @@ namespace com.pelnedex.crm.arquitetura.repository.produto
                     Sazonalidade_percProd.Add(pastagemMes.producao_dez);
                     // NumeroMesesCiclo ends as the number of the last month that has a value, not
                     // a count of filled months. Values in Mar and Jun only give 6; all null gives
-                    // 0. In this method it is set only for non-continuous products, so continuous
-                    // ones start at 0 and may borrow a length below.
+                    // 0. It is set only for continuous products, as in the other walks.
                     int NumeroMesesCiclo = 0;
-                    if (pastagemMes.continuo == false)
+                    if (pastagemMes.continuo == true)
                     {
                         if (pastagemMes.producao_jan != null)
                         {
@@ -1190,9 +1189,8 @@ namespace com.pelnedex.crm.arquitetura.repository.produto
             }
             decimal consumoLeite = rebanhoLeiteiroDAO.findProducaoLeiteRebanho(IDVistoriaRebanhoLeiteiro, categoriaAnimal);
             // Adds the milk part, then scales the daily figure to a 30-day month: (337.5 + 0.4 ×
-            // 25) × 30 = 10425. This line needs consumoRebanhoLeiteiro; with no consumption row it
-            // throws NullReferenceException.
-            consumo = (consumo + (consumoRebanhoLeiteiro.ProdLeiteMateriaSeca * consumoLeite)) * 30;
+            // 25) × 30 = 10425. With no consumption row the milk part is 0.
+            consumo = (consumo + (consumoRebanhoLeiteiro == null ? 0 : consumoRebanhoLeiteiro.ProdLeiteMateriaSeca * consumoLeite)) * 30;
             List<com.pelnedex.crm.domain.consulta.Item> RequestList = new List<com.pelnedex.crm.domain.consulta.Item>();
             // Index i of RequestList is month i + 1. The diet loop below reads RequestList[i] for
             // month i + 1 and relies on this order.

@@ -98,7 +98,8 @@ namespace com.pelnedex.crm.arquitetura.repository.produto
                       INNER JOIN CONDICAODEPAGAMENTO CDPAG ON CDPAG.IDCONDICAODEPAGAMENTO = CTP.IDCONDICAODEPAGAMENTO
                       INNER JOIN UNIDADEDEMEDIDA UM ON UM.IDUNIDADEDEMEDIDA = P.IDUNIDADEDEMEDIDAVENDA
                       INNER JOIN (SELECT DISTINCT ITP.IDPRODUTO, 
-                                                  CTP.IDCONDICAODEPAGAMENTO
+                                                  CTP.IDCONDICAODEPAGAMENTO,
+                                                  CTP.IDCONDICAOTABELAPRECO
                                     FROM CONDICAODEPAGAMENTO CDP 
                                    INNER JOIN CONDICAOTABELAPRECO CTP ON CTP.IDCONDICAODEPAGAMENTO = CDP.IDCONDICAODEPAGAMENTO
                                    INNER JOIN (SELECT U.IDUSUARIO, 
@@ -186,6 +187,7 @@ namespace com.pelnedex.crm.arquitetura.repository.produto
                                      AND (TP.DATAFIMVIGENCIA IS NULL OR DATE(TP.DATAFIMVIGENCIA) >= CURRENT_DATE)
                                      AND DATE(ITP.DATAINICIOVIGENCIA) <= CURRENT_DATE
                                      AND (ITP.DATAFIMVIGENCIA IS NULL OR DATE(ITP.DATAFIMVIGENCIA) >= CURRENT_DATE)) TPV ON TPV.IDPRODUTO = P.IDPRODUTO
+                                                                                                                         AND TPV.IDCONDICAOTABELAPRECO = CTP.IDCONDICAOTABELAPRECO
                        LEFT JOIN PRODUTOCLASSE PC ON PC.IDPRODUTO = P.IDPRODUTO  
                        LEFT JOIN CLASSEDEPRODUTO CDP ON CDP.IDCLASSEDEPRODUTO = PC.IDCLASSEDEPRODUTO  
                        LEFT JOIN FILIAL FO ON FO.IDFILIAL = P.IDFILIALORIGEM

@@ -102,11 +102,12 @@ namespace com.pelnedex.crm.arquitetura.repository.produto
                               AND (ITP.DATAFIMVIGENCIA IS NULL OR DATE(ITP.DATAFIMVIGENCIA) >= CURRENT_DATE)  
                               AND UP.IDUSUARIO = ?
                               AND TP.IDTABELADEPRECO = ?
+                              AND CTP.IDCONDICAODEPAGAMENTO = ?
                               AND (CDP.ATIVO = 1 OR CDP.ATIVO IS NULL)";
 
             // Parameter order must match the placeholders in the SQL text: product in the user
             // link, then branch and product in the stock subquery, then the outer product, the
-            // user, and the price table. Adding or moving a "?" in the SQL means reordering these
+            // user, the price table, and the payment condition. Adding or moving a "?" in the SQL means reordering these
             // calls.
             parametros.Add(idProduto);
             // A null IDFilialEstoque falls back to the context branch. Stock for a product with no
@@ -116,8 +117,9 @@ namespace com.pelnedex.crm.arquitetura.repository.produto
             parametros.Add(idProduto);
             parametros.Add(MobileContext.Instance.getIdUsuario());
             parametros.Add(idTabelaDePreco);
+            parametros.Add(IDCondicaoDePagamento);
 
-            // The first query filters only by user link, product and price table.
+            // The first query filters by user link, product, price table and payment condition.
             List<Produto> result = await SelectAsync<Produto>(sql, parametros.ToArray());
 
             // The set uses Produto's own Equals and GetHashCode, not the comparer that the final
@@ -299,8 +301,8 @@ namespace com.pelnedex.crm.arquitetura.repository.produto
             parametros.Add(MobileContext.Instance.getIdUsuario());
             parametros.Add(MobileContext.Instance.getIdUsuario());
             parametros.Add(MobileContext.Instance.getIdUsuario());
-            // Only this query restricts by payment condition. The first query does not, so the
-            // condition takes effect through the intersection.
+            // This query restricts the assignment routes by payment condition. The first query uses
+            // the condition for price correction, and the intersection keeps both.
             parametros.Add(IDCondicaoDePagamento);
             parametros.Add(MobileContext.Instance.getIdUsuario());
             // The same branch fallback as the first query, so both sets read stock from the same

@@ -186,7 +186,7 @@ namespace com.pelnedex.crm.arquitetura.repository.produto
                                                                              AND CURRENT_DATE BETWEEN U.DATAINICIOVIGENCIAVENDEDOR AND COALESCE(U.DATAFIMVIGENCIAVENDEDOR, CURRENT_DATE)
                                                                              AND CURRENT_DATE BETWEEN UR.DATAINICIOVIGENCIA AND COALESCE(UR.DATAFIMVIGENCIA, CURRENT_DATE)
                                                                          )) TPV ON TPV.IDPRODUTO = P.IDPRODUTO
-                          LEFT JOIN USUARIOPRODUTO UP1 ON UP1.IDPRODUTO = UP.IDPRODUTO
+                          LEFT JOIN USUARIOPRODUTO UP1 ON UP1.IDPRODUTO = P.IDPRODUTO
                                                       AND UP1.IDUSUARIO = UP.IDUSUARIO
                          WHERE UM.SIGLA <> 'N/A' 
                            AND CURRENT_DATE BETWEEN UP.DATAINICIOVIGENCIA AND COALESCE(UP.DATAFIMVIGENCIA, CURRENT_DATE)

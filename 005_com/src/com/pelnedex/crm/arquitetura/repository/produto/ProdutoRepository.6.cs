@@ -244,7 +244,7 @@ namespace com.pelnedex.crm.arquitetura.repository.produto
             // The user, branch and product go in twice, once for each branch of the UNION, and
             // their order has to match {0} to {5}. The branch always comes from the context; only
             // the user can be overridden.
-            var listaDeProdutos = base.Select<domain.produto.Produto>(String.Format(sql, IDUsuario, IDFilial, IDProduto, IDUsuario, IDFilial, IDProduto));
+            var listaDeProdutos = base.Select<domain.produto.Produto>(String.Format(sql, IDUsuario, IDFilial, IDProduto?.ToString() ?? "P.IDPRODUTO", IDUsuario, IDFilial, IDProduto?.ToString() ?? "P.IDPRODUTO"));
 
             return listaDeProdutos;
         }

@@ -66,7 +66,8 @@ namespace com.pelnedex.crm.arquitetura.repository.produto
                 // class. In both halves, a sale unit with SIGLA 'N/A' excludes the product, and a
                 // null end of validity counts as open-ended.
                 sql = @"SELECT DISTINCT CDP.IDCLASSEDEPRODUTO AS IDCLASSEDEPRODUTO, 
-                                        CDP.DESCRICAO AS DESCRICAO
+                                        CDP.DESCRICAO AS DESCRICAO,
+                                        CDP.IDCLASSEDEPRODUTOSUPERIOR AS IDCLASSEDEPRODUTOSUPERIOR
                           FROM USUARIOPRODUTO UP 
                           LEFT JOIN PRODUTOCLASSE PC USING(IDPRODUTO)
                           LEFT JOIN CLASSEDEPRODUTO CDP ON CDP.IDCLASSEDEPRODUTO = PC.IDCLASSEDEPRODUTO
@@ -78,7 +79,8 @@ namespace com.pelnedex.crm.arquitetura.repository.produto
                            AND COALESCE(P.ATIVO, 1) = 1
                         UNION
                         SELECT DISTINCT CDP.IDCLASSEDEPRODUTO AS IDCLASSEDEPRODUTO, 
-                                        CDP.DESCRICAO AS DESCRICAO
+                                        CDP.DESCRICAO AS DESCRICAO,
+                                        CDP.IDCLASSEDEPRODUTOSUPERIOR AS IDCLASSEDEPRODUTOSUPERIOR
                           FROM USUARIOPRODUTO UP
                          INNER JOIN PRODUTOCLASSE PC ON UP.IDCLASSEDEPRODUTO = PC.IDCLASSEDEPRODUTO
                                                     AND UP.IDPRODUTO IS NULL
@@ -122,7 +124,7 @@ namespace com.pelnedex.crm.arquitetura.repository.produto
                     // price-condition subquery, so any change to one must be made in the other
                     // too. Note that {8} and {19} apply the product filter, not the location one,
                     // inside the city-region route.
-                    sql = string.Format(@"SELECT DISTINCT CDP.IDCLASSEDEPRODUTO AS IDCLASSEDEPRODUTO, CDP.DESCRICAO AS DESCRICAO 
+                    sql = string.Format(@"SELECT DISTINCT CDP.IDCLASSEDEPRODUTO AS IDCLASSEDEPRODUTO, CDP.DESCRICAO AS DESCRICAO, CDP.IDCLASSEDEPRODUTOSUPERIOR AS IDCLASSEDEPRODUTOSUPERIOR 
                           FROM USUARIOPRODUTO UP 
                           LEFT JOIN PRODUTOCLASSE PC USING(IDPRODUTO)
                           LEFT JOIN CLASSEDEPRODUTO CDP ON CDP.IDCLASSEDEPRODUTO = PC.IDCLASSEDEPRODUTO
@@ -202,7 +204,7 @@ namespace com.pelnedex.crm.arquitetura.repository.produto
                            {10}
                         
                         UNION
-                        SELECT DISTINCT CDP.IDCLASSEDEPRODUTO AS IDCLASSEDEPRODUTO, CDP.DESCRICAO AS DESCRICAO
+                        SELECT DISTINCT CDP.IDCLASSEDEPRODUTO AS IDCLASSEDEPRODUTO, CDP.DESCRICAO AS DESCRICAO, CDP.IDCLASSEDEPRODUTOSUPERIOR AS IDCLASSEDEPRODUTOSUPERIOR
                           FROM USUARIOPRODUTO UP
                          INNER JOIN PRODUTOCLASSE PC ON UP.IDCLASSEDEPRODUTO = PC.IDCLASSEDEPRODUTO
                                                     AND UP.IDPRODUTO IS NULL

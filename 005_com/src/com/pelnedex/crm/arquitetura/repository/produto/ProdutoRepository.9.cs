@@ -39,9 +39,9 @@ namespace com.pelnedex.crm.arquitetura.repository.produto
 			var orderBy = "DESCRICAO";
 			List<Object> parameters = new List<Object>();
 			HashSet<Produto> produtosVinculadosAoUsuario = new HashSet<Produto>();
-			// This key is built from the stock branch (or the context branch when none is given)
-			// and the user, so each branch and user pair keeps its own linked set.
-			var ckey = string.Format("PRODUTOSVINCULADOSAOUSUARIO_{0}_{1}", IDFilialEstoque ?? MobileContext.Instance.getIdFilial(), MobileContext.Instance.getIdUsuario());
+			// This key is built from the stock branch (or the context branch when none is given),
+			// the user and the price-table filter flag, so each combination keeps its own linked set.
+			var ckey = string.Format("PRODUTOSVINCULADOSAOUSUARIO_{0}_{1}_{2}", IDFilialEstoque ?? MobileContext.Instance.getIdFilial(), MobileContext.Instance.getIdUsuario(), reprocessarPreco);
 			// A hit skips the first query entirely, including the price-table filter chosen from
 			// the payment term above.
 			if (cacheProdutosVinculadosAoUsuario.ContainsKey(ckey))

@@ -545,7 +545,9 @@ namespace com.pelnedex.crm.arquitetura.repository.questionarioaplicado
                 .OrderBy(s => s.questionario_obrigatorio).ToList();//aplica um distinct por id de questionario e id de propriedade caso tenham sido encontrados repetidos
             // Starts from the rows of this visit that carry a field.
             List<QuestionarioAplicado> listaTalhao = new List<QuestionarioAplicado>();
-            listaTalhao = lstQA.Where(x => x.idAtendimento == idAtendimento && x.idTalhao != null).ToList();
+            listaTalhao = lstQA.Where(x => x.idAtendimento == idAtendimento && x.idTalhao != null)
+                .GroupBy(x => new { x.idQuestionarioAplicado, x.idQuestionario, x.idTalhao })
+                .Select(g => g.First()).ToList();
             // When RegraAtendimento holds a visit with a questionnaire list, its non-excluded rows
             // with a field replace the list built above.
             if (RegraAtendimento.atendimento != null && RegraAtendimento.atendimento.listQuestionario != null)

@@ -385,120 +385,120 @@ namespace com.pelnedex.crm.arquitetura.repository.rebanholeiteiro
                                         {
                                             mes_descricao = "Jan",
                                             mes = 1M,
-                                            consumoRacao = obj.ConsumoRacao_MES1 ?? ((Decimal)0) * multiplicador,
-                                            consumoSilagem = obj.ConsumoSilagem_MES1 ?? ((Decimal)0) * multiplicador,
-                                            consumoFeno = obj.ConsumoFeno_MES1 ?? ((Decimal)0) * multiplicador,
-                                            consumoPreSecado = obj.ConsumoPreSecado_MES1 ?? ((Decimal)0) * multiplicador
+                                            consumoRacao = (obj.ConsumoRacao_MES1 ?? ((Decimal)0)) * multiplicador,
+                                            consumoSilagem = (obj.ConsumoSilagem_MES1 ?? ((Decimal)0)) * multiplicador,
+                                            consumoFeno = (obj.ConsumoFeno_MES1 ?? ((Decimal)0)) * multiplicador,
+                                            consumoPreSecado = (obj.ConsumoPreSecado_MES1 ?? ((Decimal)0)) * multiplicador
                                         });
 
             meses.Add(new ConsumoMes()
             {
                 mes_descricao = "Fev",
                 mes = 2M,
-                consumoRacao = obj.ConsumoRacao_MES2 ?? ((Decimal)0) * multiplicador,
-                consumoSilagem = obj.ConsumoSilagem_MES2 ?? ((Decimal)0) * multiplicador,
-                consumoFeno = obj.ConsumoFeno_MES2 ?? ((Decimal)0) * multiplicador,
-                consumoPreSecado = obj.ConsumoPreSecado_MES2 ?? ((Decimal)0) * multiplicador
+                consumoRacao = (obj.ConsumoRacao_MES2 ?? ((Decimal)0)) * multiplicador,
+                consumoSilagem = (obj.ConsumoSilagem_MES2 ?? ((Decimal)0)) * multiplicador,
+                consumoFeno = (obj.ConsumoFeno_MES2 ?? ((Decimal)0)) * multiplicador,
+                consumoPreSecado = (obj.ConsumoPreSecado_MES2 ?? ((Decimal)0)) * multiplicador
             });
 
             meses.Add(new ConsumoMes()
             {
                 mes_descricao = "Mar",
                 mes = 3M,
-                consumoRacao = obj.ConsumoRacao_MES3 ?? ((Decimal)0) * multiplicador,
-                consumoSilagem = obj.ConsumoSilagem_MES3 ?? ((Decimal)0) * multiplicador,
-                consumoFeno = obj.ConsumoFeno_MES3 ?? ((Decimal)0) * multiplicador,
-                consumoPreSecado = obj.ConsumoPreSecado_MES3 ?? ((Decimal)0) * multiplicador
+                consumoRacao = (obj.ConsumoRacao_MES3 ?? ((Decimal)0)) * multiplicador,
+                consumoSilagem = (obj.ConsumoSilagem_MES3 ?? ((Decimal)0)) * multiplicador,
+                consumoFeno = (obj.ConsumoFeno_MES3 ?? ((Decimal)0)) * multiplicador,
+                consumoPreSecado = (obj.ConsumoPreSecado_MES3 ?? ((Decimal)0)) * multiplicador
             });
 
             meses.Add(new ConsumoMes()
             {
                 mes_descricao = "Abr",
                 mes = 4M,
-                consumoRacao = obj.ConsumoRacao_MES4 ?? ((Decimal)0) * multiplicador,
-                consumoSilagem = obj.ConsumoSilagem_MES4 ?? ((Decimal)0) * multiplicador,
-                consumoFeno = obj.ConsumoFeno_MES4 ?? ((Decimal)0) * multiplicador,
-                consumoPreSecado = obj.ConsumoPreSecado_MES4 ?? ((Decimal)0) * multiplicador
+                consumoRacao = (obj.ConsumoRacao_MES4 ?? ((Decimal)0)) * multiplicador,
+                consumoSilagem = (obj.ConsumoSilagem_MES4 ?? ((Decimal)0)) * multiplicador,
+                consumoFeno = (obj.ConsumoFeno_MES4 ?? ((Decimal)0)) * multiplicador,
+                consumoPreSecado = (obj.ConsumoPreSecado_MES4 ?? ((Decimal)0)) * multiplicador
             });
 
             meses.Add(new ConsumoMes()
             {
                 mes_descricao = "Mai",
                 mes = 5M,
-                consumoRacao = obj.ConsumoRacao_MES5 ?? ((Decimal)0) * multiplicador,
-                consumoSilagem = obj.ConsumoSilagem_MES5 ?? ((Decimal)0) * multiplicador,
-                consumoFeno = obj.ConsumoFeno_MES5 ?? ((Decimal)0) * multiplicador,
-                consumoPreSecado = obj.ConsumoPreSecado_MES5 ?? ((Decimal)0) * multiplicador
+                consumoRacao = (obj.ConsumoRacao_MES5 ?? ((Decimal)0)) * multiplicador,
+                consumoSilagem = (obj.ConsumoSilagem_MES5 ?? ((Decimal)0)) * multiplicador,
+                consumoFeno = (obj.ConsumoFeno_MES5 ?? ((Decimal)0)) * multiplicador,
+                consumoPreSecado = (obj.ConsumoPreSecado_MES5 ?? ((Decimal)0)) * multiplicador
             });
 
             meses.Add(new ConsumoMes()
             {
                 mes_descricao = "Jun",
                 mes = 6M,
-                consumoRacao = obj.ConsumoRacao_MES6 ?? ((Decimal)0) * multiplicador,
-                consumoSilagem = obj.ConsumoSilagem_MES6 ?? ((Decimal)0) * multiplicador,
-                consumoFeno = obj.ConsumoFeno_MES6 ?? ((Decimal)0) * multiplicador,
-                consumoPreSecado = obj.ConsumoPreSecado_MES6 ?? ((Decimal)0) * multiplicador
+                consumoRacao = (obj.ConsumoRacao_MES6 ?? ((Decimal)0)) * multiplicador,
+                consumoSilagem = (obj.ConsumoSilagem_MES6 ?? ((Decimal)0)) * multiplicador,
+                consumoFeno = (obj.ConsumoFeno_MES6 ?? ((Decimal)0)) * multiplicador,
+                consumoPreSecado = (obj.ConsumoPreSecado_MES6 ?? ((Decimal)0)) * multiplicador
             });
 
             meses.Add(new ConsumoMes()
             {
                 mes_descricao = "Jul",
                 mes = 7M,
-                consumoRacao = obj.ConsumoRacao_MES7 ?? ((Decimal)0) * multiplicador,
-                consumoSilagem = obj.ConsumoSilagem_MES7 ?? ((Decimal)0) * multiplicador,
-                consumoFeno = obj.ConsumoFeno_MES7 ?? ((Decimal)0) * multiplicador,
-                consumoPreSecado = obj.ConsumoPreSecado_MES7 ?? ((Decimal)0) * multiplicador
+                consumoRacao = (obj.ConsumoRacao_MES7 ?? ((Decimal)0)) * multiplicador,
+                consumoSilagem = (obj.ConsumoSilagem_MES7 ?? ((Decimal)0)) * multiplicador,
+                consumoFeno = (obj.ConsumoFeno_MES7 ?? ((Decimal)0)) * multiplicador,
+                consumoPreSecado = (obj.ConsumoPreSecado_MES7 ?? ((Decimal)0)) * multiplicador
             });
 
             meses.Add(new ConsumoMes()
             {
                 mes_descricao = "Ago",
                 mes = 8M,
-                consumoRacao = obj.ConsumoRacao_MES8 ?? ((Decimal)0) * multiplicador,
-                consumoSilagem = obj.ConsumoSilagem_MES8 ?? ((Decimal)0) * multiplicador,
-                consumoFeno = obj.ConsumoFeno_MES8 ?? ((Decimal)0) * multiplicador,
-                consumoPreSecado = obj.ConsumoPreSecado_MES8 ?? ((Decimal)0) * multiplicador
+                consumoRacao = (obj.ConsumoRacao_MES8 ?? ((Decimal)0)) * multiplicador,
+                consumoSilagem = (obj.ConsumoSilagem_MES8 ?? ((Decimal)0)) * multiplicador,
+                consumoFeno = (obj.ConsumoFeno_MES8 ?? ((Decimal)0)) * multiplicador,
+                consumoPreSecado = (obj.ConsumoPreSecado_MES8 ?? ((Decimal)0)) * multiplicador
             });
 
             meses.Add(new ConsumoMes()
             {
                 mes_descricao = "Set",
                 mes = 9M,
-                consumoRacao = obj.ConsumoRacao_MES9 ?? ((Decimal)0) * multiplicador,
-                consumoSilagem = obj.ConsumoSilagem_MES9 ?? ((Decimal)0) * multiplicador,
-                consumoFeno = obj.ConsumoFeno_MES9 ?? ((Decimal)0) * multiplicador,
-                consumoPreSecado = obj.ConsumoPreSecado_MES9 ?? ((Decimal)0) * multiplicador
+                consumoRacao = (obj.ConsumoRacao_MES9 ?? ((Decimal)0)) * multiplicador,
+                consumoSilagem = (obj.ConsumoSilagem_MES9 ?? ((Decimal)0)) * multiplicador,
+                consumoFeno = (obj.ConsumoFeno_MES9 ?? ((Decimal)0)) * multiplicador,
+                consumoPreSecado = (obj.ConsumoPreSecado_MES9 ?? ((Decimal)0)) * multiplicador
             });
 
             meses.Add(new ConsumoMes()
             {
                 mes_descricao = "Out",
                 mes = 10M,
-                consumoRacao = obj.ConsumoRacao_MES10 ?? ((Decimal)0) * multiplicador,
-                consumoSilagem = obj.ConsumoSilagem_MES10 ?? ((Decimal)0) * multiplicador,
-                consumoFeno = obj.ConsumoFeno_MES10 ?? ((Decimal)0) * multiplicador,
-                consumoPreSecado = obj.ConsumoPreSecado_MES10 ?? ((Decimal)0) * multiplicador
+                consumoRacao = (obj.ConsumoRacao_MES10 ?? ((Decimal)0)) * multiplicador,
+                consumoSilagem = (obj.ConsumoSilagem_MES10 ?? ((Decimal)0)) * multiplicador,
+                consumoFeno = (obj.ConsumoFeno_MES10 ?? ((Decimal)0)) * multiplicador,
+                consumoPreSecado = (obj.ConsumoPreSecado_MES10 ?? ((Decimal)0)) * multiplicador
             });
 
             meses.Add(new ConsumoMes()
             {
                 mes_descricao = "Nov",
                 mes = 11M,
-                consumoRacao = obj.ConsumoRacao_MES11 ?? ((Decimal)0) * multiplicador,
-                consumoSilagem = obj.ConsumoSilagem_MES11 ?? ((Decimal)0) * multiplicador,
-                consumoFeno = obj.ConsumoFeno_MES11 ?? ((Decimal)0) * multiplicador,
-                consumoPreSecado = obj.ConsumoPreSecado_MES11 ?? ((Decimal)0) * multiplicador
+                consumoRacao = (obj.ConsumoRacao_MES11 ?? ((Decimal)0)) * multiplicador,
+                consumoSilagem = (obj.ConsumoSilagem_MES11 ?? ((Decimal)0)) * multiplicador,
+                consumoFeno = (obj.ConsumoFeno_MES11 ?? ((Decimal)0)) * multiplicador,
+                consumoPreSecado = (obj.ConsumoPreSecado_MES11 ?? ((Decimal)0)) * multiplicador
             });
 
             meses.Add(new ConsumoMes()
             {
                 mes_descricao = "Dez",
                 mes = 12M,
-                consumoRacao = obj.ConsumoRacao_MES12 ?? ((Decimal)0) * multiplicador,
-                consumoSilagem = obj.ConsumoSilagem_MES12 ?? ((Decimal)0) * multiplicador,
-                consumoFeno = obj.ConsumoFeno_MES12 ?? ((Decimal)0) * multiplicador,
-                consumoPreSecado = obj.ConsumoPreSecado_MES12 ?? ((Decimal)0) * multiplicador
+                consumoRacao = (obj.ConsumoRacao_MES12 ?? ((Decimal)0)) * multiplicador,
+                consumoSilagem = (obj.ConsumoSilagem_MES12 ?? ((Decimal)0)) * multiplicador,
+                consumoFeno = (obj.ConsumoFeno_MES12 ?? ((Decimal)0)) * multiplicador,
+                consumoPreSecado = (obj.ConsumoPreSecado_MES12 ?? ((Decimal)0)) * multiplicador
             });
 
             // The caller keeps this list as the summary's consumoMes. Later diets for the same
@@ -519,86 +519,86 @@ namespace com.pelnedex.crm.arquitetura.repository.rebanholeiteiro
             // First throws InvalidOperationException if the list has no entry with this mes. The
             // list must therefore come from the twelve-entry overload or hold all twelve months.
             ConsumoMes Jan = list.First(x => x.mes == 1M);
-            // The parentheses make the whole ?? expression the amount added. A null month adds
+            // The parentheses apply the multiplier to the whole ?? expression. A null month adds
             // zero to the running total.
-            Jan.consumoRacao = Jan.consumoRacao + (dieta.ConsumoRacao_MES1 ?? ((Decimal)0) * multiplicador);
-            Jan.consumoSilagem = Jan.consumoSilagem + (dieta.ConsumoSilagem_MES1 ?? ((Decimal)0) * multiplicador);
-            Jan.consumoFeno = Jan.consumoFeno + (dieta.ConsumoFeno_MES1 ?? ((Decimal)0) * multiplicador);
-            Jan.consumoPreSecado = Jan.consumoPreSecado + (dieta.ConsumoPreSecado_MES1 ?? ((Decimal)0) * multiplicador);
+            Jan.consumoRacao = Jan.consumoRacao + ((dieta.ConsumoRacao_MES1 ?? ((Decimal)0)) * multiplicador);
+            Jan.consumoSilagem = Jan.consumoSilagem + ((dieta.ConsumoSilagem_MES1 ?? ((Decimal)0)) * multiplicador);
+            Jan.consumoFeno = Jan.consumoFeno + ((dieta.ConsumoFeno_MES1 ?? ((Decimal)0)) * multiplicador);
+            Jan.consumoPreSecado = Jan.consumoPreSecado + ((dieta.ConsumoPreSecado_MES1 ?? ((Decimal)0)) * multiplicador);
 
 
             ConsumoMes Fev = list.First(x => x.mes == 2M);
-            Fev.consumoRacao = Fev.consumoRacao + (dieta.ConsumoRacao_MES2 ?? ((Decimal)0) * multiplicador);
-            Fev.consumoSilagem = Fev.consumoSilagem + (dieta.ConsumoSilagem_MES2 ?? ((Decimal)0) * multiplicador);
-            Fev.consumoFeno = Fev.consumoFeno + (dieta.ConsumoFeno_MES2 ?? ((Decimal)0) * multiplicador);
-            Fev.consumoPreSecado = Fev.consumoPreSecado + (dieta.ConsumoPreSecado_MES2 ?? ((Decimal)0) * multiplicador);
+            Fev.consumoRacao = Fev.consumoRacao + ((dieta.ConsumoRacao_MES2 ?? ((Decimal)0)) * multiplicador);
+            Fev.consumoSilagem = Fev.consumoSilagem + ((dieta.ConsumoSilagem_MES2 ?? ((Decimal)0)) * multiplicador);
+            Fev.consumoFeno = Fev.consumoFeno + ((dieta.ConsumoFeno_MES2 ?? ((Decimal)0)) * multiplicador);
+            Fev.consumoPreSecado = Fev.consumoPreSecado + ((dieta.ConsumoPreSecado_MES2 ?? ((Decimal)0)) * multiplicador);
 
 
             ConsumoMes Mar = list.First(x => x.mes == 3M);
-            Mar.consumoRacao = Mar.consumoRacao + (dieta.ConsumoRacao_MES3 ?? ((Decimal)0) * multiplicador);
-            Mar.consumoSilagem = Mar.consumoSilagem + (dieta.ConsumoSilagem_MES3 ?? ((Decimal)0) * multiplicador);
-            Mar.consumoFeno = Mar.consumoFeno + (dieta.ConsumoFeno_MES3 ?? ((Decimal)0) * multiplicador);
-            Mar.consumoPreSecado = Mar.consumoPreSecado + (dieta.ConsumoPreSecado_MES3 ?? ((Decimal)0) * multiplicador);
+            Mar.consumoRacao = Mar.consumoRacao + ((dieta.ConsumoRacao_MES3 ?? ((Decimal)0)) * multiplicador);
+            Mar.consumoSilagem = Mar.consumoSilagem + ((dieta.ConsumoSilagem_MES3 ?? ((Decimal)0)) * multiplicador);
+            Mar.consumoFeno = Mar.consumoFeno + ((dieta.ConsumoFeno_MES3 ?? ((Decimal)0)) * multiplicador);
+            Mar.consumoPreSecado = Mar.consumoPreSecado + ((dieta.ConsumoPreSecado_MES3 ?? ((Decimal)0)) * multiplicador);
 
             ConsumoMes Abr = list.First(x => x.mes == 4M);
-            Abr.consumoRacao = Abr.consumoRacao + (dieta.ConsumoRacao_MES4 ?? ((Decimal)0) * multiplicador);
-            Abr.consumoSilagem = Abr.consumoSilagem + (dieta.ConsumoSilagem_MES4 ?? ((Decimal)0) * multiplicador);
-            Abr.consumoFeno = Abr.consumoFeno + (dieta.ConsumoFeno_MES4 ?? ((Decimal)0) * multiplicador);
-            Abr.consumoPreSecado = Abr.consumoPreSecado + (dieta.ConsumoPreSecado_MES4 ?? ((Decimal)0) * multiplicador);
+            Abr.consumoRacao = Abr.consumoRacao + ((dieta.ConsumoRacao_MES4 ?? ((Decimal)0)) * multiplicador);
+            Abr.consumoSilagem = Abr.consumoSilagem + ((dieta.ConsumoSilagem_MES4 ?? ((Decimal)0)) * multiplicador);
+            Abr.consumoFeno = Abr.consumoFeno + ((dieta.ConsumoFeno_MES4 ?? ((Decimal)0)) * multiplicador);
+            Abr.consumoPreSecado = Abr.consumoPreSecado + ((dieta.ConsumoPreSecado_MES4 ?? ((Decimal)0)) * multiplicador);
 
 
             ConsumoMes Mai = list.First(x => x.mes == 5M);
-            Mai.consumoRacao = Mai.consumoRacao + (dieta.ConsumoRacao_MES5 ?? ((Decimal)0) * multiplicador);
-            Mai.consumoSilagem = Mai.consumoSilagem + (dieta.ConsumoSilagem_MES5 ?? ((Decimal)0) * multiplicador);
-            Mai.consumoFeno = Mai.consumoFeno + (dieta.ConsumoFeno_MES5 ?? ((Decimal)0) * multiplicador);
-            Mai.consumoPreSecado = Mai.consumoPreSecado + (dieta.ConsumoPreSecado_MES5 ?? ((Decimal)0) * multiplicador);
+            Mai.consumoRacao = Mai.consumoRacao + ((dieta.ConsumoRacao_MES5 ?? ((Decimal)0)) * multiplicador);
+            Mai.consumoSilagem = Mai.consumoSilagem + ((dieta.ConsumoSilagem_MES5 ?? ((Decimal)0)) * multiplicador);
+            Mai.consumoFeno = Mai.consumoFeno + ((dieta.ConsumoFeno_MES5 ?? ((Decimal)0)) * multiplicador);
+            Mai.consumoPreSecado = Mai.consumoPreSecado + ((dieta.ConsumoPreSecado_MES5 ?? ((Decimal)0)) * multiplicador);
 
 
             ConsumoMes Jun = list.First(x => x.mes == 6M);
-            Jun.consumoRacao = Jun.consumoRacao + (dieta.ConsumoRacao_MES6 ?? ((Decimal)0) * multiplicador);
-            Jun.consumoSilagem = Jun.consumoSilagem + (dieta.ConsumoSilagem_MES6 ?? ((Decimal)0) * multiplicador);
-            Jun.consumoFeno = Jun.consumoFeno + (dieta.ConsumoFeno_MES6 ?? ((Decimal)0) * multiplicador);
-            Jun.consumoPreSecado = Jun.consumoPreSecado + (dieta.ConsumoPreSecado_MES6 ?? ((Decimal)0) * multiplicador);
+            Jun.consumoRacao = Jun.consumoRacao + ((dieta.ConsumoRacao_MES6 ?? ((Decimal)0)) * multiplicador);
+            Jun.consumoSilagem = Jun.consumoSilagem + ((dieta.ConsumoSilagem_MES6 ?? ((Decimal)0)) * multiplicador);
+            Jun.consumoFeno = Jun.consumoFeno + ((dieta.ConsumoFeno_MES6 ?? ((Decimal)0)) * multiplicador);
+            Jun.consumoPreSecado = Jun.consumoPreSecado + ((dieta.ConsumoPreSecado_MES6 ?? ((Decimal)0)) * multiplicador);
 
 
             ConsumoMes Jul = list.First(x => x.mes == 7M);
-            Jul.consumoRacao = Jul.consumoRacao + (dieta.ConsumoRacao_MES7 ?? ((Decimal)0) * multiplicador);
-            Jul.consumoSilagem = Jul.consumoSilagem + (dieta.ConsumoSilagem_MES7 ?? ((Decimal)0) * multiplicador);
-            Jul.consumoFeno = Jul.consumoFeno + (dieta.ConsumoFeno_MES7 ?? ((Decimal)0) * multiplicador);
-            Jul.consumoPreSecado = Jul.consumoPreSecado + (dieta.ConsumoPreSecado_MES7 ?? ((Decimal)0) * multiplicador);
+            Jul.consumoRacao = Jul.consumoRacao + ((dieta.ConsumoRacao_MES7 ?? ((Decimal)0)) * multiplicador);
+            Jul.consumoSilagem = Jul.consumoSilagem + ((dieta.ConsumoSilagem_MES7 ?? ((Decimal)0)) * multiplicador);
+            Jul.consumoFeno = Jul.consumoFeno + ((dieta.ConsumoFeno_MES7 ?? ((Decimal)0)) * multiplicador);
+            Jul.consumoPreSecado = Jul.consumoPreSecado + ((dieta.ConsumoPreSecado_MES7 ?? ((Decimal)0)) * multiplicador);
 
 
             ConsumoMes Ago = list.First(x => x.mes == 8M);
-            Ago.consumoRacao = Ago.consumoRacao + (dieta.ConsumoRacao_MES8 ?? ((Decimal)0) * multiplicador);
-            Ago.consumoSilagem = Ago.consumoSilagem + (dieta.ConsumoSilagem_MES8 ?? ((Decimal)0) * multiplicador);
-            Ago.consumoFeno = Ago.consumoFeno + (dieta.ConsumoFeno_MES8 ?? ((Decimal)0) * multiplicador);
-            Ago.consumoPreSecado = Ago.consumoPreSecado + (dieta.ConsumoPreSecado_MES8 ?? ((Decimal)0) * multiplicador);
+            Ago.consumoRacao = Ago.consumoRacao + ((dieta.ConsumoRacao_MES8 ?? ((Decimal)0)) * multiplicador);
+            Ago.consumoSilagem = Ago.consumoSilagem + ((dieta.ConsumoSilagem_MES8 ?? ((Decimal)0)) * multiplicador);
+            Ago.consumoFeno = Ago.consumoFeno + ((dieta.ConsumoFeno_MES8 ?? ((Decimal)0)) * multiplicador);
+            Ago.consumoPreSecado = Ago.consumoPreSecado + ((dieta.ConsumoPreSecado_MES8 ?? ((Decimal)0)) * multiplicador);
 
             ConsumoMes Set = list.First(x => x.mes == 9M);
-            Set.consumoRacao = Set.consumoRacao + (dieta.ConsumoRacao_MES9 ?? ((Decimal)0) * multiplicador);
-            Set.consumoSilagem = Set.consumoSilagem + (dieta.ConsumoSilagem_MES9 ?? ((Decimal)0) * multiplicador);
-            Set.consumoFeno = Set.consumoFeno + (dieta.ConsumoFeno_MES9 ?? ((Decimal)0) * multiplicador);
-            Set.consumoPreSecado = Set.consumoPreSecado + (dieta.ConsumoPreSecado_MES9 ?? ((Decimal)0) * multiplicador);
+            Set.consumoRacao = Set.consumoRacao + ((dieta.ConsumoRacao_MES9 ?? ((Decimal)0)) * multiplicador);
+            Set.consumoSilagem = Set.consumoSilagem + ((dieta.ConsumoSilagem_MES9 ?? ((Decimal)0)) * multiplicador);
+            Set.consumoFeno = Set.consumoFeno + ((dieta.ConsumoFeno_MES9 ?? ((Decimal)0)) * multiplicador);
+            Set.consumoPreSecado = Set.consumoPreSecado + ((dieta.ConsumoPreSecado_MES9 ?? ((Decimal)0)) * multiplicador);
 
 
             ConsumoMes Out = list.First(x => x.mes == 10M);
-            Out.consumoRacao = Out.consumoRacao + (dieta.ConsumoRacao_MES10 ?? ((Decimal)0) * multiplicador);
-            Out.consumoSilagem = Out.consumoSilagem + (dieta.ConsumoSilagem_MES10 ?? ((Decimal)0) * multiplicador);
-            Out.consumoFeno = Out.consumoFeno + (dieta.ConsumoFeno_MES10 ?? ((Decimal)0) * multiplicador);
-            Out.consumoPreSecado = Out.consumoPreSecado + (dieta.ConsumoPreSecado_MES10 ?? ((Decimal)0) * multiplicador);
+            Out.consumoRacao = Out.consumoRacao + ((dieta.ConsumoRacao_MES10 ?? ((Decimal)0)) * multiplicador);
+            Out.consumoSilagem = Out.consumoSilagem + ((dieta.ConsumoSilagem_MES10 ?? ((Decimal)0)) * multiplicador);
+            Out.consumoFeno = Out.consumoFeno + ((dieta.ConsumoFeno_MES10 ?? ((Decimal)0)) * multiplicador);
+            Out.consumoPreSecado = Out.consumoPreSecado + ((dieta.ConsumoPreSecado_MES10 ?? ((Decimal)0)) * multiplicador);
 
 
             ConsumoMes Nov = list.First(x => x.mes == 11M);
-            Nov.consumoRacao = Nov.consumoRacao + (dieta.ConsumoRacao_MES11 ?? ((Decimal)0) * multiplicador);
-            Nov.consumoSilagem = Nov.consumoSilagem + (dieta.ConsumoSilagem_MES11 ?? ((Decimal)0) * multiplicador);
-            Nov.consumoFeno = Nov.consumoFeno + (dieta.ConsumoFeno_MES11 ?? ((Decimal)0) * multiplicador);
-            Nov.consumoPreSecado = Nov.consumoPreSecado + (dieta.ConsumoPreSecado_MES11 ?? ((Decimal)0) * multiplicador);
+            Nov.consumoRacao = Nov.consumoRacao + ((dieta.ConsumoRacao_MES11 ?? ((Decimal)0)) * multiplicador);
+            Nov.consumoSilagem = Nov.consumoSilagem + ((dieta.ConsumoSilagem_MES11 ?? ((Decimal)0)) * multiplicador);
+            Nov.consumoFeno = Nov.consumoFeno + ((dieta.ConsumoFeno_MES11 ?? ((Decimal)0)) * multiplicador);
+            Nov.consumoPreSecado = Nov.consumoPreSecado + ((dieta.ConsumoPreSecado_MES11 ?? ((Decimal)0)) * multiplicador);
 
             ConsumoMes Dez = list.First(x => x.mes == 12M);
-            Dez.consumoRacao = Dez.consumoRacao + (dieta.ConsumoRacao_MES12 ?? ((Decimal)0) * multiplicador);
-            Dez.consumoSilagem = Dez.consumoSilagem + (dieta.ConsumoSilagem_MES12 ?? ((Decimal)0) * multiplicador);
-            Dez.consumoFeno = Dez.consumoFeno + (dieta.ConsumoFeno_MES12 ?? ((Decimal)0) * multiplicador);
-            Dez.consumoPreSecado = Dez.consumoPreSecado + (dieta.ConsumoPreSecado_MES12 ?? ((Decimal)0) * multiplicador);
+            Dez.consumoRacao = Dez.consumoRacao + ((dieta.ConsumoRacao_MES12 ?? ((Decimal)0)) * multiplicador);
+            Dez.consumoSilagem = Dez.consumoSilagem + ((dieta.ConsumoSilagem_MES12 ?? ((Decimal)0)) * multiplicador);
+            Dez.consumoFeno = Dez.consumoFeno + ((dieta.ConsumoFeno_MES12 ?? ((Decimal)0)) * multiplicador);
+            Dez.consumoPreSecado = Dez.consumoPreSecado + ((dieta.ConsumoPreSecado_MES12 ?? ((Decimal)0)) * multiplicador);
 
             // Returned for assignment back to consumoMes. It is the same object that was passed
             // in.
@@ -1114,6 +1114,7 @@ namespace com.pelnedex.crm.arquitetura.repository.rebanholeiteiro
 
             List<AnimalRebanhoLeiteiro> animais = new List<AnimalRebanhoLeiteiro>();
             List<RebanhoLactantes> lactantes = new List<RebanhoLactantes>();
+            List<DietaRebanhoLeiteiro> cobertos = new List<DietaRebanhoLeiteiro>();
             // The first pass only counts animals, so the deduction is complete before any
             // herd-wide diet is summed in the second pass.
             foreach (DietaRebanhoLeiteiro dieta in list)
@@ -1132,6 +1133,7 @@ namespace com.pelnedex.crm.arquitetura.repository.rebanholeiteiro
                         IDRebanhoLactantes = dieta.IDRebanhoLactantes.Value,
                         IDRebanhoLeiteiro = dieta.IDRebanhoLeiteiro
                     });
+                    cobertos.Add(dieta);
                     // A diet that has a lactating group is not also counted as an individual
                     // animal, even when it carries an animal id too.
                     continue;
@@ -1148,6 +1150,7 @@ namespace com.pelnedex.crm.arquitetura.repository.rebanholeiteiro
                         IDAnimalRebanhoLeiteiro = dieta.IDAnimalRebanhoLeiteiro.Value,
                         IDRebanhoLeiteiro = dieta.IDRebanhoLeiteiro
                     });
+                    cobertos.Add(new DietaRebanhoLeiteiro() { IDRebanhoLeiteiro = dieta.IDRebanhoLeiteiro });
                     continue;
                 }
 
@@ -1157,6 +1160,8 @@ namespace com.pelnedex.crm.arquitetura.repository.rebanholeiteiro
             // separately under the same head-count rule.
             foreach (DietaRebanhoLeiteiro dieta in list)
             {
+                // Only animals covered within this diet's own herd are deducted.
+                numeroAnimaisComplemento = cobertos.Where(x => x.IDRebanhoLeiteiro == dieta.IDRebanhoLeiteiro).Sum(x => x.IDRebanhoLactantes != null ? x.Plantel_Lactantes.Value : 1M);
 
                 #region SILAGEM
                 // Silage is summed only when the diet has both a silage product and a yearly
@@ -1179,8 +1184,8 @@ namespace com.pelnedex.crm.arquitetura.repository.rebanholeiteiro
                     }
 
 
-                    // Only herd-wide diets are reduced, and the reduction uses the one total
-                    // gathered in the first pass over all returned diets. For example, a herd of
+                    // Only herd-wide diets are reduced, and the reduction uses the total gathered
+                    // in the first pass for the diet's own herd. For example, a herd of
                     // 50 with a lactating group of 30 and two animal diets gives 30 + 2 = 32, so
                     // the herd-wide diet counts 50 - 32 = 18.
                     if (dieta.IDRebanhoLactantes == null && dieta.IDAnimalRebanhoLeiteiro == null && numeroAnimaisComplemento > 0)

@@ -650,7 +650,8 @@ namespace com.pelnedex.crm.arquitetura.repository.servicoatendimento
             {
                 foreach (ServicoAtendimento servico in list)
                 {
-                    servico.listServicoAtendimentoImagem = findServicoAtendimentoImagens((long)servico.idServicoAtendimento);
+                    if (servico.idServicoAtendimento != null)
+                        servico.listServicoAtendimentoImagem = findServicoAtendimentoImagens((long)servico.idServicoAtendimento);
                 }
             }
             catch { }
@@ -773,7 +774,7 @@ namespace com.pelnedex.crm.arquitetura.repository.servicoatendimento
                                                   LEFT JOIN LEAD ON LEAD.IDLEAD = ATENDIMENTO.IDLEAD
                                                  WHERE (PARCEIRO.IDPARCEIRO = ? OR PARCEIRO.IDPARCEIROSUPERIOR = ?)
                                                    " + whereUsuario + @"                                                  
-                                                  " + (IDLead.HasValue ? $@"OR ATENDIMENTO.IDLEAD IS NOT NULL AND ATENDIMENTO.IDLEAD = {IDLead.Value}" : string.Empty) + @"
+                                                  " + (IDLead.HasValue ? $@"AND ATENDIMENTO.IDLEAD IS NOT NULL AND ATENDIMENTO.IDLEAD = {IDLead.Value}" : string.Empty) + @"
                                                   AND (? IS NULL OR SAFRA.IDSAFRA = ?)", parms
             , " ORDER BY DATAATENDIMENTO ASC");
             return list;
@@ -843,11 +844,11 @@ namespace com.pelnedex.crm.arquitetura.repository.servicoatendimento
                                                   LEFT JOIN LOCAL LC ON (LC.IDLOCAL = VI.IDLOCAL)
                                                   LEFT JOIN PROPRIEDADE P ON (P.IDPROPRIEDADE = VI.IDPROPRIEDADE) 
                                                   LEFT JOIN LEAD ON LEAD.IDLEAD = ATENDIMENTO.IDLEAD
-                                                 WHERE (PARCEIRO.IDPARCEIRO = ? OR PARCEIRO.IDPARCEIROSUPERIOR = ? OR LEAD.IDPARCEIRO = ?)
+                                                 WHERE ((PARCEIRO.IDPARCEIRO = ? OR PARCEIRO.IDPARCEIROSUPERIOR = ? OR LEAD.IDPARCEIRO = ?)
                                                    " + whereUsuario + @"
                                                    " + (IDLead.HasValue ? $@"AND ATENDIMENTO.IDLEAD IS NOT NULL AND ATENDIMENTO.IDLEAD = {IDLead.Value}" : string.Empty) + @"
+                                                  " + (IDLead.HasValue ? $@"OR ATENDIMENTO.IDLEAD IS NOT NULL AND ATENDIMENTO.IDLEAD = {IDLead.Value}" : string.Empty) + @")
                                                    " + whereServicoAtendimentoImagem + @"
-                                                  " + (IDLead.HasValue ? $@"OR ATENDIMENTO.IDLEAD IS NOT NULL AND ATENDIMENTO.IDLEAD = {IDLead.Value}" : string.Empty) + @"
                                                   AND (? IS NULL OR SAFRA.IDSAFRA = ?)", parms
             , " ORDER BY DATAATENDIMENTO ASC");
             return list;
@@ -1570,8 +1571,10 @@ namespace com.pelnedex.crm.arquitetura.repository.servicoatendimento
                               LEFT JOIN LOCAL ON LOCAL.IDLOCAL = SA.IDLOCAL 
                               left join FLUXODEATIVIDADEACOMPANHAMENTOSERVICO faa on faa.idservico = servico.idservico
                              WHERE 1 = 1 AND VI.IDPROPRIEDADE = {IDPropriedade} AND SA.IDSAFRA = {IDSafra} ";
+            req += condRegiaoTRR;
             // "DESATIVADO" means no visibility filter; any other value is appended as a condition.
             req += (whereRegiaoTRR == "DESATIVADO" ? string.Empty : (" AND " + whereRegiaoTRR));
+            req += " GROUP BY SA.IDSERVICOATENDIMENTO, SERVICO.IDSERVICO";
 
             // Only the billing label is bound; property and harvest are written into the text, so
             // this list holds at most one value.

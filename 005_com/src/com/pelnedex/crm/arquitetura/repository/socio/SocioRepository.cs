@@ -37,7 +37,7 @@ namespace com.pelnedex.crm.arquitetura.repository.socio
             {
                 sql = string.Format(
                     @"SELECT DISTINCT P.IDPARCEIRO, 
-                                             P.NOME, 
+                                             P.NOME AS NOMESOCIO, 
                                              P.DESCRICAO, 
                                              S.IDSOCIO
 			                          FROM PARCEIRO P 

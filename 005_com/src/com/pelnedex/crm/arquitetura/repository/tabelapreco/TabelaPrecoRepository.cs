@@ -721,7 +721,7 @@ namespace com.pelnedex.crm.arquitetura.repository.tabelapreco
 
             // The due-date test sits in the join's ON clause. On an inner join it filters exactly
             // as it would in WHERE.
-            string query = $@"SELECT TP.IDTABELADEPRECO AS IDTABELADEPRECO,
+            string query = $@"SELECT DISTINCT TP.IDTABELADEPRECO AS IDTABELADEPRECO,
                                   TP.DESCRICAO AS DESCRICAO,
                                   TP.CODIGO AS CODIGO
                              FROM TABELADEPRECO TP
@@ -943,7 +943,7 @@ namespace com.pelnedex.crm.arquitetura.repository.tabelapreco
                                     TABELADEPRECO.DESCRICAO,
                                     DATAINICIOVIGENCIA,
                                     CASE 
-                                      WHEN STRFTIME('%m', DATAFIMVIGENCIA) > 3000  
+                                      WHEN CAST(STRFTIME('%Y', DATAFIMVIGENCIA) AS INTEGER) > 3000  
                                       THEN NULL 
                                       ELSE DATAFIMVIGENCIA 
                                     END DATAFIMVIGENCIA,

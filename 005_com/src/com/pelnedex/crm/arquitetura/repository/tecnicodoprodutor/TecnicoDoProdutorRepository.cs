@@ -98,12 +98,12 @@ namespace com.pelnedex.crm.arquitetura.repository.tecnicodoprodutor
 
             if (TipoOperacao == DCTipoOperacao.Inclusao)
             {
-                // The access row is keyed by idTecnicoAgronomo in both branches, so the update
-                // finds the row this insert created. The ERP key is "TDP" plus that id, e.g. 57
-                // gives "TDP57".
-                parametros = new object[] { tecnicoDoProdutor.idTecnicoAgronomo,
+                // The access row is keyed by idTecnicoDoProdutor in both branches, so the update
+                // finds the row this insert created. The ERP key is "TDP" plus idTecnicoAgronomo,
+                // e.g. 57 gives "TDP57".
+                parametros = new object[] { tecnicoDoProdutor.idTecnicoDoProdutor,
                                             tecnicoDoProdutor.idLocal, 
-                                            tecnicoDoProdutor.idTecnicoDoProdutor, 
+                                            tecnicoDoProdutor.idTecnicoAgronomo, 
                                             Contexto.Instance.DataHoraAtual,
                                             tecnicoDoProdutor.dataTermino,
                                             "TDP" + tecnicoDoProdutor.idTecnicoAgronomo.ToString() };
@@ -115,10 +115,10 @@ namespace com.pelnedex.crm.arquitetura.repository.tecnicodoprodutor
                 // The start date is set to the current time on every update, not only on insert.
                 // The end date follows dataTermino.
                 parametros = new object[] { tecnicoDoProdutor.idLocal, 
-                                            tecnicoDoProdutor.idTecnicoDoProdutor,
+                                            tecnicoDoProdutor.idTecnicoAgronomo,
                                             Contexto.Instance.DataHoraAtual,
                                             tecnicoDoProdutor.dataTermino,
-                                            tecnicoDoProdutor.idTecnicoAgronomo };
+                                            tecnicoDoProdutor.idTecnicoDoProdutor };
 
                 Execute("UPDATE USUARIOLOCAL SET IDLOCAL = ?, \r\n                                                  IDUSUARIO = ?, \r\n                                                  DATAINICIOVIGENCIA = ?, \r\n                                                  DATAFIMVIGENCIA = ?\r\n                                    WHERE IDUSUARIOLOCAL = ?", parametros, true);
             }

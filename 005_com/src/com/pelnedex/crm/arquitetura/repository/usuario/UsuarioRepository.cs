@@ -458,7 +458,7 @@ namespace com.pelnedex.crm.arquitetura.repository.usuario
         /// </summary>
         public DateTime? findDataUltimaSincronizacao()
         {
-            return ExecuteScalar<DateTime>("SELECT MAX(DATAHORAINICIO) FROM DCLOGSTATE WHERE COALESCE(TIPOSINCRONIZACAO, 0) <> 1 AND DATAHORAFIM IS NOT NULL");
+            return ExecuteScalar<DateTime?>("SELECT MAX(DATAHORAINICIO) FROM DCLOGSTATE WHERE COALESCE(TIPOSINCRONIZACAO, 0) <> 1 AND DATAHORAFIM IS NOT NULL");
         }
 
         /// <summary>
@@ -699,7 +699,8 @@ namespace com.pelnedex.crm.arquitetura.repository.usuario
                                                                      CASE  WHEN DATE(CURRENT_DATE) >= DATE(UBA.DATAINICIO) AND DATE(CURRENT_DATE) <= DATE(UBA.DATATERMINO)
                                                                      THEN 1 ELSE 0 END AS BLOQUEADO
                                                                 FROM DCDBID
-                                                                LEFT JOIN USUARIOBLOQUEIOACESSO UBA ON DCDBID.IDUSUARIO = UBA.IDUSUARIO");
+                                                                LEFT JOIN USUARIOBLOQUEIOACESSO UBA ON DCDBID.IDUSUARIO = UBA.IDUSUARIO
+                                                               ORDER BY BLOQUEADO DESC");
 
                 if (lsUsuarioBloqueio == null)
                     return null;
@@ -726,7 +727,8 @@ namespace com.pelnedex.crm.arquitetura.repository.usuario
                                                                      CASE  WHEN DATE(CURRENT_DATE) >= DATE(UBA.DATAINICIO) AND DATE(CURRENT_DATE) <= DATE(UBA.DATATERMINO)
                                                                      THEN 1 ELSE 0 END AS BLOQUEADO
                                                                 FROM DCDBID
-                                                                LEFT JOIN USUARIOBLOQUEIOACESSO UBA ON DCDBID.IDUSUARIO = UBA.IDUSUARIO");
+                                                                LEFT JOIN USUARIOBLOQUEIOACESSO UBA ON DCDBID.IDUSUARIO = UBA.IDUSUARIO
+                                                               ORDER BY BLOQUEADO DESC");
 
                 if (lsUsuarioBloqueio == null)
                     return null;

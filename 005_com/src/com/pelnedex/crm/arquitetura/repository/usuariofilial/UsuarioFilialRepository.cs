@@ -41,7 +41,7 @@ namespace com.pelnedex.crm.arquitetura.repository.usuariofilial
                                                            L.DESCRICAO AS DESCRICAO,
                                                            VF.DATAINICIOVIGENCIA AS DATAINICIOVIGENCIA, 
                                                            CASE 
-                                                             WHEN STRFTIME('%m', VF.DATAFIMVIGENCIA) > 3000 THEN NULL 
+                                                             WHEN CAST(STRFTIME('%Y', VF.DATAFIMVIGENCIA) AS INTEGER) > 3000 THEN NULL 
                                                              ELSE VF.DATAFIMVIGENCIA 
                                                            END DATAFIMVIGENCIA,
                                                            CASE 
@@ -74,7 +74,7 @@ namespace com.pelnedex.crm.arquitetura.repository.usuariofilial
                                                           L.DESCRICAO AS DESCRICAO,
                                                           VF.DATAINICIOVIGENCIA AS DATAINICIOVIGENCIA, 
                                                           CASE 
-                                                            WHEN STRFTIME('%m', VF.DATAFIMVIGENCIA) > 3000  
+                                                            WHEN CAST(STRFTIME('%Y', VF.DATAFIMVIGENCIA) AS INTEGER) > 3000  
                                                             THEN NULL 
                                                             ELSE VF.DATAFIMVIGENCIA 
                                                           END DATAFIMVIGENCIA,
@@ -116,7 +116,7 @@ namespace com.pelnedex.crm.arquitetura.repository.usuariofilial
                                                           L.DESCRICAO AS DESCRICAO,
                                                           VF.DATAINICIOVIGENCIA AS DATAINICIOVIGENCIA, 
                                                           CASE 
-                                                            WHEN STRFTIME('%m', VF.DATAFIMVIGENCIA) > 3000  
+                                                            WHEN CAST(STRFTIME('%Y', VF.DATAFIMVIGENCIA) AS INTEGER) > 3000  
                                                             THEN NULL 
                                                             ELSE VF.DATAFIMVIGENCIA 
                                                           END DATAFIMVIGENCIA,

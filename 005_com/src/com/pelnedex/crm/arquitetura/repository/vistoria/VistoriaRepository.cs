@@ -490,7 +490,7 @@ namespace com.pelnedex.crm.arquitetura.repository.vistoria
                 {
                     idVinculoImobiliario,
                     idTalhao,
-                    idTalhao, 
+                    idTalhao ?? -1, 
                     idParceiro,
                     idSafra,
                     idVistoria
@@ -554,7 +554,7 @@ namespace com.pelnedex.crm.arquitetura.repository.vistoria
                                                  AND VISTORIA.IDSAFRA = ? 
                                                  AND VISTORIA.IDVISTORIA <> ? 
                                                ORDER BY VISTORIA.IDVISTORIA DESC
-                                               LIMIT 1", JoinOuter), new object[] { IDVinculoImobiliario, IDTalhao, IDTalhao, IDParceiro, IDSafra, IDVistoria }, "").FirstOrDefault();
+                                               LIMIT 1", JoinOuter), new object[] { IDVinculoImobiliario, IDTalhao, IDTalhao ?? -1, IDParceiro, IDSafra, IDVistoria }, "").FirstOrDefault();
 
             return (vistoria != null) ? vistoria.previsaoColheita : null;
         }

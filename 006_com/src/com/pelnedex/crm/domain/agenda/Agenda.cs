@@ -78,6 +78,7 @@ namespace com.pelnedex.crm.domain.agenda
         /// <summary>
         /// Initialized empty so callers can add services without a null check.
         /// </summary>
+        [Ignore]
         public List<AgendaServico> ListaAgendaServico { get; set; } = new List<AgendaServico>();
 
         [Column("IDSERVICO")]
@@ -110,6 +111,7 @@ namespace com.pelnedex.crm.domain.agenda
         /// <summary>
         /// Initialized empty so participants can be added without a null check.
         /// </summary>
+        [Ignore]
         public List<AgendaParticipante> ListaAgendaParticipante { get; set; } = new List<AgendaParticipante>();
 
         [Column("IDQUESTIONARIOPOSVENDA")]
@@ -137,8 +139,8 @@ namespace com.pelnedex.crm.domain.agenda
 
         public override String ToString()
         {
-            // Throws when dataHoraInicio is null, since Value is read without a check.
-            return "Data Início: " + dataHoraInicio.Value.ToString("dd/MM/yyyy") + "\nParceiro: " + parceiro_nome + "\nDescrição: " + descricao + "\nEndereço: " + local + " ";
+            // Shows an empty date when dataHoraInicio is null.
+            return "Data Início: " + dataHoraInicio?.ToString("dd/MM/yyyy") + "\nParceiro: " + parceiro_nome + "\nDescrição: " + descricao + "\nEndereço: " + local + " ";
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using SQLite;
 using com.pelnedex.crm.domain.servicoatendimento;
 using com.pelnedex.crm.domain.planodeinsumo;
@@ -126,11 +127,10 @@ namespace com.pelnedex.crm.domain.atendimento
             {
                 if (dataFim.HasValue && !string.IsNullOrEmpty(horaInicio) && !string.IsNullOrEmpty(horaFim))
                 {
-                    // Joins the dd/MM/yyyy date with the time text before parsing. DateTime.Parse
-                    // uses the current culture, so a culture that reads dates as month first can
-                    // swap day and month.
-                    DateTime dataInicio = DateTime.Parse(this.dataInicio.ToString("dd/MM/yyyy") + " " + horaInicio);
-                    DateTime dataFim = DateTime.Parse(this.dataFim.Value.ToString("dd/MM/yyyy") + " " + horaFim);
+                    // Joins the yyyy-MM-dd date with the time text before parsing with the invariant
+                    // culture, so the device culture does not change the day and month order.
+                    DateTime dataInicio = DateTime.Parse(this.dataInicio.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) + " " + horaInicio, CultureInfo.InvariantCulture);
+                    DateTime dataFim = DateTime.Parse(this.dataFim.Value.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) + " " + horaFim, CultureInfo.InvariantCulture);
                     TimeSpan diferenca = dataFim - dataInicio;
                     // The hh format drops whole days, so a 26h10m span shows as 02:10. A negative
                     // span shows no sign.

@@ -12,7 +12,7 @@ namespace com.pelnedex.crm.domain.croqui
 		[Column("IDCROQUIAREA")]
 		public long idCroqui { get; set; }
 
-        [Column("IDCROQUIAREA")]
+        [Ignore]
         public string idCroquiAux { get; set; }
 	
 		[Column("CROQUIPONTO_IDCROQUIAREA")]

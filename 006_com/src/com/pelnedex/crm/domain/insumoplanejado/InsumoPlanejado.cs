@@ -137,7 +137,7 @@ namespace com.pelnedex.crm.domain.insumoplanejado
 				prop = string.Format ("\n{0}: {1}", "Propriedade", propriedade_descricao);
 			}
 
-			if (CONFIG_MASCARA_NUMERICA.Equals("1")) 
+			if ("1".Equals(CONFIG_MASCARA_NUMERICA)) 
 			{
 				// A fresh NumberFormatInfo keeps the output independent of the device culture in
 				// this branch.

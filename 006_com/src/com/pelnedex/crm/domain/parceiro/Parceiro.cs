@@ -101,8 +101,8 @@ namespace com.pelnedex.crm.domain.parceiro
         [Column("TIPOPESSOA")]
         public decimal? tipoPessoa { get; set; }
 
-        [Column("NUMEROMATRICULA")]
-        public string numeroMatricula { get; set; }
+        [Ignore]
+        public string numeroMatricula { get => matricula; set => matricula = value; }
 
         [Column("IMAGEM")]
         public byte[] imagem { get; set; }

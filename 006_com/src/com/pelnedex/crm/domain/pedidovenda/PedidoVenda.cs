@@ -189,6 +189,7 @@ namespace com.pelnedex.crm.domain.pedidovenda
         /// <summary>
         /// Linked Atendimento object, separate from idAtendimento.
         /// </summary>
+        [Ignore]
         public Atendimento atendimento { get; set; }
     }
     #endregion

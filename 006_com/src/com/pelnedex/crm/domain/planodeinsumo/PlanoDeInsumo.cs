@@ -210,8 +210,10 @@ namespace com.pelnedex.crm.domain.planodeinsumo
         /// <summary>
         /// The input lines and origination entries are object lists, not scalar columns.
         /// </summary>
+        [SQLite.IgnoreAttribute]
         public List<InsumoPlanejado> listInsumoPlanejado { get; set; }
 
+        [SQLite.IgnoreAttribute]
         public List<Originacao> listOriginacao { get; set; }
 
         /// <summary>

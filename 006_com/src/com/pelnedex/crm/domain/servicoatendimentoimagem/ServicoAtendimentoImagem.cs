@@ -24,7 +24,7 @@ namespace com.pelnedex.crm.domain.servicoatendimentoimagem
         [SQLite.Column("IMAGEM")]
         public byte[] imagem { get; set; }
 
-        [SQLite.Column("IMAGEM")]
+        [SQLite.Ignore]
         public string imagemReferencia { get; set; }
 
         [SQLite.Column("OBSERVACAO")]

@@ -231,8 +231,8 @@ namespace CRMSync.Client.Services
             using (var response = await httpClient.PostAsync("api/streamingdb", multiContent).ConfigureAwait(false))
             {
                 var responseData = await response.Content.ReadAsStringAsync();
-                // Only 200 and 400 are handled here. Any other status, such as 500, is logged as
-                // finished without raising an error.
+                // 200 and 400 are handled specially. Any other non-success status, such as 500,
+                // raises an error.
                 switch (response.StatusCode)
                 {
                     case System.Net.HttpStatusCode.OK:
@@ -254,6 +254,12 @@ namespace CRMSync.Client.Services
                         {
                             throw new System.Exception(responseData);
                         }
+                    default:
+                        if (!response.IsSuccessStatusCode)
+                        {
+                            throw new System.Exception("HttpClient.PostAsync Error - Status: " + response.StatusCode);
+                        }
+                        break;
                 }
 
                 logger.LogInformation($"Envio de arquivos finalizado...");

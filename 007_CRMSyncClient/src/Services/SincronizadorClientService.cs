@@ -142,9 +142,8 @@ namespace CRMSync.Client.Services
                         {
                             VerificaSolicitacaoCancelamento(callbackProgress, token);
                             // A record is classified only when no entry with the same IdSync and
-                            // the same concrete type is in "loaded". A matching record is left in
-                            // "entities", so the while loop only ends after a re-query returns
-                            // nothing.
+                            // the same concrete type is in "loaded". A matching record is removed
+                            // from "entities" without being classified.
                             if (!loaded.Where(e => e.IdSync.Equals(entity.IdSync) && e.GetType().Equals(entity.GetType())).Any())
                             {
                                 // Version 0 means the server never assigned a version to the
@@ -159,15 +158,15 @@ namespace CRMSync.Client.Services
                                 // which sends file contents separately after the row itself.
                                 if (entity.GetType().HasByteArrayFields())
                                     binarios.Add(entity);
-
-                                entities.Remove(entity);
                             }
+
+                            entities.Remove(entity);
                         }
 
-                        // Every pass adds the byte-array entries of all of "loaded" to binarios
-                        // again, not only the ones loaded in this pass.
-                        if (!loaded.IsNullOrEmpty())
-                            foreach (var entity in loaded)
+                        // Each pass adds the byte-array entries of the dependents loaded in this
+                        // pass to binarios.
+                        if (!loadedHere.IsNullOrEmpty())
+                            foreach (var entity in loadedHere)
                                 if(entity.GetType().HasByteArrayFields())
                                     binarios.Add(entity);
 
@@ -643,7 +642,7 @@ namespace CRMSync.Client.Services
                     cts.Cancel();
                     throw exception;
                 }
-            }, cts.Token);
+            }, cts.Token, TaskContinuationOptions.LazyCancellation, TaskScheduler.Default);
         }
 
         /// <summary>

@@ -298,8 +298,12 @@ namespace CRMSync.Client.Services
             var resultado = sucesso ? "sucesso" : "erro";
             logger.LogInformation("Marcando sincronização finalizada: " + resultado + "...");
             // This assumes GetDbId has already created the row. With no row, GetFirst gives null
-            // and setting the flag throws.
+            // and there is nothing to mark.
             var dcdbId = repositoryDCDBId.GetFirst();
+            if (dcdbId == null)
+            {
+                return;
+            }
             dcdbId.TransmisaoFinalizada = true;
             // FimUltimaTransmissao is set only on success, so after an error it still shows when
             // the last successful transfer ended.

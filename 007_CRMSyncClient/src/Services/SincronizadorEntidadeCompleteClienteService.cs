@@ -633,7 +633,7 @@ namespace CRMSync.Client.Services
                     // declaring type.
                     if (TypeUtils.IsEnumerableType(property.PropertyType))
                     {
-                        referenceType = ReflectionUtils.GetCollectioElementType(property.DeclaringType);
+                        referenceType = ReflectionUtils.GetCollectioElementType(property.PropertyType);
                         nameProperty = EntityUtils.GetForeignKeyIdFieldForeignKeyAttributeOnCollectionProperty(sourceEntity.GetType(), property).Name;
                     }
                     else

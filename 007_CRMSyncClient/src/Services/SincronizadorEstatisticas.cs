@@ -40,9 +40,8 @@ namespace CRMSync.Client.Services
         }
 
         /// <summary>
-        /// The steps run in a fixed order: device, memory, network, ICMP, then HTTP. HttpPing goes
-        /// last because it disposes the shared client. HostInfo must have Device and NetworkInfo
-        /// set.
+        /// The steps run in a fixed order: device, memory, network, ICMP, then HTTP. HostInfo must
+        /// have Device and NetworkInfo set.
         /// </summary>
         public void Ping(ServiceConfig serviceConfig, HostInfo hostInfo)
         {
@@ -133,7 +132,7 @@ namespace CRMSync.Client.Services
             sb.AppendFormat("ICMP Ping").AppendLine();
 
             int timeout = 10000;
-            string hosturl = serviceConfig.ServiceUrl;
+            string hosturl = Uri.TryCreate(serviceConfig.ServiceUrl, UriKind.Absolute, out Uri hostUri) ? hostUri.Host : serviceConfig.ServiceUrl;
 
             Ping pingSender = new Ping();
             PingResponse pingResponse = new PingResponse();
@@ -181,7 +180,8 @@ namespace CRMSync.Client.Services
             // Timeout can only be set before the client sends its first request; once this
             // instance has been used, the assignment throws InvalidOperationException. The
             // one-second limit applies to every request in the loop below.
-            httpClient.Timeout = TimeSpan.FromMilliseconds(1000);
+            if (httpClient.Timeout != TimeSpan.FromMilliseconds(1000))
+                httpClient.Timeout = TimeSpan.FromMilliseconds(1000);
 
             logger.LogInformation($" Testing {url} {requests} times");
 
@@ -233,10 +233,7 @@ namespace CRMSync.Client.Services
                 Thread.Sleep(1000);
             }
 
-            // The client is disposed here, but GetHttpClient keeps handing out the same instance,
-            // so a second call to Ping will fail on this one. Ping runs only once per instance
-            // unless a fresh HttpClient is supplied.
-            httpClient.Dispose();
+            // The client is injected and shared, so it is not disposed here.
         }
 
         private void IPStats()

@@ -86,7 +86,7 @@ namespace CRMSync.Client.Services
         /// </summary>
         public void UpdateLastDelete(string tableName, DateTime lastDelete)
         {
-            var controle = controleRepository.GetById(tableName);
+            var controle = controleRepository.GetById(tableName.ToLower());
             if (controle != null)
             {
                 controle.LastDelete = lastDelete;

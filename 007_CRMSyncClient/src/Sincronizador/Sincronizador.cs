@@ -636,14 +636,17 @@ namespace CRMSync.Client.Sincronizador
                 catch (OutOfMemoryException ex)
                 {
                     callbackProgress?.Invoke(new CallbackInfo($"{TZ.TXT_NAOHAMEMORIASUFICIENTEPARATRANSMITIROBANCODEDADOS()}", exception: ex));
+                    throw;
                 }
                 catch (ApplicationException ex)
                 {
                     callbackProgress?.Invoke(new CallbackInfo($"{ex.Message}", exception: ex));
+                    throw;
                 }
                 catch (Exception ex)
                 {
                     callbackProgress?.Invoke(new CallbackInfo($"{TZ.TXT_ERROAOREALIZAROENVIODEARQUIVOS()} {ex.GetBaseException().Message}.", exception: ex));
+                    throw;
                 }
             }
         }

@@ -57,6 +57,10 @@ namespace CRMSync.Common.Extensions
                 }
 
             }
+            catch (HttpClientException)
+            {
+                throw;
+            }
             catch (Exception ex)
             {
                 // This reads the content a second time after ReadError consumed the stream.

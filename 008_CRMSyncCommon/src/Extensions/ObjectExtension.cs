@@ -1,5 +1,6 @@
 using CRMSync.Common.Reflections;
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 
@@ -66,7 +67,19 @@ namespace CRMSync.Common.Extensions
 
             CopyFields(objSource, objTarget, typeSource, visited, filter);
 
+            // The items of a list or dictionary are not properties, so they are copied here.
+            if (objSource is IDictionary dictionary)
+                foreach (DictionaryEntry entry in dictionary)
+                    ((IDictionary)objTarget).Add(CloneItem(entry.Key, visited, filter), CloneItem(entry.Value, visited, filter));
+            else if (objSource is IList list)
+                foreach (var item in list)
+                    ((IList)objTarget).Add(CloneItem(item, visited, filter));
+
             return objTarget;
+        }
+        static object CloneItem(object item, IDictionary<object, object> visited, Func<object, string, PropertyInfo, bool> filter)
+        {
+            return TypeUtils.IsValueType(item?.GetType()) ? item : InternalCloneObject(item, visited, filter);
         }
         static void CopyFields(object objSource, object objTarget, Type typeSource, IDictionary<object, object> visited, Func<object, string, PropertyInfo, bool> filter = null)
         {
@@ -81,7 +94,7 @@ namespace CRMSync.Common.Extensions
 
                 foreach (PropertyInfo propInfo in properties)
                 {
-                    if (!propInfo.CanWrite)
+                    if (!propInfo.CanWrite || propInfo.GetIndexParameters().Length > 0)
                         continue;
 
                     var propertyValue = propInfo.GetValue(objSource, null);
@@ -95,7 +108,7 @@ namespace CRMSync.Common.Extensions
                         if (propInfo.PropertyType.IsArray)
                             propertyValue = CloneArray(propertyValue, propInfo.PropertyType, visited, filter);
                         else if (propertyValue != null)
-                            propertyValue = InternalCloneObject(propertyValue, visited);
+                            propertyValue = InternalCloneObject(propertyValue, visited, filter);
                     }
                     propInfo.SetValue(objTarget, propertyValue, null);
                 }

@@ -18,7 +18,7 @@ namespace CRMSync.Common.GraphQL
             result.Append("result_");
             result.Append(syncEntity.GetType().Name);
             result.Append("_");
-            if(idSync.Length > 2 && idSync.StartsWith("-"))
+            if(idSync.Length > 1 && idSync.StartsWith("-"))
             {
                 result.Append("_");
                 result.Append(idSync.Substring(1, idSync.Length - 1));

@@ -99,7 +99,7 @@ namespace CRMSync.Common.Utils
                     object valueItem1 = collectionItems1.ElementAt(i);
                     object valueItem2 = collectionItems2.ElementAt(i);
 
-                    if (CanDirectlyCompare(valueItem1.GetType()))
+                    if (valueItem1 != null && CanDirectlyCompare(valueItem1.GetType()))
                     {
                         if (!AreValuesEqual(valueItem1, valueItem2))
                         {

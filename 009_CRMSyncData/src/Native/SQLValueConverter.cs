@@ -88,7 +88,7 @@ namespace CRMSync.Data.Native
             }
             else if (propertyType == typeof(TimeSpan) || propertyType == typeof(TimeSpan?))
             {
-                return row.GetDateTime(ordinal);
+                return row.GetDateTime(ordinal).TimeOfDay;
             }
             else if (propertyType == typeof(Char))
             {

@@ -402,11 +402,13 @@ namespace CRMSync.Data.Native
         }
 
         /// <summary>
-        /// Only drops the references to the connection and the transaction. Dispose then forces a
+        /// Disposes and drops the references to the connection and the transaction. Dispose then forces a
         /// collection so the dropped objects get finalized.
         /// </summary>
         protected void Dispose(bool disposing)
         {
+            Transaction?.Dispose();
+            Connection?.Dispose();
             Connection = null;
             Transaction = null;
         }

@@ -114,7 +114,7 @@ namespace CRMSync.Data.Native
                     sqlCommand = this.dynamicQuery.GetSelectAllCommand();
                 else
                     sqlCommand = this.dynamicQuery.GetSelectAllCommandWithoutByteArray();
-                return this.ExecuteQuery(sqlCommand, parameters, orderBy, skip, take);
+                return this.ExecuteQuery(sqlCommand, parameters, orderBy, skip, take, loadByteArray);
             }
             IDictionary<string, object> result = null;
             // The IN builder expands the parameters into its own dictionary, and that dictionary,

@@ -131,7 +131,7 @@ namespace com.pelnedex.crm.arquitetura.repository.cotacao
                                   COALESCE(CV.VALORFINANCEIRO, CV.VALOR) AS VALORFINANCEIRO, 
                                   CV.VALORTOTAL AS VALORTOTAL, 
                                   DATE(COALESCE(CV.DATA, DATE(COT.DATACADASTRO, CAST('+' || CAST(CV.PRAZO + 1 AS TEXT) || ' DAY' AS TEXT)))) DATAVENCIMENTO,
-                                  COALESCE(CV.PRAZO, CV.DATA - CAST(COT.DATACADASTRO AS DATE) + 1) PRAZO,
+                                  COALESCE(CV.PRAZO, CAST(JULIANDAY(DATE(CV.DATA)) - JULIANDAY(DATE(COT.DATACADASTRO)) AS INTEGER) + 1) PRAZO,
                                   CP.IDCONDICAODEPAGAMENTO AS IDCONDICAODEPAGAMENTO,
                                   PCP.IDPRAZOCONDICAODEPAGAMENTO AS IDPRAZOCONDICAODEPAGAMENTO,
                                   PCP.DIASDEVENCIMENTO AS DIASDEVENCIMENTO_PCP,

@@ -38,7 +38,7 @@ namespace com.pelnedex.crm.arquitetura.repository.pedido
                                   COALESCE(PV.VALORVENDEDOR, PV.VALOR) AS VALORVENDEDOR, 
                                   PV.VALORTOTAL AS VALORTOTAL, 
                                   DATE(COALESCE(PV.DATA, DATE(P.DATACADASTRO, CAST('+' || CAST(PV.PRAZO + 1 AS TEXT) || ' DAY' AS TEXT)))) DATAVENCIMENTO,
-                                  COALESCE(PV.PRAZO, PV.DATA - CAST(P.DATACADASTRO AS DATE) + 1) PRAZO,
+                                  COALESCE(PV.PRAZO, CAST(JULIANDAY(DATE(PV.DATA)) - JULIANDAY(DATE(P.DATACADASTRO)) AS INTEGER) + 1) PRAZO,
                                   CP.IDCONDICAODEPAGAMENTO AS IDCONDICAODEPAGAMENTO,
                                   PCP.IDPRAZOCONDICAODEPAGAMENTO AS IDPRAZOCONDICAODEPAGAMENTO,
                                   PCP.DIASDEVENCIMENTO AS DIASDEVENCIMENTO_PCP,
@@ -118,7 +118,7 @@ namespace com.pelnedex.crm.arquitetura.repository.pedido
                                   COALESCE(PV.VALORVENDEDOR, PV.VALOR) AS VALORVENDEDOR, 
                                   PV.VALORTOTAL AS VALORTOTAL, 
                                   DATE(COALESCE(PV.DATA, DATE(P.DATACADASTRO, CAST('+' || CAST(PV.PRAZO + 1 AS TEXT) || ' DAY' AS TEXT)))) DATAVENCIMENTO,
-                                  COALESCE(PV.PRAZO, PV.DATA - CAST(P.DATACADASTRO AS DATE) + 1) PRAZO,
+                                  COALESCE(PV.PRAZO, CAST(JULIANDAY(DATE(PV.DATA)) - JULIANDAY(DATE(P.DATACADASTRO)) AS INTEGER) + 1) PRAZO,
                                   PV.IDPRAZOCONDICAODEPAGAMENTO AS IDPRAZOCONDICAODEPAGAMENTO,
                                   PCP.DIASDEVENCIMENTO AS DIASDEVENCIMENTO_PCP,
                                   PCP.DATAVENCIMENTO AS DATAVENCIMENTO_PCP

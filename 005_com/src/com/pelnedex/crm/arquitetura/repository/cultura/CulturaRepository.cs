@@ -115,7 +115,8 @@ namespace com.pelnedex.crm.arquitetura.repository.cultura
             // cultures linked to an active SAFRA, without the SIGLA and PERENE columns. Until the
             // key changes, findCultura and findCulturas return this set. DISTINCT drops the
             // repeats the join produces when a culture has several safras.
-            hashCulturas[chave] = new HashSet<Cultura>(Instance.Select<Cultura>(@"SELECT DISTINCT 
+            string chaveAtual = chave;
+            hashCulturas[chaveAtual] = new HashSet<Cultura>(Instance.Select<Cultura>(@"SELECT DISTINCT 
                                                             C.IDCULTURA,
                                                             C.DESCRICAO, 
                                                             C.CODIGO, 
@@ -135,7 +136,7 @@ namespace com.pelnedex.crm.arquitetura.repository.cultura
                                                             WHERE COALESCE(c.ATIVO, 1) = 1  AND S.ATIVO = 1 AND S.IDSAFRA IS NOT NULL
                                                             ORDER BY C.CODIGO"));
 
-            return hashCulturas[chave].ToList();
+            return hashCulturas[chaveAtual].ToList();
         }
     }
 }

@@ -99,7 +99,7 @@ namespace CRM.DAO.dao
                                 FROM EXCECAODEDESPESA 
                                WHERE IDUSUARIO = @IDUSUARIO
                                  AND IDDESPESA = @IDDESPESA
-                                 AND @DATA BETWEEN DATAINICIOVIGENCIA AND COALESCE(DATAFIMVIGENCIA, CURRENT_DATE)";
+                                 AND @DATA BETWEEN DATAINICIOVIGENCIA AND COALESCE(DATAFIMVIGENCIA, CURRENT_DATE || ' 00:00:00')";
                 oSQL.ParamByName["IDUSUARIO"] = iDUsuario;
                 oSQL.ParamByName["IDDESPESA"] = IDDespesa;
                 oSQL.ParamByName["DATA"] = data;

@@ -237,6 +237,73 @@ namespace CRM.Tests
             Assert.Equal(cadastro.AddDays(60), parcelas[1].DataVencimentoPCP);
         }
     
+        // Issue 49 test: ConfiguracaoRepository.cs: async lookups ignore the fallback and read other users' rows
+        [Fact]
+        public async System.Threading.Tasks.Task AsyncSettingLookupUsesTheFallbackAndOnlyGlobalRows()
+        {
+            var repo = ConfiguracaoRepository.Instance;
+            Assert.True(await repo.GetConfiguracaoBoolAsync("CHAVE_AUSENTE", "1", null, "1"));
+
+            MobileConnection.connection.Execute("INSERT INTO CONFIGURACOES VALUES (1, 'CHAVE_49', 'GLOBAL', NULL), (2, 'CHAVE_49', 'DO_USUARIO_9', 9)");
+            Assert.Equal("GLOBAL", (await repo.GetConfiguracaoAsync("CHAVE_49")).valor);
+        }
+
+        // Issue 49 test: cotacao/CotacaoVencimentoRepository.cs: the term of an installment with a date but no term is read from year numbers
+        [Fact]
+        public void QuotationInstallmentWithADateButNoTermCountsItsDays()
+        {
+            var cx = MobileConnection.connection;
+            cx.Execute("CREATE TABLE COTACAO (IDCOTACAO INTEGER, DATACADASTRO DATETIME, IDCONDICAODEPAGAMENTO INTEGER)");
+            cx.Execute("CREATE TABLE CONDICAODEPAGAMENTO (IDCONDICAODEPAGAMENTO INTEGER, CALCULOCOMERCIALANTECIPACAO INTEGER)");
+            cx.Execute("CREATE TABLE PRAZOCONDICAODEPAGAMENTO (IDPRAZOCONDICAODEPAGAMENTO INTEGER, IDCONDICAODEPAGAMENTO INTEGER, PARCELA NUMERIC, DIASDEVENCIMENTO NUMERIC, DATAVENCIMENTO DATETIME)");
+            cx.Execute("CREATE TABLE COTACAOVENCIMENTO (IDCOTACAOVENCIMENTO INTEGER, PRAZO NUMERIC, DATA DATETIME, VALOR NUMERIC, VALORFINANCEIRO NUMERIC, VALORTOTAL NUMERIC, IDCOTACAO INTEGER, IDPRAZOCONDICAODEPAGAMENTO INTEGER)");
+            cx.Execute("INSERT INTO COTACAO VALUES (1, '2027-03-01 00:00:00', 5)");
+            cx.Execute("INSERT INTO CONDICAODEPAGAMENTO VALUES (5, 0)");
+            cx.Execute("INSERT INTO PRAZOCONDICAODEPAGAMENTO VALUES (50, 5, 1, 30, NULL)");
+            cx.Execute("INSERT INTO COTACAOVENCIMENTO VALUES (7, NULL, '2027-03-31 00:00:00', 100, NULL, 100, 1, 50)");
+            var repo = com.pelnedex.crm.arquitetura.repository.cotacao.CotacaoVencimentoRepository.Instance;
+
+            Assert.Equal(31m, repo.GetVencimentos(1).Single().Prazo);
+            Assert.Equal(31m, repo.GetPorID(7).Prazo);
+        }
+
+        // Issue 49 test: ExcecaoDeDespesaRepository.cs: an open-ended expense exception is not found for today
+        [Fact]
+        public void OpenEndedExpenseExceptionIsFoundForToday()
+        {
+            var hoje = DateTime.UtcNow.Date;
+            MobileConnection.connection.Execute("CREATE TABLE IF NOT EXISTS EXCECAODEDESPESA (IDEXCECAODEDESPESA INTEGER, IDUSUARIO INTEGER, IDDESPESA INTEGER, IDGRUPOEMPRESARIAL INTEGER, IDUSUARIOCADASTRO INTEGER, VALOR NUMERIC, DATAINICIOVIGENCIA DATETIME, DATAFIMVIGENCIA DATETIME, DATAHORACADASTRO DATETIME)");
+            MobileConnection.connection.Execute("INSERT INTO EXCECAODEDESPESA (IDEXCECAODEDESPESA, IDUSUARIO, IDDESPESA, VALOR, DATAINICIOVIGENCIA) VALUES (1, 5, 2, 150, ?)", hoje.AddDays(-3).ToString("yyyy-MM-dd 00:00:00"));
+
+            var excecao = com.pelnedex.crm.arquitetura.repository.excecaodespesa.ExcecaoDeDespesaRepository.Instance.GetPorIDUsuarioEDespesa(5, 2, hoje);
+            Assert.NotNull(excecao);
+        }
+
+        // Issue 49 test: CorreioMensagemRepository.cs: an inbox message sent to several users is listed once per recipient
+        // Issue 49 test: ItemQuestionarioAplicadoRepository.cs: a new application of an applied questionnaire lists no items
+        [Fact]
+        public void InboxAndQuestionnaireItemsAreListedOnce()
+        {
+            var cx = MobileConnection.connection;
+            MobileContext.Instance.setIdUsuario(7);
+            cx.Execute("INSERT INTO USUARIO (IDUSUARIO, NOME) VALUES (7, 'Ana'), (8, 'Bia')");
+            cx.Execute("INSERT INTO CORREIOMENSAGEM (IDCORREIOMENSAGEM, ASSUNTO, IDUSUARIO, DATACADASTRO) VALUES (1, 'Visita', 8, '2027-01-05 10:00:00')");
+            cx.Execute("INSERT INTO CORREIOMENSAGEMUSUARIO (IDCORREIOMENSAGEMUSUARIO, IDCORREIOMENSAGEM, IDUSUARIO) VALUES (1, 1, 7), (2, 1, 8)");
+            Assert.Single(com.pelnedex.crm.arquitetura.repository.correiomensagem.CorreioMensagemRepository.Instance.findCorreioMensagemEntrada(null));
+
+            cx.Execute("CREATE TABLE IF NOT EXISTS QUESTIONARIO (IDQUESTIONARIO INTEGER, DESCRICAO VARCHAR)");
+            cx.Execute("CREATE TABLE IF NOT EXISTS ITEMQUESTIONARIO (IDITEMQUESTIONARIO INTEGER, IDQUESTIONARIO INTEGER, DESCRICAO VARCHAR, OBRIGATORIO INTEGER, ORDEM NUMERIC)");
+            cx.Execute("CREATE TABLE IF NOT EXISTS QUESTIONARIOAPLICADO (IDQUESTIONARIOAPLICADO INTEGER, IDQUESTIONARIO INTEGER)");
+            cx.Execute("CREATE TABLE IF NOT EXISTS ITEMQUESTIONARIOAPLICADO (IDITEMQUESTIONARIOAPLICADO INTEGER, IDQUESTIONARIOAPLICADO INTEGER, IDITEMQUESTIONARIO INTEGER, IDOPCAOITEMQUESTIONARIO INTEGER, VALOR VARCHAR, OBSERVACAO VARCHAR)");
+            cx.Execute("CREATE TABLE IF NOT EXISTS OPCAOITEMQUESTIONARIO (IDOPCAOITEMQUESTIONARIO INTEGER, VALOR VARCHAR, ACAOCORRETIVA VARCHAR)");
+            cx.Execute("INSERT INTO QUESTIONARIO (IDQUESTIONARIO, DESCRICAO) VALUES (3, 'Visita')");
+            cx.Execute("INSERT INTO ITEMQUESTIONARIO (IDITEMQUESTIONARIO, IDQUESTIONARIO, DESCRICAO, ORDEM) VALUES (31, 3, 'Pragas', 1), (32, 3, 'Clima', 2)");
+            cx.Execute("INSERT INTO QUESTIONARIOAPLICADO (IDQUESTIONARIOAPLICADO, IDQUESTIONARIO) VALUES (40, 3)");
+            var repo = com.pelnedex.crm.arquitetura.repository.itemquestionarioaplicado.ItemQuestionarioAplicadoRepository.Instance;
+            Assert.Equal(2, repo.findItensQuestionarioAplicado(3, null).Count);
+            Assert.Equal(2, repo.findItensQuestionarioAplicado(3, 40).Count);
+        }
+
         [Fact]
         public void HerdPotentialSaveReportsAFailedWrite()
         {

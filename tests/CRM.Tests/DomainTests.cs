@@ -248,6 +248,34 @@ namespace CRM.Tests
             Assert.Equal("GLOBAL", (await repo.GetConfiguracaoAsync("CHAVE_49")).valor);
         }
 
+        // Issue 49 test: ContatoRepository.cs: a partner's contact list ignores the data visibility setting
+        [Fact]
+        public async System.Threading.Tasks.Task PartnerContactListFollowsTheVisibilitySetting()
+        {
+            var cx = MobileConnection.connection;
+            MobileContext.Instance.setIdUsuario(7);
+            cx.Execute("ALTER TABLE USUARIO ADD COLUMN DATAINICIOVIGENCIATECNICO DATETIME");
+            cx.Execute("ALTER TABLE USUARIO ADD COLUMN DATAFIMVIGENCIATECNICO DATETIME");
+            cx.Execute("ALTER TABLE USUARIO ADD COLUMN DATAINICIOVIGENCIAVENDEDOR DATETIME");
+            cx.Execute("ALTER TABLE USUARIO ADD COLUMN DATAFIMVIGENCIAVENDEDOR DATETIME");
+            cx.Execute("CREATE TABLE LOCAL (IDLOCAL INTEGER, IDPARCEIRO INTEGER, IDCIDADE INTEGER, IDFILIAL INTEGER, ATIVO INTEGER, ELIMINADO INTEGER)");
+            cx.Execute("CREATE TABLE CIDADEREGIAO (IDCIDADE INTEGER, IDREGIAO INTEGER, ENVIAPARCEIROS INTEGER, DATAINICIOVIGENCIA DATETIME, DATAFIMVIGENCIA DATETIME)");
+            cx.Execute("CREATE TABLE REGIAO (IDREGIAO INTEGER, RESTRITO INTEGER)");
+            cx.Execute("CREATE TABLE USUARIOREGIAO (IDREGIAO INTEGER, IDUSUARIO INTEGER, DATAINICIOVIGENCIA DATETIME, DATAFIMVIGENCIA DATETIME)");
+            cx.Execute("CREATE TABLE REGIAOLOCAL (IDREGIAO INTEGER, IDLOCAL INTEGER, DATAINICIOVIGENCIA DATETIME, DATAFIMVIGENCIA DATETIME)");
+            cx.Execute("CREATE TABLE USUARIOFILIAL (IDFILIAL INTEGER, IDUSUARIO INTEGER, ENVIAUSUARIOS INTEGER, DATAINICIOVIGENCIA DATETIME, DATAFIMVIGENCIA DATETIME)");
+            cx.Execute("INSERT INTO USUARIO (IDUSUARIO, DATAINICIOVIGENCIATECNICO) VALUES (7, '2020-01-01')");
+            cx.Execute("INSERT INTO LOCAL VALUES (100, 10, 1, 1, 1, 0), (101, 10, 1, 1, 1, 0)");
+            cx.Execute("INSERT INTO USUARIOLOCAL (IDUSUARIOLOCAL, IDLOCAL, IDUSUARIO, DATAINICIOVIGENCIA) VALUES (1, 100, 7, '2020-01-01')");
+            cx.Execute("INSERT INTO CONFIGURACOES VALUES (1, 'VISUALIZACAODADOS_PEDIDOS', 'REGISTROS_LOCAIS_CARTEIRA', NULL)");
+            cx.Execute("CREATE TABLE IF NOT EXISTS CONTATO (IDCONTATO INTEGER, IDPARCEIRO INTEGER, IDLOCAL INTEGER, TELEFONE VARCHAR, TELEFONE2 VARCHAR, CELULAR VARCHAR, CELULAR2 VARCHAR, NOME VARCHAR, EMAIL VARCHAR)");
+            cx.Execute("INSERT INTO CONTATO (IDCONTATO, IDPARCEIRO, IDLOCAL, NOME) VALUES (1, 10, 100, 'Visto'), (2, 10, 101, 'Oculto')");
+
+            var repo = com.pelnedex.crm.arquitetura.repository.contato.ContatoRepository.Instance;
+            Assert.Equal(new long[] { 1 }, repo.findContatoParceiro(10).Select(c => c.idContato).ToArray());
+            Assert.Equal(new long[] { 1 }, (await repo.findContatoParceiroAsync(10)).Select(c => c.idContato).ToArray());
+        }
+
         // Issue 49 test: cotacao/CotacaoVencimentoRepository.cs: the term of an installment with a date but no term is read from year numbers
         [Fact]
         public void QuotationInstallmentWithADateButNoTermCountsItsDays()

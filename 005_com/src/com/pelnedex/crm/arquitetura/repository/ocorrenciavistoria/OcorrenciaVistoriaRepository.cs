@@ -101,8 +101,8 @@ namespace com.pelnedex.crm.arquitetura.repository.ocorrenciavistoria
                 // Nullable<long>.ToString() gives "" when there is no value, so an event with a
                 // null field matches the seeded key that uses "" for IDTalhao == -1.
                 if (cruzados.Any(t => t.Item1 == _ov.IDVinculoImobiliario.ToString() && t.Item2 == _ov.IDTalhao.ToString())) { continue; }
-                // Both casts throw if the event's yield or area is null.
-                areaTotal += (decimal)_ov.ProdutividadeProdutor * (decimal)_ov.Area;
+                // A missing yield counts as 0; the cast throws if the event's area is null.
+                areaTotal += _ov.ProdutividadeProdutor.GetValueOrDefault() * (decimal)_ov.Area;
                 areaCruzada += (decimal)_ov.Area;
                 // Only the first event per link and field pair is counted. The list is newest
                 // first, so older events on the same pair are skipped.

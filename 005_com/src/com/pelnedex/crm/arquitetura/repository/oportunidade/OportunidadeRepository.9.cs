@@ -80,8 +80,8 @@ namespace com.pelnedex.crm.arquitetura.repository.oportunidade
             var procedure = (DCEnums.ProceduresOportunidade.getOportunidades.GetFirst("Descricao").GetValue<string>()).Replace("@IDUSUARIO", MobileContext.Instance.getIdUsuario().ToString());
             // An empty replacement drops the condition, so inactive locations are allowed.
             // COALESCE treats a location whose ATIVO is null as active.
-            procedure = procedure.Replace("@LOCALATIVO", exibir.Equals("1") ? "" : "AND COALESCE(L.ATIVO, 1) = 1");
             procedure = procedure.Replace("@LOCALATIVOLE", exibir.Equals("1") ? "" : "AND COALESCE(LE.ATIVO, 1) = 1");
+            procedure = procedure.Replace("@LOCALATIVO", exibir.Equals("1") ? "" : "AND COALESCE(L.ATIVO, 1) = 1");
 
             // This version joins pending services and products as row-multiplying LEFT JOINs. One
             // opportunity with 2 products and 3 service icons comes back as 6 rows, which are

@@ -71,7 +71,7 @@ namespace com.pelnedex.crm.arquitetura.repository.oportunidade
             int nivel = 0;
             // If the setting value is not a number, TryParse leaves nivel at 0, and the class is
             // looked up at level 0.
-            int.TryParse(configuracao.valor, out nivel);
+            int.TryParse(configuracao?.valor, out nivel);
 
             foreach (Produto produto in produtos)
             {

@@ -364,7 +364,7 @@ namespace com.pelnedex.crm.arquitetura.repository.oportunidade
                 var nivelGrupo = ConfiguracaoRepository.Instance.GetConfiguracao(DCConfiguracao.NIVEL_MAQUINA_GRUPO, null);
 
                 int _nivelGrupo = 0;
-                int.TryParse(nivelGrupo.valor, out _nivelGrupo);
+                int.TryParse(nivelGrupo?.valor, out _nivelGrupo);
 
 
                 foreach (var item in result)

@@ -161,7 +161,7 @@ namespace com.pelnedex.crm.arquitetura.repository.parceiro
                                                                                          "    AND COALESCE(U.DATAFIMVIGENCIAVENDEDOR, CURRENT_DATE))) " +
                                                                                          "    AND COALESCE(L.ATIVO, 1) = 1 AND L.ELIMINADO = 0) " +
                                                         "AND P.ELIMINADO = 0 " +
-                                                        "AND P.ANONIMIZADO = 0";
+                                                        "AND COALESCE(P.ANONIMIZADO, 0) = 0";
             // Four copies of the user id fill the four ? markers of the UNION subquery above, one
             // per path, in the same order.
             args = args.Concat(new object[] { MobileContext.Instance.getIdUsuario(), MobileContext.Instance.getIdUsuario(), MobileContext.Instance.getIdUsuario(), MobileContext.Instance.getIdUsuario() }).ToArray();
@@ -550,7 +550,7 @@ namespace com.pelnedex.crm.arquitetura.repository.parceiro
 
                                                         ) 
                                                 AND P.ELIMINADO = 0
-                                                AND P.ANONIMIZADO = 0
+                                                AND COALESCE(P.ANONIMIZADO, 0) = 0
                                                 AND F.IDFILIAL = ?  " + FilterCidade + FilterRegiao,
                                                 MobileContext.Instance.getIdUsuario(),
                                                 SelectColumnLocal,

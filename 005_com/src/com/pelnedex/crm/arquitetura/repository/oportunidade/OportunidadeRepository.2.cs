@@ -240,7 +240,7 @@ namespace com.pelnedex.crm.arquitetura.repository.oportunidade
                 }
                 else
                 {
-                    cond = $@"SELECT A.IDOPORTUNIDADE,
+                    cond = $@"SELECT DISTINCT A.IDOPORTUNIDADE,
                                     A.IDPARCEIRO,
                                     A.IDCONTATO,
                                     A.IDOPORTUNIDADE_FUNIL_ETAPA,
@@ -374,6 +374,7 @@ namespace com.pelnedex.crm.arquitetura.repository.oportunidade
                         // Rows with no pending service have a null service id, so they never match
                         // and add nothing.
                         item.ServicosAtendimento = result.Where(s => s.idOportunidadeServicoatendimento == item.IDOportunidade)
+                                                         .GroupBy(s => s.iconeServicoAtendimento).Select(g => g.First())
                                                          .Select(s => new ServicoAtendimento
                                                          {
                                                              IDOportunidade_Servico = s.idOportunidadeServicoatendimento,

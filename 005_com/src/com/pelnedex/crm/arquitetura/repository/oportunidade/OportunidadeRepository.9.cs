@@ -179,11 +179,10 @@ namespace com.pelnedex.crm.arquitetura.repository.oportunidade
             {
                 // This lighter query drops the service and product columns and reads PARCEIRO
                 // through a LEFT JOIN, not an INNER JOIN. It still joins OPORTUNIDADE_PRODUTO, so
-                // an opportunity with several products can still come back as several identical
-                // rows.
+                // DISTINCT keeps an opportunity with several products to one row.
                 if (!trazerProdutosEServicos)
                 {
-                    query = @"SELECT A.IDOPORTUNIDADE,
+                    query = @"SELECT DISTINCT A.IDOPORTUNIDADE,
                                     A.IDPARCEIRO,
                                     A.IDCONTATO,
                                     A.IDOPORTUNIDADE_FUNIL_ETAPA,
@@ -267,11 +266,12 @@ namespace com.pelnedex.crm.arquitetura.repository.oportunidade
 
                     foreach (var item in result)
                     {
-                        // Collects one entry per joined row that carries a service for this
-                        // opportunity. Because of the cross product with products, the same icon
-                        // repeats once per product row. ToList never returns null, so the fallback
-                        // after it never applies.
+                        // Collects one entry per service icon of this opportunity; the cross
+                        // product with products repeats each icon once per product row, so they
+                        // are grouped. ToList never returns null, so the fallback after it never
+                        // applies.
                         item.ServicosAtendimento = registros.Where(s => s.idOportunidadeServicoatendimento == item.IDOportunidade)
+                                                    .GroupBy(s => s.iconeServicoAtendimento).Select(g => g.First())
                                                     .Select(s => new ServicoAtendimento
                                                     {
                                                         IDOportunidade_Servico = s.idOportunidadeServicoatendimento,
@@ -281,8 +281,9 @@ namespace com.pelnedex.crm.arquitetura.repository.oportunidade
                         // .Value assumes every row whose product-opportunity id matches also has a
                         // product id. The INNER JOIN to PRODUTO in the subquery supplies one for
                         // every joined product row. As with services, each product repeats once
-                        // per matching service row.
+                        // per matching service row, so the rows are grouped by product line.
                         item.Produtos = registros.Where(s => s.idOportunidadeOportunidadeProduto == item.IDOportunidade)
+                                                    .GroupBy(s => s.idOportunidadeProduto).Select(g => g.First())
                                                     .Select(s => new Oportunidade_Produto
                                                     {
                                                         IDProduto = s.idProdutoOportunidadeProduto.Value,

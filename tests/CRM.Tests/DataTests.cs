@@ -152,6 +152,74 @@ namespace CRM.Tests
             Assert.Equal(new decimal?[] { 10, 25 }, produtores.OrderBy(p => p.idparceiro).Select(p => p.cultivavel));
         }
 
+        // Issue 49 test: ParceiroRepository.cs, ParceiroRepository.2.cs: a name together with a partner id bound the name where the id goes
+        // Issue 49 test: ParceiroRepository.2.cs: a parent was not found by the name of its child partner
+        // Issue 49 test: ParceiroRepository.5.cs: a partner whose anonymised flag is NULL was left out of the list
+        [Fact]
+        public void PartnerListsTakeNameAndIdTogetherFindAParentByItsChildAndKeepAPartnerWithoutAnonymisedFlag()
+        {
+            CarteiraDoUsuario();
+            Inserir("USUARIOFILIAL", new { IDUSUARIOFILIAL = 1, IDUSUARIO = USUARIO, IDFILIAL = FILIAL, ENVIAUSUARIOS = 1, DATAINICIOVIGENCIA = "2020-01-01" });
+            Inserir("PARCEIRO", new { IDPARCEIRO = 5, CODIGO = "C5", NOME = "Filho de Maria", IDGRUPOEMPRESARIAL = GRUPO, IDPARCEIROSUPERIOR = 2, ATIVO = 1, ELIMINADO = 0, ANONIMIZADO = 0 });
+            Inserir("PARCEIRO", new { IDPARCEIRO = 6, CODIGO = "C6", NOME = "Rui Costa", IDGRUPOEMPRESARIAL = GRUPO, ATIVO = 1, ELIMINADO = 0 });
+            foreach (long parceiro in new long[] { 1, 2, 5, 6 })
+                Inserir("LOCAL", new { IDLOCAL = 300 + parceiro, IDPARCEIRO = parceiro, IDFILIAL = FILIAL, ATIVO = 1, ELIMINADO = 0 });
+            var repositorio = ParceiroRepository.Instance;
+
+            Assert.Equal(new long[] { 1 }, repositorio.findParceirosDoUsuarioSuperior(1, "silva").Select(p => p.idParceiro));
+            Assert.Equal(new long[] { 1 }, repositorio.findParceirosDoUsuarioSuperiorOportunidade(1, "silva").Select(p => p.idParceiro));
+            Assert.Contains(2L, repositorio.findParceirosDoUsuarioSuperiorOportunidade(null, "filho").Select(p => p.idParceiro));
+            Assert.Equal(new long[] { 6 }, repositorio.findParceirosDoUsuario(6, startRowIndex: 0).Select(p => p.idParceiro));
+        }
+
+        // Issue 49 test: OcorrenciaIdentificadaRepository.cs: the grower-yield query never ran (UNION halves of 5 and 6 columns)
+        [Fact]
+        public void GrowerYieldOfASeasonIsTheNewestInspectionForecast()
+        {
+            Inserir("ATENDIMENTO", new { IDATENDIMENTO = 1, IDPARCEIRO = 1, IDFILIAL = FILIAL, IDUSUARIO = USUARIO, DATAINICIO = "2026-01-01", DATACADASTRO = "2026-01-01" });
+            Inserir("VISTORIA", new { IDVISTORIA = 1, IDATENDIMENTO = 1, IDSAFRA = 3, PREVISAOPRODUTIVIDADE = 40, DATACADASTRO = "2026-01-02 10:00:00" });
+            Inserir("VISTORIA", new { IDVISTORIA = 2, IDATENDIMENTO = 1, IDSAFRA = 3, PREVISAOPRODUTIVIDADE = 55, DATACADASTRO = "2026-01-03 10:00:00" });
+            var repositorio = com.pelnedex.crm.arquitetura.repository.ocorrenciaidentificada.OcorrenciaIdentificadaRepository.Instance;
+
+            Assert.Equal(55m, repositorio.findProdutividadeDoProdutor(3, null, null, 1, null, 100m));
+        }
+
+        // Issue 49 test: OcorrenciaImagemRepository.cs: a new image kept id -1, so saving it again inserted a second row
+        [Fact]
+        public void OccurrenceImageSavedTwiceIsOneRowUnderItsNewId()
+        {
+            Inserir("DRALATRA", new { IDDRALATRA = 1, INICIOPROX = -1001, FINALPROX = -2000 });
+            var imagem = new com.pelnedex.crm.domain.ocorrenciaimagem.OcorrenciaImagem { idOcorrenciaImagem = -1, idOcorrencia = 5, descricao = "foto", imagem = new byte[] { 1 } };
+            var repositorio = com.pelnedex.crm.arquitetura.repository.ocorrenciaimagem.OcorrenciaImagemRepository.Instance;
+
+            Assert.True(repositorio.Salvar(imagem));
+            imagem.imagem = new byte[] { 2 };
+            Assert.True(repositorio.Salvar(imagem));
+
+            var cx = MobileConnection.connection;
+            Assert.Equal(1, cx.ExecuteScalar<int>("SELECT COUNT(*) FROM OCORRENCIAIMAGEM"));
+            Assert.Equal(imagem.idOcorrenciaImagem, cx.ExecuteScalar<long>("SELECT IDOCORRENCIAIMAGEM FROM OCORRENCIAIMAGEM"));
+            Assert.Equal(new byte[] { 2 }, cx.ExecuteScalar<byte[]>("SELECT IMAGEM FROM OCORRENCIAIMAGEM"));
+        }
+
+        // Issue 49 test: OportunidadeRepository.cs: without products and services an opportunity came back once per product
+        [Fact]
+        public void OpportunityWithTwoProductsIsListedOnceWithoutItsProducts()
+        {
+            Inserir("PARCEIRO", new { IDPARCEIRO = 1, CODIGO = "C1", NOME = "João Silva", IDGRUPOEMPRESARIAL = GRUPO, ATIVO = 1, ELIMINADO = 0, ANONIMIZADO = 0 });
+            Inserir("OPORTUNIDADE_FUNIL_ETAPA", new { IDOPORTUNIDADE_FUNIL_ETAPA = 1, IDOPORTUNIDADE_FUNIL = 1, NOME = "Contato" });
+            Inserir("OPORTUNIDADE", new { IDOPORTUNIDADE = 1, IDOPORTUNIDADE_FUNIL_ETAPA = 1, IDPARCEIRO = 1, IDUSUARIO = USUARIO, SITUACAO = 0, DESCRICAO = "Venda" });
+            foreach (long produto in new long[] { 1, 2 })
+            {
+                Inserir("PRODUTO", new { IDPRODUTO = produto, DESCRICAO = produto == 1 ? "Adubo" : "Semente", ATIVO = 1 });
+                Inserir("OPORTUNIDADE_PRODUTO", new { IDOPORTUNIDADE_PRODUTO = produto, IDOPORTUNIDADE = 1, IDPRODUTO = produto, QUANTIDADE = 1 });
+            }
+
+            var oportunidades = com.pelnedex.crm.arquitetura.repository.oportunidade.OportunidadeRepository.Instance.GetOportunidadesSync(-1, -1, -1, false).GetAwaiter().GetResult();
+
+            Assert.Equal(new long[] { 1 }, oportunidades.Select(o => o.IDOportunidade));
+        }
+
         [Fact]
         public void TablesOfTheRepositoriesAreCreatedOnceAndTheUpdateIsRecorded()
         {

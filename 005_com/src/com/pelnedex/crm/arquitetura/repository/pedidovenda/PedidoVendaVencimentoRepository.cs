@@ -137,11 +137,11 @@ namespace com.pelnedex.crm.arquitetura.repository.pedidovenda
 
                 PrazoCondicaoDePagamentoRepository prazoCondicaoDePagamentoRepository = PrazoCondicaoDePagamentoRepository.Instance;
                 // The payment condition of the first installment stands for the whole order, and
-                // -1 is passed when it has none. If the lookup yields nothing, Last throws and the
-                // catch below returns the sorted list without parcel numbers.
+                // -1 is passed when it has none. If the lookup yields nothing, there is no
+                // fallback and installments without a term keep null PCP values.
                 PrazoCondicaoDePagamento _pcp = prazoCondicaoDePagamentoRepository
                                                             .findPrazoCondicaoDePagamento(parcelasDoPedido[0].idCondicaoDePagamento ?? -1, -1)
-                                                            .Last();
+                                                            .LastOrDefault();
                 // Parcel numbers start at 1 and follow the sorted order, not the order from the
                 // database.
                 int iParcela = 1;
@@ -150,7 +150,7 @@ namespace com.pelnedex.crm.arquitetura.repository.pedidovenda
                     _pedidoVenda.parcela = iParcela++;
                     // Only installments without a defined term get the PCP values. The others keep
                     // what the query returned.
-                    if (!_pedidoVenda.idPrazoCondicaoDePagamento.HasValue)
+                    if (!_pedidoVenda.idPrazoCondicaoDePagamento.HasValue && _pcp != null)
                     {
                         decimal? prazoPCP = null;
                         DateTime? dataVencimentoPCP = null;

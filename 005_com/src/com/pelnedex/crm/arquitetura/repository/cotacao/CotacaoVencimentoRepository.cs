@@ -79,9 +79,9 @@ namespace com.pelnedex.crm.arquitetura.repository.cotacao
             //VERIFICAR SE A PARCELA POSSUI UM PRAZO(PCP), SE [NÃO POSSUIR] ATUALIZAR O PRAZO(PCP)E DATA(PCP)
             PrazoCondicaoDePagamentoRepository pcpRepository = PrazoCondicaoDePagamentoRepository.Instance;
             // Every installment uses the payment condition of the first sorted row, and a null id
-            // is sent as -1. Last() throws if the lookup returns no terms, so the condition must
-            // have at least one.
-            PrazoCondicaoDePagamento lastPCP = pcpRepository.findPrazoCondicaoDePagamento(dbList[0].IdCondicaoDePagamento ?? -1, -1).Last();
+            // is sent as -1. With no terms there is no fallback and unlinked rows keep null PCP
+            // values.
+            PrazoCondicaoDePagamento lastPCP = pcpRepository.findPrazoCondicaoDePagamento(dbList[0].IdCondicaoDePagamento ?? -1, -1).LastOrDefault();
             // Numbering follows the sort above: rows with PRAZO come first by due date, then rows
             // without it. The second OrderBy is stable, so due date still breaks ties.
             Int32 nParcela = 1;
@@ -89,7 +89,7 @@ namespace com.pelnedex.crm.arquitetura.repository.cotacao
             {
                 cotacaoVencimento.parcela = nParcela++;
                 // Rows already linked to a term keep what the query loaded.
-                if (cotacaoVencimento.Idprazocondicaodepagamento == null)
+                if (cotacaoVencimento.Idprazocondicaodepagamento == null && lastPCP != null)
                 {
                     decimal? pcp = null;
                     DateTime? dtVencimentoPcp = null;

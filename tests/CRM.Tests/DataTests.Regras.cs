@@ -244,5 +244,85 @@ namespace CRM.Tests
 
             Assert.Equal(11, MobileConnection.connection.ExecuteScalar<int>("SELECT IDOPCAOITEMQUESTIONARIOPOSVENDA FROM OPCAOITEMQUESTIONARIOPOSVENDAAPLICADO WHERE IDOPCAOITEMQUESTIONARIOPOSVENDAAPLICADO = 1"));
         }
+
+        // Issue 49 test: PedidoMultiSelecaoVencimentoRepository.cs: the term of an instalment with a date but no term comes from year numbers, unlinked rows take the first row's condition, and a condition without terms throws
+        [Fact]
+        public void MultiSelectionInstalmentsCountDaysFromTheirDateAndFallBackOnTheirOwnConditionsLastTerm()
+        {
+            Inserir("CONDICAODEPAGAMENTO", new { IDCONDICAODEPAGAMENTO = 40, DESCRICAO = "30 dias", IDGRUPOEMPRESARIAL = GRUPO });
+            Inserir("CONDICAODEPAGAMENTO", new { IDCONDICAODEPAGAMENTO = 41, DESCRICAO = "60 dias", IDGRUPOEMPRESARIAL = GRUPO });
+            Inserir("CONDICAODEPAGAMENTO", new { IDCONDICAODEPAGAMENTO = 42, DESCRICAO = "À vista", IDGRUPOEMPRESARIAL = GRUPO });
+            Inserir("PRAZOCONDICAODEPAGAMENTO", new { IDPRAZOCONDICAODEPAGAMENTO = 1, IDCONDICAODEPAGAMENTO = 40, PARCELA = 1, DIASDEVENCIMENTO = 30 });
+            Inserir("PRAZOCONDICAODEPAGAMENTO", new { IDPRAZOCONDICAODEPAGAMENTO = 2, IDCONDICAODEPAGAMENTO = 41, PARCELA = 1, DIASDEVENCIMENTO = 60 });
+            Inserir("PEDIDOMULTISELECAO", new { IDPEDIDOMULTISELECAO = 60, DATACADASTRO = "2026-01-01T14:00:00.000" });
+            Inserir("PEDIDOMULTISELECAOVENCIMENTO", new { IDPEDIDOMULTISELECAOVENCIMENTO = 1, IDPEDIDOMULTISELECAO = 60, IDCONDICAODEPAGAMENTO = 40, IDLOCALENTREGA = 5, DATA = "2026-01-31T00:00:00.000", VALOR = 50 });
+            Inserir("PEDIDOMULTISELECAOVENCIMENTO", new { IDPEDIDOMULTISELECAOVENCIMENTO = 2, IDPEDIDOMULTISELECAO = 60, IDCONDICAODEPAGAMENTO = 41, IDLOCALENTREGA = 5, PRAZO = 45, VALOR = 50 });
+            Inserir("PEDIDOMULTISELECAOVENCIMENTO", new { IDPEDIDOMULTISELECAOVENCIMENTO = 3, IDPEDIDOMULTISELECAO = 60, IDCONDICAODEPAGAMENTO = 42, IDLOCALENTREGA = 5, PRAZO = 0, VALOR = 10 });
+            RegraPedidoMultiSelecao.pedidoMultiSelecao = new PedidoMultiSelecao { idPedidoMultiSelecao = 60 };
+            var repo = PedidoMultiSelecaoVencimentoRepository.Instance;
+
+            var parcelas = repo.findPedidoVencimentoPorIdPedidoMultiSelecao(60).ToDictionary(p => p.idPedidoMultiSelecaoVencimento);
+
+            // 30 days after the order, plus the one day the query adds.
+            Assert.Equal(31m, parcelas[1].prazo);
+            Assert.Equal(31m, repo.findPedidoVencimento(1).prazo);
+            Assert.Equal(30m, parcelas[1].prazoPCP);
+            Assert.Equal(60m, parcelas[2].prazoPCP);
+            Assert.Null(parcelas[3].prazoPCP);
+            Assert.Null(repo.findPedidoVencimentoPorCondicaoLocal(42, 5).Single().prazoPCP);
+        }
+
+        // Issue 49 test: CotacaoVencimentoRepository.cs: a condition without terms stops the order's instalments from loading
+        // Issue 49 test: PedidoVendaVencimentoRepository.cs: the term of an instalment with a date but no term is a year difference
+        [Fact]
+        public void OrderInstalmentsLoadUnderAConditionWithoutTermsAndSalesOrderInstalmentsCountDaysFromTheirDate()
+        {
+            Inserir("CONDICAODEPAGAMENTO", new { IDCONDICAODEPAGAMENTO = 42, DESCRICAO = "À vista", IDGRUPOEMPRESARIAL = GRUPO });
+            Inserir("PEDIDO", new { IDPEDIDO = 80, IDCONDICAODEPAGAMENTO = 42, DATACADASTRO = "2026-01-01T14:00:00.000" });
+            Inserir("PEDIDOVENCIMENTO", new { IDPEDIDOVENCIMENTO = 1, IDPEDIDO = 80, DATA = "2026-01-31T00:00:00.000", VALOR = 100 });
+            Inserir("PEDIDOVENDA", new { IDPEDIDOVENDA = 70, IDCONDICAODEPAGAMENTO = 42, DATACADASTRO = "2026-01-01T14:00:00.000" });
+            Inserir("PEDIDOVENDAVENCIMENTO", new { IDPEDIDOVENDAVENCIMENTO = 1, IDPEDIDOVENDA = 70, DATA = "2026-01-31T00:00:00.000", VALOR = 100 });
+            var vendas = com.pelnedex.crm.arquitetura.repository.pedidovenda.PedidoVendaVencimentoRepository.Instance;
+
+            var parcela = com.pelnedex.crm.arquitetura.repository.pedido.CotacaoVencimentoRepository.Instance.GetPorIDPedido(80).Single();
+            Assert.Equal(1, parcela.parcela);
+            Assert.Null(parcela.prazoPCP);
+
+            // Due 30 days after the sales order was registered.
+            Assert.Equal(30m, vendas.GetPedidoVendaVencimentosAsync(70).GetAwaiter().GetResult().Single().prazo);
+            Assert.Equal(30m, vendas.GetPedidoVendaVencimentoAsync(1).GetAwaiter().GetResult().prazo);
+        }
+
+        // Issue 49 test: PedidoVendaBloqueioRepository.cs: an order-level block overwrites an item's block of the same type
+        [Fact]
+        public void OrderLevelBlockIsStoredBesideAnItemsBlockOfTheSameType()
+        {
+            Inserir("DRALATRA", new { SEQUENCIA = 1000, INICIOATUAL = 1000, FINALATUAL = 900 });
+            var bloqueios = new Dictionary<PedidoVendaBloqueio, List<PedidoVendaBloqueioAprovacao>>
+            {
+                { new PedidoVendaBloqueio { Idpedidovenda = 70, Iditempedidovenda = 5, Tipobloqueio = "desconto", Datahorabloqueio = VISITA }, new List<PedidoVendaBloqueioAprovacao>() },
+                { new PedidoVendaBloqueio { Idpedidovenda = 70, Tipobloqueio = "desconto", Datahorabloqueio = VISITA }, new List<PedidoVendaBloqueioAprovacao>() }
+            };
+
+            Assert.True(com.pelnedex.crm.arquitetura.repository.pedidovenda.PedidoVendaBloqueioRepository.Instance.Salvar(bloqueios));
+
+            Assert.Equal(new long[] { 0, 5 }, MobileConnection.connection.QueryScalars<long>("SELECT COALESCE(IDITEMPEDIDOVENDA, 0) FROM PEDIDOVENDABLOQUEIO ORDER BY 1"));
+        }
+
+        // Issue 49 test: PedidoFreteRepository.cs: an entry without a delivery date makes its grouping key null
+        [Fact]
+        public void FreightEntriesWithoutADeliveryDateShareOneGroup()
+        {
+            Inserir("LOCAL", new { IDLOCAL = 1, DESCRICAO = "Filial", ATIVO = 1, ELIMINADO = 0 });
+            Inserir("LOCAL", new { IDLOCAL = 2, DESCRICAO = "Fazenda", ATIVO = 1, ELIMINADO = 0 });
+            Inserir("FILIAL", new { IDFILIAL = FILIAL, IDPARCEIRO = 50, IDLOCAL = 1 });
+            Inserir("PEDIDO", new { IDPEDIDO = 80, IDLOCALENTREGA = 2, DATACADASTRO = "2026-01-01" });
+            Inserir("PEDIDOFRETE", new { IDPEDIDOFRETE = 1, IDPEDIDO = 80, IDFILIAL = FILIAL, TIPOFRETE = 1 });
+            Inserir("PEDIDOFRETE", new { IDPEDIDOFRETE = 2, IDPEDIDO = 80, IDFILIAL = FILIAL, TIPOFRETE = 1 });
+
+            var fretes = PedidoFreteRepository.Instance.findPedidoFretePorPedido(80);
+
+            Assert.Equal(new long[] { 1, 1 }, fretes.Select(f => f.IDAgrupamento));
+        }
     }
 }

@@ -385,11 +385,11 @@ namespace CRM.DAO.dao
                 decimal SENAR_VAL = System.Math.Round((ValorFixado - FUN_VAL) * (SENAR_PER / 100), 5);
 
                 // These percentages are not rounded. The base is the fixed value less the FUNRURAL
-                // and SENAR percentages, and for FETHAB also less the FACS amount. With 100, 1.5,
-                // 0.2, FACS 0.30 and FETHAB 0.20: FACS is 30 / 98.3 ≈ 0.30519 and FETHAB is 20 /
-                // 98.0 ≈ 0.20408. A zero base throws DivideByZeroException.
-                decimal FACS_PER = FACS_VAL * 100 / (ValorFixado - (FUN_PER + SENAR_PER));
-                decimal FETHAB_PER = FETHAB_VAL * 100 / (ValorFixado - (FUN_PER + SENAR_PER) - FACS_VAL);
+                // and SENAR amounts, and for FETHAB also less the FACS amount. With 100, 1.5,
+                // 0.2, FACS 0.30 and FETHAB 0.20: FACS is 30 / 98.303 ≈ 0.30518 and FETHAB is 20 /
+                // 98.003 ≈ 0.20408. A zero base throws DivideByZeroException.
+                decimal FACS_PER = FACS_VAL * 100 / (ValorFixado - (FUN_VAL + SENAR_VAL));
+                decimal FETHAB_PER = FETHAB_VAL * 100 / (ValorFixado - (FUN_VAL + SENAR_VAL) - FACS_VAL);
                 // With the numbers above: 100 − (1.5 + 0.197 + 0.3 + 0.2) = 97.803.
                 decimal ValorLiquido = ValorFixado - (FUN_VAL + SENAR_VAL + FACS_VAL + FETHAB_VAL);
 

@@ -97,7 +97,7 @@ namespace com.pelnedex.crm.arquitetura.repository.consultaprodutor
                         " FROM ATENDIMENTO " +
                         "      INNER JOIN PLANODEINSUMO PI ON (ATENDIMENTO.IDATENDIMENTO = PI.IDATENDIMENTO)" +
                         "      INNER JOIN SAFRA ON (SAFRA.IDSAFRA = PI.IDSAFRA)" +
-                        "  WHERE IDPARCEIRO = ? AND " +
+                        "  WHERE ATENDIMENTO.IDPARCEIRO = ? AND " +
                         "       (SAFRA.ATIVO = 1 OR SAFRA.ATIVO IS NULL) " +
                         " ", parms
                         , " ORDER BY SAFRA.DESCRICAO ");

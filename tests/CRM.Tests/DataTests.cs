@@ -295,6 +295,68 @@ namespace CRM.Tests
             Assert.Equal(new[] { false }, deOutrosProdutos.Select(e => e.exibirestoque));
         }
 
+        // Issue 49 test: PlanoDeInsumoRepository.cs: the partner filter is ambiguous and the date/season/partner values land in the wrong slots
+        [Fact]
+        public void InputPlansOfAPartnerAreListedAndFilteredBySeason()
+        {
+            CarteiraDoUsuario();
+            Inserir("LOCAL", new { IDLOCAL = 301, IDPARCEIRO = 1, DESCRICAO = "Fazenda", ATIVO = 1, ELIMINADO = 0, IDFILIAL = FILIAL });
+            Inserir("USUARIOLOCAL", new { IDUSUARIOLOCAL = 2, IDUSUARIO = USUARIO, IDLOCAL = 301, DATAINICIOVIGENCIA = "2020-01-01" });
+            Inserir("SAFRA", new { IDSAFRA = 20, DESCRICAO = "Soja 26/27", ATIVO = 1, IDCULTURA = 1 });
+            Inserir("ATENDIMENTO", new { IDATENDIMENTO = 50, IDPARCEIRO = 1, IDUSUARIO = USUARIO, IDFILIAL = FILIAL, DATAINICIO = "2026-05-01" });
+            Inserir("PLANODEINSUMO", new { IDPLANODEINSUMO = 60, IDATENDIMENTO = 50, IDSAFRA = 20, IDPARCEIRO = 1, AREA = 12 });
+            var repositorio = com.pelnedex.crm.arquitetura.repository.planodeinsumo.PlanoDeInsumoRepository.Instance;
+
+            Assert.Equal(new long[] { 60 }, repositorio.findPlanosInsumo(1).Select(p => p.idPlanoDeInsumo));
+            Assert.Equal(new long[] { 60 }, repositorio.findPlanoDeInsumoPorDataAtendimentoESafraEParceiro(null, 20, 1).Select(p => p.idPlanoDeInsumo));
+        }
+
+        // Issue 49 test: PlanoDeInsumoRepository.cs: the delete check reads the approval row id instead of the approved flag
+        [Fact]
+        public void AnApprovedPlannedInputIsKeptAndAnUnapprovedOneIsDeleted()
+        {
+            Inserir("INSUMOPLANEJADO", new { IDINSUMOPLANEJADO = 70, IDPRODUTO = 1 });
+            Inserir("INSUMOPLANEJADO", new { IDINSUMOPLANEJADO = 71, IDPRODUTO = 1 });
+            Inserir("APROVACAODEINSUMOPLANEJADO", new { IDAPROVACAODEINSUMOPLANEJADO = 9, IDINSUMOPLANEJADO = 70, APROVADO = 1 });
+            Inserir("APROVACAODEINSUMOPLANEJADO", new { IDAPROVACAODEINSUMOPLANEJADO = 1, IDINSUMOPLANEJADO = 71, APROVADO = 0 });
+            var repositorio = com.pelnedex.crm.arquitetura.repository.planodeinsumo.PlanoDeInsumoRepository.Instance;
+
+            Assert.ThrowsAny<Exception>(() => repositorio.deleteInsumoPlanejado(70));
+            Assert.True(repositorio.deleteInsumoPlanejado(71));
+            Assert.Equal(new long[] { 70 }, MobileConnection.connection.Query<NextIdSmart>("SELECT IDINSUMOPLANEJADO AS NextID FROM INSUMOPLANEJADO").Select(r => r.NextID));
+        }
+
+        // Issue 49 test: ItemPlanoDeInsumoParceiroRepository.cs: an existing item without a billing branch is inserted again instead of updated
+        [Fact]
+        public void SavingAnExistingInputPlanItemWithoutBillingBranchUpdatesIt()
+        {
+            Inserir("ITEMPLANODEINSUMOPARCEIRO", new { IDITEMPLANODEINSUMOPARCEIRO = 1, IDPLANODEINSUMOPARCEIRO = 1, IDPRODUTO = 2, QUANTIDADE = 5 });
+
+            bool salvo = com.pelnedex.crm.arquitetura.repository.planoinsumos.ItemPlanoDeInsumoParceiroRepository.Instance.Salvar(
+                new com.pelnedex.crm.domain.planoinsumos.ItemPlanoDeInsumoParceiro { IDItemPlanoDeInsumoParceiro = 1, IDPlanoDeInsumoParceiro = 1, IDProduto = 2, Quantidade = 7 });
+
+            Assert.True(salvo);
+            Assert.Equal(new long[] { 7 }, MobileConnection.connection.Query<NextIdSmart>("SELECT QUANTIDADE AS NextID FROM ITEMPLANODEINSUMOPARCEIRO").Select(r => r.NextID));
+        }
+
+        // Issue 49 test: FaixaMargemTabelaDePrecoRepository.cs: the validity dates are compared by year only on SQLite
+        [Fact]
+        public void PriceTableMarginRangesAreTheOnesValidToday()
+        {
+            var hoje = DateTime.UtcNow.Date;
+            var (inicio, fim) = hoje.AddDays(2).Year == hoje.Year ? (hoje.AddDays(1), hoje.AddDays(2)) : (hoje.AddDays(-2), hoje.AddDays(-1));
+            Inserir("PROCESSO", new { IDPROCESSO = 1, ATIVO = 1, PROCESSOFAIXAMARGEMTABELADEPRECO = 1 });
+            Inserir("ETAPAPROCESSO", new { IDETAPAPROCESSO = 1, IDPROCESSO = 1, ATIVO = 1 });
+            Inserir("CONDICAODEPAGAMENTOPROCESSO", new { IDCONDICAODEPAGAMENTOPROCESSO = 1, IDPROCESSO = 1, IDCONDICAODEPAGAMENTO = 5, DATAINICIOVIGENCIA = "2000-01-01" });
+            Inserir("FAIXAMARGEMTABELADEPRECO", new { IDFAIXAMARGEMTABELADEPRECO = 1, IDETAPAPROCESSO = 1, IDTABELADEPRECO = 3, FAIXAINICIAL = 0, DATAINICIOVIGENCIA = "2000-01-01", DATAFIMVIGENCIA = "2099-12-31" });
+            // Same year as today, but not in force today.
+            Inserir("FAIXAMARGEMTABELADEPRECO", new { IDFAIXAMARGEMTABELADEPRECO = 2, IDETAPAPROCESSO = 1, IDTABELADEPRECO = 3, FAIXAINICIAL = 10, DATAINICIOVIGENCIA = inicio.ToString("yyyy-MM-dd"), DATAFIMVIGENCIA = fim.ToString("yyyy-MM-dd") });
+
+            var faixas = com.pelnedex.crm.arquitetura.repository.processo.FaixaMargemTabelaDePrecoRepository.Instance.GetListFaixaMargemTabelaDePrecoPorCondicaoDePagamentoETabelaDePreco(5, 3).GetAwaiter().GetResult();
+
+            Assert.Single(faixas);
+        }
+
         [Fact]
         public void MessageGivenByResourceIdReachesTheAppsTranslatorWithItsPosition()
         {

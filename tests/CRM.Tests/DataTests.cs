@@ -357,6 +357,18 @@ namespace CRM.Tests
             Assert.Single(faixas);
         }
 
+        // Issue 49 test: PastagemProdutoRepository.cs: with no consumption row the herd's monthly need throws
+        [Fact]
+        public void HerdNeedIsListedForEveryMonthWithoutAConsumptionRow()
+        {
+            Inserir("VISTORIAREBANHOLEITEIRO", new { IDVISTORIAREBANHOLEITEIRO = 9, PESOUNIDADEANIMAL = 450 });
+
+            var necessidade = new com.pelnedex.crm.arquitetura.repository.produto.PastagemProdutoRepository().preencheNecessidadeList(9, 2026, "");
+
+            Assert.Equal(12, necessidade.Count);
+            Assert.All(necessidade, mes => Assert.Equal(0M, mes.valor));
+        }
+
         [Fact]
         public void MessageGivenByResourceIdReachesTheAppsTranslatorWithItsPosition()
         {

@@ -369,6 +369,25 @@ namespace CRM.Tests
             Assert.All(necessidade, mes => Assert.Equal(0M, mes.valor));
         }
 
+        // Issue 49 test: Repository.PlantioColheita.cs: the shared instance keeps the first user's sites, so a second user's plantings are filtered by them
+        [Fact]
+        public void PlantingsOfASecondUserAreFilteredByThatUsersSites()
+        {
+            CarteiraDoUsuario();
+            Inserir("USUARIO", new { IDUSUARIO = 8, LOGIN = "bia", NOME = "Bia", DATAINICIOVIGENCIATECNICO = "2020-01-01" });
+            Inserir("USUARIOLOCAL", new { IDUSUARIOLOCAL = 2, IDUSUARIO = 8, IDLOCAL = OUTRO_SITE, DATAINICIOVIGENCIA = "2020-01-01" });
+            Inserir("VINCULOIMOBILIARIO", new { IDVINCULOIMOBILIARIO = 5, IDLOCAL = OUTRO_SITE, IDPROPRIEDADE = 5 });
+            Inserir("SAFRA", new { IDSAFRA = 20, DESCRICAO = "Soja 26/27", ATIVO = 1, IDCULTURA = 1 });
+            Inserir("ATENDIMENTO", new { IDATENDIMENTO = 50, IDPARCEIRO = 3, IDUSUARIO = 8, IDFILIAL = FILIAL, DATAINICIO = "2026-05-01" });
+            Inserir("PLANTIOCOLHEITA", new { IDPLANTIOCOLHEITA = 1, TIPO = 1, IDATENDIMENTO = 50, IDSAFRA = 20, IDVINCULOIMOBILIARIO = 5, AREA = 10 });
+            var repositorio = com.pelnedex.crm.arquitetura.repository.plantiocolheita.PlantioColheitaRepository.Instance;
+
+            Assert.Empty(repositorio.findPlantioDoParceiro(3));
+            MobileContext.Instance.setIdUsuario(8);
+
+            Assert.Equal(new long[] { 1 }, repositorio.findPlantioDoParceiro(3).Select(p => p.idPlantio ?? 0));
+        }
+
         [Fact]
         public void MessageGivenByResourceIdReachesTheAppsTranslatorWithItsPosition()
         {

@@ -272,6 +272,35 @@ namespace CRM.Tests
             Assert.Equal(new decimal?[] { -15, 15, 0 }, plantel.Select(p => p.PercentualDiferenca));
         }
 
+        // Issue 49 test: DietaRebanhoLeiteiroRepository.cs: the monthly value is not scaled by head count and dry matter (also when a second diet adds to a product), and animals covered in one herd are deducted from another herd's herd-wide diet
+        [Fact]
+        public void DietSummaryScalesMonthlyValuesAndDeductsCoveredAnimalsOnlyInTheirOwnHerd()
+        {
+            Inserir("CATEGORIAANIMAL", new { IDCATEGORIAANIMAL = 1, DESCRICAO = "Vacas" });
+            Inserir("CONFREBANHOLEITEIRO", new { IDCATEGORIAANIMAL = 1, CONTROLECONSUMONECESSIDADE = 1 });
+            Inserir("REBANHOLEITEIRO", new { IDREBANHOLEITEIRO = 1, IDVISTORIAREBANHOLEITEIRO = 9, IDCATEGORIAANIMAL = 1, NUMEROANIMAIS = 50 });
+            Inserir("REBANHOLEITEIRO", new { IDREBANHOLEITEIRO = 2, IDVISTORIAREBANHOLEITEIRO = 9, IDCATEGORIAANIMAL = 1, NUMEROANIMAIS = 20 });
+            Inserir("REBANHOLACTANTES", new { IDREBANHOLACTANTES = 1, IDREBANHOLEITEIRO = 1, NUMEROANIMAIS = 30 });
+            foreach (long produto in new long[] { 1, 2 })
+            {
+                Inserir("PRODUTO", new { IDPRODUTO = produto, DESCRICAO = "Silagem " + produto, ATIVO = 1 });
+                Inserir("COMPOSICAOPRODUTO", new { IDCOMPOSICAOPRODUTO = produto, IDPRODUTO = produto, MATERIASECA = 0.5 });
+            }
+            // Herd and group ids are TEXT keys in the device schema, so the diets carry them as text.
+            // Herd 1: a group of 30 and a herd-wide diet (50 - 30 = 20) on product 1; herd 2: a
+            // herd-wide diet (20) on product 2.
+            Inserir("DIETAREBANHOLEITEIRO", new { IDDIETAREBANHOLEITEIRO = 1, IDREBANHOLEITEIRO = "1", IDREBANHOLACTANTES = "1", ANO = 2026, DATACADASTRO = "2026-01-01", IDPRODUTOSILAGEM = 1, CONSUMOSILAGEM = 10, CONSUMOSILAGEM_MES1 = 2 });
+            Inserir("DIETAREBANHOLEITEIRO", new { IDDIETAREBANHOLEITEIRO = 2, IDREBANHOLEITEIRO = "1", ANO = 2026, DATACADASTRO = "2026-01-01", IDPRODUTOSILAGEM = 1, CONSUMOSILAGEM = 10, CONSUMOSILAGEM_MES1 = 2 });
+            Inserir("DIETAREBANHOLEITEIRO", new { IDDIETAREBANHOLEITEIRO = 3, IDREBANHOLEITEIRO = "2", ANO = 2026, DATACADASTRO = "2026-01-01", IDPRODUTOSILAGEM = 2, CONSUMOSILAGEM = 10, CONSUMOSILAGEM_MES1 = 2 });
+
+            var resumo = DietaRebanhoLeiteiroRepository.Instance.findResumoProdutoDietaRebanhoLeiteiro(9, 2026).OrderBy(r => r.IDProduto).ToList();
+
+            Assert.Equal(new decimal[] { 50, 20 }, resumo.Select(r => r.NumeroAnimais_RebanhoLeiteiro));
+            Assert.Equal(new decimal?[] { 500, 200 }, resumo.Select(r => r.Consumo));
+            // January: 2 x head count x 0.5 dry matter, summed over the product's diets.
+            Assert.Equal(new decimal?[] { 50, 20 }, resumo.Select(r => r.consumoMes.First(m => m.mes == 1M).consumoSilagem));
+        }
+
         [Fact]
         public void StockRowsShowTheirQuantityOnlyForTheSellersProductsWhenTheSellerMayNotSeeAllStock()
         {

@@ -679,7 +679,7 @@ namespace com.pelnedex.crm.arquitetura.repository.condicaopagamento
                                   CDP.IDGRUPOEMPRESARIAL AS IDGRUPOEMPRESARIAL, 
                                   CDP.DATAINICIOVIGENCIA AS DATAINICIOVIGENCIA, 
                                   CASE 
-                                    WHEN strftime('%Y',CDP.DATAFIMVIGENCIA) > 3000 
+                                    WHEN CAST(strftime('%Y',CDP.DATAFIMVIGENCIA) AS INTEGER) > 3000 
                                     THEN NULL 
                                     ELSE CDP.DATAFIMVIGENCIA 
                                   END DATAFIMVIGENCIA,  

@@ -434,5 +434,32 @@ namespace CRM.Tests
                 DCUtils.SetMetodoTraduzir(null);
             }
         }
+
+        // Issue 49 test: UsuarioRepository.cs: an expired block read first let a blocked user in; no finished sync gave a date
+        [Fact]
+        public void UserWithAnExpiredAndACurrentBlockIsBlockedAndAnUnfinishedSyncGivesNoDate()
+        {
+            Inserir("DCDBID", new { DBID = 1, IDUSUARIO = USUARIO, TRANSMISAOFINALIZADA = 1 });
+            Inserir("USUARIOBLOQUEIOACESSO", new { IDUSUARIOBLOQUEIOACESSO = 1, IDUSUARIO = USUARIO, DATAINICIO = "2020-01-01", DATATERMINO = "2020-12-31" });
+            Inserir("USUARIOBLOQUEIOACESSO", new { IDUSUARIOBLOQUEIOACESSO = 2, IDUSUARIO = USUARIO, DATAINICIO = "2020-01-01", DATATERMINO = "2999-12-31" });
+            Inserir("DCLOGSTATE", new { DATAHORAINICIO = "2026-01-01 10:00:00" });
+            var usuarios = com.pelnedex.crm.arquitetura.repository.usuario.UsuarioRepository.Instance;
+
+            Assert.True(usuarios.findUsuarioBloqueioAcesso().bloqueado);
+            Assert.True(usuarios.findUsuarioBloqueioAcessoAsync().GetAwaiter().GetResult().bloqueado);
+            Assert.Null(usuarios.findDataUltimaSincronizacao());
+        }
+
+        // Issue 49 test: TabelaPrecoRepository.cs: every end date of a price list was read as null
+        [Fact]
+        public void PriceListKeepsItsEndDateAndOnlyAPlaceholderYearIsBlanked()
+        {
+            Inserir("TABELADEPRECO", new { IDTABELADEPRECO = 1, CODIGO = "T1", DESCRICAO = "Safra", IDGRUPOEMPRESARIAL = GRUPO, DATAINICIOVIGENCIA = "2020-01-01", DATAFIMVIGENCIA = "2027-12-31" });
+            Inserir("TABELADEPRECO", new { IDTABELADEPRECO = 2, CODIGO = "T2", DESCRICAO = "Fixa", IDGRUPOEMPRESARIAL = GRUPO, DATAINICIOVIGENCIA = "2020-01-01", DATAFIMVIGENCIA = "9999-12-31" });
+            var tabelas = com.pelnedex.crm.arquitetura.repository.tabelapreco.TabelaPrecoRepository.Instance;
+
+            Assert.Equal(new DateTime(2027, 12, 31), tabelas.GetTabelaDePreco(1).DataFimVigencia);
+            Assert.Null(tabelas.GetTabelaDePreco(2).DataFimVigencia);
+        }
     }
 }

@@ -374,5 +374,44 @@ namespace CRM.Tests
             Assert.Single(RegraObraCroqui.ProcessaPontosCroqui(pontos));
             Assert.Null(RegraObraCroqui.ProcessaPontosCroqui(new System.Collections.Generic.List<ObraCroquiPonto>()));
         }
+
+        // Issue 49 test: Agenda.cs, PedidoVenda.cs, PlanoDeInsumo.cs: list and entity properties were mapped as columns
+        // Issue 49 test: Parceiro.cs: two properties mapped to one column
+        [Fact]
+        public void EntitiesWithInMemoryLinksGetATableAndTheRegistrationIsReadOnce()
+        {
+            var cx = new SQLiteConnection(Path.Combine(pasta, "mapeamento.db"));
+            try
+            {
+                cx.CreateTable<com.pelnedex.crm.domain.agenda.Agenda>();
+                cx.CreateTable<com.pelnedex.crm.domain.pedidovenda.PedidoVenda>();
+                cx.CreateTable<com.pelnedex.crm.domain.planodeinsumo.PlanoDeInsumo>();
+
+                Assert.Equal(1, cx.Insert(new com.pelnedex.crm.domain.agenda.Agenda { idAgenda = 1, descricao = "Visita" }));
+                // The registration read from its one column is the one the partner's save writes.
+                Assert.Equal("M-7", cx.Query<com.pelnedex.crm.domain.parceiro.Parceiro>("SELECT 'M-7' AS NUMEROMATRICULA").First().numeroMatricula);
+            }
+            finally
+            {
+                cx.Close();
+            }
+        }
+
+        // Issue 49 test: Atendimento.cs: a month-first device culture broke the visit's duration
+        [Fact]
+        public void VisitDurationDoesNotDependOnTheDevicesDateOrder()
+        {
+            var cultura = System.Globalization.CultureInfo.CurrentCulture;
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("en-US");
+            try
+            {
+                var atendimento = new com.pelnedex.crm.domain.atendimento.Atendimento { dataInicio = new DateTime(2026, 3, 15), dataFim = new DateTime(2026, 3, 15), horaInicio = "08:00", horaFim = "09:30" };
+                Assert.Equal("01:30", atendimento.duracao);
+            }
+            finally
+            {
+                System.Globalization.CultureInfo.CurrentCulture = cultura;
+            }
+        }
     }
 }

@@ -461,5 +461,21 @@ namespace CRM.Tests
             Assert.Equal(new DateTime(2027, 12, 31), tabelas.GetTabelaDePreco(1).DataFimVigencia);
             Assert.Null(tabelas.GetTabelaDePreco(2).DataFimVigencia);
         }
+
+        // Issue 49 test: ServicoAtendimentoRepository.cs: a service not done in the visit left the services after it without images
+        [Fact]
+        public void ServicesAfterOneNotDoneInTheVisitStillGetTheirImages()
+        {
+            Inserir("SERVICO", new { IDSERVICO = 1, DESCRICAO = "Adubação", ATIVO = 1 });
+            Inserir("SERVICO", new { IDSERVICO = 2, DESCRICAO = "Colheita", ATIVO = 1 });
+            Inserir("ATENDIMENTO", new { IDATENDIMENTO = 5, IDPARCEIRO = 1, IDUSUARIO = USUARIO, DATAINICIO = "2026-01-01" });
+            Inserir("SERVICOATENDIMENTO", new { IDSERVICOATENDIMENTO = 50, IDSERVICO = 2, IDATENDIMENTO = 5 });
+            Inserir("SERVICOATENDIMENTOIMAGEM", new { IDSERVICOATENDIMENTOIMAGEM = 500, IDSERVICOATENDIMENTO = 50, IMAGEM = new byte[] { 1 }, ORDEM = 1 });
+
+            var servicos = com.pelnedex.crm.arquitetura.repository.servicoatendimento.ServicoAtendimentoRepository.Instance.findServicoAtendimento(5);
+
+            Assert.Equal(new long?[] { null, 50 }, servicos.Select(s => s.idServicoAtendimento));
+            Assert.Single(servicos[1].listServicoAtendimentoImagem);
+        }
     }
 }

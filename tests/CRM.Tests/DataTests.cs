@@ -477,5 +477,24 @@ namespace CRM.Tests
             Assert.Equal(new long?[] { null, 50 }, servicos.Select(s => s.idServicoAtendimento));
             Assert.Single(servicos[1].listServicoAtendimentoImagem);
         }
+
+        // Issue 49 test: ServicoAtendimentoRepository.cs: the lead's rows of the photo report skipped the image filter
+        [Fact]
+        public void LeadsPhotoReportFromItsTimelineHoldsOnlyTheLeadsServicesWithImages()
+        {
+            Inserir("USUARIO", new { IDUSUARIO = USUARIO, LOGIN = "ana", NOME = "Ana" });
+            Parceiro(50, "Filial", SITE_DO_USUARIO);
+            Inserir("LEAD", new { IDLEAD = 8, NOME = "Novo", IDUSUARIO = USUARIO });
+            Inserir("SERVICO", new { IDSERVICO = 1, DESCRICAO = "Amostra", ATIVO = 1 });
+            Inserir("ATENDIMENTO", new { IDATENDIMENTO = 5, IDPARCEIRO = 50, IDLEAD = 8, IDUSUARIO = USUARIO, DATAINICIO = "2026-01-01" });
+            Inserir("SERVICOATENDIMENTO", new { IDSERVICOATENDIMENTO = 50, IDSERVICO = 1, IDATENDIMENTO = 5 });
+            Inserir("SERVICOATENDIMENTO", new { IDSERVICOATENDIMENTO = 51, IDSERVICO = 1, IDATENDIMENTO = 5 });
+            Inserir("SERVICOATENDIMENTOIMAGEM", new { IDSERVICOATENDIMENTOIMAGEM = 500, IDSERVICOATENDIMENTO = 50, IMAGEM = new byte[] { 1 }, ORDEM = 1 });
+
+            // The timeline names the lead and no partner.
+            var servicos = com.pelnedex.crm.arquitetura.repository.servicoatendimento.ServicoAtendimentoRepository.Instance.findServicosSOLMERA(null, 0, null, true, 8);
+
+            Assert.Equal(new long?[] { 50 }, servicos.Select(s => s.idServicoAtendimento));
+        }
     }
 }

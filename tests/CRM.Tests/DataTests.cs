@@ -496,5 +496,17 @@ namespace CRM.Tests
 
             Assert.Equal(new long?[] { 50 }, servicos.Select(s => s.idServicoAtendimento));
         }
+
+        // Issue 49 test: VistoriaRepository.cs: with no plot the forecast of earlier plot-less inspections was never found
+        [Fact]
+        public void HarvestForecastWithoutAPlotComesFromTheLastInspectionWithoutAPlot()
+        {
+            Inserir("ATENDIMENTO", new { IDATENDIMENTO = 5, IDPARCEIRO = 1, IDUSUARIO = USUARIO, DATAINICIO = "2026-01-01" });
+            Inserir("VISTORIA", new { IDVISTORIA = 20, IDATENDIMENTO = 5, IDVINCULOIMOBILIARIO = 3, IDSAFRA = 9, PREVISAOCOLHEITA = "2026-04-10" });
+            var vistorias = com.pelnedex.crm.arquitetura.repository.vistoria.VistoriaRepository.Instance;
+
+            Assert.Equal(new DateTime(2026, 4, 10), vistorias.findPrevisaoColheita(3, null, 1, 9, -1));
+            Assert.Equal(new DateTime(2026, 4, 10), vistorias.GetPrevisaoColheita(3, null, 1, 9, -1));
+        }
     }
 }

@@ -4,6 +4,9 @@ using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Threading.Tasks;
 using CRM.Entidades.entidades;
 using CRM.Entidades.sincronizador;
 using CRMSync.Client.GraphQL.MutationBuilders;
@@ -11,6 +14,7 @@ using CRMSync.Client.Models;
 using CRMSync.Client.Services;
 using CRMSync.Common.Database.Native;
 using CRMSync.Common.Json;
+using CRMSync.Common.Repository;
 using CRMSync.Data.Database;
 using CRMSync.Data.Factory;
 using CRMSync.Data.Native;
@@ -19,6 +23,7 @@ using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Infrastructure;
 using Microsoft.EntityFrameworkCore.Migrations;
 using Microsoft.EntityFrameworkCore.Migrations.Operations;
+using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging.Abstractions;
 using Newtonsoft.Json;
 using Xunit;
@@ -168,6 +173,72 @@ namespace CRM.Tests
             semChave.PrimaryKey = null;
             var erro = Assert.Throws<Exception>(() => GerarSql(semChave));
             Assert.Contains("chave primária da entidade semchave", erro.Message);
+        }
+
+        // Issue 49 test: ResultBuilder.cs: a single-digit negative IdSync keeps its minus in the alias
+        [Fact]
+        public void AddListMutationAliasesASingleDigitNegativeIdWithoutTheMinus()
+        {
+            var mutation = new AddListMutationBuilder(new[] { new ProdutoTeste { IdProdutoTeste = -5, Nome = "Novo" } }).Build();
+
+            Assert.Contains("result_ProdutoTeste__5: addProdutoTeste(entity:{", mutation);
+        }
+
+        // Issue 49 test: FileClientManager.cs: an upload answered with 500 is logged as finished, no error
+        [Fact]
+        public async Task FileUploadAnsweredWithAServerErrorFails()
+        {
+            using var banco = new BancoTeste();
+            banco.CriarTabela<DCDbId>();
+            var servicos = new ServiceCollection().AddSingleton<ISimpleRepository<DCDbId>>(new SqlRepository<DCDbId>(banco.Contexto)).BuildServiceProvider();
+            var cliente = new HttpClient(new RespostaFixa(HttpStatusCode.InternalServerError)) { BaseAddress = new Uri("http://127.0.0.1/") };
+            var arquivo = Path.Combine(Path.GetTempPath(), "crm-upload-" + Guid.NewGuid().ToString("N") + ".log");
+            File.WriteAllText(arquivo, "log");
+            try
+            {
+                var gerente = new FileClientManager(cliente, servicos, NullLogger<FileClientManager>.Instance);
+                await Assert.ThrowsAsync<Exception>(() => gerente.EnviarVariosArquivos(new[] { arquivo }));
+            }
+            finally
+            {
+                File.Delete(arquivo);
+            }
+        }
+
+        // Issue 49 test: ObjectExtension.cs: a list property breaks the clone; the filter is not passed to nested objects
+        [Fact]
+        public void CloneObjectCopiesListItemsAndFiltersNestedObjects()
+        {
+            var origem = new ItemClone { Nome = "pai", Itens = new List<string> { "a", "b" }, Filho = new ItemClone { Nome = "filho" } };
+
+            var copia = CRMSync.Common.Extensions.ObjectExtension.CloneObject(origem, (valor, id, propriedade) => propriedade.Name != nameof(ItemClone.Nome));
+
+            Assert.Equal(new[] { "a", "b" }, copia.Itens);
+            Assert.NotSame(origem.Itens, copia.Itens);
+            Assert.Null(copia.Nome);
+            Assert.Null(copia.Filho.Nome);
+        }
+
+        public class ItemClone
+        {
+            public string Nome { get; set; }
+            public List<string> Itens { get; set; }
+            public ItemClone Filho { get; set; }
+        }
+
+        private sealed class RespostaFixa : HttpMessageHandler
+        {
+            private readonly HttpStatusCode status;
+
+            public RespostaFixa(HttpStatusCode status)
+            {
+                this.status = status;
+            }
+
+            protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, System.Threading.CancellationToken cancellationToken)
+            {
+                return Task.FromResult(new HttpResponseMessage(status) { Content = new StringContent("") });
+            }
         }
 
         private static CreateTableOperation TabelaProduto(bool comSynced, string nome = "produtoteste")

@@ -85,7 +85,7 @@ namespace com.pelnedex.crm.arquitetura.repository.maquinaavenda
             Configuracao nivelMaquinaGrupo = ConfiguracaoRepository.Instance.GetConfiguracao(DCConfiguracao.NIVEL_MAQUINA_GRUPO);
             int idnivelMaquinaGrupo = 0;
             // A setting that is not an integer leaves the level at 0.
-            int.TryParse(nivelMaquinaGrupo.valor, out idnivelMaquinaGrupo);
+            int.TryParse(nivelMaquinaGrupo?.valor, out idnivelMaquinaGrupo);
 
             foreach (Produto item in produtos)
             {

@@ -77,11 +77,6 @@ namespace com.pelnedex.crm.arquitetura.repository.cultura
             return hashCulturas[chaveAtual].ToList<Cultura>();
         }
 
-        private void populaHashCulturas()
-        {
-            populaHashCulturas(chave);
-        }
-
         private void populaHashCulturas(string chaveAtual)
         {
             // Dictionary.Add throws on a duplicate key, so callers check ContainsKey first. Only

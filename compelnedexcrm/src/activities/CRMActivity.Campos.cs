@@ -8,7 +8,7 @@ using com.pelnedex.crm.arquitetura.cm.geral;
 namespace com.pelnedex.crm.activities
 {
     /// <summary>
-    /// The fields and small helpers the CRMActivity parts (CRMActivity.cs to CRMActivity.7.cs) and
+    /// The fields and small helpers the CRMActivity parts (CRMActivity.cs and the CRMActivity.*.cs pieces) and
     /// the screens built on it read and no part declares.
     /// </summary>
     public partial class CRMActivity

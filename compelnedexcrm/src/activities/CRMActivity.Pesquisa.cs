@@ -60,7 +60,7 @@ namespace com.pelnedex.crm.activities
             CAMPANHATROCA = 0,
             PRODUTOS_SUPERIORES = 1,
             PRODUTOS_VENDEDOR = 2,
-            // Pedido and Consulta (from CRMActivity.6) name the screen that opens the product selector.
+            // Pedido and Consulta (from CRMActivity.SeletorLista) name the screen that opens the product selector.
             Pedido = 3,
             Consulta = 4,
         }

@@ -16,7 +16,7 @@ using CRM.Regras.regras;
 namespace com.pelnedex.crm.activities.pvpedido
 {
     /// <summary>
-    /// The item screen's state and helpers that its pieces (.2-.7, .9) share: the configurator
+    /// The item screen's state and helpers that its built pieces share: the configurator
     /// limits, the commission being worked out, delivery data, the crop-plan selection and the
     /// small recalculations of values shown on screen.
     /// </summary>

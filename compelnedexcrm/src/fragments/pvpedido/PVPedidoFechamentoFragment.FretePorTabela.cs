@@ -260,7 +260,7 @@ namespace com.pelnedex.crm.fragments.pvpedido
             }
         }
 
-        // CalculaValorFreteAsync stands twice; the copy in PVPedidoFechamentoFragment.5.cs (which computes the
+        // CalculaValorFreteAsync stands twice; the copy in PVPedidoFechamentoFragment.PreenchimentoEFrete.cs (which computes the
         // freight from the screen) is built; the copy below belongs to a navigation-based version.
 #if PVPEDIDOFECHAMENTO_FRETE_OUTRA_VERSAO
         /// <summary>

@@ -923,7 +923,7 @@ namespace com.pelnedex.crm.fragments.pvpedido
                                       : pvPedido.FreteValorCalculado) ?? 0)) : (decimal?)null;
         }
 
-        // Salvar stands twice in this class; the copy in PVPedidoFechamentoFragment.6.cs is built, this one
+        // Salvar stands twice in this class; the copy in PVPedidoFechamentoFragment.SalvarEParcelas.cs is built, this one
         // is another version of it.
 #if PVPEDIDOFECHAMENTO_SALVAR_OUTRA_VERSAO
         /// <summary>

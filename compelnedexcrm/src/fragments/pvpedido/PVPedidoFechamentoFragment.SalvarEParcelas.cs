@@ -144,7 +144,7 @@ namespace com.pelnedex.crm.fragments.pvpedido
         #endregion
 
         // Salvar stands twice in this class; this copy (on PVPedidoBO and PVPedidoController) is built;
-        // the copy in PVPedidoFechamentoFragment.5.cs is another version (PVPEDIDOFECHAMENTO_SALVAR_OUTRA_VERSAO).
+        // the copy in PVPedidoFechamentoFragment.PreenchimentoEFrete.cs is another version (PVPEDIDOFECHAMENTO_SALVAR_OUTRA_VERSAO).
         public void Salvar(Action<bool> callBack = null, bool finalizar = false, bool ignoreParcelasModal = false, bool validarEnviarPedido = false)
         {
             // Finalizing applies only outside view mode. Every other call takes the plain save

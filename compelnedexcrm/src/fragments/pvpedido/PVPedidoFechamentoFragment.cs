@@ -428,7 +428,7 @@ namespace com.pelnedex.crm.fragments.pvpedido
             }
         }
 
-        // The installment lookups stand twice; the copies in PVPedidoFechamentoFragment.6.cs (through
+        // The installment lookups stand twice; the copies in PVPedidoFechamentoFragment.SalvarEParcelas.cs (through
         // BuscaCondicaoPagamentoBO, with the progress dialog) are built.
 #if PVPEDIDOFECHAMENTO_PARCELAS_OUTRA_VERSAO
         private async Task<List<PVPedidoParcela>> BuscarParcelasPorCondicao(double numeroDiasCarencia)

@@ -266,7 +266,7 @@ namespace com.pelnedex.crm.activities.atendimento
 
         long idParceiroQuestionarioPosVenda = -1;
 
-        // OnCreate stands twice in this class; the copy in AtendimentoActivity.11.cs is built, because
+        // OnCreate stands twice in this class; the copy in AtendimentoActivity.Tela.cs is built, because
         // the screens that open this one send the extras it reads ("idAtendimento", "idViagem",
         // "POMARKETINGLISTAMODALPLANEJAMENTO" as text), while the copy below reads extras no caller
         // sends ("atendimentoID", "IDViagem", "PlanejamentoAtividades").

@@ -8,8 +8,8 @@ using Drarator.Commom;
 namespace com.pelnedex.crm.activities.plantio
 {
     /// <summary>
-    /// The two helpers the built OnCreate (PlantioActivity.9.cs) and the loading piece
-    /// (PlantioActivity.4.cs) call and no piece holds.
+    /// The two helpers the built OnCreate (PlantioActivity.Tela.cs) and the loading piece
+    /// (PlantioActivity.Inicializacao.cs) call and no piece holds.
     /// </summary>
     public partial class PlantioActivity : CRMActivity
     {

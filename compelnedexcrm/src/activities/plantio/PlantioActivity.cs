@@ -214,7 +214,7 @@ namespace com.pelnedex.crm.activities.plantio
         private List<PlanoPlantio> listSelectorPlanoCultivo = new List<PlanoPlantio>();
         private bool InterromperAcaoTela;
 
-        // Another version's OnCreate; PlantioActivity.9.cs holds the OnCreate built, which matches the other pieces.
+        // Another version's OnCreate; PlantioActivity.Tela.cs holds the OnCreate built, which matches the other pieces.
 #if PLANTIO_ONCREATE_OUTRA_VERSAO
         /// <summary>
         /// Builds the form in one of two modes: editing an existing planting when an ID arrives in

@@ -41,7 +41,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
             var ovTXT_Cultura = layoutfiltro.FindViewById<CustomFormEditText>(Resource.Id.ovTXT_Cultura);
             var ovTXT_Dor = layoutfiltro.FindViewById<CustomFormEditText>(Resource.Id.ovTXT_Dor);
             var ovTXT_Atividade = layoutfiltro.FindViewById<CustomFormEditText>(Resource.Id.ovTXT_Atividade);
-            // The selectors below share the dialog state (.8.cs): the screen, the filters and the fields.
+            // The selectors below share the dialog state (.FiltrosSeletores.cs): the screen, the filters and the fields.
             var escopoFiltros = new afh() { prc = new afg() { pqm = this, filtros = filtros }, ovTXT_Planejamento = ovTXT_Planejamento, ovTXT_Mes = ovTXT_Mes, ovTXT_Parceiro = ovTXT_Parceiro, ovTXT_Cultura = ovTXT_Cultura, ovTXT_Dor = ovTXT_Dor, ovTXT_Atividade = ovTXT_Atividade };
 
             //Planejamento

@@ -152,9 +152,9 @@ namespace CRM.Tests
             Assert.Equal(new decimal?[] { 10, 25 }, produtores.OrderBy(p => p.idparceiro).Select(p => p.cultivavel));
         }
 
-        // Issue 49 test: ParceiroRepository.cs, ParceiroRepository.2.cs: a name together with a partner id bound the name where the id goes
-        // Issue 49 test: ParceiroRepository.2.cs: a parent was not found by the name of its child partner
-        // Issue 49 test: ParceiroRepository.5.cs: a partner whose anonymised flag is NULL was left out of the list
+        // Issue 49 test: ParceiroRepository.cs, ParceiroRepository.Oportunidade.cs: a name together with a partner id bound the name where the id goes
+        // Issue 49 test: ParceiroRepository.Oportunidade.cs: a parent was not found by the name of its child partner
+        // Issue 49 test: ParceiroRepository.ParceirosELocais.cs: a partner whose anonymised flag is NULL was left out of the list
         [Fact]
         public void PartnerListsTakeNameAndIdTogetherFindAParentByItsChildAndKeepAPartnerWithoutAnonymisedFlag()
         {

@@ -2,13 +2,12 @@ using CRM.DAO.interfaces;
 using CRM.Entidades.entidades;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using VELVIVIOConvert = System.Int64;
 using Contexto = CRM.DAO.Contexto;
 
 namespace CRM.DAO.dao
 {
     /// <summary>
-    /// DAO for TIPOFORNECEDOR. Ids are typed with the VELVIVIOConvert alias of Int64, and Codigo is
+    /// DAO for TIPOFORNECEDOR. Ids are typed as long (Int64), and Codigo is
     /// numeric here.
     /// </summary>
     public class TipoFornecedorDAO : AbstractDAO<TipoFornecedor>
@@ -31,7 +30,7 @@ namespace CRM.DAO.dao
         /// <param name="oSQL">SQL para ser preparada</param>
         /// <param name="IDTipoFornecedor">Identificador do Tipo de Fornecedor</param>
         /// <param name="SomenteAtivos">Identificador que informa se o SomenteAtivos está ativo ou não</param>
-        private void PreparaSQLGet(ISQLQuery oSQL, VELVIVIOConvert? IDTipoFornecedor = null, bool? SomenteAtivos = false)
+        private void PreparaSQLGet(ISQLQuery oSQL, long? IDTipoFornecedor = null, bool? SomenteAtivos = false)
         {
             // "WHERE 1 = 1" lets the optional filters below start with AND.
             oSQL.SQL = @"SELECT " + GetStringPersistableAttributes() + @"
@@ -57,7 +56,7 @@ namespace CRM.DAO.dao
         /// </summary>
         /// <param name="IDTipoFornecedor">Identificador de Tipo de Fornecedor</param>
         /// <returns>Retorna o Tipo de Fornecedor</returns>
-        public TipoFornecedor Get(VELVIVIOConvert? IDTipoFornecedor = null)
+        public TipoFornecedor Get(long? IDTipoFornecedor = null)
         {
 
             // With the default null id no filter is added, so the first row of the unfiltered
@@ -74,7 +73,7 @@ namespace CRM.DAO.dao
         /// </summary>
         /// <param name="IDTipoFornecedor">Identificador de Tipo de Fornecedor</param>
         /// <returns>Retorna o Tipo de Fornecedor</returns>
-        public async Task<TipoFornecedor> GetAsync(VELVIVIOConvert? IDTipoFornecedor = null)
+        public async Task<TipoFornecedor> GetAsync(long? IDTipoFornecedor = null)
         {
 
             using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
@@ -133,7 +132,7 @@ namespace CRM.DAO.dao
         ///  Remove o Tipo de Fornecedor
         /// </summary>
         /// <param name="IDTipoFornecedor">Identificador de Tipo de Fornecedor</param>
-        public void Remover(VELVIVIOConvert IDTipoFornecedor)
+        public void Remover(long IDTipoFornecedor)
         {
             Remove(IDTipoFornecedor);
         }

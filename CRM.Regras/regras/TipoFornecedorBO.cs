@@ -7,7 +7,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq.Expressions;
 using System.Threading.Tasks;
-using VELVIVIOConvert = System.Int64;
 
 namespace CRM.Regras.regras
 {
@@ -23,7 +22,7 @@ namespace CRM.Regras.regras
             TipoFornecedorDAO = new TipoFornecedorDAO(TransactionDB, Controller);
         }
 
-        public TipoFornecedor Get(VELVIVIOConvert? IDTipoFornecedor = null)
+        public TipoFornecedor Get(long? IDTipoFornecedor = null)
         {
             return TipoFornecedorDAO.Get(IDTipoFornecedor);
         }

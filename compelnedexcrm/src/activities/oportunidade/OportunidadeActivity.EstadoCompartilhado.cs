@@ -27,8 +27,6 @@ using System.Collections.Generic;
 using System.Timers;
 using static com.pelnedex.crm.arquitetura.repository.oportunidade.OportunidadeRepository;
 using Exception = System.Exception;
-using int_ = System.Int32;
-using long_ = System.Int64;
 using Timer = System.Timers.Timer;
 using CRM;
 using CRM.Integracao;

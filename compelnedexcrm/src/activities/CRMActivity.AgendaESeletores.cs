@@ -42,7 +42,7 @@ namespace com.pelnedex.crm.activities
         private sealed class VinculoAgendaUnica
         {
             public TaskCompletionSource<bool> tcs;
-            public apo atendimentoContexto;
+            public VinculoAgendaContexto atendimentoContexto;
             public void OnConfirmarAgenda(object s, Android.Content.DialogClickEventArgs e)
             {
                 // Used when exactly one appointment is offered; agendas must hold at least one
@@ -61,7 +61,7 @@ namespace com.pelnedex.crm.activities
         private sealed class VinculoAgendaMultipla
         {
             public TaskCompletionSource<bool> tcs;
-            public apo atendimentoContexto;
+            public VinculoAgendaContexto atendimentoContexto;
             public async void OnEscolherAgenda(object s, Android.Content.DialogClickEventArgs e)
             {
                 SelecaoAgenda selecao = new SelecaoAgenda();

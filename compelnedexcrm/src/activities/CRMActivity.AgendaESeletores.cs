@@ -72,7 +72,7 @@ namespace com.pelnedex.crm.activities
                 // The selector is opened with a cancel handler so the visit can end up with no
                 // appointment; the result factory returns DBNull because the chosen id is written
                 // straight into the visit.
-                await atendimentoContexto.rle.abreSeletorPopupAsync<DBNull>(0x7f0d017a, atendimentoContexto.agendas, null, onListItemClick, () => DBNull.Value, onCancelar, null, null, true);
+                await atendimentoContexto.activity.abreSeletorPopupAsync<DBNull>(0x7f0d017a, atendimentoContexto.agendas, null, onListItemClick, () => DBNull.Value, onCancelar, null, null, true);
                 // Waits for the user to pick an appointment or cancel; both paths in SelecaoAgenda
                 // complete tcs2, so this await always resumes once the list dialog is answered.
                 await selecao.tcs2.Task;

@@ -11,6 +11,6 @@ namespace com.pelnedex.crm.activities
     {
         public Atendimento Atendimento;
         public List<global::CRM.Entidades.entidades.Agenda> agendas;
-        public CRMActivity rle;
+        public CRMActivity activity;
     }
 }

@@ -16,7 +16,7 @@ namespace com.pelnedex.crm.activities.pvpedido
 {
 	public partial class PVPedidoItemActivity : CRMActivity
 	{
-		private sealed partial class djz
+		private sealed partial class SelecaoProduto
 		{
 			// The screen, the field that opened the picker and the class level the search uses,
 			// as captured by the handler that creates this object.

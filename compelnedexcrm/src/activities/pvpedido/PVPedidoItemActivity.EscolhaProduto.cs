@@ -20,13 +20,13 @@ namespace com.pelnedex.crm.activities.pvpedido
 		{
 			// The screen, the field that opened the picker and the class level the search uses,
 			// as captured by the handler that creates this object.
-			internal PVPedidoItemActivity afvd;
+			internal PVPedidoItemActivity activity;
 			internal object sender;
 			internal long? IDClasseDeProdutoMaisEspecifica;
 
 			internal async void OnItemClickProduto(object s1, AdapterView.ItemClickEventArgs e1)
 			{
-				afvd.produto = ObjectTypeHelper.Cast<Produto>(e1.Parent.GetItemAtPosition(e1.Position));
+				activity.produto = ObjectTypeHelper.Cast<Produto>(e1.Parent.GetItemAtPosition(e1.Position));
 				// Replacing the stored entry with the current instance keeps the order list
 				// pointing at the object this screen edits. It also moves that entry to the end of
 				// the list.
@@ -43,63 +43,63 @@ namespace com.pelnedex.crm.activities.pvpedido
 					// pick 7 gives [3, 7, 7], which has 2 distinct values against 3 entries, so
 					// the pick is rejected.
 					List<long> listaProdutos = PVPedidoController.pvPedido.Itens.Where(x => x.IDPVPedidoItem != pvPedidoItem.IDPVPedidoItem).Select(y => y.ProdutoEntidade.IDProduto).ToList();
-					listaProdutos.Add(afvd.produto.IDProduto);
+					listaProdutos.Add(activity.produto.IDProduto);
 					if (listaProdutos.Distinct().Count() != listaProdutos.Count())
 					{
-						DroidUtils.MostraMensagem(string.Format(afvd.GetString(Resource.String.MSG_PVPEDIDO_NAO_PERMITE_PRODUTO_REPETIDO), afvd.produto.Descricao), GravityFlags.CenterVertical | GravityFlags.CenterHorizontal);
+						DroidUtils.MostraMensagem(string.Format(activity.GetString(Resource.String.MSG_PVPEDIDO_NAO_PERMITE_PRODUTO_REPETIDO), activity.produto.Descricao), GravityFlags.CenterVertical | GravityFlags.CenterHorizontal);
 						// The pick is undone in full, so no pricing or class data from the
 						// rejected product stays on the line.
-						afvd.produto = null;
+						activity.produto = null;
 						((EditText)sender).Text = string.Empty;
-						afvd.LimparValoresCampos();
+						activity.LimparValoresCampos();
 						return;
 					}
 				}
 
-				((EditText)sender).Text = afvd.produto.Descricao;
-				afvd.ValidarRegraFobComFrete();
+				((EditText)sender).Text = activity.produto.Descricao;
+				activity.ValidarRegraFobComFrete();
 
 				// Related entities are loaded only when missing, so picking the same product again
 				// does not repeat the lookups.
-				if (afvd.produto.ProdutoClasse == null)
-					afvd.produto.ProdutoClasse = await ProdutoClasseBO.GetListPorIDProdutoAsync(afvd.produto.IDProduto, true);
+				if (activity.produto.ProdutoClasse == null)
+					activity.produto.ProdutoClasse = await ProdutoClasseBO.GetListPorIDProdutoAsync(activity.produto.IDProduto, true);
 
-				if (afvd.produto.UnidadeDeMedidaVendaEntidade == null && afvd.produto.IDUnidadeDeMedidaVenda.HasValue)
-					afvd.produto.UnidadeDeMedidaVendaEntidade = await UnidadeDeMedidaBO.GetAsync(afvd.produto.IDUnidadeDeMedidaVenda.Value);
+				if (activity.produto.UnidadeDeMedidaVendaEntidade == null && activity.produto.IDUnidadeDeMedidaVenda.HasValue)
+					activity.produto.UnidadeDeMedidaVendaEntidade = await UnidadeDeMedidaBO.GetAsync(activity.produto.IDUnidadeDeMedidaVenda.Value);
 
-				if (afvd.produto.RegistranteEntidade == null && afvd.produto.IDRegistrante.HasValue)
-					afvd.produto.RegistranteEntidade = await RegistranteBO.GetAsync(afvd.produto.IDRegistrante.Value);
+				if (activity.produto.RegistranteEntidade == null && activity.produto.IDRegistrante.HasValue)
+					activity.produto.RegistranteEntidade = await RegistranteBO.GetAsync(activity.produto.IDRegistrante.Value);
 
-				if (afvd.ovTR_ClasseDeProduto.Visibility == ViewStates.Visible)
+				if (activity.ovTR_ClasseDeProduto.Visibility == ViewStates.Visible)
 				{
 					// Se esta aparecendo o campo de pesquisa de classe de produto porque o produto não tinha uma classe atrelada.
-					afvd.classeDeProduto = afvd.produto.ProdutoClasse.Select(s => s.ClasseDeProdutoEntidade).FirstOrDefault();
-					afvd.ovTXT_ClasseDeProduto.Text = afvd.classeDeProduto?.Descricao;
+					activity.classeDeProduto = activity.produto.ProdutoClasse.Select(s => s.ClasseDeProdutoEntidade).FirstOrDefault();
+					activity.ovTXT_ClasseDeProduto.Text = activity.classeDeProduto?.Descricao;
 
-					await afvd.VerificaSeClasseMostraRecomposicao();
+					await activity.VerificaSeClasseMostraRecomposicao();
 				}
 				else
 				{
-					afvd.AtribuirClasses(afvd.produto.IDClasseDeProduto, afvd.produto?.IDProduto);
+					activity.AtribuirClasses(activity.produto.IDClasseDeProduto, activity.produto?.IDProduto);
 				}
-				if (afvd.produto.IDProdutoSuperior != null)
+				if (activity.produto.IDProdutoSuperior != null)
 				{
-					afvd.produtoSuperior = await ProdutoBO.GetAsync(afvd.produto.IDProdutoSuperior.Value, false, true);
-					afvd.ovTXT_Produto_Superior.Text = afvd.produtoSuperior.Descricao;
+					activity.produtoSuperior = await ProdutoBO.GetAsync(activity.produto.IDProdutoSuperior.Value, false, true);
+					activity.ovTXT_Produto_Superior.Text = activity.produtoSuperior.Descricao;
 				}
 
-				afvd.LimparValoresCampos();
+				activity.LimparValoresCampos();
 
 				PVPedidoItemBO.LimparInformacoesEntrega(pvPedidoItem);
 				pvPedidoItem.FreteModalidadeCobranca = PVPedidoController.pvPedido.PVFreteModalidade;
 				pvPedidoItem.FreteTipo = PVPedidoController.pvPedido.PVFreteTipo;
 
-				if (afvd.configuradorGeralDePedido.ProdutosComChassi == PRODUTOS_COM_CHASSI.OBRIGATORIO_COM_ESTOQUE)
+				if (activity.configuradorGeralDePedido.ProdutosComChassi == PRODUTOS_COM_CHASSI.OBRIGATORIO_COM_ESTOQUE)
 				{
-					if (afvd.listProdutoChassi == null || afvd.listProdutoChassi.Count == 0)
+					if (activity.listProdutoChassi == null || activity.listProdutoChassi.Count == 0)
 					{
-						afvd.listProdutoChassi = new ProdutoChassiBO().GetListByIDProduto(afvd.produto.IDProduto);
-						if (afvd.listProdutoChassi.Count == 0)
+						activity.listProdutoChassi = new ProdutoChassiBO().GetListByIDProduto(activity.produto.IDProduto);
+						if (activity.listProdutoChassi.Count == 0)
 							DroidUtils.MostraMensagem(TZ.MSG_PVPEDIDO_MAQUINARIO_SEM_CHASSI(), GravityFlags.CenterVertical | GravityFlags.CenterHorizontal);
 					}
 				}
@@ -107,57 +107,57 @@ namespace com.pelnedex.crm.activities.pvpedido
 				// The previous product's price table is cleared before the product data and totals
 				// are recalculated, so the calculation cannot price the new product from the old
 				// table.
-				afvd.pvTabelaPreco = null;
-				afvd.ovTXT_TabelaPreco.Text = string.Empty;
+				activity.pvTabelaPreco = null;
+				activity.ovTXT_TabelaPreco.Text = string.Empty;
 
-				await afvd.PreencheDadosProduto(afvd.produto.IDProduto);
+				await activity.PreencheDadosProduto(activity.produto.IDProduto);
 				try
 				{
 					// A calculation failure is only shown. Commission, stock and offers are still
 					// computed afterwards.
-					await afvd.CalculaValorUnitarioETotal(false, false, false, false, true, true, false, false, decimal.Zero, false, false, null, true);
+					await activity.CalculaValorUnitarioETotal(false, false, false, false, true, true, false, false, decimal.Zero, false, false, null, true);
 				}
 				catch (Exception ex)
 				{
 					DroidUtils.MostraMensagem(ex.Message, GravityFlags.CenterVertical | GravityFlags.CenterHorizontal);
 				}
 
-				await afvd.CalculaComissao();
-				await afvd.MostraSaldoDisponivelFilial(afvd.produto.IDProduto);
-				await afvd.VerificaHabilitaCampanhaOferta();
+				await activity.CalculaComissao();
+				await activity.MostraSaldoDisponivelFilial(activity.produto.IDProduto);
+				await activity.VerificaHabilitaCampanhaOferta();
 
 				// When RequerSafra is null, crop and harvest are never required. Otherwise they
 				// are required if the rule is Sempre, or if it is SomenteQdoProdutoRequerSafra and
 				// the product has RequerSafra == 1.
-				if (afvd.produto.RequerSafra != null)
+				if (activity.produto.RequerSafra != null)
 					if (PVPedidoController.pvPedido.PVConfiguradorTipoNegociacaoEntidade != null && (
 						PVPedidoController.pvPedido.PVConfiguradorTipoNegociacaoEntidade.ObrigatorioSafraECulturaPedido == PVTipoNegociacaoObrigatorioSafraECulturaPedido.Sempre
-						|| (PVPedidoController.pvPedido.PVConfiguradorTipoNegociacaoEntidade.ObrigatorioSafraECulturaPedido == PVTipoNegociacaoObrigatorioSafraECulturaPedido.SomenteQdoProdutoRequerSafra && afvd.produto.RequerSafra.Value == 1))
+						|| (PVPedidoController.pvPedido.PVConfiguradorTipoNegociacaoEntidade.ObrigatorioSafraECulturaPedido == PVTipoNegociacaoObrigatorioSafraECulturaPedido.SomenteQdoProdutoRequerSafra && activity.produto.RequerSafra.Value == 1))
 						)
 					{
-						afvd.ovTXT_Cultura.attr_isRequired = true;
-						afvd.ovTXT_Safra.attr_isRequired = true;
+						activity.ovTXT_Cultura.attr_isRequired = true;
+						activity.ovTXT_Safra.attr_isRequired = true;
 						// Validation is prepared again with reset after the required flags change,
 						// so the new flags take effect.
-						fv.PrepareValidation(FormElements, afvd.ModoVisualizacaoItem && !PVPedidoController.pvPedido.ModoSubstituicao, reset: true, pvMoedaEntidade: PVPedidoController.pvPedido.PVMoedaEntidade);
+						fv.PrepareValidation(FormElements, activity.ModoVisualizacaoItem && !PVPedidoController.pvPedido.ModoSubstituicao, reset: true, pvMoedaEntidade: PVPedidoController.pvPedido.PVMoedaEntidade);
 					}
 					else
 					{
-						afvd.ovTXT_Cultura.attr_isRequired = false;
-						afvd.ovTXT_Safra.attr_isRequired = false;
-						fv.PrepareValidation(FormElements, afvd.ModoVisualizacaoItem && !PVPedidoController.pvPedido.ModoSubstituicao, reset: true, pvMoedaEntidade: PVPedidoController.pvPedido.PVMoedaEntidade);
+						activity.ovTXT_Cultura.attr_isRequired = false;
+						activity.ovTXT_Safra.attr_isRequired = false;
+						fv.PrepareValidation(FormElements, activity.ModoVisualizacaoItem && !PVPedidoController.pvPedido.ModoSubstituicao, reset: true, pvMoedaEntidade: PVPedidoController.pvPedido.PVMoedaEntidade);
 					}
 				else
 				{
-					afvd.ovTXT_Cultura.attr_isRequired = false;
-					afvd.ovTXT_Safra.attr_isRequired = false;
-					fv.PrepareValidation(FormElements, afvd.ModoVisualizacaoItem && !PVPedidoController.pvPedido.ModoSubstituicao, reset: true, pvMoedaEntidade: PVPedidoController.pvPedido.PVMoedaEntidade);
+					activity.ovTXT_Cultura.attr_isRequired = false;
+					activity.ovTXT_Safra.attr_isRequired = false;
+					fv.PrepareValidation(FormElements, activity.ModoVisualizacaoItem && !PVPedidoController.pvPedido.ModoSubstituicao, reset: true, pvMoedaEntidade: PVPedidoController.pvPedido.PVMoedaEntidade);
 				}
 
 				// The first price table is auto-selected unless the payment date base is
 				// FATURAMENTO and the negotiation category is machinery.
 				if (PVPedidoController.pvPedido.PVCondicaoPagamentoEntidade?.DataBaseModalidadeEnum != ModalidadeDataBase.FATURAMENTO || !PVPedidoController.pvPedido.PVTipoDeNegociacaoEntidade.CategoriaMaquinarios)
-					await afvd.OvTXT_TabelaPreco_SelecionaPrimeiro();
+					await activity.OvTXT_TabelaPreco_SelecionaPrimeiro();
 			}
 
 			internal async Task<IList> BuscaProdutoPorNome(string nome)
@@ -166,16 +166,16 @@ namespace com.pelnedex.crm.activities.pvpedido
 				{
 					List<Produto> listProduto = await DroidUtils.EditText<List<Produto>>(() =>
 					{
-						return BuscaProduto(IDClasseDeProdutoMaisEspecifica, -1, nome, null, afvd.produtoSuperior?.IDProduto, false);
+						return BuscaProduto(IDClasseDeProdutoMaisEspecifica, -1, nome, null, activity.produtoSuperior?.IDProduto, false);
 					}, sender, true);
-					afvd.listProduto = listProduto;
+					activity.listProduto = listProduto;
 				}
 				catch (Exception ex)
 				{
 					DroidUtils.MostraMensagem(ex.Message, GravityFlags.CenterVertical | GravityFlags.CenterHorizontal);
 				}
 				// On failure the previously loaded list is returned unchanged.
-				return afvd.listProduto;
+				return activity.listProduto;
 			}
 		}
 

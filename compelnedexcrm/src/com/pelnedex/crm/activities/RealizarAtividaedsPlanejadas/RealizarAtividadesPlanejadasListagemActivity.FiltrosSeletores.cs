@@ -235,7 +235,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
         private sealed class afl
         {
             public object sender;
-            public afg prq;
+            public EstadoFiltros prq;
 
             internal async void prr(
               object s1,
@@ -268,7 +268,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
         private sealed class afm
         {
             public object sender;
-            public afg prt;
+            public EstadoFiltros prt;
 
             internal async void pru(
           object s1,
@@ -299,7 +299,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
         private sealed class afn
         {
             public object sender;
-            public afg prw;
+            public EstadoFiltros prw;
 
             internal async void prx(
           object s1,
@@ -330,7 +330,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
         private sealed class afo
         {
             public object sender;
-            public afg prz;
+            public EstadoFiltros prz;
 
             internal async void psa(
           object s1,

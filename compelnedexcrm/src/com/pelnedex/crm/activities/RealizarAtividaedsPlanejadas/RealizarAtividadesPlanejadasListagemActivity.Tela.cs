@@ -123,7 +123,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
         /// What the filter dialog's selectors share: the screen (pqm) and the filters being filled
         /// (filtros), the state AbrirFiltros keeps in its locals.
         /// </summary>
-        private sealed class afg
+        private sealed class EstadoFiltros
         {
             public RealizarAtividadesPlanejadasListagemActivity pqm;
             public ContainerPOMarketingPlanejamentoFiltros filtros;
@@ -132,7 +132,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
         /// <summary>The filter dialog's fields and the plan selector's cached item handler.</summary>
         private sealed partial class afh
         {
-            public afg prc;
+            public EstadoFiltros prc;
             public EventHandler<AdapterView.ItemClickEventArgs> prd;
             public CustomFormEditText ovTXT_Planejamento, ovTXT_Mes, ovTXT_Parceiro, ovTXT_Cultura, ovTXT_Dor, ovTXT_Atividade;
 

@@ -43,7 +43,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
                 // The item handler is created once and cached in prd, so reopening the selector
                 // reuses the same delegate. The clear button resets the plan and everything below
                 // it.
-                prc.pqm.abreSeletorPopup<DBNull>(TZ.TXT_PLANEJAMENTO(), (IList)list, (View)escopo.sender, prd ?? (prd = new EventHandler<AdapterView.ItemClickEventArgs>(prg)), (Func<DBNull>)(() => DBNull.Value), (EventHandler<DialogClickEventArgs>)null, new EventHandler<DialogClickEventArgs>(escopo.LimparPlanejamento), (List<Item>)null, true, false);
+                prc.activity.abreSeletorPopup<DBNull>(TZ.TXT_PLANEJAMENTO(), (IList)list, (View)escopo.sender, prd ?? (prd = new EventHandler<AdapterView.ItemClickEventArgs>(prg)), (Func<DBNull>)(() => DBNull.Value), (EventHandler<DialogClickEventArgs>)null, new EventHandler<DialogClickEventArgs>(escopo.LimparPlanejamento), (List<Item>)null, true, false);
             }
 
             /// <summary>
@@ -68,7 +68,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
                 // cannot trigger a reset of the lower filters with no change. With no month set,
                 // every generated month is listed.
                 List<EntidadeGenerica> list2 = list1.Where<EntidadeGenerica>(x => (Meses)x.Chave != prc.filtros.Mes).ToList<EntidadeGenerica>();
-                prc.pqm.abreSeletorPopup<DBNull>(TZ.TXT_MES(), (IList)list2, (View)escopo.sender, new EventHandler<AdapterView.ItemClickEventArgs>(escopo.MesSelecionado), (Func<DBNull>)(() => DBNull.Value), (EventHandler<DialogClickEventArgs>)null, new EventHandler<DialogClickEventArgs>(escopo.LimparMes), (List<Item>)null, true, false);
+                prc.activity.abreSeletorPopup<DBNull>(TZ.TXT_MES(), (IList)list2, (View)escopo.sender, new EventHandler<AdapterView.ItemClickEventArgs>(escopo.MesSelecionado), (Func<DBNull>)(() => DBNull.Value), (EventHandler<DialogClickEventArgs>)null, new EventHandler<DialogClickEventArgs>(escopo.LimparMes), (List<Item>)null, true, false);
             }
         }
 
@@ -122,7 +122,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
             /// </summary>
             internal async void prl()
             {
-                TransparentProgressDialog progressDialog = new TransparentProgressDialog(this.prk.prc.pqm, 2131165882);
+                TransparentProgressDialog progressDialog = new TransparentProgressDialog(this.prk.prc.activity, 2131165882);
                 progressDialog.Show();
                 // The outer try/finally always dismisses the progress indicator, including when
                 // the inner catch has already turned a failure into an on-screen message.
@@ -138,7 +138,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
                         // reload still sees the previous month, partner, crop, pain point and
                         // activity; moving the clearing above this await changes what the reload
                         // filters by.
-                        await this.prk.prc.pqm.BuscaPlanejamentos(this.prk.prc.filtros);
+                        await this.prk.prc.activity.BuscaPlanejamentos(this.prk.prc.filtros);
                         ((TextView)this.prk.ovTXT_Mes).Text = (string)null;
                         this.prk.prc.filtros.Mes = new Meses?();
                         ((TextView)this.prk.ovTXT_Parceiro).Text = (string)null;

@@ -120,12 +120,12 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
     public partial class RealizarAtividadesPlanejadasListagemActivity
     {
         /// <summary>
-        /// What the filter dialog's selectors share: the screen (pqm) and the filters being filled
+        /// What the filter dialog's selectors share: the screen (activity) and the filters being filled
         /// (filtros), the state AbrirFiltros keeps in its locals.
         /// </summary>
         private sealed class EstadoFiltros
         {
-            public RealizarAtividadesPlanejadasListagemActivity pqm;
+            public RealizarAtividadesPlanejadasListagemActivity activity;
             public ContainerPOMarketingPlanejamentoFiltros filtros;
         }
 

@@ -42,7 +42,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
             var ovTXT_Dor = layoutfiltro.FindViewById<CustomFormEditText>(Resource.Id.ovTXT_Dor);
             var ovTXT_Atividade = layoutfiltro.FindViewById<CustomFormEditText>(Resource.Id.ovTXT_Atividade);
             // The selectors below share the dialog state (.FiltrosSeletores.cs): the screen, the filters and the fields.
-            var escopoFiltros = new afh() { prc = new EstadoFiltros() { activity = this, filtros = filtros }, ovTXT_Planejamento = ovTXT_Planejamento, ovTXT_Mes = ovTXT_Mes, ovTXT_Parceiro = ovTXT_Parceiro, ovTXT_Cultura = ovTXT_Cultura, ovTXT_Dor = ovTXT_Dor, ovTXT_Atividade = ovTXT_Atividade };
+            var escopoFiltros = new CamposFiltros() { prc = new EstadoFiltros() { activity = this, filtros = filtros }, ovTXT_Planejamento = ovTXT_Planejamento, ovTXT_Mes = ovTXT_Mes, ovTXT_Parceiro = ovTXT_Parceiro, ovTXT_Cultura = ovTXT_Cultura, ovTXT_Dor = ovTXT_Dor, ovTXT_Atividade = ovTXT_Atividade };
 
             //Planejamento
             ovTXT_Planejamento.Click += async (sender, e) =>

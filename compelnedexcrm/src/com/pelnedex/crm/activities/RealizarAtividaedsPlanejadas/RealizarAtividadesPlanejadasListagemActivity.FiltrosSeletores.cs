@@ -24,7 +24,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
     public partial class RealizarAtividadesPlanejadasListagemActivity : CRMActivity
     {
 
-        private sealed partial class afh
+        private sealed partial class CamposFiltros
         {
 
             /// <summary>
@@ -79,7 +79,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
         private sealed class SeletorPlanejamentoEscopo
         {
             public object sender;
-            public afh escopo;
+            public CamposFiltros escopo;
 
             /// <summary>
             /// Clearing the plan cascades down the whole hierarchy: month, partner, crop, pain
@@ -114,7 +114,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
         private sealed class afj
         {
             public Android.Widget.AdapterView.ItemClickEventArgs e1;
-            public afh prk;
+            public CamposFiltros prk;
 
             /// <summary>
             /// Applies a marketing plan picked from the selector: stores its id and record in the
@@ -176,7 +176,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
         private sealed class SeletorMesEscopo
         {
             public object sender;
-            public afh escopo;
+            public CamposFiltros escopo;
 
             /// <summary>
             /// A new month invalidates partner, crop, pain point and activity, so those are

@@ -130,7 +130,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
         }
 
         /// <summary>The filter dialog's fields and the plan selector's cached item handler.</summary>
-        private sealed partial class afh
+        private sealed partial class CamposFiltros
         {
             public EstadoFiltros prc;
             public EventHandler<AdapterView.ItemClickEventArgs> prd;

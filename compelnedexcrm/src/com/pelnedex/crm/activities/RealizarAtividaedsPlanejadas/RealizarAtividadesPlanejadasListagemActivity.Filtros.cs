@@ -42,7 +42,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
             var ovTXT_Dor = layoutfiltro.FindViewById<CustomFormEditText>(Resource.Id.ovTXT_Dor);
             var ovTXT_Atividade = layoutfiltro.FindViewById<CustomFormEditText>(Resource.Id.ovTXT_Atividade);
             // The selectors below share the dialog state (.FiltrosSeletores.cs): the screen, the filters and the fields.
-            var escopoFiltros = new CamposFiltros() { prc = new EstadoFiltros() { activity = this, filtros = filtros }, ovTXT_Planejamento = ovTXT_Planejamento, ovTXT_Mes = ovTXT_Mes, ovTXT_Parceiro = ovTXT_Parceiro, ovTXT_Cultura = ovTXT_Cultura, ovTXT_Dor = ovTXT_Dor, ovTXT_Atividade = ovTXT_Atividade };
+            var escopoFiltros = new CamposFiltros() { estado = new EstadoFiltros() { activity = this, filtros = filtros }, ovTXT_Planejamento = ovTXT_Planejamento, ovTXT_Mes = ovTXT_Mes, ovTXT_Parceiro = ovTXT_Parceiro, ovTXT_Cultura = ovTXT_Cultura, ovTXT_Dor = ovTXT_Dor, ovTXT_Atividade = ovTXT_Atividade };
 
             //Planejamento
             ovTXT_Planejamento.Click += async (sender, e) =>
@@ -126,14 +126,14 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
                     MobileContext.Instance.getNomenclaturaProdutor(GetString(Resource.String.produtor)),
                      colParceiros,
                         (View)sender,
-                        (new afl() { sender = sender, prq = escopoFiltros.prc }).prr,
+                        (new afl() { sender = sender, prq = escopoFiltros.estado }).prr,
                         () =>
                         {
                             return DBNull.Value;
 
                         },
                         null,
-                        (new afl() { sender = sender, prq = escopoFiltros.prc }).prs,
+                        (new afl() { sender = sender, prq = escopoFiltros.estado }).prs,
                         null);
             };
 
@@ -153,14 +153,14 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
                     TZ.TXT_CULTURA(),
                      colCultura,
                         (View)sender,
-                        (new afm() { sender = sender, prt = escopoFiltros.prc }).pru,
+                        (new afm() { sender = sender, prt = escopoFiltros.estado }).pru,
                         () =>
                         {
                             return DBNull.Value;
 
                         },
                         null,
-                        (new afm() { sender = sender, prt = escopoFiltros.prc }).prv,
+                        (new afm() { sender = sender, prt = escopoFiltros.estado }).prv,
                         null);
             };
 
@@ -180,14 +180,14 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
                     TZ.MENU_DOR(),
                      colDor,
                         (View)sender,
-                        (new afn() { sender = sender, prw = escopoFiltros.prc }).prx,
+                        (new afn() { sender = sender, prw = escopoFiltros.estado }).prx,
                         () =>
                         {
                             return DBNull.Value;
 
                         },
                         null,
-                        (new afn() { sender = sender, prw = escopoFiltros.prc }).pry,
+                        (new afn() { sender = sender, prw = escopoFiltros.estado }).pry,
                         null);
             };
 
@@ -208,14 +208,14 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
                     TZ.TXT_ATIVIDADE(),
                      colAtividade,
                         (View)sender,
-                        (new afo() { sender = sender, prz = escopoFiltros.prc }).psa,
+                        (new afo() { sender = sender, prz = escopoFiltros.estado }).psa,
                         () =>
                         {
                             return DBNull.Value;
 
                         },
                         null,
-                        (new afo() { sender = sender, prz = escopoFiltros.prc }).psb,
+                        (new afo() { sender = sender, prz = escopoFiltros.estado }).psb,
                         null);
             };
 

@@ -43,7 +43,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
                 // The item handler is created once and cached in prd, so reopening the selector
                 // reuses the same delegate. The clear button resets the plan and everything below
                 // it.
-                prc.activity.abreSeletorPopup<DBNull>(TZ.TXT_PLANEJAMENTO(), (IList)list, (View)escopo.sender, prd ?? (prd = new EventHandler<AdapterView.ItemClickEventArgs>(prg)), (Func<DBNull>)(() => DBNull.Value), (EventHandler<DialogClickEventArgs>)null, new EventHandler<DialogClickEventArgs>(escopo.LimparPlanejamento), (List<Item>)null, true, false);
+                estado.activity.abreSeletorPopup<DBNull>(TZ.TXT_PLANEJAMENTO(), (IList)list, (View)escopo.sender, prd ?? (prd = new EventHandler<AdapterView.ItemClickEventArgs>(prg)), (Func<DBNull>)(() => DBNull.Value), (EventHandler<DialogClickEventArgs>)null, new EventHandler<DialogClickEventArgs>(escopo.LimparPlanejamento), (List<Item>)null, true, false);
             }
 
             /// <summary>
@@ -58,17 +58,17 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
                 escopo.sender = sender;
                 // Month depends on the plan, so the month selector does not open until a plan is
                 // chosen; the user is told to pick one instead.
-                if (!prc.filtros.IDPOMarketing.HasValue)
+                if (!estado.filtros.IDPOMarketing.HasValue)
                 {
                     DroidUtils.MostraMensagem(TZ.TXT_S2_SELECIONE_UM() + " " + TZ.TXT_PLANEJAMENTO() + ".", GravityFlags.Center);
                     return;
                 }
-                List<EntidadeGenerica> list1 = RealizarAtividadesPlanejadasListagemActivity.GeraListaDeMesesParaFiltros(prc.filtros);
+                List<EntidadeGenerica> list1 = RealizarAtividadesPlanejadasListagemActivity.GeraListaDeMesesParaFiltros(estado.filtros);
                 // The month already selected is left out of the choices, so picking it again
                 // cannot trigger a reset of the lower filters with no change. With no month set,
                 // every generated month is listed.
-                List<EntidadeGenerica> list2 = list1.Where<EntidadeGenerica>(x => (Meses)x.Chave != prc.filtros.Mes).ToList<EntidadeGenerica>();
-                prc.activity.abreSeletorPopup<DBNull>(TZ.TXT_MES(), (IList)list2, (View)escopo.sender, new EventHandler<AdapterView.ItemClickEventArgs>(escopo.MesSelecionado), (Func<DBNull>)(() => DBNull.Value), (EventHandler<DialogClickEventArgs>)null, new EventHandler<DialogClickEventArgs>(escopo.LimparMes), (List<Item>)null, true, false);
+                List<EntidadeGenerica> list2 = list1.Where<EntidadeGenerica>(x => (Meses)x.Chave != estado.filtros.Mes).ToList<EntidadeGenerica>();
+                estado.activity.abreSeletorPopup<DBNull>(TZ.TXT_MES(), (IList)list2, (View)escopo.sender, new EventHandler<AdapterView.ItemClickEventArgs>(escopo.MesSelecionado), (Func<DBNull>)(() => DBNull.Value), (EventHandler<DialogClickEventArgs>)null, new EventHandler<DialogClickEventArgs>(escopo.LimparMes), (List<Item>)null, true, false);
             }
         }
 
@@ -92,22 +92,22 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
             {
                 EditText editText = (EditText)sender;
                 ((TextView)editText).Text = (string)null;
-                escopo.prc.filtros.IDPOMarketing = new long?();
-                escopo.prc.filtros.POMarketing = (ContainerPOMarketingListagem)null;
+                escopo.estado.filtros.IDPOMarketing = new long?();
+                escopo.estado.filtros.POMarketing = (ContainerPOMarketingListagem)null;
                 ((TextView)escopo.ovTXT_Mes).Text = (string)null;
-                escopo.prc.filtros.Mes = new Meses?();
+                escopo.estado.filtros.Mes = new Meses?();
                 ((TextView)escopo.ovTXT_Parceiro).Text = (string)null;
-                escopo.prc.filtros.IDParceiro = new long?();
-                escopo.prc.filtros.Parceiro = (Parceiro)null;
+                escopo.estado.filtros.IDParceiro = new long?();
+                escopo.estado.filtros.Parceiro = (Parceiro)null;
                 ((TextView)escopo.ovTXT_Cultura).Text = (string)null;
-                escopo.prc.filtros.IDCultura = new long?();
-                escopo.prc.filtros.Cultura = (Cultura)null;
+                escopo.estado.filtros.IDCultura = new long?();
+                escopo.estado.filtros.Cultura = (Cultura)null;
                 ((TextView)escopo.ovTXT_Dor).Text = (string)null;
-                escopo.prc.filtros.IDDor = new long?();
-                escopo.prc.filtros.Dor = (Dor)null;
+                escopo.estado.filtros.IDDor = new long?();
+                escopo.estado.filtros.Dor = (Dor)null;
                 ((TextView)escopo.ovTXT_Atividade).Text = (string)null;
-                escopo.prc.filtros.IDAtividade = new long?();
-                escopo.prc.filtros.Atividade = (Servico)null;
+                escopo.estado.filtros.IDAtividade = new long?();
+                escopo.estado.filtros.Atividade = (Servico)null;
             }
         }
 
@@ -122,7 +122,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
             /// </summary>
             internal async void prl()
             {
-                TransparentProgressDialog progressDialog = new TransparentProgressDialog(this.prk.prc.activity, 2131165882);
+                TransparentProgressDialog progressDialog = new TransparentProgressDialog(this.prk.estado.activity, 2131165882);
                 progressDialog.Show();
                 // The outer try/finally always dismisses the progress indicator, including when
                 // the inner catch has already turned a failure into an on-screen message.
@@ -131,28 +131,28 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
                     try
                     {
                         ContainerPOMarketingListagem tzItem = ObjectTypeHelper.Cast<ContainerPOMarketingListagem>(this.e1.Parent.GetItemAtPosition(this.e1.Position));
-                        this.prk.prc.filtros.IDPOMarketing = new long?(tzItem.IDPOMarketing);
-                        this.prk.prc.filtros.POMarketing = tzItem;
+                        this.prk.estado.filtros.IDPOMarketing = new long?(tzItem.IDPOMarketing);
+                        this.prk.estado.filtros.POMarketing = tzItem;
                         this.prk.ovTXT_Planejamento.Text = tzItem.Ano.ToString();
                         // The plan list is reloaded before the lower filters are cleared, so the
                         // reload still sees the previous month, partner, crop, pain point and
                         // activity; moving the clearing above this await changes what the reload
                         // filters by.
-                        await this.prk.prc.activity.BuscaPlanejamentos(this.prk.prc.filtros);
+                        await this.prk.estado.activity.BuscaPlanejamentos(this.prk.estado.filtros);
                         ((TextView)this.prk.ovTXT_Mes).Text = (string)null;
-                        this.prk.prc.filtros.Mes = new Meses?();
+                        this.prk.estado.filtros.Mes = new Meses?();
                         ((TextView)this.prk.ovTXT_Parceiro).Text = (string)null;
-                        this.prk.prc.filtros.IDParceiro = new long?();
-                        this.prk.prc.filtros.Parceiro = (Parceiro)null;
+                        this.prk.estado.filtros.IDParceiro = new long?();
+                        this.prk.estado.filtros.Parceiro = (Parceiro)null;
                         ((TextView)this.prk.ovTXT_Cultura).Text = (string)null;
-                        this.prk.prc.filtros.IDCultura = new long?();
-                        this.prk.prc.filtros.Cultura = (Cultura)null;
+                        this.prk.estado.filtros.IDCultura = new long?();
+                        this.prk.estado.filtros.Cultura = (Cultura)null;
                         ((TextView)this.prk.ovTXT_Dor).Text = (string)null;
-                        this.prk.prc.filtros.IDDor = new long?();
-                        this.prk.prc.filtros.Dor = (Dor)null;
+                        this.prk.estado.filtros.IDDor = new long?();
+                        this.prk.estado.filtros.Dor = (Dor)null;
                         ((TextView)this.prk.ovTXT_Atividade).Text = (string)null;
-                        this.prk.prc.filtros.IDAtividade = new long?();
-                        this.prk.prc.filtros.Atividade = (Servico)null;
+                        this.prk.estado.filtros.IDAtividade = new long?();
+                        this.prk.estado.filtros.Atividade = (Servico)null;
                     }
                     catch (Exception ex)
                     {
@@ -189,20 +189,20 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
                 // The chosen entry's Chave is read as a Meses value, and ValorString is what the
                 // field shows.
                 EntidadeGenerica tzItem = ObjectTypeHelper.Cast<EntidadeGenerica>(e1.Parent.GetItemAtPosition(e1.Position));
-                this.escopo.prc.filtros.Mes = new Meses?((Meses)tzItem.Chave);
+                this.escopo.estado.filtros.Mes = new Meses?((Meses)tzItem.Chave);
                 ((TextView)(EditText)this.sender).Text = tzItem.ValorString;
                 ((TextView)this.escopo.ovTXT_Parceiro).Text = (string)null;
-                this.escopo.prc.filtros.IDParceiro = new long?();
-                this.escopo.prc.filtros.Parceiro = (Parceiro)null;
+                this.escopo.estado.filtros.IDParceiro = new long?();
+                this.escopo.estado.filtros.Parceiro = (Parceiro)null;
                 ((TextView)this.escopo.ovTXT_Cultura).Text = (string)null;
-                this.escopo.prc.filtros.IDCultura = new long?();
-                this.escopo.prc.filtros.Cultura = (Cultura)null;
+                this.escopo.estado.filtros.IDCultura = new long?();
+                this.escopo.estado.filtros.Cultura = (Cultura)null;
                 ((TextView)this.escopo.ovTXT_Dor).Text = (string)null;
-                this.escopo.prc.filtros.IDDor = new long?();
-                this.escopo.prc.filtros.Dor = (Dor)null;
+                this.escopo.estado.filtros.IDDor = new long?();
+                this.escopo.estado.filtros.Dor = (Dor)null;
                 ((TextView)this.escopo.ovTXT_Atividade).Text = (string)null;
-                this.escopo.prc.filtros.IDAtividade = new long?();
-                this.escopo.prc.filtros.Atividade = (Servico)null;
+                this.escopo.estado.filtros.IDAtividade = new long?();
+                this.escopo.estado.filtros.Atividade = (Servico)null;
             }
 
             /// <summary>
@@ -214,19 +214,19 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
             {
                 EditText editText = (EditText)this.sender;
                 ((TextView)editText).Text = (string)null;
-                this.escopo.prc.filtros.Mes = new Meses?();
+                this.escopo.estado.filtros.Mes = new Meses?();
                 ((TextView)this.escopo.ovTXT_Parceiro).Text = (string)null;
-                this.escopo.prc.filtros.IDParceiro = new long?();
-                this.escopo.prc.filtros.Parceiro = (Parceiro)null;
+                this.escopo.estado.filtros.IDParceiro = new long?();
+                this.escopo.estado.filtros.Parceiro = (Parceiro)null;
                 ((TextView)this.escopo.ovTXT_Cultura).Text = (string)null;
-                this.escopo.prc.filtros.IDCultura = new long?();
-                this.escopo.prc.filtros.Cultura = (Cultura)null;
+                this.escopo.estado.filtros.IDCultura = new long?();
+                this.escopo.estado.filtros.Cultura = (Cultura)null;
                 ((TextView)this.escopo.ovTXT_Dor).Text = (string)null;
-                this.escopo.prc.filtros.IDDor = new long?();
-                this.escopo.prc.filtros.Dor = (Dor)null;
+                this.escopo.estado.filtros.IDDor = new long?();
+                this.escopo.estado.filtros.Dor = (Dor)null;
                 ((TextView)this.escopo.ovTXT_Atividade).Text = (string)null;
-                this.escopo.prc.filtros.IDAtividade = new long?();
-                this.escopo.prc.filtros.Atividade = (Servico)null;
+                this.escopo.estado.filtros.IDAtividade = new long?();
+                this.escopo.estado.filtros.Atividade = (Servico)null;
             }
 
             public SeletorMesEscopo() { }

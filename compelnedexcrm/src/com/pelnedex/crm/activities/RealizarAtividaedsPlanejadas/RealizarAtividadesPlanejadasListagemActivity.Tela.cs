@@ -132,7 +132,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
         /// <summary>The filter dialog's fields and the plan selector's cached item handler.</summary>
         private sealed partial class CamposFiltros
         {
-            public EstadoFiltros prc;
+            public EstadoFiltros estado;
             public EventHandler<AdapterView.ItemClickEventArgs> prd;
             public CustomFormEditText ovTXT_Planejamento, ovTXT_Mes, ovTXT_Parceiro, ovTXT_Cultura, ovTXT_Dor, ovTXT_Atividade;
 

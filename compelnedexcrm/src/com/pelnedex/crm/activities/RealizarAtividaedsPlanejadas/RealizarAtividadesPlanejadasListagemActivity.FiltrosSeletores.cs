@@ -40,10 +40,10 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
                 // Finalized plans are never offered; the newest year comes first. A null
                 // transaction and sequence controller are passed to the business object.
                 List<ContainerPOMarketingListagem> list = new POMarketingBO((CRM.DAO.interfaces.ITransactionDB)null, (CRM.DAO.DralaTraController)null).GetListagemPOMarketing().Where(x => x.Situacao != MarketingSituacao.FINALIZADO).OrderByDescending<ContainerPOMarketingListagem, int>(x => x.Ano).ToList<ContainerPOMarketingListagem>();
-                // The item handler is created once and cached in prd, so reopening the selector
+                // The item handler is created once and cached in planejamentoSelecionadoHandler, so reopening the selector
                 // reuses the same delegate. The clear button resets the plan and everything below
                 // it.
-                estado.activity.abreSeletorPopup<DBNull>(TZ.TXT_PLANEJAMENTO(), (IList)list, (View)escopo.sender, prd ?? (prd = new EventHandler<AdapterView.ItemClickEventArgs>(prg)), (Func<DBNull>)(() => DBNull.Value), (EventHandler<DialogClickEventArgs>)null, new EventHandler<DialogClickEventArgs>(escopo.LimparPlanejamento), (List<Item>)null, true, false);
+                estado.activity.abreSeletorPopup<DBNull>(TZ.TXT_PLANEJAMENTO(), (IList)list, (View)escopo.sender, planejamentoSelecionadoHandler ?? (planejamentoSelecionadoHandler = new EventHandler<AdapterView.ItemClickEventArgs>(prg)), (Func<DBNull>)(() => DBNull.Value), (EventHandler<DialogClickEventArgs>)null, new EventHandler<DialogClickEventArgs>(escopo.LimparPlanejamento), (List<Item>)null, true, false);
             }
 
             /// <summary>

@@ -133,7 +133,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
         private sealed partial class CamposFiltros
         {
             public EstadoFiltros estado;
-            public EventHandler<AdapterView.ItemClickEventArgs> prd;
+            public EventHandler<AdapterView.ItemClickEventArgs> planejamentoSelecionadoHandler;
             public CustomFormEditText ovTXT_Planejamento, ovTXT_Mes, ovTXT_Parceiro, ovTXT_Cultura, ovTXT_Dor, ovTXT_Atividade;
 
             /// <summary>A plan picked in the selector is applied by afj.prl.</summary>

@@ -43,7 +43,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
                 // The item handler is created once and cached in planejamentoSelecionadoHandler, so reopening the selector
                 // reuses the same delegate. The clear button resets the plan and everything below
                 // it.
-                estado.activity.abreSeletorPopup<DBNull>(TZ.TXT_PLANEJAMENTO(), (IList)list, (View)escopo.sender, planejamentoSelecionadoHandler ?? (planejamentoSelecionadoHandler = new EventHandler<AdapterView.ItemClickEventArgs>(prg)), (Func<DBNull>)(() => DBNull.Value), (EventHandler<DialogClickEventArgs>)null, new EventHandler<DialogClickEventArgs>(escopo.LimparPlanejamento), (List<Item>)null, true, false);
+                estado.activity.abreSeletorPopup<DBNull>(TZ.TXT_PLANEJAMENTO(), (IList)list, (View)escopo.sender, planejamentoSelecionadoHandler ?? (planejamentoSelecionadoHandler = new EventHandler<AdapterView.ItemClickEventArgs>(PlanejamentoSelecionado)), (Func<DBNull>)(() => DBNull.Value), (EventHandler<DialogClickEventArgs>)null, new EventHandler<DialogClickEventArgs>(escopo.LimparPlanejamento), (List<Item>)null, true, false);
             }
 
             /// <summary>

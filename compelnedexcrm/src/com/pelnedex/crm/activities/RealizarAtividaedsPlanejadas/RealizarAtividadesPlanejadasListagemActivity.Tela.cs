@@ -137,7 +137,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
             public CustomFormEditText ovTXT_Planejamento, ovTXT_Mes, ovTXT_Parceiro, ovTXT_Cultura, ovTXT_Dor, ovTXT_Atividade;
 
             /// <summary>A plan picked in the selector is applied by afj.prl.</summary>
-            internal void prg(object s1, AdapterView.ItemClickEventArgs e1)
+            internal void PlanejamentoSelecionado(object s1, AdapterView.ItemClickEventArgs e1)
             {
                 afj aplica = new afj();
                 aplica.e1 = e1;

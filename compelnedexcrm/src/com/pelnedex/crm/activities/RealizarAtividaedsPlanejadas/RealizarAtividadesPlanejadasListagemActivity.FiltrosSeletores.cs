@@ -111,7 +111,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
             }
         }
 
-        private sealed class afj
+        private sealed class AplicacaoPlanejamento
         {
             public Android.Widget.AdapterView.ItemClickEventArgs e1;
             public CamposFiltros prk;

@@ -136,10 +136,10 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
             public EventHandler<AdapterView.ItemClickEventArgs> planejamentoSelecionadoHandler;
             public CustomFormEditText ovTXT_Planejamento, ovTXT_Mes, ovTXT_Parceiro, ovTXT_Cultura, ovTXT_Dor, ovTXT_Atividade;
 
-            /// <summary>A plan picked in the selector is applied by afj.prl.</summary>
+            /// <summary>A plan picked in the selector is applied by AplicacaoPlanejamento.prl.</summary>
             internal void PlanejamentoSelecionado(object s1, AdapterView.ItemClickEventArgs e1)
             {
-                afj aplica = new afj();
+                AplicacaoPlanejamento aplica = new AplicacaoPlanejamento();
                 aplica.e1 = e1;
                 aplica.prk = this;
                 aplica.prl();

@@ -114,7 +114,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
         private sealed class AplicacaoPlanejamento
         {
             public Android.Widget.AdapterView.ItemClickEventArgs e1;
-            public CamposFiltros prk;
+            public CamposFiltros campos;
 
             /// <summary>
             /// Applies a marketing plan picked from the selector: stores its id and record in the
@@ -122,7 +122,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
             /// </summary>
             internal async void prl()
             {
-                TransparentProgressDialog progressDialog = new TransparentProgressDialog(this.prk.estado.activity, 2131165882);
+                TransparentProgressDialog progressDialog = new TransparentProgressDialog(this.campos.estado.activity, 2131165882);
                 progressDialog.Show();
                 // The outer try/finally always dismisses the progress indicator, including when
                 // the inner catch has already turned a failure into an on-screen message.
@@ -131,28 +131,28 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
                     try
                     {
                         ContainerPOMarketingListagem tzItem = ObjectTypeHelper.Cast<ContainerPOMarketingListagem>(this.e1.Parent.GetItemAtPosition(this.e1.Position));
-                        this.prk.estado.filtros.IDPOMarketing = new long?(tzItem.IDPOMarketing);
-                        this.prk.estado.filtros.POMarketing = tzItem;
-                        this.prk.ovTXT_Planejamento.Text = tzItem.Ano.ToString();
+                        this.campos.estado.filtros.IDPOMarketing = new long?(tzItem.IDPOMarketing);
+                        this.campos.estado.filtros.POMarketing = tzItem;
+                        this.campos.ovTXT_Planejamento.Text = tzItem.Ano.ToString();
                         // The plan list is reloaded before the lower filters are cleared, so the
                         // reload still sees the previous month, partner, crop, pain point and
                         // activity; moving the clearing above this await changes what the reload
                         // filters by.
-                        await this.prk.estado.activity.BuscaPlanejamentos(this.prk.estado.filtros);
-                        ((TextView)this.prk.ovTXT_Mes).Text = (string)null;
-                        this.prk.estado.filtros.Mes = new Meses?();
-                        ((TextView)this.prk.ovTXT_Parceiro).Text = (string)null;
-                        this.prk.estado.filtros.IDParceiro = new long?();
-                        this.prk.estado.filtros.Parceiro = (Parceiro)null;
-                        ((TextView)this.prk.ovTXT_Cultura).Text = (string)null;
-                        this.prk.estado.filtros.IDCultura = new long?();
-                        this.prk.estado.filtros.Cultura = (Cultura)null;
-                        ((TextView)this.prk.ovTXT_Dor).Text = (string)null;
-                        this.prk.estado.filtros.IDDor = new long?();
-                        this.prk.estado.filtros.Dor = (Dor)null;
-                        ((TextView)this.prk.ovTXT_Atividade).Text = (string)null;
-                        this.prk.estado.filtros.IDAtividade = new long?();
-                        this.prk.estado.filtros.Atividade = (Servico)null;
+                        await this.campos.estado.activity.BuscaPlanejamentos(this.campos.estado.filtros);
+                        ((TextView)this.campos.ovTXT_Mes).Text = (string)null;
+                        this.campos.estado.filtros.Mes = new Meses?();
+                        ((TextView)this.campos.ovTXT_Parceiro).Text = (string)null;
+                        this.campos.estado.filtros.IDParceiro = new long?();
+                        this.campos.estado.filtros.Parceiro = (Parceiro)null;
+                        ((TextView)this.campos.ovTXT_Cultura).Text = (string)null;
+                        this.campos.estado.filtros.IDCultura = new long?();
+                        this.campos.estado.filtros.Cultura = (Cultura)null;
+                        ((TextView)this.campos.ovTXT_Dor).Text = (string)null;
+                        this.campos.estado.filtros.IDDor = new long?();
+                        this.campos.estado.filtros.Dor = (Dor)null;
+                        ((TextView)this.campos.ovTXT_Atividade).Text = (string)null;
+                        this.campos.estado.filtros.IDAtividade = new long?();
+                        this.campos.estado.filtros.Atividade = (Servico)null;
                     }
                     catch (Exception ex)
                     {

@@ -141,7 +141,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
             {
                 AplicacaoPlanejamento aplica = new AplicacaoPlanejamento();
                 aplica.e1 = e1;
-                aplica.prk = this;
+                aplica.campos = this;
                 aplica.prl();
             }
         }

@@ -120,7 +120,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
             /// Applies a marketing plan picked from the selector: stores its id and record in the
             /// filters, shows its year, reloads plans, then resets every lower filter.
             /// </summary>
-            internal async void prl()
+            internal async void Aplicar()
             {
                 TransparentProgressDialog progressDialog = new TransparentProgressDialog(this.campos.estado.activity, 2131165882);
                 progressDialog.Show();

@@ -136,13 +136,13 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
             public EventHandler<AdapterView.ItemClickEventArgs> planejamentoSelecionadoHandler;
             public CustomFormEditText ovTXT_Planejamento, ovTXT_Mes, ovTXT_Parceiro, ovTXT_Cultura, ovTXT_Dor, ovTXT_Atividade;
 
-            /// <summary>A plan picked in the selector is applied by AplicacaoPlanejamento.prl.</summary>
+            /// <summary>A plan picked in the selector is applied by AplicacaoPlanejamento.Aplicar.</summary>
             internal void PlanejamentoSelecionado(object s1, AdapterView.ItemClickEventArgs e1)
             {
                 AplicacaoPlanejamento aplica = new AplicacaoPlanejamento();
                 aplica.e1 = e1;
                 aplica.campos = this;
-                aplica.prl();
+                aplica.Aplicar();
             }
         }
     }

@@ -126,14 +126,14 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
                     MobileContext.Instance.getNomenclaturaProdutor(GetString(Resource.String.produtor)),
                      colParceiros,
                         (View)sender,
-                        (new afl() { sender = sender, prq = escopoFiltros.estado }).prr,
+                        (new SeletorParceiroEscopo() { sender = sender, prq = escopoFiltros.estado }).prr,
                         () =>
                         {
                             return DBNull.Value;
 
                         },
                         null,
-                        (new afl() { sender = sender, prq = escopoFiltros.estado }).prs,
+                        (new SeletorParceiroEscopo() { sender = sender, prq = escopoFiltros.estado }).prs,
                         null);
             };
 

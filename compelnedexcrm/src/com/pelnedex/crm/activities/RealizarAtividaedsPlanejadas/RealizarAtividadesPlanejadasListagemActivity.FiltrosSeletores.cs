@@ -232,7 +232,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
             public SeletorMesEscopo() { }
         }
 
-        private sealed class afl
+        private sealed class SeletorParceiroEscopo
         {
             public object sender;
             public EstadoFiltros prq;
@@ -262,7 +262,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
                 this.prq.filtros.Parceiro = (Parceiro)null;
             }
 
-            public afl() { }
+            public SeletorParceiroEscopo() { }
         }
 
         private sealed class afm

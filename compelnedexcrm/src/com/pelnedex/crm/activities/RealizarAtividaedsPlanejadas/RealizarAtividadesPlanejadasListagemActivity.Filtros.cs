@@ -126,14 +126,14 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
                     MobileContext.Instance.getNomenclaturaProdutor(GetString(Resource.String.produtor)),
                      colParceiros,
                         (View)sender,
-                        (new SeletorParceiroEscopo() { sender = sender, prq = escopoFiltros.estado }).prr,
+                        (new SeletorParceiroEscopo() { sender = sender, estado = escopoFiltros.estado }).prr,
                         () =>
                         {
                             return DBNull.Value;
 
                         },
                         null,
-                        (new SeletorParceiroEscopo() { sender = sender, prq = escopoFiltros.estado }).prs,
+                        (new SeletorParceiroEscopo() { sender = sender, estado = escopoFiltros.estado }).prs,
                         null);
             };
 

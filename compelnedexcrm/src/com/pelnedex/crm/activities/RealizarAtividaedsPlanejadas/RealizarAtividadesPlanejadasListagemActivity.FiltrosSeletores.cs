@@ -235,7 +235,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
         private sealed class SeletorParceiroEscopo
         {
             public object sender;
-            public EstadoFiltros prq;
+            public EstadoFiltros estado;
 
             internal async void prr(
               object s1,
@@ -244,8 +244,8 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
                 // Picking a partner only sets that filter; the crop, pain point and activity below
                 // it are kept.
                 Parceiro tzItem = ObjectTypeHelper.Cast<Parceiro>(e1.Parent.GetItemAtPosition(e1.Position));
-                this.prq.filtros.IDParceiro = new long?(tzItem.IDParceiro);
-                this.prq.filtros.Parceiro = tzItem;
+                this.estado.filtros.IDParceiro = new long?(tzItem.IDParceiro);
+                this.estado.filtros.Parceiro = tzItem;
                 ((TextView)(EditText)this.sender).Text = tzItem.nome;
             }
 
@@ -258,8 +258,8 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
             {
                 EditText editText = (EditText)this.sender;
                 ((TextView)editText).Text = (string)null;
-                this.prq.filtros.IDParceiro = new long?();
-                this.prq.filtros.Parceiro = (Parceiro)null;
+                this.estado.filtros.IDParceiro = new long?();
+                this.estado.filtros.Parceiro = (Parceiro)null;
             }
 
             public SeletorParceiroEscopo() { }

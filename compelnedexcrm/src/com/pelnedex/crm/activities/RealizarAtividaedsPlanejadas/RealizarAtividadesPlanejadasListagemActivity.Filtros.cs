@@ -126,7 +126,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
                     MobileContext.Instance.getNomenclaturaProdutor(GetString(Resource.String.produtor)),
                      colParceiros,
                         (View)sender,
-                        (new SeletorParceiroEscopo() { sender = sender, estado = escopoFiltros.estado }).prr,
+                        (new SeletorParceiroEscopo() { sender = sender, estado = escopoFiltros.estado }).ParceiroSelecionado,
                         () =>
                         {
                             return DBNull.Value;

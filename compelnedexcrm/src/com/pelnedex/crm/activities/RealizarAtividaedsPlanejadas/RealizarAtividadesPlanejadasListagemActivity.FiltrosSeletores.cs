@@ -237,7 +237,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
             public object sender;
             public EstadoFiltros estado;
 
-            internal async void prr(
+            internal async void ParceiroSelecionado(
               object s1,
               AdapterView.ItemClickEventArgs e1)
             {

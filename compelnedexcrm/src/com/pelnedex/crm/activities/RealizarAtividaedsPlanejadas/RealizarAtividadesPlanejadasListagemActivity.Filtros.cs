@@ -133,7 +133,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
 
                         },
                         null,
-                        (new SeletorParceiroEscopo() { sender = sender, estado = escopoFiltros.estado }).prs,
+                        (new SeletorParceiroEscopo() { sender = sender, estado = escopoFiltros.estado }).LimparParceiro,
                         null);
             };
 

@@ -252,7 +252,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
             /// <summary>
             /// Clearing only the partner leaves the lower filters unchanged.
             /// </summary>
-            internal void prs(
+            internal void LimparParceiro(
           object s1,
           DialogClickEventArgs e1)
             {

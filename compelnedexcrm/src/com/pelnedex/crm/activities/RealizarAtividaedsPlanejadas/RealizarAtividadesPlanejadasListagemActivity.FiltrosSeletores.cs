@@ -265,7 +265,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
             public SeletorParceiroEscopo() { }
         }
 
-        private sealed class afm
+        private sealed class SeletorCulturaEscopo
         {
             public object sender;
             public EstadoFiltros prt;
@@ -293,7 +293,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
                 this.prt.filtros.Cultura = (Cultura)null;
             }
 
-            public afm() { }
+            public SeletorCulturaEscopo() { }
         }
 
         private sealed class afn

@@ -153,14 +153,14 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
                     TZ.TXT_CULTURA(),
                      colCultura,
                         (View)sender,
-                        (new SeletorCulturaEscopo() { sender = sender, prt = escopoFiltros.estado }).pru,
+                        (new SeletorCulturaEscopo() { sender = sender, estado = escopoFiltros.estado }).pru,
                         () =>
                         {
                             return DBNull.Value;
 
                         },
                         null,
-                        (new SeletorCulturaEscopo() { sender = sender, prt = escopoFiltros.estado }).prv,
+                        (new SeletorCulturaEscopo() { sender = sender, estado = escopoFiltros.estado }).prv,
                         null);
             };
 

@@ -268,15 +268,15 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
         private sealed class SeletorCulturaEscopo
         {
             public object sender;
-            public EstadoFiltros prt;
+            public EstadoFiltros estado;
 
             internal async void pru(
           object s1,
           AdapterView.ItemClickEventArgs e1)
             {
                 Cultura tzItem = ObjectTypeHelper.Cast<Cultura>(e1.Parent.GetItemAtPosition(e1.Position));
-                this.prt.filtros.IDCultura = new long?(tzItem.IDCultura);
-                this.prt.filtros.Cultura = tzItem;
+                this.estado.filtros.IDCultura = new long?(tzItem.IDCultura);
+                this.estado.filtros.Cultura = tzItem;
                 ((TextView)(EditText)this.sender).Text = tzItem.Descricao;
             }
 
@@ -289,8 +289,8 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
             {
                 EditText editText = (EditText)this.sender;
                 ((TextView)editText).Text = (string)null;
-                this.prt.filtros.IDCultura = new long?();
-                this.prt.filtros.Cultura = (Cultura)null;
+                this.estado.filtros.IDCultura = new long?();
+                this.estado.filtros.Cultura = (Cultura)null;
             }
 
             public SeletorCulturaEscopo() { }

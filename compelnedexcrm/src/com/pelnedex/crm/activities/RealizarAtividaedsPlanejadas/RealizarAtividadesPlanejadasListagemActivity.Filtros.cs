@@ -153,7 +153,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
                     TZ.TXT_CULTURA(),
                      colCultura,
                         (View)sender,
-                        (new SeletorCulturaEscopo() { sender = sender, estado = escopoFiltros.estado }).pru,
+                        (new SeletorCulturaEscopo() { sender = sender, estado = escopoFiltros.estado }).CulturaSelecionada,
                         () =>
                         {
                             return DBNull.Value;

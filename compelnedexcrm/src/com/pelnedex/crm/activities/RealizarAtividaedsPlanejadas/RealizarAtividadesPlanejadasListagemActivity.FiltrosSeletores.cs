@@ -270,7 +270,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
             public object sender;
             public EstadoFiltros estado;
 
-            internal async void pru(
+            internal async void CulturaSelecionada(
           object s1,
           AdapterView.ItemClickEventArgs e1)
             {

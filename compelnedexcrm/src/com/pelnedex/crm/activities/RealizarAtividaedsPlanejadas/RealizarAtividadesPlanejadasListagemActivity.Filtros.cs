@@ -160,7 +160,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
 
                         },
                         null,
-                        (new SeletorCulturaEscopo() { sender = sender, estado = escopoFiltros.estado }).prv,
+                        (new SeletorCulturaEscopo() { sender = sender, estado = escopoFiltros.estado }).LimparCultura,
                         null);
             };
 

@@ -283,7 +283,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
             /// <summary>
             /// Clearing the crop leaves the pain point and activity unchanged.
             /// </summary>
-            internal void prv(
+            internal void LimparCultura(
           object s1,
           DialogClickEventArgs e1)
             {

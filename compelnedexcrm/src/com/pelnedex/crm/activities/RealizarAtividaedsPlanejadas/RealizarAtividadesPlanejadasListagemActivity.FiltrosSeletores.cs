@@ -296,7 +296,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
             public SeletorCulturaEscopo() { }
         }
 
-        private sealed class afn
+        private sealed class SeletorDorEscopo
         {
             public object sender;
             public EstadoFiltros prw;
@@ -324,7 +324,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
                 this.prw.filtros.Dor = (Dor)null;
             }
 
-            public afn() { }
+            public SeletorDorEscopo() { }
         }
 
         private sealed class afo

@@ -180,14 +180,14 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
                     TZ.MENU_DOR(),
                      colDor,
                         (View)sender,
-                        (new SeletorDorEscopo() { sender = sender, prw = escopoFiltros.estado }).prx,
+                        (new SeletorDorEscopo() { sender = sender, estado = escopoFiltros.estado }).prx,
                         () =>
                         {
                             return DBNull.Value;
 
                         },
                         null,
-                        (new SeletorDorEscopo() { sender = sender, prw = escopoFiltros.estado }).pry,
+                        (new SeletorDorEscopo() { sender = sender, estado = escopoFiltros.estado }).pry,
                         null);
             };
 

@@ -299,15 +299,15 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
         private sealed class SeletorDorEscopo
         {
             public object sender;
-            public EstadoFiltros prw;
+            public EstadoFiltros estado;
 
             internal async void prx(
           object s1,
           AdapterView.ItemClickEventArgs e1)
             {
                 Dor tzItem = ObjectTypeHelper.Cast<Dor>(e1.Parent.GetItemAtPosition(e1.Position));
-                this.prw.filtros.IDDor = new long?(tzItem.IdDor);
-                this.prw.filtros.Dor = tzItem;
+                this.estado.filtros.IDDor = new long?(tzItem.IdDor);
+                this.estado.filtros.Dor = tzItem;
                 ((TextView)(EditText)this.sender).Text = tzItem.Descricao;
             }
 
@@ -320,8 +320,8 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
             {
                 EditText editText = (EditText)this.sender;
                 ((TextView)editText).Text = (string)null;
-                this.prw.filtros.IDDor = new long?();
-                this.prw.filtros.Dor = (Dor)null;
+                this.estado.filtros.IDDor = new long?();
+                this.estado.filtros.Dor = (Dor)null;
             }
 
             public SeletorDorEscopo() { }

@@ -180,7 +180,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
                     TZ.MENU_DOR(),
                      colDor,
                         (View)sender,
-                        (new SeletorDorEscopo() { sender = sender, estado = escopoFiltros.estado }).prx,
+                        (new SeletorDorEscopo() { sender = sender, estado = escopoFiltros.estado }).DorSelecionada,
                         () =>
                         {
                             return DBNull.Value;

@@ -301,7 +301,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
             public object sender;
             public EstadoFiltros estado;
 
-            internal async void prx(
+            internal async void DorSelecionada(
           object s1,
           AdapterView.ItemClickEventArgs e1)
             {

@@ -187,7 +187,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
 
                         },
                         null,
-                        (new SeletorDorEscopo() { sender = sender, estado = escopoFiltros.estado }).pry,
+                        (new SeletorDorEscopo() { sender = sender, estado = escopoFiltros.estado }).LimparDor,
                         null);
             };
 

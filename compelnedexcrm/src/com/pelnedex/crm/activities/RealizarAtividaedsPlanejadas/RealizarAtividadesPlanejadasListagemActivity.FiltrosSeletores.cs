@@ -314,7 +314,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
             /// <summary>
             /// Clearing the pain point leaves the activity unchanged.
             /// </summary>
-            internal void pry(
+            internal void LimparDor(
           object s1,
           DialogClickEventArgs e1)
             {

@@ -327,7 +327,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
             public SeletorDorEscopo() { }
         }
 
-        private sealed class afo
+        private sealed class SeletorAtividadeEscopo
         {
             public object sender;
             public EstadoFiltros prz;
@@ -352,7 +352,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
                 this.prz.filtros.Atividade = (Servico)null;
             }
 
-            public afo() { }
+            public SeletorAtividadeEscopo() { }
         }
 
 

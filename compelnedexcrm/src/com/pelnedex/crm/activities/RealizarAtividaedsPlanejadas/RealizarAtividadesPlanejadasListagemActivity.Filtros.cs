@@ -208,14 +208,14 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
                     TZ.TXT_ATIVIDADE(),
                      colAtividade,
                         (View)sender,
-                        (new SeletorAtividadeEscopo() { sender = sender, prz = escopoFiltros.estado }).psa,
+                        (new SeletorAtividadeEscopo() { sender = sender, estado = escopoFiltros.estado }).psa,
                         () =>
                         {
                             return DBNull.Value;
 
                         },
                         null,
-                        (new SeletorAtividadeEscopo() { sender = sender, prz = escopoFiltros.estado }).psb,
+                        (new SeletorAtividadeEscopo() { sender = sender, estado = escopoFiltros.estado }).psb,
                         null);
             };
 

@@ -330,15 +330,15 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
         private sealed class SeletorAtividadeEscopo
         {
             public object sender;
-            public EstadoFiltros prz;
+            public EstadoFiltros estado;
 
             internal async void psa(
           object s1,
           AdapterView.ItemClickEventArgs e1)
             {
                 Servico tzItem = ObjectTypeHelper.Cast<Servico>(e1.Parent.GetItemAtPosition(e1.Position));
-                this.prz.filtros.IDAtividade = new long?(tzItem.idservico);
-                this.prz.filtros.Atividade = tzItem;
+                this.estado.filtros.IDAtividade = new long?(tzItem.idservico);
+                this.estado.filtros.Atividade = tzItem;
                 ((TextView)(EditText)this.sender).Text = tzItem.Descricao;
             }
 
@@ -348,8 +348,8 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
             {
                 EditText editText = (EditText)this.sender;
                 ((TextView)editText).Text = (string)null;
-                this.prz.filtros.IDAtividade = new long?();
-                this.prz.filtros.Atividade = (Servico)null;
+                this.estado.filtros.IDAtividade = new long?();
+                this.estado.filtros.Atividade = (Servico)null;
             }
 
             public SeletorAtividadeEscopo() { }

@@ -208,7 +208,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
                     TZ.TXT_ATIVIDADE(),
                      colAtividade,
                         (View)sender,
-                        (new SeletorAtividadeEscopo() { sender = sender, estado = escopoFiltros.estado }).psa,
+                        (new SeletorAtividadeEscopo() { sender = sender, estado = escopoFiltros.estado }).AtividadeSelecionada,
                         () =>
                         {
                             return DBNull.Value;

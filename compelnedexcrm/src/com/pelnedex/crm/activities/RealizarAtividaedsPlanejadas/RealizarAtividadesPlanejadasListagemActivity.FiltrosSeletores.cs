@@ -332,7 +332,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
             public object sender;
             public EstadoFiltros estado;
 
-            internal async void psa(
+            internal async void AtividadeSelecionada(
           object s1,
           AdapterView.ItemClickEventArgs e1)
             {

@@ -215,7 +215,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
 
                         },
                         null,
-                        (new SeletorAtividadeEscopo() { sender = sender, estado = escopoFiltros.estado }).psb,
+                        (new SeletorAtividadeEscopo() { sender = sender, estado = escopoFiltros.estado }).LimparAtividade,
                         null);
             };
 

@@ -342,7 +342,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
                 ((TextView)(EditText)this.sender).Text = tzItem.Descricao;
             }
 
-            internal void psb(
+            internal void LimparAtividade(
           object s1,
           DialogClickEventArgs e1)
             {

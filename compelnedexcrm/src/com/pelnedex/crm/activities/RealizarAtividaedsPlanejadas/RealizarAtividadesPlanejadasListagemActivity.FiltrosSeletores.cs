@@ -356,7 +356,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
         }
 
 
-        private sealed class afp
+        private sealed class AtividadeRealizadaNoMes
         {
             public POMarketingPlanejamentoDeAtividade item;
             public RealizarAtividadesPlanejadasListagemActivity psc;
@@ -373,7 +373,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
                 return x.Mes == this.psc.Filtros.Mes.Value && x.IDAtividade == this.item.IDAtividadeParaMes;
             }
 
-            public afp() { }
+            public AtividadeRealizadaNoMes() { }
         }
     }
 }

@@ -359,7 +359,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
         private sealed class AtividadeRealizadaNoMes
         {
             public POMarketingPlanejamentoDeAtividade item;
-            public RealizarAtividadesPlanejadasListagemActivity psc;
+            public RealizarAtividadesPlanejadasListagemActivity activity;
             public Func<POMarketingPlanejamentoDeAtividadeRealizada, bool> psd;
 
             /// <summary>
@@ -370,7 +370,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
             internal bool pse(
           POMarketingPlanejamentoDeAtividadeRealizada x)
             {
-                return x.Mes == this.psc.Filtros.Mes.Value && x.IDAtividade == this.item.IDAtividadeParaMes;
+                return x.Mes == this.activity.Filtros.Mes.Value && x.IDAtividade == this.item.IDAtividadeParaMes;
             }
 
             public AtividadeRealizadaNoMes() { }

@@ -360,7 +360,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
         {
             public POMarketingPlanejamentoDeAtividade item;
             public RealizarAtividadesPlanejadasListagemActivity activity;
-            public Func<POMarketingPlanejamentoDeAtividadeRealizada, bool> psd;
+            public Func<POMarketingPlanejamentoDeAtividadeRealizada, bool> filtroRealizada;
 
             /// <summary>
             /// Matches a completed activity to the planned one for the month in the filters.

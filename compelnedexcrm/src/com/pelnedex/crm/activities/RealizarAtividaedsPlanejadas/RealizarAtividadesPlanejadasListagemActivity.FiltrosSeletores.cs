@@ -367,7 +367,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
             /// Filtros.Mes.Value throws when no month is set, so this must only be used once a
             /// month is chosen.
             /// </summary>
-            internal bool pse(
+            internal bool Corresponde(
           POMarketingPlanejamentoDeAtividadeRealizada x)
             {
                 return x.Mes == this.activity.Filtros.Mes.Value && x.IDAtividade == this.item.IDAtividadeParaMes;

@@ -340,7 +340,7 @@ namespace com.pelnedex.crm.activities.propriedade
                     if (listaFinal == null || listaFinal.Count == 0)
                         await PreparaListaCroquis();
                     abreSeletorPopupColetarCroqui(TZ.TXT_CROQUISSEMPROPRIEDADE(),
-                    listaFinal, (View)sender, hah, () => { return DBNull.Value; }, null, null, true);
+                    listaFinal, (View)sender, VincularCroquiSelecionado, () => { return DBNull.Value; }, null, null, true);
                 }
                 catch (Exception ex)
                 {
@@ -2121,7 +2121,7 @@ namespace com.pelnedex.crm.activities.propriedade
         /// Asks for confirmation, then checks the ID range and overlap with the property's
         /// polygons. It moves the sketch's points into the property and deletes the sketch.
         /// </summary>
-        private async void hah(object s1, AdapterView.ItemClickEventArgs e1, Action FecharModal)
+        private async void VincularCroquiSelecionado(object s1, AdapterView.ItemClickEventArgs e1, Action FecharModal)
         {
             Croquiarea croqui = ObjectTypeHelper.Cast<Croquiarea>(e1.Parent.GetItemAtPosition(e1.Position));
             var desejaVincular = await abreConfirmacaoAsync(

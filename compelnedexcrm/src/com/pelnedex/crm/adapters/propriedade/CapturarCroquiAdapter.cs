@@ -116,7 +116,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.adapters.propriedade
 			double minLat = LatLong.Min(x => x.Latitude);
 			double maxLat = LatLong.Max(x => x.Latitude);
 
-			double nsw(double Longitude)
+			double LongitudeParaX(double Longitude)
 			{
 				var s = (Longitude - minLon) / (maxLon - minLon);
 				return (Width * s);
@@ -133,7 +133,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.adapters.propriedade
 			{
 				pontos.Add(new PontosXY
 				{
-					X = nsw(x.Longitude) + 100,
+					X = LongitudeParaX(x.Longitude) + 100,
 					Y = nsx(x.Latitude) + 80
 				});
 			});

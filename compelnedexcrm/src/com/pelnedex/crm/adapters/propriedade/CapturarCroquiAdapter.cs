@@ -122,7 +122,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.adapters.propriedade
 				return (Width * s);
 			}
 
-			double nsx(double Latitude)
+			double LatitudeParaY(double Latitude)
 			{
 				var s = (Latitude - minLat) / (maxLat - minLat);
 				return (Height * s);
@@ -134,7 +134,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.adapters.propriedade
 				pontos.Add(new PontosXY
 				{
 					X = LongitudeParaX(x.Longitude) + 100,
-					Y = nsx(x.Latitude) + 80
+					Y = LatitudeParaY(x.Latitude) + 80
 				});
 			});
 			return pontos;

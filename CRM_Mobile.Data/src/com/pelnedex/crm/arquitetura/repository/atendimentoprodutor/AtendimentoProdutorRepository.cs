@@ -858,7 +858,7 @@ namespace com.pelnedex.crm.arquitetura.repository.atendimentoprodutor
         /// </summary>
         private decimal findQuantNecessariaRebanho(long? idVistoriaRebanhoLeiteiro)
         {
-            int gsq = 30;
+            int diasNoMes = 30;
             ConsumoRebanhoLeiteiro ConsumoRebanho = null;
             // Only the first consumption record is used. Without one, neither the unit weight nor
             // the milk production is read, and the need stays 0 before diets are applied.
@@ -999,7 +999,7 @@ namespace com.pelnedex.crm.arquitetura.repository.atendimentoprodutor
 
                         // Example: ration 2 and silage 3 for a month add (2 + 3) * 30 = 150 to
                         // that month's supply. A null ration or silage value counts as 0.
-                        dieta[mes].valorAux += ((consumoMes.consumoRacao ?? 0) + (consumoMes.consumoSilagem ?? 0)) * gsq;
+                        dieta[mes].valorAux += ((consumoMes.consumoRacao ?? 0) + (consumoMes.consumoSilagem ?? 0)) * diasNoMes;
                     }
                 }
                 // Runs after all diets, so every month carries the fully reduced need, and the

@@ -541,7 +541,7 @@ namespace com.pelnedex.crm.activities.questionarioposvenda
         /// </summary>
         private bool ValidaCampos()
         {
-            int num = 1;
+            int tipoOpcoesMarcadas = 1;
             int num2 = 2;
             int num3 = 4;
             decimal? num4 = tipoQuestao;
@@ -552,7 +552,7 @@ namespace com.pelnedex.crm.activities.questionarioposvenda
                 return false;
             }
             num4 = tipoQuestao;
-            num5 = (decimal)num;
+            num5 = (decimal)tipoOpcoesMarcadas;
             // Type 1 requires at least one ticked option. This expects the option list to be
             // loaded.
             if (num4.GetValueOrDefault() == num5 && num4.HasValue && itemQuestionarioPosVenda.listOpcoesQuestionarioPosVenda.Where((OpcaoItemQuestionarioPosVenda c) => c.Checked).Count() == 0)

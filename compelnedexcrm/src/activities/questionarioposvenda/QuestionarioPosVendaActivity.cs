@@ -542,7 +542,7 @@ namespace com.pelnedex.crm.activities.questionarioposvenda
         private bool ValidaCampos()
         {
             int tipoOpcoesMarcadas = 1;
-            int num2 = 2;
+            int tipoSimNao = 2;
             int num3 = 4;
             decimal? num4 = tipoQuestao;
             decimal num5 = 0m;
@@ -560,7 +560,7 @@ namespace com.pelnedex.crm.activities.questionarioposvenda
                 return false;
             }
             num4 = tipoQuestao;
-            num5 = (decimal)num2;
+            num5 = (decimal)tipoSimNao;
             // Type 2 requires one of the two radio buttons.
             if (num4.GetValueOrDefault() == num5 && num4.HasValue && !ovRB_Nao.Checked && !ovRB_Sim.Checked)
             {

@@ -543,7 +543,7 @@ namespace com.pelnedex.crm.activities.questionarioposvenda
         {
             int tipoOpcoesMarcadas = 1;
             int tipoSimNao = 2;
-            int num3 = 4;
+            int tipoTexto = 4;
             decimal? num4 = tipoQuestao;
             decimal num5 = 0m;
             // Type 0 requires the pick-list field to be non-empty.
@@ -567,7 +567,7 @@ namespace com.pelnedex.crm.activities.questionarioposvenda
                 return false;
             }
             num4 = tipoQuestao;
-            num5 = (decimal)num3;
+            num5 = (decimal)tipoTexto;
             // Type 4 requires the free-text field.
             if (num4.GetValueOrDefault() == num5 && num4.HasValue && string.IsNullOrEmpty(ovTXT_OpcaoItemQuestionarioTexto.Text))
             {

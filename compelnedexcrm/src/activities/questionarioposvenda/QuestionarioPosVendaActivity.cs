@@ -544,32 +544,32 @@ namespace com.pelnedex.crm.activities.questionarioposvenda
             int tipoOpcoesMarcadas = 1;
             int tipoSimNao = 2;
             int tipoTexto = 4;
-            decimal? num4 = tipoQuestao;
+            decimal? tipo = tipoQuestao;
             decimal num5 = 0m;
             // Type 0 requires the pick-list field to be non-empty.
-            if (num4.GetValueOrDefault() == num5 && num4.HasValue && string.IsNullOrEmpty(vTXT_OpcaoItemQuestionario.Text))
+            if (tipo.GetValueOrDefault() == num5 && tipo.HasValue && string.IsNullOrEmpty(vTXT_OpcaoItemQuestionario.Text))
             {
                 return false;
             }
-            num4 = tipoQuestao;
+            tipo = tipoQuestao;
             num5 = (decimal)tipoOpcoesMarcadas;
             // Type 1 requires at least one ticked option. This expects the option list to be
             // loaded.
-            if (num4.GetValueOrDefault() == num5 && num4.HasValue && itemQuestionarioPosVenda.listOpcoesQuestionarioPosVenda.Where((OpcaoItemQuestionarioPosVenda c) => c.Checked).Count() == 0)
+            if (tipo.GetValueOrDefault() == num5 && tipo.HasValue && itemQuestionarioPosVenda.listOpcoesQuestionarioPosVenda.Where((OpcaoItemQuestionarioPosVenda c) => c.Checked).Count() == 0)
             {
                 return false;
             }
-            num4 = tipoQuestao;
+            tipo = tipoQuestao;
             num5 = (decimal)tipoSimNao;
             // Type 2 requires one of the two radio buttons.
-            if (num4.GetValueOrDefault() == num5 && num4.HasValue && !ovRB_Nao.Checked && !ovRB_Sim.Checked)
+            if (tipo.GetValueOrDefault() == num5 && tipo.HasValue && !ovRB_Nao.Checked && !ovRB_Sim.Checked)
             {
                 return false;
             }
-            num4 = tipoQuestao;
+            tipo = tipoQuestao;
             num5 = (decimal)tipoTexto;
             // Type 4 requires the free-text field.
-            if (num4.GetValueOrDefault() == num5 && num4.HasValue && string.IsNullOrEmpty(ovTXT_OpcaoItemQuestionarioTexto.Text))
+            if (tipo.GetValueOrDefault() == num5 && tipo.HasValue && string.IsNullOrEmpty(ovTXT_OpcaoItemQuestionarioTexto.Text))
             {
                 return false;
             }

@@ -545,31 +545,31 @@ namespace com.pelnedex.crm.activities.questionarioposvenda
             int tipoSimNao = 2;
             int tipoTexto = 4;
             decimal? tipo = tipoQuestao;
-            decimal num5 = 0m;
+            decimal tipoVerificado = 0m;
             // Type 0 requires the pick-list field to be non-empty.
-            if (tipo.GetValueOrDefault() == num5 && tipo.HasValue && string.IsNullOrEmpty(vTXT_OpcaoItemQuestionario.Text))
+            if (tipo.GetValueOrDefault() == tipoVerificado && tipo.HasValue && string.IsNullOrEmpty(vTXT_OpcaoItemQuestionario.Text))
             {
                 return false;
             }
             tipo = tipoQuestao;
-            num5 = (decimal)tipoOpcoesMarcadas;
+            tipoVerificado = (decimal)tipoOpcoesMarcadas;
             // Type 1 requires at least one ticked option. This expects the option list to be
             // loaded.
-            if (tipo.GetValueOrDefault() == num5 && tipo.HasValue && itemQuestionarioPosVenda.listOpcoesQuestionarioPosVenda.Where((OpcaoItemQuestionarioPosVenda c) => c.Checked).Count() == 0)
+            if (tipo.GetValueOrDefault() == tipoVerificado && tipo.HasValue && itemQuestionarioPosVenda.listOpcoesQuestionarioPosVenda.Where((OpcaoItemQuestionarioPosVenda c) => c.Checked).Count() == 0)
             {
                 return false;
             }
             tipo = tipoQuestao;
-            num5 = (decimal)tipoSimNao;
+            tipoVerificado = (decimal)tipoSimNao;
             // Type 2 requires one of the two radio buttons.
-            if (tipo.GetValueOrDefault() == num5 && tipo.HasValue && !ovRB_Nao.Checked && !ovRB_Sim.Checked)
+            if (tipo.GetValueOrDefault() == tipoVerificado && tipo.HasValue && !ovRB_Nao.Checked && !ovRB_Sim.Checked)
             {
                 return false;
             }
             tipo = tipoQuestao;
-            num5 = (decimal)tipoTexto;
+            tipoVerificado = (decimal)tipoTexto;
             // Type 4 requires the free-text field.
-            if (tipo.GetValueOrDefault() == num5 && tipo.HasValue && string.IsNullOrEmpty(ovTXT_OpcaoItemQuestionarioTexto.Text))
+            if (tipo.GetValueOrDefault() == tipoVerificado && tipo.HasValue && string.IsNullOrEmpty(ovTXT_OpcaoItemQuestionarioTexto.Text))
             {
                 return false;
             }

@@ -103,21 +103,21 @@ namespace com.pelnedex.crm.activities.parceiro
 				foreach (AplicacaoEquipamento Item in this.listSeletorAplicacao)
 				{
 					IEnumerable<MaquinaAplicacaoEquipamento> listMaquinaAplicacaoEquipamento = RegraMaquina.maquina.listMaquinaAplicacaoEquipamento;
-					int? num;
+					int? usosDoTipo;
 					if (listMaquinaAplicacaoEquipamento == null)
 					{
-						num = null;
+						usosDoTipo = null;
 					}
 					else
 					{
 						// A usage type is hidden from the picker when another live link on this
 						// machine already uses it; the link being edited is excluded, so its own
 						// type stays selectable.
-						num = listMaquinaAplicacaoEquipamento.Where((MaquinaAplicacaoEquipamento o) => o.idMaquinaAplicacaoEquipamento != this.maquinaAplicacao.idMaquinaAplicacaoEquipamento && !o.excluido && o.idAplicacaoEquipamento == Item.Idaplicacaoequipamento).Count<MaquinaAplicacaoEquipamento>();
+						usosDoTipo = listMaquinaAplicacaoEquipamento.Where((MaquinaAplicacaoEquipamento o) => o.idMaquinaAplicacaoEquipamento != this.maquinaAplicacao.idMaquinaAplicacaoEquipamento && !o.excluido && o.idAplicacaoEquipamento == Item.Idaplicacaoequipamento).Count<MaquinaAplicacaoEquipamento>();
 					}
-					int? num2 = num;
+					int? num2 = usosDoTipo;
 					int num3 = 0;
-					// A null list leaves num null, and the null check keeps every item in that
+					// A null list leaves usosDoTipo null, and the null check keeps every item in that
 					// case.
 					if (!((num2.GetValueOrDefault() > num3) & (num2 != null)))
 					{

@@ -115,11 +115,11 @@ namespace com.pelnedex.crm.activities.parceiro
 						// type stays selectable.
 						usosDoTipo = listMaquinaAplicacaoEquipamento.Where((MaquinaAplicacaoEquipamento o) => o.idMaquinaAplicacaoEquipamento != this.maquinaAplicacao.idMaquinaAplicacaoEquipamento && !o.excluido && o.idAplicacaoEquipamento == Item.Idaplicacaoequipamento).Count<MaquinaAplicacaoEquipamento>();
 					}
-					int? num2 = usosDoTipo;
+					int? usos = usosDoTipo;
 					int num3 = 0;
 					// A null list leaves usosDoTipo null, and the null check keeps every item in that
 					// case.
-					if (!((num2.GetValueOrDefault() > num3) & (num2 != null)))
+					if (!((usos.GetValueOrDefault() > num3) & (usos != null)))
 					{
 						aplicacoes.Add(Item);
 					}

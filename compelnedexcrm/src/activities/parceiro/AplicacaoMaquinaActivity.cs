@@ -116,10 +116,10 @@ namespace com.pelnedex.crm.activities.parceiro
 						usosDoTipo = listMaquinaAplicacaoEquipamento.Where((MaquinaAplicacaoEquipamento o) => o.idMaquinaAplicacaoEquipamento != this.maquinaAplicacao.idMaquinaAplicacaoEquipamento && !o.excluido && o.idAplicacaoEquipamento == Item.Idaplicacaoequipamento).Count<MaquinaAplicacaoEquipamento>();
 					}
 					int? usos = usosDoTipo;
-					int num3 = 0;
+					int nenhumUso = 0;
 					// A null list leaves usosDoTipo null, and the null check keeps every item in that
 					// case.
-					if (!((usos.GetValueOrDefault() > num3) & (usos != null)))
+					if (!((usos.GetValueOrDefault() > nenhumUso) & (usos != null)))
 					{
 						aplicacoes.Add(Item);
 					}

@@ -32,10 +32,10 @@ namespace com.pelnedex.crm.activities.plantio
     {
       // Runs of characters outside ASCII letters and digits become a single underscore, so "João &
       // Filhos" gives "Jo_o_Filhos" and the name can be used in a file path.
-      string string_1 = Regex.Replace(Produtor, "[^0-9a-zA-Z]+", "_");
+      string produtorNoArquivo = Regex.Replace(Produtor, "[^0-9a-zA-Z]+", "_");
       // The timestamp in the name keeps reports for the same producer from overwriting each other,
       // down to the second.
-      string pdfPath = string.Format("{0}_{1}.pdf", (object) string_1, (object) Contexto.Instance.DataHoraAtual.ToString("dd-MM-yyyy_HH-mm-ss"));
+      string pdfPath = string.Format("{0}_{1}.pdf", (object) produtorNoArquivo, (object) Contexto.Instance.DataHoraAtual.ToString("dd-MM-yyyy_HH-mm-ss"));
       reportPDF reportPDF = new reportPDF(pdfPath, 25f, 25f, 30f, 30f);
       reportPDF.IniciaPDF(this.GetString(Resource.String.PlantioRelatorioTitulo), "");
       float posY;

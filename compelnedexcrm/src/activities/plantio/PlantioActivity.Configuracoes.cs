@@ -72,10 +72,10 @@ namespace com.pelnedex.crm.activities.plantio
           reportPDF.AvancaPonteiro(15f);
           reportPDF.AdicionaTextoDestaque(TZ.TXT_DADOSDAATIVIDADE().ToUpper());
           posY = reportPDF.PosicaoY;
-          string str1 = "";
+          string areaTalhao = "";
           if (containerSolmeraPlantio.AreaTalhaoFisico.HasValue)
-            str1 = string.Format("{0:0.000}", (object) containerSolmeraPlantio.AreaTalhaoFisico.Value).Replace(".", ",");
-          string str2 = string.Format("{0} - {1} {2}", (object) (containerSolmeraPlantio.TalhaoFisico?.Length > 20 ? containerSolmeraPlantio.TalhaoFisico.Substring(0, 20) : containerSolmeraPlantio.TalhaoFisico), (object) str1, (object) containerSolmeraPlantio.UNAreaTalhaoFisico);
+            areaTalhao = string.Format("{0:0.000}", (object) containerSolmeraPlantio.AreaTalhaoFisico.Value).Replace(".", ",");
+          string str2 = string.Format("{0} - {1} {2}", (object) (containerSolmeraPlantio.TalhaoFisico?.Length > 20 ? containerSolmeraPlantio.TalhaoFisico.Substring(0, 20) : containerSolmeraPlantio.TalhaoFisico), (object) areaTalhao, (object) containerSolmeraPlantio.UNAreaTalhaoFisico);
           reportPDF.AdicionaLabelTexto(InserePontosParaRelatorio(this.GetString(Resource.String.MenuPrompt_ATIVIDADE), 20), containerSolmeraPlantio.Atividade, 110f);
           reportPDF.AdicionaLabelTextoXY(InserePontosParaRelatorio(TZ.TXT_TALHAO(), 18), str2, 105f, 254f, posY, 0, 9, true, 29);
           posY = reportPDF.PosicaoY;

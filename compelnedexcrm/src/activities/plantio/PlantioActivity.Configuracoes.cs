@@ -75,9 +75,9 @@ namespace com.pelnedex.crm.activities.plantio
           string areaTalhao = "";
           if (containerSolmeraPlantio.AreaTalhaoFisico.HasValue)
             areaTalhao = string.Format("{0:0.000}", (object) containerSolmeraPlantio.AreaTalhaoFisico.Value).Replace(".", ",");
-          string str2 = string.Format("{0} - {1} {2}", (object) (containerSolmeraPlantio.TalhaoFisico?.Length > 20 ? containerSolmeraPlantio.TalhaoFisico.Substring(0, 20) : containerSolmeraPlantio.TalhaoFisico), (object) areaTalhao, (object) containerSolmeraPlantio.UNAreaTalhaoFisico);
+          string talhao = string.Format("{0} - {1} {2}", (object) (containerSolmeraPlantio.TalhaoFisico?.Length > 20 ? containerSolmeraPlantio.TalhaoFisico.Substring(0, 20) : containerSolmeraPlantio.TalhaoFisico), (object) areaTalhao, (object) containerSolmeraPlantio.UNAreaTalhaoFisico);
           reportPDF.AdicionaLabelTexto(InserePontosParaRelatorio(this.GetString(Resource.String.MenuPrompt_ATIVIDADE), 20), containerSolmeraPlantio.Atividade, 110f);
-          reportPDF.AdicionaLabelTextoXY(InserePontosParaRelatorio(TZ.TXT_TALHAO(), 18), str2, 105f, 254f, posY, 0, 9, true, 29);
+          reportPDF.AdicionaLabelTextoXY(InserePontosParaRelatorio(TZ.TXT_TALHAO(), 18), talhao, 105f, 254f, posY, 0, 9, true, 29);
           posY = reportPDF.PosicaoY;
           reportPDF.AdicionaLabelTexto(InserePontosParaRelatorio(this.GetString(Resource.String.PlantioFRMMSG_SAFRA), 20), containerSolmeraPlantio.Safra?.Length > 46 ? containerSolmeraPlantio.Safra.Substring(0, 46) : containerSolmeraPlantio.Safra, 110f);
           reportPDF.AdicionaLabelTextoXY(InserePontosParaRelatorio(this.GetString(Resource.String.Semeadura), 18), containerSolmeraPlantio.DataSemeadura.HasValue ? containerSolmeraPlantio.DataSemeadura.Value.ToString("dd/MM/yyyy") : "", 105f, 254f, posY);

@@ -97,7 +97,7 @@ namespace com.pelnedex.crm.activities.plantio
           // cells print empty.
           if (containerSolmeraPlantio.ProdutividadePrevista.HasValue)
           {
-            string str3 = "";
+            string siglaProdutividade = "";
             string str4 = "";
             ConfiguracoesBO configuracoesBo1 = new ConfiguracoesBO();
             string valor1 = configuracoesBo1.GetConfiguracao(DCConfiguracao.PRODUTIVIDADE)?.Valor;
@@ -109,7 +109,7 @@ namespace com.pelnedex.crm.activities.plantio
             {
               UnidadeDeMedidaBO unidadeDeMedidaBo = new UnidadeDeMedidaBO();
               long i = Convert.ToInt64(valor1);
-              str3 = unidadeDeMedidaBo.Get(i).Sigla;
+              siglaProdutividade = unidadeDeMedidaBo.Get(i).Sigla;
             }
             if (!valor2.IsNullOrEmpty())
             {
@@ -118,8 +118,8 @@ namespace com.pelnedex.crm.activities.plantio
               str4 = unidadeDeMedidaBo.Get(i).Sigla;
             }
             // For example, 3.5 with units "sc" and "ha" gives "3,500 sc/ha".
-            rendimentoEsperado = string.Format("{0:0.000}", (object) containerSolmeraPlantio.ProdutividadePrevista.Value).Replace(".", ",") + " " + str3 + "/" + str4;
-            producaoEsperada = string.Format("{0:0.000}", (object) containerSolmeraPlantio.ProdutividadePrevistaTotal.Value).Replace(".", ",") + " " + str3;
+            rendimentoEsperado = string.Format("{0:0.000}", (object) containerSolmeraPlantio.ProdutividadePrevista.Value).Replace(".", ",") + " " + siglaProdutividade + "/" + str4;
+            producaoEsperada = string.Format("{0:0.000}", (object) containerSolmeraPlantio.ProdutividadePrevistaTotal.Value).Replace(".", ",") + " " + siglaProdutividade;
           }
           // The area unit is read again here, outside the forecast block, because the planted-area
           // cell always needs it.

@@ -98,7 +98,7 @@ namespace com.pelnedex.crm.activities.plantio
           if (containerSolmeraPlantio.ProdutividadePrevista.HasValue)
           {
             string siglaProdutividade = "";
-            string str4 = "";
+            string siglaArea = "";
             ConfiguracoesBO configuracoesBo1 = new ConfiguracoesBO();
             string valor1 = configuracoesBo1.GetConfiguracao(DCConfiguracao.PRODUTIVIDADE)?.Valor;
             ConfiguracoesBO configuracoesBo2 = new ConfiguracoesBO();
@@ -115,10 +115,10 @@ namespace com.pelnedex.crm.activities.plantio
             {
               UnidadeDeMedidaBO unidadeDeMedidaBo = new UnidadeDeMedidaBO();
               long i = Convert.ToInt64(valor2);
-              str4 = unidadeDeMedidaBo.Get(i).Sigla;
+              siglaArea = unidadeDeMedidaBo.Get(i).Sigla;
             }
             // For example, 3.5 with units "sc" and "ha" gives "3,500 sc/ha".
-            rendimentoEsperado = string.Format("{0:0.000}", (object) containerSolmeraPlantio.ProdutividadePrevista.Value).Replace(".", ",") + " " + siglaProdutividade + "/" + str4;
+            rendimentoEsperado = string.Format("{0:0.000}", (object) containerSolmeraPlantio.ProdutividadePrevista.Value).Replace(".", ",") + " " + siglaProdutividade + "/" + siglaArea;
             producaoEsperada = string.Format("{0:0.000}", (object) containerSolmeraPlantio.ProdutividadePrevistaTotal.Value).Replace(".", ",") + " " + siglaProdutividade;
           }
           // The area unit is read again here, outside the forecast block, because the planted-area

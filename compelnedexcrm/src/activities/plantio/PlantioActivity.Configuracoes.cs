@@ -100,15 +100,15 @@ namespace com.pelnedex.crm.activities.plantio
             string siglaProdutividade = "";
             string siglaArea = "";
             ConfiguracoesBO configuracoesBo1 = new ConfiguracoesBO();
-            string valor1 = configuracoesBo1.GetConfiguracao(DCConfiguracao.PRODUTIVIDADE)?.Valor;
+            string idUnidadeProdutividade = configuracoesBo1.GetConfiguracao(DCConfiguracao.PRODUTIVIDADE)?.Valor;
             ConfiguracoesBO configuracoesBo2 = new ConfiguracoesBO();
             string valor2 = configuracoesBo2.GetConfiguracao(DCConfiguracao.AREA)?.Valor;
             // A missing or empty unit setting leaves the unit abbreviation empty. A setting that
             // is not numeric makes Convert.ToInt64 throw.
-            if (!valor1.IsNullOrEmpty())
+            if (!idUnidadeProdutividade.IsNullOrEmpty())
             {
               UnidadeDeMedidaBO unidadeDeMedidaBo = new UnidadeDeMedidaBO();
-              long i = Convert.ToInt64(valor1);
+              long i = Convert.ToInt64(idUnidadeProdutividade);
               siglaProdutividade = unidadeDeMedidaBo.Get(i).Sigla;
             }
             if (!valor2.IsNullOrEmpty())

@@ -102,7 +102,7 @@ namespace com.pelnedex.crm.activities.plantio
             ConfiguracoesBO configuracoesBo1 = new ConfiguracoesBO();
             string idUnidadeProdutividade = configuracoesBo1.GetConfiguracao(DCConfiguracao.PRODUTIVIDADE)?.Valor;
             ConfiguracoesBO configuracoesBo2 = new ConfiguracoesBO();
-            string valor2 = configuracoesBo2.GetConfiguracao(DCConfiguracao.AREA)?.Valor;
+            string idUnidadeArea = configuracoesBo2.GetConfiguracao(DCConfiguracao.AREA)?.Valor;
             // A missing or empty unit setting leaves the unit abbreviation empty. A setting that
             // is not numeric makes Convert.ToInt64 throw.
             if (!idUnidadeProdutividade.IsNullOrEmpty())
@@ -111,10 +111,10 @@ namespace com.pelnedex.crm.activities.plantio
               long i = Convert.ToInt64(idUnidadeProdutividade);
               siglaProdutividade = unidadeDeMedidaBo.Get(i).Sigla;
             }
-            if (!valor2.IsNullOrEmpty())
+            if (!idUnidadeArea.IsNullOrEmpty())
             {
               UnidadeDeMedidaBO unidadeDeMedidaBo = new UnidadeDeMedidaBO();
-              long i = Convert.ToInt64(valor2);
+              long i = Convert.ToInt64(idUnidadeArea);
               siglaArea = unidadeDeMedidaBo.Get(i).Sigla;
             }
             // For example, 3.5 with units "sc" and "ha" gives "3,500 sc/ha".

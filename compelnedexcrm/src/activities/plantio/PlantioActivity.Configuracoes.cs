@@ -125,11 +125,11 @@ namespace com.pelnedex.crm.activities.plantio
           // cell always needs it.
           string empty = string.Empty;
           ConfiguracoesBO configuracoesBo3 = new ConfiguracoesBO();
-          string valor3 = configuracoesBo3.GetConfiguracao(DCConfiguracao.AREA)?.Valor;
-          if (!valor3.IsNullOrEmpty())
+          string idUnidadeAreaPlantio = configuracoesBo3.GetConfiguracao(DCConfiguracao.AREA)?.Valor;
+          if (!idUnidadeAreaPlantio.IsNullOrEmpty())
           {
             UnidadeDeMedidaBO unidadeDeMedidaBo = new UnidadeDeMedidaBO();
-            long i = Convert.ToInt64(valor3);
+            long i = Convert.ToInt64(idUnidadeAreaPlantio);
             empty = unidadeDeMedidaBo.Get(i).Sigla;
           }
           reportPDF.AdicionaLabelTexto(InserePontosParaRelatorio(TZ.TXT_PRODUTIVIDADE(), 20), rendimentoEsperado, 110f);

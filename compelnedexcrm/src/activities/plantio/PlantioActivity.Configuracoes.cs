@@ -123,14 +123,14 @@ namespace com.pelnedex.crm.activities.plantio
           }
           // The area unit is read again here, outside the forecast block, because the planted-area
           // cell always needs it.
-          string empty = string.Empty;
+          string siglaAreaPlantio = string.Empty;
           ConfiguracoesBO configuracoesBo3 = new ConfiguracoesBO();
           string idUnidadeAreaPlantio = configuracoesBo3.GetConfiguracao(DCConfiguracao.AREA)?.Valor;
           if (!idUnidadeAreaPlantio.IsNullOrEmpty())
           {
             UnidadeDeMedidaBO unidadeDeMedidaBo = new UnidadeDeMedidaBO();
             long i = Convert.ToInt64(idUnidadeAreaPlantio);
-            empty = unidadeDeMedidaBo.Get(i).Sigla;
+            siglaAreaPlantio = unidadeDeMedidaBo.Get(i).Sigla;
           }
           reportPDF.AdicionaLabelTexto(InserePontosParaRelatorio(TZ.TXT_PRODUTIVIDADE(), 20), rendimentoEsperado, 110f);
           reportPDF.AdicionaLabelTextoXY(InserePontosParaRelatorio(this.GetString(Resource.String.Plantio_Sementes_M), 18), containerSolmeraPlantio.SementesPorMetro?.ToString(), 105f, 254f, posY);
@@ -139,7 +139,7 @@ namespace com.pelnedex.crm.activities.plantio
           reportPDF.AdicionaLabelTextoXY(InserePontosParaRelatorio(this.GetString(Resource.String.Plantio_Plantas_M), 18), containerSolmeraPlantio.PlantasPorMetro?.ToString(), 105f, 254f, posY);
           posY = reportPDF.PosicaoY;
           reportPDF.AdicionaLabelTexto(InserePontosParaRelatorio(TZ.TXT_PRODUCAO(), 20), producaoEsperada, 110f);
-          string str6 = containerSolmeraPlantio.AreaPlantio.HasValue ? string.Format("{0:0.000}", (object) containerSolmeraPlantio.AreaPlantio.Value).Replace(".", ",") + " " + empty : "";
+          string str6 = containerSolmeraPlantio.AreaPlantio.HasValue ? string.Format("{0:0.000}", (object) containerSolmeraPlantio.AreaPlantio.Value).Replace(".", ",") + " " + siglaAreaPlantio : "";
           reportPDF.AdicionaLabelTextoXY(InserePontosParaRelatorio(TZ.TXT_AREA_PLANTIO(), 18), str6, 105f, 254f, posY);
           posY = reportPDF.PosicaoY;
           reportPDF.AdicionaLabelTextoXY(InserePontosParaRelatorio(TZ.TXT_DATAINICIO(), 18), containerSolmeraPlantio.DataInicial.HasValue ? containerSolmeraPlantio.DataInicial.Value.ToString("dd/MM/yyyy") : "", 105f, 254f, posY);

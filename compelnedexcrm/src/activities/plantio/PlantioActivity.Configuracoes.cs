@@ -139,8 +139,8 @@ namespace com.pelnedex.crm.activities.plantio
           reportPDF.AdicionaLabelTextoXY(InserePontosParaRelatorio(this.GetString(Resource.String.Plantio_Plantas_M), 18), containerSolmeraPlantio.PlantasPorMetro?.ToString(), 105f, 254f, posY);
           posY = reportPDF.PosicaoY;
           reportPDF.AdicionaLabelTexto(InserePontosParaRelatorio(TZ.TXT_PRODUCAO(), 20), producaoEsperada, 110f);
-          string str6 = containerSolmeraPlantio.AreaPlantio.HasValue ? string.Format("{0:0.000}", (object) containerSolmeraPlantio.AreaPlantio.Value).Replace(".", ",") + " " + siglaAreaPlantio : "";
-          reportPDF.AdicionaLabelTextoXY(InserePontosParaRelatorio(TZ.TXT_AREA_PLANTIO(), 18), str6, 105f, 254f, posY);
+          string areaPlantio = containerSolmeraPlantio.AreaPlantio.HasValue ? string.Format("{0:0.000}", (object) containerSolmeraPlantio.AreaPlantio.Value).Replace(".", ",") + " " + siglaAreaPlantio : "";
+          reportPDF.AdicionaLabelTextoXY(InserePontosParaRelatorio(TZ.TXT_AREA_PLANTIO(), 18), areaPlantio, 105f, 254f, posY);
           posY = reportPDF.PosicaoY;
           reportPDF.AdicionaLabelTextoXY(InserePontosParaRelatorio(TZ.TXT_DATAINICIO(), 18), containerSolmeraPlantio.DataInicial.HasValue ? containerSolmeraPlantio.DataInicial.Value.ToString("dd/MM/yyyy") : "", 105f, 254f, posY);
           posY = reportPDF.PosicaoY;

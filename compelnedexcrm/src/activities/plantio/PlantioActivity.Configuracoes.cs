@@ -316,8 +316,8 @@ namespace com.pelnedex.crm.activities.plantio
         }
         // A missing setting or a null value takes the default. Each key appears in the list only
         // once, so Add does not meet a duplicate.
-        string str1 = configRep.GetConfiguracao(key)?.valor ?? defalutValue;
-        dictionary.Add(key, str1);
+        string valor = configRep.GetConfiguracao(key)?.valor ?? defalutValue;
+        dictionary.Add(key, valor);
       }
       return dictionary;
     }

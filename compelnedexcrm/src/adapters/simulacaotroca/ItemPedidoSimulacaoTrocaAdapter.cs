@@ -59,11 +59,11 @@ namespace com.pelnedex.crm.adapters.simulacaotroca
             if (convertView == null)
                 convertView = context.LayoutInflater.Inflate(Resource.Layout.adapter_simulacao_troca_itempedido_row, null);
 
-            TextView text1 = convertView.FindViewById<TextView>(Resource.Id.txtProdutoSimulacaoTroca);
+            TextView txtProduto = convertView.FindViewById<TextView>(Resource.Id.txtProdutoSimulacaoTroca);
             TextView text2 = convertView.FindViewById<TextView>(Resource.Id.txtQuantidadeSimulacaoTroca);
             TextView text3 = convertView.FindViewById<TextView>(Resource.Id.txtTotalSimulacaoTroca);
 
-            text1.Text = item.produto;
+            txtProduto.Text = item.produto;
             if (campanhaTroca?.QtdeMinimaProdutos == 0)
             {
                 text2.Text = string.Empty;

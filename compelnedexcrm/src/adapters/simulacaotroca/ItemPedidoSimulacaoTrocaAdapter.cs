@@ -60,17 +60,17 @@ namespace com.pelnedex.crm.adapters.simulacaotroca
                 convertView = context.LayoutInflater.Inflate(Resource.Layout.adapter_simulacao_troca_itempedido_row, null);
 
             TextView txtProduto = convertView.FindViewById<TextView>(Resource.Id.txtProdutoSimulacaoTroca);
-            TextView text2 = convertView.FindViewById<TextView>(Resource.Id.txtQuantidadeSimulacaoTroca);
+            TextView txtQuantidade = convertView.FindViewById<TextView>(Resource.Id.txtQuantidadeSimulacaoTroca);
             TextView text3 = convertView.FindViewById<TextView>(Resource.Id.txtTotalSimulacaoTroca);
 
             txtProduto.Text = item.produto;
             if (campanhaTroca?.QtdeMinimaProdutos == 0)
             {
-                text2.Text = string.Empty;
+                txtQuantidade.Text = string.Empty;
             }
             else
             {
-                text2.TextFormatted = Android.Text.Html.FromHtml(string.Format("<b>{0} ({2})</b>: {1}", Application.Context.Resources.GetString(Resource.String.RecibidaQuantidade), item.quantidade.ToString("n3"), item.sigla));
+                txtQuantidade.TextFormatted = Android.Text.Html.FromHtml(string.Format("<b>{0} ({2})</b>: {1}", Application.Context.Resources.GetString(Resource.String.RecibidaQuantidade), item.quantidade.ToString("n3"), item.sigla));
             }
 
             text3.TextFormatted = Android.Text.Html.FromHtml(string.Format("<font color='#7a716e'>{0} ({1}):</font> {2}", Application.Context.Resources.GetString(Resource.String.RecibidaTotal).Split('(')[0], item.Sigla_Comercial_SimulacaoTroca, string.Format(info, "{0:C}", item.total)));

@@ -61,7 +61,7 @@ namespace com.pelnedex.crm.adapters.simulacaotroca
 
             TextView txtProduto = convertView.FindViewById<TextView>(Resource.Id.txtProdutoSimulacaoTroca);
             TextView txtQuantidade = convertView.FindViewById<TextView>(Resource.Id.txtQuantidadeSimulacaoTroca);
-            TextView text3 = convertView.FindViewById<TextView>(Resource.Id.txtTotalSimulacaoTroca);
+            TextView txtTotal = convertView.FindViewById<TextView>(Resource.Id.txtTotalSimulacaoTroca);
 
             txtProduto.Text = item.produto;
             if (campanhaTroca?.QtdeMinimaProdutos == 0)
@@ -73,7 +73,7 @@ namespace com.pelnedex.crm.adapters.simulacaotroca
                 txtQuantidade.TextFormatted = Android.Text.Html.FromHtml(string.Format("<b>{0} ({2})</b>: {1}", Application.Context.Resources.GetString(Resource.String.RecibidaQuantidade), item.quantidade.ToString("n3"), item.sigla));
             }
 
-            text3.TextFormatted = Android.Text.Html.FromHtml(string.Format("<font color='#7a716e'>{0} ({1}):</font> {2}", Application.Context.Resources.GetString(Resource.String.RecibidaTotal).Split('(')[0], item.Sigla_Comercial_SimulacaoTroca, string.Format(info, "{0:C}", item.total)));
+            txtTotal.TextFormatted = Android.Text.Html.FromHtml(string.Format("<font color='#7a716e'>{0} ({1}):</font> {2}", Application.Context.Resources.GetString(Resource.String.RecibidaTotal).Split('(')[0], item.Sigla_Comercial_SimulacaoTroca, string.Format(info, "{0:C}", item.total)));
 
             return convertView;
         }

@@ -74,7 +74,7 @@ namespace com.pelnedex.crm.adapters.simulacaotroca
                 convertView = context.LayoutInflater.Inflate(Resource.Layout.adapter_simulacao_troca_graos_row, null);
 
             convertView.FindViewById<TextView>(Resource.Id.NomeProdutoSimulacaoTrocaValor).Text = item.Produto_Descricao;
-            TextView text1 = convertView.FindViewById<TextView>(Resource.Id.NomeProdutoSimulacaoTrocaValor);
+            TextView txtProduto = convertView.FindViewById<TextView>(Resource.Id.NomeProdutoSimulacaoTrocaValor);
             TextView text2 = convertView.FindViewById<TextView>(Resource.Id.txtQuantidadeAdapterSimulacaoTroca);
             TextView textMoeda = convertView.FindViewById<TextView>(Resource.Id.ValorSimulacaoTrocaMoedaValor);
             TextView text3 = convertView.FindViewById<TextView>(Resource.Id.txtTotalAdapterSimulacaoTroca);
@@ -85,7 +85,7 @@ namespace com.pelnedex.crm.adapters.simulacaotroca
             textMoeda.Text = Application.Context.Resources.GetString(Resource.String.ValorSimulacaoMoedaValor) + " (" + moeda.Prefixo + ")";
             text2.Text = Application.Context.Resources.GetString(Resource.String.ProdutosNumeroAplicacao) + ":";
             text3.Text = Application.Context.Resources.GetString(Resource.String.ProdutosQuantidade) + ":";
-            text1.Text = item.Produto_Descricao;
+            txtProduto.Text = item.Produto_Descricao;
             switch (item.NumeroAplicacao)
             {
                 case 0:

@@ -75,7 +75,7 @@ namespace com.pelnedex.crm.adapters.simulacaotroca
 
             convertView.FindViewById<TextView>(Resource.Id.NomeProdutoSimulacaoTrocaValor).Text = item.Produto_Descricao;
             TextView txtProduto = convertView.FindViewById<TextView>(Resource.Id.NomeProdutoSimulacaoTrocaValor);
-            TextView text2 = convertView.FindViewById<TextView>(Resource.Id.txtQuantidadeAdapterSimulacaoTroca);
+            TextView lblNumeroAplicacao = convertView.FindViewById<TextView>(Resource.Id.txtQuantidadeAdapterSimulacaoTroca);
             TextView textMoeda = convertView.FindViewById<TextView>(Resource.Id.ValorSimulacaoTrocaMoedaValor);
             TextView text3 = convertView.FindViewById<TextView>(Resource.Id.txtTotalAdapterSimulacaoTroca);
             TextView text4 = convertView.FindViewById<TextView>(Resource.Id.PrecoPostergacaoSimulacaoValor);
@@ -83,7 +83,7 @@ namespace com.pelnedex.crm.adapters.simulacaotroca
             TextView text5 = convertView.FindViewById<TextView>(Resource.Id.QuantidadeSimulacaoValor);
 
             textMoeda.Text = Application.Context.Resources.GetString(Resource.String.ValorSimulacaoMoedaValor) + " (" + moeda.Prefixo + ")";
-            text2.Text = Application.Context.Resources.GetString(Resource.String.ProdutosNumeroAplicacao) + ":";
+            lblNumeroAplicacao.Text = Application.Context.Resources.GetString(Resource.String.ProdutosNumeroAplicacao) + ":";
             text3.Text = Application.Context.Resources.GetString(Resource.String.ProdutosQuantidade) + ":";
             txtProduto.Text = item.Produto_Descricao;
             switch (item.NumeroAplicacao)
@@ -99,7 +99,7 @@ namespace com.pelnedex.crm.adapters.simulacaotroca
                     break;
             }
             text6.Visibility = ViewStates.Visible;
-            text2.Visibility = ViewStates.Visible;
+            lblNumeroAplicacao.Visibility = ViewStates.Visible;
             text5.Text = item.Quantidade.GetValueOrDefault().ToNumero(3);
             text4.Text = string.Format(configMonetariaPrefixo, "{0:C}", item.Valor);
 

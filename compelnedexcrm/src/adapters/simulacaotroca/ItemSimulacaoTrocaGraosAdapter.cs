@@ -77,14 +77,14 @@ namespace com.pelnedex.crm.adapters.simulacaotroca
             TextView txtProduto = convertView.FindViewById<TextView>(Resource.Id.NomeProdutoSimulacaoTrocaValor);
             TextView lblNumeroAplicacao = convertView.FindViewById<TextView>(Resource.Id.txtQuantidadeAdapterSimulacaoTroca);
             TextView textMoeda = convertView.FindViewById<TextView>(Resource.Id.ValorSimulacaoTrocaMoedaValor);
-            TextView text3 = convertView.FindViewById<TextView>(Resource.Id.txtTotalAdapterSimulacaoTroca);
+            TextView lblQuantidade = convertView.FindViewById<TextView>(Resource.Id.txtTotalAdapterSimulacaoTroca);
             TextView text4 = convertView.FindViewById<TextView>(Resource.Id.PrecoPostergacaoSimulacaoValor);
             TextView text6 = convertView.FindViewById<TextView>(Resource.Id.txtQuantidadeType);
             TextView text5 = convertView.FindViewById<TextView>(Resource.Id.QuantidadeSimulacaoValor);
 
             textMoeda.Text = Application.Context.Resources.GetString(Resource.String.ValorSimulacaoMoedaValor) + " (" + moeda.Prefixo + ")";
             lblNumeroAplicacao.Text = Application.Context.Resources.GetString(Resource.String.ProdutosNumeroAplicacao) + ":";
-            text3.Text = Application.Context.Resources.GetString(Resource.String.ProdutosQuantidade) + ":";
+            lblQuantidade.Text = Application.Context.Resources.GetString(Resource.String.ProdutosQuantidade) + ":";
             txtProduto.Text = item.Produto_Descricao;
             switch (item.NumeroAplicacao)
             {

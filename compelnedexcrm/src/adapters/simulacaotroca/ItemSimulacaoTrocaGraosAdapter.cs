@@ -78,7 +78,7 @@ namespace com.pelnedex.crm.adapters.simulacaotroca
             TextView lblNumeroAplicacao = convertView.FindViewById<TextView>(Resource.Id.txtQuantidadeAdapterSimulacaoTroca);
             TextView textMoeda = convertView.FindViewById<TextView>(Resource.Id.ValorSimulacaoTrocaMoedaValor);
             TextView lblQuantidade = convertView.FindViewById<TextView>(Resource.Id.txtTotalAdapterSimulacaoTroca);
-            TextView text4 = convertView.FindViewById<TextView>(Resource.Id.PrecoPostergacaoSimulacaoValor);
+            TextView txtPrecoPostergacao = convertView.FindViewById<TextView>(Resource.Id.PrecoPostergacaoSimulacaoValor);
             TextView text6 = convertView.FindViewById<TextView>(Resource.Id.txtQuantidadeType);
             TextView text5 = convertView.FindViewById<TextView>(Resource.Id.QuantidadeSimulacaoValor);
 
@@ -101,7 +101,7 @@ namespace com.pelnedex.crm.adapters.simulacaotroca
             text6.Visibility = ViewStates.Visible;
             lblNumeroAplicacao.Visibility = ViewStates.Visible;
             text5.Text = item.Quantidade.GetValueOrDefault().ToNumero(3);
-            text4.Text = string.Format(configMonetariaPrefixo, "{0:C}", item.Valor);
+            txtPrecoPostergacao.Text = string.Format(configMonetariaPrefixo, "{0:C}", item.Valor);
 
 
             return convertView;

@@ -80,7 +80,7 @@ namespace com.pelnedex.crm.adapters.simulacaotroca
             TextView lblQuantidade = convertView.FindViewById<TextView>(Resource.Id.txtTotalAdapterSimulacaoTroca);
             TextView txtPrecoPostergacao = convertView.FindViewById<TextView>(Resource.Id.PrecoPostergacaoSimulacaoValor);
             TextView text6 = convertView.FindViewById<TextView>(Resource.Id.txtQuantidadeType);
-            TextView text5 = convertView.FindViewById<TextView>(Resource.Id.QuantidadeSimulacaoValor);
+            TextView txtQuantidade = convertView.FindViewById<TextView>(Resource.Id.QuantidadeSimulacaoValor);
 
             textMoeda.Text = Application.Context.Resources.GetString(Resource.String.ValorSimulacaoMoedaValor) + " (" + moeda.Prefixo + ")";
             lblNumeroAplicacao.Text = Application.Context.Resources.GetString(Resource.String.ProdutosNumeroAplicacao) + ":";
@@ -100,7 +100,7 @@ namespace com.pelnedex.crm.adapters.simulacaotroca
             }
             text6.Visibility = ViewStates.Visible;
             lblNumeroAplicacao.Visibility = ViewStates.Visible;
-            text5.Text = item.Quantidade.GetValueOrDefault().ToNumero(3);
+            txtQuantidade.Text = item.Quantidade.GetValueOrDefault().ToNumero(3);
             txtPrecoPostergacao.Text = string.Format(configMonetariaPrefixo, "{0:C}", item.Valor);
 
 

@@ -79,7 +79,7 @@ namespace com.pelnedex.crm.adapters.simulacaotroca
             TextView textMoeda = convertView.FindViewById<TextView>(Resource.Id.ValorSimulacaoTrocaMoedaValor);
             TextView lblQuantidade = convertView.FindViewById<TextView>(Resource.Id.txtTotalAdapterSimulacaoTroca);
             TextView txtPrecoPostergacao = convertView.FindViewById<TextView>(Resource.Id.PrecoPostergacaoSimulacaoValor);
-            TextView text6 = convertView.FindViewById<TextView>(Resource.Id.txtQuantidadeType);
+            TextView txtNumeroAplicacao = convertView.FindViewById<TextView>(Resource.Id.txtQuantidadeType);
             TextView txtQuantidade = convertView.FindViewById<TextView>(Resource.Id.QuantidadeSimulacaoValor);
 
             textMoeda.Text = Application.Context.Resources.GetString(Resource.String.ValorSimulacaoMoedaValor) + " (" + moeda.Prefixo + ")";
@@ -89,16 +89,16 @@ namespace com.pelnedex.crm.adapters.simulacaotroca
             switch (item.NumeroAplicacao)
             {
                 case 0:
-                    text6.Text = "Nenhuma aplicação";
+                    txtNumeroAplicacao.Text = "Nenhuma aplicação";
                     break;
                 case 1:
-                    text6.Text = item.NumeroAplicacao.ToString() + " aplicação";
+                    txtNumeroAplicacao.Text = item.NumeroAplicacao.ToString() + " aplicação";
                     break;
                 default:
-                    text6.Text = item.NumeroAplicacao.ToString() + " aplicações";
+                    txtNumeroAplicacao.Text = item.NumeroAplicacao.ToString() + " aplicações";
                     break;
             }
-            text6.Visibility = ViewStates.Visible;
+            txtNumeroAplicacao.Visibility = ViewStates.Visible;
             lblNumeroAplicacao.Visibility = ViewStates.Visible;
             txtQuantidade.Text = item.Quantidade.GetValueOrDefault().ToNumero(3);
             txtPrecoPostergacao.Text = string.Format(configMonetariaPrefixo, "{0:C}", item.Valor);

@@ -91,7 +91,7 @@ namespace com.pelnedex.crm.adapters.simulacaotroca
             TextView text7 = convertView.FindViewById<TextView>(Resource.Id.txtQuantidadeType);
             TextView text8 = convertView.FindViewById<TextView>(Resource.Id.QuantidadeSimulacaoValor);
             TextView text9 = convertView.FindViewById<TextView>(Resource.Id.PrecoMinimoComercialSimulacaoValor);
-            TextView text10 = convertView.FindViewById<TextView>(Resource.Id.PrecoComercialSimulacaoValor);
+            TextView txtPrecoComercial = convertView.FindViewById<TextView>(Resource.Id.PrecoComercialSimulacaoValor);
             TextView text11 = convertView.FindViewById<TextView>(Resource.Id.PrecoPostergacaoSimulacaoValor);
 
             text2.Text = String.Format(Application.Context.Resources.GetString(Resource.String.ProdutosSiglaDistribuidora), item.Sigla_Base) + ":";
@@ -125,7 +125,7 @@ namespace com.pelnedex.crm.adapters.simulacaotroca
                 text2.Visibility = ViewStates.Gone;
                 text9.Visibility = ViewStates.Gone;
                 text3.Visibility = ViewStates.Gone;
-                text10.Visibility = ViewStates.Gone;
+                txtPrecoComercial.Visibility = ViewStates.Gone;
                 textMoeda.Visibility = ViewStates.Gone;
                 text11.Visibility = ViewStates.Gone;
             }
@@ -134,7 +134,7 @@ namespace com.pelnedex.crm.adapters.simulacaotroca
             {
                 text9.Visibility = ViewStates.Gone;
                 text2.Visibility = ViewStates.Gone;
-                text10.Visibility = ViewStates.Gone;
+                txtPrecoComercial.Visibility = ViewStates.Gone;
                 text3.Visibility = ViewStates.Gone;
                 text11.Visibility = ViewStates.Gone;
                 textMoeda.Visibility = ViewStates.Gone;
@@ -142,7 +142,7 @@ namespace com.pelnedex.crm.adapters.simulacaotroca
             else
             {
                 text9.Text = item.TotalBase.GetValueOrDefault().ToNumero(2) ?? "";
-                text10.Text = item.TotalComercial.GetValueOrDefault().ToNumero(campanhaTroca.CasasDecimais_ValorComercial) ?? "";
+                txtPrecoComercial.Text = item.TotalComercial.GetValueOrDefault().ToNumero(campanhaTroca.CasasDecimais_ValorComercial) ?? "";
                 text11.Text = (campanhaTroca?.OcultarValoresSimulacaoTroca == 1) ? "" : string.Format(configMonetariaPrefixo, "{0:C}", (item.ValorTotalPostergacao.HasValue ? item.ValorTotalPostergacao.Value : item.Valor));
             }
             return convertView;

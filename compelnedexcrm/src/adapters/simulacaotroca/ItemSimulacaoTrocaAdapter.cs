@@ -92,7 +92,7 @@ namespace com.pelnedex.crm.adapters.simulacaotroca
             TextView text8 = convertView.FindViewById<TextView>(Resource.Id.QuantidadeSimulacaoValor);
             TextView text9 = convertView.FindViewById<TextView>(Resource.Id.PrecoMinimoComercialSimulacaoValor);
             TextView txtPrecoComercial = convertView.FindViewById<TextView>(Resource.Id.PrecoComercialSimulacaoValor);
-            TextView text11 = convertView.FindViewById<TextView>(Resource.Id.PrecoPostergacaoSimulacaoValor);
+            TextView txtPrecoPostergacao = convertView.FindViewById<TextView>(Resource.Id.PrecoPostergacaoSimulacaoValor);
 
             text2.Text = String.Format(Application.Context.Resources.GetString(Resource.String.ProdutosSiglaDistribuidora), item.Sigla_Base) + ":";
             text3.Text = String.Format(Application.Context.Resources.GetString(Resource.String.ProdutosSiglaComercial), item.Sigla_Comercial) + ":";
@@ -127,7 +127,7 @@ namespace com.pelnedex.crm.adapters.simulacaotroca
                 text3.Visibility = ViewStates.Gone;
                 txtPrecoComercial.Visibility = ViewStates.Gone;
                 textMoeda.Visibility = ViewStates.Gone;
-                text11.Visibility = ViewStates.Gone;
+                txtPrecoPostergacao.Visibility = ViewStates.Gone;
             }
             text8.Text = item.Quantidade.GetValueOrDefault().ToNumero(3);
             if (campanhaTroca is null || campanhaTroca.QtdeMinimaProdutos == 0)
@@ -136,14 +136,14 @@ namespace com.pelnedex.crm.adapters.simulacaotroca
                 text2.Visibility = ViewStates.Gone;
                 txtPrecoComercial.Visibility = ViewStates.Gone;
                 text3.Visibility = ViewStates.Gone;
-                text11.Visibility = ViewStates.Gone;
+                txtPrecoPostergacao.Visibility = ViewStates.Gone;
                 textMoeda.Visibility = ViewStates.Gone;
             }
             else
             {
                 text9.Text = item.TotalBase.GetValueOrDefault().ToNumero(2) ?? "";
                 txtPrecoComercial.Text = item.TotalComercial.GetValueOrDefault().ToNumero(campanhaTroca.CasasDecimais_ValorComercial) ?? "";
-                text11.Text = (campanhaTroca?.OcultarValoresSimulacaoTroca == 1) ? "" : string.Format(configMonetariaPrefixo, "{0:C}", (item.ValorTotalPostergacao.HasValue ? item.ValorTotalPostergacao.Value : item.Valor));
+                txtPrecoPostergacao.Text = (campanhaTroca?.OcultarValoresSimulacaoTroca == 1) ? "" : string.Format(configMonetariaPrefixo, "{0:C}", (item.ValorTotalPostergacao.HasValue ? item.ValorTotalPostergacao.Value : item.Valor));
             }
             return convertView;
         }

@@ -82,7 +82,7 @@ namespace com.pelnedex.crm.adapters.simulacaotroca
                 convertView = context.LayoutInflater.Inflate(Resource.Layout.adapter_simulacao_troca_simulacaotroca_row, null);
 
             convertView.FindViewById<TextView>(Resource.Id.NomeProdutoSimulacaoTrocaValor).Text = item.Produto_Descricao;
-            TextView text1 = convertView.FindViewById<TextView>(Resource.Id.NomeProdutoSimulacaoTrocaValor);
+            TextView txtProduto = convertView.FindViewById<TextView>(Resource.Id.NomeProdutoSimulacaoTrocaValor);
             TextView text2 = convertView.FindViewById<TextView>(Resource.Id.SiglaDistribuidoraSimulacaoTrocaValor);
             TextView text3 = convertView.FindViewById<TextView>(Resource.Id.SiglaComercialSimulacaoTrocaValor);
             TextView textMoeda = convertView.FindViewById<TextView>(Resource.Id.ValorSimulacaoTrocaMoedaValor);
@@ -99,7 +99,7 @@ namespace com.pelnedex.crm.adapters.simulacaotroca
             textMoeda.Text = String.Format(Application.Context.Resources.GetString(Resource.String.ValorSimulacaoMoedaValor), configMonetariaSemPrefixo.CurrencySymbol.Trim()) + ":";
             text4.Text = Application.Context.Resources.GetString(Resource.String.ProdutosNumeroAplicacao) + ":";
             text5.Text = Application.Context.Resources.GetString(Resource.String.ProdutosQuantidade) + ":";
-            text1.Text = item.Produto_Descricao;
+            txtProduto.Text = item.Produto_Descricao;
 
             text7.Visibility = ViewStates.Gone;
             text4.Visibility = ViewStates.Gone;

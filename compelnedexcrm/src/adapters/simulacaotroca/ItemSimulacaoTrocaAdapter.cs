@@ -83,7 +83,7 @@ namespace com.pelnedex.crm.adapters.simulacaotroca
 
             convertView.FindViewById<TextView>(Resource.Id.NomeProdutoSimulacaoTrocaValor).Text = item.Produto_Descricao;
             TextView txtProduto = convertView.FindViewById<TextView>(Resource.Id.NomeProdutoSimulacaoTrocaValor);
-            TextView text2 = convertView.FindViewById<TextView>(Resource.Id.SiglaDistribuidoraSimulacaoTrocaValor);
+            TextView txtSiglaDistribuidora = convertView.FindViewById<TextView>(Resource.Id.SiglaDistribuidoraSimulacaoTrocaValor);
             TextView text3 = convertView.FindViewById<TextView>(Resource.Id.SiglaComercialSimulacaoTrocaValor);
             TextView textMoeda = convertView.FindViewById<TextView>(Resource.Id.ValorSimulacaoTrocaMoedaValor);
             TextView text4 = convertView.FindViewById<TextView>(Resource.Id.txtQuantidadeAdapterSimulacaoTroca);
@@ -94,7 +94,7 @@ namespace com.pelnedex.crm.adapters.simulacaotroca
             TextView txtPrecoComercial = convertView.FindViewById<TextView>(Resource.Id.PrecoComercialSimulacaoValor);
             TextView txtPrecoPostergacao = convertView.FindViewById<TextView>(Resource.Id.PrecoPostergacaoSimulacaoValor);
 
-            text2.Text = String.Format(Application.Context.Resources.GetString(Resource.String.ProdutosSiglaDistribuidora), item.Sigla_Base) + ":";
+            txtSiglaDistribuidora.Text = String.Format(Application.Context.Resources.GetString(Resource.String.ProdutosSiglaDistribuidora), item.Sigla_Base) + ":";
             text3.Text = String.Format(Application.Context.Resources.GetString(Resource.String.ProdutosSiglaComercial), item.Sigla_Comercial) + ":";
             textMoeda.Text = String.Format(Application.Context.Resources.GetString(Resource.String.ValorSimulacaoMoedaValor), configMonetariaSemPrefixo.CurrencySymbol.Trim()) + ":";
             text4.Text = Application.Context.Resources.GetString(Resource.String.ProdutosNumeroAplicacao) + ":";
@@ -122,7 +122,7 @@ namespace com.pelnedex.crm.adapters.simulacaotroca
             }
             else
             {
-                text2.Visibility = ViewStates.Gone;
+                txtSiglaDistribuidora.Visibility = ViewStates.Gone;
                 text9.Visibility = ViewStates.Gone;
                 text3.Visibility = ViewStates.Gone;
                 txtPrecoComercial.Visibility = ViewStates.Gone;
@@ -133,7 +133,7 @@ namespace com.pelnedex.crm.adapters.simulacaotroca
             if (campanhaTroca is null || campanhaTroca.QtdeMinimaProdutos == 0)
             {
                 text9.Visibility = ViewStates.Gone;
-                text2.Visibility = ViewStates.Gone;
+                txtSiglaDistribuidora.Visibility = ViewStates.Gone;
                 txtPrecoComercial.Visibility = ViewStates.Gone;
                 text3.Visibility = ViewStates.Gone;
                 txtPrecoPostergacao.Visibility = ViewStates.Gone;

@@ -84,7 +84,7 @@ namespace com.pelnedex.crm.adapters.simulacaotroca
             convertView.FindViewById<TextView>(Resource.Id.NomeProdutoSimulacaoTrocaValor).Text = item.Produto_Descricao;
             TextView txtProduto = convertView.FindViewById<TextView>(Resource.Id.NomeProdutoSimulacaoTrocaValor);
             TextView txtSiglaDistribuidora = convertView.FindViewById<TextView>(Resource.Id.SiglaDistribuidoraSimulacaoTrocaValor);
-            TextView text3 = convertView.FindViewById<TextView>(Resource.Id.SiglaComercialSimulacaoTrocaValor);
+            TextView txtSiglaComercial = convertView.FindViewById<TextView>(Resource.Id.SiglaComercialSimulacaoTrocaValor);
             TextView textMoeda = convertView.FindViewById<TextView>(Resource.Id.ValorSimulacaoTrocaMoedaValor);
             TextView text4 = convertView.FindViewById<TextView>(Resource.Id.txtQuantidadeAdapterSimulacaoTroca);
             TextView text5 = convertView.FindViewById<TextView>(Resource.Id.txtTotalAdapterSimulacaoTroca);
@@ -95,7 +95,7 @@ namespace com.pelnedex.crm.adapters.simulacaotroca
             TextView txtPrecoPostergacao = convertView.FindViewById<TextView>(Resource.Id.PrecoPostergacaoSimulacaoValor);
 
             txtSiglaDistribuidora.Text = String.Format(Application.Context.Resources.GetString(Resource.String.ProdutosSiglaDistribuidora), item.Sigla_Base) + ":";
-            text3.Text = String.Format(Application.Context.Resources.GetString(Resource.String.ProdutosSiglaComercial), item.Sigla_Comercial) + ":";
+            txtSiglaComercial.Text = String.Format(Application.Context.Resources.GetString(Resource.String.ProdutosSiglaComercial), item.Sigla_Comercial) + ":";
             textMoeda.Text = String.Format(Application.Context.Resources.GetString(Resource.String.ValorSimulacaoMoedaValor), configMonetariaSemPrefixo.CurrencySymbol.Trim()) + ":";
             text4.Text = Application.Context.Resources.GetString(Resource.String.ProdutosNumeroAplicacao) + ":";
             text5.Text = Application.Context.Resources.GetString(Resource.String.ProdutosQuantidade) + ":";
@@ -124,7 +124,7 @@ namespace com.pelnedex.crm.adapters.simulacaotroca
             {
                 txtSiglaDistribuidora.Visibility = ViewStates.Gone;
                 text9.Visibility = ViewStates.Gone;
-                text3.Visibility = ViewStates.Gone;
+                txtSiglaComercial.Visibility = ViewStates.Gone;
                 txtPrecoComercial.Visibility = ViewStates.Gone;
                 textMoeda.Visibility = ViewStates.Gone;
                 txtPrecoPostergacao.Visibility = ViewStates.Gone;
@@ -135,7 +135,7 @@ namespace com.pelnedex.crm.adapters.simulacaotroca
                 text9.Visibility = ViewStates.Gone;
                 txtSiglaDistribuidora.Visibility = ViewStates.Gone;
                 txtPrecoComercial.Visibility = ViewStates.Gone;
-                text3.Visibility = ViewStates.Gone;
+                txtSiglaComercial.Visibility = ViewStates.Gone;
                 txtPrecoPostergacao.Visibility = ViewStates.Gone;
                 textMoeda.Visibility = ViewStates.Gone;
             }

@@ -86,7 +86,7 @@ namespace com.pelnedex.crm.adapters.simulacaotroca
             TextView txtSiglaDistribuidora = convertView.FindViewById<TextView>(Resource.Id.SiglaDistribuidoraSimulacaoTrocaValor);
             TextView txtSiglaComercial = convertView.FindViewById<TextView>(Resource.Id.SiglaComercialSimulacaoTrocaValor);
             TextView textMoeda = convertView.FindViewById<TextView>(Resource.Id.ValorSimulacaoTrocaMoedaValor);
-            TextView text4 = convertView.FindViewById<TextView>(Resource.Id.txtQuantidadeAdapterSimulacaoTroca);
+            TextView lblNumeroAplicacao = convertView.FindViewById<TextView>(Resource.Id.txtQuantidadeAdapterSimulacaoTroca);
             TextView text5 = convertView.FindViewById<TextView>(Resource.Id.txtTotalAdapterSimulacaoTroca);
             TextView text7 = convertView.FindViewById<TextView>(Resource.Id.txtQuantidadeType);
             TextView text8 = convertView.FindViewById<TextView>(Resource.Id.QuantidadeSimulacaoValor);
@@ -97,12 +97,12 @@ namespace com.pelnedex.crm.adapters.simulacaotroca
             txtSiglaDistribuidora.Text = String.Format(Application.Context.Resources.GetString(Resource.String.ProdutosSiglaDistribuidora), item.Sigla_Base) + ":";
             txtSiglaComercial.Text = String.Format(Application.Context.Resources.GetString(Resource.String.ProdutosSiglaComercial), item.Sigla_Comercial) + ":";
             textMoeda.Text = String.Format(Application.Context.Resources.GetString(Resource.String.ValorSimulacaoMoedaValor), configMonetariaSemPrefixo.CurrencySymbol.Trim()) + ":";
-            text4.Text = Application.Context.Resources.GetString(Resource.String.ProdutosNumeroAplicacao) + ":";
+            lblNumeroAplicacao.Text = Application.Context.Resources.GetString(Resource.String.ProdutosNumeroAplicacao) + ":";
             text5.Text = Application.Context.Resources.GetString(Resource.String.ProdutosQuantidade) + ":";
             txtProduto.Text = item.Produto_Descricao;
 
             text7.Visibility = ViewStates.Gone;
-            text4.Visibility = ViewStates.Gone;
+            lblNumeroAplicacao.Visibility = ViewStates.Gone;
             if ((campanhaTroca?.TipoCampanhaInsumo ?? 1) == 1)
             {
                 switch (item.NumeroAplicacao)
@@ -118,7 +118,7 @@ namespace com.pelnedex.crm.adapters.simulacaotroca
                         break;
                 }
                 text7.Visibility = ViewStates.Visible;
-                text4.Visibility = ViewStates.Visible;
+                lblNumeroAplicacao.Visibility = ViewStates.Visible;
             }
             else
             {

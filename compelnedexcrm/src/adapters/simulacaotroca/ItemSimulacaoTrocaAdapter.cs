@@ -87,7 +87,7 @@ namespace com.pelnedex.crm.adapters.simulacaotroca
             TextView txtSiglaComercial = convertView.FindViewById<TextView>(Resource.Id.SiglaComercialSimulacaoTrocaValor);
             TextView textMoeda = convertView.FindViewById<TextView>(Resource.Id.ValorSimulacaoTrocaMoedaValor);
             TextView lblNumeroAplicacao = convertView.FindViewById<TextView>(Resource.Id.txtQuantidadeAdapterSimulacaoTroca);
-            TextView text5 = convertView.FindViewById<TextView>(Resource.Id.txtTotalAdapterSimulacaoTroca);
+            TextView lblQuantidade = convertView.FindViewById<TextView>(Resource.Id.txtTotalAdapterSimulacaoTroca);
             TextView text7 = convertView.FindViewById<TextView>(Resource.Id.txtQuantidadeType);
             TextView text8 = convertView.FindViewById<TextView>(Resource.Id.QuantidadeSimulacaoValor);
             TextView text9 = convertView.FindViewById<TextView>(Resource.Id.PrecoMinimoComercialSimulacaoValor);
@@ -98,7 +98,7 @@ namespace com.pelnedex.crm.adapters.simulacaotroca
             txtSiglaComercial.Text = String.Format(Application.Context.Resources.GetString(Resource.String.ProdutosSiglaComercial), item.Sigla_Comercial) + ":";
             textMoeda.Text = String.Format(Application.Context.Resources.GetString(Resource.String.ValorSimulacaoMoedaValor), configMonetariaSemPrefixo.CurrencySymbol.Trim()) + ":";
             lblNumeroAplicacao.Text = Application.Context.Resources.GetString(Resource.String.ProdutosNumeroAplicacao) + ":";
-            text5.Text = Application.Context.Resources.GetString(Resource.String.ProdutosQuantidade) + ":";
+            lblQuantidade.Text = Application.Context.Resources.GetString(Resource.String.ProdutosQuantidade) + ":";
             txtProduto.Text = item.Produto_Descricao;
 
             text7.Visibility = ViewStates.Gone;

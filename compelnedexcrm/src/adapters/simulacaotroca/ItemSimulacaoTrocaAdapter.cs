@@ -88,7 +88,7 @@ namespace com.pelnedex.crm.adapters.simulacaotroca
             TextView textMoeda = convertView.FindViewById<TextView>(Resource.Id.ValorSimulacaoTrocaMoedaValor);
             TextView lblNumeroAplicacao = convertView.FindViewById<TextView>(Resource.Id.txtQuantidadeAdapterSimulacaoTroca);
             TextView lblQuantidade = convertView.FindViewById<TextView>(Resource.Id.txtTotalAdapterSimulacaoTroca);
-            TextView text7 = convertView.FindViewById<TextView>(Resource.Id.txtQuantidadeType);
+            TextView txtNumeroAplicacao = convertView.FindViewById<TextView>(Resource.Id.txtQuantidadeType);
             TextView text8 = convertView.FindViewById<TextView>(Resource.Id.QuantidadeSimulacaoValor);
             TextView text9 = convertView.FindViewById<TextView>(Resource.Id.PrecoMinimoComercialSimulacaoValor);
             TextView txtPrecoComercial = convertView.FindViewById<TextView>(Resource.Id.PrecoComercialSimulacaoValor);
@@ -101,23 +101,23 @@ namespace com.pelnedex.crm.adapters.simulacaotroca
             lblQuantidade.Text = Application.Context.Resources.GetString(Resource.String.ProdutosQuantidade) + ":";
             txtProduto.Text = item.Produto_Descricao;
 
-            text7.Visibility = ViewStates.Gone;
+            txtNumeroAplicacao.Visibility = ViewStates.Gone;
             lblNumeroAplicacao.Visibility = ViewStates.Gone;
             if ((campanhaTroca?.TipoCampanhaInsumo ?? 1) == 1)
             {
                 switch (item.NumeroAplicacao)
                 {
                     case 0:
-                        text7.Text = "Nenhuma aplicação";
+                        txtNumeroAplicacao.Text = "Nenhuma aplicação";
                         break;
                     case 1:
-                        text7.Text = item.NumeroAplicacao.ToString() + " aplicação";
+                        txtNumeroAplicacao.Text = item.NumeroAplicacao.ToString() + " aplicação";
                         break;
                     default:
-                        text7.Text = item.NumeroAplicacao.ToString() + " aplicações";
+                        txtNumeroAplicacao.Text = item.NumeroAplicacao.ToString() + " aplicações";
                         break;
                 }
-                text7.Visibility = ViewStates.Visible;
+                txtNumeroAplicacao.Visibility = ViewStates.Visible;
                 lblNumeroAplicacao.Visibility = ViewStates.Visible;
             }
             else

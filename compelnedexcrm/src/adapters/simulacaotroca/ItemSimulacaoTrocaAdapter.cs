@@ -89,7 +89,7 @@ namespace com.pelnedex.crm.adapters.simulacaotroca
             TextView lblNumeroAplicacao = convertView.FindViewById<TextView>(Resource.Id.txtQuantidadeAdapterSimulacaoTroca);
             TextView lblQuantidade = convertView.FindViewById<TextView>(Resource.Id.txtTotalAdapterSimulacaoTroca);
             TextView txtNumeroAplicacao = convertView.FindViewById<TextView>(Resource.Id.txtQuantidadeType);
-            TextView text8 = convertView.FindViewById<TextView>(Resource.Id.QuantidadeSimulacaoValor);
+            TextView txtQuantidade = convertView.FindViewById<TextView>(Resource.Id.QuantidadeSimulacaoValor);
             TextView text9 = convertView.FindViewById<TextView>(Resource.Id.PrecoMinimoComercialSimulacaoValor);
             TextView txtPrecoComercial = convertView.FindViewById<TextView>(Resource.Id.PrecoComercialSimulacaoValor);
             TextView txtPrecoPostergacao = convertView.FindViewById<TextView>(Resource.Id.PrecoPostergacaoSimulacaoValor);
@@ -129,7 +129,7 @@ namespace com.pelnedex.crm.adapters.simulacaotroca
                 textMoeda.Visibility = ViewStates.Gone;
                 txtPrecoPostergacao.Visibility = ViewStates.Gone;
             }
-            text8.Text = item.Quantidade.GetValueOrDefault().ToNumero(3);
+            txtQuantidade.Text = item.Quantidade.GetValueOrDefault().ToNumero(3);
             if (campanhaTroca is null || campanhaTroca.QtdeMinimaProdutos == 0)
             {
                 text9.Visibility = ViewStates.Gone;

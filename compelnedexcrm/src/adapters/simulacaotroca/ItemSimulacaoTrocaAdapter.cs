@@ -90,7 +90,7 @@ namespace com.pelnedex.crm.adapters.simulacaotroca
             TextView lblQuantidade = convertView.FindViewById<TextView>(Resource.Id.txtTotalAdapterSimulacaoTroca);
             TextView txtNumeroAplicacao = convertView.FindViewById<TextView>(Resource.Id.txtQuantidadeType);
             TextView txtQuantidade = convertView.FindViewById<TextView>(Resource.Id.QuantidadeSimulacaoValor);
-            TextView text9 = convertView.FindViewById<TextView>(Resource.Id.PrecoMinimoComercialSimulacaoValor);
+            TextView txtPrecoMinimoComercial = convertView.FindViewById<TextView>(Resource.Id.PrecoMinimoComercialSimulacaoValor);
             TextView txtPrecoComercial = convertView.FindViewById<TextView>(Resource.Id.PrecoComercialSimulacaoValor);
             TextView txtPrecoPostergacao = convertView.FindViewById<TextView>(Resource.Id.PrecoPostergacaoSimulacaoValor);
 
@@ -123,7 +123,7 @@ namespace com.pelnedex.crm.adapters.simulacaotroca
             else
             {
                 txtSiglaDistribuidora.Visibility = ViewStates.Gone;
-                text9.Visibility = ViewStates.Gone;
+                txtPrecoMinimoComercial.Visibility = ViewStates.Gone;
                 txtSiglaComercial.Visibility = ViewStates.Gone;
                 txtPrecoComercial.Visibility = ViewStates.Gone;
                 textMoeda.Visibility = ViewStates.Gone;
@@ -132,7 +132,7 @@ namespace com.pelnedex.crm.adapters.simulacaotroca
             txtQuantidade.Text = item.Quantidade.GetValueOrDefault().ToNumero(3);
             if (campanhaTroca is null || campanhaTroca.QtdeMinimaProdutos == 0)
             {
-                text9.Visibility = ViewStates.Gone;
+                txtPrecoMinimoComercial.Visibility = ViewStates.Gone;
                 txtSiglaDistribuidora.Visibility = ViewStates.Gone;
                 txtPrecoComercial.Visibility = ViewStates.Gone;
                 txtSiglaComercial.Visibility = ViewStates.Gone;
@@ -141,7 +141,7 @@ namespace com.pelnedex.crm.adapters.simulacaotroca
             }
             else
             {
-                text9.Text = item.TotalBase.GetValueOrDefault().ToNumero(2) ?? "";
+                txtPrecoMinimoComercial.Text = item.TotalBase.GetValueOrDefault().ToNumero(2) ?? "";
                 txtPrecoComercial.Text = item.TotalComercial.GetValueOrDefault().ToNumero(campanhaTroca.CasasDecimais_ValorComercial) ?? "";
                 txtPrecoPostergacao.Text = (campanhaTroca?.OcultarValoresSimulacaoTroca == 1) ? "" : string.Format(configMonetariaPrefixo, "{0:C}", (item.ValorTotalPostergacao.HasValue ? item.ValorTotalPostergacao.Value : item.Valor));
             }

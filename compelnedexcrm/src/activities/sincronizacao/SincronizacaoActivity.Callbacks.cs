@@ -18,7 +18,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
     public partial class SincronizacaoActivity : CRMActivity,
         IOnMapReadyCallback
     {
-        private sealed partial class callback
+        private sealed partial class ColunasPragmaTableInfo
         {
             internal bool isTabelaInformacao(PragmaTableInfo c)
             {

@@ -31,13 +31,13 @@ namespace com.pelnedex.crm.activities.sincronizacao
                 return c.name.ToUpper();
             }
         }
-        private sealed class callback2
+        private sealed class SincronizacaoEventos
         {
             public SincronizacaoActivity _this;
             public LoginConfig loginConfig;
             public ApplicationConfig appConfig;
             public Func<Exception, bool> tratarExcecaoFunc;
-            public callback2()
+            public SincronizacaoEventos()
             {
             }
             internal void lambda(CallbackInfo calback)

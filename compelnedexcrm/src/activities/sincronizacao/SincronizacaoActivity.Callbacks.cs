@@ -33,7 +33,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
         }
         private sealed class SincronizacaoEventos
         {
-            public SincronizacaoActivity _this;
+            public SincronizacaoActivity activity;
             public LoginConfig loginConfig;
             public ApplicationConfig appConfig;
             public Func<Exception, bool> tratarExcecaoFunc;
@@ -42,19 +42,19 @@ namespace com.pelnedex.crm.activities.sincronizacao
             }
             internal void lambda(CallbackInfo calback)
             {
-                this._this.OnProgress((string)calback.Mensagem, calback.Progressao, calback.MensagemExtra);
+                this.activity.OnProgress((string)calback.Mensagem, calback.Progressao, calback.MensagemExtra);
             }
             internal void lambdaPreSync()
             {
-                this._this.OnPreSync();
+                this.activity.OnPreSync();
             }
             internal void lambdaPostSync()
             {
-                this._this.OnPostSync();
+                this.activity.OnPostSync();
             }
             internal void lambda(Exception e)
             {
-                this._this.OnExceptionSync(e);
+                this.activity.OnExceptionSync(e);
             }
             /// <summary>
             /// Continuation for the sync task; exactly one branch runs: faulted, cancelled or
@@ -64,7 +64,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
             {
                 if (t.IsFaulted)
                 {
-                    this._this.AvaliaSenhaInvalidaESolicitaSenhaAtual(t);
+                    this.activity.AvaliaSenhaInvalidaESolicitaSenhaAtual(t);
                     // The handler delegate is created once and reused on later faults.
                     if (this.tratarExcecaoFunc == null)
                     {
@@ -77,19 +77,19 @@ namespace com.pelnedex.crm.activities.sincronizacao
                 }
                 else if (t.Status == TaskStatus.Canceled)
                 {
-                    this._this.AtualizaProcessamentoNewSncy(new ItemSinc() { descricao = Drarator.Commom.TZ.TXT_PROCESSODESINCRONIZACAOCANCELADA(), finalizado = true });
+                    this.activity.AtualizaProcessamentoNewSncy(new ItemSinc() { descricao = Drarator.Commom.TZ.TXT_PROCESSODESINCRONIZACAOCANCELADA(), finalizado = true });
                 }
                 else
                 {
-                    this._this.AtualizaProcessamentoNewSncy(new ItemSinc() { descricao = Drarator.Commom.TZ.TXT_PROCESSODESINCRONIZACAOFINALIZADO(), finalizado = true });
+                    this.activity.AtualizaProcessamentoNewSncy(new ItemSinc() { descricao = Drarator.Commom.TZ.TXT_PROCESSODESINCRONIZACAOFINALIZADO(), finalizado = true });
                     // The password is changed only when the sync requests it and the sync did not
                     // create a new base.
                     if (
-                        this._this.IniciaSincronizacaoNewSync.MudarSenhaLogin &&
+                        this.activity.IniciaSincronizacaoNewSync.MudarSenhaLogin &&
                         !global::com.pelnedex.crm.arquitetura.cm.geral.DCSincronizacao.Instance.novaBase
                     )
                     {
-                        await this._this.MudarSenhaLoginSync(this.loginConfig, this.appConfig, this._this.contexto.getIdUsuario());
+                        await this.activity.MudarSenhaLoginSync(this.loginConfig, this.appConfig, this.activity.contexto.getIdUsuario());
                     }
                 }
             }
@@ -97,11 +97,11 @@ namespace com.pelnedex.crm.activities.sincronizacao
             {
                 // The progress value is null, so only the message is shown and the bar is not
                 // moved.
-                this._this.OnProgress(Drarator.Commom.TZ.MSG_ATENCAO() + ":", null as double?, "");
+                this.activity.OnProgress(Drarator.Commom.TZ.MSG_ATENCAO() + ":", null as double?, "");
                 // GetBaseException shows the innermost cause, not the wrapping exception's
                 // message.
-                this._this.AtualizaProcessamentoNewSncy(new ItemSinc() { descricao = exception.GetBaseException().Message, erro = true });
-                this._this.AtualizaProcessamentoNewSncy(new ItemSinc() { descricao = Drarator.Commom.TZ.TXT_VERIFIQUECOMSEUADMINISTRADOR(), erro = true });
+                this.activity.AtualizaProcessamentoNewSncy(new ItemSinc() { descricao = exception.GetBaseException().Message, erro = true });
+                this.activity.AtualizaProcessamentoNewSncy(new ItemSinc() { descricao = Drarator.Commom.TZ.TXT_VERIFIQUECOMSEUADMINISTRADOR(), erro = true });
                 return true;
             }
         }

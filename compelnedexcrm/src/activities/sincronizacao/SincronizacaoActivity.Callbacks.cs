@@ -40,7 +40,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
             public SincronizacaoEventos()
             {
             }
-            internal void lambda(CallbackInfo calback)
+            internal void OnProgresso(CallbackInfo calback)
             {
                 this.activity.OnProgress((string)calback.Mensagem, calback.Progressao, calback.MensagemExtra);
             }
@@ -52,7 +52,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
             {
                 this.activity.OnPostSync();
             }
-            internal void lambda(Exception e)
+            internal void OnExcecao(Exception e)
             {
                 this.activity.OnExceptionSync(e);
             }
@@ -60,7 +60,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
             /// Continuation for the sync task; exactly one branch runs: faulted, cancelled or
             /// completed. Only the completed branch can change the stored login password.
             /// </summary>
-            internal async Task lambda(Task t)
+            internal async Task OnSincronizacaoConcluida(Task t)
             {
                 if (t.IsFaulted)
                 {

@@ -44,7 +44,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
             {
                 this.activity.OnProgress((string)calback.Mensagem, calback.Progressao, calback.MensagemExtra);
             }
-            internal void lambdaPreSync()
+            internal void OnPreSync()
             {
                 this.activity.OnPreSync();
             }

@@ -48,7 +48,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
             {
                 this.activity.OnPreSync();
             }
-            internal void lambdaPostSync()
+            internal void OnPostSync()
             {
                 this.activity.OnPostSync();
             }

@@ -20,7 +20,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
     {
         private sealed partial class ColunasPragmaTableInfo
         {
-            internal bool isTabelaInformacao(PragmaTableInfo c)
+            internal bool isPadraoNow(PragmaTableInfo c)
             {
                 // True only for a column whose default is exactly "now()"; the comparison is
                 // case-sensitive and false when dflt_value is null.

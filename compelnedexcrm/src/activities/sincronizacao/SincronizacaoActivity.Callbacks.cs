@@ -77,11 +77,11 @@ namespace com.pelnedex.crm.activities.sincronizacao
                 }
                 else if (t.Status == TaskStatus.Canceled)
                 {
-                    this.activity.AtualizaProcessamentoNewSncy(new ItemSinc() { descricao = Drarator.Commom.TZ.TXT_PROCESSODESINCRONIZACAOCANCELADA(), finalizado = true });
+                    this.activity.AtualizaProcessamentoNewSync(new ItemSinc() { descricao = Drarator.Commom.TZ.TXT_PROCESSODESINCRONIZACAOCANCELADA(), finalizado = true });
                 }
                 else
                 {
-                    this.activity.AtualizaProcessamentoNewSncy(new ItemSinc() { descricao = Drarator.Commom.TZ.TXT_PROCESSODESINCRONIZACAOFINALIZADO(), finalizado = true });
+                    this.activity.AtualizaProcessamentoNewSync(new ItemSinc() { descricao = Drarator.Commom.TZ.TXT_PROCESSODESINCRONIZACAOFINALIZADO(), finalizado = true });
                     // The password is changed only when the sync requests it and the sync did not
                     // create a new base.
                     if (
@@ -100,8 +100,8 @@ namespace com.pelnedex.crm.activities.sincronizacao
                 this.activity.OnProgress(Drarator.Commom.TZ.MSG_ATENCAO() + ":", null as double?, "");
                 // GetBaseException shows the innermost cause, not the wrapping exception's
                 // message.
-                this.activity.AtualizaProcessamentoNewSncy(new ItemSinc() { descricao = exception.GetBaseException().Message, erro = true });
-                this.activity.AtualizaProcessamentoNewSncy(new ItemSinc() { descricao = Drarator.Commom.TZ.TXT_VERIFIQUECOMSEUADMINISTRADOR(), erro = true });
+                this.activity.AtualizaProcessamentoNewSync(new ItemSinc() { descricao = exception.GetBaseException().Message, erro = true });
+                this.activity.AtualizaProcessamentoNewSync(new ItemSinc() { descricao = Drarator.Commom.TZ.TXT_VERIFIQUECOMSEUADMINISTRADOR(), erro = true });
                 return true;
             }
         }

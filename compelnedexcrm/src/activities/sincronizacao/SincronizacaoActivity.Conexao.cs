@@ -281,7 +281,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
         /// outcome flags end or finish the sync. item must not be null: it is read before the null
         /// check and again after the UI block.
         /// </summary>
-        private void AtualizaProcessamentoNewSncy(ItemSinc item = null)
+        private void AtualizaProcessamentoNewSync(ItemSinc item = null)
         {
             item.exibirSeReiniciaSinc = false;
             RunOnUiThread(() =>
@@ -455,7 +455,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
             bool conectado = await DroidUtils.ExecuteTask(() => DroidUtils.IsNetworkConnected(this));
             if (!conectado)
             {
-                AtualizaProcessamentoNewSncy(new ItemSinc
+                AtualizaProcessamentoNewSync(new ItemSinc
                 {
                     descricao = GetString(Resource.String.nao_possui_conexao_com_internet),
                     erro = true
@@ -528,7 +528,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
                 // left as before.
                 try
                 {
-                    AtualizaProcessamentoNewSncy(new ItemSinc { descricao = TZ.TXT_VERIFICANDOCONEXAO() });
+                    AtualizaProcessamentoNewSync(new ItemSinc { descricao = TZ.TXT_VERIFICANDOCONEXAO() });
 
                     loginConfig.Url = await DroidUtils.CheckReturnAccessUrlApi(ovTXT_Host.Text, ovTXT_Porta.Text);
 
@@ -540,7 +540,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
                     if (!ex.Message.Contains("Unexpected status line") && !ex.Message.Contains("unrecognized"))
                     {
                         var msgCheckLocal = ex.Message;
-                        AtualizaProcessamentoNewSncy(new ItemSinc
+                        AtualizaProcessamentoNewSync(new ItemSinc
                         {
                             erro = true,
                             descricao = msgCheckLocal
@@ -620,7 +620,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
                 {
                     loginConfig.Password = Criptografia.DecodificaSenha(ovTXT_Senha.Text);
                     DCConnectionSinc.GetConnectionSinc().ChangeDatabase("database.db");
-                    AtualizaProcessamentoNewSncy(new ItemSinc { descricao = GetString(Resource.String.SolicitouSincAntiga), erro = false });
+                    AtualizaProcessamentoNewSync(new ItemSinc { descricao = GetString(Resource.String.SolicitouSincAntiga), erro = false });
                     StopService(new Intent(this, typeof(CRMService)));
                     SolicitarCriacaoNovaBase();
                     ExecutarNewSncy(loginConfig, appConfig, 0);
@@ -708,7 +708,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
                 }
                 else
                 {
-                    AtualizaProcessamentoNewSncy(new ItemSinc
+                    AtualizaProcessamentoNewSync(new ItemSinc
                     {
                         descricao = GetString(Resource.String.tipo_transmiss_o_invalida),
                         erro = true,
@@ -722,7 +722,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
                 // The inner exception message is shown when there is one, since it usually carries
                 // the network error the mapper recognises.
                 var msgCheckLocal = (ex.InnerException != null) ? ex.InnerException.Message : ex.Message;
-                AtualizaProcessamentoNewSncy(new ItemSinc
+                AtualizaProcessamentoNewSync(new ItemSinc
                 {
                     descricao = msgCheckLocal
                 });

@@ -28,7 +28,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
                 RunOnUiThread(() => (ovLV_Processamento.Adapter as BaseAdapter)?.NotifyDataSetChanged());
                 return;
             }
-            AtualizaProcessamentoNewSncy(item);
+            AtualizaProcessamentoNewSync(item);
         }
 
         /// <summary>

@@ -53,7 +53,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
             catch (Exception e)
             {
                 var msg = e.InnerException != null ?e.InnerException.Message :e.Message;
-                AtualizaProcessamentoNewSncy(new ItemSinc { descricao = msg });
+                AtualizaProcessamentoNewSync(new ItemSinc { descricao = msg });
                 return 0;
             }
         }
@@ -67,7 +67,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
             catch (Exception e)
             {
                 var msg = e.InnerException != null ? e.InnerException.Message : e.Message;
-                AtualizaProcessamentoNewSncy(new ItemSinc { descricao = msg });
+                AtualizaProcessamentoNewSync(new ItemSinc { descricao = msg });
                 return false;
             }
         }
@@ -81,7 +81,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
                 // A new base is synced into an empty file: its schema comes from the migrations first.
                 if (_novaBase)
                     IniciaSincronizacaoNewSync.Migrate(DroidUtils.GetHostInfoNewSncy(this));
-                AtualizaProcessamentoNewSncy(new ItemSinc { descricao = TZ.TXT_INICIANDOPROCESSODESINCRONIZACAODABASEDEDADOS(), finalizado = false });
+                AtualizaProcessamentoNewSync(new ItemSinc { descricao = TZ.TXT_INICIANDOPROCESSODESINCRONIZACAODABASEDEDADOS(), finalizado = false });
                 if (enviarBase == 0 && tipoSync == 0 && !_novaBase)
                 {
                     DCTableNameBO tableNameBO = new DCTableNameBO();
@@ -99,13 +99,13 @@ namespace com.pelnedex.crm.activities.sincronizacao
 
                             t.Exception.Handle(exception =>
                             {
-                                AtualizaProcessamentoNewSncy(new ItemSinc { descricao = exception.Message, erro = true });
+                                AtualizaProcessamentoNewSync(new ItemSinc { descricao = exception.Message, erro = true });
                                 return true;
                             });
                             return;
                         }
 
-                        AtualizaProcessamentoNewSncy(new ItemSinc { descricao = TZ.TXT_PROCESSODESINCRONIZACAOFINALIZADO(), finalizado = true });
+                        AtualizaProcessamentoNewSync(new ItemSinc { descricao = TZ.TXT_PROCESSODESINCRONIZACAOFINALIZADO(), finalizado = true });
 
                         await VerificarScripts(appConfig.RootPath + Preferencias.LOGSFilename);
                     }).Unwrap()
@@ -116,7 +116,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
                 }
 
                 if (DroidUtils.isDebug())
-                    AtualizaProcessamentoNewSncy(new ItemSinc { descricao = TZ.TXT_FIM() + ".", finalizado = true });
+                    AtualizaProcessamentoNewSync(new ItemSinc { descricao = TZ.TXT_FIM() + ".", finalizado = true });
                 if (!finalizadoOK) {
                     await exitNewSncy(new ItemSinc { finalizado = true,erro = true });
                     return;
@@ -125,7 +125,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
                 await exitNewSncy(new ItemSinc { finalizado = true,erro = false });
             } catch (Exception e) {
                 var msg = e.GetBaseException().Message != null ? e.GetBaseException().Message : e.Message;
-                AtualizaProcessamentoNewSncy(new ItemSinc { descricao = msg });
+                AtualizaProcessamentoNewSync(new ItemSinc { descricao = msg });
                 DCDbidRepositoryDAO.updateTrasmisacaoFinalizada(DCSincronizacao.Instance.novaBase, true);
             }
         }
@@ -136,7 +136,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
 	        {
 		        finalizadoOK = false;
                 IniciaValidarDadosSincronizacaoNewSync = new CRMSync.Client.Sincronizador.Sincronizador(loginConfig, appConfig);
-                AtualizaProcessamentoNewSncy(new ItemSinc { descricao = TZ.TXT_INICIANDOPROCESSODEVALIDACAODOSDADOS(), finalizado = false });
+                AtualizaProcessamentoNewSync(new ItemSinc { descricao = TZ.TXT_INICIANDOPROCESSODEVALIDACAODOSDADOS(), finalizado = false });
                 await IniciaValidarDadosSincronizacaoNewSync.Verificar(DroidUtils.GetHostInfoNewSncy(this),
                     (calback) => OnProgress(calback.Mensagem, calback.Progressao)
                     , (e) => OnExceptionSync(e)).ContinueWith(t =>
@@ -147,13 +147,13 @@ namespace com.pelnedex.crm.activities.sincronizacao
 
                             t.Exception.Handle(exception =>
                             {
-                                AtualizaProcessamentoNewSncy(new ItemSinc { descricao = exception.Message, erro = true });
+                                AtualizaProcessamentoNewSync(new ItemSinc { descricao = exception.Message, erro = true });
                                     return true;
                             });
                             return;
                         }
 
-                        AtualizaProcessamentoNewSncy(new ItemSinc { descricao = TZ.TXT_PROCESSODEVALIDACAODOSDADOSCONCLUIDO(), finalizado = false });
+                        AtualizaProcessamentoNewSync(new ItemSinc { descricao = TZ.TXT_PROCESSODEVALIDACAODOSDADOSCONCLUIDO(), finalizado = false });
                     })
                     ;
                  
@@ -161,7 +161,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
             catch (Exception e)
             {
                 var msg = e.InnerException != null ? e.InnerException.Message : e.Message;
-                AtualizaProcessamentoNewSncy(new ItemSinc { descricao = msg });
+                AtualizaProcessamentoNewSync(new ItemSinc { descricao = msg });
                 DCDbidRepositoryDAO.updateTrasmisacaoFinalizada(DCSincronizacao.Instance.novaBase, true);
 	        }
         }
@@ -172,7 +172,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
 	        {
 		        finalizadoOK = false;
                 IniciaSincronizacaoNewSync = new Sincronizador(loginConfig, appConfig);
-                AtualizaProcessamentoNewSncy(new ItemSinc { descricao = TZ.TXT_INICIANDOPROCESSODEVALIDACAODOSDADOS(), finalizado = false });
+                AtualizaProcessamentoNewSync(new ItemSinc { descricao = TZ.TXT_INICIANDOPROCESSODEVALIDACAODOSDADOS(), finalizado = false });
                 await IniciaSincronizacaoNewSync.Verificar(DroidUtils.GetHostInfoNewSncy(this),
                     (calback) => OnProgress(calback.Mensagem, calback.Progressao)
                     , (e) => OnExceptionSync(e)).ContinueWith(t =>
@@ -183,13 +183,13 @@ namespace com.pelnedex.crm.activities.sincronizacao
 
                             t.Exception.Handle(exception =>
                             {
-                                AtualizaProcessamentoNewSncy(new ItemSinc { descricao = exception.Message, erro = true });
+                                AtualizaProcessamentoNewSync(new ItemSinc { descricao = exception.Message, erro = true });
                                     return true;
                             });
                             return;
                         }
 
-                        AtualizaProcessamentoNewSncy(new ItemSinc { descricao = TZ.TXT_PROCESSODEVALIDACAODOSDADOSCONCLUIDO(), finalizado = true });
+                        AtualizaProcessamentoNewSync(new ItemSinc { descricao = TZ.TXT_PROCESSODEVALIDACAODOSDADOSCONCLUIDO(), finalizado = true });
                     })
                     ;
 
@@ -204,7 +204,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
             catch (Exception e)
             {
                 var msg = e.InnerException != null ? e.InnerException.Message : e.Message;
-                AtualizaProcessamentoNewSncy(new ItemSinc { descricao = msg });
+                AtualizaProcessamentoNewSync(new ItemSinc { descricao = msg });
                 DCDbidRepositoryDAO.updateTrasmisacaoFinalizada(DCSincronizacao.Instance.novaBase, true);
 	        }
         }
@@ -215,7 +215,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
 	        {
                 finalizadoOK = false;
                 IniciaSincronizacaoNewSync = new Sincronizador(loginConfig, appConfig);
-                AtualizaProcessamentoNewSncy(new ItemSinc { descricao = TZ.TXT_INICIANDOPROCESSODEENVIODOSDADOS(), finalizado = false });
+                AtualizaProcessamentoNewSync(new ItemSinc { descricao = TZ.TXT_INICIANDOPROCESSODEENVIODOSDADOS(), finalizado = false });
                 DCTableNameBO tableNameBO = new DCTableNameBO();
                 await tableNameBO.SetControleSincronizacao();
                 await IniciaSincronizacaoNewSync.EnviarDados(DroidUtils.GetHostInfoNewSncy(this),
@@ -232,16 +232,16 @@ namespace com.pelnedex.crm.activities.sincronizacao
 
                           t.Exception.Handle(exception =>
                           {
-                              AtualizaProcessamentoNewSncy(new ItemSinc { descricao = exception.Message, erro = true });
+                              AtualizaProcessamentoNewSync(new ItemSinc { descricao = exception.Message, erro = true });
                               return true;
                           });
                           return;
                       }
-                      AtualizaProcessamentoNewSncy(new ItemSinc { descricao = TZ.TXT_PROCESSODEENVIODEDADOSFINALIZADO(), finalizado = true });
+                      AtualizaProcessamentoNewSync(new ItemSinc { descricao = TZ.TXT_PROCESSODEENVIODEDADOSFINALIZADO(), finalizado = true });
                   }
                  );
                 if (DroidUtils.isDebug())
-                    AtualizaProcessamentoNewSncy(new ItemSinc { descricao = TZ.TXT_FIM() + ".", finalizado = true });
+                    AtualizaProcessamentoNewSync(new ItemSinc { descricao = TZ.TXT_FIM() + ".", finalizado = true });
                 
                 if (!finalizadoOK)
                 {
@@ -254,7 +254,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
             catch (Exception e)
             {
                 var msg = e.InnerException != null ? e.InnerException.Message : e.Message;
-                AtualizaProcessamentoNewSncy(new ItemSinc { descricao = msg });
+                AtualizaProcessamentoNewSync(new ItemSinc { descricao = msg });
                 DCDbidRepositoryDAO.updateTrasmisacaoFinalizada(DCSincronizacao.Instance.novaBase, true);
 	        }
         }
@@ -313,10 +313,10 @@ namespace com.pelnedex.crm.activities.sincronizacao
                     catch { }
                     txt += string.Format(" {0}%", progressao);
                     txt += " " + messagemExtra;
-                    AtualizaProcessamentoNewSncy(new ItemSinc { descricao = txt, processando = true });
+                    AtualizaProcessamentoNewSync(new ItemSinc { descricao = txt, processando = true });
                     return;
                 }
-                AtualizaProcessamentoNewSncy(new ItemSinc { descricao = txt, processando = false });
+                AtualizaProcessamentoNewSync(new ItemSinc { descricao = txt, processando = false });
             });
             }
             catch (System.Exception) { }
@@ -341,7 +341,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
             catch (Exception e)
             {
                 var msg = e.InnerException != null ? e.InnerException.Message : e.Message;
-                AtualizaProcessamentoNewSncy(new ItemSinc { descricao = msg });
+                AtualizaProcessamentoNewSync(new ItemSinc { descricao = msg });
                 return false;
             }
         }
@@ -359,7 +359,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
             catch (Exception e)
             {
                 var msg = e.InnerException != null ? e.InnerException.Message : e.Message;
-                AtualizaProcessamentoNewSncy(new ItemSinc { descricao = msg });
+                AtualizaProcessamentoNewSync(new ItemSinc { descricao = msg });
                 return false;
             }
         }
@@ -423,11 +423,11 @@ namespace com.pelnedex.crm.activities.sincronizacao
                 filesDB.Add(Path.GetFullPath(appConfig.RootPath + "/database.db"));
                 DCConnectionSinc.GetConnectionSinc().ChangeDatabase("database.db");
 
-                AtualizaProcessamentoNewSncy(new ItemSinc { descricao = TZ.TXT_INICIANDOPROCESSODEENVIODABASEDEDADOS(), finalizado = false });
+                AtualizaProcessamentoNewSync(new ItemSinc { descricao = TZ.TXT_INICIANDOPROCESSODEENVIODABASEDEDADOS(), finalizado = false });
 
                 if (!await PrepararEnvidoLogs(appConfig.RootPath))
                 {
-                    AtualizaProcessamentoNewSncy(new ItemSinc { descricao = TZ.TXT_NAOEXISTEBANCODEDADOSPARASERENVIADO(), processando = false });
+                    AtualizaProcessamentoNewSync(new ItemSinc { descricao = TZ.TXT_NAOEXISTEBANCODEDADOSPARASERENVIADO(), processando = false });
                     SincronizacaoEncerrada();
                     return;
                 }
@@ -447,10 +447,10 @@ namespace com.pelnedex.crm.activities.sincronizacao
                         if (mensagem.Progressao >= 0)
                         {
                             txt += string.Format(" {0}%", mensagem.Progressao);
-                            AtualizaProcessamentoNewSncy(new ItemSinc { descricao = txt, processando = true });
+                            AtualizaProcessamentoNewSync(new ItemSinc { descricao = txt, processando = true });
                             return;
                         }
-                        AtualizaProcessamentoNewSncy(new ItemSinc { descricao = txt, processando = false });
+                        AtualizaProcessamentoNewSync(new ItemSinc { descricao = txt, processando = false });
                     })
                 .ContinueWith(t =>
                 {
@@ -460,27 +460,27 @@ namespace com.pelnedex.crm.activities.sincronizacao
 
                         t.Exception.Handle(exception =>
                         {
-                            AtualizaProcessamentoNewSncy(new ItemSinc { descricao = exception.Message, erro = true });
+                            AtualizaProcessamentoNewSync(new ItemSinc { descricao = exception.Message, erro = true });
                             return true;
                         });
                         return;
                     }
 
-                    AtualizaProcessamentoNewSncy(new ItemSinc { descricao = TZ.TXT_PROCESSODEENVIODABASEDEDADOSFINALIZADO(), finalizado = true, erro = false });
+                    AtualizaProcessamentoNewSync(new ItemSinc { descricao = TZ.TXT_PROCESSODEENVIODABASEDEDADOSFINALIZADO(), finalizado = true, erro = false });
                     DCDbidRepositoryDAO.updateFimUltimaTransmissaoBase();
                     EnvioBaseRealizada = true;
                 })
                 ;
 
                 if (DroidUtils.isDebug())
-                    AtualizaProcessamentoNewSncy(new ItemSinc { descricao = TZ.TXT_FIM() + ".", finalizado = true });
+                    AtualizaProcessamentoNewSync(new ItemSinc { descricao = TZ.TXT_FIM() + ".", finalizado = true });
 
                 await ExcluirDataBaseDCIM(pathDBDCIM);
             }
             catch (Exception e)
             {
                 var msg = e.GetBaseException().Message != null ? e.GetBaseException().Message : e.Message;
-                AtualizaProcessamentoNewSncy(new ItemSinc { descricao = msg });
+                AtualizaProcessamentoNewSync(new ItemSinc { descricao = msg });
 
             }
         }
@@ -568,7 +568,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
 
             if (t.Exception.GetBaseException().Message.Contains(TZ.MSG_LOGIN_SENHA_INVALIDA()))
             {
-                AtualizaProcessamentoNewSncy(new ItemSinc { descricao = TZ.TXT_SENHAINVALIDAINFORMEASENHACORRETA(), erro = true });
+                AtualizaProcessamentoNewSync(new ItemSinc { descricao = TZ.TXT_SENHAINVALIDAINFORMEASENHACORRETA(), erro = true });
 
                 RunOnUiThread(async () =>
                 {

@@ -70,7 +70,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
                     }
                     File.AppendAllText(Path.Combine(pastaLogs, ARQUIVO_SCRIPTS_COM_ERRO), texto.ToString());
 
-                    AtualizaProcessamentoNewSncy(new ItemSinc { descricao = string.Format(GetString(Resource.String.msg_scripts_com_erro), erros.Count), erro = true });
+                    AtualizaProcessamentoNewSync(new ItemSinc { descricao = string.Format(GetString(Resource.String.msg_scripts_com_erro), erros.Count), erro = true });
                 }
                 catch (Exception ex)
                 {

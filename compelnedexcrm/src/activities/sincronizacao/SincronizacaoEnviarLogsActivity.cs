@@ -122,7 +122,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
         {
             if (await DroidUtils.ExecuteTask(() => !DroidUtils.IsNetworkConnected(this)))
             {
-                AtualizaProcessamentoNewSncy(new ItemSinc { descricao = GetString(Resource.String.nao_tem_conexao_internet), erro = true });
+                AtualizaProcessamentoNewSync(new ItemSinc { descricao = GetString(Resource.String.nao_tem_conexao_internet), erro = true });
                 return;
             }
 
@@ -167,7 +167,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
             }
             catch (Exception ex)
             {
-                AtualizaProcessamentoNewSncy(new ItemSinc { descricao = "Não foi possível desconectar do servidor. Motivo: " + ex.Message, erro = true });
+                AtualizaProcessamentoNewSync(new ItemSinc { descricao = "Não foi possível desconectar do servidor. Motivo: " + ex.Message, erro = true });
                 DCUtils.EnviaInsights(ex);
             }
         }
@@ -227,7 +227,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
                 }, (s1, e1) => { });
         }
 
-        private void AtualizaProcessamentoNewSncy(ItemSinc item = null)
+        private void AtualizaProcessamentoNewSync(ItemSinc item = null)
         {
             RunOnUiThread(() =>
             {
@@ -332,7 +332,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
         {
             if (await DroidUtils.ExecuteTask(() => !DroidUtils.IsNetworkConnected(this)))
             {
-                AtualizaProcessamentoNewSncy(new ItemSinc { descricao = GetString(Resource.String.nao_tem_conexao_internet), erro = true });
+                AtualizaProcessamentoNewSync(new ItemSinc { descricao = GetString(Resource.String.nao_tem_conexao_internet), erro = true });
                 SincronizacaoEncerrada();
                 return;
             }
@@ -369,7 +369,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
                     CRM_GPS.SetControles(this);
 
                 if (await PrepararEnvidoLogs(appConfig.RootPath) == false) {
-                    AtualizaProcessamentoNewSncy(new ItemSinc { descricao = "Não existe arquivos de logs para serem enviados.", processando = false });
+                    AtualizaProcessamentoNewSync(new ItemSinc { descricao = "Não existe arquivos de logs para serem enviados.", processando = false });
                     SincronizacaoEncerrada();
                     return;
                 } 
@@ -392,11 +392,11 @@ namespace com.pelnedex.crm.activities.sincronizacao
                     if (mensagem.Progressao >= 0)
                     {
                         s += string.Format(" {0}%", mensagem.Progressao);
-                        AtualizaProcessamentoNewSncy(new ItemSinc { descricao = s, processando = true });
+                        AtualizaProcessamentoNewSync(new ItemSinc { descricao = s, processando = true });
                     }
                     else
                     {
-                        AtualizaProcessamentoNewSncy(new ItemSinc { descricao = s, processando = false });
+                        AtualizaProcessamentoNewSync(new ItemSinc { descricao = s, processando = false });
                     }
                 }).ContinueWith(t =>
                 {
@@ -405,26 +405,26 @@ namespace com.pelnedex.crm.activities.sincronizacao
                         AvaliaSenhaInvalidaESolicitaSenhaAtual(t);
                         t.Exception.Handle(exception =>
                         {
-                            AtualizaProcessamentoNewSncy(new ItemSinc { descricao = exception.GetBaseException().Message, erro = true });
-                            AtualizaProcessamentoNewSncy(new ItemSinc { descricao = "Verifique com seu administrador.", erro = true });
+                            AtualizaProcessamentoNewSync(new ItemSinc { descricao = exception.GetBaseException().Message, erro = true });
+                            AtualizaProcessamentoNewSync(new ItemSinc { descricao = "Verifique com seu administrador.", erro = true });
 
                             return true;
                         });
                     }
                     else
                     {
-                        AtualizaProcessamentoNewSncy(new ItemSinc { descricao = "Processo de sincronização Finalizado com sucesso.", finalizado = true });
+                        AtualizaProcessamentoNewSync(new ItemSinc { descricao = "Processo de sincronização Finalizado com sucesso.", finalizado = true });
                     }
 
                 });
-                AtualizaProcessamentoNewSncy(new ItemSinc { descricao = "Fim.", finalizado = true });
+                AtualizaProcessamentoNewSync(new ItemSinc { descricao = "Fim.", finalizado = true });
                 await ExcluirLogsDCIM(pathLogsDCIM);
                 emAndamento = false;
             }
             catch (Exception ex)
             {
                 var msg = ex.InnerException != null ? ex.InnerException.Message : ex.Message;
-                AtualizaProcessamentoNewSncy(new ItemSinc { descricao = msg });
+                AtualizaProcessamentoNewSync(new ItemSinc { descricao = msg });
                 SincronizacaoEncerrada();
             }
         }
@@ -492,7 +492,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
 
             if (t.Exception.GetBaseException().Message.Contains(TZ.MSG_LOGIN_SENHA_INVALIDA()))
             {
-                AtualizaProcessamentoNewSncy(new ItemSinc { descricao = "Senha inválida. Informe a senha correta!", erro = true });
+                AtualizaProcessamentoNewSync(new ItemSinc { descricao = "Senha inválida. Informe a senha correta!", erro = true });
                 RunOnUiThread(async () =>
                 {
                     SalvaSenhaDoUsuarioEAtualizaContexto(await Show_Dialog.AbreDialogSenhaAsync());

@@ -150,7 +150,7 @@ namespace com.pelnedex.crm.activities
                 }
 
                 // This user is overwritten further down by findUsuarioDaBaseLoginAsync; in between
-                // it is the one ConectarNewSncy reads login and password from in the sync version
+                // it is the one ConectarNewSync reads login and password from in the sync version
                 // 2 branch.
                 usuario = await UsuarioRepository.Instance.findUsuarioDaBaseAsync();
             });
@@ -795,12 +795,12 @@ namespace com.pelnedex.crm.activities
         {
             if (versaosync == "2")
             {
-                await ConectarNewSncy(PassoExterno, PassoInterno);
+                await ConectarNewSync(PassoExterno, PassoInterno);
             }
 
         }
 
-        private async Task ConectarNewSncy(Action<String, int> PassoExterno = null, Action<String> PassoInterno = null)
+        private async Task ConectarNewSync(Action<String, int> PassoExterno = null, Action<String> PassoInterno = null)
         {
             try
             {

@@ -470,7 +470,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
                 return;
             }
 
-            await ConectarNewSncy(TipoSync);
+            await ConectarNewSync(TipoSync);
         }
 
         /// <summary>
@@ -510,7 +510,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
         /// new base, 2 old sync, 3 send data, 8 validate data, 9 check whether sync is enabled.
         /// Anything else is rejected.
         /// </summary>
-        private async Task<bool> ConectarNewSncy(int TipoSync)
+        private async Task<bool> ConectarNewSync(int TipoSync)
         {
             try
             {

@@ -593,7 +593,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
 
                         if (_EnviarBase != 0)
                         {
-                            await EnviarBaseAutomaticoNewSncy(loginConfig, appConfig);
+                            await EnviarBaseAutomaticoNewSync(loginConfig, appConfig);
                         }
 
                         if (await ExecutarValidarBaseNewSncy(loginConfig, appConfig, Convert.ToInt64(contexto.getDbid()), contexto.getIdUsuario()))

@@ -409,7 +409,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
         {
         }
 
-        private async Task EnviarBaseAutomaticoNewSncy(LoginConfig loginConfig, ApplicationConfig appConfig)
+        private async Task EnviarBaseAutomaticoNewSync(LoginConfig loginConfig, ApplicationConfig appConfig)
         {
             try
             {

@@ -815,7 +815,7 @@ namespace com.pelnedex.crm.activities
                 loginConfig.Password = Criptografia.DecodificaSenha(usuario.senha);
                 loginConfig.Url = "http://localhost:5000/graphql";
 
-                await ExecutarAtualizacaoBancoNewSncy(loginConfig, appConfig, PassoExterno, PassoInterno);
+                await ExecutarAtualizacaoBancoNewSync(loginConfig, appConfig, PassoExterno, PassoInterno);
             }
 
             catch (System.Exception ex)
@@ -828,7 +828,7 @@ namespace com.pelnedex.crm.activities
             }
         }
 
-        private async Task ExecutarAtualizacaoBancoNewSncy(LoginConfig loginConfig, ApplicationConfig appConfig, Action<String, int> PassoExterno = null, Action<String> PassoInterno = null)
+        private async Task ExecutarAtualizacaoBancoNewSync(LoginConfig loginConfig, ApplicationConfig appConfig, Action<String, int> PassoExterno = null, Action<String> PassoInterno = null)
         {
             await DroidUtils.InicializaInsights();
             try

@@ -652,7 +652,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
                         CRM_GPS.SetControles(this);
                     }
 
-                    ExecutarEnviarDadosNewSncy(loginConfig, appConfig);
+                    ExecutarEnviarDadosNewSync(loginConfig, appConfig);
 
                     return true;
                 }

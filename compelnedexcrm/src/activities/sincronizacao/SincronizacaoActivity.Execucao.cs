@@ -209,7 +209,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
 	        }
         }
 
-        private async Task ExecutarEnviarDadosNewSncy(LoginConfig loginConfig, ApplicationConfig appConfig)
+        private async Task ExecutarEnviarDadosNewSync(LoginConfig loginConfig, ApplicationConfig appConfig)
         {
 	        try
 	        {

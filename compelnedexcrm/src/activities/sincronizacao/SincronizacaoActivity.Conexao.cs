@@ -588,7 +588,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
                     if (!DCSincronizacao.Instance.novaBase)
                     {
                         // A non-zero result means the server wants the whole base. It is sent
-                        // first and passed on to ExecutarNewSncy.
+                        // first and passed on to ExecutarNewSync.
                         _EnviarBase = await ExecutarValidarEnvioBaseNewSncy(loginConfig, appConfig, Convert.ToInt64(contexto.getDbid()), contexto.getIdUsuario());
 
                         if (_EnviarBase != 0)
@@ -602,7 +602,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
                         }
                     }
 
-                    ExecutarNewSncy(loginConfig, appConfig, _EnviarBase);
+                    ExecutarNewSync(loginConfig, appConfig, _EnviarBase);
                     return true;
                 }
                 else if (TipoSync == 1)//Nova Base
@@ -613,7 +613,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
                     DCConnectionSinc.GetConnectionSinc().ChangeDatabase("database.db");
                     StopService(new Intent(this, typeof(CRMService)));
                     SolicitarCriacaoNovaBase();
-                    ExecutarNewSncy(loginConfig, appConfig, 0);
+                    ExecutarNewSync(loginConfig, appConfig, 0);
                     return true;
                 }
                 else if (TipoSync == 2)//Sincronização Antiga
@@ -623,7 +623,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
                     AtualizaProcessamentoNewSync(new ItemSinc { descricao = GetString(Resource.String.SolicitouSincAntiga), erro = false });
                     StopService(new Intent(this, typeof(CRMService)));
                     SolicitarCriacaoNovaBase();
-                    ExecutarNewSncy(loginConfig, appConfig, 0);
+                    ExecutarNewSync(loginConfig, appConfig, 0);
                     idVersaoSync_old = 2;
                     return true;
                 }

@@ -72,7 +72,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
             }
         }
 
-        private async Task ExecutarNewSncy(LoginConfig loginConfig, ApplicationConfig appConfig, int enviarBase)
+        private async Task ExecutarNewSync(LoginConfig loginConfig, ApplicationConfig appConfig, int enviarBase)
         {
             try
             {

@@ -596,7 +596,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
                             await EnviarBaseAutomaticoNewSync(loginConfig, appConfig);
                         }
 
-                        if (await ExecutarValidarBaseNewSncy(loginConfig, appConfig, Convert.ToInt64(contexto.getDbid()), contexto.getIdUsuario()))
+                        if (await ExecutarValidarBaseNewSync(loginConfig, appConfig, Convert.ToInt64(contexto.getDbid()), contexto.getIdUsuario()))
                         {
                             await ExecutarValidarDadosAutomaticoNewSncy(loginConfig, appConfig);
                         }

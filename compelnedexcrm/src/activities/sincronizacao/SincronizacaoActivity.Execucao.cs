@@ -58,7 +58,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
             }
         }
 
-        private async Task<bool> ExecutarValidarBaseNewSncy(LoginConfig loginConfig, ApplicationConfig appConfig, long dbid, long idusuario)
+        private async Task<bool> ExecutarValidarBaseNewSync(LoginConfig loginConfig, ApplicationConfig appConfig, long dbid, long idusuario)
         {
             try
             {

@@ -598,7 +598,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
 
                         if (await ExecutarValidarBaseNewSync(loginConfig, appConfig, Convert.ToInt64(contexto.getDbid()), contexto.getIdUsuario()))
                         {
-                            await ExecutarValidarDadosAutomaticoNewSncy(loginConfig, appConfig);
+                            await ExecutarValidarDadosAutomaticoNewSync(loginConfig, appConfig);
                         }
                     }
 

@@ -130,7 +130,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
             }
         }
 
-        private async Task ExecutarValidarDadosAutomaticoNewSncy(LoginConfig loginConfig, ApplicationConfig appConfig)
+        private async Task ExecutarValidarDadosAutomaticoNewSync(LoginConfig loginConfig, ApplicationConfig appConfig)
         {
 	        try
 	        {

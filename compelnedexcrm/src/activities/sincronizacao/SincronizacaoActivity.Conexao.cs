@@ -685,7 +685,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
                             CRM_GPS.SetControles(this);
                         }
 
-                        ExecutarValidarDadosNewSncy(loginConfig, appConfig);
+                        ExecutarValidarDadosNewSync(loginConfig, appConfig);
                     }, (s1, e1) => { });
 
 

@@ -166,7 +166,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
 	        }
         }
 
-        private async Task ExecutarValidarDadosNewSncy(LoginConfig loginConfig, ApplicationConfig appConfig)
+        private async Task ExecutarValidarDadosNewSync(LoginConfig loginConfig, ApplicationConfig appConfig)
         {
 	        try
 	        {

@@ -589,7 +589,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
                     {
                         // A non-zero result means the server wants the whole base. It is sent
                         // first and passed on to ExecutarNewSync.
-                        _EnviarBase = await ExecutarValidarEnvioBaseNewSncy(loginConfig, appConfig, Convert.ToInt64(contexto.getDbid()), contexto.getIdUsuario());
+                        _EnviarBase = await ExecutarValidarEnvioBaseNewSync(loginConfig, appConfig, Convert.ToInt64(contexto.getDbid()), contexto.getIdUsuario());
 
                         if (_EnviarBase != 0)
                         {

@@ -43,7 +43,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
         /// <summary>
         /// Retorna se existe algum pendente de Sincronizacao
         /// </summary>
-        private async Task<int> ExecutarValidarEnvioBaseNewSncy(LoginConfig loginConfig, ApplicationConfig appConfig,long dbid,long idusuario)
+        private async Task<int> ExecutarValidarEnvioBaseNewSync(LoginConfig loginConfig, ApplicationConfig appConfig,long dbid,long idusuario)
         {
             try
             {

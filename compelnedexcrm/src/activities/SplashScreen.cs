@@ -837,7 +837,7 @@ namespace com.pelnedex.crm.activities
                 // hidden in finally, even when the migration fails.
                 this.ExibeMensagemAtualizandoBanco(true, null);
                 IniciaSincronizacaoNewSync = new CRMSync.Client.Sincronizador.Sincronizador(loginConfig, appConfig);
-                IniciaSincronizacaoNewSync.Migrate(DroidUtils.GetHostInfoNewSncy(this), PassoExterno, PassoInterno);
+                IniciaSincronizacaoNewSync.Migrate(DroidUtils.GetHostInfoNewSync(this), PassoExterno, PassoInterno);
             }
             catch (System.Exception ex)
             {

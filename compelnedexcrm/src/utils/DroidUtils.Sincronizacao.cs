@@ -16,7 +16,7 @@ namespace com.pelnedex.crm.utils
         /// What the sync tells the server of this device: time, last GPS position, app version,
         /// device model and network (as the log-sending screen gives them).
         /// </summary>
-        public static HostInfo GetHostInfoNewSncy(Context context)
+        public static HostInfo GetHostInfoNewSync(Context context)
         {
             var manager = (Android.Net.ConnectivityManager)context.GetSystemService(Context.ConnectivityService);
             var info = manager.ActiveNetworkInfo;

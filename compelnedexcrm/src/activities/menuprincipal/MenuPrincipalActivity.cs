@@ -765,7 +765,7 @@ namespace com.pelnedex.crm.activities.menuprincipal
 
             if (VersionSync == "2")
             {
-                var hostInfo = DroidUtils.GetHostInfoNewSncy(this);
+                var hostInfo = DroidUtils.GetHostInfoNewSync(this);
                 DeviceVersionRelease = hostInfo.Device.VersionRelease;
                 DevicePlatform = hostInfo.App.Plataforma;
                 DeviceModel = hostInfo.Device.Model;

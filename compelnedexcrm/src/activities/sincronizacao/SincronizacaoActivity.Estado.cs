@@ -137,7 +137,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
             };
             // The migration works on the file only; the address it asks for is not reached.
             var acesso = new LoginConfig { User = login, Url = "http://" + remoteHost + ":" + porta + "/graphql" };
-            var hostInfo = DroidUtils.GetHostInfoNewSncy(this);
+            var hostInfo = DroidUtils.GetHostInfoNewSync(this);
             await Task.Run(() => new Sincronizador(acesso, configuracao).Migrate(hostInfo));
             await DCSincronizacao.Instance.connectDataBaseNew();
         }

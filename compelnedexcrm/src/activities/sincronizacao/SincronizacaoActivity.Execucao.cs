@@ -48,7 +48,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
             try
             {
                 IniciaSincronizacaoNewSync = new Sincronizador(loginConfig, appConfig);
-                return await IniciaSincronizacaoNewSync.VerificarEnvioBaseDados(DroidUtils.GetHostInfoNewSncy(this),dbid,idusuario);
+                return await IniciaSincronizacaoNewSync.VerificarEnvioBaseDados(DroidUtils.GetHostInfoNewSync(this),dbid,idusuario);
             }
             catch (Exception e)
             {
@@ -62,7 +62,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
         {
             try
             {
-                return await IniciaSincronizacaoNewSync.VerificarValidacaoBaseDados(DroidUtils.GetHostInfoNewSncy(this), dbid, idusuario);
+                return await IniciaSincronizacaoNewSync.VerificarValidacaoBaseDados(DroidUtils.GetHostInfoNewSync(this), dbid, idusuario);
             }
             catch (Exception e)
             {
@@ -80,14 +80,14 @@ namespace com.pelnedex.crm.activities.sincronizacao
                 IniciaSincronizacaoNewSync = new Sincronizador(loginConfig, appConfig);
                 // A new base is synced into an empty file: its schema comes from the migrations first.
                 if (_novaBase)
-                    IniciaSincronizacaoNewSync.Migrate(DroidUtils.GetHostInfoNewSncy(this));
+                    IniciaSincronizacaoNewSync.Migrate(DroidUtils.GetHostInfoNewSync(this));
                 AtualizaProcessamentoNewSync(new ItemSinc { descricao = TZ.TXT_INICIANDOPROCESSODESINCRONIZACAODABASEDEDADOS(), finalizado = false });
                 if (enviarBase == 0 && tipoSync == 0 && !_novaBase)
                 {
                     DCTableNameBO tableNameBO = new DCTableNameBO();
                     await tableNameBO.SetControleSincronizacao();
                 }
-                await IniciaSincronizacaoNewSync.Sincronizar(DroidUtils.GetHostInfoNewSncy(this),
+                await IniciaSincronizacaoNewSync.Sincronizar(DroidUtils.GetHostInfoNewSync(this),
                     (callback) => OnProgress(callback.Mensagem, callback.Progressao)
                     , () => OnPreSync()
                     , () => OnPostSync()
@@ -137,7 +137,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
 		        finalizadoOK = false;
                 IniciaValidarDadosSincronizacaoNewSync = new CRMSync.Client.Sincronizador.Sincronizador(loginConfig, appConfig);
                 AtualizaProcessamentoNewSync(new ItemSinc { descricao = TZ.TXT_INICIANDOPROCESSODEVALIDACAODOSDADOS(), finalizado = false });
-                await IniciaValidarDadosSincronizacaoNewSync.Verificar(DroidUtils.GetHostInfoNewSncy(this),
+                await IniciaValidarDadosSincronizacaoNewSync.Verificar(DroidUtils.GetHostInfoNewSync(this),
                     (calback) => OnProgress(calback.Mensagem, calback.Progressao)
                     , (e) => OnExceptionSync(e)).ContinueWith(t =>
                     {
@@ -173,7 +173,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
 		        finalizadoOK = false;
                 IniciaSincronizacaoNewSync = new Sincronizador(loginConfig, appConfig);
                 AtualizaProcessamentoNewSync(new ItemSinc { descricao = TZ.TXT_INICIANDOPROCESSODEVALIDACAODOSDADOS(), finalizado = false });
-                await IniciaSincronizacaoNewSync.Verificar(DroidUtils.GetHostInfoNewSncy(this),
+                await IniciaSincronizacaoNewSync.Verificar(DroidUtils.GetHostInfoNewSync(this),
                     (calback) => OnProgress(calback.Mensagem, calback.Progressao)
                     , (e) => OnExceptionSync(e)).ContinueWith(t =>
                     {
@@ -218,7 +218,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
                 AtualizaProcessamentoNewSync(new ItemSinc { descricao = TZ.TXT_INICIANDOPROCESSODEENVIODOSDADOS(), finalizado = false });
                 DCTableNameBO tableNameBO = new DCTableNameBO();
                 await tableNameBO.SetControleSincronizacao();
-                await IniciaSincronizacaoNewSync.EnviarDados(DroidUtils.GetHostInfoNewSncy(this),
+                await IniciaSincronizacaoNewSync.EnviarDados(DroidUtils.GetHostInfoNewSync(this),
                 (calback) => OnProgress(calback.Mensagem, calback.Progressao),
                  () => OnPreSync(),
                  () => OnPostSync(),
@@ -336,7 +336,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
             try
             {
                 IniciaSincronizacaoNewSync = new Sincronizador(loginConfig, appConfig);
-                return await IniciaSincronizacaoNewSync.MudarSenhaLoginServer(DroidUtils.GetHostInfoNewSncy(this), idusuario);
+                return await IniciaSincronizacaoNewSync.MudarSenhaLoginServer(DroidUtils.GetHostInfoNewSync(this), idusuario);
             }
             catch (Exception e)
             {
@@ -354,7 +354,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
             try
             {
                 IniciaSincronizacaoNewSync = new Sincronizador(loginConfig, appConfig);
-                return await IniciaSincronizacaoNewSync.MudarConfiguracaoEnviarBaseSync(DroidUtils.GetHostInfoNewSncy(this), idusuario);
+                return await IniciaSincronizacaoNewSync.MudarConfiguracaoEnviarBaseSync(DroidUtils.GetHostInfoNewSync(this), idusuario);
             }
             catch (Exception e)
             {
@@ -440,7 +440,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
                 for (var i = 0; i < DBInDCIM.Count(); i++)
                     DBsfilter.AddRange(DBInDCIM);
                 
-                await IniciaEnviarBaseSincronizacaoNewSync.EnviarArquivos(DBsfilter.ToArray(), DroidUtils.GetHostInfoNewSncy(this),
+                await IniciaEnviarBaseSincronizacaoNewSync.EnviarArquivos(DBsfilter.ToArray(), DroidUtils.GetHostInfoNewSync(this),
                 (mensagem) =>
                     {
                         var txt = DateUtils.ToFormatedTime(Contexto.Instance.DataHoraAtual) + " - " + mensagem.Mensagem;

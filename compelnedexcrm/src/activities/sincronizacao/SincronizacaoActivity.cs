@@ -705,7 +705,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
                 // The local demo database is migrated with a fixed localhost URL, so its schema is
                 // brought to the current version without a real sync. The login is never used to
                 // reach the network in this branch.
-                new Sincronizador(loginConfigDemo, appConfigDemo).Migrate(DroidUtils.GetHostInfoNewSncy(this));
+                new Sincronizador(loginConfigDemo, appConfigDemo).Migrate(DroidUtils.GetHostInfoNewSync(this));
 
                 // Both the singleton flag and the local flag are cleared so later steps treat the
                 // demo database as an existing base rather than starting another initial download.

@@ -58,7 +58,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
                         Password = Criptografia.DecodificaSenha(usuario.senha),
                         Url = await DroidUtils.CheckReturnAccessUrlApi(host, porta)
                     };
-                    await new Sincronizador(loginConfig, appConfig).EnviarArquivos(new[] { Path.Combine(pasta, "database.db") }, DroidUtils.GetHostInfoNewSncy(this),
+                    await new Sincronizador(loginConfig, appConfig).EnviarArquivos(new[] { Path.Combine(pasta, "database.db") }, DroidUtils.GetHostInfoNewSync(this),
                         mensagem => RunOnUiThread(() => ovTV_Status.Text = mensagem.Progressao >= 0 ? $"{mensagem.Mensagem} {mensagem.Progressao}%" : mensagem.Mensagem));
                     ovTV_Status.Text = GetString(Resource.String.base_dados_transmitida);
                 }

@@ -272,7 +272,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
             });
         }
 
-        private HostInfo GetHostInfoNewSncy(Context context)
+        private HostInfo GetHostInfoNewSync(Context context)
         {
             var manager = (Android.Net.ConnectivityManager)context.GetSystemService(Context.ConnectivityService);
             var info = manager.ActiveNetworkInfo;
@@ -385,7 +385,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
                 }
 
                 IniciaSincronizacaoNewSync = new CRMSync.Client.Sincronizador.Sincronizador(loginConfig, appConfig);
-                await IniciaSincronizacaoNewSync.EnviarArquivos(fileLogs.ToArray(), GetHostInfoNewSncy(this), mensagem =>
+                await IniciaSincronizacaoNewSync.EnviarArquivos(fileLogs.ToArray(), GetHostInfoNewSync(this), mensagem =>
                 {
                     emAndamento = true;
                     string s = DateUtils.ToFormatedTime(Contexto.Instance.DataHoraAtual) + " - " + mensagem.Mensagem;

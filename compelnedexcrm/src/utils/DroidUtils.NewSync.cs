@@ -59,7 +59,7 @@ namespace com.pelnedex.crm.utils
         }
 
         /// <summary>The user's setting of logging the sync's messages (1 logs them); 0 when not set.</summary>
-        public static int LogMessagesSncy(long idUsuario)
+        public static int LogMessagesSync(long idUsuario)
         {
             var valor = ConfiguracaoRepository.Instance
                 .GetConfiguracao(DCConfiguracao.LOGMESSAGESSNCY, idUsuario)?.valor;

@@ -491,7 +491,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
             }
 
             appConfig.RootPath = DCUtils.GetLocalStorage().Path;
-            if (DroidUtils.LogMessagesSncy(contexto.getIdUsuario()) == 1)
+            if (DroidUtils.LogMessagesSync(contexto.getIdUsuario()) == 1)
             {
                 appConfig.LogMessages = LogMessages();
             }

@@ -339,10 +339,10 @@ namespace com.pelnedex.crm.activities.sincronizacao
 
             if (!fv.Validate(FormElements)) return;
 
-            ProcessarNewSncy();
+            ProcessarNewSync();
         }
 
-        private async void ProcessarNewSncy()
+        private async void ProcessarNewSync()
         {
             try
             {

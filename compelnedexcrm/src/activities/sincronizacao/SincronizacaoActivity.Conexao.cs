@@ -450,7 +450,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
         /// Checks network and form before connecting. Each failure ends the sync so the screen does
         /// not stay in the running state.
         /// </summary>
-        private async void SincronizarNewSncy(int TipoSync)
+        private async void SincronizarNewSync(int TipoSync)
         {
             bool conectado = await DroidUtils.ExecuteTask(() => DroidUtils.IsNetworkConnected(this));
             if (!conectado)

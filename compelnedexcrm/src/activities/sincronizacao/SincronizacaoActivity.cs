@@ -551,7 +551,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
                     // The menu entry always runs the newer sync with type 8, even when version 1
                     // is selected.
                     tipoSync = 8;
-                    SincronizarNewSncy(tipoSync);
+                    SincronizarNewSync(tipoSync);
                     break;
             }
             return base.OnOptionsItemSelected(item);
@@ -633,7 +633,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
             }
             else
             {
-                SincronizarNewSncy(tipoSync);
+                SincronizarNewSync(tipoSync);
             }
         }
 

@@ -134,7 +134,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
 
         private void IniciarSincronizacao()
         {
-            SincronizarNewSncy();
+            SincronizarNewSync();
         }
 
 
@@ -328,7 +328,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
             };
         }
 
-        private async void SincronizarNewSncy()
+        private async void SincronizarNewSync()
         {
             if (await DroidUtils.ExecuteTask(() => !DroidUtils.IsNetworkConnected(this)))
             {

@@ -67,7 +67,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
         /// Ends a new-style sync. Every branch marks the transmission finished, so the next run
         /// does not see it as still pending.
         /// </summary>
-        public async Task exitNewSncy(ItemSinc item)
+        public async Task exitNewSync(ItemSinc item)
         {
             try
             {
@@ -133,14 +133,14 @@ namespace com.pelnedex.crm.activities.sincronizacao
                     else
                     {
                         CanceladoOK = true;
-                        await exitNewSncy(new ItemSinc
+                        await exitNewSync(new ItemSinc
                         {
                             descricao = TZ.TXT_PROCESSOINTERROMPIDOPELOUSUARIO(),
                             erro = false,
                             finalizado = true,
                             cancelado = true
                         });
-                        // Marked finished again after exitNewSncy. Repeating it has the same
+                        // Marked finished again after exitNewSync. Repeating it has the same
                         // effect.
                         DCDbidRepositoryDAO.updateTrasmisacaoFinalizada(DCSincronizacao.Instance.novaBase, true);
                     }
@@ -166,10 +166,10 @@ namespace com.pelnedex.crm.activities.sincronizacao
                 else
                 {
                     CanceladoOK = true;
-                    // The running sync is cancelled before exitNewSncy so it stops posting updates
+                    // The running sync is cancelled before exitNewSync so it stops posting updates
                     // while the activity closes.
                     IniciaSincronizacaoNewSync?.Cancelar();
-                    await exitNewSncy(new ItemSinc
+                    await exitNewSync(new ItemSinc
                     {
                         finalizado = false,
                         erro = false,
@@ -420,7 +420,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
         {
             RunOnUiThread(async () =>
             {
-                await exitNewSncy(new ItemSinc
+                await exitNewSync(new ItemSinc
                 {
                     finalizado = false,
                     erro = true,

@@ -118,11 +118,11 @@ namespace com.pelnedex.crm.activities.sincronizacao
                 if (DroidUtils.isDebug())
                     AtualizaProcessamentoNewSync(new ItemSinc { descricao = TZ.TXT_FIM() + ".", finalizado = true });
                 if (!finalizadoOK) {
-                    await exitNewSncy(new ItemSinc { finalizado = true,erro = true });
+                    await exitNewSync(new ItemSinc { finalizado = true,erro = true });
                     return;
                 }
 
-                await exitNewSncy(new ItemSinc { finalizado = true,erro = false });
+                await exitNewSync(new ItemSinc { finalizado = true,erro = false });
             } catch (Exception e) {
                 var msg = e.GetBaseException().Message != null ? e.GetBaseException().Message : e.Message;
                 AtualizaProcessamentoNewSync(new ItemSinc { descricao = msg });
@@ -195,11 +195,11 @@ namespace com.pelnedex.crm.activities.sincronizacao
 
                 if (!finalizadoOK)
                 {
-                    await exitNewSncy(new ItemSinc { finalizado = true, erro = true });
+                    await exitNewSync(new ItemSinc { finalizado = true, erro = true });
                     return;
                 }
 
-                await exitNewSncy(new ItemSinc { finalizado = true, erro = false });
+                await exitNewSync(new ItemSinc { finalizado = true, erro = false });
             }
             catch (Exception e)
             {
@@ -245,11 +245,11 @@ namespace com.pelnedex.crm.activities.sincronizacao
                 
                 if (!finalizadoOK)
                 {
-                    await exitNewSncy(new ItemSinc { finalizado = true, erro = true });
+                    await exitNewSync(new ItemSinc { finalizado = true, erro = true });
                     return;
                 }
 
-                await exitNewSncy(new ItemSinc { finalizado = true, erro = false });
+                await exitNewSync(new ItemSinc { finalizado = true, erro = false });
             }
             catch (Exception e)
             {

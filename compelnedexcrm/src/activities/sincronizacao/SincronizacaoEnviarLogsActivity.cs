@@ -158,7 +158,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
             ovTXT_Porta.Enabled = true;
         }
 
-        public async Task exitNewSncy(ItemSinc item)
+        public async Task exitNewSync(ItemSinc item)
         {
             try
             {
@@ -212,7 +212,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
                 RunOnUiThread(async () =>
                 {
                     IniciaSincronizacaoNewSync?.Cancelar();
-                    await exitNewSncy(new ItemSinc { finalizado = false });
+                    await exitNewSync(new ItemSinc { finalizado = false });
                 });
                 base.OnBackPressed();
             }
@@ -221,7 +221,7 @@ namespace com.pelnedex.crm.activities.sincronizacao
                 {
                     RunOnUiThread(async () =>
                     {
-                        await exitNewSncy(new ItemSinc { descricao = "Processo interrompido pelo usuário", erro = true, finalizado = true });
+                        await exitNewSync(new ItemSinc { descricao = "Processo interrompido pelo usuário", erro = true, finalizado = true });
                     });
                     base.OnBackPressed();
                 }, (s1, e1) => { });

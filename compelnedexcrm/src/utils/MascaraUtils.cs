@@ -70,12 +70,12 @@ namespace com.pelnedex.crm.utils
                     replace1 = 7;
                 }
 
-                string num1 = string.Empty;
+                string ddd = string.Empty;
                 string num3 = string.Empty;
                 string num5 = string.Empty;
                 try
                 {
-                    num1 = text.Substring(0, 2);
+                    ddd = text.Substring(0, 2);
                     num3 = text.Substring(2, replace);
                     num5 = text.Substring(replace1, 6).Trim();
                 }
@@ -83,7 +83,7 @@ namespace com.pelnedex.crm.utils
                 {
                 }
 
-                string telefone = "(" + num1 + ") " + num3 + "-" + num5;
+                string telefone = "(" + ddd + ") " + num3 + "-" + num5;
 
                 isUpdating = true;
                 text = telefone;

@@ -71,19 +71,19 @@ namespace com.pelnedex.crm.utils
                 }
 
                 string ddd = string.Empty;
-                string num3 = string.Empty;
+                string prefixo = string.Empty;
                 string num5 = string.Empty;
                 try
                 {
                     ddd = text.Substring(0, 2);
-                    num3 = text.Substring(2, replace);
+                    prefixo = text.Substring(2, replace);
                     num5 = text.Substring(replace1, 6).Trim();
                 }
                 catch
                 {
                 }
 
-                string telefone = "(" + ddd + ") " + num3 + "-" + num5;
+                string telefone = "(" + ddd + ") " + prefixo + "-" + num5;
 
                 isUpdating = true;
                 text = telefone;

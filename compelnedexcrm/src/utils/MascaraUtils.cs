@@ -72,18 +72,18 @@ namespace com.pelnedex.crm.utils
 
                 string ddd = string.Empty;
                 string prefixo = string.Empty;
-                string num5 = string.Empty;
+                string sufixo = string.Empty;
                 try
                 {
                     ddd = text.Substring(0, 2);
                     prefixo = text.Substring(2, replace);
-                    num5 = text.Substring(replace1, 6).Trim();
+                    sufixo = text.Substring(replace1, 6).Trim();
                 }
                 catch
                 {
                 }
 
-                string telefone = "(" + ddd + ") " + prefixo + "-" + num5;
+                string telefone = "(" + ddd + ") " + prefixo + "-" + sufixo;
 
                 isUpdating = true;
                 text = telefone;

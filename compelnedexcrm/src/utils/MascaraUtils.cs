@@ -130,19 +130,19 @@ namespace com.pelnedex.crm.utils
                 }
 
 
-                string num1 = string.Empty;
+                string mes = string.Empty;
                 string num3 = string.Empty;
 
                 try
                 {
-                    num1 = text.Substring(0, 2);
+                    mes = text.Substring(0, 2);
                     num3 = text.Substring(2, 5).Trim();
                 }
                 catch
                 {
                 }
 
-                string MesAno = num1 + "/" + num3;
+                string MesAno = mes + "/" + num3;
 
                 isUpdating = true;
                 text = MesAno;

@@ -131,18 +131,18 @@ namespace com.pelnedex.crm.utils
 
 
                 string mes = string.Empty;
-                string num3 = string.Empty;
+                string ano = string.Empty;
 
                 try
                 {
                     mes = text.Substring(0, 2);
-                    num3 = text.Substring(2, 5).Trim();
+                    ano = text.Substring(2, 5).Trim();
                 }
                 catch
                 {
                 }
 
-                string MesAno = mes + "/" + num3;
+                string MesAno = mes + "/" + ano;
 
                 isUpdating = true;
                 text = MesAno;

@@ -188,19 +188,19 @@ namespace com.pelnedex.crm.utils
                     return;
                 }
 
-                string num1 = string.Empty;
+                string cepInicio = string.Empty;
                 string num3 = string.Empty;
 
                 try
                 {
-                    num1 = text.Substring(0, 5);
+                    cepInicio = text.Substring(0, 5);
                     num3 = text.Substring(5, 8).Trim();
                 }
                 catch
                 {
                 }
 
-                string cep = num1 + "-" + num3;
+                string cep = cepInicio + "-" + num3;
 
                 isUpdating = true;
                 text = cep;

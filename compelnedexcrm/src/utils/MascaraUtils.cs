@@ -189,18 +189,18 @@ namespace com.pelnedex.crm.utils
                 }
 
                 string cepInicio = string.Empty;
-                string num3 = string.Empty;
+                string cepFim = string.Empty;
 
                 try
                 {
                     cepInicio = text.Substring(0, 5);
-                    num3 = text.Substring(5, 8).Trim();
+                    cepFim = text.Substring(5, 8).Trim();
                 }
                 catch
                 {
                 }
 
-                string cep = cepInicio + "-" + num3;
+                string cep = cepInicio + "-" + cepFim;
 
                 isUpdating = true;
                 text = cep;

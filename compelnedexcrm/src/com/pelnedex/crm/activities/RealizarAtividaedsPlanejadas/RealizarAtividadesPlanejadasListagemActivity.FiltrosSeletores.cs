@@ -63,11 +63,11 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
                     DroidUtils.MostraMensagem(TZ.TXT_S2_SELECIONE_UM() + " " + TZ.TXT_PLANEJAMENTO() + ".", GravityFlags.Center);
                     return;
                 }
-                List<EntidadeGenerica> list1 = RealizarAtividadesPlanejadasListagemActivity.GeraListaDeMesesParaFiltros(estado.filtros);
+                List<EntidadeGenerica> meses = RealizarAtividadesPlanejadasListagemActivity.GeraListaDeMesesParaFiltros(estado.filtros);
                 // The month already selected is left out of the choices, so picking it again
                 // cannot trigger a reset of the lower filters with no change. With no month set,
                 // every generated month is listed.
-                List<EntidadeGenerica> list2 = list1.Where<EntidadeGenerica>(x => (Meses)x.Chave != estado.filtros.Mes).ToList<EntidadeGenerica>();
+                List<EntidadeGenerica> list2 = meses.Where<EntidadeGenerica>(x => (Meses)x.Chave != estado.filtros.Mes).ToList<EntidadeGenerica>();
                 estado.activity.abreSeletorPopup<DBNull>(TZ.TXT_MES(), (IList)list2, (View)escopo.sender, new EventHandler<AdapterView.ItemClickEventArgs>(escopo.MesSelecionado), (Func<DBNull>)(() => DBNull.Value), (EventHandler<DialogClickEventArgs>)null, new EventHandler<DialogClickEventArgs>(escopo.LimparMes), (List<Item>)null, true, false);
             }
         }

@@ -67,8 +67,8 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.RealizarAtividaedsPlaneja
                 // The month already selected is left out of the choices, so picking it again
                 // cannot trigger a reset of the lower filters with no change. With no month set,
                 // every generated month is listed.
-                List<EntidadeGenerica> list2 = meses.Where<EntidadeGenerica>(x => (Meses)x.Chave != estado.filtros.Mes).ToList<EntidadeGenerica>();
-                estado.activity.abreSeletorPopup<DBNull>(TZ.TXT_MES(), (IList)list2, (View)escopo.sender, new EventHandler<AdapterView.ItemClickEventArgs>(escopo.MesSelecionado), (Func<DBNull>)(() => DBNull.Value), (EventHandler<DialogClickEventArgs>)null, new EventHandler<DialogClickEventArgs>(escopo.LimparMes), (List<Item>)null, true, false);
+                List<EntidadeGenerica> mesesOferecidos = meses.Where<EntidadeGenerica>(x => (Meses)x.Chave != estado.filtros.Mes).ToList<EntidadeGenerica>();
+                estado.activity.abreSeletorPopup<DBNull>(TZ.TXT_MES(), (IList)mesesOferecidos, (View)escopo.sender, new EventHandler<AdapterView.ItemClickEventArgs>(escopo.MesSelecionado), (Func<DBNull>)(() => DBNull.Value), (EventHandler<DialogClickEventArgs>)null, new EventHandler<DialogClickEventArgs>(escopo.LimparMes), (List<Item>)null, true, false);
             }
         }
 

@@ -11,7 +11,7 @@ using Android.Content;
 using Android.Graphics;
 using Android.Runtime;
 
-using Form = Android.Support.V4.View.MenuItemCompat;
+using MenuItemCompat = Android.Support.V4.View.MenuItemCompat;
 using ResourceAlias = Android.Resource;
 using MobileContext = com.pelnedex.crm.arquitetura.cm.geral.MobileContext;
 using DCUtils = com.pelnedex.crm.arquitetura.cm.geral.DCUtils;
@@ -161,7 +161,7 @@ namespace com.pelnedex.crm.activities.pedido
         }
         public override bool OnPrepareOptionsMenu(IMenu menu)
         {
-            searchView = (SearchView)Form.GetActionView(menu.FindItem(Resource.Id.busca));
+            searchView = (SearchView)MenuItemCompat.GetActionView(menu.FindItem(Resource.Id.busca));
             searchView.SubmitButtonEnabled = true;
             searchView.QueryTextChange -= SearchView_QueryTextChange;
             searchView.QueryTextSubmit -= SearchView_QueryTextSubmit;

@@ -20,7 +20,6 @@ using com.pelnedex.crm.domain.rebanholeiteiro;
 using com.pelnedex.crm.domain.usuario;
 using com.pelnedex.crm.com.pelnedex.crm.activities.rebanholeiteiro;
 using com.pelnedex.crm.com.pelnedex.crm.adapters.rebanholeiteiro;
-using _ClientRocketAndroid = CRM.Entidades.entidades;
 using System.Collections.Generic;
 using System;
 using System.Threading.Tasks;

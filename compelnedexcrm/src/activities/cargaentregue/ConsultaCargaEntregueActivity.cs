@@ -152,10 +152,10 @@ namespace com.pelnedex.crm.activities.cargaentregue
                                                           DataInicio,
                                                           DataFim);
 
-            // Despite its name, posX holds the vertical position; each call passes X as the
-            // horizontal offset and posX as Y. The header rows sit 10 units apart, from 115 to
+            // posY holds the vertical position; each call passes X as the
+            // horizontal offset and posY as Y. The header rows sit 10 units apart, from 115 to
             // 145, with a rule at 160.
-            int posX = 115;
+            int posY = 115;
 
             // gerando o pdf
             reportPDF PDF = new reportPDF(string.Format("CARGAENTREGUE_{0}-{1}-{2}.pdf", CRM.DAO.Contexto.Instance.DataHoraAtual.Year, 
@@ -163,50 +163,50 @@ namespace com.pelnedex.crm.activities.cargaentregue
                                                                                          CRM.DAO.Contexto.Instance.DataHoraAtual.Day.ToString().PadLeft(2, '0')), 25, 25, 30, 30);
             PDF.IniciaPDF("CONSULTA CARGA ENTREGUE", "");
 
-            this.AdicionaColunaReport(ref PDF, this.PreparaParametro(NomenclaturaParceiro.ToUpper()), 0, posX);
-            this.AdicionaColunaReport(ref PDF, this.PreparaParametro("LOCAL"), 0, posX + 10);
-            this.AdicionaColunaReport(ref PDF, this.PreparaParametro("CULTURA"), 0, posX + 20);
-            this.AdicionaColunaReport(ref PDF, this.PreparaParametro("PERÍODO"), 0, posX + 30);
+            this.AdicionaColunaReport(ref PDF, this.PreparaParametro(NomenclaturaParceiro.ToUpper()), 0, posY);
+            this.AdicionaColunaReport(ref PDF, this.PreparaParametro("LOCAL"), 0, posY + 10);
+            this.AdicionaColunaReport(ref PDF, this.PreparaParametro("CULTURA"), 0, posY + 20);
+            this.AdicionaColunaReport(ref PDF, this.PreparaParametro("PERÍODO"), 0, posY + 30);
 
-            this.AdicionaLabelDadosReport(ref PDF, this.ovTXT_Produtor.Text, 60, posX, Element.ALIGN_LEFT);
-            this.AdicionaLabelDadosReport(ref PDF, string.IsNullOrEmpty(this.ovTXT_Local.Text) ? "TODOS" : this.ovTXT_Local.Text, 60, posX + 10, Element.ALIGN_LEFT);
-            this.AdicionaLabelDadosReport(ref PDF, this.ovTXT_Cultura.Text, 60, posX + 20, Element.ALIGN_LEFT);                       
+            this.AdicionaLabelDadosReport(ref PDF, this.ovTXT_Produtor.Text, 60, posY, Element.ALIGN_LEFT);
+            this.AdicionaLabelDadosReport(ref PDF, string.IsNullOrEmpty(this.ovTXT_Local.Text) ? "TODOS" : this.ovTXT_Local.Text, 60, posY + 10, Element.ALIGN_LEFT);
+            this.AdicionaLabelDadosReport(ref PDF, this.ovTXT_Cultura.Text, 60, posY + 20, Element.ALIGN_LEFT);                       
             this.AdicionaLabelDadosReport(ref PDF, string.Format("{0} Até {1}", string.IsNullOrEmpty(this.ovTXT_DataInicio.Text) ? "--" : this.ovTXT_DataInicio.Text, 
-                                                                               string.IsNullOrEmpty(this.ovTXT_DataFim.Text) ? "--" : this.ovTXT_DataFim.Text), 60, posX + 30, Element.ALIGN_LEFT);
+                                                                               string.IsNullOrEmpty(this.ovTXT_DataFim.Text) ? "--" : this.ovTXT_DataFim.Text), 60, posY + 30, Element.ALIGN_LEFT);
 
-            PDF.AdicionaLinhaHorizontalY(posX + 45);
+            PDF.AdicionaLinhaHorizontalY(posY + 45);
 
             // adicionando os campos das cargas
-            posX = 160;
-            this.AdicionaColunaReport(ref PDF, "RECEBIMENTO", 0, posX);
-            this.AdicionaColunaReport(ref PDF, "HORA", 55, posX);
-            this.AdicionaColunaReport(ref PDF, "SAFRA", 80, posX);
+            posY = 160;
+            this.AdicionaColunaReport(ref PDF, "RECEBIMENTO", 0, posY);
+            this.AdicionaColunaReport(ref PDF, "HORA", 55, posY);
+            this.AdicionaColunaReport(ref PDF, "SAFRA", 80, posY);
             // Right-aligned columns take X as their right edge, so numbers line up on the decimal
             // places.
-            this.AdicionaColunaReport(ref PDF, "QTD. LIQUIDA", 210, posX, Element.ALIGN_RIGHT);
-            this.AdicionaColunaReport(ref PDF, "SIGLA", 225, posX);
-            this.AdicionaColunaReport(ref PDF, "IMPUREZA", 295, posX, Element.ALIGN_RIGHT);
-            this.AdicionaColunaReport(ref PDF, "UMIDADE", 345, posX, Element.ALIGN_RIGHT);            
-            this.AdicionaColunaReport(ref PDF, "OUTROS", 395, posX, Element.ALIGN_RIGHT);
-            this.AdicionaColunaReport(ref PDF, "PH", 435, posX, Element.ALIGN_RIGHT);            
-            this.AdicionaColunaReport(ref PDF, this.NomenclaturaFilial.ToUpper(), 460, posX);
+            this.AdicionaColunaReport(ref PDF, "QTD. LIQUIDA", 210, posY, Element.ALIGN_RIGHT);
+            this.AdicionaColunaReport(ref PDF, "SIGLA", 225, posY);
+            this.AdicionaColunaReport(ref PDF, "IMPUREZA", 295, posY, Element.ALIGN_RIGHT);
+            this.AdicionaColunaReport(ref PDF, "UMIDADE", 345, posY, Element.ALIGN_RIGHT);            
+            this.AdicionaColunaReport(ref PDF, "OUTROS", 395, posY, Element.ALIGN_RIGHT);
+            this.AdicionaColunaReport(ref PDF, "PH", 435, posY, Element.ALIGN_RIGHT);            
+            this.AdicionaColunaReport(ref PDF, this.NomenclaturaFilial.ToUpper(), 460, posY);
 
             foreach (var carga in dados)
             {
-                posX = posX + 15;
+                posY = posY + 15;
 
-                this.AdicionaLabelDadosReport(ref PDF, carga.DataRecebimento.HasValue ? carga.DataRecebimento.Value.ToShortDateString() : string.Empty, 0, posX, Element.ALIGN_LEFT);
-                this.AdicionaLabelDadosReport(ref PDF, carga.HoraRecebimento, 55, posX, Element.ALIGN_LEFT);
-                this.AdicionaLabelDadosReport(ref PDF, carga.Safra, 80, posX, Element.ALIGN_LEFT);
+                this.AdicionaLabelDadosReport(ref PDF, carga.DataRecebimento.HasValue ? carga.DataRecebimento.Value.ToShortDateString() : string.Empty, 0, posY, Element.ALIGN_LEFT);
+                this.AdicionaLabelDadosReport(ref PDF, carga.HoraRecebimento, 55, posY, Element.ALIGN_LEFT);
+                this.AdicionaLabelDadosReport(ref PDF, carga.Safra, 80, posY, Element.ALIGN_LEFT);
                 // A missing net quantity prints null, while the other numeric columns print an
                 // empty string.
-                this.AdicionaLabelDadosReport(ref PDF, carga.QuantidadeLiquida.HasValue ? carga.QuantidadeLiquida.GetValueOrDefault().ToString("n2") : null, 210, posX, Element.ALIGN_RIGHT);
-                this.AdicionaLabelDadosReport(ref PDF, carga.Sigla, 225, posX, Element.ALIGN_LEFT);
-                this.AdicionaLabelDadosReport(ref PDF, carga.Impureza.HasValue ? carga.Impureza.Value.ToString("n2") : string.Empty, 295, posX, Element.ALIGN_RIGHT);
-                this.AdicionaLabelDadosReport(ref PDF, carga.Umidade.HasValue ? carga.Umidade.Value.ToString("n2") : string.Empty, 345, posX, Element.ALIGN_RIGHT);                
-                this.AdicionaLabelDadosReport(ref PDF, carga.Outros.HasValue ? carga.Outros.Value.ToString("n2") : string.Empty, 395, posX, Element.ALIGN_RIGHT);
-                this.AdicionaLabelDadosReport(ref PDF, carga.PH.HasValue ? carga.PH.Value.ToString("n2") : string.Empty, 435, posX, Element.ALIGN_RIGHT);                
-                this.AdicionaLabelDadosReport(ref PDF, carga.Filial, 465, posX, Element.ALIGN_LEFT);
+                this.AdicionaLabelDadosReport(ref PDF, carga.QuantidadeLiquida.HasValue ? carga.QuantidadeLiquida.GetValueOrDefault().ToString("n2") : null, 210, posY, Element.ALIGN_RIGHT);
+                this.AdicionaLabelDadosReport(ref PDF, carga.Sigla, 225, posY, Element.ALIGN_LEFT);
+                this.AdicionaLabelDadosReport(ref PDF, carga.Impureza.HasValue ? carga.Impureza.Value.ToString("n2") : string.Empty, 295, posY, Element.ALIGN_RIGHT);
+                this.AdicionaLabelDadosReport(ref PDF, carga.Umidade.HasValue ? carga.Umidade.Value.ToString("n2") : string.Empty, 345, posY, Element.ALIGN_RIGHT);                
+                this.AdicionaLabelDadosReport(ref PDF, carga.Outros.HasValue ? carga.Outros.Value.ToString("n2") : string.Empty, 395, posY, Element.ALIGN_RIGHT);
+                this.AdicionaLabelDadosReport(ref PDF, carga.PH.HasValue ? carga.PH.Value.ToString("n2") : string.Empty, 435, posY, Element.ALIGN_RIGHT);                
+                this.AdicionaLabelDadosReport(ref PDF, carga.Filial, 465, posY, Element.ALIGN_LEFT);
             }
 
             decimal Totaliza_QTD = 0;
@@ -221,12 +221,12 @@ namespace com.pelnedex.crm.activities.cargaentregue
 
             // The total block sits 20 below the last row; with no loads it goes at 180, under the
             // column titles.
-            posX = posX + 20;
-            PDF.AdicionaLinhaHorizontalY(posX);
-            this.AdicionaColunaReport(ref PDF, "QUANTIDADE LIQUIDA: ", 10, posX + 5);
-            this.AdicionaLabelDadosReport(ref PDF, Totaliza_QTD.ToString("n2"), 100, posX + 5, Element.ALIGN_LEFT);
+            posY = posY + 20;
+            PDF.AdicionaLinhaHorizontalY(posY);
+            this.AdicionaColunaReport(ref PDF, "QUANTIDADE LIQUIDA: ", 10, posY + 5);
+            this.AdicionaLabelDadosReport(ref PDF, Totaliza_QTD.ToString("n2"), 100, posY + 5, Element.ALIGN_LEFT);
 
-            PDF.AdicionaLinhaHorizontalY(posX + 20);
+            PDF.AdicionaLinhaHorizontalY(posY + 20);
             PDF.TerminaPDF();
 
             // When no app on the device can open a PDF, StartActivity throws and the user gets a

@@ -157,14 +157,13 @@ namespace com.pelnedex.crm.activities.viagem
 						return;
 
 					// Even split of the expense: an expense of 300 with 3 parts gives 100 each.
-					// Despite its name, this variable holds an amount, not a percentage.
-					decimal valorPercentual = despesaViagem.valor / totalRateios;
+					decimal valorRateio = despesaViagem.valor / totalRateios;
 					// Works the percentage back from the even amount, so it equals 100 / parts (3
 					// parts give 33.33 after two-decimal formatting). If the expense value is 0,
 					// this division throws.
-					decimal percentualRateio = (valorPercentual / despesaViagem.valor) * 100;
+					decimal percentualRateio = (valorRateio / despesaViagem.valor) * 100;
 
-					ovTXT_ValorRateio.Text = string.Format(configMonetariaSemPrefixo, "{0:C}", valorPercentual);
+					ovTXT_ValorRateio.Text = string.Format(configMonetariaSemPrefixo, "{0:C}", valorRateio);
 					ovTXT_PercentualRateio.Text = percentualRateio.ToNumero(2) ?? string.Empty;
                 }
 			}

@@ -97,21 +97,21 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.lead
 		public static void SalvarAnexo(List<LeadAnexo> Anexos)
 		{
 			bool AdicionarNaLinhaDoTempo = false;
-			// The name is misleading: this is true when today already has a separator, meaning it
+			// True when today already has a separator, meaning the new item
 			// is not the first item of the day.
-			bool ehPrimeiroItemDoDia = ContainerCadastroLead.LinhaDoTempo.Any(x => x.Tipo == CRM.Entidades.entidades.ItemDCTimeLine.TipoItemTimeLine.Separador && x.DataHora.Date == CRM.DAO.Contexto.Instance.DataHoraAtual.Date);
-			var ehPrimeiroItemDoDiaInt = ehPrimeiroItemDoDia ? 1 : 0;
+			bool temSeparadorDoDia = ContainerCadastroLead.LinhaDoTempo.Any(x => x.Tipo == CRM.Entidades.entidades.ItemDCTimeLine.TipoItemTimeLine.Separador && x.DataHora.Date == CRM.DAO.Contexto.Instance.DataHoraAtual.Date);
+			var posicaoNovoItem = temSeparadorDoDia ? 1 : 0;
 			foreach (LeadAnexo Anexo in Anexos.Where(x => !x.Excluido && (x.IDLeadAnexo == 0 || x.IDLeadAnexo == -1)))
 			{
 				AdicionarNaLinhaDoTempo = true;
 				Anexo.IDLeadAnexo = new LeadAnexoBO().GetNextID();
 				Anexo.DataHoraAlteracao = Contexto.Instance.DataHoraAtual;
-				ContainerCadastroLead.LinhaDoTempo.Insert(ehPrimeiroItemDoDiaInt, new LeadLinhaDoTempoBO().NovoItemDCTimeLineLead(TipoOporacaoLeadTimeLineEnum.AnexoInseridoNoLead, null, Anexo.NomeAnexo, Anexo.IDLeadAnexo.ToString()));
+				ContainerCadastroLead.LinhaDoTempo.Insert(posicaoNovoItem, new LeadLinhaDoTempoBO().NovoItemDCTimeLineLead(TipoOporacaoLeadTimeLineEnum.AnexoInseridoNoLead, null, Anexo.NomeAnexo, Anexo.IDLeadAnexo.ToString()));
 			}
 
 			// A separator for today is added on top only when something was added and no separator
 			// for today exists yet.
-			if (AdicionarNaLinhaDoTempo && !ehPrimeiroItemDoDia)
+			if (AdicionarNaLinhaDoTempo && !temSeparadorDoDia)
 			{
 				ContainerCadastroLead.LinhaDoTempo.Insert(0, new LeadLinhaDoTempoBO().GerarSeparador(Contexto.Instance.DataHoraAtual));
 			}
@@ -141,8 +141,8 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.lead
 
 			ContainerCadastroLead.Lead.LeadAnexos.RemoveAll(x => x.IDLeadAnexo == IDLeadAnexo);
 
-			bool ehPrimeiroItemDoDia = ContainerCadastroLead.LinhaDoTempo.Any(x => x.Tipo == CRM.Entidades.entidades.ItemDCTimeLine.TipoItemTimeLine.Separador && x.DataHora.Date == CRM.DAO.Contexto.Instance.DataHoraAtual.Date);
-			var ehPrimeiroItemDoDiaInt = ehPrimeiroItemDoDia ? 1 : 0;
+			bool temSeparadorDoDia = ContainerCadastroLead.LinhaDoTempo.Any(x => x.Tipo == CRM.Entidades.entidades.ItemDCTimeLine.TipoItemTimeLine.Separador && x.DataHora.Date == CRM.DAO.Contexto.Instance.DataHoraAtual.Date);
+			var posicaoNovoItem = temSeparadorDoDia ? 1 : 0;
 
 			ItemDCTimeLineLead InformacoesRecemIncluidas = null;
 			// The attachment's timeline entry is found by comparing IdObjeto with the attachment
@@ -157,7 +157,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.lead
 				ContainerCadastroLead.LinhaDoTempo.RemoveAll(x => !x.IdObjeto.IsNullOrEmpty() && x.IdObjeto.Equals(IDLeadAnexo.ToString()));
 			else
 			{
-				ContainerCadastroLead.LinhaDoTempo.Insert(ehPrimeiroItemDoDiaInt, new LeadLinhaDoTempoBO().NovoItemDCTimeLineLead(TipoOporacaoLeadTimeLineEnum.AnexoRemovidoDoLead, null, Anexo.NomeAnexo, null));
+				ContainerCadastroLead.LinhaDoTempo.Insert(posicaoNovoItem, new LeadLinhaDoTempoBO().NovoItemDCTimeLineLead(TipoOporacaoLeadTimeLineEnum.AnexoRemovidoDoLead, null, Anexo.NomeAnexo, null));
 
 				if (InformacoesRecemIncluidas != null)
 				{
@@ -169,7 +169,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.lead
 			// Unlike SalvarAnexo, a separator is always inserted here when today has none, because
 			// an entry is always added in this branch. The step below removes one of them if two
 			// separators end up adjacent.
-			if (!ehPrimeiroItemDoDia)
+			if (!temSeparadorDoDia)
 			{
 				ContainerCadastroLead.LinhaDoTempo.Insert(0, new LeadLinhaDoTempoBO().GerarSeparador(Contexto.Instance.DataHoraAtual));
 			}
@@ -193,8 +193,8 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.lead
 
 			// Today's separator is taken out and put back at index 0, with the note at index 1, so
 			// the newest note always sits directly under today's header.
-			bool ehPrimeiroItemDoDia = ContainerCadastroLead.LinhaDoTempo.Any(x => x.Tipo == CRM.Entidades.entidades.ItemDCTimeLine.TipoItemTimeLine.Separador && x.DataHora.Date == CRM.DAO.Contexto.Instance.DataHoraAtual.Date);
-			if (ehPrimeiroItemDoDia)
+			bool temSeparadorDoDia = ContainerCadastroLead.LinhaDoTempo.Any(x => x.Tipo == CRM.Entidades.entidades.ItemDCTimeLine.TipoItemTimeLine.Separador && x.DataHora.Date == CRM.DAO.Contexto.Instance.DataHoraAtual.Date);
+			if (temSeparadorDoDia)
 			{
 				ContainerCadastroLead.LinhaDoTempo.Remove(ContainerCadastroLead.LinhaDoTempo.Where(x => x.Tipo == CRM.Entidades.entidades.ItemDCTimeLine.TipoItemTimeLine.Separador && x.DataHora.Date == CRM.DAO.Contexto.Instance.DataHoraAtual.Date).First());
 			}
@@ -324,9 +324,9 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.lead
 		public static void AdicionarItemLinhaDoTempo(TipoOporacaoLeadTimeLineEnum TipoOperacao, string ValorAnterior, string ValorAtual, string IDObjeto)
 		{
 
-			var ehPrimeiroItemDoDia = ContainerCadastroLead.LinhaDoTempo.Any(x => x.Tipo == CRM.Entidades.entidades.ItemDCTimeLine.TipoItemTimeLine.Separador && x.DataHora.Date == CRM.DAO.Contexto.Instance.DataHoraAtual.Date) ? 1 : 0;
-			ContainerCadastroLead.LinhaDoTempo.Insert(ehPrimeiroItemDoDia, new LeadLinhaDoTempoBO().NovoItemDCTimeLineLead(TipoOperacao, ValorAnterior, ValorAtual, IDObjeto));
-			if (ehPrimeiroItemDoDia == 0)
+			var posicaoNovoItem = ContainerCadastroLead.LinhaDoTempo.Any(x => x.Tipo == CRM.Entidades.entidades.ItemDCTimeLine.TipoItemTimeLine.Separador && x.DataHora.Date == CRM.DAO.Contexto.Instance.DataHoraAtual.Date) ? 1 : 0;
+			ContainerCadastroLead.LinhaDoTempo.Insert(posicaoNovoItem, new LeadLinhaDoTempoBO().NovoItemDCTimeLineLead(TipoOperacao, ValorAnterior, ValorAtual, IDObjeto));
+			if (posicaoNovoItem == 0)
 				ContainerCadastroLead.LinhaDoTempo.Insert(0, new LeadLinhaDoTempoBO().GerarSeparador(CRM.DAO.Contexto.Instance.DataHoraAtual));
 
 			if (ContainerCadastroLead.LinhaDoTempo.Count > 1 && ContainerCadastroLead.LinhaDoTempo[0].Tipo == CRM.Entidades.entidades.ItemDCTimeLine.TipoItemTimeLine.Separador && ContainerCadastroLead.LinhaDoTempo[1].Tipo == CRM.Entidades.entidades.ItemDCTimeLine.TipoItemTimeLine.Separador)

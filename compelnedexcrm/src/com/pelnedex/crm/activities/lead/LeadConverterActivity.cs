@@ -144,7 +144,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.lead
         //ela deverá inserir nos parâmetros gerais de empresa a configuração DESABILITAR_VALIDACAO_CPF_CNPJ para 1.
         //Essa configuração existe para solucionar/ajudar/contornar problemas em ambientes produção/treinamento de clientes que aceitem o CPF/CNPJ do modo que foi digitado,
         //em detrimento á validar o valor alvo.
-        bool isValidandoCPFCNPJ = "1".Equals(DataUtils.GetParameterValue("DESABILITAR_VALIDACAO_CPF_CNPJ", Contexto.Instance.IDFilial));
+        bool isValidacaoCPFCNPJDesabilitada = "1".Equals(DataUtils.GetParameterValue("DESABILITAR_VALIDACAO_CPF_CNPJ", Contexto.Instance.IDFilial));
 
         #endregion
 
@@ -320,9 +320,9 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.lead
                 AtualizaValoresContainer();
 
                 // The flag holds true when the parameter DESABILITAR_VALIDACAO_CPF_CNPJ is "1", so
-                // despite its name this branch runs only when validation is not disabled. Any
+                // this branch runs only when validation is not disabled. Any
                 // other value, including a missing one, keeps the CPF/CNPJ check active.
-                if (!isValidandoCPFCNPJ)
+                if (!isValidacaoCPFCNPJDesabilitada)
                 {
                     //Valida os campos do CPF/CNPJ
                     if (LeadController.ContainerCadastroLead.ContainerConverterLead.TipoPessoa == 1)

@@ -155,11 +155,11 @@ namespace CRM.DAO.dao
         }
 
         /// <summary>
-        /// Runs synchronously despite its name. The argument must have a value, because .Value
+        /// Runs synchronously. The argument must have a value, because .Value
         /// throws InvalidOperationException on null. Returns one billing place's products with
         /// quantity, recurrence days and sale unit symbol.
         /// </summary>
-        public List<ContainerBuscaFrequenciaDeAtividades> GetListLocalDeFaturamentoPorIDFrequenciaDeAtividadesLocalFaturamentoProdutoAsync(long? IDFrequenciaDeAtividadesLocalFaturamentoProduto)
+        public List<ContainerBuscaFrequenciaDeAtividades> GetListLocalDeFaturamentoPorIDFrequenciaDeAtividadesLocalFaturamentoProduto(long? IDFrequenciaDeAtividadesLocalFaturamentoProduto)
         {
             using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(this.TransactionDB))
             {

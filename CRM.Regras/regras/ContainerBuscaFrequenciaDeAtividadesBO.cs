@@ -21,9 +21,9 @@ namespace CRM.Regras.regras
             ContainerBuscaFrequenciaDeAtividadesDAO = new ContainerBuscaFrequenciaDeAtividadesDAO(TransactionDB, Controller);
         }
 
-        public List<ContainerBuscaFrequenciaDeAtividades> GetListLocalDeFaturamentoPorIDFrequenciaDeAtividadesLocalFaturamentoProdutoAsync(long? IDFrequenciaDeAtividadesLocalFaturamentoProduto)
+        public List<ContainerBuscaFrequenciaDeAtividades> GetListLocalDeFaturamentoPorIDFrequenciaDeAtividadesLocalFaturamentoProduto(long? IDFrequenciaDeAtividadesLocalFaturamentoProduto)
         {
-            return ContainerBuscaFrequenciaDeAtividadesDAO.GetListLocalDeFaturamentoPorIDFrequenciaDeAtividadesLocalFaturamentoProdutoAsync(IDFrequenciaDeAtividadesLocalFaturamentoProduto);
+            return ContainerBuscaFrequenciaDeAtividadesDAO.GetListLocalDeFaturamentoPorIDFrequenciaDeAtividadesLocalFaturamentoProduto(IDFrequenciaDeAtividadesLocalFaturamentoProduto);
         }
 
         public Task<List<ContainerBuscaFrequenciaDeAtividades>> GetListLocalDeFaturamentoPorIDFrequenciaDeAtividadesDoParceiroAsync(long? IDFrequenciaDeAtividadesDoParceiro)

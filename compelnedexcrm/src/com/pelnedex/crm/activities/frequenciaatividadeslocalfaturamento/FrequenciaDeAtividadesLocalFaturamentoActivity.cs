@@ -500,7 +500,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.frequenciaatividadeslocal
 
 
 
-            return new ContainerBuscaFrequenciaDeAtividadesBO().GetListLocalDeFaturamentoPorIDFrequenciaDeAtividadesLocalFaturamentoProdutoAsync(FrequenciaDeAtividadesLocalFaturamentoProdutoController.FrequenciaDeAtividadesLocalFaturamentoProduto.IDFrequenciaDeAtividadesLocalFaturamentoProduto);
+            return new ContainerBuscaFrequenciaDeAtividadesBO().GetListLocalDeFaturamentoPorIDFrequenciaDeAtividadesLocalFaturamentoProduto(FrequenciaDeAtividadesLocalFaturamentoProdutoController.FrequenciaDeAtividadesLocalFaturamentoProduto.IDFrequenciaDeAtividadesLocalFaturamentoProduto);
         }
 
 

@@ -17,7 +17,7 @@ namespace CRM.DAO.dao
         {
             using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, true))
             {
-                GetByIDSServico(IDSSServico, oSQL);
+                PreparaSQLGetByIDSServico(IDSSServico, oSQL);
                 return await oSQL.OpenAsync<SSServicoImagem>();
             }
         }
@@ -26,16 +26,16 @@ namespace CRM.DAO.dao
         {
             using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB, true))
             {
-                GetByIDSServico(IDSSServico, oSQL);
+                PreparaSQLGetByIDSServico(IDSSServico, oSQL);
                 return oSQL.Open<SSServicoImagem>();
             }
         }
 
         /// <summary>
-        /// Despite its name, this only prepares the SQL and parameter. The caller opens the query,
+        /// Only prepares the SQL and parameter. The caller opens the query,
         /// which lets the sync and async methods share it.
         /// </summary>
-        private void GetByIDSServico(long IDSSServico, ISQLQuery oSQL)
+        private void PreparaSQLGetByIDSServico(long IDSSServico, ISQLQuery oSQL)
         {
             oSQL.SQL = $@"SELECT {this.GetStringPersistableAttributes("SI") }
                                 FROM SSSERVICOIMAGEM SI

@@ -113,7 +113,7 @@ namespace CRM.DAO.dao
         /// Runs the same query as GetListPorNomenclatura, asynchronously. It also returns a single
         /// row.
         /// </summary>
-        public async Task<ConfiguradorCampoDemonstrativoNomenclatura> GetListPorStatusAsync(CampoDemonstrativoNomenclatura Nomenclatura)
+        public async Task<ConfiguradorCampoDemonstrativoNomenclatura> GetListPorNomenclaturaAsync(CampoDemonstrativoNomenclatura Nomenclatura)
         {
             using (var oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {

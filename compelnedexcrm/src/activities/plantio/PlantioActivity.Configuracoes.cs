@@ -39,7 +39,7 @@ namespace com.pelnedex.crm.activities.plantio
       reportPDF reportPDF = new reportPDF(pdfPath, 25f, 25f, 30f, 30f);
       reportPDF.IniciaPDF(this.GetString(Resource.String.PlantioRelatorioTitulo), "");
       float posY;
-      bool flag = false;
+      bool algumRegistroEscrito = false;
       foreach (ContainerSOLMERAPlantio containerSolmeraPlantio in lista)
       {
         List<PlantioColheitaImagem> plantioColheitaImagemList;
@@ -49,7 +49,7 @@ namespace com.pelnedex.crm.activities.plantio
         {
           // The flag is set only after the first full entry, so only later full entries start on a
           // new page.
-          if (flag)
+          if (algumRegistroEscrito)
             reportPDF.NovaPagina();
           reportPDF.AdicionaTextoDestaque(this.GetString(Resource.String.RelatorioRegistroPlantio).ToUpper());
           // The right-hand XY cells are drawn at the Y saved before the left label, so each pair
@@ -145,7 +145,7 @@ namespace com.pelnedex.crm.activities.plantio
           reportPDF.AdicionaLabelTextoXY(InserePontosParaRelatorio(TZ.TXT_DATAINICIO(), 18), containerSolmeraPlantio.DataInicial.HasValue ? containerSolmeraPlantio.DataInicial.Value.ToString("dd/MM/yyyy") : "", 105f, 254f, posY);
           posY = reportPDF.PosicaoY;
           reportPDF.AdicionaLabelTextoXY(InserePontosParaRelatorio(TZ.TXT_DATA_TERMINO(), 18), containerSolmeraPlantio.DataFinal.HasValue ? containerSolmeraPlantio.DataFinal.Value.ToString("dd/MM/yyyy") : "", 105f, 254f, posY);
-          flag = true;
+          algumRegistroEscrito = true;
         }
         reportPDF.AvancaPonteiro(15f);
         reportPDF.AdicionaTextoDestaque(this.GetString(Resource.String.MENU_Observacoes).ToUpper());

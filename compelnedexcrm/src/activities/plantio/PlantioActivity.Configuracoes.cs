@@ -179,10 +179,10 @@ namespace com.pelnedex.crm.activities.plantio
             // Notes longer than 1000 characters get 150 extra points instead of 15, to allow for
             // the measurement falling short on long texts.
             int Qtd1 = TextMeter.MeasureTextSize(plantioColheitaImagem.Observacao, (double) xImagemIni.Value, 10.0, "Courier").Height + (plantioColheitaImagem.Observacao?.Length > 1000 ? 150 : 15);
-            int num = Qtd1 + 10;
+            int alturaLegenda = Qtd1 + 10;
             // This asks for a page break when the caption block plus 18 points would pass the page
             // end. After a break, the pointer moves down 15 before drawing.
-            if (reportPDF.NovaPagina(num + 18 + posY, false))
+            if (reportPDF.NovaPagina(alturaLegenda + 18 + posY, false))
             {
               reportPDF.AvancaPonteiro(15f);
               posY = reportPDF.PosicaoY;

@@ -416,16 +416,16 @@ namespace com.pelnedex.crm.activities.plantio
       {
         // A value that is not numeric makes Convert.ToInt32 throw. The default "0" means no
         // minimum.
-        int num = Convert.ToInt32(this.BuscarConfiguracao("PLANTIO_EXIBICAO_IMAGEMQTDMINIMA"));
+        int qtdMinimaImagens = Convert.ToInt32(this.BuscarConfiguracao("PLANTIO_EXIBICAO_IMAGEMQTDMINIMA"));
         // With "0", the minimum is checked only once at least one photo exists. With "1", it is
         // always checked.
         if (this.BuscarConfiguracao("PLANTIO_EXIBIRIMAGEM") == "0" && plantioColheitaImagemList.Count > 0 || this.BuscarConfiguracao("PLANTIO_EXIBIRIMAGEM") == "1")
         {
           int count = plantioColheitaImagemList.Count;
-          int qtdMinResultados = num;
+          int qtdMinResultados = qtdMinimaImagens;
           if (count < qtdMinResultados)
           {
-            DCUtils.MostraMensagem(string.Format(TZ.MSG_PLANTIO_NUM_MIN_IMG(), (object) num), DCMessagePosition.Top);
+            DCUtils.MostraMensagem(string.Format(TZ.MSG_PLANTIO_NUM_MIN_IMG(), (object) qtdMinimaImagens), DCMessagePosition.Top);
             return false;
           }
         }

@@ -202,7 +202,7 @@ namespace CRM.Tests
         [Fact]
         public void DralaTraDAO_GetNextID_GravaLimitesProximosNulosEDesceNoBloco()
         {
-            // Issue 45 test: DralaTraDAO.cs: a null next bound was stored as the text "null"
+            // DralaTraDAO.cs: a null next bound was stored as the text "null"
             Executar(@"CREATE TABLE DRALATRA (IDDRALATRA INTEGER PRIMARY KEY, SEQUENCIA INTEGER, INICIOATUAL INTEGER,
                         FINALATUAL INTEGER, INICIOPROX INTEGER, FINALPROX INTEGER, ULTIMASEQUENCIA INTEGER)");
             Executar("INSERT INTO DRALATRA (IDDRALATRA, INICIOPROX, FINALPROX) VALUES (1, -1001, -2000)");
@@ -220,8 +220,8 @@ namespace CRM.Tests
         [Fact]
         public void FornecedorEDCErroLogDAO_Salvar_GravamCadaIdNoSeuCampo()
         {
-            // Issue 45 test: FornecedorDAO.cs: a new supplier's id went into IDTIPOFORNECEDOR
-            // Issue 45 test: DCErroLogDAO.cs: DBID was written with the sync id
+            // FornecedorDAO.cs: a new supplier's id went into IDTIPOFORNECEDOR
+            // DCErroLogDAO.cs: DBID was written with the sync id
             Executar(@"CREATE TABLE DRALATRA (IDDRALATRA INTEGER PRIMARY KEY, SEQUENCIA INTEGER, INICIOATUAL INTEGER,
                         FINALATUAL INTEGER, INICIOPROX INTEGER, FINALPROX INTEGER, ULTIMASEQUENCIA INTEGER)");
             Executar("INSERT INTO DRALATRA (IDDRALATRA, INICIOPROX, FINALPROX) VALUES (1, -1001, -2000)");
@@ -277,19 +277,19 @@ namespace CRM.Tests
             Contexto.AssignNewInstance(TipoContexto.Smart, new TestContextoUtil(), esquema, new CultureInfo("pt-BR"));
             try
             {
-                // Issue 45 test: AvaliacaoMaquinaItemCriterioDAO.cs: GetPorAvaliacao ran the unfiltered query instead of the item and evaluation it is given
+                // AvaliacaoMaquinaItemCriterioDAO.cs: GetPorAvaliacao ran the unfiltered query instead of the item and evaluation it is given
                 Executar(@"INSERT INTO AVALIACAOMAQUINAITEMCRITERIO (IDAVALIACAOMAQUINAITEMCRITERIO, IDAVALIACAOTECNICAAPLICADA, IDAVALIACAOMAQUINAITEMCRIERIO)
                             VALUES (1, 50, 10), (2, 50, 11), (3, 51, 11)");
                 Assert.Equal(2, new AvaliacaoMaquinaItemCriterioDAO().GetPorAvaliacao(11, 50).IDAvaliacaoMaquinaItemCriterio);
 
-                // Issue 45 test: ClasseProdutoAcrescimoPostergacaoDAO.cs: today's date written in the thread culture made a past start read as future
+                // ClasseProdutoAcrescimoPostergacaoDAO.cs: today's date written in the thread culture made a past start read as future
                 Executar("INSERT INTO CLASSEPRODUTOACRESCIMOPOSTERGACAO (IDCLASSEPRODUTOACRESCIMOPOSTERGACAO, IDCLASSEPRODUTO, DATAINICIOVIGENCIA) VALUES (1, 5, '2020-01-01 00:00:00')");
                 var postergacao = new ClasseProdutoAcrescimoPostergacao { IDClasseProduto = 5 };
                 Assert.False(new ClasseProdutoAcrescimoPostergacaoDAO().VerificaSeExisteVigenciaFutura(postergacao));
                 Executar("UPDATE CLASSEPRODUTOACRESCIMOPOSTERGACAO SET DATAINICIOVIGENCIA = @DATA", new Dictionary<string, object> { ["DATA"] = DateTime.Today.AddDays(3) });
                 Assert.True(new ClasseProdutoAcrescimoPostergacaoDAO().VerificaSeExisteVigenciaFutura(postergacao));
 
-                // Issue 45 test: CidadeDAO.cs: a per-call limit on a DAO with its own limit gave "LIMIT 1 LIMIT 10"
+                // CidadeDAO.cs: a per-call limit on a DAO with its own limit gave "LIMIT 1 LIMIT 10"
                 Executar("INSERT INTO UNIDADEFEDERATIVA (IDUNIDADEFEDERATIVA, SIGLA, DESCRICAO) VALUES (1, 'PR', 'Paraná')");
                 Executar("INSERT INTO CIDADE (IDCIDADE, DESCRICAO, IDUNIDADEFEDERATIVA) VALUES (1, 'Curitiba', 1), (2, 'Cascavel', 1)");
                 Assert.Single(new CidadeDAO(null, null, 10).GetList("c", 1));
@@ -311,13 +311,13 @@ namespace CRM.Tests
             Contexto.AssignNewInstance(TipoContexto.Smart, new TestContextoUtil { Sessao = sessao }, esquema, new CultureInfo("pt-BR"));
             try
             {
-                // Issue 47 test: SSSolicitacaoDAO.cs: one of two services executed, agenda ended: not concluded (2) but not done (6)
+                // SSSolicitacaoDAO.cs: one of two services executed, agenda ended: not concluded (2) but not done (6)
                 Executar("INSERT INTO SSSOLICITACAO (IDSSSOLICITACAO, PRIORIDADE, SITUACAO) VALUES (1, 0, 1)");
                 Executar("INSERT INTO SSSERVICO (IDSSSERVICO, IDSSSOLICITACAO, IDSERVICO, REQUERASSINATURA, SITUACAO) VALUES (1, 1, 1, 0, 3), (2, 1, 1, 0, 1)");
                 Executar("INSERT INTO AGENDA (IDAGENDA, IDSSSOLICITACAO, DATAHORAINICIO, DATAHORAFIM) VALUES (1, 1, '2024-01-10 08:00:00', '2024-01-10 18:00:00')");
                 Assert.Equal(6, new SSSolicitacaoDAO().Get(1).Situacao);
 
-                // Issue 47 test: TipoVeiculoDAO.cs: the distance was ignored; a band of 150 km fits 80 km, not 200 km
+                // TipoVeiculoDAO.cs: the distance was ignored; a band of 150 km fits 80 km, not 200 km
                 Executar("INSERT INTO TIPOVEICULO (IDTIPOVEICULO, ATIVO, CAPACIDADE, TIPOCAPACIDADE, DESCRICAO, IDGRUPOEMPRESARIAL) VALUES (1, 1, '30', 1, 'Truck', 1)");
                 Executar(@"INSERT INTO TABELAPRECOFRETE (IDTABELAPRECOFRETE, DATAINICIOVIGENCIA, TIPOFRETE, IDGRUPOEMPRESARIAL, EXIBIRVALORPORTONELADA, SOMENTECLIENTESASSOCIADOS,
                             UTILIZARVALORDESCARGA, UTILIZARVALORADICIONALENTREGA, EDITARVALORBASE, EXIBIRDISTANCIACOBRAR) VALUES (1, '2020-01-01', 12, 1, 0, 0, 0, 0, 0, 0)");
@@ -335,7 +335,7 @@ namespace CRM.Tests
         [Fact]
         public async Task Issue47_AjusteDoEsquema_RecriaPlantioColheitaComplementoMantendoASincronizacao()
         {
-            // Issue 47 test: SincronizacaoDAO.cs: the rebuild adding IRRIGADO dropped the synced row's key and flag
+            // SincronizacaoDAO.cs: the rebuild adding IRRIGADO dropped the synced row's key and flag
             Executar(@"CREATE TABLE PLANTIOCOLHEITACOMPLEMENTO (IDPLANTIOCOLHEITACOMPLEMENTO INTEGER PRIMARY KEY, CREATED_AT TEXT, UPDATED_AT TEXT,
                         VERSIONSYNC INTEGER, SYNCHRONIZATION_KEY TEXT, SYNCED INTEGER, IDPLANTIOCOLHEITA INTEGER, IDSTAND INTEGER, DATASEMEADURA TEXT,
                         IDESTAGIO INTEGER, SEMENTE INTEGER, SEMENTESPORMETRO TEXT, PLANTASPORMETRO TEXT, DATAFLORADA TEXT, SEMEADURA TEXT,
@@ -366,19 +366,19 @@ namespace CRM.Tests
                 var hoje = DateTime.Today;
                 Executar("INSERT INTO PEDIDOVENDACOTA (IDPEDIDOVENDACOTA, SITUACAO, DATAINICIOVIGENCIA) VALUES (2, 2, '2020-01-01 00:00:00')");
 
-                // Issue 47 test: PedidoVendaCotaAreaNegocioUsuarioItemDAO.cs: a new period enclosing the item's period was not found
+                // PedidoVendaCotaAreaNegocioUsuarioItemDAO.cs: a new period enclosing the item's period was not found
                 Executar("INSERT INTO PEDIDOVENDACOTAAREANEGOCIO (IDPEDIDOVENDACOTAAREANEGOCIO, IDAREADENEGOCIO, IDPEDIDOVENDACOTA) VALUES (3, 1, 2)");
                 Executar("INSERT INTO PEDIDOVENDACOTAAREANEGOCIOUSUARIO (IDPEDIDOVENDACOTAAREANEGOCIOUSUARIO, IDPEDIDOVENDACOTAAREANEGOCIO, IDUSUARIO) VALUES (4, 3, 7)");
                 Executar(@"INSERT INTO PEDIDOVENDACOTAAREANEGOCIOUSUARIOITEM (IDPEDIDOVENDACOTAAREANEGOCIOUSUARIOITEM, IDPEDIDOVENDACOTAAREANEGOCIOUSUARIO, IDPRODUTO, DATAINICIOVIGENCIA, DATAFIMVIGENCIA)
                             VALUES (5, 4, 50, @INICIO, @FIM)", new Dictionary<string, object> { ["INICIO"] = hoje.AddDays(10), ["FIM"] = hoje.AddDays(20) });
                 Assert.Single(await new PedidoVendaCotaAreaNegocioUsuarioItemDAO().ValidaSeExisteCotaForcaVendas(1, 9, 50, null, 7, hoje.AddDays(5), hoje.AddDays(25)));
 
-                // Issue 47 test: PedidoVendaCotaProdutoDAO.cs: a quota with no price-table link was not found for an order's price table
+                // PedidoVendaCotaProdutoDAO.cs: a quota with no price-table link was not found for an order's price table
                 Executar("INSERT INTO PEDIDOVENDACOTAFILIAL (IDPEDIDOVENDACOTAFILIAL, IDPEDIDOVENDACOTA, IDFILIAL) VALUES (6, 2, 1)");
                 Executar("INSERT INTO PEDIDOVENDACOTAPRODUTO (IDPEDIDOVENDACOTAPRODUTO, IDPEDIDOVENDACOTA, IDPRODUTO, QUANTIDADE, DATAINICIOVIGENCIA) VALUES (8, 2, 50, 100, '2020-01-01 00:00:00')");
                 Assert.Equal(8, new PedidoVendaCotaProdutoDAO().GetProdutoByParametros(1, hoje, 4, 50)?.IDPEDIDOVENDACOTAPRODUTO);
 
-                // Issue 47 test: ParceiroDAO.cs: the portfolio's partner search by name failed
+                // ParceiroDAO.cs: the portfolio's partner search by name failed
                 Executar("INSERT INTO USUARIO (IDUSUARIO, NOME, DATAINICIOVIGENCIATECNICO, NOTIFICACAONAOFECHAMENTO, ROOT, USACHAT) VALUES (7, 'Ana', '2020-01-01 00:00:00', 0, 0, 0)");
                 Executar("INSERT INTO EMPRESA (IDEMPRESA, IDGRUPOEMPRESARIAL, IDPARCEIRO) VALUES (1, 1, 1)");
                 Executar("INSERT INTO FILIAL (IDFILIAL, IDPARCEIRO, IDLOCAL, CENTRODISTRIBUICAO, DMA) VALUES (1, 1, 1, 0, 0)");
@@ -404,7 +404,7 @@ namespace CRM.Tests
             Contexto.AssignNewInstance(TipoContexto.Smart, new TestContextoUtil(), esquema, new CultureInfo("pt-BR"));
             try
             {
-                // Issue 47 test: RebanhoLeiteiroHistoricoDAO.cs: a breed with two consumption rows listed each history line twice
+                // RebanhoLeiteiroHistoricoDAO.cs: a breed with two consumption rows listed each history line twice
                 Executar("CREATE TABLE RACA (IDRACA INTEGER PRIMARY KEY, DESCRICAO TEXT)");
                 Executar("CREATE TABLE CATEGORIAANIMAL (IDCATEGORIAANIMAL INTEGER PRIMARY KEY, DESCRICAO TEXT)");
                 Executar("INSERT INTO RACA VALUES (1, 'Holandesa')");
@@ -414,7 +414,7 @@ namespace CRM.Tests
                             NUMEROANIMAIS, SITUACAO, DATAHISTORICO, DATALEVANTAMENTO) VALUES (1, 9, 1, 1, 40, 1, '2026-03-01 00:00:00', '2026-03-01 00:00:00')");
                 Assert.Single(new RebanhoLeiteiroHistoricoDAO().GetHistoricosPorVistoria(9));
 
-                // Issue 47 test: RecomendacaoDAO.cs: a product in two classes was listed twice among the visit's recommendations
+                // RecomendacaoDAO.cs: a product in two classes was listed twice among the visit's recommendations
                 Executar("INSERT INTO USUARIO (IDUSUARIO, NOTIFICACAONAOFECHAMENTO, ROOT, USACHAT) VALUES (7, 0, 0, 0)");
                 Executar("INSERT INTO PARCEIRO (IDPARCEIRO, ATIVO, TIPOPESSOA) VALUES (3, 1, 1)");
                 Executar("INSERT INTO ATENDIMENTO (IDATENDIMENTO, DATAINICIO, DATACADASTRO, IDFILIAL, IDPARCEIRO, IDUSUARIO) VALUES (5, '2026-03-01', '2026-03-01', 1, 3, 7)");
@@ -435,7 +435,7 @@ namespace CRM.Tests
         [Fact]
         public async Task Issue45_LimiteMaisRecente_PedidosDoUltimoDia_ConfiguracaoDaExibicao()
         {
-            // Issue 45 test: ContainerPVPedidoLimiteDeCreditoDAO.cs: the oldest credit limit was returned
+            // ContainerPVPedidoLimiteDeCreditoDAO.cs: the oldest credit limit was returned
             Executar(@"CREATE TABLE LIMITECREDITOPARCEIRO (IDLIMITECREDITO INTEGER PRIMARY KEY, IDPARCEIRO INTEGER, IDAREADENEGOCIO INTEGER,
                         VALORLIMITE NUMERIC, VALORUTILIZADO NUMERIC, VALORUTILIZADOCARTEIRA NUMERIC, DATAVENCIMENTO TEXT, DATACADASTRO TEXT)");
             Executar(@"INSERT INTO LIMITECREDITOPARCEIRO (IDLIMITECREDITO, IDPARCEIRO, VALORLIMITE, VALORUTILIZADO, DATACADASTRO)
@@ -444,7 +444,7 @@ namespace CRM.Tests
             Assert.Equal(2, limite.IDLIMITECREDITO);
             Assert.Equal(4500m, limite.VALORLIMITEDECREDITOSALDODISPONIVEL);
 
-            // Issue 45 test: ContainerConsultaPedidosEmAbertoDAO.cs: orders issued after midnight on the last day were left out
+            // ContainerConsultaPedidosEmAbertoDAO.cs: orders issued after midnight on the last day were left out
             Executar("CREATE TABLE LOCAL (IDLOCAL INTEGER PRIMARY KEY, CODIGO TEXT, DESCRICAO TEXT)");
             Executar("CREATE TABLE PARCEIRO (IDPARCEIRO INTEGER PRIMARY KEY, CODIGO TEXT, NOME TEXT)");
             Executar(@"CREATE TABLE PVPEDIDOSFATURAMENTOEMABERTO (IDPVPEDIDOSFATURAMENTOEMABERTO INTEGER PRIMARY KEY, CODIGOEMPRESA TEXT,
@@ -461,7 +461,7 @@ namespace CRM.Tests
             });
             Assert.Equal(new long[] { 1, 2 }, pedidos.Select(p => p.IDPVPEDIDOSFATURAMENTOEMABERTO).OrderBy(i => i).ToArray());
 
-            // Issue 45 test: ConfiguradorGestaoOportunidadesDataFechamentoDAO.cs: a setting not linked to the funnel's display row was returned
+            // ConfiguradorGestaoOportunidadesDataFechamentoDAO.cs: a setting not linked to the funnel's display row was returned
             Executar("CREATE TABLE CONFIGURADORGESTAOOPORTUNIDADESDATAFECHAMENTO (IDCONFIGURADORGESTAOOPORTUNIDADESDATAFECHAMENTO INTEGER PRIMARY KEY, NOMENCLATURA TEXT, FORMATODATA INTEGER)");
             Executar(@"CREATE TABLE CONFIGURADORGESTAOOPORTUNIDADESDATAFECHAMENTOEXIBICAO (IDCONFIGURADORGESTAOOPORTUNIDADESDATAFECHAMENTOEXIBICAO INTEGER PRIMARY KEY,
                         IDCONFIGURADORGESTAOOPORTUNIDADESDATAFECHAMENTO INTEGER, IDOPORTUNIDADE_FUNIL INTEGER, IDOPORTUNIDADE_FUNIL_ETAPA INTEGER, PRAZOMAXIMOCADASTRO INTEGER)");
@@ -487,7 +487,7 @@ namespace CRM.Tests
             DCParametro.atualizarParametros();
             try
             {
-                // Issue 47 test: LocalDAO.cs: with the partner name shown in the site, the partner's own sites named an alias never joined
+                // LocalDAO.cs: with the partner name shown in the site, the partner's own sites named an alias never joined
                 Executar("INSERT INTO GRUPOPARAMETRO (IDGRUPOPARAMETRO) VALUES (1)");
                 Executar("INSERT INTO PARAMETRO (IDPARAMETRO, IDGRUPOPARAMETRO, NOME) VALUES (1, 1, 'EXIBIR_NOME_PARCEIRO_LOCAL')");
                 Executar("INSERT INTO PARAMETROFILIAL (IDPARAMETROFILIAL, IDPARAMETRO, IDFILIAL, VALOR) VALUES (1, 1, -1, '1')");
@@ -498,7 +498,7 @@ namespace CRM.Tests
                 util.Sessao = new CRM.DAO.contexto.ContextoSessao { Usuario = new Usuario { IDUsuario = 5 } };
                 Assert.Equal(new long[] { 70 }, new LocalDAO().GetLocalPadraoParceiroAtendimento(7).Select(l => l.IDLocal).ToArray());
 
-                // Issue 47 test: PVCampanhaOfertaProdutoDAO.cs: an offer whose branch link expired matched while another offer's link to that branch was in force
+                // PVCampanhaOfertaProdutoDAO.cs: an offer whose branch link expired matched while another offer's link to that branch was in force
                 Executar(@"INSERT INTO PVCAMPANHAOFERTA (IDPVCAMPANHAOFERTA, API, IDGRUPOEMPRESARIAL, TIPOCAMPANHAOFERTA, VALORMINIMOCAMPANHA, DATAINICIOVIGENCIA)
                             VALUES (1, 0, 1, 1, '0', '2020-01-01 00:00:00'), (2, 0, 1, 1, '0', '2020-01-01 00:00:00')");
                 Executar(@"INSERT INTO PVCAMPANHAOFERTAFILIAL (IDPVCAMPANHAOFERTAFILIAL, IDPVCAMPANHAOFERTA, IDFILIAL, DATAHORACADASTRO, DATAINICIOVIGENCIA, DATAFIMVIGENCIA)

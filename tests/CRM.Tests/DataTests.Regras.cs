@@ -245,7 +245,7 @@ namespace CRM.Tests
             Assert.Equal(11, MobileConnection.connection.ExecuteScalar<int>("SELECT IDOPCAOITEMQUESTIONARIOPOSVENDA FROM OPCAOITEMQUESTIONARIOPOSVENDAAPLICADO WHERE IDOPCAOITEMQUESTIONARIOPOSVENDAAPLICADO = 1"));
         }
 
-        // Issue 49 test: PedidoMultiSelecaoVencimentoRepository.cs: the term of an instalment with a date but no term comes from year numbers, unlinked rows take the first row's condition, and a condition without terms throws
+        // PedidoMultiSelecaoVencimentoRepository.cs: the term of an instalment with a date but no term comes from year numbers, unlinked rows take the first row's condition, and a condition without terms throws
         [Fact]
         public void MultiSelectionInstalmentsCountDaysFromTheirDateAndFallBackOnTheirOwnConditionsLastTerm()
         {
@@ -272,8 +272,8 @@ namespace CRM.Tests
             Assert.Null(repo.findPedidoVencimentoPorCondicaoLocal(42, 5).Single().prazoPCP);
         }
 
-        // Issue 49 test: CotacaoVencimentoRepository.cs: a condition without terms stops the order's instalments from loading
-        // Issue 49 test: PedidoVendaVencimentoRepository.cs: the term of an instalment with a date but no term is a year difference
+        // CotacaoVencimentoRepository.cs: a condition without terms stops the order's instalments from loading
+        // PedidoVendaVencimentoRepository.cs: the term of an instalment with a date but no term is a year difference
         [Fact]
         public void OrderInstalmentsLoadUnderAConditionWithoutTermsAndSalesOrderInstalmentsCountDaysFromTheirDate()
         {
@@ -293,7 +293,7 @@ namespace CRM.Tests
             Assert.Equal(30m, vendas.GetPedidoVendaVencimentoAsync(1).GetAwaiter().GetResult().prazo);
         }
 
-        // Issue 49 test: PedidoVendaBloqueioRepository.cs: an order-level block overwrites an item's block of the same type
+        // PedidoVendaBloqueioRepository.cs: an order-level block overwrites an item's block of the same type
         [Fact]
         public void OrderLevelBlockIsStoredBesideAnItemsBlockOfTheSameType()
         {
@@ -309,7 +309,7 @@ namespace CRM.Tests
             Assert.Equal(new long[] { 0, 5 }, MobileConnection.connection.QueryScalars<long>("SELECT COALESCE(IDITEMPEDIDOVENDA, 0) FROM PEDIDOVENDABLOQUEIO ORDER BY 1"));
         }
 
-        // Issue 49 test: PedidoFreteRepository.cs: an entry without a delivery date makes its grouping key null
+        // PedidoFreteRepository.cs: an entry without a delivery date makes its grouping key null
         [Fact]
         public void FreightEntriesWithoutADeliveryDateShareOneGroup()
         {

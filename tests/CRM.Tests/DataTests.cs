@@ -152,9 +152,9 @@ namespace CRM.Tests
             Assert.Equal(new decimal?[] { 10, 25 }, produtores.OrderBy(p => p.idparceiro).Select(p => p.cultivavel));
         }
 
-        // Issue 49 test: ParceiroRepository.cs, ParceiroRepository.Oportunidade.cs: a name together with a partner id bound the name where the id goes
-        // Issue 49 test: ParceiroRepository.Oportunidade.cs: a parent was not found by the name of its child partner
-        // Issue 49 test: ParceiroRepository.ParceirosELocais.cs: a partner whose anonymised flag is NULL was left out of the list
+        // ParceiroRepository.cs, ParceiroRepository.Oportunidade.cs: a name together with a partner id bound the name where the id goes
+        // ParceiroRepository.Oportunidade.cs: a parent was not found by the name of its child partner
+        // ParceiroRepository.ParceirosELocais.cs: a partner whose anonymised flag is NULL was left out of the list
         [Fact]
         public void PartnerListsTakeNameAndIdTogetherFindAParentByItsChildAndKeepAPartnerWithoutAnonymisedFlag()
         {
@@ -172,7 +172,7 @@ namespace CRM.Tests
             Assert.Equal(new long[] { 6 }, repositorio.findParceirosDoUsuario(6, startRowIndex: 0).Select(p => p.idParceiro));
         }
 
-        // Issue 49 test: OcorrenciaIdentificadaRepository.cs: the grower-yield query never ran (UNION halves of 5 and 6 columns)
+        // OcorrenciaIdentificadaRepository.cs: the grower-yield query never ran (UNION halves of 5 and 6 columns)
         [Fact]
         public void GrowerYieldOfASeasonIsTheNewestInspectionForecast()
         {
@@ -184,7 +184,7 @@ namespace CRM.Tests
             Assert.Equal(55m, repositorio.findProdutividadeDoProdutor(3, null, null, 1, null, 100m));
         }
 
-        // Issue 49 test: OcorrenciaImagemRepository.cs: a new image kept id -1, so saving it again inserted a second row
+        // OcorrenciaImagemRepository.cs: a new image kept id -1, so saving it again inserted a second row
         [Fact]
         public void OccurrenceImageSavedTwiceIsOneRowUnderItsNewId()
         {
@@ -202,7 +202,7 @@ namespace CRM.Tests
             Assert.Equal(new byte[] { 2 }, cx.ExecuteScalar<byte[]>("SELECT IMAGEM FROM OCORRENCIAIMAGEM"));
         }
 
-        // Issue 49 test: OportunidadeRepository.cs: without products and services an opportunity came back once per product
+        // OportunidadeRepository.cs: without products and services an opportunity came back once per product
         [Fact]
         public void OpportunityWithTwoProductsIsListedOnceWithoutItsProducts()
         {
@@ -272,7 +272,7 @@ namespace CRM.Tests
             Assert.Equal(new decimal?[] { -15, 15, 0 }, plantel.Select(p => p.PercentualDiferenca));
         }
 
-        // Issue 49 test: DietaRebanhoLeiteiroRepository.cs: the monthly value is not scaled by head count and dry matter (also when a second diet adds to a product), and animals covered in one herd are deducted from another herd's herd-wide diet
+        // DietaRebanhoLeiteiroRepository.cs: the monthly value is not scaled by head count and dry matter (also when a second diet adds to a product), and animals covered in one herd are deducted from another herd's herd-wide diet
         [Fact]
         public void DietSummaryScalesMonthlyValuesAndDeductsCoveredAnimalsOnlyInTheirOwnHerd()
         {
@@ -324,7 +324,7 @@ namespace CRM.Tests
             Assert.Equal(new[] { false }, deOutrosProdutos.Select(e => e.exibirestoque));
         }
 
-        // Issue 49 test: PlanoDeInsumoRepository.cs: the partner filter is ambiguous and the date/season/partner values land in the wrong slots
+        // PlanoDeInsumoRepository.cs: the partner filter is ambiguous and the date/season/partner values land in the wrong slots
         [Fact]
         public void InputPlansOfAPartnerAreListedAndFilteredBySeason()
         {
@@ -340,7 +340,7 @@ namespace CRM.Tests
             Assert.Equal(new long[] { 60 }, repositorio.findPlanoDeInsumoPorDataAtendimentoESafraEParceiro(null, 20, 1).Select(p => p.idPlanoDeInsumo));
         }
 
-        // Issue 49 test: PlanoDeInsumoRepository.cs: the delete check reads the approval row id instead of the approved flag
+        // PlanoDeInsumoRepository.cs: the delete check reads the approval row id instead of the approved flag
         [Fact]
         public void AnApprovedPlannedInputIsKeptAndAnUnapprovedOneIsDeleted()
         {
@@ -355,7 +355,7 @@ namespace CRM.Tests
             Assert.Equal(new long[] { 70 }, MobileConnection.connection.Query<NextIdSmart>("SELECT IDINSUMOPLANEJADO AS NextID FROM INSUMOPLANEJADO").Select(r => r.NextID));
         }
 
-        // Issue 49 test: ItemPlanoDeInsumoParceiroRepository.cs: an existing item without a billing branch is inserted again instead of updated
+        // ItemPlanoDeInsumoParceiroRepository.cs: an existing item without a billing branch is inserted again instead of updated
         [Fact]
         public void SavingAnExistingInputPlanItemWithoutBillingBranchUpdatesIt()
         {
@@ -368,7 +368,7 @@ namespace CRM.Tests
             Assert.Equal(new long[] { 7 }, MobileConnection.connection.Query<NextIdSmart>("SELECT QUANTIDADE AS NextID FROM ITEMPLANODEINSUMOPARCEIRO").Select(r => r.NextID));
         }
 
-        // Issue 49 test: FaixaMargemTabelaDePrecoRepository.cs: the validity dates are compared by year only on SQLite
+        // FaixaMargemTabelaDePrecoRepository.cs: the validity dates are compared by year only on SQLite
         [Fact]
         public void PriceTableMarginRangesAreTheOnesValidToday()
         {
@@ -386,7 +386,7 @@ namespace CRM.Tests
             Assert.Single(faixas);
         }
 
-        // Issue 49 test: PastagemProdutoRepository.cs: with no consumption row the herd's monthly need throws
+        // PastagemProdutoRepository.cs: with no consumption row the herd's monthly need throws
         [Fact]
         public void HerdNeedIsListedForEveryMonthWithoutAConsumptionRow()
         {
@@ -398,7 +398,7 @@ namespace CRM.Tests
             Assert.All(necessidade, mes => Assert.Equal(0M, mes.valor));
         }
 
-        // Issue 49 test: Repository.PlantioColheita.cs: the shared instance keeps the first user's sites, so a second user's plantings are filtered by them
+        // Repository.PlantioColheita.cs: the shared instance keeps the first user's sites, so a second user's plantings are filtered by them
         [Fact]
         public void PlantingsOfASecondUserAreFilteredByThatUsersSites()
         {
@@ -435,7 +435,7 @@ namespace CRM.Tests
             }
         }
 
-        // Issue 49 test: UsuarioRepository.cs: an expired block read first let a blocked user in; no finished sync gave a date
+        // UsuarioRepository.cs: an expired block read first let a blocked user in; no finished sync gave a date
         [Fact]
         public void UserWithAnExpiredAndACurrentBlockIsBlockedAndAnUnfinishedSyncGivesNoDate()
         {
@@ -450,7 +450,7 @@ namespace CRM.Tests
             Assert.Null(usuarios.findDataUltimaSincronizacao());
         }
 
-        // Issue 49 test: TabelaPrecoRepository.cs: every end date of a price list was read as null
+        // TabelaPrecoRepository.cs: every end date of a price list was read as null
         [Fact]
         public void PriceListKeepsItsEndDateAndOnlyAPlaceholderYearIsBlanked()
         {
@@ -462,7 +462,7 @@ namespace CRM.Tests
             Assert.Null(tabelas.GetTabelaDePreco(2).DataFimVigencia);
         }
 
-        // Issue 49 test: ServicoAtendimentoRepository.cs: a service not done in the visit left the services after it without images
+        // ServicoAtendimentoRepository.cs: a service not done in the visit left the services after it without images
         [Fact]
         public void ServicesAfterOneNotDoneInTheVisitStillGetTheirImages()
         {
@@ -478,7 +478,7 @@ namespace CRM.Tests
             Assert.Single(servicos[1].listServicoAtendimentoImagem);
         }
 
-        // Issue 49 test: ServicoAtendimentoRepository.cs: the lead's rows of the photo report skipped the image filter
+        // ServicoAtendimentoRepository.cs: the lead's rows of the photo report skipped the image filter
         [Fact]
         public void LeadsPhotoReportFromItsTimelineHoldsOnlyTheLeadsServicesWithImages()
         {
@@ -497,7 +497,7 @@ namespace CRM.Tests
             Assert.Equal(new long?[] { 50 }, servicos.Select(s => s.idServicoAtendimento));
         }
 
-        // Issue 49 test: VistoriaRepository.cs: with no plot the forecast of earlier plot-less inspections was never found
+        // VistoriaRepository.cs: with no plot the forecast of earlier plot-less inspections was never found
         [Fact]
         public void HarvestForecastWithoutAPlotComesFromTheLastInspectionWithoutAPlot()
         {

@@ -237,7 +237,7 @@ namespace CRM.Tests
             Assert.Equal(cadastro.AddDays(60), parcelas[1].DataVencimentoPCP);
         }
     
-        // Issue 49 test: ConfiguracaoRepository.cs: async lookups ignore the fallback and read other users' rows
+        // ConfiguracaoRepository.cs: async lookups ignore the fallback and read other users' rows
         [Fact]
         public async System.Threading.Tasks.Task AsyncSettingLookupUsesTheFallbackAndOnlyGlobalRows()
         {
@@ -248,7 +248,7 @@ namespace CRM.Tests
             Assert.Equal("GLOBAL", (await repo.GetConfiguracaoAsync("CHAVE_49")).valor);
         }
 
-        // Issue 49 test: ContatoRepository.cs: a partner's contact list ignores the data visibility setting
+        // ContatoRepository.cs: a partner's contact list ignores the data visibility setting
         [Fact]
         public async System.Threading.Tasks.Task PartnerContactListFollowsTheVisibilitySetting()
         {
@@ -276,7 +276,7 @@ namespace CRM.Tests
             Assert.Equal(new long[] { 1 }, (await repo.findContatoParceiroAsync(10)).Select(c => c.idContato).ToArray());
         }
 
-        // Issue 49 test: cotacao/CotacaoVencimentoRepository.cs: the term of an installment with a date but no term is read from year numbers
+        // cotacao/CotacaoVencimentoRepository.cs: the term of an installment with a date but no term is read from year numbers
         [Fact]
         public void QuotationInstallmentWithADateButNoTermCountsItsDays()
         {
@@ -295,7 +295,7 @@ namespace CRM.Tests
             Assert.Equal(31m, repo.GetPorID(7).Prazo);
         }
 
-        // Issue 49 test: ExcecaoDeDespesaRepository.cs: an open-ended expense exception is not found for today
+        // ExcecaoDeDespesaRepository.cs: an open-ended expense exception is not found for today
         [Fact]
         public void OpenEndedExpenseExceptionIsFoundForToday()
         {
@@ -307,8 +307,8 @@ namespace CRM.Tests
             Assert.NotNull(excecao);
         }
 
-        // Issue 49 test: CorreioMensagemRepository.cs: an inbox message sent to several users is listed once per recipient
-        // Issue 49 test: ItemQuestionarioAplicadoRepository.cs: a new application of an applied questionnaire lists no items
+        // CorreioMensagemRepository.cs: an inbox message sent to several users is listed once per recipient
+        // ItemQuestionarioAplicadoRepository.cs: a new application of an applied questionnaire lists no items
         [Fact]
         public void InboxAndQuestionnaireItemsAreListedOnce()
         {
@@ -375,8 +375,8 @@ namespace CRM.Tests
             Assert.Null(RegraObraCroqui.ProcessaPontosCroqui(new System.Collections.Generic.List<ObraCroquiPonto>()));
         }
 
-        // Issue 49 test: Agenda.cs, PedidoVenda.cs, PlanoDeInsumo.cs: list and entity properties were mapped as columns
-        // Issue 49 test: Parceiro.cs: two properties mapped to one column
+        // Agenda.cs, PedidoVenda.cs, PlanoDeInsumo.cs: list and entity properties were mapped as columns
+        // Parceiro.cs: two properties mapped to one column
         [Fact]
         public void EntitiesWithInMemoryLinksGetATableAndTheRegistrationIsReadOnce()
         {
@@ -397,7 +397,7 @@ namespace CRM.Tests
             }
         }
 
-        // Issue 49 test: Atendimento.cs: a month-first device culture broke the visit's duration
+        // Atendimento.cs: a month-first device culture broke the visit's duration
         [Fact]
         public void VisitDurationDoesNotDependOnTheDevicesDateOrder()
         {

@@ -11,7 +11,7 @@ using Xunit;
 namespace CRM.Tests
 {
     /// <summary>
-    /// The visit (issue 22): one sync login (FluxoAtendimentoTests.Login) brings two producers with
+    /// The visit: one sync login (FluxoAtendimentoTests.Login) brings two producers with
     /// their farms, services, a season with a cultivar, a planned activity and a chat conversation;
     /// each test starts the runner on a copy of that folder and does one step from the main menu.
     /// </summary>
@@ -371,7 +371,7 @@ namespace CRM.Tests
         [Fact]
         public void GraficoDaPastagemComOAnoApagadoVoltaUmAnoNoMenos()
         {
-            // Issue 45 test: RebanhoPastagemGraficoActivity.cs: minus with the year field cleared threw FormatException
+            // RebanhoPastagemGraficoActivity.cs: minus with the year field cleared threw FormatException
             var (_, saida) = Executar(VistoriaComPlantel.Concat(new[] { "tap btn_PlanoDePastagem_Grafico", "wait 2000", "type ovTXT_Ano", "tap ovBT_Menos", "wait 1000", "screen" }).ToArray());
 
             Assert.Contains("EditText #ovTXT_Ano \"" + (DateTime.Now.Year - 1) + "\"", saida);
@@ -381,7 +381,7 @@ namespace CRM.Tests
         [Fact]
         public void EstoqueDeFenoSemProdutoPedeOProduto()
         {
-            // Issue 45 test: FenoEstoqueActivity.cs: saving a hay stock entry with no product threw a null reference in async void Salvar
+            // FenoEstoqueActivity.cs: saving a hay stock entry with no product threw a null reference in async void Salvar
             var (dados, saida) = Executar(VistoriaComPlantel.Take(VistoriaComPlantel.Length - 2).Concat(new[]
             {
                 "tap btn_AdcionarDieta", "wait 1000", "menu menu_visualizacao_estoque", "wait 1000", "tap btn_AdcionarEstoqueFeno", "wait 1000",
@@ -396,7 +396,7 @@ namespace CRM.Tests
         [Fact]
         public void DetalhamentoDoRebanhoSomaOPotencialDeCadaGrupo()
         {
-            // Issue 45 test: ConsultaRebanhoDetalhamentoActivity.cs: the picked animal type's total was the product of the sums, not the sum of the products
+            // ConsultaRebanhoDetalhamentoActivity.cs: the picked animal type's total was the product of the sums, not the sum of the products
             var (dados, _) = Executar(VistoriaComPlantel.Append("menu action_save").ToArray());
             // a second group (10 animals) of the same survey; potentials 2 for the 40 animals and 3 for the 10: 2 x 40 + 3 x 10 = 110
             StartTests.Gravar(dados, "INSERT INTO REBANHOLEITEIRO (IDREBANHOLEITEIRO, DATALEVANTAMENTO, IDCATEGORIAANIMAL, IDRACA, IDVISTORIAREBANHOLEITEIRO, NUMEROANIMAIS) SELECT @p0, DATALEVANTAMENTO, IDCATEGORIAANIMAL, IDRACA, IDVISTORIAREBANHOLEITEIRO, 10 FROM REBANHOLEITEIRO", "9001");

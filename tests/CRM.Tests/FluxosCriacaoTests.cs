@@ -11,7 +11,7 @@ namespace CRM.Tests
 {
     /// <summary>
     /// One sync login (FluxosCriacaoTests.Login) brings the partners, farms, services, requests,
-    /// opportunities, demonstration fields, evaluations and questionnaires of issue 23's screens;
+    /// opportunities, demonstration fields, evaluations and questionnaires of the screens tested here;
     /// each test starts the runner on a copy of that folder and creates or opens, from the main
     /// menu, what a user does there.
     /// </summary>
@@ -97,7 +97,7 @@ namespace CRM.Tests
         [Fact]
         public void ObservacaoLongaDoLocalSaiInteiraNoPdfDoParceiro()
         {
-            // Issue 45 test: RelatorioPedidoDeVenda.cs (same fault in RelatorioInformacoesParceiro.cs): a long multiline text was measured on its leftover and cut off
+            // RelatorioPedidoDeVenda.cs (same fault in RelatorioInformacoesParceiro.cs): a long multiline text was measured on its leftover and cut off
             var dados = StartTests.CopiaDe(login.Dados);
             copias.Add(dados);
             StartTests.Gravar(dados, "UPDATE LOCAL SET OBSERVACAO = @p0 WHERE IDLOCAL = 100", string.Concat(Enumerable.Repeat("Acesso pela estrada vicinal, porteira azul. ", 40)) + "Fim da observacao.");
@@ -270,7 +270,7 @@ namespace CRM.Tests
         [Fact]
         public void DocumentoRelacionadoAbreUmaVezEAvisaQuandoNaoSeMonta()
         {
-            // Issue 45 test: DocumentosRelacionadosAdapter.cs: a row bound again runs every click handler it picked up, and a document whose HTML cannot be built leaves the progress dialog on with no message
+            // DocumentosRelacionadosAdapter.cs: a row bound again runs every click handler it picked up, and a document whose HTML cannot be built leaves the progress dialog on with no message
             var (_, saida) = Executar(dados =>
             {
                 StartTests.Gravar(dados, "INSERT INTO QUESTIONARIOGERAL (IDQUESTIONARIOGERAL, DESCRICAO, DATAINICIOVIGENCIA, INCLUIRANEXOS, RESPOSTAOBRIGATORIAMOVEL, UTILIZADOCUMENTORELACIONADO) VALUES (@p0, @p1, @p2, 0, 0, 1)", 320, "Termos do produtor", "2000-01-01T00:00:00");

@@ -13,10 +13,10 @@ using Xunit;
 namespace CRM.Tests
 {
     /// <summary>
-    /// Issue 24: one sync login (FluxosPedidoTests.Login) brings partners, farms, a season, two
+    /// The orders: one sync login (FluxosPedidoTests.Login) brings partners, farms, a season, two
     /// products on the sales-order and multi-selection price tables, payment terms, a branch, saved
     /// orders, a visit's saved multi-selection order and the loading-order configurator; each test
-    /// starts the runner on a copy of that folder and does, from the main menu, one item of the issue.
+    /// starts the runner on a copy of that folder and does one order task from the main menu.
     /// </summary>
     public class FluxosPedidoTests : IClassFixture<FluxosPedidoTests.Login>, IDisposable
     {
@@ -72,7 +72,7 @@ namespace CRM.Tests
         [Fact]
         public void QuantidadeDigitadaAntesDoProdutoNaoDerrubaOItem()
         {
-            // issue 43: the quantity typed before the product and left: its recalculation fails
+            // The quantity typed before the product and left: its recalculation fails
             // (no price yet), which the focus handler now catches instead of letting it escape
             var (_, saida) = Executar("tap \"Preços e vendas\"", "pick lvPedidos 0", "pick tabs 1", "tap ovBTN_AdicionarItem", "type TXT_Quantidade 5", "type TXT_PedidodeCompraItem 12", "screen");
 
@@ -83,7 +83,7 @@ namespace CRM.Tests
         [Fact]
         public void AvalistaDoPedidoEhExcluidoPeloIconeDaLinha()
         {
-            // issue 43: the delete icon of a guarantor row deletes it
+            // The delete icon of a guarantor row deletes it
             var (dados, saida) = Executar(new string[0], dados => StartTests.Gravar(dados, "INSERT INTO PVPEDIDOAVALISTA (IDPVPEDIDOAVALISTA, IDAVALISTA, IDPVPEDIDO) VALUES (@p0, @p1, @p0)", 300, 1),
                 "tap \"Preços e vendas\"", "pick lvPedidos 0", "pick tabs 2", "tap ovBTN_Avalistas", "wait 1000", "screen", "tap ovIV_Excluir@0", "dialog positive", "wait 1000", "screen");
 

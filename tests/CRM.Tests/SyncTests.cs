@@ -175,7 +175,7 @@ namespace CRM.Tests
             Assert.Contains("chave primária da entidade semchave", erro.Message);
         }
 
-        // Issue 49 test: ResultBuilder.cs: a single-digit negative IdSync keeps its minus in the alias
+        // ResultBuilder.cs: a single-digit negative IdSync keeps its minus in the alias
         [Fact]
         public void AddListMutationAliasesASingleDigitNegativeIdWithoutTheMinus()
         {
@@ -184,7 +184,7 @@ namespace CRM.Tests
             Assert.Contains("result_ProdutoTeste__5: addProdutoTeste(entity:{", mutation);
         }
 
-        // Issue 49 test: FileClientManager.cs: an upload answered with 500 is logged as finished, no error
+        // FileClientManager.cs: an upload answered with 500 is logged as finished, no error
         [Fact]
         public async Task FileUploadAnsweredWithAServerErrorFails()
         {
@@ -205,7 +205,7 @@ namespace CRM.Tests
             }
         }
 
-        // Issue 49 test: ObjectExtension.cs: a list property breaks the clone; the filter is not passed to nested objects
+        // ObjectExtension.cs: a list property breaks the clone; the filter is not passed to nested objects
         [Fact]
         public void CloneObjectCopiesListItemsAndFiltersNestedObjects()
         {

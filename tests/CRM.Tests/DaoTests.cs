@@ -268,7 +268,7 @@ namespace CRM.Tests
         }
 
         [Fact]
-        public void Issue45_DAOsNoEsquemaDoDispositivo_CriterioVigenciaFuturaELimiteDeCidades()
+        public void DAOsNoEsquemaDoDispositivo_CriterioVigenciaFuturaELimiteDeCidades()
         {
             // The device's own schema (0001_Init), as a first start creates it.
             string esquema = Path.Combine(Path.GetTempPath(), "crm-dao-" + Guid.NewGuid().ToString("N") + ".db");
@@ -301,7 +301,7 @@ namespace CRM.Tests
         }
 
         [Fact]
-        public async Task Issue47_SituacaoDaSolicitacaoDeServicoETiposDeVeiculoPelaDistancia()
+        public async Task SituacaoDaSolicitacaoDeServicoETiposDeVeiculoPelaDistancia()
         {
             // The device's own schema (0001_Init), with a session on business group 1.
             string esquema = Path.Combine(Path.GetTempPath(), "crm-dao-" + Guid.NewGuid().ToString("N") + ".db");
@@ -333,7 +333,7 @@ namespace CRM.Tests
         }
 
         [Fact]
-        public async Task Issue47_AjusteDoEsquema_RecriaPlantioColheitaComplementoMantendoASincronizacao()
+        public async Task AjusteDoEsquema_RecriaPlantioColheitaComplementoMantendoASincronizacao()
         {
             // SincronizacaoDAO.cs: the rebuild adding IRRIGADO dropped the synced row's key and flag
             Executar(@"CREATE TABLE PLANTIOCOLHEITACOMPLEMENTO (IDPLANTIOCOLHEITACOMPLEMENTO INTEGER PRIMARY KEY, CREATED_AT TEXT, UPDATED_AT TEXT,
@@ -354,7 +354,7 @@ namespace CRM.Tests
         }
 
         [Fact]
-        public async Task Issue47_DAOsNoEsquemaDoDispositivo_CotasEParceiroPorNome()
+        public async Task DAOsNoEsquemaDoDispositivo_CotasEParceiroPorNome()
         {
             string esquema = Path.Combine(Path.GetTempPath(), "crm-dao-" + Guid.NewGuid().ToString("N") + ".db");
             new SqlContext(() => new SqliteConnection("Data Source=" + esquema), NullLogger<SqlContext>.Instance).Migrate();
@@ -396,7 +396,7 @@ namespace CRM.Tests
         }
 
         [Fact]
-        public void Issue47_HistoricoDoRebanhoERecomendacoes_UmaLinhaPorRegistro()
+        public void HistoricoDoRebanhoERecomendacoes_UmaLinhaPorRegistro()
         {
             string esquema = Path.Combine(Path.GetTempPath(), "crm-dao-" + Guid.NewGuid().ToString("N") + ".db");
             new SqlContext(() => new SqliteConnection("Data Source=" + esquema), NullLogger<SqlContext>.Instance).Migrate();
@@ -433,7 +433,7 @@ namespace CRM.Tests
         }
 
         [Fact]
-        public async Task Issue45_LimiteMaisRecente_PedidosDoUltimoDia_ConfiguracaoDaExibicao()
+        public async Task LimiteMaisRecente_PedidosDoUltimoDia_ConfiguracaoDaExibicao()
         {
             // ContainerPVPedidoLimiteDeCreditoDAO.cs: the oldest credit limit was returned
             Executar(@"CREATE TABLE LIMITECREDITOPARCEIRO (IDLIMITECREDITO INTEGER PRIMARY KEY, IDPARCEIRO INTEGER, IDAREADENEGOCIO INTEGER,
@@ -477,7 +477,7 @@ namespace CRM.Tests
         }
 
         [Fact]
-        public async Task Issue47_DAOsNoEsquemaDoDispositivo_LocalComNomeDoParceiroECampanhaDeFilialVencida()
+        public async Task DAOsNoEsquemaDoDispositivo_LocalComNomeDoParceiroECampanhaDeFilialVencida()
         {
             string esquema = Path.Combine(Path.GetTempPath(), "crm-dao-" + Guid.NewGuid().ToString("N") + ".db");
             new SqlContext(() => new SqliteConnection("Data Source=" + esquema), NullLogger<SqlContext>.Instance).Migrate();

@@ -586,7 +586,7 @@ namespace com.pelnedex.crm.activities
         }
 
         /// <summary>
-        /// Controla qual progress esta na tela closes #CA-1063
+        /// Controla qual progress esta na tela
         /// </summary>
         public void ExibirProgressBar(bool exibir, string mensagem = null)
         {

@@ -342,7 +342,7 @@ namespace com.pelnedex.crm.activities.formulador
 
                     if (RegraFormulador.Filiais != null)
                     {
-                        // Ticket13796 Por enquanto a solicitação do cliente é que sempre seja calculado o frete para todos os centros de distribuição.
+                        // Por enquanto a solicitação do cliente é que sempre seja calculado o frete para todos os centros de distribuição.
                         RegraFormulador.Filiais.ForEach(w => w.Checked = true);
                         ovTXT_CentroDistribuicao.Text = string.Join("; ", RegraFormulador.Filiais.Where(w => w.Checked).Select(s => s.ToString()).ToArray());
                     }

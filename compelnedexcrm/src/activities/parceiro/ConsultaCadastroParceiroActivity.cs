@@ -271,9 +271,9 @@ namespace com.pelnedex.crm.activities.parceiro
                 // the result is base/1/7/ /12345678901/0/50.
                 configuracao.valor = string.Format("{0}/{1}/{2}/{3}/{4}/{5}/{6}", configuracao.valor, tipoPessoa, MobileContext.Instance.getIdGrupoEmpresarial(), nome, CpfCnpj, StartRowIndex, MaximumRows);
 
-                //INICIO #55984 - WS quando para grupo empresarial, utilizar a mesma senha que utilizado no protocolo antigo.
+                //INICIO - WS quando para grupo empresarial, utilizar a mesma senha que utilizado no protocolo antigo.
                 var senhaWSGrupoEmprearial = Criptografia.CodificaSenha("SENHA_WS_PLACEHOLDER");
-                //FIM #55984 - WS quando para grupo empresarial, utilizar a mesma senha que utilizado no protocolo antigo.
+                //FIM - WS quando para grupo empresarial, utilizar a mesma senha que utilizado no protocolo antigo.
 
                 return await DCRestClient.GetData<List<Parceiro>>(configuracao.valor, MobileContext.Instance.getUsuarioLogin(),
                      senhaWSGrupoEmprearial);

@@ -979,7 +979,7 @@ namespace com.pelnedex.crm.activities.pedido
 
                     RegraPedido.pedido.dataCadastro = CRM.DAO.Contexto.Instance.DataHoraAtual;
 
-                    //JIRA 318 - Inicializar a DataInicialAtendimento.
+                    //Inicializar a DataInicialAtendimento.
                     RegraPedido.pedido.dataInicioAtendimento = CRM.DAO.Contexto.Instance.DataHoraAtual;
 
                     // When finalizing is a separate step, new orders start unfinalized.
@@ -1622,7 +1622,7 @@ namespace com.pelnedex.crm.activities.pedido
             var format = DCConfiguracoesMonetarias.GetNumberFormatter();
             decimal totalFrtete = RegraPedido.ValorFretePorPedido(RegraPedido.pedido.idPedido);
             ovTXT_TotalFrete.Text = string.Format(format, "{0:C}", totalFrtete);
-            //BUGFIX #2982 - Ao Salvar o pedido com frete CIF, o valor total do frete não estava sendo considerado, ao recalcular a tela.
+            //Ao Salvar o pedido com frete CIF, o valor total do frete não estava sendo considerado, ao recalcular a tela.
             var pedido = pedidoDAO.GetPorID(RegraPedido.pedido.idPedido);
             // A missing stored order means nothing to total, so the freight field is cleared. A
             // stored order is no longer new, which makes Delete available.
@@ -2076,7 +2076,6 @@ namespace com.pelnedex.crm.activities.pedido
             return atendimento;
         }
 
-        //Problema TFS #20754
         private void EnviarAutomatico()
         {
             // The upload starts only for a saved order that has not been synchronized yet, and

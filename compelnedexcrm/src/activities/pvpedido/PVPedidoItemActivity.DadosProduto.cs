@@ -341,7 +341,7 @@ namespace com.pelnedex.crm.activities.pvpedido
 
 			// A missing fraction counts as 1; a zero or negative fraction sets quantity to 0 and
 			// warns the user.
-			if (produto.QuantidadeFracao.GetValueOrDefault(1) > 0) //DC-42053
+			if (produto.QuantidadeFracao.GetValueOrDefault(1) > 0)
 			{
 				ovTXT_Quantidade.Text = produto.QuantidadeFracao.GetValueOrDefault(1).ToNumero(4, false);
 			}

@@ -223,7 +223,6 @@ namespace com.pelnedex.crm.activities.viagem
                 // bug em que a data só voltava a copiar o valor depois de insera-la manual
                 // problemasão ainda maiiores quando tinha sequencia ex: inserir km, ao inserir data ele respondia corrompigndo uma data anterior, 
                 // o flag limpouDataChegada e respectivo if faz com que esse comportamento não volte a acontecer
-                // vide a issue #434
                 if (!((Android.Widget.TextView)sender).Text.IsNullOrEmpty())
                 {
                     if (!limpouDataChegada && permitirPreencherHoraChegada)

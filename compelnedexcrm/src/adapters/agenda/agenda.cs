@@ -25,7 +25,7 @@ using Parceiro = com.pelnedex.crm.domain.parceiro.Parceiro;
 
 namespace com.pelnedex.crm.adapters.agenda
 {
-    #region [Agenda Area de Negócio - TZ-9322]
+    #region [Agenda Area de Negócio]
 
     public class AgendaAreaDeNegocioAdapter : BaseAdapter<Parceiro.AreaNegocioParceiro>
     {
@@ -82,7 +82,7 @@ namespace com.pelnedex.crm.adapters.agenda
     }
 
     #endregion
-    #region [Consulta Agenda TZ-9322]
+    #region [Consulta Agenda]
 
     public class ConsultaAgendaAdapter : BaseAdapter<Agenda>
     {

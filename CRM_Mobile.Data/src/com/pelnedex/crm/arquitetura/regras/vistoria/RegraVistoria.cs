@@ -251,7 +251,7 @@ namespace com.pelnedex.crm.arquitetura.regras.vistoria
             return produtividadePlano;
         }
 
-        // Ticket #85550 	- Vistoria - Tela do Parceiro - Bussola - Não lista as propriedades vinculadas do Parceiro -
+        // Vistoria - Tela do Parceiro - Bussola - Não lista as propriedades vinculadas do Parceiro -
         public static Propriedade GetAreaDisponivel(long idParceiro, long idPropriedade)
         {
             return _repVinculoImobiliario.GetAreasVinculadas(idPropriedade, idParceiro);

@@ -1,4 +1,4 @@
-// Calls 004's SentinelHub and TorlaRen clients against their stand-ins (stubs/IntegracaoServers)
+// Calls CRM.Integracao's SentinelHub and TorlaRen clients against their stand-ins (stubs/IntegracaoServers)
 // and prints what came back.
 // usage: IntegracaoExemplo SENTINELHUB_URL_WITH_INSTANCE TORLAREN_URL
 using System;

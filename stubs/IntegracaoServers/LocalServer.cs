@@ -1,4 +1,4 @@
-// Stand-in: common part of the local replacements for the outside services 004 calls.
+// Stand-in: common part of the local replacements for the outside services CRM.Integracao calls.
 using System;
 using System.Linq;
 using System.Threading.Tasks;

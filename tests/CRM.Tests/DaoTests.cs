@@ -19,8 +19,8 @@ using Xunit;
 namespace CRM.Tests
 {
     /// <summary>
-    /// The DAO layer (002) over SQLQuery and TransactionDB (003) on a real SQLite file, as the app
-    /// joins them: Contexto in Smart mode with an IContextoUtil that creates 003's classes.
+    /// The DAO layer (CRM.DAO) over SQLQuery and TransactionDB (CRM.DAO.SQLite) on a real SQLite file, as the app
+    /// joins them: Contexto in Smart mode with an IContextoUtil that creates CRM.DAO.SQLite's classes.
     /// Contexto is process-wide, so these tests run one at a time.
     /// </summary>
     [Collection("CRM.DAO.Contexto")]

@@ -21,7 +21,7 @@ using Xunit;
 namespace CRM.Tests
 {
     /// <summary>
-    /// The older data stack (005/006) on a real database file: the schema from AtualizacaoDB plus
+    /// The older data stack (CRM_Mobile.Data/CRM_Mobile.Domain) on a real database file: the schema from AtualizacaoDB plus
     /// the sync bookkeeping tables the server delivers with the first sync.
     /// </summary>
     [Collection("MobileContext")]

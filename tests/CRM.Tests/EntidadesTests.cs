@@ -19,8 +19,8 @@ namespace CRM.Tests
 {
     /// <summary>
     /// The entities' schema as the sync's EF model creates it on SQLite (each entity mapped by
-    /// 009's SqliteEntityMappingConfiguration, as AddEntities does), read back through the DAOs'
-    /// own SQL over 003's SQLQuery: the path the app runs on.
+    /// CRMSync.Data's SqliteEntityMappingConfiguration, as AddEntities does), read back through the DAOs'
+    /// own SQL over CRM.DAO.SQLite's SQLQuery: the path the app runs on.
     /// </summary>
     [Collection("CRM.DAO.Contexto")]
     public class EntidadesTests : IDisposable

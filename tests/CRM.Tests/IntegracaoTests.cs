@@ -15,7 +15,7 @@ using Xunit;
 namespace CRM.Tests
 {
     /// <summary>
-    /// The 004 clients against the local stand-ins of their services, each started here on
+    /// The CRM.Integracao clients against the local stand-ins of their services, each started here on
     /// 127.0.0.1 from a data file the test writes.
     /// </summary>
     public partial class IntegracaoTests

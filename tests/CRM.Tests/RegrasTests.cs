@@ -23,7 +23,7 @@ namespace CRM.Tests
 {
     /// <summary>
     /// The rules of CRM.Regras that the order, partner and visit screens rest on, over the DAOs of
-    /// 002 and a SQLite file (003), joined as the app joins them. Contexto is process-wide, so
+    /// CRM.DAO and a SQLite file (CRM.DAO.SQLite), joined as the app joins them. Contexto is process-wide, so
     /// these tests run one at a time with the DAO tests.
     /// </summary>
     [Collection("CRM.DAO.Contexto")]

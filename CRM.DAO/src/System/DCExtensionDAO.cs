@@ -28,7 +28,7 @@ namespace System
         /// <summary>
         /// Replaces the first occurrence of find, ignoring case unless another comparison is
         /// given; a null or empty input comes back unchanged. (The fourth parameter is not a bool
-        /// so that the app's four-argument calls bind to 005's ReplaceDC(..., matchWholeWord).)
+        /// so that the app's four-argument calls bind to CRM_Mobile.Data's ReplaceDC(..., matchWholeWord).)
         /// </summary>
         public static string ReplaceDC(this string input, string find, string replace, StringComparison comparacao = StringComparison.OrdinalIgnoreCase)
         {

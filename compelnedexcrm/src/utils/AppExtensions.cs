@@ -19,7 +19,7 @@ namespace com.pelnedex.crm.utils
 
     /// <summary>
     /// Short forms the screens use on texts, numbers and intents (string.ParseCurrency and
-    /// Exception.EnviaInsights are 005's, in System.DCExtension).
+    /// Exception.EnviaInsights are CRM_Mobile.Data's, in System.DCExtension).
     /// </summary>
     public static class AppExtensions
     {

@@ -225,7 +225,7 @@ namespace com.pelnedex.crm.activities.atendimento
                     texto = "Não foi encontrado um LOCAL do " + MobileContext.Instance.getNomenclaturaProdutor(GetString(Resource.String.nomenclaturaprodutor)) + " com coordenadas de localização, deseja atualizar?";
 
                 ItemSeletorAcao acao = new ItemSeletorAcao();
-                acao.requestCode = 99;
+                acao.requestCode = (int)RequestCodes.FiltroLocalActivity;
                 acao.icone = Resource.Drawable.botao_marcador_folha;
                 acao.texto = texto;
                 // The action runs only when the user picks it; fields are copied into the model
@@ -568,7 +568,7 @@ namespace com.pelnedex.crm.activities.atendimento
                     texto = "Não foi encontrado uma PROPRIEDADE do " + MobileContext.Instance.getNomenclaturaProdutor(GetString(Resource.String.nomenclaturaprodutor)) + " com coordenadas de localização, deseja atualizar?";
 
                 ItemSeletorAcao acao = new ItemSeletorAcao();
-                acao.requestCode = 98;
+                acao.requestCode = (int)RequestCodes.FiltroPropriedadeActivity;
                 acao.icone = Resource.Drawable.botao_marcador_folha;
                 acao.texto = texto;
                 acao.acao = requestCode =>

@@ -144,7 +144,7 @@ namespace Android.Support.V4.App
             FragmentManager = manager;
             Removed = false;
             OnAttach((Context)activity);
-            OnAttach((Android.App.Activity)activity);
+            OnAttach(activity);
             activity.OnAttachFragment(this);
             if (!Created) { Created = true; OnCreate(null); }
             if (!ViewCreated)

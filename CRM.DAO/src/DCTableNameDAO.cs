@@ -252,14 +252,14 @@ namespace CRM.DAO.dao
                             if (CreateColumn(TableName.TableName, SccRow.ToString()) != "success")
                                 return false;
 
-                            if ((String)SccRow.ToString() == Column_Updated_at)
+                            if (SccRow.ToString() == Column_Updated_at)
                             {
                                 if (GetCreateINDEX(TableName.TableName, SccRow.ToString(), false) != "success")
                                     return false;
                             }
                             // The key is a per-row uuid, so its index is unique. updated_at gets a
                             // plain descending index instead.
-                            if ((String)SccRow.ToString() == Column_Synchronation_key)
+                            if (SccRow.ToString() == Column_Synchronation_key)
                             {
                                 if (GetCreateINDEX(TableName.TableName, SccRow.ToString(), true) != "success")
                                     return false;

@@ -488,7 +488,7 @@ namespace CRM.DAO.dao
                                 // value by its integer, and that value's description is what gets
                                 // added. A literal selected above must therefore equal the integer
                                 // of the enum value it stands for.
-                                AtividadesRealizadas.Add(((FluxoDeAtividadeEtapaAtividadeAtividade)AtividadesComparacao.Where(p => ((int)p) == tipodeFluxoencontrado).FirstOrDefault()).GetEnumDescription());
+                                AtividadesRealizadas.Add(AtividadesComparacao.Where(p => ((int)p) == tipodeFluxoencontrado).FirstOrDefault().GetEnumDescription());
                             }
                             break;
                     }

@@ -340,8 +340,8 @@ namespace com.pelnedex.crm.arquitetura.cm.geral
 				{
 					syncID = getSyncID();
 
-					Dictionary<decimal, object> Parametros = (Dictionary<decimal, object>)dcQueryLogs.getParams();
-					Dictionary<decimal, object> pType = (Dictionary<decimal, object>)dcQueryLogs.getParamType();
+					Dictionary<decimal, object> Parametros = dcQueryLogs.getParams();
+					Dictionary<decimal, object> pType = dcQueryLogs.getParamType();
 
 					//montando o novo objeto
 					JsLog log = new JsLog();
@@ -417,8 +417,8 @@ namespace com.pelnedex.crm.arquitetura.cm.geral
 						XElement CONSULTA = new XElement("consulta", comandoSql);
 						DCDATABASELOG.Add(CONSULTA);
 
-						Dictionary<decimal, object> Parametros = (Dictionary<decimal, object>)dcQueryLogs.getParams();
-						Dictionary<decimal, object> pType = (Dictionary<decimal, object>)dcQueryLogs.getParamType();
+						Dictionary<decimal, object> Parametros = dcQueryLogs.getParams();
+						Dictionary<decimal, object> pType = dcQueryLogs.getParamType();
 
 
 						XElement PARAMETROS = new XElement("parametros");

@@ -78,7 +78,7 @@ namespace com.pelnedex.crm.arquitetura.cm.geral
 					foreach (KeyValuePair<string, string> item in adaptadoresDeRede) {
 						// Adapter keys become element names, so a key that is not a valid XML name
 						// throws and ends up in the catch below.
-						adaptadores.Add (new XElement ((string)item.Key, (string)item.Value));
+						adaptadores.Add (new XElement (item.Key, item.Value));
 					}
 					objNode.Add (adaptadores);
 				}

@@ -568,13 +568,13 @@ namespace com.pelnedex.crm.arquitetura.regras.croqui
             {
                 var listaPontoAreaGeoCoodinateFormatted = pontoAreaGeoCoordinateList.Select(s => new com.pelnedex.crm.domain.croquiponto.CroquiPonto
                 {
-                    idPropriedadePonto = ((com.pelnedex.crm.domain.croquiponto.CroquiPonto)s).idPropriedadePonto,
-                    pontoInicio = ((com.pelnedex.crm.domain.croquiponto.CroquiPonto)s).pontoInicio,
-                    latitude = ((com.pelnedex.crm.domain.croquiponto.CroquiPonto)s).latitude,
-                    longitude = ((com.pelnedex.crm.domain.croquiponto.CroquiPonto)s).longitude,
-                    altitude = ((com.pelnedex.crm.domain.croquiponto.CroquiPonto)s).altitude ?? string.Empty,
-                    descricao = ((com.pelnedex.crm.domain.croquiponto.CroquiPonto)s).descricao,
-                    ordem = ((com.pelnedex.crm.domain.croquiponto.CroquiPonto)s).ordem,
+                    idPropriedadePonto = s.idPropriedadePonto,
+                    pontoInicio = s.pontoInicio,
+                    latitude = s.latitude,
+                    longitude = s.longitude,
+                    altitude = s.altitude ?? string.Empty,
+                    descricao = s.descricao,
+                    ordem = s.ordem,
                 }).ToList();
 
                 if (listaPontoAreaGeoCoodinateFormatted != null)

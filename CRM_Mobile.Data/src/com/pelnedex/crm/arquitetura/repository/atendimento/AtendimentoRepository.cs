@@ -139,7 +139,7 @@ namespace com.pelnedex.crm.arquitetura.repository.atendimento
                              VALUES (?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ? " + (atendimento.IDGrupoDeCompra != null ? ", ? " : "") + ")", 
                              obj, true, true);
 
-                ((SQLite.SQLiteConnection)MobileConnection.connection).Commit();
+                MobileConnection.connection.Commit();
                 // Retorna que a inserção ocorreu com sucesso
                 return atendimento.idAtendimento;
             }
@@ -196,7 +196,7 @@ namespace com.pelnedex.crm.arquitetura.repository.atendimento
                                      " + strCampo + @"
                                WHERE IDATENDIMENTO = ?", obj, true);
 
-                ((SQLite.SQLiteConnection)MobileConnection.connection).Commit();
+                MobileConnection.connection.Commit();
                 return atendimento.idAtendimento;
             }
         }

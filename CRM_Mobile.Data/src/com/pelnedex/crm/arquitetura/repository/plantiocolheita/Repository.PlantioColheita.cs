@@ -737,27 +737,27 @@ namespace com.pelnedex.crm.arquitetura.repository.plantiocolheita
                                                              PRODUTIVIDADEAREAACOLHER,
                                                              IDPARCEIROCONCORRENTE)
     				 VALUES (?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?,?,?,?)", new object[] { entity.idColheita
-										, ((PlantioColheita)entity).tipo
-										, ((PlantioColheita)entity).area
-										, ((PlantioColheita)entity).observacao
-										, ((PlantioColheita)entity).dataInicial
-										, ((PlantioColheita)entity).dataFinal
-										, ((PlantioColheita)entity).idUnidadeDeMedidaProd
-										, ((PlantioColheita)entity).idUnidadeDeMedidaArea
-										, ((PlantioColheita)entity).idPlanoCultivo
-										, ((PlantioColheita)entity).idAtendimento
-										, ((PlantioColheita)entity).idSafra
-										, ((PlantioColheita)entity).idVinculoImobiliario
+										, entity.tipo
+										, entity.area
+										, entity.observacao
+										, entity.dataInicial
+										, entity.dataFinal
+										, entity.idUnidadeDeMedidaProd
+										, entity.idUnidadeDeMedidaArea
+										, entity.idPlanoCultivo
+										, entity.idAtendimento
+										, entity.idSafra
+										, entity.idVinculoImobiliario
 										, entity.producao
-										, ((PlantioColheita)entity).idPropriedade
-										, ((PlantioColheita)entity).IDTalhaoFisico
-										, ((PlantioColheita)entity).idVariedade
-										, ((PlantioColheita)entity).ProdutividadeColheita
+										, entity.idPropriedade
+										, entity.IDTalhaoFisico
+										, entity.idVariedade
+										, entity.ProdutividadeColheita
 										, ((int?)entity.ColheitaMultipla).GetValueOrDefault()
-										, ((PlantioColheita)entity).AreaAColher
-										, ((PlantioColheita)entity).EntregaAreaAColher
-										, ((PlantioColheita)entity).ProdutividadeAreaAColher
-										, ((PlantioColheita)entity).IDParceiroConcorrente }
+										, entity.AreaAColher
+										, entity.EntregaAreaAColher
+										, entity.ProdutividadeAreaAColher
+										, entity.IDParceiroConcorrente }
 										, true, true) > 0;
 			}
 
@@ -779,23 +779,23 @@ namespace com.pelnedex.crm.arquitetura.repository.plantiocolheita
                                         ENTREGAAREAACOLHER = ?,
                                         PRODUTIVIDADEAREAACOLHER = ?,
                                         IDPARCEIROCONCORRENTE = ?
-                                  WHERE IDPLANTIOCOLHEITA = ?", new object[] { ((PlantioColheita)entity).area
-							  , ((PlantioColheita)entity).observacao
-							  , ((PlantioColheita)entity).dataInicial
-							  , ((PlantioColheita)entity).dataFinal
-							  , ((PlantioColheita)entity).idUnidadeDeMedidaProd
-							  , ((PlantioColheita)entity).idUnidadeDeMedidaArea
-							  , ((PlantioColheita)entity).idVinculoImobiliario
+                                  WHERE IDPLANTIOCOLHEITA = ?", new object[] { entity.area
+							  , entity.observacao
+							  , entity.dataInicial
+							  , entity.dataFinal
+							  , entity.idUnidadeDeMedidaProd
+							  , entity.idUnidadeDeMedidaArea
+							  , entity.idVinculoImobiliario
 							  , entity.producao
-							  , ((PlantioColheita)entity).IDTalhaoFisico
-							  , ((PlantioColheita)entity).idVariedade
-							  , ((PlantioColheita)entity).idAtendimento
-							  , ((PlantioColheita)entity).ProdutividadeColheita
+							  , entity.IDTalhaoFisico
+							  , entity.idVariedade
+							  , entity.idAtendimento
+							  , entity.ProdutividadeColheita
 							  , ((int?)entity.ColheitaMultipla).GetValueOrDefault()
-							  , ((PlantioColheita)entity).AreaAColher
-							  , ((PlantioColheita)entity).EntregaAreaAColher
-							  , ((PlantioColheita)entity).ProdutividadeAreaAColher
-							  , ((PlantioColheita)entity).IDParceiroConcorrente
+							  , entity.AreaAColher
+							  , entity.EntregaAreaAColher
+							  , entity.ProdutividadeAreaAColher
+							  , entity.IDParceiroConcorrente
 							  , entity.idColheita }
 							  , true) > 0;
 		}
@@ -829,17 +829,17 @@ namespace com.pelnedex.crm.arquitetura.repository.plantiocolheita
                                                              IDNIVELTECNOLOGICO, 
                                                              IDTIPODEPLANTIO)
     				 VALUES (?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?)", new object[] { entity.idPlantio
-										, ((PlantioColheita)entity).tipo
-										, ((PlantioColheita)entity).area
-										, ((PlantioColheita)entity).observacao
-										, ((PlantioColheita)entity).dataInicial
-										, ((PlantioColheita)entity).dataFinal
-										, ((PlantioColheita)entity).idUnidadeDeMedidaProd
-										, ((PlantioColheita)entity).idUnidadeDeMedidaArea
-										, ((PlantioColheita)entity).idPlanoCultivo
-										, ((PlantioColheita)entity).idAtendimento
-										, ((PlantioColheita)entity).idSafra
-										, ((PlantioColheita)entity).idVinculoImobiliario
+										, entity.tipo
+										, entity.area
+										, entity.observacao
+										, entity.dataInicial
+										, entity.dataFinal
+										, entity.idUnidadeDeMedidaProd
+										, entity.idUnidadeDeMedidaArea
+										, entity.idPlanoCultivo
+										, entity.idAtendimento
+										, entity.idSafra
+										, entity.idVinculoImobiliario
 										, entity.produtividadePrevista
 										, entity.potencialCompra
 										, entity.idVariedade
@@ -859,12 +859,12 @@ namespace com.pelnedex.crm.arquitetura.repository.plantiocolheita
                                         POTENCIALDECOMPRA = ?,
                                         IDNIVELTECNOLOGICO = ?, 
                                         IDTIPODEPLANTIO = ?
-                                  WHERE IDPLANTIOCOLHEITA = ?", new object[] { ((PlantioColheita)entity).area
-							  , ((PlantioColheita)entity).observacao
-							  , ((PlantioColheita)entity).dataInicial
-							  , ((PlantioColheita)entity).dataFinal
-							  , ((PlantioColheita)entity).idUnidadeDeMedidaProd
-							  , ((PlantioColheita)entity).idUnidadeDeMedidaArea
+                                  WHERE IDPLANTIOCOLHEITA = ?", new object[] { entity.area
+							  , entity.observacao
+							  , entity.dataInicial
+							  , entity.dataFinal
+							  , entity.idUnidadeDeMedidaProd
+							  , entity.idUnidadeDeMedidaArea
 							  , entity.produtividadePrevista
 							  , entity.potencialCompra
 							  , entity.idNivelTecnologico

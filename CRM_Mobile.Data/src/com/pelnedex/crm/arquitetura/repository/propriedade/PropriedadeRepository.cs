@@ -32,7 +32,7 @@ namespace com.pelnedex.crm.arquitetura.repository.propriedade
         /// instance. It is spliced in as "LOCAL.IDLOCAL IN (...)", so it must be a SELECT returning
         /// a single column of site ids.
         /// </summary>
-        private string SP_LOCALPORUSUARIO = ((string)KeyValueAttribute.GetFirst("Descricao", DCEnums.Procedures.DESCRICAOLOCAL).GetValue<string>());
+        private string SP_LOCALPORUSUARIO = KeyValueAttribute.GetFirst("Descricao", DCEnums.Procedures.DESCRICAOLOCAL).GetValue<string>();
         private static PropriedadeRepository _Instance;
 
         public static PropriedadeRepository Instance
@@ -122,7 +122,7 @@ namespace com.pelnedex.crm.arquitetura.repository.propriedade
             // Replace, so only digits and a minus sign can enter.
             if (ExibirRestritas == true)
             {
-                string spSecurityEvent = ((string)KeyValueAttribute.GetFirst("Descricao", DCEnums.Procedures.SECURITYEVENT).GetValue<string>());
+                string spSecurityEvent = KeyValueAttribute.GetFirst("Descricao", DCEnums.Procedures.SECURITYEVENT).GetValue<string>();
                 //caso tenha passado a opção de buscar locais restritos, faz o join e traz a coluna restrito
                 spSecurityEvent = spSecurityEvent.Replace("@IDUSUARIO", MobileContext.Instance.getIdUsuario().ToString());
 
@@ -248,7 +248,7 @@ namespace com.pelnedex.crm.arquitetura.repository.propriedade
 
             if (ExibirRestritas == true)
             {
-                string spSecurityEvent = ((string)KeyValueAttribute.GetFirst("Descricao", DCEnums.Procedures.SECURITYEVENT).GetValue<string>());
+                string spSecurityEvent = KeyValueAttribute.GetFirst("Descricao", DCEnums.Procedures.SECURITYEVENT).GetValue<string>();
                 //caso tenha passado a opção de buscar locais restritos, faz o join e traz a coluna restrito
                 spSecurityEvent = spSecurityEvent.Replace("@IDUSUARIO", MobileContext.Instance.getIdUsuario().ToString());
 

@@ -171,7 +171,7 @@ namespace com.pelnedex.crm.activities
                             {
                                 // The caller's clear handler runs first; OnLimpar then empties the
                                 // field and dismisses the dialog.
-                                this.eventoLimpar = (EventHandler<Android.Content.DialogClickEventArgs>)(this.eventoLimpar + (this.limparHandler ?? (limparHandler = new EventHandler<Android.Content.DialogClickEventArgs>(this.OnLimpar))));
+                                this.eventoLimpar = this.eventoLimpar + (this.limparHandler ?? (limparHandler = new EventHandler<Android.Content.DialogClickEventArgs>(this.OnLimpar)));
                                 activity.alertDialogRef.SetButton2(activity.GetString(0x7f0d0054), this.eventoLimpar);
                             }
                             TableRow ovTableRow_CroquiPropriedade = layout.FindViewById<TableRow>(0x7f0919db);
@@ -374,7 +374,7 @@ namespace com.pelnedex.crm.activities
                             {
                                 // The caller's clear handler runs first; OnLimpar then empties the
                                 // field and dismisses the dialog.
-                                seletor.eventoLimpar = (EventHandler<Android.Content.DialogClickEventArgs>)(seletor.eventoLimpar + (seletor.limparHandler ?? (seletor.limparHandler = new EventHandler<Android.Content.DialogClickEventArgs>(this.seletor.OnLimpar))));
+                                seletor.eventoLimpar = seletor.eventoLimpar + (seletor.limparHandler ?? (seletor.limparHandler = new EventHandler<Android.Content.DialogClickEventArgs>(this.seletor.OnLimpar)));
                                 seletor.activity.alertDialogRef.SetButton2(seletor.activity.GetString(0x7f0d0054), seletor.eventoLimpar);
                             }
                             TableRow ovTableRow_CroquiPropriedade = layout.FindViewById<TableRow>(0x7f0919db);
@@ -423,7 +423,7 @@ namespace com.pelnedex.crm.activities
                                                     // 100 matches are listed.
                                                     objetosFiltrados = objetosFiltrados.Cast<object>().Take(100).ToList();
 
-                                                    lv.Adapter = getArrayAdapter((Activity)seletor.activity, objetosFiltrados);
+                                                    lv.Adapter = getArrayAdapter(seletor.activity, objetosFiltrados);
                                                 }
                                                 else
                                                 {

@@ -561,7 +561,7 @@ namespace com.pelnedex.crm.activities
       var cancelButton = this.alertDialogRef.GetButton((int)DialogButtonType.Negative);
       cancelButton.Click += (sender, args) =>
       {
-          ((AlertDialog)alertDialogRef).Dismiss();
+          alertDialogRef.Dismiss();
       };
       confirmButton.Click += (sender, args) =>
       {
@@ -569,12 +569,12 @@ namespace com.pelnedex.crm.activities
           if (ovRB_Maps.Checked)
           {
               eventoMaps(sender, args);
-              ((AlertDialog)alertDialogRef).Dismiss();
+              alertDialogRef.Dismiss();
           }
           else if (ovRB_Wase.Checked)
           {
               eventoWase(sender, args);
-              ((AlertDialog)alertDialogRef).Dismiss();
+              alertDialogRef.Dismiss();
           }
           else
           {

@@ -646,11 +646,11 @@ namespace com.pelnedex.crm.activities
 							Task tarefa = Task.Delay(1000);
 							tarefa.ContinueWith((t) =>
 							{
-								if ((CRM.DAO.Contexto.Instance.DataHoraAtual - ultimoTextChange).TotalSeconds > 1 && ((EditText)ovTXT_Seletor) != null)
+								if ((CRM.DAO.Contexto.Instance.DataHoraAtual - ultimoTextChange).TotalSeconds > 1 && ovTXT_Seletor != null)
 									RunOnUiThread(() =>
 									{
 										ovTXT_Seletor.Enabled = false;
-										EditText e = (EditText)ovTXT_Seletor;
+										EditText e = ovTXT_Seletor;
 										if (e.Text.Length > 2)
 										{
 											List<object> itensLista = new List<object>();

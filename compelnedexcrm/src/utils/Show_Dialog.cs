@@ -137,7 +137,7 @@ namespace com.pelnedex.crm.utils
 
 
             // Building and showing must run on the UI thread because callers may be on any thread.
-            Start.currentActivity.RunOnUiThread(() => { Android.App.Dialog dialog = (Android.App.Dialog)alertBuilder.Show();
+            Start.currentActivity.RunOnUiThread(() => { Android.App.Dialog dialog = alertBuilder.Show();
 
                 TextView messageTextView = dialog.FindViewById<TextView>(Android.Resource.Id.Message);
 
@@ -450,7 +450,7 @@ namespace com.pelnedex.crm.utils
         {
             if (objects.Count > 0 && objectsSelecionados != null)
             {
-                Android.Util.SparseBooleanArray ar = (Android.Util.SparseBooleanArray)objectsSelecionados;
+                Android.Util.SparseBooleanArray ar = objectsSelecionados;
                 for (int i = 0; i < ar.Size(); i++)
                 {
                     if (ar.ValueAt(i))

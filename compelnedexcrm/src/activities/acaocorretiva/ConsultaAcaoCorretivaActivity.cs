@@ -120,7 +120,7 @@ namespace com.pelnedex.crm.activities.acaocorretiva
         private void ovTXT_Status_Click(object sender, EventArgs e)
         {
 
-            var lista = ArrayAdapter.CreateFromResource((CRMActivity)this, Resource.Array.ovLV_AcaoCorretiva_Status, Android.Resource.Layout.SimpleSpinnerItem);
+            var lista = ArrayAdapter.CreateFromResource(this, Resource.Array.ovLV_AcaoCorretiva_Status, Android.Resource.Layout.SimpleSpinnerItem);
             // converte a ArrayAdapter para uma List
             List<String> itens = new List<String>();
             for (int i = 0; i < lista.Count; i++)

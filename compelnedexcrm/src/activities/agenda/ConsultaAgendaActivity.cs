@@ -100,7 +100,7 @@ namespace com.pelnedex.crm.activities.agenda
             // nothing.
             if (tipoBuscaAgenda == DCEnums.TipoBuscaAgenda.REALIZAR)
             {
-                var ag = ((Java.Lang.Object)e.Parent.GetItemAtPosition(e.Position)).Cast<Agenda>();
+                var ag = e.Parent.GetItemAtPosition(e.Position).Cast<Agenda>();
 
                 var i = new Intent(this, typeof(AgendaActivity));
                 i.PutExtra("idAgenda", ag.idAgenda.ToString());
@@ -113,7 +113,7 @@ namespace com.pelnedex.crm.activities.agenda
             // Report generation is also limited to REALIZAR mode.
             if (tipoBuscaAgenda == DCEnums.TipoBuscaAgenda.REALIZAR)
             {
-                var ag = ((Java.Lang.Object)e.Parent.GetItemAtPosition(e.Position)).Cast<Agenda>();
+                var ag = e.Parent.GetItemAtPosition(e.Position).Cast<Agenda>();
 
                 var entidadeAgenda = new AgendaBO().Get(ag.idAgenda);
 

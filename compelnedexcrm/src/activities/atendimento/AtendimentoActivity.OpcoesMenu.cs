@@ -710,7 +710,7 @@ namespace com.pelnedex.crm.activities.atendimento
                     case Resource.Id.menu_credito:
                         // Credit needs a live connection and is checked before any form
                         // validation. Without a connection, only a centered message is shown.
-                        bool internetConectada = DroidUtils.IsNetworkConnected((Activity)this);
+                        bool internetConectada = DroidUtils.IsNetworkConnected(this);
                         if (internetConectada)
                         {
                             // GetToken is static and receives no data from this visit. Any use of

@@ -57,7 +57,7 @@ namespace com.pelnedex.crm.activities.atendimento
         {
             var parceiroSelected = e1.Parent.GetItemAtPosition(e1.Position);
 
-            parceiroSelecionado = (Parceiro)parceiroSelected.Cast<Parceiro>();
+            parceiroSelecionado = parceiroSelected.Cast<Parceiro>();
 
             if (restringirUmAtendimentoPorDia)
             {

@@ -154,7 +154,7 @@ namespace com.pelnedex.crm.activities.campodemonstrativo
                 cancelDialog = delegate
                 {
                     UnidadeMedidaSelecionada = null;
-                    ((TextView)(EditText)sender).Text = "";
+                    ((EditText)sender).Text = "";
                 };
             }
 
@@ -170,7 +170,7 @@ namespace com.pelnedex.crm.activities.campodemonstrativo
                     // The text is taken from the item the adapter returns, so it matches the
                     // filtered list in use, not the original listaUM.
                     UnidadeMedidaSelecionada = e1.Parent.GetItemAtPosition(e1.Position).Cast<UnidadeDeMedida>();
-                    ((TextView)(EditText)sender).Text = UnidadeMedidaSelecionada.Descricao;
+                    ((EditText)sender).Text = UnidadeMedidaSelecionada.Descricao;
                 })
                 , descricao => new UnidadeDeMedidaBO().GetAll().Where(s => s.Descricao.ToUpper().Contains(descricao.ToUpper())).ToList()
                 , eventoLimpar: cancelDialog
@@ -185,9 +185,9 @@ namespace com.pelnedex.crm.activities.campodemonstrativo
         private async void CamposNumericosQuePermitemLimpar_KeyPressed(object sender, View.KeyEventArgs e)
         {
             e.Handled = false;
-            if (((TextView)(EditText)sender).Text.ToDecimal() == 0 && e.KeyCode == Keycode.Del && e.Event.Action == KeyEventActions.Down)
+            if (((EditText)sender).Text.ToDecimal() == 0 && e.KeyCode == Keycode.Del && e.Event.Action == KeyEventActions.Down)
             {
-                ((TextView)(EditText)sender).Text = "";
+                ((EditText)sender).Text = "";
                 e.Handled = true;
             }
         }
@@ -206,7 +206,7 @@ namespace com.pelnedex.crm.activities.campodemonstrativo
             {
                 cancelDialog = delegate
                 {
-                    ((TextView)(EditText)sender).Text = "";
+                    ((EditText)sender).Text = "";
                 };
             }
             abreSeletorPopupLimitado(
@@ -221,7 +221,7 @@ namespace com.pelnedex.crm.activities.campodemonstrativo
                             // nothing matches, TipoSelecionado is null and the next line throws.
                             var TipoSelecionado = LstUnidadesDeMedida.FirstOrDefault(x => x.ID == long.Parse(e1.Id.ToString()));
 
-                            ((TextView)(EditText)sender).Text = TipoSelecionado.Nome;
+                            ((EditText)sender).Text = TipoSelecionado.Nome;
                         })
                         , descricao =>
                         {
@@ -238,7 +238,7 @@ namespace com.pelnedex.crm.activities.campodemonstrativo
         {
             // An empty or unparsable field opens the picker on the current date from the app
             // context.
-            var data = ((EditText)(sender as EditText)).Text.ParseDateTime() ?? Contexto.Instance.DataHoraAtual;
+            var data = (sender as EditText).Text.ParseDateTime() ?? Contexto.Instance.DataHoraAtual;
 
             DatePickerDialog datePicker = new DatePickerDialog(
                 this,
@@ -251,7 +251,7 @@ namespace com.pelnedex.crm.activities.campodemonstrativo
             // callback having run.
             datePicker.SetButton(GetString(Resource.String.Alert_Btn_Ok), delegate
             {
-                ((EditText)(EditText)sender).Text = datePicker.DatePicker.DateTime.ToShortDateString();
+                ((EditText)sender).Text = datePicker.DatePicker.DateTime.ToShortDateString();
             });
             // A cancel button that clears the date is added only when the date is optional, so a
             // mandatory date cannot be emptied from here.
@@ -259,7 +259,7 @@ namespace com.pelnedex.crm.activities.campodemonstrativo
             {
                 datePicker.SetButton2(GetString(Resource.String.Alert_Btn_Cancel), delegate
                 {
-                    ((EditText)(EditText)sender).Text = "";
+                    ((EditText)sender).Text = "";
                 });
             }
             // SeletorAberto is reset on every dismissal, including back or tapping outside.
@@ -279,7 +279,7 @@ namespace com.pelnedex.crm.activities.campodemonstrativo
 
         private void ovTXT_DataColheita_Click(object sender, EventArgs e)
         {
-            var data = ((EditText)(sender as EditText)).Text.ParseDateTime() ?? Contexto.Instance.DataHoraAtual;
+            var data = (sender as EditText).Text.ParseDateTime() ?? Contexto.Instance.DataHoraAtual;
 
             DatePickerDialog datePicker = new DatePickerDialog(
                 this,
@@ -290,14 +290,14 @@ namespace com.pelnedex.crm.activities.campodemonstrativo
                 data.Year, data.Month - 1, data.Day);
             datePicker.SetButton(GetString(Resource.String.Alert_Btn_Ok), delegate
             {
-                ((EditText)(EditText)sender).Text = datePicker.DatePicker.DateTime.ToShortDateString();
+                ((EditText)sender).Text = datePicker.DatePicker.DateTime.ToShortDateString();
             });
 
             if (CampoDemonstrativoController.ConfiguradorCampoDemonstrativo != null && CampoDemonstrativoController.ConfiguradorCampoDemonstrativo.CampoAdicionalDataColheita.Obrigatoriedade != ConfiguradorCampoDemonstrativoObrigatoriedade.Obrigatorio)
             {
                 datePicker.SetButton2(GetString(Resource.String.Alert_Btn_Cancel), delegate
                 {
-                    ((EditText)(EditText)sender).Text = "";
+                    ((EditText)sender).Text = "";
                 });
             }
             datePicker.DismissEvent += delegate
@@ -313,7 +313,7 @@ namespace com.pelnedex.crm.activities.campodemonstrativo
 
         private void ovTXT_DataInicioTratamento_Click(object sender, EventArgs e)
         {
-            var data = ((EditText)(sender as EditText)).Text.ParseDateTime() ?? Contexto.Instance.DataHoraAtual;
+            var data = (sender as EditText).Text.ParseDateTime() ?? Contexto.Instance.DataHoraAtual;
 
             DatePickerDialog datePicker = new DatePickerDialog(
                 this,
@@ -324,13 +324,13 @@ namespace com.pelnedex.crm.activities.campodemonstrativo
                 data.Year, data.Month - 1, data.Day);
             datePicker.SetButton(GetString(Resource.String.Alert_Btn_Ok), delegate
             {
-                ((EditText)(EditText)sender).Text = datePicker.DatePicker.DateTime.ToShortDateString();
+                ((EditText)sender).Text = datePicker.DatePicker.DateTime.ToShortDateString();
             });
             if (CampoDemonstrativoController.ConfiguradorCampoDemonstrativo != null && CampoDemonstrativoController.ConfiguradorCampoDemonstrativo.CampoAdicionalDataInicioTratamento.Obrigatoriedade != ConfiguradorCampoDemonstrativoObrigatoriedade.Obrigatorio)
             {
                 datePicker.SetButton2(GetString(Resource.String.Alert_Btn_Cancel), delegate
                 {
-                    ((EditText)(EditText)sender).Text = "";
+                    ((EditText)sender).Text = "";
                 });
             }
             datePicker.DismissEvent += delegate
@@ -365,7 +365,7 @@ namespace com.pelnedex.crm.activities.campodemonstrativo
                         var AreaMaxima = CampoDemonstrativoController.ConfiguradorCampoDemonstrativo.AreaMaxima;
                         // This assumes the text parses. For example, with AreaMaxima 10, entering
                         // 12 shows the justification and makes it required, while 10 hides it.
-                        if (((TextView)(EditText)sender).Text.ToDecimal().Value > AreaMaxima)
+                        if (((EditText)sender).Text.ToDecimal().Value > AreaMaxima)
                         {
                             ovTR_JustificativaAreaCampoDemonstrativo.Visibility = ViewStates.Visible;
                             ovTXT_JustificativaAreaCampoDemonstrativo.attr_isRequired = true;

@@ -141,7 +141,7 @@ namespace com.pelnedex.crm.activities.clima
             ts_3.SetIndicator(ts_3_tab);
             tabs.AddTab(ts_3);
 
-            ((LinearLayout)tabs.TabWidget).ShowDividers = ShowDividers.None;
+            tabs.TabWidget.ShowDividers = ShowDividers.None;
 
             // Scroll views are collected once here so each reload can reset them to the top; the
             // query is lazy and is re-evaluated over this child list.

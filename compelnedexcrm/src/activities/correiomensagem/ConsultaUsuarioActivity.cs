@@ -105,7 +105,7 @@ namespace com.pelnedex.crm.activities.correiomensagem
 
         private void LV_Usuario_ItemClick(object sender, AdapterView.ItemClickEventArgs e)
         {
-            UsuarioMultiSelecao grupoUsuarioEscolhido = ((Java.Lang.Object)e.Parent.GetItemAtPosition(e.Position)).Cast<UsuarioMultiSelecao>();
+            UsuarioMultiSelecao grupoUsuarioEscolhido = e.Parent.GetItemAtPosition(e.Position).Cast<UsuarioMultiSelecao>();
             AdicionaUsuarioLista(grupoUsuarioEscolhido, ((CheckedTextView)e.View).Checked);
             // Id 0 is the "all" row added in SelecionarUsuarios. Clicking it rebuilds the
             // selection from every visible row.
@@ -123,7 +123,7 @@ namespace com.pelnedex.crm.activities.correiomensagem
             abreSeletorPopup(Resource.String.correiomensagem_grupo_titulo, grupos, (View)sender, (s1, e1) =>
             {
                 var itemSelecionado = e1.Parent.GetItemAtPosition(e1.Position);
-                grupoUsuario = ((Java.Lang.Object)itemSelecionado).Cast<GrupoUsuario>();
+                grupoUsuario = itemSelecionado.Cast<GrupoUsuario>();
                 ovTXT_Grupo.Text = grupoUsuario.descricao;
                 SelecionarUsuarios();
             }, () => { return DBNull.Value; }, null, null, null, true, false);

@@ -140,7 +140,7 @@ namespace com.pelnedex.crm.activities.correiomensagem
 
         private void ovListMensagens_ItemClick(object sender, AdapterView.ItemClickEventArgs e)
         {
-            CorreioMensagem itemSelecionado = ((Java.Lang.Object)e.Parent.GetItemAtPosition(e.Position)).Cast<CorreioMensagem>();
+            CorreioMensagem itemSelecionado = e.Parent.GetItemAtPosition(e.Position).Cast<CorreioMensagem>();
             Intent intent = new Intent(this, typeof(ConsultaMensagemActivity));
             intent.PutExtra("idCorreioMensagem", itemSelecionado.idCorreioMensagem.ToString());
             intent.PutExtra("idCorreioMensagemUsuario", itemSelecionado.idCorreioMensagemUsuario.ToString());

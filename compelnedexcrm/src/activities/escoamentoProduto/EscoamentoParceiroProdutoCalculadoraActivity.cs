@@ -105,7 +105,7 @@ namespace com.pelnedex.crm.activities.escoamentoProduto
             {
                 if (b.Id != ((Button)sender).Id)
                 {
-                    ((TextView)b).Text = string.Empty;
+                    b.Text = string.Empty;
                     ((CustomFormEditText)((LinearLayout)(b).Parent).GetChildAt(0)).Enabled = true;
                 }
             }
@@ -157,7 +157,7 @@ namespace com.pelnedex.crm.activities.escoamentoProduto
                 // The arrow-left glyph on a button is the only record of which field is the
                 // computed one; exactly one button carries it after OvBT_Calculado_Click, and with
                 // none marked nothing is recalculated.
-                Button bt = camposBTCalculo.Where(s => ((TextView)s).Text == FAUtil.GetCheatSheet("arrow-left")).FirstOrDefault();
+                Button bt = camposBTCalculo.Where(s => s.Text == FAUtil.GetCheatSheet("arrow-left")).FirstOrDefault();
 
                 if (bt == null)
                     return;

@@ -918,9 +918,9 @@ namespace com.pelnedex.crm.activities.escoamentoProduto
                             // direct-sale warning.
                             ParceiroSelecionado = e1.Parent.GetItemAtPosition(e1.Position).Cast<Parceiro>();
                             ((EditText)sender).Text = ParceiroSelecionado.nome;
-                            ((EditText)ovTXT_Propriedade).Text = string.Empty;
+                          ovTXT_Propriedade.Text = string.Empty;
                             PropriedadeSelecionado = null;
-                            ((EditText)ovTXT_Canal).Text = string.Empty;
+                          ovTXT_Canal.Text = string.Empty;
                             CanalSelecionado = null;
 
                             ContainerBuscaParceiroCanal parametrosBuscaCanal = new ContainerBuscaParceiroCanal
@@ -947,7 +947,7 @@ namespace com.pelnedex.crm.activities.escoamentoProduto
                       }, null, (ev, ar) =>
                       {
                             ParceiroSelecionado = null;
-                            ((EditText)ovTXT_Parceiro).Text = "";
+                          ovTXT_Parceiro.Text = "";
                       }
                    );
             }
@@ -975,7 +975,7 @@ namespace com.pelnedex.crm.activities.escoamentoProduto
                       {
                             // Clearing leaves SafraSelecionada null.
                             SafraSelecionada = null;
-                            ((EditText)ovTXT_Safra).Text = "";
+                          ovTXT_Safra.Text = "";
                       }
                    );
             }

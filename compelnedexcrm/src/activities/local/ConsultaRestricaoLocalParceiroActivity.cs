@@ -95,7 +95,7 @@ namespace com.pelnedex.crm.activities.local
         {
             // The edit screen reads the restriction from RegraLocal.local.listLocalRestricao, so
             // that shared list must still hold this item when it opens.
-            var item = (LocalTipoRestricao)e.Parent.GetItemAtPosition(e.Position).Cast<LocalTipoRestricao>();
+            var item = e.Parent.GetItemAtPosition(e.Position).Cast<LocalTipoRestricao>();
 
             IdLocalRestricao = item.IDLocalTipoRestricao;
 

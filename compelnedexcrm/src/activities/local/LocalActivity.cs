@@ -651,7 +651,7 @@ namespace com.pelnedex.crm.activities.local
                 local.telefone = ovTXT_Fone.Text.Trim();
                 local.idCidade = cidade == null ? (long?)null : cidade.idCidade;
 
-                local.cidadeDescricao = cidade != null ? (string)cidade.descricao : null;
+                local.cidadeDescricao = cidade != null ? cidade.descricao : null;
                 local.endereco = ovTXT_Endereco.Text.Trim();
                 local.cidadeDescricao = ovTXT_Cidade.Text.Trim();
                 local.bairro = ovTXT_Bairro.Text.Trim();
@@ -664,9 +664,9 @@ namespace com.pelnedex.crm.activities.local
                 // city is saved as no state.
                 local.idUnidadeFederativa = (unidadeFederativa == null || cidade == null ? (long?)null : unidadeFederativa.idUnidadeFederativa);
                 local.idFilial = filial == null ? (long?)null : filial.idFilial;
-                local.descLocalFilial = filial != null ? (string)filial.descricaoLocal : null;
+                local.descLocalFilial = filial != null ? filial.descricaoLocal : null;
                 local.idLocalReferencia = LocalReferencia == null ? (long?)null : LocalReferencia.idLocal;
-                local.LocalReferencia = LocalReferencia != null ? (string)LocalReferencia.descricao : null;
+                local.LocalReferencia = LocalReferencia != null ? LocalReferencia.descricao : null;
                 local.faturamentoEntrega = ovCB_FaturamentoEntrega.Checked ? Convert.ToDecimal(true) : Convert.ToDecimal(false);
                 local.cobranca = ovCB_Cobranca.Checked ? Convert.ToDecimal(true) : Convert.ToDecimal(false);
                 local.listLocalRestricao = RegraLocal.local.listLocalRestricao;

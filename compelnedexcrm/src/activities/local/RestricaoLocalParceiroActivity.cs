@@ -229,7 +229,7 @@ namespace com.pelnedex.crm.activities.local
                 new EventHandler<AdapterView.ItemClickEventArgs>((s1, e1) =>
                 {
                     var item = e1.Parent.GetItemAtPosition(e1.Position);
-                    tipoRestricaoLocalParceiroSelecionado = (TipoRestricaoLocalParceiro)item.Cast<TipoRestricaoLocalParceiro>();
+                    tipoRestricaoLocalParceiroSelecionado = item.Cast<TipoRestricaoLocalParceiro>();
                     ovTXT_TipoRestricaoLocal.Text = tipoRestricaoLocalParceiroSelecionado.Descricao;
                 }), () =>
                 {

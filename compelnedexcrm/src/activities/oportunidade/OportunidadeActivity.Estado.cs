@@ -56,7 +56,7 @@ namespace com.pelnedex.crm.activities.oportunidade
         {
             await VerificaSeFunilPossuiConfiguracaoVendaDiretaFabrica(idFunil);
 
-            if (((View)ovTBL_VendaDiretaFabrica).Visibility != ViewStates.Visible || vendaDiretaFabrica == null)
+            if (ovTBL_VendaDiretaFabrica.Visibility != ViewStates.Visible || vendaDiretaFabrica == null)
                 return;
 
             ovTXT_VendaDiretaFabrica.Text = GetString(vendaDiretaFabrica == 1 ? Resource.String.sim : Resource.String.nao);

@@ -25,7 +25,7 @@ namespace com.pelnedex.crm.activities.oportunidade
         {
             MotivoNaoFechamento e1 = ObjectTypeHelper.Cast<MotivoNaoFechamento>(e.Parent.GetItemAtPosition(e.Position));
 
-            ((Android.Widget.TextView)this.ovTXT_MotivoNaoFechamento).Text = e1.Descricao;
+            ovTXT_MotivoNaoFechamento.Text = e1.Descricao;
             // The reason details are reloaded before the chosen reason is written, and the object
             // is created if the reload left it null.
             await DroidUtils.ExecuteTask(async () => { GetOportunidadeMotivoNaoFechamento(oportunidade); });
@@ -52,7 +52,7 @@ namespace com.pelnedex.crm.activities.oportunidade
                 {
                     SeletorClass obj = ObjectTypeHelper.Cast<SeletorClass>(e1.Parent.GetItemAtPosition(e1.Position));
                     input.Valor = obj;
-                    ((Android.Widget.TextView)input.FormEditText).Text = obj.Descricao;
+                    input.FormEditText.Text = obj.Descricao;
                 },
                 () => DBNull.Value,
                 null,
@@ -75,7 +75,7 @@ namespace com.pelnedex.crm.activities.oportunidade
                     // position indexes it directly.
                     IndisponibilidadeDeEstoqueEnum selecionado = listEnum[e1.Position];
                     input.Valor = new SeletorClass() { Id = (int)selecionado, Descricao = selecionado.GetEnumDescription() };
-                    ((Android.Widget.TextView)input.FormEditText).Text = selecionado.GetEnumDescription();
+                    input.FormEditText.Text = selecionado.GetEnumDescription();
                 },
                 () => DBNull.Value,
                 null,
@@ -84,7 +84,7 @@ namespace com.pelnedex.crm.activities.oportunidade
                     // Clearing removes both the stored value and the shown text, leaving the field
                     // empty rather than on a stale choice.
                     input.Valor = null;
-                    ((Android.Widget.TextView)input.FormEditText).Text = null;
+                    input.FormEditText.Text = null;
                 },
                 null,
                 true,
@@ -108,9 +108,9 @@ namespace com.pelnedex.crm.activities.oportunidade
                     // in 2025 becomes 2025; equal or earlier years are kept.
                     if (ano > Contexto.Instance.DataHoraAtual.Year)
                     {
-                        ((View)input.FormEditText).RequestFocus();
+                        input.FormEditText.RequestFocus();
                         DCUtils.MostraMensagem(string.Format(GetString(Resource.String.nao_pode_ser_maior_year), item.Nomenclatura ?? item.DadoDeNaoFechamento.GetEnumDescription()), DCMessagePosition.BOTTOM);
-                        ((Android.Widget.TextView)((CustomFormEditText)sender)).Text = Contexto.Instance.DataHoraAtual.Year.ToString();
+                        ((CustomFormEditText)sender).Text = Contexto.Instance.DataHoraAtual.Year.ToString();
                     }
                 }
             }

@@ -316,7 +316,7 @@ namespace com.pelnedex.crm.activities.oportunidade
                 if (!string.IsNullOrEmpty(oportunidade.RevendaCPFCNPJ))
                 {
                     oportunidade.IDRevenda = 0;
-                    ((TextView)ovTXT_Revenda).Text = oportunidade.RevendaCPFCNPJ;
+                    ovTXT_Revenda.Text = oportunidade.RevendaCPFCNPJ;
                 }
                 else              
                 {
@@ -460,7 +460,7 @@ namespace com.pelnedex.crm.activities.oportunidade
             CustomView probabilidade = FormElements.Find(x => x.AttributeName.ToLower() == "probabilidade").View;
 
             if (Intent.Extras != null && Intent.Extras.ContainsKey("probabilidade") && !string.IsNullOrEmpty(Intent.Extras.GetString("probabilidade")))
-                ((TextView)ovTXT_Probabilidade).Text = Intent.Extras.GetString("probabilidade");
+                ovTXT_Probabilidade.Text = Intent.Extras.GetString("probabilidade");
 
 
             if (Intent.Extras != null && Intent.Extras.ContainsKey("termometro") && !string.IsNullOrEmpty(Intent.Extras.GetString("termometro")))
@@ -585,7 +585,7 @@ namespace com.pelnedex.crm.activities.oportunidade
                 ((TableRow)ovTBL_Termometro).Visibility = ViewStates.Visible;
                 ovTXT_Termometro.attr_isRequired = true;
                 ovTXT_Probabilidade.attr_isRequired = false;
-                ((View)ovTXT_ProbabilidadeText).Visibility = ViewStates.Visible;
+                ovTXT_ProbabilidadeText.Visibility = ViewStates.Visible;
             }
             else if (ExisteConfiguradorTermometroParaFunil)
             {
@@ -601,7 +601,7 @@ namespace com.pelnedex.crm.activities.oportunidade
                 ((TableRow)ovTBL_ProbabilidadeFechamentoText).Visibility = ViewStates.Gone;
                 ((TableRow)ovTBL_Termometro).Visibility = ViewStates.Gone;
                 ovTXT_Probabilidade.attr_isRequired = true;
-                ((View)ovTXT_Probabilidade).Visibility = ViewStates.Visible;
+                ovTXT_Probabilidade.Visibility = ViewStates.Visible;
             }
 
             fv.PrepareValidation(FormElements, false, true);
@@ -703,7 +703,7 @@ namespace com.pelnedex.crm.activities.oportunidade
                 // Hiding the field also drops any earlier selection, so a stale reason is not
                 // saved.
                 MotivoCompraObjecaoSelecionado = null;
-                ((TextView)ovTXT_MotivoCompraObjecao).Text = string.Empty;
+                ovTXT_MotivoCompraObjecao.Text = string.Empty;
             }
 
             if (FormElements != null)
@@ -747,7 +747,7 @@ namespace com.pelnedex.crm.activities.oportunidade
                     // Only an opportunity that already exists gets its stored date filled in here.
                     if (oportunidade.IDOportunidade != 0)
                     {
-                        ((TextView)ovTXT_Data).Text = !oportunidade.DataFechamentoEsperada.HasValue ? "" : oportunidade.DataFechamentoEsperada.Value.ToShortDateString();
+                        ovTXT_Data.Text = !oportunidade.DataFechamentoEsperada.HasValue ? "" : oportunidade.DataFechamentoEsperada.Value.ToShortDateString();
                     }
                 }
             }

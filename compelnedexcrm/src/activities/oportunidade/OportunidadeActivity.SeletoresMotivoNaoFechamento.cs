@@ -59,7 +59,7 @@ namespace com.pelnedex.crm.activities.oportunidade
             return (s1, e1) =>
             {
                 input.Valor = null;
-                ((TextView)input.FormEditText).Text = null;
+                input.FormEditText.Text = null;
             };
         }
 
@@ -74,7 +74,7 @@ namespace com.pelnedex.crm.activities.oportunidade
                 // filled with that type.
                 SeletorClass seletor = ObjectTypeHelper.Cast<SeletorClass>(e1.Parent.GetItemAtPosition(e1.Position));
                 input.Valor = seletor;
-                ((TextView)input.FormEditText).Text = seletor.Descricao;
+                input.FormEditText.Text = seletor.Descricao;
             };
         }
 
@@ -88,7 +88,7 @@ namespace com.pelnedex.crm.activities.oportunidade
             {
                 OrigemDaCompra origem = ObjectTypeHelper.Cast<OrigemDaCompra>(e1.Parent.GetItemAtPosition(e1.Position));
                 input.Valor = new SeletorClass { Id = origem.IdOrigemDaCompra, Descricao = origem.Descricao };
-                ((TextView)input.FormEditText).Text = origem.Descricao;
+                input.FormEditText.Text = origem.Descricao;
             };
         }
 
@@ -98,7 +98,7 @@ namespace com.pelnedex.crm.activities.oportunidade
             {
                 DiferencialCondicaoDePagamento diferencial = ObjectTypeHelper.Cast<DiferencialCondicaoDePagamento>(e1.Parent.GetItemAtPosition(e1.Position));
                 input.Valor = new SeletorClass { Id = diferencial.IdDiferencialCondicaoDePagamento, Descricao = diferencial.Descricao };
-                ((TextView)input.FormEditText).Text = diferencial.Descricao;
+                input.FormEditText.Text = diferencial.Descricao;
             };
         }
 
@@ -108,7 +108,7 @@ namespace com.pelnedex.crm.activities.oportunidade
             {
                 MotivoDesistencia motivo = ObjectTypeHelper.Cast<MotivoDesistencia>(e1.Parent.GetItemAtPosition(e1.Position));
                 input.Valor = new SeletorClass { Id = motivo.IdMotivoDesistencia, Descricao = motivo.Descricao };
-                ((TextView)input.FormEditText).Text = motivo.Descricao;
+                input.FormEditText.Text = motivo.Descricao;
             };
         }
 
@@ -118,7 +118,7 @@ namespace com.pelnedex.crm.activities.oportunidade
             {
                 SeletorClass obj = ObjectTypeHelper.Cast<SeletorClass>(e1.Parent.GetItemAtPosition(e1.Position));
                 input.Valor = obj;
-                ((TextView)input.FormEditText).Text = obj.Descricao;
+                input.FormEditText.Text = obj.Descricao;
                 input.Childs.ForEach(async x =>
                 {
                     // A choice with Id 1 enables every child field and makes it required. Any
@@ -161,7 +161,7 @@ namespace com.pelnedex.crm.activities.oportunidade
             {
                 TipoInsatisfacao tipo = ObjectTypeHelper.Cast<TipoInsatisfacao>(e1.Parent.GetItemAtPosition(e1.Position));
                 input.Valor = new SeletorClass { Id = tipo.IdTipoInsatisfacao, Descricao = tipo.Descricao };
-                ((TextView)input.FormEditText).Text = tipo.Descricao;
+                input.FormEditText.Text = tipo.Descricao;
                 // Departments are fetched for the chosen type, and the list decides whether the
                 // child fields can be used.
                 List<DepartamentoGeradorInsatisfacao> _departamentos = await new DepartamentoGeradorInsatisfacaoBO(null, null).GetListDepartamentoGeradorInsatisfacaoAsync(tipo.IdTipoInsatisfacao);
@@ -207,7 +207,7 @@ namespace com.pelnedex.crm.activities.oportunidade
             return (s1, e1) =>
             {
                 input.Valor = null;
-                ((TextView)input.FormEditText).Text = null;
+                input.FormEditText.Text = null;
                 input.Childs.ForEach(x =>
                 {
                     x.Valor = null;
@@ -226,7 +226,7 @@ namespace com.pelnedex.crm.activities.oportunidade
             {
                 DepartamentoGeradorInsatisfacao departamento = ObjectTypeHelper.Cast<DepartamentoGeradorInsatisfacao>(e1.Parent.GetItemAtPosition(e1.Position));
                 input.Valor = new SeletorClass { Id = departamento.IdDepartamentoGeradorInsatisfacao, Descricao = departamento.Descricao };
-                ((TextView)input.FormEditText).Text = departamento.Descricao;
+                input.FormEditText.Text = departamento.Descricao;
             };
         }
 
@@ -236,7 +236,7 @@ namespace com.pelnedex.crm.activities.oportunidade
             {
                 TipoIndeferimentoCredito tipo = ObjectTypeHelper.Cast<TipoIndeferimentoCredito>(e1.Parent.GetItemAtPosition(e1.Position));
                 input.Valor = new SeletorClass { Id = tipo.IdTipoIndeferimentoCredito, Descricao = tipo.Descricao };
-                ((TextView)input.FormEditText).Text = tipo.Descricao;
+                input.FormEditText.Text = tipo.Descricao;
                 // Only a refusal made through a bank shows the child fields. Otherwise the
                 // children are hidden and their values are cleared, so a hidden bank value is not
                 // kept.
@@ -264,7 +264,7 @@ namespace com.pelnedex.crm.activities.oportunidade
             return (s1, e1) =>
             {
                 input.Valor = null;
-                ((TextView)input.FormEditText).Text = null;
+                input.FormEditText.Text = null;
                 // Clearing the refusal type hides the children and empties them, the same as
                 // choosing a type not refused through a bank.
                 input.ShowChilds = false;
@@ -283,7 +283,7 @@ namespace com.pelnedex.crm.activities.oportunidade
             {
                 BancoCooperativa banco = ObjectTypeHelper.Cast<BancoCooperativa>(e1.Parent.GetItemAtPosition(e1.Position));
                 input.Valor = new SeletorClass { Id = banco.IDBancoCooperativa, Descricao = banco.Descricao };
-                ((TextView)input.FormEditText).Text = banco.Descricao;
+                input.FormEditText.Text = banco.Descricao;
             };
         }
 
@@ -302,7 +302,7 @@ namespace com.pelnedex.crm.activities.oportunidade
             {
                 Produto produto = ObjectTypeHelper.Cast<Produto>(e1.Parent.GetItemAtPosition(e1.Position));
                 input.Valor = new SeletorClass { Id = produto.IDProduto, Descricao = produto.Descricao };
-                ((TextView)input.FormEditText).Text = produto.Descricao;
+                input.FormEditText.Text = produto.Descricao;
             };
         }
 
@@ -321,7 +321,7 @@ namespace com.pelnedex.crm.activities.oportunidade
             {
                 Empresaconcorrente empresa = ObjectTypeHelper.Cast<Empresaconcorrente>(e1.Parent.GetItemAtPosition(e1.Position));
                 input.Valor = new SeletorClass { Id = empresa.idempresaconcorrente, Descricao = empresa.Descricao };
-                ((TextView)input.FormEditText).Text = empresa.Descricao;
+                input.FormEditText.Text = empresa.Descricao;
             };
         }
 
@@ -335,7 +335,7 @@ namespace com.pelnedex.crm.activities.oportunidade
                 // The stored Id is the enum's integer value, and the description comes from the
                 // enum member's description.
                 input.Valor = new SeletorClass { Id = (int)indisponibilidade, Descricao = ObjectExtensions.GetEnumDescription(indisponibilidade) };
-                ((TextView)input.FormEditText).Text = ObjectExtensions.GetEnumDescription(indisponibilidade);
+                input.FormEditText.Text = ObjectExtensions.GetEnumDescription(indisponibilidade);
             };
         }
     }

@@ -170,7 +170,7 @@ namespace com.pelnedex.crm.activities.ordemcarregamento
 
 
                 // Only rows with a nonzero IDPVPedido are listed and summed.
-                var ListaOrdemCarregamentoPedido = (List<OrdemCarregamentoPedido>)(await OrdemCarregamentoPedidoBO.GetListPorOrdemCarregamentoSmartAsync(OrdemCarregamentoController.OrdemCarregamento.IDOrdemCarregamento, true)).Where(x => x.IDPVPedido != 0).ToList();
+                var ListaOrdemCarregamentoPedido = (await OrdemCarregamentoPedidoBO.GetListPorOrdemCarregamentoSmartAsync(OrdemCarregamentoController.OrdemCarregamento.IDOrdemCarregamento, true)).Where(x => x.IDPVPedido != 0).ToList();
                 // The total is rewritten from the current fetch on each call. Example: balances
                 // 10, 5.5 and 0 display as 15.5.
                 FindViewById<TextView>(Resource.Id.ConsultaOrdemCarregamentoListView_TonelagemACarregarTXT).Text = ListaOrdemCarregamentoPedido.Sum(x => x.SaldoACarregar).ToString();

@@ -1132,7 +1132,7 @@ namespace com.pelnedex.crm.activities.pedido
                 {
                     #region Alerta FilialEntrega
 
-                    using (var view = ((Activity)this).LayoutInflater.Inflate(Resource.Layout.dialog_multi_select, null))
+                    using (var view = this.LayoutInflater.Inflate(Resource.Layout.dialog_multi_select, null))
                     {
                         var spnFiliaisEntrega = view.FindViewById<Spinner>(Resource.Id.spnFiliaisEntrega);
                         var filiaisDoUsuario = await SeletorRepository.FiliaisDoUsuarioAsync();

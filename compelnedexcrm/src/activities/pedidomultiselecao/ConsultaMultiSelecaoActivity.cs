@@ -104,7 +104,7 @@ namespace com.pelnedex.crm.activities.pedidomultiselecao
 			var actionBar = ActionBar;
 			actionBar.SetDisplayShowCustomEnabled(true);
 			actionBar.SetDisplayShowTitleEnabled(true);
-			actionBar.SetIcon(DroidUtils.GetIconeDoTema(((Context)Start.currentActivity).PackageName));
+			actionBar.SetIcon(DroidUtils.GetIconeDoTema(Start.currentActivity.PackageName));
 
 			var view = ((LayoutInflater)GetSystemService(LayoutInflaterService)).Inflate(Resource.Layout.activity_multiselecao_listagem, null);
 			ovTXT_SeletorGrupo = view.FindViewById<EditText>(Resource.Id.ovTXT_SeletorGrupo);
@@ -889,7 +889,7 @@ namespace com.pelnedex.crm.activities.pedidomultiselecao
 
 			public void OnScroll(AbsListView view, int firstVisibleItem, int visibleItemCount, int totalItemCount)
 			{
-				View c = ((ViewGroup)view).GetChildAt(0);
+				View c = view.GetChildAt(0);
 				if (c == null)
 					return;
 
@@ -921,7 +921,7 @@ namespace com.pelnedex.crm.activities.pedidomultiselecao
 
 			public void OnScroll(AbsListView view, int firstVisibleItem, int visibleItemCount, int totalItemCount)
 			{
-				View c = ((ViewGroup)view).GetChildAt(0);
+				View c = view.GetChildAt(0);
 				if (c == null)
 					return;
 

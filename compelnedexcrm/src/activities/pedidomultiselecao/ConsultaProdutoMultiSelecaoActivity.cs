@@ -560,7 +560,7 @@ namespace com.pelnedex.crm.activities.pedidomultiselecao
             this.abreSeletorPopup<DBNull>(Resource.String.activity_campo_de_filtro, listSeletorDeGrupo, (View)sender,
             (object s1, Android.Widget.AdapterView.ItemClickEventArgs e1) =>
             {
-                Java.Lang.Object obj = (Java.Lang.Object)e1.Parent.GetItemAtPosition(e1.Position);
+                Java.Lang.Object obj = e1.Parent.GetItemAtPosition(e1.Position);
                 classeDeProduto = obj.Cast<ClasseDeProduto>();
                 ovTXT_SeletorGrupo.Text = classeDeProduto.descricao;
                 // A new group invalidates the cached classes, the product search and the product
@@ -596,7 +596,7 @@ namespace com.pelnedex.crm.activities.pedidomultiselecao
             this.abreSeletorPopup<DBNull>("Produto", listProdutosPesquisaSeletor, (View)sender,
                    (object s1, Android.Widget.AdapterView.ItemClickEventArgs e1) =>
                    {
-                       ItemPedidoMultiSelecao item = (ItemPedidoMultiSelecao)e1.Parent.GetItemAtPosition(e1.Position).Cast<ItemPedidoMultiSelecao>();
+                       ItemPedidoMultiSelecao item = e1.Parent.GetItemAtPosition(e1.Position).Cast<ItemPedidoMultiSelecao>();
                        ovTXT_SeletorProduto.Text = item.descricao;
                        idProdutoPesquisa = item.idProduto;
                        ovLV_Itens.Adapter = null;
@@ -713,7 +713,7 @@ namespace com.pelnedex.crm.activities.pedidomultiselecao
             this.abreSeletorPopup<DBNull>("Nível Horizontal", listSeletorHorizontal, (View)sender,
             (object s1, Android.Widget.AdapterView.ItemClickEventArgs e1) =>
             {
-                Java.Lang.Object obj = (Java.Lang.Object)e1.Parent.GetItemAtPosition(e1.Position);
+                Java.Lang.Object obj = e1.Parent.GetItemAtPosition(e1.Position);
                 ClasseDeProduto classeDeProduto = obj.Cast<ClasseDeProduto>();
 
                 for (int i = 0; i < llBotoesSuperiores.ChildCount; i++)
@@ -739,7 +739,7 @@ namespace com.pelnedex.crm.activities.pedidomultiselecao
             this.abreSeletorPopup<DBNull>("Nível Vertical", listSeletorVertical, (View)sender,
             (object s1, Android.Widget.AdapterView.ItemClickEventArgs e1) =>
             {
-                Java.Lang.Object obj = (Java.Lang.Object)e1.Parent.GetItemAtPosition(e1.Position);
+                Java.Lang.Object obj = e1.Parent.GetItemAtPosition(e1.Position);
                 ClasseDeProduto classeDeProduto = obj.Cast<ClasseDeProduto>();
 
                 for (int i = 0; i < llBotoesLaterais.ChildCount; i++)

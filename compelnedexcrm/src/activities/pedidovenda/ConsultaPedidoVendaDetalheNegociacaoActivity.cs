@@ -217,7 +217,7 @@ namespace com.pelnedex.crm.activities.pedidovenda
                 // The cast does not copy the object. Setting CurrencyNegativePattern = 1 (for
                 // example "-R$ 5,00") changes the instance held by RegraPedidoVendaNegociacao, so
                 // later uses of configMonetariaReal also format negatives this way.
-                NumberFormatInfo nfi = (NumberFormatInfo)RegraPedidoVendaNegociacao.configMonetariaReal;
+                NumberFormatInfo nfi = RegraPedidoVendaNegociacao.configMonetariaReal;
                 nfi.CurrencyNegativePattern = 1;
                 return nfi;
             }
@@ -570,7 +570,7 @@ namespace com.pelnedex.crm.activities.pedidovenda
             foreach (Object objCampanha in listCampanhas)
             {
                 Campanha Campanha = (Campanha)objCampanha;
-                TipoCampanha idTipoCampanha = (TipoCampanha)Campanha.TipoCampanha;
+                TipoCampanha idTipoCampanha = Campanha.TipoCampanha;
 
                 // CARREGAR DADOS DO PEDIDO SESSIONBEAN
                 switch (idTipoCampanha)

@@ -87,7 +87,7 @@ namespace com.pelnedex.crm.activities.pedidovendaporprofissional
             if (!fv.Validate(FormElements)) return;
 
             // Converting a null result from ParseDateTime yields DateTime.MinValue.
-            var data = ((TextView)ovTXT_DataInicio).Text.ParseDateTime();
+            var data = ovTXT_DataInicio.Text.ParseDateTime();
 
             // A null partner or an empty status is passed to the repository when no partner or
             // status is chosen.
@@ -96,7 +96,7 @@ namespace com.pelnedex.crm.activities.pedidovendaporprofissional
                 Convert.ToDateTime(data),
                 !string.IsNullOrEmpty(statusDescricao) ? statusDescricao.ToUpper() : string.Empty);
 
-            ((ListView)ovLV_Pedidos).Adapter = new PedidoVendaPorProfissionalAdapter(this, ListaPedidoPorProfissional);
+            ovLV_Pedidos.Adapter = new PedidoVendaPorProfissionalAdapter(this, ListaPedidoPorProfissional);
         }
 
         /// <summary>
@@ -143,8 +143,8 @@ namespace com.pelnedex.crm.activities.pedidovendaporprofissional
                     (View)sender,
                     (s1, e1) =>
                     {
-                        String item = (String)e1.Parent.GetItemAtPosition(e1.Position).ToString();
-                        ((TextView)ovTXT_Status).Text = item;
+                        String item = e1.Parent.GetItemAtPosition(e1.Position).ToString();
+                        ovTXT_Status.Text = item;
 
                         switch (e1.Position)
                         {

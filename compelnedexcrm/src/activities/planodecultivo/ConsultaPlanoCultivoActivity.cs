@@ -98,7 +98,7 @@ namespace com.pelnedex.crm.activities.planodecultivo
 			{
 				global::Java.Lang.Object obj = e1.Parent.GetItemAtPosition(e1.Position);
 				propriedadeSelecionado = obj.Cast<global::com.pelnedex.crm.domain.propriedade.Propriedade>();
-				((TextView)(EditText)sender).Text = propriedadeSelecionado.descricao;
+				((EditText)sender).Text = propriedadeSelecionado.descricao;
 				PreencheListPlanoCultivo();
 			}, () => System.DBNull.Value, null, (s1, e1) =>
 			{

@@ -257,14 +257,14 @@ namespace com.pelnedex.crm.activities.planodecultivo
             var datePickerDialog = new DatePickerDialog(this, (picker, arg) =>
             {
                 data = arg.Date;
-                ((TextView) (sender as EditText)).Text = arg.Date.ToShortDateString();
+                (sender as EditText).Text = arg.Date.ToShortDateString();
                 CalculaPlanoCultivo();
             }, data.Year, data.Month - 1, data.Day);
             // The negative button clears the date instead of cancelling, and the harvest forecast
             // is recalculated so it is cleared too.
             datePickerDialog.SetButton2(GetString(Resource.String.LBL_Limpar), (s1, s2) =>
             {
-                ((TextView) (sender as EditText)).Text = "";
+                (sender as EditText).Text = "";
                 CalculaPlanoCultivo();
             });
             datePickerDialog.Show();
@@ -277,14 +277,14 @@ namespace com.pelnedex.crm.activities.planodecultivo
         /// </summary>
         void CalculaPlanoCultivo()
         {
-            var dataPrevistaColheita = RegraPlanoCultivo.CalculaDataPrevisaoColheita(cultivarSelecionado, ((TextView) ovTXT_PrevisaoPlantio).Text);
+            var dataPrevistaColheita = RegraPlanoCultivo.CalculaDataPrevisaoColheita(cultivarSelecionado, ovTXT_PrevisaoPlantio.Text);
             if (dataPrevistaColheita.HasValue)
             {
-                ((TextView) ovTXT_PrevisaoColheita).Text = dataPrevistaColheita.Value.ToShortDateString();
+                ovTXT_PrevisaoColheita.Text = dataPrevistaColheita.Value.ToShortDateString();
             }
             else
             {
-                ((TextView) ovTXT_PrevisaoColheita).Text = null;
+                ovTXT_PrevisaoColheita.Text = null;
             }
         }
 
@@ -472,15 +472,15 @@ namespace com.pelnedex.crm.activities.planodecultivo
                 {
                     var item = e1.Parent.GetItemAtPosition(e1.Position);
                     safraSelecionado = ObjectTypeHelper.Cast<Safra>(item);
-                    ((TextView)(EditText)sender).Text = safraSelecionado.descricao;
+                    ((EditText)sender).Text = safraSelecionado.descricao;
 
                     // Planting types and cultivars depend on the season, so their caches and
                     // fields are cleared; the next tap then reloads them for the new season.
                     listSelectorTipoPlantio = null;
                     listSelectorCultivar = null;
 
-                    ((TextView)ovTXT_TipoPlantio).Text = null;
-                    ((TextView)ovTXT_Cultivar).Text = null;
+                    ovTXT_TipoPlantio.Text = null;
+                    ovTXT_Cultivar.Text = null;
 
                     AtualizaTitulosUnidadeMedida();
                 },
@@ -523,19 +523,19 @@ namespace com.pelnedex.crm.activities.planodecultivo
                 {
                     var item = e1.Parent.GetItemAtPosition(e1.Position);
                     propriedadeSelecionado = ObjectTypeHelper.Cast<VinculoImobiliario>(item);
-                    ((TextView)(EditText)sender).Text = propriedadeSelecionado.propriedade_descricao;
+                    ((EditText)sender).Text = propriedadeSelecionado.propriedade_descricao;
 
                     // A new property means new fields, so the field choice and the field cache are
                     // cleared.
                     listSelectorTalhao = null;
-                    ((TextView)ovTXT_Area).Text = null;
+                    ovTXT_Area.Text = null;
 
                     // The description is only cleared when it was not typed by hand, that is when
                     // it still matches the selected field or there was no earlier field.
                     if (talhaoSelecionadoAnterior == null ||
-                        ((talhaoSelecionado != null) && ((TextView)ovTXT_Descricao).Text.TrimIfNotNull().Equals(talhaoSelecionado.descricao.TrimIfNotNull())))
+                        ((talhaoSelecionado != null) && ovTXT_Descricao.Text.TrimIfNotNull().Equals(talhaoSelecionado.descricao.TrimIfNotNull())))
                     {
-                        ((TextView)ovTXT_Descricao).Text = null;
+                        ovTXT_Descricao.Text = null;
                         talhaoSelecionadoAnterior = null;
                     }
                 },
@@ -544,7 +544,7 @@ namespace com.pelnedex.crm.activities.planodecultivo
 
         async void ovTXT_Area_Click(object sender, EventArgs e)
         {
-            if (((TextView)ovTXT_Safra).Text == "")
+            if (ovTXT_Safra.Text == "")
             {
                 DCUtils.MostraMensagem("Plano Cultivo",
                     "Preencha o Campo Safra!", DCMessagePosition.Bottom);
@@ -576,12 +576,12 @@ namespace com.pelnedex.crm.activities.planodecultivo
                         // empty or matched the old field's name.
                         talhaoSelecionadoAnterior = talhaoSelecionado;
                         talhaoSelecionado = ObjectTypeHelper.Cast<Talhao>(item);
-                        ((TextView)(EditText)sender).Text = talhaoSelecionado.descricao;
+                        ((EditText)sender).Text = talhaoSelecionado.descricao;
 
-                        if (talhaoSelecionadoAnterior == null || ((TextView)ovTXT_Descricao).Text.IsNullOrEmpty() ||
-                            ((TextView)ovTXT_Descricao).Text.TrimIfNotNull().Equals(talhaoSelecionadoAnterior.descricao.TrimIfNotNull()))
+                        if (talhaoSelecionadoAnterior == null || ovTXT_Descricao.Text.IsNullOrEmpty() ||
+                            ovTXT_Descricao.Text.TrimIfNotNull().Equals(talhaoSelecionadoAnterior.descricao.TrimIfNotNull()))
                         {
-                            ((TextView)ovTXT_Descricao).Text = talhaoSelecionado.descricao;
+                            ovTXT_Descricao.Text = talhaoSelecionado.descricao;
                         }
 
                         AtualizaAreaRestante();
@@ -608,7 +608,7 @@ namespace com.pelnedex.crm.activities.planodecultivo
                     {
                         var item = e1.Parent.GetItemAtPosition(e1.Position);
                         tipoPlantioSelecionado = ObjectTypeHelper.Cast<TipoPlantio>(item);
-                        ((TextView)(EditText)sender).Text = tipoPlantioSelecionado.descricao;
+                        ((EditText)sender).Text = tipoPlantioSelecionado.descricao;
 
                         // Choosing a planting type, or clearing it, drops the cultivar cache.
                         listSelectorCultivar = null;
@@ -647,7 +647,7 @@ namespace com.pelnedex.crm.activities.planodecultivo
                     {
                         var item = e1.Parent.GetItemAtPosition(e1.Position);
                         cultivarSelecionado = ObjectTypeHelper.Cast<Cultivar>(item);
-                        ((TextView)(EditText)sender).Text = cultivarSelecionado.descricao;
+                        ((EditText)sender).Text = cultivarSelecionado.descricao;
                         // A new cultivar changes the cycle, so the harvest forecast is
                         // recalculated.
                         CalculaPlanoCultivo();
@@ -695,49 +695,49 @@ namespace com.pelnedex.crm.activities.planodecultivo
                         // safraSelecionado. It throws when the plan has no property, because
                         // InicializaSelecionados reads propriedadeSelecionado.idPropriedade.
                         InicializaSelecionados(planoPlantio);
-                        ((TextView)ovTXT_Safra).Text = planoPlantio.safra_descricao;
-                        ((TextView)ovTXT_Propriedade).Text = planoPlantio.propriedade_descricao;
-                        ((TextView)ovTXT_Area).Text = talhaoSelecionado?.descricao;
+                        ovTXT_Safra.Text = planoPlantio.safra_descricao;
+                        ovTXT_Propriedade.Text = planoPlantio.propriedade_descricao;
+                        ovTXT_Area.Text = talhaoSelecionado?.descricao;
                         // Falls back to the name stored in the plan when the field looked up has
                         // no description.
-                        if (((TextView)ovTXT_Area).Text.IsNullOrEmpty())
-                            ((TextView)ovTXT_Area).Text = planoPlantio.talhao_descricao;
+                        if (ovTXT_Area.Text.IsNullOrEmpty())
+                            ovTXT_Area.Text = planoPlantio.talhao_descricao;
                         if (planoPlantio.idTipoPlantio != null)
                         {
-                            ((TextView)ovTXT_TipoPlantio).Text = safraRep
+                            ovTXT_TipoPlantio.Text = safraRep
                                 .findTipoDePlantioDaCultura(planoPlantio.idSafra, planoPlantio.idTipoPlantio.Value)
                                 .Select(s => s.descricao).FirstOrDefault();
                         }
                         else
                         {
-                            ((TextView)ovTXT_TipoPlantio).Text = planoPlantio.tipoPlantio_descricao;
+                            ovTXT_TipoPlantio.Text = planoPlantio.tipoPlantio_descricao;
                         }
 
                         if (planoPlantio.idCultivar != null)
                         {
-                            ((TextView)ovTXT_Cultivar).Text = safraRep.findCultivar(planoPlantio.idCultivar.Value).descricao;
+                            ovTXT_Cultivar.Text = safraRep.findCultivar(planoPlantio.idCultivar.Value).descricao;
                         }
                         else
                         {
-                            ((TextView)ovTXT_Cultivar).Text = planoPlantio.cultivar_descricao;
+                            ovTXT_Cultivar.Text = planoPlantio.cultivar_descricao;
                         }
 
-                        ((TextView)ovTXT_Observacao).Text = planoPlantio.observacao;
-                        ((TextView)ovTXT_Descricao).Text = planoPlantio.talhao_descricao;
-                        ((TextView)ovTXT_AreaPlantio).Text = planoPlantio.area.ToMetros();
-                        ((TextView)ovTXT_ProdutividadePrevista).Text = planoPlantio.produtividadePrevista.ToKG();
+                        ovTXT_Observacao.Text = planoPlantio.observacao;
+                        ovTXT_Descricao.Text = planoPlantio.talhao_descricao;
+                        ovTXT_AreaPlantio.Text = planoPlantio.area.ToMetros();
+                        ovTXT_ProdutividadePrevista.Text = planoPlantio.produtividadePrevista.ToKG();
                         ovCB_AreaSemente.Checked = planoPlantio.semente;
-                        ((TextView)ovTXT_PrevisaoPlantio).Text = planoPlantio.dataPlantio.HasValue ? planoPlantio.dataPlantio.Value.ToShortDateString() : null;
-                        ((TextView)ovTXT_PrevisaoColheita).Text = planoPlantio.dataColheita.HasValue ? planoPlantio.dataColheita.Value.ToShortDateString() : null;
-                        ((TextView)ovTXT_Espacamento).Text = planoPlantio.espacamento.HasValue ? planoPlantio.espacamento.Value.ToMetros() : null;
-                        ((TextView)ovTXT_EspacamentoLinha).Text = planoPlantio.espacamentoNaLinha.HasValue ? planoPlantio.espacamentoNaLinha.Value.ToMetros() : null;
-                        ((TextView)ovTXT_Semeadura).Text = planoPlantio.semeadura.HasValue ? planoPlantio.semeadura.Value.ToMetros() : null;
-                        ((TextView)ovTXT_SubloteSemente).Text = planoPlantio.subloteSemente;
-                        ((TextView)ovTXT_LoteSemente).Text = planoPlantio.loteSemente;
-                        ((TextView)ovTXT_NotaSemente).Text = planoPlantio.numeroNotaSemente;
-                        ((TextView)ovTXT_QuantidadeSemente).Text = planoPlantio.quantidadeSemente.HasValue ? planoPlantio.quantidadeSemente.Value.ToMilhar() : null;
-                        ((TextView)ovTXT_VencimentoSemente).Text = planoPlantio.dataVencimentoSemente.HasValue ? planoPlantio.dataVencimentoSemente.Value.ToShortDateString() : null;
-                        ((TextView)ovTXT_Florada).Text = planoPlantio.dataFlorada.HasValue ? planoPlantio.dataFlorada.Value.ToShortDateString() : null;
+                        ovTXT_PrevisaoPlantio.Text = planoPlantio.dataPlantio.HasValue ? planoPlantio.dataPlantio.Value.ToShortDateString() : null;
+                        ovTXT_PrevisaoColheita.Text = planoPlantio.dataColheita.HasValue ? planoPlantio.dataColheita.Value.ToShortDateString() : null;
+                        ovTXT_Espacamento.Text = planoPlantio.espacamento.HasValue ? planoPlantio.espacamento.Value.ToMetros() : null;
+                        ovTXT_EspacamentoLinha.Text = planoPlantio.espacamentoNaLinha.HasValue ? planoPlantio.espacamentoNaLinha.Value.ToMetros() : null;
+                        ovTXT_Semeadura.Text = planoPlantio.semeadura.HasValue ? planoPlantio.semeadura.Value.ToMetros() : null;
+                        ovTXT_SubloteSemente.Text = planoPlantio.subloteSemente;
+                        ovTXT_LoteSemente.Text = planoPlantio.loteSemente;
+                        ovTXT_NotaSemente.Text = planoPlantio.numeroNotaSemente;
+                        ovTXT_QuantidadeSemente.Text = planoPlantio.quantidadeSemente.HasValue ? planoPlantio.quantidadeSemente.Value.ToMilhar() : null;
+                        ovTXT_VencimentoSemente.Text = planoPlantio.dataVencimentoSemente.HasValue ? planoPlantio.dataVencimentoSemente.Value.ToShortDateString() : null;
+                        ovTXT_Florada.Text = planoPlantio.dataFlorada.HasValue ? planoPlantio.dataFlorada.Value.ToShortDateString() : null;
 
                         parceiroArrendatario_nome = planoPlantio.parceiroArrendatario_nome;
                         idParceiroArrendatario = planoPlantio.idParceiroArrendatario;
@@ -781,9 +781,9 @@ namespace com.pelnedex.crm.activities.planodecultivo
         /// </summary>
         void AtualizaProducao()
         {
-            ((TextView)ovTXT_Producao).Text = RegraPlanoCultivo.AtualizaProducao(
-                ((TextView)ovTXT_AreaPlantio).Text, 
-                ((TextView)ovTXT_ProdutividadePrevista).Text);
+            ovTXT_Producao.Text = RegraPlanoCultivo.AtualizaProducao(
+                ovTXT_AreaPlantio.Text,
+                ovTXT_ProdutividadePrevista.Text);
         }
 
         /// <summary>
@@ -847,7 +847,7 @@ namespace com.pelnedex.crm.activities.planodecultivo
                 planoPlantio.idTalhao = talhaoSelecionado.idTalhao;
                 // .Value throws when the planted-area text is not a number; validation is expected
                 // to have caught that before this point.
-                planoPlantio.area = ((TextView)ovTXT_AreaPlantio).Text.ToDecimal().Value;
+                planoPlantio.area = ovTXT_AreaPlantio.Text.ToDecimal().Value;
                 planoPlantio.propriedade_descricao = propriedadeSelecionado?.propriedade_descricao ?? string.Empty;
 
                 if (propriedadeSelecionado != null)
@@ -906,29 +906,29 @@ namespace com.pelnedex.crm.activities.planodecultivo
             planoPlantio.idPropriedade = propriedadeSelecionado?.idPropriedade ?? -1;
             planoPlantio.talhao_descricao = talhaoSelecionado.descricao;
             // .Value requires an expected yield that parses; an empty field throws here.
-            planoPlantio.produtividadePrevista = ((TextView)ovTXT_ProdutividadePrevista).Text.ToDecimal().Value;
+            planoPlantio.produtividadePrevista = ovTXT_ProdutividadePrevista.Text.ToDecimal().Value;
             planoPlantio.idTipoPlantio = tipoPlantioSelecionado?.idTipoPlantio;
             planoPlantio.tipoPlantio_descricao = tipoPlantioSelecionado?.descricao;
-            planoPlantio.observacao = ((TextView)ovTXT_Observacao).Text.Trim();
-            planoPlantio.dataPlantio = ((TextView)ovTXT_PrevisaoPlantio).Text.ParseDateTime();
-            planoPlantio.dataColheita = ((TextView)ovTXT_PrevisaoColheita).Text.ParseDateTime();
+            planoPlantio.observacao = ovTXT_Observacao.Text.Trim();
+            planoPlantio.dataPlantio = ovTXT_PrevisaoPlantio.Text.ParseDateTime();
+            planoPlantio.dataColheita = ovTXT_PrevisaoColheita.Text.ParseDateTime();
             planoPlantio.idCultivar = cultivarSelecionado?.idCultivar;
             planoPlantio.cultivar_descricao = cultivarSelecionado?.descricao;
-            planoPlantio.descricao = ((TextView)ovTXT_Descricao).Text.Trim();
+            planoPlantio.descricao = ovTXT_Descricao.Text.Trim();
             planoPlantio.semente = ovCB_AreaSemente.Checked;
-            planoPlantio.semeadura = ((TextView)ovTXT_Semeadura).Text.ToDecimal();
-            planoPlantio.espacamento = ((TextView)ovTXT_Espacamento).Text.ToDecimal();
-            planoPlantio.espacamentoNaLinha = ((TextView)ovTXT_EspacamentoLinha).Text.ToDecimal();
-            planoPlantio.loteSemente = ((TextView)ovTXT_LoteSemente).Text.Trim();
-            planoPlantio.subloteSemente = ((TextView)ovTXT_SubloteSemente).Text.Trim();
-            planoPlantio.numeroNotaSemente = ((TextView)ovTXT_NotaSemente).Text.Trim();
-            planoPlantio.quantidadeSemente = ((TextView)ovTXT_QuantidadeSemente).Text.ToDecimal();
-            planoPlantio.dataVencimentoSemente = ((TextView)ovTXT_VencimentoSemente).Text.ParseDateTime();
+            planoPlantio.semeadura = ovTXT_Semeadura.Text.ToDecimal();
+            planoPlantio.espacamento = ovTXT_Espacamento.Text.ToDecimal();
+            planoPlantio.espacamentoNaLinha = ovTXT_EspacamentoLinha.Text.ToDecimal();
+            planoPlantio.loteSemente = ovTXT_LoteSemente.Text.Trim();
+            planoPlantio.subloteSemente = ovTXT_SubloteSemente.Text.Trim();
+            planoPlantio.numeroNotaSemente = ovTXT_NotaSemente.Text.Trim();
+            planoPlantio.quantidadeSemente = ovTXT_QuantidadeSemente.Text.ToDecimal();
+            planoPlantio.dataVencimentoSemente = ovTXT_VencimentoSemente.Text.ParseDateTime();
             planoPlantio.idParceiroArrendatario = idParceiroArrendatario;
             planoPlantio.quantidadeProducao = quantidadeProducao;
             planoPlantio.percentualProducao = percentualProducao;
             planoPlantio.valorArrendamento = valorArrendamento;
-            planoPlantio.dataFlorada = ((TextView)ovTXT_Florada).Text.ParseDateTime();
+            planoPlantio.dataFlorada = ovTXT_Florada.Text.ParseDateTime();
             planoPlantio.idParceiro = idParceiro;
             planoPlantio.idVinculoImobiliario = propriedadeSelecionado?.idVinculoImobiliario ?? -1;
         }
@@ -983,9 +983,9 @@ namespace com.pelnedex.crm.activities.planodecultivo
         bool ValidaData()
         {
             // An invalid pair clears only the harvest date, so the user has to pick it again.
-            if (!RegraPlanoCultivo.ValidaData(((TextView) ovTXT_PrevisaoColheita).Text, ((TextView) ovTXT_PrevisaoPlantio).Text))
+            if (!RegraPlanoCultivo.ValidaData(ovTXT_PrevisaoColheita.Text, ovTXT_PrevisaoPlantio.Text))
             {
-                ((TextView)ovTXT_PrevisaoColheita).Text = null;
+                ovTXT_PrevisaoColheita.Text = null;
 
                 DCUtils.MostraMensagem(string.Empty, GetString(Resource.String.DefaultMessage_Planocultivo_ErroValidacaoData), DCMessagePosition.Bottom);
                 return false;
@@ -998,15 +998,15 @@ namespace com.pelnedex.crm.activities.planodecultivo
         {
             // On failure the planted area is cleared and the message shows what is left in the
             // field, for example 12.50. On success the production is recalculated.
-            if (!RegraPlanoCultivo.ValidaArea(idParceiro, idPlanoPlantio, ((TextView) ovTXT_AreaPlantio).Text, talhaoSelecionado, safraSelecionado, out areaRestante))
+            if (!RegraPlanoCultivo.ValidaArea(idParceiro, idPlanoPlantio, ovTXT_AreaPlantio.Text, talhaoSelecionado, safraSelecionado, out areaRestante))
             {
-                ((TextView)ovTXT_AreaPlantio).Text = "";
+                ovTXT_AreaPlantio.Text = "";
                 DCUtils.MostraMensagem(string.Empty, string.Format(GetString(Resource.String.DefaultMessage_AreaRestanteTalhao_Formatado_3)
                     , areaRestante.ToString("#,#0.00", MobileContext.Instance.getNumberFormat())), DCMessagePosition.Bottom);
                 return false;
             }
 
-            ((TextView) ovTXT_Producao).Text = RegraPlanoCultivo.AtualizaProducao(((TextView) ovTXT_AreaPlantio).Text, ((TextView) ovTXT_ProdutividadePrevista).Text);
+            ovTXT_Producao.Text = RegraPlanoCultivo.AtualizaProducao(ovTXT_AreaPlantio.Text, ovTXT_ProdutividadePrevista.Text);
 
             return true;
         }
@@ -1021,60 +1021,60 @@ namespace com.pelnedex.crm.activities.planodecultivo
                 return false;
 
             // Both .Value calls throw when the area or yield field is empty.
-            if (!((TextView)ovTXT_ProdutividadePrevista).Text.ToDecimal().Value.Equals(planoPlantio.produtividadePrevista))
+            if (!ovTXT_ProdutividadePrevista.Text.ToDecimal().Value.Equals(planoPlantio.produtividadePrevista))
                 return true;
 
-            if (!((TextView)ovTXT_AreaPlantio).Text.ToDecimal().Value.Equals(planoPlantio.area))
+            if (!ovTXT_AreaPlantio.Text.ToDecimal().Value.Equals(planoPlantio.area))
                 return true;
 
             if (tipoPlantioSelecionado != null)
                 if (!tipoPlantioSelecionado.idTipoPlantio.Equals(planoPlantio.idTipoPlantio))
                     return true;
 
-            if (!((TextView) ovTXT_Observacao).Text.Equals(planoPlantio.observacao ?? string.Empty))
+            if (!ovTXT_Observacao.Text.Equals(planoPlantio.observacao ?? string.Empty))
                 return true;
 
-            if (!((TextView) ovTXT_PrevisaoPlantio).Text.ParseDateTime().Equals(planoPlantio.dataPlantio))
+            if (!ovTXT_PrevisaoPlantio.Text.ParseDateTime().Equals(planoPlantio.dataPlantio))
                 return true;
 
-            if (!((TextView) ovTXT_PrevisaoColheita).Text.ParseDateTime().Equals(planoPlantio.dataColheita))
+            if (!ovTXT_PrevisaoColheita.Text.ParseDateTime().Equals(planoPlantio.dataColheita))
                 return true;
 
             if (cultivarSelecionado != null)
                 if (!cultivarSelecionado.idCultivar.Equals(planoPlantio.idCultivar))
                     return true;
 
-            if (!((TextView) ovTXT_Descricao).Text.Equals(planoPlantio.descricao ?? string.Empty))
+            if (!ovTXT_Descricao.Text.Equals(planoPlantio.descricao ?? string.Empty))
                 return true;
 
-            if (!((CheckBox) ovCB_AreaSemente).Checked.Equals(planoPlantio.semente))
+            if (!ovCB_AreaSemente.Checked.Equals(planoPlantio.semente))
                 return true;
 
-            if (!((TextView) ovTXT_Semeadura).Text.ToDecimal().Equals(planoPlantio.semeadura))
+            if (!ovTXT_Semeadura.Text.ToDecimal().Equals(planoPlantio.semeadura))
                 return true;
 
-            if (!((TextView) ovTXT_Espacamento).Text.ToDecimal().Equals(planoPlantio.espacamento))
+            if (!ovTXT_Espacamento.Text.ToDecimal().Equals(planoPlantio.espacamento))
                 return true;
             
-            if (!((TextView) ovTXT_EspacamentoLinha).Text.ToDecimal().Equals(planoPlantio.espacamentoNaLinha))
+            if (!ovTXT_EspacamentoLinha.Text.ToDecimal().Equals(planoPlantio.espacamentoNaLinha))
                 return true;
 
-            if (!((TextView) ovTXT_NotaSemente).Text.Equals(planoPlantio.numeroNotaSemente ?? string.Empty))
+            if (!ovTXT_NotaSemente.Text.Equals(planoPlantio.numeroNotaSemente ?? string.Empty))
                 return true;
 
-            if (!((TextView) ovTXT_LoteSemente).Text.Equals(planoPlantio.loteSemente ?? string.Empty))
+            if (!ovTXT_LoteSemente.Text.Equals(planoPlantio.loteSemente ?? string.Empty))
                 return true;
 
-            if (!((TextView) ovTXT_SubloteSemente).Text.Equals(planoPlantio.subloteSemente ?? string.Empty))
+            if (!ovTXT_SubloteSemente.Text.Equals(planoPlantio.subloteSemente ?? string.Empty))
                 return true;
 
-            if (!((TextView) ovTXT_QuantidadeSemente).Text.ToDecimal().Equals(planoPlantio.quantidadeSemente))
+            if (!ovTXT_QuantidadeSemente.Text.ToDecimal().Equals(planoPlantio.quantidadeSemente))
                 return true;
 
-            if (!((TextView) ovTXT_VencimentoSemente).Text.ParseDateTime().Equals(planoPlantio.dataVencimentoSemente))
+            if (!ovTXT_VencimentoSemente.Text.ParseDateTime().Equals(planoPlantio.dataVencimentoSemente))
                 return true;
 
-            if (!((TextView) ovTXT_Florada).Text.ParseDateTime().Equals(planoPlantio.dataFlorada))
+            if (!ovTXT_Florada.Text.ParseDateTime().Equals(planoPlantio.dataFlorada))
                 return true;
             
             if (!idParceiroArrendatario.Equals(planoPlantio.idParceiroArrendatario))
@@ -1122,22 +1122,22 @@ namespace com.pelnedex.crm.activities.planodecultivo
             {
                 if (restante > 0)
                 {
-                    ((TextView)ovTXT_AreaPlantio).Text = restante.Value.ToMetros();
+                    ovTXT_AreaPlantio.Text = restante.Value.ToMetros();
                 }
                 else
                 {
-                    ((TextView)ovTXT_AreaPlantio).Text = (0m).ToMetros();
+                    ovTXT_AreaPlantio.Text = (0m).ToMetros();
                 }
 
-                ((TextView)ovTXT_Descricao).Text = talhaoSelecionado.descricao;
-                ((EditText) ovTXT_AreaPlantio).Enabled = true;
+                ovTXT_Descricao.Text = talhaoSelecionado.descricao;
+                ovTXT_AreaPlantio.Enabled = true;
 
                 ValidaArea();
             }
             else
             {
-                ((EditText) ovTXT_AreaPlantio).Enabled = false;
-                ((TextView)ovTXT_AreaPlantio).Text = null;
+                ovTXT_AreaPlantio.Enabled = false;
+                ovTXT_AreaPlantio.Text = null;
             }
         }
 

@@ -859,14 +859,14 @@ namespace com.pelnedex.crm.activities.planosafra
             string errorMessage = "";
             if (propriedadeObrigatoria && propriedade == null)
             {
-                errorMessage = GetString(Resource.String.ov_str_Validacao_selecioneOCampo, (Java.Lang.String)(String)GetText(Resource.String.Propriedade));
+                errorMessage = GetString(Resource.String.ov_str_Validacao_selecioneOCampo, (Java.Lang.String)GetText(Resource.String.Propriedade));
                 DCUtils.MostraMensagem(Resource.String.ov_str_Cadastro_Erro_Validacao, errorMessage);
                 return false;
             }
 
             if (nivelTecnologico == null || nivelTecnologico.idNivelTecnologico == 0)
             {
-                errorMessage = GetString(Resource.String.ov_str_Validacao_selecioneOCampo, (Java.Lang.String)(String)GetText(Resource.String.NivelTecnologico));
+                errorMessage = GetString(Resource.String.ov_str_Validacao_selecioneOCampo, (Java.Lang.String)GetText(Resource.String.NivelTecnologico));
                 DCUtils.MostraMensagem(Resource.String.ov_str_Cadastro_Erro_Validacao, errorMessage);
                 return false;
             }
@@ -874,7 +874,7 @@ namespace com.pelnedex.crm.activities.planosafra
             // A zero potential is rejected like an empty one.
             if (ovTXT_PotencialCompra.Text.IsNullOrEmpty() || DCConfiguracoesMonetarias.ParseCurrency(ovTXT_PotencialCompra.Text,configMonetaria) == decimal.Zero)
             {
-                errorMessage = GetString(Resource.String.ov_str_Validacao_selecioneOCampo, (Java.Lang.String)(String)ovLBL_PotencialCompra.Text);
+                errorMessage = GetString(Resource.String.ov_str_Validacao_selecioneOCampo, (Java.Lang.String)ovLBL_PotencialCompra.Text);
                 DCUtils.MostraMensagem(Resource.String.ov_str_Cadastro_Erro_Validacao, errorMessage);
                 return false;
             }

@@ -167,7 +167,7 @@ namespace com.pelnedex.crm.activities.propriedade
 
 		private void ovLV_Propriedade_ItemClick(object sender, AdapterView.ItemClickEventArgs e)
 		{
-			var propriedade = (Propriedade)e.Parent.GetItemAtPosition(e.Position).Cast<Propriedade>();
+			var propriedade = e.Parent.GetItemAtPosition(e.Position).Cast<Propriedade>();
 			// Restricted properties cannot be opened from this list; a message is shown instead.
 			if (propriedade.restrito.ToString() == "1")
 			{

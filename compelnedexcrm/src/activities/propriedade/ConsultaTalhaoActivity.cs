@@ -107,7 +107,7 @@ namespace com.pelnedex.crm.activities.propriedade
         private void ovLV_Talhao_ItemClick(object sender, AdapterView.ItemClickEventArgs e)
         {
             // The cast result is checked for null so a tap that yields no plot does nothing.
-            var talhao = (Talhao)e.Parent.GetItemAtPosition(e.Position).Cast<Talhao>();
+            var talhao = e.Parent.GetItemAtPosition(e.Position).Cast<Talhao>();
 
             if (talhao == null)
                 return;

@@ -192,8 +192,8 @@ namespace com.pelnedex.crm.activities.pvpedido
             listClasseDeProdutoGrupo = await DroidUtils.EditText(() => ClasseDeProdutoBO.GetListGruposAsync(), sender);
             abreSeletorPopupLimitadoAsync(GetString(Resource.String.pvpedido_pvpedidoitem_grupo), listClasseDeProdutoGrupo, (View)sender, (s1, e1) =>
             {
-                classeDeProdutoGrupo = ObjectTypeHelper.Cast<ClasseDeProduto>(((AdapterView)e1.Parent).GetItemAtPosition(e1.Position));
-                ((Android.Widget.TextView)(Android.Widget.EditText)sender).Text = classeDeProdutoGrupo.Descricao;
+                classeDeProdutoGrupo = ObjectTypeHelper.Cast<ClasseDeProduto>(e1.Parent.GetItemAtPosition(e1.Position));
+                ((Android.Widget.EditText)sender).Text = classeDeProdutoGrupo.Descricao;
                 // Choosing a group invalidates every lower level, from brand through to product,
                 // so they are all cleared before the classes are reloaded under the new group.
                 LimparCampos();
@@ -237,8 +237,8 @@ namespace com.pelnedex.crm.activities.pvpedido
             listClasseDeProdutoGrupo = await DroidUtils.EditText(() => ClasseDeProdutoBO.GetListMarcasAsync(idClasseDeProdutoSuperiorEdependente: classeDeProdutoGrupo?.IDClasseDeProduto), sender);
             abreSeletorPopupLimitado(GetString(Resource.String.pvpedido_pvpedidoitem_marca), listClasseDeProdutoGrupo, (View)sender, (s1, e1) =>
             {
-                classeDeProdutoMarca = ObjectTypeHelper.Cast<ClasseDeProduto>(((AdapterView)e1.Parent).GetItemAtPosition(e1.Position));
-                ((TextView)(EditText)sender).Text = classeDeProdutoMarca.Descricao;
+                classeDeProdutoMarca = ObjectTypeHelper.Cast<ClasseDeProduto>(e1.Parent.GetItemAtPosition(e1.Position));
+                ((EditText)sender).Text = classeDeProdutoMarca.Descricao;
                 // Only the levels below brand are cleared, so the chosen group is kept.
                 LimparCampos();
                 classeDeProdutoLinha = null;
@@ -267,8 +267,8 @@ namespace com.pelnedex.crm.activities.pvpedido
             listClasseDeProdutoGrupo = await DroidUtils.EditText(() => ClasseDeProdutoBO.GetListLinhasAsync(idClasseDeProdutoSuperiorEdependente: classeDeProdutoMarca?.IDClasseDeProduto), sender);
             abreSeletorPopupLimitado(GetString(Resource.String.pvpedido_pvpedidoitem_linha), listClasseDeProdutoGrupo, (View)sender, (s1, e1) =>
             {
-                classeDeProdutoLinha = ObjectTypeHelper.Cast<ClasseDeProduto>(((AdapterView)e1.Parent).GetItemAtPosition(e1.Position));
-                ((TextView)(EditText)sender).Text = classeDeProdutoLinha.Descricao;
+                classeDeProdutoLinha = ObjectTypeHelper.Cast<ClasseDeProduto>(e1.Parent.GetItemAtPosition(e1.Position));
+                ((EditText)sender).Text = classeDeProdutoLinha.Descricao;
                 LimparCampos();
                 classeDeProdutoFamilia = null;
                 classeDeProduto = null;
@@ -296,8 +296,8 @@ namespace com.pelnedex.crm.activities.pvpedido
             listClasseDeProdutoGrupo = await DroidUtils.EditText(() => ClasseDeProdutoBO.GetListFamiliasAsync(idClasseDeProdutoSuperiorEdependente: classeDeProdutoLinha?.IDClasseDeProduto), sender);
             abreSeletorPopupLimitado(GetString(Resource.String.pvpedido_pvpedidoitem_familia), listClasseDeProdutoGrupo, (View)sender, (s1, e1) =>
             {
-                classeDeProdutoFamilia = ObjectTypeHelper.Cast<ClasseDeProduto>(((AdapterView)e1.Parent).GetItemAtPosition(e1.Position));
-                ((TextView)(EditText)sender).Text = classeDeProdutoFamilia.Descricao;
+                classeDeProdutoFamilia = ObjectTypeHelper.Cast<ClasseDeProduto>(e1.Parent.GetItemAtPosition(e1.Position));
+                ((EditText)sender).Text = classeDeProdutoFamilia.Descricao;
                 LimparCampos();
                 classeDeProduto = null;
                 produto = null;
@@ -323,8 +323,8 @@ namespace com.pelnedex.crm.activities.pvpedido
             listClasseDeProduto = await DroidUtils.EditText(() => ClasseDeProdutoBO.GetListAtivasByUsuarioAsync(CRM.DAO.Contexto.Instance.IDUsuario), sender);
             abreSeletorPopup<DBNull>(GetString(Resource.String.pvpedido_pvpedidoitem_classedeproduto), listClasseDeProduto, (View)sender, async (s1, e1) =>
             {
-                classeDeProduto = ObjectTypeHelper.Cast<ClasseDeProduto>(((AdapterView)e1.Parent).GetItemAtPosition(e1.Position));
-                ((Android.Widget.TextView)(Android.Widget.EditText)sender).Text = classeDeProduto.Descricao;
+                classeDeProduto = ObjectTypeHelper.Cast<ClasseDeProduto>(e1.Parent.GetItemAtPosition(e1.Position));
+                ((Android.Widget.EditText)sender).Text = classeDeProduto.Descricao;
                 LimparCampos();
                 produto = null;
                 // The order matters. The product and price table are suggested first, the
@@ -390,8 +390,8 @@ namespace com.pelnedex.crm.activities.pvpedido
             var listaProdutos = await DroidUtils.EditText(() => BuscaProduto(IDClasseDeProduto, PVPedidoController.pvPedido.PVTabelaPreco?.IDPVTabelaPreco ?? -1, null, PVPedidoController.pvPedido?.PVCondicaoPagamento?.IDPVCondicaoPagamento), sender);
             abreSeletorPopupAsync(GetString(Resource.String.pvpedido_pvpedidoitem_produto), listaProdutos, (View)sender, async (s1, e1) =>
             {
-                produto = ObjectTypeHelper.Cast<Produto>(((AdapterView)e1.Parent).GetItemAtPosition(e1.Position));
-                ((TextView)(CustomFormEditText)sender).Text = produto.Descricao;
+                produto = ObjectTypeHelper.Cast<Produto>(e1.Parent.GetItemAtPosition(e1.Position));
+                ((CustomFormEditText)sender).Text = produto.Descricao;
                 // Picking a product replaces any price table chosen before with the product's
                 // default table.
                 pvTabelaPreco = await new PVTabelaPrecoBO().GetEntidadePadraoPorIDProdutoAsync();
@@ -605,8 +605,8 @@ namespace com.pelnedex.crm.activities.pvpedido
 
             abreSeletorPopup<DBNull>(GetString(Resource.String.pvpedido_pvpedidoitem_campanhaoferta), Lista.ListCampanhas, (View)sender, async (s1, e1) =>
             {
-                var retorno = ObjectTypeHelper.Cast<PVCampanhaOferta>(((AdapterView)e1.Parent).GetItemAtPosition(e1.Position));
-                ((TextView)(EditText)sender).Text = retorno.Descricao;
+                var retorno = ObjectTypeHelper.Cast<PVCampanhaOferta>(e1.Parent.GetItemAtPosition(e1.Position));
+                ((EditText)sender).Text = retorno.Descricao;
                 pvCampanhaOferta = retorno;
             },
             () => DBNull.Value,
@@ -624,8 +624,8 @@ namespace com.pelnedex.crm.activities.pvpedido
             List<PVTabelaPreco> lista = await DroidUtils.EditText(() => new PVTabelaPrecoBO().GetListByIDPVCondicaoPagamentoEUsuarioLogadoAsyncLint(PVPedidoController.pvPedido?.PVCondicaoPagamento?.IDPVCondicaoPagamento), sender);
             abreSeletorPopup<DBNull>(GetString(Resource.String.pvpedido_pvpedidoitem_tabelapreco), lista, (View)sender, async (s1, e1) =>
             {
-                pvTabelaPreco = ObjectTypeHelper.Cast<PVTabelaPreco>(((AdapterView)e1.Parent).GetItemAtPosition(e1.Position));
-                ((Android.Widget.TextView)(CustomFormEditText)sender).Text = pvTabelaPreco.DescricaoComPrazoEValorAdicional(pvCondicaoPagamento: PVPedidoController.pvPedido.PVCondicaoPagamento, casasDecimais: casasDecimais);
+                pvTabelaPreco = ObjectTypeHelper.Cast<PVTabelaPreco>(e1.Parent.GetItemAtPosition(e1.Position));
+                ((CustomFormEditText)sender).Text = pvTabelaPreco.DescricaoComPrazoEValorAdicional(pvCondicaoPagamento: PVPedidoController.pvPedido.PVCondicaoPagamento, casasDecimais: casasDecimais);
 
                 // Changing the table recalculates the total before the product fields are
                 // refreshed.

@@ -256,7 +256,7 @@ namespace com.pelnedex.crm.activities.rebanholeiteiro
         {
             try
             {
-                DietaRebanhoLeiteiro _DietaRebanhoLeiteiro = (DietaRebanhoLeiteiro)e.Parent.GetItemAtPosition(e.Position).Cast<DietaRebanhoLeiteiro>();
+                DietaRebanhoLeiteiro _DietaRebanhoLeiteiro = e.Parent.GetItemAtPosition(e.Position).Cast<DietaRebanhoLeiteiro>();
 
                 Intent it1 = new Intent(this, typeof(DietaRebanhoLeiteiroActivity));
                 // A row with ID -1 opens the edit screen without an ID, which it treats as a new

@@ -115,7 +115,7 @@ namespace com.pelnedex.crm.activities.rebanholeiteiro
         {
             try
             {
-                PartoAnimalRebanhoLeiteiro _PartoAnimalRebanhoLeiteiro = (PartoAnimalRebanhoLeiteiro)e.Parent.GetItemAtPosition(e.Position).Cast<PartoAnimalRebanhoLeiteiro>();
+                PartoAnimalRebanhoLeiteiro _PartoAnimalRebanhoLeiteiro = e.Parent.GetItemAtPosition(e.Position).Cast<PartoAnimalRebanhoLeiteiro>();
                 
                 Intent it1 = new Intent(this, typeof(PartoAnimalRebanhoLeiteiroActivity));
                 if (_PartoAnimalRebanhoLeiteiro.IDPartoAnimalRebanhoLeiteiro != -1)

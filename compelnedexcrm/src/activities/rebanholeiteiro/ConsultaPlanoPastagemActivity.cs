@@ -126,7 +126,7 @@ namespace com.pelnedex.crm.activities.rebanholeiteiro
         {
             try
             {
-                PastagemProduto _PlanoPastagem = (PastagemProduto)e.Parent.GetItemAtPosition(e.Position).Cast<PastagemProduto>();
+                PastagemProduto _PlanoPastagem = e.Parent.GetItemAtPosition(e.Position).Cast<PastagemProduto>();
                 
                 Intent it1 = new Intent(this, typeof(PastagemProdutoActivity));
                 if (_PlanoPastagem.IDPastagemProduto != -1)

@@ -836,7 +836,7 @@ namespace com.pelnedex.crm.activities.rebanholeiteiro
             // which is stored in Tag. It relies on GerarGrafico having added exactly one
             // FillOutsideLine to each pasture series, at index 0.
             seriesRenderer.GetFillOutsideLine()[0].Color = seriesRenderer.GetFillOutsideLine()[0].Color == Color.Transparent ? ContextCompat.GetColor(this, Convert.ToInt32(tag)) : Color.Transparent;
-            ViewGroup ViewGroup = (ViewGroup)FindViewById<FrameLayout>(Resource.Id.grafico_pastagem);
+            ViewGroup ViewGroup = FindViewById<FrameLayout>(Resource.Id.grafico_pastagem);
 
             // AChartEngine builds its view from the renderer when the view is created, so after
             // the renderer changes the frame is emptied and a new chart view is created from the

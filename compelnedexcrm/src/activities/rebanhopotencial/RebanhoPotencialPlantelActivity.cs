@@ -406,7 +406,7 @@ namespace com.pelnedex.crm.activities.rebanhopotencial
 						{
 							var item = e1.Parent.GetItemAtPosition(e1.Position);
 							nivelTecnologicoSelecionando = ObjectTypeHelper.Cast<NivelTecnologico>(item);
-							((TextView)((EditText)sender)).Text = nivelTecnologicoSelecionando.descricao;
+							((EditText)sender).Text = nivelTecnologicoSelecionando.descricao;
 							// Same rule as the category selector: the value is loaded only once
 							// breed, category and technology level are all chosen.
 							if (racaSelecionado != null && categoriaAnimalSelecionado != null && nivelTecnologicoSelecionando != null)
@@ -433,7 +433,7 @@ namespace com.pelnedex.crm.activities.rebanhopotencial
 						{
 							var item = e1.Parent.GetItemAtPosition(e1.Position);
 							talhaoFisicoSelecionado = ObjectTypeHelper.Cast<Talhao>(item);
-							((TextView)((EditText)sender)).Text = talhaoFisicoSelecionado.descricao;
+							((EditText)sender).Text = talhaoFisicoSelecionado.descricao;
 							// The allocation area is taken from the chosen plot and only stored on
 							// save when a plot has been chosen.
 							areaAlocacao = talhaoFisicoSelecionado.area;

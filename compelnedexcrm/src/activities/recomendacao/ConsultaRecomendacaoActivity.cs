@@ -92,7 +92,7 @@ namespace com.pelnedex.crm.activities.recomendacao
 
         private void ovLV_Recomendacao_ItemClick(object sender, global::Android.Widget.AdapterView.ItemClickEventArgs e)
         {
-            Java.Lang.Object obj = (Java.Lang.Object)e.Parent.GetItemAtPosition(e.Position);
+            Java.Lang.Object obj = e.Parent.GetItemAtPosition(e.Position);
 
             this.recomendacao = obj.Cast<Recomendacao>();
 

@@ -33,7 +33,7 @@ using Recomendacao = com.pelnedex.crm.domain.recomendacao.Recomendacao;
 
 namespace com.pelnedex.crm.activities.recomendacao
 {
-    [Activity(Label = "RecomendacaoActivity", ConfigurationChanges = ((ConfigChanges)(ConfigChanges.ScreenSize | ConfigChanges.Orientation)))]
+    [Activity(Label = "RecomendacaoActivity", ConfigurationChanges = (ConfigChanges.ScreenSize | ConfigChanges.Orientation))]
     public partial class RecomendacaoProdutoActivity : CRMActivity
     {
         Recomendacao recomendacao;

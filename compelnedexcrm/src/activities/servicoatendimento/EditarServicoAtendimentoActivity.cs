@@ -468,9 +468,9 @@ namespace com.pelnedex.crm.activities.servicoatendimento
             aberto = true;
             int hora = 0;
             int minuto = 0;
-            if (!((TextView)(sender as EditText)).Text.IsNullOrEmpty())
+            if (!(sender as EditText).Text.IsNullOrEmpty())
             {
-                string tempo = ((TextView)(sender as EditText)).Text.Trim();
+                string tempo = (sender as EditText).Text.Trim();
                 // The field text must be "H:M"; text without a colon or with non-numeric parts
                 // throws here.
                 hora = Convert.ToInt32(tempo.Split(':')[0]);
@@ -487,7 +487,7 @@ namespace com.pelnedex.crm.activities.servicoatendimento
                 hora,
                 minuto,
                 (object s1, DialogClickEventArgs e1) => { aberto = false; },
-                (object s1, DialogClickEventArgs e1) => { ((TextView)ovTXT_Tempo).Text = null; aberto = false; },
+                (object s1, DialogClickEventArgs e1) => { ovTXT_Tempo.Text = null; aberto = false; },
                 this,
                 NumberPickerDialog.DCViewUtilizacao.SERVICOATENDIMENTO);
             dialog.Show(FragmentManager, "number");

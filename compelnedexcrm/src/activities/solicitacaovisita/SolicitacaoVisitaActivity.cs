@@ -104,7 +104,7 @@ namespace com.pelnedex.crm.activities.solicitacaovisita
 
                 SetContentView(Resource.Layout.activity_consllta_solicitacao_visita);
 
-                Title = ((Context)Start.currentActivity).GetString(Resource.String.menu_consulta_visita);
+                Title = Start.currentActivity.GetString(Resource.String.menu_consulta_visita);
                 solicitacaoDeVisitaSelecionando = null;
 
                 ovTXT_Parceiro.Click += ovTXT_Parceiro_Click;

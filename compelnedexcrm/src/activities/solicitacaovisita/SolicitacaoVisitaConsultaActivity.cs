@@ -61,7 +61,7 @@ namespace com.pelnedex.crm.activities.solicitacaovisita
                 SetContentView(Resource.Layout.activity_solicitacao_visita_consulta);
 
 
-                Title = ((Context)Start.currentActivity).GetString(Resource.String.solicitacao_visita_title);
+                Title = Start.currentActivity.GetString(Resource.String.solicitacao_visita_title);
 
                 solicitacaoDeVisita = new SolicitacaoDeVisita();
 

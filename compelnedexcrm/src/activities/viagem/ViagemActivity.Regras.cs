@@ -205,7 +205,7 @@ namespace com.pelnedex.crm.activities.viagem {
             // attachment checks also cover expenses not opened in this screen.
             if (idViagem.HasValue) {
                 if (RegraViagem.viagem.listDespesaViagem == null || RegraViagem.viagem.listDespesaViagem.Count == 0) {
-                    RegraViagem.viagem.listDespesaViagem = (List<DespesaViagem>)viagemDAO.findDespesasViagem(idViagem.Value);
+                    RegraViagem.viagem.listDespesaViagem = viagemDAO.findDespesasViagem(idViagem.Value);
                 }
             }
 

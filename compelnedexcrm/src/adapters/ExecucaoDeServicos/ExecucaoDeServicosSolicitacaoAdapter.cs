@@ -79,7 +79,7 @@ namespace com.pelnedex.crm.adapters.ExecucaoDeServicos
             if (convertView == null)
             {
                 viewHolder = new ViewHolder();
-                convertView = ((Activity)this.context).LayoutInflater.Inflate(Resource.Layout.ListItemExecucaoDeServicosSolicitacaoListagem, null);
+                convertView = context.LayoutInflater.Inflate(Resource.Layout.ListItemExecucaoDeServicosSolicitacaoListagem, null);
 
                 viewHolder.ovLL_Top = convertView.FindViewById<LinearLayout>(Resource.Id.ovLL_Top);
                 viewHolder.ovLL_Borda = convertView.FindViewById<LinearLayout>(Resource.Id.ovLL_Borda);

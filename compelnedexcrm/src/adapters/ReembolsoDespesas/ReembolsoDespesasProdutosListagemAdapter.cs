@@ -114,7 +114,7 @@ namespace com.pelnedex.crm.adapters.ReembolsoDespesas
 
                     // The picked row replaces both the entity and its id on the item, so the two
                     // stay consistent.
-                    Produto local = (Produto)e1.Parent.GetItemAtPosition(e1.Position).Cast<Produto>();
+                    Produto local = e1.Parent.GetItemAtPosition(e1.Position).Cast<Produto>();
 
                     item.ProdutoEntidade = local;
                     item.IDProduto = local.IDProduto;

@@ -128,7 +128,7 @@ namespace com.pelnedex.crm.adapters.atendimentoviachat
             AtendimentoViaChatMensagem item = itens[position];
 
             ViewHolder holder = new ViewHolder();
-            convertView = ((Activity)context).LayoutInflater.Inflate(Resource.Layout.item_mensagem_atendimentoviachat, null);
+            convertView = context.LayoutInflater.Inflate(Resource.Layout.item_mensagem_atendimentoviachat, null);
 
 
             holder.ovL_MensagemParceiro = convertView.FindViewById<LinearLayout>(Resource.Id.ovL_MensagemParceiro);

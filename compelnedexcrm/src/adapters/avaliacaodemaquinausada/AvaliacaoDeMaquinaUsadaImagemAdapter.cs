@@ -62,7 +62,7 @@ namespace com.pelnedex.crm.adapters.avaliacaodemaquinausada
             if (convertView == null)
             {
                 holder = new ViewHolder();
-                convertView = ((Activity)context).LayoutInflater.Inflate(Resource.Layout.avaliacoestecnicasimagemlistitem, null);
+                convertView = context.LayoutInflater.Inflate(Resource.Layout.avaliacoestecnicasimagemlistitem, null);
 
                 holder.ovTXT_Descricao = convertView.FindViewById<TextView>(Resource.Id.ovTXT_Descricao);
                 holder.ovTXT_CategoriaDocumento = convertView.FindViewById<TextView>(Resource.Id.ovTXT_CategoriaDocumento);

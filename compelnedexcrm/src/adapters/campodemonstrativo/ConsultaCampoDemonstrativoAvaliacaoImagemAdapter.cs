@@ -63,7 +63,7 @@ namespace com.pelnedex.crm.adapters.campodemonstrativo
             if (convertView == null)
             {
                 holder = new ViewHolder();
-                convertView = ((Activity)context).LayoutInflater.Inflate(Resource.Layout.campodemonstrativoavaliacaoimagemlistitem, null);
+                convertView = context.LayoutInflater.Inflate(Resource.Layout.campodemonstrativoavaliacaoimagemlistitem, null);
 
                 holder.ovLL_Observacao = convertView.FindViewById<LinearLayout>(Resource.Id.lL_Observacao);
                 holder.ovTXT_ValorNome = convertView.FindViewById<TextView>(Resource.Id.ovTXT_ValorNome);

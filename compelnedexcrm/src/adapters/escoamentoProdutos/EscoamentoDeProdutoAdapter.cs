@@ -180,7 +180,7 @@ namespace com.pelnedex.crm.adapters.escoamentoProdutos
             if (convertView == null)
             {
                 holder = new ViewHolder();
-                convertView = ((Activity)context).LayoutInflater.Inflate(Resource.Layout.list_item_escoamento_parceiro_produto, null);
+                convertView = context.LayoutInflater.Inflate(Resource.Layout.list_item_escoamento_parceiro_produto, null);
                 holder.ovLL_Quantidade = convertView.FindViewById<LinearLayout>(Resource.Id.ovLL_Quantidade);
                 holder.ovLL_Total = convertView.FindViewById<LinearLayout>(Resource.Id.ovLL_Total);
                 holder.ovTXT_Produto = convertView.FindViewById<TextView>(Resource.Id.ovTXT_Produto);

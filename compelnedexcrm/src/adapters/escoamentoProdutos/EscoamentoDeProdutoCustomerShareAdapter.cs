@@ -86,7 +86,7 @@ namespace com.pelnedex.crm.adapters.escoamentoProdutos
             if (convertView == null)
             {
                 holder = new ViewHolder();
-                convertView = ((Activity)context).LayoutInflater.Inflate(Resource.Layout.list_item_escoamento_parceiro_customer_share, null);
+                convertView = context.LayoutInflater.Inflate(Resource.Layout.list_item_escoamento_parceiro_customer_share, null);
             
                 holder.ovTXT_Potencial = convertView.FindViewById<TextView>(Resource.Id.ovTXT_Potencial);
                 holder.ovTXT_QuantidadeEscoada = convertView.FindViewById<TextView>(Resource.Id.ovTXT_QuantidadeEscoada);

@@ -139,7 +139,7 @@ namespace com.pelnedex.crm.adapters.escoamentoProdutos
             // handler of the item it currently shows.
             if (convertView == null)
             {
-                convertView = ((Activity)context).LayoutInflater.Inflate(Resource.Layout.list_item_escoamento_de_produto_periodo, null);
+                convertView = context.LayoutInflater.Inflate(Resource.Layout.list_item_escoamento_de_produto_periodo, null);
             }
 
             TextView ovTXT_Periodo = convertView.FindViewById<TextView>(Resource.Id.ovTXT_Periodo);

@@ -410,7 +410,7 @@ namespace com.pelnedex.crm.adapters.fluxodeatividadeacompanhamento
         /// </summary>
         public override void DestroyItem(View container, int position, Java.Lang.Object view)
         {
-            ((Android.Support.V4.View.ViewPager)container.JavaCast<Android.Support.V4.View.ViewPager>()).RemoveView((view as View));
+            container.JavaCast<Android.Support.V4.View.ViewPager>().RemoveView((view as View));
         }
 
         public override bool IsViewFromObject(View view, Java.Lang.Object obj)

@@ -80,7 +80,7 @@ namespace com.pelnedex.crm.adapters.fluxodeatividadeacompanhamento
             if (convertView == null)
             {
                 viewHolder = new ViewHolder();
-                convertView = ((Activity)context).LayoutInflater.Inflate(Resource.Layout.ListItemFluxoDeAtividadeAcompanhamentoAtividadeListagem, null);
+                convertView = context.LayoutInflater.Inflate(Resource.Layout.ListItemFluxoDeAtividadeAcompanhamentoAtividadeListagem, null);
                 viewHolder.ovTXT_DescricaoAtividade = convertView.FindViewById<TextView>(Resource.Id.ovTXT_DescricaoAtividade);
                 viewHolder.ovTXT_SituacaoAtividade = convertView.FindViewById<TextView>(Resource.Id.ovTXT_SituacaoAtividade);
                 viewHolder.ovTXT_Servico = convertView.FindViewById<TextView>(Resource.Id.ovTXT_Servico);

@@ -81,7 +81,7 @@ namespace com.pelnedex.crm.adapters.fluxodeatividadeacompanhamento
             {
                 viewHolder = new ViewHolder();
               
-                convertView = ((Activity)context).LayoutInflater.Inflate(Resource.Layout.ListItemFluxoDeAtividadeAcompanhamentoEtapaListagem, null);
+                convertView = context.LayoutInflater.Inflate(Resource.Layout.ListItemFluxoDeAtividadeAcompanhamentoEtapaListagem, null);
                 viewHolder.ovTXT_Color = convertView.FindViewById<TextView>(Resource.Id.ovTXT_Color);
                 viewHolder.ovTXT_Etapa = convertView.FindViewById<TextView>(Resource.Id.ovTXT_Etapa);
                 convertView.Tag = viewHolder;

@@ -565,7 +565,7 @@ namespace com.pelnedex.crm.adapters.fluxodeatividadeacompanhamento
         /// </summary>
         public override void DestroyItem(View container, int position, Java.Lang.Object view)
         {
-            ((ViewPager)container.JavaCast<ViewPager>()).RemoveView(view as View);
+            container.JavaCast<ViewPager>().RemoveView(view as View);
         }
 
         /// <summary>

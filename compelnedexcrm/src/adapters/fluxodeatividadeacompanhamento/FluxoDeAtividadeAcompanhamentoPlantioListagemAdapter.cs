@@ -90,7 +90,7 @@ namespace com.pelnedex.crm.adapters.fluxodeatividadeacompanhamento
 
 			if (this.atividade == FluxoDeAtividadeEtapaAtividadeAtividade.Biofabrica || this.atividade == FluxoDeAtividadeEtapaAtividadeAtividade.Servico || this.atividade == FluxoDeAtividadeEtapaAtividadeAtividade.MonitorarNFe)
 			{
-				convertView = ((Activity)context).LayoutInflater.Inflate(Resource.Layout.FluxoDeAtividade_Acompanhamento_Plantio_ItemListar_Atividade, null);
+				convertView = context.LayoutInflater.Inflate(Resource.Layout.FluxoDeAtividade_Acompanhamento_Plantio_ItemListar_Atividade, null);
 				viewHolder.ovTXT_DescricaoAtividade = convertView.FindViewById<TextView>(Resource.Id.ovTXT_DescricaoAtividade);
 				viewHolder.ovTXT_SituacaoAtividade = convertView.FindViewById<TextView>(Resource.Id.ovTXT_SituacaoAtividade);
 				if (this.atividade == FluxoDeAtividadeEtapaAtividadeAtividade.Servico)
@@ -105,13 +105,13 @@ namespace com.pelnedex.crm.adapters.fluxodeatividadeacompanhamento
 				// rather than the planting-area layout.
 				if (item.IDPlantio == -1)
 				{
-					convertView = ((Activity)context).LayoutInflater.Inflate(Resource.Layout.FluxoDeAtividade_Acompanhamento_Plantio_ItemListar_Atividade, null);
+					convertView = context.LayoutInflater.Inflate(Resource.Layout.FluxoDeAtividade_Acompanhamento_Plantio_ItemListar_Atividade, null);
 					viewHolder.ovTXT_DescricaoAtividade = convertView.FindViewById<TextView>(Resource.Id.ovTXT_DescricaoAtividade);
 					viewHolder.ovTXT_SituacaoAtividade = convertView.FindViewById<TextView>(Resource.Id.ovTXT_SituacaoAtividade);
 				}
 				else
 				{
-					convertView = ((Activity)context).LayoutInflater.Inflate(Resource.Layout.FluxoDeAtividade_Acompanhamento_Plantio_ItemListar, null);
+					convertView = context.LayoutInflater.Inflate(Resource.Layout.FluxoDeAtividade_Acompanhamento_Plantio_ItemListar, null);
 					viewHolder.ovTXT_DescricaoArea = convertView.FindViewById<TextView>(Resource.Id.ovTXT_DescricaoArea);
 					viewHolder.ovTXT_Area = convertView.FindViewById<TextView>(Resource.Id.ovTXT_Area);
 					viewHolder.ovTXT_Cultivar = convertView.FindViewById<TextView>(Resource.Id.ovTXT_Cultivar);

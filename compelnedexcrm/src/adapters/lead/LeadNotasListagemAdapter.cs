@@ -37,7 +37,7 @@ namespace com.pelnedex.crm.adapters.lead {
 			var txt_nota = convertView.FindViewById<Android.Widget.TextView> (Resource.Id.txt_nota);
 			var txt_data = convertView.FindViewById<Android.Widget.TextView> (Resource.Id.txt_data);
 
-			txt_nota.TextFormatted = Android.Text.Html.FromHtml (global::com.pelnedex.crm.utils.HtmlUtils.RichHtmlParser (((CRM.Entidades.entidades.ItemDCTimeLine) _note).Descricao));
+			txt_nota.TextFormatted = Android.Text.Html.FromHtml (global::com.pelnedex.crm.utils.HtmlUtils.RichHtmlParser (_note.Descricao));
 			txt_data.Text = _note.DataHoraAlteracao.ToString ("dd/MM/yyyy   HH:mm");
 
 			return convertView;

@@ -52,7 +52,7 @@ namespace com.pelnedex.crm.adapters.obra
             if (convertView == null)
             {
                 viewHolder = new ViewHolder();
-                convertView = ((Activity)context).LayoutInflater.Inflate(Resource.Layout.adapterobraanexo, null);
+                convertView = context.LayoutInflater.Inflate(Resource.Layout.adapterobraanexo, null);
                 viewHolder.ovTXT_ValorNome = convertView.FindViewById<TextView>(Resource.Id.ObraAnexo_ovTXT_ValorNome);
                 viewHolder.ovTXT_Observacao = convertView.FindViewById<TextView>(Resource.Id.ovTXT_Observacao);
                 viewHolder.ovTXT_ValorObservacao = convertView.FindViewById<TextView>(Resource.Id.ObraAnexo_ovTXT_ValorObservacao);

@@ -60,7 +60,7 @@ namespace com.pelnedex.crm.adapters.obra
             if (convertView == null)
             {
                 viewHolder = new ViewHolder();
-                convertView = ((Activity)context).LayoutInflater.Inflate(Resource.Layout.adaptercrm_obra_croqui_new, null);
+                convertView = context.LayoutInflater.Inflate(Resource.Layout.adaptercrm_obra_croqui_new, null);
                 viewHolder.ovTXT_Tipo = convertView.FindViewById<TextView>(Resource.Id.crm_obra_croqui_ovTXT_Tipo);
                 viewHolder.ovTXT_Descricao = convertView.FindViewById<TextView>(Resource.Id.crm_obra_croqui_ovTXT_Descricao);
                 viewHolder.ovTXT_Area = convertView.FindViewById<TextView>(Resource.Id.crm_obra_croqui_ovTXT_Area);

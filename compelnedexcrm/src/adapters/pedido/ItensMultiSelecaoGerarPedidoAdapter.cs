@@ -118,7 +118,7 @@ namespace com.pelnedex.crm.adapters.pedido
 
             if (convertView == null)
             {
-                convertView = ((Activity)context).LayoutInflater.Inflate(Resource.Layout.layout_item_multi_selecao_gerar_pedido, null);
+                convertView = context.LayoutInflater.Inflate(Resource.Layout.layout_item_multi_selecao_gerar_pedido, null);
                 holder = new GerarPedidoViewHolder();
                 holder.ovTXT_Condicao = convertView.FindViewById<TextView>(Resource.Id.itemlistaGerarPedido_TXT_Condicao);
                 holder.ovTXT_LocalEntrega = convertView.FindViewById<TextView>(Resource.Id.itemlistaGerarPedido_TXT_LocalEntrega);
@@ -160,7 +160,7 @@ namespace com.pelnedex.crm.adapters.pedido
             if (position == list.Count - 1)
             {
                 holder.ovLL_Divisor.Visibility = ViewStates.Visible;
-                holder.ovTXT_Condicao.Text = ((Context)context).GetString(Resource.String.itemlistaGerarPedido_TXT_Total);
+                holder.ovTXT_Condicao.Text = context.GetString(Resource.String.itemlistaGerarPedido_TXT_Total);
                 holder.ovTXT_Valor.Text = string.Format(nf, "{0:C}", resumo.valor);
 
                 holder.ovIB_Observacao.Visibility = ViewStates.Invisible;

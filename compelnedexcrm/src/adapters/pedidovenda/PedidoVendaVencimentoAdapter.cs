@@ -54,7 +54,7 @@ namespace com.pelnedex.crm.adapters.pedidovenda
             if (convertView == null)
             {
                 holder = new ViewHolder();
-                convertView = ((Activity)context).LayoutInflater.Inflate(Resource.Layout.list_view_pedido_venda_vencimento_item, null);
+                convertView = context.LayoutInflater.Inflate(Resource.Layout.list_view_pedido_venda_vencimento_item, null);
                 holder.ovTXT_Parcela = convertView.FindViewById<TextView>(Resource.Id.ovTXT_Parcela);
                 holder.ovTXT_Data = convertView.FindViewById<TextView>(Resource.Id.ovTXT_Data);
                 holder.ovTXT_Valor = convertView.FindViewById<TextView>(Resource.Id.ovTXT_Valor);

@@ -62,10 +62,10 @@ namespace com.pelnedex.crm.adapters.plantio
             
             txtMedidaAreaLabel.Text = txtMedidaAreaLabel.Text.Replace(": ", "") + ": ";
 
-            txtSafra.Text = ((global::com.pelnedex.crm.domain.plantiocolheita.PlantioColheita)item).safra_descricao;
-            txtArea.Text = ((global::com.pelnedex.crm.domain.plantiocolheita.PlantioColheita)item).area != null ? ((global::com.pelnedex.crm.domain.plantiocolheita.PlantioColheita)item).area.Value.ToMetros(false, false) : null;
-            txtPropriedade.Text = ((global::com.pelnedex.crm.domain.plantiocolheita.PlantioColheita)item).propriedade_descricao;
-            txtMedidaArea.Text = Start.currentActivity.GetString(Resource.String.txt_plantio_lblarea).Replace("MEDIDA_AREA", ((global::com.pelnedex.crm.domain.plantiocolheita.PlantioColheita)item).unidademedidaarea_descricao) + ": ";
+            txtSafra.Text = item.safra_descricao;
+            txtArea.Text = item.area != null ? item.area.Value.ToMetros(false, false) : null;
+            txtPropriedade.Text = item.propriedade_descricao;
+            txtMedidaArea.Text = Start.currentActivity.GetString(Resource.String.txt_plantio_lblarea).Replace("MEDIDA_AREA", item.unidademedidaarea_descricao) + ": ";
 
             return convertView;
         }

@@ -70,7 +70,7 @@ namespace com.pelnedex.crm.adapters.pvpedido {
 
 		public override View GetView(int position, View convertView, ViewGroup parent) {
 
-			var model = (ContainerBuscaPVPedidoInformacoesAprovacao)this.itens[position];
+			var model = this.itens[position];
 			ViewHolder holder;
 
 			if (convertView == null) {

@@ -71,7 +71,7 @@ namespace com.pelnedex.crm.adapters.rebanholeiteiro
 
             if (convertView == null)
             {
-                convertView = convertView ?? ((Activity)this.context).LayoutInflater.Inflate(Resource.Layout.rebanholeiteiro_listitem, null);
+                convertView = convertView ?? context.LayoutInflater.Inflate(Resource.Layout.rebanholeiteiro_listitem, null);
                 holder.ovTXT_Raca = convertView.FindViewById<TextView>(Resource.Id.ovTXT_Raca);
 
 

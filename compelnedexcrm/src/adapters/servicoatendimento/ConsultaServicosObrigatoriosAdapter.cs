@@ -166,7 +166,7 @@ namespace com.pelnedex.crm.adapters.servicoatendimento
             using (View confirmDialog = LayoutInflater.From(context).Inflate(Resource.Layout.vwJanelaOpcaoAtendimento, null))
             {
                 alertBuilder.SetView(confirmDialog);
-                alertBuilder.SetPositiveButton(Resource.String.btn_enviar, (EventHandler<Android.Content.DialogClickEventArgs>)delegate (object acao, Android.Content.DialogClickEventArgs arg)
+                alertBuilder.SetPositiveButton(Resource.String.btn_enviar, delegate (object acao, Android.Content.DialogClickEventArgs arg)
                 {
                     ((AlertDialog)acao).Dismiss();
                     alertBuilder = null;
@@ -176,7 +176,7 @@ namespace com.pelnedex.crm.adapters.servicoatendimento
                     ((AlertDialog)acao).Dismiss();
                     alertBuilder = null;
                 });
-                alertBuilder.SetPositiveButton(Resource.String.btn_talvezDepois, (EventHandler<Android.Content.DialogClickEventArgs>)delegate (object acao, Android.Content.DialogClickEventArgs args)
+                alertBuilder.SetPositiveButton(Resource.String.btn_talvezDepois, delegate (object acao, Android.Content.DialogClickEventArgs args)
                 {
                     (((AlertDialog)acao).GetButton((int)DialogButtonType.Negative)).Enabled = false;
                     ((AlertDialog)acao).Dismiss();

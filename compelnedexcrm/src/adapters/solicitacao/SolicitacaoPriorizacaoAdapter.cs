@@ -110,23 +110,23 @@ namespace com.pelnedex.crm.adapters.solicitacao
             RadioButton radioButtonValor = null;
             JavaObject<ItemQuestionarioSolicitacao> itemQuestionarioSolicitacaoObject = null;
 
-            if (((View)group).Id == ((View)OV_RG_PriorizacaoGrupo01).Id)
+            if (group.Id == OV_RG_PriorizacaoGrupo01.Id)
             {
                 OV_RG_PriorizacaoGrupo02.SetOnCheckedChangeListener(null);
                 OV_RG_PriorizacaoGrupo02.ClearCheck();
                 OV_RG_PriorizacaoGrupo02.SetOnCheckedChangeListener(this);
-                radioButtonValor = ((View)OV_RG_PriorizacaoGrupo01).FindViewById<RadioButton>(checkedId);
+                radioButtonValor = OV_RG_PriorizacaoGrupo01.FindViewById<RadioButton>(checkedId);
             }
 
-            if (((View)group).Id == ((View)OV_RG_PriorizacaoGrupo02).Id)
+            if (group.Id == OV_RG_PriorizacaoGrupo02.Id)
             {
                 OV_RG_PriorizacaoGrupo01.SetOnCheckedChangeListener(null);
                 OV_RG_PriorizacaoGrupo01.ClearCheck();
                 OV_RG_PriorizacaoGrupo01.SetOnCheckedChangeListener(this);
-                radioButtonValor = ((View)OV_RG_PriorizacaoGrupo02).FindViewById<RadioButton>(checkedId);
+                radioButtonValor = OV_RG_PriorizacaoGrupo02.FindViewById<RadioButton>(checkedId);
             }
 
-            itemQuestionarioSolicitacaoObject = (JavaObject<ItemQuestionarioSolicitacao>)((View)group).Tag;
+            itemQuestionarioSolicitacaoObject = (JavaObject<ItemQuestionarioSolicitacao>)group.Tag;
             CalcularNivelPriorizacao(itemQuestionarioSolicitacaoObject, radioButtonValor, itens);
         }
 

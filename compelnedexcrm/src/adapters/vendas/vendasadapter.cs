@@ -72,7 +72,7 @@ namespace com.pelnedex.crm.adapters.vendas
                 view.ovTXT_Status = (TextView)convertView.FindViewById(Resource.Id.ovTXT_Status);
                 view.ovTXT_Status2 = (TextView)convertView.FindViewById(Resource.Id.ovTXT_Status2);
                 view.ovTXT_Troca = (TextView)convertView.FindViewById(Resource.Id.ovTXT_Troca);
-                view.ovCB_SomaValores = (CheckBox)convertView.FindViewById<CheckBox>(Resource.Id.ovCB_SomaValores);
+                view.ovCB_SomaValores = convertView.FindViewById<CheckBox>(Resource.Id.ovCB_SomaValores);
                 convertView.Tag = view;
             }
             else

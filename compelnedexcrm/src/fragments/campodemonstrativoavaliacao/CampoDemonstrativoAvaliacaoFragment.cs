@@ -903,11 +903,11 @@ namespace com.pelnedex.crm.fragments.campodemonstrativoavaliacao
                                             {
                                                 if (item.TipoOpcao == QuestionarioGeralQuestaoTipoOpcao.Matriz)
                                                 {
-                                                    matriz.Resposta = b.Text.Count() > 0 ? ((TextView)editText).Text.ToDecimal() : null;
+                                                    matriz.Resposta = b.Text.Count() > 0 ? editText.Text.ToDecimal() : null;
                                                 }
                                                 else
                                                 {
-                                                    matriz.RespostaString = b.Text.Count() > 0 ? ((TextView)editText).Text : null;
+                                                    matriz.RespostaString = b.Text.Count() > 0 ? editText.Text : null;
                                                 }
                                                 flag = true;
                                             }
@@ -920,7 +920,7 @@ namespace com.pelnedex.crm.fragments.campodemonstrativoavaliacao
                                                 {
                                                     IDQuestionarioGeralQuestaoOpcaoColuna = coluna.IDQuestionarioGeralQuestaoOpcao,
                                                     IDQuestionarioGeralQuestaoOpcaoLinha = linha.IDQuestionarioGeralQuestaoOpcao,
-                                                    Resposta = b.Text.Count() > 0 ? ((TextView)editText).Text.ToDecimal() : null
+                                                    Resposta = b.Text.Count() > 0 ? editText.Text.ToDecimal() : null
                                                 });
                                             }
                                             else
@@ -929,7 +929,7 @@ namespace com.pelnedex.crm.fragments.campodemonstrativoavaliacao
                                                 {
                                                     IDQuestionarioGeralQuestaoOpcaoColuna = coluna.IDQuestionarioGeralQuestaoOpcao,
                                                     IDQuestionarioGeralQuestaoOpcaoLinha = linha.IDQuestionarioGeralQuestaoOpcao,
-                                                    RespostaString = b.Text.Count() > 0 ? ((TextView)editText).Text : null
+                                                    RespostaString = b.Text.Count() > 0 ? editText.Text : null
                                                 });
                                             }
                                         }

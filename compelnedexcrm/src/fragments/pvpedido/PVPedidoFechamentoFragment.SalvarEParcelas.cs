@@ -55,18 +55,18 @@ namespace com.pelnedex.crm.fragments.pvpedido
                         cargaPaletizada = cargaPaletizadaAnt;
 
                         if (cargaPaletizada != null)
-                            ((EditText)sender).Text = cargaPaletizada.Value ? PVPedidoCargaPaletizadaEnum.Sim.GetEnumDescription() : PVPedidoCargaPaletizadaEnum.Nao.GetEnumDescription();
+                            sender.Text = cargaPaletizada.Value ? PVPedidoCargaPaletizadaEnum.Sim.GetEnumDescription() : PVPedidoCargaPaletizadaEnum.Nao.GetEnumDescription();
                         else
-                            ((EditText)sender).Text = String.Empty;
+                            sender.Text = String.Empty;
                     });
                 }
 
                 // The field text shows the new choice straight away, even while the confirmation
                 // dialog is still open. Declining later overwrites it through the callback above.
                 if (cargaPaletizada != null)
-                    ((EditText)sender).Text = cargaPaletizada.Value ? PVPedidoCargaPaletizadaEnum.Sim.GetEnumDescription() : PVPedidoCargaPaletizadaEnum.Nao.GetEnumDescription();
+                    sender.Text = cargaPaletizada.Value ? PVPedidoCargaPaletizadaEnum.Sim.GetEnumDescription() : PVPedidoCargaPaletizadaEnum.Nao.GetEnumDescription();
                 else
-                    ((EditText)sender).Text = String.Empty;
+                    sender.Text = String.Empty;
             };
 
             sender.Click += (s, e) =>
@@ -74,7 +74,7 @@ namespace com.pelnedex.crm.fragments.pvpedido
                 // Tapping the field clears both the value and the text, so a fresh pick is needed.
                 // A null cargaPaletizada means nothing has been chosen.
                 cargaPaletizada = null;
-                ((EditText)sender).Text = String.Empty;
+                sender.Text = String.Empty;
             };
         }
 

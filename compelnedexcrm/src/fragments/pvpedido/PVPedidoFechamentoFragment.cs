@@ -308,7 +308,7 @@ namespace com.pelnedex.crm.fragments.pvpedido
             await activity.abreSeletorPopupLimitadoAsync(GetString(Resource.String.pvpedidofechamento_txtTipoVeiculo),
                 listTipoVeiculo, (View)sender, async (s1, e1) =>
                 {
-                    tipoVeiculo = (TipoVeiculo)e1.Parent.GetItemAtPosition(e1.Position).Cast<TipoVeiculo>();
+                    tipoVeiculo = e1.Parent.GetItemAtPosition(e1.Position).Cast<TipoVeiculo>();
                     ((EditText)sender).Text = tipoVeiculo.DescricaoComCapacidade;
                     await CalculaValorFreteAsync();
                 }, onSearchChanged: async (nome) =>

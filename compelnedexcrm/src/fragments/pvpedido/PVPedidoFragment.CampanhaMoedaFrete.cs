@@ -352,7 +352,7 @@ namespace com.pelnedex.crm.fragments.pvpedido
                 // Seasons belong to a crop, so a new crop invalidates the chosen season and any
                 // exchange crop product.
                 safra = null;
-                ((EditText)ovTXT_Safra).Text = string.Empty;
+                ovTXT_Safra.Text = string.Empty;
                 LimparProdutoAgricola();
 
             }, () => { return DBNull.Value; }, null, (objSender, obE) =>
@@ -360,7 +360,7 @@ namespace com.pelnedex.crm.fragments.pvpedido
                 cultura = null;
                 ((EditText)sender).Text = string.Empty;
                 safra = null;
-                ((EditText)ovTXT_Safra).Text = string.Empty;
+                ovTXT_Safra.Text = string.Empty;
                 LimparProdutoAgricola();
             });
         }

@@ -219,7 +219,7 @@ namespace com.pelnedex.crm.fragments.pvpedido
                 return;
             }
             // An empty or unparsable field opens the picker on the current context date.
-            var data = ((TextView)(sender as EditText)).Text.ParseDateTime() ?? Contexto.Instance.DataHoraAtual;
+            var data = (sender as EditText).Text.ParseDateTime() ?? Contexto.Instance.DataHoraAtual;
             var dataPicker = new DatePickerDialog(activity, (picker, arg) =>
             {
                 data = arg.Date;
@@ -232,14 +232,14 @@ namespace com.pelnedex.crm.fragments.pvpedido
                 if (dataPicker.DatePicker.DateTime.Date < Contexto.Instance.DataHoraAtual.Date)
                 {
                     DroidUtils.MostraMensagem(TZ.MSG_DATA_MAIOR_IGUAL_DATA_ATUAL_ERRO(), GravityFlags.Center);
-                    ((TextView)(sender as EditText)).Text = data.ToShortDateString();
+                    (sender as EditText).Text = data.ToShortDateString();
                     return;
                 }
-                ((TextView)(sender as EditText)).Text = dataPicker.DatePicker.DateTime.ToShortDateString();
+                (sender as EditText).Text = dataPicker.DatePicker.DateTime.ToShortDateString();
             });
             dataPicker.SetButton2(GetString(Resource.String.clear_string), (s1, s2) =>
             {
-                ((TextView)(sender as EditText)).Text = "";
+                (sender as EditText).Text = "";
             });
             dataPicker.ShowEvent += (ev, ar) =>
             {
@@ -336,7 +336,7 @@ namespace com.pelnedex.crm.fragments.pvpedido
 
         private void OvTXT_DataBaseVencimentoCondicao_Click(object sender, EventArgs e)
         {
-            var data = ((TextView)(sender as EditText)).Text.ParseDateTime() ?? Contexto.Instance.DataHoraAtual;
+            var data = (sender as EditText).Text.ParseDateTime() ?? Contexto.Instance.DataHoraAtual;
 
             var dataPicker = new DatePickerDialog(activity, (picker, arg) =>
             {
@@ -345,37 +345,37 @@ namespace com.pelnedex.crm.fragments.pvpedido
 
             dataPicker.SetButton(GetString(Resource.String.ok_string), (s1, s2) =>
             {
-                ((TextView)(sender as EditText)).Text = dataPicker.DatePicker.DateTime.ToShortDateString();
+                (sender as EditText).Text = dataPicker.DatePicker.DateTime.ToShortDateString();
             });
 
             dataPicker.SetButton2(GetString(Resource.String.clear_string), (s1, s2) =>
             {
-                ((TextView)(sender as EditText)).Text = "";
+                (sender as EditText).Text = "";
             });
             dataPicker.Show();
         }
 
         private void OvTXT_DataFinalEntrega_Click(object sender, EventArgs e)
         {
-            var data = ((TextView)(sender as EditText)).Text.ParseDateTime() ?? Contexto.Instance.DataHoraAtual;
+            var data = (sender as EditText).Text.ParseDateTime() ?? Contexto.Instance.DataHoraAtual;
             var dataPicker = new DatePickerDialog(activity, (picker, arg) =>
             {
                 data = arg.Date;
             }, data.Year, data.Month - 1, data.Day);
             dataPicker.SetButton(GetString(Resource.String.ok_string), (s1, s2) =>
             {
-                ((TextView)(sender as EditText)).Text = dataPicker.DatePicker.DateTime.ToShortDateString();
+                (sender as EditText).Text = dataPicker.DatePicker.DateTime.ToShortDateString();
             });
             dataPicker.SetButton2(GetString(Resource.String.clear_string), (s1, s2) =>
             {
-                ((TextView)(sender as EditText)).Text = "";
+                (sender as EditText).Text = "";
             });
             dataPicker.Show();
         }
 
         private void OvTXT_DataInicioEntrega_Click(object sender, EventArgs e)
         {
-            var data = ((TextView)(sender as EditText)).Text.ParseDateTime() ?? Contexto.Instance.DataHoraAtual;
+            var data = (sender as EditText).Text.ParseDateTime() ?? Contexto.Instance.DataHoraAtual;
             var dataPicker = new DatePickerDialog(activity, (picker, arg) =>
             {
                 data = arg.Date;
@@ -446,12 +446,12 @@ namespace com.pelnedex.crm.fragments.pvpedido
                     }
                 }
 
-                ((TextView)(sender as EditText)).Text = dataPicker.DatePicker.DateTime.ToShortDateString();
+                (sender as EditText).Text = dataPicker.DatePicker.DateTime.ToShortDateString();
             });
 
             dataPicker.SetButton2(GetString(Resource.String.clear_string), (s1, s2) =>
             {
-                ((TextView)(sender as EditText)).Text = "";
+                (sender as EditText).Text = "";
             });
             dataPicker.Show();
         }

@@ -646,7 +646,7 @@ namespace com.pelnedex.crm.fragments.pvpedido
                     }
                     // A plan with no application type counts as Se_informado, so it never raises
                     // the combined classification above the other two.
-                    pvTipoDocCobranca_plano = planoPag.IDPVTipoAplicacaoDocCobranca != null ? (PVTipoAplicacaoDocCobranca)planoPag.IDPVTipoAplicacaoDocCobranca : PVTipoAplicacaoDocCobranca.Se_informado;
+                    pvTipoDocCobranca_plano = planoPag.IDPVTipoAplicacaoDocCobranca != null ? planoPag.IDPVTipoAplicacaoDocCobranca : PVTipoAplicacaoDocCobranca.Se_informado;
 
                     // The strictest rule wins: the three sources are compared by their integer
                     // enum values and the largest is kept. Example: negotiation 1, negotiation

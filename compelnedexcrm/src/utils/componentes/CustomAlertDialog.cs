@@ -78,7 +78,7 @@ namespace com.pelnedex.crm.utils.componentes
                 {
                     case "produtor":
 
-                        var ovTXT_Produtor = (AutoCompleteTextView)_convertView.FindViewById<AutoCompleteTextView>(Resource.Id.ovTXT_Produtor);
+                        var ovTXT_Produtor = _convertView.FindViewById<AutoCompleteTextView>(Resource.Id.ovTXT_Produtor);
 
                         // A stored "produtor" entry fills the field with its description before
                         // the adapter is attached.

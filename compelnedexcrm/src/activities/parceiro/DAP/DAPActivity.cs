@@ -67,11 +67,11 @@ namespace com.pelnedex.crm.activities.parceiro.DAP
         /// </summary>
         private void OvTXT_Data_AfterTextChanged(object sender, Android.Text.AfterTextChangedEventArgs e)
         {
-            if (((Android.Widget.TextView)((global::com.pelnedex.crm.utils.componentes.CustomFormEditText)sender)).Text != null && ((Android.Widget.TextView)((global::com.pelnedex.crm.utils.componentes.CustomFormEditText)sender)).Text != string.Empty)
+            if (((global::com.pelnedex.crm.utils.componentes.CustomFormEditText)sender).Text != null && ((global::com.pelnedex.crm.utils.componentes.CustomFormEditText)sender).Text != string.Empty)
             {
                 // Convert.ToDateTime uses the current culture, so the text must parse in the
                 // device's date format.
-                _DAP.DataDeValidade = Convert.ToDateTime(((Android.Widget.TextView)((global::com.pelnedex.crm.utils.componentes.CustomFormEditText)sender)).Text);
+                _DAP.DataDeValidade = Convert.ToDateTime(((global::com.pelnedex.crm.utils.componentes.CustomFormEditText)sender).Text);
                 ovTXT_Situacao.Text = _DAP.Situacao;
             } else
             {

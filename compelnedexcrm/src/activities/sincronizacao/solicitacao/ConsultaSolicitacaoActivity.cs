@@ -58,7 +58,7 @@ namespace com.pelnedex.crm.activities.sincronizacao.solicitacao
 
         private void OvLV_Solicitacao_ItemClick(object sender, AdapterView.ItemClickEventArgs e)
         {
-            var solicitacao = ((AdapterView)e.Parent).GetItemAtPosition(e.Position).Cast<Solicitacao>();
+            var solicitacao = e.Parent.GetItemAtPosition(e.Position).Cast<Solicitacao>();
             var intent = new Intent(this, typeof(SolicitacaoActivity));
             intent.PutExtra("IDSolicitacao", solicitacao.IDSolicitacao.ToString());
             StartActivityForResult(intent, 0);

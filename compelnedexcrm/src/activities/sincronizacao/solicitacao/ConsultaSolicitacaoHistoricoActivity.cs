@@ -57,7 +57,7 @@ namespace com.pelnedex.crm.activities.sincronizacao.solicitacao
 
         private void OvLV_Nota_ItemClick(object sender, AdapterView.ItemClickEventArgs e)
         {
-            var nota = ((AdapterView)e.Parent).GetItemAtPosition(e.Position).Cast<SolicitacaoNota>();
+            var nota = e.Parent.GetItemAtPosition(e.Position).Cast<SolicitacaoNota>();
             var intent = new Intent(this, typeof(ConsultaSolicitacaoNotaAnexoActivity));
             intent.PutExtra("IDSolicitacaoNota", nota.IDSolicitacaoNota.ToString());
             intent.PutExtra("IDUsuario", nota.IDUsuario?.ToString());

@@ -172,7 +172,7 @@ namespace com.pelnedex.crm.activities.sincronizacao.solicitacao
         {
             // The list items are SolicitacaoNotaAnexo objects, so the Cast fails if the adapter
             // holds another type.
-            SolicitacaoNotaAnexo anexo = ((AdapterView)e.Parent).GetItemAtPosition(e.Position).Cast<SolicitacaoNotaAnexo>();
+            SolicitacaoNotaAnexo anexo = e.Parent.GetItemAtPosition(e.Position).Cast<SolicitacaoNotaAnexo>();
 
             Intent intent = new Intent(this, typeof(SolicitacaoNotaAnexoActivity));
             intent.PutExtra("IDSolicitacaoNota", anexo.IDSolicitacaoNota.ToString());

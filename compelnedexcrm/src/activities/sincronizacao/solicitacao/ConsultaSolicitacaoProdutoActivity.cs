@@ -63,7 +63,7 @@ namespace com.pelnedex.crm.activities.sincronizacao.solicitacao
 
         private void OvLV_Produto_ItemClick(object sender, AdapterView.ItemClickEventArgs e)
         {
-            var produto = ((AdapterView)e.Parent).GetItemAtPosition(e.Position).Cast<SolicitacaoProduto>();
+            var produto = e.Parent.GetItemAtPosition(e.Position).Cast<SolicitacaoProduto>();
             var intent = new Intent(this, typeof(SolicitacaoProdutoActivity));
             intent.PutExtra("IDSolicitacaoProduto", produto.IDSolicitacaoProduto.ToString());
             StartActivityForResult(intent, 0);

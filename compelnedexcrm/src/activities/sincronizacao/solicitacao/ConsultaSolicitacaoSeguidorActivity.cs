@@ -108,7 +108,7 @@ namespace com.pelnedex.crm.activities.sincronizacao.solicitacao
         private void OvLV_Seguidor_ItemClick(object sender, AdapterView.ItemClickEventArgs e)
         {
             // Items must be SolicitacaoSeguidor objects or the Cast fails.
-            SolicitacaoSeguidor seguidor = ((AdapterView)e.Parent).GetItemAtPosition(e.Position).Cast<SolicitacaoSeguidor>();
+            SolicitacaoSeguidor seguidor = e.Parent.GetItemAtPosition(e.Position).Cast<SolicitacaoSeguidor>();
 
             Intent intent = new Intent(this, typeof(SolicitacaoSeguidorActivity));
             // Only the follower ID is passed; the request comes from RegraSolicitacao.solicitacao.

@@ -101,7 +101,7 @@ namespace com.pelnedex.crm.activities.sincronizacao.solicitacao
 
             abreSeletorPopup(Resource.String.label_produto, listSeletorUsuario, (View)sender, (s1, e1) =>
             {
-                Java.Lang.Object objeto = (Java.Lang.Object)e1.Parent.GetItemAtPosition(e1.Position);
+                Java.Lang.Object objeto = e1.Parent.GetItemAtPosition(e1.Position);
                 usuario = ObjectTypeHelper.Cast<Usuario>(objeto);
                 ((TextView)sender).Text = usuario.nome;
             }, () =>

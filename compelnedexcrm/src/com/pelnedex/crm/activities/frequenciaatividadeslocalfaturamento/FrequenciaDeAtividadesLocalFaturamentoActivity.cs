@@ -126,7 +126,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.frequenciaatividadeslocal
                     // Only the local field is set here; the record's IDLocal is copied later in
                     // AssociaValoresCampos, so a pick not followed by save or add-product changes
                     // nothing stored.
-                    localSelecionado = (Local)item.Cast<Local>();
+                    localSelecionado = item.Cast<Local>();
                     ((EditText)sender).Text = localSelecionado.Descricao;
                 }, () => DBNull.Value);
         }

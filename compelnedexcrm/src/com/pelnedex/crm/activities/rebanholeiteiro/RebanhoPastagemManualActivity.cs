@@ -103,7 +103,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.rebanholeiteiro
 
             // Collected after PreencherTela, so validation is prepared on the fields as they were
             // left after loading.
-            FormElements = el.ItensMenu((LinearLayout)formulario, false, false, false);
+            FormElements = el.ItensMenu(formulario, false, false, false);
             // Fields are read-only when retroactive editing of the visit is not allowed.
             fv.PrepareValidation(FormElements, !permiteEditarAtendimentoRetroativo, true);
 

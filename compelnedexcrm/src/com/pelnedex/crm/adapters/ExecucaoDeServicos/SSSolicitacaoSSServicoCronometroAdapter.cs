@@ -144,7 +144,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.adapters.ExecucaoDeServicos
                 contadorController = new ContadorController();
                 contadorController.Contador = TimeSpan.Zero;
 
-                convertView = ((Activity)context).LayoutInflater.Inflate(Resource.Layout.item_lista_opcoes_execucaodeservicos, null);
+                convertView = context.LayoutInflater.Inflate(Resource.Layout.item_lista_opcoes_execucaodeservicos, null);
 
                 //Servico
                 viewHolder.ovTXT_Servico = convertView.FindViewById<TextView>(Resource.Id.ovTXT_Servico);
@@ -324,7 +324,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.adapters.ExecucaoDeServicos
         private void AbrirResumo(object sender, EventArgs e, SSServico SSServico, ContadorController contadorController, ViewHolder viewHolderPrincipal, bool cronometroPrincipalAtivo)
         {
             View view = null;
-            using (var layoutInflater = ((Activity)context).LayoutInflater)
+            using (var layoutInflater = context.LayoutInflater)
             using (view = layoutInflater.Inflate(Resource.Layout.activity_resumo_servico_execucaodeservicos, null))
             {
                 var ovTXT_Servico = view.FindViewById<TextView>(Resource.Id.ovTXT_Servico);

@@ -521,7 +521,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.adapters.fluxodeatividadeacompanhame
                     intent.PutExtra("IDFluxoDeAtividadeAcompanhamento", dados.IDFluxoDeAtividadeAcompanhamento.Value);
                 }
 
-                ((Activity)this.context).StartActivityForResult(intent, 0);
+                context.StartActivityForResult(intent, 0);
             }
             catch (CRM.Regras.exception.RegraNegocioException ex)
             {
@@ -545,7 +545,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.adapters.fluxodeatividadeacompanhame
             {
                 // The row is inflated with a null parent, so layout parameters from the list are
                 // not applied to its root.
-                convertView = ((Activity)this.context).LayoutInflater.Inflate(
+                convertView = context.LayoutInflater.Inflate(
                                                                         global::com.pelnedex.crm.Resource.Layout.rowFluxodeAtividadeAcompanhamentoHistorico,
                                                                         null);
                 holder = new ViewHolder();

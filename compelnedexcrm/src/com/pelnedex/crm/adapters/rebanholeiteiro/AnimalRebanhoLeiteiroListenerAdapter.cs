@@ -58,7 +58,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.adapters.rebanholeiteiro
             if (convertView == null)
             {
                 viewHolder = new ViewHolder();
-                convertView = convertView ?? ((Activity)context).LayoutInflater.Inflate(Resource.Layout.layout_item_listview_animal_rebanho_leiteiro, null);
+                convertView = convertView ?? context.LayoutInflater.Inflate(Resource.Layout.layout_item_listview_animal_rebanho_leiteiro, null);
                 viewHolder.ovIV_Excluir = convertView.FindViewById<ImageView>(Resource.Id.layout_item_listview_animal_rebanho_leiteiro_ovIV_Excluir);
                 viewHolder.ovTXT_ValorCategoriaAnimal = convertView.FindViewById<TextView>(Resource.Id.layout_item_listview_animal_rebanho_leiteiro_ovTXT_ValorCategoriaAnimal);
                 viewHolder.ovTXT_CategoriaAnimal = convertView.FindViewById<TextView>(Resource.Id.layout_item_listview_animal_rebanho_leiteiro_ovTXT_CategoriaAnimal);

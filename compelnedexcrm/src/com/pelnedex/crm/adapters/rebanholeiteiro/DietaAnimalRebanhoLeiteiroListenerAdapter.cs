@@ -52,7 +52,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.adapters.rebanholeiteiro
             if (convertView == null)
             {
                 viewHolder = new ViewHolder();
-                convertView = convertView ?? ((Activity)context).LayoutInflater.Inflate(Resource.Layout.layout_item_listview_dieta_animal_rebanho_leiteiro, null);
+                convertView = convertView ?? context.LayoutInflater.Inflate(Resource.Layout.layout_item_listview_dieta_animal_rebanho_leiteiro, null);
                 viewHolder.ovIV_Excluir = convertView.FindViewById<ImageView>(Resource.Id.layout_item_listview_dieta_animal_rebanho_leiteiro_ovIV_Excluir);
                 viewHolder.ovTXT_ValorCategoriaAnimal = convertView.FindViewById<TextView>(Resource.Id.layout_item_listview_dieta_animal_rebanho_leiteiro_ovTXT_ValorCategoriaAnimal);
                 viewHolder.ovTXT_ValorAno = convertView.FindViewById<TextView>(Resource.Id.layout_item_listview_dieta_animal_rebanho_leiteiro_ovTXT_ValorAno);

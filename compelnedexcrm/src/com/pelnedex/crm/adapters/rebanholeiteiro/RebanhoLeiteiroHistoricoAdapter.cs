@@ -70,7 +70,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.adapters.rebanholeiteiro
             if (convertView == null)
             {
                 viewHolder = new ViewHolder();
-                convertView = convertView ?? ((Activity)context).LayoutInflater.Inflate(Resource.Layout.layout_item_listview_rebanho_leiteiro, null);
+                convertView = convertView ?? context.LayoutInflater.Inflate(Resource.Layout.layout_item_listview_rebanho_leiteiro, null);
 
                 viewHolder.ovTXT_Data = convertView.FindViewById<TextView>(Resource.Id.layout_item_listview_rebanho_leiteiro_ovTXT_Data);
                 viewHolder.ovTXT_Situacao = convertView.FindViewById<TextView>(Resource.Id.layout_item_listview_rebanho_leiteiro_ovTXT_Situacao);
@@ -105,7 +105,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.adapters.rebanholeiteiro
                 viewHolder.RebanhoHistorico_ovLL_Separador.Visibility = ViewStates.Gone;
             }
 
-            viewHolder.ovTXT_Situacao.Text = item.Situacao == RebanhoLeiteiroHistoricoSituacao.ENTROU ? ((Activity)context).GetString(Resource.String.rebanho_entrada) : (item.Situacao == RebanhoLeiteiroHistoricoSituacao.SAIU ? ((Activity)context).GetString(Resource.String.rebanho_saida) : ((Activity)context).GetString(Resource.String.rebanho_levantamento));
+            viewHolder.ovTXT_Situacao.Text = item.Situacao == RebanhoLeiteiroHistoricoSituacao.ENTROU ? context.GetString(Resource.String.rebanho_entrada) : (item.Situacao == RebanhoLeiteiroHistoricoSituacao.SAIU ? context.GetString(Resource.String.rebanho_saida) : context.GetString(Resource.String.rebanho_levantamento));
             viewHolder.ovTXT_DataLevantamento.Text = item.DataLevantamento.ToShortDateString();
             viewHolder.ovTXT_RacaValue.Text = item.Descricao_Raca;
             viewHolder.ovTXT_CategoriaAnimalValue.Text = item.Descricao_CategoriaAnimal;                 

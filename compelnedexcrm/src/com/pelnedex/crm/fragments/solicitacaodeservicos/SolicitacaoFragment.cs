@@ -230,8 +230,8 @@ namespace com.pelnedex.crm.com.pelnedex.crm.fragments.solicitacaodeservicos
             activity.abreSeletorPopup(Resource.String.ssVeiculo, veiculos, (View)sender, (object s1, AdapterView.ItemClickEventArgs e1) =>
             {
                 VeiculoSelecionado = ObjectTypeHelper.Cast<Veiculo>(e1.Parent.GetItemAtPosition(e1.Position));
-                ((TextView)(EditText)sender).Text = VeiculoSelecionado.Modelo + " - " + VeiculoSelecionado.Placa;
-            }, (Func<System.DBNull>)(() => System.DBNull.Value), null, (object s1, DialogClickEventArgs e1) =>
+                ((EditText)sender).Text = VeiculoSelecionado.Modelo + " - " + VeiculoSelecionado.Placa;
+            }, () => System.DBNull.Value, null, (object s1, DialogClickEventArgs e1) =>
             {
                 // Clearing leaves the old text in the field, but AssociaValoresCampos saves a null
                 // IDVeiculo.

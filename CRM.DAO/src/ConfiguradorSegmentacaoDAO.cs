@@ -90,7 +90,7 @@ namespace CRM.DAO.dao
                 oSQL.ParamByName["INICIOVIGENCIA"] = ConfiguradorSegmentacao.InicioVigencia;
                 oSQL.ParamByName["FIMVIGENCIA"] = ConfiguradorSegmentacao.FimVigencia;
                 // The profile is stored as its integer enum value.
-                oSQL.ParamByName["PERFILSEGMENTACAO"] = (int)ConfiguradorSegmentacao.PerfilSegmentacao;
+                oSQL.ParamByName["PERFILSEGMENTACAO"] = ConfiguradorSegmentacao.PerfilSegmentacao;
                 oSQL.ParamByName["HOJE"] = Contexto.Instance.DataHoraAtual.Date;
 
 

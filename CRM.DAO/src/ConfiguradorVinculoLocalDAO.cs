@@ -79,7 +79,7 @@ namespace CRM.DAO.dao
                 oSQL.ParamByName["IDCONFIGURADORVINCULOLOCAL"] = ConfiguradorVinculoLocal.IDConfiguradorVinculoLocal;
                 // Stores the enum's numeric value, so renumbering its members changes the meaning
                 // of saved rows.
-                oSQL.ParamByName["FORMADEVINCULOLOCAL"] = (int)ConfiguradorVinculoLocal.FormaDeVinculoLocal;
+                oSQL.ParamByName["FORMADEVINCULOLOCAL"] = ConfiguradorVinculoLocal.FormaDeVinculoLocal;
 
 
                 // True only when exactly one row was inserted.
@@ -95,7 +95,7 @@ namespace CRM.DAO.dao
 	                                SET  FORMADEVINCULOLOCAL = @FORMADEVINCULOLOCAL	                                 
                                    WHERE IDCONFIGURADORVINCULOLOCAL = @IDCONFIGURADORVINCULOLOCAL";
                 oSQL.ParamByName["IDCONFIGURADORVINCULOLOCAL"] = ConfiguradorVinculoLocal.IDConfiguradorVinculoLocal;
-                oSQL.ParamByName["FORMADEVINCULOLOCAL"] = (int)ConfiguradorVinculoLocal.FormaDeVinculoLocal;
+                oSQL.ParamByName["FORMADEVINCULOLOCAL"] = ConfiguradorVinculoLocal.FormaDeVinculoLocal;
 
                 // False when no row has this ID, so nothing was updated.
                 return oSQL.ExecSQL() == 1;

@@ -31,7 +31,7 @@ namespace CRM.DAO.dao
                 {
                     oSQL.SQL += @" AND Q.TIPOQUESTIONARIO = @TIPOQUESTIONARIO";
                     // The enum is bound as its int value for the comparison with TIPOQUESTIONARIO.
-                    oSQL.ParamByName["TIPOQUESTIONARIO"] = (int)ContainerBuscaQuestionarioGeralParam.TipoQuestionario;
+                    oSQL.ParamByName["TIPOQUESTIONARIO"] = ContainerBuscaQuestionarioGeralParam.TipoQuestionario;
                 }
 
                 var resultado = await oSQL.OpenAsync<ContainerBuscaQuestionarioGeral>();

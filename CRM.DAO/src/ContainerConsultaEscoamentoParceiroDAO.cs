@@ -102,7 +102,7 @@ namespace CRM.DAO.dao
                                 {ConsultasqlAdicionalFilial}
                                 AND TO_DATE(EPPP.PERIODO, 'MM/YYYY') BETWEEN TO_DATE(@MESANOINICIO, 'MM/YYYY') AND TO_DATE(@MESANOFIM, 'MM/YYYY')";
 
-                oSQL.ParamByName["STATUS"] = (int)containerConsultaEscoamentoParam.Status;
+                oSQL.ParamByName["STATUS"] = containerConsultaEscoamentoParam.Status;
                 oSQL.ParamByName["MESANOINICIO"] = containerConsultaEscoamentoParam.MesAnoInicio;
                 oSQL.ParamByName["MESANOFIM"] = containerConsultaEscoamentoParam.MesAnoFim;
 

@@ -160,7 +160,7 @@ namespace CRM.DAO.dao
                         oSqlRL.SQL = @"SELECT RL.IDREBANHOLEITEIRO,RL.NUMEROANIMAIS FROM REBANHOLEITEIRO RL";
                         List<Rebanholeiteiro> _rl = await oSqlRL.OpenAsync<Rebanholeiteiro>();
                         Rebanholeiteiro _rebanholeiteiro = _rl.Where(x => x.idrebanholeiteiro == item.DietaIdRebanhoLeiteiro).FirstOrDefault();
-                        NumerodeAnimais = _rebanholeiteiro == null ? 0 : (int)_rebanholeiteiro.Numeroanimais;
+                        NumerodeAnimais = _rebanholeiteiro == null ? 0 : _rebanholeiteiro.Numeroanimais;
                     }
                 }
                 // A null month in a diet row is skipped. The result month stays null only if every
@@ -295,7 +295,7 @@ namespace CRM.DAO.dao
                         oSqlRL.SQL = @"SELECT RL.IDREBANHOLEITEIRO,RL.NUMEROANIMAIS FROM REBANHOLEITEIRO RL";
                         List<Rebanholeiteiro> _rl = oSqlRL.Open<Rebanholeiteiro>();
                         Rebanholeiteiro _rebanholeiteiro = _rl.Where(x => x.idrebanholeiteiro == item.DietaIdRebanhoLeiteiro).FirstOrDefault();
-                        NumerodeAnimais = _rebanholeiteiro == null ? 0 : (int)_rebanholeiteiro.Numeroanimais;
+                        NumerodeAnimais = _rebanholeiteiro == null ? 0 : _rebanholeiteiro.Numeroanimais;
                     }
                 }
                 if (item.Consumo_Mes1 != null)

@@ -182,7 +182,7 @@ namespace CRM.DAO.dao
 
                 // The enum is sent as its integer value, the same form CancelarEscoamento writes
                 // to STATUS.
-                oSQL.ParamByName["STATUS"] = (int)containerConsultaEscoamentoParam.Status;
+                oSQL.ParamByName["STATUS"] = containerConsultaEscoamentoParam.Status;
                 oSQL.ParamByName["MESANOINICIO"] = containerConsultaEscoamentoParam.MesAnoInicio;
                 oSQL.ParamByName["MESANOFIM"] = containerConsultaEscoamentoParam.MesAnoFim;
                 

@@ -31,7 +31,7 @@ namespace CRM.DAO.dao
                 oSQL.SQL = SQL;
                 oSQL.ParamByName["IDUSUARIO"] = IDUsuario;
                 oSQL.ParamByName["IDFILIAL"] = IDFilial;
-                return oSQL.Open<FilialRegiao>()?.Select(p => (long)p.IDRegiao).ToList() ?? new List<long>();
+                return oSQL.Open<FilialRegiao>()?.Select(p => p.IDRegiao).ToList() ?? new List<long>();
             }
         }
 

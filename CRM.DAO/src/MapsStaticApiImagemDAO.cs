@@ -103,7 +103,7 @@ namespace CRM.DAO.dao
 
                     oSQL.ParamByName["IDMAPSSTATICAPIIMAGEM"] = mapaPorOrigem.IdMapsStaticApiImagem;
                     oSQL.ParamByName["IDORIGEM"] = mapaPorOrigem.IdOrigem;
-                    oSQL.ParamByName["TIPOORIGEMMAPA"] = (int)mapaPorOrigem.TipoOrigemMapa;
+                    oSQL.ParamByName["TIPOORIGEMMAPA"] = mapaPorOrigem.TipoOrigemMapa;
                     oSQL.ParamByName["HASHURL"] = mapaPorOrigem.HashUrl;
                     oSQL.ParamByName["IMAGEM"] = mapaPorOrigem.Imagem;
 

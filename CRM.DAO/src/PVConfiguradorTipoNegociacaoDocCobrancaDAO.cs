@@ -141,7 +141,7 @@ namespace CRM.DAO.dao
 
                 oSQL.ParamByName["IDPVCONFIGURADORTIPONEGOCIACAODOCCOBRANCA"] = PVConfiguradorTipoNegociacaoDocCobranca.IDPVConfiguradorTipoNegociacaoDocCobranca;
                 oSQL.ParamByName["IDPVCONFIGURADORTIPONEGOCIACAO"] = PVConfiguradorTipoNegociacaoDocCobranca.IDPVConfiguradorTipoNegociacao;
-                oSQL.ParamByName["TIPOREFERENCIACOBRANCA"] = (int)PVConfiguradorTipoNegociacaoDocCobranca.TipoReferenciaCobranca;
+                oSQL.ParamByName["TIPOREFERENCIACOBRANCA"] = PVConfiguradorTipoNegociacaoDocCobranca.TipoReferenciaCobranca;
                 oSQL.ParamByName["IDPVTIPODOCUMENTOCOBRANCA"] = PVConfiguradorTipoNegociacaoDocCobranca.IDPVTipoDocumentoCobranca;
                 // Stored as the enum's integer value, the same as TIPOREFERENCIACOBRANCA.
                 oSQL.ParamByName["TIPOAPLICACAODOCCOBRANCA"] = (int)PVConfiguradorTipoNegociacaoDocCobranca.TipoAplicacaoDocCobranca;
@@ -175,7 +175,7 @@ namespace CRM.DAO.dao
 
                 oSQL.ParamByName["IDPVCONFIGURADORTIPONEGOCIACAODOCCOBRANCA"] = PVConfiguradorTipoNegociacaoDocCobranca.IDPVConfiguradorTipoNegociacaoDocCobranca;
                 oSQL.ParamByName["IDPVCONFIGURADORTIPONEGOCIACAO"] = PVConfiguradorTipoNegociacaoDocCobranca.IDPVConfiguradorTipoNegociacao;
-                oSQL.ParamByName["TIPOREFERENCIACOBRANCA"] = (int)PVConfiguradorTipoNegociacaoDocCobranca.TipoReferenciaCobranca;
+                oSQL.ParamByName["TIPOREFERENCIACOBRANCA"] = PVConfiguradorTipoNegociacaoDocCobranca.TipoReferenciaCobranca;
                 oSQL.ParamByName["IDPVTIPODOCUMENTOCOBRANCA"] = PVConfiguradorTipoNegociacaoDocCobranca.IDPVTipoDocumentoCobranca;
                 oSQL.ParamByName["TIPOAPLICACAODOCCOBRANCA"] = (int)PVConfiguradorTipoNegociacaoDocCobranca.TipoAplicacaoDocCobranca;
                 oSQL.ParamByName["CHAVEERP"] = PVConfiguradorTipoNegociacaoDocCobranca.ChaveErp;

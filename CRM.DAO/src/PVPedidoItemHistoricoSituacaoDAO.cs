@@ -73,7 +73,7 @@ namespace CRM.DAO.dao
                 oSQL.ParamByName["IDPVPEDIDOITEM"] = PVPedidoItemHistoricoSituacao.IDPVPedidoItem;
                 // Situacao is an enum and is sent as its int value. SituacaoERP is sent
                 // unconverted.
-                oSQL.ParamByName["SITUACAO"] = (int)PVPedidoItemHistoricoSituacao.Situacao;
+                oSQL.ParamByName["SITUACAO"] = PVPedidoItemHistoricoSituacao.Situacao;
                 oSQL.ParamByName["SITUACAOERP"] = PVPedidoItemHistoricoSituacao.SituacaoERP;
                 oSQL.ParamByName["DATAHORAMOVIMENTO"] = PVPedidoItemHistoricoSituacao.DataHoraMovimento;
                 oSQL.ParamByName["IDUSUARIO"] = PVPedidoItemHistoricoSituacao.IDUsuario;

@@ -25,7 +25,7 @@ namespace CRM.DAO.dao
 
             // Each activity type picks the activity table joined to the service record and the
             // tracking table that holds its stage.
-            switch ((Entidades.enums.FluxoDeAtividadeEtapaAtividadeAtividade)Atividade)
+            switch (Atividade)
             {
                 case Entidades.enums.FluxoDeAtividadeEtapaAtividadeAtividade.PLANTIOCOLHEITA: 
                 {

@@ -178,7 +178,7 @@ namespace CRM.DAO.dao
                 // These values must keep the sentinels the WHERE clause tests for. Situacao 0
                 // means any status, and -1 for partner or product means any. For example, a null
                 // IDParceiro binds -1, so "@PARCEIRO = -1" is true for every row.
-                oSQL.ParamByName["SITUACAO"] = (long)Filtro.Situacao;
+                oSQL.ParamByName["SITUACAO"] = Filtro.Situacao;
                 oSQL.ParamByName["PARCEIRO"] = (Filtro.IDParceiro != null) ? Filtro.IDParceiro.Value : -1;
                 oSQL.ParamByName["PRODUTO"] = (Filtro.IDProduto != null) ? Filtro.IDProduto.Value : -1;
 
@@ -197,7 +197,7 @@ namespace CRM.DAO.dao
             {
                 oSQL.SQL = SQLGetListResponderAvaliacaoCampoDemonstrativo(Filtro);
 
-                oSQL.ParamByName["SITUACAO"] = (long)Filtro.Situacao;
+                oSQL.ParamByName["SITUACAO"] = Filtro.Situacao;
                 oSQL.ParamByName["PARCEIRO"] = (Filtro.IDParceiro != null) ? Filtro.IDParceiro.Value : -1;
                 oSQL.ParamByName["PRODUTO"] = (Filtro.IDProduto != null) ? Filtro.IDProduto.Value : -1;
 

@@ -539,7 +539,7 @@ namespace com.pelnedex.crm.arquitetura.cm.geral
 			xmlIR1DOC.MoveToContent();
 			byte[] arrDoc = encodingDoc.GetBytes(xmlIR1DOC.ReadInnerXml());
 
-			repo.insertDCDataChanged((decimal)syncID, dcQueryLogs.getID(), dcQueryLogs.getTableName().ToString(), Convert.ToDecimal(dcQueryLogs.getOperation()), arrDoc);
+			repo.insertDCDataChanged(syncID, dcQueryLogs.getID(), dcQueryLogs.getTableName().ToString(), Convert.ToDecimal(dcQueryLogs.getOperation()), arrDoc);
 			#endregion
 		}
 

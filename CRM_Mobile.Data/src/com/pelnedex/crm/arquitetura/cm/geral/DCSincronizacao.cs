@@ -91,7 +91,7 @@ namespace com.pelnedex.crm.arquitetura.cm.geral
 					{
 						using(Stream file = await DCUtils.AbrirArquivo("gps.txt", PCLStorage.FileAccess.Read)){
 							Byte[] btBytes = new Byte[file.Length];
-							file.Read (btBytes, 0, (int)btBytes.Length);
+							file.Read (btBytes, 0, btBytes.Length);
 							file.Dispose();
 							string regGps = new UTF8Encoding (true).GetString (btBytes, 0, btBytes.Length);
 							objNode.Add (new XElement ("PONTOS", regGps));

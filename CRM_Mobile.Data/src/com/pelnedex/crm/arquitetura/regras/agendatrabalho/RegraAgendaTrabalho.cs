@@ -136,7 +136,7 @@ namespace com.pelnedex.crm.arquitetura.regras.agendatrabalho
                 {
                     var novaAgenda = new Agenda { idUsuario = MobileContext.Instance.getIdUsuario(), idUsuarioAgendador = MobileContext.Instance.getIdUsuario(), idFilial = MobileContext.Instance.getIdFilial() };
                     // Once set, data keeps the same value for every remaining location.
-                    data = data != null ? (DateTime?)data : Contexto.Instance.DataHoraAtual;
+                    data = data != null ? data : Contexto.Instance.DataHoraAtual;
                     novaAgenda.descricao = parc.Parceiro;
                     novaAgenda.idParceiro = parc.IDParceiro;
                     novaAgenda.idLocal = parc.IDLocal;

@@ -109,7 +109,7 @@ namespace com.pelnedex.crm.arquitetura.regras.parceiroimagem
                 if (!emMemoria)
                 {
                     // A missing database row still counts as a successful delete.
-                    if (_repParceiro.GetParceiroImagemPorID((long)idParceiroImagem).Count > 0)
+                    if (_repParceiro.GetParceiroImagemPorID(idParceiroImagem).Count > 0)
                         retorno = _repParceiro.deleteParceiroImagem(idParceiroImagem) > 0;
                     else
                         retorno = true;

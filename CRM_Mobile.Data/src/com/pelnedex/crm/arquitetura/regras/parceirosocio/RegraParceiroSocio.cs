@@ -90,7 +90,7 @@ namespace com.pelnedex.crm.arquitetura.regras.parceirosocio
                 {
                     // Deleting an id that is not in the database counts as success, so a repeated
                     // delete still reports true.
-                    if (parceiroRep.GetParceiroSocioPorID((long)idParceiroSocio).Count > 0)
+                    if (parceiroRep.GetParceiroSocioPorID(idParceiroSocio).Count > 0)
                         retorno = parceiroRep.deleteParceiroSocio(idParceiroSocio) > 0;
                     else
                         retorno = true;

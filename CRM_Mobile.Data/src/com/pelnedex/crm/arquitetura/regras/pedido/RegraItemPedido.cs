@@ -606,7 +606,7 @@ namespace com.pelnedex.crm.arquitetura.regras.pedido
 				{
 					quantidadeFracao = (decimal)produto.quantidadeFracao;
 					// Without a fraction setting any non-zero quantity is accepted.
-					if (!RegraGeral.isMultiplo(quantidade, (decimal)quantidadeFracao))
+					if (!RegraGeral.isMultiplo(quantidade, quantidadeFracao))
 					{
 						RegraGeral.mensagensValidacao.Add($"A quantidade deve ser múltipla da fração {quantidadeFracao}.");
 						return false;

@@ -54,7 +54,7 @@ namespace com.pelnedex.crm.arquitetura.regras.plantio
                            (decimal)plantio.area,
                            (long)plantio.idUnidadeDeMedidaArea,
                            (long)plantio.idUnidadeDeMedidaProd,
-                           (long)plantio.idSafra,
+                           plantio.idSafra,
                            plantio.idVinculoImobiliario,
                            plantio.idPlanoCultivo,
                            plantio.idVariedade,
@@ -86,7 +86,7 @@ namespace com.pelnedex.crm.arquitetura.regras.plantio
                            (decimal)plantio.area,
                            (long)plantio.idUnidadeDeMedidaArea,
                            (long)plantio.idUnidadeDeMedidaProd,
-                           (long)plantio.idSafra,
+                           plantio.idSafra,
                            plantio.idVinculoImobiliario,
                            plantio.idPlanoCultivo,
                            plantio.idVariedade,
@@ -125,7 +125,7 @@ namespace com.pelnedex.crm.arquitetura.regras.plantio
                     // local sequence rather than from the database.
                     if (plantio.idPlantio.GetValueOrDefault() == 0)
                     {
-                        plantio.idPlantio = (long)DralaTra.getInstance().getNextID("PLANTIOCOLHEITA");
+                        plantio.idPlantio = DralaTra.getInstance().getNextID("PLANTIOCOLHEITA");
                         plantio.novo = true;
 
                         if (RegraAtendimento.atendimento.listPlantio == null)

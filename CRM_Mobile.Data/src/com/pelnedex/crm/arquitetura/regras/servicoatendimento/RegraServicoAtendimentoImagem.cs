@@ -151,7 +151,7 @@ namespace com.pelnedex.crm.arquitetura.regras.servicoatendimento
 				ServicoAtendimentoImagem servicoAtendimentoImagem = new ServicoAtendimentoImagem();
 				if (!emMemoria) {
 					// Success means at least one row was deleted.
-					sucesso = RegraServicoAtendimentoImagem.servicoAtendimentoDAO.deleteServicoAtendimentoImagem((long)idServicoAtendimentoImagem) > 0;
+					sucesso = RegraServicoAtendimentoImagem.servicoAtendimentoDAO.deleteServicoAtendimentoImagem(idServicoAtendimentoImagem) > 0;
 				} else {
 					foreach (var listImagemPorServico in RegraAtendimento.atendimento.listServicoAtendimento.Where(s => s.listServicoAtendimentoImagem != null).Select(s => s.listServicoAtendimentoImagem)) {
 						servicoAtendimentoImagem = listImagemPorServico.Where(s => s.idServicoAtendimentoImagem == idServicoAtendimentoImagem).FirstOrDefault();

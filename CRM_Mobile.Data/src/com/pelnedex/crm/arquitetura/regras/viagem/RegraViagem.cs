@@ -453,7 +453,7 @@ namespace com.pelnedex.crm.arquitetura.regras.viagem
                         {
                             if (pdiExp.excluido)
                             {
-                                result = RegraPlanoSafra.Excluir((long)pdiExp.idPlanoDeInsumo);
+                                result = RegraPlanoSafra.Excluir(pdiExp.idPlanoDeInsumo);
                                 // Removing or changing a plan whose harvest already has
                                 // occurrences or inspections triggers a recalculation of the
                                 // producer's productivity. PlanoDeInsumoRepository takes the

@@ -64,7 +64,7 @@ namespace com.pelnedex.crm.arquitetura.repository.cotacaoimagem
             DCTipoOperacao tipoOperacao;
             String query;
 
-            if (ExisteObraAnexo((long)cotacaoImagem.idCotacaoImagem))
+            if (ExisteObraAnexo(cotacaoImagem.idCotacaoImagem))
             {
                 tipoOperacao = DCTipoOperacao.ALTERACAO;
             }

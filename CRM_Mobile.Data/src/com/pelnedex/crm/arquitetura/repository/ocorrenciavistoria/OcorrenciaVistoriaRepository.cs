@@ -81,10 +81,10 @@ namespace com.pelnedex.crm.arquitetura.repository.ocorrenciavistoria
             decimal produtividadeCalculada = (ProdutividadeTela > 0) ? ProdutividadeTela : (decimal)produtividadeProdutor, areaTotal;
             if (ProdutividadeTela == 0 && percPerda > 0)
             {
-                produtividadeCalculada = (decimal)(produtividadeCalculada * ((100 - percPerda) / 100));                        
+                produtividadeCalculada = produtividadeCalculada * ((100 - percPerda) / 100);                        
             }
 
-            areaTotal = (decimal)(produtividadeCalculada * areaPlantio);
+            areaTotal = produtividadeCalculada * areaPlantio;
             var cruzados = new List<System.Tuple<string, string>>();
             // Seeds the current link and field pair, because its yield times area is already in
             // areaTotal and events on the same pair must not add it again.

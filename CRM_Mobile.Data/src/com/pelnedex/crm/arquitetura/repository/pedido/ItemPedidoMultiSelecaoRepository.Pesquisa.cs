@@ -226,7 +226,7 @@ namespace com.pelnedex.crm.arquitetura.repository.pedido
                         {
                             // Repeated product and price item pairs are skipped. The first row in
                             // description order is the one kept.
-                            if (controle.ContainsKey((long)item.idProduto) && controle[(long)item.idProduto].ContainsKey((long)item.idItemTabelaDePreco))
+                            if (controle.ContainsKey(item.idProduto) && controle[item.idProduto].ContainsKey((long)item.idItemTabelaDePreco))
                             {
                                 continue;
                             }
@@ -238,14 +238,14 @@ namespace com.pelnedex.crm.arquitetura.repository.pedido
                                 DCParametro.SetParametroTemporario(-2, "_PEDIDO_PM_CONDICAO_PAGAMENTO_PADRAO_", "" + item.idCondicaoDePagamento);
                             }
 
-                            if (controle.ContainsKey((long)item.idProduto))
+                            if (controle.ContainsKey(item.idProduto))
                             {
-                                controle[(long)item.idProduto].Add((long)item.idItemTabelaDePreco, "ok");
+                                controle[item.idProduto].Add((long)item.idItemTabelaDePreco, "ok");
                             }
                             else
                             {
-                                controle.Add((long)item.idProduto, new Dictionary<long, string>());
-                                controle[(long)item.idProduto].Add((long)item.idItemTabelaDePreco, "ok");
+                                controle.Add(item.idProduto, new Dictionary<long, string>());
+                                controle[item.idProduto].Add((long)item.idItemTabelaDePreco, "ok");
                             }
 
                             // A null result means the item has no valid price under the table

@@ -205,7 +205,7 @@ namespace com.pelnedex.crm.arquitetura.repository.questionarioaplicado
         {
             // An unknown idQuestionarioAplicado counts 0 and returns false.
             return (ExecuteScalar<int>(@"SELECT COUNT(IDSERVICOQUESTIONARIO) FROM SERVICOQUESTIONARIO WHERE OBRIGATORIO = 1 AND IDQUESTIONARIO IN
-                                                (SELECT IDQUESTIONARIO FROM QUESTIONARIOAPLICADO WHERE IDQUESTIONARIOAPLICADO = ?)", (Int64)idQuestionarioAplicado) > 0 ? true : false);
+                                                (SELECT IDQUESTIONARIO FROM QUESTIONARIOAPLICADO WHERE IDQUESTIONARIOAPLICADO = ?)", idQuestionarioAplicado) > 0 ? true : false);
         }
 
         /// <summary>

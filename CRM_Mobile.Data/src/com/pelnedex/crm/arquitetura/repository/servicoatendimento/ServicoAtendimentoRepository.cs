@@ -623,7 +623,7 @@ namespace com.pelnedex.crm.arquitetura.repository.servicoatendimento
             // Binds the "SA.IDATENDIMENTO = ?" placed in the LEFT JOIN condition, not in the WHERE
             // clause. Services not done in this visit still come back, with a NULL service-visit
             // id and CHECK = 0.
-            args.Add((long)idAtendimento);
+            args.Add(idAtendimento);
 
             if (idServicoAtendimento != null)
             {

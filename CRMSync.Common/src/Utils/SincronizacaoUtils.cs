@@ -186,7 +186,7 @@ namespace CRMSync.Common.Utils
         public bool VerificarBloqueioTotal(Usuario Usuario, out string Mensagem)
         {
             Mensagem = string.Empty;
-            if (((decimal)1).Equals((decimal)Usuario.Root)) {
+            if (((decimal)1).Equals(Usuario.Root)) {
                 return true;
             }
 

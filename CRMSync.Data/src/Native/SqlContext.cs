@@ -121,7 +121,7 @@ namespace CRMSync.Data.Native
                 {
                     if (mappings.Values.Any(v => v.Equals(propertyInfo.Name)))
                     {
-                        var value = (object)propertyInfo.GetValue(entity);
+                        var value = propertyInfo.GetValue(entity);
                         parameters.Add(propertyInfo.Name, value);
                     }
                 }

@@ -224,7 +224,7 @@ namespace com.pelnedex.crm.utils
             int retornoLinhaLocal = AdicionaTextoMultilineXY(localEmissao, x, posY, bold: true, alinhamento: alinhamentoEsquerda, fontSize: 9, MaximoCaracteresLinha: 25);
             posY = posY + ((retornoLinhaLocal * 10.7f) + avancoLinha);
             AdicionaTextoXY($"{TZ.TXT_EMISSAO()}:", x, posY, bold: true, alinhamento: alinhamentoEsquerda, fontSize: 9);
-            AdicionaTextoXY($"{Contexto.Instance.DataHoraAtual.ToShortDateString()}", x + 50, posY, bold: false, alinhamento: alinhamentoEsquerda, fontSize: (int)8);
+            AdicionaTextoXY($"{Contexto.Instance.DataHoraAtual.ToShortDateString()}", x + 50, posY, bold: false, alinhamento: alinhamentoEsquerda, fontSize: 8);
             // These calls continue from ultimaPosicaoY, which the previous text calls left at the
             // last header line.
             AvancaPonteiro(5, false);

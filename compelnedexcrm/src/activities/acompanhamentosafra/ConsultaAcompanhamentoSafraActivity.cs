@@ -184,7 +184,7 @@ namespace com.pelnedex.crm.activities.acompanhamentosafra
         List<AcompanhamentoSafra> SelecionaRegistros(params object[] param)
         {
             if (param == null || param.Length == 0)
-                parametros = new object[] { (int)0 };
+                parametros = new object[] { 0 };
             else
                 parametros = param;
             listAcompanhamentoSafra = acompanhamentoSafraRep.findAcompanhamentoSafra(ovTXT_Data.Text.ParseDateTime(), (int)parametros[0], 50, false);

@@ -135,7 +135,7 @@ namespace com.pelnedex.crm.activities.atendimento
                 {
                     // Fallback when no nearby site is found: the partner's sites are flagged for
                     // use in a visit.
-                    List<Local> locaisParceiroContemLatLng = await localDAO.GetLocalPadraoParceiroAtendimentoAsync((long)parceiroSelecionado.idParceiro, false, false);
+                    List<Local> locaisParceiroContemLatLng = await localDAO.GetLocalPadraoParceiroAtendimentoAsync(parceiroSelecionado.idParceiro, false, false);
                     //Verfica se o parceiro possui outros locais que estejam marcados como utilizar no atendimento
                     Local locaisUtilizadosNoAtendimento = new Local();
                     // A single candidate is used even if it is not the partner's default site.

@@ -404,7 +404,7 @@ namespace com.pelnedex.crm.activities.campodemonstrativo
 
             VerificarCultivar(null, selecionada.OriginalIDCampodemoPath);
 
-            CanalSelecionado = new ParceiroCanalBO(null, null).GetParceiroCanal((long)selecionada.idCanal);
+            CanalSelecionado = new ParceiroCanalBO(null, null).GetParceiroCanal(selecionada.idCanal);
             ovTXT_Canal.Text = CanalSelecionado?.Descricao;
             ovTXT_Canal.Enabled = selecionada.estaPendente;
 

@@ -291,7 +291,7 @@ namespace com.pelnedex.crm.activities.cargaentregue
 
             this.abreSeletorPopup<DBNull>(NomenclaturaParceiro, this.ListSelectorParceiro, (View)sender, (s1, e1) => {
 
-                Parceiro obj = e1.Parent.GetItemAtPosition((int)e1.Position).Cast<Parceiro>();
+                Parceiro obj = e1.Parent.GetItemAtPosition(e1.Position).Cast<Parceiro>();
                 if (obj != null)
                 {
                     // The producer choice counts as a change only when a different producer is
@@ -322,7 +322,7 @@ namespace com.pelnedex.crm.activities.cargaentregue
 
             this.abreSeletorPopup<DBNull>(Resource.String.local, this.ListSelectorLocal, (View)sender, (s1, e1) => {
 
-                _Local = e1.Parent.GetItemAtPosition((int)e1.Position).Cast<Local>();
+                _Local = e1.Parent.GetItemAtPosition(e1.Position).Cast<Local>();
                 if (_Local != null)
                 {
                     ovTXT_Local.Text = _Local.descLocal;
@@ -336,7 +336,7 @@ namespace com.pelnedex.crm.activities.cargaentregue
 
             this.abreSeletorPopup<DBNull>(Resource.String.mp_cultura, this.ListSelectorCultura, (View)sender, (s1, e1) => {
 
-                _Cultura = e1.Parent.GetItemAtPosition((int)e1.Position).Cast<Cultura>();
+                _Cultura = e1.Parent.GetItemAtPosition(e1.Position).Cast<Cultura>();
                 if (_Cultura != null)
                 {
                     ovTXT_Cultura.Text = _Cultura.descricao;

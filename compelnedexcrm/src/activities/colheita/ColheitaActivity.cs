@@ -1922,7 +1922,7 @@ namespace com.pelnedex.crm.activities.colheita
                     // further.
                     posY = (posYP > posYC) ? posYP : posYC;
                     pdf.AdicionaLabelTextoXY(InserePontosParaRelatorio(GetString(Resource.String.TXT_USUARIO), 20, true), item.Usuario, 115, 0, posY, 0, 9, false, 100);
-                    pdf.AdicionaLabelTextoXY(InserePontosParaRelatorio(GetString(Resource.String.TXT_DATAINICIO), 18, true), item.DataInicio != null ? ((DateTime)item.DataInicio).ToString("dd/MM/yyyy") : "", 105, 320, posY, 0, 9, false, 100);
+                    pdf.AdicionaLabelTextoXY(InserePontosParaRelatorio(GetString(Resource.String.TXT_DATAINICIO), 18, true), item.DataInicio != null ? item.DataInicio.ToString("dd/MM/yyyy") : "", 105, 320, posY, 0, 9, false, 100);
 
                     posY = pdf.PosicaoY;
 
@@ -1948,11 +1948,11 @@ namespace com.pelnedex.crm.activities.colheita
 
                     posY = pdf.PosicaoY;
                     pdf.AdicionaLabelTexto(InserePontosParaRelatorio(GetString(Resource.String.TXT_SAFRA), 20, true), item.Safra?.Length > 46 ? item.Safra.Substring(0, 46) : item.Safra, 115, 0, 9, false, 100);
-                    pdf.AdicionaLabelTextoXY(InserePontosParaRelatorio(TZ.TXT_DATA_INICIO(), 18, true), item.DataInicioColheita != null ? ((DateTime)item.DataInicioColheita).ToString("dd/MM/yyyy") : "", 105, 320, posY, 0, 9, false, 100);
+                    pdf.AdicionaLabelTextoXY(InserePontosParaRelatorio(TZ.TXT_DATA_INICIO(), 18, true), item.DataInicioColheita != null ? item.DataInicioColheita.ToString("dd/MM/yyyy") : "", 105, 320, posY, 0, 9, false, 100);
 
                     posY = pdf.PosicaoY;
                     pdf.AdicionaLabelTexto(InserePontosParaRelatorio(TZ.TXT_TALHAO(), 20, true), item.AreaTalhao, 115, 0, 9, false, 100);
-                    pdf.AdicionaLabelTextoXY(InserePontosParaRelatorio(TZ.TXT_DATA_TERMINO(), 18, true), item.DataFimColheita != null ? ((DateTime)item.DataFimColheita).ToString("dd/MM/yyyy") : "", 105, 320, posY, 0, 9, false, 100);
+                    pdf.AdicionaLabelTextoXY(InserePontosParaRelatorio(TZ.TXT_DATA_TERMINO(), 18, true), item.DataFimColheita != null ? item.DataFimColheita.ToString("dd/MM/yyyy") : "", 105, 320, posY, 0, 9, false, 100);
 
                     posY = pdf.PosicaoY;
                     pdf.AdicionaLabelTexto(InserePontosParaRelatorio(GetString(Resource.String.variedade).ToString(), 20, true), item.Variedade?.Length > 34 ? item.Variedade.Substring(0, 34) : item.Variedade, 115, 0, 9, false, 100);

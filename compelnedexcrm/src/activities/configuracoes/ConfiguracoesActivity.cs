@@ -72,7 +72,7 @@ namespace com.pelnedex.crm.activities.configuracoes
             List<Empresa> dados = await DroidUtils.ExecuteTask(() => this.UsuarioDAO.findEmpresasDoUsuario(Contexto.Instance.IDUsuario));
 
             abreSeletorPopup<DBNull>(Resource.String.empresa, dados, (View)sender, (s1, e1) => {
-                empresa = e1.Parent.GetItemAtPosition((int)e1.Position).Cast<Empresa>();
+                empresa = e1.Parent.GetItemAtPosition(e1.Position).Cast<Empresa>();
                 ovTXT_Empresa.Text = empresa.nome;
                 // reinicializando o combo de filiais
                 filial = null;
@@ -87,7 +87,7 @@ namespace com.pelnedex.crm.activities.configuracoes
             List<global::com.pelnedex.crm.domain.filial.Filial> dados = await DroidUtils.ExecuteTask(() => this.UsuarioDAO.findFiliaisDaEmpresaDoUsuario(Contexto.Instance.IDUsuario, this.empresa.idEmpresa, false));
 
             abreSeletorPopup<DBNull>(MobileContext.Instance.getNomenclaturaFilial(GetString(Resource.String.filial)), dados, (View)sender, (s1, e1) => {
-                filial = e1.Parent.GetItemAtPosition((int)e1.Position).Cast<global::com.pelnedex.crm.domain.filial.Filial>();
+                filial = e1.Parent.GetItemAtPosition(e1.Position).Cast<global::com.pelnedex.crm.domain.filial.Filial>();
                 ovTXT_Filial.Text = filial.descricaoLocal;
             }, () => DBNull.Value);
         }

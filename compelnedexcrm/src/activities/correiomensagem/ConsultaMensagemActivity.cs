@@ -90,7 +90,7 @@ namespace com.pelnedex.crm.activities.correiomensagem
                 // This loads every recipient row of the message. The names are shown only for
                 // outbox and sent items; for inbox items the sender passed in the intent is shown
                 // instead.
-                var destinatarios = correioMensagemDAO.findCorreioMensagemUsuario((long)IDCorreioMensagem);
+                var destinatarios = correioMensagemDAO.findCorreioMensagemUsuario(IDCorreioMensagem);
 
                 // The status is compared with the localized label of the chosen list filter, so
                 // both screens must read the same string resources.

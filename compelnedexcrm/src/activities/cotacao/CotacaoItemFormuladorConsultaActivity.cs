@@ -87,7 +87,7 @@ namespace com.pelnedex.crm.activities.cotacao
 
             MenuInflater.Inflate(Resource.Menu.menu_adicionar, menu);
 
-            ((IMenuItem)menu.FindItem(Resource.Id.mi_adicionar)).SetVisible(true);
+            menu.FindItem(Resource.Id.mi_adicionar).SetVisible(true);
 
             return base.OnCreateOptionsMenu(menu);
         }

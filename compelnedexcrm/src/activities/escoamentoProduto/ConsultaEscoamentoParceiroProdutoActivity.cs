@@ -70,8 +70,8 @@ namespace com.pelnedex.crm.activities.escoamentoProduto
             {
                 // The casts assume IDParceiro and IDSafra are set; a null in either throws before
                 // the query runs.
-                var retorno = await new PlanoSafraBO().GetListaPlanoSafraParaEscoamentoAsync((long)EscoamentoParceiroController.EscoamentoParceiro.IDParceiro,
-                                                                                            (long)EscoamentoParceiroController.EscoamentoParceiro.IDSafra,
+                var retorno = await new PlanoSafraBO().GetListaPlanoSafraParaEscoamentoAsync(EscoamentoParceiroController.EscoamentoParceiro.IDParceiro,
+                                                                                            EscoamentoParceiroController.EscoamentoParceiro.IDSafra,
                                                                                             EscoamentoParceiroController.EscoamentoParceiro.IDPropriedade,
                                                                                             true);
                 if (retorno != null)

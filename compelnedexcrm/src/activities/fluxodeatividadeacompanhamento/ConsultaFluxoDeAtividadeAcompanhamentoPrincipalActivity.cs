@@ -436,7 +436,7 @@ namespace com.pelnedex.crm.activities.fluxodeatividadeacompanhamento
 							abreSeletorPopup<DBNull>(GetString(Resource.String.situacao_txt), situacoes, (View)sender, (s1, e1) => {
 								// The enum value is taken from the item's ID through int, so the
 								// list's IDs must match the enum's numbers.
-								fluxoDeAtividadeAcompanhamentoFiltros.Situacao = (FluxoDeAtividadeAcompanhamentoSituacao)(int)ObjectTypeHelper.Cast<EnumDescription.EnumValues>(e1.Parent.GetItemAtPosition(e1.Position)).ID;
+								fluxoDeAtividadeAcompanhamentoFiltros.Situacao = (FluxoDeAtividadeAcompanhamentoSituacao)ObjectTypeHelper.Cast<EnumDescription.EnumValues>(e1.Parent.GetItemAtPosition(e1.Position)).ID;
 								((EditText)sender).Text = ObjectExtensions.GetEnumDescription(fluxoDeAtividadeAcompanhamentoFiltros.Situacao);
 							}, () => DBNull.Value, null, (ev, ar) => {
 								// Clearing status goes back to Todas, not null, matching the

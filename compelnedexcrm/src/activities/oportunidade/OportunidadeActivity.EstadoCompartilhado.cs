@@ -151,7 +151,7 @@ namespace com.pelnedex.crm.activities.oportunidade
 
                 // The stored value is cast to int because the target field is typed int; if the
                 // source is a nullable type, a null value throws here instead of copying.
-                op.MotivoNaoFechamento.IndisponibilidadeDeEstoque = (int)dbValue.IndisponibilidadeDeEstoque;
+                op.MotivoNaoFechamento.IndisponibilidadeDeEstoque = dbValue.IndisponibilidadeDeEstoque;
                 op.MotivoNaoFechamento.IDProdutoConcorrenteDescricao = dbValue.IDProdutoConcorrenteDescricao;
             }
             else

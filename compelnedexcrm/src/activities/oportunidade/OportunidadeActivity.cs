@@ -55,7 +55,7 @@ namespace com.pelnedex.crm.activities.oportunidade
             // An opportunity with no products is never blocked by this rule.
             if (ObrigarProdutoConcorrente && oportunidade.Produtos.Count > 0)
             {
-                if (oportunidade.Situacao.Equals((long)DCOportunidadeSituacao.COD_OP_SITUACAO_FECHADA_PERDIDA))
+                if (oportunidade.Situacao.Equals(DCOportunidadeSituacao.COD_OP_SITUACAO_FECHADA_PERDIDA))
                 {
                     // Every product must have at least one competitor row linked to it, with both
                     // a competitor company and a product set. The first product that fails stops
@@ -112,7 +112,7 @@ namespace com.pelnedex.crm.activities.oportunidade
                         {
                             // A missing competitor only blocks saving when the situation is
                             // closed/lost, even though every product is scanned.
-                            if (oportunidade.Situacao.Equals((long)DCOportunidadeSituacao.COD_OP_SITUACAO_FECHADA_PERDIDA))
+                            if (oportunidade.Situacao.Equals(DCOportunidadeSituacao.COD_OP_SITUACAO_FECHADA_PERDIDA))
                             {
                                 DCUtils.MostraMensagem(Drarator.Commom.TZ.MSG_OPORTUNIDADEPOSSUIPRODUTOSEMCONCORRENTEEPRODUTO(), DCMessagePosition.BOTTOM);
                                 return false;

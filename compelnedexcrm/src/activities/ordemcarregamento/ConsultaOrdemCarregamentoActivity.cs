@@ -243,7 +243,7 @@ namespace com.pelnedex.crm.activities.ordemcarregamento
                             // rather than to null.
                             abreSeletorPopup<DBNull>(GetString(2131561420), lista, (View)sender, (s1, e1) =>
                             {
-                                ordemCarregamentoFiltros.Situacao = (OrdemCarregamentoStatus)(int)ObjectTypeHelper.Cast<EnumDescription.EnumValues>(e1.Parent.GetItemAtPosition(e1.Position)).ID;
+                                ordemCarregamentoFiltros.Situacao = (OrdemCarregamentoStatus)ObjectTypeHelper.Cast<EnumDescription.EnumValues>(e1.Parent.GetItemAtPosition(e1.Position)).ID;
                                 ((EditText)sender).Text = ordemCarregamentoFiltros.Situacao.GetEnumDescription();
                             }, () => DBNull.Value, null, (ev, ar) =>
                             {

@@ -151,7 +151,7 @@ namespace com.pelnedex.crm.activities.ordemcarregamento
             {
                 // With no arguments the stored paging parameters fall back to a single 0, and that
                 // array is what the endless adapter receives.
-                parametros = new object[] { (int)0 };
+                parametros = new object[] { 0 };
             }
             else
             {

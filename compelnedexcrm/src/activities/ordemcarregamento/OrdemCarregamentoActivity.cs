@@ -418,7 +418,7 @@ namespace com.pelnedex.crm.activities.ordemcarregamento
                     // The selector item's ID is the enum's numeric value, cast back to
                     // TipoOrdemCarregamento. The carrier description is editable only for Outros,
                     // and any other type clears it.
-                    TipoOrdemCarregamentoSelecionada = (TipoOrdemCarregamento)(int)ObjectTypeHelper.Cast<EnumValues>(e1.Parent.GetItemAtPosition(e1.Position)).ID;
+                    TipoOrdemCarregamentoSelecionada = (TipoOrdemCarregamento)ObjectTypeHelper.Cast<EnumValues>(e1.Parent.GetItemAtPosition(e1.Position)).ID;
                     ((EditText)sender).Text = GetDescricaoTipoOrderCarregamento(TipoOrdemCarregamentoSelecionada);
                     ovTXT_DescricaoTransportadora.Enabled = TipoOrdemCarregamentoSelecionada == TipoOrdemCarregamento.Outros;
                     if (TipoOrdemCarregamentoSelecionada != TipoOrdemCarregamento.Outros)

@@ -329,10 +329,10 @@ namespace com.pelnedex.crm.activities.parceiro
                 // one unit does not alter the other. If the property has no unit, the helper
                 // returns null and both units are cleared.
                 var UnidadeDeMedidaDaPropriedade = GetUnidadeDeMedidaPorPropriedade_AbaReceita(PropriedadeEntidade.IDPropriedade);
-                UnidadeDeMedidaAreaDeProducaoEntidade = (UnidadeDeMedida)UnidadeDeMedidaDaPropriedade?.Clone();
+                UnidadeDeMedidaAreaDeProducaoEntidade = UnidadeDeMedidaDaPropriedade?.Clone();
                 ovTXT_UnidadeDeMedida_AreaDeProducao_Receita.Text = UnidadeDeMedidaAreaDeProducaoEntidade?.Sigla;
 
-                UnidadeDeMedidaProdutividadeEntidade = (UnidadeDeMedida)UnidadeDeMedidaDaPropriedade?.Clone();
+                UnidadeDeMedidaProdutividadeEntidade = UnidadeDeMedidaDaPropriedade?.Clone();
                 ovTXT_UnidadeDeMedida_Produtividade_Receita.Text = UnidadeDeMedidaProdutividadeEntidade?.Sigla;
 
                 // The cultivable area is written as a plain ToString, not currency-formatted.

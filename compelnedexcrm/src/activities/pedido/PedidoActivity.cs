@@ -427,7 +427,7 @@ namespace com.pelnedex.crm.activities.pedido
                     parceiroDoAtendimentoSelecionado = (await parceiroDAO.findParceirosDoUsuarioAsync(RegraAtendimento.atendimento.idParceiro)).FirstOrDefault() ??
                             new domain.parceiro.Parceiro
                             {
-                                idParceiro = (long)RegraAtendimento.atendimento.idParceiro,
+                                idParceiro = RegraAtendimento.atendimento.idParceiro,
                                 nome = RegraAtendimento.atendimento.parceiro_nome,
                                 bloqueio = RegraAtendimento.atendimento.parceiro_bloqueio
                             };
@@ -490,7 +490,7 @@ namespace com.pelnedex.crm.activities.pedido
             if (ovTXT_CondicaoDePagamento.Enabled)
             {
                 if (vendedor != null && vendedor.idCondicaoDePagamento != null)
-                    selecionaCondicaoDePagamento(null, vendedor.condicaoDePagamentoDescricao, (long)vendedor.idUsuario);
+                    selecionaCondicaoDePagamento(null, vendedor.condicaoDePagamentoDescricao, vendedor.idUsuario);
                 else
                 {
                     condicaoDePagamentoSelecionada = null;

@@ -187,7 +187,7 @@ namespace com.pelnedex.crm.activities.pedido
             {
                 await DroidUtils.ExecuteTask(() =>
                 {
-                    listHistoricoPreco = itemPedidoDAO.findHistoricoPrecoProduto((long)produto.idProduto, RegraAtendimento.atendimento.idParceiro, itemPedido.idItemPedido);
+                    listHistoricoPreco = itemPedidoDAO.findHistoricoPrecoProduto(produto.idProduto, RegraAtendimento.atendimento.idParceiro, itemPedido.idItemPedido);
                 });
 
                 this.abreSeletorPopup<DBNull>(Resource.String.historico_preco, listHistoricoPreco, (View)sender, (s1, e1) =>
@@ -286,10 +286,10 @@ namespace com.pelnedex.crm.activities.pedido
                         idProdutosRegistrantes = idsRegistrantes?.Select(x => (long?)x.IDProduto).ToList();
                     }
                     else { idProdutosRegistrantes = null; }
-                     estoqueFilial = await EstoqueRepository.Instance.findEstoqueProdutoAsync((long)produto.idProduto, null, mostraTodasFiliais, idProdutosRegistrantes);
+                     estoqueFilial = await EstoqueRepository.Instance.findEstoqueProdutoAsync(produto.idProduto, null, mostraTodasFiliais, idProdutosRegistrantes);
                 }
                 else
-                    estoqueFilial = await EstoqueRepository.Instance.findEstoqueProdutoAsync((long)produto.idProduto, null, mostraTodasFiliais);
+                    estoqueFilial = await EstoqueRepository.Instance.findEstoqueProdutoAsync(produto.idProduto, null, mostraTodasFiliais);
 
 
                 condPags = await SeletorRepository.CondicaoDePagamentoAsync(RegraAtendimento.atendimento.dataInicio, RegraPedido.pedido.idLocalFaturamento);

@@ -188,7 +188,7 @@ namespace com.pelnedex.crm.activities.pedido
 
 			if (produto != null && idCondicaoDePagamento.HasValue)
 			{
-				SelecionaTabelaDePrecoNaInicializacaoDoProduto(produto.idProduto, (long)idCondicaoDePagamento.Value);
+				SelecionaTabelaDePrecoNaInicializacaoDoProduto(produto.idProduto, idCondicaoDePagamento.Value);
 			}
 		}
 

@@ -122,7 +122,7 @@ namespace com.pelnedex.crm.activities.pedidomultiselecao
                                 // rounded to 4 places, minus 1) times the table price. For
                                 // example, rate 2 and 2 months gives 1.02^2 = 1.0404, so 0.0404 ×
                                 // 100 × (100/100) = 4.04 on a price of 100.
-                                var valorPostergacaoUnitario = (decimal)((Math.Round(Convert.ToDecimal(Math.Pow((double)Convert.ToDecimal(((taxaPostergacaoTmp / 100) + 1)), Convert.ToDouble(aux))), 4) - 1) * 100 * (itemTabelaDePreco.preco / 100));
+                                var valorPostergacaoUnitario = (Math.Round(Convert.ToDecimal(Math.Pow((double)Convert.ToDecimal(((taxaPostergacaoTmp / 100) + 1)), Convert.ToDouble(aux))), 4) - 1) * 100 * (itemTabelaDePreco.preco / 100);
 
                                 itemPedidoMultiSelecao.ValorPostergacaoUnitario = valorPostergacaoUnitario;
                             }
@@ -250,16 +250,16 @@ namespace com.pelnedex.crm.activities.pedidomultiselecao
                 tipoDeVenda = new TipoDeVenda { IdTipoDeVenda = itemPedidoMultiSelecao.IDTipoDeVenda ?? RegraPedidoMultiSelecao.pedidoMultiSelecao.pedIdTipoDeVenda, Descricao = string.IsNullOrEmpty(itemPedidoMultiSelecao?.descricaoTipoDeVenda) ? RegraPedidoMultiSelecao.pedidoMultiSelecao.pedDescricaoTipoDeVenda : itemPedidoMultiSelecao?.descricaoTipoDeVenda };
                 ovTXT_TipoVenda.Text = tipoDeVenda?.Descricao;
                 if (itemPedidoMultiSelecao.IDTipoDeOrdem != null)
-                    tipoDeOrdemConf = new Entidades.TipoDeOrdem { IdTipoDeOrdem = (long)(itemPedidoMultiSelecao.IDTipoDeOrdem ?? -1), Descricao = itemPedidoMultiSelecao.descricaoTipoDeOrdem };
+                    tipoDeOrdemConf = new Entidades.TipoDeOrdem { IdTipoDeOrdem = itemPedidoMultiSelecao.IDTipoDeOrdem ?? -1, Descricao = itemPedidoMultiSelecao.descricaoTipoDeOrdem };
                 ovTXT_TipoOrdemConf.Text = tipoDeOrdemConf?.Descricao;
                 ovTXT_NumeroProjeto.Text = itemPedidoMultiSelecao?.numeroDoProjeto;
                 if (itemPedidoMultiSelecao.IDTipoDeProfissional != null)
-                    tipoDeProfissional = new TipoDeProfissional { IdTipoDeProfissional = (long)(itemPedidoMultiSelecao.IDTipoDeProfissional ?? -1), Descricao = itemPedidoMultiSelecao.descricaoTipoDeProfissional };
+                    tipoDeProfissional = new TipoDeProfissional { IdTipoDeProfissional = itemPedidoMultiSelecao.IDTipoDeProfissional ?? -1, Descricao = itemPedidoMultiSelecao.descricaoTipoDeProfissional };
                 ovTXT_TipoProfissional.Text = tipoDeProfissional?.Descricao;
 
                 ovTXT_NomeProfissional.Text = itemPedidoMultiSelecao?.nomeDoProfissional;
                 if (itemPedidoMultiSelecao.IDTipoDePagamento != null)
-                    tipoDePagamento = new TipoDePagamento { IdTipoDePagamento = (long)(itemPedidoMultiSelecao.IDTipoDePagamento ?? -1), Descricao = itemPedidoMultiSelecao.descricaoTipoDePagamento };
+                    tipoDePagamento = new TipoDePagamento { IdTipoDePagamento = itemPedidoMultiSelecao.IDTipoDePagamento ?? -1, Descricao = itemPedidoMultiSelecao.descricaoTipoDePagamento };
                 ovTXT_TipoPagamento.Text = tipoDePagamento?.Descricao;
                 if (itemPedidoMultiSelecao.idBancoCooperativa != null)
                     bancoCooperativa = new BancoCooperativa { idBancoCooperativa = itemPedidoMultiSelecao.idBancoCooperativa ?? -1, codigo = itemPedidoMultiSelecao.idCodigoBancoCooperativa };

@@ -245,7 +245,7 @@ namespace com.pelnedex.crm.activities.pedidomultiselecao
                                 // taxa/100)^meses, rounded to 4 places, minus 1) times the price.
                                 // For example, a rate of 2, 45 days and a price of 100 give
                                 // 1.02^1.5 = 1.0301, so the charge is 3.01.
-                                decimal valorpostergacao = ((decimal)System.Math.Round(Convert.ToDecimal(System.Math.Pow(Convert.ToDouble(Convert.ToDecimal((taxaPostergacaoTemp / 100) + 1)), Convert.ToDouble(diaprazomescondicaoacrescimopostergacao))), 4) - 1) * 100 * (itemTabelaDePreco.preco / Convert.ToDecimal(100));
+                                decimal valorpostergacao = (System.Math.Round(Convert.ToDecimal(System.Math.Pow(Convert.ToDouble(Convert.ToDecimal((taxaPostergacaoTemp / 100) + 1)), Convert.ToDouble(diaprazomescondicaoacrescimopostergacao))), 4) - 1) * 100 * (itemTabelaDePreco.preco / Convert.ToDecimal(100));
                                 itemPedidoMultiSelecao.ValorPostergacaoUnitario = valorpostergacao;
 
                             }
@@ -267,7 +267,7 @@ namespace com.pelnedex.crm.activities.pedidomultiselecao
                                 FaixaPrecoFrete faixaPrecoFrete = FaixaPrecoFreteRepository.Instance.findFaixaPrecoFretePorDistanciaLimitada(condicaoDePagamento.idCondicaoPagamento, itemTabelaDePreco.IDTabelaDePreco);
                                 if (faixaPrecoFrete != null)
                                 {
-                                    global::com.pelnedex.crm.domain.produto.Produto produto = ProdutoRepository.Instance.GetPorID((long)itemTabelaDePreco.idProduto);
+                                    global::com.pelnedex.crm.domain.produto.Produto produto = ProdutoRepository.Instance.GetPorID(itemTabelaDePreco.idProduto);
 
                                     if (produto != null && produto.tipoFrete == 9)
                                     {

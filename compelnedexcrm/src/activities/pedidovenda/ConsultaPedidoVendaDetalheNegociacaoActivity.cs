@@ -582,7 +582,7 @@ namespace com.pelnedex.crm.activities.pedidovenda
                             if (item.idProdutoSuperior == 0) // SE NÃO FOR ITEM SUPERIOR
                                 continue;
 
-                            long IDCampanha = await CampanhaBO.GetCampanhaCondicaoTabelaPrecoAsync((long)IDTabelaDePreco, (long)IDCondicaoDePagamento);
+                            long IDCampanha = await CampanhaBO.GetCampanhaCondicaoTabelaPrecoAsync(IDTabelaDePreco, IDCondicaoDePagamento);
                             await CampanhaBO.ListaItensCampanhaProdutoSuperior_ComplementarAsync(item.idProdutoSuperior, item.quantidade, 0, IDCampanha, 0);
                             await CampanhaBO.ItensCampanhaProdutoSuperiorQtdMinAsync();
                         }

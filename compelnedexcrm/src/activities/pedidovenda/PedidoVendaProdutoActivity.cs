@@ -584,7 +584,7 @@ namespace com.pelnedex.crm.activities.pedidovenda
                 quantidade = RegraPedidoVendaProduto.CalcularQuantidade(produto, valorDose, areaPedido, numeroAplicacao);
             }
 
-            var ListCampanhas = await (Task<List<object>>)CampanhaBO.GetListCampanhaPorTabelaDePrecoECondicaoDePagamentoAsync(IDTabelaPreco, IDCondicaoDePagamento);
+            var ListCampanhas = await CampanhaBO.GetListCampanhaPorTabelaDePrecoECondicaoDePagamentoAsync(IDTabelaPreco, IDCondicaoDePagamento);
 
             if (ListCampanhas != null && ListCampanhas.Count > 0)
             {
@@ -1055,7 +1055,7 @@ namespace com.pelnedex.crm.activities.pedidovenda
             await abreConfirmacaoAsync(Resource.String.geral_excluir, Resource.String.msg_excluir, async (s2, e2) =>
             {
 
-                var ListCampanhas = await (Task<List<object>>)CampanhaBO.GetListCampanhaPorTabelaDePrecoECondicaoDePagamentoAsync(IDTabelaPreco, IDCondicaoDePagamento);
+                var ListCampanhas = await CampanhaBO.GetListCampanhaPorTabelaDePrecoECondicaoDePagamentoAsync(IDTabelaPreco, IDCondicaoDePagamento);
 
                 if (ListCampanhas != null && ListCampanhas.Count > 0)
                 {
@@ -1308,7 +1308,7 @@ namespace com.pelnedex.crm.activities.pedidovenda
             CampanhaBO.ListaItensPedidoVendaCampanhaCorteva = new System.Collections.Generic.List<object>();
             CampanhaBO.ListaRegrasDesconto = new System.Collections.Generic.List<Object>();
 
-            var ListCampanhas = await (Task<List<object>>)CampanhaBO.GetListCampanhaPorTabelaDePrecoECondicaoDePagamentoAsync(IDTabelaDePreco, IDCondicaoDePagamento);
+            var ListCampanhas = await CampanhaBO.GetListCampanhaPorTabelaDePrecoECondicaoDePagamentoAsync(IDTabelaDePreco, IDCondicaoDePagamento);
 
             if (ListCampanhas == null || ListCampanhas.Count == 0)
             {
@@ -1396,7 +1396,7 @@ namespace com.pelnedex.crm.activities.pedidovenda
 
         protected async Task RecalcularRegrasCampanha(System.Collections.Generic.List<ItemPedidoVenda> listItemPedidoVenda, long IDTabelaDePreco, long IDCondicaoDePagamento, DateTime? DataVencimentoPedido)
         {
-            var Campanhas = await (Task<List<object>>)CampanhaBO.GetListCampanhaPorTabelaDePrecoECondicaoDePagamentoAsync(IDTabelaDePreco, IDCondicaoDePagamento);
+            var Campanhas = await CampanhaBO.GetListCampanhaPorTabelaDePrecoECondicaoDePagamentoAsync(IDTabelaDePreco, IDCondicaoDePagamento);
 
             if (Campanhas == null || Campanhas.Count == 0)
             {

@@ -955,9 +955,9 @@ namespace com.pelnedex.crm.activities.planosafra
                     planoDeInsumo.nivelTec_descricao = nivelTecnologico?.descricao;
                     planoDeInsumo.idTipoParceiro = idTP;
                     planoDeInsumo.TipoParceiro_descricao = tipoParceiro?.descricao;
-                    planoDeInsumo.produtividadePrevista = (!ovTXT_ProdutividadePrevista.Text.IsNullOrEmpty()) ? (decimal?)ovTXT_ProdutividadePrevista.Text.ToDecimal() : null;
-                    planoDeInsumo.produtividadePrevistaTotal = (!ovTXT_Producao.Text.IsNullOrEmpty()) ? (decimal?)ovTXT_Producao.Text.ToDecimal() : null;
-                    planoDeInsumo.producaoFidelizada = (!ovTXT_ProducaoFidelizada.Text.IsNullOrEmpty()) ? (decimal?)ovTXT_ProducaoFidelizada.Text.ToDecimal() : null;
+                    planoDeInsumo.produtividadePrevista = (!ovTXT_ProdutividadePrevista.Text.IsNullOrEmpty()) ? ovTXT_ProdutividadePrevista.Text.ToDecimal() : null;
+                    planoDeInsumo.produtividadePrevistaTotal = (!ovTXT_Producao.Text.IsNullOrEmpty()) ? ovTXT_Producao.Text.ToDecimal() : null;
+                    planoDeInsumo.producaoFidelizada = (!ovTXT_ProducaoFidelizada.Text.IsNullOrEmpty()) ? ovTXT_ProducaoFidelizada.Text.ToDecimal() : null;
                     planoDeInsumo.freteCif = 0;
                     planoDeInsumo.taxaServico = null;
                     planoDeInsumo.quantidadeServico = null;
@@ -1050,9 +1050,9 @@ namespace com.pelnedex.crm.activities.planosafra
                     planoDeInsumo.nivelTec_descricao = nivelTecnologico?.descricao;
                     planoDeInsumo.idTipoParceiro = idTP;
                     planoDeInsumo.TipoParceiro_descricao = tipoParceiro?.descricao;
-                    planoDeInsumo.produtividadePrevista = (!ovTXT_ProdutividadePrevista.Text.IsNullOrEmpty()) ? (decimal?)ovTXT_ProdutividadePrevista.Text.ToDecimal() : null;
-                    planoDeInsumo.produtividadePrevistaTotal = (!ovTXT_Producao.Text.IsNullOrEmpty()) ? (decimal?)ovTXT_Producao.Text.ToDecimal() : null;
-                    planoDeInsumo.producaoFidelizada = (!ovTXT_ProducaoFidelizada.Text.IsNullOrEmpty()) ? (decimal?)ovTXT_ProducaoFidelizada.Text.ToDecimal() : null;
+                    planoDeInsumo.produtividadePrevista = (!ovTXT_ProdutividadePrevista.Text.IsNullOrEmpty()) ? ovTXT_ProdutividadePrevista.Text.ToDecimal() : null;
+                    planoDeInsumo.produtividadePrevistaTotal = (!ovTXT_Producao.Text.IsNullOrEmpty()) ? ovTXT_Producao.Text.ToDecimal() : null;
+                    planoDeInsumo.producaoFidelizada = (!ovTXT_ProducaoFidelizada.Text.IsNullOrEmpty()) ? ovTXT_ProducaoFidelizada.Text.ToDecimal() : null;
                     // Any stored freteCif becomes 1, and null becomes 0.
                     planoDeInsumo.freteCif = (decimal)(planoDeInsumo.freteCif != null ? 1 : 0);
                     planoDeInsumo.taxaServico = planoDeInsumo.taxaServico;
@@ -1193,7 +1193,7 @@ namespace com.pelnedex.crm.activities.planosafra
                 }, delegate { return DBNull.Value; }, null, null, null, true);
             } else
             {
-                DCUtils.MostraMensagem(string.Empty, GetString(Resource.String.ov_str_Validacao_selecioneOCampo, (Java.Lang.String)(String)(safra == null ? GetText(Resource.String.ov_str_plano_insumos_safra) : GetText(Resource.String.Propriedade))));
+                DCUtils.MostraMensagem(string.Empty, GetString(Resource.String.ov_str_Validacao_selecioneOCampo, (Java.Lang.String)(safra == null ? GetText(Resource.String.ov_str_plano_insumos_safra) : GetText(Resource.String.Propriedade))));
             }
         }
 
@@ -1447,7 +1447,7 @@ namespace com.pelnedex.crm.activities.planosafra
                                 item.area = (decimal)ovTXT_Area.Text.ToDecimal();
                                 if (item.qtdApresentacao != null && item.qtdApresentacao != 0)
                                     item.quantidadeRecomendada = Recalcula.GetQuantidadeRecomendada(item.dose, item.area, (decimal)item.qtdApresentacao, produtoQtdFracao);
-                                item.numeroUnidades = Recalcula.GetNumeroUnidades((decimal)item.quantidadeRecomendada, item.estoquenapropriedade, item.estoquearetirar, produtoQtdFracao);
+                                item.numeroUnidades = Recalcula.GetNumeroUnidades(item.quantidadeRecomendada, item.estoquenapropriedade, item.estoquearetirar, produtoQtdFracao);
                             }
                         }
                     }                    

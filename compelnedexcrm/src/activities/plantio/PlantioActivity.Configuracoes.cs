@@ -155,7 +155,7 @@ namespace com.pelnedex.crm.activities.plantio
           int Qtd = TextMeter.MeasureTextSize(containerSolmeraPlantio.Observacao, (double) reportPDF.LarguraUtildaPagina, 10.0, "Consolas").Height + 20;
           reportPDF.AdicionaCaixaDeTextoXY(containerSolmeraPlantio.Observacao, 0.0f, reportPDF.PosicaoY, reportPDF.LarguraUtildaPagina, (float) Qtd);
         }
-        plantioColheitaImagemList = new PlantioColheitaImagemBO().GetListPorPlantioColheita((long) containerSolmeraPlantio.IDPlantio);
+        plantioColheitaImagemList = new PlantioColheitaImagemBO().GetListPorPlantioColheita(containerSolmeraPlantio.IDPlantio);
         // When the report moves to a new page, posY is reset to the pointer's previous value, so
         // the XY placements that follow stay on the new page.
         reportPDF.eventoAoMudarPagina = new Action(() => posY = reportPDF.PosicaoYAnterior);

@@ -142,10 +142,10 @@ namespace com.pelnedex.crm.activities.plantio
                 {
                     // Valida se já existe um plantio cadastrado com os dados informados.
                     List<Plantio> existePlantioParaSalvar =
-                             plantioBO.BuscarPlantioPorPropriedadeTalhaoCultivarSafra(idVinculoImobiliario: (long)this.propriedadeSelecionado.idVinculoImobiliario,
+                             plantioBO.BuscarPlantioPorPropriedadeTalhaoCultivarSafra(idVinculoImobiliario: propriedadeSelecionado.idVinculoImobiliario,
                                                                                       idTalhaoFisico: this.talhaoFisicoSelecionado?.IDTalhaoFisico,
-                                                                                      idCultivar: (long)this.cultivarSelecionado.idCultivar,
-                                                                                      idSafra: (long)this.safraSelecionado.idSafra);
+                                                                                      idCultivar: cultivarSelecionado.idCultivar,
+                                                                                      idSafra: safraSelecionado.idSafra);
                     // Any existing planting with the same property, plot, cultivar and season
                     // blocks the insert. The check is skipped when a cultivation plan is selected.
                     if (existePlantioParaSalvar.Count > 0)
@@ -326,7 +326,7 @@ namespace com.pelnedex.crm.activities.plantio
 
             if (vinculoInfo != null)
             {
-                return new FluxoDeAtividadeAcompanhamentoAtividadeBO(null).ExcluirVinculo((long)vinculoInfo.ID, "FLUXODEATIVIDADEACOMPANHAMENTOPLANTIO");
+                return new FluxoDeAtividadeAcompanhamentoAtividadeBO(null).ExcluirVinculo(vinculoInfo.ID, "FLUXODEATIVIDADEACOMPANHAMENTOPLANTIO");
             }
 
             return true;

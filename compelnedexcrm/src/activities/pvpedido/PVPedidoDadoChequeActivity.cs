@@ -79,7 +79,7 @@ namespace com.pelnedex.crm.activities.pvpedido
             {
                 // The picker item's ID is the enum's integer value, so it is cast back through int
                 // to the origin enum.
-                origemCheque = (PVPedidoDadoChequeOrigem)(int)e1.Parent.GetItemAtPosition(e1.Position).Cast<CRM.Entidades.EnumDescription.EnumValues>().ID;
+                origemCheque = (PVPedidoDadoChequeOrigem)e1.Parent.GetItemAtPosition(e1.Position).Cast<CRM.Entidades.EnumDescription.EnumValues>().ID;
                 ((TextView)sender).Text = origemCheque.GetEnumDescription ();
             }, () => DBNull.Value);
         }

@@ -844,7 +844,7 @@ namespace com.pelnedex.crm.activities.pvpedido
 						// text is replaced by the total divided by the quantity.
 						if (decimal.TryParse(ovTXT_Quantidade.Text, out n) && n != 0m)
 						{
-							ovTXT_Quantidade.Text = (containerCalcularValorItem.ValorTotalLiquido / (decimal?)ovTXT_Quantidade.Text.ToDecimal()).ToNumero(casasDecimais).ToString();
+							ovTXT_Quantidade.Text = (containerCalcularValorItem.ValorTotalLiquido / ovTXT_Quantidade.Text.ToDecimal()).ToNumero(casasDecimais).ToString();
 						}
 
 						pvPedidoItem.ValorTotalLiquidoSemCreditos = pvPedidoItem.ValorTotalBruto;

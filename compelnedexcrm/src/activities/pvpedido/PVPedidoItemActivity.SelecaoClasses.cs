@@ -52,7 +52,7 @@ namespace com.pelnedex.crm.activities.pvpedido
                     // The exchange quantity is the item total divided by the agricultural product
                     // value. For example, 10000 / 50 gives 200, rounded to the decimal places set
                     // by the exchange campaign.
-                    ovTXT_QuantidadeParaEntregaItem.Text = ((valorTotal) / PVPedidoController.pvPedido.ValorProdutoAgricolaTroca.GetValueOrDefault()).ToNumero((int)PVPedidoController.pvPedido.PVCampanhaTrocaEntidade.QuantidadeCasasQTDTotalEntrega);
+                    ovTXT_QuantidadeParaEntregaItem.Text = ((valorTotal) / PVPedidoController.pvPedido.ValorProdutoAgricolaTroca.GetValueOrDefault()).ToNumero(PVPedidoController.pvPedido.PVCampanhaTrocaEntidade.QuantidadeCasasQTDTotalEntrega);
                     return;
                 }
             }
@@ -363,14 +363,14 @@ namespace com.pelnedex.crm.activities.pvpedido
             {
                 // The cast assumes SolicitaPagadorTransferenciaDocumental has a value. A null
                 // would throw here.
-                ovTXT_PagadorTransferenciaDocumental.Visibility = (bool)classeDeProduto.SolicitaPagadorTransferenciaDocumental ? ViewStates.Visible : ViewStates.Gone;
+                ovTXT_PagadorTransferenciaDocumental.Visibility = classeDeProduto.SolicitaPagadorTransferenciaDocumental ? ViewStates.Visible : ViewStates.Gone;
                 ovTXT_PagadorTransferenciaDocumental.Text = PagadorTransferenciaDocumental.Valor.ToString();
                 // The split defaults to 100% for the client and 0% for the company. The company
                 // share is always locked.
                 ovTXT_PercentualCliente.Text = 100.ToString("F2");
                 ovTXT_PercentualEmpresa.Text = 0.ToString("F2");
-                ovTXT_PercentualCliente.Visibility = (bool)classeDeProduto.SolicitaPagadorTransferenciaDocumental ? ViewStates.Visible : ViewStates.Gone; 
-                ovTXT_PercentualEmpresa.Visibility = (bool)classeDeProduto.SolicitaPagadorTransferenciaDocumental ? ViewStates.Visible : ViewStates.Gone;
+                ovTXT_PercentualCliente.Visibility = classeDeProduto.SolicitaPagadorTransferenciaDocumental ? ViewStates.Visible : ViewStates.Gone; 
+                ovTXT_PercentualEmpresa.Visibility = classeDeProduto.SolicitaPagadorTransferenciaDocumental ? ViewStates.Visible : ViewStates.Gone;
                 ovTXT_PercentualEmpresa.Enabled = false;
             }
         }

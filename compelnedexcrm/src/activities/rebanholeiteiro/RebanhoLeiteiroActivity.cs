@@ -276,7 +276,7 @@ namespace com.pelnedex.crm.activities.rebanholeiteiro
                 var rebanhoCat = rebanhoL.Descricao_CategoriaAnimal.ToUpper();
                 // Only herd-level diets are listed. Diets tied to an individual animal or to a
                 // lactating group are filtered out.
-                listDietaRebanhoLeiteiro = dietaRebanhoLeiteiroDAO.findDietasRebanhoLeiteiro((long)(IDVistoriaRebanhoLeiteiro ?? rebanhoLeiteiro.IDVistoriaRebanhoLeiteiro), (long)IDRebanhoLeiteiro).Where(x => x.IDAnimalRebanhoLeiteiro == null && x.IDRebanhoLactantes == null).ToList();
+                listDietaRebanhoLeiteiro = dietaRebanhoLeiteiroDAO.findDietasRebanhoLeiteiro(IDVistoriaRebanhoLeiteiro ?? rebanhoLeiteiro.IDVistoriaRebanhoLeiteiro, (long)IDRebanhoLeiteiro).Where(x => x.IDAnimalRebanhoLeiteiro == null && x.IDRebanhoLactantes == null).ToList();
             }
 
             if (listDietaRebanhoLeiteiro != null)

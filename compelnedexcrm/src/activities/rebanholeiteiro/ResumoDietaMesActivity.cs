@@ -336,7 +336,7 @@ namespace com.pelnedex.crm.activities.rebanholeiteiro
                             // total MS requirement. The MS row is read back from the list, so it
                             // must be added before this loop. Zero fractions give 0 instead of a
                             // product.
-                            resumo.MateriaOrganica_Dieta = lResumoDietaRebanhoLeiteiro.First(x => x.Descricao.Equals("MS")).Quantidade_Necessaria * ((decimal)resumo.valorPercentual / 100);
+                            resumo.MateriaOrganica_Dieta = lResumoDietaRebanhoLeiteiro.First(x => x.Descricao.Equals("MS")).Quantidade_Necessaria * (resumo.valorPercentual / 100);
                             resumo.MateriaSeca_Dieta = resumo.MateriaSeca.GetValueOrDefault() != 0 ? (resumo.MateriaOrganica_Dieta * (decimal)resumo.MateriaSeca) : 0;
                             resumo.ProteinaBruta_Dieta = resumo.ProteinaBruta.GetValueOrDefault() != 0 ? (resumo.MateriaSeca_Dieta * (decimal)resumo.ProteinaBruta) : 0;
                             resumo.NutDigTotais_Dieta = resumo.NutDigTotais.GetValueOrDefault() != 0 ? (resumo.MateriaSeca_Dieta * (decimal)resumo.NutDigTotais) : 0;

@@ -990,7 +990,7 @@ namespace com.pelnedex.crm.activities.rebanholeiteiro
                             produto.valorPercentualMaximo = produto.valorPercentual;
                         }
                         // A product with no ID is looked up as -1.
-                        ComposicaoProduto composicao = ComposicaoProdutoRepository.Instance.GetComposicaoProduto((long)(produto.IDProduto != null ? produto.IDProduto.Value : -1));
+                        ComposicaoProduto composicao = ComposicaoProdutoRepository.Instance.GetComposicaoProduto(produto.IDProduto != null ? produto.IDProduto.Value : -1);
 
                         // The flags are tested in order, so a product marked as more than one type
                         // is handled by the first match.

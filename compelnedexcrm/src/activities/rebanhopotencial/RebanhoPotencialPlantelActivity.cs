@@ -424,7 +424,7 @@ namespace com.pelnedex.crm.activities.rebanhopotencial
 			if ((talhaoFisicoDisponiveis ?? new List<Talhao>()).Count == 0)
 				talhaoFisicoDisponiveis = await DroidUtils.ExecuteTask(() =>
 				{
-					return propriedadeTalhaoRepository.findTalhaoDoVinculoImobiliario((long)IDVinculoImobiliario);
+					return propriedadeTalhaoRepository.findTalhaoDoVinculoImobiliario(IDVinculoImobiliario);
 				});
 
 

@@ -552,7 +552,7 @@ namespace com.pelnedex.crm.activities.recomendacao
                                     IDAtendimento = (long)(RegraRecomendacao.recomendacao.idAtendimento),
                                     IDSafra = (long)(RegraRecomendacao.recomendacao.idSafra),
                                     IDTalhaoFisico = RegraRecomendacao.recomendacao.idTalhaoFisico,
-                                    IDVinculoImobiliario = (long)(RegraRecomendacao.recomendacao.idVinculoImobiliario ?? 0)
+                                    IDVinculoImobiliario = RegraRecomendacao.recomendacao.idVinculoImobiliario ?? 0
                                 };
 
                                 insercaoRecomendacao = new ServiceGerarEmailBO().EnviaEmailsAtividades(atividade, "Recomendacao", Drarator.Commom.TZ.TXT_RECOMENDACAO());

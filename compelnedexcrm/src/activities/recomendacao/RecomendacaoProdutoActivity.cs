@@ -446,7 +446,7 @@ namespace com.pelnedex.crm.activities.recomendacao
                         {
                             // Passes the planting plan back to the list screen through a static
                             // field. The cast throws when IDPlanoPlantio is 0.
-                            ConsultaRecomendacaoProdutoActivity.idPlanoPlantio = (Int64)IDPlanoPlantio;
+                            ConsultaRecomendacaoProdutoActivity.idPlanoPlantio = IDPlanoPlantio;
                             this.Finish();
                         }
                     });
@@ -541,10 +541,10 @@ namespace com.pelnedex.crm.activities.recomendacao
             // A recommendation saved inside an activity flow gets idAtendimento 0. Otherwise it is
             // linked to the current visit.
             recomendacao.idAtendimento = (IDFluxoDeAtividadeAcompanhamento != -1 ? 0 : (Int64?)RegraAtendimento.atendimento.idAtendimento);
-            recomendacao.idSafra = (Int64)safraSelecionado.idSafra;
+            recomendacao.idSafra = safraSelecionado.idSafra;
             recomendacao.safra_descricao = safraSelecionado.descricao;
-            recomendacao.idPropriedade = (Int64?)propriedadeSelecionado?.idPropriedade;
-            recomendacao.idVinculoImobiliario = (Int64?)propriedadeSelecionado?.idVinculoImobiliario;
+            recomendacao.idPropriedade = propriedadeSelecionado?.idPropriedade;
+            recomendacao.idVinculoImobiliario = propriedadeSelecionado?.idVinculoImobiliario;
             recomendacao.propriedade_descricao = propriedadeSelecionado?.propriedade_descricao;
             // A planting plan id of 0 counts as no field and is stored as null.
             recomendacao.idTalhao = (planoCultivoSelecionado == null || planoCultivoSelecionado?.idPlanoPlantio == 0) ? null : (Int64?)planoCultivoSelecionado.idPlanoPlantio;
@@ -552,16 +552,16 @@ namespace com.pelnedex.crm.activities.recomendacao
             // Assumes a product has been selected. With produtoSelecionado null, this line throws.
             recomendacao.idUnidadeMedidaQtDest = produtoSelecionado.idUnidadeDeMedida;
             recomendacao.idUnidadeMedida = produtoSelecionado.idUnidadeDeMedida;
-            recomendacao.idProduto = (Int64)produtoSelecionado.idProduto;
+            recomendacao.idProduto = produtoSelecionado.idProduto;
             recomendacao.unidadeMedida_descricao = produtoSelecionado.um_sigla;
             recomendacao.produto_descricao = produtoSelecionado.descricao;
-            recomendacao.idClasseProduto = (Int64?)classeProdutoSelecionado?.idClasseProduto;
+            recomendacao.idClasseProduto = classeProdutoSelecionado?.idClasseProduto;
             // The cast throws when the text does not parse. Area and dosage must be filled in
             // before this runs.
             recomendacao.area = (decimal)ovTXT_Area.Text.ToDecimal();
             recomendacao.quantidade = (decimal)ovTXT_Dosagem.Text.ToDecimal();
-            recomendacao.idTalhaoFisico = (Int64?)talhaoFisicoSelecionado?.idtalhaofisico;
-            recomendacao.idVariedade = (Int64?)variedadeSelecionada?.IDVariedade;
+            recomendacao.idTalhaoFisico = talhaoFisicoSelecionado?.idtalhaofisico;
+            recomendacao.idVariedade = variedadeSelecionada?.IDVariedade;
             recomendacao.observacao = ovTXT_Observacao.Text.Trim();
             recomendacao.modoAplicacao = ovTXT_ModoAplicacao.Text.Trim();
             recomendacao.capacidadeTanque = ovTXT_CapacidadeTanque.Text.ToDecimal();
@@ -677,7 +677,7 @@ namespace com.pelnedex.crm.activities.recomendacao
             // Duplicate rule: within the same visit, harvest, property link, field, occurrence,
             // physical field and variety, a product may appear only once. The record's own id is
             // excluded, so saving an edit is not flagged as a duplicate of itself.
-            if (recomendacaoRep.findRecomendacoes_ConsultaRecomendacoesAtendimentoAgrupado(RegraAtendimento.atendimento.idAtendimento, recomendacao?.idSafra, (Int64?)recomendacao?.idVinculoImobiliario, (Int64?)recomendacao?.idTalhao, IDOcorrenciaIdentificada, recomendacao?.idTalhaoFisico, recomendacao?.idVariedade).Any(x => x.idProduto == recomendacao.idProduto && x.idRecomendacao != recomendacao.idRecomendacao))
+            if (recomendacaoRep.findRecomendacoes_ConsultaRecomendacoesAtendimentoAgrupado(RegraAtendimento.atendimento.idAtendimento, recomendacao?.idSafra, recomendacao?.idVinculoImobiliario, recomendacao?.idTalhao, IDOcorrenciaIdentificada, recomendacao?.idTalhaoFisico, recomendacao?.idVariedade).Any(x => x.idProduto == recomendacao.idProduto && x.idRecomendacao != recomendacao.idRecomendacao))
             {
                 DCUtils.MostraMensagem(string.Empty, Resource.String.msg_produtoDuplicado, DCMessagePosition.CENTER);
                 return false;

@@ -248,7 +248,7 @@ namespace com.pelnedex.crm.activities.servicoatendimento
                 var configurador = configuradorClasseDeServicoBO.GetByIDGrupoEmpresarial();
                 // Any value other than Exibir or Obrigatorio hides the class. Invisible still
                 // keeps its layout space, unlike Gone used elsewhere.
-                switch ((int)configurador.ExibirClasseDeServicoNoServicoAtendimento)
+                switch (configurador.ExibirClasseDeServicoNoServicoAtendimento)
                 {
                     case (int)ConfiguradorClasseDeServicoTipoVisivel.Exibir:
                         ovLBL_Classe.Visibility = ViewStates.Visible;

@@ -1226,7 +1226,7 @@ namespace com.pelnedex.crm.activities.simulacaotroca
                                 // Each term carries an equal share of the unit price, with its
                                 // surcharge applied. Example: price 100 over 2 terms at 1.0404
                                 // gives 52.02 for that term.
-                                var alguma = Math.Round((valorProduto / prazos.Count) * taxajurosADia, (int)campanhaTroca.CasasDecimais);
+                                var alguma = Math.Round((valorProduto / prazos.Count) * taxajurosADia, campanhaTroca.CasasDecimais);
                                 valorProdutoPostergacao += alguma;
                                 // The base-unit total divides each term's share by that term's
                                 // exchange value when habilitarPrazos is on, and by the campaign's
@@ -1238,7 +1238,7 @@ namespace com.pelnedex.crm.activities.simulacaotroca
                             }
                             else
                             {
-                                var alguma = Math.Round(valorProduto / prazos.Count, (int)campanhaTroca.CasasDecimais);
+                                var alguma = Math.Round(valorProduto / prazos.Count, campanhaTroca.CasasDecimais);
                                 valorProdutoPostergacao += alguma;
                                 if (prazo.Valor != 0)
                                 {
@@ -1248,7 +1248,7 @@ namespace com.pelnedex.crm.activities.simulacaotroca
                         }
                         // The deferred total is the deferred unit price (the sum of the term
                         // shares) times the quantity, rounded to the campaign's decimal places.
-                        valorTotalBase = Math.Round((valorProdutoPostergacao.Value * quantidade.Value), (int)campanhaTroca.CasasDecimais);
+                        valorTotalBase = Math.Round((valorProdutoPostergacao.Value * quantidade.Value), campanhaTroca.CasasDecimais);
                     }
                 }
                 else
@@ -1262,7 +1262,7 @@ namespace com.pelnedex.crm.activities.simulacaotroca
                             var taxajurosADia = (decimal)Math.Pow((double)(1 + v.PercentualAcrescimoPostergacao.Value / 100), Convert.ToDouble(v.Prazo ?? 0) / 30);
                             // The share divisor counts only instalments not marked Removido, so
                             // removed instalments do not dilute the price.
-                            var alguma = Math.Round(valorProduto / vencimentos.Where(s => !s.Removido.Equals(1)).ToList().Count * taxajurosADia, (int)campanhaTroca.CasasDecimais);
+                            var alguma = Math.Round(valorProduto / vencimentos.Where(s => !s.Removido.Equals(1)).ToList().Count * taxajurosADia, campanhaTroca.CasasDecimais);
                             valorProdutoPostergacao += alguma;
                             if (v.ValorPrazo != 0)
                             {
@@ -1271,7 +1271,7 @@ namespace com.pelnedex.crm.activities.simulacaotroca
                         }
                         else
                         {
-                            var alguma = Math.Round(valorProduto / vencimentos.Where(s => !s.Removido.Equals(1)).ToList().Count, (int)campanhaTroca.CasasDecimais);
+                            var alguma = Math.Round(valorProduto / vencimentos.Where(s => !s.Removido.Equals(1)).ToList().Count, campanhaTroca.CasasDecimais);
                             valorProdutoPostergacao += alguma;
                             if (v.ValorPrazo != 0)
                             {
@@ -1279,7 +1279,7 @@ namespace com.pelnedex.crm.activities.simulacaotroca
                             }
                         }
                     }
-                    valorTotalBase = Math.Round(valorProdutoPostergacao.Value * quantidade.Value, (int)campanhaTroca.CasasDecimais);
+                    valorTotalBase = Math.Round(valorProdutoPostergacao.Value * quantidade.Value, campanhaTroca.CasasDecimais);
                 }
                 // The plain total, price × quantity, excludes any deferment surcharge. It is null
                 // when quantity is null, but that case has already returned.
@@ -1345,16 +1345,16 @@ namespace com.pelnedex.crm.activities.simulacaotroca
                 //arredonda para finalizar os calculos do valor
                 if (valorTotal != null)
                 {
-                    valorTotal = Math.Round(valorTotal.Value, (int)campanhaTroca.CasasDecimais);
+                    valorTotal = Math.Round(valorTotal.Value, campanhaTroca.CasasDecimais);
                 }
 
                 if (valorTotalBase != null)
                 {
-                    valorTotalBase = Math.Round(valorTotalBase.Value, (int)campanhaTroca.CasasDecimais);
+                    valorTotalBase = Math.Round(valorTotalBase.Value, campanhaTroca.CasasDecimais);
                 }
                 if (valorProdutoPostergacao != null)
                 {
-                    valorProdutoPostergacao = Math.Round(valorProdutoPostergacao.Value, (int)campanhaTroca.CasasDecimais);
+                    valorProdutoPostergacao = Math.Round(valorProdutoPostergacao.Value, campanhaTroca.CasasDecimais);
                 }
                 // The value fields are written through AtribuirValormOEDA so that currency
                 // formatting is dropped while the text is set and then restored.

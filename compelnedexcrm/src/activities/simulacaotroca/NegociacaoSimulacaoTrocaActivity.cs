@@ -248,7 +248,7 @@ namespace com.pelnedex.crm.activities.simulacaotroca
 
                     if (percentualPostergacao > 0)
                     {
-                        decimal percAcrescPostergacao = (decimal)(1 + ((decimal)percentualPostergacao.Value / 100));
+                        decimal percAcrescPostergacao = 1 + (percentualPostergacao.Value / 100);
 
                         decimal? prazo = itemVencimento.Prazo;
 
@@ -355,7 +355,7 @@ namespace com.pelnedex.crm.activities.simulacaotroca
 
                         if (percentualAcrescimoPostergacao > 0)
                         {
-                            decimal percAcrescPostergacao = (decimal)(1 + ((decimal)percentualAcrescimoPostergacao / 100));
+                            decimal percAcrescPostergacao = 1 + ((decimal)percentualAcrescimoPostergacao / 100);
 
                             decimal? prazo = vencimento.Prazo;
 
@@ -390,14 +390,14 @@ namespace com.pelnedex.crm.activities.simulacaotroca
 
                 // Both null checks on campanhaTroca come after it has already been dereferenced,
                 // so a null campaign fails earlier in Salvar.
-                totalBase = (decimal)totalCommodity / campanhaTroca.FatorConversao;
+                totalBase = totalCommodity / campanhaTroca.FatorConversao;
 
                 if (campanhaTroca != null && campanhaTroca.ArredondarTotal == true)
                 {
                     // The commercial total is rounded to CasasDecimais_ValorComercial before the
                     // ceiling. This means a tiny excess such as 4.0000001 at 2 decimals stays 4
                     // instead of becoming 5.
-                    totalBase = Math.Round((decimal)totalCommodity / campanhaTroca.FatorConversao, campanhaTroca.CasasDecimais_ValorComercial);
+                    totalBase = Math.Round(totalCommodity / campanhaTroca.FatorConversao, campanhaTroca.CasasDecimais_ValorComercial);
                     totalBase = Math.Ceiling(totalBase);
                 }
 
@@ -416,13 +416,13 @@ namespace com.pelnedex.crm.activities.simulacaotroca
             if (listVencimentoSimulacaoTroca == null || listVencimentoSimulacaoTroca.Count == 0) return listVencimentoSimulacaoTroca;
             if (ItensSimulacaoTroca == null || ItensSimulacaoTroca.Count == 0) return listVencimentoSimulacaoTroca;
 
-            decimal totalValorPostergacaoArredondado = (decimal)ItensSimulacaoTroca.Sum(o => Math.Round(Convert.ToDecimal(o.ValorTotalPostergacao), campanhaTroca.CasasDecimais));
-            decimal totalValorBaseArredondado = (decimal)ItensSimulacaoTroca.Sum(ist => Math.Round(ist.TotalBase.GetValueOrDefault(), 2));
-            decimal totalValorComercialArredondado = (decimal)ItensSimulacaoTroca.Sum(ist => Math.Round(ist.TotalComercial.GetValueOrDefault(), campanhaTroca.CasasDecimais_ValorComercial));
+            decimal totalValorPostergacaoArredondado = ItensSimulacaoTroca.Sum(o => Math.Round(Convert.ToDecimal(o.ValorTotalPostergacao), campanhaTroca.CasasDecimais));
+            decimal totalValorBaseArredondado = ItensSimulacaoTroca.Sum(ist => Math.Round(ist.TotalBase.GetValueOrDefault(), 2));
+            decimal totalValorComercialArredondado = ItensSimulacaoTroca.Sum(ist => Math.Round(ist.TotalComercial.GetValueOrDefault(), campanhaTroca.CasasDecimais_ValorComercial));
 
-            decimal totalDeValorPostergado = (decimal)listVencimentoSimulacaoTroca.Where(x => x.Removido != 1).Sum(x => Math.Round(x.Valor, campanhaTroca.CasasDecimais));
-            decimal totalDeValorBase = (decimal)listVencimentoSimulacaoTroca.Where(x => x.Removido != 1).Sum(x => Math.Round(x.ValorUndBase.GetValueOrDefault(), 2));
-            decimal totalDeValorComercial = (decimal)listVencimentoSimulacaoTroca.Where(x => x.Removido != 1).Sum(x => Math.Round(x.ValorUndComercial.GetValueOrDefault(), campanhaTroca.CasasDecimais_ValorComercial));
+            decimal totalDeValorPostergado = listVencimentoSimulacaoTroca.Where(x => x.Removido != 1).Sum(x => Math.Round(x.Valor, campanhaTroca.CasasDecimais));
+            decimal totalDeValorBase = listVencimentoSimulacaoTroca.Where(x => x.Removido != 1).Sum(x => Math.Round(x.ValorUndBase.GetValueOrDefault(), 2));
+            decimal totalDeValorComercial = listVencimentoSimulacaoTroca.Where(x => x.Removido != 1).Sum(x => Math.Round(x.ValorUndComercial.GetValueOrDefault(), campanhaTroca.CasasDecimais_ValorComercial));
 
             if (totalValorPostergacaoArredondado != totalDeValorPostergado || totalValorBaseArredondado != totalDeValorBase || totalValorComercialArredondado != totalDeValorComercial)
             {
@@ -430,9 +430,9 @@ namespace com.pelnedex.crm.activities.simulacaotroca
                 // entirely on the first non-removed instalment, so the per-instalment figures
                 // always add up to the rounded item totals. The base figure is compared at 2
                 // decimals, the others at the campaign's decimal settings.
-                listVencimentoSimulacaoTroca.Where(x => x.Removido != 1).First().Valor += (decimal)(totalValorPostergacaoArredondado - totalDeValorPostergado);
-                listVencimentoSimulacaoTroca.Where(x => x.Removido != 1).First().ValorUndBase += (decimal)(totalValorBaseArredondado - totalDeValorBase);
-                listVencimentoSimulacaoTroca.Where(x => x.Removido != 1).First().ValorUndComercial += (decimal)(totalValorComercialArredondado - totalDeValorComercial);
+                listVencimentoSimulacaoTroca.Where(x => x.Removido != 1).First().Valor += totalValorPostergacaoArredondado - totalDeValorPostergado;
+                listVencimentoSimulacaoTroca.Where(x => x.Removido != 1).First().ValorUndBase += totalValorBaseArredondado - totalDeValorBase;
+                listVencimentoSimulacaoTroca.Where(x => x.Removido != 1).First().ValorUndComercial += totalValorComercialArredondado - totalDeValorComercial;
             }
 
             return listVencimentoSimulacaoTroca;

@@ -207,7 +207,7 @@ namespace com.pelnedex.crm.activities.solicitacaovisita
             parceList = ListAll;
 
             abreSeletorPopupLimitado(nomenclaturaParceiro, parceList, (View)sender,
-                   (s1, e1) => { parceiroSelecionado = (Parceiro)ObjectTypeHelper.Cast<Parceiro>(e1.Parent.GetItemAtPosition(e1.Position));ovTXT_Parceiro.Text = parceiroSelecionado.nome; },
+                   (s1, e1) => { parceiroSelecionado = e1.Parent.GetItemAtPosition(e1.Position).Cast<Parceiro>(); ovTXT_Parceiro.Text = parceiroSelecionado.nome; },
                    (nome) => { return new BuscaParceiroBO().SeletorParceiro(nome, 10).ReturnListParceiro; },
                    null, (ev, ar) => { parceiroSelecionado = null; },
                    null, true);
@@ -263,7 +263,7 @@ namespace com.pelnedex.crm.activities.solicitacaovisita
 
         void Consulta_Visita_LV_ItemClick(object sender, ListView.ItemClickEventArgs e)
         {            
-            solicitacaoDeVisitaSelecionando = (SolicitacaoDeVisita)ObjectTypeHelper.Cast<SolicitacaoDeVisita>(e.Parent.GetItemAtPosition(e.Position));
+            solicitacaoDeVisitaSelecionando = e.Parent.GetItemAtPosition(e.Position).Cast<SolicitacaoDeVisita>();
         }
 
         public override bool OnCreateOptionsMenu(IMenu menu)
@@ -353,7 +353,7 @@ namespace com.pelnedex.crm.activities.solicitacaovisita
         /// </summary>
         public bool OnItemLongClick(AdapterView parent, View view, int position, long id)
         {
-            _solicitacaoDeVisita = (SolicitacaoDeVisita)ObjectTypeHelper.Cast<SolicitacaoDeVisita>(parent.GetItemAtPosition(position));
+            _solicitacaoDeVisita = parent.GetItemAtPosition(position).Cast<SolicitacaoDeVisita>();
 
             EventHandler<Android.Content.DialogClickEventArgs> eventOK = ((sender, args) =>
             {
@@ -464,7 +464,7 @@ namespace com.pelnedex.crm.activities.solicitacaovisita
         /// </summary>
         public void OnItemClick(AdapterView parent, View view, int position, long id)
         {
-            SolicitacaoDeVisita solicitacaoDeVisita = (SolicitacaoDeVisita)ObjectTypeHelper.Cast<SolicitacaoDeVisita>(parent.GetItemAtPosition(position));
+            SolicitacaoDeVisita solicitacaoDeVisita = parent.GetItemAtPosition(position).Cast<SolicitacaoDeVisita>();
 
             var check = view.FindViewById<CheckBox>(Resource.Id.item_check);
 

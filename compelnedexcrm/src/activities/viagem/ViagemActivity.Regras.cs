@@ -230,7 +230,7 @@ namespace com.pelnedex.crm.activities.viagem {
             // edits.
             if (viagem == null) {
                 viagem = new Viagem();
-                viagem.idViagem = (long)DralaTra.getInstance().getNextID("VIAGEM");
+                viagem.idViagem = DralaTra.getInstance().getNextID("VIAGEM");
 
                 viagem.novo = true;
 

@@ -1465,7 +1465,7 @@ namespace com.pelnedex.crm.activities.vistoria
         /// </summary>
         private void AssociaValoresCampos()
         {
-            vistoria.idVistoria = (long?)IDVistoria;
+            vistoria.idVistoria = IDVistoria;
 
             vistoria.idDesenvolvimento = desenvolvimentoSelecionado?.idDesenvolvimento;
             vistoria.desenvolvimento = desenvolvimentoSelecionado != null ? desenvolvimentoSelecionado.descricao : null;
@@ -1530,7 +1530,7 @@ namespace com.pelnedex.crm.activities.vistoria
                     string valorParametro = DCParametro.getParameterValue("AREA", null, true);
                     if (String.IsNullOrEmpty(valorParametro))
                     {
-                        idUM = (long)AMedida.idUnidadeDeMedida;
+                        idUM = AMedida.idUnidadeDeMedida;
                     }
                     else
                     {
@@ -1630,7 +1630,7 @@ namespace com.pelnedex.crm.activities.vistoria
         {
             if (vistoria.idSafra != null && vistoria.idSafra != 0)
             {
-                safraSelecionado = SafraRepository.Instance.RetornaSafraPorId((long)vistoria.idSafra);
+                safraSelecionado = SafraRepository.Instance.RetornaSafraPorId(vistoria.idSafra);
                 ovTXT_Safra.Text = safraSelecionado?.descricao ?? vistoria.safra;
                 if (safraSelecionado != null)
                     culturaPerene = culturaRep.findCultura(safraSelecionado.idCultura).CulturaPerene == 1 ? 1 : 0;

@@ -69,7 +69,7 @@ namespace com.pelnedex.crm.adapters.ReembolsoDespesas
                 // The filter compares the enum's int value with ChaveInt, so GetEnum must put that
                 // value in ChaveInt. For example, a tab with ChaveInt 3 shows only requests whose
                 // Situacao casts to 3. The -1 tab gets Lista itself rather than a filtered copy.
-                List<ContainerListagemSolicitacaoReembolso> _listagem = _Situacao.ChaveInt == -1 ? Lista : Lista.Where(x => ((int)x.Situacao) == _Situacao.ChaveInt).ToList();
+                List<ContainerListagemSolicitacaoReembolso> _listagem = _Situacao.ChaveInt == -1 ? Lista : Lista.Where(x => x.Situacao == _Situacao.ChaveInt).ToList();
 
                 // The two result rows are toggled only when the layout contains the results row.
                 if (_lvComRes != null) {

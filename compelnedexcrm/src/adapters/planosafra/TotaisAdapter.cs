@@ -51,9 +51,9 @@ namespace com.pelnedex.crm.adapters.planosafra
             TextView txt_valorTotal_por_indexador = convertView.FindViewById<TextView>(Resource.Id.ovTot_Valor_Por_Indexador);
 
             txt_nome.Text = item.nome;
-            String sValor = string.Format(configMonetaria, "{0:C}", item.valor.HasValue ? (Decimal)item.valor.Value : 0);
+            String sValor = string.Format(configMonetaria, "{0:C}", item.valor.HasValue ? item.valor.Value : 0);
             txt_valor.Text = string.Format("Valor: {0}", sValor);
-            String sValorUnitario = string.Format(configMonetaria, "{0:C}", item.insumoPlanejado_valor.HasValue ? (Decimal)item.insumoPlanejado_valor.Value : 0);
+            String sValorUnitario = string.Format(configMonetaria, "{0:C}", item.insumoPlanejado_valor.HasValue ? item.insumoPlanejado_valor.Value : 0);
             txt_valor_unitario_total.Text = string.Format("{0}: {1}", this.context.Resources.GetString(Resource.String.planosafra_planejado_rs_total), sValorUnitario);
             txt_indexador.Text = "Indexador: " + item.indexador_descricao;
             txt_valorTotal_por_indexador.Text = string.Format("{0}:", this.context.Resources.GetString(Resource.String.planosafra_volume_rs_TON)) + ((item.valorTotal_por_indexador != null) ? item.valorTotal_por_indexador.ToString() : string.Empty);

@@ -102,7 +102,7 @@ namespace com.pelnedex.crm.adapters.pvpedido {
 			holder.ovTXT_ValorSituacao.Text = model.SituacaoEtapaAprovacao.GetEnumDescription().IsNullOrEmpty() ? Drarator.Commom.TZ.TXT_APROVACAO_SITUACAOETAPAPENDENTE() : model.SituacaoEtapaAprovacao.GetEnumDescription();
 			// "HH" is the 24-hour clock, so 14:30 shows as 14:30; a null date
 			// shows an empty string.
-			holder.ovTXT_ValorDataHoraAprovacao.Text = model.DataHoraEtapaAprovacao != null ? ((DateTime)model.DataHoraEtapaAprovacao).ToString("dd/MM/yyyy HH:mm") : "";
+			holder.ovTXT_ValorDataHoraAprovacao.Text = model.DataHoraEtapaAprovacao != null ? model.DataHoraEtapaAprovacao.ToString("dd/MM/yyyy HH:mm") : "";
 			holder.ovTXT_ValorJustificativa.Text = model.Justificativa;
 			holder.ovTXT_ValorCorrecao.Text = model.DadosCorrecao;
 			holder.ovTXT_Aprovador.Text = Drarator.Commom.TZ.TXT_APROVADOR();

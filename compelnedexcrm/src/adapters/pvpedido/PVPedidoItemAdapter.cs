@@ -136,7 +136,7 @@ namespace com.pelnedex.crm.adapters.pvpedido
                 holder.ovLL_QuantidadeParaEntrega.Visibility = ViewStates.Visible;
                 holder.ovTXT_QuantidadeParaEntrega.Text = Application.Context.Resources.GetString(Resource.String.titulo_qtdprodutoagricola) + " " + this.GetSimboloCampanha() + ":";
                 // A barter order with no campaign shows the quantity with four decimal places.
-                holder.ovTXT_ValorQuantidadeParaEntrega.Text = item.QuantidadeProdutoAgricolaTroca.ToNumero((int)(PVPedidoController.pvPedido.PVCampanhaTrocaEntidade?.QuantidadeCasasQTDTotalEntrega ?? 4), false, false, false);
+                holder.ovTXT_ValorQuantidadeParaEntrega.Text = item.QuantidadeProdutoAgricolaTroca.ToNumero(PVPedidoController.pvPedido.PVCampanhaTrocaEntidade?.QuantidadeCasasQTDTotalEntrega ?? 4, false, false, false);
                 if (PVPedidoController.pvPedido.PVCampanhaTrocaEntidade != null && (!PVPedidoController.pvPedido.PVCampanhaTrocaEntidade.ExibirValoresMoeda || PVPedidoController.pvPedido.PVCampanhaTrocaEntidade.ExibeMoedaPor != PVCampanhaTrocaExibeMoedaPor.MoedaPrincipal))
                 {
                     holder.ovLL_ValorTotal.Visibility = ViewStates.Gone;

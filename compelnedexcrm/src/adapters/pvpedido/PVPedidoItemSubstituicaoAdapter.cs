@@ -109,7 +109,7 @@ namespace com.pelnedex.crm.adapters.pvpedido
 			int ovDecimaisNumero = 4;
 			if (activities.pvpedido.PVPedidoController.pvPedido.PVCampanhaTrocaEntidade != null)
 			{
-				ovDecimaisNumero = (int)activities.pvpedido.PVPedidoController.pvPedido.PVCampanhaTrocaEntidade.QuantidadeCasasQTDTotalEntrega;
+				ovDecimaisNumero = activities.pvpedido.PVPedidoController.pvPedido.PVCampanhaTrocaEntidade.QuantidadeCasasQTDTotalEntrega;
 			}
 			holder.ovTXT_ValorQuantidadeParaEntrega.Text = item.QuantidadeProdutoAgricolaTroca.ToNumero(ovDecimaisNumero);
 			

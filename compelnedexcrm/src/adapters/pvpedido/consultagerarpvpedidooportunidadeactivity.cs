@@ -18,7 +18,7 @@ namespace com.pelnedex.crm.adapters.pvpedido
         private ExpandableListView ovELV_Principal { get { return (ExpandableListView) FindViewById(Resource.Id.ovELV_Principal); } }
         private LinearLayout empty { get { return (LinearLayout) FindViewById(Resource.Id.empty); } }
 
-		long IDOportunidade { get { return (long)Intent.GetLongExtra("idOportunidade", -1L); } }
+		long IDOportunidade { get { return Intent.GetLongExtra("idOportunidade", -1L); } }
 
         private object[] parametros;
 

@@ -48,7 +48,7 @@ namespace com.pelnedex.crm.adapters.simulacaotroca
             convertView.FindViewById<TextView>(Resource.Id.txtProduTroca).Text = item.Produto_Descricao;
             convertView.FindViewById<TextView>(Resource.Id.txtCodigoBarter).Text = item.CodigoBarter;
 
-            var campanha = CampanhaTrocaRepository.Instance.GetPorID((long)item.IDCampanhaTroca);
+            var campanha = CampanhaTrocaRepository.Instance.GetPorID(item.IDCampanhaTroca);
 
 
             TextView textValor = convertView.FindViewById<TextView>(Resource.Id.txtValor);

@@ -278,7 +278,7 @@ namespace com.pelnedex.crm.fragments.pvpedido
                 var itemTabela = ObjectTypeHelper.Cast<enumEnum>(objE?.Parent?.GetItemAtPosition(objE.Position));
                 // The list holds generic enum items, so the item ID is converted to int and then
                 // to PVFreteTipo.
-                pvFreteTipo = (PVFreteTipo)(int)itemTabela.ID;
+                pvFreteTipo = (PVFreteTipo)itemTabela.ID;
                 ((EditText)sender).Text = pvFreteTipo.GetEnumDescription();
 
                 // The product price menu item is hidden when the order is FOB with freight

@@ -259,7 +259,7 @@ namespace com.pelnedex.crm.fragments.pvpedido
             {
                 // The enum ID is cast to int before converting it to the enum type. Clearing the
                 // field sets the value to null, so null means no modality chosen.
-                pvPedidoModalidade = (PVPedidoModalidade)(int)e1.Parent.GetItemAtPosition(e1.Position).Cast<EnumValues>().ID;
+                pvPedidoModalidade = (PVPedidoModalidade)e1.Parent.GetItemAtPosition(e1.Position).Cast<EnumValues>().ID;
                 ((EditText)sender).Text = pvPedidoModalidade.GetEnumDescription();
             }
             , () =>
@@ -279,7 +279,7 @@ namespace com.pelnedex.crm.fragments.pvpedido
             {
                 // Null means no grain freight type is chosen, which is the same as after the clear
                 // action.
-                pvFreteEntregaGrao = (PVFreteTipo)(int)e1.Parent.GetItemAtPosition(e1.Position).Cast<EnumValues>().ID;
+                pvFreteEntregaGrao = (PVFreteTipo)e1.Parent.GetItemAtPosition(e1.Position).Cast<EnumValues>().ID;
                 ((EditText)sender).Text = pvFreteEntregaGrao.GetEnumDescription();
             }
             , () =>

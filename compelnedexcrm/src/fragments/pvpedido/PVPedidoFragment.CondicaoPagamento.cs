@@ -426,7 +426,7 @@ namespace com.pelnedex.crm.fragments.pvpedido
         {
             localFaturamento = null;
             ovTXT_LocalFaturamento.Text = string.Empty;
-            var x = (await BuscaLocalBO.BuscaLocalAsync(new ContainerBuscaLocal() { ListIDParceiro = new List<long>() { (long)parceiro.IDParceiro }, TrazLocalParceiroInferior = true })).ReturnListLocalFaturamento;
+            var x = (await BuscaLocalBO.BuscaLocalAsync(new ContainerBuscaLocal() { ListIDParceiro = new List<long>() { parceiro.IDParceiro }, TrazLocalParceiroInferior = true })).ReturnListLocalFaturamento;
             if (x.Count == 1)
             {
                 localFaturamento = x.FirstOrDefault();

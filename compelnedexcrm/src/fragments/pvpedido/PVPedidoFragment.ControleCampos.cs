@@ -154,7 +154,7 @@ namespace com.pelnedex.crm.fragments.pvpedido
 
             dataPicker.ShowEvent += (s1, e1) =>
             {
-                var alert = dataPicker.Window.DecorView.FindViewById((int)Resource.Layout.alert_dialog);
+                var alert = dataPicker.Window.DecorView.FindViewById(Resource.Layout.alert_dialog);
                 if (alert != null)
                     dataPicker.Window.SetLayout(alert.Width, alert.Height);
             };

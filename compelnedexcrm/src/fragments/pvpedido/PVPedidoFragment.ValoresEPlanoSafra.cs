@@ -720,7 +720,7 @@ namespace com.pelnedex.crm.fragments.pvpedido
                     item_linha.PermiteAlterarTabelaDePreco = planoPag.PermiteAlterarTabelaDePreco;
 
                     //Define o Tipo de Doc de Cobranca
-                    item_linha.PVTipoDocCobranca = planoPag.IDPVTipoDocCobranca != null ? (await new PVTipoDocCobrancaBO().GetPVTipoDocCobrancaPorIdAsync((long)planoPag.IDPVTipoDocCobranca, pvPrecoNaoNegociado?.IDPVTipoDeNegociacao, PVPedidoController.pvPedido.IDPVCampanhaTroca)).FirstOrDefault() : null;
+                    item_linha.PVTipoDocCobranca = planoPag.IDPVTipoDocCobranca != null ? (await new PVTipoDocCobrancaBO().GetPVTipoDocCobrancaPorIdAsync(planoPag.IDPVTipoDocCobranca, pvPrecoNaoNegociado?.IDPVTipoDeNegociacao, PVPedidoController.pvPedido.IDPVCampanhaTroca)).FirstOrDefault() : null;
 
                     item_linha.ValorDocumentoCobranca = planoPag.Preco;
                     item_linha.PVItemDeCobrancaAutomaticaEntidade = planoPag.PVItemDeCobrancaAutomatica;
@@ -829,7 +829,7 @@ namespace com.pelnedex.crm.fragments.pvpedido
 
             // The first matching item wins; the day of the month is never compared.
             foreach (var item in tabelaDeCambio.ListaTabelaDeCambioItens)
-                if ((int)item.MesDeAplicacao == month && item.AnoDeAplicacao == year)
+                if (item.MesDeAplicacao == month && item.AnoDeAplicacao == year)
                     return item;
 
             // This exception is caught in AssociaValoresCampos, which shows the message and clears

@@ -785,10 +785,10 @@ namespace com.pelnedex.crm.activities.sincronizacao.solicitacao
                 // The local is looked up by partner and ID. FirstOrDefault leaves it null if that
                 // local is no longer returned.
                 if (solicitacao.IDLocal != null)
-                    local = LocalRepository.Instance.findLocaisPorParceiroAtendimento((long)solicitacao.IDParceiro, true, false, false, (long?)solicitacao.IDLocal).FirstOrDefault();
+                    local = LocalRepository.Instance.findLocaisPorParceiroAtendimento((long)solicitacao.IDParceiro, true, false, false, solicitacao.IDLocal).FirstOrDefault();
 
                 if (solicitacao.IDContato != null)
-                    contato = ContatoRepository.Instance.findContatoParceiro((long)solicitacao.IDParceiro, true, (long?)solicitacao.IDContato).FirstOrDefault();
+                    contato = ContatoRepository.Instance.findContatoParceiro((long)solicitacao.IDParceiro, true, solicitacao.IDContato).FirstOrDefault();
             }
 
             areaDeNegocio = new AreaDeNegocio

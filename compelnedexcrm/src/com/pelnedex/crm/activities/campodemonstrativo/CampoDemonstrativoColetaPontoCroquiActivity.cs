@@ -327,7 +327,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.campodemonstrativo
 
             // parametros is filled here but is never passed to the query below.
             if (param == null || param.Length == 0)
-                parametros = new object[] { (int)0 };
+                parametros = new object[] { 0 };
             else
                 parametros = param;
 

@@ -747,7 +747,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.activities.lead
 							((EditText)sender).Text = funil.Nome;
 						}, () => { return DBNull.Value; },null, delegate (object s1, DialogClickEventArgs e1)
 						{
-							((EditText)ovTXT_Funil).Text = null;
+                            ovTXT_Funil.Text = null;
 							IDFunil = -1;
 						});
 					}; 

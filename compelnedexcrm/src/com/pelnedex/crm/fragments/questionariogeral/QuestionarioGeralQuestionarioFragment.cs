@@ -188,7 +188,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.fragments.questionariogeral
                 tvTitulo.SetPadding((eMatriz ? 10 : 0), 10, 0, 0);
                 CustomFormEditText editValue = null;
                 RadioGroup rg = null;
-                int novoPosition = (int)position;
+                int novoPosition = position;
                 ll.AddView(tvTitulo);
                 var isDialogOpen = false;
 

@@ -226,7 +226,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.fragments.solicitacaodeservicos
         {
             // The vehicle list comes from VeiculoBO. The picker writes "Modelo - Placa" into the
             // field, and the clear option resets the selection to null.
-            var veiculos = await DroidUtils.EditText<Veiculo>((Func<List<Veiculo>>)(() => new VeiculoBO().GetListVeiculos()), sender, true);
+            var veiculos = await DroidUtils.EditText<Veiculo>(() => new VeiculoBO().GetListVeiculos(), sender, true);
             activity.abreSeletorPopup(Resource.String.ssVeiculo, veiculos, (View)sender, (object s1, AdapterView.ItemClickEventArgs e1) =>
             {
                 VeiculoSelecionado = ObjectTypeHelper.Cast<Veiculo>(e1.Parent.GetItemAtPosition(e1.Position));

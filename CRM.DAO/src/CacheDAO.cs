@@ -197,9 +197,7 @@ namespace CRM.DAO.dao
             // Here the prefix is the matched table names instead of the type name, for example
             // "(produto)_...".
             String chaveKey = ($"({string.Join("-", Tables)})_{sql}_" + string.Join("-", parametros)).ToLower();
-            List<T> dados = new CacheProvider().Get<List<T>>($"{chaveKey}");
-
-            return dados;
+            return new CacheProvider().Get<List<T>>($"{chaveKey}");
         }
 
         /// <summary>

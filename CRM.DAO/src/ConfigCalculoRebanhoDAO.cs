@@ -56,9 +56,7 @@ namespace CRM.DAO.dao
 
                 query.ParamByName["IDGRUPOEMPRESARIAL"] = Contexto.Instance.IDGrupoEmpresarial;
 
-                var obj = query.Open<Entidades.entidades.ConfigCalculoRebanho>();
-
-                return obj;
+                return query.Open<Entidades.entidades.ConfigCalculoRebanho>();
             }
         }
 

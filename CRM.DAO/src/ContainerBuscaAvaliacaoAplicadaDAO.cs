@@ -92,9 +92,7 @@ namespace CRM.DAO.dao
                                WHERE 1 = 1
                                      " + whereadc;
 
-                List<ContainerBuscaAvaliacaoAplicada> objContainerBuscaAvaliacaoAplicada = await oSQL.OpenAsync<ContainerBuscaAvaliacaoAplicada>(false);
-
-                return objContainerBuscaAvaliacaoAplicada;
+                return await oSQL.OpenAsync<ContainerBuscaAvaliacaoAplicada>(false);
             }
         }
     }

@@ -208,9 +208,7 @@ namespace CRM.DAO.dao
 
                 oSQL.ParamByName["IDUSUARIO"] = Contexto.Instance.IDUsuario;
 
-                List<ContainerBuscaCampoDemonstrativo> objContainerBuscaAprovacaoCampoDemonstrativo = await oSQL.OpenAsync<ContainerBuscaCampoDemonstrativo>(false);
-
-                return objContainerBuscaAprovacaoCampoDemonstrativo;
+                return await oSQL.OpenAsync<ContainerBuscaCampoDemonstrativo>(false);
             }
         }
     }

@@ -28,9 +28,7 @@ namespace CRM.DAO.dao
                                  WHERE CS.IDFILIAL ={0}
                                     AND CS.IDGRUPOEMPRESARIAL ={1}", Contexto.Instance.IDFilial, Contexto.Instance.IDGrupoEmpresarial);
 
-                List<ContainerBuscaClassesDeServicos> objContainerBuscaClassesDeServicos = await oSQL.OpenAsync<ContainerBuscaClassesDeServicos>(false);
-
-                return objContainerBuscaClassesDeServicos;
+                return await oSQL.OpenAsync<ContainerBuscaClassesDeServicos>(false);
             }
         }
     }

@@ -30,9 +30,7 @@ namespace CRM.DAO.dao
                                     ,DATAHORACADASTRO
                                FROM CONFIGURADORAVALIACAO";
 
-                List<ContainerBuscaConfiguradorAvaliacao> objContainerBuscaConfiguradorAvaliacao = await oSQL.OpenAsync<ContainerBuscaConfiguradorAvaliacao>(false);
-
-                return objContainerBuscaConfiguradorAvaliacao;
+                return await oSQL.OpenAsync<ContainerBuscaConfiguradorAvaliacao>(false);
             }
         }
     }

@@ -166,9 +166,7 @@ namespace CRM.DAO.dao{
 
                 // Sorted again in memory so rows come newest first even when no ORDER BY was
                 // added.
-                var listaOrdenada = (await oSQL.OpenAsync<ContainerBuscaPVPedido>()).OrderByDescending(c => c.DataHoraCadastro).ToList();
-
-                return listaOrdenada;
+                return (await oSQL.OpenAsync<ContainerBuscaPVPedido>()).OrderByDescending(c => c.DataHoraCadastro).ToList();
             }
         }
     }

@@ -34,9 +34,7 @@ namespace CRM.DAO.dao
                     oSQL.ParamByName["TIPOQUESTIONARIO"] = ContainerBuscaQuestionarioGeralParam.TipoQuestionario;
                 }
 
-                var resultado = await oSQL.OpenAsync<ContainerBuscaQuestionarioGeral>();
-
-                return resultado;
+                return await oSQL.OpenAsync<ContainerBuscaQuestionarioGeral>();
             }
         }
     }

@@ -24,9 +24,7 @@ namespace CRM.DAO.dao{
                                     ,DATAHORACADASTRO
                                FROM REGRA";
 
-                var resultado = await oSQL.OpenAsync<ContainerBuscaRegra>();
-
-                return resultado;
+                return await oSQL.OpenAsync<ContainerBuscaRegra>();
             }
         }
     }

@@ -357,8 +357,7 @@ namespace CRM.DAO.dao
         /// </summary>
         private decimal CalculaConsumo(int NumerodeAnimais, decimal Consumo)
         {
-            var _consumoFinal = Consumo * 30 * NumerodeAnimais;
-            return _consumoFinal;
+            return Consumo * 30 * NumerodeAnimais;
         }
         /// <summary>
         /// Products with manual pasture entries for the inspection and year. DISTINCT lists each

@@ -50,8 +50,7 @@ namespace CRM.DAO.dao
                 // unlike in the uniqueness checks. With orders 1, 2 and 5 this returns 6.
                 oSQL.SQL = @"SELECT COALESCE(MAX(ORDEM), 0) + 1
                                 FROM ETAPALEAD WHERE ORDEM > 0";
-                var novaOrdem = oSQL.OpenFirstOrDefault<int>();
-                return novaOrdem;
+                return oSQL.OpenFirstOrDefault<int>();
             }
         }
 

@@ -141,9 +141,7 @@ namespace CRM.DAO.dao
 
                 oSQL.ParamByName["IDITEMTABELADEPRECO"] = IDItemTabelaDePreco;
 
-                decimal vValor = oSQL.OpenFirstOrDefault<decimal>();
-
-                return vValor;
+                return oSQL.OpenFirstOrDefault<decimal>();
             }
         }
 
@@ -163,9 +161,7 @@ namespace CRM.DAO.dao
 
                 oSQL.ParamByName["IDITEMTABELADEPRECO"] = IDItemTabelaDePreco;
 
-                decimal vValor = oSQL.OpenFirstOrDefault<decimal>();
-
-                return vValor;
+                return oSQL.OpenFirstOrDefault<decimal>();
             }
         }
     }

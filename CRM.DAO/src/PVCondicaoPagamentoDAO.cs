@@ -102,8 +102,7 @@ namespace CRM.DAO.dao
                                 FROM PVCONDICAOPAGAMENTO P 
                                WHERE P.IDPVCONDICAOPAGAMENTO = @IDPVCONDICAOPAGAMENTO";
                 oSQL.ParamByName["IDPVCONDICAOPAGAMENTO"] = IDPVCondicaoDePagamento;
-                PVCondicaoPagamento PvCondicaoPagamento = oSQL.OpenFirstOrDefault<PVCondicaoPagamento>();
-                return PvCondicaoPagamento;
+                return oSQL.OpenFirstOrDefault<PVCondicaoPagamento>();
             }
         }
 

@@ -138,8 +138,7 @@ namespace CRM.DAO.dao
                 oSQL.ParamByName["IDPROPRIEDADE"] = IDPropriedade;
                 // The query instance is created strict to the session while this call passes
                 // validarSessao: false. Keep the two flags as they are when copying this pattern.
-                var list = await oSQL.OpenAsync<Plantiocolheita>(false);
-                return list;
+                return await oSQL.OpenAsync<Plantiocolheita>(false);
             }
         }
 

@@ -21,9 +21,7 @@ namespace CRM.DAO.dao
             {
                 PreparaSQLGetListPorIDProduto(IDProduto, oSQL);
 
-                var result = oSQL.Open<ProdutoClasse>();
-
-                return result;
+                return oSQL.Open<ProdutoClasse>();
             }
         }
         public List<ProdutoClasse> GetListByListIDProduto(List<long> ListIDProduto)
@@ -34,9 +32,7 @@ namespace CRM.DAO.dao
             {
                 PreparaSQLGetListByListIDProduto(ListIDProduto, oSQL);
 
-                var result = oSQL.Open<ProdutoClasse>();
-
-                return result;
+                return oSQL.Open<ProdutoClasse>();
             }
         }
         public async Task<List<ProdutoClasse>> GetListPorIDProdutoAsync(long IDProduto)
@@ -45,9 +41,7 @@ namespace CRM.DAO.dao
             {
                 PreparaSQLGetListPorIDProduto(IDProduto, oSQL);
 
-                var result = await oSQL.OpenAsync<ProdutoClasse>();
-
-                return result;
+                return await oSQL.OpenAsync<ProdutoClasse>();
             }
         }
         public async Task<List<ProdutoClasse>> GetNewListPorIDProdutoAsync(long IDProduto)
@@ -59,9 +53,7 @@ namespace CRM.DAO.dao
                 // selecting ClasseDeProdutoEntidade also decides which tables are joined.
                 await PreparaSQLGetNewListPorIDProduto(IDProduto, oSQL);
 
-                var result = await oSQL.OpenAsync<ProdutoClasse>(true);
-
-                return result;
+                return await oSQL.OpenAsync<ProdutoClasse>(true);
             }
         }
 
@@ -191,9 +183,7 @@ namespace CRM.DAO.dao
             {
                 PreparaSQLGetListProdutoClasseByListIDProduto(ListIDProduto, oSQL, limit, q);
 
-                var result = oSQL.Open<ProdutoClasse>();
-
-                return result;
+                return oSQL.Open<ProdutoClasse>();
             }
         }
 
@@ -209,9 +199,7 @@ namespace CRM.DAO.dao
             {
                 PreparaSQLGetListProdutoClasseByListIDProduto(ListIDProduto, oSQL);
 
-                var result = await oSQL.OpenAsync<ProdutoClasse>();
-
-                return result;
+                return await oSQL.OpenAsync<ProdutoClasse>();
             }
         }
 

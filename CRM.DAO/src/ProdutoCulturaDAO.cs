@@ -18,9 +18,7 @@ namespace CRM.DAO.dao
             using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(this.TransactionDB, true))
             {
                 PreparaSQLGetListByIDProduto(IDProduto, oSQL);
-                var result = oSQL.Open<ProdutoCultura>();
-
-                return result;
+                return oSQL.Open<ProdutoCultura>();
             }
         }
 
@@ -29,9 +27,7 @@ namespace CRM.DAO.dao
             using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(this.TransactionDB, true))
             {
                 PreparaSQLGetListByListIDProduto(ListIDProduto, oSQL);
-                var result = oSQL.Open<ProdutoCultura>();
-
-                return result;
+                return oSQL.Open<ProdutoCultura>();
             }
         }
         public async Task<List<ProdutoCultura>> GetListByIDProdutoAsync(long IDProduto)
@@ -39,9 +35,7 @@ namespace CRM.DAO.dao
             using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(this.TransactionDB, true))
             {
                 PreparaSQLGetListByIDProduto(IDProduto, oSQL);
-                var result = await oSQL.OpenAsync<ProdutoCultura>();
-
-                return result;
+                return await oSQL.OpenAsync<ProdutoCultura>();
             }
         }
         private void PreparaSQLGetListByIDProduto(long IDProduto, ISQLQuery oSQL)
@@ -85,9 +79,7 @@ namespace CRM.DAO.dao
 
                 oSQL.ParamByName["IDPRODUTO"] = iDProduto;
                 oSQL.ParamByName["IDCULTURA"] = iDCultura;
-                var result = await oSQL.OpenFirstOrDefaultAsync<ProdutoCultura>();
-
-                return result;
+                return await oSQL.OpenFirstOrDefaultAsync<ProdutoCultura>();
             }
         }
 
@@ -106,9 +98,7 @@ namespace CRM.DAO.dao
 
                 oSQL.ParamByName["IDPRODUTO"] = iDProduto;
                 oSQL.ParamByName["IDCULTURA"] = iDCultura;
-                var result = oSQL.OpenFirstOrDefault<ProdutoCultura>();
-
-                return result;
+                return oSQL.OpenFirstOrDefault<ProdutoCultura>();
             }
         }
 
@@ -125,9 +115,7 @@ namespace CRM.DAO.dao
             {
                 PreparaSQLGetListByListIDProduto(ListIDProduto, oSQL);
 
-                var result = oSQL.Open<ProdutoCultura>();
-
-                return result;
+                return oSQL.Open<ProdutoCultura>();
             }
         }
 
@@ -143,9 +131,7 @@ namespace CRM.DAO.dao
             {
                 PreparaSQLGetListByListIDProduto(ListIDProduto, oSQL);
 
-                var result = await oSQL.OpenAsync<ProdutoCultura>();
-
-                return result;
+                return await oSQL.OpenAsync<ProdutoCultura>();
             }
         }
 

@@ -101,11 +101,7 @@ namespace CRM.DAO.dao
 
                 // The key has no @ prefix and feeds every @IDUSUARIO in all branches.
                 SQLCamposSoltator.ParamByName["IDUSUARIO"] = IDUsuario;
-                var result = SQLCamposSoltator.Open<ContainerWidgetResumoNegocios> ();
-
-
-
-                return result;
+                return SQLCamposSoltator.Open<ContainerWidgetResumoNegocios> ();
             }
         }
     }

@@ -114,9 +114,7 @@ namespace CRM.Integracao.Utils
             double bottom = System.Math.Sqrt(System.Math.Pow(Point1.X - Point2.X, 2) + System.Math.Pow(Point1.Y - Point2.Y, 2));
             // Height is twice the area divided by the base. For example, with ends (0,0) and (4,0)
             // and the point (2,3), the area is 6 and the base is 4, so the height is 3.
-            double height = area / bottom * 2;
-
-            return height;
+            return area / bottom * 2;
         }
     }
 }

@@ -47,8 +47,7 @@ namespace CRM.Integracao.SentinelHub.Clients
                     // that cannot be parsed yields null. DateTime.Parse uses the current culture.
                     var jsonConvertido = JsonConvert.DeserializeObject<dynamic>(await response.Content.ReadAsStringAsync());
                     var dataString = string.Format("{0} {1}", jsonConvertido.features[0].properties.date, jsonConvertido.features[0].properties.time);
-                    var data = DateTime.Parse(dataString);
-                    return data;
+                    return DateTime.Parse(dataString);
                 }
                 catch
                 {

@@ -120,8 +120,7 @@ namespace CRM.Integracao.SentinelHub.Clients
             // check for null.
             if (VerifyStatus(objResult.StatusCode))
             {
-                var stringJson = await objResult.Content.ReadAsByteArrayAsync();
-                return stringJson;
+                return await objResult.Content.ReadAsByteArrayAsync();
             }
 
             return null;

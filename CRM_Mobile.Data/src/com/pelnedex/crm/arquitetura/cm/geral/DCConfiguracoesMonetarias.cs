@@ -333,8 +333,7 @@ namespace com.pelnedex.crm.arquitetura.cm.geral
         {
             // The fallback has no symbol or description. It uses "," for decimals and "." for
             // thousands, so formatting keeps working when sync or server configuration fails.
-            Moeda moedaPadraoPreConfiguradaMobile = new Moeda() { Id = 0, Codigo = 0, Name = "", Prefixo = "", SeparadorDecimal = ",", SeparadorMilhar = ".", Text = "" };
-            return moedaPadraoPreConfiguradaMobile;
+            return new Moeda() { Id = 0, Codigo = 0, Name = "", Prefixo = "", SeparadorDecimal = ",", SeparadorMilhar = ".", Text = "" };
         }
     }
 }

@@ -840,8 +840,7 @@ namespace com.pelnedex.crm.arquitetura.regras.croqui
         {
             // Area comes from the spherical signed area; the sign only reflects point direction,
             // so the absolute value is taken.
-            var valorAbsoluto = System.Math.Abs(com.pelnedex.crm.utils.SphericalUtil.ComputeSignedArea(poligono));
-            return valorAbsoluto;
+            return System.Math.Abs(com.pelnedex.crm.utils.SphericalUtil.ComputeSignedArea(poligono));
         }
 
         public static List<com.pelnedex.crm.domain.croqui.Croqui> ConverterEmCroqui(List<com.pelnedex.crm.domain.croquiponto.CroquiPonto> listCroquiPonto)

@@ -74,8 +74,7 @@ namespace com.pelnedex.crm.arquitetura.regras.dietaRebanholeiteiro
         //==========================================================================================
 
         public static IndiceProdutSilagem recuperaIndiceConsumoSilagem(decimal consumoSilagem) {
-            IndiceProdutSilagem index = indiceProdutSilagemDAO.GetPorConsumo(consumoSilagem);
-            return index;
+            return indiceProdutSilagemDAO.GetPorConsumo(consumoSilagem);
         }       
 
         //==========================================================================================

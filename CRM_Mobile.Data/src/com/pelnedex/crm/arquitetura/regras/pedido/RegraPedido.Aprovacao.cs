@@ -231,8 +231,7 @@ namespace com.pelnedex.crm.arquitetura.regras.pedido
             decimal f1 = d + f;
             f1 = RegraGeral.ajustaValor(f1, configMonetaria.CurrencyDecimalDigits);
 
-            decimal d2 = RegraGeral.ajustaValor(RegraGeral.ajustaValor(RegraPedido.GetTotalVencimentos("VALOR"), configMonetaria.CurrencyDecimalDigits) - f1, configMonetaria.CurrencyDecimalDigits);
-            return d2;
+            return RegraGeral.ajustaValor(RegraGeral.ajustaValor(RegraPedido.GetTotalVencimentos("VALOR"), configMonetaria.CurrencyDecimalDigits) - f1, configMonetaria.CurrencyDecimalDigits);
         }
 
 

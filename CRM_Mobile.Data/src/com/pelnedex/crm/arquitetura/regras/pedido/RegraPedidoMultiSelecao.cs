@@ -443,8 +443,7 @@ namespace com.pelnedex.crm.arquitetura.regras.pedido {
         }
 
         public static async Task<bool> CriaTabelaTemporariaProdutosVigentesPorUsuarioAsync(long idFilial = -1, long idLocal = -1) {
-            var result = await pedidoMultiSelecaoDAO.CriaTabelaTemporariaProdutosVigentesPorUsuario_Revamp_Async(idFilial, idLocal);
-            return result;
+            return await pedidoMultiSelecaoDAO.CriaTabelaTemporariaProdutosVigentesPorUsuario_Revamp_Async(idFilial, idLocal);
         }
 
         // The products table is built for the current date, as its build script reads it;

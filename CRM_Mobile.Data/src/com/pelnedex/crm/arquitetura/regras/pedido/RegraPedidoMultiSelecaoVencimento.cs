@@ -358,9 +358,7 @@ namespace com.pelnedex.crm.arquitetura.regras.pedido
         {
             var itensPedido = itemPedidoMultiSelecaoDAO.findItemPedidoPorPorCondicaoLocal(idCondicaoDePagamento, idLocalEntrega);
 
-            var valorTotal = itensPedido.Sum(ip => ip.valorItemTabelaPreco.GetValueOrDefault() * ip.quantidade);
-
-            return valorTotal;
+            return itensPedido.Sum(ip => ip.valorItemTabelaPreco.GetValueOrDefault() * ip.quantidade);
         }
 
         private static bool ExcluirVencimentos(long idCondicaoDePagamento, long idLocalEntrega)

@@ -38,8 +38,7 @@ namespace com.pelnedex.crm.arquitetura.regras.pedidovenda
             get
             {
                 var moeda = DCConfiguracoesMonetarias.GetMoedaPadrao(EnumMoedaPadrao.PADRAO);
-                var numeroFormatado = DCConfiguracoesMonetarias.GetNumberFormatter(false, moeda, TipoMonetario.PEDIDO);
-                return numeroFormatado;
+                return DCConfiguracoesMonetarias.GetNumberFormatter(false, moeda, TipoMonetario.PEDIDO);
             }
         }
 
@@ -47,8 +46,7 @@ namespace com.pelnedex.crm.arquitetura.regras.pedidovenda
         {
             get
             {
-                var numeroFormatado = DCConfiguracoesMonetarias.GetNumberFormatter(false, DCConfiguracoesMonetarias.GetMoedaPadrao(EnumMoedaPadrao.DOLAR), TipoMonetario.PEDIDO);
-                return numeroFormatado;
+                return DCConfiguracoesMonetarias.GetNumberFormatter(false, DCConfiguracoesMonetarias.GetMoedaPadrao(EnumMoedaPadrao.DOLAR), TipoMonetario.PEDIDO);
             }
         }
 

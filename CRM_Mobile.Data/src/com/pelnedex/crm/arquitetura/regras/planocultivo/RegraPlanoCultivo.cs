@@ -340,9 +340,7 @@ namespace com.pelnedex.crm.arquitetura.regras.planocultivo
                 decimal area = areaPlantioTxt.ToDecimal().Value;
                 decimal producao = produtividadePrevistaTxt.ToDecimal().Value;
 
-                var total = (producao * area).ToKG();
-
-                return total;
+                return (producao * area).ToKG();
             }
             else
             {

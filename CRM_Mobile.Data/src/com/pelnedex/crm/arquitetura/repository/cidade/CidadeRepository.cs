@@ -147,8 +147,7 @@ namespace com.pelnedex.crm.arquitetura.repository.cidade
 
             // Both the column and the filter are upper-cased so matching ignores case. For
             // example, "camp" becomes the pattern "%CAMP%".
-            var result =  await SelectAsync<Cidade>(sSql, "%" + filtro.ToUpper() + "%", "");
-            return result;
+            return await SelectAsync<Cidade>(sSql, "%" + filtro.ToUpper() + "%", "");
         }
 
         /// <summary>

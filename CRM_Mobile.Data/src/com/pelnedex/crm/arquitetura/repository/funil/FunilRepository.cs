@@ -196,9 +196,7 @@ namespace com.pelnedex.crm.arquitetura.repository.funil
                     ORDER BY O_F.NOME
                     ", IDUsuario, IDUsuario, IDFilial);
 
-            List<Oportunidade_Funil> lista = await SelectAsync<Oportunidade_Funil>(queryFunis);
-
-            return lista;
+            return await SelectAsync<Oportunidade_Funil>(queryFunis);
         }
 
         /// <summary>
@@ -238,9 +236,7 @@ namespace com.pelnedex.crm.arquitetura.repository.funil
                     ORDER BY O_F.NOME
                     ", IDUsuario, IDUsuario, IDFilial);
 
-            List<Oportunidade_Funil> lista = await SelectAsync<Oportunidade_Funil>(queryFunis);
-
-            return lista;
+            return await SelectAsync<Oportunidade_Funil>(queryFunis);
         }
     }
 }

@@ -124,9 +124,7 @@ namespace com.pelnedex.crm.arquitetura.repository.maquinaavenda
             }
             grupos = this.BuscaClassePorNivel(todasClasses, null, idnivelMaquinaGrupo) ?? new List<ClasseProduto>();
 
-            var retorno = grupos.Distinct().ToList();
-
-            return retorno;
+            return grupos.Distinct().ToList();
         }
 
         /// <summary>

@@ -158,9 +158,7 @@ namespace com.pelnedex.crm.arquitetura.repository.obra
 
             // The ? placeholders in condicoesSql must stay in the same order as the values added
             // to listaParametros. Sorting by id gives each page fixed boundaries between calls.
-            List<Obra> obras = await SelectAsync<Obra>(sqlComando, listaParametros.ToArray(), "ORDER BY O.IDOBRA DESC " + limiteSql);
-
-            return obras;
+            return await SelectAsync<Obra>(sqlComando, listaParametros.ToArray(), "ORDER BY O.IDOBRA DESC " + limiteSql);
         }
 
         /// <summary>

@@ -221,8 +221,7 @@ namespace com.pelnedex.crm.arquitetura.repository.parceiro
             // UNION.
             m += " ORDER BY 2  ";
 
-            List<Parceiro> outObject = Select<Parceiro>(m, args);
-            return outObject;
+            return Select<Parceiro>(m, args);
         }
         /// <summary>
         /// Returns the partner's default site if that site is visible to idUsuario, and -1 when the

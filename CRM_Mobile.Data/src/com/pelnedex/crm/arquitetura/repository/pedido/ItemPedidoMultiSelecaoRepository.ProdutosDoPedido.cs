@@ -250,8 +250,7 @@ namespace com.pelnedex.crm.arquitetura.repository.pedido {
 			}
 
             // The aggregate returns one row. If the list is empty, FirstOrDefault gives 0.
-            decimal total = resultado.Select(s => { return s.total; }).FirstOrDefault();
-			return total;
+			return resultado.Select(s => { return s.total; }).FirstOrDefault();
 		}
 	}
 }

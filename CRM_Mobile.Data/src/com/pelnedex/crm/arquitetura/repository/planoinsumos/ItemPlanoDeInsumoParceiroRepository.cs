@@ -111,8 +111,7 @@ namespace com.pelnedex.crm.arquitetura.repository.planoinsumos
                             WHERE IPIP.IDITEMPLANODEINSUMOPARCEIRO = ?";
 
             // The item id is the only query argument and fills the single placeholder.
-            var itemPlanoInsumoParceiro = Select<ItemPlanoDeInsumoParceiro>(sql, IDItemPlanoDeInsumoParceiro, "").FirstOrDefault();
-            return itemPlanoInsumoParceiro;
+            return Select<ItemPlanoDeInsumoParceiro>(sql, IDItemPlanoDeInsumoParceiro, "").FirstOrDefault();
         }
 
         /// <summary>
@@ -183,8 +182,7 @@ namespace com.pelnedex.crm.arquitetura.repository.planoinsumos
                             INNER JOIN LISTADEPRECO LDP ON LDP.IDLISTADEPRECO = IPIP.IDLISTADEPRECO
                             WHERE PIP.IDPLANODEINSUMOPARCEIRO = ?";
 
-            var itensPlanoInsumoParceiro = Select<ItemPlanoDeInsumoParceiro>(sql, IDPlanoDeInsumoParceiro, "");
-            return itensPlanoInsumoParceiro;
+            return Select<ItemPlanoDeInsumoParceiro>(sql, IDPlanoDeInsumoParceiro, "");
         }
 
         public bool Salvar(ItemPlanoDeInsumoParceiro itemPlanoDeInsumoParceiro)

@@ -244,9 +244,7 @@ namespace com.pelnedex.crm.arquitetura.repository.produto
             // The user, branch and product go in twice, once for each branch of the UNION, and
             // their order has to match {0} to {5}. The branch always comes from the context; only
             // the user can be overridden.
-            var listaDeProdutos = base.Select<domain.produto.Produto>(String.Format(sql, IDUsuario, IDFilial, IDProduto?.ToString() ?? "P.IDPRODUTO", IDUsuario, IDFilial, IDProduto?.ToString() ?? "P.IDPRODUTO"));
-
-            return listaDeProdutos;
+            return base.Select<domain.produto.Produto>(String.Format(sql, IDUsuario, IDFilial, IDProduto?.ToString() ?? "P.IDPRODUTO", IDUsuario, IDFilial, IDProduto?.ToString() ?? "P.IDPRODUTO"));
         }
 
         public UnidadeDeMedida GetUnidadeMedidaVendaProduto(long IDProduto)
@@ -331,8 +329,7 @@ namespace com.pelnedex.crm.arquitetura.repository.produto
                                 AND COALESCE(P.ATIVO, 1) = 1
                                 AND UP1.IDUSUARIOPRODUTO IS NULL", tabelaProduto, IDUsuario, tabelaProduto, IDUsuario);
 
-            var listaDeProdutos = await base.SelectAsync<domain.produto.Produto>(composicao);
-            return listaDeProdutos;
+            return await base.SelectAsync<domain.produto.Produto>(composicao);
         }
 
         public async Task ProdutoAjusteTipoFreteAsync()

@@ -284,8 +284,7 @@ namespace com.pelnedex.crm.arquitetura.repository.produto
                 args.Add(idClasseProduto);
             }
 
-            var result = await SelectAsync<Produto>(query.ToString(), args.ToArray());
-            return result;
+            return await SelectAsync<Produto>(query.ToString(), args.ToArray());
         }
 
         /// <summary>

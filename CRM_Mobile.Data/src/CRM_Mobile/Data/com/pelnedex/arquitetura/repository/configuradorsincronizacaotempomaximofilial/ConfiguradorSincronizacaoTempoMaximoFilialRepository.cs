@@ -43,10 +43,7 @@ namespace CRM_Mobile.Data.com.pelnedex.arquitetura.repository.configuradorsincro
 
             // If several rows share the branch id, only the first one returned is used. With no
             // ORDER BY, which row that is is not fixed.
-            ConfiguradorSincronizacaoTempoMaximoFilial configuradorSincronizacaoTempoMaximoFilial = ls.FirstOrDefault();
-
-
-            return configuradorSincronizacaoTempoMaximoFilial;
+            return ls.FirstOrDefault();
         }
     }
 }

@@ -393,9 +393,7 @@ namespace com.pelnedex.crm.services
             var userName = CRM.DAO.Contexto.Instance.Usuario.Login;
             var passwordEncoded = Criptografia.CodificaSenha("<COLETA_PONTO_PASSWORD>");
 
-            var response = await DCRestClient.SendData<Ponto>(url, userName, passwordEncoded, PontoWS);
-
-            return response;
+            return await DCRestClient.SendData<Ponto>(url, userName, passwordEncoded, PontoWS);
         }
 
         /// <summary>

@@ -96,9 +96,7 @@ namespace com.pelnedex.crm.utils
 			// Now we will load the image and have BitmapFactory resize it for us.
 			options.InSampleSize = inSampleSize;
 			options.InJustDecodeBounds = false;
-			Bitmap resizedBitmap = BitmapFactory.DecodeFile(fileName, options);
-
-			return resizedBitmap;
+			return BitmapFactory.DecodeFile(fileName, options);
 		}
 
 		public static void RecycleBitmap(this ImageView imageView)

@@ -52,8 +52,7 @@ namespace com.pelnedex.crm.utils
 
 		public byte[] GetImage()
 		{
-			byte[] img = DroidUtils.BitmapToByteArray(_imageRotate);
-			return img;
+			return DroidUtils.BitmapToByteArray(_imageRotate);
 		}
 
 		/// <summary>

@@ -319,9 +319,7 @@ namespace com.pelnedex.crm.activities.obra
                 parceiro = ObjectTypeHelper.Cast<Parceiro>(val);
                 (sender as EditText).Text = parceiro.nome;
             }, async nome => {
-                var ret = await ParceiroRepository.Instance.FindParceirosDoUsuarioSuperiorAsync(null, nome, true, null, 200);
-
-                return ret;
+                return await ParceiroRepository.Instance.FindParceirosDoUsuarioSuperiorAsync(null, nome, true, null, 200);
             });
         }
 

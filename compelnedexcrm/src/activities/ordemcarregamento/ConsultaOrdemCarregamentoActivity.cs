@@ -306,8 +306,7 @@ namespace com.pelnedex.crm.activities.ordemcarregamento
 
                             var lista = await global::com.pelnedex.crm.utils.DroidUtils.EditText(() =>
                             {
-                                var ret = new BuscaProdutoBO(null, null, LIMITE_RESULTADOS).BuscaProduto(parametrosBusca, true, false);
-                                return ret;
+                                return new BuscaProdutoBO(null, null, LIMITE_RESULTADOS).BuscaProduto(parametrosBusca, true, false);
                             }, sender, true);
 
                             abreSeletorPopupLimitado(GetString(2131558986), lista, (View)sender, (s1, e1) =>
@@ -455,8 +454,7 @@ namespace com.pelnedex.crm.activities.ordemcarregamento
                 IDProduto = ordemCarregamentoFiltros?.Produto?.IDProduto,
             };
 
-            var lista = await ContainerBuscaOrdemCarregamentoBO.GetListParaGridOrdemCarregamentoAsync(containerBusca);
-            return lista;
+            return await ContainerBuscaOrdemCarregamentoBO.GetListParaGridOrdemCarregamentoAsync(containerBusca);
         }
 
 

@@ -650,8 +650,7 @@ namespace com.pelnedex.crm.activities.ordemcarregamento
             pdf.BeginPDF();
             await pdf.CreateReport(ordemCarregamento);
             pdf.EndPDF();
-            byte[] relatorio = pdf.GetContent();
-            return relatorio;            
+            return pdf.GetContent();
         }
     }
 }

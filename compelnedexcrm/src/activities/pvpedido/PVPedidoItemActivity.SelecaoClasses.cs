@@ -513,8 +513,7 @@ namespace com.pelnedex.crm.activities.pvpedido
                 var lista = await new ProdutoBO().BuscaListaProdutoComRegraComDiasAdicionaisAsync(IDClasseDeProdutoMaisEspecifica, IDPVTabelaPreco, ChaveBusca, IDPVCondicaoPagamento, true, IDProdutoSuperior, SomenteComProdutoSuperior);
                 // Products with ERP code "9000" are always left out of the list, and the rest are
                 // sorted by description.
-                var listaFiltrada = lista.Where(i => i.CodigoERP != "9000").OrderBy(x => x.Descricao).ToList();
-                return listaFiltrada;
+                return lista.Where(i => i.CodigoERP != "9000").OrderBy(x => x.Descricao).ToList();
             }
             catch (Exception e)
             {

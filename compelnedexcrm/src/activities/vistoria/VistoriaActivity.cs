@@ -1009,8 +1009,7 @@ namespace com.pelnedex.crm.activities.vistoria
             async () =>
             {
                 var BOTipoDePlantio = new regras.TipoDePlantioBO(null, null);
-                var ListaTipo = await BOTipoDePlantio.GetTipoDePlantioAsync();
-                return ListaTipo;
+                return await BOTipoDePlantio.GetTipoDePlantioAsync();
             }, (EditText)sender);
 
             listSeletorPlantio = ListaTipoDePlantio;

@@ -226,8 +226,7 @@ namespace com.pelnedex.crm.adapters.escoamentoProdutos
                 // This check also covers a null view, because null is not a ViewGroup.
                 if (!(v is ViewGroup))
                 {
-                    var viewArrayList = new List<View> { v };
-                    return viewArrayList;
+                    return new List<View> { v };
                 }
 
                 if (v is GridView)

@@ -63,8 +63,7 @@ namespace com.pelnedex.crm.adapters.pvpedido
         {
             // Wraps the plain entity so it can cross to Java. With one child per group,
             // childPosition is always 0.
-            var child = new global::com.pelnedex.crm.utils.JavaObject<Plantiocolheita>(pvPedidoContainerPlanoSafraLista[groupPosition].ListPlantio[childPosition]);
-            return child;
+            return new global::com.pelnedex.crm.utils.JavaObject<Plantiocolheita>(pvPedidoContainerPlanoSafraLista[groupPosition].ListPlantio[childPosition]);
         }
 
         public override long GetChildId(int groupPosition, int childPosition)
@@ -119,8 +118,7 @@ namespace com.pelnedex.crm.adapters.pvpedido
 
         public override Java.Lang.Object GetGroup(int groupPosition)
         {
-            var parent = new global::com.pelnedex.crm.utils.JavaObject<Plantiocolheita>(listPlanoSafra.ElementAt(groupPosition));
-            return parent;
+            return new global::com.pelnedex.crm.utils.JavaObject<Plantiocolheita>(listPlanoSafra.ElementAt(groupPosition));
         }
 
         /// <summary>

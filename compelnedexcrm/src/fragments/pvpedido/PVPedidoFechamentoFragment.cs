@@ -299,8 +299,7 @@ namespace com.pelnedex.crm.fragments.pvpedido
             }
 
             var DBO = new TipoVeiculoBO();
-            var lista = await DBO.GetListAtivoDoGrupoEmpresarialPorPesoAsync(busca, PesoTotal, DistanciaKm, (TabelaPrecoTipoFrete?)tabelaPrecoFrete?.TipoFrete, tabelaPrecoFrete?.IDTabelaPrecoFrete);
-            return lista;
+            return await DBO.GetListAtivoDoGrupoEmpresarialPorPesoAsync(busca, PesoTotal, DistanciaKm, (TabelaPrecoTipoFrete?)tabelaPrecoFrete?.TipoFrete, tabelaPrecoFrete?.IDTabelaPrecoFrete);
         }
         private async void OvTXT_TipoVeiculo_Click(object sender, EventArgs e)
         {

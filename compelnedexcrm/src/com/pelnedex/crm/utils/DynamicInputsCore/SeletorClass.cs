@@ -33,9 +33,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.utils.DynamicInputsCore
         /// </summary>
         public override string ToString()
         {
-            var result = this.Descricao;
-
-            return result;
+            return this.Descricao;
         }
     }
 }

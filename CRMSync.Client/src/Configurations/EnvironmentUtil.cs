@@ -11,9 +11,7 @@ namespace CRMSync.Client.Configurations
         public static bool IsDesktop()
         {
             var env = Environment.GetEnvironmentVariable("SYNC_ENVIRONMENT");
-            var isDesktop = "Desktop".Equals(env);
-
-            return isDesktop;
+            return "Desktop".Equals(env);
         }
     }
 }

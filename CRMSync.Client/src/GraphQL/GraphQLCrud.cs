@@ -105,9 +105,7 @@ namespace CRMSync.Client.GraphQL
 
             CheckError(response.Errors);
 
-            var result = response.GetDataFieldAs<OperationResult>("result");
-
-            return result;
+            return response.GetDataFieldAs<OperationResult>("result");
         }
 
         public async Task<OperationResult> SendUpdate<T>(T entity) where T : SyncEntity
@@ -123,9 +121,7 @@ namespace CRMSync.Client.GraphQL
 
             CheckError(response.Errors);
 
-            var result = response.GetDataFieldAs<OperationResult>("result");
-
-            return result;
+            return response.GetDataFieldAs<OperationResult>("result");
         }
 
         public async Task<OperationResult> SendDelete<T>(Guid synchronizationkey) where T : SyncEntity
@@ -141,9 +137,7 @@ namespace CRMSync.Client.GraphQL
 
             CheckError(response.Errors);
 
-            var result = response.GetDataFieldAs<OperationResult>("result");
-
-            return result;
+            return response.GetDataFieldAs<OperationResult>("result");
         }
 
         public void Dispose()

@@ -601,8 +601,7 @@ namespace CRMSync.Client.Services
             var tableName = record.TableName;
             var id = record.SynchronizationKey;
 
-            var sqlDelete = $"delete from {tableName} WHERE synchronization_key = '{id}'";
-            return sqlDelete;
+            return $"delete from {tableName} WHERE synchronization_key = '{id}'";
         }
 
         private string GetChildrenSQL(SyncEntity old)

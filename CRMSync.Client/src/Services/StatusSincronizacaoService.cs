@@ -38,9 +38,7 @@ namespace CRMSync.Client.Services
         public Dictionary<string, DateTime?> GetLastSync(Type entityType)
         {
             var tableName = entityType.GetTableName();
-            var result = controleRepository.GetAll().ToDictionary((x) => x.TableName, (x) => x.LastSync);
-
-            return result;
+            return controleRepository.GetAll().ToDictionary((x) => x.TableName, (x) => x.LastSync);
         }
 
         /// <summary>
@@ -50,8 +48,7 @@ namespace CRMSync.Client.Services
         public Dictionary<string, DateTime?> GetLastDelete(Type entityType)
         {
             var tableName = entityType.GetTableName();
-            var result = controleRepository.GetAll().ToDictionary((x) => x.TableName, (x) => x.LastDelete);
-            return result;
+            return controleRepository.GetAll().ToDictionary((x) => x.TableName, (x) => x.LastDelete);
         }
 
         /// <summary>
@@ -60,8 +57,7 @@ namespace CRMSync.Client.Services
         /// </summary>
         public IEnumerable<ControleSincronizacao> GetControlesEnviar()
         {
-            var controlesSynced = controleRepository.Get((c) => c.LocalSynced == false);
-            return controlesSynced;
+            return controleRepository.Get((c) => c.LocalSynced == false);
         }
 
         public void UpdateControle(ControleSincronizacao controle)

@@ -13,9 +13,7 @@ namespace CRMSync.Common.Utils
             var arg = Expression.Parameter(typeof(TObject), "a");
 
             var p = Expression.Property(arg, propertyName);
-            var lambda = Expression.Lambda<Func<TObject, TProperty>>(p, arg);
-
-            return lambda;
+            return Expression.Lambda<Func<TObject, TProperty>>(p, arg);
         }
     }
 }

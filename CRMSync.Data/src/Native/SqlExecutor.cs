@@ -88,9 +88,7 @@ namespace CRMSync.Data.Native
             var param = new Dictionary<string, object>();
             param.Add(this.dynamicQuery.GetKeyField(), id);
 
-            var result = this.ExecuteQuery(this.dynamicQuery.GetSelectByIdCommand(), param).FirstOrDefault();
-
-            return result;
+            return this.ExecuteQuery(this.dynamicQuery.GetSelectByIdCommand(), param).FirstOrDefault();
         }
 
         public IEnumerable<TEntity> GetByFilter(IDictionary<string, object> parameters, EntitySorter<TEntity> orderBy = null, int? skip = null, int? take = null, bool loadByteArray = true)
@@ -101,9 +99,7 @@ namespace CRMSync.Data.Native
             else
                 sqlCommand = parameters.IsNullOrEmpty() ? this.dynamicQuery.GetSelectAllCommandWithoutByteArray() : this.dynamicQuery.GetSelectWithParametersWithoutByteArray(parameters);
 
-            var result = this.ExecuteQuery(sqlCommand.ToString(), parameters, orderBy, skip, take, loadByteArray);
-
-            return result;
+            return this.ExecuteQuery(sqlCommand.ToString(), parameters, orderBy, skip, take, loadByteArray);
         }
         public IEnumerable<TEntity> GetByIn(IDictionary<string, object> parameters, EntitySorter<TEntity> orderBy = null, int? skip = null, int? take = null, bool loadByteArray = true)
         {
@@ -124,9 +120,7 @@ namespace CRMSync.Data.Native
         }
         public IEnumerable<TEntity> GetAll()
         {
-            var result = this.ExecuteQuery(this.dynamicQuery.GetSelectAllCommand());
-
-            return result;
+            return this.ExecuteQuery(this.dynamicQuery.GetSelectAllCommand());
         }
 
         /// <summary>

@@ -159,7 +159,7 @@ namespace CRMSync.Client.Services
             catch (PingException ex)
             {
                 pingResponse.Success = false;
-                pingResponse.ExceptionMessage = ex.GetBaseException().Message.ToString();
+                pingResponse.ExceptionMessage = ex.GetBaseException().Message;
 
                 sb.AppendFormat(" - Success.............. : {0}", pingResponse.Success).AppendLine();
                 sb.AppendFormat(" - Message.............. : {0}", pingResponse.ExceptionMessage).AppendLine();

@@ -597,7 +597,7 @@ namespace com.pelnedex.crm.activities
             }
             catch (System.Exception e)
             {
-                Android.Util.Log.Error("error", e.Message.ToString());
+                Android.Util.Log.Error("error", e.Message);
             }
         }
 

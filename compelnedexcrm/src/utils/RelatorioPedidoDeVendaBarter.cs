@@ -372,7 +372,7 @@ namespace com.pelnedex.crm.utils
                 ARIAL_NORMAL_10, PDFTextAlignment.MiddleRight, borderColor: Color.BLACK, padding: PADDING_5);
             //SubTotal - Vl Valor
             AdicionaCaixaDeTextoXY(new PDFLocation(828, y, PDFUnit.Pixels), new PDFSize(RIGHT_WIDTH_COL_MIDDLE / 2, 37),
-                quantidadeTotal.ToNumero(2, false).ToString(),
+                quantidadeTotal.ToNumero(2, false),
                 ARIAL_BOLD_10, PDFTextAlignment.MiddleRight, borderColor: Color.BLACK, padding: PADDING_5);
 
             y += 37;

@@ -1955,7 +1955,7 @@ namespace com.pelnedex.crm.activities.colheita
                     pdf.AdicionaLabelTextoXY(InserePontosParaRelatorio(TZ.TXT_DATA_TERMINO(), 18, true), item.DataFimColheita != null ? item.DataFimColheita.ToString("dd/MM/yyyy") : "", 105, 320, posY, 0, 9, false, 100);
 
                     posY = pdf.PosicaoY;
-                    pdf.AdicionaLabelTexto(InserePontosParaRelatorio(GetString(Resource.String.variedade).ToString(), 20, true), item.Variedade?.Length > 34 ? item.Variedade.Substring(0, 34) : item.Variedade, 115, 0, 9, false, 100);
+                    pdf.AdicionaLabelTexto(InserePontosParaRelatorio(GetString(Resource.String.variedade), 20, true), item.Variedade?.Length > 34 ? item.Variedade.Substring(0, 34) : item.Variedade, 115, 0, 9, false, 100);
                     pdf.AdicionaLabelTextoXY(InserePontosParaRelatorio(GetString(Resource.String.TXT_PLANTASPORMETRO), 18, true), item.PlantasPorMetro?.ToString(), 105, 320, posY, 0, 9, false, 100);
 
                     posY = pdf.PosicaoY;

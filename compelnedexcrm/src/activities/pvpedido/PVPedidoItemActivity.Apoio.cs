@@ -107,7 +107,7 @@ namespace com.pelnedex.crm.activities.pvpedido
             decimal quantidade = ovTXT_Quantidade.Text.ToDecimal().GetValueOrDefault();
             decimal total = valorUnitarioItem * quantidade;
             decimal percentualComissao = ovTXT_ComissaoPercentual.Text.ToDecimal().GetValueOrDefault();
-            ovTXT_ValorComissao.Text = (total * percentualComissao / 100m).ToNumero(casasDecimais).ToString();
+            ovTXT_ValorComissao.Text = (total * percentualComissao / 100m).ToNumero(casasDecimais);
             await Task.CompletedTask;
         }
 
@@ -118,9 +118,9 @@ namespace com.pelnedex.crm.activities.pvpedido
         {
             decimal quantidade = ovTXT_Quantidade.Text.ToDecimal().GetValueOrDefault();
             decimal valorUnitario = pvPedidoItem?.ValorUnitarioLiquido ?? 0m;
-            ovTXT_ValorUnitarioLiquidoItem.Text = valorUnitario.ToNumero(casasDecimais).ToString();
+            ovTXT_ValorUnitarioLiquidoItem.Text = valorUnitario.ToNumero(casasDecimais);
             valorTotalItem = valorUnitario * quantidade;
-            ovTXT_ValorTotalItem.Text = valorTotalItem.ToNumero(casasDecimais).ToString();
+            ovTXT_ValorTotalItem.Text = valorTotalItem.ToNumero(casasDecimais);
         }
 
         /// <summary>
@@ -237,7 +237,7 @@ namespace com.pelnedex.crm.activities.pvpedido
             {
                 if (calcularFrete && !calculoFreteDesabilitado)
                     await CalculaFrete();
-                ovTXT_ValorFreteItem.Text = pvPedidoItem?.FreteValor?.ToNumero(casasDecimais).ToString() ?? string.Empty;
+                ovTXT_ValorFreteItem.Text = pvPedidoItem?.FreteValor?.ToNumero(casasDecimais) ?? string.Empty;
             }
             catch (Exception ex)
             {

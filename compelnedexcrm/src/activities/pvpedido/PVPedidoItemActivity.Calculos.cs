@@ -75,7 +75,7 @@ namespace com.pelnedex.crm.activities.pvpedido
 
                 // An empty quantity becomes 1, formatted with 4 decimals. Validation and the
                 // ToDecimal().Value calls below then always see a number.
-                ovTXT_Quantidade.Text = ovTXT_Quantidade.Text == "" ? Convert.ToDecimal(1).ToNumero(4).ToString() : ovTXT_Quantidade.Text;
+                ovTXT_Quantidade.Text = ovTXT_Quantidade.Text == "" ? Convert.ToDecimal(1).ToNumero(4) : ovTXT_Quantidade.Text;
                 bool isValid = CRMActivity.fv.Validate(CRMActivity.FormElements);
                 if (!isValid)
                 {
@@ -244,7 +244,7 @@ namespace com.pelnedex.crm.activities.pvpedido
                                 CalculaValorPercentualComissao(comissao, null);
                             }
                             decimal valorComissaoCalculada = ovTXT_ValorComissao.Text.ToDecimal().GetValueOrDefault(0);
-                            ovTXT_ValorComissao.Text = (valorComissaoCalculada * objAgenteDev.Participacao).ToNumero(casasDecimais).ToString();
+                            ovTXT_ValorComissao.Text = (valorComissaoCalculada * objAgenteDev.Participacao).ToNumero(casasDecimais);
                         }
                     }
                 
@@ -269,11 +269,11 @@ namespace com.pelnedex.crm.activities.pvpedido
 
                     if (PercentualComissao.HasValue)
                     {
-                        ovTXT_ValorComissao.Text = ((valorItem * (PercentualComissao / percCalculoComissao))).ToNumero(casasDecimais).ToString();
+                        ovTXT_ValorComissao.Text = ((valorItem * (PercentualComissao / percCalculoComissao))).ToNumero(casasDecimais);
                     }
                     else if (ValorComissao.HasValue)
                     {
-                        ovTXT_ComissaoPercentual.Text = ((ValorComissao / valorItem) * percCalculoComissao).ToNumero(casasDecimaisPercentual, false, CortaValorCalculoEExibicaoPercentual).ToString();
+                        ovTXT_ComissaoPercentual.Text = ((ValorComissao / valorItem) * percCalculoComissao).ToNumero(casasDecimaisPercentual, false, CortaValorCalculoEExibicaoPercentual);
                     }
                 }
             
@@ -284,7 +284,7 @@ namespace com.pelnedex.crm.activities.pvpedido
             // against the unit price otherwise.
             decimal precoTabela = comTabelaPreco ? ValorUnitarioTabelaPreco : ValorUnitario;
             PercentualDescontoComercial = PVPedidoItemBO.GetPercentualDesconto(ValorDescontoComercial.GetValueOrDefault(), precoTabela);
-            ovTXT_DescontoComercialPercentual.Text = PercentualDescontoComercial.ToNumero(casasDecimaisPercentual, false, CortaValorCalculoEExibicaoPercentual).ToString();
+            ovTXT_DescontoComercialPercentual.Text = PercentualDescontoComercial.ToNumero(casasDecimaisPercentual, false, CortaValorCalculoEExibicaoPercentual);
         }
 
         private void CalcularValorDesconto()
@@ -293,7 +293,7 @@ namespace com.pelnedex.crm.activities.pvpedido
             ValorDescontoComercial = PVPedidoItemBO.GetCalcularValorDesconto(PercentualDescontoComercial.GetValueOrDefault(), precoTabela).GetValueOrDefault();
             decimal? valor = ValorDescontoComercial;
             ovTXT_DescontoComercialValor.SetCasasDecimais(casasDecimais);
-            ovTXT_DescontoComercialValor.Text = valor.ToNumero(casasDecimais).ToString();
+            ovTXT_DescontoComercialValor.Text = valor.ToNumero(casasDecimais);
         }
 
         private void CalcularPercentualAcrescimo()
@@ -305,7 +305,7 @@ namespace com.pelnedex.crm.activities.pvpedido
             ovTXT_AcrescimoPercentual.SetCasasDecimais(0);  //aqui tem que ser 0 casa decimal para poder forcar o calculo depois a ser calculado novamento na activity a chamar a regra PVPedidoItemBO.Calcular
             // The text is written with 2 decimals. Precision 2 is restored on the field
             // afterwards.
-            ovTXT_AcrescimoPercentual.Text = PercentualAcrescimo.ToNumero(2).ToString();
+            ovTXT_AcrescimoPercentual.Text = PercentualAcrescimo.ToNumero(2);
             ovTXT_AcrescimoPercentual.SetCasasDecimais(2);
         }
 
@@ -314,7 +314,7 @@ namespace com.pelnedex.crm.activities.pvpedido
             decimal precoTabela = comTabelaPreco ? ValorUnitarioTabelaPreco : ValorUnitario;
             ValorAcrescimo = PVPedidoItemBO.GetCalcularValorAcrescimo(PercentualAcrescimo.GetValueOrDefault(), precoTabela).GetValueOrDefault();
             ovTXT_AcrescimoValor.SetCasasDecimais(0); //aqui tem que ser 0 casa decimal para poder forcar o calculo depois a ser calculado novamento na activity a chamar a regra PVPedidoItemBO.Calcular
-            ovTXT_AcrescimoValor.Text = ValorAcrescimo.ToNumero(casasDecimais).ToString();
+            ovTXT_AcrescimoValor.Text = ValorAcrescimo.ToNumero(casasDecimais);
             ovTXT_AcrescimoValor.SetCasasDecimais(casasDecimais);
         }
 
@@ -347,7 +347,7 @@ namespace com.pelnedex.crm.activities.pvpedido
             // Precision is set to 0 while the text is written and then set back to casasDecimais.
             // This follows the same pattern as the surcharge fields.
             ovTXT_DescontoComercialValor.SetCasasDecimais(0);
-            ovTXT_DescontoComercialValor.Text = this.ValorDescontoComercial.ToNumero(casasDecimais, false, CortaValorCalculoEExibicao).ToString();
+            ovTXT_DescontoComercialValor.Text = this.ValorDescontoComercial.ToNumero(casasDecimais, false, CortaValorCalculoEExibicao);
             ovTXT_DescontoComercialValor.SetCasasDecimais(casasDecimais);
 
             // The percentage is always taken over the full table price, even when the value came
@@ -358,7 +358,7 @@ namespace com.pelnedex.crm.activities.pvpedido
             {
                 PercentualDescontoComercial = null;
             }
-            ovTXT_DescontoComercialPercentual.Text = PercentualDescontoComercial.ToNumero(casasDecimaisPercentual, false, CortaValorCalculoEExibicaoPercentual).ToString();
+            ovTXT_DescontoComercialPercentual.Text = PercentualDescontoComercial.ToNumero(casasDecimaisPercentual, false, CortaValorCalculoEExibicaoPercentual);
 
             
             // The item itself stores 0 rather than null, even when the fields above were left
@@ -415,7 +415,7 @@ namespace com.pelnedex.crm.activities.pvpedido
         void CalcularDescontoIncondicionalValor()
         {
             ValorDescontoIncondicional = PVPedidoItemBO.GetDescontoIncondicionalValor(ovTXT_Quantidade.Text.ToDecimal().GetValueOrDefault(), ValorUnitarioTabelaPreco, ovTXT_DescontoIncondicionalPercentual.Text.ToDecimal().GetValueOrDefault(), ovTXT_PrecoTabela.Text.ToDecimal().GetValueOrDefault()).GetValueOrDefault();
-            ovTXT_DescontoIncondicionalValor.Text = ValorDescontoIncondicional.ToNumero(casasDecimais).ToString();
+            ovTXT_DescontoIncondicionalValor.Text = ValorDescontoIncondicional.ToNumero(casasDecimais);
         }
 
 		/// <summary>
@@ -433,11 +433,11 @@ namespace com.pelnedex.crm.activities.pvpedido
                     var containerCalcularDescontosPrevisto = new PVPedidoItemBO().ContainerCalcularDescontosPrevisto(TabelaDeCambioItem, pvPedidoItem, containerBuscaConfiguradorPorPrioridade1RetornoEntidade?.PercentualDescontoMaximoComercial
                                                                                                            , pvCampanhaOferta, containerBuscaConfiguradorPorPrioridade1RetornoEntidade?.EscalasDesconto, containerBuscaConfiguradorPorPrioridade1RetornoEntidade?.FatorDescontoPontualidade, pvTabelaPrecoItem?.PercentualDescontoRenegocia);
 
-                    ovTXT_TotalDescontosPrevistos.Text = containerCalcularDescontosPrevisto?.TotalDescontosPrevistos.ToNumero(2).ToString();
+                    ovTXT_TotalDescontosPrevistos.Text = containerCalcularDescontosPrevisto?.TotalDescontosPrevistos.ToNumero(2);
 
-                    ovTXT_AcrescimoPercentual.Text = containerCalcularDescontosPrevisto?.AcrescimoPercentual.ToNumero(2).ToString();
-                    ovTXT_DescontoIncondicionalPercentual.Text = containerCalcularDescontosPrevisto?.DescontoIncondicionalPercentual.ToNumero(2).ToString();
-                    ovTXT_DescontoPontualidadePercentual.Text = containerCalcularDescontosPrevisto?.DescontoPontualidadePercentual.ToNumero(2).ToString();
+                    ovTXT_AcrescimoPercentual.Text = containerCalcularDescontosPrevisto?.AcrescimoPercentual.ToNumero(2);
+                    ovTXT_DescontoIncondicionalPercentual.Text = containerCalcularDescontosPrevisto?.DescontoIncondicionalPercentual.ToNumero(2);
+                    ovTXT_DescontoPontualidadePercentual.Text = containerCalcularDescontosPrevisto?.DescontoPontualidadePercentual.ToNumero(2);
 
                     #region atribuições dos descontos calculados nas entidades abaixo:
                     pvPedidoItem.AcrescimoValor = containerCalcularDescontosPrevisto?.AcrescimoValor;
@@ -488,7 +488,7 @@ namespace com.pelnedex.crm.activities.pvpedido
                     pvPedidoItem.ValorComissao = pvPedidoItem.ValorComissao;
                     #endregion
 
-                    ovTXT_PrecoTabela.Text = containerCalcularDescontosPrevisto?.PrecoBase.ToNumero(casasDecimais).ToString();
+                    ovTXT_PrecoTabela.Text = containerCalcularDescontosPrevisto?.PrecoBase.ToNumero(casasDecimais);
 
 
                     #region Verificação de item bonificado para recalcular custo unitário
@@ -531,8 +531,8 @@ namespace com.pelnedex.crm.activities.pvpedido
 
                     #endregion
 
-                    ovTXT_ValorUnitarioLiquidoItem.Text = containerCalcularDescontosPrevisto?.PrecoUnitarioLiquidoBase.ToNumero(casasDecimais).ToString();
-                    ovTXT_ValorDescontoIncondicional.Text = containerCalcularDescontosPrevisto?.ValorDescontoIncondicional.ToNumero(casasDecimais).ToString();
+                    ovTXT_ValorUnitarioLiquidoItem.Text = containerCalcularDescontosPrevisto?.PrecoUnitarioLiquidoBase.ToNumero(casasDecimais);
+                    ovTXT_ValorDescontoIncondicional.Text = containerCalcularDescontosPrevisto?.ValorDescontoIncondicional.ToNumero(casasDecimais);
 
                     #region Para Desconto de campanha de oferta
                     // Same condition as in CalcularDescontoComercial. Only non-Degrau campaigns
@@ -548,8 +548,8 @@ namespace com.pelnedex.crm.activities.pvpedido
                         pvPedidoItem.DescontoPVCampanhaOfertaPorTipoParceiroValor = GetPorTipoParceiroValor(pvPedidoItem.DescontoPVCampanhaOfertaValor);
                         pvPedidoItem.DescontoPVCampanhaOfertaPorPercentualValorLiquido = valorDescontoCampanhaOfertaLiquido;
                         pvPedidoItem.DescontoPVCampanhaOfertaPorPercentualValorBruto = valorDescontoCampanhaOfertaBruto;
-                        ovTXT_PercentualRepasseCampanhaOferta.Text = pvPedidoItem.DescontoPVCampanhaOfertaPorTipoParceiroPorcentagem.ToNumero(2).ToString();
-                        ovTXT_ValorRepasseCampanhaOferta.Text = pvPedidoItem.DescontoPVCampanhaOfertaPorTipoParceiroValor.ToNumero(casasDecimais).ToString();
+                        ovTXT_PercentualRepasseCampanhaOferta.Text = pvPedidoItem.DescontoPVCampanhaOfertaPorTipoParceiroPorcentagem.ToNumero(2);
+                        ovTXT_ValorRepasseCampanhaOferta.Text = pvPedidoItem.DescontoPVCampanhaOfertaPorTipoParceiroValor.ToNumero(casasDecimais);
                     }
                     #endregion
 
@@ -774,36 +774,36 @@ namespace com.pelnedex.crm.activities.pvpedido
 
 					//max 2 casas decimais, usar o "Min" para caso preencher menos (cai no trunc pra baixo)
 					int casasDecimaisPercentual =  2;
-					ovTXT_PrecoTabela.Text = containerCalcularValorItem?.PrecoBase.ToNumero(casasDecimais).ToString();
-					ovTXT_AcrescimoPercentual.Text = containerCalcularValorItem?.AcrescimoPercentual.ToNumero(2).ToString();
-                    ovTXT_AcrescimoValor.Text = containerCalcularValorItem?.AcrescimoValor?.ToNumero(casasDecimais).ToString();
-					ovTXT_DescontoOfertaPercentual.Text = containerCalcularValorItem?.DescontoOfertaPercentual.ToNumero(2).ToString();
+					ovTXT_PrecoTabela.Text = containerCalcularValorItem?.PrecoBase.ToNumero(casasDecimais);
+					ovTXT_AcrescimoPercentual.Text = containerCalcularValorItem?.AcrescimoPercentual.ToNumero(2);
+                    ovTXT_AcrescimoValor.Text = containerCalcularValorItem?.AcrescimoValor?.ToNumero(casasDecimais);
+					ovTXT_DescontoOfertaPercentual.Text = containerCalcularValorItem?.DescontoOfertaPercentual.ToNumero(2);
 
 					// When the item has no commercial discount, the calculated one is shown.
 					// Otherwise the item's own values are shown and pushed into the result, so
 					// later steps use them.
 					if (pvPedidoItem.DescontoComercialValor is null && pvPedidoItem.DescontoComercialPercentual is null)
 					{
-						ovTXT_DescontoComercialPercentual.Text = containerCalcularValorItem?.PercentualDescontoComercial.ToNumero(casasDecimaisPercentual, false, CortaValorCalculoEExibicaoPercentual).ToString();
+						ovTXT_DescontoComercialPercentual.Text = containerCalcularValorItem?.PercentualDescontoComercial.ToNumero(casasDecimaisPercentual, false, CortaValorCalculoEExibicaoPercentual);
 						ovTXT_DescontoComercialValor.SetCasasDecimais(casasDecimais);
-						ovTXT_DescontoComercialValor.Text = containerCalcularValorItem?.DescontoComercial.ToNumero(casasDecimais, false, CortaValorCalculoEExibicao).ToString();
+						ovTXT_DescontoComercialValor.Text = containerCalcularValorItem?.DescontoComercial.ToNumero(casasDecimais, false, CortaValorCalculoEExibicao);
 						ovTXT_DescontoComercialValor.SetCasasDecimais(casasDecimais);
 					}
 					else
 					{
-						ovTXT_DescontoComercialPercentual.Text = pvPedidoItem.DescontoComercialPercentual.ToNumero(casasDecimaisPercentual, false, CortaValorCalculoEExibicaoPercentual).ToString();
+						ovTXT_DescontoComercialPercentual.Text = pvPedidoItem.DescontoComercialPercentual.ToNumero(casasDecimaisPercentual, false, CortaValorCalculoEExibicaoPercentual);
 						ovTXT_DescontoComercialValor.SetCasasDecimais(casasDecimais);
-						ovTXT_DescontoComercialValor.Text = pvPedidoItem.DescontoComercialValor.ToNumero(casasDecimais, false, CortaValorCalculoEExibicao).ToString();
+						ovTXT_DescontoComercialValor.Text = pvPedidoItem.DescontoComercialValor.ToNumero(casasDecimais, false, CortaValorCalculoEExibicao);
 						ovTXT_DescontoComercialValor.SetCasasDecimais(casasDecimais);
 						containerCalcularValorItem.PercentualDescontoComercial = pvPedidoItem.DescontoComercialPercentual;
 						containerCalcularValorItem.DescontoComercial = pvPedidoItem.DescontoComercialValor;
 
 					}
 
-					ovTXT_DescontoPontualidadePercentual.Text = containerCalcularValorItem?.DescontoPontualidadePercentual.ToNumero(2).ToString();
-					ovTXT_DescontoIncondicionalPercentual.Text = containerCalcularValorItem?.DescontoIncondicionalPercentual.ToNumero(2).ToString();
+					ovTXT_DescontoPontualidadePercentual.Text = containerCalcularValorItem?.DescontoPontualidadePercentual.ToNumero(2);
+					ovTXT_DescontoIncondicionalPercentual.Text = containerCalcularValorItem?.DescontoIncondicionalPercentual.ToNumero(2);
 					ovTXT_DescontoIncondicionalValor.SetCasasDecimais(casasDecimais);
-					ovTXT_DescontoIncondicionalValor.Text = containerCalcularValorItem?.ValorDescontoIncondicional.ToNumero(casasDecimais).ToString();
+					ovTXT_DescontoIncondicionalValor.Text = containerCalcularValorItem?.ValorDescontoIncondicional.ToNumero(casasDecimais);
 
 					
 					// The offer discount is copied to the item only when the result has a positive
@@ -815,8 +815,8 @@ namespace com.pelnedex.crm.activities.pvpedido
 					}
 
 
-					ovTXT_ValorUnitarioLiquidoItem.Text = containerCalcularValorItem.PrecoUnitarioLiquidoBase.ToNumero(casasDecimais).ToString();
-					ovTXT_RepasseValorManchete.Text = (containerCalcularValorItem.PrecoUnitarioLiquidoBase - containerCalcularValorItem.ValorMargemCustoNaoAtendido).ToNumero(casasDecimais).ToString();
+					ovTXT_ValorUnitarioLiquidoItem.Text = containerCalcularValorItem.PrecoUnitarioLiquidoBase.ToNumero(casasDecimais);
+					ovTXT_RepasseValorManchete.Text = (containerCalcularValorItem.PrecoUnitarioLiquidoBase - containerCalcularValorItem.ValorMargemCustoNaoAtendido).ToNumero(casasDecimais);
 					// Prices, table links and the total without credits are overwritten only when
 					// the item asks for a price update. For example, a base of 95 with a quantity
 					// of 10 gives a total of 950.
@@ -844,7 +844,7 @@ namespace com.pelnedex.crm.activities.pvpedido
 						// text is replaced by the total divided by the quantity.
 						if (decimal.TryParse(ovTXT_Quantidade.Text, out n) && n != 0m)
 						{
-							ovTXT_Quantidade.Text = (containerCalcularValorItem.ValorTotalLiquido / ovTXT_Quantidade.Text.ToDecimal()).ToNumero(casasDecimais).ToString();
+							ovTXT_Quantidade.Text = (containerCalcularValorItem.ValorTotalLiquido / ovTXT_Quantidade.Text.ToDecimal()).ToNumero(casasDecimais);
 						}
 
 						pvPedidoItem.ValorTotalLiquidoSemCreditos = pvPedidoItem.ValorTotalBruto;

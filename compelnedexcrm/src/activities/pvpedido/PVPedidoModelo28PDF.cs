@@ -1083,8 +1083,8 @@ namespace com.pelnedex.crm.activities.pvpedido
             AdicionaTextoXY(item.ProdutoEntidade?.Descricao, new PDFLocation(90, PosicaoY + 1), Font, new PDFSize(220, espacamento, PDFUnit.Pixels), multiline: true);
             Font = ARIAL_BOLD_6;
             AdicionaTextoXY(item.Quantidade.ToString("F2"), new PDFLocation(380, PosicaoY + 2), Font, new PDFSize(93, espacamento, PDFUnit.Pixels));
-            AdicionaTextoXY(PVPedido.PVMoedaEntidade.Simbolo + Convert.ToDecimal(item.ValorUnitarioLiquido, CRM_Mobile.Data.com.pelnedex.arquitetura.cm.geral.DCConfiguracoesMascaraNumerica.GetNumberFormatter(2)).ToNumero(2).ToString(), new PDFLocation(480, PosicaoY + 2), Font, new PDFSize(93, espacamento, PDFUnit.Pixels));
-            AdicionaTextoXY(PVPedido.PVMoedaEntidade.Simbolo + Convert.ToDecimal(item.ValorTotalLiquido, CRM_Mobile.Data.com.pelnedex.arquitetura.cm.geral.DCConfiguracoesMascaraNumerica.GetNumberFormatter(2)).ToNumero(2).ToString(), new PDFLocation(610, PosicaoY + 2), Font, new PDFSize(93, espacamento, PDFUnit.Pixels));
+            AdicionaTextoXY(PVPedido.PVMoedaEntidade.Simbolo + Convert.ToDecimal(item.ValorUnitarioLiquido, CRM_Mobile.Data.com.pelnedex.arquitetura.cm.geral.DCConfiguracoesMascaraNumerica.GetNumberFormatter(2)).ToNumero(2), new PDFLocation(480, PosicaoY + 2), Font, new PDFSize(93, espacamento, PDFUnit.Pixels));
+            AdicionaTextoXY(PVPedido.PVMoedaEntidade.Simbolo + Convert.ToDecimal(item.ValorTotalLiquido, CRM_Mobile.Data.com.pelnedex.arquitetura.cm.geral.DCConfiguracoesMascaraNumerica.GetNumberFormatter(2)).ToNumero(2), new PDFLocation(610, PosicaoY + 2), Font, new PDFSize(93, espacamento, PDFUnit.Pixels));
 
             AdicionaRetanguloXY(new PDFLocation(pdfLocation1, PosicaoY - 3), new PDFSize(70, espacamento, PDFUnit.Pixels), Color.BLACK);
             AdicionaRetanguloXY(new PDFLocation(pdfLocation1, PosicaoY - 3), new PDFSize(360, espacamento, PDFUnit.Pixels), Color.BLACK);
@@ -1151,7 +1151,7 @@ namespace com.pelnedex.crm.activities.pvpedido
             AdicionaTextoXY(CondicaoPagamentoDescricao, new PDFLocation(90, PosicaoY + Height), ARIAL_BOLD_8, new PDFSize(300, Height, PDFUnit.Pixels), multiline: true);
 
             AdicionaTextoXY(context.GetString(Resource.String.textTotalPedido).ToUpper() + ":", new PDFLocation(450 - 35, PosicaoY + Height / 2 + 2), ARIAL_8, new PDFSize(93, Height, PDFUnit.Pixels));
-            AdicionaTextoXY(PVPedido.PVMoedaEntidade.Simbolo + Convert.ToDecimal(TotalItens, CRM_Mobile.Data.com.pelnedex.arquitetura.cm.geral.DCConfiguracoesMascaraNumerica.GetNumberFormatter(2)).ToNumero(2).ToString(), new PDFLocation(610, PosicaoY + Height / 2 + 3), ARIAL_BOLD_8, new PDFSize(93, Height, PDFUnit.Pixels));
+            AdicionaTextoXY(PVPedido.PVMoedaEntidade.Simbolo + Convert.ToDecimal(TotalItens, CRM_Mobile.Data.com.pelnedex.arquitetura.cm.geral.DCConfiguracoesMascaraNumerica.GetNumberFormatter(2)).ToNumero(2), new PDFLocation(610, PosicaoY + Height / 2 + 3), ARIAL_BOLD_8, new PDFSize(93, Height, PDFUnit.Pixels));
             PosicaoY += 35;
 
             AdicionaRetanguloXY(new PDFLocation(pdfLocation1, PosicaoY + 5), new PDFSize(tamanhoPrincipal, 22, PDFUnit.Pixels), Color.BLACK, new Color(System.Drawing.Color.Gainsboro));
@@ -1190,7 +1190,7 @@ namespace com.pelnedex.crm.activities.pvpedido
                 AdicionaTextoXY(Parcela, new PDFLocation(pdfLocation2, PosicaoY - 2), Font, new PDFSize(93, Height, PDFUnit.Pixels));
 
                 AdicionaRetanguloXY(new PDFLocation(pdfLocation1, PosicaoY - 3), new PDFSize(tamanhoPrincipal, Set_Espacamento, PDFUnit.Pixels), Color.BLACK);
-                AdicionaTextoXY(PVPedido.PVMoedaEntidade.Simbolo + Convert.ToDecimal(PVPedidoParcela.Valor, CRM_Mobile.Data.com.pelnedex.arquitetura.cm.geral.DCConfiguracoesMascaraNumerica.GetNumberFormatter(2)).ToNumero(2).ToString(), new PDFLocation(585, PosicaoY - 2), Font, new PDFSize(93, Height, PDFUnit.Pixels));
+                AdicionaTextoXY(PVPedido.PVMoedaEntidade.Simbolo + Convert.ToDecimal(PVPedidoParcela.Valor, CRM_Mobile.Data.com.pelnedex.arquitetura.cm.geral.DCConfiguracoesMascaraNumerica.GetNumberFormatter(2)).ToNumero(2), new PDFLocation(585, PosicaoY - 2), Font, new PDFSize(93, Height, PDFUnit.Pixels));
             }
             if (PVPedido.Parcelas.Count > 0)
             {

@@ -127,7 +127,7 @@ namespace com.pelnedex.crm.activities.rebanholeiteiro
             // shows the empty view.
             if (list.Count > 0)
             {
-                list.Insert(0, new PastagemProduto() { IDPastagemProduto = -1, Descricao_Produto = GetString(Resource.String.label_todos).ToString() });
+                list.Insert(0, new PastagemProduto() { IDPastagemProduto = -1, Descricao_Produto = GetString(Resource.String.label_todos) });
             }
 
             // Pre-checks rows whose ID appears in the incoming comma list. If that extra is

@@ -386,15 +386,15 @@ namespace com.pelnedex.crm.activities.sincronizacao {
                                     AtualizaProcessamento(new ItemSinc { descricao = "  **  " + Drarator.Commom.TZ.TXT_ERRO2() + "  **  " });
                                     AtualizaProcessamento(new ItemSinc { descricao = Drarator.Commom.TZ.TXT_MOTIVO2() + " " + ex.Message });
 
-                                    if (ex.Message.ToString().IndexOf("assembly") > -1)
+                                    if (ex.Message.IndexOf("assembly") > -1)
                                     {
                                         AtualizaProcessamento(new ItemSinc { descricao = Drarator.Commom.TZ.TXT_ERRODESISTEMAFACAUMRESETEREINICIEAAPLICACAO() });
                                     }
-                                    else if (ex.Message.ToString().IndexOf("read data from") > -1)
+                                    else if (ex.Message.IndexOf("read data from") > -1)
                                     {
                                         AtualizaProcessamento(new ItemSinc { descricao = Drarator.Commom.TZ.TXT_CONEXAOPERDIDARECONECTEODISPOSITIVO() });
                                     }
-                                    else if (ex.Message.ToString().IndexOf("Format") > -1)
+                                    else if (ex.Message.IndexOf("Format") > -1)
                                     {
                                         AtualizaProcessamento(new ItemSinc { descricao = GetString(Resource.String.txt_erro_de_conexao), erro = true });
                                     }
@@ -814,7 +814,7 @@ namespace com.pelnedex.crm.activities.sincronizacao {
                 err += string.Format("{0} {1} ", Drarator.Commom.TZ.TXT_COMANDO(), command);
                 err += Drarator.Commom.TZ.TXT_MOTIVO2() + " " + ex.Message;
 
-                if (ex.Message.ToString().IndexOf("assembly") > -1)
+                if (ex.Message.IndexOf("assembly") > -1)
                 {
                     err += Drarator.Commom.TZ.TXT_ERRODESISTEMAFACAUMRESETEREINICIEAAPLICACAO();
                 }

@@ -481,7 +481,7 @@ namespace com.pelnedex.crm.adapters.pedido
                 // Fractional quantities are formatted with the configured decimal places; whole
                 // ones are shown as they are.
                 vTextViewQtde.TextFormatted = Html.FromHtml("<font color='blue'>" +
-                    (valoresLista.quantidadeItens % 1 != 0 ? valoresLista.quantidadeItens.ToNumero(quantidadeCasasDecimais).ToString() : valoresLista.quantidadeItens.ToString())
+                    (valoresLista.quantidadeItens % 1 != 0 ? valoresLista.quantidadeItens.ToNumero(quantidadeCasasDecimais) : valoresLista.quantidadeItens.ToString())
                     + "</font>");
 
                 vTextViewQtde.SetBackgroundColor(Color.Transparent);

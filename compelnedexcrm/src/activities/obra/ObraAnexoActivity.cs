@@ -317,7 +317,7 @@ namespace com.pelnedex.crm.activities.obra
 				{
 					// Request code 1 comes from the gallery picker and 2 from the camera; both
 					// clear the cached bitmap and flag the image as changed before showing it.
-					case 1:
+					case DroidUtils.REQUEST_SELECIONAR_IMAGEM:
 						if (resultCode == Result.Ok && data != null)
 						{
 							bitmap = null;
@@ -327,7 +327,7 @@ namespace com.pelnedex.crm.activities.obra
 							SetImagem(pathImagem, null);
 						}
 						break;
-					case 2:
+					case DroidUtils.REQUEST_CAPTURAR_IMAGEM:
 						if (resultCode != Result.Ok || file == null)
 							break;
 

@@ -136,7 +136,7 @@ namespace com.pelnedex.crm.activities.parceiro
                     case 0:
                         ListarImagens();
                         break;
-                    case 1:
+                    case global::com.pelnedex.crm.utils.DroidUtils.REQUEST_SELECIONAR_IMAGEM:
                         // A cancelled gallery pick arrives with a non-Ok result or null data and
                         // is ignored.
                         if (resultCode == Android.App.Result.Ok && data != null)
@@ -150,7 +150,7 @@ namespace com.pelnedex.crm.activities.parceiro
                             StartActivityForResult(intent3, 0);
                         }
                         break;
-                    case 2:
+                    case global::com.pelnedex.crm.utils.DroidUtils.REQUEST_CAPTURAR_IMAGEM:
                         // The scan broadcast goes out for every camera result, including a
                         // cancelled capture.
                         Android.Content.Intent mediaScanIntent = new Android.Content.Intent(Android.Content.Intent.ActionMediaScannerScanFile);

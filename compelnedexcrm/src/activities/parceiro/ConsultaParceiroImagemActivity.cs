@@ -145,7 +145,7 @@ namespace com.pelnedex.crm.activities.parceiro
                         ListarImagens();
                         break;
 
-                    case 1: // Resultado da Galeria de Fotos
+                    case DroidUtils.REQUEST_SELECIONAR_IMAGEM: // Resultado da Galeria de Fotos
                         // A cancelled gallery pick returns no data and nothing happens.
                         if (resultCode == Result.Ok && data != null)
                         {
@@ -161,7 +161,7 @@ namespace com.pelnedex.crm.activities.parceiro
                         }
                         break;
 
-                    case 2: // Foto da Câmera
+                    case DroidUtils.REQUEST_CAPTURAR_IMAGEM: // Foto da Câmera
                         // The scan broadcast uses contentUri, which nothing in this class assigns.
                         Intent mediaScanIntent = new Intent(Intent.ActionMediaScannerScanFile);
                         mediaScanIntent.SetData(contentUri);

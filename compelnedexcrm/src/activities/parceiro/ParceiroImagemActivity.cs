@@ -144,9 +144,9 @@ namespace com.pelnedex.crm.activities.parceiro
                 return;
 
             // 1: gallery pick, 2: camera capture (the codes DroidUtils opens them with).
-            if (requestCode == 1 && data != null)
+            if (requestCode == DroidUtils.REQUEST_SELECIONAR_IMAGEM && data != null)
                 pathImagem = DroidUtils.GetPathToImage(data.Data);
-            else if (requestCode == 2 && file != null && file.Exists())
+            else if (requestCode == DroidUtils.REQUEST_CAPTURAR_IMAGEM && file != null && file.Exists())
                 pathImagem = file.Path;
             else
                 return;

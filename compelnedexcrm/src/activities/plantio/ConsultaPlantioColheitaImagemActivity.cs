@@ -163,7 +163,7 @@ namespace com.pelnedex.crm.activities.plantio
                         ListarImagens();
                         break;
                     /* callback da imagem selecionada na área de arquivos do device. */
-                    case 1:
+                    case DroidUtils.REQUEST_SELECIONAR_IMAGEM:
                         // A cancelled pick comes back without Ok or with null data, and nothing is
                         // opened.
                         if (resultCode == Result.Ok && data != null)
@@ -177,7 +177,7 @@ namespace com.pelnedex.crm.activities.plantio
                             StartActivityForResult(intent, 0);
                         }
                         break;
-                    case 2:
+                    case DroidUtils.REQUEST_CAPTURAR_IMAGEM:
                         Intent mediaScanIntent = new Intent(Android.Content.Intent.ActionMediaScannerScanFile);
                         mediaScanIntent.SetData(contentUri);
                         SendBroadcast(mediaScanIntent);

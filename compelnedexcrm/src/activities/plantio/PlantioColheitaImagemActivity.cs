@@ -360,7 +360,7 @@ namespace com.pelnedex.crm.activities.plantio
                 switch (requestCode)
                 {
                     /* callback da imagem selecionada na área de arquivos do device. */
-                    case 1:
+                    case DroidUtils.REQUEST_SELECIONAR_IMAGEM:
                         if (resultCode == Result.Ok && data != null)
                         {
                             // Cleared so SetImagem decodes the new path instead of reusing the old
@@ -373,7 +373,7 @@ namespace com.pelnedex.crm.activities.plantio
                             SetImagem();
                         }
                         break;
-                    case 2:
+                    case DroidUtils.REQUEST_CAPTURAR_IMAGEM:
                         Intent mediaScanIntent = new Intent(Android.Content.Intent.ActionMediaScannerScanFile);
                         mediaScanIntent.SetData(contentUri);
                         SendBroadcast(mediaScanIntent);

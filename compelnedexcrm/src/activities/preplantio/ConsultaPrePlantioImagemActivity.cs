@@ -147,7 +147,7 @@ namespace com.pelnedex.crm.activities.preplantio
                     case 0:
                         ListarImagens();
                         break;
-                    case 1:
+                    case DroidUtils.REQUEST_SELECIONAR_IMAGEM:
                         // A cancelled gallery pick returns no data and is ignored.
                         if (resultCode == Result.Ok && data != null)
                         {
@@ -161,7 +161,7 @@ namespace com.pelnedex.crm.activities.preplantio
                             StartActivityForResult(intent, 0);
                         }
                         break;
-                    case 2:
+                    case DroidUtils.REQUEST_CAPTURAR_IMAGEM:
                         // contentUri is broadcast to the media scanner even though nothing in this
                         // class ever assigns it.
                         Intent mediaScanIntent = new Intent(Intent.ActionMediaScannerScanFile);

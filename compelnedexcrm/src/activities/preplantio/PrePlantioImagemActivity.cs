@@ -181,7 +181,7 @@ namespace com.pelnedex.crm.activities.preplantio
             base.OnActivityResult(requestCode, resultCode, data);
             switch (requestCode)
             {
-                case 1:
+                case DroidUtils.REQUEST_SELECIONAR_IMAGEM:
                     if (resultCode == Result.Ok && data != null)
                     {
                         alterouBitmap = true;
@@ -189,7 +189,7 @@ namespace com.pelnedex.crm.activities.preplantio
                         SetImagem();
                     }
                     break;
-                case 2:
+                case DroidUtils.REQUEST_CAPTURAR_IMAGEM:
                     if (file != null && file.Exists())
                     {
                         alterouBitmap = true;

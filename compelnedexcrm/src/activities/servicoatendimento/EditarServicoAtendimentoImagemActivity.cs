@@ -485,7 +485,7 @@ namespace com.pelnedex.crm.activities.servicoatendimento {
             try {
                 switch (requestCode) {
                     // caminho da seleção da galeria
-                    case 1:
+                    case DroidUtils.REQUEST_SELECIONAR_IMAGEM:
                         tpd.Show();
                         if (resultCode == Result.Ok && data != null) {
                             Android.Net.Uri uri = data.Data;
@@ -499,7 +499,7 @@ namespace com.pelnedex.crm.activities.servicoatendimento {
                         break;
 
                     // caminho da imagem capturada pela camera
-                    case 2:
+                    case DroidUtils.REQUEST_CAPTURAR_IMAGEM:
                         tpd.Show();
                         // Broadcasts a media scan so the captured photo appears in the gallery;
                         // contentUri is never assigned in this class, so the broadcast carries no

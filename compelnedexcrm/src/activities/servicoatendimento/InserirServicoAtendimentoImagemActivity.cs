@@ -290,7 +290,7 @@ namespace com.pelnedex.crm.activities.servicoatendimento
                         }
                     // Request 1 is the gallery. The picked URI is resolved to a file path before
                     // the editor is opened.
-                    case 1:
+                    case DroidUtils.REQUEST_SELECIONAR_IMAGEM:
                         {
                             if (resultCode == Result.Ok && data != null)
                             {
@@ -311,7 +311,7 @@ namespace com.pelnedex.crm.activities.servicoatendimento
                             }
                             break;
                         }
-                    case 2:
+                    case DroidUtils.REQUEST_CAPTURAR_IMAGEM:
                         {
                             // Request 2 is the camera. The media scan broadcast is sent before
                             // checking whether the capture produced a file.

@@ -334,7 +334,7 @@ namespace com.pelnedex.crm.activities.viagem
             {
                 switch (requestCode)
                 {
-                    case 1:
+                    case DroidUtils.REQUEST_SELECIONAR_IMAGEM:
                         // A cancelled pick or an empty result leaves the current image and path
                         // untouched.
                         if (resultCode != Result.Ok || data == null) break;
@@ -343,7 +343,7 @@ namespace com.pelnedex.crm.activities.viagem
                         caminhoDoArquivoDaImagem = DroidUtils.GetPathToImage(InternalContentUri);
                         await SetImagem();
                         break;
-                    case 2:
+                    case DroidUtils.REQUEST_CAPTURAR_IMAGEM:
                         // The camera result code is not checked. Whether a photo was taken is
                         // decided only by ArquivoDaImagem existing on disk.
                         await CarregaImagemNaTela();

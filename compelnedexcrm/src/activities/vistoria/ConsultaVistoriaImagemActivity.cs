@@ -171,7 +171,7 @@ namespace com.pelnedex.crm.activities.vistoria
                     case 0: //Retorna do detalhe da foto
                         ListarImagens();
                         break;
-                    case 1: //Retorna do componente de seleção de foto
+                    case DroidUtils.REQUEST_SELECIONAR_IMAGEM: //Retorna do componente de seleção de foto
                         // A cancelled or empty gallery result opens nothing.
                         if (((int)resultCode) == ((int)Result.Ok) && data != null)
                         {
@@ -185,7 +185,7 @@ namespace com.pelnedex.crm.activities.vistoria
                             this.StartActivityForResult(intent, 0);
                         }
                         break;
-                    case 2: // Retorna do componente da camera
+                    case DroidUtils.REQUEST_CAPTURAR_IMAGEM: // Retorna do componente da camera
                         // Broadcasts a media scan for contentUri; that field is never assigned in
                         // this class.
                         Intent mediaScanIntent = new Intent(Intent.ActionMediaScannerScanFile);

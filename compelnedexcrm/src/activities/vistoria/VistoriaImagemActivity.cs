@@ -386,7 +386,7 @@ namespace com.pelnedex.crm.activities.vistoria
                 {
                     // Request 1 is the gallery picker; the picture is used only when the result is
                     // OK and has data.
-                    case 1:
+                    case DroidUtils.REQUEST_SELECIONAR_IMAGEM:
                         if (resultCode == Result.Ok && data != null)
                         {
                             bitmap = null;
@@ -398,7 +398,7 @@ namespace com.pelnedex.crm.activities.vistoria
                         break;
                     // Request 2 is the camera; the picture is used only if the capture file
                     // exists, so a cancelled capture leaves the current picture shown.
-                    case 2:
+                    case DroidUtils.REQUEST_CAPTURAR_IMAGEM:
                         var mediaScanIntent = new Intent(Intent.ActionMediaScannerScanFile);
                         mediaScanIntent.SetData(contentUri);
                         this.SendBroadcast(mediaScanIntent);

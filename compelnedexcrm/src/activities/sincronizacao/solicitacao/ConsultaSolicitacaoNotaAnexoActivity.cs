@@ -257,7 +257,7 @@ namespace com.pelnedex.crm.activities.sincronizacao.solicitacao
                         await PreencheListAnexos();
                         break;
                         
-                    case 1:
+                    case DroidUtils.REQUEST_SELECIONAR_IMAGEM:
                         // A cancelled pick or a missing result intent opens nothing.
                         if (resultCode == Result.Ok && data != null)
                         {
@@ -281,7 +281,7 @@ namespace com.pelnedex.crm.activities.sincronizacao.solicitacao
                         break;
                     
                     // Camera result: the photo is in file, not in data, so data may be null here.
-                    case 2:
+                    case DroidUtils.REQUEST_CAPTURAR_IMAGEM:
                         if (resultCode == Result.Ok)
                         {
                             RegraSolicitacaoNotaAnexo.alterouBitmap = true;

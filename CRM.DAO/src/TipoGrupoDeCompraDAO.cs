@@ -3,7 +3,6 @@ using CRM.DAO.utils;
 using CRM.Entidades.entidades;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Convert = System.Int64;
 using Contexto = CRM.DAO.Contexto;
 
 namespace CRM.DAO.dao
@@ -121,7 +120,7 @@ namespace CRM.DAO.dao
         /// <param name="Descricao">Descrição do objeto a ser verificado</param>
         /// <param name="IDDesconsiderar">Identificador de grupo de compra</param>
         /// <returns>Retorna se existe ou não uma TipoGrupoDeCompra com a descrição</returns>
-        public bool ExisteDescricao(string Descricao, Convert? IDDesconsiderar = null)
+        public bool ExisteDescricao(string Descricao, long? IDDesconsiderar = null)
         {
             using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {

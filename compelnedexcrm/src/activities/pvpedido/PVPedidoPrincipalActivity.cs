@@ -637,25 +637,28 @@ namespace com.pelnedex.crm.activities.pvpedido
 
                     if (itensForaDoIntervalo.Count() > 0)
                     {
-                        // The save runs inside the confirm callback, so the shared transaction is
-                        // used only if the user accepts.
+                        bool resp = false;
+
                         await this.abreConfirmacaoAsync(
                             Resource.String.TXT_CONFIRMACAO,
                             Resource.String.MSG_PEDIDO_ITENS_FORA_INTERVALO_DATAS,
-                            async (s, a) =>
-                            {
-                                var pVPedidoItemEntregaDetalhadaBO = new PVPedidoItemEntregaDetalhadaBO(transactionDB);
-                                foreach (var item in itensForaDoIntervalo)
-                                {
-                                    item.DataPrevisaoEntrega = PVPedidoController.pvPedido.DataInicioEntrega;
-
-                                    await pVPedidoItemEntregaDetalhadaBO.SalvarAsync(item);
-                                }
-
-                            },
+                            async (s, a) => { resp = true; },
                             (s, a) =>
                             {
                             });
+
+                        // The saves run after the dialog closes, in this method's flow and on the
+                        // given transaction, only if the user accepts.
+                        if (resp)
+                        {
+                            var pVPedidoItemEntregaDetalhadaBO = new PVPedidoItemEntregaDetalhadaBO(transactionDB);
+                            foreach (var item in itensForaDoIntervalo)
+                            {
+                                item.DataPrevisaoEntrega = PVPedidoController.pvPedido.DataInicioEntrega;
+
+                                await pVPedidoItemEntregaDetalhadaBO.SalvarAsync(item);
+                            }
+                        }
                     }
                 }
                 else

@@ -233,13 +233,13 @@ namespace com.pelnedex.crm.activities.pvpedido
                     // The per-partner campaign discount is added back per unit before comparing
                     // with the table price. After a quantity change it uses the previous quantity,
                     // because the stored discount amount was computed for that quantity. A
-                    // QuantidadeAnterior of zero here throws DivideByZeroException.
-                    valorUnitarioCalculo = valorUnitarioCalculo + (ovTXT_ValorDescontoPVCampanhaOferta.Text.ToDecimal() / QuantidadeAnterior);
+                    // QuantidadeAnterior of zero adds nothing back.
+                    valorUnitarioCalculo = valorUnitarioCalculo + (QuantidadeAnterior == decimal.Zero ? decimal.Zero : ovTXT_ValorDescontoPVCampanhaOferta.Text.ToDecimal() / QuantidadeAnterior);
                 }
 
                 if (voltaDasInformacoesEntrega && pvCampanhaOferta != null && pvCampanhaOferta.TipoCampanhaOferta == CRM.Entidades.enums.PVTipoCampanhaOferta.DescontoPorMetaPorTipoParceiro)
                 {
-                    valorUnitarioCalculo = valorUnitarioCalculo + (ovTXT_ValorDescontoPVCampanhaOferta.Text.ToDecimal() / quantidade);
+                    valorUnitarioCalculo = valorUnitarioCalculo + (quantidade == decimal.Zero ? decimal.Zero : ovTXT_ValorDescontoPVCampanhaOferta.Text.ToDecimal() / quantidade);
                 }
 
                 // Prices are compared after rounding to casasDecimais. Above the table price, the
@@ -314,12 +314,12 @@ namespace com.pelnedex.crm.activities.pvpedido
                 {
                     // The per-partner discount is the percentage of the gross unit price times
                     // quantity. It is then taken back off per unit. For example, 10.00 at 5% for 4
-                    // units gives 2.00, and the price becomes 9.50. A quantity of 0 makes the
-                    // division throw.
+                    // units gives 2.00, and the price becomes 9.50. A quantity of 0 gives 0.00 and
+                    // leaves the price as it is.
                     pvPedidoItem.DescontoPVCampanhaOfertaPorTipoParceiroValor = ((valorUnitarioCalculo * (pvPedidoItem.DescontoPVCampanhaOfertaPorTipoParceiroPorcentagem / 100)) * quantidade);
                     ovTXT_ValorDescontoPVCampanhaOferta.Text = pvPedidoItem.DescontoPVCampanhaOfertaPorTipoParceiroValor.ToNumero(casasDecimais, false, false, false);
 
-                    valorUnitarioCalculo = valorUnitarioCalculo - (pvPedidoItem.DescontoPVCampanhaOfertaPorTipoParceiroValor / quantidade);
+                    valorUnitarioCalculo = valorUnitarioCalculo - (quantidade == decimal.Zero ? decimal.Zero : pvPedidoItem.DescontoPVCampanhaOfertaPorTipoParceiroValor / quantidade);
                 }
 
                 // Decimals are set to 0 while the text is assigned, presumably so the field's own

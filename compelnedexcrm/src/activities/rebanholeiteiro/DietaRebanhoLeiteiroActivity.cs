@@ -817,8 +817,8 @@ namespace com.pelnedex.crm.activities.rebanholeiteiro
                     var vistoriaSilagemEstoqueEstoque = await new CRM.Regras.regras.VistoriaSilagemEstoqueBO(null, null).GetPorIdVistoriaEIDProdutoSilagemAsync(_IDVistoriaRebanhoLeiteiro.Value, produtoSilagem.idProduto);
                     if (vistoriaSilagemEstoqueEstoque != null)
                     {
-                        ovTXT_SilagemDataEstoque.Text = vistoriaSilagemEstoqueEstoque.DataEstoque.ToShortDateString();
                         ovTXT_SilagemEstoquePropriedade.Text = vistoriaSilagemEstoqueEstoque.Estoque.ToNumero();
+                        ovTXT_SilagemDataEstoque.Text = vistoriaSilagemEstoqueEstoque.DataEstoque.ToShortDateString();
 
                         // Future stock and its date are written only when stored, so values
                         // already on screen stay when the stored ones are null.
@@ -847,8 +847,8 @@ namespace com.pelnedex.crm.activities.rebanholeiteiro
                     var vistoriaRacaoEstoque = await new CRM.Regras.regras.VistoriaRacaoEstoqueBO(null, null).GetPorIdVistoriaIDProdutoRacaoAsync(_IDVistoriaRebanhoLeiteiro.Value, produtoRacao.idProduto);
                     if (vistoriaRacaoEstoque != null)
                     {
-                        ovTXT_RacaoDataEstoque.Text = vistoriaRacaoEstoque.DataEstoque.ToShortDateString();
                         ovTXT_RacaoEstoquePropriedade.Text = vistoriaRacaoEstoque.Estoque.ToNumero();
+                        ovTXT_RacaoDataEstoque.Text = vistoriaRacaoEstoque.DataEstoque.ToShortDateString();
                     }
                     else
                     {
@@ -863,8 +863,8 @@ namespace com.pelnedex.crm.activities.rebanholeiteiro
                     var vistoriaFenoEstoque = await new CRM.Regras.regras.VistoriaFenoEstoqueBO(null, null).GetPorIDVistoriaIDProdutoFenoAsync(_IDVistoriaRebanhoLeiteiro.Value, produtoFeno.idProduto);
                     if (vistoriaFenoEstoque != null)
                     {
-                        ovTXT_FenoDataEstoque.Text = vistoriaFenoEstoque.DataEstoque.ToShortDateString();
                         ovTXT_FenoEstoquePropriedade.Text = vistoriaFenoEstoque.Estoque.ToNumero();
+                        ovTXT_FenoDataEstoque.Text = vistoriaFenoEstoque.DataEstoque.ToShortDateString();
                     }
                     else
                     {
@@ -879,8 +879,8 @@ namespace com.pelnedex.crm.activities.rebanholeiteiro
                     var vistoriaPreSecadoEstoque = await new CRM.Regras.regras.VistoriaPreSecadoEstoqueBO(null, null).GetPorIdVistoriaIDProdutoPreSecadoAsync(_IDVistoriaRebanhoLeiteiro.Value, produtoPreSecado.idProduto);
                     if (vistoriaPreSecadoEstoque != null)
                     {
-                        ovTXT_PreSecadoDataEstoque.Text = vistoriaPreSecadoEstoque.DataEstoque.ToShortDateString();
                         ovTXT_PreSecadoEstoquePropriedade.Text = vistoriaPreSecadoEstoque.Estoque.ToNumero();
+                        ovTXT_PreSecadoDataEstoque.Text = vistoriaPreSecadoEstoque.DataEstoque.ToShortDateString();
                     }
                     else
                     {
@@ -1052,8 +1052,8 @@ namespace com.pelnedex.crm.activities.rebanholeiteiro
                         var vistoriaSilagemEstoqueEstoque = await new CRM.Regras.regras.VistoriaSilagemEstoqueBO(null, null).GetPorIdVistoriaEIDProdutoSilagemAsync(_IDVistoriaRebanhoLeiteiro.Value, produtoSilagem.idProduto);
                         if (vistoriaSilagemEstoqueEstoque != null)
                         {
-                            ovTXT_SilagemDataEstoque.Text = vistoriaSilagemEstoqueEstoque.DataEstoque.ToShortDateString();
                             ovTXT_SilagemEstoquePropriedade.Text = vistoriaSilagemEstoqueEstoque.Estoque.ToNumero();
+                            ovTXT_SilagemDataEstoque.Text = vistoriaSilagemEstoqueEstoque.DataEstoque.ToShortDateString();
                             if (vistoriaSilagemEstoqueEstoque.EstoqueFuturo != null)
                             {
                                 ovTXT_SilagemEstoqueFuturoPropriedade.Text = vistoriaSilagemEstoqueEstoque.EstoqueFuturo.ToNumero();
@@ -1092,8 +1092,8 @@ namespace com.pelnedex.crm.activities.rebanholeiteiro
                             var vistoriaRacaoEstoque = await new CRM.Regras.regras.VistoriaRacaoEstoqueBO(null, null).GetPorIdVistoriaIDProdutoRacaoAsync(_IDVistoriaRebanhoLeiteiro.Value, produtoRacao.idProduto);
                             if (vistoriaRacaoEstoque != null)
                             {
-                                ovTXT_RacaoDataEstoque.Text = vistoriaRacaoEstoque.DataEstoque.ToShortDateString();
                                 ovTXT_RacaoEstoquePropriedade.Text = vistoriaRacaoEstoque.Estoque.ToNumero();
+                                ovTXT_RacaoDataEstoque.Text = vistoriaRacaoEstoque.DataEstoque.ToShortDateString();
                             }
                         }
                         else
@@ -1122,8 +1122,8 @@ namespace com.pelnedex.crm.activities.rebanholeiteiro
                             var vistoriaFenoEstoque = await new CRM.Regras.regras.VistoriaFenoEstoqueBO(null, null).GetPorIDVistoriaIDProdutoFenoAsync(_IDVistoriaRebanhoLeiteiro.Value, produtoFeno.idProduto);
                             if (vistoriaFenoEstoque != null)
                             {
-                                ovTXT_FenoDataEstoque.Text = vistoriaFenoEstoque.DataEstoque.ToShortDateString();
                                 ovTXT_FenoEstoquePropriedade.Text = vistoriaFenoEstoque.Estoque.ToNumero();
+                                ovTXT_FenoDataEstoque.Text = vistoriaFenoEstoque.DataEstoque.ToShortDateString();
                             }
                         }
                         else
@@ -1152,8 +1152,8 @@ namespace com.pelnedex.crm.activities.rebanholeiteiro
                             var vistoriaPreSecadoEstoque = await new CRM.Regras.regras.VistoriaPreSecadoEstoqueBO(null, null).GetPorIdVistoriaIDProdutoPreSecadoAsync(_IDVistoriaRebanhoLeiteiro.Value, produtoPreSecado.idProduto);
                             if (vistoriaPreSecadoEstoque != null)
                             {
-                                ovTXT_PreSecadoDataEstoque.Text = vistoriaPreSecadoEstoque.DataEstoque.ToShortDateString();
                                 ovTXT_PreSecadoEstoquePropriedade.Text = vistoriaPreSecadoEstoque.Estoque.ToNumero();
+                                ovTXT_PreSecadoDataEstoque.Text = vistoriaPreSecadoEstoque.DataEstoque.ToShortDateString();
                             }
                         }
                         else

@@ -369,6 +369,14 @@ namespace CRM.Tests
         }
 
         [Fact]
+        public void ResumoDaPastagemEmJulhoAbreADietaDeJulho()
+        {
+            var (_, saida) = Executar(VistoriaComPlantel.Concat(new[] { "tap btn_Resumo", "wait 2000", "menu ovMI_Julho", "wait 2000", "screen" }).ToArray());
+
+            Assert.Contains("ResumoDietaMesActivity \"Resumo da dieta: Julho\"", saida);
+        }
+
+        [Fact]
         public void GraficoDaPastagemComOAnoApagadoVoltaUmAnoNoMenos()
         {
             // RebanhoPastagemGraficoActivity.cs: minus with the year field cleared threw FormatException

@@ -717,7 +717,7 @@ namespace com.pelnedex.crm.activities.rebanholeiteiro
                     intent.PutExtra("Mes", 2131559904);
                     break;
                 case Resource.Id.ovMI_Julho:
-                    intent.PutExtra("Mes", 2131559904);
+                    intent.PutExtra("Mes", 2131559902);
                     break;
                 case Resource.Id.ovMI_Agosto:
                     intent.PutExtra("Mes", 2131559894);

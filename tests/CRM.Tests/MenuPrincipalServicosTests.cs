@@ -95,5 +95,36 @@ namespace CRM.Tests
 
             Directory.Delete(dados, true);
         }
+
+        [Fact]
+        public async Task ExecucaoDeServicosComMaquinaParadaNaoObrigatoriaFiltraSemEla()
+        {
+            // the group's service-request configurator leaves machine down not required (Negado)
+            var hoje = DateTime.Today;
+            var registros = @"{
+                ""ConfiguradorSolicitacaoServico"": [ { ""IDConfiguradorSolicitacaoServico"": 1, ""IDGrupoEmpresarial"": 1, ""MaquinaParada"": 1 } ],
+                ""Parceiro"": [ { ""IDParceiro"": 100, ""nome"": ""Produtor Semente"", ""ativo"": 1, ""Eliminado"": false, ""IDGrupoEmpresarial"": 1 } ],
+                ""TipoDeAtendimento"": [ { ""IDTipoDeAtendimento"": 1, ""Descricao"": ""Assistência técnica"", ""Ativo"": true, ""IDGrupoEmpresarial"": 1 } ],
+                ""TiposDeSolicitacaoDeServico"": [ { ""IDTiposDeSolicitacaoDeServico"": 1, ""Descricao"": ""Revisão semeada"", ""Ativo"": true, ""IDTipoDeAtendimento"": 1, ""IDGrupoEmpresarial"": 1 } ],
+                ""SSSolicitacao"": [ { ""IDSSSolicitacao"": 1, ""Codigo"": ""4711"", ""IDParceiro"": 100, ""IDTipoDeAtendimento"": 1, ""IDTiposDeSolicitacaoDeServico"": 1, ""IDFilial"": 1, ""IDGrupoEmpresarial"": 1, ""Situacao"": 1 } ],
+                ""Agenda"": [ { ""idagenda"": 1, ""Descricao"": ""Serviço semeado"", ""IDSSSolicitacao"": 1, ""IDParceiro"": 100, ""IDFilial"": 1, ""IDUsuario"": 7, ""Idusuarioagendador"": 7,
+                                ""DataHoraInicio"": """ + hoje.AddDays(-1).ToString("yyyy-MM-dd") + @"T00:00:00"", ""DataHoraFim"": """ + hoje.AddDays(1).ToString("yyyy-MM-dd") + @"T23:59:00"", ""Realizada"": false, ""Cancelada"": false } ]
+            }";
+            var semente = JObject.Parse(StartTests.Semente(registros));
+            semente["registros"]["ItemMenuWEB"] = new JArray(new JObject { ["IDItemMenuWeb"] = 670, ["Descricao"] = "670" });
+            semente["registros"]["PermissaoWEB"] = new JArray(new JObject { ["IDPermissaoWEB"] = 670, ["IDItemMenuWeb"] = 670, ["IDPerfilAcessoWEB"] = 1 });
+            var dados = StartTests.NovaPasta();
+            var saida = await StartTests.ExecutarComServidor(semente.ToString(), dados, StartTests.LoginSincronizacao(StartTests.Usuario, StartTests.Senha).Append("screen").ToArray());
+            var menu = Regex.Matches(saida, @"^\s+(\d+) (.+)$", RegexOptions.Multiline).ToDictionary(m => m.Groups[2].Value.Trim(), m => m.Groups[1].Value);
+
+            // the filter with its service type only; its close button searches
+            saida = StartTests.Executar(dados, "pick ovGV_ItemMenu " + menu["Execução de serviços"], "tap ovTXT_TipodeAtendimento_Dialog", "pick LV_Itens 0", "dialog negative", "screen");
+
+            var tela = saida.Split("activity: ").Last();
+            Assert.StartsWith("com.pelnedex.crm.activities.execucaodeservicos.ConsultaExecucaoDeServicosActivity", tela);
+            Assert.Contains("4711 | N/D | Produtor Semente | Revisão semeada", tela);
+
+            Directory.Delete(dados, true);
+        }
     }
 }

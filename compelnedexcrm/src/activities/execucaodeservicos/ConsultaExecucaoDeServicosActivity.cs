@@ -88,8 +88,8 @@ namespace com.pelnedex.crm.activities.execucaodeservicos
                 if (configBs != null) ControladorTimerExecucaoDeServicos.Filtro.TipoDeAtendimento = await new TipoDeAtendimentoBO().GetAsync(Convert.ToInt64(configBs.Valor));
                 ConfiguradorSolicitacaoServico = new ConfiguradorSolicitacaoServicoBO().GetConfiguradorByGrupoEmpresarial();
                 // An empty configurator stands in when none exists, so the machine-down checks in
-                // the filter dialog never read from null.
-                if (ConfiguradorSolicitacaoServico == null) { ConfiguradorSolicitacaoServico = new ConfiguradorSolicitacaoServico(); }
+                // the filter dialog never read from null; it shows machine down as not required.
+                if (ConfiguradorSolicitacaoServico == null) { ConfiguradorSolicitacaoServico = new ConfiguradorSolicitacaoServico() { MaquinaParada = SSSolicitacao_Exibicao.Negado }; }
 
                 DataFiltro = Contexto.Instance.DataHoraAtual;
                 DataSelecionada = DataFiltro;
@@ -426,18 +426,18 @@ namespace com.pelnedex.crm.activities.execucaodeservicos
                     ovTXTMaqParada.Text = AFiltrar.MaquinaParada?.GetEnumDescription();
                     ovTXT_SSSituacao.Text = AFiltrar.Situacao?.GetEnumDescription();
 
-                    // Machine down is marked not required when the configurator says Obrigatorio
-                    // and required when it says Negado; any other value hides the field and lets
+                    // Machine down is marked required when the configurator says Obrigatorio
+                    // and not required when it says Negado; any other value hides the field and lets
                     // its row take the full width.
                     if (ConfiguradorSolicitacaoServico.MaquinaParada == SSSolicitacao_Exibicao.Obrigatorio)
                     {
-                        ovTXTMaqParada.attr_isRequired = false;
+                        ovTXTMaqParada.attr_isRequired = true;
                         ovLL_SituacaoMaquinaParada.Visibility = ViewStates.Visible;
 
                     }
                     else if (ConfiguradorSolicitacaoServico.MaquinaParada == SSSolicitacao_Exibicao.Negado)
                     {
-                        ovTXTMaqParada.attr_isRequired = true;
+                        ovTXTMaqParada.attr_isRequired = false;
                         ovLL_SituacaoMaquinaParada.Visibility = ViewStates.Visible;
                     }
                     else 

@@ -168,17 +168,16 @@ namespace com.pelnedex.crm.activities.atendimento
 				// on top of it.
 				this.abreConfirmacao(Resource.Style.DialogStyleAlert_Red, string.Format(GetString(Resource.String.txt_parceiro_vencido), MobileContext.Instance.getNomenclaturaProdutor(GetString(Resource.String.txt_Produtor)), parceiro.dataVencimento.Value.Date.ToShortDateString()), (x, y) =>
 				{
-					this.VerificaPropriedadesSemPontos(RegraAtendimento.atendimento.idParceiro);
-					this.VerificaLocaisSemPontos(RegraAtendimento.atendimento.idParceiro);
+					this.VerificaPropriedadesSemPontos(parceiro.idParceiro);
+					this.VerificaLocaisSemPontos(parceiro.idParceiro);
 					this.VerificaPropriedadesComReservatorioIrregular(parceiro.idParceiro);
 				});
 			}
 			else
 			{
-				// This branch reads RegraAtendimento.atendimento, which the else branch above
-				// allows to be null.
-				this.VerificaPropriedadesSemPontos(RegraAtendimento.atendimento.idParceiro);
-				this.VerificaLocaisSemPontos(RegraAtendimento.atendimento.idParceiro);
+				// The checks take the customer passed in, as the loaded visit may be null.
+				this.VerificaPropriedadesSemPontos(parceiro.idParceiro);
+				this.VerificaLocaisSemPontos(parceiro.idParceiro);
 				this.VerificaPropriedadesComReservatorioIrregular(parceiro.idParceiro);
 			}
 		}

@@ -85,9 +85,8 @@ namespace com.pelnedex.crm.activities.planoinsumos
                 return false;
 
             MenuInflater.Inflate(Resource.Menu.opt_planoinsumo, menu);
-            // The menu is always visible here, unlike the plan screen, and ignores the
-            // retroactive-edit rule.
-            menu.FindItem(Resource.Id.optCriarNovaSolicitacaoFaturamento).SetVisible(true);
+            // As on the plan screen, the create item follows the retroactive-edit rule.
+            menu.FindItem(Resource.Id.optCriarNovaSolicitacaoFaturamento).SetVisible(permiteEditarAtendimentoRetroativo);
             return base.OnCreateOptionsMenu(menu);
         }
 

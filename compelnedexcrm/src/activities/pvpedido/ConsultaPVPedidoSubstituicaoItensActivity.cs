@@ -390,8 +390,8 @@ namespace com.pelnedex.crm.activities.pvpedido
 
         /// <summary>
         /// With no arguments, parametros is reset to { 0 }. Paging calls pass their own arguments,
-        /// which are stored for the endless adapter. The query itself uses only the partner and
-        /// product filters.
+        /// which are stored for the endless adapter. The query uses the partner and product
+        /// filters; the page of 50 rows is taken from the offset in parametros.
         /// </summary>
         private async Task<List<ContainerBuscaPVPedidoItemSubstituicao>> SelecionaRegistrosAsync(params object[] param)
         {
@@ -405,7 +405,7 @@ namespace com.pelnedex.crm.activities.pvpedido
             parametro.IDParceiro = substituicaoItensFiltros?.Parceiro?.IDParceiro;
             parametro.IDProduto = substituicaoItensFiltros?.Produto?.IDProduto;
 
-            return await new ContainerBuscaPVPedidoItemSubstituicaoBO().GetListParaGridSubstituicaoItensAsync(parametro);
+            return (await new ContainerBuscaPVPedidoItemSubstituicaoBO().GetListParaGridSubstituicaoItensAsync(parametro)).Skip(Convert.ToInt32(parametros[0])).Take(50).ToList();
         }
     }
 }

@@ -80,21 +80,21 @@ namespace com.pelnedex.crm.activities.rebanholeiteiro
 
                 // Mes carries a month string resource id rather than a month number; it defaults
                 // to the first month. The same id is reused for the title.
-                int mes = this.Intent.GetIntExtra("Mes", Resource.String.al_mes1);
+                int mes = this.Intent.GetIntExtra("Mes", Resource.String.janeiro);
                 switch (mes)
                 {
-                    case Resource.String.al_mes1: { this.Mes = 1; } break;
-                    case Resource.String.al_mes2: { this.Mes = 2; } break;
-                    case Resource.String.al_mes3: { this.Mes = 3; } break;
-                    case Resource.String.al_mes4: { this.Mes = 4; } break;
-                    case Resource.String.al_mes5: { this.Mes = 5; } break;
-                    case Resource.String.al_mes6: { this.Mes = 6; } break;
-                    case Resource.String.al_mes7: { this.Mes = 7; } break;
-                    case Resource.String.al_mes8: { this.Mes = 8; } break;
-                    case Resource.String.al_mes9: { this.Mes = 9; } break;
-                    case Resource.String.al_mes10: { this.Mes = 10; } break;
-                    case Resource.String.al_mes11: { this.Mes = 11; } break;
-                    case Resource.String.al_mes12: { this.Mes = 12; } break;
+                    case Resource.String.janeiro: { this.Mes = 1; } break;
+                    case Resource.String.fevereiro: { this.Mes = 2; } break;
+                    case Resource.String.marco: { this.Mes = 3; } break;
+                    case Resource.String.abril: { this.Mes = 4; } break;
+                    case Resource.String.maio: { this.Mes = 5; } break;
+                    case Resource.String.junho: { this.Mes = 6; } break;
+                    case Resource.String.julho: { this.Mes = 7; } break;
+                    case Resource.String.agosto: { this.Mes = 8; } break;
+                    case Resource.String.setembro: { this.Mes = 9; } break;
+                    case Resource.String.outubro: { this.Mes = 10; } break;
+                    case Resource.String.novembro: { this.Mes = 11; } break;
+                    case Resource.String.dezembro: { this.Mes = 12; } break;
                 }
                 this.Title = GetString(Resource.String.dieta_rebanholeiteiro_resumomes, GetString(mes));
 

@@ -848,7 +848,7 @@ namespace Android.Widget
         protected ArrayAdapter(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
         public new T GetItem(int position) => (T)Items[position];
         public void Add(T item) { Items.Add(item); NotifyDataSetChanged(); }
-        public void AddAll(ICollection<T> collection) { foreach (var i in collection) Items.Add(i); NotifyDataSetChanged(); }
+        public void AddAll(ICollection<T> collection) => AddAll((ICollection)collection.ToList());
         public void AddAll(params T[] items) { foreach (var i in items) Items.Add(i); NotifyDataSetChanged(); }
         public void Insert(T item, int index) { Items.Insert(index, item); NotifyDataSetChanged(); }
         public void Remove(T item) { Items.Remove(item); NotifyDataSetChanged(); }

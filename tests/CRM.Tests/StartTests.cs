@@ -96,6 +96,21 @@ namespace CRM.Tests
         }
 
         [Fact]
+        public async Task LocationServiceGravaOPontoQueColetaNoInicio()
+        {
+            // A start with a logged-in base starts LocationService; its first fix (at once, before
+            // CRMService's first tick at 20 s) is appended to gps.txt.
+            var dados = NovaPasta();
+            Assert.Contains("MenuPrincipalActivity", await ExecutarComServidor(Semente(), dados, LoginSincronizacao(Usuario, Senha).Append("screen").ToArray()));
+            ExecutarComOpcoes(dados, new[] { "--location", "-23.5,-46.6,760" }, "wait 8000");
+
+            var pontos = Path.Combine(dados, "files", "gps.txt");
+            Assert.True(File.Exists(pontos));
+            Assert.Contains(";-23.5;-46.6;760", File.ReadAllText(pontos));
+            Directory.Delete(dados, true);
+        }
+
+        [Fact]
         public async Task InicioNoBootEnviaOsPontosAoServicoDeColetaDePonto()
         {
             // On a boot BootReceiver starts AndroidLocationService, which posts the device's

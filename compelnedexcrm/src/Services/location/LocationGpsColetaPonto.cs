@@ -87,7 +87,7 @@ namespace com.pelnedex.crm.services.location
 							e.Location.Latitude.ToString(getNumberFormat()), //garantir que a string vem com "."
 							e.Location.Longitude.ToString(getNumberFormat()),
 							e.Location.HasAltitude ? e.Location.Altitude.ToString(getNumberFormat()) : "0");
-
+					DroidUtils.CriarRegistro("gps.txt", ponto, false);
 				}
 			}
 			catch (Exception ex)

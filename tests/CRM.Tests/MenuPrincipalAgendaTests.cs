@@ -111,6 +111,22 @@ namespace CRM.Tests
             System.IO.File.Delete(parceirosCadastro);
         }
 
+        [Fact]
+        public async Task CroquiNovoVistoNoMapaGuardaOsPontosColetadosDepois()
+        {
+            // A new area sketch is written when it is viewed on the map; the point collected after
+            // that is written by the save too.
+            var dados = StartTests.NovaPasta();
+            Assert.Contains(Menu, await StartTests.ExecutarComServidor(StartTests.Semente(), dados, StartTests.LoginSincronizacao(StartTests.Usuario, StartTests.Senha).Append("screen").ToArray()));
+            var saida = StartTests.ExecutarComOpcoes(dados, new[] { "--location", "-23.5,-46.6,760" }, "tap \"Croquis\"", "tap ovRB_Area", "menu mXNovo", "wait 2000",
+                "type Croqui_ovTXT_Descricao Area nova", "tap Croqui_ovBTN_ColetaPonto", "menu PontoColeta_menu_visualizar", "back", "wait 3000",
+                "tap Croqui_ovBTN_ColetaPonto", "menu PontoColeta_menu_salvar", "screen").Replace("\r", "");
+
+            Assert.Contains("activity: com.pelnedex.crm.activities.croqui.ConsultaCroquiActivity", saida);
+            Assert.Equal("2", StartTests.Valor(dados, "SELECT COUNT(*) FROM CROQUIAREAPONTO P JOIN CROQUIAREA C ON C.IDCROQUIAREA = P.IDCROQUIAREA WHERE C.DESCRICAO = 'Area nova'"));
+            System.IO.Directory.Delete(dados, true);
+        }
+
         static long IdUsuario => (long)JObject.Parse(StartTests.Semente())["registros"]["Usuario"][0]["IDUsuario"];
 
         /// <summary>The n-th screen print of the output (from its activity line to the next).</summary>

@@ -329,9 +329,9 @@ namespace com.pelnedex.crm.activities.croqui
             switch (item.ItemId)
             {                
                 case Resource.Id.PontoColeta_menu_visualizar:
-                    // A new sketch is written without closing the screen first, so the map
-                    // activity can load its points.
-                    if (novoCroqui)
+                    // A new sketch, or points collected since it was written, are written without
+                    // closing the screen first, so the map activity can load its points.
+                    if (novoCroqui || EmMemoria)
                     {
                         SalvarCroqui(false);
                     }
@@ -457,11 +457,12 @@ namespace com.pelnedex.crm.activities.croqui
                     );
                 }
             }
-            else if (idCroqui.HasValue && novoCroqui)
+            else if (idCroqui.HasValue && (novoCroqui || EmMemoria))
             {
                 // TALHAO and TALHAOFISICO have no croqui row of their own. Only their points are
-                // saved.
-                if (tableCroqui != "TALHAO" && tableCroqui != "TALHAOFISICO")
+                // saved. A sketch already written (by the map preview) only adds the points
+                // collected since, those still without an id.
+                if (novoCroqui && tableCroqui != "TALHAO" && tableCroqui != "TALHAOFISICO")
                 {
                     croquiDao.insertCroqui(tableCroqui, ovTXT_Descricao.Text, parceiro != null ? parceiro.idParceiro : idParceiro, Contexto.Instance.IDUsuario, idCroqui);
                 }

@@ -326,6 +326,15 @@ namespace CRM.Tests
         }
 
         [Fact]
+        public void InsumoAplicadoComAQuantidadeBloqueadaNaoDeixaDigitarOTotal()
+        {
+            var (_, saida) = Executar(dados => StartTests.Gravar(dados, "INSERT INTO CONFIGURACOES (CHAVE, VALOR) VALUES (@p0, '1')", "INSUMOAPLICADO_BLOQUEIA_EDICAO_CAMPO_QTD"),
+                NovaVisita.Concat(new[] { "menu menu_salvar", "pick LV_Atendimento 0", "menu menu_insumo_aplicado", "wait 1000", "menu action_add", "wait 1000", "type txt_total 50" }).ToArray());
+
+            Assert.Contains("#txt_total is disabled)", saida);
+        }
+
+        [Fact]
         public void PlanoDeCultivoSemProdutividadeEhPedidoEComElaEhSalvoELista()
         {
             var (dados, saida) = Executar(NovaVisita.Concat(new[]

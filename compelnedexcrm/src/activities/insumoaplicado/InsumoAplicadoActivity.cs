@@ -150,9 +150,9 @@ namespace com.pelnedex.crm.activities.insumoaplicado
             string unidadeMdidaArea = MobileContext.Instance.getUnidadeMedidaAreaConfig();
             string unidadeMedidaProdutividade = MobileContext.Instance.getUnidadeDeMedidaProdutividade().sigla;
             string simboloMonetario = DCConfiguracoesMonetarias.GetNumberFormatter().CurrencySymbol;
-            // When the setting is on, the total field is switched on so that the quantity can be
+            // When the setting is on, the total field is locked so that the quantity cannot be
             // typed straight in. Otherwise it keeps the state the layout gives it.
-            if (ConfiguracaoRepository.Instance.GetConfiguracaoBool(DCConfiguracao.INSUMOAPLICADO_BLOQUEIA_EDICAO_CAMPO_QTD, "1")) ovTXT_Total.Enabled = true;
+            if (ConfiguracaoRepository.Instance.GetConfiguracaoBool(DCConfiguracao.INSUMOAPLICADO_BLOQUEIA_EDICAO_CAMPO_QTD, "1")) ovTXT_Total.Enabled = false;
 
             if ((DataUtils.GetParameterValue("ASSISTTEC_REQUER_PROPRIEDADE", Contexto.Instance.IDFilial) ?? "0") == "1")
             {

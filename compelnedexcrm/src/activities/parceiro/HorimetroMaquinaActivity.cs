@@ -145,9 +145,6 @@ namespace com.pelnedex.crm.activities.parceiro
                 // with the current culture and throws on text it can't read.
                 maquinaHorimetro.dataHoraCadastro = Convert.ToDateTime(ovTXT_DataRegistro.Text + " " + ovTXT_HoraRegistro.Text);
                 maquinaHorimetro.idUsuario = Contexto.Instance.IDUsuario;
-                // This overwrites the date and time parsed just above, so the stored value is
-                // always the moment of saving.
-                maquinaHorimetro.dataHoraCadastro = DateTime.Now;
 
                 Tuple<bool, string> retorno = RegraMaquinaHorimetro.SalvarOuAtualizar(maquinaHorimetro);
                 DCUtils.MostraMensagem(string.Empty, retorno.Item2);

@@ -136,8 +136,7 @@ namespace com.pelnedex.crm.activities.parceiro
         }
 
         /// <summary>
-        /// Clearing the selector sets tipoParceiro, the record being edited, to null rather than
-        /// IDTipoParceiro.
+        /// Clearing the selector clears IDTipoParceiro, which AssociaValoresCampos saves.
         /// </summary>
         private async void OvTXT_TipoParceiro_Click(object sender, EventArgs e)
         {
@@ -151,7 +150,7 @@ namespace com.pelnedex.crm.activities.parceiro
                 IDTipoParceiro = Convert.ToInt64(a.idTipoParceiro);
             },
             () => DBNull.Value,
-                eventoLimpar: (s1, e1) => tipoParceiro = null);
+                eventoLimpar: (s1, e1) => IDTipoParceiro = null);
         }
 
         private void PreencheCampos()

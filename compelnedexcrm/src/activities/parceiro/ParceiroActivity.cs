@@ -169,7 +169,7 @@ namespace com.pelnedex.crm.activities.parceiro
         private TextView ovTXT_CapitalSocial => FindViewById<TextView>(2131300976);
         private TextView ovTXT_NumeroFuncionarios => FindViewById<TextView>(2131301017);
 
-        private LinearLayout ovLL_Telefone => FindViewById<LinearLayout>(2131300952);
+        private LinearLayout ovLL_Telefone => FindViewById<LinearLayout>(Resource.Id.ovLL_Telefone);
         private TextView ovLBL_Telefone => FindViewById<TextView>(2131300942);
         private CustomFormEditText ovTXT_Telefone => FindViewById<CustomFormEditText>(2131301034);
         private LinearLayout ovLL_OperadoraTelefone => FindViewById<LinearLayout>(2131300956);

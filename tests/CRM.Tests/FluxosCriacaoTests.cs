@@ -158,6 +158,24 @@ namespace CRM.Tests
         }
 
         [Fact]
+        public void FornecedoresDoParceiroFiltroCanceladoMantemOFiltroAplicado()
+        {
+            // a supplier filter applied, then another supplier picked and the dialog cancelled: the
+            // list, also when it is made again on the way back from a supplier, keeps the applied one
+            var (_, saida) = Executar(dados =>
+            {
+                StartTests.Gravar(dados, "INSERT INTO FORNECEDOR (IDFORNECEDOR, CODIGO, DESCRICAO, IDTIPOFORNECEDOR) VALUES (@p0, 'F1', @p1, 1), (@p2, 'F2', @p3, 1)", 900, "Adubos Sul", 901, "Sementes Norte");
+                StartTests.Gravar(dados, "INSERT INTO PARCEIROFORNECEDOR (IDPARCEIROFORNECEDOR, IDPARCEIRO, IDFORNECEDOR, PERCENTUALPARTICIPACAO) VALUES (@p0, 100, @p0, '50'), (@p1, 100, @p1, '50')", 900, 901);
+                StartTests.Gravar(dados, "INSERT INTO ITEMMENUWEB (IDITEMMENUWEB, DESCRICAO) VALUES (@p0, 'Fornecedores')", 321);
+                StartTests.Gravar(dados, "INSERT INTO PERMISSAOWEB (IDPERMISSAOWEB, IDITEMMENUWEB, IDPERFILACESSOWEB) VALUES (@p0, @p0, 1)", 321);
+            }, "tap \"Parceiro\"", "tap \"Produtor Semente\"", "menu mnu_fornecedores", "menu menu_lista_filtrar", "tap ovTXT_Fornecedor", "pick LV_Itens 0",
+                "dialog positive", "menu menu_lista_filtrar", "tap ovTXT_Fornecedor", "pick LV_Itens 1", "dialog negative", "pick ovLV_Fornecedores 0", "back", "screen");
+
+            var lista = saida.Substring(saida.LastIndexOf("ListView #ovLV_Fornecedores", StringComparison.Ordinal));
+            Assert.Matches(@"^ListView #ovLV_Fornecedores \(1 rows\)\n\s+0 Adubos Sul", lista);
+        }
+
+        [Fact]
         public void ParceiroComDocumentoDeLetrasAbertoESalvoGuardaODocumento()
         {
             // a stored CPF with letters is shown and saved as it is (the digits-only mask is for numeric ones)

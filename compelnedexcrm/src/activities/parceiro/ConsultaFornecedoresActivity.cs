@@ -172,8 +172,8 @@ namespace com.pelnedex.crm.activities.parceiro
         FornecedorFiltrosTela _FornecedorFiltrosTela = null;
         async void AbrirFiltros()
         {
-            // Waits until the dialog completes with Filtrar or Limpar, then the returned object
-            // becomes the active filter set for every later PreencheTela call.
+            // Waits until the dialog completes with Filtrar, Limpar or Cancelar, then the returned
+            // object becomes the active filter set for every later PreencheTela call.
             _FornecedorFiltrosTela = await AbrirFiltros(_FornecedorFiltrosTela);
             var item = iMenu.FindItem(Resource.Id.menu_lista_filtrar);
             var imageDrawable = item.Icon;
@@ -194,10 +194,12 @@ namespace com.pelnedex.crm.activities.parceiro
         }
         Task<FornecedorFiltrosTela> AbrirFiltros(FornecedorFiltrosTela FornecedorFiltrosTela)
         {
-            // A null filter set is replaced by an empty one. Every picker selection and clear
-            // action writes straight into this object, so the dialog always edits the instance it
-            // later returns.
-            FornecedorFiltrosTela = FornecedorFiltrosTela ?? new FornecedorFiltrosTela();
+            // The dialog edits a copy of the filter set (an empty one for null). Every picker
+            // selection and clear action writes straight into the copy, which Filtrar returns;
+            // Cancelar returns the set it was given, unchanged.
+            var filtrosAnteriores = FornecedorFiltrosTela;
+            FornecedorFiltrosTela = new FornecedorFiltrosTela { TipoFornecedor = filtrosAnteriores?.TipoFornecedor, Fornecedor = filtrosAnteriores?.Fornecedor, ClasseDeProduto = filtrosAnteriores?.ClasseDeProduto,
+                                                                Safra = filtrosAnteriores?.Safra, DataInicioVigencia = filtrosAnteriores?.DataInicioVigencia, DataFimVigencia = filtrosAnteriores?.DataFimVigencia };
             TaskCompletionSource<FornecedorFiltrosTela> tcs = new TaskCompletionSource<FornecedorFiltrosTela>();
             View view = null;
             try
@@ -360,6 +362,8 @@ namespace com.pelnedex.crm.activities.parceiro
                     });
                     dialog.SetButton2(GetString(Resource.String.btn_cancelar), (sender, args) =>
                     {
+                        tcs.SetResult(filtrosAnteriores);
+
                         ((Dialog)sender).Dismiss();
                     });
 

@@ -117,8 +117,7 @@ namespace com.pelnedex.crm.activities.parceiro
         }
 
         /// <summary>
-        /// Clearing the selector nulls grupoParceiro, but IDGrupo keeps its previous value, and
-        /// IDGrupo is what AssociaValoresCampos saves.
+        /// Clearing the selector clears IDGrupo, which AssociaValoresCampos saves, and the field.
         /// </summary>
         private async void OvTXT_GrupoParceiro_Click(object sender, EventArgs e)
         {
@@ -132,7 +131,7 @@ namespace com.pelnedex.crm.activities.parceiro
                 IDGrupo = a.IDGrupoParceiro;
             },
             () => DBNull.Value,
-                eventoLimpar: (s1, e1) => grupoParceiro = null);
+                eventoLimpar: (s1, e1) => { IDGrupo = null; ovTXT_GrupoParceiro.Text = string.Empty; });
         }
 
         /// <summary>

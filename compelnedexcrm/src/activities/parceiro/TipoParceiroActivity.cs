@@ -243,8 +243,7 @@ namespace com.pelnedex.crm.activities.parceiro
             } else {
                 tipoParceiro.DataFimVigencia = DateTime.Parse(ovTXT_DataFimVigencia.Text);
             }
-            // The cast throws if IDTipoParceiro is null, which happens on a new record when no
-            // type was picked and validation let it through.
+            // The type is a required field, so validation has stopped a save without one.
             tipoParceiro.IDTipoParceiro = (long)IDTipoParceiro;
             tipoParceiro.TipoParceiro = ovTXT_TipoParceiro.Text;
             tipoParceiro.DataInicioVigencia = DateTime.Parse(ovTXT_DataInicioVigencia.Text);

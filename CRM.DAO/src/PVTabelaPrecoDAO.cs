@@ -350,15 +350,18 @@ namespace CRM.DAO.dao
         {
             if (listaJaInseridos == null || listaJaInseridos.Length == 0)
                 listaJaInseridos = new long[] { 0 };
+            string strBusca = null;
             if (IlikeNomeTabelaPreco != null && IlikeNomeTabelaPreco != "")
             {
                 if (Contexto.Instance.ContextoWeb())
                 {
-                    IlikeNomeTabelaPreco = " AND P.DESCRICAO ILIKE '%" + IlikeNomeTabelaPreco + "%'";
+                    strBusca = "%" + IlikeNomeTabelaPreco + "%";
+                    IlikeNomeTabelaPreco = " AND P.DESCRICAO ILIKE @BUSCA";
                 }
                 else
                 {
-                    IlikeNomeTabelaPreco = " AND P.DESCRICAO LIKE UPPER('%" + IlikeNomeTabelaPreco.ToUpper() + "%')";
+                    strBusca = "%" + IlikeNomeTabelaPreco.ToUpper() + "%";
+                    IlikeNomeTabelaPreco = " AND P.DESCRICAO LIKE UPPER(@BUSCA)";
                 }
             }
 

@@ -374,6 +374,9 @@ namespace CRM.DAO.dao
 			                        AND CURRENT_DATE BETWEEN DATE(P.DATAHORAINICIOVIGENCIA) AND COALESCE( DATE(P.DATAHORAFIMVIGENCIA), CURRENT_DATE )
 			                        AND P.IDPVTABELAPRECO NOT IN({2})";
                 cmd.SQL = string.Format(cmd.SQL, GetStringPersistableAttributes("P"), IDFilial, string.Join(", ", listaJaInseridos));
+                cmd.SQL += IlikeNomeTabelaPreco;
+                if (strBusca != null)
+                    cmd.ParamByName["BUSCA"] = strBusca;
                 return cmd.Open<PVTabelaPreco>();
             }
         }

@@ -514,5 +514,30 @@ namespace CRM.Tests
                 File.Delete(esquema);
             }
         }
+
+        [Fact]
+        public void DAOsNoEsquemaDoDispositivo_TabelasDePrecoDaFilialPelaDescricao()
+        {
+            string esquema = Path.Combine(Path.GetTempPath(), "crm-dao-" + Guid.NewGuid().ToString("N") + ".db");
+            new SqlContext(() => new SqliteConnection("Data Source=" + esquema), NullLogger<SqlContext>.Instance).Migrate();
+            SqliteConnection.ClearAllPools();
+            Contexto.AssignNewInstance(TipoContexto.Smart, new TestContextoUtil(), esquema, new CultureInfo("pt-BR"));
+            try
+            {
+                // PVTabelaPrecoDAO.cs: the branch's price tables in force came back whatever description was searched
+                Executar(@"INSERT INTO PVTABELAPRECO (IDPVTABELAPRECO, DESCRICAO, DATAHORACADASTRO, DATAHORAINICIOVIGENCIA, DIASPREV, DISPONIVEL, IDGRUPOEMPRESARIAL, IDPVMOEDA,
+                            IDTABELAPRECO, IDUSUARIOCADASTRO, MULTIMOEDA, TIPODESCONTOPADRAO, TIPODESCONTOPADRAOCOMERCIAL, TIPODESCONTOPADRAOCOMERCIALOFERTA, TIPODESCONTOPADRAOINCONDICIONAL)
+                            VALUES (1, 'Tabela Soja', '2020-01-01', '2020-01-01', 0, 1, 1, 1, 0, 1, 0, 0, 0, 0, 0), (2, 'Tabela D''Oeste', '2020-01-01', '2020-01-01', 0, 1, 1, 1, 0, 1, 0, 0, 0, 0, 0)");
+                Executar("INSERT INTO PVTABELAPRECOFILIAL (IDPVTABELAPRECOFILIAL, IDPVTABELAPRECO, IDFILIAL, DATAHORAINICIOVIGENCIA) VALUES (1, 1, 10, '2020-01-01'), (2, 2, 10, '2020-01-01')");
+                var dao = new PVTabelaPrecoDAO();
+                Assert.Equal(new long[] { 1 }, dao.GetTabelaPrecosPorFilialVigente(10, null, "soja").Select(t => t.IDPVTabelaPreco).ToArray());
+                Assert.Equal(new long[] { 2 }, dao.GetTabelaPrecosPorFilialVigente(10, null, "d'oeste").Select(t => t.IDPVTabelaPreco).ToArray());
+                Assert.Equal(2, dao.GetTabelaPrecosPorFilialVigente(10).Count);
+            }
+            finally
+            {
+                File.Delete(esquema);
+            }
+        }
     }
 }

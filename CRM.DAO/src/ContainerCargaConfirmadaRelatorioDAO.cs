@@ -178,9 +178,9 @@ namespace CRM.DAO.dao
 
         /// <summary>
         /// Lists the distinct billing sites of one customer, using the same period, reason, status,
-        /// staff, branch and product criteria. IDParceiros is not applied here because IDParceiro
-        /// already limits the result to one customer. The LEFT JOIN on CIDADE keeps a site that has
-        /// no city, and CIDADE is then null.
+        /// staff, branch and product criteria, among the sites the current user reaches.
+        /// IDParceiros is not applied here because IDParceiro already limits the result to one
+        /// customer. The LEFT JOIN on CIDADE keeps a site that has no city, and CIDADE is then null.
         /// </summary>
         public List<ContainerCargasConfirmadasParceiroLocal> GetDadosLocalPorParceiro(ContainerCargasConfirmadasFiltros ContainerCargasConfirmadasFiltros, long IDParceiro)
         {
@@ -226,6 +226,8 @@ namespace CRM.DAO.dao
                 {
                     q.SQL += " AND PA.IDPRODUTO IN(" + SomenteIds(ContainerCargasConfirmadasFiltros.IDProdutos) + ")";
                 }
+                q.SQL += " AND L.IDLOCAL IN (" + CRM.DAO.utils.Attributes.KeyValueAttribute.GetFirst("Descricao", CRM.DAO.utils.DCEnums.Procedures.SP_LOCALPORUSUARIO).GetValue<string>() + ")";
+                q.ParamByName["IDUSUARIO"] = Contexto.Instance.IDUsuario;
 
                 return q.Open<ContainerCargasConfirmadasParceiroLocal>();
             }

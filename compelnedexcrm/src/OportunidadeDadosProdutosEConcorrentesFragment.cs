@@ -128,9 +128,9 @@ namespace com.pelnedex.crm
                 if (listProdutos != null)
                 {
                     ovTXT_Quantidade.Text = dadosProdutos.QuantidadeTotal.ToString();
-                    // The total shown here is the sum of the unit values, not quantity times
-                    // price. For example, 3 units at 10 and 1 unit at 5 show 15.
-                    ovTXT_ValorTotal.Text = string.Format(configMonetaria, "{0:C}", dadosProdutos.ListaProdutos.Sum(x => x.ValorUnitario));
+                    // The total shown here is the sum of quantity times unit value. For example,
+                    // 3 units at 10 and 1 unit at 5 show 35.
+                    ovTXT_ValorTotal.Text = string.Format(configMonetaria, "{0:C}", dadosProdutos.ListaProdutos.Sum(x => x.QUANTIDADE * x.ValorUnitario));
 
                     IListAdapter adapter = new OportunidadeDadosProdutoAdapter(this.activity, listProdutos, configMonetaria);
 

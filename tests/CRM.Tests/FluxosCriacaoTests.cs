@@ -121,6 +121,18 @@ namespace CRM.Tests
         }
 
         [Fact]
+        public void ReceitaDoParceiroSaiComSuaDespesaNoPdf()
+        {
+            // Produtor Dois has one income entry in the seed: 126 of revenue, 78.75 of expense
+            var (dados, _) = Executar("tap \"Informações do parceiro\"", "pick ovLV_InformacoesParceiro 1",
+                "menu G_GerarPDF", "type ovTXT_NomeAssinaturaInformacoesParceiro Ana Assinante", "tap ovBTN_GerarPDFInformacoesParceiro", "screen");
+
+            var pdf = MenuPrincipalConsultasTests.TextoDoPdf(Path.Combine(dados, "files", "CRM_Arquivos", "InformacoesParceiro_101.pdf"));
+            Assert.Contains(" 126.00)", pdf);
+            Assert.Contains(" 78.75)", pdf);
+        }
+
+        [Fact]
         public void DoisParceirosNovosComLocalListam()
         {
             var local = new[] { "menu mnu_locais", "menu ovMI_Novo", "type ovTXT_Descricao Fazenda Nova", "type ovTXT_Endereco Estrada Nova 2", "menu MenuLocal_Salvar", "back", "menu mnu_salvar" };

@@ -2134,7 +2134,7 @@ namespace com.pelnedex.crm.activities.informacoesparceiro
                     X += Espacamento;
 
                     AdicionaTextoXY(
-                           (configMonetaria.CurrencySymbol + " " + receita.valor?.ToString(string.Format("F{0}", configMonetaria.NumberDecimalDigits))).ToUpper(),
+                           (configMonetaria.CurrencySymbol + " " + receita.custo?.ToString(string.Format("F{0}", configMonetaria.NumberDecimalDigits))).ToUpper(),
                         new PDFLocation(X, Y),
                         size: new PDFSize(Width, Height),
                         fonte: COURIER_BOLD_8,

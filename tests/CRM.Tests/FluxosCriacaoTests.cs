@@ -170,6 +170,50 @@ namespace CRM.Tests
         }
 
         [Fact]
+        public void EmpresaComTelefoneOcultoEscondeSeuTelefoneEMostraODeTrabalho()
+        {
+            // the company phone hidden by configuration: its own row goes, not the person's work-phone row
+            var (_, saida) = Executar(dados =>
+            {
+                StartTests.Gravar(dados, "UPDATE PARCEIRO SET TIPOPESSOA = 0 WHERE IDPARCEIRO = @p0", 102);
+                StartTests.Gravar(dados, "INSERT INTO CONFIGURACOES (CHAVE, VALOR) VALUES (@p0, '2')", "PARCEIRO_EXIBICAO_TELEFONE_PESSOAJURIDICA");
+            }, "tap \"Parceiro\"", "tap \"Cliente Empresa\"", "wait 1000", "screen");
+
+            Assert.Contains("LinearLayout #ovLL_Telefone [gone]", saida);
+            Assert.DoesNotContain("LinearLayout #ovLL_FoneTrabalho [gone]", saida);
+        }
+
+        [Fact]
+        public void TipoDoParceiroSemTipoPedeOTipoEGrupoLimpoSaiDaLista()
+        {
+            var (_, saida) = Executar(dados =>
+            {
+                StartTests.Gravar(dados, "INSERT INTO ITEMMENUWEB (IDITEMMENUWEB, DESCRICAO) VALUES (@p0, 'Tipo de parceiro')", 619);
+                StartTests.Gravar(dados, "INSERT INTO PERMISSAOWEB (IDPERMISSAOWEB, IDITEMMENUWEB, IDPERFILACESSOWEB) VALUES (@p0, @p0, 1)", 619);
+                StartTests.Gravar(dados, "INSERT INTO TIPOPARCEIRO (IDTIPOPARCEIRO, ATIVO, CODIGO, DESCRICAO, IDGRUPOEMPRESARIAL) VALUES (@p0, 1, 'C', 'Cliente', 1)", 1);
+                StartTests.Gravar(dados, "INSERT INTO GRUPOPARCEIRO (IDGRUPOPARCEIRO, ATIVO, CODIGO, DESCRICAO, IDGRUPOEMPRESARIAL) VALUES (@p0, 1, 'A', 'Grupo A', 1)", 1);
+            }, "tap \"Parceiro\"", "tap \"Produtor Semente\"", "wait 1000", "menu mnu_tipo_parceiro", "menu btnMenuNovoItemMenu", "menu action_save", "screen",
+                "tap TipoParceiroTXT", "pick LV_Itens 0", "tap GrupoParceiroTXT", "pick LV_Itens 0", "tap GrupoParceiroTXT", "dialog Limpar", "menu action_save", "screen");
+
+            // saved without a type: the type is asked for; the group picked and cleared: the entry is listed without it
+            Assert.Contains("#TipoParceiroTXT error=\"Campo obrigatório\"", saida);
+            Assert.Matches(@"ListView #ovLV_TipoParceiro \(1 rows\)\n\s+0 Cliente \|", saida);
+        }
+
+        [Fact]
+        public void HorimetroDaMaquinaGuardaADataEAHoraDigitadas()
+        {
+            var (dados, _) = Executar(dados =>
+            {
+                StartTests.Gravar(dados, "INSERT INTO ITEMMENUWEB (IDITEMMENUWEB, DESCRICAO) VALUES (@p0, 'Maquinas')", 338);
+                StartTests.Gravar(dados, "INSERT INTO PERMISSAOWEB (IDPERMISSAOWEB, IDITEMMENUWEB, IDPERFILACESSOWEB) VALUES (@p0, @p0, 1)", 338);
+            }, "tap \"Parceiro\"", "tap \"Produtor Semente\"", "wait 1000", "menu mnu_maquinas", "pick ovLV_Maquinas 0", "menu menu_maquina_horimetro", "menu action_AddDP",
+                "type ovTXT_DataRegistro 11/11/2026", "type ovTXT_HoraRegistro 08:30", "type ovTXT_ValorHorimetro 1200", "menu btnMenuSalvarItemMenu", "wait 1000");
+
+            Assert.StartsWith("2026-11-11T08:30", StartTests.Valor(dados, "SELECT DATAHORACADASTRO FROM MAQUINAHORIMETRO WHERE IDMAQUINA = 500"));
+        }
+
+        [Fact]
         public void FornecedoresDoParceiroFiltroCanceladoMantemOFiltroAplicado()
         {
             // a supplier filter applied, then another supplier picked and the dialog cancelled: the

@@ -70,6 +70,22 @@ namespace CRM.Tests
         }
 
         [Fact]
+        public void SubstituicaoComMaisDeUmaPaginaListaCadaItemUmaVez()
+        {
+            // 60 orders whose item waits for substitution: the first page of 50, then the rest
+            var (_, saida) = Executar(new string[0], dados =>
+            {
+                for (int id = 1000; id < 1059; id++)
+                    StartTests.Gravar(dados, @"CREATE TEMP TABLE P AS SELECT * FROM PVPEDIDO WHERE IDPVPEDIDO = 300; UPDATE P SET IDPVPEDIDO = @p0, CODIGO = 'PV-' || @p0; INSERT INTO PVPEDIDO SELECT * FROM P;
+                        CREATE TEMP TABLE I AS SELECT * FROM PVPEDIDOITEM WHERE IDPVPEDIDOITEM = 300; UPDATE I SET IDPVPEDIDOITEM = @p0, IDPVPEDIDO = @p0; INSERT INTO PVPEDIDOITEM SELECT * FROM I", id);
+            }, "tap \"Substituição de itens\"", "wait 2000", "screen", "wait 2000", "screen");
+
+            Assert.Contains("ListView #lvListagem (50 rows)", saida);
+            var lista = saida.Substring(saida.LastIndexOf("ListView #lvListagem", StringComparison.Ordinal));
+            Assert.StartsWith("ListView #lvListagem (60 rows)", lista);
+        }
+
+        [Fact]
         public void QuantidadeDigitadaAntesDoProdutoNaoDerrubaOItem()
         {
             // The quantity typed before the product and left: its recalculation fails

@@ -198,8 +198,7 @@ namespace com.pelnedex.crm.activities.parceiro
             // selection and clear action writes straight into the copy, which Filtrar returns;
             // Cancelar returns the set it was given, unchanged.
             var filtrosAnteriores = FornecedorFiltrosTela;
-            FornecedorFiltrosTela = new FornecedorFiltrosTela { TipoFornecedor = filtrosAnteriores?.TipoFornecedor, Fornecedor = filtrosAnteriores?.Fornecedor, ClasseDeProduto = filtrosAnteriores?.ClasseDeProduto,
-                                                                Safra = filtrosAnteriores?.Safra, DataInicioVigencia = filtrosAnteriores?.DataInicioVigencia, DataFimVigencia = filtrosAnteriores?.DataFimVigencia };
+            FornecedorFiltrosTela = (FornecedorFiltrosTela)CRM.DAO.DeepCopyByExpressionTrees.CloneEntity(filtrosAnteriores) ?? new FornecedorFiltrosTela();
             TaskCompletionSource<FornecedorFiltrosTela> tcs = new TaskCompletionSource<FornecedorFiltrosTela>();
             View view = null;
             try

@@ -12,12 +12,13 @@ namespace CRM.DAO.dao
         }
 
         /// <summary>
-        /// Draws a new sequence number on every call, with no existence check, so each call saves
-        /// the record under a fresh ID.
+        /// A record not yet in the table draws a new sequence number; an existing one keeps its ID
+        /// and is updated.
         /// </summary>
         public async Task Salvar(CampoDemonstrativoProdutoEstagio CampoDemonstrativoProdutoEstagio)
         {
-            CampoDemonstrativoProdutoEstagio.IDCampoDemonstrativoProdutoEstagio = Controller.GetNextID(CampoDemonstrativoProdutoEstagio.__TableName, TransactionDB: TransactionDB);
+            if (!await GetGenericExistsAsync(CampoDemonstrativoProdutoEstagio))
+                CampoDemonstrativoProdutoEstagio.IDCampoDemonstrativoProdutoEstagio = Controller.GetNextID(CampoDemonstrativoProdutoEstagio.__TableName, TransactionDB: TransactionDB);
 
             await SaveChangesAsync(CampoDemonstrativoProdutoEstagio);
         }

@@ -210,10 +210,10 @@ namespace CRM.DAO
                     }
                     if (_type == null)
                     {
-                        // The live atributos list is cached, not a copy. A later GetJoinsConsulta
-                        // on this instance clears that same list and so also empties the cache
-                        // entry. Add throws if the key is already present.
-                        ListFieldsConsulta.Add(chaveCache, atributos);
+                        // A copy of atributos is cached, so a later GetJoinsConsulta on this
+                        // instance, which clears the list, leaves the cache entry as it is. Add
+                        // throws if the key is already present.
+                        ListFieldsConsulta.Add(chaveCache, new List<string>(atributos));
                     }
                 }
             }
@@ -309,7 +309,7 @@ namespace CRM.DAO
                     }
                     if (_type == null)
                     {
-                        ListJoinsConsulta.Add(chaveCache, atributos);
+                        ListJoinsConsulta.Add(chaveCache, new List<string>(atributos));
                     }
                 }
             }

@@ -71,7 +71,7 @@ namespace CRM.DAO.dao
                 {
                     // Convert.ToInt32 means only integers are spliced into the SQL text. A
                     // non-numeric string throws before the query runs.
-                    oSQL.SQL += String.Format(" LIMIT {0}, {1}", Convert.ToInt32(parametros[0]), Convert.ToInt32(parametros[0]) + 10);
+                    oSQL.SQL += String.Format(" LIMIT {0}, {1}", Convert.ToInt32(parametros[0]), 10);
                 }
 
                 oSQL.ParamByName["IDATENDIMENTOVIACHATCONVERSA"] = IDAtendimentoViaChatConversa;

@@ -1194,10 +1194,6 @@ namespace CRM.DAO.utils
         #endregion
 
         #region EXIBIR_TRF_SALDO_SAIDAS_PREVISTAS
-        /// <summary>
-        /// EXIBIR_TRF_PROPRIODISPONIVEL returns this same string. Both members therefore resolve to
-        /// one stored setting.
-        /// </summary>
         public static string EXIBIR_TRF_SALDO_SAIDAS_PREVISTAS
         {
             get
@@ -1902,16 +1898,11 @@ namespace CRM.DAO.utils
         #endregion
 
         #region EXIBIR_TRF_PROPRIODISPONIVEL
-        /// <summary>
-        /// The member name differs from the key it returns: this reads the
-        /// "PARAM_EXIBIR_TRF_SALDO_SAIDAS_PREVISTAS" setting, the same one as
-        /// EXIBIR_TRF_SALDO_SAIDAS_PREVISTAS.
-        /// </summary>
         public static string EXIBIR_TRF_PROPRIODISPONIVEL
         {
             get
             {
-                return "PARAM_EXIBIR_TRF_SALDO_SAIDAS_PREVISTAS";
+                return "PARAM_EXIBIR_TRF_PROPRIODISPONIVEL";
             }
         }
         #endregion

@@ -516,6 +516,71 @@ namespace CRM.Tests
         }
 
         [Fact]
+        public async Task DAOsNoEsquemaDoDispositivo_PaginaDoChatEstagioDoCampoEConfiguracaoDaTransferencia()
+        {
+            string esquema = Path.Combine(Path.GetTempPath(), "crm-dao-" + Guid.NewGuid().ToString("N") + ".db");
+            new SqlContext(() => new SqliteConnection("Data Source=" + esquema), NullLogger<SqlContext>.Instance).Migrate();
+            SqliteConnection.ClearAllPools();
+            Contexto.AssignNewInstance(TipoContexto.Smart, new TestContextoUtil(), esquema, new CultureInfo("pt-BR"));
+            try
+            {
+                // AtendimentoViaChatMensagemDAO.cs: a page after one skipped message held eleven rows, not ten
+                Executar("INSERT INTO USUARIO (IDUSUARIO, NOTIFICACAONAOFECHAMENTO, ROOT, USACHAT) VALUES (7, 0, 0, 0)");
+                Executar("INSERT INTO PARCEIRO (IDPARCEIRO, ATIVO, TIPOPESSOA) VALUES (3, 1, 1)");
+                Executar(@"WITH RECURSIVE N(I) AS (SELECT 1 UNION ALL SELECT I + 1 FROM N WHERE I < 12)
+                            INSERT INTO ATENDIMENTOVIACHATMENSAGEM (IDATENDIMENTOVIACHATMENSAGEM, DATAMENSAGEM, DATASERVIDOR, IDATENDIMENTOVIACHATCONVERSA,
+                            IDMSGSERVIDOR, IDPARCEIRO, IDUSUARIO, ORIGEM) SELECT I, '2026-03-01 08:00:00', '2026-03-01 08:00:00', 1, I, 3, 7, 1 FROM N");
+                Assert.Equal(10, (await new AtendimentoViaChatMensagemDAO().GetListByConversaAsync(1, new object[] { 1 })).Count);
+
+                // CampoDemonstrativoProdutoEstagioDAO.cs: saving an existing stage gave it a new id and a second row
+                Executar("INSERT INTO DRALATRA (IDDRALATRA, INICIOPROX, FINALPROX) VALUES (1, -1001, -2000)");
+                Executar("INSERT INTO CAMPODEMONSTRATIVOPRODUTOESTAGIO (IDCAMPODEMONSTRATIVOPRODUTOESTAGIO, IDCAMPODEMONSTRATIVOPRODUTO, IDESTAGIO) VALUES (5, 2, 8)");
+                await new CampoDemonstrativoProdutoEstagioDAO().Salvar(new CampoDemonstrativoProdutoEstagio { IDCampoDemonstrativoProdutoEstagio = 5, IDCampoDemonstrativoProduto = 2, IDEstagio = 9 });
+                using (ISQLQuery oSQL = Contexto.Util.SQLQueryNewInstance())
+                {
+                    oSQL.SQL = "SELECT IDCAMPODEMONSTRATIVOPRODUTOESTAGIO || '/' || IDESTAGIO AS VALOR FROM CAMPODEMONSTRATIVOPRODUTOESTAGIO";
+                    Assert.Equal(new[] { "5/9" }, oSQL.Open<EntidadeGenerica>().Select(e => e.Valor).ToArray());
+                }
+
+                // DCConfiguracao.cs: the own-available transfer setting read the planned-outflow balance setting
+                Executar("INSERT INTO CONFIGURACOES (IDCONFIGURACAO, CHAVE, VALOR) VALUES (1, @CHAVE, '1')", new Dictionary<string, object> { ["CHAVE"] = DCConfiguracao.EXIBIR_TRF_SALDO_SAIDAS_PREVISTAS });
+                Assert.False(new ConfiguracoesDAO().GetConfiguracaoBool(DCConfiguracao.EXIBIR_TRF_PROPRIODISPONIVEL));
+                Assert.NotEqual(com.pelnedex.crm.arquitetura.cm.geral.DCConfiguracao.EXIBIR_TRF_SALDO_SAIDAS_PREVISTAS, com.pelnedex.crm.arquitetura.cm.geral.DCConfiguracao.EXIBIR_TRF_PROPRIODISPONIVEL);
+            }
+            finally
+            {
+                File.Delete(esquema);
+            }
+        }
+
+        private class CampoEmCache
+        {
+            [System.ComponentModel.DataAnnotations.Schema.Column("DESCRICAO")]
+            public string Descricao { get; set; }
+            [System.ComponentModel.DataAnnotations.Schema.ForeignKey("IDOUTRO")]
+            public TimeDeFutebol Outro { get; set; }
+        }
+
+        [Fact]
+        public async Task PropertyCacheDC_CamposEJuncoesNaMesmaInstanciaNaoMudamOCache()
+        {
+            // PropertyCacheDC.cs: the cache held the instance's live list, which a later GetJoinsConsulta on that instance cleared
+            System.Linq.Expressions.Expression<Func<CampoEmCache, object>>[] tudo = { c => c };
+            var cache = new PropertyCacheDC<CampoEmCache>();
+            string campos = await cache.GetFieldsConsulta(tudo);
+            await cache.GetJoinsConsulta(tudo);
+            Assert.Equal("CampoEmCache.DESCRICAO AS CampoEmCache_X_DESCRICAO", campos);
+            Assert.Equal(campos, await new PropertyCacheDC<CampoEmCache>().GetFieldsConsulta(tudo));
+
+            System.Linq.Expressions.Expression<Func<CampoEmCache, object>>[] outro = { c => c.Outro };
+            cache = new PropertyCacheDC<CampoEmCache>();
+            string juncoes = await cache.GetJoinsConsulta(outro);
+            await cache.GetJoinsConsulta(new System.Linq.Expressions.Expression<Func<CampoEmCache, object>>[] { c => c.Descricao });
+            Assert.StartsWith("LEFT JOIN TimeDeFutebol AS CampoEmCache_X_Outro", juncoes);
+            Assert.Equal(juncoes, await new PropertyCacheDC<CampoEmCache>().GetJoinsConsulta(outro));
+        }
+
+        [Fact]
         public void DAOsNoEsquemaDoDispositivo_TabelasDePrecoDaFilialPelaDescricao()
         {
             string esquema = Path.Combine(Path.GetTempPath(), "crm-dao-" + Guid.NewGuid().ToString("N") + ".db");

@@ -607,7 +607,7 @@ namespace CRM.DAO.dao
         }
 
         /// <summary>
-        /// Lists finished used-machine evaluations. The LEFT JOINs to the technical, commercial and
+        /// Lists finished used-machine evaluations in the given branches. The LEFT JOINs to the technical, commercial and
         /// financial evaluations and the join to PARCEIROMAQUINA can repeat an evaluation. None of
         /// their columns are selected, so DISTINCT folds the repeats back to one row. Because
         /// PARCEIROMAQUINA is an INNER JOIN, a machine with no partner link leaves its evaluation
@@ -650,7 +650,9 @@ namespace CRM.DAO.dao
 	                            LEFT JOIN AVALIACAOCOMERCIALAPLICADA ACA ON ACA.IDAVALIACAOMAQUINAAPLICADA = AMA.IDAVALIACAOMAQUINAAPLICADA
 	                            LEFT JOIN AVALIACAOFINANCEIRAAPLICADA AFA ON AFA.IDAVALIACAOMAQUINAAPLICADA = AMA.IDAVALIACAOMAQUINAAPLICADA
                                WHERE 1 = 1
+                                     AND AMA.IDFILIAL IN (@IDSFILIAL)
                                      " + sqlAvaliacaoCampoDemonstrativo;
+                SQLQuery.ParamByName["IDSFILIAL"] = IDsFilial;
 
                 return SQLQuery.Open<ContainerBuscaAprovacaoPendente>();
             }

@@ -113,14 +113,13 @@ namespace CRM.DAO.dao
                 string _sqlCategoria = string.Empty;
                 // A category list, or a missing single category, switches to an IN filter.
                 // IDSegmento is always appended, so an empty list with a null IDCategoria gives
-                // IN(IDSegmento), e.g. IN(7). The list belongs to the passed container and is
-                // changed in place, so a second call with the same object appends IDSegmento
-                // again.
+                // IN(IDSegmento), e.g. IN(7). IDSegmento is added to a copy, so the passed
+                // container's list stays as it was for the next call.
                 if (containerBuscaEstoqueMoedaCategoria.ListIDsCategoria.Count > 0 ||
                     containerBuscaEstoqueMoedaCategoria.IDCategoria == null)
                 {
-                    containerBuscaEstoqueMoedaCategoria.ListIDsCategoria.Add(containerBuscaEstoqueMoedaCategoria.IDSegmento);
-                    _sqlCategoria = @" AND PC.IDCLASSEDEPRODUTO IN(" + string.Join(",", containerBuscaEstoqueMoedaCategoria.ListIDsCategoria) + ")";
+                    var listIDsCategoria = new List<long>(containerBuscaEstoqueMoedaCategoria.ListIDsCategoria) { containerBuscaEstoqueMoedaCategoria.IDSegmento };
+                    _sqlCategoria = @" AND PC.IDCLASSEDEPRODUTO IN(" + string.Join(",", listIDsCategoria) + ")";
                 }
                 else
                 {

@@ -25,7 +25,7 @@ namespace CRM.DAO.dao
             else Atualizar(ConversorMoedasCotacaoSafra);
         }
 
-        public ConversorMoedas GetPorID(long IDConversorMoedasCotacaoSafra)
+        public ConversorMoedasCotacaoSafra GetPorID(long IDConversorMoedasCotacaoSafra)
         {
             using (var SQL = Contexto.Util.SQLQueryNewInstance(TransactionDB))
             {
@@ -42,7 +42,7 @@ namespace CRM.DAO.dao
                           WHERE CM.IDCONVERSORMOEDASCOTACAOSAFRA = @IDCONVERSORMOEDASCOTACAOSAFRA ";
                 SQL.ParamByName["IDCONVERSORMOEDASCOTACAOSAFRA"] = IDConversorMoedasCotacaoSafra;
 
-                return SQL.OpenFirstOrDefault<ConversorMoedas>();
+                return SQL.OpenFirstOrDefault<ConversorMoedasCotacaoSafra>();
             }
         }
 

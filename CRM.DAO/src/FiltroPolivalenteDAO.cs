@@ -303,7 +303,7 @@ namespace CRM.DAO.dao
         {
             if (OpcoesMarcadas.Nome) Atributos += ", P.NOME";
             if (OpcoesMarcadas.Email) Atributos += ", P.EMAIL";
-            if (OpcoesMarcadas.Email) Atributos += ", P.TELEFONE";
+            if (OpcoesMarcadas.Telefone) Atributos += ", P.TELEFONE";
             return Atributos;
         }
     }

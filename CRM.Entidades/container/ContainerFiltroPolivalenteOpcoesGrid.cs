@@ -4,5 +4,6 @@ namespace CRM.Entidades.container
     {
         public bool Nome { get; set; }
         public bool Email { get; set; }
+        public bool Telefone { get; set; }
     }
 }

@@ -604,5 +604,59 @@ namespace CRM.Tests
                 File.Delete(esquema);
             }
         }
+
+        [Fact]
+        public void DAOsNoEsquemaDoDispositivo_AvaliacoesDaFilialVinculoDaSafraTelefoneEEstoquePorCategoria()
+        {
+            string esquema = Path.Combine(Path.GetTempPath(), "crm-dao-" + Guid.NewGuid().ToString("N") + ".db");
+            new SqlContext(() => new SqliteConnection("Data Source=" + esquema), NullLogger<SqlContext>.Instance).Migrate();
+            SqliteConnection.ClearAllPools();
+            var sessao = new ContextoSessao { Filial = new Filial { IDFilial = 1, IDGrupoEmpresarial = 1 } };
+            Contexto.AssignNewInstance(TipoContexto.Smart, new TestContextoUtil { Sessao = sessao }, esquema, new CultureInfo("pt-BR"));
+            try
+            {
+                Executar("INSERT INTO USUARIO (IDUSUARIO, NOTIFICACAONAOFECHAMENTO, ROOT, USACHAT) VALUES (7, 0, 0, 0)");
+                Executar("INSERT INTO PARCEIRO (IDPARCEIRO, NOME, ATIVO, TIPOPESSOA, IDGRUPOEMPRESARIAL) VALUES (3, 'Produtor', 1, 1, 1)");
+                Executar(@"INSERT INTO PRODUTO (IDPRODUTO, DESCRICAO, DISPONIVEL, DOSE, IDGRUPOREMESSA, INDUSTRIALIZADO, PESO, PRODUTOTIPO, QUANTIDADEAPRESENTACAO,
+                            REQUERDADOSDEFERTILIZANTE, TIPOFRETE, TIPOPRODUTO, VERSAOLAYOUT) VALUES (11, 'Herbicida', 1, 0, 0, 0, 0, 0, 1, 0, 0, 0, 0), (12, 'Fungicida', 1, 0, 0, 0, 0, 0, 1, 0, 0, 0, 0)");
+
+                // ContainerBuscaAprovacaoPendenteDAO.cs: finished machine evaluations of every branch were listed
+                Executar(@"INSERT INTO CONFIGURADORAVALIACAO (IDCONFIGURADORAVALIACAO, DATAHORACADASTRO, EXIBIRCODIGONADESCRICAODAMAQUINA, IDREGRAAPROVACAOTECNICA, IDUSUARIOCADASTRO,
+                            ORDEMAVALIACAOCOMERCIAL, ORDEMAVALIACAOFINANCEIRA) VALUES (1, '2026-03-01', 0, 0, 7, 0, 0)");
+                Executar("INSERT INTO MAQUINA (IDMAQUINA, IDPRODUTO, VALOR) VALUES (1, 11, '0')");
+                Executar("INSERT INTO PARCEIROMAQUINA (IDPARCEIROMAQUINA, IDMAQUINA, IDPARCEIRO) VALUES (1, 1, 3)");
+                Executar(@"INSERT INTO AVALIACAOMAQUINAAPLICADA (IDAVALIACAOMAQUINAAPLICADA, CODIGO, DATAHORACADASTRO, IDCONFIGURADORAVALIACAO, IDETAPA, IDFILIAL, IDMAQUINA,
+                            IDPARCEIRO, IDUSUARIOCADASTRO, SITUACAO) VALUES (1, 1, '2026-03-01', 1, 1, 10, 1, 3, 7, 3), (2, 2, '2026-03-01', 1, 1, 20, 1, 3, 7, 3)");
+                Assert.Equal(new long?[] { 1 }, new ContainerBuscaAprovacaoPendenteDAO().GetListAvaliacaoMaquinaUsadaBloqueadosByFilial(new long[] { 10 }).Select(a => a.IDAVALIACAOMAQUINAAPLICADA).ToArray());
+
+                // ConversorMoedasCotacaoSafraDAO.cs: the crop-season link was read into the currency-pair entity
+                var vinculoDAO = new ConversorMoedasCotacaoSafraDAO();
+                vinculoDAO.Salvar(new ConversorMoedasCotacaoSafra { IDConversorMoedasCotacaoSafra = 1, IDConversorMoedasCotacao = 4, IDSafra = 2, IDUsuarioCadastro = 7, DataHoraCadastro = new DateTime(2026, 3, 1) });
+                Assert.Equal(2, Assert.IsType<ConversorMoedasCotacaoSafra>((object)vinculoDAO.GetPorID(1)).IDSafra);
+
+                // FiltroPolivalenteDAO.cs: the phone column followed the email option
+                Executar("INSERT INTO PESSOAFISICA (IDPESSOAFISICA) VALUES (3)");
+                Executar("INSERT INTO PESSOAFISICACOMPLEMENTAR (IDPESSOAFISICACOMPLEMENTAR, IDPESSOAFISICA, CELULAR) VALUES (1, 3, '45999990000')");
+                Executar("INSERT INTO FILTROPOLIVALENTERESULTADO (IDFILTROPOLIVALENTERESULTADO, IDFILTROPOLIVALENTE, IDPARCEIRO, DATAAPLICACAO) VALUES (1, 5, 3, '2026-03-01')");
+                var opcoes = new CRM.Entidades.container.ContainerFiltroPolivalenteOpcoesGrid { Telefone = true };
+                Assert.Equal("45999990000", new FiltroPolivalenteDAO().GetResultadoFiltro(new List<FiltroPolivalenteFiltros>(), opcoes, true, 5, null).Single().TELEFONE);
+
+                // ContainerBuscaEstoqueMoedaCategoriaDAO.cs: the segment added to the filter's list on a search without category stayed for the next search
+                Executar(@"CREATE TABLE ESTOQUEUNIDADEMEDIDAMOEDA (IDFILIAL INTEGER, IDPRODUTO INTEGER, IDUNIDADEDEMEDIDA INTEGER, ESTOQUEDISPONIVELREAL NUMERIC,
+                            ESTOQUEDISPONIVELDOLAR NUMERIC, ESTOQUEFISICOREAL NUMERIC, ESTOQUEFISICODOLAR NUMERIC)");
+                Executar("INSERT INTO ESTOQUEUNIDADEMEDIDAMOEDA VALUES (1, 11, 1, 5, 1, 5, 1), (1, 12, 1, 8, 2, 8, 2)");
+                Executar("INSERT INTO UNIDADEDEMEDIDA (IDUNIDADEDEMEDIDA, DESCRICAO) VALUES (1, 'Litro')");
+                Executar("INSERT INTO PRODUTOCLASSE (IDPRODUTOCLASSE, IDCLASSEDEPRODUTO, IDPRODUTO) VALUES (1, 7, 11), (2, 9, 12)");
+                var filtro = new CRM.Entidades.container.ContainerBuscaEstoqueMoedaCategoria { IDFIlial = 1, IDSegmento = 7, ListIDsCategoria = new List<long>() };
+                var estoqueDAO = new ContainerBuscaEstoqueMoedaCategoriaDAO();
+                Assert.Equal(new[] { "Herbicida" }, estoqueDAO.GetListGrid(filtro).Select(e => e.Produto).ToArray());
+                filtro.IDCategoria = 9;
+                Assert.Equal(new[] { "Fungicida" }, estoqueDAO.GetListGrid(filtro).Select(e => e.Produto).ToArray());
+            }
+            finally
+            {
+                File.Delete(esquema);
+            }
+        }
     }
 }

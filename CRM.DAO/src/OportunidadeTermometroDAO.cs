@@ -128,12 +128,8 @@ namespace CRM.DAO.dao
 
         public void Salvar(OportunidadeTermometro OportunidadeTermometro)
         {
-            // Dataalteracao is stamped only when the rating is not stored yet. Ratings that
-            // already exist keep their stored value.
-            if (!GetGenericExists(OportunidadeTermometro))
-            {
-                OportunidadeTermometro.Dataalteracao = Contexto.Instance.DataHoraAtual;
-            }
+            // Dataalteracao is stamped on every save, new or existing rating.
+            OportunidadeTermometro.Dataalteracao = Contexto.Instance.DataHoraAtual;
             SaveChanges(OportunidadeTermometro);
         }
 

@@ -228,7 +228,7 @@ namespace CRM.DAO.dao {
 
         /// <summary>
         /// With an area, returns the active group types linked to that area plus, via UNION ALL,
-        /// every type that is not linked to any area in the group. Without an area, returns all
+        /// every active group type that is not linked to any area. Without an area, returns all
         /// active types of the group.
         /// </summary>
         private void PreparaSQLGetListAtivosComGrupoEmpresarialDoContexto(long? IDAreaDeNegociacao, ISQLQuery oSQL) {
@@ -243,13 +243,14 @@ namespace CRM.DAO.dao {
 
                 oSQL.ParamByName["IDAREADENEGOCIO"] = IDAreaDeNegociacao;
 
-                // The second branch takes the same columns as the first, so the UNION lines up. It
-                // filters neither ATIVO nor the business group on the outer rows; only the NOT IN
-                // subquery does.
+                // The second branch takes the same columns as the first, so the UNION lines up, and
+                // keeps to the group's active types as the first does.
                 uniaoTabelaSemVinculoArea = @"UNION ALL
                                 SELECT " + this.GetStringPersistableAttributes("PTDN") + @"
                                 FROM PVTIPODENEGOCIACAO PTDN
-                                WHERE PTDN.IDPVTIPODENEGOCIACAO NOT IN
+                                WHERE COALESCE(PTDN.ATIVO, 0) = 1
+                                  AND PTDN.IDGRUPOEMPRESARIAL = @IDGRUPOEMPRESARIAL
+                                  AND PTDN.IDPVTIPODENEGOCIACAO NOT IN
                                     (SELECT DISTINCT PTDN.IDPVTIPODENEGOCIACAO
                                      FROM PVTIPODENEGOCIACAO PTDN
                                      LEFT JOIN USUARIO U ON U.IDUSUARIO = PTDN.IDUSUARIOCADASTRO

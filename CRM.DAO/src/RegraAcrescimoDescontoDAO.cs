@@ -86,8 +86,8 @@ namespace CRM.DAO.dao
                 }
 
                 // DATE() drops the time, so the end day counts in full. A null end date means
-                // open-ended. A row with a null start but a set end never matches, because BETWEEN
-                // with NULL is not true.
+                // open-ended from the start day on (always, with no start). A row with a null start
+                // but a set end never matches, because BETWEEN with NULL is not true.
                 oSQL.SQL = string.Format(@"SELECT IDFILIAL, 
                                      IDREGRADESCONTOREGRAS, 
                                      ACRESCIMONAOSOCIO, 
@@ -97,7 +97,7 @@ namespace CRM.DAO.dao
                                      DATAINICIOVIGENCIA, 
                                      DATAFIMVIGENCIA FROM REGRADESCONTOREGRAS 
                                 WHERE IDREGRADESCONTO = {0} AND ID{1} = {2} AND {3} AND {4}
-                                AND (CURRENT_DATE BETWEEN DATE(DATAINICIOVIGENCIA) AND DATE(DATAFIMVIGENCIA) OR DATAFIMVIGENCIA IS NULL)",
+                                AND (CURRENT_DATE BETWEEN DATE(DATAINICIOVIGENCIA) AND DATE(DATAFIMVIGENCIA) OR (DATAFIMVIGENCIA IS NULL AND COALESCE(DATE(DATAINICIOVIGENCIA), CURRENT_DATE) <= CURRENT_DATE))",
                                 IDRegraDesconto, ValidarNomeRegra(Regra), IDRegra, QueryIDFilial, QueryIDPVCondicaoPagamento);
                 return await oSQL.OpenAsync<ContainerRegraAcrescimoDesconto>(false);
             }

@@ -516,6 +516,39 @@ namespace CRM.Tests
         }
 
         [Fact]
+        public async Task DAOsNoEsquemaDoDispositivo_TiposDeNegociacaoAtivosRegraVigenteETermometro()
+        {
+            string esquema = Path.Combine(Path.GetTempPath(), "crm-dao-" + Guid.NewGuid().ToString("N") + ".db");
+            new SqlContext(() => new SqliteConnection("Data Source=" + esquema), NullLogger<SqlContext>.Instance).Migrate();
+            SqliteConnection.ClearAllPools();
+            var sessao = new ContextoSessao { Filial = new Filial { IDFilial = 1, IDGrupoEmpresarial = 1 } };
+            Contexto.AssignNewInstance(TipoContexto.Smart, new TestContextoUtil { Sessao = sessao }, esquema, new CultureInfo("pt-BR"));
+            try
+            {
+                // PVTipoDeNegociacaoDAO.cs: with an area, inactive types and other groups' types were listed
+                Executar(@"INSERT INTO PVTIPODENEGOCIACAO (IDPVTIPODENEGOCIACAO, DESCRICAO, ATIVO, IDGRUPOEMPRESARIAL, CATEGORIA, CATEGORIAMAQUINARIOS, COTACAOMANUALDOPEDIDO,
+                            DATAHORACADASTRO, IDUSUARIOCADASTRO, NAOPERMITIRCOMPRASAVISTAPFPARCEIRO, PVCAMBIOECOMISSAO, RECALCULAPARCELA, TROCA)
+                            VALUES (1, 'Venda', 1, 1, 0, 0, 0, '2020-01-01', 1, 0, 0, 0, 0), (2, 'Inativo', 0, 1, 0, 0, 0, '2020-01-01', 1, 0, 0, 0, 0), (3, 'Outro grupo', 1, 2, 0, 0, 0, '2020-01-01', 1, 0, 0, 0, 0)");
+                Assert.Equal(new long[] { 1 }, new PVTipoDeNegociacaoDAO().GetListAtivosComGrupoEmpresarialDoContexto(100).Select(t => t.IDPVTipoDeNegociacao).ToArray());
+
+                // RegraAcrescimoDescontoDAO.cs: a rule with no end date applied before its start date
+                Executar("INSERT INTO REGRADESCONTOREGRAS (IDREGRADESCONTOREGRAS, IDREGRADESCONTO, IDPRODUTO, DATAINICIOVIGENCIA) VALUES (1, 9, 5, '2020-01-01 00:00:00'), (2, 9, 5, @DATA)",
+                    new Dictionary<string, object> { ["DATA"] = DateTime.Today.AddDays(3) });
+                Assert.Equal(new[] { "1" }, (await new RegraAcrescimoDescontoDAO().GetPorRegraDescontoRegraAsync(9, 5, null, "PRODUTO", null)).Select(r => r.IDRegraDescontoRegras).ToArray());
+
+                // OportunidadeTermometroDAO.cs: saving a stored rating left its change date unset
+                Executar("INSERT INTO OPORTUNIDADETERMOMETRO (IDOPORTUNIDADETERMOMETRO, DESCRICAO) VALUES (1, 'Quente')");
+                var termometro = new OportunidadeTermometro { IDOportunidadeTermometro = 1, Descricao = "Morno" };
+                new OportunidadeTermometroDAO().Salvar(termometro);
+                Assert.Equal(DateTime.Today, termometro.Dataalteracao.Date);
+            }
+            finally
+            {
+                File.Delete(esquema);
+            }
+        }
+
+        [Fact]
         public async Task DAOsNoEsquemaDoDispositivo_PaginaDoChatEstagioDoCampoEConfiguracaoDaTransferencia()
         {
             string esquema = Path.Combine(Path.GetTempPath(), "crm-dao-" + Guid.NewGuid().ToString("N") + ".db");

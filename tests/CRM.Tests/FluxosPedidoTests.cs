@@ -182,6 +182,15 @@ namespace CRM.Tests
         }
 
         [Fact]
+        public void PedidoMultiSelecaoSalvoListaSeuTipoDeNegociacao()
+        {
+            var (_, saida) = Executar(new string[0], dados => StartTests.Gravar(dados, "INSERT INTO TIPONEGOCIACAO (IDTIPONEGOCIACAO, DESCRICAO) VALUES (@p0, @p1); UPDATE PEDIDOMULTISELECAO SET PEDIDTIPONEGOCIACAO = @p0", 100, "Troca Safra"),
+                "tap \"Pedidos a faturar\"", "wait 1000", "screen");
+
+            Assert.Matches(@"ListView #ovLV_MultiSelecaoSalvo \(1 rows\)\n\s+0 .*Troca Safra", saida);
+        }
+
+        [Fact]
         public void PdfDoPedidoDeVendaTrazOPrecoUnitario()
         {
             var (dados, saida) = Executar("tap \"Pedido de venda\"", "tap ovBTN_Buscar", "longtap ovLV_Pedidos 0", "screen");

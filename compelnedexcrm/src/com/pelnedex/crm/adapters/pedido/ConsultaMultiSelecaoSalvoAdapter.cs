@@ -83,7 +83,7 @@ namespace com.pelnedex.crm.com.pelnedex.crm.adapters.pedido
 
 			viewHolder.ovTXT_Parceiro.Text = item.Parceiro;
 			viewHolder.ovTXT_Filial.Text = item.Filial;
-			viewHolder.ovTXT_TipoNegociacao.Text = item.Filial;
+			viewHolder.ovTXT_TipoNegociacao.Text = item.TIPONEGOCIACAO;
 			// The {0:C} format uses configMonetaria, so the currency symbol and separators come
 			// from the app's monetary settings rather than the device locale.
 			viewHolder.ovTXT_Valor.Text = $"{string.Format(configMonetaria, "{0:C}", item.Valor)}";

@@ -195,7 +195,7 @@ namespace com.pelnedex.crm.fragments.pvpedido
                         IDEstado = (PVPedidoController.pvPedido.PVLocalEstoqueEntidade.IDEstado == 0 ? null : PVPedidoController.pvPedido.PVLocalEstoqueEntidade.IDEstado),
                         IDPais = (PVPedidoController.pvPedido.PVLocalEstoqueEntidade.IDPais == 0 ? null : PVPedidoController.pvPedido.PVLocalEstoqueEntidade.IDPais),
                         Regiao = PVPedidoController.pvPedido.PVLocalEstoqueEntidade.Regiao,
-                        ValorTotal = (PVPedidoController.pvPedido.Quantidade == null ? 0 : PVPedidoController.pvPedido.Quantidade),
+                        ValorTotal = (PVPedidoController.pvPedido.ValorTotal == null ? 0 : PVPedidoController.pvPedido.ValorTotal),
                         StatusPedido = PVPedidoController.pvPedido.Situacao,
                         IDReferenciaCliente = PVPedidoController.pvPedido.InternetID,
                         Itens = PVPedidoController.pvPedido.Itens

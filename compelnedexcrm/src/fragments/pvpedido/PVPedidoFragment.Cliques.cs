@@ -437,13 +437,10 @@ namespace com.pelnedex.crm.fragments.pvpedido
                             DroidUtils.MostraMensagem(ex.Message, GravityFlags.Center);
                             continue;
                         }
-                        finally
-                        {
-                            // The dialog is dismissed in the finally of the first iteration, so it
-                            // disappears before the remaining items are processed.
-                            tpd?.Dismiss();
-                        }
                     }
+
+                    // The dialog stays up until every item has been processed.
+                    tpd?.Dismiss();
                 }
 
                 (sender as EditText).Text = dataPicker.DatePicker.DateTime.ToShortDateString();

@@ -97,6 +97,16 @@ namespace CRM.Tests
         }
 
         [Fact]
+        public void CondicaoDePagamentoDoFechamentoSemTabelaDePrecoLista()
+        {
+            // the seeded order has no price table and no stock location
+            var (_, saida) = Executar("tap \"Preços e vendas\"", "pick lvPedidos 0", "pick tabs 2", "wait 1000", "tap ovTXT_CondicaoPagamento", "wait 1000", "screen");
+
+            Assert.DoesNotContain("Não foi possivel concluir a operação", saida);
+            Assert.Matches(@"ListView #LV_Itens \(1 rows\)\n\s+0 30 dias", saida);
+        }
+
+        [Fact]
         public void AvalistaDoPedidoEhExcluidoPeloIconeDaLinha()
         {
             // The delete icon of a guarantor row deletes it

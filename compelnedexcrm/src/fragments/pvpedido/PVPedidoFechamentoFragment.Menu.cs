@@ -179,7 +179,7 @@ namespace com.pelnedex.crm.fragments.pvpedido
             {
                 // When a price table is set, payment terms are searched by that table alone.
                 // Otherwise the stock location's city, state, country and region are used, with a
-                // zero ID sent as null so it does not filter.
+                // zero ID, or no stock location, sent as null so it does not filter.
                 if (PVPedidoController.pvPedido?.PVTabelaPrecoEntidade?.IDPVTabelaPreco > 0)
                 {
                     return (await new PVCondicaoPagamentoBO().BuscaAsync(new PVCondicaoPagamentoBuscaInput()
@@ -191,10 +191,10 @@ namespace com.pelnedex.crm.fragments.pvpedido
                 {
                     return (await new PVCondicaoPagamentoBO().BuscaAsync(new PVCondicaoPagamentoBuscaInput()
                     {
-                        IDPVCidade = (PVPedidoController.pvPedido.PVLocalEstoqueEntidade.IDCidade == 0 ? null : PVPedidoController.pvPedido.PVLocalEstoqueEntidade.IDCidade),
-                        IDEstado = (PVPedidoController.pvPedido.PVLocalEstoqueEntidade.IDEstado == 0 ? null : PVPedidoController.pvPedido.PVLocalEstoqueEntidade.IDEstado),
-                        IDPais = (PVPedidoController.pvPedido.PVLocalEstoqueEntidade.IDPais == 0 ? null : PVPedidoController.pvPedido.PVLocalEstoqueEntidade.IDPais),
-                        Regiao = PVPedidoController.pvPedido.PVLocalEstoqueEntidade.Regiao,
+                        IDPVCidade = (PVPedidoController.pvPedido.PVLocalEstoqueEntidade?.IDCidade == 0 ? null : PVPedidoController.pvPedido.PVLocalEstoqueEntidade?.IDCidade),
+                        IDEstado = (PVPedidoController.pvPedido.PVLocalEstoqueEntidade?.IDEstado == 0 ? null : PVPedidoController.pvPedido.PVLocalEstoqueEntidade?.IDEstado),
+                        IDPais = (PVPedidoController.pvPedido.PVLocalEstoqueEntidade?.IDPais == 0 ? null : PVPedidoController.pvPedido.PVLocalEstoqueEntidade?.IDPais),
+                        Regiao = PVPedidoController.pvPedido.PVLocalEstoqueEntidade?.Regiao,
                         ValorTotal = (PVPedidoController.pvPedido.ValorTotal == null ? 0 : PVPedidoController.pvPedido.ValorTotal),
                         StatusPedido = PVPedidoController.pvPedido.Situacao,
                         IDReferenciaCliente = PVPedidoController.pvPedido.InternetID,

@@ -355,12 +355,14 @@ namespace com.pelnedex.crm.activities.recomendacao
             ovTXT_Safra.Text = RegraRecomendacao.recomendacao.safra_descricao;
 
             // Only the id and description come from the record. idCultura is therefore null, so
-            // the crop is resolved below through CulturaBO by safra.
+            // the crop is resolved below through CulturaBO by safra and kept on the safra for the
+            // save and advance.
             safraSelecionado = new Safra() { idSafra = RegraRecomendacao.recomendacao.idSafra.Value, descricao = RegraRecomendacao.recomendacao.safra_descricao };
 
             if (safraSelecionado != null)
             {
                 long idCultura = safraSelecionado.idCultura != null ? (long)safraSelecionado.idCultura : new CulturaBO().GetCulturaByIdSafra(safraSelecionado.idSafra).IDCultura;
+                safraSelecionado.idCultura = idCultura;
                 // Perennial status is kept as 1 or 0 and drives which plot and variety lists are
                 // offered.
                 culturaPerene = culturaRep.findCultura(idCultura).CulturaPerene == 1 ? 1 : 0;
@@ -526,8 +528,8 @@ namespace com.pelnedex.crm.activities.recomendacao
                             return false;
                         }
                             
-                        // Uses safraSelecionado.idCultura, which is null when the safra was
-                        // rebuilt from a saved record.
+                        // Uses safraSelecionado.idCultura, which InicializaSeletores also sets
+                        // when the safra was rebuilt from a saved record.
                         culturaPerene = culturaRep.findCultura(safraSelecionado.idCultura).CulturaPerene == 1 ? 1 : 0;
                         if (culturaPerene == 1) //Validação para Cultura Perene
                         {

@@ -110,6 +110,16 @@ namespace CRM.Tests
         }
 
         [Fact]
+        public void SolicitacaoNovaDeixadaSemSalvarNaoEhGravadaENaoAoSairSemSalvarEhSalva()
+        {
+            var nova = new[] { "menu action_add", "tap ovTXT_AreaDeNegocio", "pick LV_Itens 0", "tap ovTXT_TipoDeSolicitacao", "pick LV_Itens 0" };
+            var (dados, _) = Executar(new[] { "tap \"Solicitações\"" }.Concat(nova).Concat(new[] { "type ovTXT_Descricao Pedido largado", "back", "dialog Sim" })
+                .Concat(nova).Concat(new[] { "type ovTXT_Descricao Pedido guardado", "back", "dialog Não", "wait 1000" }).ToArray());
+
+            Assert.Equal("0|1", StartTests.Valor(dados, "SELECT SUM(DESCRICAO = 'Pedido largado') || '|' || SUM(DESCRICAO = 'Pedido guardado') FROM SOLICITACAO"));
+        }
+
+        [Fact]
         public void SolicitacaoComParceiroEscolhidoDeNovoNaoGuardaOLocalApagado()
         {
             var (dados, saida) = Executar("tap \"Solicitações\"", "menu action_add", "tap ovTXT_AreaDeNegocio", "pick LV_Itens 0", "tap ovTXT_TipoDeSolicitacao", "pick LV_Itens 0",

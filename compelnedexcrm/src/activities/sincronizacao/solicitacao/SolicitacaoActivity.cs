@@ -948,8 +948,8 @@ namespace com.pelnedex.crm.activities.sincronizacao.solicitacao
             }
 
             var existeSolicitacao = SolicitacaoRepository.Instance.ExisteSolicitacao(RegraSolicitacao.solicitacao.IDSolicitacao);
-            // For a request that was never stored, the user is asked first. Any answer other than
-            // YES leaves without saving. YES goes on to the save below.
+            // For a request that was never stored, the user is asked first. YES leaves without
+            // saving. Any other answer goes on to the save below.
             if (!existeSolicitacao)
             {
                 var msgCancelarSolicitacao = await Show_Dialog.Alert(
@@ -960,7 +960,7 @@ namespace com.pelnedex.crm.activities.sincronizacao.solicitacao
                     Show_Dialog.MessageResult.YES,
                     Show_Dialog.MessageResult.NO);
 
-                if (msgCancelarSolicitacao != Show_Dialog.MessageResult.YES)
+                if (msgCancelarSolicitacao == Show_Dialog.MessageResult.YES)
                 {
                     base.OnBackPressed();
                     return;

@@ -365,9 +365,9 @@ namespace com.pelnedex.crm.activities.viagem
 		#endregion MENU
 
 		/// <summary>
-		/// Order matters: validation and the rules check run before fields are copied into
-		/// `rateio`, and the change check runs after copying. With automatic splitting,
-		/// redistribution follows every save, even a failed one.
+		/// Order matters: validation, the rules check and the change check run before fields are
+		/// copied into `rateio`. With automatic splitting, redistribution follows every save, even
+		/// a failed one.
 		/// </summary>
 		bool Salvar(bool salvarEmMemoria = false)
 		{
@@ -380,13 +380,12 @@ namespace com.pelnedex.crm.activities.viagem
 			if (!ValidaRateio())
 				return false;
 
-			AssociaValoresCampos();
-
-			// For an existing share, this compares the fields with `rateio` after they were just
-			// copied into it. Unless the displayed name differs from the stored name, it reports
-			// no change and save returns false.
+			// For an existing share, this compares the fields with `rateio` before they are
+			// copied into it. An unchanged share makes save return false.
 			if (!AlterouRegistro())
 				return false;
+
+			AssociaValoresCampos();
 
 			var resultadoSalvar = RegraDespesaRateio.SalvarOuAtualizar(rateio, salvarEmMemoria);
 			if (!despesaViagem.rateioManual)

@@ -92,6 +92,15 @@ namespace CRM.Tests
         }
 
         [Fact]
+        public void ReembolsoComSolicitacaoMostraALinhaDeResultados()
+        {
+            var (_, saida) = Executar("tap \"Reembolso de despesas\"", "screen");
+
+            Assert.Contains("TableRow #listagem_reembolso_todos_trn_sem_resultados [gone]\n", saida);
+            Assert.Contains("TableRow #listagem_reembolso_todos_trn_com_resultados\n", saida);
+        }
+
+        [Fact]
         public void DoisEscoamentosCriadosListam()
         {
             var escoamento = new[]

@@ -75,13 +75,13 @@ namespace com.pelnedex.crm.adapters.ReembolsoDespesas
                 if (_lvComRes != null) {
                     if (_listagem != null && _listagem.Count > 0)
                     {
-                        _lvComRes.Visibility = Android.Views.ViewStates.Gone;
-                        _lvSemRes.Visibility = Android.Views.ViewStates.Visible;
+                        _lvComRes.Visibility = Android.Views.ViewStates.Visible;
+                        _lvSemRes.Visibility = Android.Views.ViewStates.Gone;
                     }
                     else
                     {
-                        _lvSemRes.Visibility = Android.Views.ViewStates.Gone;
-                        _lvComRes.Visibility = Android.Views.ViewStates.Visible;
+                        _lvSemRes.Visibility = Android.Views.ViewStates.Visible;
+                        _lvComRes.Visibility = Android.Views.ViewStates.Gone;
                     }
                 }
 

@@ -27,9 +27,7 @@ namespace CRM.Regras.regras
         /// </summary>
         public bool GravaVinculoComFluxoDeAtividade(FluxoDeAtividadeAcompanhamentoAtividade Atividade)
         {
-            var (Tabela, Chave) = !string.IsNullOrEmpty(Atividade.Tabela) && !string.IsNullOrEmpty(Atividade.Chave)
-                ? (Atividade.Tabela, Atividade.Chave)
-                : TabelaDeVinculo(Atividade.Atividade);
+            var (Tabela, Chave) = (Atividade.Tabela, Atividade.Chave);
             if (Tabela == null)
                 return false;
             return SalvarVinculo(new ContainerFluxoDeAtividadeAcompanhamentoAtividadeListagem
@@ -72,27 +70,6 @@ namespace CRM.Regras.regras
                 .FirstOrDefault(x => x.Atividade == FluxoDeAtividadeEtapaAtividadeAtividade.SERVICO);
             if (Etapa != null)
                 GravaVinculoComFluxoDeAtividadeData(IDServicoAtendimento, Fluxo.IDFluxoDeAtividadeAcompanhamento, Etapa.IDFluxoDeAtividadeEtapa);
-        }
-
-        /// <summary>The link table of each activity kind and the column holding the record's id.</summary>
-        private static (string Tabela, string Chave) TabelaDeVinculo(FluxoDeAtividadeEtapaAtividadeAtividade Atividade)
-        {
-            switch (Atividade.ToString().ToUpperInvariant())
-            {
-                case "SERVICO":
-                case "SERVICOATENDIMENTO": return ("FLUXODEATIVIDADEACOMPANHAMENTOSERVICO", "IDSERVICO");
-                case "VISTORIA": return ("FLUXODEATIVIDADEACOMPANHAMENTOVISTORIA", "IDVISTORIA");
-                case "RECOMENDACAO":
-                case "RECOMENDAR": return ("FLUXODEATIVIDADEACOMPANHAMENTORECOMENDACAO", "IDRECOMENDACAO");
-                case "PLANTIO":
-                case "PLANTIOCOLHEITA": return ("FLUXODEATIVIDADEACOMPANHAMENTOPLANTIO", "IDPLANTIO");
-                case "COLHEITA":
-                case "FLUXODEATIVIDADEACOMPANHAMENTOCOLHEITA": return ("FLUXODEATIVIDADEACOMPANHAMENTOCOLHEITA", "IDCOLHEITA");
-                case "PREPLANTIO": return ("FLUXODEATIVIDADEACOMPANHAMENTOPREPLANTIO", "IDPREPLANTIO");
-                case "OCORRENCIA":
-                case "OCORRENCIAIDENTIFICADA": return ("FLUXODEATIVIDADEACOMPANHAMENTOOCORRENCIA", "IDOCORRENCIAIDENTIFICADA");
-                default: return (null, null);
-            }
         }
 
         /// <summary>

@@ -269,6 +269,25 @@ namespace CRM.Tests
             Assert.Equal(1L, Escalar(dados, "SELECT COUNT(*) FROM RECOMENDACAO R JOIN ATENDIMENTO A USING (IDATENDIMENTO) WHERE A.IDPARCEIRO = 100 AND R.IDPRODUTO = 200 AND R.IDSAFRA = 100 AND R.IDVINCULOIMOBILIARIO = 100 AND CAST(R.QUANTIDADE AS REAL) = 2 AND CAST(R.AREA AS REAL) = 10 AND R.IDUNIDADEDEMEDIDA = 100 AND R.IDUNIDADEMEDIDAQTDEST = 100"));
         }
 
+        // an open visit of today with a saved recommendation (season, property, cultivar, product), and its opening from the visit's list
+        static void RecomendacaoSalva(string d)
+        {
+            var hoje = DateTime.Today.ToString("yyyy-MM-dd") + " 00:00:00";
+            StartTests.Gravar(d, "INSERT INTO ATENDIMENTO (IDATENDIMENTO, DATAINICIO, DATACADASTRO, HORAINICIO, IDFILIAL, IDPARCEIRO, IDUSUARIO, IDLOCAL) VALUES (@p0, @p1, @p1, '08:00', 1, 100, 7, 100)", 901, hoje);
+            StartTests.Gravar(d, "INSERT INTO RECOMENDACAO (IDRECOMENDACAO, IDATENDIMENTO, DATARECOMENDACAO, IDSAFRA, IDPROPRIEDADE, IDVINCULOIMOBILIARIO, IDVARIEDADE, IDPRODUTO, QUANTIDADE, AREA, IDUNIDADEDEMEDIDA, IDFLUXODEATIVIDADEACOMPANHAMENTO) VALUES (@p0, @p0, @p1, 100, 100, 100, 200, 200, 2, 10, 100, -1)", 901, hoje);
+        }
+        static readonly string[] AbreRecomendacaoSalva = { "tap \"Consultas\"", "pick LV_Atendimento 0", "wait 1000", "menu menu_recomendacao", "wait 1000", "pick activity_consulta_recomendacoes_list 0", "wait 2000" };
+
+        [Fact]
+        public void RecomendacaoSalvaAbreComSeusCampos()
+        {
+            var (_, saida) = Executar(RecomendacaoSalva, AbreRecomendacaoSalva.Append("screen").ToArray());
+
+            Assert.Contains("#ovTXT_Safra \"Safra 26/27\"", saida);
+            Assert.Contains("#ovTXT_Variedade \"Soja BRS 100\"", saida);
+            Assert.DoesNotContain("toast:", saida);
+        }
+
         [Fact]
         public void VistoriaEhSalvaELista()
         {

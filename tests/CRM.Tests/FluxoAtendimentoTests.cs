@@ -289,6 +289,17 @@ namespace CRM.Tests
         }
 
         [Fact]
+        public void RecomendacaoSalvaDeCulturaPereneSemVistoriaPedeAVistoria()
+        {
+            // the season's crop perennial, in this copy only
+            var (_, saida) = Executar(d => { RecomendacaoSalva(d); StartTests.Gravar(d, "UPDATE CULTURA SET PERENE = 1 WHERE IDCULTURA = @p0", 100); },
+                AbreRecomendacaoSalva.Concat(new[] { "menu menu_salvar", "wait 1500", "screen" }).ToArray());
+
+            Assert.Contains("A vistoria é necessária para cultura perene.", saida);
+            Assert.StartsWith("activity: com.pelnedex.crm.activities.recomendacao.RecomendacaoActivity", saida.Substring(saida.LastIndexOf("activity:")));
+        }
+
+        [Fact]
         public void VistoriaEhSalvaELista()
         {
             var (dados, saida) = Executar(NovaVisita.Concat(PlantioNaVisita).Concat(new[]

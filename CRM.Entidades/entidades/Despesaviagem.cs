@@ -34,7 +34,7 @@ namespace CRM.Entidades.entidades
         [Column("RATEIOMANUAL")]
         public bool? Rateiomanual { get; set; }
         [NotMapped]
-        public List<Rateiodespesaviagem> Rateios { get; set; }
+        public List<Rateiodespesaviagem> Rateios { get; set; } = new List<Rateiodespesaviagem>();
         [Column("VALOR")]
         public decimal Valor { get; set; }
         [Column("IDDESPESA")]

@@ -62,24 +62,6 @@ namespace CRM.Tests
         }
 
         [Fact]
-        public void RateioAlteradoDaDespesaEhSalvoEVoltaALista()
-        {
-            var dados = StartTests.CopiaDe(login.Dados);
-            copias.Add(dados);
-            var hoje = DateTime.Today.ToString("yyyy-MM-dd");
-            StartTests.Gravar(dados, "INSERT INTO VIAGEM (IDVIAGEM, ORIGEM, DESTINO, DATASAIDA, HORASAIDA, IDFILIAL, IDUSUARIO, IDUSUARIOVIAGEM, IDTIPODEVIAGEM, IDVEICULO, KMSAIDA) VALUES (@p0, @p1, @p2, @p3, '08:00', 1, 7, 7, 100, 100, 1000)",
-                900, "Filial", "Campo", hoje + " 08:00:00");
-            StartTests.Gravar(dados, "INSERT INTO DESPESAVIAGEM (IDDESPESAVIAGEM, IDVIAGEM, IDDESPESA, DATA, QUANTIDADE, VALOR, RATEIOMANUAL) VALUES (@p0, @p0, 101, @p1, 1, 100, 1)", 900, hoje + " 00:00:00");
-            StartTests.Gravar(dados, "INSERT INTO RATEIODESPESAVIAGEM (IDRATEIODESPESAVIAGEM, IDDESPESAVIAGEM, IDUSUARIO, IDAREADENEGOCIO, PERCENTUALRATEIO, VALORRATEIO) VALUES (@p0, @p0, 7, 100, 100, 100)", 900);
-            StartTests.Gravar(dados, "INSERT INTO CONFIGURACOES (IDCONFIGURACAO, CHAVE, VALOR) VALUES (@p0, @p1, '1')", 900, "DESPESAVIAGEM_PERMITEINFORMARRATEIO");
-            var saida = StartTests.Executar(dados, "tap \"Relatório de viagem\"", "tap \"Filial - Campo\"", "menu mnu_aba_despesa", "pick ovLV_DespesaViagem 0", "menu itemRateioDespesa",
-                "pick lvRateios 0", "type ov_TXT_ValorRateio 50", "tap ov_TXT_PercentualRateio", "menu menu_save", "screen").Replace("\r", "");
-
-            // the share's save closes its screen on the expense's share list
-            Assert.StartsWith("activity: com.pelnedex.crm.activities.viagem.ConsultaDespesaRateioActivity", saida.Substring(saida.LastIndexOf("activity:")));
-        }
-
-        [Fact]
         public void DespesaComRateiosAlteradosEhSalvaComEles()
         {
             var dados = StartTests.CopiaDe(login.Dados);

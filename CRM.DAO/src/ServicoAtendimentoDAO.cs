@@ -133,8 +133,7 @@ namespace CRM.DAO.dao
         }
 
         /// <summary>
-        /// Unlike the synchronous version, this has no PV.CODIGO IS NULL condition. Services are
-        /// returned even when the atendimento has an order with a code, and once per order joined.
+        /// Async counterpart of GetServicosComCobrancaPorAtendimento, with the same order filter.
         /// </summary>
         public async Task<List<Servicoatendimento>> GetServicosComCobrancaPorAtendimentoAsync(long IDAtendimento)
         {
@@ -146,6 +145,7 @@ namespace CRM.DAO.dao
                     INNER JOIN ATENDIMENTO USING(IDATENDIMENTO)
                     LEFT JOIN PVPEDIDO PV ON PV.IDATENDIMENTO = SERVICOATENDIMENTO.IDATENDIMENTO
                     WHERE ATENDIMENTO.IDATENDIMENTO = @IDATENDIMENTO
+                    AND  PV.CODIGO IS NULL
                     AND SERVICOATENDIMENTO.PARACOBRANCA = 1";
                 oSQL.ParamByName["IDATENDIMENTO"] = IDAtendimento;
                 return await oSQL.OpenAsync<Servicoatendimento>();

@@ -396,7 +396,7 @@ namespace CRM.Tests
         }
 
         [Fact]
-        public void HistoricoDoRebanhoERecomendacoes_UmaLinhaPorRegistro()
+        public async Task HistoricoDoRebanhoERecomendacoes_UmaLinhaPorRegistro()
         {
             string esquema = Path.Combine(Path.GetTempPath(), "crm-dao-" + Guid.NewGuid().ToString("N") + ".db");
             new SqlContext(() => new SqliteConnection("Data Source=" + esquema), NullLogger<SqlContext>.Instance).Migrate();
@@ -425,6 +425,18 @@ namespace CRM.Tests
                 Executar(@"INSERT INTO RECOMENDACAO (IDRECOMENDACAO, IDFLUXODEATIVIDADEACOMPANHAMENTO, DATARECOMENDACAO, IDATENDIMENTO, IDPRODUTO, IDSAFRA, QUANTIDADE, AREA)
                             VALUES (1, 0, '2026-03-01', 5, 11, 2, 2, 10)");
                 Assert.Single(new RecomendacaoDAO().GetProdutosRecomendacaoPorIDAtendimento(5));
+
+                // ServicoAtendimentoDAO.cs: the async list of services to charge kept those of a visit whose order has a code
+                Executar("INSERT INTO SERVICO (IDSERVICO, ACAO_CORRETIVA, REQUERASSINATURA) VALUES (1, 0, 0)");
+                Executar("INSERT INTO SERVICOATENDIMENTO (IDSERVICOATENDIMENTO, IDSERVICO, IDATENDIMENTO, PARACOBRANCA) VALUES (1, 1, 5, 1)");
+                Assert.Single(await new ServicoAtendimentoDAO().GetServicosComCobrancaPorAtendimentoAsync(5));
+                Executar(@"INSERT INTO PVPEDIDO (IDPVPEDIDO, IDATENDIMENTO, CODIGO, DATAHORACADASTRO, DATAMOVIMENTO, DATAVENDA, COMISSAO1, COMISSAO2, IDCLIENTE, IDFILIAL, IDFILIALFATURAMENTO,
+                            IDGRUPOEMPRESARIAL, IDLOCALFATURAMENTO, IDPVCONFIGURADORTIPONEGOCIACAO, IDPVMOEDA, IDPVTIPODENEGOCIACAO, IDPVTIPOPEDIDO, IDPARCEIRO, IDPESSOA, IDUSUARIOCADASTRO,
+                            IDUSUARIOULTIMAALTERACAO, ISSERVICOATENDIMENTO, ISSUBSTITUICAO, MARGEMPERCENTUAL, MODOSUBSTITUICAO, PVFRETEMODALIDADE, PELOMENOSUMITEMUSATABELAPRECO, REPROCESSAITENS,
+                            SITUACAO, SITUACAOEMABERTO, SITUACAOEMCORRECAO, TIPOAVALISTA, TROCA, VALIDARALERTABLOQUEIOAPROVACAO, VALORDESCONTOOUBONUS, VALORTOTALITENS, VALORTOTALLIQUIDO,
+                            VALORTOTALLIQUIDOCALCULADO, VALORTOTALLIQUIDOCAMBIO) VALUES (1, 5, 'PV-1', '2026-03-01', '2026-03-01', '2026-03-01',
+                            0, 0, 3, 1, 1, 1, 1, 0, 1, 0, 0, 3, 3, 7, 7, 1, 0, 0, 0, 0, 0, 0, 1, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0)");
+                Assert.Empty(await new ServicoAtendimentoDAO().GetServicosComCobrancaPorAtendimentoAsync(5));
             }
             finally
             {

@@ -1,4 +1,5 @@
 using CRM.DAO.interfaces;
+using CRM.DAO.utils;
 using CRM.Entidades.container;
 using CRM.Entidades.entidades;
 using CRM.Entidades.entidades;
@@ -356,7 +357,8 @@ namespace CRM.DAO.dao {
         /// Header data for the report of one inspection, or null when none is found. VI joins every
         /// link of the inspection's property, so a property with several locations produces several
         /// rows, and only the first one is kept. The partner type comes only from a
-        /// LOCALTIPOPARCEIRO record that is in force on the current date. When there is none,
+        /// LOCALTIPOPARCEIRO record that is in force on the current date, of the partner group
+        /// set in IDGRUPOPARCEIRO_LAUDOVISTORIA. When there is none,
         /// TIPOPARCEIRO becomes an empty string.
         /// </summary>
         public ContainerAtividadeVistoriaRelatorio GetAtividadesVistoriaRelatorio(long idVistoria) {
@@ -392,6 +394,7 @@ namespace CRM.DAO.dao {
                                    ORDER BY V.CODIGO DESC";
 
                 SQLQuery.ParamByName["IDVISTORIA"] = idVistoria;
+                SQLQuery.ParamByName["IDGRUPOPARCEIRO"] = new ConfiguracoesDAO(TransactionDB, Controller).GetValorConfiguracao(DCConfiguracao.IDGRUPOPARCEIRO_LAUDOVISTORIA);
 
                 return SQLQuery.OpenFirstOrDefault<ContainerAtividadeVistoriaRelatorio>();
             }

@@ -437,6 +437,19 @@ namespace CRM.Tests
                             VALORTOTALLIQUIDOCALCULADO, VALORTOTALLIQUIDOCAMBIO) VALUES (1, 5, 'PV-1', '2026-03-01', '2026-03-01', '2026-03-01',
                             0, 0, 3, 1, 1, 1, 1, 0, 1, 0, 0, 3, 3, 7, 7, 1, 0, 0, 0, 0, 0, 0, 1, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0)");
                 Assert.Empty(await new ServicoAtendimentoDAO().GetServicosComCobrancaPorAtendimentoAsync(5));
+
+                // VistoriaDAO.cs: the inspection report's header was not found, and its partner type ignored the report's partner group setting
+                Executar("ALTER TABLE VISTORIA ADD COLUMN STAND");
+                Executar("CREATE TABLE TALHAO (IDTALHAO INTEGER PRIMARY KEY, NOME TEXT)");
+                Executar("INSERT INTO CIDADE (IDCIDADE, DESCRICAO, IDUNIDADEFEDERATIVA) VALUES (1, 'Cascavel', 1)");
+                Executar("INSERT INTO PROPRIEDADE (IDPROPRIEDADE, DESCRICAO, IDCIDADE, IDUNIDADEDEMEDIDA) VALUES (1, 'Fazenda Boa Vista', 1, 1)");
+                Executar("INSERT INTO LOCAL (IDLOCAL, IDPARCEIRO, DESCRICAO) VALUES (1, 3, 'Sede')");
+                Executar("INSERT INTO VINCULOIMOBILIARIO (IDVINCULOIMOBILIARIO, IDPROPRIEDADE, IDLOCAL) VALUES (1, 1, 1)");
+                Executar("INSERT INTO TIPOPARCEIRO (IDTIPOPARCEIRO, DESCRICAO) VALUES (1, 'Revenda'), (2, 'Cooperado')");
+                Executar("INSERT INTO LOCALTIPOPARCEIRO (IDLOCALTIPOPARCEIRO, IDLOCAL, IDTIPOPARCEIRO, IDGRUPOPARCEIRO, DATAINICIOVIGENCIA) VALUES (1, 1, 1, 4, '2020-01-01'), (2, 1, 2, 6, '2020-01-01')");
+                Executar("INSERT INTO CONFIGURACOES (IDCONFIGURACAO, CHAVE, VALOR) VALUES (1, @CHAVE, '4')", new Dictionary<string, object> { ["CHAVE"] = DCConfiguracao.IDGRUPOPARCEIRO_LAUDOVISTORIA });
+                Executar("INSERT INTO VISTORIA (IDVISTORIA, CODIGO, IDATENDIMENTO, IDVINCULOIMOBILIARIO, IDSAFRA) VALUES (1, '10', 5, 1, 2)");
+                Assert.Equal("Revenda", new VistoriaDAO().GetAtividadesVistoriaRelatorio(1)?.TIPOPARCEIRO);
             }
             finally
             {

@@ -113,6 +113,8 @@ namespace CRM.DAO.dao
                                     AND IDGRUPOEMPRESARIAL = @IDGRUPOEMPRESARIAL";
 
             oSQL.ParamByName["DATAREFERENCIA"] = Contexto.Instance.DataHoraAtual.Date;
+            oSQL.ParamByName["IDTABELAPRECOFRETE"] = -1;
+            oSQL.ParamByName["IDGRUPOEMPRESARIAL"] = Contexto.Instance.IDGrupoEmpresarial;
 
             return oSQL.Open<TabelaPrecoFrete>();
         }

@@ -325,6 +325,9 @@ namespace CRM.Tests
                 var tipoVeiculoDAO = new TipoVeiculoDAO();
                 Assert.Single(await tipoVeiculoDAO.GetListAtivoDoGrupoEmpresarialPorPesoAsync("", 10, 80m));
                 Assert.Empty(await tipoVeiculoDAO.GetListAtivoDoGrupoEmpresarialPorPesoAsync("", 10, 200m));
+
+                // TabelaPrecoFreteDAO.cs: the business group's freight tables were not listed
+                Assert.Equal(new long[] { 1 }, new TabelaPrecoFreteDAO(null).GetTabelaPrecoFretes().Select(t => t.IDTabelaPrecoFrete).ToArray());
             }
             finally
             {

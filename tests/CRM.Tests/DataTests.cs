@@ -478,6 +478,23 @@ namespace CRM.Tests
             Assert.Single(servicos[1].listServicoAtendimentoImagem);
         }
 
+        // RegraServicoAtendimentoImagem.cs: an image added after all the visit's images were deleted in memory failed
+        [Fact]
+        public void ImageAddedAfterTheServicesImagesWereDeletedInTheVisitStartsTheOrderAgain()
+        {
+            Inserir("DRALATRA", new { SEQUENCIA = 1000, INICIOATUAL = 1000, FINALATUAL = 900 });
+            var servico = new com.pelnedex.crm.domain.servicoatendimento.ServicoAtendimento { idServicoAtendimento = 50,
+                listServicoAtendimentoImagem = new List<com.pelnedex.crm.domain.servicoatendimentoimagem.ServicoAtendimentoImagem> { new com.pelnedex.crm.domain.servicoatendimentoimagem.ServicoAtendimentoImagem { idServicoAtendimentoImagem = 500, idServicoAtendimento = 50, ordem = 3, excluido = true } } };
+            com.pelnedex.crm.arquitetura.regras.atendimento.RegraAtendimento.atendimento = new com.pelnedex.crm.domain.atendimento.Atendimento { idAtendimento = 5,
+                listServicoAtendimento = new List<com.pelnedex.crm.domain.servicoatendimento.ServicoAtendimento> { servico } };
+            var nova = new com.pelnedex.crm.domain.servicoatendimentoimagem.ServicoAtendimentoImagem { idServicoAtendimento = 50, imagem = new byte[] { 1 } };
+
+            Assert.True(com.pelnedex.crm.arquitetura.regras.servicoatendimento.RegraServicoAtendimentoImagem.SalvarOuAtualizar(nova, true).Item1);
+
+            Assert.Equal(0, nova.ordem);
+            Assert.Contains(nova, servico.listServicoAtendimentoImagem);
+        }
+
         // ServicoAtendimentoRepository.cs: the lead's rows of the photo report skipped the image filter
         [Fact]
         public void LeadsPhotoReportFromItsTimelineHoldsOnlyTheLeadsServicesWithImages()

@@ -75,7 +75,7 @@ namespace com.pelnedex.crm.arquitetura.regras.servicoatendimento
 								// Next order is one past the highest among images not marked
 								// deleted, so deleted images do not push the sequence up. Example:
 								// live orders 0, 1, 4 give 5.
-								servicoAtendimentoImagem.ordem = servicoAtendimento.listServicoAtendimentoImagem.Where(s => !s.excluido).Max(s => s.ordem) + 1;
+								servicoAtendimentoImagem.ordem = (servicoAtendimento.listServicoAtendimentoImagem.Where(s => !s.excluido).Max(s => (int?)s.ordem) ?? -1) + 1;
 								servicoAtendimento.listServicoAtendimentoImagem.Add(servicoAtendimentoImagem);
 							}
 						} else {
@@ -97,7 +97,7 @@ namespace com.pelnedex.crm.arquitetura.regras.servicoatendimento
 								servicoAtendimentoImagem.ordem = 0;
 								servicoAtendimento.listServicoAtendimentoImagem = new List<ServicoAtendimentoImagem>() { servicoAtendimentoImagem };
 							} else {
-								servicoAtendimentoImagem.ordem = servicoAtendimento.listServicoAtendimentoImagem.Where(s => !s.excluido).Max(s => s.ordem) + 1;
+								servicoAtendimentoImagem.ordem = (servicoAtendimento.listServicoAtendimentoImagem.Where(s => !s.excluido).Max(s => (int?)s.ordem) ?? -1) + 1;
 								servicoAtendimento.listServicoAtendimentoImagem.Add(servicoAtendimentoImagem);
 							}						
 						} else {

@@ -174,6 +174,22 @@ namespace CRM.Tests
             Assert.Equal("55566677788", cx.ExecuteScalar<string>("SELECT CPF FROM PESSOAFISICA WHERE IDPESSOAFISICA = 1"));
         }
 
+        // RegraParceiro.cs: a partner-type link flagged as deleted ran the guarantor delete
+        [Fact]
+        public void PartnerTypeLinkFlaggedAsDeletedIsRemovedAndTheGuarantorWithTheSameIdStays()
+        {
+            Inserir("PARCEIROTIPOPARCEIRO", new { IDPARCEIROTIPOPARCEIRO = 9, IDPARCEIRO = 1, IDTIPOPARCEIRO = 2 });
+            Inserir("PARCEIROAVALISTA", new { IDPARCEIROAVALISTA = 9, IDPARCEIRO = 1 });
+            RegraParceiro.parceiro = new Parceiro { idParceiro = 1, listTipoParceiro = new List<CRM_Mobile.Domain.com.pelnedex.cm.domain.parceirotipoparceiro.ParceiroTipoParceiro> {
+                new CRM_Mobile.Domain.com.pelnedex.cm.domain.parceirotipoparceiro.ParceiroTipoParceiro { IDParceiroTipoParceiro = 9, IDParceiro = 1, IDTipoParceiro = 2, excluido = true } } };
+
+            Assert.True(RegraParceiro.SalvarOuAtualizarDependentes().Item1);
+
+            var cx = MobileConnection.connection;
+            Assert.Equal(0, cx.ExecuteScalar<int>("SELECT COUNT(*) FROM PARCEIROTIPOPARCEIRO"));
+            Assert.Equal(1, cx.ExecuteScalar<int>("SELECT COUNT(*) FROM PARCEIROAVALISTA"));
+        }
+
         [Fact]
         public void TripSavedTwiceStoresTheExpensesSplitOnceAndReportsAFailedCallback()
         {

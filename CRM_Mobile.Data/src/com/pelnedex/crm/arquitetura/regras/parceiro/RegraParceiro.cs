@@ -688,7 +688,7 @@ namespace com.pelnedex.crm.arquitetura.regras.parceiro
                 foreach (ParceiroTipoParceiro parceiroTipoParceiro in parceiro.listTipoParceiro.Where(s => s.novo || s.alterado || s.excluido))
                 {
                     if (parceiroTipoParceiro.excluido)
-                        result = RegraParceiroAvalista.Excluir(parceiroTipoParceiro.IDParceiroTipoParceiro, false);
+                        result = RegraParceiroTipoParceiro.Excluir(parceiroTipoParceiro.IDParceiroTipoParceiro, false);
                     else
                     {
                         parceiroTipoParceiro.IDParceiro = parceiro.idParceiro;

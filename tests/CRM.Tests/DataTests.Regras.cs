@@ -104,6 +104,14 @@ namespace CRM.Tests
             Assert.Equal(12m, RegraItemPedido.AtualizaValoresParaValorDesconto("1", "100", "5", "3", "20", "0", null).percentualDesconto);
         }
 
+        // RegraPedidoVendaProduto.cs: a product with no presentation size gave a dose of 0
+        [Fact]
+        public void DoseFromATypedQuantityIsKeptWhenTheProductHasNoPresentationSize()
+        {
+            Assert.Equal(2m, RegraPedidoVendaProduto.CalcularDose(new com.pelnedex.crm.domain.produto.Produto(), 20, 10, 1));
+            Assert.Equal(2m, RegraPedidoVendaProduto.CalcularDose(new com.pelnedex.crm.domain.produto.Produto { quantidadeApresentacao = 5 }, 4, 10, 1));
+        }
+
         [Fact]
         public void SalesOrderInstalmentsShareTheWholeTotalWhenATermHasNoDueDay()
         {

@@ -500,8 +500,7 @@ namespace com.pelnedex.crm.arquitetura.regras.pedidovenda
             if (produto == null) { return 0; }
             decimal dose = (quantidade ?? 0) / ((areaPedido ?? 0) * (numeroAplicacao ?? 0));
 
-            // A null presentation passes this test and multiplies the dose by 0.
-            if (produto.quantidadeApresentacao != 0)
+            if ((produto.quantidadeApresentacao ?? 0) != 0)
             {
                 dose = dose * produto.quantidadeApresentacao.GetValueOrDefault();
             }

@@ -417,6 +417,19 @@ namespace CRM.Tests
             Assert.Equal(new long[] { 1 }, repositorio.findPlantioDoParceiro(3).Select(p => p.idPlantio ?? 0));
         }
 
+        // RegraPlanoCultivo.cs: the in-memory area total left out the plan being edited
+        [Fact]
+        public void InMemoryAreaTotalOfAPlotCountsThePlanBeingEditedWithItsNewArea()
+        {
+            var editado = new com.pelnedex.crm.domain.planoplantio.PlanoPlantio { idPlanoPlantio = 1, idSafra = 3, idTalhao = 4, area = 12 };
+            com.pelnedex.crm.arquitetura.regras.atendimento.RegraAtendimento.atendimento = new com.pelnedex.crm.domain.atendimento.Atendimento { idAtendimento = 5,
+                listPlanoPlantio = new List<com.pelnedex.crm.domain.planoplantio.PlanoPlantio> { editado, new com.pelnedex.crm.domain.planoplantio.PlanoPlantio { idPlanoPlantio = 2, idSafra = 3, idTalhao = 4, area = 5 } } };
+
+            var total = com.pelnedex.crm.arquitetura.regras.planocultivo.RegraPlanoCultivo.FindAreaTotalPlanosPlantio(1, 3, 4, 1, true);
+
+            Assert.Equal(Tuple.Create(17m, (string)null), total);
+        }
+
         [Fact]
         public void MessageGivenByResourceIdReachesTheAppsTranslatorWithItsPosition()
         {

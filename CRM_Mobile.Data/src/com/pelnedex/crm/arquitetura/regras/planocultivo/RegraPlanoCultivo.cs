@@ -287,8 +287,8 @@ namespace com.pelnedex.crm.arquitetura.regras.planocultivo
         }
 
         /// <summary>
-        /// Both branches end with the database total, so any in-memory edit of area is not
-        /// reflected in the returned value.
+        /// In memory, a plan given by id counts with its area as edited in the visit, plus the
+        /// other plans of the plot and season.
         /// </summary>
         public static Tuple<decimal, string> FindAreaTotalPlanosPlantio(long idParceiro, long idSafra, long idTalhao, long? idPlanoPlantio, bool emMemoria = false)
         {
@@ -310,7 +310,7 @@ namespace com.pelnedex.crm.arquitetura.regras.planocultivo
                         // returns the partial total with the exception message.
                         areaTotalPlantio = planoPlantioEdit.area;
 
-                        areaTotalPlantio = planoPlantioRep.findAreaTotalPlanosPlantio(idParceiro, idSafra, idTalhao, idPlanoPlantio);
+                        areaTotalPlantio += planoPlantioRep.findAreaTotalPlanosPlantio(idParceiro, idSafra, idTalhao, idPlanoPlantio);
                     }
                     else
                     {

@@ -340,6 +340,23 @@ namespace CRM.Tests
             Assert.Equal(new long[] { 60 }, repositorio.findPlanoDeInsumoPorDataAtendimentoESafraEParceiro(null, 20, 1).Select(p => p.idPlanoDeInsumo));
         }
 
+        // CulturaRepository.cs: listing the crops with active seasons replaced the cache the crop lookups read
+        [Fact]
+        public void CropsWithActiveSeasonsLeaveTheCropLookupWhole()
+        {
+            Inserir("DCLOGSTATE", new { DATAHORAINICIO = "2026-02-03 04:05:06", DATAHORAFIM = "2026-02-03 04:06:00" });
+            Inserir("UNIDADEDEMEDIDA", new { IDUNIDADEDEMEDIDA = 1, SIGLA = "sc" });
+            Inserir("CULTURA", new { IDCULTURA = 1, DESCRICAO = "Café", CODIGO = "1", ATIVO = 1, PERENE = 1, IDUNIDADEMEDIDAPRODUTIVIDADE = 1 });
+            Inserir("CULTURA", new { IDCULTURA = 2, DESCRICAO = "Soja", CODIGO = "2", ATIVO = 1, PERENE = 0 });
+            Inserir("SAFRA", new { IDSAFRA = 20, DESCRICAO = "Café 26/27", ATIVO = 1, IDCULTURA = 1 });
+            var culturas = com.pelnedex.crm.arquitetura.repository.cultura.CulturaRepository.Instance;
+
+            Assert.Equal(new long[] { 1 }, culturas.GetListAtivas().Select(c => c.idCultura));
+            Assert.Equal(1, culturas.findCultura(1).CulturaPerene);
+            Assert.Equal("sc", culturas.findCultura(1).siglaUnidMedProdutividade);
+            Assert.Equal(2, culturas.findCulturas().Count);
+        }
+
         // PlanoDeInsumoRepository.cs: the delete check reads the approval row id instead of the approved flag
         [Fact]
         public void AnApprovedPlannedInputIsKeptAndAnUnapprovedOneIsDeleted()

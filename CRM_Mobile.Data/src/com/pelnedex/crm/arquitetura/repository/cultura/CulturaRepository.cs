@@ -106,11 +106,10 @@ namespace com.pelnedex.crm.arquitetura.repository.cultura
         /// </summary>
         public List<Cultura> GetListAtivas()
         {
-            // Overwrites the cache entry for the current key with a narrower set. It holds only
-            // cultures linked to an active SAFRA, without the SIGLA and PERENE columns. Until the
-            // key changes, findCultura and findCulturas return this set. DISTINCT drops the
-            // repeats the join produces when a culture has several safras.
-            string chaveAtual = chave;
+            // Keeps its own cache entry, beside the one findCultura and findCulturas read, as it
+            // holds only cultures linked to an active SAFRA, without the SIGLA and PERENE columns.
+            // DISTINCT drops the repeats the join produces when a culture has several safras.
+            string chaveAtual = chave + "_ATIVAS";
             hashCulturas[chaveAtual] = new HashSet<Cultura>(Instance.Select<Cultura>(@"SELECT DISTINCT 
                                                             C.IDCULTURA,
                                                             C.DESCRICAO, 

@@ -202,6 +202,18 @@ namespace CRM.Tests
             Assert.Equal(new byte[] { 2 }, cx.ExecuteScalar<byte[]>("SELECT IMAGEM FROM OCORRENCIAIMAGEM"));
         }
 
+        // OcorrenciaVistoriaRepository.cs: a new image of an occurrence went to a table named IMAGEM with no values
+        [Fact]
+        public void NewOccurrenceImageIsSavedUnderItsOccurrence()
+        {
+            Inserir("DRALATRA", new { IDDRALATRA = 1, INICIOPROX = -1001, FINALPROX = -2000 });
+            var imagem = new com.pelnedex.crm.domain.ocorrenciavistoriaimagem.OcorrenciaVistoriaImagem { idVistoria = 5, imagem = new byte[] { 1 }, imagemNome = "foto", novo = true };
+            var repositorio = com.pelnedex.crm.arquitetura.repository.ocorrenciavistoria.OcorrenciaVistoriaRepository.Instance;
+
+            Assert.True(repositorio.SalvarImagem(imagem, com.pelnedex.crm.utils.enuns.DCEnums.TipoEventoOcorrenciaVistoria.OCORRENCIA_IDENTIFICADA));
+            Assert.Equal(5L, MobileConnection.connection.ExecuteScalar<long>("SELECT IDOCORRENCIAIDENTIFICADA FROM OCORRENCIAIMAGEM"));
+        }
+
         // OportunidadeRepository.cs: without products and services an opportunity came back once per product
         [Fact]
         public void OpportunityWithTwoProductsIsListedOnceWithoutItsProducts()

@@ -356,10 +356,11 @@ namespace com.pelnedex.crm.arquitetura.repository.ocorrenciavistoria
 
             var tipo = "";
 
-            if (TipoEvento.Equals(DCEnums.TipoEventoOcorrenciaVistoria.VISTORIA)) {
-                tipo = "VISTORIA";
+            if (TipoEvento.Equals(DCEnums.TipoEventoOcorrenciaVistoria.VISTORIA) || TipoEvento.Equals(DCEnums.TipoEventoOcorrenciaVistoria.OCORRENCIA_IDENTIFICADA)) {
+                tipo = TipoEvento.Equals(DCEnums.TipoEventoOcorrenciaVistoria.OCORRENCIA_IDENTIFICADA) ? "OCORRENCIA" : "VISTORIA";
                 long id = com.pelnedex.crm.arquitetura.cm.geral.DralaTra.getInstance().getNextID(string.Format("{0}IMAGEM", tipo));
-                // OBSERVACAO is written as an empty string rather than NULL.
+                // For an occurrence, idVistoria holds the occurrence's id. OBSERVACAO is written
+                // as an empty string rather than NULL.
                 if (entity.observacao == null) { entity.observacao = string.Empty;  } 
                 paramsList = new Object[] { id, entity.idVistoria, entity.imagem, entity.imagemNome, entity.observacao, entity.ordem };
             }

@@ -113,6 +113,17 @@ namespace CRM.Tests
         }
 
         [Fact]
+        public void OrderItemSavedTwiceKeepsItsRateAsAPercentage()
+        {
+            var item = new ItemPedido { idItemPedido = 90, idPedido = 80, idProduto = 1, quantidade = 2, taxaPostergacaoAntecipacao = 0.015 };
+
+            Assert.True(ItemPedidoRepository.Instance.Salvar(item));
+            Assert.True(ItemPedidoRepository.Instance.Salvar(item));
+
+            Assert.Equal(1.5, MobileConnection.connection.ExecuteScalar<double>("SELECT TAXAPOSTERGACAOANTECIPACAO FROM ITEMPEDIDO WHERE IDITEMPEDIDO = 90"), 6);
+        }
+
+        [Fact]
         public void SalesOrderInstalmentsShareTheWholeTotalWhenATermHasNoDueDay()
         {
             Inserir("CONDICAODEPAGAMENTO", new { IDCONDICAODEPAGAMENTO = 40, DESCRICAO = "30/60", IDGRUPOEMPRESARIAL = GRUPO });

@@ -187,6 +187,9 @@ namespace com.pelnedex.crm.arquitetura.regras.pedido
                 {
                     item.idPedido = pedido.idPedido;
                     item.origem = "Item Repetido";
+                    // The stored rate is a percentage and the item's save scales a fraction to
+                    // it, so it is read back as a fraction, as the order screens do.
+                    item.taxaPostergacaoAntecipacao = item.taxaPostergacaoAntecipacao / 100;
 
                     #region Busca Valores de Desconto e Comissão
                     long idProduto = Convert.ToInt32(item.idProduto);

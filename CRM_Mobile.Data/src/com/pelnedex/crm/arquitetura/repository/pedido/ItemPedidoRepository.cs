@@ -588,11 +588,6 @@ namespace com.pelnedex.crm.arquitetura.repository.pedido
                 return false;
             }
 
-            // The rate is stored multiplied by 100; a value of 0.015 is written as 1.5. The
-            // scaling is applied to the passed object, which keeps the scaled value after the
-            // call.
-            itemPedido.taxaPostergacaoAntecipacao *= 100;
-
             var tipoOperacao = DCTipoOperacao.Edicao;
 
             // Whether the row exists, not the ID value, chooses insert or update. When there is no
@@ -644,7 +639,9 @@ namespace com.pelnedex.crm.arquitetura.repository.pedido
             parms.Add(itemPedido.idBancoCooperativa);
             parms.Add(itemPedido.valorDescontoUnitario);
             parms.Add(itemPedido.valorPostergacaoAntecipacao);
-            parms.Add(itemPedido.taxaPostergacaoAntecipacao);
+            // The rate is stored multiplied by 100; a value of 0.015 is written as 1.5. The
+            // passed object keeps its fraction, so saving it again writes the same rate.
+            parms.Add(itemPedido.taxaPostergacaoAntecipacao * 100);
             parms.Add(itemPedido.valorAcrescimo);
             parms.Add(itemPedido.DistanciaFrete);
             parms.Add(itemPedido.idModalidadeFinanciamento);

@@ -255,6 +255,19 @@ namespace CRM.Tests
         }
 
         [Fact]
+        public void ProductSearchByIdWithoutItsWorkTableBuildsTheTableAndListsNoCountRow()
+        {
+            Inserir("TABELADEPRECO", new { IDTABELADEPRECO = 20, DESCRICAO = "Safra", IDGRUPOEMPRESARIAL = GRUPO, DATAINICIOVIGENCIA = "2026-01-01" });
+            Inserir("TABELADEPRECO", new { IDTABELADEPRECO = 21, DESCRICAO = "Safrinha", IDGRUPOEMPRESARIAL = GRUPO, DATAINICIOVIGENCIA = "2026-01-01" });
+            ItemPedidoMultiSelecaoRepository.ConsultaMaisDeUmaTabela = null;
+
+            // With no payment condition for the user the work table is built empty.
+            var itens = ItemPedidoMultiSelecaoRepository.Instance.BuscaProdutoMultiSelecaoPorIdAsync(VISITA, 1, false).GetAwaiter().GetResult();
+
+            Assert.Empty(itens);
+        }
+
+        [Fact]
         public void HerdSurveyDeletedFromItsScreenTakesItsPropertyLinkWithIt()
         {
             Inserir("REBANHOPOTENCIAL", new { IDREBANHOPOTENCIAL = 5, DATALEVANTAMENTO = "2026-01-01", AREADEALOCACAO = "0", MEDIAPRODUCAOLITROS = "0", PRODUCAODELITROS = "0" });

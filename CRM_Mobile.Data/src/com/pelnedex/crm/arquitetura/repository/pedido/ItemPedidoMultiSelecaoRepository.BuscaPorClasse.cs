@@ -368,7 +368,10 @@ namespace com.pelnedex.crm.arquitetura.repository.pedido
                 if (e.Message.Equals("no such table: TEMP_PRODUTOSVIGENTESPORUSUARIO"))
                 {
                     await com.pelnedex.crm.arquitetura.regras.pedido.RegraPedidoMultiSelecao.CriaTabelaTemporariaProdutosVigentesPorUsuarioAsync(-1L, -1L);
-                    resultado = await SelectAsync<ItemPedidoMultiSelecao>(strQuery, parametros.ToArray());
+                    // The table may have been missing at the count, whose text and parameters are
+                    // not the product select's, so the count is taken again and the search rerun.
+                    ConsultaMaisDeUmaTabela = null;
+                    resultado = await BuscaProdutoMultiSelecaoPorIdAsync(dataAtendimento, idProdutoPesquisa, pesquisaPorSimilaridade);
                 }
                 else
                 {

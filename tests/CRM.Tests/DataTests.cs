@@ -172,6 +172,16 @@ namespace CRM.Tests
             Assert.Equal(new long[] { 6 }, repositorio.findParceirosDoUsuario(6, startRowIndex: 0).Select(p => p.idParceiro));
         }
 
+        [Fact]
+        public void ConsultancyLookedUpByItsIdCarriesItsPartnerAndConsultant()
+        {
+            Inserir("PARCEIROCONSULTORIA", new { IDPARCEIROCONSULTORIA = 9, IDPARCEIRO = 1, IDPARCEIROCONSULTOR = 2 });
+
+            var consultoria = Assert.IsType<com.pelnedex.crm.domain.parceiroconsultoria.ParceiroConsultoria>((object)ParceiroRepository.Instance.GetParceiroConsultoriaPorID(9).Single());
+
+            Assert.Equal((9L, 1L, 2L), (consultoria.idParceiroConsultoria, consultoria.idParceiro, consultoria.idParceiroConsultor));
+        }
+
         // OcorrenciaIdentificadaRepository.cs: the grower-yield query never ran (UNION halves of 5 and 6 columns)
         [Fact]
         public void GrowerYieldOfASeasonIsTheNewestInspectionForecast()

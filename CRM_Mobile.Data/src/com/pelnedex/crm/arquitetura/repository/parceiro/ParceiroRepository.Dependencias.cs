@@ -152,7 +152,7 @@ namespace com.pelnedex.crm.arquitetura.repository.parceiro
             return Select<ParceiroConsultoria>(query, new object[] { IDParceiro });
         }
 
-        public List<ParceiroCanal> GetParceiroConsultoriaPorID(long IDParceiroConsultoria)
+        public List<ParceiroConsultoria> GetParceiroConsultoriaPorID(long IDParceiroConsultoria)
         {
             var query = @"SELECT 
                                     PC.IDPARCEIROCONSULTORIA AS IDPARCEIROCONSULTORIA,
@@ -161,7 +161,7 @@ namespace com.pelnedex.crm.arquitetura.repository.parceiro
                                 FROM PARCEIROCONSULTORIA PC
                                     WHERE PC.IDPARCEIROCONSULTORIA = ? ";
 
-            return Select<ParceiroCanal>(query, new object[] { IDParceiroConsultoria });
+            return Select<ParceiroConsultoria>(query, new object[] { IDParceiroConsultoria });
         }
 
         #endregion

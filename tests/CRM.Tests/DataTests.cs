@@ -425,6 +425,26 @@ namespace CRM.Tests
             Assert.Single(faixas);
         }
 
+        [Fact]
+        public void DiscountBandsOfAProductComeOnlyFromProcessesLinkedToTheTermToday()
+        {
+            Inserir("PRODUTOCLASSE", new { IDPRODUTOCLASSE = 1, IDPRODUTO = 8, IDCLASSEDEPRODUTO = 9 });
+            foreach (var id in new long[] { 1, 2 })
+            {
+                Inserir("PROCESSO", new { IDPROCESSO = id, ATIVO = 1, PROCESSOFAIXADESCONTO = 1 });
+                Inserir("ETAPAPROCESSO", new { IDETAPAPROCESSO = id, IDPROCESSO = id, ATIVO = 1, VERIFICAPEDIDOTROCA = 0 });
+                Inserir("FAIXADESCONTOGRUPOPRODUTO", new { IDFAIXADESCONTOGRUPOPRODUTO = id, IDETAPAPROCESSO = id, IDCLASSEDEPRODUTO = 9, FAIXAINICIAL = 10 * id });
+            }
+            // The first process's link to the term ended long ago.
+            Inserir("CONDICAODEPAGAMENTOPROCESSO", new { IDCONDICAODEPAGAMENTOPROCESSO = 1, IDPROCESSO = 1, IDCONDICAODEPAGAMENTO = 5, DATAINICIOVIGENCIA = "2000-01-01", DATAFIMVIGENCIA = "2001-01-01" });
+            Inserir("CONDICAODEPAGAMENTOPROCESSO", new { IDCONDICAODEPAGAMENTOPROCESSO = 2, IDPROCESSO = 2, IDCONDICAODEPAGAMENTO = 5, DATAINICIOVIGENCIA = "2000-01-01" });
+
+            var processos = com.pelnedex.crm.arquitetura.repository.pedidovenda.ProcessoRepository.Instance.GetMenorFaixaDescontoByIDCondicaoPagamentoIDProduto(5, 8).GetAwaiter().GetResult();
+
+            Assert.Equal(new long[] { 2 }, processos.Select(p => p.Idprocesso));
+            Assert.Equal(20M, processos[0].Menorfaixadescontovigente);
+        }
+
         // PastagemProdutoRepository.cs: with no consumption row the herd's monthly need throws
         [Fact]
         public void HerdNeedIsListedForEveryMonthWithoutAConsumptionRow()

@@ -30,10 +30,11 @@ namespace com.pelnedex.crm.arquitetura.repository.pedidovenda
         public async Task<List<Processo>> GetMenorFaixaDescontoByIDCondicaoPagamentoIDProduto(long IDCondicaoDePagamento, long IDProduto)
         {
             // The LEFT JOIN keeps processes with no matching band, and their
-            // MENORFAIXADESCONTOVIGENTE is then null. All date and class conditions sit in its ON
-            // clause, so they only select band rows. Moving them to WHERE would drop those
-            // processes. A null start or end of validity counts as open. The class is the first
-            // PRODUTOCLASSE row found for the product. A product with no class matches no band.
+            // MENORFAIXADESCONTOVIGENTE is then null. The band's date and class conditions sit in
+            // its ON clause, so they only select band rows. The link to the payment term must be
+            // in force, so its dates sit in WHERE. A null start or end of validity counts as open.
+            // The class is the first PRODUTOCLASSE row found for the product. A product with no
+            // class matches no band.
             string sql =
                 @"SELECT PROC.IDPROCESSO,
                                    PROC.DESCRICAO AS PROCESSO,
@@ -45,8 +46,8 @@ namespace com.pelnedex.crm.arquitetura.repository.pedidovenda
                                      ON FD.IDETAPAPROCESSO = ET.IDETAPAPROCESSO
                                     AND CURRENT_DATE BETWEEN COALESCE(FD.INICIOVIGENCIA, CURRENT_DATE) AND COALESCE(FD.FIMVIGENCIA, CURRENT_DATE)
                                     AND FD.IDCLASSEDEPRODUTO = (SELECT PC.IDCLASSEDEPRODUTO FROM PRODUTOCLASSE PC WHERE PC.IDPRODUTO = ? LIMIT 1)
-                                    AND CURRENT_DATE BETWEEN COALESCE(CPP.DATAINICIOVIGENCIA, CURRENT_DATE) AND COALESCE(CPP.DATAFIMVIGENCIA, CURRENT_DATE)
-                             WHERE PROC.PROCESSOFAIXADESCONTO = 1
+                             WHERE CURRENT_DATE BETWEEN COALESCE(CPP.DATAINICIOVIGENCIA, CURRENT_DATE) AND COALESCE(CPP.DATAFIMVIGENCIA, CURRENT_DATE)
+                               AND PROC.PROCESSOFAIXADESCONTO = 1
                                AND ET.VERIFICAPEDIDOTROCA = 0
                                AND CPP.IDCONDICAODEPAGAMENTO = ?";
             try

@@ -490,6 +490,22 @@ namespace CRM.Tests
         }
 
         [Fact]
+        public void AreaUsedOnACropPlanIsTheVisitPartnersPlantingsOnIt()
+        {
+            CarteiraDoUsuario();
+            Inserir("VINCULOIMOBILIARIO", new { IDVINCULOIMOBILIARIO = 5, IDLOCAL = SITE_DO_USUARIO, IDPROPRIEDADE = 5 });
+            Inserir("SAFRA", new { IDSAFRA = 20, DESCRICAO = "Soja 26/27", ATIVO = 1, IDCULTURA = 1 });
+            Inserir("ATENDIMENTO", new { IDATENDIMENTO = 50, IDPARCEIRO = 1, IDUSUARIO = USUARIO, IDFILIAL = FILIAL, DATAINICIO = "2026-05-01" });
+            Inserir("PLANTIOCOLHEITA", new { IDPLANTIOCOLHEITA = 1, TIPO = 1, IDATENDIMENTO = 50, IDSAFRA = 20, IDVINCULOIMOBILIARIO = 5, IDTALHAO = 6, AREA = 10 });
+            com.pelnedex.crm.arquitetura.regras.atendimento.RegraAtendimento.atendimento = new com.pelnedex.crm.domain.atendimento.Atendimento { idAtendimento = 51, idParceiro = 1 };
+            var repositorio = com.pelnedex.crm.arquitetura.repository.plantiocolheita.PlantioColheitaRepository.Instance;
+
+            Assert.Equal(10M, repositorio.findAreaCultivavelUtilizada(com.pelnedex.crm.domain.plantiocolheita.TipoPlantioColheita.Plantio, 6));
+            Assert.Equal(0M, repositorio.findAreaCultivavelUtilizada(com.pelnedex.crm.domain.plantiocolheita.TipoPlantioColheita.Plantio, 6, 1));
+            com.pelnedex.crm.arquitetura.regras.atendimento.RegraAtendimento.atendimento = null;
+        }
+
+        [Fact]
         public void MessageGivenByResourceIdReachesTheAppsTranslatorWithItsPosition()
         {
             var recebidas = new List<(object, DCMessagePosition)>();

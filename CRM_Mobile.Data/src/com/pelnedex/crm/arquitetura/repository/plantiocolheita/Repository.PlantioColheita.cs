@@ -250,7 +250,7 @@ namespace com.pelnedex.crm.arquitetura.repository.plantiocolheita
 		/// <summary>
 		/// The overloads below send "" as the season description and null for unused ids, and both
 		/// mean "do not filter on this". The idPlanoPlantio overloads pass a null partner to the
-		/// central method.
+		/// central method, which then reads the records of the current visit's partner.
 		/// </summary>
 		public decimal findAreaCultivavelUtilizada(TipoPlantioColheita Tipo, long idSafra, long idParceiro, long? idPlantioColheita)
 		{
@@ -313,7 +313,7 @@ namespace com.pelnedex.crm.arquitetura.repository.plantiocolheita
 				// cleared.
 				if (RegraAtendimento.atendimento.listColheita == null)
 				{
-					RegraAtendimento.atendimento.listColheita = findColheitaDoParceiro((long)idParceiro, null);
+					RegraAtendimento.atendimento.listColheita = findColheitaDoParceiro(idParceiro ?? RegraAtendimento.atendimento.idParceiro, null);
 				}
 				// Harvests are filtered from the list cached on the current visit. An empty or
 				// null safra_descricao always passes the season test. Otherwise the first five
@@ -334,7 +334,7 @@ namespace com.pelnedex.crm.arquitetura.repository.plantiocolheita
 			{
 				// Unlike the harvest branch, the planting list is reloaded from the database on
 				// every call and replaces the one held by the visit.
-				RegraAtendimento.atendimento.listPlantio = findPlantioDoParceiro((long)idParceiro, null);
+				RegraAtendimento.atendimento.listPlantio = findPlantioDoParceiro(idParceiro ?? RegraAtendimento.atendimento.idParceiro, null);
 				// Example: plantings of 10, 5 and 3 in the same season, with idPlantioColheita
 				// pointing at the 3 one, give 15. Here descSafra is also cut to five characters,
 				// so it must be at least that long when given. A record with no idPlantio is left

@@ -224,6 +224,19 @@ namespace CRM.Tests
             Assert.Equal(Tuple.Create(false, "falhou"), segunda);
         }
 
+        [Fact]
+        public void DeletedTripTakesItsAdvancesWithIt()
+        {
+            com.pelnedex.crm.arquitetura.regras.viagem.RegraViagem.viagem = null;
+            Inserir("VIAGEM", new { IDVIAGEM = 1, IDUSUARIO = USUARIO });
+            Inserir("ADIANTAMENTO", new { IDADIANTAMENTO = 3, IDUSUARIO = USUARIO, DATA = "2026-05-01" });
+            Inserir("ADIANTAMENTOVIAGEM", new { IDADIANTAMENTOVIAGEM = 4, IDADIANTAMENTO = 3, IDVIAGEM = 1, VALOR = 100 });
+
+            Assert.True(com.pelnedex.crm.arquitetura.repository.viagem.ViagemRepository.Instance.ExcluirAsync(1).GetAwaiter().GetResult());
+
+            Assert.Equal(0, MobileConnection.connection.ExecuteScalar<int>("SELECT COUNT(*) FROM ADIANTAMENTO"));
+        }
+
         private static Parceiro ParceiroRepository_GetPorId(long id)
         {
             return com.pelnedex.crm.arquitetura.repository.parceiro.ParceiroRepository.Instance.GetPorID(id);

@@ -100,13 +100,13 @@ namespace com.pelnedex.crm.arquitetura.repository.viagem {
                     throw new Exception();
                 }
 
+                // Each advance returned for the trip is removed from ADIANTAMENTO as well as from
+                // the link table, so the links are read before they are deleted.
+                var itensAdiantamentoViagem = await AdiantamentoViagemRepository.Instance.GetAdiantamentoViagemPorViagem(IDViagem);
+
                 if (!this.Delete("ADIANTAMENTOVIAGEM", "IDVIAGEM", IDViagem, true)) {
                     throw new Exception();
                 }
-
-                // Each advance returned for the trip is removed from ADIANTAMENTO as well as from
-                // the link table.
-                var itensAdiantamentoViagem = await AdiantamentoViagemRepository.Instance.GetAdiantamentoViagemPorViagem(IDViagem);
 
                 foreach (var item in itensAdiantamentoViagem) {
                     if (!this.Delete("ADIANTAMENTO", "IDADIANTAMENTO", item.idAdiantamento, true)) {

@@ -243,6 +243,18 @@ namespace CRM.Tests
         }
 
         [Fact]
+        public void OpportunityBoxTakesTheFormattingOfItsDoneActivitysRecurrence()
+        {
+            Inserir("TIPOFORMATACAOCAIXAOPORTUNIDADE", new { IDTIPOFORMATACAOCAIXAOPORTUNIDADE = 1, COR = "#FF0000", ICONE = "exclamation", ATIVIDADEREALIZADA = 2, ATIVIDADEFUTURA = 4 });
+            Inserir("OPORTUNIDADE_ATIVIDADE", new { IDOPORTUNIDADE_ATIVIDADE = 1, IDOPORTUNIDADE = 1, DATAHORA = "2026-01-01 10:00:00", CONCLUIDA = 1 });
+
+            var formatacao = com.pelnedex.arquitetura.regras.oportunidade.RegraOportunidade.GetTipoFormatacaoCaixaOportunidade(new com.pelnedex.crm.domain.oportunidade.Oportunidade { IDOportunidade = 1, IDParceiro = 1 });
+
+            // With no recurrence range, an activity done on an earlier day is out of range.
+            Assert.Equal("#FF0000", formatacao.Cor);
+        }
+
+        [Fact]
         public void TablesOfTheRepositoriesAreCreatedOnceAndTheUpdateIsRecorded()
         {
             var cx = MobileConnection.connection;

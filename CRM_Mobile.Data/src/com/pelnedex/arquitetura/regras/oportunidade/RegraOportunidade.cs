@@ -1,5 +1,6 @@
 using CRM_Mobile.Domain;
 using CRM_Mobile.Domain.com.pelnedex.cm.interfaces;
+using com.pelnedex.arquitetura.repository.atividade;
 using com.pelnedex.crm.arquitetura.cm.geral;
 using com.pelnedex.crm.arquitetura.repository.configuracao;
 using com.pelnedex.crm.arquitetura.repository.oportunidade;
@@ -40,9 +41,9 @@ namespace com.pelnedex.arquitetura.regras.oportunidade
             // below before they are read.
             long ati_realizada = 4;
             long ati_futura = 4;
-            // Both lists stay empty here, so each status call below returns 1.
-            List<Oportunidade_Atividade> atividades = new List<Oportunidade_Atividade>();
-            List<Oportunidade_Atividade> atividadesFuturas = new List<Oportunidade_Atividade>();
+            // The opportunity's done activities and its open (planned) ones, sorted by DataHora.
+            List<Oportunidade_Atividade> atividades = AtividadeRepository.Instance.GetAtividades(null, IDOportunidade: op.IDOportunidade, Concluida: 1);
+            List<Oportunidade_Atividade> atividadesFuturas = AtividadeRepository.Instance.GetAtividades(null, IDOportunidade: op.IDOportunidade, Concluida: 0);
             int faixaRecorrencia = 0;
             try
             {

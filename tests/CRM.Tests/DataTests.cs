@@ -625,5 +625,19 @@ namespace CRM.Tests
             Assert.Equal(new DateTime(2026, 4, 10), vistorias.findPrevisaoColheita(3, null, 1, 9, -1));
             Assert.Equal(new DateTime(2026, 4, 10), vistorias.GetPrevisaoColheita(3, null, 1, 9, -1));
         }
+
+        [Fact]
+        public void HarvestWithoutAPlanIsGivenThePropertysCultivableAreaLeftAfterTheTypedArea()
+        {
+            Parceiro(1, "João Silva", SITE_DO_USUARIO);
+            Inserir("LOCAL", new { IDLOCAL = 301, IDPARCEIRO = 1, ATIVO = 1, ELIMINADO = 0 });
+            Inserir("PROPRIEDADE", new { IDPROPRIEDADE = 3 });
+            Inserir("VINCULOIMOBILIARIO", new { IDVINCULOIMOBILIARIO = 3, IDLOCAL = 301, IDPROPRIEDADE = 3, AREACULTIVAVEL = 100 });
+            Inserir("POSSE", new { IDPOSSE = 3 });
+
+            var area = com.pelnedex.crm.arquitetura.regras.colheita.RegraColheita.PreencheAreaColheita(null, new com.pelnedex.crm.domain.vinculoimobiliario.VinculoImobiliario { idPropriedade = 3 }, null, 1, null, "10");
+
+            Assert.Equal(90m.ToMetros(), area);
+        }
     }
 }

@@ -191,9 +191,9 @@ namespace com.pelnedex.crm.arquitetura.regras.colheita
         }
 
         /// <summary>
-        /// Returns areaCultivavelDoProdutor formatted by ToMetros. That variable stays 0 on every
-        /// path, so the result is always the formatted zero whatever the inputs. The repository
-        /// lookups still run.
+        /// Returns, formatted by ToMetros, the property's cultivable area left after the typed area
+        /// and the area already harvested in the safra; 0 with a plan, without a property or when
+        /// nothing is left.
         /// </summary>
         public static string PreencheAreaColheita(PlanoPlantio planoPlantioSelecionado,
                                                           VinculoImobiliario propriedadeSelecionado,
@@ -225,6 +225,7 @@ namespace com.pelnedex.crm.arquitetura.regras.colheita
 
                         decimal areaTotalUtilizada2 = areaColheitaTxt.ToDecimal().GetValueOrDefault() + areaColhida;
                         decimal areaCultivavelAUsar = areaCultivavelUsada - areaTotalUtilizada;
+                        areaCultivavelDoProdutor = areaCultivavelAUsar;
                     }
                 }
             }

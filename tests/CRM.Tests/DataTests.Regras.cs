@@ -296,6 +296,25 @@ namespace CRM.Tests
         }
 
         [Fact]
+        public void AssetDeletedFromTheDatabaseIsReportedDeletedWhenThePartnersListLacksIt()
+        {
+            Inserir("BEMPATRIMONIAL", new { IDBEMPATRIMONIAL = 5, IDPARCEIRO = 1, DESCRICAO = "Trator" });
+            var anterior = RegraParceiro.parceiro;
+            RegraParceiro.parceiro = new Parceiro { listBemPatrimonial = new List<com.pelnedex.crm.domain.bempatrimonial.BemPatrimonial>() };
+            try
+            {
+                var resultado = com.pelnedex.crm.arquitetura.regras.bempatrimonial.RegraBemPatrimonial.Excluir(5);
+
+                Assert.Equal(0, MobileConnection.connection.ExecuteScalar<int>("SELECT COUNT(*) FROM BEMPATRIMONIAL"));
+                Assert.True(resultado.Item1);
+            }
+            finally
+            {
+                RegraParceiro.parceiro = anterior;
+            }
+        }
+
+        [Fact]
         public void AfterSalesAnswerSavedAgainWithAnotherOptionKeepsTheNewOption()
         {
             Inserir("OPCAOITEMQUESTIONARIOPOSVENDAAPLICADO", new { IDOPCAOITEMQUESTIONARIOPOSVENDAAPLICADO = 1, IDITEMQUESTIONARIOPOSVENDAAPLICADO = 2, IDOPCAOITEMQUESTIONARIOPOSVENDA = 10 });

@@ -96,15 +96,12 @@ namespace com.pelnedex.crm.arquitetura.regras.bempatrimonial {
                 if (!emMemoria)
                 {
                     result = bemPatrimonialRep.Excluir(idBemPatrimonial);
-                    // When the partner list is loaded, its lookup replaces the repository's
-                    // result: a database delete counts as success only if the asset is also in the
-                    // list. Example: the repository deletes id 7 (true), but the list has no 7, so
-                    // the call reports not found. With no list, the repository's result stands.
+                    // When the partner list is loaded, a deleted asset is also flagged excluido
+                    // there; the return value reflects the stored delete.
                     if (RegraParceiro.parceiro.listBemPatrimonial != null)
                     {
                         BemPatrimonial bemPatrimonial = RegraParceiro.parceiro.listBemPatrimonial.Where(s => s.idBemPatrimonial == idBemPatrimonial).FirstOrDefault();
-                        result = bemPatrimonial != null;
-                        if (result)
+                        if (result && bemPatrimonial != null)
                         {
                             bemPatrimonial.excluido = true;
                         }

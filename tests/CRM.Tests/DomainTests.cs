@@ -377,6 +377,7 @@ namespace CRM.Tests
 
         // Agenda.cs, PedidoVenda.cs, PlanoDeInsumo.cs: list and entity properties were mapped as columns
         // Parceiro.cs: two properties mapped to one column
+        // ItemPedido.cs: the price table name was mapped to an empty column name
         [Fact]
         public void EntitiesWithInMemoryLinksGetATableAndTheRegistrationIsReadOnce()
         {
@@ -390,6 +391,7 @@ namespace CRM.Tests
                 Assert.Equal(1, cx.Insert(new com.pelnedex.crm.domain.agenda.Agenda { idAgenda = 1, descricao = "Visita" }));
                 // The registration read from its one column is the one the partner's save writes.
                 Assert.Equal("M-7", cx.Query<com.pelnedex.crm.domain.parceiro.Parceiro>("SELECT 'M-7' AS NUMEROMATRICULA").First().numeroMatricula);
+                Assert.Equal("Tabela A", cx.Query<com.pelnedex.crm.domain.pedido.ItemPedido>("SELECT 'Tabela A' AS TABELADEPRECO").First().tabelaDePreco);
             }
             finally
             {

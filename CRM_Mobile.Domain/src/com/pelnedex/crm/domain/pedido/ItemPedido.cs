@@ -62,10 +62,10 @@ namespace com.pelnedex.crm.domain.pedido
       [Column("DESCONTOMAXIMO")]          public decimal? descontoMaximo{ get; set; }
       [Column("IDTABELADEPRECO")]         public long? idTabelaDePreco { get; set; }
       /// <summary>
-      /// Kept as is. The display name of the price table is stored beside its id, like the other id
-      /// and name pairs here.
+      /// The display name of the price table is stored beside its id, like the other id and name
+      /// pairs here.
       /// </summary>
-      [Column("")]                        public string tabelaDePreco { get; set; }
+      [Column("TABELADEPRECO")]           public string tabelaDePreco { get; set; }
       [Column("IDITEMTABELADEPRECO")]     public long? idItemTabelaDePreco { get; set; }
       [Column("ITEMTABELADEPRECO")]       public string itemTabelaDePreco { get; set; }
       [Column("VALORITEMTABELAPRECO")]    public decimal? valorItemTabelaPreco { get; set; }// VALORITEMTABELAPRECO 

@@ -15,6 +15,7 @@ using CRM_Mobile.Domain.com.pelnedex.cm.domain.rebanholeiteiro;
 using com.pelnedex.crm.arquitetura.regras.obra;
 using com.pelnedex.crm.arquitetura.repository.obra;
 using com.pelnedex.crm.domain.obracroqui;
+using com.pelnedex.crm.utils.enuns;
 using SQLite;
 using Xunit;
 
@@ -155,6 +156,14 @@ namespace CRM.Tests
 
             Assert.Equal(2.34m, RegraGeral.ajustaValor(2.345m, 2));
             Assert.Null(RegraGeral.ajustaValor((decimal?)null, 2));
+        }
+
+        // DCPedido.cs: freight and due date shared one value
+        [Fact]
+        public void OrderFreightAndDueDateEntriesKeepTheirOwnDescription()
+        {
+            Assert.Equal("Frete", DCPedido.Frete.GetFirst("Descricao").Value);
+            Assert.Equal("Vencimento", DCPedido.Vencimento.GetFirst("Descricao").Value);
         }
     
         [Fact]

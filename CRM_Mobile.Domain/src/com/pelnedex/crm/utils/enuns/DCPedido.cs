@@ -19,11 +19,7 @@ namespace com.pelnedex.crm.utils.enuns
         [KeyValueAttribute("Descricao", "Vencimento")]
         Vencimento = 0x3,
 
-        /// <summary>
-        /// Shares the value 0x3 with Vencimento, so converting 3 back to a name cannot tell the two
-        /// apart.
-        /// </summary>
         [KeyValueAttribute("Descricao", "Frete")]
-        Frete = 0x3,
+        Frete = 0x4,
     }
 }

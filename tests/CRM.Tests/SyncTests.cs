@@ -205,6 +205,18 @@ namespace CRM.Tests
             }
         }
 
+        // GraphQLCrud.cs: GetOne sent the same query whatever the id
+        [Fact]
+        public async Task GetOneAsksTheServerForTheGivenId()
+        {
+            var servidor = new RespostaFixa(HttpStatusCode.OK, "{\"data\":{\"entity\":{\"idProdutoTeste\":42,\"nome\":\"Detergente\"}}}");
+            var cliente = new HttpClient(servidor) { BaseAddress = new Uri("http://127.0.0.1/") };
+            var crud = new CRMSync.Client.GraphQL.GraphQLCrud(new CRMSync.Client.GraphQL.CustomGraphQLClient(cliente, new SessionInfoHolder(), NullLogger.Instance), NullLogger<CRMSync.Client.GraphQL.GraphQLCrud>.Instance);
+
+            Assert.Equal("Detergente", (await crud.GetOne<ProdutoTeste>(42)).Nome);
+            Assert.Contains("getProdutoTeste(id:42)", servidor.Pedido);
+        }
+
         // ObjectExtension.cs: a list property breaks the clone; the filter is not passed to nested objects
         [Fact]
         public void CloneObjectCopiesListItemsAndFiltersNestedObjects()
@@ -229,15 +241,20 @@ namespace CRM.Tests
         private sealed class RespostaFixa : HttpMessageHandler
         {
             private readonly HttpStatusCode status;
+            private readonly string resposta;
 
-            public RespostaFixa(HttpStatusCode status)
+            public string Pedido { get; private set; }
+
+            public RespostaFixa(HttpStatusCode status, string resposta = "")
             {
                 this.status = status;
+                this.resposta = resposta;
             }
 
-            protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, System.Threading.CancellationToken cancellationToken)
+            protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, System.Threading.CancellationToken cancellationToken)
             {
-                return Task.FromResult(new HttpResponseMessage(status) { Content = new StringContent("") });
+                Pedido = request.Content == null ? null : await request.Content.ReadAsStringAsync();
+                return new HttpResponseMessage(status) { Content = new StringContent(resposta) };
             }
         }
 

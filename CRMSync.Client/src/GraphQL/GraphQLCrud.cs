@@ -49,8 +49,7 @@ namespace CRMSync.Client.GraphQL
 
         public async Task<T> GetOne<T>(long id) where T : SyncEntity
         {
-            // The id argument is never passed to the builder. The query only depends on T.
-            var queryBuilder = new GetOneQueryBuilder<T>();
+            var queryBuilder = new GetOneQueryBuilder<T>() { Id = id };
 
             var request = new GraphQLRequest
             {

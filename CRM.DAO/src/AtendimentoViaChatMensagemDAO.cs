@@ -113,7 +113,7 @@ namespace CRM.DAO.dao
                                     (ORIGEM = { Convert.ToInt32(EOrigemMensagemAtendimentoViaChat.ENVIADA) } OR 
                                     (ORIGEM = { Convert.ToInt32(EOrigemMensagemAtendimentoViaChat.RECEBIDA) } ))
                                 ORDER BY  
-                                    IDATENDIMENTOVIACHATMENSAGEM  
+                                    IDATENDIMENTOVIACHATMENSAGEM DESC
                                 LIMIT 1; ";
                 oSQL.ParamByName["IDATENDIMENTOVIACHATCONVERSA"] = IDAtendimentoViaChatConversa;
                 oSQL.ParamByName["IDUSUARIO"] = Contexto.Instance.IDUsuario;

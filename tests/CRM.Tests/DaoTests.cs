@@ -582,7 +582,8 @@ namespace CRM.Tests
             string esquema = Path.Combine(Path.GetTempPath(), "crm-dao-" + Guid.NewGuid().ToString("N") + ".db");
             new SqlContext(() => new SqliteConnection("Data Source=" + esquema), NullLogger<SqlContext>.Instance).Migrate();
             SqliteConnection.ClearAllPools();
-            Contexto.AssignNewInstance(TipoContexto.Smart, new TestContextoUtil(), esquema, new CultureInfo("pt-BR"));
+            var util = new TestContextoUtil();
+            Contexto.AssignNewInstance(TipoContexto.Smart, util, esquema, new CultureInfo("pt-BR"));
             try
             {
                 // AtendimentoViaChatMensagemDAO.cs: a page after one skipped message held eleven rows, not ten
@@ -592,6 +593,9 @@ namespace CRM.Tests
                             INSERT INTO ATENDIMENTOVIACHATMENSAGEM (IDATENDIMENTOVIACHATMENSAGEM, DATAMENSAGEM, DATASERVIDOR, IDATENDIMENTOVIACHATCONVERSA,
                             IDMSGSERVIDOR, IDPARCEIRO, IDUSUARIO, ORIGEM) SELECT I, '2026-03-01 08:00:00', '2026-03-01 08:00:00', 1, I, 3, 7, 1 FROM N");
                 Assert.Equal(10, (await new AtendimentoViaChatMensagemDAO().GetListByConversaAsync(1, new object[] { 1 })).Count);
+                // AtendimentoViaChatMensagemDAO.cs: the conversation's last message was its first one
+                util.Sessao = new ContextoSessao { Usuario = new Usuario { IDUsuario = 7 } };
+                Assert.Equal(12, (await new AtendimentoViaChatMensagemDAO().GetUltimaMensagemGrupoAsync(1)).IDAtendimentoViaChatMensagem);
 
                 // CampoDemonstrativoProdutoEstagioDAO.cs: saving an existing stage gave it a new id and a second row
                 Executar("INSERT INTO DRALATRA (IDDRALATRA, INICIOPROX, FINALPROX) VALUES (1, -1001, -2000)");

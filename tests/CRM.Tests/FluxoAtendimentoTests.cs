@@ -269,6 +269,30 @@ namespace CRM.Tests
             Assert.Equal(1L, Escalar(dados, "SELECT COUNT(*) FROM RECOMENDACAO R JOIN ATENDIMENTO A USING (IDATENDIMENTO) WHERE A.IDPARCEIRO = 100 AND R.IDPRODUTO = 200 AND R.IDSAFRA = 100 AND R.IDVINCULOIMOBILIARIO = 100 AND CAST(R.QUANTIDADE AS REAL) = 2 AND CAST(R.AREA AS REAL) = 10 AND R.IDUNIDADEDEMEDIDA = 100 AND R.IDUNIDADEMEDIDAQTDEST = 100"));
         }
 
+        [Fact]
+        public void RecomendacaoComOutraPropriedadeAposVoltarDosProdutosSalvaOVinculoDessa()
+        {
+            // a second farm of Produtor Alfa with its planting, in this copy only; the first advance on Sitio Alfa, back unsaved, then Sitio Gama
+            var (dados, _) = Executar(d =>
+                {
+                    StartTests.Gravar(d, "INSERT INTO PROPRIEDADE (IDPROPRIEDADE, DESCRICAO, IDCIDADE, IDUNIDADEDEMEDIDA, AREATOTAL) VALUES (@p0, @p1, 100, 100, 30)", 102, "Sitio Gama");
+                    StartTests.Gravar(d, "INSERT INTO VINCULOIMOBILIARIO (IDVINCULOIMOBILIARIO, IDPROPRIEDADE, IDLOCAL, IDPARCEIRO) VALUES (@p0, @p0, 100, 100)", 102);
+                    StartTests.Gravar(d, "INSERT INTO POSSE (IDPOSSE) VALUES (@p0)", 102);
+                    StartTests.Gravar(d, "INSERT INTO PLANTIOCOLHEITA (IDPLANTIOCOLHEITA, TIPO, IDATENDIMENTO, IDSAFRA, IDVINCULOIMOBILIARIO, IDPROPRIEDADE, IDVARIEDADE, AREA) VALUES (@p0, 1, 900, 100, @p0, @p0, 200, 30)", 102);
+                },
+                NovaVisita.Concat(PlantioNaVisita).Concat(new[]
+            {
+                "menu menu_recomendacao", "wait 1000", "menu activity_menu_plantio_plus", "wait 1000", "tap ovTXT_Safra", "wait 500", "pick LV_Itens 0",
+                "tap ovTXT_Propriedade", "wait 500", "pick LV_Itens 0", "tap ovTXT_Variedade", "wait 500", "pick LV_Itens 0", "menu menu_avancar", "wait 1500", "back", "wait 1000",
+                "tap ovTXT_Propriedade", "wait 500", "pick LV_Itens 1", "tap ovTXT_Variedade", "wait 500", "pick LV_Itens 0", "menu menu_avancar", "wait 1500",
+                "menu IdHeader_consultaRecomendacao_incluirProduto", "wait 2000", "tap txt_recomendacaoProduto_classeProduto", "wait 500", "pick LV_Itens 0",
+                "tap txt_recomendacaoProduto_produto", "wait 500", "pick LV_Itens 0", "type txt_recomendacaoProduto_dosagem 2", "type txt_recomendacaoProduto_area 10",
+                "menu action_recomendacaoProduto_confirmar", "wait 1500"
+            }).ToArray());
+
+            Assert.Equal(1L, Escalar(dados, "SELECT COUNT(*) FROM RECOMENDACAO WHERE IDPROPRIEDADE = 102 AND IDVINCULOIMOBILIARIO = 102"));
+        }
+
         // an open visit of today with a saved recommendation (season, property, cultivar, product), and its opening from the visit's list
         static void RecomendacaoSalva(string d)
         {

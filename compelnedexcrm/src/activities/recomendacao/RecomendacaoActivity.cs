@@ -629,6 +629,8 @@ namespace com.pelnedex.crm.activities.recomendacao
                             // Without a plan, the key fields are written onto the recommendation
                             // so the grouped lookups after returning use the current choice.
                             RegraRecomendacao.recomendacao.idPropriedade = propriedadeSelecionado.idPropriedade;
+                            RegraRecomendacao.recomendacao.idVinculoImobiliario = propriedadeSelecionado.idVinculoImobiliario;
+                            RegraRecomendacao.recomendacao.idTalhao = null;
                             RegraRecomendacao.recomendacao.idSafra = safraSelecionado.idSafra;
                             RegraRecomendacao.recomendacao.idTalhaoFisico = talhaoFisicoSelecionado?.idtalhaofisico;
                             RegraRecomendacao.recomendacao.idVariedade = variedadeSelecionada?.IDVariedade;

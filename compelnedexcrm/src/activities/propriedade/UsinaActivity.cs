@@ -269,8 +269,7 @@ namespace com.pelnedex.crm.activities.propriedade
 
         /// <summary>
         /// Returns false when validation or an area check fails, which keeps the screen open.
-        /// Returns true after the save call whatever result.Item2 reports; that message is only
-        /// displayed.
+        /// After the save call it returns what result.Item1 reports, and result.Item2 is shown.
         /// </summary>
         private bool salvar()
         {
@@ -316,7 +315,7 @@ namespace com.pelnedex.crm.activities.propriedade
 
             var result = RegraPropriedade.SalvarGrupoUsina(grupoUsina);
             DCUtils.MostraMensagem(string.Empty, result.Item2, DCMessagePosition.Bottom);
-            return true;
+            return result.Item1;
         }
 
     }

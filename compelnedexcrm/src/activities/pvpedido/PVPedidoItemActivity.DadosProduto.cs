@@ -375,12 +375,12 @@ namespace com.pelnedex.crm.activities.pvpedido
 			string idProduto = PVPedidoController.carregaItem == null ? produto.IDProduto.ToString() : PVPedidoController.carregaItem.IDProduto.ToString();
 			var cotasDoProduto = cotas.Where(x => x.IDProduto == idProduto).ToList();
 
-			// Quotas are carried into the item only for a new item; all the order's quota ids, not
-			// just this product's, are queued for removal.
+			// Quotas are carried into the item only for a new item; this product's quota ids are
+			// queued for removal.
 			if (PVPedidoController.carregaItem == null && cotasDoProduto.Any())
 			{
 				PVPedidoController.listCotaParaOEditar = cotasDoProduto;
-				PVPedidoController.listIDCotaRemover.AddRange(cotas.Select(x => x.IDPVPedidoHLEntidade.Value).ToList());
+				PVPedidoController.listIDCotaRemover.AddRange(cotasDoProduto.Select(x => x.IDPVPedidoHLEntidade.Value).ToList());
 				globalValues.Add(PVPedidoCotaActivity.PVPEDIDO_ITEM__COTA, PVPedidoController.listCotaParaOEditar);
 			}
 		}

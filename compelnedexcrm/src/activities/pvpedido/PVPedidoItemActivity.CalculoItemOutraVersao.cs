@@ -181,8 +181,8 @@ namespace com.pelnedex.crm.activities.pvpedido
 
                 if (pvPedidoItem.FreteModalidadeCobranca == CRM.Entidades.enums.PVFreteModalidade.CIF)
                 {
-                    // CIF freight is added once to the line total, not multiplied by quantity.
-                    total = total + valorFreteItem.GetValueOrDefault();
+                    // CIF freight is per unit, so it is added to the line total times quantity.
+                    total = total + valorFreteItem.GetValueOrDefault() * quantidade;
                 }
 
                 // When the negotiated freight is per unit and the freight field is filled, the
@@ -334,7 +334,7 @@ namespace com.pelnedex.crm.activities.pvpedido
 
                 if (pvPedidoItem.FreteModalidadeCobranca == CRM.Entidades.enums.PVFreteModalidade.CIF)
                 {
-                    totalTabelaPreco = totalTabelaPreco + valorFreteItem.GetValueOrDefault();
+                    totalTabelaPreco = totalTabelaPreco + valorFreteItem.GetValueOrDefault() * quantidade;
                 }
 
                 this.valorTotalItem = PVPedidoController.pvPedido.PVConfiguradorTipoNegociacaoEntidade.ValorUnitarioFreteNegociado == CRM.Entidades.enums.PVValorUnitárioFreteNegociado.Unitário && ovTXT_ValorFreteItem.Text != "" ? ovTXT_ValorFreteItem.Text.ToDecimal().GetValueOrDefault() * ovTXT_Quantidade.Text.ToDecimal().GetValueOrDefault() : totalTabelaPreco;

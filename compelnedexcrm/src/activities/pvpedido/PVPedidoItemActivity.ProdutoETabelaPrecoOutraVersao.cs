@@ -221,12 +221,11 @@ public partial class PVPedidoItemActivity : CRMActivity {
         }
         else {
             // Used when the product can be sold without a price. It takes the item's percentage (0
-            // when null) and its ValorUnitarioSemTabela, scaled by 100 and by the ratio
-            // CortadorDesconto / CortadorValor. These scale factors must stay in step with the
-            // ones used when the values are stored.
+            // when null) applied to its ValorUnitarioSemTabela and divided by CortadorDesconto,
+            // as the value-type branch does with the table item's CustoUnitario.
             pvPedidoItem.DescontoComercialValor =
-                ((pvPedidoItem.DescontoComercialPercentual ?? 0) * CortadorDesconto) *
-                (pvPedidoItem.ValorUnitarioSemTabela * 100) / CortadorValor;
+                ((pvPedidoItem.DescontoComercialPercentual ?? 0) * pvPedidoItem.ValorUnitarioSemTabela) /
+                CortadorDesconto;
         }
     }
     #endregion

@@ -97,6 +97,30 @@ namespace CRM.Tests
         }
 
         [Fact]
+        public void ItemDoPedidoDaVisitaComCotaQueBloqueiaDescontosAbreComOsDescontosBloqueados()
+        {
+            // the visit's order open (a negotiation type, the item's units), the quota setting on
+            // and a quota of the branch and price table that locks the product's discounts
+            var (_, saida) = Executar(new string[0], dados => StartTests.Gravar(dados, @"UPDATE PEDIDOVENDA SET FINALIZADO = 0, IDTIPONEGOCIACAO = 200, IDUNIDADEDEMEDIDAAREA = 200;
+                INSERT INTO TIPONEGOCIACAO (IDTIPONEGOCIACAO, ATIVO, DESCRICAO, IDGRUPOEMPRESARIAL, CREATED_AT, UPDATED_AT, VERSIONSYNC, SYNCED) VALUES (200, 1, 'Venda', 1, '2026-01-01', '2026-01-01', 1, 1);
+                UPDATE ITEMPEDIDOVENDA SET IDUNIDADEMEDIDA = 200, IDUNIDADEMEDIDAVENDA = 200, IDUNIDADEMEDIDAAREA = 200, AREAPEDIDO = 10, NUMEROAPLICACAO = 1, VALORUNITARIOPRODUTO = 10, TOTALSEMDESCONTO = 30;
+                INSERT INTO GRUPOPARAMETRO (IDGRUPOPARAMETRO, DESCRICAO) VALUES (100, 'Pedido'); INSERT INTO PARAMETRO (IDPARAMETRO, IDGRUPOPARAMETRO, NOME) VALUES (100, 100, 'PEDIDO_FINALIZAR_DIGITACAO');
+                INSERT INTO PARAMETROFILIAL (IDPARAMETROFILIAL, IDPARAMETRO, IDFILIAL, VALOR) VALUES (100, 100, 1, '0');
+                INSERT INTO CONFIGURACOES (IDCONFIGURACAO, CHAVE, VALOR) VALUES (103, 'PEDIDOVENDA_HABILITAR_UTILIZACAO_COTA', '1');
+                INSERT INTO PEDIDOVENDACOTA (IDPEDIDOVENDACOTA, DESCRICAO) VALUES (1, 'Cota'); INSERT INTO PEDIDOVENDACOTAFILIAL (IDPEDIDOVENDACOTAFILIAL, IDPEDIDOVENDACOTA, IDFILIAL) VALUES (1, 1, 1);
+                INSERT INTO PEDIDOVENDACOTATABELADEPRECO (IDPEDIDOVENDACOTATABELADEPRECO, IDPEDIDOVENDACOTA, IDTABELADEPRECO) VALUES (1, 1, 200);
+                INSERT INTO PEDIDOVENDACOTAPRODUTO (IDPEDIDOVENDACOTAPRODUTO, IDPEDIDOVENDACOTA, IDPRODUTO, QUANTIDADE, QUANTIDADERESTANTE, BLOQUEIADESCONTOS) VALUES (1, 1, 200, 50, 30, 1)"),
+                "tap \"Consultas\"", "pick LV_Atendimento 0", "wait 1000", "menu menu_pedido_pv", "wait 1500", "pick ovLV_PedidoVenda 0", "wait 1500",
+                "menu pedidovenda_menu_produtos", "wait 1500", "pick ovLV_PedidoVendaProduto 0", "wait 2000", "screen");
+
+            Assert.Contains("activity: com.pelnedex.crm.activities.pedidovenda.PedidoVendaProdutoActivity", saida);
+            Assert.Matches("#pedidovendaproduto_ovTXT_PercentualDesconto_850_6 \"[^\"]*\" \\[disabled\\]", saida);
+            Assert.Matches("#pedidovendaproduto_ovTXT_ValorDesconto_850_6 \"[^\"]*\" \\[disabled\\]", saida);
+            // the quota does not lock the unit price
+            Assert.Matches("#pedidovendaproduto_ovTXT_ValorLiquidoUnitario_850_6 \"[^\"]*\"\n", saida);
+        }
+
+        [Fact]
         public void CondicaoDePagamentoDoFechamentoSemTabelaDePrecoLista()
         {
             // the seeded order has no price table and no stock location

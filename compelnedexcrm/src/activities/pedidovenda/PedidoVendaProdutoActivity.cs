@@ -748,15 +748,9 @@ namespace com.pelnedex.crm.activities.pedidovenda
             HabilitaCamposCampanha();
             AtualizaValoresMonetarios();
 
-            // Runs after HabilitaCamposCampanha, so the permission from the calling screen
-            // overrides the campaign and quota states set there.
-            if (PermiteAplicarDescAcres)
-            {
-                ovTXT_ValorLiquidoUnitario.Enabled = true;
-                ovTXT_ValorDesconto.Enabled = true;
-                ovTXT_PercentualDesconto.Enabled = true;
-            }
-            else
+            // Runs after HabilitaCamposCampanha, so without the permission from the calling screen
+            // the fields stay locked whatever the markup and quota states set there.
+            if (!PermiteAplicarDescAcres)
             {
                 ovTXT_ValorLiquidoUnitario.Enabled = false;
                 ovTXT_ValorDesconto.Enabled = false;

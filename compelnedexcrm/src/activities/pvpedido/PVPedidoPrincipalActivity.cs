@@ -631,9 +631,9 @@ namespace com.pelnedex.crm.activities.pvpedido
                         PVPedidoItem.ListaPrevisaoEntregaDetalhada = await new PVPedidoItemEntregaDetalhadaBO().GetListAsync(PVPedidoItem.IDPVPedidoItem);
                     }
 
-                    // Takes all delivery entries of any item that has at least one out-of-window
-                    // entry, so in-window entries of those items are also reset to the start date.
-                    var itensForaDoIntervalo = PVPedidoController.pvPedido.Itens.Where(x => x.ListaPrevisaoEntregaDetalhada.Any(PVPedidoItemEntrega => PVPedidoItemEntrega.DataPrevisaoEntrega.HasValue && !PVPedidoItemEntrega.DataPrevisaoEntrega.Value.Date.Between(PVPedidoController.pvPedido.DataInicioEntrega.Value.Date, PVPedidoController.pvPedido.DataFimEntrega.Value.Date))).SelectMany(x => x.ListaPrevisaoEntregaDetalhada).ToList();
+                    // Takes only the out-of-window delivery entries of all items; in-window entries
+                    // and entries with no date are left unchanged.
+                    var itensForaDoIntervalo = PVPedidoController.pvPedido.Itens.SelectMany(x => x.ListaPrevisaoEntregaDetalhada).Where(PVPedidoItemEntrega => PVPedidoItemEntrega.DataPrevisaoEntrega.HasValue && !PVPedidoItemEntrega.DataPrevisaoEntrega.Value.Date.Between(PVPedidoController.pvPedido.DataInicioEntrega.Value.Date, PVPedidoController.pvPedido.DataFimEntrega.Value.Date)).ToList();
 
                     if (itensForaDoIntervalo.Count() > 0)
                     {

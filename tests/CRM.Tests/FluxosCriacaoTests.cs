@@ -92,6 +92,7 @@ namespace CRM.Tests
             var pdf = MenuPrincipalConsultasTests.TextoDoPdf(Path.Combine(dados, "files", "CRM_Arquivos", "InformacoesParceiro_100.pdf"));
             Assert.Contains("(PRODUTOR SEMENTE)", pdf);
             Assert.Contains("(12345678909)", pdf);
+            Assert.Contains("(PESSOA POLITICAMENTE EXPOSTA)", pdf);
         }
 
         [Fact]

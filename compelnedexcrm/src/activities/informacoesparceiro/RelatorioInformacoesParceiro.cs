@@ -987,7 +987,7 @@ namespace com.pelnedex.crm.activities.informacoesparceiro
             X += Espacamento;
             Y -= 20;
             AdicionaTextoXY(
-                (TZ.TXT_NATURALIDADE() ?? "").ToUpper(),
+                (TZ.TXT_POLITICAMENTE_EXPOSTA() ?? "").ToUpper(),
                 new PDFLocation(X, Y),
                 size: new PDFSize(Width, Height),
                 fonte: COURIER_BOLD_8,
@@ -1004,7 +1004,7 @@ namespace com.pelnedex.crm.activities.informacoesparceiro
                 alinhamento: PDFTextAlignment.TopLeft
             );
 
-            X += Espacamento;
+            X += Espacamento + 40;
             Y -= 20;
             AdicionaTextoXY(
                 (TZ.TXT_RG() ?? "").ToUpper(),

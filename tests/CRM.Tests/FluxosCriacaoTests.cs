@@ -233,6 +233,23 @@ namespace CRM.Tests
         }
 
         [Fact]
+        public void FornecedoresDoParceiroFiltroSemResultadoEsvaziaALista()
+        {
+            // a supplier the partner does not have, picked as the filter after the list was shown; the
+            // list is made again on the way back from a supplier
+            var (_, saida) = Executar(dados =>
+            {
+                StartTests.Gravar(dados, "INSERT INTO FORNECEDOR (IDFORNECEDOR, CODIGO, DESCRICAO, IDTIPOFORNECEDOR) VALUES (@p0, 'F1', @p1, 1), (@p2, 'F2', @p3, 1)", 900, "Adubos Sul", 901, "Sementes Norte");
+                StartTests.Gravar(dados, "INSERT INTO PARCEIROFORNECEDOR (IDPARCEIROFORNECEDOR, IDPARCEIRO, IDFORNECEDOR, PERCENTUALPARTICIPACAO) VALUES (@p0, 100, @p0, '50')", 900);
+                StartTests.Gravar(dados, "INSERT INTO ITEMMENUWEB (IDITEMMENUWEB, DESCRICAO) VALUES (@p0, 'Fornecedores')", 321);
+                StartTests.Gravar(dados, "INSERT INTO PERMISSAOWEB (IDPERMISSAOWEB, IDITEMMENUWEB, IDPERFILACESSOWEB) VALUES (@p0, @p0, 1)", 321);
+            }, "tap \"Parceiro\"", "tap \"Produtor Semente\"", "menu mnu_fornecedores", "menu menu_lista_filtrar", "tap ovTXT_Fornecedor", "pick LV_Itens 1",
+                "dialog positive", "pick ovLV_Fornecedores 0", "back", "screen");
+
+            Assert.Contains("ListView #ovLV_Fornecedores (0 rows)", saida);
+        }
+
+        [Fact]
         public void ParceiroComDocumentoDeLetrasAbertoESalvoGuardaODocumento()
         {
             // a stored CPF with letters is shown and saved as it is (the digits-only mask is for numeric ones)

@@ -141,12 +141,11 @@ namespace com.pelnedex.crm.activities.parceiro
             }
 
             // The empty view is shown by default and hidden only when at least one entry matches.
-            // The adapter is replaced only in that case.
             ovEmpty.Visibility = ViewStates.Visible;
+            ovLV_Fornecedores.Adapter = new FornecedoresParceiroAdapter(this, query);
             if (query.Count() > 0)
             {
                 ovEmpty.Visibility = ViewStates.Gone;
-                ovLV_Fornecedores.Adapter = new FornecedoresParceiroAdapter(this, query);
             }
         }
 

@@ -243,6 +243,16 @@ namespace CRM.Tests
         }
 
         [Fact]
+        public void LocaisDaVisitaSaoDoProdutorEscolhidoPorUltimo()
+        {
+            var (_, saida) = Executar("tap \"Consultas\"", "menu adicionarAtendimento", "tap ovTXT_Produtor", "pick LV_Itens 0", "tap ovTXT_Local", "pick LV_Itens 0",
+                "tap ovTXT_Produtor", "pick LV_Itens 1", "tap ovTXT_Local", "wait 500", "screen");
+
+            Assert.Matches(@"ListView #LV_Itens \(1 rows\)\n\s+0 Fazenda Beta", saida.Substring(saida.LastIndexOf("ListView #LV_Itens")));
+            Assert.DoesNotContain("#ovTXT_Local \"Fazenda Alfa", saida.Substring(saida.LastIndexOf("activity:")));
+        }
+
+        [Fact]
         public void RecomendacaoComProdutoEhSalvaELista()
         {
             var (dados, saida) = Executar(NovaVisita.Concat(PlantioNaVisita).Concat(new[]

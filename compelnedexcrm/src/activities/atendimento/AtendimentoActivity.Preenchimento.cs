@@ -299,6 +299,11 @@ namespace com.pelnedex.crm.activities.atendimento
 			{
 				var item = e1.Parent.GetItemAtPosition(e1.Position);
 				this.parceiroSelecionado = item.Cast<Parceiro>();
+				// The previous customer's locations and the location picked among them are dropped.
+				this.localList = null;
+				this.localSelecionado = null;
+				this.ovTXT_Local.Text = null;
+				this.ovTXT_Endereco.Text = null;
 				// Not awaited; the contact and customer text fill in after the selection handler
 				// returns.
 				CarregaDadoDoParceiro();
@@ -345,8 +350,8 @@ namespace com.pelnedex.crm.activities.atendimento
 				return;
 			}
 
-			// Locations are fetched once and then cached; after the customer changes, the old
-			// customer's list is still used while it is non-empty.
+			// Locations are fetched once per customer and then cached; picking a customer drops the
+			// cached list.
 			if (localList == null || localList.Count == 0)
 				localList = await DroidUtils.ExecuteTask(() => localDAO.findLocaisPorParceiroAtendimento(this.parceiroSelecionado.idParceiro, true));
 			this.abreSeletorPopup<DBNull>("Local", localList, (View)sender, (s1, e1) =>

@@ -180,15 +180,14 @@ namespace com.pelnedex.crm.activities.execucaodeservicos
             var tpd = new TransparentProgressDialog(this, Resource.Drawable.loading);
             tpd.Show();
 
-            SSSolicitacao SSSolicitacao = await new SSSolicitacaoBO().GetAsync(IDSSSolicitacao, true);
-
-            RelatorioSolicitacaoDeServicosPDF r = new RelatorioSolicitacaoDeServicosPDF(this, $"Relatorio.pdf");
-
-            // BeginPDF runs before the try, so if it throws, neither EndPDF nor the progress
-            // dialog dismissal runs.
-            r.BeginPDF();
+            RelatorioSolicitacaoDeServicosPDF r = null;
             try
             {
+                SSSolicitacao SSSolicitacao = await new SSSolicitacaoBO().GetAsync(IDSSSolicitacao, true);
+
+                r = new RelatorioSolicitacaoDeServicosPDF(this, $"Relatorio.pdf");
+
+                r.BeginPDF();
                 r.CreateReport(SSSolicitacao);
                 // StartActivity fails when no app can open a PDF, which is why the catch shows
                 // that message after the exception text.
@@ -204,7 +203,7 @@ namespace com.pelnedex.crm.activities.execucaodeservicos
             finally
             {
                 // EndPDF runs after StartActivity has returned, on both success and failure.
-                r.EndPDF();
+                r?.EndPDF();
                 tpd.Dismiss();
             }
         }

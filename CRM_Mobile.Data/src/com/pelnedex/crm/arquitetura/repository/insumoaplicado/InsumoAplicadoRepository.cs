@@ -157,6 +157,7 @@ namespace com.pelnedex.crm.arquitetura.repository.insumoaplicado
             }
             catch
             {
+                Rollback();
                 return false;
             }
         }

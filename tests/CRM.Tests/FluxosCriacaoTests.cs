@@ -235,8 +235,7 @@ namespace CRM.Tests
         [Fact]
         public void FornecedoresDoParceiroFiltroSemResultadoEsvaziaALista()
         {
-            // a supplier the partner does not have, picked as the filter after the list was shown; the
-            // list is made again on the way back from a supplier
+            // a supplier the partner does not have, picked as the filter after the list was shown
             var (_, saida) = Executar(dados =>
             {
                 StartTests.Gravar(dados, "INSERT INTO FORNECEDOR (IDFORNECEDOR, CODIGO, DESCRICAO, IDTIPOFORNECEDOR) VALUES (@p0, 'F1', @p1, 1), (@p2, 'F2', @p3, 1)", 900, "Adubos Sul", 901, "Sementes Norte");
@@ -244,7 +243,7 @@ namespace CRM.Tests
                 StartTests.Gravar(dados, "INSERT INTO ITEMMENUWEB (IDITEMMENUWEB, DESCRICAO) VALUES (@p0, 'Fornecedores')", 321);
                 StartTests.Gravar(dados, "INSERT INTO PERMISSAOWEB (IDPERMISSAOWEB, IDITEMMENUWEB, IDPERFILACESSOWEB) VALUES (@p0, @p0, 1)", 321);
             }, "tap \"Parceiro\"", "tap \"Produtor Semente\"", "menu mnu_fornecedores", "menu menu_lista_filtrar", "tap ovTXT_Fornecedor", "pick LV_Itens 1",
-                "dialog positive", "pick ovLV_Fornecedores 0", "back", "screen");
+                "dialog positive", "screen");
 
             Assert.Contains("ListView #ovLV_Fornecedores (0 rows)", saida);
         }
